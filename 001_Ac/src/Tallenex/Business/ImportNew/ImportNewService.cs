@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using Tallenex.Business.ImportNew.Base;
+using Tallenex.IBusiness.Import;
+using Tallenex.Model.Enum;
+using Tallenex.Model.System;
+using Tallenex.Model.System.Excel;
+using Tallenex.Model.System.ExcelNew;
+
+namespace Tallenex.Business.ImportNew
+{
+    /// <summary>
+    /// Routes an import request to the bill importer or the normal importer by the numeric value of
+    /// its import type.
+    /// </summary>
+    public class ImportNewService : IImportNewService
+    {
+        public ObjResult<bool> Import(ExcelPreviewConfigDto par)
+        {
+            // Values 201 to 400 are bill imports. Anything up to 200, including zero and negative
+            // values, is a normal import. Anything above 400 throws.
+            var intType = (int)par.ImportType;
+
+            var para = GetParameters(par.ImportType);
+            para.ExcelConfig = par;
+            BaseImport import;
+            if (201 <= intType && intType <= 400)
+            {
+                import = new BillImport(para);
+            }
+            else if (intType <= 200)
+            {
+                import = new NormalImport(para);
+            }
+            else
+            {
+                throw new Exception("未匹配到导入类型 " + intType);
+            }
+            return import.ExecuteImport();
+        }
+
+        private ImportParametersDto GetParameters(ExcelImportType importType)
+        {
+            ImportParametersDto par = new();
+            // Only voucher imports load the financial settings and digit precision caches; for
+            // other types these stay unset.
+            if (new[] { ExcelImportType.Voucher }.Contains(importType))
+            {
+                par.AcConfig = Tallenex.Core.Cache.CacheFinancialParameterSetting.Data;
+                par.DigitConfig = Tallenex.Core.Cache.CacheDigit.Data;
+            }
+            return par;
+        }
+    }
+}

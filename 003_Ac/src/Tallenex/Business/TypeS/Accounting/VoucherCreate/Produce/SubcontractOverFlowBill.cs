@@ -1,0 +1,51 @@
+using Tallenex.Model.Accounting.VoucherCreate;
+
+namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
+{
+    /// <summary>
+    /// 委外溢缴(补记产品入库单)
+    /// </summary>
+    public class SubcontractOverFlowBill : BaseBill
+    {
+        /// <summary>
+        /// 模板行排序
+        /// </summary>
+        protected override void TemplateRowSort()
+        {
+            TemplateOrder += ItemManuaSelectionProcess1;
+            TemplateOrder += ItemIndexAtypeProcess;
+        }
+        /// <summary>
+        /// 生产成本
+        /// </summary>
+        protected override void ItemManuaSelectionProcess1()
+        {
+            LineConfig conf = new LineConfig(true);
+            conf.CheckBtype = false;
+            conf.ValidCurrency = false;
+            LineDbConfig pd = new LineDbConfig()
+            {
+                UserCode = "140801",
+                mainTableName = "Bill_SubcontractStockIndex",
+                detailTableName = "Main_InOutStockTable_Subcontract",
+                SqlText = $"detail.CostTotal"
+            };
+            QueryUtilis.ProcessForTowTable(this, conf, pd);
+        }
+        protected override void ItemIndexAtypeProcess()
+        {
+            LineConfig conf = new LineConfig(true);
+            conf.CheckBtype = false;
+            conf.ValidCurrency = false;
+            conf.Direction = true;
+            var bList = AtypeUtilis.IndexBusinessTypeAccount(voucherInfo);
+            LineDbConfig pd = new LineDbConfig()
+            {
+                mainTableName = "Bill_SubcontractStockIndex",
+                detailTableName = "Main_InOutStockTable_Subcontract",
+                SqlText = $"detail.CostTotal"
+            };
+            QueryUtilis.ItemBusinessTypeAtuoProcess(this, conf, bList, pd);
+        }
+    }
+}

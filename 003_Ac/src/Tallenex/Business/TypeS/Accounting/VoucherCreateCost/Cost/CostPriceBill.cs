@@ -1,0 +1,84 @@
+using System.Diagnostics.CodeAnalysis;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Validation;
+using Tallenex.Model.Accounting.VoucherCreate;
+using Tallenex.Model.Accounting.VoucherCreate.MasterTable.Table;
+using Tallenex.Model.Accounting.VoucherCreate.Validation;
+using Tallenex.Model.Accounting.VoucherCreate.VoucherGenerate;
+using Tallenex.Model.EnumFile.GL;
+using SqlSugar;
+
+namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Cost
+{
+    public class CostPriceBill : BaseCostBill
+    {
+        protected override void TemplateRowSort()
+        {
+            // Delegates run in the order they are added, so the stock lines are generated before
+            // the 1407 line.
+            TemplateOrder += ItemPtypeStockAtuoProcess;
+            TemplateOrder += ItemManuaSelectionProcess1; //科目2
+        }
+
+
+        /// <summary>
+        /// 库存自动根据类型、产品
+        /// </summary>
+        protected override void ItemPtypeStockAtuoProcess()
+        {
+            var lineConfig = new LineConfig(true);
+            // Neither line checks the business unit or validates currency.
+            lineConfig.CheckBtype = false;
+            lineConfig.ValidCurrency = false;
+
+            // Stock accounts are resolved per product and type from the in/out stock detail table
+            // named here.
+            var lineConfigDataList =
+                AtypeUtilis.PtypeStockAtuo<GLMasterCreateTable_Cost, MasterCreateTable_Bus_InOutStock>(
+                    this,
+                    null,
+                    GLMasterCreateTable_Cost.Main_InOutStockTable.ToString());
+
+            // detailTableName must match the table passed to PtypeStockAtuo above, or the amounts
+            // would be read from other rows.
+            var lineDbConfig = new LineDbConfig()
+            {
+                SqlText =
+                    $" detail.CostTotal ",
+                detailTableName = GLMasterCreateTable_Cost.Main_InOutStockTable.ToString()
+            };
+
+            QueryUtilis.ItemPtypeStockAtuoProcess(
+                this,
+                1,
+                lineConfig,
+                lineConfigDataList,
+                lineDbConfig);
+        }
+
+
+        /// <summary>
+        /// 科目表2-级次1-科目1407存货-存在自动跳转
+        /// </summary>
+        protected override void ItemManuaSelectionProcess1() //科目2
+        {
+            var lineConfig = new LineConfig(true);
+            lineConfig.CheckBtype = false;
+            lineConfig.ValidCurrency = false;
+            // Only this line sets Direction explicitly; the stock line built in
+            // ItemPtypeStockAtuoProcess leaves it at whatever LineConfig(true) gives.
+            lineConfig.Direction = true;
+
+            var lineDbConfig = new LineDbConfig()
+            {
+                UserCode = "1407",
+                SqlText = $"detail.CostTotal"
+            };
+
+            QueryUtilis.ProcessForTowTable(
+                this,
+                lineConfig,
+                lineDbConfig);
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
+using Tallenex.Model.Accounting.VoucherCreate;
+using System.Data.SqlClient;
+
+using static System.ObjectMapper;
+using static System.DbManger;
+namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
+{
+	///<summary>
+	///CompletionAcceptBill
+	///<summary>
+	public class CompletionAcceptBill: BaseCostBill
+	{
+		protected override void TemplateRowSort()
+		{
+
+			// Stock line, then workshop index line, then the manual 1404 line.
+			this.TemplateOrder += ItemPtypeStockAtuoProcess;
+			this.TemplateOrder += ItemIndexAtypeProcess;
+			this.TemplateOrder += ItemManuaSelectionProcess1;
+
+		}
+
+		protected override void ItemPtypeStockAtuoProcess()
+		{
+			// 基础信息行配置
+			var LineConfig = new LineConfig(true);
+			LineConfig.CheckBtype = false;
+			// 批量设置会计科目
+			var items = AtypeUtilis.PtypeStockAtuo(this, null, "Main_InOutStockTable");
+
+			// 借贷方向明细查询
+			var LineDbConfig = new LineDbConfig() {
+				SqlText = $@" detail.CostTotal ",
+				detailTableName = $@"Main_InOutStockTable"
+			};
+			QueryUtilis.ItemPtypeStockAtuoProcess(this, 1, LineConfig, items, LineDbConfig);
+		}
+
+		protected override void ItemIndexAtypeProcess()
+		{
+			var LineConfig = new LineConfig(true);
+			LineConfig.CheckBtype = false;
+			LineConfig.Direction = true;
+			var items = AtypeUtilis.IndexBusinessTypeAccount(this, null);
+
+			// 借贷方向明细查询
+			var LineDbConfig = new LineDbConfig() {
+				SqlText = $@" -detail.CostTotal ",
+				detailTableName = "Main_InOutStockTable_WorkShop",
+			};
+			// Reads the workshop table with negated cost, on the opposite side from the stock
+			// line.
+			QueryUtilis.ItemBusinessTypeProcess(this, LineConfig, items, LineDbConfig);
+		}
+
+		protected override void ItemManuaSelectionProcess1()
+		{
+			// 基础信息行配置
+			var LineConfig = new LineConfig(true);
+			LineConfig.CheckBtype = false;
+			LineConfig.Direction = true;
+			var LineDbConfig = new LineDbConfig() {
+				UserCode = "1404",
+			};
+			// No SqlText is set; the amount is left to ProcessForCompletionAcceptBill.
+			QueryUtilis.ProcessForCompletionAcceptBill(this, LineConfig, LineDbConfig);
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
+using Tallenex.Model.Accounting.VoucherCreate;
+using System.Data.SqlClient;
+using static System.ObjectMapper;
+using static System.DbManger;
+namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Sale
+{
+	///<summary>
+	///RetailBackBill
+	///<summary>
+	public class RetailBackBill: BaseCostBill
+	{
+		protected override void TemplateRowSort()
+		{
+			// For returns the stock line comes first and the cost line second, the reverse of the
+			// sale bill.
+			this.TemplateOrder += ItemPtypeStockAtuoProcess;
+			this.TemplateOrder += ItemPtypeCostAutoProcess;
+		}
+
+		protected override void ItemPtypeCostAutoProcess()
+		{
+			// 基础信息行配置
+			var LineConfig = new LineConfig(true);
+			// Cost line on the opposite side from the stock line.
+			LineConfig.Direction = true;
+			// 批量设置会计科目
+			var items = AtypeUtilis.PtypeCostAuto(this, null, null);
+
+			// 借贷方向明细查询
+			var LineDbConfig = new LineDbConfig() {
+				SqlText = $@" detail.CostTotal "
+			};
+			// Passes 2 rather than 1, which is the only difference from the stock call besides the
+			// accounts.
+			QueryUtilis.ItemPtypeStockAtuoProcess(this, 2, LineConfig, items, LineDbConfig);
+		}
+		protected override void ItemPtypeStockAtuoProcess()
+		{
+			// 基础信息行配置
+			var LineConfig = new LineConfig(true);
+			// 批量设置会计科目
+			var items = AtypeUtilis.PtypeStockAtuo(this, null, null);
+
+			// 借贷方向明细查询
+			var LineDbConfig = new LineDbConfig() {
+				SqlText = $@" detail.CostTotal "
+			};
+			// Positive cost total: returned goods add back to stock.
+			QueryUtilis.ItemPtypeStockAtuoProcess(this, 1, LineConfig, items, LineDbConfig);
+		}
+	}
+}

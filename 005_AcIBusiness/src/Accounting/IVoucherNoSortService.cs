@@ -1,0 +1,15 @@
+using Ac.Model;
+using Ac.Model.Accounting;
+using Ac.Model.S3;
+using Ac.Model.System.Import;
+
+namespace Ac.IBusiness.Accounting
+{
+    public interface IVoucherNoSortService
+    {
+        /// <summary>
+        /// Renumbers vouchers by the rules in par.
+        /// </summary>
+        ObjResult<bool> Sort(VoucherNoSortDto par);
+    }
+}

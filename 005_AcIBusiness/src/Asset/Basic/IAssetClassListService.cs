@@ -1,0 +1,14 @@
+using Ac.Model.Asset;
+using Ac.Model.QueryParams.Asset;
+using System.Collections.Generic;
+
+namespace Ac.IBusiness.Asset.Basic
+{
+    public interface IAssetClassListService
+    {
+        /// <summary>
+        /// Returns asset rows for the asset class list.
+        /// </summary>
+        List<Ac_Bas_Asset_Index_Dto> GetList(AssetListQueryParams par);
+    }
+}

@@ -1,0 +1,12 @@
+using Ac.Model.QueryParams.Accounting;
+
+namespace Ac.IBusiness.Report.Ledger
+{
+    public interface IMultiColumnLedgerService
+    {
+        /// <summary>
+        /// The result is untyped; callers cast it.
+        /// </summary>
+        object GetData(MultiColumnLedgerQueryParams par);
+    }
+}

@@ -1,0 +1,47 @@
+using System.ComponentModel;
+
+namespace Ac.Model.Enum.Asset
+{
+    /// <summary>
+    /// 固定资产状态
+    /// </summary>
+    [System.Serializable]
+    public enum AssetStateType
+    {
+        /// <summary>
+        /// 未知状态
+        /// </summary>
+        [Description("未知状态")]
+        None,
+
+
+        /// <summary>
+        /// 初始化
+        /// </summary>
+        [Description("初始化")]
+        Initialization,
+        /// <summary>
+        /// 未入账
+        /// </summary>
+        [Description("未入账")]
+        NotRecorded,
+        /// <summary>
+        /// 已入账
+        /// </summary>
+        [Description("已入账")]
+        Recorded,
+
+        /// <summary>
+        /// 已折旧
+        /// </summary>
+        [Description("已折旧")]
+        Depreciation,
+
+
+        /// <summary>
+        /// 已清理
+        /// </summary>
+        [Description("已清理")]
+        Cleaned
+    }
+}

@@ -1,0 +1,222 @@
+using System;
+
+namespace Ac.Model.Enum
+{
+    /// <summary>
+    /// These values are not the same as the numbers in OperationType, where Modify is 3 and Delete
+    /// is 4.
+    /// </summary>
+    [Serializable]
+    public enum BillOperationType
+    {
+        None = 0,
+        NewAdd = 1,
+        Modify = 2,
+        Delete = 3
+    }
+}
+
+namespace Ac.Model.Enum.Bill
+{
+    /// <summary>
+    /// The values say which way to step when moving from one bill to the next.
+    /// </summary>
+    [Serializable]
+    public enum BillQuery
+    {
+        None = 0,
+        First = 1,
+        Pre = 2,
+        Next = 3,
+        Last = 4
+    }
+
+    [Serializable]
+    public enum BillRedState
+    {
+        None = 0,
+        Original = 1,
+        Red = 2
+    }
+
+    [Serializable]
+    public enum BillReviewedState
+    {
+        /// <summary>
+        /// The member name is spelled Reviewe, and code refers to it by that name.
+        /// </summary>
+        Draft = 0,
+        Reviewe = 1
+    }
+
+    [Serializable]
+    public enum BillSignState
+    {
+        None = 0,
+        Sign = 1
+    }
+
+    /// <summary>
+    /// Each state has a pair of actions in VoucherOperation that set it and undo it, for example
+    /// Error and ErrorCancel.
+    /// </summary>
+    [Serializable]
+    public enum BillState
+    {
+        Draft = 0,
+        Error = 1,
+        Discard = 2,
+        Book = 3
+    }
+
+ 
+
+    /// <summary>
+    /// The numbers are bill type codes, grouped by module, such as 6600 to 6699 for assets and 7000
+    /// upward for cash and bank, so new members should fall inside their module's range.
+    /// </summary>
+    public enum BillType
+    {
+        /// <summary>
+        /// 记账凭证
+        /// </summary>
+        Voucher = 1,
+
+
+ 
+        //资产   6600-6699
+ 
+
+        /// <summary>
+        /// 资产入账单（固定资产采购、在建资产转入单）6610
+        /// </summary>
+        AssetEntryBill = 6610,
+
+        /// <summary>
+        /// 资产减值准备提取单
+        /// </summary>
+        ImpairmentProvisionBill = 6630,
+
+        /// <summary>
+        /// 资产清理报废单
+        /// </summary>
+        AssetDecreaseBill = 6640,
+
+        /// <summary>
+        /// 资产转换单（资产类型发生转换：增加 减少 原值变化  折旧变化  调出地点 责任人 明细账(房产)转其他账 折旧提取方式变化）
+        /// </summary>
+        AssetChangeBill = 6650,
+        /// <summary>
+        /// 现金银行账模块
+        /// </summary>
+        CashierAccount = 7000,
+
+        /// <summary>
+        /// 银行对账单维护
+        /// </summary>
+        CashierAccountBill = 7010,
+        /// <summary>
+        /// 银行对账单查询
+        /// </summary>
+        CashierAccountBillList = 7020,
+        /// <summary>
+        /// 银行未达账查询
+        /// </summary>
+        CashierBankReconciliationList = 7030,
+        /// <summary>
+        /// 银行存款余额调节表查询
+        /// </summary>
+        CashierBankBalanceTablel = 7040,
+
+
+    }
+
+    /// <summary>
+    /// The numbers may be stored with vouchers, so existing values must not be renumbered.
+    /// </summary>
+    [Serializable]
+    public enum BillVoucherType
+    {
+        /// <summary>
+        /// 记账
+        /// </summary>
+        Remember = 1, // 记账凭证
+
+        /// <summary>
+        /// 收款
+        /// </summary>
+        Collect = 2,
+
+        /// <summary>
+        /// 付款
+        /// </summary>
+        Pay = 3,
+
+        /// <summary>
+        /// 转账
+        /// </summary>
+        Turn = 4
+    }
+
+    /// <summary>
+    /// Operations come in pairs, with the odd value doing an action and the next even value undoing
+    /// it, except Red at 11, which has no undo.
+    /// </summary>
+    public enum VoucherOperation
+    {
+        /// <summary>
+        /// 标记错误
+        /// </summary>
+        Error = 1,
+
+        /// <summary>
+        /// 取消错误
+        /// </summary>
+        ErrorCancel = 2,
+
+        /// <summary>
+        /// 作废
+        /// </summary>
+        Discard = 3,
+
+        /// <summary>
+        /// 取消作废
+        /// </summary>
+        DiscardCancel = 4,
+
+        /// <summary>
+        /// 审核
+        /// </summary>
+        Reviewed = 5,
+
+        /// <summary>
+        /// 撤销审核
+        /// </summary>
+        ReviewedCancel = 6,
+
+        /// <summary>
+        /// 签字
+        /// </summary>
+        Sign = 7,
+
+        /// <summary>
+        /// 撤销签字
+        /// </summary>
+        SignCancel = 8,
+
+        /// <summary>
+        /// 记账
+        /// </summary>
+        Book = 9,
+
+        /// <summary>
+        /// 取消记账
+        /// </summary>
+        BookCancel = 10,
+
+        /// <summary>
+        /// 标红
+        /// </summary>
+        Red = 11
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel;
+
+namespace Ac.Model.Enum
+{
+    /// <summary>
+    /// Here Modify is 3 and Delete is 4, which differs from BillOperationType, so the two must not
+    /// be cast into each other.
+    /// </summary>
+    [Serializable]
+    public enum OperationType
+    {
+        None = 0,
+        NewAdd = 1,
+        CopyAdd = 2,
+        Modify = 3,
+        Delete = 4,
+        Classification = 5,
+        Stop = 6,
+        ReadOnly = 7
+    }
+}

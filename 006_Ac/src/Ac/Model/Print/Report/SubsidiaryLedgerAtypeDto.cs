@@ -1,0 +1,21 @@
+using System;
+using System.ComponentModel;
+namespace Ac.Model.Print.Report
+{
+	/// <summary>
+	/// The Description attribute supplies the column caption for FullName.
+	/// </summary>
+	[Serializable]
+	public class SubsidiaryLedgerAtypeDto
+	{
+		/// <summary>
+		/// 科目ID
+		/// </summary>
+		public long Id { get; set; }
+		/// <summary>
+		/// 科目名称
+		/// </summary>
+		[Description("科目名称")]
+		public string FullName { get; set; }
+	}
+}

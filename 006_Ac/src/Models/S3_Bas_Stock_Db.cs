@@ -1,0 +1,114 @@
+using System;
+using SqlSugar;
+
+namespace Models
+{
+    /// <summary>
+    /// 仓库
+    /// </summary>
+    [Serializable]
+    [SugarTable("Bas_Stock")]
+    public class S3_Bas_Stock_Db 
+    {
+        #region 属性集
+
+		/// <summary>
+		/// ID
+        /// 0
+        /// </summary>
+        [SugarColumn(IsPrimaryKey = true,IsIdentity = true)]
+        public int kid { get; set; }
+
+		/// <summary>
+		/// 仓库类型
+        /// 0
+        /// </summary>
+        public string typeid { get; set; }
+
+		/// <summary>
+		/// 上级Id
+        /// 0
+        /// </summary>
+        public string parid { get; set; }
+
+		/// <summary>
+		/// 级次
+        /// 0
+        /// </summary>
+        public short level { get; set; }
+
+		/// <summary>
+		/// 步长数
+        /// 0
+        /// </summary>
+        public int sonnum { get; set; }
+
+		/// <summary>
+		/// 子级数量
+        /// 0
+        /// </summary>
+        public int soncount { get; set; }
+
+		/// <summary>
+		/// 名称
+        /// 0
+        /// </summary>
+        public string fullname { get; set; }
+
+		/// <summary>
+		/// 别名
+        /// 0
+        /// </summary>
+        public string name { get; set; }
+
+		/// <summary>
+		/// 代码
+        /// 0
+        /// </summary>
+        public string usercode { get; set; }
+
+		/// <summary>
+		/// 备注
+        /// 0
+        /// </summary>
+        public string comment { get; set; }
+
+		/// <summary>
+		/// 删除
+        /// 0
+        /// </summary>
+        public bool deleted { get; set; }
+
+		/// <summary>
+		/// 地址
+        /// 0
+        /// </summary>
+        public string address { get; set; }
+
+		/// <summary>
+		/// 电话
+        /// 0
+        /// </summary>
+        public string tel { get; set; }
+
+		/// <summary>
+		/// 联系人
+        /// 0
+        /// </summary>
+        public string linkman { get; set; }
+
+		/// <summary>
+		/// 拼音简称
+        /// 0
+        /// </summary>
+        public string pycode { get; set; }
+
+		/// <summary>
+		/// 帐套Id
+        /// 0
+        /// </summary>
+        public int sid { get; set; }
+
+        #endregion
+    }
+}

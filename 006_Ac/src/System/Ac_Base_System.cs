@@ -1,0 +1,152 @@
+using System;
+
+namespace System
+{
+    /// <summary>
+    /// 缓存级别
+    /// </summary>
+    [Serializable]
+    public enum CacheLevel
+    {
+        /// <summary>
+        /// Sets how widely a cached value is shared: the whole application, one tenant or one
+        /// session.
+        /// </summary>
+        Application=0,
+        Tenant=1,
+        Session =2,
+    }
+
+    /// <summary>
+    /// 小数类型
+    /// </summary>
+    [Serializable]
+    public enum DigitType
+    {
+        /// <summary>
+        /// Selects the decimal precision setting used for quantity, price, amount or exchange rate.
+        /// </summary>
+        Qty=0,
+        Price=1,
+        Total=2,
+        ExchangeRate=3
+    }
+
+    /// <summary>
+    /// 应用程序基础类型 是枚举 所有种类
+    /// </summary>
+    public enum BasType
+    {
+        /// <summary>
+        /// Values are fixed codes; 14 to 19, 25 to 29 and 31 to 34 are unused.
+        /// </summary>
+        Etype = 1,
+        Ptype = 2,
+        Btype = 3,
+        Dtype = 4,
+        Rtype = 5,
+        Ktype = 6,
+        Atype=7,
+        OtherInOutType=8,
+        AcItem=9,
+        AtypeShortName=10,
+        Currency=11,
+        PtypeUnit=12,
+        Workshop=13,
+
+        /// <summary>
+        /// Asset kinds use 20 to 24, apart from the general base kinds.
+        /// </summary>
+        AssetClass = 20,//资产类别
+        AssetChangeType = 21,//变动类型
+        AssetUseState = 22,//使用状态
+        AssetAddress = 23,//地点
+        AssetInfo = 24,//基础档案
+        CashProject = 30,//现金流量项目
+        SettlementType = 35,//结算方式 
+    }
+     
+    /// <summary>
+    /// 单据相关查询控制
+    /// </summary>
+    [Serializable]// AllCurrency  允许传入Currency=-1参数BillTransalate翻译时做特殊处理
+    [Flags]
+    public enum SourceType
+    {
+        /// <summary>
+        /// A Flags enum, yet None is 1 rather than 0, so a value of 0 matches no member and None
+        /// can be combined with other flags.
+        /// </summary>
+        None =1,
+        PeriodQuery =2,
+        /// <summary>
+        /// AllCurrency lets a caller pass Currency = -1; bill translation treats that case
+        /// specially.
+        /// </summary>
+        AllCurrency =4,
+        Currency =8,
+        PtypeuUnit =16,
+        OnePeriodQuery =32,//查询某个会计期间
+        OneQuarterQuery = 64,//查询某个会计季度
+        SettlementType=128
+    }
+
+    /// <summary>
+    /// 客户系统类型
+    /// </summary>
+    [Serializable]
+    public enum SystemType
+    {
+        /// <summary>
+        /// S3 and D9 share the same label; their numbers keep them distinct.
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// 商流
+        /// </summary>
+        S3 = 1,
+        /// <summary>
+        /// 商流
+        /// </summary>
+        D9 =2,
+        /// <summary>
+        /// 财务
+        /// </summary>
+        Ac=3
+    }
+
+    /// <summary>
+    /// 会计科目类型   
+    /// </summary>
+    public enum BasAccountType
+    { 
+        /// <summary>
+        /// 科目子项
+        /// </summary>
+        no = 0,
+        /// <summary>
+        /// 资产
+        /// </summary>
+        assets = 1,
+        /// <summary>
+        /// 负债
+        /// </summary>
+        liabilities = 2,
+        /// <summary>
+        /// 损益
+        /// </summary>
+        ProfitAndLoss =3,
+        /// <summary>
+        /// 成本
+        /// </summary>
+        Cost = 4,
+        /// <summary>
+        /// 权益
+        /// </summary>
+        RightsAndInterests = 5,
+        /// <summary>
+        /// Common has no label; the other values keep their labels.
+        /// </summary>
+        Common=6
+    }
+}

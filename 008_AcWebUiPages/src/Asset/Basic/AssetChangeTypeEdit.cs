@@ -1,0 +1,108 @@
+using Ac.Business.Core.Extension;
+using Ac.IBusiness.Asset.Basic;
+using Ac.Model.Asset;
+using Ac.Web.Core.WebConfigModel;
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Script;
+using System;
+
+namespace Ac.Web.Ui.Pages.Asset.Basic
+{
+    /// <summary>
+    /// 资产变动方式
+    /// </summary>
+    public class AssetChangeTypeEdit : PageController<Ac_Bas_Asset_Change_Type_Dto>
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            Ac_Bas_Asset_Change_Type_Dto model = new Ac_Bas_Asset_Change_Type_Dto();
+
+            // 复制新增、修改
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Copy
+                || pageParams.OperationType == Ac.Model.Enum.OperationType.Update)
+            {
+                model = DbManger.Queryable<Ac_Bas_Asset_Change_Type_Db>().First(p => p.Id == pageParams.Id).Mapping<Ac_Bas_Asset_Change_Type_Dto>();
+                model.SetFullName(p => p.ChangeAid, p => p.ChangeAFullName, BasType.AccountCode);
+                model.SetFullName(p => p.ClearAid, p => p.ClearAFullName, BasType.AccountCode);
+                model.SetFullName(p => p.ResidualAid, p => p.ResidualAFullName, BasType.AccountCode);
+            }
+
+            // 如果不是修改用户编码 需要自动递增  复制新增时会把数据来源的编码带到pageParams.UserCode上
+            if (pageParams.OperationType != Ac.Model.Enum.OperationType.Update && !pageParams.UserCode.IsNullOrEmpty())
+            {
+                model.UserCode = pageParams.UserCode.EndAddOne();
+            }
+
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Add)
+            {
+                model.ChangeType = true;
+            }
+
+            model.ChangeTypeNew = model.ChangeType ? 1 : 0;  // 变动方向
+
+            Context["obj"] = model;
+            bool limit = false;
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Add
+                 || pageParams.OperationType == Ac.Model.Enum.OperationType.Copy)
+            {
+                limit = UserPermission.Limit_AssetChangeType_Add;
+            }
+            else if (pageParams.OperationType == Ac.Model.Enum.OperationType.Update)
+            {
+                limit = UserPermission.Limit_AssetChangeType_Update;
+            }
+
+            Context["Limit_Save"] = limit;
+            Context["Title"] = new string[] { "", "空白新增", "复制新增", "修改" }[(int)pageParams.OperationType];
+        }
+
+        /// <summary>
+        /// 保存
+        /// </summary>
+        /// <param name="par"></param>
+        /// <returns></returns>
+        [WebMethod]
+        public ObjResult<bool> Save(Ac_Bas_Asset_Change_Type_Dto par)
+        {
+            var msg = Check(par);
+            if (!msg.IsNullOrEmpty())
+            {
+                return ObjResult<bool>.Error(msg);
+            }
+
+            par.ChangeType = par.ChangeTypeNew == 1;
+            var model = par.Mapping<Ac_Bas_Asset_Change_Type_Db>();
+            if (model.Id > 0)
+            {
+                model.EditFill();
+                DbManger.Updateable<Ac_Bas_Asset_Change_Type_Db>(model);
+            }
+            else
+            {
+                model.AddFill();
+                DbManger.Insertable<Ac_Bas_Asset_Change_Type_Db>(model);
+            }
+
+            return new ObjResult<bool>(true);
+        }
+
+        private string Check(Ac_Bas_Asset_Change_Type_Dto par)
+        {
+            if (DbManger.Queryable<Ac_Bas_Asset_Change_Type_Db>().
+                WhereIF(par.Id > 0, p => p.Id != par.Id).
+                Any(p => p.UserCode == par.UserCode))
+            {
+                return "当前变动方式编号已存在，不能保存，请修改！";
+            }
+
+            if (DbManger.Queryable<Ac_Bas_Asset_Change_Type_Db>().
+                WhereIF(par.Id > 0, p => p.Id != par.Id).
+                Any(p => p.FullName == par.FullName))
+            {
+                return "当前变动方式名称已存在，不能保存，请修改！";
+            }
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace Ac.Web.Ui.Pages.BasicSet
+{
+    public class LimitDetail
+    {
+        public int? LimitId1 { get; set; }
+        public int? LimitValue1 { get; set; }
+        public string BasLimitTypeName1 { get; set; }
+        public int? LimitId2 { get; set; }
+        public int? LimitValue2 { get; set; }
+        public string BasLimitTypeName2 { get; set; }
+        public int? LimitId3 { get; set; }
+        public int? LimitValue3 { get; set; }
+        public string BasLimitTypeName3 { get; set; }
+        public int? LimitId4 { get; set; }
+        public int? LimitValue4 { get; set; }
+        public string BasLimitTypeName4 { get; set; }
+        public int? LimitId5 { get; set; }
+        public int? LimitValue5 { get; set; }
+        public string BasLimitTypeName5 { get; set; }
+        public int? LimitId6 { get; set; }
+        public int? LimitValue6 { get; set; }
+        public string BasLimitTypeName6 { get; set; }
+        public int? LimitId7 { get; set; }
+        public int? LimitValue7 { get; set; }
+        public string BasLimitTypeName7 { get; set; }
+        public int? LimitId8 { get; set; }
+        public int? LimitValue8 { get; set; }
+        public string BasLimitTypeName8 { get; set; }
+        public int? LimitId9 { get; set; }
+        public int? LimitValue9 { get; set; }
+        public string BasLimitTypeName9 { get; set; }
+        public int? LimitId10 { get; set; }
+        public int? LimitValue10 { get; set; }
+        public string BasLimitTypeName10 { get; set; }
+    }
+}

@@ -1,0 +1,64 @@
+using Ac.Business.Core.Bill;
+using Ac.Cache;
+using Ac.Cache.Basic;
+using Ac.Cache.Models.Basic;
+using Ac.Core;
+using Ac.Core.Business;
+using Ac.Core.Cache;
+using Ac.Model.Asset;
+using Ac.Model.Bill;
+using Ac.Model.Cashier;
+using Ac.Model.Enum;
+using Galbenia.JalviTecS.Extensioins;
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Script;
+using Models;
+using SqlSugar;
+using System.Linq;
+
+namespace Ac.Web.Ui.Pages.Cashier.Basic
+{
+    public class Enable : Page
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            var cashierData = CacheCashierPeriod.GetData((int)SourceType.Cashier);
+            Context["Limit_Save"] = UserPermission.Limit_CashierEnable_Query && cashierData != null && !cashierData.IsEnable;
+        }
+
+        /// <summary>
+        /// 启用
+        /// </summary>
+        [WebMethod]
+        public ObjResult<bool> Check()
+        {
+            var bankIniList = DbManger.BizDb
+                .Queryable<Ac_Bas_Cashier_Account_Db, Ac_Bas_Cashier_Account_Init_Db, Ac_Bas_Cashier_Bank_Init_Db>(
+                (cashier, cashierIni, bankIni) => new JoinQueryInfos(
+                    JoinType.Left, cashier.Id == cashierIni.Caid && cashierIni.Sid == (int)SourceType.Cashier,
+                    JoinType.Left, cashier.Id == bankIni.Caid && bankIni.Sid == (int)SourceType.Cashier))
+                .Where(cashier => cashier.Sid == (int)SourceType.Cashier && cashier.AccountType == (int)CashierAccountType.BankAccount)
+                .Select((cashier, cashierIni, bankIni) => new BankReconciliationIniListDto
+                {
+                    EnterpriseIniTotalY = cashierIni.IniTotalY,
+                    BankIniId = bankIni.Id,
+                    EnterpriseAdjustTotalY = bankIni.EnterpriseAdjustTotalY,
+                    BankAdjustTotalY = bankIni.BankAdjustTotalY,
+                }).ToList();
+            foreach (var item in bankIniList)
+            {
+                if (item.BankIniId == 0)
+                {
+                    item.EnterpriseAdjustTotalY = item.EnterpriseIniTotalY;
+                }
+                item.DifferenceTotal = item.EnterpriseAdjustTotalY - item.BankAdjustTotalY;
+                if (item.DifferenceTotal != 0)
+                {
+                    return new ObjResult<bool>(false);
+                }
+            }
+            return new ObjResult<bool>(true);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using Ac.Core.Cache;
+using Ac.IBusiness.Cashier.Report;
+using Ac.Model.Enum;
+using Ac.Model.QueryParams.Cashier;
+using Ac.Web.Core;
+using Galbenia.Web;
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Script;
+using Models;
+using System;
+using System.Data;
+
+namespace Ac.Web.Ui.Pages.Cashier.Report
+{
+    public class CashierBalanceSheet: Page
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            this.Context.SetQuerySchemeDataSource(this.GetType().Name);
+            this.Context.SetQueryConditionDataSource(SourceType.CashierCommon);
+            this.Context.SetGridColumnDataSource(SourceType.CashierCommon);
+            this.Context[nameof(UserPermission.Limit_CashierJournal_Query)] = UserPermission.Limit_CashierJournal_Query;
+            this.Context[nameof(UserPermission.Limit_CashierBalanceSheet_Print)] = UserPermission.Limit_CashierBalanceSheet_Print;
+            this.Context[nameof(UserPermission.Limit_CashierBalanceSheet_Export)] = UserPermission.Limit_CashierBalanceSheet_Export;
+
+            this.Context["GridDataSource"] = new CashierBalanceSheetDataSource(null);
+        }
+    }
+        [Serializable]
+        public class CashierBalanceSheetDataSource : DbPagerDataSource<CashierBalanceSheetQueryParams>
+        {
+            public CashierBalanceSheetDataSource(CashierBalanceSheetQueryParams par)
+            {
+                this.queryParams = par;
+            }
+            protected override DataTable DoQuery()
+            {
+                if (queryParams == null || queryParams.DateStart == DateTime.MinValue || (!UserPermission.Limit_CashierBalanceSheet_Query))
+                {
+                    return new DataTable();
+                }
+                queryParams.Sid = queryParams.Sid==0 ? 2 : queryParams.Sid;
+                return IocManager.Resolve<ICashierBalanceSheetService>().GetList(queryParams).ToDataTable();
+            }
+
+            public override void AddSummaryItems(SummaryItemCollection items)
+            {
+                items.Add("IniTotalY");
+                items.Add("IniTotal");
+                items.Add("JTotalY");
+                items.Add("JTotal");
+                items.Add("DTotalY");
+                items.Add("DTotal");
+                items.Add("EndTotalY");
+                items.Add("EndTotal");
+            }
+        }
+}

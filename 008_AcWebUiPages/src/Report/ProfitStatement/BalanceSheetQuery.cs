@@ -1,0 +1,135 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using Ac.Core.Permission;
+using Ac.Model.Enum.Report;
+using Ac.Model.Report.Template;
+using Ac.Model.Report.Template.ProfitStatement;
+using S3.Sdk.ForAc;
+using S3.Sdk.ForAc.Helper;
+using S3.Sdk.ForAc.DbAccess;
+using Ac.Model.QueryParams.Accounting;
+using Ac.Web.Core;
+using Galbenia.Web.Script.UI;
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Script;
+using Ac.Model.Report;
+using Ac.IBusiness.Report.Ledger;
+
+namespace Ac.Web.Ui.Pages.Report.ProfitStatement
+{
+    /// <summary>
+    /// 资产负债表查看
+    /// </summary>
+    [NeedLogin]
+    public class BalanceSheetQuery : Page
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+
+            Context.SetQueryConditionDataSource(SourceType.BalanceSheetQuery);
+
+            Context["CompanyName"] = DbManger.Ado.GetString("select fullname from bas_btype where typeid = '00000'");
+
+            Context["Limit_Report_BalanceSheet_Print"] = UserPermission.Limit_Report_BalanceSheet_Print;
+            Context["Limit_Report_BalanceSheet_Export"] = UserPermission.Limit_Report_BalanceSheet_Export;
+            Context["Limit_Report_BalanceSheet_Set"] = UserPermission.Limit_Report_BalanceSheet_Set;
+            Context["Limit_Report_SubsidiaryLedgers_Query"] = UserPermission.Limit_Report_SubsidiaryLedgers_Query;//账簿查询权限
+        }
+      
+        #region 数据
+
+        [WebMethod]
+        public object GetTreeData()
+        {
+            return TreeView.GetNodeScriptData(new DbTreeDataSource(GetData(), "name", "id", "parentId", 0));
+        }
+
+        private static DataTable GetData()
+        {
+            var dt = new DataTable();
+            DataColumn column = null;
+
+            column = new DataColumn();
+            column.ColumnName = "id";
+            column.DataType = typeof(long);
+            dt.Columns.Add(column);
+
+            column = new DataColumn();
+            column.ColumnName = "parentId";
+            column.DataType = typeof(int);
+            dt.Columns.Add(column);
+
+            column = new DataColumn();
+            column.ColumnName = "name";
+            dt.Columns.Add(column);
+
+            string sql = $@"SELECT Mid,FYear,FMonth 
+                                        FROM dbo.Ac_Report_Balance_Sheet_History
+                                        WHERE Sid = @parSid
+                                        GROUP BY Mid, FYear, FMonth ";
+            var data = DbManger.Ado.SqlQuery<Ac_Report_Balance_Sheet_History_Db>(sql, new { parSid = LoginUserInfo.Sid });
+
+            foreach (var item in data)
+            {
+                dt.Rows.Add(
+                    item.Mid,
+                    0,
+                    $"保存的资产负债表期间 {item.FYear}-{item.FMonth.ToString().PadLeft(2, '0')}"
+                );
+            }
+
+            return dt;
+        }
+
+        /// <summary>
+        /// 查询指标
+        /// </summary>
+        /// <param name="queryParams">查询参数</param>
+        /// <returns></returns>
+        [WebMethod]
+        public ObjResult<List<ReportBalanceSheetDto>> GetList(FormulaReportQueryParams queryParams)                                                                                                                                                                                            
+        {
+            queryParams.Sid = queryParams.Sid == 0 ? LoginUserInfo.Sid : queryParams.Sid;
+
+            return IocManager.Resolve<IBalanceSheetQueryService>().GetList(queryParams);
+        }
+
+        #endregion
+        #region 保存、删除快照
+
+        [WebMethod]
+        public ObjResult<bool> Save(List<Ac_Report_Balance_Sheet_History_Db> list)
+        {
+            var model = list[0];
+
+            DbManger.Deleteable<Ac_Report_Balance_Sheet_History_Db>(p => p.Sid == model.Sid && p.FYear == model.FYear && p.FMonth == model.FMonth);
+
+            long mid = IdTools.NextId();
+            list.ForEach(x =>
+            {
+                x.Mid = mid;
+            });
+            DbManger.InsertableList(list);
+
+            return new ObjResult<bool>(true);
+        }
+        [WebMethod]
+        public ObjResult<List<ReportBalanceSheetDto>> GetHistoryList(long mid)
+        {
+            return new ObjResult<List<ReportBalanceSheetDto>>()
+            {
+                data = DbManger.SqlQueryable<ReportBalanceSheetDto>($"SELECT * FROM dbo.Ac_Report_Balance_Sheet_History WHERE Mid = {mid}").ToList()
+            };
+        }
+
+        [WebMethod]
+        public ObjResult<bool> Delete(long mid)
+        {
+            return new ObjResult<bool>(DbManger.Deleteable<Ac_Report_Balance_Sheet_History_Db>(p => p.Mid == mid) >= 0);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,18 @@
+using Galbenia.Web.Script;
+using Ac.Web.Core;
+
+namespace Ac.Web.Ui.Pages.Report
+{
+    /// <summary>
+    /// 辅助核算明细账
+    /// </summary>
+    [NeedLogin]
+    public class SupplementaryAccountingDetails : Page
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            Context.SetQueryConditionDataSource(Ac.Model.SourceType.SubsidiaryLedger);
+        }
+    }
+}

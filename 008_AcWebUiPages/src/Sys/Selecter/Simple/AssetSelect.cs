@@ -1,0 +1,116 @@
+using System;
+using System.Linq.Expressions;
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Script;
+using Ac.Business.Core.Extension;
+using Ac.Business.Core.Service;
+using Ac.IBusiness.System;
+using Ac.Model;
+using Ac.Model.Enum;
+using Ac.Model.Enum.Report;
+using Ac.Model.System;
+using Ac.Web.Core;
+using Ac.Web.Core.Selecter;
+using Galbenia.Web.Extensions;
+using Ac.Model.Report;
+using Ac.Web.Core.Service;
+using Galbenia;
+using Ac.Report.Model;
+using Ac.Core;
+using Galbenia.Ioc;
+using Galbenia.JalviTecS.Extensioins;
+using Galbenia.Utility;
+using Galbenia.Utility.Db;
+using SqlSugar;
+using Ac.Model.Asset;
+using Ac.Model.Cashier;
+
+namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple
+{
+    public class AssetSelect : PageController<BaseInfoSelecterParams>
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+  
+            Context["ShowHeaderCheckBox"] = pageParams != null && pageParams.IsMultiple; ;//是否显示选择框
+
+            Context["GridDataSource"] = new AssetSelectDataSource(pageParams);
+
+            SetShowValue();
+
+            pageParams.Text = pageParams.Text.IsNullOrEmpty() ? string.Empty : pageParams.Text.Trim();
+            Context["Text"] = pageParams.Text;
+        }
+
+
+        /// <summary>
+        /// 根据类型设置页面显示的信息
+        /// </summary>
+        private void SetShowValue()
+        {
+            //固定资产类别
+            string strTitle = string.Empty, userCode = string.Empty, fullName = string.Empty;
+            bool showClassColumn = false;
+            bool showChangeTypeColumn = false;
+            bool showAsset = false;
+            int userCodeWidth = 0;
+            if (pageParams.Type == "t")
+            {
+                strTitle = "资产类别选择";
+                userCode = "资产类别编号";
+                fullName = "资产类别名称";
+                showClassColumn = true;
+                userCodeWidth = 140;
+            }
+            else if (pageParams.Type == "c")//变动方式
+            {
+                strTitle = "变动方式选择";
+                userCode = "变动方式编号";
+                fullName = "变动方式名称";
+                showChangeTypeColumn = true;
+                userCodeWidth = 180;
+            }
+            //使用状态
+            else if (pageParams.Type == "s")
+            {
+                strTitle = "使用状态选择";
+                userCode = "使用状态编号";
+                fullName = "使用状态名称";
+                userCodeWidth = 220;
+            }
+            else if (pageParams.Type == "d") //存放地点
+            {
+                strTitle = "存放地点选择";
+                userCode = "存放地点编号";
+                fullName = "存放地点名称";
+                userCodeWidth = 220;
+            }
+            else if (pageParams.Type == "a") //固定资产
+            {
+                strTitle = "固定资产选择";
+                userCode = "资产编号";
+                fullName = "资产名称";
+                userCodeWidth = 150;
+                showAsset = true;
+            }
+
+            Context["title"] = strTitle;
+            Context["usercode"] = userCode;
+            Context["fullname"] = fullName;
+            Context["showClassColumn"] = showClassColumn;
+            Context["showChangeTypeColumn"] = showChangeTypeColumn;
+            Context["userCodeWidth"] = userCodeWidth;
+            Context["showAsset"] = showAsset;
+        }
+    }
+
+    [Serializable]
+    public class AssetSelectDataSource : DbPagerDataSource<BaseInfoSelecterParams>
+    {
+        public AssetSelectDataSource(BaseInfoSelecterParams par)
+        {
+            queryParams = par;
+        }
+    }
+}

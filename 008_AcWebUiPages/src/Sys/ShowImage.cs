@@ -1,0 +1,24 @@
+using Ac.Model.System;
+using Galbenia.Web.Script.Controllers;
+using System;
+
+namespace Ac.Web.Ui.Pages.Sys
+{
+    public class ShowImage : BinaryContent
+    {
+        public override async void Initialize()
+        {
+            base.Initialize();
+
+            var Id = (string)this.Request.Query["id"];
+
+            Ac_Sys_Attachment_Db Ac_Sys_Attachment = DbManger.Ado.SqlQuerySingle<Ac_Sys_Attachment_Db>("select top 1 FileData,FileType FROM Ac_Sys_Attachment WHERE Id = @id", new { id = Id });
+
+            this.Response.ContentType = Ac_Sys_Attachment.FileType;
+
+            await this.Response.Body.WriteAsync(Ac_Sys_Attachment.FileData, 0, Ac_Sys_Attachment.FileData.Length);
+
+            base.End();
+        }
+    }
+}

@@ -1,0 +1,399 @@
+using System;
+using System.Collections.Generic;
+using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.Models;
+
+namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
+{
+    /// <summary>
+    /// 核销--返回的数据实体
+    /// </summary>
+    public class ChargeOffBillOutputEntity
+    {
+        #region 单据头部实体
+        /// <summary>
+        /// 业务单据号
+        /// </summary>
+        public long BillNumberId { get; set; }
+        /// <summary>
+        /// 单据日期
+        /// </summary>
+        public string BillDate { get; set; }
+        /// <summary>
+        /// 提前提示天数
+        /// </summary>
+        public int? AlertDay { get; set; }
+        /// <summary>
+        /// 单据编号
+        /// </summary>
+        public string BillCode { get; set; }
+        /// <summary>
+        /// 单据类型
+        /// </summary>
+        public BillType BillType { get; set; }
+        /// <summary>
+        /// 客户ID
+        /// </summary>
+        public int BID { get; set; }
+        /// <summary>
+        /// 客户名称
+        /// </summary>
+        public string BFullName { get; set; }
+        /// <summary>
+        /// 职员ID
+        /// </summary>
+        public int EID { get; set; }
+        /// <summary>
+        /// 职员名称
+        /// </summary>
+        public string EFullName { get; set; }
+        /// <summary>
+        /// 部门ID
+        /// </summary>
+        public int DID { get; set; }
+        /// <summary>
+        /// 部门名称
+        /// </summary>
+        public string DFullName { get; set; }
+        /// <summary>
+        /// 帐套ID
+        /// </summary>
+        public int SID { get; set; }
+        /// <summary>
+        /// 帐套名称
+        /// </summary>
+        public string SFullName { get; set; }
+        /// <summary>
+        /// 币种ID
+        /// </summary>
+        public int CID { get; set; }
+        /// <summary>
+        /// 币种名称
+        /// </summary>
+        public string CName { get; set; }
+        /// <summary>
+        /// 汇率
+        /// </summary>
+        public decimal Rate { get; set; }
+        /// <summary>
+        /// 制单人
+        /// </summary>
+        public int Maker { get; set; }
+        /// <summary>
+        /// 制单人名字
+        /// </summary>
+        public string makername { get; set; }
+        /// <summary>
+        /// 复核人
+        /// </summary>
+        public int Reviser { get; set; }
+        /// <summary>
+        /// 审核人
+        /// </summary>
+        public int Poster { get; set; }
+        /// <summary>
+        /// 复核人名字
+        /// </summary>
+        public string ReviserName { get; set; }
+        /// <summary>
+        /// 审核人名字
+        /// </summary>
+        public string PosterName { get; set; }
+        /// <summary>
+        /// 制单时间
+        /// </summary>
+        public DateTime CreateDate { get; set; }
+        /// <summary>
+        /// 最后修改时间
+        /// </summary>
+        public DateTime LastUpdateTime { get; set; }
+        /// <summary>
+        /// 复核时间
+        /// </summary>
+        public DateTime CheckTime { get; set; }
+        /// <summary>
+        /// 审核时间
+        /// </summary>
+        public DateTime Posttime { get; set; }
+        /// <summary>
+        /// 总金额
+        /// </summary>
+        public decimal TotalMoney { get; set; }
+        /// <summary>
+        /// 外币金额
+        /// </summary>
+        public decimal NTotalMoney { get; set; }
+        /// <summary>
+        /// 折扣金
+        /// </summary>
+        public decimal PreferenceMoney { get; set; }
+        /// <summary>
+        /// 外币折扣金
+        /// </summary>
+        public decimal NPreferenceMoney { get; set; }
+        /// <summary>
+        /// 客户ID
+        /// </summary>
+        public int ChargeOffBID { get; set; }
+        /// <summary>
+        /// 客户名称
+        /// </summary>
+        public string ChargeOffBFullName { get; set; }
+        /// <summary>
+        /// 单据类型
+        /// </summary>
+        public int ChargeOffType { get; set; }
+        /// <summary>
+        /// 发生额合计
+        /// </summary>
+        public decimal ChargeOffTotal { get; set; }
+        /// <summary>
+        /// 外币发生额合计
+        /// </summary>
+        public decimal NChargeOffTotal { get; set; }
+        /// <summary>
+        /// 核销额合计
+        /// </summary>
+        public decimal CompleteTotal { get; set; }
+        /// <summary>
+        /// 外币核销额合计
+        /// </summary>
+        public decimal NCompleteTotal { get; set; }
+        /// <summary>
+        /// 会计期间
+        /// </summary>
+        public int Period { get; set; }
+        /// <summary>
+        /// 摘要
+        /// </summary>
+        public string Explain { get; set; }
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Comment { get; set; }
+        /// <summary>
+        /// 红冲原因
+        /// </summary>
+        public string RedReason { get; set; }
+        /// <summary>
+        /// 是否草稿
+        /// </summary>
+        public bool Draft { get; set; }
+        /// <summary>
+        /// 审核状态
+        /// </summary>
+        public int IfAudit { get; set; }
+        /// <summary>
+        /// 红冲状态
+        /// </summary>
+        public int RedWord { get; set; }
+        /// <summary>
+        /// 是否年度业务
+        /// </summary>
+        public bool IfYearBill { get; set; }
+        /// <summary>
+        /// 是否初始化
+        /// </summary>
+        public bool IsIni { get; set; }
+        /// <summary>
+        /// 是否止付
+        /// </summary>
+        public bool IfStopMoney { get; set; }
+        /// <summary>
+        /// 单据类型
+        /// </summary>
+        public int SettleStyle { get; set; }
+        /// <summary>
+        /// 结算状态
+        /// </summary>
+        public int SettleState { get; set; }
+        /// <summary>
+        /// 来源类型
+        /// </summary>
+        public int ImportType { get; set; }
+        /// <summary>
+        /// 上游单据类型
+        /// </summary>
+        public int ATID { get; set; }
+        /// <summary>
+        /// 上游单据内码
+        /// </summary>
+        public int ARAPACID { get; set; }
+        /// <summary>
+        /// 核销标志
+        /// </summary>
+        public int WriteOff { get; set; }
+        /// <summary>
+        /// 核销时间
+        /// </summary>
+        public DateTime WriteOffDate { get; set; }
+        /// <summary>
+        /// 是否对账单生成
+        /// </summary>
+        public bool IsCheckAccount { get; set; }
+        /// <summary>
+        /// 是否客户对账单生成
+        /// </summary>
+        public int Reconciliation { get; set; }
+        /// <summary>
+        /// 单据时间
+        /// </summary>
+        public DateTime BillTime { get; set; }
+        #endregion
+
+        #region 单据体内容
+
+        /// <summary>
+        /// 单据详细信息实体集合
+        /// </summary>
+        public List<ChargeOffBillDetailOutputEntity> DetailsIn { get; set; }
+
+        /// <summary>
+        /// 单据详细信息实体集合
+        /// </summary>
+        public List<ChargeOffBillDetailOutputEntity> DetailsOut { get; set; }
+        #endregion
+
+        #region 自定义项
+        /// <summary>
+        /// 自定义项目表头
+        /// </summary>
+        public UserDefineBillIndexEntity UserDefineIndex { get; set; }
+        /// <summary>
+        /// 自定义项目表体
+        /// </summary>
+        public List<UserDefineBillDetailEntity> UserDefineDetail { get; set; }
+        #endregion
+
+    }
+    
+    /// <summary>
+    /// 核销单明细实体类
+    /// </summary>
+    public class ChargeOffBillDetailOutputEntity
+    {
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Comment { get; set; }
+
+        /// <summary>
+        /// 行号
+        /// </summary>
+        public int __RowIndex { get; set; }
+
+        /// <summary>
+        /// 业务单据号
+        /// </summary>
+        public long BillNumberID { get; set; }
+        /// <summary>
+        /// 来源单据号
+        /// </summary>
+        public int FromBillNumberID { get; set; }
+        /// <summary>
+        /// 来源单据类型
+        /// </summary>
+        public int FromBillType { get; set; }
+        /// <summary>
+        /// 来源单据ID
+        /// </summary>
+        public int FromBillID { get; set; }
+        /// <summary>
+        /// ID
+        /// </summary>
+        public int ID { get; set; }
+
+        /// <summary>
+        /// 核销类型
+        /// </summary>
+        public int ChargeOffType { get; set; }
+       
+        /// <summary>
+        /// 外币币种ID
+        /// </summary>
+        public int CID { get; set; }
+        /// <summary>
+        /// 是否核销
+        /// </summary>
+        public int IsCharged { get; set; }
+        /// <summary>
+        /// 客户ID
+        /// </summary>
+        public int BID { get; set; }
+
+        /// <summary>
+        /// 发生额
+        /// </summary>
+        public decimal ChargeOffTotal { get; set; }
+        /// <summary>
+        /// 外币发生额
+        /// </summary>
+        public decimal NChargeOffTotal { get; set; }
+        #region 界面不显示
+        /// <summary>
+        /// 组号
+        /// </summary>
+        public int TeamNo { get; set; }
+        /// <summary>
+        /// 备注--暂时隐藏
+        /// </summary>
+        public string Remarks { get; set; }
+        /// <summary>
+        /// 排序号--暂时隐藏
+        /// </summary>
+        public int ShowOrder { get; set; }
+        #endregion 
+        /// <summary>
+        /// 是否草稿
+        /// </summary>
+        public bool Draft { get; set; }
+        /// <summary>
+        /// 红冲状态
+        /// </summary>
+        public int RedWord { get; set; }
+        /// <summary>
+        /// 是否初始化
+        /// </summary>
+        public bool IsIni { get; set; }
+        #region 不显示
+        /// <summary>
+        /// 单据类型
+        /// </summary>
+        public BillType BillType { get; set; }
+        /// <summary>
+        /// 原单据日期
+        /// </summary>
+        public DateTime BillDate { get; set; }
+        /// <summary>
+        /// 来源单据号
+        /// </summary>
+        public string FromBillCode { get; set; }
+        #endregion
+        /// <summary>
+        /// 外币未核销发生额
+        /// </summary>
+        public decimal NtoTalmoney { get; set; }
+
+        /// <summary>
+        /// 外币核销额
+        /// </summary>
+        public decimal NCompleteTotal { get; set; }
+
+        #region 金额纠正字段
+        /// <summary>
+        /// 原外币发生额
+        /// </summary>
+        public decimal OldNchargeoffValue { get; set; }
+        /// <summary>
+        /// 原核销额
+        /// </summary>
+        public decimal UnnCompleteTotal { get; set; }
+        #endregion 
+
+        /// <summary>
+        /// 本位币未核销发生额
+        /// </summary>
+        public decimal Ytotal { get; set; }
+
+    }
+}

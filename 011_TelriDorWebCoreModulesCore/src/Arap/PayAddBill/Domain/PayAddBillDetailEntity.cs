@@ -1,0 +1,72 @@
+using TelriDor.Web.CoreModules.Core.Common.Entities;
+using TelriDor.Web.Models;
+using System;
+
+namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
+{
+    /// <summary>
+    /// One detail row of the bill; BillNumberID ties it to the header's BillNumberId.
+    /// </summary>
+    public class PayAddBillDetailEntity
+    {
+        /// <summary>
+        /// Row position as used by the caller; not bound to ShowOrder.
+        /// </summary>
+        public Int32 __RowIndex { get; set; }
+
+        public Int64 BillNumberID { get; set; }
+
+        public string Remarks { get; set; }
+
+        public Int32 BID { get; set; }
+
+        public string FullName { get; set; }
+
+        public string UserCode { get; set; }
+
+        public Int32 RedWord { get; set; }
+
+        public Int32 TeamNo { get; set; }
+
+        public Int32 ID { get; set; }
+
+        public Int32 SID { get; set; }
+
+        public Decimal Total { get; set; }
+
+        public Decimal NTotal { get; set; }
+
+        public Decimal CompleteTotal { get; set; }
+
+        public Decimal NCompleteTotal { get; set; }
+
+        public Decimal IniCompleteTotal { get; set; }
+
+        public Decimal IniNCompleteTotal { get; set; }
+
+        public Decimal ChargeOffTotal { get; set; }
+
+        public Decimal NChargeOffTotal { get; set; }
+
+        public Int32 ShowOrder { get; set; }
+
+        /// <summary>
+        /// Non-nullable here, while the output row uses int?, so a missing value becomes 0 on this
+        /// side.
+        /// </summary>
+        public Int32 AlertDay { get; set; }
+
+        public Boolean IfStopMoney { get; set; }
+
+        public Boolean Draft { get; set; }
+
+        public Boolean IsIni { get; set; }
+
+        public BillType BillType { get; set; }
+
+        /// <summary>
+        /// Marks the row's state when an audited bill is modified.
+        /// </summary>
+        public ModifyAuditBillDetailState BillDetailState { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using TelriDor.Web.CoreModules.Core.Common.Validation;
+
+namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Validation
+{
+    /// <summary>
+    /// 验证器接口
+    /// </summary>
+    public interface IBuyBackBillDomainValidator : IDomainValidator
+    {
+        /// <summary>
+        /// 保存后可用库存校验
+        /// </summary>
+        void ValidateVirtualStockAfterSave();
+  }
+}

@@ -1,0 +1,7 @@
+namespace TelriDor.Web.CoreModules.Core.Expense.FixedBuyBill.Domain
+{
+    public class FixedBuyBillEntity
+    {
+        public long BillNumberId { get; set; }  
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelriDor.Web.CoreModules.Core.Expense.FixedDepBill.Domain
+{
+    public class FixedDepBillEntity
+    {
+        public long BillNumberId { get; set; }  
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelriDor.Web.CoreModules.Core.Expense.FixedSaleBill.Domain
+{
+    public class FixedSaleBillEntity
+    {
+        public long BillNumberId { get; set; }  
+    }
+}

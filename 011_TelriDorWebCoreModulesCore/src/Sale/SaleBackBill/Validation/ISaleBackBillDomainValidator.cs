@@ -1,0 +1,12 @@
+using TelriDor.Web.CoreModules.Core.Common.Validation;
+
+namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
+{
+    /// <summary>
+    /// Adds customer membership checks to the common validator steps.
+    /// </summary>
+    public interface ISaleBackBillDomainValidator : IDomainValidator
+    {
+        void VipValidation();
+    }
+}

@@ -1,0 +1,12 @@
+namespace TelriDor.Web.CoreModules.Core.Stocks.StockExportBill.Domain
+{
+    /// <summary>
+    /// Export bill entity. It has no fields yet.
+    /// </summary>
+    public class StockExportBillEntity
+    {
+        public StockExportBillEntity()
+        {
+        }
+    }
+}

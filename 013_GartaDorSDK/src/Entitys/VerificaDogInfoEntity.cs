@@ -1,0 +1,12 @@
+namespace GartaDor.SDK.Entitys
+{ 
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class VerificaDogInfoEntity
+    {
+        public VerificaDogInfoEntity()
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using TelriDor.Web.FrameWorks.Caching;
+using TelriDor.Web.FrameWorks.Caching.Memory;
+using TelriDor.Web.FrameWorks.Dependency;
+
+namespace TelriDor.Web.Caches
+{
+    /// <summary>
+    /// Base for tenant settings kept in the in-memory cache manager resolved from the container
+    /// instead of one passed in.
+    /// </summary>
+    public abstract class MemoryTenantSettingProvider : TenantSettingProvider
+    {
+        public MemoryTenantSettingProvider(string _cacheName, IIocManager ioc, ICachesConfiguration _config) : base(_cacheName, ioc, ioc.Resolve<IMemoryCacheManager>(),_config)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace TelriDor.Web.Caches
+{
+	public class NullTenantSettingProvider : ITenantSettingProvider
+	{
+        public ServerCacheLevel CacheLevel()
+        {
+            return ServerCacheLevel.DataBase;
+        }
+
+        public void Clear()
+        {
+
+		}
+
+
+        public FrameWorks.Caching.CacheDataResult GetData()
+        {
+            return null;
+        }
+
+        public void Invalidate()
+        {
+
+		}
+
+        public void Invalidate(string dbName)
+		{
+
+        }
+
+        public string ClientCacheKey()
+        {
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+namespace TelriDor.Web.Caches
+{
+	public class NullUserSettingProvider : IUserSettingProvider
+	{
+        public ServerCacheLevel CacheLevel()
+        {
+            return ServerCacheLevel.UserInfo;
+        }
+
+        public void Clear()
+        {
+		}
+
+        public void Clear(string dbName)
+        {
+		}
+
+        public FrameWorks.Caching.CacheDataResult GetData()
+        {
+         return null;
+		}
+
+        public void Invalidate()
+        {
+		}
+
+        public void Invalidate(string dbName)
+        {
+		}
+
+        public void Invalidate(string dbName, string userID)
+        {
+        }
+
+        public string ClientCacheKey()
+        {
+            return "";
+        }
+    }
+}

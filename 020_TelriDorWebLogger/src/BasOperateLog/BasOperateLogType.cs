@@ -1,0 +1,33 @@
+namespace TelriDor.Web.Logger.BasOperateLog
+{
+    #region 基础资料 操作类型
+    /// <summary>
+    /// 基础资料 操作类型
+    /// </summary>
+    public enum BasOperateLogType
+    {
+        /// <summary>
+        /// 空操作
+        /// </summary>
+        Null = 0,
+        // 库存属性
+        /// <summary>
+        /// 库存属性添加
+        /// </summary>
+        StockAdd=1,
+        /// <summary>
+        /// 库存属性修改
+        /// </summary>
+        StockModify = 2,
+        /// <summary>
+        /// 库存属性批次号使用
+        /// </summary>
+        StockBatchUse = 3,
+        /// <summary>
+        /// 库存属性批次号作废
+        /// </summary>
+        StockBatchCancle=4,
+    }
+    #endregion
+
+}

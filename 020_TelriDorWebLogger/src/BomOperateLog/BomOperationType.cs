@@ -1,0 +1,57 @@
+namespace TelriDor.Web.Logger.BomOperateLog
+{
+    #region BOM操作类型
+
+    /// <summary>
+    /// BOM资料操作类型 
+    /// </summary>
+    public enum BomOperationType
+    {
+        /// <summary>
+        /// 空操作
+        /// </summary>
+        Empty=0,
+        /// <summary>
+        /// 新增
+        /// </summary>
+        Add = 1,
+        /// <summary>
+        /// 复制新增
+        /// </summary>
+        CopyAdd = 2,
+        /// <summary>
+        /// 修改
+        /// </summary>
+        Modify = 3,
+        /// <summary>
+        /// 批量修改
+        /// </summary>
+        BatchModify = 4,
+        /// <summary>
+        /// 审核
+        /// </summary>
+        Auditing = 5,
+        /// <summary>
+        /// 反审核
+        /// </summary>
+        ReverseAudit = 6,
+        /// <summary>
+        /// Excel导入
+        /// </summary>
+        ExcelImport = 7,
+        /// <summary>
+        /// 添加材料
+        /// </summary>
+        AddMaterial = 8,
+        /// <summary>
+        /// 删除材料
+        /// </summary>
+        DelMaterial = 9,
+        /// <summary>
+        /// 删除
+        /// </summary>
+        Deleted=10
+    };
+
+    #endregion
+}

@@ -1,0 +1,22 @@
+using Galbenia.Mapper;
+using System;
+using System.ComponentModel.DataAnnotations;
+using Galbenia.Web.Mvc.Attributes;
+using TelriDor.Web.OpManage.BasicInfo;
+using Galbenia.Web.Script;
+using Galbenia.Mql;
+using TelriDor.DbConnection;
+using TelriDor.Web.FrameWorks;
+
+namespace TelriDor.Web.OpManage.DBManagement.DataBaseCleanData.Dto
+{
+    public class DataBaseCleanDataDto
+    {
+        public String dbid { get; set; }
+        [Required(ErrorMessage = "请选择要整理的数据库！")]
+        public String dbname { get; set; }
+  
+
+    }
+
+}

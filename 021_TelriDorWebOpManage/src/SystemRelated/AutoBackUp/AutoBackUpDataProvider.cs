@@ -1,0 +1,11 @@
+using TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Dto;
+
+namespace TelriDor.Web.OpManage.SystemRelated.AutoBackUp
+{
+    public class AutoBackUpDataProvider
+    {   
+        public AutoBackUpDataProvider()
+        {
+        }      
+    }
+}

@@ -1,0 +1,9 @@
+namespace TelriDor.Web.OpManage.SystemRelated.AutoBackUp
+{
+    public class AutoBackUpPageParam
+    {
+        public AutoBackUpPageParam()
+        {
+        }
+    }
+}

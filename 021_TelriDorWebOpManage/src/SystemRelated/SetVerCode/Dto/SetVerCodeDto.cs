@@ -1,0 +1,6 @@
+namespace TelriDor.Web.OpManage.SystemRelated.SetVerCode.Dto
+{
+    public class SetVerCodeDto
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill.Dtos;
+
+namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
+{
+    /// <summary>
+    /// Saving and auditing come from the generic bill service; this adds loading by bill number.
+    /// </summary>
+    public interface IVipAddMoneyBatchBillAppService : IBillAuditingAppService<VipAddMoneyBatchBillInput>
+    {
+        /// <summary>
+        /// 读取单据
+        /// </summary>
+        /// <param name="billNumberID"></param>
+        /// <returns></returns>
+        VipAddMoneyBatchBillOutput LoadBill(long billNumberID);
+    }
+}

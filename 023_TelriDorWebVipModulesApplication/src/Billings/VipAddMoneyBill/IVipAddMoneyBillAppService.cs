@@ -1,0 +1,18 @@
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill.Dtos;
+
+namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill
+{
+    /// <summary>
+    /// Single-card top-up counterpart of the batch service, with the same load contract.
+    /// </summary>
+    public interface IVipAddMoneyBillAppService: IBillAuditingAppService<VipAddMoneyBillInput>
+    {
+        /// <summary>
+        /// 读取单据
+        /// </summary>
+        /// <param name="billNumberID"></param>
+        /// <returns></returns>
+        VipAddMoneyBillOutput LoadBill(long billNumberID);
+    }
+}

@@ -1,0 +1,20 @@
+using TelriDor.Web.VipModules.Application.VipCardTypeSet.Dtos;
+using TelriDor.Web.VipModules.Application.VipCardTypeSet.Dtos.List;
+
+namespace TelriDor.Web.VipModules.Application.VipCardTypeSet
+{
+    public interface IVipCardTypeSetAppService
+    {
+        bool DealLxSet(VipCardTypeSetDto dto);
+
+        /// <summary>
+        /// 删除类型设置
+        /// 返回0,代表成功
+        /// 返回1,代表参数有误
+        /// 返回2,代表已被会员卡使用，不可删除
+        /// </summary>
+        /// <param name="nid"></param>
+        /// <returns></returns>
+        int DelLxSet(string nid);
+    }
+}

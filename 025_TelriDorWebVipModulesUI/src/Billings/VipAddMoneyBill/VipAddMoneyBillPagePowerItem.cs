@@ -1,0 +1,66 @@
+using TelriDor.Web.Core.Operator.Power;
+
+namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBill
+{
+    /// <summary>
+    /// This ordinal layout matches the batch bill's enum, with SeePage at 0 followed by the same
+    /// items, so keep the order stable.
+    /// </summary>
+    public enum VipAddMoneyBillPagePowerItem
+    {
+        /// <summary>
+        /// 查看权限
+        /// </summary>
+        [Power("会员储值充值单查看权限")]
+        SeePage = 0,
+
+        /// <summary>
+        /// 录入
+        /// </summary>
+        [Power("会员储值充值单录入")]
+        SaveDraft,
+
+        /// <summary>
+        /// 修改
+        /// </summary>
+        [Power("会员储值充值单修改")]
+        Modify,
+
+        /// <summary>
+        /// 过账
+        /// </summary>
+        [Power("会员储值充值单过账")]
+        Pass,
+
+        /// <summary>
+        /// 调阅
+        /// </summary>
+        [Power("会员储值充值单调阅")]
+        Load,
+
+        /// <summary>
+        /// 删除
+        /// </summary>
+        [Power("会员储值充值单删除")]
+        Delete,
+
+        /// <summary>
+        /// 打印
+        /// </summary>
+        [Power("打印")]
+        Print,
+
+        /// <summary>
+        /// 导入
+        /// </summary>
+        [Power("导入")]
+        Import,
+
+        /// <summary>
+        /// 导出
+        /// </summary>
+        [Power("导出")]
+        Export,
+
+    }
+}

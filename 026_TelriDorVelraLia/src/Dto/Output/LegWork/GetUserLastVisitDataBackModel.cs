@@ -1,0 +1,85 @@
+namespace TelriDor.VelraLia.Dto.Output.LegWork
+{
+    /// <summary>
+    /// 外勤轨迹  返回模型
+    /// </summary>
+    public class GetUserLastVisitDataBackModel
+    {
+        /// <summary>
+        /// 签到单据ID
+        /// </summary>
+        public string BillID { get; set; }
+        /// <summary>
+        /// 往来单位ID
+        /// </summary>
+        public string BID { get; set; }
+        /// <summary>
+        /// 往来单位ID
+        /// </summary>
+        public string BTypeID { get; set; }
+        /// <summary>
+        /// 往来单位代码
+        /// </summary>
+        public string BTypeCode { get; set; }
+        /// <summary>
+        /// 往来单位名称
+        /// </summary>
+        public string BTypeName { get; set; }
+        /// <summary>
+        /// 签到时间
+        /// </summary>
+        public string SignTime { get; set; }
+        /// <summary>
+        /// 经度
+        /// </summary>
+        public string Longitude { get; set; }
+        /// <summary>
+        /// 纬度
+        /// </summary>
+        public string Latitude { get; set; }
+        /// <summary>
+        /// 精度
+        /// </summary>
+        public string Accuracy { get; set; }
+        /// <summary>
+        /// 位置
+        /// </summary>
+        public string Address { get; set; }
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Comment { get; set; }
+        /// <summary>
+        /// 图片数量
+        /// </summary>
+        public string ImageCount { get; set; }
+        /// <summary>
+        /// 签退时间
+        /// </summary>
+        public string SignOutTime { get; set; }
+        /// <summary>
+        /// 签退经度
+        /// </summary>
+        public string SignOutLongitude { get; set; }
+        /// <summary>
+        /// 签退纬度
+        /// </summary>
+        public string SignOutLatitude { get; set; }
+        /// <summary>
+        /// 签退精度
+        /// </summary>
+        public string SignOutAccuracy { get; set; }
+        /// <summary>
+        /// 签退位置
+        /// </summary>
+        public string SignOutAddress { get; set; }
+        /// <summary>
+        /// 签退备注
+        /// </summary>
+        public string SignOutComment { get; set; }
+        /// <summary>
+        /// 停留时间
+        /// </summary>
+        public string StayTime { get; set; }
+    }
+}

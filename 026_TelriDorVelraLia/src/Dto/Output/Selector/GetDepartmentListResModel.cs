@@ -1,0 +1,80 @@
+using TelriDor.VelraLia.Descriptor;
+
+namespace TelriDor.VelraLia.Dto.Output.Selector
+{
+    /// <summary>
+    /// GetDepartmentList接口返回参数
+    /// </summary>
+    public class GetDepartmentListResModel
+    {
+        /// <summary>
+        /// 对应部门ID
+        /// </summary>
+        public string DID { get; set; }
+
+        /// <summary>
+        /// 部门分类ID
+        /// </summary>
+        public string DTypeID { get; set; }
+
+        /// <summary>
+        /// 父ID
+        /// </summary>
+        public string ParID { get; set; }
+
+        /// <summary>
+        /// 本级下级商品数量
+        /// </summary>
+        public string SonNum { get; set; }
+
+        /// <summary>
+        /// 编码级次
+        /// </summary>
+        public string Level { get; set; }
+
+        /// <summary>
+        /// 代码(第一级为自动依次向后排.1,2,3...第二级为上上级代码+本级代码依次向后排)
+        /// </summary>
+        public string DTypeCode { get; set; }
+
+        /// <summary>
+        /// 名称
+        /// </summary>
+        public string DTypeName { get; set; }
+
+        /// <summary>
+        /// 名称(用于查找,如代码三级,则将所有级次用-连接.如:1-2-3)
+        /// </summary>
+        public string Name { get; set; }
+
+        /// <summary>
+        /// 拼音码
+        /// </summary>
+        public string PyCode { get; set; }
+
+        /// <summary>
+        /// 联系人
+        /// </summary>
+        public string LinkMan { get; set; }
+
+        /// <summary>
+        /// 联系电话
+        /// </summary>
+        public string Tel { get; set; }
+
+        /// <summary>
+        /// 传真
+        /// </summary>
+        public string Fax { get; set; }
+
+        /// <summary>
+        /// 是否停用（0=否，1=是）
+        /// </summary>
+        public string IsStop { get; set; }
+
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Comment { get; set; }
+    }
+}

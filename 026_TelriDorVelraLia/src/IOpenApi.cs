@@ -1,0 +1,13 @@
+using Galbenia.Dependency;
+using TelriDor.VelraLia.Dto;
+
+namespace TelriDor.VelraLia
+{
+    public interface IOpenApi {
+
+        void IocBinding(IIocManager ioc);
+
+        ApiResponse Invoke(ApiParameter apiParameter);
+
+    }
+}

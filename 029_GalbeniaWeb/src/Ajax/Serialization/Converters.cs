@@ -1,0 +1,89 @@
+using System;
+using System.Data;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace Galbenia.Web.Ajax.Serialization
+{
+    /// <summary>
+    /// DBNull转换器
+    /// </summary>
+    class DBNullConverter : JsonConverter<object>
+    {
+        public override bool CanConvert(Type typeToConvert)
+        {
+            return typeToConvert == typeof(DBNull);
+        }
+
+        public override object Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void Write(Utf8JsonWriter writer, object value, JsonSerializerOptions options)
+        {
+            writer.WriteNullValue();
+        }
+    }
+
+    class DataTableConverter : JsonConverter<DataTable>
+    {
+        public override DataTable Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+        {
+            // 不支持反序列化
+            throw new NotSupportedException("Deserializing DataTable is not supported.");
+        }
+
+        public override void Write(Utf8JsonWriter writer, DataTable value, JsonSerializerOptions options)
+        {
+            writer.WriteStartArray();
+            foreach (DataRow row in value.Rows)
+            {
+                writer.WriteStartObject();
+                foreach (DataColumn col in value.Columns)
+                {
+                    writer.WritePropertyName(col.ColumnName);
+                    JsonSerializer.Serialize(writer, row[col], options);
+                }
+                writer.WriteEndObject();
+            }
+            writer.WriteEndArray();
+        }
+    }
+
+    class DataRowArrayConverter : JsonConverter<DataRow[]>
+    {
+        public override DataRow[] Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+        {
+            // 不支持反序列化
+            throw new NotSupportedException("Deserializing DataRow[] is not supported.");
+        }
+
+        public override void Write(Utf8JsonWriter writer, DataRow[] value, JsonSerializerOptions options)
+        {
+            if (value == null || value.Length == 0)
+            {
+                // 如果是空数组，序列化为空数组 []
+                writer.WriteStartArray();
+                writer.WriteEndArray();
+                return;
+            }
+
+            // 获取第一行的表格结构
+            DataTable table = value[0].Table;
+
+            writer.WriteStartArray();
+            foreach (DataRow row in value)
+            {
+                writer.WriteStartObject();
+                foreach (DataColumn col in table.Columns)
+                {
+                    writer.WritePropertyName(col.ColumnName);
+                    JsonSerializer.Serialize(writer, row[col], options);
+                }
+                writer.WriteEndObject();
+            }
+            writer.WriteEndArray();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace TelriDor.Web
+{
+    public class VersionInfoModel
+    {
+        public string CruVer = string.Empty;
+        public string CruText = string.Empty;
+    }
+}

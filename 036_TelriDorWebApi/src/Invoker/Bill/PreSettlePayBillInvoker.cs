@@ -1,0 +1,85 @@
+using TelriDor.Web.Api.Dto;
+using TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill;
+using TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill.Dtos;
+using TelriDor.Web.Models;
+using System;
+
+namespace TelriDor.Web.Api.Invoker.Bill
+{
+    /// <summary>
+    /// Exposes "save", "pass" and "redword" for pre-settlement pay bills. Any other method name
+    /// gets the ApiCode.NULL response.
+    /// </summary>
+    public class PreSettlePayBillInvoker : BillInvoker
+    {
+        protected override BillType BillTypes()
+        {
+            return BillType.PreSettlePayBill;
+        }
+
+        protected override ApiResponse Execute(ApiParameter apiParameter)
+        {
+
+            ApiResponse apiResponse = new ApiResponse(ApiCode.NULL);
+
+            switch (apiParameter.ApiMethod.Method.ToLower())
+            {
+                case "save":
+                    apiResponse = SaveBill();
+                    break;
+                case "pass":
+                    apiResponse = PassBill();
+                    break;
+                case "redword":
+                    apiResponse = RedWord();
+                    break;
+            }
+
+            return apiResponse;
+        }
+
+        private ApiResponse SaveBill()
+        {
+            // The service is resolved per call with the current Config.
+            var service = IocManager.Resolve<IPreSettlePayBillAppService>(new { config = Config });
+            var input = ConvertEntity<PreSettlePayBillInput>(ApiParameter.Body);
+            // Forced on every save, whatever the body sent.
+            input.ImportType = 1000;
+            // Zero and negative ids all reach the service as -1, so it sees one value for every
+            // non-positive id.
+            if (input.BillNumberId <= 0)
+            {
+                input.BillNumberId =-1;
+            }
+
+            var result = service.Save(input);
+            return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", result);
+        }
+
+        private ApiResponse PassBill()
+        {
+            var service = IocManager.Resolve<IPreSettlePayBillAppService>(new { config = Config });
+            var input = ConvertEntity<PreSettlePayBillInput>(ApiParameter.Body);
+            // Same ImportType and id rules as SaveBill, so saving and posting get identical input.
+            input.ImportType = 1000;
+            if (input.BillNumberId <= 0)
+            {
+                input.BillNumberId =-1;
+            }
+            var result = service.Pass(input);
+            return new ApiResponse(ApiCode.SUCCESS, "单据过账调用成功！", result);
+        }
+
+        private ApiResponse RedWord()
+        {
+            var service = IocManager.Resolve<IPreSettlePayBillAppService>(new { config = Config });
+            var input = ConvertEntity<BillAuditRedWordDto>(ApiParameter.Body);
+            // Reversal takes only Bill and SkipConfirm from the body. No ImportType or id rule
+            // applies here.
+            var result = service.RedWord(input.Bill, input.SkipConfirm);
+
+            return new ApiResponse(ApiCode.SUCCESS, "单据红冲调用成功！", result);
+
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Web;
+using System.Web.UI.WebControls;
+using Galbenia.Web.Script;
+
+namespace TelriDor.Web.BasicConfigModules.Base
+{
+    [NeedLogin]
+    public class Ac_AccountList : Page
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Data;
+
+using Galbenia.Web.Script;
+using TelriDor.Web.Core.DataProviderQuery;
+using TelriDor.Web.Core.I18NSystem;
+using TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList.PageRefrences;
+using JalviTec.ORM;
+using TelriDor.DbConnection;
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Core.Pages;
+
+
+namespace TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList.DataSources
+{
+    #region Ac_itemsListQueryDataSource
+    [Serializable]
+    public class Ac_itemsListQueryDataSource : MemoryDataProviderBase<Ac_itemsListPageParams>
+    {
+        public Ac_itemsListQueryDataSource(Ac_itemsListPageParams queryParams)
+            : base(ConnectionUtils.GetSessionConnectionString, queryParams, false)
+        {
+            this.queryParams = queryParams;
+        }
+
+        protected override DataTable Query()
+        {
+            using (var cc = IocInstance.Resolve<IDbContextFactory>("").Create())
+            {
+                SqlDbParameters param = new SqlDbParameters();
+                try
+                {
+                    param.Add("@TypeName", "root");
+                    param.Add("@OpertiorId", this.queryParams.OperatorId);
+                    param.Add("@UserCode", this.queryParams.UserCode);
+                    param.Add("@FullName", this.queryParams.FullName);
+
+                    return CustomDapperExtensions.QueryDataTable(cc, "Web_QueryAcItemsQuery",param, null, null, System.Data.CommandType.StoredProcedure,true);
+                }
+                catch
+                {
+                    throw new Exception("数据异常，请重新打开页面！");
+                }
+            }
+        }
+
+        public override void SetQueryParams(Ac_itemsListPageParams argument)
+        {
+            Settings.CacheProvider.ClearAll();
+            this.queryParams.TypeName = argument.TypeName;
+            this.queryParams.UserCode = argument.UserCode;
+            this.queryParams.FullName = argument.FullName;
+            this.queryParams.Deleted = argument.Deleted;
+            this.queryParams.ParId = argument.ParId;
+        }
+
+        public int GetNextID(DataRowCollection rows, int now)
+        {
+            for (; now < rows.Count - 1; now++)
+            {
+                if (!string.IsNullOrEmpty(rows[now + 1]["AID"].ToString()))
+                {
+                    return int.Parse(rows[now + 1]["AID"].ToString());
+                }
+            }
+            return -1;
+        }
+
+        public int GetPreID(DataRowCollection rows, int now)
+        {
+            for (; now > 0; now--)
+            {
+                if (!string.IsNullOrEmpty(rows[now - 1]["AID"].ToString()))
+                {
+                    return int.Parse(rows[now - 1]["AID"].ToString());
+
+                }
+            }
+
+            return -1;
+        }
+
+        public int GetFirstID(DataRowCollection rows)
+        {
+            for (int i = 0; i <= rows.Count - 1; i++)
+            {
+                if (!string.IsNullOrEmpty(rows[i]["AID"].ToString()))
+                {
+                    return int.Parse(rows[i]["AID"].ToString());
+                }
+            }
+            return -1;
+        }
+
+        public int GetLastID(DataRowCollection rows)
+        {
+            for (int i = rows.Count - 1; i >= 0; i--)
+            {
+                if (!string.IsNullOrEmpty(rows[i]["AID"].ToString()))
+                {
+                    return int.Parse(rows[i]["AID"].ToString());
+                }
+            }
+
+            return -1;
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,35 @@
+using Galbenia.Web.Script.UI;
+using TelriDor.Web.BasicConfigModules.Base.Area.PageRefrences;
+using TelriDor.Web.BasicConfigModules.Base.Common;
+using TelriDor.Web.Config;
+using TelriDor.Web.Core.Operator.Power;
+using TelriDor.Web.FrameWorks.Mvc;
+using System;
+using System.Collections.Generic;
+
+namespace TelriDor.Web.BasicConfigModules.Base.Area.PageRefrences
+{
+    /// <summary>
+    /// Gives the list page no limit items or owners. It is always shown as a menu.
+    /// </summary>
+    public class AreaListPageAction : IPageLimit
+    {
+        public bool IsMenu => true;
+
+        public List<LimitItem> GetLimitItem()
+        {
+            return new List<LimitItem>() { };
+        }
+
+        public List<Enum> GetPageOwner(Enum penum)
+        {
+            return new List<Enum>();
+        }
+
+        public bool ShowMenu()
+        {
+            return true;
+        }
+
+    }
+}

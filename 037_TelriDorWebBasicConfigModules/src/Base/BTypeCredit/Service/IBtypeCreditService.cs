@@ -1,0 +1,25 @@
+using TelriDor.DbConnection;
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Config;
+using TelriDor.Web.Core;
+
+using Galbenia.Web.Script;
+using Galbenia.Web.Models;
+using Galbenia.Web.Client.WebClient;
+
+using JalviTec.ORM;
+using JalviTec.Standard;
+using TelriDor.DbModel.FMDMaster;
+using TelriDor.DbModel.EnumType;
+using TelriDor.Web.CustomFields;
+using TelriDor.Web.BasicConfigModules.Base.BTypeCredit.Dtos;
+
+namespace TelriDor.Web.BasicConfigModules.Base.BTypeCredit.Service
+{
+    internal interface IBtypeCreditService
+    {
+        IHashObjectList GetLevel();
+        int Save(  BTypeCreditDto dto);
+        bool CopyCredit(BTypeCreditCopyDto dto);
+    }
+}

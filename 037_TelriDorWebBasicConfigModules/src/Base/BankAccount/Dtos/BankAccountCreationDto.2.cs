@@ -1,0 +1,31 @@
+using TelriDor.Web.Config;
+using System;
+
+namespace TelriDor.Web.BasicConfigModules.Base.BankAccount.Dtos
+{
+    public class BankAccountCreationDto : ICreation
+    {
+        public string UserCode { get; set; } = string.Empty;
+        public string FullName { get; set; } = string.Empty;
+        public string AccountNumber { get; set; } = string.Empty;
+        public string SFullName { get; set; } = string.Empty;
+        public string BankId { get; set; } = string.Empty;
+        public string BankFullName { get; set; } = string.Empty;
+        public string ATypeFullName { get; set; } = string.Empty;
+        public string CidFullName { get; set; } = string.Empty;
+        public string Comment { get; set; } = string.Empty;
+
+        public BankAccountCreationDto()
+        {
+            CreateTime = DateTime.Now;
+            UserId = UserInfoSetting.UserTypeID;
+        }
+
+        public DateTime CreateTime { get; set; }
+        public string UserId { get; set; }
+        public int Sid { get; set; }
+        public int AfId { get; set; }
+        public DateTime? CreateDate { get; set; }
+        public int Cid { get; set; }
+    }
+}

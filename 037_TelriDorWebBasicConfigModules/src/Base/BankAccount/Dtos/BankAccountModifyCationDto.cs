@@ -1,0 +1,66 @@
+using TelriDor.Web.BasicConfigModules.Base.fin.Dtos;
+using TelriDor.Web.Config;
+using System;
+
+namespace TelriDor.Web.BasicConfigModules.Base.BankAccount.Dtos
+{
+    public class BankAccountModifyCationDto : IModifycation
+    {
+        public int Id { get; set; }
+
+        /// <summary>
+        /// 银行账户编号
+        /// </summary>
+        public string UserCode { get; set; }
+
+        /// <summary>
+        /// 全称
+        /// </summary>
+        public string FullName { get; set; }
+
+        /// <summary>
+        /// 帐号
+        /// </summary>
+        public string AccountNumber { get; set; }
+
+        /// <summary>
+        /// 费用科目ID 
+        /// 引用Sc_Fee_SetItemsDto
+        /// </summary>
+        public int Sid { get; set; }
+
+        /// <summary>
+        /// 开户银行ID
+        /// </summary>
+        public string BankId { get; set; }
+
+        /// <summary>
+        /// 账户类别ID
+        /// </summary>
+        public int AfId { get; set; }
+
+        /// <summary>
+        /// 开户日期
+        /// </summary>
+        public DateTime? CreateDate { get; set; }
+
+        /// <summary>
+        /// 币种
+        /// </summary>
+        public int Cid { get; set; }
+
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Comment { get; set; }
+
+
+        #region 初始化数据
+
+        public DateTime ModifyTime { get; set; } = DateTime.Now;
+
+        public string UserId { get; set; } = SessionManager.ETypeID;
+
+        #endregion 初始化数据
+    }
+}

@@ -1,0 +1,23 @@
+using Galbenia.Web.Script;
+using TelriDor;
+using TelriDor.Web.Core;
+using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Core.Win;
+using TelriDor.Web.Core.DataProviderQuery;
+using TelriDor.Web.BasicConfigModules.Base.SysBilltype;
+using TelriDor.Web.Core.SysBilltype;
+
+namespace TelriDor.Web.BasicConfigModules.Base.Picture
+{
+    /// <summary>
+    /// Tip page for zipping pictures; it only passes the Name parameter to the page.
+    /// </summary>
+    public class ZipPicturesTip : ParamsPagerController<PictureManagementPageParams>
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            Context["Name"] = pageParams.Name;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+
+using TelriDor.Web.Core.Operator.Power;
+
+namespace TelriDor.Web.BasicConfigModules.Base.Ptype.PageRefrences
+{
+    /// <summary>
+    /// Permission descriptor for the product edit page: it is shown as a menu entry with no extra
+    /// limit items and no owner pages.
+    /// </summary>
+    public class PTypeEditPageAction : IPageLimit
+    {
+        public bool IsMenu
+        {
+            get { return true; }
+        }
+        public List<LimitItem> GetLimitItem()
+        {
+            List<LimitItem> limitItems = new List<LimitItem>();
+            return limitItems;
+        }
+
+        /// <summary>
+        /// An empty list is returned for any penum.
+        /// </summary>
+        public List<Enum> GetPageOwner(Enum penum)
+        {
+            return new List<Enum>();
+        }
+        
+        public bool ShowMenu()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Web;
+using System.Web.UI.WebControls;
+using Galbenia.Web.Script;
+
+namespace TelriDor.Web.BasicConfigModules.Base
+{
+    [NeedLogin]
+    public class ShowLiceConditionSimple : Page
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            this.Context["title"] = pageParams["title"].ToString();
+            this.Context["allName"] = pageParams["allName"].ToString();
+            this.Context["selectName"] = pageParams["selectName"].ToString();          
+        }
+    }
+}

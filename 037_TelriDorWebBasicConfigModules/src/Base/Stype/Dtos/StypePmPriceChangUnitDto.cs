@@ -1,0 +1,61 @@
+using Galbenia.Web;
+using Galbenia.Web.Script;
+using Galbenia.Web.Ajax;
+
+
+using TelriDor.Domain.Extension;
+
+using TelriDor.Web.CoreModules.UI;
+using TelriDor.Web.Core;
+using TelriDor.Web.DataValidate;
+using TelriDor.Domain.Util;
+using TelriDor.Web.CoreModules.Domain.Base;
+using TelriDor.Web.Finance;
+using TelriDor.Web.CoreModules.Domain.Standard.Finance;
+using TelriDor.Web.Finance.LogicServices;
+using TelriDor.Web.Core.GalbeniaImplementaction;
+using TelriDor.Web.Config;
+using TelriDor.Web.CoreModules.Application;
+using TelriDor.Web.OpManage;
+using TelriDor.Web.Finance.LogicServices.Dtos;
+using TelriDor.Web.BasicConfigModules.Base.StypePriceInfo.PageRefrences;
+
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.BasicConfigModules.Base.PriceEntry.Entities;
+using TelriDor.Domain.Util.SpecialClass;
+using TelriDor.Repository;
+using TelriDor.Web.BasicConfigModules.Application.Common;
+using TelriDor.Web.BasicConfigModules.Base.AloneType;
+using TelriDor.Web.BasicConfigModules.Base.Stype.Service;
+using TelriDor.Web.CoreModules.Domain.Standard.Basic;
+using TelriDor.Web.BasicConfigModules.Base.PriceEntry.Entities.Extension;
+using TelriDor.Web.Models;
+
+namespace TelriDor.Web.BasicConfigModules.Base.Stype.Dtos
+{
+    /// <summary>
+    /// 修改业务类型商品的单位折算
+    /// </summary>
+    public class StypePmPriceChangUnitDto
+    {
+        /// <summary>
+        /// Operator for the unit change; this object alone does not fill it from the session, so
+        /// the caller must set it.
+        /// </summary>
+        public int OperatorId { get;set; }
+        /// <summary>
+        /// 商品id
+        /// </summary>
+        public int PID { get; set; }
+
+        /// <summary>
+        /// 业务类型id
+        /// </summary>
+        public int SID { get; set; }
+
+        /// <summary>
+        /// 单位id
+        /// </summary>
+        public int UnitId { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Web;
+using System.Web.UI.WebControls;
+using Galbenia.Web.Script;
+using TelriDor.Web.CommonModules.Ajax;
+using TelriDor.Web.OpManage.Core;
+
+namespace TelriDor.Web.BasicConfigModules.Base
+{
+	/// <summary>
+	/// VoucherManageEdit 的摘要说明
+	/// </summary>
+	[NeedLogin]
+    public class VoucherManageEdit : Page
+{
+        public override void Initialize()
+        {
+            base.Initialize();
+        }
+    }
+}

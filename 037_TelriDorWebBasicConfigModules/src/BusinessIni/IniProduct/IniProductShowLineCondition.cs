@@ -1,0 +1,43 @@
+using AutoMapper;
+using Galbenia.Data.Dynamic;
+using Galbenia.Data.Extensions;
+using Galbenia.Web.Ajax;
+using Dapper;
+using TelriDor.DbConnection;
+using TelriDor.Repository.Entitys.Bas;
+using TelriDor.Repository.Entitys.FrmView;
+using TelriDor.Repository.Entitys.Sys;
+using TelriDor.Versions;
+using TelriDor.Web.BasicConfigModules.Domain.Ptype;
+using TelriDor.Web.BasicConfigModules.DtypeAndBtype.InventoryDatas.UnitDatas;
+using TelriDor.Web.CommonModules;
+using TelriDor.Web.Controls;
+using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Extention;
+using TelriDor.Web.Models;
+using TelriDor.Web.Models.JqGrid;
+using TelriDor.Web.OpManage.Contract;
+using TelriDor.Web.OpManage.JqGridExtention;
+using Newtonsoft.Json;
+using JalviTec.ORM;
+
+namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct
+{
+    /// <summary>
+    /// 显示批次条件
+    /// </summary>
+    public class IniProductShowLineCondition : ParamsPagerController<ShowStockDetailConditionPageParam>
+    {
+        /// <summary>
+        /// Opens the batch-condition page for product opening balances.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+
+            // The caption must be set after base.Initialize, which fills pageParams from the
+            // request.
+            Context["SinglePtypeCaption"] = pageParams.SinglePtypeCaption;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Galbenia.Web.Ajax;
+using System.Collections.Generic;
+using System.Web;
+
+namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations.Dto
+{
+    [EntityClass(LowerCaseKey = true)]
+    public class OperatorMacResponse
+    {
+        public List<OperatorMac> Details
+        {
+            get;
+            set;
+        }
+    }
+
+    [EntityClass(LowerCaseKey = true)]
+    public class OperatorMac
+    {
+        public string UserCode { get; set; }
+        public string FullName { get; set; }
+        public int EID { get; set; }
+        public string MacAddress { get; set; }
+    }
+}

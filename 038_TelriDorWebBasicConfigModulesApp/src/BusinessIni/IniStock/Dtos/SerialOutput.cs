@@ -1,0 +1,20 @@
+using TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain;
+using TelriDor.Web.Core.ETO;
+using Galbenia.AutoMappers;
+using Galbenia.Web.Ajax;
+using TelriDor.Web.Core.Billings.Order;
+
+namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos
+{
+    /// <summary>
+    /// 模块结果视图类
+    /// </summary>
+    [CreateMapFrom(typeof(SerialOutputEntity))]
+    public class SerialOutput
+    {
+        public int IniGoodsStockQTY_ID { get; set; }
+        public string Serial { get; set; }
+        public string Remarks1 { get; set; }
+        public string Remarks2 { get; set; }
+    }
+}

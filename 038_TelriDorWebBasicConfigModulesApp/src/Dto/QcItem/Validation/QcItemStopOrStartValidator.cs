@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+using Galbenia;
+using TelriDor.DbConnection;
+using TelriDor.Web.BasicConfigModules.Domain;
+using TelriDor.Web.BasicConfigModules.Domain.Model.Area;
+using TelriDor.Web.BasicConfigModules.Domain.Repositories;
+using TelriDor.Web.BasicConfigModules.Domain.Repositories.Area;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
+
+namespace TelriDor.Web.BasicConfigModules.Application.Dto.QcItem.Validation
+{
+    /// <summary>
+    /// Validator for enable or disable requests; each id is looked up against the area table
+    /// through the area repository.
+    /// </summary>
+    public class QcItemStopOrStartValidator : BasicValidator
+    {
+        private IAreaRepository _AreaRepository;
+
+        public QcItemStopOrStartValidator(IDbContextFactory dbConnectionFactory)
+            : base(dbConnectionFactory)
+        {
+
+        }
+
+        /// <summary>
+        /// Returns null when the input passes or is not a QcItemStartOrStopInput; returns a single
+        /// error otherwise.
+        /// </summary>
+        public override List<ValidationResult> Validate(object target)
+        {
+            var inputDto = target as QcItemStartOrStopInput;
+            if (inputDto == null)
+            {
+                return null;
+            }
+
+            var validationResults = new List<ValidationResult>();
+            try
+            {
+                using (IDbContext dbContext = _dbConnectionFactory.Create())
+                {
+                    _AreaRepository = new AreaRepository(dbContext);
+
+                    //校验地区代码是否存在
+                    var arrTypeId = inputDto.StartedOrStopedTypeIds;
+                    // StartedOrStopedTypeIds is a string, so this loop visits it one character at
+                    // a time.
+                    foreach (var TypeId in arrTypeId)
+                    {
+                        // The first value with no matching area row ends the loop with an error.
+                        var areaEntity = _AreaRepository.FirstOrDefault(LambdaUtils.CreateEqual<TB_Bas_AreaType_Entity>("Typeid", TypeId));
+                        if (areaEntity == null)
+                        {
+                            throw new BasicException("地区基本信息有误,请检查后重试！");
+                        }
+                    }
+
+
+
+                }
+                // Null means the input passed validation.
+                return null;
+            }
+            catch (BasicException bex)
+            {
+                validationResults.AddError(bex.Message);
+                return validationResults;
+            }
+            catch (System.Exception ex)
+            {
+                // Other failures are rethrown with only their message kept behind this prefix.
+                throw new System.Exception("地区数据校验过程：" + ex.Message);
+
+            }
+
+        }
+    }
+}

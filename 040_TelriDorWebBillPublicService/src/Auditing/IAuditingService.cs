@@ -1,0 +1,19 @@
+using TelriDor.Web.Application.OsActions;
+using TelriDor.Web.BillPublicService.DealMessage;
+using TelriDor.Web.Models;
+using TelriDor.Web.OsPublicService.ConfigurationAuditing;
+
+namespace TelriDor.Web.BillPublicService.Auditing
+{
+    public interface IAuditingService
+    {
+        /// <summary>
+        /// Review settings used by this service; settable, so it may be null until assigned.
+        /// </summary>
+        IAuditingConfiguation AuditConfig { get; set; }
+
+        void AuditingValidator();
+
+        ResultInfo SaveBillAudit();
+    }
+}

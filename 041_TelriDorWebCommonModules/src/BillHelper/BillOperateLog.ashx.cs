@@ -1,0 +1,128 @@
+namespace TelriDor.Web.CommonModules.BillHelper
+{
+    using Galbenia;
+    using Galbenia.Components;
+    using Galbenia.DataAnnotations;
+    using Galbenia.Web.Ajax;
+    using Galbenia.Web.Components.Controls;
+    using Galbenia.Web.Script;
+    using Grasp.Business;
+    using Grasp.Business.Accounting.Voucher;
+    using Grasp.Business.Bill;
+    using Grasp.Business.Message;
+    using Grasp.Business.Utils;
+    using Grasp.CacheCenter;
+    using TelriDor;
+    using TelriDor.DbConnection;
+    using TelriDor.DbConnection.Extension;
+    using TelriDor.PushMessageSDK;
+    using TelriDor.Repository;
+    using TelriDor.Web.BasicConfigModules.Product.Model;
+    using TelriDor.Web.BillPublicService;
+    using TelriDor.Web.BillPublicService.Wx;
+    using TelriDor.Web.BillPublicService.Wx.Services;
+    using TelriDor.Web.CommonModules.BillHelper;
+    using TelriDor.Web.CommonModules.BillHelpper;
+    using TelriDor.Web.Config;
+    using TelriDor.Web.Core.DbContextCore;
+    using TelriDor.Web.Core.DuplicateCore;
+    using TelriDor.Web.Core.Model;
+    using TelriDor.Web.Core.Pages;
+    using TelriDor.Web.Core.Repositorys.ConvertService;
+    using TelriDor.Web.Core.Repositorys.DapperExtensions;
+    using TelriDor.Web.Core.Repositorys.Pages;
+    using TelriDor.Web.Core.Repositorys.Sql;
+    using TelriDor.Web.Core.Service;
+    using TelriDor.Web.Core.Vouchers.Service;
+    using TelriDor.Web.CRM;
+    using TelriDor.Web.FrameWorks;
+    using TelriDor.Web.Logger;
+    using TelriDor.Web.Models;
+    using TelriDor.Web.Models.Enum;
+    using System;
+    using System.Data;
+    using System.IO;
+    using System.Web;
+
+    /// <summary>
+    /// BillOperateLog 的摘要说明
+    /// </summary>
+    public class BillOperateLog : ParamsPagerController<BillOperateLogParam>
+    {
+        /// <summary>
+        /// The provider is registered after base.Initialize, which fills pageParams.
+        /// LIMIT_PACK_PROJECT switches the page from document wording to template wording.
+        /// </summary>
+        public override void Initialize()
+        {
+            base.Initialize();
+            Context["grid"] = new BillOperateLogDataProvider(pageParams);
+            // Packed-project templates get 0 and all other bill types get 1; the page script reads
+            // this flag.
+            base.Context["ispacketmodel"] = pageParams.Billtype == BillType.LIMIT_PACK_PROJECT.ToInt() ? 0 : 1;
+            base.Context["showtitle"] = pageParams.Billtype == BillType.LIMIT_PACK_PROJECT.ToInt() ? "模板操作日志" : "单据操作日志";
+            base.Context["showbillcode"] = pageParams.Billtype == BillType.LIMIT_PACK_PROJECT.ToInt() ? "模板名称" : "单据编号";
+        }
+
+       
+    }
+
+    [Serializable]
+    public class BillOperateLogParam : PageBaseParams
+    {
+        /// <summary>
+        /// The operator defaults to the employee in the current session.
+        /// </summary>
+        public BillOperateLogParam()
+        {
+            this.OperatorId = SessionManager.EID;
+        }
+
+        public int OperatorId { get; set; }
+
+        public long Billnumberid { get; set; }
+
+        public int Billtype { get; set; }
+    }
+
+
+    [Serializable]
+    public class BillOperateLogDataProvider : MemoryDataProviderBase<BillOperateLogParam>
+    {
+        public BillOperateLogDataProvider(BillOperateLogParam pageparam)
+            : base(ConnectionUtils.GetSessionConnectionString, pageparam, true)
+        {
+            IsFirstSkipQuery = false;
+        }
+
+        public override void SetQueryParams(BillOperateLogParam argument)
+        {
+
+        }
+
+        /// <summary>
+        /// Reads the operation log for one document through a stored procedure. The parameter names
+        /// must match those the procedure declares.
+        /// </summary>
+        protected override DataTable Query()
+        {
+            var param = new SqlDbParameters();
+            param.Add("@billnumberid", queryParams.Billnumberid);
+            param.Add("@billtype", queryParams.Billtype);
+
+            DataTable dataSource = null;
+         
+
+            using (IDbContext cxt = DbContextFactory.Create())
+            {
+                // The fourth argument sets CommandType.StoredProcedure, so the first argument is a
+                // procedure name and not SQL text.
+                dataSource = cxt.QueryDataTable("Web_QueryBillOperaterLog", param, null, null, CommandType.StoredProcedure);
+
+            }
+
+            return dataSource;
+
+        }
+    }
+}

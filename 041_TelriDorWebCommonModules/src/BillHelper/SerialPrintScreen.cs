@@ -1,0 +1,16 @@
+using Galbenia.Web.Script;
+using TelriDor.Web.Core.Pages;
+using TelriDor.DbConnection.Pagers;
+namespace TelriDor.Web.CommonModules.BillHelper
+{
+    /// <summary>
+    /// Page shell for the serial print screen with no setup beyond the base page.
+    /// </summary>
+    public class SerialPrintScreen : Page
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+        }
+    }
+}

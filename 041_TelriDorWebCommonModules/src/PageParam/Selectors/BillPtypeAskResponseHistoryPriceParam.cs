@@ -1,0 +1,48 @@
+using TelriDor.Web.Core.Pages;
+
+using System;
+
+namespace TelriDor.Web.CommonModules.PageParam.Selectors
+{
+    /// <summary>
+    /// Parameters for the history price lookup on ask and response bills. PID and DealBid are
+    /// strings, so callers pass ids as text.
+    /// </summary>
+    [Serializable]
+    public class BillPtypeAskResponseHistoryPriceParam : PageBaseParams
+    {
+        /// <summary>
+        /// 货品ID
+        /// </summary>
+        public string PID { get; set; }
+
+        /// <summary>
+        /// 货品名称
+        /// </summary>
+        public string PFullName { get; set; }
+
+        /// <summary>
+        /// 客户Id
+        /// </summary>
+        public int Cid { get; set; }
+
+        /// <summary>
+        /// 往来单位ID
+        /// </summary>
+        public string DealBid { get; set; }
+        /// <summary>
+        /// 往来单位名称
+        /// </summary>
+        public string DealBName { get; set; }
+
+        /// <summary>
+        /// 排序sql
+        /// </summary>
+        public string OrderBy { get; set; }
+
+        /// <summary>
+        /// 查询已保存标记1查询  0不查询
+        /// </summary>
+        public int Flag { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
+using System;
+
+namespace TelriDor.Web.CommonModules.PageParam.Selectors
+{
+    /// <summary>
+    /// Page parameters for loading requests, adding ask state and request date.
+    /// </summary>
+    [Serializable]
+    public class LoadRequestBillPageParam : SelectBillPageBaseParams
+    {
+        /// <summary>
+        /// 客户id
+        /// </summary>
+        public int Cid { get; set; }
+
+        public bool IsIni { get; set; }
+        public int SID { get; set; }
+        public string SFullName { get; set; }
+        public BillType OrderBillType { get; set; }
+        public int DID { get; set; }
+        public string BFullName { get; set; }
+        public int BillProperty { get; set; }
+        public BillType BillType { get; set; }
+        public string PlanState { get; set; }
+        public string AskState { get; set; }
+        public string RequestDate { get; set; }
+    }
+}

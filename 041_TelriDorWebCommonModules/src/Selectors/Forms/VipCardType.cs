@@ -1,0 +1,41 @@
+using Galbenia.Web.Script;
+using TelriDor.Web.Core.DataProviders.Lookup.Interrupters;
+using TelriDor.Web.Core.DataProviders.Lookup.Validators;
+using System;
+using System.Web;
+using TelriDor.Web.Core.DataProviderQuery;
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Caching;
+using TelriDor.Web.FrameWorks;
+using Galbenia.Web.Json;
+using Galbenia.Web.Script.Debug;
+using TelriDor.Web.Core.DataProviders.Query;
+using TelriDor.Web.Core.DataProviders.Lookup.Common;
+using TelriDor.Web.Core.Pages;
+using Galbenia.Web.Security.Cryptography;
+using TelriDor.Web.Caches;
+using TelriDor.DbConnection;
+using TelriDor.Web.CommonModules.PageParam.Selectors;
+using TelriDor.Web.CommonModules.Selectors.DataProviders;
+using TelriDor.Web.Config;
+
+namespace TelriDor.Web.CommonModules.Selectors.Forms
+{
+    public class VipCardType : DbPage
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            if (!pageParams.ContainsKey("VipCardTypeID"))
+            {
+                // -1 is used when no type id is passed, so Convert.ToInt32 below always has a
+                // value.
+                pageParams["VipCardTypeID"] = -1;
+            }
+            this.Context["VipCardLxSetDataSource"] = new VipCardTypePagerDataSource(Convert.ToInt32(pageParams["VipCardTypeID"]));
+            // The edit buttons need the type-set right and are hidden whenever an onlyRead key is
+            // present, whatever its value.
+            this.Context["showbtn"] = (LimitSetting.LIMIT_VIPCARD_TYPE_SET && !pageParams.ContainsKey("onlyRead")); // pageparams中为空
+        }
+    }
+}

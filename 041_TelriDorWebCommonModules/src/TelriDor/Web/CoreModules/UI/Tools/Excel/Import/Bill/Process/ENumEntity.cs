@@ -1,0 +1,44 @@
+namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
+{
+    /// <summary>
+    /// 换算单位
+    /// </summary>
+    public enum MUnitType
+    {
+        /// <summary>
+        /// Explicit values 0 to 2 keep stored unit choices stable even if the members are
+        /// reordered.
+        /// </summary>
+        SaleUnit=0,
+        BuyUnit=1,
+        StockUnit=2
+    }
+
+    /// <summary>
+    /// 换算类型
+    /// </summary>
+    public enum CalcType
+    {
+        /// <summary>
+        /// Whether a unit conversion divides or multiplies by the rate; this mirrors BasisType, and
+        /// the two share the same numeric values.
+        /// </summary>
+        OC_Division =0,
+        OC_Multiplication =1
+
+    }
+
+    /// <summary>
+    /// 仓库单据类型
+    /// </summary>
+    public enum CargoType
+    {
+        /// <summary>
+        /// Direction of a warehouse document: 0 means none, 1 in, 2 out.
+        /// </summary>
+        None = 0,
+        In = 1,
+        Out = 2,      
+
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using TelriDor.Domain;
+using System.ComponentModel.DataAnnotations;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
+using Galbenia.Dependency;
+using TelriDor.Web.Models;
+using TelriDor.DbConnection;
+
+namespace TelriDor.Web.CommonModules.Validation.Dtype
+{
+    public interface IBillDTypeValidator : IManualValidator, ITransientDependency   
+    {
+        /// <summary>
+        /// Checks a department field; the IDbContext overload runs on the caller's connection.
+        /// </summary>
+        List<ValidationResult> Validate(object id, string name, string field);
+        List<ValidationResult> Validate(IDbContext db, object id, string name, string field);
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Text;
+using System.Data;
+using System.Linq;
+using Galbenia.Web.Script;
+using TelriDor.Utils;
+using TelriDor.Web.Models;
+using System.Collections.Generic;
+using TelriDor.Web.FrameWorks;
+using TelriDor.DbConnection;
+using TelriDor.Web.Config;
+
+namespace TelriDor.Web.Config
+{
+    public class BillTypesHelper
+    {
+        #region 商品加工单类
+        /// <summary>
+        /// 成品入库单类型
+        /// </summary>
+        public static bool IfFactBill(BillType type)
+        {
+            return type == BillType.FacProductInto || type == BillType.FacProductIntoUpdate || type == BillType.FacProductIntoCheck;
+        }
+        #endregion
+
+
+        //共享费用单类型
+        public static bool IfSharedFeeBill(BillType billType)
+        {
+            return CheckExists(billType, new BillType[] { BillType.SharedCosting, BillType.SharedReverseCost });
+        }
+
+        /// <summary>
+        /// 检查销售POS信息功能是否有效，商品模块，当前用户设置中“手机号码”有内容且“输入密码” 字段有内容，而且登录账户权限限制中【启用POS】为勾选状态
+        /// </summary>
+        /// <param name="userid"></param>
+        /// <param name="dbHelper"></param>
+        /// <returns></returns>
+        public static Boolean IsPosBill(string userid, DbHelper dbHelper)
+        {
+            StringBuilder stb = new StringBuilder();
+            stb.Append(" select count(1) isposbill from loginuser where ispos=1 and iserp=0 and etypeid=@etypeid ");
+            dbHelper.AddParameter("etypeid", userid);
+
+            // The user id is sent as a parameter. The SQL counts only rows with ispos=1 and
+            // iserp=0.
+            return Convert.ToInt32(dbHelper.ExecuteScalerSQL(stb.ToString())) > 0;
+        }
+
+        /// <summary>
+        /// 获取发票标记类型
+        /// </summary>
+        public static bool IfInvoiceBill(BillType billType)
+        {
+            return CheckExists(billType, new BillType[] { BillType.InvoiceSign, BillType.InvoiceSignUpdate });
+        }
+
+        /// <summary>
+        /// 是否为票据类单据 （票据收取 票据转出）
+        /// </summary>
+        /// <param name="billtype"></param>
+        /// <returns></returns>
+        public static bool IfReceiptBill(BillType billtype)
+        {
+            return CheckExists(billtype,
+                new BillType[] { BillType.ReceiptReceiving, BillType.ReceiptReceivingUpdate });
+        }
+
+        /// <summary>
+        /// 是否应收应付单据
+        /// </summary>
+        public static bool IfGatheringPayBill(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.ARBill, BillType.APBill });
+        }
+
+        /// <summary>
+        /// 获取移动单据
+        /// </summary>
+        /// <param name="billType"></param>
+        /// <returns></returns>
+        public static bool IfMoveBill(BillType billType)
+        {
+            return CheckExists(billType, new BillType[] { BillType.CoreSale, BillType.CorePurchase });
+        }
+
+        /// <summary>
+        /// 判断是否存在单据类型
+        /// </summary>
+        /// <param name="chkBillType">检查类型</param>
+        /// <param name="arrBillType">类型数组</param>
+        /// <returns></returns>
+        public static bool CheckExists(BillType chkBillType, BillType[] arrBillType)
+        {
+            // Plain membership test; an empty array always gives false.
+            return arrBillType.Contains(chkBillType);
+        }
+
+        /// <summary>
+        /// 获取单据类型List
+        /// </summary>
+        /// <returns></returns>
+        public static IHashObjectList GetBillTypeList()
+        {
+            return GetBillTypeList("");
+        }
+
+        public static IHashObjectList GetBillTypeList(string excludebilltypes)
+        {
+            // Without the assets option, the names of bill types 84, 85 and 78 are replaced with
+            // fixed text and only some columns are returned.
+            string strsql = UserConfigSetting.Assets == 1 ? "select * from sys_billname " :
+                "select Billtype, case billtype when 84 then '固定资产购买单'  when 85 then '固定资产变卖单' when 78 then '固定资产折旧单' else billname end as BillName,BillModule,BillModuleName,SortId,detailTable from sys_billname";
+
+            if (TelriDor.Web.Core.VersionInfo.IsS6Version() || TelriDor.Web.Core.VersionInfo.IsS9Version())
+            {
+                // The later filters append " and ...", so they need one of these WHERE clauses to
+                // have been added first. If neither version check matches, the query ends up with
+                // "and" and no "where".
+                strsql = strsql + " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
+            }
+            //商贸一代三代
+            if (TelriDor.Web.Core.VersionInfo.IsS1OrS3Version())
+            {
+                // If an edition matched both checks, a second "where" would be appended.
+                strsql = strsql + " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)";
+            }
+
+            //没有开启铺货
+            if (!UserConfigSetting.IfSType)
+                strsql = strsql + " and billtype not in (187,188)";
+
+            //没有开启核算
+            if (UserConfigSetting.Costing != 0)
+                strsql = strsql + " and billtype not in (205)";
+
+            //没有开启序列号
+            if (!ApplicationSetting.CheckCanSerial())
+                strsql = strsql + " and billtype not in (203)";
+
+            //没有发票功能
+            if (!UserConfigSetting.IsInvoice)
+                strsql = strsql + " and billtype not in (400,401,402,403,404,405)";
+
+            //排除单据
+            if (excludebilltypes != "")
+            {
+                List<int> excludeIds = new List<int>();
+                // Entries that do not parse as integers are skipped, so only numbers ever reach
+                // the SQL. For example, "12, x,15" excludes 12 and 15.
+                foreach (string item in (excludebilltypes ?? "").Split(','))
+                {
+                    int id;
+                    if (int.TryParse(item.Trim(), out id))
+                        excludeIds.Add(id);
+                }
+                // Nothing is added if every entry was invalid; a null argument also passes through
+                // to this point.
+                if (excludeIds.Count > 0)
+                    strsql = strsql + " and billtype not in(" + string.Join(",", excludeIds) + ") ";
+            }
+
+            using (var dbc = IocInstance.Resolve<IDbContextFactory>(String.Empty).Create())
+            {
+                return dbc.Select(strsql);
+            }
+        }
+
+
+    }
+}

@@ -1,0 +1,14 @@
+namespace TelriDor.Web.Config
+{
+    /// <summary>
+    /// Values start at 1, so default(OperationType) is 0 and matches no member.
+    /// </summary>
+    public enum OperationType
+    {
+        Add = 1,
+        CopyToAdd = 2,
+        Modify = 3,
+        Look = 4,
+        Class = 5
+    }
+}

@@ -1,0 +1,20 @@
+using TelriDor.Web.CoreModules.Application.Arap.SaleInvoiceBill.Dtos;
+using TelriDor.Web.Core.Bills.Dtos;
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Dtos;
+using TelriDor.SysConstants;
+
+namespace TelriDor.Web.CoreModules.Application.Arap.SaleInvoiceBill
+{
+    /// <summary>
+    /// Saving goes through ISaveBillCoreAppProvider typed to SaleInvoiceBillInput, the same input
+    /// type the validators check.
+    /// </summary>
+    public interface ISaleInvoiceBillAppService : IBillBaseAppService, ISaveBillCoreAppProvider<SaleInvoiceBillInput>
+    {
+        /// <summary>
+        /// Loads one invoice by its bill number id.
+        /// </summary>
+        SaleInvoiceBillOutput LoadBill(long billnumberId);
+    }
+}

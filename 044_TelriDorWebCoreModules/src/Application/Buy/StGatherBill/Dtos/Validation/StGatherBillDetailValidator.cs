@@ -1,0 +1,11 @@
+using TelriDor.Web.FrameWorks.Runtime.Validation;
+
+namespace TelriDor.Web.CoreModules.Application.Buy.StGatherBill.Dtos.Validation
+{
+	/// <summary>
+	/// 表体验证类
+	/// </summary>
+	public class StGatherBillDetailValidator : ValidatorBase
+	{
+	}
+}

@@ -1,0 +1,39 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using TelriDor.DbConnection.Attributes;
+using TelriDor.DbConnection.Tables;
+using TelriDor.Locations;
+using TelriDor.Models.Basic;
+using TelriDor.Tables.Attributes;
+using TelriDor.Web.Core.Arap.PaymentBill.Dtos;
+using TelriDor.Web.Core.Data.Attributes;
+using TelriDor.Web.Core.Extensions;
+using TelriDor.Web.Models;
+using JalviTec.Standard.Extensions.ORM.Dapper;
+
+namespace TelriDor.Web.CoreModules.Application.Entitys.GatheringBill
+{
+    /// <summary>
+    /// This is a struct, so assigning it or passing it copies it. Changing a copy leaves the
+    /// original untouched.
+    /// </summary>
+    public struct GatheringToSourceBillIndex
+    {
+        /// <summary>
+        /// 公司编码
+        /// </summary>
+        public int CID { get; set; }
+
+        /// <summary>
+        /// 业务编码
+        /// </summary>
+        public int BID { get; set; }
+
+        /// <summary>
+        /// 业务伙伴
+        /// </summary>
+        public int DealBID { get; set; }
+
+
+        public int ID { get; set; }
+    }
+}

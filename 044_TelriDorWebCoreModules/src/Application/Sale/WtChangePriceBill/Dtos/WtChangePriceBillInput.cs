@@ -1,0 +1,14 @@
+using TelriDor.Web.FrameWorks.Dtos;
+using TelriDor.Web.Models;
+using TelriDor.Web.Core.Billings.Resolvers;
+using TelriDor.Web.Core.Billings;
+
+namespace TelriDor.Web.CoreModules.Application.Sale.WtChangePriceBill.Dtos
+{
+    /// <summary>
+    /// 视图输入：添加或修改销售调价单
+    /// </summary>
+    public class WtChangePriceBillInput : BillEntityDto
+    {
+    }
+}

@@ -1,0 +1,52 @@
+using Castle.Core;
+using TelriDor.Web.BillPublicService.Common;
+using TelriDor.Web.BillPublicService.ValueHandle;
+using TelriDor.Web.Caches.PublicData.Abstracts;
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Core.Billings.Serials;
+using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.CoreModules.Application.Common;
+using TelriDor.Web.CoreModules.Application.Common.Caculator;
+using TelriDor.Web.CoreModules.Application.Core;
+using TelriDor.Web.CoreModules.Application.Stocks.BorrowBackBill.Dtos;
+using TelriDor.Web.CoreModules.Core.Stocks.BorrowBackBill.Domain;
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
+using TelriDor.Web.Models;
+using TelriDor.Web.Models.Bill.StocksModules;
+using TelriDor.Web.Models.Serial;
+using Galbenia.Utils.Misc.Serials;
+using AutoMapper;
+using TelriDor.Web.BillPublicService.Serial;
+
+namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBackBill
+{
+    /// <summary>
+    /// The interceptor runs parameter validation on calls, but no methods are defined here yet.
+    /// </summary>
+    [Interceptor(typeof(ParameterValidationInterceptor))]
+    public class BorrowBackBillAppService : IBorrowBackBillAppService
+    {
+        public IBorrowBackBillDomainService BorrowBackBillDomainService { get; }
+        public IPublicAppCaculator PublicAppCaculator { get; }
+        /// <summary>
+        /// This handler may be left null when it is not injected, so it must be checked before use.
+        /// </summary>
+        public TelriDor.Web.Core.Billings.ValueHandlers.IObjectMemberNullValueHandler ValueHandler { get; set; }
+
+        /// <summary>
+        /// The domain service and calculator are set once here and never change afterwards.
+        /// </summary>
+        public BorrowBackBillAppService(IBorrowBackBillDomainService borrowBackBillDomainService, IPublicAppCaculator publicAppCaculator)
+        {
+            BorrowBackBillDomainService = borrowBackBillDomainService;
+            PublicAppCaculator = publicAppCaculator;
+        }
+
+        /// <summary>
+        /// Falls back to the container-wide logger unless another one is injected.
+        /// </summary>
+        public TelriDor.ILogger Logger { get; set; } = IocInstance.Log;
+    }
+}

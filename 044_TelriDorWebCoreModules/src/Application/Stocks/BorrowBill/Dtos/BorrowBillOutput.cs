@@ -1,0 +1,17 @@
+using Galbenia.Web.Ajax;
+using TelriDor.Web.Models;
+using TelriDor.Web.CoreModules.Application.Stocks.BorrowBill.Dtos;
+using TelriDor.Web.Models.Bill.AssemblyModules;
+
+namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBill.Dtos
+{
+    /// <summary>
+    /// Empty output shape for the borrow bill.
+    /// </summary>
+    public class BorrowBillOutput
+    {
+        public BorrowBillOutput()
+        {
+        }
+    }
+}

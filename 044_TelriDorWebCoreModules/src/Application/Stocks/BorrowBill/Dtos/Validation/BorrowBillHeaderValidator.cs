@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+using TelriDor.DbConnection;
+using TelriDor.Web.CommonModules.Validation.Dtype;
+using TelriDor.Web.FrameWorks.Dtos;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
+using TelriDor.Web.CommonModules.Validation.Etype;
+
+namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBill.Dtos.Validation
+{
+    /// <summary>
+    /// Header validator for the borrow bill, with no rules declared.
+    /// </summary>
+    public class BorrowBillHeaderValidator
+    {
+    }
+}

@@ -1,0 +1,66 @@
+using TelriDor.Web.CoreModules.Application.Common.Caculator;
+using TelriDor.Web.CoreModules.Core.Stocks.StockImportBill.Domain;
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
+using Galbenia.AutoMappers;
+using Galbenia.AutoMappers.Mappers;
+using Galbenia.Web;
+using Galbenia.Web.Ajax;
+using Castle.Core;
+using TelriDor.Web.Config;
+using TelriDor.Web.BaseSelectorService;
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.Core.Common;
+using TelriDor.Web.Core.Users.FrequentUse.Domain;
+using TelriDor.Web.CoreModules.Application.Stocks.StockImportBill.Dtos;
+using TelriDor.Web.CoreModules.Core.Stocks.StockImportBill;
+using TelriDor.Web.FrameWorks.Calculator;
+using TelriDor.Web.FrameWorks.Common;
+using TelriDor.Web.BillPublicService;
+using TelriDor.Web.BillPublicService.UserDefine.Dto;
+using TelriDor.Web.Models;
+using TelriDor.Web.Models.BaseSelector;
+using TelriDor.Web.Models.Input;
+using TelriDor.Web.Models.Serial;
+
+using TelriDor.Web.Core.Billings.ValueHandlers;
+using TelriDor.Web.FrameWorks.Dtos;
+
+namespace TelriDor.Web.CoreModules.Application.Stocks.StockImportBill
+{
+    /// <summary>
+    /// Method parameters are checked by the validation interceptor before any method body runs.
+    /// </summary>
+    [Interceptor(typeof(ParameterValidationInterceptor))]
+    public class StockImportBillAppService : IStockImportBillAppService
+    {
+
+        /// <summary>
+        /// Set only through the constructor and read-only afterwards.
+        /// </summary>
+        public IStockImportBillDomainService StockImportBillDomainService { get; }
+        public IPublicAppCaculator PublicAppCaculator { get; }
+
+        /// <summary>
+        /// Optional and set by property injection. Callers should guard for null, as the stock
+        /// check service does with ?.
+        /// </summary>
+        public IObjectMemberNullValueHandler ValueHandler { get; set; }
+
+        /// <summary>
+        /// Defaults to the shared container logger, but the container or a caller may replace it.
+        /// </summary>
+        public ILogger Logger { get; set; } = IocInstance.Log;
+
+        /// <summary>
+        /// Both dependencies come from the container through constructor injection.
+        /// </summary>
+        public StockImportBillAppService(IStockImportBillDomainService stockImportBillDomainService, IPublicAppCaculator publicAppCaculator)
+        {
+            StockImportBillDomainService = stockImportBillDomainService;
+            PublicAppCaculator = publicAppCaculator;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using TelriDor.Web.CoreModules.Core.Buy.StGatherBill.Domain;
+using TelriDor.Web.CoreModules.Core.Common.DataModel.Objects;
+using TelriDor.Web.CoreModules.Core.Common.Enums.Enums.Customer;
+
+namespace TelriDor.Web.CoreModules.Core.Buy.StGatherBill.Domain
+{
+    /// <summary>
+    /// The collection document record has no state yet. The validator and service each hold an
+    /// instance of it.
+    /// </summary>
+    public class StGatherBillEntity
+    {
+        public StGatherBillEntity()
+        {
+           
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using TelriDor.Web.CoreModules.Core.Buy.StSendBill.Domain;
+using TelriDor.Web.CoreModules.Core.Common.DataModel.Objects;
+using TelriDor.Web.CoreModules.Core.Common.Enums.Enums.Customer;
+using TelriDor.Web.CoreModules.Core.Buy.StSendBill.Enums;
+
+namespace TelriDor.Web.CoreModules.Core.Buy.StSendBill.Domain
+{
+    /// <summary>
+    /// The store delivery document record has no state yet. The validator and service each hold an
+    /// instance of it.
+    /// </summary>
+    public class StSendBillEntity
+    {
+        public StSendBillEntity()
+        {
+           
+        }
+    }
+}

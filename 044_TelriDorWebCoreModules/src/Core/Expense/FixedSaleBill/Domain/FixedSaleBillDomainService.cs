@@ -1,0 +1,120 @@
+using Galbenia.Dependency;
+using System;
+using TelriDor.Web.Core.Common;
+using TelriDor.Web.CoreModules.Core.Common.Domain;
+using TelriDor.Web.CoreModules.Core.Common.Validation;
+using TelriDor.Web.CoreModules.Core.Expense.FixedSaleBill.Validation;
+using TelriDor.Web.Core.Logger;
+using System.Transactions;
+using TelriDor.DbConnection;
+using System.Linq.Expressions;
+using JalviTec.ORM;
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.CoreModules.Core.Expense.FixedSaleBill.Domain;
+
+namespace TelriDor.Web.CoreModules.Core.Expense.FixedSaleBill.Domain
+{
+    /// <summary>
+    /// 购销固定费用单的领域服务
+    /// </summary>
+    public class FixedSaleBillDomainService : IFixedSaleBillDomainService, ITransientDependency
+    {
+        protected IDbContext IDbContext { get; set; }
+        protected FixedSaleBillEntity FixedSaleBillEntity { get; set; }
+        /// <summary>
+        /// 数据访问对象的工厂接口
+        /// </summary>
+        protected IDbContextFactory DbContextFacotry { get; }
+
+        protected BaseDomainService BaseUtil { get; set; }
+
+        public ILogger Logger { get; set; } = IocInstance.Log;
+
+        protected IFixedSaleBillDomainValidator Validator { get; set; }
+
+        /// <summary>
+        /// Only the factory is injected. A new context is created for each Save or Pass call.
+        /// </summary>
+        public FixedSaleBillDomainService(IDbContextFactory dbContextFacotry)
+        {
+            this.DbContextFacotry = dbContextFacotry;
+        }
+
+        /// <summary>
+        /// 购销固定费用单保存
+        /// </summary>
+        /// <returns></returns>
+        public BillHandleResult Save(FixedSaleBillEntity entity)
+        {
+            // Rejects a null bill before any context or transaction is opened, so nothing has to
+            // be rolled back.
+            if (entity == null) { throw new NullReferenceException("entity"); }
+
+            // The context is stored in a field so other members of the instance can use it. The
+            // using block disposes it after commit, rollback or return. Because state sits in
+            // fields, one instance must not serve two calls at once.
+            using (IDbContext dbContext = this.IDbContext = DbContextFacotry.Create())
+            {
+                dbContext.BeginTransaction();
+                try
+                {   
+                    this.FixedSaleBillEntity = entity;
+                    // Commit comes last, so the bill is written only if every step before it
+                    // succeeds.
+                    dbContext.Commit();
+                }
+                catch (BillHandleResultException exp)
+                {
+                    // A bill-level failure is rolled back and handed back as a result object, not
+                    // thrown, so the caller gets the message directly.
+                    dbContext.Rollback();
+                    return exp.HandleResult;
+                }
+                catch
+                {
+                    // Any other exception is rolled back first and then rethrown with its original
+                    // stack intact.
+                    dbContext.Rollback();
+                    throw;
+                }
+
+                // The success result carries the bill number id from the entity that was just
+                // handled.
+                return new BillHandleResult() { BillNumberid = this.FixedSaleBillEntity.BillNumberId, Type = MsgType.LogMsg, Message = "单据保存成功！" };
+            }
+        }
+
+        /// <summary>
+        /// Posting uses the same transaction and error rules as Save; only the success message
+        /// differs.
+        /// </summary>
+        public BillHandleResult Pass(FixedSaleBillEntity entity)
+        {
+            if (entity == null) { throw new NullReferenceException("entity"); }
+
+            using (IDbContext dbContext = this.IDbContext = DbContextFacotry.Create())
+            {
+                dbContext.BeginTransaction();
+                try
+                {
+                    this.FixedSaleBillEntity = entity;
+                    dbContext.Commit();
+                }
+                catch (BillHandleResultException exp)
+                {
+                    dbContext.Rollback();
+                    return exp.HandleResult;
+                }
+                catch
+                {
+                    dbContext.Rollback();
+                    throw;
+                }
+
+                return new BillHandleResult() { BillNumberid = this.FixedSaleBillEntity.BillNumberId, Type = MsgType.LogMsg, Message = "单据过账成功！" };
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelriDor.Web.CoreModules.Core.Stocks.BorrowBackBill.Domain
+{
+    /// <summary>
+    /// 单据实体
+    /// </summary>
+    public class BorrowBackBillEntity { }
+}

@@ -1,0 +1,7 @@
+namespace TelriDor.Web.CoreModules.Core.Stocks.LendBill.Domain
+{
+    /// <summary>
+    /// 单据实体
+    /// </summary>
+    public class LendBillEntity { }
+}

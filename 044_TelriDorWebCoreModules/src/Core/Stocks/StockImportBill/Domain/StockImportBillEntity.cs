@@ -1,0 +1,9 @@
+namespace TelriDor.Web.CoreModules.Core.Stocks.StockImportBill.Domain
+{
+    /// <summary>
+    /// "进货单据"领域对象
+    /// </summary>
+    public class StockImportBillEntity
+    {
+    }
+}

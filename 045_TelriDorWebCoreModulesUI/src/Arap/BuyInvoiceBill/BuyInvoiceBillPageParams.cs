@@ -1,0 +1,8 @@
+using TelriDor.Web.Core.Pages;
+
+namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
+{
+    public class BuyInvoiceBillPageParams : BillPageBaseParams
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using TelriDor.Web.CoreModules.Application.Common.Dtos;
+namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
+{
+    public class GatheringBillHeaderDto:BillHeaderDto
+    {
+        /// <summary>
+        /// 1资金账户 2存款账户
+        /// </summary>
+        public int SettleStyle { get; set; }
+    }
+}

@@ -1,0 +1,45 @@
+using TelriDor.Web.Core.Operator.Power;
+
+namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
+{
+    public enum GatheringBillPagePowerItem
+    {
+        /// <summary>
+        /// 查看权限
+        /// </summary>
+        [Power("收款单查看权限")]
+        SeePage,
+        /// <summary>
+        /// 录入
+        /// </summary>
+        [Power("收款单录入")]
+        SaveDraft,
+        /// <summary>
+        /// 修改
+        /// </summary>
+        [Power("收款单修改")]
+        Modify,
+        /// <summary>
+        /// 过账
+        /// </summary>
+        [Power("收款单过账")]
+        Pass,
+        /// <summary>
+        /// 调阅
+        /// </summary>
+        [Power("收款单调阅")]
+        Load,
+        /// <summary>
+        /// 删除
+        /// </summary>
+        [Power("收款单删除")]
+        Delete,
+        [Power("打印")]
+        Print,
+        [Power("导入")]
+        Import,
+        [Power("导出")]
+        Export
+
+    }
+}

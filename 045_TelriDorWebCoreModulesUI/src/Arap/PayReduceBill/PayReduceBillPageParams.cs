@@ -1,0 +1,11 @@
+using TelriDor.Web.Core.Pages;
+
+namespace TelriDor.Web.CoreModules.UI.Arap.PayReduceBill
+{
+	/// <summary>
+	/// 单据查看页的参数
+	/// </summary>
+	public class PayReduceBillPageParams : BillPageBaseParams
+	{
+	}
+}

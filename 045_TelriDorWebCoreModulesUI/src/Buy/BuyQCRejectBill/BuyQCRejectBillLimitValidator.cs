@@ -1,0 +1,95 @@
+using Galbenia.Dependency;
+using Galbenia.Web;
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Script;
+using TelriDor.Web.BillPublicService.Auditing;
+using TelriDor.Web.BillPublicService.Common;
+using TelriDor.Web.BillPublicService.Common.Dto;
+using TelriDor.Web.BillPublicService.Common.Dto.FifoMacthDetail;
+using TelriDor.Web.BillPublicService.Common.Dto.MultipleAccount.AccountDto;
+using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
+using TelriDor.Web.BillPublicService.Common.Dto.Unit;
+using TelriDor.Web.BillPublicService.CoreData;
+using TelriDor.Web.BillPublicService.Print;
+using TelriDor.Web.BillPublicService.Print.Dto;
+using TelriDor.Web.BillPublicService.Unit.Dto;
+using TelriDor.Web.CommonModules.Print.Dto;
+using TelriDor.Web.CoreModules.Application.Buy.BuyQCRejectBill;
+using TelriDor.Web.CoreModules.Application.Buy.BuyQCRejectBill.Dtos;
+using TelriDor.Web.Config;
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.Core.Framework;
+using TelriDor.Web.Core.IoC;
+using TelriDor.Web.Core.Operator;
+using TelriDor.Web.Core.Operator.Power;
+using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Extensions.Core;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
+using TelriDor.Web.Logger.BillOperationLog;
+using TelriDor.Web.Models;
+using TelriDor.Web.Models.Auditing;
+using TelriDor.Web.Core.Operator.Atype;
+
+namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
+{
+    public class BuyQCRejectBillLimitValidator : ValidatorIsVisit, ILimitValidator, ITransientDependency, IPageContextWithLimitSettings
+    {
+        public BuyQCRejectBillLimitValidator()
+        {
+        }
+
+        public bool Invoke(ILimitData data)
+        {
+            var param = data.PageParams as BuyQCRejectBillPageParams;
+            var powerEnum = (BuyQCRejectBillPagePowerItem)data.LimitEnum;
+            if (powerEnum == BuyQCRejectBillPagePowerItem.SeePage)
+            {
+                return IsVisit((int)BillType.BuyPQSend, param.BillNumberId, "Bill_BuyPQIndex", LimitSetting.LIMIT_BUY_PQSEND_BILL, false, LimitSetting.LIMIT_BUY_ORDER_VIEW, false);
+            }
+            else if (powerEnum == BuyQCRejectBillPagePowerItem.SaveDraft)
+            {
+                if (getBillNumberID(data) > 0)
+                {
+                    return LimitSetting.LIMIT_BUY_PQSEND_MODIFY;
+                }
+                else
+                {
+                    return LimitSetting.LIMIT_BUY_PQSEND_BILL;
+                }
+            }
+            else if (powerEnum == BuyQCRejectBillPagePowerItem.Modify)
+            {
+                return LimitSetting.LIMIT_BUY_PQSEND_MODIFY;
+            }
+            else if (powerEnum == BuyQCRejectBillPagePowerItem.Delete)
+            {
+                return LimitSetting.LIMIT_BUY_PQSEND_DELETE;
+            }
+            else if (powerEnum == BuyQCRejectBillPagePowerItem.Print)
+            {
+                return LimitSetting.LIMIT_BUY_PQSEND_BILL_PRINT;
+            }
+            else if (powerEnum == BuyQCRejectBillPagePowerItem.Export)
+            {
+                return LimitSetting.LIMIT_BUY_PQSEND_EXPORT;
+            }
+            else
+            {
+                return true;
+            }
+        }
+
+        public BinderLimitList DataBind(IPageController controller)
+        {
+            var list = new BinderLimitList();
+            list.AddItems("LimitSetting_BILL", LimitSetting.LIMIT_BUY_PQSEND_BILL);
+            list.AddItems("LimitSetting_PRINT", LimitSetting.LIMIT_BUY_REJECTIONNOTICE_PRINT);
+            list.AddItems("LimitSetting_EXPORT", LimitSetting.LIMIT_BUY_PQSEND_EXPORT);
+            list.AddItems("LimitSetting_MODIFY", LimitSetting.LIMIT_BUY_PQSEND_MODIFY);
+            list.AddItems("LimitSetting_VIEW", LimitSetting.LIMIT_BUY_PQSEND_VIEW);
+            list.AddItems("LimitSetting_DELETE", LimitSetting.LIMIT_BUY_PQSEND_DELETE);
+            return list;
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill { 
+
+}

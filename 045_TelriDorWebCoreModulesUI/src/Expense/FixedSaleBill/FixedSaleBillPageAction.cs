@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using TelriDor.Web.Core.Operator.Power;
+using TelriDor.Web.Config;
+
+namespace TelriDor.Web.CoreModules.UI.Expense.FixedSaleBill
+{
+    /// <summary>
+    /// Save is granted only when the base Save permission holds and the user can either create or
+    /// modify fixed-asset sale bills.
+    /// </summary>
+    public class FixedSaleBillPageAction : BasePageLimitAction<FixedSaleBillPagePowerItem>
+    {
+        public override List<LimitItem> GetLimitItem()
+        {
+            var pageValue = new List<LimitItem>
+            {
+                new LogicItemAction(() => this[FixedSaleBillPagePowerItem.Save] && (   //判断保存时是否有保存权限
+                                                      LimitSetting.LIMIT_FIXED_SALE_ITEMS_BILL 
+                                                   || LimitSetting.LIMIT_FIXED_SALE_ITEMS_MODIFY))
+                {
+                    ParamName = "save"
+                }
+            };
+            return pageValue;
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using TelriDor.Web.Core.Operator.Power;
+using TelriDor.Web.Core.Page.Power.PagePowerItem.Default;
+
+namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
+{
+    /// <summary>
+    /// 现金费用单权限点
+    /// </summary>
+    public enum MoveMoneyBillPagePowerItem
+    {
+        /// <summary>
+        /// Implicit values give SeePage = 0 through Export = 8. Keep the order stable and append
+        /// any new points.
+        /// </summary>
+        [Power("现金费用单查看权限", false)]
+        SeePage,
+
+        [Power("现金费用单录入", false)]
+        SaveDraft,
+
+        [Power("现金费用单修改", false)]
+        Modify,
+
+        [Power("现金费用单过账", false)]
+        Pass,
+
+        [Power("现金费用单调阅", false)]
+        Load,
+
+        [Power("现金费用单删除", false)]
+        Delete,
+
+        /// <summary>
+        /// Print, Import and Export share label text with other bills and are identified by this
+        /// enum type.
+        /// </summary>
+        [Power("打印", false)]
+        Print,
+
+        [Power("导入", false)]
+        Import,
+
+        [Power("导出", false)]
+        Export
+    }
+}

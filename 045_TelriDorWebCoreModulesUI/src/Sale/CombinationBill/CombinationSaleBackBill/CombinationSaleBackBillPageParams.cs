@@ -1,0 +1,13 @@
+using TelriDor.Web.Core.Pages;
+using TelriDor.Web.FrameWorks.MVC;
+
+namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBackBill
+{
+	/// <summary>
+	/// 组合装销售退货单页面参数
+	/// </summary>
+	public class CombinationSaleBackBillPageParams : BillPageBaseParams
+	{
+
+	}
+}

@@ -1,0 +1,58 @@
+using TelriDor.Web.Core.Operator.Power;
+
+namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
+{
+    /// <summary>
+    /// 组合品销售出库单权限项
+    /// </summary>
+    public enum CombinationSaleBillPagePowerItem
+    {
+        /// <summary>
+        /// 查看权限
+        /// </summary>
+        [Power("组合品销售出库单查看权限")]
+        SeePage,
+
+        /// <summary>
+        /// 录入
+        /// </summary>
+        [Power("组合品销售出库单录入")]
+        SaveDraft,
+
+        /// <summary>
+        /// 修改
+        /// </summary>
+        [Power("组合品销售出库单修改")]
+        Modify,
+
+        /// <summary>
+        /// 过账
+        /// </summary>
+        [Power("组合品销售出库单过账")]
+        Pass,
+
+        /// <summary>
+        /// 查询
+        /// </summary>
+        [Power("组合品销售出库单调阅")]
+        Load,
+
+        /// <summary>
+        /// 删除
+        /// </summary>
+        [Power("组合品销售出库单删除")]
+        Delete,
+
+        /// <summary>
+        /// 打印
+        /// </summary>
+        [Power("打印")]
+        Print,
+
+        /// <summary>
+        /// 导出
+        /// </summary>
+        [Power("导出")]
+        Export,
+    }
+}

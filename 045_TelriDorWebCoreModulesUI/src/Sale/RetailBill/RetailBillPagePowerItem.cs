@@ -1,0 +1,59 @@
+using TelriDor.Web.Core.Operator.Power;
+
+namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
+{
+    /// <summary>
+    /// 零售单权限项
+    /// </summary>
+
+    public enum RetailBillPagePowerItem
+    {
+        /// <summary>
+        /// 查看权限
+        /// </summary>
+        [Power("零售单查看权限")]
+        SeePage,
+
+        /// <summary>
+        /// 录入
+        /// </summary>
+        [Power("零售单录入")]
+        SaveDraft,
+
+        /// <summary>
+        /// 修改
+        /// </summary>
+        [Power("零售单修改")]
+        Modify,
+
+        /// <summary>
+        /// 过账
+        /// </summary>
+        [Power("零售单过账")]
+        Pass,
+
+        /// <summary>
+        /// 查询
+        /// </summary>
+        [Power("零售单调阅")]
+        Load,
+
+        /// <summary>
+        /// 删除
+        /// </summary>
+        [Power("零售单删除")]
+        Delete,
+
+        /// <summary>
+        /// 打印
+        /// </summary>
+        [Power("打印")]
+        Print,
+
+        /// <summary>
+        /// 导出
+        /// </summary>
+        [Power("导出")]
+        Export,
+    }
+}

@@ -1,0 +1,27 @@
+using TelriDor.Web.Core.Operator.Power;
+
+namespace TelriDor.Web.CoreModules.UI.Stocks.BorrowBackBill
+{
+    /// <summary>
+    /// 借货退回权限项
+    /// </summary>
+
+    public enum BorrowBackBillPowerItem
+    {
+        /// <summary>
+        /// 保存
+        /// </summary>
+        [Power("保存")]
+        Save,
+        /// <summary>
+        /// 删除
+        /// </summary>
+        [Power("删除")]
+        Delete,
+        /// <summary>
+        /// 打印
+        /// </summary>
+        [Power("打印")]
+        Print
+    }
+}

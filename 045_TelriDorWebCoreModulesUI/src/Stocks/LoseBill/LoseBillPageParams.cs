@@ -1,0 +1,11 @@
+using TelriDor.Web.Core.Pages;
+
+namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
+{
+    public class LoseBillPageParams : BillPageBaseParams
+    {
+        public LoseBillPageParams()
+        {
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using TelriDor.Web.Core.Operator.Power;
+
+namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
+{
+    /// <summary>
+    /// 其他出库单权限项
+    /// </summary>
+    public enum OtherOutBillPagePowerItem
+    {
+        /// <summary>
+        /// 查看权限
+        /// </summary>
+        [Power("其他出库单查看权限")]
+        SeePage,
+
+        /// <summary>
+        /// 录入
+        /// </summary>
+        [Power("其他出库单录入")]
+        SaveDraft,
+
+        /// <summary>
+        /// 修改
+        /// </summary>
+        [Power("其他出库单修改")]
+        Modify,
+
+        /// <summary>
+        /// 过账
+        /// </summary>
+        [Power("其他出库单过账")]
+        Pass,
+
+        /// <summary>
+        /// 查询
+        /// </summary>
+        [Power("其他出库单调阅")]
+        Load,
+
+        /// <summary>
+        /// 删除
+        /// </summary>
+        [Power("其他出库单删除")]
+        Delete,
+
+        /// <summary>
+        /// 打印
+        /// </summary>
+        [Power("打印")]
+        Print,
+
+        /// <summary>
+        /// 导出
+        /// </summary>
+        [Power("导出")]
+        Export,
+
+        /// <summary>
+        /// 审核
+        /// </summary>
+        [Power("审核")]
+        Auditing,
+    }
+}

@@ -1,0 +1,224 @@
+using System;
+using Galbenia.Dependency;
+using TelriDor.DbConnection;
+using TelriDor.Web.BillPublicService.Auditing;
+using TelriDor.Web.BillPublicService.OriginateBillService;
+using TelriDor.Web.BillPublicService.VchCode;
+using TelriDor.Web.CoreModules.Application.Sale.RetailBackBill;
+using TelriDor.Web.CoreModules.Application.Sale.SaleOrder;
+using TelriDor.Web.CoreModules.Core.Buy.OutPurchaseBill.Domain;
+using TelriDor.Web.CoreModules.Core.Sale.BackBill.Domain;
+using TelriDor.Web.CoreModules.Core.Sale.BackBill.Dtos;
+using TelriDor.Web.CoreModules.Core.Sale.EnterBill.Domain;
+using TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain;
+using TelriDor.Web.CoreModules.Application.Sale.RetailBackBill.Dtos;
+using TelriDor.Web.CoreModules.Core.Sale.SaleOrder.Domain;
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Models.Auditing;
+using TelriDor.Web.Models.Bill;
+using TelriDor.Web.Models.Bill.SaleModules;
+using AutoMapper;
+using TelriDor.Web.CoreModules.Application.Sale.RetailBill;
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.WebBillTasks;
+using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain;
+using TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos;
+using TelriDor.Web.Logger.BillOperationLog;
+using TelriDor.Web.Models;
+using TelriDor.Web.Config;
+using TelriDor.Web.CoreModules.Core.Common;
+using TelriDor.Web.Extensions;
+using GalbeniaV4.Linq;
+using TelriDor.Web.CommonModules.Log;
+using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
+using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
+
+namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
+{
+    /// <summary>
+    /// This name is the key this checker is registered under in the container; renaming it changes
+    /// which key resolves it.
+    /// </summary>
+    [IocServiceNamed("RETAILSALE_VCHTYPE_AUDIT")]
+    public class BasRetailBillCheckService : CommonCheckAudit, ICheckBasInfoAppProvider, ITransientDependency
+    {
+
+
+        /// <summary>
+        /// Runs the pre-approval checks in a fixed order and stops at the first failure, returning
+        /// that check's message. Only a bill that passes every check reaches Auditing.
+        /// </summary>
+        public AuditResult CheckBacthAduit(long BillNumberID, int billtype, IDbContext db)
+        {
+            var dto = CheckBasInfo(BillNumberID, billtype, db);
+            AuditResult auditResult = new AuditResult();
+            string str = "";
+
+            // A null result means the basic bill info could not be loaded, so the shared Error
+            // text is returned.
+            if (dto == null)
+            {
+                auditResult.Issuccess = false;
+                auditResult.Message = Error;
+                return auditResult;
+            }
+            if (!CheckEmployee(dto.BillCode, dto.EID, db, out str))
+            {
+                auditResult.Issuccess = false;
+                auditResult.Message = str;
+                return auditResult;
+            }
+            if (!CheckDepartment(dto.BillCode, dto.DID, db, out str))
+            {
+                auditResult.Issuccess = false;
+                auditResult.Message = str;
+                return auditResult;
+            }
+            // The issuing partner is checked with mode 0 and the settlement partner with mode 1.
+            if (!CheckBType(dto.BillCode, dto.BID, db, 0, out str, false))
+            {
+                auditResult.Issuccess = false;
+                auditResult.Message = str;
+                return auditResult;
+            }
+            if (!CheckBType(dto.BillCode, dto.DealBID, db, 1, out str, false))
+            {
+                auditResult.Issuccess = false;
+                auditResult.Message = str;
+                return auditResult;
+            }
+            // A sale is checked against its outbound warehouse KOutID with mode 1. The return
+            // checker uses KInID with mode 0.
+            if (!CheckStock(dto.BillCode, dto.KOutID, db, 1, out str))
+            {
+                auditResult.Issuccess = false;
+                auditResult.Message = str;
+                return auditResult;
+            }
+
+            // Approval status is checked after all master-data checks, so bad references are
+            // reported first.
+            if (!CheckAuditStutas(dto.BillCode, dto.IfAudit, out str))
+            {
+                auditResult.Issuccess = false;
+                auditResult.Message = str;
+                return auditResult;
+            }
+
+            auditResult = Auditing(dto.BillCode, dto.BillNumberID, db);
+            return auditResult;
+        }
+        /// <summary>
+        /// Loads the full bill, maps it to audit parameters and verifies it. The maker step runs
+        /// only on success with AuditType "WaitAudit". Any exception, including from MakerPass,
+        /// becomes a failed result naming the bill code.
+        /// </summary>
+        public AuditResult Auditing(string BillCode, long billNumberID, IDbContext db)
+        {
+            AuditResult result = new AuditResult();
+            try
+            {
+
+
+
+
+                var _RetailBillAppSer = IocInstance.Resolve<IRetailBillAppService>("");
+                RetailBill_LoadBillDto retailBillDto = _RetailBillAppSer.LoadBill(billNumberID);
+
+                if (retailBillDto == null)
+                {
+                    result.Issuccess = false;
+                    result.Message = Error;
+                    return result;
+                }
+                // A loaded bill whose BillNumberID is zero or negative is treated as not found.
+                if (retailBillDto.BillNumberID <= 0)
+                {
+                    result.Issuccess = false;
+                    result.Message = Error;
+                    return result;
+                }
+
+                // The mapper is built on every call. Both the header and detail maps are needed so
+                // the detail rows map along with the header.
+                var mapper = new MapperConfiguration(configExpression =>
+                {
+                    configExpression.CreateMap<RetailBill_LoadBillDto, AuditingReasonParams>();
+                    configExpression.CreateMap<RetailBill_LoadBillDto_Detail, AuditingReasonDetailsParams>();
+                }).CreateMapper();
+                //审核预处理
+                var auditingParam = mapper.Map<RetailBill_LoadBillDto, AuditingReasonParams>(retailBillDto);
+                //根据单据状态处理消息
+                var auditResult = AuditingVerify(retailBillDto.BillCode, auditingParam, db);
+                //修改单据
+                if (auditResult.Issuccess && auditResult.AuditType == "WaitAudit")
+                {
+                    // Reached only for an exact "WaitAudit" match. Other states return the verify
+                    // result unchanged.
+                    MakerPass(billNumberID, retailBillDto);
+                }
+                return auditResult;
+            }
+            catch (Exception ex)
+            {
+                result.Issuccess = false;
+                result.Message = "【" + BillCode + "】：单据信息存在错误，无法提交审核！";
+                return result;
+            }
+        }
+        
+        /// <summary>
+        /// Submits the sale under its maker with type P_RetailSale. The Verify log is written
+        /// whatever MakerAudit returns.
+        /// </summary>
+        public void MakerPass(long BillNumberId, RetailBill_LoadBillDto input)
+        {
+            var auditor = IocInstance.Resolve<IBillAuditingActionManager>("");
+            var result = auditor.MakerAudit(new AuditingWayOfMakerParams()
+            {
+                BillNumberID = BillNumberId,
+                BillType = BillType.P_RetailSale,
+                Maker = input.Maker
+            });
+            //记录日志
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Verify_RetailSale, true);
+            // Only final approval (审定) writes the approval log and can lead to automatic posting.
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.审定)
+            {
+
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing_RetailSale, true);
+                // Automatic posting needs both a draft bill and the auto-pass limit setting.
+                if (input.Draft)
+                {
+                    //检测是否满足批量过账条件
+                    if (LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
+                    {
+                        var PassDetail = new BillBatchPassInfoDetail()
+                        {
+                            BillNumberID = input.BillNumberID,
+                            BillType = input.BillType,
+                            BillCode = input.BillCode,
+                            BillDate = Convert.ToDateTime(input.BillDate),
+                            BillTime = input.BillTime,
+                            DealBID = input.DealBID,
+                            BID = input.BID,
+                            DID = input.DID,
+                            EID = input.EID,
+                            NTotalMoney = input.NTotalMoney,
+                        };
+                        // The detail is packed into a batch before posting; the second argument 0
+                        // is passed as-is.
+                        var rs = BatchPassBill(PacketPassBill(PassDetail), 0);
+                        if (rs.Result.Type == MsgType.Success)
+                        {
+                            // Logged only when posting returns Success. A failed post does not
+                            // undo the approval.
+                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass_RetailSale, false);
+                        }
+                    }
+                }
+            }
+
+        }
+    }
+}

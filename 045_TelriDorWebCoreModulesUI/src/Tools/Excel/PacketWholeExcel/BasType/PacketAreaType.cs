@@ -1,0 +1,122 @@
+using Galbenia.Dependency;
+using TelriDor;
+using TelriDor.Web.BasicConfigModules.Domain.UserDefine;
+using TelriDor.Web.BillPublicService.UserDefine;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketDefineColumn;
+using TelriDor.Web.CoreModules.UI.Tools.PrintTemplateTool.Column;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.SS.Util;
+using NPOI.XWPF.UserModel;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
+{
+    /// <summary>
+    /// 区域模板
+    /// </summary>
+    [IocServiceNamed("AreaType_PacketExcel")]
+    public class PacketAreaType : ExcelHelper, IPacketAppManger, ITransientDependency
+    {
+        /// <summary>
+        /// Appends the area custom columns after the last existing column in row 1, then labels and
+        /// merges their group in row 0. Errors come back in the result and are never thrown.
+        /// </summary>
+        public ResultOutput PacketBaseExcel(string sourceFilePath, IList<UserDefineColumnDto> definelist, string newFilePath)
+        {
+            ResultOutput output = new ResultOutput();
+            try
+            {
+                if (!File.Exists(sourceFilePath))
+                {
+                    output.Code = "ERROR";
+                    output.Msg = "文件不存在";
+                    return output;
+                }
+
+                var ExcelType = GetExcelType(sourceFilePath);
+
+                IWorkbook workbook = null;
+
+                using (var fileStream = File.Open(sourceFilePath, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    workbook = CreateWorkBook(ExcelType, fileStream);
+
+                    ISheet sheet = null;
+
+                    sheet = workbook.GetSheetAt(0);
+                    if (sheet == null)
+                    {
+                        output.Code = "ERROR";
+                        output.Msg = "Excel中的工作薄不存在";
+                        return output;
+                    }
+
+                    IRow firstrow = sheet.GetRow(0);
+                    IRow secondrow = sheet.GetRow(1);
+                    ExcelCreateDetailCell(sheet, workbook, secondrow, firstrow, definelist);
+                    AddMergedDetailRegion(sheet, secondrow, firstrow, definelist);
+                }
+
+                // OpenWrite does not truncate an existing file at newFilePath.
+                using (FileStream fileStreams = File.OpenWrite(newFilePath))
+                {
+                    workbook.Write(fileStreams, false);
+                    fileStreams.Close();
+                }
+
+                workbook = null;
+                output.ResultData = newFilePath;
+            }
+            catch (Exception ex)
+            {
+                output.Code = "ERROR";
+                output.Msg = ex.Message;
+            }
+
+            return output;
+        }
+
+        public static void ExcelCreateDetailCell(ISheet sheet, IWorkbook workbook, IRow headrow, IRow firstrow, IList<UserDefineColumnDto> definelist)
+        {
+            // Cells.Count() is used as the insert position, so the custom columns go after the
+            // last cell and are never spliced into the middle. This assumes row 1 has no gaps.
+            var pos = headrow.Cells.Count();
+            AddBaseUseDefine(workbook, definelist, headrow, firstrow, pos);
+
+        }
+
+        /// <summary>
+        /// 有自定义列时 在备注后的首行标记【自定义属性】并合并自定义列表头
+        /// </summary>
+        /// <param name="sheet"></param>
+        /// <param name="headrow"></param>
+        /// <param name="firstrow"></param>
+        /// <param name="definelist"></param>
+        public static void AddMergedDetailRegion(ISheet sheet, IRow headrow, IRow firstrow, IList<UserDefineColumnDto> definelist)
+        {
+            // The custom columns are expected to start right after the remark column. If that
+            // caption is missing, pos is -1 and the label lands in column 0.
+            var pos = headrow.Cells.FindIndex(s => s.StringCellValue == "备注");
+            if (definelist.Count > 0)
+            {
+                firstrow.GetCell(pos + 1).SetCellValue("自定义属性");
+                // A single custom column is not merged, since a region needs at least two cells.
+                if (definelist.Count > 1)
+                {
+                    sheet.AddMergedRegion(new CellRangeAddress(0, 0, pos + 1, headrow.LastCellNum - 1));
+                }
+
+            }
+        }
+
+        public  void PackTableColumn(List<Column> tableColumn, int exceType,List<UdColumn> defineList)
+        {
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using Galbenia.Dependency;
+using TelriDor.ResultOutput;
+using TelriDor.Web.BillPublicService.UserDefine;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.SS.Util;
+using NPOI.XSSF.UserModel;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
+{
+    /// <summary>
+    /// Registered under the name "Equipment_PacketExcel", so callers resolve this template filler
+    /// by that key. The anchor header is "说明".
+    /// </summary>
+    [IocServiceNamed("Equipment_PacketExcel")]
+    public class PacketEquipment : ExcelHelper, IPacketAppManger, ITransientDependency
+    {
+        /// <summary>
+        /// Returns an error result for a missing file and never throws. Any exception, including
+        /// one from NPOI or from a missing row or cell, ends in the catch below. Only a successful
+        /// save puts the output path in ResultData.
+        /// </summary>
+        public ResultInfo PacketBaseExcel(string sourceFilePath, IList<UserDefineColumnDto> definelist, string newFilePath)
+        {
+            //返回实体
+            ResultInfo result = new ResultInfo();
+            try
+            {
+                //路径错误，返回错误
+                if (!File.Exists(sourceFilePath))
+                {
+                    result.Code = "ERROR";
+                    result.Msg = "文件不存在";
+                    return result;
+                }
+                //返现excel版本
+                int excelType = GetExcelType(sourceFilePath);
+
+                //声明貌似表
+                IWorkbook workbook = null;
+
+                // The file's existence is checked above, so OpenOrCreate only opens it here, and
+                // Read access leaves the template unchanged. The workbook is fully loaded before
+                // this stream is disposed.
+                using (FileStream readerStream = File.Open(sourceFilePath, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    //获取
+                    workbook = CreateWorkBook(excelType, readerStream);
+                    //工作薄，获取第一个
+                    ISheet sheet = null;
+                    sheet = workbook.GetSheetAt(0);
+                    //不存在报错
+                    if (sheet == null)
+                    {
+                        result.Code = "ERROR";
+                        result.Msg = "Excel中的工作薄不存在";
+                        return result;
+                    }
+                    //第一行
+                    IRow headrow = sheet.GetRow(0);
+                    // Row 1 is passed below as the first row argument, so the helpers' parameter
+                    // named headrow receives row 1 and the one named firstrow receives row 0.
+                    IRow firstrow = sheet.GetRow(1);
+                    //插入数据
+                    ExcelCreateDetailCell(sheet, workbook, firstrow, headrow, definelist);
+                    // Runs after the columns are added, so the merge's right edge takes in the new
+                    // columns.
+                    AddMergedDetailRegion(sheet, firstrow, headrow, definelist);
+                }
+
+                //写入文件
+                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                {
+                    // Writes to a separate path, so the stored template can be reused for the next
+                    // request.
+                    workbook.Write(fileStream);
+                    fileStream.Close();
+                }
+                workbook = null;
+                result.ResultData = newFilePath;
+                return result;
+            }
+            catch (Exception ex)
+            {
+                result.Code = "ERROR";
+                result.Msg = ex.Message;
+                return result;
+
+            }
+        }
+        /// <summary>
+        /// 添加自定义属性列
+        /// </summary>
+        public static void ExcelCreateDetailCell(ISheet sheet, IWorkbook workbook, IRow headrow, IRow firstrow, IList<UserDefineColumnDto> definelist)
+        {
+            //创建的列个数
+            int count = headrow.Cells.Count();
+
+            // count is the number of stored cells in the row passed in, not its LastCellNum. A row
+            // with gaps gives a smaller number.
+            AddBaseUseDefine(workbook, definelist, headrow, firstrow, count);
+        }
+        /// <summary>
+        /// 合并表头
+        /// </summary>
+        public static void AddMergedDetailRegion(ISheet sheet, IRow headrow, IRow firstrow, IList<UserDefineColumnDto> definelist)
+        {
+            //找到要制定合并区域的名称列的位置
+            int startindex = headrow.Cells.FindIndex(s => s.StringCellValue == "说明");
+
+            // With no custom columns, neither the label nor the merge is added.
+            if (definelist.Count > 0)
+            {
+                // FindIndex gives -1 when no cell reads "说明", so this writes to column 0. A cell
+                // that is not a string throws while searching. GetCell returns null where row 0
+                // has no cell at that index, and the call then fails into the caller's catch.
+                firstrow.GetCell(startindex + 1).SetCellValue("自定义属性");
+                //单独一行，则第二行
+                if (definelist.Count > 1)
+                {
+                    //表头列标题合并
+                    sheet.AddMergedRegion(new CellRangeAddress(0, 0, startindex + 1, headrow.LastCellNum - 1));
+                }
+            }
+        }
+
+        public void PackTableColumn(List<Column> tableColumn, int exceType, List<UdColumn> defineList)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,133 @@
+using Galbenia.Dependency;
+using TelriDor.ResultOutput;
+using TelriDor.Web.BillPublicService.UserDefine;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.SS.Util;
+using NPOI.XSSF.UserModel;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
+{
+    /// <summary>
+    /// Registered as "Procedure_PacketExcel". It uses the same "备注" anchor as the warehouse
+    /// template.
+    /// </summary>
+    [IocServiceNamed("Procedure_PacketExcel")]
+    public class PacketProcedure : ExcelHelper, IPacketAppManger, ITransientDependency
+    {
+        /// <summary>
+        /// Returns a ResultInfo in every case. Exceptions become Code "ERROR" with the exception
+        /// message.
+        /// </summary>
+        public ResultInfo PacketBaseExcel(string sourceFilePath, IList<UserDefineColumnDto> definelist, string newFilePath)
+        {
+            //返回实体
+            ResultInfo result = new ResultInfo();
+            try
+            {
+                //路径错误，返回错误
+                if (!File.Exists(sourceFilePath))
+                {
+                    result.Code = "ERROR";
+                    result.Msg = "文件不存在";
+                    return result;
+                }
+                //返现excel版本
+                int excelType = GetExcelType(sourceFilePath);
+
+                //声明貌似表
+                IWorkbook workbook = null;
+
+                // Existence is checked first, so this open only reads. The stream is closed once
+                // the workbook is built.
+                using (FileStream readerStream = File.Open(sourceFilePath, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    //获取
+                    workbook = CreateWorkBook(excelType, readerStream);
+                    //工作薄，获取第一个
+                    ISheet sheet = null;
+                    sheet = workbook.GetSheetAt(0);
+                    //不存在报错
+                    if (sheet == null)
+                    {
+                        result.Code = "ERROR";
+                        result.Msg = "Excel中的工作薄不存在";
+                        return result;
+                    }
+                    //第一行
+                    IRow headrow = sheet.GetRow(0);
+                    // Row 1 is handed to the helper parameter named headrow, and row 0 to the one
+                    // named firstrow.
+                    IRow firstrow = sheet.GetRow(1);
+                    //插入数据
+                    ExcelCreateDetailCell(sheet, workbook, firstrow, headrow, definelist);
+                    // Has to run after the columns are added, since the merge ends at the row's
+                    // current last cell.
+                    AddMergedDetailRegion(sheet, firstrow, headrow, definelist);
+                }
+
+                //写入文件
+                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                {
+                    // Written to a new path, and the template file is never overwritten.
+                    workbook.Write(fileStream);
+                    fileStream.Close();
+                }
+                workbook = null;
+                result.ResultData = newFilePath;
+                return result;
+            }
+            catch (Exception ex)
+            {
+                result.Code = "ERROR";
+                result.Msg = ex.Message;
+                return result;
+
+            }
+        }
+        /// <summary>
+        /// 添加自定义属性列
+        /// </summary>
+        public static void ExcelCreateDetailCell(ISheet sheet, IWorkbook workbook, IRow headrow, IRow firstrow, IList<UserDefineColumnDto> definelist)
+        {
+            //创建的列个数
+            int count = headrow.Cells.Count();
+
+            // count is the number of stored cells, so a row with blank gaps yields less than the
+            // column span.
+            AddBaseUseDefine(workbook, definelist, headrow, firstrow, count);
+        }
+        /// <summary>
+        /// 合并表头
+        /// </summary>
+        public static void AddMergedDetailRegion(ISheet sheet, IRow headrow, IRow firstrow, IList<UserDefineColumnDto> definelist)
+        {
+            //找到要制定合并区域的名称列的位置
+            int startindex = headrow.Cells.FindIndex(s => s.StringCellValue == "备注");
+
+            // Skipped entirely for an empty custom-column list.
+            if (definelist.Count > 0)
+            {
+                // If no cell reads "备注", startindex is -1 and column 0 is labelled. A missing
+                // target cell makes GetCell return null and the call fail.
+                firstrow.GetCell(startindex + 1).SetCellValue("自定义属性");
+                //单独一行，则第二行
+                if (definelist.Count > 1)
+                {
+                    //表头列标题合并
+                    sheet.AddMergedRegion(new CellRangeAddress(0, 0, startindex + 1, headrow.LastCellNum - 1));
+                }
+            }
+        }
+
+        public void PackTableColumn(List<Column> tableColumn, int exceType, List<UdColumn> defineList)
+        {
+
+        }
+    }
+}

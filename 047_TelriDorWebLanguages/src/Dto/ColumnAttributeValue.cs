@@ -1,0 +1,24 @@
+using System;
+
+namespace TelriDor.Web.Languages.Dto
+{
+    /// <summary>
+    /// 列属性是否值
+    /// </summary>
+    [Flags]
+    public enum ColumnAttributeValue
+    {
+        None = 0b00000000,
+
+        False = 0b00000001,
+
+        True = 0b00000010,
+
+        AllowSet = 0b00000100,
+
+        /// <summary>
+        /// Combines True and AllowSet (0b010 | 0b100).
+        /// </summary>
+        DefaultTrue = 0b00000110
+    }
+}

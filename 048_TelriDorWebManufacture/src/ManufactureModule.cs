@@ -1,0 +1,34 @@
+using Galbenia.Dependency;
+using TelriDor.Services;
+using TelriDor.Web.BillPublicService.BillInfoService;
+using TelriDor.Web.Core;
+using TelriDor.Web.Core.Audit;
+using TelriDor.Web.Core.Services;
+using TelriDor.Web.Core.UI.DynamicForms;
+using TelriDor.Web.CommonModules;
+using TelriDor.Web.CommonModules.Selectors;
+using TelriDor.Web.Core.Services.BizDocLinkService;
+using TelriDor.Web.CoreModules.Services;
+using TelriDor.Web.CoreModules.SettingUpServices;
+using TelriDor.Web.Core.Utils;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Config;
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.FrameWorks.Modules;
+
+namespace TelriDor.Web.Manufacture
+{
+    /// <summary>
+    /// The core manufacture module is installed before this one.
+    /// </summary>
+    [DependsOn(typeof(Core.ManufactureCoreModule))]
+    public class ManufactureModule : AppModule
+    {
+        public override void Install()
+        {
+            base.Install();
+            // Registers this assembly's types by convention, so services added to it need no
+            // explicit registration.
+            IocManager.RegisterAssemblyByConvention(GetType().Assembly);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeMaterialReport.Line
+{
+    
+    /// <summary>
+    /// Has no members; this page gets no data from this class.
+    /// </summary>
+    public class SelfMadeMaterialLineDataProvider
+    {
+        public SelfMadeMaterialLineDataProvider()
+
+        {  
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using TelriDor.Web.Core.Operator.Power;
+
+namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
+{
+    /// <summary>
+    /// 生产派工单页面权限项目
+    /// </summary>
+    public enum SelfMadeDispatchBillPagePowerItem
+    {
+        /// <summary>
+        /// 生产派工单查看权限
+        /// </summary>
+        [PowerAttribute("生产派工单查看权限", false)]
+        SeePage,
+
+        /// <summary>
+        /// 生产派工单录入
+        /// </summary>
+        [PowerAttribute("生产派工单录入", false)]
+        SaveDraft,
+
+        /// <summary>
+        /// 生产派工单修改
+        /// </summary>
+        [PowerAttribute("生产派工单修改", false)]
+        Modify,
+
+     
+        /// <summary>
+        /// 生产派工单删除
+        /// </summary>
+        [PowerAttribute("生产派工单删除", false)]
+        Delete,
+
+        /// <summary>
+        /// 打印
+        /// </summary>
+        [PowerAttribute("打印", false)]
+        Print,
+        /// <summary>
+        /// 导入
+        /// </summary>
+        [PowerAttribute("导入", false)]
+        Import,
+
+        /// <summary>
+        /// 导出 
+        /// </summary>
+        [PowerAttribute("导出", false)]
+        Export
+    }
+}

@@ -1,0 +1,21 @@
+using TelriDor.Web.Core.Config.ModelExtentions;
+using TelriDor.Web.Models.SelfMadeReceive;
+using TelriDor.Web.PriceInformationService.Dto;
+using TelriDor.Web.TestParameterService.Dto;
+
+namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save
+{
+    /// <summary>
+    /// 自制入库 自制入库单材料 保存
+    /// </summary>
+    public class SelfMadeReceiveBill_Material_SaveDto : SelfMadeReceiveBillMaterialEntity
+    {
+        #region 计量
+
+        #endregion
+
+        #region 源单辅助包装信息
+
+        #endregion
+    }
+}

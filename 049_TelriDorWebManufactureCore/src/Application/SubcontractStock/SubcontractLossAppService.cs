@@ -1,0 +1,36 @@
+using TelriDor.Web.BillPublicService.Common;
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex;
+using TelriDor.Web.Models;
+using Galbenia.Dependency;
+using TelriDor.Web.Manufacture.Core.Application.SubcontractStockBill;
+using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockBill;
+
+namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
+{
+    /// <summary>
+    /// 委外损耗
+    /// </summary>
+    [IocServiceNamed(nameof(BillContent.SUBCONTRACT_LOSS_VCHTYPE))]
+    public class SubcontractLossAppService : SubcontractStockAppService
+    {
+        public SubcontractLossAppService(IBillAppConfiguration configuration
+                               , ISubcontractStockDomainService domainService
+            , IPublicAppService publicAppService, SubcontractStockBillSavePassProvider savePassProvider) : base(configuration, domainService, publicAppService, savePassProvider)
+        {
+        }
+
+    }
+
+    /// <summary>
+    /// No members and only internal access; nothing here uses it.
+    /// </summary>
+    internal class SubcontractLossBillSaveObject
+    {
+        public SubcontractLossBillSaveObject()
+        {
+        }
+    }
+
+
+}

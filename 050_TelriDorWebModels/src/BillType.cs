@@ -1,0 +1,892 @@
+using Galbenia.Web.Ajax;
+
+namespace TelriDor.Web.Models
+{
+
+    /// <summary>
+    /// Numbered from 1, so the default value 0 is not a valid member.
+    /// </summary>
+    public enum BillFormatType
+    {
+        /// <summary>
+        /// Tax and Discount are single formats. All is a separate value, not a combination of
+        /// flags.
+        /// </summary>
+        Tax = 1,
+        Discount = 2,
+        None = 3,
+        All = 4
+    }
+
+
+    /// <summary>
+    /// 单据类型
+    /// </summary>
+    [WebType]
+    public enum BillType
+    {
+        #region 单据VchType类型相关
+
+        /// <summary>
+        /// 无类型
+        /// </summary>
+        NOT_VCHTYPE = -1,
+
+        /// <summary>
+        /// 现金费用单
+        /// </summary>
+        CASH_EXPENSE_VCHTYPE = 35,
+
+        /// <summary>
+        /// 借出销售单
+        /// </summary>
+        LEND_SALE_VCHTYPE = 89,
+
+        /// <summary>
+        /// 借入进货单
+        /// </summary>
+        BORROW_BUY_VCHTYPE = 73,
+
+        /// <summary>
+        /// 配货送货单
+        /// </summary>
+        SEND_GOODS_VCHTYPE = 119,
+
+        /// <summary>
+        /// 配货收货单
+        /// </summary>
+        GET_GOODS_VCHTYPE = 120,
+
+        /// <summary>
+        /// 期初入库单
+        /// </summary>
+        GET_TO_INIT_VCHTYPE = 132,
+
+        /// <summary>
+        /// 期初出库单
+        /// </summary>
+        EXPENSE_TO_INIT_VCHTYPE = 133,
+
+        /// <summary>
+        /// 收款单
+        /// </summary>
+        GET_MONEY_VCHTYPE = 117,
+
+        /// <summary>
+        /// 付款单
+        /// </summary>
+        SEND_MONEY_VCHTYPE = 118,
+
+        /// <summary>
+        /// 盘点单
+        /// </summary>
+        COUNT_VCHTYPE = 125,
+
+        /// <summary>
+        /// 客户退货单
+        /// </summary>
+        GUESTSALEBACK_VCHTYPE = 302,
+
+        /// <summary>
+        /// 客户收款单
+        /// </summary>
+        GUESTGET_VCHTYPE = 303,
+
+        /// <summary>
+        /// 客户付款单
+        /// </summary>
+        GUESTPAY_VCHTYPE = 304,
+
+        /// <summary>
+        /// 收款单
+        /// </summary>
+        GATHERING_VCHTYPE = 4,
+
+        /// <summary>
+        /// 费用单
+        /// </summary>
+        EXPENSE_HAPPEN_VCHTYPE = 5,
+
+        /// <summary>
+        /// 采购退货单
+        /// </summary>
+        BUYBACK_VCHTYPE = 6,
+
+        /// <summary>
+        /// 报损单
+        /// </summary>
+        LOSE_VCHTYPE = 9,
+
+        /// <summary>
+        /// 费用分摊单
+        /// </summary>
+        EXPENSE_ALLOCATE_VCHTYPE = 10,
+
+        /// <summary>
+        /// 销售单
+        /// </summary>
+        SALE_VCHTYPE = 11,
+
+        /// <summary>
+        /// 领用单
+        /// </summary>
+        GET_VCHTYPE = 14,
+
+        /// <summary>
+        /// 组装拆卸单
+        /// </summary>
+        PACKET_VCHTYPE = 16,
+
+        /// <summary>
+        /// 调拨单
+        /// </summary>
+        ALLOT_VCHTYPE = 17,
+
+        /// <summary>
+        /// 价格调整单
+        /// </summary>
+        PRICE_ALLOT_VCHTYPE = 21,
+
+        /// <summary>
+        /// 调拨申请单
+        /// </summary>
+
+        ALLOT_APPLY_VCHTYPE = 22,
+        /// <summary>
+        /// 调拨回单
+        /// </summary>
+        ALLOT_BACK_VCHTYPE = 23,
+        /// <summary>
+        /// 采购入库单
+        /// </summary>
+        BUY_VCHTYPE = 34,
+
+        /// <summary>
+        /// 用途费用单
+        /// </summary>
+        EXPENSE_VCHTYPE = 36,
+
+        /// <summary>
+        /// 销售退货单
+        /// </summary>
+        SALEBACK_VCHTYPE = 45,
+
+        /// <summary>
+        /// 价格调整单
+        /// </summary>
+        CHANGE_PRICE_VCHTYPE = 57,
+
+        /// <summary>
+        /// 付款单
+        /// </summary>
+        PAYMENT_VCHTYPE = 66,
+
+        /// <summary>
+        /// 借入单
+        /// </summary>
+        BORROW_VCHTYPE = 71,
+
+        /// <summary>
+        /// 借入还单
+        /// </summary>
+        BORROWBACK_VCHTYPE = 72,
+
+        /// <summary>
+        /// 余额调整单
+        /// </summary>
+        MONEY_CHANGE_VCHTYPE = 77,
+
+        /// <summary>
+        /// 计提折旧单
+        /// </summary>
+        FIXED_DEPRECIATION_VCHTYPE = 78,
+
+        /// <summary>
+        /// 固定资产购进单
+        /// </summary>
+        FIXED_BUY_VCHTYPE = 84,
+
+        /// <summary>
+        /// 固定资产出售单
+        /// </summary>
+        FIXED_SALE_VCHTYPE = 85,
+
+        /// <summary>
+        /// 借出单
+        /// </summary>
+        LEND_VCHTYPE = 87,
+
+        /// <summary>
+        /// 借出还单
+        /// </summary>
+        LENDBACK_VCHTYPE = 88,
+
+        /// <summary>
+        /// 其他收入单
+        /// </summary>
+        OTHER_INCOME_VCHTYPE = 93,
+
+        /// <summary>
+        /// 配货送货减费用单
+        /// </summary>
+        GETMONEY_REDUCE_VCHTYPE = 115,
+
+        /// <summary>
+        /// 配货收货加费用单
+        /// </summary>
+        GETMONEY_ADD_VCHTYPE = 116,
+
+        /// <summary>
+        /// 赠送单
+        /// </summary>
+        GIVEME_VCHTYPE = 126,
+
+        /// <summary>
+        /// 直接加工单
+        /// </summary>
+        PRODUCE_MOUDLE_VCHTYPE = 127,
+
+        /// <summary>
+        /// 付款加费用单
+        /// </summary>
+        PUTMONEY_ADD_VCHTYPE = 128,
+
+        /// <summary>
+        /// 付款减费用单
+        /// </summary>
+        PUTMONEY_REDUCE_VCHTYPE = 129,
+
+        /// <summary>
+        /// 收账加费用单
+        /// </summary>
+        PROCESSINGFEE_ADD_VCHTYPE = 130,
+
+        /// <summary>
+        /// 收账减费用单
+        /// </summary>
+        PROCESSINGFEE_REDUCE_VCHTYPE = 131,
+
+        /// <summary>
+        /// 配货申请单
+        /// </summary>
+        GIVE_VCHTYPE = 139,
+
+        /// <summary>
+        /// 委托销售发货单
+        /// </summary>
+        COMMISSION_SALE_SEND_VCHTYPE = 140,
+
+        /// <summary>
+        /// 委托销售收款单
+        /// </summary>
+        COMMISSION_SALE_GATHERING_VCHTYPE = 141,
+
+        /// <summary>
+        /// 委托销售退货单
+        /// </summary>
+        COMMISSION_SALE_BACK_VCHTYPE = 142,
+
+        /// <summary>
+        /// 委托销售价格调整单
+        /// </summary>
+        COMMISSION_SALE_CHANGE_PRICE_VCHTYPE = 143,
+
+        /// <summary>
+        /// 委托进货发货单
+        /// </summary>
+        COMMISSION_BUY_SEND_VCHTYPE = 144,
+
+        /// <summary>
+        /// 委托采购付款单
+        /// </summary>
+        COMMISSION_BUY_GATHERING_VCHTYPE = 145,
+
+        /// <summary>
+        /// 委托采购退货单
+        /// </summary>
+        COMMISSION_BUY_BACK_VCHTYPE = 146,
+
+        /// <summary>
+        /// 委托采购价格调整单
+        /// </summary>
+        COMMISSION_BUY_CHANGE_PRICE_VCHTYPE = 147,
+
+        /// <summary>
+        /// 特价结算单
+        /// </summary>
+        ADVANTAGE_VCHTYPE = 148,
+
+        /// <summary>
+        /// 特价管理单
+        /// </summary>
+        PRICEPROTECT_VCHTYPE = 149,
+
+        /// <summary>
+        /// 特价付款单
+        /// </summary>
+        ADVANTAGE_GET_VCHTYPE = 150,
+
+        /// <summary>
+        /// 销售订货单
+        /// </summary>
+        SALEORDER_VCHTYPE = 300,
+
+        /// <summary>
+        /// 采购订货单
+        /// </summary>
+        BUYORDER_VCHTYPE = 301,
+
+        /// <summary>
+        /// 零售销售单
+        /// </summary>
+        RETAILSALE_VCHTYPE = 305,
+
+        /// <summary>
+        /// 库存报警
+        /// </summary>
+        StockCheck_VCHTYPE = 306,
+
+        /// <summary>
+        /// 特价收款单
+        /// </summary>
+        PRICEPROTECT_GET_VCHTYPE = 151,
+
+        /// <summary>
+        /// 现金费用单
+        /// </summary>
+        EXPENSE_CASH_VCHTYPE = 158,
+
+        /// <summary>
+        /// 会计凭证
+        /// </summary>
+        ACCOUNT_CREDENCE_VCHTYPE = 159,
+
+        /// <summary>
+        /// 销售拿新退旧
+        /// </summary>
+        SALEGOODS_EXCHANGE_VCHTYPE = 160,
+
+        /// <summary>
+        /// 采购拿新退旧
+        /// </summary>
+        BUYGOODS_EXCHANGE_VCHTYPE = 161,
+
+        /// <summary>
+        /// 销售发票
+        /// </summary>
+        INVOICE_SALE_VCHTYPE = 162,
+
+        /// <summary>
+        /// 采购发票
+        /// </summary>
+        INVOICE_BUY_VCHTYPE = 163,
+
+        /// <summary>
+        /// 提成规则单
+        /// </summary>
+        TC_RULE_VCHTYPE = 164,
+
+        /// <summary>
+        /// 维修借件单
+        /// </summary>
+        WX_JIEJIAN_VCHTYPE = 165,
+
+        /// <summary>
+        /// 维修自修单
+        /// </summary>
+        WX_SELF_VCHTYPE = 166,
+
+        /// <summary>
+        /// 维修收回单
+        /// </summary>
+        WX_GETBACK_VCHTYPE = 167,
+
+        /// <summary>
+        /// 维修替换单
+        /// </summary>
+        WX_REPLACE_VCHTYPE = 168,
+
+        /// <summary>
+        /// 维修送修单
+        /// </summary>
+        WX_SEND_VCHTYPE = 169,
+
+        /// <summary>
+        /// 维修回送单
+        /// </summary>
+        WX_SENDBACK_VCHTYPE = 170,
+
+        /// <summary>
+        /// 维修送车单
+        /// </summary>
+        WX_CALL_VCHTYPE = 171,
+
+        /// <summary>
+        /// 维修开票单
+        /// </summary>
+        WX_GOTO_VCHTYPE = 172,
+
+        /// <summary>
+        /// 拉入单
+        /// </summary>
+        WX_IN_VCHTYPE = 173,
+
+        /// <summary>
+        /// Paired with WX_IN_VCHTYPE at 173. The two values are consecutive.
+        /// </summary>
+        WX_OUT_VCHTYPE = 174,
+
+        /// <summary>
+        /// 维修移库单
+        /// </summary>
+        WX_MOVE_VCHTYPE = 175,
+
+        /// <summary>
+        /// 亲朋储值
+        /// </summary>
+        QP_VIP_CZMONEY_VCHTYPE = 181, 
+
+        /// <summary>
+        /// 亲朋积分转现
+        /// </summary>
+        QP_CENTCHANGE_VCHTYPE = 183,
+
+        /// <summary>
+        /// 价格应答单
+        /// </summary>
+        PRICERESPONSE_VCHTYPE = 184,
+
+        /// <summary>
+        /// 价格询价单
+        /// </summary>
+        PRICEQUERY_VCHTYPE = 185,
+
+        /// <summary>
+        /// Part of a pair with STYPE_ALLOTIN_VCHTYPE, which is one higher. Value 186 is not used.
+        /// </summary>
+        STYPE_ALLOTOUT_VCHTYPE = 187,
+
+        STYPE_ALLOTIN_VCHTYPE = 188,
+
+        /// <summary>
+        /// 预收款单
+        /// </summary>
+        PREGATHER_VCHTYPE = 189,
+
+        /// <summary>
+        /// 预付款单
+        /// </summary>
+        PREPAY_VCHTYPE = 190,
+
+        /// <summary>
+        /// 其它入库单
+        /// </summary>
+        OTHERINBILLL_VCHTYPE = 201,
+
+        /// <summary>
+        /// 其它出库单
+        /// </summary>
+        OTHEROUTBILL_VCHTYPE = 202,
+
+        /// <summary>
+        /// 序列号拆分单
+        /// </summary>
+        SERIALEDIVILL_VCHTYPE = 203,
+
+        /// <summary>
+        /// 请购单
+        /// </summary>
+        BUYREQUESTBILL_VCHTYPE = 204,
+
+        /// <summary>
+        /// 采购运费单
+        /// </summary>
+        BUYSHAREFEEBILL_VCHTYPE = 205,
+
+        /// <summary>
+        /// 销售运费单
+        /// </summary>
+        SALESHAREFEEBILL_VCHTYPE = 206,
+
+        /// <summary>
+        /// The name does not follow the _VCHTYPE suffix. Code that matches on names must list it
+        /// separately.
+        /// </summary>
+        VoucherBill_PassVch = 210,
+
+        /// <summary>
+        /// PriceBaseData_VCHTYPE is 211, right after VoucherBill_PassVch at 210.
+        /// </summary>
+        PriceBaseData_VCHTYPE = 211,
+
+        /// <summary>
+        /// 固定资产增加单
+        /// </summary>
+        FIXED_ADD_VCHTYPE = 212,
+
+        /// <summary>
+        /// 固定资产减少单
+        /// </summary>
+        FIXED_REDUCE_VCHTYPE = 213,
+
+        /// <summary>
+        /// 资产设备转移单
+        /// </summary>
+        DEP_VCHTYPE = 214,
+
+        /// <summary>
+        /// 零售退货
+        /// </summary>
+        RetailBackBill = 215,
+
+        /// <summary>
+        /// 促销策略
+        /// </summary>
+        PromoRuleBill = 216,
+
+        /// <summary>
+        /// 复合定价
+        /// </summary>
+        COMPLEX_PRICERULE = 217,
+
+        /// <summary>
+        /// 固定资产盘点单
+        /// </summary>
+        FIXED_CHECK = 307,
+
+        /// <summary>
+        /// Sits at 308 among the 3xx values and is unrelated to VoucherBill_PassVch at 210.
+        /// </summary>
+        VoucherCommonlyBill_PassVch = 308,
+        /// <summary>
+        /// 提成规划设置单
+        /// </summary>
+        COMMISSIONPLANSETTING = 309,
+
+        /// <summary>
+        /// 资金划拨
+        /// </summary>
+        CAPITAL_TRANSFER = 310,
+
+        /// <summary>
+        /// 新提成单
+        /// </summary>
+        NEW_TC_BILL_VCHTYPE = 311,
+
+        /// <summary>
+        /// 亲朋储值
+        /// </summary>
+        QP_VIP_PLADDMONEY_VCHTYPE = 312,
+
+        /// <summary>
+        /// 转移积分单
+        /// </summary>
+        VIP_XFTZ_VCHTYPE = 601,
+
+        /// <summary>
+        /// 增减积分单
+        /// </summary>
+        VIP_JFTZ_BILL = 602,
+        #endregion
+
+        #region 生产相关
+        /// <summary>
+        /// 询价单
+        /// </summary>
+        APPRAISAL_VCHTYPE = 400,
+
+        /// <summary>
+        /// 询价单返回
+        /// </summary>
+        APPRAISAL_BACK_VCHTYPE = 401,
+
+        /// <summary>
+        /// 发货单
+        /// </summary>
+        SEND_VCHTYPE = 402,
+
+        /// <summary>
+        /// 发货单-生产退料
+        /// </summary>
+        SEND_BACK_VCHTYPE = 403,
+
+        /// <summary>
+        /// 收料单
+        /// </summary>
+        BUY_RECEIPT_VCHTYPE = 404,
+
+        /// <summary>
+        /// 回货单
+        /// </summary>
+        SALE_RECEIPT_VCHTYPE = 405,
+
+        /// <summary>
+        /// 款后生产取消核销单
+        /// </summary>
+        WLCancelAfterVerification = 450,
+
+        /// <summary>
+        /// 固定资源变化单
+        /// </summary>
+        FIXED_CHANGE_VCHTYPE = 410,
+
+        /// <summary>
+        /// 固定资源拆分单
+        /// </summary>
+        FIXED_SPLITE_VCHTYPE = 411,
+
+        /// <summary>
+        /// 上架单
+        /// </summary>
+        ONSHELVESBILL_VCHTYPE = 412,
+
+        /// <summary>
+        /// 挑拣单
+        /// </summary>
+        PICKBILL_VCHTYPE = 413,
+
+        /// <summary>
+        /// Paired with TRANSPORTSHAREFEEBILL_VCHTYPE at 415.
+        /// </summary>
+        TRANSPORTBILL_VCHTYPE = 414,
+
+        /// <summary>
+        /// The values after this one skip to 418, so 416 and 417 are not used in this enum.
+        /// </summary>
+        TRANSPORTSHAREFEEBILL_VCHTYPE = 415,
+
+        /// <summary>
+        /// 期初受限库存入库单
+        /// </summary>
+        LIMIT_STORAGE_STOCKINBILL_QUERY = 418,
+
+        /// <summary>
+        /// 期初受限库存出库单
+        /// </summary>
+        LIMIT_STORAGE_STOCKOUTBILL_QUERY = 419,
+
+        /// <summary>
+        /// 期初受限库存调拨单
+        /// </summary>
+        LIMIT_STORAGE_ALLOTBILL_QUERY = 420,
+
+        /// <summary>
+        /// 期初受限库存出库实体单
+        /// </summary>
+        LIMIT_INI_ENTITYSTOCKOUT = 421,
+
+        /// <summary>
+        /// 期初受限库存入库实体单
+        /// </summary>
+        LIMIT_INI_ENTITYPUTINSTORAGE = 422,
+        #endregion
+
+        #region 组合商品
+        /// <summary>
+        /// 单据模板
+        /// </summary>
+        COMBINATION_TEMPLATE = 406,
+
+        /// <summary>
+        /// 订单
+        /// </summary>
+        COMBINATION_ORDERBILL_VCHTYPE = 313,
+
+        /// <summary>
+        /// 销售
+        /// </summary>
+        COMBINATION_SALEBILL_VCHTYPE = 12,
+
+        /// <summary>
+        /// 销售退货
+        /// </summary>
+        COMBINATION_SALEBACKBILL_VCHTYPE = 46,
+        #endregion
+
+        #region 自制相关
+        /// <summary>
+        /// 自制需求单
+        /// </summary>
+        SELFMADE_PLAYBILL_VCHTYPE = 700,
+
+        /// <summary>
+        /// 自制生产任务单
+        /// </summary>
+        SELFMADE_TASKBILL_VCHTYPE = 701,
+
+        /// <summary>
+        /// 材料需求单
+        /// </summary>
+        MRP_VCHTYPE = 702,
+
+        /// <summary>
+        /// 自制领料单
+        /// </summary>
+        SELFMADE_MATERIALBILL_VCHTYPE = 703,
+
+        /// <summary>
+        /// 自制退料单
+        /// </summary>
+        SELFMADE_MATERIALBACKBILL_VCHTYPE = 704,
+
+        /// <summary>
+        /// 自制生产入库单
+        /// </summary>
+        SELFMADE_RECEIVEBILL_VCHTYPE = 705,
+
+        /// <summary>
+        /// 自制费用单
+        /// </summary>
+        SELFMADE_SHAREFEEBILL_VCHTYPE = 706,
+
+        /// <summary>
+        /// 自制委外发料单
+        /// </summary>
+        SELFMADE_DISPATCHBILL_VCHTYPE = 707,
+
+        /// <summary>
+        /// 自制委外产品交货单
+        /// </summary>
+        SELFMADE_HANDOVERBILL_VCHTYPE = 708,
+
+        /// <summary>
+        /// 自制生产工票
+        /// </summary>
+        SELFMADE_TICKET_VCHTYPE = 709,
+
+        /// <summary>
+        /// 自制生产盘点入库单
+        /// </summary>
+        SELFMADE_STOCKCHECKBILL_VCHTYPE = 710,
+
+        /// <summary>
+        /// 自制生产损失单
+        /// </summary>
+        SELFMADE_LOSS_VCHTYPE = 711,
+
+        /// <summary>
+        /// 自制生产溢余单
+        /// </summary>
+        SELFMADE_OVERFLOW_VCHTYPE = 712,
+        #endregion
+
+        #region 外协相关
+        /// <summary>
+        /// 自制需求单
+        /// </summary>
+        SUBCONTRACT_PLAYBILL_VCHTYPE = 800,
+
+        /// <summary>
+        /// 外协生产任务单
+        /// </summary>
+        SUBCONTRACT_TASKBILL_VCHTYPE = 801,
+
+        /// <summary>
+        /// 外协生产领料单
+        /// </summary>
+        SUBCONTRACT_MATERIALBILL_VCHTYPE = 802,
+
+        /// <summary>
+        /// 外协生产退料单
+        /// </summary>
+        SUBCONTRACT_MATERIALBACKBILL_VCHTYPE = 803,
+
+        /// <summary>
+        /// 外协生产入库单
+        /// </summary>
+        SUBCONTRACT_RECEIVEBILL_VCHTYPE = 804,
+
+        /// <summary>
+        /// 外协生产退货单
+        /// </summary>
+        SUBCONTRACT_BACKBILL_VCHTYPE = 805,
+
+        /// <summary>
+        /// 外协生产费用单
+        /// </summary>
+        SUBCONTRACT_FEEBILL_VCHTYPE = 806,
+
+        /// <summary>
+        /// 外协生产运费单
+        /// </summary>
+        SUBCONTRACT_SHAREFEEBILL_VCHTYPE = 807,
+
+        /// <summary>
+        /// 外协生产盘点入库单
+        /// </summary>
+        SUBCONTRACT_STOCKCHECKBILL_VCHTYPE = 808,
+
+        /// <summary>
+        /// 外协生产损失单
+        /// </summary>
+        SUBCONTRACT_LOSS_VCHTYPE = 809,
+
+        /// <summary>
+        /// 外协生产溢余单
+        /// </summary>
+        SUBCONTRACT_OVERFLOW_VCHTYPE = 810,
+        #endregion
+
+        #region 品质相关
+        /// <summary>
+        /// 采购品质委外发料
+        /// </summary>
+        BUY_PQSENDBILL_VCHTYPE = 107,
+
+        /// <summary>
+        /// 采购品质验货
+        /// </summary>
+        BUY_QCBILL_VCHTYPE = 108,
+
+        /// <summary>
+        /// 采购品质验退
+        /// </summary>
+        BUY_REJECTBILL_VCHTYPE = 109,
+
+        /// <summary>
+        /// 采购品质追加检验
+        /// </summary>
+        BUY_QCItemsBILL_VCHTYPE = 111,
+
+        /// <summary>
+        /// 采购品质委外发料
+        /// </summary>
+        SELFMADE_PQSENDBILL_VCHTYPE = 727,
+
+        /// <summary>
+        /// 采购品质验货
+        /// </summary>
+        SELFMADE_QCBILL_VCHTYPE = 728,
+
+        /// <summary>
+        /// 采购品质验退
+        /// </summary>
+        SELFMADE_REJECTBILL_VCHTYPE = 729,
+
+        /// <summary>
+        /// 采购品质追加检验
+        /// </summary>
+        SELFMADE_QCITEMSBILL_VCHTYPE = 730,
+
+        /// <summary>
+        /// 采购品质委外发料
+        /// </summary>
+        SUBCONTRACT_PQSENDBILL_VCHTYPE = 827,
+
+        /// <summary>
+        /// 采购品质验货
+        /// </summary>
+        SUBCONTRACT_QCBILL_VCHTYPE = 828,
+
+        /// <summary>
+        /// 采购品质验退
+        /// </summary>
+        SUBCONTRACT_REJECTBILL_VCHTYPE = 829,
+
+        /// <summary>
+        /// 采购品质追加检验
+        /// </summary>
+        SUBCONTRACT_QCITEMSBILL_VCHTYPE = 830,
+        #endregion
+    }
+}

@@ -1,0 +1,48 @@
+namespace TelriDor.Web.Models
+{
+    /// <summary>
+    /// 导入方式枚举
+    /// </summary>
+    public enum ImportTypeEnum
+    {
+        /// <summary>
+        /// 无
+        /// </summary>
+        None = -999,
+
+        /// <summary>
+        /// 生成单据
+        /// </summary>
+        GenerateBill = -789,
+
+        /// <summary>
+        /// 材料需求单生成请购单
+        /// </summary>
+        MRPGenBuyRequestBill = -687,
+
+        /// <summary>
+        /// 材料需求单生成采购单
+        /// </summary>
+        MRPGenBuyOrderBill = -685,
+
+        /// <summary>
+        /// 材料需求单生成进货单
+        /// </summary>
+        MRPGenBuyBill = -680,
+
+        /// <summary>
+        /// 材料需求单生成自制任务单
+        /// </summary>
+        MRPGenSelfMadeTaskBill = -675,
+
+        /// <summary>
+        ///  材料需求单生成外协任务单
+        /// </summary>
+        MRPGenSubcontractTaskBill = -670,
+
+        /// <summary>
+        /// 单据导入
+        /// </summary>
+        BillImport = -989
+    }
+}

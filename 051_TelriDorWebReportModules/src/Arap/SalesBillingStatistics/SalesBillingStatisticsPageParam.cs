@@ -1,0 +1,11 @@
+using TelriDor.Web.Core.Pages;
+
+namespace TelriDor.Web.ReportModules.Arap.SalesBillingStatistics
+{
+    /// <summary>
+    /// This page parameter class has no members.
+    /// </summary>
+    public class SalesBillingStatisticsPageParam
+    {
+    }
+}

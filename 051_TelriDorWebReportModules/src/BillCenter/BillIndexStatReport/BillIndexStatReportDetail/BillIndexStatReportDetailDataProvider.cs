@@ -1,0 +1,17 @@
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Widgets;
+using TelriDor.Web.CommonModules.Selectors;
+using TelriDor.Web.Core.Pages;
+using TelriDor.Web.CoreModules.Application.ReportModules.Param;
+using TelriDor.Web.CoreModules.Application.ReportModules.Service;
+using TelriDor.Web.CoreModules.Application.Util;
+
+namespace TelriDor.Web.ReportModules.BillCenter.BillIndexStatReport.BillIndexStatReportDetail
+{
+    /// <summary>
+    /// 单据指数统计表格数据源
+    /// </summary>
+    public class BillIndexStatReportDetailDataProvider
+    {
+    }
+}

@@ -1,0 +1,30 @@
+using Galbenia.Web.Script;
+using TelriDor.Web.Core.Pages;
+using TelriDor.Web.CoreModules;
+using TelriDor.Web.ReportModules.Order.SaleOrderBase;
+using Galbenia.Web.Ajax;
+using Galbenia.JalviTecS.Extensioins.Ajax;
+using TelriDor.Web.FrameWorks;
+using TelriDor.Web.CommonModules;
+using TelriDor.Web.CommonModules.Pages;
+using TelriDor.Web.Models;
+using TelriDor.Web.CommonModules.DataModels;
+
+
+namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
+{
+    /// <summary>
+    /// Holds no page state of its own; Initialize only runs the base page setup.
+    /// </summary>
+    public class SaleOrderToBuyGenerateBillTip : Galbenia.Web.Script.Page
+    {
+
+        public override void Initialize()
+        {
+
+            base.Initialize();
+
+        }
+
+    }
+}

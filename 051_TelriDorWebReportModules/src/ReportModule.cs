@@ -1,0 +1,28 @@
+using Galbenia;
+using Galbenia.Dependency;
+using TelriDor.Web.FrameWorks.Menu;
+using TelriDor.Web.FrameWorks.Modules;
+using TelriDor.Web.CoreModules.UI.BasePages;
+using TelriDor;
+using TelriDor.Web.Core;
+namespace TelriDor.Web.ReportModules
+{
+    /// <summary>
+    /// Module entry for the report assembly.
+    /// </summary>
+    public class ReportModule:AppModule
+    {
+        public override void Install()
+        {
+            base.Install();
+            // Registers every type in this assembly by convention, so the providers and pages here
+            // resolve without explicit registration.
+            IocManager.RegisterAssemblyByConvention(this.GetType().Assembly);
+        }
+
+        public override void UnInstall()
+        {
+            base.UnInstall();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace TelriDor.Web.ReportModules.Stocks.PurchaseInvoiceInquiry
+{
+    public class PurchaseInvoiceInquiryPageParam
+    {
+    }
+}

@@ -1,0 +1,31 @@
+using Galbenia.Web.Ajax;
+using Galbenia.Web.ComponentModel.DataAnnotations;
+using Galbenia.Web.Script;
+using Galbenia.Web.Script.UI.ObjectViewer;
+using TelriDor.Web.BaseModules.UI.Controls.Upload;
+using TelriDor.Web.Config;
+using TelriDor.Web.Core.ActionContext;
+using TelriDor.Web.Core.Pages;
+using TelriDor.Web.CoreModules.Application.Services.DynamicMenu;
+using TelriDor.Web.CoreModules.Application.Services.Operator;
+using TelriDor.Web.Models;
+
+namespace TelriDor.Web.ReportModules.Stocks.StockStatus
+{
+    /// <summary>
+    /// 查看库存明细帐抬头字段
+    /// </summary>
+    public class ShowStockLineCondition : ReportBaseController<ShowStockDetailConditionPageParam>
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            // Unlike the detail header, no default date range is supplied.
+            Context["SinglePtypeCaption"] = base.pageParams.SinglePtypeCaption;
+        }
+        public override ReportPageInfo GetPageInfo()
+        {
+            return new ReportPageInfo();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace JalviTec.ORM
+{
+    public class ORMContextConfiguration : IORMContextConfiguration
+    {
+        public ORMContextConfiguration() { }
+
+        public int DefaultCommandTimeout { get; set; }
+
+        public AopEvents AopEvents { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TtFxTSeriesSecurity
+{
+    internal class WbSv
+    {
+        public WbSv()
+        {
+        }
+    }
+}
