@@ -1,4 +1,3 @@
-using Ac.Enum;
 using System;
 
 namespace System

@@ -3,7 +3,6 @@ using Ac.Core.CacheService;
 using Ac.Core.Db;
 using Ac.Core.Db.DbMasterProvider;
 using Ac.Core.Session;
-using Ac.Enum;
 using Ac.Model.System;
 using Autofac;
 using Autofac.Extras.DynamicProxy;

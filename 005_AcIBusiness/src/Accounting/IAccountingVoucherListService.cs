@@ -1,7 +1,6 @@
 using Ac.Model;
 using Ac.Model.Accounting;
 using Ac.Model.QueryParams.Accounting;
-using Ac.Model.QueryParams.Sys;
 using Ac.Model.System.Print;
 using System.Collections.Generic;
 

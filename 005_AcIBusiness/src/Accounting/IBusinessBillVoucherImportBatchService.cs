@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using Ac.Model.Accounting;
 using Ac.Model.Accounting.VoucherCreate;
-using Ac.Model.Accounting.Report.TransactionFlow;
-using Ac.Model.Accounting.Report.Inventory;
-using Ac.Model.Enum.Cashier;
 
 namespace Ac.IBusiness.Accounting
 {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using Ac.Model.Accounting;
-using Ac.Model.Accounting.Report.Inventory;
-using Ac.Model.Accounting.Report.TransactionFlow;
-using Ac.Model.Enum.Cashier;
 using Models;
 using Ac.Model.Report;
 

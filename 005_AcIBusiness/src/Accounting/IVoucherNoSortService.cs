@@ -1,7 +1,6 @@
 using Ac.Model;
 using Ac.Model.Accounting;
 using Ac.Model.S3;
-using Ac.Model.System.Import;
 
 namespace Ac.IBusiness.Accounting
 {

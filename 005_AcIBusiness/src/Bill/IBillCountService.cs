@@ -1,4 +1,3 @@
-using Ac.Model.System.BasicSet;
 using Models;
 using System;
 

@@ -1,4 +1,3 @@
-using Ac.Model.BaseInfo.User;
 using Ac.Model.System;
 using Models;
 using System.Linq.Expressions;

@@ -1,4 +1,5 @@
 using Ac.Model.Asset;
+using Tallenex.Model.Asset;
 using Ac.Model.QueryParams.Asset;
 using System.Collections.Generic;
 

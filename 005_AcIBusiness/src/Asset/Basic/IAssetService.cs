@@ -1,5 +1,6 @@
 using Ac.Model;
 using Ac.Model.Asset;
+using Tallenex.Model.Asset;
 
 namespace Ac.IBusiness.Asset.Basic
 {

@@ -1,5 +1,6 @@
 using Ac.Model;
 using Ac.Model.Asset;
+using Tallenex.Model.Asset;
 using Ac.Model.Asset.Bill;
 using System.Collections.Generic;
 

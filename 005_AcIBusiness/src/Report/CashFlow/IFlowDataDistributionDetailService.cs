@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Ac.Model.CashFlow.TransactionFlow;
 using Ac.Model.CashFlow.Report;
 
 namespace Ac.IBusiness.Report.CashFlow

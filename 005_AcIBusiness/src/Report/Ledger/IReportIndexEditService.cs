@@ -1,5 +1,4 @@
 using Ac.Model;
-using Ac.Model.DataSort;
 using Ac.Model.Report.Template;
 using System.Collections.Generic;
 

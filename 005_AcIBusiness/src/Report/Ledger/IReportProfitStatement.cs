@@ -1,5 +1,4 @@
 using Ac.Model;
-using Ac.Model.DataSort;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using Ac.Model.Asset;
 using Ac.Model.QueryParams.Asset;
-using Ac.Model.System.Excel.Enum;
+using Tallenex.Model.Asset;
 using System.Data.SqlClient;
 
 namespace Ac.IBusiness.Tools.Asset

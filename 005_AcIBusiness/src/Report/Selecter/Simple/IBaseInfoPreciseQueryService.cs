@@ -1,5 +1,4 @@
 using Ac.Model;
-using Ac.Model.Report.Selecter;
 
 namespace Ac.IBusiness.Report.Selecter.Simple
 {

@@ -1,5 +1,4 @@
 using System;
-using Ac.Model.Page;
 using Ac.Model.QueryParams.Accounting;
 using Models;
 

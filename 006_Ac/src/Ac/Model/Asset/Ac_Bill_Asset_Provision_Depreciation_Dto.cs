@@ -2,8 +2,6 @@ using System;
 using Ac.Model.Asset;
 using Ac.Model.Enum.Asset;
 using Ac.Model.Enum.Bill;
-using Model.Bill;
-using Ac.Model.BasicData;
 
 namespace Ac.Model.Asset
 {

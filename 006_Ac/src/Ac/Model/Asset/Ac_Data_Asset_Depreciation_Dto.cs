@@ -2,7 +2,6 @@ using System;
 using Ac.Model.Asset;
 using Ac.Model.Enum.Asset;
 using Ac.Model.Enum.Bill;
-using Model.Bill;
 
 namespace Ac.Model.Asset
 {

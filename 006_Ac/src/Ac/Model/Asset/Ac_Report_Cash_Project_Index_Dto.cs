@@ -1,8 +1,6 @@
 using System;
 using Ac.Model.Enum;
 using Ac.Model.Asset;
-using Model.Bill;
-using Ac.Model.BasicData;
 
 namespace Ac.Model.Asset
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Ac.Model.Models;
+using Models;
 
 namespace Ac.Model.Bill
 {

@@ -23,7 +23,7 @@ namespace Ac.Model.Enum
     /// <summary>
     /// Excel 导入类型
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     public enum ExcelImportType
     {
         /// <summary>

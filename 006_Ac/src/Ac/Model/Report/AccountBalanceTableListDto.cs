@@ -1,5 +1,4 @@
 using Ac.Model.Enum.Bill;
-using Ac.Model.S3.Accounting.Bill;
 using System;
 
 namespace Ac.Model.Report

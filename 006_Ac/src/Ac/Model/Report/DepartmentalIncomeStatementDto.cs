@@ -1,4 +1,3 @@
-using Ac.Model.S3.VoucherStrategy.parameter;
 using System;
 using System.Collections.Generic;
 using System.Data;

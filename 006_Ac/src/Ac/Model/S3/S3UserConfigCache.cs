@@ -1,5 +1,4 @@
 using Ac.Model.S3;
-using Ac.Model.S3.Accounting.Initialise;
 using Newtonsoft.Json;
 using System;
 

@@ -1,4 +1,3 @@
-using AngleSharp.Dom;
 using System;
 using SqlSugar;
 

@@ -1,4 +1,4 @@
-using Tallenex.Model.Enum;
+using Ac.Model.Enum;
 using SqlSugar;
 using System;
 

@@ -1,4 +1,4 @@
-using Tallenex.Model.Enum.Asset;
+using Ac.Model.Enum.Asset;
 using SqlSugar;
 using System;
 
@@ -579,7 +579,7 @@ namespace Tallenex.Model.Asset
         /// <summary>
         /// 操作类型
         /// </summary>
-        public Enum.OperationType OperationType { get; set; }
+        public Ac.Model.Enum.OperationType OperationType { get; set; }
 
         /// <summary>
         /// 是否为excel导入时做的数据

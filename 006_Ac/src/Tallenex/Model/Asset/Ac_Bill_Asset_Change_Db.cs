@@ -1,4 +1,4 @@
-using Tallenex.Model.Enum.Asset;
+using Ac.Model.Enum.Asset;
 using SqlSugar;
 using System;
 

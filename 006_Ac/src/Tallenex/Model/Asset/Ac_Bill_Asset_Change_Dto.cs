@@ -1,4 +1,4 @@
-using Tallenex.Model.Enum.Asset;
+using Ac.Model.Enum.Asset;
 using System;
 
 namespace Tallenex.Model.Asset

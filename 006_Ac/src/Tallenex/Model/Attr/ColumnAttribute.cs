@@ -1,4 +1,4 @@
-using Tallenex.Model.System.Excel.Entity;
+using Ac.Model.System.Excel.Entity;
 using System;
 
 /// <summary>

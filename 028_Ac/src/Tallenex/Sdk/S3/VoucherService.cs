@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Tallenex.IBusiness.Accounting;
+using Ac.IBusiness.Accounting;
 using Tallenex.Sdk.S3.Model;
 using Models;
 using Response = Tallenex.Sdk.S3.Model.Response;

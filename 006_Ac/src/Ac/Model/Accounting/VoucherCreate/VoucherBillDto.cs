@@ -14,7 +14,7 @@ namespace Ac.Model.Accounting.VoucherCreate
         /// FEndData is the end date of the period.
         /// </summary>
         public byte FMonth { get; set; }
-        public System.DateTime FEndData { get; set; }
+        public global::System.DateTime FEndData { get; set; }
 
         //GroupKey
         public object GroupKey { get; set; }
@@ -26,7 +26,7 @@ namespace Ac.Model.Accounting.VoucherCreate
 
         public string BillCode { get; set; }
 
-        public System.DateTime BillDate { get; set; }
+        public global::System.DateTime BillDate { get; set; }
         /// <summary>
         /// 单据备注
         /// </summary>

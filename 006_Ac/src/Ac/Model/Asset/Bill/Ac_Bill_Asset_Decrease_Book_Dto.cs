@@ -1,7 +1,5 @@
 using System;
 using Ac.Model.Enum;
-using Model.Bill;
-using Ac.Model.BasicData;
 
 namespace Ac.Model.Asset.Bill
 {

@@ -1,6 +1,6 @@
 using Ac.Model.Enum;
 using Ac.Model.Enum.Asset;
-using Model.Bill;
+using Tallenex.Model.Asset;
 using System.Collections.Generic;
 
 namespace Ac.Model.Asset.Bill

@@ -1,5 +1,4 @@
 using Ac.Model.Enum;
-using Model.Bill;
 using System.Collections.Generic;
 
 namespace Ac.Model.Asset.Bill

@@ -1,4 +1,4 @@
-using Ac.Model.BusinessProcess;
+using Tallenex.Model.Asset;
 using System;
 
 namespace Ac.Model.Asset.Report

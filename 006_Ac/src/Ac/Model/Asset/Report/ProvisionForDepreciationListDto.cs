@@ -1,4 +1,3 @@
-using Ac.Model.BusinessProcess;
 using System;
 using Ac.Model.Enum.Asset;
 

@@ -1,5 +1,5 @@
 using System;
-using Ac.Model.Models;
+using Models;
 
 namespace Ac.Model.BasicSet.Finance
 {

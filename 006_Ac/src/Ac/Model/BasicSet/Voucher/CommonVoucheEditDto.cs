@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Ac.Model.Models;
+using Models;
 using Ac.Model.QueryParams.BaseInfo;
 
 namespace Ac.Model.BasicSet.Voucher

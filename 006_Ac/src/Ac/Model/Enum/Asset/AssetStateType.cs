@@ -5,7 +5,7 @@ namespace Ac.Model.Enum.Asset
     /// <summary>
     /// 固定资产状态
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     public enum AssetStateType
     {
         /// <summary>

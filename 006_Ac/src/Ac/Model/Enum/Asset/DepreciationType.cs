@@ -3,7 +3,7 @@ namespace Ac.Model.Enum.Asset
     /// <summary>
     /// 折旧方式
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     public enum DepreciationType
     {
         /// <summary>

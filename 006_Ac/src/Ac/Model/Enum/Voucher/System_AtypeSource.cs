@@ -11,29 +11,29 @@ namespace Ac.Model.Enum.Voucher
         /// The Description text is the display label, so changing it changes what users see, not
         /// the stored value.
         /// </summary>
-        [System.ComponentModel.Description("无效科目来源")]
+        [global::System.ComponentModel.Description("无效科目来源")]
         None = 0,
-        [System.ComponentModel.Description("单据表头对应科目")]
+        [global::System.ComponentModel.Description("单据表头对应科目")]
         IndexAtype = 2,
-        [System.ComponentModel.Description("单据表头往来科目")]
+        [global::System.ComponentModel.Description("单据表头往来科目")]
         IndexBtype = 3,
-        [System.ComponentModel.Description("单据明细费用科目")]
+        [global::System.ComponentModel.Description("单据明细费用科目")]
         DetailFee = 4,
-        [System.ComponentModel.Description("单据明细收入科目")]
+        [global::System.ComponentModel.Description("单据明细收入科目")]
         DetailRevenue = 5,
-        [System.ComponentModel.Description("单据账户自动取值")]
+        [global::System.ComponentModel.Description("单据账户自动取值")]
         DetailAccount = 6,
-        [System.ComponentModel.Description("费用类自动取值")]
+        [global::System.ComponentModel.Description("费用类自动取值")]
         FeeAuto = 7, 
-        [System.ComponentModel.Description("商品存货自动取值")]
+        [global::System.ComponentModel.Description("商品存货自动取值")]
         PtypeStockAtuo = 8,
-        [System.ComponentModel.Description("商品收入自动取值")]
+        [global::System.ComponentModel.Description("商品收入自动取值")]
         PtypeRevenueAtuo = 9,
-        [System.ComponentModel.Description("商品成本自动取值")]
+        [global::System.ComponentModel.Description("商品成本自动取值")]
         PtypeCostAuto = 10,
-        [System.ComponentModel.Description("手工选择")]
+        [global::System.ComponentModel.Description("手工选择")]
         ManuaSelection = 11,
-        [System.ComponentModel.Description("自动取值")]
+        [global::System.ComponentModel.Description("自动取值")]
         Atuo = 12
     }
 

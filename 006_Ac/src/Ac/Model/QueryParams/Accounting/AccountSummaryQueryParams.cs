@@ -1,5 +1,4 @@
 using Ac.Model.Enum;
-using Ac.Model.Models;
 using System;
 
 namespace Ac.Model.QueryParams.Accounting

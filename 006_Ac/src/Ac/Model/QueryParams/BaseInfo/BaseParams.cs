@@ -1,4 +1,4 @@
-using Ac.Model.Models;
+using Models;
 using System;
 
 namespace Ac.Model.QueryParams.BaseInfo

@@ -1,4 +1,3 @@
-using Ac.Model.Enum.Cashier;
 using System;
 
 namespace Ac.Model.QueryParams.Cashier

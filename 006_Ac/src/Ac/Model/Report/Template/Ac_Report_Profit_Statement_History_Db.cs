@@ -1,4 +1,3 @@
-using Ac.Model.Assist;
 using SqlSugar;
 using System;
 

@@ -1,4 +1,3 @@
-using Ac.Model.Assist;
 using Ac.Model.Enum;
 using Ac.Model.Enum.Report;
 using SqlSugar;

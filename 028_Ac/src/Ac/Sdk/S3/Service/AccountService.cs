@@ -1,6 +1,7 @@
 using System.Data;
 using Ac.Sdk.S3.Model;
-using Ac.Sdk.S3.Models;
+using Models;
+using Tallenex.Sdk.S3.Model;
 using Ac.Model.System;
 using Ac.IBusiness.BasicSet.BaseInfo;
 using Ac.Core.Cache;

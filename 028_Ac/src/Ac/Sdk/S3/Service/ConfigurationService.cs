@@ -3,7 +3,7 @@ using SqlSugar;
 using Ac.Sdk.S3.Model;
 using Ac.Core.Db.DbMasterProvider;
 using Ac.Model.System;
-using Ac.Sdk.S3.Models;
+using Tallenex.Sdk.S3.Model;
 using Ac.Core.Cache;
 using Ac.Sdk.S3.Model.Request;
 

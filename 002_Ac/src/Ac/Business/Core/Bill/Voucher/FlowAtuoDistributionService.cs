@@ -1,4 +1,3 @@
-using Ac.Model.Appx;
 using Ac.Model.Asset;
 using Ac.Model.Bill;
 using Ac.Model.CashFlow;

@@ -1,4 +1,3 @@
-using Ac.Business.Core.Sys;
 using Ac.Core;
 using Ac.Core.Cache;
 using Ac.Model;

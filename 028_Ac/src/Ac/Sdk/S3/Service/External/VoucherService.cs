@@ -1,8 +1,6 @@
-using Ac.Core.DbManager;
+using Tallenex.Sdk.S3.Model;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;
-using Ac.Model.Accounting.BillParam;
-using Ac.Model.Accounting.Enum;
 using Ac.Sdk.S3.IService.External;
 using Ac.Sdk.S3.Model;
 using Ac.Sdk.S3.Model.Request.External;
