@@ -1,0 +1,11 @@
+// Stand-in replacement for the SqlSugar library: a condition put together piece by piece.
+using System;
+using System.Linq.Expressions;
+
+namespace SqlSugar
+{
+    public class Expressionable
+    {
+        public static Expressionable<T> Create<T>() where T : class, new() => new Expressionable<T>();
+    }
+}

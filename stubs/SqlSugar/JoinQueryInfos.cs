@@ -1,0 +1,12 @@
+// Stand-in replacement for the SqlSugar library: the joins of a multi-table query, written in its
+// join lambda as pairs of join type and condition. Only the lambda's expression is read.
+namespace SqlSugar
+{
+    public class JoinQueryInfos
+    {
+        public JoinQueryInfos(JoinType joinType, bool on) { }
+        public JoinQueryInfos(JoinType joinType, bool on, JoinType joinType2, bool on2) { }
+        public JoinQueryInfos(JoinType joinType, bool on, JoinType joinType2, bool on2, JoinType joinType3, bool on3) { }
+        public JoinQueryInfos(JoinType joinType, bool on, JoinType joinType2, bool on2, JoinType joinType3, bool on3, JoinType joinType4, bool on4) { }
+    }
+}

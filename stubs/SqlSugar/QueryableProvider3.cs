@@ -1,0 +1,23 @@
+// Stand-in replacement for the SqlSugar library: the query joining 3 tables.
+using System;
+using System.Linq.Expressions;
+
+namespace SqlSugar
+{
+    public class QueryableProvider<T, T2, T3> : QueryableProvider<T>, ISugarQueryable<T, T2, T3>
+    {
+        internal QueryableProvider(QueryBuilder builder) : base(builder) { }
+
+        public new ISugarQueryable<T, T2, T3> Where(Expression<Func<T, bool>> expression) { Builder.AddWhere(expression); return this; }
+        public new ISugarQueryable<T, T2, T3> Where(string whereString, object parameters = null) { Builder.AddWhere(whereString, parameters); return this; }
+        public ISugarQueryable<T, T2, T3> Where(Expression<Func<T, T2, T3, bool>> expression) { Builder.AddWhere(expression); return this; }
+        public new ISugarQueryable<T, T2, T3> WhereIF(bool isWhere, Expression<Func<T, bool>> expression) => isWhere ? Where(expression) : this;
+        public ISugarQueryable<T, T2, T3> WhereIF(bool isWhere, Expression<Func<T, T2, T3, bool>> expression) => isWhere ? Where(expression) : this;
+        public new ISugarQueryable<T, T2, T3> OrderBy(string orderByFields) { base.OrderBy(orderByFields); return this; }
+        public ISugarQueryable<T, T2, T3> OrderBy(Expression<Func<T, T2, T3, object>> expression, OrderByType type = OrderByType.Asc) { Builder.AddOrderBy(expression, type); return this; }
+        public ISugarQueryable<T, T2, T3> GroupBy(Expression<Func<T, T2, T3, object>> expression) { Builder.AddGroupBy(expression); return this; }
+        public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, TResult>> expression) => Project<TResult>(expression);
+        public ISugarQueryable<T, T2, T3, T4> InnerJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression) { Builder.AddJoin(typeof(T4), joinExpression, "INNER JOIN"); return new QueryableProvider<T, T2, T3, T4>(Builder); }
+        public ISugarQueryable<T, T2, T3, T4> LeftJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression) { Builder.AddJoin(typeof(T4), joinExpression, "LEFT JOIN"); return new QueryableProvider<T, T2, T3, T4>(Builder); }
+    }
+}

@@ -1,0 +1,87 @@
+// Stand-in replacement for the SqlSugar library: the client of one connection. Queries, inserts,
+// updates and deletes become SQL Server SQL run through its Ado.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading;
+
+namespace SqlSugar
+{
+    public class SqlSugarProvider : ISqlSugarClient
+    {
+        private int parameterIndex;
+
+        internal SqlSugarProvider(ConnectionConfig config, AopProvider aop = null)
+        {
+            CurrentConnectionConfig = config;
+            Aop = aop ?? new AopProvider();
+            AdoProvider = new AdoProvider(this);
+            EntityMaintenance = new EntityMaintenance(this);
+        }
+
+        internal AdoProvider AdoProvider { get; }
+        internal int NextParameterIndex() => Interlocked.Increment(ref parameterIndex) & 0xFFFFFF;
+
+        public IAdo Ado => AdoProvider;
+        public AopProvider Aop { get; }
+        public ConnectionConfig CurrentConnectionConfig { get; set; }
+        public EntityMaintenance EntityMaintenance { get; }
+        public DbMaintenance DbMaintenance => new DbMaintenance(this);
+        public CodeFirstProvider CodeFirst => new CodeFirstProvider(this);
+        public void Open() => Ado.Open();
+        public void Close() => Ado.Close();
+
+        public ISugarQueryable<T> Queryable<T>() => new QueryableProvider<T>(new QueryBuilder(this, typeof(T)));
+
+        private QueryBuilder Join(LambdaExpression joinExpression, params Type[] types)
+        {
+            var builder = new QueryBuilder(this, types[0]);
+            builder.SetJoins(joinExpression, types);
+            return builder;
+        }
+
+        public ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, object[]>> joinExpression) => new QueryableProvider<T, T2>(Join(joinExpression, typeof(T), typeof(T2)));
+        public ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, JoinQueryInfos>> joinExpression) => new QueryableProvider<T, T2>(Join(joinExpression, typeof(T), typeof(T2)));
+        public ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, bool>> joinExpression) => new QueryableProvider<T, T2>(Join(joinExpression, typeof(T), typeof(T2)));
+        public ISugarQueryable<T, T2, T3> Queryable<T, T2, T3>(Expression<Func<T, T2, T3, object[]>> joinExpression) => new QueryableProvider<T, T2, T3>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3)));
+        public ISugarQueryable<T, T2, T3> Queryable<T, T2, T3>(Expression<Func<T, T2, T3, JoinQueryInfos>> joinExpression) => new QueryableProvider<T, T2, T3>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3)));
+        public ISugarQueryable<T, T2, T3> Queryable<T, T2, T3>(Expression<Func<T, T2, T3, bool>> joinExpression) => new QueryableProvider<T, T2, T3>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3)));
+        public ISugarQueryable<T, T2, T3, T4> Queryable<T, T2, T3, T4>(Expression<Func<T, T2, T3, T4, object[]>> joinExpression) => new QueryableProvider<T, T2, T3, T4>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4)));
+        public ISugarQueryable<T, T2, T3, T4> Queryable<T, T2, T3, T4>(Expression<Func<T, T2, T3, T4, JoinQueryInfos>> joinExpression) => new QueryableProvider<T, T2, T3, T4>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4)));
+        public ISugarQueryable<T, T2, T3, T4> Queryable<T, T2, T3, T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression) => new QueryableProvider<T, T2, T3, T4>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4)));
+        public ISugarQueryable<T, T2, T3, T4, T5> Queryable<T, T2, T3, T4, T5>(Expression<Func<T, T2, T3, T4, T5, object[]>> joinExpression) => new QueryableProvider<T, T2, T3, T4, T5>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4), typeof(T5)));
+        public ISugarQueryable<T, T2, T3, T4, T5> Queryable<T, T2, T3, T4, T5>(Expression<Func<T, T2, T3, T4, T5, JoinQueryInfos>> joinExpression) => new QueryableProvider<T, T2, T3, T4, T5>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4), typeof(T5)));
+        public ISugarQueryable<T, T2, T3, T4, T5> Queryable<T, T2, T3, T4, T5>(Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression) => new QueryableProvider<T, T2, T3, T4, T5>(Join(joinExpression, typeof(T), typeof(T2), typeof(T3), typeof(T4), typeof(T5)));
+
+        /// <summary>The given SQL read as a derived table; its text is used as written.</summary>
+        public ISugarQueryable<T> SqlQueryable<T>(string sql) where T : class, new()
+            => new QueryableProvider<T>(new QueryBuilder(this, typeof(T)) { FromSql = sql });
+
+        /// <summary>The queries' rows one after another, read as a derived table.</summary>
+        public ISugarQueryable<T> UnionAll<T>(params ISugarQueryable<T>[] queryables)
+        {
+            var builders = queryables.Cast<QueryableProvider<T>>().Select(q => q.Builder).ToList();
+            var builder = new QueryBuilder(this, typeof(T), "unionTable") { FromSql = string.Join(" UNION ALL ", builders.Select(b => "SELECT * FROM (" + b.ToSql() + ") u")) };
+            foreach (var b in builders) builder.Parameters.AddRange(b.Parameters);
+            return new QueryableProvider<T>(builder);
+        }
+
+        public IInsertable<T> Insertable<T>(T insertObj) where T : class, new() => new InsertableProvider<T>(this, new[] { insertObj });
+        public IInsertable<T> Insertable<T>(List<T> insertObjs) where T : class, new() => new InsertableProvider<T>(this, insertObjs);
+        public IInsertable<T> Insertable<T>(IEnumerable<T> insertObjs) where T : class, new() => new InsertableProvider<T>(this, insertObjs);
+        public IUpdateable<T> Updateable<T>() where T : class, new() => new UpdateableProvider<T>(this, null);
+        public IUpdateable<T> Updateable<T>(T updateObj) where T : class, new() => new UpdateableProvider<T>(this, new[] { updateObj });
+        public IUpdateable<T> Updateable<T>(List<T> updateObjs) where T : class, new() => new UpdateableProvider<T>(this, updateObjs);
+        public IUpdateable<T> Updateable<T>(IEnumerable<T> updateObjs) where T : class, new() => new UpdateableProvider<T>(this, updateObjs);
+        public IDeleteable<T> Deleteable<T>() where T : class, new() => new DeleteableProvider<T>(this, null);
+        public IDeleteable<T> Deleteable<T>(T deleteObj) where T : class, new() => new DeleteableProvider<T>(this, new[] { deleteObj });
+        public IDeleteable<T> Deleteable<T>(List<T> deleteObjs) where T : class, new() => new DeleteableProvider<T>(this, deleteObjs);
+        public IDeleteable<T> Deleteable<T>(Expression<Func<T, bool>> expression) where T : class, new() => Deleteable<T>().Where(expression);
+        public IStorageable<T> Storageable<T>(List<T> dataList) where T : class, new() => new StorageableProvider<T>(this, dataList);
+        public IStorageable<T> Storageable<T>(T data) where T : class, new() => new StorageableProvider<T>(this, new List<T> { data });
+        public IFastest<T> Fastest<T>() where T : class, new() => new FastestProvider<T>(this);
+
+        public void Dispose() => AdoProvider.Dispose();
+    }
+}
