@@ -4,7 +4,7 @@ using System;
 /// <summary>
 /// 类描述：说明BO对象字段的特性 
 /// </summary>
-namespace Tallenex.Model.Attr
+namespace Ac.Model.Attr
 {
     /// <summary>
     /// Applied to properties of the transfer objects to give each column a display name, an import
@@ -17,10 +17,11 @@ namespace Tallenex.Model.Attr
         /// Constructor used for display. Order is left at 0 here, so a property marked only this
         /// way has no import position.
         /// </summary>
-        public ColumnAttribute(string name, TextAlign textAlign = TextAlign.Left)
+        public ColumnAttribute(string name, TextAlign textAlign = TextAlign.Left, bool required = false)
         {
             this.Name = name;
             this.TextAlign = textAlign;
+            this.Required = required;
         }
         /// <summary>
         /// 导入时，传入该值
@@ -45,6 +46,18 @@ namespace Tallenex.Model.Attr
         /// 列显示时的对齐样式，默认为左对齐
         /// </summary>
         public TextAlign TextAlign { get; set; }
+        /// <summary>
+        /// 导入时必填
+        /// </summary>
+        public bool Required { get; set; }
+        /// <summary>
+        /// 导入时按条件必填（如借方、贷方至少填一个）
+        /// </summary>
+        public bool RequiredCondition { get; set; }
+        /// <summary>
+        /// 导入时所属区域：0表头，1明细
+        /// </summary>
+        public int Area { get; set; }
 
     }
 

@@ -2,11 +2,11 @@ using System;
 using System.Linq;
 using SqlSugar;
 
-namespace Tallenex.Business.Core.Sys
+namespace Ac.Business.Core.Sys
 {
     public class AttachmentService
     {
-        public void Save(Tallenex.Model.System.AttachmentDto par)
+        public void Save(Ac.Model.System.AttachmentDto par)
         {
             
             // Only runs when attachments were touched and the record is saved (id above zero);

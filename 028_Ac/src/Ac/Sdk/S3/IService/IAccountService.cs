@@ -1,3 +1,4 @@
+using Tallenex.Sdk.S3.Model;
 using Ac.Sdk.S3.Model;
 using Ac.Sdk.S3.Model.Request;
 

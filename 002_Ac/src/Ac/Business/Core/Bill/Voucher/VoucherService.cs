@@ -1,3 +1,4 @@
+using Ac.Business.Core.Sys;
 using Ac.Core;
 using Ac.Core.Cache;
 using Ac.Model;

@@ -1,12 +1,10 @@
 using Tallenex.Sdk.S3.Model;
-using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;
 using Ac.Sdk.S3.IService.External;
 using Ac.Sdk.S3.Model;
 using Ac.Sdk.S3.Model.Request.External;
 using Ac.Sdk.S3.Model.Response;
 using Ac.Sdk.S3.Model.Response.External;
-using Fir.Models.Accounting;
 using SqlSugar;
 using System.Text;
 

@@ -9,7 +9,6 @@ using Ac.Model.System;
 using Ac.Model.System.Excel.Entity;
 using Tallenex.Sdk.S3.Model;
 using Ac.Sdk.S3.Model.Request.External;
-using Ac.Sdk.S3.Model.Response.External;
 using Ac.Sdk.S3.Service.Utils;
 using Microsoft.AspNetCore.StaticFiles;
 using Models;
