@@ -1,0 +1,16 @@
+using Castle.Windsor;
+
+namespace Galbenia.Dependency
+{
+    /// <summary>
+    /// 依赖注入容器
+    /// </summary>
+    public interface IIocManager : IIocRegistrar, IIocResolver
+    {
+        IWindsorContainer IocContainer { get; }
+
+        new bool IsRegistered(System.Type type);
+
+        new bool IsRegistered<T>();
+    }
+}

@@ -1,0 +1,14 @@
+using Galbenia.Web.Script;
+
+namespace Galbenia.Logging
+{
+    /// <summary>
+    /// 取代日志库的日志管理器（LogModule.LogManagerType 配置）
+    /// </summary>
+    public interface ILogManager
+    {
+        void WriteWebLog(HashObject data);
+
+        void WriteSqlLog(HashObject data);
+    }
+}

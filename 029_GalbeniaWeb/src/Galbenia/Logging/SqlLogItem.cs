@@ -1,0 +1,17 @@
+namespace Galbenia.Logging
+{
+    /// <summary>
+    /// 一条 SQL 执行的日志
+    /// </summary>
+    public class SqlLogItem : LogItem
+    {
+        public string Sql;
+        public string Stack;
+        public string ProcedureName;
+        public long ExecuteElapsedMilliseconds;
+        public long FetchElapsedMilliseconds;
+        public long ConnectElapsedMilliseconds;
+        public int RowCount;
+        public string Error;
+    }
+}
