@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using Galbenia.Reflection;
 using Galbenia.Web.Extensions.Logging;
 using Galbenia.Web.Script;
 

@@ -1,3 +1,6 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
 using Galbenia.Web;
 using Galbenia.Web.Configuration;
 using Galbenia.Web.Options;

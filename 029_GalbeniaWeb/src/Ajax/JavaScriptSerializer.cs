@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using Galbenia.Web.Ajax.Serialization;
+using Galbenia.Web.Gspx.Middleware;
+
+namespace Galbenia.Web.Ajax
+{
+    /// <summary>
+    /// Ajax 调用的 JSON 读写。读出的 JSON 为普通对象：对象为 Dictionary&lt;string, object&gt;，数组为 object[]，
+    /// 数字为 int、long 或 decimal；ConvertToType 再把它转换为方法参数的类型。
+    /// </summary>
+    public class JavaScriptSerializer
+    {
+        public enum SerializationFormat
+        {
+            /// <summary>
+            /// 日期写为 ISO 8601 文本
+            /// </summary>
+            JSON,
+
+            /// <summary>
+            /// 日期写为 "/Date(毫秒)/"
+            /// </summary>
+            DotNet
+        }
+
+        private static readonly JsonSerializerOptions jsonOptions = CreateOptions(SerializationFormat.JSON);
+        private static readonly JsonSerializerOptions dotNetOptions = CreateOptions(SerializationFormat.DotNet);
+
+        public static JavaScriptSerializer CreateInstance()
+        {
+            return new JavaScriptSerializer();
+        }
+
+        /// <summary>
+        /// 按 JSON 格式序列化
+        /// </summary>
+        public static string SerializeInternal(object value)
+        {
+            return new JavaScriptSerializer().Serialize(value, SerializationFormat.JSON);
+        }
+
+        public string Serialize(object value, SerializationFormat format)
+        {
+            var options = format == SerializationFormat.DotNet ? dotNetOptions : jsonOptions;
+            return JsonSerializer.Serialize(value, value == null ? typeof(object) : value.GetType(), options);
+        }
+
+        public object DeserializeObject(string input)
+        {
+            using (JsonDocument document = JsonDocument.Parse(input))
+            {
+                return ToPlainObject(document.RootElement);
+            }
+        }
+
+        public T Deserialize<T>(string input)
+        {
+            return ConvertToType<T>(DeserializeObject(input));
+        }
+
+        public T ConvertToType<T>(object value)
+        {
+            return (T)ConvertToType(value, typeof(T));
+        }
+
+        /// <summary>
+        /// 把读出的普通对象转换为指定类型
+        /// </summary>
+        public object ConvertToType(object value, Type type)
+        {
+            if (value == null)
+            {
+                return type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
+            }
+            if (type.IsInstanceOfType(value))
+            {
+                return value;
+            }
+            if (value is IDictionary<string, object> dictionary && typeof(IDictionary<string, object>).IsAssignableFrom(type) && !type.IsInterface && !type.IsAbstract)
+            {
+                var target = (IDictionary<string, object>)Activator.CreateInstance(type);
+                foreach (var pair in dictionary)
+                {
+                    target[pair.Key] = pair.Value;
+                }
+                return target;
+            }
+            JsonElement element = JsonSerializer.SerializeToElement(value, value.GetType(), jsonOptions);
+            return element.Deserialize(type, jsonOptions);
+        }
+
+        private static object ToPlainObject(JsonElement element)
+        {
+            switch (element.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    var dictionary = new Dictionary<string, object>();
+                    foreach (JsonProperty property in element.EnumerateObject())
+                    {
+                        dictionary[property.Name] = ToPlainObject(property.Value);
+                    }
+                    return dictionary;
+                case JsonValueKind.Array:
+                    var list = new List<object>();
+                    foreach (JsonElement item in element.EnumerateArray())
+                    {
+                        list.Add(ToPlainObject(item));
+                    }
+                    return list.ToArray();
+                case JsonValueKind.String:
+                    return element.GetString();
+                case JsonValueKind.Number:
+                    if (element.TryGetInt32(out int intValue)) return intValue;
+                    if (element.TryGetInt64(out long longValue)) return longValue;
+                    if (element.TryGetDecimal(out decimal decimalValue)) return decimalValue;
+                    return element.GetDouble();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+
+        private static JsonSerializerOptions CreateOptions(SerializationFormat format)
+        {
+            var options = new JsonSerializerOptions
+            {
+                IncludeFields = true,
+                PropertyNameCaseInsensitive = true,
+                NumberHandling = JsonNumberHandling.AllowReadingFromString,
+                ReferenceHandler = ReferenceHandler.IgnoreCycles,
+                Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+                TypeInfoResolver = new FieldAttributeTypeInfoResolver()
+            };
+            options.Converters.Add(new DBNullConverter());
+            options.Converters.Add(new DataTableConverter());
+            options.Converters.Add(new DataRowArrayConverter());
+            options.Converters.Add(new DateTimeConverter(format));
+            return options;
+        }
+
+        /// <summary>
+        /// Reads ISO text and "/Date(ms)/"; writes the form the format asks for.
+        /// </summary>
+        private class DateTimeConverter : JsonConverter<DateTime>
+        {
+            private readonly SerializationFormat format;
+
+            public DateTimeConverter(SerializationFormat format)
+            {
+                this.format = format;
+            }
+
+            public override DateTime Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+            {
+                string text = reader.GetString();
+                if (text != null && text.StartsWith("/Date(") && text.EndsWith(")/"))
+                {
+                    string ms = text.Substring(6, text.Length - 8);
+                    int sign = ms.IndexOfAny(new[] { '+', '-' }, 1);
+                    long milliseconds = long.Parse(sign > 0 ? ms.Substring(0, sign) : ms, CultureInfo.InvariantCulture);
+                    return DateTimeOffset.FromUnixTimeMilliseconds(milliseconds).LocalDateTime;
+                }
+                return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+            }
+
+            public override void Write(Utf8JsonWriter writer, DateTime value, JsonSerializerOptions options)
+            {
+                if (format == SerializationFormat.DotNet)
+                {
+                    writer.WriteStringValue("/Date(" + new DateTimeOffset(value).ToUnixTimeMilliseconds().ToString(CultureInfo.InvariantCulture) + ")/");
+                }
+                else
+                {
+                    writer.WriteStringValue(value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture));
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using Castle.MicroKernel.Registration;
+using Galbenia.Dependency;
+using Galbenia.Web.Extensions;
+using Galbenia.Web.Script;
+
+namespace Galbenia.Web
+{
+    /// <summary>
+    /// 框架服务在依赖注入容器中的注册
+    /// </summary>
+    public static class GalbeniaWebInstallerExtension
+    {
+        /// <summary>
+        /// 注册框架本身的服务（客户端日志记录器）
+        /// </summary>
+        public static IIocManager InstallGalbeniaWeb(this IIocManager ioc)
+        {
+            if (!ioc.IsRegistered<Galbenia.Web.Extensions.Logging.IClientSpeedLogger>())
+            {
+                ioc.InstallGalbeniaWebExtensions();
+            }
+            return ioc;
+        }
+
+        /// <summary>
+        /// 注册分页数据的缓存（NormalCacheManager），已注册时不替换
+        /// </summary>
+        public static IIocManager InstallGalbeniaCacheService(this IIocManager ioc)
+        {
+            if (!ioc.IsRegistered<IPagerDataSourceCacheProvider>())
+            {
+                ioc.IocContainer.Register(Component.For<IPagerDataSourceCacheProvider>().Instance(new NormalCacheManager(false)));
+            }
+            return ioc;
+        }
+    }
+}
