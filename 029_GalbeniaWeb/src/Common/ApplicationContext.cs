@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using Galbenia.Logging;
 using Microsoft.AspNetCore.Http;
 
 namespace Galbenia.Web.Common

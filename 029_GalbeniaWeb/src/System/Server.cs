@@ -53,9 +53,9 @@ public class GalbeniaConfiguration
 public static class Server
 {
     public static void Run(string[] args,
-        Action<WebApplicationBuilder> builderBefore = default,
-        Action<WebApplicationBuilder, WebApplication> configureBefore = default,
-        Action<WebApplicationBuilder, WebApplication> configureAfter = default
+        Action<WebApplicationBuilder> injectActionBeforeBuilder = default,
+        Action<WebApplicationBuilder, WebApplication> injectActionAfterBuild = default,
+        Action<WebApplicationBuilder, WebApplication> injectActionAfterMiddlewares = default
         )
     {
         var builder = WebApplication.CreateBuilder(args);
@@ -91,7 +91,7 @@ public static class Server
         });
 
         // Last hook that can still add services; the collection is fixed after Build.
-        builderBefore?.Invoke(builder);
+        injectActionBeforeBuilder?.Invoke(builder);
 
         var app = builder.Build();
 
@@ -121,13 +121,13 @@ public static class Server
             .InstallGalbeniaCacheService();
 
         // Middleware added here sees requests before the Gspx, Resource and Ajax middleware.
-        configureBefore?.Invoke(builder, app);
+        injectActionAfterBuild?.Invoke(builder, app);
 
         app.UseMiddleware<GspxMiddleware>();
         app.UseMiddleware<ResourceMiddleware>();
         app.UseMiddleware<AjaxMiddleware>();
 
-        configureAfter?.Invoke(builder, app);
+        injectActionAfterMiddlewares?.Invoke(builder, app);
 
         //处理默认启动
         app.Use(async (context, next) =>

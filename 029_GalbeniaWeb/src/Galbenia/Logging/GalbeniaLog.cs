@@ -1,4 +1,5 @@
 using System;
+using Galbenia.Web.Common;
 
 namespace Galbenia.Logging
 {

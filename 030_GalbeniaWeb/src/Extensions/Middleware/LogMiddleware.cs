@@ -6,7 +6,6 @@ using Galbenia.Common;
 using Microsoft.AspNetCore.Http;
 using Galbenia.Logging;
 using System.Net;
-using Galbenia.Web.SysManager;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using System;

@@ -1,6 +1,6 @@
 using Galbenia.Web.Script;
 
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// 取代日志库的日志管理器（LogModule.LogManagerType 配置）

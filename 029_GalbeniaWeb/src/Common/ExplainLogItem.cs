@@ -1,4 +1,4 @@
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// SQL 执行计划日志（MySql 的 explain 结果）

@@ -1,6 +1,6 @@
 using System;
 
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// 客户端机器信息日志

@@ -1,4 +1,4 @@
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// Web 日志管理器（LogModule.WebLogManagerType 配置）

@@ -6,7 +6,7 @@ using Galbenia.Web.ApplicationConfig;
 using Galbenia.Web.Script;
 using Microsoft.AspNetCore.Http;
 
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// 日志队列：请求线程排入日志项，LogWriter 的写线程取出写入日志库

@@ -1,6 +1,6 @@
 using System;
 
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// 一次 Web 请求的日志

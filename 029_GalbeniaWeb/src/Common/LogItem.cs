@@ -1,7 +1,7 @@
 using System;
 using Galbenia.Web.Script;
 
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// 日志项，由 LogQueue 排队后交给 LogWriter 写入日志库。

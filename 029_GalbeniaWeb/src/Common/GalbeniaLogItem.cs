@@ -1,4 +1,4 @@
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// 框架日志（Log 写出的一条）

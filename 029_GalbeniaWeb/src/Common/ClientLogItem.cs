@@ -1,4 +1,4 @@
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// 客户端回报的请求耗时

@@ -1,4 +1,4 @@
-namespace Galbenia.Logging
+namespace Galbenia.Web.Common
 {
     /// <summary>
     /// 一条 SQL 执行的日志
