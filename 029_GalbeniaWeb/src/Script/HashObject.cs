@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace Galbenia.Web.Script
+{
+    /// <summary>
+    /// String-keyed values; keys ignore case (a column "Value" is read as "value"). A missing key
+    /// reads as null through the indexer, and as the default through GetValue.
+    /// </summary>
+    public class HashObject : Dictionary<string, object>, IHashObject
+    {
+        public HashObject()
+            : base(StringComparer.OrdinalIgnoreCase)
+        {
+        }
+
+        public HashObject(IDictionary<string, object> dictionary)
+            : this()
+        {
+            if (dictionary == null)
+                return;
+            foreach (var pair in dictionary)
+                base[pair.Key] = pair.Value;
+        }
+
+        /// <summary>
+        /// Takes the public properties of an object (an anonymous object, a model).
+        /// </summary>
+        public HashObject(object obj)
+            : this()
+        {
+            if (obj == null)
+                return;
+            if (obj is IDictionary<string, object> dictionary)
+            {
+                foreach (var pair in dictionary)
+                    base[pair.Key] = pair.Value;
+                return;
+            }
+            foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(obj))
+                base[property.Name] = property.GetValue(obj);
+        }
+
+        /// <summary>
+        /// Pairs each key with the value at the same index.
+        /// </summary>
+        public HashObject(string[] keys, object[] values)
+            : this()
+        {
+            for (int i = 0; i < keys.Length; i++)
+                base[keys[i]] = i < values.Length ? values[i] : null;
+        }
+
+        public new object this[string key]
+        {
+            get
+            {
+                object value;
+                return key != null && TryGetValue(key, out value) ? value : null;
+            }
+            set { base[key] = value; }
+        }
+
+        public object GetValue(string key)
+        {
+            return this[key];
+        }
+
+        public T GetValue<T>(string key)
+        {
+            return GetValue(key, default(T));
+        }
+
+        /// <summary>
+        /// A missing key, null, DBNull, and a blank string read as anything but a string give
+        /// defaultValue; other values are converted to T, and a value that can't be throws.
+        /// </summary>
+        public T GetValue<T>(string key, T defaultValue)
+        {
+            object value = this[key];
+            if (value == null || value is DBNull)
+                return defaultValue;
+            if (value is JValue jvalue)
+            {
+                value = jvalue.Value;
+                if (value == null)
+                    return defaultValue;
+            }
+            if (value is T typed)
+                return typed;
+            Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (type == typeof(string))
+                return (T)(object)Convert.ToString(value, CultureInfo.InvariantCulture);
+            if (value is string text && text.Trim().Length == 0)
+                return defaultValue;
+            return (T)ConvertValue(value, type);
+        }
+
+        internal static object ConvertValue(object value, Type type)
+        {
+            if (value is JToken token)
+            {
+                if (type.IsAssignableFrom(typeof(HashObject)) && token is JObject jobject)
+                    return ToHashObject(jobject);
+                if (type.IsAssignableFrom(typeof(HashObjectList)) && token is JArray jarray)
+                    return new HashObjectList(jarray.OfType<JObject>().Select(ToHashObject));
+                return token.ToObject(type);
+            }
+            if (type.IsEnum)
+            {
+                return value is string name
+                    ? Enum.Parse(type, name, true)
+                    : Enum.ToObject(type, Convert.ChangeType(value, Enum.GetUnderlyingType(type), CultureInfo.InvariantCulture));
+            }
+            if (type == typeof(bool) && value is string flag && (flag == "0" || flag == "1"))
+                return flag == "1";
+            if (type == typeof(Guid))
+                return value is byte[] bytes ? new Guid(bytes) : Guid.Parse(value.ToString());
+            if (type == typeof(DateTime) && value is DateTimeOffset offset)
+                return offset.DateTime;
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        private static IHashObject ToHashObject(JObject jobject)
+        {
+            var hash = new HashObject();
+            foreach (var property in jobject.Properties())
+                hash[property.Name] = property.Value is JValue jvalue ? jvalue.Value : property.Value;
+            return hash;
+        }
+    }
+}
