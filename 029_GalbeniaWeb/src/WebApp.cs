@@ -43,7 +43,7 @@ public static class WebApp
         var val = Configuration.GetSection(path).Get<TOptions>();
         if (loadPostConfigure && typeof(IConfigurableOptions).IsAssignableFrom(typeof(TOptions)))
         {
-            var postConfigureMethod = typeof(TOptions).GetMethod(nameof(IConfigurableOptions.PostConfigure));
+            var postConfigureMethod = typeof(TOptions).GetMethod(nameof(IConfigurableOptions<IConfigurableOptions>.PostConfigure));
             if (postConfigureMethod is not null)
             {
                 val ??= Activator.CreateInstance<TOptions>();

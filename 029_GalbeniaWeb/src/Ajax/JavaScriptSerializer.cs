@@ -6,6 +6,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using Galbenia.Web.Ajax.Serialization;
 using Galbenia.Web.Gspx.Middleware;
+using Galbenia.Web.Script;
 
 namespace Galbenia.Web.Ajax
 {
@@ -80,6 +81,10 @@ namespace Galbenia.Web.Ajax
             if (type.IsInstanceOfType(value))
             {
                 return value;
+            }
+            if (value is IDictionary<string, object> hash && type.IsAssignableFrom(typeof(HashObject)))
+            {
+                return new HashObject(hash);
             }
             if (value is IDictionary<string, object> dictionary && typeof(IDictionary<string, object>).IsAssignableFrom(type) && !type.IsInterface && !type.IsAbstract)
             {
