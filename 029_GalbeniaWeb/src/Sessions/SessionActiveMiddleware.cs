@@ -16,7 +16,7 @@ namespace Galbenia.Web.Sessions
         private readonly ISessionOnlineActiveFactory _sessionActiveFactory;
 
         public SessionActiveMiddleware(
-            ISessionOnlineActiveFactory sessionActiveFactory)
+            ISessionOnlineActiveFactory sessionActiveFactory = null)
         {
             _sessionActiveFactory = sessionActiveFactory;
         }

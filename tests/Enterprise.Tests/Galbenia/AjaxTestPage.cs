@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using Galbenia.Web.Ajax;
+
+namespace Enterprise.Tests.Galbenia
+{
+    /// <summary>
+    /// A page class whose Ajax methods the tests call at Tests/Galbenia/AjaxTestPage.gspx.ajax/Method.
+    /// </summary>
+    public class AjaxTestPage
+    {
+        public class Line
+        {
+            public string Name { get; set; }
+            public decimal Qty { get; set; }
+        }
+
+        [WebMethod]
+        public string Describe(int count, Line line, List<int> ids, string note = "none")
+        {
+            return string.Format("{0}|{1}|{2}|{3}|{4}", count, line.Name, line.Qty, string.Join(",", ids), note);
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Enterprise.Tests.Galbenia
+{
+    public class HostTests : IClassFixture<HostFixture>
+    {
+        private readonly HostFixture host;
+
+        public HostTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public async Task RootRedirectsToDefaultPage()
+        {
+            var response = await host.Client.GetAsync("/");
+
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Equal("/Default.gspx", response.Headers.Location.OriginalString);
+        }
+
+        private Task<HttpResponseMessage> Post(string method, string json)
+        {
+            return host.Client.PostAsync("/Tests/Galbenia/AjaxTestPage.gspx.ajax/" + method, new StringContent(json, Encoding.UTF8, "application/json"));
+        }
+
+        [Fact]
+        public async Task AjaxBindsPostedJsonToParameters()
+        {
+            var response = await Post("Describe", "{\"count\":3,\"line\":{\"name\":\"bolt\",\"qty\":\"2.5\"},\"ids\":[1,2]}");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal("\"3|bolt|2.5|1,2|none\"", await response.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
+        public async Task AjaxAnswersAnErrorWhenAParameterIsMissingOrCannotBeBound()
+        {
+            var missing = await Post("Describe", "{\"line\":{},\"ids\":[]}");
+            var wrongType = await Post("Describe", "{\"count\":\"many\",\"line\":{},\"ids\":[]}");
+
+            Assert.Equal(HttpStatusCode.InternalServerError, missing.StatusCode);
+            Assert.Equal("true", string.Join("", missing.Headers.GetValues("jsonerror")));
+            Assert.Contains("missing value for parameter: &#39;count&#39;", await missing.Content.ReadAsStringAsync());
+            Assert.Contains("value of parameter &#39;count&#39;", await wrongType.Content.ReadAsStringAsync());
+        }
+    }
+}
