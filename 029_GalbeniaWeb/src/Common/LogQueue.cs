@@ -131,6 +131,11 @@ namespace Galbenia.Web.Common
         /// <summary>
         /// 把配置的会话变量写入日志项的附加字段，并取会话中的连接串作为日志库
         /// </summary>
+        public static void LogSessionVar(LogItem item, System.Web.SessionState.HttpSessionState session)
+        {
+            LogSessionVar(item, session.Inner);
+        }
+
         public static void LogSessionVar(LogItem item, ISession session)
         {
             if (item.Data == null)

@@ -16,7 +16,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using System.Web;
+using HttpUtility = System.Web.HttpUtility;
 
 namespace Galbenia.Web.Gspx.Middleware
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using System.Web;
 using Galbenia.Web.Common;
 using Galbenia.Web.Configuration;
 using Galbenia.Web.Handlers;

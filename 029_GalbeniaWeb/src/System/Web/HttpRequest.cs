@@ -1,0 +1,118 @@
+using System.Collections.Specialized;
+using System.IO;
+using Galbenia.Web;
+using Microsoft.AspNetCore.Http.Extensions;
+
+namespace System.Web
+{
+    /// <summary>
+    /// 旧版 ASP.NET 的 HttpRequest，包装 ASP.NET Core 的请求
+    /// </summary>
+    public class HttpRequest
+    {
+        private readonly Microsoft.AspNetCore.Http.HttpRequest request;
+
+        public HttpRequest(Microsoft.AspNetCore.Http.HttpRequest request)
+        {
+            this.request = request;
+        }
+
+        public int ContentLength => (int)(request.ContentLength ?? 0);
+
+        public string HttpMethod => request.Method;
+
+        public Uri Url => new Uri(request.GetDisplayUrl());
+
+        public string RawUrl => request.PathBase + request.Path + request.QueryString;
+
+        public string Path => request.PathBase + request.Path;
+
+        /// <summary>
+        /// 路径中文件名（第一个带扩展名的段）之后的部分，如 /a/Page.gspx.ajax/Save 的 /Save
+        /// </summary>
+        public string PathInfo
+        {
+            get
+            {
+                string path = request.Path.Value ?? "";
+                int file = FilePathLength(path);
+                return path.Substring(file);
+            }
+        }
+
+        /// <summary>
+        /// 文件名的扩展名，如 .ajax；没有时为空串
+        /// </summary>
+        public string CurrentExecutionFilePathExtension
+        {
+            get
+            {
+                string path = request.Path.Value ?? "";
+                return System.IO.Path.GetExtension(path.Substring(0, FilePathLength(path)));
+            }
+        }
+
+        public NameValueCollection QueryString
+        {
+            get
+            {
+                var values = new NameValueCollection();
+                foreach (var pair in request.Query) values.Add(pair.Key, pair.Value.ToString());
+                return values;
+            }
+        }
+
+        public NameValueCollection Form
+        {
+            get
+            {
+                var values = new NameValueCollection();
+                if (!request.HasFormContentType) return values;
+                foreach (var pair in request.Form) values.Add(pair.Key, pair.Value.ToString());
+                return values;
+            }
+        }
+
+        public HttpCookieCollection Cookies => new HttpCookieCollection(request.Cookies);
+
+        public Uri UrlReferrer
+        {
+            get
+            {
+                string referrer = request.Headers["Referer"];
+                return Uri.TryCreate(referrer, UriKind.Absolute, out Uri uri) ? uri : null;
+            }
+        }
+
+        public string UserHostAddress => request.HttpContext.Connection.RemoteIpAddress?.ToString();
+
+        public string UserHostName => UserHostAddress;
+
+        public string UserAgent => request.Headers["User-Agent"];
+
+        /// <summary>
+        /// 网站根目录，以目录分隔符结尾
+        /// </summary>
+        public string PhysicalApplicationPath => HttpContextHelper.ContentRootPath;
+
+        public Stream InputStream => request.Body;
+
+        /// <summary>
+        /// 依次取查询串、表单、Cookie 中的值
+        /// </summary>
+        public string this[string key] => QueryString[key] ?? Form[key] ?? request.Cookies[key];
+
+        private static int FilePathLength(string path)
+        {
+            int start = 0;
+            while (start < path.Length)
+            {
+                int end = path.IndexOf('/', start + 1);
+                if (end < 0) end = path.Length;
+                if (path.IndexOf('.', start, end - start) >= 0) return end;
+                start = end;
+            }
+            return path.Length;
+        }
+    }
+}

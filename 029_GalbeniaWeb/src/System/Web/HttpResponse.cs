@@ -1,0 +1,56 @@
+using System.IO;
+using Microsoft.AspNetCore.Http;
+
+namespace System.Web
+{
+    /// <summary>
+    /// 旧版 ASP.NET 的 HttpResponse，包装 ASP.NET Core 的响应
+    /// </summary>
+    public class HttpResponse
+    {
+        private readonly Microsoft.AspNetCore.Http.HttpResponse response;
+
+        public HttpResponse(Microsoft.AspNetCore.Http.HttpResponse response)
+        {
+            this.response = response;
+        }
+
+        public int StatusCode
+        {
+            get => response.StatusCode;
+            set => response.StatusCode = value;
+        }
+
+        public string ContentType
+        {
+            get => response.ContentType;
+            set => response.ContentType = value;
+        }
+
+        /// <summary>
+        /// 响应输出流；设置后输出经过新的流
+        /// </summary>
+        public Stream Filter
+        {
+            get => response.Body;
+            set => response.Body = value;
+        }
+
+        public Stream OutputStream => response.Body;
+
+        public void AddHeader(string name, string value)
+        {
+            response.Headers.Append(name, value);
+        }
+
+        public void AppendHeader(string name, string value)
+        {
+            AddHeader(name, value);
+        }
+
+        public void Write(string text)
+        {
+            response.WriteAsync(text).GetAwaiter().GetResult();
+        }
+    }
+}
