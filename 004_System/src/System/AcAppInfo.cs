@@ -14,7 +14,7 @@ namespace System
         public static SystemType SystemType { get { return AppSettings.AcSystemType; } }
 
         public static bool IsAc { get { return SystemType == SystemType.Ac; } }
-        public static bool IsS3 { get { return SystemType == SystemType.Type1; } }
+        public static bool IsS3 { get { return SystemType == SystemType.S3; } }
         public static bool IsD9 { get { return SystemType == SystemType.D9; } }
     }
 }

@@ -1,5 +1,4 @@
 using Ac.Core.Autofac;
-using Ac.Core.CacheService;
 using Ac.Core.Db;
 using Ac.Core.Db.DbMasterProvider;
 using Ac.Core.Session;
@@ -45,11 +44,12 @@ namespace System
 
             OtherRegister();
 
-            // The first character of the SystemType name picks the edition assembly, e.g. Type1
-            // loads "Ac.Business.TypeT", since only the first letter is kept.
+            // The first character of the SystemType name picks the edition assembly, e.g. S3
+            // loads "Ac.Business.TypeS", since only the first letter is kept.
             var type = AppSettings.AcSystemType.ToString().Substring(0, 1);
             Type[] interceptorServiceTypes = { typeof(LogInterceptor) };
-            Assembly commonService = Assembly.Load("Ac.IBusiness");
+            // The service interfaces (namespace Ac.IBusiness) are compiled into this assembly.
+            Assembly commonService = typeof(IocManager).Assembly;
             // The edition assembly is registered before the shared Ac.Business assembly; with
             // Autofac the later registration wins for a given interface.
             Container.RegisterAssemblyTypes(commonService, Assembly.Load($"Ac.Business.Type{type}")).AsImplementedInterfaces().EnableInterfaceInterceptors().InterceptedBy(interceptorServiceTypes);
@@ -74,7 +74,7 @@ namespace System
         {
             // Each edition registers its own session and master database providers; for any other
             // SystemType neither is registered, so resolving them fails.
-            if (AppSettings.AcSystemType == SystemType.Type1)
+            if (AppSettings.AcSystemType == SystemType.S3)
             {
                 Container.RegisterType<S3SessionProvider>().As<ISessionProvider>();
                 Container.RegisterType<S3DbMasterProvider>().As<IDbMasterProvider>();

@@ -1,6 +1,5 @@
 using Ac.Model;
 using Ac.Model.S3;
-using S3.Sdk.ForAc.Models;
 using System.Collections.Generic;
 
 namespace Ac.IBusiness.User

@@ -17,7 +17,7 @@ public static class CacheDogNumber
     private static string GetData()
     {
         string sql = string.Empty;
-        var comID = LoginUserInfo.CompanyID;
+        var comID = LoginUserInfo.AccountID;
 
         sql = "SELECT DogNumber FROM fmd_Rwxsysadmin WHERE CompanyID = @CompanyID";
 
@@ -39,14 +39,14 @@ public static class CacheDogNumber
         {
             // The cache is keyed by the company ID of the current login, so each tenant gets its
             // own dog number.
-            if (Container.Value.ContainsKey(LoginUserInfo.CompanyID))
+            if (Container.Value.ContainsKey(LoginUserInfo.AccountID))
             {
-                return Container.Value[LoginUserInfo.CompanyID];
+                return Container.Value[LoginUserInfo.AccountID];
             }
             else
             {
                 var tt = GetData();
-                Container.Value.Add(LoginUserInfo.CompanyID, tt);
+                Container.Value.Add(LoginUserInfo.AccountID, tt);
                 return tt;
             }
         }

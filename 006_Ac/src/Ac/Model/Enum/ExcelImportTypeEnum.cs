@@ -56,6 +56,12 @@ namespace Ac.Model.Enum
         [Description("出纳日记账")]
         CashierJournalBill = 5,
 
+        /// <summary>
+        /// 凭证（会计分录）导入
+        /// </summary>
+        [Description("会计分录")]
+        Export_Voucher = 6,
+
 
         /// <summary>
         /// 财务初始

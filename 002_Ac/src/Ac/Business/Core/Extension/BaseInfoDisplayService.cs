@@ -50,7 +50,7 @@ namespace Ac.Business.Core.Extension
             dynamic dic;
             // This relies on enum order: kinds from 资产类别 onward use long ids and all earlier kinds
             // use int ids. A new kind must be placed on the correct side of 资产类别.
-            if (basType >= BasType.资产类别)
+            if (basType >= BasType.AssetClass)
             {
                 //long
                 dic = BaseInfoDisplayService.GetItems(basType, Array.ConvertAll(ids, s => long.Parse(s.ToString())));
@@ -108,7 +108,7 @@ namespace Ac.Business.Core.Extension
             PropertyInfo setUserCodeProperty = userCodeLambda == null ? null : ((userCodeLambda.Body as MemberExpression).Member as PropertyInfo);
             if (setFullNameProperty.CanWrite == false) return;
             dynamic dic;
-            if (basType >= BasType.资产类别)
+            if (basType >= BasType.AssetClass)
             {
                 //long
                 dic = BaseInfoDisplayService.GetItems(basType, long.Parse(id.ToString()));
@@ -138,32 +138,32 @@ namespace Ac.Business.Core.Extension
             var basFullNameService = IocManager.Resolve<IBasFullNameService>();
             switch (basType)
             {
-                case BasType.员工:
+                case BasType.Etype:
                     return basFullNameService.GetEtype(ids);
-                case BasType.商品:
+                case BasType.Ptype:
                     return basFullNameService.GetPtype(ids);
-                case BasType.商品库类型:
+                case BasType.Btype:
                     return basFullNameService.GetBtype(ids);
-                case BasType.往来单位:
+                case BasType.Dtype:
                     return basFullNameService.GetDtype(ids);
-                case BasType.部门:
+                case BasType.Rtype:
                     return basFullNameService.GetRtype(ids);
-                case BasType.往来单位类型:
+                case BasType.Ktype:
                     return basFullNameService.GetKtype(ids);
-                case BasType.会计账户:
+                case BasType.Atype:
                     return basFullNameService.GetAtype(ids);
-                case BasType.账户:
+                case BasType.AtypeShortName:
                     // Accounts are read through VoucherService rather than the name service.
                     return (new Bill.Voucher.VoucherService()).GetAccountFullNames(ids);
-                case BasType.业务类型:
+                case BasType.OtherInOutType:
                     return basFullNameService.GetOtBusinessType(ids);
-                case BasType.车间:
+                case BasType.Workshop:
                     return basFullNameService.GetWorkshop(ids);
-                case BasType.收支费用项目:
+                case BasType.AcItem:
                     return basFullNameService.GetAcItem(ids);
-                case BasType.币种:
+                case BasType.Currency:
                     return basFullNameService.GetCurrency(ids);
-                case BasType.商品单位类型:
+                case BasType.PtypeUnit:
                     return basFullNameService.GetPtypeUnit(ids);
                 // Kinds not listed here give an empty dictionary, so SetFullName leaves the
                 // targets untouched.
@@ -181,17 +181,17 @@ namespace Ac.Business.Core.Extension
             // at the point of use.
             switch (basType)
             {
-                case BasType.资产类别:
+                case BasType.AssetClass:
                     return IocManager.Resolve<IAssetFullNameService>().GetAssetClass(ids);
-                case BasType.资产变动类别:
+                case BasType.AssetChangeType:
                     return IocManager.Resolve<IAssetFullNameService>().GetAssetChangeType(ids);
-                case BasType.资产状态:
+                case BasType.AssetUseState:
                     return IocManager.Resolve<IAssetFullNameService>().GetAssetState(ids);
-                case BasType.资产地点:
+                case BasType.AssetAddress:
                     return IocManager.Resolve<IAssetFullNameService>().GetAssetAddress(ids);
-                case BasType.资产信息:
+                case BasType.AssetInfo:
                     return IocManager.Resolve<IAssetFullNameService>().GetAssetInfo(ids);
-                case BasType.现金项目:
+                case BasType.CashProject:
                     return IocManager.Resolve<IBasFullNameService>().GetCashProject(ids);
                 // Any other kind, including the int-id kinds, returns an empty dictionary.
                 default:

@@ -30,53 +30,53 @@ namespace Ac.Business.Core.Bill.Voucher
             var date = DateTime.Now;
             switch (operation)
             {
-                case VoucherOperation.错误标志:
-                    if (bill.BillState == BillState.草稿)
+                case VoucherOperation.Error:
+                    if (bill.BillState == BillState.Draft)
                     {
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.标错, ErrorDate = date, ErrorId = userid });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.Error, ErrorDate = date, ErrorId = userid });
                     }
                     else
                     {
                         return "凭证状态为草稿状态才能标错，请检查！";
                     }
                     break;
-                case VoucherOperation.取消错误标志:
-                    if (bill.BillState == BillState.标错)
+                case VoucherOperation.ErrorCancel:
+                    if (bill.BillState == BillState.Error)
                     {
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.草稿, ErrorDate = null, ErrorId = 0 });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.Draft, ErrorDate = null, ErrorId = 0 });
                     }
                     else
                     {
                         return "凭证状态为标错状态才能取消标错，请检查！";
                     }
                     break;
-                case VoucherOperation.作废:
+                case VoucherOperation.Discard:
                     // SourceType 6 marks generated depreciation vouchers, which cannot be voided.
                     if (bill.SourceType == 6)
                     {
                         return "生成的折旧会计凭证不允许作废！";
                     }
-                    if (bill.BillState == BillState.草稿)
+                    if (bill.BillState == BillState.Draft)
                     {
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.作废, DiscardDate = date, DiscardId = userid });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.Discard, DiscardDate = date, DiscardId = userid });
                     }
                     else
                     {
                         return "凭证状态为草稿状态才能作废，请检查！";
                     }
                     break;
-                case VoucherOperation.取消作废:
-                    if (bill.BillState == BillState.作废)
+                case VoucherOperation.DiscardCancel:
+                    if (bill.BillState == BillState.Discard)
                     {
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.草稿, DiscardDate = null, DiscardId = 0 });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.Draft, DiscardDate = null, DiscardId = 0 });
                     }
                     else
                     {
                         return "凭证状态为作废状态才能取消作废，请检查！";
                     }
                     break;
-                case VoucherOperation.审核:
-                    if (bill.BillState == BillState.草稿)
+                case VoucherOperation.Reviewed:
+                    if (bill.BillState == BillState.Draft)
                     {
                         // Reviewing your own voucher is only allowed when the financial setting
                         // permits it.
@@ -84,7 +84,7 @@ namespace Ac.Business.Core.Bill.Voucher
                         {
                             return "不允许凭证审核人与制单人相同，请检查！";
                         }
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { ReviewedState = BillReviewedState.已审核, ReviewedDate = date, ReviewedId = userid });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { ReviewedState = BillReviewedState.Reviewe, ReviewedDate = date, ReviewedId = userid });
                     }
 
                     //收付款凭证必须出纳签字后才能审核（推导出：1.出纳签字激活 且是收付款凭证），
@@ -93,18 +93,18 @@ namespace Ac.Business.Core.Bill.Voucher
                         var count2 = DbManger.Queryable<Ac_Bill_Voucher_Item_Db>()
                             .InnerJoin<Ac_Bas_Account_Db>((item, ac) => item.Aid == ac.Id && new int[] { 1, 2 }.Contains(ac.Type1))
                             .Any(item => item.Mid == bill.Id);
-                        if (count2 && bill.SignState == BillSignState.未签字)
+                        if (count2 && bill.SignState == BillSignState.None)
                         {
                             return "收付款凭证必须出纳签字后才能审核，请检查！";
                         }
                     }
 
-                    if (bill.BillState != BillState.草稿)
+                    if (bill.BillState != BillState.Draft)
                     {
                         return "凭证状态为草稿状态才能审核，请检查！";
                     }
                     break;
-                case VoucherOperation.反审核:
+                case VoucherOperation.ReviewedCancel:
                     // CachePeriod.GetData(2) is the current general-ledger period. Vouchers dated
                     // before its start cannot be unreviewed.
                     if (bill.BillDate < CachePeriod.GetData(2).FbeginData)
@@ -114,41 +114,41 @@ namespace Ac.Business.Core.Bill.Voucher
 
                     // Once posted, a voucher can be unreviewed only when review before posting is
                     // not required.
-                    if (bill.BillState == BillState.记账 && CacheFinancialParameterSetting.Data.VoucherBeforeAudit)
+                    if (bill.BillState == BillState.Book && CacheFinancialParameterSetting.Data.VoucherBeforeAudit)
                     {
                         return "凭证状态为记账状态，不能反审核，请检查！";
                     }
-                    if (bill.ReviewedState == BillReviewedState.已审核)
+                    if (bill.ReviewedState == BillReviewedState.Reviewe)
                     {
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { ReviewedState = BillReviewedState.未审核, ReviewedDate = null, ReviewedId = 0 });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { ReviewedState = BillReviewedState.Draft, ReviewedDate = null, ReviewedId = 0 });
                     }
                     else
                     {
                         return "凭证状态为已审核状态才能反审核，请检查！";
                     }
                     break;
-                case VoucherOperation.签字:
-                    if (bill.BillState == BillState.草稿)
+                case VoucherOperation.Sign:
+                    if (bill.BillState == BillState.Draft)
                     {
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { SignState = BillSignState.已签字, SignDate = date, SignId = userid });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { SignState = BillSignState.Sign, SignDate = date, SignId = userid });
                     }
                     else
                     {
                         return "凭证状态为草稿状态才能签字，请检查！";
                     }
                     break;
-                case VoucherOperation.取消签字:
+                case VoucherOperation.SignCancel:
                     if (bill.BillDate < CachePeriod.GetData(2).FbeginData)
                     {
                         return "凭证所在会计期间小于当前会计期间，不能进行该操作，请检查！";
                     }
-                    if (bill.BillState == BillState.记账)
+                    if (bill.BillState == BillState.Book)
                     {
                         return "凭证状态为记账状态，不能取消签字，请检查！";
                     }
-                    if (bill.SignState == BillSignState.已签字)
+                    if (bill.SignState == BillSignState.Sign)
                     {
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { SignState = BillSignState.未签字, SignDate = null, SignId = 0 });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { SignState = BillSignState.None, SignDate = null, SignId = 0 });
                     }
                     else
                     {
@@ -177,26 +177,26 @@ namespace Ac.Business.Core.Bill.Voucher
             var updateable = DbManger.Updateable<Ac_Bill_Voucher_Index_Db>();
             var userid = LoginUserInfo.UserID;
             var date = DateTime.Now;
-            if (operation == VoucherOperation.记账)
+            if (operation == VoucherOperation.Book)
             {
-                if (bill.BillState == BillState.草稿)
+                if (bill.BillState == BillState.Draft)
                 {
                     // Posting needs a draft state. Review is required first only when the
                     // review-before-posting setting is on.
-                    if (CacheFinancialParameterSetting.Data.VoucherBeforeAudit && (bill.ReviewedState == BillReviewedState.未审核))
+                    if (CacheFinancialParameterSetting.Data.VoucherBeforeAudit && (bill.ReviewedState == BillReviewedState.Draft))
                     {
                         return "凭证记账前必须审核，请检查！";
                     }
 
 
-                    updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.记账, BookDate = date, BookId = userid });
+                    updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.Book, BookDate = date, BookId = userid });
                 }
                 else
                 {
                     return "凭证状态为草稿、审核、签字、审核+签字的状态状态才能记账，请检查！";
                 }
             }
-            else if (operation == VoucherOperation.反记账)
+            else if (operation == VoucherOperation.BookCancel)
             {
                 if (bill.BillDate < CachePeriod.GetData(2).FbeginData)
                 {
@@ -204,16 +204,16 @@ namespace Ac.Business.Core.Bill.Voucher
                 }
                 // Unposting is refused once a voucher has been red-reversed, so the red pair stays
                 // consistent.
-                if (bill.BillState == BillState.记账 && bill.RedState == BillRedState.未红冲)
+                if (bill.BillState == BillState.Book && bill.RedState == BillRedState.None)
                 {
-                    updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.草稿, BookDate = null, BookId = 0 });
+                    updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { BillState = BillState.Draft, BookDate = null, BookId = 0 });
                 }
                 else
                 {
                     return "反记账只能在已记账、未红冲状态下操作，请检查！";
                 }
             }
-            else if (operation == VoucherOperation.红字冲销)
+            else if (operation == VoucherOperation.Red)
             {
                 if (bill.SourceType == 6)
                 {
@@ -223,7 +223,7 @@ namespace Ac.Business.Core.Bill.Voucher
                 {
                     return "只能针对凭证日期>=当前总账期间开始日期的凭证进行红冲！";
                 }
-                if (bill.BillState == BillState.记账 && bill.RedState == BillRedState.未红冲)
+                if (bill.BillState == BillState.Book && bill.RedState == BillRedState.None)
                 {
                     try
                     {
@@ -232,14 +232,14 @@ namespace Ac.Business.Core.Bill.Voucher
                         // Only queued here; the original voucher's red flag is written by
                         // ExecuteCommand at the end of the method, after CommitTran. If that write
                         // fails, the red copy stays in the database.
-                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { RedState = BillRedState.已红冲, RedDate = date, RedId = userid });
+                        updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { RedState = BillRedState.Original, RedDate = date, RedId = userid });
 
                         // Reuses the loaded original row as the red voucher: it gets a new Id and
                         // is marked as already red. Its other fields are copied unchanged.
                         bill.Fill(x =>
                         {
                             x.Id = IdTools.NextId();
-                            x.RedState = BillRedState.已是红冲;
+                            x.RedState = BillRedState.Red;
                             x.RedDate = date;
                             x.RedId = userid;
                         });
@@ -291,10 +291,10 @@ namespace Ac.Business.Core.Bill.Voucher
             // Blocks deletion when a voucher is posted and not red-reversed, or is reviewed or
             // signed, unless it is posted and already red-reversed. A reviewed, posted and
             // red-reversed voucher passes this check.
-            if (bill.BillState == BillState.记账 && bill.RedState == BillRedState.未红冲 ||
-                bill.ReviewedState == BillReviewedState.已审核 || bill.SignState == BillSignState.已签字)
+            if (bill.BillState == BillState.Book && bill.RedState == BillRedState.None ||
+                bill.ReviewedState == BillReviewedState.Reviewe || bill.SignState == BillSignState.Sign)
             {
-                if (bill.BillState != BillState.记账 || bill.RedState == BillRedState.未红冲)
+                if (bill.BillState != BillState.Book || bill.RedState == BillRedState.None)
                 {
                     return "凭证状态为草稿、标错、作废、未审核、未签字、过账且是红冲状态 状态下才能进行删除，请检查！";
                 }
@@ -347,18 +347,18 @@ namespace Ac.Business.Core.Bill.Voucher
                 // unsigned, and are either unposted or posted and red-reversed.
                 var deleteIds = DbManger.Queryable<Ac_Bill_Voucher_Index_Db>()
                     .Where(t => ids.Contains(t.Id) &&
-                        t.BillDate >= startData && (t.BillState != BillState.记账 ||
-                        (t.BillState == BillState.记账 && t.RedState != BillRedState.未红冲))
-                        && t.ReviewedState == BillReviewedState.未审核 &&
-                        t.SignState == BillSignState.未签字 && t.SourceType != 6)
+                        t.BillDate >= startData && (t.BillState != BillState.Book ||
+                        (t.BillState == BillState.Book && t.RedState != BillRedState.None))
+                        && t.ReviewedState == BillReviewedState.Draft &&
+                        t.SignState == BillSignState.None && t.SourceType != 6)
                         .Select(t => t.Id).ToArray();
                 // Second set: posted and red-reversed vouchers with no period, review, sign or
                 // source checks, so they are deleted even if reviewed, signed, from an earlier
                 // period, or of source type 6.
                 var deleteIds2 = DbManger.Queryable<Ac_Bill_Voucher_Index_Db>()
                     .Where(t => ids.Contains(t.Id) &&
-                        t.BillState == BillState.记账 &&
-                        t.RedState != BillRedState.未红冲)
+                        t.BillState == BillState.Book &&
+                        t.RedState != BillRedState.None)
                         .Select(t => t.Id).ToArray();
 
                 deleteIds = deleteIds.Union(deleteIds2).Distinct().ToArray();
@@ -557,7 +557,7 @@ namespace Ac.Business.Core.Bill.Voucher
                 CreateDate = time,
                 EId = userId,
                 BillId = x.Id,
-                BillType = (int)BillType.凭证,
+                BillType = (int)BillType.Voucher,
                 OperationType = (int)OperationType.删除,
                 BeforeData = x.ToJson()
             }));

@@ -1,0 +1,20 @@
+namespace System
+{
+    /// <summary>
+    /// 执行不影响主流程的附带操作：异常写入日志，不向外抛出
+    /// </summary>
+    public static class CustomTry
+    {
+        public static void Execute(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                LogTools.Error(ex, null);
+            }
+        }
+    }
+}

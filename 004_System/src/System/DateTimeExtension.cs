@@ -1,0 +1,16 @@
+namespace System
+{
+    /// <summary>
+    /// 日期扩展
+    /// </summary>
+    public static class DateTimeExtension
+    {
+        /// <summary>
+        /// 按格式输出，如 Format("yyyy-MM-dd")
+        /// </summary>
+        public static string Format(this DateTime value, string format)
+        {
+            return value.ToString(format, Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+}
