@@ -138,6 +138,21 @@ namespace SqlSugar
             });
         }
 
+        /// <summary>Reads three result sets of one batch.</summary>
+        public Tuple<List<T>, List<T2>, List<T3>> SqlQuery<T, T2, T3>(string sql, object parameters = null)
+        {
+            return Run(sql, GetParameters(parameters), cmd =>
+            {
+                using (var reader = cmd.ExecuteReader())
+                {
+                    var first = DataReaderMapper.ToList<T>(reader);
+                    var second = reader.NextResult() ? DataReaderMapper.ToList<T2>(reader) : new List<T2>();
+                    var third = reader.NextResult() ? DataReaderMapper.ToList<T3>(reader) : new List<T3>();
+                    return Tuple.Create(first, second, third);
+                }
+            });
+        }
+
         public T SqlQuerySingle<T>(string sql, object parameters = null) => SqlQuery<T>(sql, parameters).FirstOrDefault();
         public T SqlQuerySingle<T>(string sql, params SugarParameter[] parameters) => SqlQuery<T>(sql, parameters).FirstOrDefault();
         public Task<List<T>> SqlQueryAsync<T>(string sql, object parameters = null) => Task.Run(() => SqlQuery<T>(sql, parameters));

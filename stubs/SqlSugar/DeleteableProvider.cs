@@ -33,6 +33,14 @@ namespace SqlSugar
             return this;
         }
 
+        /// <summary>Rows equal to any one of the given column/value sets.</summary>
+        public IDeleteable<T> WhereColumns(List<Dictionary<string, object>> columns)
+        {
+            var rows = columns.Select(row => "(" + string.Join(" AND ", row.Select(c => "[" + c.Key + "] = " + builder.AddParameter(c.Value))) + ")").ToList();
+            builder.Wheres.Add(rows.Count == 0 ? "(1=0)" : "(" + string.Join(" OR ", rows) + ")");
+            return this;
+        }
+
         public IDeleteable<T> AS(string tableName) { builder.Tables[0].TableName = tableName; return this; }
 
         internal string ToSql() => "DELETE FROM " + builder.TableName(builder.Tables[0]) + (builder.Wheres.Count > 0 ? " WHERE " + string.Join(" AND ", builder.Wheres) : "");

@@ -43,6 +43,7 @@ namespace SqlSugar
         List<T> SqlQuery<T>(string sql, object parameters = null);
         List<T> SqlQuery<T>(string sql, params SugarParameter[] parameters);
         Tuple<List<T>, List<T2>> SqlQuery<T, T2>(string sql, object parameters = null);
+        Tuple<List<T>, List<T2>, List<T3>> SqlQuery<T, T2, T3>(string sql, object parameters = null);
         T SqlQuerySingle<T>(string sql, object parameters = null);
         T SqlQuerySingle<T>(string sql, params SugarParameter[] parameters);
         Task<List<T>> SqlQueryAsync<T>(string sql, object parameters = null);

@@ -1,6 +1,7 @@
 // Stand-in replacement for the SqlSugar library: what the project calls on a client.
 using System;
 using System.Collections.Generic;
+using System.Dynamic;
 using System.Linq.Expressions;
 
 namespace SqlSugar
@@ -16,6 +17,7 @@ namespace SqlSugar
         void Open();
         void Close();
         ISugarQueryable<T> Queryable<T>();
+        ISugarQueryable<ExpandoObject> Queryable(string tableName, string shortName);
         ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, object[]>> joinExpression);
         ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, JoinQueryInfos>> joinExpression);
         ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, bool>> joinExpression);

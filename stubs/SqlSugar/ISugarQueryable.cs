@@ -28,12 +28,16 @@ namespace SqlSugar
         ISugarQueryable<T> Having(string whereString, object parameters = null);
         ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, TResult>> expression);
         ISugarQueryable<T> Select(string select);
+        ISugarQueryable<T> Select(List<SelectModel> selects);
+        ISugarQueryable<TResult> Select<TResult>();
+        ISugarQueryable<T> AddParameters(object parameters);
         ISugarQueryable<T> Skip(int index);
         ISugarQueryable<T> Take(int num);
         ISugarQueryable<T> Distinct();
         ISugarQueryable<T> AS(string tableName);
         ISugarQueryable<T> MergeTable();
         ISugarQueryable<T, T2> InnerJoin<T2>(Expression<Func<T, T2, bool>> joinExpression);
+        ISugarQueryable<T, T2> InnerJoin<T2>(ISugarQueryable<T2> joinQueryable, Expression<Func<T, T2, bool>> joinExpression);
         ISugarQueryable<T, T2> InnerJoinIF<T2>(bool isJoin, Expression<Func<T, T2, bool>> joinExpression);
         ISugarQueryable<T, T2> LeftJoin<T2>(Expression<Func<T, T2, bool>> joinExpression);
         ISugarQueryable<T, T2> LeftJoinIF<T2>(bool isJoin, Expression<Func<T, T2, bool>> joinExpression);

@@ -11,6 +11,8 @@ namespace SqlSugar
         IUpdateable<T> WhereColumns(Expression<Func<T, object>> columns);
         IUpdateable<T> SetColumns(Expression<Func<T, bool>> column);
         IUpdateable<T> SetColumns(Expression<Func<T, T>> columns);
+        IUpdateable<T> SetColumns(Expression<Func<T, object>> column, object value);
+        IUpdateable<T> SetColumnsIF(bool isUpdate, Expression<Func<T, T>> columns);
         IUpdateable<T> Where(Expression<Func<T, bool>> expression);
         int ExecuteCommand();
         bool ExecuteCommandHasChange();

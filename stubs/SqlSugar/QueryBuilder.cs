@@ -33,7 +33,7 @@ namespace SqlSugar
         internal QueryBuilder Clone()
         {
             var copy = (QueryBuilder)MemberwiseClone();
-            copy.Tables = Tables.Select(t => new QueryTable { EntityType = t.EntityType, Alias = t.Alias, TableName = t.TableName, Join = t.Join, On = t.On }).ToList();
+            copy.Tables = Tables.Select(t => new QueryTable { EntityType = t.EntityType, Alias = t.Alias, TableName = t.TableName, Join = t.Join, On = t.On, Sql = t.Sql }).ToList();
             copy.Wheres = Wheres.ToList();
             copy.OrderBys = OrderBys.ToList();
             copy.GroupBys = GroupBys.ToList();
@@ -98,11 +98,11 @@ namespace SqlSugar
             return name.StartsWith("Left") ? "LEFT JOIN" : name.StartsWith("Right") ? "RIGHT JOIN" : name.StartsWith("Full") ? "FULL JOIN" : name.StartsWith("Cross") ? "CROSS JOIN" : "INNER JOIN";
         }
 
-        internal void AddJoin(Type entityType, LambdaExpression on, string join)
+        internal void AddJoin(Type entityType, LambdaExpression on, string join, string joinSql = null)
         {
             // The first table takes the name the join lambda gives it, as later lambdas and raw SQL use it.
             if (Wheres.Count == 0 && OrderBys.Count == 0 && FromSql == null) Tables[0].Alias = on.Parameters[0].Name;
-            Tables.Add(new QueryTable { EntityType = entityType, Alias = on.Parameters[Tables.Count].Name, Join = join });
+            Tables.Add(new QueryTable { EntityType = entityType, Alias = on.Parameters[Tables.Count].Name, Join = join, Sql = joinSql });
             Tables[Tables.Count - 1].On = Predicate(on);
         }
 
@@ -114,7 +114,7 @@ namespace SqlSugar
             for (var i = 0; i < Tables.Count; i++)
             {
                 var t = Tables[i];
-                var source = i == 0 && FromSql != null ? "(" + FromSql + ")" : TableName(t);
+                var source = i == 0 && FromSql != null ? "(" + FromSql + ")" : t.Sql != null ? "(" + t.Sql + ")" : TableName(t);
                 if (i > 0) sql.Append(t.Join == "," ? ", " : " " + t.Join + " ");
                 sql.Append(source).Append(" [").Append(t.Alias).Append(']');
                 if (i > 0 && t.Join != "," && t.On != null) sql.Append(" ON ").Append(t.On);

@@ -11,5 +11,7 @@ namespace SqlSugar
         /// <summary>"INNER JOIN", "LEFT JOIN"..., or "," for a table whose condition is in WHERE; null for the first.</summary>
         internal string Join { get; set; }
         internal string On { get; set; }
+        /// <summary>A joined query's SQL, read as a derived table instead of the entity's table.</summary>
+        internal string Sql { get; set; }
     }
 }

@@ -50,6 +50,18 @@ namespace SqlSugar
         }
 
         public ISugarQueryable<T> Select(string select) { Builder.SelectSql = select; return this; }
+        /// <summary>A select list of columns, or of a constant text where the field is written "{string}:text".</summary>
+        public ISugarQueryable<T> Select(List<SelectModel> selects)
+        {
+            const string textPrefix = "{string}:";
+            Builder.SelectSql = string.Join(", ", selects.Select(s => (s.FieldName.StartsWith(textPrefix) ? Builder.AddParameter(s.FieldName.Substring(textPrefix.Length)) : "[" + s.FieldName + "]") + " AS [" + s.AsName + "]"));
+            return this;
+        }
+
+        /// <summary>The same query, its rows read as TResult.</summary>
+        public ISugarQueryable<TResult> Select<TResult>() => new QueryableProvider<TResult>(Builder.Clone());
+
+        public ISugarQueryable<T> AddParameters(object parameters) { Builder.Parameters.AddRange(Ado.GetParameters(parameters)); return this; }
         public ISugarQueryable<T> Skip(int index) { Builder.Skip = index; return this; }
         public ISugarQueryable<T> Take(int num) { Builder.Take = num; return this; }
         public ISugarQueryable<T> Distinct() { Builder.IsDistinct = true; return this; }
@@ -64,6 +76,15 @@ namespace SqlSugar
         }
 
         public ISugarQueryable<T, T2> InnerJoin<T2>(Expression<Func<T, T2, bool>> joinExpression) => Join<T2>(joinExpression, "INNER JOIN");
+        /// <summary>Joins another query's rows as a derived table.</summary>
+        public ISugarQueryable<T, T2> InnerJoin<T2>(ISugarQueryable<T2> joinQueryable, Expression<Func<T, T2, bool>> joinExpression)
+        {
+            var joined = ((QueryableProvider<T2>)joinQueryable).Builder;
+            Builder.Parameters.AddRange(joined.Parameters);
+            Builder.AddJoin(typeof(T2), joinExpression, "INNER JOIN", joined.ToSql());
+            return new QueryableProvider<T, T2>(Builder);
+        }
+
         public ISugarQueryable<T, T2> InnerJoinIF<T2>(bool isJoin, Expression<Func<T, T2, bool>> joinExpression) => Join<T2>(isJoin ? joinExpression : (a, b) => false, "INNER JOIN", isJoin);
         public ISugarQueryable<T, T2> LeftJoin<T2>(Expression<Func<T, T2, bool>> joinExpression) => Join<T2>(joinExpression, "LEFT JOIN");
         public ISugarQueryable<T, T2> LeftJoinIF<T2>(bool isJoin, Expression<Func<T, T2, bool>> joinExpression) => Join<T2>(isJoin ? joinExpression : (a, b) => false, "LEFT JOIN", isJoin);

@@ -2,6 +2,7 @@
 // updates and deletes become SQL Server SQL run through its Ado.
 using System;
 using System.Collections.Generic;
+using System.Dynamic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
@@ -33,6 +34,14 @@ namespace SqlSugar
         public void Close() => Ado.Close();
 
         public ISugarQueryable<T> Queryable<T>() => new QueryableProvider<T>(new QueryBuilder(this, typeof(T)));
+
+        /// <summary>A query on a table named at run time; its rows come back as dynamic objects unless a Select names a type.</summary>
+        public ISugarQueryable<ExpandoObject> Queryable(string tableName, string shortName)
+        {
+            var builder = new QueryBuilder(this, typeof(ExpandoObject), shortName);
+            builder.Tables[0].TableName = tableName;
+            return new QueryableProvider<ExpandoObject>(builder);
+        }
 
         private QueryBuilder Join(LambdaExpression joinExpression, params Type[] types)
         {

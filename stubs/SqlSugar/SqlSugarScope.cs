@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Dynamic;
 using System.Linq.Expressions;
 using System.Threading;
 
@@ -52,6 +53,7 @@ namespace SqlSugar
         public void Open() => Main.Open();
         public void Close() => Main.Close();
         public ISugarQueryable<T> Queryable<T>() => Main.Queryable<T>();
+        public ISugarQueryable<ExpandoObject> Queryable(string tableName, string shortName) => Main.Queryable(tableName, shortName);
         public ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, object[]>> joinExpression) => Main.Queryable<T, T2>(joinExpression);
         public ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, JoinQueryInfos>> joinExpression) => Main.Queryable<T, T2>(joinExpression);
         public ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, bool>> joinExpression) => Main.Queryable<T, T2>(joinExpression);

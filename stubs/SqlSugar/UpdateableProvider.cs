@@ -60,6 +60,14 @@ namespace SqlSugar
             return this;
         }
 
+        public IUpdateable<T> SetColumns(Expression<Func<T, object>> column, object value)
+        {
+            sets.Add("[" + ColumnNames(column)[0] + "] = " + builder.AddParameter(value));
+            return this;
+        }
+
+        public IUpdateable<T> SetColumnsIF(bool isUpdate, Expression<Func<T, T>> columns) => isUpdate ? SetColumns(columns) : this;
+
         public IUpdateable<T> Where(Expression<Func<T, bool>> expression) { builder.AddWhere(expression); return this; }
 
         private string Table => "[" + entity.DbTableName + "]";
