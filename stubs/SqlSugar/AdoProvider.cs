@@ -120,7 +120,7 @@ namespace SqlSugar
         {
             return Run(sql, parameters, cmd =>
             {
-                using (var reader = cmd.ExecuteReader()) return DataReaderMapper.ToList<T>(reader);
+                using (var reader = cmd.ExecuteReader()) return DataReaderMapper.ToList<T>(reader, context.EntityMaintenance);
             });
         }
 
@@ -131,8 +131,8 @@ namespace SqlSugar
             {
                 using (var reader = cmd.ExecuteReader())
                 {
-                    var first = DataReaderMapper.ToList<T>(reader);
-                    var second = reader.NextResult() ? DataReaderMapper.ToList<T2>(reader) : new List<T2>();
+                    var first = DataReaderMapper.ToList<T>(reader, context.EntityMaintenance);
+                    var second = reader.NextResult() ? DataReaderMapper.ToList<T2>(reader, context.EntityMaintenance) : new List<T2>();
                     return Tuple.Create(first, second);
                 }
             });
@@ -145,9 +145,9 @@ namespace SqlSugar
             {
                 using (var reader = cmd.ExecuteReader())
                 {
-                    var first = DataReaderMapper.ToList<T>(reader);
-                    var second = reader.NextResult() ? DataReaderMapper.ToList<T2>(reader) : new List<T2>();
-                    var third = reader.NextResult() ? DataReaderMapper.ToList<T3>(reader) : new List<T3>();
+                    var first = DataReaderMapper.ToList<T>(reader, context.EntityMaintenance);
+                    var second = reader.NextResult() ? DataReaderMapper.ToList<T2>(reader, context.EntityMaintenance) : new List<T2>();
+                    var third = reader.NextResult() ? DataReaderMapper.ToList<T3>(reader, context.EntityMaintenance) : new List<T3>();
                     return Tuple.Create(first, second, third);
                 }
             });

@@ -12,9 +12,9 @@ namespace SqlSugar
     {
         /// <summary>
         /// Simple types take the first column; object gives one dynamic row per record; a class
-        /// gets each column whose name matches a property or its mapped column name.
+        /// gets each column whose name is a property's mapped column or the property's own name.
         /// </summary>
-        internal static List<T> ToList<T>(IDataReader reader)
+        internal static List<T> ToList<T>(IDataReader reader, EntityMaintenance mapping)
         {
             var list = new List<T>();
             var type = typeof(T);
@@ -33,23 +33,34 @@ namespace SqlSugar
                 }
                 return list;
             }
+            var columns = mapping.GetEntityInfo(type).Columns;
             var setters = new PropertyInfo[reader.FieldCount];
-            for (var i = 0; i < reader.FieldCount; i++) setters[i] = FindProperty(type, reader.GetName(i));
+            for (var i = 0; i < reader.FieldCount; i++)
+            {
+                var name = reader.GetName(i);
+                setters[i] = (columns.FirstOrDefault(c => string.Equals(c.DbColumnName, name, StringComparison.OrdinalIgnoreCase))
+                    ?? columns.FirstOrDefault(c => string.Equals(c.PropertyName, name, StringComparison.OrdinalIgnoreCase)))?.PropertyInfo;
+            }
+            // An anonymous type is filled through its constructor, whose parameters are named as its properties.
+            var constructor = type.GetConstructor(Type.EmptyTypes) == null ? type.GetConstructors().FirstOrDefault() : null;
             while (reader.Read())
             {
+                if (constructor != null)
+                {
+                    var values = constructor.GetParameters().Select(p =>
+                    {
+                        var index = Enumerable.Range(0, reader.FieldCount).FirstOrDefault(i => string.Equals(reader.GetName(i), p.Name, StringComparison.OrdinalIgnoreCase), -1);
+                        return ConvertValue(index < 0 ? null : reader.GetValue(index), p.ParameterType);
+                    }).ToArray();
+                    list.Add((T)constructor.Invoke(values));
+                    continue;
+                }
                 var item = Activator.CreateInstance<T>();
                 for (var i = 0; i < setters.Length; i++)
-                    if (setters[i] != null && !reader.IsDBNull(i)) setters[i].SetValue(item, ConvertValue(reader.GetValue(i), setters[i].PropertyType));
+                    if (setters[i] != null && setters[i].CanWrite && !reader.IsDBNull(i)) setters[i].SetValue(item, ConvertValue(reader.GetValue(i), setters[i].PropertyType));
                 list.Add(item);
             }
             return list;
-        }
-
-        private static PropertyInfo FindProperty(Type type, string column)
-        {
-            var properties = type.GetProperties().Where(p => p.CanWrite).ToList();
-            return properties.FirstOrDefault(p => string.Equals(p.GetCustomAttribute<SugarColumn>()?.ColumnName, column, StringComparison.OrdinalIgnoreCase))
-                ?? properties.FirstOrDefault(p => string.Equals(p.Name, column, StringComparison.OrdinalIgnoreCase));
         }
 
         internal static bool IsSimple(Type type)

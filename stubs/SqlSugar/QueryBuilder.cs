@@ -146,6 +146,9 @@ namespace SqlSugar
             return sql.ToString();
         }
 
+        /// <summary>The SELECT as a derived table: SQL Server allows ORDER BY there only with TOP or OFFSET.</summary>
+        internal string ToDerivedSql() => ToSql(withOrder: Skip.HasValue || Take.HasValue);
+
         internal string ToCountSql() => "SELECT COUNT(1) FROM (" + ToSql(withOrder: false) + ") CountTable";
     }
 }

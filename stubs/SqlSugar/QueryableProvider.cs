@@ -70,7 +70,7 @@ namespace SqlSugar
         /// <summary>The query so far becomes a derived table, so later calls work on its result columns.</summary>
         public ISugarQueryable<T> MergeTable()
         {
-            var builder = new QueryBuilder(Builder.Context, typeof(T), "MergeTable") { FromSql = Builder.ToSql() };
+            var builder = new QueryBuilder(Builder.Context, typeof(T), "MergeTable") { FromSql = Builder.ToDerivedSql() };
             builder.Parameters.AddRange(Builder.Parameters);
             return new QueryableProvider<T>(builder);
         }
@@ -81,7 +81,7 @@ namespace SqlSugar
         {
             var joined = ((QueryableProvider<T2>)joinQueryable).Builder;
             Builder.Parameters.AddRange(joined.Parameters);
-            Builder.AddJoin(typeof(T2), joinExpression, "INNER JOIN", joined.ToSql());
+            Builder.AddJoin(typeof(T2), joinExpression, "INNER JOIN", joined.ToDerivedSql());
             return new QueryableProvider<T, T2>(Builder);
         }
 

@@ -71,7 +71,7 @@ namespace SqlSugar
         public ISugarQueryable<T> UnionAll<T>(params ISugarQueryable<T>[] queryables)
         {
             var builders = queryables.Cast<QueryableProvider<T>>().Select(q => q.Builder).ToList();
-            var builder = new QueryBuilder(this, typeof(T), "unionTable") { FromSql = string.Join(" UNION ALL ", builders.Select(b => "SELECT * FROM (" + b.ToSql() + ") u")) };
+            var builder = new QueryBuilder(this, typeof(T), "unionTable") { FromSql = string.Join(" UNION ALL ", builders.Select(b => "SELECT * FROM (" + b.ToDerivedSql() + ") u")) };
             foreach (var b in builders) builder.Parameters.AddRange(b.Parameters);
             return new QueryableProvider<T>(builder);
         }

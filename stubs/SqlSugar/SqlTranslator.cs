@@ -70,6 +70,9 @@ namespace SqlSugar
                     return Sql(u.Operand);
                 case MemberExpression m: return Member(m);
                 case MethodCallExpression c: return Call(c);
+                case ConditionalExpression c when !UsesParameter(c.Test):
+                    var branch = Equals(Evaluate(c.Test), true) ? c.IfTrue : c.IfFalse;
+                    return c.Type == typeof(bool) ? Predicate(branch) : Sql(branch);
                 case ConditionalExpression c:
                     return "(CASE WHEN " + Predicate(c.Test) + " THEN " + Sql(c.IfTrue) + " ELSE " + Sql(c.IfFalse) + " END)";
                 case ParameterExpression p when tables.TryGetValue(p, out var t): return "[" + t.Alias + "].*";
@@ -127,7 +130,7 @@ namespace SqlSugar
             }
             if (name == "Contains" && (c.Object != null ? args.Count == 1 : args.Count == 2))
             {
-                var list = c.Object ?? args[0];
+                var list = SpanSource(c.Object ?? args[0]);
                 var item = c.Object != null ? args[0] : args[1];
                 if (!UsesParameter(list))
                 {
@@ -171,6 +174,14 @@ namespace SqlSugar
         private string Value(object value) => value == null ? "NULL" : addParameter(value is bool flag ? (flag ? 1 : 0) : value);
 
         private bool IsNull(Expression e) => !UsesParameter(e) && Evaluate(e) == null;
+
+        /// <summary>The array behind an implicit conversion to a span, as newer compilers write "array.Contains(x)".</summary>
+        private static Expression SpanSource(Expression e)
+        {
+            if (e is MethodCallExpression m && (m.Method.Name == "op_Implicit" || m.Method.Name == "AsSpan") && m.Arguments.Count == 1) return m.Arguments[0];
+            if (e is UnaryExpression u && u.Method?.Name == "op_Implicit") return u.Operand;
+            return e;
+        }
 
         private static Expression StripConvert(Expression e)
         {
