@@ -107,9 +107,12 @@ namespace Galbenia.Web.Common
             return LogEnabled && Queue.Count < maxQueueLength;
         }
 
+        /// <summary>
+        /// 排入日志项；日志库停用时不排入
+        /// </summary>
         public static void Add(LogItem item)
         {
-            if (!LogEnabled || item == null) return;
+            if (!LogEnabled || !LogDbEnabled || item == null) return;
             lock (Queue)
             {
                 if (Queue.Count >= maxQueueLength) return;

@@ -160,7 +160,7 @@ namespace Galbenia.Web.Extensions.Logging
             CheckGalbeniaLogFile();
             
             _writerWatch = Stopwatch.StartNew();
-            // This loop runs until the thread is aborted in WriteItems. IsAlive is always true
+            // This loop runs for the life of the process. IsAlive is always true
             // while the thread is checking it.
             while (writeThread.IsAlive)
             {
@@ -220,8 +220,8 @@ namespace Galbenia.Web.Extensions.Logging
                 batchGalbeniaLogDataList.Clear();
 
                 // ErrorCount is never reset here, so failures add up across passes, not in a row.
-                // Once the limit is passed, logging is turned off, the queue is emptied, and this
-                // thread aborts itself.
+                // Once the limit is passed, logging is turned off and the queue is emptied; nothing
+                // is queued after that, so this thread stays waiting.
                 if (Interlocked.Increment(ref LogModuleDDL.ErrorCount) > LogModuleDDL.MaxErrorCount)
                 {
                     LogQueue.LogDbEnabled = false;
@@ -231,7 +231,6 @@ namespace Galbenia.Web.Extensions.Logging
                         LogQueue.Queue.Clear();
                     }
                     Log.ErrorText(string.Format("写日志失败{0}次，日志相关功能将自动停用，待运维恢复日志数据库访问并重启程序。", LogModuleDDL.MaxErrorCount), exception);
-                    writeThread.Abort();
                 }
                 else
                 {

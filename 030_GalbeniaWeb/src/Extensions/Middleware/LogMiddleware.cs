@@ -79,7 +79,6 @@ namespace Galbenia.Web.Extensions.Middleware
                 }
 
 
-                logItem = new WebLogItem();
                 logItem.DateTime = DateTime.Now;
                 logItem.RequestBytes = request.ContentLength.GetValueOrDefault();
                 logItem.Domain = request.Host.ToString();
@@ -152,7 +151,7 @@ namespace Galbenia.Web.Extensions.Middleware
 
             try
             {
-                if (!LogQueue.LogDbEnabled || logItem == null || watch == null)
+                if (!LogQueue.LogDbEnabled || LogQueue.GetLogItem(context) != logItem || watch == null)
                 {
                     return;
                 }
