@@ -32,6 +32,11 @@ namespace Galbenia.Logging
             if (IsDebugEnabled) Write("DEBUG", message, null, true);
         }
 
+        public static void DebugFormat(string format, params object[] args)
+        {
+            Debug(string.Format(format, args));
+        }
+
         public static void Info(string message)
         {
             if (IsInfoEnabled) Write("INFO", message, null, true);
