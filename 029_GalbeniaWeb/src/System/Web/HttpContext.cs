@@ -44,6 +44,11 @@ namespace System.Web
 
         public IDictionary<object, object> Items => Inner.Items;
 
+        /// <summary>
+        /// 应用缓存
+        /// </summary>
+        public Caching.Cache Cache { get; } = new Caching.Cache();
+
         public static implicit operator HttpContext(Microsoft.AspNetCore.Http.HttpContext context)
         {
             return context == null ? null : new HttpContext(context);
