@@ -1,4 +1,5 @@
 using Castle.MicroKernel.Registration;
+using Galbenia.CalbeLix.Extensioins.PlugIn;
 using Galbenia.Dependency;
 using Galbenia.Web.Extensions;
 using Galbenia.Web.Script;
@@ -11,10 +12,11 @@ namespace Galbenia.Web
     public static class GalbeniaWebInstallerExtension
     {
         /// <summary>
-        /// 注册框架本身的服务（客户端日志记录器）
+        /// 注册框架本身的服务（插件模块管理器、客户端日志记录器）
         /// </summary>
         public static IIocManager InstallGalbeniaWeb(this IIocManager ioc)
         {
+            ioc.RegisterIfNot<IPlugInModuleManager, PlugInModuleManager>(DependencyLifeStyle.Singleton);
             if (!ioc.IsRegistered<Galbenia.Web.Extensions.Logging.IClientSpeedLogger>())
             {
                 ioc.InstallGalbeniaWebExtensions();
