@@ -4,6 +4,8 @@ using System.Globalization;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
+using System.Reflection;
 using Galbenia.Web.Ajax.Serialization;
 using Galbenia.Web.Gspx.Middleware;
 using Galbenia.Web.Script;
@@ -135,6 +137,8 @@ namespace Galbenia.Web.Ajax
 
         private static JsonSerializerOptions CreateOptions(SerializationFormat format)
         {
+            var resolver = new FieldAttributeTypeInfoResolver();
+            resolver.Modifiers.Add(LowerCaseEntityKeys);
             var options = new JsonSerializerOptions
             {
                 IncludeFields = true,
@@ -142,13 +146,26 @@ namespace Galbenia.Web.Ajax
                 NumberHandling = JsonNumberHandling.AllowReadingFromString,
                 ReferenceHandler = ReferenceHandler.IgnoreCycles,
                 Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
-                TypeInfoResolver = new FieldAttributeTypeInfoResolver()
+                TypeInfoResolver = resolver
             };
             options.Converters.Add(new DBNullConverter());
             options.Converters.Add(new DataTableConverter());
             options.Converters.Add(new DataRowArrayConverter());
             options.Converters.Add(new DateTimeConverter(format));
             return options;
+        }
+
+        /// <summary>
+        /// Classes marked EntityClass(LowerCaseKey = true) are written with lower-case keys.
+        /// </summary>
+        private static void LowerCaseEntityKeys(JsonTypeInfo typeInfo)
+        {
+            var entity = typeInfo.Type.GetCustomAttribute<EntityClassAttribute>(true);
+            if (entity == null || !entity.LowerCaseKey) return;
+            foreach (JsonPropertyInfo property in typeInfo.Properties)
+            {
+                property.Name = property.Name.ToLowerInvariant();
+            }
         }
 
         /// <summary>

@@ -27,10 +27,11 @@ namespace Galbenia.Web.Common
         }
 
         /// <summary>
-        /// 提示类异常和会话失效不记日志
+        /// 提示类异常、会话失效和不要求记日志的自定义异常不记日志
         /// </summary>
         public static bool NeedLog(Exception ex)
         {
+            if (Unwrap(ex) is Galbenia.Exceptions.ICustomException custom && !custom.IfWriteLog) return false;
             return !GetIsMessageException(ex) && !GetIsSessionException(ex);
         }
 

@@ -76,13 +76,25 @@ namespace Galbenia.Dependency
             IocContainer.Register(
                 Classes.FromAssembly(assembly).IncludeNonPublicTypes().BasedOn<ITransientDependency>()
                     .If(type => !type.GetTypeInfo().IsGenericTypeDefinition)
-                    .WithService.Self().WithService.DefaultInterfaces().LifestyleTransient(),
+                    .WithService.Self().WithService.DefaultInterfaces().Configure(NameByAttribute).LifestyleTransient(),
                 Classes.FromAssembly(assembly).IncludeNonPublicTypes().BasedOn<ISingletonDependency>()
                     .If(type => !type.GetTypeInfo().IsGenericTypeDefinition)
-                    .WithService.Self().WithService.DefaultInterfaces().LifestyleSingleton(),
+                    .WithService.Self().WithService.DefaultInterfaces().Configure(NameByAttribute).LifestyleSingleton(),
                 Classes.FromAssembly(assembly).IncludeNonPublicTypes().BasedOn<IPerThreadDependency>()
                     .If(type => !type.GetTypeInfo().IsGenericTypeDefinition)
-                    .WithService.Self().WithService.DefaultInterfaces().LifestylePerThread());
+                    .WithService.Self().WithService.DefaultInterfaces().Configure(NameByAttribute).LifestylePerThread());
+        }
+
+        /// <summary>
+        /// Classes marked IocServiceNamed are registered under that name.
+        /// </summary>
+        private static void NameByAttribute(ComponentRegistration registration)
+        {
+            var attribute = registration.Implementation.GetCustomAttribute<IocServiceNamedAttribute>(false);
+            if (attribute != null && !string.IsNullOrEmpty(attribute.ServiceName))
+            {
+                registration.Named(attribute.ServiceName);
+            }
         }
 
         public bool IsRegistered(Type type)
