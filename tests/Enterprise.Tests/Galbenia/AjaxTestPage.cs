@@ -8,6 +8,7 @@ namespace Enterprise.Tests.Galbenia
     /// </summary>
     public class AjaxTestPage
     {
+        [EntityClass(LowerCaseKey = true)]
         public class Line
         {
             public string Name { get; set; }
@@ -18,6 +19,12 @@ namespace Enterprise.Tests.Galbenia
         public string Describe(int count, Line line, List<int> ids, string note = "none")
         {
             return string.Format("{0}|{1}|{2}|{3}|{4}", count, line.Name, line.Qty, string.Join(",", ids), note);
+        }
+
+        [WebMethod]
+        public Line Double(Line line)
+        {
+            return new Line { Name = line.Name, Qty = line.Qty * 2 };
         }
     }
 }

@@ -39,6 +39,14 @@ namespace Enterprise.Tests.Galbenia
         }
 
         [Fact]
+        public async Task AjaxAnswersEntityClassWithLowerCaseKeys()
+        {
+            var response = await Post("Double", "{\"line\":{\"Name\":\"nut\",\"Qty\":1.5}}");
+
+            Assert.Equal("{\"name\":\"nut\",\"qty\":3.0}", await response.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
         public async Task AjaxAnswersAnErrorWhenAParameterIsMissingOrCannotBeBound()
         {
             var missing = await Post("Describe", "{\"line\":{},\"ids\":[]}");
