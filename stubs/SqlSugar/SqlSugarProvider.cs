@@ -2,6 +2,7 @@
 // updates and deletes become SQL Server SQL run through its Ado.
 using System;
 using System.Collections.Generic;
+using System.Dynamic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
@@ -34,6 +35,14 @@ namespace SqlSugar
 
         public ISugarQueryable<T> Queryable<T>() => new QueryableProvider<T>(new QueryBuilder(this, typeof(T)));
 
+        /// <summary>A query on a table named at run time; its rows come back as dynamic objects unless a Select names a type.</summary>
+        public ISugarQueryable<ExpandoObject> Queryable(string tableName, string shortName)
+        {
+            var builder = new QueryBuilder(this, typeof(ExpandoObject), shortName);
+            builder.Tables[0].TableName = tableName;
+            return new QueryableProvider<ExpandoObject>(builder);
+        }
+
         private QueryBuilder Join(LambdaExpression joinExpression, params Type[] types)
         {
             var builder = new QueryBuilder(this, types[0]);
@@ -62,7 +71,7 @@ namespace SqlSugar
         public ISugarQueryable<T> UnionAll<T>(params ISugarQueryable<T>[] queryables)
         {
             var builders = queryables.Cast<QueryableProvider<T>>().Select(q => q.Builder).ToList();
-            var builder = new QueryBuilder(this, typeof(T), "unionTable") { FromSql = string.Join(" UNION ALL ", builders.Select(b => "SELECT * FROM (" + b.ToSql() + ") u")) };
+            var builder = new QueryBuilder(this, typeof(T), "unionTable") { FromSql = string.Join(" UNION ALL ", builders.Select(b => "SELECT * FROM (" + b.ToDerivedSql() + ") u")) };
             foreach (var b in builders) builder.Parameters.AddRange(b.Parameters);
             return new QueryableProvider<T>(builder);
         }

@@ -60,7 +60,7 @@ namespace Tallenex.Sdk.S3
                     }
                 }
                 // The final false argument is passed as is.
-                var apiResult = IocManager.Resolve<ICreateVoucherService>().CreateVouchers(createVoucherParams.BillType, createVoucherParams.SummaryType, createVoucherParams.BillNumberId, false);
+                var apiResult = IocManager.Resolve<ICreateVoucherService>().CreateVouchers(createVoucherParams.BillType, (Ac.Model.Enum.Voucher.VoucherSummaryType)createVoucherParams.SummaryType, createVoucherParams.BillNumberId, false);
 
                 return ObjectMapper.Mapping<ApiResult<List<string>>>(apiResult);
             }

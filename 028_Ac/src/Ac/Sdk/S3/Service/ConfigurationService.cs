@@ -4,6 +4,7 @@ using Ac.Sdk.S3.Model;
 using Ac.Core.Db.DbMasterProvider;
 using Ac.Model.System;
 using Tallenex.Sdk.S3.Model;
+using Models;
 using Ac.Core.Cache;
 using Ac.Sdk.S3.Model.Request;
 
