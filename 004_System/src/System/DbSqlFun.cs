@@ -44,12 +44,20 @@ namespace System
             return Tstr;
         }
 
+        private static readonly Encoding Gb2312 = GetGb2312();
+
+        private static Encoding GetGb2312()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            return Encoding.GetEncoding("GB2312");
+        }
+
         private static string GetCharSpellCode(string CnChar)
         {
             long iCnChar;
-            // Encoding.Default is the system ANSI code page; the ranges below depend on a two-byte
-            // Chinese code page. A one-byte result is returned in upper case.
-            byte[] ZW = Encoding.Default.GetBytes(CnChar);
+            // The ranges below are GB2312 codes, so the char is encoded as GB2312. A one-byte
+            // result is returned in upper case.
+            byte[] ZW = Gb2312.GetBytes(CnChar);
             if (ZW.Length == 1)
             {
                 return CnChar.ToUpper();
