@@ -1,0 +1,12 @@
+using Galbenia.Web.Script;
+
+namespace Galbenia.Dress
+{
+    /// <summary>
+    /// The size list of a dress grid's data, keyed by style id.
+    /// </summary>
+    public interface IDressGridPagerData
+    {
+        IHashObject GetSizeInfoList();
+    }
+}

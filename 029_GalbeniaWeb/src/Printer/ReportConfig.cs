@@ -1,0 +1,7 @@
+namespace Galbenia.Web.Printer
+{
+    public class ReportConfig
+    {
+        public string DownloadUrl { get; set; }
+    }
+}

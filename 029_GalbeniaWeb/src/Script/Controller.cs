@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using System.Web;
+using System.Web.SessionState;
+
+namespace Galbenia.Web.Script
+{
+    /// <summary>
+    /// The class behind a page: Initialize fills Context with what the page shows; a redirect or
+    /// End stops the page from being rendered.
+    /// </summary>
+    public abstract class Controller
+    {
+        private ScriptContext context;
+        private ParamsConverter objectConverter;
+        private PageParams rawPageParams = new PageParams();
+
+        public ScriptContext Context
+        {
+            get { return this.context; }
+        }
+
+        public void SetContext(ScriptContext context)
+        {
+            this.context = context;
+        }
+
+        public HttpContext HttpContext
+        {
+            get { return this.context?.HttpContext == null ? HttpContext.Current : new HttpContext(this.context.HttpContext); }
+        }
+
+        public HttpRequest Request
+        {
+            get { return this.HttpContext?.Request; }
+        }
+
+        public HttpResponse Response
+        {
+            get { return this.HttpContext?.Response; }
+        }
+
+        public HttpSessionState Session
+        {
+            get { return this.HttpContext?.Session; }
+        }
+
+        public HttpServerUtility Server
+        {
+            get { return this.HttpContext?.Server; }
+        }
+
+        /// <summary>
+        /// The parameters the page was opened with.
+        /// </summary>
+        protected PageParams pageParams
+        {
+            get { return this.rawPageParams; }
+        }
+
+        protected ParamsConverter ObjectConverter
+        {
+            get { return this.objectConverter; }
+        }
+
+        public void SetObjectConverter(ParamsConverter converter)
+        {
+            this.objectConverter = converter;
+        }
+
+        public void SetPageParams(IDictionary<string, object> values)
+        {
+            this.rawPageParams = new PageParams(values);
+        }
+
+        public virtual void Initialize()
+        {
+        }
+
+        public string RedirectUrl { get; private set; }
+
+        public bool IsEnded { get; private set; }
+
+        /// <summary>
+        /// The page is not rendered; the browser goes to url instead.
+        /// </summary>
+        public void Redirect(string url)
+        {
+            this.Redirect(url, false);
+        }
+
+        public void Redirect(string url, bool endResponse)
+        {
+            this.RedirectUrl = url;
+            if (endResponse)
+                this.IsEnded = true;
+        }
+
+        /// <summary>
+        /// Nothing more is rendered for this request.
+        /// </summary>
+        public void End()
+        {
+            this.IsEnded = true;
+        }
+
+        /// <summary>
+        /// Puts a value in the page's context; with isClientContext it is sent to the browser too.
+        /// </summary>
+        public void AddClientContext(string key, object value, bool isClientContext)
+        {
+            this.context[key] = value;
+            if (isClientContext)
+                this.context.ClientContext[key] = value;
+        }
+    }
+}

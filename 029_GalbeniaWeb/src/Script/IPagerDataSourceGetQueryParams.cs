@@ -1,0 +1,7 @@
+namespace Galbenia.Web.Script
+{
+    public interface IPagerDataSourceGetQueryParams
+    {
+        object GetQueryParams();
+    }
+}

@@ -1,0 +1,13 @@
+namespace Galbenia.Web.Script
+{
+    public static class LoginPageInfo
+    {
+        /// <summary>
+        /// Where a page that needs a login sends the browser (Settings.LoginPageURL).
+        /// </summary>
+        public static string LoginPageUrl
+        {
+            get { return Settings.LoginPageURL; }
+        }
+    }
+}

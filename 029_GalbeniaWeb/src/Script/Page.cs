@@ -1,0 +1,9 @@
+namespace Galbenia.Web.Script
+{
+    /// <summary>
+    /// A page's controller.
+    /// </summary>
+    public abstract class Page : Controller
+    {
+    }
+}

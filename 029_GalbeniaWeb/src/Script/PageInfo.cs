@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using Galbenia.Web.Common;
+using Galbenia.Web.Configuration;
+
+namespace Galbenia.Web.Script
+{
+    /// <summary>
+    /// The page a request names. "/Path/A/B.gspx" is the page "A/B.gspx" of the assembly that
+    /// PathMap registers for "Path", and its controller is the class "Assembly.A.B".
+    /// </summary>
+    public class PageInfo
+    {
+        public PageInfo(string path)
+        {
+            string pagePath = path ?? string.Empty;
+            if (pagePath.EndsWith(".gspx", StringComparison.OrdinalIgnoreCase))
+                pagePath = pagePath.Substring(0, pagePath.Length - 5);
+            string[] parts = pagePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length > 1)
+                this.AssemblyName = GalbeniaWebSection.ApplicationSettings.PathMap[parts[0]] as string;
+            if (this.AssemblyName == null)
+                throw new InvalidOperationException(string.Format("找不到地址 {0} 对应的程序集，请在 PathMap 中注册路径名", path));
+            this.PageName = string.Join("/", parts.Skip(1)) + ".gspx";
+            this.ControllerName = this.AssemblyName + "." + string.Join(".", parts.Skip(1));
+        }
+
+        public string AssemblyName { get; private set; }
+
+        public string PageName { get; private set; }
+
+        public string ControllerName { get; private set; }
+
+        public Controller Controller { get; private set; }
+
+        public void SetController(Controller controller)
+        {
+            this.Controller = controller;
+        }
+
+        public void SetControllerName(string controllerName)
+        {
+            this.ControllerName = controllerName;
+        }
+
+        /// <summary>
+        /// The address of one of the framework's own resources, e.g. "skins/error.css".
+        /// </summary>
+        public string GetGalbeniaWebResourceUrl(string resourcePath)
+        {
+            return WebUtils.AppRootPath + "Galbenia.Web/" + resourcePath;
+        }
+    }
+}

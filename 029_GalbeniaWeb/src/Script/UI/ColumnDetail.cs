@@ -1,0 +1,15 @@
+using System;
+
+namespace Galbenia.Web.Script.UI
+{
+    /// <summary>
+    /// The client's description of one grid column, keyed by field in a data source's ColumnData.
+    /// </summary>
+    [Serializable]
+    public class ColumnDetail
+    {
+        public string DataField { get; set; }
+        public string Caption { get; set; }
+        public string TypeName { get; set; }
+    }
+}

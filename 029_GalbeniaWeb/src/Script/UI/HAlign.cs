@@ -1,0 +1,9 @@
+namespace Galbenia.Web.Script.UI
+{
+    public enum HAlign
+    {
+        Left,
+        Center,
+        Right
+    }
+}
