@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Galbenia.Web.Script;
+using Galbenia.Web.DataSources;
 
 namespace Galbenia.Dress
 {

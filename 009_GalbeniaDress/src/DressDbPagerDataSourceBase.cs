@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 
 using Galbenia.Web.Script;
+using Galbenia.Web.DataSources;
 using Galbenia.Web.Script.UI;
 
 namespace Galbenia.Dress

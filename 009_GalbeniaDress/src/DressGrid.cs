@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Xml.Serialization;
 using Galbenia.Web.Script;
+using Galbenia.Web.Gspx.Middleware;
 using Galbenia.Web.Script.UI;
 
 namespace Galbenia.Dress

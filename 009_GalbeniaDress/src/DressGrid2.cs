@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using System.Web.UI;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 

@@ -1,7 +1,7 @@
 using System.Web;
-using System.Web.UI;
 
 using Galbenia.Web.Script;
+using Galbenia.Web.Gspx.Middleware;
 using Galbenia.Web.Script.UI;
 
 namespace Galbenia.Dress {

@@ -1,6 +1,7 @@
 using System.Web;
 using System.Xml.Serialization;
 using Galbenia.Web.Script;
+using Galbenia.Web.Gspx.Middleware;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Script.Content;
 

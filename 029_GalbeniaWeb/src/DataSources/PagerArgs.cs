@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Web;
-using Galbenia.Mapper;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Models;

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Web;
 using Galbenia.Exceptions;
 using System.Data;
-using Galbenia.Mapper;
-using Galbenia.Web.SessionState;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Entity;
 using Galbenia.Web.Models;

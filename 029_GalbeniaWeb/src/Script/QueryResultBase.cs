@@ -1,7 +1,4 @@
-using Excel = Galbenia.Web.Script.Excel.Excel;
-using ExcelReadOption = Galbenia.Web.Script.Excel.ExcelReadOption;
 using NPOI.SS.UserModel;
-using Galbenia.Web.Script.Excel;
 using Newtonsoft.Json;
 
 namespace Galbenia.Web.Script {

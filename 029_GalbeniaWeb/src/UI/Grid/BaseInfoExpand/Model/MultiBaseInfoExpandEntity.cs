@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Galbenia.Web.Script.UI;
 
 namespace Galbenia.Web.UI.Grid.BaseInfoExpand.Model;
 
