@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web;
 using System.Web.SessionState;
+using Galbenia.Web.Script.Internal;
 
 namespace Galbenia.Web.Caches
 {

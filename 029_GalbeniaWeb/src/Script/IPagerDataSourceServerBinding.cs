@@ -6,6 +6,8 @@ namespace Galbenia.Web.Script
     /// </summary>
     public interface IPagerDataSourceServerBinding
     {
+        object GetQueryParams();
+
         void SetServerBinding(bool value);
 
         void SetShowAll(bool value);

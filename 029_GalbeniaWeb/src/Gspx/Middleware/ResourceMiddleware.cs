@@ -16,7 +16,6 @@ using Galbenia.Web.Themes;
 using Galbenia.Web.Utils;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
-using static Galbenia.Web.Common.MyStrings;
 using Galbenia.Web.Exceptions;
 
 namespace  Galbenia.Web.Gspx.Middleware;

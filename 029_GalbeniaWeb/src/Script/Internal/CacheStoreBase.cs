@@ -1,6 +1,5 @@
 namespace Galbenia.Web.Script.Internal {
 	using System.Web;
-	using System.Web.Caching;
 	using Galbenia.Logging;
 
 	//CacheStoreBase

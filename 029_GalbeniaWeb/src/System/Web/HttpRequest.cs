@@ -19,6 +19,10 @@ namespace System.Web
 
         public int ContentLength => (int)(request.ContentLength ?? 0);
 
+        public Microsoft.AspNetCore.Http.IQueryCollection Query => request.Query;
+
+        public Microsoft.AspNetCore.Http.IHeaderDictionary Headers => request.Headers;
+
         public string HttpMethod => request.Method;
 
         public Uri Url => new Uri(request.GetDisplayUrl());

@@ -15,6 +15,8 @@ namespace System.Web
             this.response = response;
         }
 
+        public static implicit operator Microsoft.AspNetCore.Http.HttpResponse(HttpResponse response) => response?.response;
+
         public int StatusCode
         {
             get => response.StatusCode;
