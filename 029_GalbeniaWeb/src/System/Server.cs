@@ -94,6 +94,7 @@ public static class Server
         injectActionBeforeBuilder?.Invoke(builder);
 
         var app = builder.Build();
+        Galbenia.Web.InternalApp.RootServices = app.Services;
 
         if (app.Environment.IsDevelopment())
         {
