@@ -25,13 +25,13 @@ namespace Galbenia.Web
         }
 
         /// <summary>
-        /// 注册分页数据的缓存（MemoryCacheProvider），已注册时不替换
+        /// 注册分页数据的缓存（NormalCacheManager），已注册时不替换
         /// </summary>
         public static IIocManager InstallGalbeniaCacheService(this IIocManager ioc)
         {
             if (!ioc.IsRegistered<IPagerDataSourceCacheProvider>())
             {
-                ioc.IocContainer.Register(Component.For<IPagerDataSourceCacheProvider>().Instance(new Galbenia.Web.Caches.MemoryCacheProvider()));
+                ioc.IocContainer.Register(Component.For<IPagerDataSourceCacheProvider>().Instance(new NormalCacheManager(false)));
             }
             return ioc;
         }

@@ -1,6 +1,7 @@
 using Galbenia.Logging;
 using Galbenia.Serialization.Binary;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Internal;
 using System;
 using System.Data;
 using System.IO;

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using Galbenia.Dependency;
-using Galbenia.Logging;
 using Galbenia.Web.ApplicationConfig;
+using Galbenia.Web.Common;
 using Galbenia.Web.Models;
 using Microsoft.Data.SqlClient;
 
@@ -70,6 +70,12 @@ namespace Galbenia.Web.Script
         public bool IsLoggingSql { get; set; }
 
         public int CommandTimeout { get; set; }
+
+        /// <summary>
+        /// A failed command is written to the SQL log; off for the helpers that write the log
+        /// itself.
+        /// </summary>
+        public bool saveLogErrorToDb = true;
 
         public DbType DbType
         {
@@ -331,7 +337,9 @@ namespace Galbenia.Web.Script
 
         private void LogSql(string commandText, CommandType commandType, long elapsed, int rowCount, string error)
         {
-            if (!logSql || !this.IsLoggingSql || elapsed < logSqlElapsedThreshold)
+            if (!this.IsLoggingSql)
+                return;
+            if (error != null ? !this.saveLogErrorToDb : (!logSql || elapsed < logSqlElapsedThreshold))
                 return;
             LogQueue.Add(new SqlLogItem
             {

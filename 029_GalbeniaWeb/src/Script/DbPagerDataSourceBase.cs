@@ -1,6 +1,9 @@
 using System;
 using System.Data;
+using Galbenia.Web.Caches;
+using Galbenia.Web.Constants;
 using Galbenia.Web.DataSources;
+using Galbenia.Web.Script.Internal;
 
 namespace Galbenia.Web.Script
 {
@@ -92,6 +95,9 @@ namespace Galbenia.Web.Script
                 var dataView = new DataView(source);
                 dataView.RowFilter = this.GetDataViewFilter(source) ?? string.Empty;
                 dataView.Sort = this.GetDataViewSort() ?? string.Empty;
+                _DataTableInfo info = TableFilterCache.GetInfo(GalbeniaConstants.GetDataTableName(this.UserIdentifier, this.PagerId));
+                info.Sort = dataView.Sort;
+                info.RowFilter = dataView.RowFilter;
                 this.view = dataView;
             }
             return this.view;

@@ -11,5 +11,10 @@ namespace Galbenia.Web.Script
             : base(message)
         {
         }
+
+        public ScriptException(string message, System.Exception innerException)
+            : base(message, innerException)
+        {
+        }
     }
 }

@@ -119,11 +119,11 @@ namespace Galbenia.Web.Script
         public static bool GridPagerDropDownNumericButton { get; set; }
 
         /// <summary>
-        /// Drops the cached control configurations, so they are read again.
+        /// Drops the pages' cached configurations, so they are read again. The page renderer
+        /// stand-in reads each page afresh and keeps none.
         /// </summary>
         public static void ClearConfigCache()
         {
-            ControlsSettings.ClearCache();
         }
     }
 }

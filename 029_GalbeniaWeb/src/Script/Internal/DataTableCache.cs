@@ -5,6 +5,7 @@ namespace Galbenia.Web.Script.Internal {
 	using Galbenia.Logging;
 	using System.Web.SessionState;
 	using System;
+	using Galbenia.Web.Caches;
 
 	internal sealed class DataTableCache {
 		private const string TableInfoPrefix = "ti_";

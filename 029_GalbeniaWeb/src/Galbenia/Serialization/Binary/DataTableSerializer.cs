@@ -21,9 +21,9 @@ namespace Galbenia.Serialization.Binary
             return new FileInfo(fileName).Length;
         }
 
-        public static DataTable Deserialize(string fileName, out long size)
+        public static DataTable Deserialize(string fileName, out int size)
         {
-            size = new FileInfo(fileName).Length;
+            size = (int)new FileInfo(fileName).Length;
             var table = new DataTable();
             table.ReadXml(fileName);
             return table;

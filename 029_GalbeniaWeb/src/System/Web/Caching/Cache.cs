@@ -36,6 +36,22 @@ namespace System.Web.Caching
             memoryCache.Set(key, value, options);
         }
 
+        /// <summary>
+        /// The entries as DictionaryEntry (key, value), as foreach reads them.
+        /// </summary>
+        public System.Collections.IDictionaryEnumerator GetEnumerator()
+        {
+            var entries = new System.Collections.Hashtable();
+            foreach (object key in memoryCache.Keys)
+            {
+                if (memoryCache.TryGetValue(key, out object value))
+                {
+                    entries[key] = value;
+                }
+            }
+            return entries.GetEnumerator();
+        }
+
         public object Remove(string key)
         {
             object value = memoryCache.Get(key);

@@ -1,0 +1,13 @@
+namespace Galbenia.Common
+{
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// Null or "".
+        /// </summary>
+        public static bool IsEmpty(this string value)
+        {
+            return string.IsNullOrEmpty(value);
+        }
+    }
+}
