@@ -32,6 +32,18 @@ public static class App
         }
     }
 
+    /// <summary>
+    /// 按名称注册服务；该名称已注册时不替换
+    /// </summary>
+    public static void RegisterNotExists<T>(string name, Type impl, DependencyLifeStyle lifeStyle) where T : class
+    {
+        var ioc = IocManager.Instance;
+        if (!ioc.IocContainer.Kernel.HasComponent(name))
+        {
+            ioc.Register<T>(name, impl, lifeStyle);
+        }
+    }
+
     public static T ResolveDefault<T>()
     {
         return GetServiceDefault<T>();

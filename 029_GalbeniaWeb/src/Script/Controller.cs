@@ -104,6 +104,14 @@ namespace Galbenia.Web.Script
         }
 
         /// <summary>
+        /// The data source a grid of this user's page keeps under pagerId, or null.
+        /// </summary>
+        public IPagerDataSource GetPagerDataSource(string pagerId)
+        {
+            return Settings.CacheProvider?.Get(this.Context?.Session?.Id, pagerId) as IPagerDataSource;
+        }
+
+        /// <summary>
         /// Puts a value in the page's context; with isClientContext it is sent to the browser too.
         /// </summary>
         public void AddClientContext(string key, object value, bool isClientContext)

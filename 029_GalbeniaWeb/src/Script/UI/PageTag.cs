@@ -55,6 +55,13 @@ namespace Galbenia.Web.Script.UI
                     bodyWriter.Write("><h2>");
                     bodyWriter.WriteEncodedText(pair.Key);
                     bodyWriter.Write("</h2>");
+                    if (pair.Value is IPagerDataSource dataSource && this.Context.Session != null)
+                    {
+                        // Kept for the grid's later page requests (PagerInfo), under the value's name.
+                        dataSource.PagerId = pair.Key;
+                        dataSource.UserIdentifier = this.Context.Session.Id;
+                        Settings.CacheProvider?.Add(dataSource.UserIdentifier, dataSource.PagerId, dataSource);
+                    }
                     if (pair.Value is ScriptControl control)
                     {
                         control.Page = this;
