@@ -34,9 +34,12 @@ namespace Galbenia.Web.Script
             get { return this.HttpContext?.Response; }
         }
 
+        /// <summary>
+        /// The request's session; null when the host keeps none.
+        /// </summary>
         public ISession Session
         {
-            get { return this.HttpContext?.Session; }
+            get { return this.HttpContext?.Features.Get<Microsoft.AspNetCore.Http.Features.ISessionFeature>()?.Session; }
         }
 
         /// <summary>

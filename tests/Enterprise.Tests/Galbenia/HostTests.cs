@@ -24,6 +24,18 @@ namespace Enterprise.Tests.Galbenia
             Assert.Equal("/Default.gspx", response.Headers.Location.OriginalString);
         }
 
+        [Fact]
+        public async Task PageShowsItsControllersData()
+        {
+            var response = await host.Client.GetAsync("/Tests/Galbenia/GridTestPage.gspx?__Params=" + System.Uri.EscapeDataString("{\"minQty\":4}"));
+            string html = await response.Content.ReadAsStringAsync();
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Contains("<title>Lines over 4</title>", html);
+            Assert.Matches("<td>b</td>.*<td>d</td>", html.Replace("\r\n", ""));
+            Assert.DoesNotContain("<td>c</td>", html);
+        }
+
         private Task<HttpResponseMessage> Post(string method, string json)
         {
             return host.Client.PostAsync("/Tests/Galbenia/AjaxTestPage.gspx.ajax/" + method, new StringContent(json, Encoding.UTF8, "application/json"));
