@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using TelriDor.Runtime.Session;
 
 namespace TelriDor
 {
@@ -54,6 +55,36 @@ namespace TelriDor
         public string GetSessionConnectionString()
         {
             return GetSessionValue<string>(TelriDorSessionSettings.SessionDBNameKey, "");
+        }
+
+        /// <summary>
+        /// 公司ID
+        /// </summary>
+        public long CompanyID => GetSessionValue<long>(TelriDorSessionSettings.SessionCompanyIDKey, 0);
+
+        /// <summary>
+        /// 登录Session信息(TelriDorSessionSettings.SessionUserInfo)
+        /// </summary>
+        public ISeseionEntity GetSession()
+        {
+            return GetSessionValue<ISeseionEntity>(TelriDorSessionSettings.SessionUserInfo, null);
+        }
+
+        public int SID => GetSession()?.SID ?? 0;
+
+        public string UserName()
+        {
+            return GetSession()?.FullName ?? string.Empty;
+        }
+
+        public bool IsAdmin()
+        {
+            return UserId == TelriDorSessionSettings.SessionAdminID;
+        }
+
+        public IUserContext ToSessionUser()
+        {
+            return new UserContext(DBName, CompanyID, TenantId, UserId);
         }
 
         public string SessionID()
