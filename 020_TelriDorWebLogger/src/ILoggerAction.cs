@@ -1,4 +1,3 @@
-using Grasp.Core.Data;
 
 namespace TelriDor.Web.Logger
 {

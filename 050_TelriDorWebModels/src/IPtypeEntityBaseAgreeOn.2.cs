@@ -1,4 +1,3 @@
-using TelriDor.Vista;
 
 namespace TelriDor.Web.Models
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using Grasp.Core;
-using Grasp.Core.Data;
-using Grasp.Framework.DapperExtensions; 
 using TelriDor.DbConnection;
 
 namespace TelriDor.Web.Logger.BasOperateLog

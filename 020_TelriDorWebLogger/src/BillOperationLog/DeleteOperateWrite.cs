@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using Galbenia.Web.Script;
-using Grasp.Core;
-using Grasp.Core.Data;
 using TelriDor.DbConnection;
-using Grasp.Framework.DapperExtensions;
 
 namespace TelriDor.Web.Logger.BillOperationLog
 {

@@ -1,4 +1,3 @@
-using TelriDor.Web.Models.Reports;
 using System.Web;
 using Galbenia.Web.Domain;
 using Galbenia.Extensions;

@@ -1,10 +1,6 @@
 using System.Collections.Concurrent;
 using System.Security.Principal;
 using Galbenia.Web;
-using TelriDor.Data.DynamicMapping;
-using TelriDor.EntityFramework;
-using TelriDor.Toolkit;
-using TelriDor.Web.UI;
 using Dynamic = System.Dynamic;
 
 namespace TelriDor.Web.Models.BaseInfoCache

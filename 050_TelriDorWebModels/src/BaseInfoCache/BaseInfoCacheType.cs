@@ -1,4 +1,3 @@
-using TelriDor.Toolkit;
 
 namespace TelriDor.Web.Models.BaseInfoCache
 {

@@ -1,4 +1,3 @@
-using TelriDor.EntityFramework;
 using System;
 using System.Text.Json.Serialization;
 
