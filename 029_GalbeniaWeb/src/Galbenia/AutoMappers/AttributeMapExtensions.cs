@@ -1,0 +1,87 @@
+using AutoMapper;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace Galbenia.AutoMappers
+{
+    /// <summary>
+    /// 按 CreateMapTo / CreateMapFrom / MapFrom 特性建立映射
+    /// </summary>
+    public static class AttributeMapExtensions
+    {
+        /// <summary>
+        /// 每个配置已处理过的类型，同一类型在一次配置中只处理一次
+        /// </summary>
+        private static readonly ConditionalWeakTable<IMapperConfigurationExpression, HashSet<Type>> scanned = new ConditionalWeakTable<IMapperConfigurationExpression, HashSet<Type>>();
+
+        /// <summary>
+        /// 建立 types 各类上特性所声明的映射
+        /// </summary>
+        public static IMapperConfigurationExpression CreateAutoAttributeMaps(this IMapperConfigurationExpression configuration, params Type[] types)
+        {
+            var done = scanned.GetOrCreateValue(configuration);
+            foreach (var type in types)
+                Scan(configuration, type, done);
+            return configuration;
+        }
+
+        private static void Scan(IMapperConfigurationExpression configuration, Type type, HashSet<Type> done)
+        {
+            if (type == null || !done.Add(type))
+                return;
+            bool scanProperty = false;
+            foreach (var attribute in type.GetCustomAttributes<CreateMapToAttribute>(true))
+            {
+                foreach (var target in attribute.TargetTypes)
+                {
+                    CreateMap(configuration, type, target);
+                    if (attribute.ReverseMap)
+                        CreateMap(configuration, target, type);
+                }
+                scanProperty |= attribute.ScanProperty;
+            }
+            foreach (var attribute in type.GetCustomAttributes<CreateMapFromAttribute>(true))
+            {
+                foreach (var source in attribute.SourceTypes)
+                {
+                    CreateMap(configuration, source, type);
+                    if (attribute.ReverseMap)
+                        CreateMap(configuration, type, source);
+                }
+                scanProperty |= attribute.ScanProperty;
+            }
+            if (scanProperty)
+            {
+                foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                    Scan(configuration, ElementType(property.PropertyType), done);
+            }
+        }
+
+        /// <summary>
+        /// 建立 source 到 destination 的映射，目标属性上的 MapFrom 指定其来源成员
+        /// </summary>
+        internal static void CreateMap(IMapperConfigurationExpression configuration, Type source, Type destination, MemberList memberList = MemberList.None)
+        {
+            var map = configuration.CreateMap(source, destination, memberList);
+            foreach (var member in destination.GetMembers(BindingFlags.Public | BindingFlags.Instance).Where(m => m is PropertyInfo || m is FieldInfo))
+            {
+                var mapFrom = member.GetCustomAttribute<MapFromAttribute>(true);
+                if (mapFrom != null && !string.IsNullOrEmpty(mapFrom.SourceMember))
+                    map.ForMember(member.Name, option => option.MapFrom(mapFrom.SourceMember));
+            }
+        }
+
+        private static Type ElementType(Type type)
+        {
+            if (type.IsArray)
+                return type.GetElementType();
+            if (type != typeof(string) && typeof(IEnumerable).IsAssignableFrom(type) && type.IsGenericType)
+                return type.GetGenericArguments().Last();
+            return type;
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using AutoMapper;
+using System;
+using System.Collections.Concurrent;
+
+namespace Galbenia.AutoMappers
+{
+    /// <summary>
+    /// 对象转换：先按同名成员建立源类型到目标类型的映射，再加上两个类型特性声明的映射和调用方给出的配置。
+    /// 没有附加配置时，每对类型的映射只建一次。
+    /// </summary>
+    public static class CreateMapperExtensions
+    {
+        private static readonly ConcurrentDictionary<(Type, Type, MapperValidation), IMapper> mappers = new ConcurrentDictionary<(Type, Type, MapperValidation), IMapper>();
+
+        /// <summary>
+        /// 映射 source 的类型到 destination 类型的 IMapper
+        /// </summary>
+        internal static IMapper GetMapper(Type source, Type destination, MapperValidation memberList, MapperconfigExpression expression)
+        {
+            if (expression == null)
+                return mappers.GetOrAdd((source, destination, memberList), key => Build(key.Item1, key.Item2, key.Item3, null));
+            return Build(source, destination, memberList, expression);
+        }
+
+        private static IMapper Build(Type source, Type destination, MapperValidation memberList, MapperconfigExpression expression)
+        {
+            return new MapperConfiguration(cfg =>
+            {
+                AttributeMapExtensions.CreateMap(cfg, source, destination, (MemberList)memberList);
+                cfg.CreateAutoAttributeMaps(source, destination);
+                expression?.Invoke(cfg);
+            }).CreateMapper();
+        }
+
+        /// <summary>
+        /// 把 source 的值填入已有的 destination
+        /// </summary>
+        public static TDestination MapTo<TSource, TDestination>(TSource source, TDestination destination, MapperconfigExpression expression = null)
+        {
+            return GetMapper(typeof(TSource), typeof(TDestination), MapperValidation.None, expression).Map(source, destination);
+        }
+
+        public static TDestination MapTo<TSource, TDestination>(TSource source, MapperconfigExpression expression = null)
+        {
+            return MapTo<TSource, TDestination>(source, MapperValidation.None, expression);
+        }
+
+        public static TDestination MapTo<TSource, TDestination>(TSource source)
+        {
+            return MapTo<TSource, TDestination>(source, MapperValidation.None, null);
+        }
+
+        /// <summary>
+        /// memberList 为要求全部对应的一方；source 为 null 时返回 null
+        /// </summary>
+        public static TDestination MapTo<TSource, TDestination>(TSource source, MapperValidation memberList, MapperconfigExpression expression = null)
+        {
+            if (source == null)
+                return default(TDestination);
+            return GetMapper(typeof(TSource), typeof(TDestination), memberList, expression).Map<TSource, TDestination>(source);
+        }
+    }
+}

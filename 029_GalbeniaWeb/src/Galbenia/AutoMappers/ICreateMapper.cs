@@ -1,0 +1,13 @@
+namespace Galbenia.AutoMappers
+{
+    /// <summary>
+    /// 对象转换服务
+    /// </summary>
+    public interface ICreateMapper
+    {
+        /// <summary>
+        /// 把 source 转为 TDestination；expression 为附加的映射配置
+        /// </summary>
+        TDestination Map<TDestination>(object source, MapperconfigExpression expression = null);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Galbenia.AutoMappers
+{
+    /// <summary>
+    /// 对象转换服务
+    /// </summary>
+    public interface IGalbeniaObjectMapper : ICreateMapper
+    {
+    }
+}
