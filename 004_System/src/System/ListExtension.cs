@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 
 namespace System
 {
@@ -9,15 +10,16 @@ namespace System
     public static class ListExtension
     {
         /// <summary>
-        /// 转为 DataTable：每个公共属性一列（可空类型取其基础类型），每项一行，null 值为 DBNull
+        /// 转为 DataTable：columnNames 中每个 T 的公共属性一列（按给出的顺序，没有该属性的名称略过；
+        /// 可空类型取其基础类型），每项一行，null 值为 DBNull；list 为 null 时只有列
         /// </summary>
-        public static DataTable ToDataTable<T>(this List<T> list)
+        public static DataTable ToDataTable<T>(this List<T> list, string[] columnNames)
         {
             var table = new DataTable(typeof(T).Name);
-            var properties = typeof(T).GetProperties();
+            var properties = columnNames.Select(name => typeof(T).GetProperty(name)).Where(p => p != null).ToList();
             foreach (var property in properties)
                 table.Columns.Add(property.Name, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
-            foreach (var item in list)
+            foreach (var item in list ?? new List<T>())
             {
                 var row = table.NewRow();
                 foreach (var property in properties)
