@@ -18,6 +18,10 @@ namespace SqlSugar
 
         public EntityInfo GetEntityInfo(Type type) => cache.GetOrAdd(type, Build);
 
+        /// <summary>The mapped column of the property; a name that is no property is returned as it is.</summary>
+        public string GetDbColumnName(string propertyName, Type entityType)
+            => GetEntityInfo(entityType).Columns.FirstOrDefault(c => c.PropertyName == propertyName)?.DbColumnName ?? propertyName;
+
         private EntityInfo Build(Type type)
         {
             var services = context.CurrentConnectionConfig.ConfigureExternalServices;

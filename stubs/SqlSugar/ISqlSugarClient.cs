@@ -42,6 +42,7 @@ namespace SqlSugar
         IDeleteable<T> Deleteable<T>() where T : class, new();
         IDeleteable<T> Deleteable<T>(T deleteObj) where T : class, new();
         IDeleteable<T> Deleteable<T>(List<T> deleteObjs) where T : class, new();
+        IDeleteable<T> Deleteable<T>(object primaryKeyValue) where T : class, new();
         IDeleteable<T> Deleteable<T>(Expression<Func<T, bool>> expression) where T : class, new();
         IStorageable<T> Storageable<T>(List<T> dataList) where T : class, new();
         IStorageable<T> Storageable<T>(T data) where T : class, new();

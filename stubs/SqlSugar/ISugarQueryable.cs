@@ -12,6 +12,7 @@ namespace SqlSugar
     {
         ISugarQueryable<T> Where(Expression<Func<T, bool>> expression);
         ISugarQueryable<T> Where(string whereString, object parameters = null);
+        ISugarQueryable<T> Where(List<IConditionalModel> conditionalModels);
         ISugarQueryable<T> WhereIF(bool isWhere, Expression<Func<T, bool>> expression);
         ISugarQueryable<T> WhereIF(bool isWhere, string whereString, object parameters = null);
         ISugarQueryable<T> OrderBy(string orderByFields);

@@ -19,6 +19,17 @@ namespace SqlSugar
 
         public ISugarQueryable<T> Where(Expression<Func<T, bool>> expression) { Builder.AddWhere(expression); return this; }
         public ISugarQueryable<T> Where(string whereString, object parameters = null) { Builder.AddWhere(whereString, parameters); return this; }
+        /// <summary>Each condition names a column and a value; they are joined with AND.</summary>
+        public ISugarQueryable<T> Where(List<IConditionalModel> conditionalModels)
+        {
+            foreach (var model in conditionalModels.Cast<ConditionalModel>())
+            {
+                if (model.ConditionalType != ConditionalType.Equal) throw new NotSupportedException("SqlSugar stand-in: condition " + model.ConditionalType);
+                Builder.Wheres.Add("([" + model.FieldName + "] = " + Builder.AddParameter(model.FieldValue) + ")");
+            }
+            return this;
+        }
+
         public ISugarQueryable<T> WhereIF(bool isWhere, Expression<Func<T, bool>> expression) => isWhere ? Where(expression) : this;
         public ISugarQueryable<T> WhereIF(bool isWhere, string whereString, object parameters = null) => isWhere ? Where(whereString, parameters) : this;
         public ISugarQueryable<T> OrderBy(string orderByFields) { if (!string.IsNullOrWhiteSpace(orderByFields)) Builder.OrderBys.Add(orderByFields); return this; }

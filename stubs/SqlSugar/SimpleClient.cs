@@ -15,5 +15,8 @@ namespace SqlSugar
         public IUpdateable<T> AsUpdateable(T updateObj) => Context.Updateable(updateObj);
         public List<T> GetList() => Context.Queryable<T>().ToList();
         public List<T> GetList(Expression<Func<T, bool>> whereExpression) => Context.Queryable<T>().Where(whereExpression).ToList();
+        public T GetFirst(Expression<Func<T, bool>> whereExpression) => Context.Queryable<T>().First(whereExpression);
+        public bool IsAny(Expression<Func<T, bool>> whereExpression) => Context.Queryable<T>().Any(whereExpression);
+        public bool Delete(Expression<Func<T, bool>> whereExpression) => Context.Deleteable<T>().Where(whereExpression).ExecuteCommandHasChange();
     }
 }

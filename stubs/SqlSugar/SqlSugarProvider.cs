@@ -86,6 +86,9 @@ namespace SqlSugar
         public IDeleteable<T> Deleteable<T>() where T : class, new() => new DeleteableProvider<T>(this, null);
         public IDeleteable<T> Deleteable<T>(T deleteObj) where T : class, new() => new DeleteableProvider<T>(this, new[] { deleteObj });
         public IDeleteable<T> Deleteable<T>(List<T> deleteObjs) where T : class, new() => new DeleteableProvider<T>(this, deleteObjs);
+        /// <summary>Rows whose primary key is the value, or one of the values of an array.</summary>
+        public IDeleteable<T> Deleteable<T>(object primaryKeyValue) where T : class, new()
+            => Deleteable<T>().In(primaryKeyValue is Array values ? values.Cast<object>().ToArray() : new[] { primaryKeyValue });
         public IDeleteable<T> Deleteable<T>(Expression<Func<T, bool>> expression) where T : class, new() => Deleteable<T>().Where(expression);
         public IStorageable<T> Storageable<T>(List<T> dataList) where T : class, new() => new StorageableProvider<T>(this, dataList);
         public IStorageable<T> Storageable<T>(T data) where T : class, new() => new StorageableProvider<T>(this, new List<T> { data });

@@ -78,6 +78,7 @@ namespace SqlSugar
         public IDeleteable<T> Deleteable<T>() where T : class, new() => Main.Deleteable<T>();
         public IDeleteable<T> Deleteable<T>(T deleteObj) where T : class, new() => Main.Deleteable<T>(deleteObj);
         public IDeleteable<T> Deleteable<T>(List<T> deleteObjs) where T : class, new() => Main.Deleteable<T>(deleteObjs);
+        public IDeleteable<T> Deleteable<T>(object primaryKeyValue) where T : class, new() => Main.Deleteable<T>(primaryKeyValue);
         public IDeleteable<T> Deleteable<T>(Expression<Func<T, bool>> expression) where T : class, new() => Main.Deleteable<T>(expression);
         public IStorageable<T> Storageable<T>(List<T> dataList) where T : class, new() => Main.Storageable<T>(dataList);
         public IStorageable<T> Storageable<T>(T data) where T : class, new() => Main.Storageable<T>(data);

@@ -70,6 +70,8 @@ namespace SqlSugar
 
         public IUpdateable<T> Where(Expression<Func<T, bool>> expression) { builder.AddWhere(expression); return this; }
 
+        public IUpdateable<T> Where(string whereSql, object parameters = null) { builder.AddWhere(whereSql, parameters); return this; }
+
         private string Table => "[" + entity.DbTableName + "]";
 
         /// <summary>The statements to run: one for the Set/Where form, one a entity otherwise.</summary>
