@@ -59,6 +59,7 @@ namespace SqlSugar
         List<T> ToList();
         Task<List<T>> ToListAsync();
         T[] ToArray();
+        Dictionary<string, V> ToDictionary<V>(Expression<Func<T, object>> key, Expression<Func<T, object>> value);
         DataTable ToDataTable();
         string ToSqlString();
         List<T> ToPageList(int pageIndex, int pageSize);

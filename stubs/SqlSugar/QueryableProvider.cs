@@ -147,6 +147,14 @@ namespace SqlSugar
         public List<T> ToList() => Ado.SqlQuery<T>(Builder.ToSql(), Builder.Parameters.ToArray());
         public Task<List<T>> ToListAsync() => Task.Run(ToList);
         public T[] ToArray() => ToList().ToArray();
+        /// <summary>Reads two expressions per row: the key (as text) and its value.</summary>
+        public Dictionary<string, V> ToDictionary<V>(Expression<Func<T, object>> key, Expression<Func<T, object>> value)
+        {
+            var select = Builder.Translator(key).Sql(key.Body) + " AS [Key], " + Builder.Translator(value).Sql(value.Body) + " AS [Value]";
+            var rows = Ado.GetDataTable(Builder.ToSql(select), Builder.Parameters.ToArray());
+            return rows.Rows.Cast<DataRow>().ToDictionary(r => Convert.ToString(r["Key"]), r => DataReaderMapper.ConvertValue<V>(r["Value"]));
+        }
+
         public DataTable ToDataTable() => Ado.GetDataTable(Builder.ToSql(), Builder.Parameters.ToArray());
         public string ToSqlString() => UtilMethods.GetSqlString(DbType.SqlServer, Builder.ToSql(), Builder.Parameters.ToArray());
 

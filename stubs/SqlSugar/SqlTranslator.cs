@@ -90,6 +90,10 @@ namespace SqlSugar
                 case ExpressionType.Equal:
                 case ExpressionType.NotEqual:
                     var isEqual = b.NodeType == ExpressionType.Equal;
+                    var flagSide = IsBoolConstant(b.Right) ? b.Left : IsBoolConstant(b.Left) ? b.Right : null;
+                    // "condition == false" on a condition (not a bit column) becomes NOT condition.
+                    if (flagSide != null && !(StripConvert(flagSide) is MemberExpression column && column.Expression is ParameterExpression))
+                        return Equals(Evaluate(flagSide == b.Left ? b.Right : b.Left), isEqual) ? Predicate(flagSide) : "NOT " + Predicate(flagSide);
                     var columnSide = IsNull(b.Right) ? b.Left : IsNull(b.Left) ? b.Right : null;
                     if (columnSide != null) return "(" + Sql(columnSide) + (isEqual ? " IS NULL)" : " IS NOT NULL)");
                     return "(" + Sql(b.Left) + (isEqual ? " = " : " <> ") + Sql(b.Right) + ")";
@@ -172,6 +176,8 @@ namespace SqlSugar
         }
 
         private string Value(object value) => value == null ? "NULL" : addParameter(value is bool flag ? (flag ? 1 : 0) : value);
+
+        private static bool IsBoolConstant(Expression e) => (e.Type == typeof(bool) || e.Type == typeof(bool?)) && !UsesParameter(e) && Evaluate(e) is bool;
 
         private bool IsNull(Expression e) => !UsesParameter(e) && Evaluate(e) == null;
 

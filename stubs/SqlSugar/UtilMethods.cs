@@ -15,7 +15,8 @@ namespace SqlSugar
             {
                 var name = p.ParameterName.StartsWith("@") ? p.ParameterName : "@" + p.ParameterName;
                 var literal = p.Value == null || p.Value == DBNull.Value ? "NULL"
-                    : p.Value is string || p.Value is DateTime || p.Value is Guid ? (disableNvarchar ? "'" : "N'") + Convert.ToString(p.Value, CultureInfo.InvariantCulture).Replace("'", "''") + "'"
+                    : p.Value is DateTime date ? "'" + date.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'"
+                    : p.Value is string || p.Value is Guid ? (disableNvarchar ? "'" : "N'") + Convert.ToString(p.Value, CultureInfo.InvariantCulture).Replace("'", "''") + "'"
                     : p.Value is bool b ? (b ? "1" : "0")
                     : p.Value is Enum ? Convert.ToInt64(p.Value).ToString()
                     : Convert.ToString(p.Value, CultureInfo.InvariantCulture);
