@@ -59,6 +59,7 @@ namespace SqlSugar
         List<T> ToList();
         Task<List<T>> ToListAsync();
         T[] ToArray();
+        Dictionary<string, object> ToDictionary(Expression<Func<T, object>> key, Expression<Func<T, object>> value);
         Dictionary<string, V> ToDictionary<V>(Expression<Func<T, object>> key, Expression<Func<T, object>> value);
         DataTable ToDataTable();
         string ToSqlString();

@@ -13,11 +13,6 @@ new ISugarQueryable<T, T2, T3> Where(Expression<Func<T, bool>> expression);
         new ISugarQueryable<T, T2, T3> WhereIF(bool isWhere, string whereString, object parameters = null);
         new ISugarQueryable<T, T2, T3> OrderBy(string orderByFields);
         new ISugarQueryable<T, T2, T3> OrderBy(Expression<Func<T, object>> expression, OrderByType type = OrderByType.Asc);
-        new ISugarQueryable<T, T2, T3> OrderByIF(bool isOrderBy, string orderByFields);
-        new ISugarQueryable<T, T2, T3> GroupBy(string groupFields);
-        new ISugarQueryable<T, T2, T3> AddParameters(object parameters);
-        new ISugarQueryable<T, T2, T3> Distinct();
-        new ISugarQueryable<T, T2, T3> Take(int num);
         ISugarQueryable<T, T2, T3> Where(Expression<Func<T, T2, bool>> expression);
         ISugarQueryable<T, T2, T3> WhereIF(bool isWhere, Expression<Func<T, T2, bool>> expression);
         ISugarQueryable<T, T2, T3> OrderBy(Expression<Func<T, T2, object>> expression, OrderByType type = OrderByType.Asc);
@@ -28,6 +23,7 @@ new ISugarQueryable<T, T2, T3> Where(Expression<Func<T, bool>> expression);
         ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, TResult>> expression);
         ISugarQueryable<T, T2, T3> GroupBy(Expression<Func<T, T2, T3, object>> expression);
         ISugarQueryable<T, T2, T3, T4> InnerJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression);
+        ISugarQueryable<T, T2, T3, T4> InnerJoin<T4>(ISugarQueryable<T4> joinQueryable, Expression<Func<T, T2, T3, T4, bool>> joinExpression);
         ISugarQueryable<T, T2, T3, T4> LeftJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression);
     }
 }

@@ -13,11 +13,6 @@ new ISugarQueryable<T, T2, T3, T4> Where(Expression<Func<T, bool>> expression);
         new ISugarQueryable<T, T2, T3, T4> WhereIF(bool isWhere, string whereString, object parameters = null);
         new ISugarQueryable<T, T2, T3, T4> OrderBy(string orderByFields);
         new ISugarQueryable<T, T2, T3, T4> OrderBy(Expression<Func<T, object>> expression, OrderByType type = OrderByType.Asc);
-        new ISugarQueryable<T, T2, T3, T4> OrderByIF(bool isOrderBy, string orderByFields);
-        new ISugarQueryable<T, T2, T3, T4> GroupBy(string groupFields);
-        new ISugarQueryable<T, T2, T3, T4> AddParameters(object parameters);
-        new ISugarQueryable<T, T2, T3, T4> Distinct();
-        new ISugarQueryable<T, T2, T3, T4> Take(int num);
         ISugarQueryable<T, T2, T3, T4> Where(Expression<Func<T, T2, bool>> expression);
         ISugarQueryable<T, T2, T3, T4> WhereIF(bool isWhere, Expression<Func<T, T2, bool>> expression);
         ISugarQueryable<T, T2, T3, T4> OrderBy(Expression<Func<T, T2, object>> expression, OrderByType type = OrderByType.Asc);
@@ -32,6 +27,7 @@ new ISugarQueryable<T, T2, T3, T4> Where(Expression<Func<T, bool>> expression);
         ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, TResult>> expression);
         ISugarQueryable<T, T2, T3, T4> GroupBy(Expression<Func<T, T2, T3, T4, object>> expression);
         ISugarQueryable<T, T2, T3, T4, T5> InnerJoin<T5>(Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression);
+        ISugarQueryable<T, T2, T3, T4, T5> InnerJoin<T5>(ISugarQueryable<T5> joinQueryable, Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression);
         ISugarQueryable<T, T2, T3, T4, T5> LeftJoin<T5>(Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression);
     }
 }

@@ -13,11 +13,6 @@ new ISugarQueryable<T, T2, T3, T4, T5> Where(Expression<Func<T, bool>> expressio
         new ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, string whereString, object parameters = null);
         new ISugarQueryable<T, T2, T3, T4, T5> OrderBy(string orderByFields);
         new ISugarQueryable<T, T2, T3, T4, T5> OrderBy(Expression<Func<T, object>> expression, OrderByType type = OrderByType.Asc);
-        new ISugarQueryable<T, T2, T3, T4, T5> OrderByIF(bool isOrderBy, string orderByFields);
-        new ISugarQueryable<T, T2, T3, T4, T5> GroupBy(string groupFields);
-        new ISugarQueryable<T, T2, T3, T4, T5> AddParameters(object parameters);
-        new ISugarQueryable<T, T2, T3, T4, T5> Distinct();
-        new ISugarQueryable<T, T2, T3, T4, T5> Take(int num);
         ISugarQueryable<T, T2, T3, T4, T5> Where(Expression<Func<T, T2, bool>> expression);
         ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, Expression<Func<T, T2, bool>> expression);
         ISugarQueryable<T, T2, T3, T4, T5> OrderBy(Expression<Func<T, T2, object>> expression, OrderByType type = OrderByType.Asc);

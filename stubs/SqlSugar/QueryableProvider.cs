@@ -147,6 +147,8 @@ namespace SqlSugar
         public List<T> ToList() => Ado.SqlQuery<T>(Builder.ToSql(), Builder.Parameters.ToArray());
         public Task<List<T>> ToListAsync() => Task.Run(ToList);
         public T[] ToArray() => ToList().ToArray();
+        public Dictionary<string, object> ToDictionary(Expression<Func<T, object>> key, Expression<Func<T, object>> value) => ToDictionary<object>(key, value);
+
         /// <summary>Reads two expressions per row: the key (as text) and its value.</summary>
         public Dictionary<string, V> ToDictionary<V>(Expression<Func<T, object>> key, Expression<Func<T, object>> value)
         {

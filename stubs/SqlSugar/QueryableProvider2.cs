@@ -14,17 +14,19 @@ public new ISugarQueryable<T, T2> Where(Expression<Func<T, bool>> expression) { 
         public new ISugarQueryable<T, T2> WhereIF(bool isWhere, string whereString, object parameters = null) { base.WhereIF(isWhere, whereString, parameters); return this; }
         public new ISugarQueryable<T, T2> OrderBy(string orderByFields) { base.OrderBy(orderByFields); return this; }
         public new ISugarQueryable<T, T2> OrderBy(Expression<Func<T, object>> expression, OrderByType type = OrderByType.Asc) { base.OrderBy(expression, type); return this; }
-        public new ISugarQueryable<T, T2> OrderByIF(bool isOrderBy, string orderByFields) { base.OrderByIF(isOrderBy, orderByFields); return this; }
-        public new ISugarQueryable<T, T2> GroupBy(string groupFields) { base.GroupBy(groupFields); return this; }
-        public new ISugarQueryable<T, T2> AddParameters(object parameters) { base.AddParameters(parameters); return this; }
-        public new ISugarQueryable<T, T2> Distinct() { base.Distinct(); return this; }
-        public new ISugarQueryable<T, T2> Take(int num) { base.Take(num); return this; }
         public ISugarQueryable<T, T2> Where(Expression<Func<T, T2, bool>> expression) { Builder.AddWhere(expression); return this; }
         public ISugarQueryable<T, T2> WhereIF(bool isWhere, Expression<Func<T, T2, bool>> expression) => isWhere ? Where(expression) : this;
         public ISugarQueryable<T, T2> OrderBy(Expression<Func<T, T2, object>> expression, OrderByType type = OrderByType.Asc) { Builder.AddOrderBy(expression, type); return this; }
         public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, TResult>> expression) => Project<TResult>(expression);
         public ISugarQueryable<T, T2> GroupBy(Expression<Func<T, T2, object>> expression) { Builder.AddGroupBy(expression); return this; }
         public ISugarQueryable<T, T2, T3> InnerJoin<T3>(Expression<Func<T, T2, T3, bool>> joinExpression) { Builder.AddJoin(typeof(T3), joinExpression, "INNER JOIN"); return new QueryableProvider<T, T2, T3>(Builder); }
+        public ISugarQueryable<T, T2, T3> InnerJoin<T3>(ISugarQueryable<T3> joinQueryable, Expression<Func<T, T2, T3, bool>> joinExpression)
+        {
+            var joined = ((QueryableProvider<T3>)joinQueryable).Builder;
+            Builder.Parameters.AddRange(joined.Parameters);
+            Builder.AddJoin(typeof(T3), joinExpression, "INNER JOIN", joined.ToDerivedSql());
+            return new QueryableProvider<T, T2, T3>(Builder);
+        }
         public ISugarQueryable<T, T2, T3> LeftJoin<T3>(Expression<Func<T, T2, T3, bool>> joinExpression) { Builder.AddJoin(typeof(T3), joinExpression, "LEFT JOIN"); return new QueryableProvider<T, T2, T3>(Builder); }
     }
 }

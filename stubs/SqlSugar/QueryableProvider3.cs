@@ -14,11 +14,6 @@ public new ISugarQueryable<T, T2, T3> Where(Expression<Func<T, bool>> expression
         public new ISugarQueryable<T, T2, T3> WhereIF(bool isWhere, string whereString, object parameters = null) { base.WhereIF(isWhere, whereString, parameters); return this; }
         public new ISugarQueryable<T, T2, T3> OrderBy(string orderByFields) { base.OrderBy(orderByFields); return this; }
         public new ISugarQueryable<T, T2, T3> OrderBy(Expression<Func<T, object>> expression, OrderByType type = OrderByType.Asc) { base.OrderBy(expression, type); return this; }
-        public new ISugarQueryable<T, T2, T3> OrderByIF(bool isOrderBy, string orderByFields) { base.OrderByIF(isOrderBy, orderByFields); return this; }
-        public new ISugarQueryable<T, T2, T3> GroupBy(string groupFields) { base.GroupBy(groupFields); return this; }
-        public new ISugarQueryable<T, T2, T3> AddParameters(object parameters) { base.AddParameters(parameters); return this; }
-        public new ISugarQueryable<T, T2, T3> Distinct() { base.Distinct(); return this; }
-        public new ISugarQueryable<T, T2, T3> Take(int num) { base.Take(num); return this; }
         public ISugarQueryable<T, T2, T3> Where(Expression<Func<T, T2, bool>> expression) { Builder.AddWhere(expression); return this; }
         public ISugarQueryable<T, T2, T3> WhereIF(bool isWhere, Expression<Func<T, T2, bool>> expression) => isWhere ? Where(expression) : this;
         public ISugarQueryable<T, T2, T3> OrderBy(Expression<Func<T, T2, object>> expression, OrderByType type = OrderByType.Asc) { Builder.AddOrderBy(expression, type); return this; }
@@ -29,6 +24,13 @@ public new ISugarQueryable<T, T2, T3> Where(Expression<Func<T, bool>> expression
         public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, TResult>> expression) => Project<TResult>(expression);
         public ISugarQueryable<T, T2, T3> GroupBy(Expression<Func<T, T2, T3, object>> expression) { Builder.AddGroupBy(expression); return this; }
         public ISugarQueryable<T, T2, T3, T4> InnerJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression) { Builder.AddJoin(typeof(T4), joinExpression, "INNER JOIN"); return new QueryableProvider<T, T2, T3, T4>(Builder); }
+        public ISugarQueryable<T, T2, T3, T4> InnerJoin<T4>(ISugarQueryable<T4> joinQueryable, Expression<Func<T, T2, T3, T4, bool>> joinExpression)
+        {
+            var joined = ((QueryableProvider<T4>)joinQueryable).Builder;
+            Builder.Parameters.AddRange(joined.Parameters);
+            Builder.AddJoin(typeof(T4), joinExpression, "INNER JOIN", joined.ToDerivedSql());
+            return new QueryableProvider<T, T2, T3, T4>(Builder);
+        }
         public ISugarQueryable<T, T2, T3, T4> LeftJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression) { Builder.AddJoin(typeof(T4), joinExpression, "LEFT JOIN"); return new QueryableProvider<T, T2, T3, T4>(Builder); }
     }
 }

@@ -14,11 +14,6 @@ public new ISugarQueryable<T, T2, T3, T4> Where(Expression<Func<T, bool>> expres
         public new ISugarQueryable<T, T2, T3, T4> WhereIF(bool isWhere, string whereString, object parameters = null) { base.WhereIF(isWhere, whereString, parameters); return this; }
         public new ISugarQueryable<T, T2, T3, T4> OrderBy(string orderByFields) { base.OrderBy(orderByFields); return this; }
         public new ISugarQueryable<T, T2, T3, T4> OrderBy(Expression<Func<T, object>> expression, OrderByType type = OrderByType.Asc) { base.OrderBy(expression, type); return this; }
-        public new ISugarQueryable<T, T2, T3, T4> OrderByIF(bool isOrderBy, string orderByFields) { base.OrderByIF(isOrderBy, orderByFields); return this; }
-        public new ISugarQueryable<T, T2, T3, T4> GroupBy(string groupFields) { base.GroupBy(groupFields); return this; }
-        public new ISugarQueryable<T, T2, T3, T4> AddParameters(object parameters) { base.AddParameters(parameters); return this; }
-        public new ISugarQueryable<T, T2, T3, T4> Distinct() { base.Distinct(); return this; }
-        public new ISugarQueryable<T, T2, T3, T4> Take(int num) { base.Take(num); return this; }
         public ISugarQueryable<T, T2, T3, T4> Where(Expression<Func<T, T2, bool>> expression) { Builder.AddWhere(expression); return this; }
         public ISugarQueryable<T, T2, T3, T4> WhereIF(bool isWhere, Expression<Func<T, T2, bool>> expression) => isWhere ? Where(expression) : this;
         public ISugarQueryable<T, T2, T3, T4> OrderBy(Expression<Func<T, T2, object>> expression, OrderByType type = OrderByType.Asc) { Builder.AddOrderBy(expression, type); return this; }
@@ -33,6 +28,13 @@ public new ISugarQueryable<T, T2, T3, T4> Where(Expression<Func<T, bool>> expres
         public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, TResult>> expression) => Project<TResult>(expression);
         public ISugarQueryable<T, T2, T3, T4> GroupBy(Expression<Func<T, T2, T3, T4, object>> expression) { Builder.AddGroupBy(expression); return this; }
         public ISugarQueryable<T, T2, T3, T4, T5> InnerJoin<T5>(Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression) { Builder.AddJoin(typeof(T5), joinExpression, "INNER JOIN"); return new QueryableProvider<T, T2, T3, T4, T5>(Builder); }
+        public ISugarQueryable<T, T2, T3, T4, T5> InnerJoin<T5>(ISugarQueryable<T5> joinQueryable, Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression)
+        {
+            var joined = ((QueryableProvider<T5>)joinQueryable).Builder;
+            Builder.Parameters.AddRange(joined.Parameters);
+            Builder.AddJoin(typeof(T5), joinExpression, "INNER JOIN", joined.ToDerivedSql());
+            return new QueryableProvider<T, T2, T3, T4, T5>(Builder);
+        }
         public ISugarQueryable<T, T2, T3, T4, T5> LeftJoin<T5>(Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression) { Builder.AddJoin(typeof(T5), joinExpression, "LEFT JOIN"); return new QueryableProvider<T, T2, T3, T4, T5>(Builder); }
     }
 }

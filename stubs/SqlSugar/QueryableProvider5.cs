@@ -14,11 +14,6 @@ public new ISugarQueryable<T, T2, T3, T4, T5> Where(Expression<Func<T, bool>> ex
         public new ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, string whereString, object parameters = null) { base.WhereIF(isWhere, whereString, parameters); return this; }
         public new ISugarQueryable<T, T2, T3, T4, T5> OrderBy(string orderByFields) { base.OrderBy(orderByFields); return this; }
         public new ISugarQueryable<T, T2, T3, T4, T5> OrderBy(Expression<Func<T, object>> expression, OrderByType type = OrderByType.Asc) { base.OrderBy(expression, type); return this; }
-        public new ISugarQueryable<T, T2, T3, T4, T5> OrderByIF(bool isOrderBy, string orderByFields) { base.OrderByIF(isOrderBy, orderByFields); return this; }
-        public new ISugarQueryable<T, T2, T3, T4, T5> GroupBy(string groupFields) { base.GroupBy(groupFields); return this; }
-        public new ISugarQueryable<T, T2, T3, T4, T5> AddParameters(object parameters) { base.AddParameters(parameters); return this; }
-        public new ISugarQueryable<T, T2, T3, T4, T5> Distinct() { base.Distinct(); return this; }
-        public new ISugarQueryable<T, T2, T3, T4, T5> Take(int num) { base.Take(num); return this; }
         public ISugarQueryable<T, T2, T3, T4, T5> Where(Expression<Func<T, T2, bool>> expression) { Builder.AddWhere(expression); return this; }
         public ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, Expression<Func<T, T2, bool>> expression) => isWhere ? Where(expression) : this;
         public ISugarQueryable<T, T2, T3, T4, T5> OrderBy(Expression<Func<T, T2, object>> expression, OrderByType type = OrderByType.Asc) { Builder.AddOrderBy(expression, type); return this; }

@@ -145,6 +145,7 @@ namespace SqlSugar
             switch (name)
             {
                 case "ToString" when args.Count == 0: return "CAST(" + Sql(c.Object) + " AS NVARCHAR(MAX))";
+                case "ToString" when args.Count == 1 && args[0].Type == typeof(string): return "FORMAT(" + Sql(c.Object) + ", " + Sql(args[0]) + ")";
                 case "Trim" when args.Count == 0: return "LTRIM(RTRIM(" + Sql(c.Object) + "))";
                 case "ToUpper": return "UPPER(" + Sql(c.Object) + ")";
                 case "ToLower": return "LOWER(" + Sql(c.Object) + ")";
