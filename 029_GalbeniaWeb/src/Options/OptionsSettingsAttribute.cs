@@ -8,11 +8,20 @@ namespace Galbenia.Web.Options
     [AttributeUsage(AttributeTargets.Class)]
     public class OptionsSettingsAttribute : Attribute
     {
+        public OptionsSettingsAttribute()
+        {
+        }
+
         public OptionsSettingsAttribute(string path)
         {
             Path = path;
         }
 
         public string Path { get; private set; }
+
+        /// <summary>
+        /// PostConfigure 作用于全部命名实例
+        /// </summary>
+        public bool PostConfigureAll { get; set; }
     }
 }

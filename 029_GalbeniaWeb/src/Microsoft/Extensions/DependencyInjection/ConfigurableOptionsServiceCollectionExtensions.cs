@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Galbenia.Web;
@@ -41,7 +42,7 @@ public static class ConfigurableOptionsServiceCollectionExtensions
         {
             // GetMethod finds only a public OnListener; with an explicit interface implementation
             // it returns null and no reload listener is wired.
-            var onListenerMethod = optionsType.GetMethod(nameof(IConfigurableOptionsListener<object>.OnListener));
+            var onListenerMethod = optionsType.GetMethod(nameof(IConfigurableOptionsListener<IConfigurableOptions>.OnListener));
 
             if (onListenerMethod is not null)
             {
@@ -109,7 +110,7 @@ public static class ConfigurableOptionsServiceCollectionExtensions
             }
 
             // 处理后期配置行为
-            var postConfigureMethod = optionsType.GetMethod(nameof(IConfigurableOptions.PostConfigure));
+            var postConfigureMethod = optionsType.GetMethod(nameof(IConfigurableOptions<IConfigurableOptions>.PostConfigure));
             if (postConfigureMethod is not null)
             {
                 // 是否存在多实例绑定
