@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Microsoft.Extensions.Configuration;
 
@@ -12,6 +13,7 @@ namespace Galbenia.Web.ApplicationConfig
         private static readonly object configLock = new object();
         private static IConfigurationBuilder builder = new ConfigurationBuilder();
         private static IConfigurationRoot configuration = builder.Build();
+        private static readonly HashSet<string> addedFiles = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
         /// 载入 settings 目录下的全部 JSON 配置文件
@@ -27,14 +29,17 @@ namespace Galbenia.Web.ApplicationConfig
         }
 
         /// <summary>
-        /// 加入（或重新载入）一个配置文件，后加入的覆盖先加入的同名键
+        /// 加入（或重新载入）一个配置文件，后加入的覆盖先加入的同名键；已加入的文件重新读取
         /// </summary>
         public static void AddJsonFileConfig(string fileName, string folder)
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder ?? "", fileName);
             lock (configLock)
             {
-                builder.AddJsonFile(path, optional: true, reloadOnChange: false);
+                if (addedFiles.Add(path))
+                {
+                    builder.AddJsonFile(path, optional: true, reloadOnChange: false);
+                }
                 configuration = builder.Build();
             }
         }
