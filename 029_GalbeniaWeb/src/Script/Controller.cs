@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Web;
 using System.Web.SessionState;
+using Galbenia.Web.Script.UI;
 
 namespace Galbenia.Web.Script
 {
@@ -101,6 +102,23 @@ namespace Galbenia.Web.Script
         public void End()
         {
             this.IsEnded = true;
+        }
+
+        /// <summary>
+        /// A service registered in the IoC container, or the default when none is.
+        /// </summary>
+        protected T Resolve<T>()
+        {
+            return App.GetServiceDefault<T>();
+        }
+
+        /// <summary>
+        /// The id under which this page's control configuration is kept (the registered
+        /// IConfigIdCreator's).
+        /// </summary>
+        public virtual string InitConfigId(ConfigIdCreatorEntity entity)
+        {
+            return Settings.IConfigIdCreator?.GenerateID(entity);
         }
 
         /// <summary>

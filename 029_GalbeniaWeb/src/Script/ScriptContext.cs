@@ -117,6 +117,23 @@ namespace Galbenia.Web.Script
         public bool ServerResolve { get; set; }
 
         /// <summary>
+        /// The context belongs to a web request.
+        /// </summary>
+        public bool IsWeb
+        {
+            get { return this.HttpContext != null; }
+        }
+
+        /// <summary>
+        /// What tells apart the configurations of one page opened for different uses: the
+        /// request's "__Postfix" value, or "".
+        /// </summary>
+        public string GetPostfix()
+        {
+            return this.Request?.Query["__Postfix"].ToString() ?? string.Empty;
+        }
+
+        /// <summary>
         /// Local page files are read before the embedded ones in the development environment.
         /// </summary>
         public bool IsDebuggingEnabled

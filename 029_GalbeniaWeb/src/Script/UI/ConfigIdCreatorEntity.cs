@@ -4,5 +4,6 @@ namespace Galbenia.Web.Script.UI
     {
         public Controller Controller { get; set; }
         public string ControlerName { get; set; }
+        public string PageParams { get; set; }
     }
 }
