@@ -25,13 +25,22 @@ namespace Galbenia.Web
         }
 
         /// <summary>
-        /// 注册分页数据的缓存（NormalCacheManager），已注册时不替换
+        /// 注册分页数据的缓存（NormalCacheManager）与内存缓存（MemoryCacheManager），已注册时不替换
         /// </summary>
         public static IIocManager InstallGalbeniaCacheService(this IIocManager ioc)
         {
             if (!ioc.IsRegistered<IPagerDataSourceCacheProvider>())
             {
                 ioc.IocContainer.Register(Component.For<IPagerDataSourceCacheProvider>().Instance(new NormalCacheManager(false)));
+            }
+            if (!ioc.IsRegistered<Galbenia.Web.Caches.IMemoryCacheManager>())
+            {
+                var memoryCaches = new Galbenia.Web.Caches.MemoryCacheManager();
+                ioc.IocContainer.Register(Component.For<Galbenia.Web.Caches.IMemoryCacheManager>().Instance(memoryCaches));
+                if (!ioc.IsRegistered<Galbenia.Web.Caches.ICacheManager>())
+                {
+                    ioc.IocContainer.Register(Component.For<Galbenia.Web.Caches.ICacheManager>().Instance(memoryCaches).Named("Galbenia.Web.Caches.MemoryCacheManager.ICacheManager"));
+                }
             }
             return ioc;
         }
