@@ -1,4 +1,4 @@
-using System.Linq;
+using Galbenia.Web.Utils;
 
 namespace System
 {
@@ -43,6 +43,15 @@ namespace System
             else
                 number = number.Substring(0, i) + (char)(digits[i] + 1) + number.Substring(i + 1);
             return value.Substring(0, start) + number;
+        }
+
+        /// <summary>
+        /// 按框架的请求引号设置替换特殊字符（QuoteReplacer.IsGalbenia3RequestQuote 为真时同提交的参数一样替换为全角字符），
+        /// 使导入的值与页面提交的值一致
+        /// </summary>
+        public static string Galbenia3CharsReplace(this string value)
+        {
+            return QuoteReplacer.IsGalbenia3RequestQuote ? QuoteReplacer.ReplaceStringChars(value) : value;
         }
     }
 }
