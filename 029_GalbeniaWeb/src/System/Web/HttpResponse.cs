@@ -54,5 +54,23 @@ namespace System.Web
         {
             response.WriteAsync(text).GetAwaiter().GetResult();
         }
+
+        /// <summary>
+        /// 重定向到 url；"~/" 开头的地址相对于程序根路径
+        /// </summary>
+        public void Redirect(string url)
+        {
+            if (url != null && url.StartsWith("~/"))
+                url = response.HttpContext.Request.PathBase + url.Substring(1);
+            response.Redirect(url);
+        }
+
+        /// <summary>
+        /// 结束响应：已写的内容发出，之后不能再写
+        /// </summary>
+        public void End()
+        {
+            response.CompleteAsync().GetAwaiter().GetResult();
+        }
     }
 }
