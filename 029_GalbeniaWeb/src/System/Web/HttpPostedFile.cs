@@ -19,9 +19,16 @@ namespace System.Web
 
         public int ContentLength => (int)file.Length;
 
+        public long Length => file.Length;
+
         public string ContentType => file.ContentType;
 
         public Stream InputStream => file.OpenReadStream();
+
+        public Stream OpenReadStream()
+        {
+            return file.OpenReadStream();
+        }
 
         /// <summary>
         /// 保存到 filename（完整路径），已有的文件被覆盖
