@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using System.Linq.Expressions;
 
 namespace System
@@ -13,7 +12,7 @@ namespace System
         /// </summary>
         public static string ToJson(this object value)
         {
-            return JsonConvert.SerializeObject(value);
+            return JsonTools.ToJson(value);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 
 namespace System;

@@ -31,4 +31,20 @@ public static class CacheManager
     {
         CacheFinancialParameterSetting.Invalid(LoginUserInfo.AccountID);
     }
+
+    /// <summary>
+    /// 小数位数精度变更
+    /// </summary>
+    public static void InvalidDigitDigitConfiguration()
+    {
+        CacheDigit.Invalid();
+    }
+
+    /// <summary>
+    /// 币种变更
+    /// </summary>
+    public static void InvalidCurrency()
+    {
+        CacheCurrency.Invalid();
+    }
 }

@@ -25,7 +25,7 @@ public static partial class ScriptContextExtend
     public static void SetQueryConditionDataSource(this ScriptContext Context, SourceType type)
     {
         //模糊查询期间
-        if ((type & SourceType.QueryAcPeriodInfo) == SourceType.QueryAcPeriodInfo)
+        if ((type & SourceType.PeriodQuery) == SourceType.PeriodQuery)
         {
             // Each period source first runs the no-period prompt before its query data is filled.
             CustomError.NoPeriodInformationPrompt();
@@ -33,7 +33,7 @@ public static partial class ScriptContextExtend
             SetPeriodQuery(Context);
         }
         //模糊查询 按年的期间
-        if ((type & SourceType.QueryAcPeriodByYear) == SourceType.QueryAcPeriodByYear)
+        if ((type & SourceType.OnePeriodQuery) == SourceType.OnePeriodQuery)
         {
             CustomError.NoPeriodInformationPrompt();
 
@@ -41,14 +41,14 @@ public static partial class ScriptContextExtend
         }
 
         //当前 和 启用会计年 季度 查询条件专用
-        if ((type & SourceType.QueryAcPeriodByQuarter) == SourceType.QueryAcPeriodByQuarter)
+        if ((type & SourceType.OneQuarterQuery) == SourceType.OneQuarterQuery)
         {
             CustomError.NoPeriodInformationPrompt();
 
             SetOneQuarterQuery(Context);
         }
         //启用币别
-        if ((type & SourceType.QueryCurrenct) == SourceType.QueryCurrenct)
+        if ((type & SourceType.AllCurrency) == SourceType.AllCurrency)
         {
             // Both currency flags write the same key; when both are set, the bill currency list,
             // passed false, wins because it runs last.
@@ -56,7 +56,7 @@ public static partial class ScriptContextExtend
         }
 
         //单据币别
-        if ((type & SourceType.BillCurrenctCurrenct) == SourceType.BillCurrenctCurrenct)
+        if ((type & SourceType.Currency) == SourceType.Currency)
         {
             Context["currencySource"] = new Selecter.BaseInfoQueryService().GetCurrencylist(false);
         }
@@ -70,13 +70,13 @@ public static partial class ScriptContextExtend
     public static void SetGridColumnDataSource(this ScriptContext Context, SourceType type)
     {
         //启用币别
-        if ((type & SourceType.QueryCurrenct) == SourceType.QueryCurrenct)
+        if ((type & SourceType.AllCurrency) == SourceType.AllCurrency)
         {
             Context["currencyGridSource"] = new Selecter.BaseInfoQueryService().GetCurrencylistStr();
         }
 
         //计量单位
-        if ((type & SourceType.GridPTypeUnit) == SourceType.GridPTypeUnit)
+        if ((type & SourceType.PtypeuUnit) == SourceType.PtypeuUnit)
         {
             Context["ptypeuUnitGridSource"] = new Selecter.BaseInfoQueryService().GetPTypeUnitlistStr();
         }

@@ -1,12 +1,9 @@
 using Ac.Core.Cache;
-//__USING_REMOVED__ Ac.Core.Extension
 using Ac.Core.Session;
-//__USING_REMOVED__ Ac.Core.Tools.Except
 using Ac.Model.Attr;
 using Ac.Model.Enum;
 using Ac.Model.System.Excel;
 using Ac.Model.System.ExcelNew;
-//__USING_REMOVED__ Ac.Model.System.ExcelNew.Base
 using Ac.Model.System.ExcelNew.Entity;
 using Microsoft.AspNetCore.Http;
 using NPOI.HSSF.UserModel;

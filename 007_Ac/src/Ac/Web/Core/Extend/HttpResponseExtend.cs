@@ -1,4 +1,3 @@
-using Ac.Core.Operation;
 using System;
 using System.Web;
 

@@ -1,8 +1,6 @@
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using System.Web.Script.Serialization;
-using Ac.Core.Operation;
 using Ac.Model.QueryParams;
 
 namespace Ac.Web.Core.Page

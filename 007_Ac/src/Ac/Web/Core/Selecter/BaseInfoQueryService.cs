@@ -1,16 +1,14 @@
 using Ac.Business.Core.Bill;
 using Ac.Core.Cache;
-using Ac.Core.Operation;
 using Ac.Model.Asset;
+using Tallenex.Model.Asset;
 using Ac.Model.Cashier;
 using Ac.Model.Enum.Asset;
-using Ac.Model.Enum.System;
 using Ac.Model.QueryParams;
 using Ac.Model.System;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web.Script.Serialization;
 
 using Galbenia.Web.Ajax;
 using Models;
@@ -77,18 +75,18 @@ namespace Ac.Web.Core.Selecter
             else if (queryParams.Type == "a")//固定资产信息精确查询
             {
                 DateTime postingDate = DateTime.Now;
-                if (queryParams.BillType == (int)BillType.固定资产期初单)
+                if (queryParams.BillType == (int)Ac.Model.Enum.Bill.BillType.AssetEntryBill)
                 {
-                    postingDate = PeriodService.IsAccountOpening(ModuleType.Asset) ? CachePeriod.GetData(ModuleType.Asset).FbeginData : PeriodService.GetStartUsingPeroidInfo(ModuleType.Asset).FbeginData;
+                    postingDate = PeriodService.IsAccountOpening(Ac.Model.Enum.PeriodType.Asset) ? CachePeriod.GetData(Ac.Model.Enum.PeriodType.Asset).FbeginData : PeriodService.GetStartUsingPeroidInfo(Ac.Model.Enum.PeriodType.Asset).FbeginData;
                 }
                 return DbManger.Queryable<Ac_Bas_Asset_Index_Db>().InnerJoin<Ac_Bas_Asset_Class_Db>(
                         (p, p1) => p.ClassId == p1.Id)
                     .Where(Expressionable.Create<Ac_Bas_Asset_Index_Db, Ac_Bas_Asset_Class_Db>()
                         .Or((p, p1) => p.FullName == queryParams.Text)
                         .Or((p, p1) => p.UserCode == queryParams.Text)
-                        .ToExpression()).WhereIF(queryParams.BillType == (int)BillType.固定资产期初单, p => p.PostingDate < postingDate)
-                    .WhereIF(queryParams.BillType == (int)BillType.固定资产变动单, p => p.AssetState == AssetStateType.使用)
-                    .WhereIF(queryParams.BillType == (int)BillType.固定资产成本修改单, p => !new AssetStateType[] { AssetStateType.草稿, AssetStateType.报废 }.Contains(p.AssetState)).Select((p, p1) => new Ac_Bas_Asset_Index_Dto()
+                        .ToExpression()).WhereIF(queryParams.BillType == (int)Ac.Model.Enum.Bill.BillType.AssetEntryBill, p => p.PostingDate < postingDate)
+                    .WhereIF(queryParams.BillType == (int)Ac.Model.Enum.Bill.BillType.AssetChangeBill, p => p.AssetState == AssetStateType.Recorded)
+                    .WhereIF(queryParams.BillType == (int)Ac.Model.Enum.Bill.BillType.AssetChangeBill, p => !new AssetStateType[] { AssetStateType.NotRecorded, AssetStateType.Cleaned }.Contains(p.AssetState)).Select((p, p1) => new Ac_Bas_Asset_Index_Dto()
                     {
                         Id = p.Id,
                         UserCode = p.UserCode,

@@ -2,7 +2,6 @@ using System.Linq;
 using Ac.Model.System.Config;
 using SqlSugar;
 using Galbenia.Web.Ajax;
-using Galbenia.ObjectMapper;
 
 namespace Ac.Web.Core.Selecter
 {

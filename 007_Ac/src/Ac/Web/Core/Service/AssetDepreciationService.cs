@@ -1,5 +1,6 @@
 using Ac.IBusiness.Tools.Asset;
 using Ac.Model.Asset;
+using Tallenex.Model.Asset;
 using Ac.Model.System;
 using Ac.Model.System.Report;
 using Galbenia.Web.Ajax;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Web;
 
-using Tallenex.Web.Core.Models;
+using Models;
 
 namespace Tallenex.Web.Core.BaseInfo
 {
@@ -14,7 +14,7 @@ namespace Tallenex.Web.Core.BaseInfo
         /// <summary>
         /// 获取币种信息列表
         /// </summary>
-        private static List<Ac_Bas_Currency_Dto> GetCurrencylist()
+        internal static List<Ac_Bas_Currency_Dto> GetCurrencylist()
         {
             // Only the S3 edition has currency records to load; every other edition returns an
             // empty list, so callers must handle an empty result rather than null.

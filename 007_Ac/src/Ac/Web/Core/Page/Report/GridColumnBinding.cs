@@ -1,4 +1,3 @@
-using System.Web.Script.Serialization;
 using System.Runtime.CompilerServices;
 
 namespace Ac.Web.Core.Page.Report
