@@ -31,9 +31,10 @@ namespace JalviTec.DogClient.Utils
         /// </summary>
         public static async Task<bool> IsConnectedViaHttpAsync()
         {
-            // The license host is tried first and the public site second; the first success status
-            // code ends the probe.
-            string[] testUrls = {  @"http://license.example/dog/IsConn", @"https://www.baidu.com/favicon.ico" };
+            // The license host (the HostUrl setting when given) is tried first and the public site
+            // second; the first success status code ends the probe.
+            string licenseHost = Launcher.Configuration?.HostUrl?.TrimEnd('/') ?? "http://license.example";
+            string[] testUrls = {  licenseHost + "/dog/IsConn", @"https://www.baidu.com/favicon.ico" };
             // Each request may take up to three seconds, so when both URLs fail the method waits
             // about six seconds.
             var _httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
