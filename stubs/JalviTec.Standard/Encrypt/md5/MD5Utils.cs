@@ -1,0 +1,21 @@
+// Stand-in for the JalviTec standard library (no package registry serves it), only the members its callers use:
+// the MD5 of a text (UTF-8) as 32 lower-case hex digits.
+using System.Security.Cryptography;
+using System.Text;
+
+namespace JalviTec.Standard.Encrypt.md5
+{
+    public static class MD5Utils
+    {
+        public static string GetCustomMD5(string value)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach (byte b in md5.ComputeHash(Encoding.UTF8.GetBytes(value ?? string.Empty)))
+                    sb.Append(b.ToString("x2"));
+                return sb.ToString();
+            }
+        }
+    }
+}
