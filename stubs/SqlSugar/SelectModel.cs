@@ -1,5 +1,4 @@
-// Stand-in replacement for SqlSugar (see SqlSugar.csproj): one column of a query by table name. FieldName is
-// a column, or "{string}:text" for a constant text that goes in as a parameter; AsName is the result's name.
+// Stand-in replacement for the SqlSugar library: one column of a select list given by name.
 namespace SqlSugar
 {
     public class SelectModel

@@ -107,9 +107,12 @@ namespace Galbenia.Web.Common
             return LogEnabled && Queue.Count < maxQueueLength;
         }
 
+        /// <summary>
+        /// 排入日志项；日志库停用时不排入
+        /// </summary>
         public static void Add(LogItem item)
         {
-            if (!LogEnabled || item == null) return;
+            if (!LogEnabled || !LogDbEnabled || item == null) return;
             lock (Queue)
             {
                 if (Queue.Count >= maxQueueLength) return;
@@ -131,6 +134,11 @@ namespace Galbenia.Web.Common
         /// <summary>
         /// 把配置的会话变量写入日志项的附加字段，并取会话中的连接串作为日志库
         /// </summary>
+        public static void LogSessionVar(LogItem item, System.Web.SessionState.HttpSessionState session)
+        {
+            LogSessionVar(item, session.Inner);
+        }
+
         public static void LogSessionVar(LogItem item, ISession session)
         {
             if (item.Data == null)
