@@ -1,9 +1,10 @@
+using System;
 using System.Collections.Concurrent;
 using JalviTec.DogClient.Dtos;
 using JalviTec.DogClient.Entitys;
 using JalviTec.DogClient.Repositorys;
 using JalviTec.DogClient.Utils;
-using JalviTec.Standard.Connections;
+using TelriDor.DbConnection;
 
 namespace JalviTec.DogClient
 {

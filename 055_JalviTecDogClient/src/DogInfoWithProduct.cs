@@ -1,3 +1,4 @@
+using System;
 using JalviTec.DogClient.Dtos;
 using JalviTec.Standard.Extensions;
 

@@ -1,3 +1,4 @@
+using System;
 using Newtonsoft.Json;
 using JalviTec.DogClient.Constants;
 using JalviTec.DogClient.Dtos;

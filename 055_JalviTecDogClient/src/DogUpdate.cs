@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using SqlSugar;
-using JalviTec.DialogBoxs.Base.IBll;
-using JalviTec.DialogBoxs.Base.IModels;
 using JalviTec.DogClient.Constants;
 using JalviTec.DogClient.Dtos;
 using JalviTec.DogClient.Entitys;
@@ -15,8 +13,6 @@ using JalviTec.Standard;
 using JalviTec.Standard.Exceptions;
 using JalviTec.Standard.Extensions;
 using JalviTec.Standard.Logs;
-using JalviTec.Standard.Utilitys;
-using JalviTec.Standard.Utilitys.Base;
 
 namespace JalviTec.DogClient
 {

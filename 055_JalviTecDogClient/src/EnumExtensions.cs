@@ -1,6 +1,8 @@
 using System;
 using JalviTec.Standard.Logs;
 
+using EnumDescriptionAttribute = TelriDor.EnumDescriptionAttribute;
+
 namespace JalviTec.DogClient
 {
     /// <summary>

@@ -1,6 +1,8 @@
 using JalviTec.Standard;
 using JalviTec.Standard.Exceptions;
 
+using EnumDescriptionAttribute = TelriDor.EnumDescriptionAttribute;
+
 namespace JalviTec.DogClient
 {
     internal static class Ext

@@ -1,10 +1,11 @@
 using SqlSugar;
 using JalviTec.DogClient.Repositorys;
 using JalviTec.DogSdk;
-using JalviTec.Standard.Cryptography;
 using JalviTec.Standard.Extensions;
 using JalviTec.DogClient.Entitys;
 
+
+using EnumDescriptionAttribute = TelriDor.EnumDescriptionAttribute;
 
 namespace JalviTec.DogClient.Constants
 {
@@ -98,7 +99,6 @@ namespace JalviTec.DogClient.Constants
             AppSecret = APP_SECRET,
             AesIV = CLient_AES_IV,
             AesKey = CLient_AES_KEY,
-            HostUrl = CORE_SERVER_HOSTURL,
         };
 
         #endregion

@@ -15,7 +15,7 @@ internal static class DBInfo
     /// <param name="masterDB"></param>
     /// <param name="companyID"></param>
     /// <returns></returns>
-    public static FMD_RENSATRASysadminEntity? GetRensatraSysAdmin(ISqlSugarClient masterDB, long companyID)
+    public static FMD_RENSATRASysadminEntity? GetRensatraSysAdmin(this ISqlSugarClient masterDB, long companyID)
     {
        // Returns null when the company has no admin row.
        return new FMD_RensatraSysAdminRepository(masterDB).QueryWithCompanyID(companyID);

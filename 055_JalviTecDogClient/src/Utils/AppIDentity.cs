@@ -1,4 +1,8 @@
+using System.Threading.Tasks;
+using System;
+using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.NetworkInformation;
 using JalviTec.DogClient.Repositorys;
 using JalviTec.Standard.Extensions;

@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Text.Json;
 using JalviTec.DogClient.Dtos;
 using JalviTec.Standard.Encrypt;
 using JalviTec.Standard.Encrypt.AES;
+using JalviTec.Standard.Extensions;
 
 namespace JalviTec.DogClient.Utils
 {

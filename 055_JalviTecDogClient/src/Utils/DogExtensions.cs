@@ -22,7 +22,7 @@ namespace JalviTec.DogClient.Utils
         /// <summary>
         /// 未注册初始化数据
         /// </summary>
-        internal static DogInfoWithProduct NotRegisterInitData(IMasterConfiguration account)
+        internal static DogInfoWithProduct NotRegisterInitData(this IMasterConfiguration account)
         { 
             var companyInfo = DogService.QueryCompanyInfo(account);
             companyInfo ??= new() { ExpireDate = DateTime.MaxValue, ServerExpireDate = DateTime.MaxValue }; 
@@ -94,7 +94,7 @@ namespace JalviTec.DogClient.Utils
             return DogResponseConvert(dogResponse);
         }
 
-        public static bool VerifyData(string encryData, string sign)
+        public static bool VerifyData(this string encryData, string sign)
         {
             var tokenInfo = JalviTec.Standard.Encrypt.AES.AESUtils.Descrypt(encryData, "YOUR_CONTENT_AES_KEY", "");
             if (string.IsNullOrWhiteSpace(tokenInfo) && string.IsNullOrWhiteSpace(sign))

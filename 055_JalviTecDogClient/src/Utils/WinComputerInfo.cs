@@ -5,7 +5,7 @@ using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 using System.Management;
 using Microsoft.Win32;
-using JalviTec.Standard.Connections;
+using TelriDor.DbConnection;
 using JalviTec.Standard.Encrypt.md5;
 using JalviTec.Standard.Logs;
 
@@ -185,7 +185,7 @@ namespace JalviTec.DogClient.Utils
         {
             try
             {
-                return MD5Utils.GetCustomMD5(ConnectionUtils.GetConfigCacheEntity().ToConnectionString("") ?? "");
+                return MD5Utils.GetCustomMD5(ConnectionUtils.GetConfigCacheEntity().ToConnectionString() ?? "");
             }
             catch (Exception ex)
             {
