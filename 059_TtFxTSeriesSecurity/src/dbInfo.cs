@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 using Newtonsoft.Json;
-using Galbenia.Web.Core;
 
 
 

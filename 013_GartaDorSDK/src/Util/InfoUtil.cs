@@ -1,4 +1,3 @@
-using GartaDor.Common.Util;
 using System.Web;
 namespace GartaDor.SDK.Util
 {
