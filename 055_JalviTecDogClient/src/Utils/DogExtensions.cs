@@ -8,6 +8,7 @@ using JalviTec.DogClient.Dtos;
 using JalviTec.Standard.Encrypt;
 using JalviTec.Standard.Encrypt.AES;
 using JalviTec.Standard.Extensions;
+using TelriDor.Common.Encrypt.RSA;
 
 namespace JalviTec.DogClient.Utils
 {

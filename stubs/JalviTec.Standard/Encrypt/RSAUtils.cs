@@ -40,9 +40,9 @@ namespace JalviTec.Standard.Encrypt
             }
         }
 
-        public static bool Verify(string data, string sign, string publicKeyBase64, RSAType type = RSAType.RSA2)
+        public static bool Verify(string data, string sign, string publicKeyBase64, TelriDor.Common.Encrypt.RSA.RSAType type = TelriDor.Common.Encrypt.RSA.RSAType.RSA2)
         {
-            return VerifyData(data, sign, publicKeyBase64, type == RSAType.RSA2 ? "SHA256" : "SHA1", "utf-8");
+            return VerifyData(data, sign, publicKeyBase64, type == TelriDor.Common.Encrypt.RSA.RSAType.RSA2 ? "SHA256" : "SHA1", "utf-8");
         }
 
         /// <summary>

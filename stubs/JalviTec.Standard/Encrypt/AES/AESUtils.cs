@@ -1,6 +1,7 @@
 // Stand-in for the JalviTec standard library (no package registry serves it), only the members its callers use:
-// AES with a text key (UTF-8, zero-padded or cut to the key size), CBC with the text IV or ECB without one,
-// PKCS#7 padding, cipher text as Base64. Decrypting what is no such cipher text gives empty text.
+// AES, cipher text as Base64: 128-bit keys are the ERP's own TelriDor.Common.Encrypt.AES.AESUtils; 256-bit keys
+// take the text key (UTF-8, zero-padded or cut to 32 bytes), CBC with the text IV or ECB without one, PKCS#7.
+// Decrypting what is no such cipher text gives empty text.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -18,6 +19,8 @@ namespace JalviTec.Standard.Encrypt.AES
 
         public static string Encrypt(string text, string key, string iv = "", AesKey_Size size = AesKey_Size.Size128)
         {
+            if (size != AesKey_Size.Size256)
+                return TelriDor.Common.Encrypt.AES.AESUtils.Encrypt(text ?? string.Empty, key, iv);
             using (Aes aes = Create(key, size))
             {
                 byte[] data = Encoding.UTF8.GetBytes(text ?? string.Empty);
@@ -32,6 +35,8 @@ namespace JalviTec.Standard.Encrypt.AES
                 return string.Empty;
             try
             {
+                if (size != AesKey_Size.Size256)
+                    return TelriDor.Common.Encrypt.AES.AESUtils.Descrypt(cipherText, key, iv);
                 using (Aes aes = Create(key, size))
                 {
                     byte[] cipher = Convert.FromBase64String(cipherText);
