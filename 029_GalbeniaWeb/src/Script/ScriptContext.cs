@@ -34,9 +34,12 @@ namespace Galbenia.Web.Script
             get { return this.HttpContext?.Response; }
         }
 
+        /// <summary>
+        /// The request's session; null when the host keeps none.
+        /// </summary>
         public ISession Session
         {
-            get { return this.HttpContext?.Session; }
+            get { return this.HttpContext?.Features.Get<Microsoft.AspNetCore.Http.Features.ISessionFeature>()?.Session; }
         }
 
         /// <summary>
@@ -112,6 +115,23 @@ namespace Galbenia.Web.Script
         }
 
         public bool ServerResolve { get; set; }
+
+        /// <summary>
+        /// The context belongs to a web request.
+        /// </summary>
+        public bool IsWeb
+        {
+            get { return this.HttpContext != null; }
+        }
+
+        /// <summary>
+        /// What tells apart the configurations of one page opened for different uses: the
+        /// request's "__Postfix" value, or "".
+        /// </summary>
+        public string GetPostfix()
+        {
+            return this.Request?.Query["__Postfix"].ToString() ?? string.Empty;
+        }
 
         /// <summary>
         /// Local page files are read before the embedded ones in the development environment.
