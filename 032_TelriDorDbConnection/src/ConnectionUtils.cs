@@ -7,7 +7,6 @@ using System.Web;
 using System.Xml;
 using Galbenia.Web.ApplicationConfig;
 using Galbenia.Configuration;
-using TelriDor.RedisCache;
 
 namespace TelriDor.DbConnection
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CSRedis;
 using System.Web;
-using Galbenia.Extensions;
 using Galbenia.Web.Extensions;
 using Galbenia.Web.Models;
 using Galbenia.Web.Script;

@@ -1,4 +1,3 @@
-using Galbenia.Extensions;
 using Galbenia.Web.Script;
 
 namespace TelriDor.DbConnection

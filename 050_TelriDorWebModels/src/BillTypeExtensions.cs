@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using GALBENIA.Web;
 
 namespace TelriDor.Web.Models
 {

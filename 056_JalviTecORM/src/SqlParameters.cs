@@ -6,6 +6,7 @@ using JalviTec.ORM.Common;
 using SqlSugar;
 using System.Data;
 using System.Data.SqlTypes;
+using DbType = System.Data.DbType;
 
 namespace JalviTec.ORM
 {

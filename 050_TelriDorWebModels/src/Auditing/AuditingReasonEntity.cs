@@ -1,6 +1,4 @@
 using System.Web;
-using Galbenia.Web.Domain;
-using Galbenia.Extensions;
 using Galbenia.Web;
 namespace TelriDor.Web.Models.Auditing
 {

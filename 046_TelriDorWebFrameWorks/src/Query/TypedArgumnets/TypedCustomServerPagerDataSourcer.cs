@@ -1,11 +1,8 @@
 using System;
 
-using Galbenia.ConvertAs;
-using Galbenia.Reflection;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 
-using Galbenia.Data;
 
 namespace TelriDor.Web.FrameWorks.Query.TypedArgumnets
 {

@@ -1,7 +1,5 @@
 using System;
 
-using Galbenia.ConvertAs;
-using Galbenia.Reflection;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 

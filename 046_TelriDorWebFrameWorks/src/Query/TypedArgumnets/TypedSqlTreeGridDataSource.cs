@@ -1,6 +1,5 @@
 using System;
 
-using Galbenia.ConvertAs;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 

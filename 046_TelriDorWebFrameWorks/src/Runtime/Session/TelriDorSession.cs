@@ -1,4 +1,3 @@
-using Galbenia.Extensions;
 
 using System;
 using System.Web;

@@ -1,0 +1,18 @@
+namespace TelriDor.Web.FrameWorks.RealTime
+{
+    /// <summary>
+    /// 在线租户
+    /// </summary>
+    public interface IOnlineTenant : global::TelriDor.ITenantIdentifier
+    {
+        /// <summary>
+        /// 租户是否激活
+        /// </summary>
+        bool IsActive { get; }
+
+        /// <summary>
+        /// 设置租户激活状态
+        /// </summary>
+        IOnlineTenant UpdateState(bool isActive);
+    }
+}

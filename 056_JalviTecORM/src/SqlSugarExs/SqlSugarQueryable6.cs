@@ -1,0 +1,53 @@
+using System;
+using System.Linq.Expressions;
+using SqlSugar;
+
+namespace JalviTec.ORM.SqlSugarExs;
+
+/// <summary>
+/// Wraps a SqlSugar query joining 6 tables; the joins are given by a SqlJoinInfos lambda, by a
+/// bool lambda (inner join), or by InnerJoin/LeftJoin on the query before.
+/// </summary>
+public class SqlSugarQueryable<T, T2, T3, T4, T5, T6> : SqlSugarQueryable<T>, IQueryable<T, T2, T3, T4, T5, T6>
+{
+    protected ISugarQueryable<T, T2, T3, T4, T5, T6> joinQueryable;
+
+    internal SqlSugarQueryable(IORMContext dbContext) : base(dbContext)
+    {
+    }
+
+    internal SqlSugarQueryable(IORMContext dbContext, ISugarQueryable<T, T2, T3, T4, T5, T6> sugarQueryable) : base(dbContext, sugarQueryable)
+    {
+        joinQueryable = sugarQueryable;
+    }
+
+    internal SqlSugarQueryable(IORMContext dbContext, Expression<Func<T, T2, T3, T4, T5, T6, SqlJoinInfos>> joinExpression)
+        : this(dbContext, dbContext.Client().Queryable<T, T2, T3, T4, T5, T6>(SqlJoinInfosConverter.ToJoinQueryInfos<Func<T, T2, T3, T4, T5, T6, JoinQueryInfos>>(joinExpression)))
+    {
+    }
+
+    /// <summary>
+    /// Starts the join from a bool lambda: every table after the first is inner joined on it.
+    /// </summary>
+    public IQueryable<T, T2, T3, T4, T5, T6> Queryable(Expression<Func<T, T2, T3, T4, T5, T6, bool>> joinExpression)
+    {
+        return new SqlSugarQueryable<T, T2, T3, T4, T5, T6>(dbContext, dbContext.Client().Queryable<T, T2, T3, T4, T5, T6>(joinExpression));
+    }
+
+    public new IQueryable<T, T2, T3, T4, T5, T6> Where(Expression<Func<T, bool>> expression)
+    {
+        joinQueryable.Where(expression);
+        return this;
+    }
+
+    public IQueryable<T, T2, T3, T4, T5, T6> Where(Expression<Func<T, T2, T3, T4, T5, T6, bool>> expression)
+    {
+        joinQueryable.Where(expression);
+        return this;
+    }
+
+    public IQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, T5, T6, TResult>> expression)
+    {
+        return new SqlSugarQueryable<TResult>(dbContext, joinQueryable.Select(expression));
+    }
+}
