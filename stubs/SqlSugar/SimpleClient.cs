@@ -13,9 +13,6 @@ namespace SqlSugar
 
         public IInsertable<T> AsInsertable(T insertObj) => Context.Insertable(insertObj);
         public IUpdateable<T> AsUpdateable(T updateObj) => Context.Updateable(updateObj);
-        public T GetFirst(Expression<Func<T, bool>> whereExpression) => Context.Queryable<T>().First(whereExpression);
-        public bool IsAny(Expression<Func<T, bool>> whereExpression) => Context.Queryable<T>().Any(whereExpression);
-        public bool Delete(Expression<Func<T, bool>> whereExpression) => Context.Deleteable<T>().Where(whereExpression).ExecuteCommand() > 0;
         public List<T> GetList() => Context.Queryable<T>().ToList();
         public List<T> GetList(Expression<Func<T, bool>> whereExpression) => Context.Queryable<T>().Where(whereExpression).ToList();
         public T GetFirst(Expression<Func<T, bool>> whereExpression) => Context.Queryable<T>().First(whereExpression);
