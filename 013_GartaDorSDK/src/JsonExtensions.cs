@@ -1,5 +1,4 @@
 using Galbenia;
-using Galbenia.Data;
 
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;

@@ -1,6 +1,5 @@
 using GartaDor.SDK.Entitys;
 using GartaDor.SDK.Parser;
-using GartaDor.SDK.Sign;
 using GartaDor.SDK.Util;
 using Galbenia.Web.Script;
 

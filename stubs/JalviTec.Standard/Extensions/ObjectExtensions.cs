@@ -1,6 +1,8 @@
 // Stand-in for the JalviTec standard library (no package registry serves it), only the members its callers use:
 // values as text and JSON.
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using Newtonsoft.Json.Serialization;
 using System;
 using System.Globalization;
 
@@ -24,21 +26,17 @@ namespace JalviTec.Standard.Extensions
         }
 
         /// <summary>
-        /// Reads JSON as T; an empty text gives default, and so does a text that is no such JSON unless throwOnError.
+        /// Reads JSON as T (dates "yyyy-MM-dd HH:mm:ss", camelCase names when asked); an empty text gives default.
         /// </summary>
-        public static T ToObject<T>(this string json, bool throwOnError = false, bool ignoreNullValue = true)
+        public static T ToObject<T>(this string json, bool camelCase = false, bool indented = false)
         {
             if (string.IsNullOrWhiteSpace(json))
                 return default;
-            try
-            {
-                var settings = new JsonSerializerSettings { NullValueHandling = ignoreNullValue ? NullValueHandling.Ignore : NullValueHandling.Include };
-                return JsonConvert.DeserializeObject<T>(json, settings);
-            }
-            catch (JsonException) when (!throwOnError)
-            {
-                return default;
-            }
+            var settings = new JsonSerializerSettings();
+            if (camelCase)
+                settings.ContractResolver = new CamelCasePropertyNamesContractResolver();
+            settings.Converters.Add(new IsoDateTimeConverter { DateTimeFormat = "yyyy-MM-dd HH:mm:ss" });
+            return JsonConvert.DeserializeObject<T>(json, settings);
         }
     }
 }
