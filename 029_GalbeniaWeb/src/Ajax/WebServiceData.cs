@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Galbenia.Web.Configuration;
+using Galbenia.Web.Script;
 using Galbenia.Web.Utils;
 
 namespace Galbenia.Web.Ajax

@@ -9,5 +9,10 @@ namespace Galbenia.Web.Script
         {
             get { return Settings.LoginPageURL; }
         }
+
+        /// <summary>
+        /// The session key under which a logged-in user is kept.
+        /// </summary>
+        public static string SessionUserKey { get; internal set; }
     }
 }

@@ -17,4 +17,12 @@ namespace Enterprise.Tests.Galbenia
             Context["Lines"] = lines;
         }
     }
+
+    /// <summary>
+    /// A page that needs a login (Tests/Galbenia/LoginTestPage.gspx).
+    /// </summary>
+    [NeedLogin]
+    public class LoginTestPage : Page
+    {
+    }
 }

@@ -36,6 +36,17 @@ namespace Enterprise.Tests.Galbenia
             Assert.DoesNotContain("<td>c</td>", html);
         }
 
+        [Fact]
+        public async Task PageNeedingLoginSendsAnUnknownUserToTheLoginPage()
+        {
+            global::Galbenia.Web.Script.Page.RegisterLoginPage("Login.gspx", "userid");
+
+            var response = await host.Client.GetAsync("/Tests/Galbenia/LoginTestPage.gspx?a=1");
+
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Equal("Login.gspx?Redir=%2FTests%2FGalbenia%2FLoginTestPage.gspx%3Fa%3D1", response.Headers.Location.OriginalString);
+        }
+
         private Task<HttpResponseMessage> Post(string method, string json)
         {
             return host.Client.PostAsync("/Tests/Galbenia/AjaxTestPage.gspx.ajax/" + method, new StringContent(json, Encoding.UTF8, "application/json"));

@@ -1,6 +1,6 @@
 using System;
 
-namespace Galbenia.Web.Ajax
+namespace Galbenia.Web.Script
 {
     /// <summary>
     /// 页面或服务类要求已登录
