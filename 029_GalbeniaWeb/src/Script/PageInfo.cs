@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Galbenia.Web.Common;
 using Galbenia.Web.Configuration;
 
@@ -7,7 +8,8 @@ namespace Galbenia.Web.Script
 {
     /// <summary>
     /// The page a request names. "/Path/A/B.gspx" is the page "A/B.gspx" of the assembly that
-    /// PathMap registers for "Path", and its controller is the class "Assembly.A.B".
+    /// PathMap registers for "Path", and its controller is the class "Assembly.A.B"; "/C.gspx" is
+    /// the page "C.gspx" of the program's assembly.
     /// </summary>
     public class PageInfo
     {
@@ -17,12 +19,16 @@ namespace Galbenia.Web.Script
             if (pagePath.EndsWith(".gspx", StringComparison.OrdinalIgnoreCase))
                 pagePath = pagePath.Substring(0, pagePath.Length - 5);
             string[] parts = pagePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            // A page at the root belongs to the program's own assembly.
             if (parts.Length > 1)
                 this.AssemblyName = GalbeniaWebSection.ApplicationSettings.PathMap[parts[0]] as string;
+            else if (parts.Length == 1)
+                this.AssemblyName = Assembly.GetEntryAssembly()?.GetName().Name;
             if (this.AssemblyName == null)
                 throw new InvalidOperationException(string.Format("找不到地址 {0} 对应的程序集，请在 PathMap 中注册路径名", path));
-            this.PageName = string.Join("/", parts.Skip(1)) + ".gspx";
-            this.ControllerName = this.AssemblyName + "." + string.Join(".", parts.Skip(1));
+            string[] pageParts = parts.Length > 1 ? parts.Skip(1).ToArray() : parts;
+            this.PageName = string.Join("/", pageParts) + ".gspx";
+            this.ControllerName = this.AssemblyName + "." + string.Join(".", pageParts);
         }
 
         public string AssemblyName { get; private set; }

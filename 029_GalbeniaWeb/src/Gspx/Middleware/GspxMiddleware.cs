@@ -255,19 +255,24 @@ namespace Galbenia.Web.Gspx.Middleware {
                 }
 
                 if (compiledScript == null) {
-                    string filename;  //本方法通过服务器内置组件已经实现本地或ClikcOnce的资源
-                    var pageContent = ResourceMiddleware.LoadResourceStream(ResourceUtils.GetAssembly(assemblyName), assemblyName, pageName, out filename);
+                    string filename = assemblyName + "/" + pageName;  //本方法通过服务器内置组件已经实现本地或ClikcOnce的资源
+                    // The page renderer stand-in shows a page whose template is not shipped from
+                    // its controller alone; a page with neither is not found.
+                    var pageContent = ResourceUtils.LoadResourceStream(ResourceUtils.GetAssembly(assemblyName), filename);
+                    if (pageContent == null && scriptContext.PageInfo.Controller == null) {
+                        ResourceMiddleware.ThrowUnknownResource(filename);
+                    }
                     parser.Filename = new Url(filename).ToString();
                     IDynamicGspxConfig dynamicGspxConfig = null;
                     // Controllers that implement IDynamicGspxConfig rewrite the template XML
                     // before it is parsed.
-                    if (scriptContext.PageInfo.Controller is IDynamicGspxConfig) {
+                    if (pageContent != null && scriptContext.PageInfo.Controller is IDynamicGspxConfig) {
                         dynamicGspxConfig = scriptContext.PageInfo.Controller as IDynamicGspxConfig;
                         using (var reader = new XmlTextReader(pageContent)) {
                             pageContent = dynamicGspxConfig.Build(reader);
                         }
                     }
-                    compiledScript = parser.Parse(pageContent);
+                    compiledScript = parser.Parse(pageContent ?? System.IO.Stream.Null);
                     compiledScript = compiledScript.Compile();
                 }
             }
