@@ -12,6 +12,7 @@ namespace SqlSugar
     {
         ISugarQueryable<T> Where(Expression<Func<T, bool>> expression);
         ISugarQueryable<T> Where(string whereString, object parameters = null);
+        ISugarQueryable<T> Where(List<IConditionalModel> conditionalModels);
         ISugarQueryable<T> WhereIF(bool isWhere, Expression<Func<T, bool>> expression);
         ISugarQueryable<T> WhereIF(bool isWhere, string whereString, object parameters = null);
         ISugarQueryable<T> OrderBy(string orderByFields);
@@ -58,6 +59,7 @@ namespace SqlSugar
         List<T> ToList();
         Task<List<T>> ToListAsync();
         T[] ToArray();
+        Dictionary<string, V> ToDictionary<V>(Expression<Func<T, object>> key, Expression<Func<T, object>> value);
         DataTable ToDataTable();
         string ToSqlString();
         List<T> ToPageList(int pageIndex, int pageSize);
