@@ -52,6 +52,14 @@ namespace Galbenia.Logging
             Error(message, null);
         }
 
+        /// <summary>
+        /// 记录异常: 以异常的消息为日志内容
+        /// </summary>
+        public static void Error(Exception exception)
+        {
+            Error(exception?.Message, exception);
+        }
+
         public static void Error(string message, Exception exception)
         {
             if (IsErrorEnabled) Write("ERROR", message, exception, true);

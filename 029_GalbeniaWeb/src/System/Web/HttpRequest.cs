@@ -92,6 +92,32 @@ namespace System.Web
 
         public string UserHostName => UserHostAddress;
 
+        /// <summary>
+        /// 服务器变量: 请求头以 HTTP_ 加大写名(横线改下划线), 以及 REMOTE_ADDR、REMOTE_PORT、LOCAL_ADDR、SERVER_NAME、SERVER_PORT、REQUEST_METHOD、URL、QUERY_STRING、HTTPS
+        /// </summary>
+        public NameValueCollection ServerVariables
+        {
+            get
+            {
+                var variables = new NameValueCollection();
+                foreach (var header in request.Headers)
+                {
+                    variables["HTTP_" + header.Key.ToUpperInvariant().Replace('-', '_')] = header.Value.ToString();
+                }
+                var connection = request.HttpContext.Connection;
+                variables["REMOTE_ADDR"] = connection.RemoteIpAddress?.ToString();
+                variables["REMOTE_PORT"] = connection.RemotePort.ToString();
+                variables["LOCAL_ADDR"] = connection.LocalIpAddress?.ToString();
+                variables["SERVER_NAME"] = request.Host.Host;
+                variables["SERVER_PORT"] = (request.Host.Port ?? connection.LocalPort).ToString();
+                variables["REQUEST_METHOD"] = request.Method;
+                variables["URL"] = Path;
+                variables["QUERY_STRING"] = request.QueryString.HasValue ? request.QueryString.Value.TrimStart('?') : string.Empty;
+                variables["HTTPS"] = request.IsHttps ? "on" : "off";
+                return variables;
+            }
+        }
+
         public string UserAgent => request.Headers["User-Agent"];
 
         /// <summary>
