@@ -37,14 +37,34 @@ namespace Galbenia.Logging
             Debug(string.Format(format, args));
         }
 
+        public static void Debug(string message, Exception exception)
+        {
+            if (IsDebugEnabled) Write("DEBUG", message, exception, true);
+        }
+
         public static void Info(string message)
         {
             if (IsInfoEnabled) Write("INFO", message, null, true);
         }
 
+        public static void Info(string message, Exception exception)
+        {
+            if (IsInfoEnabled) Write("INFO", message, exception, true);
+        }
+
         public static void Warn(string message)
         {
             if (IsWarnEnabled) Write("WARN", message, null, true);
+        }
+
+        public static void Warn(string message, Exception exception)
+        {
+            if (IsWarnEnabled) Write("WARN", message, exception, true);
+        }
+
+        public static void ErrorFormat(string format, params object[] args)
+        {
+            Error(string.Format(format, args));
         }
 
         public static void Error(string message)
