@@ -89,7 +89,7 @@ namespace TelriDor.Web.Logger
         {
             LogData logData = new LogData()
             {
-                LogType = LogTypeItems.单据操作,
+                LogType = LogTypeItems.BillBatchDelete,
                 Message = string.Empty,
                 Exception = null,
                 LoggerActionName = "BillOperationLogExecute",

@@ -1,6 +1,7 @@
 namespace TelriDor.Web.Logger
 {
     using Galbenia.Web;
+    using ApplicationConfig = global::Galbenia.Web.ApplicationConfig;
     using global::TelriDor.DbConnection;
     using System;
     using System.Collections.Generic;

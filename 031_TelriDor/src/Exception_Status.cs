@@ -34,7 +34,11 @@ namespace TelriDor
         /// <summary>
         /// 系统致命错误
         /// </summary>
-        FatalEx = -8888
+        FatalEx = -8888,
 
+        /// <summary>
+        /// 创建文件夹出错 (ConnectionUtils)
+        /// </summary>
+        创建文件夹出错
     }
 }

@@ -5,6 +5,14 @@ namespace TelriDor
     public static class HashObjectExtensions
     {
         /// <summary>
+        /// 按键名(不分大小写)转为实体 T; obj 为 null 时为 default(T)
+        /// </summary>
+        public static T ToEntity<T>(this IHashObject obj)
+        {
+            return obj == null ? default(T) : Galbenia.Web.Ajax.JavaScriptSerializer.CreateInstance().ConvertToType<T>(obj);
+        }
+
+        /// <summary>
         /// Converts to dbnull.
         /// </summary>
         /// <param name="obj">Object.</param>

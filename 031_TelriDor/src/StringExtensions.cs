@@ -381,7 +381,7 @@ namespace TelriDor
         /// <param name="key"></param>
         /// <param name="defaultValue"></param>
         /// <returns></returns>
-        public static T GetValue<T>(this Dictionary<string, object> dirItems, String key, T defaultValue)
+        public static T GetValue<T>(this Dictionary<string, object> dirItems, String key, T defaultValue = default)
         {
             try
             {

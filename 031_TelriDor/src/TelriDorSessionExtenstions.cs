@@ -11,7 +11,7 @@ namespace TelriDor
         {
             // If Resolve gives null or Query returns null, callers get an empty HashObject and
             // never null.
-            var additional = Galbenia.App.Resolve<ITelriDorSessionAdditional>()?.Query(session);
+            var additional = Galbenia.Web.App.ResolveDefault<ITelriDorSessionAdditional>()?.Query(session);
             return additional ?? new HashObject();
         }
 
@@ -24,7 +24,7 @@ namespace TelriDor
         public static T Additional<T>(this ITelriDorSession session) where T : class, new()
         {
             // This overload has no empty fallback: when Resolve gives null, the result is null.
-            return Galbenia.App.Resolve<ITelriDorSessionAdditional>()?.Query(session).ToEntity<T>();
+            return Galbenia.Web.App.ResolveDefault<ITelriDorSessionAdditional>()?.Query(session).ToEntity<T>();
         }
     }
 }

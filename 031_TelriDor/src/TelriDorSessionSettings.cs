@@ -13,6 +13,11 @@ namespace TelriDor
         public static readonly int SessionAdminID = AppSettings.GetInt("TelriDor.Session.AdminID", 2);
 
         /// <summary>
+        /// 用户ID对应的key
+        /// </summary>
+        public static readonly string SessionUserKey = AppSettings.GetString("TelriDor.Session.UserID", "userid");
+
+        /// <summary>
         /// 用户数据
         /// </summary>
         public static readonly string SessionUserInfo = AppSettings.GetString("TelriDor.Session.UserInfo", "userinfo");

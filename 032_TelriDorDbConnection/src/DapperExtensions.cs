@@ -1,3 +1,4 @@
+using DbType = System.Data.DbType;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -6,6 +7,7 @@ using Dapper;
 using System.Diagnostics;
 using Galbenia.Web.Script;
 using System.Data.SqlClient;
+using Galbenia.Web.Caches;
 using TelriDor.Web.FrameWorks.Caching;
 using TelriDor.Web.FrameWorks.Caching.Redis;
 

@@ -14,5 +14,13 @@ namespace TelriDor.DbConnection
         {
            
         }
+    
+        /// <summary>
+        /// 传给 Dapper 的参数对象
+        /// </summary>
+        public object GetParameters()
+        {
+            return GetDapperParameters();
+        }
     }
 }

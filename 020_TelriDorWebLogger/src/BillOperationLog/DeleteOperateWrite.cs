@@ -34,7 +34,7 @@ namespace TelriDor.Web.Logger.BillOperationLog
                     return false;
                 }
 
-                if (logData.LogType != LogTypeItems.BatchDelete)
+                if (logData.LogType != LogTypeItems.BillBatchDelete)
                     return false;
 
                 var list = logData.Data as IHashObjectList;

@@ -4,6 +4,8 @@ using System.Data;
 
 namespace TelriDor.DbConnection.SqlSugars
 {
+    using ConnectionConfig = SqlSugar.ConnectionConfig;
+
     /// <summary>
     /// SqlSugar数据上下文
     /// </summary>

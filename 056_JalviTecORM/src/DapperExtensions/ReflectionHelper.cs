@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Reflection;
 
@@ -24,6 +25,23 @@ namespace JalviTec.ORM.DapperExtensions
                 return member.Member;
             }
             throw new ArgumentException("Expression is not a member access: " + lambda, nameof(lambda));
+        }
+
+        /// <summary>
+        /// 谓词: IPredicate 原样返回; 其他对象的每个属性与 T 的同名属性相等, 以 AND 连接
+        /// </summary>
+        public static IPredicate GetPredicate<T>(object predicate) where T : class
+        {
+            if (predicate is IPredicate wherePredicate)
+            {
+                return wherePredicate;
+            }
+            var predicates = new List<IPredicate>();
+            foreach (var property in predicate.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                predicates.Add(new FieldPredicate<T> { PropertyName = property.Name, Operator = Operator.Eq, Value = property.GetValue(predicate) });
+            }
+            return new PredicateGroup { Operator = GroupOperator.And, Predicates = predicates };
         }
 
         /// <summary>

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using CSRedis;
+using Galbenia.Web.Caches;
+using Newtonsoft.Json;
+
+namespace TelriDor.Web.FrameWorks.Caching.Redis
+{
+    /// <summary>
+    /// Redis 上的命名缓存(CSRedisCore): 键为 "缓存名:键", 值为带类型的 JSON
+    /// </summary>
+    public class RedisCoreCache : ICache
+    {
+        private static readonly JsonSerializerSettings serializerSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+
+        public RedisCoreCache(string name, CSRedisClient client)
+        {
+            Name = name;
+            Client = client;
+        }
+
+        public string Name { get; private set; }
+
+        /// <summary>
+        /// Redis 客户端(批量写入时用其 StartPipe)
+        /// </summary>
+        public CSRedisClient Client { get; private set; }
+
+        public CSRedisClient GetClient()
+        {
+            return Client;
+        }
+
+        /// <summary>
+        /// 此缓存中的键在 Redis 中的名称
+        /// </summary>
+        public ICollection<string> ExistsAllKey
+        {
+            get
+            {
+                var prefix = GetLocalizedKey(string.Empty);
+                return Client.Keys(prefix + "*").Select(k => k.Substring(k.IndexOf(prefix, StringComparison.Ordinal) + prefix.Length)).ToList();
+            }
+        }
+
+        public string GetLocalizedKey(string key)
+        {
+            return Name + ":" + key;
+        }
+
+        public string Serialize(object value, Type type)
+        {
+            return JsonConvert.SerializeObject(value, typeof(object), serializerSettings);
+        }
+
+        public object Deserialize(string value)
+        {
+            return value == null ? null : JsonConvert.DeserializeObject(value, serializerSettings);
+        }
+
+        public object Get(string key, Func<object> factory)
+        {
+            var value = GetOrDefault(key);
+            if (value == null)
+            {
+                value = factory();
+                if (value != null)
+                {
+                    Set(key, value);
+                }
+            }
+            return value;
+        }
+
+        public object GetOrDefault(string key)
+        {
+            return Deserialize(Client.Get(GetLocalizedKey(key)));
+        }
+
+        /// <summary>
+        /// 存入键值; 过期时间取 absoluteExpireTime, 没有时取 slidingExpireTime, 都没有时不过期
+        /// </summary>
+        public void Set<T>(string key, T value, TimeSpan? slidingExpireTime = null, TimeSpan? absoluteExpireTime = null)
+        {
+            var expire = absoluteExpireTime ?? slidingExpireTime;
+            Client.Set(GetLocalizedKey(key), Serialize(value, value?.GetType()), expire.HasValue ? (int)expire.Value.TotalSeconds : -1);
+        }
+
+        public void Remove(string key)
+        {
+            Client.Del(GetLocalizedKey(key));
+        }
+
+        public Task RemoveAsync(string key)
+        {
+            return Client.DelAsync(GetLocalizedKey(key));
+        }
+
+        public void Clear()
+        {
+            var keys = Client.Keys(GetLocalizedKey("*"));
+            if (keys.Length > 0)
+            {
+                Client.Del(keys);
+            }
+        }
+    }
+}

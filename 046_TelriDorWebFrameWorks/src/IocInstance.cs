@@ -1,0 +1,26 @@
+using Galbenia.Dependency;
+
+namespace TelriDor.Web.FrameWorks
+{
+    /// <summary>
+    /// 取ioc容器(IocManager.Instance)中注册的服务
+    /// </summary>
+    public static class IocInstance
+    {
+        /// <summary>
+        /// name 为空时按类型取, 否则按注册名取
+        /// </summary>
+        public static T Resolve<T>(string name = "")
+        {
+            return string.IsNullOrEmpty(name) ? IocManager.Instance.Resolve<T>() : IocManager.Instance.Resolve<T>(name);
+        }
+
+        /// <summary>
+        /// 按类型取, 以匿名对象的属性为构造参数
+        /// </summary>
+        public static T ResolveArgs<T>(object argumentsAsAnonymousType)
+        {
+            return IocManager.Instance.Resolve<T>(argumentsAsAnonymousType);
+        }
+    }
+}
