@@ -1,0 +1,46 @@
+using JalviTec.ORM;
+using JalviTec.ORM.DapperExtensions;
+using TelriDor.DbConnection;
+using Xunit;
+
+namespace Enterprise.Tests.TelriDor
+{
+    public class SqlParametersTests
+    {
+        public class StockRow
+        {
+            public int KID { get; set; }
+            public string Memo { get; set; }
+            public decimal Qty { get; set; }
+        }
+
+        [Fact]
+        public void SameNameWithOrWithoutPrefixIsOneParameter()
+        {
+            var parameters = new SqlDbParameters();
+            parameters.Add("@kid", 1);
+            parameters.Add("kid", 2);
+            parameters.Add(":pid", 3);
+
+            Assert.Equal(2, parameters.Count());
+        }
+
+        [Fact]
+        public void PredicateGroupBuildsParameterisedWhere()
+        {
+            using var context = new DbContext("Server=127.0.0.1;Database=erp;User Id=sa;Password=x;");
+            var parameters = new SqlParameters();
+            var group = Predicates.Group(GroupOperator.And,
+                Predicates.Field<StockRow>(r => r.KID, Operator.Eq, 5),
+                Predicates.Field<StockRow>(r => r.Memo, Operator.Eq, null, true),
+                Predicates.Group(GroupOperator.Or,
+                    Predicates.Between<StockRow>(r => r.Qty, new BetweenValues { Value1 = 1m, Value2 = 9m }),
+                    Predicates.Field<StockRow>(r => r.Qty, Operator.Gt, 100m, true)));
+
+            var sql = group.GetSql(context, parameters);
+
+            Assert.Equal("((KID = @KID_0) AND (Memo IS NOT NULL) AND ((Qty BETWEEN @Qty_1 AND @Qty_2) OR (Qty <= @Qty_3)))", sql);
+            Assert.Equal(4, parameters.Count());
+        }
+    }
+}
