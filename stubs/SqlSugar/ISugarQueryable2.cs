@@ -7,7 +7,7 @@ namespace SqlSugar
 {
     public interface ISugarQueryable<T, T2> : ISugarQueryable<T>
     {
-new ISugarQueryable<T, T2> Where(Expression<Func<T, bool>> expression);
+        new ISugarQueryable<T, T2> Where(Expression<Func<T, bool>> expression);
         new ISugarQueryable<T, T2> Where(string whereString, object parameters = null);
         new ISugarQueryable<T, T2> WhereIF(bool isWhere, Expression<Func<T, bool>> expression);
         new ISugarQueryable<T, T2> WhereIF(bool isWhere, string whereString, object parameters = null);

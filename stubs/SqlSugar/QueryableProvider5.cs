@@ -8,7 +8,7 @@ namespace SqlSugar
     {
         internal QueryableProvider(QueryBuilder builder) : base(builder) { }
 
-public new ISugarQueryable<T, T2, T3, T4, T5> Where(Expression<Func<T, bool>> expression) { base.Where(expression); return this; }
+        public new ISugarQueryable<T, T2, T3, T4, T5> Where(Expression<Func<T, bool>> expression) { base.Where(expression); return this; }
         public new ISugarQueryable<T, T2, T3, T4, T5> Where(string whereString, object parameters = null) { base.Where(whereString, parameters); return this; }
         public new ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, Expression<Func<T, bool>> expression) { base.WhereIF(isWhere, expression); return this; }
         public new ISugarQueryable<T, T2, T3, T4, T5> WhereIF(bool isWhere, string whereString, object parameters = null) { base.WhereIF(isWhere, whereString, parameters); return this; }

@@ -84,6 +84,7 @@ namespace SqlSugar
                 statements.Add(("UPDATE " + Table + " SET " + string.Join(", ", sets) + where, builder.Parameters.ToArray()));
                 return statements;
             }
+            if (entities.Count == 0) return statements;
             var keys = whereColumns ?? entity.Columns.Where(c => c.IsPrimarykey).Select(c => c.DbColumnName).ToList();
             var columns = entity.Columns.Where(c => !c.IsIgnore && !c.IsOnlyIgnoreUpdate && !c.IsPrimarykey && !c.IsIdentity
                 && !keys.Contains(c.DbColumnName, StringComparer.OrdinalIgnoreCase)
