@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Web;
 using System.Web.SessionState;
+using Galbenia.Web.Ajax;
+using Galbenia.Web.Common;
 using Galbenia.Web.Script.UI;
 
 namespace Galbenia.Web.Script
@@ -13,11 +15,20 @@ namespace Galbenia.Web.Script
     {
         private ScriptContext context;
         private ParamsConverter objectConverter;
-        private PageParams rawPageParams = new PageParams();
+        private PageParams rawPageParams;
 
+        /// <summary>
+        /// The page request's context; a controller called by an Ajax request gets one over the
+        /// current request.
+        /// </summary>
         public ScriptContext Context
         {
-            get { return this.context; }
+            get
+            {
+                if (this.context == null && HttpContextHelper.Current != null)
+                    this.context = new ScriptContext(null) { HttpContext = HttpContextHelper.Current };
+                return this.context;
+            }
         }
 
         public void SetContext(ScriptContext context)
@@ -27,7 +38,7 @@ namespace Galbenia.Web.Script
 
         public HttpContext HttpContext
         {
-            get { return this.context?.HttpContext == null ? HttpContext.Current : new HttpContext(this.context.HttpContext); }
+            get { return this.Context?.HttpContext == null ? HttpContext.Current : new HttpContext(this.Context.HttpContext); }
         }
 
         public HttpRequest Request
@@ -55,7 +66,17 @@ namespace Galbenia.Web.Script
         /// </summary>
         protected PageParams pageParams
         {
-            get { return this.rawPageParams; }
+            get
+            {
+                if (this.rawPageParams == null)
+                {
+                    string paramsStr = this.Context?.Request == null ? null : InternalUtils.GetPageParams(this.Context.Request);
+                    this.rawPageParams = string.IsNullOrEmpty(paramsStr)
+                        ? new PageParams()
+                        : new PageParams((IDictionary<string, object>)JavaScriptSerializer.CreateInstance().DeserializeObject(paramsStr));
+                }
+                return this.rawPageParams;
+            }
         }
 
         protected ParamsConverter ObjectConverter
@@ -134,9 +155,9 @@ namespace Galbenia.Web.Script
         /// </summary>
         public void AddClientContext(string key, object value, bool isClientContext)
         {
-            this.context[key] = value;
+            this.Context[key] = value;
             if (isClientContext)
-                this.context.ClientContext[key] = value;
+                this.Context.ClientContext[key] = value;
         }
     }
 }

@@ -16,8 +16,9 @@ namespace Galbenia.Web.Script
         public PageInfo(string path)
         {
             string pagePath = path ?? string.Empty;
-            if (pagePath.EndsWith(".gspx", StringComparison.OrdinalIgnoreCase))
-                pagePath = pagePath.Substring(0, pagePath.Length - 5);
+            int gspx = pagePath.IndexOf(".gspx", StringComparison.OrdinalIgnoreCase);
+            if (gspx >= 0)
+                pagePath = pagePath.Substring(0, gspx);
             string[] parts = pagePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             // A page at the root belongs to the program's own assembly.
             if (parts.Length > 1)
