@@ -66,6 +66,18 @@ namespace SqlSugar
         public ISugarQueryable<T, T2, T3, T4, T5> Queryable<T, T2, T3, T4, T5>(Expression<Func<T, T2, T3, T4, T5, object[]>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5>(joinExpression);
         public ISugarQueryable<T, T2, T3, T4, T5> Queryable<T, T2, T3, T4, T5>(Expression<Func<T, T2, T3, T4, T5, JoinQueryInfos>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5>(joinExpression);
         public ISugarQueryable<T, T2, T3, T4, T5> Queryable<T, T2, T3, T4, T5>(Expression<Func<T, T2, T3, T4, T5, bool>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6> Queryable<T, T2, T3, T4, T5, T6>(Expression<Func<T, T2, T3, T4, T5, T6, JoinQueryInfos>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6> Queryable<T, T2, T3, T4, T5, T6>(Expression<Func<T, T2, T3, T4, T5, T6, bool>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7> Queryable<T, T2, T3, T4, T5, T6, T7>(Expression<Func<T, T2, T3, T4, T5, T6, T7, JoinQueryInfos>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7> Queryable<T, T2, T3, T4, T5, T6, T7>(Expression<Func<T, T2, T3, T4, T5, T6, T7, bool>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8> Queryable<T, T2, T3, T4, T5, T6, T7, T8>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, JoinQueryInfos>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8> Queryable<T, T2, T3, T4, T5, T6, T7, T8>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, bool>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8, T9> Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, T9, JoinQueryInfos>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8, T9> Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, T9, bool>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10> Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, JoinQueryInfos>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10> Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, bool>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11> Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, JoinQueryInfos>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11>(joinExpression);
+        public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11> Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, bool>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11>(joinExpression);
         public ISugarQueryable<T> SqlQueryable<T>(string sql) where T : class, new() => Main.SqlQueryable<T>(sql);
         public ISugarQueryable<T> UnionAll<T>(params ISugarQueryable<T>[] queryables) => Main.UnionAll<T>(queryables);
         public IInsertable<T> Insertable<T>(T insertObj) where T : class, new() => Main.Insertable<T>(insertObj);
@@ -78,6 +90,7 @@ namespace SqlSugar
         public IDeleteable<T> Deleteable<T>() where T : class, new() => Main.Deleteable<T>();
         public IDeleteable<T> Deleteable<T>(T deleteObj) where T : class, new() => Main.Deleteable<T>(deleteObj);
         public IDeleteable<T> Deleteable<T>(List<T> deleteObjs) where T : class, new() => Main.Deleteable<T>(deleteObjs);
+        public IDeleteable<T> Deleteable<T>(object primaryKeyValue) where T : class, new() => Main.Deleteable<T>(primaryKeyValue);
         public IDeleteable<T> Deleteable<T>(Expression<Func<T, bool>> expression) where T : class, new() => Main.Deleteable<T>(expression);
         public IStorageable<T> Storageable<T>(List<T> dataList) where T : class, new() => Main.Storageable<T>(dataList);
         public IStorageable<T> Storageable<T>(T data) where T : class, new() => Main.Storageable<T>(data);

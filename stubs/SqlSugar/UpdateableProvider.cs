@@ -70,6 +70,8 @@ namespace SqlSugar
 
         public IUpdateable<T> Where(Expression<Func<T, bool>> expression) { builder.AddWhere(expression); return this; }
 
+        public IUpdateable<T> Where(string whereSql, object parameters = null) { builder.AddWhere(whereSql, parameters); return this; }
+
         private string Table => "[" + entity.DbTableName + "]";
 
         /// <summary>The statements to run: one for the Set/Where form, one a entity otherwise.</summary>
@@ -82,6 +84,7 @@ namespace SqlSugar
                 statements.Add(("UPDATE " + Table + " SET " + string.Join(", ", sets) + where, builder.Parameters.ToArray()));
                 return statements;
             }
+            if (entities.Count == 0) return statements;
             var keys = whereColumns ?? entity.Columns.Where(c => c.IsPrimarykey).Select(c => c.DbColumnName).ToList();
             var columns = entity.Columns.Where(c => !c.IsIgnore && !c.IsOnlyIgnoreUpdate && !c.IsPrimarykey && !c.IsIdentity
                 && !keys.Contains(c.DbColumnName, StringComparer.OrdinalIgnoreCase)

@@ -23,7 +23,7 @@ namespace Ac.Model.Enum
     /// <summary>
     /// Excel 导入类型
     /// </summary>
-    [System.Serializable]
+    [global::System.Serializable]
     public enum ExcelImportType
     {
         /// <summary>
@@ -55,6 +55,12 @@ namespace Ac.Model.Enum
         /// </summary>
         [Description("出纳日记账")]
         CashierJournalBill = 5,
+
+        /// <summary>
+        /// 凭证（会计分录）导入
+        /// </summary>
+        [Description("会计分录")]
+        Export_Voucher = 6,
 
 
         /// <summary>

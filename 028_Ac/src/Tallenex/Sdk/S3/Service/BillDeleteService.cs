@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ac.Model.Asset;
 using Tallenex.Model.Asset;
+using Ac.IBusiness.Accounting;
 using Tallenex.Sdk.S3.Model;
 
 namespace Tallenex.Sdk.S3.Service

@@ -1,15 +1,13 @@
-using Ac.Core.DbManager;
+using Tallenex.Sdk.S3.Model;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;
-using Ac.Model.Accounting.BillParam;
-using Ac.Model.Accounting.Enum;
 using Ac.Sdk.S3.IService.External;
 using Ac.Sdk.S3.Model;
 using Ac.Sdk.S3.Model.Request.External;
 using Ac.Sdk.S3.Model.Response;
 using Ac.Sdk.S3.Model.Response.External;
-using Fir.Models.Accounting;
 using SqlSugar;
+using Models;
 using System.Text;
 
 namespace Ac.Sdk.S3.Service.External;
@@ -18,7 +16,7 @@ namespace Ac.Sdk.S3.Service.External;
 /// Exposes voucher query, create and delete to outside systems; every method answers with an
 /// ApiResult rather than throwing for bad input.
 /// </summary>
-public class VoucherService : IVoucherService
+public class VoucherService : Ac.Sdk.S3.IService.External.IVoucherService
 {
     #region 查询
 
@@ -135,7 +133,7 @@ public class VoucherService : IVoucherService
             // The header fields are taken from the first row, since every row of a voucher repeats
             // them.
             ResponseVoucherQuery bill = ObjectMapper.Mapping<ResponseVoucherQuery>(item.ToArray()[0]);
-            bill.Details = ObjectMapper.MappingList<VoucherItem>(item.ToArray()).ToArray();
+            bill.Details = ObjectMapper.MappingList<Ac.Sdk.S3.Model.Response.External.VoucherItem>(item.ToArray()).ToArray();
             billInfoList.Add(bill);
         }
         // For example, 45 matching vouchers with PageSize 20 and PageIndex 3 return 5 vouchers and
