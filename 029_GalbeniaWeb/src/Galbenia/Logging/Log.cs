@@ -37,9 +37,19 @@ namespace Galbenia.Logging
             Debug(string.Format(format, args));
         }
 
+        public static void Debug(string message, Exception exception)
+        {
+            if (IsDebugEnabled) Write("DEBUG", message, exception, true);
+        }
+
         public static void Info(string message)
         {
             if (IsInfoEnabled) Write("INFO", message, null, true);
+        }
+
+        public static void Info(string message, Exception exception)
+        {
+            if (IsInfoEnabled) Write("INFO", message, exception, true);
         }
 
         public static void Warn(string message)
@@ -47,9 +57,27 @@ namespace Galbenia.Logging
             if (IsWarnEnabled) Write("WARN", message, null, true);
         }
 
+        public static void Warn(string message, Exception exception)
+        {
+            if (IsWarnEnabled) Write("WARN", message, exception, true);
+        }
+
+        public static void ErrorFormat(string format, params object[] args)
+        {
+            Error(string.Format(format, args));
+        }
+
         public static void Error(string message)
         {
             Error(message, null);
+        }
+
+        /// <summary>
+        /// 记录异常: 以异常的消息为日志内容
+        /// </summary>
+        public static void Error(Exception exception)
+        {
+            Error(exception?.Message, exception);
         }
 
         public static void Error(string message, Exception exception)
