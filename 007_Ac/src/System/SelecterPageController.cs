@@ -1,4 +1,3 @@
-using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 
 namespace System;
