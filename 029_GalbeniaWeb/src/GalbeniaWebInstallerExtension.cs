@@ -33,9 +33,13 @@ namespace Galbenia.Web
             {
                 ioc.IocContainer.Register(Component.For<IPagerDataSourceCacheProvider>().Instance(new NormalCacheManager(false)));
             }
+            if (!ioc.IsRegistered<Galbenia.Web.Caches.Configuration.ICachingConfiguration>())
+            {
+                ioc.IocContainer.Register(Component.For<Galbenia.Web.Caches.Configuration.ICachingConfiguration>().Instance(new Galbenia.Web.Caches.Configuration.CachingConfiguration()));
+            }
             if (!ioc.IsRegistered<Galbenia.Web.Caches.IMemoryCacheManager>())
             {
-                var memoryCaches = new Galbenia.Web.Caches.MemoryCacheManager();
+                var memoryCaches = new Galbenia.Web.Caches.MemoryCacheManager(ioc.Resolve<Galbenia.Web.Caches.Configuration.ICachingConfiguration>());
                 ioc.IocContainer.Register(Component.For<Galbenia.Web.Caches.IMemoryCacheManager>().Instance(memoryCaches));
                 if (!ioc.IsRegistered<Galbenia.Web.Caches.ICacheManager>())
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Galbenia.Web.Caches.Configuration;
 
 namespace Galbenia.Web.Caches
 {
@@ -13,8 +14,8 @@ namespace Galbenia.Web.Caches
         /// <param name="prefix">Put before each key of the region.</param>
         ICache GetCache(string name, string prefix);
 
-        /// <param name="defaultSlidingExpireTime">How long an unread value stays, unless Set says otherwise.</param>
-        ICache GetCache(string name, string prefix, TimeSpan? defaultSlidingExpireTime);
+        /// <param name="configurator">The region's settings, in place of those configured for its name.</param>
+        ICache GetCache(string name, string prefix, ICacheConfigurator configurator);
 
         IReadOnlyList<ICache> GetAllCaches();
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using Galbenia.Web.Caches.Configuration;
 
 namespace Galbenia.Web.Caches
 {
@@ -10,6 +11,14 @@ namespace Galbenia.Web.Caches
     /// </summary>
     public class MemoryCacheManager : IMemoryCacheManager
     {
+        private readonly ICachingConfiguration configuration;
+
+        /// <param name="configuration">The regions' settings by name (ICachingConfiguration.Configure).</param>
+        public MemoryCacheManager(ICachingConfiguration configuration)
+        {
+            this.configuration = configuration;
+        }
+
         private readonly ConcurrentDictionary<string, MemoryCacheRegion> caches = new ConcurrentDictionary<string, MemoryCacheRegion>(StringComparer.OrdinalIgnoreCase);
 
         public ICache GetCache(string name)
@@ -22,9 +31,13 @@ namespace Galbenia.Web.Caches
             return this.GetCache(name, prefix, null);
         }
 
-        public ICache GetCache(string name, string prefix, TimeSpan? defaultSlidingExpireTime)
+        public ICache GetCache(string name, string prefix, ICacheConfigurator configurator)
         {
-            return this.caches.GetOrAdd(name + "|" + prefix, key => new MemoryCacheRegion(name, prefix, defaultSlidingExpireTime));
+            return this.caches.GetOrAdd(name + "|" + prefix, key =>
+            {
+                var settings = configurator ?? this.configuration?.GetConfigurator(name);
+                return new MemoryCacheRegion(name, prefix, settings?.DefaultSlidingExpireTime);
+            });
         }
 
         public IReadOnlyList<ICache> GetAllCaches()
