@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using TelriDor.PushMessageSDK;
+using QQD = TelriDor.PushMessageSDK.QQD;
+using QuanQD = TelriDor.QuanQDSDK;
 using Xunit;
 
 namespace Enterprise.Tests.Sdk
@@ -12,7 +14,7 @@ namespace Enterprise.Tests.Sdk
     [Collection("sdk")]
     public class PushMessageClientTests
     {
-        private sealed class Settings : IPushMessageSDKConfig, TelriDor.QuanQDSDK.IQuanQDSDKConfig
+        private sealed class Settings : IPushMessageSDKConfig, QuanQD.IQuanQDSDKConfig
         {
             public string Url;
             public Dictionary<string, string> Load() => new Dictionary<string, string> { ["XOP_Url"] = Url, ["AppKey"] = "key1", ["AppSecret"] = "secret1" };
@@ -43,7 +45,7 @@ namespace Enterprise.Tests.Sdk
                 PushMessageSDKConfig.RegisterImp(new Settings { Url = server.Url });
                 bool sent = new SendPostMessage().QQDSendMessage(7, "draft", "post", billType: 11, omstype: 1, isErp: 1);
                 Assert.Equal(expected, sent);
-                string json = new TelriDor.PushMessageSDK.QQD.BasInfoService().GetBasData(7, "draft", "post", 11, 1, 1);
+                string json = new QQD.BasInfoService().GetBasData(7, "draft", "post", 11, 1, 1);
                 AssertSignedPost(server, json);
             }
         }
@@ -53,11 +55,11 @@ namespace Enterprise.Tests.Sdk
         {
             using (var server = new LocalServer { Answer = "{\"code\":0}" })
             {
-                TelriDor.QuanQDSDK.QuanQDSDKConfig.RegisterImp(new Settings { Url = server.Url });
-                Assert.True(new TelriDor.QuanQDSDK.SendPostMessage().QQDSendMessage(9, "goodssku", "add"));
+                QuanQD.QuanQDSDKConfig.RegisterImp(new Settings { Url = server.Url });
+                Assert.True(new QuanQD.SendPostMessage().QQDSendMessage(9, "goodssku", "add"));
                 AssertSignedPost(server, "{ \"biztype\": \"goodssku\"}");
                 server.Answer = "{\"code\":1,\"errorMessage\":\"no\"}";
-                Assert.False(new TelriDor.QuanQDSDK.SendPostMessage().QQDSendMessage(9, "goodssku", "add"));
+                Assert.False(new QuanQD.SendPostMessage().QQDSendMessage(9, "goodssku", "add"));
             }
         }
     }
