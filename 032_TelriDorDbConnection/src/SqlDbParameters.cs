@@ -1,3 +1,4 @@
+using System.Collections;
 using JalviTec.ORM;
 
 namespace TelriDor.DbConnection
@@ -5,7 +6,7 @@ namespace TelriDor.DbConnection
     /// <summary>
     /// SqlParameter参数类
     /// </summary>
-    public sealed class SqlDbParameters:SqlParameters
+    public sealed class SqlDbParameters:SqlParameters, IEnumerable
     {
         /// <summary>
         /// 构造函数
@@ -21,6 +22,14 @@ namespace TelriDor.DbConnection
         public object GetParameters()
         {
             return GetDapperParameters();
+        }
+
+        /// <summary>
+        /// 参数名(可用集合初始化 { { "@name", value } } 加入参数)
+        /// </summary>
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return ParameterNames.GetEnumerator();
         }
     }
 }

@@ -8,6 +8,18 @@ namespace TelriDor.Web.FrameWorks
     public static class IocInstance
     {
         /// <summary>
+        /// 容器中注册的日志(ILogger); 未注册时为 NullLogger
+        /// </summary>
+        public static global::TelriDor.ILogger Log
+        {
+            get
+            {
+                var ioc = IocManager.Instance;
+                return ioc != null && ioc.IsRegistered<global::TelriDor.ILogger>() ? ioc.Resolve<global::TelriDor.ILogger>() : global::TelriDor.NullLogger.Instance;
+            }
+        }
+
+        /// <summary>
         /// name 为空时按类型取, 否则按注册名取
         /// </summary>
         public static T Resolve<T>(string name = "")

@@ -2,7 +2,7 @@ using System;
 using TelriDor.Common.Encrypt.AES;
 using Xunit;
 
-namespace Enterprise.Tests.TelriDor
+namespace Enterprise.Tests.TelriDorBase
 {
     public class EncryptTests
     {

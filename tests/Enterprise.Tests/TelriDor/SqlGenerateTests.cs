@@ -3,7 +3,7 @@ using TelriDor;
 using TelriDor.DbConnection.SqlGenerate;
 using Xunit;
 
-namespace Enterprise.Tests.TelriDor
+namespace Enterprise.Tests.TelriDorBase
 {
     public class SqlGenerateTests
     {

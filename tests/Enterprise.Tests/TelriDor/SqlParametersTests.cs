@@ -3,7 +3,7 @@ using JalviTec.ORM.DapperExtensions;
 using TelriDor.DbConnection;
 using Xunit;
 
-namespace Enterprise.Tests.TelriDor
+namespace Enterprise.Tests.TelriDorBase
 {
     public class SqlParametersTests
     {
