@@ -48,4 +48,12 @@ public static class App
     {
         return GetServiceDefault<T>();
     }
+
+    /// <summary>
+    /// 取服务(同 GetServiceDefault，不按名称)
+    /// </summary>
+    public static T GetService<T>()
+    {
+        return GetServiceDefault<T>();
+    }
 }
