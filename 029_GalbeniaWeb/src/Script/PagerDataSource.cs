@@ -13,7 +13,7 @@ namespace Galbenia.Web.Script
     /// filter the grid sends, and gives the row count and the rows of a page.
     /// </summary>
     [Serializable]
-    public abstract class PagerDataSource : IPagerDataSource
+    public abstract class PagerDataSource : IPagerDataSource, IPagerDataSummary
     {
         private Dictionary<string, ColumnDetail> columnData = new Dictionary<string, ColumnDetail>();
 
