@@ -1,3 +1,5 @@
+using GartaDor.SDK;
+using GartaDor.SDK.NetFrameWork.Configurations;
 using JalviTec.DogClient;
 using JalviTec.DogClient.Dtos;
 using Xunit;
@@ -5,7 +7,8 @@ using Xunit;
 namespace Enterprise.Tests.Sdk
 {
     /// <summary>
-    /// 055's licence client, pointed by its HostUrl setting at the licence server stand-in, is refused.
+    /// 055's licence client, pointed by its HostUrl setting at the licence server stand-in, is refused;
+    /// 013's licence settings refuse a SaaS product that names no company.
     /// </summary>
     [Collection("sdk")]
     public class LicenceClientTests
@@ -22,6 +25,14 @@ namespace Enterprise.Tests.Sdk
                 Assert.Equal("ERROR", result.Code);
                 Assert.Contains("licence refused", result.Msg);
             }
+        }
+
+        [Fact]
+        public void SaasLicenceSettingsNeedACompany()
+        {
+            var ex = Assert.Throws<DogsMessageException>(() => new DefaultSeriesSecurityConfiguation("master", "account", "S3", "7.3", "2024-01-01", companyID: 0, isSaas: 1));
+            Assert.Equal((int)DogsCode.Saas_Not_CompanyID, ex.ErrorCode);
+            Assert.Equal(5, new DefaultSeriesSecurityConfiguation("master", "account", "S3", "7.3", "2024-01-01", companyID: 5, isSaas: 1).CompanyID);
         }
     }
 }
