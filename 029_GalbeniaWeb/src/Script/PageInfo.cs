@@ -55,7 +55,7 @@ namespace Galbenia.Web.Script
         /// </summary>
         public string GetGalbeniaWebResourceUrl(string resourcePath)
         {
-            return WebUtils.AppRootPath + "Galbenia.Web/" + resourcePath;
+            return WebUtils.AppRootPath + "R.axd?r=" + Uri.EscapeDataString(typeof(PageInfo).Assembly.GetName().Name + "/" + resourcePath);
         }
     }
 }

@@ -33,11 +33,12 @@ namespace Galbenia.Web.Script.UI
         }
 
         /// <summary>
-        /// Loads a script file of an assembly's resources ("Galbenia.Dress", "src/dressGrid.js").
+        /// Loads a script file of an assembly's resources ("Galbenia.Dress", "src/dressGrid.js"),
+        /// as ResourceMiddleware serves them.
         /// </summary>
         public void RegisterScriptResourceInclude(string assemblyName, string resourcePath)
         {
-            string url = WebUtils.AppRootPath + assemblyName + "/" + resourcePath;
+            string url = WebUtils.AppRootPath + "R.axd?r=" + Uri.EscapeDataString(assemblyName + "/" + resourcePath);
             if (!this.scriptIncludes.Contains(url))
                 this.scriptIncludes.Add(url);
         }
