@@ -24,8 +24,8 @@ namespace TelriDor.Web.Caches
         /// </summary>
         static AppCache()
         {
-            defineManager = Galbenia.App.Resolve<ICacheDefineManager>();
-            session = Galbenia.App.Resolve<ITelriDorSession>();
+            defineManager = Galbenia.Web.App.ResolveDefault<ICacheDefineManager>();
+            session = Galbenia.Web.App.ResolveDefault<ITelriDorSession>();
         }
 
         public static ICacheDefineManager CacheMgrs

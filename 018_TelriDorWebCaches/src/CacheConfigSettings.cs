@@ -51,7 +51,7 @@ namespace TelriDor.Web.Caches
         /// </summary>
         ServerCacheLevel CacheLevel();
 
-        FrameWorks.Caching.CacheDataResult GetData();
+        CacheDataResult GetData();
 
         /// <summary>
         /// 清除租户的缓存

@@ -99,7 +99,7 @@ namespace TelriDor.Web.Caches
                 return new CacheDataResult { Data = new HashObject(), Version = DateTime.Now };
             }
             //2,配置里没有，尝试查找客户端需要的数据
-            var result = cacheManager.GetCache(cacheName).Get(key, () =>
+            var result = (CacheDataResult)cacheManager.GetCache(cacheName).Get(key, () =>
              {
                  // The key is tracked only when a load succeeds; a null result is tracked nowhere,
                  // so prefix removal cannot reach it.
@@ -136,7 +136,7 @@ namespace TelriDor.Web.Caches
             // The "entity" suffix keeps typed entries apart from the "obj" entries of the same
             // cache name.
             var key = userContext.ToCacheKey(cacheKey, "entity");
-            var result = cache.Get(key, () =>
+            var result = (CacheDataResult<T>)cache.Get(key, () =>
             {
                 var data = this.QueryDBData<T>(cacheKey, userContext);
                 if (data != null)

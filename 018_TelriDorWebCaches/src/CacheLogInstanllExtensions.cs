@@ -38,7 +38,7 @@ namespace TelriDor.Web.Caches
                 return string.Empty;
             }
 
-            var logger = Galbenia.App.Resolve<ILogger>() ?? NullLogger.Instance;
+            var logger = Galbenia.Web.App.ResolveDefault<ILogger>() ?? NullLogger.Instance;
             if(e==null)
             { 
             return logger.Info($"缓存日志：{logMsg}",e);

@@ -1,7 +1,5 @@
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Reflection;
-using Galbenia.Runtime;
 using Galbenia.Web.Script;
 using TelriDor.Runtime.Session;
 using System;

@@ -67,7 +67,7 @@ namespace TelriDor.Web.Caches
         /// Negative ids are skipped, while 0 is kept; the result is lower-cased, so cache names
         /// match regardless of case.
         /// </summary>
-        internal static string ToCacheStartsWithKey(string cacheName, long companyId = -1, int tenantId = -1, int userid = -1, string suffix = "")
+        internal static string ToCacheStartsWithKey(this string cacheName, long companyId = -1, int tenantId = -1, int userid = -1, string suffix = "")
         {
             var keyStr = new StringBuilder();
             keyStr.AppendFormat("{0}", cacheName);

@@ -1,6 +1,5 @@
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Caching.Memory;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
 
 namespace TelriDor.Web.Caches
 {

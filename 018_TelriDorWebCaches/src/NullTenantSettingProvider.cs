@@ -13,7 +13,7 @@ namespace TelriDor.Web.Caches
 		}
 
 
-        public FrameWorks.Caching.CacheDataResult GetData()
+        public CacheDataResult GetData()
         {
             return null;
         }

@@ -1,8 +1,9 @@
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
 using System;
 using System.Collections.Generic;
+using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches
 {

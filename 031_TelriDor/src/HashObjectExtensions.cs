@@ -5,6 +5,23 @@ namespace TelriDor
     public static class HashObjectExtensions
     {
         /// <summary>
+        /// 复制一份(键值浅拷贝)
+        /// </summary>
+        public static IHashObject Clone(this IHashObject obj)
+        {
+            if (obj == null)
+            {
+                return null;
+            }
+            var copy = new HashObject();
+            foreach (var item in obj)
+            {
+                copy[item.Key] = item.Value;
+            }
+            return copy;
+        }
+
+        /// <summary>
         /// 按键名(不分大小写)转为实体 T; obj 为 null 时为 default(T)
         /// </summary>
         public static T ToEntity<T>(this IHashObject obj)

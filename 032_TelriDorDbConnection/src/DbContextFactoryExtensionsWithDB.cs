@@ -15,6 +15,14 @@ namespace TelriDor.DbConnection
         }
 
         /// <summary>
+        /// 按数据库名创建连接(同 CreateString)
+        /// </summary>
+        public static IDbContext Create(this IDbContextFactory dbFactory, string dbName)
+        {
+            return dbFactory.CreateString(dbName);
+        }
+
+        /// <summary>
         /// An unknown tenant throws from GetTeantConnectionString before this null check is
         /// reached.
         /// </summary>

@@ -4,12 +4,8 @@ using System.Web;
 using System.Xml.Serialization;
 
 using Galbenia;
-using Galbenia.Data;
-using Galbenia.IO;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Galbenia.Utility;
-using Galbenia.Web.Script.Serialization;
 
 namespace TelriDor.Web.Config
 {

@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Runtime.Session;
-using TelriDor.Runtime.Sync;
 using System.Data;
 
 namespace TelriDor.Web.Caches.BillName

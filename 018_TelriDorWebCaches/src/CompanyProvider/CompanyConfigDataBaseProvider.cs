@@ -2,9 +2,7 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Runtime.Session;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Json;
 using System;
-using JalviTec.Gacme86.Core;
 using System.Linq;
 
 namespace TelriDor.Web.Caches.CompanyProvider

@@ -4,7 +4,6 @@ using TelriDor.Runtime.Session;
 using TelriDor.Web.Models;
 using System;
 using System.Linq;
-using JalviTec.Gacme86.Core;
 
 namespace TelriDor.Web.Caches.DigitConfig
 {

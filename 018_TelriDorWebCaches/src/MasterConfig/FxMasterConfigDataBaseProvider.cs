@@ -1,10 +1,8 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Runtime.Session;
-using TelriDor.Web.Models.Json;
 using System;
 using System.Linq;
-using JalviTec.Gacme86.Core;
 
 namespace TelriDor.Web.Caches.MasterConfig
 {

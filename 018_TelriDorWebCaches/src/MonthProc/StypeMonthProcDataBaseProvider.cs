@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Runtime.Session;
-using JalviTec.Gacme86.Core;
 
 namespace TelriDor.Web.Caches.MonthProc
 {

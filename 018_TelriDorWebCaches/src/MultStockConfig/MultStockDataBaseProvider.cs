@@ -3,7 +3,6 @@ using TelriDor.DbConnection;
 using TelriDor.Runtime.Session;
 using TelriDor.Web.Models;
 using System.Linq;
-using JalviTec.Gacme86.Core;
 
 namespace TelriDor.Web.Caches.MultStockConfig
 {

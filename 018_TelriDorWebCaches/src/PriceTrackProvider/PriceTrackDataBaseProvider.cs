@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Runtime.Session;
 using System.Linq;
-using JalviTec.Gacme86.Core;
 
 namespace TelriDor.Web.Caches.PriceTrackProvider
 {

@@ -2,8 +2,9 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
 using System.Linq;
+using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches.SysDataProvider
 {

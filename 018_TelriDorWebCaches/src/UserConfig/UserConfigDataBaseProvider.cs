@@ -4,7 +4,6 @@ using TelriDor.Runtime.Session;
 using TelriDor.Web.Models;
 using System;
 using System.Linq;
-using JalviTec.Gacme86.Core;
 using VersionManager = TelriDor.Web.Caches.ClientCaches.UserClientCacheVersionManager;
 
 namespace TelriDor.Web.Caches.UserConfig

@@ -1,5 +1,5 @@
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
 
 
 namespace TelriDor.Web.Caches.UserConfig

@@ -1,6 +1,7 @@
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
 using System;
+using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches.UserInfoProvider
 {

@@ -1,3 +1,6 @@
+using System.Linq;
+using System;
+using System.Collections.Generic;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks.Caching.Redis;
 using TelriDor.Web.Models.BaseInfoCache;

@@ -1,5 +1,6 @@
+using System.Linq;
+using System.Collections.Generic;
 using Galbenia.Dependency;
-using JalviTec.Standard.Extensions.Collections;
 
 namespace TelriDor.Web.Config.BaseInfoCache
 {

@@ -1,3 +1,4 @@
+using System;
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models.BaseInfoCache;

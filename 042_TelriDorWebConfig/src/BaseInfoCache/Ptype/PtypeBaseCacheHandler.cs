@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models.BaseInfoCache;

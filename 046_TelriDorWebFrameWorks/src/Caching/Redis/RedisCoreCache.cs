@@ -4,21 +4,21 @@ using System.Linq;
 using System.Threading.Tasks;
 using CSRedis;
 using Galbenia.Web.Caches;
-using Newtonsoft.Json;
 
 namespace TelriDor.Web.FrameWorks.Caching.Redis
 {
     /// <summary>
-    /// Redis 上的命名缓存(CSRedisCore): 键为 "缓存名:键", 值为带类型的 JSON
+    /// Redis 上的命名缓存(CSRedisCore): 键为 "缓存名:键", 值经 IRedisCacheSerializer 序列化
     /// </summary>
     public class RedisCoreCache : ICache
     {
-        private static readonly JsonSerializerSettings serializerSettings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+        private readonly IRedisCacheSerializer serializer;
 
-        public RedisCoreCache(string name, CSRedisClient client)
+        public RedisCoreCache(string name, CSRedisClient client, IRedisCacheSerializer serializer = null)
         {
             Name = name;
             Client = client;
+            this.serializer = serializer ?? new DefaultRedisCacheSerializer();
         }
 
         public string Name { get; private set; }
@@ -52,12 +52,12 @@ namespace TelriDor.Web.FrameWorks.Caching.Redis
 
         public string Serialize(object value, Type type)
         {
-            return JsonConvert.SerializeObject(value, typeof(object), serializerSettings);
+            return serializer.Serialize(value, type);
         }
 
         public object Deserialize(string value)
         {
-            return value == null ? null : JsonConvert.DeserializeObject(value, serializerSettings);
+            return value == null ? null : serializer.Deserialize(value);
         }
 
         public object Get(string key, Func<object> factory)
