@@ -1,0 +1,12 @@
+using System;
+
+namespace TelriDor.Web.FrameWorks.Runtime.Validation
+{
+    /// <summary>
+    /// 方法或参数不做参数校验
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property)]
+    public class IgnoreValidationAttribute : Attribute
+    {
+    }
+}
