@@ -25,6 +25,26 @@ namespace Enterprise.Tests.TelriDorBase
             Assert.Equal(2, parameters.Count());
         }
 
+        public class UnitRow
+        {
+            public int KID { get; set; }
+            public string Name { get; set; }
+        }
+
+        [Fact]
+        public void JoinInfosBecomeTheJoinsOfTheQuery()
+        {
+            using var context = new DbContext("Server=127.0.0.1;Database=erp;User Id=sa;Password=x;");
+
+            var sql = context.Queryable<StockRow, UnitRow>((s, u) => new SqlJoinInfos(SqlJoinType.Left, s.KID == u.KID))
+                .Where((s, u) => u.Name == "箱")
+                .ToSqlString();
+
+            Assert.Contains("LEFT JOIN", sql);
+            Assert.Contains("[UnitRow]", sql);
+            Assert.DoesNotContain("INNER JOIN", sql);
+        }
+
         [Fact]
         public void PredicateGroupBuildsParameterisedWhere()
         {
