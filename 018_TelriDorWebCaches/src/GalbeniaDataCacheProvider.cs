@@ -4,7 +4,6 @@ using TelriDor.Web.FrameWorks.Caching;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches
 {

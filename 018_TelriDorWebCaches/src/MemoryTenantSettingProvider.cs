@@ -1,5 +1,6 @@
 using TelriDor.Web.FrameWorks.Caching;
-using Galbenia.Dependency;
+using TelriDor.Web.FrameWorks.Caching.Memory;
+using TelriDor.Web.FrameWorks.Dependency;
 
 namespace TelriDor.Web.Caches
 {

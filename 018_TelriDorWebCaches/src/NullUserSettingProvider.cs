@@ -15,7 +15,7 @@ namespace TelriDor.Web.Caches
         {
 		}
 
-        public CacheDataResult GetData()
+        public FrameWorks.Caching.CacheDataResult GetData()
         {
          return null;
 		}

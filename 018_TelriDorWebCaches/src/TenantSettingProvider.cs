@@ -1,9 +1,8 @@
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using Galbenia.Dependency;
+using TelriDor.Web.FrameWorks.Dependency;
 using System;
 using System.Collections.Generic;
-using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches
 {

@@ -1,5 +1,6 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
+using TelriDor.Collections;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;

@@ -1,3 +1,4 @@
+using TelriDor.Web.DB.Enums;
 using TelriDor.Web.Caches;
 
 namespace TelriDor.Web.Config

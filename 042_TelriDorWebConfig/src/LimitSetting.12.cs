@@ -1,3 +1,4 @@
+using Grasp.Web.Caches;
 
 namespace TelriDor.Web.Config
 {

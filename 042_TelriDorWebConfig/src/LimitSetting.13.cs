@@ -1,3 +1,4 @@
+using TelriDor.Web.Core.Common;
 
 namespace TelriDor.Web.Config
 {

@@ -1,5 +1,6 @@
 using System.Web;
 using TelriDor.DbConnection;
+using JalviTec.ORM.Core;
 
 
 namespace TelriDor.Web.Config

@@ -1,3 +1,4 @@
+using Galbenia.FrameWork;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.Config

@@ -1,4 +1,6 @@
 using TelriDor.Web.Core;
+using TelriDor.Web.FrameWorks.BasicClasses;
+using TelriDor.Web.FrameWorks.Helpers;
 
 namespace TelriDor.Web.Config
 {

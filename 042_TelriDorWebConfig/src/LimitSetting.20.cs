@@ -1,3 +1,4 @@
+using TelriDor.Web.FrameWorks.WebFx.UserLimit;
 
 namespace TelriDor.Web.Config
 {

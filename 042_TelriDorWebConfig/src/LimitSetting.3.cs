@@ -1,4 +1,6 @@
+using TelriDor.Web.Cache;
 using TelriDor.Web.Caches;
+using Galbenia.Web.TelriDor;
 
 namespace TelriDor.Web.Config
 {

@@ -1,3 +1,4 @@
+using Galbenia.Data;
 using TelriDor.Web;
 using Newtonsoft.Json;
 namespace TelriDor.Web.Config

@@ -1,6 +1,8 @@
 using Galbenia;
 using Galbenia.Web;
 using TelriDor;
+using TelriDor.Web.BaseFrameWorks;
+using TelriDor.Web.DataContract.Common;
 
 namespace TelriDor.Web.Config
 {

@@ -2,8 +2,7 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using Galbenia.Dependency;
-using Galbenia.Web.Caches;
+using TelriDor.Web.FrameWorks.Dependency;
 
 namespace TelriDor.Web.Caches.MonthProc
 {

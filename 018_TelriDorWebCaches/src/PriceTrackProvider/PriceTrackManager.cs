@@ -1,6 +1,5 @@
 using TelriDor.Web.FrameWorks.Caching;
-using Galbenia.Dependency;
-using Galbenia.Web.Caches;
+using TelriDor.Web.FrameWorks.Dependency;
 
 namespace TelriDor.Web.Caches.PriceTrackProvider
 {

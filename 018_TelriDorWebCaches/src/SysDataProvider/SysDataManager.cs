@@ -2,9 +2,8 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using Galbenia.Dependency;
+using TelriDor.Web.FrameWorks.Dependency;
 using System.Linq;
-using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches.SysDataProvider
 {

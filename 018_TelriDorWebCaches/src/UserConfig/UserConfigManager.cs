@@ -1,5 +1,5 @@
 using TelriDor.Web.FrameWorks.Caching;
-using Galbenia.Dependency;
+using TelriDor.Web.FrameWorks.Dependency;
 
 
 namespace TelriDor.Web.Caches.UserConfig

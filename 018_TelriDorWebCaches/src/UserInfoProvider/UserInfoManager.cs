@@ -1,7 +1,6 @@
 using TelriDor.Web.FrameWorks.Caching;
-using Galbenia.Dependency;
+using TelriDor.Web.FrameWorks.Dependency;
 using System;
-using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches.UserInfoProvider
 {

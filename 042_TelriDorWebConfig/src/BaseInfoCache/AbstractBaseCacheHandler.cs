@@ -1,6 +1,3 @@
-using System.Linq;
-using System;
-using System.Collections.Generic;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks.Caching.Redis;
 using TelriDor.Web.Models.BaseInfoCache;

@@ -1,6 +1,5 @@
-using System.Linq;
-using System.Collections.Generic;
 using Galbenia.Dependency;
+using JalviTec.Standard.Extensions.Collections;
 
 namespace TelriDor.Web.Config.BaseInfoCache
 {

@@ -1,4 +1,3 @@
-using System;
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models.BaseInfoCache;

@@ -1,10 +1,11 @@
 using Galbenia.Web.Caches;
+using Galbenia.Web.Caches.Configuration;
 using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.FrameWorks.Caching.Redis;
 using TelriDor.Web.FrameWorks.Caching;
+using TelriDor.Web.FrameWorks.Caching.Redis;
 using System;
 using System.Diagnostics;
 
