@@ -1,7 +1,9 @@
+using System.Collections.Generic;
+
 namespace TelriDor.Web.FrameWorks.RealTime
 {
     /// <summary>
-    /// 在线租户
+    /// 在线租户(站点)及其在线用户
     /// </summary>
     public interface IOnlineTenant : global::TelriDor.ITenantIdentifier
     {
@@ -14,5 +16,9 @@ namespace TelriDor.Web.FrameWorks.RealTime
         /// 设置租户激活状态
         /// </summary>
         IOnlineTenant UpdateState(bool isActive);
+
+        IOnlineUser GetUser(int userId);
+
+        IList<IOnlineUser> GetAllUser();
     }
 }

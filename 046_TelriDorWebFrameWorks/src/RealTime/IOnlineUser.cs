@@ -1,12 +1,29 @@
+using System;
+
 namespace TelriDor.Web.FrameWorks.RealTime
 {
     /// <summary>
-    /// 在线用户: 用户标识、会话ID 及按名存取的附加信息(IsErp、DBName...)
+    /// 在线用户: 用户标识、会话ID、最近连接时间及按名存取的附加信息(IsErp、DBName...)
     /// </summary>
     public interface IOnlineUser : global::TelriDor.IUserIdentifier
     {
         string SessionID { get; }
 
+        /// <summary>
+        /// 最近连接时间
+        /// </summary>
+        DateTime LastActive { get; set; }
+
+        /// <summary>
+        /// 是否 ERP 用户(计入授权用户数)
+        /// </summary>
+        bool IsErp { get; }
+
         object this[string key] { get; set; }
+
+        /// <summary>
+        /// 更新用户类型
+        /// </summary>
+        void UpdateUserType(bool isErp, bool isApp, bool isMiniProgram, bool isPos);
     }
 }

@@ -14,14 +14,36 @@ namespace TelriDor.Web.FrameWorks.RealTime
             : base(companyID, tenantId, userId)
         {
             SessionID = sessionID;
+            LastActive = DateTime.Now;
         }
 
         public string SessionID { get; private set; }
+
+        public DateTime LastActive { get; set; }
+
+        /// <summary>
+        /// 附加信息 IsErp 为 1(或 true)时是 ERP 用户
+        /// </summary>
+        public bool IsErp => IsSet("IsErp");
 
         public object this[string key]
         {
             get => items.TryGetValue(key, out var value) ? value : null;
             set => items[key] = value;
+        }
+
+        public void UpdateUserType(bool isErp, bool isApp, bool isMiniProgram, bool isPos)
+        {
+            this["IsErp"] = isErp ? 1 : 0;
+            this["IsApp"] = isApp ? 1 : 0;
+            this["IsMiniProgram"] = isMiniProgram ? 1 : 0;
+            this["IsPos"] = isPos ? 1 : 0;
+        }
+
+        private bool IsSet(string key)
+        {
+            var value = this[key];
+            return value is bool flag ? flag : value != null && Convert.ToInt32(value) == 1;
         }
     }
 }
