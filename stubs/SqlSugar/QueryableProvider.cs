@@ -19,6 +19,17 @@ namespace SqlSugar
 
         public ISugarQueryable<T> Where(Expression<Func<T, bool>> expression) { Builder.AddWhere(expression); return this; }
         public ISugarQueryable<T> Where(string whereString, object parameters = null) { Builder.AddWhere(whereString, parameters); return this; }
+        /// <summary>Each condition names a column and a value; they are joined with AND.</summary>
+        public ISugarQueryable<T> Where(List<IConditionalModel> conditionalModels)
+        {
+            foreach (var model in conditionalModels.Cast<ConditionalModel>())
+            {
+                if (model.ConditionalType != ConditionalType.Equal) throw new NotSupportedException("SqlSugar stand-in: condition " + model.ConditionalType);
+                Builder.Wheres.Add("([" + model.FieldName + "] = " + Builder.AddParameter(model.FieldValue) + ")");
+            }
+            return this;
+        }
+
         public ISugarQueryable<T> WhereIF(bool isWhere, Expression<Func<T, bool>> expression) => isWhere ? Where(expression) : this;
         public ISugarQueryable<T> WhereIF(bool isWhere, string whereString, object parameters = null) => isWhere ? Where(whereString, parameters) : this;
         public ISugarQueryable<T> OrderBy(string orderByFields) { if (!string.IsNullOrWhiteSpace(orderByFields)) Builder.OrderBys.Add(orderByFields); return this; }
@@ -136,6 +147,14 @@ namespace SqlSugar
         public List<T> ToList() => Ado.SqlQuery<T>(Builder.ToSql(), Builder.Parameters.ToArray());
         public Task<List<T>> ToListAsync() => Task.Run(ToList);
         public T[] ToArray() => ToList().ToArray();
+        /// <summary>Reads two expressions per row: the key (as text) and its value.</summary>
+        public Dictionary<string, V> ToDictionary<V>(Expression<Func<T, object>> key, Expression<Func<T, object>> value)
+        {
+            var select = Builder.Translator(key).Sql(key.Body) + " AS [Key], " + Builder.Translator(value).Sql(value.Body) + " AS [Value]";
+            var rows = Ado.GetDataTable(Builder.ToSql(select), Builder.Parameters.ToArray());
+            return rows.Rows.Cast<DataRow>().ToDictionary(r => Convert.ToString(r["Key"]), r => DataReaderMapper.ConvertValue<V>(r["Value"]));
+        }
+
         public DataTable ToDataTable() => Ado.GetDataTable(Builder.ToSql(), Builder.Parameters.ToArray());
         public string ToSqlString() => UtilMethods.GetSqlString(DbType.SqlServer, Builder.ToSql(), Builder.Parameters.ToArray());
 
