@@ -1,20 +1,14 @@
 using Ac.IBusiness;
 using Ac.IBusiness.Accounting;
 using Ac.IBusiness.S3Service;
-using Ac.IBusiness.S3Service.Query;
-using Ac.Model.Common;
 using Ac.Model.Enum;
 using Ac.Model.Enum.Report;
 using Ac.Model.QueryParams.Accounting;
-using Ac.Model.QueryParams.Basic;
 using Ac.Model.Report;
 using Ac.Model.S3.Enum;
 using Ac.Web.Core;
-using Galbenia.JalviTecS.Extensioins;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using S3.Sdk.ForAc;
-using S3.Sdk.ForAc.UiModel;
 using System.Collections.Generic;
 
 namespace Ac.Web.Ui.Pages.Accounting

@@ -19,7 +19,6 @@ using Ac.IBusiness.Accounting;
 using Ac.Business.Core.Bill;
 using Ac.IBusiness.Cashier.Business;
 using Ac.Web.Core.Selecter;
-using Galbenia.Ioc;
 using Ac.Model.Accounting;
 using Ac.Business.Core.Sys;
 using S3.Sdk.ForAc.Response;

@@ -5,6 +5,7 @@ using System.Linq;
 using Galbenia;
 using Galbenia.Web.Script;
 using Ac.Core.Cache;
+using Galbenia.Web.Ajax;
 
 namespace Ac.Web.Ui.Pages.Accounting
 {

@@ -1,25 +1,16 @@
-using Ac.Core.Extension;
-using Ac.Core.Models;
 using Ac.IBusiness.Accounting;
 using Ac.Model;
-using Ac.Model.Account;
 using Ac.Model.Accounting;
-using Ac.Model.Accounting.EasyReport;
 using Ac.Model.Accounting.VoucherCreate;
-using Ac.Model.Empower;
 using Ac.Model.Enum;
 using Ac.Model.Enum.Report;
 using Ac.Model.QueryParams;
 using Ac.Model.QueryParams.Accounting;
-using Ac.Model.Report.Accounting;
-using Ac.Model.Report.Helper;
-using Ac.Model.Report.ViewParam;
 using Ac.Web.Core;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.Controllers;
 using SqlSugar;
-using SqlSugar.Extensions;
 using System.Collections.Generic;
 
 

@@ -1,8 +1,5 @@
-using Ac.Core.Extension;
 using Ac.Model.Accounting;
 using Ac.Model.QueryParams.Accounting;
-using Ac.Model.System.User;
-using Ac.Model.Systems;
 using Ac.IBusiness.Accounting;
 using Galbenia.Web.Script;
 using System;

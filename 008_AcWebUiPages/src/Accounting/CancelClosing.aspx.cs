@@ -5,7 +5,6 @@ using Ac.Core.Cache;
 using Ac.IBusiness.Accounting;
 using Ac.Model;
 using Ac.Model.Cache;
-using Ac.Model.QueryParams.System;
 using Ac.Web.Core;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;

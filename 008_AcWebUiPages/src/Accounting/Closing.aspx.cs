@@ -1,13 +1,10 @@
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Ac.Core;
 using Ac.Core.Cache;
 using Ac.IBusiness.Accounting;
 using Ac.Model;
 using Ac.Model.Cache;
 using Ac.Model.QueryParams;
-using Ac.Model.QueryParams.System;
 using Ac.Web.Core;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;

@@ -1,12 +1,10 @@
 using Ac.IBusiness.BasicSet.BaseInfo;
 using Ac.Model;
-using Ac.Model.BasicSet.BaseInfo;
 using System.Linq;
 using Ac.Model.Enum;
 using Ac.Model.S3;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using S3.Sdk.ForAc;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

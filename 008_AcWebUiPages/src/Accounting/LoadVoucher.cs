@@ -1,4 +1,5 @@
 using Galbenia.Web.Script;
+using Galbenia.Web.Ajax;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

@@ -1,4 +1,3 @@
-using Ac.Business.Core.LimitHelper;
 using Ac.Core.Cache;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;

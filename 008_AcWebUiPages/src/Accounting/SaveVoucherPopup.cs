@@ -1,4 +1,3 @@
-using Ac.Model.BasicSet.Accounting;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 

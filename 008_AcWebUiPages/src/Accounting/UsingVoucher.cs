@@ -1,8 +1,9 @@
 using Ac.IBusiness.Accounting;
-using Ac.Model.BasicSet.Accounting;
 using Galbenia.Web.Script;
 using System;
 using System.Data;
+using Galbenia.Web.Ajax;
+using Models;
 
 namespace Ac.Web.Ui.Pages.Accounting
 {

@@ -4,12 +4,8 @@ using Ac.Core;
 using Ac.Core.Cache;
 using Ac.Model.Asset;
 using Ac.Model.Enum;
-using Ac.Model.Sys;
 using Galbenia;
-using Galbenia.ORMS.Database;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Captcha;
-using Galbenia.Web.Json;
 using Galbenia.Web.Script;
 using Models;
 

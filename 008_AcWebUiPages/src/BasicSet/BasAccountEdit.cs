@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Galbenia.Web.Ajax;
 
 namespace Ac.Web.Ui.Pages.BasicSet
 {

@@ -4,12 +4,8 @@ using Ac.Model.Asset;
 using Ac.Model.CashFlow;
 using Ac.Model.Report.Template;
 using Ac.Web.Core.Selecter;
-using Galbenia.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Ac.Models;
-using Galbenia.Utility;
-using S3.Sdk.ForAc;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -17,6 +13,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using Ac.Model.Cashier;
 using Ac.Model.Cashier.Bill;
+using Models;
 
 namespace Ac.Web.Ui.Pages.BasicSet
 {

@@ -1,12 +1,9 @@
 using Models;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.Script.Serialization;
 using System.Collections.Generic;
 using System.Data;
 using Galbenia.Web;
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using Ac.Model.QueryParams.BaseInfo;

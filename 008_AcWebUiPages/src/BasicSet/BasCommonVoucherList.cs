@@ -2,11 +2,8 @@ using System;
 using Models;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.Script.Serialization;
 using System.Data;
 using Galbenia.Web;
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 

@@ -5,10 +5,8 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Galbenia.Web.Script;
-using Galbenia.Web.MetaData;
 using Galbenia.Web.Ajax;
 using Galbenia.Web;
-using S3.Sdk.ForAc;
 using Models;
 
 using Ac.Web.Core;
@@ -18,18 +16,11 @@ using Ac.Model.Cashier;
 namespace Ac.Web.Ui.Pages.BasicSet
 {
     using Ac.Business.Core.Bill;
-    using Ac.Business.Core.BizExec;
-    using Ac.Business.Core.Storage;
     using Ac.Core.Cache;
-    using Ac.Core.Log;
-    using Ac.Core.Mapping;
     using Ac.Core.Session;
-    using Ac.Core.Utils;
-    using Ac.IBusiness.BasBusiness;
     using Ac.Model;
     using Ac.Model.BasicSet;
     using Galbenia.Web.Script;
-    using S3.Sdk.ForAc;
 
     [NeedLogin]
     public class BasPeriodSet : Page

@@ -2,10 +2,7 @@ using System;
 using Models;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.Script.Serialization;
 using Galbenia.Web;
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 

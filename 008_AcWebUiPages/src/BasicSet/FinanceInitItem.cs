@@ -8,12 +8,8 @@ using Galbenia.Web.Ajax;
 namespace Ac.Web.Ui.Pages.BasicSet
 {
     using Ac.Model.BasicSet.Finance;
-    using Ac.Model.Service.BasicSet.Finance;
     using Ac.Model.Enum;
-    using Ac.Model.Entity;
     using Ac.Model.System;
-    using Ac.Model.Filter;
-    using Ac.Model.Service.BasicSet.Department;
     using Ac.Web.Core;
     using Ac.Business.Core.Bill;
     using Models;

@@ -1,12 +1,7 @@
-using Ac.Business.Core.Services.BaseInfo;
 using Ac.IBusiness.BasicSet.BaseInfo;
 using Ac.Model.System.Manage.Finance;
-using Ac.Model.Selecter;
 using Ac.Web.Core.Selecter;
-using Ac.Web.Core.Selecter.Selecter;
-using Galbenia.Extensioins.Log;
 using Galbenia.Web.Script;
-using S3.Common.Extensions;
 using SqlSugar;
 using System;
 using System.CodeDom;
@@ -16,6 +11,7 @@ using System.Data.Common;
 using System.Linq;
 using System.Web;
 using System.Web.SessionState;
+using Models;
 
 namespace Ac.Web.Ui.Pages.BasicSet
 {

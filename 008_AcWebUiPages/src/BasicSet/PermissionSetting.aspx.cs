@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Web.UI.WebControls;
 using Ac.Core.Cache;
-using Ac.IBusiness.System;
-using Ac.Model.Common;
 using Ac.Model.Enum.Permission;
 using Ac.Model.System;
 using Ac.Model.User;

@@ -1,20 +1,11 @@
-using Ac.Cache;
-using Ac.Cache.Basic;
-using Ac.Cache.Models.Basic;
 using Ac.Core;
-using Ac.Core.Business;
 using Ac.Core.Cache;
 using Ac.Model.Asset;
 using System;
 using Ac.Model.Bill;
 using Ac.Model.Enum;
-using Ac.Model.Rpt;
-using Ac.Utils.Enums;
-using Galbenia.JalviTecS.Extensioins;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Ac.Cache.Models.Asset;
-using Galbenia.JalviTecS.Extensioins.LighttableVirtual;
 using Ac.Model.Enum.Report;
 
 namespace Ac.Web.Ui.Pages.CashFlow

@@ -1,13 +1,9 @@
 using Ac.Business.Core.Bill.Voucher;
-using Ac.Cache;
-using Ac.Cache.Models.Basic;
 using Ac.Core;
 using Ac.IBusiness.Report.CashFlow;
-using Ac.Model.DataSource.Bill;
 using Ac.Model.Enum;
 using Ac.Model.Enum.Report;
 using Ac.Web.Core;
-using Galbenia.JalviTecS.Extensioins;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 

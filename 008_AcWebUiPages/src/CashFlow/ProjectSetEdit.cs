@@ -11,6 +11,7 @@ using SqlSugar;
 using Ac.Business.Core.Bill;
 using System.Linq;
 using Ac.Model.CashFlow;
+using Galbenia.Web.Ajax;
 
 namespace Ac.Web.Ui.Pages.CashFlow
 {

@@ -3,15 +3,12 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Ac.Model;
 using Ac.Model.Enum.Report;
-using Ac.Model.Enum.Accounting;
-using Ac.Model.General;
 using Ac.Model.Report;
 using Ac.Model.System;
 using Ac.Model.System.Print;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Core;
 using Ac.IBusiness.Report.Ledger;
-using Ac.IBusiness.System.Print;
 using Ac.Web.Core;
 using SqlSugar;
 namespace Ac.Web.Ui.Pages.Report

@@ -4,13 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Ac.Model;
-using Ac.Model.Enum.Accounting;
 using Ac.Model.Enum.Report;
 using Ac.Model.System;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Core;
 using Ac.IBusiness.Report.Ledger;
-using Ac.Model.General;
 using Ac.Model.Report;
 
 namespace Ac.Web.Ui.Pages.Report

@@ -7,16 +7,13 @@ using System.Collections.Generic;
 using System.Data;
 using Ac.Core;
 using Ac.Model;
-using Ac.Model.Enum.Accounting;
 using Ac.Model.Enum.Report;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;
 using Ac.Model.System.Print;
 using Ac.IBusiness.Report.Ledger;
-using Ac.IBusiness.System.Print;
 using Ac.Web.Core;
 using Models;
-using Ac.Model.General;
 using SqlSugar;
 namespace Ac.Web.Ui.Pages.Report
 {

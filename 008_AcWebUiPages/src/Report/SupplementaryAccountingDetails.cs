@@ -1,5 +1,6 @@
 using Galbenia.Web.Script;
 using Ac.Web.Core;
+using Galbenia.Web.Ajax;
 
 namespace Ac.Web.Ui.Pages.Report
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Web;
-using Ac.Core.Permission;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model.Enum.Report;
 using Ac.Model.QueryParams.Accounting;
@@ -9,7 +8,6 @@ using Ac.Model.Report;
 using Ac.Web.Core;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using S3.Sdk.ForAc.Helper;
 
 namespace Ac.Web.Ui.Pages.Report
 {

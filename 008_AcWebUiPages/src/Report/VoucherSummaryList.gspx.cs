@@ -6,15 +6,12 @@ using System;
 using Ac.Core;
 using Ac.Model;
 using Ac.Model.Enum.Report;
-using Ac.Model.Enum.Accounting;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;
 using Ac.Model.System.Print;
 using Ac.IBusiness.Report.Ledger;
-using Ac.IBusiness.System.Print;
 using Ac.Web.Core;
 using Models;
-using Ac.Model.General;
 using QueryScheme = Galbenia.Data.Model.QueryScheme;
 using SqlSugar;
 namespace Ac.Web.Ui.Pages.Report

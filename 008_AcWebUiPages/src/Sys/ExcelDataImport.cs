@@ -1,6 +1,4 @@
 using Ac.Core;
-using Ac.Core.Core;
-using Ac.Core.Extension;
 using Ac.Core.Session;
 using Ac.Core.Tools.Npoi;
 using Ac.IBusiness.Import;

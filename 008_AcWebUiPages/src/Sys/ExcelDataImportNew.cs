@@ -1,15 +1,10 @@
-using Ac.Core.Extension;
 using Ac.Core.Session;
-using Ac.Core.Signature;
 using Ac.Core.Tools.Npoi;
 using Ac.IBusiness.Import;
 using Ac.Model;
 using Ac.Model.Enum;
 using Ac.Model.System.Excel;
 using Ac.Model.System.ExcelNew;
-using Ac.Model.System.Operations;
-using Ac.Model.System.User;
-using Ac.Web.Core.Session;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.Controllers;

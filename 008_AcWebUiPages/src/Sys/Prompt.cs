@@ -3,8 +3,6 @@ using System.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Ac.Business.Core.Extension;
-using Ac.Business.Core.Service;
-using Ac.IBusiness.System;
 using Ac.Model;
 using Ac.Model.Enum;
 using Ac.Model.Enum.Report;
@@ -15,12 +13,7 @@ using Galbenia.Web.Extensions;
 using Ac.Model.Report;
 using Ac.Web.Core.Service;
 using Galbenia;
-using Ac.Report.Model;
 using Ac.Core;
-using Galbenia.Ioc;
-using Galbenia.JalviTecS.Extensioins;
-using Galbenia.Utility;
-using Galbenia.Utility.Db;
 using SqlSugar;
 
 namespace Ac.Web.Ui.Pages.Sys

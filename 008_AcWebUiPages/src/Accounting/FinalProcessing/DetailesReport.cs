@@ -3,13 +3,9 @@ using Ac.Model.QueryParams.Accounting;
 using Galbenia;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Cache;
 using Galbenia.Web.Extensions;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.DataSource;
 using SqlSugar;
-using Galbenia.Web.ProTable;
-using Ac.Web.Ui.Models;
 using System.Collections.Generic;
 using System.Web;
 

@@ -5,7 +5,6 @@ using Ac.IBusiness.Accounting.FinalProcessing;
 using System;
 using System.Data;
 using System.Web;
-using Galbenia.Web.Script.DataSource;
 using Galbenia;
 using SqlSugar;
 

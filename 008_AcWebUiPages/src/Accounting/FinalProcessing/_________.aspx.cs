@@ -4,7 +4,6 @@ using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;
 using Ac.Web.Core;
 using Galbenia;
-using Galbenia.StringExtensioins;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Extensions;
 using Galbenia.Web.Script;

@@ -1,12 +1,10 @@
 using Ac.IBusiness.Accounting.IntelligentTransfer;
 using Ac.Model.Accounting.IntelligentTransfer;
 using Ac.Web.Core;
-using Ac.Web.Ui.Models;
 using Galbenia;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.DataSource;
 using SqlSugar;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Ac.Model.Asset;
 using Ac.Model.Enum.Report;
 using Ac.Web.Core;
-using Ac.Web.Ui.Service.Input;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System;

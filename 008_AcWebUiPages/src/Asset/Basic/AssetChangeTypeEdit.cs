@@ -1,10 +1,10 @@
 using Ac.Business.Core.Extension;
 using Ac.IBusiness.Asset.Basic;
 using Ac.Model.Asset;
-using Ac.Web.Core.WebConfigModel;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System;
+using Tallenex.Model.Asset;
 
 namespace Ac.Web.Ui.Pages.Asset.Basic
 {

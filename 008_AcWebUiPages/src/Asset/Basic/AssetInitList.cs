@@ -1,7 +1,6 @@
 using System;
 using Ac.Business.Core.Bill;//账套服务类
 using Ac.Model.Enum.Report; //账套报表方案
-using Ac.Model.BasicData.Period; //DTO结果返回类型
 
 namespace Ac.Web.Ui.Pages.Asset.Basic
 {

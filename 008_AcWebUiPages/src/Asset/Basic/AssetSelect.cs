@@ -3,19 +3,16 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
     using Ac.Model.Asset;
     using Ac.Model.QueryParams.Asset;
     using Ac.Model.S3.Enum;
-    using Ac.Web.Ui.Pages.Asset.Basic.Mns;
     using Galbenia.Web.Ajax;
     using Galbenia.Web.Script;
     using System;
     using System.Linq;
     using SqlSugar;
     using Ac.IBusiness;
-    using S3.Sdk.ForAc;
     using System.Linq.Expressions;
     using Ac.IBusiness.S3Service;
     using Ac.Model.QueryParams;
     using Ac.Business.Core.Extension;
-    using Ac.Model.Asset.Enum;
 
     public class AssetSelect : Page
     {

@@ -3,11 +3,10 @@ using Ac.IBusiness.S3Service;
 using Ac.Model.Asset;
 using Ac.Model.Enum;
 using Ac.Model.S3.Enum;
-using Galbenia.JalviTecS.Extensioins;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using S3.Sdk.ForAc;
 using System.Linq;
+using Tallenex.Model.Asset;
 
 namespace Ac.Web.Ui.Pages.Asset.Basic
 {

@@ -1,24 +1,16 @@
 using Ac.IBusiness;
 using Ac.IBusiness.S3Service;
 using Ac.Model.Asset;
-using Ac.Model.Common;
 using Ac.Model.Enum;
 using Ac.Model.Enum.Report;
 using Ac.Model.S3.Enum;
 using Ac.Web.Core;
-using Ac.Web.Ui.Pages.Asset.Basic.Mns;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using S3.Sdk.ForAc;
-using S3.Sdk.ForAc.UiModel;
 using SqlSugar;
 using System.Linq.Expressions;
-using Ac.IBusiness.S3Service.Query;
-using Ac.Model.Asset.Enum;
-using Ac.Model.Enum.FlowChannel;
 using Ac.Model.QueryParams.Asset;
 using Ac.Model.QueryParams;
-using Ac.Business.HelperClasss;
 using Ac.Business.Core.Extension;
 
 namespace Ac.Web.Ui.Pages.Asset.Basic

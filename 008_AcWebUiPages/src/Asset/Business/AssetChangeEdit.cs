@@ -1,25 +1,20 @@
+using Tallenex.Model.Asset;
 namespace Ac.Web.Ui.Pages.Asset.Business
 {
     using Ac.Model.Asset;
     using Ac.IBusiness.Asset.Business;
     using Ac.Model.Asset.Report;
     using Ac.Business.Core.Extension;
-    using Ac.Business.Core.Form;
     using Ac.Model.Enum.Report;
     using Ac.Model.BasicSet;
-    using Ac.Model.Entity;
     using Ac.Model.Enum;
     using Ac.Model.Enum.Asset;
-    using Ac.Model.Filter;
     using Ac.Model.QueryParams;
     using Ac.Model.QueryParams.Asset;
-    using Ac.Model.Service.BasicSet.InventoryStandard;
-    using Ac.Model.Service.BasicSet.Project;
     using Ac.Model.System;
     using Galbenia.Web.Ajax;
     using Galbenia.Web.Script;
     using Models;
-    using Ac.Model.Enum.Entitys;
     using Ac.Core;
     using Ac.Business.Core.Bill;
 

@@ -5,7 +5,6 @@ namespace Ac.Web.Ui.Pages.Asset.Business
     using System;
     using Ac.Model.Enum;
     using Ac.Model.QueryParams.Asset;
-    using Ac.Model.Enum.Entitys;
     using Ac.Core;
     using System.Data;
     using Ac.Business.Core.Extension;

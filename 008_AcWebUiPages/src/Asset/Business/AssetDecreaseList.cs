@@ -9,6 +9,7 @@ using Ac.Core.Cache;
 using Ac.Model.Asset;
 using Ac.Model.Cache;
 using Ac.Model.Enum.Report;
+using Tallenex.Model.Asset;
 
 namespace Ac.Web.Ui.Pages.Asset.Business
 {

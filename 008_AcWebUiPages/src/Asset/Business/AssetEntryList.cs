@@ -2,14 +2,13 @@ using Ac.Core.Cache;
 using Ac.IBusiness.Asset.Business;
 using Ac.IBusiness.Asset.Report;
 using Ac.Model.Asset;
-using Ac.Model.BalanceSheet;
 using Ac.Model.Enum;
 using Ac.Model.Enum.Report;
 using Ac.Web.Core;
-using Ac.Web.Ui.Service.Input;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Collections.Generic;
+using Tallenex.Model.Asset;
 
 namespace Ac.Web.Ui.Pages.Asset.Business
 {

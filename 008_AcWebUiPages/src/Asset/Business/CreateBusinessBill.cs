@@ -1,6 +1,5 @@
 using Ac.Model.Enum;
 using Ac.Model.Enum.Bill;
-using Ac.Web.Core.WebConfigModel;
 using Galbenia.Web.Script;
 
 namespace Ac.Web.Ui.Pages.Asset.Business

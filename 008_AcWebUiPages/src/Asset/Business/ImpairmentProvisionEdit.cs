@@ -3,10 +3,10 @@ using Ac.IBusiness.Asset.Basic;
 using Ac.IBusiness.Asset.Business;
 using Ac.Model.Asset;
 using Ac.Model.QueryParams;
-using Ac.Web.Core.WebConfigModel;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System;
+using Tallenex.Model.Asset;
 
 namespace Ac.Web.Ui.Pages.Asset.Business
 {

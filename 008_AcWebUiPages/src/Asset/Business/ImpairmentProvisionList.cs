@@ -2,7 +2,6 @@ using Ac.IBusiness.Asset.Business;
 using Ac.Model.Asset;
 using Ac.Model.Enum.Report;
 using Ac.Web.Core;
-using Ac.Web.Ui.Service.Input;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 

@@ -3,8 +3,6 @@ using Ac.IBusiness.Asset.Report;
 using Ac.Model.Asset.Report;
 using Ac.Model.Enum.Report;
 using Ac.Web.Core;
-using Ac.Web.Ui.Models;
-using Ac.Web.Ui.Service.Input;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Ac.Model.Asset.Report;
 using Ac.Model.Enum;
 using Ac.Model.QueryParams.Asset;
 using Ac.Business.Core.Extension;
-using Ac.Model.Enum.Entitys;
 using BizCore = Ac.Business.Core;
 using Ac.Core;
 using Ac.Model.Enum.Report;

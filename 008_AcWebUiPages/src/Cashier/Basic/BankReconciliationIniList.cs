@@ -3,16 +3,13 @@ using System.Linq;
 using Ac.Model.Cashier;
 using Galbenia.Web.Ajax;
 using Ac.Web.Ui;
-using Galbenia.OQ.Extension;
 using Ac.Web.Core;
 using Galbenia.Web.Script;
-using Galbenia.Comm.Json;
 using System.Data;
 using SqlSugar;
 using System.Web;
 using Galbenia.Web;
 using Models;
-using Galbenia.Data;
 
 namespace Ac.Web.Ui.Pages.Cashier.Basic
 {

@@ -7,7 +7,6 @@ using Ac.Core;
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using SqlSugar;
-using S3.Sdk.ForAc;
 
 namespace Ac.Web.Ui.Pages.Cashier.Basic
 {

@@ -1,14 +1,9 @@
 using Ac.Business.Core.Bill;
-using Ac.Cache;
-using Ac.Cache.Basic;
-using Ac.Cache.Models.Basic;
 using Ac.Core;
-using Ac.Core.Business;
 using Ac.Core.Cache;
 using Ac.Model.Bill;
 using Ac.Model.Cashier;
 using Ac.Model.Enum;
-using Galbenia.JalviTecS.Extensioins;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Models;

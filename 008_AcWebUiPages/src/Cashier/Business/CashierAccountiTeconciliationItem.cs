@@ -1,5 +1,4 @@
 using System;
-using Galbenia.Extenioins;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -7,9 +6,7 @@ using Ac.IBusiness.Cashier.Business;
 using Ac.Model;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
-using Ac.Model.Enum.Cashier;
 using System.Data;
-using Galbenia.Web.Data;
 using Ac.Web.Core;
 using Ac.Model.Report;
 using Ac.IBusiness.Report;

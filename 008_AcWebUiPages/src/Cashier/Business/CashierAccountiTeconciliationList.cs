@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Galbenia.Extenioins;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -9,9 +8,7 @@ using Ac.Model;
 using Ac.Web.Core;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
-using Ac.Model.Enum.Cashier;
 using System.Data;
-using Galbenia.Web.Data;
 using Ac.Model.Enum.Report;
 
 namespace Ac.Web.Ui.Pages.Cashier.Business

@@ -1,4 +1,3 @@
-using Galbenia.Extenioins;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -7,8 +6,6 @@ using Ac.Model;
 using Ac.Web.Core;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
-using Ac.Model.Enum.Cashier;
-using Galbenia.Web.Data;
 
 namespace Ac.Web.Ui.Pages.Cashier.Business
 {

@@ -1,6 +1,5 @@
 using System;
 using Galbenia.Web;
-using Galbenia.Extenioins;
 using Ac.Web.Core;
 using Ac.Model;
 using Galbenia.Web.Script;

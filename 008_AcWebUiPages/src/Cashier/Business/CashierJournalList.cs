@@ -1,5 +1,4 @@
 using System.Linq;
-using Galbenia.Extenioins;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -9,9 +8,7 @@ using Ac.Web.Core;
 using Ac.Model.Cashier;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
-using Ac.Model.Enum.Cashier;
 using System.Data;
-using Galbenia.Web.Data;
 using Models;
 using Ac.Model.Enum.Report;
 using SqlSugar;

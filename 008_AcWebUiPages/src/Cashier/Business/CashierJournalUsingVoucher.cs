@@ -1,4 +1,3 @@
-using Galbenia.Extenioins;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -7,9 +6,6 @@ using Ac.Model;
 using Ac.Web.Core;
 using Ac.Model.Cashier.Report;
 using Ac.IBusiness.Cashier.Report;
-using Ac.Model.Cashier.Report.Param;
-using Galbenia.Web.Data;
-using Galbenia.Utility;
 
 namespace Ac.Web.Ui.Pages.Cashier.Business
 {

@@ -5,12 +5,9 @@ using System.Data;
 using Ac.Model.Cashier.Report;
 using Ac.Model.Enum;
 using Ac.Web.Core;
-using Ac.Core.DapperData;
-using Ac.Core.Permission;
 using Ac.Model.QueryParams.Cashier;
 using Ac.Core;
 using Galbenia.Web.Script;
-using Ac.Core.DapperData.Global;
 using Ac.IBusiness.Cashier.Report;
 using Ac.Business.Core.Extension;
 

@@ -1,8 +1,5 @@
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model.Report.Template;
-using Ac.Model.Report.Template.ProfitStatement;
-using S3.Sdk.ForAc;
-using S3.Sdk.ForAc.DbAccess;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System.Data;
-using Ac.Core.Permission;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model.Enum.Report;
 using Ac.Model.QueryParams.Accounting;
@@ -8,9 +7,6 @@ using Ac.Model.Report.Template;
 using Ac.Web.Core;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using S3.Sdk.ForAc;
-using S3.Sdk.ForAc.DbAccess;
-using S3.Sdk.ForAc.Helper;
 
 namespace Ac.Web.Ui.Pages.Report.ProfitStatement
 {

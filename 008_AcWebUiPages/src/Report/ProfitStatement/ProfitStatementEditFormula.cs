@@ -1,14 +1,9 @@
 using Ac.Model.Report.Template;
-using S3.Sdk.ForAc;
-using S3.Sdk.ForAc.DbAccess;
-using S3.Sdk.ForAc.Forms;
-using S3.Sdk.ForAc.Helper;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Collections.Generic;
 using Ac.Model.Enum.Report;
 using Ac.IBusiness.Report.Ledger;
-using Ac.Core.Permission;
 using Ac.Business.Core.Extension;
 
 namespace Ac.Web.Ui.Pages.Report.ProfitStatement

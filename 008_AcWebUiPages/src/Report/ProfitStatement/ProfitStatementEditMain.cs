@@ -1,6 +1,4 @@
 using Ac.Model.Report.Template;
-using S3.Sdk.ForAc;
-using S3.Sdk.ForAc.DbAccess;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Collections.Generic;

@@ -2,20 +2,14 @@ using System.Linq;
 using System.Data;
 using System.Collections.Generic;
 using System.Text;
-using Ac.Core.Permission;
 using Ac.Model.Enum.Report;
 using Ac.Model.Report;
 using Ac.Model.Report.Template;
-using Ac.Model.Report.Template.ProfitStatement;
-using S3.Sdk.ForAc;
-using S3.Sdk.ForAc.Helper;
-using S3.Sdk.ForAc.DbAccess;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Web.Core;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Ac.Core.DapperData;
 using Ac.IBusiness.Report.Ledger;
 
 namespace Ac.Web.Ui.Pages.Report.ProfitStatement

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Ac.Core.Permission;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model.Enum.Report;
 using Ac.Model.QueryParams.Accounting;
@@ -9,9 +8,6 @@ using Ac.Model.Report.Template;
 using Ac.Web.Core;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using S3.Sdk.ForAc;
-using S3.Sdk.ForAc.DbAccess;
-using S3.Sdk.ForAc.Helper;
 
 namespace Ac.Web.Ui.Pages.Report.ProfitStatement
 {

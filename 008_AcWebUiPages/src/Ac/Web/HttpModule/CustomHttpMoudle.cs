@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Web;
-using System.Web.Security;
 using System.Web.SessionState;
 
 using Ac.Core;

@@ -1,13 +1,9 @@
-using Ac.Core.EmailNotification;
-using Ac.Core.Events;
 using Ac.Core.Session;
 using Ac.Model.S3;
-using Ac.Web.Core.ApplicationEvent;
 using Galbenia.Web;
 using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using System;
-using Galbenia.Timing;
 
 namespace Ac.Web.Ui
 {

@@ -1,9 +1,7 @@
 using Ac.Business.Core.Bill;
 using Ac.Core;
 using Ac.Core.Cache;
-using Ac.IBusiness.S3.Print;
 using Ac.IBusiness.User;
-using Ac.IBusiness.Widgets;
 using Ac.Model.Cache;
 using Ac.Model.S3;
 using Galbenia.Web.Script;

@@ -11,7 +11,7 @@ public class Program
 {
     public static void Main(string[] args)
     {
-        Galbenia.Web.Server.Run(args, builder =>
+        System.Server.Run(args, builder =>
         {
             builder.Services.AddSingleton<ISessionOnlineActiveFactory, DefaultSessionOnlineActiveFactory>();
         },

@@ -8,8 +8,8 @@ using Ac.Model;
 using Ac.Model.Enum;
 using Galbenia.Web.Extensions;
 using Ac.Web.Core;
-using Galbenia.Utility;
 using SqlSugar;
+using Galbenia.Web.Ajax;
 
 namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple
 {

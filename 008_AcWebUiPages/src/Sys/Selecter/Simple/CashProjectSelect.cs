@@ -2,8 +2,6 @@ using System.Linq.Expressions;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Ac.Business.Core.Extension;
-using Ac.Business.Core.Service;
-using Ac.IBusiness.System;
 using Ac.Model;
 using Ac.Model.Enum;
 using Ac.Model.Enum.Report;
@@ -14,12 +12,7 @@ using Galbenia.Web.Extensions;
 using Ac.Model.Report;
 using Ac.Web.Core.Service;
 using Galbenia;
-using Ac.Report.Model;
 using Ac.Core;
-using Galbenia.Ioc;
-using Galbenia.JalviTecS.Extensioins;
-using Galbenia.Utility;
-using Galbenia.Utility.Db;
 using SqlSugar;
 
 namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple

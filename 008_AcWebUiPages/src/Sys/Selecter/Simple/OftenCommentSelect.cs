@@ -1,5 +1,3 @@
-using Ac.Core.Extension;
-using Ac.Model.QueryParams.Common;
 using Galbenia.Web.Script;
 using System;
 using System.Data;

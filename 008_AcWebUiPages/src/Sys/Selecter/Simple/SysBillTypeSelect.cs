@@ -1,5 +1,4 @@
 using Ac.Core;
-using Ac.Core.Extension;
 using Ac.Model;
 using Ac.Model.QueryParams.Selecter;
 using Ac.Model.S3;

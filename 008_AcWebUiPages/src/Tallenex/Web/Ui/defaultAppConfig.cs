@@ -1,4 +1,3 @@
-using Galbenia.ApplicationConfig;
 using System.Web;
 
 namespace Tallenex.Web.Ui

@@ -5,7 +5,6 @@ using System.IO;
 using System.IO.MemoryMappedFiles;
 using Ac.Core;
 using Ac.Core.Session;
-using Ac.Core.Storage;
 using Ac.Model.System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;

@@ -1,8 +1,7 @@
-using Ac.Business.Core.Cache;
 using Ac.Model.S3;
 using Ac.Model.S3.Enum;
-using Galbenia.JalviTecS.Extensioins.Menus;
-using Galbenia.JalviTecS.Extensioins.PlugIn;
+using Galbenia.CalbeLix.Extensioins.Menus;
+using Galbenia.CalbeLix.Extensioins.PlugIn;
 using System;
 using System.Collections.Generic;
 using System.Data;
