@@ -42,7 +42,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
         }
 
         [WebMethod]
-        public Galbenia.Web.Ajax.ObjResult<bool> Save(Ac_Sys_Finacial_Setting par)
+        public ObjResult<bool> Save(Ac_Sys_Finacial_Setting par)
         {
             if (par.UseCashier == false || IsS1())
             {

@@ -12,7 +12,6 @@ using Ac.Model.System.Print;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Web.Core;
 using Models;
-using QueryScheme = Galbenia.Data.Model.QueryScheme;
 using SqlSugar;
 namespace Ac.Web.Ui.Pages.Report
 {

@@ -1,6 +1,7 @@
 using Galbenia.Web;
 using Galbenia.Web.Configuration;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.UI;
 using Galbenia.Web.Sessions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;

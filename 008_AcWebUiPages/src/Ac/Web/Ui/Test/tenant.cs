@@ -8,7 +8,6 @@ using Ac.Core.Session;
 using Ac.Model.System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using adminlte = Galbenia.Web.AdminLte;
 
 namespace Ac.Web.Ui.Test
 {
