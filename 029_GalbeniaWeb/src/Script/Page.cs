@@ -6,13 +6,13 @@ namespace Galbenia.Web.Script
     public abstract class Page : Controller
     {
         /// <summary>
-        /// Pages and Ajax calls marked NeedLogin run only while the session holds sessionUserKey;
-        /// other page requests are sent to loginPageUrl.
+        /// Pages and Ajax calls that need a login send the browser to loginPageUrl while the
+        /// session holds nothing under sessionUserKey.
         /// </summary>
         public static void RegisterLoginPage(string loginPageUrl, string sessionUserKey)
         {
             Settings.LoginPageURL = loginPageUrl;
-            Settings.ILoginChecker = new SessionLoginChecker(sessionUserKey);
+            LoginPageInfo.SessionUserKey = sessionUserKey;
         }
     }
 }
