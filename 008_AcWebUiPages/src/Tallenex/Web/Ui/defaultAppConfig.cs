@@ -1,3 +1,4 @@
+using Galbenia.ApplicationConfig;
 using System.Web;
 
 namespace Tallenex.Web.Ui
