@@ -11,11 +11,12 @@ namespace System
     {
         /// <summary>
         /// 转为 DataTable：columnNames 中每个 T 的公共属性一列（按给出的顺序，没有该属性的名称略过；
-        /// 可空类型取其基础类型），每项一行，null 值为 DBNull；list 为 null 时只有列
+        /// 可空类型取其基础类型），每项一行，null 值为 DBNull；list 为 null 时只有列；不给 columnNames 时为 T 的全部公共属性
         /// </summary>
-        public static DataTable ToDataTable<T>(this List<T> list, string[] columnNames)
+        public static DataTable ToDataTable<T>(this List<T> list, string[] columnNames = null)
         {
             var table = new DataTable(typeof(T).Name);
+            columnNames = columnNames ?? typeof(T).GetProperties().Select(p => p.Name).ToArray();
             var properties = columnNames.Select(name => typeof(T).GetProperty(name)).Where(p => p != null).ToList();
             foreach (var property in properties)
                 table.Columns.Add(property.Name, Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType);
