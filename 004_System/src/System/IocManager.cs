@@ -44,22 +44,41 @@ namespace System
 
             OtherRegister();
 
-            // The first character of the SystemType name picks the edition assembly, e.g. S3
-            // loads "Ac.Business.TypeS", since only the first letter is kept.
+            // The first character of the SystemType name picks the edition services, e.g. S3
+            // takes "Ac.Business.TypeS", since only the first letter is kept.
             var type = AppSettings.AcSystemType.ToString().Substring(0, 1);
             Type[] interceptorServiceTypes = { typeof(LogInterceptor) };
-            // The service interfaces (namespace Ac.IBusiness) are compiled into this assembly.
+            // The service interfaces (Ac.IBusiness), the shared services (Ac.Business) and the
+            // edition services (Ac.Business.Type*) are all compiled into this assembly, so they
+            // are told apart by namespace.
             Assembly commonService = typeof(IocManager).Assembly;
-            // The edition assembly is registered before the shared Ac.Business assembly; with
-            // Autofac the later registration wins for a given interface.
-            Container.RegisterAssemblyTypes(commonService, Assembly.Load($"Ac.Business.Type{type}")).AsImplementedInterfaces().EnableInterfaceInterceptors().InterceptedBy(interceptorServiceTypes);
-            Container.RegisterAssemblyTypes(commonService, Assembly.Load($"Ac.Business")).AsImplementedInterfaces().EnableInterfaceInterceptors().InterceptedBy(interceptorServiceTypes);
+            // The edition services are registered before the shared ones; with Autofac the later
+            // registration wins for a given interface.
+            Container.RegisterAssemblyTypes(commonService).Where(t => BusinessEdition(t) == type).AsImplementedInterfaces().EnableInterfaceInterceptors().InterceptedBy(interceptorServiceTypes);
+            Container.RegisterAssemblyTypes(commonService).Where(t => BusinessEdition(t) == string.Empty).AsImplementedInterfaces().EnableInterfaceInterceptors().InterceptedBy(interceptorServiceTypes);
 
             // After the build the builder is dropped, and any later use of Container throws a
             // NullReferenceException.
             var ret = Container.Build();
             Container = null;
             return ret;
+        }
+
+        /// <summary>
+        /// The edition letter of a business service ("S" for Ac.Business.TypeS.*), an empty
+        /// string for a shared one (Ac.Business.*, also under the Tallenex name), and null for any
+        /// other type, including the Ac.Business.Core helpers.
+        /// </summary>
+        private static string BusinessEdition(Type t)
+        {
+            var parts = (t.Namespace ?? string.Empty).Split('.');
+            if (parts.Length < 2 || (parts[0] != "Ac" && parts[0] != "Tallenex") || parts[1] != "Business")
+                return null;
+            if (parts.Length > 2 && parts[2] == "Core")
+                return null;
+            if (parts.Length > 2 && parts[2].StartsWith("Type"))
+                return parts[2].Substring(4);
+            return string.Empty;
         }
 
         public static T Resolve<T>() where T : class
