@@ -85,21 +85,21 @@ namespace Ac.Web.Ui.Pages.Accounting
         [Obsolete("改为批量更新", true)]
         public ObjResult<bool> UpdateStatus(VoucherOperation operation, long id)
         {
-            bool isNotPermit = operation == VoucherOperation.错误 && !UserPermission.Limit_Voucher_Error ||
-                               operation == VoucherOperation.反错误后 && !UserPermission.Limit_Voucher_Error_Cancel ||
-                               operation == VoucherOperation.作废 && !UserPermission.Limit_Voucher_Discard ||
-                               operation == VoucherOperation.反作废 && !UserPermission.Limit_Voucher_Discard_Cancel ||
-                               operation == VoucherOperation.审核 && !UserPermission.Limit_Voucher_Audit ||
-                               operation == VoucherOperation.反审核 && !UserPermission.Limit_Voucher_Audit_Reverse ||
-                               operation == VoucherOperation.签字 && !UserPermission.Limit_Voucher_Sign ||
-                               operation == VoucherOperation.取消签字 && !UserPermission.Limit_Voucher_Sign_Cancel ||
-                               operation == VoucherOperation.记账 && !UserPermission.Limit_Voucher_Book ||
-                               operation == VoucherOperation.反记账 && !UserPermission.Limit_Voucher_Book_Reverse ||
-                               operation == VoucherOperation.红冲 && !UserPermission.Limit_Voucher_Red;
+            bool isNotPermit = operation == VoucherOperation.Error && !UserPermission.Limit_Voucher_Error ||
+                               operation == VoucherOperation.ErrorCancel && !UserPermission.Limit_Voucher_Error_Cancel ||
+                               operation == VoucherOperation.Discard && !UserPermission.Limit_Voucher_Discard ||
+                               operation == VoucherOperation.DiscardCancel && !UserPermission.Limit_Voucher_Discard_Cancel ||
+                               operation == VoucherOperation.Reviewed && !UserPermission.Limit_Voucher_Audit ||
+                               operation == VoucherOperation.ReviewedCancel && !UserPermission.Limit_Voucher_Audit_Reverse ||
+                               operation == VoucherOperation.Sign && !UserPermission.Limit_Voucher_Sign ||
+                               operation == VoucherOperation.SignCancel && !UserPermission.Limit_Voucher_Sign_Cancel ||
+                               operation == VoucherOperation.Book && !UserPermission.Limit_Voucher_Book ||
+                               operation == VoucherOperation.BookCancel && !UserPermission.Limit_Voucher_Book_Reverse ||
+                               operation == VoucherOperation.Red && !UserPermission.Limit_Voucher_Red;
             if (isNotPermit) return this.NoPermissionResult<bool>();
 
             string message = string.Empty;
-            if (operation == VoucherOperation.记账 || operation == VoucherOperation.反记账 || operation == VoucherOperation.红冲)
+            if (operation == VoucherOperation.Book || operation == VoucherOperation.BookCancel || operation == VoucherOperation.Red)
             {
                 //记账反记账红冲操作加上总账期间判断
                 message = new VoucherService().BookOrRed(operation, id);
@@ -121,17 +121,17 @@ namespace Ac.Web.Ui.Pages.Accounting
         [WebMethod]
         public ObjResult<List<string>> BatchUpdateStatus(VoucherOperation operation, List<AccountingVoucherListBatchParsms> list)
         {
-            bool isNotPermit = operation == VoucherOperation.错误 && !UserPermission.Limit_Voucher_Error ||
-                               operation == VoucherOperation.反错误后 && !UserPermission.Limit_Voucher_Error_Cancel ||
-                               operation == VoucherOperation.作废 && !UserPermission.Limit_Voucher_Discard ||
-                               operation == VoucherOperation.反作废 && !UserPermission.Limit_Voucher_Discard_Cancel ||
-                               operation == VoucherOperation.审核 && !UserPermission.Limit_Voucher_Audit ||
-                               operation == VoucherOperation.反审核 && !UserPermission.Limit_Voucher_Audit_Reverse ||
-                               operation == VoucherOperation.签字 && !UserPermission.Limit_Voucher_Sign ||
-                               operation == VoucherOperation.取消签字 && !UserPermission.Limit_Voucher_Sign_Cancel ||
-                               operation == VoucherOperation.记账 && !UserPermission.Limit_Voucher_Book ||
-                               operation == VoucherOperation.反记账 && !UserPermission.Limit_Voucher_Book_Reverse ||
-                               operation == VoucherOperation.红冲 && !UserPermission.Limit_Voucher_Red;
+            bool isNotPermit = operation == VoucherOperation.Error && !UserPermission.Limit_Voucher_Error ||
+                               operation == VoucherOperation.ErrorCancel && !UserPermission.Limit_Voucher_Error_Cancel ||
+                               operation == VoucherOperation.Discard && !UserPermission.Limit_Voucher_Discard ||
+                               operation == VoucherOperation.DiscardCancel && !UserPermission.Limit_Voucher_Discard_Cancel ||
+                               operation == VoucherOperation.Reviewed && !UserPermission.Limit_Voucher_Audit ||
+                               operation == VoucherOperation.ReviewedCancel && !UserPermission.Limit_Voucher_Audit_Reverse ||
+                               operation == VoucherOperation.Sign && !UserPermission.Limit_Voucher_Sign ||
+                               operation == VoucherOperation.SignCancel && !UserPermission.Limit_Voucher_Sign_Cancel ||
+                               operation == VoucherOperation.Book && !UserPermission.Limit_Voucher_Book ||
+                               operation == VoucherOperation.BookCancel && !UserPermission.Limit_Voucher_Book_Reverse ||
+                               operation == VoucherOperation.Red && !UserPermission.Limit_Voucher_Red;
             if (isNotPermit)
             {
                 return new ObjResult<List<string>>(-1, null, "无权限进行该操作！");
@@ -141,7 +141,7 @@ namespace Ac.Web.Ui.Pages.Accounting
             result.data = new List<string>();
 
             bool isBook = false;
-            if (operation == VoucherOperation.记账 || operation == VoucherOperation.反记账 || operation == VoucherOperation.红冲)
+            if (operation == VoucherOperation.Book || operation == VoucherOperation.BookCancel || operation == VoucherOperation.Red)
             {
                 if (!PeriodService.IsAccountOpening(LoginUserInfo.Sid))
                 {
@@ -163,7 +163,7 @@ namespace Ac.Web.Ui.Pages.Accounting
                 }
                 else //操作成功且是签字或取消签字操作 进行出纳签字处理
                 {
-                    if (operation == VoucherOperation.签字 || operation == VoucherOperation.取消签字)
+                    if (operation == VoucherOperation.Sign || operation == VoucherOperation.SignCancel)
                     {
                         CustomTry.Execute(() => { cashierService.SignatureProcessing(item.Id, operation); });
                     }

@@ -32,7 +32,7 @@ namespace Ac.Web.Ui.Pages.Accounting
                 return ObjResult<bool>.Error("总账未开账，不能执行该操作");
             }
 
-            return IocManager.Resolve<IVoucherBillService>().Batching(VoucherOperation.Account);
+            return IocManager.Resolve<IVoucherBillService>().Batching(VoucherOperation.Book);
         }
     }
 }

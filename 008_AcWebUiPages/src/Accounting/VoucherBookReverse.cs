@@ -33,7 +33,7 @@ namespace Ac.Web.Ui.Pages.Accounting
 
             }
 
-            return IocManager.Resolve<IVoucherBillService>().Batching(VoucherOperation.ReversalAccount);
+            return IocManager.Resolve<IVoucherBillService>().Batching(VoucherOperation.BookCancel);
         }
     }
 }

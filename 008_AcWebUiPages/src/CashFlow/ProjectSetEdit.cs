@@ -24,7 +24,7 @@ namespace Ac.Web.Ui.Pages.CashFlow
         {
             base.Initialize();
             Ac_Report_Cash_Project_Index_Dto obj = new Ac_Report_Cash_Project_Index_Dto();
-            if(pageParams.OperationType == OperationType.Modify || pageParams.OperationType == OperationType.Copy)
+            if(pageParams.OperationType == OperationType.Modify || pageParams.OperationType == OperationType.CopyAdd)
             {
                 obj = DbManger.Queryable<Ac_Report_Cash_Project_Index_Db>().First(p => p.Id == pageParams.Id)
                .Mapping<Ac_Report_Cash_Project_Index_Dto>();
@@ -66,7 +66,7 @@ namespace Ac.Web.Ui.Pages.CashFlow
             var limit = false;
             var Titles = new string[] {"","空白新增","复制新增","修改"};
 
-            if (pageParams.OperationType == OperationType.New || pageParams.OperationType == OperationType.Copy)
+            if (pageParams.OperationType == OperationType.NewAdd || pageParams.OperationType == OperationType.CopyAdd)
             {
                 limit = UserPermission.Limit_Flow_Project_Set_Add;
             }

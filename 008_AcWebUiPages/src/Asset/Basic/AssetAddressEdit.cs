@@ -18,26 +18,26 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
             Ac_Bas_Asset_Address_Dto model = new Ac_Bas_Asset_Address_Dto();
 
             // 复制新增、修改
-            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Copy
-                || pageParams.OperationType == Ac.Model.Enum.OperationType.Update)
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.CopyAdd
+                || pageParams.OperationType == Ac.Model.Enum.OperationType.Modify)
             {
                 model = DbManger.Queryable<Ac_Bas_Asset_Address_Db>().First(p => p.Id == pageParams.Id).Mapping<Ac_Bas_Asset_Address_Dto>();
             }
 
             // 如果不是修改用户编码 需要自动递增  复制新增时会把数据来源的编码带到pageParams.UserCode上
-            if (pageParams.OperationType != Ac.Model.Enum.OperationType.Update && !pageParams.UserCode.IsNullOrEmpty())
+            if (pageParams.OperationType != Ac.Model.Enum.OperationType.Modify && !pageParams.UserCode.IsNullOrEmpty())
             {
                 model.UserCode = pageParams.UserCode.EndAddOne();
             }
 
             Context["obj"] = model;
             bool limit = false;
-            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Add
-                 || pageParams.OperationType == Ac.Model.Enum.OperationType.Copy)
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.NewAdd
+                 || pageParams.OperationType == Ac.Model.Enum.OperationType.CopyAdd)
             {
                 limit = UserPermission.Limit_AssetAddress_Add;
             }
-            else if (pageParams.OperationType == Ac.Model.Enum.OperationType.Update)
+            else if (pageParams.OperationType == Ac.Model.Enum.OperationType.Modify)
             {
                 limit = UserPermission.Limit_AssetAddress_Update;
             }

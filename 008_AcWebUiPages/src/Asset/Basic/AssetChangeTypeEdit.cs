@@ -19,8 +19,8 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
             Ac_Bas_Asset_Change_Type_Dto model = new Ac_Bas_Asset_Change_Type_Dto();
 
             // 复制新增、修改
-            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Copy
-                || pageParams.OperationType == Ac.Model.Enum.OperationType.Update)
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.CopyAdd
+                || pageParams.OperationType == Ac.Model.Enum.OperationType.Modify)
             {
                 model = DbManger.Queryable<Ac_Bas_Asset_Change_Type_Db>().First(p => p.Id == pageParams.Id).Mapping<Ac_Bas_Asset_Change_Type_Dto>();
                 model.SetFullName(p => p.ChangeAid, p => p.ChangeAFullName, BasType.AccountCode);
@@ -29,12 +29,12 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
             }
 
             // 如果不是修改用户编码 需要自动递增  复制新增时会把数据来源的编码带到pageParams.UserCode上
-            if (pageParams.OperationType != Ac.Model.Enum.OperationType.Update && !pageParams.UserCode.IsNullOrEmpty())
+            if (pageParams.OperationType != Ac.Model.Enum.OperationType.Modify && !pageParams.UserCode.IsNullOrEmpty())
             {
                 model.UserCode = pageParams.UserCode.EndAddOne();
             }
 
-            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Add)
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.NewAdd)
             {
                 model.ChangeType = true;
             }
@@ -43,12 +43,12 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
 
             Context["obj"] = model;
             bool limit = false;
-            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Add
-                 || pageParams.OperationType == Ac.Model.Enum.OperationType.Copy)
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.NewAdd
+                 || pageParams.OperationType == Ac.Model.Enum.OperationType.CopyAdd)
             {
                 limit = UserPermission.Limit_AssetChangeType_Add;
             }
-            else if (pageParams.OperationType == Ac.Model.Enum.OperationType.Update)
+            else if (pageParams.OperationType == Ac.Model.Enum.OperationType.Modify)
             {
                 limit = UserPermission.Limit_AssetChangeType_Update;
             }

@@ -17,23 +17,23 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
             base.Initialize();
             //根据用例添加或修改Page.Context中的参数
             var obj = new Ac_Bas_Asset_State_Dto();
-            if (pageParams.OperationType == OperationType.Edit || pageParams.OperationType == OperationType.Copy)
+            if (pageParams.OperationType == OperationType.Modify || pageParams.OperationType == OperationType.CopyAdd)
             {
                 obj = DbManger.Queryable<Ac_Bas_Asset_State_Db>().First(p => p.Id == pageParams.Id).Mapping<Ac_Bas_Asset_State_Dto>();
             }
 
-            if (pageParams.OperationType != OperationType.Edit && !pageParams.UserCode.IsNullOrEmpty())
+            if (pageParams.OperationType != OperationType.Modify && !pageParams.UserCode.IsNullOrEmpty())
             {
                 obj.UserCode = pageParams.UserCode.EndAddOne();
             }
             Context["obj"] = obj;
 
             var permission = false;
-            if (pageParams.OperationType == OperationType.Add || pageParams.OperationType == OperationType.Copy)
+            if (pageParams.OperationType == OperationType.NewAdd || pageParams.OperationType == OperationType.CopyAdd)
             {
                 permission = UserPermission.Limit_AssetState_Add;
             }
-            else if (pageParams.OperationType == OperationType.Edit)
+            else if (pageParams.OperationType == OperationType.Modify)
             {
                 permission = UserPermission.Limit_AssetState_Update;
             }

@@ -32,7 +32,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         private void PageBinding()
         {
             Ac_Bill_Asset_Change_Dto data = new Ac_Bill_Asset_Change_Dto();
-            if (pageParams.OperationType == OperationType.Add)
+            if (pageParams.OperationType == OperationType.NewAdd)
             {
                 data = GetAddBindData(pageParams).data;
             }

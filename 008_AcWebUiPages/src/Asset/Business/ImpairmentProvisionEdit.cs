@@ -26,7 +26,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         {
             Ac_Bill_Asset_Impairment_Provision_Dto model = new Ac_Bill_Asset_Impairment_Provision_Dto();
 
-            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Add)
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.NewAdd)
             {
                 model = GetAddBindData().data;
             }

@@ -26,7 +26,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Business
         {
             var canChange = true;
             Ac_Bill_Cashier_Account_Dto model = null;
-            if (pageParams.OperationType == OperationType.Add)
+            if (pageParams.OperationType == OperationType.NewAdd)
             {
                 if (pageParams.Caid != 0)
                 {
