@@ -8,7 +8,7 @@ namespace Ac.IBusiness.BasicSet.BaseInfo
         /// <summary>
         /// Returns the first match; the two-type form queries T1 and returns T2.
         /// </summary>
-        T GetFirst<T>(Expression<Func<T, bool>> expression);
-        T2 GetFirst<T1, T2>(Expression<Func<T1, bool>> expression);
+        T GetFirst<T>(Expression<Func<T, bool>> expression) where T : class, new();
+        T2 GetFirst<T1, T2>(Expression<Func<T1, bool>> expression) where T1 : class, new();
     }
 }

@@ -2,8 +2,8 @@ using System;
 using Models;
 using System.Linq;
 using System.Linq.Expressions;
-using Tallenex.Model.System.Excel;
-using Tallenex.Model.System.Excel.Entity;
+using Ac.Model.System.Excel;
+using Ac.Model.System.Excel.Entity;
 
 namespace Tallenex.Business.Import
 {

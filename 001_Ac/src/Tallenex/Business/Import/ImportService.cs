@@ -1,17 +1,10 @@
-using Tallenex.Business.FixedAsset;
-using Tallenex.Business.Generate;
-using Tallenex.Business.Import.Base;
-using Tallenex.Core.Extension;
 using Tallenex.Model;
-using Tallenex.Model.Enum;
-using Tallenex.Model.Import;
-using Tallenex.Model.System.Excel;
-using Tallenex.Model.System.Excel.Interface;
-using Tallenex.Model.System.File;
 using System;
 using System.Collections.Generic;
-using Tallenex.IBusiness.Import;
 using Tallenex.Business.Import.Special;
+using Ac.IBusiness.Import;
+using Ac.Model.Enum;
+using Ac.Model.System.Excel;
 
 namespace Tallenex.Business.Import
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
-using Tallenex.Business.ImportNew.Base;
-using Tallenex.IBusiness.Import;
-using Tallenex.Model.Enum;
-using Tallenex.Model.System;
-using Tallenex.Model.System.Excel;
-using Tallenex.Model.System.ExcelNew;
+using Ac.IBusiness.Import;
+using Ac.Model.Enum;
+using Ac.Model.System.ExcelNew;
 
 namespace Tallenex.Business.ImportNew
 {
@@ -46,8 +43,8 @@ namespace Tallenex.Business.ImportNew
             // other types these stay unset.
             if (new[] { ExcelImportType.Voucher }.Contains(importType))
             {
-                par.AcConfig = Tallenex.Core.Cache.CacheFinancialParameterSetting.Data;
-                par.DigitConfig = Tallenex.Core.Cache.CacheDigit.Data;
+                par.AcConfig = Ac.Core.Cache.CacheFinancialParameterSetting.Data;
+                par.DigitConfig = Ac.Core.Cache.CacheDigit.Data;
             }
             return par;
         }

@@ -1,8 +1,8 @@
-using Tallenex.IBusiness.Sys;
-using Tallenex.Model.BaseInfo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ac.IBusiness.Sys;
+using Ac.Model.BaseInfo;
 
 namespace Tallenex.Business.Sys
 {

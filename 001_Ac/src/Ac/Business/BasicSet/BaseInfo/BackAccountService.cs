@@ -3,16 +3,8 @@ using Ac.IBusiness.BasicSet.BaseInfo;
 using System.Linq;
 using Ac.Core.Session;
 using Ac.Core;
-using Ac.Model.BasicSet.BaseInfo.Input;
-using Ac.Model.Enum.BasicSet;
-using Ac.Model.Database;
 using Ac.Core.Cache;
-using Ac.Core.Extension;
 using Ac.Model.Enum;
-using Ac.Core.Tools;
-using Ac.Model.Database.Full.BasicSet.BaseInfo;
-using Ac.Model.Database.Full.Sys;
-using Ac.Model.BasicSet.BaseInfo;
 namespace Ac.Business.BasicSet.BaseInfo
 {
     public class BackAccountService : IBackAccountService

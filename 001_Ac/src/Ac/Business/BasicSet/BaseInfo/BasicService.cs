@@ -2,11 +2,8 @@ using System;
 using System.Linq.Expressions;
 
 using Ac.Model;
-using Ac.Model.Search;
-using Ac.Model.BasicSet.BaseInfo;
 
 using Ac.IBusiness.BasicSet.BaseInfo;
-using Ac.Model.Enum.Search;
 
 namespace Ac.Business.BasicSet.BaseInfo
 {

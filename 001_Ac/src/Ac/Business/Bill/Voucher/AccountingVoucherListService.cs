@@ -9,8 +9,6 @@ using System.Linq;
 using Ac;
 using Ac.Business.Core.Bill.Voucher;
 using Ac.Business.Core.Extension;
-using Ac.Core.Tools;
-using Ac.Core.Tools.Print;
 using Ac.Model.Accounting;
 using Ac.Model.BaseInfo;
 using Ac.Model.System;

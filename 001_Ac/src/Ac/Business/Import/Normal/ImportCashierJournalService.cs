@@ -1,4 +1,3 @@
-using Ac.Busines.Core.Cashier;
 using Ac.Business.Core;
 using Ac.Business.Core.Bill;
 using Ac.Core.Cache;

@@ -1,5 +1,4 @@
 using Ac.Core.Cache;
-using Ac.Core.Utils;
 using Ac.IBusiness.Import;
 using Ac.Model;
 using Ac.Model.System.Excel;

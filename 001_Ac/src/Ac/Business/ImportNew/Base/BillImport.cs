@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Ac.Core.Tools;
 using Ac.IBusiness.Import;
 using Ac.Model.System.Excel;
 using Ac.Model.System.ExcelNew;

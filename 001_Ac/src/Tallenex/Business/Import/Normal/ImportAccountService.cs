@@ -1,9 +1,7 @@
-using Tallenex.IBusiness.BasicSet.BaseInfo;
-using Tallenex.Model.Extensions;
-using Tallenex.Model.System.Excel;
-using Tallenex.Model.System.Excel.Entity;
 using System;
 using System.Linq;
+using Ac.Model.System.Excel;
+using Ac.Model.System.Excel.Entity;
 
 namespace Tallenex.Business.Import.Normal
 {
@@ -11,7 +9,7 @@ namespace Tallenex.Business.Import.Normal
     /// Validates one spreadsheet row of the chart of accounts and inserts it as a new account under
     /// account set 2; returns null on success or a message for the first failed check.
     /// </summary>
-    public class ImportAccountService : IBusiness.Import.ImportBase
+    public class ImportAccountService : Ac.IBusiness.Import.ImportBase
     {
         private Ac_Bas_Account_Import_Dto excelData;
         private Models.Ac_Bas_Account_Db dbModel = new Models.Ac_Bas_Account_Db();
@@ -41,9 +39,9 @@ namespace Tallenex.Business.Import.Normal
 
                 // Refuse a child under a parent already at the configured maximum depth, so the
                 // new level never exceeds AccountLevel.
-                if (dbParent.Leveal >= Tallenex.Core.Cache.CacheFinancialParameterSetting.Data.AccountLevel)
+                if (dbParent.Leveal >= Ac.Core.Cache.CacheFinancialParameterSetting.Data.AccountLevel)
                 {
-                    return string.Format("系统科目次级为{0}级，不能进行子级的科目建立", Tallenex.Core.Cache.CacheFinancialParameterSetting.Data.AccountLevel);
+                    return string.Format("系统科目次级为{0}级，不能进行子级的科目建立", Ac.Core.Cache.CacheFinancialParameterSetting.Data.AccountLevel);
                 }
                 dbModel.Leveal = dbParent.Leveal + 1;
             }
@@ -64,7 +62,7 @@ namespace Tallenex.Business.Import.Normal
             }
             // The digit count for this level is read from the parameter "NumberLength" plus the
             // level number, e.g. "NumberLength2" for level 2, defaulting to 1.
-            var length = Tallenex.Core.Cache.CacheFinancialParameterSetting.Data.GetPropertyValue("NumberLength" + dbModel.Leveal, 1);
+            var length = Ac.Core.Cache.CacheFinancialParameterSetting.Data.GetPropertyValue("NumberLength" + dbModel.Leveal, 1);
             // The code must be the parent's code followed by exactly `length` digits, e.g. parent
             // "1001" with length 2 accepts "100101" but not "10011".
             var regularExpression = "^" + (dbParent?.UserCode ?? string.Empty) + "\\d{" + length + "}$";
@@ -79,9 +77,9 @@ namespace Tallenex.Business.Import.Normal
                     return "请使父类编号继承+该级长度规则填写科目编号";
                 }
             }
-            if (dbParent?.Leveal >=  Tallenex.Core.Cache.CacheFinancialParameterSetting.Data.AccountLevel)
+            if (dbParent?.Leveal >=  Ac.Core.Cache.CacheFinancialParameterSetting.Data.AccountLevel)
             {
-                return string.Format("系统科目次级为{0}级，不能进行子级的科目建立", Tallenex.Core.Cache.CacheFinancialParameterSetting.Data.AccountLevel);
+                return string.Format("系统科目次级为{0}级，不能进行子级的科目建立", Ac.Core.Cache.CacheFinancialParameterSetting.Data.AccountLevel);
             }
             // The uniqueness check spans every account set, not only set 2.
             if (DbManger.Queryable<Models.Ac_Bas_Account_Db>().Any(p => p.UserCode == tmpValue))
@@ -387,7 +385,7 @@ namespace Tallenex.Business.Import.Normal
         /// <summary>
         /// Keeps the current row; Import reads it, so this must run first.
         /// </summary>
-        public override void Initialization(ImportExportBase currentData, Model.Enum.ExcelImportType importType)
+        public override void Initialization(ImportExportBase currentData, Ac.Model.Enum.ExcelImportType importType)
         {
             excelData = (Ac_Bas_Account_Import_Dto)currentData;
         }

@@ -1,12 +1,8 @@
-using Tallenex.IBusiness.Asset.Basic;
-using Tallenex.IBusiness.Tools.Asset;
 using Tallenex.Model.Asset;
-using Tallenex.Model.Enum;
-using Tallenex.Model.Enum.Asset;
-using Tallenex.Model.Extensions;
-using Tallenex.Model.System.Excel;
-using Tallenex.Model.System.Excel.Entity;
 using System;
+using Ac.Model.Enum;
+using Ac.Model.System.Excel;
+using Ac.Model.System.Excel.Entity;
 
 namespace Tallenex.Business.Import.Normal
 {
@@ -14,7 +10,7 @@ namespace Tallenex.Business.Import.Normal
     /// Imports one fixed-asset row: SimpleVerification checks the row and builds the edit dto, and
     /// Import saves that dto.
     /// </summary>
-    public class ImportAssetService : Tallenex.IBusiness.Import.ImportBase
+    public class ImportAssetService : Ac.IBusiness.Import.ImportBase
     {
         private Ac_Bas_Asset_Import_Dto excelData;
         private Ac_Bas_Asset_Edit_Dto dto;

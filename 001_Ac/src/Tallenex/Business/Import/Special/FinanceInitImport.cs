@@ -1,17 +1,14 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Tallenex.IBusiness.Import;
-using Tallenex.Model.Enum;
-using Tallenex.Model.System.Excel;
-using Tallenex.Model.System.Excel.Entity;
+using Ac.Model.System.Excel;
 
 namespace Tallenex.Business.Import.Special
 {
     /// <summary>
     /// 财务初始化导入
     /// </summary>
-    public class FinanceInitImport : Base.BaseImport
+    public class FinanceInitImport : Ac.Business.Import.Base.BaseImport
     {
         public FinanceInitImport()
         {

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tallenex.Business.Import;
-using Tallenex.Model.System.Excel.Entity;
 using Models;
+using Ac.Model.System.Excel.Entity;
 
 namespace Tallenex.Business.Import.Utilities
 {

@@ -1,18 +1,14 @@
-using Tallenex.Business.Core.Bill;
 using Tallenex.Business.Import;
 using Tallenex.Business.Import.Utilities;
-using Tallenex.Core.Cache;
-using Tallenex.IBusiness.Bill;
-using Tallenex.IBusiness.Import;
-using Tallenex.Model.Enum.Bill;
-using Tallenex.Model.System.Excel;
-using Tallenex.Model.System.ExcelNew;
-using Tallenex.Model.System.ExcelNew.Entity;
 using Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Ac.IBusiness.Import;
+using Ac.Model.System.Excel;
+using Ac.Model.System.ExcelNew;
+using Ac.Model.System.ExcelNew.Entity;
 
 namespace Tallenex.Business.ImportNew.Bill
 {

@@ -1,4 +1,4 @@
-using Tallenex.IBusiness.Tools.Asset;
+using Ac.IBusiness.Tools.Asset;
 
 namespace Tallenex.Business.Tools.Asset
 {

@@ -57,7 +57,7 @@ namespace Tallenex.Business.Tools.Asset
                 date = period.FbeginData;
             }
             // 折旧年
-            var period_year = Tallenex.Core.Cache.CachePeriod.GetData(sid);
+            var period_year = Ac.Core.Cache.CachePeriod.GetData(sid);
             // Months from the start date to the current cached period, both counted. Example:
             // start January, current March of the same year gives 3.
             int num = ((period_year.FYear - date.Year) * 12) + period_year.FMonth + 1 - date.Month;

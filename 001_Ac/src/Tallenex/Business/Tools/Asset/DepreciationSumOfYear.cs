@@ -60,7 +60,7 @@ namespace Tallenex.Business.Tools.Asset
                         }
                         par.PostingDate = period.FbeginData;
                     }
-                    var period_year = Tallenex.Core.Cache.CachePeriod.GetData(sid);
+                    var period_year = Ac.Core.Cache.CachePeriod.GetData(sid);
                     // Counts months from the start to the current period, both included. Example:
                     // start January, current March gives 3.
                     num = ((period_year.FYear - par.PostingDate.Year) * 12) + period_year.FMonth + 1 - par.PostingDate.Month;

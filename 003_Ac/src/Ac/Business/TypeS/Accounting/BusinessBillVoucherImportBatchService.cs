@@ -5,7 +5,6 @@ using Ac.Business.Core;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;
 using Ac.Model.Accounting.VoucherCreate;
-using Ac.Model.Dto;
 using Ac.Model.Enum.Voucher;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Business.TypeS.Accounting.VoucherCreate;

@@ -7,25 +7,14 @@ using Ac.IBusiness.Accounting;
 using Ac.Model;
 using Ac.Model.Accounting;
 using Ac.Model.Bill;
-using Ac.Model.Bill.QueryList;
 using Ac.Model.Enum.Bill;
-using Ac.Model.Enum.Cache;
-using Ac.Model.Filter;
 using Models;
 using SqlSugar;
 using Ac.Business.Core.Bill;
 using System.Data;
 using Ac.Business.Core.Extension;
-using S3.Sdk.ForAc.Context;
-using Ac.Model.Bill.QueryParam;
-using Ac.Model.SqlGen.Accounting;
 using Ac.Model.Cache;
-using Ac.Model.Enum.Account;
-using Ac.Business.Core.Bill.S3;
-using Ac.Business.Core.Bill.Sys.AnonymousFilter;
-using Ac.Business.Core.Bill.UserFilter;
 using Ac.Business.Core;
-using Ac.Business.Core.Bill.VoucherTemplate;
 namespace Ac.Business.TypeS.Accounting
 {
     /// <summary>

@@ -2,7 +2,6 @@ using Ac.Business.Core;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;
 using Ac.Model.Enum.Voucher;
-using Ac.Model.Family;
 using Ac.Model.QueryParams.Accounting;
 using Models;
 using SqlSugar;
@@ -10,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ac.Core.Session;
-using S3.Sdk.Extension;
 
 namespace Ac.Business.TypeS.Accounting
 {

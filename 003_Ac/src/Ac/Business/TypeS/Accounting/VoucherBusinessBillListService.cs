@@ -3,7 +3,6 @@ using SqlSugar;
 using System.Collections.Generic;
 using System.Text;
 using Ac.Model.Accounting;
-using Ac.Model.Filter;
 using Ac.Business.Core.Extension;
 using Ac.Model.Bill;
 using Ac.IBusiness.Accounting;

@@ -1,6 +1,5 @@
 using Ac.IBusiness.BasicSet;
 using Ac.Model.QueryParams.BaseInfo;
-using Ac.Model.QueryViews.Bill;
 using Models;
 using System.Collections.Generic;
 using System.Linq;

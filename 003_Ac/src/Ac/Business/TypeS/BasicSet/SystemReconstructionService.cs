@@ -1,12 +1,6 @@
 using System.Linq;
-using Ac.Core.Bussiness;
 using Ac.IBusiness.BasicSet;
 using Ac.Model.QueryParams;
-using Ac.Model.ResultData;
-using Ac.Core.Utility.CommonTools;
-using Ac.Core.Bussiness.BasicSetInit;
-using Ac.IBusiness.BillBasicSet.Voucher;
-using Ac.Model.ParameterSet;
 using Ac.Model.Asset;
 using Ac.Core.Cache;
 using Models;

@@ -6,10 +6,8 @@ using System.Linq.Expressions;
 
 using SqlSugar;
 
-using Ac.Core.Common;
 using Ac.Model.Asset;
 using Ac.IBusiness.CashFlow;
-using Ac.Core.BaseDb;
 using Ac.Core.Cache;
 using Ac.Business.Core.Extension;
 using Models;

@@ -1,7 +1,6 @@
 using Ac.Business.Core.Bill;
 using Ac.Business.Core.Extension;
 using Ac.Core.Cache;
-using Ac.Core.SysConfig;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;
 using Ac.Model.Bill;
@@ -9,7 +8,6 @@ using Ac.Model.Cache;
 using Ac.Model.Enum.Bill;
 using Ac.Model.FinanceProcess;
 using Models;
-using S3.Sdk.ForAc;
 using SqlSugar;
 using System;
 using System.Linq;

@@ -1,13 +1,11 @@
-using Tallenex.Core.Cache;
-using Tallenex.Model.Cashier;
-using Tallenex.Model.Cashier.Bill;
-using Tallenex.Model.QueryParams.BaseInfo;
 using Flee.PublicTypes;
 using Models;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ac.Model.Cashier;
+using Ac.Model.QueryParams.BaseInfo;
 
 namespace Tallenex.Business.TypeS.BasicSet
 {

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Tallenex.IBusiness.Config;
 using Tallenex.Model;
-using Tallenex.Model.S3;
-using Tallenex.Model.System;
+using Ac.IBusiness.Config;
+using Ac.Model.System;
 
 namespace Tallenex.Business.TypeS.Config
 {

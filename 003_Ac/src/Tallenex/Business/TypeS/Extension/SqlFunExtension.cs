@@ -15,7 +15,7 @@ namespace Tallenex.Business.TypeS.Extension
                 isFilteringId ? "ID" : "TypeId",
                 (string.IsNullOrEmpty(baseInfoTypeId) ? String.Empty : baseInfoTypeId.Replace("'", "''")),
                 (int)type, userId <= 0
-                                ? Tallenex.Model.User.LoginUserInfo.UserID.ToString()
+                                ? System.LoginUserInfo.UserID.ToString()
                                 : userId.ToString());
         }
 
@@ -31,7 +31,7 @@ namespace Tallenex.Business.TypeS.Extension
                 (string.IsNullOrEmpty(baseInfoTypeId) ? String.Empty : baseInfoTypeId.Replace("'", "''")),
                 (int)type,
                 userId <= 0
-                    ? Tallenex.Model.User.LoginUserInfo.UserID.ToString()
+                    ? System.LoginUserInfo.UserID.ToString()
                     : userId.ToString(),
                 queryAsZero ? " union select 0 " : String.Empty);
         }

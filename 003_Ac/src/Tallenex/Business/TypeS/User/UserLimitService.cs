@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using Tallenex.IBusiness.User;
-using Tallenex.Model.User;
-using Tallenex.Model.Enum.Permission;
+using Ac.IBusiness.User;
 
 namespace Tallenex.Business.TypeS.User
 {

@@ -1,15 +1,11 @@
 using Ac.Business.Core.Bill.Voucher;
 using Ac.Model.Accounting.VoucherCreate;
-using Ac.Model.Enum.Master;
 using Ac.Model.Enum.Voucher;
-using S3.Sdk.Tools;
 using Models;
-using S3.Sdk.Extension;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using S3.Sdk.Log;
 using Ac.Model.System;
 using Ac.Core.Session;
 using Ac.Business.Core.Bill;

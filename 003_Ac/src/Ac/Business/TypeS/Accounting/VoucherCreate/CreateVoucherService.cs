@@ -3,23 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using Ac.IBusiness;
 using Ac.IBusiness.Accounting;
-using Ac.Model.Accounting.VocuherModel;
-using Ac.Model.Data.DbModel;
-using Ac.Model.Enum.Upload;
 using Ac.Model.Accounting.VoucherCreate;
 using Ac.Model.Enum.Voucher;
 using Ac.Model.System;
 using Models;
-using Models.System;
 using Ac.IBusiness.BasicSet.BaseInfo;
 using Ac.IBusiness.Sys;
 using Ac.Model.Bill;
-using Ac.Model.Data;
-using Ac.Model.System.DbModel;
 using Ac.IBusiness.BasicSet;
-using Ac.IBusiness.Business.CostCenter;
-using Ac.Model.Enum.General;
-using Ac.IBusiness.Sys.ExchangeProcedure;
 using Ac.Business.Core.Bill;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate

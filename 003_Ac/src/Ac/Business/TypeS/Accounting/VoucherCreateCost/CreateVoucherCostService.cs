@@ -1,7 +1,3 @@
-using Ac.Business.TypeS.Accounting.VoucherCreateCost.Buy;
-using Ac.Business.TypeS.Accounting.VoucherCreateCost.Produce;
-using Ac.Business.TypeS.Accounting.VoucherCreateCost.Sale;
-using Ac.Business.TypeS.Accounting.VoucherCreateCost.Stock;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost.Vip;
 using Ac.Business.Core.Bill;
 using Ac.IBusiness.Accounting;

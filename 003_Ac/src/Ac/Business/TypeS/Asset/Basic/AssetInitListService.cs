@@ -1,16 +1,13 @@
-using Ac.Business.TypeS.Extension;
 using Ac.IBusiness.Asset.Basic;
 using Ac.Model.Asset;
 using Ac.Model.Enum.Asset;
 using Ac.Model.Enum.Bill;
 using Ac.Model.QueryParams.Asset;
 using Models;
-using S3.Extension;
-using S3.Model.S3.Enum;
-using S3.Sugar.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Tallenex.Model.Asset;
 
 namespace Ac.Business.TypeS.Asset.Basic
 {

@@ -2,20 +2,16 @@ using Ac.Business.Core.Extension;
 using Ac.IBusiness.Asset.Basic;
 using Ac.IBusiness.Tools.Asset;
 using Ac.Model.Asset;
-using Ac.Model.Asset.Param;
 using Ac.Model.Enum.Asset;
 using Ac.Model.Enum.Bill;
-using Ac.Model.S3.BaseInfo;
 using AccountModel = Models.Ac_Bas_Account_Db;
 
 using Models;
-using S3.BaseInfo;
-using S3.Extension;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ac.Business.TypeS.Extension;
+using Tallenex.Model.Asset;
 
 namespace Ac.Business.TypeS.Asset.Basic
 {

@@ -10,8 +10,6 @@ using Ac.Model.System;
 using Ac.Core.Cache;
 using Ac.Model.Enum.Bill;
 using Models;
-using S3.Extension;
-using S3.Logging;
 using SqlSugar;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using Ac.Business.Core.Bill;
 using Ac.Business.Core.Extension;
-using Ac.Business.TypeS.Extension;
 using Ac.Core.Cache;
-using Ac.Core.Controller;
 using Ac.IBusiness.Asset.Report;
 using Ac.Model;
 using Ac.Model.Asset;
@@ -10,7 +8,6 @@ using Ac.Model.Asset.Report;
 using Ac.Model.Enum.Asset;
 using Ac.Model.QueryParams.Asset;
 using Ac.Model.S3.Enum;
-using Ac.Model.S3.SugarDb;
 using Models;
 using System;
 using System.Collections.Generic;

@@ -1,14 +1,12 @@
 using Ac.Business.Core.Bill;
 using Ac.Business.Core.Extension;
 using Ac.Core.Cache;
-using Ac.Core.Controller;
 using Ac.IBusiness.Asset.Report;
 using Ac.Model;
 using Ac.Model.Asset;
 using Ac.Model.Asset.Report;
 using Ac.Model.QueryParams.Asset;
 using Ac.Model.S3;
-using Ac.Model.S3.SugarDb;
 using System.Collections.Generic;
 using System.Linq;
 

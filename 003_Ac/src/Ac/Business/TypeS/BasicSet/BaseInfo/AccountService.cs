@@ -4,14 +4,8 @@ using System.Text;
 using Ac.Core;
 using Ac.Core.Cache;
 using Ac.IBusiness.BasicSet.BaseInfo;
-using Ac.Model.ParameterSet;
-using Ac.Model.Report.Dtos;
-using Ac.Model.ResultData;
 using Ac.Model.System;
-using Ac.Model.System.Manage.BaseInfo;
 using Models;
-using Ac.Core.Bussiness.BasicSetInit;
-using Ac.Model.OtherMacro;
 using System.Collections.Generic;
 
 namespace Ac.Business.TypeS.BasicSet.BaseInfo

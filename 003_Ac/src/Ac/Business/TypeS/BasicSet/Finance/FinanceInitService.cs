@@ -1,5 +1,4 @@
 using Ac.IBusiness.BasicSet.Finance;
-using Ac.Model.ResultData;
 using Ac.Model.System.Manage.Finance;
 using Models;
 using System.Collections.Generic;

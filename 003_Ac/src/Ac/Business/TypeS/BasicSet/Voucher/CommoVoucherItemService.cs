@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ac.Core;
 using Ac.IBusiness.BasicSet.Voucher;
-using Ac.Model.ResultData;
 using Ac.Model.QueryParams.BaseInfo;
 using Ac.Business.Core.Bill.Voucher;
 

@@ -8,14 +8,9 @@ using Ac.Model.QueryParams.Cashier;
 using Ac.Model.Cashier;
 using Models;
 
-using S3.Sdk.ForAc;
 using System.Web;
 using System.Data;
 using Ac.Core;
-using Ac.Model.QueryParams.Bas;
-using Ac.Model.Bas;
-using Ac.Model.Business_ProcessMap_Bank;
-using Ac.Model.Bank;
 
 namespace Ac.Business.TypeS.Cashier.Business
 {

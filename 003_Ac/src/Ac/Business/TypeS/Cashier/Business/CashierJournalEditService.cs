@@ -2,7 +2,6 @@ using Ac.Core.Cache;
 using Ac.IBusiness.Cashier.Business;
 using Ac.Model.Cashier;
 using Ac.Model.Cashier.Bill;
-using Id;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,8 +1,5 @@
 using Ac.Business.Core.Bill;
-using Ac.Core.Extension;
-using Ac.IBusiness.Base.Bill;
 using Ac.Model.Bill;
-using Ac.Model.Bill.Dto.Base;
 using Ac.Model.Cashier;
 using Ac.Model.Cashier.Bill;
 using Ac.Model.Cashier.Report;

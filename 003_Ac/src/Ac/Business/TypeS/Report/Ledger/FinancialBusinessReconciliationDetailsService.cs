@@ -3,7 +3,6 @@ using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;
 using Models;
 using System.Data;
-using System.DbManger;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {

@@ -5,9 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Ac.Business.Core.Bill;
 using Ac.Business.Core.Extension;
-using Ac.Business.TypeS.Extension;
 using Ac.Core.Cache;
-using Ac.Core.Tools.Print;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model;
 using Ac.Model.Enum.Report;
@@ -17,10 +15,8 @@ using Ac.Model.Report;
 using Ac.Model.Report.Init;
 using Ac.Model.S3.Enum;
 using Ac.Model.System.Print;
-using Ac.Model.VilidationList;
 using Flee.PublicTypes;
 using Models;
-using S3.Sdk.ForAc;
 using SqlSugar;
 
 namespace Ac.Business.TypeS.Report.Ledger

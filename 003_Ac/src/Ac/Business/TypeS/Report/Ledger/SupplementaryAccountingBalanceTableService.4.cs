@@ -3,12 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Ac.Model.Core;
 using Ac.Model.Report;
-using Ac.Model.Report.Query;
-using Ac.Model.Bas.Query;
 using SqlSugar;
-using Ac.Core.Common;
 using Models;
 namespace Ac.Business.TypeS.Report.Ledger
 {

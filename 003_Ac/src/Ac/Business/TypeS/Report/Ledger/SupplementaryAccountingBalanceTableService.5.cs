@@ -1,8 +1,4 @@
-using Ac.Core.Utility;
-using Ac.Model.Common;
-using Ac.Model.Db;
 using Ac.Model.Report;
-using Ac.Model.Search;
 using Ac.Model.S3;
 using System;
 using System.Collections;

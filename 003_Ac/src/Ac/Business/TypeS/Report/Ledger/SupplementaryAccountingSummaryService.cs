@@ -1,5 +1,4 @@
 using Ac.Core.Cache;
-using Ac.Model.QueryParams.Reporting;
 using Ac.Core;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model.QueryParams.Accounting;

@@ -1,15 +1,13 @@
 using Ac.IBusiness.Report.Ledger;
-using S3.Extension;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Ac.Business.Core;
 using Ac.Model.QueryParams.Accounting;
-using Ac.Business.TypeS.Models;
-using Ac.Business.TypeS.Extension;
 using Ac.Model.S3.Enum;
 using System.Data.SqlClient;
+using Models;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {

@@ -1,10 +1,10 @@
-using Tallenex.Model.Accounting.VoucherCreate;
-using Tallenex.Model.Enum.Voucher;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate
 {

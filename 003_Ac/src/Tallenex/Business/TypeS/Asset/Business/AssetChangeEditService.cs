@@ -1,21 +1,10 @@
-using Tallenex.Business.Core.Bill;
-using Tallenex.Business.Core.Common;
-using Tallenex.Business.Core.Extension;
-using Tallenex.Core.Cache;
-using Tallenex.IBusiness.Asset.Business;
-using Tallenex.IBusiness.Bill;
-using Tallenex.Model.Bas;
 using Tallenex.Model.Asset;
-using Tallenex.Model.Bill;
-using Tallenex.Model.Cache;
-using Tallenex.Model.Enum.Asset;
-using Tallenex.Model.Enum.Bas;
-using Tallenex.Model.Enum.Bill;
 using Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using Ac.IBusiness.Asset.Business;
 
 namespace Tallenex.Business.TypeS.Asset.Business
 {

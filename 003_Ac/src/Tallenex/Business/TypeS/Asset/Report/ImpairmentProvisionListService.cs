@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Tallenex.IBusiness.Asset.Report;
 using Tallenex.Model;
 using Models;
 using Tallenex.Model.Asset;
-using Tallenex.Model.QueryParams.Asset;
-using Tallenex.Business.Core.Extension;
 using SqlSugar;
+using Ac.IBusiness.Asset.Report;
+using Ac.Model.Asset;
+using Ac.Model.QueryParams.Asset;
 
 namespace Tallenex.Business.TypeS.Asset.Report
 {

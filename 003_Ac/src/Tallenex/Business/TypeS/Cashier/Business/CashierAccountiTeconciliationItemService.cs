@@ -2,14 +2,12 @@
 
 using System;
 using System.Linq;
-using Tallenex.IBusiness.Cashier.Business;
 using System.Collections.Generic;
 using Tallenex.Model;
-using Tallenex.Model.Cashier.Bill;
-using Tallenex.Model.Cashier.Report;
-using Tallenex.Model.QueryParams.Cashier;
-using Tallenex.Business.Core.Extension;
 using Models;
+using Ac.IBusiness.Cashier.Business;
+using Ac.Model.Cashier.Report;
+using Ac.Model.QueryParams.Cashier;
 
 
 

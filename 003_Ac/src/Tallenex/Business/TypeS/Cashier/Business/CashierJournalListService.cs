@@ -1,12 +1,11 @@
-using Tallenex.Business.Core.Extension;
-using Tallenex.IBusiness.Cashier.Business;
-using Tallenex.Model.Cashier.Report;
-using Tallenex.Model.QueryParams.Cashier;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Ac.IBusiness.Cashier.Business;
+using Ac.Model.Cashier.Report;
+using Ac.Model.QueryParams.Cashier;
 
 namespace Tallenex.Business.TypeS.Cashier.Business
 {

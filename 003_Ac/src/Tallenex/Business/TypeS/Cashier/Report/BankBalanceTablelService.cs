@@ -1,13 +1,11 @@
+using Ac.IBusiness.Cashier.Report;
+using Ac.Model.Cashier.Report;
+using Ac.Model.QueryParams.Cashier;
 namespace Tallenex.Business.TypeS.Cashier.Report
 {
-    using Tallenex.IBusiness.Cashier.Report;
-    using Tallenex.Model.Cashier;
-    using Tallenex.Model.Cashier.Report;
-    using Tallenex.Model.QueryParams.Cashier;
     using Models;
     using System;
     using System.Collections.Generic;
-    using System.DbManger;
     using System.Linq;
 
     public partial class BankBalanceTablelService : IBankBalanceTablelService

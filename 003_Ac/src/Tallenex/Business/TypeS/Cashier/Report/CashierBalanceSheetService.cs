@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Data.Common;
-using Tallenex.IBusiness.Cashier.Report;
-using Tallenex.Model.QueryParams.Cashier;
-using Tallenex.Model.Cashier.Report;
-using Tallenex.IBusiness.Basic;
 using Models;
-using Tallenex.Model.Cashier;
-using Tallenex.Business.Core.Holder;
 using SqlSugar;
+using Ac.IBusiness.Cashier.Report;
+using Ac.Model.Cashier.Report;
+using Ac.Model.QueryParams.Cashier;
 using static System.DbManger;
 
 namespace Tallenex.Business.TypeS.Cashier.Report

@@ -8,15 +8,15 @@ using System.Dynamic;
 using System.Text.RegularExpressions;
 using Flee.PublicTypes;
 using SqlSugar;
-using Tallenex.IBusiness.Report.CashFlow;
-using Tallenex.Model.Report.FormulaReport;
-using Tallenex.Model.QueryParams.Accounting;
-using Tallenex.Model.Enum.Report;
-using Tallenex.Model.QueryParams.CashFlow;
-using Tallenex.Model.CashFlow;
 using Tallenex.Model.Asset;
-using Tallenex.Model.CashFlow.Report;
-using Tallenex.Model.CashFlow.Report.FlowMeterAuxiliary;
+using Ac.IBusiness.Report.CashFlow;
+using Ac.Model.CashFlow;
+using Ac.Model.CashFlow.Report;
+using Ac.Model.CashFlow.Report.FlowMeterAuxiliary;
+using Ac.Model.Enum.Report;
+using Ac.Model.QueryParams.Accounting;
+using Ac.Model.QueryParams.CashFlow;
+using Ac.Model.Report.FormulaReport;
 
 #endregion
 

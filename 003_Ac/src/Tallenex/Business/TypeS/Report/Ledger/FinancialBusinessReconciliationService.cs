@@ -1,10 +1,9 @@
-using Tallenex.Model.QueryParams.Accounting;
-using Tallenex.IBusiness.Accounting;
-using Tallenex.Model.Report;
-using Tallenex.Model.System;
 using System.Data;
-using Tallenex.Model.Report.FormulaReport;
 using Models;
+using Ac.IBusiness.Accounting;
+using Ac.Model.QueryParams.Accounting;
+using Ac.Model.Report;
+using Ac.Model.Report.FormulaReport;
 using static System.DbManger;
 
 namespace Tallenex.Business.TypeS.Report.Ledger

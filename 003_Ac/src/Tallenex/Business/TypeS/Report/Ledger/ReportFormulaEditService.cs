@@ -1,8 +1,8 @@
-using Tallenex.IBusiness.Report.Ledger;
-using Tallenex.Model.Report.Template;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ac.IBusiness.Report.Ledger;
+using Ac.Model.Report.Template;
 
 namespace Tallenex.Business.TypeS.Report.Ledger
 {

@@ -1,7 +1,5 @@
 using Ac.Business;
 using Ac.Model.Accounting.VoucherCreate;
-using System.DbManger;
-using Err;
 using Models;
 using SqlSugar;
 

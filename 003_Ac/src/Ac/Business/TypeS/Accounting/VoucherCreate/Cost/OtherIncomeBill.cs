@@ -1,6 +1,5 @@
 using Ac.Business;
 using Ac.Model.Accounting.VoucherCreate;
-using Err;
 using Models;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate.Cost

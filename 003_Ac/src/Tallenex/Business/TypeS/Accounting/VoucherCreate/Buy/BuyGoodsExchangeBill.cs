@@ -1,6 +1,6 @@
 using System.Collections.Generic;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
 
-using Tallenex.Model.Accounting.VoucherCreate;
 
 
 

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-using Tallenex.Model.Accounting.VoucherCreate;
 
 using System.Linq;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
 
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost

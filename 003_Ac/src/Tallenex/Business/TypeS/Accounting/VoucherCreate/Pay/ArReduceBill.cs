@@ -1,4 +1,3 @@
-using Tallenex.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay
 {

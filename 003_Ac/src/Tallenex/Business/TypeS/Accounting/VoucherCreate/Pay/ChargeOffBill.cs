@@ -1,6 +1,6 @@
-using Tallenex.Business.VoucherCreate;
-using Tallenex.Model.Accounting.VoucherCreate;
 using Models;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay
 {

@@ -1,5 +1,4 @@
-using Tallenex.Business.VoucherCreate;
-using Tallenex.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay
 {

@@ -1,5 +1,5 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay;
-using Tallenex.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
 {

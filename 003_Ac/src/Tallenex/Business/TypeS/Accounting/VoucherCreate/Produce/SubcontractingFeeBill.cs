@@ -1,6 +1,6 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay;
-using Tallenex.Model.Accounting.VoucherCreate;
 using System.Collections.Generic;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
 {

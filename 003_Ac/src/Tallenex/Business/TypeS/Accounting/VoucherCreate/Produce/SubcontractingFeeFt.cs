@@ -1,5 +1,5 @@
-using Tallenex.Model.Accounting.VoucherCreate;
 using System.Collections.Generic;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
 {

@@ -1,7 +1,5 @@
-using Tallenex.Business.Core;
-using Tallenex.Model.Accounting.VoucherCreate;
-using Tallenex.Model.Main;
 using Flee.PublicTypes;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale
 {

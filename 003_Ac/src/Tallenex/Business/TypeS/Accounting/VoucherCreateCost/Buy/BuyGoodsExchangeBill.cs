@@ -1,6 +1,5 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.Model.Accounting.VoucherCreate;
-using Infrastructure.Interface;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Buy
 {
     /// <summary>

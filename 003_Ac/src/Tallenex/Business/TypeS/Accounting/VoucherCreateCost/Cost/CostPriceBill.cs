@@ -1,12 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Validation;
-using Tallenex.Model.Accounting.VoucherCreate;
-using Tallenex.Model.Accounting.VoucherCreate.MasterTable.Table;
-using Tallenex.Model.Accounting.VoucherCreate.Validation;
-using Tallenex.Model.Accounting.VoucherCreate.VoucherGenerate;
-using Tallenex.Model.EnumFile.GL;
 using SqlSugar;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Cost
 {

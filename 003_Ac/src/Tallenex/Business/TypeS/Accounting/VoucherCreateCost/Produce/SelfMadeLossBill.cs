@@ -1,6 +1,6 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using System.Data.SqlClient;
-using Tallenex.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 
 using static System.ObjectMapper;
 using static System.DbManger;

@@ -1,8 +1,7 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.Model.Accounting.VoucherCreate;
-using S3.Sdk.ForAc;
 using System.Data.SqlClient;
 using System.Linq;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using static System.ObjectMapper;
 using static System.DbManger;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce

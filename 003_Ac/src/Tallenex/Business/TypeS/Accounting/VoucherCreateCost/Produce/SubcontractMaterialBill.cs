@@ -1,7 +1,6 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 
-using Infrastructure.Interface;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
 {
     /// <summary>

@@ -1,6 +1,6 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.Model.Accounting.VoucherCreate;
 using System.Data.SqlClient;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using static System.ObjectMapper;
 using static System.DbManger;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Stock

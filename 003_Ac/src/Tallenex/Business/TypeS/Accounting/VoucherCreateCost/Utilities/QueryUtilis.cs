@@ -1,6 +1,7 @@
-using Tallenex.Model.Accounting.VoucherCreate;
 using System.Collections.Generic;
 using System.Linq;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
+using Ac.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities
 {

@@ -1,12 +1,9 @@
-using Tallenex.Core.Ioc;
-using Tallenex.IBusiness.Report.Selecter.Simple;
-using Tallenex.Model.BaseInfo.LimitsScope;
-using Tallenex.Model.BaseInfo.Product;
 using Models;
 using System;
 using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
+using Ac.IBusiness.Report.Selecter.Simple;
 
 namespace Tallenex.Business.TypeS.Report.Selecter.Simple
 {
@@ -208,7 +205,7 @@ namespace Tallenex.Business.TypeS.Report.Selecter.Simple
         /// </summary>
         public dynamic FindAcItem(BaseInfoSelecterParams par)
         {
-            var simpleSelecterService = Tallenex.Core.Ioc.IocManager.Resolve<ISimpleSelecterService>();
+            var simpleSelecterService = System.IocManager.Resolve<ISimpleSelecterService>();
             DataTable dataTable = simpleSelecterService.GetAcItemData(par);
             // A single row counts as a match; no rows or several rows both return null, so an
             // ambiguous text never picks one arbitrarily.

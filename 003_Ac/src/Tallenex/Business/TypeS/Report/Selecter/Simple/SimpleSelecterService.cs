@@ -1,8 +1,5 @@
-using Tallenex.IBusiness.Report.Selecter.Simple;
 using Flee.InternalTypes;
-using Ks.Core;
 using Models;
-using S3_ZD.Common;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
@@ -10,11 +7,8 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 using System.Linq.Expressions;
-using Tallenex.Core.Extensions;
-using Tallenex.Core.Common.Call;
-using static Tallenex.IBusiness.Report.Selecter.Simple.ISimpleSelecterService;
-using Tallenex.Model.BaseInfo.LimitsScope;
-using Tallenex.IBusiness.BaseInfo.LimitsScope;
+using Ac.IBusiness.Report.Selecter.Simple;
+using static Ac.IBusiness.Report.Selecter.Simple.ISimpleSelecterService;
 namespace Tallenex.Business.TypeS.Report.Selecter.Simple
 {
     /// <summary>
