@@ -5,6 +5,7 @@ using Ac.IBusiness.Accounting.IntelligentTransfer;
 using Ac.IBusiness.Bill;
 using Ac.Model.Accounting.IntelligentTransfer;
 using Ac.Model.Bill;
+using Ac.Model.Enum.IntelligentTransfer;
 using Ac.Model.Report.FormulaReport;
 using Ac.Business.Core.Bill;
 using Ac.Business.Core.Extension;

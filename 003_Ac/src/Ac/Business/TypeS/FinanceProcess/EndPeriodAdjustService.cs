@@ -14,7 +14,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Data;
-using System.Web.UI.WebControls;
 
 
 namespace Ac.Business.TypeS.FinanceProcess

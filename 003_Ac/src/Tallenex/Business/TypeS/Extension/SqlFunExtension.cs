@@ -1,6 +1,6 @@
 using System;
 
-namespace Tallenex.Business.TypeS.Extension
+namespace Ac.Business.TypeS.Extension
 {
     public static class SqlFunExtension
     {

@@ -2,6 +2,7 @@ using Ac.IBusiness.Asset.Basic;
 using Ac.Model.Asset;
 using Ac.Model.QueryParams.Asset;
 using SqlSugar;
+using Ac.Business.TypeS.Extension;
 
 namespace Ac.Business.TypeS.Asset.Basic
 {

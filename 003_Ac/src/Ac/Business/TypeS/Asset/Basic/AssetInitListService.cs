@@ -1,3 +1,4 @@
+using Ac.Business.TypeS.Extension;
 using Ac.IBusiness.Asset.Basic;
 using Ac.Model.Asset;
 using Ac.Model.Enum.Asset;

@@ -11,6 +11,7 @@ using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ac.Business.TypeS.Extension;
 using Tallenex.Model.Asset;
 
 namespace Ac.Business.TypeS.Asset.Basic

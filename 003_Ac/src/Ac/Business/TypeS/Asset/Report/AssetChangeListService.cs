@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Ac.Business.Core.Extension;
+using Ac.Business.TypeS.Extension;
 using Tallenex.Model.Asset;
 
 namespace Ac.Business.TypeS.Asset.Report

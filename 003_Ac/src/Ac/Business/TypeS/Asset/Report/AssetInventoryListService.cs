@@ -1,5 +1,6 @@
 using Ac.Business.Core.Bill;
 using Ac.Business.Core.Extension;
+using Ac.Business.TypeS.Extension;
 using Ac.Core.Cache;
 using Ac.IBusiness.Asset.Report;
 using Ac.Model;

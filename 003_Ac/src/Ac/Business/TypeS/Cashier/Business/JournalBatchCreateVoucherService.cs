@@ -7,7 +7,6 @@ using Ac.Model.Enum.Bill;
 using Ac.Model.Enum.Voucher;
 using Models;
 using SqlSugar;
-using SqlSugar.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;

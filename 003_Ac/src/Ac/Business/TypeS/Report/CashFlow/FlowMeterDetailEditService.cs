@@ -4,6 +4,7 @@ using Ac.Model.CashFlow.Report;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using AC;
 using Models;
 using System.Linq.Expressions;
 using Ac.Model.Enum.Report;

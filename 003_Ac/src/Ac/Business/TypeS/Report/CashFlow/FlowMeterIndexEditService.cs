@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Models;
+using AC;
 using System.Linq.Expressions;
 
 namespace Ac.Business.TypeS.Report.CashFlow

@@ -10,6 +10,7 @@ using Microsoft.SqlServer.Server;
 using Ac.Model.Enum.Report;
 using Ac.Model.Enum;
 using Models;
+using Ac.Business.TypeS.Extension;
 using Ac.Model.S3.Enum;
 using Ac.Core.Cache;
 

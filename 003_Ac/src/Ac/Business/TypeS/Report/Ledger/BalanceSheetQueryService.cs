@@ -9,6 +9,7 @@ using System.Text;
 using System.Collections.Generic;
 using System.Linq;
 using Ac.Business.Core.Bill;
+using Ac.Business.TypeS.Extension;
 using Ac.Model.Report.FormulaReport;
 using Models;
 using Ac.Model.Enum.Report;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
+using Ac.Business.TypeS.Extension;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Ac.Business.Core.Bill;
+using Ac.Business.TypeS.Extension;
 using Ac.Core.Cache;
 using Ac.Model.Enum.Report;
 using Ac.Model.Report.Init;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Ac.Business.Core.Bill;
 using Ac.Business.Core.Extension;
+using Ac.Business.TypeS.Extension;
 using Ac.Core.Cache;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model;

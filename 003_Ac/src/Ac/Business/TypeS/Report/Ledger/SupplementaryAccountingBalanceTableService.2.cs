@@ -10,7 +10,6 @@ using Ac.Core;
 using System.Linq.Expressions;
 using System.Data;
 using Ac.Business.Core.Extension;
-using static Ac.Model.Report.Ledger.AccountingDetailListDto;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using Ac.Business.TypeS.Extension;
 using Ac.Core;
 using Ac.IBusiness.Report.Ledger;
 using Ac.Model.Enum.Report;

@@ -5,6 +5,7 @@ using System.Data;
 using System.Linq;
 using Ac.Business.Core;
 using Ac.Model.QueryParams.Accounting;
+using Ac.Business.TypeS.Extension;
 using Ac.Model.S3.Enum;
 using System.Data.SqlClient;
 using Models;
