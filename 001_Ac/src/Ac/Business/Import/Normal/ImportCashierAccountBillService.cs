@@ -8,6 +8,8 @@ using Ac.Model.System.Excel.Entity;
 using Models;
 using System;
 using System.Linq;
+using Ac.Sdk.S3.Service.Utils;
+using Tallenex.Business.Import;
 
 namespace Ac.Business.Import.Normal
 {

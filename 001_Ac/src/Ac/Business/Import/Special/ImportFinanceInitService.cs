@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Models;
 using Ac.Business.Core.Bill;
+using Ac.Sdk.S3.Service.Utils;
+using Tallenex.Business.Import;
 
 namespace Ac.Business.Import.Special
 {

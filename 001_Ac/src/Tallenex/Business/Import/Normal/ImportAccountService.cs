@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Ac.Model.System.Excel;
 using Ac.Model.System.Excel.Entity;
+using Ac.IBusiness.BasicSet.BaseInfo;
 
 namespace Tallenex.Business.Import.Normal
 {

@@ -3,6 +3,10 @@ using System;
 using Ac.Model.Enum;
 using Ac.Model.System.Excel;
 using Ac.Model.System.Excel.Entity;
+using Ac.IBusiness.Asset.Basic;
+using Ac.IBusiness.Tools.Asset;
+using Ac.Model.Enum.Asset;
+using Ac.Sdk.S3.Service.Utils;
 
 namespace Tallenex.Business.Import.Normal
 {

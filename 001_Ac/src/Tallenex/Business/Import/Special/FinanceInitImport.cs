@@ -2,6 +2,10 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Ac.Model.System.Excel;
+using Ac.Business.Import.Special;
+using Ac.IBusiness.Import;
+using Ac.Model.Enum;
+using Ac.Model.System.Excel.Entity;
 
 namespace Tallenex.Business.Import.Special
 {

@@ -9,6 +9,11 @@ using Ac.IBusiness.Import;
 using Ac.Model.System.Excel;
 using Ac.Model.System.ExcelNew;
 using Ac.Model.System.ExcelNew.Entity;
+using Ac.Business.Core.Bill;
+using Ac.Core.Cache;
+using Ac.IBusiness.Bill;
+using Ac.Model.Enum.Bill;
+using Ac.Sdk.S3.Service.Utils;
 
 namespace Tallenex.Business.ImportNew.Bill
 {

@@ -12,6 +12,7 @@ using Ac.Business.Core.Extension;
 using SqlSugar;
 using Ac.Business;
 using System;
+using Ac.Model.Enum.Bill;
 
 namespace Ac.Business.TypeS.Accounting
 {

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Ac.Model.Cashier;
 using Ac.Model.QueryParams.BaseInfo;
+using Ac.Core.Cache;
+using Ac.Model.Cashier.Bill;
 
 namespace Tallenex.Business.TypeS.BasicSet
 {

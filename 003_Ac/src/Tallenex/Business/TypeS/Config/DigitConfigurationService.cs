@@ -3,6 +3,7 @@ using System.Linq;
 using Tallenex.Model;
 using Ac.IBusiness.Config;
 using Ac.Model.System;
+using Ac.Model;
 
 namespace Tallenex.Business.TypeS.Config
 {

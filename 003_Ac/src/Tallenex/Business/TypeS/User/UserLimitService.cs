@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Text;
 using Ac.IBusiness.User;
+using Ac.Model.Enum.Permission;
+using Ac.Model.User;
 
 namespace Tallenex.Business.TypeS.User
 {

@@ -10,6 +10,7 @@ using Ac.Model.System;
 using Ac.Core.Session;
 using Ac.Business.Core.Bill;
 using Ac.Model.Bill;
+using Ac.Model.Enum.Bill;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate
 {

@@ -10,6 +10,8 @@ using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Stock;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
 {

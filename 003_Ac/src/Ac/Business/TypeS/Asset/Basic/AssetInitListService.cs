@@ -9,6 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tallenex.Model.Asset;
+using Ac.Business.Core.Extension;
+using Ac.Model.S3.Enum;
 
 namespace Ac.Business.TypeS.Asset.Basic
 {

@@ -14,6 +14,7 @@ using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Tallenex.Model.Asset;
 
 namespace Ac.Business.TypeS.Asset.Business
 {

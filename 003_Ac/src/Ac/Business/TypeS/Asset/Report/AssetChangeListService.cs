@@ -11,6 +11,7 @@ using System.Linq.Expressions;
 using Ac.Business.Core.Extension;
 using Ac.Business.TypeS.Extension;
 using Tallenex.Model.Asset;
+using Ac.Model.Enum.Bill;
 
 namespace Ac.Business.TypeS.Asset.Report
 {

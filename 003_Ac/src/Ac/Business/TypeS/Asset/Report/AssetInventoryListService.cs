@@ -14,6 +14,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Ac.Model.Enum.Bill;
+using Tallenex.Model.Asset;
 
 
 namespace Ac.Business.TypeS.Asset.Report

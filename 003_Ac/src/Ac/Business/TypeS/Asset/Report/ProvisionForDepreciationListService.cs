@@ -16,6 +16,7 @@ using Ac.Core.Cache;
 using Ac.IBusiness.Bill;
 using Ac.Business.Core.Bill;
 using Ac.Business.Core.Extension;
+using Tallenex.Model.Asset;
 
 namespace Ac.Business.TypeS.Asset.Report
 {

@@ -4,6 +4,7 @@ using Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ac.Business.TypeS.Sys;
 
 namespace Ac.Business.TypeS.Cashier.Business
 {

@@ -8,6 +8,7 @@ using System.Linq;
 using Models;
 using AC;
 using System.Linq.Expressions;
+using SqlSugar;
 
 namespace Ac.Business.TypeS.Report.CashFlow
 {

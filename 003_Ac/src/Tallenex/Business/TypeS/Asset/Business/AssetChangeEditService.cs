@@ -5,6 +5,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Ac.IBusiness.Asset.Business;
+using Ac.Business.Core.Bill;
+using Ac.Business.Core.Extension;
+using Ac.Core.Cache;
+using Ac.IBusiness.Bill;
+using Ac.Model.Bill;
+using Ac.Model.Cache;
+using Ac.Model.Enum.Asset;
+using Ac.Model.Enum.Bill;
 
 namespace Tallenex.Business.TypeS.Asset.Business
 {

@@ -9,6 +9,7 @@ using SqlSugar;
 using Ac.IBusiness.Asset.Report;
 using Ac.Model.Asset;
 using Ac.Model.QueryParams.Asset;
+using Ac.Business.Core.Extension;
 
 namespace Tallenex.Business.TypeS.Asset.Report
 {

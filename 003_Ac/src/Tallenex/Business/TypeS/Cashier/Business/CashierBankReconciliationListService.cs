@@ -6,6 +6,9 @@ using System.Linq.Expressions;
 using Ac.IBusiness.Cashier.Business;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
+using Ac.Business.Core.Extension;
+using Ac.Model.Cashier;
+using Ac.Model.Cashier.Bill;
 
 namespace Tallenex.Business.TypeS.Cashier.Business
 {

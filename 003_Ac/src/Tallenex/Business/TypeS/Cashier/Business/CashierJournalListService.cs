@@ -6,6 +6,7 @@ using System.Text;
 using Ac.IBusiness.Cashier.Business;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
+using Ac.Business.Core.Extension;
 
 namespace Tallenex.Business.TypeS.Cashier.Business
 {

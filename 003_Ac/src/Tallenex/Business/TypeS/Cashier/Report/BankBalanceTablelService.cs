@@ -1,6 +1,7 @@
 using Ac.IBusiness.Cashier.Report;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
+using Ac.Model.Cashier;
 namespace Tallenex.Business.TypeS.Cashier.Report
 {
     using Models;

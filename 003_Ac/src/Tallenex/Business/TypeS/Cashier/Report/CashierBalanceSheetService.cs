@@ -9,6 +9,7 @@ using Ac.IBusiness.Cashier.Report;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
 using static System.DbManger;
+using Ac.Model.Cashier;
 
 namespace Tallenex.Business.TypeS.Cashier.Report
 {

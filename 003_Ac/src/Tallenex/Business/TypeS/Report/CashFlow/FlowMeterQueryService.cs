@@ -17,6 +17,7 @@ using Ac.Model.Enum.Report;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Model.QueryParams.CashFlow;
 using Ac.Model.Report.FormulaReport;
+using Ac.Model.Asset;
 
 #endregion
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 
 

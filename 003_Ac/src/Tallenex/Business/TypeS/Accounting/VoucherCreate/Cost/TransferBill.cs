@@ -5,6 +5,7 @@ using System.Globalization;
 
 using System.Linq;
 using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost

@@ -1,5 +1,6 @@
 using Flee.PublicTypes;
 using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
 {

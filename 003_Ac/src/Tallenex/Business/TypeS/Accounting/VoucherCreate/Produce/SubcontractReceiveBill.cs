@@ -1,5 +1,6 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay;
 using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
 {

@@ -1,6 +1,7 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay;
 using System.Collections.Generic;
 using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
 {

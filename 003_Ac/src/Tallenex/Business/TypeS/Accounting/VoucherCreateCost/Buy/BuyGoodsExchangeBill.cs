@@ -1,5 +1,6 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost;
+using Ac.Model.Accounting.VoucherCreate;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Buy
 {
     /// <summary>

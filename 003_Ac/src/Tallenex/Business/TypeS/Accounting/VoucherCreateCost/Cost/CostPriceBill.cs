@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using SqlSugar;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost;
+using Ac.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Cost
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using static System.ObjectMapper;
 using static System.DbManger;
+using Ac.Model.Accounting.VoucherCreate;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
 {
 	///<summary>

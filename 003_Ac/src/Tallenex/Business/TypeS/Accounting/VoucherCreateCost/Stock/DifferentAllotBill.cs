@@ -1,5 +1,7 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost;
+using Ac.IBusiness.Sys;
+using Ac.Model.Accounting.VoucherCreate;
 
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Stock

@@ -4,6 +4,8 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using Ac.IBusiness.Report.Selecter.Simple;
+using Ac.Model.BaseInfo.LimitsScope;
+using SqlSugar;
 
 namespace Tallenex.Business.TypeS.Report.Selecter.Simple
 {
