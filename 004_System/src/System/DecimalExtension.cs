@@ -1,0 +1,41 @@
+using Ac.Core.Cache;
+using Ac.Core.Utils;
+
+namespace System
+{
+    /// <summary>
+    /// 金额、单价按当前账套的小数位数精度(CacheDigit)四舍五入
+    /// </summary>
+    public static class DecimalExtension
+    {
+        /// <summary>
+        /// 按金额精度取舍
+        /// </summary>
+        public static decimal ToTotal(this decimal value)
+        {
+            return Round(value, DigitTypeEnum.Total);
+        }
+
+        /// <summary>
+        /// 按单价精度取舍
+        /// </summary>
+        public static decimal ToPrice(this decimal value)
+        {
+            return Round(value, DigitTypeEnum.Price);
+        }
+
+        /// <summary>
+        /// 原币金额按币种 cid 的汇率折成本位币金额，再按金额精度取舍
+        /// </summary>
+        public static decimal ToTotalB(this decimal value, int cid)
+        {
+            var currency = CacheCurrency.Data.Single(p => p.cid == cid);
+            return (value * currency.rate).ToTotal();
+        }
+
+        private static decimal Round(decimal value, DigitTypeEnum type)
+        {
+            return Math.Round(value, CacheDigit.Data[type.ToString()].Digits, MidpointRounding.AwayFromZero);
+        }
+    }
+}
