@@ -1,4 +1,5 @@
 using Ac.Core.Cache;
+using Ac.Core.Utils;
 using Ac.IBusiness.Import;
 using Ac.Model;
 using Ac.Model.System.Excel;

@@ -21,22 +21,22 @@ namespace Tallenex.Business.Tools.Asset
             this.par = par;
             switch (par.DepreciationType)
             {
-                case Model.Enum.Asset.DepreciationType.NoDepreciation:
-                case Model.Enum.Asset.DepreciationType.ByQuarterCalculation:
-                case Model.Enum.Asset.DepreciationType.ByYearCalculation:
+                case Ac.Model.Enum.Asset.DepreciationType.NoDepreciation:
+                case Ac.Model.Enum.Asset.DepreciationType.None:
+                case Ac.Model.Enum.Asset.DepreciationType.ManualDepreciation:
                     throw new Exception("不支持的折旧算法");
-                case Model.Enum.Asset.DepreciationType.AverageLife:
+                case Ac.Model.Enum.Asset.DepreciationType.Average:
                     service = new DepreciationAverage();
                     break;
-                case Model.Enum.Asset.DepreciationType.ByLifeCalculation:
+                case Ac.Model.Enum.Asset.DepreciationType.Average2:
                     service = new DepreciationAverageTwo();
                     break;
-                case Model.Enum.Asset.DepreciationType.EqualLifeQuantity:
+                case Ac.Model.Enum.Asset.DepreciationType.Production:
                     throw new Exception("详见计提折旧算法");
-                case Model.Enum.Asset.DepreciationType.DoubleDeclineBalance:
+                case Ac.Model.Enum.Asset.DepreciationType.DoubleDecliningBalance:
                     throw new Exception("详见计提折旧算法");
-                case Model.Enum.Asset.DepreciationType.SummationYears:
-                    service = new DepreciationProduction();
+                case Ac.Model.Enum.Asset.DepreciationType.SumOfYear:
+                    service = new DepreciationSumOfYear();
                     break;
                 default:
                     throw new Exception("不支持的折旧算法");

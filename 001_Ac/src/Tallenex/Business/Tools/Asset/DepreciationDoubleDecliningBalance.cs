@@ -20,7 +20,7 @@ namespace Tallenex.Business.Tools.Asset
             // Example: net 10000 over 60 months (5 years) gives 10000 * 0.4 = 4000 for the year.
             decimal year_amount = par.NetValue * (2.0M / (par.UsageMonth / 12));
             int sid = LoginUserInfo.Sid;
-            DateTime startDate = Core.Bill.PeriodService.GetStartUsingPeroidInfo(sid).FbeginData;
+            DateTime startDate = Ac.Business.Core.Bill.PeriodService.GetStartUsingPeroidInfo(sid).FbeginData;
             // 开始使用日期
             DateTime date = DateTime.Now.Date;
             // Postings before the start-of-use period count from that period's start date.
@@ -30,7 +30,7 @@ namespace Tallenex.Business.Tools.Asset
             }
             else
             {
-                var periodList = Core.Bill.PeriodService.GetList(sid);
+                var periodList = Ac.Business.Core.Bill.PeriodService.GetList(sid);
                 var period = periodList.FirstOrDefault(p => p.FbeginData <= par.PostingDate && p.FEndData >= par.PostingDate);
                 if (period == null)
                 {

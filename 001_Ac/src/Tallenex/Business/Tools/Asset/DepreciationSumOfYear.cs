@@ -27,7 +27,7 @@ namespace Tallenex.Business.Tools.Asset
             if (par.CountComputeMonth <= 0)
             {
                 int sid = LoginUserInfo.Sid;
-                DateTime startDate = Core.Bill.PeriodService.GetStartUsingPeroidInfo(sid).FbeginData;
+                DateTime startDate = Ac.Business.Core.Bill.PeriodService.GetStartUsingPeroidInfo(sid).FbeginData;
                 {
                     if (par.PostingDate < startDate)
                     {
@@ -35,7 +35,7 @@ namespace Tallenex.Business.Tools.Asset
                     }
                     else
                     {
-                        var periodList = Core.Bill.PeriodService.GetList(sid);
+                        var periodList = Ac.Business.Core.Bill.PeriodService.GetList(sid);
                         var period = periodList.FirstOrDefault(p => p.FbeginData <= par.PostingDate && p.FEndData >= par.PostingDate);
                         if (period == null)
                         {
