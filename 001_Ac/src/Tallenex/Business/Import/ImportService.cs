@@ -5,6 +5,7 @@ using Tallenex.Business.Import.Special;
 using Ac.IBusiness.Import;
 using Ac.Model.Enum;
 using Ac.Model.System.Excel;
+using Ac.Business.Import.Base;
 
 namespace Tallenex.Business.Import
 {

@@ -3,6 +3,9 @@ using System.Linq;
 using Ac.IBusiness.Import;
 using Ac.Model.Enum;
 using Ac.Model.System.ExcelNew;
+using Ac.Business.ImportNew.Base;
+using Ac.Model.System;
+using Ac.Model.System.Excel;
 
 namespace Tallenex.Business.ImportNew
 {

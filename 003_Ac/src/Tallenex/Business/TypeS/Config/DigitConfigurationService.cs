@@ -4,6 +4,7 @@ using Tallenex.Model;
 using Ac.IBusiness.Config;
 using Ac.Model.System;
 using Ac.Model;
+using Ac.Model.S3;
 
 namespace Tallenex.Business.TypeS.Config
 {

@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce;
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Stock;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Buy;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Sale;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
 {

@@ -5,6 +5,7 @@ using System.Data;
 using System.Linq;
 using Ac.Business.TypeS.Accounting.VoucherCreate;
 using Ac.Model.Accounting.VoucherCreate;
+using Ac.Model.Enum.Voucher;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate
 {

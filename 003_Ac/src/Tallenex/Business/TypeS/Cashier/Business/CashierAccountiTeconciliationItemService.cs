@@ -8,6 +8,8 @@ using Models;
 using Ac.IBusiness.Cashier.Business;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
+using Ac.Model.Cashier.Bill;
+using Ac.Business.Core.Extension;
 
 
 

@@ -5,6 +5,7 @@ using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;
 using Ac.Model.Report.FormulaReport;
 using static System.DbManger;
+using Ac.Model.System;
 
 namespace Tallenex.Business.TypeS.Report.Ledger
 {

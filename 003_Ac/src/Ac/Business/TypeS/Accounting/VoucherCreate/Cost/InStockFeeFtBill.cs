@@ -2,6 +2,7 @@ using Ac.Business;
 using Ac.Model.Accounting.VoucherCreate;
 using Models;
 using SqlSugar;
+using Tallenex.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate.Cost
 {

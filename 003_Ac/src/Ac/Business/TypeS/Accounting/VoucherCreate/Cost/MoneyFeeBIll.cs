@@ -1,6 +1,7 @@
 using Ac.Business;
 using Ac.Model.Accounting.VoucherCreate;
 using Models;
+using Tallenex.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate.Cost
 {

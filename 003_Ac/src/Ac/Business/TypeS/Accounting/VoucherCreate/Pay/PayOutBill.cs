@@ -4,6 +4,7 @@ using Models;
 using SqlSugar;
 using System.Data;
 using System.Linq;
+using Tallenex.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate.Pay
 {

@@ -1,6 +1,7 @@
 using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using Ac.Model.Accounting.VoucherCreate;
 using System.Collections.Generic;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreateCost.Vip
 {

@@ -3,6 +3,7 @@ using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using SqlSugar;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Cost
 {

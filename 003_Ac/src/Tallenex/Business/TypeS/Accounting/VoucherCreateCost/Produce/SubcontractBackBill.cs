@@ -5,6 +5,7 @@ using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using static System.ObjectMapper;
 using static System.DbManger;
 using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
 {
 	///<summary>

@@ -1,6 +1,7 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
 {

@@ -2,6 +2,7 @@ using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using Ac.IBusiness.Sys;
 using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Stock

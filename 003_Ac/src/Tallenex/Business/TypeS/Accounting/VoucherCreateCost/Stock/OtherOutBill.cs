@@ -3,6 +3,8 @@ using System.Data.SqlClient;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using static System.ObjectMapper;
 using static System.DbManger;
+using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Stock
 {
 	///<summary>

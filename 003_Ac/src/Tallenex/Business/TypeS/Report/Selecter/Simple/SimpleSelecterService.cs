@@ -9,6 +9,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using Ac.IBusiness.Report.Selecter.Simple;
 using static Ac.IBusiness.Report.Selecter.Simple.ISimpleSelecterService;
+using Ac.Model.BaseInfo.LimitsScope;
 namespace Tallenex.Business.TypeS.Report.Selecter.Simple
 {
     /// <summary>
