@@ -3,6 +3,7 @@ using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;
 using Models;
 using System.Data;
+using static System.DbManger;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {

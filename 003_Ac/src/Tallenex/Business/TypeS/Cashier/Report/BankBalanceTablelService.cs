@@ -2,6 +2,7 @@ using Ac.IBusiness.Cashier.Report;
 using Ac.Model.Cashier.Report;
 using Ac.Model.QueryParams.Cashier;
 using Ac.Model.Cashier;
+using static System.DbManger;
 namespace Tallenex.Business.TypeS.Cashier.Report
 {
     using Models;

@@ -5,6 +5,7 @@ using SqlSugar;
 using System.Data;
 using System.Linq;
 using Tallenex.Business.TypeS.Accounting.VoucherCreate;
+using static System.DbManger;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate.Pay
 {
