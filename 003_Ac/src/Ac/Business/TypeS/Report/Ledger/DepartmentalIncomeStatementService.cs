@@ -377,7 +377,7 @@ namespace Ac.Business.TypeS.Report.Ledger
         private void GetDepartmentalList()
         {
             string sql = string.Format(string.Format(@" SELECT Did,FullName FROM Bas_Department WHERE {0}",
-                par.IdDepartment.PermissionFiltering("Did", Model.S3.Enum.BaseInfoType.部门, true)), new object[] { });
+                par.IdDepartment.PermissionFiltering("Did", Model.S3.Enum.BaseInfoType.Dtype, true)), new object[] { });
             dtypeList = DbManger.SqlQueryable<S3_Bas_Department_Dto>(sql).ToList();
         }
 

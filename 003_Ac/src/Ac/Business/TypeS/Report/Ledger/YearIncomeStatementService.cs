@@ -215,7 +215,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 
             if (!par.IdDepartment.IsNullOrEmpty())
             {
-                sqlWhere += $"  AND  {SqlFunExtension.PermissionFiltering(par.IdDepartment, "b.Did", BaseInfoType.Dep)}";
+                sqlWhere += $"  AND  {SqlFunExtension.PermissionFiltering(par.IdDepartment, "b.Did", BaseInfoType.Dtype)}";
             }
             if (!par.IdBtype.IsNullOrEmpty())
             {
@@ -223,7 +223,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             }
             if (!par.IdEmployee.IsNullOrEmpty())
             {
-                sqlWhere += $"  AND  {SqlFunExtension.PermissionFiltering(par.IdEmployee, "b.Eid", BaseInfoType.Employee)}";
+                sqlWhere += $"  AND  {SqlFunExtension.PermissionFiltering(par.IdEmployee, "b.Eid", BaseInfoType.Etype)}";
             }
 
             var sql = $@"SELECT  b.Aid, a.FMonth, sum( case when c.IsIncomeType = 1 then b.LoanTotal - b.BorrowTotal else b.BorrowTotal - b.LoanTotal end ) as Total

@@ -65,8 +65,8 @@ namespace Tallenex.Business.TypeS.Asset.Report
 
             // Display names are filled after ToList, outside the query, so DFullName and
             // ImpairmentEFullName are not available for filtering or sorting in the database.
-            res.SetFullName(p => p.Did, p => p.DFullName, BasType.Department);
-            res.SetFullName(p => p.ImpairmentEid, p => p.ImpairmentEFullName, BasType.Employee);
+            res.SetFullName(p => p.Did, p => p.DFullName, BasType.Dtype);
+            res.SetFullName(p => p.ImpairmentEid, p => p.ImpairmentEFullName, BasType.Etype);
 
             // The list may be empty when no provision falls in the date range or matches the code
             // or name filters.

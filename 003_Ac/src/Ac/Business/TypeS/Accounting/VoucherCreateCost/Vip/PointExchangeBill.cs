@@ -53,7 +53,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost.Vip
                 SqlText = " -detail.CostTotal"   //销售成本
             };
             // Credit uses the negated detail cost total, matching the manual rule above.
-            Utilities.QueryUtilis.ItemPtypeStockAtuoProcess(this,1, debitConfig, debitConfigs, creditConfig);
+            QueryUtilis.ItemPtypeStockAtuoProcess(this,1, debitConfig, debitConfigs, creditConfig);
         }
         #endregion
     }

@@ -37,7 +37,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
 		protected override void ItemManuaSelectionProcess1()
 		{
 			// 基础信息行配置
-			var LineConfig = Mapping<LineConfig>(templateItemsDic["140802"]);
+			var LineConfig = templateItemsDic["140802"].Mapping<LineConfig>();
 
 			// Result is the negated stock cost minus the subcontract cost for bill type 805,
 			// non-red entries, within the period. ISNULL turns an empty side into 0, so stock 100
