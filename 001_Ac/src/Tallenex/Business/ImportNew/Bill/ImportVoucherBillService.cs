@@ -1,18 +1,19 @@
-using Tallenex.Business.Core.Bill;
 using Tallenex.Business.Import;
 using Tallenex.Business.Import.Utilities;
-using Tallenex.Core.Cache;
-using Tallenex.IBusiness.Bill;
-using Tallenex.IBusiness.Import;
-using Tallenex.Model.Enum.Bill;
-using Tallenex.Model.System.Excel;
-using Tallenex.Model.System.ExcelNew;
-using Tallenex.Model.System.ExcelNew.Entity;
 using Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Ac.IBusiness.Import;
+using Ac.Model.System.Excel;
+using Ac.Model.System.ExcelNew;
+using Ac.Model.System.ExcelNew.Entity;
+using Ac.Business.Core.Bill;
+using Ac.Core.Cache;
+using Ac.IBusiness.Bill;
+using Ac.Model.Enum.Bill;
+using Ac.Sdk.S3.Service.Utils;
 
 namespace Tallenex.Business.ImportNew.Bill
 {

@@ -8,7 +8,6 @@ using Ac.Model.Bill;
 using Ac.Model.Enum.IntelligentTransfer;
 using Ac.Model.Report.FormulaReport;
 using Ac.Business.Core.Bill;
-using Ac.Business.Core.Common;
 using Ac.Business.Core.Extension;
 using Models;
 using System;

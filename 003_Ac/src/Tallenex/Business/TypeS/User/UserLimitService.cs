@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using System.Text;
-using Tallenex.IBusiness.User;
-using Tallenex.Model.User;
-using Tallenex.Model.Enum.Permission;
+using Ac.IBusiness.User;
+using Ac.Model.Enum.Permission;
+using Ac.Model.User;
 
 namespace Tallenex.Business.TypeS.User
 {

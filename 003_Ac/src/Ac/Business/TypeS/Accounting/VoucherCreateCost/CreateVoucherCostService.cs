@@ -1,7 +1,3 @@
-using Ac.Business.TypeS.Accounting.VoucherCreateCost.Buy;
-using Ac.Business.TypeS.Accounting.VoucherCreateCost.Produce;
-using Ac.Business.TypeS.Accounting.VoucherCreateCost.Sale;
-using Ac.Business.TypeS.Accounting.VoucherCreateCost.Stock;
 using Ac.Business.TypeS.Accounting.VoucherCreateCost.Vip;
 using Ac.Business.Core.Bill;
 using Ac.IBusiness.Accounting;
@@ -14,6 +10,10 @@ using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Stock;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Buy;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Sale;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
 {

@@ -5,12 +5,12 @@ using Ac.Model.Enum.Asset;
 using Ac.Model.Enum.Bill;
 using Ac.Model.QueryParams.Asset;
 using Models;
-using S3.Extension;
-using S3.Model.S3.Enum;
-using S3.Sugar.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Tallenex.Model.Asset;
+using Ac.Business.Core.Extension;
+using Ac.Model.S3.Enum;
 
 namespace Ac.Business.TypeS.Asset.Basic
 {

@@ -5,7 +5,6 @@ using Ac.Core.Cache;
 using System;
 using Ac.Model.Report.Template;
 using Ac.Model.Cache;
-using S3.Sdk.ForAc;
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;

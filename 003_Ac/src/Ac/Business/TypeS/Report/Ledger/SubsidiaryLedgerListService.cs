@@ -4,8 +4,6 @@ using Ac.Model.Print.Report;
 using Ac.Model.QueryParams.Accounting;
 using Ac.Model.Report;
 using Ac.Model.System.Print;
-using Ac.Core.Tools;
-using Ac.Core.Tools.Print;
 using Models;
 using SqlSugar;
 using System;

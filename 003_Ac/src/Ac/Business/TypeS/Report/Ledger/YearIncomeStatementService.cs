@@ -1,15 +1,14 @@
 using Ac.IBusiness.Report.Ledger;
-using S3.Extension;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Ac.Business.Core;
 using Ac.Model.QueryParams.Accounting;
-using Ac.Business.TypeS.Models;
 using Ac.Business.TypeS.Extension;
 using Ac.Model.S3.Enum;
 using System.Data.SqlClient;
+using Models;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {
@@ -216,7 +215,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 
             if (!par.IdDepartment.IsNullOrEmpty())
             {
-                sqlWhere += $"  AND  {SqlFunExtension.PermissionFiltering(par.IdDepartment, "b.Did", BaseInfoType.Dep)}";
+                sqlWhere += $"  AND  {SqlFunExtension.PermissionFiltering(par.IdDepartment, "b.Did", BaseInfoType.Dtype)}";
             }
             if (!par.IdBtype.IsNullOrEmpty())
             {
@@ -224,7 +223,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             }
             if (!par.IdEmployee.IsNullOrEmpty())
             {
-                sqlWhere += $"  AND  {SqlFunExtension.PermissionFiltering(par.IdEmployee, "b.Eid", BaseInfoType.Employee)}";
+                sqlWhere += $"  AND  {SqlFunExtension.PermissionFiltering(par.IdEmployee, "b.Eid", BaseInfoType.Etype)}";
             }
 
             var sql = $@"SELECT  b.Aid, a.FMonth, sum( case when c.IsIncomeType = 1 then b.LoanTotal - b.BorrowTotal else b.BorrowTotal - b.LoanTotal end ) as Total

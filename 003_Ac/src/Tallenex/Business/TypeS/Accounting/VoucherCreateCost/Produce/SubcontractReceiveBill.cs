@@ -1,7 +1,8 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
+using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 
-using Infrastructure.Interface;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
 {
     /// <summary>

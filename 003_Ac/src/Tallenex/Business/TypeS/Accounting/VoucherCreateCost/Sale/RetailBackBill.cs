@@ -1,8 +1,10 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.Model.Accounting.VoucherCreate;
 using System.Data.SqlClient;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using static System.ObjectMapper;
 using static System.DbManger;
+using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Sale
 {
 	///<summary>
