@@ -5,6 +5,7 @@ using Ac.Model.Enum;
 using Ac.Model.S3;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Models;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

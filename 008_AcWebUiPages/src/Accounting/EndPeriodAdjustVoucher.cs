@@ -4,6 +4,7 @@ using Ac.Model.FinanceProcess;
 using Ac.Web.Core;
 using Galbenia.Web.Script;
 using System;
+using Models;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

@@ -6,6 +6,7 @@ using Ac.Model.S3;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Collections.Generic;
+using Models;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

@@ -5,6 +5,7 @@ using Ac.Model.Cache;
 using Ac.Model.Enum.Bill;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Models;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

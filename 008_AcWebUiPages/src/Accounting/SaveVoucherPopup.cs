@@ -1,5 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Models;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

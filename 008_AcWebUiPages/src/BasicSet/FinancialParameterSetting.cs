@@ -80,7 +80,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 CacheManager.InvalidFinancialParameter();
             }
 
-            return new Galbenia.Web.Ajax.ObjResult<bool>(row > 0);
+            return new ObjResult<bool>(row > 0);
         }
 
         private void AccoutnUserCodeLengthProcess(Ac_Sys_Finacial_Setting par)

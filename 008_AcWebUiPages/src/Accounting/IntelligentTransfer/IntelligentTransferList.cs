@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
+using Models;
 
 namespace Ac.Web.Ui.Pages.Accounting.IntelligentTransfer
 {

@@ -5,6 +5,7 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System;
 using System.Linq;
+using Tallenex.Model.Asset;
 
 namespace Ac.Web.Ui.Pages.Asset.Basic
 {

@@ -1,3 +1,4 @@
+using Tallenex.Model.Asset;
 namespace Ac.Web.Ui.Pages.Asset.Basic
 {
     using Ac.Model.Asset;

@@ -6,6 +6,7 @@ using Ac.Web.Core;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Collections.Generic;
+using Models;
 
 namespace Ac.Web.Ui.Pages.Asset.Business
 {
