@@ -46,17 +46,18 @@ namespace Enterprise.Tests.AcWeb
         }
 
         [Fact]
-        public async Task PeriodListReachesTheServiceAndEndsAtTheDatabaseConnection()
+        public async Task VoucherNumberSortReachesItsServiceAndEndsAtTheDatabaseConnection()
         {
             var client = host.NewClient();
             await Post(client, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":1}}");
 
-            var response = await Post(client, "Pages/BasicSet/BasPeriodSet.gspx.ajax/GetList", "{}");
+            var response = await Post(client, "Pages/Accounting/VoucherNoSort.gspx.ajax/Processing", "{\"par\":{}}");
             string body = await response.Content.ReadAsStringAsync();
 
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             Assert.Contains("establishing a connection to SQL Server", body);
-            Assert.Contains("PeriodService.GetList", body);
+            Assert.Contains("IVoucherNoSortServiceProxy.Sort", body);
+            Assert.Contains("VoucherNoSortService.Sort", body);
         }
     }
 }
