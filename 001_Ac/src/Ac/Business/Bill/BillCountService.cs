@@ -3,6 +3,7 @@ using System.Data.SqlTypes;
 using System.Linq;
 using Ac.Core;
 using Ac.Core.Cache;
+using Ac.Core.Extension;
 using Ac.IBusiness.BasicSet;
 using Ac.IBusiness.Bill;
 using Ac.Model.Enum.Bill;

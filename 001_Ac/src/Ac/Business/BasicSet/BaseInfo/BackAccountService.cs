@@ -4,6 +4,7 @@ using System.Linq;
 using Ac.Core.Session;
 using Ac.Core;
 using Ac.Core.Cache;
+using Ac.Core.Extension;
 using Ac.Model.Enum;
 namespace Ac.Business.BasicSet.BaseInfo
 {

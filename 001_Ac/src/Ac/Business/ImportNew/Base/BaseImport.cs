@@ -5,6 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
+using Ac.Core.Extension;
 using Ac.Core.Tools.Npoi;
 using Ac.IBusiness.Import;
 using Ac.Model.Enum;           

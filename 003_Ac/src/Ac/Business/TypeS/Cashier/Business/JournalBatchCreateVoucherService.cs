@@ -1,4 +1,5 @@
 using Ac.Business.Core.Bill;
+using Ac.Core.Extension;
 using Ac.Model.Bill;
 using Ac.Model.Cashier;
 using Ac.Model.Cashier.Bill;

@@ -13,6 +13,7 @@ using Models;
 using Ac.Business.TypeS.Extension;
 using Ac.Model.S3.Enum;
 using Ac.Core.Cache;
+using Ac.Core.Extension;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {
@@ -35,7 +36,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             this.par = par;
             // Rows are split per currency only when all currencies (Cid -1) are requested in the
             // foreign format.
-            isMulticurrency = par.Cid == -1 && par.BookFormats == BookFormat.Foreign;
+            isMulticurrency = par.Cid == -1 && par.BookFormats == BookFormat.CurrencyTotal;
 
 
             currencyList = CacheCurrency.Data;
@@ -233,7 +234,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             string groupCondition = string.Empty;
 
 
-            where += string.Format("  a.Sid = {0}  AND a.BillDate BETWEEN  '{1}' AND  '{2}'  AND {3}", par.Sid, par.BillDateStart.Format("yyyy-MM-dd"), par.BillDateEnd.Format("yyyy-MM-dd"), Extension.SqlFunExtension.PermissionFiltering(par.CreateTypeId, "a.CreateId", BaseInfoType.Employee));
+            where += string.Format("  a.Sid = {0}  AND a.BillDate BETWEEN  '{1}' AND  '{2}'  AND {3}", par.Sid, par.BillDateStart.Format("yyyy-MM-dd"), par.BillDateEnd.Format("yyyy-MM-dd"), Extension.SqlFunExtension.PermissionFiltering(par.CreateTypeId, "a.CreateId", BaseInfoType.Etype));
 
             //凭证状态
             if (par.BookkStatus == 0)
@@ -288,7 +289,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 SUM(t.LoanTotal) AS LoanTotal ";
 
 
-            if (par.BookFormats == BookFormat.Foreign)
+            if (par.BookFormats == BookFormat.CurrencyTotal)
             {
                 // The foreign amount is counted on whichever side of the line carries a non-zero
                 // base amount, giving separate debit and credit foreign totals.
