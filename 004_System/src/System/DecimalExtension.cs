@@ -1,5 +1,5 @@
 using Ac.Core.Cache;
-using Ac.Core.Utils;
+using Ac.Model.S3;
 
 namespace System
 {
@@ -13,7 +13,7 @@ namespace System
         /// </summary>
         public static decimal ToTotal(this decimal value)
         {
-            return Round(value, DigitTypeEnum.Total);
+            return Round(value, S3DigitKey.Total);
         }
 
         /// <summary>
@@ -21,7 +21,15 @@ namespace System
         /// </summary>
         public static decimal ToPrice(this decimal value)
         {
-            return Round(value, DigitTypeEnum.Price);
+            return Round(value, S3DigitKey.Price);
+        }
+
+        /// <summary>
+        /// 按百分比精度取舍
+        /// </summary>
+        public static decimal ToPercentage(this decimal value)
+        {
+            return Round(value, S3DigitKey.Percentage);
         }
 
         /// <summary>
@@ -33,9 +41,9 @@ namespace System
             return (value * currency.rate).ToTotal();
         }
 
-        private static decimal Round(decimal value, DigitTypeEnum type)
+        private static decimal Round(decimal value, string digitKey)
         {
-            return Math.Round(value, CacheDigit.Data[type.ToString()].Digits, MidpointRounding.AwayFromZero);
+            return Math.Round(value, CacheDigit.Data[digitKey].Digits, MidpointRounding.AwayFromZero);
         }
     }
 }
