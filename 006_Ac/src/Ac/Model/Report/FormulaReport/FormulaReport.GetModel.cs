@@ -53,6 +53,8 @@ namespace Ac.Model.Report.FormulaReport
         /// reference and defaults to null, so readers must not assume an empty array.
         /// </summary>
         public int Id { get; set; }
+        public string UserCode { get; set; }
+        public string FullName { get; set; }
         public string TypeId { get; set; }
         public int SonNum { get; set; }
         public bool Direction { get; set; }
