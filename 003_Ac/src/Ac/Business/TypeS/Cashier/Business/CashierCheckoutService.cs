@@ -16,7 +16,7 @@ namespace Ac.Business.TypeS.Cashier.Business
     {
         public ObjResult<bool> Checkout(int sid)
         {
-            Ac_Bas_Period_Dto period = Ac.Core.Cache.CacheCashierCurrentPeriod.GetData(sid);
+            var period = Ac.Core.Cache.CacheCashierCurrentPeriod.GetData(sid);
             if (period == null)
             {
                 return ObjResult<bool>.Error("当前出纳期间未设置！");
@@ -61,7 +61,7 @@ namespace Ac.Business.TypeS.Cashier.Business
             {
                 Ac_Bas_Period_Db period = new Ac_Bas_Period_Db
                 {
-                    Id = Id.IdTools.NextId(),
+                    Id = IdTools.NextId(),
                     Sid = x.Sid,
                     FYear = fyear,
                     FMonth = x.FMonth,
