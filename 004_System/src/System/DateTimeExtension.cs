@@ -12,5 +12,13 @@ namespace System
         {
             return value.ToString(format, Globalization.CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// 单据日期：只取日期部分
+        /// </summary>
+        public static DateTime ToBillDate(this DateTime value)
+        {
+            return value.Date;
+        }
     }
 }
