@@ -69,7 +69,7 @@ namespace Ac.Business.Accounting
             var toatlLoan = accList.Where(p => p.Direction == true).Sum(p => p.Total);
             // The profit account is the first child of account 4103. Without it there is nowhere
             // to post the balances, so nothing is written.
-            var accModel = IocManager.Resolve<IAccountService>().GetAccountFirstChild("4103");
+            var accModel = IocManager.Resolve<IAccountService>().GetAccountFirstChild("4103", false);
             if (accModel == null) { return ObjResult<bool>.Error(false, "未找到编号为4103的科目！"); }
             var aid = accModel.Id;
             var indexModel = new Ac_Bill_Voucher_Index_Db();
@@ -90,9 +90,9 @@ namespace Ac.Business.Accounting
             {
                 if (CacheFinancialParameterSetting.Data.VoucherBeforeAudit)
                 {
-                    indexModel.ReviewedState = BillReviewedState.Reviews;
+                    indexModel.ReviewedState = BillReviewedState.Reviewe;
                 }
-                indexModel.BillState = BillState.Post;
+                indexModel.BillState = BillState.Book;
                 indexModel.BookDate = DateTime.Now;
                 indexModel.BookId = indexModel.CreateId;
             }
