@@ -18,7 +18,7 @@ namespace Ac.Business.TypeS.Accounting
         {
             // A new VoucherService is created per call; the returned string is empty on success,
             // otherwise an error message.
-            VoucherService svc = new VoucherService();
+            var svc = new Ac.Business.Core.Bill.Voucher.VoucherService();
             return svc.DeleteVoucher(voucherId);
         }
 
@@ -29,7 +29,7 @@ namespace Ac.Business.TypeS.Accounting
         {
             // The whole array is passed on as it is; empty or duplicate ids are handled by
             // VoucherService.
-            VoucherService svc = new VoucherService();
+            var svc = new Ac.Business.Core.Bill.Voucher.VoucherService();
             return svc.DeleteVoucherMore(voucherId);
         }
     }
