@@ -1,7 +1,7 @@
 namespace Galbenia.Web.Script
 {
     /// <summary>
-    /// A data source that adds one group of columns to its grid at run time.
+    /// A data source that fills in the columns of its grid's expand column at run time.
     /// </summary>
     public interface IPagerDataColumnExpand
     {
