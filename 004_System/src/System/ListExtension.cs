@@ -13,7 +13,7 @@ namespace System
         /// 转为 DataTable：columnNames 中每个 T 的公共属性一列（按给出的顺序，没有该属性的名称略过；
         /// 可空类型取其基础类型），每项一行，null 值为 DBNull；list 为 null 时只有列；不给 columnNames 时为 T 的全部公共属性
         /// </summary>
-        public static DataTable ToDataTable<T>(this List<T> list, string[] columnNames = null)
+        public static DataTable ToDataTable<T>(this IEnumerable<T> list, string[] columnNames = null)
         {
             var table = new DataTable(typeof(T).Name);
             columnNames = columnNames ?? typeof(T).GetProperties().Select(p => p.Name).ToArray();
