@@ -1,4 +1,3 @@
-using Ac.Business.Core.LimitHelper;
 using Ac.Core.Cache;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;
@@ -6,6 +5,7 @@ using Ac.Model.Cache;
 using Ac.Model.Enum.Bill;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Models;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

@@ -1,6 +1,6 @@
-using Ac.Model.BasicSet.Accounting;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Models;
 
 
 namespace Ac.Web.Ui.Pages.Accounting

@@ -5,11 +5,8 @@ using System.Reflection;
 using Galbenia.Web.Script;
 using Ac.Business.Core;
 using Ac.Core.Cache;
-using Ac.IBusiness.BasicSet.Account;
 using Ac.Core;
 using Ac.Model.BasicSet;
-using Ac.IBusiness.Common;
-using Ac.Model.Service;
 using Ac.Model.System;
 
 using Galbenia.Web.Ajax;
@@ -18,8 +15,6 @@ using SqlSugar;
 using Models;
 using System.Resources;
 using Ac.Business.Core.Bill;
-using Ac.Model.Filter;
-using Ac.IBusiness.BasicSet.Currency;
 using Ac.Model.Enum.Report;
 using Ac.Web.Core;
 using Ac.Model.S3;
@@ -47,7 +42,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
         }
 
         [WebMethod]
-        public Galbenia.Web.Ajax.ObjResult<bool> Save(Ac_Sys_Finacial_Setting par)
+        public ObjResult<bool> Save(Ac_Sys_Finacial_Setting par)
         {
             if (par.UseCashier == false || IsS1())
             {
@@ -85,7 +80,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 CacheManager.InvalidFinancialParameter();
             }
 
-            return new Galbenia.Web.Ajax.ObjResult<bool>(row > 0);
+            return new ObjResult<bool>(row > 0);
         }
 
         private void AccoutnUserCodeLengthProcess(Ac_Sys_Finacial_Setting par)

@@ -1,11 +1,11 @@
 using Ac.Model.Asset;
 using Ac.Model.Enum.Report;
 using Ac.Web.Core;
-using Ac.Web.Ui.Service.Input;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System;
 using System.Linq;
+using Tallenex.Model.Asset;
 
 namespace Ac.Web.Ui.Pages.Asset.Basic
 {

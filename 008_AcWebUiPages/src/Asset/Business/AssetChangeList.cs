@@ -1,3 +1,4 @@
+using Tallenex.Model.Asset;
 namespace Ac.Web.Ui.Pages.Asset.Business
 {
     using Galbenia.Web.Ajax;
@@ -5,7 +6,6 @@ namespace Ac.Web.Ui.Pages.Asset.Business
     using System;
     using Ac.Model.Enum;
     using Ac.Model.QueryParams.Asset;
-    using Ac.Model.Enum.Entitys;
     using Ac.Core;
     using System.Data;
     using Ac.Business.Core.Extension;

@@ -3,10 +3,10 @@ using Ac.IBusiness.Asset.Basic;
 using Ac.IBusiness.Asset.Business;
 using Ac.Model.Asset;
 using Ac.Model.QueryParams;
-using Ac.Web.Core.WebConfigModel;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System;
+using Tallenex.Model.Asset;
 
 namespace Ac.Web.Ui.Pages.Asset.Business
 {
@@ -26,7 +26,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         {
             Ac_Bill_Asset_Impairment_Provision_Dto model = new Ac_Bill_Asset_Impairment_Provision_Dto();
 
-            if (pageParams.OperationType == Ac.Model.Enum.OperationType.Add)
+            if (pageParams.OperationType == Ac.Model.Enum.OperationType.NewAdd)
             {
                 model = GetAddBindData().data;
             }

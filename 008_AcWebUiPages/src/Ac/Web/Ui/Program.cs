@@ -1,6 +1,7 @@
 using Galbenia.Web;
 using Galbenia.Web.Configuration;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.UI;
 using Galbenia.Web.Sessions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -11,7 +12,7 @@ public class Program
 {
     public static void Main(string[] args)
     {
-        Galbenia.Web.Server.Run(args, builder =>
+        System.Server.Run(args, builder =>
         {
             builder.Services.AddSingleton<ISessionOnlineActiveFactory, DefaultSessionOnlineActiveFactory>();
         },

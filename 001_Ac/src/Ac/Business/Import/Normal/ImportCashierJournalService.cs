@@ -1,4 +1,3 @@
-using Ac.Busines.Core.Cashier;
 using Ac.Business.Core;
 using Ac.Business.Core.Bill;
 using Ac.Core.Cache;
@@ -12,6 +11,8 @@ using Ac.Model.System.Excel.Entity;
 using Models;
 using System;
 using System.Linq;
+using Ac.Sdk.S3.Service.Utils;
+using Tallenex.Business.Import;
 
 namespace Ac.Business.Import.Normal
 {

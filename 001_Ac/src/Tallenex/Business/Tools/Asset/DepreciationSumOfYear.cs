@@ -27,7 +27,7 @@ namespace Tallenex.Business.Tools.Asset
             if (par.CountComputeMonth <= 0)
             {
                 int sid = LoginUserInfo.Sid;
-                DateTime startDate = Core.Bill.PeriodService.GetStartUsingPeroidInfo(sid).FbeginData;
+                DateTime startDate = Ac.Business.Core.Bill.PeriodService.GetStartUsingPeroidInfo(sid).FbeginData;
                 {
                     if (par.PostingDate < startDate)
                     {
@@ -35,7 +35,7 @@ namespace Tallenex.Business.Tools.Asset
                     }
                     else
                     {
-                        var periodList = Core.Bill.PeriodService.GetList(sid);
+                        var periodList = Ac.Business.Core.Bill.PeriodService.GetList(sid);
                         var period = periodList.FirstOrDefault(p => p.FbeginData <= par.PostingDate && p.FEndData >= par.PostingDate);
                         if (period == null)
                         {
@@ -60,7 +60,7 @@ namespace Tallenex.Business.Tools.Asset
                         }
                         par.PostingDate = period.FbeginData;
                     }
-                    var period_year = Tallenex.Core.Cache.CachePeriod.GetData(sid);
+                    var period_year = Ac.Core.Cache.CachePeriod.GetData(sid);
                     // Counts months from the start to the current period, both included. Example:
                     // start January, current March gives 3.
                     num = ((period_year.FYear - par.PostingDate.Year) * 12) + period_year.FMonth + 1 - par.PostingDate.Month;

@@ -5,11 +5,9 @@ using System.IO;
 using System.IO.MemoryMappedFiles;
 using Ac.Core;
 using Ac.Core.Session;
-using Ac.Core.Storage;
 using Ac.Model.System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using adminlte = Galbenia.Web.AdminLte;
 
 namespace Ac.Web.Ui.Test
 {

@@ -10,6 +10,8 @@ using System.Linq;
 using System.Linq.Expressions;
 using Ac.Business.Core.Extension;
 using Ac.Business.TypeS.Extension;
+using Tallenex.Model.Asset;
+using Ac.Model.Enum.Bill;
 
 namespace Ac.Business.TypeS.Asset.Report
 {

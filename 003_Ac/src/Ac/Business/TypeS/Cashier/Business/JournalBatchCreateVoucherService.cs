@@ -1,8 +1,6 @@
 using Ac.Business.Core.Bill;
 using Ac.Core.Extension;
-using Ac.IBusiness.Base.Bill;
 using Ac.Model.Bill;
-using Ac.Model.Bill.Dto.Base;
 using Ac.Model.Cashier;
 using Ac.Model.Cashier.Bill;
 using Ac.Model.Cashier.Report;
@@ -10,7 +8,6 @@ using Ac.Model.Enum.Bill;
 using Ac.Model.Enum.Voucher;
 using Models;
 using SqlSugar;
-using SqlSugar.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;

@@ -8,7 +8,7 @@ using System.Linq;
 using Models;
 using AC;
 using System.Linq.Expressions;
-using Ac.Model.Middle.Criterion;
+using SqlSugar;
 
 namespace Ac.Business.TypeS.Report.CashFlow
 {

@@ -2,33 +2,14 @@ using Ac.IBusiness.Report.Ledger;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ac.Model.Core;
 using Ac.Model.Report;
 using Models;
-using Ac.Data.Core;
 using Ac.Model;
-using S3.Utility.CollectionUtility;
-using S3.Utility.CollectionUtility.Filler;
-using S3.Utility.StringUtility;
 using Ac.Core.Cache;
 using Ac.Core;
-using Ac.ViewModels.Report.Ledger;
-using S3.Utility.DataTypeUtility;
 using System.Linq.Expressions;
-using S3.Utility;
-using S3.Utility.TimeUtility;
 using System.Data;
-using Ac.Util.Excel;
-using Models.ViewModels.Report.Ledger;
-using Ac.Core.Constants;
-using Ac.IBusiness.Base;
-using Ac.ServiceProxy;
-using Ac.Model.Base;
-using Ac.Model.Report.Ledger;
-using Ac.Core.Global;
-using LightNode.Formatter.Csv;
 using Ac.Business.Core.Extension;
-using static Ac.Model.Report.Ledger.AccountingDetailListDto;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {

@@ -1,21 +1,18 @@
-using Tallenex.Business.Core.Bill;
-using Tallenex.Business.Core.Common;
-using Tallenex.Business.Core.Extension;
-using Tallenex.Core.Cache;
-using Tallenex.IBusiness.Asset.Business;
-using Tallenex.IBusiness.Bill;
-using Tallenex.Model.Bas;
 using Tallenex.Model.Asset;
-using Tallenex.Model.Bill;
-using Tallenex.Model.Cache;
-using Tallenex.Model.Enum.Asset;
-using Tallenex.Model.Enum.Bas;
-using Tallenex.Model.Enum.Bill;
 using Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using Ac.IBusiness.Asset.Business;
+using Ac.Business.Core.Bill;
+using Ac.Business.Core.Extension;
+using Ac.Core.Cache;
+using Ac.IBusiness.Bill;
+using Ac.Model.Bill;
+using Ac.Model.Cache;
+using Ac.Model.Enum.Asset;
+using Ac.Model.Enum.Bill;
 
 namespace Tallenex.Business.TypeS.Asset.Business
 {

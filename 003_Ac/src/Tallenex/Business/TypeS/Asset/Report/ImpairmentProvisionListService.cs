@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using Tallenex.IBusiness.Asset.Report;
 using Tallenex.Model;
 using Models;
 using Tallenex.Model.Asset;
-using Tallenex.Model.QueryParams.Asset;
-using Tallenex.Business.Core.Extension;
 using SqlSugar;
+using Ac.IBusiness.Asset.Report;
+using Ac.Model.Asset;
+using Ac.Model.QueryParams.Asset;
+using Ac.Business.Core.Extension;
 
 namespace Tallenex.Business.TypeS.Asset.Report
 {
@@ -64,8 +65,8 @@ namespace Tallenex.Business.TypeS.Asset.Report
 
             // Display names are filled after ToList, outside the query, so DFullName and
             // ImpairmentEFullName are not available for filtering or sorting in the database.
-            res.SetFullName(p => p.Did, p => p.DFullName, BasType.Department);
-            res.SetFullName(p => p.ImpairmentEid, p => p.ImpairmentEFullName, BasType.Employee);
+            res.SetFullName(p => p.Did, p => p.DFullName, BasType.Dtype);
+            res.SetFullName(p => p.ImpairmentEid, p => p.ImpairmentEFullName, BasType.Etype);
 
             // The list may be empty when no provision falls in the date range or matches the code
             // or name filters.

@@ -1,9 +1,8 @@
 using Ac.Business;
 using Ac.Model.Accounting.VoucherCreate;
-using System.DbManger;
-using Err;
 using Models;
 using SqlSugar;
+using Tallenex.Business.TypeS.Accounting.VoucherCreate;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate.Cost
 {

@@ -1,11 +1,11 @@
 using Ac.Business;
 using Ac.Model.Accounting.VoucherCreate;
-using System.DbManger;
-using Err;
 using Models;
 using SqlSugar;
 using System.Data;
 using System.Linq;
+using Tallenex.Business.TypeS.Accounting.VoucherCreate;
+using static System.DbManger;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreate.Pay
 {

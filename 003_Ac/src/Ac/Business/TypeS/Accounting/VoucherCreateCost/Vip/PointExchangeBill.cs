@@ -1,6 +1,7 @@
 using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 using Ac.Model.Accounting.VoucherCreate;
 using System.Collections.Generic;
+using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 
 namespace Ac.Business.TypeS.Accounting.VoucherCreateCost.Vip
 {
@@ -52,7 +53,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost.Vip
                 SqlText = " -detail.CostTotal"   //销售成本
             };
             // Credit uses the negated detail cost total, matching the manual rule above.
-            Utilities.QueryUtilis.ItemPtypeStockAtuoProcess(this,1, debitConfig, debitConfigs, creditConfig);
+            QueryUtilis.ItemPtypeStockAtuoProcess(this,1, debitConfig, debitConfigs, creditConfig);
         }
         #endregion
     }

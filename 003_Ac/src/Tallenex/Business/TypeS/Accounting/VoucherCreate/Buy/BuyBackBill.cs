@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
-using Tallenex.Model.Accounting.VoucherCreate;
 
 
 

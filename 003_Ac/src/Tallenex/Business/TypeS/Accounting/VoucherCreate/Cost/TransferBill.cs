@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-using Tallenex.Model.Accounting.VoucherCreate;
 
 using System.Linq;
+using Ac.Business.TypeS.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost

@@ -1,4 +1,4 @@
-using Tallenex.Model.Accounting.VoucherCreate;
+using Ac.Model.Accounting.VoucherCreate;
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay
 {

@@ -1,10 +1,11 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.Model.Accounting.VoucherCreate;
-using S3.Sdk.ForAc;
 using System.Data.SqlClient;
 using System.Linq;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
 using static System.ObjectMapper;
 using static System.DbManger;
+using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
 {
 	///<summary>
@@ -36,7 +37,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Produce
 		protected override void ItemManuaSelectionProcess1()
 		{
 			// 基础信息行配置
-			var LineConfig = Mapping<LineConfig>(templateItemsDic["140802"]);
+			var LineConfig = templateItemsDic["140802"].Mapping<LineConfig>();
 
 			// Result is the negated stock cost minus the subcontract cost for bill type 805,
 			// non-red entries, within the period. ISNULL turns an empty side into 0, so stock 100

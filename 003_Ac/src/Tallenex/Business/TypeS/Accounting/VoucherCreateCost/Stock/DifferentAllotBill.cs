@@ -1,6 +1,8 @@
 using Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
-using Tallenex.IBusiness.Sys;
-using Tallenex.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost;
+using Ac.IBusiness.Sys;
+using Ac.Model.Accounting.VoucherCreate;
+using Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities;
 
 
 namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Stock
