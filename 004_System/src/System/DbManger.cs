@@ -295,6 +295,14 @@ namespace System
             return BizDb.Queryable<T>();
         }
 
+        /// <summary>
+        /// 两表连接查询，如 Queryable&lt;A, B&gt;((a, b) =&gt; new object[] { JoinType.Inner, a.Sid == b.sid })
+        /// </summary>
+        public static ISugarQueryable<T, T2> Queryable<T, T2>(Expression<Func<T, T2, object[]>> joinExpression) where T : class, new() where T2 : class, new()
+        {
+            return BizDb.Queryable(joinExpression);
+        }
+
         public static ISugarQueryable<T> SqlQueryable<T>(string sql) where T : class, new()
         {
             return BizDb.SqlQueryable<T>(sql);
