@@ -107,7 +107,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             // be set first.
             this.par = par;
             //是否多币种
-            isMulticurrency = par.Cid == -1 && par.BookFormats == Model.Enum.Report.BookFormat.AmountBook;
+            isMulticurrency = par.Cid == -1 && par.BookFormats == Model.Enum.Report.BookFormat.CurrencyTotal;
             //查询币种
             currencyList = CacheCurrency.Data;
 
@@ -684,14 +684,14 @@ namespace Ac.Business.TypeS.Report.Ledger
             SUM(t.BorrowTotal) AS BorrowTotal,
             SUM(t.LoanTotal) AS LoanTotal ";
 
-            if (par.BookFormats == Model.Enum.Report.BookFormat.QuantityBook) // 数量金额账簿
+            if (par.BookFormats == Model.Enum.Report.BookFormat.QtyTotal) // 数量金额账簿
             {
                 // A quantity counts as a debit quantity when the line has a debit amount, and
                 // otherwise as a credit quantity.
                 selectGroupBy += @" , SUM(CASE WHEN t.BorrowTotal != 0 THEN t.Qty ELSE 0 END) BorrowQty,
                                     SUM(CASE WHEN t.LoanTotal != 0 THEN t.Qty ELSE 0 END) LoanQty ";
             }
-            else if (par.BookFormats == Model.Enum.Report.BookFormat.AmountBook) //外币金额账簿
+            else if (par.BookFormats == Model.Enum.Report.BookFormat.CurrencyTotal) //外币金额账簿
             {
                 selectGroupBy += @" , SUM( CASE WHEN t.BorrowTotal !=0 THEN t.Total ELSE 0 END ) AS BorrowTotalY,
             SUM( CASE WHEN t.LoanTotal !=0 THEN t.Total ELSE 0 END ) AS LoanTotalY 
@@ -853,7 +853,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 groupBy2 += " , a.Cid";
             }
 
-            if (par.BookFormats == Model.Enum.Report.BookFormat.GeneralBook) // 金额账簿
+            if (par.BookFormats == Model.Enum.Report.BookFormat.Total) // 金额账簿
             {
 
                 sql = string.Format(@"
@@ -865,7 +865,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 WHERE {1}
                 GROUP BY a.Aid ,d.Direction  {2} ", selectGroupBy, financeWhere, groupBy2);
             }
-            else if (par.BookFormats == Model.Enum.Report.BookFormat.QuantityBook) // 数量金额账簿
+            else if (par.BookFormats == Model.Enum.Report.BookFormat.QtyTotal) // 数量金额账簿
             {
                 // Joining the item rows can repeat a header row. Only one row per Aid and Cid (rn
                 // = 1) counts the header amounts, while quantities are summed over all items.
@@ -887,7 +887,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 ) a JOIN dbo.Ac_Bas_Account d ON a.Aid = d.Id
                 GROUP BY a.Aid,d.Direction   {2} ", selectGroupBy, financeWhere, groupBy2);
             }
-            else if (par.BookFormats == Model.Enum.Report.BookFormat.AmountBook) //外币金额账簿               
+            else if (par.BookFormats == Model.Enum.Report.BookFormat.CurrencyTotal) //外币金额账簿               
             {
 
                 // Foreign-currency books always group by Cid, whichever currency was selected.
@@ -943,14 +943,14 @@ namespace Ac.Business.TypeS.Report.Ledger
             }
 
 
-            if (par.BookFormats == Model.Enum.Report.BookFormat.QuantityBook) // 数量金额账簿
+            if (par.BookFormats == Model.Enum.Report.BookFormat.QtyTotal) // 数量金额账簿
             {
                 // The net quantity is signed by the account direction, the same way as the foreign
                 // amount below.
                 selectGroupBy += @" , CASE WHEN t.Direction = 0 THEN SUM(CASE WHEN t.BorrowTotal != 0 THEN t.Qty ELSE - t.Qty END   )
                      ELSE SUM(CASE WHEN t.LoanTotal != 0 THEN t.Qty ELSE - t.Qty END   ) END AS  Qty ";
             }
-            else if (par.BookFormats == Model.Enum.Report.BookFormat.AmountBook) //外币金额账簿
+            else if (par.BookFormats == Model.Enum.Report.BookFormat.CurrencyTotal) //外币金额账簿
             {
                 selectGroupBy += @" ,  CASE WHEN t.Direction = 0 THEN SUM(CASE WHEN t.BorrowTotal != 0 THEN t.Total ELSE - t.Total END   )
 	                ELSE  SUM(CASE WHEN t.LoanTotal != 0 THEN t.Total ELSE - t.Total END   ) END AS  TotalY ";
