@@ -49,6 +49,17 @@ namespace Ac.Model.Enum.Bill
         Reviewe = 1
     }
 
+    /// <summary>
+    /// Where a voucher or its link to a bill (Ac_Bill_Voucher_Relation.SourceType) came from.
+    /// </summary>
+    public enum BillSourceType
+    {
+        /// <summary>
+        /// 业务单据生成凭证 (the relation rows the bill-import queries read with SourceType = 1)
+        /// </summary>
+        ERP推单 = 1
+    }
+
     [Serializable]
     public enum BillSignState
     {
@@ -81,6 +92,21 @@ namespace Ac.Model.Enum.Bill
         /// 记账凭证
         /// </summary>
         Voucher = 1,
+
+        /// <summary>
+        /// 采购退货单 (the ERP's bill code 6)
+        /// </summary>
+        采购退货单 = 6,
+
+        /// <summary>
+        /// 销售退货单 (the ERP's bill code 45)
+        /// </summary>
+        销售退货单 = 45,
+
+        /// <summary>
+        /// 库存调整: no bill code for it is found in the project; 9000 is taken by no ERP bill.
+        /// </summary>
+        库存调整 = 9000,
 
 
  

@@ -68,6 +68,8 @@ namespace Ac.Model.Enum.Voucher
         EID = 3,
         DID = 4,
         DealBID = 5,
-        BID = 6
+        BID = 6,
+        ItemClass = 7,
+        Serial = 8
     }
 }
