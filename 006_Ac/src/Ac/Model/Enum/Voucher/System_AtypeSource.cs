@@ -70,6 +70,14 @@ namespace Ac.Model.Enum.Voucher
         DealBID = 5,
         BID = 6,
         ItemClass = 7,
-        Serial = 8
+        Serial = 8,
+        /// <summary>
+        /// 报销确认应收待核销 (fee bills, one voucher a settlement unit: GroupKey is read as a BID)
+        /// </summary>
+        FinancialConfirmPayment = 9,
+        /// <summary>
+        /// 报销确认应收 (fee bills, one voucher a bill)
+        /// </summary>
+        FinancialCollectionConfirmation = 10
     }
 }

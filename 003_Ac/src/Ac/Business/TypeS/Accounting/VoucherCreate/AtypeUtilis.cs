@@ -199,7 +199,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
         #endregion
 
         #region 汇总获凭证 获取辅助单据类型 科目主表  生成自动分录
-        public static List<AtypeItemAtuo> AtypeItemAtuo(VoucherIndexDto voucherInfo, bool Direction)
+        public static List<AtypeItemAtuo> AtypeItemAtuo(VoucherIndexDto voucherInfo, bool Direction = false)
         {
 
             return DbManger.SqlQueryable<AtypeItemAtuo>(@"WITH cteTemp AS (

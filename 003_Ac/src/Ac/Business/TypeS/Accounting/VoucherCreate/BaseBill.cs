@@ -309,7 +309,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
                 {
                     detailsModel.Comment = data.Comment ?? string.Empty;
                 }
-                else if (this.summaryType == VoucherSummaryType.合并成一张凭证生成 && this.sysConfig.VoucherCreateMergeConfig2)
+                else if (this.summaryType == VoucherSummaryType.ItemClass && this.sysConfig.VoucherCreateMergeConfig2)
                 {
                     detailsModel.Comment = voucherInfo.IndexComment;
                 }

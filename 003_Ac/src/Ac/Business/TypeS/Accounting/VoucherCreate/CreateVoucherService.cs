@@ -5,6 +5,7 @@ using Ac.IBusiness;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting.VoucherCreate;
 using Ac.Model.Enum.Voucher;
+using Ac.Model.Enum.Bill;
 using Ac.Model.System;
 using Models;
 using Ac.IBusiness.BasicSet.BaseInfo;
@@ -65,7 +66,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
                 _dic = IocManager.Resolve<ISysConfigService>().GetConfigDictionary("expensetoar");
                 if (_dic["expensetoar"] == "1")
                 {
-                    var _account1122 = IocManager.Resolve<IAccountService>().Get("1122");
+                    var _account1122 = IocManager.Resolve<IAccountService>().Get("1122", false, true);
                     if (_account1122 != null)
                     {
                         _dic2.Add("1122", _account1122);
@@ -175,7 +176,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
         {
             // ItemClass and BillNo keep each bill's own date; other modes date the voucher at the
             // period end (FEndData), so a whole month's group shares one date.
-            string group = summaryType == VoucherSummaryType.ItemClass || summaryType == VoucherSummaryType.BillNo ?
+            string group = summaryType == VoucherSummaryType.ItemClass || summaryType == VoucherSummaryType.BillNumberId ?
                 " , a.BillDate " : " , b.FEndData as BillDate  ";
 
             // The summary mode's enum name is used verbatim as a column of the index table, so
@@ -259,32 +260,32 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
         {
             if (billType == 215)
             {
-                return new Sale.RetailBackBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale.RetailBackBill();
 
             }
             else if (billType == 305)
             {
-                return new Sale.RetailBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale.RetailBill();
 
             }
             else if (billType == 45)
             {
-                return new Sale.SaleBackBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale.SaleBackBill();
 
             }
             else if (billType == 11)
             {
-                return new Sale.SaleOutStockBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale.SaleOutStockBill();
 
             }
             else if (billType == 160)
             {
-                return new Sale.SaleGoodsExchangeBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale.SaleGoodsExchangeBill();
 
             }
             else if (billType == 6)
             {
-                return new Buy.BuyBackBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Buy.BuyBackBill();
 
             }
             else if (billType == 34)
@@ -294,27 +295,27 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
             }
             else if (billType == 161)
             {
-                return new Buy.BuyGoodsExchangeBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Buy.BuyGoodsExchangeBill();
 
             }
             else if (billType == 116)
             {
-                return new Pay.ArAddBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay.ArAddBill();
 
             }
             else if (billType == 115)
             {
-                return new Pay.ArReduceBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay.ArReduceBill();
 
             }
             else if (billType == 128)
             {
-                return new Pay.APAddBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay.APAddBill();
 
             }
             else if (billType == 129)
             {
-                return new Pay.ApReduceBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay.ApReduceBill();
 
             }
             else if (billType == 4)
@@ -329,17 +330,17 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
             }
             else if (billType == 450)
             {
-                return new Pay.ChargeOffBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay.ChargeOffBill();
 
             }
             else if (billType == 189)
             {
-                return new Pay.PrePayInBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay.PrePayInBill();
 
             }
             else if (billType == 190)
             {
-                return new Pay.PrePayOutBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Pay.PrePayOutBill();
 
             }
             else if (billType == 36)
@@ -349,7 +350,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
             }
             else if (billType == 77)
             {
-                return new Cost.TransferBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost.TransferBill();
 
             }
             else if (billType == 158)
@@ -379,48 +380,48 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
             }
             else if (billType == 181)
             {
-                return new Vip.VipChargeBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Vip.VipChargeBill();
 
             }
             else if (billType == 312)
             {
-                return new Vip.VipChargeBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Vip.VipChargeBill();
             }
             else if (billType == 706)
             {
-                return new Produce.ProduceFeeFtBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce.ProduceFeeFtBill();
             }
             else if (billType == 806)
             {
-                return new Produce.SubcontractingFeeBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce.SubcontractingFeeBill();
             }
             else if (billType == 807)
             {
-                return new Produce.SubcontractingFeeFt();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce.SubcontractingFeeFt();
             }
             else if (billType == 805)
             {
-                return new Produce.SubcontractBackBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce.SubcontractBackBill();
             }
             else if (billType == 810)
             {
-                return new Produce.SubcontractOverFlowBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce.SubcontractOverFlowBill();
             }
             else if (billType == 14)
             {
-                return new Stock.OverFlowBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Stock.OverFlowBill();
             }
             else if (billType == 201)
             {
-                return new Stock.OtherInBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Stock.OtherInBill();
             }
             else if (billType == 804)
             {
-                return new Produce.SubcontractReceiveBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce.SubcontractReceiveBill();
             }
             else if (billType == 712)
             {
-                return new Produce.WorkshopOverflowBill();
+                return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce.WorkshopOverflowBill();
             }
             return null;
         }

@@ -389,7 +389,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate
                 if (bill.voucherInfo.summaryType == VoucherSummaryType.FinancialConfirmPayment || bill.voucherInfo.summaryType == VoucherSummaryType.FinancialCollectionConfirmation)
                 {
                     var expensetoarConfig = 0;
-                    if (bill.dicBusinessConfig.GetValue("expensetoar", "0") == "1")
+                    if (bill.dicBusinessConfig.GetValueOrDefault("expensetoar", "0") == "1")
                     {
                         //自动生成凭证配置为“记费用科目AR”
                         if (bill.voucherInfo.summaryType == VoucherSummaryType.FinancialCollectionConfirmation)
@@ -800,7 +800,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate
         /// <summary>
         /// 根据物料科目类型属性生成
         /// </summary>
-        public static void ItemDetailProcessItemVoucher(BaseBill bill, LineConfig config, List<AtypeItemAtuo> atypeList, bool Direction)
+        public static void ItemDetailProcessItemVoucher(BaseBill bill, LineConfig config, List<AtypeItemAtuo> atypeList, bool Direction = false)
         {
             bool ProjectVoucherCreateIsMerge = bill.sysConfig.ProjectVoucherCreateIsMerge;
             foreach (var a in atypeList)

@@ -27,7 +27,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
             LineConfig conf = new LineConfig(true);
             conf.CheckPtype = false;
             conf.ValidQty = false;
-            List<Model.Accounting.VoucherCreate.LineConfig> aList = AtypeUtilis.DetailExpensesTypeAtuo(voucherInfo);
+            List<LineConfig> aList = AtypeUtilis.DetailExpensesTypeAtuo(voucherInfo);
             QueryUtilis.ItemDetailSubcontractFeeProcessForCost(this, conf, aList);
         }
         protected override void ItemDetailAccountProcess()

@@ -47,7 +47,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Produce
             conf.CheckPtype = false;
             conf.ValidQty = false;
             conf.Direction = true;
-            List<Model.Accounting.VoucherCreate.LineConfig> aList = AtypeUtilis.DetailAccountForPay(voucherInfo);
+            List<LineConfig> aList = AtypeUtilis.DetailAccountForPay(voucherInfo);
             QueryUtilis.ItemDetailFeeProcessForCost(this, conf, aList);
         }
     }
