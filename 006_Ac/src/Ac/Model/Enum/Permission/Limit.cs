@@ -134,6 +134,19 @@ namespace Ac.Model.Enum.Permission
         /// </summary>
         Limit_Sys_ReBuild = 1037,
         Limit_Sys_AnnualValance = 1038,
+        /// <summary>
+        /// Rights that the login's page map names and no member above matches (account same-level
+        /// add, the simple and auxiliary base-info lists); numbers taken from the free 1039 up.
+        /// </summary>
+        AccountCodeSameAdd = 1039,
+        SimpleConfigQuery = 1040,
+        SimpleConfigSave = 1041,
+        SimpleConfigModify = 1042,
+        SimpleConfigDel = 1043,
+        AuxiliaryConfigQuery = 1044,
+        AuxiliaryConfigSave = 1045,
+        AuxiliaryConfigModify = 1046,
+        AuxiliaryConfigDel = 1047,
 
         #endregion
 
@@ -234,6 +247,14 @@ namespace Ac.Model.Enum.Permission
         Limit_Voucher_Cost_Forward = 3024,
 
         Limit_Voucher_No_Sort = 3025,
+        /// <summary>
+        /// Voucher status change, profit and loss carry-forward, period-end adjustment and bill
+        /// import as the login's page map names them (free numbers 3026 to 3029).
+        /// </summary>
+        VoucherProcess = 3026,
+        ProfitAndLossCarriedForwardProcess = 3027,
+        EndPeriodAdjustProcess = 3028,
+        BusinessBillVoucherImportProcess = 3029,
 
         #endregion
 
@@ -244,6 +265,11 @@ namespace Ac.Model.Enum.Permission
         /// 3031 to 3034 free.
         /// </summary>
         Limit_Cashier_Voucher_Query = 3030,
+        /// <summary>
+        /// 出纳签字 / 取消出纳签字
+        /// </summary>
+        VoucherCashierSignProcess = 3031,
+        VoucherCashierSignResProcess = 3032,
 
         #endregion
 
@@ -448,6 +474,10 @@ namespace Ac.Model.Enum.Permission
         Limit_AssetInitiData_Print = 10280,
         Limit_AssetInitiData_Export = 10290,
         Limit_AssetInitiData_Import = 10300,
+        /// <summary>
+        /// 资产卡片查看
+        /// </summary>
+        AssetQuery = 10310,
 
         #endregion
 
@@ -459,6 +489,11 @@ namespace Ac.Model.Enum.Permission
         /// </summary>
         Limit_AssetAdd_Query = 14000,
         Limit_AssetAdd_Add = 14010,
+        /// <summary>
+        /// 资产入账单修改 / 删除
+        /// </summary>
+        AssetEntryModify = 14013,
+        AssetEntryDel = 14016,
         Limit_AssetAdd_Print = 14020,
         Limit_AssetAdd_Export = 14030,
 
@@ -532,6 +567,10 @@ namespace Ac.Model.Enum.Permission
         Limit_Report_AssetList_Print = 17040,
         Limit_Report_AssetList_Export = 17050,
         Limit_Report_AssetList_Import = 17060,
+        /// <summary>
+        /// 资产清单查看卡片
+        /// </summary>
+        AssetReportDetail = 17065,
 
         Limit_Report_AssetDepreciation_Query = 17070,
         Limit_Report_AssetDepreciation_Add = 17080,
