@@ -153,7 +153,7 @@ namespace Galbenia.Web.Script
         /// <summary>
         /// Puts a value in the page's context; with isClientContext it is sent to the browser too.
         /// </summary>
-        public void AddClientContext(string key, object value, bool isClientContext)
+        public void AddClientContext(string key, object value, bool isClientContext = true)
         {
             this.Context[key] = value;
             if (isClientContext)
