@@ -80,10 +80,15 @@ namespace SqlSugar
             => new QueryableProvider<T>(new QueryBuilder(this, typeof(T)) { FromSql = sql });
 
         /// <summary>The queries' rows one after another, read as a derived table.</summary>
-        public ISugarQueryable<T> UnionAll<T>(params ISugarQueryable<T>[] queryables)
+        public ISugarQueryable<T> UnionAll<T>(params ISugarQueryable<T>[] queryables) => Union(" UNION ALL ", queryables);
+
+        /// <summary>As UnionAll, with equal rows read once.</summary>
+        public ISugarQueryable<T> Union<T>(params ISugarQueryable<T>[] queryables) => Union(" UNION ", queryables);
+
+        private ISugarQueryable<T> Union<T>(string union, ISugarQueryable<T>[] queryables)
         {
             var builders = queryables.Cast<QueryableProvider<T>>().Select(q => q.Builder).ToList();
-            var builder = new QueryBuilder(this, typeof(T), "unionTable") { FromSql = string.Join(" UNION ALL ", builders.Select(b => "SELECT * FROM (" + b.ToDerivedSql() + ") u")) };
+            var builder = new QueryBuilder(this, typeof(T), "unionTable") { FromSql = string.Join(union, builders.Select(b => "SELECT * FROM (" + b.ToDerivedSql() + ") u")) };
             foreach (var b in builders) builder.Parameters.AddRange(b.Parameters);
             return new QueryableProvider<T>(builder);
         }

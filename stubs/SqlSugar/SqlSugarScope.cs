@@ -80,6 +80,7 @@ namespace SqlSugar
         public ISugarQueryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11> Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11>(Expression<Func<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11, bool>> joinExpression) => Main.Queryable<T, T2, T3, T4, T5, T6, T7, T8, T9, T10, T11>(joinExpression);
         public ISugarQueryable<T> SqlQueryable<T>(string sql) where T : class, new() => Main.SqlQueryable<T>(sql);
         public ISugarQueryable<T> UnionAll<T>(params ISugarQueryable<T>[] queryables) => Main.UnionAll<T>(queryables);
+        public ISugarQueryable<T> Union<T>(params ISugarQueryable<T>[] queryables) => Main.Union<T>(queryables);
         public IInsertable<T> Insertable<T>(T insertObj) where T : class, new() => Main.Insertable<T>(insertObj);
         public IInsertable<T> Insertable<T>(List<T> insertObjs) where T : class, new() => Main.Insertable<T>(insertObjs);
         public IInsertable<T> Insertable<T>(IEnumerable<T> insertObjs) where T : class, new() => Main.Insertable<T>(insertObjs);
