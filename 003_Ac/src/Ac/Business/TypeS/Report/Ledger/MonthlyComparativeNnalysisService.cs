@@ -75,6 +75,42 @@ namespace Ac.Business.TypeS.Report.Ledger
             result.ReportData = dt;
         }
 
+        /// <summary>
+        /// 借方发生额 and 贷方发生额 of the account and its sub-accounts (codes that start with its
+        /// code), one column a period, from non-red vouchers dated in the query's range.
+        /// </summary>
+        private void SetVoucherData()
+        {
+            string sql = $@"SELECT p.FYear, p.FMonth, SUM(b.BorrowTotal) AS BorrowTotal, SUM(b.LoanTotal) AS LoanTotal
+                            FROM dbo.Ac_Bill_Voucher_Index a
+                            JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid
+                            JOIN dbo.Ac_Bas_Account c ON b.Aid = c.Id
+                            JOIN dbo.Ac_Bas_Period p ON a.BillDate BETWEEN p.FbeginData AND p.FEndData
+                            WHERE a.Sid = @Sid AND a.BillDate BETWEEN @BillDateStart AND @BillDateEnd AND a.RedState = 0
+                            AND {(par.IncludeUnbookkeptVouchers ? "a.BillState IN (0,3)" : "a.BillState = 3")}
+                            {(par.IncludingProfitVoucher ? string.Empty : "AND a.SourceType != 2")}
+                            AND c.Sid = @Sid AND c.UserCode LIKE (SELECT TOP 1 UserCode FROM dbo.Ac_Bas_Account WHERE Id = @Aid) + '%'
+                            GROUP BY p.FYear, p.FMonth";
+            var data = DbManger.Ado.GetDataTable(sql, new { Sid = par.Sid, BillDateStart = par.BillDateStart.Format("yyyy-MM-dd"), BillDateEnd = par.BillDateEnd.Format("yyyy-MM-dd"), Aid = par.Aid });
+
+            var borrowRow = result.ReportData.NewRow();
+            borrowRow["ProjectName"] = "借方发生额";
+            var loanRow = result.ReportData.NewRow();
+            loanRow["ProjectName"] = "贷方发生额";
+            foreach (DataRow item in data.Rows)
+            {
+                string field = $"Total{Convert.ToInt32(item["FYear"])}M{Convert.ToInt32(item["FMonth"])}";
+                if (!result.ReportData.Columns.Contains(field))
+                {
+                    continue;
+                }
+                borrowRow[field] = (item["BorrowTotal"] is DBNull ? 0m : Convert.ToDecimal(item["BorrowTotal"])).ToTotal();
+                loanRow[field] = (item["LoanTotal"] is DBNull ? 0m : Convert.ToDecimal(item["LoanTotal"])).ToTotal();
+            }
+            result.ReportData.Rows.Add(borrowRow);
+            result.ReportData.Rows.Add(loanRow);
+        }
+
         private ObjResult<MonthlyComparativeNnalysisDto> DemoTest()
         {
             MonthlyComparativeNnalysisDto result = new MonthlyComparativeNnalysisDto();

@@ -46,7 +46,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             this.par = par;
             // Per-currency amounts need both conditions: Cid of -1 and the foreign currency amount
             // format.
-            isMulticurrency = par.Cid == -1 && par.BookFormats == Model.Enum.Report.BookFormat.ForeignCurrencyAmount;
+            isMulticurrency = par.Cid == -1 && par.BookFormats == Model.Enum.Report.BookFormat.CurrencyTotal;
             currencyList = CacheCurrency.Data;
             // Must run before the year check, which reads period.
             GetPeriodDate();

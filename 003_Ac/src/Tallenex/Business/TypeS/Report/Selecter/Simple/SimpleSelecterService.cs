@@ -245,6 +245,17 @@ namespace Tallenex.Business.TypeS.Report.Selecter.Simple
         }
 
         /// <summary>
+        /// 获取往来单位(BType)数据: the units read straight from Bas_BType, within the user's
+        /// rights (the query of GetDealDataOld).
+        /// </summary>
+        public DataTable GetBtypeData(BaseInfoSelecterParams par)
+        {
+#pragma warning disable CS0618
+            return GetDealDataOld(par);
+#pragma warning restore CS0618
+        }
+
+        /// <summary>
         /// 获取品牌数据
         /// </summary>
         /// <param name="par"></param>
