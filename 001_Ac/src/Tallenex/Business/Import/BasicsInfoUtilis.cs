@@ -29,10 +29,10 @@ namespace Tallenex.Business.Import
             // message for the cell. With any pattern other than Name or Code neither filter
             // applies, and the first row of the table is taken.
             return Check(DbManger.Queryable<S3_Bas_BType_Db>()
-                      .WhereIF(pattern == MatchingPattern.Name, p => p.fullname == columnValue)
-                      .WhereIF(pattern == MatchingPattern.Code, p => p.usercode == columnValue)
+                      .WhereIF(pattern == MatchingPattern.FullName, p => p.fullname == columnValue)
+                      .WhereIF(pattern == MatchingPattern.UserCode, p => p.usercode == columnValue)
                       .Select(p => new BasicInfo { Id = p.bid, Sonnum = p.sonnum, Stop = p.deleted }).First(),
-                      target, columnValue, pattern, propertyLambda, BasType.往来单位, ref tipColumnName);
+                      target, columnValue, pattern, propertyLambda, BasType.Btype, ref tipColumnName);
         }
 
         /// <summary>
@@ -49,10 +49,10 @@ namespace Tallenex.Business.Import
         {
             // Same lookup for staff, writing the employee id.
             return Check(DbManger.Queryable<S3_Bas_Employee_Db>()
-                      .WhereIF(pattern == MatchingPattern.Name, p => p.fullname == columnValue)
-                      .WhereIF(pattern == MatchingPattern.Code, p => p.usercode == columnValue)
+                      .WhereIF(pattern == MatchingPattern.FullName, p => p.fullname == columnValue)
+                      .WhereIF(pattern == MatchingPattern.UserCode, p => p.usercode == columnValue)
                       .Select(p => new BasicInfo { Id = p.eid, Sonnum = p.sonnum, Stop = p.deleted }).First(),
-                      target, columnValue, pattern, propertyLambda, BasType.职员, ref tipColumnName);
+                      target, columnValue, pattern, propertyLambda, BasType.Etype, ref tipColumnName);
         }
 
         /// <summary>
@@ -69,10 +69,10 @@ namespace Tallenex.Business.Import
         {
             // Same lookup for departments, writing the department id.
             return Check(DbManger.Queryable<S3_Bas_Department_Db>()
-                      .WhereIF(pattern == MatchingPattern.Name, p => p.fullname == columnValue)
-                      .WhereIF(pattern == MatchingPattern.Code, p => p.usercode == columnValue)
+                      .WhereIF(pattern == MatchingPattern.FullName, p => p.fullname == columnValue)
+                      .WhereIF(pattern == MatchingPattern.UserCode, p => p.usercode == columnValue)
                       .Select(p => new BasicInfo { Id = p.did, Sonnum = p.sonnum, Stop = p.deleted }).First(),
-                      target, columnValue, pattern, propertyLambda, BasType.部门, ref tipColumnName);
+                      target, columnValue, pattern, propertyLambda, BasType.Dtype, ref tipColumnName);
         }
 
         /// <summary>
@@ -89,10 +89,10 @@ namespace Tallenex.Business.Import
         {
             // Same lookup for products, writing the product id.
             return Check(DbManger.Queryable<S3_Bas_PType_Db>()
-                      .WhereIF(pattern == MatchingPattern.Name, p => p.fullname == columnValue)
-                      .WhereIF(pattern == MatchingPattern.Code, p => p.usercode == columnValue)
+                      .WhereIF(pattern == MatchingPattern.FullName, p => p.fullname == columnValue)
+                      .WhereIF(pattern == MatchingPattern.UserCode, p => p.usercode == columnValue)
                       .Select(p => new BasicInfo { Id = p.pid, Sonnum = p.sonnum, Stop = p.deleted }).First(),
-                      target, columnValue, pattern, propertyLambda, BasType.商品, ref tipColumnName);
+                      target, columnValue, pattern, propertyLambda, BasType.Ptype, ref tipColumnName);
         }
 
         /// <summary>
@@ -111,10 +111,10 @@ namespace Tallenex.Business.Import
             // of 0. The parent check therefore never rejects them, and this call resolves to the
             // long overload of Check.
             return Check(DbManger.Queryable<Ac_Bas_Simple_Db>()
-                              .WhereIF(pattern == MatchingPattern.Name, p => p.FullName == columnValue)
-                              .WhereIF(pattern == MatchingPattern.Code, p => p.UserCode == columnValue)
+                              .WhereIF(pattern == MatchingPattern.FullName, p => p.FullName == columnValue)
+                              .WhereIF(pattern == MatchingPattern.UserCode, p => p.UserCode == columnValue)
                               .Select(p => new BasicInfo { LongId = p.Id, Stop = p.IsStop }).First(),
-                      target, columnValue, pattern, propertyLambda, BasType.结算方式, ref tipColumnName);
+                      target, columnValue, pattern, propertyLambda, BasType.SettlementType, ref tipColumnName);
         }
 
         /// <summary>
@@ -133,10 +133,10 @@ namespace Tallenex.Business.Import
             // or code but another Sid is reported as not existing.
             return Check(DbManger.Queryable<Ac_Bas_Account_Db>()
                       .Where(p => p.Sid == 2)
-                      .WhereIF(pattern == MatchingPattern.Name, p => p.FullName == columnValue)
-                      .WhereIF(pattern == MatchingPattern.Code, p => p.UserCode == columnValue)
+                      .WhereIF(pattern == MatchingPattern.FullName, p => p.FullName == columnValue)
+                      .WhereIF(pattern == MatchingPattern.UserCode, p => p.UserCode == columnValue)
                       .Select(p => new BasicInfo { Id = p.Id, Sonnum = p.SonNum, Stop = p.IsStop }).First(),
-                      target, columnValue, pattern, propertyLambda, BasType.科目, ref tipColumnName);
+                      target, columnValue, pattern, propertyLambda, BasType.Atype, ref tipColumnName);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Tallenex.Business.Import
             // A tip name supplied by the caller always wins over the generated default.
             if (tipColumnName.IsNullOrEmpty())
             {
-                tipColumnName = $"{basicName}{(pattern == MatchingPattern.Code ? "编号" : "名称")}";
+                tipColumnName = $"{basicName}{(pattern == MatchingPattern.UserCode ? "编号" : "名称")}";
             }
         }
 
@@ -227,27 +227,27 @@ namespace Tallenex.Business.Import
             if (tipColumnName.IsNullOrEmpty())
             {
                 string basicName = string.Empty;
-                if (basType == BasType.往来单位)
+                if (basType == BasType.Btype)
                 {
                     basicName = "往来单位";
                 }
-                else if (basType == BasType.职员)
+                else if (basType == BasType.Etype)
                 {
                     basicName = "职员";
                 }
-                else if (basType == BasType.部门)
+                else if (basType == BasType.Dtype)
                 {
                     basicName = "部门";
                 }
-                else if (basType == BasType.商品)
+                else if (basType == BasType.Ptype)
                 {
                     basicName = "商品";
                 }
-                else if (basType == BasType.结算方式)
+                else if (basType == BasType.SettlementType)
                 {
                     basicName = "结算方式";
                 }
-                else if (basType == BasType.科目)
+                else if (basType == BasType.Atype)
                 {
                     basicName = "科目";
                 }
@@ -257,7 +257,7 @@ namespace Tallenex.Business.Import
                     throw new Exception("未匹配到BasType类型");
                 }
 
-                tipColumnName = $"{basicName}{(pattern == MatchingPattern.Code ? "编号" : "名称")}";
+                tipColumnName = $"{basicName}{(pattern == MatchingPattern.UserCode ? "编号" : "名称")}";
             }
         }
 

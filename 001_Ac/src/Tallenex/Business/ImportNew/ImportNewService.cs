@@ -44,7 +44,7 @@ namespace Tallenex.Business.ImportNew
             ImportParametersDto par = new();
             // Only voucher imports load the financial settings and digit precision caches; for
             // other types these stay unset.
-            if (new[] { ExcelImportType.Voucher }.Contains(importType))
+            if (new[] { ExcelImportType.Export_Voucher }.Contains(importType))
             {
                 par.AcConfig = Ac.Core.Cache.CacheFinancialParameterSetting.Data;
                 par.DigitConfig = Ac.Core.Cache.CacheDigit.Data;

@@ -311,11 +311,11 @@ namespace Ac.Business.Bill.Voucher
 
             var printInfos = db.MappingList<Ac_Bill_Voucher_Index_Dto>();
 
-            printInfos.SetFullName(p=>p.CreateId, p=>p.CreateFullName, BasType.职员);
-            printInfos.SetFullName(p=>p.ReviewedId, p=>p.ReviewedFullName, BasType.职员);
-            printInfos.SetFullName(p=>p.SignId, p=>p.SignFullName, BasType.职员);
-            printInfos.SetFullName(p=>p.BookId, p=>p.BookFullName, BasType.职员);
-            printInfos.SetFullName(p=>p.ModifyId, p=>p.ModifyFullName, BasType.职员);
+            printInfos.SetFullName(p=>p.CreateId, p=>p.CreateFullName, BasType.Etype);
+            printInfos.SetFullName(p=>p.ReviewedId, p=>p.ReviewedFullName, BasType.Etype);
+            printInfos.SetFullName(p=>p.SignId, p=>p.SignFullName, BasType.Etype);
+            printInfos.SetFullName(p=>p.BookId, p=>p.BookFullName, BasType.Etype);
+            printInfos.SetFullName(p=>p.ModifyId, p=>p.ModifyFullName, BasType.Etype);
 
             var details = IocManager.Resolve<IVoucherService>().GetItems(ids, true);
 
@@ -340,8 +340,8 @@ namespace Ac.Business.Bill.Voucher
                 }
             });
 
-            details.SetFullName(p=>p.Cid, p=>p.Cidfullname, BasType.币别);
-            details.SetFullName(p=>p.UnitId, p=>p.PtypeUnitFullName, BasType.计量单位);
+            details.SetFullName(p=>p.Cid, p=>p.Cidfullname, BasType.Currency);
+            details.SetFullName(p=>p.UnitId, p=>p.PtypeUnitFullName, BasType.PtypeUnit);
 
 
             // Lines are attached to their header by matching the line's Mid to the header's Id.

@@ -32,23 +32,23 @@ namespace Ac.Business.Import.Base
 		{
 			// The row type here must match the service that GetImplementation returns for the same
 			// importType, because each service casts its row to that exact type.
-			if (importType == ExcelImportType.基础信息_账套核算科目导入)
+			if (importType == ExcelImportType.BasAccount)
 			{
 				return GetExcelDataList<Ac_Bas_Account_Import_Dto>();
 			}
-			if (importType == ExcelImportType.基础信息_日常核算项目导入_大批量 || importType == ExcelImportType.基础信息_日常核算项目导入_高校专用)
+			if (importType == ExcelImportType.AssetInit || importType == ExcelImportType.AssetInventory)
 			{
 				return GetExcelDataList<Ac_Bas_Asset_Import_Dto>();
 			}
-			if (importType == ExcelImportType.出纳管理_银行账户流水导入)
+			if (importType == ExcelImportType.CashierAccountBill)
 			{
 				return GetExcelDataList<Ac_Bill_Cashier_Account_Import_Dto>();
 			}
-			if (importType == ExcelImportType.出纳管理_现金日记账导入)
+			if (importType == ExcelImportType.CashierJournalBill)
 			{
 				return GetExcelDataList<Ac_Bill_Cashier_Journal_Import_Dto>();
 			}
-			if (importType == ExcelImportType.系统设置_期初余额导入)
+			if (importType == ExcelImportType.FinanceInit)
 			{
 				return GetExcelDataList<Ac_Bas_Finance_Init_Import_Dto>();
 			}
@@ -73,23 +73,23 @@ namespace Ac.Business.Import.Base
 
 		protected Type GetImplementation()
 		{
-			if (importType == ExcelImportType.基础信息_账套核算科目导入)
+			if (importType == ExcelImportType.BasAccount)
 			{
-				return typeof(Normal.ImportAccountService);
+				return typeof(Tallenex.Business.Import.Normal.ImportAccountService);
 			}
-			if (importType == ExcelImportType.基础信息_日常核算项目导入_大批量 || importType == ExcelImportType.基础信息_日常核算项目导入_高校专用)
+			if (importType == ExcelImportType.AssetInit || importType == ExcelImportType.AssetInventory)
 			{
-				return typeof(Normal.ImportAssetService);
+				return typeof(Tallenex.Business.Import.Normal.ImportAssetService);
 			}
-			if (importType == ExcelImportType.出纳管理_银行账户流水导入)
+			if (importType == ExcelImportType.CashierAccountBill)
 			{
 				return typeof(Normal.ImportCashierAccountBillService);
 			}
-			if (importType == ExcelImportType.出纳管理_现金日记账导入)
+			if (importType == ExcelImportType.CashierJournalBill)
 			{
 				return typeof(Normal.ImportCashierJournalService);
 			}
-			if (importType == ExcelImportType.系统设置_期初余额导入)
+			if (importType == ExcelImportType.FinanceInit)
 			{
 				return typeof(Special.ImportFinanceInitService);
 			}

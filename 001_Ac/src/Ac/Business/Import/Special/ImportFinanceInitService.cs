@@ -206,25 +206,25 @@ namespace Ac.Business.Import.Special
                 // run only for dimensions the account tracks, so untracked ids keep their default.
                 if (account.CheckBtype)
                 {
-                    msg = BasicsInfoUtilis.ProcessBtype(tempDbItem, excelData.Bfullname, MatchingPattern.Name, p => p.Bid);
+                    msg = BasicsInfoUtilis.ProcessBtype(tempDbItem, excelData.Bfullname, MatchingPattern.FullName, p => p.Bid);
                     if (ProcessMsg(excelData))
                         return msg;
                 }
                 if (account.CheckEmployee)
                 {
-                    msg = BasicsInfoUtilis.ProcessEtype(tempDbItem, excelData.Efullname, MatchingPattern.Name, p => p.Eid);
+                    msg = BasicsInfoUtilis.ProcessEtype(tempDbItem, excelData.Efullname, MatchingPattern.FullName, p => p.Eid);
                     if (ProcessMsg(excelData))
                         return msg;
                 }
                 if (account.CheckDepartment)
                 {
-                    msg = BasicsInfoUtilis.ProcessDtype(tempDbItem, excelData.Dfullname, MatchingPattern.Name, p => p.Did);
+                    msg = BasicsInfoUtilis.ProcessDtype(tempDbItem, excelData.Dfullname, MatchingPattern.FullName, p => p.Did);
                     if (ProcessMsg(excelData))
                         return msg;
                 }
                 if (account.CheckPtype)
                 {
-                    msg = BasicsInfoUtilis.ProcessPtype(tempDbItem, excelData.Pfullname, MatchingPattern.Name, p => p.Pid);
+                    msg = BasicsInfoUtilis.ProcessPtype(tempDbItem, excelData.Pfullname, MatchingPattern.FullName, p => p.Pid);
                     if (ProcessMsg(excelData))
                         return msg;
                 }

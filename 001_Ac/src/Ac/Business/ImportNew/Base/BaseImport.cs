@@ -47,7 +47,7 @@ namespace Ac.Business.ImportNew.Base
         {
 
 
-            if (importType == ExcelImportType.单据)
+            if (importType == ExcelImportType.Export_Voucher)
             {
                 return GetDataList<Ac_Bill_Voucher_Import_Dto>();
             }
@@ -63,7 +63,7 @@ namespace Ac.Business.ImportNew.Base
             // Flattens the groups back into one row list, in group order, for caching.
             var listBase = groupList.SelectMany(p => p);
             dynamic list = null;
-            if (importType == ExcelImportType.单据)
+            if (importType == ExcelImportType.Export_Voucher)
             {
                list = listBase.OfType<Ac_Bill_Voucher_Import_Dto>().ToList();
             }
@@ -90,7 +90,7 @@ namespace Ac.Business.ImportNew.Base
         /// <returns></returns>
         public IEnumerable<IEnumerable<ImportExportBase>> GetDataListGroup()
         {
-            if (importType == ExcelImportType.单据)
+            if (importType == ExcelImportType.Export_Voucher)
             {
                 // The grouping fields are bill date, type, voucher number, attachment count and
                 // comment. Rows with the same values form one bill only when they are consecutive.
@@ -176,9 +176,9 @@ namespace Ac.Business.ImportNew.Base
         /// <returns></returns>
         protected Type GetImplementation()
         {
-            if (importType == ExcelImportType.单据)
+            if (importType == ExcelImportType.Export_Voucher)
             {
-                return typeof(Bill.ImportVoucherBillService);
+                return typeof(Tallenex.Business.ImportNew.Bill.ImportVoucherBillService);
             }
             throw new Exception("未配置当前类型导入服务");
 

@@ -106,7 +106,7 @@ namespace Tallenex.Business.Import.Normal
             };
             switch (importType)
             {
-                case ExcelImportType.资产录入导入:
+                case ExcelImportType.AssetInit:
                     {
                         dto.AssetState = AssetStateType.正常;
                         dto.DataSources = 1;
@@ -114,7 +114,7 @@ namespace Tallenex.Business.Import.Normal
                 break;
                 // For a reverse import the asset counts as depreciating if the account period is
                 // open, and then its initial impairment provision is reset to 0.
-                case ExcelImportType.资产反向导入:
+                case ExcelImportType.AssetInventory:
                     {
                         dto.AssetState = Core.Bill.PeriodService.IsAccountOpening(0) ? AssetStateType.折旧中 : AssetStateType.正常;
                         dto.DataSources = 2;

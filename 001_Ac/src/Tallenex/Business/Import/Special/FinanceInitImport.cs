@@ -16,7 +16,7 @@ namespace Tallenex.Business.Import.Special
     {
         public FinanceInitImport()
         {
-            importType = ExcelImportType.科目期初余额表;
+            importType = ExcelImportType.FinanceInit;
         }
 
         public override ObjResult<List<ImportExportBase>> ExecuteImport()

@@ -33,13 +33,13 @@ namespace Tallenex.Business.Import.Utilities
             // filters on UserCode, ByName on FullName.
             var accountList = DbManger.Queryable<Ac_Bas_Account_Db>()
                                       .Where(p => p.Sid == 2)
-                                      .WhereIF(pattern == MatchingPattern.ByName, p => values.Contains(p.FullName))
-                                      .WhereIF(pattern == MatchingPattern.ByNumber, p => values.Contains(p.UserCode))
+                                      .WhereIF(pattern == MatchingPattern.FullName, p => values.Contains(p.FullName))
+                                      .WhereIF(pattern == MatchingPattern.UserCode, p => values.Contains(p.UserCode))
                                       .Select(p => p)
                                       .ToList();
             // ToDictionary throws if two fetched accounts share a key, so codes (or full names)
             // must be unique among Sid 2 accounts.
-            if (pattern == MatchingPattern.ByNumber)
+            if (pattern == MatchingPattern.UserCode)
             {
                 return accountList.ToDictionary(p => p.UserCode);
             }

@@ -458,8 +458,8 @@ namespace Ac.Business.TypeS.Accounting
                 {
                     // Both write-off parties are looked up as dealers, matching the two
                     // dealer-limit joins added for type 450.
-                    result.Data.SetFullName(s => s.InBids, s => s.BInFullName, BasType.Dealer);
-                    result.Data.SetFullName(s => s.OutBids, s => s.BOutFullName, BasType.Dealer);
+                    result.Data.SetFullName(s => s.InBids, s => s.BInFullName, BasType.Btype);
+                    result.Data.SetFullName(s => s.OutBids, s => s.BOutFullName, BasType.Btype);
                 }
             }
             return result;
@@ -700,7 +700,7 @@ a.TotalQty , a.TotalMoney AS NTotal , a.DealBID as BSubcontractingId
                 this.HandleBaseInfoFullName(result, BillBaseInfoType.Emp); //员工
 
                 // The outsourcing party is stored in DealBID and resolved as a dealer name.
-                result.Data.SetFullName(s => s.BSubcontractingId, s => s.BSubcontractingFullName, BasType.Dealer);
+                result.Data.SetFullName(s => s.BSubcontractingId, s => s.BSubcontractingFullName, BasType.Btype);
             }
             return result;
         }
@@ -744,13 +744,13 @@ a.TotalQty , a.TotalMoney AS NTotal , a.DealBID as BSubcontractingId
             switch (billType)
             {
                 case 77:
-                    result.SetFullName(s => s.OtherId, s => s.InAccountName, BasType.Account);
+                    result.SetFullName(s => s.OtherId, s => s.InAccountName, BasType.Atype);
                     break;
                 case 93:
-                    result.SetFullName(s => s.OtherId, s => s.IncomeName, BasType.Account);
+                    result.SetFullName(s => s.OtherId, s => s.IncomeName, BasType.Atype);
                     break;
                 default:
-                    result.SetFullName(s => s.OtherId, s => s.CostName, BasType.Account);
+                    result.SetFullName(s => s.OtherId, s => s.CostName, BasType.Atype);
                     break;
             }
             return result;
@@ -789,7 +789,7 @@ a.TotalQty , a.TotalMoney AS NTotal , a.DealBID as BSubcontractingId
             var result = this.ExecuteQueryDetailSql();
             if (billType == 806)
             {
-                result.SetFullName(s => s.OtherId, s => s.ItemName, BasType.Account);
+                result.SetFullName(s => s.OtherId, s => s.ItemName, BasType.Atype);
             }
             else
             {
@@ -816,11 +816,11 @@ a.TotalQty , a.TotalMoney AS NTotal , a.DealBID as BSubcontractingId
             var result = this.ExecuteQueryDetailSql();
             if (new int[] { 116, 115, 128, 129 }.Contains(billType))
             {
-                result.SetFullName(s => s.OtherId, s => s.BtypeName, BasType.Dealer);
+                result.SetFullName(s => s.OtherId, s => s.BtypeName, BasType.Btype);
             }
             else if (new int[] { 4, 66, 189, 190 }.Contains(billType))
             {
-                result.SetFullName(s => s.OtherId, s => s.AccountName, BasType.Account);
+                result.SetFullName(s => s.OtherId, s => s.AccountName, BasType.Atype);
             }
             return result;
         }
@@ -861,8 +861,8 @@ a.TotalQty , a.TotalMoney AS NTotal , a.DealBID as BSubcontractingId
             // J_Total and D_Total are the two sides of the line.
             sqlQueryFields.Append("  BillNumberID,aid AS ItemId,bid as HsId,J_Total AS Jtotal, D_Total AS Dtotal   ");
             var result = this.ExecuteQueryDetailSql();
-            result.SetFullName(s => s.ItemId, s => s.ItemName, BasType.Account);
-            result.SetFullName(s => s.HsId, s => s.HsName, BasType.Dealer);
+            result.SetFullName(s => s.ItemId, s => s.ItemName, BasType.Atype);
+            result.SetFullName(s => s.HsId, s => s.HsName, BasType.Btype);
             return result;
         }
         /// <summary>
@@ -923,7 +923,7 @@ LEFT JOIN Sys_ExpensesType d ON a.FeeType = d.Type");
             sqlQueryFields.Append(
 $@" WHERE a.BillNumberId IN ({string.Join(",", (this.billNumberIds))}) " + $@" AND a.BillType =  {this.billType}  ");
             var result = DbManger.Ado.SqlQuery<BusinessBillVoucherImportDetailsDto>(this.sqlQueryFields.ToString());
-            result.SetFullName(s => s.JgId, s => s.JgFullName, BasType.Dealer);
+            result.SetFullName(s => s.JgId, s => s.JgFullName, BasType.Btype);
             return result;
         }
         /// <summary>
@@ -1095,25 +1095,25 @@ $@" WHERE a.BillNumberId IN ({string.Join(",", (this.billNumberIds))}) " + $@" A
                 // Dealer and Btype are both resolved as dealer records, from DealBID and BID.
                 case BillBaseInfoType.Dealer:
                     //往来对象 
-                    result.Data.SetFullName(s => s.DealBID, s => s.DealFullName, BasType.Dealer);
+                    result.Data.SetFullName(s => s.DealBID, s => s.DealFullName, BasType.Btype);
                     break;
                 case BillBaseInfoType.Btype:
-                    result.Data.SetFullName(s => s.BID, s => s.BFullName, BasType.Dealer);
+                    result.Data.SetFullName(s => s.BID, s => s.BFullName, BasType.Btype);
                     break;
                 case BillBaseInfoType.Emp:
-                    result.Data.SetFullName(s => s.EID, s => s.EFullName, BasType.Employee);
+                    result.Data.SetFullName(s => s.EID, s => s.EFullName, BasType.Etype);
                     break;
                 case BillBaseInfoType.Wh:
-                    result.Data.SetFullName(s => s.KOutID, s => s.KOutFullName, BasType.Warehouse);
+                    result.Data.SetFullName(s => s.KOutID, s => s.KOutFullName, BasType.Ktype);
                     break;
                 case BillBaseInfoType.InWh:
-                    result.Data.SetFullName(s => s.KInID, s => s.KInFullName, BasType.Warehouse);
+                    result.Data.SetFullName(s => s.KInID, s => s.KInFullName, BasType.Ktype);
                     break;
                 case BillBaseInfoType.Kid:
-                    result.Data.SetFullName(s => s.Kid, s => s.KFullName, BasType.Warehouse);
+                    result.Data.SetFullName(s => s.Kid, s => s.KFullName, BasType.Ktype);
                     break;
                 case BillBaseInfoType.Dep:
-                    result.Data.SetFullName(s => s.DID, s => s.DFullName, BasType.Department);
+                    result.Data.SetFullName(s => s.DID, s => s.DFullName, BasType.Dtype);
                     break;
                 case BillBaseInfoType.BusinessType:  //业务类别
                     result.Data.SetFullName(s => s.BusinessId, s => s.BusinessCategory, BasType.BusinessCategory);

@@ -430,7 +430,7 @@ public class IntelligentTransferListService : IIntelligentTransferListService
             LoanTotal = p.LoanTotal
         }).ToList();
 
-        BaseInfoDisplayService.SetFullName(items, p => p.Aid, p => p.afullname, BasType.Account);
+        BaseInfoDisplayService.SetFullName(items, p => p.Aid, p => p.afullname, BasType.Atype);
         return items;
     }
 

@@ -364,7 +364,7 @@ namespace Ac.Business.TypeS.Accounting
                     BaseInfoDisplayService.SetFullName<VoucherBusinessBillListDto, int, string>(list, s => s.BID, s => s.BFullName, BasType.供应商);
                     break;
                 case BillBaseInfoType.操作人:
-                    BaseInfoDisplayService.SetFullName<VoucherBusinessBillListDto, int, string>(list, s => s.EID, s => s.EFullName, BasType.员工);
+                    BaseInfoDisplayService.SetFullName<VoucherBusinessBillListDto, int, string>(list, s => s.EID, s => s.EFullName, BasType.Etype);
                     break;
                 case BillBaseInfoType.制单人:
                     BaseInfoDisplayService.SetFullName<VoucherBusinessBillListDto, int, string>(list, s => s.DID, s => s.DFullName, BasType.单据用户);

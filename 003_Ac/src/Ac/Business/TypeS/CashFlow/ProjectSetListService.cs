@@ -205,7 +205,7 @@ namespace Ac.Business.TypeS.CashFlow
             var listItem = DbManger.GetList<Ac_Report_Cash_Project_Item_Db>(p => p.Sid == 2);
             // SetFullName is called with the UserCode selector, and the strings built below read
             // UserCode.
-            listItem.SetFullName(p => p.Aid, p => p.UserCode, BasType.科目);
+            listItem.SetFullName(p => p.Aid, p => p.UserCode, BasType.Atype);
             var dictionaryitemByMid = new Dictionary<long, List<Ac_Report_Cash_Project_Item_Db>>();
             foreach (var item in listItem)
             {

@@ -131,17 +131,17 @@ namespace Ac.Business.TypeS.Asset.Business
             }
 
             //名称
-            model.SetFullName(p => p.EId, p => p.EFullName, BasType.Employee);
-            model.SetFullName(p => p.DId, p => p.DFullName, BasType.Department);
+            model.SetFullName(p => p.EId, p => p.EFullName, BasType.Etype);
+            model.SetFullName(p => p.DId, p => p.DFullName, BasType.Dtype);
             model.SetFullName(p => p.ChangeTypeId, p => p.ChangeTypeFullName, BasType.BillDevalChange);
             model.SetFullName(p => p.SettlementId, p => p.SettlementFullName, BasType.Entor);
-            model.SetFullName(p => p.CreateId, p => p.CreateName, BasType.Employee);
-            model.SetFullName(p => p.ModifyId, p => p.ModifyName, BasType.Employee);
-            model.SetFullName(p => p.BookId, p => p.BookName, BasType.Employee);
-            model.SetFullName(p => p.DealingsAid, p => p.DealingsFullName, BasType.Account);
-            model.SetFullName(p => p.ClearAid, p => p.ClearFullName, BasType.Account);
-            model.SetFullName(p => p.ResidualAid, p => p.ResidualFullName, BasType.Account);
-            model.SetFullName(p => p.ClearOtherAid, p => p.ClearOtherFullName, BasType.Account);
+            model.SetFullName(p => p.CreateId, p => p.CreateName, BasType.Etype);
+            model.SetFullName(p => p.ModifyId, p => p.ModifyName, BasType.Etype);
+            model.SetFullName(p => p.BookId, p => p.BookName, BasType.Etype);
+            model.SetFullName(p => p.DealingsAid, p => p.DealingsFullName, BasType.Atype);
+            model.SetFullName(p => p.ClearAid, p => p.ClearFullName, BasType.Atype);
+            model.SetFullName(p => p.ResidualAid, p => p.ResidualFullName, BasType.Atype);
+            model.SetFullName(p => p.ClearOtherAid, p => p.ClearOtherFullName, BasType.Atype);
 
             //资产明细
             model.ListAsset = DbManger.BizDb.Queryable<Ac_Bill_Asset_Decrease_Item_Db, Ac_Bas_Asset_Index_Db, Ac_Bas_Asset_Class_Db>((m, a, c) => m.Mid == model.Id && m.AsId == a.Id && a.ClassId == c.Id)
@@ -179,9 +179,9 @@ namespace Ac.Business.TypeS.Asset.Business
         public ObjResult<Ac_Bas_Asset_Change_Type_Dto> GetAccountInfo(long id)
         {
             var model = DbManger.Queryable<Ac_Bas_Asset_Change_Type_Db>().First(p => p.Id == id).Mapping<Ac_Bas_Asset_Change_Type_Dto>();
-            model.SetFullName(p => p.ChangeAid, p => p.ChangeAFullName, BasType.Account);
-            model.SetFullName(p => p.ClearAid, p => p.ClearAFullName, BasType.Account);
-            model.SetFullName(p => p.ResidualAid, p => p.ResidualAFullName, BasType.Account);
+            model.SetFullName(p => p.ChangeAid, p => p.ChangeAFullName, BasType.Atype);
+            model.SetFullName(p => p.ClearAid, p => p.ClearAFullName, BasType.Atype);
+            model.SetFullName(p => p.ResidualAid, p => p.ResidualAFullName, BasType.Atype);
             return new ObjResult<Ac_Bas_Asset_Change_Type_Dto>(model);
         }
 
@@ -942,7 +942,7 @@ namespace Ac.Business.TypeS.Asset.Business
             var par = DbManger.Queryable<S3_Bas_Employee_Db>().First(p => p.eid == eid);
             if (par != null)
             {
-                par.SetFullName(p => p.did, p => p.fullname, BasType.Department);
+                par.SetFullName(p => p.did, p => p.fullname, BasType.Dtype);
                 return new ObjResult<object>(new { fullName = par.fullname, did = par.did });
             }
             return new ObjResult<object>(new { fullName = string.Empty, did = 0 });

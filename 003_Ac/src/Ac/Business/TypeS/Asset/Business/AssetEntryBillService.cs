@@ -39,13 +39,13 @@ namespace Ac.Business.TypeS.Asset.Business
 
             if (model == null) { return model; }
 
-            model.SetFullName(p => p.EId, p => p.EFullName, BasType.Employee);
+            model.SetFullName(p => p.EId, p => p.EFullName, BasType.Etype);
             model.SetFullName(p => p.DId, p => p.DFullName, BasType.Archives);
-            model.SetFullName(p => p.PayAid, p => p.PayFullName, BasType.Account);
+            model.SetFullName(p => p.PayAid, p => p.PayFullName, BasType.Atype);
             model.SetFullName(p => p.SettlementId, p => p.SettlementFullName, BasType.Btype);
-            model.SetFullName(p => p.CreateId, p => p.CreateName, BasType.Employee);
-            model.SetFullName(p => p.ModifyId, p => p.ModifyName, BasType.Employee);
-            model.SetFullName(p => p.BookId, p => p.BookName, BasType.Employee);
+            model.SetFullName(p => p.CreateId, p => p.CreateName, BasType.Etype);
+            model.SetFullName(p => p.ModifyId, p => p.ModifyName, BasType.Etype);
+            model.SetFullName(p => p.BookId, p => p.BookName, BasType.Etype);
 
             // The joins are inner joins, so an item whose asset or asset class row is missing is
             // left out of ListAsset.

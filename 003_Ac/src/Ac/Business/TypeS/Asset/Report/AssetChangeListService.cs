@@ -69,9 +69,9 @@ namespace Ac.Business.TypeS.Asset.Report
             
             // Names are filled in after the query, on the materialised list, so each id pair (old
             // and new) is resolved separately against its own base type.
-            list.SetFullName(p => p.ChangeEid, p => p.ChangeFullName, BasType.Employee);
-            list.SetFullName(p => p.DidOld, p => p.DFullNameOld, BasType.Department);
-            list.SetFullName(p => p.Did, p => p.DFullName, BasType.Department);
+            list.SetFullName(p => p.ChangeEid, p => p.ChangeFullName, BasType.Etype);
+            list.SetFullName(p => p.DidOld, p => p.DFullNameOld, BasType.Dtype);
+            list.SetFullName(p => p.Did, p => p.DFullName, BasType.Dtype);
             list.SetFullName(p => p.AllocationAidOld, p => p.AllocationOldAFullName, BasType.AssetAllocation);
             list.SetFullName(p => p.AllocationAid, p => p.AllocationAFullName, BasType.AssetAllocation);
             return list;

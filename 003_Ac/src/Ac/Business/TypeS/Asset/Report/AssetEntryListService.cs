@@ -296,7 +296,7 @@ namespace Ac.Business.TypeS.Asset.Report
                 return voucherPost;
 
             #region 基础资料转换
-            voucherPost.SetFullName(p => p.DId, p => p.DFullName, BasType.Department);
+            voucherPost.SetFullName(p => p.DId, p => p.DFullName, BasType.Dtype);
             voucherPost.SetFullName(p => p.EId, p => p.EFullName);
             voucherPost.SetFullName(p => p.SettlementId, p => p.SettlementFullName, BasType.Customer);
             voucherPost.SetFullName(p => p.CreateId, p => p.CreateName);

@@ -108,7 +108,7 @@ namespace Ac.Business.TypeS.Asset.Report
 
             #region 显示全称
 
-            list.SetFullName(p => p.Did, p => p.DFullName, BasType.Department);
+            list.SetFullName(p => p.Did, p => p.DFullName, BasType.Dtype);
 
             list.SetFullName(p => p.ClassId, p => p.ClassFullName, BasType.AssetClass);
 

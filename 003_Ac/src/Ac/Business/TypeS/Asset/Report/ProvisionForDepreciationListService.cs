@@ -292,7 +292,7 @@ namespace Ac.Business.TypeS.Asset.Report
                 list = this.GetList();
             }
                 
-            list.SetFullName(p => p.Did, p => p.DFullName, BasType.Department);
+            list.SetFullName(p => p.Did, p => p.DFullName, BasType.Dtype);
             return list;
         }
 

@@ -238,9 +238,9 @@ namespace Ac.Business.TypeS.Report.Ledger
             // 补充数据
             if (par.DisplaySupplementary)
             {
-                this.result.SetFullName(s => s.Eid, s => s.efullname, BasType.员工);
+                this.result.SetFullName(s => s.Eid, s => s.efullname, BasType.Etype);
                 this.result.SetFullName(s => s.Bid, s => s.bfullname, BasType.供应商客户);
-                this.result.SetFullName(s => s.Did, s => s.dfullname, BasType.部门);
+                this.result.SetFullName(s => s.Did, s => s.dfullname, BasType.Dtype);
                 this.result.SetFullName(s => s.Pid, s => s.pfullname, BasType.项目);
             }
             bool isSelect = CacheFinancialParameterSetting.Data.SameDirection;
@@ -742,7 +742,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 
             if (par.BookFormats == BookFormat.Multi_currency)
             {
-                subsidiaryLedgerListDtos.SetFullName(p => p.Cid, p => p.Cidfullname, BasType.币别);
+                subsidiaryLedgerListDtos.SetFullName(p => p.Cid, p => p.Cidfullname, BasType.Currency);
             }
             return PrintTools.CreateObject(atypeDtos, subsidiaryLedgerListDtos, p => p.Id, p => p.Aid, "明细分类账");
         }

@@ -283,9 +283,9 @@ namespace Ac.Business.TypeS.Report.Ledger
 
             if (par.DisplaySupplementary)
             {
-                result.SetFullName(s => s.Eid, s => s.efullname, BasType.员工);
+                result.SetFullName(s => s.Eid, s => s.efullname, BasType.Etype);
                 result.SetFullName(s => s.Bid, s => s.bfullname, BasType.业务伙伴);
-                result.SetFullName(s => s.Did, s => s.dfullname, BasType.部门);
+                result.SetFullName(s => s.Did, s => s.dfullname, BasType.Dtype);
                 result.SetFullName(s => s.Pid, s => s.pfullname, BasType.往来类型);
             }
 
@@ -874,8 +874,8 @@ namespace Ac.Business.TypeS.Report.Ledger
             }).ToList();
 
             data.SetFullName(s => s.Bid, s => s.Bfullname, BasType.业务伙伴);
-            data.SetFullName(s => s.Did, s => s.Dfullname, BasType.部门);
-            data.SetFullName(s => s.Eid, s => s.Efullname, BasType.员工);
+            data.SetFullName(s => s.Did, s => s.Dfullname, BasType.Dtype);
+            data.SetFullName(s => s.Eid, s => s.Efullname, BasType.Etype);
             data.SetFullName(s => s.Pid, s => s.Pfullname, BasType.往来类型);
             string Separator = "";
             data.ForEach(p =>
@@ -939,7 +939,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             }
             if (par.BookFormats == BookFormat.多栏式)
             {
-                dataList.SetFullName(p => p.Cid, p => p.Cidfullname, BasType.币别);
+                dataList.SetFullName(p => p.Cid, p => p.Cidfullname, BasType.Currency);
             }
 
             return PrintTools.CreateObject<SubsidiaryLedgerAtypeDto, SubsidiaryLedgerListDto, string, string>(

@@ -34,13 +34,13 @@ namespace Tallenex.Business.TypeS.Asset.Business
             }
             //资产编码和资产名称
             model.SetFullName(p => p.AsId, p => p.FullName, BasType.AssetCode, p => p.UserCode);
-            model.SetFullName(p => p.ChangeEid, p => p.ChangeFullName, BasType.Employee);
+            model.SetFullName(p => p.ChangeEid, p => p.ChangeFullName, BasType.Etype);
             // Department and allocation names are filled only for transfers, the only type that
             // keeps those ids.
             if (model.ChangeType == 1)
             {
-                model.SetFullName(p => p.DidOld, p => p.DFullNameOld, BasType.Department);
-                model.SetFullName(p => p.Did, p => p.DFullName, BasType.Department);
+                model.SetFullName(p => p.DidOld, p => p.DFullNameOld, BasType.Dtype);
+                model.SetFullName(p => p.Did, p => p.DFullName, BasType.Dtype);
                 model.SetFullName(p => p.AllocationAidOld, p => p.AllocationOldAFullName, BasType.Allocation);
                 model.SetFullName(p => p.AllocationAid, p => p.AllocationAFullName, BasType.Allocation);
             }

@@ -107,7 +107,7 @@ namespace Tallenex.Business.TypeS.Cashier.Business
             });
        
             list.SetFullName(p => p.Aid, p => p.Afullname, BasType.Currency);
-            list.SetFullName(p => p.Did, p => p.Dfullname, BasType.Department);
+            list.SetFullName(p => p.Did, p => p.Dfullname, BasType.Dtype);
             list.SetFullName(p => p.Eid, p => p.Efullname, BasType.Empl);
             list.SetFullName(p => p.Bid, p => p.Bfullname, BasType.Business);
             // Sorting runs last, after names are filled, and returns a new list ordered by

@@ -116,8 +116,8 @@ namespace Tallenex.Business.TypeS.Cashier.Business
             // Fills display names from the id fields. Init rows only set Eid, so the other names
             // stay empty for them.
             BaseInfoDisplayService.SetFullName(result, p => p.Aid, p => p.Afullname, BasType.Subject);
-            BaseInfoDisplayService.SetFullName(result, p => p.Did, p => p.Dfullname, BasType.Department);
-            BaseInfoDisplayService.SetFullName(result, p => p.Eid, p => p.Efullname, BasType.Employee);
+            BaseInfoDisplayService.SetFullName(result, p => p.Did, p => p.Dfullname, BasType.Dtype);
+            BaseInfoDisplayService.SetFullName(result, p => p.Eid, p => p.Efullname, BasType.Etype);
             BaseInfoDisplayService.SetFullName(result, p => p.Bid, p => p.Bfullname, BasType.Billsowner);
 
             return result;
@@ -197,7 +197,7 @@ namespace Tallenex.Business.TypeS.Cashier.Business
                 }
             });
 
-            BaseInfoDisplayService.SetFullName(result, p => p.Eid, p => p.Efullname, BasType.Employee);
+            BaseInfoDisplayService.SetFullName(result, p => p.Eid, p => p.Efullname, BasType.Etype);
             BaseInfoDisplayService.SetFullName(result, p => p.Bid, p => p.Bfullname, BasType.Billsowner);
 
             return result;

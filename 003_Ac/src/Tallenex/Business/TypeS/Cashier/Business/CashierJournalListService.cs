@@ -124,12 +124,12 @@ namespace Tallenex.Business.TypeS.Cashier.Business
                 }
             });
 
-            this.result.SetFullName(p => p.Did, p => p.Dfullname, BasType.Department);
-            this.result.SetFullName(p => p.Eid, p => p.Efullname, BasType.Employee);
+            this.result.SetFullName(p => p.Did, p => p.Dfullname, BasType.Dtype);
+            this.result.SetFullName(p => p.Eid, p => p.Efullname, BasType.Etype);
             this.result.SetFullName(p => p.Bid, p => p.Bfullname, BasType.Batch);
-            this.result.SetFullName(p => p.Aid, p => p.Afullname, BasType.Account);
-            this.result.SetFullName(p => p.CreateId, p => p.CreateName, BasType.Employee);
-            this.result.SetFullName(p => p.ModifyId, p => p.ModifyName, BasType.Employee);
+            this.result.SetFullName(p => p.Aid, p => p.Afullname, BasType.Atype);
+            this.result.SetFullName(p => p.CreateId, p => p.CreateName, BasType.Etype);
+            this.result.SetFullName(p => p.ModifyId, p => p.ModifyName, BasType.Etype);
         }
 
 
