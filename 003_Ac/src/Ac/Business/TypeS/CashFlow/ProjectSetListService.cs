@@ -133,7 +133,7 @@ namespace Ac.Business.TypeS.CashFlow
 
             // Preset formula codes are converted with GetAccountUserCode so they match the user
             // codes of the current set's accounts.
-            var atypeCodeList = formula.Where(p => p.CellType == Ac.Model.Enum.Report.DistributionFormulaCellType.科目编码).Select(p => p.CellValue).Distinct().ToList();
+            var atypeCodeList = formula.Where(p => p.CellType == Ac.Model.Enum.Report.DistributionFormulaCellType.AccountUserCode).Select(p => p.CellValue).Distinct().ToList();
             var accountService = IocManager.Resolve<IAccountService>();
             for (int i = 0; i < atypeCodeList.Count; i++)
             {
@@ -172,12 +172,12 @@ namespace Ac.Business.TypeS.CashFlow
                         // CellValue is trimmed before the lookups, so padded preset values still
                         // match a code.
                         formulaItem.CellValue = formulaItem.CellValue.Trim();
-                        if (formulaItem.CellType == Ac.Model.Enum.Report.DistributionFormulaCellType.现金项目)
+                        if (formulaItem.CellType == Ac.Model.Enum.Report.DistributionFormulaCellType.Project)
                         {
                             // A cash-item cell with no matching UserCode gets ProjectId 0.
                             formulaItem.ProjectId = flows.ContainsKey(formulaItem.CellValue) ? flows[formulaItem.CellValue] : 0;
                         }
-                        else if (formulaItem.CellType == Ac.Model.Enum.Report.DistributionFormulaCellType.科目编码)
+                        else if (formulaItem.CellType == Ac.Model.Enum.Report.DistributionFormulaCellType.AccountUserCode)
                         {
                             // The lookup uses the trimmed raw CellValue, but the accounts
                             // dictionary is keyed by the converted codes. A preset code that

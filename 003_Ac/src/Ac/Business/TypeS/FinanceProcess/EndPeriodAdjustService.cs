@@ -75,10 +75,10 @@ SELECT ac.UserCode ausercode,ac.FullName afullname, ac.Direction ,a2.Rate, t1.* 
             // ISNULL.
             if (list.Count>0)
             {
-                list.SetFullName(s => s.Eid, s => s.efullname, BasType.Dtype);
-                list.SetFullName(s => s.Bid, s => s.bfullname, BasType.Custom);
-                list.SetFullName(s => s.Did, s => s.dfullname, BasType.Item);
-                list.SetFullName(s => s.Pid, s => s.pfullname, BasType.Personnel);
+                list.SetFullName(s => s.Eid, s => s.efullname, BasType.Etype);
+                list.SetFullName(s => s.Bid, s => s.bfullname, BasType.Btype);
+                list.SetFullName(s => s.Did, s => s.dfullname, BasType.Dtype);
+                list.SetFullName(s => s.Pid, s => s.pfullname, BasType.Ptype);
             }
             
             
