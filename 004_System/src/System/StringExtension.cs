@@ -23,6 +23,14 @@ namespace System
         }
 
         /// <summary>
+        /// 字符串转日期，如 "2022-04-16"；不是日期时抛出 FormatException
+        /// </summary>
+        public static DateTime ToDateTime(this string value)
+        {
+            return Convert.ToDateTime(value);
+        }
+
+        /// <summary>
         /// 编号末尾加一：末尾的数字按十进制进位并保持位数，如 "1001" 为 "1002"，"1099" 为 "1100"，"99" 为 "100"；
         /// 末尾不是数字时末字符取下一个字符，如 "AB" 为 "AC"。空值原样返回。
         /// </summary>

@@ -88,7 +88,28 @@ namespace System
         PtypeuUnit =16,
         OnePeriodQuery =32,//查询某个会计期间
         OneQuarterQuery = 64,//查询某个会计季度
-        SettlementType=128
+        SettlementType=128,
+        /// <summary>
+        /// The members below are named by the pages that pass them; no branch of the query
+        /// condition or grid column set-up reads them, so they add no data source of their own.
+        /// </summary>
+        CashierCommon = 256,
+        Db = 512,
+        Memory = 1024,
+        AccountBalanceTable = 2048,
+        AccountSummary = 4096,
+        GeneralLedger = 8192,
+        MultiColumnLedger = 16384,
+        KeepTrace = 32768,
+        SupplementaryAccountingBalanceTable = 65536,
+        SubsidiaryLedger = 131072,
+        SupplementaryAccountingSummaryDataSource = 262144,
+        BalanceSheetQuery = 524288,
+        ProfitStatementQuery = 1048576,
+        CashFlow = 2097152,
+        ZCZJD = 4194304,
+        Cashier6 = 8388608,
+        报表列表 = 16777216
     }
 
     /// <summary>

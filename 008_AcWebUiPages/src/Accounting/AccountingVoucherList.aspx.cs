@@ -34,7 +34,7 @@ namespace Ac.Web.Ui.Pages.Accounting
         {
             base.Initialize(); 
             CustomError.NoPeriodInformationPrompt();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.凭证列表);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.AccountingVoucherList);
             Context["startSource"] = null;
             Context["endSource"] = null;
             Context["dataCurrency"] = new BaseInfoQueryService().GetCurrencylistStr();

@@ -22,7 +22,7 @@ namespace Ac.Web.Ui.Pages.Accounting
         {
             base.Initialize();
 
-            ScriptContextExtend.SetQuerySchemeDataSource(this.Context, QuerySchemeType.通用查询业务单据生财_科目同凭证相同_按单据生成凭证);
+            ScriptContextExtend.SetQuerySchemeDataSource(this.Context, QuerySchemeType.BusinessBillVoucherImport);
 
             this.Context["DateStart"] = DateExtension.BeforeDay(6).Format("yyyy-MM-dd");
             this.Context["DateEnd"] = DateExtension.CurrentDate.Format("yyyy-MM-dd");

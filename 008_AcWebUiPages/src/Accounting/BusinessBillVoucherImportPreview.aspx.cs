@@ -16,7 +16,7 @@ namespace Ac.Web.Ui.Pages.Accounting
             var key = $"BusinessBillVoucherPreview{LoginUserInfo.UserID}";
             var list = SessionTools.GetValue<List<Ac_Bill_Voucher_Item_Db>>(key).MappingList<Models.Ac_Bill_Voucher_Item_Dto>();
             SessionTools.Remove(key);
-            list.SetFullName(p => p.Aid, p => p.afullname, BasType.会计科目);
+            list.SetFullName(p => p.Aid, p => p.afullname, BasType.Atype);
             Context["GridDataSource"] = list;
 
         }

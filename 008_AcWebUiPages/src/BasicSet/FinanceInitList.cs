@@ -41,13 +41,13 @@ namespace Ac.Web.Ui.Pages.BasicSet
 
             var isOpen = Business.Core.Bill.PeriodService.IsAccountOpening();
             Context["isOpen"] = isOpen;
-            var CanModify = !isOpen && loginUserInfo.UserPermission.Limit_FinancialIni_Update;
+            var CanModify = !isOpen && UserPermission.Limit_FinancialIni_Update;
             var CanModifyCurrentYear = CanModify && priodInfo[1] > 1;
 
             Context["CanModify"] = CanModify;
             Context["CanModifyCurrentYear"] = CanModifyCurrentYear;
-            Context["Limit_FinancialIni_Print"] = loginUserInfo.UserPermission.Limit_FinancialIni_Print;
-            Context["Limit_FinancialIni_Export"] = loginUserInfo.UserPermission.Limit_FinancialIni_Export;
+            Context["Limit_FinancialIni_Print"] = UserPermission.Limit_FinancialIni_Print;
+            Context["Limit_FinancialIni_Export"] = UserPermission.Limit_FinancialIni_Export;
             AddClientContext("cidCount", currencyList.Count, true);
             AddClientContext("canModifyCurrentYear", CanModifyCurrentYear, true);
 
@@ -105,7 +105,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 return resultInfo;
             }
 
-            var sid = loginUserInfo.Sid;
+            var sid = LoginUserInfo.Sid;
             var priodInfo = GetpPriodInfo();
             dataList = dataList.Where(p =>
              {
@@ -160,7 +160,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
             {
                 return result;
             }
-            var sid = loginUserInfo.Sid;
+            var sid = LoginUserInfo.Sid;
             var priodInfo = Business.Core.Bill.PeriodService.GetStartUsingPeroidInfo(sid);
 
             var sqlStr = @"select AssetAid,OriginalTotal,DepreciationAid ,IniDepreciationTotal,ImpairmentAid ,IniImpairmentProvision into #TempTable from Ac_Bas_Asset_Index
@@ -256,7 +256,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
 
             try
             {
-                par.Sid = loginUserInfo.Sid;
+                par.Sid = LoginUserInfo.Sid;
                 var dataList = par.Main.MappingList<Ac_Bas_Finance_Init_Db>();
                 var priodInfo = GetpPriodInfo();
                 dataList.AddFill(x =>
@@ -309,7 +309,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
             }
             try
             {
-                par.Sid = loginUserInfo.Sid;
+                par.Sid = LoginUserInfo.Sid;
                 var indexModel = par.Main.Mapping<Ac_Bas_Finance_Init_Db>();
                 var itemsList = par.Details.MappingList<Ac_Bas_Finance_Init_Item_Db>();
                 var priodInfo = GetpPriodInfo();

@@ -140,7 +140,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
             }
 
             var list = DbManger.Queryable<Ac_Bas_Account_Db>()
-                .Where(p => p.Sid == UserInfo.SID_AccID && p.Leveal >= firstChangeLeveal)
+                .Where(p => p.Sid == LoginUserInfo.Sid && p.Leveal >= firstChangeLeveal)
                 .Select(p => new Ac_Bas_Account_Db { Id = p.Id, UserCode = p.UserCode, Leveal = p.Leveal }).ToList();
             if (list.Count == 0)
             {

@@ -15,7 +15,7 @@ namespace Ac.Web.Ui.Pages.CashFlow
         {
             base.Initialize();
             Context.SetQueryConditionDataSource(SourceType.CashFlow);
-            Context.SetQuerySchemeDataSource(QuerySchemeType.FlowDataDistribution);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.FlowDataDistributionList);
             Context["Limit_Flow_Data_Distribution_Update"] = UserPermission.Limit_Flow_Data_Distribution_Update;
             Context["Limit_Flow_Data_Distribution_Export"] = UserPermission.Limit_Flow_Data_Distribution_Export;
             Context["Limit_Flow_Data_Distribution_Print"] = UserPermission.Limit_Flow_Data_Distribution_Print;

@@ -17,9 +17,9 @@ namespace Ac.Web.Ui.Pages.Report
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQueryConditionDataSource(Ac.Model.SourceType.AccountBalanceTable);
-            Context.SetGridColumnDataSource(Ac.Model.SourceType.AccountBalanceTable);
-            Context.SetQuerySchemeDataSource(Model.Enum.Report.QuerySchemeType.AccountBalance);
+            Context.SetQueryConditionDataSource(SourceType.AccountBalanceTable);
+            Context.SetGridColumnDataSource(SourceType.AccountBalanceTable);
+            Context.SetQuerySchemeDataSource(Model.Enum.Report.QuerySchemeType.AccountBalanceTable);
             Context["GridDataSource"] = new AccountBalanceTableListDataSource(null);
             Context["Limit_Report_AccountBalance_Print"] = UserPermission.Limit_Report_AccountBalance_Print;
             Context["Limit_Report_AccountBalance_Export"] = UserPermission.Limit_Report_AccountBalance_Export;

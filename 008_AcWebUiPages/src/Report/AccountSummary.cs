@@ -17,8 +17,8 @@ namespace Ac.Web.Ui.Pages.Report
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQueryConditionDataSource(Ac.Model.SourceType.AccountSummary);
-            Context.SetGridColumnDataSource(Ac.Model.SourceType.AccountSummary);
+            Context.SetQueryConditionDataSource(SourceType.AccountSummary);
+            Context.SetGridColumnDataSource(SourceType.AccountSummary);
             Context.SetQuerySchemeDataSource(Model.Enum.Report.QuerySchemeType.AccountSummary);
             Context["Limit_Report_AccountSummary_Print"] = UserPermission.Limit_Report_AccountSummary_Print;
             Context["Limit_Report_AccountSummary_Export"] = UserPermission.Limit_Report_AccountSummary_Export;

@@ -20,8 +20,8 @@ namespace Ac.Web.Ui.Pages.Report
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQueryConditionDataSource(Ac.Model.SourceType.GeneralLedger);
-            Context.SetGridColumnDataSource(Ac.Model.SourceType.GeneralLedger);
+            Context.SetQueryConditionDataSource(SourceType.GeneralLedger);
+            Context.SetGridColumnDataSource(SourceType.GeneralLedger);
             Context.SetQuerySchemeDataSource(Model.Enum.Report.QuerySchemeType.GeneralLedger);
             Context["Limit_Report_GeneralLedger_Print"] = UserPermission.Limit_Report_GeneralLedger_Print;
             Context["Limit_Report_GeneralLedger_Export"] = UserPermission.Limit_Report_GeneralLedger_Export;

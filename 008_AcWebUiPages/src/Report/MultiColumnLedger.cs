@@ -17,8 +17,8 @@ namespace Ac.Web.Ui.Pages.Report
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQueryConditionDataSource(Ac.Model.SourceType.MultiColumnLedger);
-            Context.SetGridColumnDataSource(Ac.Model.SourceType.MultiColumnLedger);
+            Context.SetQueryConditionDataSource(SourceType.MultiColumnLedger);
+            Context.SetGridColumnDataSource(SourceType.MultiColumnLedger);
             Context.SetQuerySchemeDataSource(Model.Enum.Report.QuerySchemeType.MultiColumnLedger);
             Context["Limit_Report_MultiLedger_Print"] = UserPermission.Limit_Report_MultiLedger_Print;
             Context["Limit_Report_MultiLedger_Export"] = UserPermission.Limit_Report_MultiLedger_Export;

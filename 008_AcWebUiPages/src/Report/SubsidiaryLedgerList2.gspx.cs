@@ -34,7 +34,7 @@ namespace Ac.Web.Ui.Pages.Report
             Context.SetGridColumnDataSource(SourceType.Memory);
 
             //配置查询方案
-            Context.SetQuerySchemeDataSource(QuerySchemeType.Db);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.SubsidiaryLedger);
 
             //打印权限
             Context["Limit_Report_SubsidiaryLedgers_Print"] = UserPermission.Limit_Report_SubsidiaryLedgers_Print;

@@ -17,9 +17,9 @@ namespace Ac.Web.Ui.Pages.Report
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQueryConditionDataSource(Ac.Model.SourceType.KeepTrace);
-            Context.SetGridColumnDataSource(Ac.Model.SourceType.SupplementaryAccountingBalanceTable);
-            Context.SetQuerySchemeDataSource(Model.Enum.Report.QuerySchemeType.SupplementaryAccountingBalance);
+            Context.SetQueryConditionDataSource(SourceType.KeepTrace);
+            Context.SetGridColumnDataSource(SourceType.SupplementaryAccountingBalanceTable);
+            Context.SetQuerySchemeDataSource(Model.Enum.Report.QuerySchemeType.SupplementaryAccountingBalanceTable);
             Context["Limit_Report_AuxiliaryAccountingBalance_Print"] = UserPermission.Limit_Report_AuxiliaryAccountingBalance_Print;
             Context["Limit_Report_AuxiliaryAccountingBalance_Export"] = UserPermission.Limit_Report_AuxiliaryAccountingBalance_Export;
             Context["Limit_Report_SubsidiaryLedgers_Query"] = UserPermission.Limit_Report_SubsidiaryLedgers_Query;

@@ -13,7 +13,7 @@ namespace Ac.Web.Ui.Pages.Report
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQueryConditionDataSource(Ac.Model.SourceType.SubsidiaryLedger);
+            Context.SetQueryConditionDataSource(SourceType.SubsidiaryLedger);
         }
     }
 }

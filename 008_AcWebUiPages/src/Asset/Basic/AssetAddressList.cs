@@ -17,7 +17,7 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetAddressQuery);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetAddressList);
 
             Context["Limit_AssetAddress_Add"] = UserPermission.Limit_AssetAddress_Add;
             Context["Limit_AssetAddress_Update"] = UserPermission.Limit_AssetAddress_Update;

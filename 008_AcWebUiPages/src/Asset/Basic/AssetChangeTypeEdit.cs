@@ -23,9 +23,9 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
                 || pageParams.OperationType == Ac.Model.Enum.OperationType.Modify)
             {
                 model = DbManger.Queryable<Ac_Bas_Asset_Change_Type_Db>().First(p => p.Id == pageParams.Id).Mapping<Ac_Bas_Asset_Change_Type_Dto>();
-                model.SetFullName(p => p.ChangeAid, p => p.ChangeAFullName, BasType.AccountCode);
-                model.SetFullName(p => p.ClearAid, p => p.ClearAFullName, BasType.AccountCode);
-                model.SetFullName(p => p.ResidualAid, p => p.ResidualAFullName, BasType.AccountCode);
+                model.SetFullName(p => p.ChangeAid, p => p.ChangeAFullName, BasType.Atype);
+                model.SetFullName(p => p.ClearAid, p => p.ClearAFullName, BasType.Atype);
+                model.SetFullName(p => p.ResidualAid, p => p.ResidualAFullName, BasType.Atype);
             }
 
             // 如果不是修改用户编码 需要自动递增  复制新增时会把数据来源的编码带到pageParams.UserCode上

@@ -14,7 +14,7 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetChangeTypeQuery);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetChangeTypeList);
 
             Context["Limit_AssetChangeType_Add"] = UserPermission.Limit_AssetChangeType_Add;
             Context["Limit_AssetChangeType_Update"] = UserPermission.Limit_AssetChangeType_Update;

@@ -1,6 +1,7 @@
 using System;
 using Ac.Business.Core.Bill;//账套服务类
 using Ac.Model.Enum.Report; //账套报表方案
+using Ac.Web.Core;
 
 namespace Ac.Web.Ui.Pages.Asset.Basic
 {
@@ -10,9 +11,9 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
 		{
 			base.Initialize();
 
-			this.Context.SetQuerySchemeDataSource(QuerySchemeType.资产初始化数据);
+			this.Context.SetQuerySchemeDataSource(QuerySchemeType.AssetInitiDataList);
 
-			int currentSid =this.LoginUserInfo.Sid;
+			int currentSid =LoginUserInfo.Sid;
 
 			// The flag is true only while IsAccountOpening reports false, so every edit right
 			// below is gated on the negation of that call.
@@ -21,12 +22,12 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
 			Context["isOpen"] = isOpen;
 			// Add, update, delete and import need both the user right and isOpen; print and export
 			// need only the user right.
-			Context["Limit_AssetInitiData_Add"] = this.UserPermission.Limit_AssetInitiData_Add && isOpen;
-			Context["Limit_AssetInitiData_Update"] = this.UserPermission.Limit_AssetInitiData_Update && isOpen;
-			Context["Limit_AssetInitiData_Delete"] = this.UserPermission.Limit_AssetInitiData_Delete && isOpen;
-			Context["Limit_AssetInitiData_Print"] = this.UserPermission.Limit_AssetInitiData_Print;
-			Context["Limit_AssetInitiData_Export"] = this.UserPermission.Limit_AssetInitiData_Export;
-			Context["Limit_AssetInitiData_Import"] = this.UserPermission.Limit_AssetInitiData_Import && isOpen;
+			Context["Limit_AssetInitiData_Add"] = UserPermission.Limit_AssetInitiData_Add && isOpen;
+			Context["Limit_AssetInitiData_Update"] = UserPermission.Limit_AssetInitiData_Update && isOpen;
+			Context["Limit_AssetInitiData_Delete"] = UserPermission.Limit_AssetInitiData_Delete && isOpen;
+			Context["Limit_AssetInitiData_Print"] = UserPermission.Limit_AssetInitiData_Print;
+			Context["Limit_AssetInitiData_Export"] = UserPermission.Limit_AssetInitiData_Export;
+			Context["Limit_AssetInitiData_Import"] = UserPermission.Limit_AssetInitiData_Import && isOpen;
 
 			var startPeriod =PeriodService.GetStartUsingPeroidInfo(currentSid);//获取期初账套期间
 			// With no start period there is no prior period to look up, so both dates stay blank

@@ -36,7 +36,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
             {
                 data = GetAddBindData(pageParams).data;
             }
-            else if (pageParams.OperationType == OperationType.View)
+            else if (pageParams.OperationType == OperationType.ReadOnly)
             {
                 data = IocManager.Resolve<IAssetChangeEditService>().Get(pageParams.Id);
             }

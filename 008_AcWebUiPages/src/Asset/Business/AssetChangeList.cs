@@ -24,7 +24,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.L_ZCKPBD);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetChangeList);
             Context["Limit_AssetChange_Query"] = UserPermission.Limit_AssetChange_Query;
             Context["Limit_AssetChange_Add"] = UserPermission.Limit_AssetChange_Add;
             Context["Limit_AssetChange_Print"] = UserPermission.Limit_AssetChange_Print;

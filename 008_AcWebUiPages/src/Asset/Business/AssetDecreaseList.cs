@@ -23,7 +23,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         {
             base.Initialize();
 
-            Context.SetQuerySchemeDataSource(QuerySchemeType.单位固定资产减少单列表);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetDecreaseList);
 
             //存放数据到context中, 下同.
             Context["Limit_AssetReduce_Add"] = UserPermission.Limit_AssetReduce_Add;

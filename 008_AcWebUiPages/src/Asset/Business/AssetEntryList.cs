@@ -17,7 +17,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetEntryListQuery);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetEntryList);
             Context["Limit_BatchPosting_Add"] = UserPermission.Limit_BatchPosting_Add;
             Context["Limit_BatchPosting_Update"] = UserPermission.Limit_BatchPosting_Update;
             Context["Limit_BatchPosting_Delete"] = UserPermission.Limit_BatchPosting_Delete;

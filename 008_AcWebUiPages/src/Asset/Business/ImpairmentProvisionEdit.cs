@@ -30,7 +30,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
             {
                 model = GetAddBindData().data;
             }
-            else if (pageParams.OperationType == Ac.Model.Enum.OperationType.Detail)
+            else if (pageParams.OperationType == Ac.Model.Enum.OperationType.ReadOnly)
             {
                 IImpairmentProvisionEditService service = IocManager.Resolve<IImpairmentProvisionEditService>();
                 model = service.Get(pageParams.Id);
@@ -72,7 +72,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         public ObjResult<Ac_Bas_Asset_Index_Dto> GetAssetInfo(long id)
         {
             Ac_Bas_Asset_Index_Dto model = DbManger.GetModelById<Ac_Bas_Asset_Index_Db>(id).Mapping<Ac_Bas_Asset_Index_Dto>();
-            model.SetFullName(p => p.ImpairmentAid, p => p.ImpairmentAFullName, BasType.AccountCode);
+            model.SetFullName(p => p.ImpairmentAid, p => p.ImpairmentAFullName, BasType.Atype);
             return new ObjResult<Ac_Bas_Asset_Index_Dto>(model);
         }
 

@@ -12,7 +12,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetImpairmentProvisionQuery);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.ImpairmentProvisionList);
 
             Context["Limit_AssetImpairmentProvision_Query"] = UserPermission.Limit_AssetImpairmentProvision_Query;
             Context["Limit_AssetImpairmentProvision_Add"] = UserPermission.Limit_AssetImpairmentProvision_Add;

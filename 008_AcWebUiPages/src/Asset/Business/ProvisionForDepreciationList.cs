@@ -16,7 +16,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         {
             base.Initialize();
             Context.SetAcPeriodInfo();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.ProvisionForDepreciationListQuery);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.ProvisionForDepreciationList);
 
             bool isOpen = (CachePeriod.GetData(LoginUserInfo.Sid) != null);
             Context["Limit_Report_AssetList_Query"] = UserPermission.Limit_Report_AssetList_Query;

@@ -20,7 +20,7 @@ namespace Ac.Web.Ui.Pages.Asset.Report
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.L_ZCKCDBC);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetInventoryList);
             Context["Limit_Report_AssetList_Query"] = UserPermission.Limit_Report_AssetList_Query;
             Context["Limit_Report_AssetList_Add"] = UserPermission.Limit_Report_AssetList_Add;
             Context["Limit_Report_AssetList_Update"] = UserPermission.Limit_Report_AssetList_Update;

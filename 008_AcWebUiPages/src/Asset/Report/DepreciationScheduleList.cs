@@ -20,7 +20,7 @@ namespace Ac.Web.Ui.Pages.Asset.Report
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQuerySchemeDataSource(QuerySchemeType.L_ZCZJDBC);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.AssetDepreciationScheduleList);
             Context.SetQueryConditionDataSource(SourceType.ZCZJD);
 
             Context["Limit_Report_AssetDepreciation_Print"] = UserPermission.Limit_Report_AssetDepreciation_Print;

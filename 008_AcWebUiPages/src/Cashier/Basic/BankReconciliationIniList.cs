@@ -27,7 +27,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
                 FMonth = b.FMonth,
                 FbeginData = b.FbeginData,
             }).First();
-            Context.SetQueryConditionDataSource(SourceType.会计期间查询);
+            Context.SetQueryConditionDataSource(SourceType.PeriodQuery);
             // Shows "无" when no cashier period row is found; otherwise year and month, e.g.
             // 2023年4月.
             Context["PeriodInfo"] = null == periodInfo ? "无" : string.Format("{0}年{1}月", periodInfo.FYear, periodInfo.FMonth);

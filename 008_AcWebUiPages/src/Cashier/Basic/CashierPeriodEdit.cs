@@ -23,7 +23,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
 
             var cashierPeriodDto = DbManger.BizDb.Queryable<Ac_Bas_Cashier_Period_Db, Ac_Bas_Period_Db>
                 ((m, b) => new JoinQueryInfos(                    JoinType.Inner, m.PeriodId == b.Id))
-                .Where(m => m.Sid == (int)SourceType.Cashier)
+                .Where(m => m.Sid == LoginUserInfo.Sid)
                 .Select((m, b) => new Ac_Bas_Cashier_Period_Dto
                 {
                     Id = m.Id,
@@ -38,7 +38,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
                 if (cashierPeriodDto == null)
                 {
                     cashierPeriodDto = new Ac_Bas_Cashier_Period_Dto();
-                    ac_Bas_Period_Dto = PeriodService.GetStartUsingPeroidInfo((int)SourceType.Cashier);
+                    ac_Bas_Period_Dto = PeriodService.GetStartUsingPeroidInfo(LoginUserInfo.Sid);
                     CustomError.Check(ac_Bas_Period_Dto == null, "请先设置总账期间!");
                 }
                 var enablePeriodList = DbManger.Queryable<Ac_Bas_Period_Db>()
@@ -72,12 +72,12 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
                 return ObjResult<bool>.Error("启用期间信息为空");
             }
             var periodDb = ObjectMapper.Mapping<Ac_Bas_Cashier_Period_Db>(par);
-            DbManger.Deleteable<Ac_Bas_Cashier_Period_Db>(p => p.Sid == (int)SourceType.Cashier);
-            periodDb.Sid = (int)SourceType.Cashier;
+            DbManger.Deleteable<Ac_Bas_Cashier_Period_Db>(p => p.Sid == LoginUserInfo.Sid);
+            periodDb.Sid = LoginUserInfo.Sid;
             periodDb.IsEnable = false;
             periodDb.Id = IdTools.NextId();
             DbManger.Insertable<Ac_Bas_Cashier_Period_Db>(periodDb);            
-            CacheManager.InvalidCashierPeriod((int)SourceType.Cashier);
+            CacheManager.InvalidCashierPeriod(LoginUserInfo.Sid);
             return new ObjResult<bool>(true);
         }
     }

@@ -18,7 +18,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
         public override void Initialize()
         {
             base.Initialize();
-            var cashierData = CacheCashierPeriod.GetData((int)SourceType.Cashier);
+            var cashierData = CacheCashierPeriod.GetData(LoginUserInfo.Sid);
             Context["Limit_Save"] = UserPermission.Limit_CashierEnable_Query && cashierData != null && !cashierData.IsEnable;
         }
 
@@ -31,9 +31,9 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
             var bankIniList = DbManger.BizDb
                 .Queryable<Ac_Bas_Cashier_Account_Db, Ac_Bas_Cashier_Account_Init_Db, Ac_Bas_Cashier_Bank_Init_Db>(
                 (cashier, cashierIni, bankIni) => new JoinQueryInfos(
-                    JoinType.Left, cashier.Id == cashierIni.Caid && cashierIni.Sid == (int)SourceType.Cashier,
-                    JoinType.Left, cashier.Id == bankIni.Caid && bankIni.Sid == (int)SourceType.Cashier))
-                .Where(cashier => cashier.Sid == (int)SourceType.Cashier && cashier.AccountType == (int)CashierAccountType.BankAccount)
+                    JoinType.Left, cashier.Id == cashierIni.Caid && cashierIni.Sid == LoginUserInfo.Sid,
+                    JoinType.Left, cashier.Id == bankIni.Caid && bankIni.Sid == LoginUserInfo.Sid))
+                .Where(cashier => cashier.Sid == LoginUserInfo.Sid && cashier.AccountType == (int)CashierAccountType.BankAccount)
                 .Select((cashier, cashierIni, bankIni) => new BankReconciliationIniListDto
                 {
                     EnterpriseIniTotalY = cashierIni.IniTotalY,

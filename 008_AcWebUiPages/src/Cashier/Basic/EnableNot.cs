@@ -15,7 +15,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
         public override void Initialize()
         {
             base.Initialize();
-            var cashierData = CacheCashierPeriod.GetData((int)SourceType.Cashier);
+            var cashierData = CacheCashierPeriod.GetData(LoginUserInfo.Sid);
             Context["Limit_Save"] = UserPermission.Limit_CashierEnable_Query && cashierData != null && cashierData.IsEnable;
         }
 
@@ -25,7 +25,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
         [WebMethod]
         public ObjResult<bool> Process()
         {
-            var cashierPeriod = CacheCashierPeriod.GetData((int)SourceType.Cashier);
+            var cashierPeriod = CacheCashierPeriod.GetData(LoginUserInfo.Sid);
             if (cashierPeriod == null || !cashierPeriod.IsEnable)
             {
                 return new ObjResult<bool>(true);
@@ -39,9 +39,9 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
             {
                 IsMonthEndCashier = false,
                 IsCurrentCashier = false,
-            }, p => p.Sid == (int)SourceType.Cashier);
+            }, p => p.Sid == LoginUserInfo.Sid);
 
-            CacheManager.InvalidCashierPeriod((int)SourceType.Cashier);
+            CacheManager.InvalidCashierPeriod(LoginUserInfo.Sid);
             return new ObjResult<bool>(true);
         }
     }

@@ -65,9 +65,9 @@ namespace Ac.Web.Ui.Pages.Cashier.Business
                     new {pageParams.Id});
                 CustomError.Check(model == null, "未找到记录！");
                 //Efullname
-                model.SetFullName(p => p.Eid, p => p.Efullname, BasType.Employee);
+                model.SetFullName(p => p.Eid, p => p.Efullname, BasType.Etype);
                 //Bfullname
-                model.SetFullName(p => p.Bid, p => p.Bfullname, BasType.File);
+                model.SetFullName(p => p.Bid, p => p.Bfullname, BasType.Btype);
                 Context["Obj"] = model;
             }
             var startPeridod = CacheCashierCurrentPeriod.GetData(2)?.FbeginData;

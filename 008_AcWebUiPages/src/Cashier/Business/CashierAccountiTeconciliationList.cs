@@ -26,7 +26,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Business
         {
             base.Initialize();
 
-            Context.SetQuerySchemeDataSource(QuerySchemeType.CashierAccountiTeconciliation);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.CashierAccountiTeconciliationList);
 
             //币别
             var currencys = new Ac.Web.Core.Selecter.BaseInfoQueryService().GetCurrencylist().OrderBy(p => p.cid).ToList();

@@ -27,7 +27,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Business
         {
             base.Initialize();
 
-            Context.SetQuerySchemeDataSource(QuerySchemeType.CashierJournal);
+            Context.SetQuerySchemeDataSource(QuerySchemeType.CashierJournalList);
 
             var currencys = new Ac.Web.Core.Selecter.BaseInfoQueryService().GetCurrencylist().OrderBy(p => p.cid).ToList();
             // As on the summary page, the combined-currency entry with cid 9999 goes at index 1,

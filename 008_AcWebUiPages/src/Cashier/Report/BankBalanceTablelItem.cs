@@ -64,8 +64,8 @@ namespace Ac.Web.Ui.Pages.Cashier.Report
                     RightValue=pageParams.BankTotalAdjust
                 },
             };
-            getEnterprise.SetFullName(p => p.Eid, p => p.Efullname, BasType.Employee);
-            getBank.SetFullName(p => p.Eid, p => p.Efullname, BasType.Employee);
+            getEnterprise.SetFullName(p => p.Eid, p => p.Efullname, BasType.Etype);
+            getBank.SetFullName(p => p.Eid, p => p.Efullname, BasType.Etype);
             Context["GridDataSource"] = list;
             Context["GridEnterpriseDataSource"] = getEnterprise;
             Context["GridBankDataSource"] = getBank;

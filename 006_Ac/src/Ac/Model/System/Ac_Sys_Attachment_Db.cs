@@ -17,6 +17,7 @@ namespace Ac.Model.System
 		public string Name { get; set; }
 		public int Size { get; set; }
 		public byte[] FileData { get; set; }
+		public string FileType { get; set; }
 		public int UploadId { get; set; }
 		public string Comment { get; set; } = string.Empty;
 	}

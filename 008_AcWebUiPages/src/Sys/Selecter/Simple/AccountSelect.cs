@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using Galbenia.Web.Script;
 using Ac.Model;
 using Ac.Model.Enum;
+using Ac.Model.Enum.Report;
 using Galbenia.Web.Extensions;
 using Ac.Web.Core;
 using SqlSugar;
@@ -19,7 +20,7 @@ namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetSelectorDataSource(QuerySchemeType.Account);//财务用
+            Context.SetSelectorDataSource(QuerySchemeType.AccountSelect);//财务用
 
             Context["dataTableTree"] = new DbTreeDataSource(GetTreeData(), "FullName", "TypeId", "ParId", "00000");
 

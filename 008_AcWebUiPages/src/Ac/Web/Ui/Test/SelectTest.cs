@@ -15,7 +15,7 @@ namespace Ac.Web.Ui.Test
         public override void Initialize()
         {
             base.Initialize();
-            Context.SetQueryConditionDataSource(SourceType.Exchangcurrency);
+            Context.SetQueryConditionDataSource(SourceType.Currency);
         }
     }
 }
