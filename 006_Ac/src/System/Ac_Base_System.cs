@@ -109,7 +109,8 @@ namespace System
         CashFlow = 2097152,
         ZCZJD = 4194304,
         Cashier6 = 8388608,
-        报表列表 = 16777216
+        报表列表 = 16777216,
+        data = 33554432
     }
 
     /// <summary>

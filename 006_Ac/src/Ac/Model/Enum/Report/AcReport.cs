@@ -86,6 +86,11 @@ namespace Ac.Model.Enum.Report
         /// </summary>
         FlowDataDistributionList = 10,
         /// <summary>
+        /// 11 科目分析表, 12 凭证汇总表: these pages pass their class names.
+        /// </summary>
+        AccountAnalysisTable = 11,
+        VoucherSummaryList = 12,
+        /// <summary>
         /// 501 会计凭证列表
         /// </summary>
         AccountingVoucherList = 501,
@@ -93,6 +98,10 @@ namespace Ac.Model.Enum.Report
         /// 502 业务单据列表
         /// </summary>
         BusinessBillVoucherImport = 502,
+        /// <summary>
+        /// 503 财务业务往来对账查询 (the page passes its class name)
+        /// </summary>
+        FinancialBusinessReconciliation = 503,
         /// <summary>
         /// 5000 科目引用
         /// </summary>
