@@ -114,11 +114,11 @@ namespace Ac.Business.Bill.Voucher
                 .And(p => p.BillDate >= period.FbeginData)
                 .And(p => p.BillDate <= period.FEndData);
 
-            if (operation == VoucherOperation.Audit)
+            if (operation == VoucherOperation.Reviewed)
             {
                 var isCanCreateMyBill = CacheFinancialParameterSetting.Data.AllowCreateId;
                 var userId = LoginUserInfo.UserID;
-                whereExp.And(p => p.ReviewedState == ReviewedStateEnum.WaitAudit);
+                whereExp.And(p => p.ReviewedState == BillReviewedState.Draft);
                 // Unless the AllowCreateId setting permits it, the current user's own vouchers are
                 // left out of the audit batch.
                 whereExp.AndIF(!isCanCreateMyBill, p => p.CreateId != userId);
@@ -126,17 +126,17 @@ namespace Ac.Business.Bill.Voucher
             else if (operation == VoucherOperation.Book)
             {
                 var vaucherBeforeAudit = CacheFinancialParameterSetting.Data.VoucherBeforeAudit;
-                whereExp.And(p => p.BillState == VoucherModifyStatusEnum.NoBook);
+                whereExp.And(p => p.BillState == BillState.Draft);
                 // When VoucherBeforeAudit is set, only audited vouchers can be booked.
-                whereExp.AndIF(vaucherBeforeAudit, p => p.ReviewedState == ReviewedStateEnum.AuditPass);
+                whereExp.AndIF(vaucherBeforeAudit, p => p.ReviewedState == BillReviewedState.Reviewe);
             }
-            else if (operation == VoucherOperation.RedAudit)
+            else if (operation == VoucherOperation.ReviewedCancel)
             {
-                whereExp.And(p => p.ReviewedState == ReviewedStateEnum.AuditPass && p.BillState == VoucherModifyStatusEnum.NoBook);
+                whereExp.And(p => p.ReviewedState == BillReviewedState.Reviewe && p.BillState == BillState.Draft);
             }
             else if (operation == VoucherOperation.BookCancel)
             {
-                whereExp.And(p => p.BillState == VoucherModifyStatusEnum.HasBok);
+                whereExp.And(p => p.BillState == BillState.Book);
             }
             else
             {
@@ -151,7 +151,7 @@ namespace Ac.Business.Bill.Voucher
 
             Func<VoucherOperation, long, string> method;
 
-            if (operation == VoucherOperation.Audit || operation == VoucherOperation.RedAudit)
+            if (operation == VoucherOperation.Reviewed || operation == VoucherOperation.ReviewedCancel)
             {
                 method = service.UpdateStatus;
             }
