@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TelriDor.Web.Galbenia;
 namespace TelriDor.Web.UserParams
 {
     /// <summary>

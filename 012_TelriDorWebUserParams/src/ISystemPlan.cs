@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data;
-using TelriDor.Web.Galbenia;
 namespace TelriDor.Web.UserParams
 {
     /// <summary>

@@ -32,7 +32,7 @@ namespace TelriDor.Web.UserParams
 
         #endregion
         
-        public IDictionary<int, int> PageConfigID { get; set; }
+        public IDictionary<string, string> PageConfigID { get; set; }
 
         public XDocument RootDoc { get; set; }
     }

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Modules;
 
 namespace TelriDor.Web.UserParams
 {

@@ -1,6 +1,4 @@
 using TelriDor.Web.DataValidate.Common;
-using TelriDor.Web.DataValidate.Validators;
-using TelriDor.Web.DataValidate.ValueInjector;
 using System.Collections.Generic;
 using System.Web;
 

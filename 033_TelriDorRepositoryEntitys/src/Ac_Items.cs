@@ -6,7 +6,7 @@ namespace TelriDor.Repository.Entitys
     /// Ac_Items
     /// </summary>
     [Serializable]
-    [TableMapper(NewTableName: "Ac_Items")]
+    [TableMapper("Ac_Items")]
     public class Ac_Items
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace TelriDor.Repository.Entitys
     /// 采购类表 
     /// </summary>
     [Serializable]
-    [TableMapper(NewTableName: "Bill_BuyBill")]
+    [TableMapper("Bill_BuyBill")]
     public class Bill_BuyBill
     {
         /// <summary>

@@ -1,23 +1,12 @@
-using Galbenia.DataContracts;
-using Galbenia.Security.Encryption;
 using Galbenia.Web;
 using Galbenia.Web.Configuration;
 using Galbenia.Web.Script;
 using Galbenia.Web.Sessions;
 using TelriDor.DbConnection;
 using TelriDor.Versions;
-using TelriDor.Web.Core.Caches;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Sessions;
-using TelriDor.Web.Core.SignalRs;
-using TelriDor.Web.Core.SignalRs.Client;
-using TelriDor.Web.Core.Users.Service;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Attributes;
-using TelriDor.Web.Models.Boss;
-using TelriDor.Web.Models.Constants;
-using TelriDor.Web.Models.Enums;
 using System.Web;
 using TelriDor.Web.Core;
 

@@ -1,9 +1,7 @@
 using Galbenia.Web.ApplicationConfig;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Dtos;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Constants;
 
 namespace TelriDor.Web.Core
 {

@@ -1,20 +1,11 @@
 using Galbenia.Dependency;
 using Galbenia.Logging;
-using Galbenia.Web.DbConnection;
-using Galbenia.Web.FileServer;
 using Galbenia.Web.Script;
 using Galbenia.Web.Sessions;
 using Galbenia.Web.Utils;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.Logins.AuthorizationModule;
-using TelriDor.Web.Core.Logins.Hosts;
-using TelriDor.Web.Core.SignalRs;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Modules;
-using TelriDor.Web.Models.Boss;
-using TelriDor.Web.Models.Constants;
-using TelriDor.Web.Models.Enums;
 using System.Reflection;
 using System.Web.Caching;
 

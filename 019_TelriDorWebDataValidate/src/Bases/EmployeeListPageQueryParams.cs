@@ -1,6 +1,4 @@
-using TelriDor.Web.Core.Page;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Authorizations.Helper;
 using System;
 using System.Web;
 

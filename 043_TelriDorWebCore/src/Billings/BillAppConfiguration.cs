@@ -1,7 +1,6 @@
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.UnitOfWorks;
 using TelriDor.Web.Caches;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.ValueHandlers;

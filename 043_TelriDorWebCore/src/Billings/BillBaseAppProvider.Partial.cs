@@ -1,8 +1,6 @@
-using Galbenia.DataAccess;
 using Galbenia.Web.Script;
 using TelriDor.Web.Caches;
 using TelriDor.DbConnection;
-using TelriDor.Versions.DbConn;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;

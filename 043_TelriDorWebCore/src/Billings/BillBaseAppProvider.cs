@@ -1,6 +1,5 @@
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Utils;
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor.Web.Caches;

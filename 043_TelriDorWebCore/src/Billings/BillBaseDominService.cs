@@ -1,5 +1,3 @@
-using Galbenia.DataAccess;
-using Galbenia.UnitOfWorks;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.FrameWorks;

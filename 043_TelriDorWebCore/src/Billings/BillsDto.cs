@@ -1,6 +1,5 @@
 using AutoMapper;
 using Galbenia;
-using Galbenia.Utils;
 using TelriDor.Web.Models;
 using System;
 using TelriDor.Web.FrameWorks.Dtos;

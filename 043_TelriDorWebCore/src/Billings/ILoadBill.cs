@@ -1,7 +1,5 @@
 using AutoMapper;
-using Galbenia.DataAccess;
 using Galbenia.Dependency;
-using Galbenia.Utils;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Core.Billings

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 
 namespace TelriDor.Web.Core.Billings
 {

@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 
 namespace TelriDor.Web.Core.Billings
 {

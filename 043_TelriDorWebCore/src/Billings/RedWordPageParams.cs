@@ -1,5 +1,4 @@
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.CommonEnum;
 using TelriDor.Web.Models;
 using System.Collections.Generic;
 

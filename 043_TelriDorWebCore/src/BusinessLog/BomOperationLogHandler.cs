@@ -1,14 +1,9 @@
 using Galbenia.Dependency;
 using System.Data;
 using System.Reflection;
-using Galbenia.Bcl.Extensions;
-using TelriDor.DbConnection.Core;
 using TelriDor.DbConnection;
-using TelriDor.Versions.Core;
-using TelriDor.Web.FrameWorks.Core;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BomOperateLog;
-using TelriDor.Web.Logger.Core;
 using TelriDor.Web.Logger;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -6,7 +6,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using System.Reflection.Emit;
 using Galbenia.Dependency;
-using Galbenia.Utils;
 using Galbenia.Web.Script;
 
 namespace TelriDor.Web.Core.BusinessLog

@@ -1,6 +1,5 @@
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using TelriDor.Extensions;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using System;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Constants;
 using Galbenia.Web.Script.UI.Columns;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Caching;
 using System.Web;
 using Galbenia.Web.Constants;
 

@@ -3,7 +3,6 @@ using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Constants;
 using Galbenia.Web.Script.UI.Columns;
 using JalviTec.ORM;
 using TelriDor.Web.Core.UserDefine;

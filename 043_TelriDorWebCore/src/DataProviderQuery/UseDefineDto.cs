@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Constants;
 using Galbenia.Web.Script.UI.Columns;
 using Newtonsoft.Json;
 

@@ -4,8 +4,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.RealTime;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.Models.Dtos;
-using Galbenia.Web.Tenancy;
 
 namespace TelriDor.Web.Core.Dogs
 {

@@ -1,6 +1,5 @@
 using Galbenia.Web;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.FrameWorks.ParamIntercept;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;

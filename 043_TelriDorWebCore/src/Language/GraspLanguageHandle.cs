@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using Galbenia.Language;
 using TelriDor.DbConnection;
 using System.Collections.Generic;
 using System.Linq;

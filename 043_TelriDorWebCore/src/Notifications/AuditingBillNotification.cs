@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.Notifications;
 
 namespace TelriDor.Web.Core.Notifications
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Web.SessionState;
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Core.Operator.Power;

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Common;
-using Galbenia.Web.Dependency;
 using TelriDor.Web.Models;
 using Galbenia.Web.Script;
 

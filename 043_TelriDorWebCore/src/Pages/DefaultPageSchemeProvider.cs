@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dapper;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System;

@@ -1,6 +1,5 @@
 using TelriDor.Web.Core.Operator;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Data;
 
 namespace TelriDor.Web.Core.Pages
 {

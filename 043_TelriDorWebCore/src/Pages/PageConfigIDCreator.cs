@@ -1,7 +1,5 @@
 using Galbenia.Common;
 using Galbenia.Dependency;
-using Galbenia.Model;
-using Galbenia.Session;
 using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;

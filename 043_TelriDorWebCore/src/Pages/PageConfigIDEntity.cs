@@ -1,5 +1,3 @@
-using Galbenia.Model;
-using Galbenia.Session;
 using Galbenia.Web.Script;
 
 namespace TelriDor.Web.Core.Pages

@@ -1,15 +1,9 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.ClientContext;
 using Galbenia.Web.Script;
-using GartaDor.SDK.Framework;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Pages.Frameworks;
-using TelriDor.Web.Core.Payment.RedBlue;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.BaseExtensions;
-using TelriDor.Web.FrameWorks.JsonConverter;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using System;
@@ -17,13 +11,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using JalviTec.Standard;
-using JalviTec.Standard.Framework.Logs.LogsSys;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using System.Reflection.Emit;
 using System.Data;
-using JalviTec.Standard.BaseExtensions.Reflection;
 using JalviTec.ORM;
-using JalviTec.ORM.Dapper;
 
 namespace TelriDor.Web.Core.Pages
 {

@@ -11,8 +11,6 @@ using JalviTec.Standard;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using ValidateCustomItemConfig;
-using ValidateCustomItemConfig.ValidateCustomItemConfig.Domain;
 
 namespace TelriDor.Web.Core.Pages
 {

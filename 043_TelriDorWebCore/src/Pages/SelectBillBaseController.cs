@@ -4,7 +4,6 @@ using System.Text;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Payment.RedBlue;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 

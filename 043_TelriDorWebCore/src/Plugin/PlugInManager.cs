@@ -1,9 +1,7 @@
 using Galbenia.Dependency;
 using Galbenia.Logging;
-using Galbenia.JalviTecS.Extensioins.PlugIn;
 using Galbenia.Web;
 using Galbenia.Web.Gspx.Middleware;
-using TelriDor.Web.Core.Model;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,4 @@
 using AutoMapper;
-using TelriDor.Web.Core.Entity;
-using TelriDor.Web.Models.QueryModel;
 using Newtonsoft.Json;
 using System.Web;
 

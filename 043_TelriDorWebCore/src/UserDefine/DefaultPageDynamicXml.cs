@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using TelriDor.Web.Core.Locks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.UserParam;

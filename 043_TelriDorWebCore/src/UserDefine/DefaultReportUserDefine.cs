@@ -7,15 +7,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TelriDor.Web.Models;
-using TelriDor.DbConnection.DapperEx;
-using TelriDor.Web.Core.Logger;
-using TelriDor.Web.Core.Crypto;
-using TelriDor.Exceptions;
 using TelriDor.Web.Caches;
 using Galbenia.Web.Caches;
-using TelriDor.DbConnection.Conditions;
 using JalviTec.ORM;
-using Galbenia.Web.Caches.Configuration;
 
 namespace TelriDor.Web.Core.UserDefine
 {

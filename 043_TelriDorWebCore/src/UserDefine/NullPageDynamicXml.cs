@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using TelriDor.Web.Core.Locks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Dependency;

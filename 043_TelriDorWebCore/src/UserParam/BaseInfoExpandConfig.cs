@@ -7,7 +7,6 @@ using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Extensions;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.BaseInfo;
 using TelriDor.Web.Core.UserParam;
 
 namespace TelriDor.Web.Core.UserParam

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using TelriDor.Web.Core.BaseInfo;
 
 namespace TelriDor.Web.Core.UserParam
 {

@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.BaseInfo;
 
 namespace TelriDor.Web.Core.UserParam
 {    

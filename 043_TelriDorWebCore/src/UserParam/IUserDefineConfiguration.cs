@@ -1,8 +1,5 @@
 using AutoMapper;
 using CSRedis;
-using TelriDor.Web.Core.Entity;
-using TelriDor.Web.Core.RedisCache;
-using TelriDor.Web.Models.QueryModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Galbenia.Dependency;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Client.pagedata;
 
 namespace TelriDor.Web.Core.UserParam
 {

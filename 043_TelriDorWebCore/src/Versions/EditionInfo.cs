@@ -1,4 +1,3 @@
-using TelriDor.Web.Enum.Def;
 
 namespace TelriDor.Web.Core.Versions
 {

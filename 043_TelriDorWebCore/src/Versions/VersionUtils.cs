@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using TelriDor.Versions;
-using TelriDor.Web.Core.FileConfigs;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using System.Linq;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.Core.ExceptionHandle;
 using Newtonsoft.Json;
 
 namespace TelriDor.Web.DataValidate.SysManage.PayInfoConfigurations

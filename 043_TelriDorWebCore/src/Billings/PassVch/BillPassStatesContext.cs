@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Exceptions;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.Core.Billings.PassVch

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.Models;
 using System;
 

@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.Runtime.Validation.Result;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.Core.Billings.Validation

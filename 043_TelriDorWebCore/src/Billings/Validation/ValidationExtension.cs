@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using TelriDor.Web.Core.Wares;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Dtos;
-using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Runtime.Validation.Result;
-using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Core.Billings.Validation

@@ -1,4 +1,3 @@
-using Galbenia.Consts;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Models;
 using System;
@@ -6,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Reflection;
-using Galbenia.Utils;
 using System.Linq.Expressions;
 using System.Collections.Concurrent;
 using System.Collections;

@@ -2,13 +2,10 @@ using Galbenia.Dependency;
 using Galbenia.Web.Caches;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.Models.Import;
-using TelriDor.Web.Models.WholeImport;
 using TelriDor.Web.FrameWorks.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.FrameWorks.Common;
 using System.Data;
 
 namespace TelriDor.Web.Core.Import.WholeBillImport

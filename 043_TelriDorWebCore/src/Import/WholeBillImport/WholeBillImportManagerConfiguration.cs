@@ -3,7 +3,6 @@ using Galbenia.Web.Caches;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.WholeImport;
 using System;
 
 namespace TelriDor.Web.Core.Import.WholeBillImport

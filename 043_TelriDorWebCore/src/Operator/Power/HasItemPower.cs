@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Data;
 using TelriDor.Web.Models;
 using System.Web.SessionState;
 

@@ -1,4 +1,3 @@
-using Galbenia.Web.Script.Data;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.SessionState;

@@ -4,8 +4,6 @@ using System.Web.SessionState;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Attributes;
-using TelriDor.Web.FrameWorks.Extensions;
 using Galbenia.Web.Script;
 namespace TelriDor.Web
 {

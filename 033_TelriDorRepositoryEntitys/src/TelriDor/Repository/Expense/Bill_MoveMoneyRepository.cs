@@ -1,4 +1,3 @@
-using TelriDor.Business.Inventory;
 
 namespace TelriDor.Repository.Expense
 {

@@ -1,7 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Import;
-using TelriDor.Web.Core.Import.Model.SaleInfo;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Import;
-using TelriDor.Web.Core.Import.Model.SaleInfo;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using System;
 using System.Collections.Generic;

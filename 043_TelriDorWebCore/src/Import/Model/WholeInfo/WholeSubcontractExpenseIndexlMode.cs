@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.Import;
 using System;
 using System.Collections.Generic;
 

@@ -1,21 +1,12 @@
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI.Columns;
-using Galbenia.Web.Script.UI.Pages;
 using System.Web;
 using Galbenia.Web.Caches;
-using TelriDor.DataBase;
 using TelriDor.DbConnection;
 using System.Data.SqlClient;
-using TelriDor.Rule.Service.Metadata;
-using TelriDor.Rule.Service.FileMergeServer;
-using TelriDor.Rule.Service.FileMergeServer.Process;
-using TelriDor.Rule.Service.FileMergeServer.Process.ExpressByMerge;
 using Galbenia.Dependency;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Logger;
-using TelriDor.DbConnection.DapperEx;
-using TelriDor.Exceptions;
 namespace TelriDor.Web.Core.UserParam.Controls.Selector
 {
     /// <summary>

@@ -1,6 +1,4 @@
-using Galbenia.JalviTecS;
 using TelriDor.Web.Core.UserParam.Controls;
-using TelriDor.Web.Core.UserParam.Controls.Element;
 namespace TelriDor.Web.Core.UserParam.Controls.Selector
 {
     /// <summary>

@@ -5,14 +5,9 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Galbenia.Dependency;
-using Galbenia.Engine;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Former;
-using TelriDor.Web.Script;
-using TelriDor.Web.ScriptProvider;
 using Newtonsoft.Json;
-using TelriDor.Web.Core.Best.Script;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

@@ -3,10 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Caches;
-using TelriDor.Web.Models.Cache;
-using Mibenia.Ralvoria.SDK.Dtos;
-using Mibenia.Ralvoria.SDK.Helpers;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

@@ -1,5 +1,4 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Ajax.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules.Import.Model;

@@ -1,13 +1,10 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Ajax.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules.Import.Model;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.DataSource;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Com;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
