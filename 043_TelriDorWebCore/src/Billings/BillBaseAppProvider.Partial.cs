@@ -29,7 +29,7 @@ namespace TelriDor.Web.Core.Billings
         /// <param name="ntotalmoney"></param>
         /// <param name="type"></param>
         /// <param name="draft"></param>
-        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int eid, int did, decimal ntotalmoney, BillOperationLog.BillOperationType type, bool draft)
+        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int eid, int did, decimal ntotalmoney, Logger.BillOperationLog.BillOperationType type, bool draft)
         {
             using (var dbFact = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {

@@ -1,4 +1,5 @@
 using Galbenia.Web;
+using Galbenia.Web.Script;
 using TelriDor.Web.Core.BusinessLog;
 using System;
 using System.Collections.Concurrent;
