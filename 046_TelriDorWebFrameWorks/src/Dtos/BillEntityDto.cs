@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace TelriDor.Web.FrameWorks.Dtos
+{
+    /// <summary>
+    /// Base of the data a bill page submits; Errors holds what its validation found.
+    /// </summary>
+    [Serializable]
+    public abstract class BillEntityDto
+    {
+        public List<ValidationResult> Errors { get; set; } = new List<ValidationResult>();
+    }
+}
