@@ -1,3 +1,4 @@
+using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 
 namespace TelriDor.Web.Core.Billings
 {

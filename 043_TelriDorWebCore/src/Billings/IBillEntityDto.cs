@@ -1,9 +1,13 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
 namespace TelriDor.Web.Core.Billings
 {
     /// <summary>
-    /// Marks a bill's submitted data, which validation turns into a result.
+    /// A bill's submitted data with the errors its validation found, which AsResult hands back.
     /// </summary>
     public interface IBillEntityDto
     {
+        List<ValidationResult> Errors { get; }
     }
 }

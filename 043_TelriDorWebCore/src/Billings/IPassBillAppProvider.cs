@@ -1,4 +1,5 @@
 using TelriDor.DbConnection;
+using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 
 namespace TelriDor.Web.Core.Billings
 {

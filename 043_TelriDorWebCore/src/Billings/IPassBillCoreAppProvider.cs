@@ -1,4 +1,5 @@
 using TelriDor.Web.FrameWorks.Dtos;
+using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 
 namespace TelriDor.Web.Core.Billings
 {

@@ -1,3 +1,4 @@
+using TelriDor.Web.FrameWorks.Runtime.Validation.Result;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.Core.Billings.Validation
