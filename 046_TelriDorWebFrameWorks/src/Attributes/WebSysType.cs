@@ -1,0 +1,25 @@
+namespace TelriDor.Web.FrameWorks.Attributes
+{
+    /// <summary>
+    /// The system a page belongs to, which decides the login it needs.
+    /// </summary>
+    public enum WebSysType
+    {
+        /// <summary>
+        /// ERP pages: an ERP (non-operator) login
+        /// </summary>
+        Default = 0,
+        /// <summary>
+        /// 业务平台: an operator login only
+        /// </summary>
+        业务平台 = 1,
+        /// <summary>
+        /// 运营: the operator platform, the same as 业务平台
+        /// </summary>
+        Operation = 业务平台,
+        /// <summary>
+        /// 所有: any login
+        /// </summary>
+        所有 = 2,
+    }
+}
