@@ -22,7 +22,7 @@ namespace TelriDor.Web.UserParams
         /// </summary>
         public IDictionary<int, IList<XElement>> Conversion(ParseGspx_InParams inParams)
         {
-            IDictionary<int, string> _nodeList = inParams.NodeList;
+            IDictionary<int, string> _nodeList = inParams.NodeList.ToDictionary(item => int.Parse(item.Key), item => item.Value);
            
             if (_nodeList.Count <= 0)
             {//配置节点未传入，不先解析节点结果
@@ -51,7 +51,7 @@ namespace TelriDor.Web.UserParams
         private string GetTableName(int configID)
         {
             IDbContextFactory dbContextFactory = IocInstance.Resolve<IDbContextFactory>("");
-            using (DbContext dbContext = dbContextFactory.Create())
+            using (IDbContext dbContext = dbContextFactory.Create())
             {
                 string sql = @"SELECT TOP 1 moduletablename FROM Sys_Column_ConfigMoudle where ConfigModuleID=@ConfigID";
                 SqlDbParameters parameters = new SqlDbParameters();

@@ -7,6 +7,7 @@ using TelriDor.Versions;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.FrameWorks.Attributes;
 using System.Web;
 using TelriDor.Web.Core;
 

@@ -1,3 +1,4 @@
+using Galbenia.CalbeLix.Extensioins.PlugIn;
 using Galbenia.Dependency;
 using Galbenia.Logging;
 using Galbenia.Web;
@@ -33,7 +34,7 @@ namespace TelriDor.Web.Core.Plugin
             {
                 // A missing file, or one that parses to null or an empty list, falls through to
                 // writing only the built-in entries.
-                var plugs = File.ReadAllText(load_file_path).ToObject<List<PlugInConfig>>(isIgnore: false, isNew: false);
+                var plugs = File.ReadAllText(load_file_path).ToObject<List<PlugInConfig>>();
                 if (plugs != null && plugs.Count > 0)
                 {
                     //去掉GSPX服务器(V6ERP)插件列表里有的我们要追加的项目(因为有可能项目更新了GSPX服务器里没有，就会载不进来)，然后追加我们的配置条，然后刷新保存前个文件。
@@ -86,7 +87,7 @@ namespace TelriDor.Web.Core.Plugin
         {
             // The load file must already exist; this method does not create it.
             string load_file_path = Path.Combine(HttpContextHelper.ContentRootPath, PlugInPath, PlugInLoadFile);
-            var plugs = File.ReadAllText(load_file_path).ToObject<List<PlugInConfig>>(isIgnore: false, isNew: false);
+            var plugs = File.ReadAllText(load_file_path).ToObject<List<PlugInConfig>>();
             if (operate == PlugInOperate.Add)
             {
                 plugs.Add(plugInConfig);
@@ -113,7 +114,7 @@ namespace TelriDor.Web.Core.Plugin
         public static List<PlugInConfig> GetPlugins()
         {
             string load_file_path = Path.Combine(HttpContextHelper.ContentRootPath, PlugInPath, PlugInLoadFile);
-            return File.ReadAllText(load_file_path).ToObject<List<PlugInConfig>>(isIgnore: false, isNew: false);
+            return File.ReadAllText(load_file_path).ToObject<List<PlugInConfig>>();
         }
 
         /// <summary>

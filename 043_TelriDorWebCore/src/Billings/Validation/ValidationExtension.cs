@@ -286,6 +286,15 @@ namespace TelriDor.Web.Core.Billings.Validation
         }
 
 
+        /// <summary>
+        /// Adds the error to the list and hands the list back, so calls can be chained.
+        /// </summary>
+        public static List<ValidationResult> AddError(this List<ValidationResult> errors, ValidationResult error)
+        {
+            errors.Add(error);
+            return errors;
+        }
+
         public static List<ValidationResult> AddError(this List<ValidationResult> errors,
           string error, GridIDList grid, int rowIndex, string field = "")
         {

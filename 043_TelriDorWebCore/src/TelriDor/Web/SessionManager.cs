@@ -4,6 +4,7 @@ using System.Web.SessionState;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.FrameWorks.Attributes;
 using Galbenia.Web.Script;
 namespace TelriDor.Web
 {
