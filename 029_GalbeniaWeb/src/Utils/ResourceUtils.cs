@@ -38,7 +38,18 @@ namespace Galbenia.Web.Utils
         public static Assembly LoadExtendAssemblyByPath(string path)
         {
             string fullPath = Path.GetFullPath(path);
-            var context = extendContexts.GetOrAdd(fullPath, p => new AssemblyLoadContext(p, true));
+            var context = extendContexts.GetOrAdd(fullPath, p =>
+            {
+                var pluginContext = new AssemblyLoadContext(p, true);
+                // What the host does not hold (the plug-in's own libraries) is read from the
+                // plug-in's folder; the host's assemblies (Galbenia...) stay shared.
+                pluginContext.Resolving += (ctx, name) =>
+                {
+                    string file = Path.Combine(Path.GetDirectoryName(p), name.Name + ".dll");
+                    return File.Exists(file) ? ctx.LoadFromAssemblyPath(file) : null;
+                };
+                return pluginContext;
+            });
             var loaded = context.Assemblies.FirstOrDefault();
             return loaded ?? context.LoadFromAssemblyPath(fullPath);
         }
