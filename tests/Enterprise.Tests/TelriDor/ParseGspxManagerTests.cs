@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Galbenia.Dependency;
+using TelriDor.Web.Core.UserParam;
+using Xunit;
+
+namespace Enterprise.Tests.TelriDorCore
+{
+    public class ParseGspxManagerTests
+    {
+        [Fact]
+        public void ExecuteReplacesTheConfiguredSectionsUnderTheirMappedIDs()
+        {
+            if (!IocManager.Instance.IsRegistered<IParseGspx>())
+            {
+                IocManager.Instance.Register<IParseGspx, ColumnsPerConfig>(DependencyLifeStyle.Transient);
+            }
+            var doc = XDocument.Parse("<Page><Grid ConfigID='10'><Old/></Grid><Grid ConfigID='0'><Old/></Grid><Grid ConfigID='11'><Old/></Grid></Page>");
+            var config = new Configuration { On = true, RootDoc = doc, PageConfigID = new Dictionary<string, string> { ["11"] = "12" } };
+
+            new ParseGspxManager(config).Execute();
+
+            var grids = doc.Root.Elements().ToList();
+            Assert.Equal(new[] { "10", "0", "12" }, grids.Select(g => g.Attribute("ConfigID").Value));
+            Assert.Equal(new[] { "col10", "Old", "col12" }, grids.Select(g => g.Elements().Single().Name.LocalName));
+
+            var off = XDocument.Parse("<Page><Grid ConfigID='10'><Old/></Grid></Page>");
+            new ParseGspxManager(new Configuration { On = false, RootDoc = off }).Execute();
+            Assert.Equal("Old", off.Root.Element("Grid").Elements().Single().Name.LocalName);
+        }
+
+        private class Configuration : IParseGspxManagerConfiguration
+        {
+            public bool On;
+            public bool IsOn => On;
+            public XDocument RootDoc { get; set; }
+            public IDictionary<string, string> PageConfigID { get; set; }
+        }
+
+        /// <summary>Gives each config ID one column named after it (the database lookup of the real one is left aside).</summary>
+        private class ColumnsPerConfig : IParseGspx
+        {
+            public IDictionary<int, IList<XElement>> Conversion(ParseGspx_InParams rootDoc) =>
+                rootDoc.NodeList.ToDictionary(n => int.Parse(n.Key), n => (IList<XElement>)new List<XElement> { new XElement("col" + n.Key) });
+        }
+    }
+}
