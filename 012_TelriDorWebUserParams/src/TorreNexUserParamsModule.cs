@@ -1,6 +1,7 @@
 using Galbenia.Dependency;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.FrameWorks.Modules;
 
 namespace TelriDor.Web.UserParams
 {

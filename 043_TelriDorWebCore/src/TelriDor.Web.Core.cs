@@ -6,6 +6,7 @@ using Galbenia.Web.Utils;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.FrameWorks.Modules;
 using System.Reflection;
 using System.Web.Caching;
 

@@ -1,3 +1,4 @@
+using TelriDor.Web.FrameWorks.Notifications;
 
 namespace TelriDor.Web.Core.Notifications
 {

@@ -10,6 +10,7 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Caches;
 using Galbenia.Web.Caches;
 using JalviTec.ORM;
+using Galbenia.Web.Caches.Configuration;
 
 namespace TelriDor.Web.Core.UserDefine
 {

@@ -4,6 +4,7 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models;
 using System;
 using System.Diagnostics;

@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Dtos;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Result;
 using TelriDor.Web.Models;
 
