@@ -16,7 +16,7 @@ namespace TelriDor.Web.UserParams
         public DataTable LoadDataTbaleSystem(Columns_Property dto)
         {
             IDbContextFactory dbContextFactory = IocInstance.Resolve<IDbContextFactory>("");
-            using (DbContext dbContext = dbContextFactory.Create())
+            using (IDbContext dbContext = dbContextFactory.Create())
             {
                 SqlDbParameters parameters = new SqlDbParameters();
                 parameters.Add("@ConfigModuleID", dto.ConfigModuleID);
@@ -66,7 +66,7 @@ namespace TelriDor.Web.UserParams
                 dataTable.Rows.Add(newRow);
             }
             IDbContextFactory dbContextFactory = IocInstance.Resolve<IDbContextFactory>("");
-            using (DbContext dbContext = dbContextFactory.Create())
+            using (IDbContext dbContext = dbContextFactory.Create())
             {
                 SqlDbParameters parameters = new SqlDbParameters();
                 parameters.Add("@updateData", dataTable);

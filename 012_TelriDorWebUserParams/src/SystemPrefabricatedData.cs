@@ -13,7 +13,7 @@ namespace TelriDor.Web.UserParams
         public DataTable LoadDataTbalePerf(SystemPrefabricatedDataDto dto)
         {
             IDbContextFactory dbContextFactory = IocInstance.Resolve<IDbContextFactory>("");
-            using (DbContext dbContext = dbContextFactory.Create())
+            using (IDbContext dbContext = dbContextFactory.Create())
             {
                 SqlDbParameters parameters = new SqlDbParameters();
                 parameters.Add("@ConfigModelid", dto.ConfigModelid);

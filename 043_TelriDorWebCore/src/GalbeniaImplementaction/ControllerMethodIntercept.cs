@@ -28,9 +28,9 @@ namespace TelriDor.Web.Core.GalbeniaImplementaction
 
             if (target is IPageController controller)
             {
-                // A continueExec result here means the method is refused, so the call is stopped
+                // A NonAuthority result here means the method is refused, so the call is stopped
                 // before any parameter interceptor runs.
-                if (controller.LimitManager.InvokeMethod(target as IPageController, methodInfo, methodParams) == eValidateType.continueExec)
+                if (controller.LimitManager.InvokeMethod(target as IPageController, methodInfo, methodParams) == LimitValidatorStatus.NonAuthority)
                 {
                     throw new PromptException("操作失败，您没有继续操作的权限");
                 }

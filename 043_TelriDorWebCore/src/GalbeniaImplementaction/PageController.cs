@@ -134,9 +134,9 @@ namespace TelriDor.Web.Core.GalbeniaImplementaction
             if (this.LimitManager == null)
                 return;
 
-            // continueExec means access is refused; the random number appended to the URL keeps
+            // NonAuthority means access is refused; the random number appended to the URL keeps
             // the browser from reusing a cached response.
-            if (this.LimitManager.InvokePage(this) == eValidateType.continueExec)
+            if (this.LimitManager.InvokePage(this) == LimitValidatorStatus.NonAuthority)
             {
                 var rd = new Random();
                 var url = System.Web.HttpUtility.UrlEncode(this.Request.Url.ToString());

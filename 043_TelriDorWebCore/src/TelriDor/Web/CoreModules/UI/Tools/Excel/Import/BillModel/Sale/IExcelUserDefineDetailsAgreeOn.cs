@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.UI.Grid.Formatter;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Sale {
