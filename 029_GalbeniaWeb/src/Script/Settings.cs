@@ -88,6 +88,13 @@ namespace Galbenia.Web.Script
         public static bool EnableGlobalUIConfig { get; set; }
         public static int LayoutMaxLevel { get; set; }
         public static int DecimalPrecision { get; set; } = 17;
+        // digits, request timeout, column order, time-zone offset and tip time the ERP's settings set
+        public static int DecimalIntDigits { get; set; }
+        public static int DecimalScale { get; set; }
+        public static int DefaultWebRequestTimeout { get; set; }
+        public static bool GridUseColumnsDisplayOrder { get; set; }
+        public static string DateTimeOffset { get; set; }
+        public static int DefaultTipsTimer { get; set; }
         public static bool IsDraftQty { get; set; }
         public static bool IsSettle { get; set; }
 
