@@ -50,7 +50,7 @@ namespace TelriDor.Web.Core.Billings
                     param.Add("operationtype", type);
                     // The operator is always taken from the session, not from the parameters,
                     // which name the bill's own employee.
-                    param.Add("operateeid", this.SessionManager.EID);
+                    param.Add("operateeid", SessionManager.EID);
                     param.Add("draft", draft);
                     param.Add("ip", GetIP());
                     LogWrite.BillOperation(param);
