@@ -9,8 +9,6 @@ using TelriDor.Web.Models.Bill;
 using System;
 using System.Collections.Generic;
 using System.Web;
-using static TelriDor.Versions.Net35.Patch_20150910.GxApiNetHelper;
-using FilterLevel = Galbenia.Web.Ajax.FilterLevel;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Other
 {
