@@ -8,7 +8,7 @@ namespace TelriDor.Web.Core.ControlsService
     /// </summary>
     [Serializable]
     [JalviTec.ORM.TableMapper("Sys_ControlsConfig", "控件配置表")]
-    public class ControlsData: JalviTec.ORM.IEntity, JalviTec.ORM.IModel
+    public class ControlsData: TelriDor.IEntity, TelriDor.IModel
     {
         /// <summary>
         /// Public parameterless constructor, so instances can be built without arguments, for

@@ -37,7 +37,7 @@ namespace TelriDor.Web.Core.Pages
         }
         protected virtual int GetBillTypes()
         {
-            var controller = this as Galbenia.Web.Script.IBillPages;
+            var controller = this as IBillPages;
             if (controller == null)
             {
                 // Controllers that do not implement IBillPages report bill type -1.
