@@ -147,6 +147,26 @@ namespace Galbenia.Dependency
             return new DisposableDependencyObjectWrapper<T>(this, Resolve<T>(argumentsAsAnonymousType));
         }
 
+        /// <summary>
+        /// The component registered for the given type (a validator class named by an attribute), as T
+        /// </summary>
+        public IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>(Type type)
+        {
+            return new DisposableDependencyObjectWrapper<T>(this, (T)Resolve(type));
+        }
+
+        /// <summary>
+        /// A wrapper with an empty Object when the type is null or not registered
+        /// </summary>
+        public IDisposableDependencyObjectWrapper<T> ResolveIsNullOrEmptyAsDisposable<T>(Type type)
+        {
+            if (type == null || !IocContainer.Kernel.HasComponent(type))
+            {
+                return new NullDependencyObjectWrapper<T>(this);
+            }
+            return new DisposableDependencyObjectWrapper<T>(this, (T)Resolve(type));
+        }
+
         public IDisposableDependencyObjectWrapper<T> ResolveIsNullOrEmptyAsDisposable<T>(string name)
         {
             if (string.IsNullOrEmpty(name) || !IocContainer.Kernel.HasComponent(name))
