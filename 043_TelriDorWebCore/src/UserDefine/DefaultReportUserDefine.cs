@@ -383,17 +383,5 @@ namespace TelriDor.Web.Core.UserDefine
             public string datafield { get; set; }
             public int DecimalDigit { get; set; }
         }
-
-        /// <summary>
-        /// One Sys_ReportName row, also used for the isheader/isdetail result; the flags are 0 or
-        /// 1.
-        /// </summary>
-        public class ReportInfo
-        {
-            public string BillType { get; set; }
-            public int ReportType { get; set; }
-            public int IsHeader { get; set; }
-            public int IsDetail { get; set; }
-        }
     }
 }
