@@ -1,8 +1,6 @@
-using Galbenia.DataAccess;
 using Galbenia.Web.Script;
 using TelriDor.Web.Caches;
 using TelriDor.DbConnection;
-using TelriDor.Versions.DbConn;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
@@ -31,7 +29,7 @@ namespace TelriDor.Web.Core.Billings
         /// <param name="ntotalmoney"></param>
         /// <param name="type"></param>
         /// <param name="draft"></param>
-        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int eid, int did, decimal ntotalmoney, BillOperationLog.BillOperationType type, bool draft)
+        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int eid, int did, decimal ntotalmoney, Logger.BillOperationLog.BillOperationType type, bool draft)
         {
             using (var dbFact = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
@@ -52,7 +50,7 @@ namespace TelriDor.Web.Core.Billings
                     param.Add("operationtype", type);
                     // The operator is always taken from the session, not from the parameters,
                     // which name the bill's own employee.
-                    param.Add("operateeid", this.SessionManager.EID);
+                    param.Add("operateeid", SessionManager.EID);
                     param.Add("draft", draft);
                     param.Add("ip", GetIP());
                     LogWrite.BillOperation(param);

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Common;
-using Galbenia.Web.Dependency;
 using TelriDor.Web.Models;
 using Galbenia.Web.Script;
 
@@ -38,7 +37,7 @@ namespace TelriDor.Web.Core.Pages
         }
         protected virtual int GetBillTypes()
         {
-            var controller = this as Galbenia.Web.Script.IBillPages;
+            var controller = this as IBillPages;
             if (controller == null)
             {
                 // Controllers that do not implement IBillPages report bill type -1.

@@ -7,13 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using TelriDor.Web.Models;
-using TelriDor.DbConnection.DapperEx;
-using TelriDor.Web.Core.Logger;
-using TelriDor.Web.Core.Crypto;
-using TelriDor.Exceptions;
 using TelriDor.Web.Caches;
 using Galbenia.Web.Caches;
-using TelriDor.DbConnection.Conditions;
 using JalviTec.ORM;
 using Galbenia.Web.Caches.Configuration;
 
@@ -387,18 +382,6 @@ namespace TelriDor.Web.Core.UserDefine
             public string ReportDisplayName { get; set; }
             public string datafield { get; set; }
             public int DecimalDigit { get; set; }
-        }
-
-        /// <summary>
-        /// One Sys_ReportName row, also used for the isheader/isdetail result; the flags are 0 or
-        /// 1.
-        /// </summary>
-        public class ReportInfo
-        {
-            public string BillType { get; set; }
-            public int ReportType { get; set; }
-            public int IsHeader { get; set; }
-            public int IsDetail { get; set; }
         }
     }
 }

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using TelriDor.Web.Core.Wares;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Result;
-using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Core.Billings.Validation
@@ -288,6 +286,15 @@ namespace TelriDor.Web.Core.Billings.Validation
             }).OfType<ValidationResult>().ToList();
         }
 
+
+        /// <summary>
+        /// Adds the error to the list and hands the list back, so calls can be chained.
+        /// </summary>
+        public static List<ValidationResult> AddError(this List<ValidationResult> errors, ValidationResult error)
+        {
+            errors.Add(error);
+            return errors;
+        }
 
         public static List<ValidationResult> AddError(this List<ValidationResult> errors,
           string error, GridIDList grid, int rowIndex, string field = "")

@@ -1,24 +1,14 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Extensions;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Common;
 using TelriDor.Web.CommonModules.Import.Model;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Sale;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Excel;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Caches;
-using TelriDor.Web.Models.Sys;
-using TelriDor.Web.Models.Vo;
-using TelriDor.Web.SDKs.JalviTec;
-using TelriDor.Web.SDKs.JalviTec_Standard;
-using TelriDor.Web.Services.WebCoreModule.LRU;
 using System;
 using System.Collections.Generic;
 using System.Web;
-using static TelriDor.Versions.Net35.Patch_20150910.GxApiNetHelper;
-using FilterLevel = Galbenia.Web.Ajax.FilterLevel;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Buy
 {
