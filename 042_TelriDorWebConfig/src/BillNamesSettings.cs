@@ -16,7 +16,7 @@ namespace TelriDor.Web.Config
         {
             get
             {
-                return ClientCacheKeyItems.BillTypeSetting.ToString();
+                return ClientCacheKeyItems.BillName.ToString();
             }
         }
 

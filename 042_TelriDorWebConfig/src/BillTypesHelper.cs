@@ -3,7 +3,6 @@ using System.Text;
 using System.Data;
 using System.Linq;
 using Galbenia.Web.Script;
-using TelriDor.Utils;
 using TelriDor.Web.Models;
 using System.Collections.Generic;
 using TelriDor.Web.FrameWorks;

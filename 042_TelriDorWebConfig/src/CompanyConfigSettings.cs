@@ -15,7 +15,7 @@ namespace TelriDor.Web.Config
 
         public static string Key
         {
-            get { return ClientCacheKeyItems.CompanyConfight.ToString(); }
+            get { return ClientCacheKeyItems.CompanyConfig.ToString(); }
         }
 
         static CompanyConfigSettings()

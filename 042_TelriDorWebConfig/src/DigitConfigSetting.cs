@@ -11,7 +11,7 @@ namespace TelriDor.Web.Config
     /// </summary>
     public static class DigitConfigSetting
     {
-        public static string Key => ClientCacheKeyItems.ConfigDigit.ToString();
+        public static string Key => ClientCacheKeyItems.Digit.ToString();
 
         /// <summary>
         /// 租户配置数据

@@ -13,7 +13,7 @@ namespace TelriDor.Web.Config
         /// One cache key names the permission table for every user. Entries are told apart by the
         /// user, account and company values passed alongside it, not by the key text.
         /// </summary>
-        public static string Key { get { return ClientCacheKeyItems.LIMIT_SETTING.ToString(); } }
+        public static string Key { get { return ClientCacheKeyItems.Limit.ToString(); } }
         /// <summary>
         /// 返回一个值示，表示是否可以进行操作
         /// </summary>

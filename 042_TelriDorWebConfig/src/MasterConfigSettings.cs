@@ -8,7 +8,7 @@ namespace TelriDor.Web.Config
     /// </summary>
     public static class MasterConfigSettings
     {
-        public static string Key => ClientCacheKeyItems.MasterConfigSettings.ToString();
+        public static string Key => ClientCacheKeyItems.FxMasterConfig.ToString();
 
         private static IHashObject GetResult()
         {

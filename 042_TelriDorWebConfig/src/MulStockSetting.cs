@@ -12,7 +12,7 @@ namespace TelriDor.Web.Config
         /// <summary>
         /// Keys inside this hash are the numeric BillType values written as text.
         /// </summary>
-        public static string Key { get { return ClientCacheKeyItems.BillMulStockConfig.ToString(); } }
+        public static string Key { get { return ClientCacheKeyItems.MulStock.ToString(); } }
 
         static MulStockSetting()
         {

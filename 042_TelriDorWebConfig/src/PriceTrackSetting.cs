@@ -9,7 +9,7 @@ namespace TelriDor.Web.Config
 {
     public static class PriceTrackSetting
     {
-        public static string Key { get { return ClientCacheKeyItems.PriceTrackSettings.ToString(); } }
+        public static string Key { get { return ClientCacheKeyItems.PriceTrack.ToString(); } }
 
         static PriceTrackSetting()
         {

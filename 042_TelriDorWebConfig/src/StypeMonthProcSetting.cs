@@ -8,7 +8,7 @@ namespace TelriDor.Web.Config
 {
     public static class StypeMonthProcSetting
     {
-        public static string Key { get { return ClientCacheKeyItems.StypeMonthProcSettings.ToString(); } } 
+        public static string Key { get { return ClientCacheKeyItems.StypeMonthProc.ToString(); } } 
 
         static StypeMonthProcSetting()
         {

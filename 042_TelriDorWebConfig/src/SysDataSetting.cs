@@ -12,7 +12,7 @@ namespace TelriDor.Web.Config
 {
     public static class SysDataSetting
     {
-        public static string Key { get { return ClientCacheKeyItems.SysDataSettings.ToString(); } }
+        public static string Key { get { return ClientCacheKeyItems.SysData.ToString(); } }
 
         static SysDataSetting()
         {

@@ -3,7 +3,6 @@ using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Newtonsoft.Json.Linq;
-using System.Web.Configuration;
 
 namespace TelriDor.Web.Config
 {

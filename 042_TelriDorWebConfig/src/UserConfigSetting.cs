@@ -25,7 +25,7 @@ namespace TelriDor.Web.Config
         /// </summary>
         public static string Key
         {
-            get { return ClientCacheKeyItems.SysConfig.ToString(); }
+            get { return ClientCacheKeyItems.UserConfig.ToString(); }
         }
         #endregion
 

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks.Caching.Redis;
 using TelriDor.Web.Models.BaseInfoCache;

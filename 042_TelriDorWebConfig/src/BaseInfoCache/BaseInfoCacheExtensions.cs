@@ -1,5 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Galbenia.Dependency;
-using JalviTec.Standard.Extensions.Collections;
 
 namespace TelriDor.Web.Config.BaseInfoCache
 {

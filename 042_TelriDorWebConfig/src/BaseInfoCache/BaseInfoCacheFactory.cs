@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models.BaseInfoCache;
