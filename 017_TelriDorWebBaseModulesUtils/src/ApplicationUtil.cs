@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Linq;

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using TelriDor.Collections;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;

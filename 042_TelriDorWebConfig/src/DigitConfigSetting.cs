@@ -146,30 +146,30 @@ namespace TelriDor.Web.Config
             var digits = 0;
             switch (digitType)
             {
-                case TelriDor.DigitType.qty:
+                case TelriDor.DigitType.Qty:
                     // Each type falls back to 10 digits when the tenant has not set it; a
                     // DigitType value not listed here gives 0 digits.
                     digits = settings.GetValue("qty", 10);
                     break;
-                case DigitType.discount:
+                case DigitType.Discount:
                     digits = settings.GetValue("discount", 10);
                     break;
-                case DigitType.exchangerate:
+                case DigitType.ExchangeRate:
                     digits = settings.GetValue("exchangerate", 10);
                     break;
-                case DigitType.percentage:
+                case DigitType.Percentage:
                     digits = settings.GetValue("percentage", 10);
                     break;
-                case TelriDor.DigitType.price:
+                case TelriDor.DigitType.Price:
                     digits = settings.GetValue("price", 10);
                     break;
-                case TelriDor.DigitType.tax:
+                case TelriDor.DigitType.Tax:
                     digits = settings.GetValue("tax", 10);
                     break;
-                case TelriDor.DigitType.total:
+                case TelriDor.DigitType.Total:
                     digits = settings.GetValue("total", 10);
                     break;
-                case TelriDor.DigitType.translaterate:
+                case TelriDor.DigitType.TranslateRate:
                     digits = settings.GetValue("translaterate", 10);
                     break;
                 default:
@@ -189,30 +189,30 @@ namespace TelriDor.Web.Config
             var digits = 0;
             switch (digitType)
             {
-                case DigitType.qty:
+                case DigitType.Qty:
                     // Format setting defaults to 0, the trailing-zero-trimming "#0.###" style,
                     // when unset.
                     digits = settings.GetValue("numberformatqty", 0);
                     break;
-                case DigitType.discount:
+                case DigitType.Discount:
                     digits = settings.GetValue("numberformatdiscount", 0);
                     break;
-                case DigitType.exchangerate:
+                case DigitType.ExchangeRate:
                     digits = settings.GetValue("numberformatexchangerate", 0);
                     break;
-                case DigitType.percentage:
+                case DigitType.Percentage:
                     digits = settings.GetValue("numberformatpercentage", 0);
                     break;
-                case TelriDor.DigitType.price:
+                case TelriDor.DigitType.Price:
                     digits = settings.GetValue("numberformatprice", 0);
                     break;
-                case TelriDor.DigitType.tax:
+                case TelriDor.DigitType.Tax:
                     digits = settings.GetValue("numberformattax", 0);
                     break;
-                case TelriDor.DigitType.total:
+                case TelriDor.DigitType.Total:
                     digits = settings.GetValue("numberformattotal", 0);
                     break;
-                case TelriDor.DigitType.translaterate:
+                case TelriDor.DigitType.TranslateRate:
                     digits = settings.GetValue("numberformattranslaterate", 0);
                     break;
                 default:

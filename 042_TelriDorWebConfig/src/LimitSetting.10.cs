@@ -1,6 +1,5 @@
 using TelriDor.Web.Core;
 using System.Web;
-using System.Web.Configuration;
 
 namespace TelriDor.Web.Config
 {

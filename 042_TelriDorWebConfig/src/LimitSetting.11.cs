@@ -1,4 +1,3 @@
-using TelriDor.Web.DB.Enums;
 using TelriDor.Web.Caches;
 
 namespace TelriDor.Web.Config

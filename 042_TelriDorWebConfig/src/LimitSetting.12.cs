@@ -1,4 +1,3 @@
-using Grasp.Web.Caches;
 
 namespace TelriDor.Web.Config
 {

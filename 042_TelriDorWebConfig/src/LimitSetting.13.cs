@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Common;
 
 namespace TelriDor.Web.Config
 {

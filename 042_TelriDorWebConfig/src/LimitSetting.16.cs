@@ -1,6 +1,5 @@
 using System.Web;
 using TelriDor.DbConnection;
-using JalviTec.ORM.Core;
 
 
 namespace TelriDor.Web.Config

@@ -1,4 +1,3 @@
-using Galbenia.FrameWork;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.Config

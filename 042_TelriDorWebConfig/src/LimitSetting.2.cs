@@ -1,6 +1,4 @@
 using TelriDor.Web.Core;
-using TelriDor.Web.FrameWorks.BasicClasses;
-using TelriDor.Web.FrameWorks.Helpers;
 
 namespace TelriDor.Web.Config
 {

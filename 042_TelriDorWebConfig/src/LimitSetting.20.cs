@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.WebFx.UserLimit;
 
 namespace TelriDor.Web.Config
 {

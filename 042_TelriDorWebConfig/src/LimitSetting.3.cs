@@ -1,6 +1,4 @@
-using TelriDor.Web.Cache;
 using TelriDor.Web.Caches;
-using Galbenia.Web.TelriDor;
 
 namespace TelriDor.Web.Config
 {

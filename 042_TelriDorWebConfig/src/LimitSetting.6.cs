@@ -1,4 +1,3 @@
-using Galbenia.Data;
 using TelriDor.Web;
 using Newtonsoft.Json;
 namespace TelriDor.Web.Config

@@ -1,8 +1,6 @@
 using Galbenia;
 using Galbenia.Web;
 using TelriDor;
-using TelriDor.Web.BaseFrameWorks;
-using TelriDor.Web.DataContract.Common;
 
 namespace TelriDor.Web.Config
 {

@@ -40,13 +40,13 @@ namespace TelriDor.Web.Config
                 // included, not just the whole-unit count.
                 if (assistList.Count == index)
                 {
-                    builder.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(surplusqty, DigitType.qty), assistant.AssistantUnit));
+                    builder.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(surplusqty, DigitType.Qty), assistant.AssistantUnit));
                 }
                 else
                 {
                     if (incountres > 0)
                     {
-                        builder.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(incountres, DigitType.qty), assistant.AssistantUnit));
+                        builder.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(incountres, DigitType.Qty), assistant.AssistantUnit));
                     }
                     // An exact division stops here, so smaller units with nothing left are not
                     // printed.

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.UI.Forms;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core.Pages;
 using System.Collections.Concurrent;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using Galbenia;
 using Galbenia.Web.Script;
-using TelriDor.Caching;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Models;

@@ -1,6 +1,5 @@
 using Galbenia.Web.Caches;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Extensions.Configurations;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Script.UI.Configurations;
 using TelriDor.Web.Caches;

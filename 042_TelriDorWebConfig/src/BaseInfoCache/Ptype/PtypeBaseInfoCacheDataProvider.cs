@@ -7,7 +7,7 @@ namespace TelriDor.Web.Config.BaseInfoCache.Ptype
    /// <summary>
    /// Reads product rows for the cache. The account id is kept as a string and sent as such.
    /// </summary>
-   public class PtypeBaseInfoCacheDataProvider : TelriDor.Web.Config.IBaseInfoCacheDataProvider
+   public class PtypeBaseInfoCacheDataProvider : TelriDor.Web.Config.BaseInfoCache.IBaseInfoCacheDataProvider
    {
        protected readonly string connectionString;
        protected readonly string accountId;
