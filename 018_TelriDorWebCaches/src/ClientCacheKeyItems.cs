@@ -15,6 +15,13 @@ namespace TelriDor.Web.Caches
         FxMasterConfig,
         BillName,
         StypeMonthProc,
-        CompanyConfig
+        CompanyConfig,
+        // Version keys of the client's own caches that the page controller asks about.
+        基础数据版本,
+        打印模板版本,
+        角色消息版本,
+        角色权限版本,
+        全部插件版本,
+        套打类型数量
     }
 }
