@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using Galbenia;
 using Galbenia.Web.Script;
-using TelriDor.Caching;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Models;
@@ -25,7 +24,7 @@ namespace TelriDor.Web.Config
         /// </summary>
         public static string Key
         {
-            get { return ClientCacheKeyItems.SysConfig.ToString(); }
+            get { return ClientCacheKeyItems.UserConfig.ToString(); }
         }
         #endregion
 
