@@ -22,8 +22,8 @@ namespace Ac.Web.Ui.Pages.CashFlow
         public ObjResult<List<Ac_Report_Flow_Distribution_Formula_Dto>> GetItems(long mid, int columnType)
         {
             var list = DbManger.GetList<Ac_Report_Flow_Distribution_Formula_Db>(p => p.Mid == mid && p.ColumnType == (DistributionFormulaColumnType)columnType).MappingList<Ac_Report_Flow_Distribution_Formula_Dto>();
-            list.SetFullName(s => s.Aid, s => s.FullNameAccount);
-            list.SetFullName(s => s.ProjectId, s => s.FullNameProject, BasType.Project);
+            list.SetFullName(s => s.Aid, s => s.FullNameAccount, BasType.Atype);
+            list.SetFullName(s => s.ProjectId, s => s.FullNameProject, BasType.CashProject);
             return new ObjResult<List<Ac_Report_Flow_Distribution_Formula_Dto>>(list);
         }
 

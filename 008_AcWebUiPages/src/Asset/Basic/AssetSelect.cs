@@ -38,7 +38,7 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
             var sqlFunExtenService = IocManager.Resolve<ISqlFunExtensionService>();
 
             //权限
-            var powerFilter = sqlFunExtenService.PermissionFiltering(par.IdDepartment, "did");
+            var powerFilter = sqlFunExtenService.PermissionFiltering(par.IdDepartment, "did", BaseInfoType.Dtype);
 
             var query = DbManger.Queryable<Ac_Bas_Asset_Index_Db>()
                 .WhereIF(!par.Text.IsNullOrEmpty(), p => p.UserCode.Contains(par.Text) || p.FullName.Contains(par.Text))
@@ -66,13 +66,13 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
 
             }).ToList();
 
-            BaseInfoDisplayService.SetFullName(data, p => p.Did, p => p.DFullName, BasType.Department);
+            BaseInfoDisplayService.SetFullName(data, p => p.Did, p => p.DFullName, BasType.Dtype);
 
-            BaseInfoDisplayService.SetFullName(data, p => p.ClassId, p => p.ClassFullName, BasType.AssetType);
+            BaseInfoDisplayService.SetFullName(data, p => p.ClassId, p => p.ClassFullName, BasType.AssetClass);
 
             BaseInfoDisplayService.SetFullName(data, p => p.ChangeTypeId, p => p.ChangeTypeFullName, BasType.AssetChangeType);
 
-            BaseInfoDisplayService.SetFullName(data, p => p.StateId, p => p.StateFullName, BasType.AssetState);
+            BaseInfoDisplayService.SetFullName(data, p => p.StateId, p => p.StateFullName, BasType.AssetUseState);
 
             return new ObjResult<object>(data.Select(p => new
             {
