@@ -40,6 +40,10 @@ namespace System.Web
 
         public Stream OutputStream => response.Body;
 
+        public Stream Body => response.Body;
+
+        public IHeaderDictionary Headers => response.Headers;
+
         public void AddHeader(string name, string value)
         {
             response.Headers.Append(name, value);
