@@ -57,7 +57,7 @@ namespace Ac.Web.Ui.Pages.Sys
         private void PageBind()
         {
             string tip1 = string.Empty, tip2 = string.Empty;
-            if (pageParams.ImportType == ExcelImportType.VoucherDetail会计分录导入)
+            if (pageParams.ImportType == ExcelImportType.Export_Voucher)
             {
                 tip1 = "2、会计凭证导入后为草稿状态；3、同一行里本币借方和本币贷方不能同时有非0的值";
             }
@@ -78,7 +78,7 @@ namespace Ac.Web.Ui.Pages.Sys
         private void PermissionProcessing(ExcelImportType importType)
         {
             bool hasPermission = false;
-            if (importType == ExcelImportType.VoucherDetail会计分录导入)
+            if (importType == ExcelImportType.Export_Voucher)
             {
                 hasPermission = UserPermission.Limit_Voucher_Import;
             }
