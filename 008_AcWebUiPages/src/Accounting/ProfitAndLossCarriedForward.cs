@@ -64,9 +64,9 @@ namespace Ac.Web.Ui.Pages.Accounting
 
             // 当前期间小于等于结转截至会计期间【FEndData】 的凭证是否有未记账的凭证
             var expressionable = new SqlSugar.Expressionable<Ac_Bill_Voucher_Index_Db>();
-            // Any voucher in state FaildVoucher dated on or before the carry-forward date blocks
+            // Any draft (unposted) voucher dated on or before the carry-forward date blocks
             // the carry-forward, whatever period it belongs to.
-            expressionable.And(p => p.Sid == par.Sid && p.BillDate <= par.BillDate && p.BillState == VoucherState.FaildVoucher);
+            expressionable.And(p => p.Sid == par.Sid && p.BillDate <= par.BillDate && p.BillState == BillState.Draft);
             if (DbManger.Queryable<Ac_Bill_Voucher_Index_Db>().Any(expressionable.ToExpression()))
             {
                 return new ObjResult<bool>(false) { message = "当前会计期间内有未记账的凭证，不能结转损益，请确认！" };
