@@ -29,7 +29,7 @@ namespace Ac.Web.Ui.Pages.CashFlow
                 obj = DbManger.Queryable<Ac_Report_Cash_Project_Index_Db>().First(p => p.Id == pageParams.Id)
                .Mapping<Ac_Report_Cash_Project_Index_Dto>();
                 var items = DbManger.GetList<Ac_Report_Cash_Project_Item_Db>(p => p.Mid == obj.Id);
-                items.SetFullName(p => p.Aid, p => p.UserCode);
+                items.SetFullName(p => p.Aid, p => p.UserCode, BasType.Atype);
                 foreach (var item in items)
                 {
                     if (item.Type == 1)
