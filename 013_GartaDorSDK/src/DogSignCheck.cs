@@ -32,7 +32,7 @@ namespace GartaDor.SDK
                     ["accountnumber"] = dogModel.AccountNumber.ToString(),
                     ["uuid"] = appId,
                     ["dbguid"] = dbGuid,
-                    ["endtime"] = dogModel.EndDate,
+                    ["endtime"] = dogModel.EndDate.FormatLongCN(),
                     ["scancheckdate"] = dogModel.ScanCheckDate,
                     ["buyall"] = dogModel.BuyAll.ToString()
                 }),

@@ -1,8 +1,5 @@
-using TelriDor.Common.Security;
 using TelriDor.Common;
-using TelriDor.Common.Utils;
 using GartaDor.SDK.Entitys;
-using Resty.Net;
 
 #nullable disable
 namespace GartaDor.SDK

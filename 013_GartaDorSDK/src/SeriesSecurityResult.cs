@@ -18,5 +18,10 @@ namespace GartaDor.SDK
             Msg = msg;
             return this;
         }
+
+        public SeriesSecurityResult Success()
+        {
+            return Info(0, "");
+        }
     }
 }

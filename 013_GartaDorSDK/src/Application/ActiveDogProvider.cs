@@ -41,7 +41,7 @@ namespace GartaDor.SDK.Application
                 debugMsg += "※" + string.Format("网络查找开始：{0}", DateTime.Now);
                 // The network is checked before the server call, so an offline machine fails
                 // without a request.
-                if (!Dogs_AppUtils.getIsConnect())
+                if (!AppUtils.getIsConnect())
                 {
                     LogDebugWrite("DogsCode.DOG_SERVER_NETWORKS_ERROR");
                     throw new DogsException(DogsCode.DOG_SERVER_NETWORKS_ERROR);

@@ -252,7 +252,7 @@ namespace GartaDor.SDK.Domain
                 result = 3;
             }
             // A fresh Random is created on each call.
-            return Dogs_AppUtils.CreateVlidate(new Random(), result + num);
+            return AppUtils.CreateVlidate(new Random(), result + num);
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace GartaDor.SDK.Domain
         /// </summary>
         private static int UserCount(int num)
         {
-            return Dogs_AppUtils.MakeValidate(new Random(), num, 0, 1);
+            return AppUtils.MakeValidate(new Random(), num, 0, 1);
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace GartaDor.SDK.Domain
         /// </summary>
         private static int AccountNumber(int num)
         {
-            return Dogs_AppUtils.MakeValidate(new Random(), num, 0, 1);
+            return AppUtils.MakeValidate(new Random(), num, 0, 1);
         }
     }
 

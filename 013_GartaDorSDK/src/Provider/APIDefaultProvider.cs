@@ -17,9 +17,10 @@ namespace GartaDor.SDK.Provider
 		{
 			get
 			{
-				// Until BindUrl is called, every request goes to this default base URL; the value
-				// must end with a slash because API paths are appended directly.
-				return serviceUrl ?? "http://license.vendor.example/api/";
+				// Until BindUrl is called, every request goes to the licence server set at start
+				// (AppInfo:DogClient:HostUrl, handed to the licence client's Launcher), else to this
+				// default base URL; the value must end with a slash because API paths are appended directly.
+				return serviceUrl ?? JalviTec.DogClient.Launcher.Configuration?.HostUrl ?? "http://license.vendor.example/api/";
 			}
 			private set
 			{

@@ -1,12 +1,6 @@
 using Galbenia;
-using GartaDor.Common.Models;
-using GartaDor.Common.Util;
-using GartaDor.SDK.Common.Abstract;
-using GartaDor.SDK.Common.Implements;
 using GartaDor.SDK.Provider;
 using GartaDor.SDK.Util;
-using GartaDor.Svc.Model;
-using GartaDor.SVC.Model;
 using Newtonsoft.Json;
 using System;
 using System.Globalization;

@@ -1,5 +1,8 @@
 using Galbenia.Logging;
+using Galbenia.Web.Script;
 using GartaDor.SDK.Application;
+using GartaDor.SDK.Domain;
+using GartaDor.SDK.Util;
 using GartaDor.SDK.Entitys;
 using GartaDor.SDK.Provider;
 using System;
@@ -108,5 +111,45 @@ namespace GartaDor.SDK.Validation
 
         }
 
+        /// <summary>
+        /// 操作员登录时的软狗日期检查：本地记录验签不过、产品授权或云服务器到期时不通过；没有本地记录时不检查。
+        /// </summary>
+        public SeriesSecurityResult DogInfoCheckDaysOutOfDateRange(string productTag, long companyID, ISeriesSecurityConfiguation config)
+        {
+            try
+            {
+                IHashObject hash;
+                using (var db = ConnectionHelper.CreateMaster(false))
+                {
+                    hash = FMD_RENSATRASysadminOper.GetLocalDogInfo(db, companyID);
+                }
+                if (hash == null)
+                {
+                    return new SeriesSecurityResult().Success();
+                }
+                DogInfoModel dogModel = DogSecuritySettings.LoadModel(companyID);
+                if (dogModel == null)
+                {
+                    return new SeriesSecurityResult().Info((int)DogsCode.CONTENT_DENCRYPT_EMPTY, "系统检测到您绑定的加密狗信息发生异常，请重新登录软件后重试！");
+                }
+                if (dogModel.EndDate < DateTime.Now)
+                {
+                    return new SeriesSecurityResult().Info(-1, "系统检测到您绑定的加密狗【产品授权】已经过期，请尽快续费！");
+                }
+                if (config.IsSaas() > 0 && dogModel.ServerExpiringTime < DateTime.Now)
+                {
+                    return new SeriesSecurityResult().Info(-1, "系统检测到您绑定的加密狗【云服务器】已经过期，请尽快进行充值续费！");
+                }
+                return new SeriesSecurityResult().Success();
+            }
+            catch (AopException aope)
+            {
+                return new SeriesSecurityResult().Info(aope.ErrorCode, aope.ErrorMsg);
+            }
+            catch (Exception ex)
+            {
+                return new SeriesSecurityResult().Info(-1, ex.Message);
+            }
+        }
     }
 }

@@ -1,0 +1,62 @@
+using GartaDor.SDK.Domain;
+using GartaDor.SDK.Entitys;
+using GartaDor.SDK.Provider;
+using GartaDor.SDK.Util;
+
+namespace GartaDor.SDK.Application
+{
+    /// <summary>
+    /// 验证软狗：以本地授权记录向授权服务验证，通过后以服务端的答复更新本地记录
+    /// </summary>
+    internal class VerificaDogProvider : DogAppBaseProvider<VerificaDogInfoDto>
+    {
+        public VerificaDogProvider(ISeriesSecurityConfiguation configuation, IAPIProvider apiService)
+            : base(configuation, apiService)
+        {
+        }
+
+        /// <summary>
+        /// No local record, or a refusal of the server, throws; nothing here grants a licence by itself.
+        /// </summary>
+        public override SeriesSecurityResult Execute(VerificaDogInfoDto dto)
+        {
+            if (dto == null)
+            {
+                throw new DogsException(DogsCode.MSG_NULL);
+            }
+            FMD_RENSATRASysadmin_Model local;
+            using (var db = ConnectionHelper.CreateMaster(false))
+            {
+                var hash = FMD_RENSATRASysadminOper.GetLocalDogInfo(db, dto.CompanyID);
+                if (hash == null)
+                {
+                    throw new DogsException(DogsCode.ARGS_ERROR);
+                }
+                local = FMD_RENSATRASysadmin_Helper.ConvertToRENSATRASysadmin(hash);
+            }
+            var request = new DogInfo_VerificaApi_Entity();
+            request.DogNumber = local.DogNumber;
+            request.RegisteCode = local.EncryRegisterCode;
+            request.ProductTag = dto.ProductTag;
+            request.ProductInfo = dto.ProductInfo;
+            request.ProductVersion = configuation.SDKVersion().ProductVersion;
+            request.UUID = AppIdentity.GetUUID();
+            request.DBGuid = AppIdentity.GetDBGuid(configuation.IsSaas() > 0);
+            DogInfoResponse response = apiService.VerificaDogInfo_20(request);
+            if (response.IsError)
+            {
+                throw new DogsException(DogsCode.DOG_SERVER_CONTENT_ERROR, response.Msg);
+            }
+            var model = FMD_RENSATRASysadmin_Helper.ConvertToRENSATRASysadmin(response, true);
+            model.ProductTag = dto.ProductTag;
+            model.CompanyID = dto.CompanyID;
+            model.ClientVersion = configuation.SDKVersion().version;
+            using (var db = ConnectionHelper.CreateMaster(false))
+            {
+                FMD_RENSATRASysadminOper.WriteRensatraSysAdmin(db, model);
+            }
+            DogSecuritySettings.Clear(dto.CompanyID);
+            return new SeriesSecurityResult().Success();
+        }
+    }
+}
