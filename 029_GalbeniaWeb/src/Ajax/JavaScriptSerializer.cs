@@ -7,6 +7,7 @@ using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 using System.Reflection;
 using Galbenia.Web.Ajax.Serialization;
+using Galbenia.Web.ApplicationConfig;
 using Galbenia.Web.Gspx.Middleware;
 using Galbenia.Web.Script;
 
@@ -47,10 +48,26 @@ namespace Galbenia.Web.Ajax
             return new JavaScriptSerializer().Serialize(value, SerializationFormat.JSON);
         }
 
+        /// <summary>
+        /// 最多输出的 JSON 字符数，取自 SysConfig.MaxResponseMB(兆)；没设则 5M
+        /// </summary>
+        public static int DefaultMaxJsonLength { get; private set; } = 5 * 1024 * 1024;
+
+        public static void RefreshDefaultMaxJsonLength()
+        {
+            int mb = GalbeniaConfig.GetConfig<int>("SysConfig.MaxResponseMB", 0);
+            DefaultMaxJsonLength = (mb > 0 ? (int)Math.Min((long)mb * 1024 * 1024, int.MaxValue) : 5 * 1024 * 1024);
+        }
+
         public string Serialize(object value, SerializationFormat format)
         {
             var options = format == SerializationFormat.DotNet ? dotNetOptions : jsonOptions;
-            return JsonSerializer.Serialize(value, value == null ? typeof(object) : value.GetType(), options);
+            string json = JsonSerializer.Serialize(value, value == null ? typeof(object) : value.GetType(), options);
+            if (json.Length > DefaultMaxJsonLength)
+            {
+                throw new InvalidOperationException(string.Format("输出的数据超过 {0}M，请缩小查询条件", DefaultMaxJsonLength / (1024 * 1024)));
+            }
+            return json;
         }
 
         public object DeserializeObject(string input)
