@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Web;
+using Galbenia.Dependency;
 using System.Web.SessionState;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Common;
@@ -11,9 +13,10 @@ namespace Galbenia.Web.Script
     /// The class behind a page: Initialize fills Context with what the page shows; a redirect or
     /// End stops the page from being rendered.
     /// </summary>
-    public abstract class Controller
+    public abstract class Controller : IDisposable
     {
         private ScriptContext context;
+        private readonly List<object> resolvedObjects = new List<object>();
         private ParamsConverter objectConverter;
         private PageParams rawPageParams;
 
@@ -130,7 +133,28 @@ namespace Galbenia.Web.Script
         /// </summary>
         protected T Resolve<T>()
         {
-            return App.GetServiceDefault<T>();
+            T obj = App.GetServiceDefault<T>();
+            if (obj != null)
+                this.resolvedObjects.Add(obj);
+            return obj;
+        }
+
+        /// <summary>
+        /// The IoC container the page resolves its services from.
+        /// </summary>
+        public IIocManager IocResolver
+        {
+            get { return IocManager.Instance; }
+        }
+
+        /// <summary>
+        /// Releases the services the page resolved through Resolve once the request is done.
+        /// </summary>
+        public virtual void Dispose()
+        {
+            foreach (var obj in this.resolvedObjects)
+                IocManager.Instance?.Release(obj);
+            this.resolvedObjects.Clear();
         }
 
         /// <summary>
@@ -140,6 +164,14 @@ namespace Galbenia.Web.Script
         public virtual string InitConfigId(ConfigIdCreatorEntity entity)
         {
             return Settings.IConfigIdCreator?.GenerateID(entity);
+        }
+
+        /// <summary>
+        /// The id of this page (its controller's name), under which what is kept per page is found.
+        /// </summary>
+        public string PagerID
+        {
+            get { return this.Context?.PageInfo?.ControllerName; }
         }
 
         /// <summary>
