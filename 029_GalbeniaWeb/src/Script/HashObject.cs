@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Galbenia.Web.Ajax;
 
 namespace Galbenia.Web.Script
 {
@@ -46,6 +48,14 @@ namespace Galbenia.Web.Script
         }
 
         /// <summary>
+        /// Reads back a hash written by binary serialization (Serializable subclasses).
+        /// </summary>
+        protected HashObject(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+        }
+
+        /// <summary>
         /// Pairs each key with the value at the same index.
         /// </summary>
         public HashObject(string[] keys, object[] values)
@@ -53,6 +63,21 @@ namespace Galbenia.Web.Script
         {
             for (int i = 0; i < keys.Length; i++)
                 base[keys[i]] = i < values.Length ? values[i] : null;
+        }
+
+        /// <summary>
+        /// These parameters and those of the query string, as a P; a name in both takes the
+        /// parameter's value.
+        /// </summary>
+        public P ConvertToType<P>(NameValueCollection queryString)
+        {
+            var values = new HashObject(this);
+            foreach (string key in queryString.AllKeys)
+            {
+                if (key != null && !values.ContainsKey(key))
+                    values[key] = queryString[key];
+            }
+            return JavaScriptSerializer.CreateInstance().ConvertToType<P>(values);
         }
 
         public new object this[string key]
