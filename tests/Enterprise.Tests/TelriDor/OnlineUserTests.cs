@@ -1,5 +1,5 @@
 using System;
-using LoginUserInfo = TelriDor.LoginUserInfo;
+using LoginUserInfo = TelriDor.Web.LoginUserInfo;
 using TelriDor.Web.FrameWorks.RealTime;
 using Xunit;
 
