@@ -19,6 +19,11 @@ namespace TelriDor.Web.FrameWorks.RealTime
         /// </summary>
         bool IsErp { get; }
 
+        /// <summary>
+        /// 是否 APP 用户(计入 APP 模块的授权用户数)
+        /// </summary>
+        bool IsApp { get; }
+
         object this[string key] { get; set; }
 
         /// <summary>

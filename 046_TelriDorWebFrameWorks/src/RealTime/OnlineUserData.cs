@@ -26,6 +26,11 @@ namespace TelriDor.Web.FrameWorks.RealTime
         /// </summary>
         public bool IsErp => IsSet("IsErp");
 
+        /// <summary>
+        /// 附加信息 IsApp 为 1(或 true)时是 APP 用户
+        /// </summary>
+        public bool IsApp => IsSet("IsApp");
+
         public object this[string key]
         {
             get => items.TryGetValue(key, out var value) ? value : null;
