@@ -78,8 +78,8 @@ namespace TelriDor.Web.Core.Dogs
             var dictionary = new GartaDor.SDK.ApiDictionary();
             dictionary.Add("validate", validate);
             dictionary.Add("opcounter", opcounter.ToString());
-            dictionary.Add("accountnum", accountNum);
-            dictionary.Add("zcflag", zcflag);
+            dictionary.Add("accountnum", accountNum.ToString());
+            dictionary.Add("zcflag", zcflag.ToString());
             dictionary.Add("company", company);
             dictionary.Add("dogno", dogNo);
             dictionary.Add("areaname", areaName);
@@ -240,8 +240,8 @@ namespace TelriDor.Web.Core.Dogs
         {
             var result = new ResultInfo();
             var preSql = new SqlDbParameters();
-            preSql.AddOutParams("@intReturn", 0, DbType.Int32);
-            preSql.AddOutParams("@strMsg", "", DbType.String);
+            preSql.AddOutParams("@intReturn", 0, System.Data.DbType.Int32);
+            preSql.AddOutParams("@strMsg", "", System.Data.DbType.String);
             // The routine control procedure reports through output parameters: any non-zero return
             // is a failure, and its message is passed on unchanged.
             dbContext.Execute("GP_Post_RoutineControl", preSql, commandType: CommandType.StoredProcedure);

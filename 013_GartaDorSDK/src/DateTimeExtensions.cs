@@ -1,19 +1,19 @@
 using System;
 using System.Globalization;
 
-namespace GartaDor.SDK.Util
+namespace GartaDor.SDK
 {
     /// <summary>
     /// 授权数据中的日期格式
     /// </summary>
-    internal static class DateTimeExtensions
+    public static class DateTimeExtensions
     {
-        internal static string FormatLongCN(this DateTime value)
+        public static string FormatLongCN(this DateTime value)
         {
             return value.ToString("yyyy-MM-dd HH:mm:ss", DateTimeFormatInfo.InvariantInfo);
         }
 
-        internal static DateTime ToDateTime(this string value)
+        public static DateTime ToDateTime(this string value)
         {
             return DateTime.Parse(value, DateTimeFormatInfo.InvariantInfo);
         }
