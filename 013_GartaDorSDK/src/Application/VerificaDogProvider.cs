@@ -1,6 +1,8 @@
+using System;
 using GartaDor.SDK.Domain;
 using GartaDor.SDK.Entitys;
 using GartaDor.SDK.Provider;
+using GartaDor.SDK.Sign;
 using GartaDor.SDK.Util;
 
 namespace GartaDor.SDK.Application
@@ -16,7 +18,8 @@ namespace GartaDor.SDK.Application
         }
 
         /// <summary>
-        /// No local record, or a refusal of the server, throws; nothing here grants a licence by itself.
+        /// No local record, a refusal of the server, an answer whose sign or token does not check, or an
+        /// expired licence throws; nothing here grants a licence by itself.
         /// </summary>
         public override SeriesSecurityResult Execute(VerificaDogInfoDto dto)
         {
@@ -51,10 +54,31 @@ namespace GartaDor.SDK.Application
             model.ProductTag = dto.ProductTag;
             model.CompanyID = dto.CompanyID;
             model.ClientVersion = configuation.SDKVersion().version;
+
+            // The answer's content must check against the server's sign and decrypt, and its token must
+            // sign this machine and database, before anything is stored.
+            string sContent;
+            string redisStr;
+            Signature.Content_CheckSignAndReturn(model, out sContent, out redisStr);
+            if (string.IsNullOrWhiteSpace(sContent))
+            {
+                throw new DogsAboutException(DogsCode.CONTENT_DENCRYPT_EMPTY);
+            }
+            DogInfoModel dogModel = FMD_RENSATRASysadmin_Helper.ConvertToDogInfoModel(sContent);
+            if (!SignContent.Validate(dogModel.Token, request.DBGuid, dogModel, model.ApiVersion))
+            {
+                throw new DogsException(DogsCode.DOG_SERVER_CONTENT_ERROR, "软狗令牌校验失败");
+            }
+            if (dogModel.EndDate < DateTime.Now)
+            {
+                throw new DogsException(DogsCode.DOG_SERVER_CONTENT_ERROR, "软狗【产品授权】已经过期");
+            }
+            model.LicenseType = dogModel.LicenseType;
             using (var db = ConnectionHelper.CreateMaster(false))
             {
                 FMD_RENSATRASysadminOper.WriteRensatraSysAdmin(db, model);
             }
+            AccountInfoUtils.WriteAccountInfo(dto.ProductTag, configuation.AccountConnectionString(), model, dogModel);
             DogSecuritySettings.Clear(dto.CompanyID);
             return new SeriesSecurityResult().Success();
         }
