@@ -22,5 +22,15 @@ namespace Galbenia.Web.Script
         public string DataField { get; set; }
 
         public bool Ascending { get; set; }
+
+        /// <summary>
+        /// The column is one added by base-info expansion, which the query's SQL does not hold.
+        /// </summary>
+        public bool BaseInfoExpand { get; set; }
+
+        /// <summary>
+        /// The column is a report formula column, worked out after the query.
+        /// </summary>
+        public bool ReportFormlula { get; set; }
     }
 }
