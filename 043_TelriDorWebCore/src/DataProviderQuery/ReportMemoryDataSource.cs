@@ -114,14 +114,14 @@ namespace TelriDor.Web.Core.DataProviderQuery
         /// <summary>
         /// Takes the type value but does not pass it to the lookup.
         /// </summary>
-        public DefaultReportUserDefine.ReportInfo GetIsUseDefine()
+        public ReportInfo GetIsUseDefine()
         {
             var name = this.reportName();
             var reportType = this.GetReportType();
             var type = this.GetType();
             if (string.IsNullOrWhiteSpace(name))
             {
-                return new DefaultReportUserDefine.ReportInfo();
+                return new ReportInfo();
             }
             return IocInstance.Resolve<IReportUserDefine>().GetIsUseDefine(name, reportType);
         }
