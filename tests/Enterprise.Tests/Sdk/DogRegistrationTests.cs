@@ -3,12 +3,14 @@ using GartaDor.SDK.Entitys;
 using GartaDor.SDK.NetFrameWork.Configurations;
 using GartaDor.SDK.Validation;
 using JalviTec.DogClient;
+using TelriDor.Web.FrameWorks.RealTime;
 using Xunit;
 
 namespace Enterprise.Tests.Sdk
 {
     /// <summary>
-    /// 013's licence client, reaching the licence server through the same HostUrl setting as 055, is refused by the stand-in.
+    /// 013's licence client, reaching the licence server through the same HostUrl setting as 055, is refused by the stand-in;
+    /// the ERP's licence (043's LicenseProvider) grants no user when no licence can be read.
     /// </summary>
     [Collection("sdk")]
     public class DogRegistrationTests
@@ -30,6 +32,17 @@ namespace Enterprise.Tests.Sdk
                 Assert.Equal(403, status.Code);
                 Assert.Contains("licence refused", status.Msg);
             }
+        }
+
+        [Fact]
+        public void ErpLicenceRefusesOnlineUsersWhenNoLicenceCanBeRead()
+        {
+            var online = new OnlineUserManager();
+            online.SessionWriteToOnlineUser(new global::TelriDor.Web.LoginUserInfo { CompanyID = 0, AccountID = 1, UserID = 2, IsERP = 1, IsActived = 1, DataBase = "erp_1" }, "s1");
+
+            var result = new global::TelriDor.Web.Core.Dogs.LicenseProvider(online, null, null, new global::TelriDor.TelriDorSession()).Validate();
+
+            Assert.Equal("ERROR", result.Code);
         }
     }
 }
