@@ -69,10 +69,18 @@ namespace Galbenia.Web.Ajax
                 i++;
             }
 
+            // The registered method interceptor (the permission check) runs before the call, and
+            // sees the result after it when it takes results too.
+            var ioc = Galbenia.Dependency.IocManager.Instance;
+            var intercept = ioc.IsRegistered<Galbenia.Web.Script.IMethodIntercept>() ? ioc.Resolve<Galbenia.Web.Script.IMethodIntercept>() : null;
+            intercept?.MethodIntercept(target, MethodInfo, args);
+
             Stopwatch watch = elapsedMilliseconds == -1 ? null : Stopwatch.StartNew();
             try
             {
-                return MethodInfo.Invoke(target, args);
+                object result = MethodInfo.Invoke(target, args);
+                (intercept as Galbenia.Web.Script.IMethodResultIntercept)?.MethodResultIntercept(target, MethodInfo, args, result);
+                return result;
             }
             finally
             {

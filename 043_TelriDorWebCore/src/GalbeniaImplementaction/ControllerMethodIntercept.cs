@@ -16,7 +16,7 @@ namespace TelriDor.Web.Core.GalbeniaImplementaction
     /// Runs around each controller method call: the permission check and parameter interceptors
     /// before it, the operation log after it.
     /// </summary>
-    public class ControllerMethodIntercept : IMethodIntercept
+    public class ControllerMethodIntercept : IMethodIntercept, IMethodResultIntercept
     {
         private Galbenia.Dependency.IocManager iocManager;
         public ControllerMethodIntercept(IocManager ioc)

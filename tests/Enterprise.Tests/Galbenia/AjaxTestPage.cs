@@ -26,5 +26,25 @@ namespace Enterprise.Tests.Galbenia
         {
             return new Line { Name = line.Name, Qty = line.Qty * 2 };
         }
+
+        [WebMethod]
+        public string Guarded(int count)
+        {
+            return "ran " + count;
+        }
+
+        /// <summary>
+        /// The method interceptor the dispatch runs: it refuses Guarded when count is negative.
+        /// </summary>
+        public class GuardIntercept : global::Galbenia.Web.Script.IMethodIntercept
+        {
+            public void MethodIntercept(object target, System.Reflection.MethodInfo methodInfo, object[] methodParams)
+            {
+                if (methodInfo.Name == nameof(Guarded) && (int)methodParams[0] < 0)
+                {
+                    throw new System.InvalidOperationException("refused by the interceptor");
+                }
+            }
+        }
     }
 }

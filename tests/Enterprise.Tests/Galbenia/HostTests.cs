@@ -70,6 +70,19 @@ namespace Enterprise.Tests.Galbenia
         }
 
         [Fact]
+        public async Task AjaxRunsTheRegisteredMethodInterceptorBeforeTheCall()
+        {
+            global::Galbenia.Dependency.IocManager.Instance.RegisterIfNot<global::Galbenia.Web.Script.IMethodIntercept, AjaxTestPage.GuardIntercept>();
+
+            var allowed = await Post("Guarded", "{\"count\":2}");
+            var refused = await Post("Guarded", "{\"count\":-1}");
+
+            Assert.Equal("\"ran 2\"", await allowed.Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.InternalServerError, refused.StatusCode);
+            Assert.Contains("refused by the interceptor", await refused.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
         public async Task AjaxAnswersAnErrorWhenAParameterIsMissingOrCannotBeBound()
         {
             var missing = await Post("Describe", "{\"line\":{},\"ids\":[]}");
