@@ -214,5 +214,34 @@ namespace Ac.Business.TypeS.Cashier.Report
             }
             return result;
         }
+
+        /// <summary>
+        /// Journal debits and credits (original currency) of the accounts and currencies in the
+        /// request. When isIni is true, the rows dated before DateStart, one sum per account and
+        /// currency; when false, DateStart through DateEnd, one sum per account, currency and day.
+        /// </summary>
+        private List<CashierFundDailyReportDto> GetCashierBillData(bool isIni)
+        {
+            DateTime dateStart = requestParameters.DateStart.Date;
+            DateTime dateEnd = requestParameters.DateEnd.Date.AddDays(1);
+            var rows = DbManger
+                .Queryable<Ac.Model.Cashier.Bill.Ac_Bill_Cashier_Journal_Db>()
+                .Where(p => caidArray.Contains(p.Caid))
+                .WhereIF(cidArray.Length > 1, p => cidArray.Contains(p.Cid))
+                .WhereIF(cidArray.Length == 1, p => p.Cid == cidArray[0])
+                .WhereIF(isIni, p => p.BusinessDate < dateStart)
+                .WhereIF(!isIni, p => p.BusinessDate >= dateStart && p.BusinessDate < dateEnd)
+                .ToList();
+            return rows
+                .GroupBy(p => new { p.Caid, p.Cid, BusinessDate = isIni ? DateTime.MinValue : p.BusinessDate.Date })
+                .Select(g => new CashierFundDailyReportDto
+                {
+                    Caid = g.Key.Caid,
+                    Cid = g.Key.Cid,
+                    BusinessDate = g.Key.BusinessDate,
+                    TotalJ = g.Sum(p => p.BorrowTotalY),
+                    TotalD = g.Sum(p => p.LoanTotalY)
+                }).ToList();
+        }
     }
 }
