@@ -18,6 +18,14 @@ namespace System
         }
 
         /// <summary>
+        /// 校验结果有错误信息（非空）时以该信息中止；BasicVerify 通过时返回 null
+        /// </summary>
+        public static void Check(string message)
+        {
+            Check(!string.IsNullOrEmpty(message), message);
+        }
+
+        /// <summary>
         /// 当前账套没有设置会计期间时中止，提示先设置期间
         /// </summary>
         public static void NoPeriodInformationPrompt()

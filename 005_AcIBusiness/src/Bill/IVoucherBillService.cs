@@ -21,5 +21,9 @@ namespace Ac.IBusiness.Bill
         /// <param name="voucher"></param>
         /// <returns></returns>
         ObjResult<bool> AddVoucher(VoucherAddDto voucher);
+        /// <summary>
+        /// 按凭证字和凭证号设置凭证字号（TypeNo），凭证号须已确定
+        /// </summary>
+        void VoucherTypeNoSet(Models.Ac_Bill_Voucher_Index_Db index);
     }
 }

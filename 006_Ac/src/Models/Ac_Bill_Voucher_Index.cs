@@ -52,6 +52,11 @@ namespace Models
         public int AttachCount { get; set; }
 
         /// <summary>
+        /// 凭证字号，如"记_15"（凭证字_凭证号）
+        /// </summary>
+        public string TypeNo { get; set; } = string.Empty;
+
+        /// <summary>
         /// 特殊业务处理摘要，用于结核类型显示标识
         /// 1：无结转/一般转账 2：月结-收入类 3：月结-支出类 4：期间损益结转-收入类 5：期间损益结转-支出类
         /// </summary>

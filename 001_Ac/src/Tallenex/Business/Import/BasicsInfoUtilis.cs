@@ -56,6 +56,31 @@ namespace Tallenex.Business.Import
         }
 
         /// <summary>
+        /// 职员（按职员Id）：该Id须是存在、非父类、未停用的职员
+        /// </summary>
+        /// <param name="eid">职员Id</param>
+        /// <param name="tipColumnName">提示的名称</param>
+        public static string ProcessEtype(int eid, string tipColumnName)
+        {
+            BasicInfo obj = DbManger.Queryable<S3_Bas_Employee_Db>()
+                      .Where(p => p.eid == eid)
+                      .Select(p => new BasicInfo { Id = p.eid, Sonnum = p.sonnum, Stop = p.deleted }).First();
+            if (obj == null)
+            {
+                return GetNotExistMsg(tipColumnName, eid.ToString());
+            }
+            if (obj.Sonnum > 0)
+            {
+                return GetClassifyMsg(tipColumnName, eid.ToString());
+            }
+            if (obj.Stop)
+            {
+                return GetStopMsg(tipColumnName, eid.ToString());
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
         /// 部门
         /// </summary>
         /// <typeparam name="T">对象类型</typeparam>
@@ -267,7 +292,7 @@ namespace Tallenex.Business.Import
         /// <param name="tipColumnName">单元格名称</param>
         /// <param name="columnValue">单元格中字符串</param>
         /// <returns></returns>
-        private static string GetNotExistMsg(string tipColumnName, string columnValue)
+        public static string GetNotExistMsg(string tipColumnName, string columnValue)
         {
             // Produces, for example, 部门名称【Sales】在系统里不存在. The cell text is embedded as given, so a
             // null cell yields empty brackets.
@@ -280,7 +305,7 @@ namespace Tallenex.Business.Import
         /// <param name="tipColumnName">单元格名称</param>
         /// <param name="columnValue">单元格中字符串</param>
         /// <returns></returns>
-        private static string GetClassifyMsg(string tipColumnName, string columnValue)
+        public static string GetClassifyMsg(string tipColumnName, string columnValue)
         {
             return $"{tipColumnName}【{columnValue}】是父类";
         }
@@ -291,7 +316,7 @@ namespace Tallenex.Business.Import
         /// <param name="tipColumnName">单元格名称</param>
         /// <param name="columnValue">单元格中字符串</param>
         /// <returns></returns>
-        private static string GetStopMsg(string tipColumnName, string columnValue)
+        public static string GetStopMsg(string tipColumnName, string columnValue)
         {
             return $"{tipColumnName}【{columnValue}】已停用";
         }

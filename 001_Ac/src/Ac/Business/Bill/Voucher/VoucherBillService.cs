@@ -18,6 +18,15 @@ namespace Ac.Business.Bill.Voucher
 {
     public class VoucherBillService : IVoucherBillService
     {
+        public void VoucherTypeNoSet(Ac_Bill_Voucher_Index_Db index)
+        {
+            // The voucher word and number joined as the lists show them, e.g. type Collect and
+            // number 15 give "收_15".
+            string[] typeWords = { "", "记", "收", "付", "转" };
+            int type = (int)index.Type;
+            index.TypeNo = $"{(type >= 0 && type < typeWords.Length ? typeWords[type] : string.Empty)}_{index.VoucherNo}";
+        }
+
         public ObjResult<bool> AddVoucher(VoucherAddDto voucher)
         {
             try

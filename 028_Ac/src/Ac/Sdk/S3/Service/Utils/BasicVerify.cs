@@ -24,6 +24,63 @@ public static class BasicVerify
     }
 
     /// <summary>
+    /// 必填（不限长度）
+    /// </summary>
+    public static string Required(string value, string name)
+    {
+        if (string.IsNullOrWhiteSpace(value)) return $"{name}不能为空";
+        return null;
+    }
+
+    /// <summary>
+    /// 日期按 format 书写（空值通过）
+    /// </summary>
+    public static string DateTime(string value, string name, string format)
+    {
+        if (string.IsNullOrWhiteSpace(value)) return null;
+        if (!global::System.DateTime.TryParseExact(value.Trim(), format, global::System.Globalization.CultureInfo.InvariantCulture, global::System.Globalization.DateTimeStyles.None, out _))
+            return $"{name}格式不正确，应为{format}";
+        return null;
+    }
+
+    /// <summary>
+    /// 必填，且日期按 format 书写
+    /// </summary>
+    public static string RequiredDateTime(string value, string name, string format)
+    {
+        return Required(value, name) ?? DateTime(value, name, format);
+    }
+
+    /// <summary>
+    /// 取值为 range 之一（空值通过）
+    /// </summary>
+    public static string Range(string value, string name, string[] range)
+    {
+        if (string.IsNullOrWhiteSpace(value)) return null;
+        if (!range.Contains(value.Trim())) return $"{name}只能是{string.Join("、", range)}";
+        return null;
+    }
+
+    /// <summary>
+    /// 必填，且取值为 range 之一
+    /// </summary>
+    public static string RequiredRange(string value, string name, string[] range)
+    {
+        return Required(value, name) ?? Range(value, name, range);
+    }
+
+    /// <summary>
+    /// 数字文本（空值通过）在 min 到 max 之间（含两端），小数位数不超过 digits
+    /// </summary>
+    public static string Range(string value, string name, decimal min, decimal max, int digits)
+    {
+        if (string.IsNullOrWhiteSpace(value)) return null;
+        if (!decimal.TryParse(value.Trim(), global::System.Globalization.NumberStyles.Number, global::System.Globalization.CultureInfo.InvariantCulture, out decimal number))
+            return $"{name}必须是数字";
+        return Range(number, name, min, max, digits);
+    }
+
+    /// <summary>
     /// 在 min 到 max 之间（含两端），小数位数不超过 digits
     /// </summary>
     public static string Range(decimal value, string name, decimal min, decimal max, int digits)

@@ -315,7 +315,7 @@ namespace Tallenex.Sdk.S3.Service.External
 
                 // Account codes are matched whole. Any code not found stops the voucher, and the
                 // message lists every missing code.
-                accountDic = BasicsInfoUtilisNew.GetAccountDictionary(accountCodeArr, MatchingPattern.Whole);
+                accountDic = BasicsInfoUtilisNew.GetAccountDictionary(accountCodeArr, MatchingPattern.UserCode);
                 string[] accountCodeExcept = accountCodeArr.Except(accountDic.Keys.ToArray()).ToArray();
                 if (accountCodeExcept.Length != 0)
                 {
@@ -396,7 +396,7 @@ namespace Tallenex.Sdk.S3.Service.External
                 // for it and a code is given; otherwise it is left unset.
                 if (accountDb.CheckBtype && !string.IsNullOrWhiteSpace(rebateItem.BUserCode))
                 {
-                    msg = BasicsInfoUtilis.ProcessBtype(voucherItem, rebateItem.BUserCode, MatchingPattern.Whole, p => p.Bid, null);
+                    msg = BasicsInfoUtilis.ProcessBtype(voucherItem, rebateItem.BUserCode, MatchingPattern.UserCode, p => p.Bid, null);
                     if (!string.IsNullOrEmpty(msg))
                     {
                         return $"明细第{i + 1}行 {msg}";
@@ -405,7 +405,7 @@ namespace Tallenex.Sdk.S3.Service.External
 
                 if (accountDb.CheckEmployee && !string.IsNullOrWhiteSpace(rebateItem.EUserCode))
                 {
-                    msg = BasicsInfoUtilis.ProcessEtype(voucherItem, rebateItem.EUserCode, MatchingPattern.Whole, p => p.Eid, null);
+                    msg = BasicsInfoUtilis.ProcessEtype(voucherItem, rebateItem.EUserCode, MatchingPattern.UserCode, p => p.Eid, null);
                     if (!string.IsNullOrEmpty(msg))
                     {
                         return $"明细第{i + 1}行 {msg}";
@@ -413,7 +413,7 @@ namespace Tallenex.Sdk.S3.Service.External
                 }
                 if (accountDb.CheckDepartment && !string.IsNullOrWhiteSpace(rebateItem.DUserCode))
                 {
-                    msg = BasicsInfoUtilis.ProcessDtype(voucherItem, rebateItem.DUserCode, MatchingPattern.Whole, p => p.Did, null);
+                    msg = BasicsInfoUtilis.ProcessDtype(voucherItem, rebateItem.DUserCode, MatchingPattern.UserCode, p => p.Did, null);
                     if (!string.IsNullOrEmpty(msg))
                     {
                         return $"明细第{i + 1}行 {msg}";
@@ -421,7 +421,7 @@ namespace Tallenex.Sdk.S3.Service.External
                 }
                 if (accountDb.CheckPtype && !string.IsNullOrWhiteSpace(rebateItem.PUserCode))
                 {
-                    msg = BasicsInfoUtilis.ProcessPtype(voucherItem, rebateItem.PUserCode, MatchingPattern.Whole, p => p.Pid, null);
+                    msg = BasicsInfoUtilis.ProcessPtype(voucherItem, rebateItem.PUserCode, MatchingPattern.UserCode, p => p.Pid, null);
                     if (!string.IsNullOrEmpty(msg))
                     {
                         return $"明细第{i + 1}行 {msg}";
@@ -490,7 +490,7 @@ namespace Tallenex.Sdk.S3.Service.External
                         BusinessId = dbIndex.Id,
                         UploadDate = dbIndex.CreateDate,
                         Name = Path.GetFileName(attachItem.Name),
-                        Size = attachItem.Content.LongLength,
+                        Size = attachItem.Content.Length,
                         FileData = attachItem.Content,
                         Comment = attachItem.Comment ?? string.Empty,
                         UploadId = dbIndex.CreateId,
