@@ -251,7 +251,7 @@ namespace Tallenex.Business.ImportNew.Bill
             //键值对字典：编号为Key，科目模型为Value
             Dictionary<string, Ac_Bas_Account_Db> accountDict = null;
             // One query fetches every distinct account code in the sheet, keyed by code.
-            accountDict = BasicsInfoUtilisNew.GetAccountDictionary(excelDataList.Select(p => p.AUserCode).Distinct().ToArray(), Model.System.Excel.Entity.MatchingPattern.UserCode);
+            accountDict = BasicsInfoUtilisNew.GetAccountDictionary(excelDataList.Select(p => p.AUserCode).Distinct().ToArray(), Ac.Model.System.Excel.Entity.MatchingPattern.UserCode);
             for (int i = 0; i < excelDataList.Count; i++)
             {
                 var excelData = excelDataList[i];
@@ -325,25 +325,25 @@ namespace Tallenex.Business.ImportNew.Bill
                 if (accountModel.CheckBtype)
                 {
                     //检验往来单位
-                    msg = BasicsInfoUtilis.ProcessBtype(dbEvery, excelData.BUserCode, Model.System.Excel.Entity.MatchingPattern.UserCode, p => p.Bid);
+                    msg = BasicsInfoUtilis.ProcessBtype(dbEvery, excelData.BUserCode, Ac.Model.System.Excel.Entity.MatchingPattern.UserCode, p => p.Bid);
                     if (ProcessMsg(excelData)) return false;
                 }
 
                 if (accountModel.CheckEmployee)
                 {
-                    msg = BasicsInfoUtilis.ProcessEtype(dbEvery, excelData.EUserCode, Model.System.Excel.Entity.MatchingPattern.UserCode, p => p.Eid);
+                    msg = BasicsInfoUtilis.ProcessEtype(dbEvery, excelData.EUserCode, Ac.Model.System.Excel.Entity.MatchingPattern.UserCode, p => p.Eid);
                     if (ProcessMsg(excelData)) return false;
                 }
 
                 if (accountModel.CheckDepartment)
                 {
-                    msg = BasicsInfoUtilis.ProcessDtype(dbEvery, excelData.DUserCode, Model.System.Excel.Entity.MatchingPattern.UserCode, p => p.Did);
+                    msg = BasicsInfoUtilis.ProcessDtype(dbEvery, excelData.DUserCode, Ac.Model.System.Excel.Entity.MatchingPattern.UserCode, p => p.Did);
                     if (ProcessMsg(excelData)) return false;
                 }
 
                 if (accountModel.CheckPtype)
                 {
-                    msg = BasicsInfoUtilis.ProcessPtype(dbEvery, excelData.PUserCode, Model.System.Excel.Entity.MatchingPattern.UserCode, p => p.Pid);
+                    msg = BasicsInfoUtilis.ProcessPtype(dbEvery, excelData.PUserCode, Ac.Model.System.Excel.Entity.MatchingPattern.UserCode, p => p.Pid);
                     if (ProcessMsg(excelData)) return false;
                 }
 
