@@ -29,5 +29,16 @@ namespace System
             }
             return table;
         }
+
+        /// <summary>
+        /// 排序列转为 ORDER BY 子句的内容，如 "i.BillDate ASC,i.Id DESC"；列名不能作参数，
+        /// 只取由字母、数字、下划线和点组成的列名，其余略过
+        /// </summary>
+        public static string ToOrderSql(this List<Ac.Model.QueryParams.AcOrderByModel> orderSource)
+        {
+            return string.Join(",", (orderSource ?? new List<Ac.Model.QueryParams.AcOrderByModel>())
+                .Where(p => p?.FieldName != null && Text.RegularExpressions.Regex.IsMatch(p.FieldName.ToString(), @"^[A-Za-z0-9_.]+$"))
+                .Select(p => $"{p.FieldName} {(p.OrderByType == Ac.Model.QueryParams.AcOrderByType.Desc ? "DESC" : "ASC")}"));
+        }
     }
 }

@@ -30,16 +30,16 @@ namespace Ac.Business.Bill.Voucher
             // With no flag set, no state filter is added.
             Expressionable<Ac_Bill_Voucher_Index_Db, Ac_Bill_Voucher_Item_Db> stateExp = new Expressionable<Ac_Bill_Voucher_Index_Db, Ac_Bill_Voucher_Item_Db>();
 
-            stateExp.OrIF(par.IsDraft, (i, d) => (BillState)i.BillState == BillState.草稿);
-            stateExp.OrIF(par.IsError, (i, d) => (BillState)i.BillState == BillState.错误);
-            stateExp.OrIF(par.IsDiscard, (i, d) => (BillState)i.BillState == BillState.废弃);
-            stateExp.OrIF(par.IsBook, (i, d) => (BillState)i.BillState == BillState.已过账);
+            stateExp.OrIF(par.IsDraft, (i, d) => (BillState)i.BillState == BillState.Draft);
+            stateExp.OrIF(par.IsError, (i, d) => (BillState)i.BillState == BillState.Error);
+            stateExp.OrIF(par.IsDiscard, (i, d) => (BillState)i.BillState == BillState.Discard);
+            stateExp.OrIF(par.IsBook, (i, d) => (BillState)i.BillState == BillState.Book);
 
-            stateExp.OrIF(par.IsReviewed, (i, d) => (ReviewedState)i.ReviewedState == ReviewedState.已复核);
-            stateExp.OrIF(par.IsSign, (i, d) => (ReviewedState)i.SignState == ReviewedState.已复核);
+            stateExp.OrIF(par.IsReviewed, (i, d) => (BillReviewedState)i.ReviewedState == BillReviewedState.Reviewe);
+            stateExp.OrIF(par.IsSign, (i, d) => (BillSignState)i.SignState == BillSignState.Sign);
 
-            stateExp.OrIF(par.NotReviewed, (i, d) => (ReviewedState)i.ReviewedState == ReviewedState.未复核);
-            stateExp.OrIF(par.NotSign, (i, d) => (ReviewedState)i.SignState == ReviewedState.未复核);
+            stateExp.OrIF(par.NotReviewed, (i, d) => (BillReviewedState)i.ReviewedState == BillReviewedState.Draft);
+            stateExp.OrIF(par.NotSign, (i, d) => (BillSignState)i.SignState == BillSignState.None);
 
             Expressionable<Ac_Bill_Voucher_Index_Db, Ac_Bill_Voucher_Item_Db> totalExp = new Expressionable<Ac_Bill_Voucher_Index_Db, Ac_Bill_Voucher_Item_Db>();
 
