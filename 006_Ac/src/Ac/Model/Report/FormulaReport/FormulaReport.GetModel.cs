@@ -57,6 +57,10 @@ namespace Ac.Model.Report.FormulaReport
         public string FullName { get; set; }
         public string TypeId { get; set; }
         public int SonNum { get; set; }
+        /// <summary>
+        /// 科目级次
+        /// </summary>
+        public int Leveal { get; set; }
         public bool Direction { get; set; }
         public int[] ChildNodeIds { get; set; }
 

@@ -71,19 +71,19 @@ namespace Ac.Business.TypeS.Report.Ledger
             // counts toward the totals below.
             foreach (var item in countInduceWorks)
             {
-                if (item.VoucherType == BillVoucherType.Debit)
+                if (item.VoucherType == BillVoucherType.Remember)
                 {
                     dto.CountJi = item.CountVoucher;
                 }
-                else if (item.VoucherType == BillVoucherType.Loan)
+                else if (item.VoucherType == BillVoucherType.Collect)
                 {
                     dto.CountShou = item.CountVoucher;
                 }
-                else if (item.VoucherType == BillVoucherType.Change)
+                else if (item.VoucherType == BillVoucherType.Pay)
                 {
                     dto.CountFu = item.CountVoucher;
                 }
-                else if (item.VoucherType == BillVoucherType.Unknown)
+                else if (item.VoucherType == BillVoucherType.Turn)
                 {
                     dto.CountZhuan = item.CountVoucher;
                 }
