@@ -77,8 +77,8 @@ namespace Ac.Business.Import.Normal
 
 			// Only unstopped accounts of the bank account type match, by exact name after trimming
 			// the cell; when several match, the first is taken.
-			var data = DbManger.BizDb.Queryable<Ac_Bas_Cashier_Account_Db, Ac_Bas_Account_Db>((p, a) => p.FullName == excelData.Acfullname.Trim() && p.AccountType == (long)Ac002_AccountType.银行账户 && p.IsStop == false && p.Aid == a.Id)
-				.Select((p, a) => new { p.Caid, ValidCid = a.ValidCid }).First();
+			var data = DbManger.BizDb.Queryable<Ac_Bas_Cashier_Account_Db, Ac_Bas_Account_Db>((p, a) => p.FullName == excelData.Acfullname.Trim() && p.AccountType == (long)Ac.Model.Enum.CashierAccountType.BankAccount && p.IsStop == false && p.Aid == a.Id)
+				.Select((p, a) => new { Caid = p.Id, ValidCid = a.ValidCid }).First();
 
 			CustomError.Check(data == null, "银行账户不是有效的账户，请确认所选账户是否为银行类型的未停用账户");
 			// ValidCid 0 allows only currency 1, and 9999 allows any currency.
@@ -94,19 +94,19 @@ namespace Ac.Business.Import.Normal
 			if (!excelData.SettlementTypeName.IsNullOrWhiteSpace())
 			{
 				// 结算方式
-				msg = BasicsInfoUtilis.ProcessSettlementType(saveData, excelData.SettlementTypeName, MatchingPattern.精准匹配, p => p.SettlementType);
+				msg = BasicsInfoUtilis.ProcessSettlementType(saveData, excelData.SettlementTypeName, MatchingPattern.FullName, p => p.SettlementType);
 				CustomError.Check(!msg.IsNullOrEmpty(), msg);
 			}
 			if (!excelData.Efullname.IsNullOrWhiteSpace())
 			{
 				// 经手人
-				msg = BasicsInfoUtilis.ProcessEtype(saveData, excelData.Efullname, MatchingPattern.精准匹配, p => p.Eid, "经手人名称");
+				msg = BasicsInfoUtilis.ProcessEtype(saveData, excelData.Efullname, MatchingPattern.FullName, p => p.Eid, "经手人名称");
 				CustomError.Check(!msg.IsNullOrEmpty(), msg);
 			}
 			if (!excelData.Bfullname.IsNullOrWhiteSpace())
 			{
 				// 对方单位
-				msg = BasicsInfoUtilis.ProcessBtype(saveData, excelData.Bfullname, MatchingPattern.模糊匹配, p => p.Bid, "对方单位编号");
+				msg = BasicsInfoUtilis.ProcessBtype(saveData, excelData.Bfullname, MatchingPattern.UserCode, p => p.Bid, "对方单位编号");
 				CustomError.Check(!msg.IsNullOrEmpty(), msg);
 			}
 

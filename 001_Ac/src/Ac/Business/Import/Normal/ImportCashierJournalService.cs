@@ -80,7 +80,7 @@ namespace Ac.Business.Import.Normal
 			// Unlike the bank import, the account type isn't filtered, so a cashier account of any
 			// type can match.
 			var data = DbManger.BizDb.Queryable<Ac_Bas_Cashier_Account_Db, Ac_Bas_Account_Db>((p, a) => p.FullName == excelData.Acfullname.Trim() && p.IsStop == false && p.Aid == a.Id)
-				.Select((p, a) => new { p.Caid, ValidCid = a.ValidCid }).First();
+				.Select((p, a) => new { Caid = p.Id, ValidCid = a.ValidCid }).First();
 
 			CustomError.Check(data == null, "出纳账户不是有效的账户，请确认所选账户是否存在且未停用");
 			// ValidCid 0 allows only currency 1, 9999 allows any currency, and any other value
@@ -95,7 +95,7 @@ namespace Ac.Business.Import.Normal
 			if (!excelData.SettlementTypeName.IsNullOrWhiteSpace())
 			{
 				// 结算方式
-				msg = BasicsInfoUtilis.ProcessSettlementType(saveData, excelData.SettlementTypeName, MatchingPattern.精准匹配, p => p.SettlementType);
+				msg = BasicsInfoUtilis.ProcessSettlementType(saveData, excelData.SettlementTypeName, MatchingPattern.FullName, p => p.SettlementType);
 				CustomError.Check(!msg.IsNullOrEmpty(), msg);
 			}
 			// The counterpart account uses fuzzy matching, like the counterparty; settlement type,
@@ -103,25 +103,25 @@ namespace Ac.Business.Import.Normal
 			if (!excelData.Afullname.IsNullOrWhiteSpace())
 			{
 				// 科目
-				msg = BasicsInfoUtilis.ProcessAccount(saveData, excelData.Afullname, MatchingPattern.模糊匹配, p => p.Aid, "对方科目编号");
+				msg = BasicsInfoUtilis.ProcessAccount(saveData, excelData.Afullname, MatchingPattern.UserCode, p => p.Aid, "对方科目编号");
 				CustomError.Check(!msg.IsNullOrEmpty(), msg);
 			}
 			if (!excelData.Efullname.IsNullOrWhiteSpace())
 			{
 				// 经手人
-				msg = BasicsInfoUtilis.ProcessEtype(saveData, excelData.Efullname, MatchingPattern.精准匹配, p => p.Eid, "经手人名称");
+				msg = BasicsInfoUtilis.ProcessEtype(saveData, excelData.Efullname, MatchingPattern.FullName, p => p.Eid, "经手人名称");
 				CustomError.Check(!msg.IsNullOrEmpty(), msg);
 			}
 			if (!excelData.Bfullname.IsNullOrWhiteSpace())
 			{
 				// 对方单位
-				msg = BasicsInfoUtilis.ProcessBtype(saveData, excelData.Bfullname, MatchingPattern.模糊匹配, p => p.Bid);
+				msg = BasicsInfoUtilis.ProcessBtype(saveData, excelData.Bfullname, MatchingPattern.UserCode, p => p.Bid);
 				CustomError.Check(!msg.IsNullOrEmpty(), msg);
 			}
 			if (!excelData.Dfullname.IsNullOrWhiteSpace())
 			{
 				// 部门
-				msg = BasicsInfoUtilis.ProcessDtype(saveData, excelData.Dfullname, MatchingPattern.精准匹配, p => p.Did);
+				msg = BasicsInfoUtilis.ProcessDtype(saveData, excelData.Dfullname, MatchingPattern.FullName, p => p.Did);
 				CustomError.Check(!msg.IsNullOrEmpty(), msg);
 			}
 
