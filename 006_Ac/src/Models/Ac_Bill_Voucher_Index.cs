@@ -52,8 +52,9 @@ namespace Models
         public int AttachCount { get; set; }
 
         /// <summary>
-        /// 凭证字号，如"记_15"（凭证字_凭证号）
+        /// 凭证字号，如"记_15"（凭证字_凭证号）；新增时写入，整行修改时不改写
         /// </summary>
+        [SqlSugar.SugarColumn(IsOnlyIgnoreUpdate = true)]
         public string TypeNo { get; set; } = string.Empty;
 
         /// <summary>
