@@ -1,4 +1,5 @@
 using Galbenia.Web.Script;
+using JalviTec.Standard.Encrypt.md5;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;

@@ -43,6 +43,15 @@ namespace TelriDor.Web.Config.BaseInfoCache
         }
 
         /// <summary>
+        /// The row handler of SelectAction: stores one row under the value of its key column
+        /// (as Select_Redis does on Redis).
+        /// </summary>
+        protected void SetAllBaseInfo(ICache cache, IHashObject row, string keyName)
+        {
+            SetBaseInfo(cache, row.GetValue<string>(keyName, "-1"), row);
+        }
+
+        /// <summary>
         /// The row of the key; a key not cached yet is read from the database through
         /// CacheBaseInfo, which stores it.
         /// </summary>
