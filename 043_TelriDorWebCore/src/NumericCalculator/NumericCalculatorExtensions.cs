@@ -28,7 +28,7 @@ namespace TelriDor.Web.Core.NumericCalculator
                 return 8;
             // Digit settings are read per database, company and account of the current session, so
             // two companies can round the same value differently.
-            var result = defineManager.GetData(ClientCacheKeyItems.bi_syscontrolparams.ToString(), sess.DataBase, sess.CompanyID, sess.AccountID, 0);
+            var result = defineManager.GetData(ClientCacheKeyItems.Digit.ToString(), sess.DataBase, sess.CompanyID, sess.AccountID, 0);
             if (result == null)
                 return 8;
             var hsasControl = ((CacheDataResult<object>)result).Data as IHashObject;
@@ -39,30 +39,30 @@ namespace TelriDor.Web.Core.NumericCalculator
             int digit = 8;
             switch (digitType)
             {
-                case DigitType.QtyDigit:
+                case DigitType.Qty:
                     digit = hsasControl.GetValue("qty", 8);
                     break;
-                case DigitType.DiscountDigit:
+                case DigitType.Discount:
                     digit = hsasControl.GetValue("discount", 8);
                     break;
-                case DigitType.ExchangeRateDigit:
+                case DigitType.ExchangeRate:
                     digit = hsasControl.GetValue("exchangerate", 8);
                     break;
-                case DigitType.PercentageDigit:
+                case DigitType.Percentage:
                     digit = hsasControl.GetValue("percentage", 8);
                     break;
-                case DigitType.PriceDigit:
+                case DigitType.Price:
                     digit = hsasControl.GetValue("price", 8);
                     break;
-                case DigitType.TaxDigit:
+                case DigitType.Tax:
                     digit = hsasControl.GetValue("tax", 8);
                     break;
-                case DigitType.TotalDigit:
+                case DigitType.Total:
                     // Example: with no "total" setting, 12.345 rounds to 12.35 while a price stays
                     // at 12.345.
                     digit = hsasControl.GetValue("total", 2);
                     break;
-                case DigitType.TranslateRateDigit:
+                case DigitType.TranslateRate:
                     digit = hsasControl.GetValue("translaterate", 8);
                     break;
                 default:
@@ -80,7 +80,7 @@ namespace TelriDor.Web.Core.NumericCalculator
             var sess = session.GetSession();
             if (sess == null)
                 return 0;
-            var result = defineManager.GetData(ClientCacheKeyItems.bi_syscontrolparams.ToString(), sess.DataBase, sess.CompanyID, sess.AccountID, 0);
+            var result = defineManager.GetData(ClientCacheKeyItems.Digit.ToString(), sess.DataBase, sess.CompanyID, sess.AccountID, 0);
             if (result == null)
                 return 0;
             var hsasControl = ((CacheDataResult<object>)result).Data as IHashObject;
@@ -89,28 +89,28 @@ namespace TelriDor.Web.Core.NumericCalculator
             int digit = 0;
             switch (digitType)
             {
-                case DigitType.QtyDigit:
+                case DigitType.Qty:
                     digit = hsasControl.GetValue("numberformatqty", 0);
                     break;
-                case DigitType.DiscountDigit:
+                case DigitType.Discount:
                     digit = hsasControl.GetValue("numberformatdiscount", 0);
                     break;
-                case DigitType.ExchangeRateDigit:
+                case DigitType.ExchangeRate:
                     digit = hsasControl.GetValue("numberformatexchangerate", 0);
                     break;
-                case DigitType.PercentageDigit:
+                case DigitType.Percentage:
                     digit = hsasControl.GetValue("numberformatpercentage", 0);
                     break;
-                case DigitType.PriceDigit:
+                case DigitType.Price:
                     digit = hsasControl.GetValue("numberformatprice", 0);
                     break;
-                case DigitType.TaxDigit:
+                case DigitType.Tax:
                     digit = hsasControl.GetValue("numberformattax", 0);
                     break;
-                case DigitType.TotalDigit:
+                case DigitType.Total:
                     digit = hsasControl.GetValue("numberformattotal", 0);
                     break;
-                case DigitType.TranslateRateDigit:
+                case DigitType.TranslateRate:
                     digit = hsasControl.GetValue("numberformattranslaterate", 0);
                     break;
                 default:
@@ -169,11 +169,11 @@ namespace TelriDor.Web.Core.NumericCalculator
         /// <returns></returns>
         public static decimal ToDiscount(this decimal v)
         {
-            return v.RoundTo(DigitType.DiscountDigit);
+            return v.RoundTo(DigitType.Discount);
         }
         public static decimal? ToDiscount(this decimal? v)
         {
-            return v.RoundTo(DigitType.DiscountDigit);
+            return v.RoundTo(DigitType.Discount);
         }
 
         /// <summary>
@@ -183,11 +183,11 @@ namespace TelriDor.Web.Core.NumericCalculator
         /// <returns></returns>
         public static decimal ToQty(this decimal v)
         {
-            return v.RoundTo(DigitType.QtyDigit);
+            return v.RoundTo(DigitType.Qty);
         }
         public static decimal? ToQty(this decimal? v)
         {
-            return v.RoundTo(DigitType.QtyDigit);
+            return v.RoundTo(DigitType.Qty);
         }
 
         /// <summary>
@@ -197,11 +197,11 @@ namespace TelriDor.Web.Core.NumericCalculator
         /// <returns></returns>
         public static decimal ToPrice(this decimal v)
         {
-            return v.RoundTo(DigitType.PriceDigit);
+            return v.RoundTo(DigitType.Price);
         }
         public static decimal? ToPrice(this decimal? v)
         {
-            return v.RoundTo(DigitType.PriceDigit);
+            return v.RoundTo(DigitType.Price);
         }
 
         /// <summary>
@@ -211,11 +211,11 @@ namespace TelriDor.Web.Core.NumericCalculator
         /// <returns></returns>
         public static decimal ToTotal(this decimal v)
         {
-            return v.RoundTo(DigitType.TotalDigit);
+            return v.RoundTo(DigitType.Total);
         }
         public static decimal? ToTotal(this decimal? v)
         {
-            return v.RoundTo(DigitType.TotalDigit);
+            return v.RoundTo(DigitType.Total);
         }
 
         /// <summary>
@@ -225,11 +225,11 @@ namespace TelriDor.Web.Core.NumericCalculator
         /// <returns></returns>
         public static decimal ToTax(this decimal v)
         {
-            return v.RoundTo(DigitType.TaxDigit);
+            return v.RoundTo(DigitType.Tax);
         }
         public static decimal? ToTax(this decimal? v)
         {
-            return v.RoundTo(DigitType.TaxDigit);
+            return v.RoundTo(DigitType.Tax);
         }
 
         /// <summary>
@@ -239,11 +239,11 @@ namespace TelriDor.Web.Core.NumericCalculator
         /// <returns></returns>
         public static decimal ToTranslateRate(this decimal v)
         {
-            return v.RoundTo(DigitType.TranslateRateDigit);
+            return v.RoundTo(DigitType.TranslateRate);
         }
         public static decimal? ToTranslateRate(this decimal? v)
         {
-            return v.RoundTo(DigitType.TranslateRateDigit);
+            return v.RoundTo(DigitType.TranslateRate);
         }
 
         /// <summary>
