@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Galbenia.CalbeLix.Extensioins.Menus;
+using Galbenia.Dependency;
 using Galbenia.Web;
+using Galbenia.Web.Gspx.Middleware;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.FileProviders;
 using Newtonsoft.Json;
@@ -51,6 +54,23 @@ namespace Enterprise.Tests.TelriDorCore
             var list = ReadLoadFile(root);
             Assert.Equal(new[] { "Ac.Web.Ui", "TelriDor.MiniAppService" }, list.Select(p => p.MainDllName));
             Assert.Equal("FxAc", list[0].Routing);
+        }
+
+        [Fact]
+        public void PluginInitLoadsTheAccountingAppFromItsPlugInFolder()
+        {
+            var root = NewContentRoot();
+            var folder = Directory.CreateDirectory(Path.Combine(root, "DiyModuleEx", "Ac.Web.Ui")).FullName;
+            File.Copy(typeof(global::Ac.Web.Ui.AppStart.Galbenia.MenusRegister).Assembly.Location, Path.Combine(folder, "Ac.Web.Ui.dll"));
+            IocManager.Instance.InstallGalbeniaWeb();
+            Platform.CancelPathMap("FxAc"); // the route another test mapped to "ac.web.ui"
+            PlugInManager.PluginInit(); // the first start writes the load list
+
+            PlugInManager.PluginInit(); // the next start loads what it lists
+
+            var menus = IocManager.Instance.Resolve<IPlugInMenus>("Ac.Web.Ui.JalviTec.AcModule");
+            Assert.Equal("MenusRegister", menus.GetType().Name);
+            Assert.Equal(Path.Combine(folder, "Ac.Web.Ui.dll"), menus.GetType().Assembly.Location);
         }
 
         private class TestEnvironment : IWebHostEnvironment
