@@ -888,5 +888,909 @@ namespace TelriDor.Web.Models
         /// </summary>
         SUBCONTRACT_QCITEMSBILL_VCHTYPE = 830,
         #endregion
+
+        #region 单据名称（与上面的编号相同）
+        /// <summary>
+        /// 销售发票
+        /// </summary>
+        销售发票 = 162,
+
+        /// <summary>
+        /// 采购发票
+        /// </summary>
+        采购发票 = 163,
+
+        /// <summary>
+        /// 入库费用分摊单
+        /// </summary>
+        入库费用分摊_单 = 205,
+
+        /// <summary>
+        /// 出库费用分摊单
+        /// </summary>
+        出库费用分摊_单 = 206,
+
+        /// <summary>
+        /// 采购送检单
+        /// </summary>
+        采购送检单 = 107,
+
+        /// <summary>
+        /// 采购质检单
+        /// </summary>
+        采购质检单 = 108,
+
+        /// <summary>
+        /// 采购拒收单
+        /// </summary>
+        采购拒收单 = 109,
+
+        /// <summary>
+        /// 质检报告
+        /// </summary>
+        质检报告_数量 = 111,
+
+        /// <summary>
+        /// 生产送检单
+        /// </summary>
+        生产送检单 = 727,
+
+        /// <summary>
+        /// 生产质检单
+        /// </summary>
+        生产质检单 = 728,
+
+        /// <summary>
+        /// 生产质检退回单
+        /// </summary>
+        生产质检退回单 = 729,
+
+        /// <summary>
+        /// 生产质检质检报告
+        /// </summary>
+        生产质检质检报告_数量 = 730,
+
+        /// <summary>
+        /// 委外加工送检单
+        /// </summary>
+        委外加工送检单 = 827,
+
+        /// <summary>
+        /// 委外加工质检单
+        /// </summary>
+        委外加工质检单 = 828,
+
+        /// <summary>
+        /// 委外加工质检退回单
+        /// </summary>
+        委外加工质检退回单 = 829,
+
+        /// <summary>
+        /// 委外加工质检报告
+        /// </summary>
+        委外加工质检报告_数量 = 830,
+
+        /// <summary>
+        /// 转款单
+        /// </summary>
+        转款单 = 77,
+
+        /// <summary>
+        /// 零售单
+        /// </summary>
+        零售单 = 305,
+
+        /// <summary>
+        /// 零售退货单
+        /// </summary>
+        零售退货单 = 215,
+
+        /// <summary>
+        /// 销售订单
+        /// </summary>
+        销售订单 = 300,
+
+        /// <summary>
+        /// 销售出库
+        /// </summary>
+        销售出库 = 11,
+
+        /// <summary>
+        /// 销售退货
+        /// </summary>
+        销售退货 = 45,
+
+        /// <summary>
+        /// 销售换货单
+        /// </summary>
+        销售换货单 = 160,
+
+        /// <summary>
+        /// 采购订单
+        /// </summary>
+        采购订单 = 301,
+
+        /// <summary>
+        /// 采购入库
+        /// </summary>
+        采购入库 = 34,
+
+        /// <summary>
+        /// 采购退货
+        /// </summary>
+        采购退货 = 6,
+
+        /// <summary>
+        /// 采购换货单
+        /// </summary>
+        采购换货单 = 161,
+
+        /// <summary>
+        /// 同价调拨
+        /// </summary>
+        同价调拨 = 17,
+
+        /// <summary>
+        /// 变价调拨
+        /// </summary>
+        变价调拨 = 21,
+
+        /// <summary>
+        /// 其他入库
+        /// </summary>
+        其他入库 = 201,
+
+        /// <summary>
+        /// 其他出库
+        /// </summary>
+        其他出库 = 202,
+
+        /// <summary>
+        /// 盘点单
+        /// </summary>
+        盘点单 = 306,
+
+        /// <summary>
+        /// 报损单
+        /// </summary>
+        报损单 = 9,
+
+        /// <summary>
+        /// 报溢单
+        /// </summary>
+        报溢单 = 14,
+
+        /// <summary>
+        /// 调拨申请单
+        /// </summary>
+        调拨申请单 = 22,
+
+        /// <summary>
+        /// 调拨退回单
+        /// </summary>
+        调拨退回单 = 23,
+
+        /// <summary>
+        /// 组装单
+        /// </summary>
+        组装单 = 16,
+
+        /// <summary>
+        /// 应收增加单
+        /// </summary>
+        应收增加_单 = 116,
+
+        /// <summary>
+        /// 应收减少单
+        /// </summary>
+        应收减少_单 = 115,
+
+        /// <summary>
+        /// 应付增加单
+        /// </summary>
+        应付增加_单 = 128,
+
+        /// <summary>
+        /// 应付减少单
+        /// </summary>
+        应付减少_单 = 129,
+
+        /// <summary>
+        /// 期初应付加工费增加单
+        /// </summary>
+        期初应付加工费增加_单 = 130,
+
+        /// <summary>
+        /// 期初应付加工费减少单
+        /// </summary>
+        期初应付加工费减少_单 = 131,
+
+        /// <summary>
+        /// 预收款单
+        /// </summary>
+        预收款单 = 189,
+
+        /// <summary>
+        /// 预付款单
+        /// </summary>
+        预付款单 = 190,
+
+        /// <summary>
+        /// 收款单
+        /// </summary>
+        收款单 = 4,
+
+        /// <summary>
+        /// 付款单
+        /// </summary>
+        付款单 = 66,
+
+        /// <summary>
+        /// 往来核销单
+        /// </summary>
+        往来核销单 = 450,
+
+        /// <summary>
+        /// 费用单
+        /// </summary>
+        费用单 = 36,
+
+        /// <summary>
+        /// 现金费用单
+        /// </summary>
+        现金费用单 = 158,
+
+        /// <summary>
+        /// 其他收入
+        /// </summary>
+        其他收入 = 93,
+
+        /// <summary>
+        /// 成本调价单
+        /// </summary>
+        成本调价单 = 57,
+
+        /// <summary>
+        /// 项目凭证
+        /// </summary>
+        项目凭证 = 159,
+
+        /// <summary>
+        /// 会员储值充值单
+        /// </summary>
+        会员储值充值单 = 181,
+
+        /// <summary>
+        /// 会员批量储值充值单
+        /// </summary>
+        会员批量储值充值单 = 312,
+
+        /// <summary>
+        /// 积分兑换单
+        /// </summary>
+        积分兑换_单 = 183,
+
+        /// <summary>
+        /// 消费调整单
+        /// </summary>
+        消费调整单 = 601,
+
+        /// <summary>
+        /// 积分调整单
+        /// </summary>
+        积分调整单 = 602,
+
+        /// <summary>
+        /// 请购单
+        /// </summary>
+        请购单 = 204,
+
+        /// <summary>
+        /// 询价单
+        /// </summary>
+        询价单 = 185,
+
+        /// <summary>
+        /// 报价单
+        /// </summary>
+        报价单 = 184,
+
+        /// <summary>
+        /// 生产计划
+        /// </summary>
+        生产计划 = 700,
+
+        /// <summary>
+        /// 生产任务
+        /// </summary>
+        生产任务 = 701,
+
+        /// <summary>
+        /// MRP运算
+        /// </summary>
+        MRP运算 = 702,
+
+        /// <summary>
+        /// 领料单
+        /// </summary>
+        领料单 = 703,
+
+        /// <summary>
+        /// 退料单
+        /// </summary>
+        退料单 = 704,
+
+        /// <summary>
+        /// 完工验收单
+        /// </summary>
+        完工验收单 = 705,
+
+        /// <summary>
+        /// 生产费用分摊单
+        /// </summary>
+        生产费用分摊单 = 706,
+
+        /// <summary>
+        /// 派工单
+        /// </summary>
+        派工单 = 707,
+
+        /// <summary>
+        /// 工序交接单
+        /// </summary>
+        工序交接单 = 708,
+
+        /// <summary>
+        /// 工票表
+        /// </summary>
+        工票表 = 709,
+
+        /// <summary>
+        /// 生产盘点单
+        /// </summary>
+        生产盘点单 = 710,
+
+        /// <summary>
+        /// 生产报损单
+        /// </summary>
+        生产报损单 = 711,
+
+        /// <summary>
+        /// 生产报溢单
+        /// </summary>
+        生产报溢单 = 712,
+
+        /// <summary>
+        /// 委外加工计划
+        /// </summary>
+        委外加工计划 = 800,
+
+        /// <summary>
+        /// 委外加工任务
+        /// </summary>
+        委外加工任务 = 801,
+
+        /// <summary>
+        /// 委外加工发料单
+        /// </summary>
+        委外加工发料单 = 802,
+
+        /// <summary>
+        /// 委外加工退料单
+        /// </summary>
+        委外加工退料单 = 803,
+
+        /// <summary>
+        /// 委外完工验收单
+        /// </summary>
+        委外完工验收单 = 804,
+
+        /// <summary>
+        /// 委外完工退货单
+        /// </summary>
+        委外完工退货单 = 805,
+
+        /// <summary>
+        /// 委外加工费用单
+        /// </summary>
+        委外加工费用单 = 806,
+
+        /// <summary>
+        /// 委外费用分摊单
+        /// </summary>
+        委外费用分摊单 = 807,
+
+        /// <summary>
+        /// 委外库存盘点
+        /// </summary>
+        委外库存盘点 = 808,
+
+        /// <summary>
+        /// 委外加工报损单
+        /// </summary>
+        委外加工报损单 = 809,
+
+        /// <summary>
+        /// 委外加工报溢单
+        /// </summary>
+        委外加工报溢单 = 810,
+
+        #endregion
+
+        #region 单据别名（与上面的编号相同）
+        /// <summary>
+        /// 销售订单
+        /// </summary>
+        SaleOrder = 300,
+
+        /// <summary>
+        /// 采购订单
+        /// </summary>
+        PurchaseOrder = 301,
+
+        /// <summary>
+        /// 零售单
+        /// </summary>
+        RetailBill = 305,
+
+        /// <summary>
+        /// 会员退货单 (零售退货)
+        /// </summary>
+        VIPSellBackBill = 215,
+
+        /// <summary>
+        /// 销售退货单
+        /// </summary>
+        SaleBack = 45,
+
+        /// <summary>
+        /// 销售退货单
+        /// </summary>
+        SaleReturnBill = 45,
+
+        /// <summary>
+        /// 销售换货单
+        /// </summary>
+        SaleGoodsExchange = 160,
+
+        /// <summary>
+        /// 采购入库单
+        /// </summary>
+        PurchaseIn = 34,
+
+        /// <summary>
+        /// 采购退货单
+        /// </summary>
+        PurchaseReturn = 6,
+
+        /// <summary>
+        /// 采购换货单
+        /// </summary>
+        BuyGoodsExchange = 161,
+
+        /// <summary>
+        /// 请购单
+        /// </summary>
+        PurchaseRequest = 204,
+
+        /// <summary>
+        /// 询价单
+        /// </summary>
+        AskPrice = 185,
+
+        /// <summary>
+        /// 询价单
+        /// </summary>
+        AskPriceBill = 185,
+
+        /// <summary>
+        /// 报价单
+        /// </summary>
+        ResponsePrice = 184,
+
+        /// <summary>
+        /// 报价单
+        /// </summary>
+        PriceAction = 184,
+
+        /// <summary>
+        /// 委托代销发货单
+        /// </summary>
+        CommissionBill571 = 140,
+
+        /// <summary>
+        /// 委托代销退货单
+        /// </summary>
+        CommissionBill572 = 142,
+
+        /// <summary>
+        /// 委托代销结算单
+        /// </summary>
+        CommissionBill573 = 141,
+
+        /// <summary>
+        /// 受托代销收货单
+        /// </summary>
+        CommissionBill541 = 144,
+
+        /// <summary>
+        /// 受托代销退货单
+        /// </summary>
+        CommissionBill542 = 146,
+
+        /// <summary>
+        /// 受托代销结算单
+        /// </summary>
+        CommissionBill543 = 145,
+
+        /// <summary>
+        /// 收款单
+        /// </summary>
+        GatheringBill = 4,
+
+        /// <summary>
+        /// 预收款单
+        /// </summary>
+        ARPreBill = 189,
+
+        /// <summary>
+        /// 预付款单
+        /// </summary>
+        APPreBill = 190,
+
+        /// <summary>
+        /// 费用单
+        /// </summary>
+        FeeExpense = 36,
+
+        /// <summary>
+        /// 其他收入单
+        /// </summary>
+        FeeIncome = 93,
+
+        /// <summary>
+        /// 现金费用单
+        /// </summary>
+        Fee = 158,
+
+        /// <summary>
+        /// 入库费用分摊单
+        /// </summary>
+        SharedCosting = 205,
+
+        /// <summary>
+        /// 出库费用分摊单
+        /// </summary>
+        SharedReverseCost = 206,
+
+        /// <summary>
+        /// 成本调价单
+        /// </summary>
+        AdjustPriceProp = 57,
+
+        /// <summary>
+        /// 盘点单
+        /// </summary>
+        StockInventoryProp = 306,
+
+        /// <summary>
+        /// 调拨申请单
+        /// </summary>
+        AllocationRequest = 22,
+
+        /// <summary>
+        /// 项目凭证
+        /// </summary>
+        Creden = 159,
+
+        /// <summary>
+        /// 会员储值充值单
+        /// </summary>
+        VIPCharge = 181,
+
+        /// <summary>
+        /// 积分兑换单
+        /// </summary>
+        IntegralConversion = 183,
+
+        /// <summary>
+        /// 生产任务
+        /// </summary>
+        SelfMadeOrder = 701,
+
+        /// <summary>
+        /// 派工单
+        /// </summary>
+        SelfMadeDispatch = 707,
+
+        /// <summary>
+        /// 工序交接单
+        /// </summary>
+        SelfMadeHandOver = 708,
+
+        /// <summary>
+        /// 生产盘点单
+        /// </summary>
+        SelfMadeCheck = 710,
+
+        /// <summary>
+        /// 生产费用分摊单
+        /// </summary>
+        ProductionFeeApportion = 706,
+
+        /// <summary>
+        /// 委外加工任务
+        /// </summary>
+        SubcontractOrder = 801,
+
+        /// <summary>
+        /// 委外费用分摊单
+        /// </summary>
+        SubcontractFeeApportion = 807,
+
+        /// <summary>
+        /// 委外库存盘点
+        /// </summary>
+        SubcontractCheck = 808,
+
+        #endregion
+
+        #region 其他单据类型（BillIndexHelper、BillTypesHelper）
+        // numbers not shown by the project
+        /// <summary>
+        /// 应收应付款（应收）
+        /// </summary>
+        ARBill = 831,
+
+        /// <summary>
+        /// 应收应付款（应付）
+        /// </summary>
+        APBill = 832,
+
+        /// <summary>
+        /// 往来期初
+        /// </summary>
+        ARInitialAmount = 833,
+
+        /// <summary>
+        /// 期初余额
+        /// </summary>
+        InitialBalance = 834,
+
+        /// <summary>
+        /// 收付款单（收付记应付）
+        /// </summary>
+        GatheringMoney = 835,
+
+        /// <summary>
+        /// 收付款单（收付记应收）
+        /// </summary>
+        GatheringPayBill = 836,
+
+        /// <summary>
+        /// 红字退款
+        /// </summary>
+        GatheringOutNegative = 837,
+
+        /// <summary>
+        /// 蓝字退款
+        /// </summary>
+        GatheringOut = 838,
+
+        /// <summary>
+        /// 费用单退款
+        /// </summary>
+        FeeRefund = 839,
+
+        /// <summary>
+        /// 会员充值退款
+        /// </summary>
+        VIPCBack = 840,
+
+        /// <summary>
+        /// 发票标记
+        /// </summary>
+        InvoiceSign = 841,
+
+        /// <summary>
+        /// 发票标记修改
+        /// </summary>
+        InvoiceSignUpdate = 842,
+
+        /// <summary>
+        /// 票据收取
+        /// </summary>
+        ReceiptReceiving = 843,
+
+        /// <summary>
+        /// 票据转出
+        /// </summary>
+        ReceiptReceivingUpdate = 844,
+
+        /// <summary>
+        /// 移动销售单
+        /// </summary>
+        CoreSale = 845,
+
+        /// <summary>
+        /// 移动采购单
+        /// </summary>
+        CorePurchase = 846,
+
+        /// <summary>
+        /// 库存类单据
+        /// </summary>
+        Savings = 847,
+
+        /// <summary>
+        /// 联销配货单
+        /// </summary>
+        AllAllotContract = 848,
+
+        /// <summary>
+        /// 发货通知单
+        /// </summary>
+        DeliveryNoticeProp = 849,
+
+        /// <summary>
+        /// 转账单
+        /// </summary>
+        TransferProp = 850,
+
+        /// <summary>
+        /// 采购报价单
+        /// </summary>
+        BuyPQ = 851,
+
+        /// <summary>
+        /// 采购报价审核
+        /// </summary>
+        BuyPQAudit = 852,
+
+        /// <summary>
+        /// 采购报价修改
+        /// </summary>
+        StocksApplicationSheet = 853,
+
+        /// <summary>
+        /// 采购配件报价单
+        /// </summary>
+        BuyPQForParts = 854,
+
+        /// <summary>
+        /// 自制报价单
+        /// </summary>
+        SelfmadePQ = 855,
+
+        /// <summary>
+        /// 自制报价审核
+        /// </summary>
+        SelfmadePQAudit = 856,
+
+        /// <summary>
+        /// 自制报价修改
+        /// </summary>
+        StocksApplicationSheetSellForProperty = 857,
+
+        /// <summary>
+        /// 生产配件报价单
+        /// </summary>
+        SelfmadePQForParts = 858,
+
+        /// <summary>
+        /// 委外报价单
+        /// </summary>
+        SubcontractPQ = 859,
+
+        /// <summary>
+        /// 委外报价审核
+        /// </summary>
+        SubcontractPQAudit = 860,
+
+        /// <summary>
+        /// 委外报价修改
+        /// </summary>
+        StocksApplicationSheetSubcontract = 861,
+
+        /// <summary>
+        /// 委外配件报价单
+        /// </summary>
+        SubcontractPQForParts = 862,
+
+        /// <summary>
+        /// 商品生产单
+        /// </summary>
+        SelfMake = 863,
+
+        /// <summary>
+        /// 商品生产单修改
+        /// </summary>
+        SelfMakeUpdate = 864,
+
+        /// <summary>
+        /// 商品生产单审核
+        /// </summary>
+        SelfMakeVerify = 865,
+
+        /// <summary>
+        /// 商品生产退料单
+        /// </summary>
+        SelfMadeReturn = 866,
+
+        /// <summary>
+        /// 生产订单修改
+        /// </summary>
+        SelfMadeOrderUpdate = 867,
+
+        /// <summary>
+        /// 商品生产入库
+        /// </summary>
+        SelfMadeStockIn = 868,
+
+        /// <summary>
+        /// 商品生产入库修改
+        /// </summary>
+        SelfMadeStockInUpdate = 869,
+
+        /// <summary>
+        /// 委外单
+        /// </summary>
+        Subcontract = 870,
+
+        /// <summary>
+        /// 委外单修改
+        /// </summary>
+        SubcontractUpdate = 871,
+
+        /// <summary>
+        /// 委外单审核
+        /// </summary>
+        SubcontractVerify = 872,
+
+        /// <summary>
+        /// 委外单退回
+        /// </summary>
+        SubcontractReturn = 873,
+
+        /// <summary>
+        /// 委外订单修改
+        /// </summary>
+        SubcontractOrderUpdate = 874,
+
+        /// <summary>
+        /// 商品委外入库
+        /// </summary>
+        SubcontractStockIn = 875,
+
+        /// <summary>
+        /// 商品委外入库修改
+        /// </summary>
+        SubcontractStockInUpdate = 876,
+
+        /// <summary>
+        /// 委外费用分摊修改
+        /// </summary>
+        SubcontractFeeApportionUpdate = 877,
+
+        /// <summary>
+        /// 成品入库单
+        /// </summary>
+        FacProductInto = 878,
+
+        /// <summary>
+        /// 成品入库单修改
+        /// </summary>
+        FacProductIntoUpdate = 879,
+
+        /// <summary>
+        /// 成品入库单审核
+        /// </summary>
+        FacProductIntoCheck = 880,
+
+        /// <summary>
+        /// 批发单
+        /// </summary>
+        WholeSaleProp = 881,
+        #endregion
     }
 }
