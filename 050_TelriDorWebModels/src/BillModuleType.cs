@@ -1,0 +1,53 @@
+namespace TelriDor.Web.Models
+{
+    /// <summary>
+    /// 单据功能模块（Sys_BillName.BillModule）
+    /// </summary>
+    public enum BillModuleType
+    {
+        /// <summary>
+        /// 销售类
+        /// </summary>
+        BM_Sale = 1,
+
+        /// <summary>
+        /// 采购类
+        /// </summary>
+        BM_Buy = 2,
+
+        /// <summary>
+        /// 仓储类
+        /// </summary>
+        BM_Stock = 3,
+
+        /// <summary>
+        /// 往来类
+        /// </summary>
+        BM_ARAP = 5,
+
+        /// <summary>
+        /// 财务类
+        /// </summary>
+        BM_Fund = 6,
+
+        /// <summary>
+        /// 会员类
+        /// </summary>
+        BM_VIP = 7,
+
+        /// <summary>
+        /// 生产类
+        /// </summary>
+        BM_SelfMade = 100
+    }
+
+    /// <summary>
+    /// 单据索引类型：加在单据类型编号上，指单据的修改、下推等
+    /// </summary>
+    public enum BillIndxType
+    {
+        // numbers not shown by the project
+        Update = 1,
+        UpdateDown = 2
+    }
+}
