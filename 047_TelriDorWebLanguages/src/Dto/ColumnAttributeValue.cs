@@ -19,6 +19,17 @@ namespace TelriDor.Web.Languages.Dto
         /// <summary>
         /// Combines True and AllowSet (0b010 | 0b100).
         /// </summary>
-        DefaultTrue = 0b00000110
+        DefaultTrue = 0b00000110,
+
+        /// <summary>
+        /// 显示（the True flag under the name the column caches read）
+        /// </summary>
+        Visible = True,
+
+        /// <summary>
+        /// 指向列本身也显示且可编辑
+        /// </summary>
+        // numbers not shown by the project
+        ReferEditableVisible = 0b00001000
     }
 }
