@@ -247,6 +247,13 @@ namespace TelriDor
             }
             return string.Empty;
         }
+        /// <summary>
+        /// 错误（异常在前）
+        /// </summary>
+        public static string Error(this ILogger logger, Exception e, string log)
+        {
+            return logger.Error(log, e);
+        }
         #endregion
 
         /// <summary>

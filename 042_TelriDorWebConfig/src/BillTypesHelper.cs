@@ -85,6 +85,38 @@ namespace TelriDor.Web.Config
         }
 
         /// <summary>
+        /// 是否销售单据（销售出库 销售退货 销售换货，主表 Bill_SaleIndex）
+        /// </summary>
+        public static bool IfSaleBill(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.销售出库, BillType.销售退货, BillType.销售换货单 });
+        }
+
+        /// <summary>
+        /// 是否组合商品单据（上下两个表体）
+        /// </summary>
+        public static bool IfCombinationBill(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.COMBINATION_SALEBILL_VCHTYPE, BillType.COMBINATION_SALEBACKBILL_VCHTYPE, BillType.COMBINATION_ORDERBILL_VCHTYPE });
+        }
+
+        /// <summary>
+        /// 是否采购单据（采购入库 采购退货 采购换货，主表 Bill_BuyIndex）
+        /// </summary>
+        public static bool IfBuyBill(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.采购入库, BillType.采购退货, BillType.采购换货单 });
+        }
+
+        /// <summary>
+        /// 是否订单（主表 Bill_OrderIndex）
+        /// </summary>
+        public static bool IfOrderBill(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.销售订单, BillType.采购订单, BillType.COMBINATION_ORDERBILL_VCHTYPE });
+        }
+
+        /// <summary>
         /// 判断是否存在单据类型
         /// </summary>
         /// <param name="chkBillType">检查类型</param>

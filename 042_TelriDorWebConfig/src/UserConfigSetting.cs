@@ -338,6 +338,13 @@ namespace TelriDor.Web.Config
             get { return Setting.GetValue<int>("billmaxcount", 500); }
         }
         /// <summary>
+        /// 单据表格默认行数（未设置时取框架的默认行数）
+        /// </summary>
+        public static int BillDefaultRowCount
+        {
+            get { return Setting.GetValue<int>("billdefaultrowcount", Galbenia.Web.Script.Settings.DefaultRowCount); }
+        }
+        /// <summary>
         /// 销售单据确认后是否自动刷新单价,0不刷新，1刷新，当前价<>单据价 ，2强制刷新，不提示
         /// </summary>
         public static int IfRefreshSaleBillDetailPrice

@@ -21,10 +21,10 @@ namespace JalviTec.ORM
       return source.ToList();
     }
     #region NativeSQL
-    public static IDataReader QueryDataReader(this IORMContext dbContext, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text)
+    public static IDataReader QueryDataReader(this IORMContext dbContext, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text)
     {
 
-      return dbContext.ExecuteReader(sql, param.ToDapperParameters(), dbTransaction, timeout, mandType);
+      return dbContext.ExecuteReader(sql, param.ToDapperParameters(), dbTransaction, timeout, commandType);
     }
 
     /// <summary>

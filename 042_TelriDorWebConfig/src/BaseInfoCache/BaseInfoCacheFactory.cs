@@ -8,6 +8,8 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Models.BaseInfoCache;
 using System.Collections.Concurrent;
 using System.Data;
+using System.Threading.Tasks;
+using Galbenia.Web;
 
 
 namespace TelriDor.Web.Config.BaseInfoCache

@@ -149,5 +149,9 @@ namespace TelriDor.Web.Core.UserParam
         /// 是否允许手工录入 当绑定了组件时 但是实际子组件不支持录入
         /// </summary>
         public bool AllowHandInput { get; set; }
+        /// <summary>
+        /// 无查看权限时显示的替换文本（IUserDefineConfiguration 绑定）
+        /// </summary>
+        public string ReplaceText { get; set; }
     }
 }

@@ -16,6 +16,14 @@ namespace JalviTec.Standard.Extensions
             return !string.IsNullOrWhiteSpace(value);
         }
 
+        /// <summary>
+        /// The given value in place of an empty (null or blank) text.
+        /// </summary>
+        public static string EmptyToValue(this string value, string emptyValue)
+        {
+            return string.IsNullOrWhiteSpace(value) ? emptyValue : value;
+        }
+
         public static string ToLowerTrim(this string value)
         {
             return (value ?? string.Empty).Trim().ToLower();

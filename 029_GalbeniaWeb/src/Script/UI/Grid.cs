@@ -12,6 +12,11 @@ namespace Galbenia.Web.Script.UI
 
         public object DataSource { get; set; }
 
+        /// <summary>
+        /// The grid's configuration id (column settings and limits are stored under it).
+        /// </summary>
+        public string ConfigID { get; set; }
+
         protected override void InitScript()
         {
             this.AddScriptProperty("pager", this.Pager);
