@@ -605,7 +605,7 @@ namespace TelriDor
         /// <summary>
         ///扩展方法判断:指定的v (拆分的值),是否为指定的字符串 以逗号作为分隔符 进行分割
         /// </summary>
-        public static bool SplitContains(this String v, String findValue, char separator)
+        public static bool SplitContains(this String v, String findValue, char separator = ',')
         {
             String[] args = v.Split(separator);
             // Split always returns at least one element, so this branch never runs.
