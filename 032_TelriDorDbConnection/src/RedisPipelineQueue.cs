@@ -2,16 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CSRedis;
-using Galbenia.Configuration;
+using Galbenia.Web.ApplicationConfig;
 using Newtonsoft.Json;
 
 namespace TelriDor.DbConnection
 {
     /// <summary>
     /// Redis hashes of the base-info caches: each hash field holds one value as JSON, and batches
-    /// are written in one command. Initialize opens the client on "Cache.Redis.ConnectionString"
-    /// (127.0.0.1:6379 when unset) when SysConfig.RedisConfig.UseRedis is on; without a client
-    /// nothing is written and every read finds nothing.
+    /// are written in one command. Initialize opens the client when SysConfig.RedisConfig.UseRedis
+    /// is on, on SysConfig.RedisConfig.ConnectionString, or when that is empty on ServerURL and
+    /// DatabaseId (127.0.0.1:6379, database 0, when unset); without a client nothing is written and
+    /// every read finds nothing.
     /// </summary>
     public static class RedisPipelineQueue
     {
@@ -19,11 +20,17 @@ namespace TelriDor.DbConnection
 
         public static void Initialize()
         {
-            if (client != null || !AppSettings.GetBool("SysConfig.RedisConfig.UseRedis"))
+            if (client != null || !TelriDor.Web.FrameWorks.Caching.RedisExts.IsUseRedisCache)
             {
                 return;
             }
-            client = new CSRedisClient(AppSettings.GetString("Cache.Redis.ConnectionString", "127.0.0.1:6379"));
+            var connectionString = GalbeniaConfig.GetConfig<string>("SysConfig.RedisConfig.ConnectionString", "");
+            if (string.IsNullOrWhiteSpace(connectionString))
+            {
+                connectionString = GalbeniaConfig.GetConfig<string>("SysConfig.RedisConfig.ServerURL", "127.0.0.1:6379")
+                    + ",defaultDatabase=" + GalbeniaConfig.GetConfig<string>("SysConfig.RedisConfig.DatabaseId", "0");
+            }
+            client = new CSRedisClient(connectionString);
         }
 
         /// <summary>
