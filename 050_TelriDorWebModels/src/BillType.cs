@@ -1315,6 +1315,16 @@ namespace TelriDor.Web.Models
         /// </summary>
         委外加工报溢单 = 810,
 
+        /// <summary>
+        /// 扣件出库（编号见名称）
+        /// </summary>
+        B0_403扣件出库 = 403,
+
+        /// <summary>
+        /// 扣件入库（编号见名称）
+        /// </summary>
+        B0_404扣件入库 = 404,
+
         #endregion
 
         #region 单据别名（与上面的编号相同）
