@@ -1316,6 +1316,56 @@ namespace TelriDor.Web.Models
         委外加工报溢单 = 810,
 
         /// <summary>
+        /// 业务凭证
+        /// </summary>
+        业务凭证 = 159,
+
+        /// <summary>
+        /// 其他入库单
+        /// </summary>
+        其他入库单 = 201,
+
+        /// <summary>
+        /// 其他出库单
+        /// </summary>
+        其他出库单 = 202,
+
+        /// <summary>
+        /// 其他收入单
+        /// </summary>
+        其他收入单 = 93,
+
+        /// <summary>
+        /// 委托代销发货单
+        /// </summary>
+        委托代销发货单 = 140,
+
+        /// <summary>
+        /// 拣货单
+        /// </summary>
+        拣货单 = 413,
+
+        /// <summary>
+        /// 采购入库单
+        /// </summary>
+        采购入库单 = 34,
+
+        /// <summary>
+        /// 采购退货单
+        /// </summary>
+        采购退货单 = 6,
+
+        /// <summary>
+        /// 销售出库单
+        /// </summary>
+        销售出库单 = 11,
+
+        /// <summary>
+        /// 销售退货单
+        /// </summary>
+        销售退货单 = 45,
+
+        /// <summary>
         /// 扣件出库（编号见名称）
         /// </summary>
         B0_403扣件出库 = 403,
