@@ -1365,16 +1365,6 @@ namespace TelriDor.Web.Models
         /// </summary>
         销售退货单 = 45,
 
-        /// <summary>
-        /// 扣件出库（编号见名称）
-        /// </summary>
-        B0_403扣件出库 = 403,
-
-        /// <summary>
-        /// 扣件入库（编号见名称）
-        /// </summary>
-        B0_404扣件入库 = 404,
-
         #endregion
 
         #region 单据别名（与上面的编号相同）
