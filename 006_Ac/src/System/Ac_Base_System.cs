@@ -64,6 +64,15 @@ namespace System
         AssetInfo = 24,//基础档案
         CashProject = 30,//现金流量项目
         SettlementType = 35,//结算方式 
+
+        /// <summary>
+        /// The names the cashier journal and bill import lists pass for staff, trading units,
+        /// departments (their Did columns) and accounts.
+        /// </summary>
+        GetBasStaff = Etype,
+        GetBasTrader = Btype,
+        GetBasStorehouse = Dtype,
+        GetBasAccount = Atype,
     }
      
     /// <summary>

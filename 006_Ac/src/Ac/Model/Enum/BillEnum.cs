@@ -153,6 +153,10 @@ namespace Ac.Model.Enum.Bill
         /// 银行存款余额调节表查询
         /// </summary>
         CashierBankBalanceTablel = 7040,
+        /// <summary>
+        /// 出纳日记账 (the source type of vouchers made from journal entries); numbers not shown by the project
+        /// </summary>
+        出纳日记账 = 7050,
 
 
     }
