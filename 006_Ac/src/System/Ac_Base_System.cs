@@ -73,6 +73,15 @@ namespace System
         GetBasTrader = Btype,
         GetBasStorehouse = Dtype,
         GetBasAccount = Atype,
+
+        /// <summary>
+        /// The names the asset services pass: the use state, the asset card (code and name), and
+        /// the depreciation allocation account (an Ac_Bas_Account id).
+        /// </summary>
+        AssetState = AssetUseState,
+        AssetCode = AssetInfo,
+        AssetAllocation = Atype,
+        Allocation = Atype,
     }
      
     /// <summary>

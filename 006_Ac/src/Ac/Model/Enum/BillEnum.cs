@@ -57,7 +57,14 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 业务单据生成凭证 (the relation rows the bill-import queries read with SourceType = 1)
         /// </summary>
-        ERP推单 = 1
+        ERP推单 = 1,
+
+        /// <summary>
+        /// 资产单据生成凭证: the asset bills' vouchers and relations (SourceType = 5 in the
+        /// asset entry/decrease list SQL and in AssetChangeEditService)
+        /// </summary>
+        Assets = 5,
+        AssetImpairment = 5
     }
 
     [Serializable]
@@ -132,6 +139,7 @@ namespace Ac.Model.Enum.Bill
         /// 资产转换单（资产类型发生转换：增加 减少 原值变化  折旧变化  调出地点 责任人 明细账(房产)转其他账 折旧提取方式变化）
         /// </summary>
         AssetChangeBill = 6650,
+        AssetChange = 6650,
         /// <summary>
         /// 现金银行账模块
         /// </summary>
@@ -185,7 +193,15 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 转账
         /// </summary>
-        Turn = 4
+        Turn = 4,
+
+        /// <summary>
+        /// The names the asset services give the vouchers they make: the voucher word 记, the
+        /// default of VocherNoCodeDto.Type.
+        /// </summary>
+        Normal = Remember,
+        Credit = Remember,
+        Original = Remember
     }
 
     /// <summary>

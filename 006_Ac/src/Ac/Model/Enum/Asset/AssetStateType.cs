@@ -42,6 +42,18 @@ namespace Ac.Model.Enum.Asset
         /// 已清理
         /// </summary>
         [Description("已清理")]
-        Cleaned
+        Cleaned,
+
+        /// <summary>
+        /// The names the asset lists filter by: no state chosen means all states (the inventory
+        /// list then takes In (1,2,3,5)); an opening card in use is 1 and a card after opening is 3,
+        /// as AssetDecreaseListService restores them (Using / InUseAfterStartingUpsage).
+        /// </summary>
+        全部 = None,
+        Null = None,
+        在用 = Initialization,
+        Normal = Initialization,
+        已审批 = Recorded,
+        Inventory = Recorded
     }
 }

@@ -37,6 +37,27 @@ namespace Ac.Model.Enum.Asset
         /// <summary>
         /// 按月手工提折旧
         /// </summary>
-        ManualDepreciation = 7
+        ManualDepreciation = 7,
+
+        /// <summary>
+        /// The names the asset services use for the methods above: the straight-line pair with a
+        /// fixed monthly amount (Static/Dynamic, StraightLine/Providing), the workload method
+        /// (recomputed with the linear one), year-sum, double-declining and the manual method.
+        /// </summary>
+        平均年限法 = Average,
+        线性法 = Average,
+        StraightLine = Average,
+        Static = Average,
+        平均年限法二 = Average2,
+        Providing = Average2,
+        Dynamic = Average2,
+        年数总和法 = SumOfYear,
+        YearCount = SumOfYear,
+        双倍余额递减法 = DoubleDecliningBalance,
+        Double = DoubleDecliningBalance,
+        工作量法 = Production,
+        Workload = Production,
+        WorkforceLife = Production,
+        Manual = ManualDepreciation
     }
 }

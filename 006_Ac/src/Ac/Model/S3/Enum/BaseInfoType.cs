@@ -17,7 +17,11 @@ namespace Ac.Model.S3.Enum
         Etype = 3,
         Ktype = 4,
         Dtype = 9,
-        Stype = 11
+        Stype = 11,
+        /// <summary>
+        /// 部门: the department filter of the asset lists (Did columns)
+        /// </summary>
+        Department = Dtype
     }
 
     /// <summary>
