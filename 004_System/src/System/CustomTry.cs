@@ -5,15 +5,17 @@ namespace System
     /// </summary>
     public static class CustomTry
     {
-        public static void Execute(Action action)
+        public static Exception Execute(Action action)
         {
             try
             {
                 action();
+                return null;
             }
             catch (Exception ex)
             {
                 LogTools.Error(ex, null);
+                return ex;
             }
         }
     }

@@ -6,9 +6,9 @@ namespace System
     public static class DateTimeExtension
     {
         /// <summary>
-        /// 按格式输出，如 Format("yyyy-MM-dd")
+        /// 按格式输出，如 Format("yyyy-MM-dd")；不给格式时只输出日期
         /// </summary>
-        public static string Format(this DateTime value, string format)
+        public static string Format(this DateTime value, string format = "yyyy-MM-dd")
         {
             return value.ToString(format, Globalization.CultureInfo.InvariantCulture);
         }

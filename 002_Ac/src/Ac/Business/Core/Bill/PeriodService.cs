@@ -75,6 +75,17 @@ namespace Ac.Business.Core.Bill
             return GetStartUsingPeroidInfo(sid);
         }
 
+        /// <summary>
+        /// 单据默认过账日期范围: the bounds of the logged-in account set's current period (the
+        /// start-month period before opening), for the business type's report or bill.
+        /// </summary>
+        public static (DateTime FBeginDate, DateTime FEndDate) GetPostingDateByBillVersion(int billBusinessType)
+        {
+            var period = CurrentPeriod(LoginUserInfo.Sid);
+            CustomError.Check(period == null, "当前账套未设置会计期间");
+            return (period.FbeginData, period.FEndData);
+        }
+
         public static DateTime CurrentCashierStartDate(int sid = 2)
         {
             var cur = CacheCashierCurrentPeriod.GetData(sid);

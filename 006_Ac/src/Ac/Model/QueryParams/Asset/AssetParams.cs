@@ -303,6 +303,12 @@ namespace Ac.Model.QueryParams.Asset
         public DateTime DateEnd { get; set; }
 
         /// <summary>
+        /// 开始过账日、截止过账日: the begin and end days when set; null lets the service take the period's
+        /// </summary>
+        public DateTime? BeginPostingDate => DateStart == default ? (DateTime?)null : DateStart;
+        public DateTime? EndPostingDate => DateEnd == default ? (DateTime?)null : DateEnd;
+
+        /// <summary>
         /// 套账编码
         /// </summary>
         public int Sid { get; set; }

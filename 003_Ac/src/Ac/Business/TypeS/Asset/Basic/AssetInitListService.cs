@@ -32,8 +32,8 @@ namespace Ac.Business.TypeS.Asset.Basic
                 .WhereIF(par.AssetState != AssetStateType.全部, p => p.AssetState == par.AssetState)
                 .WhereIF(par.AssetState == AssetStateType.全部, p => new AssetStateType[] { AssetStateType.在用, AssetStateType.已审批 }.Contains(p.AssetState))
                 .ToList().MappingList<Ac_Bas_Asset_Index_Dto>();
-            list.SetFullName(p => p.Did, p => p.DFullName, BaseInfoType.Department);
-            list.SetFullName(p => p.ClassId, p => p.ClassFullName, BaseInfoType.AssetClass);
+            list.SetFullName(p => p.Did, p => p.DFullName, BasType.Dtype);
+            list.SetFullName(p => p.ClassId, p => p.ClassFullName, BasType.AssetClass);
             return list;
         }
     }

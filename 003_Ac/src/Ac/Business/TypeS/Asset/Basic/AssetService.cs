@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ac.Business.TypeS.Extension;
 using Tallenex.Model.Asset;
+using Ac.Business.Core.Bill;
 
 namespace Ac.Business.TypeS.Asset.Basic
 {
@@ -33,6 +34,85 @@ namespace Ac.Business.TypeS.Asset.Basic
         /// 是否需要删除资产单据中的分录单
         /// </summary>
         private bool isDeleteBillAssetEntry;
+
+        /// <summary>
+        /// 保存资产卡片
+        /// </summary>
+        public ObjResult<long> Save(Ac_Bas_Asset_Edit_Dto par)
+        {
+            this.par = par;
+            sid = LoginUserInfo.Sid;
+            string error = ImportValidation();
+            if (!error.IsNullOrEmpty())
+            {
+                return ObjResult<long>.Error(error);
+            }
+            if (DbManger.Queryable<Ac_Bas_Asset_Index_Db>().Any(p => p.Sid == sid && p.UserCode == par.UserCode && p.Id != par.Id))
+            {
+                return ObjResult<long>.Error("资产编号已存在");
+            }
+            // A card posted before the account set's start month is an opening card, in use from
+            // the start; a later card waits for its entry bill (AssetEntryBillService records it).
+            var startPeriod = PeriodService.GetStartUsingPeroidInfo(sid);
+            isOpen = startPeriod != null && par.PostingDate < startPeriod.FbeginData;
+            var oldModel = par.Id > 0 ? DbManger.GetModelById<Ac_Bas_Asset_Index_Db>(par.Id) : null;
+            bool isNew = oldModel == null || oldModel.Id == 0;
+            var model = par.Mapping<Ac_Bas_Asset_Index_Db>();
+            model.Sid = sid;
+            if (isNew)
+            {
+                model.AddFill();
+                if (model.AssetState == AssetStateType.None)
+                {
+                    model.AssetState = isOpen ? AssetStateType.Initialization : AssetStateType.NotRecorded;
+                }
+            }
+            else
+            {
+                model.EditFill();
+                model.CreateDate = oldModel.CreateDate;
+                // An unrecorded card that now belongs to the opening leaves its draft entry bills.
+                isDeleteBillAssetEntry = isOpen && oldModel.AssetState == AssetStateType.NotRecorded;
+                model.AssetState = isDeleteBillAssetEntry ? AssetStateType.Initialization : oldModel.AssetState;
+                // The figures the depreciation runs add up after opening stay as stored.
+                model.OpenComputeMonth = oldModel.OpenComputeMonth;
+                model.OpenDepreciationTotal = oldModel.OpenDepreciationTotal;
+                model.OpenImpairmentProvision = oldModel.OpenImpairmentProvision;
+                model.OpenExpectWorkload = oldModel.OpenExpectWorkload;
+            }
+            par.Id = model.Id;
+            var devices = (par.ListDevice ?? new List<Ac_Bas_Asset_Device_Dto>()).MappingList<Ac_Bas_Asset_Device_Db>();
+            devices.ForEach(p =>
+            {
+                p.Id = IdTools.NextId();
+                p.Mid = model.Id;
+            });
+            try
+            {
+                DbManger.BizDb.Ado.BeginTran();
+                if (isNew)
+                {
+                    DbManger.Insertable(model);
+                }
+                else
+                {
+                    DbManger.Updateable(model);
+                    DbManger.Deleteable<Ac_Bas_Asset_Device_Db>(p => p.Mid == model.Id);
+                }
+                if (devices.Count > 0)
+                {
+                    DbManger.InsertableList(devices);
+                }
+                DeleteAssetBill();
+                DbManger.BizDb.Ado.CommitTran();
+            }
+            catch (Exception ex)
+            {
+                DbManger.BizDb.Ado.RollbackTran();
+                return ObjResult<long>.Error(ex.Message);
+            }
+            return new ObjResult<long>(model.Id);
+        }
 
         /// <summary>
         /// 导入验证

@@ -29,10 +29,10 @@ namespace Ac.Business.TypeS.Asset.Business
             {
                 return model;
             }
-            model.SetFullName(p => p.AsId, p => p.FullName, S3.Model.S3.Enum.BaseInfoType.AssetCard,p => p.UserCode);
-            model.SetFullName(p => p.ImpairmentEid, p => p.ImpairmentEFullName, S3.Model.S3.Enum.BaseInfoType.Employee);
-            model.SetFullName(p => p.ImpairmentAid, p => p.ImpairmentAFullName, S3.Model.S3.Enum.BaseInfoType.Account);
-            model.SetFullName(p => p.ImpairmentOtherAid, p => p.ImpairmentOtherAFullName, S3.Model.S3.Enum.BaseInfoType.Account);
+            model.SetFullName(p => p.AsId, p => p.FullName, BasType.AssetCode,p => p.UserCode);
+            model.SetFullName(p => p.ImpairmentEid, p => p.ImpairmentEFullName, BasType.Etype);
+            model.SetFullName(p => p.ImpairmentAid, p => p.ImpairmentAFullName, BasType.Atype);
+            model.SetFullName(p => p.ImpairmentOtherAid, p => p.ImpairmentOtherAFullName, BasType.Atype);
 
             // Only the first voucher relation for this bill is reported; VoucherId stays unset
             // when none exists.

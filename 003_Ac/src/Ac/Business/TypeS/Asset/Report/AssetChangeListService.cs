@@ -34,7 +34,7 @@ namespace Ac.Business.TypeS.Asset.Report
                 .Where(m => m.ChangeDate >= par.ChangeDateStart && m.ChangeDate <= par.ChangeDateEnd)
                 .WhereIF(!par.UserCode.IsNullOrEmpty(), (m, b) => b.UserCode.Contains(par.UserCode))
                 .WhereIF(!par.FullName.IsNullOrEmpty(), (m, b) => b.FullName.Contains(par.FullName))
-                .Where(SqlFunExtension.PermissionFiltering(par.IdDepartment, "m.Did"), null)
+                .Where(SqlFunExtension.PermissionFiltering(par.IdDepartment, "m.Did", BaseInfoType.Department), null)
                 .WhereIF(par.ChangeType > 0, m => m.ChangeType == par.ChangeType)
                 .Select<Ac_Bill_Asset_Change_Dto>((m, b, voucherRelation, voucherIndex) => new Ac_Bill_Asset_Change_Dto
                 {

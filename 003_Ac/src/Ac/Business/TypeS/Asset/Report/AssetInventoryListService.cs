@@ -158,7 +158,7 @@ namespace Ac.Business.TypeS.Asset.Report
 
             //2 已经记账的单据下的固定资产不允许删除 
 
-            var idsVerified = DbManger.BizDb.Queryable<Ac_Bill_Asset_Entry_Index_Db, Ac_Bill_Asset_Entry_Item_Db>((bill, item) => bill.Id == item.Mid).Where((bill, item) => bill.BillState == (int)BillType.verified && ids.Contains(item.AsId)).Select((bill, item) => item.AsId).Distinct().ToArray();
+            var idsVerified = DbManger.BizDb.Queryable<Ac_Bill_Asset_Entry_Index_Db, Ac_Bill_Asset_Entry_Item_Db>((bill, item) => bill.Id == item.Mid).Where((bill, item) => bill.BillState == 2 && ids.Contains(item.AsId)).Select((bill, item) => item.AsId).Distinct().ToArray();
 
             // Assets on a verified entry bill are kept; only unverified entry bills are deleted
             // further down.
@@ -181,7 +181,7 @@ namespace Ac.Business.TypeS.Asset.Report
 
             //5 已经生成凭证的变更单的固定资产
 
-            var idsChange = DbManger.BizDb.Queryable<Ac_Bill_Asset_Change_Db, Ac_Bill_Voucher_Relation_Db, Ac_Bill_Voucher_Index_Db>((bill, item, voucher) => bill.Id == item.BillNumberId && item.VoucherId == voucher.Id).Where((bill, item, voucher) => bill.ChangeType == 1 && ids.Contains(bill.AsId) && voucher.BillState == BillType.institute).Select(bill => bill.AsId).Distinct().ToArray();
+            var idsChange = DbManger.BizDb.Queryable<Ac_Bill_Asset_Change_Db, Ac_Bill_Voucher_Relation_Db, Ac_Bill_Voucher_Index_Db>((bill, item, voucher) => bill.Id == item.BillNumberId && item.VoucherId == voucher.Id).Where((bill, item, voucher) => bill.ChangeType == 1 && ids.Contains(bill.AsId) && voucher.BillState == BillState.Book).Select(bill => bill.AsId).Distinct().ToArray();
 
             // Only change bills of ChangeType 1 whose voucher is in the institute state block
             // deletion.
@@ -189,7 +189,7 @@ namespace Ac.Business.TypeS.Asset.Report
 
             //6 已经生成凭证的具有沉淀值的减值准备单的固定资产
 
-            var idsImpairmentProvision = DbManger.BizDb.Queryable<Ac_Bill_Asset_Impairment_Provision_Db, Ac_Bill_Voucher_Relation_Db, Ac_Bill_Voucher_Index_Db>((bill, item, voucher) => bill.Id == item.BillNumberId && item.VoucherId == voucher.Id).Where((bill, item, voucher) => ids.Contains(bill.AsId) && voucher.BillState == BillType.institute).Select(bill => bill.AsId).Distinct().ToArray();
+            var idsImpairmentProvision = DbManger.BizDb.Queryable<Ac_Bill_Asset_Impairment_Provision_Db, Ac_Bill_Voucher_Relation_Db, Ac_Bill_Voucher_Index_Db>((bill, item, voucher) => bill.Id == item.BillNumberId && item.VoucherId == voucher.Id).Where((bill, item, voucher) => ids.Contains(bill.AsId) && voucher.BillState == BillState.Book).Select(bill => bill.AsId).Distinct().ToArray();
 
             // Any impairment-provision bill with a voucher in the institute state blocks deletion.
             ids = ids.Except(idsImpairmentProvision).ToArray();
@@ -219,7 +219,7 @@ namespace Ac.Business.TypeS.Asset.Report
                 DELETE Ac_Bas_Asset_Index WHERE ID IN ({string.Join(",", ids)})
 
                 /*2 批量入账单*/
-                INSERT INTO #TempId SELECT a.Id FROM Ac_Bill_Asset_Entry_Index a JOIN Ac_Bill_Asset_Entry_Item b ON a.Id = b.Mid WHERE a.BillState = {(int)BillType.unverified} AND b.AsId IN ({string.Join(",", ids)})
+                INSERT INTO #TempId SELECT a.Id FROM Ac_Bill_Asset_Entry_Index a JOIN Ac_Bill_Asset_Entry_Item b ON a.Id = b.Mid WHERE a.BillState = 1 AND b.AsId IN ({string.Join(",", ids)})
                 DELETE Ac_Bill_Asset_Entry_Index WHERE ID IN (SELECT Id FROM #TempId);
                 DELETE Ac_Bill_Asset_Entry_Account WHERE Mid IN (SELECT Id FROM #TempId);
                 DELETE Ac_Bill_Asset_Entry_Item WHERE Mid IN (SELECT Id FROM #TempId);
@@ -231,7 +231,7 @@ namespace Ac.Business.TypeS.Asset.Report
 
                 /*4 资产减少单*/
                 TRUNCATE TABLE #TempId
-                INSERT INTO #TempId SELECT a.Id FROM Ac_Bill_Asset_Decrease_Index a JOIN Ac_Bill_Asset_Decrease_Item b ON a.Id = b.Mid WHERE a.BillState = {(int)BillType.unverified} AND b.AsId IN ({string.Join(",", ids)})
+                INSERT INTO #TempId SELECT a.Id FROM Ac_Bill_Asset_Decrease_Index a JOIN Ac_Bill_Asset_Decrease_Item b ON a.Id = b.Mid WHERE a.BillState = 1 AND b.AsId IN ({string.Join(",", ids)})
                 DELETE Ac_Bill_Asset_Decrease_Index WHERE ID IN (SELECT Id FROM #TempId);
                 DELETE Ac_Bill_Asset_Decrease_Account WHERE Mid IN (SELECT Id FROM #TempId);
                 DELETE Ac_Bill_Asset_Decrease_Item WHERE Mid IN (SELECT Id FROM #TempId);

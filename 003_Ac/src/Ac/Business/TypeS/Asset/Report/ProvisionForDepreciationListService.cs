@@ -171,7 +171,7 @@ namespace Ac.Business.TypeS.Asset.Report
             {
                 Type = BillVoucherType.Original,
                 Comment = "固定资产计提折旧生成",
-                SourceType = (byte)BillVoucherSourceType.Assets,
+                SourceType = (byte)BillSourceType.Assets,
                 BillDate = period.FEndData,
                 CreateDate = createDate,
                 CreateId = user.UserID,
@@ -217,7 +217,7 @@ namespace Ac.Business.TypeS.Asset.Report
             user = user ?? LoginUserInfo.GetUserInfo();
             period = period ?? CachePeriod.GetData(user.SID);
             currentYearPeriodList = currentYearPeriodList ?? ObjectMapper.MappingList<Ac_Bas_Period_Dto>(DbManger.GetList<Ac_Bas_Period_Db>(p => p.FYear == period.FYear).OrderBy(p => p.FMonth));
-            monthDic = currentYearPeriodList.ToDictionary(p => p.FMonth, p => p);
+            monthDic = currentYearPeriodList.ToDictionary(p => (int)p.FMonth, p => p);
             var currentDate = DateTime.Now.Date;
             var list = DbManger.BizDb.Queryable<Ac_Bas_Asset_Index_Db, Ac_Bas_Asset_Class_Db, Ac_Bill_Asset_Provision_Depreciation_Db, Ac_Data_Asset_Depreciation_Db>((main, assetClass, depreciation, drpData) =>
                new object[] {
@@ -311,7 +311,7 @@ namespace Ac.Business.TypeS.Asset.Report
 
             var period = CachePeriod.GetData(user.SID);
             //检验是否有已经记账的折旧计提凭证
-            if (DbManger.Queryable<Ac_Bill_Voucher_Index_Db>().Where(p => p.Sid == user.SID && p.FYear == period.FYear && p.FMonth == period.FMonth && p.SourceType == (byte)BillVoucherSourceType.Assets && p.BillState == (int)BillStateType.POST).Any())
+            if (DbManger.Queryable<Ac_Bill_Voucher_Index_Db>().Where(p => p.Sid == user.SID && p.FYear == period.FYear && p.FMonth == period.FMonth && p.SourceType == (byte)BillSourceType.Assets && p.BillState == BillState.Book).Any())
                 return ObjResult<bool>.Error("当前期间折旧凭证已在总账记账，不能反计提折旧，请确认！");
             //检验当期是否已经计提折旧
             if (!DbManger.Queryable<Ac_Bill_Asset_Provision_Depreciation_Db>().Where(p => p.Sid == user.SID && p.FYear == period.FYear && p.FMonth == period.FMonth).Any())
@@ -321,7 +321,7 @@ namespace Ac.Business.TypeS.Asset.Report
                 DbManger.BizDb.Ado.BeginTran();
                 //删除未记账的折旧计提凭证
                 DbManger.Deleteable<Ac_Bill_Voucher_Index_Db>(p => p.Sid == user.SID && p.FYear == period.FYear && p.FMonth == period.FMonth
-                && p.SourceType == (byte)BillVoucherSourceType.Assets && p.BillState != (int)BillStateType.POST);
+                && p.SourceType == (byte)BillSourceType.Assets && p.BillState != BillState.Book);
                 //回写资产累计折旧额
                 string sql = @" update A set 
                         a.OpenDepreciationTotal = a.OpenDepreciationTotal - b.DepreciationTotal,

@@ -26,7 +26,7 @@ namespace Tallenex.Business.TypeS.Asset.Business
         /// <returns></returns>
         public Ac_Bill_Asset_Change_Dto Get(long Id)
         {
-            var model = Id.GetModelById<Ac_Bill_Asset_Change_Db>().Mapping<Ac_Bill_Asset_Change_Dto>();
+            var model = DbManger.GetModelById<Ac_Bill_Asset_Change_Db>(Id).Mapping<Ac_Bill_Asset_Change_Dto>();
             // An id of 0 means no stored change was found, so name lookups are skipped.
             if (model.Id == 0)
             {
@@ -57,7 +57,7 @@ namespace Tallenex.Business.TypeS.Asset.Business
             var model = par.Mapping<Ac_Bill_Asset_Change_Db>();
             var assetIndex = par.Mapping<Ac_Bas_Asset_Index_Db>();
             //当前的资产
-            var assetModel = par.AsId.GetModelById<Ac_Bas_Asset_Index_Db>();
+            var assetModel = DbManger.GetModelById<Ac_Bas_Asset_Index_Db>(par.AsId);
             model.AddFill();
             model.Comment = model.Comment ?? string.Empty;
             model.WorkUnit = model.WorkUnit ?? string.Empty;
@@ -281,7 +281,7 @@ namespace Tallenex.Business.TypeS.Asset.Business
             #endregion 
 
             #region 【Relation】数据
-            List<Ac_Bill_Voucher_Relation_Db> voucherRelation = new List<Ac_Bill_Voucher_Relation_Db>() { new Ac_Bill_Voucher_Relation_Db() { BillType = (int)BillSystemType.AssetChange, SourceType = 5, BillNumberId = par.Id } };
+            List<Ac_Bill_Voucher_Relation_Db> voucherRelation = new List<Ac_Bill_Voucher_Relation_Db>() { new Ac_Bill_Voucher_Relation_Db() { BillType = (int)BillType.AssetChange, SourceType = 5, BillNumberId = par.Id } };
 
             #endregion
 
@@ -297,7 +297,7 @@ namespace Tallenex.Business.TypeS.Asset.Business
             if (par.CreateVoucherType == 2)
             {
                 //判断是否生产过凭证
-                if (DbManger.Queryable<Ac_Bill_Voucher_Relation_Db>().Any(p => p.BillNumberId == par.Id && p.BillType == (int)BillSystemType.AssetChange))
+                if (DbManger.Queryable<Ac_Bill_Voucher_Relation_Db>().Any(p => p.BillNumberId == par.Id && p.BillType == (int)BillType.AssetChange))
                 {
                     return ObjResult<bool>.Error("当前资产变更单已经有关联凭证，不能再次生成！");
                 }
