@@ -63,8 +63,18 @@ namespace Ac.Model.Enum.Bill
         /// 资产单据生成凭证: the asset bills' vouchers and relations (SourceType = 5 in the
         /// asset entry/decrease list SQL and in AssetChangeEditService)
         /// </summary>
-        Assets = 5,
-        AssetImpairment = 5
+        AssetImpairment = 5,
+
+        /// <summary>
+        /// 计提折旧生成凭证 (VoucherService refuses to discard SourceType 6, the generated
+        /// depreciation vouchers)
+        /// </summary>
+        Assets = 6,
+
+        /// <summary>
+        /// 期末调汇生成凭证; numbers not shown by the project (0-3, 5, 6, 10 and 20 are taken)
+        /// </summary>
+        FinanceRateAdjust = 21
     }
 
     [Serializable]
@@ -201,7 +211,12 @@ namespace Ac.Model.Enum.Bill
         /// </summary>
         Normal = Remember,
         Credit = Remember,
-        Original = Remember
+        Original = Remember,
+
+        /// <summary>
+        /// 结转损益: the carry-forward voucher of the month-end close, a transfer (转) voucher
+        /// </summary>
+        结转损益 = Turn
     }
 
     /// <summary>
