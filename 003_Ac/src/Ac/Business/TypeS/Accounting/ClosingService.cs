@@ -172,6 +172,38 @@ namespace Ac.Business.TypeS.Accounting
         }
         #endregion
 
+        #region 验证当期固定资产是否已月结
+
+        /// <summary>
+        /// 验证当期固定资产是否已月结: cards in use with a depreciation method need this period's
+        /// depreciation run (Ac_Bill_Asset_Provision_Depreciation) before the close.
+        /// </summary>
+        private ObjResult<bool> CheckAsset()
+        {
+            int sid = LoginUserInfo.Sid;
+            var period = CachePeriod.GetData(sid);
+            var noDepreciation = new[] { Model.Enum.Asset.DepreciationType.None, Model.Enum.Asset.DepreciationType.NoDepreciation };
+            var inUse = new[] { Model.Enum.Asset.AssetStateType.Initialization, Model.Enum.Asset.AssetStateType.Recorded };
+            bool isClosed = period == null
+                || !DbManger.Queryable<Tallenex.Model.Asset.Ac_Bas_Asset_Index_Db>().Any(p => p.Sid == sid && inUse.Contains(p.AssetState) && !noDepreciation.Contains(p.DepreciationType) && p.PostingDate < period.FbeginData)
+                || DbManger.Queryable<Ac.Model.Asset.Ac_Bill_Asset_Provision_Depreciation_Db>().Any(p => p.Sid == sid && p.FYear == period.FYear && p.FMonth == period.FMonth);
+            return new ObjResult<bool>(isClosed) { message = isClosed ? string.Empty : "当期固定资产未计提折旧" };
+        }
+
+        /// <summary>
+        /// 验证当期固定资产生成的凭证是否已审核: the asset bills' and depreciation vouchers of the period
+        /// </summary>
+        private ObjResult<bool> CheckVerifyCurrentPeriodAssetVoucher()
+        {
+            int sid = LoginUserInfo.Sid;
+            var period = CachePeriod.GetData(sid);
+            var sourceTypes = new[] { (byte)BillSourceType.AssetImpairment, (byte)BillSourceType.Assets };
+            bool isVerified = period == null || !DbManger.Queryable<Ac_Bill_Voucher_Index_Db>().Any(p => p.Sid == sid && p.FYear == period.FYear && p.FMonth == period.FMonth
+                && sourceTypes.Contains(p.SourceType) && p.ReviewedState == BillReviewedState.Draft && p.BillState != BillState.Discard);
+            return new ObjResult<bool>(isVerified) { message = isVerified ? string.Empty : "当期固定资产生成的凭证未审核" };
+        }
+        #endregion
+
         #region 验证当期损益类科目是否已结转
 
         /// <summary>

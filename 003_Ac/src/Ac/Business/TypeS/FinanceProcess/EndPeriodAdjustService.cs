@@ -104,7 +104,7 @@ SELECT ac.UserCode ausercode,ac.FullName afullname, ac.Direction ,a2.Rate, t1.* 
             indexModel.Comment = index.Comment;
             indexModel.FYear = period.FYear;
             indexModel.FMonth = period.FMonth;
-            indexModel.SourceType = (byte)SourceType.FinanceRateAdjust;
+            indexModel.SourceType = (byte)BillSourceType.FinanceRateAdjust;
             List<Ac_Bill_Voucher_Item_Db> itemListModel = details.MappingList<Ac_Bill_Voucher_Item_Db>();
             List<Ac_Bill_Voucher_Item_Db> itemSyListModel = new(itemListModel.Count);
             // Each adjustment row becomes a foreign-currency line plus a mirrored local-currency
