@@ -31,10 +31,10 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Cost
             // Stock accounts are resolved per product and type from the in/out stock detail table
             // named here.
             var lineConfigDataList =
-                AtypeUtilis.PtypeStockAtuo<GLMasterCreateTable_Cost, MasterCreateTable_Bus_InOutStock>(
+                AtypeUtilis.PtypeStockAtuo(
                     this,
                     null,
-                    GLMasterCreateTable_Cost.Main_InOutStockTable.ToString());
+                    "Main_InOutStockTable");
 
             // detailTableName must match the table passed to PtypeStockAtuo above, or the amounts
             // would be read from other rows.
@@ -42,7 +42,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreateCost.Cost
             {
                 SqlText =
                     $" detail.CostTotal ",
-                detailTableName = GLMasterCreateTable_Cost.Main_InOutStockTable.ToString()
+                detailTableName = "Main_InOutStockTable"
             };
 
             QueryUtilis.ItemPtypeStockAtuoProcess(
