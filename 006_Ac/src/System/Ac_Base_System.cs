@@ -82,6 +82,12 @@ namespace System
         AssetCode = AssetInfo,
         AssetAllocation = Atype,
         Allocation = Atype,
+
+        /// <summary>
+        /// 总账套账: the accounting book's account-set id (Sid 2 in the transfer list SQL of
+        /// IntelligentTransferList and the default of PeriodService.CurrentPeriod)
+        /// </summary>
+        Sob_Ac = 2,
     }
      
     /// <summary>

@@ -72,6 +72,11 @@ namespace Ac.Model.Enum.Bill
         Assets = 6,
 
         /// <summary>
+        /// 自动转账生成凭证 (SourceType = 8 with DataId the transfer template in IntelligentTransferList)
+        /// </summary>
+        VoucherTransferMend = 8,
+
+        /// <summary>
         /// 期末调汇生成凭证; numbers not shown by the project (0-3, 5, 6, 10 and 20 are taken)
         /// </summary>
         FinanceRateAdjust = 21
