@@ -19,6 +19,11 @@ namespace Models
             Explain = string.Empty;
             Comment = string.Empty;
         }
+
+        /// <summary>
+        /// 来源数据Id: the transfer template of an automatic-transfer voucher (SourceType 8)
+        /// </summary>
+        public long DataId { get; set; }
         /// <summary>
         /// 账套Id
         /// </summary>

@@ -116,6 +116,12 @@ namespace Models
         /// </summary>
         [SugarColumn(IsIgnore = true)]
         public decimal Total1 { get; set; }
+
+        /// <summary>
+        /// 转账类型: the template row's transfer type, read while the automatic-transfer voucher is built
+        /// </summary>
+        [SugarColumn(IsIgnore = true)]
+        public decimal TransferType { get; set; }
     }
 
     /// <summary>

@@ -311,7 +311,7 @@ public class IntelligentTransferListService : IIntelligentTransferListService
         voucherIndex.Sid = (int)BasType.Sob_Ac;
         voucherIndex.BillDate = currentPeriod.FEndData;
         voucherIndex.CreateId = LoginUserInfo.UserID;
-        voucherIndex.SourceType = (byte)SourceType.VoucherTransferMend;
+        voucherIndex.SourceType = (byte)Ac.Model.Enum.Bill.BillSourceType.VoucherTransferMend;
         voucherIndex.DataId = currentTemplate.Id;
         voucherIndex.FYear = currentPeriod.FYear;
         voucherIndex.FMonth = currentPeriod.FMonth;
@@ -441,7 +441,7 @@ public class IntelligentTransferListService : IIntelligentTransferListService
         return DbManger.Ado.SqlQuery<Ac_Bas_End_Transfer_Index_Dto>($@"SELECT 
                 a.Id, a.Comment,a.[Type],a.IsStop, a.IsAxiliaryTransfer,ISNULL(b.TypeNo,'') TypeNo 
                 from Ac_Bas_End_Transfer_Index a  left join Ac_Bill_Voucher_Index b 
-                on a.Id = b.DataId AND b.Sid = {(int)BasType.Sob_Ac} AND b.FYear = {currentPeriod.FYear} AND b.FMonth= {currentPeriod.FMonth} and b.SourceType = {(int)SourceType.VoucherTransferMend} 
+                on a.Id = b.DataId AND b.Sid = {(int)BasType.Sob_Ac} AND b.FYear = {currentPeriod.FYear} AND b.FMonth= {currentPeriod.FMonth} and b.SourceType = {(int)Ac.Model.Enum.Bill.BillSourceType.VoucherTransferMend} 
                 where a.Sid = {(int)BasType.Sob_Ac} AND a.Id in ({string.Join(",", templateId)})");
      }
 
