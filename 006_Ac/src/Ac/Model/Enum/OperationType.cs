@@ -17,6 +17,8 @@ namespace Ac.Model.Enum
         Delete = 4,
         Classification = 5,
         Stop = 6,
-        ReadOnly = 7
+        ReadOnly = 7,
+        // numbers not shown by the project
+        Audit = 8
     }
 }
