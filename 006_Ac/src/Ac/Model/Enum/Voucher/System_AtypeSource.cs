@@ -78,6 +78,11 @@ namespace Ac.Model.Enum.Voucher
         /// <summary>
         /// 报销确认应收 (fee bills, one voucher a bill)
         /// </summary>
-        FinancialCollectionConfirmation = 10
+        FinancialCollectionConfirmation = 10,
+        // numbers not shown by the project
+        按业务类型汇总 = 11,
+        将所有项合并为一条分录 = 12,
+        按客户汇总 = 13,
+        按供应商汇总 = 14
     }
 }
