@@ -37,6 +37,10 @@ namespace Ac.Model.Enum.Asset
         /// <summary>
         /// 按月手工提折旧
         /// </summary>
-        ManualDepreciation = 7
+        ManualDepreciation = 7,
+        // numbers not shown by the project
+        onceSince = 8,
+        byXXIX = 9,
+        intactCapital = 10
     }
 }
