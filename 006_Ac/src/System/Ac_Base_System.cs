@@ -110,7 +110,9 @@ namespace System
         ZCZJD = 4194304,
         Cashier6 = 8388608,
         报表列表 = 16777216,
-        data = 33554432
+        data = 33554432,
+        // numbers not shown by the project
+        AccountingRulesMaintenance = 67108864
     }
 
     /// <summary>
