@@ -50,8 +50,9 @@ namespace SqlSugar
             e = StripConvert(e);
             if (e is MemberInitExpression mi)
                 return string.Join(", ", mi.Bindings.OfType<MemberAssignment>().Select(b => Sql(b.Expression) + " AS [" + b.Member.Name + "]"));
-            if (e is NewExpression n && n.Members != null)
-                return string.Join(", ", n.Arguments.Select((a, i) => Sql(a) + " AS [" + n.Members[i].Name + "]"));
+            // A named class built through its constructor takes the constructor's parameter names.
+            if (e is NewExpression n && n.Arguments.Count > 0)
+                return string.Join(", ", n.Arguments.Select((a, i) => Sql(a) + " AS [" + (n.Members?[i].Name ?? n.Constructor.GetParameters()[i].Name) + "]"));
             if (e is ParameterExpression p) return tables.TryGetValue(p, out var t) ? "[" + t.Alias + "].*" : "*";
             if (e is MemberExpression m && m.Expression is ParameterExpression) return Sql(e) + " AS [" + m.Member.Name + "]";
             return Sql(e);

@@ -4,7 +4,7 @@ using System;
 namespace Models
 {
     /// <summary>
-    /// 期末结转模板: the columns the template list reads from Ac_Bas_End_Transfer_Index.
+    /// 期末结转模板: the columns the template list reads and the edit page writes in Ac_Bas_End_Transfer_Index.
     /// </summary>
     [Serializable]
     [SugarTable("Ac_Bas_End_Transfer_Index")]
@@ -23,5 +23,11 @@ namespace Models
         /// 辅助结转
         /// </summary>
         public bool IsAxiliaryTransfer { get; set; }
+        [SugarColumn(IsOnlyIgnoreUpdate = true)]
+        public DateTime CreateDate { get; set; }
+        [SugarColumn(IsOnlyIgnoreUpdate = true)]
+        public int CreateId { get; set; }
+        public DateTime? ModifyDate { get; set; }
+        public int ModifyId { get; set; }
     }
 }

@@ -17,6 +17,7 @@ namespace Models
         /// The template (Ac_Bas_End_Transfer_Index) the row belongs to.
         /// </summary>
         public long Mid { get; set; }
+        public int Sid { get; set; }
         public int Aid { get; set; }
         public int Cid { get; set; }
         /// <summary>

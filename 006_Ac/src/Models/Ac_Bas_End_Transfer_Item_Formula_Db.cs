@@ -17,6 +17,7 @@ namespace Models
         /// The template the formula belongs to.
         /// </summary>
         public long Mid { get; set; }
+        public int Sid { get; set; }
         /// <summary>
         /// The template row (Ac_Bas_End_Transfer_Item) the formula belongs to.
         /// </summary>

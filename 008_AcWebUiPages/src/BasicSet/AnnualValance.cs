@@ -65,7 +65,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 CashierPeriodSet();
                 return;
             }
-            Ac_Bas_Period_Dto acPeriod = CacheCashierCurrentPeriod.GetData(sid);
+            var acPeriod = CacheCashierCurrentPeriod.GetData(sid);
             if (acPeriod == null)
             {
                 CashierPeriodSet();

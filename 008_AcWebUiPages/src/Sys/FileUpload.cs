@@ -78,7 +78,7 @@ namespace Ac.Web.Ui.Pages.Sys
                 x.FileSize = GetFileSize(x.Size);
             });
 
-            fileList.SetFullName(p => p.UploadId, p => p.UploadFullName, BasType.User);
+            fileList.SetFullName(p => p.UploadId, p => p.UploadFullName, BasType.Etype);
 
             Context["GridDataSource"] = fileList;
         }
@@ -91,7 +91,7 @@ namespace Ac.Web.Ui.Pages.Sys
             //如果有相应的权限就有上传和删除的功能，否则不能
 
             bool canOp = false;//设置是不是可以操作的，主要是可以上传和删除
-            if (BusinessType == FileBusinessType.FiscalPeriod)
+            if (BusinessType == FileBusinessType.Voucher)
             {
                 canOp = BusinessId > 0 ? UserPermission.Limit_Voucher_Update : UserPermission.Limit_Voucher_Add;
                 Context["CanDelete"] = canOp;//是否能删除

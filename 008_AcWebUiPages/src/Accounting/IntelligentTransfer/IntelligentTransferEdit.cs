@@ -7,6 +7,7 @@ using Galbenia;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Models;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
@@ -28,12 +29,12 @@ namespace Ac.Web.Ui.Pages.Accounting.IntelligentTransfer
         private void DataBind()
         {
             Ac_Bas_End_Transfer_Edit_Dto model = new Ac_Bas_End_Transfer_Edit_Dto();
-            if (pageParams.OperationType == Enum.OperationType.Copy) //复制
+            if (pageParams.OperationType == Enum.OperationType.CopyAdd) //复制
             {
                 model.Type = 1;//新增
                 model.IsAxiliaryTransfer = true;
             }
-            else if (pageParams.OperationType == Enum.OperationType.Update || pageParams.OperationType == Enum.OperationType.Audit)
+            else if (pageParams.OperationType == Enum.OperationType.Modify || pageParams.OperationType == Enum.OperationType.Audit)
             {
                 model = DbManger.Queryable<Ac_Bas_End_Transfer_Index_Db>().First(p => p.Id == pageParams.Id).Mapping<Ac_Bas_End_Transfer_Edit_Dto>();
                 CustomError.Check(model == null, "未找到模板！");
@@ -41,7 +42,7 @@ namespace Ac.Web.Ui.Pages.Accounting.IntelligentTransfer
                 model.Details = DbManger.GetList<Ac_Bas_End_Transfer_Item_Db>(p => p.Mid == model.Id).MappingList<Ac_Bas_End_Transfer_Item_Dto>();
                 CustomError.Check(model.Details.Count == 0, "未找到模板明细！");
 
-                model.Details.SetFullName(s => s.Aid, s => s.FullName, BasType.Account);
+                model.Details.SetFullName(s => s.Aid, s => s.FullName, BasType.Atype);
                 model.Details.ForEach(x =>
                 {
                     if (x.TransferType == Enum.IntelligentTransfer.TransferTypeEnum.Formula)
@@ -50,7 +51,7 @@ namespace Ac.Web.Ui.Pages.Accounting.IntelligentTransfer
 
 
                 List<Ac_Bas_End_Transfer_Item_Formula_Dto> dataFormula = DbManger.GetList<Ac_Bas_End_Transfer_Item_Formula_Db>(p => p.Mid == model.Id).MappingList<Ac_Bas_End_Transfer_Item_Formula_Dto>();
-                dataFormula.SetFullName(s => s.Aid, s => s.FullName, BasType.Account);
+                dataFormula.SetFullName(s => s.Aid, s => s.FullName, BasType.Atype);
                 AddClientContext("dataFormula", dataFormula, true);
             }
 

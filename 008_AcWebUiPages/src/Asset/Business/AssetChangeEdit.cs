@@ -111,21 +111,21 @@ namespace Ac.Web.Ui.Pages.Asset.Business
             //（4）新预计净残值≥0，且≤资产净值(=资产原值-累计已折旧-累计减值准备)，否则不能保存
             if (par.ChangeType == (byte)AssetChangeType.ModifyProperty)
             {
-                if (par.DepreciationType == DepreciationType.averageLife || par.DepreciationType == DepreciationType.onceSince)
+                if (par.DepreciationType == DepreciationType.Average || par.DepreciationType == DepreciationType.onceSince)
                 {
                     if (par.UsageMonth < (assetInfo.IniComputeMonth + assetInfo.OpenComputeMonth))
                     {
                         return ObjResult<bool>.Error("新预计使用月份<累计已计提月份，不能保存，请确认！");
                     }
                 }
-                if (par.DepreciationType == DepreciationType.workloadMethod)
+                if (par.DepreciationType == DepreciationType.Production)
                 {
                     if (par.ExpectWorkload < (assetInfo.IniExpectWorkload + assetInfo.OpenExpectWorkload))
                     {
                         return ObjResult<bool>.Error("新预计工作总量<初始已计提工作量+开账后已提工作量，不能保存，请确认！");
                     }
                 }
-                if (par.DepreciationType == DepreciationType.workloadMethod)
+                if (par.DepreciationType == DepreciationType.Production)
                 {
                     if (par.AlreadyExpectWorkload > par.ExpectWorkload)
                     {
@@ -177,12 +177,12 @@ namespace Ac.Web.Ui.Pages.Asset.Business
             Ac_Bill_Asset_Change_Dto dto = GetAsset(assetInfo);
             dto.DepreciationType = (dto.DepreciationTypeOld == DepreciationType.byXXIX ||
               dto.DepreciationTypeOld == DepreciationType.intactCapital) ?
-               DepreciationType.noDepreciation : dto.DepreciationTypeOld;
+               DepreciationType.NoDepreciation : dto.DepreciationTypeOld;
             dto.MonthlyDepRate = dto.MonthlyDepRateOld;
             dto.MonthlyDepTotal = dto.MonthlyDepTotalOld;
 
-            dto.SetFullName<Ac_Bill_Asset_Change_Dto, int, string>(p => p.DidOld, p => p.DFullNameOld, BasType.Department);
-            dto.SetFullName<Ac_Bill_Asset_Change_Dto, int, string>(p => p.AllocationAidOld, p => p.AllocationOldAFullName, BasType.Allocation);
+            dto.SetFullName<Ac_Bill_Asset_Change_Dto, int, string>(p => p.DidOld, p => p.DFullNameOld, BasType.Dtype);
+            dto.SetFullName<Ac_Bill_Asset_Change_Dto, int, string>(p => p.AllocationAidOld, p => p.AllocationOldAFullName, BasType.Atype);
 
             return new ObjResult<object>(new { AssetInfo = assetInfo, CurrentInfo = dto });
         }

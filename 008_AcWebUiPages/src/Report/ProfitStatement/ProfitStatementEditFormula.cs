@@ -49,7 +49,7 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
         public object GetItems(long mid, int columnType)
         {
             var data = DbManger.GetList<Ac_Report_Formula_Db>(p => p.Mid == mid && p.ColumnType == (ReportColumnType)columnType).MappingList<Ac_Report_Formula_Dto>();
-            data.SetFullName(s=>s.Aid,f=>f.FullName, BasType.TgAccount);
+            data.SetFullName(s=>s.Aid,f=>f.FullName, BasType.Atype);
 
             return new ObjResult<List<Ac_Report_Formula_Dto>>(data);
         }
@@ -65,12 +65,12 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
         public object GetAuxiliaryItems(long mid, byte columnType, byte auxiliaryType)
         {
             var data = DbManger.GetList<Ac_Report_Formula_Auxiliary_Db>(p => p.Mid == mid && p.ColumnType == (ReportColumnType)columnType && p.AuxiliaryType == auxiliaryType).MappingList<Ac_Report_Formula_Auxiliary_Dto>();
-            var basType = BasType.TgDept;//基础数据表中类型
-            if (auxiliaryType == (byte)Auxiliary.Department) { basType = BasType.TgDept; }
-            else if (auxiliaryType == (byte)Auxiliary.Person) { basType = BasType.TgBTyper; }
-            else if (auxiliaryType == (byte)Auxiliary.Inventory) { basType = BasType.TgInvent; }
-            else if (auxiliaryType == (byte)Auxiliary.ObjItem) { basType = BasType.TgTransParam; }
-            else if (auxiliaryType == (byte)Auxiliary.Project) { basType = BasType.TgProj; }
+            var basType = BasType.Dtype;//基础数据表中类型
+            if (auxiliaryType == (byte)Auxiliary.Department) { basType = BasType.Dtype; }
+            else if (auxiliaryType == (byte)Auxiliary.Person) { basType = BasType.Btype; }
+            else if (auxiliaryType == (byte)Auxiliary.Inventory) { basType = BasType.Ptype; }
+            else if (auxiliaryType == (byte)Auxiliary.ObjItem) { basType = BasType.Etype; }
+            else if (auxiliaryType == (byte)Auxiliary.Project) { basType = BasType.AcItem; }
             data.SetFullName(s => s.BaseId, f => f.FullName, basType);
 
             return new ObjResult<List<Ac_Report_Formula_Auxiliary_Dto>>(data);
@@ -87,15 +87,15 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
             //2.取数规则，为公式设置时，对公式赋值
             Context["CellDataSource"] = null;
 
-            if (formulaType == ReportFormulaType.formula)//取数规则为公式类型
+            if (formulaType == ReportFormulaType.Project)//取数规则为公式类型
             {
                 string parName = string.Empty;
                 switch (columnType)
                 {
-                    case ReportColumnType.CurrentPeriod:
+                    case ReportColumnType.CurrentPeriodTotal:
                         parName = "CurrentPeriodFormula";
                         break;
-                    case ReportColumnType.CurrentYear:
+                    case ReportColumnType.CurrentYearTotal:
                         parName = "CurrentYearFormula";
                         break;
                     case ReportColumnType.BeginTotal1:
@@ -113,11 +113,11 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
                 }
                 Context["CellDataSource"] = pageParams.GetValue<string>(parName, string.Empty);
             }
-            else if (formulaType == ReportFormulaType.accountSubject)//取数规则为科目
+            else if (formulaType == ReportFormulaType.Atype)//取数规则为科目
             {
                 var id = pageParams.GetValue("Id", 0L);
                 var data = DbManger.GetList<Ac_Report_Formula_Db>(p => p.Mid == id && p.ColumnType == columnType).MappingList<Ac_Report_Formula_Dto>();
-                data.SetFullName(s => s.Aid, f => f.FullName, BasType.TgAccount);
+                data.SetFullName(s => s.Aid, f => f.FullName, BasType.Atype);
                 Context["GridDataSourceAtype"] = data;
             }
         }

@@ -1,5 +1,7 @@
 using System.IO;
+using System.Text;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Http.Features;
 
 namespace System.Web
 {
@@ -23,10 +25,66 @@ namespace System.Web
             set => response.StatusCode = value;
         }
 
+        /// <summary>
+        /// 内容类型；设置了 Charset 时带上 "; charset=..."
+        /// </summary>
         public string ContentType
         {
             get => response.ContentType;
-            set => response.ContentType = value;
+            set => response.ContentType = Charset == null || value == null || value.Contains("charset") ? value : value + "; charset=" + Charset;
+        }
+
+        /// <summary>
+        /// 输出的字符集，随请求保存（每次取 Response 都是新的包装）
+        /// </summary>
+        public string Charset
+        {
+            get => response.HttpContext.Items["System.Web.HttpResponse.Charset"] as string;
+            set => response.HttpContext.Items["System.Web.HttpResponse.Charset"] = value;
+        }
+
+        /// <summary>
+        /// 输出的编码，即 Charset
+        /// </summary>
+        public Encoding ContentEncoding
+        {
+            get => Charset == null ? Encoding.UTF8 : Encoding.GetEncoding(Charset);
+            set => Charset = value?.WebName;
+        }
+
+        /// <summary>
+        /// 是否缓冲输出；ASP.NET Core 直接写出响应，值只随请求保存
+        /// </summary>
+        public bool Buffer
+        {
+            get => response.HttpContext.Items["System.Web.HttpResponse.Buffer"] as bool? ?? true;
+            set => response.HttpContext.Items["System.Web.HttpResponse.Buffer"] = value;
+        }
+
+        /// <summary>
+        /// 清除尚未发出的响应头
+        /// </summary>
+        public void ClearHeaders()
+        {
+            if (!response.HasStarted)
+                response.Headers.Clear();
+        }
+
+        /// <summary>
+        /// 清除尚未发出的内容
+        /// </summary>
+        public void ClearContent()
+        {
+            if (!response.HasStarted && response.Body.CanSeek)
+                response.Body.SetLength(0);
+        }
+
+        /// <summary>
+        /// 把已写的内容发出
+        /// </summary>
+        public void Flush()
+        {
+            response.Body.FlushAsync().GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -38,7 +96,19 @@ namespace System.Web
             set => response.Body = value;
         }
 
-        public Stream OutputStream => response.Body;
+        /// <summary>
+        /// 响应输出流；旧版页面同步写入，故允许本请求同步输出
+        /// </summary>
+        public Stream OutputStream
+        {
+            get
+            {
+                var bodyControl = response.HttpContext.Features.Get<IHttpBodyControlFeature>();
+                if (bodyControl != null)
+                    bodyControl.AllowSynchronousIO = true;
+                return response.Body;
+            }
+        }
 
         public Stream Body => response.Body;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Linq.Expressions;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -104,6 +105,39 @@ namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple
         public AssetSelectDataSource(BaseInfoSelecterParams par)
         {
             queryParams = par;
+        }
+
+        protected override DataTable DoQuery()
+        {
+            //类型对应的表和列：t 资产类别、c 变动方式、s 使用状态、d 存放地点、a 固定资产
+            string table, columns = "Id,UserCode,FullName";
+            switch (queryParams.Type)
+            {
+                case "t":
+                    table = "Ac_Bas_Asset_Class";
+                    columns += ",Unit,DepreciationType,UsageMonth,ResidualsRate";
+                    break;
+                case "c":
+                    table = "Ac_Bas_Asset_Change_Type";
+                    columns += ",ChangeType";
+                    break;
+                case "s":
+                    table = "Ac_Bas_Asset_State";
+                    break;
+                case "d":
+                    table = "Ac_Bas_Asset_Address";
+                    break;
+                case "a":
+                    table = "Ac_Bas_Asset_Index";
+                    columns += ",Standards,Unit,Location";
+                    break;
+                default:
+                    CustomError.Check($"未知的资产选择类型【{queryParams.Type}】");
+                    return null;
+            }
+
+            string queryText = $"SELECT {columns} FROM {table} {(queryParams.Text.IsNullOrEmpty() ? string.Empty : " WHERE UserCode LIKE @text OR FullName LIKE @text ")} ORDER BY UserCode";
+            return DbManger.Ado.GetDataTable(queryText, new { text = "%" + queryParams.Text + "%" });
         }
     }
 }

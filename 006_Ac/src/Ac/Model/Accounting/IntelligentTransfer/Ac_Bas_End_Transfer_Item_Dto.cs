@@ -20,5 +20,18 @@ namespace Ac.Model.Accounting.IntelligentTransfer
         public TransferTypeEnum TransferType { get; set; }
         public decimal TransferRatio { get; set; }
         public string Comment { get; set; }
+        public int Sid { get; set; }
+        /// <summary>
+        /// 会计科目全名
+        /// </summary>
+        public string FullName { get; set; }
+        /// <summary>
+        /// Text of the grid's formula link ("设置" when the row is carried over by formula).
+        /// </summary>
+        public string SetFormula { get; set; }
+        /// <summary>
+        /// The page's key joining a row to its formulas before the row has an Id.
+        /// </summary>
+        public string RowGuid { get; set; }
     }
 }
