@@ -57,7 +57,24 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 业务单据生成凭证 (the relation rows the bill-import queries read with SourceType = 1)
         /// </summary>
-        ERP推单 = 1
+        ERP推单 = 1,
+
+        /// <summary>
+        /// 资产单据生成凭证: the asset bills' vouchers and relations (SourceType = 5 in the
+        /// asset entry/decrease list SQL and in AssetChangeEditService)
+        /// </summary>
+        AssetImpairment = 5,
+
+        /// <summary>
+        /// 计提折旧生成凭证 (VoucherService refuses to discard SourceType 6, the generated
+        /// depreciation vouchers)
+        /// </summary>
+        Assets = 6,
+
+        /// <summary>
+        /// 期末调汇生成凭证; numbers not shown by the project (0-3, 5, 6, 10 and 20 are taken)
+        /// </summary>
+        FinanceRateAdjust = 21
     }
 
     [Serializable]
@@ -132,6 +149,7 @@ namespace Ac.Model.Enum.Bill
         /// 资产转换单（资产类型发生转换：增加 减少 原值变化  折旧变化  调出地点 责任人 明细账(房产)转其他账 折旧提取方式变化）
         /// </summary>
         AssetChangeBill = 6650,
+        AssetChange = 6650,
         /// <summary>
         /// 现金银行账模块
         /// </summary>
@@ -153,6 +171,10 @@ namespace Ac.Model.Enum.Bill
         /// 银行存款余额调节表查询
         /// </summary>
         CashierBankBalanceTablel = 7040,
+        /// <summary>
+        /// 出纳日记账 (the source type of vouchers made from journal entries); numbers not shown by the project
+        /// </summary>
+        出纳日记账 = 7050,
 
 
     }
@@ -181,7 +203,20 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 转账
         /// </summary>
-        Turn = 4
+        Turn = 4,
+
+        /// <summary>
+        /// The names the asset services give the vouchers they make: the voucher word 记, the
+        /// default of VocherNoCodeDto.Type.
+        /// </summary>
+        Normal = Remember,
+        Credit = Remember,
+        Original = Remember,
+
+        /// <summary>
+        /// 结转损益: the carry-forward voucher of the month-end close, a transfer (转) voucher
+        /// </summary>
+        结转损益 = Turn
     }
 
     /// <summary>
