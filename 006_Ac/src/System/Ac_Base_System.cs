@@ -73,6 +73,10 @@ namespace System
         GetBasTrader = Btype,
         GetBasStorehouse = Dtype,
         GetBasAccount = Atype,
+        /// <summary>
+        /// The counterparty (客商, Bid) of bank statement rows.
+        /// </summary>
+        UserS = Btype,
     }
      
     /// <summary>
