@@ -77,6 +77,10 @@ namespace System
         /// The counterparty (客商, Bid) of bank statement rows.
         /// </summary>
         UserS = Btype,
+        /// <summary>
+        /// The counterparty (客商, Bid) of cashier journal rows.
+        /// </summary>
+        Batch = Btype,
     }
      
     /// <summary>
