@@ -81,6 +81,14 @@ namespace System
         /// The counterparty (客商, Bid) of cashier journal rows.
         /// </summary>
         Batch = Btype,
+        /// <summary>
+        /// The account (Aid) and counterparty (Bid) of bank reconciliation rows, and the staff
+        /// (Eid) and counterparty of cashier check rows.
+        /// </summary>
+        Subject = Atype,
+        Billsowner = Btype,
+        Empl = Etype,
+        Business = Btype,
     }
      
     /// <summary>
