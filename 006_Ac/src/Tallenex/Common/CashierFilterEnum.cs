@@ -49,6 +49,11 @@ namespace Tallenex.Common.Cashier.Enum
         /// 调整: the entries the vouchers made (stored sources 2 and 3). It stands beside the stored
         /// sources 1, 2, 3, 6 and 7 that the journal code writes; numbers not shown by the project
         /// </summary>
-        Adjust = 8
+        Adjust = 8,
+        /// <summary>
+        /// 银行对账单生成: the stored source of journal entries made from bank statement rows;
+        /// numbers not shown by the project
+        /// </summary>
+        AccountBill = 9
     }
 }
