@@ -89,6 +89,15 @@ namespace System
         Billsowner = Btype,
         Empl = Etype,
         Business = Btype,
+
+        /// <summary>
+        /// The names the asset services pass: the use state, the asset card (code and name), and
+        /// the depreciation allocation account (an Ac_Bas_Account id).
+        /// </summary>
+        AssetState = AssetUseState,
+        AssetCode = AssetInfo,
+        AssetAllocation = Atype,
+        Allocation = Atype,
     }
      
     /// <summary>
