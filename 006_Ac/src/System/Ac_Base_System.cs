@@ -98,6 +98,12 @@ namespace System
         AssetCode = AssetInfo,
         AssetAllocation = Atype,
         Allocation = Atype,
+
+        /// <summary>
+        /// 品牌: the brand (Brid) of the auxiliary reports; names found through no service yet.
+        /// </summary>
+        // numbers not shown by the project
+        PP = 36,
     }
      
     /// <summary>

@@ -22,7 +22,19 @@ namespace Ac.Model.Enum.Report
         LoanTotal = 6,
         IniTotal = 7,
         IniBorrowTotal = 8,
-        IniLoanTotal = 9
+        IniLoanTotal = 9,
+        /// <summary>
+        /// The cash flow names: 期初余额 is 7, the accumulated debit and credit of an account in
+        /// the column's range are 5 and 6.
+        /// </summary>
+        期初余额 = IniTotal,
+        科目累计借方 = BorrowTotal,
+        科目累计贷方 = LoanTotal,
+        // numbers not shown by the project
+        本月借方 = 10,
+        本月贷方 = 11,
+        本月借方绝对值 = 12,
+        本月贷方绝对值 = 13
     }
 
     /// <summary>
@@ -61,5 +73,15 @@ namespace Ac.Model.Enum.Report
         /// 本年累计
         /// </summary>
         CurrentYearTotal = 3,
+
+        /// <summary>
+        /// The names the cash flow services use for the same columns.
+        /// </summary>
+        本期 = CurrentPeriodTotal,
+        本期金额 = CurrentPeriodTotal,
+        上期 = LastPeriodTotal,
+        上期金额 = LastPeriodTotal,
+        本年 = CurrentYearTotal,
+        本年金额 = CurrentYearTotal,
     }
 }

@@ -16,6 +16,13 @@ namespace Ac.Model.Enum.Report
         /// 乘
         /// </summary>
         Multiplication = 1,
+        /// <summary>
+        /// 加: the formula lines add on 1 and subtract on any other value (the transfer
+        /// formulas compare Operator == 1), under the names the report services use.
+        /// </summary>
+        Add = 1,
+        Addition = 1,
+        加法 = 1,
     } 
 
     /// <summary>
@@ -39,7 +46,27 @@ namespace Ac.Model.Enum.Report
         /// <summary>
         /// 表达式法
         /// </summary>
-        Project = 3  
+        Project = 3,
+        /// <summary>
+        /// The names the report services and edit pages use: no value (manual entry), the
+        /// account formula lines, the cell formula text, and the cash flow project lines.
+        /// 追加 and 优化 are the two kinds of formula lines the cash flow edit saves.
+        /// </summary>
+        无 = None,
+        空值 = None,
+        手工录入 = None,
+        无计算 = None,
+        公式 = Atype,
+        Common = Atype,
+        科目计算 = Atype,
+        追加 = Atype,
+        常量 = Cells,
+        Express = Cells,
+        键值计算 = Cells,
+        表格计算 = Cells,
+        覆盖 = Cells,
+        其他计算 = Project,
+        优化 = Project
     }
 
     /// <summary>
@@ -57,7 +84,17 @@ namespace Ac.Model.Enum.Report
         BorrowTotal = 1,
         LoanTotal = 2,
         CheckBorrowTotal=3,
-        CheckLoanTotal = 4
+        CheckLoanTotal = 4,
+        /// <summary>
+        /// The names the statement services use: 0 the net balance (净额/余额), 1 the debit
+        /// side, 3 and 4 the debit and credit sums of the auxiliary groups (辅助核算借方/贷方余额).
+        /// </summary>
+        Value = Total,
+        Both = Total,
+        DebitForward = BorrowTotal,
+        BorrowOnly = BorrowTotal,
+        CheckBeginTotal = CheckBorrowTotal,
+        CheckEndTotal = CheckLoanTotal
     } 
 
     /// <summary>
@@ -210,6 +247,21 @@ namespace Ac.Model.Enum.Report
         /// <summary>
         /// 3外币合计
         /// </summary>
-        CurrencyTotal=3 
+        CurrencyTotal=3,
+        /// <summary>
+        /// The names the ledger services use, by the columns they query: amounts only (本位币,
+        /// 两栏式 is the per-currency amount book), quantities with amounts, and original-currency
+        /// amounts grouped by currency.
+        /// </summary>
+        本位币 = Total,
+        外币 = QtyTotal,
+        Foreign_currency_amount_and_quantity = QtyTotal,
+        数量金额式 = QtyTotal,
+        NumberColumnAmount = QtyTotal,
+        全部 = CurrencyTotal,
+        Multi_currency = CurrencyTotal,
+        多栏式 = CurrencyTotal,
+        两栏式 = CurrencyTotal,
+        OriginalCurrenceyMoney = CurrencyTotal
     }
 }

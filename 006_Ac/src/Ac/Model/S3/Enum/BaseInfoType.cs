@@ -21,7 +21,20 @@ namespace Ac.Model.S3.Enum
         /// <summary>
         /// 部门: the department filter of the asset lists (Did columns)
         /// </summary>
-        Department = Dtype
+        Department = Dtype,
+        /// <summary>
+        /// The names the ledger services pass for the voucher item columns: Bid the trading
+        /// unit, Pid the product, Did the department, Eid the employee.
+        /// </summary>
+        Ac_Cus = Btype,
+        供应商客户 = Btype,
+        业务伙伴 = Btype,
+        Ac_Pro = Ptype,
+        项目 = Ptype,
+        Ac_Dep = Dtype,
+        部门 = Dtype,
+        Ac_EmpId = Etype,
+        员工 = Etype
     }
 
     /// <summary>
