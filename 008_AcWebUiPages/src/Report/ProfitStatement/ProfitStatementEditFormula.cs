@@ -87,7 +87,7 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
             //2.取数规则，为公式设置时，对公式赋值
             Context["CellDataSource"] = null;
 
-            if (formulaType == ReportFormulaType.Project)//取数规则为公式类型
+            if (formulaType == ReportFormulaType.Cells)//取数规则为公式类型
             {
                 string parName = string.Empty;
                 switch (columnType)
