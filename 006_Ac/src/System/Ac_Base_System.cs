@@ -88,6 +88,29 @@ namespace System
         /// IntelligentTransferList and the default of PeriodService.CurrentPeriod)
         /// </summary>
         Sob_Ac = 2,
+
+        /// <summary>
+        /// The counterparty (客商, Bid) of bank statement rows.
+        /// </summary>
+        UserS = Btype,
+        /// <summary>
+        /// The counterparty (客商, Bid) of cashier journal rows.
+        /// </summary>
+        Batch = Btype,
+        /// <summary>
+        /// The account (Aid) and counterparty (Bid) of bank reconciliation rows, and the staff
+        /// (Eid) and counterparty of cashier check rows.
+        /// </summary>
+        Subject = Atype,
+        Billsowner = Btype,
+        Empl = Etype,
+        Business = Btype,
+
+        /// <summary>
+        /// 品牌: the brand (Brid) of the auxiliary reports; names found through no service yet.
+        /// </summary>
+        // numbers not shown by the project
+        PP = 36,
     }
      
     /// <summary>
@@ -134,7 +157,9 @@ namespace System
         ZCZJD = 4194304,
         Cashier6 = 8388608,
         报表列表 = 16777216,
-        data = 33554432
+        data = 33554432,
+        // numbers not shown by the project
+        AccountingRulesMaintenance = 67108864
     }
 
     /// <summary>

@@ -58,6 +58,10 @@ namespace Ac.Model.Enum.Asset
         工作量法 = Production,
         Workload = Production,
         WorkforceLife = Production,
-        Manual = ManualDepreciation
+        Manual = ManualDepreciation,
+        // numbers not shown by the project
+        onceSince = 8,
+        byXXIX = 9,
+        intactCapital = 10
     }
 }
