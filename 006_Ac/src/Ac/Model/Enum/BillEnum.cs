@@ -126,6 +126,11 @@ namespace Ac.Model.Enum.Bill
         销售退货单 = 45,
 
         /// <summary>
+        /// 付款单 (the ERP's bill code 66, which the business-bill import page checks)
+        /// </summary>
+        GatheringBill = 66,
+
+        /// <summary>
         /// 库存调整: no bill code for it is found in the project; 9000 is taken by no ERP bill.
         /// </summary>
         库存调整 = 9000,

@@ -83,6 +83,13 @@ namespace Ac.Model.Enum.Voucher
         按业务类型汇总 = 11,
         将所有项合并为一条分录 = 12,
         按客户汇总 = 13,
-        按供应商汇总 = 14
+        按供应商汇总 = 14,
+        /// <summary>
+        /// The names the batch import gives the three modes it refuses for pay bills, as the
+        /// import page refuses 将所有项合并为一条分录, 按客户汇总 and 按供应商汇总
+        /// </summary>
+        SummaryCase = 将所有项合并为一条分录,
+        SummarySettleUnit = 按客户汇总,
+        SummarySettle = 按供应商汇总
     }
 }
