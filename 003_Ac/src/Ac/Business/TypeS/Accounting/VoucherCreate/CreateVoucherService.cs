@@ -33,7 +33,12 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
 
         protected List<Ac_Bill_Voucher_Item_Db> itemModel;
 
-        protected int errorCount;
+        public int errorCount;
+
+        /// <summary>
+        /// 生成成功的单据数: the bills of the last call less the failed ones
+        /// </summary>
+        public int successCount => (billNumberIds?.Length ?? 0) - errorCount;
 
         public ObjResult<List<string>> CreateVouchers(int billType, VoucherSummaryType summaryType, long[] billNumberId, bool isPreview)
         {
