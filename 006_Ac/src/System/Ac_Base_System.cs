@@ -107,6 +107,15 @@ namespace System
         Business = Btype,
 
         /// <summary>
+        /// The lookups VoucherBusinessBillListService passes for the bill columns: BID the trading
+        /// unit, DID the department, woutid the workshop, otherinouttype the in/out kind.
+        /// </summary>
+        供应商 = Btype,
+        单据用户 = Dtype,
+        仓管员 = Workshop,
+        分店 = OtherInOutType,
+
+        /// <summary>
         /// 品牌: the brand (Brid) of the auxiliary reports; names found through no service yet.
         /// </summary>
         // numbers not shown by the project

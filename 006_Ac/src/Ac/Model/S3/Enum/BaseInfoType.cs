@@ -67,5 +67,15 @@ namespace Ac.Model.S3.Enum
         WorkShop,
         // 其他出入库
         OtherInOutType,
+
+        /// <summary>
+        /// The names VoucherBusinessBillListService gives the columns it fills: BID the trading
+        /// unit, EID the employee, DID the department, the workshop and the other in/out type.
+        /// </summary>
+        供应商 = Btype,
+        操作人 = Etype,
+        制单人 = Dtype,
+        部门 = WorkShop,
+        资源 = OtherInOutType,
     }
 }
