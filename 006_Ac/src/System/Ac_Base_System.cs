@@ -116,6 +116,12 @@ namespace System
         分店 = OtherInOutType,
 
         /// <summary>
+        /// The products (Pid) and business kinds of the business-bill import lists
+        /// </summary>
+        Items = Ptype,
+        BusinessCategory = OtherInOutType,
+
+        /// <summary>
         /// 品牌: the brand (Brid) of the auxiliary reports; names found through no service yet.
         /// </summary>
         // numbers not shown by the project

@@ -46,6 +46,19 @@ namespace Ac.Model.Enum.Voucher
         /// <summary>
         /// 2048其他入库单位
         /// </summary>
-        InBtype = 2048
+        InBtype = 2048,
+
+        /// <summary>
+        /// The names the business-bill import gives the same flags, by their numbers
+        /// </summary>
+        PermissionType2 = DealBtype,
+        PermissionType4 = Btype,
+        PermissionType8 = WwDealBtype,
+        PermissionType16 = WwBtype,
+        PermissionType128 = KOut,
+        PermissionType256 = KIn,
+        PermissionType512 = KPrice,
+        PermissionType1024 = OutBtype,
+        PermissionType2048 = InBtype
     }
 }

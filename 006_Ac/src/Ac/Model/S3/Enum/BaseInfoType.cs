@@ -77,5 +77,21 @@ namespace Ac.Model.S3.Enum
         制单人 = Dtype,
         部门 = WorkShop,
         资源 = OtherInOutType,
+
+        /// <summary>
+        /// The names BusinessBillVoucherImportService gives the head columns: DealBID the dealing
+        /// unit, EID, KOutID, KInID, the price adjustment's KID, DID and the business kind.
+        /// </summary>
+        Dealer = DealType,
+        Emp = Etype,
+        Wh = KtypeOut,
+        InWh = KtypeIn,
+        Kid = KtypePrice,
+        Dep = Dtype,
+        BusinessType = OtherInOutType,
+        // numbers not shown by the project (the subcontractor and its storehouse, which the
+        // head name lookup leaves as they are)
+        Subcontracting = 13,
+        SubcontractingWh = 14,
     }
 }
