@@ -77,7 +77,13 @@ namespace Ac.Model.Enum.Bill
         Draft = 0,
         Error = 1,
         Discard = 2,
-        Book = 3
+        Book = 3,
+
+        /// <summary>
+        /// The states the journal's voucher audit step leaves out; numbers not shown by the project
+        /// </summary>
+        CancelSigned = 4,
+        CancelAudit = 5
     }
 
  
@@ -107,6 +113,13 @@ namespace Ac.Model.Enum.Bill
         /// 库存调整: no bill code for it is found in the project; 9000 is taken by no ERP bill.
         /// </summary>
         库存调整 = 9000,
+
+        /// <summary>
+        /// 出纳日记账: also the byte source type of vouchers made from journal entries, so it stays
+        /// below 256 and off the voucher source types the code writes (0-4, 6, 8, 10, 11, 20);
+        /// numbers not shown by the project
+        /// </summary>
+        出纳日记账 = 5,
 
 
  
@@ -153,10 +166,6 @@ namespace Ac.Model.Enum.Bill
         /// 银行存款余额调节表查询
         /// </summary>
         CashierBankBalanceTablel = 7040,
-        /// <summary>
-        /// 出纳日记账 (the source type of vouchers made from journal entries); numbers not shown by the project
-        /// </summary>
-        出纳日记账 = 7050,
 
 
     }
