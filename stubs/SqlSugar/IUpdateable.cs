@@ -14,6 +14,7 @@ namespace SqlSugar
         IUpdateable<T> SetColumns(Expression<Func<T, object>> column, object value);
         IUpdateable<T> SetColumnsIF(bool isUpdate, Expression<Func<T, T>> columns);
         IUpdateable<T> Where(Expression<Func<T, bool>> expression);
+        IUpdateable<T> WhereIF(bool isWhere, Expression<Func<T, bool>> expression);
         IUpdateable<T> Where(string whereSql, object parameters = null);
         int ExecuteCommand();
         bool ExecuteCommandHasChange();

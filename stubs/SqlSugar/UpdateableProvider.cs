@@ -69,6 +69,7 @@ namespace SqlSugar
         public IUpdateable<T> SetColumnsIF(bool isUpdate, Expression<Func<T, T>> columns) => isUpdate ? SetColumns(columns) : this;
 
         public IUpdateable<T> Where(Expression<Func<T, bool>> expression) { builder.AddWhere(expression); return this; }
+        public IUpdateable<T> WhereIF(bool isWhere, Expression<Func<T, bool>> expression) { if (isWhere) builder.AddWhere(expression); return this; }
 
         public IUpdateable<T> Where(string whereSql, object parameters = null) { builder.AddWhere(whereSql, parameters); return this; }
 
