@@ -26,7 +26,7 @@ namespace Ac.Business.Core.Extension
         /// <param name="basType">类型</param>
         /// <param name="userCodeLambda">userCode赋值对象Lambda</param>
         public static void SetFullName<T, T1, TValue>(this List<T> target, Expression<Func<T, T1>> sourceLambda
-            , Expression<Func<T, TValue>> fullNameLambda, BasType basType, Expression<Func<T, TValue>> userCodeLambda = null)
+            , Expression<Func<T, TValue>> fullNameLambda, BasType basType = BasType.Etype, Expression<Func<T, TValue>> userCodeLambda = null)
         {
             // A null or empty list returns immediately without any lookup.
             if (target == null || target.Any() == false)

@@ -271,5 +271,120 @@ namespace Tallenex.Business.TypeS.BasicSet
                 par.UpYearDateEnd = DbManger.GetFirst<Ac_Bas_Period_Db>(p => p.FYear == annualPar.CashierYear - 1 && p.FMonth == 12).FEndData;
             }
         }
+
+        /// <summary>
+        /// 日记账发生额: the journal's debit and credit totals of each set, account and currency with
+        /// a business date in the range.
+        /// </summary>
+        private List<Ac_Bill_Cashier_Journal_Db> GetBookData(DateTime dateStart, DateTime dateEnd)
+        {
+            return DbManger.Ado.SqlQuery<Ac_Bill_Cashier_Journal_Db>(@"SELECT Sid, Caid, Cid, SUM(BorrowTotal) AS BorrowTotal, SUM(LoanTotal) AS LoanTotal,
+                SUM(BorrowTotalY) AS BorrowTotalY, SUM(LoanTotalY) AS LoanTotalY
+                FROM Ac_Bill_Cashier_Journal WHERE BusinessDate >= @DateStart AND BusinessDate <= @DateEnd GROUP BY Sid, Caid, Cid",
+                new { DateStart = dateStart, DateEnd = dateEnd });
+        }
+
+        /// <summary>
+        /// 银行账户年终处理: the bank statement and journal rows up to DateEnd are deleted by
+        /// Processing, so the statement's movement goes into the bank's opening balance, and the rows
+        /// still unchecked become the year's opening items (statement rows as the bank's items,
+        /// journal rows as the journal's). The opening table is rebuilt from the book opening
+        /// balance, the bank opening balance and the unchecked items, as the reconciliation
+        /// opening page reads it.
+        /// </summary>
+        private bool BankProcessing()
+        {
+            var bankIniList = DbManger.GetList<Ac_Bas_Cashier_Bank_Init_Db>(p => p.Sid == 2);
+            var statementTotals = DbManger.Ado.SqlQuery<Ac_Bill_Cashier_Account_Db>(@"SELECT Sid, Caid, Cid, SUM(BorrowTotal) AS BorrowTotal, SUM(LoanTotal) AS LoanTotal,
+                SUM(BorrowTotalY) AS BorrowTotalY, SUM(LoanTotalY) AS LoanTotalY
+                FROM Ac_Bill_Cashier_Account WHERE BusinessDate <= @DateEnd GROUP BY Sid, Caid, Cid", new { DateEnd = par.DateEnd });
+
+            var statements = DbManger.GetList<Ac_Bill_Cashier_Account_Db>(p => p.BusinessDate <= par.DateEnd && p.AccountCheckState == (int)AccountCheckState.Uncheck);
+            var journals = DbManger.GetList<Ac_Bill_Cashier_Journal_Db>(p => p.BusinessDate <= par.DateEnd && p.AccountCheckState == (int)AccountCheckState.Uncheck);
+            bankIniItemList = statements.Select(p => new Ac_Bas_Cashier_Bank_Init_Item_Db
+            {
+                Id = IdTools.NextId(),
+                CreateDate = createDate,
+                Sid = p.Sid,
+                Caid = p.Caid,
+                Cid = p.Cid,
+                Rate = p.Rate,
+                DataType = (int)CashierBankInitDataType.Bank,
+                BusinessDate = p.BusinessDate,
+                SettlementDate = p.BusinessDate,
+                Comment = p.Comment ?? string.Empty,
+                Eid = p.Eid,
+                SettlementType = p.SettlementType,
+                SettlementNo = p.SettlementNo ?? string.Empty,
+                BorrowTotal = p.BorrowTotal,
+                BorrowTotalY = p.BorrowTotalY,
+                LoanTotal = p.LoanTotal,
+                LoanTotalY = p.LoanTotalY,
+                AccountCheckState = (int)AccountCheckState.Uncheck
+            }).Concat(journals.Select(p => new Ac_Bas_Cashier_Bank_Init_Item_Db
+            {
+                Id = IdTools.NextId(),
+                CreateDate = createDate,
+                Sid = p.Sid,
+                Caid = p.Caid,
+                Cid = p.Cid,
+                Rate = p.Rate,
+                DataType = (int)CashierBankInitDataType.Journal,
+                BusinessDate = p.BusinessDate,
+                SettlementDate = p.SettlementDate ?? p.BusinessDate,
+                Comment = p.Remark ?? string.Empty,
+                Eid = p.Eid,
+                SettlementType = p.SettlementType,
+                SettlementNo = p.SettlementNo ?? string.Empty,
+                BorrowTotal = p.BorrowTotal,
+                BorrowTotalY = p.BorrowTotalY,
+                LoanTotal = p.LoanTotal,
+                LoanTotalY = p.LoanTotalY,
+                AccountCheckState = (int)AccountCheckState.Uncheck
+            })).ToList();
+
+            // The unchecked items that Processing keeps stand beside the new ones.
+            var items = DbManger.GetList<Ac_Bas_Cashier_Bank_Init_Item_Db>(p => p.AccountCheckState == (int)AccountCheckState.Uncheck).Concat(bankIniItemList).ToList();
+            var keys = bankIniList.Select(p => new { p.Sid, p.Caid, p.Cid })
+                .Union(statementTotals.Select(p => new { p.Sid, p.Caid, p.Cid }))
+                .Union(items.Select(p => new { p.Sid, p.Caid, p.Cid }))
+                .Union(bookIniList.Select(p => new { p.Sid, p.Caid, p.Cid }))
+                .ToList();
+            bankIniIndexList = keys.Select(k =>
+            {
+                var old = bankIniList.Where(p => p.Sid == k.Sid && p.Caid == k.Caid && p.Cid == k.Cid).ToList();
+                var statement = statementTotals.Where(p => p.Sid == k.Sid && p.Caid == k.Caid && p.Cid == k.Cid).ToList();
+                var bankItems = items.Where(p => p.Sid == k.Sid && p.Caid == k.Caid && p.Cid == k.Cid && p.DataType == (int)CashierBankInitDataType.Bank).ToList();
+                var journalItems = items.Where(p => p.Sid == k.Sid && p.Caid == k.Caid && p.Cid == k.Cid && p.DataType == (int)CashierBankInitDataType.Journal).ToList();
+                var book = bookIniList.Where(p => p.Sid == k.Sid && p.Caid == k.Caid && p.Cid == k.Cid).ToList();
+                var row = new Ac_Bas_Cashier_Bank_Init_Db
+                {
+                    Id = IdTools.NextId(),
+                    CreateDate = createDate,
+                    Sid = k.Sid,
+                    Caid = k.Caid,
+                    Cid = k.Cid,
+                    Rate = old.Select(p => p.Rate).FirstOrDefault(),
+                    BankIniTotal = old.Sum(p => p.BankIniTotal) + statement.Sum(p => p.LoanTotal - p.BorrowTotal),
+                    BankIniTotalY = old.Sum(p => p.BankIniTotalY) + statement.Sum(p => p.LoanTotalY - p.BorrowTotalY),
+                    // 银行已收企业未收 adds to the book, 银行已付企业未付 takes off.
+                    EnterpriseBorrowTotal = bankItems.Sum(p => p.LoanTotal),
+                    EnterpriseBorrowTotalY = bankItems.Sum(p => p.LoanTotalY),
+                    EnterpriseLoanTotal = bankItems.Sum(p => p.BorrowTotal),
+                    EnterpriseLoanTotalY = bankItems.Sum(p => p.BorrowTotalY),
+                    // 企业已收银行未收 adds to the bank, 企业已付银行未付 takes off.
+                    BankBorrowTotal = journalItems.Sum(p => p.BorrowTotal),
+                    BankBorrowTotalY = journalItems.Sum(p => p.BorrowTotalY),
+                    BankLoanTotal = journalItems.Sum(p => p.LoanTotal),
+                    BankLoanTotalY = journalItems.Sum(p => p.LoanTotalY)
+                };
+                row.EnterpriseAdjustTotal = book.Sum(p => p.IniTotal) + row.EnterpriseBorrowTotal - row.EnterpriseLoanTotal;
+                row.EnterpriseAdjustTotalY = book.Sum(p => p.IniTotalY) + row.EnterpriseBorrowTotalY - row.EnterpriseLoanTotalY;
+                row.BankAdjustTotal = row.BankIniTotal + row.BankBorrowTotal - row.BankLoanTotal;
+                row.BankAdjustTotalY = row.BankIniTotalY + row.BankBorrowTotalY - row.BankLoanTotalY;
+                return row;
+            }).ToList();
+            return true;
+        }
     }
 }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ac.Business.Core.Bill;
 using System.Collections.Concurrent;
+using Ac.Model.Enum.Voucher;
 
 namespace Ac.Business.TypeS.Cashier.Business
 {
@@ -209,6 +210,20 @@ namespace Ac.Business.TypeS.Cashier.Business
                 AutoCreateVoucher(list);
             });
             return new ObjResult<bool>(true);
+        }
+
+        /// <summary>
+        /// 日记账自动生成凭证: the entries marked for a voucher, with an account and no voucher yet,
+        /// each made into its own voucher.
+        /// </summary>
+        private void AutoCreateVoucher(List<Ac_Bill_Cashier_Journal_Db> list)
+        {
+            var ids = list.Where(p => p.IsCreateVoucher == 1 && p.VoucherId == 0 && p.Aid > 0).Select(p => p.Id).ToArray();
+            if (ids.Length == 0)
+            {
+                return;
+            }
+            new JournalBatchCreateVoucherService().JournalBatchCreateVoucher(ids, JournalCreateVoucherSummaryType.按单生成);
         }
     }
 }

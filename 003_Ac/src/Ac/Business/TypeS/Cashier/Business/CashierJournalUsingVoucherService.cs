@@ -10,11 +10,68 @@ using Ac.Model.Enum.Bill;
 using Models;
 using Ac.Core.Cache;
 using Ac.Business.Core.Bill;
+using Ac.Business.Core.Extension;
+using Ac.Model.Cashier;
+using SqlSugar;
 
 namespace Ac.Business.TypeS.Cashier.Business
 {
     public class CashierJournalUsingVoucherService : ICashierJournalUsingVoucherService
     {
+        /// <summary>
+        /// 凭证列表: the voucher lines on the accounts of the chosen cashier accounts in the date
+        /// range. VoucherState, as the journal's link state of the join page (0 未关联, 1 已关联), keeps
+        /// the lines whose voucher the cashier account's journal has not yet taken, or has; any
+        /// other value keeps all.
+        /// </summary>
+        public List<CashierJournalUsingVoucherListDto> GetList(CashierJournalUsingVoucherQueryParams par)
+        {
+            var caids = par.Caids ?? new long[0];
+            var list = DbManger
+                .BizDb
+                .Queryable<Ac_Bill_Voucher_Index_Db, Ac_Bill_Voucher_Item_Db, Ac_Bas_Cashier_Account_Db>((index, item, cashier) =>
+                    new JoinQueryInfos(JoinType.Inner, index.Id == item.Mid, JoinType.Inner, item.Aid == cashier.Aid && cashier.IsStop == false))
+                .Where((index, item, cashier) => index.BillDate >= par.DateStart && index.BillDate <= par.DateEnd && index.BillState != BillState.Discard)
+                .WhereIF(caids.Length > 0, (index, item, cashier) => caids.Contains(cashier.Id))
+                .Select((index, item, cashier) => new CashierJournalUsingVoucherListDto
+                {
+                    VoucherId = index.Id,
+                    VoucherItemId = item.Id,
+                    BillDate = index.BillDate,
+                    VoucherNo = index.VoucherNo,
+                    Type = index.Type,
+                    Aid = item.Aid,
+                    Cid = item.Cid,
+                    Rate = item.Rate,
+                    BorrowTotal = item.BorrowTotal,
+                    LoanTotal = item.LoanTotal,
+                    Total = item.Total,
+                    Eid = item.Eid,
+                    Bid = item.Bid,
+                    Did = item.Did,
+                    Comment = item.Comment,
+                    Sid = cashier.Sid,
+                    Caid = cashier.Id,
+                    Acfullname = cashier.FullName
+                }).ToList();
+            if (list.Count == 0) return list;
+            if (par.VoucherState == 0 || par.VoucherState == 1)
+            {
+                var voucherIds = list.Select(p => p.VoucherId).Distinct().ToArray();
+                var used = new HashSet<string>(DbManger.Queryable<Ac_Bill_Cashier_Journal_Db>().Where(p => voucherIds.Contains(p.VoucherId))
+                    .Select(p => new Ac_Bill_Cashier_Journal_Db { VoucherId = p.VoucherId, Caid = p.Caid }).ToList()
+                    .Select(p => $"{p.VoucherId}_{p.Caid}"));
+                list = list.Where(p => used.Contains($"{p.VoucherId}_{p.Caid}") == (par.VoucherState == 1)).ToList();
+            }
+            string[] voucherType = { "", "记", "收", "付", "转" };
+            list.ForEach(x => x.VoucherNoStr = $"{voucherType[(int)x.Type]}_{x.VoucherNo}");
+            list.SetFullName(p => p.Aid, p => p.Afullname, BasType.Atype);
+            list.SetFullName(p => p.Bid, p => p.Bfullname, BasType.Btype);
+            list.SetFullName(p => p.Did, p => p.Dfullname, BasType.Dtype);
+            list.SetFullName(p => p.Eid, p => p.Efullname, BasType.Etype);
+            return list.OrderBy(p => p.BillDate).ThenBy(p => p.VoucherNo).ToList();
+        }
+
         /// <summary>
         /// 凭证转出纳日记账
         /// </summary>
@@ -126,7 +183,7 @@ namespace Ac.Business.TypeS.Cashier.Business
         /// <returns></returns>
         public ObjResult<bool> SignatureProcessing(long voucherId, VoucherOperation signState)
         {
-            if (signState == VoucherOperation.VoucherAudit)
+            if (signState == VoucherOperation.Sign)
             {
                 if (!CacheFinancialParameterSetting.Data.VoucherAutoDiary) return new ObjResult<bool>();
                 // Skips vouchers that already have journal rows, so repeated audits create no
@@ -136,7 +193,7 @@ namespace Ac.Business.TypeS.Cashier.Business
                 .BizDb
                 .Queryable<Ac_Bill_Voucher_Index_Db, Ac_Bill_Voucher_Item_Db, Ac_Bas_Cashier_Account_Db>((index, item, cashier) =>
                     new JoinQueryInfos(JoinType.Inner, index.Id == item.Mid, JoinType.Inner, item.Aid == cashier.Aid && cashier.IsStop == false))
-                 .Where((index, item, cashier) => index.Id == voucherId && BillState.CancelSigned != index.BillState && BillState.CancelAudit != index.BillState && index.RedState == RedState.Normal)
+                 .Where((index, item, cashier) => index.Id == voucherId && BillState.CancelSigned != index.BillState && BillState.CancelAudit != index.BillState && index.RedState == BillRedState.None)
                 .Where((index, item, cashier) => index.BillDate >= PeriodService.CurrentCashierStartDate())
                  .Select((index, item, cashier) => new CashierJournalUsingVoucherListDto
                  {
@@ -166,7 +223,7 @@ namespace Ac.Business.TypeS.Cashier.Business
                 return UsingVoucherItem(model);
             }
 
-            if (signState == VoucherOperation.VoucherUnaudit)
+            if (signState == VoucherOperation.SignCancel)
             {
                 //签字取消，删除出纳日记账数据
                 if (!CacheFinancialParameterSetting.Data.VoucherCancelSignDeleteCashierDiary) return new ObjResult<bool>();

@@ -73,7 +73,7 @@ namespace Ac.Business.TypeS.Cashier.Business
             // date and period for each group.
             voucherIndex = new Ac_Bill_Voucher_Index_Db()
             {
-                Type = BillVoucherType.记账凭证,
+                Type = BillVoucherType.Remember,
                 Comment = "出纳日记账生成",
                 SourceType = (byte)BillType.出纳日记账,
                 CreateDate = DateTime.Now,

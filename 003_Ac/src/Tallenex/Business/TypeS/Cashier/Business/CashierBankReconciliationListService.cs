@@ -100,7 +100,7 @@ namespace Tallenex.Business.TypeS.Cashier.Business
                 // VoucherNo at 0 or less, so both get no VoucherNoStr.
                 if (x.VoucherNo > 0)
                 {
-                    x.VoucherNoStr = $"{VoucherType[x.VoucherType]}_{x.VoucherNo}";
+                    x.VoucherNoStr = $"{VoucherType[(int)x.VoucherType]}_{x.VoucherNo}";
                 }
 
                 if (x.AccountCheckDate != null)

@@ -159,5 +159,92 @@ namespace Tallenex.Business.TypeS.Cashier.Report
                     BankTotalAdjust = group.Sum(p => p.BookTotal + p.DifferenceTotal)
                 }).ToList();
         }
+
+        /// <summary>
+        /// The query's parameters: the cut-off date, the currency, and one parameter a listed account.
+        /// With Cid 9999 every currency counts in local amounts, else the currency's own amounts (the
+        /// Y columns), as the balance table item page reads them.
+        /// </summary>
+        private Dictionary<string, object> QueryParameters(out string caidIn, out string cidWhere, out string y)
+        {
+            var pars = new Dictionary<string, object> { { "DateEnd", requestParameters.DateStart }, { "Cid", requestParameters.Cid } };
+            for (int i = 0; i < caidArray.Length; i++)
+            {
+                pars["Caid" + i] = caidArray[i];
+            }
+            caidIn = string.Join(",", caidArray.Select((p, i) => "@Caid" + i));
+            cidWhere = requestParameters.Cid == 9999 ? string.Empty : " AND Cid = @Cid";
+            y = requestParameters.Cid == 9999 ? string.Empty : "Y";
+            return pars;
+        }
+
+        /// <summary>
+        /// 企业银行存款出纳余额: the account's opening balance and its journal up to the cut-off date.
+        /// </summary>
+        private List<BankBalanceTableDto> GetJournalData()
+        {
+            var pars = QueryParameters(out string caidIn, out string cidWhere, out string y);
+            string sql = $@"SELECT Caid, SUM(Total) AS BookTotal FROM (
+                SELECT Caid, IniTotal{y} AS Total FROM Ac_Bas_Cashier_Account_Init WHERE Caid IN ({caidIn}){cidWhere}
+                UNION ALL
+                SELECT Caid, BorrowTotal{y} - LoanTotal{y} AS Total FROM Ac_Bill_Cashier_Journal WHERE Caid IN ({caidIn}){cidWhere} AND BusinessDate <= @DateEnd
+                ) t GROUP BY Caid";
+            return Ado.SqlQuery<BankBalanceTableDto>(sql, pars);
+        }
+
+        /// <summary>
+        /// 银行对账单余额: the bank's opening balance and its statement up to the cut-off date.
+        /// </summary>
+        private List<BankBalanceTableDto> GetBankData()
+        {
+            var pars = QueryParameters(out string caidIn, out string cidWhere, out string y);
+            string sql = $@"SELECT Caid, SUM(Total) AS BankTotal FROM (
+                SELECT Caid, BankIniTotal{y} AS Total FROM Ac_Bas_Cashier_Bank_Init WHERE Caid IN ({caidIn}){cidWhere}
+                UNION ALL
+                SELECT Caid, LoanTotal{y} - BorrowTotal{y} AS Total FROM Ac_Bill_Cashier_Account WHERE Caid IN ({caidIn}){cidWhere} AND BusinessDate <= @DateEnd
+                ) t GROUP BY Caid";
+            return Ado.SqlQuery<BankBalanceTableDto>(sql, pars);
+        }
+
+        /// <summary>
+        /// 银行对账单未达项 up to the cut-off date (checked ones with isCheck): the bank's receipts the
+        /// book lacks (BankTotal, added) and its payments (DifferenceTotal, taken off).
+        /// </summary>
+        private List<BankBalanceTableDto> GetBankBillData(bool isCheck)
+        {
+            var pars = QueryParameters(out string caidIn, out string cidWhere, out string y);
+            string sql = $@"SELECT Caid, SUM(LoanTotal{y}) AS BankTotal, -SUM(BorrowTotal{y}) AS DifferenceTotal FROM Ac_Bill_Cashier_Account
+                WHERE Caid IN ({caidIn}){cidWhere} AND BusinessDate <= @DateEnd AND AccountCheckState {(isCheck ? ">" : "=")} {(int)AccountCheckState.Uncheck} GROUP BY Caid";
+            return Ado.SqlQuery<BankBalanceTableDto>(sql, pars);
+        }
+
+        /// <summary>
+        /// 日记账未达项 up to the cut-off date (checked ones with isCheck): the book's receipts the
+        /// bank lacks (BookTotal, added) and its payments (DifferenceTotal, taken off).
+        /// </summary>
+        private List<BankBalanceTableDto> GetJournalBillData(bool isCheck)
+        {
+            var pars = QueryParameters(out string caidIn, out string cidWhere, out string y);
+            string sql = $@"SELECT Caid, SUM(BorrowTotal{y}) AS BookTotal, -SUM(LoanTotal{y}) AS DifferenceTotal FROM Ac_Bill_Cashier_Journal
+                WHERE Caid IN ({caidIn}){cidWhere} AND BusinessDate <= @DateEnd AND AccountCheckState {(isCheck ? ">" : "=")} {(int)AccountCheckState.Uncheck} GROUP BY Caid";
+            return Ado.SqlQuery<BankBalanceTableDto>(sql, pars);
+        }
+
+        /// <summary>
+        /// 年初未达项 settled by the cut-off date: the bank's items (isJournal false) adjust the book
+        /// as the statement rows do, the journal's items (isJournal true) adjust the bank as the
+        /// journal rows do.
+        /// </summary>
+        private List<BankBalanceTableDto> GetBankIniData(bool isJournal)
+        {
+            var pars = QueryParameters(out string caidIn, out string cidWhere, out string y);
+            pars["DataType"] = (int)(isJournal ? CashierBankInitDataType.Journal : CashierBankInitDataType.Bank);
+            string totals = isJournal
+                ? $"SUM(BorrowTotal{y}) AS BookTotal, -SUM(LoanTotal{y}) AS DifferenceTotal"
+                : $"SUM(LoanTotal{y}) AS BankTotal, -SUM(BorrowTotal{y}) AS DifferenceTotal";
+            string sql = $@"SELECT Caid, {totals} FROM Ac_Bas_Cashier_Bank_Init_Item
+                WHERE Caid IN ({caidIn}){cidWhere} AND DataType = @DataType AND SettlementDate <= @DateEnd GROUP BY Caid";
+            return Ado.SqlQuery<BankBalanceTableDto>(sql, pars);
+        }
     }
 }
