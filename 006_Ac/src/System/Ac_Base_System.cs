@@ -73,6 +73,22 @@ namespace System
         GetBasTrader = Btype,
         GetBasStorehouse = Dtype,
         GetBasAccount = Atype,
+
+        /// <summary>
+        /// The names the asset services pass: the use state, the asset card (code and name), and
+        /// the depreciation allocation account (an Ac_Bas_Account id).
+        /// </summary>
+        AssetState = AssetUseState,
+        AssetCode = AssetInfo,
+        AssetAllocation = Atype,
+        Allocation = Atype,
+
+        /// <summary>
+        /// 总账套账: the accounting book's account-set id (Sid 2 in the transfer list SQL of
+        /// IntelligentTransferList and the default of PeriodService.CurrentPeriod)
+        /// </summary>
+        Sob_Ac = 2,
+
         /// <summary>
         /// The counterparty (客商, Bid) of bank statement rows.
         /// </summary>
@@ -89,6 +105,12 @@ namespace System
         Billsowner = Btype,
         Empl = Etype,
         Business = Btype,
+
+        /// <summary>
+        /// 品牌: the brand (Brid) of the auxiliary reports; names found through no service yet.
+        /// </summary>
+        // numbers not shown by the project
+        PP = 36,
     }
      
     /// <summary>
@@ -135,7 +157,9 @@ namespace System
         ZCZJD = 4194304,
         Cashier6 = 8388608,
         报表列表 = 16777216,
-        data = 33554432
+        data = 33554432,
+        // numbers not shown by the project
+        AccountingRulesMaintenance = 67108864
     }
 
     /// <summary>
