@@ -54,6 +54,12 @@ namespace Ac.Model.Enum.Asset
         在用 = Initialization,
         Normal = Initialization,
         已审批 = Recorded,
-        Inventory = Recorded
+        Inventory = Recorded,
+        /// <summary>
+        /// The states the asset import gives: a card imported at opening (正常) is 1, one found by
+        /// inventory while the ledger is open (折旧中) is 3, as the decrease list restores them.
+        /// </summary>
+        正常 = Initialization,
+        折旧中 = Recorded
     }
 }
