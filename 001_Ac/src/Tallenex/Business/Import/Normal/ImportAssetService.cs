@@ -116,7 +116,7 @@ namespace Tallenex.Business.Import.Normal
                 // open, and then its initial impairment provision is reset to 0.
                 case ExcelImportType.AssetInventory:
                     {
-                        dto.AssetState = Core.Bill.PeriodService.IsAccountOpening(0) ? AssetStateType.折旧中 : AssetStateType.正常;
+                        dto.AssetState = Ac.Business.Core.Bill.PeriodService.IsAccountOpening(0) ? AssetStateType.折旧中 : AssetStateType.正常;
                         dto.DataSources = 2;
                         dto.IniImpairmentProvision = dto.AssetState == AssetStateType.折旧中 ? 0 : dto.IniImpairmentProvision;
                     }
@@ -124,35 +124,35 @@ namespace Tallenex.Business.Import.Normal
             }
             // The workload method ignores month figures and every other method ignores workload
             // figures, so the unused pair is zeroed before the cross checks.
-            if (dto.DepreciationType == DepreciationType.工作量法)
+            if (dto.DepreciationType == DepreciationType.Production)
             {
                 dto.IniComputeMonth = 0;
                 dto.UsageMonth = 0;
             }
-            if (dto.DepreciationType != DepreciationType.工作量法)
+            if (dto.DepreciationType != DepreciationType.Production)
             {
                 dto.ExpectWorkload = 0;
                 dto.IniExpectWorkload = 0;
             }
             // Since UsageMonth was just zeroed for the workload method, this check cannot fail for
             // it.
-            if (dto.DepreciationType == DepreciationType.工作量法)//工作量法无需折旧月份的填写
+            if (dto.DepreciationType == DepreciationType.Production)//工作量法无需折旧月份的填写
             {
                 CustomError.Check(dto.UsageMonth != 0, "折旧方法为【工作量法】时，不能录入预计使用月份");
             }
-            if (dto.DepreciationType == DepreciationType.年数总和法)
+            if (dto.DepreciationType == DepreciationType.SumOfYear)
             {
                 // Sum-of-years-digits needs whole years, e.g. 36 months passes but 30 or 6 fails.
                 CustomError.Check(dto.UsageMonth < 12 || dto.UsageMonth % 12 != 0, "折旧方法为【年数总和法】时，预计使用月份必须是12的倍数");
             }
 
-            if (dto.DepreciationType == DepreciationType.双倍余额递减法)
+            if (dto.DepreciationType == DepreciationType.DoubleDecliningBalance)
             {
                 // Double-declining needs whole years of at least two, e.g. 24 or 36 passes, 12 or
                 // 30 fails.
                 CustomError.Check(dto.UsageMonth < 24 || dto.UsageMonth % 12 != 0, "折旧方法为【双倍余额递减法】，预计使用月份必须是12的倍数，且必须是>=24的数值");
             }
-            if (dto.DepreciationType != DepreciationType.工作量法)
+            if (dto.DepreciationType != DepreciationType.Production)
             {
                 CustomError.Check(dto.IniComputeMonth > dto.UsageMonth, "初始已计提月份不能 > 预计使用月份");
             }
@@ -160,7 +160,7 @@ namespace Tallenex.Business.Import.Normal
             // Impairment cannot exceed the remaining book value, e.g. original 1000 with 300
             // depreciated allows at most 700.
             CustomError.Check((dto.OriginalTotal - dto.IniDepreciationTotal < dto.IniImpairmentProvision), "初始减值准备不能大于入账原值-初始已折旧金额");
-            CustomError.Check(dto.DepreciationType == DepreciationType.工作量法 && (dto.IniExpectWorkload > dto.ExpectWorkload), "初始已提工作量不能 > 预计工作总量");
+            CustomError.Check(dto.DepreciationType == DepreciationType.Production && (dto.IniExpectWorkload > dto.ExpectWorkload), "初始已提工作量不能 > 预计工作总量");
             CustomError.Check((dto.IniImpairmentProvision > 0) && (dto.ImpairmentAFullName.IsNullOrEmpty()), "初始减值准备录入金额则减值准备科目为必填");
 
             // Residual value is original value times rate percent, e.g. 1000 at 5 gives 50.00.
@@ -168,7 +168,7 @@ namespace Tallenex.Business.Import.Normal
             CustomError.Check(dto.ResidualsRateValue > dto.OriginalTotal, "预计净残值必须<=入账原值");
             // Only the straight-line methods run the depreciation algorithm here, which fills the
             // estimated monthly figures and the Open totals used by the next check.
-            if (dto.DepreciationType == DepreciationType.平均年限法 || dto.DepreciationType == DepreciationType.平均年限法二)
+            if (dto.DepreciationType == DepreciationType.Average || dto.DepreciationType == DepreciationType.Average2)
             {
                 //有预估月折旧额
                 IocManager.Resolve<IDepreciationAlgorithm>().ExecuteCompute(dto);
