@@ -57,7 +57,29 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 业务单据生成凭证 (the relation rows the bill-import queries read with SourceType = 1)
         /// </summary>
-        ERP推单 = 1
+        ERP推单 = 1,
+
+        /// <summary>
+        /// 资产单据生成凭证: the asset bills' vouchers and relations (SourceType = 5 in the
+        /// asset entry/decrease list SQL and in AssetChangeEditService)
+        /// </summary>
+        AssetImpairment = 5,
+
+        /// <summary>
+        /// 计提折旧生成凭证 (VoucherService refuses to discard SourceType 6, the generated
+        /// depreciation vouchers)
+        /// </summary>
+        Assets = 6,
+
+        /// <summary>
+        /// 自动转账生成凭证 (SourceType = 8 with DataId the transfer template in IntelligentTransferList)
+        /// </summary>
+        VoucherTransferMend = 8,
+
+        /// <summary>
+        /// 期末调汇生成凭证; numbers not shown by the project (0-3, 5, 6, 10 and 20 are taken)
+        /// </summary>
+        FinanceRateAdjust = 21
     }
 
     [Serializable]
@@ -77,7 +99,13 @@ namespace Ac.Model.Enum.Bill
         Draft = 0,
         Error = 1,
         Discard = 2,
-        Book = 3
+        Book = 3,
+
+        /// <summary>
+        /// The states the journal's voucher audit step leaves out; numbers not shown by the project
+        /// </summary>
+        CancelSigned = 4,
+        CancelAudit = 5
     }
 
  
@@ -104,9 +132,21 @@ namespace Ac.Model.Enum.Bill
         销售退货单 = 45,
 
         /// <summary>
+        /// 付款单 (the ERP's bill code 66, which the business-bill import page checks)
+        /// </summary>
+        GatheringBill = 66,
+
+        /// <summary>
         /// 库存调整: no bill code for it is found in the project; 9000 is taken by no ERP bill.
         /// </summary>
         库存调整 = 9000,
+
+        /// <summary>
+        /// 出纳日记账: also the byte source type of vouchers made from journal entries, so it stays
+        /// below 256 and off the voucher source types the code writes (0-4, 6, 8, 10, 11, 20);
+        /// numbers not shown by the project
+        /// </summary>
+        出纳日记账 = 5,
 
 
  
@@ -132,6 +172,7 @@ namespace Ac.Model.Enum.Bill
         /// 资产转换单（资产类型发生转换：增加 减少 原值变化  折旧变化  调出地点 责任人 明细账(房产)转其他账 折旧提取方式变化）
         /// </summary>
         AssetChangeBill = 6650,
+        AssetChange = 6650,
         /// <summary>
         /// 现金银行账模块
         /// </summary>
@@ -181,7 +222,20 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 转账
         /// </summary>
-        Turn = 4
+        Turn = 4,
+
+        /// <summary>
+        /// The names the asset services give the vouchers they make: the voucher word 记, the
+        /// default of VocherNoCodeDto.Type.
+        /// </summary>
+        Normal = Remember,
+        Credit = Remember,
+        Original = Remember,
+
+        /// <summary>
+        /// 结转损益: the carry-forward voucher of the month-end close, a transfer (转) voucher
+        /// </summary>
+        结转损益 = Turn
     }
 
     /// <summary>

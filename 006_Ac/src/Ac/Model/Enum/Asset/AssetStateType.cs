@@ -42,6 +42,24 @@ namespace Ac.Model.Enum.Asset
         /// 已清理
         /// </summary>
         [Description("已清理")]
-        Cleaned
+        Cleaned,
+
+        /// <summary>
+        /// The names the asset lists filter by: no state chosen means all states (the inventory
+        /// list then takes In (1,2,3,5)); an opening card in use is 1 and a card after opening is 3,
+        /// as AssetDecreaseListService restores them (Using / InUseAfterStartingUpsage).
+        /// </summary>
+        全部 = None,
+        Null = None,
+        在用 = Initialization,
+        Normal = Initialization,
+        已审批 = Recorded,
+        Inventory = Recorded,
+        /// <summary>
+        /// The states the asset import gives: a card imported at opening (正常) is 1, one found by
+        /// inventory while the ledger is open (折旧中) is 3, as the decrease list restores them.
+        /// </summary>
+        正常 = Initialization,
+        折旧中 = Recorded
     }
 }
