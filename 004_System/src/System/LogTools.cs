@@ -25,7 +25,7 @@ namespace System
             Write("ERROR", message);
         }
 
-        public static void Error(this Exception exception, string message)
+        public static void Error(this Exception exception, string message = null)
         {
             Write("ERROR", string.IsNullOrEmpty(message) ? exception?.ToString() : $"{message}{Environment.NewLine}{exception}");
         }

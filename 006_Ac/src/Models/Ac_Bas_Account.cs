@@ -236,6 +236,11 @@ namespace Models
         public int Leveal { get; set; }
 
         /// <summary>
+        /// 排序: the report row order the supplementary balance table carries over.
+        /// </summary>
+        public int SortId { get; set; }
+
+        /// <summary>
         /// 下级科目数
         /// </summary>
         public int SonNum { get; set; }

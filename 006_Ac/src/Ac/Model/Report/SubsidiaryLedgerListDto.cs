@@ -208,6 +208,11 @@ namespace Ac.Model.Report
         /// </summary>
         [Description("币种")]
         public string Cidfullname { get; set; }
+
+        /// <summary>
+        /// 批量打印: the id of the printed account (or auxiliary group) the row belongs to
+        /// </summary>
+        public string BacthPrintId { get; set; }
     }
 
 

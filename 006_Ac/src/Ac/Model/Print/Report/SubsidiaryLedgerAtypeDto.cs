@@ -9,9 +9,9 @@ namespace Ac.Model.Print.Report
 	public class SubsidiaryLedgerAtypeDto
 	{
 		/// <summary>
-		/// 科目ID
+		/// 科目ID (or the auxiliary group key Aid_Bid_Did_Eid_Pid)
 		/// </summary>
-		public long Id { get; set; }
+		public string Id { get; set; }
 		/// <summary>
 		/// 科目名称
 		/// </summary>

@@ -86,5 +86,17 @@ namespace Ac.Model.QueryParams.Accounting
 		/// 商品
 		/// </summary>
 		public string IdPtype { get; set; }
+		/// <summary>
+		/// 按辅助核算分组: the ledger of one account's auxiliary group (the print sends its
+		/// items as Aid_Bid_Did_Eid_Pid)
+		/// </summary>
+		public bool IsGroupBySupplementary { get; set; }
+		/// <summary>
+		/// 辅助核算分组的往来单位、部门、职员、商品
+		/// </summary>
+		public int Bid { get; set; }
+		public int Did { get; set; }
+		public int Eid { get; set; }
+		public int Pid { get; set; }
 	}
 }

@@ -75,11 +75,11 @@ namespace Ac.Business.TypeS.Report.CashFlow
                 x.PeriodStr = $"{x.FYear}年{x.FMonth}期"; //会计期间
             });
             //制单人
-            res.SetFullName(s => s.CreateId, s => s.CreateName, BasType.User);
+            res.SetFullName(s => s.CreateId, s => s.CreateName, BasType.Etype);
             //账套
-            res.SetFullName(s => s.BookId, s => s.BookName, BasType.Book);
+            res.SetFullName(s => s.BookId, s => s.BookName, BasType.Etype);
             //复核员
-            res.SetFullName(s => s.ReviewedId, s => s.ReviewedName, BasType.User);
+            res.SetFullName(s => s.ReviewedId, s => s.ReviewedName, BasType.Etype);
 
             return res;
         }

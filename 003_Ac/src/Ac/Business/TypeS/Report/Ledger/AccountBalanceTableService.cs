@@ -9,6 +9,7 @@ using Models;
 using SqlSugar;
 using Ac.Business.Core.Bill;
 using System.Linq.Expressions;
+using Ac.Core.Extension;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {

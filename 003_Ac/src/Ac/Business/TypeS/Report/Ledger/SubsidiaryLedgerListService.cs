@@ -239,9 +239,9 @@ namespace Ac.Business.TypeS.Report.Ledger
             if (par.DisplaySupplementary)
             {
                 this.result.SetFullName(s => s.Eid, s => s.efullname, BasType.Etype);
-                this.result.SetFullName(s => s.Bid, s => s.bfullname, BasType.供应商客户);
+                this.result.SetFullName(s => s.Bid, s => s.bfullname, BasType.Btype);
                 this.result.SetFullName(s => s.Did, s => s.dfullname, BasType.Dtype);
-                this.result.SetFullName(s => s.Pid, s => s.pfullname, BasType.项目);
+                this.result.SetFullName(s => s.Pid, s => s.pfullname, BasType.Ptype);
             }
             bool isSelect = CacheFinancialParameterSetting.Data.SameDirection;
             this.result.Fill(x =>
@@ -735,7 +735,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 var result = GetPageList(par);
                 if (result.Count > 1 || (result.Count == 1 && (result[0].Total != 0 || result[0].TotalY != 0)))
                 {
-                    atypeDtos.Add(new SubsidiaryLedgerAtypeDto() { Id = atype.Id, FullName = atype.FullName });
+                    atypeDtos.Add(new SubsidiaryLedgerAtypeDto() { Id = atype.Id.ToString(), FullName = atype.FullName });
                     subsidiaryLedgerListDtos.InsertRange(subsidiaryLedgerListDtos.Count, result);
                 }
             }

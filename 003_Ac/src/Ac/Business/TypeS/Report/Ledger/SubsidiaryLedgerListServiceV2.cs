@@ -72,7 +72,7 @@ namespace Ac.Business.TypeS.Report.Ledger
         {
             this.par = par;
             if (this.currencyList == null) { this.currencyList = CacheCurrency.Data; }
-            Atype = MapperHelper.Mapping<Ac_Bas_Account_Dto>(DbManger.BizDb.Queryable<Ac_Bas_Account_Db>().First(p => p.Id == par.Aid));
+            Atype = ObjectMapper.Mapping<Ac_Bas_Account_Dto>(DbManger.BizDb.Queryable<Ac_Bas_Account_Db>().First(p => p.Id == par.Aid));
             if (Atype == null) { throw new Exception("科目不存在"); }
             this.openYear = PeriodService.GetStartUsingPeroidInfo(par.Sid)?.FYear ?? 0;
 
@@ -284,9 +284,9 @@ namespace Ac.Business.TypeS.Report.Ledger
             if (par.DisplaySupplementary)
             {
                 result.SetFullName(s => s.Eid, s => s.efullname, BasType.Etype);
-                result.SetFullName(s => s.Bid, s => s.bfullname, BasType.业务伙伴);
+                result.SetFullName(s => s.Bid, s => s.bfullname, BasType.Btype);
                 result.SetFullName(s => s.Did, s => s.dfullname, BasType.Dtype);
-                result.SetFullName(s => s.Pid, s => s.pfullname, BasType.往来类型);
+                result.SetFullName(s => s.Pid, s => s.pfullname, BasType.Ptype);
             }
 
             bool isSelect = CacheFinancialParameterSetting.Data.SameDirection;
@@ -379,7 +379,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             }
             if (!par.IdPtype.IsNullOrEmpty())
             {
-                whereCustom += Environment.NewLine + "   AND " + SqlFunExtension.PermissionFiltering(par.IdPtype, "c.Pid", BaseInfoType.往来类型, true, 0);
+                whereCustom += Environment.NewLine + "   AND " + SqlFunExtension.PermissionFiltering(par.IdPtype, "c.Pid", BaseInfoType.Ptype, true, 0);
             }
             if (!par.IdDepartment.IsNullOrEmpty())
             {
@@ -469,7 +469,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             }
             if (!par.IdPtype.IsNullOrEmpty())
             {
-                whereCustom += Environment.NewLine + "                AND " + SqlFunExtension.PermissionFiltering(par.IdPtype, "b.Pid", BaseInfoType.往来类型, true, 0);
+                whereCustom += Environment.NewLine + "                AND " + SqlFunExtension.PermissionFiltering(par.IdPtype, "b.Pid", BaseInfoType.Ptype, true, 0);
             }
             if (!par.IdDepartment.IsNullOrEmpty())
             {
@@ -541,7 +541,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             }
             if (!par.IdPtype.IsNullOrEmpty())
             {
-                whereCustom += Environment.NewLine + "                AND " + SqlFunExtension.PermissionFiltering(par.IdPtype, "b.Pid", BaseInfoType.往来类型, true, 0);
+                whereCustom += Environment.NewLine + "                AND " + SqlFunExtension.PermissionFiltering(par.IdPtype, "b.Pid", BaseInfoType.Ptype, true, 0);
             }
             if (!par.IdDepartment.IsNullOrEmpty())
             {
@@ -714,7 +714,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             }
             if (!par.IdPtype.IsNullOrEmpty())
             {
-                whereCustom += Environment.NewLine + "                AND " + SqlFunExtension.PermissionFiltering(par.IdPtype, "b.Pid", BaseInfoType.往来类型, true, 0);
+                whereCustom += Environment.NewLine + "                AND " + SqlFunExtension.PermissionFiltering(par.IdPtype, "b.Pid", BaseInfoType.Ptype, true, 0);
             }
             if (!par.IdDepartment.IsNullOrEmpty())
             {
@@ -831,7 +831,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 .WhereIF(!par.IdBtype.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdBtype, "p.Bid", BaseInfoType.业务伙伴, true, 0))
                 .WhereIF(!par.IdDepartment.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdDepartment, "p.Did", BaseInfoType.部门, true, 0))
                 .WhereIF(!par.IdEmployee.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdEmployee, "p.Eid", BaseInfoType.员工, true, 0))
-                .WhereIF(!par.IdPtype.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdPtype, "p.Pid", BaseInfoType.往来类型, true, 0))
+                .WhereIF(!par.IdPtype.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdPtype, "p.Pid", BaseInfoType.Ptype, true, 0))
                 .GroupBy((p1, p) => new { p.Aid, p.Bid, p.Did, p.Eid, p.Pid })
                 .Select((p1, p) => new SubsidiaryLedgerListAtype { Aid = p.Aid, Bid = p.Bid, Did = p.Did, Eid = p.Eid, Pid = p.Pid })
                 .ToList();
@@ -845,7 +845,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 .WhereIF(!par.IdBtype.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdBtype, "p1.Bid", BaseInfoType.业务伙伴, true, 0))
                 .WhereIF(!par.IdDepartment.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdDepartment, "p1.Did", BaseInfoType.部门, true, 0))
                 .WhereIF(!par.IdEmployee.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdEmployee, "p1.Eid", BaseInfoType.员工, true, 0))
-                .WhereIF(!par.IdPtype.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdPtype, "p1.Pid", BaseInfoType.往来类型, true, 0))
+                .WhereIF(!par.IdPtype.IsNullOrEmpty(), SqlFunExtension.PermissionFiltering(par.IdPtype, "p1.Pid", BaseInfoType.Ptype, true, 0))
                 .Select((p, p1) => new SubsidiaryLedgerListAtype { Aid = p1.Aid, Bid = p1.Bid, Did = p1.Did, Eid = p1.Eid, Pid = p1.Pid })
                 .ToList();
 
@@ -873,10 +873,10 @@ namespace Ac.Business.TypeS.Report.Ledger
                 Pid = p.Pid,
             }).ToList();
 
-            data.SetFullName(s => s.Bid, s => s.Bfullname, BasType.业务伙伴);
+            data.SetFullName(s => s.Bid, s => s.Bfullname, BasType.Btype);
             data.SetFullName(s => s.Did, s => s.Dfullname, BasType.Dtype);
             data.SetFullName(s => s.Eid, s => s.Efullname, BasType.Etype);
-            data.SetFullName(s => s.Pid, s => s.Pfullname, BasType.往来类型);
+            data.SetFullName(s => s.Pid, s => s.Pfullname, BasType.Ptype);
             string Separator = "";
             data.ForEach(p =>
             {

@@ -8,6 +8,7 @@ using Ac.Model;
 using Ac.Core.Cache;
 using Ac.Core;
 using System.Linq.Expressions;
+using Ac.Core.Extension;
 using System.Data;
 using Ac.Business.Core.Extension;
 
@@ -347,10 +348,10 @@ namespace Ac.Business.TypeS.Report.Ledger
             // Union uses reference equality on these DTOs, so detail and rollup rows are all kept.
             var resultdata = data.Union(list).Where(where.Compile()).ToList();
             //联查并填充辅助明细
-            if (par.CheckBtype)resultdata.SetFullName(s => s.Bid, s => s.bfullname, BasType.DDWL);
-            if (par.CheckPtype)resultdata.SetFullName(s => s.Pid, s => s.pfullname, BasType.YWY);
-            if (par.CheckDepartment)resultdata.SetFullName(s => s.Did, s => s.dfullname, BasType.PZLY);
-            if (par.CheckEmployee)resultdata.SetFullName(s => s.Eid, s => s.efullname, BasType.BM);
+            if (par.CheckBtype)resultdata.SetFullName(s => s.Bid, s => s.bfullname, BasType.Btype);
+            if (par.CheckPtype)resultdata.SetFullName(s => s.Pid, s => s.pfullname, BasType.Ptype);
+            if (par.CheckDepartment)resultdata.SetFullName(s => s.Did, s => s.dfullname, BasType.Dtype);
+            if (par.CheckEmployee)resultdata.SetFullName(s => s.Eid, s => s.efullname, BasType.Etype);
             if (par.CheckBrand)resultdata.SetFullName(s => s.Brid, s => s.brfullname, BasType.PP);
             // Sorting happens after names are filled, so rows within an account are ordered by
             // dimension name. The SortId numbers given next record this order.

@@ -36,17 +36,17 @@ namespace Ac.Business.TypeS.Report.Ledger
 
             switch (par.AuxiliaryType)
             {
-                case 1:basType = BasType.Bscontacts;break;
+                case 1:basType = BasType.Btype;break;
 
-                case 2:basType = BasType.BsTeam;break;
+                case 2:basType = BasType.Dtype;break;
 
-                case 3:basType = BasType.BasDevelopment;break;
+                case 3:basType = BasType.Etype;break;
 
-                case 4:basType = BasType.Bsbranch;break;
+                case 4:basType = BasType.Ktype;break;
 
-                case 5:basType = BasType.Departments;break;
+                case 5:basType = BasType.PP;break;
 
-                case 8:basType = BasType.Project;break;
+                case 8:basType = BasType.Ptype;break;
             }
 
             //获取科目信息

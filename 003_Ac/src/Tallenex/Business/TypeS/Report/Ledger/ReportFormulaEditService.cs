@@ -6,6 +6,8 @@ using Ac.Model.Report.Template;
 
 namespace Tallenex.Business.TypeS.Report.Ledger
 {
+    using Model = Ac.Model;
+
     public class ReportFormulaEditService : IReportFormulaEditService
     {
         byte templateType = 0;
