@@ -8,7 +8,7 @@ using System.Web;
 
 namespace Ac.Business.TypeS.Report.Ledger
 {
-    public class SupplementaryAccountingBalanceTableService : Ac.IBusiness.Report.Ledger.ISupplementaryAccountingBalanceTableService
+    public partial class SupplementaryAccountingBalanceTableService : Ac.IBusiness.Report.Ledger.ISupplementaryAccountingBalanceTableService
     {
 
         public EvalResult<IEnumerable<Model.Report.SupplementaryAccountingBalanceTableListDto>> LoadRelations(IEnumerable<Model.Report.SupplementaryAccountingBalanceTableListDto> models, IEnumerable<Model.Report.SupplementaryAccountingBalanceTableListDto> itemData)
