@@ -138,10 +138,10 @@ namespace Ac.Model.Enum.Bill
 
         /// <summary>
         /// 出纳日记账: also the byte source type of vouchers made from journal entries, so it stays
-        /// below 256 and off the voucher source types the code writes (0-4, 6, 8, 10, 11, 20);
+        /// below 256 and off the voucher source types the code writes (0-6, 8, 10, 11, 20, 21);
         /// numbers not shown by the project
         /// </summary>
-        出纳日记账 = 5,
+        出纳日记账 = 7,
 
 
  
