@@ -67,5 +67,31 @@ namespace Ac.Model.S3.Enum
         WorkShop,
         // 其他出入库
         OtherInOutType,
+
+        /// <summary>
+        /// The names VoucherBusinessBillListService gives the columns it fills: BID the trading
+        /// unit, EID the employee, DID the department, the workshop and the other in/out type.
+        /// </summary>
+        供应商 = Btype,
+        操作人 = Etype,
+        制单人 = Dtype,
+        部门 = WorkShop,
+        资源 = OtherInOutType,
+
+        /// <summary>
+        /// The names BusinessBillVoucherImportService gives the head columns: DealBID the dealing
+        /// unit, EID, KOutID, KInID, the price adjustment's KID, DID and the business kind.
+        /// </summary>
+        Dealer = DealType,
+        Emp = Etype,
+        Wh = KtypeOut,
+        InWh = KtypeIn,
+        Kid = KtypePrice,
+        Dep = Dtype,
+        BusinessType = OtherInOutType,
+        // numbers not shown by the project (the subcontractor and its storehouse, which the
+        // head name lookup leaves as they are)
+        Subcontracting = 13,
+        SubcontractingWh = 14,
     }
 }
