@@ -30,11 +30,11 @@ namespace Ac.Web.Ui.Pages.Sys
                 string type = Request.QueryString["type"];
                 ExcelImportType importType = (ExcelImportType)int.Parse(Request.QueryString["ImportType"]);
                 PermissionProcessing(importType);
-                if (type == nameof(DownloadTemplate))
+                if (type == "DownloadTemplate")
                 {
                     DownloadTemplatePath(importType);
                 }
-                else if (type == nameof(DownloadResult))
+                else if (type == "DownloadResult")
                 {
                     ExportResult(importType);
                 }
@@ -56,15 +56,15 @@ namespace Ac.Web.Ui.Pages.Sys
         {
             bool hasPermission = false;
 
-            if (importType == ExcelImportType.AccountAdd)
+            if (importType == ExcelImportType.BasAccount)
             {
                 hasPermission = UserPermission.Limit_Account_Add;
             }
-            else if (importType == ExcelImportType.AssetInitidDataAdd)
+            else if (importType == ExcelImportType.AssetInit)
             {
                 hasPermission = UserPermission.Limit_AssetInitiData_Import;
             }
-            else if (importType == ExcelImportType.AssetReportList)
+            else if (importType == ExcelImportType.AssetInventory)
             {
                 hasPermission = UserPermission.Limit_Report_AssetList_Import;
             }
@@ -72,11 +72,11 @@ namespace Ac.Web.Ui.Pages.Sys
             {
                 hasPermission = UserPermission.Limit_CashierAccountBill_Import;
             }
-            else if (importType == ExcelImportType.CashierJournal)
+            else if (importType == ExcelImportType.CashierJournalBill)
             {
                 hasPermission = UserPermission.Limit_CashierJournal_Import;
             }
-            else if (importType == ExcelImportType.FinanceIni)
+            else if (importType == ExcelImportType.FinanceInit)
             {
                 hasPermission = UserPermission.Limit_FinancialIni_Update;
             }
@@ -90,11 +90,11 @@ namespace Ac.Web.Ui.Pages.Sys
         {
             List<ShowExcelColumnConfigDto> columns;
 
-            if (importType == ExcelImportType.AccountAdd)
+            if (importType == ExcelImportType.BasAccount)
             {
                 columns = ObjConvert.GetColumnInfoByEntity<Ac_Bas_Account_Import_Dto>();
             }
-            else if (importType == ExcelImportType.AssetInitidDataAdd || importType == ExcelImportType.AssetReportList)
+            else if (importType == ExcelImportType.AssetInit || importType == ExcelImportType.AssetInventory)
             {
                 columns = ObjConvert.GetColumnInfoByEntity<Ac_Bas_Asset_Import_Dto>();
             }
@@ -102,11 +102,11 @@ namespace Ac.Web.Ui.Pages.Sys
             {
                 columns = ObjConvert.GetColumnInfoByEntity<Ac_Bill_Cashier_Account_Import_Dto>();
             }
-            else if (importType == ExcelImportType.CashierJournal)
+            else if (importType == ExcelImportType.CashierJournalBill)
             {
                 columns = ObjConvert.GetColumnInfoByEntity<Ac_Bill_Cashier_Journal_Import_Dto>();
             }
-            else if (importType == ExcelImportType.FinanceIni)
+            else if (importType == ExcelImportType.FinanceInit)
             {
                 columns = ObjConvert.GetColumnInfoByEntity<Ac_Bas_Finance_Init_Import_Dto>();
             }
@@ -156,11 +156,11 @@ namespace Ac.Web.Ui.Pages.Sys
             dynamic obj = null;
 
             //导入会计科目
-            if (par.ImportType == ExcelImportType.AccountAdd)
+            if (par.ImportType == ExcelImportType.BasAccount)
             {
                 obj = GetExcelData<Ac_Bas_Account_Import_Dto>(par);
             }
-            else if (par.ImportType == ExcelImportType.AssetInitidDataAdd || par.ImportType == ExcelImportType.AssetReportList)
+            else if (par.ImportType == ExcelImportType.AssetInit || par.ImportType == ExcelImportType.AssetInventory)
             {
                 obj = GetExcelData<Ac_Bas_Asset_Import_Dto>(par);
             }
@@ -168,12 +168,12 @@ namespace Ac.Web.Ui.Pages.Sys
             {
                 obj = GetExcelData<Ac_Bill_Cashier_Account_Import_Dto>(par, 0);
             }
-            else if (par.ImportType == ExcelImportType.CashierJournal)
+            else if (par.ImportType == ExcelImportType.CashierJournalBill)
             {
                 obj = GetExcelData<Ac_Bill_Cashier_Journal_Import_Dto>(par, 0);
             }
             //导入财务基础数据
-            else if (par.ImportType == ExcelImportType.FinanceIni)
+            else if (par.ImportType == ExcelImportType.FinanceInit)
             {
                 obj = GetExcelData<Ac_Bas_Finance_Init_Import_Dto>(par);
             }
@@ -195,11 +195,11 @@ namespace Ac.Web.Ui.Pages.Sys
             dynamic obj = null;
             int sheetNumber = 1;
             //导入会计科目
-            if (importType == ExcelImportType.AccountAdd)
+            if (importType == ExcelImportType.BasAccount)
             {
                 obj = GetSessionData<Ac_Bas_Account_Import_Dto>(importType);
             }
-            else if (importType == ExcelImportType.AssetInitidDataAdd || importType == ExcelImportType.AssetReportList)
+            else if (importType == ExcelImportType.AssetInit || importType == ExcelImportType.AssetInventory)
             {
                 obj = GetSessionData<Ac_Bas_Asset_Import_Dto>(importType);
             }
@@ -208,13 +208,13 @@ namespace Ac.Web.Ui.Pages.Sys
                 sheetNumber = 0;
                 obj = GetSessionData<Ac_Bill_Cashier_Account_Import_Dto>(importType);
             }
-            else if (importType == ExcelImportType.CashierJournal)
+            else if (importType == ExcelImportType.CashierJournalBill)
             {
                 sheetNumber = 0;
                 obj = GetSessionData<Ac_Bill_Cashier_Journal_Import_Dto>(importType);
             }
             //导入财务基础数据
-            else if (importType == ExcelImportType.FinanceIni)
+            else if (importType == ExcelImportType.FinanceInit)
             {
                 obj = GetSessionData<Ac_Bas_Finance_Init_Import_Dto>(importType);
             }
@@ -289,12 +289,12 @@ namespace Ac.Web.Ui.Pages.Sys
                     return new DataTable();
                 }
                
-                if (queryParams.ImportType==ExcelImportType.AccountAdd)
+                if (queryParams.ImportType==ExcelImportType.BasAccount)
                 {
                     return GetDataTable<Ac_Bas_Account_Import_Dto>();
                 }                
 
-                else if (queryParams.ImportType == ExcelImportType.AssetInitidDataAdd|| queryParams.ImportType == ExcelImportType.AssetReportList)
+                else if (queryParams.ImportType == ExcelImportType.AssetInit|| queryParams.ImportType == ExcelImportType.AssetInventory)
                 {
                     return GetDataTable<Ac_Bas_Asset_Import_Dto>();
                 }
@@ -302,11 +302,11 @@ namespace Ac.Web.Ui.Pages.Sys
                 {
                     return GetDataTable<Ac_Bill_Cashier_Account_Import_Dto>();
                 }    
-                else if (queryParams.ImportType == ExcelImportType.CashierJournal)
+                else if (queryParams.ImportType == ExcelImportType.CashierJournalBill)
                 {
                     return GetDataTable<Ac_Bill_Cashier_Journal_Import_Dto>();
                 }
-                else if (queryParams.ImportType == ExcelImportType.FinanceIni)
+                else if (queryParams.ImportType == ExcelImportType.FinanceInit)
                 {
                     return GetDataTable<Ac_Bas_Finance_Init_Import_Dto>();
                 }
