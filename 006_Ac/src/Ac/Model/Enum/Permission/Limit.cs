@@ -552,6 +552,15 @@ namespace Ac.Model.Enum.Permission
         Limit_BatchPosting_Delete = 14320,
         Limit_BatchPosting_Print = 14330,
         Limit_BatchPosting_Export = 14340,
+        /// <summary>
+        /// 资产减少审核 / 反审核 / 生成凭证, 资产变更和资产减值准备生成凭证, as the permission page names
+        /// them; numbers not shown by the project, the next free ones of the asset business range.
+        /// </summary>
+        AssetReduceAudit = 14350,
+        AssetReduceUnAudit = 14360,
+        AssetReduceVoucher = 14370,
+        AssetAlterVoucher = 14380,
+        AssetDevaluationVoucher = 14390,
 
         #endregion
 
