@@ -114,8 +114,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.AccountingParameterSettingView,
-                LimitValue2 = GetValue(Limit.AccountingParameterSettingView)
+                LimitId2 = (int)Limit.Limit_FinancialParameterSetting_Query,
+                LimitValue2 = GetValue(Limit.Limit_FinancialParameterSetting_Query)
             });
             baseset.Add(new LimitDetail
             {
@@ -125,30 +125,30 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.VoucherSubjectView,
-                LimitValue2 = GetValue(Limit.VoucherSubjectView),
+                LimitId2 = (int)Limit.Limit_Account_Query,
+                LimitValue2 = GetValue(Limit.Limit_Account_Query),
 
 
-                LimitId3 = (int)Limit.VoucherSubjectAdd,
-                LimitValue3 = GetValue(Limit.VoucherSubjectAdd),
+                LimitId3 = (int)Limit.Limit_Account_Add,
+                LimitValue3 = GetValue(Limit.Limit_Account_Add),
 
-                LimitId4 = (int)Limit.VoucherSubjectModify,
-                LimitValue4 = GetValue(Limit.VoucherSubjectModify),
+                LimitId4 = (int)Limit.Limit_Account_Update,
+                LimitValue4 = GetValue(Limit.Limit_Account_Update),
 
-                LimitId5 = (int)Limit.VoucherSubjectClassify,
-                LimitValue5 = GetValue(Limit.VoucherSubjectClassify),
+                LimitId5 = (int)Limit.Limit_Account_Classify,
+                LimitValue5 = GetValue(Limit.Limit_Account_Classify),
 
-                LimitId6 = (int)Limit.VoucherSubjectStop,
-                LimitValue6 = GetValue(Limit.VoucherSubjectStop),
+                LimitId6 = (int)Limit.Limit_Account_Stop,
+                LimitValue6 = GetValue(Limit.Limit_Account_Stop),
 
-                LimitId7 = (int)Limit.VoucherSubjectDel,
-                LimitValue7 = GetValue(Limit.VoucherSubjectDel),
+                LimitId7 = (int)Limit.Limit_Account_Delete,
+                LimitValue7 = GetValue(Limit.Limit_Account_Delete),
 
-                LimitId8 = (int)Limit.VoucherSubjectPrint,
-                LimitValue8 = GetValue(Limit.VoucherSubjectPrint),
+                LimitId8 = (int)Limit.Limit_Account_Print,
+                LimitValue8 = GetValue(Limit.Limit_Account_Print),
 
-                LimitId9 = (int)Limit.VoucherSubjectDerive,
-                LimitValue9 = GetValue(Limit.VoucherSubjectDerive)
+                LimitId9 = (int)Limit.Limit_Account_Export,
+                LimitValue9 = GetValue(Limit.Limit_Account_Export)
             });
             baseset.Add(new LimitDetail
             {
@@ -157,17 +157,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.InitialFinanceView,
-                LimitValue2 = GetValue(Limit.InitialFinanceView),
+                LimitId2 = (int)Limit.Limit_FinancialIni_Query,
+                LimitValue2 = GetValue(Limit.Limit_FinancialIni_Query),
 
-                LimitId4 = (int)Limit.InitialFinanceModify,
-                LimitValue4 = GetValue(Limit.InitialFinanceModify),
+                LimitId4 = (int)Limit.Limit_FinancialIni_Update,
+                LimitValue4 = GetValue(Limit.Limit_FinancialIni_Update),
 
-                LimitId8 = (int)Limit.InitialFinancePrint,
-                LimitValue8 = GetValue(Limit.InitialFinancePrint),
+                LimitId8 = (int)Limit.Limit_FinancialIni_Print,
+                LimitValue8 = GetValue(Limit.Limit_FinancialIni_Print),
 
-                LimitId9 = (int)Limit.InitialFinanceDerive,
-                LimitValue9 = GetValue(Limit.InitialFinanceDerive)
+                LimitId9 = (int)Limit.Limit_FinancialIni_Export,
+                LimitValue9 = GetValue(Limit.Limit_FinancialIni_Export)
             });
             baseset.Add(new LimitDetail
             {
@@ -176,11 +176,11 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.GlPeriodSetView,
-                LimitValue2 = GetValue(Limit.GlPeriodSetView),
+                LimitId2 = (int)Limit.Limit_PeriodSet_Query,
+                LimitValue2 = GetValue(Limit.Limit_PeriodSet_Query),
 
-                LimitId4 = (int)Limit.GlPeriodSetModify,
-                LimitValue4 = GetValue(Limit.GlPeriodSetModify)
+                LimitId4 = (int)Limit.Limit_PeriodSet_Update,
+                LimitValue4 = GetValue(Limit.Limit_PeriodSet_Update)
             });
             baseset.Add(new LimitDetail
             {
@@ -189,23 +189,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.VoucherTempView,
-                LimitValue2 = GetValue(Limit.VoucherTempView),
+                LimitId2 = (int)Limit.Limit_VoucherTemplate_Query,
+                LimitValue2 = GetValue(Limit.Limit_VoucherTemplate_Query),
 
-                LimitId3 = (int)Limit.CusVoucherTempAdd,
-                LimitValue3 = GetValue(Limit.CusVoucherTempAdd),
+                LimitId3 = (int)Limit.Limit_VoucherTemplate_Add,
+                LimitValue3 = GetValue(Limit.Limit_VoucherTemplate_Add),
 
-                LimitId4 = (int)Limit.CusVoucherTempModify,
-                LimitValue4 = GetValue(Limit.CusVoucherTempModify),
+                LimitId4 = (int)Limit.Limit_VoucherTemplate_Update,
+                LimitValue4 = GetValue(Limit.Limit_VoucherTemplate_Update),
 
-                LimitId7 = (int)Limit.CusVoucherTempDel,
-                LimitValue7 = GetValue(Limit.CusVoucherTempDel),
+                LimitId7 = (int)Limit.Limit_VoucherTemplate_Delete,
+                LimitValue7 = GetValue(Limit.Limit_VoucherTemplate_Delete),
 
-                LimitId8 = (int)Limit.CusVoucherTempPrint,
-                LimitValue8 = GetValue(Limit.CusVoucherTempPrint),
+                LimitId8 = (int)Limit.Limit_VoucherTemplate_Print,
+                LimitValue8 = GetValue(Limit.Limit_VoucherTemplate_Print),
 
-                LimitId9 = (int)Limit.CusVoucherTempDerive,
-                LimitValue9 = GetValue(Limit.CusVoucherTempDerive)
+                LimitId9 = (int)Limit.Limit_VoucherTemplate_Export,
+                LimitValue9 = GetValue(Limit.Limit_VoucherTemplate_Export)
             });
             baseset.Add(new LimitDetail
             {
@@ -214,23 +214,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.VoucherSettleMethodView,
-                LimitValue2 = GetValue(Limit.VoucherSettleMethodView),
+                LimitId2 = (int)Limit.Limit_SettlementMethod_Query,
+                LimitValue2 = GetValue(Limit.Limit_SettlementMethod_Query),
 
-                LimitId3 = (int)Limit.VoucherSettleMethodAdd,
-                LimitValue3 = GetValue(Limit.VoucherSettleMethodAdd),
+                LimitId3 = (int)Limit.Limit_SettlementMethod_Add,
+                LimitValue3 = GetValue(Limit.Limit_SettlementMethod_Add),
 
-                LimitId4 = (int)Limit.VoucherSettleMethodModify,
-                LimitValue4 = GetValue(Limit.VoucherSettleMethodModify),
+                LimitId4 = (int)Limit.Limit_SettlementMethod_Update,
+                LimitValue4 = GetValue(Limit.Limit_SettlementMethod_Update),
 
-                LimitId7 = (int)Limit.VoucherSettleMethodDel,
-                LimitValue7 = GetValue(Limit.VoucherSettleMethodDel),
+                LimitId7 = (int)Limit.Limit_SettlementMethod_Delete,
+                LimitValue7 = GetValue(Limit.Limit_SettlementMethod_Delete),
 
-                LimitId8 = (int)Limit.VoucherSettleMethodPrint,
-                LimitValue8 = GetValue(Limit.VoucherSettleMethodPrint),
+                LimitId8 = (int)Limit.Limit_SettlementMethod_Print,
+                LimitValue8 = GetValue(Limit.Limit_SettlementMethod_Print),
 
-                LimitId9 = (int)Limit.VoucherSettleMethodDerive,
-                LimitValue9 = GetValue(Limit.VoucherSettleMethodDerive)
+                LimitId9 = (int)Limit.Limit_SettlementMethod_Export,
+                LimitValue9 = GetValue(Limit.Limit_SettlementMethod_Export)
             });
             baseset.Add(new LimitDetail
             {
@@ -239,8 +239,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.UserAssignmentView,
-                LimitValue2 = GetValue(Limit.UserAssignmentView)
+                LimitId2 = (int)Limit.Limit_PermissionSet_Query,
+                LimitValue2 = GetValue(Limit.Limit_PermissionSet_Query)
             });
             baseset.Add(new LimitDetail
             {
@@ -249,8 +249,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.BeginAccount,
-                LimitValue2 = GetValue(Limit.BeginAccount)
+                LimitId2 = (int)Limit.Limit_IniOpen,
+                LimitValue2 = GetValue(Limit.Limit_IniOpen)
             });
             baseset.Add(new LimitDetail
             {
@@ -259,8 +259,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.BeginAccountBack,
-                LimitValue2 = GetValue(Limit.BeginAccountBack)
+                LimitId2 = (int)Limit.Limit_IniOpen_Reverse,
+                LimitValue2 = GetValue(Limit.Limit_IniOpen_Reverse)
             });
             baseset.Add(new LimitDetail
             {
@@ -269,8 +269,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.FinanceReBuild,
-                LimitValue2 = GetValue(Limit.FinanceReBuild)
+                LimitId2 = (int)Limit.Limit_Sys_ReBuild,
+                LimitValue2 = GetValue(Limit.Limit_Sys_ReBuild)
             });
             baseset.Add(new LimitDetail
             {
@@ -279,8 +279,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.GlSaveMoney,
-                LimitValue2 = GetValue(Limit.GlSaveMoney)
+                LimitId2 = (int)Limit.Limit_Sys_AnnualValance,
+                LimitValue2 = GetValue(Limit.Limit_Sys_AnnualValance)
             });
             baseset.Add(new LimitDetail
             {
@@ -289,10 +289,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.VoucherTemplateModify,
-                LimitValue2 = GetValue(Limit.VoucherTemplateModify),
-                LimitId4 = (int)Limit.VoucherTempVersionMgr,
-                LimitValue4 = GetValue(Limit.VoucherTempVersionMgr)
+                LimitId2 = (int)Limit.Limit_Voucher_Template_Query,
+                LimitValue2 = GetValue(Limit.Limit_Voucher_Template_Query),
+                LimitId4 = (int)Limit.Limit_Voucher_Template_Update,
+                LimitValue4 = GetValue(Limit.Limit_Voucher_Template_Update)
             });
             Context["basSetList"] = baseset;
 
@@ -304,164 +304,164 @@ namespace Ac.Web.Ui.Pages.BasicSet
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证查找",
-                LimitId1 = (int)Limit.VoucherFind,
-                LimitValue1 = GetValue(Limit.VoucherFind),
+                LimitId1 = (int)Limit.Limit_VoucherFind,
+                LimitValue1 = GetValue(Limit.Limit_VoucherFind),
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证录入",
-                LimitId1 = (int)Limit.VoucherInput,
-                LimitValue1 = GetValue(Limit.VoucherInput)
+                LimitId1 = (int)Limit.Limit_Voucher_Add,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Add)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证修改",
-                LimitId1 = (int)Limit.VoucherAmend,
-                LimitValue1 = GetValue(Limit.VoucherAmend)
+                LimitId1 = (int)Limit.Limit_Voucher_Update,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Update)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证删除",
-                LimitId1 = (int)Limit.VoucherDel,
-                LimitValue1 = GetValue(Limit.VoucherDel)
+                LimitId1 = (int)Limit.Limit_Voucher_Delete,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Delete)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证打印",
-                LimitId1 = (int)Limit.VoucherPrint,
-                LimitValue1 = GetValue(Limit.VoucherPrint)
+                LimitId1 = (int)Limit.Limit_Voucher_Print,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Print)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证导出",
-                LimitId1 = (int)Limit.ExportVoucher,
-                LimitValue1 = GetValue(Limit.ExportVoucher)
+                LimitId1 = (int)Limit.Limit_Voucher_Export,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Export)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证作废",
-                LimitId1 = (int)Limit.VoucherAbolish,
-                LimitValue1 = GetValue(Limit.VoucherAbolish)
+                LimitId1 = (int)Limit.Limit_Voucher_Discard,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Discard)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证取消作废",
-                LimitId1 = (int)Limit.VoucherAntiAbolish,
-                LimitValue1 = GetValue(Limit.VoucherAntiAbolish)
+                LimitId1 = (int)Limit.Limit_Voucher_Discard_Cancel,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Discard_Cancel)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证标错",
-                LimitId1 = (int)Limit.VoucherMark,
-                LimitValue1 = GetValue(Limit.VoucherMark)
+                LimitId1 = (int)Limit.Limit_Voucher_Error,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Error)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证取消标错",
-                LimitId1 = (int)Limit.VoucherUnMark,
-                LimitValue1 = GetValue(Limit.VoucherUnMark)
+                LimitId1 = (int)Limit.Limit_Voucher_Error_Cancel,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Error_Cancel)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证审核",
-                LimitId1 = (int)Limit.VoucherAudit,
-                LimitValue1 = GetValue(Limit.VoucherAudit)
+                LimitId1 = (int)Limit.Limit_Voucher_Audit,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Audit)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证反审核",
-                LimitId1 = (int)Limit.VoucherAntiAudit,
-                LimitValue1 = GetValue(Limit.VoucherAntiAudit)
+                LimitId1 = (int)Limit.Limit_Voucher_Audit_Reverse,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Audit_Reverse)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "出纳签字",
-                LimitId1 = (int)Limit.VoucherCashierVerify,
-                LimitValue1 = GetValue(Limit.VoucherCashierVerify)
+                LimitId1 = (int)Limit.Limit_Voucher_Sign,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Sign)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "出纳取消签字",
-                LimitId1 = (int)Limit.VoucherCashierAntiVerify,
-                LimitValue1 = GetValue(Limit.VoucherCashierAntiVerify)
+                LimitId1 = (int)Limit.Limit_Voucher_Sign_Cancel,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Sign_Cancel)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证记账",
-                LimitId1 = (int)Limit.VoucherBookKeep,
-                LimitValue1 = GetValue(Limit.VoucherBookKeep)
+                LimitId1 = (int)Limit.Limit_Voucher_Book,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Book)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证反记账",
-                LimitId1 = (int)Limit.VoucherAntiBookKeep,
-                LimitValue1 = GetValue(Limit.VoucherAntiBookKeep)
+                LimitId1 = (int)Limit.Limit_Voucher_Book_Reverse,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Book_Reverse)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证红字反冲",
-                LimitId1 = (int)Limit.VoucherRedRush,
-                LimitValue1 = GetValue(Limit.VoucherRedRush)
+                LimitId1 = (int)Limit.Limit_Voucher_Red,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Red)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "结转损益",
-                LimitId1 = (int)Limit.TransferPlAndLr,
-                LimitValue1 = GetValue(Limit.TransferPlAndLr)
+                LimitId1 = (int)Limit.ProfitAndLossCarriedForwardProcess,
+                LimitValue1 = GetValue(Limit.ProfitAndLossCarriedForwardProcess)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "期末结账",
-                LimitId1 = (int)Limit.VoucherMonCheckOut,
-                LimitValue1 = GetValue(Limit.VoucherMonCheckOut)
+                LimitId1 = (int)Limit.Limit_Voucher_Closing,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Closing)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "期末反结账",
-                LimitId1 = (int)Limit.VoucherUnMonCheckOut,
-                LimitValue1 = GetValue(Limit.VoucherUnMonCheckOut)
+                LimitId1 = (int)Limit.Limit_Voucher_Closing_Reverse,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Closing_Reverse)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "业务单据凭证引入",
-                LimitId1 = (int)Limit.VoucherBusinessImport,
-                LimitValue1 = GetValue(Limit.VoucherBusinessImport)
+                LimitId1 = (int)Limit.BusinessBillVoucherImportProcess,
+                LimitValue1 = GetValue(Limit.BusinessBillVoucherImportProcess)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "期末调汇",
-                LimitId1 = (int)Limit.UnrealizedGainAndLoss,
-                LimitValue1 = GetValue(Limit.UnrealizedGainAndLoss)
+                LimitId1 = (int)Limit.EndPeriodAdjustProcess,
+                LimitValue1 = GetValue(Limit.EndPeriodAdjustProcess)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "查看他人制作的凭证",
-                LimitId1 = (int)Limit.VoucherCheckOthers,
-                LimitValue1 = GetValue(Limit.VoucherCheckOthers)
+                LimitId1 = (int)Limit.Limit_Voucher_LookOther,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_LookOther)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "业务成本结转",
-                LimitId1 = (int)Limit.BusinessCostTransfer,
-                LimitValue1 = GetValue(Limit.BusinessCostTransfer)
+                LimitId1 = (int)Limit.Limit_Voucher_Cost_Forward,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Cost_Forward)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证号重排",
-                LimitId1 = (int)Limit.VoucherResort,
-                LimitValue1 = GetValue(Limit.VoucherResort)
+                LimitId1 = (int)Limit.Limit_Voucher_No_Sort,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_No_Sort)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "出纳联查会计凭证",
-                LimitId1 = (int)Limit.CashierVoucher,
-                LimitValue1 = GetValue(Limit.CashierVoucher)
+                LimitId1 = (int)Limit.Limit_Cashier_Voucher_Query,
+                LimitValue1 = GetValue(Limit.Limit_Cashier_Voucher_Query)
             });
             finance.Add(new LimitDetail
             {
                 BasLimitTypeName1 = "凭证来源单据调阅",
-                LimitId1 = (int)Limit.VoucherSourceInvoiceView,
-                LimitValue1 = GetValue(Limit.VoucherSourceInvoiceView)
+                LimitId1 = (int)Limit.Limit_Voucher_Source_Bill_Query,
+                LimitValue1 = GetValue(Limit.Limit_Voucher_Source_Bill_Query)
             });
             Context["financeList"] = finance;
 
@@ -504,14 +504,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.DetailAccountView,
-                LimitValue2 = GetValue(Limit.DetailAccountView),
+                LimitId2 = (int)Limit.Limit_Report_SubsidiaryLedgers_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_SubsidiaryLedgers_Query),
 
-                LimitId8 = (int)Limit.DetailAccountPrint,
-                LimitValue8 = GetValue(Limit.DetailAccountPrint),
+                LimitId8 = (int)Limit.Limit_Report_SubsidiaryLedgers_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_SubsidiaryLedgers_Print),
 
-                LimitId9 = (int)Limit.DetailAccountDerive,
-                LimitValue9 = GetValue(Limit.DetailAccountDerive),
+                LimitId9 = (int)Limit.Limit_Report_SubsidiaryLedgers_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_SubsidiaryLedgers_Export),
             });
             report.Add(new LimitDetail
             {
@@ -521,14 +521,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.GeneralLedgerView,
-                LimitValue2 = GetValue(Limit.GeneralLedgerView),
+                LimitId2 = (int)Limit.Limit_Report_GeneralLedger_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_GeneralLedger_Query),
 
-                LimitId8 = (int)Limit.GeneralLedgerPrint,
-                LimitValue8 = GetValue(Limit.GeneralLedgerPrint),
+                LimitId8 = (int)Limit.Limit_Report_GeneralLedger_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_GeneralLedger_Print),
 
-                LimitId9 = (int)Limit.GeneralLedgerDerive,
-                LimitValue9 = GetValue(Limit.GeneralLedgerDerive)
+                LimitId9 = (int)Limit.Limit_Report_GeneralLedger_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_GeneralLedger_Export)
             });
             report.Add(new LimitDetail
             {
@@ -538,14 +538,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.VoucherMultiColumnView,
-                LimitValue2 = GetValue(Limit.VoucherMultiColumnView),
+                LimitId2 = (int)Limit.Limit_Report_MultiLedger_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_MultiLedger_Query),
 
-                LimitId8 = (int)Limit.VoucherMultiColumnPrint,
-                LimitValue8 = GetValue(Limit.VoucherMultiColumnPrint),
+                LimitId8 = (int)Limit.Limit_Report_MultiLedger_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_MultiLedger_Print),
 
-                LimitId9 = (int)Limit.VoucherMultiColumnDerive,
-                LimitValue9 = GetValue(Limit.VoucherMultiColumnDerive)
+                LimitId9 = (int)Limit.Limit_Report_MultiLedger_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_MultiLedger_Export)
 
             });
             report.Add(new LimitDetail
@@ -556,14 +556,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.SubjectBalanceView,
-                LimitValue2 = GetValue(Limit.SubjectBalanceView),
+                LimitId2 = (int)Limit.Limit_Report_AccountBalance_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_AccountBalance_Query),
 
-                LimitId8 = (int)Limit.SubjectBalancePrint,
-                LimitValue8 = GetValue(Limit.SubjectBalancePrint),
+                LimitId8 = (int)Limit.Limit_Report_AccountBalance_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_AccountBalance_Print),
 
-                LimitId9 = (int)Limit.SubjectBalanceDerive,
-                LimitValue9 = GetValue(Limit.SubjectBalanceDerive)
+                LimitId9 = (int)Limit.Limit_Report_AccountBalance_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_AccountBalance_Export)
             });
 
             report.Add(new LimitDetail
@@ -574,14 +574,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.SubjectAccountView,
-                LimitValue2 = GetValue(Limit.SubjectAccountView),
+                LimitId2 = (int)Limit.Limit_Report_AccountSummary_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_AccountSummary_Query),
 
-                LimitId8 = (int)Limit.SubjectAccountPrint,
-                LimitValue8 = GetValue(Limit.SubjectAccountPrint),
+                LimitId8 = (int)Limit.Limit_Report_AccountSummary_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_AccountSummary_Print),
 
-                LimitId9 = (int)Limit.SubjectAccountDerive,
-                LimitValue9 = GetValue(Limit.SubjectAccountDerive)
+                LimitId9 = (int)Limit.Limit_Report_AccountSummary_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_AccountSummary_Export)
             });
             report.Add(new LimitDetail
             {
@@ -591,14 +591,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.AssistAccountView,
-                LimitValue2 = GetValue(Limit.AssistAccountView),
+                LimitId2 = (int)Limit.Limit_Report_SupplementaryAccountingSummary_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_SupplementaryAccountingSummary_Query),
 
-                LimitId8 = (int)Limit.AssistAccountPrint,
-                LimitValue8 = GetValue(Limit.AssistAccountPrint),
+                LimitId8 = (int)Limit.Limit_Report_SupplementaryAccountingSummary_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_SupplementaryAccountingSummary_Print),
 
-                LimitId9 = (int)Limit.AssistAccountDerive,
-                LimitValue9 = GetValue(Limit.AssistAccountDerive)
+                LimitId9 = (int)Limit.Limit_Report_SupplementaryAccountingSummary_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_SupplementaryAccountingSummary_Export)
             });
             report.Add(new LimitDetail
             {
@@ -608,14 +608,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.AssistBalanceView,
-                LimitValue2 = GetValue(Limit.AssistBalanceView),
+                LimitId2 = (int)Limit.Limit_Report_AuxiliaryAccountingBalance_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_AuxiliaryAccountingBalance_Query),
 
-                LimitId8 = (int)Limit.AssistBalancePrint,
-                LimitValue8 = GetValue(Limit.AssistBalancePrint),
+                LimitId8 = (int)Limit.Limit_Report_AuxiliaryAccountingBalance_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_AuxiliaryAccountingBalance_Print),
 
-                LimitId9 = (int)Limit.AssistBalanceDerive,
-                LimitValue9 = GetValue(Limit.AssistBalanceDerive)
+                LimitId9 = (int)Limit.Limit_Report_AuxiliaryAccountingBalance_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_AuxiliaryAccountingBalance_Export)
             });
             report.Add(new LimitDetail
             {
@@ -625,17 +625,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.ProfitTableView,
-                LimitValue2 = GetValue(Limit.ProfitTableView),
+                LimitId2 = (int)Limit.Limit_Report_ProfitStatement_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_ProfitStatement_Query),
 
-                LimitId8 = (int)Limit.ProfitTablePrint,
-                LimitValue8 = GetValue(Limit.ProfitTablePrint),
+                LimitId8 = (int)Limit.Limit_Report_ProfitStatement_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_ProfitStatement_Print),
 
-                LimitId9 = (int)Limit.ProfitTableDerive,
-                LimitValue9 = GetValue(Limit.ProfitTableDerive),
+                LimitId9 = (int)Limit.Limit_Report_ProfitStatement_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_ProfitStatement_Export),
 
-                LimitId10 = (int)Limit.ProfitTableSet,
-                LimitValue10 = GetValue(Limit.ProfitTableSet)
+                LimitId10 = (int)Limit.Limit_Report_ProfitStatement_Set,
+                LimitValue10 = GetValue(Limit.Limit_Report_ProfitStatement_Set)
 
             });
             report.Add(new LimitDetail
@@ -646,17 +646,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1 = 0,
 
 
-                LimitId2 = (int)Limit.BalanceSheetView,
-                LimitValue2 = GetValue(Limit.BalanceSheetView),
+                LimitId2 = (int)Limit.Limit_Report_BalanceSheet_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_BalanceSheet_Query),
 
-                LimitId8 = (int)Limit.BalanceSheetPrint,
-                LimitValue8 = GetValue(Limit.BalanceSheetPrint),
+                LimitId8 = (int)Limit.Limit_Report_BalanceSheet_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_BalanceSheet_Print),
 
-                LimitId9 = (int)Limit.BalanceSheetDerive,
-                LimitValue9 = GetValue(Limit.BalanceSheetDerive),
+                LimitId9 = (int)Limit.Limit_Report_BalanceSheet_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_BalanceSheet_Export),
 
-                LimitId10 = (int)Limit.BalanceSheetSet,
-                LimitValue10 = GetValue(Limit.BalanceSheetSet)
+                LimitId10 = (int)Limit.Limit_Report_BalanceSheet_Set,
+                LimitValue10 = GetValue(Limit.Limit_Report_BalanceSheet_Set)
             });
             report.Add(new LimitDetail
             {
@@ -667,14 +667,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1= 0,
 
 
-                LimitId2 = (int)Limit.DeptPlView,
-                LimitValue2 = GetValue(Limit.DeptPlView),
+                LimitId2 = (int)Limit.Limit_Report_DepartmentalIncomeStatement_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_DepartmentalIncomeStatement_Query),
 
-                LimitId8= (int)Limit.DeptPlPrint,
-                LimitValue8= GetValue(Limit.DeptPlPrint),
+                LimitId8= (int)Limit.Limit_Report_DepartmentalIncomeStatement_Print,
+                LimitValue8= GetValue(Limit.Limit_Report_DepartmentalIncomeStatement_Print),
 
-                LimitId9 = (int)Limit.DeptPlDerive,
-                LimitValue9 = GetValue(Limit.DeptPlDerive),
+                LimitId9 = (int)Limit.Limit_Report_DepartmentalIncomeStatement_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_DepartmentalIncomeStatement_Export),
             });
             report.Add(new LimitDetail
             {
@@ -685,14 +685,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitValue1= 0,
 
 
-                LimitId2 = (int)Limit.YearlyIncomeView,
-                LimitValue2 = GetValue(Limit.YearlyIncomeView),
+                LimitId2 = (int)Limit.Limit_Report_YearIncomeStatement_Query,
+                LimitValue2 = GetValue(Limit.Limit_Report_YearIncomeStatement_Query),
 
-                LimitId8 = (int)Limit.YearlyIncomePrint,
-                LimitValue8 = GetValue(Limit.YearlyIncomePrint),
+                LimitId8 = (int)Limit.Limit_Report_YearIncomeStatement_Print,
+                LimitValue8 = GetValue(Limit.Limit_Report_YearIncomeStatement_Print),
 
-                LimitId9 = (int)Limit.YearlyIncomeDerive,
-                LimitValue9 = GetValue(Limit.YearlyIncomeDerive)
+                LimitId9 = (int)Limit.Limit_Report_YearIncomeStatement_Export,
+                LimitValue9 = GetValue(Limit.Limit_Report_YearIncomeStatement_Export)
 
             });
             Context["reportList"] = report;
@@ -744,23 +744,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetTypeView,
-                    LimitValue2 = GetValue(Limit.AssetTypeView),
+                    LimitId2 = (int)Limit.Limit_AssetClass_Query,
+                    LimitValue2 = GetValue(Limit.Limit_AssetClass_Query),
 
-                    LimitId3 = (int)Limit.AssetTypeAdd,
-                    LimitValue3 = GetValue(Limit.AssetTypeAdd),
+                    LimitId3 = (int)Limit.Limit_AssetClass_Add,
+                    LimitValue3 = GetValue(Limit.Limit_AssetClass_Add),
 
-                    LimitId4 = (int)Limit.AssetTypeModify,
-                    LimitValue4 = GetValue(Limit.AssetTypeModify),
+                    LimitId4 = (int)Limit.Limit_AssetClass_Update,
+                    LimitValue4 = GetValue(Limit.Limit_AssetClass_Update),
 
-                    LimitId5 = (int)Limit.AssetTypeDel,
-                    LimitValue5 = GetValue(Limit.AssetTypeDel),
+                    LimitId5 = (int)Limit.Limit_AssetClass_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_AssetClass_Delete),
 
-                    LimitId6 = (int)Limit.AssetTypePrint,
-                    LimitValue6 = GetValue(Limit.AssetTypePrint),
+                    LimitId6 = (int)Limit.Limit_AssetClass_Print,
+                    LimitValue6 = GetValue(Limit.Limit_AssetClass_Print),
 
-                    LimitId7 = (int)Limit.AssetTypeDerive,
-                    LimitValue7 = GetValue(Limit.AssetTypeDerive)
+                    LimitId7 = (int)Limit.Limit_AssetClass_Export,
+                    LimitValue7 = GetValue(Limit.Limit_AssetClass_Export)
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -769,23 +769,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AlterWayView,
-                    LimitValue2 = GetValue(Limit.AlterWayView),
+                    LimitId2 = (int)Limit.Limit_AssetChangeType_Query,
+                    LimitValue2 = GetValue(Limit.Limit_AssetChangeType_Query),
 
-                    LimitId3 = (int)Limit.AlterWayAdd,
-                    LimitValue3 = GetValue(Limit.AlterWayAdd),
+                    LimitId3 = (int)Limit.Limit_AssetChangeType_Add,
+                    LimitValue3 = GetValue(Limit.Limit_AssetChangeType_Add),
 
-                    LimitId4 = (int)Limit.AlterWayModify,
-                    LimitValue4 = GetValue(Limit.AlterWayModify),
+                    LimitId4 = (int)Limit.Limit_AssetChangeType_Update,
+                    LimitValue4 = GetValue(Limit.Limit_AssetChangeType_Update),
 
-                    LimitId5 = (int)Limit.AlterWayDelete,
-                    LimitValue5 = GetValue(Limit.AlterWayDelete),
+                    LimitId5 = (int)Limit.Limit_AssetChangeType_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_AssetChangeType_Delete),
 
-                    LimitId6 = (int)Limit.AlterWayPrint,
-                    LimitValue6 = GetValue(Limit.AlterWayPrint),
+                    LimitId6 = (int)Limit.Limit_AssetChangeType_Print,
+                    LimitValue6 = GetValue(Limit.Limit_AssetChangeType_Print),
 
-                    LimitId7 = (int)Limit.AlterWayDerive,
-                    LimitValue7 = GetValue(Limit.AlterWayDerive)
+                    LimitId7 = (int)Limit.Limit_AssetChangeType_Export,
+                    LimitValue7 = GetValue(Limit.Limit_AssetChangeType_Export)
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -794,23 +794,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.StatusView,
-                    LimitValue2 = GetValue(Limit.StatusView),
+                    LimitId2 = (int)Limit.Limit_AssetState_Query,
+                    LimitValue2 = GetValue(Limit.Limit_AssetState_Query),
 
-                    LimitId3 = (int)Limit.StatusAdd,
-                    LimitValue3 = GetValue(Limit.StatusAdd),
+                    LimitId3 = (int)Limit.Limit_AssetState_Add,
+                    LimitValue3 = GetValue(Limit.Limit_AssetState_Add),
 
-                    LimitId4 = (int)Limit.StatusModify,
-                    LimitValue4 = GetValue(Limit.StatusModify),
+                    LimitId4 = (int)Limit.Limit_AssetState_Update,
+                    LimitValue4 = GetValue(Limit.Limit_AssetState_Update),
 
-                    LimitId5 = (int)Limit.StatusDelete,
-                    LimitValue5 = GetValue(Limit.StatusDelete),
+                    LimitId5 = (int)Limit.Limit_AssetState_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_AssetState_Delete),
 
-                    LimitId6 = (int)Limit.StatusPrint,
-                    LimitValue6 = GetValue(Limit.StatusPrint),
+                    LimitId6 = (int)Limit.Limit_AssetState_Print,
+                    LimitValue6 = GetValue(Limit.Limit_AssetState_Print),
 
-                    LimitId7 = (int)Limit.StatusDerive,
-                    LimitValue7 = GetValue(Limit.StatusDerive)
+                    LimitId7 = (int)Limit.Limit_AssetState_Export,
+                    LimitValue7 = GetValue(Limit.Limit_AssetState_Export)
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -819,23 +819,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.PlaceView,
-                    LimitValue2 = GetValue(Limit.PlaceView),
+                    LimitId2 = (int)Limit.Limit_AssetAddress_Query,
+                    LimitValue2 = GetValue(Limit.Limit_AssetAddress_Query),
 
-                    LimitId3 = (int)Limit.PlaceAdd,
-                    LimitValue3 = GetValue(Limit.PlaceAdd),
+                    LimitId3 = (int)Limit.Limit_AssetAddress_Add,
+                    LimitValue3 = GetValue(Limit.Limit_AssetAddress_Add),
 
-                    LimitId4 = (int)Limit.PlaceModify,
-                    LimitValue4 = GetValue(Limit.PlaceModify),
+                    LimitId4 = (int)Limit.Limit_AssetAddress_Update,
+                    LimitValue4 = GetValue(Limit.Limit_AssetAddress_Update),
 
-                    LimitId5 = (int)Limit.PlaceDelete,
-                    LimitValue5 = GetValue(Limit.PlaceDelete),
+                    LimitId5 = (int)Limit.Limit_AssetAddress_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_AssetAddress_Delete),
 
-                    LimitId6 = (int)Limit.PlacePrint,
-                    LimitValue6 = GetValue(Limit.PlacePrint),
+                    LimitId6 = (int)Limit.Limit_AssetAddress_Print,
+                    LimitValue6 = GetValue(Limit.Limit_AssetAddress_Print),
 
-                    LimitId7 = (int)Limit.PlaceDerive,
-                    LimitValue7 = GetValue(Limit.PlaceDerive)
+                    LimitId7 = (int)Limit.Limit_AssetAddress_Export,
+                    LimitValue7 = GetValue(Limit.Limit_AssetAddress_Export)
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -844,26 +844,26 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetItemView,
-                    LimitValue2 = GetValue(Limit.AssetItemView),
+                    LimitId2 = (int)Limit.Limit_AssetInitiData_Query,
+                    LimitValue2 = GetValue(Limit.Limit_AssetInitiData_Query),
 
-                    LimitId3 = (int)Limit.AssetItemAdd,
-                    LimitValue3 = GetValue(Limit.AssetItemAdd),
+                    LimitId3 = (int)Limit.Limit_AssetInitiData_Add,
+                    LimitValue3 = GetValue(Limit.Limit_AssetInitiData_Add),
 
-                    LimitId4 = (int)Limit.AssetItemModify,
-                    LimitValue4 = GetValue(Limit.AssetItemModify),
+                    LimitId4 = (int)Limit.Limit_AssetInitiData_Update,
+                    LimitValue4 = GetValue(Limit.Limit_AssetInitiData_Update),
 
-                    LimitId5 = (int)Limit.AssetItemDel,
-                    LimitValue5 = GetValue(Limit.AssetItemDel),
+                    LimitId5 = (int)Limit.Limit_AssetInitiData_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_AssetInitiData_Delete),
 
-                    LimitId6 = (int)Limit.AssetItemPrint,
-                    LimitValue6 = GetValue(Limit.AssetItemPrint),
+                    LimitId6 = (int)Limit.Limit_AssetInitiData_Print,
+                    LimitValue6 = GetValue(Limit.Limit_AssetInitiData_Print),
 
-                    LimitId7 = (int)Limit.AssetItemDerive,
-                    LimitValue7 = GetValue(Limit.AssetItemDerive),
+                    LimitId7 = (int)Limit.Limit_AssetInitiData_Export,
+                    LimitValue7 = GetValue(Limit.Limit_AssetInitiData_Export),
 
-                    LimitId8 = (int)Limit.AssetItemScan,
-                    LimitValue8 = GetValue(Limit.AssetItemScan)
+                    LimitId8 = (int)Limit.Limit_AssetInitiData_Import,
+                    LimitValue8 = GetValue(Limit.Limit_AssetInitiData_Import)
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -872,11 +872,11 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetReduceView,
-                    LimitValue2 = GetValue(Limit.AssetReduceView),
+                    LimitId2 = (int)Limit.Limit_AssetReduce_Query,
+                    LimitValue2 = GetValue(Limit.Limit_AssetReduce_Query),
 
-                    LimitId3 = (int)Limit.AssetReduceAdd,
-                    LimitValue3 = GetValue(Limit.AssetReduceAdd),
+                    LimitId3 = (int)Limit.Limit_AssetReduce_Add,
+                    LimitValue3 = GetValue(Limit.Limit_AssetReduce_Add),
 
                     LimitId4 = (int)Limit.AssetReduceAudit,
                     LimitValue4 = GetValue(Limit.AssetReduceAudit),
@@ -884,8 +884,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId5 = (int)Limit.AssetReduceUnAudit,
                     LimitValue5 = GetValue(Limit.AssetReduceUnAudit),
 
-                    LimitId6 = (int)Limit.AssetReduceDel,
-                    LimitValue6 = GetValue(Limit.AssetReduceDel),
+                    LimitId6 = (int)Limit.Limit_AssetReduce_Delete,
+                    LimitValue6 = GetValue(Limit.Limit_AssetReduce_Delete),
 
                     LimitId7 = (int)Limit.AssetReduceVoucher,
                     LimitValue7 = GetValue(Limit.AssetReduceVoucher),
@@ -897,14 +897,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetAlterView,
-                    LimitValue2 = GetValue(Limit.AssetAlterView),
+                    LimitId2 = (int)Limit.Limit_AssetChange_Query,
+                    LimitValue2 = GetValue(Limit.Limit_AssetChange_Query),
 
-                    LimitId3 = (int)Limit.AssetAlterAdd,
-                    LimitValue3 = GetValue(Limit.AssetAlterAdd),
+                    LimitId3 = (int)Limit.Limit_AssetChange_Add,
+                    LimitValue3 = GetValue(Limit.Limit_AssetChange_Add),
 
-                    LimitId6 = (int)Limit.AssetAlterDel,
-                    LimitValue6 = GetValue(Limit.AssetAlterDel),
+                    LimitId6 = (int)Limit.Limit_AssetChange_Delete,
+                    LimitValue6 = GetValue(Limit.Limit_AssetChange_Delete),
 
                     LimitId7 = (int)Limit.AssetAlterVoucher,
                     LimitValue7 = GetValue(Limit.AssetAlterVoucher),
@@ -916,14 +916,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetDevaluationView,
-                    LimitValue2 = GetValue(Limit.AssetDevaluationView),
+                    LimitId2 = (int)Limit.Limit_AssetImpairmentProvision_Query,
+                    LimitValue2 = GetValue(Limit.Limit_AssetImpairmentProvision_Query),
 
-                    LimitId3 = (int)Limit.AssetDevaluationAdd,
-                    LimitValue3 = GetValue(Limit.AssetDevaluationAdd),
+                    LimitId3 = (int)Limit.Limit_AssetImpairmentProvision_Add,
+                    LimitValue3 = GetValue(Limit.Limit_AssetImpairmentProvision_Add),
 
-                    LimitId6 = (int)Limit.AssetDevaluationDel,
-                    LimitValue6 = GetValue(Limit.AssetDevaluationDel),
+                    LimitId6 = (int)Limit.Limit_AssetImpairmentProvision_Delete,
+                    LimitValue6 = GetValue(Limit.Limit_AssetImpairmentProvision_Delete),
 
                     LimitId7 = (int)Limit.AssetDevaluationVoucher,
                     LimitValue7 = GetValue(Limit.AssetDevaluationVoucher),
@@ -935,23 +935,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetBatchRecVouchView,
-                    LimitValue2 = GetValue(Limit.AssetBatchRecVouchView),
+                    LimitId2 = (int)Limit.Limit_BatchPosting_Query,
+                    LimitValue2 = GetValue(Limit.Limit_BatchPosting_Query),
 
-                    LimitId3 = (int)Limit.AssetBatchRecVouchAdd,
-                    LimitValue3 = GetValue(Limit.AssetBatchRecVouchAdd),
+                    LimitId3 = (int)Limit.Limit_BatchPosting_Add,
+                    LimitValue3 = GetValue(Limit.Limit_BatchPosting_Add),
 
-                    LimitId4 = (int)Limit.AssetBatchRecVouchMod,
-                    LimitValue4 = GetValue(Limit.AssetBatchRecVouchMod),
+                    LimitId4 = (int)Limit.Limit_BatchPosting_Update,
+                    LimitValue4 = GetValue(Limit.Limit_BatchPosting_Update),
 
-                    LimitId5 = (int)Limit.AssetBatchRecVouchDel,
-                    LimitValue5 = GetValue(Limit.AssetBatchRecVouchDel),
+                    LimitId5 = (int)Limit.Limit_BatchPosting_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_BatchPosting_Delete),
 
-                    LimitId6 = (int)Limit.AssetBatchRecVouchPrint,
-                    LimitValue6 = GetValue(Limit.AssetBatchRecVouchPrint),
+                    LimitId6 = (int)Limit.Limit_BatchPosting_Print,
+                    LimitValue6 = GetValue(Limit.Limit_BatchPosting_Print),
 
-                    LimitId7 = (int)Limit.AssetBatchRecVouchDerive,
-                    LimitValue7 = GetValue(Limit.AssetBatchRecVouchDerive),
+                    LimitId7 = (int)Limit.Limit_BatchPosting_Export,
+                    LimitValue7 = GetValue(Limit.Limit_BatchPosting_Export),
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -960,17 +960,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AccrualDepreciationView,
-                    LimitValue2 = GetValue(Limit.AccrualDepreciationView),
+                    LimitId2 = (int)Limit.Limit_ProvisionForDepreciation_Query,
+                    LimitValue2 = GetValue(Limit.Limit_ProvisionForDepreciation_Query),
 
-                    LimitId3 = (int)Limit.AccrualDepreciationAdd,
-                    LimitValue3 = GetValue(Limit.AccrualDepreciationAdd),
+                    LimitId3 = (int)Limit.Limit_ProvisionForDepreciation_Add,
+                    LimitValue3 = GetValue(Limit.Limit_ProvisionForDepreciation_Add),
 
-                    LimitId6 = (int)Limit.AccrualDepreciationPrint,
-                    LimitValue6 = GetValue(Limit.AccrualDepreciationPrint),
+                    LimitId6 = (int)Limit.Limit_ProvisionForDepreciation_Print,
+                    LimitValue6 = GetValue(Limit.Limit_ProvisionForDepreciation_Print),
 
-                    LimitId7 = (int)Limit.AccrualDepreciationDerive,
-                    LimitValue7 = GetValue(Limit.AccrualDepreciationDerive),
+                    LimitId7 = (int)Limit.Limit_ProvisionForDepreciation_Export,
+                    LimitValue7 = GetValue(Limit.Limit_ProvisionForDepreciation_Export),
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -979,11 +979,11 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CounDepreciationView,
-                    LimitValue2 = GetValue(Limit.CounDepreciationView),
+                    LimitId2 = (int)Limit.Limit_ReverseProvisionForDepreciation_Query,
+                    LimitValue2 = GetValue(Limit.Limit_ReverseProvisionForDepreciation_Query),
 
-                    LimitId3 = (int)Limit.CounDepreciationPrint,
-                    LimitValue3 = GetValue(Limit.CounDepreciationPrint),
+                    LimitId3 = (int)Limit.Limit_ReverseProvisionForDepreciation_Print,
+                    LimitValue3 = GetValue(Limit.Limit_ReverseProvisionForDepreciation_Print),
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -992,26 +992,26 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetInventoryView,
-                    LimitValue2 = GetValue(Limit.AssetInventoryView),
+                    LimitId2 = (int)Limit.Limit_Report_AssetList_Query,
+                    LimitValue2 = GetValue(Limit.Limit_Report_AssetList_Query),
 
-                    LimitId3 = (int)Limit.AssetInventoryAdd,
-                    LimitValue3 = GetValue(Limit.AssetInventoryAdd),
+                    LimitId3 = (int)Limit.Limit_Report_AssetList_Add,
+                    LimitValue3 = GetValue(Limit.Limit_Report_AssetList_Add),
 
-                    LimitId4 = (int)Limit.AssetInventoryModify,
-                    LimitValue4 = GetValue(Limit.AssetInventoryModify),
+                    LimitId4 = (int)Limit.Limit_Report_AssetList_Update,
+                    LimitValue4 = GetValue(Limit.Limit_Report_AssetList_Update),
 
-                    LimitId5 = (int)Limit.AssetInventoryDel,
-                    LimitValue5 = GetValue(Limit.AssetInventoryDel),
+                    LimitId5 = (int)Limit.Limit_Report_AssetList_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_Report_AssetList_Delete),
 
-                    LimitId6 = (int)Limit.AssetInventoryPrint,
-                    LimitValue6 = GetValue(Limit.AssetInventoryPrint),
+                    LimitId6 = (int)Limit.Limit_Report_AssetList_Print,
+                    LimitValue6 = GetValue(Limit.Limit_Report_AssetList_Print),
 
-                    LimitId7 = (int)Limit.AssetInventoryDerive,
-                    LimitValue7 = GetValue(Limit.AssetInventoryDerive),
+                    LimitId7 = (int)Limit.Limit_Report_AssetList_Export,
+                    LimitValue7 = GetValue(Limit.Limit_Report_AssetList_Export),
 
-                    LimitId8 = (int)Limit.AssetInventoryImport,
-                    LimitValue8 = GetValue(Limit.AssetInventoryImport),
+                    LimitId8 = (int)Limit.Limit_Report_AssetList_Import,
+                    LimitValue8 = GetValue(Limit.Limit_Report_AssetList_Import),
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -1020,14 +1020,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetDepreciationView,
-                    LimitValue2 = GetValue(Limit.AssetDepreciationView),
+                    LimitId2 = (int)Limit.Limit_Report_AssetDepreciation_Query,
+                    LimitValue2 = GetValue(Limit.Limit_Report_AssetDepreciation_Query),
 
-                    LimitId6 = (int)Limit.AssetDepreciationPrint,
-                    LimitValue6 = GetValue(Limit.AssetDepreciationPrint),
+                    LimitId6 = (int)Limit.Limit_Report_AssetDepreciation_Print,
+                    LimitValue6 = GetValue(Limit.Limit_Report_AssetDepreciation_Print),
 
-                    LimitId7 = (int)Limit.AssetDepreciationDerive,
-                    LimitValue7 = GetValue(Limit.AssetDepreciationDerive),
+                    LimitId7 = (int)Limit.Limit_Report_AssetDepreciation_Export,
+                    LimitValue7 = GetValue(Limit.Limit_Report_AssetDepreciation_Export),
                 });
                 assetList.Add(new LimitDetail
                 {
@@ -1036,14 +1036,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.AssetBarCodeView,
-                    LimitValue2 = GetValue(Limit.AssetBarCodeView),
+                    LimitId2 = (int)Limit.Limit_Report_AssetBarCode_Query,
+                    LimitValue2 = GetValue(Limit.Limit_Report_AssetBarCode_Query),
 
-                    LimitId6 = (int)Limit.AssetBarCodePrint,
-                    LimitValue6 = GetValue(Limit.AssetBarCodePrint),
+                    LimitId6 = (int)Limit.Limit_Report_AssetBarCode_Print,
+                    LimitValue6 = GetValue(Limit.Limit_Report_AssetBarCode_Print),
 
-                    LimitId7 = (int)Limit.AssetBarCodeDerive,
-                    LimitValue7 = GetValue(Limit.AssetBarCodeDerive),
+                    LimitId7 = (int)Limit.Limit_Report_AssetBarCode_Export,
+                    LimitValue7 = GetValue(Limit.Limit_Report_AssetBarCode_Export),
                 });
             }
             Context["assetList"] = assetList;
@@ -1094,23 +1094,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.CashflowItemView,
-                LimitValue2 = GetValue(Limit.CashflowItemView),
+                LimitId2 = (int)Limit.Limit_Flow_Project_Set_Query,
+                LimitValue2 = GetValue(Limit.Limit_Flow_Project_Set_Query),
 
-                LimitId3 = (int)Limit.CashflowItemAdd,
-                LimitValue3 = GetValue(Limit.CashflowItemAdd),
+                LimitId3 = (int)Limit.Limit_Flow_Project_Set_Add,
+                LimitValue3 = GetValue(Limit.Limit_Flow_Project_Set_Add),
 
-                LimitId4 = (int)Limit.CashflowItemModify,
-                LimitValue4 = GetValue(Limit.CashflowItemModify),
+                LimitId4 = (int)Limit.Limit_Flow_Project_Set_Update,
+                LimitValue4 = GetValue(Limit.Limit_Flow_Project_Set_Update),
 
-                LimitId5 = (int)Limit.CashflowItemDel,
-                LimitValue5 = GetValue(Limit.CashflowItemDel),
+                LimitId5 = (int)Limit.Limit_Flow_Project_Set_Delete,
+                LimitValue5 = GetValue(Limit.Limit_Flow_Project_Set_Delete),
 
-                LimitId6 = (int)Limit.CashflowItemPrint,
-                LimitValue6 = GetValue(Limit.CashflowItemPrint),
+                LimitId6 = (int)Limit.Limit_Flow_Project_Set_Print,
+                LimitValue6 = GetValue(Limit.Limit_Flow_Project_Set_Print),
 
-                LimitId7 = (int)Limit.CashflowItemDerive,
-                LimitValue7 = GetValue(Limit.CashflowItemDerive),
+                LimitId7 = (int)Limit.Limit_Flow_Project_Set_Export,
+                LimitValue7 = GetValue(Limit.Limit_Flow_Project_Set_Export),
             });
             flowList.Add(new LimitDetail
             {
@@ -1119,17 +1119,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.CashflowInitView,
-                LimitValue2 = GetValue(Limit.CashflowInitView),
+                LimitId2 = (int)Limit.Limit_Flow_Init_Query,
+                LimitValue2 = GetValue(Limit.Limit_Flow_Init_Query),
 
-                LimitId4 = (int)Limit.CashflowInitModify,
-                LimitValue4 = GetValue(Limit.CashflowInitModify),
+                LimitId4 = (int)Limit.Limit_Flow_Init_Update,
+                LimitValue4 = GetValue(Limit.Limit_Flow_Init_Update),
 
-                LimitId6 = (int)Limit.CashflowInitPrint,
-                LimitValue6 = GetValue(Limit.CashflowInitPrint),
+                LimitId6 = (int)Limit.Limit_Flow_Init_Print,
+                LimitValue6 = GetValue(Limit.Limit_Flow_Init_Print),
 
-                LimitId7 = (int)Limit.CashflowInitDerive,
-                LimitValue7 = GetValue(Limit.CashflowInitDerive),
+                LimitId7 = (int)Limit.Limit_Flow_Init_Export,
+                LimitValue7 = GetValue(Limit.Limit_Flow_Init_Export),
             });
             flowList.Add(new LimitDetail
             {
@@ -1138,17 +1138,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.CashflowAllotView,
-                LimitValue2 = GetValue(Limit.CashflowAllotView),
+                LimitId2 = (int)Limit.Limit_Flow_Data_Distribution_Query,
+                LimitValue2 = GetValue(Limit.Limit_Flow_Data_Distribution_Query),
 
-                LimitId4 = (int)Limit.CashflowAllotModify,
-                LimitValue4 = GetValue(Limit.CashflowAllotModify),
+                LimitId4 = (int)Limit.Limit_Flow_Data_Distribution_Update,
+                LimitValue4 = GetValue(Limit.Limit_Flow_Data_Distribution_Update),
 
-                LimitId6 = (int)Limit.CashflowAllotPrint,
-                LimitValue6 = GetValue(Limit.CashflowAllotPrint),
+                LimitId6 = (int)Limit.Limit_Flow_Data_Distribution_Print,
+                LimitValue6 = GetValue(Limit.Limit_Flow_Data_Distribution_Print),
 
-                LimitId7 = (int)Limit.CashflowAllotDerive,
-                LimitValue7 = GetValue(Limit.CashflowAllotDerive),
+                LimitId7 = (int)Limit.Limit_Flow_Data_Distribution_Export,
+                LimitValue7 = GetValue(Limit.Limit_Flow_Data_Distribution_Export),
             });
             flowList.Add(new LimitDetail
             {
@@ -1157,17 +1157,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 LimitId1 = 0,
                 LimitValue1 = 0,
 
-                LimitId2 = (int)Limit.CashflowTableView,
-                LimitValue2 = GetValue(Limit.CashflowTableView),
+                LimitId2 = (int)Limit.Limit_Flow_Meter_Query,
+                LimitValue2 = GetValue(Limit.Limit_Flow_Meter_Query),
 
-                LimitId6 = (int)Limit.CashflowTablePrint,
-                LimitValue6 = GetValue(Limit.CashflowTablePrint),
+                LimitId6 = (int)Limit.Limit_Flow_Meter_Print,
+                LimitValue6 = GetValue(Limit.Limit_Flow_Meter_Print),
 
-                LimitId7 = (int)Limit.CashflowTableDerive,
-                LimitValue7 = GetValue(Limit.CashflowTableDerive),
+                LimitId7 = (int)Limit.Limit_Flow_Meter_Export,
+                LimitValue7 = GetValue(Limit.Limit_Flow_Meter_Export),
 
-                LimitId8 = (int)Limit.CashflowTableSet,
-                LimitValue8 = GetValue(Limit.CashflowTableSet),
+                LimitId8 = (int)Limit.Limit_Flow_Meter_Set,
+                LimitValue8 = GetValue(Limit.Limit_Flow_Meter_Set),
             });
             Context["flowList"] = flowList;
             #endregion
@@ -1218,11 +1218,11 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasPeriodView,
-                    LimitValue2 = GetValue(Limit.CasPeriodView),
+                    LimitId2 = (int)Limit.Limit_CashierPeriod_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierPeriod_Query),
 
-                    LimitId4 = (int)Limit.CasPeriodModify,
-                    LimitValue4 = GetValue(Limit.CasPeriodModify),
+                    LimitId4 = (int)Limit.Limit_CashierPeriod_Update,
+                    LimitValue4 = GetValue(Limit.Limit_CashierPeriod_Update),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1231,23 +1231,23 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccView,
-                    LimitValue2 = GetValue(Limit.CasAccView),
+                    LimitId2 = (int)Limit.Limit_CashierAccount_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierAccount_Query),
 
-                    LimitId3 = (int)Limit.CasAccAdd,
-                    LimitValue3 = GetValue(Limit.CasAccAdd),
+                    LimitId3 = (int)Limit.Limit_CashierAccount_Add,
+                    LimitValue3 = GetValue(Limit.Limit_CashierAccount_Add),
 
-                    LimitId4 = (int)Limit.CasAccModify,
-                    LimitValue4 = GetValue(Limit.CasAccModify),
+                    LimitId4 = (int)Limit.Limit_CashierAccount_Update,
+                    LimitValue4 = GetValue(Limit.Limit_CashierAccount_Update),
 
-                    LimitId5 = (int)Limit.CasAccDel,
-                    LimitValue5 = GetValue(Limit.CasAccDel),
+                    LimitId5 = (int)Limit.Limit_CashierAccount_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_CashierAccount_Delete),
 
-                    LimitId6 = (int)Limit.CasAccPrint,
-                    LimitValue6 = GetValue(Limit.CasAccPrint),
+                    LimitId6 = (int)Limit.Limit_CashierAccount_Print,
+                    LimitValue6 = GetValue(Limit.Limit_CashierAccount_Print),
 
-                    LimitId7 = (int)Limit.CasAccDerive,
-                    LimitValue7 = GetValue(Limit.CasAccDerive),
+                    LimitId7 = (int)Limit.Limit_CashierAccount_Export,
+                    LimitValue7 = GetValue(Limit.Limit_CashierAccount_Export),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1256,17 +1256,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccInitView,
-                    LimitValue2 = GetValue(Limit.CasAccInitView),
+                    LimitId2 = (int)Limit.Limit_CashierIniTotal_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierIniTotal_Query),
 
-                    LimitId4 = (int)Limit.CasAccInitModify,
-                    LimitValue4 = GetValue(Limit.CasAccInitModify),
+                    LimitId4 = (int)Limit.Limit_CashierIniTotal_Update,
+                    LimitValue4 = GetValue(Limit.Limit_CashierIniTotal_Update),
 
-                    LimitId6 = (int)Limit.CasAccInitPrint,
-                    LimitValue6 = GetValue(Limit.CasAccInitPrint),
+                    LimitId6 = (int)Limit.Limit_CashierIniTotal_Print,
+                    LimitValue6 = GetValue(Limit.Limit_CashierIniTotal_Print),
 
-                    LimitId7 = (int)Limit.CasAccInitDerive,
-                    LimitValue7 = GetValue(Limit.CasAccInitDerive),
+                    LimitId7 = (int)Limit.Limit_CashierIniTotal_Export,
+                    LimitValue7 = GetValue(Limit.Limit_CashierIniTotal_Export),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1275,17 +1275,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasBankInitView,
-                    LimitValue2 = GetValue(Limit.CasBankInitView),
+                    LimitId2 = (int)Limit.Limit_BankReconciliationIni_Query,
+                    LimitValue2 = GetValue(Limit.Limit_BankReconciliationIni_Query),
 
-                    LimitId4 = (int)Limit.CasBankInitModify,
-                    LimitValue4 = GetValue(Limit.CasBankInitModify),
+                    LimitId4 = (int)Limit.Limit_BankReconciliationIni_Update,
+                    LimitValue4 = GetValue(Limit.Limit_BankReconciliationIni_Update),
 
-                    LimitId6 = (int)Limit.CasBankInitPrint,
-                    LimitValue6 = GetValue(Limit.CasBankInitPrint),
+                    LimitId6 = (int)Limit.Limit_BankReconciliationIni_Print,
+                    LimitValue6 = GetValue(Limit.Limit_BankReconciliationIni_Print),
 
-                    LimitId7 = (int)Limit.CasBankInitDerive,
-                    LimitValue7 = GetValue(Limit.CasBankInitDerive),
+                    LimitId7 = (int)Limit.Limit_BankReconciliationIni_Export,
+                    LimitValue7 = GetValue(Limit.Limit_BankReconciliationIni_Export),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1294,26 +1294,26 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccJoural,
-                    LimitValue2 = GetValue(Limit.CasAccJoural),
+                    LimitId2 = (int)Limit.Limit_CashierJournal_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierJournal_Query),
 
-                    LimitId3 = (int)Limit.CasAccJouralAdd,
-                    LimitValue3 = GetValue(Limit.CasAccJouralAdd),
+                    LimitId3 = (int)Limit.Limit_CashierJournal_Add,
+                    LimitValue3 = GetValue(Limit.Limit_CashierJournal_Add),
 
-                    LimitId4 = (int)Limit.CasAccJouralModify,
-                    LimitValue4 = GetValue(Limit.CasAccJouralModify),
+                    LimitId4 = (int)Limit.Limit_CashierJournal_Update,
+                    LimitValue4 = GetValue(Limit.Limit_CashierJournal_Update),
 
-                    LimitId5 = (int)Limit.CasAccJouralDel,
-                    LimitValue5 = GetValue(Limit.CasAccJouralDel),
+                    LimitId5 = (int)Limit.Limit_CashierJournal_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_CashierJournal_Delete),
 
-                    LimitId6 = (int)Limit.CasAccJouralPrint,
-                    LimitValue6 = GetValue(Limit.CasAccJouralPrint),
+                    LimitId6 = (int)Limit.Limit_CashierJournal_Print,
+                    LimitValue6 = GetValue(Limit.Limit_CashierJournal_Print),
 
-                    LimitId7 = (int)Limit.CasAccJouralDerive,
-                    LimitValue7 = GetValue(Limit.CasAccJouralDerive),
+                    LimitId7 = (int)Limit.Limit_CashierJournal_Export,
+                    LimitValue7 = GetValue(Limit.Limit_CashierJournal_Export),
 
-                    LimitId8 = (int)Limit.CasAccJouralVouch,
-                    LimitValue8 = GetValue(Limit.CasAccJouralVouch),
+                    LimitId8 = (int)Limit.Limit_CashierJournal_Import,
+                    LimitValue8 = GetValue(Limit.Limit_CashierJournal_Import),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1322,17 +1322,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccountAcc,
-                    LimitValue2 = GetValue(Limit.CasAccountAcc),
+                    LimitId2 = (int)Limit.Limit_CashierAccountiTeconciliation_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierAccountiTeconciliation_Query),
 
-                    LimitId4 = (int)Limit.CasAccountAccModify,
-                    LimitValue4 = GetValue(Limit.CasAccountAccModify),
+                    LimitId4 = (int)Limit.Limit_CashierAccountiTeconciliation_Update,
+                    LimitValue4 = GetValue(Limit.Limit_CashierAccountiTeconciliation_Update),
 
-                    LimitId6 = (int)Limit.CasAccountAccPrint,
-                    LimitValue6 = GetValue(Limit.CasAccountAccPrint),
+                    LimitId6 = (int)Limit.Limit_CashierAccountiTeconciliation_Print,
+                    LimitValue6 = GetValue(Limit.Limit_CashierAccountiTeconciliation_Print),
 
-                    LimitId7 = (int)Limit.CasAccountAccDerive,
-                    LimitValue7 = GetValue(Limit.CasAccountAccDerive),
+                    LimitId7 = (int)Limit.Limit_CashierAccountiTeconciliation_Export,
+                    LimitValue7 = GetValue(Limit.Limit_CashierAccountiTeconciliation_Export),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1341,26 +1341,26 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasBankBillView,
-                    LimitValue2 = GetValue(Limit.CasBankBillView),
+                    LimitId2 = (int)Limit.Limit_CashierAccountBill_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierAccountBill_Query),
 
-                    LimitId3 = (int)Limit.CasBankBillAdd,
-                    LimitValue3 = GetValue(Limit.CasBankBillAdd),
+                    LimitId3 = (int)Limit.Limit_CashierAccountBill_Add,
+                    LimitValue3 = GetValue(Limit.Limit_CashierAccountBill_Add),
 
-                    LimitId4 = (int)Limit.CasBankBillModify,
-                    LimitValue4 = GetValue(Limit.CasBankBillModify),
+                    LimitId4 = (int)Limit.Limit_CashierAccountBill_Update,
+                    LimitValue4 = GetValue(Limit.Limit_CashierAccountBill_Update),
 
-                    LimitId5 = (int)Limit.CasBankBillDel,
-                    LimitValue5 = GetValue(Limit.CasBankBillDel),
+                    LimitId5 = (int)Limit.Limit_CashierAccountBill_Delete,
+                    LimitValue5 = GetValue(Limit.Limit_CashierAccountBill_Delete),
 
-                    LimitId6 = (int)Limit.CasBankBillPrint,
-                    LimitValue6 = GetValue(Limit.CasBankBillPrint),
+                    LimitId6 = (int)Limit.Limit_CashierAccountBill_Print,
+                    LimitValue6 = GetValue(Limit.Limit_CashierAccountBill_Print),
 
-                    LimitId7 = (int)Limit.CasBankBillDerive,
-                    LimitValue7 = GetValue(Limit.CasBankBillDerive),
+                    LimitId7 = (int)Limit.Limit_CashierAccountBill_Export,
+                    LimitValue7 = GetValue(Limit.Limit_CashierAccountBill_Export),
 
-                    LimitId8 = (int)Limit.CasBankBillImport,
-                    LimitValue8 = GetValue(Limit.CasBankBillImport),
+                    LimitId8 = (int)Limit.Limit_CashierAccountBill_Import,
+                    LimitValue8 = GetValue(Limit.Limit_CashierAccountBill_Import),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1369,17 +1369,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasBankAccView,
-                    LimitValue2 = GetValue(Limit.CasBankAccView),
+                    LimitId2 = (int)Limit.Limit_BankReconciliationTotal_Query,
+                    LimitValue2 = GetValue(Limit.Limit_BankReconciliationTotal_Query),
 
-                    LimitId4 = (int)Limit.CasBankAccModify,
-                    LimitValue4 = GetValue(Limit.CasBankAccModify),
+                    LimitId4 = (int)Limit.Limit_BankReconciliationTotal_Update,
+                    LimitValue4 = GetValue(Limit.Limit_BankReconciliationTotal_Update),
 
-                    LimitId6 = (int)Limit.CasBankAccPrint,
-                    LimitValue6 = GetValue(Limit.CasBankAccPrint),
+                    LimitId6 = (int)Limit.Limit_BankReconciliationTotal_Print,
+                    LimitValue6 = GetValue(Limit.Limit_BankReconciliationTotal_Print),
 
-                    LimitId7 = (int)Limit.CasBankAccDerive,
-                    LimitValue7 = GetValue(Limit.CasBankAccDerive),
+                    LimitId7 = (int)Limit.Limit_BankReconciliationTotal_Export,
+                    LimitValue7 = GetValue(Limit.Limit_BankReconciliationTotal_Export),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1388,14 +1388,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccBalanceView,
-                    LimitValue2 = GetValue(Limit.CasAccBalanceView),
+                    LimitId2 = (int)Limit.Limit_CashierBalanceSheet_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierBalanceSheet_Query),
 
-                    LimitId6 = (int)Limit.CasAccBalancePrint,
-                    LimitValue6 = GetValue(Limit.CasAccBalancePrint),
+                    LimitId6 = (int)Limit.Limit_CashierBalanceSheet_Print,
+                    LimitValue6 = GetValue(Limit.Limit_CashierBalanceSheet_Print),
 
-                    LimitId7 = (int)Limit.CasAccBalanceDerive,
-                    LimitValue7 = GetValue(Limit.CasAccBalanceDerive),
+                    LimitId7 = (int)Limit.Limit_CashierBalanceSheet_Export,
+                    LimitValue7 = GetValue(Limit.Limit_CashierBalanceSheet_Export),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1404,14 +1404,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccDayBillView,
-                    LimitValue2 = GetValue(Limit.CasAccDayBillView),
+                    LimitId2 = (int)Limit.Limit_CashierFundDailyReport_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierFundDailyReport_Query),
 
-                    LimitId6 = (int)Limit.CasAccDayBillPrint,
-                    LimitValue6 = GetValue(Limit.CasAccDayBillPrint),
+                    LimitId6 = (int)Limit.Limit_CashierFundDailyReport_Print,
+                    LimitValue6 = GetValue(Limit.Limit_CashierFundDailyReport_Print),
 
-                    LimitId7 = (int)Limit.CasAccDayBillDerive,
-                    LimitValue7 = GetValue(Limit.CasAccDayBillDerive),
+                    LimitId7 = (int)Limit.Limit_CashierFundDailyReport_Export,
+                    LimitValue7 = GetValue(Limit.Limit_CashierFundDailyReport_Export),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1420,14 +1420,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasBankAccBalView,
-                    LimitValue2 = GetValue(Limit.CasBankAccBalView),
+                    LimitId2 = (int)Limit.Limit_BankBalanceTablel_Query,
+                    LimitValue2 = GetValue(Limit.Limit_BankBalanceTablel_Query),
 
-                    LimitId6 = (int)Limit.CasBankAccBalPrint,
-                    LimitValue6 = GetValue(Limit.CasBankAccBalPrint),
+                    LimitId6 = (int)Limit.Limit_BankBalanceTablel_Print,
+                    LimitValue6 = GetValue(Limit.Limit_BankBalanceTablel_Print),
 
-                    LimitId7 = (int)Limit.CasBankAccBalDerive,
-                    LimitValue7 = GetValue(Limit.CasBankAccBalDerive),
+                    LimitId7 = (int)Limit.Limit_BankBalanceTablel_Export,
+                    LimitValue7 = GetValue(Limit.Limit_BankBalanceTablel_Export),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1436,8 +1436,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccSetUp,
-                    LimitValue2 = GetValue(Limit.CasAccSetUp),
+                    LimitId2 = (int)Limit.Limit_CashierEnable_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierEnable_Query),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1446,8 +1446,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccSetUpAnt,
-                    LimitValue2 = GetValue(Limit.CasAccSetUpAnt),
+                    LimitId2 = (int)Limit.Limit_CashierDeenable_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierDeenable_Query),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1456,8 +1456,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccCheckOut,
-                    LimitValue2 = GetValue(Limit.CasAccCheckOut),
+                    LimitId2 = (int)Limit.Limit_CashierCheckout_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierCheckout_Query),
                 });
                 cashierList.Add(new LimitDetail
                 {
@@ -1466,8 +1466,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
                     LimitId1 = 0,
                     LimitValue1 = 0,
 
-                    LimitId2 = (int)Limit.CasAccCheckOutAnt,
-                    LimitValue2 = GetValue(Limit.CasAccCheckOutAnt),
+                    LimitId2 = (int)Limit.Limit_CashierReverseCheckout_Query,
+                    LimitValue2 = GetValue(Limit.Limit_CashierReverseCheckout_Query),
                 });
             }
             Context["cashierList"] = cashierList;
