@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -10,6 +11,7 @@ using Galbenia.Web.Ajax.Serialization;
 using Galbenia.Web.ApplicationConfig;
 using Galbenia.Web.Gspx.Middleware;
 using Galbenia.Web.Script;
+using Microsoft.AspNetCore.Http;
 
 namespace Galbenia.Web.Ajax
 {
@@ -114,8 +116,37 @@ namespace Galbenia.Web.Ajax
                 }
                 return target;
             }
+            if (value is IDictionary<string, object> form && form.Values.Any(p => p is IFormFile || p is IFormFile[]))
+            {
+                return ConvertWithFiles(form, type);
+            }
             JsonElement element = JsonSerializer.SerializeToElement(value, value.GetType(), jsonOptions);
             return element.Deserialize(type, jsonOptions);
+        }
+
+        /// <summary>
+        /// 上传的表单：文件以外的值按 JSON 转换，文件再放进同名（不分大小写）的 IFormFile、IFormFile[] 或
+        /// System.Web.HttpPostedFile 字段或属性
+        /// </summary>
+        private object ConvertWithFiles(IDictionary<string, object> form, Type type)
+        {
+            var values = form.Where(p => !(p.Value is IFormFile || p.Value is IFormFile[])).ToDictionary(p => p.Key, p => p.Value);
+            object target = ConvertToType(values, type);
+            foreach (var file in form.Where(p => p.Value is IFormFile || p.Value is IFormFile[]))
+            {
+                MemberInfo member = type.GetMember(file.Key, MemberTypes.Field | MemberTypes.Property, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase).FirstOrDefault();
+                Type memberType = (member as FieldInfo)?.FieldType ?? (member as PropertyInfo)?.PropertyType;
+                object fileValue = file.Value;
+                if (memberType == typeof(System.Web.HttpPostedFile) && fileValue is IFormFile single)
+                    fileValue = new System.Web.HttpPostedFile(single);
+                if (memberType == null || !memberType.IsInstanceOfType(fileValue))
+                    continue;
+                if (member is FieldInfo field)
+                    field.SetValue(target, fileValue);
+                else
+                    ((PropertyInfo)member).SetValue(target, fileValue);
+            }
+            return target;
         }
 
         private static object ToPlainObject(JsonElement element)
