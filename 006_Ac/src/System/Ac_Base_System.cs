@@ -73,6 +73,22 @@ namespace System
         GetBasTrader = Btype,
         GetBasStorehouse = Dtype,
         GetBasAccount = Atype,
+
+        /// <summary>
+        /// The names the asset services pass: the use state, the asset card (code and name), and
+        /// the depreciation allocation account (an Ac_Bas_Account id).
+        /// </summary>
+        AssetState = AssetUseState,
+        AssetCode = AssetInfo,
+        AssetAllocation = Atype,
+        Allocation = Atype,
+
+        /// <summary>
+        /// 总账套账: the accounting book's account-set id (Sid 2 in the transfer list SQL of
+        /// IntelligentTransferList and the default of PeriodService.CurrentPeriod)
+        /// </summary>
+        Sob_Ac = 2,
+
         /// <summary>
         /// The counterparty (客商, Bid) of bank statement rows.
         /// </summary>
@@ -91,13 +107,19 @@ namespace System
         Business = Btype,
 
         /// <summary>
-        /// The names the asset services pass: the use state, the asset card (code and name), and
-        /// the depreciation allocation account (an Ac_Bas_Account id).
+        /// The lookups VoucherBusinessBillListService passes for the bill columns: BID the trading
+        /// unit, DID the department, woutid the workshop, otherinouttype the in/out kind.
         /// </summary>
-        AssetState = AssetUseState,
-        AssetCode = AssetInfo,
-        AssetAllocation = Atype,
-        Allocation = Atype,
+        供应商 = Btype,
+        单据用户 = Dtype,
+        仓管员 = Workshop,
+        分店 = OtherInOutType,
+
+        /// <summary>
+        /// The products (Pid) and business kinds of the business-bill import lists
+        /// </summary>
+        Items = Ptype,
+        BusinessCategory = OtherInOutType,
 
         /// <summary>
         /// 品牌: the brand (Brid) of the auxiliary reports; names found through no service yet.
@@ -150,7 +172,9 @@ namespace System
         ZCZJD = 4194304,
         Cashier6 = 8388608,
         报表列表 = 16777216,
-        data = 33554432
+        data = 33554432,
+        // numbers not shown by the project
+        AccountingRulesMaintenance = 67108864
     }
 
     /// <summary>

@@ -38,10 +38,6 @@ namespace Ac.Model.Enum.Asset
         /// 按月手工提折旧
         /// </summary>
         ManualDepreciation = 7,
-        // numbers not shown by the project
-        onceSince = 8,
-        byXXIX = 9,
-        intactCapital = 10,
 
         /// <summary>
         /// The names the asset services use for the methods above: the straight-line pair with a
@@ -62,6 +58,10 @@ namespace Ac.Model.Enum.Asset
         工作量法 = Production,
         Workload = Production,
         WorkforceLife = Production,
-        Manual = ManualDepreciation
+        Manual = ManualDepreciation,
+        // numbers not shown by the project
+        onceSince = 8,
+        byXXIX = 9,
+        intactCapital = 10
     }
 }
