@@ -23,6 +23,12 @@ namespace TelriDor.DbConnection
         /// <summary>
         /// 需求计算组件
         /// </summary>
-        MRPCompute = 3
+        MRPCompute = 3,
+
+        // numbers not shown by the project
+        /// <summary>
+        /// 基础组件
+        /// </summary>
+        Basic = 4
     }
 }
