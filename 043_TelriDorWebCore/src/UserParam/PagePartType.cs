@@ -14,5 +14,9 @@ namespace TelriDor.Web.Core.UserParam {
         Grid = 1,
         /// <summary>数据表第二部</summary>
         Grid2 = 2,
+
+        // numbers not shown by the project
+        /// <summary>顶部</summary>
+        Top = 4,
     }
 }
