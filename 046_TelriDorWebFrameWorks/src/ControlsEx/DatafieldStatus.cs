@@ -1,0 +1,12 @@
+namespace TelriDor.Web.FrameWorks.ControlsEx
+{
+    /// <summary>
+    /// A grid column's state; Auto leaves it as the grid defines it.
+    /// </summary>
+    public enum DatafieldStatus
+    {
+        // numbers not shown by the project
+        Auto = 0,
+        Visible = 1
+    }
+}
