@@ -57,6 +57,17 @@ namespace Galbenia.Web.Script
             this.Filter = filter;
         }
 
+        /// <summary>
+        /// The grid's multi-condition filter, kept beside its filter.
+        /// </summary>
+        public DataMulFilter MulFilter { get; set; }
+
+        public virtual void SetFilter(DataFilter filter, DataMulFilter dataMulFilter)
+        {
+            this.MulFilter = dataMulFilter;
+            this.SetFilter(filter);
+        }
+
         public virtual void SetOrders(DataOrder[] orders)
         {
             this.Orders = orders;
