@@ -9,11 +9,11 @@ namespace TelriDor.Web.UserParams
         {
                 // The part type picks the attribute. Head uses Label with a colon, Top uses Text,
                 // and every other part uses Caption.
-                if (controlUserParam.DetailPart== PagePartType.Head)
+                if (controlUserParam.DetailPart== (int)PagePartType.Header)
                 {
                     pageControl.SetAttributeValue("Label", controlUserParam.DisplayName + "：");
                 }
-                else if (controlUserParam.DetailPart == PagePartType.Top)
+                else if (controlUserParam.DetailPart == (int)PagePartType.Top)
                 {
                     pageControl.SetAttributeValue("Text", controlUserParam.DisplayName );
                 }
@@ -37,11 +37,11 @@ namespace TelriDor.Web.UserParams
                 }
                 // The required-label style is only applied or removed for Head parts. Other parts
                 // keep their existing LabelCssClass.
-                if (controlUserParam.DetailPart==PagePartType.Head&& controlUserParam.IsMustInput == true)
+                if (controlUserParam.DetailPart==(int)PagePartType.Header&& controlUserParam.IsMustInput == true)
                 {
                     pageControl.SetAttributeValue("LabelCssClass", "LabelStyle");
                 }
-                else if (controlUserParam.DetailPart == PagePartType.Head && controlUserParam.IsMustInput == false)
+                else if (controlUserParam.DetailPart == (int)PagePartType.Header && controlUserParam.IsMustInput == false)
                 {
                     pageControl.SetAttributeValue("LabelCssClass", null);
                 }
