@@ -169,7 +169,7 @@ namespace TelriDor.Web.Core.Pages
 
             parm.Add("@OriginPageTitle",  originTitle );
 
-            parm.Add("@PageTitle", originTitle, dbType: DbType.String, direction: ParameterDirection.Output, size: 500);
+            parm.Add("@PageTitle", originTitle, dbType: System.Data.DbType.String, direction: ParameterDirection.Output, size: 500);
 
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {

@@ -58,7 +58,7 @@ namespace TelriDor.Web.Core.PictureManager
                 return result;
             }
 
-            using (var conn = _dbfactory.CreateModuleConn_BasicComponents(this._userIdentifier.TenantId, ComponentInBasicComponents.PictureManagement))
+            using (var conn = _dbfactory.CreateModuleConn_BasicComponents(this._userIdentifier.TenantId, ComponentInBasicComponents.Images))
             {
                 try
                 {

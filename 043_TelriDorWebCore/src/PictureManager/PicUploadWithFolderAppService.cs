@@ -61,7 +61,7 @@ namespace TelriDor.Web.Core.PictureManager
 
             // Validation, the file writes and the record save share this one transaction, but
             // files already written stay on disk if it rolls back.
-            using (var conn = dbfactory.CreateModuleConn_BasicComponents(this.userIdentifier.TenantId, TelriDor.DbConnection.ComponentInBasicComponents.PictureManagement))
+            using (var conn = dbfactory.CreateModuleConn_BasicComponents(this.userIdentifier.TenantId, TelriDor.DbConnection.ComponentInBasicComponents.Images))
             {
                 try
                 {

@@ -76,14 +76,14 @@ namespace TelriDor.Web.Core.PictureManager
             switch (storageType)
             {
                 case StorageType.PicToBravaDor:
-                    logAction = LogAction.Upload_BravaDor;
+                    logAction = LogAction.UploadToCloud;
                     break;
                 case StorageType.PicToDatabase:
-                    logAction = LogAction.Upload_Db;
+                    logAction = LogAction.UploadToDB;
                     break;
                 // Any storage type other than cloud or database is logged as an external upload.
                 default:
-                    logAction = LogAction.Upload_External;
+                    logAction = LogAction.UploadToFolder;
                     break;
             }
             // The log is written before the upload runs, so a failed upload is still recorded.
@@ -119,9 +119,9 @@ namespace TelriDor.Web.Core.PictureManager
                     return conn.QueryDataTable(
                         sql: "Web_QueryPicture",
                         param: sqlDbParameters,
-                        transaction: null,
-                        commandTimeout: null,
-                        commandType: CommandType.StoredProcedure);
+                        dbTransaction: null,
+                        timeout: null,
+                        mandType: CommandType.StoredProcedure);
                 }
                 catch (Exception ex)
                 {
@@ -182,9 +182,9 @@ namespace TelriDor.Web.Core.PictureManager
                     conn.QueryDataTable(
                         sql: "Gp_BatchDeletePicture",
                         param: sqlDbParameters,
-                        transaction: null,
-                        commandTimeout: null,
-                        commandType: CommandType.StoredProcedure);
+                        dbTransaction: null,
+                        timeout: null,
+                        mandType: CommandType.StoredProcedure);
                 }
                 catch (Exception ex)
                 {
@@ -193,6 +193,23 @@ namespace TelriDor.Web.Core.PictureManager
                     output.Error("图片删除失败！");
                     conn.Rollback();
                 }
+            }
+            return output;
+        }
+
+        /// <summary>
+        /// 按ID删除图片：each picture is deleted as a batch of one, and its result is given back
+        /// under its ID.
+        /// </summary>
+        public ResultOutput<List<PictureResult>> DelFilesById(int[] Id)
+        {
+            var output = new ResultOutput<List<PictureResult>> { ResultData = new List<PictureResult>() };
+            foreach (var id in Id ?? new int[0])
+            {
+                var deleted = BatchDeletePicture(new PictureDto { PicIDs = id.ToString() });
+                output.ResultData.Add(new PictureResult { PicID = id, Code = deleted.Code, Msg = deleted.Msg });
+                if (deleted.Code == "ERROR")
+                    output.Error(deleted.Msg);
             }
             return output;
         }
@@ -259,9 +276,9 @@ namespace TelriDor.Web.Core.PictureManager
                 return conn.QueryDataTable(
                     sql: "Web_GetBaseImgList",
                     param: sqlDbParameters,
-                    transaction: null,
-                    commandTimeout: null,
-                    commandType: CommandType.StoredProcedure);
+                    dbTransaction: null,
+                    timeout: null,
+                    mandType: CommandType.StoredProcedure);
             }
         }
 
@@ -304,9 +321,9 @@ namespace TelriDor.Web.Core.PictureManager
                     conn.QueryDataTable(
                         sql: "Gp_DeletePicture",
                         param: sqlDbParameters,
-                        transaction: null,
-                        commandTimeout: null,
-                        commandType: CommandType.StoredProcedure);
+                        dbTransaction: null,
+                        timeout: null,
+                        mandType: CommandType.StoredProcedure);
                 }
                 catch (Exception ex)
                 {
@@ -473,9 +490,9 @@ namespace TelriDor.Web.Core.PictureManager
                     return conn.QueryDataTable(
                         sql: "Web_QueryPicture",
                         param: sqlDbParameters,
-                        transaction: null,
-                        commandTimeout: null,
-                        commandType: CommandType.StoredProcedure);
+                        dbTransaction: null,
+                        timeout: null,
+                        mandType: CommandType.StoredProcedure);
                 }
             }
         }

@@ -72,9 +72,9 @@ namespace TelriDor.Web.Core.PictureManager
                 var dts = dbConn.ExecuteProcedureEx(
                     sql: "Gp_InsertPictureDT",
                     param: parameters,
-                    transaction: dbConn.Transaction,
-                    commandTimeout: null,
-                    commandType: CommandType.StoredProcedure);
+                    dbTransaction: dbConn.Transaction,
+                    timeout: null,
+                    mandType: CommandType.StoredProcedure);
                 // Results are read only when the procedure returns exactly one result set;
                 // otherwise ResultData stays null and the caller's ForEach throws.
                 if (dts.Count() == 1)
