@@ -74,6 +74,14 @@ namespace Galbenia.Web.Script
             return useFilter ? this.GetView().ToTable() : this.table;
         }
 
+        /// <summary>
+        /// The kept rows as the grid shows them: those the filter keeps, in the sort order.
+        /// </summary>
+        protected DataTable QueryCache()
+        {
+            return this.GetQueryData(true);
+        }
+
         private DataTable LoadTable()
         {
             using (DbHelper dbHelper = this.CreateDbHelper())
