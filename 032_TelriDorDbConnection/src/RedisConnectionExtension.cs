@@ -248,7 +248,7 @@ namespace TelriDor.DbConnection
             return redisClient.ReadRedisToDataTable(key, 0, -1);
         }
 
-        public static void RemoveScore(DataTable dt, string rowNoName = "")
+        public static void RemoveScore(this DataTable dt, string rowNoName = "")
         {
             var _rowNoName = getRowNoName(rowNoName);
             if (dt.Columns.Contains(_rowNoName))
