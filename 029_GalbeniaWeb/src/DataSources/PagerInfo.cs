@@ -46,7 +46,7 @@ namespace Galbenia.Web.DataSources
                 if (queryParams != null)
                     pager.SetQueryParams(queryParams);
                 pager.SetOrders(orders);
-                pager.SetFilter(filter);
+                pager.SetFilter(filter, null);
             }
             state = state ?? this.args.State;
             if (state != null && dataSource is IPagerDataState stateful)
