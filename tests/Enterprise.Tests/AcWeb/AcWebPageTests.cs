@@ -1,7 +1,9 @@
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
+using NPOI.XSSF.UserModel;
 using Xunit;
 
 namespace Enterprise.Tests.AcWeb
@@ -58,6 +60,45 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("establishing a connection to SQL Server", body);
             Assert.Contains("IVoucherNoSortServiceProxy.Sort", body);
             Assert.Contains("VoucherNoSortService.Sort", body);
+        }
+
+        // User 2 is the system user, who holds every right; the older Excel import page's template
+        // download and upload need no database.
+        [Fact]
+        public async Task ExcelImportAccountTemplateHoldsTheImportColumnsUnderItsTitleRow()
+        {
+            var client = host.NewClient();
+            await Post(client, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":2}}");
+
+            var response = await client.GetAsync("/FxAc/Pages/Sys/ExcelDataImport.gspx?type=DownloadTemplate&ImportType=1");
+            var sheet = new XSSFWorkbook(new MemoryStream(await response.Content.ReadAsByteArrayAsync())).GetSheetAt(0);
+
+            Assert.Equal("会计科目导入", sheet.GetRow(0).GetCell(0).StringCellValue);
+            Assert.Equal("父类科目编号", sheet.GetRow(1).GetCell(0).StringCellValue);
+            Assert.Equal("科目编号", sheet.GetRow(1).GetCell(1).StringCellValue);
+        }
+
+        [Fact]
+        public async Task ExcelImportUploadBindsTheFileAndReadsTheSheet()
+        {
+            var client = host.NewClient();
+            await Post(client, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":2}}");
+            var workbook = new XSSFWorkbook();
+            var sheet = workbook.CreateSheet();
+            sheet.CreateRow(0).CreateCell(0).SetCellValue("会计科目导入");
+            sheet.CreateRow(1).CreateCell(0).SetCellValue("科目编号");
+            sheet.CreateRow(2).CreateCell(0).SetCellValue("1001");
+            var file = new MemoryStream();
+            workbook.Write(file, true);
+
+            var form = new MultipartFormDataContent
+            {
+                { new ByteArrayContent(file.ToArray()), "File", "account.xlsx" },
+                { new StringContent("{\"ImportType\":1}"), "_dataField" }
+            };
+            var response = await client.PostAsync("/FxAc/Pages/Sys/ExcelDataImport.gspx.ajax/SaveFile", form);
+
+            Assert.Equal("{\"data\":true,\"code\":200,\"message\":\"\"}", await response.Content.ReadAsStringAsync());
         }
     }
 }
