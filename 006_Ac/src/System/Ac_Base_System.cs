@@ -82,6 +82,13 @@ namespace System
         AssetCode = AssetInfo,
         AssetAllocation = Atype,
         Allocation = Atype,
+
+        /// <summary>
+        /// 总账套账: the accounting book's account-set id (Sid 2 in the transfer list SQL of
+        /// IntelligentTransferList and the default of PeriodService.CurrentPeriod)
+        /// </summary>
+        Sob_Ac = 2,
+
         /// <summary>
         /// The counterparty (客商, Bid) of bank statement rows.
         /// </summary>
@@ -98,6 +105,21 @@ namespace System
         Billsowner = Btype,
         Empl = Etype,
         Business = Btype,
+
+        /// <summary>
+        /// The lookups VoucherBusinessBillListService passes for the bill columns: BID the trading
+        /// unit, DID the department, woutid the workshop, otherinouttype the in/out kind.
+        /// </summary>
+        供应商 = Btype,
+        单据用户 = Dtype,
+        仓管员 = Workshop,
+        分店 = OtherInOutType,
+
+        /// <summary>
+        /// The products (Pid) and business kinds of the business-bill import lists
+        /// </summary>
+        Items = Ptype,
+        BusinessCategory = OtherInOutType,
 
         /// <summary>
         /// 品牌: the brand (Brid) of the auxiliary reports; names found through no service yet.
