@@ -9,6 +9,12 @@ namespace TelriDor.Web.Models
         First = 1,
         WeightedAVE = 2,
         Specified = 3,
-        PTypeCost = 4
+        PTypeCost = 4,
+        /// <summary>
+        /// The names IGoodsStockManager reads; their numbers are the costing setting's (Sys_Userconfig
+        /// 'costing'): 0 移动加权 (EditIni_Weighted), 4 each product's own method (CostingMethod).
+        /// </summary>
+        移动加权 = 0,
+        预设 = 4
     }
 }

@@ -104,17 +104,17 @@ namespace TelriDor.Web.Core.Billings.GoodsStocks
             // 预设 runs AVE, then FIFO, then Specified. The first false stops the rest and skips
             // InOutStockTable. 加权 and 移动加权 both use AVE. A value matching no branch leaves flag
             // true, so only InOutStockTable runs.
-            if (((hr == CostType.移动加权) || (hr == CostType.加权) || (hr == CostType.预设)) && flag)
+            if (((hr == CostType.移动加权) || (hr == CostType.WeightedAVE) || (hr == CostType.预设)) && flag)
             {
                 flag = AVE();
             }
 
-            if ((((hr == CostType.先进先出) || (hr == CostType.预设))) && flag)
+            if ((((hr == CostType.First) || (hr == CostType.预设))) && flag)
             {
                 flag = FIFO();
             }
 
-            if (((hr == CostType.指定批次) || (hr == CostType.预设)) && flag)
+            if (((hr == CostType.Specified) || (hr == CostType.预设)) && flag)
             {
                 flag =Specified();
             }
