@@ -27,6 +27,19 @@ namespace TelriDor.Web.Logger.BasOperateLog
         /// 库存属性批次号作废
         /// </summary>
         StockBatchCancle=4,
+        // 仓库 (BasOperationLogHandler.RecordStockLog); numbers not shown by the project
+        /// <summary>
+        /// 仓库状态修改
+        /// </summary>
+        状态修改 = 5,
+        /// <summary>
+        /// 仓库基础数据修改
+        /// </summary>
+        基础数据修改 = 6,
+        /// <summary>
+        /// 仓库改为允许负库存
+        /// </summary>
+        负库存修改 = 7,
     }
     #endregion
 
