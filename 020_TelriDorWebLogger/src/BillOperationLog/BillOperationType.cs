@@ -276,7 +276,23 @@ namespace TelriDor.Web.Logger.BillOperationLog
         /// <summary>
         /// 生成加工品退货单
         /// </summary>
-        GenQCToSubcontractRejectBill = 211
+        GenQCToSubcontractRejectBill = 211,
+
+        // The operations BillOperationLogHandler tells apart; numbers not shown by the project
+        终审 = 90,
+        正式 = 91,
+        快捷单 = 92,
+        快捷单快速修改 = 93,
+        快捷单修改 = 94,
+        修改构建新版本 = 95,
+        草稿 = 96,
+        保存草稿 = 97,
+        正常订单反审核 = 98,
+        正式审核反审核 = 99,
+        生成订单 = 100,
+        修改快捷单号 = 101,
+        强制保存 = 102,
+        导出 = 103
 
     };
 }

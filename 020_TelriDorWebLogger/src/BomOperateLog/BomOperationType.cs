@@ -50,7 +50,20 @@ namespace TelriDor.Web.Logger.BomOperateLog
         /// <summary>
         /// 删除
         /// </summary>
-        Deleted=10
+        Deleted=10,
+        // numbers not shown by the project
+        /// <summary>
+        /// 撤销 (a list of BOM ids)
+        /// </summary>
+        BomCancel = 11,
+        /// <summary>
+        /// 重审 (a list of BOM ids)
+        /// </summary>
+        BomReconsider = 12,
+        /// <summary>
+        /// BOM 开发保存(并审核)
+        /// </summary>
+        Save_BomDevelopment = 13
     };
 
     #endregion

@@ -42,11 +42,11 @@ namespace TelriDor.Web.Core.BusinessLog
             try
             {
                 BillOperationLogAttribute op = operationLogAttribute as BillOperationLogAttribute;
-                // Logs only when the bill result is displayable, needs audit confirmation, or
+                // Logs only when the bill result is a success (WithOk), needs audit confirmation, or
                 // failed after a bill number was assigned; a quick-number change logs only when
                 // the ResultOutput code is "SUCCESS". op is used without a null check, so a
                 // non-BillOperationLogAttribute throws here and ends up in the catch below.
-                if (result is BillResultOutput && (result as BillResultOutput).Result != null && ((result as BillResultOutput).Result.Type == MsgType.Display
+                if (result is BillResultOutput && (result as BillResultOutput).Result != null && ((result as BillResultOutput).Result.Type == MsgType.WithOk
                     || (result as BillResultOutput).Result.Type == MsgType.WithAuditConfirm
                     || ((result as BillResultOutput).Result.State == BillHandleState.Error && (result as BillResultOutput).Result.BillNumberid > 0)) //处理异常，但要记录日志，生成新版本
                     || (op.OperationType == BillOperationType.修改快捷单号 && (result as ResultOutput).Code == "SUCCESS") //修改快捷单号，结果正确就记录日志
@@ -135,7 +135,7 @@ namespace TelriDor.Web.Core.BusinessLog
                                     dictionary["operationtype"] = BillOperationType.快捷单修改;
                                 }
                             }
-                            else if (op.OperationType == BillOperationType.修改)
+                            else if (op.OperationType == BillOperationType.Modify)
                             {
                                 // The copy is logged as a separate draft entry marking a new
                                 // version, and then the original is logged as a modification.
@@ -163,7 +163,7 @@ namespace TelriDor.Web.Core.BusinessLog
                                         paramCopy["billnumberid"] = billNumberId;
                                     }
                                     LogWrite.BillOperation(paramCopy);
-                                    dictionary["operationtype"] = BillOperationType.修改;
+                                    dictionary["operationtype"] = BillOperationType.Modify;
                                 }
                             }
                             else if (op.OperationType == BillOperationType.草稿)
@@ -184,7 +184,7 @@ namespace TelriDor.Web.Core.BusinessLog
                                     dictionary["operationtype"] = BillOperationType.保存草稿;
                                 }
                             }
-                            else if (op.OperationType == BillOperationType.反审核)
+                            else if (op.OperationType == BillOperationType.ReverseAudit)
                             {
                                 if (dictionary.ContainsKey("draft"))
                                 {
@@ -208,7 +208,7 @@ namespace TelriDor.Web.Core.BusinessLog
                                 dictionary["operationtype"] = BillOperationType.正式审核反审核;
                             }
                         }
-                        else if (Convert.ToInt64(dictionary["billnumberid"]) == -1 && op.OperationType == BillOperationType.修改)
+                        else if (Convert.ToInt64(dictionary["billnumberid"]) == -1 && op.OperationType == BillOperationType.Modify)
                         {
                             Dictionary<string, object> paramCopy = new Dictionary<string, object>(dictionary);
                             paramCopy["operationtype"] = BillOperationType.终审;
@@ -225,7 +225,7 @@ namespace TelriDor.Web.Core.BusinessLog
                                 paramCopy["billnumberid"] = billNumberId;
                             }
                             LogWrite.BillOperation(paramCopy);
-                            dictionary["operationtype"] = BillOperationType.修改;
+                            dictionary["operationtype"] = BillOperationType.Modify;
                         }
                         else if (Convert.ToInt64(dictionary["billnumberid"]) == -1)
                         {
@@ -235,7 +235,7 @@ namespace TelriDor.Web.Core.BusinessLog
                                 // import.
                                 if (dictionary.Keys.Contains("importtype") && dictionary["importtype"].ToString() == "-888")
                                 {
-                                    dictionary["operationtype"] = BillOperationType.导入;
+                                    dictionary["operationtype"] = BillOperationType.BillImport;
                                 }
                             }
                         }

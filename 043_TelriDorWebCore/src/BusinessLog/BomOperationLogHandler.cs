@@ -26,10 +26,10 @@ namespace TelriDor.Web.Core.BusinessLog
                 #region 业务单据
                 if ((result as Core.Billings.BillResultOutput) != null && (result as Core.Billings.BillResultOutput).Result != null)
                 {
-                    // && binds tighter than ||, so any Progress or WithAuditConfirm result is
+                    // && binds tighter than ||, so any success (WithOk) or WithAuditConfirm result is
                     // logged, while an Error result is logged only when BillNumberid is above
                     // zero.
-                    if ((result as Core.Billings.BillResultOutput).Result.Type == Core.Billings.MsgType.Progress
+                    if ((result as Core.Billings.BillResultOutput).Result.Type == Core.Billings.MsgType.WithOk
                         || (result as Core.Billings.BillResultOutput).Result.Type == Core.Billings.MsgType.WithAuditConfirm
                         || (result as Core.Billings.BillResultOutput).Result.State == Core.Billings.BillHandleState.Error
                         && (result as Core.Billings.BillResultOutput).Result.BillNumberid > 0)
@@ -98,8 +98,8 @@ namespace TelriDor.Web.Core.BusinessLog
                             #region 特殊处理保存并审核方法
                             // Save-and-audit emits up to two rows: a bomid of zero or below means
                             // a new or modified bill, so the first row keeps the save (or
-                            // BomModify when negative) and the final row is BomCancel; a positive
-                            // bomid means an existing bill being audited, logged as BomAudit then
+                            // Modify when negative) and the final row is BomCancel; a positive
+                            // bomid means an existing bill being audited, logged as Auditing then
                             // BomCancel.
                             if (bomOperationLoggerAttribute.OperationType == BomOperationType.Save_BomDevelopment)
                             {
@@ -112,7 +112,7 @@ namespace TelriDor.Web.Core.BusinessLog
                                         var newDicbomoperate = new Dictionary<string, object>(dicbomoperate);
                                         if (Convert.ToInt64(dicbomoperate["bomid"]) < 0)
                                         {
-                                            newDicbomoperate["operationtype"] = BomOperationType.BomModify;
+                                            newDicbomoperate["operationtype"] = BomOperationType.Modify;
                                         }
                                         newDicbomoperate["bomid"] = bomid_new;
                                         LogWrite.BomOperation(newDicbomoperate);
@@ -122,7 +122,7 @@ namespace TelriDor.Web.Core.BusinessLog
                                     {
                                         LogWrite.BomOperation(new Dictionary<string, object>(dicbomoperate)
                                         {
-                                            ["operationtype"] = BomOperationType.BomAudit,
+                                            ["operationtype"] = BomOperationType.Auditing,
                                             ["bomid"] = bomid_new
                                         });
                                         dicbomoperate["operationtype"] = BomOperationType.BomCancel;
@@ -136,11 +136,11 @@ namespace TelriDor.Web.Core.BusinessLog
                                     // incoming operation type.
                                     if (Convert.ToInt64(dicbomoperate["bomid"]) < 0)
                                     {
-                                        dicbomoperate["operationtype"] = BomOperationType.BomModify;
+                                        dicbomoperate["operationtype"] = BomOperationType.Modify;
                                     }
                                     else if (Convert.ToInt64(dicbomoperate["bomid"]) > 0)
                                     {
-                                        dicbomoperate["operationtype"] = BomOperationType.BomAudit;
+                                        dicbomoperate["operationtype"] = BomOperationType.Auditing;
                                         if ((int)dicbomoperate["saveoraudit"] == 1)
                                         {
                                             LogWrite.BomOperation(new Dictionary<string, object>(dicbomoperate)
