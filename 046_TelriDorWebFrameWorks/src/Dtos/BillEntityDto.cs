@@ -11,5 +11,10 @@ namespace TelriDor.Web.FrameWorks.Dtos
     public abstract class BillEntityDto
     {
         public List<ValidationResult> Errors { get; set; } = new List<ValidationResult>();
+
+        /// <summary>
+        /// No validation error found
+        /// </summary>
+        public bool IsValid => Errors == null || Errors.Count == 0;
     }
 }

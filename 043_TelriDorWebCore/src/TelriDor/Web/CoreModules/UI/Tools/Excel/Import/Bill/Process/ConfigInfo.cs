@@ -62,9 +62,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         public void SetBillType(ExcelType billtype)
         {
             this.billtype = billtype;
-            // Any key other than BNumber, including the enum's default when BaseInfoKey was never
-            // set, gives the match-by-name prefix.
-            if (baseInforKey == BaseInfoCheckerKey.BNumber)
+            // ByCode (匹配编号, the enum's default) gives the match-by-code prefix, any other key
+            // the match-by-name one.
+            if (baseInforKey == BaseInfoCheckerKey.ByCode)
             {
                 tip = "按编号匹配导入情况下：";
             }
