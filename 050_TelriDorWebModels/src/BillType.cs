@@ -616,6 +616,12 @@ namespace TelriDor.Web.Models
         BUY_RECEIPT_VCHTYPE = 404,
 
         /// <summary>
+        /// 403 and 404 under the names BillOperationLogHandler uses (the numbers are in the names)
+        /// </summary>
+        B0_403扣件出库 = 403,
+        B0_404扣件入库 = 404,
+
+        /// <summary>
         /// 回货单
         /// </summary>
         SALE_RECEIPT_VCHTYPE = 405,
