@@ -13,6 +13,10 @@ using Xunit;
 
 namespace Enterprise.Tests.TelriDorCore
 {
+    // alone: the hosts of other tests set the same static content root when they start
+    [CollectionDefinition("ContentRoot", DisableParallelization = true)]
+    public class ContentRootCollection { }
+
     [Collection("ContentRoot")]
     public class PlugInManagerTests
     {
