@@ -1,4 +1,5 @@
 using Tallenex.Sdk.S3.Model;
+using Tallenex.Sdk.S3.Service.External;
 using Ac.IBusiness.Accounting;
 using Ac.Model.Accounting;
 using Ac.Sdk.S3.IService.External;
@@ -284,7 +285,7 @@ public class VoucherService : Ac.Sdk.S3.IService.External.IVoucherService
 
         // An empty string from the delete service means success; any other text is returned as the
         // error message.
-        var res = IocManager.Resolve<IDeleteVoucherService>().DeleteVoucher(request.VoucherId, 1);
+        var res = IocManager.Resolve<IDeleteVoucherService>().DeleteVoucher(request.VoucherId);
         if (res.IsNullOrEmpty()) {
             return new ApiResult<bool>(true);
         }
@@ -311,7 +312,7 @@ public class VoucherService : Ac.Sdk.S3.IService.External.IVoucherService
         {
             return ApiResult<ResponseVoucherDelete>.Error("参数超出长度，批量删除最多一次最多删除100张凭证");
         }
-        var res = IocManager.Resolve<IDeleteVoucherService>().DeleteVoucherMore(request.VoucherId, 1);
+        var res = IocManager.Resolve<IDeleteVoucherService>().DeleteVoucherMore(request.VoucherId);
         if (string.IsNullOrEmpty(res))
         {
             // After deleting, any requested id that still exists is reported as one that could not
