@@ -25,7 +25,7 @@ namespace Ac.Business.Bill
             }
 
             string disincTable = String.Empty;
-            if (billType == BillType.日常流水帐) // 日常账
+            if (billType == BillType.Voucher) // 日常账
             {
                 disincTable = "Ac_Bill_Voucher_Index";
             }
