@@ -122,6 +122,12 @@ namespace Ac.Model.Enum.Bill
         Voucher = 1,
 
         /// <summary>
+        /// 现金日记账: the voucher service reads the cashier start date by it as the period set id,
+        /// which is 2 wherever else that date is read
+        /// </summary>
+        现金日记账 = 2,
+
+        /// <summary>
         /// 采购退货单 (the ERP's bill code 6)
         /// </summary>
         采购退货单 = 6,

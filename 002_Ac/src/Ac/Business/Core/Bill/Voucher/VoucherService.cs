@@ -581,7 +581,7 @@ namespace Ac.Business.Core.Bill.Voucher
                 if (CacheFinancialParameterSetting.Data.VoucherDeleteCashierDiary)
                 {
                     //注：当出纳期间结束日期小于凭证期间，则允许同步删除 使用场景1：当出纳期间小于凭证期间(注删除数据时是增量方式所以无法删除)
-                    DbManger.Deleteable<Ac_Bill_Cashier_Journal_Db>().Where(p => ids.Contains(p.VoucherId) && p.BusinessDate >= PeriodService.CurrentCashierStartDate((int)BillType.CashierAccount)).ExecuteCommand();
+                    DbManger.Deleteable<Ac_Bill_Cashier_Journal_Db>().Where(p => ids.Contains(p.VoucherId) && p.BusinessDate >= PeriodService.CurrentCashierStartDate((int)BillType.现金日记账)).ExecuteCommand();
                 }
                 //现金日记账解绑凭证信息
                 DbManger.Updateable<Ac_Bill_Cashier_Journal_Db>(p => new Ac_Bill_Cashier_Journal_Db() { VoucherId = 0 }, p => ids.Contains(p.VoucherId));
