@@ -36,17 +36,5 @@ namespace Ac.Model.Enum.Report
         /// 期末余额(年初数) 年末
         /// </summary>
         EndTotal2 = 6,
-
-        /// <summary>
-        /// The names the statement services and the formula edit use for the same columns.
-        /// </summary>
-        CurrentPeriod = CurrentPeriodTotal,
-        本金额 = CurrentPeriodTotal,
-        CurrentYear = CurrentYearTotal,
-        本年累计 = CurrentYearTotal,
-        期初项1 = BeginTotal1,
-        期末项1 = EndTotal1,
-        期初项2 = BeginTotal2,
-        期末项2 = EndTotal2,
     }
 }

@@ -160,7 +160,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 x.IsParent = dicAllAtype[x.Aid].SonNum > 0;
             });
 
-            // The key joins the row id and column name, for example "12CurrentPeriod", which is
+            // The key joins the row id and column name, for example "12CurrentPeriodTotal", which is
             // the key GetCellValue uses to read back each cell's formula lines.
             dicAllFormula = atypeFormulaList.ToLookup(p => p.Mid + p.ColumnType.ToString());
         }
@@ -247,8 +247,8 @@ namespace Ac.Business.TypeS.Report.Ledger
                     ItemName = item.ItemName,
                     LineNumber = item.LineNumber
                 };
-                dto.CurrentPeriodTotal = GetCellValue(item, Model.Enum.Report.ReportColumnType.CurrentPeriod, item.CurrentPeriodTotal);
-                dto.CurrentYearTotal = GetCellValue(item, Model.Enum.Report.ReportColumnType.CurrentYear, item.CurrentYearTotal); ;
+                dto.CurrentPeriodTotal = GetCellValue(item, Model.Enum.Report.ReportColumnType.CurrentPeriodTotal, item.CurrentPeriodTotal);
+                dto.CurrentYearTotal = GetCellValue(item, Model.Enum.Report.ReportColumnType.CurrentYearTotal, item.CurrentYearTotal); ;
                 result.Add(dto);
             }
         }
@@ -272,7 +272,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 foreach (var atypeRow in dicAllFormula[parRow.Id + columnType.ToString()])
                 {
                     formulaValue = 0;
-                    if (columnType == Model.Enum.Report.ReportColumnType.CurrentPeriod)
+                    if (columnType == Model.Enum.Report.ReportColumnType.CurrentPeriodTotal)
                     {
                         if (atypeRow.IsParent)
                         {
@@ -288,7 +288,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                         // of all its formula lines.
                         totalValue += atypeRow.Operator == Model.Enum.Report.ReportOperator.Addition ? formulaValue : -formulaValue;
                     }
-                    else if (columnType == Model.Enum.Report.ReportColumnType.CurrentYear)
+                    else if (columnType == Model.Enum.Report.ReportColumnType.CurrentYearTotal)
                     {
                         if (!isSameYearQuery)
                         {
@@ -327,13 +327,13 @@ namespace Ac.Business.TypeS.Report.Ledger
             {
                 dynamic param = new System.Dynamic.ExpandoObject();
 
-                if (columnType == Model.Enum.Report.ReportColumnType.CurrentPeriod)
+                if (columnType == Model.Enum.Report.ReportColumnType.CurrentPeriodTotal)
                 {
                     param.prefix = "C";
                     param.formulaText = parRow.CurrentPeriodFormula;
                     param.columnName = "本期金额";
                 }
-                else if (columnType == Model.Enum.Report.ReportColumnType.CurrentYear)
+                else if (columnType == Model.Enum.Report.ReportColumnType.CurrentYearTotal)
                 {
                     param.prefix = "D";
                     param.formulaText = parRow.CurrentYearFormula;
@@ -391,13 +391,13 @@ namespace Ac.Business.TypeS.Report.Ledger
                 decimal refRowValue = 0;
                 foreach (var index in rowIndexList)
                 {
-                    if (columnType == Model.Enum.Report.ReportColumnType.CurrentPeriod)
+                    if (columnType == Model.Enum.Report.ReportColumnType.CurrentPeriodTotal)
                     {
                         // result[index - 1] assumes line numbers run 1, 2, 3 without gaps, so that
                         // result position matches line number minus one.
                         refRowValue = result[index - 1].CurrentPeriodTotal;
                     }
-                    else if (columnType == Model.Enum.Report.ReportColumnType.CurrentYear)
+                    else if (columnType == Model.Enum.Report.ReportColumnType.CurrentYearTotal)
                     {
                         refRowValue = result[index - 1].CurrentYearTotal;
                     }

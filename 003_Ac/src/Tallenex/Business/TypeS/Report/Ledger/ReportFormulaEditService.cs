@@ -150,12 +150,12 @@ namespace Tallenex.Business.TypeS.Report.Ledger
                 }
                 indexProfitModel.ItemName = parIndexData.ItemName1;
                 indexProfitModel.LineNumber = parIndexData.LineNumber1;
-                if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.本金额)
+                if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.CurrentPeriodTotal)
                 {
                     indexProfitModel.CurrentPeriodTotal = parIndexData.FormulaType;
                     indexProfitModel.CurrentPeriodFormula = parIndexData.CellValue;
                 }
-                else if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.本年累计)
+                else if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.CurrentYearTotal)
                 {
                     indexProfitModel.CurrentYearTotal = parIndexData.FormulaType;
                     indexProfitModel.CurrentYearFormula = parIndexData.CellValue;
@@ -170,22 +170,22 @@ namespace Tallenex.Business.TypeS.Report.Ledger
                     indexBalanceModel.TemplateId = templateId;
                     indexBalanceModel.Sid = sid;
                 }
-                if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.期初项1)
+                if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.BeginTotal1)
                 {
                     indexBalanceModel.BeginTotal1 = parIndexData.FormulaType;
                     indexBalanceModel.BeginTotal1Formula = parIndexData.CellValue;
                 }
-                else if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.期末项1)
+                else if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.EndTotal1)
                 {
                     indexBalanceModel.EndTotal1 = parIndexData.FormulaType;
                     indexBalanceModel.EndTotal1Formula = parIndexData.CellValue;
                 }
-                else if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.期初项2)
+                else if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.BeginTotal2)
                 {
                     indexBalanceModel.BeginTotal2 = parIndexData.FormulaType;
                     indexBalanceModel.BeginTotal2Formula = parIndexData.CellValue;
                 }
-                else if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.期末项2)
+                else if (parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.EndTotal2)
                 {
                     indexBalanceModel.EndTotal2 = parIndexData.FormulaType;
                     indexBalanceModel.EndTotal2Formula = parIndexData.CellValue;
@@ -307,18 +307,18 @@ namespace Tallenex.Business.TypeS.Report.Ledger
                     {
                         DbManger.Updateable<Ac_Report_Profit_Statement_Index_Db>()
                             .SetColumns(p => new Ac_Report_Profit_Statement_Index_Db() { ItemName = indexProfitModel.ItemName, LineNumber = indexProfitModel.LineNumber })
-                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.本金额, p => new Ac_Report_Profit_Statement_Index_Db() { CurrentPeriodTotal = parIndexData.FormulaType, CurrentPeriodFormula = parIndexData.CellValue })
-                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.本年累计, p => new Ac_Report_Profit_Statement_Index_Db() { CurrentYearTotal = parIndexData.FormulaType, CurrentYearFormula = parIndexData.CellValue })
+                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.CurrentPeriodTotal, p => new Ac_Report_Profit_Statement_Index_Db() { CurrentPeriodTotal = parIndexData.FormulaType, CurrentPeriodFormula = parIndexData.CellValue })
+                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.CurrentYearTotal, p => new Ac_Report_Profit_Statement_Index_Db() { CurrentYearTotal = parIndexData.FormulaType, CurrentYearFormula = parIndexData.CellValue })
                             .Where(p => p.Id == indexProfitModel.Id).ExecuteCommand();
                     }
                     else if (templateType == 2)
                     {
                         DbManger.Updateable<Ac_Report_Balance_Sheet_Index_Db>()
                             .SetColumns(p => new Ac_Report_Balance_Sheet_Index_Db() { ItemName1 = indexBalanceModel.ItemName1, ItemName2 = indexBalanceModel.ItemName2, LineNumber1 = indexBalanceModel.LineNumber1, LineNumber2 = indexBalanceModel.LineNumber2 })
-                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.期初项1, p => new Ac_Report_Balance_Sheet_Index_Db() { BeginTotal1 = parIndexData.FormulaType, BeginTotal1Formula = parIndexData.CellValue })
-                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.期初项2, p => new Ac_Report_Balance_Sheet_Index_Db() { BeginTotal2 = parIndexData.FormulaType, BeginTotal2Formula = parIndexData.CellValue })
-                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.期末项1, p => new Ac_Report_Balance_Sheet_Index_Db() { EndTotal1 = parIndexData.FormulaType, EndTotal1Formula = parIndexData.CellValue })
-                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.期末项2, p => new Ac_Report_Balance_Sheet_Index_Db() { EndTotal2 = parIndexData.FormulaType, EndTotal2Formula = parIndexData.CellValue })
+                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.BeginTotal1, p => new Ac_Report_Balance_Sheet_Index_Db() { BeginTotal1 = parIndexData.FormulaType, BeginTotal1Formula = parIndexData.CellValue })
+                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.BeginTotal2, p => new Ac_Report_Balance_Sheet_Index_Db() { BeginTotal2 = parIndexData.FormulaType, BeginTotal2Formula = parIndexData.CellValue })
+                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.EndTotal1, p => new Ac_Report_Balance_Sheet_Index_Db() { EndTotal1 = parIndexData.FormulaType, EndTotal1Formula = parIndexData.CellValue })
+                            .SetColumnsIF(parIndexData.ColumnType == Model.Enum.Report.ReportColumnType.EndTotal2, p => new Ac_Report_Balance_Sheet_Index_Db() { EndTotal2 = parIndexData.FormulaType, EndTotal2Formula = parIndexData.CellValue })
                             .Where(p => p.Id == indexBalanceModel.Id).ExecuteCommand();
                     }
                     //先根据该列类型的值删除A类型和辅助类型
