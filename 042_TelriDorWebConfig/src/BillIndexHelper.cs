@@ -64,7 +64,7 @@ namespace TelriDor.Web.Config
                 table = "Bill_SubcontractPQIndex";
             }
             //凭证单
-            if (billType == BillType.Creden)
+            if (billType == BillType.ACCOUNT_CREDENCE_VCHTYPE)
             {
                 table = "Bill_CredenceIndex";
             }
@@ -72,53 +72,53 @@ namespace TelriDor.Web.Config
 
             /***********************往来类******************************/
             //应收应付款 红蓝（单据性质）期初 收付款单（收付记应付） 收付款单（收付记应收） 红字退款 蓝字退款 预收预付款
-            if (billType == BillType.ARBill || billType == BillType.APBill || billType == BillType.ARInitialAmount || billType == BillType.GatheringBill || billType == BillType.GatheringMoney || billType == BillType.GatheringPayBill || billType == BillType.GatheringOutNegative || billType == BillType.GatheringOut || billType == BillType.ARPreBill || billType == BillType.APPreBill)
+            if (billType == BillType.ARBill || billType == BillType.APBill || billType == BillType.ARInitialAmount || billType == BillType.GATHERING_VCHTYPE || billType == BillType.GatheringMoney || billType == BillType.GatheringPayBill || billType == BillType.GatheringOutNegative || billType == BillType.GatheringOut || billType == BillType.PREGATHER_VCHTYPE || billType == BillType.PREPAY_VCHTYPE)
             {
                 table = "Bill_ARAPIndex";
             }
             /***********************往来类 END******************************/
             //零售单  || 会员退货单
-            if (billType == BillType.RetailBill || billType == BillType.VIPSellBackBill)
+            if (billType == BillType.RETAILSALE_VCHTYPE || billType == BillType.RetailBackBill)
             {
                 table = "Bill_RetailIndex";
             }
             //费用单收入 支出 收入退款 支出退款
-            if (billType == BillType.FeeIncome || billType == BillType.FeeExpense || billType == BillType.FeeRefund)
+            if (billType == BillType.OTHER_INCOME_VCHTYPE || billType == BillType.EXPENSE_VCHTYPE || billType == BillType.FeeRefund)
             {
                 table = "Bill_FundIndex";
             }
             //费用单
-            if (billType == BillType.Fee)
+            if (billType == BillType.EXPENSE_CASH_VCHTYPE)
             {
                 table = "Bill_FeeIndex";
             }
             //共享费用单
-            if (billType == BillType.SharedCosting || billType == BillType.SharedReverseCost)
+            if (billType == BillType.BUYSHAREFEEBILL_VCHTYPE || billType == BillType.SALESHAREFEEBILL_VCHTYPE)
             {
                 table = "Bill_SharedFeeIndex";
             }
             //调价单
-            if (billType == BillType.AdjustPriceProp)
+            if (billType == BillType.CHANGE_PRICE_VCHTYPE)
             {
                 table = "Bill_AdjustPriceIndex";
             }
             //盘点单
-            if (billType == BillType.StockInventoryProp)
+            if (billType == BillType.StockCheck_VCHTYPE)
             {
                 table = "Bill_StockCheckIndex";
             }
             //调拔申请单
-            if (billType == BillType.AllocationRequest)
+            if (billType == BillType.ALLOT_APPLY_VCHTYPE)
             {
                 table = "Bill_AllotRequestIndex";
             }
             //会员充值单
-            if (billType == BillType.VIPCharge || billType == BillType.VIPCBack)
+            if (billType == BillType.QP_VIP_CZMONEY_VCHTYPE || billType == BillType.VIPCBack)
             {
                 table = "Bill_VIPChargeIndex";
             }
             //会员积分兑换单
-            if (billType == BillType.IntegralConversion)
+            if (billType == BillType.QP_CENTCHANGE_VCHTYPE)
             {
                 table = "Bill_VipPointExchangeIndex";
             }
@@ -140,12 +140,12 @@ namespace TelriDor.Web.Config
                 table = "Bill_SelfMadeIndex";
             }
             //商品生产类=商品生产单 自制费用分摊
-            if (billType == BillType.ProductionFeeApportion)
+            if (billType == BillType.SELFMADE_SHAREFEEBILL_VCHTYPE)
             {
                 table = "Bill_SelfMadeShareFeeIndex";
             }
             //商品生产类=》委外费用分摊
-            if (billType == BillType.SubcontractFeeApportion || billType == BillType.SubcontractFeeApportionUpdate)
+            if (billType == BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE || billType == BillType.SubcontractFeeApportionUpdate)
             {
                 table = "Bill_SubcontractShareFeeIndex";
             }
@@ -158,25 +158,25 @@ namespace TelriDor.Web.Config
                 table = "Bill_SubcontractIndex";
             }
             //生产订单类
-            if (billType == BillType.SelfMadeOrderUpdate || billType == BillType.SelfMadeOrder)
+            if (billType == BillType.SelfMadeOrderUpdate || billType == BillType.SELFMADE_TASKBILL_VCHTYPE)
             {
                 table = "Bill_SelfMadeOrderIndex";
             }
 
             //采购订单类
-            if (billType == BillType.SubcontractOrderUpdate || billType == BillType.SubcontractOrder)
+            if (billType == BillType.SubcontractOrderUpdate || billType == BillType.SUBCONTRACT_TASKBILL_VCHTYPE)
             {
                 table = "Bill_SubcontractOrderIndex";
             }
 
             //请购单类
-            if (billType == BillType.PurchaseRequest)
+            if (billType == BillType.BUYREQUESTBILL_VCHTYPE)
             {
                 table = "Bill_RequestIndex";
             }
 
             //索价响应单
-            if (billType == BillType.ResponsePrice || billType == BillType.AskPrice)
+            if (billType == BillType.PRICERESPONSE_VCHTYPE || billType == BillType.PRICEQUERY_VCHTYPE)
             {
                 table = "Bill_AskResponsePriceIndex";
             }
@@ -192,23 +192,23 @@ namespace TelriDor.Web.Config
                 table = "Bill_SubcontractStockIndex";
             }
             //商品生产盘点
-            if (billType == BillType.SelfMadeCheck)
+            if (billType == BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE)
             {
                 table = "Bill_SelfMadeStockCheckIndex";
             }
 
             //商品委外盘点
-            if (billType == BillType.SubcontractCheck)
+            if (billType == BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE)
             {
                 table = "Bill_SubcontractStockCheckIndex";
             }
             //商品生产发料单
-            if (billType == BillType.SelfMadeDispatch)
+            if (billType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
             {
                 table = "Bill_SelfMadeDispatchIndex";
             }
             //商品生产补料单
-            if (billType == BillType.SelfMadeHandOver)
+            if (billType == BillType.SELFMADE_HANDOVERBILL_VCHTYPE)
             {
                 table = "Bill_SelfMadeHandOverIndex";
             }

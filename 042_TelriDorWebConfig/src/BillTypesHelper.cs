@@ -27,7 +27,7 @@ namespace TelriDor.Web.Config
         //共享费用单类型
         public static bool IfSharedFeeBill(BillType billType)
         {
-            return CheckExists(billType, new BillType[] { BillType.SharedCosting, BillType.SharedReverseCost });
+            return CheckExists(billType, new BillType[] { BillType.BUYSHAREFEEBILL_VCHTYPE, BillType.SALESHAREFEEBILL_VCHTYPE });
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace TelriDor.Web.Config
         /// </summary>
         public static bool IfSaleBill(BillType billType)
         {
-            return CheckExists(billType, new[] { BillType.销售出库, BillType.销售退货, BillType.销售换货单 });
+            return CheckExists(billType, new[] { BillType.SALE_VCHTYPE, BillType.SALEBACK_VCHTYPE, BillType.SALEGOODS_EXCHANGE_VCHTYPE });
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace TelriDor.Web.Config
         /// </summary>
         public static bool IfBuyBill(BillType billType)
         {
-            return CheckExists(billType, new[] { BillType.采购入库, BillType.采购退货, BillType.采购换货单 });
+            return CheckExists(billType, new[] { BillType.BUY_VCHTYPE, BillType.BUYBACK_VCHTYPE, BillType.BUYGOODS_EXCHANGE_VCHTYPE });
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace TelriDor.Web.Config
         /// </summary>
         public static bool IfOrderBill(BillType billType)
         {
-            return CheckExists(billType, new[] { BillType.销售订单, BillType.采购订单, BillType.COMBINATION_ORDERBILL_VCHTYPE });
+            return CheckExists(billType, new[] { BillType.SALEORDER_VCHTYPE, BillType.BUYORDER_VCHTYPE, BillType.COMBINATION_ORDERBILL_VCHTYPE });
         }
 
         /// <summary>

@@ -136,43 +136,43 @@ namespace TelriDor.Web.Config
                 List<BillType> result = new List<BillType>();
                 if (Setting.GetValue<int>("QuotePriceBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.PriceAction);
+                    result.Add(BillType.PRICERESPONSE_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("SaleOrderBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.SaleOrder);
+                    result.Add(BillType.SALEORDER_VCHTYPE);
                 }
-                // Gated by "salebill" and adds BillType.SaleBack. The Sale property below reads
+                // Gated by "salebill" and adds BillType.SALEBACK_VCHTYPE. The Sale property below reads
                 // the same key.
                 if (Setting.GetValue<int>("SaleBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.SaleBack);
+                    result.Add(BillType.SALEBACK_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("RetailBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.RetailBill);
+                    result.Add(BillType.RETAILSALE_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("SaleBackBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.SaleReturnBill);
+                    result.Add(BillType.SALEBACK_VCHTYPE);
                 }
                 // CommissionBill5/6/7 map to CommissionBill571/572/573. The boolean properties
                 // below use the same keys.
                 if (Setting.GetValue<int>("CommissionBill5".ToLower()) != 0)
                 {
-                    result.Add(BillType.CommissionBill571);
+                    result.Add(BillType.COMMISSION_SALE_SEND_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("CommissionBill6".ToLower()) != 0)
                 {
-                    result.Add(BillType.CommissionBill572);
+                    result.Add(BillType.COMMISSION_SALE_BACK_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("CommissionBill7".ToLower()) != 0)
                 {
-                    result.Add(BillType.CommissionBill573);
+                    result.Add(BillType.COMMISSION_SALE_GATHERING_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("SaleGoodsExchangeBills".ToLower()) != 0)
                 {
-                    result.Add(BillType.SaleGoodsExchange);
+                    result.Add(BillType.SALEGOODS_EXCHANGE_VCHTYPE);
                 }
                 return result;
             }
@@ -189,36 +189,36 @@ namespace TelriDor.Web.Config
                 // Same rule as the sale list: a non-zero flag adds the bill type in check order.
                 if (Setting.GetValue<int>("AskPriceBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.AskPriceBill);
+                    result.Add(BillType.PRICEQUERY_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("BuyOrderBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.PurchaseOrder);
+                    result.Add(BillType.BUYORDER_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("BuyBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.PurchaseIn);
+                    result.Add(BillType.BUY_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("BuyBackBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.PurchaseReturn);
+                    result.Add(BillType.BUYBACK_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("BuyGoodsExChangeBill".ToLower()) != 0)
                 {
-                    result.Add(BillType.BuyGoodsExchange);
+                    result.Add(BillType.BUYGOODS_EXCHANGE_VCHTYPE);
                 }
                 // CommissionBill1/2/3 map to CommissionBill541/542/543.
                 if (Setting.GetValue<int>("CommissionBill1".ToLower()) != 0)
                 {
-                    result.Add(BillType.CommissionBill541);
+                    result.Add(BillType.COMMISSION_BUY_SEND_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("CommissionBill2".ToLower()) != 0)
                 {
-                    result.Add(BillType.CommissionBill542);
+                    result.Add(BillType.COMMISSION_BUY_BACK_VCHTYPE);
                 }
                 if (Setting.GetValue<int>("CommissionBill3".ToLower()) != 0)
                 {
-                    result.Add(BillType.CommissionBill543);
+                    result.Add(BillType.COMMISSION_BUY_GATHERING_VCHTYPE);
                 }
                 return result;
             }

@@ -168,7 +168,7 @@ namespace TelriDor.Web.VipModules.Application.Common
                     {
                         // For the two top-up types the term is read from BID, which may be null
                         // (then 0); all other listed types read it from DealBID.
-                        int filterBId = (billType == BillType.会员储值充值单 || billType == BillType.会员批量储值充值单) ? (billparams.BID ?? 0) : billparams.DealBID;
+                        int filterBId = (billType == BillType.QP_VIP_CZMONEY_VCHTYPE || billType == BillType.QP_VIP_PLADDMONEY_VCHTYPE) ? (billparams.BID ?? 0) : billparams.DealBID;
                         var billCreate = GetBtypeMonthDay(filterBId);
                         if (billCreate != null)
                         {

@@ -145,7 +145,7 @@ namespace TelriDor.Web.Api.Invoker
                 case ServiceCode.SaleOrderBill:
                     ret = new SaleOrderBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.SaleOrder).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.SALEORDER_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.SaleBill:
                     //销售出库单
@@ -157,12 +157,12 @@ namespace TelriDor.Web.Api.Invoker
                     //销售退货单
                     ret = new SaleBackBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.SaleBack).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.SALEBACK_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.SaleGoodsExchangeBill:
                     ret = new SaleGoodsExchangeBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.SaleGoodsExchange).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.SALEGOODS_EXCHANGE_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.RetailBill:
                     ret = new RetailBillInvoker(apiParam.MethodDescriptor.ServiceType,
@@ -215,7 +215,7 @@ namespace TelriDor.Web.Api.Invoker
                 case ServiceCode.GatheringBill:
                     ret = new GatheringBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.GatheringBill).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.GATHERING_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.PaymentBill:
                     ret = new PaymentBillInvoker(apiParam.MethodDescriptor.ServiceType,

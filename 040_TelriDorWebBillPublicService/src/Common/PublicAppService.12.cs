@@ -134,7 +134,7 @@ namespace TelriDor.Web.BillPublicService.Common
             // This stays empty for every other bill type. It is only formatted inside the purchase
             // branch below, which is guarded by the same condition.
             string orderdetailsql = string.Empty;
-            if (billType == BillType.采购订单 || billType == BillType.采购退单)
+            if (billType == BillType.BUYORDER_VCHTYPE || billType == BillType.采购退单)
             {
                 // The {0} placeholder receives the comma-joined line IDs. The line-level custom
                 // fields use only UD1 to UD32, unlike the header.
@@ -263,11 +263,11 @@ namespace TelriDor.Web.BillPublicService.Common
                     // The requested line IDs become a comma list for the IN clause. For example,
                     // IDs 3, 7 and 12 become "3,7,12".
                     var ids = string.Join(",", item.IDs.Select(id => id.ToString()).ToList());
-                    if (billType == BillType.采购订单 || billType == BillType.采购退单)
+                    if (billType == BillType.BUYORDER_VCHTYPE || billType == BillType.采购退单)
                     {
                         orderMain.Details = con.Query<Dto.OrderDetailDto>(string.Format(orderdetailsql, ids), new { BillNumberId = orderid, Billtype = billType }).ToList();
                     }
-                    else if (billType == BillType.组装单)
+                    else if (billType == BillType.PACKET_VCHTYPE)
                     {
                         orderMain.CombinDetails = con.Query<Dto.OrderCombinDetailDto>(string.Format(combineOrderdetailsql, ids), new { BillNumberId = orderid }).ToList();
                         // The same variable is reused here. It now holds the FromCombineIndex
@@ -465,7 +465,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 }
             }
             //退货退单、采购退货
-            else if (billData.BillType == BillType.采购退货单 || billData.BillType == BillType.退货退单)
+            else if (billData.BillType == BillType.BUYBACK_VCHTYPE || billData.BillType == BillType.退货退单)
             {
                 // Purchase returns and return orders remember only the invoicing mode.
                 var sql = "INSERT INTO Sys_RecordInfo (BillType,OPID,MakeOutMode) " +

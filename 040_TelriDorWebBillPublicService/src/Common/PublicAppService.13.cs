@@ -104,8 +104,8 @@ namespace TelriDor.Web.BillPublicService.Common
                 }
                 // The comparison is strict, so a discount equal to the minimum is accepted.
                 if ((salevalue > discount)
-                    && (billtype == BillType.销售订货单 || billtype == BillType.销售出库单 || billtype == BillType.销售退货单 || billtype == BillType.零售出库单
-                        || billtype == BillType.销售单 || billtype == BillType.销售换货单 || billtype == BillType.委托代销发货单))
+                    && (billtype == BillType.销售订货单 || billtype == BillType.SALE_VCHTYPE || billtype == BillType.SALEBACK_VCHTYPE || billtype == BillType.零售出库单
+                        || billtype == BillType.销售单 || billtype == BillType.SALEGOODS_EXCHANGE_VCHTYPE || billtype == BillType.COMMISSION_SALE_SEND_VCHTYPE))
                 {
                     result.Code = "FAIL";
                     // The minimum is formatted with the configured discount precision so the
@@ -117,8 +117,8 @@ namespace TelriDor.Web.BillPublicService.Common
                     // Purchase minimum is checked only when the sales check did not fail; because
                     // the two bill-type lists do not overlap, at most one message is set.
                     if ((purchasevalue > discount)
-                        && (billtype == BillType.采购订货单 || billtype == BillType.采购进货单 || billtype == BillType.采购退货单 || billtype == BillType.采购入库单
-                            || billtype == BillType.采购单 || billtype == BillType.采购换货单))
+                        && (billtype == BillType.采购订货单 || billtype == BillType.采购进货单 || billtype == BillType.BUYBACK_VCHTYPE || billtype == BillType.BUY_VCHTYPE
+                            || billtype == BillType.采购单 || billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE))
                     {
                         result.Code = "FAIL";
                         result.Msg = string.Format("您所输入的折扣值低于您权限的最低折扣值【{0}】，不能保存，请确认后重试！", DigitConfigSetting.FormaDigit(purchasevalue, DigitType.Discount));

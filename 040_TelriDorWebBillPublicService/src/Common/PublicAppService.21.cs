@@ -167,7 +167,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 case BillType.BrandPriceAdjust://品牌价格调整
                 case BillType.BrandPurchasePlan://品牌采购计划
                 case BillType.BrandPreBuyBill://品牌商兑货单
-                case BillType.RetailBill://零售计划单
+                case BillType.RETAILSALE_VCHTYPE://零售计划单
                 case BillType.BrandPreBuyBillItem://品牌商兑货单项目
                 case BillType.OverseasPurchaseAccept://国际验收
                 case BillType.OrderShipment://结单确认

@@ -191,10 +191,10 @@ namespace TelriDor.Web.BillPublicService.Common
             // give different units for the same bill type.
             switch (billType)
             {
-                case BillType.采购入库:
-                case BillType.采购退货:
-                case BillType.采购订单:
-                case BillType.请购单:
+                case BillType.BUY_VCHTYPE:
+                case BillType.BUYBACK_VCHTYPE:
+                case BillType.BUYORDER_VCHTYPE:
+                case BillType.BUYREQUESTBILL_VCHTYPE:
                 case BillType.采购预算:
                 case BillType.外购入库:
                 case BillType.外购退货:
@@ -206,7 +206,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 case BillType.采购根据销售断码:
                 case BillType.采购运费分摊单:
                 case BillType.采购运费分摊单删除:
-                case BillType.采购发票:
+                case BillType.INVOICE_BUY_VCHTYPE:
                 case BillType.采购发票退回:
                 case BillType.采购发票根据订单:
                 case BillType.采购发票根据检验:
@@ -215,9 +215,9 @@ namespace TelriDor.Web.BillPublicService.Common
                     break;
 
 
-                case BillType.销售出库:
-                case BillType.销售退货:
-                case BillType.销售订单:
+                case BillType.SALE_VCHTYPE:
+                case BillType.SALEBACK_VCHTYPE:
+                case BillType.SALEORDER_VCHTYPE:
                 case BillType.出口发票:
                 case BillType.销售预算:
                 case BillType.发票:
@@ -236,8 +236,8 @@ namespace TelriDor.Web.BillPublicService.Common
                 case BillType.OffsetOrder:
                 case BillType.欠货调配:
                 case BillType.开票计划:
-                case BillType.其他出库:
-                case BillType.其他入库:
+                case BillType.OTHEROUTBILL_VCHTYPE:
+                case BillType.OTHERINBILLL_VCHTYPE:
                     unitField = "saleunitid";
                     break;
                 case BillType.委托收货:
@@ -247,10 +247,10 @@ namespace TelriDor.Web.BillPublicService.Common
                 case BillType.委外订单:
                 case BillType.拆零入库:
                 case BillType.拆零出库:
-                case BillType.组装单:
+                case BillType.PACKET_VCHTYPE:
                 case BillType.表装单:
                 case BillType.进仓单:
-                case BillType.领料单:
+                case BillType.SELFMADE_MATERIALBILL_VCHTYPE:
                     unitField = "stockunitid";
                     break;
                 default:

@@ -324,17 +324,17 @@ namespace TelriDor.Web.CommonModules.BillHelper
             // types do nothing.
             if (billtype == (int)BillType.采购单 ||
                 billtype == (int)BillType.盘盈入库单 ||
-                billtype == (int)BillType.组装单 ||
+                billtype == (int)BillType.PACKET_VCHTYPE ||
                 billtype == (int)BillType.销售发货单 ||
-                 billtype == (int)BillType.其他入库单 ||
-                 billtype == (int)BillType.其他出库单 ||
+                 billtype == (int)BillType.OTHERINBILLL_VCHTYPE ||
+                 billtype == (int)BillType.OTHEROUTBILL_VCHTYPE ||
                  billtype == (int)BillType.拆分单 ||
                  billtype == (int)BillType.入库上架 ||
                  billtype == (int)BillType.出库下架 ||
                  billtype == (int)BillType.移库下架 ||
-                 billtype == (int)BillType.拣货单 ||
+                 billtype == (int)BillType.PICKBILL_VCHTYPE ||
                  billtype == (int)BillType.退库上架 ||
-                 billtype == (int)BillType.领料单 ||
+                 billtype == (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE ||
                  billtype == (int)BillType.资产领料单 || 
                  //生产工序工单
                  billtype == (int)BillType.生产领料单 ||

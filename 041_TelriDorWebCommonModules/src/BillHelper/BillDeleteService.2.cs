@@ -53,7 +53,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 // document to reverse instead.
                 if (redWordParamsInput.FromType != 1)//来自源头单据
                 {
-                    if (redWordParamsInput.BillType == BillType.赔补费用单 || (int)redWordParamsInput.BillType == (int)BillType.业务凭证)
+                    if (redWordParamsInput.BillType == BillType.赔补费用单 || (int)redWordParamsInput.BillType == (int)BillType.ACCOUNT_CREDENCE_VCHTYPE)
                     {
                         if (CheckIfFromFeeBefore(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType))
                         {
@@ -62,7 +62,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                         }
                     }
                     else if (redWordParamsInput.BillType == BillType.应付增加
-                        || redWordParamsInput.BillType == BillType.应收增加 || (int)redWordParamsInput.BillType == (int)BillType.付款单)
+                        || redWordParamsInput.BillType == BillType.应收增加 || (int)redWordParamsInput.BillType == (int)BillType.PAYMENT_VCHTYPE)
                     {
                         if (CheckIfFromSaleFee(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType))
                         {
@@ -153,15 +153,15 @@ namespace TelriDor.Web.CommonModules.BillHelper
                             indexName = "Bill_BuyIndex";
                             billName = "Bill_BuyGoodsExchangeBill";
                             break;
-                        case BillType.销售出库单:
+                        case BillType.SALE_VCHTYPE:
                             indexName = "Bill_SALEIndex";
                             billName = "Bill_SALEBill";
                             break;
-                        case BillType.销售退货单:
+                        case BillType.SALEBACK_VCHTYPE:
                             indexName = "Bill_SALEIndex";
                             billName = "Bill_SALEBackBill";
                             break;
-                        case BillType.销售换货单:
+                        case BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                             indexName = "Bill_SALEIndex";
                             billName = "Bill_SALEGoodsExchangeBill";
                             break;

@@ -478,7 +478,7 @@ OrderTaxTotal=case when a.IsStop=0 then Bill_BuyRequestBill.OrderTaxTotal-dbo.F_
                     }
                     #endregion
                 }
-                else if (billtype == BillType.采购退货单)
+                else if (billtype == BillType.BUYBACK_VCHTYPE)
                 {
                     #region 采购退货单
                     // Return documents change request and quotation state only when this setting
@@ -851,7 +851,7 @@ OrderFloatQty=case when a.IsStop=0 then Bill_PriceResponseBill.OrderFloatQty-dbo
                     dbContext.Execute(updatesql, parameters, dbContext.Transaction);
                     #endregion
                 }
-                else if (billtype == BillType.销售退货单)
+                else if (billtype == BillType.SALEBACK_VCHTYPE)
                 {
                     #region 销售退货单
                     // Sales returns change price-reply state only when this setting is on.

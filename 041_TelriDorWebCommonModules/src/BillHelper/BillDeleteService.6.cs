@@ -346,7 +346,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     // Only one type-specific handler runs, and types not listed here fall through
                     // to the common steps. The inquiry and quotation branch narrows the id to int
                     // and passes the ref outputs, so it may overwrite returnMsg and returnValue.
-                    if ((int)redWordParamsInput.BillType == (int)BillType.AskPriceBill)
+                    if ((int)redWordParamsInput.BillType == (int)BillType.PRICEQUERY_VCHTYPE)
                     {
                         HandleAskPriceBillDel(redWordParamsInput.BillNumberId, dbContext);
                     }

@@ -560,7 +560,7 @@ namespace TelriDor.Web.CommonModules.Print
             arrBilltype.Add(Convert.ToInt32(BillType.VipPurchase));
             arrBilltype.Add(Convert.ToInt32(BillType.VipPBack));
             arrBilltype.Add(Convert.ToInt32(BillType.Sale));
-            arrBilltype.Add(Convert.ToInt32(BillType.SaleBack));
+            arrBilltype.Add(Convert.ToInt32(BillType.SALEBACK_VCHTYPE));
             arrBilltype.Add(Convert.ToInt32(BillType.Purchase));
 
 

@@ -566,7 +566,7 @@ namespace TelriDor.Web.CommonModules.Print
                     isExport = false;
                 }
             }//商品销售退货
-            else if (BillType == (int)TelriDor.Web.Models.BillType.SaleBack)
+            else if (BillType == (int)TelriDor.Web.Models.BillType.SALEBACK_VCHTYPE)
             {
                 if (!LimitSetting.LIMIT_SALE_BACK_PRINT)
                 {

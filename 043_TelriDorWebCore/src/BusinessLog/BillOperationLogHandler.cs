@@ -253,8 +253,8 @@ namespace TelriDor.Web.Core.BusinessLog
                         if (result is BillResultOutput && (result as BillResultOutput).Result != null && (result as BillResultOutput).Result.Type == MsgType.WithAuditConfirm
                             || (op.OperationType == BillOperationType.生成订单)
                             //批量转成正式，出库单和入库单不记录新版本
-                            || (Convert.ToInt32(dictionary["billtype"]) == (int)BillType.B0_403扣件出库
-                            || Convert.ToInt32(dictionary["billtype"]) == (int)BillType.B0_404扣件入库))
+                            || (Convert.ToInt32(dictionary["billtype"]) == (int)BillType.SEND_BACK_VCHTYPE
+                            || Convert.ToInt32(dictionary["billtype"]) == (int)BillType.BUY_RECEIPT_VCHTYPE))
                         {
                             if (dictionary.ContainsKey("draft"))
                             {

@@ -33,7 +33,7 @@ namespace TelriDor.Web.ReportModules.BillCenter
         public static object Resolve(BillType billType)
         {
             // 销售订单 
-            if (billType == BillType.SaleOrder)
+            if (billType == BillType.SALEORDER_VCHTYPE)
             {
                 return IocInstance.Resolve<ISaleOrderBillAppService>();
             }

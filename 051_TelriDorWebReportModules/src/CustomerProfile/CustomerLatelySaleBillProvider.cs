@@ -64,7 +64,7 @@ namespace TelriDor.Web.ReportModules.CustomerProfile
                         // branch of the detail query returns no rows.
                         var retailBillnumberIds = searchresult.Where(a => a.BillType == BillType.分销零售单.ToInt()).Select(a => a.BillNumberId);
                         var saleBillnumberIds = searchresult.Where(a => a.BillType == BillType.销售发货单.ToInt()).Select(a => a.BillNumberId);
-                        var exchBillnumberIds = searchresult.Where(a => a.BillType == BillType.销售换货单.ToInt()).Select(a => a.BillNumberId);
+                        var exchBillnumberIds = searchresult.Where(a => a.BillType == BillType.SALEGOODS_EXCHANGE_VCHTYPE.ToInt()).Select(a => a.BillNumberId);
                        // Only the whole-bill view (IsShowDetail 0) returns data; the detail view
                        // returns an empty table.
                        if (queryParams.IsShowDetail==0)

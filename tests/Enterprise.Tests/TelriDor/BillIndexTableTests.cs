@@ -15,9 +15,9 @@ namespace Enterprise.Tests.TelriDorBase
                 .Where(type => BillIndexHelper.GetIndexTableName(type) != "" && !string.IsNullOrEmpty(type.GetIndexTable()))
                 .ToList();
 
-            Assert.Contains(BillType.SaleOrder, known);
+            Assert.Contains(BillType.SALEORDER_VCHTYPE, known);
             Assert.All(known, type => Assert.Equal(type.GetIndexTable(), BillIndexHelper.GetIndexTableName(type), StringComparer.OrdinalIgnoreCase));
-            Assert.Equal("Bill_SaleIndex", BillIndexHelper.GetIndexTableName(BillType.销售出库));
+            Assert.Equal("Bill_SaleIndex", BillIndexHelper.GetIndexTableName(BillType.SALE_VCHTYPE));
         }
     }
 }

@@ -157,8 +157,8 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
             {
                 #region 在单据保存时处理草稿数量的处理
                 //在单据保存时处理草稿数量的处理
-                if (billtype == BillType.SaleOrder || billtype == BillType.BuyOrder || billtype == BillType.BuyTransOrder 
-                    || billtype == BillType.RetailBill || billtype == BillType.TransferOrder || billtype == BillType.SaleBill
+                if (billtype == BillType.SALEORDER_VCHTYPE || billtype == BillType.BuyOrder || billtype == BillType.BuyTransOrder 
+                    || billtype == BillType.RETAILSALE_VCHTYPE || billtype == BillType.TransferOrder || billtype == BillType.SaleBill
                     || billtype == BillType.CustomerOffer || billtype == BillType.SupplierOffer || billtype == BillType.CombinSaleBill
                     || billtype == BillType.SaleReturnOrder || billtype == BillType.ReturnBuyRequestOrder || billtype == BillType.ReturnSaleRequestOrder
                     || billtype == BillType.CustomerOrderReceive || billtype == BillType.PayForReceive
@@ -174,7 +174,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                 switch (billtype)
                 {
                     case BillType.SaleBill://销售开单
-                    case BillType.SaleOrder://销售订单
+                    case BillType.SALEORDER_VCHTYPE://销售订单
                     case BillType.CombinSaleBill://套装开单
                     case BillType.RetreatGoods://销售退货单
                     case BillType.CombRetreatGoods://套装退货单
@@ -987,7 +987,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                     Delete  from  BeforePromote_SaleIndex where billnumberid<>@BeforePromoBillNumberId and salebillnumberid=@SaleBillNumberId  and billtype=12
                ";
             }
-            else if (billType == BillType.RetailBill)
+            else if (billType == BillType.RETAILSALE_VCHTYPE)
             {
                 // Retail bills use their own index tables and the retailbillnumberid column,
                 // scoped to billtype 305. @SaleBillNumberId holds the retail bill ID here.

@@ -149,7 +149,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
                         case BillType.盘盈单:
                         case BillType.盘亏单:
                         case BillType.拆分单:
-                        case BillType.组装单:
+                        case BillType.PACKET_VCHTYPE:
                             // These bill types expect a second result set; a procedure returning
                             // only one would fail on tables[1].
                             if (tables[0].Rows.Count > 0 || tables[1].Rows.Count > 0)

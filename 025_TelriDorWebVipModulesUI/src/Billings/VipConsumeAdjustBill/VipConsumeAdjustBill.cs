@@ -33,7 +33,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipConsumeAdjustBill
     [AuthorityProvider(typeof(VipConsumeAdjustBillLimitValidator), VipConsumeAdjustBillPagePowerItem.SaveDraft)]
     public class VipConsumeAdjustBill : BillBaseController<VipConsumeAdjustBillPageParams>, IBillPages
     {
-        public BillType BillTypes { get { return BillType.消费调整单; } }
+        public BillType BillTypes { get { return BillType.VIP_XFTZ_VCHTYPE; } }
 
         protected IIocManager Manger = IocManager.Instance;
 

@@ -171,7 +171,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 /// 根据单据类型保存单据
                 switch (model.BillType)
                 {
-                    case (int)BillType.GatheringBill:
+                    case (int)BillType.GATHERING_VCHTYPE:
                         _BillResultOutput = GatheringBill(model);
                         break;
                     case (int)BillType.ExpenseBill:

@@ -212,7 +212,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                             _BillResultOutput = OtherOutBill(reqObj);
                             break;
 
-                        case (int)BillType.GatheringBill:
+                        case (int)BillType.GATHERING_VCHTYPE:
                             _BillResultOutput = GatheringBill(reqObj);
                             break;
                         case (int)BillType.ExpenseBill:

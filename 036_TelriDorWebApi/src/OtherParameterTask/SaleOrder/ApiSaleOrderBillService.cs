@@ -52,7 +52,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SaleOrder
                     header.DFullName = input.DFullName;
                     header.DealBName = input.DealBName;
                     header.SID = 2;
-                    header.BillType = BillType.SaleOrder;
+                    header.BillType = BillType.SALEORDER_VCHTYPE;
                     input.BillCode = GetBillCode(header, db);
                 }
                 foreach (var detail in input.Details)

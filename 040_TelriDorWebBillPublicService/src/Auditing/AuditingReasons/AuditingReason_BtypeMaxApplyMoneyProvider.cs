@@ -46,7 +46,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                         || Data.BillType == Models.BillType.SaleBill
                         || Data.BillType == Models.BillType.SaleOrderBill
                         || Data.BillType == Models.BillType.SaleExchangeBill
-                        || Data.BillType == Models.BillType.RetailBill
+                        || Data.BillType == Models.BillType.RETAILSALE_VCHTYPE
                         || Data.BillType == Models.BillType.RetailBackBill
                     ) && !LimitSetting.LIMIT_CHECKSALEPRICE
                )

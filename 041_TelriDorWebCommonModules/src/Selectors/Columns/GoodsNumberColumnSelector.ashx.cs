@@ -43,7 +43,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                 if (UserConfigSetting.IfUseGoodsNumber)
                 {
                     Context["Title"] = "【批号选择】";
-                    if (pageParams.BillType == BillType.销售订单 && UserConfigSetting.allowpopbatch)
+                    if (pageParams.BillType == BillType.SALEORDER_VCHTYPE && UserConfigSetting.allowpopbatch)
                     {
                         Context["Title"] = "【批次选择】";
                     }
@@ -92,12 +92,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
 
             switch (pageParams.BillType)
             {
-                case BillType.销售出库:
-                case BillType.销售退货:
+                case BillType.SALE_VCHTYPE:
+                case BillType.SALEBACK_VCHTYPE:
                 case BillType.销售换货:
                 case BillType.销售问题:
-                case BillType.销售订单:
-                case BillType.零售单:
+                case BillType.SALEORDER_VCHTYPE:
+                case BillType.RETAILSALE_VCHTYPE:
                     unitName = ptypeUnit[0].GetValue<string>("saleunitname", "pcs");
                     // The rate is formatted with "0.########" to drop trailing zeros before
                     // conversion. For example, 12.50000000 becomes 12.5, shown as "unit=12.5pcs".
@@ -106,17 +106,17 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                     Context["type"] = "销售";
                     pageParams.UnitRate = unitRate;
                     break;
-                case BillType.采购退货:
-                case BillType.采购入库:
+                case BillType.BUYBACK_VCHTYPE:
+                case BillType.BUY_VCHTYPE:
                 case BillType.采购换货:
-                case BillType.采购订单:
+                case BillType.BUYORDER_VCHTYPE:
                     unitName = ptypeUnit[0].GetValue<string>("buyunitname", "pcs");
                     unitRate = Convert.ToDecimal(ptypeUnit[0].GetValue<decimal>("buyrate", 1M).ToString("0.########")).ToTranslateRateDecimal();
                     Context["PtypeUnit"] = "采购单位：" + unitName + "=" + unitRate + baseUnitName;
                     Context["type"] = "采购";
                     pageParams.UnitRate = unitRate;
                     break;
-                case BillType.其他出库:
+                case BillType.OTHEROUTBILL_VCHTYPE:
                 case BillType.其它入库:
                 case BillType.生产补料:
                 case BillType.仓库调拨:
@@ -192,7 +192,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
             {
                 if (UserConfigSetting.InvalidGoodsForbidSale == true)
                 {
-                    if (pageParams.BillType == BillType.销售出库 || pageParams.BillType == BillType.零售单 || pageParams.BillType == BillType.虚拟销售订单 || pageParams.BillType == BillType.销售换货 || pageParams.BillType == BillType.虚拟销售出库 || pageParams.BillType == BillType.生产装配单)
+                    if (pageParams.BillType == BillType.SALE_VCHTYPE || pageParams.BillType == BillType.RETAILSALE_VCHTYPE || pageParams.BillType == BillType.虚拟销售订单 || pageParams.BillType == BillType.销售换货 || pageParams.BillType == BillType.虚拟销售出库 || pageParams.BillType == BillType.生产装配单)
                     {
                         Context["IfSale"] = true;  //禁售
                     }

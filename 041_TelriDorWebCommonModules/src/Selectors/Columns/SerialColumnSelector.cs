@@ -69,7 +69,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
             else
                 Context["prePriceVisible"] = true;
 
-            Context["PromotePrice"] = billType == BillType.SaleOrder || billType == BillType.DirectSalesOrder || billType == BillType.ChangeStockOrder || billType == BillType.LendOutOrder ? true : false;
+            Context["PromotePrice"] = billType == BillType.SALEORDER_VCHTYPE || billType == BillType.DirectSalesOrder || billType == BillType.ChangeStockOrder || billType == BillType.LendOutOrder ? true : false;
 
             // Without the cost price permission the grid shows "****" in place of costs.
             if (LimitSetting.LIMIT_CHECKCOSTPRICE)

@@ -60,10 +60,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
             Context["IfUseGoodsNumber"] = pageParams.IfUseGoodsNum && UserConfigSetting.IfUseGoodsNumber && PublicAppService.AllowDateGoodsnumberCosting();//是否使用批号判断(使用模式及数量)
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && PublicAppService.AllowDateGoodsnumberCosting();//生产日期生效
             Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && PublicAppService.AllowDateGoodsnumberCosting();//是否显示有效期
-            Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace && billType == BillType.SaleOrder;//是否控制货位,且为销售订单时
+            Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace && billType == BillType.SALEORDER_VCHTYPE;//是否控制货位,且为销售订单时
             Context["IfUserFreeCustom"] = pageParams.ItemTypeId != -1 && UserConfigSetting.IsFreeItem;//是否启用辅助核算
             //新增订单判断货位是否有成本价
-            Context["IfGoodsCostPrice"] = billType == BillType.SaleOrder && pageParams.CostingMethod == (int)ConstantsCosting.CostingMethodType.MethodFive && LimitSetting.LIMIT_CHECKCOSTPRICE;
+            Context["IfGoodsCostPrice"] = billType == BillType.SALEORDER_VCHTYPE && pageParams.CostingMethod == (int)ConstantsCosting.CostingMethodType.MethodFive && LimitSetting.LIMIT_CHECKCOSTPRICE;
             Context["usercode"] = pageParams.UserCode;
             Context["fullname"] = pageParams.FullName;
             Context["kfullname"] = pageParams.KFullName;
@@ -75,8 +75,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
             Context["producedate"] = pageParams.ProduceDate;
             Context["validdate"] = pageParams.ValidDate;
             Context["costprice"] = pageParams.CostPrice;
-            Context["IfCargoFullname"] = UserConfigSetting.mngcargospace && billType == BillType.SaleOrder;//是否控制货位,且为销售订单时
-            Context["IfKFullname"] = billType == BillType.SaleOrder;//是否为销售订单时
+            Context["IfCargoFullname"] = UserConfigSetting.mngcargospace && billType == BillType.SALEORDER_VCHTYPE;//是否控制货位,且为销售订单时
+            Context["IfKFullname"] = billType == BillType.SALEORDER_VCHTYPE;//是否为销售订单时
             Context["IfWFullname"] = billType == BillType.ProductInbound;  //是否为产品入库时
             Context["IfSubcontractBFullName"] = billType == BillType.SubcontractBuyIn; //是否为委外订加工入库时
 

@@ -117,7 +117,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         {
             // Purchase orders use report "301"; every other order bill type falls back to "300".
             switch (queryParams.OrderBillType) {
-                case Entity.RelationOrderBillType.采购订单:
+                case Entity.RelationOrderBillType.BUYORDER_VCHTYPE:
                     return "301";
                 default:
                     return "300";

@@ -197,13 +197,13 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     var billtype = redWordParamsInput.BillType;
                     switch (billtype)
                     {
-                        case (BillType.采购入库单):
+                        case (BillType.BUY_VCHTYPE):
                             {
                                 sourceBillTable = "Bill_BuyIndex";
                                 sourceBillTable2 = "Bill_BuyBill";
                                 break;
                             }
-                        case (BillType.采购退货单):
+                        case (BillType.BUYBACK_VCHTYPE):
                             {
                                 sourceBillTable = "Bill_BuyIndex";
                                 sourceBillTable2 = "Bill_BuyBackBill";
@@ -221,7 +221,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                 sourceBillTable2 = "Bill_SALEBill";
                                 break;
                             }
-                        case (BillType.销售退货单):
+                        case (BillType.SALEBACK_VCHTYPE):
                             {
                                 sourceBillTable = "Bill_SALEIndex";
                                 sourceBillTable2 = "Bill_SALEBackBill";
@@ -233,13 +233,13 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                 sourceBillTable2 = "Bill_SALEGoodsExchangeBill";
                                 break;
                             }
-                        case (BillType.零售单):
+                        case (BillType.RETAILSALE_VCHTYPE):
                             {
                                 sourceBillTable = "Bill_RETAILIndex";
                                 sourceBillTable2 = "Bill_RETAILBill";
                                 break;
                             }
-                        case (BillType.零售退货单):
+                        case (BillType.RetailBackBill):
                             {
                                 sourceBillTable = "Bill_RETAILIndex";
                                 sourceBillTable2 = "Bill_RETAILBackBill";
@@ -321,7 +321,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
                     #region 校验，由费用产生的单据不允许直接红冲；由销售费用产生的
                     //费用单
-                    if (redWordParamsInput.BillType == BillType.费用单 || (int)redWordParamsInput.BillType == 159)
+                    if (redWordParamsInput.BillType == BillType.EXPENSE_VCHTYPE || (int)redWordParamsInput.BillType == 159)
                     {
                         //由事前费用产生的费用单及费用业务凭证无法直接红冲
                         if (deleteService.CheckIfFromFeeBefore(redWordParamsInput.BillNumberId, (int) redWordParamsInput.BillType))
@@ -350,9 +350,9 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                         SessionManager.EID, db, redWordParamsInput.RedReason, ref resMsg, ref resReturn);
 
                     //采购入库单,采购退货单,采购以货换货单的红冲需要特殊处理
-                    if (redWordParamsInput.BillType == BillType.采购入库单 || redWordParamsInput.BillType == BillType.采购退货单 ||
+                    if (redWordParamsInput.BillType == BillType.BUY_VCHTYPE || redWordParamsInput.BillType == BillType.BUYBACK_VCHTYPE ||
                         (int) redWordParamsInput.BillType == 161 || redWordParamsInput.BillType == BillType.销售单 ||
-                        redWordParamsInput.BillType == BillType.销售退货单 || (int) redWordParamsInput.BillType == 160)
+                        redWordParamsInput.BillType == BillType.SALEBACK_VCHTYPE || (int) redWordParamsInput.BillType == 160)
                     {
                         deleteService.RequestAndPriceHandle(redWordParamsInput.BillType, int.Parse(secondBillCode), redWordParamsInput.BillCode, db, ref resMsg, ref resReturn);
                     }

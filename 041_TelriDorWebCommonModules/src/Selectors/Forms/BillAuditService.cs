@@ -95,7 +95,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             #region 单据审核生单回写自动生单
 
             //采购订单自动生成付款单流程
-            if (BillAuditPageParamInput.BillType == Convert.ToInt32(BillType.采购订单))
+            if (BillAuditPageParamInput.BillType == Convert.ToInt32(BillType.BUYORDER_VCHTYPE))
             {
                 // Only purchase orders generate a deposit document here, although
                 // BuyOrSaleCreateOrder also supports sales and combination sales orders.
@@ -226,7 +226,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     // more than one ARType=1 line of that group was ordered from. The quotation
                     // header IsDone is then 1 if all lines are done, 0 if none are, and 2
                     // otherwise. Example: 3 lines, 2 done, gives 2.
-                    if (billtype == (int)TelriDor.Web.Models.BillType.销售订单)
+                    if (billtype == (int)TelriDor.Web.Models.BillType.SALEORDER_VCHTYPE)
                     {
                         #region 询报价单单位走订单请购时间回写询报价信息
                         //询报价单回写                        
@@ -258,7 +258,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                               "                                    Group by b.FromBillNumberID,b.FromBillType) b on A.BillNumberID=b.FromBillNumberID and A.BillType=b.FromBillType;";
                         #endregion
                     }
-                    else if (billtype == (int)TelriDor.Web.Models.BillType.采购订单)
+                    else if (billtype == (int)TelriDor.Web.Models.BillType.BUYORDER_VCHTYPE)
                     {
                         #region 请购单走请购是否订货及订单状态回写询报价信息
                         //请购单走询价单合并询报价是否订货及订单状态回写询报价信息
@@ -322,7 +322,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             {
                 DbParameters param1 = new SqlDbParameters();
                 param1.Add("@BillNumberID", billnumberid);
-                param1.Add("@BillType", (int)BillType.销售订单);
+                param1.Add("@BillType", (int)BillType.SALEORDER_VCHTYPE);
                 param1.Add("@EffectFlag", "+");
                 dbContext.Execute("GP_Deal_OrderQTY", param1, transaction: dbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
@@ -481,11 +481,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                         return mRet;
                     }
                     //如果没开启审核对应模块功能则不允许自动生成相应单据
-                    if ((billtype == (int)BillType.采购订单 && !UserConfigSetting.AllowAutoCreatBuy) || (billtype == (int)BillType.销售订单 && !UserConfigSetting.AllowAutoCreatSale))
+                    if ((billtype == (int)BillType.BUYORDER_VCHTYPE && !UserConfigSetting.AllowAutoCreatBuy) || (billtype == (int)BillType.SALEORDER_VCHTYPE && !UserConfigSetting.AllowAutoCreatSale))
                     {
                         return mRet;
                     }
-                    if (billtype == (int)BillType.采购订单)
+                    if (billtype == (int)BillType.BUYORDER_VCHTYPE)
                     {
                         // Setting item 0 selects the plain document; any other value selects the
                         // pre-document. The matching entry permission is required for the one
@@ -502,7 +502,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                             return mRet;
                         }
                     }
-                    else if (billtype == (int)BillType.销售订单)
+                    else if (billtype == (int)BillType.SALEORDER_VCHTYPE)
                     {
                         BillName = UserConfigSetting.AllowAutoCreatSaleItem == 0 ? "收款单" : "预收款单";
                         if (UserConfigSetting.AllowAutoCreatSaleItem == 0 && !TelriDor.Web.Config.LimitSetting.LIMIT_GATHERING_BILL)
@@ -563,7 +563,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                         //判断当前是哪张单据的订单状态审核通过 执行相应单据过账操作
                         if (coreBillApiManager != null)
                         {
-                            if (billtype == (int)BillType.销售订单)
+                            if (billtype == (int)BillType.SALEORDER_VCHTYPE)
                             {
                                 #region ...
                                 try
@@ -598,7 +598,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                 }
                                 #endregion
                             }
-                            else if (billtype == (int)BillType.采购订单)
+                            else if (billtype == (int)BillType.BUYORDER_VCHTYPE)
                             {
                                 #region ...
                                 try

@@ -62,9 +62,9 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             item.AddContext("Cid", base.pageParams.Cid, false);
             // Type 301 and 采购入库单 use different captions and columns. Every other BillType gets an
             // empty OrderState dropdown.
-            item.AddContext("OrderStateTitle", base.pageParams.BillType == BillType.采购入库单 ? "单据入库状态" : "单据订购状态");
+            item.AddContext("OrderStateTitle", base.pageParams.BillType == BillType.BUY_VCHTYPE ? "单据入库状态" : "单据订购状态");
             item.AddContext("ShowUnorderQty", ((int)base.pageParams.BillType == 301));
-            item.AddContext("ShowUnreachQty", base.pageParams.BillType == BillType.采购入库单);
+            item.AddContext("ShowUnreachQty", base.pageParams.BillType == BillType.BUY_VCHTYPE);
             item.AddContext("BackAffectsCompleteStatus", UserConfigSetting.BackAffectsCompleteStatus);
             string strBillStyle = ApplicationUtil.CheckBillInfo((int)base.pageParams.OrderBillType, 2, 4);
             item.AddContext("showDealBID", true);
@@ -124,7 +124,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                 model.AddItem(3, "未完成", true);
                 model.AddItem(4, "未引用", false);
             }
-            else if (base.pageParams.BillType == BillType.采购入库单)
+            else if (base.pageParams.BillType == BillType.BUY_VCHTYPE)
             {
                 model.AddItem(1, "已到货未完成", false);
                 model.AddItem(2, "已到货完成", false);

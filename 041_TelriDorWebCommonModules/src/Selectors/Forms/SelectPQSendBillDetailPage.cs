@@ -199,7 +199,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         public string Status { get; set; }
 
         /// <summary>
-        /// 请购单 SourceBillType == (int)BillType.PurchaseRequest
+        /// 请购单 SourceBillType == (int)BillType.BUYREQUESTBILL_VCHTYPE
         /// 生产任务 SourceBillType == (int)BillType.SelfMadeRequest
         /// 委外 SourceBillType == (int)BillType.SubcontractRequest
         /// </summary>

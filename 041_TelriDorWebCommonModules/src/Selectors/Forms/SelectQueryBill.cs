@@ -357,7 +357,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             {
                 #region 这里是有一据的数据填充
                 //销售订单
-                case (int)BillType.SaleOrder:
+                case (int)BillType.SALEORDER_VCHTYPE:
                     this.Context[upOrDown + "SaleOrderDataSource"] = provider;
                     break;
                 //采购订单
@@ -415,7 +415,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //销售退货
-                case (int)BillType.SaleBack:
+                case (int)BillType.SALEBACK_VCHTYPE:
                     this.Context[upOrDown + "SaleBackDataSource"] = provider;
                     break;
 
@@ -440,12 +440,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //销售换货单
-                case (int)BillType.SaleGoodsExchange:
+                case (int)BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                     this.Context[upOrDown + "SaleGoodsExchangeDataSource"] = provider;
                     break;
 
                 //采购换货单
-                case (int)BillType.BuyGoodsExchange:
+                case (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                     this.Context[upOrDown + "BuyGoodsExchangeDataSource"] = provider;
                     break;
 
@@ -460,7 +460,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //询价单
-                case (int)BillType.AskPrice:
+                case (int)BillType.PRICEQUERY_VCHTYPE:
                     this.Context[upOrDown + "AskPriceDataSource"] = provider;
                     break;
 
@@ -470,7 +470,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //请购单
-                case (int)BillType.PurchaseRequest:
+                case (int)BillType.BUYREQUESTBILL_VCHTYPE:
                     this.Context[upOrDown + "BuyRequestDataSource"] = provider;
                     break;
 
@@ -492,11 +492,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     this.Context[upOrDown + "AllotBackDataSource"] = provider;
                     break;
                 //生产任务
-                case (int)BillType.SelfMadeOrder:
+                case (int)BillType.SELFMADE_TASKBILL_VCHTYPE:
                     this.Context[upOrDown + "SelfMadeOrderDataSource"] = provider;
                     break;
                 //委外加工任务
-                case (int)BillType.SubcontractOrder:
+                case (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE:
                     this.Context[upOrDown + "SubcontractOrderDataSource"] = provider;
                     break;
                 //委外完工验收单

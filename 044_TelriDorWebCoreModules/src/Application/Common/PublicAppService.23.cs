@@ -543,11 +543,11 @@ namespace TelriDor.Web.CoreModules.Application.Common
                     }
                     if (dto.TargetBilltype == 7051 || dto.TargetBilltype == 7052)
                     {
-                        targetBilltype = BillType.零售单;
+                        targetBilltype = BillType.RETAILSALE_VCHTYPE;
                     }
                     if (dto.TargetBilltype == 8041 || dto.TargetBilltype == 8042)
                     {
-                        targetBilltype = BillType.零售退货单;
+                        targetBilltype = BillType.RetailBackBill;
                     }
                     var serProv = new SerialProvider();//取序列号服务  
                     var orginalBillType = dto.OriginalBilltype.ToBillType();//针对销售/进货/调拨两种方式组合的单据取协同单据类型                

@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
     public class GatheringBill : BillBaseController<GatheringBillPageParams>, IBillPages, IGridConfigColumns
     {
 
-        public BillType BillTypes { get { return BillType.GatheringBill; } }
+        public BillType BillTypes { get { return BillType.GATHERING_VCHTYPE; } }
 
 
         public IGatheringBillAppService GatheringBillAppService { get; }

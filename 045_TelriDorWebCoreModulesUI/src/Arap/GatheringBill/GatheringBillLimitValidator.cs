@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
             switch (limitEnum)
             {
                 case GatheringBillPagePowerItem.SeePage:
-                    return IsVisit((int)BillType.GatheringBill, context.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_GATHERING_BILL, LimitSetting.LIMIT_GATHERING_LOAD, LimitSetting.LIMIT_GATHERING_VIEW, true);
+                    return IsVisit((int)BillType.GATHERING_VCHTYPE, context.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_GATHERING_BILL, LimitSetting.LIMIT_GATHERING_LOAD, LimitSetting.LIMIT_GATHERING_VIEW, true);
 
                 case GatheringBillPagePowerItem.SaveDraft:
                     if (this.getBillNumberID(data) > 0)

@@ -223,7 +223,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
             Context["BillSettings_CostPrice"] = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";
         }
        
-        public BillType BillTypes { get { return BillType.采购退货单; } }
+        public BillType BillTypes { get { return BillType.BUYBACK_VCHTYPE; } }
 
 
         #region UC方法取值
@@ -331,7 +331,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
             {
                 var message = new SqlDbParameters();
                 message.Add("@intBillNumberID", billnumberId);
-                message.Add("@intBillType", (int)BillType.采购退货单);
+                message.Add("@intBillType", (int)BillType.BUYBACK_VCHTYPE);
                 if (db.SelectFirstRow(sql, message) == null)
                 {
                     errMsg = "单据不存在，不能全面修改！";
@@ -351,7 +351,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
                 {
                     var message = new SqlDbParameters();
                     message.Add("@intBillNumberID", billnumberId);
-                    message.Add("@intBillType", (int)BillType.采购退货单);
+                    message.Add("@intBillType", (int)BillType.BUYBACK_VCHTYPE);
                     var data = db.SelectFirstRow(sql,message);
                     if (data != null && data.Count > 0)
                     {
@@ -369,7 +369,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
                     {
                         var message = new SqlDbParameters();
                         message.Add("@billnumberid", billnumberId);
-                        message.Add("@billtype", (int)BillType.采购退货单);
+                        message.Add("@billtype", (int)BillType.BUYBACK_VCHTYPE);
                         billDate = Convert.ToDateTime(db.SelectFirstRow(sql, message)["billdate"]);
                     }
 
@@ -437,7 +437,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
                         {
                             var message = new SqlDbParameters();
                             message.Add("@billnumberid", billnumberId);
-                            message.Add("@billtype", (int)BillType.采购退货单);
+                            message.Add("@billtype", (int)BillType.BUYBACK_VCHTYPE);
                             var data = db.SelectFirstRow(sql, message) ?? new HashObject();
                             if (data.Count != 0)
                             {
@@ -485,7 +485,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
                         {
                             var message = new SqlDbParameters();
                             message.Add("@BillNumberID", billnumberId);
-                            message.Add("@BillType", (int)BillType.采购退货单);
+                            message.Add("@BillType", (int)BillType.BUYBACK_VCHTYPE);
                             var data = db.SelectFirstRow(sql, message) ?? new HashObject();
                             if (data.Count != 0)
                             {
@@ -553,7 +553,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
                         {
                             var message = new SqlDbParameters();
                             message.Add("@billnumberid", billnumberId);
-                            message.Add("@billtype", (int)BillType.采购退货单);
+                            message.Add("@billtype", (int)BillType.BUYBACK_VCHTYPE);
                             var data = db.SelectFirstRow(sql, message) ?? new HashObject();
                             if (data.Count != 0)
                             {

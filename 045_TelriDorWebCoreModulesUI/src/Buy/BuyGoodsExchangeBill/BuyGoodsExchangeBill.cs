@@ -41,7 +41,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.采购换货单; }
+            get { return BillType.BUYGOODS_EXCHANGE_VCHTYPE; }
         }
         /// <summary>
         /// 采购换货单AppService
@@ -95,7 +95,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             #region 一次加载完成所有的表头数据 须单号（传单号则为查单子）
             if (base.pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.采购换货单);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYGOODS_EXCHANGE_VCHTYPE);
             }
             else if (base.pageParams.BillNumberId > 0)
             {
@@ -105,7 +105,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.采购换货单);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYGOODS_EXCHANGE_VCHTYPE);
             }
             #endregion
 
@@ -145,7 +145,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             Context["IsAccountQtyVisible"] = UserConfigSetting.PtypeAccountqty;
             Context["IsVirtualStockQtyVisible"] = UserConfigSetting.PtypeVirtualStock;
             Context["IfUseSerial"] = UserConfigSetting.mngSerial;
-            Context["IfUseMulKtype"] = (MulStockSetting.Setting.GetValue<int>(((int)BillType.采购换货单).ToString()) == 1);
+            Context["IfUseMulKtype"] = (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUYGOODS_EXCHANGE_VCHTYPE).ToString()) == 1);
             Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace;
             Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && PublicAppService.AllowDateGoodsnumberCosting();
@@ -278,7 +278,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.采购换货单);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.BUYGOODS_EXCHANGE_VCHTYPE);
         }
 
         /// <summary>

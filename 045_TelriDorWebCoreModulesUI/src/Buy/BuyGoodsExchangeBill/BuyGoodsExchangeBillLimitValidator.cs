@@ -22,7 +22,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             switch (item)
             {
                 case BuyGoodsExchangeBillPagePowerItem.SeePage:
-                    return IsVisit((int)BillType.采购换货单, pp.BillNumberId > 0 ? (long?)pp.BillNumberId : null, "Bill_BuyGoodsExchangeIndex", LimitSetting.LIMIT_BUY_GOODEXCHANGE_BILL, false, LimitSetting.LIMIT_BUY_GOODEXCHANGE_VIEW, false);
+                    return IsVisit((int)BillType.BUYGOODS_EXCHANGE_VCHTYPE, pp.BillNumberId > 0 ? (long?)pp.BillNumberId : null, "Bill_BuyGoodsExchangeIndex", LimitSetting.LIMIT_BUY_GOODEXCHANGE_BILL, false, LimitSetting.LIMIT_BUY_GOODEXCHANGE_VIEW, false);
                 case BuyGoodsExchangeBillPagePowerItem.SaveDraft:
                     return getBillNumberID(data) > 0 ? LimitSetting.LIMIT_BUY_GOODEXCHANGE_MODIFY : LimitSetting.LIMIT_BUY_GOODEXCHANGE_BILL;//新保存的单据
                 case BuyGoodsExchangeBillPagePowerItem.Modify:

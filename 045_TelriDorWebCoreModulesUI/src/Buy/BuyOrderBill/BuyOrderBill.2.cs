@@ -52,7 +52,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.采购订单; }
+            get { return BillType.BUYORDER_VCHTYPE; }
         }
         #endregion
 
@@ -109,7 +109,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
             #region 一次加载完成所有的表头数据 须单号（传单号则为查单子）
             if(base.pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.采购订单);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYORDER_VCHTYPE);
             }
             else if (base.pageParams.BillNumberId > 0)
             {
@@ -119,7 +119,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.采购订单);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYORDER_VCHTYPE);
             }
             #endregion
 
@@ -158,7 +158,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
             Context["IsAccountQtyVisible"] =  UserConfigSetting.PtypeAccountqty;
             Context["IsVirtualStockQtyVisible"] = UserConfigSetting.PtypeVirtualStock;
             Context["IfUseSerial"] = UserConfigSetting.mngSerial;          
-            Context["IfUseMulKtype"] = (MulStockSetting.Setting.GetValue<int>(((int)BillType.采购订单).ToString()) == 1);
+            Context["IfUseMulKtype"] = (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUYORDER_VCHTYPE).ToString()) == 1);
             Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace;
             Context["IfUserFreeCustom"] =  UserConfigSetting.IsFreeItem;
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && PublicAppService.AllowDateGoodsnumberCosting();
@@ -297,7 +297,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.采购订单);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.BUYORDER_VCHTYPE);
         }
 
         #endregion

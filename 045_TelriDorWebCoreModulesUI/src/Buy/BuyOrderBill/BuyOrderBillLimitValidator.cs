@@ -22,7 +22,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
             switch (item)
             {
                 case BuyOrderBillPagePowerItem.SeePage:
-                    return IsVisit((int)BillType.采购订单, pp.BillNumberId, "Bill_OrderIndex", LimitSetting.LIMIT_BUY_ORDER_BILL, false, LimitSetting.LIMIT_BUY_ORDER_VIEW, false);
+                    return IsVisit((int)BillType.BUYORDER_VCHTYPE, pp.BillNumberId, "Bill_OrderIndex", LimitSetting.LIMIT_BUY_ORDER_BILL, false, LimitSetting.LIMIT_BUY_ORDER_VIEW, false);
                 case BuyOrderBillPagePowerItem.SaveDraft:
  
                     if (getBillNumberID(data) > 0)//待修改的草稿

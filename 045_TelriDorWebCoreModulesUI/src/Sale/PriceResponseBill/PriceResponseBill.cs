@@ -453,7 +453,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
         public List<OrderBillDto> LoadOrderBill(List<OrderBillIDDto> orderIDs)
         {
             // Order bills are loaded as sale orders, whatever the type of this page.
-            var list = PublicAppService.LoadOrderBill(orderIDs, BillType.SaleOrder);
+            var list = PublicAppService.LoadOrderBill(orderIDs, BillType.SALEORDER_VCHTYPE);
             return list;
         }
 

@@ -40,7 +40,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
         {
             get
             {
-                return BillType.RetailBill;
+                return BillType.RETAILSALE_VCHTYPE;
             }
         }
         /// <summary>
@@ -73,7 +73,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
             Context["historysaleprice"] = TelriDor.Web.Config.LimitSetting.LIMIT_PTYPEHISTORYPRICE_VIEW;
             if (pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.RetailBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.RETAILSALE_VCHTYPE);
             }
             else
             {
@@ -86,7 +86,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
                 }
                 else
                 {
-                    Context["Bill"] = PublicAppService.NewBill(BillType.RetailBill);
+                    Context["Bill"] = PublicAppService.NewBill(BillType.RETAILSALE_VCHTYPE);
                 }
             }
             if (pageParams != null && pageParams.IsShow == 1)
@@ -108,8 +108,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
             Context["RetailBillVchType"] = TelriDor.Web.Config.LimitSetting.LIMIT_RETAIL_BILL;
             Context["RedWordColor"] = false;
             Context["RedWord"] = ""; //冲红的时候隐藏添加行
-            Context["PriceStyle"] = PublicAppService.GetPriceStyle((int)BillType.RetailBill);
-            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.RetailBill);
+            Context["PriceStyle"] = PublicAppService.GetPriceStyle((int)BillType.RETAILSALE_VCHTYPE);
+            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.RETAILSALE_VCHTYPE);
             Context["IsVirtualStockQtyVisible"] = TelriDor.Web.Config.UserConfigSetting.PtypeVirtualStock;
             Context["IsAccountQtyVisible"] = TelriDor.Web.Config.UserConfigSetting.PtypeAccountqty;
             Context["IsPass"] = false;
@@ -124,7 +124,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
             Context["IsVipVisible"] = true;
             Context["IfChangeEmployee"] = false;//零售禁用员工下拉
             Context["Currencies"] = GetAccountCurrency();//M账户框
-            Context["IfUseMulKtype"] = TelriDor.Web.Config.MulStockSetting.Setting.GetValue<int>(((int)TelriDor.Web.Models.BillType.RetailBill).ToString()) == 1;
+            Context["IfUseMulKtype"] = TelriDor.Web.Config.MulStockSetting.Setting.GetValue<int>(((int)TelriDor.Web.Models.BillType.RETAILSALE_VCHTYPE).ToString()) == 1;
             Context["IfUseCargoSpace"] = TelriDor.Web.Config.UserConfigSetting.mngcargospace;
             Context["IfMultiCode"] = TelriDor.Web.Config.UserConfigSetting.IfMultiCode; //商品是否管理多编码
             Context["MultiSelect"] = !TelriDor.Web.Config.UserConfigSetting.sameptypebtypesupportmulbarcode; //商品是否存在多编码下支持显示多条

@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
 
         #region 常量、变量、属性
 
-        public BillType BillTypes { get { return BillType.SaleOrder; } }
+        public BillType BillTypes { get { return BillType.SALEORDER_VCHTYPE; } }
 
         public ISaleOrderBillAppService SaleOrderBillAppService { get; }
         public IPublicAppService PublicAppService { get; }

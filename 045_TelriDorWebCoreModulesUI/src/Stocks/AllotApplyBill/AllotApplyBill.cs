@@ -45,7 +45,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
     [NeedLogin, AuthorityProvider(typeof(AllotApplyBillLimitValidator), AllotApplyBillPagePowerItem.SeePage)]
     public class AllotApplyBill : BillBaseController<AllotApplyBillPageParams>, IBillPages, IGridConfigColumns
     {
-        public BillType BillTypes { get { return BillType.调拨申请单; } }//业务流程订单类型
+        public BillType BillTypes { get { return BillType.ALLOT_APPLY_VCHTYPE; } }//业务流程订单类型
         /// <summary>
         /// 应用层
         /// </summary>
@@ -73,12 +73,12 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
                 }
                 else
                 {
-                    Context["Bill"] = PublicAppService.NewBill(BillType.调拨申请单);
+                    Context["Bill"] = PublicAppService.NewBill(BillType.ALLOT_APPLY_VCHTYPE);
                 }
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.调拨申请单);
+                Context["Bill"] = PublicAppService.NewBill(BillType.ALLOT_APPLY_VCHTYPE);
             }
 
             if (pageParams != null && pageParams.IsShow == 1)
@@ -100,7 +100,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
             Context["IfDoubleUnit"] = UserConfigSetting.DoubleUnit;//是否启用双单位
             Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace;//是否启用库位
             Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;//是否启用商品自由项	
-            Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.调拨申请单).ToString()) == 1;//是否启用多仓库
+            Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.ALLOT_APPLY_VCHTYPE).ToString()) == 1;//是否启用多仓库
             Context["LIMIT_BILL_UPLOADFILES"] = LimitSetting.LIMIT_BILL_UPLOADFILES; //是否允许上传附件：单据是否允许“附件上传”  
         }
 
@@ -574,7 +574,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
             {
                 //页面是否可访问
                 var parm = data.PageParams as AllotApplyBillPageParams;
-                return this.IsVisit((int)BillType.调拨申请单, parm.BillNumberId, "Bill_AllotRequestIndex", LimitSetting.LIMIT_ALLOTAPPLY_BILL, false, LimitSetting.LIMIT_ALLOTAPPLY_BILL_VIEW, false);
+                return this.IsVisit((int)BillType.ALLOT_APPLY_VCHTYPE, parm.BillNumberId, "Bill_AllotRequestIndex", LimitSetting.LIMIT_ALLOTAPPLY_BILL, false, LimitSetting.LIMIT_ALLOTAPPLY_BILL_VIEW, false);
             }
             else if (limit == AllotApplyBillPagePowerItem.SaveDraft)
             {

@@ -145,7 +145,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
                 SelfMadePQSendBill_SaveDto saveDto = new SelfMadePQSendBill_SaveDto()
                 {
-                    BillType = BillType.生产送检单,
+                    BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE,
                     BillDate = dtData.BillDate,
                     SID = dtData.SID,
                     WID = dtData.WID,
@@ -156,7 +156,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     DFullName = dtData.DFullName,
                     ImportType = -888,//导入标志
                     MakerName = dtData.MakerName,
-                    Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.自制任务单), dtData.BillCode, dtData.Products.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.生产送检单), toPQSendParams.UserName),
+                    Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.自制任务单), dtData.BillCode, dtData.Products.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE), toPQSendParams.UserName),
                     Explain = "",
                     Maker = (int)toPQSendParams.UserId,
                     Draft = true,
@@ -183,7 +183,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     // used even if the batch save below fails.
                     saveDto.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity
                     {
-                        BillType = BillType.生产送检单,
+                        BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE,
                         BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                         WFullName = dtData.WFullName,
                         DFullName = dtData.DFullName,
@@ -234,7 +234,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 string errorId = Logger.Error($"生成生产送检单失败!", e);
                 // The error ID from the log is added to the message, when there is one, so the
                 // failure can be traced.
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Erroring, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.生产送检单)) + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty) });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Erroring, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE)) + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty) });
             }
 
             // Reached when nothing was saved or the save threw, so the list then holds only error

@@ -391,7 +391,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     // BillNumberID -1 and the return bill type make the client treat the result as
                     // a new return bill rather than the task bill.
                     result.BillNumberID = -1;
-                    result.BillType = TelriDor.Web.Models.BillType.委外加工退料单;
+                    result.BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE;
                     dbContext.Commit();
                     return result;
                 }
@@ -627,11 +627,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
         /// bill code.
         /// </summary>
         public SubcontractMaterialBackBillIndex_LoadBillDto GenSubcontractMaterialBackBill(long billnumberID) {
-            var header = this.PublicAppService.NewBill(BillType.委外加工退料单);
+            var header = this.PublicAppService.NewBill(BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE);
             var taskBill = this.LoadSubcontractTaskBill(billnumberID, header);
             //初始化单据编码
             var getBillCodeDto = taskBill.MapTo<BillCodeDto>();
-            getBillCodeDto.BillType = BillType.委外加工退料单;
+            getBillCodeDto.BillType = BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE;
             getBillCodeDto.BillDate = header.BillDate;
             getBillCodeDto.DealBFullName = taskBill.DealBName;
             getBillCodeDto.KFullName = taskBill.KInFullName;

@@ -80,7 +80,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                                                 LEFT JOIN dbo.Bas_Workshop w ON idx.WID=w.WID
                                                 WHERE idx.BillType= @billtype AND idx.BillNumberId= @billnumberid     ";
                 var param = new SqlDbParameters();
-                param.Add("@billtype", BillType.SelfMadeOrder);
+                param.Add("@billtype", BillType.SELFMADE_TASKBILL_VCHTYPE);
                 param.Add("@billnumberid", billnumberids.Split(',')[0]);
 
                 // The task is looked up by id together with the task bill type, so an id from

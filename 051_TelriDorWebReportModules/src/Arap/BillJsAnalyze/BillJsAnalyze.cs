@@ -563,7 +563,7 @@ namespace TelriDor.Web.ReportModules.Arap.BillJsAnalyze
             int maxCount = UserConfigSetting.BillMaxCount;
             // A gathering bill type goes to the receipt service, and every other type goes to the
             // payment service. The batch size limit comes from the user setting BillMaxCount.
-            if ((BillType)dto.BillType.ToBillType() == BillType.GatheringBill)
+            if ((BillType)dto.BillType.ToBillType() == BillType.GATHERING_VCHTYPE)
             {
                 IGatheringBillAppService service = Resolve<IGatheringBillAppService>();
                 // The service is bound to the bill type before the batch call, as

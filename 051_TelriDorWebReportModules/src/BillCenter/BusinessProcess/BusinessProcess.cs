@@ -375,7 +375,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1 ";
         [WebMethod]
         public bool CheckPrint(int billType)
         {
-            if (billType == (int)BillType.RetailBill && LimitSetting.LIMIT_RETAIL_PRINT)
+            if (billType == (int)BillType.RETAILSALE_VCHTYPE && LimitSetting.LIMIT_RETAIL_PRINT)
             {
                 return true;
             }

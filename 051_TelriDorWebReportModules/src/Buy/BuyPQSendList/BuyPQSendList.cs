@@ -93,7 +93,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyPQSendList
                         var param = new BillDeleteService.BillAuditDeletePageParam()
                         {
                             BillNumberId = item.BillNumberID,
-                            BillType = BillType.采购送检单,
+                            BillType = BillType.BUY_PQSENDBILL_VCHTYPE,
                             BillCode = item.BillCode,
                             Draft = 0
                         };
@@ -171,7 +171,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyPQSendList
                 var genRecord = generateBuyQCBillInput.ToHashObject(false, true);
                 // The record is tagged as a purchase inspection bill, the bill type being
                 // generated, not the send bill type this page lists.
-                genRecord["billtype"] = BillType.采购质检单;
+                genRecord["billtype"] = BillType.BUY_QCBILL_VCHTYPE;
                 PublicAppService.SetGenPQBillRecord(genRecord);
             }
 

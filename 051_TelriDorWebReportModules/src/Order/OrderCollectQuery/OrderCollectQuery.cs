@@ -38,9 +38,9 @@ namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
             Context["enddate"] = UserConfigSetting.NowDate;
             // Chinese character shown in column captions: "发" (send) for sale orders, "收"
             // (receive) for everything else.
-            Context["type"] = (int)pageParams.BillType == (int)BillType.SaleOrder ? "发" : "收";
+            Context["type"] = (int)pageParams.BillType == (int)BillType.SALEORDER_VCHTYPE ? "发" : "收";
             Context["doubleunit"] = UserConfigSetting.DoubleUnit;
-            Context["showUnit"] = (int)pageParams.BillType == (int)BillType.SaleOrder;
+            Context["showUnit"] = (int)pageParams.BillType == (int)BillType.SALEORDER_VCHTYPE;
             Context["billtype"] = (int)pageParams.BillType;         
             Context["BackAffectsCompleteStatus"] = UserConfigSetting.BackAffectsCompleteStatus;
             // Tax columns appear only when Gridtype is 1 or 4; BackHasTax further requires returns
@@ -48,7 +48,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
             Context["HasTax"] = UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4;
             Context["BackHasTax"] = (UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4) && UserConfigSetting.BackAffectsCompleteStatus;
 
-            if ((int)pageParams.BillType == (int)BillType.SaleOrder)
+            if ((int)pageParams.BillType == (int)BillType.SALEORDER_VCHTYPE)
             {
                 Context["isPrint"] = LimitSetting.LIMIT_SALE_ORDER_SUMINFO_PRINT;
                 Context["isExport"] = LimitSetting.LIMIT_SALE_ORDER_SUMINFO_EXPORT;
@@ -62,8 +62,8 @@ namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
                 Context["isExport"] = LimitSetting.LIMIT_BUYORDER_SUMINFO_EXPORT;
                 Context["ReplaceTotalmoney"] = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";               
             }
-            Context["title"] = (int)pageParams.BillType == (int)BillType.SaleOrder ? "销售订单汇总表" : "采购订单汇总表";
-            Context["showGroupMX"] = (int)pageParams.BillType == (int)BillType.SaleOrder
+            Context["title"] = (int)pageParams.BillType == (int)BillType.SALEORDER_VCHTYPE ? "销售订单汇总表" : "采购订单汇总表";
+            Context["showGroupMX"] = (int)pageParams.BillType == (int)BillType.SALEORDER_VCHTYPE
                                    ? LimitSetting.LIMIT_SALE_ORDER_GROUPMX_SEARCH
                                    : LimitSetting.LIMIT_BUYORDER_MXINFO_SEARCH;
             // The data provider is created from the same pageParams, so the BillType the page was
@@ -79,7 +79,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
         public override string InitConfigId(ConfigIdCreatorEntity entity)
         {
             string RightPageID = base.InitConfigId(entity);
-            if ((int)pageParams.BillType == (int)BillType.SaleOrder)
+            if ((int)pageParams.BillType == (int)BillType.SALEORDER_VCHTYPE)
             {
                 RightPageID = "SALE_ORDER_SUMINFO";
             }
@@ -312,7 +312,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
                 //辅助单位不为空,基本单位不为空, 换算率不为0
                 if (unit2 != "" && unit1 != "" && unitRate != 0)
                 {
-                    if ((int)queryParams.BillType == (int)BillType.SaleOrder || (int)queryParams.BillType == (int)BillType.BuyOrder)
+                    if ((int)queryParams.BillType == (int)BillType.SALEORDER_VCHTYPE || (int)queryParams.BillType == (int)BillType.BuyOrder)
                     {
                         // Zero or empty quantities show blank rather than "0" plus a unit.
                         dr["assistunit1"] = string.IsNullOrEmpty(dr["qty"].ToString()) || Convert.ToDecimal(dr["qty"]) == 0 ? string.Empty : saleConvertMethod(Convert.ToDecimal(dr["qty"]).ToQty(), Convert.ToDecimal(unitRate).ToTranslateRateDecimal(), unit1, unit2);

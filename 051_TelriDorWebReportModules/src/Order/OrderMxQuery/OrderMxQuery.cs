@@ -19,16 +19,16 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
             base.Initialize();
             // The title starts as the plain report name. SearchType 1, 2 and 3 switch it to the
             // customer, employee and warehouse variants. Any other value keeps the plain title.
-            string title = pageParams.BillType == BillType.SaleOrder ? "销售订单分组明细表" : "采购订单分组明细表";
+            string title = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "销售订单分组明细表" : "采购订单分组明细表";
 
             if (this.pageParams.SearchType == 1)
             {
-                title = pageParams.BillType == BillType.SaleOrder ? "往来单位销售订单分组明细表" : "往来单位采购订单分组明细表";
+                title = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "往来单位销售订单分组明细表" : "往来单位采购订单分组明细表";
             }
 
             if(this.pageParams.SearchType == 2)
             {
-                title = pageParams.BillType == BillType.SaleOrder ? "职员销售订单分组明细表" : "职员采购订单分组明细表";
+                title = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "职员销售订单分组明细表" : "职员采购订单分组明细表";
                 // These dates may be overwritten further down, depending on IsMenu.
                 this.Context["startdate"] = this.pageParams.StartDate;
                 this.Context["enddate"] = this.pageParams.EndDate;
@@ -36,7 +36,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
 
             if (this.pageParams.SearchType == 3)
             {
-                title = pageParams.BillType == BillType.SaleOrder ? "仓库销售订单分组明细表" : "仓库采购订单分组明细表";
+                title = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "仓库销售订单分组明细表" : "仓库采购订单分组明细表";
                 this.Context["startdate"] = this.pageParams.StartDate;
                 this.Context["enddate"] = this.pageParams.EndDate;
             }
@@ -48,7 +48,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
             this.Context["isTotalFee"] = true;
             this.Context["isBuyOrder"] = false;
 
-            if (pageParams.BillType == BillType.SaleOrder)
+            if (pageParams.BillType == BillType.SALEORDER_VCHTYPE)
             {
                 this.Context["isPrint"] = LimitSetting.LIMIT_SALE_ORDER_GROUPMX_PRINT;
                 this.Context["isExport"] = LimitSetting.LIMIT_SALE_ORDER_GROUPMX_EXPORT;
@@ -69,7 +69,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
 
             this.Context["searchtype"] = this.pageParams.SearchType;
 
-            this.Context["showLoadOrder"] = (pageParams.BillType == BillType.SaleOrder ?  LimitSetting.LIMIT_SALE_ORDER_VIEW: LimitSetting.LIMIT_BUY_ORDER_VIEW);
+            this.Context["showLoadOrder"] = (pageParams.BillType == BillType.SALEORDER_VCHTYPE ?  LimitSetting.LIMIT_SALE_ORDER_VIEW: LimitSetting.LIMIT_BUY_ORDER_VIEW);
            
             this.Context["usefreeitem"] = UserConfigSetting.IsFreeItem;
 
@@ -77,8 +77,8 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
             this.Context["HasTax"] = UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4;
 
 
-            this.Context["fh"] = pageParams.BillType == BillType.SaleOrder ? "发货" : "收货";
-            this.Context["wfh"] = pageParams.BillType == BillType.SaleOrder ? "未发货" : "未收货";
+            this.Context["fh"] = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "发货" : "收货";
+            this.Context["wfh"] = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "未发货" : "未收货";
 
             this.Context["BackAffectsCompleteStatus"] = UserConfigSetting.BackAffectsCompleteStatus;
             // Returned goods count toward the tax figures only when tax columns are shown and
@@ -86,7 +86,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
             this.Context["BackHasTax"] = ( UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4 ) && UserConfigSetting.BackAffectsCompleteStatus;
 
             #region 
-            if(pageParams.BillType == BillType.SaleOrder)
+            if(pageParams.BillType == BillType.SALEORDER_VCHTYPE)
             {
                 // Users without the price view right see "****" in place of prices. Sale orders
                 // check the sale price right and purchase orders check the cost price right.
@@ -156,7 +156,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
         public override string InitConfigId(ConfigIdCreatorEntity entity)
         {
             string configID = base.InitConfigId(entity);
-            if (pageParams.BillType == BillType.SaleOrder)
+            if (pageParams.BillType == BillType.SALEORDER_VCHTYPE)
             {
                 configID = "SALE_ORDER_GROUPMX";
             }
@@ -176,7 +176,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
             // Pages not opened from the menu all share the identity "123", matching the PageID
             // returned by GetPageInfo. The two methods must be changed together.
             if (!this.pageParams.IsMenu) return "123";
-            if (this.pageParams.BillType == BillType.SaleOrder)
+            if (this.pageParams.BillType == BillType.SALEORDER_VCHTYPE)
             {
                 return "SALE_ORDER_GROUPMX";
             }
@@ -193,25 +193,25 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
         {
             // These title rules duplicate those in Initialize. Both must change together or the
             // header and the page title will disagree.
-            string title = pageParams.BillType == BillType.SaleOrder ? "销售订单分组明细表" : "采购订单分组明细表";
+            string title = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "销售订单分组明细表" : "采购订单分组明细表";
 
             if (this.pageParams.SearchType == 1)
             {
-                title = pageParams.BillType == BillType.SaleOrder ? "往来单位销售订单分组明细表" : "往来单位采购订单分组明细表";
+                title = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "往来单位销售订单分组明细表" : "往来单位采购订单分组明细表";
             }
 
             if (this.pageParams.SearchType == 2)
             {
-                title = pageParams.BillType == BillType.SaleOrder ? "职员销售订单分组明细表" : "职员采购订单分组明细表";
+                title = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "职员销售订单分组明细表" : "职员采购订单分组明细表";
             }
 
             if (this.pageParams.SearchType == 3)
             {
-                title = pageParams.BillType == BillType.SaleOrder ? "仓库销售订单分组明细表" : "仓库采购订单分组明细表";
+                title = pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "仓库销售订单分组明细表" : "仓库采购订单分组明细表";
             }
 
             if (!this.pageParams.IsMenu) return new ReportPageInfo { PageID = "123", PageTitle = title };
-            if (this.pageParams.BillType == BillType.SaleOrder)
+            if (this.pageParams.BillType == BillType.SALEORDER_VCHTYPE)
             {
 
                 return new ReportPageInfo { PageID = "SALE_ORDER_GROUPMX", PageTitle = title };

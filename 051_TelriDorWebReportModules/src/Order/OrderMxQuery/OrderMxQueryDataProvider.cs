@@ -274,7 +274,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
         public override string reportName()
         {
             // Every bill type other than SaleOrder is titled as a purchase order report.
-            if (queryParams.BillType != BillType.SaleOrder)
+            if (queryParams.BillType != BillType.SALEORDER_VCHTYPE)
                 return "采购订单分组明细表";
             else
                 return "销售订单分组明细表";

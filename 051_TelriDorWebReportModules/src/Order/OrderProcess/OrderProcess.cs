@@ -173,8 +173,8 @@ namespace TelriDor.Web.ReportModules.Order.OrderProcess
             base.Initialize();
             this.Context["billcode"] = pageParams.BillCode;
             // Sale orders are shown as "发" and purchase orders as "收".
-            this.Context["type"] = this.pageParams.BillType == BillType.SaleOrder ? "发" : "收";
-            if (this.pageParams.BillType == BillType.SaleOrder)
+            this.Context["type"] = this.pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "发" : "收";
+            if (this.pageParams.BillType == BillType.SALEORDER_VCHTYPE)
             {
                 // Prices are masked with "****" unless the user may see the price that fits the
                 // bill type: sale price for sale orders, cost price otherwise.
@@ -184,20 +184,20 @@ namespace TelriDor.Web.ReportModules.Order.OrderProcess
             {
                 this.Context["ReplaceText"] = TelriDor.Web.Config.LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";
             }
-            this.Context["title"] = this.pageParams.BillType == BillType.SaleOrder ? "销售订单执行明细表" : "采购订单执行明细表";
+            this.Context["title"] = this.pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "销售订单执行明细表" : "采购订单执行明细表";
 
             this.Context["OrderProcess"] = new OrderProcessDataProvider(pageParams);
 
-            this.Context["isShowBill"] = this.pageParams.BillType == BillType.SaleOrder ? LimitSetting.LIMIT_SALE_VIEW : LimitSetting.LIMIT_BUY_VIEW;
-            this.Context["isPrint"] = this.pageParams.BillType == BillType.SaleOrder ? LimitSetting.LIMIT_SALE_ORDER_GROUPMX_PRINT : LimitSetting.LIMIT_BUYORDER_MXINFO_PRINT;
-            this.Context["isExport"] = this.pageParams.BillType == BillType.SaleOrder ? LimitSetting.LIMIT_SALE_ORDER_GROUPMX_EXPORT : LimitSetting.LIMIT_BUYORDER_MXINFO_EXPORT;
+            this.Context["isShowBill"] = this.pageParams.BillType == BillType.SALEORDER_VCHTYPE ? LimitSetting.LIMIT_SALE_VIEW : LimitSetting.LIMIT_BUY_VIEW;
+            this.Context["isPrint"] = this.pageParams.BillType == BillType.SALEORDER_VCHTYPE ? LimitSetting.LIMIT_SALE_ORDER_GROUPMX_PRINT : LimitSetting.LIMIT_BUYORDER_MXINFO_PRINT;
+            this.Context["isExport"] = this.pageParams.BillType == BillType.SALEORDER_VCHTYPE ? LimitSetting.LIMIT_SALE_ORDER_GROUPMX_EXPORT : LimitSetting.LIMIT_BUYORDER_MXINFO_EXPORT;
         }
 
         public override TelriDor.Web.Core.Pages.ReportPageInfo GetPageInfo()
         {
             return new TelriDor.Web.Core.Pages.ReportPageInfo()
             {
-                PageTitle = this.pageParams.BillType == BillType.SaleOrder ? "销售订单执行明细表" : "采购订单执行明细表"
+                PageTitle = this.pageParams.BillType == BillType.SALEORDER_VCHTYPE ? "销售订单执行明细表" : "采购订单执行明细表"
             };
         }
 

@@ -1016,7 +1016,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                     }
                 }
             }
-            else if (billtype == BillType.SaleOrder)
+            else if (billtype == BillType.SALEORDER_VCHTYPE)
             {
                 // For sale orders, item setting 0 needs the gathering-bill right. Any other value
                 // needs the pre-gathering right.

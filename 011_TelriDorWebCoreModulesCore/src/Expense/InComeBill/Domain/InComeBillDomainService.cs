@@ -405,7 +405,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
             {
                 var _params = new SqlDbParameters();
                 _params.Add("@billNumberID", billNumberID);
-                _params.Add("@BillType", BillType.其他收入单);
+                _params.Add("@BillType", BillType.OTHER_INCOME_VCHTYPE);
 
                 var indexInComeBillOutPutEntity = dbContext.Query<InComeBillOutputEntity>("[Web_Query_ExpenseBillIndex]",
                     _params, commandType: System.Data.CommandType.StoredProcedure).FirstOrDefault();

@@ -319,7 +319,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             var result = new SaleOrder_LoadBillOutputEntity();
             using (DbContext db = this.DbContextFacotry.Create(ConnectionType.ERP库))
             {
-                var result1 = db.Query<SaleOrder_LoadBillOutputEntity>("Web_GetOrderIndex", new { billNumberID = billNumberID, billType = BillType.销售订单 }, null, true, null, CommandType.StoredProcedure).FirstOrDefault();
+                var result1 = db.Query<SaleOrder_LoadBillOutputEntity>("Web_GetOrderIndex", new { billNumberID = billNumberID, billType = BillType.SALEORDER_VCHTYPE }, null, true, null, CommandType.StoredProcedure).FirstOrDefault();
                 if (result1 == null)
                 {
                     throw new MessageException("单据不存在");
@@ -338,7 +338,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
         {
             using (DbContext db = this.DbContextFacotry.Create(ConnectionType.ERP库))
             {
-                return db.Query<SaleOrder_LoadBillOutputDetailEntity>("Web_GetOrderbill", new { billNumberID = billNumberID, billType = BillType.销售订单 }, null, true, null, CommandType.StoredProcedure).ToList();
+                return db.Query<SaleOrder_LoadBillOutputDetailEntity>("Web_GetOrderbill", new { billNumberID = billNumberID, billType = BillType.SALEORDER_VCHTYPE }, null, true, null, CommandType.StoredProcedure).ToList();
             }
         }
 
@@ -777,8 +777,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             if (dep == null) { return result; }
 
             if ((int)billtype == (int)BillType.组合销售单 && !UserConfigSetting.AllowAutoCreatCombin) { return result; }
-            if ((int)billtype == (int)BillType.销售订单 && !UserConfigSetting.AllowAutoCreatSale) { return result; }
-            if ((int)billtype == (int)BillType.销售订单)
+            if ((int)billtype == (int)BillType.SALEORDER_VCHTYPE && !UserConfigSetting.AllowAutoCreatSale) { return result; }
+            if ((int)billtype == (int)BillType.SALEORDER_VCHTYPE)
             {
                 // AllowAutoCreat*Item decides which receipt type is generated: 0 needs the
                 // gathering bill permission, and any other value needs the pregather bill

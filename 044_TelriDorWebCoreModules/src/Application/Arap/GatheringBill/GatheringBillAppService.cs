@@ -324,7 +324,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
             var entity = new GatheringBillEntity();
             entity.BillNumberId = -1;
             entity.BillDate = DateTimeExtensions.FormatCN(DateTime.Now).ConverterDate(DateTime.MinValue).ToString();
-            entity.BillType = BillType.GatheringBill;
+            entity.BillType = BillType.GATHERING_VCHTYPE;
             entity.BID = sourceBillEntity.BID;
             entity.DealBID = sourceBillEntity.DealBID;
             entity.Rate = sourceBillEntity.Rate;

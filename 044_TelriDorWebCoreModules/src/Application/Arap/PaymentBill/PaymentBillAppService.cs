@@ -707,7 +707,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
             if (billNumberIds.IsNullOrWhiteSpace())
                 return new MoneyBill_LoadOrderIndex();
             // The bill type is always forced to purchase order, whatever the caller sent.
-            orderIDs.OrderBillType = BillType.PurchaseOrder;
+            orderIDs.OrderBillType = BillType.BUYORDER_VCHTYPE;
             using (var db = _dbConnectionFacotry.Create())
             {
                 // User-defined header fields are taken from the first order only, even when

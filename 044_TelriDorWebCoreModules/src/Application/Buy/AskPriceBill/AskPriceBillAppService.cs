@@ -273,7 +273,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
                 #endregion
 
                 #region 商品辅助计量单位
-                var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetOrderCustomAssistant(billNumberID, (int)BillType.询价单));
+                var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetOrderCustomAssistant(billNumberID, (int)BillType.PRICEQUERY_VCHTYPE));
 
                 #endregion
 

@@ -44,7 +44,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             var dto = LoadQCBill(input);
             dto.ImportType = -888;
             var appservice = IocManager.Resolve<IPublicAppService>();
-            var billHead = appservice.NewBill(BillType.采购入库);
+            var billHead = appservice.NewBill(BillType.BUY_VCHTYPE);
             dto.BillDate = billHead.BillDate;
             dto.BillCode = billHead.BillCode;
             dto.Maker = billHead.Maker;
@@ -56,7 +56,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             {
                 dto.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity()
                 {
-                    BillType = BillType.采购入库,
+                    BillType = BillType.BUY_VCHTYPE,
                     BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                     DealBFullName = dto.DealBName,
                     DFullName = dto.DFullName,
@@ -83,10 +83,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
         public BuyBillWithOrderBillDto BuyOrderGenBuyBill(OrderBillInputDto input)
         {
             var bill = LoadOrderBill(input);
-            bill.BillType = BillType.采购入库;
+            bill.BillType = BillType.BUY_VCHTYPE;
             bill.ImportType = -888;
             var appservice = IocManager.Resolve<IPublicAppService>();
-            var billHead = appservice.NewBill(BillType.采购入库);
+            var billHead = appservice.NewBill(BillType.BUY_VCHTYPE);
             bill.BillDate = billHead.BillDate;
             bill.BillCode = billHead.BillCode;
             bill.Maker = billHead.Maker;
@@ -95,7 +95,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             {
                 bill.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity()
                 {
-                    BillType = BillType.采购入库,
+                    BillType = BillType.BUY_VCHTYPE,
                     BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                     DealBFullName = bill.DealBName,
                     DFullName = bill.DFullName,
@@ -324,7 +324,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             {
 
                 var stockData = MultGoodsStocksQTYAndVirtualStockQty(dto);
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.采购入库);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.BUY_VCHTYPE);
                 details.ForEach(delegate (BuyBillDetail item)
                 {
                     userDefineProvider.SetUserDefineDetailsDataBinder(getDetails, item);

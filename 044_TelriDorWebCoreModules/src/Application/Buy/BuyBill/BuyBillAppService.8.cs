@@ -312,14 +312,14 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 					}
 
 					//生成货位信息
-					if (MulStockSetting.Setting.GetValue<int>(((int)BillType.PurchaseOrder).ToString()) != 1)
+					if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUYORDER_VCHTYPE).ToString()) != 1)
 						cargo = appService.GetDefaultCargo((int)buyBillInput.KInID);
 
 					// This status is overwritten below by the user's SID, so only the later
 					// assignment takes effect.
 					buyBillInput.SID = (int)StockStatus.QualifiedProducts;
 					//采购单调入采购入库
-					buyBillInput.BillType = BillType.PurchaseOrder;
+					buyBillInput.BillType = BillType.BUYORDER_VCHTYPE;
 					// -1 together with Draft marks a new unsaved bill; detail ids are reset to 0
 					// so saving inserts rather than updates the source lines.
 					buyBillInput.BillNumberId = -1;
@@ -355,7 +355,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 						detail.OrderBillType = item.OrderBillType;
 						detail.OrderBillID = item.OrderBillID;
 						detail.BillNumberId = 0;
-						detail.BillType = BillType.PurchaseOrder;
+						detail.BillType = BillType.BUYORDER_VCHTYPE;
 						detail.ID = 0;
 						// ShowOrder and the row index restart at 0 on each page so every generated
 						// bill numbers its lines from zero.
@@ -363,7 +363,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 						detail.__RowIndex = showOrder;
 						
 						detail.Draft = true;
-						if (MulStockSetting.Setting.GetValue<int>(((int)BillType.PurchaseOrder).ToString()) != 1)
+						if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUYORDER_VCHTYPE).ToString()) != 1)
 						{
 							detail.KID = buyBillInput.KInID;
 							detail.KFullName = buyBillInput.KInFullName;

@@ -149,7 +149,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     using (var dbcontext = IocManager.Resolve<IDbContextFactory>().Create())
                     {
                         //判断是否存在从询价单生成的单据
-                        if (output.Details.Any(a => (int)a.FromBillType == (int)BillType.AskPriceBill || (int)a.FromBillType == (int)BillType.AskPriceEnquireBill))
+                        if (output.Details.Any(a => (int)a.FromBillType == (int)BillType.PRICEQUERY_VCHTYPE || (int)a.FromBillType == (int)BillType.AskPriceEnquireBill))
                         {
                             //更新询价单单据状态-更新询价状态
                             var askPriceBillAppService = IocManager.Resolve<IAskPriceBillAppService>();

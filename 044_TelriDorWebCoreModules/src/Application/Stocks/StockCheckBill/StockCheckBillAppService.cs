@@ -257,7 +257,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill
                 {
                     str = string.Format("入库【{0}】等：{1}", fullname, efullname);
                 }
-                else if (billtype == (int)BillType.盘点单)
+                else if (billtype == (int)BillType.StockCheck_VCHTYPE)
                 {
                     return string.Empty;
                 }

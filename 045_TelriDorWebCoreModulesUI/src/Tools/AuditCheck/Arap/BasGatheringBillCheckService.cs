@@ -149,7 +149,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
         {
             // The maker log entry below is written whether or not MakerAudit succeeds, so it does
             // not prove the maker step took effect.
-            MakerAuditResult _result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = BillNumberId, BillType = TelriDor.Web.Models.BillType.收款单, Maker = input.Maker });
+            MakerAuditResult _result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = BillNumberId, BillType = TelriDor.Web.Models.BillType.GATHERING_VCHTYPE, Maker = input.Maker });
             this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.单据制单, true);
             if (_result.IsSuccess())
             {

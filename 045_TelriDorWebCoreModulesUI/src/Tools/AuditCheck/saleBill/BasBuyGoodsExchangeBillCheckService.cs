@@ -217,7 +217,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             MakerAuditResult result = enginee.MakerAudit(new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.BuyGoodsExchange,
+                BillType = BillType.BUYGOODS_EXCHANGE_VCHTYPE,
                 Maker = input.Maker
             });
             //记录操作日志-提交审核

@@ -39,7 +39,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeAutoGenerateB
             if (pageParams.BillType == 705)
             {
                 Context["title"] = "生成完工验收单";
-                Entity = publicAppService.GetGeBillRecord(BillType.完工验收单, pageParams.PageID, SessionManager.EID);
+                Entity = publicAppService.GetGeBillRecord(BillType.SELFMADE_RECEIVEBILL_VCHTYPE, pageParams.PageID, SessionManager.EID);
             }
             else if(pageParams.BillType == 729)
             {
@@ -49,7 +49,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeAutoGenerateB
             else if (pageParams.BillType == 727)
             {
                 Context["title"] = "生成生产送检单";
-                Entity = publicAppService.GetGeBillRecord(BillType.生产送检单, pageParams.PageID, SessionManager.EID);
+                Entity = publicAppService.GetGeBillRecord(BillType.SELFMADE_PQSENDBILL_VCHTYPE, pageParams.PageID, SessionManager.EID);
             }
 
             // No saved setup for this user and page, so a fresh entity is used with a grid count

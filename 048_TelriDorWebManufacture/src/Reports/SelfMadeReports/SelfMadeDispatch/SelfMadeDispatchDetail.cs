@@ -52,7 +52,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
             this.Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && (UserConfigSetting.Costing != 1 || false);
             this.Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && (UserConfigSetting.Costing != 1 || false);
             this.Context["isPrint"] = LimitSetting.LIMIT_SELFMADEDISPATCHDETAIL_PRINT;
-            this.Context["billtype"] = BillType.SelfMadeDispatch;
+            this.Context["billtype"] = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
             //是否允许审核
             this.Context["isauditbill"] = LimitSetting.LIMIT_AUDIT_SELFMADEDISPATCH;
             //是否允许终止

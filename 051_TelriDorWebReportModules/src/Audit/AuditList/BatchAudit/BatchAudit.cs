@@ -448,7 +448,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
                             return handleResult;
                         }
                     }
-                    else if (billtype == Convert.ToInt32(BillType.SaleOrder))
+                    else if (billtype == Convert.ToInt32(BillType.SALEORDER_VCHTYPE))
                     {
                         strBillName = UserConfigSetting.AllowAutoCreatSaleItem == 0 ? "收款单" : "预收款单";
                         if (UserConfigSetting.AllowAutoCreatSaleItem == 0 && !LimitSetting.LIMIT_GATHERING_BILL)
@@ -510,7 +510,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
 
                         if (apim != null)
                         {
-                            if (billtype == Convert.ToInt32(BillType.SaleOrder))
+                            if (billtype == Convert.ToInt32(BillType.SALEORDER_VCHTYPE))
                             {
                                 try
                                 {

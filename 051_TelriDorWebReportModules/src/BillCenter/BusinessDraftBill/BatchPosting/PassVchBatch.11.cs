@@ -207,7 +207,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     dbName = "Bill_BuyBackBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.BuyGoodsExchange:
+                case BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                     dbName = "Bill_BuyGoodsExchangeBill";
                     ifHaveSerial = 1;
                     break;
@@ -234,11 +234,11 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     dbName = "Bill_SaleBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.SaleBack:
+                case BillType.SALEBACK_VCHTYPE:
                     dbName = "Bill_SaleBackBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.SaleGoodsExchange:
+                case BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                     dbName = "Bill_SaleGoodsExchangeBill";
                     ifHaveSerial = 1;
                     break;
@@ -322,7 +322,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             if (UserConfigSetting.Costing == 1 || UserConfigSetting.Costing == 3 || UserConfigSetting.Costing == 4)
             {
                 //只处理退货单，退货入库单
-                if (billType == BillType.SaleGoodsExchange || billType == BillType.SaleBack || billType == BillType.BuyBackBill || billType==BillType.RetailBack)
+                if (billType == BillType.SALEGOODS_EXCHANGE_VCHTYPE || billType == BillType.SALEBACK_VCHTYPE || billType == BillType.BuyBackBill || billType==BillType.RetailBack)
                 {
                     try {
                         SqlDbParameters pars2 = new SqlDbParameters();
@@ -365,7 +365,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     // cost.
                     string sqlCmd = "SELECT a.pid,p.FullName,a.GoodsNumber,p.CostingMethod,a.GoodsCostPrice  FROM "
                     + detailTableName + " a  INNER JOIN Bas_ptype p ON a.pid=p.pid AND P.IsService=0 WHERE BillNumberId=@billnumberid";
-                    if (billType == BillType.SaleGoodsExchange)
+                    if (billType == BillType.SALEGOODS_EXCHANGE_VCHTYPE)
                     {
                         // Exchange bills need the extra InOrOut column so inbound and outbound
                         // lines can be told apart below; the other return types select without it.
@@ -381,7 +381,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     {
                         foreach (HashObject row in dt)
                         {
-                            if (billType == BillType.SaleBack || billType == BillType.BuyBackBill || billType==BillType.RetailBack)
+                            if (billType == BillType.SALEBACK_VCHTYPE || billType == BillType.BuyBackBill || billType==BillType.RetailBack)
                             {
                                 //全平均
                                 if (UserConfigSetting.Costing == 3 || (UserConfigSetting.Costing == 4 && row.GetValue<int>("costingmethod", 0) == 3))
@@ -396,7 +396,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                                     }
                                 }
                             }
-                            if (billType == BillType.SaleGoodsExchange)
+                            if (billType == BillType.SALEGOODS_EXCHANGE_VCHTYPE)
                             {
                                 // Only inbound lines of an exchange bill (InOrOut 0, also the
                                 // default when the column is null) carry a cost price to check;

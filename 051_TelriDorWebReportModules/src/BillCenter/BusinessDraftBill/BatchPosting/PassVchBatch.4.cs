@@ -101,13 +101,13 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             // as an invalid bill type.
             switch (billType)
             {
-                case Models.BillType.盘点单:
+                case Models.BillType.StockCheck_VCHTYPE:
                     return OperatorLimit.VchStok;
                 case Models.BillType.进货单:
                     return OperatorLimit.ReceiveBill;
                 case Models.BillType.质量反馈单:
                     return OperatorLimit.QualityFeedback;
-                case Models.BillType.采购退货单:
+                case Models.BillType.BUYBACK_VCHTYPE:
                     return OperatorLimit.PurchaseRefund;
                 case Models.BillType.订货会确认单:
                     return OperatorLimit.ContractConfirm;
@@ -151,9 +151,9 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.PurchaseApplication;
                 case Models.BillType.销售单:
                     return OperatorLimit.PosVch;
-                case Models.BillType.零售单:
+                case Models.BillType.RETAILSALE_VCHTYPE:
                     return OperatorLimit.RetailBill;
-                case Models.BillType.零售退货单:
+                case Models.BillType.RetailBackBill:
                     return OperatorLimit.RetailRefund;
                 case Models.BillType.借货单:
                     return OperatorLimit.BorrowingStockBill;
@@ -163,7 +163,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.CommissionStockOut;
                 case Models.BillType.委托入库单:
                     return OperatorLimit.CommissionStockIn;
-                case Models.BillType.组装单:
+                case Models.BillType.PACKET_VCHTYPE:
                     return OperatorLimit.AssemblyBill;
                 case Models.BillType.拆卸单:
                     return OperatorLimit.DismantlingBill;
@@ -171,7 +171,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.ConsumeBill;
                 case Models.BillType.要货单:
                     return OperatorLimit.WarehouseGoodsBill;
-                case Models.BillType.销售订单:
+                case Models.BillType.SALEORDER_VCHTYPE:
                     return OperatorLimit.SalesOrderBill;
                 case Models.BillType.出仓单:
                     return OperatorLimit.OutStorageBill;
@@ -261,7 +261,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.WholeSaleOrder;
                 case Models.BillType.批发退货订单:
                     return OperatorLimit.WholeSaleRefundOrder;
-                case Models.BillType.采购订单:
+                case Models.BillType.BUYORDER_VCHTYPE:
                     return OperatorLimit.PurchaseOrderBill;
                 case Models.BillType.采购退货订单:
                     return OperatorLimit.PurchaseRefundOrder;
@@ -277,7 +277,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.ConsignmentRefund;
                 case Models.BillType.代销结算单:
                     return OperatorLimit.ConsignmentSettlement;
-                case Models.BillType.收款单:
+                case Models.BillType.GATHERING_VCHTYPE:
                     return OperatorLimit.ReceiptBill;
                 case Models.BillType.加工发料单:
                     return OperatorLimit.ProcessIssue;

@@ -72,7 +72,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             int ID = bill.GetValue<int>("billnumberid");
             string tableName = string.Empty;
             if (vType == BillType.RetailBackBill) tableName = "dbo.Bill_RetailBackBill";
-            else if (vType == BillType.RetailBill) tableName = "dbo.Bill_RetailBill";
+            else if (vType == BillType.RETAILSALE_VCHTYPE) tableName = "dbo.Bill_RetailBill";
             else if (vType == BillType.SaleBill) tableName = "dbo.Bill_SaleBill";
             else if (vType == BillType.SaleBackBill) tableName = "dbo.Bill_SaleBackBill";
             var sql = string.Format("SELECT  * FROM {0} WHERE BillnumberID=@billnumberid", tableName);
@@ -447,7 +447,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             decimal preferenceMoney = bill.GetValue<decimal>("npreferencemoney");  //抹零金额
             decimal totalInmoney = bill.GetValue<decimal>("ntotalinmoney");  //收款金额
             decimal changemoney = bill.GetValue<decimal>("nchange"); //找零金额
-            if (vType == BillType.RetailBill)
+            if (vType == BillType.RETAILSALE_VCHTYPE)
             {
                 // With a single account (ifmulaccount 0) and money received, an account id must be
                 // set. A bill with nothing received needs no account.
@@ -506,7 +506,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                             detail = "Bill_SaleBill";
                             billtypename = "销售出库单";
                             break;
-                        case BillType.RetailBill:
+                        case BillType.RETAILSALE_VCHTYPE:
                             detail = "Bill_RetailBill";
                             billtypename = "零售单";
                             break;

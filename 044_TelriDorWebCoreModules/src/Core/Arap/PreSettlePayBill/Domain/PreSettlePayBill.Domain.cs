@@ -377,7 +377,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                 result.Details = baseEntityDtoDetailDtos;
 
                 BaseUtil = new BaseDomainService(db);
-                BaseUtil.GetCustomColumns(billNumberID, BillType.预付款单, result);
+                BaseUtil.GetCustomColumns(billNumberID, BillType.PREPAY_VCHTYPE, result);
             }
             return result;
         }

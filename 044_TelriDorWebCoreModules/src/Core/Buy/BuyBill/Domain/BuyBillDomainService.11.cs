@@ -153,7 +153,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                        from {1} where billnumberid=@frombillnumberid and billtype=@frombilltype;
 
                      ", BillTypeOfTable.GetUserdefineIndexTable(BuyBillEntity.BillType), BillTypeOfTable.GetUserdefineIndexTable((BillType)BuyBillEntity.FromBillType));
-            if ((BillType)BuyBillEntity.FromBillType == BillType.采购订单)
+            if ((BillType)BuyBillEntity.FromBillType == BillType.BUYORDER_VCHTYPE)
             {
                 // For purchase orders the source detail rows are split by InOrOut. Rows with
                 // InOrOut=0 match new rows through FromBillID with FromFailBillID=0. Rows with

@@ -333,7 +333,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                             buyOrderBillEntity = item;
                             SaveCore();
                             //将原单据（采购询价或采购请购）的自定义项复制到新生成的单据上来,从采购询价生成的单据就不再复制单据的自定义项至新单据上来
-                            if (buyOrderBillEntity.FromBillType != BillType.AskPriceBill)
+                            if (buyOrderBillEntity.FromBillType != BillType.PRICEQUERY_VCHTYPE)
                             {
                                 this.BatchGenerateCopyUserDefine();
                             }

@@ -96,7 +96,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                             TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowError(string.Format("单据第 [{0}] 行商品引用的订单记录已被删除或修改，请确认后重试！", item.__RowIndex + 1));
                         }
                     }
-                    else if (item.FromBillType == Models.BillType.采购拒收单)
+                    else if (item.FromBillType == Models.BillType.BUY_REJECTBILL_VCHTYPE)
                     {
                         var tmp = IDbContext.QueryFirstOrDefault("SELECT TOP 1 1 FROM Bill_BuyQCRejectBill WHERE ID=@orderid and BillType=@billtype", new { orderid = item.FromBillID, billtype = item.FromBillType }, IDbContext.Transaction);
                         if (tmp == null)

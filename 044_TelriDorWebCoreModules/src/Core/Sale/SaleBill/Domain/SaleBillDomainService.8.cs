@@ -343,7 +343,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
         {
             // The quotation write-back happens only when at least one line comes from a quote or
             // an order-side sales quote. It runs once for the whole bill.
-            if (SaleBillEntity.Details.Any(a => a.FromBillType == (int)BillType.报价单 || a.OrderBillType == (int)BillType.销售报价单))
+            if (SaleBillEntity.Details.Any(a => a.FromBillType == (int)BillType.PRICERESPONSE_VCHTYPE || a.OrderBillType == (int)BillType.销售报价单))
             {
                 _ipriceResponseBillDomainService.WriteSaleData(IDbContext, SaleBillEntity.BillNumberId, SaleBillEntity.BillType);
             }

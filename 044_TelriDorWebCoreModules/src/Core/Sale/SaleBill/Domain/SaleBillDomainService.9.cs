@@ -28,13 +28,13 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberID = -1,
                     BillDate = SaleBillEntity.BillDate,
-                    BillCode = GetBillCode(IDbContext, BillType.Fee, SaleBillEntity.BillDate, SaleBillEntity.SID, SaleBillEntity.EID, SaleBillEntity.EFullName, SaleBillEntity.MakerName, SaleBillEntity.DFullName, SaleBillEntity.FeeAccount.FirstOrDefault(a => a.FeeBID == data.Key).BFullName, ""),
+                    BillCode = GetBillCode(IDbContext, BillType.EXPENSE_CASH_VCHTYPE, SaleBillEntity.BillDate, SaleBillEntity.SID, SaleBillEntity.EID, SaleBillEntity.EFullName, SaleBillEntity.MakerName, SaleBillEntity.DFullName, SaleBillEntity.FeeAccount.FirstOrDefault(a => a.FeeBID == data.Key).BFullName, ""),
                     DealBID = data.Key,
                     BID = data.Key,
                     SID = SaleBillEntity.SID,
                     AlertDay = SaleBillEntity.AlertDay,
                     AID = data.SelectMany(a => a.FeeMulAccountDetails).Count() == 0 ? 0 : data.SelectMany(a => a.FeeMulAccountDetails).GroupBy(a => a.FeePayAID).Count() == 1 ? (int)data.SelectMany(a => a.FeeMulAccountDetails).FirstOrDefault().FeePayAID : -9999,
-                    BillType = BillType.Fee,
+                    BillType = BillType.EXPENSE_CASH_VCHTYPE,
                     CID = SaleBillEntity.CID,
                     Comment = $"由销售出库单{SaleBillEntity.BillCode}，事前费用生成",
                     CreateDate = SaleBillEntity.CreateDate,
@@ -54,7 +54,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     Details = data.Select(a => new ExpenseBillDetailEntity
                     {
                         AID = a.FeeAID,
-                        BillType = BillType.Fee,
+                        BillType = BillType.EXPENSE_CASH_VCHTYPE,
                         DID = SaleBillEntity.DID,
                         Draft = true,
                         EID = SaleBillEntity.EID,
@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     MultAType = data.SelectMany(a => a.FeeMulAccountDetails).ToLookup(a => a.FeePayAID).Select(a => new TelriDor.Web.BillPublicService.MultipleAccount.ATypeDetailEntity
                     {
                         AID = (int)a.Key,
-                        BillType = (int)BillType.Fee,
+                        BillType = (int)BillType.EXPENSE_CASH_VCHTYPE,
                         NTotalInMoney = a.Sum(b => b.NTotalInMoney),
                         Total = a.Sum(b => b.TotalInMoney),
                         TotalInMoney = a.Sum(b => b.TotalInMoney)
@@ -106,7 +106,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     model.UserDefineDetail = feeuserdefine.Select(a => new TelriDor.Web.BillPublicService.UserDefine.Entity.UserDefineBillDetailEntity
                     {
                         BillNumberID = -1,
-                        BillType = BillType.Fee,
+                        BillType = BillType.EXPENSE_CASH_VCHTYPE,
                         ID = 0,
                         InOrOut = 0,
                         BillDIY_Ud1 = a.BillDIY_Ud1,

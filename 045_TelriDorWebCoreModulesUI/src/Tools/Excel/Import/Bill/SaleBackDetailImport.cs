@@ -127,7 +127,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 for (int i = 0; i < _importBillList.Count; i++)
                 {
                     var detail = _importBillList[i];
-                    detail.BillType = BillType.SaleBack;
+                    detail.BillType = BillType.SALEBACK_VCHTYPE;
                     string BaseInfoKey = "119";
                     //数据默认值处理
                     IExcelUserDefineDetailsAgreeOn customDataDeal = CustomDataDeal(detail, this.configInfo, BaseInfoKey);

@@ -135,7 +135,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     // The module id is passed to CustomDataDeal, so it must change together with
                     // the bill type.
                     string loadMoudleId = "118";
-                    if (configInfo.billtype == (int)BillType.SaleOrder)//销售订单
+                    if (configInfo.billtype == (int)BillType.SALEORDER_VCHTYPE)//销售订单
                     {
                         model.BillType = BillType.DeliveryOrder;//销售订单体
                         loadMoudleId = "117";

@@ -111,7 +111,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos.Validation
                 if (retIsUsedInfo.HasError()) return retIsUsedInfo;
 
                 // The line's warehouse must fit the header store SID; a null KID is passed as 0.
-                var retStockResult = StockValidator.Validate(detail.KID ?? 0, retailbillInput.SID, detail.__RowIndex + 1, detail.KFullName, "koutid", "出库仓库", BillType.RetailBill);
+                var retStockResult = StockValidator.Validate(detail.KID ?? 0, retailbillInput.SID, detail.__RowIndex + 1, detail.KFullName, "koutid", "出库仓库", BillType.RETAILSALE_VCHTYPE);
                 if (retStockResult.HasError()) return retStockResult;
 
                 // Import type 1060 skips the location check; a null ImportType still runs it.

@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos.Validation
             var retClosingInfo = BtypeValidator.Validate(retailbillinput.BID, -1, retailbillinput.BFullName, "bid", "结算单位", retailbillinput.BillType);
             if (retClosingInfo.HasError()) return retClosingInfo;
             //仓库
-            var retStockInfo = StockValidator.Validate(retailbillinput.KOutID, retailbillinput.SID, -1, retailbillinput.KOutFullName, "koutid", "出库仓库", BillType.RetailBill);
+            var retStockInfo = StockValidator.Validate(retailbillinput.KOutID, retailbillinput.SID, -1, retailbillinput.KOutFullName, "koutid", "出库仓库", BillType.RETAILSALE_VCHTYPE);
             if (retStockInfo.HasError()) return retStockInfo;
             //经手人
             var retetypeInfo = EtypeValidator.Validate(retailbillinput.EID, -1, retailbillinput.EFullName, "eid", "经手人");
