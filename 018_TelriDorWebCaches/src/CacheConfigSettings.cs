@@ -70,6 +70,14 @@ namespace TelriDor.Web.Caches
     }
 
     /// <summary>
+    /// One cached object per company database (TenantSettingProvider); CacheManagerCenter.TenantGettings
+    /// resolves it by provider name.
+    /// </summary>
+    public interface ITenantSettingProvider : ISettingProvider
+    {
+    }
+
+    /// <summary>
     /// 同一个账套 不同用户 即同一个账套需要清两遍缓存
     /// 最好是拆分开 要清的时候 直接调另一个provider的清除缓存的接口
     /// </summary>

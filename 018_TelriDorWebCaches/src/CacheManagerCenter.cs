@@ -13,14 +13,14 @@ namespace TelriDor.Web.Caches
         /// </summary>
         public static ITenantSettingProvider TenantGettings(string cacheName)
         {
-            var manager = FrameWorks.Dependency.IocManager.Instance;
+            var manager = Galbenia.Dependency.IocManager.Instance;
             try
             {
                 return manager.Resolve<ITenantSettingProvider>(cacheName);
             }
             catch (Exception ex)
             {
-                manager.Resolve<FrameWorks.ILogger>().Error(ex);
+                manager.Resolve<ILogger>().Error(ex);
                 throw new EnCodeException("ERROR", $"加载组件失败{cacheName}");
             }
         }
@@ -77,7 +77,7 @@ namespace TelriDor.Web.Caches
         /// </summary>
         public static IUserSettingProvider UserGettings(string cacheName)
         {
-            var manager = FrameWorks.Dependency.IocManager.Instance;
+            var manager = Galbenia.Dependency.IocManager.Instance;
             if (manager == null)
             {
                 return new NullUserSettingProvider();

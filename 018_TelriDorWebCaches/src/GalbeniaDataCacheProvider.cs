@@ -1,6 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Caching;
+using Galbenia.Web.Caches;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,7 @@ namespace TelriDor.Web.Caches
     /// <summary>
     /// Items are grouped into one cache per session, named from the session ID.
     /// </summary>
-    public class GalbeniaDataCacheProvider : ICacheProvider
+    public class GalbeniaDataCacheProvider : IPagerDataSourceCacheProvider
     {
         ILogger logger;
         private ICacheManager CacheMager;

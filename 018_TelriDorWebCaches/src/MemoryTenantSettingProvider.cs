@@ -1,6 +1,6 @@
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Caching.Memory;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
+using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches
 {

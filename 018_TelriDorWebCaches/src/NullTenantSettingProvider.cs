@@ -4,7 +4,7 @@ namespace TelriDor.Web.Caches
 	{
         public ServerCacheLevel CacheLevel()
         {
-            return ServerCacheLevel.DataBase;
+            return ServerCacheLevel.Tenant;
         }
 
         public void Clear()
@@ -13,7 +13,7 @@ namespace TelriDor.Web.Caches
 		}
 
 
-        public FrameWorks.Caching.CacheDataResult GetData()
+        public CacheDataResult GetData()
         {
             return null;
         }

@@ -4,7 +4,7 @@ namespace TelriDor.Web.Caches
 	{
         public ServerCacheLevel CacheLevel()
         {
-            return ServerCacheLevel.UserInfo;
+            return ServerCacheLevel.User;
         }
 
         public void Clear()
@@ -15,7 +15,7 @@ namespace TelriDor.Web.Caches
         {
 		}
 
-        public FrameWorks.Caching.CacheDataResult GetData()
+        public CacheDataResult GetData()
         {
          return null;
 		}

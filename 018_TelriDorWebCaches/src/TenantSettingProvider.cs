@@ -1,6 +1,7 @@
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
+using Galbenia.Web.Caches;
 using System;
 using System.Collections.Generic;
 
@@ -34,8 +35,8 @@ namespace TelriDor.Web.Caches
         /// </summary>
         protected string GetCacheName()
         {
-            // For example, level DataBase and name "DigitConfigSettingProvider" give
-            // "DataBase_DigitConfigSettingProvider".
+            // For example, level Tenant and name "DigitConfigSettingProvider" give
+            // "Tenant_DigitConfigSettingProvider".
             return $"{CacheLevel().ToString()}_{cacheName}";
         }
 
@@ -93,7 +94,7 @@ namespace TelriDor.Web.Caches
             }
             // The loader runs only on a cache miss for this database; a null load result is what
             // cache.Get receives.
-            return cache.Get(key, () =>
+            return (CacheDataResult)cache.Get(key, () =>
             {
                 Log.DebugFormat("缓存-DigitConfigManager.GetData，database:{0}，ClassType:{1}", key, this.GetType());
                 return ConvertDataBaseData();
@@ -147,7 +148,7 @@ namespace TelriDor.Web.Caches
 
         public virtual ServerCacheLevel CacheLevel()
         {
-            return ServerCacheLevel.DataBase;
+            return ServerCacheLevel.Tenant;
         }
 
         public  abstract object GetDataBase(ICachesConfiguration config);

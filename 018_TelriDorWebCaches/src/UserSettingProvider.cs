@@ -1,6 +1,7 @@
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
+using Galbenia.Web.Caches;
 using System;
 using System.Collections.Generic;
 
@@ -34,7 +35,7 @@ namespace TelriDor.Web.Caches
         /// </summary>
         private string GetCacheName(string dbname)
         {
-            // For example, database "db01" gives "UserInfo_<CacheName>_db01"; with an empty name
+            // For example, database "db01" gives "User_<CacheName>_db01"; with an empty name
             // the result is the prefix that Clear uses.
             return $"{CacheLevel().ToString()}_{CacheName}_{dbname}";
         }
@@ -94,7 +95,7 @@ namespace TelriDor.Web.Caches
                 return null;
             }
             // Loads from the database only when this user has no entry in this database's cache.
-            return cacheManager.GetCache(cacheName).Get(key2, () =>
+            return (CacheDataResult)cacheManager.GetCache(cacheName).Get(key2, () =>
             {
                 Log.DebugFormat("缓存-DigitConfigManager.GetData，database:{0}，ClassType:{1}", key2,  this.GetType());
                 return ConvertDataBaseData();
@@ -167,7 +168,7 @@ namespace TelriDor.Web.Caches
 
         public ServerCacheLevel CacheLevel()
         {
-            return ServerCacheLevel.UserInfo;
+            return ServerCacheLevel.User;
         }
 
         public abstract object GetDataBase(ICachesConfiguration config);

@@ -2,7 +2,8 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
+using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches.BillName
 {

@@ -2,7 +2,8 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
+using Galbenia.Web.Caches;
 using System.Linq;
 
 namespace TelriDor.Web.Caches.MasterConfig
@@ -37,7 +38,7 @@ namespace TelriDor.Web.Caches.MasterConfig
             {
                 return null;
             }
-            return cache.Get(key, () =>
+            return (CacheDataResult)cache.Get(key, () =>
             {
                 Log.DebugFormat("缓存-DigitConfigManager.GetData，database:{0}，ClassType:{1}", key, this.GetType());
                 return ConvertDataBaseData();

@@ -2,7 +2,8 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Caching;
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
+using Galbenia.Web.Caches;
 
 namespace TelriDor.Web.Caches.MonthProc
 {
@@ -20,7 +21,7 @@ namespace TelriDor.Web.Caches.MonthProc
 
         public override string ClientCacheKey()
         {
-            return ClientCacheKeyItems.MonthProc.ToString();
+            return ClientCacheKeyItems.StypeMonthProc.ToString();
         }
 
         public override object GetDataBase(ICachesConfiguration config)
