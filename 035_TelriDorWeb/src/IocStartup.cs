@@ -96,7 +96,7 @@ namespace TelriDor.Web
 
 
             app.IocManager
-                 .Register<IPagerDataSourceCacheProvider, FrameWorks.Caching.GalbeniaCache.DataCacheProvider>();
+                 .Register<IPagerDataSourceCacheProvider, GalbeniaDataCacheProvider>();
 
             app.IocManager
                 .Register<IPrinterWebHandler, PrinterWebHandlerProvider>();
