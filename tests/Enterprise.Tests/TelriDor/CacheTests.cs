@@ -38,5 +38,20 @@ namespace Enterprise.Tests.TelriDorBase
             Assert.Equal(version, back.Version);
             Assert.Equal("digits", back.Data.ToString());
         }
+
+        [Fact]
+        public void PagerDataIsKeptAndClearedPerSession()
+        {
+            var provider = new GalbeniaDataCacheProvider(new global::Galbenia.Web.Caches.MemoryCacheManager(null));
+            provider.Add("s1", "grid", "one");
+            provider.Add("s12", "grid", "twelve");
+
+            provider.Clear("s1");
+            Assert.Null(provider.Get("s1", "grid"));
+            Assert.Equal("twelve", provider.Get("s12", "grid"));
+
+            provider.ClearAll();
+            Assert.Null(provider.Get("s12", "grid"));
+        }
     }
 }
