@@ -67,6 +67,14 @@ namespace TelriDor
             return string.Join(".", list);
         }
 
+        /// <summary>
+        /// The JSON text as an object (objects and arrays as JSON tokens).
+        /// </summary>
+        public static object ToObject(this string obj)
+        {
+            return JsonConvert.DeserializeObject(obj);
+        }
+
         public static T ToObject<T>(this string obj, bool camelCase = false, bool indented = false)
         {
             JsonSerializerSettings settings = new JsonSerializerSettings();

@@ -139,7 +139,7 @@ namespace TelriDor.Web
             {
                 wltInfo = string.Format(" 移动应用：{0}用户", colVal);
             }
-            return string.Format("{0}{1}", VersionUtils.GetUserNumInfo(), wltInfo);
+            return string.Format("{0}{1}", Core.Versions.VersionUtils.GetUserNumInfo(), wltInfo);
         }
 
         private IHashObject getWltInfo()

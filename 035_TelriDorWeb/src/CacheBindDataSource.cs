@@ -5,7 +5,6 @@ using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
 using System.Data;
 using TelriDor.Web.Core;
-using TelriDor.Modules;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web

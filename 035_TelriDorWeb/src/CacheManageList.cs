@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
+using Galbenia.Web.Caches;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -12,7 +13,6 @@ using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks.Caching;
 using TelriDor.Web.FrameWorks.Caching.Redis;
-using TelriDor.Web.FrameWorks.Caching.Memory;
 using TelriDor.Web.FrameWorks;
 namespace TelriDor.Web
 {
@@ -27,7 +27,7 @@ namespace TelriDor.Web
             base.Initialize();
             // The Redis flag drives both the "是"/"否" text and whether Redis caches are listed at
             // all; memory caches are listed either way.
-            var isUseRedisCache = CacheContainerUsableList.IsUseRedisCache;
+            var isUseRedisCache = RedisExts.IsUseRedisCache;
             this.Context["isRedis"] = isUseRedisCache ? "是" : "否";
             this.Context["list"] = new CacheBindDataSource(DbConnection.ConnectionUtils.GetSessionConnectionString, base.pageParams);
             // One entry per cache: Redis entries come first, then memory entries, each tagged with
@@ -96,12 +96,12 @@ namespace TelriDor.Web
                         UserInfoSetting.InvalidateCache();
                         break;
                 }
-                result.Code = ResultCode.SUCCESS;
+                result.Code = ResultCode.SUCCESS.ToString();
                 return result;
             }
             else
             {
-                result.Code = ResultCode.ERROR;
+                result.Code = ResultCode.ERROR.ToString();
                 result.Msg = "找不到对应的缓存ID";
                 return result;
             }
@@ -124,7 +124,7 @@ namespace TelriDor.Web
             // for every account.
             foreach (var item in cacheData)
             {
-                cacheManager.Invalidate(item.Value.CacheKey, SessionManager.AccountId());
+                cacheManager.RemoveMatchAllKey(item.Value.CacheKey, SessionManager.AccountId(), SessionManager.CompanyID);
                 IocInstance.Log.Info("清除缓存：" + item.Value.CacheKey);
             }
             IocInstance.Log.Info("清除当前用户所有缓存,结束");

@@ -1,26 +1,13 @@
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
-using Galbenia.Util;
 using Galbenia.Web.Script;
 using Galbenia.Web.Common;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Html;
-using Galbenia.Web.Config;
-using TelriDor.Web.CoreModules.UIModules.Menu;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.GalbeniaImplementaction;
-using TelriDor.Web.Core.Session;
-using TelriDor.Web.Config.SystemSet;
 using JalviTec.ORM;
-using TelriDor.Versions.Bll;
 using TelriDor.Versions;
-using TelriDor.Web.VipModule.UIModules.VipUser;
-using TelriDor.Web.CoreModules.UIModules.StockInit;
-using TelriDor.Web.VipModule.Bll;
-using TelriDor.BaseInfo.Interface;
 using TelriDor.Web.Core;
 
 namespace TelriDor.Web

@@ -1,6 +1,7 @@
-using Galbenia.JalviTecS.Extensioins.PlugIn;
+using Galbenia.CalbeLix.Extensioins.PlugIn;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
+using Galbenia.Web.Gspx.Middleware;
 using Galbenia.Web.Script;
 using Galbenia.Web.Validation.Validators;
 using TelriDor.DbConnection;
@@ -11,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Web;
-using System.Web.Hosting;
 
 namespace TelriDor.Web
 {
@@ -46,7 +46,7 @@ namespace TelriDor.Web
                     }
 
 
-                    db.Execute(coldSql, new { moduleId, accountId = SessionManager.AccountId() }, trans: db.Transaction);
+                    db.Execute(coldSql, new { moduleId, accountId = SessionManager.AccountId() }, transaction: db.Transaction);
                 }
             }
             catch (Exception ex)
@@ -87,7 +87,7 @@ namespace TelriDor.Web
                 try
                 {
                     string coldSql = "select maindllname,routing,zippath from FMD_DiyModule where id=@id;";
-                    dynamic dbEntity = db.QueryFirstOrDefault(coldSql, new { id }, trans: db.Transaction);
+                    dynamic dbEntity = db.QueryFirstOrDefault(coldSql, new { id }, transaction: db.Transaction);
                     if (dbEntity == null)
                     {
                         re["msg"] = "未找到该插件数据！";
@@ -106,7 +106,7 @@ namespace TelriDor.Web
 
                     //删除该插件数据
                     coldSql = "delete from FMD_DiyModule where id=@id;delete from FMD_DiyModuleManage where ModuleId=@id;";
-                    db.Execute(coldSql, new { id }, trans: db.Transaction);
+                    db.Execute(coldSql, new { id }, transaction: db.Transaction);
 
                     //删除插件文件
                     if (DeleteModuleFile(dbEntity.zippath))

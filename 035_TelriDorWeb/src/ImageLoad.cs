@@ -1,4 +1,5 @@
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using System.Linq;
@@ -26,7 +27,7 @@ namespace TelriDor.Web
                 }
                 var bytes = (byte[])first[0];
 
-                Response.OutputStream.Write(bytes, 0, bytes.Length);
+                new System.Web.HttpResponse(Response).OutputStream.Write(bytes, 0, bytes.Length);
 
             }
             this.End();

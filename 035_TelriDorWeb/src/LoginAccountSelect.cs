@@ -1,8 +1,6 @@
 using Galbenia.Dependency;
-using TelriDor.Core;
 using TelriDor.DbConnection;
 using TelriDor.Web.Accounts;
-using TelriDor.Web.Core.BaseModels;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Logins;
 using System;
@@ -10,11 +8,7 @@ using System.Data.SqlClient;
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Web.Script;
-using Galbenia.Linq;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Database;
-using TelriDor.Cache;
-using TelriDor.Web.Accounts.Services;
 namespace TelriDor.Web
 {
     [NoNeedLogin]

@@ -1,7 +1,5 @@
 using Galbenia;
-using Galbenia.Web.Aop;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Binding.Exts;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -18,7 +16,6 @@ using System.Text;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using TelriDor.Web.Core.Aops;
 
 namespace TelriDor.Web
 {

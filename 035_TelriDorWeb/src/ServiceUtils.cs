@@ -3,10 +3,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web;
-using DapperExtensions;
 using TelriDor.DbConnection;
-using TelriDor.Modules;
-using TelriDor.Resources;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
 
@@ -31,7 +28,7 @@ namespace TelriDor.Web
         static string GetSysOffline()
         {
             var subValue = "";
-            using (DbConnection.DbContext conn = IocInstance.Resolve<DbConnection.IDbContextFactory>().Create(""))
+            using (DbConnection.IDbContext conn = IocInstance.Resolve<DbConnection.IDbContextFactory>().Create(""))
             {
                 var queryInfo = conn.ExecuteFirstRowSQL("select subvalue from sys_sysdata where subname = 'OffLine'");
                 if(queryInfo != null)
@@ -47,8 +44,8 @@ namespace TelriDor.Web
         public static string GetUserNumInfo()
         {
             string vipmode = GetSysOffline();
-            string vipBank = TelriDorConditional.getProductVersionTagText();//天通
-            using (DbConnection.DbContext conn = IocInstance.Resolve<DbConnection.IDbContextFactory>().Create(""))
+            string vipBank = TelriDor.Versions.TelriDorConditional.VersionTagText();//天通
+            using (DbConnection.IDbContext conn = IocInstance.Resolve<DbConnection.IDbContextFactory>().Create(""))
             {
                 //总的用户数
                 var dbps = new SqlDbParameters();

@@ -29,7 +29,7 @@ namespace TelriDor.Web
             if (apiInfo == null)
             {
                 apiInfo = new Dictionary<string, string>();
-                using (DbContext db = IocManager.Instance.Resolve<IDbContextFactory>().Create())
+                using (IDbContext db = IocManager.Instance.Resolve<IDbContextFactory>().Create())
                 {
                     string sql = "select InfoName,InfoValue from XOP_SS_SysInfo";
                     foreach (SysInfo info in db.Query<SysInfo>(sql).ToList())

@@ -117,7 +117,7 @@ namespace TelriDor.Web
             }
             catch (Exception ex)
             {
-                var logger = Galbenia.App.Resolve<ILogger>();
+                var logger = Galbenia.Web.App.ResolveDefault<ILogger>();
                 logger?.Error("获取session时异常", ex);
             }
 

@@ -1,4 +1,3 @@
-using bas = TelriDor.Web.Models.Org;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models;
 using Galbenia.Web.Script;

@@ -23,7 +23,7 @@ namespace TelriDor.Web
                 IsSaas = isSaas,// Globals.IsSaaS,sdk会在master中获取
                 Data = null,
                 Version = TelriDorConditional.ProductVersion,
-                ReleaseDate = TelriDorConditional.ReleaseDate,
+                ReleaseDate = TelriDorConditional.ReleaseTime,
             };
         }
     }

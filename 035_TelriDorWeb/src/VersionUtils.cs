@@ -1,4 +1,3 @@
-using DapperExtensions;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;

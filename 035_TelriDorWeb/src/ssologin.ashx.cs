@@ -5,11 +5,8 @@ using System.Linq;
 using System.Web;
 using System.Web.SessionState;
 using Galbenia.Logging;
-using TelriDor.Domain.Logins.Validation;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Domain.Logins;
 using TelriDor;
-using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Logins;
 using Newtonsoft.Json;
 

@@ -135,6 +135,28 @@ namespace TelriDor.Web.Config
                 return Setting.GetValue<bool>("menuconfig".ToLower());
             }
         }
+
+        /// <summary>
+        /// 集成登录Key
+        /// </summary>
+        public static string IntegrationKey
+        {
+            get
+            {
+                return Setting.GetValue<string>("integrationkey");
+            }
+        }
+
+        /// <summary>
+        /// 集成登录时自动添加职员
+        /// </summary>
+        public static bool IsAutoAdd
+        {
+            get
+            {
+                return Setting.GetValue<bool>("isautoadd");
+            }
+        }
         #endregion
     }
 }

@@ -13,6 +13,12 @@ namespace TelriDor.Web.Models
         /// <summary>
         /// 传统匹配登录（只能输入前台配置的名称）
         /// </summary>
-        MatchAccount = 1
+        MatchAccount = 1,
+
+        /// <summary>
+        /// The SaaS login (ChangeUser.SaasUserLogin)
+        /// </summary>
+        // numbers not shown by the project
+        GRASP = 2
     }
 }

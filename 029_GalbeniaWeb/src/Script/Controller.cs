@@ -140,6 +140,14 @@ namespace Galbenia.Web.Script
         }
 
         /// <summary>
+        /// Resolves a service that is released when the returned wrapper is disposed.
+        /// </summary>
+        protected IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>()
+        {
+            return IocManager.Instance.ResolveAsDisposable<T>();
+        }
+
+        /// <summary>
         /// The IoC container the page resolves its services from.
         /// </summary>
         public IIocManager IocResolver

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using TelriDor.Web.Core.Operator.Power;
 
-namespace TelriDor.Web.Action
+namespace TelriDor.Web.Actions
 {
     /// <summary>
     /// Stype管理

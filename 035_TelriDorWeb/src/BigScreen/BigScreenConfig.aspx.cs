@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using Newtonsoft.Json;
-using Galbenia.Utility.Json;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 

@@ -6,7 +6,6 @@ using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
-using Galbenia.Utility.Json;
 
 namespace TelriDor.Web.BigScreen
 {

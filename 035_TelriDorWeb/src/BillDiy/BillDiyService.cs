@@ -50,7 +50,7 @@ namespace TelriDor.Web.BillDiy
 
                 foreach (var item in tmp)
                 {
-                    var res = (IHashObject)dbContext. SelectFirstRow("Web_CustomLoadDisplayField", new { @type = item.TypeID, @item = item.Type }, dbContext.Transaction, commandType: CommandType.StoredProcedure);
+                    var res = (IHashObject)dbContext. SelectFirstRow("Web_CustomLoadDisplayField", new { @type = item.TypeID, @item = item.Type }, dbContext.Transaction, mandType: CommandType.StoredProcedure);
                     // Results are keyed by the trimmed lower-case Type, so "Ptype " and "ptype"
                     // end up in the same key and the later one wins.
                     data[item.Type.AsEmptyTrimIfNull().ToLower()] = res;
@@ -94,7 +94,7 @@ namespace TelriDor.Web.BillDiy
             parm.Add("@ConfigModuleID", configModuleID);
             using (var context = IocInstance.Resolve<IDbContextFactory>().Create())
             {
-                return context.Select("Web_GetUserDefine", parm, commandType: CommandType.StoredProcedure);
+                return context.Select("Web_GetUserDefine", parm, mandType: CommandType.StoredProcedure);
             }
         }
 

@@ -1,4 +1,3 @@
-using Galbenia.Configurations;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
@@ -14,14 +13,12 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Galbenia.Web.Script;
-using TelriDor.Web.Script;
 using Galbenia.Web.Caches;
 using Galbenia.Web.Caches.Configuration;
 using TelriDor.Web.FrameWorks.Caching.Redis;
 using System.Data;
 using TelriDor.Web.Models;
 using Galbenia;
-using Galbenia.Web.Caches.Redis;
 
 namespace TelriDor.Web.Debugs
 {
@@ -69,7 +66,7 @@ namespace TelriDor.Web.Debugs
             }
 
 
-            var caches = Galbenia.App.GetService<ICacheManager>().GetAllCaches();
+            var caches = Galbenia.Web.App.GetService<ICacheManager>().GetAllCaches();
 
             foreach (var item in caches)
             {

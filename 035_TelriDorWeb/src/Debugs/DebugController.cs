@@ -4,22 +4,11 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Carpa.Ioc;
 using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Api.Common;
-using TelriDor.Web.FrameWorks.Common.SessionManage;
-using TelriDor.Web.FrameWorks.UICommon;
-using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Core.Config;
 using TelriDor.Versions;
-using static TelriDor.Web.FrameWorks.UICommon.Graphic;
-using static TelriDor.Web.FrameWorks.UICommon.Helper;
-using static TelriDor.Web.FrameWorks.UICommon.Tools;
-using TelriDor.Web.FrameWorks.Api;
-using TelriDor.Web.FrameWorks.Common;
 using System.Reflection.Metadata;
-using TelriDor.Web.FrameWorks.Plugin;
 using TelriDor.DbConnection;
 
 namespace TelriDor.Web.Debugs
@@ -68,7 +57,7 @@ namespace TelriDor.Web.Debugs
             {
                 try
                 {
-                    var fileInfo = new FileInfo(dllPath);
+                    var fileInfo = new System.IO.FileInfo(dllPath);
                     // This reads only the assembly metadata and does not load the assembly; a file
                     // that is not an assembly throws and is handled below.
                     var assemblyName = AssemblyName.GetAssemblyName(dllPath);
@@ -115,10 +104,10 @@ namespace TelriDor.Web.Debugs
             Context["DataDllSource"] = new DllSourceLoad();
 
             //dll版本及编译时间
-            Context["dll_verion"] = string.Format("V{0}({1})", TelriDorConditional.ProductVersion, TelriDorConditional.ReleaseDate);
-            Context["dll_buildtime"] = TelriDorConditional.BuildTime;
-            Context["dll_packageversion"] = TelriDorConditional.PackageMinorVersion;
-            Context["dll_oem"] = TelriDorConditional.OEM ? "是" : "否";
+            Context["dll_verion"] = string.Format("V{0}({1})", TelriDorConditional.ProductVersion, TelriDorConditional.ReleaseTime);
+            Context["dll_buildtime"] = BuildVersion.BuildTime;
+            Context["dll_packageversion"] = BuildVersion.PackageVersion;
+            Context["dll_oem"] = BuildVersion.IsOEM == "OEM" ? "是" : "否";
 
             //DB版本
             IHashObject configInfoForDBDataVersion = this.GetSysDataInfo();

@@ -1,5 +1,4 @@
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.HangFire;
 
 namespace TelriDor.Web.HangFire
 {

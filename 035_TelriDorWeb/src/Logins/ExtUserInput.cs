@@ -1,24 +1,14 @@
 using TelriDor.Web;
 using System.Web;
 using Galbenia.Web.Script;
-using TelriDor.Web.FrameWorks.Utils;
-using TelriDor.Web.FrameWorks.Common.SessionManage;
 using System.Net.Http;
-using TelriDor.Web.BaseModules.ServerConnSettings;
 using TelriDor.Web.Core.Config;
-using Galbenia.Web.BaseClasses;
 using Galbenia.Web;
-using TelriDor.Web.FrameWorks.Api.Common.Session;
-using TelriDor.Web.FrameWorks.Api.Common;
 using TelriDor.Web.Logger;
 using Galbenia.Web.Common;
-using static TelriDor.Web.FrameWorks.UICommon.Helper;
 using TelriDor.Web.Api;
-using TelriDor.Web.CommonModules.ULR;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.SysPara;
 using TelriDor.DbConnection;
-using TelriDor.Web.FrameWorks.ConverterResult;
 
 namespace TelriDor.Web.Logins
 {

@@ -1,15 +1,12 @@
 using System;
 using TelriDor.Web;
-using Galbenia.Web.BaseClasses;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Enum;
 using TelriDor.Web.Logger;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.ConverterResult;
-using TelriDor.Web.FrameWorks.Utils;
+using JalviTec.Standard.Encrypt.md5;
 
 namespace TelriDor.Web.Logins
 {

@@ -6,10 +6,7 @@ using GartaDor.SDK.NetFrameWork.Configurations;
 using TelriDor.Web.Models;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Configurations;
-using Galbenia.Web.Script.Grasp;
 using System.Web;
-using Galbenia.Web.Mvc;
 using Galbenia;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
@@ -21,7 +18,6 @@ using TelriDor.DbConnection;
 using Newtonsoft.Json;
 using System.Drawing.Imaging;
 using QRCoder;
-using TelriDor.Web.FrameWorks.SettingManagers;
 using TelriDor.Web.FrameWorks.Caching;
 using TelriDor.Web.FrameWorks;
 namespace TelriDor.Web.Logins

@@ -1,5 +1,5 @@
 using System;
-using Galbenia.Serialization.Xml;
+using Galbenia.Web.Validation.Validators;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Logins

@@ -1,13 +1,8 @@
-using Carpa.Dependency;
+using Galbenia.Dependency;
 using Galbenia.Web.Options;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Model;
-using TelriDor.Web.FrameWorks.Api;
-using TelriDor.Web.FrameWorks.Api.Common;
 using TelriDor.Web.FrameWorks.Application;
-using TelriDor.Web.FrameWorks.Extensions;
-using TelriDor.Web.FrameWorks.Utils;
 using System.Collections.Generic;
 using System.Data;
 
@@ -36,7 +31,7 @@ namespace TelriDor.Web.Menus
                 SqlDbParameters parameters = new SqlDbParameters();
                 parameters.Add("@EID", SessionManager.EID);
                 // Results are scoped to the current session's EID by the stored procedure.
-                return context.QueryDataTable("Web_QueryEcoProductMenu", parameters, commandType: CommandType.StoredProcedure);
+                return context.QueryDataTable("Web_QueryEcoProductMenu", parameters, mandType: CommandType.StoredProcedure);
             }
         }
     }

@@ -1,6 +1,5 @@
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core;
-using TelriDor.Web.FrameWorks.Quartz;
 using TelriDor.Web.Core.AttachFile;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Text;
 using System.Threading.Tasks;
 using TelriDor.DbConnection;
 using TelriDor;
-using Galbenia.Web.Reports;
 using Quartz;
 
 namespace TelriDor.Web.Quartz

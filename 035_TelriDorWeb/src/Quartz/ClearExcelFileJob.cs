@@ -3,12 +3,9 @@ using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.MessageList;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Api.Common;
 using TelriDor.Versions;
 using Quartz;
-using TelriDor.Web.FrameWorks.Utils;
 using System;
 
 namespace TelriDor.Web.Quartz

@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.Quartz;
 
 namespace TelriDor.Web.Quartz
 {

@@ -1,14 +1,12 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Quartz;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using TelriDor.Web.CommonModules.StatPreData;
-using Galbenia.Web.Reports;
 using TelriDor;
 using Quartz;
 

@@ -45,8 +45,8 @@ namespace TelriDor
             {
                 return -1;
             }
-            var key = ((int)ClientCacheKeyItems.SoftWareInfo).ToString();
-            var cacheItem = cacheManager.GetData(key, connectionEntity.DBName, companyID, tenantID);
+            var key = ClientCacheKeyItems.SysData.ToString();
+            var cacheItem = cacheManager.GetData(key, connectionEntity.DBName, companyID, tenantID, 0);
             if (cacheItem == null)
             {
                 logger.Error($"执行{nameof(ProductVersion)}.{nameof(ProdcutClassify)}时未获取到版本信息");

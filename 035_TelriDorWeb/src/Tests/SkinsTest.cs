@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Galbenia.Web.Script;
-using Galbenia.Web.Html;
-using Galbenia.Web.Html.Settings;
 using TelriDor.Web.FrameWorks.Notifications;
 using TelriDor.Web.FrameWorks;
 using System.Linq;

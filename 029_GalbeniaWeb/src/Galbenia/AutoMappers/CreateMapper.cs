@@ -13,5 +13,10 @@ namespace Galbenia.AutoMappers
                 return default(TDestination);
             return (TDestination)CreateMapperExtensions.GetMapper(source.GetType(), typeof(TDestination), MapperValidation.None, expression).Map(source, source.GetType(), typeof(TDestination));
         }
+
+        public TDestination Map<TSource, TDestination>(TSource source, MapperconfigExpression expression = null)
+        {
+            return CreateMapperExtensions.MapTo<TSource, TDestination>(source, expression);
+        }
     }
 }

@@ -9,5 +9,10 @@ namespace Galbenia.AutoMappers
         /// 把 source 转为 TDestination；expression 为附加的映射配置
         /// </summary>
         TDestination Map<TDestination>(object source, MapperconfigExpression expression = null);
+
+        /// <summary>
+        /// 按 TSource 到 TDestination 的映射转换 source
+        /// </summary>
+        TDestination Map<TSource, TDestination>(TSource source, MapperconfigExpression expression = null);
     }
 }

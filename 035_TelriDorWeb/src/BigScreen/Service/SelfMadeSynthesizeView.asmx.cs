@@ -1,7 +1,5 @@
 using System;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using System.Data;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
@@ -9,7 +7,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using Newtonsoft.Json;
-using Galbenia.Utility.Json;
 
 namespace TelriDor.Web.BigScreen.Service
 {

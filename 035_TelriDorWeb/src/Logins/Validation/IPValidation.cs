@@ -43,9 +43,9 @@ namespace TelriDor.Web.Logins.Validation
         {
             HttpRequest request = HttpContext.Current.Request;
 
-            if (MasterConfigSettings.IsSaas && request.Headers.AllKeys.Contains("REMOTEADDR"))
+            if (MasterConfigSettings.IsSaas && request.Headers.ContainsKey("REMOTEADDR"))
             {
-                return request.Headers.Get("REMOTEADDR");
+                return request.Headers["REMOTEADDR"];
 
             }
             string ip = request.ServerVariables["REMOTE_ADDR"];

@@ -97,6 +97,10 @@ namespace TelriDor.Web
         /// 公司ID
         /// </summary>
         public long CompanyID { get; set; }
+        /// <summary>
+        /// 企业名称
+        /// </summary>
+        public string CompanyName { get; set; }
 
         public string AGuid { get; set; }
 

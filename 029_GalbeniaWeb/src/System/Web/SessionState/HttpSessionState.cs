@@ -58,5 +58,18 @@ namespace System.Web.SessionState
             Inner.Clear();
             values.TryRemove(Inner.Id, out ConcurrentDictionary<string, object> objects);
         }
+
+        /// <summary>
+        /// 会话中各值的名称
+        /// </summary>
+        public Collections.Generic.IEnumerable<string> Contents => Inner.Keys.ToList();
+
+        /// <summary>
+        /// 结束会话：丢弃会话中的所有值（ASP.NET Core 的会话 ID 不变，下一请求从空会话开始）
+        /// </summary>
+        public void Abandon()
+        {
+            Clear();
+        }
     }
 }
