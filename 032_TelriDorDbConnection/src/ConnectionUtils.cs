@@ -262,7 +262,7 @@ namespace TelriDor.DbConnection
             }
             // The relative path is resolved under the application base directory, the same place
             // isExists checks.
-            var path = @"Script\acs.dat";
+            var path = Path.Combine("Script", "acs.dat");
             var config = Decrypt(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
 
             if (String.IsNullOrWhiteSpace(config))
@@ -382,7 +382,7 @@ namespace TelriDor.DbConnection
 
         private static bool isExists()
         {
-            return File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Script\acs.dat"));
+            return File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Script", "acs.dat"));
         }
 
         public static bool IsExists
