@@ -82,7 +82,7 @@ namespace TelriDor.Web
 
                 var dbPasswd = dbuser.GetValue<string>("password", string.Empty);
 
-                if (TelriDor.Web.FrameWorks.Utils.MD5Utils.GetCustomMD5(password) != dbPasswd) return rst;
+                if (JalviTec.Standard.Encrypt.md5.MD5Utils.GetCustomMD5(password) != dbPasswd) return rst;
 
 
             }
