@@ -9,6 +9,17 @@ namespace TelriDor
     public static class ListExtensions
     {
         /// <summary>
+        /// Adds item unless the list already holds it; true when it was added.
+        /// </summary>
+        public static bool AddIfNotContains<T>(this ICollection<T> source, T item)
+        {
+            if (source.Contains(item))
+                return false;
+            source.Add(item);
+            return true;
+        }
+
+        /// <summary>
         /// Depth-first ordering puts every item after the items it depends on. Dependencies missing
         /// from source are still added. Repeats, judged by T's Equals and GetHashCode, appear only
         /// once.

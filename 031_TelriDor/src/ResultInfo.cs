@@ -36,7 +36,7 @@ namespace TelriDor
         /// 成功说明文字
         /// </summary>
         /// <param name="msg"></param>
-        public virtual void Success(string msg)
+        public virtual void Success(string msg = "")
         {
             this.Code = "SUCCESS";
             this.Msg = msg;
@@ -45,7 +45,7 @@ namespace TelriDor
         /// 失败说明文字
         /// </summary>
         /// <param name="msg"></param>
-        public void Failure(string msg)
+        public void Failure(string msg = "")
         {
             this.Code = "FAILURE";
             this.Msg = msg;

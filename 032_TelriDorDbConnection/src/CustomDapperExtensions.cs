@@ -128,14 +128,19 @@ namespace TelriDor.DbConnection
         /// </summary>
         public static T ExecuteSingle<T>(this IDbContext cnn, T defaultValue, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text) => IORMContextExtensions.ExecuteSingle<T>(cnn, defaultValue, sql, param, dbTransaction, timeout, mandType);
 
+        /// <summary>
+        /// The first column of the first row, or default(T) when there is none.
+        /// </summary>
+        public static T ExecuteSingle<T>(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text) => IORMContextExtensions.ExecuteSingle<T>(cnn, default(T), sql, param, dbTransaction, timeout, mandType);
+
         /// <summary>  
         /// 执行查询，并把查询到的第一行数据返回。  
         /// </summary>  
         /// <param name="sql"></param>  
         /// <param name="fieldNameToLower">是否将字段名都转换为小写。</param>  
         /// <returns></returns>  
-        public static IHashObjectList Select(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text, bool fieldNameToLower = true)
-            => ReaderToObjectList(cnn.QueryDataReader(sql, param, dbTransaction, timeout, mandType), fieldNameToLower);
+        public static IHashObjectList Select(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text, bool fieldNameToLower = true)
+            => ReaderToObjectList(cnn.QueryDataReader(sql, param, dbTransaction, timeout, commandType), fieldNameToLower);
 
         /// <summary>
         /// The caller owns the returned reader and must close it; nothing here closes it.
@@ -318,9 +323,9 @@ namespace TelriDor.DbConnection
             /// Reads the whole result set into a list and returns the first row, so the SQL should
             /// limit its rows itself; returns null when there are none.
             /// </summary>
-            public static IHashObject SelectFirstRow(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text, bool fieldNameToLower = true)
+            public static IHashObject SelectFirstRow(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text, bool fieldNameToLower = true)
         {
-            IHashObjectList hashObjectList = cnn.Select(sql, param, dbTransaction, timeout, mandType, fieldNameToLower);
+            IHashObjectList hashObjectList = cnn.Select(sql, param, dbTransaction, timeout, commandType, fieldNameToLower);
             if (hashObjectList.Count > 0)
             {
                 return hashObjectList[0];
@@ -425,9 +430,9 @@ namespace TelriDor.DbConnection
         /// <param name="columnNameToLower">是否将列名转换为小写</param>  
         /// <param name="parameters"></param>  
         /// <returns></returns>  
-        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text, bool columnNameToLower = true)
+        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text, bool columnNameToLower = true)
         {
-            return IORMContextExtensions.QueryDataTable(cnn, sql, param, dbTransaction, timeout, mandType, columnNameToLower);
+            return IORMContextExtensions.QueryDataTable(cnn, sql, param, dbTransaction, timeout, commandType, columnNameToLower);
         }
 
         /// <summary>  

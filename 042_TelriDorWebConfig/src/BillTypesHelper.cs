@@ -117,6 +117,14 @@ namespace TelriDor.Web.Config
         }
 
         /// <summary>
+        /// 审核后是否有打印提示: the bill type's print-at-audit setting (UserConfigSetting.BillPrintOrder)
+        /// </summary>
+        public static bool IsPrintTipRequired(BillType billType)
+        {
+            return UserConfigSetting.BillPrintOrder(billType);
+        }
+
+        /// <summary>
         /// 判断是否存在单据类型
         /// </summary>
         /// <param name="chkBillType">检查类型</param>

@@ -44,9 +44,10 @@ namespace TelriDor.Web.Models
         /// Looks up the document whose column InputOption equals this type's number and returns its
         /// column OutputOption. The columns are 0 name, 1 short code, 2 number, 3 table number and
         /// 4 flag letters. Only columns 2 and 3 hold numbers, so other input columns never match.
-        /// Returns null when no row matches.
+        /// Returns null when no row matches. Without OutputOption it returns the flag letters (the
+        /// bill code's @BillFlag).
         /// </summary>
-        public static string BillSettings(this BillType billType,int InputOption,int OutputOption)
+        public static string BillSettings(this BillType billType,int InputOption,int OutputOption = 4)
         {
 
             int Billtype = (int)billType;

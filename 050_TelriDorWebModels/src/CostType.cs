@@ -15,6 +15,9 @@ namespace TelriDor.Web.Models
         /// 'costing'): 0 移动加权 (EditIni_Weighted), 4 each product's own method (CostingMethod).
         /// </summary>
         移动加权 = 0,
-        预设 = 4
+        预设 = 4,
+        // numbers not shown by the project
+        后进先出 = 5,
+        保质期内日期先进先出 = 6
     }
 }

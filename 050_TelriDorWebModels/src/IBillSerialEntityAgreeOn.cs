@@ -17,5 +17,10 @@ namespace TelriDor.Web.Models
         string Remarks1 { get; set; }
 
         string Remarks2 { get; set; }
+
+        /// <summary>
+        /// 行号: the serial rows of the bill are bound to the detail by it (their BillDetailID)
+        /// </summary>
+        int ShowOrder { get; set; }
     }
 }

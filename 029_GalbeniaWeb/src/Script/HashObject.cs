@@ -125,6 +125,19 @@ namespace Galbenia.Web.Script
             return (T)ConvertValue(value, type);
         }
 
+        /// <summary>
+        /// Several lookups may fill one target at once (each on its own task), so the target is
+        /// locked while it is written.
+        /// </summary>
+        public void CopyTo(IDictionary<string, object> target)
+        {
+            lock (target)
+            {
+                foreach (var pair in this)
+                    target[pair.Key] = pair.Value;
+            }
+        }
+
         internal static object ConvertValue(object value, Type type)
         {
             if (value is JToken token)

@@ -18,5 +18,10 @@ namespace Galbenia.Web.Script
         T GetValue<T>(string key);
 
         T GetValue<T>(string key, T defaultValue);
+
+        /// <summary>
+        /// Puts each key and value into target (a key already there takes this value).
+        /// </summary>
+        void CopyTo(IDictionary<string, object> target);
     }
 }

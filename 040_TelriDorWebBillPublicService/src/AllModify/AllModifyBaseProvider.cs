@@ -1,13 +1,10 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.ORM.JoinQueryOn;
-using TelriDor.Utils;
 using TelriDor.Web.BillPublicService.AcCommon;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Production;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -25,7 +25,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             {
                 HashObject first = new HashObject();
                 first["id"] = 0;
-                first["text"] = EnumDescriptionAttribute.GetFieldExplain(AuditStatusOfDraftBill.CommandIni); //在稿
+                first["text"] = EnumDescriptionAttribute.GetFieldExplain(AuditStatusOfDraftBill.OriginalDraft); //在稿
                 first["enable"] = true;
                 list.Add(first);
                 return list;

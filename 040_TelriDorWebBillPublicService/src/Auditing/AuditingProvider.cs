@@ -1,7 +1,5 @@
 using Galbenia.Dependency;
-using TelriDor.ServiceInterfaces;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.ServiceCommon.ApiServices.Auditings;
 using System.Collections.Generic;
 using System;
 using TelriDor.Web.BillPublicService.Auditing;

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.EventHandlers.AuditingEventBus;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using System;
@@ -133,7 +132,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             result.IfAudit = (IfAuditStatus)tAuditing.IfAudit;
 
             // Only bills pending or in audit may proceed; any other status fails here.
-            if (Array.IndexOf(new int[] { (int)IfAuditStatus.Pending, (int)IfAuditStatus.Auditing }, tAuditing.IfAudit) < 0)
+            if (Array.IndexOf(new int[] { (int)IfAuditStatus.WaitAudit, (int)IfAuditStatus.Auditing }, tAuditing.IfAudit) < 0)
             {
                 result.Code = "FAILURE";
                 result.Msg = "当前不是待审核或审核中的单据";
@@ -209,7 +208,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     BillType = dto.BillType,
                     Maker = dto.Maker,
                     MakerExplain = "启用了“制单人同审核人相同单据自动审核通过”，系统自动审核通过",
-                    HandleType=AuditOfHandleType.MakerAuditDo
+                    HandleType=(int)AuidtingStatusOfHandleType.RevokeMaker
                 };
 
                 // Execute reloads the maker from the bill, so dto.Maker only decides whether to

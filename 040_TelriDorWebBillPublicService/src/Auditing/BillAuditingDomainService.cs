@@ -319,11 +319,11 @@ namespace TelriDor.Web.BillPublicService.Auditing
         {
             // Null input, a non-positive ID, or an unmapped bill type all give temp_saved without
             // a query.
-            if (dto == null) return IfAuditStatus.temp_saved;
-            if (dto.BillnumberID <=0) return IfAuditStatus.temp_saved;
+            if (dto == null) return IfAuditStatus.OriginalDraft;
+            if (dto.BillnumberID <=0) return IfAuditStatus.OriginalDraft;
 
             string tableName = BillTypeOfTable.GetIndexTable(dto.BillType);
-            if (tableName.IsNullOrWhiteSpace()) return IfAuditStatus.temp_saved;
+            if (tableName.IsNullOrWhiteSpace()) return IfAuditStatus.OriginalDraft;
 
             string sql = $"SELECT  TOP 1 IfAudit FROM {tableName} where BillType=@billtype AND BillNumberId=@billnumberid";
 

@@ -159,7 +159,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 {
                     BillnumberID = resultData.BillNumberID,
                     BillType = resultData.BillType,
-                    UpdateStatus = IfAuditStatus.Audited
+                    UpdateStatus = IfAuditStatus.AuditedPass
                 };
                 bool isSuccessUpdateBill0 = UpdateBillIfAudit(dto0);
                 if (!isSuccessUpdateBill0)
@@ -169,7 +169,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 // On success the batch path returns a status name ("Audited") when no rule
                 // matched, and "Success" when an auditing record was saved; callers have to handle
                 // both strings.
-                return IfAuditStatus.Audited.ToString();
+                return IfAuditStatus.AuditedPass.ToString();
             }
             //审核审核信息，每步生成审核记录
             var auditReasons = new Dictionary<long, Bill_AuditingStepEntity>();
@@ -207,7 +207,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             entity.BillNumberID = data.BillNumberId;
             entity.BillType = data.BillType;
             entity.AuditingID = resultData.AuditingID;
-            entity.IfAudit = (int)IfAudit.NotAudit;
+            entity.IfAudit = (int)IfAuditStatus.WaitAudit;
             entity.CreateTime = DateTime.Now;
             entity.AuditingType = resultData.AuditingType;
             var stepEntity = new List<Bill_AuditingStepEntity>();
@@ -278,7 +278,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 {
                     BillnumberID = resultData.BillNumberID,
                     BillType = resultData.BillType,
-                    UpdateStatus = IfAuditStatus.Audited
+                    UpdateStatus = IfAuditStatus.AuditedPass
                 };
                 bool isSuccessUpdateBill = UpdateBillIfAudit(dto);
                 if (!isSuccessUpdateBill)
@@ -316,7 +316,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             entity.BillNumberID = data.BillNumberId;
             entity.BillType = data.BillType;
             entity.AuditingID = resultData.AuditingID;
-            entity.IfAudit = (int)IfAudit.NotAudit;
+            entity.IfAudit = (int)IfAuditStatus.WaitAudit;
             entity.CreateTime = DateTime.Now;
             entity.AuditingType = resultData.AuditingType;
             var stepEntity = new List<Bill_AuditingStepEntity>();
@@ -538,7 +538,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     BillHandleResult result = ReverseAuditingBill(BillInfo.BillInfos[k]);
                     // A bill the procedure refuses is only counted and logged, and the loop goes
                     // on to the next bill.
-                    if (result.Type == MsgType.Error)
+                    if (result.Type == MsgType.WithError)
                     {
                         errorCount++;
                         Log.Error("单据批量反审核失败，billcode：" + BillInfo.BillInfos[k].BillCode);
@@ -554,7 +554,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     var logId = Log.Error("单据批量反审核异常，billcode：" + BillInfo.BillInfos[k].BillCode, ex);
                     // Any other exception also stops the batch; the log id is put in the message
                     // so the failure can be found in the log.
-                    return ThrowBillResultOutput(MsgType.Error, $"批量反审核失败，请确认后重试！日志ID为{logId}");
+                    return ThrowBillResultOutput(MsgType.WithError, $"批量反审核失败，请确认后重试！日志ID为{logId}");
                 }
                 k++;
             }
@@ -563,13 +563,13 @@ namespace TelriDor.Web.BillPublicService.Auditing
             // reasons.
             if (errorCount == 0)
             {
-                return ThrowBillResultOutput(MsgType.Success, string.Format("已有{0}张单据反审核成功，{1}张单据未反审核成功！", (BillInfo.BillInfos.Count - errorCount).ToString(), errorCount.ToString()));
+                return ThrowBillResultOutput(MsgType.WithOk, string.Format("已有{0}张单据反审核成功，{1}张单据未反审核成功！", (BillInfo.BillInfos.Count - errorCount).ToString(), errorCount.ToString()));
 
 
             }
             else
             {
-                return ThrowBillResultOutput(MsgType.Success, string.Format("已有{0}张单据反审核成功，{1}张单据未反审核成功，请确认后重试！", (BillInfo.BillInfos.Count - errorCount).ToString(), errorCount.ToString()), errorMsg);
+                return ThrowBillResultOutput(MsgType.WithOk, string.Format("已有{0}张单据反审核成功，{1}张单据未反审核成功，请确认后重试！", (BillInfo.BillInfos.Count - errorCount).ToString(), errorCount.ToString()), errorMsg);
             }
             
         }
@@ -598,37 +598,37 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     if (resultValue == -1)
                     {
                         errorMsg.Add(string.Format("单据编号【{0}】失败原因：审核不通过的草稿无需反审核！",BillInfo.BillCode));
-                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.Error };
+                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.WithError };
                     }
                     else if (resultValue == -2)
                     {
                         errorMsg.Add(string.Format("单据编号【{0}】失败原因：您不是审核人，不能进行反审核！", BillInfo.BillCode));
-                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.Error };
+                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.WithError };
                     }
                     else if (resultValue == -3)
                     {
                         errorMsg.Add(string.Format("单据编号【{0}】失败原因：该单据已经过账，不能进行反审核！", BillInfo.BillCode));
-                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.Error };
+                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.WithError };
                     }
                     else if (resultValue == -4)
                     {
                         errorMsg.Add(string.Format("单据编号【{0}】失败原因：单据已经被调用过，不能进行反审核！", BillInfo.BillCode));
-                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.Error };
+                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.WithError };
                     }
                     else if (resultValue == -5)
                     {
                         errorMsg.Add(string.Format("单据编号【{0}】失败原因：该单据没有提交审核，没有审核记录，无需进行反审核！", BillInfo.BillCode));
-                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.Error };
+                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.WithError };
                     }
                     else if (resultValue == -6)
                     {
                         errorMsg.Add(string.Format("单据编号【{0}】失败原因：调拨申请单已经被调用过，不能进行反审核！", BillInfo.BillCode));
-                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.Error };
+                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.WithError };
                     }
                     else if (resultValue == -7)
                     {
                         errorMsg.Add(string.Format("单据编号【{0}】失败原因：请购单已经被调用过，不能进行反审核！", BillInfo.BillCode));
-                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.Error };
+                        return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.WithError };
                     }
                     // Notification and the operation log run after Commit, so if either of them
                     // throws, the reversal is already saved.
@@ -641,8 +641,8 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     _auditintMessage.ReverseAuditingSendMessage(conn, par);
                     // The operation log uses separate connections and reads the bill after the
                     // reversal has been committed.
-                    RecordBillOperationLog(BillInfo, BillOperationType.ReverseAuditing);
-                    return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.Success, Message = "单据反审核完成！" };
+                    RecordBillOperationLog(BillInfo, BillOperationType.ReverseAudit);
+                    return new BillHandleResult { BillNumberid = BillInfo.BillNumberId, Type = MsgType.WithOk, Message = "单据反审核完成！" };
                 }
                 catch (BillHandleResultException ex)
                 {

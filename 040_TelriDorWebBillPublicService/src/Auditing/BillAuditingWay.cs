@@ -82,7 +82,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             recordBuilder.AppendLine(@" UPDATE Bill_Auditing  SET IfAudit=@IfAudit,NextBillAuditStepID=@nextStepID ");
 
             //审批失败，不在审核中状态
-            if (pars.IfAuditStatus== IfAuditStatus.Unauditing)
+            if (pars.IfAuditStatus== IfAuditStatus.TurnDown)
             {
                 recordBuilder.Append(" ,IsDel=1");
             }

@@ -21,7 +21,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
         /// Status of the last step write in this call, passed to the notification. The class is
         /// transient, so it starts at NotSend on each Auditing call.
         /// </summary>
-        private Auditing_StepStatus SendStepStatus = Auditing_StepStatus.NotSend;
+        private Auditing_StepStatus SendStepStatus = Auditing_StepStatus.None;
 
         /// <summary>
         /// 构造函数
@@ -108,17 +108,17 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 // passes. PassType 0 passes on one approval.
                 if ((rowData.PassType == 1 && Eq(result, newResults)) || rowData.PassType == 0)
                 {
-                    auditing_StepStatus = Auditing_StepStatus.Pass;
+                    auditing_StepStatus = Auditing_StepStatus.AllPass;
                 }
                 else
                 {
-                    auditing_StepStatus = Auditing_StepStatus.Wait;
+                    auditing_StepStatus = Auditing_StepStatus.Part;
                 }
             }
             else
             {
                 // Any status other than 1 closes the step as NotPass.
-                auditing_StepStatus = Auditing_StepStatus.NotPass;
+                auditing_StepStatus = Auditing_StepStatus.TurnDown;
             }
             UpdateStepStatusParams updateStepParams = new UpdateStepStatusParams();
             updateStepParams.AuditEID = pars.Maker;
@@ -199,7 +199,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             entity.AuditingID = rowData.AuditingID;
             domainService.InsertAuditingEvent(dbConn, entity);
             // Wait stays the result when PassType 1 still lacks signatures.
-            Auditing_StepStatus auditing_StepStatus = Auditing_StepStatus.Wait;
+            Auditing_StepStatus auditing_StepStatus = Auditing_StepStatus.Part;
             if (pars.AuditStatus == 1)
             {
                 var result = splitRemoveEmpty.ToList();
@@ -215,12 +215,12 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 // when PassType is 1.
                 if ((rowData.PassType == 1 && Eq(result, newResults)) || rowData.PassType == 0)
                 {
-                    auditing_StepStatus = Auditing_StepStatus.Pass;
+                    auditing_StepStatus = Auditing_StepStatus.AllPass;
                 }
             }
             else
             {
-                auditing_StepStatus = Auditing_StepStatus.NotPass;
+                auditing_StepStatus = Auditing_StepStatus.TurnDown;
             }
             UpdateStepStatusParams updateStepParams = new UpdateStepStatusParams();
             updateStepParams.AuditEID = pars.OperatorID;
@@ -241,7 +241,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
         private IfAuditStatus AuditingStatusUpdate(IDbContext dbConn, int auditStatus)
         {
             int nextAuditStepID = 0;
-            IfAuditStatus ifAuditStatus = IfAuditStatus.Wait;
+            IfAuditStatus ifAuditStatus = IfAuditStatus.WaitAudit;
             if (auditStatus == 1)
             {
                 // The next open step's ID is sent with the status update. A value of 0 means none
@@ -249,16 +249,16 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 nextAuditStepID = getNextAuditStepID(dbConn);
                 if (nextAuditStepID > 0)
                 {
-                    ifAuditStatus = IfAuditStatus.Wait;
+                    ifAuditStatus = IfAuditStatus.WaitAudit;
                 }
                 else
                 {
-                    ifAuditStatus = IfAuditStatus.Pass;
+                    ifAuditStatus = IfAuditStatus.AuditedPass;
                 }
             }
             else
             {
-                ifAuditStatus = IfAuditStatus.NotPass;
+                ifAuditStatus = IfAuditStatus.TurnDown;
             }
             AuditingStatusUpdateParams statusUpdateParams = new AuditingStatusUpdateParams();
             statusUpdateParams.BillnumberID = Entity.BillNumberID;
@@ -283,7 +283,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             var sendMessageParams = new AuditingMessageParams();
             sendMessageParams.BillNumberID = pars.BillNumberID;
             sendMessageParams.BillType = (int) pars.BillType;
-            sendMessageParams.StepStatus = Auditing_StepStatus.NotSend;
+            sendMessageParams.StepStatus = Auditing_StepStatus.None;
             result.Code = "FAILURE";
             // All records, step updates, the bill status and the notification share one
             // transaction, so a failure in any of them undoes them all.

@@ -1,4 +1,5 @@
 using AutoMapper;
+using AutoMapper.Configuration.Annotations;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
@@ -314,10 +315,10 @@ namespace TelriDor.Web.BillPublicService.Auditing
         /// <summary>
         /// AutoMapper skips this when mapping, so the value must be set by hand after mapping.
         /// </summary>
-        [IgnoreMap]
+        [Ignore]
         public UserDefineBillIndexEntity UserDefineIndex { get; set; } = new UserDefineBillIndexEntity();
 
-        [IgnoreMap]
+        [Ignore]
         public List<UserDefineBillDetailEntity> UserDefineDetail { get; set; } = new List<UserDefineBillDetailEntity>();
     }
 

@@ -1,7 +1,5 @@
-using TelriDor.Web.Application.OsActions;
 using TelriDor.Web.BillPublicService.DealMessage;
 using TelriDor.Web.Models;
-using TelriDor.Web.OsPublicService.ConfigurationAuditing;
 
 namespace TelriDor.Web.BillPublicService.Auditing
 {

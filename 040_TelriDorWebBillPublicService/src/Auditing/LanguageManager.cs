@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TelriDor.ServiceInterfaces;
 namespace TelriDor.Web.BillPublicService.Auditing
 {
     /// <summary>

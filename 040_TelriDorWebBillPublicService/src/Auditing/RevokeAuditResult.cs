@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using TelriDor.ServiceInterfaces;
 
 namespace TelriDor.Web.BillPublicService.Auditing
 {

@@ -29,7 +29,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
         /// </summary>
         IList<long> QuerySupreme(long auditingID)
         {
-            using (var conn = dbFactory.CreateModuleConn_Bill(session.TenantId, TelriDor.DbConnection.ComponentInBill.ST))
+            using (var conn = dbFactory.CreateModuleConn_Bill(session.TenantId, TelriDor.DbConnection.ComponentInBill.Auditing))
             {
                 return domainService.QuerySupreme(conn, auditingID);
             }
@@ -87,7 +87,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             // the message that follow all treat it as NoPass.
             if (pars.AuditStatus == 0)
             {
-                pars.AuditStatus = Models.Auditing.IfAuditStatus.NoPass;
+                pars.AuditStatus = (int)Models.Auditing.IfAuditStatus.TurnDown;
             }
             var auditEvent = new Bill_AuditingEventEntity();
             auditEvent.BillType = Entity.BillType;
@@ -122,7 +122,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
             if (supremeItems.IndexOf(pars.OperatorID) < 0 &&
                 supremeItems.IndexOf(pars.Maker) < 0)
                 return result;
-            using (var conn = dbFactory.CreateModuleConn_Bill(session.TenantId, TelriDor.DbConnection.ComponentInBill.ST))
+            using (var conn = dbFactory.CreateModuleConn_Bill(session.TenantId, TelriDor.DbConnection.ComponentInBill.Auditing))
             {
                 conn.BeginTransaction();
                 try
@@ -150,15 +150,15 @@ namespace TelriDor.Web.BillPublicService.Auditing
                         input.NextBillAuditStepID = 0;
                         input.IfSupreme = true;
                         // Any status other than Audited is treated as a rejection.
-                        if (pars.AuditStatus == TelriDor.Web.Models.Auditing.IfAuditStatus.Audited)
+                        if (pars.AuditStatus == (int)TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                         {
-                            input.IfAuditStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.Audited;
-                            result.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.Audited;
+                            input.IfAuditStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass;
+                            result.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass;
                         }
                         else
                         {
-                            input.IfAuditStatus = Models.Auditing.IfAuditStatus.NoPass;
-                            result.IfAudit = Models.Auditing.IfAuditStatus.NoPass;
+                            input.IfAuditStatus = Models.Auditing.IfAuditStatus.TurnDown;
+                            result.IfAudit = Models.Auditing.IfAuditStatus.TurnDown;
                         }
 
 
@@ -170,7 +170,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
                         // This writes to the instance field, not the local status-update params
                         // declared above, so it holds state across calls on the same object.
                         this.input.BillType = (int)pars.BillType;
-                        if (pars.AuditStatus == TelriDor.Web.Models.Auditing.IfAuditStatus.Audited)
+                        if (pars.AuditStatus == (int)TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                         {
                             sendMessage.AuditingSendMessage(conn, this.input, AuditingTypeWithMsg.AuditedPass);
                         }
@@ -191,7 +191,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     this.Log.Error(ex);
                     conn.Rollback();
                     result.Code = "ERROR";
-                    result.IfAudit = Entity.IfAudit;
+                    result.IfAudit = (Models.Auditing.IfAuditStatus)Entity.IfAudit;
                     return result;
                 }
 

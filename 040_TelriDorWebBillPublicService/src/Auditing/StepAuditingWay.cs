@@ -66,13 +66,13 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     input.BillType = (int)pars.BillType;
                     // The final pass notice is sent only once the bill as a whole has reached
                     // Audited.
-                    if (data.IfAudit == IfAuditStatus.Audited)
+                    if (data.IfAudit == IfAuditStatus.AuditedPass)
                     {
                         if (makerFlag)
                         {
                             input.Maker = pars.Maker;
                         }
-                        input.StepStatus = Auditing_StepStatus.Ok;
+                        input.StepStatus = Auditing_StepStatus.AllPass;
                         sendMessage.AuditingSendMessage(dbConn, input, AuditingTypeWithMsg.AuditedPass);
                     }
 
@@ -110,7 +110,7 @@ namespace TelriDor.Web.BillPublicService.Auditing
         private IfAuditStatus AuditingStatusUpdate(IDbContext dbConn, int auditStatus)
         {
             int nextBillAuditStepID = 0;
-            IfAuditStatus ifAuditStatus = IfAuditStatus.WaitForAudit;
+            IfAuditStatus ifAuditStatus = IfAuditStatus.WaitAudit;
             if (auditStatus == 1)
             {
                 // This runs after the step rows have been updated in the same transaction, so the
@@ -118,16 +118,16 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 nextBillAuditStepID = getNextAuditStepID(dbConn);
                 if (nextBillAuditStepID > 0)
                 {
-                    ifAuditStatus = IfAuditStatus.WaitForAudit;
+                    ifAuditStatus = IfAuditStatus.WaitAudit;
                 }
                 else
                 {
-                    ifAuditStatus = IfAuditStatus.Audited;
+                    ifAuditStatus = IfAuditStatus.AuditedPass;
                 }
             }
             else
             {
-                ifAuditStatus = IfAuditStatus.ReAudit;
+                ifAuditStatus = IfAuditStatus.TurnDown;
             }
             var para = new AuditingStatusUpdateParams();
             para.BillnumberID = this.Entity.BillNumberID;
@@ -190,17 +190,17 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 // first approval. Any other value keeps the current status.
                 if (pars2.PassType == 1)
                 {
-                    stepStatus = Eq(EIDList, eids) ? Auditing_StepStatus.Ok :
-                        Auditing_StepStatus.Submitted;
+                    stepStatus = Eq(EIDList, eids) ? Auditing_StepStatus.AllPass :
+                        Auditing_StepStatus.Part;
                 }
                 else if (pars2.PassType == 0)
                 {
-                    stepStatus = Auditing_StepStatus.Ok;
+                    stepStatus = Auditing_StepStatus.AllPass;
                 }
             }
             else
             {
-                stepStatus = Auditing_StepStatus.Reject;
+                stepStatus = Auditing_StepStatus.TurnDown;
                 // A rejection is stored as status 3 on pars, and later code reads
                 // pars.AuditStatus, including the status update in Auditing.
                 pars.AuditStatus = 3;
@@ -240,11 +240,11 @@ namespace TelriDor.Web.BillPublicService.Auditing
             // counted.
             input.NextBillAuditStepID = getNextAuditStepID(dbConn);
 
-            if (stepStatus == Auditing_StepStatus.Ok)
+            if (stepStatus == Auditing_StepStatus.AllPass)
             {
                 sendMessage.AuditingSendMessage(dbConn, input, AuditingTypeWithMsg.AuditedPass);
             }
-            if (stepStatus == Auditing_StepStatus.Reject)
+            if (stepStatus == Auditing_StepStatus.TurnDown)
             {
                 sendMessage.AuditingSendMessage(dbConn, input, AuditingTypeWithMsg.AuditTurnDown);
             }
@@ -309,12 +309,12 @@ namespace TelriDor.Web.BillPublicService.Auditing
 
             if (pars2.PassType == 1)
             {
-                stepStatus = Eq(EIDList, eids) ? Auditing_StepStatus.Ok :
-                    Auditing_StepStatus.Submitted;
+                stepStatus = Eq(EIDList, eids) ? Auditing_StepStatus.AllPass :
+                    Auditing_StepStatus.Part;
             }
             else if (pars2.PassType == 0)
             {
-                stepStatus = Auditing_StepStatus.Ok;
+                stepStatus = Auditing_StepStatus.AllPass;
             }
 
             Bill_AuditingEventEntity eventEntity = new Bill_AuditingEventEntity()
@@ -343,12 +343,12 @@ namespace TelriDor.Web.BillPublicService.Auditing
                 StepStatus = stepStatus
             };
             UpdateStepStatus(dbConn, stepStatusParams);
-            if (stepStatus == Auditing_StepStatus.Ok)
+            if (stepStatus == Auditing_StepStatus.AllPass)
             {
                 input.BillNumberID = pars.BillNumberID;
                 input.BillType = (int)pars.BillType;
                 input.Maker = pars.Maker;
-                input.StepStatus = Auditing_StepStatus.Ok;
+                input.StepStatus = Auditing_StepStatus.AllPass;
                 input.NextBillAuditStepID = getNextAuditStepID(dbConn);
                 // A result of 0 means no pending step is left, and -1 is sent in its place.
                 if(input.NextBillAuditStepID == 0)

@@ -1,10 +1,4 @@
-using Galbenia.Web.Filters;
-using TelriDor.Modules;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Core.Authorization;
-using TelriDor.Web.Models.Authorization.Permissions;
-using TelriDor.Web.Models.Common;
-using TelriDor.Web.Models.Common.Dto;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.BillPublicService.Common

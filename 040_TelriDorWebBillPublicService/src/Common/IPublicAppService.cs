@@ -4,20 +4,12 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.AuditDefine;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.AllPQStock;
-using TelriDor.Web.Models.PTypeStock;
-using TelriDor.Web.Models.ViewPriceRuleTable;
-using TelriDor.Web.Models.ViewSerial;
-using TelriDor.Web.Models.ViewUserRight;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
-using System.Web.Http;
-using TelriDor.Web.BillPublicService.PrintTip;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BillPublicService.ApiControllers.CustomerBill.Dto.Bills;
 using Galbenia.Web;
 
 namespace TelriDor.Web.BillPublicService.Common
@@ -71,7 +63,7 @@ namespace TelriDor.Web.BillPublicService.Common
         /// <param name="pid"></param>
         /// <param name="kid"></param>
         /// <returns></returns>
-        CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.None);
+        CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE);
 
         /// <summary>
         ///  批量获取商品库存数量和虚仓库存

@@ -158,14 +158,14 @@ namespace TelriDor.Web.BillPublicService.Common {
                 // The last entry takes the whole remainder as a possibly fractional amount, so no
                 // quantity is lost.
                 if (lst.Count == overIndex) {
-                    sb.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(prevQty / rate, DigitType.Quantity), item.AssistantUnit));
+                    sb.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(prevQty / rate, DigitType.Qty), item.AssistantUnit));
                     continue;
                 }
                 else {
                     // Units that would show zero are left out, e.g. qty 5 with rate 12 prints
                     // nothing for that unit.
                     if (multiplier > 0) {
-                        sb.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(multiplier, DigitType.Quantity), item.AssistantUnit));
+                        sb.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(multiplier, DigitType.Qty), item.AssistantUnit));
                     }
                 }
                 // An exact division ends the loop, so smaller units do not print zero.

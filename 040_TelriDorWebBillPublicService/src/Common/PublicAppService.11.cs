@@ -173,7 +173,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     YSYFTotalDto xxaa;
                     // Sales and exhibition invoices read the credit variant of the balances; other
                     // types read the plain balances into the same N fields.
-                    if (billparams.BillType == TelriDor.Web.Models.BillType.SaleBill || billparams.BillType == TelriDor.Web.Models.BillType.会展开票)
+                    if (billparams.BillType == TelriDor.Web.Models.BillType.SALE_VCHTYPE || billparams.BillType == TelriDor.Web.Models.BillType.会展开票)
                     {
                         xxaa = GetBtypeNArapInfo(billparams.BID ?? 0, billparams.SID, billparams.CID, (int)billparams.BillType);//获取信用{应收款余额，预收款余额}
                         billHeader.NARTotal = xxaa.NARTotal;
@@ -254,7 +254,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     {
                         // Payment and receipt bills take the partner from BID; all other types
                         // take it from DealBID.
-                        var btid = (billType == BillType.PaymentBill || billType == BillType.ReceiptBill) ? billparams.BID ?? 0 : billparams.DealBID;
+                        var btid = (billType == BillType.PAYMENT_VCHTYPE || billType == BillType.GATHERING_VCHTYPE) ? billparams.BID ?? 0 : billparams.DealBID;
                         BtypeMonthDayDto model = GetBtypeMonthDay(btid);//获取往来单位预计付款时间
                         if (model != null)
                         {

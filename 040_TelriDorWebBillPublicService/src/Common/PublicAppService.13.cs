@@ -1,9 +1,6 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Exceptions;
-using TelriDor.ResCommon;
-using TelriDor.Utils;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
@@ -11,10 +8,9 @@ using TelriDor.Web.Models;
 using Newtonsoft.Json;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.IO;
 using JalviTec.ORM;
-using JalviTec.ORM.Components.Impl;
-using JalviTec.ORM.Queriable;
 namespace TelriDor.Web.BillPublicService.Common
 {
     public partial class PublicAppService : IPublicAppService, ITransientDependency
@@ -104,8 +100,8 @@ namespace TelriDor.Web.BillPublicService.Common
                 }
                 // The comparison is strict, so a discount equal to the minimum is accepted.
                 if ((salevalue > discount)
-                    && (billtype == BillType.销售订货单 || billtype == BillType.SALE_VCHTYPE || billtype == BillType.SALEBACK_VCHTYPE || billtype == BillType.零售出库单
-                        || billtype == BillType.销售单 || billtype == BillType.SALEGOODS_EXCHANGE_VCHTYPE || billtype == BillType.COMMISSION_SALE_SEND_VCHTYPE))
+                    && (billtype == BillType.SALEORDER_VCHTYPE || billtype == BillType.SALE_VCHTYPE || billtype == BillType.SALEBACK_VCHTYPE || billtype == BillType.零售出库单
+                        || billtype == BillType.SALE_VCHTYPE || billtype == BillType.SALEGOODS_EXCHANGE_VCHTYPE || billtype == BillType.COMMISSION_SALE_SEND_VCHTYPE))
                 {
                     result.Code = "FAIL";
                     // The minimum is formatted with the configured discount precision so the
@@ -117,7 +113,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     // Purchase minimum is checked only when the sales check did not fail; because
                     // the two bill-type lists do not overlap, at most one message is set.
                     if ((purchasevalue > discount)
-                        && (billtype == BillType.采购订货单 || billtype == BillType.采购进货单 || billtype == BillType.BUYBACK_VCHTYPE || billtype == BillType.BUY_VCHTYPE
+                        && (billtype == BillType.BUYORDER_VCHTYPE || billtype == BillType.采购进货单 || billtype == BillType.BUYBACK_VCHTYPE || billtype == BillType.BUY_VCHTYPE
                             || billtype == BillType.采购单 || billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE))
                     {
                         result.Code = "FAIL";

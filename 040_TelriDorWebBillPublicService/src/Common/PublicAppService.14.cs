@@ -6,7 +6,6 @@ using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using JalviTec.ORM;
-using TelriDor.AuthManage.Core;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.Config;
@@ -15,6 +14,7 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Serial;
 using TelriDor.Web.BillPublicService.Common.Dto;
+using SerialDto = TelriDor.Web.Models.Serial.SerialDto;
 
 namespace TelriDor.Web.BillPublicService.Common
 {

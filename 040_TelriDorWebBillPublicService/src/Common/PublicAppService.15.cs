@@ -16,7 +16,6 @@ using TelriDor.Web.Models;
 using TelriDor.PushMessageSDK;
 
 using System.Web;
-using System.Web.UI;
 using Newtonsoft.Json;
 
 namespace TelriDor.Web.BillPublicService.Common
@@ -320,7 +319,7 @@ namespace TelriDor.Web.BillPublicService.Common
 		/// <param name="InputOption"></param>
 		/// <param name="OutputOption"></param>
 		/// <returns></returns>
-		private string CheckBillInfo(BillType billType, int InputOption, int OutputOption)
+		private string CheckBillInfo(BillType billType, int InputOption = 2, int OutputOption = 4)
 		{
 			// Passes both options to the bill type's BillSettings and returns its message
 			// unchanged.

@@ -1,13 +1,8 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Cache.Managers;
-using TelriDor.Web.Core.Framework.AppCore.Config;
-using TelriDor.Web.Core.Framework.AppCore.Logging;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Languages.Managers;
 using TelriDor.Web.Models;
-using TelriDor.Web.Rates;
 using System;
 using System.Linq;
 
@@ -18,10 +13,8 @@ namespace TelriDor.Web.BillPublicService.Common
     /// default cargo locations. Each method opens its own connection, except the overloads that
     /// take an IDbContext.
     /// </summary>
-    public class PublicAppService : IPublicAppService, ITransientDependency
+    public partial class PublicAppService : IPublicAppService, ITransientDependency
     {
-
-        private IDbContextFactory _dbConnectionFacotry;
 
 
 

@@ -4,43 +4,17 @@ using System.Linq;
 using System.Data;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Galbenia.Application.Dto;
-using Galbenia.Domain.Repositories;
-using Galbenia.Application.Services;
-using Galbenia.AutoMapper;
-using Galbenia.Options;
 using Galbenia.Dependency;
-using Galbenia.Web.BillFramework;
 using TelriDor.Web.Models;
-using TelriDor.Web.Bills;
-using TelriDor.Web.Bills.Dto;
-using TelriDor.Web.Models.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.DefaultService;
 using TelriDor.DbConnection;
-using TelriDor.Web.Common;
-using TelriDor.Web.Common.Dto;
-using TelriDor.Web.Repositories;
-using TelriDor.Web.Utils;
 using TelriDor.Web.Config;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Codes;
-using TelriDor.Web.Utils.Codes;
-using TelriDor.Web.Models.DtoExtend;
 using JalviTec.ORM;
-using TelriDor.Web.Messages.Services;
-using TelriDor.PushMessageSDK.Models;
 
 using TelriDor.Repository;
-using Galbenia.Domain;
 using TelriDor.Versions;
-using TelriDor.Versions.InfrastructureServices;
 using TelriDor.Web.Logger;
-using TelriDor.Logger;
-using TelriDor.Web.Logger.Utils;
-using TelriDor.Web.Logger.Dto;
-using Galbenia.Web.Application.Form;
-using TelriDor.Contract.Domain.InfrastructureServices;
 
 
 namespace TelriDor.Web.BillPublicService.Common

@@ -1,32 +1,9 @@
-using Galbenia.AspNet.Mvc.GeneralFormAttribute;
-using Galbenia.Data;
 using Galbenia.Dependency;
-using Galbenia.Extensions.AspNet.Mvc.GeneralFormAttribute;
-using Galbenia.Utility.Exceptions;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Dto;
-using TelriDor.Web.Config.Interfaces;
-using TelriDor.Web.Core.Common;
-using TelriDor.Web.Core.Common.Dto;
-using TelriDor.Web.Core.Common.ERP;
-using TelriDor.Web.Core.Common.Exp;
-using TelriDor.Web.Core.SystemAdmin;
-using TelriDor.Web.Core.SystemAdmin.Common.Dto;
-using TelriDor.Web.Core.SystemAdmin.Common.ERP;
-using TelriDor.Web.Frameworks.Dto;
-using TelriDor.Web.Frameworks.Extensions;
-using TelriDor.Web.Frameworks.Log;
-using TelriDor.Web.Frameworks.ORM;
-using TelriDor.Web.Language;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.EnumCategory;
-using TelriDor.Web.Models.ERP;
-using TelriDor.Web.Models.Permission;
-using TelriDor.Web.Security;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -34,9 +11,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.Compilation;
-using System.Web.Mvc;
-using JalviTecFx.Common;
 
 namespace TelriDor.Web.BillPublicService.Common
 {

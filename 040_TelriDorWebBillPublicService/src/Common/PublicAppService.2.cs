@@ -3,22 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Galbenia.Dependency;           
 using TelriDor.DbConnection;
-using TelriDor.Web.Caches.Bill;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.SystemConfig;
-using TelriDor.Web.Core.Bill;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Bill.Bill;
-using TelriDor.Web.Models.Bill.Ptype;
-using TelriDor.Web.Models.Cashier.Daysettlement;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Models.Finance.ExpenseModule; 
 using System.Data.SqlClient;
-using Galbenia.Web.Extensions.AspNet;
-using TelriDor.Web.Core.Authentication.AppService;
-using TelriDor.Web.Core.Authentication.Model;
-using TelriDor.Web.FrameWorks.Extensions;
 
 namespace TelriDor.Web.BillPublicService.Common
 {
@@ -189,7 +178,7 @@ namespace TelriDor.Web.BillPublicService.Common
         /// <param name="itemid"></param>
         /// <param name="billtype"></param>
         /// <returns></returns>
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.Unknown)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             // When cargo-space management is off, only the stock's default spot is returned and
             // stock rows are not consulted.
@@ -456,7 +445,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     // The cost price is fetched per line from the line's goods and deal partner,
                     // rounded to the configured cost-price digits. This costs one query per line
                     // on the shared connection.
-                    ptype.CostPrice = GetSubcontractCostPrice(db, ptype.PID, ptype.DealBID, DigitConfigSetting.GetRountDigit(DigitType.PriceCostPrice));
+                    ptype.CostPrice = GetSubcontractCostPrice(db, ptype.PID, ptype.DealBID, DigitConfigSetting.GetRountDigit(DigitType.Price));
                 }
             }
             return ptypeList;

@@ -2,19 +2,11 @@ using System;
 using System.Data;
 using System.Linq;
 using Galbenia.Dependency;
-using Galbenia.Threading.ExceptionHandling;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Models.Contract;
-using TelriDor.Web.Models.Contract.Flow;
-using TelriDor.Web.Models.Inventory;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Models.Cost;
-using TelriDor.Web.Models.Sale;
-using TelriDor.Web.Models.Target;
-using TelriDor.Web.Models.Task;
 
 namespace TelriDor.Web.BillPublicService.Common
 {

@@ -1,24 +1,13 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.DataTransition;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Authenticate;
-using TelriDor.Web.Models.Types;
-using TelriDor.Web.Models.Types.Entity;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
-using TelriDor.Web.Models.Types.Dto;
-using TelriDor.Web.Versions;
-using TelriDor.Web.Caches.Types;
-using TelriDor.Web.Core.App;
-using static TelriDor.Web.Common.EnumExtend;
 using JalviTec.ORM;
-using TelriDor.Web.Models.Inventory;
-using TelriDor.Web.Models.System.Common;
 
 namespace TelriDor.Web.BillPublicService.Common
 {

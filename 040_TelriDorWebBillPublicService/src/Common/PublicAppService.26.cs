@@ -4,12 +4,8 @@ using System.Security.Cryptography;
 using System.Data;
 
 using TelriDor.DbConnection;
-using TelriDor.Logger;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Utils;
-using TelriDor.Web.BillPublicService.Domain;
-using TelriDor.Web.BillPublicService.EntityFramework;
 
 using Galbenia.Dependency;
 
@@ -20,17 +16,10 @@ using AutoMapper;
 using AutoMapper.QueryableExtensions;
 
 
-using GP = TelriDor.Web.Models.Global.Libraries;
-using TelriDor.Web.BillPublicService.PublicInterfaces;
 using TelriDor.Versions;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core;
-using TelriDor.Web.Models.Global.Libraries;
-using TelriDor.Web.Repositories;
-using TelriDor.Web.Services;
 using System.Web;
-using TelriDor.Web.Models.Retailing.View;
-using TelriDor.Framework.Extensions;
 
 namespace TelriDor.Web.BillPublicService.Common
 {

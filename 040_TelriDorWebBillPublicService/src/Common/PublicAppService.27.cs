@@ -3,25 +3,12 @@ using TelriDor.DbConnection;
 using Galbenia.Dependency;
 using System.Data;
 using System.Linq;
-using JalviTec.Grasp.Common;
-using JalviTec.Grasp.Common.Utility;
-using JalviTec.Grasp.Head.Entity;
-using JalviTec.Grasp.Head.Manager;
-using TelriDor.Util.Helper;
-using Galbenia.Core.MiddleWare.Respnse;
-using Galbenia.FrameWork.Web.HttpContext;
 using Newtonsoft.Json.Linq;
-using TelriDor.Web.BillPublicService.Common.Services;
 using TelriDor.Web.Logger;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using JalviTec.Grasp.Common.Utility.Device;
-using TelriDor.Web.Core.Util; using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Config;
-using JalviTec.MQ.Grasp.MQReceive.Dto;
 using TelriDor.PushMessageSDK;
-using Galbenia.ORM;
-using JalviTec.Grasp.Head.Manager.HeadManager.StockManager;
 
 namespace TelriDor.Web.BillPublicService.Common
 {

@@ -7,37 +7,20 @@ using System.Linq;
 using AutoMapper;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using TelriDor.Repository.BillData;
-using TelriDor.Web.BillPublicService.Common.AlterModel;
-using TelriDor.Web.BillPublicService.Common.AB;
-using TelriDor.Web.BillPublicService.Common.Bills;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Dto.Inventing;
-using TelriDor.Web.BillPublicService.Common.Dto.Prebasic;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BillPublicService.Common.LoadModel;
-using TelriDor.Web.BillPublicService.Common.ToProduceBills;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Language;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.AB;
-using TelriDor.Web.Models.Bills;
-using TelriDor.PushMessageSDK.DTO;
 using TelriDor.PushMessageSDK;
 using TelriDor.DbConnection;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Config.Models;
-using ODSCommon = TelriDor.Web.BillPublicService.Common.ODS;
-using TelriDor.Web.BillPublicService.Common.ODS;
 using System.ComponentModel.DataAnnotations;
 using Castle.Core;
 using TelriDor.Versions;
-using TelriDor.Versions.Model;
-using TelriDor.RFTC;
-using TelriDor.Web.Models.ODS;
 
 namespace TelriDor.Web.BillPublicService.Common
 

@@ -1,17 +1,12 @@
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Time;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Extensions;
 using Galbenia.Web.Script;
-using Galbenia.Credential;
-using Galbenia.Credentials;
 using Castle.Windsor;
 using Castle.Core;
 using Castle.MicroKernel;
 using TelriDor.DbConnection;
-using TelriDor.PushMessageSDK.ThinkTecSDK;
-using TelriDor.PushMessageSDK.ThinkTecSDK.Models;
 using System;
 using System.Linq;
 using System.Text;
@@ -20,17 +15,12 @@ using System.IO;
 using static TelriDor.Web.FrameWorks.IocInstance;
 using TelriDor.Web.Core;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Models;
 using TelriDor.Web.Languages;
 using System.Data;
 using JalviTec.ORM;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
-using Galbenia.Web.DataTransferObject;
-using TelriDor.Repository.Repository;
-using TelriDor.Repository.MultiLanguage;
 using TelriDor.Web.Config;
-using TelriDor.Repository.Models;
 using TelriDor.Web.Logger;
 using Microsoft.CSharp.RuntimeBinder;
 
@@ -88,7 +78,7 @@ namespace TelriDor.Web.BillPublicService.Common
         {
             using (IDbContext dbContext = _dbConnectionFacotry.Create())
             {
-                DataTable dtVipcard = dbContext.QueryDataTable("QP_GetVipCardSign", new { CardId = vipcardid }, commandType: CommandType.StoredProcedure, buffered: true);
+                DataTable dtVipcard = dbContext.QueryDataTable("QP_GetVipCardSign", new { CardId = vipcardid }, commandType: CommandType.StoredProcedure);
                 dtVipcard.Columns.Add("keyword");
                 dtVipcard.Columns.Add("usedmoney");
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galbenia.Dependency;
-using TelriDor.Web.DbContextHelper;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
@@ -10,16 +9,11 @@ using TelriDor.Versions;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Models;
-using TelriDor.Web.BillPublicService.Entity;
 using JalviTec.ORM;
-using Galbenia.Web.ExceptionHandler;
 using AutoMapper;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.VersionFunction;
-using TelriDor.Utility.TaxCalCommon;
 using System.Data;
 using System.Data.SqlClient;
-using TelriDor.Utility.Common;
 
 namespace TelriDor.Web.BillPublicService.Common
 {

@@ -11,21 +11,9 @@ using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using System.Web;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Utils.UID;
 using TelriDor.Web.Core;
 using TelriDor.Web.Models;
-using TelriDor.Utils;
 using TelriDor.Web.Models.Bill;
-using TelriDor.FiscalCycle;
-using TelriDor.Web.BillPublicService.Common.Dto.IntelligentPricing.Discount;
-using TelriDor.Extensions.Check;
-using TelriDor.Web.FrameWorks.MathFormulaParse;
-using TelriDor.Web.BillPublicService.Common.Dto.MathFormula;
-using TelriDor.Web.FrameWorks.Extension;
-using TelriDor.Web.FrameWorks.MathFormulaParse.Entity;
-using TelriDor.Web.BillPublicService.Common.SngComponentTask.SingleComponentSettlement;
-using TelriDor.Web.BillPublicService.Common.Dto.Voucher;
-using TelriDor.Web.Models.Bill.BillCommind.SelfBill;
 using TelriDor.Web.Caches;
 
 namespace TelriDor.Web.BillPublicService.Common

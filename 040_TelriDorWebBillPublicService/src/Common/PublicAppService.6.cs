@@ -2,23 +2,11 @@ using AutoMapper;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.ORM;
-using TelriDor.ORM.Repository;
 using TelriDor.PushMessageSDK;
 using TelriDor.Repository;
-using TelriDor.Tracking;
-using TelriDor.Utilitys;
-using TelriDor.Web.BillPublicService.Common.BillNox;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.BillNox.Dto;
-using TelriDor.Web.BillPublicService.IService;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Caches.Business.Customer;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.LocalMessage;
-using TelriDor.Web.Logger.Debug;
-using TelriDor.Web.Repository;
-using TelriDor.Web.VersionCache;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Concurrent;
@@ -27,9 +15,6 @@ using System.ComponentModel.Design;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using TelriDor.Web.Models.Bill.code.Stock.In;
-using TelriDor.Web.BillPublicService.Common.BillNox.Dto;
 
 
 namespace TelriDor.Web.BillPublicService.Common

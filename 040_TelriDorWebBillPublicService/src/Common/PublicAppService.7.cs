@@ -3,7 +3,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.SystemConfig;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using System;
@@ -243,8 +242,8 @@ namespace TelriDor.Web.BillPublicService.Common
         public bool AllowDateGoodsnumberCosting()
         {
             //以下成本方式允许使用序列号日期生码成本模式
-            if ((UserConfigSetting.Costing == CostingType.先进先出 || UserConfigSetting.Costing == CostingType.后进先出 || UserConfigSetting.Costing == CostingType.保质期内日期先进先出) ||
-                UserConfigSetting.Costing == CostingType.指定出库成本)
+            if ((UserConfigSetting.Costing == (int)CostType.First || UserConfigSetting.Costing == (int)CostType.后进先出 || UserConfigSetting.Costing == (int)CostType.保质期内日期先进先出) ||
+                UserConfigSetting.Costing == (int)CostType.Specified)
                 return true;
             else
                 return false;

@@ -5,6 +5,7 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Models;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;

@@ -10,9 +10,6 @@ namespace TelriDor.Web.BillPublicService.Common
     using TelriDor.Web.Config;
     using TelriDor.Web.Models;
     using TelriDor.Web.Models.Bill;
-    using TelriDor.Web.Service.Common;
-    using TelriDor.Web.Service.Dto;
-    using TelriDor.Web.Service.Utils;
     using Galbenia.Web.Ajax;
 
     public partial class PublicAppService

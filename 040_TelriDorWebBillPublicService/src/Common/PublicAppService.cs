@@ -6,8 +6,6 @@ using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Request;
-using TelriDor.Web.Models.Response;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,13 +13,8 @@ using System.Web;
 using JalviTec.ORM;
 using System.Data;
 using System.Dynamic;
-using TelriDor.Web.Models.Extend;
-using TelriDor.Web.Models.Warehouse;
-using TelriDor.Web.FrameWorks.ConfigHelp;
-using TelriDor.Web.Models.License;
 using TelriDor.Web.Config;
 using TelriDor.PushMessageSDK;
-using TelriDor.PushMessageSDK.DTO;
 
 namespace TelriDor.Web.BillPublicService.Common
 {

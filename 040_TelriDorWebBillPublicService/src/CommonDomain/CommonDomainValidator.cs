@@ -169,8 +169,8 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             // If Sys_MonthProc has no row for this branch, ldate is DateTime.MinValue. A
             // non-opening bill then never fails the start-date check, while an opening bill with
             // any real date fails the check on the next line.
-            BillHandleResultException.ThrowError(Convert.ToDateTime(billdate) < ldate && !isini && billtype != BillType.BankAccounts300 && billtype != BillType.CashJournal301 &&
-                                                 billtype != BillType.BillCourse306 && billtype != BillType.IcCheckOrder204 && billtype != BillType.AdjustTender185 && billtype != BillType.WmsProductInventoryCheck184
+            BillHandleResultException.ThrowError(Convert.ToDateTime(billdate) < ldate && !isini && billtype != BillType.SALEORDER_VCHTYPE && billtype != BillType.BUYORDER_VCHTYPE &&
+                                                 billtype != BillType.StockCheck_VCHTYPE && billtype != BillType.BUYREQUESTBILL_VCHTYPE && billtype != BillType.PRICEQUERY_VCHTYPE && billtype != BillType.PRICERESPONSE_VCHTYPE
                                                  , "录单日期小于本期开始日期，不能保存！");
             // Opening bills are the mirror case: they must be dated on or before the current
             // period start date, and drafts get no exemption here.
@@ -197,8 +197,8 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             // With no rows in ac_period the upper bound is DateTime.MinValue, so every non-draft
             // bill outside the exempt types is rejected until an accounting year is added.
             dynamic ldate2 = lddate != null ? Convert.ToDateTime(lddate.fend) : DateTime.MinValue;
-            BillHandleResultException.ThrowError(Convert.ToDateTime(billdate) > ldate2 && !draft && billtype != BillType.BankAccounts300 && billtype != BillType.CashJournal301 &&
-                                                 billtype != BillType.BillCourse306 && billtype != BillType.IcCheckOrder204 && billtype != BillType.AdjustTender185 && billtype != BillType.WmsProductInventoryCheck184
+            BillHandleResultException.ThrowError(Convert.ToDateTime(billdate) > ldate2 && !draft && billtype != BillType.SALEORDER_VCHTYPE && billtype != BillType.BUYORDER_VCHTYPE &&
+                                                 billtype != BillType.StockCheck_VCHTYPE && billtype != BillType.BUYREQUESTBILL_VCHTYPE && billtype != BillType.PRICEQUERY_VCHTYPE && billtype != BillType.PRICERESPONSE_VCHTYPE
                 , "单据日期不在设置的会计期间内，请在“系统管理→其他→会计期间维护”中（换行）通过点击【增加最大年度】进行最新会计期间的设置！");
             #endregion
 
@@ -264,7 +264,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
         {
 
             //采购订单商城
-            if (billtype == BillType.HomeOrders111 || billtype == BillType.NetHomeOrders730 || billtype == BillType.NetSalesOrders830)
+            if (billtype == BillType.BUY_QCItemsBILL_VCHTYPE || billtype == BillType.SELFMADE_QCITEMSBILL_VCHTYPE || billtype == BillType.SUBCONTRACT_QCITEMSBILL_VCHTYPE)
             {
                 return;
             }
@@ -293,7 +293,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
         {
 
             //采购订单商城
-            if (billtype == BillType.HomeOrders111 || billtype == BillType.NetHomeOrders730 || billtype == BillType.NetSalesOrders830)
+            if (billtype == BillType.BUY_QCItemsBILL_VCHTYPE || billtype == BillType.SELFMADE_QCITEMSBILL_VCHTYPE || billtype == BillType.SUBCONTRACT_QCITEMSBILL_VCHTYPE)
             {
                 return;
             }
@@ -335,7 +335,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             // This raises a confirmation rather than an error, so the caller can offer a newly
             // generated code instead of rejecting the save.
             BillHandleResultException.ThrowConfirm(rs != null && !UserConfigSetting.BillCodeAllowRepeat
-                                                   , string.Format("【{0}】单据编号重复，不能保存过账。是否由系统自动生成新的单据编号？", billcode), Core.Billings.MsgType.Confirm);
+                                                   , string.Format("【{0}】单据编号重复，不能保存过账。是否由系统自动生成新的单据编号？", billcode), Core.Billings.MsgType.WithRecode);
         }
 
 
@@ -346,7 +346,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
         {
 
             //采购订单商城
-            if (billtype == BillType.HomeOrders111)
+            if (billtype == BillType.BUY_QCItemsBILL_VCHTYPE)
             {
                 return;
             }
@@ -379,11 +379,11 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             }
 
             object rs = dbContext.QueryFirstOrDefault(sql.ToString(), new { billnumberid, billcode, billtype = billtype.ToInt() });
-            // This uses MsgType.ConfirmAutoCode, where CheckBillCodeWithConfirm uses
-            // MsgType.Confirm. Otherwise the text and conditions match, apart from the table-name
+            // This uses MsgType.WithRecodeAuto, where CheckBillCodeWithConfirm uses
+            // MsgType.WithRecode. Otherwise the text and conditions match, apart from the table-name
             // fallback.
             BillHandleResultException.ThrowConfirm(rs != null && !UserConfigSetting.BillCodeAllowRepeat
-                                                   , string.Format("【{0}】单据编号重复，不能保存过账。是否由系统自动生成新的单据编号？", billcode), Core.Billings.MsgType.ConfirmAutoCode);
+                                                   , string.Format("【{0}】单据编号重复，不能保存过账。是否由系统自动生成新的单据编号？", billcode), Core.Billings.MsgType.WithRecodeAuto);
         }
 
         public void CheckAcItems(int aid1, int sid)
@@ -445,7 +445,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             SqlDbParameters pars = new SqlDbParameters();
             // Only 701 reads the self-made order index. Every other type, including unexpected
             // ones, reads the subcontract index.
-            if (TaskBillType == (int)BillType.SelfMadeTaskBill701)
+            if (TaskBillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE)
             {
                 sqlStr = "SELECT TOP 1 BillCode  FROM Bill_SelfMadeOrderIndex WHERE BillNumberID=@BillNumberID AND BillType=@BillType AND IfAudit=0";
                 sqlStr2 = "SELECT TOP 1 BillCode  FROM Bill_SelfMadeOrderIndex WHERE BillNumberID=@BillNumberID AND BillType=@BillType AND IsStop=1";
@@ -559,7 +559,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             string sqlStr = "";
             SqlDbParameters pars = new SqlDbParameters();
             // Products are looked up in the _Product tables for both task bill kinds.
-            if (TaskBillType == (int)BillType.SelfMadeTaskBill701)
+            if (TaskBillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE)
             {
                 sqlStr = @"SELECT TOP 1 1 FROM dbo.Bill_SelfMadeTaskBill_Product 
                         WHERE BillNumberID=@BillNumberID AND BillType=@BillType AND ID=@TaskBillID";
@@ -588,7 +588,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             string sqlStr = "";
             SqlDbParameters pars = new SqlDbParameters();
             // Materials are looked up in the base task bill tables, not the _Product tables.
-            if (TaskBillType == (int)BillType.SelfMadeTaskBill701)
+            if (TaskBillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE)
             {
                 sqlStr = @"SELECT TOP 1 1 FROM dbo.Bill_SelfMadeTaskBill 
                         WHERE BillNumberID=@BillNumberID AND BillType=@BillType AND ID=@TaskBillID";
@@ -630,7 +630,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
                 DataTable dt = dbContext.QueryDataTable("Web_QueryCompareVirtualStock", par,commandType:CommandType.StoredProcedure);
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    BillHandleResultException.ThrowConfirmWithDt(true,string.Empty,MsgType.UseConfirmWithDt,dt);
+                    BillHandleResultException.ThrowConfirmWithDt(true,string.Empty,MsgType.WithVirtualStockConfirm,dt);
                 }
 
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web;
@@ -12,7 +13,6 @@ using TelriDor.Web.Caches;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using Castle.Windsor;
-using TelriDor.Web.Core.Log;
 using AutoMapper;
 using TelriDor.Web.Core.NumericCalculator;
 using Galbenia.Web.Script;
@@ -1801,7 +1801,7 @@ namespace TelriDor.Web.BillPublicService.Costing
 
                             // Type 16 rows not under AVE skip the fallback below and keep the
                             // price chosen above.
-                            if (!(nowBillType == 16 && detail.CostingMethod != (int)CostingMethod.AVE))
+                            if (!(nowBillType == 16 && detail.CostingMethod != (int)CostType.AVE))
                             {
                                 if (costPrice == -1)
                                 {
@@ -2142,7 +2142,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                                     }
                                     else
                                     {
-                                        if (detail.CostingMethod == (int)CostingMethod.AVE)
+                                        if (detail.CostingMethod == (int)CostType.AVE)
                                         {
                                             if (detail.TotalFee == 0 && detail.ShareFee == 0)
                                             {
@@ -2259,9 +2259,9 @@ namespace TelriDor.Web.BillPublicService.Costing
                     // Results and the running balance are written back only for rows under the AVE
                     // method. The exception is type 16 with packetDiff 1, where outbound rows are
                     // always taken. Other rows keep their stored cost and do not move the balance.
-                    if ((nowBillType == 16 && ((packetDiff == 1 && (!inOrOut || detail.CostingMethod == (int)CostingMethod.AVE))
-                                               || (packetDiff == 0 && detail.CostingMethod == (int)CostingMethod.AVE)))
-                        || (nowBillType != 16 && detail.CostingMethod == (int)CostingMethod.AVE))
+                    if ((nowBillType == 16 && ((packetDiff == 1 && (!inOrOut || detail.CostingMethod == (int)CostType.AVE))
+                                               || (packetDiff == 0 && detail.CostingMethod == (int)CostType.AVE)))
+                        || (nowBillType != 16 && detail.CostingMethod == (int)CostType.AVE))
                     {
 
                         billLists[i].CostPrice = costPrice;

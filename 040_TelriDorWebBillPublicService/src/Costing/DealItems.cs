@@ -38,7 +38,7 @@ namespace TelriDor.Web.BillPublicService.Costing
             {
                 // The conn argument is replaced by a new module connection and disposed at the
                 // end. Any transaction on the caller's connection is not used.
-                using (conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Costing))
+                using (conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.CostingRerun))
                 {
                     SqlDbParameters dbParameters = new SqlDbParameters();
                     dbParameters.Add("@intSID", sid);

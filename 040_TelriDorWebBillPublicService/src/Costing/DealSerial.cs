@@ -39,7 +39,7 @@ namespace TelriDor.Web.BillPublicService.Costing
             {
                 // Opens its own module connection in place of the one passed in. The caller's
                 // transaction does not cover this call.
-                using (conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Costing))
+                using (conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.CostingRerun))
                 {
                     SqlDbParameters dbParameters = new SqlDbParameters();
                     dbParameters.Add("@intSID", sid);

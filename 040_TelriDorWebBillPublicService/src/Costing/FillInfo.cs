@@ -64,7 +64,7 @@ namespace TelriDor.Web.BillPublicService.Costing
             {
                 // A fresh module connection replaces the parameter. Writes are not part of the
                 // caller's transaction and cannot be rolled back by it.
-                using (conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Costing))
+                using (conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.CostingRerun))
                 {
                     SqlDbParameters dbParameters = new SqlDbParameters();
                     dbParameters.Add("@intSID", sid);

@@ -1,6 +1,5 @@
 using TelriDor.Web.Models;
 using System.Web;
-using System.Web.Http;
 
 namespace TelriDor.Web.BillPublicService.Costing
 {

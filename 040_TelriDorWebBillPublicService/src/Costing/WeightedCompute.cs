@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.DbConnection;
 using TelriDor;
 using Galbenia.Dependency;

@@ -91,7 +91,7 @@ namespace TelriDor.Web.BillPublicService.DealMessage
                     // Next approvers are looked up only for internal workflows, or for external
                     // workflows whose InOrOut is 1, and only when the current step reports
                     // Success; otherwise both fields stay empty and the caller sends nothing.
-                    if ((AuditingType == 0 || (InOrOutAuditing == 1 && AuditingType == 1)) && input.StepStatus == Auditing_StepStatus.Success)
+                    if ((AuditingType == 0 || (InOrOutAuditing == 1 && AuditingType == 1)) && input.StepStatus == Auditing_StepStatus.AllPass)
                     {
                         // Both branches call the same lookup; the Maker value only changes
                         // behaviour inside GetMessageReception, where Maker above zero with

@@ -1,8 +1,4 @@
-using TelriDor.Util;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.PassUntread.Dto.Input;
-using TelriDor.Web.Core.Services.Const_new;
-using TelriDor.Web.Languages.PublicService;
 using System.Transactions;
 
 namespace TelriDor.Web.BillPublicService.DealMessage

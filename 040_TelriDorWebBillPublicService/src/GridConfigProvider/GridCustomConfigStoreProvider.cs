@@ -9,7 +9,6 @@ using Galbenia.Web.Caches;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Config.DbConnection;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Config;
 
@@ -28,7 +27,7 @@ namespace TelriDor.Web.BillPublicService.GridConfigProvider
         }
         private void Init()
         {
-            cache = App.GetServiceDefault<ICacheManager>()?.GetCache(GridCustomConfigStoreCacheName);
+            cache = Galbenia.Web.App.GetServiceDefault<ICacheManager>()?.GetCache(GridCustomConfigStoreCacheName);
         }
 
         GridConfigData IGridConfigStoreProvider.LoadData(string gridId)
@@ -157,7 +156,7 @@ namespace TelriDor.Web.BillPublicService.GridConfigProvider
         {
             if (cache == null) return null;
             var key = getCacheKey(elementID);
-            var value = cache.Get(key);
+            var value = cache.GetOrDefault(key);
             if (value != null)
             {
                 return (GridConfigData)value;

@@ -10,7 +10,7 @@ namespace TelriDor.Web.BillPublicService.MultipleAccount
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class ATypeDetailEntity : IDto
+    public partial class ATypeDetailEntity : IDto
     {
         // 账户ID
         public int AID;

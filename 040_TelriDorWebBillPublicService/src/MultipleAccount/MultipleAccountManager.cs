@@ -6,7 +6,6 @@ using System.Data;
 using System.Collections.Generic;
 using TelriDor.Web.Models;
 using System;
-using TelriDor.Web.Core.Grid;
 
 namespace TelriDor.Web.BillPublicService.MultipleAccount
 {

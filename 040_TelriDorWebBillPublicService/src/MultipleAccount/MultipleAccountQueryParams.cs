@@ -1,6 +1,5 @@
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Ajax;
 
 namespace TelriDor.Web.BillPublicService.MultipleAccount
 {

@@ -31,7 +31,7 @@ namespace TelriDor.Web.BillPublicService.PanelConfigProvider
         {
             // A missing cache manager leaves the cache null, and every cache helper then does
             // nothing, so loads always go to the database.
-            cache = App.GetServiceDefault<ICacheManager>()?.GetCache(PanelCustomConfigStoreCacheName, "", default(ICacheConfigurator));
+            cache = Galbenia.Web.App.GetServiceDefault<ICacheManager>()?.GetCache(PanelCustomConfigStoreCacheName, "", default(ICacheConfigurator));
         }
         private string getCacheKey(string elementID)
         {
@@ -62,7 +62,7 @@ namespace TelriDor.Web.BillPublicService.PanelConfigProvider
         {
             if (cache == null) return null;
             string key = getCacheKey(elementID);
-            var result = cache.Get(key);
+            var result = cache.GetOrDefault(key);
             if (result == null)
             {
                 return null;

@@ -98,7 +98,7 @@ namespace TelriDor.Web.BillPublicService.PassVch
             {
                 message = "单据审核中，不能过账！";
             }
-            else if(ifAudit == IfAuditStatus.WaitingToAudit.To<int>())
+            else if(ifAudit == IfAuditStatus.WaitAudit.To<int>())
             {
                 message = "单据待审核，不能过账！";
             }
@@ -110,7 +110,7 @@ namespace TelriDor.Web.BillPublicService.PassVch
                 {
                     Message = message,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Error
+                    Type = MsgType.WithError
                 });
             }
         }
@@ -281,7 +281,7 @@ namespace TelriDor.Web.BillPublicService.PassVch
             }
             var type = indexEntity.BillType.ToBillType();
             // An undefined bill type has no index table to query, so it counts as not existing.
-            if (type == BillType.NotDefined)
+            if (type == BillType.NOT_VCHTYPE)
             {
                 return false;
             }

@@ -3,7 +3,6 @@ using System.Linq;
 using JalviTec.ORM;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Statement;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.Models;
@@ -100,8 +99,8 @@ namespace TelriDor.Web.BillPublicService.PassVch
             throw new BillHandleResultException(new BillHandleResult()
             {
                 Message = message,
-                State = BillHandleState.Failed,
-                Type = MsgType.Message,
+                State = BillHandleState.Error,
+                Type = MsgType.WithError,
             });
         }
 

@@ -1,10 +1,7 @@
 namespace TelriDor.Web.BillPublicService.PassVch
 {
-    using TelriDor.Web.BillPublicService.ApiControllers.Dto.PassVch.Input;
-    using TelriDor.Web.BillPublicService.ApiControllers.Dto.PassVch;
     using DbConnection;
     using TelriDor.Web.Models;
-    using TelriDor.Web.BillPublicService.PassVch.Entity;
 
     /// <summary>
     /// 单据审核验证接口

@@ -1,9 +1,6 @@
 namespace TelriDor.Web.BillPublicService.PassVch
 {
-    using TelriDor.Web.BillPublicService.ApiControllers.Dto.PassVch.Input;
-    using TelriDor.Web.BillPublicService.ApiControllers.Dto.PassVch;
     using TelriDor.Web.Core.Billings;
-    using TelriDor.Web.BillPublicService.PassVch.Entity;
 
     /// <summary>
     /// 单据审核验证接口

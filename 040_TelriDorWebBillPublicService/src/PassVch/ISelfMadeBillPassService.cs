@@ -2,7 +2,6 @@ namespace TelriDor.Web.BillPublicService.PassVch
 {
     using DbConnection;
     using TelriDor.Web.Models;
-    using TelriDor.Web.BillPublicService.PassVch.Entity;
 
     /// <summary>
     /// Posting steps for self-made processing documents. Each step runs on the caller's IDbContext

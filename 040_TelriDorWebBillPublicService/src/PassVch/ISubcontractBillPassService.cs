@@ -2,7 +2,6 @@ namespace TelriDor.Web.BillPublicService.PassVch
 {
     using TelriDor.Web.Models;
     using DbConnection;
-    using TelriDor.Web.BillPublicService.PassVch.Entity;
 
     /// <summary>
     /// 委外加工单审核过账业务

@@ -3,15 +3,11 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.SmartAccountVoucher;
-using TelriDor.Web.Core.UDTables;
-using TelriDor.Web.Core.VipCards;
-using TelriDor.Web.Core.Vips;
-using TelriDor.Web.Core.WarnSettings;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
@@ -132,7 +128,7 @@ namespace TelriDor.Web.BillPublicService.RedWord
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = RedWordBlueBillnumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "单据红冲成功！"
                 });
 

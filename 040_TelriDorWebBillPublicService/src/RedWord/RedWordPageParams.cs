@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.CommonEnum;
 using TelriDor.Web.Models;
 using System.Collections.Generic;
 

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models;
-using TelriDor.Web.Caches.Cache;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService.UIServices.Dtos;

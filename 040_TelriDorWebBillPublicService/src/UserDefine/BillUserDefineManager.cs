@@ -1,6 +1,5 @@
 using AutoMapper;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.UserDefine.Dao;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.FrameWorks;

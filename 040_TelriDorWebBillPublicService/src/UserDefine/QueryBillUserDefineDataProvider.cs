@@ -9,8 +9,6 @@ using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.FeeAccount;
-using TelriDor.Web.Cache;
-using TelriDor.Web.Models.DtoModels;
 
 namespace TelriDor.Web.BillPublicService.UserDefine
 {

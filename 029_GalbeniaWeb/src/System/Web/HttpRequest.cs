@@ -32,6 +32,11 @@ namespace System.Web
         public string Path => request.PathBase + request.Path;
 
         /// <summary>
+        /// 应用的虚拟根路径（PathBase），没有时为 /
+        /// </summary>
+        public string ApplicationPath => request.PathBase.HasValue ? request.PathBase.Value : "/";
+
+        /// <summary>
         /// 路径中文件名（第一个带扩展名的段）之后的部分，如 /a/Page.gspx.ajax/Save 的 /Save
         /// </summary>
         public string PathInfo

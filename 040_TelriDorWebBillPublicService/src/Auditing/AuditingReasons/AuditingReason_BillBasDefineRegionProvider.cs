@@ -164,7 +164,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                         details_d = Data.SourceDetails;
                     }
                     if (this.ReasonEntity.ReasonKey.ToLower() == BillDefineSetKeyName.bodybasdefine
-                        && (int)Data.BillType == (int)BillType.SalesReturned)
+                        && (int)Data.BillType == (int)BillType.SALEGOODS_EXCHANGE_VCHTYPE)
                     {
                         details_d = Data.SourceDetails;
                     }
@@ -251,9 +251,9 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
         public override string[] ReasonKey()
         {
-            return new string[] { AuditingReasonSet.BillBasDefine.ToString(),
-                AuditingReasonSet.BillSingleBasDefine.ToString(),
-                               AuditingReasonSet.BillDownBodyBasDefine.ToString()
+            return new string[] { AuditingReasonSet.HeadBasDefine.ToString(),
+                AuditingReasonSet.BodyBasDefine.ToString(),
+                               AuditingReasonSet.DownBodyBasDefine.ToString()
             };
         }
     }

@@ -66,7 +66,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
         public override string[] ReasonKey()
         {
-            return new string[] { AuditingReasonSet.AReason21.ToString(), AuditingReasonSet.AReason22.ToString(), AuditingReasonSet.AReason23.ToString() };
+            return new string[] { AuditingReasonSet.BillPtypeBuyPrice.ToString(), AuditingReasonSet.BillPtypeBuyDiscountPrice.ToString(), AuditingReasonSet.BillPtypeBuyTaxPrice.ToString() };
         }
 
 
@@ -159,15 +159,15 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         /// </summary>
         private string GetBuyPriceName()
         {
-            if (this.ReasonEntity.ReasonKey== AuditingReasonSet.AReason21.ToString())
+            if (this.ReasonEntity.ReasonKey== AuditingReasonSet.BillPtypeBuyPrice.ToString())
             {
                 return "采购单价";
             }
-            else if (this.ReasonEntity.ReasonKey == AuditingReasonSet.AReason22.ToString())
+            else if (this.ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeBuyDiscountPrice.ToString())
             {
                 return "采购折后单价";
             }
-            else if (this.ReasonEntity.ReasonKey == AuditingReasonSet.AReason23.ToString())
+            else if (this.ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeBuyTaxPrice.ToString())
             {
                 return "采购含税单价";
             }
@@ -176,15 +176,15 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
         private decimal? getPriceSourceValue(AuditingReasonDetailsParams details)
         {
-            if (this.ReasonEntity.ReasonKey == AuditingReasonSet.AReason21.ToString())
+            if (this.ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeBuyPrice.ToString())
             {
                 return details.MPrice;
             }
-            else if (this.ReasonEntity.ReasonKey == AuditingReasonSet.AReason22.ToString())
+            else if (this.ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeBuyDiscountPrice.ToString())
             {
                 return details.MDiscountPrice;
             }
-            else if (this.ReasonEntity.ReasonKey == AuditingReasonSet.AReason23.ToString())
+            else if (this.ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeBuyTaxPrice.ToString())
             {
                 return details.MTaxPrice;
             }

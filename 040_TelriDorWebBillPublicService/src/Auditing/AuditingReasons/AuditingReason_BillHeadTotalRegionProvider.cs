@@ -99,10 +99,10 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             if (Config.LimitSetting.LIMIT_CHECKCOSTPRICE)
                 return true;
 
-            if (Data.BillType != BillType.TMS
-                    && Data.BillType != BillType.SMRK
+            if (Data.BillType != BillType.BUY_VCHTYPE
+                    && Data.BillType != BillType.BUYBACK_VCHTYPE
                     && (int)Data.BillType != (int)301
-                    && Data.BillType != BillType.TMS
+                    && Data.BillType != BillType.BUY_VCHTYPE
                     && (int)Data.BillType != (int)161
                     )
                 return true;
@@ -117,16 +117,16 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         private string StrResult(string key, decimal? billValue)
         {
             // A missing value is formatted as zero so the remark always has a number to show.
-            string strBillValue = Config.DigitConfigSetting.FormaDigit(billValue ?? 0, DigitType.Money).ToString();
+            string strBillValue = Config.DigitConfigSetting.FormaDigit(billValue ?? 0, DigitType.Total).ToString();
             bool isLimite = false;
             // The value is hidden when the bill type belongs to the cost-price group and
             // cost-price permission is off, or to the sale-price group and sale-price permission
             // is off, or is type 709 without procedure salary permission. The && binds tighter
             // than ||, so each group pairs only with its own permission.
-            if ((Data.BillType == BillType.TMS
-                || Data.BillType == BillType.SMRK
+            if ((Data.BillType == BillType.BUY_VCHTYPE
+                || Data.BillType == BillType.BUYBACK_VCHTYPE
                 || Data.BillType == (BillType)301
-                || Data.BillType == BillType.TMS
+                || Data.BillType == BillType.BUY_VCHTYPE
                 || (int)Data.BillType == 161
                 || (int)Data.BillType == 204
                 || (int)Data.BillType == 185
@@ -134,10 +134,10 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 || (int)Data.BillType == 807
                 ) && !Config.LimitSetting.LIMIT_CHECKCOSTPRICE
                 || 
-                ((Data.BillType == BillType.TSELL
-                || Data.BillType == BillType.STS
+                ((Data.BillType == BillType.SALE_VCHTYPE
+                || Data.BillType == BillType.SALEBACK_VCHTYPE
                 || (int)Data.BillType == 300
-                || Data.BillType == BillType.TSELL
+                || Data.BillType == BillType.SALE_VCHTYPE
                 || (int)Data.BillType == 160
                 || (int)Data.BillType == 305
                 || (int)Data.BillType == 215
@@ -151,21 +151,21 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
           
             string strKey = ReasonEntity.ReasonKey;
             //使用XXMoney
-            if ( strKey == AuditingReasonSet.HeadBill_OtherCostMoney.ToString()
-                 || strKey == AuditingReasonSet.HeadBill_VoucherDiscountMoneyCanNegtive.ToString()
-                 || strKey == AuditingReasonSet.HeadBill_VoucherDiscountMoneyNegative.ToString()
-                 || strKey == AuditingReasonSet.HeadBill_VoucherTotalMoneyCanNegtive.ToString()
-                 || strKey == AuditingReasonSet.HeadBill_MinDiscountMoney.ToString()
-                 || strKey == AuditingReasonSet.HeadBill_MaxDiscountMoney.ToString()
-                 || strKey == AuditingReasonSet.HeadBill_MinTotalMoney.ToString()
-                 || strKey == AuditingReasonSet.HeadBill_MaxTotalMoney.ToString()
-                 || strKey == AuditingReasonSet.ProcedureBill_DirectLaborMoney.ToString()
-                 || strKey == AuditingReasonSet.ProcedureBill_AssistProductionMoney.ToString()
-                 || strKey == AuditingReasonSet.ProcedureBill_ManufacturingCostsMoney.ToString()
-                 || strKey == AuditingReasonSet.ProcedureBill_OtherFeesMoney.ToString()
-                 || strKey == AuditingReasonSet.ProcedureBill_ProcessingFeeMoney.ToString()
-                 || strKey == AuditingReasonSet.ProcedureBill_OtherProcessingFeeMoney.ToString()
-                 || strKey == AuditingReasonSet.ProcedureBill_SalarySum.ToString())
+            if ( strKey == AuditingReasonSet.BillPayTotalInMoney.ToString()
+                 || strKey == AuditingReasonSet.BillSaleTotalCount.ToString()
+                 || strKey == AuditingReasonSet.BillBuyTotalCount.ToString()
+                 || strKey == AuditingReasonSet.BillDisCountTotalCount.ToString()
+                 || strKey == AuditingReasonSet.BillMinDisCountTotalCount.ToString()
+                 || strKey == AuditingReasonSet.BillMaxDisCountTotalCount.ToString()
+                 || strKey == AuditingReasonSet.BillMinTaxTotalCount.ToString()
+                 || strKey == AuditingReasonSet.BillMaxTaxTotalCount.ToString()
+                 || strKey == AuditingReasonSet.DirectLaborTotalMoney.ToString()
+                 || strKey == AuditingReasonSet.AssistProductionTotalMoney.ToString()
+                 || strKey == AuditingReasonSet.ManufacturingCostsTotalMoney.ToString()
+                 || strKey == AuditingReasonSet.OtherFeesTotalMoney.ToString()
+                 || strKey == AuditingReasonSet.ProcessingFeeTotalMoney.ToString()
+                 || strKey == AuditingReasonSet.OtherProcessingFeeTotalMoney.ToString()
+                 || strKey == AuditingReasonSet.SalarySum.ToString())
             {
                 // Only the money-type keys listed above are masked; other keys always show the
                 // value even when isLimite is true.
@@ -222,29 +222,29 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             // rule silently returns false.
             return new string[]
             {
-                AuditingReasonSet.OtherIn_TotalInMoney.ToString(),//其它入明细是否校验票折单价
-                AuditingReasonSet.HeadBill_OtherCostMoney.ToString(),//表头单据是否存在其它费用
-                AuditingReasonSet.HeadBill_PreferenceMoney.ToString(),//表头单据是否存在正优惠
-                AuditingReasonSet.HeadBill_VoucherDiscountMoneyCanNegtive.ToString(),//有票折账合计允许为负
-                AuditingReasonSet.HeadBill_VoucherDiscountMoneyNegative.ToString(),//拆扣账合计允许为负
-                AuditingReasonSet.HeadBill_VoucherTotalMoneyCanNegtive.ToString(),//有票折扣额允许为负
-                AuditingReasonSet.HeadBill_ServiceFeeDownLimit.ToString(),
-                AuditingReasonSet.HeadBill_ServiceFeeUpLimit.ToString(),
-                AuditingReasonSet.HeadBill_NotVoucherDiscountMoneyNegative.ToString(), // 无票、折扣额允许为负
-                AuditingReasonSet.HeadBill_MinDiscountMoney.ToString(),
-                AuditingReasonSet.HeadBill_MaxDiscountMoney.ToString(),
-                AuditingReasonSet.HeadBill_MinTotalMoney.ToString(),
-                AuditingReasonSet.ProcedureBill_DirectLaborMoney.ToString(),
-                AuditingReasonSet.ProcedureBill_AssistProductionMoney.ToString(),
-                AuditingReasonSet.ProcedureBill_ManufacturingCostsMoney.ToString(),
-                AuditingReasonSet.ProcedureBill_OtherFeesMoney.ToString(),
-                AuditingReasonSet.ProcedureBill_ProcessingMoney.ToString(),
-                AuditingReasonSet.ProcedureBill_ProcessingFeeMoney.ToString(),
-                AuditingReasonSet.ProcedureBill_OtherProcessingFeeMoney.ToString(),
-                AuditingReasonSet.ProcedureBill_SalarySum.ToString(),//员工薪资
-                AuditingReasonSet.HeadBill_NtotalMoney.ToString(),//其他导入单据是否校验折后总金额
-                AuditingReasonSet.HeadBill_NtotalInMoney.ToString(),//其他导入单据是否校验票折单价
-                AuditingReasonSet.HeadBill_NTotalFee.ToString(),//下单中心是否校验费用金额
+                AuditingReasonSet.BillReceiptTotalInMoney.ToString(),//其它入明细是否校验票折单价
+                AuditingReasonSet.BillPayTotalInMoney.ToString(),//表头单据是否存在其它费用
+                AuditingReasonSet.BillPreferencemoney.ToString(),//表头单据是否存在正优惠
+                AuditingReasonSet.BillSaleTotalCount.ToString(),//有票折账合计允许为负
+                AuditingReasonSet.BillBuyTotalCount.ToString(),//拆扣账合计允许为负
+                AuditingReasonSet.BillDisCountTotalCount.ToString(),//有票折扣额允许为负
+                AuditingReasonSet.BillTaxTotalCount.ToString(),
+                AuditingReasonSet.SharedFeeTotalMoney.ToString(),
+                AuditingReasonSet.BillTotalCount.ToString(), // 无票、折扣额允许为负
+                AuditingReasonSet.BillMinDisCountTotalCount.ToString(),
+                AuditingReasonSet.BillMaxDisCountTotalCount.ToString(),
+                AuditingReasonSet.BillMinTaxTotalCount.ToString(),
+                AuditingReasonSet.DirectLaborTotalMoney.ToString(),
+                AuditingReasonSet.AssistProductionTotalMoney.ToString(),
+                AuditingReasonSet.ManufacturingCostsTotalMoney.ToString(),
+                AuditingReasonSet.OtherFeesTotalMoney.ToString(),
+                AuditingReasonSet.ProcessingTotalMoney.ToString(),
+                AuditingReasonSet.ProcessingFeeTotalMoney.ToString(),
+                AuditingReasonSet.OtherProcessingFeeTotalMoney.ToString(),
+                AuditingReasonSet.SalarySum.ToString(),//员工薪资
+                AuditingReasonSet.NtotalMoney.ToString(),//其他导入单据是否校验折后总金额
+                AuditingReasonSet.NtotalInMoney.ToString(),//其他导入单据是否校验票折单价
+                AuditingReasonSet.NTotalFee.ToString(),//下单中心是否校验费用金额
             };
         }
 
@@ -255,94 +255,94 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         private decimal? GetBillTotalValue()
         {
             string strKey = ReasonEntity.ReasonKey;
-            if (strKey == AuditingReasonSet.OtherIn_TotalInMoney.ToString())
+            if (strKey == AuditingReasonSet.BillReceiptTotalInMoney.ToString())
             {
                 return this.Data.TotalInMoney;
             }
-            else if(strKey == AuditingReasonSet.HeadBill_OtherCostMoney.ToString())
+            else if(strKey == AuditingReasonSet.BillPayTotalInMoney.ToString())
             {
                 // This key reads TotalInMoney, the same field as the key above.
                 return this.Data.TotalInMoney;
             }
-            else if(strKey == AuditingReasonSet.HeadBill_PreferenceMoney.ToString())
+            else if(strKey == AuditingReasonSet.BillPreferencemoney.ToString())
             {
                 return this.Data.PreferenceMoney;
             }
-            else if(strKey == AuditingReasonSet.HeadBill_VoucherDiscountMoneyCanNegtive.ToString())
+            else if(strKey == AuditingReasonSet.BillSaleTotalCount.ToString())
             {
                 return this.Data.TotalMoney;
             }
-            else if(strKey == AuditingReasonSet.HeadBill_VoucherDiscountMoneyNegative.ToString())
+            else if(strKey == AuditingReasonSet.BillBuyTotalCount.ToString())
             {
                 return this.Data.TotalMoney;
             }
-            else if (strKey == AuditingReasonSet.HeadBill_VoucherTotalMoneyCanNegtive.ToString())
+            else if (strKey == AuditingReasonSet.BillDisCountTotalCount.ToString())
             {
                 // Missing parts count as zero, so this key always yields a value, e.g. 30 discount
                 // plus no service discount gives 30.
                 return (this.Data.DiscountMoney ?? 0) + (this.Data.ServiceDiscountMoney ?? 0);
             }
-            else if (strKey == AuditingReasonSet.HeadBill_NotVoucherDiscountMoneyNegative.ToString())
+            else if (strKey == AuditingReasonSet.BillTotalCount.ToString())
             {
                 return this.Data.TotalMoney;
             }
-            else if (strKey == AuditingReasonSet.HeadBill_MinDiscountMoney.ToString())
+            else if (strKey == AuditingReasonSet.BillMinDisCountTotalCount.ToString())
             {
                 return this.Data.MinDiscountMoney;
             }
-            else if (strKey == AuditingReasonSet.HeadBill_MaxDiscountMoney.ToString())
+            else if (strKey == AuditingReasonSet.BillMaxDisCountTotalCount.ToString())
             {
                 return this.Data.MaxDiscountMoney;
             }
-            else if (strKey == AuditingReasonSet.HeadBill_MinTotalMoney.ToString())
+            else if (strKey == AuditingReasonSet.BillMinTaxTotalCount.ToString())
             {
                 return this.Data.MinTotalMoney;
             }
-            else if (strKey == AuditingReasonSet.HeadBill_MaxTotalMoney.ToString())
+            else if (strKey == AuditingReasonSet.BillMaxTaxTotalCount.ToString())
             {
                 return this.Data.MaxTotalMoney;
             }
             //工序金额
-            else if (strKey == AuditingReasonSet.ProcedureBill_DirectLaborMoney.ToString())
+            else if (strKey == AuditingReasonSet.DirectLaborTotalMoney.ToString())
             {
                 return this.Data.DirectLaborTotalMoney;
             }
-            else if (strKey == AuditingReasonSet.ProcedureBill_AssistProductionMoney.ToString())
+            else if (strKey == AuditingReasonSet.AssistProductionTotalMoney.ToString())
             {
                 return this.Data.AssistProductionTotalMoney;
             }
-            else if (strKey == AuditingReasonSet.ProcedureBill_ManufacturingCostsMoney.ToString())
+            else if (strKey == AuditingReasonSet.ManufacturingCostsTotalMoney.ToString())
             {
                 return this.Data.ManufacturingCostsTotalMoney;
             }
-            else if (strKey == AuditingReasonSet.ProcedureBill_OtherFeesMoney.ToString())
+            else if (strKey == AuditingReasonSet.OtherFeesTotalMoney.ToString())
             {
                 return this.Data.OtherFeesTotalMoney;
             }
-            else if (strKey == AuditingReasonSet.ProcedureBill_ProcessingMoney.ToString())
+            else if (strKey == AuditingReasonSet.ProcessingTotalMoney.ToString())
             {
                 return this.Data.ProcessingTotalMoney;
             }
-            else if (strKey == AuditingReasonSet.ProcedureBill_ProcessingFeeMoney.ToString())
+            else if (strKey == AuditingReasonSet.ProcessingFeeTotalMoney.ToString())
             {
                 return this.Data.ProcessingFeeTotalMoney;
             }
-            else if (strKey == AuditingReasonSet.ProcedureBill_OtherProcessingFeeMoney.ToString())
+            else if (strKey == AuditingReasonSet.OtherProcessingFeeTotalMoney.ToString())
             {
                 return this.Data.OtherProcessingFeeTotalMoney;
             }
-            else if (strKey == AuditingReasonSet.ProcedureBill_SalarySum.ToString())
+            else if (strKey == AuditingReasonSet.SalarySum.ToString())
             {
                 return this.Data.SalarySum;
             }
-            else if (strKey == AuditingReasonSet.HeadBill_NtotalInMoney.ToString())
+            else if (strKey == AuditingReasonSet.NtotalInMoney.ToString())
             {
                 return this.Data.NtotalInMoney;
-            }else if (strKey == AuditingReasonSet.HeadBill_NtotalMoney.ToString())
+            }else if (strKey == AuditingReasonSet.NtotalMoney.ToString())
             {
                 return this.Data.NtotalMoney;
             }
-            else if (strKey == AuditingReasonSet.HeadBill_NTotalFee.ToString())
+            else if (strKey == AuditingReasonSet.NTotalFee.ToString())
             {
                 return this.Data.NTotalFee;
             }

@@ -55,7 +55,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         {
             return new string[] 
             { 
-                 AuditingReasonSet.Details_BillIsGift.ToString()//是否有赠品
+                 AuditingReasonSet.BillIsGift.ToString()//是否有赠品
             };
         }
     }

@@ -87,9 +87,9 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         {
             return new string[] 
             {
-                AuditingReasonSet.Details_SalePriceLowerPtypeDefinedPrice.ToString(),//校验单据销售金额小于当前商品自动匹配型售价
-                AuditingReasonSet.Details_DisSalePriceLowerPtypeDefinedPirce.ToString(),//校验单据单价折后小于当前商品自动匹配型售价
-                AuditingReasonSet.Details_TaxSalePriceLowerPtypeDefinedPrice.ToString(),//校验单据含税单价低于当前商品自动匹配型售价
+                AuditingReasonSet.BillPtypeSalePrice.ToString(),//校验单据销售金额小于当前商品自动匹配型售价
+                AuditingReasonSet.BillPtypeSaleDiscountPrice.ToString(),//校验单据单价折后小于当前商品自动匹配型售价
+                AuditingReasonSet.BillPtypeSaleTaxPrice.ToString(),//校验单据含税单价低于当前商品自动匹配型售价
             };
         }
 
@@ -211,15 +211,15 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         /// <returns></returns>
         private string GetSalePriceName()
         {
-            if (ReasonEntity.ReasonKey == AuditingReasonSet.Details_SalePriceLowerPtypeDefinedPrice.ToString())
+            if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSalePrice.ToString())
             {
                 return "销售单价";
             }
-            else if (ReasonEntity.ReasonKey == AuditingReasonSet.Details_DisSalePriceLowerPtypeDefinedPirce.ToString())
+            else if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSaleDiscountPrice.ToString())
             {
                 return "销售折后单价";
             }
-            else if (ReasonEntity.ReasonKey == AuditingReasonSet.Details_TaxSalePriceLowerPtypeDefinedPrice.ToString())
+            else if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSaleTaxPrice.ToString())
             {
                 return "销售含税单价";
             }
@@ -233,15 +233,15 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         /// <returns></returns>
         private decimal? getPriceSourceValue(AuditingReasonDetailsParams details)
         {
-            if (ReasonEntity.ReasonKey == AuditingReasonSet.Details_SalePriceLowerPtypeDefinedPrice.ToString())
+            if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSalePrice.ToString())
             {
                 return details.MPrice;
             }
-            else if (ReasonEntity.ReasonKey == AuditingReasonSet.Details_DisSalePriceLowerPtypeDefinedPirce.ToString())
+            else if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSaleDiscountPrice.ToString())
             {
                 return details.MDiscountPrice;
             }
-            else if (ReasonEntity.ReasonKey == AuditingReasonSet.Details_TaxSalePriceLowerPtypeDefinedPrice.ToString())
+            else if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSaleTaxPrice.ToString())
             {
                 return details.MTaxPrice;
             }

@@ -2,7 +2,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,9 +71,9 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         {
 
             return new string[]{
-                AuditingReasonSet.SALES_PRICE.ToString(),
-                AuditingReasonSet.SALES_DISCOUNTPRICE.ToString(),
-                AuditingReasonSet.SALES_TAXPRICE.ToString(),};
+                AuditingReasonSet.BillPtypeSalePriceExceed.ToString(),
+                AuditingReasonSet.BillPtypeSaleDiscountPriceExceed.ToString(),
+                AuditingReasonSet.BillPtypeSaleTaxPriceExceed.ToString(),};
         }
 
         /// <summary>
@@ -189,15 +188,15 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         }
         string GetBuyPriceName()
         {
-            if (ReasonEntity.ReasonKey == AuditingReasonSet.SALES_PRICE.ToString())
+            if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSalePriceExceed.ToString())
             {
                 return "销售单价";
             }
-            else if (ReasonEntity.ReasonKey == AuditingReasonSet.SALES_DISCOUNTPRICE.ToString())
+            else if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSaleDiscountPriceExceed.ToString())
             {
                 return "销售折后单价";
             }
-            else if (ReasonEntity.ReasonKey == AuditingReasonSet.SALES_TAXPRICE.ToString())
+            else if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSaleTaxPriceExceed.ToString())
             {
                 return "销售含税单价";
             }
@@ -206,15 +205,15 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         }
         decimal? getPriceSourceValue(AuditingReasonDetailsParams details)
         {
-            if (ReasonEntity.ReasonKey == AuditingReasonSet.SALES_PRICE.ToString())
+            if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSalePriceExceed.ToString())
             {
                 return details.MPrice;
             }
-            else if (ReasonEntity.ReasonKey == AuditingReasonSet.SALES_DISCOUNTPRICE.ToString())
+            else if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSaleDiscountPriceExceed.ToString())
             {
                 return details.MDiscountPrice;
             }
-            else if (ReasonEntity.ReasonKey == AuditingReasonSet.SALES_TAXPRICE.ToString())
+            else if (ReasonEntity.ReasonKey == AuditingReasonSet.BillPtypeSaleTaxPriceExceed.ToString())
             {
                 return details.MTaxPrice;
             }

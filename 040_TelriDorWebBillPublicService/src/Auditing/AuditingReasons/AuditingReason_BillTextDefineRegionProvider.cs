@@ -2,7 +2,6 @@ using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common.Dto.AuditDefine;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Base;
 using System;
 using System.Collections.Generic;
 using System.Data;

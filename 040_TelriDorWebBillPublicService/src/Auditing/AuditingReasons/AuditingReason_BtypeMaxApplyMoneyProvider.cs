@@ -36,16 +36,16 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             // numbers.
             if (
                     (
-                        Data.BillType == Models.BillType.BuyBackBill
-                        || Data.BillType == Models.BillType.BuyBill
-                        || Data.BillType == Models.BillType.BuyOrderBill
-                        || Data.BillType == Models.BillType.BuyExchangeBill
+                        Data.BillType == Models.BillType.BUYBACK_VCHTYPE
+                        || Data.BillType == Models.BillType.BUY_VCHTYPE
+                        || Data.BillType == Models.BillType.BUYORDER_VCHTYPE
+                        || Data.BillType == Models.BillType.BUYGOODS_EXCHANGE_VCHTYPE
                     ) && !LimitSetting.LIMIT_CHECKCOSTPRICE
                     || (
-                        Data.BillType == Models.BillType.SaleBackBill
-                        || Data.BillType == Models.BillType.SaleBill
-                        || Data.BillType == Models.BillType.SaleOrderBill
-                        || Data.BillType == Models.BillType.SaleExchangeBill
+                        Data.BillType == Models.BillType.SALEBACK_VCHTYPE
+                        || Data.BillType == Models.BillType.SALE_VCHTYPE
+                        || Data.BillType == Models.BillType.SALEORDER_VCHTYPE
+                        || Data.BillType == Models.BillType.SALEGOODS_EXCHANGE_VCHTYPE
                         || Data.BillType == Models.BillType.RETAILSALE_VCHTYPE
                         || Data.BillType == Models.BillType.RetailBackBill
                     ) && !LimitSetting.LIMIT_CHECKSALEPRICE

@@ -43,7 +43,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 dto.AuditingLevel = ReasonEntity.AuditingLevel;
                 dto.AuditingStepID = ReasonEntity.AuditingStepID;
                 dto.Reason = ReasonEntity.ReasonText;
-                dto.Remarks = string.Format("合计欠款：{0}元", DigitConfigSetting.FormaDigit(totalArrears, DigitType.Money));
+                dto.Remarks = string.Format("合计欠款：{0}元", DigitConfigSetting.FormaDigit(totalArrears, DigitType.Total));
                 return true;
             }
             return false;

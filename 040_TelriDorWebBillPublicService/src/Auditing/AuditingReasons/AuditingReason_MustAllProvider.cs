@@ -32,7 +32,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
         public override string[] ReasonKey()
         {
-            return new string[] { AuditingReasonSet.MustAll.ToString() };
+            return new string[] { AuditingReasonSet.AllAuditing.ToString() };
         }
     }
 }

@@ -9,7 +9,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.DomainModels;
 
 namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 {
@@ -26,7 +25,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
         public override string[] ReasonKey()
         {
-            return new string[] { AuditingReasonSet.RuleAll.ToString(), AuditingReasonSet.RuleAllSales.ToString() };
+            return new string[] { AuditingReasonSet.BillReferenceCostEquals.ToString(), AuditingReasonSet.SaleMinCostPrice.ToString() };
         }
 
         /// <summary>
@@ -60,10 +59,10 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             }
             else
             {
-                strBillPrice = DigitConfigSetting.FormaDigit(item.BillPrice, DigitType.cost).ToString();
+                strBillPrice = DigitConfigSetting.FormaDigit(item.BillPrice, DigitType.Price).ToString();
             }
             //参考成本价
-            string strGuideCost = LimitSetting.LIMIT_REFERENCE_COSTPRICE ? DigitConfigSetting.FormaDigit(item.PtypePrice, DigitType.cost).ToString() : "****";
+            string strGuideCost = LimitSetting.LIMIT_REFERENCE_COSTPRICE ? DigitConfigSetting.FormaDigit(item.PtypePrice, DigitType.Price).ToString() : "****";
             // Example output: "商品：X,本币基本单位折后单价：0.01,参考成本：0.02".
             return string.Format("商品：{0},{1}：{2},{3}：{4}", item.PFullname, item.BillPriceName, strBillPrice, item.PtypePriceName, strGuideCost);
         }
@@ -138,14 +137,14 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 // Fullname goes into a SQL string literal, so single quotes are doubled to keep
                 // the statement valid.
                 string fullname = (item.Fullname ?? "").Replace("'", "''");
-                if (ReasonEntity.ReasonKey == AuditingReasonSet.RuleAll.ToString())
+                if (ReasonEntity.ReasonKey == AuditingReasonSet.BillReferenceCostEquals.ToString())
                 {
                     // The price is cast to numeric(28,8) so that every VALUES row has the same
                     // type for the comparison with ReferCostPrice.
                     whereSql.AppendLine(string.Format("{0}({1},{2},'{3}',CAST({4} as numeric(28,8)),'{5}' )",
                        strsiui, item.PID, item.UID, fullname, item.DiscountPrice ?? 0, "本币基本单位折后单价"));
                 }
-                else if (ReasonEntity.ReasonKey == AuditingReasonSet.RuleAllSales.ToString())
+                else if (ReasonEntity.ReasonKey == AuditingReasonSet.SaleMinCostPrice.ToString())
                 {
                     whereSql.AppendLine(string.Format("{0}({1},{2},'{3}',CAST({4} as numeric(28,8)),'{5}' )",
                       strsiui, item.PID, item.MUID, fullname, item.MDiscountPrice ?? 0, "销售折后单价"));

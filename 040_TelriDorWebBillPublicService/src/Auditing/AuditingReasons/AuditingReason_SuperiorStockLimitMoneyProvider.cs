@@ -20,8 +20,8 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
         public override string[] ReasonKey()
         {
-            return new[] { AuditingReasonSet.RuleYield.ToString()
-                , AuditingReasonSet.RuleAllReturn.ToString() };
+            return new[] { AuditingReasonSet.SuperiorStockLimit.ToString()
+                , AuditingReasonSet.AllSuperiorStockLimit.ToString() };
         }
 
         class entity

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using Castle.MicroKernel.Registration;
 using TelriDor.DbConnection;
-using TelriDor.Threading.ObjectPool;
 using TelriDor.Web.Models.Auditing;
 using System.Transactions;
 using System.Web;
@@ -41,84 +40,84 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 Component.For<SqlDbContextFactory, IDbContextFactory>().LifestyleSingleton()
 
                 //审核原因对应的Provider
-                , Component.For<AuditingReason_MustAllProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason1.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_CreditLimitProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason2.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_OverdueReceivablesProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason3.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BtypeMinApplyMoneyProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason4.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BtypeMaxApplyMoneyProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason5.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_SuperiorStockLimitMoneyProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason6.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_SuperiorStockLimitMoneyProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason27.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_MustAllProvider, IAuditingReasons>().Named(AuditingReasonSet.AllAuditing.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_CreditLimitProvider, IAuditingReasons>().Named(AuditingReasonSet.CreditLimit.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_OverdueReceivablesProvider, IAuditingReasons>().Named(AuditingReasonSet.OverdueReceivables.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BtypeMinApplyMoneyProvider, IAuditingReasons>().Named(AuditingReasonSet.BtypeMinApplyMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BtypeMaxApplyMoneyProvider, IAuditingReasons>().Named(AuditingReasonSet.BtypeMaxApplyMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_SuperiorStockLimitMoneyProvider, IAuditingReasons>().Named(AuditingReasonSet.SuperiorStockLimit.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_SuperiorStockLimitMoneyProvider, IAuditingReasons>().Named(AuditingReasonSet.AllSuperiorStockLimit.ToString()).LifestyleTransient()
 
                 //商品价检察(新)
-                , Component.For<AuditingReason_BillSalePriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason7.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillIsGiftProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason8.ToString()).LifestyleTransient()
-                , Component.For<AuditingReasons_BillDetailsDiscountProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason9.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadQtyRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason10.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason11.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason12.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason13.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason14.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason15.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason17.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillSalePriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason18.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillSalePriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason19.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillSalePriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason20.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillSalePriceExceedDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason47.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillSalePriceExceedDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason48.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillSalePriceExceedDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason49.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillSalePriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillDiscountPrice.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillIsGiftProvider, IAuditingReasons>().Named(AuditingReasonSet.BillIsGift.ToString()).LifestyleTransient()
+                , Component.For<AuditingReasons_BillDetailsDiscountProvider, IAuditingReasons>().Named(AuditingReasonSet.BillDiscount.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadQtyRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillQtyCount.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillSaleTotalCount.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillBuyTotalCount.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillDisCountTotalCount.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillTaxTotalCount.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillTotalCount.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPayTotalInMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillSalePriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeSalePrice.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillSalePriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeSaleDiscountPrice.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillSalePriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeSaleTaxPrice.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillSalePriceExceedDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeSalePriceExceed.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillSalePriceExceedDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeSaleDiscountPriceExceed.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillSalePriceExceedDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeSaleTaxPriceExceed.ToString()).LifestyleTransient()
 
 
-                , Component.For<AuditingReason_BillBuyPriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason21.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillBuyPriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason22.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillBuyPriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason23.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason24.ToString()).LifestyleTransient()
-                ,Component.For<AuditingReason_PtypeReferenceCostPriceProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason25.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_PtypeReferenceCostPriceProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason45.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason16.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason26.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason28.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason29.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason30.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason31.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillBuyPriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeBuyPrice.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillBuyPriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeBuyDiscountPrice.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillBuyPriceDropdownProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPtypeBuyTaxPrice.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillReceiptTotalInMoney.ToString()).LifestyleTransient()
+                ,Component.For<AuditingReason_PtypeReferenceCostPriceProvider, IAuditingReasons>().Named(AuditingReasonSet.BillReferenceCostEquals.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_PtypeReferenceCostPriceProvider, IAuditingReasons>().Named(AuditingReasonSet.SaleMinCostPrice.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillPreferencemoney.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.SharedFeeTotalMoney.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillMinDisCountTotalCount.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillMaxDisCountTotalCount.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillMinTaxTotalCount.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BillMaxTaxTotalCount.ToString()).LifestyleTransient()
 
 
-                 , Component.For<AuditingReason_GoodsExcessPickingProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason32.ToString()).LifestyleTransient()
+                 , Component.For<AuditingReason_GoodsExcessPickingProvider, IAuditingReasons>().Named(AuditingReasonSet.GoodsExcessPicking.ToString()).LifestyleTransient()
 
 
-                 , Component.For<AuditingReason_BillHeadQtyRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason36.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillHeadQtyRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason35.ToString()).LifestyleTransient()
+                 , Component.For<AuditingReason_BillHeadQtyRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.MaterialTotalQty.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillHeadQtyRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.ProductTotalQty.ToString()).LifestyleTransient()
 
 
-                 , Component.For<AuditingReasons_BillRecPriceRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason33.ToString()).LifestyleTransient()
-                ,Component.For<AuditingReasons_BillRecPriceRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason34.ToString()).LifestyleTransient()
+                 , Component.For<AuditingReasons_BillRecPriceRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.RecentlyBuyPriceDifferenceRate.ToString()).LifestyleTransient()
+                ,Component.For<AuditingReasons_BillRecPriceRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.RecentlySalePriceDifferenceRate.ToString()).LifestyleTransient()
 
-                , Component.For<AuditingReason_ThanOrderQtyProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason44.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_ThanOrderQtyProvider, IAuditingReasons>().Named(AuditingReasonSet.ThanOrderQty.ToString()).LifestyleTransient()
 
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason37.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason38.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason39.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason40.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason41.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason42.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason43.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason46.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason59.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason60.ToString()).LifestyleTransient()
-                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason61.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.DirectLaborTotalMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AssistProductionTotalMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.ManufacturingCostsTotalMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.OtherFeesTotalMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.ProcessingTotalMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.ProcessingFeeTotalMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.OtherProcessingFeeTotalMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.SalarySum.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.NtotalMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.NtotalInMoney.ToString()).LifestyleTransient()
+                , Component.For<AuditingReason_BillHeadTotalRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.NTotalFee.ToString()).LifestyleTransient()
 
-                 ,Component.For<AuditingReason_BillNumberDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason51.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillNumberDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason54.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillNumberDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason57.ToString()).LifestyleTransient(),
-
-
-                 Component.For<AuditingReason_BillTextDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason50.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillTextDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason53.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillTextDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason56.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillNumberDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.HeadNumberDefine.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillNumberDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BodyNumberDefine.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillNumberDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.DownBodyNumberDefine.ToString()).LifestyleTransient(),
 
 
-                 ,Component.For<AuditingReason_BillBasDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason52.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillBasDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason55.ToString()).LifestyleTransient()
-                 ,Component.For<AuditingReason_BillBasDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.AReason58.ToString()).LifestyleTransient()
+                 Component.For<AuditingReason_BillTextDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.HeadTextDefine.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillTextDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BodyTextDefine.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillTextDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.DownBodyTextDefine.ToString()).LifestyleTransient()
+
+
+                 ,Component.For<AuditingReason_BillBasDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.HeadBasDefine.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillBasDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.BodyBasDefine.ToString()).LifestyleTransient()
+                 ,Component.For<AuditingReason_BillBasDefineRegionProvider, IAuditingReasons>().Named(AuditingReasonSet.DownBodyBasDefine.ToString()).LifestyleTransient()
 
                  );
         }

@@ -118,7 +118,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
         public override string[] ReasonKey()
         {
-            return new string[] { AuditingReasonSet.AReason9.ToString() };
+            return new string[] { AuditingReasonSet.BillDiscount.ToString() };
         }
 
 

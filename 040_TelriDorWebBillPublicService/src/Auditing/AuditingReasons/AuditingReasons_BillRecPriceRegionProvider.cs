@@ -92,7 +92,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 {
                     // Each flagged line adds one remark with its deviation formatted as a
                     // percentage.
-                    outResult.Add(string.Format("商品：{0},差额率{1}", ptypeDetail.Fullname, TelriDor.Web.Config.DigitConfigSetting.FormaDigit(pct ?? 0, DigitType.PercentDigit)));
+                    outResult.Add(string.Format("商品：{0},差额率{1}", ptypeDetail.Fullname, TelriDor.Web.Config.DigitConfigSetting.FormaDigit(pct ?? 0, DigitType.Percentage)));
                     IsAudit = true;
                 }
             }
@@ -171,7 +171,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         /// </summary>
         public override string[] ReasonKey()
         {
-            return new string[] { AuditingReasonSet.BillRecPriceRegionProvider.ToString(), AuditingReasonSet.BillRecPriceRowRegionProvider.ToString() };
+            return new string[] { AuditingReasonSet.RecentlyBuyPriceDifferenceRate.ToString(), AuditingReasonSet.RecentlySalePriceDifferenceRate.ToString() };
 
         }
         public bool IsBuyBill(BillType type)
@@ -192,7 +192,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 BillType.SalesDelivery,
                 BillType.PriceChange,
                 BillType.AccountReceivable,
-                BillType.SalesReturned,
+                BillType.SALEGOODS_EXCHANGE_VCHTYPE,
             };
             return saleBills.Contains(type);
         }

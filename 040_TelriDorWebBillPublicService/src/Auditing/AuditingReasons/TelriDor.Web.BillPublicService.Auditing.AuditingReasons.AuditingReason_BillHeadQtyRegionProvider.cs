@@ -2,9 +2,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Config;
-using TelriDor.Web.RuleParameters;
 using System.Dynamic;
-using TelriDor.Web.Models.IRepository;
 
 namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 {
@@ -151,9 +149,9 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             // One provider serves three keys; GetBillQtyValue picks the document total that
             // matches the active key.
             return new string[]{
-                AuditingReasonSet.BillOutQty.ToString(),
-                AuditingReasonSet.MaterialQty.ToString(),
-                AuditingReasonSet.ProductQty.ToString()
+                AuditingReasonSet.BillQtyCount.ToString(),
+                AuditingReasonSet.MaterialTotalQty.ToString(),
+                AuditingReasonSet.ProductTotalQty.ToString()
             };
         }
 
@@ -164,9 +162,9 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         private decimal? GetBillQtyValue()
         {
             var key = ReasonEntity.ReasonKey;
-            if (key == AuditingReasonSet.BillOutQty.ToString()) return Data.TotalQty;
-            else if (key == AuditingReasonSet.MaterialQty.ToString()) return Data.MaterialTotalQty;
-            else if (key == AuditingReasonSet.ProductQty.ToString()) return Data.ProductTotalQty;
+            if (key == AuditingReasonSet.BillQtyCount.ToString()) return Data.TotalQty;
+            else if (key == AuditingReasonSet.MaterialTotalQty.ToString()) return Data.MaterialTotalQty;
+            else if (key == AuditingReasonSet.ProductTotalQty.ToString()) return Data.ProductTotalQty;
             return null;
         }
     }

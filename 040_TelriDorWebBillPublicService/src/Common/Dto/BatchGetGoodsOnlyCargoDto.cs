@@ -1,4 +1,3 @@
-using Galbenia.Utility;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
 namespace TelriDor.Web.BillPublicService.Common.Dto

@@ -6,21 +6,10 @@ namespace TelriDor.Web.BillPublicService.Common.Dto
 {
     /// <summary>
     /// This holds stock for one warehouse, in the main unit (Mqty) and the pricing unit (qty), plus
-    /// a unit cost price. Cargoid starts at the reserved "No" value rather than 0, so an instance
-    /// with no warehouse set can be told apart from one whose warehouse id really is 0.
+    /// a unit cost price. The warehouse's id and name are CargoID and CargoFullName (CargoStockDto.cs).
     /// </summary>
-    [EntityClass(LowerCaseKey = true)]
-    public class CargoStockDto
+    public partial class CargoStockDto
     {
-        /// <summary>
-        /// 仓库全名
-        /// </summary>
-        public string cargofullname { get; set; }
-        /// <summary>
-        /// 仓库标识
-        /// </summary>
-        public int Cargoid { get; set; } = (int)Library.ReservedPKValue.No;
-
         /// <summary>
         /// 数量（主计量）
         /// </summary>
@@ -41,8 +30,7 @@ namespace TelriDor.Web.BillPublicService.Common.Dto
 
     /// <summary>
     /// This extends the per-warehouse stock row with the item (PID, ItemId) and the bill type it is
-    /// requested for. It reuses the base class's Cargoid default, so a row without a warehouse
-    /// still carries the reserved value.
+    /// requested for.
     /// </summary>
     public class OutBatchGetGoodsOnlyCargoDto : CargoStockDto
     {

@@ -8,7 +8,7 @@ namespace TelriDor.Web.BillPublicService.Common.Dto
     /// </summary>
     [Serializable()]
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
-    public class CargoStockDto
+    public partial class CargoStockDto
     {
         public int CargoID { get; set; } = 0;
         public string CargoFullName { get; set; } = "";

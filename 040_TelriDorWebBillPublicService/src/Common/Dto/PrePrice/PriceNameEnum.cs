@@ -1,5 +1,4 @@
 using System.Web;
-using System.Web.Http;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using Newtonsoft.Json;
 namespace TelriDor.Web.BillPublicService.Common.Dto.PrePrice
