@@ -6,7 +6,7 @@ namespace TelriDor.Web.BillPublicService.PassVch
     /// <summary>
     /// 单据审核验证接口
     /// </summary>
-    public interface IBillIndexPassValidation
+    public interface IBillIndexPassValidation : Galbenia.Dependency.ITransientDependency
     {
         /// <summary>
         /// 是否为草稿

@@ -5,7 +5,7 @@ namespace TelriDor.Web.BillPublicService.PassVch
     /// <summary>
     /// 单据审核验证接口
     /// </summary>
-    public interface IBillIndexSaveValidation : IBillBaseServiceManager
+    public interface IBillIndexSaveValidation : IBillBaseServiceManager, Galbenia.Dependency.ITransientDependency
     {
         /// <summary>
         /// 检查做单日期，管理日期

@@ -234,6 +234,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 AuditingReasonSet.BillMinDisCountTotalCount.ToString(),
                 AuditingReasonSet.BillMaxDisCountTotalCount.ToString(),
                 AuditingReasonSet.BillMinTaxTotalCount.ToString(),
+                AuditingReasonSet.BillMaxTaxTotalCount.ToString(),
                 AuditingReasonSet.DirectLaborTotalMoney.ToString(),
                 AuditingReasonSet.AssistProductionTotalMoney.ToString(),
                 AuditingReasonSet.ManufacturingCostsTotalMoney.ToString(),

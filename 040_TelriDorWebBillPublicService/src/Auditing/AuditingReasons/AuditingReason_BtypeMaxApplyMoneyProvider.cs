@@ -70,6 +70,17 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         }
     
         /// <summary>
+        /// The maximum's own key (the minimum provider's key would keep this check from running)
+        /// </summary>
+        public override string[] ReasonKey()
+        {
+            return new string[]
+            {
+                AuditingReasonSet.BtypeMaxApplyMoney.ToString()
+            };
+        }
+
+        /// <summary>
         /// Flags the bill when any line's chosen purchase price is above the partner's preset buy
         /// price; returns false with a null dto when nothing applies or nothing exceeds.
         /// </summary>
