@@ -2,6 +2,7 @@ using TelriDor.Web.BillPublicService.Costing;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
+using CostType = TelriDor.Web.BillPublicService.Costing.CostType;
 
 namespace TelriDor.Web.CostingReRun
 {

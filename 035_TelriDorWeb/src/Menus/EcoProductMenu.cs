@@ -31,7 +31,7 @@ namespace TelriDor.Web.Menus
                 SqlDbParameters parameters = new SqlDbParameters();
                 parameters.Add("@EID", SessionManager.EID);
                 // Results are scoped to the current session's EID by the stored procedure.
-                return context.QueryDataTable("Web_QueryEcoProductMenu", parameters, mandType: CommandType.StoredProcedure);
+                return context.QueryDataTable("Web_QueryEcoProductMenu", parameters, commandType: CommandType.StoredProcedure);
             }
         }
     }

@@ -1,15 +1,12 @@
 namespace TelriDor.Web.BillPublicService.PassVch
 {
-    using TelriDor.Web.BillPublicService.ApiControllers.Dto.PassVch.Input;
-    using TelriDor.Web.BillPublicService.ApiControllers.Dto.PassVch;
     using DbConnection;
     using TelriDor.Web.Models;
-    using TelriDor.Web.BillPublicService.PassVch.Entity;
 
     /// <summary>
     /// 单据审核验证接口
     /// </summary>
-    public interface IBillIndexPassValidation
+    public interface IBillIndexPassValidation : Galbenia.Dependency.ITransientDependency
     {
         /// <summary>
         /// 是否为草稿

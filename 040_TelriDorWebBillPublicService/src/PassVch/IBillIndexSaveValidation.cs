@@ -1,14 +1,11 @@
 namespace TelriDor.Web.BillPublicService.PassVch
 {
-    using TelriDor.Web.BillPublicService.ApiControllers.Dto.PassVch.Input;
-    using TelriDor.Web.BillPublicService.ApiControllers.Dto.PassVch;
     using TelriDor.Web.Core.Billings;
-    using TelriDor.Web.BillPublicService.PassVch.Entity;
 
     /// <summary>
     /// 单据审核验证接口
     /// </summary>
-    public interface IBillIndexSaveValidation : IBillBaseServiceManager
+    public interface IBillIndexSaveValidation : IBillBaseServiceManager, Galbenia.Dependency.ITransientDependency
     {
         /// <summary>
         /// 检查做单日期，管理日期

@@ -31,6 +31,9 @@ namespace Enterprise.Tests.TelriDorWeb
     [Collection("ContentRoot")]
     public class ErpSessionTests
     {
+        // SQL Server can't run here: a rule read from the account database ends at the connection error
+        private const string AccountDb = "Server=127.0.0.1,1;Database=erp_3;User Id=sa;Password=x;Connect Timeout=1;TrustServerCertificate=true";
+
         private static DefaultHttpContext NewRequest()
         {
             var context = new DefaultHttpContext();
@@ -123,8 +126,7 @@ namespace Enterprise.Tests.TelriDorWeb
             IocManager.Instance.RegisterIfNot<IDbContextFactory, SqlDbContextFactory>();
             var check = (ILoginValidationBase)Activator.CreateInstance(validation);
 
-            // SQL Server can't run here: the rule's query ends at the connection error
-            Assert.ThrowsAny<SqlException>(() => check.Excute("Server=127.0.0.1,1;Database=erp_3;User Id=sa;Password=x;Connect Timeout=1;TrustServerCertificate=true", 6, "u", "00-11"));
+            Assert.ThrowsAny<SqlException>(() => check.Excute(AccountDb, 6, "u", "00-11"));
         }
     }
 }

@@ -44,7 +44,7 @@ namespace TelriDor.Web.BigScreen.Service
 
             using (var context = DbContextFactory.Create())
             {
-                result = context.QueryDataTable("Web_SearchSelfMadePlanSchedule", parm, mandType: CommandType.StoredProcedure);
+                result = context.QueryDataTable("Web_SearchSelfMadePlanSchedule", parm, commandType: CommandType.StoredProcedure);
 
             }
 
