@@ -12,11 +12,12 @@ namespace Galbenia.Web
     public static class GalbeniaWebInstallerExtension
     {
         /// <summary>
-        /// 注册框架本身的服务（插件模块管理器、客户端日志记录器）
+        /// 注册框架本身的服务（插件模块管理器、对象转换服务、客户端日志记录器）
         /// </summary>
         public static IIocManager InstallGalbeniaWeb(this IIocManager ioc)
         {
             ioc.RegisterIfNot<IPlugInModuleManager, PlugInModuleManager>(DependencyLifeStyle.Singleton);
+            ioc.RegisterIfNot<Galbenia.AutoMappers.ICreateMapper, Galbenia.AutoMappers.CreateMapper>(DependencyLifeStyle.Singleton);
             if (!ioc.IsRegistered<Galbenia.Web.Extensions.Logging.IClientSpeedLogger>())
             {
                 ioc.InstallGalbeniaWebExtensions();

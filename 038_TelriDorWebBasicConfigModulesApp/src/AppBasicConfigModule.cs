@@ -1,6 +1,5 @@
 using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.FrameWorks.Modules;
-using Galbenia.Data;
 
 namespace TelriDor.Web.BasicConfigModules.Application
 {

@@ -40,6 +40,12 @@ namespace TelriDor.Web.Logger.BasOperateLog
         /// 仓库改为允许负库存
         /// </summary>
         负库存修改 = 7,
+        // StockAppService's names: a saved warehouse logs its base data; the negative-stock switch logs the
+        // warehouses it allows (Start) or no longer allows (Stop) to go below zero
+        Add = 基础数据修改,
+        Edit = 基础数据修改,
+        Start = 负库存修改,
+        Stop = 8, // numbers not shown by the project
     }
     #endregion
 

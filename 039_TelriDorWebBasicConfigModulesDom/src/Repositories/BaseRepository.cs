@@ -1,5 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
+using TelriDor.Web.BasicConfigModules.Domain.Repositories.Btype;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using TelriDor.Web.Core.Billings;
 
 namespace TelriDor.Web.FrameWorks.Dtos
 {
@@ -8,7 +9,7 @@ namespace TelriDor.Web.FrameWorks.Dtos
     /// Base of the data a bill page submits; Errors holds what its validation found.
     /// </summary>
     [Serializable]
-    public abstract class BillEntityDto
+    public abstract class BillEntityDto : IBillEntityDto
     {
         public List<ValidationResult> Errors { get; set; } = new List<ValidationResult>();
 

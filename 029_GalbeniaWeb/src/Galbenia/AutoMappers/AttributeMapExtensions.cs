@@ -62,9 +62,9 @@ namespace Galbenia.AutoMappers
         }
 
         /// <summary>
-        /// 建立 source 到 destination 的映射，目标属性上的 MapFrom 指定其来源成员
+        /// 建立 source 到 destination 的映射，目标属性上的 MapFrom 指定其来源成员，源属性上的 MapTo 指定其目标成员（连同该属性类型上标注的映射）
         /// </summary>
-        internal static void CreateMap(IMapperConfigurationExpression configuration, Type source, Type destination, MemberList memberList = MemberList.None)
+        public static void CreateMap(IMapperConfigurationExpression configuration, Type source, Type destination, MemberList memberList = MemberList.None)
         {
             var map = configuration.CreateMap(source, destination, memberList);
             foreach (var member in destination.GetMembers(BindingFlags.Public | BindingFlags.Instance).Where(m => m is PropertyInfo || m is FieldInfo))
@@ -72,6 +72,14 @@ namespace Galbenia.AutoMappers
                 var mapFrom = member.GetCustomAttribute<MapFromAttribute>(true);
                 if (mapFrom != null && !string.IsNullOrEmpty(mapFrom.SourceMember))
                     map.ForMember(member.Name, option => option.MapFrom(mapFrom.SourceMember));
+            }
+            foreach (var property in source.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                var mapTo = property.GetCustomAttribute<MapToAttribute>(true);
+                if (mapTo == null || destination.GetMember(mapTo.DestinationMember, BindingFlags.Public | BindingFlags.Instance).Length == 0)
+                    continue;
+                map.ForMember(mapTo.DestinationMember, option => option.MapFrom(property.Name));
+                configuration.CreateAutoAttributeMaps(ElementType(property.PropertyType));
             }
         }
 

@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Domain.Entities.BasicConfig;
 using TelriDor.Web.BasicConfigModules.Application.Dto;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos.Validation;

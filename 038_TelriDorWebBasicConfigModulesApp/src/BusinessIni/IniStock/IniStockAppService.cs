@@ -1,10 +1,7 @@
 using System;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.BasicConfigModules.Domain;
-using TelriDor.Web.Core.CommonConstants;
 using TelriDor.Web.FrameWorks.Dtos;
-using TelriDor.Web.Core.ETO;
-using TelriDor.Web.Core.Logger;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using AutoMapper;
@@ -20,7 +17,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Billings.ValueHandlers.Validation;
 
 namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock
 {

@@ -11,14 +11,9 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using System.Data;
-using TelriDor.Web.FrameWorks.Control.ToolBar;
-using TelriDor.ObjectProcess;
 using Galbenia.Web.Ajax;
-using TelriDor.Entity;
 using TelriDor;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Logger;
-using Galbenia.Domain.Entity;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 

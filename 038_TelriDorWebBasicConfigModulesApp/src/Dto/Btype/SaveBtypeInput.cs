@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AutoMapper.Configuration.Conventions;
+using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Btype;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Galbenia.AutoMappers;
 using TelriDor.Web.BasicConfigModules.Application.Services.Combination.Dtos.Validation;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Combination;
-using TelriDor.Web.BasicConfigModules.Domain.Model.DetailGridOut;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 

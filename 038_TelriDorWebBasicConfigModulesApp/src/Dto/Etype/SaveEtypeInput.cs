@@ -2,7 +2,6 @@ using Galbenia.AutoMappers;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Etype.Validation;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Etype;
-using TelriDor.Web.BasicConfigModules.Domain.Options;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using System;

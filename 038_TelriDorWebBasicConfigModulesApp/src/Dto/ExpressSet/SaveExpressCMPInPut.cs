@@ -1,5 +1,4 @@
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common.Validation;
-using TelriDor.Web.BasicConfigModules.Domain.Repositories.Commodity;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;

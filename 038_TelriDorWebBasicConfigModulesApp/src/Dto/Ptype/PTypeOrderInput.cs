@@ -1,7 +1,6 @@
 using AutoMapper;
 using Galbenia.AutoMappers;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
-using TelriDor.Web.BasicConfigModules.Domain.Model.WorkHour;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Dto.Ptype

@@ -1,4 +1,3 @@
-using TelriDor.CommonDtos.DbModel.StructBaseInfo;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Stype.Validation;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;

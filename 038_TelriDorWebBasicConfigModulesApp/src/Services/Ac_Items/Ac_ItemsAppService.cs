@@ -6,6 +6,7 @@ using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
+using JalviTec.ORM;
 using TelriDor.Repository;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
@@ -13,7 +14,6 @@ using TelriDor.Web.BasicConfigModules.Domain.Model.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Services.Ac_Items;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using Galbenia.UnitOfWork;
 using LoggerExtension = TelriDor.LoggerExtension;
 using TelriDor.PushMessageSDK;
 

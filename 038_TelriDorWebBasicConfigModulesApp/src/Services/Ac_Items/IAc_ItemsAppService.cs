@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
-using TelriDor.Web.BasicConfigModules.Domain.Model.Project;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Services.Ac_Items
 {

@@ -1,10 +1,7 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Btype;
-using TelriDor.Web.CommonForBill;
-using TelriDor.Web.Core.Classes;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using JalviTec.ORM.Operates;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Services.Btype
 {

@@ -42,10 +42,6 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.Btype
         /// <param name="dto"></param>
         void BatchModify(BatchModifyDto dto);
 
-        /// <summary>
-        /// Takes no arguments, so what gets printed cannot be chosen by the caller.
-        /// </summary>
-        PrintDataOutput Print();
 
         CustomValueDto GetCustomValueDto(int id);
         /// <summary>

@@ -1,6 +1,5 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using TelriDor.Application.Services;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Cargo;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Cargo;

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using Castle.Core;
-using TelriDor.Application.Services;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Combination;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Combination;
 using TelriDor.Web.BasicConfigModules.Domain.Services.Combination;
@@ -10,7 +9,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-using TelriDor.Web.System.Interface;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Services.Combination

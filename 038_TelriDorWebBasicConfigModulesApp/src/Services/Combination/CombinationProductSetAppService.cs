@@ -1,7 +1,6 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Castle.Core;
-using TelriDor.Application.Services;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Combination;
 using TelriDor.Web.BasicConfigModules.Base.Combination.Dto;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Combination;
@@ -12,7 +11,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-using TelriDor.Web.System.Interface;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Services.Combination
 {

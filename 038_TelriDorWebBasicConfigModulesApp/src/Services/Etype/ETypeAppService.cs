@@ -10,7 +10,6 @@ using TelriDor.Web.BasicConfigModules.Domain.Services.Etype;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Helper;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.PushMessageSDK;
@@ -23,7 +22,6 @@ using TelriDor.Repository.Entitys.Bas;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using Galbenia.Web.Common;
-using Galbenia.Data;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Services.Etype
 {

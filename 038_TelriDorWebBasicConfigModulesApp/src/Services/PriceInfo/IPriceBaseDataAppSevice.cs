@@ -21,12 +21,5 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.PriceInfo
         /// <param name="input"></param>
         /// <returns></returns>
         BillResultOutput Save(PriceBillDto input);
-
-        /// <summary>
-        /// 通过
-        /// </summary>
-        /// <param name="input"></param>
-        /// <returns></returns>
-        BillResultOutput Pass(PriceBillDto input);
     }
 }

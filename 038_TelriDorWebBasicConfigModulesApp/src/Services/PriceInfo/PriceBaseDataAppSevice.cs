@@ -1,18 +1,16 @@
 using Castle.Core;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.EntityFrameworkCore.Serialization.Json.Newtonsoft.Internal;
 using Galbenia.Logging;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PriceInfo;
 using TelriDor.Web.BasicConfigModules.Domain.Model.PriceInfo;
 using TelriDor.Web.BasicConfigModules.Domain.Services.Etype;
-using TelriDor.Web.BasicConfigModules.Domain.Services.Order;
 using TelriDor.Web.BasicConfigModules.Domain.Services.PriceInfo;
 using TelriDor.Web.BasicConfigModules.Domain.Services.Ptype;
 using TelriDor.Web.BasicConfigModules.Domain.Services.Stype;
-using TelriDor.Web.BasicConfigModules.Domain.Services.Warehouse;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 

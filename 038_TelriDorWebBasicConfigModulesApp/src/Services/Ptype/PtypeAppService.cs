@@ -21,6 +21,7 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Services.Ptype

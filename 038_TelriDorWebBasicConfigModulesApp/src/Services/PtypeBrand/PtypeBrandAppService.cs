@@ -2,7 +2,6 @@ using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using Castle.Core;
-using TelriDor.Web.BasicConfigModules.Application.Dto.Category;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PtypeBrand;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;

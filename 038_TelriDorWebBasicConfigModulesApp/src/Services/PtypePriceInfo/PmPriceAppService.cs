@@ -1,6 +1,5 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Extension;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PtypePriceInfo;
 using TelriDor.Web.BasicConfigModules.Domain.Model.PtypePriceInfo;

@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcItem;
 using TelriDor.Web.BasicConfigModules.Application.Services.Common;
-using TelriDor.Web.BasicConfigModules.Domain.Shared.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using System.Collections.Generic;

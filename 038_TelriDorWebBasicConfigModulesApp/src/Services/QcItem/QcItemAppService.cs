@@ -1,15 +1,11 @@
 using Galbenia.AutoMappers;
-using Galbenia.Collections;
 using Galbenia.Dependency;
-using Galbenia.Timing;
 using Galbenia.Web.Script;
-using TelriDor.EventBus;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcItem;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Model.QcItem;
 using TelriDor.Web.BasicConfigModules.Domain.Services.QcItem;
-using TelriDor.Web.BasicConfigModules.Domain.Shared.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;

@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using TelriDor.ResultInfoExtension;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcOption;
 using TelriDor.Web.BasicConfigModules.Application.Services.Common;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;

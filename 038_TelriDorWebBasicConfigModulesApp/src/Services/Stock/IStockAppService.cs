@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Stock;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
-using TelriDor.Web.BasicConfigModules.Domain.Model.Project;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Services.Stock

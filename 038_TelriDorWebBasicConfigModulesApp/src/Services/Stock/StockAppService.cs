@@ -8,8 +8,6 @@ using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Logger.BasOperateLog;
-using Galbenia.Data;
-using Galbenia.DataAnnotations;
 using Galbenia.Web.Common;
 using System;
 using System.Collections.Generic;
@@ -23,6 +21,8 @@ using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.Repository.Entitys.Bas;
 using TelriDor.DbConnection;
+using JalviTec.ORM;
+using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Services.Stock;
 
@@ -65,7 +65,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.Stock
                     E = StockDomainService.UpdateStock(entity);
                     // The log is written only after the update returns, so a failed update throws
                     // before anything is logged.
-                    BasOperationLogHandler.RecordStockLog(entity, logType: BasOperateLogType.Edit);
+                    BasOperationLogHandler.RecordStockLog(entity, operatetype: BasOperateLogType.Edit);
                 }
                 else
                 {
@@ -73,7 +73,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.Stock
                     // For an add, E is taken as the new warehouse KID and copied onto the entity
                     // so the add log points to the new row.
                     entity.KID = E;
-                    BasOperationLogHandler.RecordStockLog(entity, logType: BasOperateLogType.Add);
+                    BasOperationLogHandler.RecordStockLog(entity, operatetype: BasOperateLogType.Add);
                 }
                 return SaveStockOutput.Result(E, dto.Id <= 0 ? "仓库新增成功！" : "仓库修改成功！", "");
             }
@@ -242,7 +242,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.Stock
             // Index values change state without a log entry.
             if(dto.Index == 0 || dto.Index == 1)
             {
-                BasOperationLogHandler.RecordStockLog(entity, logType: entity.IsStart?BasOperateLogType.Start: BasOperateLogType.Stop);
+                BasOperationLogHandler.RecordStockLog(entity, operatetype: entity.IsStart?BasOperateLogType.Start: BasOperateLogType.Stop);
             }
             return result;
             }

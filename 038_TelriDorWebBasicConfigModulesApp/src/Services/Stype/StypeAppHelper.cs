@@ -6,8 +6,6 @@ using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using Galbenia.Data;
-using Galbenia.DataAnnotations;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.DbConnection;
 using TelriDor.Repository;

@@ -1,5 +1,4 @@
 using System;
-using TelriDor.Web.BasicConfigModules.Domain.Model.BtypeTag;
 using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.BasicConfigModules.Domain.BaseModel;
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.Cargo

@@ -29,5 +29,10 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Model.Combination
         /// 用量
         /// </summary>
         public decimal Qty { get; set; }
+        // the columns the save writes (CombinationProductSetDomainService), as the detail dto carries them
+        public int UID { get; set; }
+        public decimal Total { get; set; }
+        public string Remark { get; set; }
+        public int ItemID { get; set; }
     }
 }

@@ -1,7 +1,6 @@
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.Ptype {
 using Galbenia.Web.ORM;
     using Galbenia.Web.Ajax;
-    using Galbenia.Web.ModelExtenders;
     
     /// <summary>
     /// Unit conversion row from Bas_PType_Price; LowerCaseKey ties the class to the lower-case

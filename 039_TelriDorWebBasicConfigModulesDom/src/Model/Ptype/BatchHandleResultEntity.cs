@@ -1,10 +1,8 @@
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.Ptype {
-    using System.Web.Script.Serialization;
     using System.ComponentModel.DataAnnotations;
 
     using Galbenia.Web.ORM;
     using Galbenia.Web.Ajax;
-    using Galbenia.Web.ModelExtenders;
 
     /// <summary>
     /// Result counts of a batch operation; Total - Failed gives the number that succeeded.

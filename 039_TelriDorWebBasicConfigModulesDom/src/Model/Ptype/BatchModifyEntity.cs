@@ -1,10 +1,7 @@
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.Ptype {
     using System;
-    using System.Web.Script.Serialization;
     using System.ComponentModel.DataAnnotations;
     using Galbenia.Web.Ajax;
-    using TelriDor.Web.Cloud.ModelExts;
-    using Galbenia.Web.ModelExtenders;
     using System.Collections.Generic;
 
     /// <summary>

@@ -1,9 +1,6 @@
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.Ptype {
-    using System.Web.Script.Serialization;
     using System.ComponentModel.DataAnnotations;
     using Galbenia.Web.Ajax;
-    using TelriDor.Web.Cloud.ModelExts;
-    using Galbenia.Web.ModelExtenders;
 
     /// <summary>
     /// One unit of a product with its conversion and price set, as used when editing a product.

@@ -2,7 +2,6 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Model.PtypeCategory
 {
     using Galbenia.Web.ORM;
     using Galbenia.Web.Ajax;
-    using Galbenia.Web.ModelExtenders;
 
     /// <summary>
     /// Input for a product-category edit; OpType is passed as a string.

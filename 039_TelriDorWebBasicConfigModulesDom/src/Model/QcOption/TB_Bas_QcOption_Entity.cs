@@ -1,4 +1,3 @@
-    using System.Web.Script.Serialization;
     using System.ComponentModel.DataAnnotations;
 
     using JalviTec.ORM;

@@ -1,9 +1,7 @@
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.Stock {
     using System;
-    using System.Web.Script.Serialization;
     using System.ComponentModel.DataAnnotations;
     using Galbenia.Web.Ajax;
-    using Galbenia.Web.ModelExtenders;
 
     /// <summary>
     /// One warehouse row in the negative-stock settings list.

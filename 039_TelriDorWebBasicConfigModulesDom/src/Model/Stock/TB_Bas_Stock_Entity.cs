@@ -1,9 +1,7 @@
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.Stock {
-    using System.Web.Script.Serialization;
     using System.ComponentModel.DataAnnotations;
 
     using Galbenia.Web.Ajax;
-    using Galbenia.Web.ModelExtenders;
     using BaseModel;
     using Model.Common;
     

@@ -1,5 +1,4 @@
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.StypePriceInfo {
-    using System.Web.Script.Serialization;
     using System.ComponentModel.DataAnnotations;
 
     using JalviTec.ORM;

@@ -1,11 +1,8 @@
 namespace TelriDor.Web.BasicConfigModules.Domain.Model.StypePriceInfo {
-    using System.Web.Script.Serialization;
     using System.ComponentModel.DataAnnotations;
 
     using Galbenia.Web.ORM;
     using Galbenia.Web.Ajax;
-    using Galbenia.Web.ModelExtenders;
-    using TelriDor.Web.Cloud.ModelExts;
 
     /// <summary>
     /// One unit row listed for price editing; IsDefaultUnit is an int flag, not a bool.

@@ -4,7 +4,6 @@ using TelriDor.Web.BasicConfigModules.Domain.Model.Area;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using System.Data;
 using System.Linq;
-using JalviTec.ORM;
 using System;
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Area

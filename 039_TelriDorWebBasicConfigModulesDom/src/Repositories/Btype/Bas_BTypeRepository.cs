@@ -1,9 +1,7 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Domain.Datasets;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Btype;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
-using TelriDor.Web.Core.Extensions;
 using System;
 using System.Linq;
 using System.Web;

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Domain.Datasets;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Btype;
 

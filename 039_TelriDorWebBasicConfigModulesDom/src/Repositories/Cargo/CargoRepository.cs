@@ -1,10 +1,7 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Domain.Datasets;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Cargo;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
-using TelriDor.Web.BasicConfigModules.Domain.Model.CrossBtype;
-using TelriDor.Web.Core.Extensions;
 using System;
 using System.Linq;
 using System.Web;

@@ -6,7 +6,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Department;
-using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Department
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.Model.PriceInfo;
 using Dapper;
-using TelriDor.Web.Config.Domain.Interface;
 using TelriDor.Web.FrameWorks;
 using System.Data;
 using TelriDor.Web.Config;

@@ -8,7 +8,6 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using TelriDor;
-using TelriDor.Utility;
 
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -10,7 +11,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
-using JalviTec.ORM;
 using TelriDor;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
@@ -358,7 +358,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
             parameter.Add("@Reviser", entity.Reviser);
             parameter.Add("@ip", GetIP());
 
-            _dbContext.Execute("Gp_UpdateP", parameter, _dbContext.Transaction, cmdType: CommandType.StoredProcedure);
+            _dbContext.Execute("Gp_UpdateP", parameter, _dbContext.Transaction, commandType: CommandType.StoredProcedure);
         }
 
         /// <summary>
@@ -379,7 +379,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
                 // Tells the procedure whether the product has a single unit (1) or several (0).
                 parameters.Add("@One", (dto.Units.Count == 1 ? 1 : 0));
 
-                _dbContext.Execute("Web_UnitIdIsExists", parameters, _dbContext.Transaction, cmdType: CommandType.StoredProcedure);
+                _dbContext.Execute("Web_UnitIdIsExists", parameters, _dbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch
             {
@@ -1125,7 +1125,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
                                                             UpdateEid
                                                         )
                                                   select @PID,@UID,@OldUid,fullname,@UpdateDate,@UpdateEid from Bas_PType_Unit where UId=@OldUid",
-                                parms, _dbContext.Transaction, cmdType: CommandType.Text);
+                                parms, _dbContext.Transaction, commandType: CommandType.Text);
             SqlDbParameters sqlparams = new SqlDbParameters();
             sqlparams.Add("@PID", dto.Id);
             sqlparams.Add("@OldUID", olduid);
@@ -1224,7 +1224,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
                                                             UpdateEid
                                                         )
                                                   select @PID,@UID,@OldUid,'',@UpdateDate,@UpdateEid ",
-                                parms, _dbContext.Transaction, cmdType: CommandType.Text);
+                                parms, _dbContext.Transaction, commandType: CommandType.Text);
         }
 
         public void SaveUnitTranslateRates(TB_Bas_Ptype dto)
@@ -1265,7 +1265,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
                                                             UpdateEid
                                                         )
                                                   VALUES (@PID,@UnitId,@UnitRateFirst,@UnitRateSecond,@UpdateDate,@UpdateEid) ",
-                                       parms, _dbContext.Transaction, cmdType: CommandType.Text);
+                                       parms, _dbContext.Transaction, commandType: CommandType.Text);
                 }
             }
         }
@@ -1275,7 +1275,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
             SqlDbParameters parm = new SqlDbParameters();
             parm.Add("@strPTypeId", id);
             parm.Add("@intIfUsed", 0, DbType.Int32, ParameterDirection.Output);
-            _dbContext.Execute("Gp_IsUsedProduct", parm, _dbContext.Transaction, cmdType: CommandType.StoredProcedure);
+            _dbContext.Execute("Gp_IsUsedProduct", parm, _dbContext.Transaction, commandType: CommandType.StoredProcedure);
             // Any output other than exactly 1 counts as not used; the unitid argument plays no
             // part in the check.
             if (parm.Get<int>("@intIfUsed") != 1)
@@ -1309,7 +1309,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
             parms.Add("@OperatorID", SessionManager.EID);
             parms.Add("@allcount", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
             parms.Add("@resultcount", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
-            _dbContext.Execute("GP_BatchSetGoodsNumBer", parms, _dbContext.Transaction, cmdType: CommandType.StoredProcedure);
+            _dbContext.Execute("GP_BatchSetGoodsNumBer", parms, _dbContext.Transaction, commandType: CommandType.StoredProcedure);
             resultDic.Add("allcount", parms.Get<int>("@allcount"));
             resultDic.Add("resultcount", parms.Get<int>("@resultcount"));
             return resultDic;
@@ -1325,7 +1325,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
             parms.Add("@resultcount", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
             try
             {
-                _dbContext.Execute("GP_BatchSetEntryCode", parms, _dbContext.Transaction, cmdType: CommandType.StoredProcedure);
+                _dbContext.Execute("GP_BatchSetEntryCode", parms, _dbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -1345,7 +1345,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
             parms.Add("@OperatorID", SessionManager.EID);
             parms.Add("@allcount", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
             parms.Add("@resultcount", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
-            _dbContext.Execute("GP_BatchSetSetSerial", parms, _dbContext.Transaction, cmdType: CommandType.StoredProcedure);
+            _dbContext.Execute("GP_BatchSetSetSerial", parms, _dbContext.Transaction, commandType: CommandType.StoredProcedure);
             resultDic.Add("allcount", parms.Get<int>("@allcount"));
             resultDic.Add("resultcount", parms.Get<int>("@resultcount"));
             return resultDic;
@@ -1494,7 +1494,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
             parms.Add("@Units", dt);
             try
             {
-                _dbContext.Execute("GP_PtypeBatchRevise", parms, _dbContext.Transaction, cmdType: CommandType.StoredProcedure);
+                _dbContext.Execute("GP_PtypeBatchRevise", parms, _dbContext.Transaction, commandType: CommandType.StoredProcedure);
                 // Cached master settings are invalidated only after the procedure succeeds; on
                 // failure the cache is left as it was.
                 MasterConfigSettings.InvalidateCache();

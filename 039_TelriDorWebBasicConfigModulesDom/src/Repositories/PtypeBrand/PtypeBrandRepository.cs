@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Utility;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.Model.PtypePriceInfo;
-using TelriDor.Web.Core.Common;
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PtypePriceInfo
 {

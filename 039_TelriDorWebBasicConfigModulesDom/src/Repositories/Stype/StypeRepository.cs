@@ -39,7 +39,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Stype
         /// 查询所有的对象集合
         /// </summary>
         /// <returns></returns>
-        public override IQueryable<TB_Bas_Stype_Entity> GetAll()
+        public override System.Linq.IQueryable<TB_Bas_Stype_Entity> GetAll()
         {
             // SID is aliased to Id so that Dapper's name mapping fills the entity's Id. Every
             // column alias must match a property name, or that property stays at its default.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Domain.IRepositories.StypePriceInfo;
 using TelriDor.Web.BasicConfigModules.Domain.Model.StypePriceInfo;
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.StypePriceInfo

@@ -1,15 +1,14 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
-using TelriDor.Web.BasicConfigModules.Domain.IServices.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
-using TelriDor.Web.BasicConfigModules.Domain.Repositories.Ac_Items;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Services.Ac_Items

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
-using TelriDor.Web.BasicConfigModules.Domain.IServices.Area;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Area;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories.Area;

@@ -7,7 +7,6 @@ using TelriDor.Web.BasicConfigModules.Domain.Model.Btype;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using System.Data;
-using Galbenia.Web.Script.Helpers;
 using TelriDor.Web.Config.BaseInfoCache;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.ValueHandlers;
@@ -45,7 +44,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.Btype
             try
             {
                 TB_Bas_BType_Entity btype = entity.Btype;
-                TB_Bas_Btype_Picture_Entity btypePictureEntity = entity.Bas_Btype_Picture;
+                TB_Bas_BType_Picture_Entity btypePictureEntity = entity.Bas_Btype_Picture;
                 // Reserves the parent in the type-ID generation queue under this instance's hash
                 // code; the finally block always removes the same key, including when validation
                 // throws early.
@@ -217,7 +216,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.Btype
         {
             try
             {
-                TB_Bas_Btype_Picture_Entity btypePictureEntity = entity.Bas_Btype_Picture;
+                TB_Bas_BType_Picture_Entity btypePictureEntity = entity.Bas_Btype_Picture;
                 TB_Bas_BType_Entity btype = entity.Btype;
 
                 var linkManList = entity.Contacts;
@@ -726,7 +725,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.Btype
                 {
                     // The error is logged and then rethrown as-is, so the caller still sees the
                     // exception.
-                    Logger.Log(LogLevel.ERROR, e.Message, e);
+                    Logger.Log(LogLevel.Error, e.Message, e);
                     throw;
                 }
 

@@ -1,11 +1,8 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using TelriDor.Dapper;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
-using TelriDor.Web.BasicConfigModules.Domain.IServices;
-using TelriDor.Web.BasicConfigModules.Domain.Localization;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Cargo;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories.Cargo;
@@ -13,8 +10,7 @@ using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using JalviTec.Lq;
-using JalviTec.ORM.Data.Orm;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Services.Cargo
 {

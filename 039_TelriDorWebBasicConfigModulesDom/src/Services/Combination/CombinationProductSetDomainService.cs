@@ -4,15 +4,11 @@ using System.Collections.Generic;
 using System.Data;
 
 using Galbenia.Dependency;
-using JalviTec.ORM.BussinessLogic;
-using JalviTec.ORM.Data.Orm;
 using TelriDor.DbConnection;
-using TelriDor.Dapper;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Combination;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
-using TelriDor.Web.BasicConfigModules.Domain.IServices;
 using TelriDor.Web.BasicConfigModules.Base.Combination.Dto;
 using TelriDor.Web.FrameWorks;
 
@@ -69,7 +65,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.Combination
                     dbContext.Commit();
 
                     //操作成功返回
-                    return new BillHandleResult { BillNumberid =(long) CombinationProductInputEntity.CombinPID, Type = MsgType.Success, Message = "组合品设置成功！" };
+                    return new BillHandleResult { BillNumberid =(long) CombinationProductInputEntity.CombinPID, Type = MsgType.WithOk, Message = "组合品设置成功！" };
                 }
                 catch (Exception ex)
                 {

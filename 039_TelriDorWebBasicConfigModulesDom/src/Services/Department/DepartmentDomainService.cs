@@ -5,14 +5,12 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Department;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories.Department;
-using TelriDor.Web.BasicConfigModules.Domain.Services.Common;
 using TelriDor.Web.Config.BaseInfoCache.Btype;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TelriDor.Web.BasicConfigModules.Domain.Repositories.BillCommon;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Services.Department

@@ -106,7 +106,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.PriceInfo
             }
             return new BillHandleResult
             {
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = entity.Flag == 1 ? "审核成功！" : "保存成功！",
                 ID = BillId,
             };
@@ -136,7 +136,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.PriceInfo
             }
             return new BillHandleResult
             {
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = "保存成功！",
                 ID = BillId,
 

@@ -2,7 +2,6 @@ using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.Model.PriceInfo;
-using TelriDor.Web.BasicConfigModules.Domain.Repositories.BillCommon;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo;
 using TelriDor.Web.BasicConfigModules.Domain.Services.PriceInfo;
 using TelriDor.Web.Core.Billings;
@@ -100,7 +99,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.PriceInfo
             // instead of saved.
             return new BillHandleResult()
             {
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = entity.Flag == 1 ? "审核成功！" : "保存成功！"
             };
         }

@@ -69,11 +69,5 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.PriceInfo
         /// row count.
         /// </summary>
         BillHandleResult Save(PriceBillEntity input);
-
-        /// <summary>
-        /// Pass takes the whole bill entity, not just an id, so the state being passed comes from
-        /// the caller.
-        /// </summary>
-        BillHandleResult Pass(PriceBillEntity input);
     }
 }

@@ -3,7 +3,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
-using TelriDor.Web.Config.BaseInfo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +10,7 @@ using System.Threading.Tasks;
 using JalviTec.ORM;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
 using TelriDor.Web.Config.BaseInfoCache;
 using System.Web;
@@ -177,7 +177,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.Ptype
                     IDbContext.Commit();
                     // The cache refresh happens after Commit. An exception from the refresh itself
                     // still reaches the catch, which calls Rollback on a committed transaction.
-                    BaseifnoCacheUtils.CacheRefreshAPI(CacheType.Bas_PType, CacheMethod.Update, entity.Id);
+                    BaseifnoCacheUtils.CacheRefreshAPI(CacheType.bas_ptype, CacheMethod.InformedRefreshOneCacheHandle, entity.Id);
                 }
                 catch (Exception ex)
                 {

@@ -14,12 +14,5 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.PtypeCategory
         /// </summary>
         /// <param name="entity">商品类别实体</param>
         void DoSave(PtypeCategoryEntity entity);
-
-        /// <summary>
-        /// 删除商品类别
-        /// </summary>
-        /// <param name="entity">商品类别实体</param>
-        /// <returns>是否删除成功</returns>
-        bool DoDelete(PtypeCategoryEntity entity);
     }
 }

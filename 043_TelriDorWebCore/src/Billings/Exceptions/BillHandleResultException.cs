@@ -105,9 +105,9 @@ namespace TelriDor.Web.Core.Billings.Exceptions
         /// Lets callers check and throw in one line. A false condition returns without building
         /// anything.
         /// </summary>
-        public static void ThrowError(bool condition, string message)
+        public static void ThrowError(bool isThrowError, string message)
         {
-            if (condition)
+            if (isThrowError)
                 ThrowError(message);
         }
 

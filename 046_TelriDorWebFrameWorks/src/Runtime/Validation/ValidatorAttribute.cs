@@ -1,6 +1,6 @@
 using System;
 
-namespace TelriDor.Web.FrameWorks.Runtime.Validation
+namespace TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions
 {
     /// <summary>
     /// 指定对象(参数类型)的校验器, 可多个

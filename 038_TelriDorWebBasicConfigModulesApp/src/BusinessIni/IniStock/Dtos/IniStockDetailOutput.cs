@@ -1,8 +1,6 @@
 using TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain;
-using TelriDor.Web.Core.ETO;
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Billings.Order;
 
 namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos
 {

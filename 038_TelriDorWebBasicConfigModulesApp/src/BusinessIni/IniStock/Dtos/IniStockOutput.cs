@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain;
-using TelriDor.Web.Core.ETO;
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Billings.Order;
 
 namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos
 {

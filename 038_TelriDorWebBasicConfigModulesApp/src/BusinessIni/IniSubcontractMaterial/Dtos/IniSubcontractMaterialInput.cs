@@ -1,7 +1,6 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniSubcontractMaterial.Domain;
-using TelriDor.Web.Core.Business.BillCodes.Application.Dtos;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using System;

@@ -1,10 +1,7 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Ajax.Models;
 using TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniSubcontractMaterial.Domain;
-using TelriDor.Web.Core.Business.Dtos;
-using TelriDor.Web.Core.Business.Services.SmartBill.Dtos;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using System;

@@ -1,11 +1,9 @@
-using TelriDor.Common.Core.UnifiedResult;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Area;
 using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Area;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories;
-using TelriDor.Web.BasicConfigModules.Domain.Repositories.Ac_Items;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain;
-using TelriDor.Web.BasicConfigModules.Domain.IRepositories.Area;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Area;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories.Area;

@@ -3,7 +3,6 @@ using TelriDor.Web.Config.ControlsEx;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.common;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Galbenia.Data.Entity;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.FrameWorks.Dto;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;

@@ -7,7 +7,6 @@ namespace TelriDor.Web.BasicConfigModules.Application.Dto.Ptype.Validation
     using TelriDor;
     using TelriDor.DbConnection;
     using TelriDor.Web.BasicConfigModules.Domain;
-    using TelriDor.Web.BasicConfigModules.Domain.BasicDatas;
     using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
     using TelriDor.Web.BasicConfigModules.Domain.Repositories;
     using TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype;

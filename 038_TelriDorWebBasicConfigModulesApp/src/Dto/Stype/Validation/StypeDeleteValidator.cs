@@ -1,15 +1,13 @@
 using TelriDor.Repository;
-using TelriDor.StructBaseInfo.DbModel.StructprojectEntity;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.CommonDtos.DbModel.StructBaseInfo;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.BasicConfigModules.Domain.IRepositories;
+using TelriDor.Web.BasicConfigModules.Domain.Repositories;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Stype;
-using TelriDor.Web.BasicConfigModules.Domain.Repositories.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories.Stype;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using JalviTec.ORM;

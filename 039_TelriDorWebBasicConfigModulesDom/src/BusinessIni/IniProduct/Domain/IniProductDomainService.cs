@@ -115,7 +115,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniProduct.Domain
 
                 return new BillHandleResult
                 {
-                    Type = MsgType.info,
+                    Type = MsgType.WithOk,
                     Message = "保存成功！"
                 };
             }

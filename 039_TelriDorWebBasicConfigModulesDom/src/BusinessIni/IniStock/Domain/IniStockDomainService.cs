@@ -101,7 +101,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                 }
                 return new BillHandleResult
                 {
-                    Type = MsgType.Info,
+                    Type = MsgType.WithOk,
                     Message = "保存成功！"
                 };
             }

@@ -1,4 +1,3 @@
-using TelriDor.Web.Data;
 using TelriDor.Web.FrameWorks;
 using System.Collections.Generic;
 

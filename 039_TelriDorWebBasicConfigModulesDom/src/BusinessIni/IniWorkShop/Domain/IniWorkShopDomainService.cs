@@ -103,7 +103,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniWorkShop.Domain
 
             return new BillHandleResult
             {
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = "保存成功！"
             };
         }

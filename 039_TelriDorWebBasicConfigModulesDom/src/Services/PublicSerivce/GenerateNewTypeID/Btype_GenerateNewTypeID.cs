@@ -2,13 +2,11 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Fx.Exceptions;
 using JalviTec.ORM;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.BasicConfigModules.Domain.PublicSerivce;
 
 namespace TelriDor.Web.BasicConfigModules.Domain.Services.PublicSerivce.GenerateNewTypeID
 {

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 using Castle.DynamicProxy;
 using Galbenia.Dependency;
+using TelriDor.Web.FrameWorks.Dtos;
+using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 
 namespace TelriDor.Web.FrameWorks.Runtime.Validation.Method
@@ -31,13 +33,21 @@ namespace TelriDor.Web.FrameWorks.Runtime.Validation.Method
             }
             if (!HasAttribute<IgnoreValidationAttribute>(invocation))
             {
-                var objects = ValidateParameters(method.GetParameters(), invocation.Arguments);
+                // a bill dto takes its errors into Errors, for the method to read IsValid; other data throws
+                var objects = ValidateParameters(method.GetParameters(), invocation.Arguments)
+                    .Where(o => !(o.Target is BillEntityDto dto && AddErrors(dto, o.Errors))).ToList();
                 if (objects.Count > 0)
                 {
                     throw new ValidationException(objects);
                 }
             }
             invocation.Proceed();
+        }
+
+        private static bool AddErrors(BillEntityDto dto, List<ValidationResult> errors)
+        {
+            (dto.Errors ??= new List<ValidationResult>()).AddRange(errors);
+            return true;
         }
 
         private static bool HasAttribute<T>(IInvocation invocation) where T : Attribute
@@ -69,11 +79,11 @@ namespace TelriDor.Web.FrameWorks.Runtime.Validation.Method
             for (var i = 0; i < parameters.Length && i < arguments.Length; i++)
             {
                 var parameter = parameters[i];
-                if (parameter.IsDefined(typeof(IgnoreValidationAttribute), true))
+                var argument = arguments[i];
+                if (parameter.IsDefined(typeof(IgnoreValidationAttribute), true) || (argument != null && argument.GetType().IsDefined(typeof(IgnoreValidationAttribute), true)))
                 {
                     continue;
                 }
-                var argument = arguments[i];
                 var errors = new List<ValidationResult>();
                 var parameterAttributes = parameter.GetCustomAttributes<ValidationAttribute>(true).ToList();
                 if (parameterAttributes.Count > 0)

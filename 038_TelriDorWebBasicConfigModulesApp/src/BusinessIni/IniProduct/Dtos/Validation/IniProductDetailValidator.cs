@@ -2,6 +2,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Config;
+using TelriDor.Web.Models;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
@@ -42,11 +43,11 @@ namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniProduct.Dto
             var costing = value.Costing; //核算方式
             bool useProduceDate = UserConfigSetting.IfUseProduceDate;  //是否使用生产日期
             bool IfUseValidDate = UserConfigSetting.IfUseValidDate;  //是否使用效期至
-            int numRound = DigitConfigSetting.GetRountDigit(DigitType.Num);
+            int numRound = DigitConfigSetting.GetRountDigit(DigitType.Qty);
 
             // Validation happens only for total weighted average, moving average and JIT; any
             // other costing value returns null with no checks.
-            if (costing == (int)CostingType.TotalWeightAverage || costing == (int)CostingType.AMA) //核算方式为总加权或移动平均法确认金额
+            if (costing == (int)CostType.WeightedAVE || costing == (int)CostType.AVE) //核算方式为总加权或移动平均法确认金额
             {
                 #region 固定仓
 
@@ -206,7 +207,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniProduct.Dto
             }
             // Under JIT the header fields are not checked; every row needs its own quantity and
             // price, and rows match as duplicates only when the unit price is also the same.
-            if (costing == (int)CostingType.JIT)
+            if (costing == (int)CostType.Specified)
             {
                 foreach (var data in value.PublicEntity)
                 {

@@ -2,7 +2,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.FrameWorks.Runtime.Extensions;
 
 namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniProduct.Dtos.Validation
 {

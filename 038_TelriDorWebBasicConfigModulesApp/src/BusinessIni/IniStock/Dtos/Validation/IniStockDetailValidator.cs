@@ -54,7 +54,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos.
             bool validdateFlag = UserConfigSetting.IfUseValidDate;
             // The number of decimal places configured for quantities; only the two-grid total
             // comparison uses it.
-            int digit = DigitConfigSetting.GetRountDigit(DigitType.Num);
+            int digit = DigitConfigSetting.GetRountDigit(DigitType.Qty);
 
             // Costing styles 0 (automatic) and 2 (by detail) share one path; style 1 and style 3
             // have their own blocks below. Any other value skips all checks.

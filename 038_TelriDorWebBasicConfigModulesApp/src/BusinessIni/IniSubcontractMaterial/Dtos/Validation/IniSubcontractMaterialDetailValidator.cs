@@ -2,7 +2,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Runtime.AppServices;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -44,7 +43,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniSubcontract
             int Costing = value.Costing;
             bool userProductDate = UserConfigSetting.IfUseProduceDate;
             bool userVaildDate = UserConfigSetting.IfUseValidDate;
-            DigitConfigSetting.GetRountDigit(DigitType.QtyDigit);
+            DigitConfigSetting.GetRountDigit(DigitType.Qty);
             if (Costing == 2 || Costing == 0)
             {
                 bool testIsUserNegativeStock = AllowNegativeStock(value.BID ?? 0);

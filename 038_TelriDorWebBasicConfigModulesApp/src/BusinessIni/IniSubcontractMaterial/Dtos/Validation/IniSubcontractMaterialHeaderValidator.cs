@@ -4,12 +4,10 @@ using Galbenia;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Order;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Core;
-using TelriDor.Repository.Dto;
 
 namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniSubcontractMaterial.Dtos.Validation
 {

@@ -3,28 +3,11 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
-using Galbenia.Web.Mvc;
-using Galbenia.Web.Mvc.Extensions;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniWorkShop.Dtos;
-using TelriDor.Web.Core.Extension;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Core.Common.Double;
-using TelriDor.Web.Core.GoodsGroup;
-using TelriDor.Web.Core.Common.Proxy;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Query;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Helpers;
-using Galbenia.Web.Mvc.Builders.Html;
 using Castle.Core.Internal;
-using TelriDor.Web.Resources;
-using Galbenia.Mvc.Base;
-using Galbenia.Web.Mvc.Builders;
-using TelriDor.Web.BasicConfigModules.Application.Bas.PartnersSearch.Dtos;
-using TelriDor.Web.BasicConfigModules.Domain.Entities.Bas;
-using Galbenia.Tasks;
-using Galbenia.Utility;
-using TelriDor.Web.FrameWorks.Resources;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniWorkShop.Dtos.Validation
@@ -74,7 +57,9 @@ namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniWorkShop.Dt
             // each entry is checked under its own method.
             int iCosting = item.Costing;
             //获取费用小数位
-            var amountPoints = DigitConfigSetting.GetRountDigit(DigitType.UnitCost);
+            var amountPoints = DigitConfigSetting.GetRountDigit(DigitType.Price);
+            var produceDate = UserConfigSetting.IfUseProduceDate;
+            var validDate = UserConfigSetting.IfUseValidDate;
             //1.3成本价核算:1先进先出 2全月平均 3标准成本
             if ((iCosting == 2) || (iCosting == 0))
             {
@@ -83,8 +68,6 @@ namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniWorkShop.Dt
                 // run on every call whether or not any rows are present.
                 bool allowNegativeStock = AllowNegativeStock(item.WID ?? 0);
                 var floatNum = GoodsNumProduct(item.PID ?? 0);
-                var produceDate = UserConfigSetting.IfUseProduceDate;
-                var validDate = UserConfigSetting.IfUseValidDate;
                 //1.3.1列表1有明细行，或录入的数量、单价、金额不为0的情况
                 if (item.PublicEntity.Count > 0 || (item.Qty != null && item.Qty != 0 || (item.CostPrice != null && item.CostPrice != -1 && item.CostTotal != 0))
                     || (item.CostTotal != null && item.CostTotal != 0))

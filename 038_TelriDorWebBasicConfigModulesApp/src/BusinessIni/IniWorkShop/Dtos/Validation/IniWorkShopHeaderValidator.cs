@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.Resources;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Config;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniWorkShop.Dtos;

@@ -1,7 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Combination;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.System.Interface;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;

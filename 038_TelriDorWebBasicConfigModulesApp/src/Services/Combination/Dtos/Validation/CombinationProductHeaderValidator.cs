@@ -1,9 +1,6 @@
 using TelriDor.DbConnection;
-using TelriDor.Repository.Entitys.Cbh;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Combination;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.System.ClassExtension;
-using TelriDor.Web.System.Interface;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using JalviTec.ORM;
