@@ -21,8 +21,14 @@ namespace Enterprise.Tests.TelriDor
             }
             if (!ioc.IsRegistered<ICacheDefineManager>())
             {
-                ioc.IocContainer.Register(Component.For<ICacheDefineManager>().Instance(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<ICacheDefineManager>()));
+                ioc.IocContainer.Register(Component.For<ICacheDefineManager>().Instance(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<ICacheDefineManager>(new NothingCached())));
             }
+        }
+
+        // every cache read answers nothing, so each setting reads as unset
+        private class NothingCached : IInterceptor
+        {
+            public void Intercept(IInvocation invocation) { }
         }
 
         private static GridRowDataEntity Line(BillType billType)
