@@ -1,5 +1,5 @@
-using TelriDor.Common.AppSettings;
-using TelriDor.Common.Encrypt;
+using GartaDor.SDK.Util;
+using TelriDor;
 using TelriDor.Common.Encrypt.AES;
 
 using System;
@@ -60,7 +60,7 @@ namespace GartaDor.SDK
             paras.Add("encrytype", query.EncryType);
             paras.Add("format", query.Format);
             paras.Add("signtype", query.SignType);
-            var sign = SignUtils.RSASignCharSet(paras, Constant.HbAppPrivateKey, "", "utf-8", "RSA2");
+            var sign = Signature.RSASignCharSet(Signature.GetSignContent(paras), Constant.HbAppPrivateKey, "utf-8", false, "RSA2");
             return sign;
         }
     }

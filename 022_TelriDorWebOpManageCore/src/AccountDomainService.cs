@@ -1,5 +1,5 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.OpManage.Core.Entitys;
+using JalviTec.DogClient.Entitys;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

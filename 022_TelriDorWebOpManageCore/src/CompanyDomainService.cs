@@ -1,8 +1,7 @@
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.SDK.Entitys;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.OpManage.Core.Entitys;
+using JalviTec.DogClient.Entitys;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.OpManage.Core

@@ -17,6 +17,15 @@ namespace TelriDor.DbConnection
         }
     
         /// <summary>
+        /// Adds a parameter and hands the parameters back, so adds can be chained
+        /// </summary>
+        public new SqlDbParameters Add(string name, object value)
+        {
+            base.Add(name, value);
+            return this;
+        }
+
+        /// <summary>
         /// 传给 Dapper 的参数对象
         /// </summary>
         public object GetParameters()

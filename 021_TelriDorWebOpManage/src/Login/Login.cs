@@ -1,18 +1,13 @@
-using Galbenia.Utils.Collections.ListExtension;
 using TelriDor.Web.Core.Pages;
 
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Att;
 using System;
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
 using TelriDor.Web.OpManage.Login.Dto;
 using TelriDor.Web.OpManage.Login.Service;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
+using JalviTec.Standard.Encrypt.md5;
 using Galbenia.Web.Script;
-using Galbenia.Web.Config;
-using TelriDor.Web.FrameWorks.Utils;
 
 namespace TelriDor.Web.OpManage.Login
 {

@@ -1,13 +1,9 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Att;
-using Galbenia.Web.FrameWorks.Att;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using GraspUIPlugIn;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto.Validation;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Service;
-using Galbenia.Web.FrameWorks.Acturls;
 
 namespace TelriDor.Web.OpManage.ModflyOperatorPassword
 {

@@ -4,15 +4,13 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using TelriDor.DbConnection;
-using TelriDor.Versions.Tools;
-using TelriDor.Versions.Models;
 using TelriDor.Web.Core;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
+using JalviTec.Standard.Encrypt.md5;
 using Newtonsoft.Json;
 using TelriDor.Web.OpManage.Core.Dtos;
 using TelriDor.Web.Models.MasterDB;
-using TelriDor.Web.FrameWorks.Utils;
 
 namespace TelriDor.Web.OpManage.Core.Application
 {

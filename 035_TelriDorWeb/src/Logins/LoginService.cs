@@ -812,7 +812,7 @@ ORDER BY DisplayOrder ASC", param);
 
             string sql = @"SELECT phone,IsMiniProgram,password,IsMiniProgram,EID,uguid 
                             FROM Sys_LoginUser where IsMiniProgram=1";
-            using (var db = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>(OpManage.Login.OpManageLoginInfo.CompanyMasterConnectionName).Create())
+            using (var db = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 List<AppLoginDto> appUsers = db.Query<AppLoginDto>(sql).ToList();
                 if (appUsers.Count <= 0)

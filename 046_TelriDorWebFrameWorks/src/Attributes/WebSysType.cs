@@ -18,6 +18,16 @@ namespace TelriDor.Web.FrameWorks.Attributes
         /// </summary>
         Operation = 业务平台,
         /// <summary>
+        /// the operations management's pages (part 021) name the operator platform by these
+        /// </summary>
+        OpManage = 业务平台,
+        OPManage = 业务平台,
+        AdminWeb = 业务平台,
+        Business = 业务平台,
+        Service = 业务平台,
+        Web = 业务平台,
+        WebGeneral = 业务平台,
+        /// <summary>
         /// 所有: any login
         /// </summary>
         所有 = 2,

@@ -27,6 +27,11 @@ namespace TelriDor.Web.FrameWorks.RealTime
         object this[string key] { get; set; }
 
         /// <summary>
+        /// 附加信息(按名读取)
+        /// </summary>
+        global::Galbenia.Web.Script.IHashObject Properties { get; }
+
+        /// <summary>
         /// 更新用户类型
         /// </summary>
         void UpdateUserType(bool isErp, bool isApp, bool isMiniProgram, bool isPos);

@@ -37,6 +37,8 @@ namespace TelriDor.Web.FrameWorks.RealTime
             set => items[key] = value;
         }
 
+        public global::Galbenia.Web.Script.IHashObject Properties => new global::Galbenia.Web.Script.HashObject(items);
+
         public void UpdateUserType(bool isErp, bool isApp, bool isMiniProgram, bool isPos)
         {
             this["IsErp"] = isErp ? 1 : 0;

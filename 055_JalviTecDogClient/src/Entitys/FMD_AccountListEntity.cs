@@ -10,7 +10,7 @@ namespace JalviTec.DogClient.Entitys
     /// 用于管理账户的基本信息和状态
     /// </remarks>
     [SugarTable("FMD_AccountList")]
-    public class FMD_AccountListEntity
+    public class FMD_AccountListEntity : TelriDor.IEntity
     {
         /// <summary>
         /// 主键ID

@@ -9,7 +9,7 @@ namespace JalviTec.DogClient.Entitys
     /// </summary>
     [Serializable]
     [SugarTable("FMD_Company")]
-    public class FMD_CompanyEntity
+    public class FMD_CompanyEntity : TelriDor.IEntity
     {
         /// <summary>
         /// Database-generated identity, so SqlSugar leaves it out of inserts.

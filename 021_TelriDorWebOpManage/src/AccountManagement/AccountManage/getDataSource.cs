@@ -6,6 +6,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text; 
 
 namespace TelriDor.Web.OpManage.AccountManagement.AccountManage
@@ -74,7 +75,7 @@ namespace TelriDor.Web.OpManage.AccountManagement.AccountManage
                         StringBuilder sql = new StringBuilder();
                         string dbname = dt.Rows[i]["dbname"].ToString().Replace("]", "]]");
                         sql.Append($" SELECT subname,subvalue  FROM [{dbname}].dbo.sys_sysData where subName IN('Version','IsInvocation','prodcutclassify','menuconfig')  ");
-                        subdatasets = db1.Select(sql.ToString()).AsList<IHashObject>() ?? new List<IHashObject>();
+                        subdatasets = db1.Select(sql.ToString()).ToList() ?? new List<IHashObject>();
                     }
                     catch (System.Exception exception)
                     {

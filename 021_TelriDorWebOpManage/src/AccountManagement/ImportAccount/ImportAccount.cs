@@ -1,23 +1,17 @@
-using Galbenia.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.LOP.Dto;
-using TelriDor.LOP.Models;
 using TelriDor.Versions;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Attributes;
 using TelriDor.Web.OpManage.AccountManagement.AccountManage.Dto;
-using TelriDor.Web.OpManage.AccountManagement.AccountManage.Envt.Param;
 using TelriDor.Web.OpManage.AccountManagement.AccountManage.Service;
 using TelriDor.Web.OpManage.AccountManagement.ImportAccount.Service;
 using Newtonsoft.Json;
 using JalviTec.ORM;
-using JalviTec.Standard.Filters;
 using TelriDor.Web.Config;
-using TelriDor.DbConnection.Enums;
 
 namespace TelriDor.Web.OpManage.AccountManagement.ImportAccount
 {

@@ -1,4 +1,3 @@
-using Galbenia.Data;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;

@@ -1,47 +1,12 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.DynamicQuery;
-using TelriDor.Utils.DigitConfiguration;
-using TelriDor.Web.Core.Controllers;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Attributes;
-using TelriDor.Web.FrameWorks.Filter;
 using TelriDor.Web.OpManage.AccountManagement.AccountManage.Dto;
 using TelriDor.Web.OpManage.AccountManagement.ModflyAccount.Dto;
 using TelriDor.Web.OpManage.AccountManagement.ModflyAccount.Service;
-using TelriDor.Web.OpManage.Core.Dto;
-using TelriDor.Web.OpManage.Core.Service;
-using TelriDor.Web.OpManage.DepartmentManage.Dto;
-using TelriDor.Web.OpManage.Models.AccountManage;
-using TelriDor.Web.OpManage.Models.Bas;
-using TelriDor.Web.OpManage.Models.Bas.Bcode;
-using TelriDor.Web.OpManage.Models.Bas.Btype;
-using TelriDor.Web.OpManage.Models.City;
-using TelriDor.Web.OpManage.Models.DBNames;
-using TelriDor.Web.OpManage.Models.DepartmentManage;
-using TelriDor.Web.OpManage.Models.FpsPsyh;
-using TelriDor.Web.OpManage.Models.NewRole;
-using TelriDor.Web.OpManage.Models.province;
-using TelriDor.Web.OpManage.Models.RoleManage;
-using TelriDor.Web.OpManage.Models.SysConfiguration;
-using TelriDor.Web.OpManage.Models.SysData;
-using TelriDor.Web.OpManage.Models.SysMsg;
-using TelriDor.Web.OpManage.Models.SysMsgTemplete;
-using TelriDor.Web.OpManage.Models.SysMsgType;
-using TelriDor.Web.OpManage.Models.SysType;
-using TelriDor.Web.OpManage.Models.TbDic;
-using TelriDor.Web.OpManage.Models.TDesktop;
-using TelriDor.Web.OpManage.Models.UserAccount;
-using TelriDor.Web.OpManage.Models.UserAccountAItem;
-using TelriDor.Web.OpManage.Models.UserAccountAppGroup;
-using TelriDor.Web.OpManage.Models.UserAccountAppLog;
-using TelriDor.Web.OpManage.Models.UserAccountAppVersion;
-using TelriDor.Web.OpManage.Models.UserAccountSTypeAppModule;
-using TelriDor.Web.OpManage.Models.USTFt;
-using TelriDor.Web.OpManage.Models.VerManage;
-using TelriDor.Web.OpManage.Models.VtyChk;
 using TelriDor.Web.Config;
 using System;
 using System.Dynamic;
@@ -180,7 +145,7 @@ namespace TelriDor.Web.OpManage.AccountManagement.ModflyAccount
                 var sql = @" SELECT top 1 subvalue FROM sys_sysdata where subname='IsInvocation' ";
                 // It is true only when the stored subvalue is exactly 1. Any other value counts as
                 // not started.
-                return db.ExecuteSingle<int>(sql, transaction: null) == 1;
+                return db.ExecuteSingle<int>(sql, dbTransaction: null) == 1;
             }
         }
 
@@ -241,7 +206,7 @@ namespace TelriDor.Web.OpManage.AccountManagement.ModflyAccount
                     // The check query yields 1 when the tenant is started (IsInvocation = 1) or
                     // opened (inicanmodify = 1). Either flag alone blocks the change, and the
                     // UNION ALL only matters for existence.
-                    if (mdb.ExecuteSingle<int>(Sqlcmd, transaction: null) == 1)
+                    if (mdb.ExecuteSingle<int>(Sqlcmd, dbTransaction: null) == 1)
                     {
                         //1 表示已启动或已开账，需提示到【系统配置】进行修改
                         returnJson["result"] = false;

@@ -4,7 +4,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Attributes;
-using TelriDor.Web.OpManage.AccountManagement.PeriodRegister.Service;
 
 namespace TelriDor.Web.OpManage.AccountManagement.PeriodRegister
 {

@@ -11,7 +11,7 @@ namespace TelriDor.Web.OpManage.DBManagement.DataBaseClean
     /// Admin-only page listing and deleting the daily clean-up maintenance plans.
     /// </summary>
     [IsLogin(WebSysType.AdminWeb)]
-    public class DataBaseClean : Core.Pages.ParamsPagerController
+    public class DataBaseClean : TelriDor.Web.Core.Pages.ParamsPagerController
     {
         public DataBaseCleanService dataservice { get; }
 

@@ -11,7 +11,7 @@ namespace TelriDor.Web.OpManage.DBManagement.ShrinkFileLog
     /// Admin-only page that lists databases and shrinks a chosen one's transaction log.
     /// </summary>
     [IsLogin(WebSysType.AdminWeb)]
-    public class ShrinkFileLog : Core.Pages.ParamsPagerController
+    public class ShrinkFileLog : TelriDor.Web.Core.Pages.ParamsPagerController
     {
         public ShrinkFileLogService addservice { get; }
 

@@ -1,8 +1,4 @@
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
-using TelriDor.Web.OpManage.Core.Dto.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.OpManage.Core.Dto;
 using System.ComponentModel.DataAnnotations;
 
 namespace TelriDor.Web.OpManage.Login.Dto

@@ -1,21 +1,14 @@
 using System;
 using System.Linq;
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
-using Galbenia.Web.FrameWorks.FxMasterLibrary;
-using Galbenia.Web.FrameWorks.Logging;
 using TelriDor.Web.OpManage.Core;
 using TelriDor.Web.OpManage.Login.Dto;
 using Galbenia.Web.Script;
-using Galbenia.Web.Base;
 using TelriDor.Web.FrameWorks;
 using System.Data.SqlClient;
 using TelriDor.DbConnection;
 using System.IO;
 using Newtonsoft.Json;
 using TelriDor.Web.Core;
-using TelriDor.Web.OpManage.Core.Dto.Saas;
-using TelriDor.Web.Core.Dto.SaasDto;
 
 namespace TelriDor.Web.OpManage.Login.Service
 {

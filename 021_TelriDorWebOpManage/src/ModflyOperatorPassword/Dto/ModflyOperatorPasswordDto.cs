@@ -1,6 +1,5 @@
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto.Validation;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Dtos;
 using System.ComponentModel.DataAnnotations;

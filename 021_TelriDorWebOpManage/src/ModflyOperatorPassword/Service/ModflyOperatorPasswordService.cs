@@ -1,14 +1,9 @@
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto.Validation;
 using Castle.Core;
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
-using Galbenia.Web.FrameWorks.Logging;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
-using Galbenia.Web.FrameWorks.ExceptionHandling;
-using TelriDor.Web.FrameWorks.ExceptionHandling;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.DbConnection;
 using System;
 using System.Security.Cryptography;
@@ -74,7 +69,7 @@ namespace TelriDor.Web.OpManage.ModflyOperatorPassword.Service
                     if (IDbContext.SelectFirstRow(sqlstr2, parameters).Count > 0)
                     {
 
-                        IDbContext.Query(sqlstr3, parameters, true);
+                        IDbContext.Query(sqlstr3, parameters, null, true);
                         r.Success("密码修改成功");
                         return r;
                     }

@@ -1,5 +1,4 @@
 using System;
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using System.IO;

@@ -1,4 +1,3 @@
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;

@@ -6,8 +6,6 @@ using Galbenia.Dependency;
 using System;
 using System.Collections.Generic;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.Web.OpManage.SystemRelated.BackUpData
 {

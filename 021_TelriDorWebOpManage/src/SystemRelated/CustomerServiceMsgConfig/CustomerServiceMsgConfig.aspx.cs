@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using TelriDor.Web.OpManage.SystemRelated.CustomerServiceMsgConfig.Service;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;

@@ -10,7 +10,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks.Attributes;
-using TelriDor.Web.FrameWorks.Pages;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Config;
 

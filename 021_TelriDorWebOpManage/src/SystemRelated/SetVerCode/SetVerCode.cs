@@ -4,7 +4,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks.Attributes;
 using TelriDor.Web.OpManage.SystemRelated.SetVerCode.Service;
-using System.Web.Hosting;
 
 namespace TelriDor.Web.OpManage.SystemRelated.SetVerCode
 {

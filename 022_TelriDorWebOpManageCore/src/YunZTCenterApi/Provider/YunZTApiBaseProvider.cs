@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using RestSharp;
 using System;
 using System.Text;
+using GartaDor.SDK;
 
 namespace TelriDor.Web.OpManage.Core.YunZTCenterApi.Provider
 {
@@ -41,12 +42,12 @@ namespace TelriDor.Web.OpManage.Core.YunZTCenterApi.Provider
         /// <returns></returns>
         public virtual string Url(string test_Url = "")
         {
-            // An empty or null argument falls back to YunZTSettings.URL, so callers cannot select
+            // An empty or null argument falls back to MasterConfigSettings.YunZTApi, so callers cannot select
             // an empty base URL.
             if (!string.IsNullOrEmpty(test_Url))
                 return test_Url;
             else
-                return YunZTSettings.URL;
+                return TelriDor.Web.Config.MasterConfigSettings.YunZTApi;
         }
 
         /// <summary>
@@ -68,7 +69,7 @@ namespace TelriDor.Web.OpManage.Core.YunZTCenterApi.Provider
 
         /// <summary>
         /// Never throws for transport or parse failures: errors come back as an ApiResultBody with
-        /// empty Data and the reason in Msg.
+        /// empty Content and the reason in Msg.
         /// </summary>
         public ApiResultBody Invoker<TRequest>(string url, string methdPath, TRequest requestObj) where TRequest : new()
         {
@@ -80,7 +81,7 @@ namespace TelriDor.Web.OpManage.Core.YunZTCenterApi.Provider
             try
             {
                 RequestObject<TRequest> requestObject = new RequestObject<TRequest>(requestObj);
-                RequestBody request = requestObject.ToRequestData();
+                RequestCoreBody request = requestObject.ToRequestData();
 
                 // Payloads are only appended when Info is enabled, but the Start/END frame is
                 // always built and passed to Logger.Info.
@@ -97,7 +98,7 @@ namespace TelriDor.Web.OpManage.Core.YunZTCenterApi.Provider
                 {
                     return new ApiResultBody()
                     {
-                        Data = "",
+                        Content = "",
                         Msg = response.ErrorMessage
                     };
                 }
@@ -114,7 +115,7 @@ namespace TelriDor.Web.OpManage.Core.YunZTCenterApi.Provider
                 var errorId = Logger.Error("云中台请求异常", ex);
                 return new ApiResultBody()
                 {
-                    Data = "",
+                    Content = "",
                     Msg = $"云中台调用Invoker时出现异常,异常ID{errorId}。异常原因：{ex.Message}"
                 };
             }

@@ -22,7 +22,7 @@ namespace TelriDor.Web.FrameWorks.Runtime.Validation
         /// <summary>
         /// An error on a field of the whole bill.
         /// </summary>
-        public static List<ValidationResult> AddError(this List<ValidationResult> errors, string error, string field)
+        public static List<ValidationResult> AddError(this List<ValidationResult> errors, string error, string field = "")
         {
             errors.Add(new ValidationResult(error, new[] { field }));
             return errors;

@@ -1,15 +1,12 @@
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Logging;
-using Galbenia.MyBatis;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Serialization;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.OpManage.AccountManagement.AccountManage.Dto;
-using TelriDor.Web.OpManage.Application;
 using TelriDor.Web.OpManage.Core.LoginCenterApi.Provider;
 using System;
 using System.Collections.Generic;
@@ -216,7 +213,7 @@ namespace TelriDor.Web.OpManage.AccountManagement.AccountManage.Service
                     // Ties on displayorder are broken by ID, so the order read back is stable and
                     // the new numbers 1..n follow it.
                     var qSql = "SELECT id,displayorder,0 as NewOrder FROM FMD_AccountList ORDER BY displayOrder,ID";
-                    accountList = conn.Query<OrdersAccountList>(qSql).AsList() ?? new List<OrdersAccountList>();
+                    accountList = conn.Query<OrdersAccountList>(qSql).ToList() ?? new List<OrdersAccountList>();
                 }
                 var cnt = accountList.Count;
                 // With fewer than two rows there is nothing to swap, so it returns success without

@@ -1,3 +1,4 @@
+using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.OpManage.AccountManagement.AddAccount.Dto.Validation;
 using System.ComponentModel.DataAnnotations;

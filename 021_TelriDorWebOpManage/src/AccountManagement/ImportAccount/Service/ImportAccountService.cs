@@ -1,12 +1,7 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.LOP;
-using TelriDor.LOP.Models;
-using TelriDor.LOP.SQL;
-using TelriDor.Models.Command.Model;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Service;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.OpManage.AccountManagement.AccountManage.Dto;
 using TelriDor.Web.OpManage.AccountManagement.AccountManage.Service;
@@ -16,10 +11,7 @@ using System.Collections.Generic;
 using System.Data;
 using Galbenia.Logging;
 using JalviTec.ORM;
-using FrameDBContext;
-using TelriDor.DbConnection.Enums;
 using TelriDor.Web.Config;
-using TelriDor.LOP.Dto;
 
 namespace TelriDor.Web.OpManage.AccountManagement.ImportAccount.Service
 {

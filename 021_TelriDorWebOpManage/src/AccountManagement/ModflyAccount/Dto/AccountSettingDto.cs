@@ -1,5 +1,4 @@
 using Galbenia.AutoMappers;
-using Galbenia.Data;
 using TelriDor.Web.OpManage.AccountManagement.AccountManage.Dto;
 
 namespace TelriDor.Web.OpManage.AccountManagement.ModflyAccount.Dto

@@ -1,6 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using Galbenia.Web.Mvc.Attributes;
-using Galbenia.Mapper;
 
 namespace TelriDor.Web.OpManage.DBManagement.AdvancedPermissions.Dto
 {

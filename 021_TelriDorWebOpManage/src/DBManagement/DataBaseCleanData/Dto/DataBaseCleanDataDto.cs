@@ -1,10 +1,6 @@
-using Galbenia.Mapper;
 using System;
 using System.ComponentModel.DataAnnotations;
-using Galbenia.Web.Mvc.Attributes;
-using TelriDor.Web.OpManage.BasicInfo;
 using Galbenia.Web.Script;
-using Galbenia.Mql;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 

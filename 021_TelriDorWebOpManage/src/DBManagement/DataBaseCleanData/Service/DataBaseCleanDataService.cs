@@ -40,7 +40,7 @@ namespace TelriDor.Web.OpManage.DBManagement.DataBaseCleanData.Service
             List<DataBaseCleanDataDto> DataBaseCleanDataDtoList = new List<DataBaseCleanDataDto>();
 
             //数据库
-            using (IDbContext idbContext = IocInstance.Resolve<IDbContextFactory>(DbConnectionKeys.GP_RWXZT).CreateFxMaster())
+            using (IDbContext idbContext = IocInstance.Resolve<IDbContextFactory>().CreateFxMaster())
             {
                 SqlDbParameters sqlParam = new SqlDbParameters();
                 sqlParam.Add("@zttablename", "Sys_SysData");

@@ -37,7 +37,7 @@ namespace TelriDor.Web.OpManage.DBManagement.ShrinkFileLog.Service
                 paramters.Add("@version", TelriDor.Web.Core.VersionInfo.GetVersion.ToString());
                 paramters.Add("@productType", TelriDor.Web.Core.VersionInfo.ProductTag.ToString());
 
-                return db.Select("GP_RWXZTSelect",paramters,null, System.Data.CommandType.StoredProcedure,true);
+                return db.Select("GP_RWXZTSelect",paramters,null, null, System.Data.CommandType.StoredProcedure,true);
             }
         }
 

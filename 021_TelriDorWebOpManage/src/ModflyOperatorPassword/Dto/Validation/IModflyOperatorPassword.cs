@@ -5,13 +5,9 @@ using TelriDor.Web.OpManage.ModflyOperatorPassword.Service;
 using JalviTec;
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.MyBatis;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Serialization;
 using TelriDor.Web.Config;
-using TelriDor.Web.Grid;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto;
-using TelriDor.Web.OpManage.SystemRelated.ModflyOperatorPassword.Dto;
 
 
 namespace TelriDor.Web.OpManage.ModflyOperatorPassword.Dto.Validation

@@ -1,7 +1,4 @@
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using Galbenia.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

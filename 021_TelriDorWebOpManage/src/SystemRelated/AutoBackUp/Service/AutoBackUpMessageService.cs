@@ -1,9 +1,4 @@
-using Galbenia.Utils.DateTimes;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Att;
-using Galbenia.Web.Config;
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using Microsoft.CSharp.RuntimeBinder;

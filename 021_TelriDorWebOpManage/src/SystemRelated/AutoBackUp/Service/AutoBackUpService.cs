@@ -3,18 +3,11 @@ using System.Linq;
 using System.IO;
 using System.Data;
 using System.Data.SqlClient;
-using Galbenia.Utils.IO.Fsp;
-using Galbenia.Utils.System;
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using System.Text;
 using Castle.Core;
-using Galbenia.Utils.System.Win;
-using Galbenia.Utils.DateTimes;
-using GartaDorKitDbUtils;
 using TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Dto;
 
 

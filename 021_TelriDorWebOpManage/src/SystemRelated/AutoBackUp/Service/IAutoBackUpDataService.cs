@@ -1,19 +1,14 @@
 using Galbenia;
-using Galbenia.Compression;
 using Galbenia.Dependency;
-using Galbenia.Storage;
-using Galbenia.Timing;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.Models;
 using TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Service;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Web;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Server.Application;
 
 namespace TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Service
 {

@@ -7,7 +7,6 @@ using Galbenia.Logging;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.OpManage.SystemRelated.BackUpData.Dto;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.OpManage.SystemRelated.BackUpData.Service

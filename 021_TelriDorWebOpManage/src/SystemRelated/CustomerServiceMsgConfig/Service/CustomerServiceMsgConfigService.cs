@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using System.Data;
-using System.Web.UI;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;

@@ -21,7 +21,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Service
         /// </summary>
         public SysProductInfoResponse GetData()
         {
-            MapperConfiguration config = new MapperConfiguration(configExpression: configExpression => {
+            MapperConfiguration config = new MapperConfiguration(configExpression => {
                 configExpression.CreateMap<SysProductConfig, SysProductInfoResponse>();
             }); //创建映射管理器
             IMapper mapper = config.CreateMapper();
@@ -37,7 +37,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Service
             TelriDor.ResultOutput result = new TelriDor.ResultOutput();
             try
             {
-                MapperConfiguration config = new MapperConfiguration(configExpression: configExpression => {
+                MapperConfiguration config = new MapperConfiguration(configExpression => {
                     configExpression.CreateMap<SysProductInfoRequest, SysProductConfig>();
                 }); //创建映射管理器
                 input.MainLogo = SysProductConfig.Current.MainLogo;
@@ -61,7 +61,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Service
             try
             {
                 SysProductConfig.WriteData(new SysProductConfig(SysProductConfig.Current.MainLogo,SysProductConfig.Current.LoginLogo));
-                MapperConfiguration config = new MapperConfiguration(configExpression: configExpression => {
+                MapperConfiguration config = new MapperConfiguration(configExpression => {
                     configExpression.CreateMap<SysProductConfig, SysProductInfoResponse>();
                 }); //创建映射管理器
                 SysProductInfoResponse sysProductInfo = config.CreateMapper().Map<SysProductInfoResponse>(SysProductConfig.Current);

@@ -1,4 +1,5 @@
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using System.Data;
@@ -28,7 +29,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.UpLogoImgs.Dto
                 if (data != null)
                 {
                     var buffer = (byte[])data[0];
-                    Response.OutputStream.Write(buffer, 0, buffer.Length);
+                    new System.Web.HttpResponse(Response).OutputStream.Write(buffer, 0, buffer.Length);
                 }
                 else
                 {
@@ -40,7 +41,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.UpLogoImgs.Dto
                         stream.Read(bytes, 0, nByte);
                     }
 
-                    Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    new System.Web.HttpResponse(Response).OutputStream.Write(bytes, 0, bytes.Length);
                 }
             }
 
