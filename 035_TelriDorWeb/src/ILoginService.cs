@@ -14,5 +14,17 @@ namespace TelriDor.Web
         string GetCompanyName(long CompanyID);
 
         LoginResultData Login(UserInput dto);
+
+        /// <summary>
+        /// The SaaS login's check (ssologin's first step)
+        /// </summary>
+        LoginResultData SaasIfLogin(UserInput dto);
+
+        /// <summary>
+        /// The SaaS operations login's check and the login itself
+        /// </summary>
+        LoginResultData SaasOpManageIfLogin(UserInput input);
+
+        ResultInfo SaasOpManageLogin(UserInput input);
     }
 }

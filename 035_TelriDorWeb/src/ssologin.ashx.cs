@@ -6,9 +6,11 @@ using System.Web;
 using System.Web.SessionState;
 using Galbenia.Logging;
 using TelriDor.Web.Core.Config;
+using TelriDor.Web.Config;
 using TelriDor;
 using TelriDor.Web.Logins;
 using Newtonsoft.Json;
+using TelriDor.Web.FrameWorks.Utils;
 
 namespace TelriDor.Web
 {
@@ -96,7 +98,7 @@ namespace TelriDor.Web
                 {
                     var txt = context.Request.QueryString["__Params"];
                     var postDataBody = RSAUtils.RSADecrypt(context.Server.UrlDecode(txt).Replace("\\", "").Replace(" ", "+").Trim('"'));
-                    var input = loginUser.GetOrDefault(postDataBody);
+                    var input = loginUser.GetValueOrDefault(postDataBody);
                     loginUser.TryRemove(postDataBody, out input);
                     if (input == null)
                     {

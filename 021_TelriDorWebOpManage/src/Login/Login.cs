@@ -68,7 +68,7 @@ namespace TelriDor.Web.OpManage.Login
            
         }
 
-        private void BindFMD_SysConfig()
+        internal static void BindFMD_SysConfig(Controller page)
         {
             var dic = new HashObject();
             using(IDbContext _context=IocInstance.Resolve<IDbContextFactory>().CreateFxMaster())
@@ -83,7 +83,7 @@ namespace TelriDor.Web.OpManage.Login
                     }
                 }
             }
-            AddClientContext("fmdsysInfo",dic);
+            page.AddClientContext("fmdsysInfo",dic);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace TelriDor.Web.OpManage.Login
         public override void Initialize()
         {
             base.Initialize();
-            BindFMD_SysConfig();
+            BindFMD_SysConfig(this);
             GetLogo();
         }
         /// <summary>

@@ -14,5 +14,16 @@ namespace Galbenia.Web.Script
             Settings.LoginPageURL = loginPageUrl;
             LoginPageInfo.SessionUserKey = sessionUserKey;
         }
+
+        /// <summary>
+        /// A skin file's address: under the folder of the skin the program registered as
+        /// "defaultSkin" (ThemeManager), else under the application root. No session value names
+        /// another skin.
+        /// </summary>
+        public static string GetSkinFile(string file, System.Web.SessionState.HttpSessionState session)
+        {
+            Themes.ThemeManager.ThemePaths.TryGetValue("defaultSkin", out string folder);
+            return "~/" + (string.IsNullOrEmpty(folder) ? "" : folder.TrimEnd('/') + "/") + file;
+        }
     }
 }

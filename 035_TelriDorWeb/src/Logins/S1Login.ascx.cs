@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using System.Web.Security;
 using JalviTec.ORM;
 using TelriDor.Versions;
 using GartaDor.SDK.NetFrameWork.Configurations;
@@ -11,7 +10,6 @@ using Galbenia;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using TelriDor.Web.Config;
-using System.Web.Configuration;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.Core;
 using TelriDor.DbConnection;

@@ -16,5 +16,10 @@ namespace System.Web
             string relative = (path ?? "").TrimStart('~').TrimStart('/', '\\').Replace('/', Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
             return Path.Combine(HttpContextHelper.ContentRootPath ?? AppContext.BaseDirectory, relative);
         }
+
+        public string UrlDecode(string s)
+        {
+            return System.Net.WebUtility.UrlDecode(s);
+        }
     }
 }
