@@ -8,7 +8,9 @@ using ToolConnectionEntity = LinuxPackages.Models.ConnectionEntity;
 
 namespace Enterprise.Tests.LinuxPackagesTool
 {
-    // one class, so one run at a time: the tool's runs share its step log and the program folder above it
+    // one class, so one run at a time: the tool's runs share its step log and the program folder above it;
+    // with the licence pages' test, which puts the master connection where the ERP reads acs.dat's
+    [Collection("sdk")]
     public class LinuxPackagesTests
     {
         // the tool's output is copied beside the tests; the program it sets up is the folder above

@@ -12,9 +12,10 @@ namespace Enterprise.Tests.TelriDorCore
         [Fact]
         public void ExecuteReplacesTheConfiguredSectionsUnderTheirMappedIDs()
         {
-            if (!IocManager.Instance.IsRegistered<IParseGspx>())
+            // the module boots of other tests register the real ParseGspx; this one answers first
+            if (!IocManager.Instance.IocContainer.Kernel.HasComponent(typeof(ColumnsPerConfig).FullName))
             {
-                IocManager.Instance.Register<IParseGspx, ColumnsPerConfig>(DependencyLifeStyle.Transient);
+                IocManager.Instance.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<IParseGspx>().ImplementedBy<ColumnsPerConfig>().IsDefault().LifestyleTransient());
             }
             var doc = XDocument.Parse("<Page><Grid ConfigID='10'><Old/></Grid><Grid ConfigID='0'><Old/></Grid><Grid ConfigID='11'><Old/></Grid></Page>");
             var config = new Configuration { On = true, RootDoc = doc, PageConfigID = new Dictionary<string, string> { ["11"] = "12" } };
