@@ -29,7 +29,7 @@ namespace TelriDor.DbConnection
         /// </summary>
         public static IEnumerable<T> GetList<T>(this IORMContext dbContext, object predicate = null, IDbTransaction transaction = null, int? commandTimeout = default, bool buffered = false) where T : class
             => IORMContextExtensions.GetList<T>(dbContext, predicate, transaction, commandTimeout);
-        public static List<T> AsList<T>(this IEnumerable<T> source) => IORMContextExtensions.AsList<T>(source);
+        public static List<T> AsList<T>(IEnumerable<T> source) => IORMContextExtensions.AsList<T>(source);
 
         public static int Count<T>(this IORMContext dbContext, object predicate = null, IDbTransaction transaction = null, int? commandTimeout = null) where T : class
             => IORMContextExtensions.Count<T>(dbContext, predicate, transaction, commandTimeout);

@@ -75,7 +75,7 @@ namespace TelriDor.Web.OpManage.AccountManagement.AccountManage
                         StringBuilder sql = new StringBuilder();
                         string dbname = dt.Rows[i]["dbname"].ToString().Replace("]", "]]");
                         sql.Append($" SELECT subname,subvalue  FROM [{dbname}].dbo.sys_sysData where subName IN('Version','IsInvocation','prodcutclassify','menuconfig')  ");
-                        subdatasets = db1.Select(sql.ToString()).ToList() ?? new List<IHashObject>();
+                        subdatasets = db1.Select(sql.ToString()).AsList<IHashObject>() ?? new List<IHashObject>();
                     }
                     catch (System.Exception exception)
                     {

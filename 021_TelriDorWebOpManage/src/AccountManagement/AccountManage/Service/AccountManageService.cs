@@ -213,7 +213,7 @@ namespace TelriDor.Web.OpManage.AccountManagement.AccountManage.Service
                     // Ties on displayorder are broken by ID, so the order read back is stable and
                     // the new numbers 1..n follow it.
                     var qSql = "SELECT id,displayorder,0 as NewOrder FROM FMD_AccountList ORDER BY displayOrder,ID";
-                    accountList = conn.Query<OrdersAccountList>(qSql).ToList() ?? new List<OrdersAccountList>();
+                    accountList = conn.Query<OrdersAccountList>(qSql).AsList() ?? new List<OrdersAccountList>();
                 }
                 var cnt = accountList.Count;
                 // With fewer than two rows there is nothing to swap, so it returns success without
