@@ -1,18 +1,13 @@
-using Galbenia.Utils.Collections.ListExtension;
 using TelriDor.Web.Core.Pages;
 
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Att;
 using System;
-using Galbenia.Web.FrameWorks.Acturls;
-using Galbenia.Web.FrameWorks.Att;
 using TelriDor.Web.OpManage.Login.Dto;
 using TelriDor.Web.OpManage.Login.Service;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
+using JalviTec.Standard.Encrypt.md5;
 using Galbenia.Web.Script;
-using Galbenia.Web.Config;
-using TelriDor.Web.FrameWorks.Utils;
 
 namespace TelriDor.Web.OpManage.Login
 {
@@ -73,7 +68,7 @@ namespace TelriDor.Web.OpManage.Login
            
         }
 
-        private void BindFMD_SysConfig()
+        internal static void BindFMD_SysConfig(Controller page)
         {
             var dic = new HashObject();
             using(IDbContext _context=IocInstance.Resolve<IDbContextFactory>().CreateFxMaster())
@@ -88,7 +83,7 @@ namespace TelriDor.Web.OpManage.Login
                     }
                 }
             }
-            AddClientContext("fmdsysInfo",dic);
+            page.AddClientContext("fmdsysInfo",dic);
         }
 
         /// <summary>
@@ -97,7 +92,7 @@ namespace TelriDor.Web.OpManage.Login
         public override void Initialize()
         {
             base.Initialize();
-            BindFMD_SysConfig();
+            BindFMD_SysConfig(this);
             GetLogo();
         }
         /// <summary>

@@ -6,6 +6,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text; 
 
 namespace TelriDor.Web.OpManage.AccountManagement.AccountManage

@@ -1,15 +1,12 @@
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Logging;
-using Galbenia.MyBatis;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Serialization;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.OpManage.AccountManagement.AccountManage.Dto;
-using TelriDor.Web.OpManage.Application;
 using TelriDor.Web.OpManage.Core.LoginCenterApi.Provider;
 using System;
 using System.Collections.Generic;
