@@ -10,22 +10,12 @@ using Galbenia.Web.Script;
 
 using Newtonsoft.Json;
 
-using AO;
 using TelriDor;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Types;
-using TelriDor.Web.DataSource;
-using TelriDor.Web.Extensions;
-using TelriDor.Web.Main.ERPBasicApp_CommonModels;
-using TelriDor.Web.Main.ERPBasicApp_CommonModels.CommonModels;
-using TelriDor.Web.ModelBinds;
-using TelriDor.Web.Tasks;
 
 using TelriDor.Web.Config;
-using TelriDor.Web.Models.配置表;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Common.IoC;
 
 namespace TelriDor.Web.CommonModules {
 	public class InitializeContextList
@@ -97,7 +87,7 @@ namespace TelriDor.Web.CommonModules {
 		/// </summary>
 		/// <param name="item"></param>
 		protected abstract void InitializeContext(InitializeContextList item);
-		protected ISelectBillConfiguration selectBillConfiguration { get; set; }
+		protected Selectors.ISelectBillConfiguration selectBillConfiguration { get; set; }
 
 		/// <summary>
 		/// Defaults are set before subclasses add context, so InitializeContext can read StartDate

@@ -2,25 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Galbenia.Validations;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.ModelBinders;
-using TelriDor.Web.Config.Models;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Commons;
-using TelriDor.Web.Models.ViewModels.BillViewModel;
 using System.Text;
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.SelfMade;
-using TelriDor.Web.Models.Common;
 using System.Timers;
 using NPOI.SS.Formula.Functions;
-using TelriDor.Web.CommonModules.BillCommonUpDateLogic.DataHelper;
-using TelriDor.Repository.Entitys.BusinessQuota;
-using TelriDor.Web.CommonModules.BillHelper.BillBLL;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CommonModules.BillHelper

@@ -20,7 +20,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
     /// <summary>
     /// 单据删除服务
     /// </summary>
-    public class BillDeleteService : WebService
+    public partial class BillDeleteService : WebService
     {
         #region 删除计算质检计数
         /// <summary>

@@ -5,16 +5,12 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.CommonServices;
-using TelriDor.Web.Core.Common;
-using TelriDor.Web.Core.Common.Bill;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.CommonModules.BillHelper.DeleteBill;
 using Galbenia.Web.Script;
 using Galbenia.Dependency;
 

@@ -5,7 +5,6 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Extensions;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using System;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Web;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Caches.Caches;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.Logger;
@@ -11,13 +10,9 @@ using TelriDor.Repository;
 using TelriDor.Web.Config;
 using TelriDor.Web.BasicConfigModules.Application;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.ConfigSet;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.CurrentContext.Flags;
-using TelriDor.Web.DbContexts.Modules;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
-using TelriDor.Web.Core.Provider.Repository;
 using TelriDor.Web.Core.Billings.Exceptions;
 
 namespace TelriDor.Web.CommonModules.BillHelper
@@ -25,7 +20,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
     /// <summary>
     /// 单据删除处理服务
     /// </summary>
-    public class BillDeleteService : WebService
+    public partial class BillDeleteService : WebService
     {
         /// <summary>
         /// 处理请购单状态，是否ERP下单，是否采购

@@ -14,7 +14,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
     /// its upstream documents when that document is deleted or reversed. Every statement runs on
     /// the caller's transaction, and the caller decides whether to commit or roll back.
     /// </summary>
-    public class BillDeleteService : WebService
+    public partial class BillDeleteService : WebService
     {
         /// <summary>
         /// 需求价格处理

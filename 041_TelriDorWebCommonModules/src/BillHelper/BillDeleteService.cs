@@ -24,21 +24,21 @@ namespace TelriDor.Web.CommonModules.BillHelper
         /// 单据删除
         /// </summary>
         [WebMethodAttribute]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput DoDeleteBill(BillAuditDeletePageParam redWordParamsInput, bool skipconfirm=false)
         {
             return DoDeleteBillAction(redWordParamsInput,SessionManager.EID,skipconfirm);
         }
 
         [WebMethodAttribute]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput DoDeleteBillApp(string redWordParamsInput,int EID)
         {
             var input = Newtonsoft.Json.JsonConvert.DeserializeObject<BillAuditDeletePageParam>(redWordParamsInput);
             var response = this.DoDeleteBillAction(input, EID);
             if (response.Result.Type == MsgType.Succeeded)
             {
-                BillOperationLogHandler.RecordBillOperationLog(input.BillNumberId, (int)input.BillType, BillTypeOfTable.GetIndexTable(input.BillType), true, BillOperationType.CancleAudit);
+                BillOperationLogHandler.RecordBillOperationLog(input.BillNumberId, (int)input.BillType, BillTypeOfTable.GetIndexTable(input.BillType), true, BillOperationType.ReverseAudit);
             }
 
             return response;
@@ -48,7 +48,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
         /// 单据删除
         /// </summary>
         [WebMethodAttribute]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput DoDeleteBillAction(BillAuditDeletePageParam redWordParamsInput, int EID,bool skipconfirm=false)
         {
             if (redWordParamsInput == null)

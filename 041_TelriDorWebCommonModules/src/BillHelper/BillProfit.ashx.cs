@@ -1,18 +1,13 @@
 namespace TelriDor.Web.CommonModules.BillHelper
 {
     using Galbenia;
-    using Galbenia.Components;
-    using Galbenia.Web.Components.Controls;
     using Galbenia.Web.Script;
     using TelriDor.DbConnection;
-    using TelriDor.Web.BasicConfigModules.Product.Model;
     using TelriDor.Web.BillPublicService;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.Pages;
-    using TelriDor.Web.Core.Repositorys.ConvertService;
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.Models;
-    using TelriDor.Web.Models.Enum;
     using System;
     using System.Web;
 

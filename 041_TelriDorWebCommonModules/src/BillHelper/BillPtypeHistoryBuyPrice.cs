@@ -1,11 +1,10 @@
 using Galbenia.Web.Ajax;
+using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.Caches.Loader;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using TelriDor.Web.CommonModules.Selectors.RefProviders;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.BaseModules.Report;
-using TelriDor.Web.BaseModules.Report.Schemas;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;

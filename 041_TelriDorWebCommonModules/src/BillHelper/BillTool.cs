@@ -2,7 +2,6 @@ using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using Galbenia.Web.UI;
 using TelriDor.DbConnection;
-using TelriDor.MessageBox;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using Newtonsoft.Json;

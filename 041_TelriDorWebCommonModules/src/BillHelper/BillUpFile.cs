@@ -9,11 +9,11 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
+using Ajax = Galbenia.Web.Ajax;
 using JalviTec.ORM;
 using Galbenia;
 using Galbenia.Web.Common;
 using TelriDor.Web.BillPublicService.UIServices;
-using TelriDor.Web.Frameworks;
 using TelriDor.Web.Core.PictureManager;
 using TelriDor.Web.Config;
 

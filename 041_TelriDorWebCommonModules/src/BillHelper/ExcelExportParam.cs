@@ -1,8 +1,6 @@
 using Galbenia.Web.Common;
 using Galbenia.Web.Entity;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.DataService;
-using TelriDor.Web.Published;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 
@@ -46,7 +44,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
         /// <summary>
         /// 筛选条件
         /// </summary>
-        public _ScriptDataMulFilter MulFilter { get; set; } = null;
+        public DataMulFilter MulFilter { get; set; } = null;
         #endregion
     }
 }

@@ -8,14 +8,11 @@ using TelriDor.Repository;
 using TelriDor.Web.Core.Pages;
 using System.Collections;
 using TelriDor.Web;
-using TelriDor.Web.AgileGridBillSqlProc;
 using TelriDor.Web.BaseModules;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
-using TelriDor.Web.DBEngines;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.TotalArAp.Processors;
 using TelriDor.Web.BillPublicService;
 
 namespace TelriDor.Web.CommonModules.BillHelper

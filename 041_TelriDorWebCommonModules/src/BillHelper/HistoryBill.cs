@@ -1,6 +1,5 @@
 using Galbenia.Web.Ajax;
 using System.Web;
-using System.Web.UI;
 
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
@@ -15,7 +14,6 @@ using TelriDor.Web.BaseModules.Utils;
 using Galbenia.Web;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.BasicConfigModules.Report.DataProvider;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 

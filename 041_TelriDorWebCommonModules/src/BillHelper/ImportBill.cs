@@ -5,7 +5,6 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.BasicConfigModules.Report.DataProvider;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;

@@ -6,7 +6,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Logger.Const;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using TelriDor.DbConnection.Pagers;
 namespace TelriDor.Web.CommonModules.BillHelper
 {
     /// <summary>

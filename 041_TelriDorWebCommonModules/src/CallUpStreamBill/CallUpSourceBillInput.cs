@@ -1,8 +1,5 @@
-using Galbenia.Assemblies;
-using Galbenia.Reflect;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Financial;
 using TelriDor.Web.Config;
 using System;
 using System.Collections.Generic;

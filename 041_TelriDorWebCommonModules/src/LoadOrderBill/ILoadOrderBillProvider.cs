@@ -1,5 +1,4 @@
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.Models.BillConfig.Dto;
 
 namespace TelriDor.Web.CommonModules.LoadOrderBill
 {

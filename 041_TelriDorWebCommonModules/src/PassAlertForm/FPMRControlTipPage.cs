@@ -1,16 +1,9 @@
 using Galbenia.Web.Common;
-using Galbenia.Web.Form;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Macro.JavaScriptEngine;
-using TelriDor.Web.Calcs;
-using TelriDor.Web.CommmonModules.PassAlertForm.ConcreteHandle;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Exceptions;
-using TelriDor.Web.Exceptions.Bills;
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.CommmonModules.PassAlertForm.constants;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;

@@ -1,9 +1,7 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.DbAccess;
 using TelriDor.Web.Models;
 using System;
 using System.Data;

@@ -13,7 +13,6 @@ using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Galbenia.Web.Entity;
 using Galbenia.Web.Script;
-using static JalviTec.ORM.Meta.MappingMetaData;
 
 namespace TelriDor.Web.CommonModules.Serial
 {
