@@ -3,14 +3,11 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Caches;
 using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Models;
 using System;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 
 namespace TelriDor.Web.CommonModules
 {

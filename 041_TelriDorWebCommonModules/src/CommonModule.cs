@@ -1,5 +1,6 @@
-using Ac.Sdk.S3;
-using Ac.Sdk.S3.Service;
+extern alias AcSdk;
+using AcSdk::Tallenex.Sdk.S3;
+using AcSdk::Tallenex.Sdk.S3.Service;
 using Galbenia.Dependency;
 using TelriDor.Web.FrameWorks.Modules;
 

@@ -1,14 +1,10 @@
 using System;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.Common;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Utils;
-using TelriDor.Web.Utils;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;

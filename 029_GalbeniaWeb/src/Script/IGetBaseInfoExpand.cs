@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Data;
+using Galbenia.Web.Script.UI;
 
 namespace Galbenia.Web.Script
 {
@@ -10,5 +12,10 @@ namespace Galbenia.Web.Script
         object JoinBaseInfo(object ItemList, string KeyId);
 
         DataTable JoinBaseInfo(DataTable table, string KeyId);
+
+        /// <summary>
+        /// The base-information fields of each record, under the expansion column prefix that keys it.
+        /// </summary>
+        IHashObject GetBaseInfoExpand(Dictionary<string, BaseInfoExpandEntity> entity);
     }
 }

@@ -1,5 +1,8 @@
-using Ac.Sdk.S3;
-using Ac.Sdk.S3.IService;
+extern alias AcSdk;
+using AcSdk::Tallenex.Sdk.S3;
+using AcSdk::Tallenex.Sdk.S3.Model;
+using AcSdk::Ac.Sdk.S3.IService;
+using AcSdk::Ac.Sdk.S3.Model;
 using TelriDor.Web.CommonModules.AcService.Model;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
@@ -16,9 +19,9 @@ namespace TelriDor.Web.CommonModules.AcService
         public AcApiResult<int> CreateAccount(CreateAccountEntity model)
         {
             var acAccountService = IocInstance.Resolve<IAccountService>("");
-            var param = model.MapTo<CreateAccountEntity, Ac.Sdk.S3.Model.CreateAccountParams>();
+            var param = model.MapTo<CreateAccountEntity, CreateAccountParams>();
             var result = acAccountService.Create(param);
-            var res = result.MapTo<Ac.Sdk.S3.Model.ApiResult<int>, AcApiResult<int>>();
+            var res = result.MapTo<ApiResult<int>, AcApiResult<int>>();
             // A returned account id of zero or less is treated as a failed create and logged with
             // the service message; the result is still returned so the caller decides.
             if (res.data <= 0)
@@ -33,7 +36,7 @@ namespace TelriDor.Web.CommonModules.AcService
         {
             var acAccountService = IocInstance.Resolve<IDetermineTypeService>("");
             var result = acAccountService.HasCostTypeVoucher(startDate);
-            var res = result.MapTo<Ac.Sdk.S3.Model.ApiResult<bool>, AcApiResult<bool>>();
+            var res = result.MapTo<ApiResult<bool>, AcApiResult<bool>>();
             return res;
         }
 

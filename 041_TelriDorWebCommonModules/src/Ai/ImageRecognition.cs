@@ -6,14 +6,10 @@ using System.Reflection.Metadata.Ecma335;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.BaseModules.AI;
-using TelriDor.Web.Caches.Inventory;
-using TelriDor.Web.Caches.SysAccount;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.AI;
 using Newtonsoft.Json;
 using NPOI.XWPF.UserModel;
 namespace TelriDor.Web.CommonModules.Ai

@@ -1,11 +1,7 @@
 using System.Web;
 using Galbenia.Web;
-using Galbenia.Web.Mvc;
-using Galbenia.Web.Request;
-using Galbenia.Web.Response;
 using Galbenia.Web.Validation;
 using Galbenia.Web.Validation.Validators;
-using TelriDor.Web.CommonModules.InventoryCheck;
 
 namespace TelriDor.Web.CommonModules.BaseInfoExpand
 {

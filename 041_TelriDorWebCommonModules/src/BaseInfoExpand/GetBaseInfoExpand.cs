@@ -1,6 +1,7 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Models;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.UI;
 using Galbenia.Web.UI.Grid;
 using Dapper;
 using TelriDor.DbConnection;

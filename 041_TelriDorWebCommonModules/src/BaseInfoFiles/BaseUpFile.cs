@@ -14,8 +14,6 @@ using TelriDor.Web.Core.PictureManager;
 using Galbenia.Web.Handlers;
 using Galbenia.Web.Common;
 using Galbenia.Configuration;
-using Galbenia.Maths;
-using TelriDor.Web.Stock.UIEditors;
 using TelriDor.Web.Config.BaseInfoCache;
 
 namespace TelriDor.Web.CommonModules.BaseInfoFiles

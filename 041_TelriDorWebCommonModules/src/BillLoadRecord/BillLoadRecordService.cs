@@ -2,8 +2,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.Basic.Keyboard;
-using TelriDor.Web.BillPublicService.Services;
 using TelriDor.Web.CommonModules.BillLoadRecord;
 using TelriDor.Web.FrameWorks;
 using Newtonsoft.Json;

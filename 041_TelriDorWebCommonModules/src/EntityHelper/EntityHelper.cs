@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using System.Web.Script.Serialization;
 
 namespace TelriDor.Web.CommonModules.EntityHelper
 {

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Text.RegularExpressions;
-using TelriDor.Standard.Extensions;
 using TelriDor;
 
 namespace TelriDor.Web.CommonModules.Formula

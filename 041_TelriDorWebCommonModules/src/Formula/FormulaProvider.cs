@@ -11,7 +11,6 @@ using System.Linq;
 using Galbenia.Web.Script;
 using Galbenia.Web.UI.Grid;
 using JalviTec.ORM;
-using TelriDor.FrameWorks;
 
 namespace TelriDor.Web.CommonModules.Formula
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using JalviTec.Standard.Encrypt.AES;
 using JalviTec.Standard.Encrypt.md5;
 using JalviTec.Standard.Encrypt;
-using TelriDor.Web.Core.Model.MiniProgram;
 using TelriDor.Web.Core.Config;
 
 namespace TelriDor.Web.CommonModules.MiniProgram

@@ -1,6 +1,5 @@
 using System.Net;
 using Newtonsoft.Json;
-using TelriDor.Web.Core.Model.MiniProgram;
 using TelriDor.Web.Core.Config;
 
 namespace TelriDor.Web.CommonModules.MiniProgram

@@ -2,8 +2,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.DealMessage;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.Model.MiniProgram;
-using TelriDor.Web.Core.Models;
 using TelriDor.Web.FrameWorks;
 using Newtonsoft.Json;
 using System;

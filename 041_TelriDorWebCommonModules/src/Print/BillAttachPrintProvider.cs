@@ -1,16 +1,8 @@
-using TelriDor.Web.BillPublicService.Services;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.Basic.SystemConfig;
-using TelriDor.Web.BaseModules.Print.DataSource;
-using TelriDor.Web.BaseModules.Print.Helper;
-using TelriDor.Web.BaseModules.Print.PrintMenu.DTO;
-using TelriDor.Web.BaseModules.Print.Service;
 using TelriDor.Web.Config;
-using TelriDor.Web.DataSource;
-using TelriDor.Web.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,18 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Text;
-using Galbenia.Web.ModelBinder;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
-using TelriDor.Web.Controllers;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.LimitModules;
-using TelriDor.Web.Services;
-using TelriDor.Web.Services.Billpublic;
 using TelriDor.Web.Models;
-using TelriDor.Web.Views;
 
 namespace TelriDor.Web.CommonModules.Print
 {

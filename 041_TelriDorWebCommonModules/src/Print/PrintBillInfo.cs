@@ -1,29 +1,15 @@
 using Galbenia.Common;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Core.Caches;
-using TelriDor.Web.Core.Log;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Auth;
-using TelriDor.Web.FrameWorks.Setting;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
 using System;
-using Ac.Sdk.S3;
 using TelriDor.Web.BaseModules;
-using TelriDor.Web.BillPublicService.Report.model.output;
-using TelriDor.Web.FrameWorks.Quartz;
 using Quartz;
 using Newtonsoft.Json.Linq;
 using Galbenia.Web.Script;
-using Galbenia.Common.Extensions;
-using Galbenia.Common.Ado;
 using Galbenia.Web;
-using JalviTec.Standard.Common;
-using TelriDor.Web.BasicConfigModules.Fx.Models;
-using TelriDor.Web.BillPublicService.Print;
-using TelriDor.Web.FrameWorks.BaseFs;
 using Quartz.Impl;
-using JalviTec.ORM.Context;
 
 namespace TelriDor.Web.CommonModules.Print
 {

@@ -1,5 +1,4 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BillPublicService.Promo;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using System.Collections.Generic;

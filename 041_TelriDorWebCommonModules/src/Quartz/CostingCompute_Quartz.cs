@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.Quartz;
 using Jint;
 using Newtonsoft.Json.Linq;
 using Quartz;

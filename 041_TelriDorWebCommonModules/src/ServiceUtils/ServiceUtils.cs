@@ -1,26 +1,14 @@
 using System.Data;
 using System.Linq.Expressions;
-using TelriDor.Web.BasicConfigModules.SystemParameter.Enums;
-using TelriDor.Web.CommonModules.ServiceCommon;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Entity;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
-using TelriDor.Web.BasicConfigModules.SystemParameter.Interface;
-using TelriDor.Web.Models.Bills;
-using TelriDor.Web.Models.Others;
 using System;
-using TelriDor.Web.Models.SysAuto;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.SysModel;
 using TelriDor.Web.Logger;
-using TelriDor.Web.BasicConfigModules.Ptype.Entity;
-using TelriDor.Web.BasicConfigModules.Ptype.Interface;
-using TelriDor.Web.BasicConfigModules.CompanyInfo.Interface;
-using TelriDor.Web.BasicConfigModules.Goods.Entity;
-using TelriDor.Web.BasicConfigModules.Goods.Interface;
 
 namespace TelriDor.Web.CommonModules.ServiceUtils
 {

@@ -7,7 +7,6 @@ using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
-using TelriDor.Web.Models.SysStat;
 
 namespace TelriDor.Web.CommonModules.StatPreData
 {

@@ -7,7 +7,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CommonModules.MiniProgram;
 using Newtonsoft.Json;
-using JalviTec.ORM.Mapper;
 
 namespace TelriDor.Web.CommonModules.Wx
 {

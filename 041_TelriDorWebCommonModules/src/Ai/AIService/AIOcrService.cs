@@ -1,4 +1,3 @@
-using TelriDor.Web.BaseModules.Dish;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;

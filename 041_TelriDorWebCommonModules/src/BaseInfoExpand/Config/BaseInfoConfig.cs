@@ -18,6 +18,22 @@ namespace TelriDor.Web.CommonModules.BaseInfoExpand.Config
         public abstract string GetBaseCaption();
 
         /// <summary>
+        /// 字段配置清单: 这类配置的标题随列而定(GetCaption), 没有固定的字段标题
+        /// </summary>
+        public Dictionary<string, string> CaptionList
+        {
+            get { return SetCaption(); }
+        }
+
+        /// <summary>
+        /// 设置字段配置
+        /// </summary>
+        public virtual Dictionary<string, string> SetCaption()
+        {
+            return new Dictionary<string, string>();
+        }
+
+        /// <summary>
         /// 转换后捕捉
         /// </summary>
         /// <param name="xmlObj"></param>

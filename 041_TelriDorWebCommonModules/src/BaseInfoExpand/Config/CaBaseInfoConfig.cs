@@ -6,7 +6,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoExpand.Config
     /// 客户
     /// </summary>
     [IocServiceNamed("CustomerBtype")]
-    public class CustomerBtypeBaseInfoConfig : TelriDor.Web.CommonModules.BaseInfoConfig, IBaseInfoConfig, ITransientDependency
+    public class CustomerBtypeBaseInfoConfig : BaseInfoConfig, IBaseInfoConfig, ITransientDependency
     {
         /// <summary>
         /// The named registration "CustomerBtype" is the key callers resolve by; renaming it breaks
@@ -22,7 +22,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoExpand.Config
     /// 供货商
     /// </summary>
     [IocServiceNamed("SupplierBtype")]
-    public class SupplierBtypeBaseInfoConfig : TelriDor.Web.CommonModules.BaseInfoConfig, IBaseInfoConfig, ITransientDependency
+    public class SupplierBtypeBaseInfoConfig : BaseInfoConfig, IBaseInfoConfig, ITransientDependency
     {
         /// <summary>
         /// Resolved by the name "SupplierBtype"; the language key and fallback literal must stay
@@ -38,7 +38,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoExpand.Config
     /// 往来单位
     /// </summary>
     [IocServiceNamed("Btype")]
-    public class DealBtypeBaseInfoConfig : TelriDor.Web.CommonModules.BaseInfoConfig, IBaseInfoConfig, ITransientDependency
+    public class DealBtypeBaseInfoConfig : BaseInfoConfig, IBaseInfoConfig, ITransientDependency
     {
         /// <summary>
         /// Registered as plain "Btype", the general partner caption, distinct from the customer and
@@ -54,7 +54,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoExpand.Config
     /// 委外结算单位
     /// </summary>
     [IocServiceNamed("SubSettleBtype")]
-    public class SubcontractDealBtypeBaseInfoConfig : TelriDor.Web.CommonModules.BaseInfoConfig, IBaseInfoConfig, ITransientDependency
+    public class SubcontractDealBtypeBaseInfoConfig : BaseInfoConfig, IBaseInfoConfig, ITransientDependency
     {
         /// <summary>
         /// Resolved by "SubSettleBtype"; each call builds a new transient instance, so no state is

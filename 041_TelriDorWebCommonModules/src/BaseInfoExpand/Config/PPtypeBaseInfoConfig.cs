@@ -1,15 +1,13 @@
-using Galbenia.Ajax;
 using Galbenia.Dependency;
 using Galbenia.Language;
 using Galbenia.Web.Script;
-using TelriDor.Web.Basic.BaseColumn.BaseColumnConfig;
 
 namespace TelriDor.Web.CommonModules.BaseInfoExpand.Config
 {
     /// <summary>
     /// 校验产成品(可参考人员 或 编辑 的实现)
     /// </summary>
-    [IocServiceNamed(Name = "ProductPtype")]
+    [IocServiceNamed(ServiceName = "ProductPtype")]
     public class PPtypeBaseInfoConfig : BaseInfoConfig, ITransientDependency
     {
         /// <summary>

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using TelriDor.DbConnection;
-using static Galbenia.App;
 
 namespace TelriDor.Web.CommonModules.Import.Common
 {

@@ -23,5 +23,12 @@ namespace Tallenex.Sdk.S3
         /// <param name="statusParams">状态参数</param>
         /// <returns>总账获取凭证状态的数据集</returns>
         ApiResult<VoucherInfo> GetStatus(VoucherStatusParams statusParams);
+
+        /// <summary>
+        /// 批量生成凭证
+        /// </summary>
+        /// <param name="billNumberIds">单据类型 -> 单据ID</param>
+        /// <returns>生成失败的单据及原因，一张单据一条</returns>
+        ApiResult<List<string>> BatchCreateVouchers(Dictionary<int, long[]> billNumberIds);
     }
 }

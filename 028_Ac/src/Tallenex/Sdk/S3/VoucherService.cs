@@ -109,5 +109,29 @@ namespace Tallenex.Sdk.S3
                 return new ApiResult<Response.VoucherInfo>() { code = -1, message = $"总账查询凭证状态异常：{(ex.Message ?? "")}" };
             }
         }
+
+        /// <summary>
+        /// 批量生成凭证：逐张单据生成（CreateVouchers 一次只生成一张），收集失败原因
+        /// </summary>
+        public ApiResult<List<string>> BatchCreateVouchers(Dictionary<int, long[]> billNumberIds)
+        {
+            var fails = new List<string>();
+            foreach (var bills in billNumberIds)
+            {
+                foreach (long billNumberId in bills.Value)
+                {
+                    var result = CreateVouchers(new CreateVoucherParams { BillType = bills.Key, BillNumberId = new[] { billNumberId } });
+                    if (result.code != 200)
+                    {
+                        fails.Add(result.message);
+                    }
+                    else if (result.data != null && result.data.Count > 0)
+                    {
+                        fails.Add(string.Join("，", result.data));
+                    }
+                }
+            }
+            return new ApiResult<List<string>>(fails);
+        }
     }
 }

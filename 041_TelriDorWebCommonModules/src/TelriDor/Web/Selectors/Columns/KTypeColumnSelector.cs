@@ -3,7 +3,6 @@ using TelriDor.Web;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Commons;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.Selectors.Columns

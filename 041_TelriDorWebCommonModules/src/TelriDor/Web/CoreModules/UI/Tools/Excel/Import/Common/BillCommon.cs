@@ -1,7 +1,5 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.FrameWorks.UiFramework;
 using TelriDor.Web.Models;
-using TelriDor.Web.Utils;
 using System;
 using System.Web;
 

@@ -4,7 +4,6 @@ using System.Text;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Models.BillFormats;
 using Newtonsoft.Json.Linq;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process

@@ -7,8 +7,6 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
     using TelriDor.Web.Core.NumericCalculator;
     using TelriDor.Web.Core.NumericCalculator.AskResponsePrice;
     using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Common;
-    using TelriDor.Web.Models.Base;
-    using TelriDor.Web.Models.BaseInfo;
     using TelriDor.Web.Models.Currency;
     using System;
     using System.Text;

@@ -2,8 +2,6 @@ using System.Data;
 using System.Text;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
-using TelriDor.Web.Commons.ExcelMangers;
-using TelriDor.Web.Commons;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 {

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Text;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
-using TelriDor.Web.Commons.ExcelMangers;
-using TelriDor.Web.Commons;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process

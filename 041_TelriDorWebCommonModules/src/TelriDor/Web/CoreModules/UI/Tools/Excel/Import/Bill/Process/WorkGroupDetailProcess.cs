@@ -1,21 +1,11 @@
 using System.Data;
-using Galbenia.Web.Action;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.FormatExtensions;
-using TelriDor.FrameWorks;
-using TelriDor.FrameWorks.Excel.Export;
-using TelriDor.FrameWorks.Excel.Import;
 using Newtonsoft.Json;
-using Galbenia.Web.Models.Response;
-using TelriDor.FrameWorks.FileIO;
-using Galbenia.FrameWorks;
-using Galbenia.Web.Cache;
 using Galbenia.Web;
 using System.Text;
 using JalviTec.ORM;
-using Galbenia.Web.Procedures.SecUser;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 {
