@@ -25,7 +25,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             if (Directory.Exists(strImportPath))
             {
                 DirectoryInfo dirInfo = new DirectoryInfo(strImportPath);
-                FileInfo[] files = dirInfo.GetFiles("*.*");
+                System.IO.FileInfo[] files = dirInfo.GetFiles("*.*");
                 if (files != null && files.Count() > 0)
                 {
                     files = files.OrderByDescending(t => t.CreationTime).ToArray();

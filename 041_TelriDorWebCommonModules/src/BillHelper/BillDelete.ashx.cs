@@ -1,6 +1,8 @@
+extern alias AcSdk;
 namespace TelriDor.Web.CommonModules.BillHelper
 {
     using Galbenia;
+    using AcBillType = AcSdk::Tallenex.Sdk.S3.Model.AcBillType;
     using Galbenia.Web.Ajax;
     using Galbenia.Web.Script;
     using TelriDor;
@@ -521,18 +523,18 @@ namespace TelriDor.Web.CommonModules.BillHelper
         /// </summary>
         public void HandleACAssetBillDelete(List<long> billnumberids, BillType billType)
         {
-            var service = IocInstance.Resolve<Ac.Sdk.S3.Service.IBillDeleteService>();
+            var service = IocInstance.Resolve<AcSdk::Tallenex.Sdk.S3.Service.IBillDeleteService>();
             // The default covers every bill type not named in the branches below.
             var tmpBillType = AcBillType.Fixed_Confirm;
-            if (billType == BillType.LIMIT_FIXED_ADD)
+            if (billType == BillType.FIXED_ADD_VCHTYPE)
                 tmpBillType = AcBillType.Fixed_Add;
 
-            else if (billType == BillType.LIMIT_FIXED_REDUCE)
+            else if (billType == BillType.FIXED_REDUCE_VCHTYPE)
                 tmpBillType = AcBillType.Fixed_Confirm;
 
             // The ids are copied into an array. An empty list still results in a call, with no
             // business ids.
-            service.AssetBillDelete(new Ac.Sdk.S3.Model.AssetDeleteParams()
+            service.AssetBillDelete(new AcSdk::Tallenex.Sdk.S3.Model.AssetDeleteParams()
             {
                 BusinessId = billnumberids.ToArray(),
                 BillType = tmpBillType
@@ -546,13 +548,13 @@ namespace TelriDor.Web.CommonModules.BillHelper
         /// </summary>
         public void HandleACBillDelete(Dictionary<BillType, List<long>> deleteBills)
         {
-            var voucherService = IocInstance.Resolve<Ac.Sdk.S3.Service.IBillDeleteService>();
-            var deleteList = new List<Ac.Sdk.S3.Model.VoucherDeleteParams>();
+            var voucherService = IocInstance.Resolve<AcSdk::Tallenex.Sdk.S3.Service.IBillDeleteService>();
+            var deleteList = new List<AcSdk::Tallenex.Sdk.S3.Model.VoucherDeleteParams>();
             foreach (var item in deleteBills)
             {
                 // Each request carries the bill type's integer value, so the receiving side must
                 // use the same numbering as BillType.
-                deleteList.AddRange(item.Value.Select(x => new Ac.Sdk.S3.Model.VoucherDeleteParams()
+                deleteList.AddRange(item.Value.Select(x => new AcSdk::Tallenex.Sdk.S3.Model.VoucherDeleteParams()
                 {
                     BillType = item.Key.ToInt(),
                     BusinessId = x

@@ -30,15 +30,15 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 string indextablename = "";
                 // The index table is picked from a fixed set of fee and payment bill types. Any
                 // other type has no upstream code and returns "".
-                if(billtype== (int)BillType.费用支出单)
+                if(billtype== (int)BillType.EXPENSE_VCHTYPE)
                 {
                     indextablename = "dbo.bill_fundindex";
                 }
-                else if(billtype== (int)BillType.费用申请单)
+                else if(billtype== (int)BillType.ACCOUNT_CREDENCE_VCHTYPE)
                 {
                     indextablename = "dbo.bill_credenceindex";
                 }
-                else if(billtype== (int)BillType.费用报销单 || billtype== (int)BillType.银行付款单 || billtype== (int)BillType.银行收款单)
+                else if(billtype== (int)BillType.PUTMONEY_ADD_VCHTYPE || billtype== (int)BillType.PAYMENT_VCHTYPE || billtype== (int)BillType.GETMONEY_ADD_VCHTYPE)
                 {
                     indextablename = "dbo.bill_arapindex";
                 }

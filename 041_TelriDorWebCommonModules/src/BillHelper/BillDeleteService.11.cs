@@ -35,8 +35,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
             var updateOrderBuilder = new StringBuilder();
             // The reference flags are appended before the quantity rollback. Both are needed so
             // the upstream rows lose their reference and their inspected quantity.
-            updateOrderBuilder.Append(this.GetSelfMadePQSENDBILLBackRefer(BillType.Bill_SubcontractPQAndPPSendBill));
-            updateOrderBuilder.Append(this.GetSelfMadePQSENDBILLBackQty(BillType.Bill_SubcontractPQAndPPSendBill, true, true));
+            updateOrderBuilder.Append(this.GetSelfMadePQSENDBILLBackRefer(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE));
+            updateOrderBuilder.Append(this.GetSelfMadePQSENDBILLBackQty(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE, true, true));
             // All statements go in one batch inside the caller's transaction, using the same
             // @billnumberid and @billtype, so a failure rolls back every write-back together.
             dbContext.Execute(updateOrderBuilder.ToString(), new { billnumberid, billtype }, dbContext.Transaction);
@@ -81,8 +81,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
             #region 回写派工单检验状态及已检数量
             var updateOrderBuilder = new StringBuilder();
-            updateOrderBuilder.Append(this.GetSelfMadePQSENDBILLBackRefer(BillType.SelfMadePQSendBill));
-            updateOrderBuilder.Append(this.GetSelfMadePQSENDBILLBackQty(BillType.SelfMadePQSendBill, true, true));
+            updateOrderBuilder.Append(this.GetSelfMadePQSENDBILLBackRefer(BillType.SELFMADE_PQSENDBILL_VCHTYPE));
+            updateOrderBuilder.Append(this.GetSelfMadePQSENDBILLBackQty(BillType.SELFMADE_PQSENDBILL_VCHTYPE, true, true));
             dbContext.Execute(updateOrderBuilder.ToString(), new { billnumberid, billtype }, dbContext.Transaction);
             #endregion
         }
@@ -127,13 +127,13 @@ namespace TelriDor.Web.CommonModules.BillHelper
             var billTypeList = new List<BillType>();
             // Self-made send bills write back to both the task bill and the subcontract production
             // receive bill. Every other type writes back only to the subcontract task bill.
-            if (billType == BillType.SelfMadePQSendBill)
+            if (billType == BillType.SELFMADE_PQSENDBILL_VCHTYPE)
             {
-                billTypeList.AddRange(new List<BillType> { BillType.Bill_SelfMadeTaskBill, BillType.Bill_SubcontractProductionReceiveBill });
+                billTypeList.AddRange(new List<BillType> { BillType.SELFMADE_TASKBILL_VCHTYPE, BillType.SELFMADE_DISPATCHBILL_VCHTYPE });
             }
             else
             {
-                billTypeList.AddRange(new List<BillType> { BillType.Bill_SubcontractMitoTaskBill });
+                billTypeList.AddRange(new List<BillType> { BillType.SUBCONTRACT_TASKBILL_VCHTYPE });
             }
 
             foreach (var currBillType in billTypeList)
@@ -142,7 +142,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 string indexTableDo = Models.BillTypeOfTable.GetIndexTable(currBillType);//需要修改的表头table表名
                 string frombillBillnumberdo = "";
                 string elseCoditionstr = "";
-                if (BillType.Bill_SubcontractProductionReceiveBill == currBillType)
+                if (BillType.SELFMADE_DISPATCHBILL_VCHTYPE == currBillType)
                 {
                     detailTableDo = Models.BillTypeOfTable.GetDetailTable(currBillType);
                     // Receive bills link through the From* columns and task bills through the
@@ -200,7 +200,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     field.Append(",A.IsPQBillRefer=1 ");
                 }
                 string exSql = "";
-                if (BillType.Bill_SelfMadeTaskBill == currBillType)
+                if (BillType.SELFMADE_TASKBILL_VCHTYPE == currBillType)
                 {
                     field.Append(",A.IsNoProcedurePQDone=b.IsNoProcedurePQDone,A.IsNoProcedurePQRefer=b.IsNoProcedurePQRefer ");
                     // Only rows with ProcedureType=1 count toward the no-procedure flags. If there
@@ -216,7 +216,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 field.Append($"inner join (select {frombillBillnumberdo}BillnumberId,{frombillBillnumberdo}BillType from dbo.{detailTable} ");
                 field.Append($"where BillnumberId=@billnumberid and Billtype=@billtype Group By {frombillBillnumberdo}BillnumberId,{frombillBillnumberdo}BillType) b ");
                 field.Append($"on ob.BillNumberID = b.{frombillBillnumberdo}BillNumberID and ob.BillType = b.{frombillBillnumberdo}BillType  ");
-                if (BillType.Bill_SubcontractProductionReceiveBill == currBillType)
+                if (BillType.SELFMADE_DISPATCHBILL_VCHTYPE == currBillType)
                 {
                     field.Append("inner join Bill_SelfMadeTaskBill_Product task on ob.Frombillnumberid=task.BillnumberId and ob.frombilltype=task.billtype and ob.frombillid=task.id ");
                     // For receive bills, the PQType filter comes from the originating task product
@@ -247,20 +247,20 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
             /* 不同类型使用不同的明细表展现数据 */
             var billTypeList = new List<BillType>();
-            if (billType == BillType.SelfMadePQSendBill)
+            if (billType == BillType.SELFMADE_PQSENDBILL_VCHTYPE)
             {
-                billTypeList.AddRange(new List<BillType> { BillType.Bill_SelfMadeTaskBill, BillType.Bill_SubcontractProductionReceiveBill });
+                billTypeList.AddRange(new List<BillType> { BillType.SELFMADE_TASKBILL_VCHTYPE, BillType.SELFMADE_DISPATCHBILL_VCHTYPE });
             }
             else
             {
-                billTypeList.AddRange(new List<BillType> { BillType.Bill_SubcontractMitoTaskBill });
+                billTypeList.AddRange(new List<BillType> { BillType.SUBCONTRACT_TASKBILL_VCHTYPE });
             }
             foreach (var currBillType in billTypeList)
             {
-                var detailTableDo = BillType.Bill_SubcontractProductionReceiveBill == currBillType ? Models.BillTypeOfTable.GetDetailTable(currBillType) : Models.BillTypeOfTable.GetDetailTable2(currBillType);//需要修改的明细表datable表名称
+                var detailTableDo = BillType.SELFMADE_DISPATCHBILL_VCHTYPE == currBillType ? Models.BillTypeOfTable.GetDetailTable(currBillType) : Models.BillTypeOfTable.GetDetailTable2(currBillType);//需要修改的明细表datable表名称
                 string indexTableDo = Models.BillTypeOfTable.GetIndexTable(currBillType);//需要修改的表头table表名
 
-                var frombilltypedo = BillType.Bill_SubcontractProductionReceiveBill == currBillType ? "From" : "Task";//用于查询的条件process
+                var frombilltypedo = BillType.SELFMADE_DISPATCHBILL_VCHTYPE == currBillType ? "From" : "Task";//用于查询的条件process
 
                 #region 回写状态
                 // The referencing check excludes the bill being deleted
@@ -380,7 +380,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
         public StringBuilder GetBuyQCBILLBackQCBillRefer()
         {
             var field = new StringBuilder();
-            field.Append(this.GetQCBILLBackQCBillRefer(Models.BillType.Bill_BuyQCKeepBill));
+            field.Append(this.GetQCBILLBackQCBillRefer(Models.BillType.BUY_QCBILL_VCHTYPE));
             return field;
         }
         #endregion
@@ -394,7 +394,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
         public StringBuilder GetSubcontractQCBILLBackQCBillRefer()
         {
             var field = new StringBuilder();
-            field.Append(this.GetQCBILLBackQCBillRefer(Models.BillType.Bill_SubcontractQCKeepBill));
+            field.Append(this.GetQCBILLBackQCBillRefer(Models.BillType.SUBCONTRACT_QCBILL_VCHTYPE));
             return field;
         }
         #endregion
@@ -407,7 +407,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
         public StringBuilder GetSelfMadeQCBILLBackQCBillRefer()
         {
             var field = new StringBuilder();
-            field.Append(this.GetQCBILLBackQCBillRefer(BillType.Bill_SelfMadeQCKeepBill));
+            field.Append(this.GetQCBILLBackQCBillRefer(BillType.SELFMADE_QCBILL_VCHTYPE));
             //增加派工单回写被质检关联关系
             field.Append($"update A set A.IsQCBillRefer=ISNULL((select top 1 1 from dbo.Bill_SelfMadeQCBill B JOIN dbo.Bill_SelfMadePQSendBill C on B.FromBillNumberId=C.BillnumberId and B.FromBillType=C.BillType and B.FromBillId=C.Id where A.BillnumberId = C.FromBillnumberId and A.BillType=C.FromBillType and B.BillnumberId<>@billnumberid and B.BillType=@billtype),0) ");
             field.Append("from dbo.Bill_SelfMadeDispatchIndex A ");
@@ -436,36 +436,36 @@ namespace TelriDor.Web.CommonModules.BillHelper
             string frombilltypedo = "";//用于查询的条件过滤字段前缀
             // The bill type picks the table set and the link prefix. For any other type the names
             // stay empty and the SQL built below cannot be run.
-            if (billType == Models.BillType.Bill_BuyQCKeepBill)//采购质检单反写配料单 
+            if (billType == Models.BillType.BUY_QCBILL_VCHTYPE)//采购质检单反写配料单 
             {
-                indexTable = Models.BillTypeOfTable.GetIndexTable(Models.BillType.Bill_BuyBill);//回写状态表单
-                detailTable = Models.BillTypeOfTable.GetDetailTable(Models.BillType.Bill_BuyBill);//回写状态子表单
-                detailTableDo = Models.BillTypeOfTable.GetDetailTable(Models.BillType.Bill_BuyQCKeepBill);//回写状态子表单(质检单)
-                detailTableQc = Models.BillTypeOfTable.GetDetailTable(Models.BillType.ProductOrderBill);
-                detailTableExistsQc = Models.BillTypeOfTable.GetDetailTable(Models.BillType.ProductOrder);
-                indexTableDo = Models.BillTypeOfTable.GetIndexTable(Models.BillType.ProductOrderBill);
+                indexTable = Models.BillTypeOfTable.GetIndexTable(Models.BillType.BUY_PQSENDBILL_VCHTYPE);//回写状态表单
+                detailTable = Models.BillTypeOfTable.GetDetailTable(Models.BillType.BUY_PQSENDBILL_VCHTYPE);//回写状态子表单
+                detailTableDo = Models.BillTypeOfTable.GetDetailTable(Models.BillType.BUY_QCBILL_VCHTYPE);//回写状态子表单(质检单)
+                detailTableQc = Models.BillTypeOfTable.GetDetailTable(Models.BillType.BUYORDER_VCHTYPE);
+                detailTableExistsQc = Models.BillTypeOfTable.GetDetailTable(Models.BillType.BUY_VCHTYPE);
+                indexTableDo = Models.BillTypeOfTable.GetIndexTable(Models.BillType.BUYORDER_VCHTYPE);
                 // Purchase bills link to orders through the Order* columns, and the other bill
                 // types link through the Task* columns.
                 frombilltypedo = "Order";
             }
-            else if (BillType.Bill_SelfMadeQCKeepBill == billType)//自制品/任务单质检单反写配料单
+            else if (BillType.SELFMADE_QCBILL_VCHTYPE == billType)//自制品/任务单质检单反写配料单
             {
-                indexTable = Models.BillTypeOfTable.GetIndexTable(Models.BillType.SelfMadePQSendBill);//回写状态表单
-                detailTable = Models.BillTypeOfTable.GetDetailTable(Models.BillType.SelfMadePQSendBill);//回写状态子表单
-                detailTableDo = Models.BillTypeOfTable.GetDetailTable(Models.BillType.Bill_SelfMadeQCKeepBill);//回写状态子表单(质检单)
-                detailTableQc = Models.BillTypeOfTable.GetDetailTable2(Models.BillType.Bill_SelfMadeTaskBill);
-                detailTableExistsQc = Models.BillTypeOfTable.GetDetailTable2(Models.BillType.Bill_SelfMadeReceiveBill);
-                indexTableDo = Models.BillTypeOfTable.GetIndexTable(Models.BillType.Bill_SelfMadeTaskBill);
+                indexTable = Models.BillTypeOfTable.GetIndexTable(Models.BillType.SELFMADE_PQSENDBILL_VCHTYPE);//回写状态表单
+                detailTable = Models.BillTypeOfTable.GetDetailTable(Models.BillType.SELFMADE_PQSENDBILL_VCHTYPE);//回写状态子表单
+                detailTableDo = Models.BillTypeOfTable.GetDetailTable(Models.BillType.SELFMADE_QCBILL_VCHTYPE);//回写状态子表单(质检单)
+                detailTableQc = Models.BillTypeOfTable.GetDetailTable2(Models.BillType.SELFMADE_TASKBILL_VCHTYPE);
+                detailTableExistsQc = Models.BillTypeOfTable.GetDetailTable2(Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
+                indexTableDo = Models.BillTypeOfTable.GetIndexTable(Models.BillType.SELFMADE_TASKBILL_VCHTYPE);
                 frombilltypedo = "Task";
             }
-            else if (BillType.Bill_SubcontractQCKeepBill == billType)//委外质检单反写配料单
+            else if (BillType.SUBCONTRACT_QCBILL_VCHTYPE == billType)//委外质检单反写配料单
             {
-                indexTable = Models.BillTypeOfTable.GetIndexTable(Models.BillType.Bill_SubcontractPQAndPPSendBill);//回写状态表单
-                detailTable = Models.BillTypeOfTable.GetDetailTable(Models.BillType.Bill_SubcontractPQAndPPSendBill);//回写状态子表单
-                detailTableDo = Models.BillTypeOfTable.GetDetailTable(Models.BillType.Bill_SubcontractQCKeepBill);//回写状态子表单(质检单)
-                detailTableQc = Models.BillTypeOfTable.GetDetailTable2(Models.BillType.Bill_SubcontractMitoTaskBill);
-                detailTableExistsQc = Models.BillTypeOfTable.GetDetailTable2(Models.BillType.Bill_SubcontractReceiveBill);
-                indexTableDo = Models.BillTypeOfTable.GetIndexTable(Models.BillType.Bill_SubcontractMitoTaskBill);
+                indexTable = Models.BillTypeOfTable.GetIndexTable(Models.BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE);//回写状态表单
+                detailTable = Models.BillTypeOfTable.GetDetailTable(Models.BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE);//回写状态子表单
+                detailTableDo = Models.BillTypeOfTable.GetDetailTable(Models.BillType.SUBCONTRACT_QCBILL_VCHTYPE);//回写状态子表单(质检单)
+                detailTableQc = Models.BillTypeOfTable.GetDetailTable2(Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
+                detailTableExistsQc = Models.BillTypeOfTable.GetDetailTable2(Models.BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
+                indexTableDo = Models.BillTypeOfTable.GetIndexTable(Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                 frombilltypedo = "Task";
             }
 
@@ -522,9 +522,9 @@ namespace TelriDor.Web.CommonModules.BillHelper
             // Purchase bills take IsQCDone from the Bill_OrderWriteBack row, so that over-received
             // quantities are covered. A missing write-back row is counted as 0 and keeps the
             // header from being done.
-            field.Append($"inner join (select ob.BillNumberID,ob.BillType,case when count(*) = sum(ISNULL({(BillType.Bill_BuyQCKeepBill == billType ? "a" : "ob")}.IsQCDone,0)) then 1 else 0 end IsQCDone from dbo.{detailTableQc} ob ");
+            field.Append($"inner join (select ob.BillNumberID,ob.BillType,case when count(*) = sum(ISNULL({(BillType.BUY_QCBILL_VCHTYPE == billType ? "a" : "ob")}.IsQCDone,0)) then 1 else 0 end IsQCDone from dbo.{detailTableQc} ob ");
             //回写超领部分不通过的情况：收货单部分不合格，订单全部合格
-            if (BillType.Bill_BuyQCKeepBill == billType)
+            if (BillType.BUY_QCBILL_VCHTYPE == billType)
             {
                 //回写超收数量
                 field.Append("left join Bill_OrderWriteBack a on ob.billnumberid=a.billnumberid and ob.billtype=a.billtype and a.BillId=ob.id ");
@@ -556,7 +556,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             var field = new StringBuilder();
             // The sign is worked out here and passed on as text. Deduction gives "-", which
             // subtracts the inspected quantities from the order.
-            field.Append(this.GetQCBILLWriteOrderQCQtyStr(Models.BillType.Bill_BuyQCKeepBill, calcSign));
+            field.Append(this.GetQCBILLWriteOrderQCQtyStr(Models.BillType.BUY_QCBILL_VCHTYPE, calcSign));
             return field;
         }
         #endregion

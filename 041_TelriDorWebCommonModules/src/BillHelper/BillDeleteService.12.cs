@@ -42,7 +42,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             StringBuilder sbSql = new StringBuilder();
             // The shared job-bill and write-back updates come first, so the flag statements that
             // follow read counts that are already adjusted.
-            sbSql.Append(this.GetQCBILLWriteOrderQCQtyStr(BillType.MadeQCBill, symbol));
+            sbSql.Append(this.GetQCBILLWriteOrderQCQtyStr(BillType.SELFMADE_QCBILL_VCHTYPE, symbol));
             sbSql.Append("update A set ");
             // The self-made path also writes the dispatch detail lines. They are reached through
             // the PQ send lines that this QC bill draws from, so the QC rows are first summed per
@@ -138,7 +138,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             StringBuilder sbSql = new StringBuilder();
             // The subcontract path has no dispatch level. After the shared count updates it only
             // refreshes the PQ send lines, the PQ index and the order index.
-            sbSql.Append(this.GetQCBILLWriteOrderQCQtyStr(BillType.SubcontractMadeQCBill, symbol));
+            sbSql.Append(this.GetQCBILLWriteOrderQCQtyStr(BillType.SUBCONTRACT_QCBILL_VCHTYPE, symbol));
 
             sbSql.Append("update A set A.IsQCDone=case when A.Qty<=PQReachQty then 1 else 0 end ");
             if (!isDelete)
@@ -196,28 +196,28 @@ namespace TelriDor.Web.CommonModules.BillHelper
             // Each QC bill type maps to its own job-bill detail and index tables, write-back table
             // and column prefix. The prefix forms the names of the source columns on the QC detail
             // rows.
-            if (billType == BillType.OrderQCBill)
+            if (billType == BillType.BUY_QCBILL_VCHTYPE)
             {
-                QDIndexTableName = BillTypeOfTable.GetIndexTable(BillType.ReworkJobBill);
-                olderTable = BillTypeOfTable.GetDetailTable(BillType.ReworkJobBill);
-                QCDetailTableName = BillTypeOfTable.GetDetailTable(BillType.OrderQCBill);
+                QDIndexTableName = BillTypeOfTable.GetIndexTable(BillType.BUY_PQSENDBILL_VCHTYPE);
+                olderTable = BillTypeOfTable.GetDetailTable(BillType.BUY_PQSENDBILL_VCHTYPE);
+                QCDetailTableName = BillTypeOfTable.GetDetailTable(BillType.BUY_QCBILL_VCHTYPE);
                 BillOrderWriteBack = "Bill_OrderWriteBack";
                 Billprefix = "Order";
             }
-            else if (billType == BillType.MadeQCBill)
+            else if (billType == BillType.SELFMADE_QCBILL_VCHTYPE)
             {
-                QDIndexTableName = BillTypeOfTable.GetIndexTable(BillType.MadeJobBill);
-                olderTable = BillTypeOfTable.GetDetailTable(BillType.MadeJobBill);
-                QCDetailTableName = BillTypeOfTable.GetDetailTable(BillType.MadeQCBill);
-                BillOrderWriteBack = BillTypeOfTable.GetDetailTable2(BillType.OrderPQMergeSendBill);
+                QDIndexTableName = BillTypeOfTable.GetIndexTable(BillType.SELFMADE_PQSENDBILL_VCHTYPE);
+                olderTable = BillTypeOfTable.GetDetailTable(BillType.SELFMADE_PQSENDBILL_VCHTYPE);
+                QCDetailTableName = BillTypeOfTable.GetDetailTable(BillType.SELFMADE_QCBILL_VCHTYPE);
+                BillOrderWriteBack = BillTypeOfTable.GetDetailTable2(BillType.SELFMADE_TASKBILL_VCHTYPE);
                 Billprefix = "Task";
             }
-            else if (billType == BillType.SubcontractMadeQCBill)
+            else if (billType == BillType.SUBCONTRACT_QCBILL_VCHTYPE)
             {
-                QDIndexTableName = BillTypeOfTable.GetIndexTable(BillType.SubcontractMadeJobBill);
-                olderTable = BillTypeOfTable.GetDetailTable(BillType.SubcontractMadeJobBill);
-                QCDetailTableName = BillTypeOfTable.GetDetailTable(BillType.SubcontractMadeQCBill);
-                BillOrderWriteBack = BillTypeOfTable.GetDetailTable2(BillType.OrderSubcontractPQSendBill);
+                QDIndexTableName = BillTypeOfTable.GetIndexTable(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE);
+                olderTable = BillTypeOfTable.GetDetailTable(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE);
+                QCDetailTableName = BillTypeOfTable.GetDetailTable(BillType.SUBCONTRACT_QCBILL_VCHTYPE);
+                BillOrderWriteBack = BillTypeOfTable.GetDetailTable2(BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                 Billprefix = "Task";
             }
             sbSql.Append(" update A set ");
@@ -231,7 +231,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             // Self-made and subcontract QC count trash as a failure. For example, reject 2,
             // concession 1 and trash 3 give a PQFailQty change of 6. The order QC type has no
             // trash columns and counts only reject plus concession.
-            if (billType == BillType.MadeQCBill || billType == BillType.SubcontractMadeQCBill)
+            if (billType == BillType.SELFMADE_QCBILL_VCHTYPE || billType == BillType.SUBCONTRACT_QCBILL_VCHTYPE)
             {
                 sbSql.Append(string.Format(",A.PQTrashQty=A.PQTrashQty{0}(case when C.IfAudit=1 then B.TrashQty else 0 end),A.PQTrashFloatQty=A.PQTrashFloatQty{1}(case when C.IfAudit=1 then B.TrashFloatQty else 0 end) ", symbol, symbol));
                 sbSql.Append(string.Format(",A.PQFailQty=A.PQFailQty{0}(case when C.IfAudit=1 then B.RejectQty+B.ConcessionQty+B.TrashQty else 0 end),A.PQFailFloatQty=A.PQFailFloatQty{1}(case when C.IfAudit=1 then B.RejectFloatQty+B.ConcessionFloatQty+B.TrashFloatQty else 0 end) ", symbol, symbol));
@@ -244,7 +244,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             sbSql.Append(string.Format("from dbo.{0} A ", olderTable));
             // The trash sums are selected only for the types that use them above. Adding them for
             // the order type would reference columns that the SET clause never reads.
-            sbSql.Append(string.Format("inner join (select BillnumberId,BillType,FromBillnumberId,FromBillType,FromBillId,SUM(PQReachQty) PQReachQty,SUM(PQReachFloatQty) PQReachFloatQty,SUM(QualifiedQty) QualifiedQty,SUM(QualifiedFloatQty) QualifiedFloatQty,SUM(ConcessionQty) ConcessionQty,SUM(ConcessionFloatQty) ConcessionFloatQty,SUM(RejectQty) RejectQty,SUM(RejectFloatQty) RejectFloatQty{0} from dbo.{1} where BillnumberId=@billnumberid and Billtype=@billtype Group by BillnumberId,BillType,FromBillnumberId,FromBillType,FromBillId) B ON A.BillnumberId=B.FromBillnumberId and A.BillType=B.FromBillType and A.ID=B.FromBillId ", billType == BillType.MadeQCBill || billType == BillType.SubcontractMadeQCBill ? ",SUM(TrashQty) TrashQty,SUM(TrashFloatQty) TrashFloatQty" : "", QCDetailTableName));
+            sbSql.Append(string.Format("inner join (select BillnumberId,BillType,FromBillnumberId,FromBillType,FromBillId,SUM(PQReachQty) PQReachQty,SUM(PQReachFloatQty) PQReachFloatQty,SUM(QualifiedQty) QualifiedQty,SUM(QualifiedFloatQty) QualifiedFloatQty,SUM(ConcessionQty) ConcessionQty,SUM(ConcessionFloatQty) ConcessionFloatQty,SUM(RejectQty) RejectQty,SUM(RejectFloatQty) RejectFloatQty{0} from dbo.{1} where BillnumberId=@billnumberid and Billtype=@billtype Group by BillnumberId,BillType,FromBillnumberId,FromBillType,FromBillId) B ON A.BillnumberId=B.FromBillnumberId and A.BillType=B.FromBillType and A.ID=B.FromBillId ", billType == BillType.SELFMADE_QCBILL_VCHTYPE || billType == BillType.SUBCONTRACT_QCBILL_VCHTYPE ? ",SUM(TrashQty) TrashQty,SUM(TrashFloatQty) TrashFloatQty" : "", QCDetailTableName));
             sbSql.Append(string.Format("inner join dbo.{0} C ON B.BillnumberId=C.BillnumberId and B.BillType=C.BillType; ", QDIndexTableName));
 
             sbSql.Append("update A set ");
@@ -252,27 +252,27 @@ namespace TelriDor.Web.CommonModules.BillHelper
             sbSql.Append(string.Format("A.PQQualifiedQty=A.PQQualifiedQty{0}(case when C.IfAudit=1 then B.QualifiedQty else 0 end),A.PQQualifiedFloatQty=A.PQQualifiedFloatQty{1}(case when C.IfAudit=1 then B.QualifiedFloatQty else 0 end) ", symbol, symbol));
             sbSql.Append(string.Format(",A.PQConcessionQty=A.PQConcessionQty{0}(case when C.IfAudit=1 then B.ConcessionQty else 0 end),A.PQConcessionFloatQty=A.PQConcessionFloatQty{1}(case when C.IfAudit=1 then B.ConcessionFloatQty else 0 end) ", symbol, symbol));
             sbSql.Append(string.Format(",A.PQRejectQty=A.PQRejectQty{0}(case when C.IfAudit=1 then B.RejectQty else 0 end),A.PQRejectFloatQty=A.PQRejectFloatQty{1}(case when C.IfAudit=1 then B.RejectFloatQty else 0 end) ", symbol, symbol));
-            if (billType == BillType.MadeQCBill || billType == BillType.SubcontractMadeQCBill)
+            if (billType == BillType.SELFMADE_QCBILL_VCHTYPE || billType == BillType.SUBCONTRACT_QCBILL_VCHTYPE)
             {
                 sbSql.Append(string.Format(",A.PQTrashQty=A.PQTrashQty{0}(case when C.IfAudit=1 then B.TrashQty else 0 end),A.PQTrashFloatQty=A.PQTrashFloatQty{1}(case when C.IfAudit=1 then B.TrashFloatQty else 0 end) ", symbol, symbol));
             }
             sbSql.Append(string.Format("from dbo.{0} A ", BillOrderWriteBack));
             // For the order type the write-back key column is BillID, and for the others it is ID.
             // This is why "Bill" is inserted before ID only in that case.
-            sbSql.Append(string.Format("inner join (select BillnumberId,BillType,{0}BillnumberId,{1}BillType,{2}BillId,SUM(PQReachQty) QCReachQty,SUM(PQReachFloatQty) QCReachFloatQty,SUM(QualifiedQty) QualifiedQty,SUM(QualifiedFloatQty) QualifiedFloatQty,SUM(ConcessionQty) ConcessionQty,SUM(ConcessionFloatQty) ConcessionFloatQty,SUM(RejectQty) RejectQty,SUM(RejectFloatQty) RejectFloatQty{3} from dbo.{4} where BillnumberId=@billnumberid and Billtype=@billtype Group by BillnumberId,BillType,{5}BillnumberId,{6}BillType,{7}BillId) B ON A.BillnumberId=B.{8}BillnumberId and A.BillType=B.{9}BillType and A.{10}ID=B.{11}BillId ", Billprefix, Billprefix, Billprefix, billType == BillType.MadeQCBill || billType == BillType.SubcontractMadeQCBill ? ",SUM(TrashQty) TrashQty,SUM(TrashFloatQty) TrashFloatQty" : "", QCDetailTableName, Billprefix, Billprefix, Billprefix, Billprefix, Billprefix, billType == BillType.OrderQCBill ? "Bill" : "", Billprefix));
+            sbSql.Append(string.Format("inner join (select BillnumberId,BillType,{0}BillnumberId,{1}BillType,{2}BillId,SUM(PQReachQty) QCReachQty,SUM(PQReachFloatQty) QCReachFloatQty,SUM(QualifiedQty) QualifiedQty,SUM(QualifiedFloatQty) QualifiedFloatQty,SUM(ConcessionQty) ConcessionQty,SUM(ConcessionFloatQty) ConcessionFloatQty,SUM(RejectQty) RejectQty,SUM(RejectFloatQty) RejectFloatQty{3} from dbo.{4} where BillnumberId=@billnumberid and Billtype=@billtype Group by BillnumberId,BillType,{5}BillnumberId,{6}BillType,{7}BillId) B ON A.BillnumberId=B.{8}BillnumberId and A.BillType=B.{9}BillType and A.{10}ID=B.{11}BillId ", Billprefix, Billprefix, Billprefix, billType == BillType.SELFMADE_QCBILL_VCHTYPE || billType == BillType.SUBCONTRACT_QCBILL_VCHTYPE ? ",SUM(TrashQty) TrashQty,SUM(TrashFloatQty) TrashFloatQty" : "", QCDetailTableName, Billprefix, Billprefix, Billprefix, Billprefix, Billprefix, billType == BillType.BUY_QCBILL_VCHTYPE ? "Bill" : "", Billprefix));
             sbSql.Append(string.Format("inner join dbo.{0} C ON B.BillnumberId=C.BillnumberId and B.BillType=C.BillType; ", QDIndexTableName));
 
             // A zero reach never counts as done. For the order type, Qty is taken from
             // Bill_OrderBill, joined in below, rather than from the write-back row.
-            sbSql.Append(string.Format("update A set A.IsQCDone=Case when A.QCReachQty<>0 and {0}.Qty<=A.QCReachQty then 1 else 0 end ", billType == BillType.OrderQCBill ? "B" : "A"));
+            sbSql.Append(string.Format("update A set A.IsQCDone=Case when A.QCReachQty<>0 and {0}.Qty<=A.QCReachQty then 1 else 0 end ", billType == BillType.BUY_QCBILL_VCHTYPE ? "B" : "A"));
             sbSql.Append(string.Format("from dbo.{0} A ", BillOrderWriteBack));
-            if (billType == BillType.OrderQCBill)
+            if (billType == BillType.BUY_QCBILL_VCHTYPE)
             {
                 sbSql.Append("inner join Bill_OrderBill B ON A.BillnumberId=B.BillnumberId and A.BillType=B.BillType and A.BillId=B.Id ");
             }
             // Grouping gives one row per write-back line, so a line touched by many QC rows is
             // flagged once.
-            sbSql.Append(string.Format("inner join (select {0}BillnumberId,{1}BillType,{2}BillId from {3} where BillnumberId=@billnumberid and Billtype=@billtype Group by {4}BillnumberId,{5}BillType,{6}BillId) C ON A.BillnumberId=C.{7}BillnumberId and A.BillType=C.{8}BillType and A.{9}ID=C.{10}BillId; ", Billprefix, Billprefix, Billprefix, QCDetailTableName, Billprefix, Billprefix, Billprefix, Billprefix, Billprefix, billType == BillType.OrderQCBill ? "Bill" : "", Billprefix));
+            sbSql.Append(string.Format("inner join (select {0}BillnumberId,{1}BillType,{2}BillId from {3} where BillnumberId=@billnumberid and Billtype=@billtype Group by {4}BillnumberId,{5}BillType,{6}BillId) C ON A.BillnumberId=C.{7}BillnumberId and A.BillType=C.{8}BillType and A.{9}ID=C.{10}BillId; ", Billprefix, Billprefix, Billprefix, QCDetailTableName, Billprefix, Billprefix, Billprefix, Billprefix, Billprefix, billType == BillType.BUY_QCBILL_VCHTYPE ? "Bill" : "", Billprefix));
             return sbSql;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
@@ -49,7 +50,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 // document to reverse instead.
                 if (redWordParamsInput.FromType != 1)//来自源头单据
                 {
-                    if (redWordParamsInput.BillType == BillType.赔补费用单 || (int)redWordParamsInput.BillType == (int)BillType.ACCOUNT_CREDENCE_VCHTYPE)
+                    if (redWordParamsInput.BillType == BillType.EXPENSE_VCHTYPE || (int)redWordParamsInput.BillType == (int)BillType.ACCOUNT_CREDENCE_VCHTYPE)
                     {
                         if (CheckIfFromFeeBefore(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType))
                         {
@@ -57,8 +58,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
                             BillHandleResultException.ThrowError(true, msg);
                         }
                     }
-                    else if (redWordParamsInput.BillType == BillType.应付增加
-                        || redWordParamsInput.BillType == BillType.应收增加 || (int)redWordParamsInput.BillType == (int)BillType.PAYMENT_VCHTYPE)
+                    else if (redWordParamsInput.BillType == BillType.PUTMONEY_ADD_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.GETMONEY_ADD_VCHTYPE || (int)redWordParamsInput.BillType == (int)BillType.PAYMENT_VCHTYPE)
                     {
                         if (CheckIfFromSaleFee(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType))
                         {
@@ -125,7 +126,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                         // present. A non-zero code with an empty message passes silently.
                         if (intReturn != 0 && !string.IsNullOrEmpty(msg))
                         {
-                            BillHandleResultException.ThrowConfirm(true, msg, MsgType.Confirm);
+                            BillHandleResultException.ThrowConfirm(true, msg, MsgType.WithBillConfirm);
                         }
                     }
                   
@@ -137,15 +138,15 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     // every other type indexName stays empty and the invoice check is skipped.
                     switch (redWordParamsInput.BillType)
                     {
-                        case BillType.购货单:
+                        case BillType.BUY_VCHTYPE:
                             indexName = "Bill_BuyIndex";
                             billName = "Bill_BuyBill";
                             break;
-                        case BillType.退货单:
+                        case BillType.BUYBACK_VCHTYPE:
                             indexName = "Bill_BuyIndex";
                             billName = "Bill_BuyBackBill";
                             break;
-                        case BillType.进货换货单:
+                        case BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                             indexName = "Bill_BuyIndex";
                             billName = "Bill_BuyGoodsExchangeBill";
                             break;
@@ -161,19 +162,19 @@ namespace TelriDor.Web.CommonModules.BillHelper
                             indexName = "Bill_SALEIndex";
                             billName = "Bill_SALEGoodsExchangeBill";
                             break;
-                        case BillType.零售开单:
+                        case BillType.RETAILSALE_VCHTYPE:
                             indexName = "Bill_RETAILIndex";
                             billName = "Bill_RETAILBill";
                             break;
-                        case BillType.零售退单:
+                        case BillType.RetailBackBill:
                             indexName = "Bill_RETAILIndex";
                             billName = "Bill_RETAILBackBill";
                             break;
-                        case BillType.委外收货单:
+                        case BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE:
                             indexName = "Bill_SubcontractIndex";
                             billName = "Bill_SubcontractRECEIVEBILL_Product";
                             break;
-                        case BillType.委外退货单:
+                        case BillType.SUBCONTRACT_BACKBILL_VCHTYPE:
                             indexName = "Bill_SubcontractIndex";
                             billName = "Bill_SubcontractBackBill_Product";
                             break;
@@ -245,11 +246,11 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
                     // billNumberid is the string form of BillNumberId, and parsing it as int
                     // assumes the id fits in Int32.
-                    CheckFee((int)redWordParamsInput.BillType, int.Parse(billNumberid), redWordParamsInput.BillCode, EID, dbContext, redWordParamsInput.RedReason, out msg, out intReturn);
+                    CheckFee((int)redWordParamsInput.BillType, int.Parse(billNumberid), redWordParamsInput.BillCode, EID, dbContext, redWordParamsInput.RedReason, ref msg, ref intReturn);
 
 
                     //新增校验校验需求订单是否存在锁的记录呀
-                    RequestAndPriceHandle(redWordParamsInput.BillType, int.Parse(billNumberid), redWordParamsInput.BillCode, dbContext, out msg, out intReturn);
+                    RequestAndPriceHandle(redWordParamsInput.BillType, int.Parse(billNumberid), redWordParamsInput.BillCode, dbContext, ref msg, ref intReturn);
 
                     /*删除base.BTypeRecord*/
 
@@ -278,11 +279,11 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     }
                     // These two types need extra reversal of serial-number and price data after
                     // the main reversal.
-                    if ((int)redWordParamsInput.BillType == (int)BillType.委外调拨出库单)
+                    if ((int)redWordParamsInput.BillType == (int)BillType.BUYSHAREFEEBILL_VCHTYPE)
                     {
                         RedSerialLastBuyPrice(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    if ((int)redWordParamsInput.BillType == (int)BillType.客户结算单)
+                    if ((int)redWordParamsInput.BillType == (int)BillType.SALESHAREFEEBILL_VCHTYPE)
                     {
                         RedSerialSaleFeePrice(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
@@ -300,7 +301,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 parms2.Add("@intBillNumberID", redWordParamsInput.BillNumberId);
                 parms2.Add("@intBillType", (int)redWordParamsInput.BillType);
 
-                var result = dbContext.Select(selectBillNumberbIds.ToString(), parms2, dbContext.Transaction, commandTimeout: 3600, commandType: CommandType.Text);
+                var result = dbContext.Select(selectBillNumberbIds.ToString(), parms2, dbContext.Transaction, timeout: 3600, commandType: CommandType.Text);
 
                 if (result != null)
                 {
@@ -386,7 +387,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                         string selectSysBillView = "select IndexTable from Sys_billname where billtype = @BillType";
                         var parmsBill = new SqlDbParameters();
                         parmsBill.Add("@BillType", (int)redWordParamsInput.BillType);
-                        var formBill = dbContext.SelectFirstRow(selectSysBillView.ToString(), parmsBill, dbContext.Transaction, commandTimeout: 3600, commandType: CommandType.Text);
+                        var formBill = dbContext.SelectFirstRow(selectSysBillView.ToString(), parmsBill, dbContext.Transaction, timeout: 3600, commandType: CommandType.Text);
                         if (formBill != null)
                         {
                             if (formBill.Count > 0)
@@ -399,7 +400,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                                 string selectBillIndexIds = "select billnumberid from " + indexTable + @" where billcode in (select billcode 
                                 from " + indexTable + " where billnumberid=@BillNumberId) ";
 
-                                var childBills = dbContext.Select(selectBillIndexIds, parmsBill, dbContext.Transaction, commandTimeout: 3600, commandType: CommandType.Text);
+                                var childBills = dbContext.Select(selectBillIndexIds, parmsBill, dbContext.Transaction, timeout: 3600, commandType: CommandType.Text);
 
                                 if (childBills != null)
                                 {
@@ -439,7 +440,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 var returnMsg = new BillHandleResult
                 {
                     BillNumberid = redWordParamsInput.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{redWordParamsInput.BillCode}的单据删除成功！"
                 };
 

@@ -76,7 +76,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 // the index reads the IsBuy values just written. A line reachable by several paths
                 // is recomputed once per path. Every batch uses the same formula, so repeating it
                 // gives the same value.
-                if (billtype == BillType.BuyBill      //采购单
+                if (billtype == BillType.BUY_VCHTYPE      //采购单
                     )
                 {
                     //计划状态

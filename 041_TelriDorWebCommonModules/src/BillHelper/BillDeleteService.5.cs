@@ -51,7 +51,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 parameters.Add("@billType", billtype);
                 // Only the bill types tested below do anything. Any other type falls through all
                 // branches and the method returns without touching the database.
-                if (billtype == BillType.进货单)
+                if (billtype == BillType.BUY_VCHTYPE)
                 {
                     #region 进货单
                     // Purchase document whose lines came through an order that came from a price
@@ -738,7 +738,7 @@ OrderTaxTotal=case when a.IsStop=0 then Bill_BuyRequestBill.OrderTaxTotal-dbo.F_
                     }
                     #endregion
                 }
-                else if (billtype == BillType.销售单)
+                else if (billtype == BillType.SALE_VCHTYPE)
                 {
                     #region 销售单
                     // Sales bill whose lines came through an order. It undoes reached quantity on

@@ -36,9 +36,9 @@ namespace TelriDor.Web.CommonModules.BillHelper
             {
                 // Only sale, purchase and transfer bills can have prepaid fees. All other types
                 // skip straight to the cost-allocation section.
-                case (int)BillType.SaleBill:
-                case (int)BillType.BuyBill:
-                case (int)BillType.StorageMoveBill:
+                case (int)BillType.SALE_VCHTYPE:
+                case (int)BillType.BUY_VCHTYPE:
+                case (int)BillType.ALLOT_VCHTYPE:
                     {
                         var shareBills = GetShareFee(billnumberid, billtype, dbContext);
                         if (shareBills != null)
@@ -98,7 +98,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                         }
                         // Only sale bills can generate other documents by paying on a customer's
                         // behalf. Each such document is reversed here as well.
-                        if (billtype == (int)BillType.SaleBill)
+                        if (billtype == (int)BillType.SALE_VCHTYPE)
                         {
                             //如果有代客垫付生成其他类型的单据，则不允许红冲
                             var shareSaleBills = GetBillsFromSaleFee(billnumberid, billtype, dbContext);
@@ -134,7 +134,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             #region 费用分摊
             // These are source documents whose cost-allocation drafts are looked up by source.
             // Receipt and payment bills are handled by fee in the next region.
-            var deleteBillTypes = new int[] { (int)BillType.SaleBill, (int)BillType.BuyBill, (int)BillType.StorageMoveBill, (int)BillType.InventoryProfitLossBill };
+            var deleteBillTypes = new int[] { (int)BillType.SALE_VCHTYPE, (int)BillType.BUY_VCHTYPE, (int)BillType.ALLOT_VCHTYPE, (int)BillType.InventoryProfitLossBill };
 
             // This is a sentinel that is neither 0 nor 1. If the lookup does not set it, neither
             // the "posted" nor the "draft" branch runs. Both lookup calls below share this one
@@ -206,7 +206,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             #region 关联收付款单的费用分摊草稿
             // Receipt and payment bills reach allocation drafts through their fee lines, not by
             // source. The rules are otherwise the same as the block above.
-            if (billtype == (int)BillType.ReceiptBill || billtype == (int)BillType.PaymentBill)
+            if (billtype == (int)BillType.GATHERING_VCHTYPE || billtype == (int)BillType.PAYMENT_VCHTYPE)
             {
                 var shareBill_Drafts = GetSharedByFeeAll(billnumberid, billtype, ref share_draft, dbContext);
                 if (shareBill_Drafts != null)
@@ -315,55 +315,55 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     {
                         HandleAskPriceBillDel(redWordParamsInput.BillNumberId, dbContext);
                     }
-                    else if (redWordParamsInput.BillType == BillType.BuyPurchaseqc)
+                    else if (redWordParamsInput.BillType == BillType.BUY_PQSENDBILL_VCHTYPE)
                     {
                         HandleBuyPQSendBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.SelfMadePurchaseqc)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.SELFMADE_PQSENDBILL_VCHTYPE)
                     {
                         HandleSelfMadePQSendBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.SubcontractPurchaseqc)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE)
                     {
                         HandleSubcontractPQSendBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.SelfMadePurchaseReqc)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.SELFMADE_QCBILL_VCHTYPE)
                     {
                         HandleSelfMadeQCBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if (redWordParamsInput.BillType == BillType.BuyReceiptqc)
+                    else if (redWordParamsInput.BillType == BillType.BUY_QCBILL_VCHTYPE)
                     {
                         HandleBuyQCBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.SubcontractPurchaseReqc)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.SUBCONTRACT_QCBILL_VCHTYPE)
                     {
                         HandleSubcontractQCBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if (redWordParamsInput.BillType == BillType.BuyReqc)
+                    else if (redWordParamsInput.BillType == BillType.BUY_REJECTBILL_VCHTYPE)
                     {
                         HandleBuyRejectBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.RequestPurchaseBill)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.BUYREQUESTBILL_VCHTYPE)
                     {
                         HandleRequestBillDel(redWordParamsInput.BillNumberId, dbContext);
                     }
-                    else if (redWordParamsInput.BillType == BillType.BuyBill || redWordParamsInput.BillType == BillType.SaleBill)
+                    else if (redWordParamsInput.BillType == BillType.BUY_VCHTYPE || redWordParamsInput.BillType == BillType.SALE_VCHTYPE)
                     {
                         HandleBuyRequestPlanState(redWordParamsInput.BillType, redWordParamsInput.BillNumberId, redWordParamsInput.BillCode, dbContext);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.InquiryBill || (int)redWordParamsInput.BillType == (int)BillType.PurchaseQuotationBill)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.PRICEQUERY_VCHTYPE || (int)redWordParamsInput.BillType == (int)BillType.PRICERESPONSE_VCHTYPE)
                     {
                         RequestAndPriceHandle(redWordParamsInput.BillType, (int)redWordParamsInput.BillNumberId, redWordParamsInput.BillCode, dbContext, ref returnMsg, ref returnValue);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.SelfMadeDispatchBill)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                     {
                         HandleSelfMadeDispatchBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.SelfMadeHandOverBill)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE)
                     {
                         HandleSelfMadeHandOverBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
-                    else if ((int)redWordParamsInput.BillType == (int)BillType.SelfMadeTicketBill)
+                    else if ((int)redWordParamsInput.BillType == (int)BillType.SELFMADE_TICKET_VCHTYPE)
                     {
                         HandleSelfMadeTicketBillDel(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, dbContext);
                     }
@@ -410,7 +410,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     // calls Rollback on a transaction that has already been committed.
                     dbContext.Commit();
                     HandleCommitAfter(new Dictionary<BillType, List<long>> { { redWordParamsInput.BillType, new List<long> { redWordParamsInput.BillNumberId } } });
-                    return new BillHandleResult { BillNumberid = redWordParamsInput.BillNumberId, Type = MsgType.Success, Message = "编号为：" + redWordParamsInput.BillCode + "的单据删除成功！" };
+                    return new BillHandleResult { BillNumberid = redWordParamsInput.BillNumberId, Type = MsgType.WithOk, Message = "编号为：" + redWordParamsInput.BillCode + "的单据删除成功！" };
                 }
                 catch (Core.Billings.Exceptions.BillHandleResultException ex)
                 {
@@ -444,16 +444,16 @@ namespace TelriDor.Web.CommonModules.BillHelper
             // returns an error result instead of throwing.
             if (licenseProvider == null)
             {
-                return ThrowBillResultOutput(MsgType.Error, "软件无法找到注册的授权信息验证！");
+                return ThrowBillResultOutput(MsgType.WithError, "软件无法找到注册的授权信息验证！");
             }
             var result = licenseProvider.Validate();
             if (!result.IsSuccess())
             {
-                return ThrowBillResultOutput(MsgType.Error, result.Msg);
+                return ThrowBillResultOutput(MsgType.WithError, result.Msg);
             }
             if (!SysDataSetting.IfValidateAccount)
             {
-                return ThrowBillResultOutput(MsgType.Error, "您的账套没有被激活，不允许批量删除，请确认后重试！");
+                return ThrowBillResultOutput(MsgType.WithError, "您的账套没有被激活，不允许批量删除，请确认后重试！");
             }
             // isAll becomes true as soon as any bill is not one of the three self-made types. Only
             // that case needs the "delete posted bills" permission. A batch made up only of the
@@ -461,7 +461,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             var isAll = false;
             foreach (var item in bills.BillInfos)
             {
-                if (item.BillType != BillType.SelfMadeHandOverBill && item.BillType != BillType.SelfMadeTicketBill && item.BillType != BillType.SelfMadeDispatchBill)
+                if (item.BillType != BillType.SELFMADE_HANDOVERBILL_VCHTYPE && item.BillType != BillType.SELFMADE_TICKET_VCHTYPE && item.BillType != BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                 {
                     isAll = true;
                     break;
@@ -469,7 +469,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             }
             if (isAll && !LimitSetting.LIMIT_DELETE_PASS_BILL)
             {
-                return ThrowBillResultOutput(MsgType.Error, "没有“删除已过账单据”的权限，不能删除过账单据！");
+                return ThrowBillResultOutput(MsgType.WithError, "没有“删除已过账单据”的权限，不能删除过账单据！");
             }
             using (var dbContext = TelriDor.Web.FrameWorks.IocInstance.Resolve<TelriDor.DbConnection.IDbContextFactory>("").Create())
             {
@@ -492,8 +492,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
                             // The three self-made types go through the draft path and skip the
                             // posted-bill permission checked above. Every other type goes through
                             // DeleteCore with the third argument set to true.
-                            if ((int)item.BillType == (int)BillType.SelfMadeTicketBill || (int)item.BillType == (int)BillType.SelfMadeHandOverBill
-                                || (int)item.BillType == (int)BillType.SelfMadeDispatchBill)
+                            if ((int)item.BillType == (int)BillType.SELFMADE_TICKET_VCHTYPE || (int)item.BillType == (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE
+                                || (int)item.BillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                             {
                                 result1 = DeleteDraftCore(new BillAuditDeletePageParam
                                 {
@@ -519,7 +519,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                                     PostTime = item.PostTime
                                 }, SessionManager.EID, true);
                             }
-                            if (result1.Type != MsgType.Success)
+                            if (result1.Type != MsgType.WithOk)
                             {
                                 errorcount++;
                                 // Appends one line per failed bill to the output list. The
@@ -546,9 +546,9 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     // the total, so a caller passing a non-zero errorcount shifts the numbers. For
                     // example, 5 bills with 2 failures gives "3 succeeded, 2 failed".
                     if (errorcount == 0)
-                        return ThrowBillResultOutput(MsgType.Success, $"已有{(bills.BillInfos.Count() - errorcount).ToString()}张单据删除成功！", results);
+                        return ThrowBillResultOutput(MsgType.WithOk, $"已有{(bills.BillInfos.Count() - errorcount).ToString()}张单据删除成功！", results);
                     else
-                        return ThrowBillResultOutput(MsgType.Success, $"已有{(bills.BillInfos.Count() - errorcount).ToString()}张单据删除成功，{errorcount.ToString()}张单据未删除成功，请确认后重试！", results);
+                        return ThrowBillResultOutput(MsgType.WithOk, $"已有{(bills.BillInfos.Count() - errorcount).ToString()}张单据删除成功，{errorcount.ToString()}张单据未删除成功，请确认后重试！", results);
 
                 }
                 catch (Core.Billings.Exceptions.BillHandleResultException ex)
@@ -560,7 +560,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     // Unexpected errors are logged. Only the log id is shown to the user, not the
                     // exception text.
                     string logId = this.Logger.Error("批量删除异常：", ex);
-                    return ThrowBillResultOutput(MsgType.Error, $"批量删除失败，请确认后重试！日志ID为{logId}");
+                    return ThrowBillResultOutput(MsgType.WithError, $"批量删除失败，请确认后重试！日志ID为{logId}");
                 }
                 #endregion
             }
@@ -589,7 +589,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
         public static void ThrowError(string message)
         {
-            throw new BillHandleResultException(new BillHandleResult { Message = message, Type = MsgType.Error });
+            throw new BillHandleResultException(new BillHandleResult { Message = message, Type = MsgType.WithError });
         }
 
         private BillResultOutput ThrowBillResultOutput(MsgType type, string msg, List<string> msgs)

@@ -1,4 +1,3 @@
-using Ac.Sdk.S3;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;

@@ -36,7 +36,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
         {
             var input = Newtonsoft.Json.JsonConvert.DeserializeObject<BillAuditDeletePageParam>(redWordParamsInput);
             var response = this.DoDeleteBillAction(input, EID);
-            if (response.Result.Type == MsgType.Succeeded)
+            if (response.Result.Type == MsgType.WithOk)
             {
                 BillOperationLogHandler.RecordBillOperationLog(input.BillNumberId, (int)input.BillType, BillTypeOfTable.GetIndexTable(input.BillType), true, BillOperationType.ReverseAudit);
             }
@@ -130,7 +130,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                             if (handle != null)
                             {
                                 //判断是否开启“企微发送草稿消息”的权限
-                                if (UserConfigSetting.isallchannel && handle.Type == MsgType.Succeeded)
+                                if (UserConfigSetting.isallchannel && handle.Type == MsgType.WithOk)
                                 {
                                     //只有  采购订单  采购入库      销售订单      销售出库单
                                     List<int> AllowBills = new List<int>(){300, 11, 45, 36};
@@ -178,7 +178,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                             if (handle != null)
                             {
                                 //判断是否开启“企微发送草稿消息”的权限
-                                if (UserConfigSetting.isallchannel && handle.Type == MsgType.Succeeded)
+                                if (UserConfigSetting.isallchannel && handle.Type == MsgType.WithOk)
                                 {
                                     //只有  采购订单  采购入库      销售订单      销售出库单
                                     List<int> AllowBills = new List<int>() { 300, 11, 45, 36 };

@@ -35,9 +35,9 @@ namespace TelriDor.Web.CommonModules.BillHelper
             Context["grid"] = new BillOperateLogDataProvider(pageParams);
             // Packed-project templates get 0 and all other bill types get 1; the page script reads
             // this flag.
-            base.Context["ispacketmodel"] = pageParams.Billtype == BillType.LIMIT_PACK_PROJECT.ToInt() ? 0 : 1;
-            base.Context["showtitle"] = pageParams.Billtype == BillType.LIMIT_PACK_PROJECT.ToInt() ? "模板操作日志" : "单据操作日志";
-            base.Context["showbillcode"] = pageParams.Billtype == BillType.LIMIT_PACK_PROJECT.ToInt() ? "模板名称" : "单据编号";
+            base.Context["ispacketmodel"] = pageParams.Billtype == BillType.COMBINATION_TEMPLATE.ToInt() ? 0 : 1;
+            base.Context["showtitle"] = pageParams.Billtype == BillType.COMBINATION_TEMPLATE.ToInt() ? "模板操作日志" : "单据操作日志";
+            base.Context["showbillcode"] = pageParams.Billtype == BillType.COMBINATION_TEMPLATE.ToInt() ? "模板名称" : "单据编号";
         }
 
        

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Galbenia.Web.Script;
+using Galbenia.Web.Ajax;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CommonModules.CallUpStreamBill.BuyBackBill
