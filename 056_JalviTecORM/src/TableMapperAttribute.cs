@@ -18,6 +18,13 @@ namespace JalviTec.ORM
         /// </summary>
         public string Description { get; set; }
         /// <summary>
+        /// The table named by the TableName property ([TableMapper(TableName = "...")]).
+        /// </summary>
+        public TableMapperAttribute() : this(null)
+        {
+        }
+
+        /// <summary>
         /// The description is optional and becomes an empty string when left out, never null.
         /// </summary>
         public TableMapperAttribute(string tbName,string des="") 

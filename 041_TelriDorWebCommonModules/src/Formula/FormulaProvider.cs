@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.UI;
 using Galbenia.Web.UI.Grid;
 using JalviTec.ORM;
 
