@@ -371,7 +371,7 @@ namespace TelriDor
                 return default(DateTime?);
             }
         }
-        public static object ChangeType(object obj, Type conversionType)
+        public static object ChangeType(this object obj, Type conversionType)
         {
             // Uses the current thread culture, unlike the request helpers, which use the invariant
             // culture.

@@ -44,20 +44,20 @@ namespace TelriDor
         /// <summary>
         /// 失败说明文字
         /// </summary>
-        /// <param name="msg"></param>
-        public void Failure(string msg = "")
+        /// <param name="message"></param>
+        public void Failure(string message = "")
         {
             this.Code = "FAILURE";
-            this.Msg = msg;
+            this.Msg = message;
         }
         /// <summary>
         /// 失败说明文字
         /// </summary>
-        /// <param name="msg"></param>
-        public void Error(string msg)
+        /// <param name="message"></param>
+        public void Error(string message)
         {
             this.Code = "ERROR";
-            this.Msg = msg;
+            this.Msg = message;
         }
 
         /// <summary>

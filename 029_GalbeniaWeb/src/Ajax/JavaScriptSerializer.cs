@@ -61,6 +61,11 @@ namespace Galbenia.Web.Ajax
             DefaultMaxJsonLength = (mb > 0 ? (int)Math.Min((long)mb * 1024 * 1024, int.MaxValue) : 5 * 1024 * 1024);
         }
 
+        public string Serialize(object value)
+        {
+            return Serialize(value, SerializationFormat.JSON);
+        }
+
         public string Serialize(object value, SerializationFormat format)
         {
             var options = format == SerializationFormat.DotNet ? dotNetOptions : jsonOptions;

@@ -9,6 +9,8 @@ namespace Galbenia.Web.Script
         Number = 1,
         DateTime = 2,
         Boolean = 3,
-        Binary = 4
+        Binary = 4,
+        // numbers not shown by the project
+        Unknow = 5
     }
 }

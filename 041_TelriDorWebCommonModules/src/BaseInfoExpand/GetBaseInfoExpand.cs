@@ -210,7 +210,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoExpand
                     return DataType.String;
                 case "System.Decimal":
                 case "System.Int":
-                    return DataType.Float;
+                    return DataType.Number;
                 default:
                     return DataType.Unknow;
             }

@@ -64,7 +64,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoFiles
 
 
                     fileInfo.StorageType = UserConfigSetting.StoreType;
-                    if (storagetype == StorageType.Database)
+                    if (storagetype == StorageType.PicToDatabase)
                     {
                         using (var stream = file.InputStream)
                         {
@@ -73,7 +73,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoFiles
                             stream.Read(bytes, 0, length);
                         }
                     }
-                    else if(storagetype == StorageType.OnlyDisk)
+                    else if(storagetype == StorageType.PicToServerFile)
                     {
                         if (!Directory.Exists(System.IO.Path.Combine(FilePath, SessionManager.DataBase)))
                         {

@@ -1,3 +1,4 @@
+using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 
@@ -215,7 +216,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
 
         public static void FormatPrice<T>(this T entity, string propertyName)
         {
-            entity.SetPropertyValue(propertyName, TelriDor.Web.Config.DigitConfigSetting.FormattingData(entity.GetDecimalValue(propertyName) ?? 0, DigitType.price));
+            entity.SetPropertyValue(propertyName, TelriDor.Web.Config.DigitConfigSetting.FormattingData(entity.GetDecimalValue(propertyName) ?? 0, DigitType.Price));
         }
         /// <summary>
         /// 将数据库值转换设置为有效的金额单位
@@ -226,7 +227,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
 
         public static void FormatTotal<T>(this T entity, string propertyName)
         {
-            entity.SetPropertyValue(propertyName, TelriDor.Web.Config.DigitConfigSetting.FormattingData(entity.GetDecimalValue(propertyName) ?? 0, DigitType.total));
+            entity.SetPropertyValue(propertyName, TelriDor.Web.Config.DigitConfigSetting.FormattingData(entity.GetDecimalValue(propertyName) ?? 0, DigitType.Total));
         }
 
         /// <summary>

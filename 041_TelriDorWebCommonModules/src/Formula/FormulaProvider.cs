@@ -104,7 +104,7 @@ namespace TelriDor.Web.CommonModules.Formula
                     // insert the same caption between this check and the commit.
                     if (AddOrModify == 1) //保存为新公式)
                     {
-                        if (db.Count<Report_FormulaConfig>(new
+                        if (IORMContextExtensions.Count<Report_FormulaConfig>(db, new
                         {
                             DesignCaption = input.DesignCaption,
                             KeyID = input.KeyID

@@ -3,6 +3,7 @@ using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
+using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;

@@ -183,6 +183,9 @@ namespace TelriDor.Web.Core.Config
         [DescriptionAttribute("小数位数配置")]
         public DecimalConfig DecimalConfig { get; set; } = new DecimalConfig();
 
+        [DescriptionAttribute("ai识别图片配置")]
+        public AiImageConfig AiImageConfig { get; set; } = new AiImageConfig();
+
         [DescriptionAttribute("图片管理配置")]
         public PictureManagementConfig PictureManagementConfig { get; set; } = new PictureManagementConfig();
 

@@ -24,5 +24,10 @@ namespace Galbenia.Web.Script.UI
         /// 文本数据
         /// </summary>
         public string datatype = "System.String";
+
+        /// <summary>
+        /// 权限项: empty, or the OperatorLimit code that must be granted to see the value
+        /// </summary>
+        public string Limit { get; set; } = "";
     }
 }

@@ -146,5 +146,18 @@ namespace System.Web
         {
             response.CompleteAsync().GetAwaiter().GetResult();
         }
+
+        /// <summary>
+        /// 客户端是否仍连接(请求未被中止)
+        /// </summary>
+        public bool IsClientConnected => !response.HttpContext.RequestAborted.IsCancellationRequested;
+
+        /// <summary>
+        /// 关闭响应：已写的内容发出
+        /// </summary>
+        public void Close()
+        {
+            End();
+        }
     }
 }
