@@ -31,7 +31,7 @@ namespace TelriDor
         /// <summary>
         /// i是否包含S中的一个
         /// </summary>
-        public static bool IsContain(this int i, int[] s)
+        public static bool IsContain(this int i, params int[] s)
         {
             // Despite the bit-test overload above, this checks whether i equals one of the
             // elements. A null array throws.

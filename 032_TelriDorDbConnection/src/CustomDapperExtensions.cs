@@ -445,9 +445,9 @@ namespace TelriDor.DbConnection
         /// <param name="columnNameToLower">是否将列名转换为小写</param>  
         /// <param name="parameters"></param>  
         /// <returns></returns>  
-        public static DataTable[] ExecuteProcedureEx(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text, bool columnNameToLower = true)
+        public static DataTable[] ExecuteProcedureEx(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text, bool columnNameToLower = true)
         {
-            return IORMContextExtensions.ExecuteProcedureEx(cnn, sql, param, dbTransaction, timeout, mandType, columnNameToLower);
+            return IORMContextExtensions.ExecuteProcedureEx(cnn, sql, param, dbTransaction, timeout, commandType, columnNameToLower);
         }
         #endregion
 

@@ -81,7 +81,7 @@ namespace TelriDor.Web.Config
         /// <param name="data"></param>
         /// <param name="digitType">数值类型</param>
         /// <returns></returns>
-        public static string FormaDigit(decimal data, TelriDor.DigitType digitType)
+        public static string FormaDigit(this decimal data, TelriDor.DigitType digitType)
         {
             //number.ToString("#0.000"); 将保留3位小数
             //数值为0时需要返回

@@ -18,6 +18,15 @@ namespace TelriDor.Web.Models
         预设 = 4,
         // numbers not shown by the project
         后进先出 = 5,
-        保质期内日期先进先出 = 6
+        保质期内日期先进先出 = 6,
+        /// <summary>
+        /// The methods under which the source-bill selector shows produce dates, valid dates and
+        /// batch numbers: the settings 0, 2, 3 and 4 that the order and QC loaders test by number
+        /// (4 each product's own method, 3 single-batch costing as the batch selectors read it).
+        /// </summary>
+        Default = 4,
+        ProductNumber = 3,
+        ProduceDate = 0,
+        ValidDate = 2
     }
 }

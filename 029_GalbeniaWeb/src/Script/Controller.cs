@@ -140,6 +140,18 @@ namespace Galbenia.Web.Script
         }
 
         /// <summary>
+        /// A service registered in the IoC container, built with the given constructor arguments
+        /// (an anonymous object: its property names are the parameter names).
+        /// </summary>
+        protected T Resolve<T>(object argumentsAsAnonymousType)
+        {
+            T obj = IocManager.Instance.Resolve<T>(argumentsAsAnonymousType);
+            if (obj != null)
+                this.resolvedObjects.Add(obj);
+            return obj;
+        }
+
+        /// <summary>
         /// Resolves a service that is released when the returned wrapper is disposed.
         /// </summary>
         protected IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>()

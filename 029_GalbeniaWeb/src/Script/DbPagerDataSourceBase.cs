@@ -75,6 +75,15 @@ namespace Galbenia.Web.Script
         }
 
         /// <summary>
+        /// The loaded rows, for a caller outside the grid; with useFilter, those the grid's filter
+        /// keeps, in its sort order.
+        /// </summary>
+        public DataTable GetQuery(bool useFilter = true)
+        {
+            return this.GetQueryData(useFilter);
+        }
+
+        /// <summary>
         /// The kept rows as the grid shows them: those the filter keeps, in the sort order.
         /// </summary>
         protected DataTable QueryCache()

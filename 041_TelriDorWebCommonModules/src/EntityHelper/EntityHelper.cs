@@ -11,7 +11,7 @@ using System.Web.Script.Serialization;
 
 namespace TelriDor.Web.CommonModules.EntityHelper
 {
-    public class DataAssembly
+    public static class DataAssembly
     {
         /// <summary>
         /// datatable组装为实体
@@ -133,7 +133,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
             DetailInfo.SetValue(entity, Details.ChangeType(DetailInfo.PropertyType), null);
             return entity;
         }
-        public static T DataRowConvertEntity<T>(DataRow dr) where T : new()
+        public static T DataRowConvertEntity<T>(this DataRow dr) where T : new()
         {
             if (dr == null)
             {
@@ -178,7 +178,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
         /// <typeparam name="T"></typeparam>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public static List<T> DataTableConvertEntityList<T>(DataTable dt) where T : new()
+        public static List<T> DataTableConvertEntityList<T>(this DataTable dt) where T : new()
         {
             if (dt == null || dt.Rows.Count == 0)
             {

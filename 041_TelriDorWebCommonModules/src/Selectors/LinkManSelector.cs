@@ -4,8 +4,6 @@ using TelriDor.Web.Core.Pages;
 using Galbenia;
 using System.Data;
 using TelriDor.DbConnection;
-using Galbenia.DataSource;
-using TelriDor.Repository.DataProviderQuery;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -126,7 +124,7 @@ namespace TelriDor.Web.CommonModules.Selectors
 
             // A new database context is created and disposed for each query, so no connection is
             // held between calls.
-            using (var dbContext = (Galbenia.App.Resolve<IDbContextFactory>().Create()))
+            using (var dbContext = (Galbenia.Web.App.GetServiceDefault<IDbContextFactory>().Create()))
             {
                 return dbContext.QueryDataTable(sql, new { BID = queryParams.BID, Filter= queryParams.Filter });
             }

@@ -1,7 +1,6 @@
 using System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.BasicConfigModules.Report.DataProvider;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Config;

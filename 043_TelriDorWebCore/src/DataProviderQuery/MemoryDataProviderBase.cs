@@ -75,6 +75,19 @@ namespace TelriDor.Web.Core.DataProviderQuery
             return null;
         }
 
+        /// <summary>
+        /// The rows of the query for a caller that reads them itself: the first-skip does not
+        /// apply, and the rows are kept for the grid as they are loaded.
+        /// </summary>
+        public DataTable QueryData
+        {
+            get
+            {
+                this.IsFirstSkipQuery = false;
+                return this.GetQueryData(false);
+            }
+        }
+
 
         protected virtual DataTable QueryExactly()
         {

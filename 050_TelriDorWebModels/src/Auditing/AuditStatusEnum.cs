@@ -36,6 +36,12 @@ namespace TelriDor.Web.Models.Auditing
         /// run from 0 to 4.
         /// </summary>
         WaitAudit = 6,
+
+        /// <summary>
+        /// 审核流程结束（通过）
+        /// </summary>
+        // numbers not shown by the project
+        EndPassed = 7,
     }
 
     /// <summary>

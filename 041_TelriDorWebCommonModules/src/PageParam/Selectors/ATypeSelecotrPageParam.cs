@@ -103,5 +103,10 @@ namespace TelriDor.Web.CommonModules.PageParam.Selectors
         /// 标记往来单位聚合方案
         /// </summary>
         public string GatherTag { get; set; }
+
+        /// <summary>
+        /// 下拉控件查询前N条数据
+        /// </summary>
+        public bool DropDownInfoQuery { get; set; }
     }
 }

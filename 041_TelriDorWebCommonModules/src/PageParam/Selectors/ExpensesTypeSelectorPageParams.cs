@@ -30,5 +30,10 @@ namespace TelriDor.Web.CommonModules.PageParam.Selectors
         /// 是否多选
         /// </summary>
         public bool IfMult { get; set; }
+
+        /// <summary>
+        /// 下拉控件查询前N条数据
+        /// </summary>
+        public bool DropDownInfoQuery { get; set; }
     }
 }

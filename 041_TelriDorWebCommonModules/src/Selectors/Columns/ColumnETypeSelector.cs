@@ -1,11 +1,7 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Common;
-using Galbenia.Web.DataService;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.Basic.Keyboard;
-using TelriDor.Web.BaseModules.Basic.SystemConfig;
-using TelriDor.Web.BillPublicService.Services;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Core.Pages;
@@ -53,7 +49,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                 parameters.Add("@IsReport", 0);
                 // Asks for the selector column config of the employee base type, as opposed to a
                 // report.
-                parameters.Add("@BaseInfoType", (int)Galbenia.Web.Models.BaseInfoColumnType.EType);
+                parameters.Add("@BaseInfoType", (int)DataProviders.BaseInfoTypeEnum.EType);
                 columInfo = wCon.QueryDataTable("Web_SearchSelectorConfig", parameters);
             }
             // Returned as a JSON string, so the client parses it itself.

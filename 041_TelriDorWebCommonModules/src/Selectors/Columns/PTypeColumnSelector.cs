@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using Galbenia;
 using Galbenia.Web.Ajax;
@@ -8,9 +9,7 @@ using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.BasicConfigModules.Application;
-using TelriDor.Web.BasicConfigModules.Application.AppService;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
-using TelriDor.Web.BasicConfigModules.Repository;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Config;
@@ -19,8 +18,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
-using TelriDor.Web.Services;
-using TelriDor.Web.Services.LimitServices;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CommonModules.Selectors.Columns

@@ -6,7 +6,6 @@ using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Services.LimitServices;
 
 namespace TelriDor.Web.CommonModules.Selectors.Columns
 {

@@ -1,24 +1,14 @@
 using System;
 using System.Web;
-using Galbenia.Data;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Formatter;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.Pager;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.Validation;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BillPublicService.Common;
-using System.Web.Script.Serialization;
-using TelriDor.Web.CommonModules.Services.ClassificationParamsService;
 using TelriDor.Web.Config;
-using TelriDor.Carrydata;
-using TelriDor.Web.Security;
-using TelriDor.HttpClient;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using Galbenia.Entity.ORM;
 
 namespace TelriDor.Web.CommonModules.Selectors.Columns
 {

@@ -1,27 +1,16 @@
 using System.Web;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Formatter;
-using Galbenia.Data;
-using TelriDor.Web.Core.Validation;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
-using Galbenia.Data.ORM;
-using Galbenia.Entity;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.Services.ClassificationParamsService;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.Pager;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Carrydata;
-using TelriDor.Web.Security;
-using TelriDor.HttpClient;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.BillPublicService.Common;
-using Galbenia.Entity.ORM;
 
 namespace TelriDor.Web.CommonModules.Selectors.Columns
 {

@@ -1,15 +1,11 @@
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {
     using Galbenia.Web.Script;
-    using Galbenia.Web.Script.Controls.Special;
     using Dapper;
-    using DapperExtensions;
     using TelriDor;
     using TelriDor.DbConnection;
     using TelriDor.Web.CommonModules.PageParam.Selectors;
-    using TelriDor.Web.Core.BaseCodeWrapper;
     using TelriDor.Web.Core.DataProviderQuery;
-    using TelriDor.Web.Core.Querying;
     using System;
     using System.Data;
     using System.Data.SqlClient;

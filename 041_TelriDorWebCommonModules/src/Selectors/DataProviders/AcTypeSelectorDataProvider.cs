@@ -1,12 +1,9 @@
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {
     using Galbenia.Web.Script;
-    using Galbenia.Web.Script.Controls.Special;
-    using DapperExtensions;
     using Dapper;
     using TelriDor;
     using TelriDor.DbConnection;
-    using TelriDor.Web.Core.BaseCodeWrapper;
     using TelriDor.Web.CommonModules.PageParam.Selectors;
     using TelriDor.Web.Core.DataProviderQuery;
     using System;

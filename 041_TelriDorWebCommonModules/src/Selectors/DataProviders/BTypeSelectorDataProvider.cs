@@ -1,10 +1,10 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Web.Core.LogicProviders;
 using Galbenia.Web.Script;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders

@@ -1,13 +1,10 @@
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {
     using Galbenia.Web.Script;
-    using Galbenia.Web.Script.Controls.Special;
     using Dapper;
-    using DapperExtensions;
     using TelriDor;
     using TelriDor.DbConnection;
     using TelriDor.Web.CommonModules.PageParam.Selectors;
-    using TelriDor.Web.Core.BaseCodeWrapper;
     using TelriDor.Web.Core.DataProviderQuery;
     using TelriDor.Web.Models;
     using System;

@@ -3,7 +3,6 @@ using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.ExpensionManager;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

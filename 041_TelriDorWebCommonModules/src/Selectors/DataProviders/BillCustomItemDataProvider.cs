@@ -109,7 +109,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                     var accountrow = dbContext.SelectFirstRow(sqlaccount, pms);
                     if (accountrow != null)
                     {
-                        table.Rows[i]["账面库存"] =table.Rows[i]["accountqty"]=Math.Round(accountrow.GetValue<decimal>("accountqty"), DigitConfigSetting.GetRountDigit(DigitType.数量));
+                        table.Rows[i]["账面库存"] =table.Rows[i]["accountqty"]=Math.Round(accountrow.GetValue<decimal>("accountqty"), DigitConfigSetting.GetRountDigit(DigitType.Qty));
                     }
 
                     sqlaccount = "";
@@ -122,7 +122,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                     var workshoprow = dbContext.SelectFirstRow(sqlaccount, pms);
                     if (workshoprow != null)
                     {
-                        table.Rows[i]["车间库存"] =table.Rows[i]["workshopqty"]= Math.Round(workshoprow.GetValue<decimal>("workshopqty"), DigitConfigSetting.GetRountDigit(DigitType.数量));
+                        table.Rows[i]["车间库存"] =table.Rows[i]["workshopqty"]= Math.Round(workshoprow.GetValue<decimal>("workshopqty"), DigitConfigSetting.GetRountDigit(DigitType.Qty));
                     }
 
                     sqlaccount = "";
@@ -133,7 +133,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                     var isubcontractrow = dbContext.SelectFirstRow(sqlaccount, pms);
                     if (isubcontractrow != null)
                     {
-                        table.Rows[i]["委外库存"] = table.Rows[i]["subcontractqty"] = Math.Round(isubcontractrow.GetValue<decimal>("subcontractqty"), DigitConfigSetting.GetRountDigit(DigitType.数量));
+                        table.Rows[i]["委外库存"] = table.Rows[i]["subcontractqty"] = Math.Round(isubcontractrow.GetValue<decimal>("subcontractqty"), DigitConfigSetting.GetRountDigit(DigitType.Qty));
                     }
                 }
             }

@@ -7,8 +7,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Repository.Entities;
-using TelriDor.Repository.DAOs;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders {
 	/// <summary>
@@ -35,8 +33,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders {
                 param.Add("@cid", base.queryParams.Cid);
                 param.Add("@OperatorID", SessionManager.EID);
 
-                // useTranslator is on, so result columns go through the translator before display.
-                return db.QueryDataTable("Web_SaleBillHistory", param, commandType: CommandType.StoredProcedure, useTranslator: true);
+                // Result column names come back in lower case.
+                return db.QueryDataTable("Web_SaleBillHistory", param, commandType: CommandType.StoredProcedure, columnNameToLower: true);
             }
 		}
 	}

@@ -11,8 +11,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Repository.Entities;
-using TelriDor.Repository.DAOs;
 using System;
 using System.Text;
 

@@ -4,11 +4,8 @@ using System.Data;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.FrameWorks.Sql;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Repository.Entities;
-using TelriDor.Repository.DAOs;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using JalviTec.ORM;
 	
@@ -7,8 +8,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Repository.Entities;
-using TelriDor.Repository.DAOs;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 

@@ -6,8 +6,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Repository.Entities;
-using TelriDor.Repository.DAOs;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders {
 	/// <summary>
@@ -38,7 +36,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders {
             param.Add("@UnitRate", this.queryParams.UnitRate);
             //NOTE:STARTREGION:289|执行过滤后查询
 		    using (var db = this.DbContextFactory.Create()) {
-		        return db.QueryDataTable("Web_BtypeGoodsNumber", param, commandType: CommandType.StoredProcedure, useTranslator: true);
+		        return db.QueryDataTable("Web_BtypeGoodsNumber", param, commandType: CommandType.StoredProcedure, columnNameToLower: true);
 		    }
             //ENDREGION
 		}

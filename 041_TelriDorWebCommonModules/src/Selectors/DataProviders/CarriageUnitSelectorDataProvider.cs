@@ -3,14 +3,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.SessionState;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 using Dapper;
-using DapperExtensions;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Controls.Special;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.BaseCodeWrapper;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfig.Caches;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;

@@ -45,7 +45,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                 // The virtual-stock pass runs only for allot bills, and only when virtual stock is
                 // enabled or when allot virtual quantity is shown with costing mode 3. Because of
                 // operator precedence the && binds before the ||.
-                if ((UserConfigSetting.PtypeVirtualStock || UserConfigSetting.AllotShowVirtualQty && UserConfigSetting.Costing==3) && this.queryParams.BillType == BillType.Allot)
+                if ((UserConfigSetting.PtypeVirtualStock || UserConfigSetting.AllotShowVirtualQty && UserConfigSetting.Costing==3) && this.queryParams.BillType == BillType.ALLOT_VCHTYPE)
                 {
                     return GetReal(result);
                 }

@@ -4,13 +4,11 @@ using System.Data;
 using Galbenia.Web.Script;
 
 using TelriDor.DbConnection;
-using TelriDor.Utilities;
 using TelriDor.Web.Core.DataProviderQuery;
 
 
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Repository;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

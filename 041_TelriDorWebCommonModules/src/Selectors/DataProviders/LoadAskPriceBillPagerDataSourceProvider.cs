@@ -1,17 +1,11 @@
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {
     using Galbenia.Web.Script;
-    using Galbenia.Web.Script.Controls.Special;
-    using DapperExtensions;
     using Dapper;
     using TelriDor;
     using TelriDor.DbConnection;
-    using TelriDor.Web.Core.BaseCodeWrapper;
     using TelriDor.Web.CommonModules.PageParam.Selectors;
     using TelriDor.Web.Core.DataProviderQuery;
-    using TelriDor.Web.Core.DBHelper;
-    using TelriDor.Web.Core.DBHelper.Extentions;
-    using TelriDor.Web.Core.DBHelper.QueryBollingViewHelper;
     using TelriDor.Web.Models;
     using System;
     using System.Data;

@@ -5,14 +5,11 @@ using Galbenia.Web.Script;
 
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Utilities;
 
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 
 using JalviTec.Standard;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.CommonModules.PageParam.LoadTemplate;
-using TelriDor.Web.Repository;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

@@ -5,7 +5,6 @@ using Galbenia.Web.Script;
 
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Utilities;
 
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 

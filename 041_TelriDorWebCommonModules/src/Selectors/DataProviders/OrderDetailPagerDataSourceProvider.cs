@@ -5,6 +5,7 @@ using System.Data;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
+using TelriDor.Web.Models;
 
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
@@ -74,7 +75,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         public override string reportName()
         {
             // Plain orders use report "300"; every other order bill type uses "301".
-            return queryParams.OrderBillType == BillType.BILLTYPE_ORDER ? "300" : "301";
+            return queryParams.OrderBillType == BillType.SALEORDER_VCHTYPE ? "300" : "301";
         }
 
         public override string GetReportType()

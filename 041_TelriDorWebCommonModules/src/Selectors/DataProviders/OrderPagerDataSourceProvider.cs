@@ -1,15 +1,12 @@
 using System;
-using TelriDor.Web.CommonModules.Pager.Providers;
 using System.Data;
-using TelriDor.Web.FrameWorks.BasicData;
 using System.Web;
-using TelriDor.Web.CommonModules.DataProviders;
 using JalviTec.ORM;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.SqlDbContext;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {
@@ -117,7 +114,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         {
             // Purchase orders use report "301"; every other order bill type falls back to "300".
             switch (queryParams.OrderBillType) {
-                case Entity.RelationOrderBillType.BUYORDER_VCHTYPE:
+                case BillType.BUYORDER_VCHTYPE:
                     return "301";
                 default:
                     return "300";

@@ -6,7 +6,6 @@ using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Base;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Models.Serial;

@@ -1,15 +1,10 @@
 using System;
-using TelriDor.Web.CommonModules.Pager.Providers;
 using System.Data;
-using TelriDor.Web.FrameWorks.BasicData;
 using System.Web;
-using TelriDor.Web.CommonModules.DataProviders;
 using JalviTec.ORM;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.SqlDbContext;
 using TelriDor.Web.Core.DataProviderQuery;
-using JalviTec.Standard.Column;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
@@ -33,11 +28,11 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         {
             TelriDor.DbConnection.SqlDbParameters parms = new DbConnection.SqlDbParameters();
             parms.Add("@SID", queryParams.Sid);
-            if ((int)queryParams.BillType == (int)TelriDor.Web.BillPublicService.BillOtherOpType.ADD_BILLOTHEROP_INBILL)
+            if ((int)queryParams.BillType == (int)TelriDor.Web.Models.BillType.OTHERINBILLL_VCHTYPE)
             {
                 parms.Add("@BillType", "INTYPE");
             }
-            else if ((int)queryParams.BillType == (int)TelriDor.Web.BillPublicService.BillOtherOpType.ADD_BILLOTHEROP_OUTBILL)
+            else if ((int)queryParams.BillType == (int)TelriDor.Web.Models.BillType.OTHEROUTBILL_VCHTYPE)
             {
                 parms.Add("@BillType", "OUTTYPE");
             }

@@ -5,8 +5,6 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.CommonModules.PageParam;
 using System;
 using System.Data;
-using TelriDor.Web.Models.BaseInfo;
-using TelriDor.Web.BillPublicService.Stock;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

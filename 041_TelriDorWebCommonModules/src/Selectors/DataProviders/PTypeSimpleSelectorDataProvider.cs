@@ -5,6 +5,7 @@ using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

@@ -2,7 +2,6 @@ using TelriDor.DbConnection;
 using System;
 using System.Collections;
 using System.Data;
-using TelriDor.Web.CommonModules.Config;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders

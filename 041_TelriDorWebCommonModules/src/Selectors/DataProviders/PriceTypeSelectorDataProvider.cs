@@ -44,7 +44,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                 // The SQL function receives the price decimal setting, so rounding happens there
                 // as well.
                 var price = context.Query("SELECT dbo.F_GetStockCostPrice(@pid,@kid,@PriceDot) AS price"
-                    , new { pid = pid, kid = kid, PriceDot = DigitConfigSetting.GetRountDigit(DigitType.PriceDot) }).FirstOrDefault();
+                    , new { pid = pid, kid = kid, PriceDot = DigitConfigSetting.GetRountDigit(DigitType.Price) }).FirstOrDefault();
 
                 // A missing row or a null price column yields 0 rather than failing.
                 return price != null && price.price != null ? Convert.ToDecimal(price.price) : 0;
@@ -101,20 +101,20 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                     // (treated as 1 when absent) and rounded, then converted by currency. With
                     // cost 10, MUnitRate 12 and Rate 0.5: 120, then 60 when BasisType is 1,
                     // otherwise 240.
-                    r["value"] = (basisType == 1) ? (stockCostPrice * queryParams.Rate).FormaDigit(DigitType.PriceDot) : (stockCostPrice / queryParams.Rate).FormaDigit(DigitType.PriceDot);
+                    r["value"] = (basisType == 1) ? (stockCostPrice * queryParams.Rate).FormaDigit(DigitType.Price) : (stockCostPrice / queryParams.Rate).FormaDigit(DigitType.Price);
                 }
                 else if (item.GetValue<string>("field") == "recsaleprice")// 最近销售价
                 {
                     value = currentPrice.GetValue<decimal>("amgrecstypesaleprice");
                     // Recent sale price is read from the amgrecstypesaleprice column, not from the
                     // item's own field name.
-                    r["value"] = basisType == 1 ? (value * queryParams.Rate).FormaDigit(DigitType.PriceDot) : (value / queryParams.Rate).FormaDigit(DigitType.PriceDot);
+                    r["value"] = basisType == 1 ? (value * queryParams.Rate).FormaDigit(DigitType.Price) : (value / queryParams.Rate).FormaDigit(DigitType.Price);
                 }
                 else
                 {
                     // BasisType 1 multiplies by Rate, any other value divides by it, and the
                     // result is rounded to the price decimal setting.
-                    r["value"] = basisType == 1 ? (value * queryParams.Rate).FormaDigit(DigitType.PriceDot) : (value / queryParams.Rate).FormaDigit(DigitType.PriceDot);
+                    r["value"] = basisType == 1 ? (value * queryParams.Rate).FormaDigit(DigitType.Price) : (value / queryParams.Rate).FormaDigit(DigitType.Price);
                 }
                 // Each row carries the rate, unit ratio and basis type so the page can convert a
                 // price itself.
@@ -170,16 +170,16 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                     // Same conversion as the sale list: unit ratio (default 1), rounding, then
                     // multiply or divide by Rate according to BasisType.
                     stockCostPrice = (stockCostPrice * (queryParams.MUnitRate ?? 1)).ToPrice();
-                    r["value"] = (basisType == 1 ? (stockCostPrice * queryParams.Rate) : (stockCostPrice / queryParams.Rate)).FormaDigit(DigitType.PriceDot);
+                    r["value"] = (basisType == 1 ? (stockCostPrice * queryParams.Rate) : (stockCostPrice / queryParams.Rate)).FormaDigit(DigitType.Price);
                 }
                 else if (item.GetValue<string>("field") == "recsaleprice")// 最近销售价
                 {
                     value = currentPrice.GetValue<decimal>("amgrecstypesaleprice");
-                    r["value"] = (basisType == 1 ? (value * queryParams.Rate) : (value / queryParams.Rate)).FormaDigit(DigitType.PriceDot);
+                    r["value"] = (basisType == 1 ? (value * queryParams.Rate) : (value / queryParams.Rate)).FormaDigit(DigitType.Price);
                 }
                 else
                 {
-                    r["value"] = (basisType == 1 ? (value * queryParams.Rate) : (value / queryParams.Rate)).FormaDigit(DigitType.PriceDot);
+                    r["value"] = (basisType == 1 ? (value * queryParams.Rate) : (value / queryParams.Rate)).FormaDigit(DigitType.Price);
                 }
                 r["ismult"] = GetBasisType(queryParams.CID);
                 r["rate"] = queryParams.Rate;

@@ -8,8 +8,6 @@ using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using System.Data;
 using TelriDor.Web.Config;
-using TelriDor.Web.Models.BaseInfo;
-using TelriDor.Web.Models.Base;
 using System.Reflection;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders

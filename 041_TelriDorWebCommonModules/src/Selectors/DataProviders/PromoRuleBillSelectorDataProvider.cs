@@ -3,9 +3,9 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Utility;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using System.Web;
 

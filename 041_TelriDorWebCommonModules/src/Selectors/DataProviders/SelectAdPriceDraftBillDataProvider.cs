@@ -22,7 +22,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
     {
 
         public SelectAdPriceDraftBillDataProvider(SelectAdPriceDraftBillPageParam queryParams) :
-            base(ConnectionUtils.GetSessionConnectionString, queryParams: queryParams)
+            base(ConnectionUtils.GetSessionConnectionString, queryParams)
         {
         }
         protected override DataTable Query()

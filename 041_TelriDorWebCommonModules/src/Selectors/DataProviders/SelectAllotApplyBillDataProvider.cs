@@ -17,7 +17,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
     public class SelectAllotApplyBillDataProvider : ReportMemoryDataSource<SelectAllotApplyBillPageParam>
     {
         public SelectAllotApplyBillDataProvider(SelectAllotApplyBillPageParam queryParams) :
-            base(ConnectionUtils.GetSessionConnectionString, queryParams: queryParams)
+            base(ConnectionUtils.GetSessionConnectionString, queryParams)
         {
         }
 

@@ -4,7 +4,6 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.WarehouseModules.Biz;
 using Galbenia.Web.Script;
 using TelriDor;
 

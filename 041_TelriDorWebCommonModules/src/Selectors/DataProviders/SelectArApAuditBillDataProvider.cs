@@ -5,14 +5,8 @@ using System.Data;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Script.Grid;
-using TelriDor.Web.CommonModules.Utils;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.Script;
 using TelriDor.Web;
-using TelriDor.Mvc;
-using TelriDor.Report;
-using TelriDor.Web.Core.Script.ListReport;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

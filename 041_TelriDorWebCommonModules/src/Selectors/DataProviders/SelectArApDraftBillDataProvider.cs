@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.Selectors.SelectorDataProviders;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Collections.Generic;

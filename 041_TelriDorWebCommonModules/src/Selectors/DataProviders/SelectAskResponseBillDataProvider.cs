@@ -5,7 +5,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
 using JalviTec.ORM;
-using TelriDor.Web.WarehouseModules.Enums;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

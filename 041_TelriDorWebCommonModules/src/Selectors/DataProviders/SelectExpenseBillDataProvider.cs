@@ -1,15 +1,10 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Script.Grid;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using System;
 using System.Data;
 using JalviTec.ORM;
-using TelriDor.Web.CommonModules.Utils;
-using TelriDor.Mvc;
 using TelriDor.Web;
-using TelriDor.Web.Core.Script.ListReport;
-using TelriDor.Report;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

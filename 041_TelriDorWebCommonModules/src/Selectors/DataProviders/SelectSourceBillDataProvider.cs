@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.FrameWorks.Services.Reporting.DataProviders;
 using System;
 using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.Utilities;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Component.DevExpress.Extension;
 using DbConnection = TelriDor.DbConnection.ConnectionUtils;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.DbConnection;

@@ -1,30 +1,15 @@
-using Galbenia.Dapper;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.FieldCache;
-using TelriDor.Web.CommonModules.Logic;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.ReportNew;
-using TelriDor.Web.CommonModules.Xml;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.BasePageParam;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.ModelConfig;
-using TelriDor.Web.Core.ReportCore;
-using TelriDor.Web.Core.TotalV2;
-using TelriDor.Web.Core.TypeConverter;
-using TelriDor.Web.FrameWorks.Core;
-using TelriDor.Web.HttpModules.Exceptions;
-using TelriDor.Web.HttpModules.Report;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Basic;
 using TelriDor.Web.Models.Report;
 using System;
 using System.Data;
 using System.Linq;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.SpDataProvider;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

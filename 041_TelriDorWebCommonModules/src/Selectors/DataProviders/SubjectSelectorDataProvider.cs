@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Component.DevExpress.Extension;
 using DbConnection = TelriDor.DbConnection.ConnectionUtils;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.DbConnection;

@@ -2,14 +2,11 @@ using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.PageData;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.PlaceRecords;
 using JalviTec.ORM;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using System.Web.Configuration;
 using System.Net.Sockets;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms

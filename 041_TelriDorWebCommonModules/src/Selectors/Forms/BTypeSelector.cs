@@ -1,19 +1,19 @@
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Exceptions;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.Repositories;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
+using Galbenia.Web.Script.UI;
+using System;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

@@ -1,12 +1,10 @@
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.ModuleLoaders;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using TelriDor.Web.CommonModules.Selectors.DataProviders.AType;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

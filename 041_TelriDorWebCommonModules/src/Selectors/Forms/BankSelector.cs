@@ -1,7 +1,6 @@
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.ModuleLoaders;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;

@@ -4,15 +4,13 @@ using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.PageData;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.PlaceRecords;
 using JalviTec.ORM;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using System.Web.Configuration;
 using System.Net.Sockets;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
@@ -79,12 +77,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         /// <param name="BillAuditPageParamInput"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput BillAuditing(BillAuditPageParam BillAuditPageParamInput)
         {
             try
             {
-                BillAuditService billAuditService = new Core.Billings.BillAuditService();
+                BillAuditService billAuditService = new BillAuditService();
                 BillHandleResult billAuditResult = billAuditService.AuditBill(BillAuditPageParamInput);
                 // A null result from the service counts as failure and is logged with the bill
                 // code.
@@ -125,7 +123,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             try
             {
-                BillAuditService billAuditService = new Core.Billings.BillAuditService();
+                BillAuditService billAuditService = new BillAuditService();
                 BillHandleResult billReverseAuditResult = billAuditService.ReverseAuditing(BillAuditPageParamInput);
                 if (billReverseAuditResult != null)
                 {

@@ -4,14 +4,11 @@ using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.PageData;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.PlaceRecords;
 using JalviTec.ORM;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using System.Web.Configuration;
 using System.Net.Sockets;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
@@ -88,7 +85,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             try
             {
-                BillAuditService billAuditService = new Core.Billings.BillAuditService();
+                BillAuditService billAuditService = new BillAuditService();
                 BillHandleResult billReverseAuditResult = billAuditService.ReverseAuditing(BillAuditPageParamInput);
                 if (billReverseAuditResult != null)
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Text;
 using JalviTec.ORM;
 using Galbenia.Web.Ajax;
@@ -186,7 +187,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                         resMsg = parameters.Get<string>("@strMsg");
                         if (resReturn != 0 && !string.IsNullOrEmpty(resMsg))
                         {
-                            BillHandleResultException.ThrowConfirm(true, resMsg);
+                            BillHandleResultException.ThrowConfirm(true, resMsg, MsgType.WithBillConfirm);
                         }
                     }
                     //校验单据发票已关联，不允许红冲
@@ -215,7 +216,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                 sourceBillTable2 = "Bill_BuyGoodsExchangeBill";
                                 break;
                             }
-                        case (BillType.销售单):
+                        case (BillType.SALE_VCHTYPE):
                             {
                                 sourceBillTable = "Bill_SALEIndex";
                                 sourceBillTable2 = "Bill_SALEBill";
@@ -351,7 +352,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
                     //采购入库单,采购退货单,采购以货换货单的红冲需要特殊处理
                     if (redWordParamsInput.BillType == BillType.BUY_VCHTYPE || redWordParamsInput.BillType == BillType.BUYBACK_VCHTYPE ||
-                        (int) redWordParamsInput.BillType == 161 || redWordParamsInput.BillType == BillType.销售单 ||
+                        (int) redWordParamsInput.BillType == 161 || redWordParamsInput.BillType == BillType.SALE_VCHTYPE ||
                         redWordParamsInput.BillType == BillType.SALEBACK_VCHTYPE || (int) redWordParamsInput.BillType == 160)
                     {
                         deleteService.RequestAndPriceHandle(redWordParamsInput.BillType, int.Parse(secondBillCode), redWordParamsInput.BillCode, db, ref resMsg, ref resReturn);
@@ -396,7 +397,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     // Follow-up handling runs only after the commit, so it never runs for a
                     // reversal that was rolled back.
                     deleteService.HandleCommitAfter(new Dictionary<BillType, List<long>>() { { redWordParamsInput.BillType, new List<long>() { redWordParamsInput.BillNumberId } } });
-                    return new BillHandleResult() { BillNumberid = redWordParamsInput.BillNumberId, Type = MsgType.SUCCESS, Message = "单据红冲成功！" };
+                    return new BillHandleResult() { BillNumberid = redWordParamsInput.BillNumberId, Type = MsgType.WithOk, Message = "单据红冲成功！" };
                 }
                 catch (BillHandleResultException ex)
                 {

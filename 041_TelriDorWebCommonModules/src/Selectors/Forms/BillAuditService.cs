@@ -11,6 +11,7 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using JalviTec.ORM;
 
@@ -65,7 +66,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             #region 业务级单据审核回调...
             // Business callbacks run only when this step passes or the whole flow ends in a pass.
             // A rejection or an intermediate state skips them.
-            if (mParamResult.IfAudit == IfAuditStatus.Passed || mParamResult.IfAudit == IfAuditStatus.EndPassed)
+            if (mParamResult.IfAudit == IfAuditStatus.AuditedPass || mParamResult.IfAudit == IfAuditStatus.EndPassed)
             {
                 // The handler is resolved by the bill type's enum name. A type with no registered
                 // handler makes Resolve throw; the empty catch turns that into "no handler"
@@ -104,11 +105,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // mRet stays a fresh BillHandleResult when no document was generated. Its empty
             // message hits the last branch and clears the template, so the reply then carries only
             // the callback message.
-            if (mRet.Type == MsgType.Info && !string.IsNullOrEmpty(mRet.Message)) //生成单据成功
+            if (mRet.Type == MsgType.WithOk && !string.IsNullOrEmpty(mRet.Message)) //生成单据成功
             {
                 mRetMessage = String.Format(mRetMessage, mRet.Message);
             }
-            else if (mRet.Type == MsgType.Error && !string.IsNullOrEmpty(mRet.Message)) //生成单据失败
+            else if (mRet.Type == MsgType.WithError && !string.IsNullOrEmpty(mRet.Message)) //生成单据失败
             {
                 // On failure the error text replaces the template instead of filling it.
                 mRetMessage = mRet.Message;
@@ -124,7 +125,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             return new BillHandleResult()
             {
                 BillNumberid = BillAuditPageParamInput.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = AuditEvent + mRetMessage
             };
         }
@@ -152,7 +153,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     }
                     //当前订单不是已审核状态                
                     string sqlCheckIfAudit = "SELECT BillNumberID,ifaudit FROM dbo.Bill_OrderIndex WHERE BillNumberID=@BillNumberID  AND ifaudit in (1,4)";
-                    DbParameters pp = new SqlDbParameters();
+                    SqlDbParameters pp = new SqlDbParameters();
                     pp.Add("@BillNumberID", billNumberId);
                     // The read runs inside the transaction so that it sees the same state the
                     // procedure will change.
@@ -166,7 +167,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     //销售订单生单采购订单已存在将不在生成
                     if (ExistsGenerateBuyOrderBill(billNumberId) != null) return null;
 
-                    DbParameters parameters = new SqlDbParameters();
+                    SqlDbParameters parameters = new SqlDbParameters();
 
                     parameters.Add("@IntBillNumberID", billNumberId);
                     // Output parameters are read back by name without the "@" prefix, which
@@ -214,13 +215,13 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         public BillHandleResult OrderBillRequestOrPriceWriteData(Int64 billnumberid, int billtype)
         {
             BillHandleResult mRet = new BillHandleResult();
-            mRet.Type = MsgType.Info;
+            mRet.Type = MsgType.WithOk;
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 try
                 {
                     var sql = "";
-                    DbParameters parameters = new SqlDbParameters();
+                    SqlDbParameters parameters = new SqlDbParameters();
                     // For sales orders, ordered quantity is added to each source quotation line.
                     // Lines that share part, item, unit and date range are all marked done once
                     // more than one ARType=1 line of that group was ordered from. The quotation
@@ -287,7 +288,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                 {
                     // Errors are swallowed into the result, so callers must check Type instead of
                     // relying on an exception.
-                    mRet.Type = MsgType.Error;
+                    mRet.Type = MsgType.WithError;
                     mRet.Message = "询报价回写数据错误！请重试！";
                     this.Logger.Error("待审核列表批量审核询报价回写数据错误！" + ex.Message);
                 }
@@ -305,7 +306,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // Any order line whose FromBillNumberID equals this id counts as an existing generated
             // order. The bill type of that line is not checked.
             string sqlcheck = "SELECT i.BillCode,i.BillNumberID FROM Bill_OrderBill b INNER JOIN Bill_OrderIndex i ON b.BillNumberID=i.BillNumberId  where b.FromBillNumberID=@billnumberid";
-            DbParameters pp = new SqlDbParameters();
+            SqlDbParameters pp = new SqlDbParameters();
             pp.Add("@billnumberid", billnumberID);
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
@@ -320,7 +321,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             if (UserConfigSetting.isVirtualStock)
             {
-                DbParameters param1 = new SqlDbParameters();
+                SqlDbParameters param1 = new SqlDbParameters();
                 param1.Add("@BillNumberID", billnumberid);
                 param1.Add("@BillType", (int)BillType.SALEORDER_VCHTYPE);
                 param1.Add("@EffectFlag", "+");
@@ -348,7 +349,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     //自制票
                     if (BillAuditPageParamInput.BillType == (int)BillType.自制票单)
                     {
-                        DbParameters ppp = new SqlDbParameters();
+                        SqlDbParameters ppp = new SqlDbParameters();
                         ppp.Add("@billNumberID", BillAuditPageParamInput.BillNumberId);
                         ppp.Add("@billType", BillAuditPageParamInput.BillType);
                         ppp.AddOutParams("@intReturnValue", 0, DbType.Int32);
@@ -381,7 +382,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     }
                     #endregion
 
-                    DbParameters pp = new SqlDbParameters();
+                    SqlDbParameters pp = new SqlDbParameters();
                     pp.Add("@OperatorID", SessionManager.EID);
                     pp.Add("@BillNumberId", BillAuditPageParamInput.BillNumberId);
                     pp.Add("@BillType", BillAuditPageParamInput.BillType);
@@ -431,7 +432,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     return new BillHandleResult()
                     {
                         BillNumberid = BillAuditPageParamInput.BillNumberId,
-                        Type = MsgType.Info,
+                        Type = MsgType.WithOk,
                         Message = "单据反审核完成！"
                     };
 
@@ -458,7 +459,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         public BillHandleResult BuyOrSaleCreateOrder(Int64 billnumberid, int billtype)
         {
             BillHandleResult mRet = new BillHandleResult();
-            mRet.Type = MsgType.Error;
+            mRet.Type = MsgType.WithError;
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 try
@@ -473,7 +474,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
                     //当前订单不是已审核状态
                     string sqlcheck = "SELECT BillNumberID,ifaudit FROM dbo.Bill_OrderIndex WHERE BillNumberID=@BillNumberID And Deposit<>0 And ifaudit in (1,4)";
-                    DbParameters pp = new SqlDbParameters();
+                    SqlDbParameters pp = new SqlDbParameters();
                     pp.Add("@BillNumberID", billnumberid);
                     var dr = CustomDapperExtensions.SelectFirstRow(dbContext, sqlcheck, pp, dbContext.Transaction);
                     if (dr == null)
@@ -530,7 +531,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                             return mRet;
                         }
                     }
-                    DbParameters parameters = new SqlDbParameters();
+                    SqlDbParameters parameters = new SqlDbParameters();
 
                     parameters.Add("@nBillID", billnumberid);
                     parameters.Add("@nBillType", billtype);
@@ -543,7 +544,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     intReturnID = parameters.Get<int>("intReturnID");
                     if (iRet > 0)
                     {
-                        mRet.Type = MsgType.Info;
+                        mRet.Type = MsgType.WithOk;
                         mRet.Message = BillName + jsBillCode;
                         // The generated document is committed before posting, so a posting failure
                         // never undoes it and only adds text to Message.
@@ -576,7 +577,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                         if (UserConfigSetting.AllowAutoCreatSaleItem == 0 && TelriDor.Web.Config.LimitSetting.LIMIT_GATHERING_PASS)
                                         {
                                             BillHandleResult outputdata = coreBillApiManager.AutoPostGatherBill(intReturnID);
-                                            if (outputdata.Type == MsgType.Error)
+                                            if (outputdata.Type == MsgType.WithError)
                                             {
                                                 mRet.Message += string.Format("\n订单生单自动过账失败：{0}", outputdata.Message);
                                             }
@@ -584,7 +585,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                         else if (TelriDor.Web.Config.LimitSetting.LIMIT_PREGATHER_PASS)
                                         {
                                             BillResultOutput outputdata = coreBillApiManager.AutoPostPreBill(intReturnID);
-                                            if (outputdata.Result.Type == MsgType.Error)
+                                            if (outputdata.Result.Type == MsgType.WithError)
                                             {
                                                 mRet.Message += string.Format("\n订单生单自动过账失败：{0}", outputdata.Result.Message);
                                             }
@@ -608,7 +609,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                         if (UserConfigSetting.AllowAutoCreatBuyItem == 0 && TelriDor.Web.Config.LimitSetting.LIMIT_PAY_PASS)
                                         {
                                             BillHandleResult outputdata = coreBillApiManager.AutoPostPaymentBill(intReturnID);
-                                            if (outputdata.Type == MsgType.Error)
+                                            if (outputdata.Type == MsgType.WithError)
                                             {
                                                 mRet.Message += string.Format("\n订单生单自动过账失败：{0}", outputdata.Message);
                                             }
@@ -616,7 +617,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                         else if (TelriDor.Web.Config.LimitSetting.LIMIT_PREPAY_PASS)
                                         {
                                             BillResultOutput outputdata = coreBillApiManager.AutoPostPrePayBill(intReturnID);
-                                            if (outputdata.Result.Type == MsgType.Error)
+                                            if (outputdata.Result.Type == MsgType.WithError)
                                             {
                                                 mRet.Message += string.Format("\n订单生单自动过账失败：{0}", outputdata.Result.Message);
                                             }
@@ -633,7 +634,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                         }
                         else
                         {
-                            mRet.Type = MsgType.Error;
+                            mRet.Type = MsgType.WithError;
                             // Procedure id 1 is treated as a failure code, and its bill code
                             // output is used as the error text.
                             if (intReturnID == 1)
@@ -655,7 +656,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     // whatever is open and clears the message.
                     if (intReturnID == -999)
                     {
-                        mRet.Type = MsgType.Info;
+                        mRet.Type = MsgType.WithOk;
                         mRet.Message = "";
                         if (dbContext.HasBeginTransaction())
                             dbContext.Commit();

@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using TelriDor.ClsModels;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
@@ -7,24 +6,17 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CustomClass.Models.Grid;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Config;
-using JsonCSharpConverters;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using JalviTec.ORM.Extensions.Dynamics;
-using TelriDor.Web.Models.Caches;
 using JalviTec.Standard;
 using Galbenia.Web.Ajax;
-using TelriDor.ClsModels.SmBusinessModels;
 using Newtonsoft.Json;
 using TelriDor;
-using BaseModule.CommonModules.WebCommon.DataBill;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {
@@ -64,7 +56,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             data["errdes"] = pageParams.Errdes;
             var tableName = (BillType)billType;
 
-            if (tableName != BillType.None && !string.IsNullOrWhiteSpace(BillTypeOfTable.GetUserdefineIndexTable(tableName)))
+            if (tableName != BillType.NOT_VCHTYPE && !string.IsNullOrWhiteSpace(BillTypeOfTable.GetUserdefineIndexTable(tableName)))
             {
                 this.GetUserDefine(pageParams.BillType, pageParams.BillNumberId, data);
             }
@@ -400,7 +392,7 @@ left join Bas_BType b on bt.UD28=b.BID left join Bas_Department d on bt.UD29=d.D
                     return new BillHandleResult()
                     {
                         BillNumberid = BillModifyParamsInput.BillNumberId,
-                        Type = MsgType.Success,
+                        Type = MsgType.WithOk,
                         Message = "修改单据成功！",
                     };
 

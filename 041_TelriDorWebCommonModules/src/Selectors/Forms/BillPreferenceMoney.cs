@@ -1,5 +1,4 @@
 using Galbenia.Web.Common;
-using TelriDor.Web.BaseModules.Basic.SystemConfig;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.Pages;
 

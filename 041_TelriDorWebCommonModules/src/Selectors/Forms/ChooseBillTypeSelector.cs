@@ -4,7 +4,6 @@ using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Models.ViewModels;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

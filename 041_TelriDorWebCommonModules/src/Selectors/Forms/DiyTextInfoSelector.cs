@@ -1,21 +1,13 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.DataProviders.Lookup.Interrupters;
-using TelriDor.Web.Core.DataProviders.Lookup.Validators;
-using TelriDor.Web.Core.DataProviders.Query;
 using System;
 using System.Data;
 using System.Linq;
 using System.Web;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Caching;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Web.Json;
-using Galbenia.Web.Script.Debug;
-using TelriDor.Web.Core.DataProviders.Lookup.Common;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Web.Security.Cryptography;
 using TelriDor.Web.Caches;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using JalviTec.ORM;
-using JalviTec.ORM.Query;
 
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms

@@ -3,7 +3,6 @@ using Galbenia.Web.UI;
 using TelriDor.Web.BaseModules.Utils;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using TelriDor.Web.CommonModules.Resources;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor;

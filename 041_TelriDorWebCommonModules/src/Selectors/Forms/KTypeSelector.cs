@@ -7,7 +7,6 @@ using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Service.Utilities;
 using Newtonsoft.Json;
 using System;
 using System.Data;

@@ -11,7 +11,6 @@ using TelriDor.Web.Core.DataProviderQuery;
 using System.Data;
 using Galbenia.Web.Script;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.BillPublicService.Nuget;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms

@@ -15,10 +15,8 @@ using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
-using TelriDor.Web.Service.Utilities;
 using TelriDor.Web.CommonModules.LoadOrderBill;
-using ClientConfigUtilService = TelriDor.Web.BaseModules.Utils.ClientConfigUtilService;
-using TelriDor.Web.Models.Bill.Params;
+using Galbenia.Web.Script.UI;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {
@@ -46,7 +44,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && IsUseAccounting;
             Context["billtype"] = (int)pageParams.BillType;
             Context["IsBuyPQSendBill"] = pageParams.BillType == BillType.PQPurchaseBill;
-            Context["IsSaleorder"] = pageParams.OrderBillType == OrderBillType.SaleOrderType;
+            Context["IsSaleorder"] = pageParams.OrderBillType == BillType.SALEORDER_VCHTYPE;
             Context["qtyname2"] = pageParams.BillType == BillType.PQPurchaseBill ? "采购基本" : "订货";
             Context["LoadOrderBill"] = $"LoadOrderBill{pageParams.OrderBillType}";
 
@@ -102,7 +100,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             item.AddContext("OrderBillType", (int)pageParams.OrderBillType);
             item.AddContext("BillType", (int)pageParams.BillType);
             
-            item.AddContext("introduceVisible", pageParams.BillType == BillType.SaleBillStest && pageParams.OrderBillType == OrderBillType.SaleOrderType);
+            item.AddContext("introduceVisible", pageParams.BillType == BillType.SaleBillStest && pageParams.OrderBillType == BillType.SALEORDER_VCHTYPE);
             item.AddContext("Cid", pageParams.Cid);
             // The bill style string returned here, which holds B1, B2 or both, decides the unit
             // type passed to the client.
@@ -214,11 +212,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             string configId = base.InitConfigId(entity);
             switch (pageParams.OrderBillType)
             {
-                case OrderBillType.PurchaseOrderType:
+                case BillType.BUYORDER_VCHTYPE:
                     if (pageParams.BillType == BillType.PQPurchaseBill) configId = "BUYORDER_PQLOAD";
                     else configId = "BUYORDER_LOAD";
                     break;
-                case OrderBillType.SaleOrderType:
+                case BillType.SALEORDER_VCHTYPE:
                     if (pageParams.BillType == BillType.GoodsOutStest) configId = "BUYORDER_BUYLOAD";
                     else configId = "SALEORDER_LOAD";
                     break;

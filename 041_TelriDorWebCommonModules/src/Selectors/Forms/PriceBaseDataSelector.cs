@@ -1,6 +1,5 @@
 using TelriDor.Web.Core;
 using TelriDor.DbConnection;
-using TelriDor.Repository.SqlClient;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Config;

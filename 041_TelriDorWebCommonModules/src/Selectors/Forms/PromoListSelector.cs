@@ -237,7 +237,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             {
                 SqlDbParameters param = new SqlDbParameters();
                 param.Add("@id", id);
-                qty = dbcontext.Select<Decimal>(sql, param, null, null, CommandType.Text, true).ToList();
+                qty = dbcontext.Query<Decimal>(sql, param, null, true, null, CommandType.Text).ToList();
             }
             foreach (var item in qty)
             {

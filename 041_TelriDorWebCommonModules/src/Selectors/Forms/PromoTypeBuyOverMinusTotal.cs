@@ -1,8 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.PromoHelpers;
 using TelriDor.Web.CommonModules.PromoTypes;
-using TelriDor.Web.CommonModules.XAssembly;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;

@@ -5,7 +5,6 @@ using TelriDor.Web.CommonModules;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.PromoTypes;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Apis;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
@@ -49,7 +48,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             promoDto = GetPromoIndexData(id, promoDto);
 
             promoDto.ID = pageParams.ID;
-            promoDto.PromoType = PromoType.BuyFromGiveByMoreOrQty;
+            promoDto.PromoType = PromoType.EnoughGift;
 
             promoDto.TotalMoney = pageParams.TotalMoney;
 

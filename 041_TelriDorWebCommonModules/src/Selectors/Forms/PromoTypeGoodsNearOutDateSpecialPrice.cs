@@ -4,8 +4,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.EntityHelper;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.PromoTypes;
-using TelriDor.Web.CommonModules.PromoTypes.PromoMethod;
-using TelriDor.Web.CommonModules.Selectors.Charge.SubjectBalance;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
@@ -46,7 +44,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             promoDto.ID = pageParams.ID;
             // The rule type is fixed here, so this page always reports its result as a near-expiry
             // special price.
-            promoDto.PromoType = PromoType.临期特价;
+            promoDto.PromoType = PromoType.GoodsNearOutDateSpecialPrice;
             promoDto.TotalMoney = pageParams.TotalMoney;
             promoDto = GetPromoDetailData(id, pageParams, promoDto);
             return promoDto;

@@ -4,7 +4,6 @@ using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Service.Utilities;
 using Galbenia.Web.Script;
 using JalviTec.ORM;
 

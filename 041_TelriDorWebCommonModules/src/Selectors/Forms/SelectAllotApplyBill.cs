@@ -13,7 +13,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             base.Initialize();
             // The bill type is fixed to AllotApply and replaces whatever the caller passed.
-            base.pageParams.BillType = BillType.AllotApply;
+            base.pageParams.BillType = BillType.ALLOT_APPLY_VCHTYPE;
             base.pageParams.StartDate = StypeMonthProcSetting.MonthProcDate;
             base.pageParams.EndDate = UserConfigSetting.NowDate;
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using AutoMapper;
-using Galbenia.DataAccess;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BaseModules.Utils;

@@ -13,8 +13,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
-using TelriDor.Repository.SqlClient;
-using TelriDor.Web.LocalService;
 using TelriDor.Web.BillPublicService;
 
 
@@ -117,7 +115,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                         Sysrow = "",
                         basistype = "",
                         rate = ""
-                    }.AsDictionary();
+                    };
                     data.Insert(0, new HashObject(dy));
                 return data;
         }

@@ -4,10 +4,8 @@ using System.Linq;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.Repositories;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 

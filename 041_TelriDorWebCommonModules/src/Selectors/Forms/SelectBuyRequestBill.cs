@@ -3,13 +3,10 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.Repositories;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.Models;
-using TelriDor.Web.BaseModules.Caches;
 using TelriDor.Web.BaseModules.Utils;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms

@@ -1,4 +1,3 @@
-using Galbenia.DataAccess;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BaseModules.Utils;

@@ -1,7 +1,6 @@
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using TelriDor.Web.CommonModules.Utils;
 using System;
 using Galbenia.Web.Ajax;
 using System.Data;
@@ -64,9 +63,9 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         private DropDownItemsModel pqBindList()
         {
             DropDownItemsModel ddl = new DropDownItemsModel();
-            ddl.AddItem(0, "未质检", isAdd: false, isAddDefaultEmpty: true);
-            ddl.AddItem(2, "已质检未完成", isAdd: false, isAddDefaultEmpty: true);
-            ddl.AddItem(1, "已完成质检", isAdd: false, isAddDefaultEmpty: true); 
+            ddl.AddItem(0, "未质检", isDefault: false, enable: true);
+            ddl.AddItem(2, "已质检未完成", isDefault: false, enable: true);
+            ddl.AddItem(1, "已完成质检", isDefault: false, enable: true); 
             return ddl;      
         }
 
@@ -90,7 +89,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             string billType = base.pageParams.BillType.ToString();
             // Passes the bill type through Convert.ToInt16, so a value above 32767 throws here.
-            string strBillStyle = ApplicationUtil.CheckBillInfo(Convert.ToInt16(billType), (int)BillType.FashionBC, (int)BillType.SmallLabel);
+            string strBillStyle = ApplicationUtil.CheckBillInfo(Convert.ToInt16(billType), 2, 4);
 
             item.AddContext("userstype", UserConfigSetting.IfSType, false);
             item.AddContext("auditlist", auditBindList(), false);

@@ -8,13 +8,11 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using TelriDor.Web.BaseModules.Utils;
 using Galbenia.Web.Script;
-using TelriDor.Caching;
 using TelriDor.Web.Caches;
-using TelriDor.Web.CommonModules.Caching;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Security;
+using TelriDor.Web.Models.Auditing;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {
@@ -39,7 +37,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             base.Context["IsMoneyBill"] = isMoneyBill;
             base.Context["IsUndepositCheck"] = isMoneyBill;
             base.Context["ShowAuditState"] = !isMoneyBill;
-            base.Context["AuditDefaultValue"] = isMoneyBill ? (int)AuditStatus.Unaudited : 0;
+            base.Context["AuditDefaultValue"] = isMoneyBill ? (int)AuditStatusOfNoAudit.OriginalDraft : 0;
 
             base.Context["Currencies"] = GetCurrencies();
             base.Context["cid"] = base.pageParams.Cid;
@@ -126,10 +124,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         private DropDownItemsModel OrderState()
         {
             DropDownItemsModel ddl = new DropDownItemsModel();
-            ddl.AddItem(1, "已引用未完成订单", isAdd: false, isAddDefaultEmpty: true);
-            ddl.AddItem(2, "已完成订单", isAdd: false, isAddDefaultEmpty: true);
-            ddl.AddItem(3, "未完成订单", isAdd: false, isAddDefaultEmpty: true);
-            ddl.AddItem(4, "未引用订单", isAdd: false, isAddDefaultEmpty: true);
+            ddl.AddItem(1, "已引用未完成订单", isDefault: false, enable: true);
+            ddl.AddItem(2, "已完成订单", isDefault: false, enable: true);
+            ddl.AddItem(3, "未完成订单", isDefault: false, enable: true);
+            ddl.AddItem(4, "未引用订单", isDefault: false, enable: true);
 
             return ddl;
         }

@@ -1,28 +1,21 @@
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Classification;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicService.BillBaseModel;
-using TelriDor.Web.BillPublicService.BillModel.BaseModel;
-using TelriDor.Web.BillPublicService.BillOtherModel;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModels;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CurrentUser;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.Utilities;
 using System;
 using System.Data;
 using System.Web;
-using System.Web.UI;
 using BillType = TelriDor.Web.Models.BillType;
+using TelriDor.Web.Core.DataProviderQuery;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {
@@ -133,13 +126,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             string strBillType = pageParams.BillType.ToString();
             string wid = pageParams.Cid.ToString();
-            string did = pageParams.Sid.HasValue ? pageParams.Sid.Value.ToString() : UserInfoSetting.SID;
+            string did = pageParams.Sid.HasValue ? pageParams.Sid.Value.ToString() : UserInfoSetting.SID.ToString();
 
-            // The bill style is resolved from the bill type for both initial and monthly bills
-            // under the purchase system type. getBtypeLx reads the counterpart type from it.
-            string strBillStyle = ApplicationUtil.CheckBillInfo(Convert.ToInt16(strBillType),
-                (int)BillBizTenseType.IniAndMonthly,
-                (int)BillSysType.Purchase);
+            // The bill style (field 4 of the bill information) is looked up by the bill type (field 2),
+            // as the other selectors do. getBtypeLx reads the counterpart type from it.
+            string strBillStyle = ApplicationUtil.CheckBillInfo(Convert.ToInt16(strBillType), 2, 4);
 
             item.AddContext("userstype", UserConfigSetting.IfSType);
 
@@ -181,26 +172,26 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // When the user setting allows all types, the bill style is ignored.
             if (UserConfigSetting.BtypeAll)
             {
-                return (int)BtypeLxEnum.普通带辅助;
+                return (int)LoadBuySaleBillType.All;
             }
 
             // "B1B2" has to be tested before "B1", because a style containing "B1B2" also contains
             // "B1" and would otherwise map to the type without auxiliary units.
             if (strBillStyle.IndexOf("B1B2") >= 0)
             {
-                return (int)BtypeLxEnum.普通带辅助;
+                return (int)LoadBuySaleBillType.All;
             }
             if (strBillStyle.IndexOf("B1") >= 0)
             {
-                return (int)BtypeLxEnum.普通不带辅助;
+                return (int)LoadBuySaleBillType.Buy;
             }
             if (strBillStyle.IndexOf("B2") >= 0)
             {
-                return (int)BtypeLxEnum.带辅助;
+                return (int)LoadBuySaleBillType.Sale;
             }
             // This is reached when the style contains none of the markers, which is also the
             // result for an empty style string.
-            return (int)BtypeLxEnum.普通不带辅助;
+            return (int)LoadBuySaleBillType.Buy;
         }
     }
 
@@ -380,7 +371,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
         public override int GetType()
         {
-            return (int)ReportType.bill;
+            return (int)ReportViewType.Master;
         }
 
         public override string reportName()

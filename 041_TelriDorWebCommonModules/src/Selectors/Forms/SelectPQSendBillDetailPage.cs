@@ -1,5 +1,4 @@
 using Galbenia.Web;
-using TelriDor.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.Caches;

@@ -1,4 +1,3 @@
-using TelriDor.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
@@ -69,7 +68,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
             this.Context["ShowAllotMoney"] = UserConfigSetting.IfUsePAllotCostPrice == "0" ? false : true;
 
-            this.Context["allotbillshow"] = this.pageParams.BillType == BillType.AllotApply ? true : false;  //这个是处理调拨申请的时候需多显示信息
+            this.Context["allotbillshow"] = this.pageParams.BillType == BillType.ALLOT_APPLY_VCHTYPE ? true : false;  //这个是处理调拨申请的时候需多显示信息
 
         }
 
@@ -361,31 +360,31 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     this.Context[upOrDown + "SaleOrderDataSource"] = provider;
                     break;
                 //采购订单
-                case (int)BillType.BuyOrder:
+                case (int)BillType.BUYORDER_VCHTYPE:
                     this.Context[upOrDown + "BuyOrderDataSource"] = provider;
                     break;
                 //组合品销售订单
-                case (int)BillType.CombinOrder:
+                case (int)BillType.COMBINATION_ORDERBILL_VCHTYPE:
                     this.Context[upOrDown + "CombinOrderDataSource"] = provider;
                     break;
 
                 //收款单
-                case (int)BillType.Gathering:
+                case (int)BillType.GATHERING_VCHTYPE:
                     this.Context[upOrDown + "GatheringDataSource"] = provider;
                     break;
 
                 //付款单
-                case (int)BillType.Payment:
+                case (int)BillType.PAYMENT_VCHTYPE:
                     this.Context[upOrDown + "PaymentDataSource"] = provider;
                     break;
 
                 //预收单
-                case (int)BillType.PreGathering:
+                case (int)BillType.PREGATHER_VCHTYPE:
                     this.Context[upOrDown + "PreGatheringDataSource"] = provider;
                     break;
 
                 //预付款
-                case (int)BillType.PrePayment:
+                case (int)BillType.PREPAY_VCHTYPE:
                     this.Context[upOrDown + "PrePaymentDataSource"] = provider;
                     break;
 
@@ -400,17 +399,17 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //销售出库单
-                case (int)BillType.Sale:
+                case (int)BillType.SALE_VCHTYPE:
                     this.Context[upOrDown + "SaleDataSource"] = provider;
                     break;
 
                 //采购退货单
-                case (int)BillType.BuyBack:
+                case (int)BillType.BUYBACK_VCHTYPE:
                     this.Context[upOrDown + "BuyBackDataSource"] = provider;
                     break;
 
                 //零售单
-                case (int)BillType.Retail:
+                case (int)BillType.RETAILSALE_VCHTYPE:
                     this.Context[upOrDown + "RetailDataSource"] = provider;
                     break;
 
@@ -420,22 +419,22 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //组合品销售出库单                
-                case (int)BillType.CombinSale:
+                case (int)BillType.COMBINATION_SALEBILL_VCHTYPE:
                     this.Context[upOrDown + "CombinSaleDataSource"] = provider;
                     break;
 
                 //组合品销售退货               
-                case (int)BillType.CombinSaleBack:
+                case (int)BillType.COMBINATION_SALEBACKBILL_VCHTYPE:
                     this.Context[upOrDown + "CombinSaleDataSource"] = provider;
                     break;
 
                 //采购入库单
-                case (int)BillType.Buy:
+                case (int)BillType.BUY_VCHTYPE:
                     this.Context[upOrDown + "BuyDataSource"] = provider;
                     break;
 
                 //零售退货单
-                case (int)BillType.RetailBack:
+                case (int)BillType.RetailBackBill:
                     this.Context[upOrDown + "RetailBackDataSource"] = provider;
                     break;
 
@@ -450,12 +449,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //采购发票
-                case (int)BillType.BuyInVoice:
+                case (int)BillType.INVOICE_BUY_VCHTYPE:
                     this.Context[upOrDown + "BuyInVoiceDataSource"] = provider;
                     break;
 
                 //销售发票
-                case (int)BillType.SaleInvoice:
+                case (int)BillType.INVOICE_SALE_VCHTYPE:
                     this.Context[upOrDown + "SaleInVoiceDataSource"] = provider;
                     break;
 
@@ -465,7 +464,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //报价单
-                case (int)BillType.PriceResponse:
+                case (int)BillType.PRICERESPONSE_VCHTYPE:
                     this.Context[upOrDown + "PriceResponseDataSource"] = provider;
                     break;
 
@@ -475,20 +474,20 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     break;
 
                 //同价调拨
-                case (int)BillType.Allot:
+                case (int)BillType.ALLOT_VCHTYPE:
                     this.Context[upOrDown + "AllotDataSource"] = provider;
                     break;
 
                 //变价调拨
-                case (int)BillType.AllotPrice:
+                case (int)BillType.PRICE_ALLOT_VCHTYPE:
                     this.Context[upOrDown + "AllotPriceDataSource"] = provider;
                     break;
                 //调拨申请单
-                case (int)BillType.AllotApply:
+                case (int)BillType.ALLOT_APPLY_VCHTYPE:
                     this.Context[upOrDown + "AllotApplyDataSource"] = provider;
                     break;
                 //调拨退回单
-                case (int)BillType.AllotBack:
+                case (int)BillType.ALLOT_BACK_VCHTYPE:
                     this.Context[upOrDown + "AllotBackDataSource"] = provider;
                     break;
                 //生产任务
@@ -500,12 +499,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     this.Context[upOrDown + "SubcontractOrderDataSource"] = provider;
                     break;
                 //委外完工验收单
-                case (int)BillType.SubcontractReceive:
+                case (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE:
                     this.Context[upOrDown + "SubcontractReceiveDataSource"] = provider;
                     break;
 
                 //委外完工退货单
-                case (int)BillType.SubcontractBack:
+                case (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE:
                     this.Context[upOrDown + "SubcontractBackDataSource"] = provider;
                     break;
                 #endregion

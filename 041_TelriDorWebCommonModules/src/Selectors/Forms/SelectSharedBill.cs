@@ -6,7 +6,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utilities;
 using JalviTec.ORM;
 using System;
 using System.Data;

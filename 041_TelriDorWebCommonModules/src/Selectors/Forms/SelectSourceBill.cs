@@ -1,7 +1,6 @@
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
-using TelriDor.Web.CommonModules.Utils;
 using System;
 using Galbenia.Web.Ajax;
 using System.Data;
@@ -45,9 +44,9 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
             // Produce date, valid date and batch number columns appear only when the feature is on
             // and the costing method is Default, ProduceDate, ProductNumber or ValidDate.
-            base.Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && (UserConfigSetting.Costing == (int)CostingType.Default || UserConfigSetting.Costing == (int)CostingType.ProduceDate || UserConfigSetting.Costing == (int)CostingType.ProductNumber || UserConfigSetting.Costing == (int)CostingType.ValidDate);
-            base.Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && (UserConfigSetting.Costing == (int)CostingType.Default || UserConfigSetting.Costing == (int)CostingType.ProduceDate || UserConfigSetting.Costing == (int)CostingType.ProductNumber || UserConfigSetting.Costing == (int)CostingType.ValidDate);
-            base.Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber && (UserConfigSetting.Costing == (int)CostingType.Default || UserConfigSetting.Costing == (int)CostingType.ProduceDate || UserConfigSetting.Costing == (int)CostingType.ProductNumber || UserConfigSetting.Costing == (int)CostingType.ValidDate);
+            base.Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && (UserConfigSetting.Costing == (int)CostType.Default || UserConfigSetting.Costing == (int)CostType.ProduceDate || UserConfigSetting.Costing == (int)CostType.ProductNumber || UserConfigSetting.Costing == (int)CostType.ValidDate);
+            base.Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && (UserConfigSetting.Costing == (int)CostType.Default || UserConfigSetting.Costing == (int)CostType.ProduceDate || UserConfigSetting.Costing == (int)CostType.ProductNumber || UserConfigSetting.Costing == (int)CostType.ValidDate);
+            base.Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber && (UserConfigSetting.Costing == (int)CostType.Default || UserConfigSetting.Costing == (int)CostType.ProduceDate || UserConfigSetting.Costing == (int)CostType.ProductNumber || UserConfigSetting.Costing == (int)CostType.ValidDate);
             base.Context["commssionVisible"] = "140,144".ListContains(oldBillType);
             base.Context["priceTitleVisible"] = UserConfigSetting.IsForeignCurrency;
             

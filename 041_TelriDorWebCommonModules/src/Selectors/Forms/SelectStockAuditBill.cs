@@ -9,7 +9,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.Core.VersionBilling;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms

@@ -6,7 +6,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using Galbenia.Web.Script;
-using System.Web.UI;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

@@ -1,18 +1,10 @@
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.DataProviders.Lookup.Interrupters;
-using TelriDor.Web.Core.DataProviders.Lookup.Validators;
 using System;
 using System.Web;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Caching;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Web.Json;
-using Galbenia.Web.Script.Debug;
-using TelriDor.Web.Core.DataProviders.Query;
-using TelriDor.Web.Core.DataProviders.Lookup.Common;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Web.Security.Cryptography;
 using TelriDor.Web.Caches;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
@@ -21,7 +13,7 @@ using TelriDor.Web.Config;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {
-    public class VipCardType : DbPage
+    public class VipCardType : Page
     {
         public override void Initialize()
         {

@@ -3,19 +3,12 @@ using TelriDor.Web.CommonModules;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using Galbenia.Ioc;
-using Galbenia.Proxy;
-using Galbenia.Runtime;
 using Galbenia.Web.Ajax;
 using System;
 using System.Data;
 using System.Data.Common;
 using static System.Net.Mime.MediaTypeNames;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.Config.BasePageParam;
-using TelriDor.Web.Config.SysConfig.AllowanceConfig;
-using TelriDor.Utils.Const;
-using TelriDor.FullPager;
 using TelriDor.Web.Caches;
 
 namespace TelriDor.Web.CommonModules.Selectors.Service

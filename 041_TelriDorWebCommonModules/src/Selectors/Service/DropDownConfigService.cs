@@ -5,7 +5,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
-using JalviTec.ORM.Mapper;
 
 namespace TelriDor.Web.CommonModules.Selectors.Service
 {

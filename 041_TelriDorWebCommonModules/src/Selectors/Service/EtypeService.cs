@@ -5,7 +5,6 @@ using System.Data;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CommonModules.ReportSelectors.EquipmentSelector;
-using TelriDor.Web.CommonModules.ReportSelectors.EquipmentStatusSelector;
 namespace TelriDor.Web.CommonModules.Selectors.Service
 {
     /// <summary>

@@ -3,10 +3,10 @@ using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CommonModules.ReportSelectors.EquipmentSelector;
-using TelriDor.Web.CommonModules.ReportSelectors.EquipmentStatusSelector;
 namespace TelriDor.Web.CommonModules.Selectors.Service
 {
     /// <summary>

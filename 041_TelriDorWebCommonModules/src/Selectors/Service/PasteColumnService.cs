@@ -1,28 +1,14 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Common;
-using Galbenia.Web.DataService;
-using Galbenia.Web.HttpModules;
 using Galbenia.Web.Models;
-using Galbenia.Web.PressService;
 using Galbenia.Web.Script;
-using Galbenia.Web.Services;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.Basic.LimitTools;
-using TelriDor.Web.BillPublicService.Services;
-using TelriDor.Web.CommonModules.Basic.LimitMaster.Services.LimitPageColumn;
-using TelriDor.Web.CommonModules.Services;
-using TelriDor.Web.CommonModules.ViewModels;
-using TelriDor.Web.CommonModules.ViewModels.BillChanges;
-using TelriDor.Web.CommonModules.Selectors.LimitTools;
-using TelriDor.Web.DataSource;
-using TelriDor.Web.DataService;
 using TelriDor.Web.FrameWorks;
 using Newtonsoft.Json;
 using TelriDor.Web.Core;
 using System.Data;
 using System.Data.Common;
-using TelriDor.Web.BaseModules.Basic.Keyboard;
 
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 

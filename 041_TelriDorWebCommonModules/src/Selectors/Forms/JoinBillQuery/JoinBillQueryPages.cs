@@ -4,20 +4,16 @@ using System.Data;
 using System.Linq;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Core;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using Brireza.Grasp.DBO;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using JalviTec.Standard.ServiceModel;
 using Newtonsoft.Json;
-using TelriDor.Web.CommonModules.PageParam.SelfMadePQ;
-using TelriDor.Web.CommonModules.PageParam.SelfMadeQC;
 using TelriDor.Web.Config;
+using TelriDor.Web.Core.DataProviderQuery;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
 {

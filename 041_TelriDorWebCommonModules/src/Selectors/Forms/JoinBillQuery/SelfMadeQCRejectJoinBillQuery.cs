@@ -8,11 +8,8 @@ using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Controllers;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CommonModules.PageParam.Inventory;
-using TelriDor.Web.Bases;
 namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
 {
     /// <summary>
@@ -204,10 +201,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
             }
             switch (billtype)
             {
-                case (int)KnownBillTypeEnum.生产任务:
+                case (int)BillType.SELFMADE_TASKBILL_VCHTYPE:
                     Context["DownSelfMadeTaskDataSource"] = new JoinBillQueryDataProvider(joinbillparam);
                     break;
-                case (int)KnownBillTypeEnum.生产质检单:
+                case (int)BillType.SELFMADE_QCBILL_VCHTYPE:
                     Context["UpSelfMadePQDataSource"] = new JoinBillQueryDataProvider(joinbillparam);
                     break;
                 default:

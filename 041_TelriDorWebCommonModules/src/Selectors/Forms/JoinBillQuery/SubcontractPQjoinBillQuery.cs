@@ -8,11 +8,8 @@ using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Controllers;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CommonModules.PageParam.Inventory;
-using TelriDor.Web.Bases;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
 {
@@ -198,10 +195,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
             }
             switch (billtype)
             {
-                case (int)KnownBillTypeEnum.委外加工任务:
+                case (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE:
                     Context["UpSubContractTaskDataSource"] = new JoinBillQueryDataProvider(joinbillparam);
                     break;
-                case (int)KnownBillTypeEnum.委外加工质检单:
+                case (int)BillType.SUBCONTRACT_QCBILL_VCHTYPE:
                     Context["DownSubContractPQDataSource"] = new JoinBillQueryDataProvider(joinbillparam);
                     break;
                 default:

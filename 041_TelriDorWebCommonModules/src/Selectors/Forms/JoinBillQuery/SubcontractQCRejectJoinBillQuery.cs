@@ -9,7 +9,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using TelriDor.DbConnection.Extensions;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 

@@ -8,11 +8,8 @@ using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Controllers;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CommonModules.PageParam.Inventory;
-using TelriDor.Web.Bases;
 namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
 {
     /// <summary>
@@ -196,13 +193,13 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
             switch (billtype)
             {
 
-                case (int)KnownBillTypeEnum.委外加工送检单:
+                case (int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE:
                     Context["UpSubcontractPQDataSource"] = new JoinBillQueryDataProvider(joinbillparam);
                     break;
-                case (int)KnownBillTypeEnum.委外完工验收单:
+                case (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE:
                     Context["DownSubcontractReceiveDataSource"] = new JoinBillQueryDataProvider(joinbillparam);
                     break;
-                case (int)KnownBillTypeEnum.委外加工质检拒收单:
+                case (int)BillType.SUBCONTRACT_REJECTBILL_VCHTYPE:
                     Context["DownSubcontractQCRejectDataSource"] = new JoinBillQueryDataProvider(joinbillparam);
                     break;
                 default:

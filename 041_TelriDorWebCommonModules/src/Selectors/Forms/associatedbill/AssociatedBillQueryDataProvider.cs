@@ -6,7 +6,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using Newtonsoft.Json;
-using TelriDor.DbConnection.Extensions;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms.associatedbill

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.Core.Pages;
 using AutoMapper;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
