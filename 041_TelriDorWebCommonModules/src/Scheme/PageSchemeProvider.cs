@@ -1,11 +1,8 @@
-using Galbenia.Data;
 using Galbenia.Dependency;
-using Galbenia.Entity.ORM;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Security;
 using System.Data;
 using System.Xml.Serialization;
 using TelriDor.Web.BaseModules;

@@ -1,10 +1,8 @@
 using System;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.WebCore.Config;
 using System.Collections.Generic;
 using TelriDor.Web.Models;
-using JalviTec.GBL;
 using Galbenia.Web.Script;
 
 namespace TelriDor.Web.CommonModules.PageParam.Selectors

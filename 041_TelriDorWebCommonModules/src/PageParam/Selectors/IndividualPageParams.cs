@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
-using TelriDor.Web.WebCore.Config;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.BillPublicService.Query;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
 

@@ -1,5 +1,4 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BillPublicService.Query;
 
 namespace TelriDor.Web.CommonModules.PageParam.Selectors
 {

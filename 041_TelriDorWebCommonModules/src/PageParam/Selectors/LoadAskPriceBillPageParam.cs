@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.BillDialogSelector;
 using TelriDor.Web.Models;
 using System;
 

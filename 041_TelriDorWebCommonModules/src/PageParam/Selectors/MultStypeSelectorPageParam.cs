@@ -1,7 +1,6 @@
 using System;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.WebCore.Config;
 
 namespace TelriDor.Web.CommonModules.PageParam.Selectors
 {

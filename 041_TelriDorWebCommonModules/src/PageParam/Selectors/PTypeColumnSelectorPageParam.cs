@@ -1,7 +1,6 @@
 using System;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
-using TelriDor.Web.WebCore.Config;
 
 namespace TelriDor.Web.CommonModules.PageParam.Selectors
 {

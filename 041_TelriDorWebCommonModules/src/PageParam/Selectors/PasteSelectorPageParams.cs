@@ -1,16 +1,11 @@
 using Galbenia.Web.Common;
-using Galbenia.Web.DataService;
-using Galbenia.Web.Form;
 using Galbenia.Web.Models;
 using Galbenia.Web.Script;
-using TelriDor.Web.Calcs;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
 using System;
-using TelriDor.Web.DataSource;
-using TelriDor.Web.Exceptions;
 
 namespace TelriDor.Web.CommonModules.PageParam.Selectors
 {

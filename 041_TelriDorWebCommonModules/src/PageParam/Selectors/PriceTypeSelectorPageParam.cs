@@ -1,6 +1,5 @@
 using System;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.WebCore.Config;
 
 namespace TelriDor.Web.CommonModules.PageParam.Selectors
 {

@@ -1,6 +1,5 @@
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.WebCore.Config;
 using System;
 using System.Collections.Generic;
 using TelriDor.Web.Models;

@@ -1,6 +1,5 @@
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.WebCore.Config;
 using System;
 
 namespace TelriDor.Web.CommonModules.PageParam.Selectors

@@ -1,10 +1,7 @@
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.Core.Serialization;
-using TelriDor.Web.Core.Token;
 using TelriDor.Web.FrameWorks;
-using TelriDor.ExtendMethods;
 using TelriDor.DbConnection;
 using System.Linq;
 using System.Web;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Models;
 using TelriDor;
 using TelriDor.Web.Core.Pages;

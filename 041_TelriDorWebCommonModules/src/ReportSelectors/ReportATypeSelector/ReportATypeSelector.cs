@@ -6,9 +6,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
-using Galbenia.Web.Token;
-using System.Web.UI.HtmlControls;
-using System.Web.UI;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportATypeSelector
 {

@@ -1,6 +1,4 @@
-using Galbenia.DataAccess;
 using Galbenia.Web.Script;
-using TelriDor.Web.CommonModules.ATypeSelector;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Data;

@@ -2,7 +2,6 @@ using System.Data;
 using System.Web;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;

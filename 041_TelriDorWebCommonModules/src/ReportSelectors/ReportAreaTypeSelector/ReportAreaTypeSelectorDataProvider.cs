@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using TelriDor;

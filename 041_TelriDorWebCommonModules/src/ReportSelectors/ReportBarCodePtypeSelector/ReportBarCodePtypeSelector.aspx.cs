@@ -1,4 +1,3 @@
-using Galbenia.Web.Config;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using TelriDor;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Pages;
 

@@ -5,7 +5,6 @@ using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
-using TelriDor.Web.BasicConfigModules.Application.Selectors.SearchSelector;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script.UI;
 using TelriDor.Web.Core.DataProviderQuery;

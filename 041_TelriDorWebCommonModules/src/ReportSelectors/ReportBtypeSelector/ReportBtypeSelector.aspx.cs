@@ -4,7 +4,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
-using TelriDor.Web.BasicConfigModules.Application.Selectors.SearchSelector;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Script.UI;

@@ -1,8 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Exceptions;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Core.Pages;
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportCurrencySelector
 {

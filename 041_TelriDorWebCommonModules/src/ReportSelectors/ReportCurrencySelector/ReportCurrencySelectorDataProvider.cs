@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.DbConnection;
 using TelriDor;
 using System;

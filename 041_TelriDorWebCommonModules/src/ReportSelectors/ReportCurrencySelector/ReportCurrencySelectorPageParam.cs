@@ -1,5 +1,4 @@
 using System;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportCurrencySelector

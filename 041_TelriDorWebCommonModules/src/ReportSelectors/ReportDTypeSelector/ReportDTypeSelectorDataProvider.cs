@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Galbenia.Utility;
 using Galbenia.Web.Script;
 using Galbenia;
 using TelriDor.DbConnection;

@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using System.Web.Security;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;

@@ -3,16 +3,12 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 
-using Galbenia.Utility;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using TelriDor.Web.GraspStandard.ClientChargecalculation;
 using TelriDor.Web.Config;
-using TelriDor.Web.BillPublicService.BillPublicDataSet;
-using TelriDor.Web.Core.CutPriceStatementGeneration;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportItemSelector
 {

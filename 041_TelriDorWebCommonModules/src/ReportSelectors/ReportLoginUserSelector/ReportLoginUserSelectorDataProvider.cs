@@ -8,7 +8,6 @@ using TelriDor.Web.BillPublicService;
 using JalviTec.ORM;
 using Galbenia;
 using System.Data.SqlClient;
-using TelriDor.Web.BillPublicService.BillPager;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportLoginUserSelector
 {

@@ -8,7 +8,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService;
 using Galbenia;
 using System.Data.SqlClient;
-using TelriDor.Web.BillPublicService.BillPager;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportOftenExplainSelector
 {

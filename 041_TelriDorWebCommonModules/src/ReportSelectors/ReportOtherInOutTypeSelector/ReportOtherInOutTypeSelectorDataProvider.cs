@@ -4,7 +4,6 @@ using System.Data;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService;
 using Galbenia.Web.Script;
-using TelriDor.Web.BillPublicService.BillPager;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportOtherInOutTypeSelector
 {

@@ -9,11 +9,8 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BaseModules.Entity;
 using Galbenia.Web.Script.UI;
 using Newtonsoft.Json;
-using TelriDor.Web.CommonModules.BasicBaseInfo;
-using TelriDor.Web.BasicConfigModules.Application.MiscFunc;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportPTypeSelector

@@ -1,7 +1,5 @@
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.Entity;
-using TelriDor.Web.BaseModules.Entity.Select;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
 using System.Data;

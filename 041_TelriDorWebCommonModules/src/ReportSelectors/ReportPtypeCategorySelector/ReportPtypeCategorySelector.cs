@@ -6,7 +6,6 @@ using TelriDor.Web.Config;
 using Galbenia.Web.Script.UI;
 using System;
 using Galbenia.Web.Script;
-using TelriDor.Web.CommonModules.BasicBaseInfo;
 using TelriDor;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BaseModules;
@@ -16,8 +15,6 @@ using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core;
 using Newtonsoft.Json;
-using Galbenia.Web.Script.UI.Controls;
-using TelriDor.Web.BaseModules.Entity;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportPtypeCategorySelector
 {

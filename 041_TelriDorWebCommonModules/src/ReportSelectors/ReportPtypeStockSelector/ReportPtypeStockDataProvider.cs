@@ -1,7 +1,6 @@
 using System.Data;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.Entity;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;

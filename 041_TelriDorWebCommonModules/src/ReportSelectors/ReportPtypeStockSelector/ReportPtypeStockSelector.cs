@@ -9,7 +9,6 @@ using Galbenia.Web.Ajax;
 using Newtonsoft.Json;
 using JalviTec.ORM;
 using Galbenia;
-using TelriDor.Web.BaseModules.Entity;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportPtypeStockSelector

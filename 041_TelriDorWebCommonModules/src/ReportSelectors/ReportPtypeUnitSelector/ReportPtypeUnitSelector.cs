@@ -4,17 +4,13 @@ using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor;
 using Galbenia.Web.Script;
-using TelriDor.Utils;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 using TelriDor.Web.Core;
-using TelriDor.Web.BaseModules.Entity;
-using TelriDor.Web.CommonModules.PType;
 using TelriDor.Web.Logger;
 using Newtonsoft.Json;
-using TelriDor.Web.BasicConfigModules.Application.MiscFunc;
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportPtypeUnitSelector
 {
     /// <summary>

@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
-using System.Web.UI.HtmlControls;
 using System.ComponentModel.DataAnnotations;
 using Galbenia.Web;
 using Galbenia.Web.Script;
@@ -12,14 +9,8 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Controls;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.AjaxServices;
-using TelriDor.Web.Core.AjaxServiceInvokers;
-using TelriDor.Web.Location;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Web;
-using TelriDor.Web.Biz;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportWTypeSelector

@@ -2,19 +2,13 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
-using System.Web.UI.HtmlControls;
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Web.Core.Controls;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.AjaxServices;
-using TelriDor.Web.Core.AjaxServiceInvokers;
 using TelriDor.Web.Core.DataProviderQuery;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportWorkGroup

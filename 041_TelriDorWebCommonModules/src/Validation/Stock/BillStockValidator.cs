@@ -37,7 +37,7 @@ namespace TelriDor.Web.CommonModules.Validation.Stock
         /// <summary>
         /// 验证指定仓库的合法性
         /// </summary>
-        public List<ValidationResult> Validate(object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.None)
+        public List<ValidationResult> Validate(object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.NOT_VCHTYPE)
         {
             // Owns the connection for this one call; callers already holding a context should use
             // the overload taking db.
@@ -50,14 +50,14 @@ namespace TelriDor.Web.CommonModules.Validation.Stock
         /// <summary>
         /// 验证指定仓库的合法性（一致性）
         /// </summary>
-        public List<ValidationResult> ValidateConsistent(IDbContext db, object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.None, int headerkid = 0)
+        public List<ValidationResult> ValidateConsistent(IDbContext db, object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.NOT_VCHTYPE, int headerkid = 0)
         {
             // A negative order means the warehouse is not on a body line, so the message carries
             // no row prefix.
             var orderStr = order < 0 ? string.Empty : string.Format("单据第{0}行", order);
             List<ValidationResult> result = new List<ValidationResult>();
-            // With BillType.None no configuration is read and the method always returns null.
-            if (billtype != BillType.None)
+            // With BillType.NOT_VCHTYPE no configuration is read and the method always returns null.
+            if (billtype != BillType.NOT_VCHTYPE)
             {
                 var parameters = new SqlDbParameters();
                 parameters.Add("@billtype", billtype);
@@ -87,7 +87,7 @@ namespace TelriDor.Web.CommonModules.Validation.Stock
         /// Same checks as the single-warehouse Validate with db, followed by the multi-warehouse
         /// header comparison.
         /// </summary>
-        public List<ValidationResult> NewValidate(IDbContext db, object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.None, int headerkid = 0)
+        public List<ValidationResult> NewValidate(IDbContext db, object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.NOT_VCHTYPE, int headerkid = 0)
         {
             var orderStr = order < 0 ? string.Empty : string.Format("单据第{0}行", order);
             List<ValidationResult> result = new List<ValidationResult>();
@@ -135,7 +135,7 @@ namespace TelriDor.Web.CommonModules.Validation.Stock
             }
             // The header check runs only for a real bill type; Sys_MulStockConfig must hold a row
             // for that type, as its ischecked value is read directly.
-            if (billtype != BillType.None)
+            if (billtype != BillType.NOT_VCHTYPE)
             {
                 var parameters1 = new SqlDbParameters();
                 parameters1.Add("@billtype", billtype);
@@ -165,7 +165,7 @@ namespace TelriDor.Web.CommonModules.Validation.Stock
         /// <summary>
         /// 验证指定仓库的合法性
         /// </summary>
-        public List<ValidationResult> Validate(TelriDor.DbConnection.IDbContext db, object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.None)
+        public List<ValidationResult> Validate(TelriDor.DbConnection.IDbContext db, object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.NOT_VCHTYPE)
         {
             var orderStr = order < 0 ? string.Empty : string.Format("单据第{0}行", order);
             List<ValidationResult> result = new List<ValidationResult>();
@@ -209,7 +209,7 @@ namespace TelriDor.Web.CommonModules.Validation.Stock
         /// <summary>
         /// 验证指定仓库的合法性
         /// </summary>
-        public List<ValidationResult> Validate(TelriDor.DbConnection.IDbContext db, List<ListStockValidationEntity> entities, BillType billtype = BillType.None)
+        public List<ValidationResult> Validate(TelriDor.DbConnection.IDbContext db, List<ListStockValidationEntity> entities, BillType billtype = BillType.NOT_VCHTYPE)
         {
             List<ValidationResult> result = new List<ValidationResult>();
             // Any row with KID zero or negative stops the whole list; only the first such row is
@@ -278,7 +278,7 @@ namespace TelriDor.Web.CommonModules.Validation.Stock
         /// <summary>
         /// 验证指定仓库的合法性（根据用户权限指定仓库）
         /// </summary>
-        public List<ValidationResult> ValidateLimit(object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.None)
+        public List<ValidationResult> ValidateLimit(object kid, object sid, int order, string name, string field, string classify, BillType billtype = BillType.NOT_VCHTYPE)
         {
             var orderStr = order < 0 ? string.Empty : string.Format("单据第{0}行", order);
             List<ValidationResult> result = new List<ValidationResult>();

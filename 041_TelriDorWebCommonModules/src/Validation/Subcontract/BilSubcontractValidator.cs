@@ -10,7 +10,6 @@ using Galbenia.Web.Script;
 using JalviTec.ORM;
 
 using TelriDor.DbConnection;
-using TelriDor.Web.Models.Billings;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
 namespace TelriDor.Web.CommonModules.Validation.Subcontract {

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Reflection;
-using TelriDor.Web.Utils;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using  TelriDor.Web.BillPublicService.UserDefine.Dto;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TelriDor.Domain;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using Galbenia.Dependency;

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Email;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Models;

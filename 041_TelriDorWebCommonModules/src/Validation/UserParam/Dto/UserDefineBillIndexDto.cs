@@ -13,7 +13,7 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam.Dto
     /// </summary>
     [Serializable]
     [CreateMapTo(typeof(UserDefineBillIndexEntity))]
-    public class UserDefineBillIndexDto : IBillUserDefineIndexAgreeOn, IBillUserDefineAgreeOn, IBillUserDefineStringAgreeOn, TelriDor.IAgreeOn, TelriDor.IModel, IBillUserDefineNumberAgreeOn, IBillUserDefineBaseSelectorAgreeOn
+    public class UserDefineBillIndexDto : IBillUserDefineIndexAgreeOn, IBillUserDefineAgreeOn, IBillUserDefineStringAgreeOn, IAgreeOn, TelriDor.IModel, IBillUserDefineNumberAgreeOn, IBillUserDefineBaseSelectorAgreeOn
     {
         /// <summary>
         /// Has no ID, InOrOut or __RowIndex. Those belong only to detail lines, and neither header
