@@ -70,7 +70,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
 
         private bool StockQtyAvaliable(BillType billType)
         {
-            var billTypes = new[] { BillType.BUYBACK_VCHTYPE, BillType.OTHEROUTBILL_VCHTYPE, BillType.SALE_VCHTYPE, BillType.其它入库, BillType.生产补料, BillType.仓库调拨, BillType.调整出库, BillType.BUY_VCHTYPE, BillType.SALEBACK_VCHTYPE, BillType.生产完工, BillType.虚拟销售出库, BillType.虚拟销售订单, BillType.生产订单, BillType.生产工单, BillType.SELFMADE_PLAYBILL_VCHTYPE, BillType.销售换货, BillType.采购换货, BillType.销售发货, BillType.采购问题, BillType.委托单, BillType.受托单, BillType.生产退料, BillType.生产领料, BillType.销售问题, BillType.SALEORDER_VCHTYPE, BillType.BUYORDER_VCHTYPE, BillType.RETAILSALE_VCHTYPE, BillType.虚拟生产领料单, BillType.生产装配单 };
+            var billTypes = new[] { BillType.BUYBACK_VCHTYPE, BillType.OTHEROUTBILL_VCHTYPE, BillType.SALE_VCHTYPE, BillType.OTHERINBILLL_VCHTYPE, BillType.生产补料, BillType.ALLOT_VCHTYPE, BillType.调整出库, BillType.BUY_VCHTYPE, BillType.SALEBACK_VCHTYPE, BillType.生产完工, BillType.虚拟销售出库, BillType.虚拟销售订单, BillType.生产订单, BillType.生产工单, BillType.SELFMADE_PLAYBILL_VCHTYPE, BillType.SALEGOODS_EXCHANGE_VCHTYPE, BillType.BUYGOODS_EXCHANGE_VCHTYPE, BillType.销售发货, BillType.采购问题, BillType.委托单, BillType.受托单, BillType.生产退料, BillType.生产领料, BillType.销售问题, BillType.SALEORDER_VCHTYPE, BillType.BUYORDER_VCHTYPE, BillType.RETAILSALE_VCHTYPE, BillType.虚拟生产领料单, BillType.生产装配单 };
             return billTypes.Contains(billType);
         }
 
@@ -79,14 +79,14 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
         /// </summary>
         private bool IsZeroChecked(BillType billType)
         {
-            var billTypesArr = new[] { BillType.虚拟生产退料单, BillType.虚拟完工入库单, BillType.BUYORDER_VCHTYPE, BillType.BUY_VCHTYPE, BillType.生产完工, BillType.生产退料, BillType.其它入库, BillType.SALEBACK_VCHTYPE };
+            var billTypesArr = new[] { BillType.虚拟生产退料单, BillType.虚拟完工入库单, BillType.BUYORDER_VCHTYPE, BillType.BUY_VCHTYPE, BillType.生产完工, BillType.生产退料, BillType.OTHERINBILLL_VCHTYPE, BillType.SALEBACK_VCHTYPE };
             if (billTypesArr.Contains(billType))
                 return true;
 
-            if (billType == BillType.销售换货 && pageParams.InorOut == 0)
+            if (billType == BillType.SALEGOODS_EXCHANGE_VCHTYPE && pageParams.InorOut == 0)
                 return true;
 
-            if (billType == BillType.采购换货 && pageParams.InorOut == 0)
+            if (billType == BillType.BUYGOODS_EXCHANGE_VCHTYPE && pageParams.InorOut == 0)
                 return true;
            
             return false;

@@ -94,7 +94,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
             {
                 case BillType.SALE_VCHTYPE:
                 case BillType.SALEBACK_VCHTYPE:
-                case BillType.销售换货:
+                case BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                 case BillType.销售问题:
                 case BillType.SALEORDER_VCHTYPE:
                 case BillType.RETAILSALE_VCHTYPE:
@@ -108,7 +108,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                     break;
                 case BillType.BUYBACK_VCHTYPE:
                 case BillType.BUY_VCHTYPE:
-                case BillType.采购换货:
+                case BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                 case BillType.BUYORDER_VCHTYPE:
                     unitName = ptypeUnit[0].GetValue<string>("buyunitname", "pcs");
                     unitRate = Convert.ToDecimal(ptypeUnit[0].GetValue<decimal>("buyrate", 1M).ToString("0.########")).ToTranslateRateDecimal();
@@ -117,9 +117,9 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                     pageParams.UnitRate = unitRate;
                     break;
                 case BillType.OTHEROUTBILL_VCHTYPE:
-                case BillType.其它入库:
+                case BillType.OTHERINBILLL_VCHTYPE:
                 case BillType.生产补料:
-                case BillType.仓库调拨:
+                case BillType.ALLOT_VCHTYPE:
                 case BillType.调整出库:
                 case BillType.调整入库:
                 case BillType.生产退料:
@@ -162,7 +162,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
             Context["billtypeid"] = pageParams.BillType;
 
             Context["unitrate"] = pageParams.UnitRate;
-            Context["showvirtualqty"] = UserConfigSetting.AllotShowVirtualQty && costing == 3 && pageParams.BillType == BillType.仓库调拨;
+            Context["showvirtualqty"] = UserConfigSetting.AllotShowVirtualQty && costing == 3 && pageParams.BillType == BillType.ALLOT_VCHTYPE;
             Context["ifuseproducedate"] = UserConfigSetting.IfUseProduceDate;
             Context["ifusevaliddate"] = UserConfigSetting.IfUseValidDate;
             Context["ifusegoodsnumber"] = UserConfigSetting.IfUseGoodsNumber;
@@ -192,7 +192,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
             {
                 if (UserConfigSetting.InvalidGoodsForbidSale == true)
                 {
-                    if (pageParams.BillType == BillType.SALE_VCHTYPE || pageParams.BillType == BillType.RETAILSALE_VCHTYPE || pageParams.BillType == BillType.虚拟销售订单 || pageParams.BillType == BillType.销售换货 || pageParams.BillType == BillType.虚拟销售出库 || pageParams.BillType == BillType.生产装配单)
+                    if (pageParams.BillType == BillType.SALE_VCHTYPE || pageParams.BillType == BillType.RETAILSALE_VCHTYPE || pageParams.BillType == BillType.虚拟销售订单 || pageParams.BillType == BillType.SALEGOODS_EXCHANGE_VCHTYPE || pageParams.BillType == BillType.虚拟销售出库 || pageParams.BillType == BillType.生产装配单)
                     {
                         Context["IfSale"] = true;  //禁售
                     }

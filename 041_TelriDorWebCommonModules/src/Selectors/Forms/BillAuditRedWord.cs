@@ -210,7 +210,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                 sourceBillTable2 = "Bill_BuyBackBill";
                                 break;
                             }
-                        case (BillType.采购以货换货单):
+                        case (BillType.BUYGOODS_EXCHANGE_VCHTYPE):
                             {
                                 sourceBillTable = "Bill_BuyIndex";
                                 sourceBillTable2 = "Bill_BuyGoodsExchangeBill";
@@ -228,7 +228,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                 sourceBillTable2 = "Bill_SALEBackBill";
                                 break;
                             }
-                        case (BillType.销售以货换货单):
+                        case (BillType.SALEGOODS_EXCHANGE_VCHTYPE):
                             {
                                 sourceBillTable = "Bill_SALEIndex";
                                 sourceBillTable2 = "Bill_SALEGoodsExchangeBill";

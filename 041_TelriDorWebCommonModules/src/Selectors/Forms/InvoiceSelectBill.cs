@@ -25,14 +25,14 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             this.Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
 
             //采购发票
-            if (BillType == Convert.ToInt32(BillType.INVOICE_BUY_VCHTYPE))
+            if (BillType == Convert.ToInt32(Models.BillType.INVOICE_BUY_VCHTYPE))
             {
                 searchBillType = "6,34,161,804,805";
                 this.Context["BuyHPanelVisible"] = true;
                 this.Context["SaleHPanelVisible"] = false;
             }
             //销售发票
-            else if (BillType == Convert.ToInt32(BillType.INVOICE_SALE_VCHTYPE))
+            else if (BillType == Convert.ToInt32(Models.BillType.INVOICE_SALE_VCHTYPE))
             {
                 searchBillType = "215,11,12,45,46,160,305";
                 this.Context["BuyHPanelVisible"] = false;

@@ -98,15 +98,15 @@ namespace TelriDor.Web.CommonModules.Selectors.Service
                     queryType = "gathering";
                     break;
                 case BillType.BT_CASH:
-                case BillType.BT_PAYMENT:
+                case BillType.PAYMENT_VCHTYPE:
                 case BillType.BT_REIMBURSEMENT:
                 case BillType.BT_BORROW_MONEY101:
                     queryType = "expense";
                     break;
-                case BillType.BT_CREDENCE:
+                case BillType.ACCOUNT_CREDENCE_VCHTYPE:
                     queryType = "credence";
                     break;
-                case BillType.BT_INCOME:
+                case BillType.OTHER_INCOME_VCHTYPE:
                     queryType = "income";
                     break;
                 case BillType.BT_CAPITAL_SALARY_PORTION:
@@ -124,26 +124,26 @@ namespace TelriDor.Web.CommonModules.Selectors.Service
                     // procedure interprets them.
                     queryType = "1";
                     break;
-                case BillType.BT_SALESRETURN:
-                case BillType.BT_PURCHARERETURN:
-                case BillType.BT_SALEINVOICE:
+                case BillType.SALEBACK_VCHTYPE:
+                case BillType.BUYBACK_VCHTYPE:
+                case BillType.INVOICE_SALE_VCHTYPE:
                     queryType = "2";
                     break;
-                case BillType.BT_OTHERIN:
+                case BillType.OTHERINBILLL_VCHTYPE:
                     queryType = "otherin";
                     break;
-                case BillType.BT_OTHEROUT:
+                case BillType.OTHEROUTBILL_VCHTYPE:
                     queryType = "otherout";
                     break;
-                case BillType.BT_ORDER_SALE:
+                case BillType.SALEORDER_VCHTYPE:
                 case BillType.BT_ORDER_SALE_ADJUST:
                 case BillType.BT_QUOTE:
-                case BillType.BT_PURCHARE_ORDER:
+                case BillType.BUYORDER_VCHTYPE:
                 case BillType.BT_SALEOUTSTOCK:
-                case BillType.BT_SALES:
-                case BillType.BT_RETAIL_SALES:
+                case BillType.SALE_VCHTYPE:
+                case BillType.RETAILSALE_VCHTYPE:
                 case BillType.BT_PURCHARE_ORDER_ADJUST:
-                case BillType.BT_PURCHARE_IN:
+                case BillType.BUY_VCHTYPE:
                 case BillType.BT_PURCHARE_QUOTE:
                 case BillType.BT_PURCHARE_ARRIVAL:
                     queryType = "businesstype";
@@ -223,15 +223,15 @@ namespace TelriDor.Web.CommonModules.Selectors.Service
                     queryType = "gathering";
                     break;
                 case BillType.BT_CASH:
-                case BillType.BT_PAYMENT:
+                case BillType.PAYMENT_VCHTYPE:
                 case BillType.BT_REIMBURSEMENT:
                 case BillType.BT_BORROW_MONEY101:
                     queryType = "expense";
                     break;
-                case BillType.BT_CREDENCE:
+                case BillType.ACCOUNT_CREDENCE_VCHTYPE:
                     queryType = "credence";
                     break;
-                case BillType.BT_INCOME:
+                case BillType.OTHER_INCOME_VCHTYPE:
                     queryType = "income";
                     break;
                 case BillType.BT_CAPITAL_SALARY_PORTION:
@@ -247,26 +247,26 @@ namespace TelriDor.Web.CommonModules.Selectors.Service
                 case BillType.OutStock:
                     queryType = "1";
                     break;
-                case BillType.BT_SALESRETURN:
-                case BillType.BT_PURCHARERETURN:
-                case BillType.BT_SALEINVOICE:
+                case BillType.SALEBACK_VCHTYPE:
+                case BillType.BUYBACK_VCHTYPE:
+                case BillType.INVOICE_SALE_VCHTYPE:
                     queryType = "2";
                     break;
-                case BillType.BT_OTHERIN:
+                case BillType.OTHERINBILLL_VCHTYPE:
                     queryType = "otherin";
                     break;
-                case BillType.BT_OTHEROUT:
+                case BillType.OTHEROUTBILL_VCHTYPE:
                     queryType = "otherout";
                     break;
-                case BillType.BT_ORDER_SALE:
+                case BillType.SALEORDER_VCHTYPE:
                 case BillType.BT_ORDER_SALE_ADJUST:
                 case BillType.BT_QUOTE:
-                case BillType.BT_PURCHARE_ORDER:
+                case BillType.BUYORDER_VCHTYPE:
                 case BillType.BT_SALEOUTSTOCK:
-                case BillType.BT_SALES:
-                case BillType.BT_RETAIL_SALES:
+                case BillType.SALE_VCHTYPE:
+                case BillType.RETAILSALE_VCHTYPE:
                 case BillType.BT_PURCHARE_ORDER_ADJUST:
-                case BillType.BT_PURCHARE_IN:
+                case BillType.BUY_VCHTYPE:
                 case BillType.BT_PURCHARE_QUOTE:
                 case BillType.BT_PURCHARE_ARRIVAL:
                     queryType = "businesstype";

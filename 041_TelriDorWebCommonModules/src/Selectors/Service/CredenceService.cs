@@ -272,7 +272,7 @@ deallocate tc;
                         {
                             BillType = billtype,
                             BillNumberId = new long[] { queryParams.GetValue<long>("billnumberid", 0L) },
-                            SummaryType = VoucherSummaryType.按单据生成
+                            SummaryType = VoucherSummaryType.BillNumberId
                         });
                         this.Logger.Info("总账接口:" + result.code + result.message);
                     }
@@ -336,7 +336,7 @@ deallocate tc;
                 {
                     BillType = billtype,
                     BillNumberId = new long[] { item },
-                    SummaryType = VoucherSummaryType.按单据生成
+                    SummaryType = VoucherSummaryType.BillNumberId
                 });
                 this.Logger.Info("批量过账总账接口:" + result.code);
             }

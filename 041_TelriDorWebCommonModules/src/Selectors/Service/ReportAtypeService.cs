@@ -101,10 +101,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Service
                 case BillType.Quote_Sell_Stype:
                     queryType = "expensestype";
                     break;
-                case BillType.OtherIn:
+                case BillType.OTHERINBILLL_VCHTYPE:
                     queryType = "otherin";
                     break;
-                case BillType.OtherOut:
+                case BillType.OTHEROUTBILL_VCHTYPE:
                     queryType = "otherout";
                     break;
                 case BillType.Store:

@@ -10,6 +10,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
+using TelriDor.Web.Models;
 namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
 {
     /// <summary>
