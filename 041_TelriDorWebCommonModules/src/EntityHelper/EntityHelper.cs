@@ -1,3 +1,4 @@
+using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 
@@ -10,7 +11,7 @@ using System.Reflection;
 
 namespace TelriDor.Web.CommonModules.EntityHelper
 {
-    public class DataAssembly
+    public static class DataAssembly
     {
         /// <summary>
         /// datatable组装为实体
@@ -132,7 +133,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
             DetailInfo.SetValue(entity, Details.ChangeType(DetailInfo.PropertyType), null);
             return entity;
         }
-        public static T DataRowConvertEntity<T>(DataRow dr) where T : new()
+        public static T DataRowConvertEntity<T>(this DataRow dr) where T : new()
         {
             if (dr == null)
             {
@@ -177,7 +178,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
         /// <typeparam name="T"></typeparam>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public static List<T> DataTableConvertEntityList<T>(DataTable dt) where T : new()
+        public static List<T> DataTableConvertEntityList<T>(this DataTable dt) where T : new()
         {
             if (dt == null || dt.Rows.Count == 0)
             {
@@ -215,7 +216,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
 
         public static void FormatPrice<T>(this T entity, string propertyName)
         {
-            entity.SetPropertyValue(propertyName, TelriDor.Web.Config.DigitConfigSetting.FormattingData(entity.GetDecimalValue(propertyName) ?? 0, DigitType.price));
+            entity.SetPropertyValue(propertyName, TelriDor.Web.Config.DigitConfigSetting.FormattingData(entity.GetDecimalValue(propertyName) ?? 0, DigitType.Price));
         }
         /// <summary>
         /// 将数据库值转换设置为有效的金额单位
@@ -226,7 +227,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
 
         public static void FormatTotal<T>(this T entity, string propertyName)
         {
-            entity.SetPropertyValue(propertyName, TelriDor.Web.Config.DigitConfigSetting.FormattingData(entity.GetDecimalValue(propertyName) ?? 0, DigitType.total));
+            entity.SetPropertyValue(propertyName, TelriDor.Web.Config.DigitConfigSetting.FormattingData(entity.GetDecimalValue(propertyName) ?? 0, DigitType.Total));
         }
 
         /// <summary>

@@ -1,7 +1,8 @@
-using Ac.Sdk.S3;
-using Ac.Sdk.S3.Model;
-using Ac.Sdk.S3.Model.Request;
-using Ac.Sdk.S3.Model.Response;
+extern alias AcSdk;
+using AcSdk::Tallenex.Sdk.S3;
+using AcSdk::Tallenex.Sdk.S3.Model;
+using AcSdk::Tallenex.Sdk.S3.Model.Request;
+using AcSdk::Tallenex.Sdk.S3.Model.Response;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -15,6 +16,7 @@ using TelriDor.Web.Models.Bill;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.Threading.Tasks;
 using JalviTec.ORM;
@@ -270,7 +272,7 @@ deallocate tc;
                         {
                             BillType = billtype,
                             BillNumberId = new long[] { queryParams.GetValue<long>("billnumberid", 0L) },
-                            SummaryType = VoucherSummaryType.按单据生成
+                            SummaryType = VoucherSummaryType.BillNumberId
                         });
                         this.Logger.Info("总账接口:" + result.code + result.message);
                     }
@@ -334,7 +336,7 @@ deallocate tc;
                 {
                     BillType = billtype,
                     BillNumberId = new long[] { item },
-                    SummaryType = VoucherSummaryType.按单据生成
+                    SummaryType = VoucherSummaryType.BillNumberId
                 });
                 this.Logger.Info("批量过账总账接口:" + result.code);
             }
