@@ -209,7 +209,7 @@ namespace TelriDor.Web.Config
         /// <param name="number"></param>
         /// <param name="zero"></param>
         /// <returns></returns>
-        public static string FormatNumberZeroNew(object number, int zero)
+        public static string FormatNumberZeroNew(this object number, int zero)
         {
             // Unlike FormatNumberZero, zero values are not collapsed, and the precision is used as
             // given.

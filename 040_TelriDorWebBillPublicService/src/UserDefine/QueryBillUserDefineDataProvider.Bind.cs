@@ -37,7 +37,7 @@ namespace TelriDor.Web.BillPublicService.UserDefine
         /// Binds row to the detail; without a row, the detail's own row is taken (its ID, and of
         /// several the one of InOrOut). A detail with no saved row keeps its values.
         /// </summary>
-        private void SetUserDefineDetailsDataBinder<T>(IList<BillUserDefineEntity> getUserDefineEntity, T detailBillEntity, int InOrOut, BillUserDefineEntity row) where T : IBillUserDefineDetailsAgreeOn
+        public void SetUserDefineDetailsDataBinder<T>(IList<BillUserDefineEntity> getUserDefineEntity, T detailBillEntity, int InOrOut, BillUserDefineEntity row) where T : IBillUserDefineDetailsAgreeOn
         {
             if (detailBillEntity == null) return;
             if (row == null)

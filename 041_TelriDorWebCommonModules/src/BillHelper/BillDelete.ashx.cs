@@ -518,19 +518,19 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
         /// <summary>
         /// Removes the accounting-side records linked to the given fixed-asset bills. The whole id
-        /// list goes out in one call. Only LIMIT_FIXED_ADD maps to Fixed_Add; every other bill
-        /// type, including LIMIT_FIXED_REDUCE, is sent as Fixed_Confirm.
+        /// list goes out in one call. Only FIXED_ADD_VCHTYPE maps to AssetEntryBill; every other bill
+        /// type, including FIXED_REDUCE_VCHTYPE, is sent as AssetDecreaseBill.
         /// </summary>
         public void HandleACAssetBillDelete(List<long> billnumberids, BillType billType)
         {
             var service = IocInstance.Resolve<AcSdk::Tallenex.Sdk.S3.Service.IBillDeleteService>();
             // The default covers every bill type not named in the branches below.
-            var tmpBillType = AcBillType.Fixed_Confirm;
+            var tmpBillType = AcBillType.AssetDecreaseBill;
             if (billType == BillType.FIXED_ADD_VCHTYPE)
-                tmpBillType = AcBillType.Fixed_Add;
+                tmpBillType = AcBillType.AssetEntryBill;
 
             else if (billType == BillType.FIXED_REDUCE_VCHTYPE)
-                tmpBillType = AcBillType.Fixed_Confirm;
+                tmpBillType = AcBillType.AssetDecreaseBill;
 
             // The ids are copied into an array. An empty list still results in a call, with no
             // business ids.

@@ -14,6 +14,7 @@ using JalviTec.ORM;
 using Galbenia;
 using Galbenia.Web.Common;
 using TelriDor.Web.BillPublicService.UIServices;
+using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.PictureManager;
 using TelriDor.Web.Config;
 
@@ -24,7 +25,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
         /// <summary>
         /// 附件文件存放目录
         /// </summary>
-        internal static string FilePath = Configuration.AppSettings.GetString("UploadFilePath", System.Web.HttpContext.Current.Request.PhysicalApplicationPath + @"UploadFiles\AttachFiles\");
+        internal static string FilePath = Galbenia.Configuration.AppSettings.GetString("UploadFilePath", System.Web.HttpContext.Current.Request.PhysicalApplicationPath + @"UploadFiles\AttachFiles\");
         public override void Initialize()
         {
             base.Initialize();
@@ -111,7 +112,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                         var billtype = Convert.ToInt32(newrow.billtype);
                         var storageType = Convert.ToInt32(newrow.storagetype);
                         var filepath = Convert.ToString(newrow.filepath);
-                        if (!string.IsNullOrEmpty(filepath) && storageType == (int)TelriDor.Web.Core.PictureManager.StorageType.Disk)
+                        if (!string.IsNullOrEmpty(filepath) && storageType == (int)TelriDor.Web.Core.PictureManager.StorageType.PicToServerFile)
                         {
                             //删除物理文件
                             string imgUrl = System.IO.Path.Combine(HttpContext.Current.Server.MapPath(WebUtils.AppRootPath), filepath);
@@ -172,7 +173,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     Byte[] s;
                     StorageType storageType = (StorageType)TelriDor.Web.Config.UserConfigSetting.StoreType;
                     fileInfo.StorageType = TelriDor.Web.Config.UserConfigSetting.StoreType;
-                    if (storageType == StorageType.DataBase)
+                    if (storageType == StorageType.PicToDatabase)
                     {
                         using (var stream = file.InputStream)
                         {
@@ -181,7 +182,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                             stream.Read(s, 0, length);
                         }
                     }
-                    else if (storageType == StorageType.Disk)
+                    else if (storageType == StorageType.PicToServerFile)
                     {
                         if (!System.IO.Directory.Exists(System.IO.Path.Combine(FilePath, SessionManager.DataBase)))
                         {

@@ -824,7 +824,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             {
                 try
                 {
-                    string pri = val != "" ? FormatColumn(format, DigitConfigSetting.FormaDigit(Convert.ToDecimal(val), TelriDor.DigitType.TransLateRate)) : "";
+                    string pri = val != "" ? FormatColumn(format, DigitConfigSetting.FormaDigit(Convert.ToDecimal(val), TelriDor.DigitType.TranslateRate)) : "";
                     return pri;
                 }
                 catch (Exception ex)
@@ -1171,7 +1171,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             }
             else if (type.ToLower() == "translaterate")
             {
-                string pri = val.ToString() != "" ? FormatColumn(format, DigitConfigSetting.FormaDigit(Convert.ToDecimal(val), TelriDor.DigitType.TransLateRate)) : "";
+                string pri = val.ToString() != "" ? FormatColumn(format, DigitConfigSetting.FormaDigit(Convert.ToDecimal(val), TelriDor.DigitType.TranslateRate)) : "";
                 cell.SetCellValue(pri);
             }
             else if (type == "Number" && decimal.TryParse(val.ToString(), out number))

@@ -259,7 +259,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             Context["taxnumber1"] = taxnumber;
             // The credit limit is formatted to the configured calculation precision. When no unit
             // is found, 0 is formatted the same way.
-            Context["arlimit1"] = arlimit.FormatNumberZeroNew(DigitConfigSetting.GetRountDigit(DigitType.Calculate));
+            Context["arlimit1"] = arlimit.FormatNumberZeroNew(DigitConfigSetting.GetRountDigit(DigitType.Total));
             Context["bank1"] = bank;
             Context["bcomment1"] = bcomment;
             Context["btypeText1"] = ErrText;
@@ -447,7 +447,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             Context["address1"] = adress;
             Context["linkman1"] = linkman;
             Context["taxnumber1"] = taxnumber;
-            Context["arlimit1"] = arlimit.FormatNumberZeroNew(DigitConfigSetting.GetRountDigit(DigitType.Calculate));
+            Context["arlimit1"] = arlimit.FormatNumberZeroNew(DigitConfigSetting.GetRountDigit(DigitType.Total));
             Context["bank1"] = bank;
             Context["bcomment1"] = bcomment;
             Context["btypeText1"] = ErrText;

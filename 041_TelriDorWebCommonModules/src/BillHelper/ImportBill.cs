@@ -5,6 +5,7 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
+using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -97,8 +98,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
             string tempspriceprice = string.Empty;
             // Each price-type entry is expected as "key=name"; sale keys get the "sale" prefix and
             // buy keys the "buy" prefix.
-            string[] PriceType = new BillUtils().GetPriceTypeList().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-            string[] buyPriceType = new BillUtils().GetBuyPriceTypeList().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] PriceType = Resolve<IPublicAppService>().GetPriceTypeList().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] buyPriceType = Resolve<IPublicAppService>().GetBuyPriceTypeList().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < PriceType.Length; i++)
             {
                 string desc = "sale" + PriceType[i];

@@ -2,6 +2,8 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using Galbenia.Dependency;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace TelriDor.Web.CommonModules.CallUpStreamBill
 {
@@ -22,5 +24,16 @@ namespace TelriDor.Web.CommonModules.CallUpStreamBill
             queryParams = input;
         }
         public abstract ICallUpStreamDto Result();
+
+        /// <summary>
+        /// Binds a called-up detail row's user-defined fields from the saved row of the source bill
+        /// line it came from (its source bill number and line id); without one it keeps its values.
+        /// </summary>
+        protected void SetUserDefineDetailsDataBinder<TDetail>(IList<BillUserDefineEntity> getDetails, TDetail item, long oldBillNumberId, int oldBillId) where TDetail : IBillUserDefineDetailsAgreeOn
+        {
+            var row = getDetails?.FirstOrDefault(r => r.BillNumberId == oldBillNumberId && r.Id == oldBillId);
+            if (row != null)
+                new QueryBillUserDefineDataProvider().SetUserDefineDetailsDataBinder(getDetails, item, 0, row);
+        }
     }
 }

@@ -1,9 +1,12 @@
+using TelriDor.Web.Models;
+
 namespace TelriDor.Web.CommonModules.CallUpStreamBill
 {
     /// <summary>
-    /// The header of a called-up source bill, with its detail rows, as a call-up data provider returns it.
+    /// The header of a called-up source bill, with its detail rows, as a call-up data provider returns
+    /// it; its user-defined fields are bound from the source bill's.
     /// </summary>
-    public interface ICallUpStreamDto
+    public interface ICallUpStreamDto : IBillUserDefineIndexAgreeOn
     {
     }
 

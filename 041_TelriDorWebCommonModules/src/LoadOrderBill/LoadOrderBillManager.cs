@@ -24,11 +24,11 @@ namespace TelriDor.Web.CommonModules.LoadOrderBill
         {
             var type = pageParams.OrderBillType;
             ILoadOrderBillProvider provider = null;
-            if (type == BillType.BuyOrder)
+            if (type == BillType.BUYORDER_VCHTYPE)
             {
                 // Within purchase orders the target bill type picks the provider, so PQorder gets
                 // the inspection state list.
-                if (this.pageParams.BillType == BillType.PQorder)
+                if (this.pageParams.BillType == BillType.BUY_PQSENDBILL_VCHTYPE)
                 {
                     provider = new BuyOrderAsPQLoadBillProvider(context);
                 }
@@ -37,7 +37,7 @@ namespace TelriDor.Web.CommonModules.LoadOrderBill
                     provider = new BuyOrderAsLoadBillProvider(context);
                 }
             }
-            else if (type == BillType.SalesOrder)
+            else if (type == BillType.SALEORDER_VCHTYPE)
             {
                 provider = new SaleOrderAsLoadBillProvider(context);
             }

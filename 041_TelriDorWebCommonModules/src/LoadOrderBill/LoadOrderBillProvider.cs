@@ -38,12 +38,12 @@ namespace TelriDor.Web.CommonModules.LoadOrderBill
 
             // The ID column is hidden when the target bill type is 107, 22, 204, 34 or a purchase
             // order.
-            this.context["ShowCID"] = !(sourceBillType == 107 || sourceBillType == (int)BillType.BuyOrder || sourceBillType == 22 || sourceBillType == 204 || sourceBillType == 34);
+            this.context["ShowCID"] = !(sourceBillType == 107 || sourceBillType == (int)BillType.BUYORDER_VCHTYPE || sourceBillType == 22 || sourceBillType == 204 || sourceBillType == 34);
             // Shows the incomplete-quantity column only for target 34 loading from purchase
             // orders, or for target 11 from any order kind.
-            this.context["NoCompleteQtyDisplay"] = (sourceBillType == 34 && (int)PageParams.OrderBillType == (int)BillType.BuyOrder) || sourceBillType == 11;
+            this.context["NoCompleteQtyDisplay"] = (sourceBillType == 34 && (int)PageParams.OrderBillType == (int)BillType.BUYORDER_VCHTYPE) || sourceBillType == 11;
             // True when a purchase-order target, or 34, loads from a sales order.
-            this.context["IsBuyUseSaleOrder"] = ((sourceBillType == 34 || sourceBillType == (int)BillType.BuyOrder) && (int)PageParams.OrderBillType == (int)BillType.SalesOrder);
+            this.context["IsBuyUseSaleOrder"] = ((sourceBillType == 34 || sourceBillType == (int)BillType.BUYORDER_VCHTYPE) && (int)PageParams.OrderBillType == (int)BillType.SALEORDER_VCHTYPE);
         }
 
         protected abstract ControlsName_LoadOrderBill Settings();

@@ -29,7 +29,7 @@ namespace TelriDor.Web.CommonModules.LoadOrderBill
         {
             // Allot-order targets count quantity already requested for transfer instead of
             // quantity shipped.
-            if (this.PageParams.BillType == BillType.AllotOrder)
+            if (this.PageParams.BillType == BillType.ALLOT_APPLY_VCHTYPE)
             {
                 return "已调拨申请数量";
             }
@@ -77,11 +77,11 @@ namespace TelriDor.Web.CommonModules.LoadOrderBill
             }
             switch (this.PageParams.BillType)
             {
-                case BillType.AllotOrder:
+                case BillType.ALLOT_APPLY_VCHTYPE:
                     return OrderStateListItemsToAllot();
-                case BillType.RequestOrder:
+                case BillType.BUYREQUESTBILL_VCHTYPE:
                     return OrderStateListItemsToRequest();
-                case BillType.BuyOrder:
+                case BillType.BUYORDER_VCHTYPE:
                     return OrderStateListItemsToBuyOrder();
                 // Any other target type falls back to the generic order-state list.
                 default:

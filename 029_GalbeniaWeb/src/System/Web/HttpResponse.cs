@@ -159,5 +159,14 @@ namespace System.Web
         {
             End();
         }
+
+        /// <summary>
+        /// 清除尚未发出的响应头和内容
+        /// </summary>
+        public void Clear()
+        {
+            ClearHeaders();
+            ClearContent();
+        }
     }
 }
