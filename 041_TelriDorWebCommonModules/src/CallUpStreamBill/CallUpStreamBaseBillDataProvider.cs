@@ -12,7 +12,7 @@ namespace TelriDor.Web.CommonModules.CallUpStreamBill
     /// input:query;
     /// bill数据基類
     /// </summary>
-    public abstract partial class CallUpStreamBaseBillDataProvider<T> : ICallUpStreamBillDataProvider where T : ICallUpSourceBillInput
+    public abstract partial class CallUpStreamBaseBillDataProvider<T> : ICallUpStreamBillDataProvider, ITransientDependency where T : ICallUpSourceBillInput
     {
         protected T queryParams { get; set; }
         /// <summary>

@@ -19,10 +19,10 @@ namespace TelriDor.Web.CommonModules.CallUpStreamBill
         /// </summary>
         protected CallUpSourceBillInput queryParams { get; set; }
 
-        public CallUpStreamBillManager(IocManager ioc, CallUpSourceBillInput inParams)
+        public CallUpStreamBillManager(IocManager ioc, CallUpSourceBillInput input)
         {
             iocManager = ioc;
-            queryParams = inParams;
+            queryParams = input;
         }
         public ICallUpStreamDto Execute()
         {
