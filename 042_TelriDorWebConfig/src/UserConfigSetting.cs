@@ -345,6 +345,13 @@ namespace TelriDor.Web.Config
             get { return Setting.GetValue<int>("billdefaultrowcount", Galbenia.Web.Script.Settings.DefaultRowCount); }
         }
         /// <summary>
+        /// 单据打印的附件图片个数
+        /// </summary>
+        public static int BillFilePrint
+        {
+            get { return Setting.GetValue<int>("billfileprint"); }
+        }
+        /// <summary>
         /// 销售单据确认后是否自动刷新单价,0不刷新，1刷新，当前价<>单据价 ，2强制刷新，不提示
         /// </summary>
         public static int IfRefreshSaleBillDetailPrice

@@ -352,7 +352,7 @@ namespace TelriDor.Web.CommonModules.Print
             }
             // A saved retail bill with direct print and the retail order setting on prints without
             // asking, overriding the prompt decision.
-            if (dto.BillType == (int)BillType.Retail && UserConfigSetting.RetailbillDirectPrint && !isDraft && UserConfigSetting.BillPrintOrder(BillType.Retail))
+            if (dto.BillType == (int)BillType.RETAILSALE_VCHTYPE && UserConfigSetting.RetailbillDirectPrint && !isDraft && UserConfigSetting.BillPrintOrder(BillType.RETAILSALE_VCHTYPE))
             {
                 output.AllowPrinter = AllowPrinterType.DirectPrinter;
             }
@@ -392,7 +392,7 @@ namespace TelriDor.Web.CommonModules.Print
             sqlString.AppendLine(selectColumnName);
             sqlString.AppendLine($" FROM [{indexTable}] idx WHERE 1=1 ");
             // Packet bills are keyed by their model id, with no bill type filter.
-            if (BillType.Packet == type)
+            if (BillType.PACKET_VCHTYPE == type)
             {
                 sqlString.AppendLine(" AND idx.packetmodelID =@billnumberid ");
             }
@@ -521,7 +521,7 @@ namespace TelriDor.Web.CommonModules.Print
             BacthPrintOrExprotLimit entity = new BacthPrintOrExprotLimit();
             bool isPrint = true, isExport = true;
             //零售单
-            if (BillType == ((int)TelriDor.Web.Models.BillType.Retail))
+            if (BillType == ((int)TelriDor.Web.Models.BillType.RETAILSALE_VCHTYPE))
             {
                 if (!LimitSetting.LIMIT_RETAIL_PRINT)
                 {
@@ -533,7 +533,7 @@ namespace TelriDor.Web.CommonModules.Print
                 }
             }
             //零售退货
-            else if (BillType == (int)TelriDor.Web.Models.BillType.RetailBack)
+            else if (BillType == (int)TelriDor.Web.Models.BillType.RetailBackBill)
             {
                 if (!LimitSetting.LIMIT_RETAIL_BACK_PRINT)
                 {
@@ -544,7 +544,7 @@ namespace TelriDor.Web.CommonModules.Print
                     isExport = false;
                 }
             }//商品销售
-            else if (BillType == (int)TelriDor.Web.Models.BillType.Sale)
+            else if (BillType == (int)TelriDor.Web.Models.BillType.SALE_VCHTYPE)
             {
                 if (!LimitSetting.LIMIT_SALE_PRINT)
                 {
@@ -555,7 +555,7 @@ namespace TelriDor.Web.CommonModules.Print
                     isExport = false;
                 }
             }//商品采购
-            else if (BillType == (int)TelriDor.Web.Models.BillType.Buy)
+            else if (BillType == (int)TelriDor.Web.Models.BillType.BUY_VCHTYPE)
             {
                 if (!LimitSetting.LIMIT_BUY_PRINT)
                 {
@@ -577,7 +577,7 @@ namespace TelriDor.Web.CommonModules.Print
                     isExport = false;
                 }
             }//商品采购退货
-            else if (BillType == (int)TelriDor.Web.Models.BillType.BuyBack)
+            else if (BillType == (int)TelriDor.Web.Models.BillType.BUYBACK_VCHTYPE)
             {
                 if (!LimitSetting.LIMIT_BUY_BACK_PRINT)
                 {
@@ -588,7 +588,7 @@ namespace TelriDor.Web.CommonModules.Print
                     isExport = false;
                 }
             }//自制物品入库
-            else if (BillType == (int)TelriDor.Web.Models.BillType.SelfMadeReceiveBill)
+            else if (BillType == (int)TelriDor.Web.Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
             {
                 if (!LimitSetting.LIMIT_SELFMADERECEIVE_BILL_PRINT)
                 {
@@ -599,7 +599,7 @@ namespace TelriDor.Web.CommonModules.Print
                     isExport = false;
                 }
             }//委外入库
-            else if (BillType == (int)TelriDor.Web.Models.BillType.SubcontractReceiveBill)
+            else if (BillType == (int)TelriDor.Web.Models.BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
             {
                 if (!LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL_PRINT)
                 {
@@ -610,7 +610,7 @@ namespace TelriDor.Web.CommonModules.Print
                     isExport = false;
                 }
             }
-            else if (BillType == (int)TelriDor.Web.Models.BillType.PurchaseReceive)
+            else if (BillType == (int)TelriDor.Web.Models.BillType.BUY_PQSENDBILL_VCHTYPE)
             {
                 if (!LimitSetting.LIMIT_BUY_PQSEND_PRINT)
                 {

@@ -1,3 +1,4 @@
+using TelriDor.Web.FrameWorks.Quartz;
 using Jint;
 using Newtonsoft.Json.Linq;
 using Quartz;
@@ -54,15 +55,15 @@ namespace TelriDor.Web.CommonModules.Quartz
                         // neither, is reported as a failure.
                         if (resultout.IsSuccess() && resultout.ResultData != null)
                         {
-                            result = new BillResultOutput(new BillHandleResult { Message = resultout.Msg, Type = MsgType.Success, MetaData = resultout.ResultData });
+                            result = new BillResultOutput(new BillHandleResult { Message = resultout.Msg, Type = MsgType.WithOk, MetaData = resultout.ResultData });
                         }
                         else if (resultout.IsSuccess() && !string.IsNullOrEmpty(resultout.Msg))
                         {
-                            result = new BillResultOutput(new BillHandleResult { Message = resultout.Msg, Type = MsgType.Success });
+                            result = new BillResultOutput(new BillHandleResult { Message = resultout.Msg, Type = MsgType.WithOk });
                         }
                         else
                         {
-                            result = new BillResultOutput(new BillHandleResult { Message = resultout.Msg, Type = MsgType.Failure });
+                            result = new BillResultOutput(new BillHandleResult { Message = resultout.Msg, Type = MsgType.WithError });
                         }
                         
                         // The result is always pushed to the requesting user under the CreateOrder

@@ -20,5 +20,10 @@ namespace TelriDor.Web.FrameWorks.RealTime
         IOnlineUser GetUser(int userId);
 
         IList<IOnlineUser> GetAllUser();
+
+        /// <summary>
+        /// 在线用户数
+        /// </summary>
+        int GetUserCount();
     }
 }

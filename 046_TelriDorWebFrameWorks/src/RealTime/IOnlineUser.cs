@@ -24,6 +24,16 @@ namespace TelriDor.Web.FrameWorks.RealTime
         /// </summary>
         bool IsApp { get; }
 
+        /// <summary>
+        /// 系统管理员(登录时记下的 IsSys)
+        /// </summary>
+        bool IsSys { get; }
+
+        /// <summary>
+        /// 上线时间
+        /// </summary>
+        DateTime ConnectTime { get; }
+
         object this[string key] { get; set; }
 
         /// <summary>

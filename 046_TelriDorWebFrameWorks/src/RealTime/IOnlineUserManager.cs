@@ -52,6 +52,11 @@ namespace TelriDor.Web.FrameWorks.RealTime
         int GetERPUserCount(long companyID);
 
         /// <summary>
+        /// 公司在用(激活)账套的 APP 在线用户数
+        /// </summary>
+        int GetAppUserCount(long companyID);
+
+        /// <summary>
         /// 公司的 ERP 在线用户; onlyActive 时只取激活租户的
         /// </summary>
         IList<IOnlineUser> GetAllErpUser(long companyID, bool onlyActive);

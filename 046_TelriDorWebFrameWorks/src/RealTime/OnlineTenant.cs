@@ -34,5 +34,10 @@ namespace TelriDor.Web.FrameWorks.RealTime
         {
             return Users.Values.ToList();
         }
+
+        public int GetUserCount()
+        {
+            return Users.Count;
+        }
     }
 }

@@ -15,6 +15,7 @@ namespace TelriDor.Web.FrameWorks.RealTime
         {
             SessionID = sessionID;
             LastActive = DateTime.Now;
+            ConnectTime = LastActive;
         }
 
         public string SessionID { get; private set; }
@@ -30,6 +31,10 @@ namespace TelriDor.Web.FrameWorks.RealTime
         /// 附加信息 IsApp 为 1(或 true)时是 APP 用户
         /// </summary>
         public bool IsApp => IsSet("IsApp");
+
+        public bool IsSys => IsSet("IsSys");
+
+        public DateTime ConnectTime { get; private set; }
 
         public object this[string key]
         {

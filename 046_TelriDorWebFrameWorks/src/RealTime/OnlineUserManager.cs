@@ -114,6 +114,11 @@ namespace TelriDor.Web.FrameWorks.RealTime
             return tenants.Values.Where(t => t.IsActive && t.CompanyID == companyID).Sum(t => t.GetAllUser().Count(u => u.IsErp));
         }
 
+        public int GetAppUserCount(long companyID)
+        {
+            return tenants.Values.Where(t => t.IsActive && t.CompanyID == companyID).Sum(t => t.GetAllUser().Count(u => u.IsApp));
+        }
+
         public IList<IOnlineUser> GetAllErpUser(long companyID, bool onlyActive)
         {
             return tenants.Values.Where(t => t.CompanyID == companyID && (!onlyActive || t.IsActive))

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using TelriDor.DbConnection;
+using static Galbenia.Web.App;
 
 namespace TelriDor.Web.CommonModules.Import.Common
 {
@@ -77,7 +78,7 @@ namespace TelriDor.Web.CommonModules.Import.Common
             if (_cache == null)
                 return default(T);
             var cacheKey = getCacheKey(elementID);
-            var value = _cache.Get(cacheKey);
+            var value = _cache.GetOrDefault(cacheKey);
             if(value == null)
             {
                 return default(T);

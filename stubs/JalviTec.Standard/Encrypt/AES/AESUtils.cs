@@ -15,6 +15,7 @@ namespace JalviTec.Standard.Encrypt.AES
             Size128 = 128,
             Size_128 = 128,
             size128 = 128,
+            BIT128 = 128,
             Size256 = 256
         }
 

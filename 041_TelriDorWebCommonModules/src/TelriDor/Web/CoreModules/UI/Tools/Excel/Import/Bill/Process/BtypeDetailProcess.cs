@@ -57,11 +57,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             string tipByBaseInfoKey = null;
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.UserCode:
+                case BaseInfoCheckerKey.ByCode:
                     cmdWhereByBaseInfoKey = "UserCode = @Value";
                     tipByBaseInfoKey = "编号";
                     break;
-                case BaseInfoCheckerKey.FullName:
+                case BaseInfoCheckerKey.ByFullName:
                     cmdWhereByBaseInfoKey = "FullName = @Value";
                     tipByBaseInfoKey = "名称";
                     break;

@@ -41,10 +41,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             string cmdWhere = string.Empty;
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.UserCode:
+                case BaseInfoCheckerKey.ByCode:
                     cmdWhere = "UserCode = @Value";
                     break;
-                case BaseInfoCheckerKey.FullName:
+                case BaseInfoCheckerKey.ByFullName:
                     cmdWhere = "FullName = @Value";
                     break;
                 default:

@@ -26,10 +26,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // leaves the condition null and the WHERE clause malformed.
             switch (this._configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.BILL_NUMBER:
+                case BaseInfoCheckerKey.ByCode:
                     condition = "UserCode = @Value";
                     break;
-                case BaseInfoCheckerKey.BILL_FULLNAME:
+                case BaseInfoCheckerKey.ByFullName:
                     condition = "FullName = @Value";
                     break;
             }
@@ -38,7 +38,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             sqlScript.AppendFormat("SELECT typeid,eid,sonnum,fullname,usercode FROM Bas_Employee WHERE {0} AND Deleted=0", condition);
             var dbParams = new SqlDbParameters();
             dbParams.Add("@Value", detail.GetStringValue("EtypeInfo"));
-            var employee = this._dbContext.SelectFirstRow(sqlScript.ToString(), dbParams, true);
+            var employee = this._dbContext.SelectFirstRow(sqlScript.ToString(), dbParams, fieldNameToLower: true);
             if (employee == null) return "该负责人不存在或停用!";
             int sonNum = employee.GetValue("sonnum", 0);
             // Only leaf entries (sonnum 0) can be assigned; a category node is rejected.

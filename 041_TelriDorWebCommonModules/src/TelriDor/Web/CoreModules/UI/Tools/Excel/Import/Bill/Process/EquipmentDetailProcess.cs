@@ -26,10 +26,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // valid WHERE clause.
             switch (this._configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.BILL_NUMBER:
+                case BaseInfoCheckerKey.ByCode:
                     condition = "UserCode = @Value";
                     break;
-                case BaseInfoCheckerKey.BILL_FULLNAME:
+                case BaseInfoCheckerKey.ByFullName:
                     condition = "FullName = @Value";
                     break;
             }
@@ -38,7 +38,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             sqlScript.AppendFormat("SELECT typeid,equipmentid,sonnum,fullname,usercode FROM Bas_Equipment WHERE {0} AND Deleted=0", condition);
             var dbParams = new SqlDbParameters();
             dbParams.Add("@Value", detail.GetStringValue("EQtypeInfo"));
-            var Equipment = this._dbContext.SelectFirstRow(sqlScript.ToString(), dbParams, true);
+            var Equipment = this._dbContext.SelectFirstRow(sqlScript.ToString(), dbParams, fieldNameToLower: true);
             if (Equipment == null) return "该设备不存在或停用!";
             int sonNum = Equipment.GetValue("sonnum", 0);
             // Rows that still have children (sonnum not 0) are groups, not usable equipment.

@@ -33,10 +33,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             }
             switch (this._configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.BILL_NUMBER:
+                case BaseInfoCheckerKey.ByCode:
                     condition = "a.UserCode = @Value";
                     break;
-                case BaseInfoCheckerKey.BILL_FULLNAME:
+                case BaseInfoCheckerKey.ByFullName:
                     condition = "a.FullName = @Value";
                     break;
             }
@@ -55,7 +55,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                                         left join bas_Equipment e on a.EquipmentID = e.EquipmentID WHERE {0} AND a.Deleted=0", condition);
             var dbParams = new SqlDbParameters();
             dbParams.Add("@Value", detail.GetStringValue("ProcedureInfo"));
-            var procedure = this._dbContext.SelectFirstRow(sqlScript.ToString(), dbParams, true);
+            var procedure = this._dbContext.SelectFirstRow(sqlScript.ToString(), dbParams, fieldNameToLower: true);
             if (procedure == null) return "该" + TypeMc + "加工工序信息不存在或停用!";
             int sonNum = procedure.GetValue("sonnum", 0);
             // Parent steps (sonnum not 0) cannot be used on a detail row.

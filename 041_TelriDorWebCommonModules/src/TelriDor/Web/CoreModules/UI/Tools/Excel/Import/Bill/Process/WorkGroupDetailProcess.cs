@@ -31,10 +31,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // full name.
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.BillUserCode:
+                case BaseInfoCheckerKey.ByCode:
                     filterParam = @"UserCode = @Value";
                     break;
-                case BaseInfoCheckerKey.BillName:
+                case BaseInfoCheckerKey.ByFullName:
                     filterParam = @"FullName = @Value";
                     break;
             }
@@ -46,7 +46,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             sqlDbParameters.Add("@Value", detail.GetStringValue("WorkGroupInfo"));
             // Only the first matching row is used, so duplicate codes or names resolve to
             // whichever row the database returns first.
-            var obj = _dbContext.SelectFirstRow(sb.ToString(), sqlDbParameters, CommandType.Text);
+            var obj = _dbContext.SelectFirstRow(sb.ToString(), sqlDbParameters, commandType: CommandType.Text);
             if (obj == null)
             {
                 return "该工作组不存在或停用!";

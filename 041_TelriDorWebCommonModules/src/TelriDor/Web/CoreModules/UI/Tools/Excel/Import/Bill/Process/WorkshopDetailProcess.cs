@@ -36,11 +36,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // designation1 names the matched field ("编号" or "名称") in the invalid-record message.
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.BillUserCode:
+                case BaseInfoCheckerKey.ByCode:
                     filterParam = @"UserCode = @Value";
                     designation1 = "编号";
                     break;
-                case BaseInfoCheckerKey.BillName:
+                case BaseInfoCheckerKey.ByFullName:
                     filterParam = @"FullName = @Value";
                     designation1 = "名称";
                     break;
@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             sqlDbParameters.Add("@Value", detail.GetStringValue("WTypeInfo"));
             // Only the first match is used, so duplicate codes or names resolve to whichever row
             // the database returns first.
-            var obj = _dbContext.SelectFirstRow(sb.ToString(), sqlDbParameters, CommandType.Text);
+            var obj = _dbContext.SelectFirstRow(sb.ToString(), sqlDbParameters, commandType: CommandType.Text);
             if (obj == null)
             {
                 return "该" + designation + "车间不存在或停用!";
