@@ -15,7 +15,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
     /// <summary>
     /// Card picker with paging; the header checkbox appears only when multi-select is allowed.
     /// </summary>
-    public class VipCardSelector : Page<VipCardSelectorPageParam>
+    public class VipCardSelector : ParamsPagerController<VipCardSelectorPageParam>
     {
         public override void Initialize()
         {

@@ -13,7 +13,7 @@ using TelriDor.Web.Config;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {
-    public class VipCardType : Page
+    public class VipCardType : ParamsPagerController
     {
         public override void Initialize()
         {
