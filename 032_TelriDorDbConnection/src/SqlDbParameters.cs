@@ -26,6 +26,15 @@ namespace TelriDor.DbConnection
         }
 
         /// <summary>
+        /// Adds a typed parameter with its direction (an output one, say), chained as above
+        /// </summary>
+        public SqlDbParameters Add(string name, object value, System.Data.DbType dbType, System.Data.ParameterDirection direction)
+        {
+            base.Add(name, value, dbType, direction);
+            return this;
+        }
+
+        /// <summary>
         /// 传给 Dapper 的参数对象
         /// </summary>
         public object GetParameters()

@@ -117,6 +117,41 @@ namespace TelriDor.Web.Config
         }
 
         /// <summary>
+        /// 是否生产单据（生产类模块 BM_SelfMade 的单据：自制、委外、生产品质）
+        /// </summary>
+        public static bool IfManufactureBill(BillType billType)
+        {
+            return billType.GetBillModule() == (int)BillModuleType.BM_SelfMade;
+        }
+
+        /// <summary>
+        /// 是否双表体单据：入库出库两个表体（拆装、换货），费用分摊单，及有第二个明细表的生产单据（质检单有三个表体，不在其中）
+        /// </summary>
+        public static bool IfDoubleGrid(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.PACKET_VCHTYPE, BillType.SALEGOODS_EXCHANGE_VCHTYPE, BillType.BUYGOODS_EXCHANGE_VCHTYPE })
+                || IfSharedFeeBill(billType)
+                || (IfManufactureBill(billType) && !string.IsNullOrEmpty(billType.GetDetailTable2())
+                    && !CheckExists(billType, new[] { BillType.SELFMADE_QCBILL_VCHTYPE, BillType.SUBCONTRACT_QCBILL_VCHTYPE }));
+        }
+
+        /// <summary>
+        /// 往来单位须为客户的单据（销售类模块）
+        /// </summary>
+        public static bool IfClientBill(BillType billType)
+        {
+            return billType.GetBillModule() == (int)BillModuleType.BM_Sale;
+        }
+
+        /// <summary>
+        /// 往来单位须为供货商的单据（采购类模块）
+        /// </summary>
+        public static bool IfSupplierBill(BillType billType)
+        {
+            return billType.GetBillModule() == (int)BillModuleType.BM_Buy;
+        }
+
+        /// <summary>
         /// 审核后是否有打印提示: the bill type's print-at-audit setting (UserConfigSetting.BillPrintOrder)
         /// </summary>
         public static bool IsPrintTipRequired(BillType billType)

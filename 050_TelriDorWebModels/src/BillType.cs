@@ -1329,5 +1329,30 @@ namespace TelriDor.Web.Models
         组装分拆退回单 = 1060,
         采购加工单 = 1061,
         #endregion
+
+        #region 通用模块（041）的校验所用的单据类型
+        // numbers not shown by the project
+        OutSourcingOrder = 1062,
+        OutSourcingFinished = 1063,
+        AccountAdjust = 1064,
+        FundJointCheck = 1065,
+        TransferOrder = 1066,
+        ProductTransfer = 1067,
+        SaleRequisition = 1068,
+        通用制单 = 1069,
+        BOM_ING = 1070,
+        bilZB = 1071,
+        BR_CANCELRETURNFORM = 1072,
+        BR_CANCELINSTORE = 1073,
+        BR_PROMY_INSTORE_M = 1074,
+        BR_PROMY_RETURN_M = 1075,
+        BR_PROMY_INSTORE_R = 1076,
+        BR_PROMY_RETURN_R = 1077,
+        BR_OTHERINSTORE = 1078,
+        BR_OTHERISSUE = 1079,
+        BR_APPROPRIATION = 1080,
+        BR_PAYMENTORDER = 1081,
+        BR_REQUREFORM = 1082,
+        #endregion
     }
 }

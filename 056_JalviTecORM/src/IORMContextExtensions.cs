@@ -110,13 +110,22 @@ namespace JalviTec.ORM
       var result = dbContext.Ado(CommandType.StoredProcedure, dbTransaction, timeout).ExecuteCommand(procedureName, param.ToSugarParameters());
       return result;
     }
+    /// <summary>
+    /// QueryDataTable and ExecuteProcedureEx take a stored procedure's bare name or SQL text under
+    /// the default command type: a text that is one name (no blank) runs as the procedure.
+    /// </summary>
+    private static CommandType ProcedureIfName(string sql, CommandType mandType)
+    {
+      return mandType == CommandType.Text && System.Text.RegularExpressions.Regex.IsMatch(sql ?? "", @"^\s*[\w.\[\]]+\s*$")
+        ? CommandType.StoredProcedure : mandType;
+    }
     public static DataTable[] ExecuteProcedureEx(this IORMContext dbContext, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text,bool columnNameToLower = true)
     {
       IDataReader reader = null;
       try
       {
         DataTable[] dts = new List<DataTable>().ToArray();
-        var ado = dbContext.Ado(mandType, dbTransaction, timeout);
+        var ado = dbContext.Ado(ProcedureIfName(sql, mandType), dbTransaction, timeout);
         using (reader = ado.GetDataReader(sql, param.ToSugarParameters()))
         {
           dts = IDataReaderToDataTables(reader, columnNameToLower);
@@ -144,7 +153,7 @@ namespace JalviTec.ORM
       try
       {
         DataTable dt = new DataTable();
-        var ado = dbContext.Ado(mandType, dbTransaction, timeout);
+        var ado = dbContext.Ado(ProcedureIfName(sql, mandType), dbTransaction, timeout);
         using (reader = ado.GetDataReader(sql, param.ToSugarParameters()))
         {
           dt = IDataReaderToDataTable(reader, columnNameToLower);

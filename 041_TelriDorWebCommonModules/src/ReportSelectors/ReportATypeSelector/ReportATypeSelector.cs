@@ -43,7 +43,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportATypeSelector
             Context["ShowBalance"] = (pageParams.IsGridColumn && LimitSetting.LIMIT_GATHERING_PAY_BALANCE);
             Context["IfMult"] = pageParams.IfMult;
             Context["Title"] = pageParams.IsGridColumn ? "科目选择" : "项目选择";
-            Context["titlename"] = pageParams.Title.AsIfNullOrEmpty("账户选择");
+            Context["titlename"] = pageParams.Title.ToValueOfDefault("账户选择");
         }
 
         public string GetQueyType(BillType billtype)

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using Galbenia.Web.Script;
 using Galbenia;
@@ -32,7 +33,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportDTypeSelector
                 DataTable dt = null;
                 using (var dbcontext = DbContextFactory.Create())
                 {
-                    dt = dbcontext.QueryDataTable("GP_ExactMatchInfoQuery", parameters, m_resetCommandTimeout: true);
+                    dt = dbcontext.QueryDataTable("GP_ExactMatchInfoQuery", parameters);
                 }
                 if (dt.Rows.Count == 1)
                 {
@@ -57,7 +58,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportDTypeSelector
             DataTable dt = null;
             using (var dbcontext = base.DbContextFactory.Create())
             {
-                dt = dbcontext.QueryDataTable("Web_SearchOneD", parameters, System.Data.CommandType.StoredProcedure, true);
+                dt = dbcontext.QueryDataTable("Web_SearchOneD", parameters, commandType: System.Data.CommandType.StoredProcedure);
                 SetItemCount(parameters.Get<int>("@intRowCount"));
             }
             return dt;

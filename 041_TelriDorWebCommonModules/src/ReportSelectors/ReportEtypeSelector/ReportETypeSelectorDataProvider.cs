@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
@@ -32,7 +33,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportEtypeSelector
                 DataTable dt = null;
                 using (var dbcontext = DbContextFactory.Create())
                 {
-                     dt = dbcontext.QueryDataTable("GP_ExactMatchInfoQuery", parameters, m_resetCommandTimeout: true);
+                     dt = dbcontext.QueryDataTable("GP_ExactMatchInfoQuery", parameters);
                 }
                 if (dt.Rows.Count == 1)
                 {
@@ -59,7 +60,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportEtypeSelector
             DataTable dt = null;
             using (var dbcontext = base.DbContextFactory.Create())
             {
-                dt = dbcontext.QueryDataTable("Web_SearchOneE", parameters, System.Data.CommandType.StoredProcedure, true);
+                dt = dbcontext.QueryDataTable("Web_SearchOneE", parameters, commandType: System.Data.CommandType.StoredProcedure);
                 // For the cloud store, the system employee row (issys = 1) is added to every page.
                 if (queryParams.IsMiniProgram == 1)
                 {

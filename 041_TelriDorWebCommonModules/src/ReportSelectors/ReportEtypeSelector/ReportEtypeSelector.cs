@@ -6,6 +6,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using Newtonsoft.Json;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using JalviTec.ORM;
 

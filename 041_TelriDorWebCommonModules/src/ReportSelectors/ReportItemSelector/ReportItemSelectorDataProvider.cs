@@ -52,7 +52,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportItemSelector
                 para.Add("@PID", queryParams.PID);
                 // An empty Filter gives the pattern '%%', which matches every name.
                 para.Add("@Filter", queryParams.Filter.AsEmptyIfNull());
-                dataTable = ctx.QueryDataTable(sql, para, m_commandType:CommandType.Text);
+                dataTable = ctx.QueryDataTable(sql, para, commandType: CommandType.Text);
             }
             return dataTable;
         }
@@ -83,7 +83,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportItemSelector
                     DataTable dataTable = null;
                     using (IDbContext ctx = base.DbContextFactory.Create())
                     {
-                        dataTable = ctx.QueryDataTable(sql, parameters, m_commandType: CommandType.Text);
+                        dataTable = ctx.QueryDataTable(sql, parameters, commandType: CommandType.Text);
                     }
                         if (dataTable.Rows.Count == 1)
                         {

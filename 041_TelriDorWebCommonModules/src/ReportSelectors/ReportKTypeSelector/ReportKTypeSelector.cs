@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 
 using Galbenia.Web.Ajax;
@@ -101,7 +102,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportKTypeSelector
                 using (var dbcontext = DbContextFactory.Create())
                 {
                      // Flag 4 picks the K type lookup inside GP_ExactMatchInfoQuery.
-                     dt = dbcontext.QueryDataTable("GP_ExactMatchInfoQuery", parameters, m_resetCommandTimeout: true);
+                     dt = dbcontext.QueryDataTable("GP_ExactMatchInfoQuery", parameters);
                 }
                 if (dt.Rows.Count == 1)
                 {
@@ -128,7 +129,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportKTypeSelector
             DataTable dt = null;
             using (var dbcontext = base.DbContextFactory.Create())
             {
-                dt = dbcontext.QueryDataTable("Web_SearchOneK", parameters, System.Data.CommandType.StoredProcedure, true);
+                dt = dbcontext.QueryDataTable("Web_SearchOneK", parameters, commandType: System.Data.CommandType.StoredProcedure);
                 // The count is read inside the using block, while the output parameter has been
                 // filled by the call.
                 SetItemCount(parameters.Get<int>("@intRowCount"));

@@ -3,6 +3,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService;
 using JalviTec.ORM;

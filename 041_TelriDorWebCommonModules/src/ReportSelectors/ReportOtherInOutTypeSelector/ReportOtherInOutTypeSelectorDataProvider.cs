@@ -23,11 +23,11 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportOtherInOutTypeSelecto
             SqlDbParameters parameters = new SqlDbParameters();
             // Only other-in and other-out bills get a type flag. Every other bill type sends an
             // empty flag.
-            if (queryParams.BillType == BillType.OtherInBill)
+            if (queryParams.BillType == BillType.OTHERINBILLL_VCHTYPE)
             {
                 parameters.Add("@Flag", "INTYPE");
             }
-            else if (queryParams.BillType == BillType.OtherOutBill)
+            else if (queryParams.BillType == BillType.OTHEROUTBILL_VCHTYPE)
             {
                 parameters.Add("@Flag", "OUTTYPE");
             }

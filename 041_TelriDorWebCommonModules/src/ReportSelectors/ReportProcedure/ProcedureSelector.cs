@@ -5,6 +5,7 @@ using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using System.Data;
+using DbType = System.Data.DbType;
 using Newtonsoft.Json;
 using TelriDor.Web.CommonModules;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Galbenia.Web.Script;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportPtypeBrandSelector
 {

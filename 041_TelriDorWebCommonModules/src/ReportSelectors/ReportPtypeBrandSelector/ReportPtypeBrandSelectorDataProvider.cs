@@ -3,11 +3,13 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService;
 using JalviTec.ORM;
 using Galbenia;
 using System.Data.SqlClient;
+using TelriDor.Web.BillPublicService.BillPager;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportPtypeBrandSelector
 {

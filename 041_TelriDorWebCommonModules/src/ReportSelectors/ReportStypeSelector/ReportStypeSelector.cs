@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Web;
 using Galbenia.Web;
 using Galbenia.Web.Script;
@@ -7,6 +8,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
+using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.CommonModules.ReportSelectors.ReportStypeSelector

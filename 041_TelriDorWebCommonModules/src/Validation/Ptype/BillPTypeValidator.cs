@@ -36,11 +36,11 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
             IList<string> names = new List<string>();
             if (pid <= 0)
             {
-                names = list.Where(selector => selector.CostingMethod != (int)CostingTypeNumber.WEIGHTED_AVERAGE && selector.CostingMethod != (int)CostingTypeNumber.SINGLEWEIGHTED_AVERAGE).Select(selector => selector.FullName).ToList();
+                names = list.Where(selector => selector.CostingMethod != (int)CostType.AVE && selector.CostingMethod != (int)CostType.WeightedAVE).Select(selector => selector.FullName).ToList();
             }
             else
             {
-                names = list.Where(selector => selector.Pid == pid && (selector.CostingMethod != (int)CostingTypeNumber.WEIGHTED_AVERAGE && selector.CostingMethod != (int)CostingTypeNumber.SINGLEWEIGHTED_AVERAGE)).Select(selector => selector.FullName).ToList();
+                names = list.Where(selector => selector.Pid == pid && (selector.CostingMethod != (int)CostType.AVE && selector.CostingMethod != (int)CostType.WeightedAVE)).Select(selector => selector.FullName).ToList();
             }
             return names ?? new List<string>();
         }
@@ -110,7 +110,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
                 }
             }
 
-            var sbillTypeList = new[] { (int)BillTypeNumber.BR_CANCELRETURNFORM, (int)BillTypeNumber.BR_CANCELINSTORE, (int)BillTypeNumber.BR_PROMY_INSTORE_M, (int)BillTypeNumber.BR_PROMY_RETURN_M, (int)BillTypeNumber.BR_PROMY_INSTORE_R, (int)BillTypeNumber.BR_PROMY_RETURN_R, (int)BillTypeNumber.BR_OTHERINSTORE, (int)BillTypeNumber.BR_OTHERISSUE, (int)BillTypeNumber.BR_APPROPRIATION, (int)BillTypeNumber.BR_PAYMENTORDER, (int)BillTypeNumber.BR_REQUREFORM,21 };
+            var sbillTypeList = new[] { (int)BillType.BR_CANCELRETURNFORM, (int)BillType.BR_CANCELINSTORE, (int)BillType.BR_PROMY_INSTORE_M, (int)BillType.BR_PROMY_RETURN_M, (int)BillType.BR_PROMY_INSTORE_R, (int)BillType.BR_PROMY_RETURN_R, (int)BillType.BR_OTHERINSTORE, (int)BillType.BR_OTHERISSUE, (int)BillType.BR_APPROPRIATION, (int)BillType.BR_PAYMENTORDER, (int)BillType.BR_REQUREFORM,21 };
 
             if (!ptypentity.IsService && !ptypentity.IsCombinationProduct)
             {
@@ -121,7 +121,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
                     if (!draft)
                     {
                         //批号强制指定
-                        if (UserConfigSetting.Costing == (int)CostingTypeNumber.LOT_WEIGHTED_AVERAGE || (UserConfigSetting.Costing == (int)CostingTypeNumber.HAVE_WEAVER_CLOTH && pidcosting == (int)CostingTypeNumber.LOT_WEIGHTED_AVERAGE))
+                        if (UserConfigSetting.Costing == (int)CostType.Specified || (UserConfigSetting.Costing == (int)CostType.预设 && pidcosting == (int)CostType.Specified))
                         {
                             var description = "";
 
@@ -200,7 +200,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
                 }
             }
 
-            var sbillTypeList = new[] { (int)BillTypeNumber.BR_CANCELRETURNFORM, (int)BillTypeNumber.BR_CANCELINSTORE, (int)BillTypeNumber.BR_PROMY_INSTORE_M, (int)BillTypeNumber.BR_PROMY_RETURN_M, (int)BillTypeNumber.BR_PROMY_INSTORE_R, (int)BillTypeNumber.BR_PROMY_RETURN_R, (int)BillTypeNumber.BR_OTHERINSTORE, (int)BillTypeNumber.BR_OTHERISSUE, (int)BillTypeNumber.BR_APPROPRIATION, (int)BillTypeNumber.BR_PAYMENTORDER, (int)BillTypeNumber.BR_REQUREFORM,21 };
+            var sbillTypeList = new[] { (int)BillType.BR_CANCELRETURNFORM, (int)BillType.BR_CANCELINSTORE, (int)BillType.BR_PROMY_INSTORE_M, (int)BillType.BR_PROMY_RETURN_M, (int)BillType.BR_PROMY_INSTORE_R, (int)BillType.BR_PROMY_RETURN_R, (int)BillType.BR_OTHERINSTORE, (int)BillType.BR_OTHERISSUE, (int)BillType.BR_APPROPRIATION, (int)BillType.BR_PAYMENTORDER, (int)BillType.BR_REQUREFORM,21 };
 
             // Batch check is skipped entirely if every product is a service or bundle; otherwise
             // each line is still filtered to non-service, non-bundle products.
@@ -209,7 +209,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
                 if (Array.IndexOf(sbillTypeList, billtype) != -1 || (billtype == 16 && inoutflag == 0))
                 {
                     //批号强制指定
-                    if (!draft && entities.Any(a => ptypEntities.Where(entityfilter => !entityfilter.IsService && !entityfilter.IsCombinationProduct).Select(b => (long)b.Pid).Contains(a.PID) && (UserConfigSetting.Costing == (int)CostingTypeNumber.LOT_WEIGHTED_AVERAGE || (UserConfigSetting.Costing == (int)CostingTypeNumber.HAVE_WEAVER_CLOTH && a.PidCosting == (int)CostingTypeNumber.LOT_WEIGHTED_AVERAGE)) && a.CostPrice != null && (decimal)a.CostPrice == -1m))
+                    if (!draft && entities.Any(a => ptypEntities.Where(entityfilter => !entityfilter.IsService && !entityfilter.IsCombinationProduct).Select(b => (long)b.Pid).Contains(a.PID) && (UserConfigSetting.Costing == (int)CostType.Specified || (UserConfigSetting.Costing == (int)CostType.预设 && a.PidCosting == (int)CostType.Specified)) && a.CostPrice != null && (decimal)a.CostPrice == -1m))
                     {
                         var description = "";
 
@@ -217,7 +217,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
 
                         var field = UserConfigSetting.IfUseGoodsNumber ? "goodsnumber" : UserConfigSetting.IfUseProduceDate ? "producedate" : UserConfigSetting.IfUseValidDate ? "validdate" : "";
                         // Repeats the Any predicate to find the same line for the error.
-                        var entity = entities.FirstOrDefault(a => ptypEntities.Where(entityfilter => !entityfilter.IsService && !entityfilter.IsCombinationProduct).Select(b => (long)b.Pid).Contains(a.PID) && (UserConfigSetting.Costing == (int)CostingTypeNumber.LOT_WEIGHTED_AVERAGE || (UserConfigSetting.Costing == (int)CostingTypeNumber.HAVE_WEAVER_CLOTH && a.PidCosting == (int)CostingTypeNumber.LOT_WEIGHTED_AVERAGE)) && a.CostPrice != null && (decimal)a.CostPrice == -1m);
+                        var entity = entities.FirstOrDefault(a => ptypEntities.Where(entityfilter => !entityfilter.IsService && !entityfilter.IsCombinationProduct).Select(b => (long)b.Pid).Contains(a.PID) && (UserConfigSetting.Costing == (int)CostType.Specified || (UserConfigSetting.Costing == (int)CostType.预设 && a.PidCosting == (int)CostType.Specified)) && a.CostPrice != null && (decimal)a.CostPrice == -1m);
                         return list.AddError(string.Format("单据第[{0}]行商品[{1}]，没有指定批次，请双击{2}输入框进行选择！", entity.Order, entity.Name, description), entity.Order, field);
                     }
                 }

@@ -92,10 +92,10 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
                     {
                         // Grid 1 maps to classify 0 and grid 2 to classify 1. Bill 701 also checks
                         // grid 4 against the procedure-flow grid.
-                        List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassify();
+                        List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassify(0);
                         if (userDetail2Result.HasError()) return userDetail2Result;
 
-                        List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassify(classify: 1);
+                        List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassify(1);
                         if (userDetail1Result.HasError()) return userDetail1Result;
 
                         List<ValidationResult> userDetail3Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 4).WithGrid("gridprocedureflow");
@@ -103,24 +103,24 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
                     }
                     else
                     {
-                        List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassifyToMade();
+                        List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassifyToMade(0);
                         if (userDetail2Result.HasError()) return userDetail2Result;
 
-                        List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassifyToMade(classify: 1);
+                        List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassifyToMade(1);
                         if (userDetail1Result.HasError()) return userDetail1Result;
                     }
                 }
                 else if (BillTypesHelper.IfSharedFeeBill(BillType))
                 {
-                    List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassifyToShared();
+                    List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassifyToShared(0);
                     if (userDetail2Result.HasError()) return userDetail2Result;
 
-                    List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassifyToShared(classify: 1);
+                    List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassifyToShared(1);
                     if (userDetail1Result.HasError()) return userDetail1Result;
                 }
                 else if ((int)BillType == 707)
                 {
-                    List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassifyToMade();
+                    List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassifyToMade(0);
                     if (userDetail2Result.HasError()) return userDetail2Result;
 
                     List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGrid("gridprocedureflow");
@@ -130,31 +130,31 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
                 {
                     // This type checks grid 2 before grid 1. Its classify pairing is the same as
                     // the default branch.
-                    List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassify(classify: 1);
+                    List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassify(1);
                     if (userDetail1Result.HasError()) return userDetail1Result;
-                    List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassify();
+                    List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassify(0);
                     if (userDetail2Result.HasError()) return userDetail2Result;
                 }
                 else
                 {
-                    List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassify();
+                    List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassify(0);
                     if (userDetail2Result.HasError()) return userDetail2Result;
 
-                    List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassify(classify: 1);
+                    List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassify(1);
                     if (userDetail1Result.HasError()) return userDetail1Result;
                 }
             }
-            else if (BillType.质检单 == BillType || 728 == (int)BillType || 828 == (int)BillType)
+            else if (BillType.BUY_QCBILL_VCHTYPE == BillType || 728 == (int)BillType || 828 == (int)BillType)
             {
                 // Quality-check bills use the zero-based gridNo together with the one-based
                 // gridId: 0/1, 1/2 and 2/3. Each pair is bound to a named client grid.
-                List<ValidationResult> userDetail1Result = UserParamValidator.Validate2(BillType, userParams, userDefineDetail, gridNo: 0, gridId: 1, gridName: "质检").WithGrid("grid");
+                List<ValidationResult> userDetail1Result = UserParamValidator.Validate2(BillType, userParams, userDefineDetail, inOrOut: 0, detailpart: 1, message: "质检").WithGrid("grid");
                 if (userDetail1Result.HasError()) return userDetail1Result;
 
-                List<ValidationResult> userDetail2Result = UserParamValidator.Validate2(BillType, userParams, userDefineDetail, gridNo: 1, gridId: 2, gridName: "不合格方案").WithGrid("grid_qcfailbill");
+                List<ValidationResult> userDetail2Result = UserParamValidator.Validate2(BillType, userParams, userDefineDetail, inOrOut: 1, detailpart: 2, message: "不合格方案").WithGrid("grid_qcfailbill");
                 if (userDetail2Result.HasError()) return userDetail2Result;
 
-                List<ValidationResult> userDetail3Result = UserParamValidator.Validate2(BillType, userParams, userDefineDetail, gridNo: 2, gridId: 3, gridName: "质检报告").WithGrid("grid_qcitems");
+                List<ValidationResult> userDetail3Result = UserParamValidator.Validate2(BillType, userParams, userDefineDetail, inOrOut: 2, detailpart: 3, message: "质检报告").WithGrid("grid_qcitems");
                 if (userDetail3Result.HasError()) return userDetail3Result;
             }
             else

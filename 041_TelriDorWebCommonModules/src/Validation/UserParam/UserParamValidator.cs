@@ -14,7 +14,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.DbConnection;
-using JalviTec.ORM;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.CommonModules.Validation.UserParam {

@@ -61,7 +61,7 @@ namespace TelriDor.Web.CommonModules.Validation.wtype
             //验证车间是否存在，且验证员工是不是被其授权管理该车间，以防跳过前端验证
             SqlDbParameters p = new SqlDbParameters();
             p.Add("@OperatorID", session.UserId).Add("@WID", wID);
-            var result_Wtype = db.SelectFirstRow("Web_QueryWtypeValid", p, db.Transaction, null, CommandType.StoredProcedure, buffered: true);
+            var result_Wtype = db.SelectFirstRow("Web_QueryWtypeValid", p, db.Transaction, null, CommandType.StoredProcedure);
             // No row means the workshop is unknown or not managed by the session user.
             if (result_Wtype == null || result_Wtype.Count <= 0)
             {
@@ -90,7 +90,7 @@ namespace TelriDor.Web.CommonModules.Validation.wtype
             //验证车间是否存在，且验证员工是不是被其授权管理该车间，以防跳过前端验证
             SqlDbParameters p = new SqlDbParameters();
             p.Add("@OperatorID", session.UserId).Add("@WID", wID);
-            var result_Wtype = db.SelectFirstRow("Web_QueryWtypeValid", p, db.Transaction, null, CommandType.StoredProcedure, buffered: true);
+            var result_Wtype = db.SelectFirstRow("Web_QueryWtypeValid", p, db.Transaction, null, CommandType.StoredProcedure);
             if (result_Wtype == null || result_Wtype.Count <= 0)
             {
                 return results.AddError($"{row_prefix}{classify} [ {name} ] 不是一个有效的车间，或者该车间不在您的管辖范围内！", order, field);
