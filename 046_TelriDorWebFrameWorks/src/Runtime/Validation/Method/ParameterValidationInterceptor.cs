@@ -118,7 +118,7 @@ namespace TelriDor.Web.FrameWorks.Runtime.Validation.Method
         }
 
         /// <summary>
-        /// 容器中注册的校验器; 未注册时用参数都可由容器给出的构造函数创建
+        /// 容器中注册的校验器; 未注册时用参数都可由容器给出的构造函数创建, 并注入容器中有的可写属性
         /// </summary>
         private ValidatorBase CreateValidator(Type validatorType)
         {
@@ -134,7 +134,13 @@ namespace TelriDor.Web.FrameWorks.Runtime.Validation.Method
             {
                 throw new InvalidOperationException("No constructor of " + validatorType.FullName + " can be served by the container.");
             }
-            return (ValidatorBase)constructor.Invoke(constructor.GetParameters().Select(p => iocManager.Resolve(p.ParameterType)).ToArray());
+            var validator = (ValidatorBase)constructor.Invoke(constructor.GetParameters().Select(p => iocManager.Resolve(p.ParameterType)).ToArray());
+            // its settable service properties too (the validators it calls), as the container does for its components
+            foreach (var property in validatorType.GetProperties().Where(p => p.GetSetMethod() != null && iocManager.IsRegistered(p.PropertyType)))
+            {
+                property.SetValue(validator, iocManager.Resolve(property.PropertyType));
+            }
+            return validator;
         }
     }
 }
