@@ -1,6 +1,7 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Models;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.UI;
 using Galbenia.Web.UI.Grid;
 using Dapper;
 using TelriDor.DbConnection;
@@ -209,7 +210,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoExpand
                     return DataType.String;
                 case "System.Decimal":
                 case "System.Int":
-                    return DataType.Float;
+                    return DataType.Number;
                 default:
                     return DataType.Unknow;
             }
