@@ -62,7 +62,8 @@ namespace Enterprise.Tests.TelriDorCommonModules
             ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
             var app = AppBootstrapper.Create<CommonValidationStartModule>();
             if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            app.Initialize();
+            // the common module registers the accounting SDK's services once a process: another test may have booted it
+            if (!ioc.IsRegistered<Tallenex.Sdk.S3.IVoucherService>()) app.Initialize();
 
             // the report pages' saved query plans come from the common modules' provider
             Assert.IsType<PageSchemeProvider>(ioc.Resolve<IPageSchemeProvider>());
