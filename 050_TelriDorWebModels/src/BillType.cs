@@ -1330,6 +1330,33 @@ namespace TelriDor.Web.Models
         采购加工单 = 1061,
         #endregion
 
+        #region 通用模块（041）的单据删除所用的单据类型
+        // numbers not shown by the project
+        盘盈入库单 = 1301,
+        销售发货单 = 1302,
+        拆分单 = 1303,
+        入库上架 = 1304,
+        出库下架 = 1305,
+        移库下架 = 1306,
+        退库上架 = 1307,
+        资产领料单 = 1308,
+        生产领料单 = 1309,
+        生产退料单 = 1310,
+        生产补料单 = 1311,
+        生产完工确认 = 1312,
+        委外领料单 = 1313,
+        委外退料单 = 1314,
+        生产领料单_自制 = 1315,
+        生产完工确认_自制 = 1316,
+        生产发料单 = 1317,
+        资产发料单 = 1318,
+        InventoryProfitLossBill = 1319,
+        GiroIncome = 1320,
+        GiroPay = 1321,
+        CustomStatement = 1322,
+        FundBill = 1323,
+        #endregion
+
         #region 通用模块（041）的选择器所用的单据类型
         // numbers not shown by the project
         产品组装单 = 1101,

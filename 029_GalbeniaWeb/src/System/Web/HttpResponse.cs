@@ -146,5 +146,27 @@ namespace System.Web
         {
             response.CompleteAsync().GetAwaiter().GetResult();
         }
+
+        /// <summary>
+        /// 客户端是否仍连接(请求未被中止)
+        /// </summary>
+        public bool IsClientConnected => !response.HttpContext.RequestAborted.IsCancellationRequested;
+
+        /// <summary>
+        /// 关闭响应：已写的内容发出
+        /// </summary>
+        public void Close()
+        {
+            End();
+        }
+
+        /// <summary>
+        /// 清除尚未发出的响应头和内容
+        /// </summary>
+        public void Clear()
+        {
+            ClearHeaders();
+            ClearContent();
+        }
     }
 }
