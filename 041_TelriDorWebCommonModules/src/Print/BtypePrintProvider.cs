@@ -460,7 +460,7 @@ namespace TelriDor.Web.CommonModules.Print
                 BillType.PurchaseRejectTaxCash,
                 BillType.PurchasePayment,
                 BillType.PurchasePaymentCash,
-                BillType.SaleBill,
+                BillType.SALE_VCHTYPE,
                 BillType.SaleReject,
                 BillType.SaleBillOld,
                 BillType.MacaoSaleBill,

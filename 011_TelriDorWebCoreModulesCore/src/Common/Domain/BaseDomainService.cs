@@ -158,7 +158,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                 #region 在单据保存时处理草稿数量的处理
                 //在单据保存时处理草稿数量的处理
                 if (billtype == BillType.SALEORDER_VCHTYPE || billtype == BillType.BuyOrder || billtype == BillType.BuyTransOrder 
-                    || billtype == BillType.RETAILSALE_VCHTYPE || billtype == BillType.TransferOrder || billtype == BillType.SaleBill
+                    || billtype == BillType.RETAILSALE_VCHTYPE || billtype == BillType.TransferOrder || billtype == BillType.SALE_VCHTYPE
                     || billtype == BillType.CustomerOffer || billtype == BillType.SupplierOffer || billtype == BillType.CombinSaleBill
                     || billtype == BillType.SaleReturnOrder || billtype == BillType.ReturnBuyRequestOrder || billtype == BillType.ReturnSaleRequestOrder
                     || billtype == BillType.CustomerOrderReceive || billtype == BillType.PayForReceive
@@ -173,7 +173,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                 // can fall into both steps, one of them, or neither.
                 switch (billtype)
                 {
-                    case BillType.SaleBill://销售开单
+                    case BillType.SALE_VCHTYPE://销售开单
                     case BillType.SALEORDER_VCHTYPE://销售订单
                     case BillType.CombinSaleBill://套装开单
                     case BillType.RetreatGoods://销售退货单
@@ -959,7 +959,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
             string sql = string.Empty;
             // Only sale bills, combined sale bills and retail bills have cleanup SQL. Any other
             // type returns without touching the database.
-            if (billType == BillType.SaleBill)
+            if (billType == BillType.SALE_VCHTYPE)
             {
                 // The detail, serial and custom-field tables are deleted before the index rows.
                 // Each delete finds its rows through the index by EXISTS, so removing the index

@@ -23,7 +23,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.委外收货单;
+            return BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             // Import type is forced to 1000; the numbering id is not normalised on this posting
             // path.
             input.ImportType = 1000;
-            var objectMapper = new DefaultBillObjectMapper<SubcontractReceiveBillIndex_SaveDto>(input, Models.BillType.委外收货单);
+            var objectMapper = new DefaultBillObjectMapper<SubcontractReceiveBillIndex_SaveDto>(input, Models.BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
 
             var outPut = VchApp.SavePass(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据过账调用成功！", outPut);
@@ -78,7 +78,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             // Zero or negative numbering ids become -1; positive ids are kept.
             if (input.BillNumberID <= 0)
                 input.BillNumberID = -1;
-            var objectMapper = new DefaultBillObjectMapper<SubcontractReceiveBillIndex_SaveDto>(input, Models.BillType.委外收货单);
+            var objectMapper = new DefaultBillObjectMapper<SubcontractReceiveBillIndex_SaveDto>(input, Models.BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
             var outPut = selfMadeBillManager.Save(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", outPut);
         }
@@ -108,7 +108,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
                 model.BillNumberID = -1;
 
             // The bill type is fixed to subcontract receive whatever the source task was.
-            var objectMapper = new DefaultBillObjectMapper<SubcontractReceiveBillIndex_SaveDto>(model, Models.BillType.委外收货单);
+            var objectMapper = new DefaultBillObjectMapper<SubcontractReceiveBillIndex_SaveDto>(model, Models.BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
             var outPut = selfMadeBillManager.Save(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", outPut);
         }

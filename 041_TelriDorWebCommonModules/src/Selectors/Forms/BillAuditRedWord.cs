@@ -333,7 +333,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                         }
                     }
                     //应付增加
-                    if (redWordParamsInput.BillType == BillType.应付增加单 || redWordParamsInput.BillType == BillType.应收增加单 ||
+                    if (redWordParamsInput.BillType == BillType.PUTMONEY_ADD_VCHTYPE || redWordParamsInput.BillType == BillType.GETMONEY_ADD_VCHTYPE ||
                         (int)redWordParamsInput.BillType == 128)
                     {
                         //由销售费用产生的应付增加，应收增加，付款单不能单独红冲

@@ -41,8 +41,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber;
             // Production and validity dates are never shown for production or subcontract
             // receipts, whatever the user setting says.
-            Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && pageParams.BillType != (int)BillType.自制收货单 && pageParams.BillType != (int)BillType.委外收货单;
-            Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && pageParams.BillType != (int)BillType.自制收货单 && pageParams.BillType != (int)BillType.委外收货单;
+            Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && pageParams.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && pageParams.BillType != (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
+            Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && pageParams.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && pageParams.BillType != (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
             Context["IsFreeItem"] = UserConfigSetting.IsFreeItem;
 
             BindContext(pageParams.BillType);
@@ -50,8 +50,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
         private void BindContext(int billtype)
         {
-            bool isSelfMadel = billtype == BillType.自制收货单.ToInt();
-            bool isSubcontract = billtype == BillType.委外收货单.ToInt();
+            bool isSelfMadel = billtype == BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt();
+            bool isSubcontract = billtype == BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE.ToInt();
             // Subcontract is checked first. Any type that is neither subcontract nor production
             // gets the purchase title.
             if (isSubcontract)
@@ -78,7 +78,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             var suffix = base.InitConfigId(entity);
 
-            if (pageParams.BillType == (int)BillType.自制收货单)
+            if (pageParams.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
             {
                 suffix = "selectselfmadepqsend";
             }
@@ -326,13 +326,13 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         protected override DataTable Query()
         {
             if (queryParams.SourceBillType == (int)BillType.自制加工单
-                && queryParams.BillType == (int)BillType.自制收货单)
+                && queryParams.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
             {
                 return SelfMadePQQuery();
             }
 
             if (queryParams.SourceBillType == (int)BillType.委外进货单
-               && queryParams.BillType == (int)BillType.委外收货单)
+               && queryParams.BillType == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
             {
                 return SubcontractPQQuery();
             }

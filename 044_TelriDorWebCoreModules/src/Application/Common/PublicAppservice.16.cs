@@ -252,7 +252,7 @@ namespace TelriDor.Web.CoreModules.Application.Common
         {
             // Cargo slot is required for every bill type except sale bills; a sale bill with no
             // slot still gets a row, while other bills without one are reset.
-            bool checkCargoQty = ptype.CargoID <= 0 && ptype.BillType != BillType.SaleBill;
+            bool checkCargoQty = ptype.CargoID <= 0 && ptype.BillType != BillType.SALE_VCHTYPE;
             // Rows with missing keys are never added to the batch table; their book quantity and
             // unit quantity texts are cleared so stale figures are not shown.
             if ((ptype.KID <= 0 || ptype.PID <= 0) || checkCargoQty)

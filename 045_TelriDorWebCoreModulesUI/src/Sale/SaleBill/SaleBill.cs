@@ -51,7 +51,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
     public class SaleBill : BillBaseController<SaleBillPageParams>, IBillPages, IGridConfigColumns
     {
         /// <summary>
-        /// The bill service is bound to BillType.SaleBill in the constructor before any call.
+        /// The bill service is bound to BillType.SALE_VCHTYPE in the constructor before any call.
         /// </summary>
         public ISaleBillAppService SaleAppService { get; }
         protected DbConnection.IDbContext IDbContext { get; set; }
@@ -76,7 +76,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
         {
             get
             {
-                return BillType.SaleBill;
+                return BillType.SALE_VCHTYPE;
             }
         }
 
@@ -799,7 +799,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                     // parameter names follow the server collation, so this only matches if that
                     // collation is case-insensitive.
                     dbParams.Add("@intBillNumberID", billnumberId);
-                    dbParams.Add("@intBillType", (int)BillType.SaleBill);
+                    dbParams.Add("@intBillType", (int)BillType.SALE_VCHTYPE);
                     var dtYearBill = db.SelectFirstRow(sqlstr, dbParams);
                     if (dtYearBill != null && dtYearBill.Count > 0)
                     {
@@ -819,7 +819,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                     {
                         var dbParams = new SqlDbParameters { };
                         dbParams.Add("@billnumberid", billnumberId);
-                        dbParams.Add("@billtype", (int)BillType.SaleBill);
+                        dbParams.Add("@billtype", (int)BillType.SALE_VCHTYPE);
                         // SelectFirstRow's result is indexed with no null check. If the bill row
                         // is missing, the exception lands in the catch below and its message
                         // becomes the return value.
@@ -891,7 +891,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                         {
                             var dbParams = new SqlDbParameters { };
                             dbParams.Add("@billnumberid", billnumberId);
-                            dbParams.Add("@billtype", (int)BillType.SaleBill);
+                            dbParams.Add("@billtype", (int)BillType.SALE_VCHTYPE);
                             var dt = db.SelectFirstRow(sqlstr, dbParams);
                             if (dt == null) dt = new HashObject();
                             if (dt.Count != 0)
@@ -943,7 +943,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                     {
                         var dbParams = new SqlDbParameters { };
                         dbParams.Add("@BillNumberID", billnumberId);
-                        dbParams.Add("@BillType", (int)BillType.SaleBill);
+                        dbParams.Add("@BillType", (int)BillType.SALE_VCHTYPE);
                         var dt = db.SelectFirstRow(sqlstr, dbParams);
                         if (dt == null) dt = new HashObject();
                         if (dt.Count != 0)
@@ -1014,7 +1014,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                     {
                         var dbParams = new SqlDbParameters { };
                         dbParams.Add("@billnumberid", billnumberId);
-                        dbParams.Add("@billtype", (int)BillType.SaleBill);
+                        dbParams.Add("@billtype", (int)BillType.SALE_VCHTYPE);
                         var dt = db.SelectFirstRow(sqlstr, dbParams);
                         if (dt == null) dt = new HashObject();
                         if (dt.Count != 0)

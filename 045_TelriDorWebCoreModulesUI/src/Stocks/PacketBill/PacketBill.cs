@@ -419,7 +419,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
             // Unit information is always looked up as a sale bill, whatever type this page is.
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.SaleBill);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.SALE_VCHTYPE);
         }
 
         #endregion

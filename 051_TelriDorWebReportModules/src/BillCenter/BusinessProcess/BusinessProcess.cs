@@ -379,7 +379,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1 ";
             {
                 return true;
             }
-            else if (billType == (int)BillType.SaleBill && LimitSetting.LIMIT_SALE_PRINT)
+            else if (billType == (int)BillType.SALE_VCHTYPE && LimitSetting.LIMIT_SALE_PRINT)
             {
                 return true;
             }
@@ -547,7 +547,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1 ";
                                 buyinvoicemodifyoption = "buybillinvoicemodifyoption";
                                 indextable = "Bill_BuyIndex";
                                 break;
-                            case BillType.SaleBill:
+                            case BillType.SALE_VCHTYPE:
                             case BillType.SaleBackBill:
                                 buysettlementmodify = "salebillsettlementmodify";
                                 buysettlementmodifyoption = "salebillsettlementmodifyoption";

@@ -420,7 +420,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
             var result = new PaymentBillOutputEntity();
             // This opens a context with the SaleBill key even though the method loads a payment
             // bill. Every query below runs on that same connection.
-            using (var db = this.DbContextFacotry.Create(nameof(BillType.SaleBill)))
+            using (var db = this.DbContextFacotry.Create(nameof(BillType.SALE_VCHTYPE)))
             {
                 var outputEntity = db.Query<PaymentBillOutputEntity>("[Web_Stat_ArApBillIndexDraftQuery]", new { billNumberID }, commandType: CommandType.StoredProcedure).FirstOrDefault();
                 // A missing bill raises MessageException, not a BillHandleResult. The detail

@@ -650,7 +650,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             inputDto.BillDate = DateTime.Now.FormatCN();
             inputDto.SID = entity.SID;
             inputDto.SFullName = entity.SFullName;
-            inputDto.BillType = BillType.SaleBill;
+            inputDto.BillType = BillType.SALE_VCHTYPE;
             inputDto.KOutID = entity.KID;
             inputDto.KOutFullName = entity.KFullName;
             inputDto.ImportType = -680;
@@ -759,7 +759,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             SaleOrderBillGenerateDealWithQty(inputDto);
             if (inputDto.Details.Any())
             {
-                saleBillAppService.Bind(BillType.SaleBill);
+                saleBillAppService.Bind(BillType.SALE_VCHTYPE);
                 return saleBillAppService.BatchGenerateSave(inputDto);
             }
             else

@@ -254,7 +254,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
         [WebMethod]
         public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid)
         {
-            return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, BillType.SaleBill);
+            return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, BillType.SALE_VCHTYPE);
         }
         #endregion
 

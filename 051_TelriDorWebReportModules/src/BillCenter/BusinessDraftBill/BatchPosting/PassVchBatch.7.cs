@@ -73,7 +73,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             string tableName = string.Empty;
             if (vType == BillType.RetailBackBill) tableName = "dbo.Bill_RetailBackBill";
             else if (vType == BillType.RETAILSALE_VCHTYPE) tableName = "dbo.Bill_RetailBill";
-            else if (vType == BillType.SaleBill) tableName = "dbo.Bill_SaleBill";
+            else if (vType == BillType.SALE_VCHTYPE) tableName = "dbo.Bill_SaleBill";
             else if (vType == BillType.SaleBackBill) tableName = "dbo.Bill_SaleBackBill";
             var sql = string.Format("SELECT  * FROM {0} WHERE BillnumberID=@billnumberid", tableName);
             var dbPar = new SqlDbParameters();
@@ -502,7 +502,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     string billtypename = string.Empty;
                     switch (billtype)
                     {
-                        case BillType.SaleBill:
+                        case BillType.SALE_VCHTYPE:
                             detail = "Bill_SaleBill";
                             billtypename = "销售出库单";
                             break;

@@ -335,7 +335,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 case BillType.BuyStorage:
                     ordertype = "采购订单";
                     break;
-                case BillType.SaleBill:
+                case BillType.SALE_VCHTYPE:
                     ordertype= "销售订单";
                     break;
                 case (BillType)189:
@@ -390,7 +390,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             billTypes.Add(160);
             billTypes.Add(45);
             billTypes.Add(141);
-            billTypes.Add((int)BillType.SaleBill);
+            billTypes.Add((int)BillType.SALE_VCHTYPE);
             billTypes.Add((int)BillType.BuyStorage);
             billTypes.Add(36);
             billTypes.Add(158);
@@ -423,7 +423,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                         msg = string.Format("单据【{0}】：系统控制单据上的收付款不能大于本单金额，本单金额为正，收付款金额不能小于0，请确认后重试！", billcode);
                         return true;
                     }
-                    else if (billtype == (int)BillType.BuyStorage || billtype == (int)BillType.SaleBill)
+                    else if (billtype == (int)BillType.BuyStorage || billtype == (int)BillType.SALE_VCHTYPE)
                     {
                         // 采购入库、销售单 不含运费
                         if (totalMoney - totalInMoney < 0)
@@ -445,7 +445,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                         msg = string.Format("单据【{0}】：系统控制单据上的收付款不能大于本单金额，本单金额为负，收付款金额不能大于0，请确认后重试！", billcode);
                         return true;
                     }
-                    else if (billtype == (int)BillType.BuyStorage || billtype == (int)BillType.SaleBill)
+                    else if (billtype == (int)BillType.BuyStorage || billtype == (int)BillType.SALE_VCHTYPE)
                     {
                         // 采购入库、销售单 不含运费
                         if (totalMoney - totalInMoney > 0)

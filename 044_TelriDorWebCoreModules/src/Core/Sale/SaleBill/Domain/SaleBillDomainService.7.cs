@@ -306,7 +306,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 			BillHandleResultException.ThrowError(SaleBillEntity.FeeAccount != null && SaleBillEntity.FeeAccount.Any(a => a.TotalFee == 0 && a.FeeBID != 0 && a.FeePayAID != 0), "有费用结算单位或者费用付款账户或者费用付款金额，但费用金额为0，不能过账！");
 			// Only sale bills generate documents; other bill types are loaded and validated but
 			// produce nothing.
-			if (SaleBillEntity.BillType == BillType.SaleBill)
+			if (SaleBillEntity.BillType == BillType.SALE_VCHTYPE)
 			{
 				//代垫
 				if (SaleBillEntity.FeePayType == FeePayType.ValetAdvances)
