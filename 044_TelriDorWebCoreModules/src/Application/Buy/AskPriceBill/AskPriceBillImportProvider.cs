@@ -1,6 +1,5 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Grasp.VirtualFile;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;

@@ -10,42 +10,20 @@ using TelriDor.Repository;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.Commons.AttributeExtend;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.SaleModules;
-using TelriDor.Web.Models.Extensions;
-using TelriDor.Web.Models.Model;
-using TelriDor.Web.Models.StockQuery;
 
-using TelriDor.Web.Core.Base;
-using TelriDor.Web.Core.Base.Billings;
-using TelriDor.Web.Core.Base.Bills;
-using TelriDor.Web.Core.Base.Paging;
 
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Reportings;
 
-using TelriDor.Web.CoreModules.Core.BaseTypes.Employees.Domain;
-using TelriDor.Web.CoreModules.Core.BaseTypes.Departments.Domain;
-using TelriDor.Web.CoreModules.Core.BaseTypes.Vendors.Domain;
-using TelriDor.Web.CoreModules.Core.BaseTypes.Stock.Domain;
-using TelriDor.Web.CoreModules.Core.BaseTypes.OrderTypes.Domain;
-using TelriDor.Web.CoreModules.Core.BaseTypes.PTypes.Domain.TypeDomains;
-using TelriDor.Web.CoreModules.Core.Stocks.StockInOut.Reportings.Reports;
 using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Reportings;
-using TelriDor.Web.CoreModules.Core.Reports.PDF.QueryFastForms.Domain;
-using TelriDor.Web.CoreModules.Core.Reports.PDF.QueryFastForms.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill;
 using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain.Entities;
-using TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain.Reportings;
 #endregion
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill

@@ -20,12 +20,10 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.DbConnection.Biz;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Bill.Buy;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 {

@@ -1,7 +1,5 @@
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.CommonModules.Caculator;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.NumberShifter;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain;
@@ -13,14 +11,9 @@ using TelriDor.Web.Models;
 using System.Data.SqlClient;
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Authorization;
-using TelriDor.Repository.Dao;
-using TelriDor.Repository.Pager;
-using TelriDor.Repository.Dao.Factory;
 using Galbenia.Web.Script;
 using Galbenia.Web;
 using AutoMapper;
-using TelriDor.Web.CoreModules.Application.Common.LongLinkMsgs.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 
 
@@ -30,8 +23,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Core.Barcode;
-using TelriDor.Web.BasicConfigModules.Application.Regulation.Regulation;
 
 
 
@@ -43,24 +34,6 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
     [Interceptor(typeof(ParameterValidationInterceptor))]
     public partial class BuyBillAppService : BillBaseAppService, IBuyBillAppService
     {
-        protected BillAppUtils billAppUtils;
-
-        public IBuyBillDomainService BuyBillDomainService
-        {
-            get
-            {
-                // This is null when DomainService does not implement IBuyBillDomainService.
-                return DomainService as IBuyBillDomainService;
-            }
-        }
-
-
-        /// <summary>
-        /// 金额计算器
-        /// </summary>
-        public IPublicAppCaculator PublicAppCaculator { get; set; }
-
-
         /// <summary>
         /// 金额计算
         /// </summary>

@@ -7,15 +7,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
     using TelriDor.Web.Core.NumericCalculator;
     using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
     using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain;
-    using TelriDor.Web.CoreModules.Core.Common.Base.Student.Domain;
     using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
     using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-    using TelriDor.Web.Helper;
     using TelriDor.Web.Logger.BillOperationLog;
     using TelriDor.Web.Models;
     using TelriDor.Web.Models.Currency;
     using AutoMapper;
-    using TelriDor.Linq.Extensions;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -8,7 +8,6 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 	using Castle.Core;
 	using TelriDor.Web.BillPublicService.Common.Dto;
 	using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
-	using TelriDor.Web.CoreModules.Application.Caches;
 	using TelriDor.Web.Core.Billings;
 	using TelriDor.Web.Models;
 	using TelriDor.Web.Models.Bill;
@@ -20,7 +19,6 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 	using TelriDor.Web.Core;
 	using TelriDor.Web.FrameWorks;
 	using TelriDor.Web.Logger;
-	using TelriDor.Web.FrameWorks.Runtime.Validation.Exceptions;
 	using TelriDor.Web.Languages;
 
 	public partial class BuyBillAppService : BillBaseAppService, IBuyBillAppService

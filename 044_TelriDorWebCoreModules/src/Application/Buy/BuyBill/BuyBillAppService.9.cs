@@ -10,11 +10,7 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Main.Ptypes.Base.Domain.Methods;
-using TelriDor.Web.CoreModules.Interfaces.Main.Stock.StockData;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Bill.Buy;
-using TelriDor.Web.Models.Bill.PtypeStock;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill  
 {

@@ -1,18 +1,14 @@
 using Galbenia.AutoMappers;
-using Galbenia.Extensions;
 
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.Common.Caching;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain;
 using TelriDor.Web.Models.Bill.BuyModules;
-using TelriDor.Web.Models.PublicSet.UserDefine;
 
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
@@ -21,9 +17,6 @@ using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.SaleModules;
-using TelriDor.Web.Models.Caches;
-using TelriDor.Web.Models.PublicSet.CustomAssistant;
-using TelriDor.Web.Models.Setting.Billings;
 
 using System;
 using System.Collections.Generic;
@@ -34,7 +27,6 @@ using TelriDor.Web.Languages;
 using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain.Dtos;
 using Castle.Core;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill

@@ -1,8 +1,6 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Frameworks.MutipleAccountAndFee;
-using TelriDor.Frameworks.UserDefine;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;

@@ -15,10 +15,7 @@ using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Base;
 using TelriDor.Web.Models.Bill.BuyModules;
-using TelriDor.Web.Models.Base.Ptype;
-using TelriDor.Web.Models.Base.Ptype.Enums;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.Auditing;
@@ -30,7 +27,6 @@ using System.Data.Common;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService.Serial;
-using TelriDor.Web.CoreModules.Application.Basic;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.Config;
 

@@ -4,37 +4,23 @@ using System.Linq;
 
 using AutoMapper;
 using Galbenia.AutoMappers;
-using Galbenia.Bill.MessageNotifier;
-using Galbenia.Bill.UlitService;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.UserConfigGroup;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.BillPublicService.BillBackupDataSerivce.Manager;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Core.Authorization.Bill.UlitService;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain.SqlDao;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Caches.Users.Auth;
-using TelriDor.Web.Core.Authorization.Bill.Auth;
-using TelriDor.Web.Core.BasicConfigModules;
 using TelriDor.Web.Core.Billings.GenBill;
-using TelriDor.Web.Core.GeneralBill;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Logger.BillOperationLog;
 using Galbenia.Dependency;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.BasicInfo;
-using TelriDor.Paging;
 using Galbenia;
 using SqlSugar;
-using Galbenia.Helper;
-using TelriDor.IService;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 {

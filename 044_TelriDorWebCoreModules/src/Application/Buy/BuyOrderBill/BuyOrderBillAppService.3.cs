@@ -7,25 +7,19 @@ using JalviTec.ORM;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.StorageTruckage;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.CoreModules.Application.Buy.BuyAdvanceAgainstPayBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyReqBill.Domain;
-using TelriDor.Web.CoreModules.Core.CommonUsed.Common.Domain;
-using TelriDor.Web.CoreModules.Core.SaleStockChecking.SaleStockCheckingBill.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.BuyModules;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.Bas;
-using TelriDor.Repository.Entitys.Bill;
 using Galbenia.Dependency;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill

@@ -1,18 +1,12 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Runtime;
-using Galbenia.Runtime.LogUtil;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Extension;
 using TelriDor.Repository;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.GenBill;
-using TelriDor.Web.Core.Billings.Support;
-using TelriDor.Web.Core.Billings.Verify;
-using TelriDor.Web.GeneralSet;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models.Bill;
@@ -22,17 +16,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain.Commands;
-using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Tasks;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
-using Galbenia.Collections;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain.Query;
 using TelriDor.Web.CoreModules.Application.Application.Common.Dtos;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.Config.Entitys;
-using TelriDor.Web.MultipleAccount.Domain.Querys;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillNumbers.Domain;
 using Castle.Core;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill

@@ -2,7 +2,6 @@ using AutoMapper;
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using CommonModules.Application.Sale.SaleBill;
 using TelriDor;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -23,9 +22,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelriDor.Web.Config;
-using TelriDor.Web.BillPublicService.Warehouse;
 using SqlSugar;
-using TelriDor.Web.CoreModules.Application.BillCustomRow.Dtos;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 {

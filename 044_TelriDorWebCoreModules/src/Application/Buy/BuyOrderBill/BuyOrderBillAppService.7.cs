@@ -11,26 +11,14 @@ using TelriDor.Web.Core.Billings.GenBill;
 using TelriDor.Web.Core.Billings.GenBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.AppEnums;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common;
-using TelriDor.Web.CoreModules.Application.Common.Dto;
-using TelriDor.Web.CoreModules.Application.SaleManager.SaleOut.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyInspectionBill.Domain;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Common.Base.Dtos;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-using TelriDor.Web.FrameWorks.Runtime.Validation.ParamValidator.TTValidation;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Bill.BusinessModules;
-using TelriDor.Web.Models.Bill.MaterialModules;
-using TelriDor.Web.Models.Bill.PurchaseModules;
 using TelriDor.Web.Models.Bill.SaleModules;
-using TelriDor.Web.Models.PurchaseModules;
-using TelriDor.Web.JalviTecFxEnum;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 {

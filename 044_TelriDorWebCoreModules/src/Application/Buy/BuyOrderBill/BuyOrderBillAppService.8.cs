@@ -4,35 +4,17 @@ using Galbenia.Dependency;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using Castle.Core;
 using System.Linq.Expressions;
-using TelriDor.Web.Core.Billings.List.Request;
-using TelriDor.Web.Core.Billings.List.Respone;
-using TelriDor.Web.Core.Billings.Dtos;
-using TelriDor.Response.Orders;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.CommonModules.Goods.Query;
-using TelriDor.Web.CoreModules.CommonModules.Goods.Query.Dtos;
-using TelriDor.Request.Common;
 using TelriDor.Web.Core.Billings.GenBill;
-using TelriDor.Web.CoreModules.CommonModules.Goods;
 using TelriDor.Web.Core.Billings.GenBill.Dtos;
 using TelriDor.Web.Logger;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.CoreModules.CommonModules.Users.Query;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Languages;
-using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Adapter;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Adapter;
-using TelriDor.Web.CoreModules.CommonModules.Buy.BuyOrderBill.Query;
-using TelriDor.Web.CoreModules.CommonModules.Buy.BuyOrderBill.Query.Dtos;
-using TelriDor.Web.CoreModules.CommonModules.Buy.BuyOrder.Dtos;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrder.Adapter;
-using TelriDor.Web.CoreModules.CommonModules.Buy.BuyOrderBill;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.StandardOrders.BillAssociate;
-using TelriDor.Dtos.Scm;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 {

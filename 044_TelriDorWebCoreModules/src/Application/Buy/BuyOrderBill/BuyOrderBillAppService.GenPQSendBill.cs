@@ -1,10 +1,8 @@
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Linq;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.Bas;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.ProtectedDto;
 using TelriDor.Web.Languages;
 using System;
 using System.Collections.Generic;
@@ -14,7 +12,6 @@ using JalviTec.ORM;
 using System.Transactions;
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Utils.Extension;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 {

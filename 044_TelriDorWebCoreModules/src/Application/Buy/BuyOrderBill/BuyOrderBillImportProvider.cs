@@ -6,10 +6,8 @@ using System.Linq;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.Enum;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.Core.Import.BillImport;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
@@ -18,17 +16,9 @@ using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
-using Galbenia.Collections;
 using Galbenia.Web.Ajax;
 using TelriDor;
 using TelriDor.Web.Config;
-using TelriDor.Web.Languages.Module;
-using TelriDor.Web.Core.ErrParam;
-using Galbenia.Runtime.Caching;
-using TelriDor.Web.CommonModules.Application.Cache;
-using TelriDor.Web.Caches.BasicData;
-using TelriDor.Web.CoreModules.Core.ConfigureData.BatchSetting.Domain;
-using TelriDor.Web.CoreModules.Core.Organization.Customer.Domain;
 using AutoMapper;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill

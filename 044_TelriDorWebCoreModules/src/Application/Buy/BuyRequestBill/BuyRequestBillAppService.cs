@@ -8,7 +8,6 @@ using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.UI;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;

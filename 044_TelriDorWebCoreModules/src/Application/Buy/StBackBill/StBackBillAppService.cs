@@ -12,7 +12,6 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.FrameWorks.Dtos;
-using TelriDor.ORM.BaseSugar;
 using TelriDor;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.StBackBill

@@ -1,5 +1,4 @@
 using Galbenia.AutoMappers;
-using TelriDor.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Config;
@@ -7,7 +6,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.CoreModules.Application.Buy.StSendBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.StSendBill.Domain;
-using TelriDor.Web.FrameWorks.Billings.Bases;
 using TelriDor.Web.CoreModules.Application.Common;
 using System;
 using TelriDor.Web.FrameWorks;

@@ -1,17 +1,6 @@
-using TelriDor.Web.Core.Const;
-using TelriDor.Web.Core.Dto;
 using TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain;
-using TelriDor.Web.Model.Core;
-using TelriDor.Web.Model.Core.Common;
-using Grasp.BillManager;
 using TelriDor;
-using Grasp.Model;
-using Grasp.BillManager.BillColumnSet;
-using Grasp.Const;
 using System.Collections.Generic;
-using TT.BM;
-using JalviTec.BillManager;
-using JalviTec.BillManager.BillColumnSet;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.AskPrice.Dtos

@@ -1,6 +1,5 @@
 using Galbenia.AutoMappers;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Models.Attributes;
 using TelriDor.Web.Models.Bill.BuyModules;
 using System;
 

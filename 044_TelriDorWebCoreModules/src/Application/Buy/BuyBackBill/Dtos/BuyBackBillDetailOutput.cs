@@ -1,11 +1,9 @@
-using TelriDor.Web.Core.SystemParameter;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill.BuyModules;
 using Galbenia;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain;
 using Galbenia.AutoMappers;
-using TelriDor.Web.CommonModules.Application.UserDefine.Dtos;
 using TelriDor.Web.CommonModules.UserParam;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos

@@ -7,7 +7,6 @@ using TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain;
 using Galbenia.AutoMappers;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.CommonModules.Application.UserDefine.Dtos;
 using TelriDor.Web.CommonModules.UserParam;
 using TelriDor.Web.CommonModules.Validation.UserParam;
 

@@ -15,7 +15,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill.BuyModules;
 using TelriDor.Web.Models.Bill.SaleModules;
-using TelriDor.Web.Models.DropList;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

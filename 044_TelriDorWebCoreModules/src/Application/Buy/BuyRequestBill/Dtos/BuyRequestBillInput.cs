@@ -10,9 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Application.Dtos.Billings;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Application.Billings;
 using TelriDor.Web.CommonModules.Validation.UserParam;
 using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyRequestBill.Domain;
 

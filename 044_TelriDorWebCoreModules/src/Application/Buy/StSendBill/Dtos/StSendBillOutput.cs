@@ -1,6 +1,5 @@
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.ValueHandlers;
-using TelriDor.Web.FrameWorks.Billings.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.StSendBill.Dtos

@@ -1,13 +1,9 @@
 using AutoMapper;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.BasicData.StoreHouses.Dto;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Buy;
-using TelriDor.Web.Core.Dogs.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyBill.Domain;
 using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyRequestBill.Domain;
 using TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Validation;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
@@ -20,26 +16,18 @@ using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.CoreModules.Core.Buy.BuyApplyBill.Domain;
 using System.Data;
-using TelriDor.Web.Core.Buy.AskPriceBill.Domain.IAdapters;
 using Microsoft.CSharp.RuntimeBinder;
 using Galbenia.Dependency;
-using TelriDor.Web.Core.Buy.AskPriceBill.Domain;
 using System.Web;
 using System.Text.RegularExpressions;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models.Auditing;
 
-using TelriDor.Web.Core.Cache;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Common;
-using TelriDor.Web.Models.Buy;
-using TelriDor.Web.Core.Cache.Auditing;
-using TelriDor.Web.Core.Common.Buttons;
 using System.Data.SqlClient;
-using TelriDor.Web.CoreModules.Application.Buy.BuyApplyBill.Dtos;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
 {

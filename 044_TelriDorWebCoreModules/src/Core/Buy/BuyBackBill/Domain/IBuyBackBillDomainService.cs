@@ -1,6 +1,5 @@
 using TelriDor.Web.Core.Billings;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Importer.Dtos;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
 {

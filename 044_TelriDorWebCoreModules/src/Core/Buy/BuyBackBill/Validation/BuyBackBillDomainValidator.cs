@@ -7,7 +7,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Common.Validation.CommonValidateModels;
 using TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models.Bill;

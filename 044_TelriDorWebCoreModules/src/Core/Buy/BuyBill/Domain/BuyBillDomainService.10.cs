@@ -375,7 +375,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
         private void AfterPassHandle(bool isAllModify)
         {
             //生成单据操作
-            if (this.BuyBillEntity.BillType == BillType.BUYBILL)
+            if (this.BuyBillEntity.BillType == BillType.BUY_VCHTYPE)
             {
 
                 // Fee, voucher, request-plan and price-agreement follow-ups run only for purchase
@@ -408,7 +408,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
         private void AfterPassCommitHandle()
         {
             //更新临时的零售价缓存
-            if (this.BuyBillEntity.BillType == BillType.BUYBILL && TelriDor.Web.Config.UserConfigSetting.buybillpassautoupdatesaleprice == "1") Config.BaseInfoCache.Ptype.PtypeBaseInfoSetting.RefreshPartCacheBaseInfoWrap();
+            if (this.BuyBillEntity.BillType == BillType.BUY_VCHTYPE && TelriDor.Web.Config.UserConfigSetting.buybillpassautoupdatesaleprice == "1") Config.BaseInfoCache.Ptype.PtypeBaseInfoSetting.RefreshPartCacheBaseInfoWrap();
         }
         /// <summary>
         /// 采购单单据是否已生成对应的收货单

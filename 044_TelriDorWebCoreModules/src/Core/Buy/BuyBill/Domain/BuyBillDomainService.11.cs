@@ -2,39 +2,14 @@ using AutoMapper;
 using Galbenia.Dependency;
 using Dapper;
 using TelriDor.DbConnection;
-using TelriDor.Expression;
-using TelriDor.Web.BasicConfigModules.Application.BillCode;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicService.Exceptions;
 using TelriDor.Web.BillPublicService.FeeAccount;
-using TelriDor.Web.BillPublicService.FeeAccount.FieldRuleTree;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.ProfitRule;
-using TelriDor.Web.BillPublicService.ProfitRule.Entity;
-using TelriDor.Web.BillPublicService.ProfitRule.PublicBaseData;
-using TelriDor.Web.BillPublicService.ProfitRule.PublicBaseData.PublicBaseDataHelper;
-using TelriDor.Web.BillPublicService.RuleTree;
-using TelriDor.Web.BillPublicService.RuleTree.Entity;
-using TelriDor.Web.BillPublicService.RuleTree.PublicBaseData;
-using TelriDor.Web.BillPublicService.RuleTree.PublicBaseData.PublicBaseDataHelper;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.UserDefine.Helper;
-using TelriDor.Web.BillPublicService.UserDefineFeeAccount;
-using TelriDor.Web.BillPublicService.UserDefineFeeAccount.FieldRuleTree;
-using TelriDor.Web.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.CoreModules.Application.Authorization;
-using TelriDor.Web.CoreModules.Application.Authorization.Account;
-using TelriDor.Web.CoreModules.Application.Authorization.Users;
-using TelriDor.Web.CoreModules.Application.Entity;
-using TelriDor.Web.CoreModules.Application.Material.Materials;
-using TelriDor.Web.CoreModules.Application.Models.MenuLists;
-using TelriDor.Web.CoreModules.Core.Buy.AutomaticBilling;
-using TelriDor.Web.CoreModules.Core.Common.BillIndextemplates;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Common.Entities.IndexTemplates;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
@@ -57,7 +32,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
         /// </summary>
         /// <param name="entity"></param>
         /// <returns></returns>
-        public BillBatchHandleResult BatchGenerateSave(IList<BuyBillEntity> entity, BillOperationLog.BillOperationType operationType = BillOperationLog.BillOperationType.自动生成, IDbContext dbContext = null)
+        public BillBatchHandleResult BatchGenerateSave(IList<BuyBillEntity> entity, TelriDor.Web.Logger.BillOperationLog.BillOperationType operationType = TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill, IDbContext dbContext = null)
         {
             // A null batch is rejected before any context or transaction is created.
             if (entity == null)
@@ -111,19 +86,19 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     // Commits once after all bills are processed. A failure in any bill rolls back
                     // every bill in the batch, and the result then carries an empty id list.
                     IDbContext.Commit();
-                    return new BillBatchHandleResult { BillNumberid = billNumbers, Message = "", State = BillHandleState.处理成功, MetaData = billCodes };
+                    return new BillBatchHandleResult { BillNumberid = billNumbers, Message = "", State = BillHandleState.Success, MetaData = billCodes };
                 }
                 catch (BillHandleResultException ex)
                 {
                     // A BillHandleResultException carries the handler's own message, which is
                     // returned instead of the raw exception text.
                     IDbContext.Rollback();
-                    return new BillBatchHandleResult { BillNumberid = new List<long>(), Message = ex.HandleResult.Message, State = BillHandleState.处理失败 };
+                    return new BillBatchHandleResult { BillNumberid = new List<long>(), Message = ex.HandleResult.Message, State = BillHandleState.Error };
                 }
                 catch (Exception ex)
                 {
                     IDbContext.Rollback();
-                    return new BillBatchHandleResult { BillNumberid = new List<long>(), Message = ex.Message, State = BillHandleState.处理失败 };
+                    return new BillBatchHandleResult { BillNumberid = new List<long>(), Message = ex.Message, State = BillHandleState.Error };
                 }
             }
             finally
@@ -191,7 +166,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     frombilltypes = string.Join(",", BuyBillEntity.Details.Select(a => a.FromBillType))
                 }, IDbContext.Transaction);
             }
-            else if ((BillType)BuyBillEntity.FromBillType == BillType.供应商开票)
+            else if ((BillType)BuyBillEntity.FromBillType == BillType.INVOICE_BUY_VCHTYPE)
             {
                 // For supplier invoices the source lines are located through the Order* fields of
                 // the details, not the From* fields used by the other branches.

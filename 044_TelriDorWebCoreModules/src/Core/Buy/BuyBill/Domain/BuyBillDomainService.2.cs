@@ -7,34 +7,17 @@ using JalviTec.ORM;
 using System.Data;
 using TelriDor;
 using AutoMapper;
-using TelriDor.Web.CommonModules.PushMessage;
-using TelriDor.Web.CommonModules.TaskCoreLoader;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.UserControls.Public;
-using TelriDor.Web.FrameWorks.Buss;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Logger.Bill.Operation;
-using TelriDor.Web.Logger.Bill.Operation.Converter;
-using TelriDor.Web.Mapping;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.MongoBas;
-using TelriDor.Web.FrameWorks.Async.TaskPool;
 using TelriDor.Web.CommonModules.BillHelper;
-using Galbenia.Bpl;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using TelriDor.Web.CoreModules.Core.Order.OrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Market.StrategyPrice.Domain;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Core.Finance.Compare.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyBatchBill.Domain;
 using Castle.Windsor;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Logger.HandleInfoStatic;
-using TelriDor.Web.Logger.Bill.Operation.OperationLoggers;
 using TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain;
-using Galbenia.MultiTenant.AccessControl;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 {
@@ -138,8 +121,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 
             // The output parameters are declared before execution so their values can be read back
             // from the same parameter set afterwards.
-            parameter.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parameter.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parameter.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parameter.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             // The stored procedure runs on the caller's transaction with a 3600 second timeout.
             // Its outcome is returned only through the two output parameters.
@@ -302,7 +285,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 
                 this.RecordBillOperationLog(this.BuyBillEntity.BillNumberId, (int)this.BuyBillEntity.BillType, entity.BillCode, entity.BillDate,
                     this.BuyBillEntity.DealBID, this.BuyBillEntity.BID, this.BuyBillEntity.EID, this.BuyBillEntity.DID, this.BuyBillEntity.NTotalMoney,
-                    BillOperationLog.BillOperationType.Add, true);
+                    TelriDor.Web.Logger.BillOperationLog.BillOperationType.Add, true);
 
                 result.Success("");
 

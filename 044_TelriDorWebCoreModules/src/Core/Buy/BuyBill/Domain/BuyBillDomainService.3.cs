@@ -1,37 +1,10 @@
 using Galbenia.Dependency;
-using Galbenia.Utility;
-using TelriDor.Web.CoreModules.CommonModules.POCO.GetSNo;
-using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Dao;
-using TelriDor.Web.CoreModules.Core.Stock.GetStockQueryData;
-using TelriDor.Web.CoreModules.Core.Stock.GetStockQueryHistoryData;
-using TelriDor.Web.CoreModules.Core.Stock.GetStockQueryHistoryLocationData;
-using TelriDor.Web.CoreModules.Core.Stock.GetStockQueryHistoryLotNoData;
-using TelriDor.Web.CoreModules.Core.Stock.GetStockQueryLocationData;
-using TelriDor.Web.CoreModules.Core.Stock.GetStockQueryLotNoData;
-using TelriDor.Web.CoreModules.Core.Stock.GetWarehouseInStockQuery;
-using TelriDor.Web.CoreModules.Core.SyncControl.SyncControlDataByTransObj.Dao;
-using TelriDor.Web.CoreModules.Config;
-using TelriDor.Web.Models.Bill.PubBillModel;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.ResultModel;
-using TelriDor.Web.Models.System.Config;
-using TelriDor.Web.Models.System.Server;
-using TelriDor.Web.CommonModules.BillRule;
-using TelriDor.Web.CommonModules.Plat.Query.QueryModule.Engine;
-using TelriDor.Web.CoreModules.CommonModules.POCO.Bill.BillCommon.ValueObject;
-using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Dao.ValueObject;
-using TelriDor.Web.CoreModules.Core.SyncControl.SyncControlDataByTransObj.Domain.ValueObject;
 using TelriDor.Web.Logger;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.CoreModules.Core.ConfigManger.Dao;
-using TelriDor.Web.Models.Plat.Ples;
 using TelriDor.Web.Caches;
-using TelriDor.Web.CoreModules.Core.ConfigManger.Domain;
-using TelriDor.Web.CoreModules.Core.ConfigManger.Domain.ValueObject;
-using TelriDor.Web.CoreModules.Core.ConfigManger.POCO;
-using TelriDor.Web.CoreModules.Core.Sale.SaleOrder.Dao;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 {
@@ -40,14 +13,6 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
     /// </summary>
     public partial class BuyBillDomainService : IBuyBillDomainService, ITransientDependency
     {
-        #region 单据属性
-        /// <summary>
-        /// This is the client-side cached bill passed in. The checks in this file read their inputs
-        /// from their parameters instead.
-        /// </summary>
-        protected BuyBillEntity BuyBillEntity { get; set; }   //传入的客户端缓存对象
-        #endregion
-
         #region 采购发票权限校验
         /// <summary>
         /// 全价开票金额校验

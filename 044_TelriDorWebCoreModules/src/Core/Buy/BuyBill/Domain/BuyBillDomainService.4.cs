@@ -2,71 +2,25 @@ using System;
 using System.Transactions;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Repository;
-using TelriDor.Web.Exceptions;
-using TelriDor.Web.FrameWorks.ExceptionHandling;
-using TelriDor.Web.FrameWorks.Logging;
-using TelriDor.Constants;
-using TelriDor.LanguageResources.Buys;
-using TelriDor.Web.Caches.MetaData;
-using TelriDor.Web.Caches.MetaData.Cache;
-using TelriDor.Web.Caches.MetaData.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.Logger;
 using JalviTec.ORM;
 using System.Linq;
 using System.Collections.Generic;
-using System.Web.UI.WebControls;
-using TelriDor.Web.Service.PrintTemplate.visitor.loadBillEditor.Data;
-using TelriDor.Web.Components.AutoCodes;
-using TelriDor.Web.CoreModules.CoreTempVar;
-using TelriDor.Web.BillPublicService.WarehouseAccount;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.BillPublicService.AutoCode;
-using TelriDor.Web.BillPublicService.Suggest2.Enum;
-using TelriDor.Web.BillPublicService.AccountDateService.Dtos;
-using TelriDor.Web.BillPublicService.AutoCode.Interface;
-using TelriDor.Web.BillPublicService.WarehouseAccount.Dtos;
-using TelriDor.Repository.DataCenter.PublicBill.GetAutoCodeInteractive;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.MultipleAccount.Enum;
-using TelriDor.Web.BillPublicService.WarehouseAccount.Dtos.PurchaseInStorage;
 using Newtonsoft.Json;
-using TelriDor.Repository.DataCenter.PublicBill.CargoPublicInfo.Dtos.Purchase;
 using Dapper;
-using TelriDor.Repository.DataCenter.Bill;
-using TelriDor.Repository.DataCenter.Action.Inventory;
-using TelriDor.Web.BillPublicService.MultipleAccount.Dtos;
 using TelriDor.Web.Models.Serial;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.FeeAccount;
-using TelriDor.Web.BillPublicService.CommonAccountService;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicService.Serial.Dtos;
-using TelriDor.Web.BillPublicService.BillComment;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Logger.Loggers;
-using TelriDor.Web.Models.BasicDoc.Leg;
-using TelriDor.Web.BillPublicService.BeginningBalanceState;
-using TelriDor.Web.Common.DynaLink;
-using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Buy_BillPromptDataCenter_Service_.Buys_BillPrompt;
-using TelriDor.Web.Models.Buy.BuyBill;
-using TelriDor.Web.Models.Buy.BuyBill.Input;
-using TelriDor.Web.Routing;
-using TelriDor.Web.BillPublicService.Serial.Dtos.Query;
-using TelriDor.Web.BillPublicService.Auditing.Dtos;
-using TelriDor.Web.BillPublicService.CargoAccountDateBuyService.AutoCalculation.Dtos;
 using Galbenia.Web.Script;
-using TelriDor.Infrastructure.Web.Common.Dtos;
-using TelriDor.Web.BillPublicService.DataSourceLimits;
-using TelriDor.Web.BillPublicService.DataSourceLimits.Enum;
-using TelriDor.Web.BillPublicService.DataSourceLimits.Dtos;
-using TelriDor.Constants.Buy;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 {
@@ -443,7 +397,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             // the blocking checks against settlements, invoices and fee documents run first.
             if (!entity.IsAllModify)
             {
-                IfAuditStatus status = IfAuditStatus.UnSubmit;
+                IfAuditStatus status = IfAuditStatus.OriginalDraft;
                 var Provider = TelriDor.Web.FrameWorks.IocInstance.Resolve<IBillAuditingProvider>();
                 using (IDbContext db = DbContextFacotry.Create())
                 {
@@ -454,9 +408,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     this.BuyBillEntity.IfAudit = status;
                     //已审核(1) 审核中(4) 审核不通过(3)
 
-                    if (status == IfAuditStatus.Approvaling || status == IfAuditStatus.NotPass)
+                    if (status == IfAuditStatus.Auditing || status == IfAuditStatus.TurnDown)
                     {
-                        this.BuyBillEntity.IfAudit = IfAuditStatus.UnSubmit;
+                        this.BuyBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                 }
 
@@ -474,7 +428,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 
                         // Receipts already approved skip verification and are posted straight
                         // away.
-                        if (status != IfAuditStatus.Post)
+                        if (status != IfAuditStatus.AuditedPass)
                         {
                             var config = new AutoMapper.MapperConfiguration(configExpression =>
                             {
@@ -496,19 +450,19 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 
                             if (result.Result(AuditingResult.Error))
                             {
-                                throw new BillHandleResultException(new BillHandleResult() { BillNumberid = this.BuyBillEntity.BillNumberId, Message = result.Msg, Type = MsgType.Error });
+                                throw new BillHandleResultException(new BillHandleResult() { BillNumberid = this.BuyBillEntity.BillNumberId, Message = result.Msg, Type = MsgType.WithError });
                             }
                             // When verification asks for confirmation, the saved changes are
                             // committed without posting, and the caller gets a result with the
                             // verification message in MetaData.
-                            if (result.Result(AuditingResult.ConfirmPass))
+                            if (result.Result(AuditingResult.WithAuditConfirm))
                             {
                                 this.IDbContext.Commit();
                                 return new BillHandleResult
                                 {
                                     BillNumberid = this.BuyBillEntity.BillNumberId,
-                                    State = BillHandleState.Return,
-                                    Type = MsgType.AuditingNoPass,
+                                    State = BillHandleState.NotFinished,
+                                    Type = MsgType.WithAuditConfirm,
                                     MetaData = result.Msg,
                                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                                 };
@@ -516,7 +470,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                             // Once verification passes, the status is set to under approval inside
                             // the same transaction, so a later failure rolls it back together with
                             // the posting.
-                            Provider.UpdateBillIfAudit(IDbContext, new BillAuditUpdateDto() { BillnumberID = this.BuyBillEntity.BillNumberId, BillType = this.BuyBillEntity.BillType, UpdateStatus = IfAuditStatus.Approvaling });
+                            Provider.UpdateBillIfAudit(IDbContext, new BillAuditUpdateDto() { BillnumberID = this.BuyBillEntity.BillNumberId, BillType = this.BuyBillEntity.BillType, UpdateStatus = IfAuditStatus.Auditing });
                         }
 
                         //过账 
@@ -546,7 +500,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = this.BuyBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据过账成功！",
 
                 };
@@ -568,7 +522,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     return new BillHandleResult
                     {
                         BillNumberid = this.BuyBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"单据{this.BuyBillEntity.BillCode}已不存在，不能全面修改！"
                     };
                 }
@@ -590,7 +544,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     return new BillHandleResult
                     {
                         BillNumberid = this.BuyBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"单据{this.BuyBillEntity.BillCode}生成的费用单{feeBillCode}已被{feeSettleBillCode}结算，不能全面修改！"
                     };
                 }
@@ -599,7 +553,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     return new BillHandleResult
                     {
                         BillNumberid = this.BuyBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"单据{this.BuyBillEntity.BillCode}生成的费用单{feeBillCode}已被{feeVerifyBillCode}核销，不能全面修改！"
                     };
                 }
@@ -626,7 +580,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     return new BillHandleResult
                     {
                         BillNumberid = this.BuyBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"单据{this.BuyBillEntity.BillCode}已被付款单【{settleBillCode}】等结算，请取消结算后再执行全面修改！"
                     };
                 }
@@ -635,7 +589,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     return new BillHandleResult
                     {
                         BillNumberid = this.BuyBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"单据{this.BuyBillEntity.BillCode}已开采购发票【{invoiceBillCode}】等，请取消开票后再执行全面修改！"
                     };
                 }
@@ -656,7 +610,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 
                     if (showError != string.Empty)
                     {
-                        return new BillHandleResult { BillNumberid = entity.BillNumberId, Type = MsgType.Error, Message = showError };
+                        return new BillHandleResult { BillNumberid = entity.BillNumberId, Type = MsgType.WithError, Message = showError };
                     }
                 }
 
@@ -675,7 +629,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 
                     if (showError != string.Empty)
                     {
-                        return new BillHandleResult { BillNumberid = entity.BillNumberId, Type = MsgType.Error, Message = showError };
+                        return new BillHandleResult { BillNumberid = entity.BillNumberId, Type = MsgType.WithError, Message = showError };
                     }
                 }
 
@@ -690,7 +644,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = this.BuyBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据过账成功！"
                 };
             }
@@ -756,7 +710,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     return new BillHandleResult
                     {
                         BillNumberid = entity.BillNumberId,
-                        Type = MsgType.Success,
+                        Type = MsgType.WithOk,
                         Message = $"单据撤销审核完成！"
                     };
                 }

@@ -9,35 +9,20 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
     using Galbenia.Dependency;
 
     using TelriDor.DbConnection;
-    using TelriDor.DbConnection.Exceptions;
     using TelriDor.Repository;
     using TelriDor.Web.BillPublicService.FeeAccount;
-    using TelriDor.Web.Caches.Org;
     using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Validation;
     using TelriDor.Web.CoreModules.Core.Common.Domain;
     using TelriDor.Web.CoreModules.Core.Common.Entities;
-    using TelriDor.Web.CoreModules.Core.Common.Exceptions;
     using TelriDor.Web.Caches;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.Billings;
     using TelriDor.Web.Core.Billings.Exceptions;
-    using TelriDor.Web.Core.CommonUtil;
     using TelriDor.Web.Models.Bill;
-    using TelriDor.Web.Models.Interface;
     using JalviTec.ORM;
 
     public partial class BuyBillDomainService : IBuyBillDomainService, ITransientDependency
     {
-        protected IDbContext IDbContext { get; set; }
-
-        protected BuyBillEntity BuyBillEntity { get; set; }
-
-        protected IDbContextFactory DbContextFacotry { get; }
-
-        protected BaseDomainService BaseUtil { get; set; }
-
-        protected IBuyBillDomainValidator Validator { get; set; }
-
         /// <summary>
         /// 加载单据信息
         /// </summary>
@@ -177,7 +162,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = BuyBillEntity.BillNumberId,
-                    Type = MsgType.NORMAL,
+                    Type = MsgType.WithOk,
                     Message = "单据过账成功！"
                 };
 
@@ -285,7 +270,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             }
             catch (Exception ex)
             {
-                ErrorType errorType = ErrorType.STP;
+                ErrorType errorType = ErrorType.PassError;
                 // Database errors are wrapped as STP-type BillHandleResultExceptions, which
                 // PassAudit turns into a returned result.
                 BillHandleResultException.ThrowError(true, errorType, ex);
@@ -343,7 +328,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             }
             catch (Exception ex)
             {
-                ErrorType errorType = ErrorType.STP;
+                ErrorType errorType = ErrorType.PassError;
                 BillHandleResultException.ThrowError(true, errorType, ex);
             }
         }
@@ -466,7 +451,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             }
             catch (Exception ex)
             {
-                ErrorType errorType = ErrorType.STP;
+                ErrorType errorType = ErrorType.PassError;
                 BillHandleResultException.ThrowError(true, errorType, ex);
             }
         }
@@ -551,7 +536,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             }
             catch (Exception ex)
             {
-                ErrorType errorType = ErrorType.STP;
+                ErrorType errorType = ErrorType.PassError;
                 BillHandleResultException.ThrowError(true, errorType, ex);
             }
             #endregion

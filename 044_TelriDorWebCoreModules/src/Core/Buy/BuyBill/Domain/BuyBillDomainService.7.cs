@@ -3,28 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.EFHelper;
-using JalviTec.ContextModel;
-using JalviTec.Exceptions.ExceptionClass;
-using TelriDor.Web.BasicConfig.Parameter.Domain;
-using TelriDor.Web.BasicConfig.Parameter.Domain.Service;
-using TelriDor.Web.BillPublicService.TransFers.Contract;
-using TelriDor.Web.BillPublicService.TransFers.Enums;
-using TelriDor.Web.CommonModules.Login.Domain;
-using TelriDor.Web.Core.ExceptionExtend;
 using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyPay.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyPayWaitVerify.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuySend.Domain;
 using TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain;
-using TelriDor.Web.FrameWorks.BillPublic.Bo;
-using TelriDor.Web.FrameWorks.BillPublic.Bo.CodeRule;
-using TelriDor.Web.FrameWorks.BillPublic.Bo.Service;
-using TelriDor.Web.FrameWorks.BillPublic.Enum;
 using TelriDor.Web.Models;
-using TelriDor.Universal.BillConfig;
-using TelriDor.Web.BasicConfig.Parameter.Enum.System;
-using TelriDor.Contract.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.FeeAccount;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
@@ -50,12 +31,12 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 {
                     BillNumberID = -1,
                     BillDate = BuyBillEntity.BillDate,
-                    BillCode = BuyBillDomainService.GetBillCode(IDbContext, BillType.ExpenseBill, BuyBillEntity.BillDate, BuyBillEntity.SID, BuyBillEntity.EID, BuyBillEntity.EFullName, BuyBillEntity.MakerName, BuyBillEntity.DFullName, BuyBillEntity.FeeAccount.FirstOrDefault(a => a.FeeBID == data.Key).BFullName, ""),
+                    BillCode = BuyBillDomainService.GetBillCode(IDbContext, BillType.EXPENSE_VCHTYPE, BuyBillEntity.BillDate, BuyBillEntity.SID, BuyBillEntity.EID, BuyBillEntity.EFullName, BuyBillEntity.MakerName, BuyBillEntity.DFullName, BuyBillEntity.FeeAccount.FirstOrDefault(a => a.FeeBID == data.Key).BFullName, ""),
                     DealBID = data.Key,
                     BID = data.Key,
                     SID = BuyBillEntity.SID,
                     AlertDay = BuyBillEntity.AlertDay,
-                    BillType = BillType.ExpenseBill,
+                    BillType = BillType.EXPENSE_VCHTYPE,
                     CID = BuyBillEntity.CID,
                     Comment = string.Format("由采购入库单{0}，事前费用生成", BuyBillEntity.BillCode),
                     CreateDate = BuyBillEntity.CreateDate,
@@ -75,7 +56,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     Details = data.Select(a => new ExpenseBillDetailEntity
                     {
                         AID = a.FeeAID,
-                        BillType = BillType.ExpenseBill,
+                        BillType = BillType.EXPENSE_VCHTYPE,
                         DID = BuyBillEntity.DID,
                         Draft = true,
                         EID = BuyBillEntity.EID,
@@ -93,7 +74,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     MultAType = data.SelectMany(a => a.FeeMulAccountDetails).ToLookup(a => a.FeePayAID).Select(a => new Web.BillPublicService.MultipleAccount.ATypeDetailEntity
                     {
                         AID = (int)a.Key,
-                        BillType = (int)BillType.ExpenseBill,
+                        BillType = (int)BillType.EXPENSE_VCHTYPE,
                         NTotalInMoney = a.Sum(b => b.NTotalInMoney),
                         Total = a.Sum(b => b.TotalInMoney),
                         TotalInMoney = a.Sum(b => b.TotalInMoney),
@@ -126,7 +107,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     ExpenseBillEntity.UserDefineDetail = feeuserdefine.Select(a => new TelriDor.Web.BillPublicService.UserDefine.Entity.UserDefineBillDetailEntity
                     {
                         BillNumberID = -1,
-                        BillType = BillType.ExpenseBill,
+                        BillType = BillType.EXPENSE_VCHTYPE,
                         ID = 0,
                         InOrOut = 0,
 

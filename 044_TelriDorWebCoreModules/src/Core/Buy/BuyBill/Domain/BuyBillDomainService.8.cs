@@ -3,30 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Billings.Domain;
 using System.Data.SqlClient;
-using TelriDor.Web.CoreModules.Domain.Financial.Bpm;
-using TelriDor.Web.CoreModules.Application.Core.Expense.ApplyCheck.Domain;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.Core.Billings.Dto;
-using TelriDor.Web.CommonModules.Domain;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
-using TelriDor.Web.CoreModules.Core.Buy.BuyInIndex.Domain;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.CoreModules.Core.Buy.BuyReturnApply.Db;
-using TelriDor.Web.CoreModules.Appliction.Core.Financial.FixedAssets.Db;
-using TelriDor.Web.Core.Billings.Domain.ModifiedMode;
-using TelriDor.Web.CommonModules.Domain.SqlStr;
-using TelriDor.Web.Core.Domain.Sql;
-using TelriDor.Web.CommonModules.Domain.CannotDeleteBills;
-using TelriDor.Web.CommonModules.Domain.CooperativeClient;
 using TelriDor.Web.CoreModules.Core.Common;
-using TelriDor.Web.CoreModules.Core.CommonDb;
-using TelriDor.Web.CommonModules.Web.NewPriceType.Domain;
-using TelriDor.Web.CoreModules.Core.Aps.BookAccount.Domain;
 using TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain;
-using TelriDor.Web.Core.Domain;
 using Galbenia.Dependency;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
@@ -51,9 +34,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             {
                 BillNumberId = -1,
                 BillDate = this.BuyBillEntity.BillDate,
-                BillCode = this.GetBillCode(this.IDbContext, BillType.AccountCredence事前费用, this.BuyBillEntity.BillDate, BuyBillEntity.SID, BuyBillEntity.EID, BuyBillEntity.EFullName, BuyBillEntity.MakerName, BuyBillEntity.DFullName, "", ""),//凭证编码
+                BillCode = this.GetBillCode(this.IDbContext, BillType.ACCOUNT_CREDENCE_VCHTYPE, this.BuyBillEntity.BillDate, BuyBillEntity.SID, BuyBillEntity.EID, BuyBillEntity.EFullName, BuyBillEntity.MakerName, BuyBillEntity.DFullName, "", ""),//凭证编码
                 SID = BuyBillEntity.SID,
-                BillType = BillType.AccountCredence事前费用,//凭证类型
+                BillType = BillType.ACCOUNT_CREDENCE_VCHTYPE,//凭证类型
                 Comment = "由采购入库单" + BuyBillEntity.BillCode + "，事前费用生成",
                 CreateDate = BuyBillEntity.CreateDate,//制单时间
                 DID = BuyBillEntity.DID,//部门

@@ -3,22 +3,15 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using AutoMapper;
-using Galbenia.Core.Extensions;
 using Galbenia.Dependency;
-using TelriDor.AutoMapper;
 using TelriDor.DbConnection;
-using TelriDor.FrameWorks;
-using TelriDor.FrameWorks.Exceptions;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Dto;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.Languages.GraspLang;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Entities.Stock;
 using SqlSugar;
 using JalviTec.ORM;
 
@@ -290,7 +283,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     parameters.Add("@nfeetotalinmoney", BuyBillEntity.NFeeTotalInMoney);
                     // Gp_InsertBuyIndex returns the new bill id, or a negative code, through this
                     // output parameter.
-                    parameters.Add("@returnValue", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
+                    parameters.Add("@returnValue", 0, dbType: System.Data.DbType.Int32, direction: ParameterDirection.Output);
 
                     IDbContext.Execute("Gp_InsertBuyIndex",
                         parameters,
@@ -408,8 +401,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     parameters.Add("@isAllModify", this.BuyBillEntity.IsAllModify);
                     // The update procedure reports its status through @intReturn, where a negative
                     // value means failure, and puts its error text in @strMsg.
-                    parameters.Add("@intReturn", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
-                    parameters.Add("@strMsg", string.Empty, dbType: DbType.String, direction: ParameterDirection.Output);
+                    parameters.Add("@intReturn", 0, dbType: System.Data.DbType.Int32, direction: ParameterDirection.Output);
+                    parameters.Add("@strMsg", string.Empty, dbType: System.Data.DbType.String, direction: ParameterDirection.Output);
 
                     IDbContext.Execute(
                         "Gp_UpdateBuyIndex",

@@ -33,7 +33,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
     /// Transient service that keeps the current bill and database context in properties, so each
     /// instance serves one save or re-post call at a time.
     /// </summary>
-    public class BuyBillDomainService : IBuyBillDomainService,ITransientDependency
+    public partial class BuyBillDomainService : IBuyBillDomainService,ITransientDependency
     {
         public ILogger Logger { get; set; } = IocInstance.Log;
 
@@ -92,7 +92,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
              //保存之前先判断一下如果之前被驳回了，重置一下状态
             var billAuditingService = IocInstance.Resolve<IBillAuditingProvider>("");
             // A new (initial) bill skips the status lookup below and keeps UnderReview.
-            BuyBillEntity.IfAudit = IfAuditStatus.UnderReview;
+            BuyBillEntity.IfAudit = IfAuditStatus.Auditing;
 
             if(!BuyBillEntity.IsIni)
             {
@@ -105,9 +105,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     BuyBillEntity.IfAudit = ifaduit;
                     // A bill that was under review or driven back starts over as Untreated, so the
                     // approval rules below run again after the save.
-                    if (ifaduit == IfAuditStatus.UnderReview || ifaduit==IfAuditStatus.DriveBack)
+                    if (ifaduit == IfAuditStatus.Auditing || ifaduit==IfAuditStatus.TurnDown)
                     {
-                        BuyBillEntity.IfAudit = IfAuditStatus.Untreated;
+                        BuyBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                 }
             }
@@ -141,7 +141,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             // Approval rules are checked only after the commit, and only for non-initial bills
             // that are not already audited, checking or valid-audited. A rule hit therefore never
             // undoes the save.
-            if (!BuyBillEntity.IsIni && BuyBillEntity.IfAudit != IfAuditStatus.Audited && BuyBillEntity.IfAudit != IfAuditStatus.Checking && BuyBillEntity.IfAudit != IfAuditStatus.ValidAudited)
+            if (!BuyBillEntity.IsIni && BuyBillEntity.IfAudit != IfAuditStatus.AuditedPass && BuyBillEntity.IfAudit != IfAuditStatus.Auditing && BuyBillEntity.IfAudit != IfAuditStatus.EndPassed)
             {
                 // The mapping configuration is built on every call. Detail rows map to
                 // AuditingReasonDetailsParams through the second map.
@@ -159,41 +159,41 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 var result =  billAuditingService.Verify(reasonParam);
                 // Benen returns its AuditingResult value cast straight to BillHandleState, with
                 // the rule message as a warning.
-                if (result.Result(AuditingResult.Benen))
+                if (result.Result(AuditingResult.Error))
                 {
 
                     return new BillHandleResult
                     {
                         BillNumberid = BuyBillEntity.BillNumberId,
-                        State = (BillHandleState)AuditingResult.Benen,
-                        Type = MsgType.Warning,
+                        State = (BillHandleState)AuditingResult.Error,
+                        Type = MsgType.WithError,
                         Message = result.Msg
                     };
                 }
                 // Stop still reports success, because the bill is already committed. The rule text
                 // goes in MetaData and the type tells the caller to exit.
-                if (result.Result(AuditingResult.Stop))
+                if (result.Result(AuditingResult.WithAuditConfirm))
                 {
 
                     return new BillHandleResult
                     {
                         BillNumberid = BuyBillEntity.BillNumberId,
                         State = BillHandleState.Success,
-                        Type = MsgType.WarningAndExit,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = result.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                 }
                 // Both NeedAudit and Pass set the stored status to UnderReview. This runs in its
                 // own context, outside the committed save transaction.
-                if (result.Result(AuditingResult.NeedAudit)||result.Result(AuditingResult.Pass))
+                if (result.Result(AuditingResult.Success)||result.Result(AuditingResult.Success))
                 {
                     using (var t = DbContextFacotry.Create())
                     {
                         BillAuditUpdateDto billStatusDto = new BillAuditUpdateDto();
                         billStatusDto.BillnumberID = BuyBillEntity.BillNumberId;
                         billStatusDto.BillType = BuyBillEntity.BillType;
-                        billStatusDto.UpdateStatus = IfAuditStatus.UnderReview;
+                        billStatusDto.UpdateStatus = IfAuditStatus.Auditing;
                         billAuditingService.UpdateBillIfAudit(t,billStatusDto);
                     }
 
@@ -203,7 +203,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = this.BuyBillEntity.BillNumberId,
-                Type = MsgType.Infomation,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -256,12 +256,12 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 }
                 var entity = new ExpenseBillEntity();
                 entity.BillNumberID = data.Key;
-                entity.BillType = BillType.MoneyBill;
+                entity.BillType = BillType.EXPENSE_VCHTYPE;
                 entity.UserDefineDetail =
                     feeuserdefine.Select(a => new UserDefineBillDetailEntity()
                     {
                         BillNumberID = a.BillNumberID,
-                        BillType = BillType.MoneyBill,
+                        BillType = BillType.EXPENSE_VCHTYPE,
                         ID = a.BillID,
                         InOrOut = 0,
                         BillDIY_Ud1 = a.BillDIY_Ud1,
@@ -377,7 +377,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                         //记录单据操作日志
                         RecordBillOperationLog(this.BuyBillEntity.BillNumberId, (int)this.BuyBillEntity.BillType , this.BuyBillEntity.BillCode
                             , this.BuyBillEntity.BillDate, this.BuyBillEntity.DealBID, this.BuyBillEntity.BID, this.BuyBillEntity.EID, this.BuyBillEntity.DID, this.BuyBillEntity.NTotalMoney
-                            , BillOperationLog.BillOperationType.AllModifyPass, false);
+                            , TelriDor.Web.Logger.BillOperationLog.BillOperationType.AllModify, false);
                         IDbContext.Commit();
                         return new BillHandleResult
                         {
@@ -420,7 +420,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = credenceBillNumberId,
-                            Type = MsgType.Warning,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -437,7 +437,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = money8BillNumberId,
-                            Type = MsgType.Warning,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -469,7 +469,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = this.BuyBillEntity.BillNumberId,
-                            Type = MsgType.Warning,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -523,7 +523,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     //记录单据操作日志
                     RecordBillOperationLog(this.BuyBillEntity.BillNumberId, (int)this.BuyBillEntity.BillType, this.BuyBillEntity.BillCode
                         , this.BuyBillEntity.BillDate, this.BuyBillEntity.DealBID, this.BuyBillEntity.BID, this.BuyBillEntity.EID, this.BuyBillEntity.DID, this.BuyBillEntity.NTotalMoney
-                        , BillOperationLog.BillOperationType.AllModifyPass, false);
+                        , TelriDor.Web.Logger.BillOperationLog.BillOperationType.AllModify, false);
 
                     IDbContext.Commit();
                     // This step runs only after the commit, so it is outside the rollback.
@@ -571,8 +571,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             insertParams.Add("@clientip", "127.0.0.1");
             insertParams.Add("@intBillNumberID", BillNumberId);
             insertParams.Add("@intBillType", (int)this.BuyBillEntity.BillType);
-            insertParams.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            insertParams.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            insertParams.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            insertParams.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             IDbContext.Execute("Gp_RecordModifyLog", insertParams, IDbContext.Transaction, 3600, CommandType.StoredProcedure);
 
@@ -602,7 +602,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             credenceBillNumberID = 0;
 
             //凭证单的BillId
-            var AccountCredence_BillType = (int)BillType.AccountCredenceBill;
+            var AccountCredence_BillType = (int)BillType.ACCOUNT_CREDENCE_VCHTYPE;
 
             returnValue = 0;
             returnMsg = string.Empty;
@@ -637,7 +637,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
 
                
 
-                var list = new Dictionary<BillType, List<long>> { { BillType.AccountCredenceBill, credenceBillNumberIDs.Split(',').Select(A => Convert.ToInt64(A)).ToList() } };
+                var list = new Dictionary<BillType, List<long>> { { BillType.ACCOUNT_CREDENCE_VCHTYPE, credenceBillNumberIDs.Split(',').Select(A => Convert.ToInt64(A)).ToList() } };
 
                 // The delete service's post-commit handling is called here, while the transaction
                 // is still open.

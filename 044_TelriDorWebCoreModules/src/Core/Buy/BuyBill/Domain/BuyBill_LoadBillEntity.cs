@@ -1,6 +1,5 @@
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.Config.DefaultValue.Entity;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.Models.Bill.BuyModules;
 using System;

@@ -42,7 +42,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
         /// Saves several generated documents together; when IDbContext is null, the implementation
         /// chooses its own context.
         /// </summary>
-        BillBatchHandleResult BatchGenerateSave(System.Collections.Generic.IList<BuyBillEntity> entity, BillOperationType operationType = BillOperationType.GenerateNextBill, DbConnection.IDbContext IDbContext = null);
+        BillBatchHandleResult BatchGenerateSave(System.Collections.Generic.IList<BuyBillEntity> entity, BillOperationType operationType = BillOperationType.BatchGenBill, DbConnection.IDbContext IDbContext = null);
 
         BuyBill_LoadBillEntity BacthPrintBill(long billNumberID, IDbContext conn);
 

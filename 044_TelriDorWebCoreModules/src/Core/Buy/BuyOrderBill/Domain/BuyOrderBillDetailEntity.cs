@@ -1,5 +1,3 @@
-using TelriDor.Web.CoreModules.Core.Bill;
-using TelriDor.Web.CoreModules.Core.Common.Actions;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain

@@ -7,7 +7,6 @@ using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.BillPublicService.UserDefine;
 using System.Web;
-using TelriDor.Web.Models.Authorization.UserEntity;
 using TelriDor.Web.BillPublicService.FeeAccount;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain

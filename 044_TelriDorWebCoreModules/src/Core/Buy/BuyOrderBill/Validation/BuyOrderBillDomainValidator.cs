@@ -1,9 +1,6 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.BasicInfo.PriceStratgy;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Promotion.GiftActivity;
-using TelriDor.Web.CoreModules.Core.Promotion.PromotionActivity;
 using TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
@@ -11,26 +8,12 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Gifts;
-using TelriDor.Web.Models.Promotion;
 using System;
 using System.Linq;
 using System.Web;
 using System.Data;
 using JalviTec.ORM;
 using Dapper;
-using TelriDor.ViewModel;
-using JalviTec.Standard.WebAPI;
-using JalviTec.Standard.Model;
-using TelriDor.Web.CoreModules.Core.BasicInfo.Model.PType;
-using TelriDor.Web.CoreModules.Core.Promotion.DirectActivity;
-using TelriDor.Web.CoreModules.Core.Promotion.SinglePromotion;
-using TelriDor.Web.CoreModules.Core.Promotion.VouchersActivity;
-using TelriDor.InventoryOperation.Model;
-using TelriDor.Web.Core.Account;
-using TelriDor.Web.Billing.Shared.Pub;
-using TelriDor.Web.CoreModules.Core.Account.AccountFlow.Validation;
-using TelriDor.ViewModel.Promotion.BuySubsidy;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 {

@@ -13,7 +13,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.ImportBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;

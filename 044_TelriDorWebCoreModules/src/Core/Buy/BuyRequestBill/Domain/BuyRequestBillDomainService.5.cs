@@ -4,13 +4,8 @@ using JalviTec.Standard;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Enumerations;
 
-using TelriDor.Web.Core.Bill2Json;
-using TelriDor.Web.Core.Billings.DbUtilities;
-using TelriDor.Web.CacheObject.SystemLogic;
 using TelriDor.Web.Caches;
-using JalviTec.NetCache;
 using Galbenia.Dependency;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain

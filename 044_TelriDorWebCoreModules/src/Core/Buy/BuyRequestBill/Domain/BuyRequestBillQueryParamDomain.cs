@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Bill.Base;
 using TelriDor.Web.Models.Bill.BuyModules;
-using TelriDor.Web.Core.Utility;
 using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyRequestBill.Domain;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain

@@ -8,12 +8,9 @@ using TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain.Validate;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrder.Domain;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.StockLimit.Domain;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Validation
 {

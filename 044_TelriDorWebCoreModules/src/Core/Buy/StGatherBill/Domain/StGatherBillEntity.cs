@@ -1,6 +1,4 @@
 using TelriDor.Web.CoreModules.Core.Buy.StGatherBill.Domain;
-using TelriDor.Web.CoreModules.Core.Common.DataModel.Objects;
-using TelriDor.Web.CoreModules.Core.Common.Enums.Enums.Customer;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.StGatherBill.Domain
 {

@@ -1,10 +1,6 @@
 using SqlSugar;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.CoreModules.Core.Assistant.Enums;
-using TelriDor.Web.CoreModules.Core.Assistant.InformationCenter.Utils;
-using TelriDor.Web.CoreModules.Core.Common.DataModel.Enums;
-using TelriDor.Web.CoreModules.Core.Common.DataModel.Objects;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Buy.StGatherBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Domain;

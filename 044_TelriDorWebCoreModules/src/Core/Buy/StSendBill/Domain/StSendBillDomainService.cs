@@ -1,24 +1,11 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Core.Assistant.Enums;
-using TelriDor.Web.CoreModules.Core.Assistant.Utils;
-using TelriDor.Web.CoreModules.Core.Assistant.InformationCenter;
-using TelriDor.Web.CoreModules.Core.Assistant.InformationCenter.Models;
-using TelriDor.Web.CoreModules.Core.Assistant.InformationCenter.Utils;
-using TelriDor.Web.CoreModules.Core.Common.DataModel.Enums;
-using TelriDor.Web.CoreModules.Core.Common.DataModel.Objects;
 using SqlSugar;
 using TelriDor.Web.CoreModules.Core.Buy.StSendBill.Validation;
 using TelriDor.PushMessageSDK;
-using TelriDor.ToolKit;
-using TelriDor.PushMessageSDK.Models;
-using TelriDor.Web.CoreModules.Core.Assistant.PushMessage;
 
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.Response;
-using TelriDor.Web.Configuration;
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.Core.Common.Authority;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.StSendBill.Domain

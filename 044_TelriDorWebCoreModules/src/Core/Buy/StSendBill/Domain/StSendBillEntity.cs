@@ -1,7 +1,4 @@
 using TelriDor.Web.CoreModules.Core.Buy.StSendBill.Domain;
-using TelriDor.Web.CoreModules.Core.Common.DataModel.Objects;
-using TelriDor.Web.CoreModules.Core.Common.Enums.Enums.Customer;
-using TelriDor.Web.CoreModules.Core.Buy.StSendBill.Enums;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.StSendBill.Domain
 {

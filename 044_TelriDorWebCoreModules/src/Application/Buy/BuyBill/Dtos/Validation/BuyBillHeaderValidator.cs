@@ -16,7 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using JalviTec.Standard.Extention;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
 {

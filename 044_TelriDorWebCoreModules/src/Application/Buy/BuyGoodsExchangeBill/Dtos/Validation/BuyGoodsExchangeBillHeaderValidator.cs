@@ -16,11 +16,8 @@ using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos;
 using TelriDor.Web.Models;
 using AutoMapper;
-using Attribute = TelriDor.Web.FrameWorks.Utilities.Attribute.Attribute;
 using SqlSugar;
 using TelriDor.Web.FrameWorks.Runtime.Session;
-using TelriDor.Web.Models.Enums;
-using TelriDor.Web.ErpService;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Validation
 {

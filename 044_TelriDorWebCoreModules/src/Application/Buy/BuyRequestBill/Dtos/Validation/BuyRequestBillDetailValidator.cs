@@ -1,13 +1,10 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Domain.Data.Qty;
 using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.CoreModules.Application.Domain.Bill;
 using TelriDor.Web.CommonModules.Validation.Ptype;
-using TelriDor.Web.CommonModules.Validation.Ptype.Dtos;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Cargo;

@@ -7,9 +7,6 @@ using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Validation.Dtype.Dto;
-using TelriDor.Web.CommonModules.Validation.Etype.Dtos;
-using TelriDor.Web.CommonModules.Validation.Btype.Dto;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Dtos.Validation
 {
