@@ -11,6 +11,15 @@ namespace TelriDor.Web.FrameWorks.Runtime.Validation
     public static class ValidationResultListExtensions
     {
         /// <summary>
+        /// The fields of a bill's detail row that an error names, as the bill pages bind them.
+        /// </summary>
+        public const string USERCODE = "usercode", KID = "kid", CARGOID = "cargoid", ITEMID = "itemid",
+            GOODSNUMBER = "goodsnumber", VALIDDATE = "validdate", MQTY = "mqty", FLOATQTY = "floatqty",
+            FLOATUNITRATE = "floatunitrate", DISCOUNT = "discount", TAX = "tax", NMPRICE = "nmprice",
+            NMTAXPRICE = "nmtaxprice", NMDISCOUNTPRICE = "nmdiscountprice", NTOTAL = "ntotal",
+            NTAXTOTAL = "ntaxtotal", NDISCOUNTTOTAL = "ndiscounttotal";
+
+        /// <summary>
         /// An error on the field of a bill's row (the row's order).
         /// </summary>
         public static List<ValidationResult> AddError(this List<ValidationResult> errors, string error, int rowIndex, string field = "")

@@ -3,7 +3,7 @@ using TelriDor.Web.Models.Bill.BuyModules;
 using System;
 using System.Collections.Generic;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
 {

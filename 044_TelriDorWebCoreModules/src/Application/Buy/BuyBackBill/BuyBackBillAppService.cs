@@ -671,31 +671,31 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
             {
                 if (input.NCompleteTotal == 0 && settleStyleCheck == 0)
                 {
-                   input.SettleStyle =  (int)SettleStyle.Unsettled; //未结算
-                   input.SettleState = (int)SettleState.UnPaymentAccount;
+                   input.SettleStyle =  (int)TelriDor.Web.Models.Finance.BillXSettleStyle.NoSettle; //未结算
+                   input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.NoSettled;
                 }
                 else if (input.NCompleteTotal != 0 && settleStyleCheck == 0)
                 {
-                    input.SettleStyle = (int)SettleStyle.Settled;  //完全结算
+                    input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.MoneySettle;  //完全结算
                     if (input.NCompleteTotal < input.NTotalMoney && input.NCompleteTotal != null && input.NTotalMoney != null)
                     {
-                        input.SettleState = (int)SettleState.Partial;//待结算
+                        input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.PartSettle;//待结算
                     }
                     else if (input.NCompleteTotal == input.NTotalMoney && input.NCompleteTotal != null && input.NTotalMoney != null)
                     {
-                        input.SettleState =(int)SettleState.Full;
+                        input.SettleState =(int)TelriDor.Web.Models.Finance.BillXSettleState.Settled;
                     }
                 }
                 else if (settleStyleCheck > 0)
                 {
-                    input.SettleStyle = (int)SettleStyle.FirstSettled;  //部分结算
+                    input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.MoneyAndQuantitySettle;  //部分结算
                     if (input.NCompleteTotal < input.NTotalMoney && input.NCompleteTotal != null && input.NTotalMoney != null)
                     {
-                        input.SettleState = (int)SettleState.Partial;//待结算
+                        input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.PartSettle;//待结算
                     }
                     else if (input.NCompleteTotal == input.NTotalMoney && input.NCompleteTotal != null && input.NTotalMoney != null)
                     {
-                        input.SettleState = (int)SettleState.Full;
+                        input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.Settled;
                     }
                 }
             }

@@ -736,32 +736,32 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
             {
                 if (input.NCompleteTotal == 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)
                 {
-                    input.SettleStyle = (int)BillSettleStyle.NoSettle;//未结算
-                    input.SettleState = (int)BillSettleState.NoTotalSettle;
+                    input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.NoSettle;//未结算
+                    input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.NoSettled;
                 }
                 else if (input.NCompleteTotal != 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)//部分结算
                 {
-                    input.SettleStyle = (int)BillSettleStyle.PartSettle;
+                    input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.MoneySettle;
                     if (iniCompleteQty == mQty && iniNCompleteTotal == iniCompleteTotal && Math.Abs(input.NCompleteTotal.Value) == Math.Abs(input.NTotalMoney.Value))
                     {
-                        input.SettleState = (int)BillSettleState.TotalSettle; //全额结算
+                        input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.Settled; //全额结算
                     }
                     else
                     {
-                        input.SettleState = (int)BillSettleState.PartTotalSettle;  //部分结算
+                        input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.PartSettle;  //部分结算
                     }
 
                 }
                 else if (iniNCompleteTotal != 0 || iniCompleteQty != 0)
                 {
-                    input.SettleStyle = (int)BillSettleStyle.TotalSettle; //全额结算
+                    input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.MoneyAndQuantitySettle; //全额结算
                     if (iniCompleteQty == mQty && iniNCompleteTotal == iniCompleteTotal && Math.Abs(input.NCompleteTotal.Value) == Math.Abs(input.NTotalMoney.Value))
                     {
-                        input.SettleState = (int)BillSettleState.TotalSettle; //整单全额结算
+                        input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.Settled; //整单全额结算
                     }
                     else
                     {
-                        input.SettleState = (int)BillSettleState.PartTotalSettle;  //部分结算
+                        input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.PartSettle;  //部分结算
                     }
                 }
             }

@@ -19,7 +19,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos
         TelriDor.Web.Models.IBillSerialEntityAgreeOn,
         TelriDor.Web.Models.IBillDetailsIDAgreeOn,
         TelriDor.Web.Models.IBillDetailsIDAgreeOn<int>,
-        TelriDor.IAgreeOn,
+        TelriDor.Web.Models.IAgreeOn,
         TelriDor.IModel,
         TelriDor.Web.Core.NumericCalculator.IBillCalculatorEntity,
         TelriDor.IEntity

@@ -9,7 +9,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos
     /// serializes keys in lower case, so client code reads "details", "bid" and so on.
     /// </summary>
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
-    public class BuyBillWithAskPriceBillDto : TelriDor.Web.Models.IBillUserDefineIndexAgreeOn, TelriDor.Web.Models.IBillUserDefineAgreeOn, TelriDor.Web.Models.IBillUserDefineStringAgreeOn, TelriDor.IAgreeOn, TelriDor.IModel, TelriDor.Web.Models.IBillUserDefineNumberAgreeOn, TelriDor.Web.Models.IBillUserDefineBaseSelectorAgreeOn
+    public class BuyBillWithAskPriceBillDto : TelriDor.Web.Models.IBillUserDefineIndexAgreeOn, TelriDor.Web.Models.IBillUserDefineAgreeOn, TelriDor.Web.Models.IBillUserDefineStringAgreeOn, TelriDor.Web.Models.IAgreeOn, TelriDor.IModel, TelriDor.Web.Models.IBillUserDefineNumberAgreeOn, TelriDor.Web.Models.IBillUserDefineBaseSelectorAgreeOn
     {
         #region 重写基类的属性
         /// <summary>

@@ -76,7 +76,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
             // Every path through Save returns a result or rethrows after rollback.
             try
             {
-                var lastAuditStatus = IfAuditStatus.NoAudit;
+                var lastAuditStatus = IfAuditStatus.OriginalDraft;
 
                 IBillAuditingProvider lazyProvider = IocInstance.Resolve<IBillAuditingProvider>();
                 // A new bill has no stored status and is treated as NoAudit.
@@ -95,21 +95,21 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                 // writes the stored status unless one of the branches below overrides it.
                 doMainContext.Entity.IfAudit = (int)lastAuditStatus;
                 //判断单据状态
-                if (lastAuditStatus == IfAuditStatus.Uderaudit || lastAuditStatus == IfAuditStatus.Outatdited)
+                if (lastAuditStatus == IfAuditStatus.Auditing || lastAuditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        Type = MsgType.W,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{doMainContext.Entity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
-                else if (lastAuditStatus == IfAuditStatus.Audited)
+                else if (lastAuditStatus == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        Type = MsgType.W,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{doMainContext.Entity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
                 }
@@ -117,9 +117,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                 var isDone = getIsDoneRefer(doMainContext);
                 // A rejected bill is sent back to unaudited. So is one that is mid-approval but
                 // not yet referenced, so the user's edit restarts approval.
-                if (lastAuditStatus == IfAuditStatus.Rejected || (!isDone && lastAuditStatus == IfAuditStatus.Auditing))
+                if (lastAuditStatus == IfAuditStatus.TurnDown || (!isDone && lastAuditStatus == IfAuditStatus.Auditing))
                 {
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.NoAudit;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.OriginalDraft;
                 }
                 else if (isDone && lastAuditStatus == IfAuditStatus.Auditing)
                 {
@@ -138,7 +138,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                         return new BillHandleResult()
                         {
                             BillNumberid = doMainContext.Entity.BillNumberId,
-                            Type = MsgType.W,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{doMainContext.Entity.BillCode}的单据已经被引用且存在审核条件，不允许保存！"
                         };
                     }
@@ -168,28 +168,28 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                 AuditingVerifyResult checkResult = lazyProvider.Verify(request);
                 // With FilterOnly the bill stays saved, but the caller gets AuthFailed and the
                 // reason text.
-                if (checkResult.Result(AuditingResult.FilterOnly))
+                if (checkResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        State = BillHandleState.AuthFailed,
-                        Type = MsgType.W,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = msg + $"\n审核结果:{checkResult.Msg}"
                     };
                 }
-                else if (checkResult.Result(AuditingResult.Audited))
+                else if (checkResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
                         State = BillHandleState.Success,
-                        Type = MsgType.Q,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = checkResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
                 }
-                else if (checkResult.Result(AuditingResult.Three) || checkResult.Result(AuditingResult.Normal))
+                else if (checkResult.Result(AuditingResult.Success) || checkResult.Result(AuditingResult.Success))
                 {
                     //修改审核状态
                     var request2 = new BillAuditUpdateDto()
@@ -207,7 +207,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = doMainContext.Entity.BillNumberId,
-                    Type = MsgType.S,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                 };
             }
@@ -261,7 +261,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
             p.Add("@billType", billType);
 
             //反写询价相应值         
-            if (billType == BillType.OrderBill)
+            if (billType == BillType.BUYORDER_VCHTYPE)
             {
                 // The first statement marks every inquiry line referenced by the order as done.
                 // The second spreads IsDone=1 to ARType=1 siblings in the same bill that match on
@@ -314,7 +314,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
             p.Add("@billType", billType);
 
             //反写询价相应值         
-            if (billType == BillType.OrderBill)
+            if (billType == BillType.BUYORDER_VCHTYPE)
             {
                 // The quantities are added on top of the stored values, not replaced. Running this
                 // twice for the same order counts its quantities twice, so it must run once per
@@ -347,7 +347,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                                     where BillNumberID=@billnumberId and BillType=@billType and FromBillType=185 Group by FromBillNumberID,FromBillType) b on a.BillNumberID=b.FromBillNumberID and a.BillType=b.FromBillType
                                     Group by b.FromBillNumberID,b.FromBillType) b on A.BillNumberID=b.FromBillNumberID and A.BillType=b.FromBillType;";
             }
-            if (billType == BillType.BuyBill)
+            if (billType == BillType.BUY_VCHTYPE)
             {
                 // This first block follows purchase lines that came through an order back to the
                 // inquiry line that order came from. Its index rollup selects from Bill_OrderBill
@@ -396,7 +396,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                                     where BillNumberID=@billnumberId and BillType=@billType and FromBillType=185 Group by FromBillNumberID,FromBillType) b on a.BillNumberID=b.FromBillNumberID and a.BillType=b.FromBillType
                                     Group by b.FromBillNumberID,b.FromBillType) b on A.BillNumberID=b.FromBillNumberID and A.BillType=b.FromBillType;";
             }
-            if (billType == BillType.BuyBackBill)
+            if (billType == BillType.BUYBACK_VCHTYPE)
             {
                 // Returns only touch BackQty and BackFloatQty, never IsDone, and only when the
                 // setting says returns affect completion status. Otherwise a return leaves the
@@ -420,7 +420,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                 }
             }
 
-            if (billType == BillType.BuyGoodsExchangeBill)
+            if (billType == BillType.BUYGOODS_EXCHANGE_VCHTYPE)
             {
                 if (UserConfigSetting.BackAffectsCompleteStatus)
                 {
@@ -675,7 +675,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                                        askPriceBillEntity.DealBID,
                                        askPriceBillEntity.EID,
                                        askPriceBillEntity.DID,
-                                       BillOperationType.Save,
+                                       BillOperationType.BillImport,
                                        true);
 
 
@@ -752,7 +752,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                 if (log != null && log.IsWrite("BillOperationLogExecute"))
                 {
 
-                    IHashObject loginfo = new HashObject();
+                    Galbenia.Web.Script.IHashObject loginfo = new Galbenia.Web.Script.HashObject();
                     loginfo.Add(MemberConst.billnumberid, BillNumberID);
                     loginfo.Add(MemberConst.billtype, BillType);
                     loginfo.Add(MemberConst.billcode, BillCode);

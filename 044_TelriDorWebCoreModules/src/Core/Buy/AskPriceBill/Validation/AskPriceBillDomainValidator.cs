@@ -186,15 +186,15 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Validation
                     dr["RowIndex"] = (det.__RowIndex + 1);
                     dr["PtypeCode"] = det.UserCode;
                     dr["PtypeFullName"] = det.FullName;
-                    dr["MinDiscount"] = DigitConfigSetting.FormaDigit(minDiscount, DigitType.DiscountDigit);
-                    dr["Discount"] = DigitConfigSetting.FormaDigit(det.Discount, DigitType.DiscountDigit);
+                    dr["MinDiscount"] = DigitConfigSetting.FormaDigit(minDiscount, DigitType.Discount);
+                    dr["Discount"] = DigitConfigSetting.FormaDigit(det.Discount, DigitType.Discount);
                     dt.Rows.Add(dr);
                 }
             }
             // A confirmation is raised only when at least one line is below the minimum.
             if (dt.Rows.Count > 0)
             {
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.DataTable, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 

@@ -75,7 +75,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
             var billAudit = IocInstance.Resolve<IBillAuditingProvider>();
             // The audit status starts as none. For documents that are not opening balances, it is
             // overwritten from the stored status before saving.
-            this.buyBackBillEntity.IfAudit = IfAuditStatus.status_none;
+            this.buyBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
             if (!this.buyBackBillEntity.IsIni)
             {
                 using (var db = DbContextFacotry.Create())
@@ -89,27 +89,27 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                     this.buyBackBillEntity.IfAudit = status;
                     // A document that has never been audited, or one that was rejected, is saved
                     // as started so that it can re-enter approval.
-                    if (status == IfAuditStatus.status_none || status == IfAuditStatus.status_rejected)
+                    if (status == IfAuditStatus.OriginalDraft || status == IfAuditStatus.TurnDown)
                     {
-                        this.buyBackBillEntity.IfAudit = IfAuditStatus.status_started;
+                        this.buyBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                     // While approval is in progress, or while a rejection is being viewed, the
                     // document is locked, and Save returns an alert without touching the database.
-                    if (status == IfAuditStatus.status_reject_view || status == IfAuditStatus.status_process)
+                    if (status == IfAuditStatus.WaitAudit || status == IfAuditStatus.Auditing)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.buyBackBillEntity.BillNumberID,
-                            Type = MsgType.Alert,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.buyBackBillEntity.BillCode),
                         };
                     }
-                    if (status == IfAuditStatus.status_finished)
+                    if (status == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.buyBackBillEntity.BillNumberID,
-                            Type = MsgType.Alert,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", this.buyBackBillEntity.BillCode),
                         };
                     }
@@ -151,13 +151,13 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                 auditVerifyParam.UserDefineIndex = this.buyBackBillEntity.UserDefineIndex;
                 auditVerifyParam.UserDefineDetail = this.buyBackBillEntity.UserDefineDetail;
                 AuditingVerifyResult resultVr = billAudit.Verify(auditVerifyParam);
-                if (resultVr.Result(AuditingResult.EXCEPTION))
+                if (resultVr.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.buyBackBillEntity.BillNumberID,
                         State = BillHandleState.Error,
-                        Type = MsgType.Alert,
+                        Type = MsgType.WithError,
                         Message = resultVr.Msg
                     };
                 }
@@ -165,20 +165,20 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                 {
                     // When no approval is needed, the verifier's message is returned as metadata
                     // and the stored audit status is left as it is.
-                    if (resultVr.Result(AuditingResult.UNNECESSARY))//不需要处理
+                    if (resultVr.Result(AuditingResult.WithAuditConfirm))//不需要处理
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.buyBackBillEntity.BillNumberID,
-                            State = BillHandleState.Successful,
-                            Type = MsgType.Info,
+                            State = BillHandleState.Success,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = resultVr.Msg,
                             Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                         };
                     }
                     // When approval is required, or no approval condition is defined, the stored
                     // status is reset to none on a new connection.
-                    if (resultVr.Result(AuditingResult.NECESSARY) || resultVr.Result(AuditingResult.UNDEFINED))//校验通过,要审核 或者没有定义审核条件
+                    if (resultVr.Result(AuditingResult.Success) || resultVr.Result(AuditingResult.Success))//校验通过,要审核 或者没有定义审核条件
                     {
                         using (var db = DbContextFacotry.Create())
                         {
@@ -186,7 +186,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                             {
                                 BillnumberID = this.buyBackBillEntity.BillNumberID,
                                 BillType = this.buyBackBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.status_none
+                                UpdateStatus = IfAuditStatus.OriginalDraft
                             };
                             billAudit.UpdateBillIfAudit(db, updateDto);
                         }
@@ -196,7 +196,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.buyBackBillEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -210,7 +210,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
         {
             if (entity == null) { throw new NullReferenceException("entity"); }
             this.buyBackBillEntity = entity;
-            IfAuditStatus isFinished = IfAuditStatus.status_started;
+            IfAuditStatus isFinished = IfAuditStatus.OriginalDraft;
             var billAudit = IocInstance.Resolve<IBillAuditingProvider>();
             using (var db = DbContextFacotry.Create())
             {
@@ -221,16 +221,16 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                 };
                 isFinished = billAudit.QueryBillStatus(db, search);
                 this.buyBackBillEntity.IfAudit = isFinished;
-                if (isFinished == IfAuditStatus.status_none || isFinished == IfAuditStatus.status_rejected)
+                if (isFinished == IfAuditStatus.OriginalDraft || isFinished == IfAuditStatus.TurnDown)
                 {
-                    this.buyBackBillEntity.IfAudit = IfAuditStatus.status_started;
+                    this.buyBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
-                if (isFinished == IfAuditStatus.status_reject_view || isFinished == IfAuditStatus.status_process)
+                if (isFinished == IfAuditStatus.WaitAudit || isFinished == IfAuditStatus.Auditing)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.buyBackBillEntity.BillNumberID,
-                        Type = MsgType.Alert,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.buyBackBillEntity.BillCode),
                     };
                 }
@@ -248,7 +248,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                     }
                     // A document that is already approved skips rule verification and goes
                     // straight to posting.
-                    if (isFinished != IfAuditStatus.status_finished)
+                    if (isFinished != IfAuditStatus.AuditedPass)
                     {
                         var mapperConfig = new AutoMapper.MapperConfiguration(configExpression =>
                         {
@@ -259,13 +259,13 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                         auditVerifyParam.UserDefineIndex = this.buyBackBillEntity.UserDefineIndex;
                         auditVerifyParam.UserDefineDetail = this.buyBackBillEntity.UserDefineDetail;
                         AuditingVerifyResult resultVr = billAudit.Verify(auditVerifyParam);
-                        if (resultVr.Result(AuditingResult.EXCEPTION))
+                        if (resultVr.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult()
                             {
                                 BillNumberid = this.buyBackBillEntity.BillNumberID,
                                 Message = resultVr.Msg,
-                                Type = MsgType.Alert
+                                Type = MsgType.WithError
                             });
                         }
                         else
@@ -273,14 +273,14 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                             // When no approval is needed, the save is committed and the method
                             // returns without posting, so no stock, request or quote write-back
                             // happens.
-                            if (resultVr.Result(AuditingResult.UNNECESSARY))
+                            if (resultVr.Result(AuditingResult.WithAuditConfirm))
                             {
                                 this.IDbContext.Commit();
                                 return new BillHandleResult()
                                 {
                                     BillNumberid = this.buyBackBillEntity.BillNumberID,
-                                    State = BillHandleState.Successful,
-                                    Type = MsgType.Info,
+                                    State = BillHandleState.Success,
+                                    Type = MsgType.WithAuditConfirm,
                                     MetaData = resultVr.Msg,
                                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                                 };
@@ -289,7 +289,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                             {
                                 BillnumberID = this.buyBackBillEntity.BillNumberID,
                                 BillType = this.buyBackBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.status_none
+                                UpdateStatus = IfAuditStatus.OriginalDraft
                             };
                             // The status reset happens inside the posting transaction, unlike in
                             // Save, so a posting failure also rolls it back.
@@ -317,7 +317,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.buyBackBillEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode),
             };
         }
@@ -373,7 +373,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                 RecordBillOperationLog(this.buyBackBillEntity.BillNumberID, (int)this.buyBackBillEntity.BillType,
                     entity.BillCode, entity.BillDate, this.buyBackBillEntity.DealBID, this.buyBackBillEntity.BID,
                     this.buyBackBillEntity.EID, this.buyBackBillEntity.DID, this.buyBackBillEntity.NTotalMoney,
-                    BillOperationLog.BillOperationType.Insert, true);
+                    TelriDor.Web.Logger.BillOperationLog.BillOperationType.Add, true);
                 result.Success("");
                 if (dbContext.HasBeginTransaction()) dbContext.Commit();
                 return result;
@@ -396,7 +396,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
             }
         }
 
-        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int eid, int did, decimal ntotalmoney, BillOperationLog.BillOperationType type, bool draft)
+        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int eid, int did, decimal ntotalmoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType type, bool draft)
         {
             ILoggerAction logger = IocInstance.Resolve<ILoggerAction>("BillOperationLogExecute");
             // Nothing is logged when the named logger is not registered or writing is switched
@@ -414,7 +414,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                 hash.Add("did", did);
                 hash.Add("ntotalmoney", ntotalmoney);
                 hash.Add("operationtype", type);
-                hash.Add("operateeid", Web.Config.SessionManager.EID);
+                hash.Add("operateeid", SessionManager.EID);
                 hash.Add("draft", draft);
                 hash.Add("ip", GetIP());
                 LogWrite.BillOperation(hash);
@@ -531,7 +531,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
             try
             {
                 var proParam = new SqlDbParameters();
-                proParam.Add("@Poster", Config.SessionManager.EID);
+                proParam.Add("@Poster", SessionManager.EID);
                 proParam.Add("@intBillNumberID", this.buyBackBillEntity.BillNumberID);
                 proParam.Add("@intBillType", (int)this.buyBackBillEntity.BillType);
                 proParam.Add("@isAllModify", this.buyBackBillEntity.IsAllModify);
@@ -548,7 +548,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                 // Exceptions raised while the posting procedure runs are wrapped as a service
                 // error, so the caller rolls back and returns a result instead of letting them
                 // escape.
-                BillHandleResultException.ThrowError(true, ErrorType.SERVICE, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // A negative @intReturn means posting failed. The procedure message is raised if it is
             // present, otherwise a generic message that includes the return code.
@@ -717,7 +717,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
                     pars.Add("@DealBID", this.buyBackBillEntity.DealBID);
                     pars.Add("@CID", this.buyBackBillEntity.CID);
                     pars.Add("@Rate", this.buyBackBillEntity.Rate);
-                    pars.Add("@Reviser", Config.SessionManager.EID);
+                    pars.Add("@Reviser", SessionManager.EID);
                     pars.Add("@TotalMoney", this.buyBackBillEntity.TotalMoney);
                     pars.Add("@ntotalmoney", this.buyBackBillEntity.NTotalMoney);
                     pars.Add("@TotalInMoney", this.buyBackBillEntity.TotalInMoney);
@@ -978,7 +978,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
             {
                 BillNumberid = this.buyBackBillEntity.BillNumberID,
                 BillCode = this.buyBackBillEntity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -1005,7 +1005,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain
             {
                 BillNumberid = this.buyBackBillEntity.BillNumberID,
                 BillCode = this.buyBackBillEntity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", this.buyBackBillEntity.BillCode),
             };
         }

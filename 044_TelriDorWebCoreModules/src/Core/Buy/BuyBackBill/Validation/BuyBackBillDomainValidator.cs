@@ -189,7 +189,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Validation
         /// </summary>
         public void BeforeSaveIndexValidate()
         {
-            ValidatorUtil.BeforeSaveIndexValidate(BuyBackBillEntity.BillDate,BuyBackBillEntity.BillType,BuyBackBillEntity.SID,BuyBackBillEntity.IsIni); 
+            ValidatorUtil.BeforeSaveIndexValidate(BuyBackBillEntity.BillDate,BuyBackBillEntity.BillType,BuyBackBillEntity.SID,BuyBackBillEntity.IsIni, BuyBackBillEntity.ImportType); 
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Validation
                         }
                     }
                     //商品检验: 保本价 返利
-                    ValidatorUtil.CheckBuyAndSaleAmountValidator<BuyBackBillDetailEntity>(item);
+                    ValidatorUtil.CheckBuyAndSaleAmountValidator<BuyBackBillDetailEntity>(item, false);
                 }
             }
         }
@@ -384,8 +384,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Validation
                     row["PtypeCode"] = item.UserCode;
 
                     row["PtypeFullName"] = item.FullName;
-                    row["MinDiscount"] = DigitConfigSetting.FormaDigit(discount, DigitType.Rate);
-                    row["Discount"] = DigitConfigSetting.FormaDigit(item.Discount, DigitType.Rate);
+                    row["MinDiscount"] = DigitConfigSetting.FormaDigit(discount, DigitType.Discount);
+                    row["Discount"] = DigitConfigSetting.FormaDigit(item.Discount, DigitType.Discount);
                     dt.Rows.Add(row);
                 }
             }
@@ -393,7 +393,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Validation
             {
                 // All rows below the minimum are collected first, so one confirmation lists every
                 // offending row instead of stopping at the first.
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.MinDiscount, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 
@@ -454,13 +454,13 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Validation
                                         BuyBackBillEntity.BillNumberID,
                                         BuyBackBillEntity.BillType,
                                         stockAlarmEntitys,
-                                        StockMode.新增);
+                                        1);
         
             // The confirmation is raised only while CheckIndex is -1; once the user has answered,
             // the bill is not prompted again.
             if (stockAlarmList != null && stockAlarmList.Count > 0 && BuyBackBillEntity.CheckIndex == -1)
             {
-                BillHandleResultException.ThrowConfirmWithDtSkip(true,"", MsgType.StockAlarm, stockAlarmList.ToDataTable(), -999);
+                BillHandleResultException.ThrowConfirmWithDtSkip(true,"", MsgType.WithAlarmStock, stockAlarmList.ToDataTable(), -999);
             }
         }
         #endregion 其他检验

@@ -31,7 +31,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 {
                     BillNumberID = -1,
                     BillDate = BuyBillEntity.BillDate,
-                    BillCode = BuyBillDomainService.GetBillCode(IDbContext, BillType.EXPENSE_VCHTYPE, BuyBillEntity.BillDate, BuyBillEntity.SID, BuyBillEntity.EID, BuyBillEntity.EFullName, BuyBillEntity.MakerName, BuyBillEntity.DFullName, BuyBillEntity.FeeAccount.FirstOrDefault(a => a.FeeBID == data.Key).BFullName, ""),
+                    BillCode = this.GetBillCode(IDbContext, BillType.EXPENSE_VCHTYPE, BuyBillEntity.BillDate, BuyBillEntity.SID, BuyBillEntity.EID, BuyBillEntity.EFullName, BuyBillEntity.MakerName, BuyBillEntity.DFullName, BuyBillEntity.FeeAccount.FirstOrDefault(a => a.FeeBID == data.Key).BFullName, ""),
                     DealBID = data.Key,
                     BID = data.Key,
                     SID = BuyBillEntity.SID,

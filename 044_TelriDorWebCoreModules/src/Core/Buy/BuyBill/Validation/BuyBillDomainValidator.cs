@@ -503,7 +503,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Validation
             {
                 BillHandleResultException.ThrowConfirmWithDt(true,
                     "该商品折扣小于折扣下限！",
-                    MsgType.Warning, dt);
+                    MsgType.WithMinDiscountConfirm, dt);
             }
         }
 
@@ -889,18 +889,18 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Validation
                         //如果存在前提示信息
                         BillHandleResultException.ThrowConfirmWithSkip(!String.IsNullOrEmpty(confirmStr) && (UserConfigSetting.TopBuyPriceCheck == 2 || UserConfigSetting.TopBuyPriceCheck == 1),
                         String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, confirmStr), //bugID 59592
-                        MsgType.QuestionSkip, i);
+                        MsgType.WithBillConfirm, i);
 
                         //如果存在警告信息
 
                         BillHandleResultException.ThrowConfirmWithSkip(!String.IsNullOrEmpty(confirmStr) && UserConfigSetting.TopBuyPriceCheck == 3,
                         String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, confirmStr),
-                        MsgType.WarningSkip, i);
+                        MsgType.TopBuyPriceCheckPSW, i);
                     }
 
                     BillHandleResultException.ThrowConfirmWithSkip(!String.IsNullOrEmpty(RecAppraisalPriceDisplay),
                     String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, RecAppraisalPriceDisplay),
-                    MsgType.Question, i);
+                    MsgType.WithBillConfirm, i);
                 }
             }
         }
@@ -934,7 +934,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Validation
                 {
                     BillHandleResultException.ThrowConfirmWithDtSkip(true,
                            string.Empty,
-                           MsgType.Confirmation,
+                           MsgType.WithAlarmStock,
                            retList.ToDataTable(),
                            9999);
                 }
@@ -942,7 +942,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Validation
                 {
                     BillHandleResultException.ThrowConfirmWithDtSkip(true,
                         string.Empty,
-                        MsgType.Confirmation,
+                        MsgType.WithAlarmStock,
                         retList.ToDataTable(),
                         -999);
                 }

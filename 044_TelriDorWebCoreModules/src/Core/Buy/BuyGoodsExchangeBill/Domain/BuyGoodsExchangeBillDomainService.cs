@@ -66,7 +66,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
             this.buyGoodsExchangeEntity = entity;
 
             // 初始化新建的草稿单据状态
-            this.buyGoodsExchangeEntity.IfAudit = IfAuditStatus.Reauditing;
+            this.buyGoodsExchangeEntity.IfAudit = IfAuditStatus.OriginalDraft;
             // The auditing provider is resolved on each call. The same instance does the status
             // lookup, the verify and the status update.
             IBillAuditingProvider provider = IocInstance.Resolve<IBillAuditingProvider>();
@@ -86,29 +86,29 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
                     IfAuditStatus curBillStatus = provider.QueryBillStatus(context, queryBillStatus);
                     this.buyGoodsExchangeEntity.IfAudit = curBillStatus;
 
-                    if (curBillStatus == IfAuditStatus.Nonaudit || curBillStatus == IfAuditStatus.Reauditing)
+                    if (curBillStatus == IfAuditStatus.OriginalDraft || curBillStatus == IfAuditStatus.TurnDown)
                     {
-                        this.buyGoodsExchangeEntity.IfAudit = IfAuditStatus.Passed;
+                        this.buyGoodsExchangeEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
 
                     // Bills under review cannot be changed. The check returns before any
                     // transaction is opened, so nothing is written.
-                    if (curBillStatus == IfAuditStatus.Checking || curBillStatus == IfAuditStatus.Cancelreaduit)
+                    if (curBillStatus == IfAuditStatus.Auditing || curBillStatus == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.buyGoodsExchangeEntity.BillCode)
                         };
                     }
 
-                    if (curBillStatus == IfAuditStatus.Audited)
+                    if (curBillStatus == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", this.buyGoodsExchangeEntity.BillCode)
                         };
                     }
@@ -196,32 +196,32 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
                 AuditingVerifyResult result = provider.Verify(param);
                 // A failed audit still leaves the saved rows in place, because the save
                 // transaction committed earlier.
-                if (result.Result(AuditingResult.AuditingFaild))
+                if (result.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
-                        State = BillHandleState.Failed,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = result.Msg
                     };
                 }
                 // Audit success here means the bill is waiting on review. The reply carries the
                 // audit message as metadata and an Info type.
-                if (result.Result(AuditingResult.AuditingSucess))
+                if (result.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.Info,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = result.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                 }
                 // A first-pass or no-audit-required result resets the stored status to Reauditing
                 // on a fresh context, outside the committed save.
-                if (result.Result(AuditingResult.AuditingFirstPass) || result.Result(AuditingResult.NoAuditingRequired))
+                if (result.Result(AuditingResult.Success) || result.Result(AuditingResult.Success))
                 {
                     using (IDbContext context = this.DbContextFacotry.Create())
                     {
@@ -229,7 +229,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
                         {
                             BillnumberID = this.buyGoodsExchangeEntity.BillNumberID,
                             BillType = this.buyGoodsExchangeEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Reauditing
+                            UpdateStatus = IfAuditStatus.Auditing
                         };
                         provider.UpdateBillIfAudit(context, update);
                     }
@@ -238,7 +238,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -252,7 +252,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
             if (entity == null) throw new NullReferenceException("entity");
             this.buyGoodsExchangeEntity = entity;
             // This default holds only until the stored status is read just below.
-            IfAuditStatus ifAudit = IfAuditStatus.Passed;
+            IfAuditStatus ifAudit = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider provider = IocInstance.Resolve<IBillAuditingProvider>();
             using (IDbContext context = this.DbContextFacotry.Create())
             {
@@ -266,17 +266,17 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
 
                 // This uses the same status mapping as Save, but an Audited bill is allowed
                 // through here so that it can be posted without being verified again.
-                if (ifAudit == IfAuditStatus.Nonaudit || ifAudit == IfAuditStatus.Reauditing)
+                if (ifAudit == IfAuditStatus.OriginalDraft || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.buyGoodsExchangeEntity.IfAudit = IfAuditStatus.Passed;
+                    this.buyGoodsExchangeEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
-                if (ifAudit == IfAuditStatus.Checking || ifAudit == IfAuditStatus.Cancelreaduit)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.buyGoodsExchangeEntity.BillCode)
                     };
                 }
@@ -294,7 +294,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
                         this.SaveCore();
                     }
                     //审核通过状态不需要走审核
-                    if (ifAudit != IfAuditStatus.Audited)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
                         AuditingReasonParams param = new AuditingReasonParams();
                         param.BID = this.buyGoodsExchangeEntity.BID;
@@ -347,7 +347,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
 
                         AuditingVerifyResult result = provider.Verify(param);
 
-                        if (result.Result(AuditingResult.AuditingFaild))
+                        if (result.Result(AuditingResult.Error))
                         {
                             // Throwing here, rather than returning, sends control to the catch
                             // below. That rolls back the SaveCore work already done in this
@@ -356,10 +356,10 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
                             {
                                 BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
                                 Message = result.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
-                        if (result.Result(AuditingResult.AuditingSucess))
+                        if (result.Result(AuditingResult.WithAuditConfirm))
                         {
                             // When the audit provider reports success, the transaction commits
                             // after SaveCore only and the method returns at once. PassCore and the
@@ -370,7 +370,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
                             {
                                 BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
                                 State = BillHandleState.Success,
-                                Type = MsgType.Info,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = result.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -382,7 +382,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
                         {
                             BillnumberID = this.buyGoodsExchangeEntity.BillNumberID,
                             BillType = this.buyGoodsExchangeEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Reauditing
+                            UpdateStatus = IfAuditStatus.Auditing
                         };
                         provider.UpdateBillIfAudit(this.IDbContext, update);
                     }
@@ -409,7 +409,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = this.buyGoodsExchangeEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = "编号为：" + entity.BillCode + "的单据过账成功！"
             };
         }
@@ -506,7 +506,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
                 // Any database error from the posting procedure is turned into a
                 // BillHandleResultException, so Pass rolls back and returns the result instead of
                 // throwing.
-                BillHandleResultException.ThrowError(true, ErrorType.Exception, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative return code means posting failed. The procedure's own message is shown if
@@ -826,7 +826,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
 
             foreach (var od in this.buyGoodsExchangeEntity.DetailsOut)
             {
-                BaseUtil.AppendSerialToTable(serialsInOut, od.Serial, od.Remarks1, od.Remarks2, this.buyGoodsExchangeEntity.BillNumberID, od.__RowIndex, (int)OperationType.Out);
+                BaseUtil.AppendSerialToTable(serialsInOut, od.Serial, od.Remarks1, od.Remarks2, this.buyGoodsExchangeEntity.BillNumberID, od.__RowIndex, 1);
 
                 var row = tb.NewRow();
                 row["BillNumberID"] = this.buyGoodsExchangeEntity.BillNumberID;
@@ -927,7 +927,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
 
             foreach (var id in this.buyGoodsExchangeEntity.DetailsIn)
             {
-                BaseUtil.AppendSerialToTable(serialsInOut, id.Serial, id.Remarks1, id.Remarks2, this.buyGoodsExchangeEntity.BillNumberID, id.__RowIndex, (int)OperationType.In);
+                BaseUtil.AppendSerialToTable(serialsInOut, id.Serial, id.Remarks1, id.Remarks2, this.buyGoodsExchangeEntity.BillNumberID, id.__RowIndex, 0);
 
                 var row = tb.NewRow();
                 row["BillNumberID"] = this.buyGoodsExchangeEntity.BillNumberID;
@@ -1085,7 +1085,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Domain
             // The cached product info is refreshed only for goods-in exchange bills, and only when
             // automatic sale-price update after posting is set to "1". This runs after commit so
             // the cache reads committed prices.
-            if (this.buyGoodsExchangeEntity.BillType == BillType.Buy_ExchangeGoodsIn
+            if (this.buyGoodsExchangeEntity.BillType == TelriDor.Web.Models.BillType.BUYGOODS_EXCHANGE_VCHTYPE
                 && UserConfigSetting.buybillpassautoupdatesaleprice == "1")
                 PtypeBaseInfoSetting.RefreshPartCacheBaseInfoWrap();
         }

@@ -291,8 +291,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Validation
                     dr["RowIndex"] = detail.__RowIndex + 1;
                     dr["PtypeCode"] = detail.UserCode;
                     dr["PtypeFullName"] = detail.FullName;
-                    dr["MinDiscount"] = DigitConfigSetting.FormaDigit(MinDiscount, DigitType.PricePercent);
-                    dr["Discount"] = DigitConfigSetting.FormaDigit(detail.Discount ?? 0, DigitType.PricePercent);
+                    dr["MinDiscount"] = DigitConfigSetting.FormaDigit(MinDiscount, DigitType.Discount);
+                    dr["Discount"] = DigitConfigSetting.FormaDigit(detail.Discount ?? 0, DigitType.Discount);
                     dt.Rows.Add(dr);
                 }
             }
@@ -301,7 +301,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Validation
             {
                 // Every line below the floor goes into one table and raises a single warning
                 // confirm.
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.Warning, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 
@@ -516,9 +516,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Validation
                     // as a last-price difference, becomes a continuable warning. msgLowbuyprice is
                     // always empty here, so the last call never fires.
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(msgTopbuyprice) && UserConfigSetting.TopBuyPriceCheck == 4, string.Format("单据第{0}行商品【{1}】：\n{2}\n 不允许保存", detail.__RowIndex + 1, detail.FullName, msgTopbuyprice));
-                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msgTopbuyprice) && UserConfigSetting.TopBuyPriceCheck == 3, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, msg), MsgType.FoceErrorContinue, i);
-                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msg), string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, msg), MsgType.WarningContinue, i);
-                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msgLowbuyprice), string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, msgLowbuyprice), MsgType.Info, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msgTopbuyprice) && UserConfigSetting.TopBuyPriceCheck == 3, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, msg), MsgType.TopBuyPriceCheckPSW, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msg), string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, msg), MsgType.WithBillConfirm, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msgLowbuyprice), string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, msgLowbuyprice), MsgType.WithBillConfirm, i);
                 }
             }
         }
@@ -571,12 +571,12 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Validation
                 // outgoing alarm was confirmed. Each confirm moves the bill to the next stage.
                 if (StockAlarmExList != null && StockAlarmExList.Count > 0 && Entity.CheckIndex == (int)BillCheckIndex.Default && inOrOut == (int)BillInOrOutType.Out)
                 {
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.Stock, StockAlarmExList.ToDataTable(), (int)BillCheckIndex.Out_StockAlarm);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, StockAlarmExList.ToDataTable(), (int)BillCheckIndex.Out_StockAlarm);
                 }
                 if (StockAlarmExList != null && StockAlarmExList.Count > 0 &&
                     (Entity.CheckIndex == (int)BillCheckIndex.Default || Entity.CheckIndex == (int)BillCheckIndex.Out_StockAlarm) && inOrOut == (int)BillInOrOutType.In)
                 {
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.Stock, StockAlarmExList.ToDataTable(), (int)BillCheckIndex.In_StockAlarm);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, StockAlarmExList.ToDataTable(), (int)BillCheckIndex.In_StockAlarm);
                 }
             }
         }

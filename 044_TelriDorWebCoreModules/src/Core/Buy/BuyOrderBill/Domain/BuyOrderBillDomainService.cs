@@ -108,7 +108,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
             // Shared instance state; every private save step reads the current order from here.
             buyOrderBillEntity = entity;
             bool isGoodsBillRefer = buyOrderBillEntity.IsGoodsBillRefer;
-            var ifAudit = IfAuditStatus.NotAudited;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             var billAuditingProvider = Web.FrameWorks.IocInstance.Resolve<IBillAuditingProvider>();
             using (var conn = DbContextFacotry.Create())
             {
@@ -134,9 +134,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                 // Reset rule: a "modified, not audited" order always goes back to NotAudited. An
                 // Audited order goes back only when no goods bill references it. A referenced
                 // Audited order keeps its status through the save.
-                if (ifAudit == IfAuditStatus.ModifiedNotAudited|| (!isGoodsBillRefer && ifAudit == IfAuditStatus.Audited))
+                if (ifAudit == IfAuditStatus.TurnDown|| (!isGoodsBillRefer && ifAudit == IfAuditStatus.NoNeedAudit))
                 {
-                    buyOrderBillEntity.IfAudit = IfAuditStatus.NotAudited;
+                    buyOrderBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
             }
             // The field is set as well as the local, because SaveCore and every helper it calls
@@ -171,7 +171,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
             var msg = string.Format("编号为：{0}的单据保存成功！", buyOrderBillEntity.Billcode);
             // Auditing runs unless the saved status is AutoAudited, Reject or BusinessAuditing. In
             // those cases only the save message is returned.
-            if (buyOrderBillEntity.IfAudit != IfAuditStatus.AutoAudited && buyOrderBillEntity.IfAudit != IfAuditStatus.Reject && buyOrderBillEntity.IfAudit != IfAuditStatus.BusinessAuditing)
+            if (buyOrderBillEntity.IfAudit != IfAuditStatus.AuditedPass && buyOrderBillEntity.IfAudit != IfAuditStatus.WaitAudit && buyOrderBillEntity.IfAudit != IfAuditStatus.Auditing)
             {
 
                 var mapConfig = new MapperConfiguration(configExpression =>
@@ -188,31 +188,31 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                 
                 var auditResult = billAuditingProvider.Verify(auditParameter);
                 //不通过
-                if (auditResult.Result(AuditingResult.NotPass))
+                if (auditResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = buyOrderBillEntity.BillNumberId,
                         State = BillHandleState.Error,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = msg + string.Format("\n审核结果:{0}", auditResult.Msg)
                     };
                 }
                 //需要人工审核
-                if (auditResult.Result(AuditingResult.ManualReview))
+                if (auditResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = buyOrderBillEntity.BillNumberId,
                         State = BillHandleState.Success,
-                        Type = MsgType.OnlineHelp,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", buyOrderBillEntity.Billcode)
                     };
                 }
                 BillHandleResult genDepositResult = null;
                 //通过
-                if (auditResult.Result(AuditingResult.Pass) || auditResult.Result(AuditingResult.ByPassAudit))
+                if (auditResult.Result(AuditingResult.NotMatchConditions) || auditResult.Result(AuditingResult.NotSet))
                 {
                     // A separate connection without a transaction, because the order is already
                     // committed.
@@ -223,20 +223,20 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                         {
                             BillnumberID = buyOrderBillEntity.BillNumberId,
                             BillType = buyOrderBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Audited
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         billAuditingProvider.UpdateBillIfAudit(conn, audit);
                     }
                     // The Audited status is written before the deposit bill is generated, because
                     // the deposit query filters on the stored ifaudit value.
                     genDepositResult = GenerateDepositBill(buyOrderBillEntity.BillNumberId, buyOrderBillEntity.BillType);
-                    buyOrderBillEntity.IfAudit = IfAuditStatus.Audited;
+                    buyOrderBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
                 }
 
                 // A deposit bill counts as created only when the type is Default, the id is
                 // positive and a bill code came back. So the -999 case and every permission
                 // refusal end here.
-                if (genDepositResult.Type == MsgType.Default && genDepositResult.BillNumberid > 0 && !string.IsNullOrEmpty(genDepositResult.Message))
+                if (genDepositResult.Type == MsgType.WithOk && genDepositResult.BillNumberid > 0 && !string.IsNullOrEmpty(genDepositResult.Message))
                 {
                     msg += "\n" + string.Format("订金生成关联单据:{0}", genDepositResult.Message);
                     //是否自动过账
@@ -267,7 +267,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                             //单据自动过账后，回写生成凭证的状态：
                             if (finBillType > 0 && UserConfigSetting.Finance)
                             {
-                                IHashObject postingPara = new HashObject
+                                HashObject postingPara = new HashObject
                                 {
                                     {"billnumberid", genDepositResult.BillNumberid},
                                     {"billtype", finBillType}
@@ -291,7 +291,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = buyOrderBillEntity.BillNumberId,
-                Type = MsgType.Default,
+                Type = MsgType.WithOk,
                 Message = msg
             };
         }
@@ -302,7 +302,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
         /// <param name="entity"></param>
         /// <param name="billOperationType">单据类型，用于单据日志中记录操作类型</param>
         /// <returns></returns>
-        public BillBatchHandleResult BatchGenerateSave(IList<BuyOrderBillEntity> entity, BillOperationType billOperationType = BillOperationType.BatchGBillBuyOrder)
+        public BillBatchHandleResult BatchGenerateSave(IList<BuyOrderBillEntity> entity, BillOperationType billOperationType = BillOperationType.BatchGenBill)
         {
             // The whole batch shares one transaction. Any failure rolls back every order and
             // returns an empty id list with the error message.
@@ -445,14 +445,14 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
             var rvm = db.Query<BuyOrderBillOutputEntity>("Web_GetOrderIndex", new
             {
                 BillNumberId = billNumberID,
-                BillType = BillType.Order
+                BillType = BillType.BUYORDER_VCHTYPE
             }, commandType: CommandType.StoredProcedure).FirstOrDefault();
             if (rvm == null) throw new MessageException("单据不存在");
             outputEntity = rvm;
             var detailRvm = db.Query<BuyOrderBillOutputDetailEntity>("Web_GetOrderbill", new
             {
                 BillNumberId = billNumberID,
-                BillType = BillType.Order
+                BillType = BillType.BUYORDER_VCHTYPE
             }, commandType: CommandType.StoredProcedure).ToList();
             outputEntity.Details = detailRvm;
             #endregion 单据明细信息
@@ -469,7 +469,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                 return conn.Query<BuyOrderBillOutputDetailEntity>("Web_GetOrderbill", new
                 {
                     BillNumberId = billNumberID,
-                    BillType = BillType.Order
+                    BillType = BillType.BUYORDER_VCHTYPE
                 }, commandType: CommandType.StoredProcedure).ToList();
             }
         }
@@ -493,7 +493,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
             // This runs before validation, so the request and price records are adjusted before
             // the new values are checked.
             BeforSaveHandle();
-            Validator.ProcessValidation(true);
+            Validator.ProcessValidation(true, false);
             BillIndexSave();
             BillDetailDTSave();
             AfterSaveHandle();
@@ -582,7 +582,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
 
                     sqlParameters.Add("@PreferenceMoney", buyOrderBillEntity.PreferenceMoney);
                     sqlParameters.Add("@NPreferenceMoney", buyOrderBillEntity.NPreferenceMoney);
-                    sqlParameters.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
+                    sqlParameters.Add("@returnValue", 0, System.Data.DbType.Int32, ParameterDirection.Output);
 
                     IDbContext.Execute("Gp_InsertOrderIndex", sqlParameters, IDbContext.Transaction, null,
                         CommandType.StoredProcedure);
@@ -668,7 +668,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
 
                     sqlParameters.Add("@PreferenceMoney", buyOrderBillEntity.PreferenceMoney);
                     sqlParameters.Add("@NPreferenceMoney", buyOrderBillEntity.NPreferenceMoney);
-                    sqlParameters.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
+                    sqlParameters.Add("@returnValue", 0, System.Data.DbType.Int32, ParameterDirection.Output);
 
                     IDbContext.Execute("Gp_UpdateOrderIndex", sqlParameters, IDbContext.Transaction, null,
                         CommandType.StoredProcedure);
@@ -1218,7 +1218,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
         public BillHandleResult GenerateDepositBill(long billnumberid, BillType billtype)
         {
             BillHandleResult result = new BillHandleResult();
-            result.Type = MsgType.Warning;
+            result.Type = MsgType.WithError;
             string sqlmessage = "";
             int returnval = 0;
             string returnbillcode = "";
@@ -1237,9 +1237,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                 return result;
 
             // Orders need the auto-create setting on. Combin bills have no such switch here.
-            if ((int)billtype == BillType.Order.ToInt() && !UserConfigSetting.AllowAutoCreatBuy) return result;
+            if ((int)billtype == BillType.BUYORDER_VCHTYPE.ToInt() && !UserConfigSetting.AllowAutoCreatBuy) return result;
 
-            if ((int)billtype == BillType.Order.ToInt())
+            if ((int)billtype == BillType.BUYORDER_VCHTYPE.ToInt())
             {
                 // Setting 0 makes a payment bill, otherwise a prepayment bill. A missing entry
                 // permission returns a Warning with the reason.
@@ -1255,7 +1255,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                     return result;
                 }
             }
-            else if ((int)billtype == BillType.Combin.ToInt())
+            else if ((int)billtype == BillType.COMBINATION_ORDERBILL_VCHTYPE.ToInt())
             {
                 sqlmessage = UserConfigSetting.AllowAutoCreatCombinItem == 0 ? "收款单" : "预收款单";
                 if (UserConfigSetting.AllowAutoCreatCombinItem == 0 &&
@@ -1278,8 +1278,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                 var parameters = new SqlDbParameters();
                 parameters.Add("@nBillID", billnumberid);
                 parameters.Add("@nBillType", (int)billtype);
-                parameters.Add("@intReturnID", returnval, DbType.Int32, ParameterDirection.Output);
-                parameters.Add("@strReturnBillCode", returnbillcode, DbType.String, ParameterDirection.Output);
+                parameters.Add("@intReturnID", returnval, System.Data.DbType.Int32, ParameterDirection.Output);
+                parameters.Add("@strReturnBillCode", returnbillcode, System.Data.DbType.String, ParameterDirection.Output);
                 parameters.Add("@OperatorID", SessionManager.EID);
                 IDbContext.Execute("GP_OrderBill_CreateBill", parameters, IDbContext.Transaction, null,
                     CommandType.StoredProcedure);
@@ -1289,7 +1289,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
             }
             if (returnval > 0)
             {
-                result.Type = MsgType.Default;
+                result.Type = MsgType.WithOk;
                 result.Message = returnbillcode;
                 result.BillNumberid = returnval;
             }
@@ -1297,7 +1297,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
             // Save then skips both the "linked bill" text and auto-posting for it.
             if (returnval == -999)
             {
-                result.Type = MsgType.Default;
+                result.Type = MsgType.WithOk;
                 result.Message = "";
                 result.BillNumberid = returnval;
             }
@@ -1712,7 +1712,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                             UpdateBillAuditState(buyOrderBillEntity);
                             this.RecordBillOperationLog(buyOrderBillEntity.BillNumberId, (int)buyOrderBillEntity.BillType, item.Billcode,
                                 item.BillDate, buyOrderBillEntity.DealBID, buyOrderBillEntity.BID, buyOrderBillEntity.EID, buyOrderBillEntity.DID,
-                                buyOrderBillEntity.NTotalMoney, BillOperationType.GenBillBuyOrder, true);
+                                buyOrderBillEntity.NTotalMoney, BillOperationType.BatchGenBill, true);
 
                         }
                         if (IDbContext.HasBeginTransaction())
@@ -1782,7 +1782,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                 UpdateBillAuditState(dbContext, entity);
                 this.RecordBillOperationLog(buyOrderBillEntity.BillNumberId, (int)buyOrderBillEntity.BillType, entity.Billcode,
                     entity.BillDate, buyOrderBillEntity.DealBID, buyOrderBillEntity.BID, buyOrderBillEntity.EID, buyOrderBillEntity.DID,
-                    buyOrderBillEntity.NTotalMoney, BillOperationType.ImportBillBuyOrder, true);
+                    buyOrderBillEntity.NTotalMoney, BillOperationType.BillImport, true);
                 result.Success("");
                 if (dbContext.HasBeginTransaction())
                     dbContext.Commit();

@@ -19,7 +19,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
         /// Saves documents generated from orders; the default operation type marks them as
         /// next-step documents.
         /// </summary>
-        BillBatchHandleResult BatchGenerateSave(IList<BuyOrderBillEntity> entity, BillOperationType billOperationType = BillOperationType.GenerateNextBill);
+        BillBatchHandleResult BatchGenerateSave(IList<BuyOrderBillEntity> entity, BillOperationType billOperationType = BillOperationType.BatchGenBill);
 
         /// <summary>
         /// Generates a deposit document from the given order.

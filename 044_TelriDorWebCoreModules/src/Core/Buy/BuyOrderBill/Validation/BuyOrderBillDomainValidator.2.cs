@@ -26,21 +26,21 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                 switch (UserConfigSetting.allowsaveonlyreferselectbilltype)
                 {
                     case 0:
-                        checks = this.BuyOrderBillEntity.Details.Where(a => a.FromBillType != Models.BillType.销售订货单).ToList();
+                        checks = this.BuyOrderBillEntity.Details.Where(a => a.FromBillType != Models.BillType.SALEORDER_VCHTYPE).ToList();
                         typestr = "销售订单";
                         break;
                     case 1:
-                        checks = this.BuyOrderBillEntity.Details.Where(a => a.FromBillType != Models.BillType.采购请购单).ToList();
+                        checks = this.BuyOrderBillEntity.Details.Where(a => a.FromBillType != Models.BillType.BUYREQUESTBILL_VCHTYPE).ToList();
                         typestr = "请购单";
                         break;
                     case 2:
-                        checks = this.BuyOrderBillEntity.Details.Where(a => a.FromBillType != Models.BillType.大宗物品询价单).ToList();
+                        checks = this.BuyOrderBillEntity.Details.Where(a => a.FromBillType != Models.BillType.PRICEQUERY_VCHTYPE).ToList();
                         typestr = "询价单";
                         break;
                     case 3:
                         // Option 3 accepts a line from any of the three source types and rejects
                         // only lines from other sources or with no source.
-                        checks = this.BuyOrderBillEntity.Details.Where(a => a.FromBillType != Models.BillType.销售订货单 && a.FromBillType != Models.BillType.大宗物品询价单 && a.FromBillType != Models.BillType.采购请购单).ToList();
+                        checks = this.BuyOrderBillEntity.Details.Where(a => a.FromBillType != Models.BillType.SALEORDER_VCHTYPE && a.FromBillType != Models.BillType.PRICEQUERY_VCHTYPE && a.FromBillType != Models.BillType.BUYREQUESTBILL_VCHTYPE).ToList();
                         typestr = "销售订单、请购单、询价单";
                         break;
 
@@ -55,19 +55,19 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                     });
                     // Every offending line is listed in one table, and the user is shown it in a
                     // single confirmation.
-                    TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowConfirmWithDt(true, string.Format("当前系统配置中设置了“只有通过引用{0}的采购订单才允许保存”", typestr), Web.Core.Billings.MsgType.需要用户确认二, dtmsg);
+                    TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowConfirmWithDt(true, string.Format("当前系统配置中设置了“只有通过引用{0}的采购订单才允许保存”", typestr), Web.Core.Billings.MsgType.WithBillConfirm, dtmsg);
                 }
             }
             if (UserConfigSetting.allowpassonlypricecompare)
             {
-                var checks = BuyOrderBillEntity.Details.Where(a => a.FromBillType == Models.BillType.采购请购单);
+                var checks = BuyOrderBillEntity.Details.Where(a => a.FromBillType == Models.BillType.BUYREQUESTBILL_VCHTYPE);
                 if (checks.Any())
                 {
                     var ids = checks.Select(a => a.FromBillID);
                     // The ids are joined with commas and split in SQL by f_split. The bill type
                     // filter is fixed, so only rows of that type are compared.
                     var planstates = this.IDbContext.Query<dynamic>("select id,planstate from Bill_BuyRequestBill where id in (select a from dbo.f_split(@ids,',')) and billtype=204", new { ids = string.Join(",", ids) }, this.IDbContext.Transaction).ToList();
-                    var ugeplanstates = new List<int> { (int)Models.PlanState.比价完成, (int)Models.PlanState.已订购, (int)Models.PlanState.部分订购 };
+                    var ugeplanstates = new List<int> { (int)TelriDor.Web.CoreModules.Application.Domain.Buy.BuyRequestBill.Domain.BuyRequestStateEnum.PriceComparison, (int)TelriDor.Web.CoreModules.Application.Domain.Buy.BuyRequestBill.Domain.BuyRequestStateEnum.Order, (int)TelriDor.Web.CoreModules.Application.Domain.Buy.BuyRequestBill.Domain.BuyRequestStateEnum.PutStorage };
                     // Ids that find no row produce nothing here, so a missing requisition does not
                     // fail this check. The existence check below catches it.
                     if (planstates.Any(a => !ugeplanstates.Contains(a.planstate)))
@@ -76,7 +76,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                         // mapped back to the first detail line that references it, to get the row
                         // number.
                         var invalidid = planstates.FirstOrDefault(a => !ugeplanstates.Contains(a.planstate)).id;
-                        TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowError(string.Format("单据第 [{0}] 行采购订单引入请购单后，只有请购计划状态为“比价/订单/入库”时才允许保存！", checks.FirstOrDefault(a => a.FromBillID == invalidid && a.FromBillType == Models.BillType.采购请购单).__RowIndex + 1));
+                        TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowError(string.Format("单据第 [{0}] 行采购订单引入请购单后，只有请购计划状态为“比价/订单/入库”时才允许保存！", checks.FirstOrDefault(a => a.FromBillID == invalidid && a.FromBillType == Models.BillType.BUYREQUESTBILL_VCHTYPE).__RowIndex + 1));
                     }
                 }
             }
@@ -88,7 +88,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                 // A FromBillID of 0 means the line has no source bill and is not checked.
                 if (item.FromBillID != 0)
                 {
-                    if (item.FromBillType == Models.BillType.销售订货单)
+                    if (item.FromBillType == Models.BillType.SALEORDER_VCHTYPE)
                     {
                         var tmp = IDbContext.QueryFirstOrDefault("SELECT TOP 1 1 FROM Bill_OrderBill WHERE ID=@orderid and BillType=@billtype", new { orderid = item.FromBillID, billtype = item.FromBillType }, IDbContext.Transaction);
                         if (tmp == null)
@@ -135,13 +135,13 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
             {
                 if (UserConfigSetting.CheckOrderOrBuyQty)
                 {
-                    if (BuyOrderBillEntity.Details.Any(a => a.FromBillType == Models.BillType.采购请购单 || a.FromBillType == Models.BillType.大宗物品询价单))
+                    if (BuyOrderBillEntity.Details.Any(a => a.FromBillType == Models.BillType.BUYREQUESTBILL_VCHTYPE || a.FromBillType == Models.BillType.PRICEQUERY_VCHTYPE))
                     {
                         // Lines that point at the same source line are grouped by number, type and
                         // id, and their quantities are summed. Two lines of 4 and 5 from one
                         // requisition line are therefore checked as 9 against that line's open
                         // quantity.
-                        var source = BuyOrderBillEntity.Details.Where(a => a.FromBillType == Models.BillType.采购请购单 || a.FromBillType == Models.BillType.大宗物品询价单).ToLookup(a => new { a.FromBillNumberID, FromBillID = a.FromBillID, FromBillType = a.FromBillType }).Select(a =>
+                        var source = BuyOrderBillEntity.Details.Where(a => a.FromBillType == Models.BillType.BUYREQUESTBILL_VCHTYPE || a.FromBillType == Models.BillType.PRICEQUERY_VCHTYPE).ToLookup(a => new { a.FromBillNumberID, FromBillID = a.FromBillID, FromBillType = a.FromBillType }).Select(a =>
                           new { FromBillNumberID = a.Key.FromBillNumberID, FromBillType = a.Key.FromBillType, FromBillID = a.Key.FromBillID, Qty = a.Sum(b => b.Qty) });
 
                         // ControlOrderOrBuyQty picks how open quantity is compared with ordered
@@ -156,7 +156,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                         int index = 0;
                         foreach (var item in source)
                         {
-                            if (item.FromBillType == Models.BillType.采购请购单)
+                            if (item.FromBillType == Models.BillType.BUYREQUESTBILL_VCHTYPE)
                             {
                                 // Each branch uses its own indexed parameter names so that all
                                 // branches can be joined into one batch. A row is returned only
@@ -164,7 +164,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                                 // every group passed.
                                 sqlline += sqlwhere + string.Format(@"select top 1 billnumberid,billtype,id,@qty{0} iqty,Qty-OrderQty Qty from Bill_BuyRequestBill where billnumberid=@frombillnumberid{1} and billtype=@frombilltype{2} and id=@frombillid{3} and Qty-OrderQty{4}@qty{5}", index, index, index, index, checkwhere, index);
                             }
-                            else if (item.FromBillType == Models.BillType.大宗物品询价单)
+                            else if (item.FromBillType == Models.BillType.PRICEQUERY_VCHTYPE)
                             {
                                 // Quotation lines are measured against the open quantity of the
                                 // requisition line the quotation itself came from, found through
@@ -204,7 +204,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                                     // type. When several lines share that source, the first one
                                     // gives the row number shown.
                                     TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowConfirmWithSkip(true, string.Format("单据第[{0}]行商品采购基本数量[{1}]{2}关联请购单未请购基本数量[{3}]", BuyOrderBillEntity.Details.FirstOrDefault(a => a.FromBillNumberID == invalidbill.billnumberid && a.FromBillID == invalidbill.id && a.FromBillType == (Models.BillType)invalidbill.billtype).__RowIndex + 1, invalidbill.iqty, checkwhere == "<>" ? "不等于" : checkwhere == "<" ? "大于" : "小于", DigitConfigSetting.FormaDigit(invalidbill.Qty, TelriDor.DigitType.Qty))
-                                     , Web.Core.Billings.MsgType.错误提示, BuyOrderBillEntity.Details.Count * 2);
+                                     , Web.Core.Billings.MsgType.WithBillConfirm, BuyOrderBillEntity.Details.Count * 2);
                                 }
                                 else
                                 {
@@ -226,11 +226,11 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                 if (UserConfigSetting.CheckBuySaleQty && !BuyOrderBillEntity.GenerateBill)
                 {
 
-                    if (BuyOrderBillEntity.Details.Any(a => a.FromBillType == Models.BillType.销售订货单))
+                    if (BuyOrderBillEntity.Details.Any(a => a.FromBillType == Models.BillType.SALEORDER_VCHTYPE))
                     {
                         // As above, lines from the same sales order line are summed before
                         // comparing. Lines of 3 and 2 from one order line are checked as 5.
-                        var source = BuyOrderBillEntity.Details.Where(a => a.FromBillType == Models.BillType.销售订货单).ToLookup(a => new { a.FromBillNumberID, FromBillID = a.FromBillID, FromBillType = a.FromBillType }).Select(a =>
+                        var source = BuyOrderBillEntity.Details.Where(a => a.FromBillType == Models.BillType.SALEORDER_VCHTYPE).ToLookup(a => new { a.FromBillNumberID, FromBillID = a.FromBillID, FromBillType = a.FromBillType }).Select(a =>
                           new { FromBillNumberID = a.Key.FromBillNumberID, FromBillType = a.Key.FromBillType, FromBillID = a.Key.FromBillID, Qty = a.Sum(b => b.Qty) });
 
                         // Same modes as for requisitions, but read from ControlBuySaleQty. Here
@@ -243,7 +243,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                         int index = 0;
                         foreach (var item in source)
                         {
-                            if (item.FromBillType == Models.BillType.销售订货单)
+                            if (item.FromBillType == Models.BillType.SALEORDER_VCHTYPE)
                             {
                                 // Besides the parameterised type, a fixed bill type filter also
                                 // applies, so a row matches only when both agree.
@@ -270,7 +270,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
                                 if (UserConfigSetting.ControlBuySaleQtyCheck == 1)
                                 {
                                     TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowConfirmWithSkip(true, string.Format("单据第[{0}]行商品采购基本数量[{1}]{2}关联销售订单未订购基本数量[{3}]", BuyOrderBillEntity.Details.FirstOrDefault(a => a.FromBillNumberID == invalidbill.billnumberid && a.FromBillID == invalidbill.id && a.FromBillType == (Models.BillType)invalidbill.billtype).__RowIndex + 1, invalidbill.iqty, checkwhere == "<>" ? "不等于" : checkwhere == "<" ? "大于" : "小于", DigitConfigSetting.FormaDigit(invalidbill.Qty, TelriDor.DigitType.Qty))
-                                       , Web.Core.Billings.MsgType.错误提示, BuyOrderBillEntity.Details.Count * 2);
+                                       , Web.Core.Billings.MsgType.WithBillConfirm, BuyOrderBillEntity.Details.Count * 2);
                                 }
                                 else
                                 {

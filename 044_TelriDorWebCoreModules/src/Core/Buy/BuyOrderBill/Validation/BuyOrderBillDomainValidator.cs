@@ -227,7 +227,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 					BillHandleResultException.ThrowError(detail.Qty <= 0, string.Format("单据第{0}行的商品，数量不能为 0 或负数，请确认后重试！", detail.__RowIndex + 1));
 
 					//调整单据金额不能超过上月商业销售月结金额和本月销售金额
-					ValidatorUtil.CheckBuyAndSaleAmountValidator(detail);
+					ValidatorUtil.CheckBuyAndSaleAmountValidator(detail, false);
 				}
 
 				//商品默认大单位转换比为1校验
@@ -313,7 +313,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 			{
 				// All lines below the limit are gathered first and shown in one confirm table,
 				// rather than stopping at the first one.
-				BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.Question, minDiscountTable);
+				BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, minDiscountTable);
 			}
 		}
 
@@ -359,8 +359,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 							// TopBuyPriceCheck 2 and 3 raise a skippable confirm (information or
 							// warning), 4 raises a hard error; other values never reach here
 							// because of the "2,3,4" test above.
-							BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.TopBuyPriceCheck == 2, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg), MsgType.Information, ii);
-							BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.TopBuyPriceCheck == 3, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg), MsgType.Warning, ii);
+							BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.TopBuyPriceCheck == 2, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg), MsgType.WithBillConfirm, ii);
+							BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.TopBuyPriceCheck == 3, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg), MsgType.TopBuyPriceCheckPSW, ii);
 							BillHandleResultException.ThrowError(UserConfigSetting.TopBuyPriceCheck == 4, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg));
 						}
 

@@ -37,7 +37,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
 
                 var details = dbContext.Query<BuyRequestBillOutputDetailEntity>(
                     "Web_Stat_BuyRequestBillDetailDraftQuery",
-                    new { billNumberID = billNumberID, billType = BillType.BuyRequestBill },
+                    new { billNumberID = billNumberID, billType = BillType.BUYREQUESTBILL_VCHTYPE },
                     commandType: CommandType.StoredProcedure).ToList();
                 outputDo.Details = details;
 
@@ -168,7 +168,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
                 UpdateBillAuditState(dbContext, entity);
                 RecordBillOperationLog(buyRequestBillEntity.BillNumberId, (int)buyRequestBillEntity.BillType, entity.BillCode,
                     entity.BillDate, buyRequestBillEntity.DealBID, buyRequestBillEntity.EID, buyRequestBillEntity.DID,
-                    buyRequestBillEntity.TotalMoney, BillOperationLog.BillOperationType.Import, true);
+                    buyRequestBillEntity.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillImport, true);
 
                 result.Success("");
 
@@ -205,7 +205,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
         }
 
         public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid,
-            int eid, int did, decimal totalmoney, BillOperationLog.BillOperationType type, bool draft)
+            int eid, int did, decimal totalmoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType type, bool draft)
         {
             // The log write happens inside its own context from the factory, separate from the
             // bill's transaction.

@@ -55,7 +55,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
         /// <returns></returns>
         public BillHandleResult Save(DomainEntityContext<BuyRequestBillEntity> doMainContext)
         {
-            var ifAudit = IfAuditStatus.NotAudit;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             BillHandleResult result;
             try
             {
@@ -80,15 +80,15 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", doMainContext.Entity.BillCode),
                     };
                 }
-                else if (ifAudit == IfAuditStatus.NoPass || ifAudit == IfAuditStatus.Pass)
+                else if (ifAudit == IfAuditStatus.TurnDown || ifAudit == IfAuditStatus.NoNeedAudit)
                 {
                     // Editing a bill that already passed or failed review sends it back to
                     // unreviewed, so it gets checked again below.
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.NotAudit;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.OriginalDraft;
                 }
                 #endregion
 
@@ -118,8 +118,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = doMainContext.Entity.BillNumberId,
-                            State = BillHandleState.Failed,
-                            Type = MsgType.Warning,
+                            State = BillHandleState.Error,
+                            Type = MsgType.WithError,
                             Message = msg + string.Format("\n审核结果:{0}", auditingResult.Msg),
                         };
                     }
@@ -129,26 +129,26 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
                         {
                             BillNumberid = doMainContext.Entity.BillNumberId,
                             State = BillHandleState.Success,
-                            Type = MsgType.ShowBills,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = auditingResult.Msg,
                             Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode),
                         };
                     }
-                    else if (auditingResult.Result(AuditingResult.WaitAudit) || auditingResult.Result(AuditingResult.NoNeed))
+                    else if (auditingResult.Result(AuditingResult.NotMatchConditions) || auditingResult.Result(AuditingResult.NotSet))
                     {
                         auditingProvider.UpdateBillIfAudit(doMainContext.dbContext, new BillAuditUpdateDto
                         {
                             BillnumberID = doMainContext.Entity.BillNumberId,
                             BillType = doMainContext.Entity.BillType,
-                            UpdateStatus = IfAuditStatus.Pass,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit,
                         });
-                        doMainContext.Entity.IfAudit = (int)IfAuditStatus.Pass;
+                        doMainContext.Entity.IfAudit = (int)IfAuditStatus.NoNeedAudit;
                     }
                 }
                 return new BillHandleResult
                 {
                     BillNumberid = doMainContext.Entity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode),
                 };
             }
@@ -225,7 +225,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
         private void SaveCore(DomainEntityContext<BuyRequestBillEntity> doMainContext)
         {
             var valider = new BuyRequestBillDomainValidator(doMainContext.dbContext, doMainContext.Entity);
-            valider.ProcessValidation();
+            valider.ProcessValidation(true, false);
 
             BillIndexSave(doMainContext);
 

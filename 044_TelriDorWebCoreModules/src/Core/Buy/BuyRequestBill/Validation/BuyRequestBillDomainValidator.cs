@@ -162,8 +162,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Validation
                     dr["RowIndex"] = detail.__RowIndex + 1;
                     dr["PtypeCode"] = detail.UserCode;
                     dr["PtypeFullName"] = detail.FullName;
-                    dr["MinDiscount"] = DigitConfigSetting.FormaDigit(typediscount, DigitType.Standard);
-                    dr["Discount"] = DigitConfigSetting.FormaDigit(detail.Discount, DigitType.Standard);
+                    dr["MinDiscount"] = DigitConfigSetting.FormaDigit(typediscount, DigitType.Discount);
+                    dr["Discount"] = DigitConfigSetting.FormaDigit(detail.Discount, DigitType.Discount);
                     dt.Rows.Add(dr);
                 }
             }
@@ -172,7 +172,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Validation
             {
                 // All offending lines are gathered first, so one message lists every row below the
                 // limit.
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.ThrowError, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 

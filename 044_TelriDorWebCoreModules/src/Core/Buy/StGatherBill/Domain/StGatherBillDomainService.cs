@@ -42,5 +42,24 @@ namespace TelriDor.Web.CoreModules.Core.Buy.StGatherBill.Domain
         {
             this.DbContextFacotry = dbContextFacotry;
         }
+
+        /// <summary>
+        /// The bill holds no fields yet, so nothing is written: no result comes back, which the
+        /// app service answers as a failed save.
+        /// </summary>
+        public BillHandleResult Save(StGatherBillEntity entity)
+        {
+            this.StGatherBillEntity = entity;
+            return null;
+        }
+
+        /// <summary>
+        /// As Save: nothing to post, so no result.
+        /// </summary>
+        public BillHandleResult Pass(StGatherBillEntity entity)
+        {
+            this.StGatherBillEntity = entity;
+            return null;
+        }
     }
 }

@@ -42,5 +42,24 @@ namespace TelriDor.Web.CoreModules.Core.Buy.StSendBill.Domain
         {
             this.DbContextFacotry = dbContextFacotry;
         }
+
+        /// <summary>
+        /// The bill holds no fields yet, so nothing is written: no result comes back, which the
+        /// app service answers as a failed save.
+        /// </summary>
+        public BillHandleResult Save(StSendBillEntity entity)
+        {
+            this.StSendBillEntity = entity;
+            return null;
+        }
+
+        /// <summary>
+        /// As Save: nothing to post, so no result.
+        /// </summary>
+        public BillHandleResult Pass(StSendBillEntity entity)
+        {
+            this.StSendBillEntity = entity;
+            return null;
+        }
     }
 }

@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                 // same error, reported against row 1.
                 if (input.DetailsOut == null || input.DetailsOut.Count == 0)
                 {
-                    return new List<ValidationResult>().AddError("请选择出库商品", 1, ValidationResultExtension.USERCODE).WithGridClassify(1, "");
+                    return new List<ValidationResult>().AddError("请选择出库商品", 1, ValidationResultListExtensions.USERCODE).WithGridClassify(1, "");
                 }
                 // The order of checks decides which error the user sees first. Product, units,
                 // goods number, free item, warehouse and storage location come before the price
@@ -78,29 +78,29 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                 foreach (var d in input.DetailsOut)
                 {
                     //检查商品
-                    var result = PTypeValidator.Validate((int)input.BillType, input.Draft, d.PID, d.GoodsCostPrice, d.CostingMethod, d.__RowIndex + 1, d.FullName, ValidationResultExtension.USERCODE).WithGridClassify(1, "");
+                    var result = PTypeValidator.Validate((int)input.BillType, input.Draft, d.PID, d.GoodsCostPrice, d.CostingMethod, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.USERCODE).WithGridClassify(1, "");
                     // PID, UID, MUID, ItemID and KID are nullable. The unit, goods-number and
                     // free-item checks below receive 0 in place of null.
                     if (result.HasError()) return result;
                     //验证单位选择正确性
-                    result = CommonAppValidator.CheckUnit(_dbConnectionFactory, d.PID ?? 0, d.UID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultExtension.USERCODE, true).WithGridClassify(1,"");
+                    result = CommonAppValidator.CheckUnit(_dbConnectionFactory, d.PID ?? 0, d.UID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.USERCODE, true).WithGridClassify(1,"");
                     if (result.HasError()) return result;
                     //副单位的验证
-                    result = CommonAppValidator.CheckUnit(_dbConnectionFactory, d.PID ?? 0, d.MUID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultExtension.USERCODE, false).WithGridClassify(1, "");
+                    result = CommonAppValidator.CheckUnit(_dbConnectionFactory, d.PID ?? 0, d.MUID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.USERCODE, false).WithGridClassify(1, "");
                     if (result.HasError()) return result;
                     //检查数量
                     result = CommonAppValidator.CheckGoodsNumber(_dbConnectionFactory, input.Draft, d.PID ?? 0, d.CostingMethod, d.GoodsNumber,
-                        d.__RowIndex + 1, d.FullName, ValidationResultExtension.GOODSNUMBER).WithGridClassify(1, "");
+                        d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.GOODSNUMBER).WithGridClassify(1, "");
                     if (result.HasError()) return result;
                     // Outgoing lines call CheckGoodsNumber without the trailing true flag that
                     // incoming lines pass, so batch-number rules may differ by direction.
-                    result = CommonAppValidator.CheckFreeItem(_dbConnectionFactory, d.PID ?? 0, d.ItemID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultExtension.ITEMID).WithGridClassify(1, "");
+                    result = CommonAppValidator.CheckFreeItem(_dbConnectionFactory, d.PID ?? 0, d.ItemID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.ITEMID).WithGridClassify(1, "");
                     if (result.HasError()) return result;
                     //检查出库仓库
-                    result = StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, ValidationResultExtension.KID, "出库仓库", BillType.Init).WithGridClassify(1, "");
+                    result = StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, ValidationResultListExtensions.KID, "出库仓库", BillType.Init).WithGridClassify(1, "");
                     if (result.HasError()) return result;
                     //检查货位
-                    result = CargoValidator.Validate(d.CargoID, d.__RowIndex + 1, d.KID ?? 0, d.CargoFullName, ValidationResultExtension.CARGOID, "货位").WithGridClassify(1, "");
+                    result = CargoValidator.Validate(d.CargoID, d.__RowIndex + 1, d.KID ?? 0, d.CargoFullName, ValidationResultListExtensions.CARGOID, "货位").WithGridClassify(1, "");
                     if (result.HasError()) return result;
                     //检查价格
                     var errors = new List<ValidationResult>();
@@ -110,7 +110,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                     var cp = string.Format("单据表体第{0}行商品", d.__RowIndex + 1);
                     if (string.IsNullOrEmpty(d.UserCode))
                     {
-                        return errors.AddError(gd + "商品！", d.__RowIndex + 1, ValidationResultExtension.USERCODE).WithGridClassify(1, "");
+                        return errors.AddError(gd + "商品！", d.__RowIndex + 1, ValidationResultListExtensions.USERCODE).WithGridClassify(1, "");
                     }
 
                     //带0价格可以
@@ -119,15 +119,15 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         // Even then, costing methods 1 and 3 still require a quantity.
                         if(d.CostingMethod==1 || d.CostingMethod == 3)
                         {
-                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultExtension.MQTY).WithGridClassify(1, "");
+                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(1, "");
                         }
                         else if((d.NMPrice != null && d.NMPrice != 0) || (d.NMTaxPrice != null && d.NMTaxPrice != 0) || (d.NMDiscountPrice != null && d.NMDiscountPrice != 0))
                         {
-                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultExtension.MQTY).WithGridClassify(1, "");
+                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(1, "");
                         }
                         else if((d.NTotal == null || d.NTotal == 0) || (d.NDiscountTotal == null || d.NDiscountTotal == 0) || (d.NTaxTotal == null || d.NTaxTotal == 0))
                         {
-                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultExtension.MQTY).WithGridClassify(1, "");
+                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(1, "");
                         }
                     }
                     else
@@ -136,19 +136,19 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         // three totals are all required to be non-null.
                         if (d.MQty == null || d.MQty == 0)
                         {
-                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultExtension.MQTY).WithGridClassify(1, "");
+                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(1, "");
                         }
                         if (d.NMPrice == null)
                         {
-                            return errors.AddError(gd + "单价！", d.__RowIndex + 1, ValidationResultExtension.NMPRICE).WithGridClassify(1, "");
+                            return errors.AddError(gd + "单价！", d.__RowIndex + 1, ValidationResultListExtensions.NMPRICE).WithGridClassify(1, "");
                         }
                         if (d.NMTaxPrice == null)
                         {
-                            return errors.AddError(gd + "税后单价！", d.__RowIndex + 1, ValidationResultExtension.NMTAXPRICE).WithGridClassify(1, "");
+                            return errors.AddError(gd + "税后单价！", d.__RowIndex + 1, ValidationResultListExtensions.NMTAXPRICE).WithGridClassify(1, "");
                         }
                         if (d.NMDiscountPrice == null)
                         {
-                            return errors.AddError(gd + "折后单价！", d.__RowIndex + 1, ValidationResultExtension.NMDISCOUNTPRICE).WithGridClassify(1, "");
+                            return errors.AddError(gd + "折后单价！", d.__RowIndex + 1, ValidationResultListExtensions.NMDISCOUNTPRICE).WithGridClassify(1, "");
                         }
                         // A zero price is allowed only when LIMIT_BUY_NOTGIFT_PRICEZERO is set or
                         // the line is a gift. LIMIT_CHECKCOSTPRICE only chooses the message: a
@@ -158,7 +158,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "单价不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NMPRICE).WithGridClassify(1, "");
+                                return errors.AddError(cp + "单价不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NMPRICE).WithGridClassify(1, "");
                             }
                             else
                             {
@@ -171,7 +171,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "税后单价不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NMTAXPRICE).WithGridClassify(1, "");
+                                return errors.AddError(cp + "税后单价不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NMTAXPRICE).WithGridClassify(1, "");
                             }
                             else
                             {
@@ -182,7 +182,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "折后单价不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NMDISCOUNTPRICE).WithGridClassify(1, "");
+                                return errors.AddError(cp + "折后单价不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NMDISCOUNTPRICE).WithGridClassify(1, "");
                             }
                             else
                             {
@@ -193,21 +193,21 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         // the HasValue test in the next check is always true when it runs.
                         if (!d.Discount.HasValue)
                         {
-                            return errors.AddError(gd + "扣率！", d.__RowIndex + 1, ValidationResultExtension.DISCOUNT).WithGridClassify(1, "");
+                            return errors.AddError(gd + "扣率！", d.__RowIndex + 1, ValidationResultListExtensions.DISCOUNT).WithGridClassify(1, "");
                         }
                         if (d.Discount.HasValue && d.Discount < 0)
                         {
-                            return errors.AddError(gd + "扣率，且系统要求大于等于0！", d.__RowIndex + 1, ValidationResultExtension.DISCOUNT).WithGridClassify(1, "");
+                            return errors.AddError(gd + "扣率，且系统要求大于等于0！", d.__RowIndex + 1, ValidationResultListExtensions.DISCOUNT).WithGridClassify(1, "");
                         }
                         if (d.Tax == null)
                         {
-                            return errors.AddError(gd + "税率！", d.__RowIndex + 1, ValidationResultExtension.TAX).WithGridClassify(1, "");
+                            return errors.AddError(gd + "税率！", d.__RowIndex + 1, ValidationResultListExtensions.TAX).WithGridClassify(1, "");
                         }
                         // The bounds compare against MAX_TAX. The hard-coded 100 in the message
                         // must stay equal to it.
                         if (d.Tax < 0 || d.Tax >= MAX_TAX)
                         {
-                            return errors.AddError(string.Format("单据表体第{0}行商品税率不能小于0或者大于等于100！", d.__RowIndex + 1), d.__RowIndex + 1, ValidationResultExtension.TAX).WithGridClassify(1, "");
+                            return errors.AddError(string.Format("单据表体第{0}行商品税率不能小于0或者大于等于100！", d.__RowIndex + 1), d.__RowIndex + 1, ValidationResultListExtensions.TAX).WithGridClassify(1, "");
                         }
                         // A null total is always an error, even for gifts or when zero prices are
                         // permitted. A zero total follows the same gift and permission rule as the
@@ -216,7 +216,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(gd + "金额！", d.__RowIndex + 1, ValidationResultExtension.NTOTAL).WithGridClassify(1, "");
+                                return errors.AddError(gd + "金额！", d.__RowIndex + 1, ValidationResultListExtensions.NTOTAL).WithGridClassify(1, "");
                             }
                             else
                             {
@@ -227,7 +227,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(gd + "折后金额！", d.__RowIndex + 1, ValidationResultExtension.NDISCOUNTTOTAL).WithGridClassify(1, "");
+                                return errors.AddError(gd + "折后金额！", d.__RowIndex + 1, ValidationResultListExtensions.NDISCOUNTTOTAL).WithGridClassify(1, "");
                             }
                             else
                             {
@@ -238,7 +238,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(gd + "含税金额！", d.__RowIndex + 1, ValidationResultExtension.NTAXTOTAL).WithGridClassify(1, "");
+                                return errors.AddError(gd + "含税金额！", d.__RowIndex + 1, ValidationResultListExtensions.NTAXTOTAL).WithGridClassify(1, "");
                             }
                             else
                             {
@@ -252,11 +252,11 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (d.FloatUnitRate == null)
                             {
-                                return errors.AddError(gd + "浮动换算率！", d.__RowIndex + 1, ValidationResultExtension.FLOATUNITRATE).WithGridClassify(1, "");
+                                return errors.AddError(gd + "浮动换算率！", d.__RowIndex + 1, ValidationResultListExtensions.FLOATUNITRATE).WithGridClassify(1, "");
                             }
                             if (d.FloatQty == null)
                             {
-                                return errors.AddError(gd + "浮动单位数量！", d.__RowIndex + 1, ValidationResultExtension.FLOATQTY).WithGridClassify(1, "");
+                                return errors.AddError(gd + "浮动单位数量！", d.__RowIndex + 1, ValidationResultListExtensions.FLOATQTY).WithGridClassify(1, "");
                             }
                         }
                     }
@@ -270,31 +270,31 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                 // outgoing line has passed.
                 if (input.DetailsIn == null || input.DetailsIn.Count == 0)
                 {
-                    return new List<ValidationResult>().AddError("请选择入库商品", 1, ValidationResultExtension.USERCODE).WithGridClassify(0, "");
+                    return new List<ValidationResult>().AddError("请选择入库商品", 1, ValidationResultListExtensions.USERCODE).WithGridClassify(0, "");
                 }
                 foreach (var d in input.DetailsIn)
                 {
                     //检查商品
-                    var result = PTypeValidator.Validate((int)input.BillType, input.Draft, d.PID, null, d.CostingMethod, d.__RowIndex + 1, d.FullName, ValidationResultExtension.USERCODE,1).WithGridClassify(0, "");
+                    var result = PTypeValidator.Validate((int)input.BillType, input.Draft, d.PID, null, d.CostingMethod, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.USERCODE,1).WithGridClassify(0, "");
                     if (result.HasError()) return result;
                     //验证单位选择正确性
-                    result = CommonAppValidator.CheckUnit(_dbConnectionFactory, d.PID ?? 0, d.UID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultExtension.USERCODE, true).WithGridClassify(0, "");
+                    result = CommonAppValidator.CheckUnit(_dbConnectionFactory, d.PID ?? 0, d.UID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.USERCODE, true).WithGridClassify(0, "");
                     if (result.HasError()) return result;
                     //副单位的验证
-                    result = CommonAppValidator.CheckUnit(_dbConnectionFactory, d.PID ?? 0, d.MUID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultExtension.USERCODE, false).WithGridClassify(0, "");
+                    result = CommonAppValidator.CheckUnit(_dbConnectionFactory, d.PID ?? 0, d.MUID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.USERCODE, false).WithGridClassify(0, "");
                     if (result.HasError()) return result;
                     // The trailing true flag makes the goods-number check for incoming lines
                     // differ from the outgoing one.
                     result = CommonAppValidator.CheckGoodsNumber(_dbConnectionFactory, input.Draft, d.PID ?? 0, d.CostingMethod, d.GoodsNumber,
-                        d.__RowIndex + 1, d.FullName, ValidationResultExtension.GOODSNUMBER, true).WithGridClassify(0, "");
+                        d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.GOODSNUMBER, true).WithGridClassify(0, "");
                     if (result.HasError()) return result;
-                    result = CommonAppValidator.CheckFreeItem(_dbConnectionFactory, d.PID ?? 0, d.ItemID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultExtension.ITEMID).WithGridClassify(0, "");
+                    result = CommonAppValidator.CheckFreeItem(_dbConnectionFactory, d.PID ?? 0, d.ItemID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.ITEMID).WithGridClassify(0, "");
                     if (result.HasError()) return result;
                     //检查入库仓库
-                    result = StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, ValidationResultExtension.KID, "入库仓库", BillType.Init).WithGridClassify(0, "");
+                    result = StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, ValidationResultListExtensions.KID, "入库仓库", BillType.Init).WithGridClassify(0, "");
                     if (result.HasError()) return result;
                     //检查货位
-                    result = CargoValidator.Validate(d.CargoID, d.__RowIndex + 1, d.KID ?? 0, d.CargoFullName, ValidationResultExtension.CARGOID, "货位").WithGridClassify(0, "");
+                    result = CargoValidator.Validate(d.CargoID, d.__RowIndex + 1, d.KID ?? 0, d.CargoFullName, ValidationResultListExtensions.CARGOID, "货位").WithGridClassify(0, "");
                     if (result.HasError()) return result;
                     //检查价格
                     var errors = new List<ValidationResult>();
@@ -302,7 +302,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                     var cp = string.Format("单据表体第{0}行商品", d.__RowIndex + 1);
                     if (string.IsNullOrEmpty(d.UserCode))
                     {
-                        return errors.AddError(gd + "商品！", d.__RowIndex + 1, ValidationResultExtension.USERCODE).WithGridClassify(0, "");
+                        return errors.AddError(gd + "商品！", d.__RowIndex + 1, ValidationResultListExtensions.USERCODE).WithGridClassify(0, "");
                     }
                     // Only incoming lines check dates. Both dates must be non-empty before they
                     // are compared. DateTime.Parse uses the current culture and throws on text it
@@ -310,47 +310,47 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                     // error. An expiry date on the same day as the production date is allowed.
                     if (!string.IsNullOrEmpty(d.ProduceDate) && !string.IsNullOrEmpty(d.ValidDate) && DateTime.Parse(d.ProduceDate) > DateTime.Parse(d.ValidDate))
                     {
-                        return errors.AddError(string.Format("单据表体第{0}行商品有效期不能小于生产日期", d.__RowIndex + 1),d.__RowIndex + 1,ValidationResultExtension.VALIDDATE).WithGridClassify(0, "");
+                        return errors.AddError(string.Format("单据表体第{0}行商品有效期不能小于生产日期", d.__RowIndex + 1),d.__RowIndex + 1,ValidationResultListExtensions.VALIDDATE).WithGridClassify(0, "");
                     }
                     //带0价格可以
                     if (((input.Draft && UserConfigSetting.NoNeedQtySave) || (!input.Draft && UserConfigSetting.NoNeedQtyPass)) && (d.MQty == null || d.MQty == 0))
                     {
                         if (d.CostingMethod == 1 || d.CostingMethod == 3)
                         {
-                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultExtension.MQTY).WithGridClassify(0, "");
+                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(0, "");
                         }
                         else if ((d.NMPrice != null && d.NMPrice != 0) || (d.NMTaxPrice != null && d.NMTaxPrice != 0) || (d.NMDiscountPrice != null && d.NMDiscountPrice != 0))
                         {
-                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultExtension.MQTY).WithGridClassify(0, "");
+                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(0, "");
                         }
                         else if ((d.NTotal == null || d.NTotal == 0) || (d.NDiscountTotal == null || d.NDiscountTotal == 0) || (d.NTaxTotal == null || d.NTaxTotal == 0))
                         {
-                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultExtension.MQTY).WithGridClassify(0, "");
+                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(0, "");
                         }
                     }
                     else
                     {
                         if (d.MQty == null || d.MQty == 0)
                         {
-                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultExtension.MQTY).WithGridClassify(0, "");
+                            return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(0, "");
                         }
                         if (d.NMPrice == null)
                         {
-                            return errors.AddError(gd + "单价！", d.__RowIndex + 1, ValidationResultExtension.NMPRICE).WithGridClassify(0, "");
+                            return errors.AddError(gd + "单价！", d.__RowIndex + 1, ValidationResultListExtensions.NMPRICE).WithGridClassify(0, "");
                         }
                         if (d.NMTaxPrice == null)
                         {
-                            return errors.AddError(gd + "税后单价！", d.__RowIndex + 1, ValidationResultExtension.NMTAXPRICE).WithGridClassify(0, "");
+                            return errors.AddError(gd + "税后单价！", d.__RowIndex + 1, ValidationResultListExtensions.NMTAXPRICE).WithGridClassify(0, "");
                         }
                         if (d.NMDiscountPrice == null)
                         {
-                            return errors.AddError(gd + "折后单价！", d.__RowIndex + 1, ValidationResultExtension.NMDISCOUNTPRICE).WithGridClassify(0, "");
+                            return errors.AddError(gd + "折后单价！", d.__RowIndex + 1, ValidationResultListExtensions.NMDISCOUNTPRICE).WithGridClassify(0, "");
                         }
                         if (LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO == false && d.NMPrice == 0 && !d.IsGift)
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "单价不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NMPRICE).WithGridClassify(0, "");
+                                return errors.AddError(cp + "单价不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NMPRICE).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -363,7 +363,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "税后单价不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NMTAXPRICE).WithGridClassify(0, "");
+                                return errors.AddError(cp + "税后单价不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NMTAXPRICE).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -374,7 +374,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "折后单价不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NMDISCOUNTPRICE).WithGridClassify(0, "");
+                                return errors.AddError(cp + "折后单价不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NMDISCOUNTPRICE).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -383,25 +383,25 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         }
                         if (!d.Discount.HasValue)
                         {
-                            return errors.AddError(gd + "扣率！", d.__RowIndex + 1, ValidationResultExtension.DISCOUNT).WithGridClassify(0, "");
+                            return errors.AddError(gd + "扣率！", d.__RowIndex + 1, ValidationResultListExtensions.DISCOUNT).WithGridClassify(0, "");
                         }
                         if (d.Discount.HasValue && d.Discount < 0)
                         {
-                            return errors.AddError(gd + "扣率，且系统要求大于等于0！", d.__RowIndex + 1, ValidationResultExtension.DISCOUNT).WithGridClassify(0, "");
+                            return errors.AddError(gd + "扣率，且系统要求大于等于0！", d.__RowIndex + 1, ValidationResultListExtensions.DISCOUNT).WithGridClassify(0, "");
                         }
                         if (d.Tax == null)
                         {
-                            return errors.AddError(gd + "税率！", d.__RowIndex + 1, ValidationResultExtension.TAX).WithGridClassify(0, "");
+                            return errors.AddError(gd + "税率！", d.__RowIndex + 1, ValidationResultListExtensions.TAX).WithGridClassify(0, "");
                         }
                         if (d.Tax < 0 || d.Tax >= MAX_TAX)
                         {
-                            return errors.AddError(string.Format("单据表体第{0}行商品税率不能小于0或者大于等于100！", d.__RowIndex + 1), d.__RowIndex + 1, ValidationResultExtension.TAX).WithGridClassify(0, "");
+                            return errors.AddError(string.Format("单据表体第{0}行商品税率不能小于0或者大于等于100！", d.__RowIndex + 1), d.__RowIndex + 1, ValidationResultListExtensions.TAX).WithGridClassify(0, "");
                         }
                         if (d.NTotal == null || (LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO == false && d.NTotal == 0 && !d.IsGift))
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(gd + "金额！", d.__RowIndex + 1, ValidationResultExtension.NTOTAL).WithGridClassify(0, "");
+                                return errors.AddError(gd + "金额！", d.__RowIndex + 1, ValidationResultListExtensions.NTOTAL).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -412,7 +412,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(gd + "折后金额！", d.__RowIndex + 1, ValidationResultExtension.NDISCOUNTTOTAL).WithGridClassify(0, "");
+                                return errors.AddError(gd + "折后金额！", d.__RowIndex + 1, ValidationResultListExtensions.NDISCOUNTTOTAL).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -423,7 +423,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(gd + "含税金额！", d.__RowIndex + 1, ValidationResultExtension.NTAXTOTAL).WithGridClassify(0, "");
+                                return errors.AddError(gd + "含税金额！", d.__RowIndex + 1, ValidationResultListExtensions.NTAXTOTAL).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -437,7 +437,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "金额不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NTOTAL).WithGridClassify(0, "");
+                                return errors.AddError(cp + "金额不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NTOTAL).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -448,7 +448,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "折后金额不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NDISCOUNTTOTAL).WithGridClassify(0, "");
+                                return errors.AddError(cp + "折后金额不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NDISCOUNTTOTAL).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -459,7 +459,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (LimitSetting.LIMIT_CHECKCOSTPRICE)
                             {
-                                return errors.AddError(cp + "含税金额不允许为零！", d.__RowIndex + 1, ValidationResultExtension.NTAXTOTAL).WithGridClassify(0, "");
+                                return errors.AddError(cp + "含税金额不允许为零！", d.__RowIndex + 1, ValidationResultListExtensions.NTAXTOTAL).WithGridClassify(0, "");
                             }
                             else
                             {
@@ -473,11 +473,11 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             if (d.FloatUnitRate == null)
                             {
-                                return errors.AddError(gd + "浮动换算率！", d.__RowIndex + 1, ValidationResultExtension.FLOATUNITRATE).WithGridClassify(0, "");
+                                return errors.AddError(gd + "浮动换算率！", d.__RowIndex + 1, ValidationResultListExtensions.FLOATUNITRATE).WithGridClassify(0, "");
                             }
                             if (d.FloatQty == null)
                             {
-                                return errors.AddError(gd + "浮动单位数量！", d.__RowIndex + 1, ValidationResultExtension.FLOATQTY).WithGridClassify(0, "");
+                                return errors.AddError(gd + "浮动单位数量！", d.__RowIndex + 1, ValidationResultListExtensions.FLOATQTY).WithGridClassify(0, "");
                             }
                         }
                     }

@@ -55,7 +55,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos.Validation
             // unchecked rather than rejected.
             if (q == null) return null;
             if (q.Details == null || q.Details.Count == 0)
-                return ValidationResultExtension.AddError(new List<ValidationResult>(), "请选择商品", 1, "usercode");
+                return ValidationResultListExtensions.AddError(new List<ValidationResult>(), "请选择商品", 1, "usercode");
             #region 遍历明细行
             // Rows are checked in order, and every check returns at its first failure. A save
             // therefore reports exactly one error: the first failing check on the first bad row.
@@ -94,7 +94,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos.Validation
                 if (string.IsNullOrEmpty(detail.UserCode))
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "商品！", detail.__RowIndex + 1, "usercode");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "商品！", detail.__RowIndex + 1, "usercode");
                 }
                 // The date order is checked only when both dates are filled. A produce date equal
                 // to the valid date is allowed.
@@ -102,7 +102,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos.Validation
                 {
                     if (DateTime.Parse(detail.ProduceDate) > DateTime.Parse(detail.ValidDate))
                     {
-                        return ValidationResultExtension.AddError(result, string.Format("单据表体第{0}行商品有效期不能小于生产日期", detail.__RowIndex + 1), detail.__RowIndex + 1, "validdate");
+                        return ValidationResultListExtensions.AddError(result, string.Format("单据表体第{0}行商品有效期不能小于生产日期", detail.__RowIndex + 1), detail.__RowIndex + 1, "validdate");
                     }
                 }
                 // A zero quantity is rejected the same as a missing one. Negative quantities pass
@@ -110,22 +110,22 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos.Validation
                 if (detail.MQty == null || detail.MQty == 0)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "数量！", detail.__RowIndex + 1, "mqty");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "数量！", detail.__RowIndex + 1, "mqty");
                 }
                 if (detail.NMPrice == null)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "单价！", detail.__RowIndex + 1, "nmprice");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "单价！", detail.__RowIndex + 1, "nmprice");
                 }
                 if (detail.NMTaxPrice == null)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "税后单价！", detail.__RowIndex + 1, "nmtaxprice");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "税后单价！", detail.__RowIndex + 1, "nmtaxprice");
                 }
                 if (detail.NMDiscountPrice == null)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "折后单价！", detail.__RowIndex + 1, "nmdiscountprice");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "折后单价！", detail.__RowIndex + 1, "nmdiscountprice");
                 }
                 // This applies only when the setting does not allow zero prices, and never to gift
                 // rows. LIMIT_CHECKCOSTPRICE only selects which message is returned: one tied to
@@ -134,80 +134,80 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos.Validation
                 if (!Config.LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && detail.NMPrice == 0 && !detail.IsGift)
                 {
                     if (Config.LimitSetting.LIMIT_CHECKCOSTPRICE)
-                        return ValidationResultExtension.AddError(result, itemMsg + "单价不允许为零！", detail.__RowIndex + 1, "nmprice");
-                    else return ValidationResultExtension.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
+                        return ValidationResultListExtensions.AddError(result, itemMsg + "单价不允许为零！", detail.__RowIndex + 1, "nmprice");
+                    else return ValidationResultListExtensions.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
                 }
                 // The same zero rule as the unit price, applied to the after-tax price.
                 if (!Config.LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && detail.NMTaxPrice == 0 && !detail.IsGift)
                 {
                     if (Config.LimitSetting.LIMIT_CHECKCOSTPRICE)
-                        return ValidationResultExtension.AddError(result, itemMsg + "税后单价不允许为零！", detail.__RowIndex + 1, "nmtaxprice");
-                    else return ValidationResultExtension.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
+                        return ValidationResultListExtensions.AddError(result, itemMsg + "税后单价不允许为零！", detail.__RowIndex + 1, "nmtaxprice");
+                    else return ValidationResultListExtensions.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
                 }
                 // The same zero rule applied to the discounted price.
                 if (!Config.LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && detail.NMDiscountPrice == 0 && !detail.IsGift)
                 {
                     if (Config.LimitSetting.LIMIT_CHECKCOSTPRICE)
-                        return ValidationResultExtension.AddError(result, itemMsg + "折后单价不允许为零！", detail.__RowIndex + 1, "nmdiscountprice");
-                    else return ValidationResultExtension.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
+                        return ValidationResultListExtensions.AddError(result, itemMsg + "折后单价不允许为零！", detail.__RowIndex + 1, "nmdiscountprice");
+                    else return ValidationResultListExtensions.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
                 }
                 if (detail.Discount == null)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "扣率！", detail.__RowIndex + 1, "discount");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "扣率！", detail.__RowIndex + 1, "discount");
                 }
                 if (detail.Discount != null && detail.Discount < 0)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "扣率，且系统要求大于等于0！", detail.__RowIndex + 1, "discount");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "扣率，且系统要求大于等于0！", detail.__RowIndex + 1, "discount");
                 }
 
                 if (detail.Tax == null)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "税率！", detail.__RowIndex + 1, "tax");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "税率！", detail.__RowIndex + 1, "tax");
                 }
                 // Null was rejected above, so only the range is left to check here.
                 if (detail.Tax < 0 || detail.Tax >= bfb)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, string.Format("单据表体第{0}行商品税率不能小于0或者大于等于100！", detail.__RowIndex + 1), detail.__RowIndex + 1, "tax");
+                    return ValidationResultListExtensions.AddError(result, string.Format("单据表体第{0}行商品税率不能小于0或者大于等于100！", detail.__RowIndex + 1), detail.__RowIndex + 1, "tax");
                 }
 
                 if (detail.NTotal == null)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "金额！", detail.__RowIndex + 1, "ntotal");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "金额！", detail.__RowIndex + 1, "ntotal");
                 }
                 if (detail.NDiscountTotal == null)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "折后金额！", detail.__RowIndex + 1, "ndiscounttotal");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "折后金额！", detail.__RowIndex + 1, "ndiscounttotal");
                 }
                 if (detail.NTaxTotal == null)
                 {
 //添加错误提示信息
-                    return ValidationResultExtension.AddError(result, cusMsg + "含税金额！", detail.__RowIndex + 1, "ntaxtotal");
+                    return ValidationResultListExtensions.AddError(result, cusMsg + "含税金额！", detail.__RowIndex + 1, "ntaxtotal");
                 }
                 // The zero rule is repeated for each of the three amounts. Because the price
                 // checks run first, a zero price is reported before a zero amount.
                 if (!Config.LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && detail.NTotal == 0 && !detail.IsGift)
                 {
                     if (Config.LimitSetting.LIMIT_CHECKCOSTPRICE)
-                        return ValidationResultExtension.AddError(result, itemMsg + "金额不允许为零！", detail.__RowIndex + 1, "ntotal");
-                    else return ValidationResultExtension.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
+                        return ValidationResultListExtensions.AddError(result, itemMsg + "金额不允许为零！", detail.__RowIndex + 1, "ntotal");
+                    else return ValidationResultListExtensions.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
                 }
                 if (!Config.LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && detail.NDiscountTotal == 0 && !detail.IsGift)
                 {
                     if (Config.LimitSetting.LIMIT_CHECKCOSTPRICE)
-                        return ValidationResultExtension.AddError(result, itemMsg + "折后金额不允许为零！", detail.__RowIndex + 1, "ndiscounttotal");
-                    else return ValidationResultExtension.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
+                        return ValidationResultListExtensions.AddError(result, itemMsg + "折后金额不允许为零！", detail.__RowIndex + 1, "ndiscounttotal");
+                    else return ValidationResultListExtensions.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
                 }
                 if (!Config.LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && detail.NTaxTotal == 0 && !detail.IsGift)
                 {
                     if (Config.LimitSetting.LIMIT_CHECKCOSTPRICE)
-                        return ValidationResultExtension.AddError(result, itemMsg + "含税金额不允许为零！", detail.__RowIndex + 1, "ntaxtotal");
-                    else return ValidationResultExtension.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
+                        return ValidationResultListExtensions.AddError(result, itemMsg + "含税金额不允许为零！", detail.__RowIndex + 1, "ntaxtotal");
+                    else return ValidationResultListExtensions.AddError(result, "没有“允许采购单据中非赠品商品单价为0”的权限，" + String.Format("表体第{0}行", detail.__RowIndex + 1) + "不能保存！");
                 }
                 // Float rate and float quantity are required only when double units are on and the
                 // row has a positive FloatUID. Otherwise they may stay null.
@@ -216,12 +216,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos.Validation
                     if (detail.FloatUnitRate == null)
                     {
                         //添加错误提示信息
-                        return ValidationResultExtension.AddError(result, cusMsg + "浮动换算率！", detail.__RowIndex + 1, "floatunitrate");
+                        return ValidationResultListExtensions.AddError(result, cusMsg + "浮动换算率！", detail.__RowIndex + 1, "floatunitrate");
                     }
                     if (detail.FloatQty == null)
                     {
                         //添加错误提示信息
-                        return ValidationResultExtension.AddError(result, cusMsg + "浮动单位数量！", detail.__RowIndex + 1, "floatqty");
+                        return ValidationResultListExtensions.AddError(result, cusMsg + "浮动单位数量！", detail.__RowIndex + 1, "floatqty");
                     }
                 }
                 // The reach date may be empty. When it is set, it may equal the bill date but not
@@ -230,7 +230,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos.Validation
                 {
                     if (Convert.ToDateTime(detail.ReachDate) < Convert.ToDateTime(q.BillDate))
                     {
-                        return ValidationResultExtension.AddError(result, "到货时间不能小于单据日期！", detail.__RowIndex + 1, "reachdate");
+                        return ValidationResultListExtensions.AddError(result, "到货时间不能小于单据日期！", detail.__RowIndex + 1, "reachdate");
                     }
                 }
             }
