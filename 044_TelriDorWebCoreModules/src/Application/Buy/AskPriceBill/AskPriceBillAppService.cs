@@ -140,7 +140,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
                         // Custom columns, the code seed and attachments are saved only when the
                         // domain save reports no error and returns a real bill id; otherwise they
                         // would be tied to a bill that does not exist.
-                        if (result.State == BillHandleState.NoError)
+                        if (result.State == BillHandleState.Success)
                         {
                             if (result.BillNumberid > 0)
                             {
@@ -148,7 +148,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
                                 billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, (int)entity.BillType, entity.UserDefineIndex, entity.UserDefineDetail, ctx);
 
                                 //单据编码保存处理 param配置按单据编码的参数
-                                if (Array.IndexOf(new int[] { (int)PcodeRuleType.日期, (int)PcodeRuleType.年 }, userConfig.BillCodeCreateTime) >= 0)
+                                if (Array.IndexOf(new int[] { 0, 2 }, userConfig.BillCodeCreateTime) >= 0)
                                 {
                                     // The code seed is recorded only when the code rule is date-
                                     // or year-based, so that codes generated later in the same
@@ -422,7 +422,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
                 // Assistant units are fetched for every requisition id in the input, as a
                 // comma-separated list, because the lines can come from several requisitions.
                 string billNumberIDs = string.Join(",", input.Ids);
-                var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.采购申请单, billNumberIDs));
+                var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.BUYREQUESTBILL_VCHTYPE, billNumberIDs));
 
                 #endregion
 
@@ -491,7 +491,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "AskPriceBillInput")
                 });
             }
@@ -499,7 +499,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -526,13 +526,13 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
             // bill as a saved draft.
             var handleResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(param);
 
-            if (handleResult.Result(AuditingResult.ERROR))
+            if (handleResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = param.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{handleResult.Msg}"
                 });
             }
@@ -547,7 +547,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
                     // approved immediately or sent to the approvers' workbench.
                     var operate = bill.MakerAudit(new AuditingWayOfMakerParams { BillNumberID = input.BillNumberID, BillType = input.BillType, Maker = input.Maker.Value });
 
-                    if (operate.IfAudit == IfAuditStatus.审核中 || operate.IfAudit == IfAuditStatus.无需审核)
+                    if (operate.IfAudit == IfAuditStatus.Auditing || operate.IfAudit == IfAuditStatus.NoNeedAudit)
                     {
                         var entity = input.MapTo<AskPriceBillInput, AskPriceBillEntity>(cfg =>
                         {
@@ -561,12 +561,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
 
                 // The message tells the user whether the bill needed no approval or was sent for
                 // approval.
-                var mess = handleResult.Result(AuditingResult.NotRequirement) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
+                var mess = handleResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = param.BillNumberId,
-                    State = BillHandleState.NoError,
-                    Type = MsgType.Normal,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithOk,
                     MetaData = handleResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + mess
                 });
@@ -586,7 +586,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "AskPriceBillInput")
                 });
             }
@@ -598,8 +598,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = billNumberid,
-                State = BillHandleState.NoError,
-                Type = MsgType.Normal,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = "",
                 Message = string.Format("编号为：{0}的{1}已生成！", number, "采购订单")
             });
