@@ -1,8 +1,5 @@
-using Galbenia.Data.AutoMappers;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Core.Domain;
-using TelriDor.Web.CoreModules.Repository.Parameter;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -10,7 +7,6 @@ using System.Linq;
 using JalviTec.ORM;
 using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService.Serial;
-using TelriDor.Web.FrameWorks.DependencyInjection;
 
 namespace TelriDor.Web.CoreModules.Application.Common
 {

@@ -1,7 +1,5 @@
 using Galbenia.Dependency;
-using TelriDor.Data;
 using TelriDor.DbConnection;
-using TelriDor.Web.Billing;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;

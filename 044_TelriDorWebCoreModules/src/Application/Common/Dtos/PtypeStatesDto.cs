@@ -1,8 +1,4 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Data;
-using TelriDor.Dependency;
-using TelriDor.Web.CoreModules.Core.Buy.BillCommom;
-using TelriDor.Web.FrameWorks.Billings.Dtos;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.Models;
 

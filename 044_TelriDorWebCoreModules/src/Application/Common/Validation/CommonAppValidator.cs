@@ -3,7 +3,6 @@ using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
-using TelriDor.Web.FrameWorks.Common;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using System.Collections.Generic;

@@ -1,11 +1,9 @@
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.Modules.Stock;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models.Bill;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.SqlBuilder;
 using TelriDor.Web.Languages;
 using System;
 using System.Collections.Generic;

@@ -3,23 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models;
-using JalviTec.ORM.Service;
-using TelriDor.Model;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.CoreModules.Core.Services;
 using System.Data.SqlClient;
 using TelriDor.Web.Config;
 using TelriDor.Web.Caches;
-using TelriDor.Web.CommonModules.OrgOperators;
 using TelriDor.DbConnection;
-using TelriDor.Repository.BillNumberBM;
-using TelriDor.Web.CommonModules.YHBase;
-using TelriDor.Web.FrameWorks.Implements;
-using TelriDor.Web.FrameWorks.Logging;
-using TelriDor.Web.Models.BusinessMng;
-using TelriDor.Web.Repositories.BusinessMng.Interfaces;
-using TelriDor.Web.CommonModules.CurrencyMng;
 
 namespace TelriDor.Web.CoreModules.Core.Common.Validation
 {

@@ -5,9 +5,8 @@ using TelriDor.DbConnection;
 
 namespace TelriDor.Web.CoreModules.Core.Common.Validation
 {    
-    public class CommonDomainValidator
+    public partial class CommonDomainValidator
     {
-        protected IDbContext IDbContext { get; set; }
         /// <summary>
         /// 检查单据日期是否早于已保存的单据日期
         /// </summary>

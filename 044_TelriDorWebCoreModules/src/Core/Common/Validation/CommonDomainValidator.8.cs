@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Repository.Repositories;
 using TelriDor.Repository;
 using JalviTec.ORM;
 using TelriDor.DbConnection;

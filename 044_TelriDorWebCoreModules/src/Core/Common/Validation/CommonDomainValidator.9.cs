@@ -1,16 +1,8 @@
 using Galbenia.AutoMappers;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Common.Domain;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Models;
-using TelriDor.Web.Core.Common.Domain.DTOs;
-using TelriDor.Web.Core.Common.Exceptions;
 using TelriDor.Web.CoreModules.Application.Domain.Common.Entities;
-using TelriDor.Web.CoreModules.Application.Domain.Common.Validation;
-using TelriDor.Web.CoreModules.Core.BillReviews.Contracts;
-using TelriDor.Web.Infrastructure.Caches.Cache;
-using TelriDor.Web.Infrastructure.Domain;
 using TelriDor.Web.Models;
 using SqlSugar;
 using System;
