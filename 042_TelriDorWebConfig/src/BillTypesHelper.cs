@@ -160,6 +160,25 @@ namespace TelriDor.Web.Config
         }
 
         /// <summary>
+        /// 是否借入借出单据（借入、借入还、借出、借出还）
+        /// </summary>
+        public static bool IfLendBorrow(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.BORROW_VCHTYPE, BillType.BORROWBACK_VCHTYPE, BillType.LEND_VCHTYPE, BillType.LENDBACK_VCHTYPE });
+        }
+
+        /// <summary>
+        /// 是否出库单据（库存减少：销售、零售、组合销售、换货、采购退货、报损、调拨、拆装、其它出库、借出、借入还，及成本价校验所列的调整盘点单）
+        /// </summary>
+        public static bool IfKoutBill(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.SALE_VCHTYPE, BillType.RETAILSALE_VCHTYPE, BillType.COMBINATION_SALEBILL_VCHTYPE, BillType.SALEGOODS_EXCHANGE_VCHTYPE,
+                BillType.BUYBACK_VCHTYPE, BillType.BUYGOODS_EXCHANGE_VCHTYPE, BillType.LOSE_VCHTYPE, BillType.ALLOT_VCHTYPE, BillType.PRICE_ALLOT_VCHTYPE, BillType.PACKET_VCHTYPE,
+                BillType.OTHEROUTBILL_VCHTYPE, BillType.LEND_VCHTYPE, BillType.BORROWBACK_VCHTYPE,
+                BillType.Grasp_Bill_AdjustMoreMore, BillType.Grasp_Bill_CheckMoreMore, BillType.Grasp_Bill_AdjustSingle });
+        }
+
+        /// <summary>
         /// 判断是否存在单据类型
         /// </summary>
         /// <param name="chkBillType">检查类型</param>

@@ -1581,5 +1581,15 @@ namespace TelriDor.Web.Models
         DealPayment = 1449,
         WeatherSaleBill = 1450,
         #endregion
+
+        #region 核心模块公共部分（044 Common）所用的单据类型
+        // numbers not shown by the project
+        CounterpartPrice = 2500,
+        SerialCollection = 2501,
+        ExportDeclaration = 2502,
+        Grasp_Bill_AdjustMoreMore = 2503,
+        Grasp_Bill_CheckMoreMore = 2504,
+        Grasp_Bill_AdjustSingle = 2505,
+        #endregion
     }
 }

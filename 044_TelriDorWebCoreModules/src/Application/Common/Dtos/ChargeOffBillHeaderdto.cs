@@ -1,4 +1,5 @@
 using Galbenia.Web.Ajax;
+using TelriDor.Web.BillPublicService.Common.Dto;
 
 namespace TelriDor.Web.CoreModules.Application.Common.Dtos
 {

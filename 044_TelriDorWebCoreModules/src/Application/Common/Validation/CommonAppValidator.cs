@@ -162,7 +162,7 @@ namespace TelriDor.Web.CoreModules.Application.Common.Validation
                     // The check runs for SalesOut and SaleReturnIn unless sales may save without
                     // free items. It runs for PurIn unless purchases may save without them. Every
                     // other bill type skips the check entirely.
-                    if (!(billtype != BillType.SalesOut && billtype != BillType.SaleReturnIn || UserConfigSetting.allowsaleswithoutcheckfreeitemstosave) || (billtype == BillType.PurIn && !UserConfigSetting.allowpurchasewithoutcheckfreeitemstosave))
+                    if (!(billtype != BillType.SALE_VCHTYPE && billtype != BillType.SALEBACK_VCHTYPE || UserConfigSetting.allowsaleswithoutcheckfreeitemstosave) || (billtype == BillType.BUY_VCHTYPE && !UserConfigSetting.allowpurchasewithoutcheckfreeitemstosave))
                     {
                         // A row means the item has a free item type (ItemTypeid > 0). An itemid of
                         // 0 counts as "no free item entered".

@@ -270,12 +270,12 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
             if (!isini && UserConfigSetting.isVirtualStock)
             {
                 //单据类型处理未到数
-                if (billtype == BillType.PurchasingRefundment || billtype == (BillType)6 || billtype == BillType.SaleDelivery ||
+                if (billtype == BillType.BUY_VCHTYPE || billtype == (BillType)6 || billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE ||
                     billtype == (BillType)305 || billtype == (BillType)215 || billtype == (BillType)11 ||
                     billtype == (BillType)45 || billtype == (BillType)160 || billtype == (BillType)12 ||
                     billtype == (BillType)46 || billtype == (BillType)17 || billtype == (BillType)21 ||
                     billtype == (BillType)201 || billtype == (BillType)202 || billtype == (BillType)9 ||
-                    billtype == (BillType)14 || billtype == (BillType)183 || billtype == BillType.PurchasingReceive)
+                    billtype == (BillType)14 || billtype == (BillType)183 || billtype == BillType.PACKET_VCHTYPE)
                 {
                     // The pending quantity is applied with makestyle "+", inside the caller's
                     // transaction.
@@ -283,7 +283,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                 }
                 // A bill type can be in both lists, and then both adjustments run: pending first,
                 // then executed.
-                if (billtype == (BillType)11 || billtype == BillType.PurchasingRefundment || billtype == (BillType)12 ||
+                if (billtype == (BillType)11 || billtype == BillType.BUY_VCHTYPE || billtype == (BillType)12 ||
                     billtype == (BillType)144 || billtype == (BillType)140 || billtype == (BillType)400 ||
                     billtype == (BillType)402)
                 {
@@ -1992,7 +1992,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
             // setting, which must be the string "1". Receipts and pretend purchase bills follow
             // the PacketAndReceiveBillPassAutoUpdateSalePrice flag. Any other bill type does
             // nothing here.
-            if (((billType == BillType.PurchasingRefundment || billType == BillType.SaleDelivery) && UserConfigSetting.buybillpassautoupdatesaleprice == "1") || ((billType == BillType.PurchasingReceive || billType == BillType.PretendPurchasingIn || billType == BillType.PretendPurchasingRefund)
+            if (((billType == BillType.BUY_VCHTYPE || billType == BillType.BUYGOODS_EXCHANGE_VCHTYPE) && UserConfigSetting.buybillpassautoupdatesaleprice == "1") || ((billType == BillType.PACKET_VCHTYPE || billType == BillType.SELFMADE_RECEIVEBILL_VCHTYPE || billType == BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
              && UserConfigSetting.PacketAndReceiveBillPassAutoUpdateSalePrice))
             {
                 string detailtableName = BillTypeOfTable.GetDetailTable(billType);
@@ -2000,25 +2000,25 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                 string sumprice = GetColumnNameByType(billType);
                 // Only purchase receipts and sale deliveries have a direction column. For those,
                 // only lines with inorout=0 take part.
-                string condition = billType == BillType.PurchasingReceive || billType == BillType.SaleDelivery ? " and inorout=0 " : "";
+                string condition = billType == BillType.PACKET_VCHTYPE || billType == BillType.BUYGOODS_EXCHANGE_VCHTYPE ? " and inorout=0 " : "";
                 // The pretend purchase bills key their lines by uid. The other bills use muid.
                 // Subquery C groups on this column and joins it to A.UID.
-                string uniquekey = billType == BillType.PretendPurchasingIn || billType == BillType.PretendPurchasingRefund ? "uid" : "muid";
+                string uniquekey = billType == BillType.SELFMADE_RECEIVEBILL_VCHTYPE || billType == BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE ? "uid" : "muid";
                 // The pretend bills keep their lines in a second detail table. Both the subquery
                 // and the cache insert must read from that table.
-                if (billType == BillType.PretendPurchasingIn || billType == BillType.PretendPurchasingRefund)
+                if (billType == BillType.SELFMADE_RECEIVEBILL_VCHTYPE || billType == BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
                 {
                     detailtableName = BillTypeOfTable.GetDetailTable2(billType);
                 }
                 // The join to the index table is needed only by the IfTrashInStock filter below.
                 // The filter names alias b, so the join must be kept whenever the filter is.
-                string join = (billType == BillType.PretendPurchasingIn || billType == BillType.PretendPurchasingRefund) ? $" inner join {BillTypeOfTable.GetIndexTable(billType)} b on a.billnumberid=b.billnumberid and a.billtype=b.billtype " : "";
+                string join = (billType == BillType.SELFMADE_RECEIVEBILL_VCHTYPE || billType == BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE) ? $" inner join {BillTypeOfTable.GetIndexTable(billType)} b on a.billnumberid=b.billnumberid and a.billtype=b.billtype " : "";
                 // For pretend bills, lines are kept when the bill has IfTrashInStock=0. When
                 // IfTrashInStock=1, a line is kept only if its FinishType is not 2.
-                condition += (billType == BillType.PretendPurchasingIn || billType == BillType.PretendPurchasingRefund) ? " and (b.IfTrashInStock=0 or (b.IfTrashInStock=1 and a.FinishType<>2)) " : "";
+                condition += (billType == BillType.SELFMADE_RECEIVEBILL_VCHTYPE || billType == BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE) ? " and (b.IfTrashInStock=0 or (b.IfTrashInStock=1 and a.FinishType<>2)) " : "";
                 // Gift lines on purchase refunds and sale deliveries are left out, so their price
                 // does not drive sale prices.
-                condition += (billType == BillType.PurchasingRefundment || billType == BillType.SaleDelivery) ? " and a.isgift=0 " : "";
+                condition += (billType == BillType.BUY_VCHTYPE || billType == BillType.BUYGOODS_EXCHANGE_VCHTYPE) ? " and a.isgift=0 " : "";
                 // Each price column is rebuilt from the bill's unit price as price × UnitRate / (1
                 // − rate/100), where the rate comes from Bas_PType_GrossProfitRate. For example, a
                 // unit price of 80 with UnitRate 1 and a rate of 20 gives 80 / 0.8 = 100. A
@@ -2062,15 +2062,15 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
             string result = "";
             switch (billType)
             {
-                case BillType.PurchasingReceive:
-                case BillType.PurchasingRefundment:
+                case BillType.PACKET_VCHTYPE:
+                case BillType.BUY_VCHTYPE:
                     result = "SumSharedPrice";
                     break;
-                case BillType.SaleDelivery:
+                case BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                     result = "DiscountPrice";
                     break;
-                case BillType.PretendPurchasingIn:
-                case BillType.PretendPurchasingRefund:
+                case BillType.SELFMADE_RECEIVEBILL_VCHTYPE:
+                case BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE:
                     result = "CostPrice";
                     break;
                 default:

@@ -41,26 +41,26 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
                 // malformed and the query fails.
                 switch (billtype)
                 {
-                    case BillType.BUY_SELL_BILL:
+                    case BillType.SALE_VCHTYPE:
                         _sql.Append(" dbo.Bill_SaleBill ");
                         break;
-                    case BillType.BUY_BUY_BILL:
+                    case BillType.BUY_VCHTYPE:
                         _sql.Append(" dbo.Bill_BuyBill ");
                         break;
-                    case BillType.BUY_BACK_BILL:
+                    case BillType.BUYBACK_VCHTYPE:
                         _sql.Append(" dbo.Bill_BuyBackBill ");
                         break;
-                    case BillType.BUY_GOODS_EXCHANGE_BILL:
+                    case BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                         _sql.Append(" dbo.Bill_BuyGoodsExchangeBill ");
                         tempInOrOut = " AND InOrOut=@InOrOut";
                         break;
-                    case BillType.SING_SALE_BACK_BILL:
+                    case BillType.RetailBackBill:
                         _sql.Append(" dbo.Bill_RetailBackBill ");
                         break;
-                    case BillType.SALE_BACK_BILL:
+                    case BillType.SALEBACK_VCHTYPE:
                         _sql.Append(" dbo.Bill_SaleBackBill ");
                         break;
-                    case BillType.SALE_GOODS_EXCHANGE_BILL:
+                    case BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                         _sql.Append(" dbo.Bill_SaleGoodsExchangeBill ");
                         tempInOrOut = " AND InOrOut=@InOrOut";
                         break;
@@ -183,7 +183,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
         {
             // Outstanding quantity is ordered minus reached plus returned; e.g. 100 - 70 + 5 = 35.
             // A missing row returns 0.
-            var _sql = string.Format(" SELECT ISNULL(Qty-ReachQty+BackQty,0) AS Qty FROM {0} WHERE ID=@id ", billtype == BillType.COMBIN_SALE_BILL ? "Bill_Combin_OrderBill" : "Bill_OrderBill");
+            var _sql = string.Format(" SELECT ISNULL(Qty-ReachQty+BackQty,0) AS Qty FROM {0} WHERE ID=@id ", billtype == BillType.COMBINATION_SALEBILL_VCHTYPE ? "Bill_Combin_OrderBill" : "Bill_OrderBill");
             var result = IDbContext.QueryFirstOrDefault(_sql, new { id = orderBillId }, transaction: IDbContext.Transaction);
 
             return result == null ? 0 : Convert.ToDecimal(result.Qty);
@@ -197,7 +197,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
         {
             bool flag1 = false;
             // Sale-side types use the sale control setting; all other types use the buy setting.
-            var controltype = (int)(billtype == BillType.SALEORDER || billtype == BillType.BUY_SELL_BILL || billtype == BillType.COMBIN_SALE_BILL ? UserConfigSetting.ControlSaleQty : UserConfigSetting.ControlBuyQty);
+            var controltype = (int)(billtype == BillType.SEND_VCHTYPE || billtype == BillType.SALE_VCHTYPE || billtype == BillType.COMBINATION_SALEBILL_VCHTYPE ? UserConfigSetting.ControlSaleQty : UserConfigSetting.ControlBuyQty);
             flag = "";
             // Setting 0 requires exactly the outstanding quantity, 1 allows up to it, 2 allows at
             // least it. flag names the violated relation for the caller's message; any other

@@ -17,7 +17,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
         public void CheckSeriaDetails(bool isini, bool draft, BillType billtype, int pid, string fullname, string serial, int rowIndex, bool isBaseUid, decimal qty, bool ifCheckSerialCount = false, bool ifCheckKSQty = false, bool inorout = false ,bool IsImport=false)
         {
             string type = string.Empty;
-            if (billtype == BillType.SALEORDER_VCHTYPE || billtype == BillType.BuyOrder || billtype == BillType.CounterpartPrice)
+            if (billtype == BillType.SALEORDER_VCHTYPE || billtype == BillType.BUYORDER_VCHTYPE || billtype == BillType.CounterpartPrice)
             {
                 type = inorout ? "出库表体：" : "入库表体：";
             }

@@ -27,8 +27,8 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
                 }
                 // Lost or disabled is checked first, so such a card reports that message even if
                 // the branch check would also fail.
-                ThrowError(typeof(BillHandleResultException), Convert.ToInt32(vipcard.deleted) != 0, string.Format("会员卡【{0}】已被挂失或者停用，请确认！", vipcard.VipCardCode));
-                ThrowError(typeof(BillHandleResultException), !CheckVipCardApplyStype(vipcardid, sid, 0), string.Format("会员卡【{0}】不适用于当前分支机构！", vipcard.VipCardCode));
+                BillHandleResultException.ThrowError(Convert.ToInt32(vipcard.deleted) != 0, string.Format("会员卡【{0}】已被挂失或者停用，请确认！", vipcard.VipCardCode));
+                BillHandleResultException.ThrowError(!CheckVipCardApplyStype(vipcardid, sid, 0), string.Format("会员卡【{0}】不适用于当前分支机构！", vipcard.VipCardCode));
             }
         }
     }

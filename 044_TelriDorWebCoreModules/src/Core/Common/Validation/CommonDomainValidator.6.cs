@@ -146,12 +146,12 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
                         // result table, so the procedure must return at least two tables for them.
                         // A confirmation is raised with every table.
                         if (billtype == BillType.Grasp_Bill_AdjustMoreMore || billtype == BillType.Grasp_Bill_CheckMoreMore
-                            || billtype == BillType.Grasp_Bill_ConvertMoreMore || billtype == BillType.Grasp_Bill_AdjustSingle)
+                            || billtype == BillType.PACKET_VCHTYPE || billtype == BillType.Grasp_Bill_AdjustSingle)
                         {
                             if (result[0].Rows.Count > 0 || result[1].Rows.Count > 0)
                             {
                                 BillHandleResultException.ThrowConfirmWithDt(true
-                                    , string.Empty, MsgType.EXCLAMATION, result);
+                                    , string.Empty, MsgType.WithBillConfirm, result);
                             }
                         }
                         else
@@ -161,7 +161,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
                             if (result[0].Rows.Count > 0)
                             {
                                 BillHandleResultException.ThrowConfirmWithDt(true,
-                                    string.Empty, MsgType.EXCLAMATION, result[0]);
+                                    string.Empty, MsgType.WithBillConfirm, result[0]);
                             }
                         }
                     }
