@@ -1,27 +1,7 @@
-using Galbenia.AspNet.Data;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.AdBests;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.BillPrints;
-using TelriDor.Web.Core.BillPublics;
-using TelriDor.Web.Core.Bills;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Common;
-using TelriDor.Web.Core.Goodss;
-using TelriDor.Web.Core.Members;
-using TelriDor.Web.Core.OrderInfos;
-using TelriDor.Web.Core.Orders;
-using TelriDor.Web.Core.Registrations;
-using TelriDor.Web.Core.Service;
-using TelriDor.Web.Core.Stores;
-using TelriDor.Web.Core.Sys;
-using TelriDor.Web.Core.VipCards;
-using TelriDor.Web.CoreModules.Core.Common.Repository;
-using TelriDor.Web.Core.Consultants;
-using TelriDor.Web.CoreModules.Core.Bill.Application.Repository;
-using TelriDor.Web.Core.Billings.Services;
-using TelriDor.Web.Core.Bills.Services;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
 using JalviTec.Standard;
@@ -47,8 +27,8 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
                 }
                 // Lost or disabled is checked first, so such a card reports that message even if
                 // the branch check would also fail.
-                ThrowError(typeof(BillHandleResultException), Convert.ToInt32(vipcard.deleted) != 0, string.Format("会员卡【{0}】已被挂失或者停用，请确认！", vipcard.VipCardCode));
-                ThrowError(typeof(BillHandleResultException), !CheckVipCardApplyStype(vipcardid, sid, 0), string.Format("会员卡【{0}】不适用于当前分支机构！", vipcard.VipCardCode));
+                BillHandleResultException.ThrowError(Convert.ToInt32(vipcard.deleted) != 0, string.Format("会员卡【{0}】已被挂失或者停用，请确认！", vipcard.VipCardCode));
+                BillHandleResultException.ThrowError(!CheckVipCardApplyStype(vipcardid, sid, 0), string.Format("会员卡【{0}】不适用于当前分支机构！", vipcard.VipCardCode));
             }
         }
     }
