@@ -23,6 +23,8 @@ namespace TelriDor.Web.Core.Billings
 
         public IBillAppConfiguration Configuration { get; set; }
 
+        public TelriDor.Web.CoreModules.Application.BillAppModulesConfiguration AppConfiguration { get; set; }
+
         protected readonly ITelriDorSession session;
         protected readonly ICacheDefineManager defineManager;
         protected UserconfigNameEntity userConfig = new UserconfigNameEntity();

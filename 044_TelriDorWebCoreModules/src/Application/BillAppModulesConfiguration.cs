@@ -1,5 +1,4 @@
 using TelriDor.Web.CoreModules.Application.Sale;
-using TelriDor.Web.FrameWorks.Dependency;
 using TelriDor.Web.Models;
 namespace TelriDor.Web.CoreModules.Application
 {

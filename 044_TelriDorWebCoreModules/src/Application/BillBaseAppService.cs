@@ -1,12 +1,8 @@
 using System;
 using Galbenia.Dependency;
-using Galbenia.Extensions;
-using Galbenia.Web.Linq;
-using TelriDor.Authorization.Roles;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Linq;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -14,7 +10,6 @@ using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Runtime.Session;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.Core.Billings.Generators;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -78,6 +73,8 @@ namespace TelriDor.Web.CoreModules.Application
         }
         
         public IBillAppConfiguration Configuration { get; set; }
+
+        public BillAppModulesConfiguration AppConfiguration { get; set; }
 
         /// <param name="BillNumberID">单据ID</param>
         /// <param name="BillType">单据类型</param>

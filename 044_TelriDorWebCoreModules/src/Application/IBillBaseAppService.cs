@@ -1,7 +1,3 @@
-using TelriDor.Web.CoreModules.Core.Bill;
-using TelriDor.Web.CoreModules.Core.Bill.ViewModels;
-using TelriDor.Web.Models.VwModels;
-using TelriDor.Web.Models.VwModels.Receive;
 
 namespace TelriDor.Web.CoreModules.Application
 {

@@ -1,6 +1,3 @@
-using TelriDor.Web.FrameWorks.DataContracts;
-using TelriDor.Web.Models.Common;
-using TelriDor.Web.Models.Invoice;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Invoice

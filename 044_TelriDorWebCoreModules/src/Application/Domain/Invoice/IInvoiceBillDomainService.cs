@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 
-using TelriDor.Web.CoreModules.Application.Entitys.BatchReWrite;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.Web.Models;

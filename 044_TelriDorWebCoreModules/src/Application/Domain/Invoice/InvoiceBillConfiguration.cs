@@ -1,22 +1,12 @@
 using System;
 using System.Data;
-using Galbenia.Web.Json;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Implementations;
-using TelriDor.Locations;
-using TelriDor.Web.Core.Billings.Details;
-using TelriDor.Web.Core.Billings.Details.Interfaces;
-using TelriDor.Web.Core.Billings.Entities;
-using TelriDor.Web.Core.Data.Extensions;
 using TelriDor.Web.CoreModules.Application.Entitys.GatheringBill;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Entities;
 using JalviTec.ORM.DapperExtensions;
-using JalviTec.ORM.DatabaseExtensions;
-using JalviTec.Standard.Extensions.ORM.Dapper;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 {

@@ -2,15 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Implementations;
-using TelriDor.Locations;
-using TelriDor.Web.Core.Billings.Details;
-using TelriDor.Web.Core.Billings.Details.Interfaces;
-using TelriDor.Web.Core.Data.Extensions;
 using TelriDor.Web.Models;
 using JalviTec.ORM.DapperExtensions;
-using JalviTec.ORM.DatabaseExtensions;
-using JalviTec.Standard.Extensions.ORM.Dapper;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Galbenia.Dependency;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Discounts;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.Web.Models;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;

@@ -1,12 +1,7 @@
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.ExtensionMethod;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.CommonModels.Bill;
-using TelriDor.Web.Core.CommonModels.Common.Exceptions;
-using TelriDor.Web.Core.CommonModels.Invoice;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;

@@ -1,14 +1,5 @@
 using System.ComponentModel.DataAnnotations.Schema;
-using TelriDor.DbConnection.Attributes;
-using TelriDor.DbConnection.Tables;
-using TelriDor.Locations;
-using TelriDor.Models.Basic;
-using TelriDor.Tables.Attributes;
-using TelriDor.Web.Core.Arap.PaymentBill.Dtos;
-using TelriDor.Web.Core.Data.Attributes;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Models;
-using JalviTec.Standard.Extensions.ORM.Dapper;
 
 namespace TelriDor.Web.CoreModules.Application.Entitys.GatheringBill
 {

@@ -1,4 +1,3 @@
-using TelriDor.Web.BillPublicService.Service.Payment;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;

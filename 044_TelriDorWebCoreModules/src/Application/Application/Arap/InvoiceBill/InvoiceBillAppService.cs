@@ -1,11 +1,7 @@
 using Galbenia.AutoMappers;
-using Galbenia.QueryObject.SqlBuilder;
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Script;
 using TelriDor;
-using TelriDor.Caching;
 using TelriDor.DbConnection;
-using TelriDor.IdentifyHelper;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.CommonDomain;
@@ -32,7 +28,6 @@ using System.Linq;
 using Castle.Core;
 using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService.AppServices;
-using TelriDor.DateTimeExtension;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill

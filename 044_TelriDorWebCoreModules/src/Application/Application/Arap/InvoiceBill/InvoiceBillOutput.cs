@@ -5,7 +5,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Reporting.Sales;
 
 namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
 {

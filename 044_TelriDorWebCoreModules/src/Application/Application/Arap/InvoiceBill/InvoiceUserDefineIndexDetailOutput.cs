@@ -1,7 +1,6 @@
 using AutoMapper.Configuration.Annotations;
 using Galbenia.Web.Ajax;
 using TelriDor;
-using TelriDor.Web.BillPublicService.UserDefine.Service;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.UserDefine;

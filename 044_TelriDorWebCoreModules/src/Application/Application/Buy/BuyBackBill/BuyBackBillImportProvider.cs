@@ -1,7 +1,6 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.Model;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Caches;
@@ -12,9 +11,7 @@ using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyBackBill.DTO;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.BasicSetting.User;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

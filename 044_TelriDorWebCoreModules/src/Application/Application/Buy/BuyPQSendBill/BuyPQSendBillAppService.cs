@@ -6,7 +6,6 @@ using Castle.Core;
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Localization;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -21,7 +20,6 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.Commons;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
@@ -38,7 +36,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using JalviTec.Standard.Extensions;
-using JalviTec.ORM.Enums;
 using System.Transactions;
 
 namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill

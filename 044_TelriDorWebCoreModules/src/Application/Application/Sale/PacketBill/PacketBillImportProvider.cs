@@ -12,7 +12,6 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PacketBill
     using System.Collections.Generic;
     using System.Linq;
     using TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain;
-    using TelriDor.Web.CoreModules.Core.BillNumber.Domain;
     using System;
     using TelriDor.Web.Core.Import.Model;
     using TelriDor.Web.Core.Import.Model.WholeInfo;
@@ -20,13 +19,9 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PacketBill
     using TelriDor.Web.Config;
     using TelriDor.Web.CoreModules.Application.Common.Validation;
     using System.ComponentModel.DataAnnotations;
-    using TelriDor.Web.CoreModules.Core.Stocks.VendorFee.Domain;
     using TelriDor.Web.BillPublicService.FeeAccount;
-    using TelriDor.Web.Core.Import.Model.FixedAssetsInfo;
-    using TelriDor.Web.CoreModules.Application.DataSource.CommonSearch.Parameters;
     using TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain;
     using TelriDor.Web.Core.Import.WholeBillImport;
-    using TelriDor.Web.CoreModules.UI.Tools.Excel.Export.Model.Bill;
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.FrameWorks.Runtime.Validation;
     using TelriDor.Web.BillPublicService.MultipleAccount;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using TelriDor.Web.Core.Import.ImportProvide;
 using Galbenia.Dependency;
 using TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain;
 using Galbenia.AutoMappers;
@@ -9,21 +8,12 @@ using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.Models.Enums;
-using TelriDor.Web.DAL.Framework.Base;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Repository;
 using TelriDor.Web.Core.Import.WholeBillImport;
-using TelriDor.Web.Core.Dapper;
-using TelriDor.Web.Caches.StaticCache;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.Models.Bill.Sale;
 using TelriDor.Web.Config;
 using AutoMapper;
-using TelriDor.Web.CoreModules.Core.Sale.WholeSale.Query;
-using TelriDor.Web.CoreModules.Core.Sale.WholeSale.Input;
-using TelriDor.Web.CoreModules.Core.Sale.WholeSale.Output;
-using TelriDor.Web.CoreModules.Application.Sale.WholeSale.Input;
 using System.ComponentModel.DataAnnotations;
 namespace TelriDor.Web.CoreModules.Application.Application.Sale.SaleBackBill
 {

@@ -1,8 +1,5 @@
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Application.Domain.Enum;
 using TelriDor.DbConnection;
-using TelriDor.Web.Models.Expense;
-using TelriDor.Web.CoreModules.Core.Arap.BankFlowBill.Domain;
 using TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill.Domain;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill

@@ -6,9 +6,6 @@ using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stype;
-using TelriDor.Web.Core.Billings.CoreProxy.Invoice.Entities;
-using TelriDor.Web.Core.Billings.CoreProxy.Invoice.Request;
-using TelriDor.Web.Core.Billings.CoreProxy.Invoice.Request.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using System;
@@ -19,7 +16,6 @@ using System.Linq;
 using System.Text;
 using JalviTec.ORM;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Caches.BillCaches;
 
 namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
 {

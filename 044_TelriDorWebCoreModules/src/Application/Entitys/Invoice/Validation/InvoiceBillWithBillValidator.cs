@@ -7,15 +7,11 @@ using System.Linq;
 using System.Text;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Implementations;
-using TelriDor.Locations;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Entitys.GatheringBill;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Entities;
-using JalviTec.ORM.DatabaseExtensions;
 
 namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
 {

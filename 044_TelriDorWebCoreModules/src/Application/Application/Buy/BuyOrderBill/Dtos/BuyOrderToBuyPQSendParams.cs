@@ -1,4 +1,3 @@
-using TelriDor.Web.Models.Attributes.Ptype;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyOrderBill.Dtos

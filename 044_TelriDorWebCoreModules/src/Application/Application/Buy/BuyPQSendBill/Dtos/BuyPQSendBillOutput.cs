@@ -6,7 +6,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Attributes.Ptype;
 
 namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos
 {

@@ -10,9 +10,6 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCBill.Validation
     using System.Linq;
     using JalviTec.ORM;
     using TelriDor.DbConnection;
-    using TelriDor.Web.Models.CRUX;
-    using TelriDor.Web.Models.BaseData;
-    using TelriDor.Web.Db;
     using TelriDor.Web.Config;
 
     class BuyQCBillDomainValidator : IBuyQCBillDomainValidator

@@ -1,4 +1,3 @@
-using TelriDor.Web.CoreModules.Core.Common.Domain.BaseProperties;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Domain

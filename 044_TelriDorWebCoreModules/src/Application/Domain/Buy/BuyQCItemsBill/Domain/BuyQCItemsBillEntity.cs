@@ -1,14 +1,9 @@
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.Core.Billings.Printing;
-using TelriDor.Web.CoreModules.Application.Domain.Sell.SLItemsBill.Domain;
-using TelriDor.Web.CoreModules.Core.Common.Domain.Entity;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
 using JalviTec.ORM;
-using TelriDor.Web.CoreModules.Core.Common.Billing;
-using TelriDor.Web.Core.Billings.Caching;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Domain
 {

@@ -7,11 +7,8 @@ using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.Repositories;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
-using TelriDor.Web.Models.LogicalDeletions;
-using TelriDor.Web.Models.Shippings;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Validation

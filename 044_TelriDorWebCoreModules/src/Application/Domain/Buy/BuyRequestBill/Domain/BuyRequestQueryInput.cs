@@ -1,4 +1,3 @@
-using TelriDor.IRepositories.Dtos;
 using TelriDor.Web.Models.Bill;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill.Domain;
 

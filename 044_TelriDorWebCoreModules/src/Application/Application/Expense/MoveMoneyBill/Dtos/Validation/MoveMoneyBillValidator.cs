@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using JalviTec.ORM;
-using JalviTec.Core.Utility;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Helpers;
 using TelriDor.Web.CommonModules.Validation;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Atype;
-using TelriDor.Web.Models.Expense.MoveMoneyBill;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.DbConnection;
 
