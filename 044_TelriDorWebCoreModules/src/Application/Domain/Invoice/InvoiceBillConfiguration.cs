@@ -37,17 +37,17 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
             // The first table built is reused. Changes to the entity's line lists after that are
             // only picked up when refreshEntity is true.
             if (dataTable != null && !refreshEntity) return dataTable;
-            if (MakeOutMode == Invoice_MakeOutMode.PTypeDetails)
+            if (MakeOutMode == Invoice_MakeOutMode.BillDetail)
             {
                 dataTable = toPtypeDetails(Entity);
                 return dataTable;
             }
-            if (MakeOutMode == Invoice_MakeOutMode.SourceBill)
+            if (MakeOutMode == Invoice_MakeOutMode.BillIndex)
             {
                 dataTable = toBillDetails(Entity);
                 return dataTable;
             }
-            if (MakeOutMode == Invoice_MakeOutMode.HandMade)
+            if (MakeOutMode == Invoice_MakeOutMode.BillInput)
             {
                 dataTable = toHandModeDetails(Entity);
                 return dataTable;
@@ -62,15 +62,15 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
         /// </summary>
         public string TableTypeName()
         {
-            if (MakeOutMode == Invoice_MakeOutMode.HandMade)
+            if (MakeOutMode == Invoice_MakeOutMode.BillInput)
             {
                 return "TB_Bill_Invoice_HandMade";
             }
-            if (this.MakeOutMode == Invoice_MakeOutMode.SourceBill)
+            if (this.MakeOutMode == Invoice_MakeOutMode.BillIndex)
             {
                 return "TB_Bill_InvoiceBill";
             }
-            if (this.MakeOutMode == Invoice_MakeOutMode.PTypeDetails)
+            if (this.MakeOutMode == Invoice_MakeOutMode.BillDetail)
             {
                 return "TB_Bill_Invoice_PType";
             }

@@ -45,7 +45,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
         /// </summary>
         public virtual void QueryDetails(Bill_InvoiceIndex_Entity entity)
         {
-            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.PTypeDetails)//商品明细
+            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.BillDetail)//商品明细
             {
                 PredicateGroup pg = new PredicateGroup
                 {
@@ -58,7 +58,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                 // re-read later.
                 Entity.PtypeDetails = dbContext.GetList<Bill_Invoice_PType_Entity>(pg, dbContext.Transaction).ToList();
             }
-            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.SourceBill)//整单开票
+            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.BillIndex)//整单开票
             {
                 PredicateGroup pg = new PredicateGroup
                 {
@@ -69,7 +69,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                 pg.Predicates.Add(Predicates.Field<Bill_InvoiceBill_Entity>(f => f.BillType, Operator.Eq, entity.BillType));
                 Entity.Details = dbContext.GetList<Bill_InvoiceBill_Entity>(pg, dbContext.Transaction).ToList();
             }
-            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.HandMade)
+            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.BillInput)
             {
                 PredicateGroup pg = new PredicateGroup
                 {

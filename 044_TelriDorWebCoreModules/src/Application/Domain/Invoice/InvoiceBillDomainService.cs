@@ -23,7 +23,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
         /// <summary>
         /// 单据类型
         /// </summary>
-        public BillType BillTypes { get; set; } = BillType.NULL;
+        public BillType BillTypes { get; set; } = BillType.NOT_VCHTYPE;
         #endregion
 
         public InvoiceBillDomainService()
@@ -102,7 +102,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
             return new BillHandleResult
             {
                 BillNumberid = domainEntity.BillNumberID,
-                Type = MsgType.SUCCESS,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", domainEntity.BillCode)
             };
         }
@@ -114,11 +114,11 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
         private IInvoiceBillWriteBack writeBackInvoke(InvoiceBillConfiguration config)
         {
             var makeOutMode = config.MakeOutMode;
-            if (makeOutMode == Invoice_MakeOutMode.WITHSOURCE)
+            if (makeOutMode == Invoice_MakeOutMode.BillIndex)
             {
                 return new InvoiceBillWriteBackToBillIndex(config);
             }
-            else if (makeOutMode == Invoice_MakeOutMode.WITHPTYPE)
+            else if (makeOutMode == Invoice_MakeOutMode.BillDetail)
             {
                 return new InvoiceBillWriteBackToPtype(config);
             }
@@ -133,15 +133,15 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
         private IInvoiceBillDetails DetailsInvoke(InvoiceBillConfiguration config)
         {
             var makeOutMode = config.MakeOutMode;
-            if (makeOutMode == Invoice_MakeOutMode.INPUT)
+            if (makeOutMode == Invoice_MakeOutMode.BillInput)
             {
                 return new InvoiceBillWithHandMade(config);
             }
-            else if (makeOutMode == Invoice_MakeOutMode.WITHPTYPE)
+            else if (makeOutMode == Invoice_MakeOutMode.BillDetail)
             {
                 return new InvoiceBillWithPtypeDetails(config);
             }
-            else if (makeOutMode == Invoice_MakeOutMode.WITHSOURCE)
+            else if (makeOutMode == Invoice_MakeOutMode.BillIndex)
             {
                 return new InvoiceBillWithIndex(config);
             }
@@ -199,7 +199,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 		                            WHERE a.FromBillNumberID=b.BillNumberId AND a.FromBillType=b.BillType AND a.FromBillID=b.ID
 	                            )
                             ) a";
-            var result = dbContext.SelectFirstRow(sql, sqlParameters, transaction: dbContext.Transaction, commandType: System.Data.CommandType.Text, ignoreCase: true);
+            var result = dbContext.SelectFirstRow(sql, sqlParameters, dbTransaction: dbContext.Transaction, commandType: System.Data.CommandType.Text);
             // SelectFirstRow returns a row even when nothing is missing, so this method builds an
             // ERROR result whose row number may be -1; callers must check the number, not just for
             // null.
@@ -239,7 +239,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 		                            WHERE a.FromBillNumberID=b.BillNumberId AND a.FromBillType=b.BillType
 	                            )
                             ) a";
-            var result = dbContext.SelectFirstRow(sql, sqlParameters, transaction: dbContext.Transaction, commandType: System.Data.CommandType.Text, ignoreCase: true);
+            var result = dbContext.SelectFirstRow(sql, sqlParameters, dbTransaction: dbContext.Transaction, commandType: System.Data.CommandType.Text);
             if (result == null) return null;
             string showorder = result.GetValue<string>("showorder", "");
             return new ResultOutput { Code = "ERROR", Msg = string.Concat(string.Format("单据编号为【{0}】的发票单据,第【", entity.BillCode), showorder, "】明细中引用的源单已不存在！") };
@@ -275,7 +275,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                     exists.Add($" SELECT count(1) as rcount, {action.ShowOrder + 1} as rowindex FROM [{indexTable}]  WHERE redword=0 AND draft=0 AND billnumberid = {action.FromBillNumberID} AND billtype = { action.FromBillType}  ");
                 }
             });
-            var Detail2Table = new List<BillType> { BillType.GrossBonusDetail, BillType.PICKINGBILLDETAIL };
+            var Detail2Table = new List<BillType> { BillType.NEW_TC_BILL_VCHTYPE, BillType.PICKBILL_VCHTYPE };
             var details1 = entity.PtypeDetails ?? new List<Bill_Invoice_PType_Entity>();
             details1.ToList().ForEach(action =>
             {
@@ -302,7 +302,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                 sbexists.Append(" SELECT TOP 1 * FROM ( ");
                 sbexists.Append(string.Join(" UNION ALL ", exists));
                 sbexists.Append(" ) as dt WHERE dt.rcount=0 ");
-                var resulte = dbContext.SelectFirstRow(sbexists.ToString(), null, transaction: dbContext.Transaction, commandType: System.Data.CommandType.Text, ignoreCase: true);
+                var resulte = dbContext.SelectFirstRow(sbexists.ToString(), null, dbTransaction: dbContext.Transaction, commandType: System.Data.CommandType.Text);
                 if (resulte != null)
                 {
                     int rowindex = resulte.GetValue<int>("rowindex", -1);
@@ -321,7 +321,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                 string strsqlUnionAll = string.Join(" UNION ", sqls);
                 StringBuilder sb = new StringBuilder();
                 sb.Append($"SELECT TOP 1 billcode FROM({strsqlUnionAll}) as dt");
-                var result = dbContext.SelectFirstRow(sb.ToString(), null, transaction: dbContext.Transaction, commandType: System.Data.CommandType.Text, ignoreCase: true);
+                var result = dbContext.SelectFirstRow(sb.ToString(), null, dbTransaction: dbContext.Transaction, commandType: System.Data.CommandType.Text);
                 if (result != null)
                 {
                     string billcode = result.GetValue<string>("billcode", "");
@@ -334,7 +334,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                 string strsqlUnionAll = string.Join(" UNION ", checkhead);
                 StringBuilder sb = new StringBuilder();
                 sb.Append($"SELECT TOP 1 billcode FROM({strsqlUnionAll}) as dt");
-                var result = dbContext.SelectFirstRow(sb.ToString(), null, transaction: dbContext.Transaction, commandType: System.Data.CommandType.Text, ignoreCase: true);
+                var result = dbContext.SelectFirstRow(sb.ToString(), null, dbTransaction: dbContext.Transaction, commandType: System.Data.CommandType.Text);
                 if (result == null) return null;
                 string billcode = result.GetValue<string>("billcode", "");
                 return new ResultOutput { Code = "ERROR", Msg = $"发票【{entity.BillCode}】的结算单位/币种与明细中引用的源单【{billcode}】不一致!" };

@@ -89,7 +89,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 			decimal ninvoicemoney = bill.GetValue<decimal>("ninvoicemoney", decimal.Zero);
 			int ifaudit = bill.GetValue<int>("ifaudit", 0);// idx的审核状态
 			//审核后才更新已开票金额(在审核通过的时候才回写源单的已开票数量和金额)
-			if (ifaudit != (int)BillState.AuditState.Audited) return;
+			if (ifaudit != (int)TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass) return;
 			var tbName = GetTableName(frombilltype);
 			StringBuilder strSql = new StringBuilder();
 			// A table name cannot be a SQL parameter, so it is concatenated inside brackets; it
@@ -308,7 +308,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 			var tbName = GetTableName(frombilltype);
 			StringBuilder strSql = new StringBuilder();
 			// An unaudited invoice never added to the source, so only the status is recalculated.
-			if (ifaudit == (int)BillState.AuditState.Audited)//发票是被审核的情况下才回写
+			if (ifaudit == (int)TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)//发票是被审核的情况下才回写
 			{
 				strSql.AppendLine("UPDATE [" + tbName + "] SET ");
 				strSql.AppendLine("InvoiceMoney=InvoiceMoney+(@invoicemoney)");

@@ -84,7 +84,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                             WHERE   idx.billnumberid=@BillNumberID
                                     AND idx.billtype=@BillType
                             GROUP  BY i.Frombillnumberid, i.Frombilltype,i.FromBillID ";
-            IHashObjectList rows = dbContext.Select(sql, dbParameter, transaction: dbContext.Transaction);
+            IHashObjectList rows = dbContext.Select(sql, dbParameter, dbTransaction: dbContext.Transaction);
             if (rows == null || rows.Count <= 0) return new HashObjectList();
             return rows;
         }
@@ -321,7 +321,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
             dbParameter.Add("@BillNumberID", Entity.BillNumberID);
             dbParameter.Add("@BillType", Entity.BillType);
             dbParameter.Add("@invoiceIfAuditState", Entity.IfAudit);
-            IHashObjectList rows = dbContext.Select(sqlSum, dbParameter, transaction: dbContext.Transaction);
+            IHashObjectList rows = dbContext.Select(sqlSum, dbParameter, dbTransaction: dbContext.Transaction);
             var invoceBillnumberIDs = updateSourceBill_ToDetails(rows);
             Add_StateUpdate(invoceBillnumberIDs);
         }
@@ -368,7 +368,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
             parm.Add("@makeoutmode", (int)Configuration.MakeOutMode);
             parm.Add("@frombillnumberids", frombillnumberids);
             parm.Add("@frombilltype", frombilltype);
-            var rows = dbContext.SelectFirstRow(sql, parm, transaction: dbContext.Transaction);
+            var rows = dbContext.SelectFirstRow(sql, parm, dbTransaction: dbContext.Transaction);
             if (rows == null) return;
             if (rows.GetValue<int>("makeoutmode", 0) != (int)Configuration.MakeOutMode)
             {

@@ -103,7 +103,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.GatheringBill
             // -1 with Draft set means a new bill; imported bills are always saved as unaudited
             // drafts made by the current operator.
             bill.BillNumberId = -1;
-            bill.BillType = BillType.Gather;
+            bill.BillType = BillType.GATHERING_VCHTYPE;
             bill.Draft = true;//默认是草稿
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";
@@ -111,7 +111,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.GatheringBill
             // ignored.
             bill.NTotalMoney = bill.Details.Sum(t => t.NTotal);
             bill.TotalMoney = bill.Details.Sum(t => t.Total);
-            bill.IfAudit = IfAuditStatus.NotAudit;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
             bill.PreferenceMoney = (bill.NPreferenceMoney * crate.Value).ToTotal();
 

@@ -292,8 +292,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
             {
                 item.BillNumberID = input.BillNumberID;
                 item.BillType = input.BillType;
-                item.InvoiceMoney = base.RountDigit(item.InvoiceMoney, DigitType.TotalMoney);
-                item.NInvoiceMoney = base.RountDigit(item.NInvoiceMoney, DigitType.TotalMoney);
+                item.InvoiceMoney = base.RountDigit(item.InvoiceMoney, DigitType.Total);
+                item.NInvoiceMoney = base.RountDigit(item.NInvoiceMoney, DigitType.Total);
                 input.TotalMoney = input.TotalMoney + (item.InvoiceMoney.HasValue ? Convert.ToDecimal(item.InvoiceMoney) : decimal.Zero);
                 input.NTotalMoney = input.NTotalMoney + (item.NInvoiceMoney.HasValue ? Convert.ToDecimal(item.NInvoiceMoney) : decimal.Zero);
             }
@@ -313,11 +313,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
                 item.BillNumberID = input.BillNumberID;
                 item.BillType = input.BillType;
 
-                item.NInvoiceMoney = base.RountDigit(item.NInvoiceMoney, DigitType.TotalMoney);
-                item.InvoiceMoney = base.RountDigit(item.InvoiceMoney, DigitType.TotalMoney);
-                item.NInvoiceMPrice = base.RountDigit(item.NInvoiceMPrice, DigitType.UnitPrice);
-                item.InvoiceMPrice = base.RountDigit(item.InvoiceMPrice, DigitType.UnitPrice);
-                item.InvoiceMQty = base.RountDigit(item.InvoiceMQty, DigitType.Quantity);
+                item.NInvoiceMoney = base.RountDigit(item.NInvoiceMoney, DigitType.Total);
+                item.InvoiceMoney = base.RountDigit(item.InvoiceMoney, DigitType.Total);
+                item.NInvoiceMPrice = base.RountDigit(item.NInvoiceMPrice, DigitType.Price);
+                item.InvoiceMPrice = base.RountDigit(item.InvoiceMPrice, DigitType.Price);
+                item.InvoiceMQty = base.RountDigit(item.InvoiceMQty, DigitType.Qty);
 
                 input.TotalQty = input.TotalQty + item.InvoiceMQty;
                 input.TotalMoney = input.TotalMoney + (item.InvoiceMoney.HasValue ? Convert.ToDecimal(item.InvoiceMoney) : decimal.Zero);
@@ -340,18 +340,18 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
                 item.BillNumberID = input.BillNumberID;
                 item.BillType = input.BillType;
                
-                item.MDiscountPrice = base.RountDigit(item.MDiscountPrice, DigitType.UnitPrice);
-                item.NMDiscountPrice = base.RountDigit(item.NMDiscountPrice, DigitType.UnitPrice);
-                item.MTaxPrice = base.RountDigit(item.MTaxPrice, DigitType.UnitPrice);
-                item.NMTaxPrice = base.RountDigit(item.NMTaxPrice, DigitType.UnitPrice);
-                item.TaxMoney = base.RountDigit(item.TaxMoney, DigitType.TotalMoney);
-                item.NTaxMoney = base.RountDigit(item.NTaxMoney, DigitType.TotalMoney);
-                item.TaxTotal = base.RountDigit(item.TaxTotal, DigitType.TotalMoney);
-                item.NTaxTotal = base.RountDigit(item.NTaxTotal, DigitType.TotalMoney);
-                item.DiscountTotal = base.RountDigit(item.DiscountTotal, DigitType.TotalMoney);
-                item.NDiscountTotal = base.RountDigit(item.NDiscountTotal, DigitType.TotalMoney);
+                item.MDiscountPrice = base.RountDigit(item.MDiscountPrice, DigitType.Price);
+                item.NMDiscountPrice = base.RountDigit(item.NMDiscountPrice, DigitType.Price);
+                item.MTaxPrice = base.RountDigit(item.MTaxPrice, DigitType.Price);
+                item.NMTaxPrice = base.RountDigit(item.NMTaxPrice, DigitType.Price);
+                item.TaxMoney = base.RountDigit(item.TaxMoney, DigitType.Total);
+                item.NTaxMoney = base.RountDigit(item.NTaxMoney, DigitType.Total);
+                item.TaxTotal = base.RountDigit(item.TaxTotal, DigitType.Total);
+                item.NTaxTotal = base.RountDigit(item.NTaxTotal, DigitType.Total);
+                item.DiscountTotal = base.RountDigit(item.DiscountTotal, DigitType.Total);
+                item.NDiscountTotal = base.RountDigit(item.NDiscountTotal, DigitType.Total);
                 item.Tax = base.RountDigit(item.Tax, DigitType.Tax);
-                item.MQty = base.RountDigit(item.MQty, DigitType.Quantity);
+                item.MQty = base.RountDigit(item.MQty, DigitType.Qty);
 
                 input.TotalQty = input.TotalQty + item.MQty;
                 input.TotalMoney = input.TotalMoney + (item.InvoiceMoney.HasValue ? Convert.ToDecimal(item.InvoiceMoney) : decimal.Zero);

@@ -100,7 +100,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.PaymentBill
             // and NPreferenceMoney 10, ct 0 gives 20 and ct 1 gives 5.
             decimal? mult2 = ct == 0 ? bill.Rate : 1 / bill.Rate;
             bill.BillNumberId = -1;
-            bill.BillType = BillType.PaymentBill;
+            bill.BillType = BillType.PAYMENT_VCHTYPE;
             // Imported bills are always saved as drafts awaiting audit, never posted.
             bill.Draft = true;
             var user = SessionManager.EID;

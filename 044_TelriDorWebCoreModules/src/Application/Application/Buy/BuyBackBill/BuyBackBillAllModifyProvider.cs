@@ -49,8 +49,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString("input");
-                result.State = BillHandleState.NoData;
-                result.Type = MsgType.异常;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.Exception;
 
                 throw new BillHandleResultException(result);
             }
@@ -119,7 +119,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
 
                     // The save only counts as successful when the state is Success and the message
                     // type is None. A warning-type result also rolls back.
-                    bool succeed = result.State == BillHandleState.Success && result.Type == MsgType.None;
+                    bool succeed = result.State == BillHandleState.Success && result.Type == MsgType.WithOk;
                     if (!succeed)
                     {
                         db.Rollback();
@@ -141,7 +141,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
 
                     // A null result from the pass step is treated as failure, and the null is
                     // passed to BillResultOutput.
-                    if (result == null || result.Type != MsgType.None)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         db.Rollback();
                         return new BillResultOutput(result);

@@ -104,7 +104,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
             bill.TaxMoney = bill.Details.Sum(t => t.TaxMoney);
             bill.NTaxMoney = bill.Details.Sum(t => t.NTaxMoney);
 
-            bill.IfAudit = IfAuditStatus.UnConfirmed;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
             bill.IsImport = 1;
             bill.PrePriceNum = 0;

@@ -218,7 +218,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
             {
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.ParameterErro,
+                    State = BillHandleState.Error,
                     Message = "暂未获取到需要生成的单据信息！",
                 };
             }
@@ -226,7 +226,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
             {
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.ParameterEmptyError,
+                    State = BillHandleState.Error,
                     Message = "不存在单据信息，暂未生成任何单据！",
                 };
             }
@@ -261,13 +261,13 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
                 // left for the caller to roll back.
                 if (isCommitByInvoker) db.Rollback();
                 // Errors come back as a failed batch result rather than being rethrown.
-                return new BillBatchHandleResult { State = BillHandleState.UnknowError, Message = "生成采购送检单失败！" + ex.HandleResult.Message };
+                return new BillBatchHandleResult { State = BillHandleState.Error, Message = "生成采购送检单失败！" + ex.HandleResult.Message };
             }
             catch (Exception ex)
             {
                 if (isCommitByInvoker) db.Rollback();
                 var errorId = this.Logger.Error("生成送检质检单失败!", ex);
-                return new BillBatchHandleResult { State = BillHandleState.UnknowError, Message = "生成采购送检单失败！" + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty) };
+                return new BillBatchHandleResult { State = BillHandleState.Error, Message = "生成采购送检单失败！" + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty) };
             }
             finally
             {
@@ -292,7 +292,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
             entity.Draft = 1;
             
             var publicService = IocManager.Resolve<IPublicAppService>();
-            var billHeader = publicService.NewBill(BillType.BuyPQSendBill);
+            var billHeader = publicService.NewBill(BillType.BUY_PQSENDBILL_VCHTYPE);
             entity.BillDate = billHeader.BillDate.ToDate();
             entity.BillCode = billHeader.BillCode;
             entity.Maker = billHeader.Maker;
@@ -303,14 +303,14 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
             {
                 entity.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity()
                 {
-                    BillType = BillType.BuyPQSendBill, BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                    BillType = BillType.BUY_PQSENDBILL_VCHTYPE, BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
 
                     DealBFullName = entity.DealBName, DFullName = entity.DFullName, EFullName = entity.EFullName,
                     KFullName = "", SID = entity.SID, MakerName = entity.MakerName
                 });
             }
 
-            entity.BillType = BillType.BuyPQSendBill;
+            entity.BillType = BillType.BUY_PQSENDBILL_VCHTYPE;
             var firstDetails = entity.Details.First();
             entity.Comment = $"从采购订单【{firstDetails.BillCode}】生成【{firstDetails.FullName}】送检：{entity.MakerName}。";
             return entity;
@@ -329,7 +329,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
             // An empty request is reported with Succeed status and a message, not as an error.
             if (generateBuyQCBillInput == null || generateBuyQCBillInput.GenQCBillParams == null || !generateBuyQCBillInput.GenQCBillParams.Any())
             {
-                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Succeed, data = "参数不能为空" });
+                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Success, data = "参数不能为空" });
                 return result;
             }
             var inputs = new List<BuyQCBillInput>();
@@ -337,11 +337,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
             {
                 // LoadBill throws MessageException when a bill id does not exist, and that aborts
                 // the whole loop.
-                var pqSendBill = this.LoadBill(genItem.BillnumberId, BillType.BuyPQSendBill);
+                var pqSendBill = this.LoadBill(genItem.BillnumberId, BillType.BUY_PQSENDBILL_VCHTYPE);
                 //判断是否可以生成
-                if (!(pqSendBill.IfAudit == BillAuditState.Audited || pqSendBill.IfAudit == BillAuditState.AutoAudited))
+                if (!(pqSendBill.IfAudit == (int)TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass || pqSendBill.IfAudit == (int)TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit))
                 {
-                    result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Confirm, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, pqSendBill.BillCode) });
+                    result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, pqSendBill.BillCode) });
                     continue;
                 }
                 // Keep only the lines that were picked (or all lines when IsAllDetail is set) and
@@ -352,7 +352,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
                 pqSendBill.Details = pqSendBill.Details.Where(a => (generateBuyQCBillInput.IsAllDetail || genItem.Ids.Contains(a.ID)) && (a.qty - a.QCPQReachQty ?? 0) > 0).ToList();
                 if (!pqSendBill.Details.Any())
                 {
-                    result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Confirm, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, pqSendBill.BillCode) });
+                    result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, pqSendBill.BillCode) });
                     continue;
                 }
                 // Send bills from the same supplier (DealBID) go into one quality-check bill, so
@@ -365,10 +365,10 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
                     // department, employee and comment are not used.
                     buyQCBillInput = new BuyQCBillInput()
                     {
-                        BillType = BillType.BuyPQBill,
+                        BillType = BillType.BUY_QCBILL_VCHTYPE,
                         BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity()
                         {
-                            BillType = BillType.BuyPQBill,
+                            BillType = BillType.BUY_QCBILL_VCHTYPE,
                             BillDate = DateTime.Now.ToString("yyyy-MM-dd"),
                             DealBFullName = pqSendBill.DealBName,
                             DFullName = pqSendBill.DFullName,
@@ -388,7 +388,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
                         DFullName = pqSendBill.DFullName,
                         ImportType = -888,
                         MakerName = generateBuyQCBillInput.UserName,
-                        Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.BuyPQSendBill), pqSendBill.BillCode, pqSendBill.Details.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.BuyPQBill), generateBuyQCBillInput.UserName),
+                        Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.BUY_PQSENDBILL_VCHTYPE), pqSendBill.BillCode, pqSendBill.Details.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.BUY_QCBILL_VCHTYPE), generateBuyQCBillInput.UserName),
                         Explain = "",
                         Maker = generateBuyQCBillInput.UserId,
                         Draft = true,
@@ -417,7 +417,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
                 {
                     Draft = true,
                     PID = a.PID,
-                    BillType = BillType.BuyPQBill,
+                    BillType = BillType.BUY_QCBILL_VCHTYPE,
                     UserCode = a.UserCode,
                     FullName = a.FullName,
                     PQType = a.PQType,
@@ -453,22 +453,22 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
                 // All QC bills are created in one call, and that call manages its own transaction.
                 // Bills that fail the audit or remainder checks were skipped earlier and have
                 // already added a Confirm entry to the result.
-                var _result = _buyQCBillAppService.GenerateBill(inputs.Where(a => a.Details.Any()).ToList(), generateBuyQCBillInput.UserId, BillOperationType.CrmOrderGenBuyQCBill);
+                var _result = _buyQCBillAppService.GenerateBill(inputs.Where(a => a.Details.Any()).ToList(), generateBuyQCBillInput.UserId, BillOperationType.GenPQSendToQC);
                 // Success is recognised only when MetaData holds a non-empty list of bill codes;
                 // any other result is reported through its message.
                 if (_result.MetaData is List<string> billCodes && billCodes.Count > 0)
                 {
-                    result.AddRange(billCodes.Select(a => new GenBillOutputPro() { IsOk = true, Result = GenBillOutputStatus.Succeed, data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.BuyPQBill), a) }));
+                    result.AddRange(billCodes.Select(a => new GenBillOutputPro() { IsOk = true, Result = GenBillOutputStatus.Success, data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.BUY_QCBILL_VCHTYPE), a) }));
                 }
                 else
                 {
-                    result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Confirm, data = _result.Message });
+                    result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = _result.Message });
                 }
             }
             catch (Exception ex)
             {
                 var errorId = this.Logger.Error("生成采购质检单失败!", ex);
-                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Confirm, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BuyPQBill)) + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty) });
+                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BUY_QCBILL_VCHTYPE)) + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty) });
             }
 
             return result;
@@ -493,9 +493,9 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
 
             // A bill without a code is new and must not arrive already audited, so its audit
             // state, auditor and check time are reset.
-            if (string.IsNullOrEmpty(input.BillCode) && (input.IfAudit == BillAuditState.Audited || input.IfAudit == BillAuditState.AutoAudited))
+            if (string.IsNullOrEmpty(input.BillCode) && (input.IfAudit == (int)TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass || input.IfAudit == (int)TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit))
             {
-                input.IfAudit = BillAuditState.NoAudit;
+                input.IfAudit = (int)TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
                 input.Auditor = 0;
                 input.CheckTime = null;
             }

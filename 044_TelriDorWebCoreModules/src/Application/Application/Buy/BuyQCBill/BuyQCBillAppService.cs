@@ -199,11 +199,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
             // arguments from missing data.
             if (inputs == null)
             {
-                return new BillBatchHandleResult() { State = BillHandleState.EmptyError, Message = "参数不能为空" };
+                return new BillBatchHandleResult() { State = BillHandleState.Error, Message = "参数不能为空" };
             }
             if (!inputs.Any())
             {
-                return new BillBatchHandleResult() { State = BillHandleState.NoContentError, Message = "数据不能为空" };
+                return new BillBatchHandleResult() { State = BillHandleState.Error, Message = "数据不能为空" };
             }
             // The method owns the transaction only when no context is passed in. It commits, rolls
             // back and disposes only its own context and leaves a caller's context to the caller.
@@ -234,8 +234,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                 if (bNewDb) db.Rollback();
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.UnknownError,
-                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BuyQCBill)) + ex.HandleResult.Message
+                    State = BillHandleState.Error,
+                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BUY_QCBILL_VCHTYPE)) + ex.HandleResult.Message
                 }; ;
             }
             catch (Exception ex)
@@ -245,8 +245,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                 var errCode = Logger.Error("生成采购质检单失败!", ex);
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.UnknownError,
-                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BuyQCBill)) + (!string.IsNullOrEmpty(errCode) ? "异常ID：" + errCode : string.Empty)
+                    State = BillHandleState.Error,
+                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BUY_QCBILL_VCHTYPE)) + (!string.IsNullOrEmpty(errCode) ? "异常ID：" + errCode : string.Empty)
                 };
             }
             finally
@@ -292,7 +292,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
             //更改单号则将审核状态还原
             if (string.IsNullOrEmpty(input.BillCode) && (input.IfAudit == 1 || input.IfAudit == 4))
             {
-                input.IfAudit = (int)BillAuditState.UnAudit;
+                input.IfAudit = (int)TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
                 input.Auditor = 0;
                 input.CheckTime = null;
             }
@@ -554,7 +554,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                     // Detail user-defined fields are read from the send-request bill type by
                     // detail ID, not by bill number.
                     queryDetails.BillNumberId = 0;
-                    queryDetails.BillType = BillType.BuyPQSendBill;
+                    queryDetails.BillType = BillType.BUY_PQSENDBILL_VCHTYPE;
                     //如果有指定送检单才需要赋值
                     if (ids != "")
                     {
@@ -603,7 +603,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                     // The header is likewise marked unsaved and retyped as a quality-inspection
                     // bill, because the query loaded it with the request bill's number and type.
                     outputEntity.BillNumberID = -1;
-                    outputEntity.BillType = BillType.BuyQCBill;
+                    outputEntity.BillType = BillType.BUY_QCBILL_VCHTYPE;
 
 
 
@@ -636,7 +636,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
 
             // The number, date and maker come from a new bill header. The code generator is called
             // only when that header has no code.
-            var billHeader = pBll.NewBill(BillType.BuyQCBill);
+            var billHeader = pBll.NewBill(BillType.BUY_QCBILL_VCHTYPE);
             entity.BillDate = billHeader.BillDate;
             entity.BillCode = billHeader.BillCode;
             entity.Maker = billHeader.Maker;
@@ -647,7 +647,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
             {
                 entity.BillCode = billAppUtils.BillCodeManager.GetBillCode(new TelriDor.Web.BillPublicService.BillCodes.GetBillCodeEntity()
                 {
-                    BillType = BillType.BuyQCBill,
+                    BillType = BillType.BUY_QCBILL_VCHTYPE,
                     BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                     DealBFullName = entity.DealBName,
                     DFullName = entity.DFullName,

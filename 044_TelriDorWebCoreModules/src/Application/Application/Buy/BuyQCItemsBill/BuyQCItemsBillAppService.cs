@@ -361,11 +361,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCItemsBill
                 // type as ProcessReportForWork; this overrides the BillType assigned just above.
                 if (outputEntity.FromBillType == 34)
                 {
-                    index.BillType = TelriDor.Web.Models.BillType.QualityReport;
+                    index.BillType = TelriDor.Web.Models.BillType.BUY_QCItemsBILL_VCHTYPE;
                 }
                 else
                 {
-                    index.BillType = TelriDor.Web.Models.BillType.ProcessReportForWork;
+                    index.BillType = TelriDor.Web.Models.BillType.SELFMADE_QCITEMSBILL_VCHTYPE;
                 }
                 index.DId = outputEntity.DID;
                 index.EId = outputEntity.EID;

@@ -308,7 +308,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                         {
                             results.Add(new GenBillOutputPro
                             {
-                                Result = GenBillOutputStatus.error,
+                                Result = GenBillOutputStatus.Fail,
                                 data = "单据编号【" + item.FirstOrDefault().BillCode + "】没有数据可生成采购拒收单，请重新选择后重试"
                             });
                         }
@@ -334,7 +334,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                 }
                 outPut.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.error,
+                    Result = GenBillOutputStatus.Fail,
                     data = info + "没有单据明细可生成采购拒收单，请重新选择后重试"
                 });
                 return outPut;
@@ -374,8 +374,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                 BatchGenerateMetaData bt = new BatchGenerateMetaData { BillCode = dto.BillCode };
                 // Each bill is saved with its own GenerateSave call. A failure is recorded in its
                 // metadata and does not stop the remaining bills.
-                var result = _domainService.GenerateSave(domainEntitys, operatorId, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Wsalegenerate);
-                if (result.State == BillHandleState.None)
+                var result = _domainService.GenerateSave(domainEntitys, operatorId, TelriDor.Web.Logger.BillOperationLog.BillOperationType.GenQCToBuyRejectBill);
+                if (result.State == BillHandleState.Success)
                 {
                     // BillNumberID is taken only on success; on failure the message is kept
                     // instead. GetGenBuyQCRejectBillResult uses a non-empty message to mark a
@@ -390,7 +390,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                 genList.Add(bt);
             }
             // State is always None here; per-bill outcomes are carried only in MetaData.
-            return new BillBatchHandleResult { State = BillHandleState.None, MetaData = genList };
+            return new BillBatchHandleResult { State = BillHandleState.Success, MetaData = genList };
         }
         /// <summary>
         /// 写业务日志
@@ -580,11 +580,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                     // This SID is overwritten a few lines below by the user's configured SID, so
                     // only the later assignment takes effect.
                     BuyQCRejectBillInput.SID = 2;
-                    BuyQCRejectBillInput.BillType = BillType.BuyQCRejectBill;
+                    BuyQCRejectBillInput.BillType = BillType.BUY_REJECTBILL_VCHTYPE;
                     // -1 marks a new bill that has not been saved yet. Detail IDs and bill numbers
                     // are reset to 0 below for the same reason.
                     BuyQCRejectBillInput.BillNumberID = -1;
-                    BuyQCRejectBillInput.ImportType = (int)ImportType.FromO;
+                    BuyQCRejectBillInput.ImportType = (int)ImportTypeEnum.GenerateBill;
                     BuyQCRejectBillInput.BillDate = DateTime.Now.FormatCN();
                     BuyQCRejectBillInput.SID = TelriDor.Web.Config.UserInfoSetting.SID;
                     BuyQCRejectBillInput.SFullName = TelriDor.Web.Config.UserInfoSetting.SFullName;
@@ -611,7 +611,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                         BuyQCRejectBillInputDetails.FromFailBillID = dtoD.FailBillID;
 
                         BuyQCRejectBillInputDetails.BillNumberId = 0;
-                        BuyQCRejectBillInputDetails.BillType = BillType.BuyQCRejectBill;
+                        BuyQCRejectBillInputDetails.BillType = BillType.BUY_REJECTBILL_VCHTYPE;
                         BuyQCRejectBillInputDetails.ID = 0;
 
                         // Row order restarts at 0 on every paged bill.
@@ -641,7 +641,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                 GenBillOutputPro genResult = new GenBillOutputPro();
                 if (!string.IsNullOrWhiteSpace(metaDt.Message))
                 {
-                    genResult.Result = GenBillOutputStatus.error;
+                    genResult.Result = GenBillOutputStatus.Fail;
                     genResult.data = metaDt.Message;
                     results.Add(genResult);
                     continue;
@@ -650,7 +650,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                 {
                     genResult.IsOk = true;
                     genResult.data = "生成的采购拒收单单据编号为:【" + metaDt.BillCode + "】";
-                    genResult.Result = GenBillOutputStatus.ok;
+                    genResult.Result = GenBillOutputStatus.Success;
                     results.Add(genResult);
                 }
             }
@@ -713,15 +713,15 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
             #region 构建其他信息
 
             // ImportType is set twice; the later FromO value is the one returned.
-            output.ImportType = (int)ImportType.FromF;
+            output.ImportType = (int)ImportTypeEnum.GenerateBill;
             var publicAppService = IocManager.Resolve<IPublicAppService>();
-            var billheader = publicAppService.NewBill(BillType.BuyQCRejectBill);
+            var billheader = publicAppService.NewBill(BillType.BUY_REJECTBILL_VCHTYPE);
             output.BillDate = billheader.BillDate.FormatDate("yyyy-MM-dd");
             output.BillCode = billheader.BillCode;
             output.Maker = billheader.Maker;
             output.MakerName = billheader.MakerName;
             output.SID = billheader.SID;
-            output.ImportType = (int)ImportType.FromO;
+            output.ImportType = (int)ImportTypeEnum.GenerateBill;
             // This replaces the bill code from NewBill with a preview code that does not advance
             // the seed (NeedUpdateCodeSeed = false), so an abandoned draft uses up no number.
             output.BillCode = appService.GetBillCode(new BillCodeDto() { BillType = output.BillType, BillDate = output.BillDate.FormatCN(), DealBFullName = output.DealBName, SID = output.SID, DFullName = output.DFullName, BillnumberId = 0, MakerName = output.MakerName, NeedUpdateCodeSeed = false, EFullName = output.EFullName, EID = output.EID });
@@ -842,7 +842,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                         });
                     }
                     charged.BillNumberID = -1;
-                    charged.BillType = BillType.BuyQCRejectBill;
+                    charged.BillType = BillType.BUY_REJECTBILL_VCHTYPE;
                     return charged;
                 }
                 catch (Exception)

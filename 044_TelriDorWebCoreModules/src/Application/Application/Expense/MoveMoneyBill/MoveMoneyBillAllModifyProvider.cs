@@ -49,8 +49,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString("input");
-                result.State = BillHandleState.FAILURE;
-                result.Type = MsgType.Error;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
             // These must be set before AllModifyPrepareData, because the base steps and the SQL
@@ -76,7 +76,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
                     BillHandleResult saveResult = _MoveMoneyBillDomainService.AllModifySave(context);
                     // Success needs both a SUCCESS state and a Default message type. A warning
                     // type also counts as failure.
-                    bool save_success = saveResult.State == BillHandleState.SUCCESS && saveResult.Type == MsgType.Default;
+                    bool save_success = saveResult.State == BillHandleState.Success && saveResult.Type == MsgType.WithOk;
                     if (!save_success)//保存失败
                     {
                         dbContext.Rollback();
@@ -95,7 +95,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
                     AllModifyCoreModifyPassBefore(input, context);
                     saveResult = _MoveMoneyBillDomainService.AllModifyPass(context);
                     // A null result from posting counts as failure and is rolled back.
-                    if (saveResult == null || saveResult.Type != MsgType.Default)
+                    if (saveResult == null || saveResult.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(saveResult);

@@ -282,7 +282,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
                         context.Commit();
                         if (result != null)
                         {
-                            if (result.Type == MsgType.Success)
+                            if (result.Type == MsgType.WithOk)
                             {
                                 // The post notification is sent only after the commit, only for a
                                 // successful result with a positive bill id, and only when
@@ -557,7 +557,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = $"数据异常：{nameof(MoveMoneyBillInput)}",
                 });
             }
@@ -567,7 +567,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = $"提交审核的单据必须已经保存"
                 });
             }
@@ -589,19 +589,19 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
             var result = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(veriParam);
             // When verification fails, the bill stays a draft and the reason is returned as a
             // failure.
-            if (result.Result(AuditingResult.Failure))
+            if (result.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = veriParam.BillNumberId,
-                    State = BillHandleState.Failed,
-                    Type = MsgType.Failed,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{result.Msg}"
                 });
             }
 
             //记录操作日志
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.UcabpSubmitVerify, true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
             //审核方式和审核
             var auditing = IocManager.Resolve<IBillAuditingActionManager>();
@@ -609,23 +609,23 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
 
             // Auto-posting happens only when verification succeeded, the maker's approval
             // completed, the bill is not a draft, and the auto-post limit setting is on.
-            if (result.IsSuccess() && resultMaker.IsSuccess() && resultMaker.IfAudit == IfAuditStatus.Compeleted)
+            if (result.IsSuccess() && resultMaker.IsSuccess() && resultMaker.IfAudit == IfAuditStatus.EndPassed)
             {
                 //单据审核完成时，记入日志：
                 //审核人xxxxx审核完成，转账单“xxxxx”审核完成。
-                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.UcabpVerifyComplete, true);
+                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
                 //开启单据审核后自动过账功能
                 if ((input.Draft != true) && TelriDor.Web.Config.LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     var resultSavePass = SavePass(input);
-                    if (resultSavePass.Result.Type == MsgType.Success)
+                    if (resultSavePass.Result.Type == MsgType.WithOk)
                     {
                         //审核人xxxxx审核完成，转账单“xxxxx”审核完成。
-                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.UcabpComplete, false);
+                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Pass, false);
                     }
                     // The approval is marked complete and the bill id is set even when posting
                     // failed, so callers should read Type to tell whether posting succeeded.
-                    resultSavePass.Result.AuditStatu = IfAuditStatus.Compeleted;
+                    resultSavePass.Result.AuditStatu = IfAuditStatus.EndPassed;
                     resultSavePass.Result.BillNumberid = input.BillNumberID;
                     return resultSavePass;
                 }
@@ -634,12 +634,12 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
             // The message says no approval was needed, approval was submitted, or approval was
             // completed. Reaching the "completed" branch means auto-posting was off or the bill
             // was a draft.
-            var otherMsg = result.Result(AuditingResult.NoneAuditing) ? $"\n 单据无需审核！" : ((input.Draft == true || !result.IsSuccess() || !(resultMaker.IsSuccess() && resultMaker.IfAudit == IfAuditStatus.Compeleted)) ? "\n 单据已经提交审核！" : "\n 单据审核完成！");
+            var otherMsg = result.Result(AuditingResult.NotSet) ? $"\n 单据无需审核！" : ((input.Draft == true || !result.IsSuccess() || !(resultMaker.IsSuccess() && resultMaker.IfAudit == IfAuditStatus.EndPassed)) ? "\n 单据已经提交审核！" : "\n 单据审核完成！");
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = veriParam.BillNumberId,
-                State = BillHandleState.Compeleted,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = result.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{otherMsg}"
             });

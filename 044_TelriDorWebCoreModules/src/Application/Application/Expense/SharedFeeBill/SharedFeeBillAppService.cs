@@ -487,7 +487,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.SharedFeeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Fail,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SharedFeeBillInput")
                 });
             }
@@ -497,7 +497,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.SharedFeeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Fail,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存",
                 });
             }
@@ -545,18 +545,18 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.SharedFeeBill
             AuditingVerifyResult auditingVerifyResult = base.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(reasonparams);
             // A verification message ends the submission with a failure that reports the bill as
             // saved as a draft. No audit log entry is written in that case.
-            if (auditingVerifyResult.Result(AuditingResult.HaveMsg))
+            if (auditingVerifyResult.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = (long)reasonparams.BillNumberId,
-                    State = BillHandleState.BillFatalException,
-                    Type = MsgType.Fail,
+                    State = BillHandleState.Exception,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingVerifyResult.Msg),
                 });
             }
             //单据审核操作日志信息
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.Check);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.Auditing);
             //单据审核业务处理
             IBillAuditingActionManager verifier = base.IocManager.Resolve<IBillAuditingActionManager>();
             // MakerAudit runs even when verification did not succeed. Maker must have a value
@@ -566,7 +566,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.SharedFeeBill
             {
                 if (indentAuditingResult.IsSuccess() && indentAuditingResult.IfAudit == IfAuditStatus.Auditing)
                 {
-                    base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.Audit);
+                    base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.AuditedPass);
                     // Auto-posting happens only when the maker audit completed the audit, the bill
                     // is not a draft, and the limit setting allows it. A failed post is still
                     // returned to the caller, with the audit status attached.
@@ -575,10 +575,10 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.SharedFeeBill
                         // Pass runs PrepareData again, and it maps the same input that Auditing
                         // has already prepared.
                         BillResultOutput passResult = Pass(input);
-                        if (passResult.Result.Type == MsgType.Success)
+                        if (passResult.Result.Type == MsgType.WithOk)
                         {
                             // The balance log entry is written only after a successful post.
-                            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.ActualExpenseBalance, false);
+                            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.Pass, false);
                         }
                         passResult.Result.AuditStatu = IfAuditStatus.Auditing;
                         passResult.Result.BillNumberid = input.BillNumberID;
@@ -594,7 +594,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.SharedFeeBill
             {
                 BillNumberid = (long)reasonparams.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditingVerifyResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msg
             });

@@ -444,7 +444,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PacketBill
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";
-            bill.IfAudit = IfAuditStatus.NotAudit;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
             bill.IsImport = true;
             bill.PrePriceNum = 0;
@@ -619,7 +619,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PacketBill
                     string acclength = acc.NFeeTotalInMoney.ToString();
                     if (acclength.IndexOf('.') > 0)
                     {
-                        int fix = TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(DigitType.Mon);//配置小数位数
+                        int fix = TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(DigitType.Total);//配置小数位数
                         if (acclength.Length - acclength.IndexOf('.') - 1 > fix)
                         {
                             return new ValidationResult("明细表中第" + (rownum + 1) + "行信息错误：费用实付金额小数位数不能超过系统配置金额小数位数");
@@ -652,7 +652,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PacketBill
                     string length = item.NTotalFee.ToString();
                     if (length.IndexOf('.') > 0)
                     {
-                        int fix = TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(DigitType.Mon);//配置小数位数
+                        int fix = TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(DigitType.Total);//配置小数位数
                         if (length.Length - length.IndexOf('.') - 1 > fix)
                         {
                             dto.ErrNum = rownum;

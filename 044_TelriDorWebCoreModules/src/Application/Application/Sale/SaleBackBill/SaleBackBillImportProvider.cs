@@ -111,7 +111,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.SaleBackBill
             // Bill tax is the sum of the line taxes; e.g. lines with 3 and 7 give 10.
             bill.TaxMoney = bill.Details.Sum(t => t.TaxMoney);
             bill.NTaxMoney = bill.Details.Sum(t => t.NTaxMoney);
-            bill.IfAudit = IfAuditStatus.Reject;
+            bill.IfAudit = IfAuditStatus.TurnDown;
             bill.SID = UserInfoSetting.SID;
             bill.IsImport = (int)WholeImport.oneBill;
             bill.PrePriceNum = 0;

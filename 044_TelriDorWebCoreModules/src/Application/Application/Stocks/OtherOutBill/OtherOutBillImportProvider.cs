@@ -131,11 +131,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Stocks.OtherOutBill
             #region 明细封装
             //单据
             bill.BillNumberId = -1;
-            bill.BillType = TelriDor.Web.Models.BillType.OtherOutStockBill;
+            bill.BillType = TelriDor.Web.Models.BillType.OTHEROUTBILL_VCHTYPE;
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";
-            bill.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.No;
+            bill.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
             bill.SID = TelriDor.Web.Config.UserInfoSetting.SID;
             bill.IsImport = true;
             int index = 0;

@@ -88,9 +88,9 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
                 IfAuditStatus auditAtatus = auditProvider.QueryBillStatus(doMainContext.dbContext, queryBillStatusDto);//获取草稿的审核状态
                 // A bill that was aborted or submitted goes back to Unaudited, so the pre-audit
                 // below decides its state again.
-                if (auditAtatus == IfAuditStatus.Abort || auditAtatus == IfAuditStatus.Submit)
+                if (auditAtatus == IfAuditStatus.TurnDown || auditAtatus == IfAuditStatus.WaitAudit)
                 {
-                    doMainContext.Entity.IfAudit = IfAuditStatus.Unaudited;
+                    doMainContext.Entity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 else
                 {
@@ -115,41 +115,41 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
 
                 // A failed pre-audit counts as a failed save and returns state -1. Nothing is
                 // rolled back here; the caller decides whether to commit the transaction.
-                if (verifyResult.Result(AuditingResult.NotPass))
+                if (verifyResult.Result(AuditingResult.Error))
                 {
                     //草稿审核不通过（视为保存失败，因为草稿本身不属于审核查询范围）
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = (BillHandleState)(-1),
-                        Type = MsgType.Information,
+                        Type = MsgType.WithOk,
                         Message = $"{msg}\n审核结果:{verifyResult.Msg}"
                     };
                 }
-                else if (verifyResult.Result(AuditingResult.NoAudit))
+                else if (verifyResult.Result(AuditingResult.NotSet))
                 {
                     //无需审核
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = (BillHandleState)0,
-                        Type = MsgType.Data,
+                        Type = MsgType.WithOk,
                         MetaData = verifyResult.Msg,
                         Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"
                     };
                 }
-                else if (verifyResult.Result(AuditingResult.NeedProcess) || verifyResult.Result(AuditingResult.Wait))
+                else if (verifyResult.Result(AuditingResult.WithAuditConfirm) || verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     //需要审核或者变为需要审核
                     BillAuditUpdateDto billAuditUpdate = new BillAuditUpdateDto
                     {
                         BillnumberID = doMainContext.Entity.BillNumberID,
                         BillType = doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.Submit,
+                        UpdateStatus = IfAuditStatus.WaitAudit,
 
                     };
                     auditProvider.UpdateBillIfAudit(doMainContext.dbContext, billAuditUpdate);
-                    doMainContext.Entity.IfAudit = IfAuditStatus.Submit;
+                    doMainContext.Entity.IfAudit = IfAuditStatus.WaitAudit;
                 }
                 return new BillHandleResult
                 {
@@ -360,7 +360,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
             }
 
             #region 1初始化审核信息
-            IfAuditStatus auditAtatus = IfAuditStatus.Unaudited;
+            IfAuditStatus auditAtatus = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider auditProvider = IocInstance.Resolve<IBillAuditingProvider>();
             // The audit state is read through its own short-lived context, outside the caller's
             // transaction. That context is disposed before any write happens.
@@ -374,21 +374,21 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
                 auditAtatus = auditProvider.QueryBillStatus(dbContext, queryBillStatusDto);
                 doMainContext.Entity.IfAudit = auditAtatus;
 
-                if (auditAtatus == IfAuditStatus.Abort || auditAtatus == IfAuditStatus.Submit)
+                if (auditAtatus == IfAuditStatus.TurnDown || auditAtatus == IfAuditStatus.WaitAudit)
                 {
-                    doMainContext.Entity.IfAudit = IfAuditStatus.Unaudited;
+                    doMainContext.Entity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
                 // Bills that are waiting for audit or have failed audit are refused. This return
                 // happens before any write, so nothing needs to be rolled back.
-                if (auditAtatus == IfAuditStatus.Waiting || auditAtatus == IfAuditStatus.NotPass)
+                if (auditAtatus == IfAuditStatus.WaitAudit || auditAtatus == IfAuditStatus.TurnDown)
                 {
                     //审核单据不允许保存审核
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         BillCode = doMainContext.Entity.BillCode,
-                        Type = MsgType.Information,
+                        Type = MsgType.WithOk,
                         Message = $"编号为：{ doMainContext.Entity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -405,7 +405,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
                 }
 
                 // An UnThrough bill skips the pre-audit and goes straight to posting.
-                if (auditAtatus != IfAuditStatus.UnThrough)
+                if (auditAtatus != IfAuditStatus.AuditedPass)
                 {
                     #region 2预审核处理
                     //预审核处理
@@ -423,20 +423,20 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
 
                     // Raising the exception routes this outcome through the catch below, which
                     // rolls back any save made above.
-                    if (verifyResult.Result(AuditingResult.NotPass))
+                    if (verifyResult.Result(AuditingResult.Error))
                     {
                         throw new BillHandleResultException(new BillHandleResult()
                         {
                             BillNumberid = doMainContext.Entity.BillNumberID,
                             BillCode = doMainContext.Entity.BillCode,
                             Message = verifyResult.Msg,
-                            Type = MsgType.Information
+                            Type = MsgType.WithOk
                         });
                     }
 
                     // When no audit is needed, the transaction is committed and the method returns
                     // at once. PassCore does not run on this path, and the message reports a save.
-                    if (verifyResult.Result(AuditingResult.NoAudit))
+                    if (verifyResult.Result(AuditingResult.NotSet))
                     {
                         doMainContext.dbContext.Commit();
                         return new BillHandleResult
@@ -444,7 +444,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
                             BillNumberid = doMainContext.Entity.BillNumberID,
                             BillCode = doMainContext.Entity.BillCode,
                             State = (BillHandleState)0,
-                            Type = MsgType.Data,
+                            Type = MsgType.WithOk,
                             MetaData = verifyResult.Msg,
                             Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"
                         };
@@ -455,7 +455,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
                     {
                         BillnumberID = doMainContext.Entity.BillNumberID,
                         BillType = doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.Submit,
+                        UpdateStatus = IfAuditStatus.WaitAudit,
                     };
                     auditProvider.UpdateBillIfAudit(doMainContext.dbContext, billAuditUpdate);
                     #endregion
@@ -500,7 +500,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
             }
 
             #region 1初始化审核信息
-            IfAuditStatus auditAtatus = IfAuditStatus.Unaudited;
+            IfAuditStatus auditAtatus = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider auditProvider = IocInstance.Resolve<IBillAuditingProvider>();
             using (IDbContext dbContext = DbContextFacotry.Create())
             {
@@ -512,19 +512,19 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
                 auditAtatus = auditProvider.QueryBillStatus(dbContext, queryBillStatusDto);
                 doMainContext.Entity.IfAudit = auditAtatus;
 
-                if (auditAtatus == IfAuditStatus.Abort || auditAtatus == IfAuditStatus.Submit)
+                if (auditAtatus == IfAuditStatus.TurnDown || auditAtatus == IfAuditStatus.WaitAudit)
                 {
-                    doMainContext.Entity.IfAudit = IfAuditStatus.Unaudited;
+                    doMainContext.Entity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
-                if (auditAtatus == IfAuditStatus.Waiting || auditAtatus == IfAuditStatus.NotPass)
+                if (auditAtatus == IfAuditStatus.WaitAudit || auditAtatus == IfAuditStatus.TurnDown)
                 {
                     //审核单据不允许保存审核
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         BillCode = doMainContext.Entity.BillCode,
-                        Type = MsgType.Information,
+                        Type = MsgType.WithOk,
                         Message = $"编号为：{ doMainContext.Entity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -534,7 +534,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
             {
                 #endregion
                 // An UnThrough bill skips the pre-audit and goes straight to posting.
-                if (auditAtatus != IfAuditStatus.UnThrough)
+                if (auditAtatus != IfAuditStatus.AuditedPass)
                 {
                     #region 2预审核处理
                     //预审核处理
@@ -550,20 +550,20 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
 
                     AuditingVerifyResult verifyResult = auditProvider.Verify(auditParams);
 
-                    if (verifyResult.Result(AuditingResult.NotPass))
+                    if (verifyResult.Result(AuditingResult.Error))
                     {
                         throw new BillHandleResultException(new BillHandleResult()
                         {
                             BillNumberid = doMainContext.Entity.BillNumberID,
                             BillCode = doMainContext.Entity.BillCode,
                             Message = verifyResult.Msg,
-                            Type = MsgType.Information
+                            Type = MsgType.WithOk
                         });
                     }
 
                     // When no audit is needed, the transaction is committed and the method
                     // returns. PassCore is skipped on this path.
-                    if (verifyResult.Result(AuditingResult.NoAudit))
+                    if (verifyResult.Result(AuditingResult.NotSet))
                     {
                         doMainContext.dbContext.Commit();
                         return new BillHandleResult
@@ -571,7 +571,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
                             BillNumberid = doMainContext.Entity.BillNumberID,
                             BillCode = doMainContext.Entity.BillCode,
                             State = (BillHandleState)0,
-                            Type = MsgType.Data,
+                            Type = MsgType.WithOk,
                             MetaData = verifyResult.Msg,
                             Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"
                         };
@@ -582,7 +582,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
                     {
                         BillnumberID = doMainContext.Entity.BillNumberID,
                         BillType = doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.Submit,
+                        UpdateStatus = IfAuditStatus.WaitAudit,
                     };
                     auditProvider.UpdateBillIfAudit(doMainContext.dbContext, billAuditUpdate);
                     #endregion

@@ -66,7 +66,7 @@ namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
                     return busResult;
 
                 // -1 is passed where the detail checks pass a row index.
-                busResult = this.BtypeValidator.Validate(dbContext, entity.BID, -1, entity.BFullName, "bid", "结算单位", BillType.SelfBill);
+                busResult = this.BtypeValidator.Validate(dbContext, entity.BID, -1, entity.BFullName, "bid", "结算单位", entity.BillType);
                 if (busResult.HasError())
                     return busResult;
 

@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
         public List<ValidationResult> CheckSourceBillIsStop()
         {
             List<ValidationResult> lstResults = new List<ValidationResult>();
-            if (input.MakeOutMode != (int)Invoice_MakeOutMode.SourceBill) return null;
+            if (input.MakeOutMode != (int)Invoice_MakeOutMode.BillIndex) return null;
 
             // With no detail lines, the error is placed on row 1 of the bill grid, because there
             // is no real row to point at.

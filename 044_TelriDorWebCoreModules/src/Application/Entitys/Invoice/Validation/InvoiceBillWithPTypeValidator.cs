@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
         public List<ValidationResult> CheckSourceBillIsStop()
         {
             List<ValidationResult> lstResults = new List<ValidationResult>();
-            if (input.MakeOutMode != (int)Invoice_MakeOutMode.PTypeDetails) return null;
+            if (input.MakeOutMode != (int)Invoice_MakeOutMode.BillDetail) return null;
 
             // With no product lines, the error is placed on row 1 of the goods grid.
             if (input.PtypeDetails == null || input.PtypeDetails.Count <= 0)
@@ -51,7 +51,7 @@ namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
             IList<string> checkhead = new List<string>();//结算单位币别
             // For these two bill types, the line-level check reads GetDetailTable2 instead of
             // GetDetailTable.
-            BillType[] Detail2Table = new BillType[] { BillType.ReceiptExpressOrderCustomer, BillType.DispatchReceiptCustomer };
+            BillType[] Detail2Table = new BillType[] { BillType.NEW_TC_BILL_VCHTYPE, BillType.PICKBILL_VCHTYPE };
             input.PtypeDetails.ForEach(action =>
             {
                 var indexTable = action.FromBillType.ToBillType().GetIndexTable();//表头过程

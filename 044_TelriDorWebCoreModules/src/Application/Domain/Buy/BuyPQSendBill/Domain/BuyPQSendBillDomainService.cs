@@ -72,7 +72,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = doMainContext.Entity.BillNumberID,
-                    Type = MsgType.MessageBox,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                 };
             }

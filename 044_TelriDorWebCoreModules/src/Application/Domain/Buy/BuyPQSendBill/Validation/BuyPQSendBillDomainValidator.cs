@@ -64,7 +64,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Validati
         /// 验证单据主要属性（单表属性）
         /// </summary>
         /// <param name="IsCruxDataModify">是否核心数据被修改了，如果是的话，要跑核心数据检查，如果不是的话就跳过</param>
-        private void CheckBillIndex(bool IsCruxDataModify)
+        public void CheckBillIndex(bool IsCruxDataModify)
         {
             ValidatorUtil.CheckValidateAccount();
             //单据编号检查，单据编号生成时间为2（进入填表页面时生成）时暂不检查
@@ -93,7 +93,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Validati
         /// <summary>
         /// 验证单据明细属性体属性（单表或跨表检查）
         /// </summary>
-        private void CheckBillDetails(bool IsCruxDataModify, bool IsPreSaveCheck)
+        public void CheckBillDetails(bool IsCruxDataModify, bool IsPreSaveCheck)
         {
             //检查订单明细
             var ids = BuyPQSendBillEntity.Details.Select(a => a.FromBillID);
@@ -101,7 +101,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Validati
             // The filter matches BillNumberID and ID separately, not as pairs, so a line whose ID
             // exists under another listed bill number still passes.
             var pqOrders = IDbContext.Queryable<Bill_OrderBill>().Where(a => billnumberIds.Contains(a.BillNumberID)
-                                                    && ids.Contains(a.ID) && a.BillType == (int)BillType.进厂检验质检委外订单);
+                                                    && ids.Contains(a.ID) && a.BillType == (int)BillType.BUYORDER_VCHTYPE);
             var pqDetails = pqOrders.Select(a => new { ID = a.ID, PQType = a.PQType }).ToList();
             var exptIds = pqDetails.Select(a => a.ID).ToList();
             // Any FromBillID with no matching order of the outsourced inspection type fails; the
@@ -165,7 +165,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Validati
         /// <summary>
         /// 验证单据单据结尾属性体属性（单表属性或跨表检查）
         /// </summary>
-        private void CheckBillEnd(bool IsCruxDataModify, bool IsPreSaveCheck)
+        public void CheckBillEnd(bool IsCruxDataModify, bool IsPreSaveCheck)
         {
 
         }
@@ -173,7 +173,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Validati
         /// <summary>
         /// 保存前验证
         /// </summary>
-        private void BeforeSaveIndexValidate()
+        public void BeforeSaveIndexValidate()
         {
             //此处不做保存前的验证
         }

@@ -48,7 +48,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = doMainContext.Entity.BillNumberID,
-                    Type = MsgType.SUCCESS,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                 };
             }
@@ -158,7 +158,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCBill.Domain
             {
                 BillNumberid = minBillNumberIds,
                 Message = "",
-                State = BillHandleState.SUCCESS,
+                State = BillHandleState.Success,
                 MetaData = billCodes,
             };
 

@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Domain
         {
             try
             {
-                var isAudit = IfAuditStatus.Draft;
+                var isAudit = IfAuditStatus.OriginalDraft;
                 // The approval state is looked up only for a bill that already exists
                 // (BillNumberID > 0). A new bill stays Draft.
                 var provider = IocInstance.Resolve<IBillAuditingProvider>("");
@@ -90,29 +90,29 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Domain
 
                 // A bill that is under review or fully approved is not saved. A warning result is
                 // returned, and since nothing was written there is nothing to roll back.
-                if (isAudit == IfAuditStatus.Auditing || isAudit == IfAuditStatus.FullApproval)
+                if (isAudit == IfAuditStatus.Auditing || isAudit == IfAuditStatus.EndPassed)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", doMainContext.Entity.BillCode)
                     };
                 }
 
                 //集团公司审批标记为已修改或已弃审，则改为保存状态
-                if (isAudit == IfAuditStatus.Modified || isAudit == IfAuditStatus.Rejected)
+                if (isAudit == IfAuditStatus.Modified || isAudit == IfAuditStatus.TurnDown)
                 {
                     // A Modified or Rejected bill goes back to Draft so that it can be submitted
                     // again.
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.Draft;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.OriginalDraft;
                 }
 
                 this.SaveCore(doMainContext);
                 return new BillHandleResult
                 {
                     BillNumberid = doMainContext.Entity.BillNumberID,
-                    Type = MsgType.Successful,
+                    Type = MsgType.WithOk,
                     Message = "质检报告保存成功！"
                 };
             }
@@ -156,7 +156,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Domain
             // This runs after the details are saved because the update joins on the stored detail
             // rows to find the source purchase lines.
             WriteIsExistsQCItems(doMainContext);
-            if (doMainContext.Entity.IfAudit == (int)IfAuditStatus.NoAudit) WriteRelativeData(doMainContext);
+            if (doMainContext.Entity.IfAudit == (int)IfAuditStatus.NoNeedAudit) WriteRelativeData(doMainContext);
             BaseUtil.SaveAnnex(doMainContext.Entity.BillType, doMainContext.Entity.FileIDList, doMainContext.Entity.BillNumberID);
             //保存自定义栏目
             BaseUtil.CustomColumnsSave(doMainContext.Entity.BillNumberID, (int)doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail);
@@ -226,7 +226,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Domain
                 ";
                 doMainContext.dbContext.Execute(strSql, new SqlDbParameters()
                     .Add("@intBillNumberID", doMainContext.Entity.BillNumberID)
-                    .Add("@intBillType", (int)BillType.QCItemsBill), doMainContext.dbContext.Transaction);
+                    .Add("@intBillType", (int)BillType.BUY_QCItemsBILL_VCHTYPE), doMainContext.dbContext.Transaction);
             }
 
             /// <summary>

@@ -52,7 +52,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCRejectBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = doMainContext.Entity.BillNumberID,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"
                 };
             }

@@ -64,7 +64,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCRejectBill.Valida
 		/// <summary>
 		/// 单据索引信息的校验
 		/// </summary>
-		private void CheckBillIndex(bool IsCruxDataModify)
+		public void CheckBillIndex(bool IsCruxDataModify)
 		{
 			//验证用户的有效性
 			this.ValidatorUtil.CheckValidateAccount();
@@ -97,7 +97,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCRejectBill.Valida
 			this.ValidatorUtil.CheckBillDateWhenStypeIndependentOpen(this.BuyQCRejectBillEntity.SID, false, BuyQCRejectBillEntity.BillDate, BuyQCRejectBillEntity.Draft, this.BuyQCRejectBillEntity.BillType, 0);
 		}
 
-		private void CheckBillDetails(bool IsCruxDataModify, bool IsPreSaveCheck)
+		public void CheckBillDetails(bool IsCruxDataModify, bool IsPreSaveCheck)
 		{
 			// The three distinct-value sets are filtered separately, so the query can return
 			// failed records that match each value but not an actual line's combination. The
@@ -136,7 +136,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCRejectBill.Valida
 		/// <summary>
 		/// 单据的结尾验证
 		/// </summary>
-		private void CheckBillEnd(bool IsCruxDataModify, bool IsPreSaveCheck)
+		public void CheckBillEnd(bool IsCruxDataModify, bool IsPreSaveCheck)
 		{
 
 		}
@@ -144,7 +144,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCRejectBill.Valida
 		/// <summary>
 		/// 索引保存前最终的验证
 		/// </summary>
-		private void BeforeSaveIndexValidate()
+		public void BeforeSaveIndexValidate()
 		{
 		}
 		#endregion

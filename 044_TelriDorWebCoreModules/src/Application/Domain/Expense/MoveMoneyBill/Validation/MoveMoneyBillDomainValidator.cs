@@ -51,7 +51,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill.Vali
         /// <summary>
         /// 1、单据表头端的校验
         /// </summary>
-        private void CheckBillIndex(bool IsCruxDataModify)        //Workflow2a1
+        public void CheckBillIndex(bool IsCruxDataModify)        //Workflow2a1
         {
             ValidatorUtil.CheckValidateAccount();
             // Duplicate-code checks are skipped entirely when repeats are allowed. They are also
@@ -93,21 +93,21 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill.Vali
         /// <summary>
         /// 2、单据表身端的校验
         /// </summary>
-        private void CheckBillDetails(bool IsCruxDataModify, bool IsPreSaveCheck)
+        public void CheckBillDetails(bool IsCruxDataModify, bool IsPreSaveCheck)
         {
         }
 
         /// <summary>
         ///3、单据表尾的校验
         /// </summary>
-        private void CheckBillEnd(bool IsCruxDataModify, bool IsPreSaveCheck)              // Workflow2a3
+        public void CheckBillEnd(bool IsCruxDataModify, bool IsPreSaveCheck)              // Workflow2a3
         {
             // Rate, foreign total and home-currency total are checked together, so that Rate and
             // TotalMoney agree with NTotalMoney.
             ValidatorUtil.CheckRate(MoveMoneyBillEntity.Rate, MoveMoneyBillEntity.TotalMoney, MoveMoneyBillEntity.NTotalMoney,MoveMoneyBillEntity.TotalMoney, MoveMoneyBillEntity.NTotalMoney);
         }
 
-        private void BeforeSaveIndexValidate()        //Workflow2a3
+        public void BeforeSaveIndexValidate()        //Workflow2a3
         {
 
         }

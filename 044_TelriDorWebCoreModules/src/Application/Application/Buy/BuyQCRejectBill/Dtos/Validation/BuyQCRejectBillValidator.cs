@@ -100,7 +100,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill.D
 
 
                 // BillType.None passes no bill type to the supplier check.
-                var dealbidresult = BtypeValidator.Validate(input.DealBID,-1, input.DealBName, "dealbid", "往来单位", Models.BillType.None);
+                var dealbidresult = BtypeValidator.Validate(input.DealBID,-1, input.DealBName, "dealbid", "往来单位", Models.BillType.NOT_VCHTYPE);
                 if (dealbidresult.HasError()) return dealbidresult;
 
             return result;

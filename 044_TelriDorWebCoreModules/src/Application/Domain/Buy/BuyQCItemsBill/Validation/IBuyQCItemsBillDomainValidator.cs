@@ -1,0 +1,11 @@
+using TelriDor.Web.CoreModules.Core.Common.Validation;
+
+namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Validation
+{
+    /// <summary>
+    /// 采购转库存单的领域验证器：保存与审核前的校验
+    /// </summary>
+    public interface IBuyQCItemsBillDomainValidator : IDomainValidator
+    {
+    }
+}
