@@ -1,22 +1,12 @@
 using System;
 using System.Data;
-using Galbenia.Web.Json;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Implementations;
-using TelriDor.Locations;
-using TelriDor.Web.Core.Billings.Details;
-using TelriDor.Web.Core.Billings.Details.Interfaces;
-using TelriDor.Web.Core.Billings.Entities;
-using TelriDor.Web.Core.Data.Extensions;
 using TelriDor.Web.CoreModules.Application.Entitys.GatheringBill;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Entities;
 using JalviTec.ORM.DapperExtensions;
-using JalviTec.ORM.DatabaseExtensions;
-using JalviTec.Standard.Extensions.ORM.Dapper;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 {
@@ -47,17 +37,17 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
             // The first table built is reused. Changes to the entity's line lists after that are
             // only picked up when refreshEntity is true.
             if (dataTable != null && !refreshEntity) return dataTable;
-            if (MakeOutMode == Invoice_MakeOutMode.PTypeDetails)
+            if (MakeOutMode == Invoice_MakeOutMode.BillDetail)
             {
                 dataTable = toPtypeDetails(Entity);
                 return dataTable;
             }
-            if (MakeOutMode == Invoice_MakeOutMode.SourceBill)
+            if (MakeOutMode == Invoice_MakeOutMode.BillIndex)
             {
                 dataTable = toBillDetails(Entity);
                 return dataTable;
             }
-            if (MakeOutMode == Invoice_MakeOutMode.HandMade)
+            if (MakeOutMode == Invoice_MakeOutMode.BillInput)
             {
                 dataTable = toHandModeDetails(Entity);
                 return dataTable;
@@ -72,15 +62,15 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
         /// </summary>
         public string TableTypeName()
         {
-            if (MakeOutMode == Invoice_MakeOutMode.HandMade)
+            if (MakeOutMode == Invoice_MakeOutMode.BillInput)
             {
                 return "TB_Bill_Invoice_HandMade";
             }
-            if (this.MakeOutMode == Invoice_MakeOutMode.SourceBill)
+            if (this.MakeOutMode == Invoice_MakeOutMode.BillIndex)
             {
                 return "TB_Bill_InvoiceBill";
             }
-            if (this.MakeOutMode == Invoice_MakeOutMode.PTypeDetails)
+            if (this.MakeOutMode == Invoice_MakeOutMode.BillDetail)
             {
                 return "TB_Bill_Invoice_PType";
             }

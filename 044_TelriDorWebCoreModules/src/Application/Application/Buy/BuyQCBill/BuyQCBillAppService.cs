@@ -6,48 +6,29 @@ using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Exceptions;
 using TelriDor.DbConnection;
-using TelriDor.Language;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
-using TelriDor.Web.CoreModules.Application.Application.Sales.CheckBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Application.Stat.Report.StatSales.StatSalesOrder.Dtos;
-using TelriDor.Web.CoreModules.Application.Common.BillCode;
-using TelriDor.Web.CoreModules.Application.Common.BillCode.Dtos;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCBill.Domain;
 using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Domain;
-using TelriDor.Web.CoreModules.Application.Domain.IDutyAccount;
-using TelriDor.Web.CoreModules.Application.Domain.Sales.CheckBill.Domain;
-using TelriDor.Web.CoreModules.Application.Domain.Stat.WH.PYDateStatDaily.Domain;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Billings.ValueHandlers;
-using TelriDor.Web.Core.Enums;
-using TelriDor.Web.Core.UserDefinedField;
 using TelriDor.Web.Config;
-using TelriDor.Dtos;
 using TelriDor.Repository;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.Bas;
-using TelriDor.Repository.Entitys.UI;
-using TelriDor.Repository.Entitys.Bill;
-using TelriDor.Repository.Entitys.PDA;
-using TelriDor.Repository.Entitys.Stat;
-using TelriDor.Repository.Entitys.Web;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.FrameWorks.Runtime.Validation.Exceptions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Languages;
-using TelriDor.Web.Languages.GraspContext;
 using TelriDor.Web.Models;
 using TelriDor.Web.Logger;
 using Galbenia.Web.Script;
@@ -218,11 +199,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
             // arguments from missing data.
             if (inputs == null)
             {
-                return new BillBatchHandleResult() { State = BillHandleState.EmptyError, Message = "参数不能为空" };
+                return new BillBatchHandleResult() { State = BillHandleState.Error, Message = "参数不能为空" };
             }
             if (!inputs.Any())
             {
-                return new BillBatchHandleResult() { State = BillHandleState.NoContentError, Message = "数据不能为空" };
+                return new BillBatchHandleResult() { State = BillHandleState.Error, Message = "数据不能为空" };
             }
             // The method owns the transaction only when no context is passed in. It commits, rolls
             // back and disposes only its own context and leaves a caller's context to the caller.
@@ -253,8 +234,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                 if (bNewDb) db.Rollback();
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.UnknownError,
-                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BuyQCBill)) + ex.HandleResult.Message
+                    State = BillHandleState.Error,
+                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BUY_QCBILL_VCHTYPE)) + ex.HandleResult.Message
                 }; ;
             }
             catch (Exception ex)
@@ -264,8 +245,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                 var errCode = Logger.Error("生成采购质检单失败!", ex);
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.UnknownError,
-                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BuyQCBill)) + (!string.IsNullOrEmpty(errCode) ? "异常ID：" + errCode : string.Empty)
+                    State = BillHandleState.Error,
+                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.BUY_QCBILL_VCHTYPE)) + (!string.IsNullOrEmpty(errCode) ? "异常ID：" + errCode : string.Empty)
                 };
             }
             finally
@@ -311,7 +292,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
             //更改单号则将审核状态还原
             if (string.IsNullOrEmpty(input.BillCode) && (input.IfAudit == 1 || input.IfAudit == 4))
             {
-                input.IfAudit = (int)BillAuditState.UnAudit;
+                input.IfAudit = (int)TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
                 input.Auditor = 0;
                 input.CheckTime = null;
             }
@@ -573,7 +554,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                     // Detail user-defined fields are read from the send-request bill type by
                     // detail ID, not by bill number.
                     queryDetails.BillNumberId = 0;
-                    queryDetails.BillType = BillType.BuyPQSendBill;
+                    queryDetails.BillType = BillType.BUY_PQSENDBILL_VCHTYPE;
                     //如果有指定送检单才需要赋值
                     if (ids != "")
                     {
@@ -622,7 +603,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                     // The header is likewise marked unsaved and retyped as a quality-inspection
                     // bill, because the query loaded it with the request bill's number and type.
                     outputEntity.BillNumberID = -1;
-                    outputEntity.BillType = BillType.BuyQCBill;
+                    outputEntity.BillType = BillType.BUY_QCBILL_VCHTYPE;
 
 
 
@@ -655,7 +636,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
 
             // The number, date and maker come from a new bill header. The code generator is called
             // only when that header has no code.
-            var billHeader = pBll.NewBill(BillType.BuyQCBill);
+            var billHeader = pBll.NewBill(BillType.BUY_QCBILL_VCHTYPE);
             entity.BillDate = billHeader.BillDate;
             entity.BillCode = billHeader.BillCode;
             entity.Maker = billHeader.Maker;
@@ -666,7 +647,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
             {
                 entity.BillCode = billAppUtils.BillCodeManager.GetBillCode(new TelriDor.Web.BillPublicService.BillCodes.GetBillCodeEntity()
                 {
-                    BillType = BillType.BuyQCBill,
+                    BillType = BillType.BUY_QCBILL_VCHTYPE,
                     BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                     DealBFullName = entity.DealBName,
                     DFullName = entity.DFullName,

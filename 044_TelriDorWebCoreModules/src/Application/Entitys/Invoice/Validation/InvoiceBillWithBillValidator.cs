@@ -7,15 +7,11 @@ using System.Linq;
 using System.Text;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Implementations;
-using TelriDor.Locations;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Entitys.GatheringBill;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Entities;
-using JalviTec.ORM.DatabaseExtensions;
 
 namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
 {
@@ -40,7 +36,7 @@ namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
         public List<ValidationResult> CheckSourceBillIsStop()
         {
             List<ValidationResult> lstResults = new List<ValidationResult>();
-            if (input.MakeOutMode != (int)Invoice_MakeOutMode.SourceBill) return null;
+            if (input.MakeOutMode != (int)Invoice_MakeOutMode.BillIndex) return null;
 
             // With no detail lines, the error is placed on row 1 of the bill grid, because there
             // is no real row to point at.
