@@ -1,6 +1,4 @@
-using Galbenia.DataAccess.DAFactory;
 using Galbenia.Dependency;
-using Galbenia.Extensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;

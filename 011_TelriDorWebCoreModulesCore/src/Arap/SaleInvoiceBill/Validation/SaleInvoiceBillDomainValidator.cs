@@ -5,7 +5,6 @@ namespace TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Validation
     using TelriDor.Web.CoreModules.Core.Common.Validation;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.Billings.Exceptions;
-    using TelriDor.Web.Service;
     using Galbenia.Dependency;
     using TelriDor.DbConnection;
 

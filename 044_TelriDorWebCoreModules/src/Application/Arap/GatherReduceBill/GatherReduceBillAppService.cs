@@ -7,7 +7,6 @@ using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.Caches.Defines.Manager;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -19,7 +18,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models.Auditing;
-using JalviTec.ORM.ORMSession;
 
 namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
 {

@@ -13,7 +13,6 @@ using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.UserDefine.Provider;
 using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Arap.LoadOrderBill;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;

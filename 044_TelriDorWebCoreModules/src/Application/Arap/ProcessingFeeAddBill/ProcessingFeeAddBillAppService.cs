@@ -11,7 +11,6 @@ using Galbenia;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.Application.Session;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.BillPublicService.AppServices;

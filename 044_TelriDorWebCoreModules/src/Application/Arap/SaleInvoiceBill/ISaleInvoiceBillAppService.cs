@@ -1,8 +1,5 @@
 using TelriDor.Web.CoreModules.Application.Arap.SaleInvoiceBill.Dtos;
-using TelriDor.Web.Core.Bills.Dtos;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Dtos;
-using TelriDor.SysConstants;
 
 namespace TelriDor.Web.CoreModules.Application.Arap.SaleInvoiceBill
 {

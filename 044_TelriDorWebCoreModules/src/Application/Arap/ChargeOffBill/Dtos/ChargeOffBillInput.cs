@@ -1,6 +1,5 @@
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BillPublicService.UserDefine.Domain;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain;

@@ -11,7 +11,6 @@ using TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain;
 using TelriDor.Web.CommonModules.Validation.UserParam;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Models;
-using TelriDor.Web.FrameWorks.Dtos.Auditing;
 using TelriDor.Web.BillPublicService.Auditing;
 
 namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill.Dtos

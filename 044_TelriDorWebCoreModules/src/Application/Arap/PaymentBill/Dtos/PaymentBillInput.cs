@@ -15,7 +15,6 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos
     using TelriDor.Web.BillPublicService.MultipleAccount;
     using TelriDor.Web.CommonModules.Validation.UserParam;
     using TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain;
-    using TelriDor.Web.FrameWorks.BillCommonInterface;
 
     /// <summary>
     /// Input for saving a payment bill. AutoMapper maps it onto PaymentBillEntity, so a property

@@ -1,7 +1,6 @@
 using Galbenia.AutoMappers;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.CoreModules.Application.Common.Dtos;
-using TelriDor.Web.CoreModules.Application.Common.Dtos.Validation;
 using TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;

@@ -1,8 +1,6 @@
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CoreModules.Application.Arap.PrepaidIncomeBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain;
-using TelriDor.Web.CoreModules.Core.Arap.PrepaidIncome.Domain;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using System;

@@ -4,7 +4,6 @@ using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill.Dtos.Validation;
 using TelriDor.Web.CommonModules.Validation.UserParam;
 using TelriDor.Web.Config;
-using TelriDor.Web.FrameWorks.Core.Validation.DataAnnotations;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Models;

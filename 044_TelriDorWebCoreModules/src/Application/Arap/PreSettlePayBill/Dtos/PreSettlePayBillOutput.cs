@@ -1,6 +1,5 @@
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain;
-using TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain.Inputs;
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;

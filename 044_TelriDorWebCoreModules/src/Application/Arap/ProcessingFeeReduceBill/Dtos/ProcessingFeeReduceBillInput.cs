@@ -2,7 +2,6 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill.Dtos
 {
     #region 主表
     using Galbenia.AutoMappers;
-    using Galbenia.Repositories;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;
@@ -11,9 +10,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill.Dtos
     using BillPublicService.UserDefine.Dto;
     using CoreModules.Application.Arap.ProcessingFeeReduceBill.Dtos.Validation;
     using CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain;
-    using CoreModules.Core.Arap.SalesDelivery.Domain;
     using CoreModules.Core.Common.Entities;
-    using TelriDor.Repositories;
     using Web.CommonModules.Validation.UserParam;
     using Web.FrameWorks.Dtos;
     using Web.FrameWorks.Runtime.Validation.DataAnnotaions;

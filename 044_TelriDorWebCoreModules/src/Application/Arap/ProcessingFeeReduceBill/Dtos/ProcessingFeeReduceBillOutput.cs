@@ -2,7 +2,6 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill.Dtos
 {
     #region 主表
     using Galbenia.AutoMappers;
-    using Galbenia.Repositories;
     using System;
     using System.Collections.Generic;
     using CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain;
@@ -10,10 +9,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill.Dtos
     using BillPublicService.MultipleAccount;
     using BillPublicService.UserDefine.Entity;
     using System.Web;
-    using Web.CommonModules.Category.Domain;
     using Web.Models.Bill;
-    using TelriDor.Repositories;
-    using AMapping;
     using Web.Models;
 
     /// <summary>

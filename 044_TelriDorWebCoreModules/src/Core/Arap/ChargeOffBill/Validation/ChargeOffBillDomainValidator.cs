@@ -4,8 +4,6 @@ using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Attributes;
-using TelriDor.Web.CoreModules.Core.Common.BillBoth;
 
 namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Validation
 {

@@ -8,12 +8,7 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Common.Validation.Errors;
-using TelriDor.Web.CoreModules.Core.Sales.Vip.Domain;
-using TelriDor.Web.CoreModules.Core.Sales.Vip.I_Repository;
 using TelriDor.Web.Languages;
-using TelriDor.Web.Languages.Resources;
-using TelriDor.Web.Share;
 
 namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
 {

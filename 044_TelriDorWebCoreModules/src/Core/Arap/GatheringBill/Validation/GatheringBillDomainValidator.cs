@@ -1,14 +1,9 @@
-using TelriDor.Web.CoreModules.Application.Core.Arap.GatheringBill.Bp;
-using TelriDor.Web.CoreModules.Application.Core.Arap.GatheringBill.Model;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.Models;
 using TelriDor.DbConnection;
-using TelriDor.Web.Exceptions;
 using TelriDor.Web.Config;
-using Resources;
 using Galbenia;
-using JalviTec.ORM.Domain.DataQuery.Isolated;
 
 namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
 {

@@ -6,34 +6,15 @@ using System.Linq;
 using JalviTec.ORM;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.Attachment;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.BillCode;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.CustomColumn;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.BridgeDomains;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.Common.Handlers;
-using TelriDor.Web.Core.Common.Validation;
-using TelriDor.Web.Core.CommonObjects;
-using TelriDor.Web.Core.Helpers;
-using TelriDor.Web.CoreModules.Core.Arap.Administration.Domain.Collection;
-using TelriDor.Web.CoreModules.Core.Arap.Administration.Domain.Documents.InvoiceRegistration;
-using TelriDor.Web.CoreModules.Core.Arap.Administration.Domain.Documents.PurchaseArapBill;
-using TelriDor.Web.CoreModules.Core.Arap.ArapBalanceDeal;
 using TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Validation;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Models.Attachment;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.CommonObjects;
-using TelriDor.Web.Models.CustomColumns;
-using TelriDor.Web.Models.Enums;
-using TelriDor.Web.Models.Permission;
-using TelriDor.Web.Models.Validation;
-using TelriDor.Web.Models.Warehouse.Transfer;
 
 namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
 {

@@ -1,8 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.Validation;
-using TelriDor.Web.CoreModules.Core.Common.AccounOrBankPassbook.Common.Domain;
-using TelriDor.Web.CoreModules.Core.Common.AccounOrBankPassbook.Common.Repository;
-using TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Repository;
 using TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;

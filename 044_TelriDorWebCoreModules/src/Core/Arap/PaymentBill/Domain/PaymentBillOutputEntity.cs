@@ -1,8 +1,5 @@
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Customer;
-using TelriDor.Web.Models.Options;
-using TelriDor.Web.Models.Supplier;
 using System;
 using System.Collections.Generic;
 using TelriDor.Web.BillPublicService.MultipleAccount;

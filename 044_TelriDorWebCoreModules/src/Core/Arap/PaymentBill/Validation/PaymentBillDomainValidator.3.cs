@@ -4,7 +4,6 @@ using System.Linq;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain;
-using TelriDor.Web.Core.Arap.PaymentBill.Validation;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Validation;

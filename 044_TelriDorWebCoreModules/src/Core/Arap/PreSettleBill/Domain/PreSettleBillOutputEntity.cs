@@ -1,5 +1,4 @@
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.Caches.Maintain.Models;
 using System;
 using System.Collections.Generic;
 

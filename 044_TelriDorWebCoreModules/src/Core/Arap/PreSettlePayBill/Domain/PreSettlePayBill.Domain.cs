@@ -15,7 +15,6 @@ using TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.CommonInputEntity;
 using JalviTec.ORM;
 using TelriDor;
 using Galbenia.Dependency;

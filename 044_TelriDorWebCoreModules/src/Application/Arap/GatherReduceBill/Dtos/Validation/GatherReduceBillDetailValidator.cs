@@ -1,12 +1,7 @@
-using Galbenia.DataValidation;
-using Galbenia.Data.Utils;
-using TelriDor.Web.Models.Sql;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.CommonModules.Validation.Btype;
-using TelriDor.Web.CoreModules.Application.Common.DropDownLists;
-using TelriDor.Web.CoreModules.Core.Arap.ArapFlow.Domain;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 

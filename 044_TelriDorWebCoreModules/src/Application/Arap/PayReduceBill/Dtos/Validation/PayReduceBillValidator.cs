@@ -1,6 +1,5 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Validation.Btype;
-using TelriDor.Web.CommonModules.Validation.Code;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stock;

@@ -1,9 +1,7 @@
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.Collections.Generic;
-using TelriDor.Web.Models.CustomExtendFeatures.DataAnnotations;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Models;
-using TelriDor.Web.FrameWorks.DynamicWebApi;
 
 using AutoMapper;
 

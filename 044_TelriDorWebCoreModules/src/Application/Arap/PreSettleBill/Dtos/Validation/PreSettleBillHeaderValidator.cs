@@ -1,13 +1,9 @@
-using TelriDor.Common.Exceptions;
-using TelriDor.Common.Extensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Validation.Btype;
-using TelriDor.Web.CommonModules.Validation.Currency;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
-using TelriDor.Web.Entities.Entities;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using System.Collections.Generic;

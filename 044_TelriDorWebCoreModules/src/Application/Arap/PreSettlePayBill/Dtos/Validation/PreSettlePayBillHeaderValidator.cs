@@ -1,5 +1,4 @@
 using TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain;
-using TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.ProcessValidate;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
@@ -11,7 +10,6 @@ using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
-using TelriDor.Web.Core.ExceptionExtends;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Config;
 

@@ -10,7 +10,6 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill.Dtos
     using Web.CommonModules.Validation.Stype;
     using Web.FrameWorks.Runtime.Validation;
     using Web.Models;
-    using CoreModules.Application.Arap.PurchaseReturn.Dtos;
     using CoreModules.Application.Common.Validation;
 
     /// <summary>
