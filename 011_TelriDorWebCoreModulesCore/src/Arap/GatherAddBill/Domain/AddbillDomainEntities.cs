@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -328,6 +328,9 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
         /// 附件ID集合
         /// </summary>
         public string FileIDList { get; set; }
+        public long FromBillNumberId { get; set; }
+        public BillType FromBillType { get; set; }
+        public int IsAssetInit { get; set; }
     }
     #endregion 录入参数父类
 

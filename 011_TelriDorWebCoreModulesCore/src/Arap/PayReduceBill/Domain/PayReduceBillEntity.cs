@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models;

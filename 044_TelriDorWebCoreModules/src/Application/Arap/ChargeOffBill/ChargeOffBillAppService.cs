@@ -11,6 +11,7 @@ using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Logger;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.UserDefine;
@@ -246,7 +247,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "ChargeOffBillInput")
                 });
             }
@@ -257,7 +258,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -291,20 +292,20 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill
                 .Resolve<IBillAuditingProvider>()
                 .SaveAuditingVerify(dto);
             //判断执行结果
-            if (dtoResult.Result(AuditingResult.Failure))
+            if (dtoResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = dto.BillNumberId,
-                    State = BillHandleState.Draft,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, dtoResult.Msg)
                 });
             }
 
             // The save-for-audit log entry is written only after verification did not fail, and
             // before the maker audit is attempted.
-            RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.Audit_Save, true);
+            RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.Auditing, true);
 
             var manager = IocManager.Resolve<IBillAuditingActionManager>();
             //自制单生成模式(Check:单据保存后直接自动审核 ;None:需要提交审核 )
@@ -321,10 +322,10 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill
             {
 
                 //条件判断
-                if (auditResult.IfAudit == IfAuditStatus.Success)
+                if (auditResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     //审核成功
-                    RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.Audit_AutoSuccess, true);
+                    RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.AuditedPass, true);
                     // Draft bills and installations where automatic pass is disabled stop after
                     // the audit. They fall through to the success message below without being
                     // posted.
@@ -334,18 +335,18 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill
                         // input. The home-currency amounts are recomputed from the N-prefixed
                         // amounts, so they match what Auditing already computed.
                         var effectCount = this.Pass(input);
-                        if (effectCount.Result.Type == MsgType.Success)
+                        if (effectCount.Result.Type == MsgType.WithOk)
                         {
                             // BillNumberId is only null here if the input had none, so the id
                             // returned by Pass is used as the fallback for the log.
-                            RecordBillOperationLog(input.BillNumberId ?? effectCount.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.PassBill_AutoPass, false);
+                            RecordBillOperationLog(input.BillNumberId ?? effectCount.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.AutoPass, false);
                         }
-                        else if (effectCount.Result.Type != MsgType.Success)
+                        else if (effectCount.Result.Type != MsgType.WithOk)
                         {
                             // When the automatic pass fails, the result still reports the audit as
                             // successful and carries this bill's id, so the caller knows the audit
                             // went through even though posting did not.
-                            effectCount.Result.AuditStatu = IfAuditStatus.Success;
+                            effectCount.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             effectCount.Result.BillNumberid = input.BillNumberId ?? 0;
                         }
                         return effectCount;
@@ -357,12 +358,12 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill
             // so. If the bill is not a draft and the maker audit succeeded automatically, it
             // reports the audit as complete. Otherwise it reports that the bill was submitted for
             // audit.
-            var msg = dtoResult.Result(AuditingResult.Ignore) ? "\n 单据无需审核！" : (!input.Draft && dtoResult.IsSuccess() && auditResult.IsSuccess() && auditResult.IfAudit == IfAuditStatus.Success) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            var msg = dtoResult.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！" : (!input.Draft && dtoResult.IsSuccess() && auditResult.IsSuccess() && auditResult.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = dto.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = dtoResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msg
             });

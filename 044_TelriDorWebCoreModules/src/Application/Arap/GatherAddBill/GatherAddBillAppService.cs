@@ -390,7 +390,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "GatherAddBillInput")
                 });
             }
@@ -399,7 +399,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -424,19 +424,19 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
 
             // When every approval check fails, the method stops before any log entry is written or
             // the maker approval step runs. The document stays a draft.
-            if (auditsaveResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.AllAuditFail))
+            if (auditsaveResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Error))
             {
                 //审核加载不出来，单据保存为草稿退出
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = auditingParam.BillNumberId,
-                    State = BillHandleState.AuditFailed,
-                    Type = MsgType.Failed,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditsaveResult.Msg),
                 });
             }
             //记录提交审核日志
-            RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditingPost);
+            RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Auditing);
             //执行提交审核
             var auditingManager = IocManager.Resolve<TelriDor.Web.BillPublicService.Auditing.IBillAuditingActionManager>();
             // The maker approval step runs even when the approval checks did not succeed. Its
@@ -450,24 +450,24 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
                 });
             if (auditsaveResult.IsSuccess())
             {
-                if (makerResult.IsSuccess() && makerResult.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Audited)
+                if (makerResult.IsSuccess() && makerResult.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                 {
                     //记录审核通过日志
-                    RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Audit);
+                    RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditedPass);
                     // Auto-posting happens only for a non-draft document that the maker step fully
                     // approved, and only when the auto-pass limit setting is on. Pass runs
                     // PrepareData a second time on the same input.
                     if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
                         BillResultOutput passresult = this.Pass(input);
-                        if (passresult.Result.Type == MsgType.Success)
+                        if (passresult.Result.Type == MsgType.WithOk)
                         {
                             //记录过账日志
-                            RecordBillOperationLog(input.BillNumberId ?? passresult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.PassWithAuditing, false);
+                            RecordBillOperationLog(input.BillNumberId ?? passresult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);
                         }
                         // The approval status and document id are set even when posting failed, so
                         // the caller can see that the document was approved but not posted.
-                        passresult.Result.AuditStatu = TelriDor.Web.Models.Auditing.IfAuditStatus.Audited;
+                        passresult.Result.AuditStatu = TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass;
                         passresult.Result.BillNumberid = input.BillNumberId ?? 0;
                         return passresult;
                     }
@@ -477,20 +477,20 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
             // reported only under the same conditions that allow auto-posting, apart from the
             // setting.
             var auditMessage =
-                auditsaveResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NoNeedAudit)
+                auditsaveResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NotMatchConditions)
                 ? "\n 单据无需审核！"
                 : (!input.Draft &&
                    auditsaveResult.IsSuccess() &&
                    makerResult.IsSuccess() &&
-                   makerResult.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Audited)
+                   makerResult.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！";
             return
                 new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = auditingParam.BillNumberId,
-                    State = BillHandleState.OperationSuccess,
-                    Type = MsgType.Success,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithOk,
                     MetaData = auditsaveResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditMessage
                 });

@@ -331,7 +331,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"数据异常：{nameof(GatherReduceBillInput)}",
                 });
             }
@@ -339,7 +339,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"提交审核的单据必须已经保存",
                 });
             }
@@ -364,15 +364,15 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
             var reasonResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(model);
 
             // 判断提交审核条件是否通过
-            if (reasonResult.Result(AuditingResult.Exception))
+            if (reasonResult.Result(AuditingResult.Error))
             {
                 // On a check exception, the method returns before any operation log or maker
                 // approval. The bill stays as the saved draft.
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = model.BillNumberId,
-                    State = BillHandleState.Maybe,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{reasonResult.Msg}",
                 });
             }
@@ -388,7 +388,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
                 input.EID ?? default(int),
                 input.DID ?? default(int),
                 (decimal)input.NTotalMoney,
-                BillOperationType.Audit,
+                BillOperationType.Auditing,
                 true);
 
             // 提交审核作业
@@ -409,7 +409,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
                 {
                     // Only when the maker's approval completes immediately is an AutoAudit entry
                     // logged.
-                    if (makerAudit.IfAudit == IfAuditStatus.Already)
+                    if (makerAudit.IfAudit == IfAuditStatus.AuditedPass)
                     {
                         RecordBillOperationLog(
                             input.BillNumberId ?? 0L,
@@ -421,7 +421,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
                             input.EID ?? default(int),
                             input.DID ?? default(int),
                             (decimal)input.NTotalMoney,
-                            BillOperationType.AutoAudit,
+                            BillOperationType.AuditedPass,
                             true);
                             //操作为不保存为草稿时，当单据无需审核则自动通过
                         if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -430,7 +430,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
                             // because CaculateMoney resets them before summing.
                             var autoAuditResult = Pass(input);
 
-                            if (autoAuditResult.Result.Type == MsgType.Success)
+                            if (autoAuditResult.Result.Type == MsgType.WithOk)
                             {
                                 // The AutoPass entry is logged only when posting succeeded. The
                                 // posting result is still returned when it failed.
@@ -449,7 +449,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
                             }
                             // The returned result is always marked as approved and given the
                             // input's bill number, whatever Pass returned for these fields.
-                            autoAuditResult.Result.AuditStatu = IfAuditStatus.Already;
+                            autoAuditResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             autoAuditResult.Result.BillNumberid = input.BillNumberId ?? default(int);
                             return autoAuditResult;
                         }
@@ -461,15 +461,15 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
             // The message suffix checks "no approval needed" first. "Approval complete" is shown
             // only for a non-draft bill whose maker approval finished. Any other case reports the
             // bill as submitted.
-            var auditStr = reasonResult.Result(AuditingResult.No) ? "\n 单据无需审核！" :
-                (!input.Draft && reasonResult.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.Already ?
+            var auditStr = reasonResult.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！" :
+                (!input.Draft && reasonResult.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AuditedPass ?
                 "\n 单据审核完成！" : "\n 单据已经提交审核！");
 
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = model.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = reasonResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！"+ auditStr,
            });

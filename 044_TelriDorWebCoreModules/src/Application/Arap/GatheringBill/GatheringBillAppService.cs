@@ -201,9 +201,9 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
 
                     var saveResult = batchSaveCore(entity);
 
-                    // Error, Warn and Exception all count as failure. Failed is reported as a
-                    // generated bill, and only SUCCESS goes on to auto-pass.
-                    if (saveResult.Type == MsgType.Error || saveResult.Type == MsgType.Warn || saveResult.Type == MsgType.Exception)
+                    // An error, a confirmation or an exception counts as failure. A bill that waits
+                    // for audit is reported as generated, and only a plain success goes on to auto-pass.
+                    if (saveResult.Type == MsgType.WithError || saveResult.Type == MsgType.WithBillConfirm || saveResult.Type == MsgType.Exception)
                     {
                         resultList.Add(new CreateBillResultOutput()
                         {
@@ -215,7 +215,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
 
                         Logger.Info("自动收款生单失败");
                     }
-                    else if (saveResult.Type == MsgType.Failed)
+                    else if (saveResult.Type == MsgType.WithAuditConfirm)
                     {
                         resultList.Add(new CreateBillResultOutput()
                         {
@@ -226,7 +226,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
                         });
                     }
 
-                    if (saveResult.Type == MsgType.SUCCESS)
+                    if (saveResult.Type == MsgType.WithOk)
                     {
 
                         AutoPassAfterCreate(AID, IsPost, entity, item.BillCode, ref resultList);
@@ -274,8 +274,8 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
 
             long billNumberID = result.BillNumberid;
 
-            BillOperationType logType = BillOperationType.Save;
-            if (result.Type != MsgType.Error)
+            BillOperationType logType = BillOperationType.Add;
+            if (result.Type != MsgType.WithError)
             {
                 InsertLog(entity, billNumberID, logType, true);
             }
@@ -379,7 +379,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
             entity.Details = new List<GatheringBillDetailEntity>();
             entity.Explain = string.Empty;
             entity.SettleStyle = 1;
-            entity.IfAudit = IfAuditStatus.UnAudited;
+            entity.IfAudit = IfAuditStatus.OriginalDraft;
             entity.UserDefineIndex = new UserDefineBillIndexEntity();
             entity.UserDefineDetail = new List<UserDefineBillDetailEntity>();
             return entity;
@@ -461,7 +461,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
 
                 // A bill that the audit rules leave unaudited is submitted for audit instead of
                 // being posted. A bill that needs no audit is posted straight away.
-                if (verifyResult.Result(AuditingResult.UnAudited))
+                if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     var config = new MapperConfiguration(configExpression =>
                     {
@@ -480,7 +480,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
                         SourceBillCode = firstRowBillCode,
                         TargetBillCode = entity.BillCode
                     });
-                    RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.NTotalMoney, BillOperationType.SubmitAudit, true);
+                    RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.NTotalMoney, BillOperationType.Auditing, true);
 
 
                 }
@@ -488,7 +488,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
                 {
 
                     var passResult = GatheringBillDomainService.Pass(entity);
-                    if (passResult.State == BillHandleState.SuccessState)
+                    if (passResult.State == BillHandleState.Success)
                     {
                         long billNumberID = entity.BillNumberId;
 
@@ -659,7 +659,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
                         var saveResult = batchSaveCore(entity);
 
                         var firstRowBillCode = firstRow.BillCode;
-                        if (saveResult.Type == MsgType.Error || saveResult.Type == MsgType.Warn || saveResult.Type == MsgType.Exception)
+                        if (saveResult.Type == MsgType.WithError || saveResult.Type == MsgType.WithBillConfirm || saveResult.Type == MsgType.Exception)
                         {
                             resultList.Add(new CreateBillResultOutput()
                             {
@@ -671,7 +671,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
                             return resultList;
                         }
 
-                        if (saveResult.Type == MsgType.Failed)
+                        if (saveResult.Type == MsgType.WithAuditConfirm)
                         {
                             resultList.Add(new CreateBillResultOutput()
                             {
@@ -682,7 +682,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
                             });
                         }
 
-                        if (saveResult.Type == MsgType.SUCCESS)
+                        if (saveResult.Type == MsgType.WithOk)
                         {
                             AutoPassAfterCreate(AID, IsPost, entity, firstRowBillCode, ref resultList);
                         }
@@ -884,7 +884,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
             // bound from the first order only.
             var orderBillNumberIds = string.Join(",", orderIDs.BillNumberId);
             if (orderBillNumberIds.IsNullOrWhiteSpace()) return new MoneyBill_LoadOrderIndex();
-            orderIDs.OrderBillType = BillType.SalesOrder;
+            orderIDs.OrderBillType = BillType.SALEORDER_VCHTYPE;
 
             using (IDbContext dbContext = _dbConnectionFacotry.Create())
             {
@@ -1056,7 +1056,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
             if (input == null)
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"数据异常：{nameof(GatheringBillInput)}"
                 });
 
@@ -1065,7 +1065,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
             if (input.BillNumberId <= 0)
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"提交审核的单据必须已经保存"
                 });
 
@@ -1093,14 +1093,14 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditEntity.BillNumberId,
-                    State = BillHandleState.ErrorState,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{verifyResult.Msg}"
                 });
             }
             else
             {
-                RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.SubmitAudit, true);
+                RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
             }
 
             var provider = IocManager.Resolve<IBillAuditingActionManager>();
@@ -1115,18 +1115,18 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
 
             if (verifyResult.IsSuccess())
             {
-                if (makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.Audited)
+                if (makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Audited, true);
+                    RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
                     //2. 审核完成，自动过账
                     if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
                         BillResultOutput passResult = Pass(input);
-                        if (passResult.Result.Type == MsgType.SUCCESS)
+                        if (passResult.Result.Type == MsgType.WithOk)
                         {
                             RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Pass, false);
                         }
-                        passResult.Result.AuditStatu = IfAuditStatus.Audited;
+                        passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         passResult.Result.BillNumberid = input.BillNumberId;
                         return passResult;
                     }
@@ -1135,12 +1135,12 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
 
             // The message order is: no audit needed, then audit completed, then submitted for
             // audit.
-            var msg = verifyResult.Result(AuditingResult.NoNeedAudit) ? "\n 单据无需审核！" : (!input.Draft && verifyResult.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.Audited) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            var msg = verifyResult.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！" : (!input.Draft && verifyResult.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = auditEntity.BillNumberId,
-                State = BillHandleState.SuccessState,
-                Type = MsgType.SUCCESS,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = verifyResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + msg
             });

@@ -378,11 +378,11 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
             // Auditing applies only to a bill that was already saved; unsaved bills are rejected
             // before any preparation.
             if (input == null)
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = string.Format("数据异常：{0}", nameof(PayAddBillInput)) });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", nameof(PayAddBillInput)) });
 
 
             if (input.BillNumberId <= 0)
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
 
             //数据预处理
             this.PrepareData(input);
@@ -409,19 +409,19 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
 
             // When the audit save fails the bill stays a draft, and the error is returned with
             // Auditing state.
-            if (setAuditResult.Result(AuditingResult.Failed))
+            if (setAuditResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = aduitInput.BillNumberId,
-                    State = BillHandleState.Auditing,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, setAuditResult.Msg)
                 });
             }
 
             //记录operationLog
-            this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.Audit, true);
+            this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.Auditing, true);
 
             var auditingManager = IocManager.Resolve<IBillAuditingActionManager>();
 
@@ -438,10 +438,10 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
             // case the method falls through to the success message.
             if (setAuditResult.IsSuccess() && auditMakerResult.IsSuccess())
             {
-                if (auditMakerResult.IfAudit == IfAuditStatus.已审核)
+                if (auditMakerResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     //已经存在审核通过的数据，代表此单据是综合业务单据，直接过账
-                    this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.AuditAndPass, true);
+                    this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.AuditedPass, true);
 
                     //单据记账
                     if (input.Draft == false && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -450,13 +450,13 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
                         // totals are recomputed, and the remark is already filled in.
                         var passResult = this.Pass(input);
 
-                        if (passResult.Result.Type == MsgType.Success)
+                        if (passResult.Result.Type == MsgType.WithOk)
                             this.RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate,
                                 input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.Pass, false);
 
                         // The audit status and bill number are set on the result even when the
                         // posting failed.
-                        passResult.Result.AuditStatu = IfAuditStatus.已审核;
+                        passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         passResult.Result.BillNumberid = input.BillNumberId ?? 0;
 
                         return passResult;
@@ -466,12 +466,12 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
 
             // The text differs by outcome: no flow needed, audit completed, or submitted and
             // waiting for approval.
-            var auditMessage = setAuditResult.Result(AuditingResult.NoFlow) ? "\n 单据无需审核！" : (input.Draft == false && setAuditResult.IsSuccess() && auditMakerResult.IsSuccess() && auditMakerResult.IfAudit == IfAuditStatus.已审核 ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            var auditMessage = setAuditResult.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！" : (input.Draft == false && setAuditResult.IsSuccess() && auditMakerResult.IsSuccess() && auditMakerResult.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = aduitInput.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = setAuditResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditMessage
             });

@@ -263,14 +263,14 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill
             if (input == null)
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "PayReduceBillInput")
                 });
 
             if (input.BillNumberId <= 0)
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
 
@@ -289,13 +289,13 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill
 
             //记录审批理由
             var auditingReasonResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(billAuditParam);
-            if (auditingReasonResult.Result(AuditingResult.Fail))
+            if (auditingReasonResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = billAuditParam.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode,
                         auditingReasonResult.Msg)
                 });
@@ -303,45 +303,45 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill
 
             RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate,
                 input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0,
-                input.NTotalMoney, BillOperationType.SUBMIT, true);
+                input.NTotalMoney, BillOperationType.Auditing, true);
 
             //审核方式=制单人时，制单审核
             IBillAuditingActionManager billAuditingAction = IocManager.Resolve<IBillAuditingActionManager>();
             var auditWayOfMaker = billAuditingAction.MakerAudit(new AuditingWayOfMakerParams
             { BillNumberID = input.BillNumberId ?? 0, BillType = input.BillType, Maker = input.Maker ?? 0 });
             if (auditingReasonResult.IsSuccess() && auditWayOfMaker.IsSuccess() &&
-                auditWayOfMaker.IfAudit == IfAuditStatus.Auditing)
+                auditWayOfMaker.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate,
                     input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0,
-                    input.NTotalMoney, BillOperationType.SUBMITCHECK, true);
+                    input.NTotalMoney, BillOperationType.AuditedPass, true);
                 //无需审核，则执行同步单据保存和过账
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     var passResult = this.Pass(input);
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate,
                           input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0,
-                          input.NTotalMoney, BillOperationType.POST, false);
+                          input.NTotalMoney, BillOperationType.AutoPass, false);
                     }
-                    passResult.Result.AuditStatu = IfAuditStatus.Auditing;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberId ?? 0;
                     return passResult;
                 }
                 
             }
 
-            var resultMsg = auditingReasonResult.Result(AuditingResult.NoNeed)
+            var resultMsg = auditingReasonResult.Result(AuditingResult.NotMatchConditions)
                 ? "\n 单据无需审核！"
-                : (!input.Draft && auditingReasonResult.IsSuccess() && auditWayOfMaker.IsSuccess() && auditWayOfMaker.IfAudit == IfAuditStatus.Auditing
+                : (!input.Draft && auditingReasonResult.IsSuccess() && auditWayOfMaker.IsSuccess() && auditWayOfMaker.IfAudit == IfAuditStatus.AuditedPass
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！");
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = billAuditParam.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditingReasonResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + resultMsg
             });

@@ -29,6 +29,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Logger;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
@@ -179,20 +180,20 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
                         entity.Details.Add(detailsp);
                     }
                     BillHandleResult action = batchSaveCore(entity);
-                    // DialogWarning, Error and AuditWarning all count as "not created". Only the
+                    // An error, a confirmation or an exception counts as "not created". Only the
                     // bill that closed the page is named in the message, although the voucher
                     // would have held the whole page.
-                    if (action.Type == MsgType.DialogWarning || action.Type == MsgType.Error || action.Type == MsgType.AuditWarning)
+                    if (action.Type == MsgType.WithError || action.Type == MsgType.WithBillConfirm || action.Type == MsgType.Exception)
                     {
                         resultList.Add(new CreateBillResultOutput { Code = "ERROR", Msg = string.Format("单据编号【{0}】未生成单据，原因是：{1}", itemData.BillCode,  action.Message), SourceBillCode = itemData.BillCode, TargetBillCode = "" });
                         Logger.Info("自动付款生单失败");
                     }
-                    else if (action.Type == MsgType.Warning)
+                    else if (action.Type == MsgType.WithAuditConfirm)
                     {
                         resultList.Add(new CreateBillResultOutput { Code = "SUCESS", Msg = string.Format("单据编号【{0}】等已生成付款单编号: {1}", itemData.BillCode , entity.BillCode), SourceBillCode = itemData.BillCode, TargetBillCode = entity.BillCode });
                     }
 
-                    else if (action.Type == MsgType.Success)
+                    else if (action.Type == MsgType.WithOk)
                     {
                         AutoPassAfterCreate(AID, IsPost, entity, itemData.BillCode, ref resultList);
                     }
@@ -217,14 +218,14 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
         }
         /// <summary>
         /// Saves one batch-built voucher. An operation log entry is written unless the save
-        /// returned DialogWarning. Other failure types are still logged.
+        /// returned an error. Other failure types are still logged.
         /// </summary>
         private BillHandleResult batchSaveCore(PaymentBillEntity entity)
         {
             BillHandleResult result = PaymentBillDomainService.Save(entity);
             long billNumberID = result.BillNumberid;
-            BillOperationLog.BillOperationType logType = BillOperationLog.BillOperationType.Insert;
-            if (result.Type != MsgType.DialogWarning)
+            BillOperationLog.BillOperationType logType = BillOperationLog.BillOperationType.Add;
+            if (result.Type != MsgType.WithError)
             {
                 InsertLog(entity, billNumberID, logType, true);
             }
@@ -288,7 +289,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
                 // If the audit rules say this voucher needs approval, it is submitted for audit
                 // and not posted. A voucher that needs approval is therefore never posted by the
                 // batch.
-                if (verifyResult.Result(AuditingResult.Pass))
+                if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     MapperConfiguration mapp = new MapperConfiguration(configExpression =>
                     {
@@ -301,7 +302,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
                     AuditingVerifyResult saveAuditingVerifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(aepme);
 
                     reOut.Add(new CreateBillResultOutput { Code = "SUCESS", Msg = string.Format("单据编号【{0}】等已生成付款单编号: {1}", firstRowBillCode, entity.BillCode), SourceBillCode = firstRowBillCode, TargetBillCode = entity.BillCode });
-                    base.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.NTotalMoney, BillOperationLog.BillOperationType.AuditingSubmit, true);
+                    base.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.NTotalMoney, BillOperationLog.BillOperationType.Auditing, true);
                 }
                 else
                 {
@@ -428,7 +429,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
                         BillHandleResult action = batchSaveCore(entity);
 
                         string message = action.Message;
-                        if (action.Type == MsgType.DialogWarning || action.Type == MsgType.Error || action.Type == MsgType.AuditWarning)
+                        if (action.Type == MsgType.WithError || action.Type == MsgType.WithBillConfirm || action.Type == MsgType.Exception)
                         {
                             rOut.Add(new CreateBillResultOutput { Code = "ERROR", Msg = string.Format("单据编号【{0}】未生成单据，原因是：{1}", sourceBillItem.BillCode, action.Message), SourceBillCode = sourceBillItem.BillCode, TargetBillCode = "" });
                             // A failed save ends the whole batch here. Groups not yet reached get
@@ -436,11 +437,11 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
                             // saved.
                             return rOut;
                         }
-                        if (action.Type == MsgType.Warning)
+                        if (action.Type == MsgType.WithAuditConfirm)
                         {
                             rOut.Add(new CreateBillResultOutput { Code = "SUCESS", Msg = string.Format("单据编号【{0}】等已生成付款单编号: {1}", sourceBillItem.BillCode, entity.BillCode), SourceBillCode = sourceBillItem.BillCode, TargetBillCode = entity.BillCode });
                         }
-                        if (action.Type == MsgType.Success)
+                        if (action.Type == MsgType.WithOk)
                         {
                             // Only a plain Success goes on to the optional audit or post step. A
                             // Warning result is reported as created but is never posted.
@@ -835,7 +836,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
 
             entity.BillNumberId = -1;//单据内码
             entity.BillDate = StringExtensions.ConverterDate(DateTime.Now.FormatCN(), DateTime.MinValue).ToString();
-            entity.BillType = BillType.PaymentBill;
+            entity.BillType = BillType.PAYMENT_VCHTYPE;
             entity.BID = sourceBillEntity.BID;
             entity.DealBID = sourceBillEntity.DealBID;
          
@@ -898,7 +899,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
             entity.BillCode = genBillCode(sourceBillEntity, entity);
             entity.BillDetails = new List<CompleteTotalByBillEntity>();
             entity.Details = new List<PaymentBillDetailEntity>();
-            entity.IfAudit = IfAuditStatus.No;
+            entity.IfAudit = IfAuditStatus.OriginalDraft;
             entity.UserDefineIndex = new UserDefineBillIndexEntity();
             entity.UserDefineDetail = new List<UserDefineBillDetailEntity>();
             return entity;
@@ -1086,7 +1087,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.DialogWarning,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "PaymentBillInput")
                 });
             }
@@ -1096,7 +1097,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.DialogWarning,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -1120,12 +1121,12 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
                 {
                     BillNumberid = aepm.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.DialogWarning,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, verifyResult.Msg)
                 });
             }
 
-            base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationLog.BillOperationType.AuditingSubmit, true);
+            base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationLog.BillOperationType.Auditing, true);
 
 
             IBillAuditingActionManager submitAudit = IocManager.Resolve<IBillAuditingActionManager>();
@@ -1138,22 +1139,22 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
 
             // Posting is only reached when both verification and the maker-level audit succeed and
             // the bill is marked as audited.
-            if (verifyResult.IsSuccess() && subResult.IsSuccess() && subResult.IfAudit == IfAuditStatus.Yes
+            if (verifyResult.IsSuccess() && subResult.IsSuccess() && subResult.IfAudit == IfAuditStatus.AuditedPass
             )
             {
-                base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationLog.BillOperationType.AuditingPass, true);
+                base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationLog.BillOperationType.AuditedPass, true);
 
                 if (input.Draft == false && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     BillResultOutput passResult = Pass(input);
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         base.RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationLog.BillOperationType.Pass, false);
                     }
 
                     // The audited status is reported even when the post failed, because approval
                     // has already been recorded.
-                    passResult.Result.AuditStatu = IfAuditStatus.Yes;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberId ?? 0;
                     return passResult;
                 }
@@ -1161,15 +1162,15 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
 
             // Picks the closing message in order: no audit needed, audit completed, or merely
             // submitted.
-            string auditMsg = verifyResult.Result(AuditingResult.Free) ? "\n 单据无需审核！"
-                : (input.Draft == false && verifyResult.IsSuccess() && subResult.IsSuccess() && subResult.IfAudit == IfAuditStatus.Yes) ? "\n 单据审核完成！"
+            string auditMsg = verifyResult.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！"
+                : (input.Draft == false && verifyResult.IsSuccess() && subResult.IsSuccess() && subResult.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！"
                 : "\n 单据已经提交审核！";
 
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = aepm.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = verifyResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditMsg
             });

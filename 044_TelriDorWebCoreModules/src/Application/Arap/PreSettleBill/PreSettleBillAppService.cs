@@ -237,7 +237,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill
                 return new MoneyBill_LoadOrderIndex();
             // The order bill type is forced here, so any type sent by the caller is ignored in the
             // query filter.
-            orderIDs.OrderBillType = BillType.OrderBill;
+            orderIDs.OrderBillType = BillType.SALEORDER_VCHTYPE;
             using (var db = _dbConnectionFacotry.Create())
             {
                 // Custom header fields are loaded only for the first order, even when several
@@ -394,7 +394,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "PreSettleBillInput")
                 });
             }
@@ -404,7 +404,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -423,18 +423,18 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill
             var result = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(reason);
             // UNKNOWN means the audit check itself failed. The bill stays saved as a draft, and
             // the error message says so instead of reporting a save failure.
-            if (result.Result(AuditingResult.UNKNOWN))
+            if (result.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = reason.BillNumberId,
-                    State = BillHandleState.OpeMessageFailed,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg)
                 });
             }
             //写入预收审核操作日志
-            this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.requestAuditBill, true);
+            this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.Auditing, true);
             //提交单据审核动作管理服务
             var provider = IocManager.Resolve<IBillAuditingActionManager>();
             //审核动作管理服务来处理各种情况
@@ -447,24 +447,24 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill
             // Pass is tried only when the audit check succeeded, the maker-audit step succeeded
             // and the bill's audit status is Normal. In every other case the method falls through
             // to the plain success message below.
-            if (result.IsSuccess() && bill.IsSuccess() && bill.IfAudit == IfAuditStatus.Normal)//单据有权限审核
+            if (result.IsSuccess() && bill.IsSuccess() && bill.IfAudit == IfAuditStatus.AuditedPass)//单据有权限审核
             {
                 //写入预收审核的操作日志
-                this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.auditingBill, true);
+                this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     // Pass calls PrepareData again on the same input. The comment is kept because
                     // it is no longer empty, and totals are recomputed from the details already
                     // rounded by the first call.
                     BillResultOutput passResult = this.Pass(input);
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         //记录备用：用于产生下推后硬缓存的关系
-                        this.RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.passBill, false);
+                        this.RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.AutoPass, false);
                     }
                     // The audit status and bill id on the pass result are set whatever the pass
                     // outcome was. The id becomes 0 when the input has none.
-                    passResult.Result.AuditStatu = IfAuditStatus.Normal;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberId ?? 0;
                     return passResult;
                 }
@@ -473,12 +473,12 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill
             // checks gives "audit complete", but when auto-pass is on that case already returned
             // above, so here it means auto-pass was off. Everything else gives "submitted for
             // audit".
-            string Msg = result.Result(AuditingResult.NotAudit) ? "\n 单据无需审核！" : (!input.Draft && result.IsSuccess() && bill.IsSuccess() && bill.IfAudit == IfAuditStatus.Normal) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            string Msg = result.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！" : (!input.Draft && result.IsSuccess() && bill.IsSuccess() && bill.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = reason.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = result.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + Msg
             });

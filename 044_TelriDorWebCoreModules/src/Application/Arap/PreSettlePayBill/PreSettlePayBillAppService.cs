@@ -20,6 +20,7 @@ using TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Logger;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using System;
@@ -178,9 +179,9 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill
             // and an empty index is returned before any query runs.
             var ids = string.Join(",", orderIDs.BillNumberId);
             if (ids.IsNullOrWhiteSpace()) return new MoneyBill_LoadOrderIndex();
-            // Overrides whatever order bill type the caller sent: only work-report bills are
+            // Overrides whatever order bill type the caller sent: only purchase orders are
             // searched, and the same value filters idx.BillType in the SQL.
-            orderIDs.OrderBillType = BillType.WorkReport;
+            orderIDs.OrderBillType = BillType.BUYORDER_VCHTYPE;
             using (var dbContext = _dbConnectionFacotry.Create())
             {
                 // Custom index fields are bound using only the first bill number, even when
@@ -291,8 +292,8 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill
             // Early checks return warnings instead of throwing. A bill must already have a
             // BillNumberId greater than 0, meaning it has been saved, before it can enter
             // auditing.
-            if (null == input) { return new BillResultOutput(new BillHandleResult { Type = MsgType.Warning, Message = string.Format("数据异常：{0}", nameof(PreSettlePayBillInput)) }); }
-            if (input.BillNumberId <= 0) { return new BillResultOutput(new BillHandleResult { Type = MsgType.Warning, Message = "提交审核的单据必须已经保存" }); }
+            if (null == input) { return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", nameof(PreSettlePayBillInput)) }); }
+            if (input.BillNumberId <= 0) { return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" }); }
 
             //重新计算金额
             PrepareData(input);
@@ -316,31 +317,31 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill
 
             // An invalid audit type stops the flow before any operation log is written. The
             // message tells the user the bill stays saved as a draft.
-            if (result.Result(AuditingResult.审核类型不合法))
+            if (result.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = savingParams.BillNumberId,
-                    State = BillHandleState.Failed,
-                    Type = MsgType.Warning,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg)
                 });
             }
 
             //记录保存日志
             RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0,
-                input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationLog.BillOperationType.保存, true);
+                input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationLog.BillOperationType.Auditing, true);
 
             var oper = IocManager.Resolve<IBillAuditingActionManager>();
 
             var submitResult = oper.MakerAudit(new AuditingWayOfMakerParams { BillNumberID = input.BillNumberId ?? 0, BillType = input.BillType, Maker = input.Maker ?? 0 });
             // An automatic pass is attempted only when both the saving verification and the maker
             // submission succeed and the maker audit reports 审核成功.
-            if (result.IsSuccess() && (submitResult.IsSuccess() && submitResult.IfAudit == IfAuditStatus.审核成功))
+            if (result.IsSuccess() && (submitResult.IsSuccess() && submitResult.IfAudit == IfAuditStatus.AuditedPass))
             {
                 //记录提交日志
                 RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0,
-               input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationLog.BillOperationType.提交, true);
+               input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationLog.BillOperationType.AuditedPass, true);
 
                 // Draft bills are never posted automatically. Non-draft bills are posted only when
                 // the auto-pass limit setting is on.
@@ -349,15 +350,15 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill
                     // Pass validates, prepares and maps the input again. Its result is returned
                     // even if posting failed, and the auto-post log is only written on success.
                     var pass = this.Pass(input);
-                    if (pass.Result.Type == MsgType.Success)
+                    if (pass.Result.Type == MsgType.WithOk)
                     {
                         //记录自动过账日记
                         RecordBillOperationLog(input.BillNumberId ?? pass.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate,
-                              input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationLog.BillOperationType.自动过账成功, false);
+                              input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationLog.BillOperationType.AutoPass, false);
                     }
                     // The returned result is marked as audited successfully and given the input's
                     // bill number, even when posting failed.
-                    pass.Result.AuditStatu = IfAuditStatus.审核成功;
+                    pass.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     pass.Result.BillNumberid = input.BillNumberId ?? 0;
                     return pass;
                 }
@@ -365,8 +366,8 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill
 
             // 无需审核 takes precedence. Otherwise "审核完成" needs a non-draft bill and a fully
             // successful submission. Every other case reports "已经提交审核".
-            var auditResult = result.Result(AuditingResult.无需审核) ? "\n 单据无需审核！" : ((!input.Draft && (result.IsSuccess() && submitResult.IsSuccess() && submitResult.IfAudit == IfAuditStatus.审核成功)) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
-            return new BillResultOutput(new BillHandleResult { BillNumberid = savingParams.BillNumberId, State = BillHandleState.Success, Type = MsgType.Success, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditResult });
+            var auditResult = result.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！" : ((!input.Draft && (result.IsSuccess() && submitResult.IsSuccess() && submitResult.IfAudit == IfAuditStatus.AuditedPass)) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            return new BillResultOutput(new BillHandleResult { BillNumberid = savingParams.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithOk, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditResult });
         }
         #endregion
     }

@@ -370,11 +370,11 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
             // 参数校验
             if (input == null)
             {
-                return new BillResultOutput(new BillHandleResult{ Type = MsgType.Error, Message = $"数据异常：{nameof(ProcessingFeeAddBillInput)}" });
+                return new BillResultOutput(new BillHandleResult{ Type = MsgType.WithError, Message = $"数据异常：{nameof(ProcessingFeeAddBillInput)}" });
             }
             if (input.BillNumberId <= 0)
             {
-                return new BillResultOutput(new BillHandleResult { Type = MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
 
             // Totals, summary, maker and account conversion are recomputed here, so the auditing
@@ -393,7 +393,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
             AuditingVerifyResult auditingVerifyResult = auditingProvider.SaveAuditingVerify(auditingParams);
             // An Unknown verify result returns an error, and the bill stays as a draft. No submit
             // log is written and the maker-audit step is skipped.
-            if (auditingVerifyResult.Result(AuditingResult.Unknown))
+            if (auditingVerifyResult.Result(AuditingResult.Error))
             {
                 // 保存为草稿
                 return new BillResultOutput(new BillHandleResult()
@@ -401,12 +401,12 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
                     BillNumberid = auditingParams.BillNumberId,
                     State = BillHandleState.Error,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{auditingVerifyResult.Msg}",
-                    Type = MsgType.Error
+                    Type = MsgType.WithError
                 });
             }
 
             // 记录提交日志
-            this.RecordBillOperationLog(input.BillNumberId ?? 0, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.BillSubmitAuditing);
+            this.RecordBillOperationLog(input.BillNumberId ?? 0, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.Auditing);
 
             // 提交后置处理：设置单据为已提交状态。
             var actionManager = IocManager.Resolve<IBillAuditingActionManager>();
@@ -423,10 +423,10 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
             {
                 // Auto-pass happens only when approval completes right away, the bill is not a
                 // draft, and the auto-pass limit setting is on.
-                if (makerAuditResult.IfAudit == IfAuditStatus.AuditFinish)
+                if (makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     // 审核后置处理：审核完成，标记已审核状态。
-                    RecordBillOperationLog(input.BillNumberId ?? 0, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.BillAuditinged);
+                    RecordBillOperationLog(input.BillNumberId ?? 0, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.AuditedPass);
 
                     //单据审核完成以后，如果设置由系统单据自动过账 
                     if (!(input.Draft) && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS) //提交审核时如果保存为草稿的单据不会自动过账
@@ -434,15 +434,15 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
                         // Pass runs PrepareData again on the same input. This gives the same
                         // values, because CaculateMoney resets the header totals first.
                         var passResult = Pass(input);
-                        if (passResult.Result.Type == MsgType.Success)
+                        if (passResult.Result.Type == MsgType.WithOk)
                         {
-                            RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.BillApproveAudit, false);
+                            RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);
                         }
 
                         // The pass result is returned whether or not the pass succeeded. Its audit
                         // status is set to finished because approval has already completed at this
                         // point.
-                        passResult.Result.AuditStatu = IfAuditStatus.AuditFinish;
+                        passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         passResult.Result.BillNumberid = input.BillNumberId ?? 0;
                         return passResult;
                     }
@@ -451,7 +451,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
 
             // The message reports one of three outcomes: no approval needed, approval completed
             // for a non-draft bill, or submitted for approval.
-            string strResultMsg = auditingVerifyResult.Result(AuditingResult.NoNeedToCheck) ? "\n 单据无需审核！" : ((!(input.Draft) && auditingVerifyResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditFinish) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            string strResultMsg = auditingVerifyResult.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！" : ((!(input.Draft) && auditingVerifyResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
 
             return new BillResultOutput(new BillHandleResult
             {
@@ -459,7 +459,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
                 State = BillHandleState.Success,
                 MetaData = auditingVerifyResult.Msg, 
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + strResultMsg, 
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             });
         }
     }

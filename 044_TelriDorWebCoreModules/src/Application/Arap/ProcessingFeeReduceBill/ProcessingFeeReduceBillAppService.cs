@@ -430,7 +430,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill
             if (input == null)
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "ProcessingFeeReduceBillInput")
                 });
 
@@ -439,7 +439,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill
             if (input.BillNumberId <= 0)
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
 
@@ -465,19 +465,19 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill
 
             // When approval cannot be set up, the bill stays a draft and the reason from the
             // provider is shown to the user.
-            if (result.Result(AuditingResult.ExceptionCanNotSetForAuditing))
+            if (result.Result(AuditingResult.Error))
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = reasonParams.BillNumberId,
-                    State = BillHandleState.Fail,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg)
                 });
             //记录单据的总额数据
             //针对单据可能存在明细数据，不能取单据头的总额数据，通过应用栏目进行
             this.RecordBillOperationLog(
                       input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                      input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.SaveBill, true);
+                      input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.Auditing, true);
 
             var auditAction = IocManager.Resolve<IBillAuditingActionManager>();
             // The maker check decides whether the maker's own approval takes effect at once;
@@ -489,28 +489,28 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill
                 Maker = input.Maker ?? 0
             });
 
-            if (result.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.Ing)
+            if (result.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录单据的总额数据
                 this.RecordBillOperationLog(
                       input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                      input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.SubmitAuditing, true);
+                      input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 // Automatic posting happens only for a non-draft bill when the approval-auto-post
                 // limit is on. Pass prepares the same input again, which is why the totals are
                 // reset first.
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     var jude = this.Pass(input);
-                    if (jude.Result.Type == MsgType.Success)
+                    if (jude.Result.Type == MsgType.WithOk)
                     {
                         //记录单据的总额数据
                         this.RecordBillOperationLog(
                               input.BillNumberId ?? jude.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                              input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.PassBill, false);
+                              input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, BillOperationType.AutoPass, false);
                     }
                     // The post result is marked as audited and given the known bill number, even
                     // if the post itself failed.
-                    jude.Result.AuditStatu = IfAuditStatus.Ing;
+                    jude.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     jude.Result.BillNumberid = input.BillNumberId ?? 0;
                     return jude;
                 }
@@ -518,13 +518,13 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill
 
             // The message shows, in order, that no approval was needed, that approval is complete,
             // or that the bill has been submitted.
-            var auditState = result.Result(AuditingResult.NoRestrict) ? "\n 单据无需审核！" :
-                ((input.Draft == false && result.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.Ing) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            var auditState = result.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！" :
+                ((input.Draft == false && result.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = reasonParams.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = result.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditState
             });

@@ -82,7 +82,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.BuyInvoiceBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = BuyInvoiceBillEntity.BillNumberID,
-                    Type = MsgType.提示消息,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
@@ -102,7 +102,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.BuyInvoiceBill.Domain
             {
                 var parameters = new SqlDbParameters();
                 parameters.Add("@billNumberID", billNumberID);
-                parameters.Add("@BillType", BillType.购货发票);
+                parameters.Add("@BillType", BillType.INVOICE_BUY_VCHTYPE);
 
                 // Both procedures get the same parameter set, so the id and the bill type must
                 // select the same invoice in each.

@@ -82,12 +82,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                     BillType = chargeOffBillEntity.BillType
                 };
                 IfAuditStatus fundExpenseBillAuditStatus = bill.QueryBillStatus(db, fundExpenseBillAuditingParams);
-                // A bill that is waiting for approval or was rejected is saved back with no
-                // approval state, so it re-enters approval after this save. Any other state is
-                // kept as read.
-                if (fundExpenseBillAuditStatus == IfAuditStatus.WaitAudit || fundExpenseBillAuditStatus == IfAuditStatus.Rejected)
+                // A bill that needed no approval or was rejected is saved back as a draft, so it
+                // re-enters approval after this save. Any other state is kept as read.
+                if (fundExpenseBillAuditStatus == IfAuditStatus.NoNeedAudit || fundExpenseBillAuditStatus == IfAuditStatus.TurnDown)
                 {
-                    chargeOffBillEntity.IfAudit = IfAuditStatus.None;
+                    chargeOffBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 else
                 {
@@ -95,23 +94,23 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                 }
                 // A bill that is under approval cannot be saved. The method returns a failure and
                 // writes nothing.
-                if (fundExpenseBillAuditStatus == IfAuditStatus.Auditing || fundExpenseBillAuditStatus == IfAuditStatus.AuditingMarch)
+                if (fundExpenseBillAuditStatus == IfAuditStatus.Auditing || fundExpenseBillAuditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = chargeOffBillEntity.BillNumberId,
-                        Type = MsgType.fail,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{chargeOffBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
                 // Save also refuses a bill that has already passed approval. Pass does not refuse
                 // it; it only skips verification for such a bill.
-                if (fundExpenseBillAuditStatus == IfAuditStatus.Pass)
+                if (fundExpenseBillAuditStatus == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = chargeOffBillEntity.BillNumberId,
-                        Type = MsgType.fail,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{chargeOffBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
                 }
@@ -171,18 +170,18 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = chargeOffBillEntity.BillNumberId,
-                    State = BillHandleState.Failse,
-                    Type = MsgType.fail,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = resets.Msg
                 };
             }
-            else if (resets.Result(AuditingResult.UnPass))
+            else if (resets.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult
                 {
                     BillNumberid = chargeOffBillEntity.BillNumberId,
                     State = BillHandleState.Success,
-                    Type = MsgType.notcompliant,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = resets.Msg,
 
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
@@ -191,10 +190,9 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
             }
             else
             {
-                // When an approval flow applies or verification passes, the bill is marked as
-                // waiting for approval. This runs on a separate connection, after the save has
-                // committed.
-                if (resets.Result(AuditingResult.Audting) || resets.Result(AuditingResult.Pass))
+                // When no approval is set up or no rule applies, the bill is marked as needing no
+                // approval. This runs on a separate connection, after the save has committed.
+                if (resets.Result(AuditingResult.NotSet) || resets.Result(AuditingResult.NotMatchConditions))
                 {
                     using (var db = DbContextFacotry.Create())
                     {
@@ -202,7 +200,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                         {
                             BillnumberID = chargeOffBillEntity.BillNumberId,
                             BillType = chargeOffBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.WaitAudit,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit,
                         };
                         bill.UpdateBillIfAudit(db, billAuditingParams);
                     }
@@ -212,7 +210,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = chargeOffBillEntity.BillNumberId,
-                    Type = MsgType.success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
@@ -232,7 +230,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
             chargeOffBillEntity = entity;
             // Kept outside the using block because it is read again inside the transaction to
             // decide whether verification runs.
-            var fundExpenseBillAuditStatus = IfAuditStatus.None;
+            var fundExpenseBillAuditStatus = IfAuditStatus.OriginalDraft;
 
             var bill = IocInstance.Resolve<IBillAuditingProvider>("");
 
@@ -244,9 +242,9 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                     BillType = chargeOffBillEntity.BillType
                 };
                 fundExpenseBillAuditStatus = bill.QueryBillStatus(db, fundExpenseBillAuditingParams);
-                if (fundExpenseBillAuditStatus == IfAuditStatus.WaitAudit || fundExpenseBillAuditStatus == IfAuditStatus.Rejected)
+                if (fundExpenseBillAuditStatus == IfAuditStatus.NoNeedAudit || fundExpenseBillAuditStatus == IfAuditStatus.TurnDown)
                 {
-                    chargeOffBillEntity.IfAudit = IfAuditStatus.None;
+                    chargeOffBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 else
                 {
@@ -254,12 +252,12 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                 }
                 // Only a bill under approval is blocked here. A bill that has passed approval may
                 // still be posted.
-                if (fundExpenseBillAuditStatus == IfAuditStatus.Auditing || fundExpenseBillAuditStatus == IfAuditStatus.AuditingMarch)
+                if (fundExpenseBillAuditStatus == IfAuditStatus.Auditing || fundExpenseBillAuditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = chargeOffBillEntity.BillNumberId,
-                        Type = MsgType.fail,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{chargeOffBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -286,7 +284,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                     //过账
 
                     //已审核通过的单据不需再判断审核流程
-                    if (fundExpenseBillAuditStatus != IfAuditStatus.Pass)
+                    if (fundExpenseBillAuditStatus != IfAuditStatus.AuditedPass)
                     {
 
 
@@ -318,10 +316,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                             {
                                 BillNumberid = chargeOffBillEntity.BillNumberId,
                                 Message = resets.Msg,
-                                Type = MsgType.fail
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (resets.Result(AuditingResult.UnPass))
+                        else if (resets.Result(AuditingResult.WithAuditConfirm))
                         {
                             // On UnPass, the save done in this transaction is committed and the
                             // method returns without posting. The caller gets a successful save,
@@ -332,7 +330,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                             {
                                 BillNumberid = chargeOffBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.notcompliant,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = resets.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -344,7 +342,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
                             {
                                 BillnumberID = chargeOffBillEntity.BillNumberId,
                                 BillType = chargeOffBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.WaitAudit,
+                                UpdateStatus = IfAuditStatus.NoNeedAudit,
                             };
                             // Unlike in Save, the status update runs on the transaction context,
                             // so it is rolled back if posting fails.
@@ -375,7 +373,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = chargeOffBillEntity.BillNumberId,
-                Type = MsgType.success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！"
             };
         }
@@ -495,7 +493,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain
             {
                 // Any exception raised while posting is rethrown as a posting error, so the
                 // caller's catch rolls back the transaction.
-                BillHandleResultException.ThrowError(true, ErrorType.Post, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             if (postreturn < 0)

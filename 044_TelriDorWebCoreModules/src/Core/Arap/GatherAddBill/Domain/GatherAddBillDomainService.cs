@@ -11,6 +11,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Validation;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Logger;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models.Auditing;
 using System;
 using System.Data;
@@ -83,7 +84,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
 
             var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>("");
             //非期初单据默认未审核
-            gatherAddBillEntity.IfAudit = IfAuditStatus.TB;
+            gatherAddBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
             if (!gatherAddBillEntity.IsIni)
             {
                 using (var db = DbContextFacotry.Create())
@@ -96,9 +97,9 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                     var ifAudit = auditingProvider.QueryBillStatus(db, stateParams);
                     // TB and KH are saved as NA. Any other status read from the store is carried
                     // through unchanged.
-                    if (ifAudit == IfAuditStatus.TB || ifAudit == IfAuditStatus.KH)
+                    if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                     {
-                        gatherAddBillEntity.IfAudit = IfAuditStatus.NA;
+                        gatherAddBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                     else
                     {
@@ -111,21 +112,21 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                     // DSH and SPZ block saving while the bill is in approval, and ISH blocks it
                     // once approved. The early return happens before any transaction is opened, so
                     // nothing is written.
-                    if (ifAudit == IfAuditStatus.DSH || ifAudit == IfAuditStatus.SPZ)
+                    if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = gatherAddBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", gatherAddBillEntity.BillCode)
                         };
                     }
-                    else if (ifAudit == IfAuditStatus.ISH)
+                    else if (ifAudit == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = gatherAddBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", gatherAddBillEntity.BillCode)
                         };
                     }
@@ -182,22 +183,22 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                     {
                         BillNumberid = gatherAddBillEntity.BillNumberId,
                         State = BillHandleState.Error,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = auditingVerify.Msg
                     };
                 }
-                else if (auditingVerify.Result(AuditingResult.EstablishGroup))
+                else if (auditingVerify.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = gatherAddBillEntity.BillNumberId,
-                        State = BillHandleState.OK,
-                        Type = MsgType.Svaex,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditingVerify.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                 }
-                else if (auditingVerify.Result(AuditingResult.Default) || auditingVerify.Result(AuditingResult.AuditPMW))
+                else if (auditingVerify.Result(AuditingResult.NotSet) || auditingVerify.Result(AuditingResult.NotMatchConditions))
                 {
                     // Runs in a fresh context after the save transaction has already committed, so
                     // a failure here leaves the bill saved with its earlier audit status.
@@ -207,14 +208,14 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                         {
                             BillnumberID = gatherAddBillEntity.BillNumberId,
                             BillType = gatherAddBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.TB
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         auditingProvider.UpdateBillIfAudit(db, updateStatusParams);
                     }
                 }
             }
 
-            return new BillHandleResult() { BillNumberid = gatherAddBillEntity.BillNumberId, Type = MsgType.OK, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
+            return new BillHandleResult() { BillNumberid = gatherAddBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
         }
 
         /// <summary>
@@ -232,7 +233,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
 
             this.gatherAddBillEntity = entity;
 
-            var auditStatus = IfAuditStatus.NA;
+            var auditStatus = IfAuditStatus.OriginalDraft;
             //验证单据状态是否为审核中或者已审核状态
             var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>("");
             using (var db = DbContextFacotry.Create())
@@ -243,9 +244,9 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                     BillType = gatherAddBillEntity.BillType
                 };
                 auditStatus = auditingProvider.QueryBillStatus(db, stateParams);
-                if (auditStatus == IfAuditStatus.TB || auditStatus == IfAuditStatus.KH)
+                if (auditStatus == IfAuditStatus.NoNeedAudit || auditStatus == IfAuditStatus.TurnDown)
                 {
-                    gatherAddBillEntity.IfAudit = IfAuditStatus.NA;
+                    gatherAddBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 else
                 {
@@ -257,12 +258,12 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
 
                 // Posting is refused only for DSH and SPZ. An ISH bill may still be posted, and
                 // then the verification step below is skipped.
-                if (auditStatus == IfAuditStatus.DSH || auditStatus == IfAuditStatus.SPZ)
+                if (auditStatus == IfAuditStatus.Auditing || auditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = gatherAddBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", gatherAddBillEntity.BillCode)
                     };
                 }
@@ -281,7 +282,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                     }
 
                     // ISH bills skip verification and go straight to posting.
-                    if (auditStatus != IfAuditStatus.ISH)
+                    if (auditStatus != IfAuditStatus.AuditedPass)
                     {
                         var map = new MapperConfiguration(configExpression =>
                         {
@@ -301,10 +302,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                             {
                                 BillNumberid = gatherAddBillEntity.BillNumberId,
                                 Message = auditingVerify.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (auditingVerify.Result(AuditingResult.EstablishGroup))
+                        else if (auditingVerify.Result(AuditingResult.WithAuditConfirm))
                         {
                             // Commits here because this branch returns before the commit at the
                             // end of the try. Without it the saved rows would be lost when the
@@ -313,8 +314,8 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                             return new BillHandleResult()
                             {
                                 BillNumberid = gatherAddBillEntity.BillNumberId,
-                                State = BillHandleState.OK,
-                                Type = MsgType.Svaex,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = auditingVerify.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -327,7 +328,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                             {
                                 BillnumberID = gatherAddBillEntity.BillNumberId,
                                 BillType = gatherAddBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.TB
+                                UpdateStatus = IfAuditStatus.NoNeedAudit
                             };
                             // Uses the open transaction rather than a new context, so the status
                             // change to TB rolls back together with the save if PassCore fails.
@@ -352,7 +353,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
                     throw;
                 }
 
-                return new BillHandleResult() { BillNumberid = gatherAddBillEntity.BillNumberId, Type = MsgType.OK, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
+                return new BillHandleResult() { BillNumberid = gatherAddBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
             }
         }
 
@@ -372,9 +373,9 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
 
             // The operation log is written in the same context, so it is rolled back along with
             // the post if the caller rolls back.
-            BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_ARAPIndex", false, BillOperationLog.BillOperationType.PASS, dbContext);
+            BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_ARAPIndex", false, BillOperationLog.BillOperationType.Pass, dbContext);
 
-            return new BillHandleResult() { BillNumberid = gatherAddBillEntity.BillNumberId, Type = MsgType.OK, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
+            return new BillHandleResult() { BillNumberid = gatherAddBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
         }
 
         /// <summary>
@@ -453,7 +454,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain
             {
                 // Any exception from the posting procedure is wrapped as a business error so
                 // callers roll back and return a result instead of crashing.
-                BillHandleResultException.ThrowError(true, ErrorType.BusinessExceptions, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative return is a failure. The procedure message is used when present;

@@ -46,7 +46,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
             var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             // Initial bills skip the status query below, so they keep FreeAudit. Other bills take
             // whatever status the auditing provider returns.
-            gatherReduceBillEntity.IfAudit = IfAuditStatus.FreeAudit;
+            gatherReduceBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
             if (!gatherReduceBillEntity.IsIni)
             {
                 using (IDbContext dbContext = this.DbContextFacotry.Create())
@@ -57,13 +57,13 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
                     gatherReduceBillEntity.IfAudit = res;
                     // Bills that are under review or under modification review are refused before
                     // anything is written.
-                    if (res == IfAuditStatus.Checking || res == IfAuditStatus.ModifyChecking)
+                    if (res == IfAuditStatus.Auditing || res == IfAuditStatus.WaitAudit)
                     {
-                        return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.Error, Message = $"编号为：{gatherReduceBillEntity.BillCode}的单据目前正在审核，不允许此操作！" };
+                        return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.WithError, Message = $"编号为：{gatherReduceBillEntity.BillCode}的单据目前正在审核，不允许此操作！" };
                     }
-                    else if (res == IfAuditStatus.Checked)
+                    else if (res == IfAuditStatus.AuditedPass)
                     {
-                        return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.Error, Message = $"编号为：{gatherReduceBillEntity.BillCode}的单据已经审核通过，不允许此操作！" };
+                        return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.WithError, Message = $"编号为：{gatherReduceBillEntity.BillCode}的单据已经审核通过，不允许此操作！" };
                     }
                 }
             }
@@ -113,28 +113,28 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
                 var r = auditingProvider.Verify(data);
                 if (r.Result(AuditingResult.Error))
                 {
-                    return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, State = BillHandleState.InvalidData, Type = MsgType.Error, Message = r.Msg };
+                    return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, State = BillHandleState.Error, Type = MsgType.WithError, Message = r.Msg };
                 }
 
                 // NeedAudit leaves the bill's status untouched and passes the rule message to the
                 // caller in MetaData.
-                if (r.Result(AuditingResult.NeedAudit))
+                if (r.Result(AuditingResult.WithAuditConfirm))
                 {
-                    return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.Info, MetaData = r.Msg, Message = $"编号为：{entity.BillCode}的单据保存成功！" };
+                    return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = r.Msg, Message = $"编号为：{entity.BillCode}的单据保存成功！" };
                 } 
-                else if (r.Result(AuditingResult.FreeAudit) || r.Result(AuditingResult.NoAuditRules))
+                else if (r.Result(AuditingResult.NotSet) || r.Result(AuditingResult.NotMatchConditions))
                 {
                     // FreeAudit and NoAuditRules both mark the bill as audit-free. This uses a
                     // separate context, outside the save transaction that has already committed.
                     using (var dbc = this.DbContextFacotry.Create())
                     {
-                        var dt = new BillAuditUpdateDto() { BillnumberID = gatherReduceBillEntity.BillNumberId, BillType = gatherReduceBillEntity.BillType, UpdateStatus = IfAuditStatus.FreeAudit };
+                        var dt = new BillAuditUpdateDto() { BillnumberID = gatherReduceBillEntity.BillNumberId, BillType = gatherReduceBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                         auditingProvider.UpdateBillIfAudit(dbc, dt);//免审
                     }
                 }
             }
 
-            return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.Success, Message = $"编号为：{entity.BillCode}的单据保存成功！" };
+            return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.WithOk, Message = $"编号为：{entity.BillCode}的单据保存成功！" };
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
         {
             if (entity == null) throw new NullReferenceException(nameof(entity));
             this.gatherReduceBillEntity = entity;
-            IfAuditStatus res = IfAuditStatus.SaveDraft;
+            IfAuditStatus res = IfAuditStatus.OriginalDraft;
             var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             using (var db = this.DbContextFacotry.Create())
             {
@@ -157,17 +157,17 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
                 // FreeAudit and Check are written back as SaveDraft, so a re-save inside Pass
                 // stores the index with a draft status. Later checks still use the queried value
                 // in res.
-                if (res == IfAuditStatus.FreeAudit || res == IfAuditStatus.Check)
+                if (res == IfAuditStatus.NoNeedAudit || res == IfAuditStatus.TurnDown)
                 {
-                    gatherReduceBillEntity.IfAudit = IfAuditStatus.SaveDraft;
+                    gatherReduceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
 
                 // A bill under review cannot be posted. Checked bills are allowed through, but
                 // they skip the approval rules.
-                if (res == IfAuditStatus.Checking || res == IfAuditStatus.ModifyChecking)
+                if (res == IfAuditStatus.Auditing || res == IfAuditStatus.WaitAudit)
                 {
-                    return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.Error, Message = $"编号为：{gatherReduceBillEntity.BillCode}的单据目前正在审核，不允许此操作！" };
+                    return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.WithError, Message = $"编号为：{gatherReduceBillEntity.BillCode}的单据目前正在审核，不允许此操作！" };
                 }
             }
 
@@ -186,7 +186,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
                         SaveCore();
                     }
                     //提交
-                    if (res != IfAuditStatus.Checked)
+                    if (res != IfAuditStatus.AuditedPass)
                     {
 
                         var config = new MapperConfiguration(configExpression =>
@@ -203,16 +203,16 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
                         {
                             // This is thrown rather than returned so that the catch below rolls
                             // back any SaveCore writes.
-                            throw new BillHandleResultException(new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Message = r.Msg, Type = MsgType.Error });
+                            throw new BillHandleResultException(new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Message = r.Msg, Type = MsgType.WithError });
                         }
-                        else if (r.Result(AuditingResult.NeedAudit))//需要审核
+                        else if (r.Result(AuditingResult.WithAuditConfirm))//需要审核
                         {
                             // When review is needed, the re-saved draft is committed but not
                             // posted. The caller gets Info, not Success.
                             this.IDbContext.Commit();
-                            return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.Info, MetaData = r.Msg, Message = $"编号为：{entity.BillCode}的单据保存成功！" };
+                            return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = r.Msg, Message = $"编号为：{entity.BillCode}的单据保存成功！" };
                         }
-                        var dt = new BillAuditUpdateDto() { BillnumberID = gatherReduceBillEntity.BillNumberId, BillType = gatherReduceBillEntity.BillType, UpdateStatus = IfAuditStatus.FreeAudit };
+                        var dt = new BillAuditUpdateDto() { BillnumberID = gatherReduceBillEntity.BillNumberId, BillType = gatherReduceBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                         // Unlike in Save, the audit-free flag is written inside the posting
                         // transaction, so it rolls back if posting fails.
                         auditingProvider.UpdateBillIfAudit(this.IDbContext, dt);//免审
@@ -234,7 +234,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
                     throw;
                 }
             }
-            return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.Success, Message = $"编号为：{entity.BillCode}的单据过账成功！" };
+            return new BillHandleResult() { BillNumberid = gatherReduceBillEntity.BillNumberId, Type = MsgType.WithOk, Message = $"编号为：{entity.BillCode}的单据过账成功！" };
         }
 
         public GatherReduceBillOutputEntity LoadBill(long billNumberID)
@@ -335,7 +335,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatherReduceBill.Domain
             {
                 // Any failure calling the posting procedure is turned into a system-type
                 // BillHandleResultException, which Pass catches and rolls back.
-                BillHandleResultException.ThrowError(true, ErrorType.System, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // A negative return means posting failed. The procedure's message is used when it is
             // not empty. Otherwise a generic message carries the return code, for example "【-3】".

@@ -83,9 +83,9 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                 // A bill that was already approved or rejected goes back to NotApprove when it is
                 // saved again, so the edited content has to pass auditing once more; any other
                 // status is kept as it is.
-                if (ifAuditStatus == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditSuccess || ifAuditStatus == TelriDor.Web.Models.Auditing.IfAuditStatus.CheckRejected)
+                if (ifAuditStatus == TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit || ifAuditStatus == TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown)
                 {
-                    this.gatheringBillEntity.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.NotApprove;
+                    this.gatheringBillEntity.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
                 }
                 else
                 {
@@ -128,8 +128,8 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
             // verification error at this point returns Failure, but the saved data stays
             // committed.
             if (entity.EID != 0 && entity.DID != 0
-                                && entity.IfAudit != TelriDor.Web.Models.Auditing.IfAuditStatus.Draft//草稿
-                                && entity.IfAudit != TelriDor.Web.Models.Auditing.IfAuditStatus.Checking
+                                && entity.IfAudit != TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass//草稿
+                                && entity.IfAudit != TelriDor.Web.Models.Auditing.IfAuditStatus.WaitAudit
                                 && entity.IfAudit != TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing)
             {
                 auditingReasonParams.UserDefineIndex = this.gatheringBillEntity.UserDefineIndex;
@@ -140,25 +140,25 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = this.gatheringBillEntity.BillNumberId,
-                        State = BillHandleState.Failure,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = vefiyResult.Msg
                     };
                 }
-                if (vefiyResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NeedAudit))//送审
+                if (vefiyResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.WithAuditConfirm))//送审
                 {
                     using (var dbContext = DbContextFacotry.Create())
                     {
                         // ImportType -788 with NotApprove marks a bill submitted straight from an
                         // Excel import; it is set to AuditSuccess even though verification asked
                         // for an audit.
-                        if (this.gatheringBillEntity.ImportType == -788 && this.gatheringBillEntity.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.NotApprove)//excel中直接提交，那么需要送审后需要修改成已审核状态
+                        if (this.gatheringBillEntity.ImportType == -788 && this.gatheringBillEntity.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft)//excel中直接提交，那么需要送审后需要修改成已审核状态
                         {
                             var auditUpdateDto = new TelriDor.Web.BillPublicService.Auditing.BillAuditUpdateDto
                             {
                                 BillnumberID = this.gatheringBillEntity.BillNumberId,
                                 BillType = this.gatheringBillEntity.BillType,
-                                UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.AuditSuccess
+                                UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit
                             };
                             iaaiProv.UpdateBillIfAudit(dbContext, auditUpdateDto);
                         }
@@ -166,17 +166,17 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                         {
                             BillNumberid = this.gatheringBillEntity.BillNumberId,
                             State = BillHandleState.Success,
-                            Type = MsgType.NeedAudit,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = vefiyResult.Msg,
                             Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                         };
                     }
                 }
-                else if (vefiyResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Rejected) || vefiyResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Success))
+                else if (vefiyResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NotSet) || vefiyResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Success))
                 {
                     using (var dbContext = DbContextFacotry.Create())
                     {
-                        var auditUpdateDto = new TelriDor.Web.BillPublicService.Auditing.BillAuditUpdateDto { BillnumberID = this.gatheringBillEntity.BillNumberId, BillType = this.gatheringBillEntity.BillType, UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.AuditSuccess };
+                        var auditUpdateDto = new TelriDor.Web.BillPublicService.Auditing.BillAuditUpdateDto { BillnumberID = this.gatheringBillEntity.BillNumberId, BillType = this.gatheringBillEntity.BillType, UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit };
                         iaaiProv.UpdateBillIfAudit(dbContext, auditUpdateDto);
                     }
                 }
@@ -184,7 +184,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.gatheringBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -199,7 +199,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
             if (entity == null)
                 throw new NullReferenceException("entity");
             gatheringBillEntity = entity;
-            var  ifAudit= TelriDor.Web.Models.Auditing.IfAuditStatus.NotApprove;
+            var  ifAudit= TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
             // The audit status is read before the write transaction, and a bill that is Checking
             // or Auditing is refused before anything is written.
             var iaaiProv = TelriDor.Web.FrameWorks.IocInstance.Resolve<TelriDor.Web.BillPublicService.Auditing.IBillAuditingProvider>();//单据并发审核进去计入队列 操作db获取单据状态
@@ -212,16 +212,16 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                 };
                 ifAudit = iaaiProv.QueryBillStatus(dbContext, queryStatusDto);
                 this.gatheringBillEntity.IfAudit = ifAudit;
-                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditSuccess || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.CheckRejected)
+                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown)
                 {
-                    this.gatheringBillEntity.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.NotApprove;
+                    this.gatheringBillEntity.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
                 }
-                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Checking || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing)//审核中 先检索单据是否存在
+                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.WaitAudit || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing)//审核中 先检索单据是否存在
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.gatheringBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", gatheringBillEntity.BillCode)
                     };
                 }
@@ -240,7 +240,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                     }
                     // The original status is compared here, not the reset value, so a bill that
                     // was approved before still goes through verification again.
-                    if (ifAudit != TelriDor.Web.Models.Auditing.IfAuditStatus.Draft)
+                    if (ifAudit != TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                     {
                         var config = new MapperConfiguration(configExpression =>
                         {
@@ -260,10 +260,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                             {
                                 BillNumberid = this.gatheringBillEntity.BillNumberId,
                                 Message = vefiyResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
-                        if (vefiyResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NeedAudit))
+                        if (vefiyResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.WithAuditConfirm))
                         {
                             // Commits the saved draft and returns without posting; the bill is
                             // left waiting for audit, and PassCore never runs on this path.
@@ -272,14 +272,14 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                             {
                                 BillNumberid = this.gatheringBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.NeedAudit,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = vefiyResult.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
                         }
                         else
                         {
-                            var auditUpdateDto = new TelriDor.Web.BillPublicService.Auditing.BillAuditUpdateDto { BillnumberID = this.gatheringBillEntity.BillNumberId, BillType = this.gatheringBillEntity.BillType, UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.AuditSuccess };
+                            var auditUpdateDto = new TelriDor.Web.BillPublicService.Auditing.BillAuditUpdateDto { BillnumberID = this.gatheringBillEntity.BillNumberId, BillType = this.gatheringBillEntity.BillType, UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit };
                             iaaiProv.UpdateBillIfAudit(IDbContext, auditUpdateDto);
                         }
                     }                    
@@ -302,7 +302,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = this.gatheringBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
                 };
             }
@@ -381,7 +381,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                     // poster.
                     SaveOtherField();
 
-                    RecordBillOperationLog(gatheringBillEntity.BillNumberId, (int)gatheringBillEntity.BillType, gatheringBillEntity.BillCode, gatheringBillEntity.BillDate, gatheringBillEntity.DealBID, gatheringBillEntity.BID, gatheringBillEntity.EID, gatheringBillEntity.DID, gatheringBillEntity.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.FullyModify, false);
+                    RecordBillOperationLog(gatheringBillEntity.BillNumberId, (int)gatheringBillEntity.BillType, gatheringBillEntity.BillCode, gatheringBillEntity.BillDate, gatheringBillEntity.DealBID, gatheringBillEntity.BID, gatheringBillEntity.EID, gatheringBillEntity.DID, gatheringBillEntity.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AllModify, false);
                     IDbContext.Commit();
                 }
                 catch (BillHandleResultException ex)
@@ -398,7 +398,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = this.gatheringBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
                 };
             }
@@ -452,7 +452,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
             SqlDbParameters param = new SqlDbParameters();
             param.Add("@intBillNumberID", gatheringBillEntity.BillNumberId);
             param.Add("@intBillType", (int)gatheringBillEntity.BillType);
-            var dt = IDbContext.Select(strSQL, param, transaction: IDbContext.Transaction, commandType: CommandType.Text);
+            var dt = IDbContext.Select(strSQL, param, dbTransaction: IDbContext.Transaction, commandType: CommandType.Text);
 
             // One reversal bill is handled per pass; the custom-field, settlement and list rows of
             // the original bill are removed on each pass too, which does nothing after the first.
@@ -555,7 +555,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                 gatheringBillEntity = entity;
                 SaveCore();
                 UpdateBillAuditState(dbContext, entity);//同步审核表信息
-                RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Import, true);
+                RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillImport, true);
 
                 result.Success("");
                 if (dbContext.HasBeginTransaction())
@@ -671,7 +671,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.BillValidation, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
 
             }
             if (intReturn < 0)
@@ -738,7 +738,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                         return new BillHandleResult()
                         {
                             BillNumberid = this.gatheringBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = "单据已红冲，不能保存结算过程！",
                         };
                     }
@@ -765,7 +765,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                     return new BillHandleResult()
                     {
                         BillNumberid = this.gatheringBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = ex.HandleResult.Message,
                     };
                 }
@@ -777,7 +777,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                 return new BillHandleResult()
                 {
                     BillNumberid = this.gatheringBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "重新结算成功！",
                 };
             }
@@ -805,7 +805,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                         return new BillHandleResult()
                         {
                             BillNumberid = this.gatheringBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = "单据已红冲，不能重新结算！",
                         };
                     }
@@ -822,7 +822,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                 return new BillHandleResult()
                 {
                     BillNumberid = this.gatheringBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "重新结算成功！",
                 };
             }

@@ -276,7 +276,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
             // is -1. For example, NTotal 510 against NCompleteTotal 600 asks for confirmation.
             if (NTotal.ToTotal() < NCompleteTotal.ToTotal())
                 if (GatheringBillEntity.CheckIndex != -1)
-                    BillHandleResultException.ThrowConfirmWithSkip(true, string.Format(@"收款总金额大于结算的总金额，您确认要继续结算吗？"), MsgType.YesNo);
+                    BillHandleResultException.ThrowConfirmWithSkip(true, string.Format(@"收款总金额大于结算的总金额，您确认要继续结算吗？"), MsgType.WithBillConfirm, -1);
         }
     }
 }

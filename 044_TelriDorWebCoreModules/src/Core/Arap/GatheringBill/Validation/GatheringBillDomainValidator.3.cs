@@ -312,7 +312,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
             if (PrevTotal.ToTotal() < nowTotal.ToTotal())
             {
                 if (this.GatheringBillEntity.CheckIndex != -1)
-                    BillHandleResultException.ThrowConfirmWithSkip(true, string.Format("收款总金额大于结算的总金额，您确认要继续结算吗？"), TelriDor.Web.Core.Billings.MsgType.Error_Confirm, -1);
+                    BillHandleResultException.ThrowConfirmWithSkip(true, string.Format("收款总金额大于结算的总金额，您确认要继续结算吗？"), TelriDor.Web.Core.Billings.MsgType.WithBillConfirm, -1);
             }
         }
     }

@@ -54,7 +54,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
             var iAuditing = FrameWorks.IocInstance.Resolve<IBillAuditingProvider>();
             // Initial bills skip the status query, so they keep this value and it is what
             // BillIndexSave writes to @IfAudit.
-            this.payAddBillEntity.IfAudit = IfAuditStatus.ChekingStart;
+            this.payAddBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
             if (!this.payAddBillEntity.IsIni)//初始值不需要检查审核状态
             {
                 using (var db = this.DbContextFacotry.Create())
@@ -69,23 +69,23 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                     this.payAddBillEntity.IfAudit = ifAudit;
                     // A bill that is still only in the checking stages is saved as not passed. The
                     // queried value is kept in ifAudit for the checks below.
-                    if (ifAudit == IfAuditStatus.ChekingStart || ifAudit == IfAuditStatus.CheckingNoStart)
+                    if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                     {
-                        this.payAddBillEntity.IfAudit = IfAuditStatus.NO_Passed;
+                        this.payAddBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
 
                     // A bill under review, or one with a committed change waiting, is rejected
                     // before any transaction opens.
-                    if (ifAudit == IfAuditStatus.CheckingOrResidentAndModifyCommitted || ifAudit == IfAuditStatus.ResidentAndModifyCommitted)
+                    if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                     {
-                        return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.ERROR, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.payAddBillEntity.BillCode) };
+                        return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.payAddBillEntity.BillCode) };
                     }
 
                     // An approved bill cannot be saved again. Pass accepts this state and goes on
                     // to posting.
-                    if (ifAudit == IfAuditStatus.Passed)
+                    if (ifAudit == IfAuditStatus.AuditedPass)
                     {
-                        return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.ERROR, Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", this.payAddBillEntity.BillCode) };
+                        return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", this.payAddBillEntity.BillCode) };
                     }
                 }
             }
@@ -134,15 +134,15 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
 
                 if (auditingResult.Result(AuditingResult.Error))
                 {
-                    return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, State = BillHandleState.UnSaved, Type = MsgType.ERROR, Message = auditingResult.Msg };
+                    return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, State = BillHandleState.Error, Type = MsgType.WithError, Message = auditingResult.Msg };
                 }
-                else if (auditingResult.Result(AuditingResult.None))
+                else if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     // None means no approval rule applied. The bill is saved, and the verifier's
                     // text is passed back in MetaData for the client to show.
-                    return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, State = BillHandleState.Saved, Type = MsgType.AlertPass, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
+                    return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
                 }
-                else if (auditingResult.Result(AuditingResult.Pass) || auditingResult.Result(AuditingResult.NoPass))
+                else if (auditingResult.Result(AuditingResult.NotSet) || auditingResult.Result(AuditingResult.NotMatchConditions))
                 {
                     // Pass or NoPass means an approval flow started. The status is set to
                     // ChekingStart in its own context, outside the committed save.
@@ -152,14 +152,14 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                         {
                             BillnumberID = this.payAddBillEntity.BillNumberId,
                             BillType = this.payAddBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.ChekingStart
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         iAuditing.UpdateBillIfAudit(db, param);
                     }
                 }
             }
 
-            return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.MESSAGE, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
+            return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
         }
         #endregion
 
@@ -172,7 +172,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
             }
             this.payAddBillEntity = entity;
             // This default only matters if the query throws. Otherwise it is replaced at once.
-            var ifAudit = IfAuditStatus.NO_Passed;
+            var ifAudit = IfAuditStatus.OriginalDraft;
 
             var iAuditing = FrameWorks.IocInstance.Resolve<IBillAuditingProvider>();
             using (var db = this.DbContextFacotry.Create())
@@ -185,16 +185,16 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                 };
                 ifAudit = iAuditing.QueryBillStatus(db, paramsDto);
                 this.payAddBillEntity.IfAudit = ifAudit;
-                if (ifAudit == IfAuditStatus.ChekingStart || ifAudit == IfAuditStatus.CheckingNoStart)
+                if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.payAddBillEntity.IfAudit = IfAuditStatus.NO_Passed;
+                    this.payAddBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
                 // Unlike Save, an approved bill is not rejected here, because posting an approved
                 // draft is the normal path.
-                if (ifAudit == IfAuditStatus.CheckingOrResidentAndModifyCommitted || ifAudit == IfAuditStatus.ResidentAndModifyCommitted)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
-                    return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.ERROR, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.payAddBillEntity.BillCode) };
+                    return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.payAddBillEntity.BillCode) };
                 }
             }
 
@@ -211,7 +211,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                     }
 
                     // An approved bill skips verification and goes straight to PassCore.
-                    if (ifAudit != IfAuditStatus.Passed)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
                         var config = new MapperConfiguration(configExpression =>
                         {
@@ -226,14 +226,14 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                         // SaveCore work done in this transaction.
                         if (auditingResult.Result(AuditingResult.Error))
                         {
-                            throw new BillHandleResultException(new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Message = auditingResult.Msg, Type = MsgType.ERROR });
+                            throw new BillHandleResultException(new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Message = auditingResult.Msg, Type = MsgType.WithError });
                         }
-                        else if (auditingResult.Result(AuditingResult.None))
+                        else if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // With no approval rule, the save is committed and the method returns
                             // without posting. The caller gets Saved, not a posted result.
                             this.IDbContext.Commit();
-                            return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, State = BillHandleState.Saved, Type = MsgType.AlertPass, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
+                            return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
                         }
 
                         //改变单据审核状态
@@ -241,7 +241,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                         {
                             BillnumberID = this.payAddBillEntity.BillNumberId,
                             BillType = this.payAddBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.ChekingStart
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // Here the status update uses the open transaction, so it rolls back
                         // together with a failed post.
@@ -264,7 +264,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                 }
             }
 
-            return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.MESSAGE, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
+            return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
         }
         #endregion
 
@@ -366,8 +366,8 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
             // 后过账
             this.PassCore();
 
-            BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_ARAPIndex", false, BillOperationType.Post, dbContext);
-            return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.MESSAGE, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
+            BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_ARAPIndex", false, BillOperationType.Pass, dbContext);
+            return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
         }
         #endregion
 
@@ -402,7 +402,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.AppGRSys, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative code means the procedure refused to post. Its own message is shown if it

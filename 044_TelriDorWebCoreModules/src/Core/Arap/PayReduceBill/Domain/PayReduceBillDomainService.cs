@@ -49,7 +49,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
             }
             this.payReduceBillEntity = entity;
             var billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>("");
-            this.payReduceBillEntity.IfAudit = IfAuditStatus.Sybs;
+            this.payReduceBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
             if (!this.payReduceBillEntity.IsIni)
             {
                 //新增和从草稿重新保存
@@ -66,28 +66,28 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                     // The stored status is written back onto the entity, so the header procedures
                     // persist it; Sybs and FaceVer are downgraded to None before saving, so the
                     // saved bill does not keep a finished-approval state.
-                    if (ifAudit == IfAuditStatus.Sybs || ifAudit == IfAuditStatus.FaceVer)
+                    if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                     {
                         //单据保存成功后不允许提交审核
-                        this.payReduceBillEntity.IfAudit = IfAuditStatus.None;
+                        this.payReduceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
-                    if (ifAudit == IfAuditStatus.AduitIng || ifAudit == IfAuditStatus.WaitAudit)
+                    if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                     {
                         //审核中不允许保存
                         return new BillHandleResult
                         {
                             BillNumberid = this.payReduceBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{this.payReduceBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                         };
                     }
-                    else if (ifAudit == IfAuditStatus.Agree)
+                    else if (ifAudit == IfAuditStatus.AuditedPass)
                     {
                         //已审核不允许保存
                         return new BillHandleResult
                         {
                             BillNumberid = this.payReduceBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{this.payReduceBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                         };
                     }
@@ -134,33 +134,33 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                 var auditVerifyResult = billAuditingProvider.Verify(verifyParams);
                 // The bill is already committed at this point, so an All result reports failure
                 // while the saved draft stays in the database.
-                if (auditVerifyResult.Result(AuditingResult.All))
+                if (auditVerifyResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.payReduceBillEntity.BillNumberId,
-                        State = BillHandleState.Failure,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = auditVerifyResult.Msg
                     };
                 }
                 // Returned with State Success and Type Info, and the verifier's message goes in
                 // MetaData, so the caller can tell this apart from a plain save.
-                if (auditVerifyResult.Result(AuditingResult.None))
+                if (auditVerifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     //无审核权限并且审核设置不强制审核
                     return new BillHandleResult
                     {
                         BillNumberid = this.payReduceBillEntity.BillNumberId,
                         State = BillHandleState.Success,
-                        Type = MsgType.Info,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditVerifyResult.Msg,
                         Message = $"编号为：{entity.BillCode}的单据保存成功！"
                     };
                 }
                 // Runs on a fresh context after the save transaction has committed; if this update
                 // fails, the saved bill stays without the Sybs flag.
-                if (auditVerifyResult.Result(AuditingResult.ForceAudit) || auditVerifyResult.Result(AuditingResult.Suit))
+                if (auditVerifyResult.Result(AuditingResult.NotSet) || auditVerifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     //同步审核到db
                     using (var db = DbContextFacotry.Create())
@@ -169,7 +169,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                         {
                             BillnumberID = this.payReduceBillEntity.BillNumberId,
                             BillType = this.payReduceBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Sybs
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         billAuditingProvider.UpdateBillIfAudit(db, auditBillAuditUpdateDto);
                     }
@@ -180,7 +180,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = this.payReduceBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
         }
@@ -199,7 +199,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
             this.payReduceBillEntity = entity;
             // Stays None only if QueryBillStatus throws; otherwise it is overwritten and used
             // below to skip re-verification of already approved bills.
-            var ifAudit = IfAuditStatus.None;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             var billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>("");
             using (var db = DbContextFacotry.Create())
             {
@@ -212,20 +212,20 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                 this.payReduceBillEntity.IfAudit = ifAudit;
                 // Same downgrade as in Save: the raw status is kept in ifAudit for the Agree check
                 // below, while the entity carries the adjusted value into SaveCore.
-                if (ifAudit == IfAuditStatus.Sybs || ifAudit == IfAuditStatus.FaceVer)
+                if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 {
                     //单据保存成功后不允许提交审核
-                    this.payReduceBillEntity.IfAudit = IfAuditStatus.None;
+                    this.payReduceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Unlike Save, an Agree status does not block posting; an approved bill goes
                 // straight to PassCore without another approval check.
-                if (ifAudit == IfAuditStatus.AduitIng || ifAudit == IfAuditStatus.WaitAudit)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     //审核中不允许过账
                     return new BillHandleResult
                     {
                         BillNumberid = this.payReduceBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{this.payReduceBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -242,7 +242,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                         this.SaveCore();
                     }
                     //已审核过的单据重新过账时不需要重新检查审核
-                    if (ifAudit != IfAuditStatus.Agree)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
                         var config = new MapperConfiguration(configExpression =>
                      {
@@ -255,7 +255,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                         verifyParams.UserDefineDetail = this.payReduceBillEntity.UserDefineDetail;
                         var auditVerifyResult = billAuditingProvider.Verify(verifyParams);
 
-                        if (auditVerifyResult.Result(AuditingResult.All))
+                        if (auditVerifyResult.Result(AuditingResult.Error))
                         {
                             // Thrown rather than returned so the catch below rolls back any rows
                             // SaveCore wrote in this transaction.
@@ -263,10 +263,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                             {
                                 BillNumberid = this.payReduceBillEntity.BillNumberId,
                                 Message = auditVerifyResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
-                        if (auditVerifyResult.Result(AuditingResult.None))
+                        if (auditVerifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // Only commit on this early return: SaveCore's writes (when the limit
                             // settings apply) would otherwise be lost when the using block
@@ -276,7 +276,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                             {
                                 BillNumberid = this.payReduceBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.Info,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = auditVerifyResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -285,7 +285,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
                         {
                             BillnumberID = this.payReduceBillEntity.BillNumberId,
                             BillType = this.payReduceBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Sybs
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // Unlike Save, the approval flag is written on the posting transaction, so
                         // a later failure in PassCore rolls it back together with the save.
@@ -311,7 +311,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = this.payReduceBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！"
             };
         }
@@ -379,7 +379,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.SystemError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // A non-empty procedure message is shown as it stands; otherwise a generic message
             // carrying the return code is used. rt stays 0 if the call threw, but ThrowError(true,

@@ -84,9 +84,9 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
 				paymentBillEntity.IfAudit = ifAudit;
 				// A bill that was waiting for approval or was rejected is saved back as not yet
 				// audited. This means a re-save starts the approval check over.
-				if (ifAudit == IfAuditStatus.AuditPassing || ifAudit == IfAuditStatus.UnPass)
+				if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
 				{
-					paymentBillEntity.IfAudit = IfAuditStatus.NoAudit;
+					paymentBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
 				}
 			}
 
@@ -119,41 +119,41 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
             // The approval check runs only when both EID and DID are set and the bill is not
             // already passed, approved or under verification. Otherwise the save result is
             // returned as plain info.
-            if (entity.EID != 0 && entity.DID != 0 && entity.IfAudit != IfAuditStatus.Pass
-                           && entity.IfAudit != IfAuditStatus.AuditPassed&& entity.IfAudit != IfAuditStatus.Verifing)
+            if (entity.EID != 0 && entity.DID != 0 && entity.IfAudit != IfAuditStatus.AuditedPass
+                           && entity.IfAudit != IfAuditStatus.WaitAudit&& entity.IfAudit != IfAuditStatus.Auditing)
             {
                 //对象映射不了自定义栏位，这里如果有原因加值
                 audit.UserDefineIndex = paymentBillEntity.UserDefineIndex;
                 audit.UserDefineDetail = paymentBillEntity.UserDefineDetail;
 
                 var isNeedAudit = auditingProvider.Verify(audit);
-                if (isNeedAudit.Result(AuditingResult.InvalidParams))
+                if (isNeedAudit.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = paymentBillEntity.BillNumberId,
-                        State = BillHandleState.VerifyError,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = isNeedAudit.Msg
                     };
                 }
                 // When the approval service is down, the bill is still reported as saved, with the
                 // service message in MetaData. Only a bill with ImportType -788 that is still
                 // unaudited is also marked AuditPassing here.
-                if (isNeedAudit.Result(AuditingResult.ServiceUnAvailable))
+                if (isNeedAudit.Result(AuditingResult.WithAuditConfirm))
                 {
                     using (var dbcontext = this.DbContextFacotry.Create())
                     {
-                        if (this.paymentBillEntity.ImportType == -788 && this.paymentBillEntity.IfAudit == IfAuditStatus.NoAudit)
+                        if (this.paymentBillEntity.ImportType == -788 && this.paymentBillEntity.IfAudit == IfAuditStatus.OriginalDraft)
                         {
-                            var updateParams = new BillAuditUpdateDto { BillnumberID = this.paymentBillEntity.BillNumberId, BillType = this.paymentBillEntity.BillType, UpdateStatus = IfAuditStatus.AuditPassing };
+                            var updateParams = new BillAuditUpdateDto { BillnumberID = this.paymentBillEntity.BillNumberId, BillType = this.paymentBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                             auditingProvider.UpdateBillIfAudit(dbcontext, updateParams);
                         }
                         return new BillHandleResult
                         {
                             BillNumberid = paymentBillEntity.BillNumberId,
-                            State = BillHandleState.SaveSuccess,
-                            Type = MsgType.AuditServiceBreak,
+                            State = BillHandleState.Success,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = isNeedAudit.Msg,
                             Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                         };
@@ -163,11 +163,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
                 // When no rule applies or no approval is needed, the bill is marked AuditPassing
                 // in its own connection. That update happens after the save transaction has
                 // committed, so it is not part of it.
-                if (isNeedAudit.Result(AuditingResult.RuleNotExist) || isNeedAudit.Result(AuditingResult.NoNeedAudit))
+                if (isNeedAudit.Result(AuditingResult.NotSet) || isNeedAudit.Result(AuditingResult.NotMatchConditions))
                 {
                     using (var dbcontext = this.DbContextFacotry.Create())
                     {
-                        var updateParams = new BillAuditUpdateDto { BillnumberID = this.paymentBillEntity.BillNumberId, BillType = this.paymentBillEntity.BillType, UpdateStatus = IfAuditStatus.AuditPassing };
+                        var updateParams = new BillAuditUpdateDto { BillnumberID = this.paymentBillEntity.BillNumberId, BillType = this.paymentBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                         auditingProvider.UpdateBillIfAudit(dbcontext, updateParams);
                     }
                 }
@@ -176,7 +176,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = paymentBillEntity.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -207,7 +207,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
                 UpdateBillAuditState(dbContext, entity);
 
                 RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate,
-                    entity.DealBID, entity.BID, entity.EID, entity.DID, entity.NTotalMoney, BillOperationType.ImportBillService, true);
+                    entity.DealBID, entity.BID, entity.EID, entity.DID, entity.NTotalMoney, BillOperationType.BillImport, true);
 
                 result.Success("");
 
@@ -323,7 +323,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
             }
 
             paymentBillEntity = entity;
-			var ifAudit = IfAuditStatus.NoAudit;
+			var ifAudit = IfAuditStatus.OriginalDraft;
 			var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
 
 			using (var db = DbContextFacotry.Create())
@@ -337,16 +337,16 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
 				paymentBillEntity.IfAudit = ifAudit;
 				// This uses the same status rule as Save. Below, a bill that is under verification
 				// or already approved is refused before any write.
-				if (ifAudit == IfAuditStatus.AuditPassing || ifAudit == IfAuditStatus.UnPass)
+				if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
 				{
-					paymentBillEntity.IfAudit = IfAuditStatus.NoAudit;
+					paymentBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
 				}
-				if (ifAudit == IfAuditStatus.Verifing || ifAudit == IfAuditStatus.AuditPassed)
+				if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
 				{
 					return new BillHandleResult
 					{
 						BillNumberid = paymentBillEntity.BillNumberId,
-						Type = MsgType.Error,
+						Type = MsgType.WithError,
 						Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", paymentBillEntity.BillCode)
 					};
 				}
@@ -367,7 +367,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
                     }
 					// A bill already marked Pass skips the approval check and goes straight to
 					// posting.
-					if (ifAudit != IfAuditStatus.Pass)
+					if (ifAudit != IfAuditStatus.AuditedPass)
 					{
 
 						var mapConfig = new MapperConfiguration(configExpression =>
@@ -382,7 +382,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
 						audit.UserDefineDetail = paymentBillEntity.UserDefineDetail;
 
 						var isNeedAudit = auditingProvider.Verify(audit);
-						if (isNeedAudit.Result(AuditingResult.InvalidParams))
+						if (isNeedAudit.Result(AuditingResult.Error))
 						{
 							// An invalid-params result is thrown so that the catch rolls back any
 							// SaveCore writes made above.
@@ -390,27 +390,27 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
 							{
 								BillNumberid = paymentBillEntity.BillNumberId,
 								Message = isNeedAudit.Msg,
-								Type = MsgType.Error
+								Type = MsgType.WithError
 							});
 						}
 						// When the approval service is down, the save is committed but the bill is
 						// not posted. The caller gets SaveSuccess with AuditServiceBreak instead
 						// of a posting result.
-						if (isNeedAudit.Result(AuditingResult.ServiceUnAvailable))
+						if (isNeedAudit.Result(AuditingResult.WithAuditConfirm))
 						{
 							IDbContext.Commit();
 							return new BillHandleResult
 							{
 								BillNumberid = paymentBillEntity.BillNumberId,
-								State = BillHandleState.SaveSuccess,
-								Type = MsgType.AuditServiceBreak,
+								State = BillHandleState.Success,
+								Type = MsgType.WithAuditConfirm,
 								MetaData = isNeedAudit.Msg,
 								Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
 							};
 						}
 						// Here the AuditPassing mark is written inside the posting transaction, so
 						// it rolls back if PassCore fails.
-						var updateParams = new BillAuditUpdateDto { BillnumberID = this.paymentBillEntity.BillNumberId, BillType = this.paymentBillEntity.BillType, UpdateStatus = IfAuditStatus.AuditPassing };
+						var updateParams = new BillAuditUpdateDto { BillnumberID = this.paymentBillEntity.BillNumberId, BillType = this.paymentBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
 						auditingProvider.UpdateBillIfAudit(this.IDbContext, updateParams);
 					}
 
@@ -434,7 +434,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = paymentBillEntity.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
 
@@ -450,11 +450,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
             paymentBillEntity = entity;
             SaveCore();
             PassCore();
-            BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_ARAPIndex", false, BillOperationType.PassService, dbContext);
+            BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_ARAPIndex", false, BillOperationType.Pass, dbContext);
             return new BillHandleResult
             {
                 BillNumberid = paymentBillEntity.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
 
@@ -507,7 +507,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
 
                     RecordBillOperationLog(paymentBillEntity.BillNumberId, (int)paymentBillEntity.BillType,
                         paymentBillEntity.BillCode, paymentBillEntity.BillDate, paymentBillEntity.DealBID,
-                        paymentBillEntity.BID, paymentBillEntity.EID, paymentBillEntity.DID, paymentBillEntity.NTotalMoney, BillOperationType.ModifyBillPassService, false);
+                        paymentBillEntity.BID, paymentBillEntity.EID, paymentBillEntity.DID, paymentBillEntity.NTotalMoney, BillOperationType.AllModify, false);
 
                     IDbContext.Commit();
 
@@ -528,7 +528,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = paymentBillEntity.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
         }
@@ -722,7 +722,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
             {
                 // Any exception from the posting procedure is wrapped as an unexpected-error
                 // result, so the caller's BillHandleResultException catch rolls back.
-                BillHandleResultException.ThrowError(true, ErrorType.UnExpectError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // Only negative returns fail. The procedure message is used if there is one; otherwise
@@ -768,8 +768,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                 result.GoodsDetails = details2;
 
                 this.BaseUtil = new BaseDomainService(db);
-                // Custom columns are loaded under BillType.ARAPWriteOff, not the bill's own type.
-                BaseUtil.GetCustomColumns(billNumberID, BillType.ARAPWriteOff, result);
+                BaseUtil.GetCustomColumns(billNumberID, BillType.PAYMENT_VCHTYPE, result);
             }
 
             return result;
@@ -798,7 +797,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                         return new BillHandleResult
                         {
                             BillNumberid = paymentBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = "单据已红冲，不能保存结算过程！"
                         };
 
@@ -833,7 +832,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                     return new BillHandleResult
                     {
                         BillNumberid = paymentBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = ex.HandleResult.Message
                     };
                 }
@@ -848,7 +847,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
             return new BillHandleResult
             {
                 BillNumberid = paymentBillEntity.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = "重新结算成功！"
             };
         }
@@ -871,7 +870,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
                         return new BillHandleResult
                         {
                             BillNumberid = paymentBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = "单据已红冲，不能重新结算！"
                         };
 
@@ -897,7 +896,7 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
             return new BillHandleResult
             {
                 BillNumberid = paymentBillEntity.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = "重新结算成功！"
             };
         }

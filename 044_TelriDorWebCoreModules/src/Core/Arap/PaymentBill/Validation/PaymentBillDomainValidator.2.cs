@@ -205,7 +205,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
             // confirm. A CheckIndex of -1 skips the prompt. The confirm call passes -1 as its last
             // argument.
             if (total.ToTotal() < complete.ToTotal() && PaymentBillEntity.CheckIndex != -1)
-                BillHandleResultException.ThrowConfirmWithSkip(true, string.Format("付款总金额大于结算的总金额，您确认要继续结算吗？"), MsgType.Question, -1);
+                BillHandleResultException.ThrowConfirmWithSkip(true, string.Format("付款总金额大于结算的总金额，您确认要继续结算吗？"), MsgType.WithBillConfirm, -1);
         }
     }
 }

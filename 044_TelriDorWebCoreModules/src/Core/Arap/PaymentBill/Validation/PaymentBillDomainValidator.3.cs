@@ -224,7 +224,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
 
             //提醒付款总金额大于结算的总金额
             if (nTotal.ToTotal() < nCompleteTotal.ToTotal() && PaymentBillEntity.CheckIndex != -1)
-                BillHandleResultException.ThrowConfirmWithSkip(true, $"付款总金额大于结算的总金额，您确认要继续结算吗？", MsgType.Warning, -1);
+                BillHandleResultException.ThrowConfirmWithSkip(true, $"付款总金额大于结算的总金额，您确认要继续结算吗？", MsgType.WithBillConfirm, -1);
         }
     }
 }

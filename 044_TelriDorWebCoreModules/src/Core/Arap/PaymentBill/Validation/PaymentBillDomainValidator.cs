@@ -63,18 +63,18 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                         // plain one.
                         if (!UserConfigSetting.IfBillCode)
                         {
-                            ValidatorUtil.CheckBillCode((Int32)PaymentBillEntity.BillType, PaymentBillEntity.BillCode, PaymentBillEntity.BillNumberId);
+                            ValidatorUtil.CheckBillCode(PaymentBillEntity.BillType, PaymentBillEntity.BillCode, PaymentBillEntity.BillNumberId);
                         }
                         else
                         {
-                            ValidatorUtil.CheckBillCodeWithConfirm((Int32)PaymentBillEntity.BillType, PaymentBillEntity.BillCode, PaymentBillEntity.BillNumberId);
+                            ValidatorUtil.CheckBillCodeWithConfirm(PaymentBillEntity.BillType, PaymentBillEntity.BillCode, PaymentBillEntity.BillNumberId);
                         }
                     }
                     else if (!UserConfigSetting.AlertBillCodeRepeat && PaymentBillEntity.Draft)
                     {
                         // Reached only for drafts with repeat alerts off, where the auto variant
                         // of the check is used.
-                        ValidatorUtil.CheckBillCodeWithAuto((Int32)PaymentBillEntity.BillType, PaymentBillEntity.BillCode, PaymentBillEntity.BillNumberId);
+                        ValidatorUtil.CheckBillCodeWithAuto(PaymentBillEntity.BillType, PaymentBillEntity.BillCode, PaymentBillEntity.BillNumberId);
                     }
                 }
             }
@@ -85,10 +85,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
             ValidatorUtil.CheckCid(PaymentBillEntity.ARAPACID, PaymentBillEntity.SID, PaymentBillEntity.CID);
 
             //检查单据日期，独立用友，期初单据=期初长度   启用期-2且启用日期不等于月初的情况下检查单据日期，不符合要求的单据提示：{0} G412
-            ValidatorUtil.CheckBillDateWhenStypeIndependentOpen(PaymentBillEntity.SID, PaymentBillEntity.IsIni, PaymentBillEntity.BillDate, PaymentBillEntity.Draft, (Int32)PaymentBillEntity.BillType, 0);
+            ValidatorUtil.CheckBillDateWhenStypeIndependentOpen(PaymentBillEntity.SID, PaymentBillEntity.IsIni, PaymentBillEntity.BillDate, PaymentBillEntity.Draft, PaymentBillEntity.BillType, 0);
 
             //检查期初单据是否需要检查，单据是否重复
-            ValidatorUtil.CheckIsiniBill(PaymentBillEntity.IsIni, PaymentBillEntity.SID, PaymentBillEntity.BillNumberId, (Int32)PaymentBillEntity.BillType);
+            ValidatorUtil.CheckIsiniBill(PaymentBillEntity.IsIni, PaymentBillEntity.SID, PaymentBillEntity.BillNumberId, PaymentBillEntity.BillType);
 
             ValidatorUtil.CheckBID(this.PaymentBillEntity.BID,this.PaymentBillEntity.DealBID);
         }
@@ -130,14 +130,14 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
             if (UserConfigSetting.BillCodeCreateTime == "2" && !UserConfigSetting.BillCodeAllowRepeat)
             {
                 // Posting always uses the confirm variant, even if IfBillCode is off.
-                ValidatorUtil.CheckBillCodeWithConfirm((Int32)this.PaymentBillEntity.BillType, PaymentBillEntity.BillCode, PaymentBillEntity.BillNumberId);
+                ValidatorUtil.CheckBillCodeWithConfirm(this.PaymentBillEntity.BillType, PaymentBillEntity.BillCode, PaymentBillEntity.BillNumberId);
             }
         }
 
         public void BeforeSaveIndexValidate()
         {
             //保存前单据与区间检查
-            ValidatorUtil.BeforeSaveIndexValidate(PaymentBillEntity.BillDate, (Int32)PaymentBillEntity.BillType, PaymentBillEntity.SID, PaymentBillEntity.IsIni,-999);
+            ValidatorUtil.BeforeSaveIndexValidate(PaymentBillEntity.BillDate, PaymentBillEntity.BillType, PaymentBillEntity.SID, PaymentBillEntity.IsIni,-999);
         }
     }
 }

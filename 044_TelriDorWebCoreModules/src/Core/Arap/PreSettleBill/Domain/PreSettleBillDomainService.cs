@@ -94,7 +94,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
             // works on whatever entity was stored last.
             this.preSettleBillEntity = entity;
             // 为了跳过if 1=1 if 2=2
-            preSettleBillEntity.IfAudit = Models.Auditing.IfAuditStatus.NoAudit;
+            preSettleBillEntity.IfAudit = Models.Auditing.IfAuditStatus.NoNeedAudit;
 
             // The auditing provider is resolved on every call, not injected, and the same instance
             // serves both the status check and the later Verify call.
@@ -117,32 +117,32 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
                     preSettleBillEntity.IfAudit = reBillStatus;
                     // A bill that was never submitted, or whose approval failed, is written back
                     // as a draft so it can be submitted again.
-                    if (reBillStatus == Models.Auditing.IfAuditStatus.NoAudit || reBillStatus == Models.Auditing.IfAuditStatus.AuditFailure)
+                    if (reBillStatus == Models.Auditing.IfAuditStatus.NoNeedAudit || reBillStatus == Models.Auditing.IfAuditStatus.TurnDown)
                     {
                         // 这里如果是保存则直接将状态改过来
-                        preSettleBillEntity.IfAudit = Models.Auditing.IfAuditStatus.Draft;
+                        preSettleBillEntity.IfAudit = Models.Auditing.IfAuditStatus.OriginalDraft;
                     }
 
                     // A bill that is locked or waiting for approval cannot be changed. The method
                     // returns before any transaction is opened, so nothing is written.
-                    if (reBillStatus == Models.Auditing.IfAuditStatus.LockAudit ||
-                        reBillStatus == Models.Auditing.IfAuditStatus.WaitingAudit)
+                    if (reBillStatus == Models.Auditing.IfAuditStatus.Auditing ||
+                        reBillStatus == Models.Auditing.IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.preSettleBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = String.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.preSettleBillEntity.BillCode)
                         };
                     }
                     // Save refuses bills that have already been approved, while Pass does not
                     // check for this.
-                    if (reBillStatus == Models.Auditing.IfAuditStatus.Auditted)
+                    if (reBillStatus == Models.Auditing.IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.preSettleBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = String.Format("编号为：{0}的单据已经审核通过，不允许此操作！", this.preSettleBillEntity.BillCode)
                         };
                     }
@@ -201,22 +201,22 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
                     {
                         BillNumberid = this.preSettleBillEntity.BillNumberId,
                         State = BillHandleState.Error,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = res.Msg
                     };
                 }
-                else if (res.Result(Auditing.AuditingResult.HskipBackPass))
+                else if (res.Result(Auditing.AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.preSettleBillEntity.BillNumberId,
                         State = BillHandleState.Success,
-                        Type = MsgType.SuccessHandlerNoneContinue,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = res.Msg,
                         Message = String.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                 }
-                else if (res.Result(Auditing.AuditingResult.Exception) || res.Result(Auditing.AuditingResult.HskipBackNoSetting))
+                else if (res.Result(Auditing.AuditingResult.NotSet) || res.Result(Auditing.AuditingResult.NotMatchConditions))
                 {
                     using (var dt = this.DbContextFacotry.Create())
                     {
@@ -224,7 +224,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
                         {
                             BillnumberID = this.preSettleBillEntity.BillNumberId,
                             BillType = this.preSettleBillEntity.BillType,
-                            UpdateStatus = Models.Auditing.IfAuditStatus.NoAudit
+                            UpdateStatus = Models.Auditing.IfAuditStatus.NoNeedAudit
                         });
                     }
                 }
@@ -234,7 +234,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.preSettleBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = String.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -257,7 +257,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
             // The status read from the database is kept separately from the entity's IfAudit,
             // because the entity value may be rewritten to Draft below. The later decision on
             // whether to verify uses the database value.
-            var hasAudit = Models.Auditing.IfAuditStatus.Draft;
+            var hasAudit = Models.Auditing.IfAuditStatus.OriginalDraft;
             Auditing.IBillAuditingProvider billAuditService = IocInstance.Resolve<Auditing.IBillAuditingProvider>("");
 
 
@@ -272,21 +272,21 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
                 preSettleBillEntity.IfAudit = reBillStatus;
                 // This is the same draft conversion as in Save, so a failed or unsubmitted bill is
                 // re-saved as a draft before posting.
-                if (reBillStatus == Models.Auditing.IfAuditStatus.NoAudit || reBillStatus == Models.Auditing.IfAuditStatus.AuditFailure)
+                if (reBillStatus == Models.Auditing.IfAuditStatus.NoNeedAudit || reBillStatus == Models.Auditing.IfAuditStatus.TurnDown)
                 {
                     // 这里如果是保存则直接将状态改过来
-                    preSettleBillEntity.IfAudit = Models.Auditing.IfAuditStatus.Draft;
+                    preSettleBillEntity.IfAudit = Models.Auditing.IfAuditStatus.OriginalDraft;
                 }
 
                 // Unlike Save, an already approved bill is not rejected here. It skips
                 // verification and goes straight to posting.
-                if (reBillStatus == Models.Auditing.IfAuditStatus.LockAudit ||
-                    reBillStatus == Models.Auditing.IfAuditStatus.WaitingAudit)
+                if (reBillStatus == Models.Auditing.IfAuditStatus.Auditing ||
+                    reBillStatus == Models.Auditing.IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.preSettleBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = String.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.preSettleBillEntity.BillCode)
                     };
                 }
@@ -309,7 +309,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
                     }
                     // Verification runs only for bills that were not approved when the status was
                     // read.
-                    if (hasAudit != Models.Auditing.IfAuditStatus.Auditted)
+                    if (hasAudit != Models.Auditing.IfAuditStatus.AuditedPass)
                     {
                         //调用审核接口检查单据
                         MapperConfiguration config = new MapperConfiguration(configExpression =>
@@ -330,10 +330,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
                             {
                                 BillNumberid = this.preSettleBillEntity.BillNumberId,
                                 Message = res.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (res.Result(Auditing.AuditingResult.HskipBackPass))
+                        else if (res.Result(Auditing.AuditingResult.WithAuditConfirm))
                         {
                             // This commits the re-saved data and returns without posting. Posting
                             // is left to the approval flow that the verifier reported.
@@ -342,7 +342,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
                             {
                                 BillNumberid = this.preSettleBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.SuccessHandlerNoneContinue,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = res.Msg,
                                 Message = String.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -356,7 +356,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
                             {
                                 BillnumberID = this.preSettleBillEntity.BillNumberId,
                                 BillType = this.preSettleBillEntity.BillType,
-                                UpdateStatus = Models.Auditing.IfAuditStatus.NoAudit
+                                UpdateStatus = Models.Auditing.IfAuditStatus.NoNeedAudit
                             });
                         }
                     }
@@ -381,7 +381,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.preSettleBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = String.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
         }
@@ -491,7 +491,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettleBill.Domain
             {
                 // Any exception from the call is rethrown as an audit-type bill error, which Pass
                 // turns into an error result after rollback.
-                BillHandleResultException.ThrowError(true, ErrorType.Audit, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative return code shows the procedure's own message when there is one.

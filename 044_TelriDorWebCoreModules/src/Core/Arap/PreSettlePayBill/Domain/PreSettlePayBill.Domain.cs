@@ -84,7 +84,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
             preSettlePayBillEntity = entity;
             var provider = IocInstance.Resolve<IBillAuditingProvider>(string.Empty);
             //初始单据审核状态设置、因为只有过账成功之后才会与审核挂上关系
-            preSettlePayBillEntity.IfAudit = IfAuditStatus.UNSUBMIT;
+            preSettlePayBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
             //修改时判断单据是否是审核中、审核通过状态，若是，则不允许编辑
             if (!preSettlePayBillEntity.IsIni)
             {
@@ -100,31 +100,31 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                     //将此时单据的状态赋值回实体类中做记录
                     preSettlePayBillEntity.IfAudit = billStatus;
                     //因为是保存所以不存在过账中
-                    if (billStatus == IfAuditStatus.AUDITING || billStatus == IfAuditStatus.UNSUBMIT)
+                    if (billStatus == IfAuditStatus.TurnDown || billStatus == IfAuditStatus.NoNeedAudit)
                     {
                         // Before saving, a bill found AUDITING or UNSUBMIT is recorded as NO. This
                         // value is written through @IfAudit by BillIndexSave.
-                        preSettlePayBillEntity.IfAudit = IfAuditStatus.NO;
+                        preSettlePayBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                     // Archiving and cancel-archiving states count as an audit in progress. The
                     // bill is refused before any transaction opens.
-                    if (billStatus == IfAuditStatus.ARCHIVING || billStatus == IfAuditStatus.CANCELARCHIVING)
+                    if (billStatus == IfAuditStatus.Auditing || billStatus == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = preSettlePayBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{preSettlePayBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                         };
                     }
                     // An approved bill cannot be saved again. Pass, by contrast, accepts YES and
                     // skips verification.
-                    if (billStatus == IfAuditStatus.YES)
+                    if (billStatus == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = preSettlePayBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{preSettlePayBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                         };
                     }
@@ -172,32 +172,32 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                 paramsEntity.UserDefineIndex = preSettlePayBillEntity.UserDefineIndex;
                 paramsEntity.UserDefineDetail = preSettlePayBillEntity.UserDefineDetail;
                 AuditingVerifyResult result = provider.Verify(paramsEntity);
-                if (result.Result(AuditingResult.VERIFYFAIL))
+                if (result.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = preSettlePayBillEntity.BillNumberId,
-                        State = BillHandleState.SaveVerifyAuditingDataError,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = result.Msg
                     };
                 }
                 // VERIFY means the verifier has a prompt to show. The save still reports success,
                 // with the prompt carried in MetaData.
-                if (result.Result(AuditingResult.VERIFY))
+                if (result.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = preSettlePayBillEntity.BillNumberId,
-                        State = BillHandleState.NoError,
-                        Type = MsgType.NeedInfo,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = result.Msg,
                         Message = $"编号为：{entity.BillCode}的单据保存成功！"
                     };
                 }
                 // The status reset uses a separate context outside the committed save transaction.
                 // A failure here throws after the bill has already been saved.
-                if (result.Result(AuditingResult.ALREADYVERIFY) || result.Result(AuditingResult.UNVERIFY))
+                if (result.Result(AuditingResult.NotSet) || result.Result(AuditingResult.NotMatchConditions))
                 {
                     //单据保存时，若不存在审核数据则变更单据审核状态
                     using (var db = DbContextFacotry.Create())
@@ -206,7 +206,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                         {
                             BillnumberID = preSettlePayBillEntity.BillNumberId,
                             BillType = preSettlePayBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.UNSUBMIT
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         provider.UpdateBillIfAudit(db, updateParam);
                     }
@@ -215,7 +215,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = preSettlePayBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
 
@@ -232,7 +232,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
 
             // This defaults to NO, so an empty status lookup still sends the bill through
             // automatic verification below.
-            IfAuditStatus billStatus = IfAuditStatus.NO;
+            IfAuditStatus billStatus = IfAuditStatus.OriginalDraft;
             preSettlePayBillEntity = entity;
             var provider = IocInstance.Resolve<IBillAuditingProvider>(string.Empty);
             //过账前查询单据状态，若单据状态是正在审核状态则不允许过账
@@ -248,18 +248,18 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                 //将此时单据的状态赋值回实体类中做记录
                 preSettlePayBillEntity.IfAudit = billStatus;
                 //过账时不存在过账中
-                if (billStatus == IfAuditStatus.AUDITING || billStatus == IfAuditStatus.UNSUBMIT)
+                if (billStatus == IfAuditStatus.TurnDown || billStatus == IfAuditStatus.NoNeedAudit)
                 {
-                    preSettlePayBillEntity.IfAudit = IfAuditStatus.NO;
+                    preSettlePayBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Only archiving states block posting here. An approved bill is allowed through
                 // and skips verification.
-                if (billStatus == IfAuditStatus.ARCHIVING || billStatus == IfAuditStatus.CANCELARCHIVING)
+                if (billStatus == IfAuditStatus.Auditing || billStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = preSettlePayBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{preSettlePayBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -280,7 +280,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                         SaveCore();
                     }
                     // 若单据状态不是审核通过则才需要走一遍自动审核校验
-                    if (billStatus != IfAuditStatus.YES)
+                    if (billStatus != IfAuditStatus.AuditedPass)
                     {
                         //1、自动审核前取出前台界面传过来的数据
                         var mapper = new MapperConfiguration(configExpression =>
@@ -293,7 +293,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                         paramsEntity.UserDefineDetail = preSettlePayBillEntity.UserDefineDetail;
                         AuditingVerifyResult result = provider.Verify(paramsEntity);
                         //若不通过则抛出异常
-                        if (result.Result(AuditingResult.VERIFYFAIL))
+                        if (result.Result(AuditingResult.Error))
                         {
                             // Throwing inside the transaction rolls back the save made above, so a
                             // failed verification leaves nothing changed.
@@ -301,11 +301,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                             {
                                 BillNumberid = preSettlePayBillEntity.BillNumberId,
                                 Message = result.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
                         //若提示直接输出提示消息并结束
-                        if (result.Result(AuditingResult.VERIFY))
+                        if (result.Result(AuditingResult.WithAuditConfirm))
                         {
                             // On a prompt, any save done above is committed but the bill is not
                             // posted. The message therefore reports a save, not a post.
@@ -313,8 +313,8 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                             return new BillHandleResult()
                             {
                                 BillNumberid = preSettlePayBillEntity.BillNumberId,
-                                State = BillHandleState.NoError,
-                                Type = MsgType.NeedInfo,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = result.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -324,7 +324,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
                         {
                             BillnumberID = preSettlePayBillEntity.BillNumberId,
                             BillType = preSettlePayBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.UNSUBMIT
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // The status reset shares the posting transaction, so it is undone if
                         // PassCore fails.
@@ -348,7 +348,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = preSettlePayBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！"
             };
         }
@@ -448,7 +448,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PreSettlePayBill.Domain
             {
                 // Any exception from the procedure call becomes a BillHandleResultException, so
                 // Pass rolls back and returns a result instead of rethrowing.
-                BillHandleResultException.ThrowError(true, ErrorType.RunningSqlError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // On a negative return, the procedure's own message is used when present. Otherwise a

@@ -80,7 +80,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
             // The audit provider is resolved on every call, not held by the service.
             var auditProvider = IocInstance.Resolve<IBillAuditingProvider>();
             //每次重新设置，避免修改单据-审核状态不对的问题
-            this.ProcessingFeeAddBillEntity.IfAudit = IfAuditStatus.待审核;
+            this.ProcessingFeeAddBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
             // Initial-balance bills skip the approval status check and the audit rules entirely.
             if (!this.ProcessingFeeAddBillEntity.IsIni)
             {
@@ -96,27 +96,27 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                     // A pending or rejected bill is saved as 不需审核. The audit rules checked after
                     // the commit set it back to 待审核 when they apply, so a stale status is never
                     // carried into the index.
-                    if (result == IfAuditStatus.待审核 || result == IfAuditStatus.审核驳回)
+                    if (result == IfAuditStatus.NoNeedAudit || result == IfAuditStatus.TurnDown)
                     {
-                        this.ProcessingFeeAddBillEntity.IfAudit = IfAuditStatus.不需审核;
+                        this.ProcessingFeeAddBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                     // Both refusals return before any context writes, so nothing is saved while
                     // the bill is under review or approved.
-                    if (result == IfAuditStatus.审核中 || result == IfAuditStatus.复核中)
+                    if (result == IfAuditStatus.Auditing || result == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.ProcessingFeeAddBillEntity.BillCode)
                         };
                     }
-                    if (result == IfAuditStatus.已审核)
+                    if (result == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", this.ProcessingFeeAddBillEntity.BillCode)
                         };
                     }
@@ -167,34 +167,34 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                 //验证审核相关方法
                 AuditingVerifyResult verifyResult = auditProvider.Verify(rarParams);
                 //审核方案验证-》验证错误
-                if (verifyResult.Result(AuditingResult.校验报错))
+                if (verifyResult.Result(AuditingResult.Error))
                 {
                     // State is SaveFail even though the index and details are already committed.
                     // Only the reply reports the failure.
                     return new BillHandleResult()
                     {
                         BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
-                        State = BillHandleState.SaveFail,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = verifyResult.Msg
                     };
                 }
                 //审核方案验证-》无需审核单据直接通过串单保存成功
-                else if (verifyResult.Result(AuditingResult.无需审核单据))
+                else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
-                    // MsgType.Audit with the verifier's message in MetaData tells the caller the
+                    // MsgType.WithAuditConfirm with the verifier's message in MetaData tells the caller the
                     // bill was saved but follows the no-audit path.
                     return new BillHandleResult()
                     {
                         BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
-                        State = BillHandleState.SaveSuccess,
-                        Type = MsgType.Audit,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verifyResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                 }
                 //修改其他的单据为待审核状态
-                else if (verifyResult.Result(AuditingResult.正常) || verifyResult.Result(AuditingResult.不需审核余额))
+                else if (verifyResult.Result(AuditingResult.NotSet) || verifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     // The status update uses a new context outside the committed save transaction.
                     // If it fails, the bill stays saved with the status written by SaveCore.
@@ -204,7 +204,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                         {
                             BillnumberID = this.ProcessingFeeAddBillEntity.BillNumberId,
                             BillType = this.ProcessingFeeAddBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.待审核
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         auditProvider.UpdateBillIfAudit(dbContext, model);
                     }
@@ -216,7 +216,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -234,7 +234,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
 
             // The local status keeps the raw value from the query. The entity may be changed to
             // 不需审核 below, but the 已审核 check later uses this local value.
-            IfAuditStatus auditStatus = IfAuditStatus.不需审核;
+            IfAuditStatus auditStatus = IfAuditStatus.OriginalDraft;
             var auditProvider = IocInstance.Resolve<IBillAuditingProvider>();
             using (IDbContext dbContext = DbContextFacotry.Create())
             {
@@ -246,16 +246,16 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                 auditStatus = auditProvider.QueryBillStatus(dbContext, model);
                 //每次重新设置，避免修改单据-审核状态不对的问题
                 this.ProcessingFeeAddBillEntity.IfAudit = auditStatus;
-                if (auditStatus == IfAuditStatus.待审核 || auditStatus == IfAuditStatus.审核驳回)
+                if (auditStatus == IfAuditStatus.NoNeedAudit || auditStatus == IfAuditStatus.TurnDown)
                 {
-                    this.ProcessingFeeAddBillEntity.IfAudit = IfAuditStatus.不需审核;
+                    this.ProcessingFeeAddBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
-                if (auditStatus == IfAuditStatus.审核中 || auditStatus == IfAuditStatus.复核中)
+                if (auditStatus == IfAuditStatus.Auditing || auditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.ProcessingFeeAddBillEntity.BillCode)
                     };
                 }
@@ -276,7 +276,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                     }
 
                     //已审核的单据不需要再验证
-                    if (auditStatus != IfAuditStatus.已审核)
+                    if (auditStatus != IfAuditStatus.AuditedPass)
                     {
                         //是否开启校验方案控制-单据已经保存成功。
                         //配置映射
@@ -295,7 +295,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                         //验证审核相关方法
                         AuditingVerifyResult verifyResult = auditProvider.Verify(rarParams);
                         //审核方案验证-》验证错误
-                        if (verifyResult.Result(AuditingResult.校验报错))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             // Throwing inside the transaction rolls back the save done above, so a
                             // failed audit check leaves neither a save nor a posting.
@@ -303,12 +303,12 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                             {
                                 BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
                                 Message = verifyResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
 
                         }
                         //审核方案验证-》无需审核单据直接通过串单保存成功
-                        else if (verifyResult.Result(AuditingResult.无需审核单据))
+                        else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // Committing here keeps the save but skips PassCore. The bill stays an
                             // unposted draft that the audit result reports through MetaData.
@@ -316,8 +316,8 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                             return new BillHandleResult()
                             {
                                 BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
-                                State = BillHandleState.SaveSuccess,
-                                Type = MsgType.Audit,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -329,7 +329,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                             {
                                 BillnumberID = this.ProcessingFeeAddBillEntity.BillNumberId,
                                 BillType = this.ProcessingFeeAddBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.待审核
+                                UpdateStatus = IfAuditStatus.NoNeedAudit
                             };
                             // Unlike Save, this status update runs inside the posting transaction.
                             // It is undone if PassCore fails.
@@ -359,7 +359,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.ProcessingFeeAddBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
         }
@@ -402,7 +402,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
             Validator = new ProcessingFeeAddBillDomainValidator(IDbContext, this.ProcessingFeeAddBillEntity);
             // Validation runs before any write, so a rejected bill leaves nothing to roll back
             // beyond the transaction itself.
-            this.Validator.ProcessValidation(isSaveOrPass: true);
+            this.Validator.ProcessValidation(true, false);
 
             //注意：取消初始化单据效力，不抛异常，且要在验证之前
             //初始化后效力不能生效（因为需要生成新的单据标识，初始，只生成索引表，不生成关系表，发生效力时要生成关系表）
@@ -461,7 +461,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                 parameters.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
                 // The procedure reports failure through a negative @intReturn, with an optional
                 // message in @strMsg.
-                this.IDbContext.Execute("GP_Post_ARAP", parameters, transactionIfPrepared: this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                this.IDbContext.Execute("GP_Post_ARAP", parameters, transaction: this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                 returnValue = parameters.Get<int>("@intReturn");
                 strMsg = parameters.Get<string>("@strMsg");
             }
@@ -469,7 +469,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
             {
                 // Any database error is turned into a BillHandleResultException, so Pass rolls
                 // back and returns a result instead of throwing.
-                BillHandleResultException.ThrowError(true, ErrorType.DBError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             if (returnValue < 0)
@@ -551,7 +551,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                     parameters.Add("@IsCheckAccount", this.ProcessingFeeAddBillEntity.IsCheckAccount);
                     parameters.Add("@Reconciliation", this.ProcessingFeeAddBillEntity.Reconciliation);
                     parameters.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
-                    this.IDbContext.Execute("Gp_InsertARAPIndex", parameters, transactionIfPrepared: this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                    this.IDbContext.Execute("Gp_InsertARAPIndex", parameters, transaction: this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                     returnValue = parameters.Get<int>("@returnValue");
                 }
                 catch (System.Data.SqlClient.SqlException ex)
@@ -631,7 +631,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
                     parameters.Add("@Reconciliation", this.ProcessingFeeAddBillEntity.Reconciliation);
                     parameters.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
                     parameters.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
-                    this.IDbContext.Execute("Gp_UpdateARAPIndex", parameters, transactionIfPrepared: this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                    this.IDbContext.Execute("Gp_UpdateARAPIndex", parameters, transaction: this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                     returnValue = parameters.Get<int>("@intReturn");
                     strMsg = parameters.Get<string>("@strMsg");
                 }
@@ -730,7 +730,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Domain
             {
                 SqlDbParameters parameters = new SqlDbParameters();
                 parameters.Add("@details", dt);
-                this.IDbContext.Execute("Gp_InsertAdDebtBillDT", parameters, transactionIfPrepared: this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                this.IDbContext.Execute("Gp_InsertAdDebtBillDT", parameters, transaction: this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (System.Data.SqlClient.SqlException ex)
             {

@@ -83,7 +83,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
             }
             this.ProcessingFeeReduceBillEntity = entity;
             var billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
-            this.ProcessingFeeReduceBillEntity.IfAudit = IfAuditStatus.NotReviewed;
+            this.ProcessingFeeReduceBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
             // Initial-balance (IsIni) bills skip the approval-status lookup and the approval check
             // after saving; they are saved directly.
             if (!this.ProcessingFeeReduceBillEntity.IsIni)
@@ -101,27 +101,27 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
                     this.ProcessingFeeReduceBillEntity.IfAudit = ifAudit;
                     // A bill with no approval record yet, or one reset to not reviewed, is saved
                     // with IfAudit False instead of carrying the raw queried status.
-                    if (ifAudit == IfAuditStatus.NotReviewed || ifAudit == IfAuditStatus.Absence)
+                    if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                     {
-                        this.ProcessingFeeReduceBillEntity.IfAudit = IfAuditStatus.False;
+                        this.ProcessingFeeReduceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                     // Ok and Reviewed both mean the bill is in approval; editing is refused and
                     // nothing is written.
-                    if (ifAudit == IfAuditStatus.Ok || ifAudit == IfAuditStatus.Reviewed)
+                    if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
-                            Type = MsgType.WARN,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{ProcessingFeeReduceBillEntity.BillCode}的单据目前正在审核，不允许此操作！",
                         };
                     }
-                    if (ifAudit == IfAuditStatus.True)
+                    if (ifAudit == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
-                            Type = MsgType.WARN,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{ProcessingFeeReduceBillEntity.BillCode}的单据已经审核通过，不允许此操作！",
                         };
                     }
@@ -166,32 +166,32 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
                 var auditingVerifyResult = billAuditingProvider.Verify(auditingReasonParams);
                 // Audit means approval rules block the bill. The draft is already committed, but
                 // the caller gets State Fail with the rule message.
-                if (auditingVerifyResult.Result(AuditingResult.Audit))
+                if (auditingVerifyResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
-                        State = BillHandleState.Fail,
-                        Type = MsgType.WARN,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = auditingVerifyResult.Msg
                     };
                 }
                 // Flow means an approval flow was started. The save still reports success, with
                 // the flow data in MetaData and Type AUDITING so the caller can react to it.
-                if (auditingVerifyResult.Result(AuditingResult.Flow))
+                if (auditingVerifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
                         State = BillHandleState.Success,
-                        Type = MsgType.AUDITING,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditingVerifyResult.Msg,
                         Message = $"编号为：{entity.BillCode}的单据保存成功！"
                     };
                 }
                 // For ChangeAudit or DoNotExistChange the stored approval status is reset to
                 // NotReviewed. This runs on a separate context, outside the committed transaction.
-                if (auditingVerifyResult.Result(AuditingResult.ChangeAudit) || auditingVerifyResult.Result(AuditingResult.DoNotExistChange))
+                if (auditingVerifyResult.Result(AuditingResult.NotSet) || auditingVerifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     using (var dbContext = DbContextFacotry.Create())
                     {
@@ -199,7 +199,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
                         {
                             BillnumberID = ProcessingFeeReduceBillEntity.BillNumberId,
                             BillType = ProcessingFeeReduceBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.NotReviewed,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit,
                         };
                         billAuditingProvider.UpdateBillIfAudit(dbContext, billAuditUpdateDto);
                     }
@@ -208,7 +208,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
-                Type = MsgType.SUCCESS,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
         }
@@ -228,7 +228,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
             // This stays False if the status query throws; otherwise it holds the raw queried
             // status. That raw value, not the normalised IfAudit, decides below whether
             // verification is skipped.
-            IfAuditStatus auditStatus = IfAuditStatus.False;
+            IfAuditStatus auditStatus = IfAuditStatus.OriginalDraft;
             var billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             using (var dbContext = DbContextFacotry.Create())
             {
@@ -239,18 +239,18 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
                 };
                 auditStatus = billAuditingProvider.QueryBillStatus(dbContext, queryBillStatusDto);
                 this.ProcessingFeeReduceBillEntity.IfAudit = auditStatus;
-                if (auditStatus == IfAuditStatus.NotReviewed || auditStatus == IfAuditStatus.Absence)
+                if (auditStatus == IfAuditStatus.NoNeedAudit || auditStatus == IfAuditStatus.TurnDown)
                 {
-                    this.ProcessingFeeReduceBillEntity.IfAudit = IfAuditStatus.False;
+                    this.ProcessingFeeReduceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Unlike Save, a bill already approved (True) is allowed through here; posting
                 // continues and verification is skipped.
-                if (auditStatus == IfAuditStatus.Ok || auditStatus == IfAuditStatus.Reviewed)
+                if (auditStatus == IfAuditStatus.Auditing || auditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
-                        Type = MsgType.WARN,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{ProcessingFeeReduceBillEntity.BillCode}的单据目前正在审核，不允许此操作！",
                     };
                 }
@@ -266,7 +266,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
                     {
                         SaveCore();
                     }
-                    if (auditStatus != IfAuditStatus.True)
+                    if (auditStatus != IfAuditStatus.AuditedPass)
                     {
                         var mapper = new MapperConfiguration(configExpression =>
                         {
@@ -280,16 +280,16 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
                         var auditingVerifyResult = billAuditingProvider.Verify(auditingReasonParams);
                         // Thrown, not returned, so the catch below rolls back any re-save made
                         // inside this transaction.
-                        if (auditingVerifyResult.Result(AuditingResult.Audit))
+                        if (auditingVerifyResult.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult
                             {
                                 BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
                                 Message = auditingVerifyResult.Msg,
-                                Type = MsgType.WARN,
+                                Type = MsgType.WithError,
                             });
                         }
-                        if (auditingVerifyResult.Result(AuditingResult.Flow))
+                        if (auditingVerifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // Commits the re-saved draft and stops before PassCore, so the bill is
                             // not posted while the approval flow is pending.
@@ -298,7 +298,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
                             {
                                 BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.AUDITING,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = auditingVerifyResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -307,7 +307,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
                         {
                             BillnumberID = ProcessingFeeReduceBillEntity.BillNumberId,
                             BillType = ProcessingFeeReduceBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.NotReviewed,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit,
                         };
                         // Unlike Save, this status reset uses the transaction's context, so it
                         // rolls back if posting fails.
@@ -333,7 +333,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = ProcessingFeeReduceBillEntity.BillNumberId,
-                Type = MsgType.SUCCESS,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！",
             };
         }
@@ -438,7 +438,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeReduceBill.Domain
             {
                 // Any failure calling the procedure is wrapped as a system error, so it is not
                 // mistaken for a business rejection.
-                BillHandleResultException.ThrowError(true, ErrorType.SystemError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // A negative @intReturn is a rejection by the procedure. Its message is used when it
             // is not empty; otherwise a generic message is given with the code, e.g. "【-3】".
