@@ -14,7 +14,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.Billings.WorkFlows;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models;

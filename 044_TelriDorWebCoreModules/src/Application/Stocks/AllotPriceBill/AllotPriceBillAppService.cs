@@ -4,9 +4,6 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.AppServices;
-using TelriDor.Web.Caches.Defines.Basic;
-using TelriDor.Web.Caches.Defines.Dto;
-using TelriDor.Web.CommonModules.DataProvider;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.Forms;
 using TelriDor.Web.Config;
@@ -31,8 +28,6 @@ using System.Collections.Generic;
 using TelriDor.DbConnection;
 using Galbenia.AutoMappers;
 using System.Linq;
-using TelriDor.Web.Core.Billings.Auditings;
-using TelriDor.ORM;
 using Castle.Core;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill

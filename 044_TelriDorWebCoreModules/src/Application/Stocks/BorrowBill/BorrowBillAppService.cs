@@ -1,14 +1,10 @@
 using Castle.Core;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.ValueHandle;
-using TelriDor.Web.Caches.PublicData.Abstracts;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Serials;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Application.Core;
 using TelriDor.Web.CoreModules.Application.Stocks.BorrowBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Stocks.BorrowBill.Domain;
 using TelriDor.Web.FrameWorks;
@@ -16,7 +12,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill.StocksModules;
 using TelriDor.Web.Models.Serial;
-using Galbenia.Utils.Misc.Serials;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.Serial;
 

@@ -2,7 +2,6 @@ using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Castle.Core;
 using TelriDor;
-using TelriDor.RuntimeValue.Managers;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;

@@ -1,5 +1,4 @@
 using Galbenia.AutoMappers;
-using Galbenia.Core;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;

@@ -2,7 +2,6 @@ using Castle.Core;
 using System;
 using System.Web;
 using TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain;
-using TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Interface;
 using TelriDor.Web.CoreModules.Application.Stocks.OtherInBill.Dtos;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;

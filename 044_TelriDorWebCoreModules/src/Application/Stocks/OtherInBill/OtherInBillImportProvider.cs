@@ -4,28 +4,20 @@ using Galbenia.Dependency;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
-using TelriDor.Web.Core.Import.WholeBillVertify;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain;
-using TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Service;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Languages.Lang;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.UserDefine.Service;
 using TelriDor.Repository;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using JalviTec.ORM.Data;
 using TelriDor.Web.Config;
-using TelriDor.Web.BillPublicService.BasicService;
-using TelriDor.Web.BillPublicService.Standard.Service;
-using TelriDor.Web.BillPublicService.Standard.Domain;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
 {

@@ -15,7 +15,6 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.AppServiceProviders.Caches;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;

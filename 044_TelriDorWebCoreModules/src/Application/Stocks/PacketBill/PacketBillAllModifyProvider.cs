@@ -1,9 +1,7 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Runtime.Validation;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.Files.Dto;
 using TelriDor.Web.BillPublicService.AllModify;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Caches;

@@ -1,6 +1,4 @@
 using Galbenia.AutoMappers;
-using Galbenia.Utilities;
-using TelriDor.Models;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks.Dtos;

@@ -1,16 +1,10 @@
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Ajax.Interfaces;
-using Galbenia.Web.Config;
-using TelriDor.Models;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
-using TelriDor.Web.BillPublicService.UserDefine.Interface;
-using TelriDor.Web.Caches.Cache;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill.AllotModules;
-using TelriDor.Web.Models.Bill.StockCheckModules;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

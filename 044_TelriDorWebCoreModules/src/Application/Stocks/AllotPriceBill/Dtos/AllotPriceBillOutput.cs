@@ -1,13 +1,8 @@
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.Caches.Print.UserPrintTemplate;
-using TelriDor.Web.Caches.Users.Authorization;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain;
-using TelriDor.Web.FrameWorks.Authorization.Users;
-using TelriDor.Web.FrameWorks.Authorization.Users.Dto;
 using TelriDor.Web.Models.Bill.AllotModules;
-using TelriDor.Web.Repository;
 using SqlSugar;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
 using TelriDor.Web.CoreModules.Application.Stocks.BorrowBill.Dtos;
-using TelriDor.Web.Models.Bill.AssemblyModules;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBill.Dtos
 {

@@ -5,7 +5,6 @@ using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Bill.NewIndexBaseModels;
 using TelriDor.Web.Models.Bill.OtherBills;
 
 using System;

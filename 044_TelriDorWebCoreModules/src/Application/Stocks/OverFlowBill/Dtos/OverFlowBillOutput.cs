@@ -4,7 +4,6 @@ using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.CommonModules.Dto.User;
 using TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill.StocksModules;

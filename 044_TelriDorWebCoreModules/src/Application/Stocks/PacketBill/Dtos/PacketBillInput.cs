@@ -12,7 +12,6 @@ using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CoreModules.Application.Stocks.PacketBill.Dtos.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using Galbenia.Web.Filter;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.CommonModules.Validation.UserParam;
 using TelriDor.Web.BillPublicService.FeeAccount;

@@ -1,12 +1,10 @@
 using AutoMapper;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.ShardingDatabase;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Validation;
-using TelriDor.Web.CoreModules.Utilities;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.FrameWorks;
@@ -18,12 +16,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.BillPublicService.Operation;
-using TelriDor.Web.Core.Common.Enum;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
 using TelriDor.Web.Logger;
-using TelriDor.Logging;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
 {

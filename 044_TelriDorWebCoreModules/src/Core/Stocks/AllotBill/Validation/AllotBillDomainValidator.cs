@@ -12,12 +12,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Validation
     using TelriDor.Web.CoreModules.Core.Common.Entities;
     using TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain;
     using TelriDor.Web.Caches;
-    using TelriDor.Web.BillPublicService.ModifyBill.Entity;
-    using TelriDor.Web.BillPublicService.RefPrice.Entity;
-    using TelriDor.Web.Models.Common;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Languages;
-using TelriDor.Web.Logger.Log4NetAdapter;
 
 
     public class AllotBillDomainValidator :  IAllotBillDomainValidator

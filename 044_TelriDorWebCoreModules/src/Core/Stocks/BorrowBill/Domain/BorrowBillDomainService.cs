@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using Galbenia.TransactionHandler.Attribute;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Common.Domain;

@@ -16,7 +16,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Request;
 using TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Validation;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models.Auditing;

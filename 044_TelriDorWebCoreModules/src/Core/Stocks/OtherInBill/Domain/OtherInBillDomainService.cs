@@ -7,7 +7,6 @@ using System.Data;
 using Galbenia.Web;
 using Galbenia.Dependency;
 using AutoMapper;
-using TelriDor.Web.Core.Bioc;
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
@@ -17,13 +16,9 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.ViewModel.Billings;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
-using ITSS.BillPublicService.WebApi.Models.Auditing;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BillPublicService.Exceptions;
-using TelriDor.ViewModel.Stocks;
 using TelriDor.Web.BillPublicService;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain

@@ -9,8 +9,6 @@ using TelriDor.Web.Models.Bill;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.ExceptionBase.ExceptionBase;
-using TelriDor.CommonUtils;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Validation
 {

@@ -1,11 +1,7 @@
-using TelriDor.Web.Caches.StocksModules;
-using TelriDor.Web.Caches.AccountModules;
 using TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Core.Stocks.BalanceEntry.Repository;
-using TelriDor.Web.WebHelpers.StocksModules;
 using TelriDor.DbConnection;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Validation

@@ -1,8 +1,6 @@
-using Galbenia.DependencyInjector.Resolve;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Tools;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.FeeAccount;
@@ -26,7 +24,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using SqlSugar.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;

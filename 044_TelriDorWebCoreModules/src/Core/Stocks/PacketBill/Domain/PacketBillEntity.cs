@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TelriDor;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.BillRember.Entity;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models;

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using TelriDor;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.BillPublicService.BillRember.Entity;
 using TelriDor.Web.Models.Bill.StocksModules;
-using TelriDor.Web.Basic;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.BillPublicService.FeeAccount;
-using TelriDor.Web.Models.Basic;
-using TelriDor.Web.Models.Print;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
 {

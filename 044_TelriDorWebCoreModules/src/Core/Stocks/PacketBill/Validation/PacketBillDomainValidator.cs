@@ -10,7 +10,6 @@ using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Enums;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Validation
 {

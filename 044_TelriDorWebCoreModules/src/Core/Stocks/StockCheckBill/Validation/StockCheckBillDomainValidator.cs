@@ -3,9 +3,7 @@ using TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Models.BillModels;
 using TelriDor.Web.Config;
-using TelriDor.Localization;
 using TelriDor.Web.Core.Billings;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Validation

@@ -3,7 +3,6 @@ using TelriDor.Web.CoreModules.Core.Stocks.StockExportBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Resources.DisplayMember;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Runtime.Validation;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Ptype;

@@ -5,7 +5,6 @@ using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
-using TelriDor.Web.CommonModules.Validation.User;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill.Dtos.Validation

@@ -3,8 +3,6 @@ using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.CommonModules.Validation.Batch;
-using TelriDor.Web.CommonModules.Validation.Contract;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBackBill.Dtos.Validation

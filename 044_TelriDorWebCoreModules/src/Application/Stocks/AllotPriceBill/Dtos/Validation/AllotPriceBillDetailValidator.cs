@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.BillPublicService.Dtos;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stock;
@@ -8,9 +7,6 @@ using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.Languages.Localization;
-using TelriDor.Web.Models.Data;
-using TelriDor.Web.Repository;
 using SqlSugar;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -9,7 +9,6 @@ using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.CommonModules.Validation.Contact;
 
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill.Dtos.Validation

@@ -6,7 +6,6 @@ using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Runtime.Validation.CustomerValidator;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Config;

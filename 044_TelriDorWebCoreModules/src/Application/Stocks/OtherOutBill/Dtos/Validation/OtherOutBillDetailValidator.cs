@@ -8,7 +8,6 @@ using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
 using System.Collections.Generic;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.CommonModules.Validation.Etype;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill.Dtos.Validation

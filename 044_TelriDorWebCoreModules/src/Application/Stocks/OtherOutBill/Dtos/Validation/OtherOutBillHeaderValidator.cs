@@ -5,10 +5,8 @@ using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
-using TelriDor.Web.CommonModules.Validation.Textbase;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
 using System.Collections.Generic;

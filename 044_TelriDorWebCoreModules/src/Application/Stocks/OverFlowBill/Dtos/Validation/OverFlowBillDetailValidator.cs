@@ -9,7 +9,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.FrameWorks.Runtime.Dependency;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 

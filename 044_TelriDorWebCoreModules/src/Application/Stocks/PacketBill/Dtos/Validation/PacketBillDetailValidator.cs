@@ -1,6 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Repository.Entity;
-using TelriDor.Web.Caches.Core;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stock;

@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.Billings.BillDetails;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.StockImportBill.Dtos.Validation

@@ -1,6 +1,5 @@
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
-using TelriDor.Web.FrameWorks.Billings.BillDetails;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.StockImportBill.Dtos.Validation
