@@ -35,6 +35,14 @@ namespace TelriDor.DbConnection
         }
 
         /// <summary>
+        /// Sets an input parameter by name (dp["@name"] = value), as Add does
+        /// </summary>
+        public object this[string name]
+        {
+            set { base.Add(name, value); }
+        }
+
+        /// <summary>
         /// 传给 Dapper 的参数对象
         /// </summary>
         public object GetParameters()

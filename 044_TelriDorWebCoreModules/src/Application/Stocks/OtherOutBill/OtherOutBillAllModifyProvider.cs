@@ -181,8 +181,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
             parames.Add("@SID", orderEntity.SID);
             parames.Add("@Monthmodifyday", 0);
             parames.Add("@isAllModify", 1);
-            parames.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parames.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parames.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parames.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
             // Web_UpdateBill rewrites header fields inside the same transaction; a negative
             // @intReturn throws, and the catch in AllModify then rolls back everything.
             context.dbContext.Execute("Web_UpdateBill", parames, context.dbContext.Transaction, null, CommandType.StoredProcedure);
@@ -248,8 +248,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
             parames.Add("@strRedReason", "");
             parames.Add("@intBillType", entity.BillType);
             parames.Add("@isAllModify", 1);
-            parames.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parames.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parames.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parames.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             // Timeout is 3600 seconds, unlike the other calls here, which pass no timeout.
             db.Execute("Gp_RedWord", parames, db.Transaction, 3600, CommandType.StoredProcedure);

@@ -255,8 +255,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
             // Marks the header update as part of a reverse-and-modify, as opposed to a normal
             // edit.
             parameters.Add("@isAllModify", 1);
-            parameters.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parameters.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parameters.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parameters.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             // Runs inside the open transaction, so a failure here is rolled back together with the
             // earlier save.
@@ -338,8 +338,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
             parameters.Add("@strRedReason", "");
             parameters.Add("@intBillType", entity.BillType);
             parameters.Add("@isAllModify", 1);
-            parameters.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parameters.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parameters.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parameters.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             // Reverses the approved bill inside the current transaction, again flagged as a
             // reverse-and-modify.

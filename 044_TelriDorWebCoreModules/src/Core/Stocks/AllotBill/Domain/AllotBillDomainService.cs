@@ -495,8 +495,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                     { "@Poster", SessionManager.EID },
                     { "@intBillNumberID", allotBillEntity.BillNumberId },
                     { "@intBillType", (int)allotBillEntity.BillType },
-                    { "@intReturn", 0, DbType.Int32, ParameterDirection.Output },
-                    { "@strMsg",string.Empty, DbType.String, ParameterDirection.Output },
+                    { "@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output },
+                    { "@strMsg",string.Empty, System.Data.DbType.String, ParameterDirection.Output },
                 };
                 
                 // GP_Post_Stock reports failure through @intReturn and @strMsg, not by raising,
@@ -561,7 +561,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                         { "@ATID", allotBillEntity.ATID },
                         { "@IfCargo", allotBillEntity.IfCargo },
                         { "@PrePriceNum", allotBillEntity.PrePriceNum },
-                        { "@returnValue",0, DbType.Int32, ParameterDirection.Output },
+                        { "@returnValue",0, System.Data.DbType.Int32, ParameterDirection.Output },
                     };
 
                     IDbContext.Execute("Gp_InsertStockIndex",dbParms, IDbContext.Transaction, commandType: CommandType.StoredProcedure);
@@ -621,8 +621,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                         { "@ATID", allotBillEntity.ATID },
                         { "@IfCargo", allotBillEntity.IfCargo },
                         { "@PrePriceNum", allotBillEntity.PrePriceNum },
-                        { "@intReturn",0, DbType.Int32, ParameterDirection.Output },
-                        { "@strMsg",string.Empty, DbType.String, ParameterDirection.Output },
+                        { "@intReturn",0, System.Data.DbType.Int32, ParameterDirection.Output },
+                        { "@strMsg",string.Empty, System.Data.DbType.String, ParameterDirection.Output },
                     };
 
                     IDbContext.Execute("Gp_UpdateStockIndex",dbParms, IDbContext.Transaction, commandType: CommandType.StoredProcedure);

@@ -433,8 +433,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                 prams.Add("@intBillType", (int)allotPriceBillEntity.BillType);
                 // Both output parameters must be declared up front so their values can be read
                 // back after the procedure runs.
-                prams.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-                prams.Add("@strMsg", string.Empty, DbType.String, direction: ParameterDirection.Output);
+                prams.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+                prams.Add("@strMsg", string.Empty, System.Data.DbType.String, direction: ParameterDirection.Output);
 
                 IDbContext.Execute("GP_Post_Stock", prams, IDbContext.Transaction, commandType: CommandType.StoredProcedure);
 
@@ -500,7 +500,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                     prams.Add("@ATID", this.allotPriceBillEntity.ATID);
                     prams.Add("@IfCargo", this.allotPriceBillEntity.IfCargo);
                     prams.Add("@PrePriceNum", this.allotPriceBillEntity.PrePriceNum);
-                    prams.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
+                    prams.Add("@returnValue", 0, System.Data.DbType.Int32, ParameterDirection.Output);
                     IDbContext.Execute("Gp_InsertStockIndex", prams, IDbContext.Transaction, null, CommandType.StoredProcedure);
 
                     //获取返回值
@@ -568,8 +568,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                     prams.Add("@ATID", this.allotPriceBillEntity.ATID);
                     prams.Add("@IfCargo", this.allotPriceBillEntity.IfCargo);
                     prams.Add("@PrePriceNum", this.allotPriceBillEntity.PrePriceNum);
-                    prams.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-                    prams.Add("@strMsg", string.Empty, DbType.String, direction: ParameterDirection.Output);
+                    prams.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+                    prams.Add("@strMsg", string.Empty, System.Data.DbType.String, direction: ParameterDirection.Output);
 
                     IDbContext.Execute("Gp_UpdateStockIndex", prams, IDbContext.Transaction, null, CommandType.StoredProcedure);
 

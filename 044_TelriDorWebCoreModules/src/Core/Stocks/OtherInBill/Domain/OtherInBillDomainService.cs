@@ -591,8 +591,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                 sql.Add("@IsAllModify", otherInBillEntity.IsAllModify);
                 // The procedure reports its outcome through these output parameters. They are read
                 // only after Execute returns without an exception.
-                sql.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-                sql.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+                sql.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+                sql.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
                 IDbContext.Execute("GP_Post_Stock", sql, IDbContext.Transaction, null, CommandType.StoredProcedure);
 
                 returnValue = sql.Get<int>("@intReturn");
@@ -673,7 +673,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                     sql.Add("@ARAPACID", otherInBillEntity.ARAPACID);
                     sql.Add("@IfCargo", otherInBillEntity.IfCargo);
 
-                    sql.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
+                    sql.Add("@returnValue", 0, System.Data.DbType.Int32, ParameterDirection.Output);
 
                     sql.Add("@PrePriceNum", otherInBillEntity.PrePriceNum);
 
@@ -754,8 +754,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
 
                     sql.Add("@IfCargo", otherInBillEntity.IfCargo);
 
-                    sql.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-                    sql.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+                    sql.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+                    sql.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
                     sql.Add("@PrePriceNum", otherInBillEntity.PrePriceNum);
                     sql.Add("@IsAllModify", otherInBillEntity.IsAllModify);

@@ -62,28 +62,28 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                 // sends it through approval again.
                 otherOutBillEntity.IfAudit  = billstatus;
                 //如果单据状态是“已审核”“未通过”，将单据状态设置为“未审核”
-                if (billstatus == IfAuditStatus.Audited || billstatus == IfAuditStatus.Unpass)
+                if (billstatus == IfAuditStatus.NoNeedAudit || billstatus == IfAuditStatus.TurnDown)
                 {
-                    otherOutBillEntity.IfAudit = IfAuditStatus.NotAudited;
+                    otherOutBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Reviewing and Reviewed both count as "under review" and block the save. The
                 // status is re-read on every call, so a stale client copy cannot get past this
                 // check.
-                if (billstatus == IfAuditStatus.Reviewing || billstatus == IfAuditStatus.Reviewed)
+                if (billstatus == IfAuditStatus.Auditing || billstatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = otherOutBillEntity.BillNumberId,
-                        Type = MsgType.warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", otherOutBillEntity.BillCode)
                     };
                 }
-                else if (billstatus == IfAuditStatus.Passed)
+                else if (billstatus == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = otherOutBillEntity.BillNumberId,
-                        Type = MsgType.warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", otherOutBillEntity.BillCode)
                     };
                 }
@@ -123,23 +123,23 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
             paramsDto.UserDefineDetail = otherOutBillEntity.UserDefineDetail;
             AuditingVerifyResult verifyResult = provider.Verify(paramsDto);
             //审核期间受影响数量为-1，表示该单据的业务类型及单据类型无审核规则
-            if (verifyResult.Result(AuditingResult.AuditingRule))
+            if (verifyResult.Result(AuditingResult.Error))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = otherOutBillEntity.BillNumberId,
-                    State = BillHandleState.AuditRule,
-                    Type = MsgType.warning,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = verifyResult.Msg
                 };
             }
-            else if (verifyResult.Result(AuditingResult.AffectData))
+            else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = otherOutBillEntity.BillNumberId,
                     State = BillHandleState.Success,
-                    Type = MsgType.AffectData,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = verifyResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                 };
@@ -147,7 +147,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
             else
             {
                 //当前影响数量为0，表示该单据没有匹配审核规则，则单据状态为“已审核”，若影响数量大于0，则继续流程（审核规则数量减1）
-                if (verifyResult.Result(AuditingResult.AuditingRuleNum) ||
+                if (verifyResult.Result(AuditingResult.NotMatchConditions) ||
                    verifyResult.Result(AuditingResult.Success))
                 {
                     // This status update runs on a new connection outside the committed
@@ -159,7 +159,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                         {
                             BillnumberID = otherOutBillEntity.BillNumberId,
                             BillType = otherOutBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Audited
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         var doo = bid;
                         provider.UpdateBillIfAudit(db, doo);
@@ -168,7 +168,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = otherOutBillEntity.BillNumberId,
-                    Type = MsgType.success,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                 };
             }
@@ -183,7 +183,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
             if (entity == null) throw new NullReferenceException("entity");
             this.otherOutBillEntity = entity;
             //业务逻辑层校验
-            IfAuditStatus billstatus = IfAuditStatus.NotAudited;
+            IfAuditStatus billstatus = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider provider = IocInstance.Resolve<IBillAuditingProvider>("");
             using (var dbContext = DbContextFacotry.Create())
             {
@@ -195,18 +195,18 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                 billstatus = provider.QueryBillStatus(dbContext, auditquery);
                 otherOutBillEntity.IfAudit = billstatus;
                 //如果单据状态是“已审核”“未通过”，将单据状态设置为“未审核”
-                if (billstatus == IfAuditStatus.Audited || billstatus == IfAuditStatus.Unpass)
+                if (billstatus == IfAuditStatus.NoNeedAudit || billstatus == IfAuditStatus.TurnDown)
                 {
-                    otherOutBillEntity.IfAudit = IfAuditStatus.NotAudited;
+                    otherOutBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Only Reviewing and Reviewed block posting here. A Passed bill goes on, skips the
                 // rule check and is posted directly.
-                if (billstatus == IfAuditStatus.Reviewing || billstatus == IfAuditStatus.Reviewed)
+                if (billstatus == IfAuditStatus.Auditing || billstatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = otherOutBillEntity.BillNumberId,
-                        Type = MsgType.warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", otherOutBillEntity.BillCode)
                     };
                 }
@@ -222,7 +222,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                         SaveCore();
                     }
                     //单据状态不是“审核通过”时，执行审核校验
-                    if (billstatus != IfAuditStatus.Passed)
+                    if (billstatus != IfAuditStatus.AuditedPass)
                     {
                         var config = new MapperConfiguration(configExpression =>
                         {
@@ -233,7 +233,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                         paramsDto.UserDefineIndex = otherOutBillEntity.UserDefineIndex;
                         paramsDto.UserDefineDetail = otherOutBillEntity.UserDefineDetail;
                         AuditingVerifyResult verifyResult = provider.Verify(paramsDto);
-                        if (verifyResult.Result(AuditingResult.AuditingRule))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             // Throwing here rather than returning sends control to the catch
                             // below, which rolls back everything this call has written so far.
@@ -241,10 +241,10 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                             {
                                 BillNumberid = otherOutBillEntity.BillNumberId,
                                 Message = verifyResult.Msg,
-                                Type = MsgType.warning
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (verifyResult.Result(AuditingResult.AffectData))
+                        else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // An affected-data result commits the save and returns without
                             // posting, so the bill stays a draft until it is passed again.
@@ -253,7 +253,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                             {
                                 BillNumberid = otherOutBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.AffectData,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -264,7 +264,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                         {
                             BillnumberID = otherOutBillEntity.BillNumberId,
                             BillType = otherOutBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Audited
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         var dow = dto;
                         // The status update runs inside the same transaction as the posting, so
@@ -290,7 +290,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = otherOutBillEntity.BillNumberId,
-                Type = MsgType.success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
         }
@@ -324,7 +324,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                 // The audit-state procedure runs after the save, so it sees the stored index and
                 // detail rows.
                 UpdateBillAuditState(dbContext, entity);
-                RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.BID, entity.EID, entity.DID, entity.TotalMoney, BillOperationLog.BillOperationType.ImportData, true);
+                RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.BID, entity.EID, entity.DID, entity.TotalMoney, BillOperationType.BillImport, true);
                 resultInfo.Success("");
                 if (dbContext.HasBeginTransaction())
                     dbContext.Commit();
@@ -373,7 +373,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                 obj.Add("did", did);
                 obj.Add("ntotalmoney", ntotalmoney);
                 obj.Add("operationtype", type);
-                obj.Add("operateeid", TelriDor.Web.FrameWorks.SessionManager.EID);
+                obj.Add("operateeid", SessionManager.EID);
                 obj.Add("draft", draft);
                 obj.Add("ip", GetIP());
                 TelriDor.Web.Logger.LogWrite.BillOperation(obj);
@@ -523,8 +523,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                 dbParams.Add("@intBillNumberID", otherOutBillEntity.BillNumberId);
                 dbParams.Add("@intBillType", (int)otherOutBillEntity.BillType);
                 dbParams.Add("@IsAllModify", otherOutBillEntity.IsAllModify);
-                dbParams.Add("@intReturn", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
-                dbParams.Add("@strMsg", string.Empty, dbType: DbType.String, direction: ParameterDirection.Output);
+                dbParams.Add("@intReturn", 0, dbType: System.Data.DbType.Int32, direction: ParameterDirection.Output);
+                dbParams.Add("@strMsg", string.Empty, dbType: System.Data.DbType.String, direction: ParameterDirection.Output);
 
                 #endregion SQLDBParameters
 
@@ -535,7 +535,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
             {
                 // Any failure of the posting procedure itself is wrapped as a
                 // BillHandleResultException, so callers treat it as a handled bill error.
-                BillHandleResultException.ThrowError(true, TelriDor.Web.Core.Billings.Exceptions.ErrorType.Save, ex);
+                BillHandleResultException.ThrowError(true, TelriDor.Web.Core.Billings.Exceptions.ErrorType.PassError, ex);
             }
             // A negative return means posting failed. The procedure's own message is used when
             // there is one; otherwise a generic message carries the code, for example "【-3】".
@@ -581,7 +581,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
             {
                 BillNumberid = otherOutBillEntity.BillNumberId,
                 BillCode = entity.BillCode,
-                Type = MsgType.success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -608,7 +608,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
             {
                 BillNumberid = otherOutBillEntity.BillNumberId,
                 BillCode = otherOutBillEntity.BillCode,
-                Type = MsgType.success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", otherOutBillEntity.BillCode)
             };
         }
@@ -651,7 +651,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                     dbParams.Add("@ARAPACID", otherOutBillEntity.ARAPACID);
 
                     dbParams.Add("@IfCargo", otherOutBillEntity.IfCargo);
-                    dbParams.Add("@returnValue", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
+                    dbParams.Add("@returnValue", 0, dbType: System.Data.DbType.Int32, direction: ParameterDirection.Output);
                     #endregion SQLDBParameters
 
                     IDbContext.Execute("Gp_InsertStockIndex", dbParams, IDbContext.Transaction, commandType: System.Data.CommandType.StoredProcedure);
@@ -720,8 +720,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                     dbParams.Add("@ATID", otherOutBillEntity.ATID);
                     dbParams.Add("@ARAPACID", otherOutBillEntity.ARAPACID);
                     dbParams.Add("@IfCargo", otherOutBillEntity.IfCargo);
-                    dbParams.Add("@intReturn", 0, dbType: DbType.Int32, direction: ParameterDirection.Output);
-                    dbParams.Add("@strMsg", string.Empty, dbType: DbType.String, direction: ParameterDirection.Output);
+                    dbParams.Add("@intReturn", 0, dbType: System.Data.DbType.Int32, direction: ParameterDirection.Output);
+                    dbParams.Add("@strMsg", string.Empty, dbType: System.Data.DbType.String, direction: ParameterDirection.Output);
 
                     dbParams.Add("@IsAllModify", otherOutBillEntity.IsAllModify);
 

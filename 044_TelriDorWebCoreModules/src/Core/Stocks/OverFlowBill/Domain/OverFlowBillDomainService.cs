@@ -69,36 +69,36 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
                 QueryBillStatusDto queryDto = new QueryBillStatusDto
                 {
                     BillnumberID = this.overFlowBillEntity.BillNumberId,
-                    BillType = (int)this.overFlowBillEntity.BillType
+                    BillType = this.overFlowBillEntity.BillType
                 };
                 IfAuditStatus ifAudit = billAuditingProvider.QueryBillStatus(dbContext, queryDto);
                 this.overFlowBillEntity.IfAudit = ifAudit;
                 // A rejected or never-submitted bill is saved back as NotExecuted, so editing it
                 // restarts the approval state instead of keeping the old rejection. The local
                 // ifAudit keeps the queried value for the checks below.
-                if (ifAudit == IfAuditStatus.NoPass || ifAudit == IfAuditStatus.UnSubmitAudit)
+                if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.overFlowBillEntity.IfAudit = IfAuditStatus.NotExecuted;
+                    this.overFlowBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Bills under review or with a pending pass application cannot be changed.
                 // Returning here happens before any transaction opens, so nothing is written.
-                if (ifAudit == IfAuditStatus.Audit || ifAudit == IfAuditStatus.ApplyPass)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.overFlowBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{this.overFlowBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
                 // Save also refuses an already approved bill. Pass has no such check, because an
                 // approved bill is exactly what it may post.
-                if (ifAudit == IfAuditStatus.Pass)
+                if (ifAudit == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.overFlowBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{this.overFlowBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
                 }
@@ -153,35 +153,35 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = this.overFlowBillEntity.BillNumberId,
-                    State = BillHandleState.Fail,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = verifyResults.Msg
                 };
             }
             // Applying means an approval workflow has started; the save is reported as a success
             // with a warning, and the workflow message travels in MetaData.
-            if (verifyResults.Result(AuditingResult.Applying))
+            if (verifyResults.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult
                 {
                     BillNumberid = this.overFlowBillEntity.BillNumberId,
                     State = BillHandleState.Success,
-                    Type = MsgType.Warn,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = verifyResults.Msg,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
             // When no approval is needed or it already passed, the stored status is reset to
             // UnSubmitAudit in a fresh context, outside the committed save transaction.
-            if (verifyResults.Result(AuditingResult.NoApply) || verifyResults.Result(AuditingResult.Pass))
+            if (verifyResults.Result(AuditingResult.NotMatchConditions) || verifyResults.Result(AuditingResult.Success))
             {
                 using (IDbContext dbContext = this.DbContextFacotry.Create())
                 {
                     BillAuditUpdateDto updateDto = new BillAuditUpdateDto
                     {
                         BillnumberID = this.overFlowBillEntity.BillNumberId,
-                        BillType = (int)this.overFlowBillEntity.BillType,
-                        UpdateStatus = IfAuditStatus.UnSubmitAudit
+                        BillType = this.overFlowBillEntity.BillType,
+                        UpdateStatus = IfAuditStatus.NoNeedAudit
                     };
                     billAuditingProvider.UpdateBillIfAudit(dbContext, updateDto);
                 }
@@ -189,7 +189,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = this.overFlowBillEntity.BillNumberId,
-                Type = MsgType.Ok,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
 
@@ -208,27 +208,27 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
             }
 
             this.overFlowBillEntity = entity;
-            IfAuditStatus ifAudit = IfAuditStatus.NotExecuted;
+            IfAuditStatus ifAudit = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             using (IDbContext dbContext = this.DbContextFacotry.Create())
             {
                 QueryBillStatusDto queryDto = new QueryBillStatusDto
                 {
                     BillnumberID = this.overFlowBillEntity.BillNumberId,
-                    BillType = (int)this.overFlowBillEntity.BillType
+                    BillType = this.overFlowBillEntity.BillType
                 };
                 ifAudit = billAuditingProvider.QueryBillStatus(dbContext, queryDto);
                 this.overFlowBillEntity.IfAudit = ifAudit;
-                if (ifAudit == IfAuditStatus.NoPass || ifAudit == IfAuditStatus.UnSubmitAudit)
+                if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.overFlowBillEntity.IfAudit = IfAuditStatus.NotExecuted;
+                    this.overFlowBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
-                if (ifAudit == IfAuditStatus.Audit || ifAudit == IfAuditStatus.ApplyPass)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.overFlowBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{this.overFlowBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -249,7 +249,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
                     }
                     // Approval is verified only for bills not yet approved; an approved bill goes
                     // straight to PassCore.
-                    if (ifAudit != IfAuditStatus.Pass)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
                         // 保存之后弹框提示已经审核
                         MapperConfiguration configuration = new MapperConfiguration(configExpression =>
@@ -274,20 +274,20 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
                             {
                                 BillNumberid = this.overFlowBillEntity.BillNumberId,
                                 Message = verifyResults.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
                         // Committing here keeps the re-saved draft but skips PassCore, so the bill
                         // stays unposted while approval is pending. The using block then disposes
                         // the context after the early return.
-                        if (verifyResults.Result(AuditingResult.Applying))
+                        if (verifyResults.Result(AuditingResult.WithAuditConfirm))
                         {
                             this.IDbContext.Commit();
                             return new BillHandleResult
                             {
                                 BillNumberid = this.overFlowBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.Warn,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResults.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -296,8 +296,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
                         BillAuditUpdateDto updateDto = new BillAuditUpdateDto
                         {
                             BillnumberID = this.overFlowBillEntity.BillNumberId,
-                            BillType = (int)this.overFlowBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.UnSubmitAudit
+                            BillType = this.overFlowBillEntity.BillType,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // Unlike Save, this status update joins the posting transaction, so a
                         // later posting failure rolls it back too.
@@ -324,7 +324,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = this.overFlowBillEntity.BillNumberId,
-                Type = MsgType.Ok,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！"
             };
 
@@ -426,7 +426,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
             {
                 // Any error from the call is turned into a BillHandleResultException carrying the
                 // original exception, so Pass rolls back and returns a result.
-                BillHandleResultException.ThrowError(true, ErrorType.Error, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // On a negative return, the procedure's own message is preferred. The generic message

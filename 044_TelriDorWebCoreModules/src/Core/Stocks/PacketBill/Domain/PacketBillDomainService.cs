@@ -79,7 +79,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             IBillAuditingProvider billauditingservice = IocInstance.Resolve<IBillAuditingProvider>("");
 
             // A new bill (IsIni) skips the status query and is written with this status.
-            packetBillEntity.IfAudit = IfAuditStatus.Rejected;
+            packetBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
 
             #region 单据是否正在被审核||是否已经审核通过
 
@@ -98,26 +98,26 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     getbillstatus = (int)billauditingservice.QueryBillStatus(ib, dto);
                     packetBillEntity.IfAudit = (IfAuditStatus)getbillstatus;
 
-                    if (getbillstatus == (int)IfAuditStatus.Rejected|| getbillstatus == (int)IfAuditStatus.Canceled)
+                    if (getbillstatus == (int)IfAuditStatus.NoNeedAudit|| getbillstatus == (int)IfAuditStatus.TurnDown)
                     {
-                        packetBillEntity.IfAudit = IfAuditStatus.NotAudit;
+                        packetBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
 
-                    if (getbillstatus == (int)IfAuditStatus.Pending || getbillstatus == (int)IfAuditStatus.TitleChange)
+                    if (getbillstatus == (int)IfAuditStatus.Auditing || getbillstatus == (int)IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = packetBillEntity.BillNumberID,
-                            Type = MsgType.Alert,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", packetBillEntity.BillCode)
                         };
                     }
-                    if (getbillstatus == (int)IfAuditStatus.Passed)
+                    if (getbillstatus == (int)IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = packetBillEntity.BillNumberID,
-                            Type = MsgType.Alert,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", packetBillEntity.BillCode)
                         };
                     }
@@ -197,25 +197,25 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                 dto.UserDefineIndex = packetBillEntity.UserDefineIndex;
                 dto.UserDefineDetail = packetBillEntity.UserDefineDetail;
                 var vresult = billauditingservice.Verify(dto);
-                if (vresult.Result(AuditingResult.NotPass))
+                if (vresult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = packetBillEntity.BillNumberID,
-                        State = BillHandleState.ABNORMAL,
-                        Type = MsgType.Alert,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = (vresult as ResultInfo).Msg
                     };
                 }
                 // NeedAudit returns SUCCESS with an Endorseconfirm type. The audit reasons go back
                 // in MetaData so the caller can ask for confirmation.
-                if (vresult.Result(AuditingResult.NeedAudit))
+                if (vresult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = packetBillEntity.BillNumberID,
-                        State = BillHandleState.SUCCESS,
-                        Type = MsgType.Endorseconfirm,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData =(vresult as ResultInfo).Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
@@ -223,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
 
                 // When no approval is needed, the stored audit flag is set in a separate context
                 // outside the save transaction.
-                if (vresult.Result(AuditingResult.Correct) || vresult.Result(AuditingResult.None))
+                if (vresult.Result(AuditingResult.NotMatchConditions) || vresult.Result(AuditingResult.Success))
                 {
                     using (var ib = DbContextFacotry.Create())
                     {
@@ -231,7 +231,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                         {
                             BillnumberID = packetBillEntity.BillNumberID,
                             BillType = packetBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Rejected,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit,
                         };
                         billauditingservice.UpdateBillIfAudit(ib, _dto);
                     }
@@ -242,7 +242,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = packetBillEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -258,7 +258,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                 throw new NullReferenceException("entity");
             }
             this.packetBillEntity = entity;
-            IfAuditStatus previousStatus = IfAuditStatus.NotAudit;
+            IfAuditStatus previousStatus = IfAuditStatus.OriginalDraft;
             #region 单据是否正在被审核||是否已经审核通过
 
             IBillAuditingProvider billauditingservice = IocInstance.Resolve<IBillAuditingProvider>("");
@@ -273,16 +273,16 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     previousStatus = billauditingservice.QueryBillStatus(ib, dto);
                 packetBillEntity.IfAudit = previousStatus;
 
-                if (previousStatus == IfAuditStatus.Rejected || previousStatus == IfAuditStatus.Canceled)
+                if (previousStatus == IfAuditStatus.NoNeedAudit || previousStatus == IfAuditStatus.TurnDown)
                     {
-                        packetBillEntity.IfAudit = IfAuditStatus.NotAudit;
+                        packetBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
-                if (previousStatus == IfAuditStatus.Pending || previousStatus == IfAuditStatus.TitleChange)
+                if (previousStatus == IfAuditStatus.Auditing || previousStatus == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = packetBillEntity.BillNumberID,
-                            Type = MsgType.Alert,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", packetBillEntity.BillCode)
                         };
                     }
@@ -305,7 +305,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     #region 事前审核验证
 
                     // A bill already approved is not re-checked against audit rules.
-                    if (previousStatus != IfAuditStatus.Passed)
+                    if (previousStatus != IfAuditStatus.AuditedPass)
                     {
                         AuditingReasonParams dtos = new AuditingReasonParams()
                         {
@@ -348,7 +348,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                         dtos.UserDefineDetail = packetBillEntity.UserDefineDetail;
 
                         var vresult = billauditingservice.Verify(dtos);
-                        if (vresult.Result(AuditingResult.NotPass))
+                        if (vresult.Result(AuditingResult.Error))
                         {
                             // Thrown, not returned, so the catch below rolls back the re-save done
                             // above.
@@ -357,10 +357,10 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                                 {
                                     BillNumberid = packetBillEntity.BillNumberID,
                                     Message = (vresult as ResultInfo).Msg,
-                                    Type = MsgType.Alert
+                                    Type = MsgType.WithError
                                 });
                         }
-                        if (vresult.Result(AuditingResult.NeedAudit))
+                        if (vresult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // When approval is needed, the re-saved draft is committed and the
                             // method stops here. The bill remains unposted.
@@ -368,8 +368,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                             return new BillHandleResult()
                             {
                                 BillNumberid = packetBillEntity.BillNumberID,
-                                State = BillHandleState.SUCCESS,
-                                Type = MsgType.Endorseconfirm,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData =(vresult as ResultInfo).Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -379,7 +379,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                         {
                             BillnumberID = packetBillEntity.BillNumberID,
                             BillType = packetBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Rejected,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit,
                         };
                         // The audit flag is written inside the posting transaction, so it rolls
                         // back if posting fails.
@@ -390,8 +390,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     PassCore();
 
                     // Expense bills, the voucher and the price update are produced only for
-                    // BillType.SellBill.
-                    if (packetBillEntity.BillType == BillType.SellBill)
+                    // BillType.PACKET_VCHTYPE.
+                    if (packetBillEntity.BillType == BillType.PACKET_VCHTYPE)
                     {
                         AutoGenerateFeeCore();
                         AutoGenerateCredenceCore();
@@ -423,7 +423,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = packetBillEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
         }
@@ -515,13 +515,13 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             {
                 // The import type is set before saving so the index row records the data-center
                 // origin.
-                entity.ImportType = (int)ImportTypeEnum.DataCenterImportBill;
+                entity.ImportType = (int)ImportTypeEnum.BillImport;
                 this.packetBillEntity = entity;
                 SaveCore();
                 // The audit-check procedure runs after the details exist, inside the same
                 // transaction.
                 UpdateBillAuditState(dbContext, packetBillEntity);
-                RecordBillOperationLog(packetBillEntity.BillNumberID, (int)packetBillEntity.BillType, entity.BillCode, entity.BillDate, 0, 0, packetBillEntity.EID, packetBillEntity.DID, packetBillEntity.TotalMoney, BillOperationType.DataCenterImport, true);
+                RecordBillOperationLog(packetBillEntity.BillNumberID, (int)packetBillEntity.BillType, entity.BillCode, entity.BillDate, 0, 0, packetBillEntity.EID, packetBillEntity.DID, packetBillEntity.TotalMoney, BillOperationType.BillImport, true);
 
                 result.Success("");
                 if (dbContext.HasBeginTransaction())
@@ -643,7 +643,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             {
                 BillNumberid = packetBillEntity.BillNumberID,
                 BillCode = entity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -674,7 +674,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = FundBillNumberId,
-                        Type = MsgType.Alert,
+                        Type = MsgType.WithError,
                         Message = msgInfo
                     };
                 }
@@ -687,14 +687,14 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = CredenceBillNumberId,
-                        Type = MsgType.Alert,
+                        Type = MsgType.WithError,
                         Message = msgInfo
                     };
                 }
                 // Posting and fee or voucher generation run only after both reversals passed.
                 PassCore();
 
-                if (packetBillEntity.BillType == BillType.SellBill)
+                if (packetBillEntity.BillType == BillType.PACKET_VCHTYPE)
                 {
                     AutoGenerateFeeCore();
                     AutoGenerateCredenceCore();
@@ -715,7 +715,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             {
                 BillNumberid = packetBillEntity.BillNumberID,
                 BillCode = packetBillEntity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", packetBillEntity.BillCode)
             };
         }
@@ -779,9 +779,9 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                 p.Add("@intBillNumberID", packetBillEntity.BillNumberID);
                 p.Add("@intBillType", (int)packetBillEntity.BillType);
                 p.Add("@IsAllModify", packetBillEntity.IsAllModify);
-                p.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output, null, 0, 0);
+                p.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output, null, 0, 0);
 
-                p.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output, null, 0, 0);
+                p.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output, null, 0, 0);
                 this.IDbContext.Execute("GP_Post_Stock", p, this.IDbContext.Transaction, null, CommandType.StoredProcedure);
                 returnValue = p.Get<int>("@intReturn");
                 returnMessage = p.Get<string>("@strMsg");
@@ -790,7 +790,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             {
                 // Any database error while posting is turned into BillHandleResultException, so
                 // callers roll back and return a result.
-                BillHandleResultException.ThrowError(true, ErrorType.UnknownSqlExec, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             if (returnValue < 0)
             {
@@ -875,19 +875,19 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                               {
                                   BillNumberID = -1,
                                   BillDate = packetBillEntity.BillDate,
-                                  BillCode = GetBillCode(IDbContext, BillType.ExpenseBill, packetBillEntity.BillDate, packetBillEntity.SID, packetBillEntity.EID, packetBillEntity.EFullname, packetBillEntity.MakerName, packetBillEntity.DFullName, data.FirstOrDefault(a => a.FeeBID == data.Key).BFullName, ""),
+                                  BillCode = GetBillCode(IDbContext, BillType.EXPENSE_VCHTYPE, packetBillEntity.BillDate, packetBillEntity.SID, packetBillEntity.EID, packetBillEntity.EFullname, packetBillEntity.MakerName, packetBillEntity.DFullName, data.FirstOrDefault(a => a.FeeBID == data.Key).BFullName, ""),
                                   DealBID = data.Key,
                                   BID = data.Key,
                                   SID = packetBillEntity.SID,
                                   AID = (data.SelectMany(a => a.FeeMulAccountDetails).Count() == 0 ? 0 : data.SelectMany(a => a.FeeMulAccountDetails).GroupBy(a => a.FeePayAID).Count() == 1 ? (int)data.SelectMany(a => a.FeeMulAccountDetails).FirstOrDefault().FeePayAID : -9999),
-                                  BillType = BillType.ExpenseBill,
+                                  BillType = BillType.EXPENSE_VCHTYPE,
                                   Comment = string.Format("由组装拆卸单{0}，事前费用生成", packetBillEntity.BillCode),
                                   CreateDate = packetBillEntity.CreateDate,
                                   DID = packetBillEntity.DID,
                                   Draft = true,
                                   EID = packetBillEntity.EID,
                                   TotalMoney = data.Sum(a => a.TotalFee),
-                                  ImportType = (int)ImportTypeEnum.GenerateExpenseBill,
+                                  ImportType = (int)ImportTypeEnum.GenerateBill,
                                   CID = 1,
                                   Rate = 1,
                                   Maker = packetBillEntity.Maker,
@@ -901,7 +901,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                                              select new ExpenseBillDetailEntity
                                              {
                                                  AID = a.FeeAID,
-                                                 BillType = BillType.ExpenseBill,
+                                                 BillType = BillType.EXPENSE_VCHTYPE,
                                                  DID = packetBillEntity.DID,
                                                  Draft = true,
                                                  EID = packetBillEntity.EID,
@@ -918,7 +918,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                                                select new ATypeDetailEntity
                                                {
                                                    AID = (int)a.Key,
-                                                   BillType = (int)BillType.ExpenseBill,
+                                                   BillType = (int)BillType.EXPENSE_VCHTYPE,
                                                    NTotalInMoney = a.Sum(b => b.NTotalInMoney),
                                                    Total = a.Sum(b => b.TotalInMoney),
                                                    TotalInMoney = a.Sum(b => b.TotalInMoney)
@@ -953,7 +953,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     data.ExpenseBill.UserDefineDetail = feeuserdefine.Select(a => new UserDefineBillDetailEntity()
                     {
                         BillNumberID = -1,
-                        BillType = BillType.ExpenseBill,
+                        BillType = BillType.EXPENSE_VCHTYPE,
                         ID = 0,
                         InOrOut = 0,
                         BillDIY_Ud1 = a.BillDIY_Ud1,
@@ -1039,12 +1039,12 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     ExpenseBillEntity entity = new ExpenseBillEntity()
                     {
                         BillNumberID = data.Key,
-                        BillType = BillType.ExpenseBill,
+                        BillType = BillType.EXPENSE_VCHTYPE,
                         UserDefineDetail = (from a in feeuserdefine
                                             select new UserDefineBillDetailEntity
                                             {
                                                 BillNumberID = a.BillNumberID,
-                                                BillType = BillType.ExpenseBill,
+                                                BillType = BillType.EXPENSE_VCHTYPE,
                                                 ID = a.BillID,
                                                 InOrOut = 0,
                                                 BillDIY_Ud1 = a.BillDIY_Ud1,
@@ -1113,15 +1113,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             {
                 BillNumberId = -1,
                 BillDate = packetBillEntity.BillDate,
-                BillCode = GetBillCode(IDbContext, BillType.AccountCredenceBill, packetBillEntity.BillDate, packetBillEntity.SID, packetBillEntity.EID, packetBillEntity.EFullname, packetBillEntity.MakerName, packetBillEntity.DFullName, "", ""),
+                BillCode = GetBillCode(IDbContext, BillType.ACCOUNT_CREDENCE_VCHTYPE, packetBillEntity.BillDate, packetBillEntity.SID, packetBillEntity.EID, packetBillEntity.EFullname, packetBillEntity.MakerName, packetBillEntity.DFullName, "", ""),
                 SID = packetBillEntity.SID,
-                BillType = BillType.AccountCredenceBill,
+                BillType = BillType.ACCOUNT_CREDENCE_VCHTYPE,
                 Comment = string.Format("由组装拆卸单{0}，事前费用生成", packetBillEntity.BillCode),
                 CreateDate = packetBillEntity.CreateDate,
                 DID = packetBillEntity.DID,
                 Draft = true,
                 EID = packetBillEntity.EID,
-                ImportType = (int)ImportTypeEnum.GenerateAcCredenceBill,
+                ImportType = (int)ImportTypeEnum.GenerateBill,
                 Maker = packetBillEntity.Maker,
                 Period = packetBillEntity.Period,
                 Explain = "",
@@ -1210,7 +1210,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     p.Add("@PrePriceNum", this.packetBillEntity.PrePriceNum);
                     p.Add("@totalfee", this.packetBillEntity.TotalFee);
                     p.Add("@feetotalinmoney", this.packetBillEntity.FeeTotalInMoney);
-                    p.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output, null, 0, 0);
+                    p.Add("@returnValue", 0, System.Data.DbType.Int32, ParameterDirection.Output, null, 0, 0);
                     this.IDbContext.Execute("Gp_InsertStockIndex", p, this.IDbContext.Transaction, null, CommandType.StoredProcedure);
                     returnValue = p.Get<Int32>("@returnValue");
                 }
@@ -1273,8 +1273,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                     p.Add("@totalfee", this.packetBillEntity.TotalFee);
                     p.Add("@feetotalinmoney", this.packetBillEntity.FeeTotalInMoney);
                     p.Add("@IsAllModify", packetBillEntity.IsAllModify);
-                    p.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output, null, 0, 0);
-                    p.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output, null, 0, 0);
+                    p.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output, null, 0, 0);
+                    p.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output, null, 0, 0);
                     this.IDbContext.Execute("Gp_UpdateStockIndex", p, this.IDbContext.Transaction, null, CommandType.StoredProcedure);
                     returnValue = p.Get<Int32>("@intReturn");
                     returnMessage = p.Get<string>("@strMsg");
@@ -1468,7 +1468,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
         {
             var code = string.Empty;
             SqlDbParameters p = new SqlDbParameters();
-            p.Add("@BCode", string.Empty, DbType.String, ParameterDirection.Output, null, 0, 0);
+            p.Add("@BCode", string.Empty, System.Data.DbType.String, ParameterDirection.Output, null, 0, 0);
             p.Add("@BType", billType);
             if (this.IfAutoBillCode(db, (int)billType))
             {
@@ -1523,7 +1523,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
         {
             // Refreshes the cached product info only for this bill type, and only when price
             // auto-update on posting is turned on.
-            if ((packetBillEntity.BillType == BillType.SellBill) &&
+            if ((packetBillEntity.BillType == BillType.PACKET_VCHTYPE) &&
                UserConfigSetting.PacketAndReceiveBillPassAutoUpdateSalePrice)
                 PtypeBaseInfoSetting.RefreshPartCacheBaseInfoWrap();
         }
@@ -1545,7 +1545,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             p.Add("@intBillType", (int)packetBillEntity.BillType);
             var ds = IDbContext.Select(sql, p, IDbContext.Transaction);
             string billnumberids = string.Empty;
-            int fundBillType = (int)BillType.ExpenseBill;
+            int fundBillType = (int)BillType.EXPENSE_VCHTYPE;
             fundBillNumberID = 0;
             returnValue = 0;
             returnMsg = string.Empty;
@@ -1578,7 +1578,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                 billDeleteService.HandleCommitAfter(new Dictionary<BillType, List<long>>
                                 {
                                     {
-                                        BillType.ExpenseBill,
+                                        BillType.EXPENSE_VCHTYPE,
                                         billnumberids.Split(',').Select(A => Convert.ToInt64(A)).ToList()
                                     }
                                  }
@@ -1627,7 +1627,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             p.Add("@intBillType", (int)packetBillEntity.BillType);
             var ds = IDbContext.Select(sql, p, IDbContext.Transaction);
             string billnumberids = string.Empty;
-            int credenceBillType = (int)BillType.AccountCredenceBill;
+            int credenceBillType = (int)BillType.ACCOUNT_CREDENCE_VCHTYPE;
             credenceBillNumberID = 0;
             returnValue = 0;
             returnMsg = string.Empty;
@@ -1655,7 +1655,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                 billDeleteService.HandleCommitAfter(new Dictionary<BillType, List<long>>
                                 {
                                     {
-                                        BillType.AccountCredenceBill,
+                                        BillType.ACCOUNT_CREDENCE_VCHTYPE,
                                         billnumberids.Split(',').Select(A => Convert.ToInt64(A)).ToList()
                                     }
                                  }
@@ -1693,8 +1693,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
             p.Add("@strRedReason", packetBillEntity.RedReason);
             p.Add("@intBillType", billtype);
             p.Add("@isAllModify", packetBillEntity.IsAllModify);
-            p.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output, null, 0, 0);
-            p.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output, null, 0, 0);
+            p.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output, null, 0, 0);
+            p.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output, null, 0, 0);
             // Reversal is given a 3600-second command timeout. isAllModify is passed so the
             // procedure can treat this as part of a full modification.
             IDbContext.Execute("Gp_RedWord", p, IDbContext.Transaction, 3600, CommandType.StoredProcedure);

@@ -1,0 +1,11 @@
+using TelriDor.Web.CoreModules.Core.Common.Validation;
+
+namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Validation
+{
+    /// <summary>
+    /// The validator the bill's domain service runs on save and on posting
+    /// </summary>
+    public interface IOtherInBillDomainValidator : IDomainValidator
+    {
+    }
+}
