@@ -1,12 +1,10 @@
 using AutoMapper;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.ShardingDatabase;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Validation;
-using TelriDor.Web.CoreModules.Utilities;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.FrameWorks;
@@ -18,12 +16,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.BillPublicService.Operation;
-using TelriDor.Web.Core.Common.Enum;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
 using TelriDor.Web.Logger;
-using TelriDor.Logging;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
 {
@@ -500,8 +495,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                     { "@Poster", SessionManager.EID },
                     { "@intBillNumberID", allotBillEntity.BillNumberId },
                     { "@intBillType", (int)allotBillEntity.BillType },
-                    { "@intReturn", 0, DbType.Int32, ParameterDirection.Output },
-                    { "@strMsg",string.Empty, DbType.String, ParameterDirection.Output },
+                    { "@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output },
+                    { "@strMsg",string.Empty, System.Data.DbType.String, ParameterDirection.Output },
                 };
                 
                 // GP_Post_Stock reports failure through @intReturn and @strMsg, not by raising,
@@ -566,7 +561,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                         { "@ATID", allotBillEntity.ATID },
                         { "@IfCargo", allotBillEntity.IfCargo },
                         { "@PrePriceNum", allotBillEntity.PrePriceNum },
-                        { "@returnValue",0, DbType.Int32, ParameterDirection.Output },
+                        { "@returnValue",0, System.Data.DbType.Int32, ParameterDirection.Output },
                     };
 
                     IDbContext.Execute("Gp_InsertStockIndex",dbParms, IDbContext.Transaction, commandType: CommandType.StoredProcedure);
@@ -626,8 +621,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                         { "@ATID", allotBillEntity.ATID },
                         { "@IfCargo", allotBillEntity.IfCargo },
                         { "@PrePriceNum", allotBillEntity.PrePriceNum },
-                        { "@intReturn",0, DbType.Int32, ParameterDirection.Output },
-                        { "@strMsg",string.Empty, DbType.String, ParameterDirection.Output },
+                        { "@intReturn",0, System.Data.DbType.Int32, ParameterDirection.Output },
+                        { "@strMsg",string.Empty, System.Data.DbType.String, ParameterDirection.Output },
                     };
 
                     IDbContext.Execute("Gp_UpdateStockIndex",dbParms, IDbContext.Transaction, commandType: CommandType.StoredProcedure);
