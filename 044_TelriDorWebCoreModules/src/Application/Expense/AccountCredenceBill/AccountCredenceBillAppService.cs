@@ -5,7 +5,6 @@ using Galbenia.Dependency;
 using Castle.Core;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Repositories;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.UserDefine;
@@ -251,7 +250,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "AccountCredenceBillInput")
                 });
             }
@@ -261,7 +260,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill
             if (input.BillNumberId <= 0)
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             PrepareData(input);
@@ -277,15 +276,15 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill
             billAppUtils.SetUserDefineIndexDataBinder(input.UserDefineIndex, input2.UserDefineIndex);
             billAppUtils.SetUserDefineDetailsBinder(input.UserDefineDetail, input2.UserDefineDetail);
             AuditingVerifyResult auditingVerifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(input2);
-            // A maker-audit failure reports the bill as a draft left saved, with the verifier's
+            // A verification error reports the bill as a draft left saved, with the verifier's
             // reason in the message.
-            if (auditingVerifyResult.Result(AuditingResult.MakerAudit))
+            if (auditingVerifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = input2.BillNumberId,
-                    State = BillHandleState.Failed,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingVerifyResult.Msg)
                 });
             }
@@ -301,7 +300,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill
             });
             // Auto-posting needs all three: verification passed, maker audit succeeded, and the
             // bill is fully audited.
-            if (auditingVerifyResult.IsSuccess() && result2.IsSuccess() && result2.IfAudit == IfAuditStatus.Audited)
+            if (auditingVerifyResult.IsSuccess() && result2.IsSuccess() && result2.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0m, BillOperationType.单据审核通过, true);
                 // Drafts are never auto-posted, and only when the auto-pass limit setting is on.
@@ -310,26 +309,26 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill
                     // Pass reruns PrepareData on the same input, which has already been prepared
                     // once.
                     BillResultOutput passBillObj = this.Pass(input);
-                    if (passBillObj.Result.Type == MsgType.Success)
+                    if (passBillObj.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0m, BillOperationType.单据过账, false);
                     }
 
                     // The audit status and bill number are set on the pass result whether posting
                     // succeeded or not.
-                    passBillObj.Result.AuditStatu = IfAuditStatus.Audited;
+                    passBillObj.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passBillObj.Result.BillNumberid = input.BillNumberId;
                     return passBillObj;
                 }
             }
             // The suffix reads "no audit needed" when the verifier says so, "audit complete" only
             // when every audit condition holds, else "submitted for audit".
-            string arg = (!auditingVerifyResult.Result(AuditingResult.NoNeedAudit)) ? ((input.Draft || !auditingVerifyResult.IsSuccess() || !result2.IsSuccess() || result2.IfAudit != IfAuditStatus.Audited) ? "\n 单据已经提交审核！" : "\n 单据审核完成！") : "\n 单据无需审核！";
+            string arg = (!auditingVerifyResult.Result(AuditingResult.NotSet)) ? ((input.Draft || !auditingVerifyResult.IsSuccess() || !result2.IsSuccess() || result2.IfAudit != IfAuditStatus.AuditedPass) ? "\n 单据已经提交审核！" : "\n 单据审核完成！") : "\n 单据无需审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = input2.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditingVerifyResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + arg
             });

@@ -308,7 +308,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "AdPriceBillInput"),
                 });
             }
@@ -317,7 +317,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存",
                 });
             }
@@ -339,16 +339,16 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill
             billAppUtils.SetUserDefineIndexDataBinder(input.UserDefineIndex, paramsDto.UserDefineIndex);
             billAppUtils.SetUserDefineDetailsBinder(input.UserDefineDetail, paramsDto.UserDefineDetail);
             var verifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(paramsDto);
-            // When verification reports AuditingResult.All, the method stops before any log is
+            // When verification reports AuditingResult.Error, the method stops before any log is
             // written or the maker audit runs, and returns a failure saying the bill stays a
             // draft.
-            if (verifyResult.Result(AuditingResult.All))
+            if (verifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = paramsDto.BillNumberId,
-                    State = BillHandleState.Failed,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, verifyResult.Msg)
                 });
             }
@@ -367,19 +367,19 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill
             // limit is on. The Pass result is returned even when Pass fails, marked as approved.
             if (verifyResult.IsSuccess() && resultMk.IsSuccess())
             {
-                if (resultMk.IfAudit == IfAuditStatus.Approved)
+                if (resultMk.IfAudit == IfAuditStatus.AuditedPass)
                 {
                         RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoYes, true);
                         if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
                         var aid = Pass(input);
                      
-                        if (aid.Result.Type == MsgType.Success)
+                        if (aid.Result.Type == MsgType.WithOk)
                         {
                                 RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                             }
 
-                        aid.Result.AuditStatu = IfAuditStatus.Approved;
+                        aid.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         aid.Result.BillNumberid = input.BillNumberId;
                         return aid;
                     }
@@ -388,18 +388,18 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill
 
             // Message priority: "no audit needed" first, then "audit complete" for an approved
             // non-draft bill, otherwise "submitted for audit".
-            var message = verifyResult.Result(AuditingResult.NoNeed)
+            var message = verifyResult.Result(AuditingResult.NotSet)
                               ? "\n 单据无需审核！"
                               : !input.Draft && verifyResult.IsSuccess() && resultMk.IsSuccess() &&
-                                resultMk.IfAudit == IfAuditStatus.Approved
+                                resultMk.IfAudit == IfAuditStatus.AuditedPass
                                     ? "\n 单据审核完成！"
                                     : "\n 单据已经提交审核！";
 
             var didResult = new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = paramsDto.BillNumberId,
-                State = BillHandleState.Default,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = verifyResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + message
             });

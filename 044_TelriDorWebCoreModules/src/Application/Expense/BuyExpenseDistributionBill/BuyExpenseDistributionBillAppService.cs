@@ -1,31 +1,22 @@
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Ajax.Response;
 using Castle.Core;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.UserDefine.IService;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Application.Expense.BuyExpenseDistributionBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domain;
-using TelriDor.Web.Core.Authorization;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Extensions;
-using TelriDor.Web.FrameWorks.Authorization.Records;
-using TelriDor.Web.FrameWorks.Aop;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-using TelriDor.Repository.Caches;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
 using SqlSugar;
 using System;
 using System.Data.Common;
-using TelriDor.Web.BasicConfigModules.Application.BillParam.IService;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Caches;
 
 namespace TelriDor.Web.CoreModules.Application.Expense.BuyExpenseDistributionBill
 {

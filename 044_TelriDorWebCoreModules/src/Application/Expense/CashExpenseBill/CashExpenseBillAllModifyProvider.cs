@@ -65,7 +65,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                     BillHandleResult result = _cashExpenseBillDomainService.AllModifySave(entity, db);
                     // Both conditions must hold: a Success state with a warning or error type
                     // still counts as a failure and rolls back.
-                    var isSuccess = result.State.Equals(BillHandleState.Success) && result.Type.Equals(MsgType.Info);
+                    var isSuccess = result.State.Equals(BillHandleState.Success) && result.Type.Equals(MsgType.WithOk);
                     if (!isSuccess)
                     {
                         db.Rollback();
@@ -84,7 +84,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                     AllModifyCoreModifyPassBefore(input, context);
                     result = _cashExpenseBillDomainService.AllModifyPass();
                     // A null result from AllModifyPass is treated as a failure and rolls back.
-                    if (result == null || (!result.Type.Equals(MsgType.Info)))
+                    if (result == null || (!result.Type.Equals(MsgType.WithOk)))
                     {
                         db.Rollback();
                         return new BillResultOutput(result);

@@ -17,10 +17,8 @@ using System;
 using System.Linq;
 using AutoMapper;
 using Galbenia.AutoMappers;
-using Galbenia.Runtime.Validation;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Requests.BillPublicService;
 using TelriDor.DbConnection;
 using Galbenia.Dependency;
 
@@ -414,7 +412,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
             if (input == null)
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "CashExpenseBillInput")
                 });
 
@@ -423,7 +421,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
             if (input.BillNumberID <= 0)
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
 
@@ -454,7 +452,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                 {
                     BillNumberid = auditingParams.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, saveAuditingResult.Msg)
                 };
 
@@ -474,7 +472,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
 
             MakerAuditResult makerAuditResult = auditActionBll.MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = input.BillNumberID, BillType = input.BillType, Maker = input.Maker ?? 0 });
 
-            if (saveAuditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.IfAudit)
+            if (saveAuditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录操作日志
                 this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType,
@@ -489,7 +487,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                 if (!(input.Draft ?? true) && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     BillResultOutput passResult = this.Pass(input);
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         //记录操作日志
                         this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType,
@@ -500,7 +498,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                     }
                     // The pass result is marked as audited even when posting failed, so the caller
                     // always sees the audit status together with the bill id.
-                    passResult.Result.AuditStatu = IfAuditStatus.IfAudit;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberID;
                     return passResult;
                 }
@@ -508,13 +506,13 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
 
             // Picks the closing message: either no approval was needed, approval finished and the
             // bill was posted, or it was only submitted for approval.
-            string message = saveAuditingResult.Result(AuditingResult.Not) ? "\n 单据无需审核！" : (!(input.Draft ?? true) && saveAuditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.IfAudit) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            string message = saveAuditingResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (!(input.Draft ?? true) && saveAuditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
             var result = new BillHandleResult
             {
                 BillNumberid = auditingParams.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = saveAuditingResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + message
             };

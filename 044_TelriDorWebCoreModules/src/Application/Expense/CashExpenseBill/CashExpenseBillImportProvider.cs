@@ -115,7 +115,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
             bill.BillNumberID = -1;
             bill.BillDate = billdata.BillDate;
             bill.BillCode = billdata.BillCode;
-            bill.BillType = BillType.CashExpense;
+            bill.BillType = BillType.EXPENSE_CASH_VCHTYPE;
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             // Missing header ids and the rate become 0 rather than null.

@@ -8,7 +8,6 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Application.Common.Outputs;
 using TelriDor.Web.CoreModules.Application.Expense.ExpenseAllocateBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Expense.ExpenseAllocateBill.Dtos.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.ExpenseAllocateBill.Domain;

@@ -10,7 +10,6 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Login;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
@@ -35,7 +34,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
             if (input == null)
             {
                 var msg = string.Format("参数{0}错误。", "input");
-                var result = new BillHandleResult() { Message = msg, State = BillHandleState.FatalError, Type = MsgType.BillError };
+                var result = new BillHandleResult() { Message = msg, State = BillHandleState.Error, Type = MsgType.WithError };
                 throw new BillHandleResultException(result);
             }
             AllModifyBillNumberId = input.BillNumberID;
@@ -62,7 +61,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
                     var result =  _ExpenseBillDomainService.AllModifySave(entity, context);
                     // Success needs both State and Type to report success; either one alone is
                     // treated as failure and rolls back.
-                    bool successed = result.State == BillHandleState.Success && result.Type == MsgType.Success;
+                    bool successed = result.State == BillHandleState.Success && result.Type == MsgType.WithOk;
                     if (!successed)
                     {
                         context.Rollback();
@@ -81,7 +80,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
                     // A null result from the pass is treated the same as a failed one, so the
                     // whole revision rolls back.
                     result = _ExpenseBillDomainService.AllModifyPass();
-                    if (result == null || result.Type != MsgType.Success)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         context.Rollback();
                         return new BillResultOutput(result);

@@ -147,7 +147,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
 
                         // The push message goes out only when posting succeeded and the
                         // all-channel setting is on. A bill number of 0 or less sends nothing.
-                        if (operationResult.Type==MsgType.Success && UserConfigSetting.isallchannel)
+                        if (operationResult.Type==MsgType.WithOk && UserConfigSetting.isallchannel)
                         {
                             SendPostMessage send = new SendPostMessage();
                             if (operationResult.BillNumberid > 0)
@@ -430,12 +430,12 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
         {
             if (input == null)
             {
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = string.Format("数据异常：{0}", "ExpenseBillInput") });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", "ExpenseBillInput") });
             }
             // Submitting requires an existing bill number, so the bill must have been saved first.
             if (!(input.BillNumberID > 0))
             {
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
             PrepareData(input);
             var mapperconfig = new AutoMapper.MapperConfiguration(configExpression =>
@@ -452,9 +452,9 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
             var auditingReasonResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(reasonParams);
             // When the saving-reason state is reported, the bill stays a draft and submission
             // stops with an error that quotes the reason message.
-            if (auditingReasonResult.Result(AuditingResult.SaveAuditingReasonState))
+            if (auditingReasonResult.Result(AuditingResult.Error))
             {
-                return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Excepttion, Type = MsgType.Error, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingReasonResult.Msg) });
+                return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Exception, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingReasonResult.Msg) });
             }
             //记录日志
             this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.Create, true);
@@ -469,7 +469,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
             var result = ibillAuditingActionManager.MakerAudit(makerParams);
             if (auditingReasonResult.IsSuccess())
             {
-                if (result.IsSuccess() && result.IfAudit == IfAuditStatus.Yes)
+                if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     //记录操作日志
                     this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.ToAuditing, true);
@@ -480,13 +480,13 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
                     if (input.Draft == false && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
                         var passResult = this.Pass(input);
-                        if (passResult.Result.Type == MsgType.Success)
+                        if (passResult.Result.Type == MsgType.WithOk)
                         {
                             this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.aftAuditAutoPass, false);
                         }
                         // The audit status and bill number are stamped on the Pass result even
                         // when posting failed, so the caller still sees that the bill was audited.
-                        passResult.Result.AuditStatu = IfAuditStatus.Yes;
+                        passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         passResult.Result.BillNumberid = input.BillNumberID;
                         return passResult;
                     }
@@ -494,13 +494,13 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
             }
             // The checks run in this order: "no audit needed" first, then "audit completed",
             // otherwise "submitted for audit".
-            var saveString = auditingReasonResult.Result(AuditingResult.NeedNotCheckState)
+            var saveString = auditingReasonResult.Result(AuditingResult.NotSet)
                 ? "\n 单据无需审核！"
                 : input.Draft == false && auditingReasonResult.IsSuccess() && result.IsSuccess() &&
-                  result.IfAudit == IfAuditStatus.Yes
+                  result.IfAudit == IfAuditStatus.AuditedPass
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！";
-            return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Success, Type = MsgType.Success, MetaData = auditingReasonResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + saveString });
+            return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithOk, MetaData = auditingReasonResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + saveString });
         }
     }
 }

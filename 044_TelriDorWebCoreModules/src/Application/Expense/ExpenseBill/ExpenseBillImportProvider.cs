@@ -1,23 +1,15 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using TelriDor.ComponentModel;
 using TelriDor.DbConnection;
-using TelriDor.Extension;
-using TelriDor.Json;
-using TelriDor.Web.BillPublicService.WLClient.Entity;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Business;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
-using TelriDor.Web.CoreModules.BasicData.Item.DB.Query;
-using TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Dal;
 using TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.DynamicTableInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using System;
 using System.Collections.Generic;
@@ -116,7 +108,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
             // with ct 1 gives 0.25. A null or zero Rate makes _tp.Value or the division throw.
             decimal? _tp = ct==0? bill.Rate : 1/bill.Rate;
             bill.BillNumberID = -1;
-            bill.BillType = BillType.SaleIssue;
+            bill.BillType = BillType.EXPENSE_VCHTYPE;
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";

@@ -5,16 +5,13 @@ using Galbenia.Dependency;
 using Castle.Core;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Orms;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Extended.BillDataBinder;
 using TelriDor.Web.BillPublicService.RedWord;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Application.Common.ExtendBillAppService;
 using TelriDor.Web.CoreModules.Application.Expense.InComeBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
@@ -399,7 +396,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = Web.Core.Billings.MsgType.Error,
+                    Type = Web.Core.Billings.MsgType.WithError,
                     Message = $@"数据异常：{nameof(InComeBillInput)}"
                 });
             }
@@ -409,7 +406,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
             {
                 return new BillResultOutput(result: new Web.Core.Billings.BillHandleResult()
                 {
-                    Type = Web.Core.Billings.MsgType.Error,
+                    Type = Web.Core.Billings.MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -431,13 +428,13 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
             var auditingResult = billAuditingService.SaveAuditingVerify(auditReasonParams);
             // SaveAuditingVerify failing does not undo anything. The bill stays as a saved draft
             // and the message says so, keeping the bill number so the client can reopen it.
-            if (auditingResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Failed))
+            if (auditingResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditReasonParams.BillNumberId,
-                    State = Web.Core.Billings.BillHandleState.AuditFailed,
-                    Type = Web.Core.Billings.MsgType.Error,
+                    State = Web.Core.Billings.BillHandleState.Error,
+                    Type = Web.Core.Billings.MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{auditingResult.Msg}"
                 });
             }
@@ -468,7 +465,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
                 var clientAuditResult
               = billAuditingActionManager.MakerAudit(parameter); //单据生成审核流
 
-                if (auditingResult.IsSuccess() && clientAuditResult.IsSuccess() && clientAuditResult.IfAudit == Web.Models.Auditing.IfAuditStatus.Auditing)
+                if (auditingResult.IsSuccess() && clientAuditResult.IsSuccess() && clientAuditResult.IfAudit == Web.Models.Auditing.IfAuditStatus.AuditedPass)
                 {
                     //记录创建和修改成功Log
                     RecordBillOperationLog(
@@ -494,7 +491,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
                         // than doubled. The comment is already filled by then, so it is kept
                         // unchanged.
                         var handleResult = this.Pass(input);
-                        if (handleResult.Result.Type == Web.Core.Billings.MsgType.Success)
+                        if (handleResult.Result.Type == Web.Core.Billings.MsgType.WithOk)
                         {
                             //记录创建和修改成功Log
                             RecordBillOperationLog(
@@ -512,24 +509,24 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
                           );
                         }
                         // Status and bill number are set whatever Pass returned, so a failed
-                        // auto-post still reports the bill as being in audit.
-                        handleResult.Result.AuditStatu = Web.Models.Auditing.IfAuditStatus.Auditing;
+                        // auto-post still reports the bill as audited (AuditedPass).
+                        handleResult.Result.AuditStatu = Web.Models.Auditing.IfAuditStatus.AuditedPass;
                         handleResult.Result.BillNumberid = input.BillNumberID;
                         return handleResult;
                     }
                 }
-                // There are three outcomes. If the verify result is Pass, no audit is needed.
+                // There are three outcomes. If the verify result is NotSet, no audit is needed.
                 // Otherwise the message is "submitted" unless the bill is formal and both audit
-                // calls succeeded with status Auditing, in which case it is "audit completed".
-                var tipcontent = !auditingResult.Result(AuditingResult.Pass) ?
-                   input.Draft != false || !auditingResult.IsSuccess() || !clientAuditResult.IsSuccess() || clientAuditResult.IfAudit != Web.Models.Auditing.IfAuditStatus.Auditing
+                // calls succeeded with status AuditedPass, in which case it is "audit completed".
+                var tipcontent = !auditingResult.Result(AuditingResult.NotSet) ?
+                   input.Draft != false || !auditingResult.IsSuccess() || !clientAuditResult.IsSuccess() || clientAuditResult.IfAudit != Web.Models.Auditing.IfAuditStatus.AuditedPass
                    ? "\n 单据已经提交审核！"
                    : "\n 单据审核完成！" : "\n 单据无需审核！";
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditReasonParams.BillNumberId,
-                    State = Web.Core.Billings.BillHandleState.AuditSuccess,
-                    Type = Web.Core.Billings.MsgType.Success,
+                    State = Web.Core.Billings.BillHandleState.Success,
+                    Type = Web.Core.Billings.MsgType.WithOk,
                     MetaData = auditingResult.Msg,
                     Message = $@"编号为：{input.BillCode}的单据保存成功！" + tipcontent
                 });

@@ -5,8 +5,6 @@ using AutoMapper;
 using Castle.Core;
 using Galbenia.Dependency;
 using Galbenia.AutoMappers;
-using TelriDor.Collections;
-using TelriDor.Collections.Extensions;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 

@@ -1,7 +1,6 @@
 using System;
 using Galbenia.Dependency;
 using Galbenia.AutoMappers;
-using TelriDor.LogModels.Frameworks.Operations;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.Core.Billings.Validation;
@@ -13,10 +12,8 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using AutoMapper;
 using Castle.Core;
 using TelriDor.Web.Config;
-using TelriDor.Web.FrameWorks.Runtime.Validation.AspNet;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Core.Option;
 using TelriDor.Web.Languages;
 
 namespace TelriDor.Web.CoreModules.Application.Expense.SaleExpenseDistributionBill

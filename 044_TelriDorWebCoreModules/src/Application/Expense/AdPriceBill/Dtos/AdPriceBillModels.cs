@@ -1,23 +1,19 @@
 using Galbenia;
 using System.Collections.Generic;
 
-using Galbenia.Organizations.Entities;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.CoreModules.Application.Expense.AdPriceBill.Dtos.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Validation;
 using System;
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CommonModules.Models.Utils;
 using TelriDor.DbConnection;
 using AutoMapper;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.Caches.Organization_Cache;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.CommonModules.Validation.Etype;
@@ -26,7 +22,6 @@ using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
-using TelriDor.Web.CommonModules.Validation.Ititem;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 
 using TelriDor.Web.Config;

@@ -2,8 +2,6 @@ using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.CommonModules.Caches;
-using TelriDor.Web.CommonModules.PrintConfig;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;

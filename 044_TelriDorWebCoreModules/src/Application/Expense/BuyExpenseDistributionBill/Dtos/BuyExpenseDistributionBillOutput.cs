@@ -1,8 +1,5 @@
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Ajax.Configs;
-using Galbenia.Web.Ajax.Enums;
-using TelriDor.Web.BillPublicService.NumberIndex.Entity;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domain;
 using TelriDor.Web.Models;

@@ -1,6 +1,5 @@
 using Galbenia.AutoMappers;
 
-using TelriDor.Repository.Attributes;
 using TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain;
 
 using ValidatorAttribute = TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions.ValidatorAttribute;

@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations;
 
 using Galbenia.AutoMappers;
 using TelriDor.Web.FrameWorks.Dtos;
-using TelriDor.Repository.Attributes;
 using TelriDor.Web.Models;
 
 using ValidatorAttribute = TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions.ValidatorAttribute;

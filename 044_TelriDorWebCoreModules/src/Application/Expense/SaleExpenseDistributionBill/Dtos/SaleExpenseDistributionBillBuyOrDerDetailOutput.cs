@@ -1,5 +1,4 @@
 using Galbenia.AutoMappers;
-using Galbenia.Web.Ajax.Json;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Domain;
 using TelriDor.Web.Models;

@@ -1,8 +1,6 @@
 using Galbenia.AutoMappers;
-using Galbenia.Web.Ajax.Json;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Domain;
-using TelriDor.Web.CoreModules.Core.Expense.SaleInvoiceFxb.Domain;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.Application.Expense.SaleExpenseDistributionBill.Dtos

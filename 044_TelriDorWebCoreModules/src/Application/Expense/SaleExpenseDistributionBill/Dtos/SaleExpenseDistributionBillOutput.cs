@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Galbenia.AutoMappers;
-using Galbenia.Web.Ajax.Json;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Domain;

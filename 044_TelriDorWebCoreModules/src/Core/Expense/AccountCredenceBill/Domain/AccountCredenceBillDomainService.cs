@@ -61,19 +61,19 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                     BillType = accountCredenceBillEntity.BillType
                 };
                 var ifAudit = billAuditingProvider.QueryBillStatus(_IDbContext, auditingParam);
-                // The entity carries the looked-up status into the save. A rejected or 未拒绝 bill
+                // The entity carries the looked-up status into the save. A NoNeedAudit or TurnDown bill
                 // goes in as status 0 so it is stored as editable again.
                 accountCredenceBillEntity.IfAudit = ifAudit;
-                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.驳回 || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.未拒绝) { accountCredenceBillEntity.IfAudit = 0; }
-                // Both in-review states block the save. A bill already approved (通过) is also
-                // refused below, so only unaudited, rejected or 未拒绝 bills reach the transaction.
-                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus._审核中 || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.审核中)
+                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown) { accountCredenceBillEntity.IfAudit = 0; }
+                // Both in-review states block the save. A bill already approved (AuditedPass) is also
+                // refused below, so only OriginalDraft, NoNeedAudit or TurnDown bills reach the transaction.
+                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.WaitAudit)
                 {
-                    return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.ERROR, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", accountCredenceBillEntity.BillCode) };
+                    return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", accountCredenceBillEntity.BillCode) };
                 }
-                else if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.通过)
+                else if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                 {
-                    return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.ERROR, Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", accountCredenceBillEntity.BillCode) };
+                    return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", accountCredenceBillEntity.BillCode) };
                 }
             }
 
@@ -113,23 +113,23 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
             auditingReasonParams.UserDefineIndex = accountCredenceBillEntity.UserDefineIndex;
             auditingReasonParams.UserDefineDetail = accountCredenceBillEntity.UserDefineDetail;
             AuditingVerifyResult auditingResult = billAuditingProvider.Verify(auditingReasonParams);
-            if (auditingResult.Result(AuditingResult.ERROR))
+            if (auditingResult.Result(AuditingResult.Error))
             {
                 // The draft is already stored even though this result reports an error. The
                 // message comes from the audit verification.
-                return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, State = BillHandleState.ERROR, Type = MsgType.ERROR, Message = auditingResult.Msg };
+                return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, State = BillHandleState.Error, Type = MsgType.WithError, Message = auditingResult.Msg };
             }
-            else if (auditingResult.Result(AuditingResult.NoAudit))
+            else if (auditingResult.Result(AuditingResult.WithAuditConfirm))
             {
-                // NoAudit still counts as a successful save. The verifier's message travels in
+                // WithAuditConfirm still counts as a successful save. The verifier's message travels in
                 // MetaData for the caller to act on.
-                return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, State = BillHandleState.NoAudit, Type = MsgType.NoAudit, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
+                return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
             }
             else
             {
-                // A bill whose audit state is DRAFT or AUDITING is set to 驳回 in a separate
-                // context, outside the committed save, so it can be edited again.
-                if (auditingResult.Result(AuditingResult.DRAFT) || auditingResult.Result(AuditingResult.AUDITING))
+                // A bill that no auditing applies to (NotSet or NotMatchConditions) is set to
+                // NoNeedAudit in a separate context, outside the committed save.
+                if (auditingResult.Result(AuditingResult.NotSet) || auditingResult.Result(AuditingResult.NotMatchConditions))
                 {
                     using (var IDbContext = this.DbContextFacotry.Create())
                     {
@@ -137,12 +137,12 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                         {
                             BillnumberID = accountCredenceBillEntity.BillNumberId,
                             BillType = accountCredenceBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.驳回
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         billAuditingProvider.UpdateBillIfAudit(IDbContext, billAuditingParam);
                     }
                 }
-                return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.SUCCESS, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
+                return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
             }
         }
 
@@ -158,9 +158,9 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                 throw new NullReferenceException("entity");
             }
             this.accountCredenceBillEntity = entity;
-            // Starts as 无审核 and is overwritten by the lookup. The later check against 通过 relies on
+            // Starts as OriginalDraft and is overwritten by the lookup. The later check against AuditedPass relies on
             // this value.
-            IfAuditStatus ifAudit = IfAuditStatus.无审核;
+            IfAuditStatus ifAudit = IfAuditStatus.OriginalDraft;
             var billAuditingProvider = IocInstance.Resolve<TelriDor.Web.BillPublicService.Auditing.IBillAuditingProvider>();
             using (var _IDbContext = this.DbContextFacotry.Create())
             {
@@ -171,12 +171,12 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                 };
                 ifAudit = billAuditingProvider.QueryBillStatus(_IDbContext, auditingParam);
                 accountCredenceBillEntity.IfAudit = ifAudit;
-                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.驳回 || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.未拒绝) { accountCredenceBillEntity.IfAudit = 0; }
+                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown) { accountCredenceBillEntity.IfAudit = 0; }
                 // Only the in-review states block posting. An approved bill may be posted, and it
                 // skips re-verification further down.
-                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus._审核中 || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.审核中)
+                if (ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing || ifAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.WaitAudit)
                 {
-                    return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.ERROR, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", accountCredenceBillEntity.BillCode) };
+                    return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", accountCredenceBillEntity.BillCode) };
                 }
             }
 
@@ -195,7 +195,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                         this.SaveCore();
                     }
                     //非审核通过单据才需进行审核
-                    if (ifAudit != IfAuditStatus.通过)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
                         //审核校验
                         var mapperConfiguration = new MapperConfiguration(configExpression =>
@@ -209,26 +209,26 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                         auditingReasonParams.UserDefineIndex = accountCredenceBillEntity.UserDefineIndex;
                         auditingReasonParams.UserDefineDetail = accountCredenceBillEntity.UserDefineDetail;
                         AuditingVerifyResult auditingResult = billAuditingProvider.Verify(auditingReasonParams);
-                        if (auditingResult.Result(AuditingResult.ERROR))
+                        if (auditingResult.Result(AuditingResult.Error))
                         {
                             // Thrown rather than returned, so the catch below rolls back the
                             // transaction and hands this result to the caller.
-                            throw new BillHandleResultException(new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Message = auditingResult.Msg, Type = MsgType.ERROR });
+                            throw new BillHandleResultException(new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Message = auditingResult.Msg, Type = MsgType.WithError });
                         }
-                        else if (auditingResult.Result(AuditingResult.NoAudit))
+                        else if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                         {
-                            // NoAudit commits any re-save and stops here. PassCore is not called,
+                            // WithAuditConfirm commits any re-save and stops here. PassCore is not called,
                             // so the bill is saved but not posted.
                             this.IDbContext.Commit();
-                            return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, State = BillHandleState.NoAudit, Type = MsgType.NoAudit, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
+                            return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
                         }
                         var billAuditingParam = new TelriDor.Web.BillPublicService.Auditing.BillAuditUpdateDto()
                         {
                             BillnumberID = accountCredenceBillEntity.BillNumberId,
                             BillType = accountCredenceBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.驳回
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
-                        // Uses the posting transaction's context, so the 驳回 reset is undone if
+                        // Uses the posting transaction's context, so the NoNeedAudit update is undone if
                         // posting fails.
                         billAuditingProvider.UpdateBillIfAudit(IDbContext, billAuditingParam);
                     }
@@ -250,7 +250,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
             }
 
             // Reached only after a commit. Every failure path has already returned or thrown.
-            return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.SUCCESS, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
+            return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
         }
 
         /// <summary>
@@ -408,7 +408,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                     break;
             }
 
-            return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.SUCCESS, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
+            return new BillHandleResult() { BillNumberid = accountCredenceBillEntity.BillNumberId, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) };
         }
 
         /// <summary>

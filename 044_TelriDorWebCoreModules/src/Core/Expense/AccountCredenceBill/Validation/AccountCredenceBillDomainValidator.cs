@@ -3,7 +3,6 @@ using Galbenia;
 using Galbenia.Web;
 using TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain;
 using TelriDor.DbConnection;
-using TelriDor.Web.Localization;
 using System.Diagnostics.CodeAnalysis;
 using System;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
@@ -11,9 +10,7 @@ using System.Linq;
 using TelriDor.Web.Config;
 using System.Linq.Expressions;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.DbConnection.Models;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Models;
 
 namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Validation
 {

@@ -2,7 +2,6 @@ using AutoMapper;
 using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Enums;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
@@ -64,26 +63,26 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
                 adPriceBillEntity.IfAudit = ifAuditStatus;
                 // A rejected or cancelled bill is saved back as not audited, so it can go through
                 // the approval workflow again.
-                if (ifAuditStatus == IfAuditStatus.Reject || ifAuditStatus == IfAuditStatus.Cancel)
+                if (ifAuditStatus == IfAuditStatus.NoNeedAudit || ifAuditStatus == IfAuditStatus.TurnDown)
                 {
-                    adPriceBillEntity.IfAudit = IfAuditStatus.NoAudit;
+                    adPriceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Bills in review, or passed round to another reviewer, may not be edited.
-                if (ifAuditStatus == IfAuditStatus.AuditProcess || ifAuditStatus == IfAuditStatus.Passround)
+                if (ifAuditStatus == IfAuditStatus.Auditing || ifAuditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = adPriceBillEntity.BillNumberId,
-                        Type = MsgType.Fail,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{adPriceBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
-                if (ifAuditStatus == IfAuditStatus.Pass)
+                if (ifAuditStatus == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = adPriceBillEntity.BillNumberId,
-                        Type = MsgType.Fail,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{adPriceBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
                 }
@@ -125,46 +124,46 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
             auditEntity.UserDefineIndex = adPriceBillEntity.UserDefineIndex;
             auditEntity.UserDefineDetail = adPriceBillEntity.UserDefineDetail;
             var auditResult = auditingSrv.Verify(auditEntity);
-            // The result None fails the call, but the draft saved above stays committed.
-            if (auditResult.Result(AuditingResult.None))
+            // The result Error fails the call, but the draft saved above stays committed.
+            if (auditResult.Result(AuditingResult.Error))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = adPriceBillEntity.BillNumberId,
-                    State = BillHandleState.Fail,
-                    Type = MsgType.Fail,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = auditResult.Msg
                 };
             }
-            // PassWithoutAudit returns an Audit-type message carrying the verifier's metadata, and
+            // WithAuditConfirm returns a WithAuditConfirm-type message carrying the verifier's metadata, and
             // it leaves the stored status untouched.
-            if (auditResult.Result(AuditingResult.PassWithoutAudit))
+            if (auditResult.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = adPriceBillEntity.BillNumberId,
-                    State = BillHandleState.None,
-                    Type = MsgType.Audit,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = auditResult.Msg,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
             //保存成功后一定要更改状态,可能需要检查是否审核过一次
-            if (auditResult.Result(AuditingResult.NoPass) || auditResult.Result(AuditingResult.NoCheckFlow))
+            if (auditResult.Result(AuditingResult.NotSet) || auditResult.Result(AuditingResult.NotMatchConditions))
             {
-                // For NoPass or NoCheckFlow, the stored status is set to Reject in a new context.
+                // For NotSet or NotMatchConditions, the stored status is set to NoNeedAudit in a new context.
                 // This happens after the save transaction has committed, so it is not part of that
                 // transaction.
                 using (var db = DbContextFacotry.Create())
                 {
-                    var bills = new BillAuditUpdateDto { BillnumberID = adPriceBillEntity.BillNumberId, BillType = adPriceBillEntity.BillType, UpdateStatus = IfAuditStatus.Reject };
+                    var bills = new BillAuditUpdateDto { BillnumberID = adPriceBillEntity.BillNumberId, BillType = adPriceBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                     auditingSrv.UpdateBillIfAudit(db, bills);
                 }
             }
             return new BillHandleResult()
             {
                 BillNumberid = adPriceBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
         }
@@ -186,7 +185,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
                 db.BeginTransaction();
                 try
                 {
-                    IfAuditStatus ifAuditStatus = IfAuditStatus.NoAudit;
+                    IfAuditStatus ifAuditStatus = IfAuditStatus.OriginalDraft;
                     IBillAuditingProvider auditingSrv = IocInstance.Resolve<IBillAuditingProvider>();
                     // The status is read through a separate context, outside the posting
                     // transaction.
@@ -195,18 +194,18 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
                         QueryBillStatusDto bill = new QueryBillStatusDto { BillnumberID = adPriceBillEntity.BillNumberId, BillType = adPriceBillEntity.BillType };
                         ifAuditStatus = auditingSrv.QueryBillStatus(dbSave, bill);
                         adPriceBillEntity.IfAudit = ifAuditStatus;
-                        if (ifAuditStatus == IfAuditStatus.Reject || ifAuditStatus == IfAuditStatus.Cancel)
+                        if (ifAuditStatus == IfAuditStatus.NoNeedAudit || ifAuditStatus == IfAuditStatus.TurnDown)
                         {
-                            adPriceBillEntity.IfAudit = IfAuditStatus.NoAudit;
+                            adPriceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                         }
                         // An early return here leaves the outer transaction uncommitted, and
                         // disposing the context ends it without changes.
-                        if (ifAuditStatus == IfAuditStatus.AuditProcess || ifAuditStatus == IfAuditStatus.Passround)
+                        if (ifAuditStatus == IfAuditStatus.Auditing || ifAuditStatus == IfAuditStatus.WaitAudit)
                         {
                             return new BillHandleResult()
                             {
                                 BillNumberid = adPriceBillEntity.BillNumberId,
-                                Type = MsgType.Fail,
+                                Type = MsgType.WithError,
                                 Message = $"编号为：{adPriceBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                             };
                         }
@@ -217,7 +216,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
                         SaveCore();
                     }
                     // An already passed bill skips verification and goes straight to posting.
-                    if (ifAuditStatus != IfAuditStatus.Pass)
+                    if (ifAuditStatus != IfAuditStatus.AuditedPass)
                     {
                         var mapperConfiguration = new MapperConfiguration(configExpression =>
                         {
@@ -229,7 +228,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
                         auditEntity.UserDefineIndex = adPriceBillEntity.UserDefineIndex;
                         auditEntity.UserDefineDetail = adPriceBillEntity.UserDefineDetail;
                         var auditResult = auditingSrv.Verify(auditEntity);
-                        if (auditResult.Result(AuditingResult.None))
+                        if (auditResult.Result(AuditingResult.Error))
                         {
                             // This exception is caught below, so the transaction rolls back and
                             // its result is returned.
@@ -237,29 +236,29 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
                             {
                                 BillNumberid = adPriceBillEntity.BillNumberId,
                                 Message = auditResult.Msg,
-                                Type = MsgType.Fail
+                                Type = MsgType.WithError
                             });
                         }
-                        if (auditResult.Result(AuditingResult.PassWithoutAudit))
+                        if (auditResult.Result(AuditingResult.WithAuditConfirm))
                         {
-                            // With PassWithoutAudit, the bill is committed, including any re-save,
-                            // but it is not posted. The caller gets an Audit-type result instead.
+                            // With WithAuditConfirm, the bill is committed, including any re-save,
+                            // but it is not posted. The caller gets a WithAuditConfirm-type result instead.
                             db.Commit();
                             return new BillHandleResult()
                             {
                                 BillNumberid = adPriceBillEntity.BillNumberId,
-                                State = BillHandleState.None,
-                                Type = MsgType.Audit,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = auditResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
                         }
                         //保存成功后一定要更改状态,可能需要检查是否审核过一次
                         {
-                            // Every other verification result marks the bill Reject before it is
+                            // Every other verification result marks the bill NoNeedAudit before it is
                             // posted. This uses the transaction context, so the change rolls back
                             // if posting fails.
-                            BillAuditUpdateDto bills = new BillAuditUpdateDto { BillnumberID = adPriceBillEntity.BillNumberId, BillType = adPriceBillEntity.BillType, UpdateStatus = IfAuditStatus.Reject };
+                            BillAuditUpdateDto bills = new BillAuditUpdateDto { BillnumberID = adPriceBillEntity.BillNumberId, BillType = adPriceBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                             auditingSrv.UpdateBillIfAudit(IDbContext, bills);
                         }
                     }
@@ -281,7 +280,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = adPriceBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！"
             };
         }
@@ -299,7 +298,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
                 // The same parameter set is reused for both the index query and the detail query.
                 var dp = new SqlDbParameters()
                     .Add("@BillNumberID", billNumberID)
-                    .Add("@BillType", BillType.AdPriceBill);
+                    .Add("@BillType", BillType.CHANGE_PRICE_VCHTYPE);
                 var adPriceBillOutputEntity = dbLoad.Query<AdPriceBillOutputEntity>(
                     "[Web_Query_AdPriceBillIndex]", dp, null, commandType: CommandType.StoredProcedure).FirstOrDefault();
                 // A bill with no index row throws MessageException instead of returning an empty

@@ -1,11 +1,7 @@
 using AutoMapper;
-using FxInterfaces = TelriDor.Web.CoreModules.Core.Interfaces;
 using CommonDomain = TelriDor.Web.CoreModules.Core.Common.Domain;
 using CommonValidation = TelriDor.Web.CoreModules.Core.Common.Validation;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.CoreModules.Core.Common.Interfaces;
-using TelriDor.Web.CoreModules.Core.Common.Data;
-using TelriDor.Web.CoreModules.Core.Expense.Common;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domain

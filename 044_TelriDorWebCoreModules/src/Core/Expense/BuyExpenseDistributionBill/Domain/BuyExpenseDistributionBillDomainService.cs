@@ -4,7 +4,6 @@ using Galbenia.Dependency;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Validation;
-using TelriDor.Web.CoreModules.Entities;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -66,7 +65,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domai
 				return new BillHandleResult()
 				{
 					BillNumberid = BuyExpenseDistributionBillEntity.BillNumberId,
-					Type = MsgType.Success,
+					Type = MsgType.WithOk,
 					Message = "编号为：" + entity.BillCode + "的单据保存成功！"
 				};
 			}
@@ -103,7 +102,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domai
                 return new BillHandleResult()
                 {
 					BillNumberid = BuyExpenseDistributionBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }
@@ -179,7 +178,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domai
 				para.Add("@BillNumberID", billNumberID);
                 // The same parameters feed all three queries, so each procedure must accept both
                 // @BillNumberID and @BillType.
-                para.Add("@BillType", BillType.分摊费用单);
+                para.Add("@BillType", BillType.BUYSHAREFEEBILL_VCHTYPE);
                 var LoadIndex = dbContext.Query<BuyExpenseDistributionBillOutputEntity>("[Web_Query_ExpenseDistributionBillIndex]", para, commandType: CommandType.StoredProcedure).FirstOrDefault();
 				// An unknown id fails here, before any detail query runs.
 				if (LoadIndex == null)
@@ -193,7 +192,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domai
 				entity.detailsout = LoadDetailsout;
 				// 自定义项信息
 				this.BaseUtil = new BaseDomainService(dbContext);
-				this.BaseUtil.GetCustomColumns<BuyExpenseDistributionBillOutputEntity>(billNumberID, BillType.分摊费用单, entity);
+				this.BaseUtil.GetCustomColumns<BuyExpenseDistributionBillOutputEntity>(billNumberID, BillType.BUYSHAREFEEBILL_VCHTYPE, entity);
 			}
 			return entity;
 		}

@@ -1,16 +1,8 @@
-using TelriDor.Web.CoreModules.Core.Common.Validation.Input;
-using TelriDor.Web.CoreModules.Core.Expense.Common;
-using TelriDor.Web.CoreModules.Core.Expense.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Expense.Common.Validation.Domain;
 using TelriDor.Web.Models;
 using AutoMapper;
-using FxInterfaces = TelriDor.Web.CoreModules.Core.Interfaces;
 using CommonDomain = TelriDor.Web.CoreModules.Core.Common.Domain;
 using CommonValidation = TelriDor.Web.CoreModules.Core.Common.Validation;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.BillPublicService.Setting;
-using TelriDor.Web.CoreModules.Core.Common.Interfaces;
-using TelriDor.Web.CoreModules.Core.Common.Data;
 
 namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domain
 {

@@ -5,7 +5,6 @@ using TelriDor.Web.CoreModules.Core.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Billings.Models;
 using TelriDor.Web.Core;
 using System;
 using System.Collections.Generic;

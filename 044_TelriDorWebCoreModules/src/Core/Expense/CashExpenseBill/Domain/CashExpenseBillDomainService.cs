@@ -4,19 +4,8 @@ using AutoMapper;
 using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.Annex.Const;
-using TelriDor.Web.BillPublicService.AR_IN.Append;
-using TelriDor.Web.BillPublicService.ArrivalAndInvoicing.BillArrivalAndInvoicinOutputDto.Contrast;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.ConfigureCode;
-using TelriDor.Web.BillPublicService.ImportWorkFlow.Request;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.ProcessFlow.Request;
-using TelriDor.Web.BillPublicService.PublicAppService.NotifytionMessage.Querys;
-using TelriDor.Web.BillPublicService.TerminationOrSuspension;
-using TelriDor.Web.BillPublicService.TerminationOrSuspension.Helper;
-using TelriDor.Web.BillPublicService.TerminationOrSuspension.Request;
-using TelriDor.Web.BillPublicService.TerminationOrSuspension.Result;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
@@ -24,19 +13,9 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Validation;
-using TelriDor.Web.CoreModules.Core.MultipleAccount.Domain;
-using TelriDor.Web.CoreModules.Core.TerminationOrSuspension.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Dtos;
-using TelriDor.Web.Models.ProfitAndLoses;
-using TelriDor.Web.Models.Sale.ArrivalAndInvoicing;
-using TelriDor.Web.Models.TerminationOrSuspensions;
-using PeldeTix.Domains.Core.BillsPublicServices.Appendix.AppServices;
-using PeldeTix.Domains.Core.BillsPublicServices.ProcessFlowExtention.AppServices.Process;
-using PeldeTix.Modules.Core.BillsPublicServices.Appendix.AppService;
-using PeldeTix.Modules.Core.BillsPublicServices.TerminationOrSuspension.AppService;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -127,13 +106,13 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             using (IDbContext db = DbContextFacotry.Create())
             {
                 // The stored audit status overrides whatever IfAudit the caller sent. A bill that
-                // failed review (NotPass) or is voided (Unused) is reset to NotAudited, so an edit
+                // needed no audit (NoNeedAudit) or was turned down (TurnDown) is reset to OriginalDraft, so an edit
                 // puts it back through the audit rules.
                 IfAuditStatus auditStatus = Auditor.QueryBillStatus(db, queryParams);
                 this.cashExpenseBillEntity.IfAudit = auditStatus;
                 //修改的时候检测是否当前单据不合格。
-                if (auditStatus == IfAuditStatus.NotPass || auditStatus == IfAuditStatus.Unused)
-                    this.cashExpenseBillEntity.IfAudit = IfAuditStatus.NotAudited;
+                if (auditStatus == IfAuditStatus.NoNeedAudit || auditStatus == IfAuditStatus.TurnDown)
+                    this.cashExpenseBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
             }
 
             // The context is kept in the IDbContext property rather than a local because SaveCore
@@ -170,9 +149,9 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             });
             AuditingReasonParams auditingReasonParams = BillModelMapperConfig.CreateMapper().Map<AuditingReasonParams>(cashExpenseBillEntity);
             // The audit rules run only after the save has committed. Bills whose stored status was
-            // already Pass, Reject or Pending skip them. A Failed result therefore reports an
+            // already AuditedPass, WaitAudit or Auditing skip them. An Error result therefore reports an
             // error while the edited bill stays saved.
-            if (entity.IfAudit != IfAuditStatus.Pass && entity.IfAudit != IfAuditStatus.Reject && entity.IfAudit != IfAuditStatus.Pending)
+            if (entity.IfAudit != IfAuditStatus.AuditedPass && entity.IfAudit != IfAuditStatus.WaitAudit && entity.IfAudit != IfAuditStatus.Auditing)
             {
                 // Custom fields are copied by hand onto the mapped parameters rather than through
                 // the two maps configured above.
@@ -180,39 +159,39 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
                 auditingReasonParams.UserDefineDetail = this.cashExpenseBillEntity.UserDefineDetail;
 
                 var verifyResult = Auditor.Verify(auditingReasonParams);
-                if (verifyResult.Result(AuditingResult.Failed))
+                if (verifyResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.cashExpenseBillEntity.BillNumberID,
                         State = BillHandleState.Error,
-                        Type = MsgType.Syserror,
+                        Type = MsgType.WithError,
                         Message = verifyResult.Msg
                     };
 
                 }
-                else if (verifyResult.Result(AuditingResult.NotAuditable))
+                else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
-                    // NotAuditable is reported with State None and the verifier's message in
+                    // WithAuditConfirm is reported with State Success and the verifier's message in
                     // MetaData, but the text still says the save succeeded.
                     return new BillHandleResult()
                     {
                         BillNumberid = this.cashExpenseBillEntity.BillNumberID,
-                        State = BillHandleState.None,
-                        Type = MsgType.PrintOperRecord,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verifyResult.Msg,
                         Message = $"编号为：{entity.BillCode}的单据保存成功！",
                     };
                 }
-                else if (verifyResult.Result(AuditingResult.Reject) || verifyResult.Result(AuditingResult.Pending))
+                else if (verifyResult.Result(AuditingResult.NotSet) || verifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     //扔到审核任务里面去
                     using (var dbContext = DbContextFacotry.Create())
                     {
-                        // A Reject or Pending verdict marks the bill NotPass, which queues it for
-                        // review. This runs on a fresh context after the save has committed, so it
+                        // A NotSet or NotMatchConditions verdict (no auditing applies) marks the bill
+                        // NoNeedAudit. This runs on a fresh context after the save has committed, so it
                         // is not part of that transaction.
-                        var updateDto = new BillAuditUpdateDto() { BillnumberID = this.cashExpenseBillEntity.BillNumberID, BillType = this.cashExpenseBillEntity.BillType, UpdateStatus = IfAuditStatus.NotPass };
+                        var updateDto = new BillAuditUpdateDto() { BillnumberID = this.cashExpenseBillEntity.BillNumberID, BillType = this.cashExpenseBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                         Auditor.UpdateBillIfAudit(dbContext, updateDto);
                     }
                 }
@@ -222,7 +201,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.cashExpenseBillEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
 
@@ -240,10 +219,10 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
 
             this.cashExpenseBillEntity = entity;
 
-            IfAuditStatus auditStatus = IfAuditStatus.NotAudited;
+            IfAuditStatus auditStatus = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider Auditor = IocInstance.Resolve<IBillAuditingProvider>();
 
-            // Unlike Save, this method stops early for bills in Pending or Reject. The status
+            // Unlike Save, this method stops early for bills in Auditing or WaitAudit. The status
             // check also uses its own context, separate from the posting transaction.
             using (IDbContext IDbContext = DbContextFacotry.Create())
             {
@@ -254,17 +233,17 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
                 this.cashExpenseBillEntity.IfAudit = auditStatus;
 
                 //修改的时候检测是否当前单据不合格。
-                if (auditStatus == IfAuditStatus.NotPass || auditStatus == IfAuditStatus.Unused)
-                    this.cashExpenseBillEntity.IfAudit = IfAuditStatus.NotAudited;
+                if (auditStatus == IfAuditStatus.NoNeedAudit || auditStatus == IfAuditStatus.TurnDown)
+                    this.cashExpenseBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
 
                 // The test uses the status as stored, not the reset value written to the entity
                 // above.
-                if (auditStatus == IfAuditStatus.Pending || auditStatus == IfAuditStatus.Reject)
+                if (auditStatus == IfAuditStatus.Auditing || auditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.cashExpenseBillEntity.BillNumberID,
-                        Type = MsgType.Syserror,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{this.cashExpenseBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -285,7 +264,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
                         this.SaveCore();
 
                     // A bill that has already passed review is posted with no new audit check.
-                    if (auditStatus != IfAuditStatus.Pass)//审核后不用审核
+                    if (auditStatus != IfAuditStatus.AuditedPass)//审核后不用审核
                     {
 
                         var BillModelMapperConfig = new MapperConfiguration(configExpression =>
@@ -298,7 +277,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
                         auditingReasonParams.UserDefineDetail = cashExpenseBillEntity.UserDefineDetail;
 
                         var verifyResult = Auditor.Verify(auditingReasonParams);
-                        if (verifyResult.Result(AuditingResult.Failed))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             // Throwing here, instead of returning, makes the catch below roll back
                             // the save done above.
@@ -307,11 +286,11 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
                                 {
                                     BillNumberid = this.cashExpenseBillEntity.BillNumberID,
                                     Message = verifyResult.Msg,
-                                    Type = MsgType.Syserror,
+                                    Type = MsgType.WithError,
                                 }
                             );
                         }
-                        else if (verifyResult.Result(AuditingResult.NotAuditable))
+                        else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // This commit keeps the save but returns before PassCore, so the bill
                             // is not posted.
@@ -319,8 +298,8 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
                             return new BillHandleResult()
                             {
                                 BillNumberid = this.cashExpenseBillEntity.BillNumberID,
-                                State = BillHandleState.None,
-                                Type = MsgType.PrintOperRecord,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！",
                             };
@@ -328,8 +307,8 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
                         else
                         {
                             //扔到审核任务里面去
-                            BillAuditUpdateDto updateDto = new BillAuditUpdateDto() { BillnumberID = this.cashExpenseBillEntity.BillNumberID, BillType = this.cashExpenseBillEntity.BillType, UpdateStatus = IfAuditStatus.NotPass };
-                            // The bill is marked NotPass inside the transaction, and execution
+                            BillAuditUpdateDto updateDto = new BillAuditUpdateDto() { BillnumberID = this.cashExpenseBillEntity.BillNumberID, BillType = this.cashExpenseBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
+                            // The bill is marked NoNeedAudit inside the transaction, and execution
                             // then falls through to PassCore, so posting still goes ahead.
                             Auditor.UpdateBillIfAudit(this.IDbContext, updateDto);
                         }
@@ -354,7 +333,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.cashExpenseBillEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！"
             };
 
@@ -374,7 +353,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             {
                 // Both procedures below receive the same parameter set. BillType is always
                 // CashExpense here, whatever type the stored bill has.
-                SqlDbParameters parameters = new SqlDbParameters() { { "@BillNumberID", billNumberID }, { "@BillType", BillType.CashExpense } };
+                SqlDbParameters parameters = new SqlDbParameters() { { "@BillNumberID", billNumberID }, { "@BillType", BillType.EXPENSE_CASH_VCHTYPE } };
 
                 //获取单据主表信息
                 var queryBill = db.Query<CashExpenseBillOutputEntity>("[Web_Query_CashExpenseBillIndex]", parameters, commandType: CommandType.StoredProcedure).FirstOrDefault();
@@ -751,7 +730,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             {
                 BillNumberid = this.cashExpenseBillEntity.BillNumberID,
                 BillCode = entity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
 
@@ -780,7 +759,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             {
                 BillNumberid = this.cashExpenseBillEntity.BillNumberID,
                 BillCode = cashExpenseBillEntity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{cashExpenseBillEntity.BillCode}的单据过账成功！"
             };
         }

@@ -1,15 +1,9 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Accounts;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Common.Domain;
-using TelriDor.Web.Core.Payments;
-using TelriDor.Web.Core.Payments.Repository;
-using TelriDor.Web.Core.Security.Repository;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain;
-using MD.BillDataCenterAPI.Entities;
 using TelriDor.Web.Core.Billings.Exceptions;
 
 namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Validation

@@ -73,7 +73,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseAllocateBill.Domain
             BillHandleResult result = new BillHandleResult()
             {
                 BillNumberid = this.ExpenseAllocateBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = "单据保存成功！",
             };
             return result;
@@ -114,7 +114,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseAllocateBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = this.ExpenseAllocateBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = "单据过账成功！",
             };
         }

@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Bills;
 
 namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseAllocateBill.Domain
 {

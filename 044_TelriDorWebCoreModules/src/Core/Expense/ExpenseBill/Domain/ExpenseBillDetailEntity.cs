@@ -1,5 +1,4 @@
 using TelriDor.Web.Models;
-using MD.PersistentLayer.FundsDB;
 
 namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
 {

@@ -22,14 +22,12 @@ using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Validation;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
-using TelriDor.Web.Data.CustomColumn.Service;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Repository;
 
 using System;
 using System.Collections.Generic;
@@ -94,9 +92,9 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             // The audit provider is resolved on each call instead of being injected. It is used
             // both before and after the save transaction.
             var billAuditProvider = IocInstance.Resolve<IBillAuditingProvider>("");
-            // A new or initial bill defaults to Waiting. The query below replaces this only for
+            // A new or initial bill defaults to NoNeedAudit. The query below replaces this only for
             // bills that already exist.
-            expenseBillEntity.IfAudit = IfAuditStatus.Waiting;
+            expenseBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
             QueryBillStatusDto queryAuditRequest;
             IfAuditStatus IfAuditResult;
             //如果不是初始化
@@ -113,9 +111,9 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                     expenseBillEntity.IfAudit = IfAuditResult;
 
                     //如果为(待审核驳回or审核驳回)则不保存审核标记为【待审】
-                    if (IfAuditResult == IfAuditStatus.Waiting || IfAuditResult == IfAuditStatus.BackoutSuccess)
+                    if (IfAuditResult == IfAuditStatus.NoNeedAudit || IfAuditResult == IfAuditStatus.TurnDown)
                     {
-                        expenseBillEntity.IfAudit = IfAuditStatus.No;
+                        expenseBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                 }
             }
@@ -158,7 +156,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 AuditingReasonParams requestParam = mapper.Map<AuditingReasonParams>(expenseBillEntity);
 
                 //如果不为(已审核、无需审核or审核中)则调用后台验证逻辑
-                if (entity.IfAudit != IfAuditStatus.CheckedOk && entity.IfAudit != IfAuditStatus.NoNeed && entity.IfAudit != IfAuditStatus.Auditing)
+                if (entity.IfAudit != IfAuditStatus.AuditedPass && entity.IfAudit != IfAuditStatus.WaitAudit && entity.IfAudit != IfAuditStatus.Auditing)
                 {
                     // The custom-column collections are copied onto the request explicitly rather
                     // than relying on the mapper.
@@ -167,34 +165,34 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                     //调用
                     var vResult = billAuditProvider.Verify(requestParam);
                     //调用后台验证返回错误
-                    if (vResult.Result(AuditingResult.All))
+                    if (vResult.Result(AuditingResult.Error))
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = expenseBillEntity.BillNumberID,
                             BillCode = expenseBillEntity.BillCode,
-                            State = BillHandleState.Unfinished,
-                            Type = MsgType.Error,
+                            State = BillHandleState.NotFinished,
+                            Type = MsgType.WithError,
                             Message = vResult.Msg,
                         };
                     }
-                    else if (vResult.Result(AuditingResult.Approved))
+                    else if (vResult.Result(AuditingResult.WithAuditConfirm))
                     {//【是否需要审核】判断审核金额
                         return new BillHandleResult
                         {
                             BillNumberid = expenseBillEntity.BillNumberID,
                             BillCode = expenseBillEntity.BillCode,
                             State = BillHandleState.Success,
-                            Type = MsgType.NeedAudit,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = vResult.Msg,
                             Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode),
                         };
                     }
-                    else if (vResult.Result(AuditingResult.ListMatched) || vResult.Result(AuditingResult.Standby))
+                    else if (vResult.Result(AuditingResult.NotSet) || vResult.Result(AuditingResult.NotMatchConditions))
                     { //如果返回VerifyResult.ListMatched[审核列表匹配] or 需要审核，则修改单据审核状态
                         using (var db = DbContextFacotry.Create())
                         {
-                            var auditUpdateRequest = new BillAuditUpdateDto() { BillnumberID = expenseBillEntity.BillNumberID, BillType = expenseBillEntity.BillType, UpdateStatus = IfAuditStatus.Waiting };
+                            var auditUpdateRequest = new BillAuditUpdateDto() { BillnumberID = expenseBillEntity.BillNumberID, BillType = expenseBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                             billAuditProvider.UpdateBillIfAudit(db, auditUpdateRequest);
                         }
                     }
@@ -208,7 +206,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             {
                 BillNumberid = expenseBillEntity.BillNumberID,
                 BillCode = entity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode),
             };
         }
@@ -225,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 throw new NullReferenceException("entity");
             }
             expenseBillEntity = entity;
-            IfAuditStatus ifaudit = IfAuditStatus.No;
+            IfAuditStatus ifaudit = IfAuditStatus.OriginalDraft;
 
             var billAuditProvider = IocInstance.Resolve<IBillAuditingProvider>("");
 
@@ -240,19 +238,19 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 expenseBillEntity.IfAudit = ifaudit;
 
                 //如果为(待审核驳回or审核驳回)则不保存审核标记为【待审核】
-                if (ifaudit == IfAuditStatus.Waiting || ifaudit == IfAuditStatus.BackoutSuccess)
+                if (ifaudit == IfAuditStatus.NoNeedAudit || ifaudit == IfAuditStatus.TurnDown)
                 {
-                    expenseBillEntity.IfAudit = IfAuditStatus.No;
+                    expenseBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
                 //如果单据状态为(审核中or无需审核) 退出过账
-                if (ifaudit == IfAuditStatus.Auditing || ifaudit == IfAuditStatus.NoNeed)
+                if (ifaudit == IfAuditStatus.Auditing || ifaudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = expenseBillEntity.BillNumberID,
                         BillCode = expenseBillEntity.BillCode,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", expenseBillEntity.BillCode),
                     };
                 }
@@ -272,8 +270,8 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                     {
                         SaveCore();
                     }
-                    // Bills already CheckedOk skip verification and go straight to posting.
-                    if (ifaudit != IfAuditStatus.CheckedOk)
+                    // Bills already AuditedPass skip verification and go straight to posting.
+                    if (ifaudit != IfAuditStatus.AuditedPass)
                     {
                         var config = new AutoMapper.MapperConfiguration(configExpression =>
                         {
@@ -287,18 +285,18 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                         requestParam.UserDefineDetail = expenseBillEntity.UserDefineDetail;
                         var vResult = billAuditProvider.Verify(requestParam);
                         //调用后台验证返回错误
-                        if (vResult.Result(AuditingResult.All))
+                        if (vResult.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult
                             {
                                 BillNumberid = expenseBillEntity.BillNumberID,
                                 BillCode = expenseBillEntity.BillCode,
                                 Message = vResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
 
-                        else if (vResult.Result(AuditingResult.Approved))
+                        else if (vResult.Result(AuditingResult.WithAuditConfirm))
                         {//【是否需要审核】判断审核金额
                             IDbContext.Commit();
 
@@ -307,14 +305,14 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                                 BillNumberid = expenseBillEntity.BillNumberID,
                                 BillCode = expenseBillEntity.BillCode,
                                 State = BillHandleState.Success,
-                                Type = MsgType.NeedAudit,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = vResult.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode),
                             };
                         }
                         else
                         { //如果返回VerifyResult.ListMatched[审核列表匹配] or 需要审核，则修改单据审核状态
-                            var auditUpdateRequest = new BillAuditUpdateDto() { BillnumberID = expenseBillEntity.BillNumberID, BillType = expenseBillEntity.BillType, UpdateStatus = IfAuditStatus.Waiting };
+                            var auditUpdateRequest = new BillAuditUpdateDto() { BillnumberID = expenseBillEntity.BillNumberID, BillType = expenseBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit };
                             billAuditProvider.UpdateBillIfAudit(IDbContext, auditUpdateRequest);
                         }
                     }
@@ -338,7 +336,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             {
                 BillNumberid = expenseBillEntity.BillNumberID,
                 BillCode = entity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode),
             };
         }
@@ -356,7 +354,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             {
                 // One parameter set is shared by the index and the detail procedures. The bill
                 // type is fixed to Expense_Bill, whatever type the stored bill has.
-                var dbParams = new SqlDbParameters { { "@BillNumberID", billNumberID }, { "@BillType", BillType.Expense_Bill } };
+                var dbParams = new SqlDbParameters { { "@BillNumberID", billNumberID }, { "@BillType", BillType.EXPENSE_VCHTYPE } };
 
                 ret = db.Query<ExpenseBillOutputEntity>("[Web_Query_ExpenseBillIndex]", dbParams, commandType: CommandType.StoredProcedure).FirstOrDefault();
                 if (ret == null) throw new MessageException("单据不存在");
@@ -369,7 +367,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
 
                 //自定义列
                 BaseUtil = new BaseDomainService(db);
-                BaseUtil.GetCustomColumns(billNumberID, BillType.Expense_Bill, ret);
+                BaseUtil.GetCustomColumns(billNumberID, BillType.EXPENSE_VCHTYPE, ret);
             }
             // A stored AlertDay of 9999 is returned to callers as null. Any other value passes
             // through unchanged.
@@ -412,7 +410,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             {
                 BillNumberid = expenseBillEntity.BillNumberID,
                 BillCode = entity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode),
             };
         }
@@ -555,17 +553,17 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 //保存FundIndex
                 ImportBillIndexSave(entity);
                 ImportBillDetailDTSave(entity);
-                ImportSaveMultAtype(entity.MultATypeList, entity.BillNumberID, (int)BillType.Expense_Bill);
+                ImportSaveMultAtype(entity.MultATypeList, entity.BillNumberID, (int)BillType.EXPENSE_VCHTYPE);
                 // The log entry receives the sum of detail Total values in the ntotalmoney slot,
                 // and draft is true.
-                RecordBillOperationLog(entity.BillNumberID, (int)BillType.Expense_Bill, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.list.Sum(t => t.Total), BillOperationType.Create, true);
+                RecordBillOperationLog(entity.BillNumberID, (int)BillType.EXPENSE_VCHTYPE, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.list.Sum(t => t.Total), BillOperationType.Create, true);
 
                 //保存费用结算的自定义栏位
                 BaseUtil = new BaseDomainService(IDbContext);
-                ImportCustomColumnsSave(entity.BillNumberID, (int)BillType.Expense_Bill, entity, entity.list);
+                ImportCustomColumnsSave(entity.BillNumberID, (int)BillType.EXPENSE_VCHTYPE, entity, entity.list);
                 if (UserConfigSetting.BillCodeCreateTime == "0")
                 {
-                    BaseUtil.SaveSeed(entity.BillNumberID, entity.BillDate, BillType.Expense_Bill, entity.BillCode);
+                    BaseUtil.SaveSeed(entity.BillNumberID, entity.BillDate, BillType.EXPENSE_VCHTYPE, entity.BillCode);
                 }
                 resInfo.Success("");
                 // The commit happens only if the transaction is still open. The same applies to
@@ -600,7 +598,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 {
                     { "BillDate", bill.BillDate },
                     { "BillCode", bill.BillCode },
-                    { "BillType", BillType.Expense_Bill},
+                    { "BillType", BillType.EXPENSE_VCHTYPE},
                     { "BID", bill.BID },
                     { "IfMulAccount", bill.MultATypeList.Count>1 },
                     { "AlertDay", bill.AlertDay },
@@ -717,7 +715,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 // ID 0 marks every imported row as new. ShowOrder follows list order from 0.
                 row["ID"] = 0;
                 row["BillNumberID"] = bill.BillNumberID;
-                row["BillType"] = (int)BillType.Expense_Bill;
+                row["BillType"] = (int)BillType.EXPENSE_VCHTYPE;
                 row["AID"] = model.AId;
                 row["Total"] = model.Total;
                 row["Remarks"] = model.Remarks;
@@ -1492,16 +1490,16 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 {
                     if (!UserConfigSetting.IfBillCode)
                     {
-                        vali.CheckBillCode(BillType.Expense_Bill, bill.BillCode, bill.BillNumberID);
+                        vali.CheckBillCode(BillType.EXPENSE_VCHTYPE, bill.BillCode, bill.BillNumberID);
                     }
                     else
                     {
-                        vali.CheckBillCodeWithConfirm(BillType.Expense_Bill, bill.BillCode, bill.BillNumberID);
+                        vali.CheckBillCodeWithConfirm(BillType.EXPENSE_VCHTYPE, bill.BillCode, bill.BillNumberID);
                     }
                 }
                 else if (!UserConfigSetting.AlertBillCodeRepeat)
                 {
-                    vali.CheckBillCodeWithAuto(BillType.Expense_Bill, bill.BillCode, bill.BillNumberID);
+                    vali.CheckBillCodeWithAuto(BillType.EXPENSE_VCHTYPE, bill.BillCode, bill.BillNumberID);
                 }
             }
         }
@@ -1586,7 +1584,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             {
                 BillNumberid = expenseBillEntity.BillNumberID,
                 BillCode = entity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode),
             };
 
@@ -1614,7 +1612,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             {
                 BillNumberid = expenseBillEntity.BillNumberID,
                 BillCode = expenseBillEntity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", expenseBillEntity.BillCode),
             };
         }

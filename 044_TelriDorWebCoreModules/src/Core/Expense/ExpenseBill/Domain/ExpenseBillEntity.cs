@@ -1,11 +1,7 @@
 using Galbenia;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.Core.Bills;
-using TelriDor.Web.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Core.Common.CombinationPay.Domain;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using MD.PersistentLayer.FundsDB;
 using SqlSugar;
 using System;
 using System.Collections.Generic;

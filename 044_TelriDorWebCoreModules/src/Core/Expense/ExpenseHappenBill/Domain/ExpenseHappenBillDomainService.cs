@@ -1,10 +1,8 @@
 using Galbenia.Dependency;
 using System;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.ExpenseHappenBill.Validation;
-using TelriDor.Web.Core.Logger;
 using System.Transactions;
 using TelriDor.DbConnection;
 using System.Linq.Expressions;
@@ -79,7 +77,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseHappenBill.Domain
                     throw;
                 }
 
-                return new BillHandleResult() { BillNumberid = this.ExpenseHappenBillEntity.BillNumberId, Type = MsgType.LogMsg, Message = "单据保存成功！" };
+                return new BillHandleResult() { BillNumberid = this.ExpenseHappenBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "单据保存成功！" };
             }
         }
 
@@ -110,7 +108,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseHappenBill.Domain
                     throw;
                 }
 
-                return new BillHandleResult() { BillNumberid = this.ExpenseHappenBillEntity.BillNumberId, Type = MsgType.LogMsg, Message = "单据过账成功！" };
+                return new BillHandleResult() { BillNumberid = this.ExpenseHappenBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "单据过账成功！" };
             }
         }
     }

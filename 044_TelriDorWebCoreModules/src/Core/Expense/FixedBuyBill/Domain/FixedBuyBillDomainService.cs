@@ -1,10 +1,8 @@
 using Galbenia.Dependency;
 using System;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.FixedBuyBill.Validation;
-using TelriDor.Web.Core.Logger;
 using System.Transactions;
 using TelriDor.DbConnection;
 using System.Linq.Expressions;
@@ -75,7 +73,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.FixedBuyBill.Domain
                     throw;
                 }
 
-                return new BillHandleResult() { BillNumberid = this.FixedBuyBillEntity.BillNumberId, Type = MsgType.LogMsg, Message = "单据保存成功！" };
+                return new BillHandleResult() { BillNumberid = this.FixedBuyBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "单据保存成功！" };
             }
         }
 
@@ -106,7 +104,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.FixedBuyBill.Domain
                     throw;
                 }
 
-                return new BillHandleResult() { BillNumberid = this.FixedBuyBillEntity.BillNumberId, Type = MsgType.LogMsg, Message = "单据过账成功！" };
+                return new BillHandleResult() { BillNumberid = this.FixedBuyBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "单据过账成功！" };
             }
         }
     }

@@ -1,10 +1,8 @@
 using Galbenia.Dependency;
 using System;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.FixedSaleBill.Validation;
-using TelriDor.Web.Core.Logger;
 using System.Transactions;
 using TelriDor.DbConnection;
 using System.Linq.Expressions;
@@ -82,7 +80,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.FixedSaleBill.Domain
 
                 // The success result carries the bill number id from the entity that was just
                 // handled.
-                return new BillHandleResult() { BillNumberid = this.FixedSaleBillEntity.BillNumberId, Type = MsgType.LogMsg, Message = "单据保存成功！" };
+                return new BillHandleResult() { BillNumberid = this.FixedSaleBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "单据保存成功！" };
             }
         }
 
@@ -113,7 +111,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.FixedSaleBill.Domain
                     throw;
                 }
 
-                return new BillHandleResult() { BillNumberid = this.FixedSaleBillEntity.BillNumberId, Type = MsgType.LogMsg, Message = "单据过账成功！" };
+                return new BillHandleResult() { BillNumberid = this.FixedSaleBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "单据过账成功！" };
             }
         }
     }

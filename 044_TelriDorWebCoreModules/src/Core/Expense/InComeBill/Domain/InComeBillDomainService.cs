@@ -6,7 +6,6 @@ using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.InComeBill.Validation;
-using TelriDor.Web.CoreModules.Core.Expense.PayBill.Domain;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -53,8 +52,8 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
             IBillAuditingProvider Auditing = IocInstance.Resolve<IBillAuditingProvider>("");
 
             //默认为明细修改
-            inComeBillEntity.IfAudit = IfAuditStatus.ModifyAuditPass;
-            // Opening-balance bills skip the approval-state lookup and keep the ModifyAuditPass
+            inComeBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
+            // Opening-balance bills skip the approval-state lookup and keep the NoNeedAudit
             // default set just above.
             if (!this.inComeBillEntity.IsIni)
             {
@@ -66,28 +65,28 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
                         BillnumberID = this.inComeBillEntity.BillNumberID,
                         BillType = this.inComeBillEntity.BillType
                     };
-                    var ifAuditStats = Auditing.QueryBillStatus<QueryBillStatusDto>(dbContext, queryBillStatusDto);
+                    var ifAuditStats = Auditing.QueryBillStatus(dbContext, queryBillStatusDto);
 
                     // The queried state is copied onto the entity because the header procedures
                     // write IfAudit from it.
                     this.inComeBillEntity.IfAudit = ifAuditStats;
 
                     //如果单据是通过监控修改后的状态--当前单据是明细修改
-                    if ((ifAuditStats == IfAuditStatus.IfAuditStatusModifyMonitoring) || (ifAuditStats == IfAuditStatus.ModifyAuditPass))
+                    if ((ifAuditStats == IfAuditStatus.TurnDown) || (ifAuditStats == IfAuditStatus.NoNeedAudit))
                     {
-                        this.inComeBillEntity.IfAudit = IfAuditStatus.IfAuditStatusYesNo;
+                        this.inComeBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
 
                     //已审核 正在审核中  状态
-                    if ((ifAuditStats == IfAuditStatus.IfAuditStatusModify) || (ifAuditStats == IfAuditStatus.In_Review))
+                    if ((ifAuditStats == IfAuditStatus.Auditing) || (ifAuditStats == IfAuditStatus.WaitAudit))
                     {
-                        return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.Error, Message = $"编号为：{this.inComeBillEntity.BillCode}的单据目前正在审核，不允许此操作！" };
+                        return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.WithError, Message = $"编号为：{this.inComeBillEntity.BillCode}的单据目前正在审核，不允许此操作！" };
                     }
                     // Save also rejects fully approved bills. Pass does not: for those it skips
                     // the workflow block and posts directly.
-                    if (ifAuditStats == IfAuditStatus.IfAuditStatusOK)
+                    if (ifAuditStats == IfAuditStatus.AuditedPass)
                     {
-                        return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.Error, Message = $"编号为：{this.inComeBillEntity.BillCode}的单据已经审核通过，不允许此操作！" };
+                        return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.WithError, Message = $"编号为：{this.inComeBillEntity.BillCode}的单据已经审核通过，不允许此操作！" };
                     }
                 }
             }
@@ -139,20 +138,20 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
                 // In the existing comment's numbering, 0 means no approval, 2 means approval is
                 // enabled for this bill, and 3 means approval mode is off.
                 var auditingResult = Auditing.Verify(auditingparams);
-                if (auditingResult.Result(AuditingResult.TheParameterIsWrong))
+                if (auditingResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = inComeBillEntity.BillNumberID,
                         State = BillHandleState.Error,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = auditingResult.Msg
                     };
                 }
 
                 //20200320 单据是否启用审核
                 //返回值指示 返回0为不审核 2为本单据启用审核 返回3为审核模式不启用审核
-                if (auditingResult.Result(AuditingResult.YesEnableAuditing))
+                if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     // When approval is enabled, the save is reported as a warning with a question,
                     // and the workflow message travels in MetaData. The approval flag is left as
@@ -160,14 +159,14 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = inComeBillEntity.BillNumberID,
-                        State = BillHandleState.Warning,
-                        Type = MsgType.QuestionPass,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditingResult.Msg,
                         Message = $"编号为：{entity.BillCode}的单据保存成功！"
                     };
                 }
-                else if (auditingResult.Result(AuditingResult.ReviewModelNotStart)
-                    || auditingResult.Result(AuditingResult.ThisBillNotHave))
+                else if (auditingResult.Result(AuditingResult.NotSet)
+                    || auditingResult.Result(AuditingResult.NotMatchConditions))
                 {
                     // This update uses a fresh context outside the committed transaction. If it
                     // fails after the save, the bill stays saved with its earlier IfAudit value.
@@ -177,15 +176,15 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
                         {
                             BillnumberID = inComeBillEntity.BillNumberID,
                             BillType = inComeBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.ModifyAuditPass
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
 
-                        Auditing.UpdateBillIfAudit<BillAuditUpdateDto>(dbContext, billAuditUpdateDto);
+                        Auditing.UpdateBillIfAudit(dbContext, billAuditUpdateDto);
                     };
 
                 }
             }
-            return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.Success, Message = $"编号为：{entity.BillCode}的单据保存成功！" };
+            return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.WithOk, Message = $"编号为：{entity.BillCode}的单据保存成功！" };
         }
 
 
@@ -204,7 +203,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
             this.inComeBillEntity = entity;
 
             //默认从来没审核过
-            var modifyAuditBillState = IfAuditStatus.IfAuditStatusYesNo;
+            var modifyAuditBillState = IfAuditStatus.OriginalDraft;
 
             //20200320 单据审核服务
             IBillAuditingProvider Auditing = IocInstance.Resolve<IBillAuditingProvider>("");
@@ -216,20 +215,20 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
                     BillnumberID = this.inComeBillEntity.BillNumberID,
                     BillType = this.inComeBillEntity.BillType
                 };
-                modifyAuditBillState = Auditing.QueryBillStatus<QueryBillStatusDto>(dbContext, queryBillStatusDto);
+                modifyAuditBillState = Auditing.QueryBillStatus(dbContext, queryBillStatusDto);
 
                 this.inComeBillEntity.IfAudit = modifyAuditBillState;
 
                 //如果单据是通过监控修改后的状态--当前单据是明细修改
-                if ((modifyAuditBillState == IfAuditStatus.IfAuditStatusModifyMonitoring) || (modifyAuditBillState == IfAuditStatus.ModifyAuditPass))
+                if ((modifyAuditBillState == IfAuditStatus.TurnDown) || (modifyAuditBillState == IfAuditStatus.NoNeedAudit))
                 {
-                    this.inComeBillEntity.IfAudit = IfAuditStatus.IfAuditStatusYesNo;
+                    this.inComeBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
                 //已审核 正在审核中  状态
-                if ((modifyAuditBillState == IfAuditStatus.IfAuditStatusModify) || (modifyAuditBillState == IfAuditStatus.In_Review))
+                if ((modifyAuditBillState == IfAuditStatus.Auditing) || (modifyAuditBillState == IfAuditStatus.WaitAudit))
                 {
-                    return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.Error, Message = $"编号为：{this.inComeBillEntity.BillCode}的单据目前正在审核，不允许此操作！" };
+                    return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.WithError, Message = $"编号为：{this.inComeBillEntity.BillCode}的单据目前正在审核，不允许此操作！" };
                 }
             };
 
@@ -249,7 +248,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
 
                     // A bill already marked as approved skips the workflow check and goes straight
                     // to posting.
-                    if (modifyAuditBillState != IfAuditStatus.IfAuditStatusOK)
+                    if (modifyAuditBillState != IfAuditStatus.AuditedPass)
                     {
                         //20200320 单据是否启用审核
                         //返回值指示 返回0为不审核 2为本单据启用审核 返回3为审核模式不启用审核
@@ -272,27 +271,27 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
                         var auditingResult = Auditing.Verify(auditingparams);
                         // Throwing here routes through the catch below, so anything the re-save
                         // wrote is rolled back before the error is returned.
-                        if (auditingResult.Result(AuditingResult.TheParameterIsWrong))
+                        if (auditingResult.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult()
                             {
                                 BillNumberid = inComeBillEntity.BillNumberID,
                                 Message = auditingResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
 
                         // When approval is enabled, the re-save is committed and the method
                         // returns before PassCore, so the bill is saved but not posted.
-                        if (auditingResult.Result(AuditingResult.YesEnableAuditing))
+                        if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             //在返回前关闭数据库连接 不然可能会造成数据库连接池溢出了
                             dbContext.Commit();
                             return new BillHandleResult()
                             {
                                 BillNumberid = inComeBillEntity.BillNumberID,
-                                State = BillHandleState.Warning,
-                                Type = MsgType.QuestionPass,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = auditingResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -302,12 +301,12 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
                         {
                             BillnumberID = inComeBillEntity.BillNumberID,
                             BillType = inComeBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.ModifyAuditPass
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
 
                         // This status update uses the same transaction as the re-save and the
                         // posting, so a later posting failure rolls it back too.
-                        Auditing.UpdateBillIfAudit<BillAuditUpdateDto>(this.IDbContext, billAuditUpdateDto);
+                        Auditing.UpdateBillIfAudit(this.IDbContext, billAuditUpdateDto);
                     }
 
 
@@ -331,7 +330,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
                 }
             }
 
-            return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.Success, Message = $"编号为：{entity.BillCode}的单据过账成功！" };
+            return new BillHandleResult() { BillNumberid = inComeBillEntity.BillNumberID, Type = MsgType.WithOk, Message = $"编号为：{entity.BillCode}的单据过账成功！" };
         }
 
         /// <summary>
@@ -434,7 +433,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
 
         /// <summary>
         /// Loads a header and its detail rows. Both procedures receive the same id and
-        /// BillType.OtherIncome parameters. An unknown id raises a MessageException instead of
+        /// BillType.OTHER_INCOME_VCHTYPE parameters. An unknown id raises a MessageException instead of
         /// returning null.
         /// </summary>
         public InComeBillOutputEntity LoadBill(long billNumberID)
@@ -444,7 +443,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
             {
                 SqlDbParameters sqlParameters = new SqlDbParameters();
                 sqlParameters.Add("@billNumberID", billNumberID);
-                sqlParameters.Add("@BillType", BillType.OtherIncome);
+                sqlParameters.Add("@BillType", BillType.OTHER_INCOME_VCHTYPE);
                 var bill = dbContext.Query<InComeBillOutputEntity>("[Web_Query_ExpenseBillIndex]", sqlParameters, commandType: CommandType.StoredProcedure).FirstOrDefault();
                 if (bill == null)
                     throw new MessageException("单据不存在");

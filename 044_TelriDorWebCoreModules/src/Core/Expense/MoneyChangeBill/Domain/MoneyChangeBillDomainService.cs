@@ -108,7 +108,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = MoneyChangeBillEntity.BillNumberID,
-                    Type = MsgType.Info,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！"
                 };
             }
@@ -156,7 +156,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = MoneyChangeBillEntity.BillNumberID,
-                    Type = MsgType.Info,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }

@@ -68,7 +68,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Doma
                 return new BillHandleResult
                 {
                     BillNumberid = this.SaleExpenseDistributionBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！"
                 };
             }
@@ -107,7 +107,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Doma
                 return new BillHandleResult
                 {
                     BillNumberid = this.SaleExpenseDistributionBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }
@@ -128,7 +128,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Doma
                 var dbParameters = new SqlDbParameters();
                 // The same parameter set is reused for the header and both detail queries.
                 dbParameters.Add("@BillNumberID", billNumberID);
-                dbParameters.Add("@BillType", BillType.SaleExpDisBill);
+                dbParameters.Add("@BillType", BillType.SALESHAREFEEBILL_VCHTYPE);
                 var _index = dbContext.Query<SaleExpenseDistributionBillOutputEntity>("[Web_Query_ExpenseDistributionBillIndex]", dbParameters, null, true, null, CommandType.StoredProcedure).FirstOrDefault();
                 // An unknown BillNumberID gives a message exception, not an empty bill.
                 if (_index == null) throw new MessageException("单据不存在");
@@ -141,7 +141,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Doma
 
                 // Custom columns are read with the same open context before it is disposed.
                 BaseUtil = new BaseDomainService(dbContext);
-                BaseUtil.GetCustomColumns(billNumberID, BillType.SaleExpDisBill, masterEntity);
+                BaseUtil.GetCustomColumns(billNumberID, BillType.SALESHAREFEEBILL_VCHTYPE, masterEntity);
             }
             return masterEntity;
         }

@@ -9,7 +9,6 @@ using TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Validation;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Common;
 using Galbenia.Dependency;
 using System;
 using System.Data;
@@ -90,31 +89,31 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
                 var ifAudit = auditingProvider.QueryBillStatus(dbContext, billStatusQuery);
                 this.SharedFeeBillEntity.IfAudit = ifAudit;
 
-                // Draft and PassingFailed bills are written back as NoPass, so they stay editable.
+                // NoNeedAudit and TurnDown bills are written back as OriginalDraft, so they stay editable.
                 // The local ifAudit keeps the real queried state, and the checks below use that
                 // value.
-                if (ifAudit == IfAuditStatus.Draft || ifAudit == IfAuditStatus.PassingFailed)
+                if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.SharedFeeBillEntity.IfAudit = IfAuditStatus.NoPass; //允许【暂存/Passing Failed】的单据可以编辑在进行【保存】或【暂存】操作
+                    this.SharedFeeBillEntity.IfAudit = IfAuditStatus.OriginalDraft; //允许【暂存/Passing Failed】的单据可以编辑在进行【保存】或【暂存】操作
                 }
 
                 //正在验证或通过
-                if (ifAudit == IfAuditStatus.BeingVerifiedIn || ifAudit == IfAuditStatus.ASPApproveIng)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.SharedFeeBillEntity.BillNumberID,
-                        Type = MsgType.Warnning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.SharedFeeBillEntity.BillCode)
                     };
                 }
 
-                if (ifAudit == IfAuditStatus.BasicApprove)
+                if (ifAudit == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.SharedFeeBillEntity.BillNumberID,
-                        Type = MsgType.Warnning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", this.SharedFeeBillEntity.BillCode)
                     };
                 }
@@ -148,7 +147,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
                 }
             }
 
-            // Verification runs only after the save has committed. A Block result returns Fail,
+            // Verification runs only after the save has committed. An Error result returns Error,
             // but the saved data stays in the database.
             var config = new MapperConfiguration(configExpression =>
             {
@@ -164,33 +163,32 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
 
             var vNext = auditingProvider.Verify(reqBillExtendVerification);
 
-            if (vNext.Result(AuditingResult.Block))
+            if (vNext.Result(AuditingResult.Error))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = this.SharedFeeBillEntity.BillNumberID,
-                    State = BillHandleState.Fail,
-                    Type = MsgType.Warnning,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = vNext.Msg
                 };
             }
 
-            if (vNext.Result(AuditingResult.PassNeedSubmit))
+            if (vNext.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = this.SharedFeeBillEntity.BillNumberID,
                     State = BillHandleState.Success,
-                    Type = MsgType.FlowSubmit,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = vNext.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                 };
             }
 
-            // On Revert or NID the bill is set back to Draft on a separate context, outside the
-            // committed transaction. The bill can then be edited again from the audit list without
-            // first withdrawing it from the bill list.
-            if (vNext.Result(AuditingResult.Revert) || vNext.Result(AuditingResult.NID))
+            // When no auditing applies (NotSet or NotMatchConditions) the bill is set to NoNeedAudit
+            // on a separate context, outside the committed transaction.
+            if (vNext.Result(AuditingResult.NotSet) || vNext.Result(AuditingResult.NotMatchConditions))
             {
                 /*append at 170928,到revert的设置为暂存单据是为了使用审核流程是，在设置撤回后，使用审核列表单击审核可以修改单据，不用先到列表先撤回在修改*/
 
@@ -200,7 +198,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
                     {
                         BillnumberID = this.SharedFeeBillEntity.BillNumberID,
                         BillType = this.SharedFeeBillEntity.BillType,
-                        UpdateStatus = IfAuditStatus.Draft,
+                        UpdateStatus = IfAuditStatus.NoNeedAudit,
                     };
 
                     auditingProvider.UpdateBillIfAudit(dbContext, draft);
@@ -210,7 +208,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.SharedFeeBillEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = "编号为：" + entity.BillCode + "的单据保存成功！"
             };
         }
@@ -230,9 +228,9 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
 
             #region  --审核检查--
 
-            // This starts as NoPass so that a failed lookup cannot look like BasicApprove. The
+            // This starts as OriginalDraft so that a failed lookup cannot look like AuditedPass. The
             // real value is assigned below.
-            var ifAudit = IfAuditStatus.NoPass;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
 
             using (var dbContext = this.DbContextFacotry.Create())
@@ -246,18 +244,18 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
                 ifAudit = auditingProvider.QueryBillStatus(dbContext, billStatusQuery);
                 this.SharedFeeBillEntity.IfAudit = ifAudit;
 
-                if (ifAudit == IfAuditStatus.Draft || ifAudit == IfAuditStatus.PassingFailed)
+                if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.SharedFeeBillEntity.IfAudit = IfAuditStatus.NoPass; //允许【暂存/Passing Failed】的单据可以编辑在进行【保存】或【暂存】操作
+                    this.SharedFeeBillEntity.IfAudit = IfAuditStatus.OriginalDraft; //允许【暂存/Passing Failed】的单据可以编辑在进行【保存】或【暂存】操作
                 }
 
                 //正在验证或通过
-                if (ifAudit == IfAuditStatus.BeingVerifiedIn || ifAudit == IfAuditStatus.ASPApproveIng)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.SharedFeeBillEntity.BillNumberID,
-                        Type = MsgType.Warnning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.SharedFeeBillEntity.BillCode)
                     };
                 }
@@ -271,11 +269,11 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
                 try
                 {
                     // The save, verification, status change and posting all share one transaction.
-                    // A Block, or any failure in PassCore, rolls back the saved bill as well.
+                    // An Error, or any failure in PassCore, rolls back the saved bill as well.
                     this.SaveCore();
 
                     /*未审核通过的单据先进行审核验证，再过账*/
-                    if (ifAudit != IfAuditStatus.BasicApprove)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
                         var config = new MapperConfiguration(configExpression =>
                         {
@@ -291,20 +289,20 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
 
                         var vNext = auditingProvider.Verify(reqBillExtendVerification);
 
-                        if (vNext.Result(AuditingResult.Block))
+                        if (vNext.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult()
                             {
                                 BillNumberid = this.SharedFeeBillEntity.BillNumberID,
                                 Message = vNext.Msg,
-                                Type = MsgType.Warnning
+                                Type = MsgType.WithError
                             });
                         }
 
-                        // When PassNeedSubmit is returned, the save is committed and the method
+                        // When WithAuditConfirm is returned, the save is committed and the method
                         // returns before posting. The flow data in Msg goes back as MetaData for
                         // workflow submission.
-                        if (vNext.Result(AuditingResult.PassNeedSubmit))
+                        if (vNext.Result(AuditingResult.WithAuditConfirm))
                         {
                             this.IDbContext.Commit();
 
@@ -312,7 +310,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
                             {
                                 BillNumberid = this.SharedFeeBillEntity.BillNumberID,
                                 State = BillHandleState.Success,
-                                Type = MsgType.FlowSubmit,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = vNext.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -322,10 +320,10 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
                         {
                             BillnumberID = this.SharedFeeBillEntity.BillNumberID,
                             BillType = this.SharedFeeBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Draft,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit,
                         };
 
-                        // This runs inside the transaction, so the Draft status rolls back if
+                        // This runs inside the transaction, so the NoNeedAudit status rolls back if
                         // posting fails.
                         auditingProvider.UpdateBillIfAudit(this.IDbContext, wbillAuditDto);
                     }
@@ -352,7 +350,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.SharedFeeBillEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = "编号为：" + entity.BillCode + "的单据过账成功！"
             };
         }

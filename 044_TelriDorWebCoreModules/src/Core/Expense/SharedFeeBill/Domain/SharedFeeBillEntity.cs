@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.BillPublicService.Address.Entity;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;

@@ -1,7 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Events;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain;
 using TelriDor.Web.Models;
@@ -91,7 +90,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Validation
             CheckSharePrice();
 
             //成本算法先进先出或手工指定不支持入库费用分摊
-            if (SharedFeeBillEntity.BillType == BillType.Bill_SharedFeeInIndex)
+            if (SharedFeeBillEntity.BillType == BillType.BUYSHAREFEEBILL_VCHTYPE)
                 CheckCostingMethod();
         }
 
@@ -128,7 +127,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Validation
         private void CheckBillDetailIsExistOrRedWord()
         {
             // Label used in messages: inbound allocation bills say 入库, every other type says 出库.
-            string billTypeName = SharedFeeBillEntity.BillType == BillType.Bill_SharedFeeInIndex ? "入库" : "出库";
+            string billTypeName = SharedFeeBillEntity.BillType == BillType.BUYSHAREFEEBILL_VCHTYPE ? "入库" : "出库";
             //分摊表身单据必须已存在
             if (SharedFeeBillEntity.Details != null && SharedFeeBillEntity.Details.Any())
             {
@@ -185,7 +184,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Validation
                 string indexsql = String.Empty;
                 // Inbound allocation draws sources from purchase and stock records; other types
                 // draw them from sale and retail records.
-                if (SharedFeeBillEntity.BillType == BillType.Bill_SharedFeeInIndex)
+                if (SharedFeeBillEntity.BillType == BillType.BUYSHAREFEEBILL_VCHTYPE)
                 {
                     indexsql = @"SELECT BillNumberId,BillType,RedWord,Draft from dbo.Bill_BuyIndex where BillNumberId in (select * from dbo.f_split(@BillNumberIds,',')) AND BillType in (select a from dbo.f_split(@BillTypes,','))
                                   union all

@@ -1,9 +1,6 @@
-using TelriDor.Web.CoreModules.Core.Common.Models;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Inventory.ProfitLoss.Models;
 
 using TelriDor.Web.Logger;
-using TelriDor.Web.Models.Validation;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System;

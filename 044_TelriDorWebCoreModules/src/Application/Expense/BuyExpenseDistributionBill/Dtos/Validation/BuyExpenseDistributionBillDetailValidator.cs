@@ -1,4 +1,3 @@
-using Galbenia.Web.Ajax.Enums;
 using TelriDor.Web.CoreModules.Application.Expense.BuyExpenseDistributionBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domain;
 using TelriDor.Web.FrameWorks.Dtos;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Data.Common;
 using TelriDor.Web.Config;
-using TelriDor.Repository.Caches;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.DbConnection;
 

@@ -1,7 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Repository.Caches;
-using TelriDor.Web.CommonModules.Caches;
-using TelriDor.Web.CommonModules.Caches.BillParam;
 using TelriDor.Web.CommonModules.Validation;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Dtype;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.BillPublicService.EntityType;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CommonModules.Validation.Etype;
@@ -12,7 +11,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain;
 using System.Linq.Expressions;
-using TelriDor.Web.FrameWorks.Runtime.Exceptions;
 using TelriDor.Web.Languages;
 namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill.Dtos.Validation
 {

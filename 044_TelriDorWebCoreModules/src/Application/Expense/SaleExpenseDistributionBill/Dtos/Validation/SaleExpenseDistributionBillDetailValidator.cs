@@ -5,7 +5,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Domain;
-using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions.Validators;
 
 namespace TelriDor.Web.CoreModules.Application.Expense.SaleExpenseDistributionBill.Dtos.Validation
 {

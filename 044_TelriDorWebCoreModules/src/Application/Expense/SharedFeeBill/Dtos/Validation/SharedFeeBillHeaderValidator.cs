@@ -1,17 +1,13 @@
-using TelriDor.Web.Core.Billings.Entities;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.CommonModules.Validation.Customer;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
-using TelriDor.Web.CommonModules.Validation.Pst;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Web;
-using TelriDor.Web.Core.Billings.Dtos;
 
 namespace TelriDor.Web.CoreModules.Application.Expense.SharedFeeBill.Dtos.Validation
 {
