@@ -1,4 +1,3 @@
-using TelriDor.Web.FrameWorks.Dependency;
 
 namespace TelriDor.Web.CoreModules.Application.Sale
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
-using Galbenia.Web.Input;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 

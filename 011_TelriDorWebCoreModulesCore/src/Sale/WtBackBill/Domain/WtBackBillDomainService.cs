@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using TelriDor.ApiResult;
 using TelriDor.Web.Core.Billings;
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules.Core.Common.Domain;

@@ -1,5 +1,4 @@
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Core.Common.Extensions;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain

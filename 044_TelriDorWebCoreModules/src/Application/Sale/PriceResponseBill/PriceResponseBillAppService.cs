@@ -20,7 +20,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
-using TelriDor.Web.BillPublicService.Auditing.Dto;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;

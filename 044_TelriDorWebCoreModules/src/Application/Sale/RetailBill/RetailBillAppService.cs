@@ -11,7 +11,6 @@ using Galbenia.AutoMappers;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Application.Sale.RetailBill.IApplication;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 

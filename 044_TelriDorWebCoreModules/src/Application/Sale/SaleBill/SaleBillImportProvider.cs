@@ -10,7 +10,6 @@ using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.WebMq.Core.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -18,8 +17,6 @@ using System.Linq;
 using TelriDor.Web.Config;
 using System.Linq.Expressions;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.CommonModules.Models.Account;
-using TelriDor.Web.CommonModules.Models.Customers;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Models.Auditing;
 

@@ -16,10 +16,8 @@ using System;
 using System.Collections.Generic;
 
 using System.Linq;
-using TelriDor.Web.Core.Billings.BillService;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 
-using TelriDor.Web.Models.SaleModules.Filter;
 
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.Common;
@@ -29,11 +27,7 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Models.UserDefine;
 
-using TelriDor.Web.Logger.UserOperationLog;
-using TelriDor.Web.FrameWorks.Exceptions.Notification.Model;
-using TelriDor.Web.Logger.OperationLog;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.ResourceModules;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.Core;
 using TelriDor.DbConnection;
@@ -44,7 +38,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.PTypeAsBill;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
 {

@@ -1,5 +1,4 @@
 using Galbenia;
-using Galbenia.DbObj;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Application.Common.Dtos;

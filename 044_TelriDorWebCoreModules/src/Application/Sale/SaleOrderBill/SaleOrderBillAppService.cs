@@ -1,5 +1,4 @@
 using AutoMapper;
-using TelriDor.Web.CommonModules.PriceSelector.DataProvider.ValueHandlers;
 using TelriDor.Web.CommonModules.Selectors.Service;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.Common;
@@ -15,7 +14,6 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Application.Common.Printing;
 using TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
@@ -32,7 +30,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Bill.Procedures;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.DbConnection;
 using System;
@@ -45,7 +42,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using Castle.Core;
 using SqlSugar;
-using TelriDor.Web.CoreModules.Application.Common.Printing.Dtos;
 
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill

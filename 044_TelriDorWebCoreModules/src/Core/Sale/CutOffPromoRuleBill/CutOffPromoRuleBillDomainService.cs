@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Enums;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;

@@ -1,22 +1,10 @@
 namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationOrderBill
 {
     using System;
-    using TelriDor.Web.CoreModules.Application.Authorization.Accounts;
-    using TelriDor.Web.CoreModules.Application.BasicConfig.DrcpSimpleObjects.BasicCargos;
-    using TelriDor.Web.CoreModules.Application.BasicConfig.DrcpSimpleObjects.BasicDealers;
-    using TelriDor.Web.CoreModules.Application.BasicConfig.DrcpSimpleObjects.BasicEmploys;
-    using TelriDor.Web.CoreModules.Application.BasicConfig.DrcpSimpleObjects.BasicPerformances;
-    using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.Entitys;
-    using TelriDor.Web.CoreModules.Device.Wms;
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.FrameWorks.Dtos;
     using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-    using TelriDor.Web.CoreModules.Application.BasicConfig.DrcpSimpleObjects.BasicUsers.Dtos;
-    using Galbenia.EFCore;
-    using Galbenia.Justice;
-    using TelriDor.Web.CoreModules.Application.BasicConfig.DrcpSimpleObjects.BasicBanks;
     using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBill.Domain;
-    using Galbenia.Wheel;
     using TelriDor.Repository;
     using TelriDor.Web.BillPublicService.UserDefine;
     using TelriDor.Web.BillPublicService.UserDefine.Dto;

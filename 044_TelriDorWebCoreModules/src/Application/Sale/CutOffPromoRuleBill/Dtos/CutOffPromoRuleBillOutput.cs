@@ -1,11 +1,7 @@
 using Galbenia.AutoMappers;
-using Galbenia.MapperBase;
 using TelriDor.Web.CoreModules.Core.Sale.CutOffPromoRuleBill;
 using TelriDor.Web.CoreModules.Application.Sale.PromoRuleBill.Dtos;
 using System.Collections.Generic;
-using Galbenia.Data;
-using Galbenia.Data.Entities;
-using Galbenia.Data.AttributesFromAlias;
 using Galbenia.Web.Ajax;
 using System.ComponentModel.DataAnnotations.Schema;
 

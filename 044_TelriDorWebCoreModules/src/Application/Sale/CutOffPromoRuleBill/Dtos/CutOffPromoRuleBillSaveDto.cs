@@ -1,12 +1,7 @@
 using Galbenia.AutoMappers;
-using Galbenia.Data;
-using Galbenia.Data.Entities;
-using Galbenia.Data.AttributesFromAlias;
-using Galbenia.Text;
 using TelriDor.Web.CoreModules.Core.Sale.CutOffPromoRuleBill;
 using TelriDor.Web.CoreModules.Application.Sale.PromoRuleBill.Dtos;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Customs;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -2,10 +2,8 @@ using System;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models.Bill.SaleModules;
-using Galbenia.Web.Ajax.Json;
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CoreModules.Core.Sale.SaleSendBill;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill.Dtos
 {

@@ -4,7 +4,6 @@ using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Attributes;
 using TelriDor.Web.Models.Bill.SaleModules;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos
     using Galbenia.AutoMappers;
     using Galbenia.Web.Ajax;
     using TelriDor;
-    using TelriDor.Web.Core.Helper;
     using TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain;
     using TelriDor.Web.Models;
     using TelriDor.Web.Models.Bill.SaleModules;

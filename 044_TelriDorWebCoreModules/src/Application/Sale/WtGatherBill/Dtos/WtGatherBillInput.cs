@@ -1,6 +1,5 @@
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Billings.Resolvers;
 using TelriDor.Web.Core.Billings;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.WtGatherBill.Dtos

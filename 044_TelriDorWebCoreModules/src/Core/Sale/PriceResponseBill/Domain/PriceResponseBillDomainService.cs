@@ -4,7 +4,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Core.ConfigLocations;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.Caches;

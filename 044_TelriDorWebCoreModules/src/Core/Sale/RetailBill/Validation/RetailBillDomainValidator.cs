@@ -7,15 +7,12 @@ using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Validations;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models.Bill;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TelriDor.Web.BasicConfigModules.Core.UserSetting.Domain;
-using TelriDor.Web.Models.Base;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Validation
 {

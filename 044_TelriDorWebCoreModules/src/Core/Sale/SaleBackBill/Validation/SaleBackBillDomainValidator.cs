@@ -8,13 +8,6 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain;
-using TelriDor.Web.FrameWorks.Exceptions;
-using TelriDor.Web.Models.Common;
-using TelriDor.Utils.Extensions;
-using TelriDor.Web.Caches.Basic;
-using TelriDor.Repository.Basic.Interface.IService;
-using TelriDor.Repository.Common.Interface.IService;
-using TelriDor.Web.CoreModules.Core.Basic.Dto;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation

@@ -1,41 +1,19 @@
 using Galbenia.Dependency;
-using Galbenia.MultiTenant;
-using Grasp.Integration.Entity.Dishes;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.DetailMapping;
-using TelriDor.Web.BillPublicService.billgeneral;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Company;
-using TelriDor.Web.BillPublicService.Config;
-using TelriDor.Web.BillPublicService.Fee;
 using TelriDor.Web.BillPublicService.FeeAccount;
-using TelriDor.Web.BillPublicService.Global;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.产品;
-using TelriDor.Web.BillPublicService.单据;
-using TelriDor.Web.BillPublicService.套件;
-using TelriDor.Web.BillPublicService.往来单位;
 using TelriDor.Web.CommonModules.BillHelper;
-using TelriDor.Web.CoreModules.Application.Base.Dtos;
 using TelriDor.Web.CoreModules.Application.Common.Dtos;
-using TelriDor.Web.CoreModules.Application.JsonVoucher;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Sale.GrossProfitAmountPrintModule.Domain.Service;
-using TelriDor.Web.CoreModules.Infrastructure.Configuration;
 using TelriDor.Web.Models;
 using SqlSugar;
 using System;
 using System.Data;
 using System.Linq;
 using System.Security.Policy;
-using static TelriDor.Web.BillPublicService.DetailMapping.Constant;
-using static TelriDor.Web.BillPublicService.FAMaintenance.FixAssetsRecordBook;
-using static TelriDor.Web.BillPublicService.Global.GlobalModifyAuditBillManager;
-using static TelriDor.Web.BillPublicService.UserDefine.Entity.Constant;
-using static TelriDor.Web.CoreModules.Application.Base.ConstantNumber;
-using static TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos.ConstantHelper;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

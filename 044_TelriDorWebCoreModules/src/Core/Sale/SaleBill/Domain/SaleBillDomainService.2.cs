@@ -2,16 +2,9 @@ using TelriDor.DbConnection;
 using SaleStockInBillDetails = System.Collections.Generic.List<TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain.SaleBillDetailEntity>;
 using System.Collections.Generic;
 using System;
-using TelriDor.Web.Core.Basis.Domain;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Basis.Domain.Entities;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.ApplicationService.Dtos;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Handlers;
-using TelriDor.Web.Core.Authorization.Service;
-using TelriDor.Web.Core.Permission.Permissions;
-using TelriDor.Web.Core.Authorization.Model;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

@@ -2,32 +2,21 @@ using Galbenia;
 using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Transaction;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.CommonModules.Core;
-using TelriDor.Web.CommonModules.Core.Bill;
-using TelriDor.Web.CommonModules.Core.Pay.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Sale.SaleBill;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
-using TT.Common.Entity;
-using TT.Common.Framework;
-using TT.Common.Utility;
-using TT.ObjectRelation;
 using JalviTec.ORM;
 using JalviTec.Standard;
-using static TelriDor.Web.FrameWorks.Enums.EnumArap;
-using static TelriDor.Web.FrameWorks.Enums.EnumCommon;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

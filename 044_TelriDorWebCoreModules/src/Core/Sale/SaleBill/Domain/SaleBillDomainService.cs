@@ -1,12 +1,9 @@
 using AutoMapper;
-using Galbenia.DapperHelper.Script;
 using Galbenia.Dependency;
-using Galbenia.Utility;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.Price;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.套件;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
 using TelriDor.Web.Models;
-using static TelriDor.Web.BillPublicService.UserDefine.Entity.Constant;
 using TelriDor.Web.Models.Auditing;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain

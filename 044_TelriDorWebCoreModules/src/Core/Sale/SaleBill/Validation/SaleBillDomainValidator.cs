@@ -8,7 +8,6 @@ using TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;

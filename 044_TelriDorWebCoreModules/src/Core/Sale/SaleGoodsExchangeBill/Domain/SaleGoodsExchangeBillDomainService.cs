@@ -9,16 +9,13 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
     using TelriDor.Web.BillPublicService.Auditing;
     using TelriDor.Web.BillPublicService.Common;
     using TelriDor.Web.BillPublicService.Common.Dto;
-    using TelriDor.Web.BillPublicService.DataAnalysis;
     using TelriDor.Web.BillPublicService.MultipleAccount;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.Billings;
     using TelriDor.Web.Core.Billings.Exceptions;
     using TelriDor.Web.CoreModules.Core.Common.Domain;
     using TelriDor.Web.CoreModules.Core.Common.Entities;
-    using TelriDor.Web.CoreModules.Core.Common.Specification;
     using TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain;
-    using TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Entities;
     using TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Validation;
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.Models.Auditing;

@@ -4,12 +4,10 @@ using TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Sessions;
 using TelriDor.Web.Models.Bill;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.CoreModules.Core.Common.Enums;
 using System.Data;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 

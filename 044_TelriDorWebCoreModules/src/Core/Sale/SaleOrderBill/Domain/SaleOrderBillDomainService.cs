@@ -16,7 +16,6 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
     using TelriDor.Web.BillPublicService.Common.Dto;
     using TelriDor.Web.BillPublicService.FeeAccount;
     using TelriDor.Web.BillPublicService.MultipleAccount;
-    using TelriDor.Web.BillPublicService.ProNameAndDescription;
     using TelriDor.Web.CommonModules.BillHelper;
     using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos;
     using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.Validation;

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Text;
 using JalviTec.ORM;
 using TelriDor.Web.Logger;
-using TelriDor.Web.CoreModules.Core.Bill.BillFeeAllocation.Validation;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Validation
 {

@@ -1,15 +1,9 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.GetAdminByEidModule;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.CoreModules.Core.Agreement.Dtos;
-using TelriDor.Web.CoreModules.Core.BillNumberMaking.Entities;
-using TelriDor.Web.CoreModules.Core.BillNumberMaking.Service;
-using TelriDor.Web.CoreModules.Core.Common.DataDefinition.Entities;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Purchase.Services;
 using TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Validation;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;

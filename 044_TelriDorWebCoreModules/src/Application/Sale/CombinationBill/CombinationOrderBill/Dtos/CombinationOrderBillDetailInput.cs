@@ -2,7 +2,6 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
 {
     using Galbenia.AutoMappers;
     using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBill.Domain;
-    using TelriDor.Web.FrameWorks.Commons;
     using TelriDor.Web.FrameWorks.Dtos;
     using TelriDor.Web.Models;
 

@@ -1,11 +1,8 @@
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BillPublicService.Enum;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBill.Domain;
 using TelriDor.Web.Models;
-using Grasp.Common;
-using Grasp.Common.EventLog;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 
 

@@ -6,7 +6,6 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
     using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBill.Domain;
     using TelriDor.Web.FrameWorks.Dtos;
     using Galbenia.AutoMappers;
-    using TelriDor.Web.FrameWorks.Commons;
     using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
     using TelriDor.Web.Models;
     using TelriDor.Web.FrameWorks.Runtime.Validation.Method;

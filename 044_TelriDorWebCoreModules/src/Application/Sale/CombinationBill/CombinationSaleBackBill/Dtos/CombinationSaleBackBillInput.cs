@@ -1,7 +1,6 @@
 using Galbenia.AutoMappers;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
-using TelriDor.Web.CommonModules.Core.PartialMode.UserParam.Domain.Partial;
 using TelriDor.Web.CommonModules.Validation.UserParam;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBackBill.Domain;
 using TelriDor.Web.FrameWorks.Dtos;

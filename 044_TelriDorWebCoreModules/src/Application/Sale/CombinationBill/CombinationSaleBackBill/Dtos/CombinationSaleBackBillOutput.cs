@@ -1,9 +1,7 @@
 using Galbenia.AutoMappers;
-using Galbenia.Mapper;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBackBill.Domain;
-using TelriDor.Web.Helpers;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.Models;
 using System.Collections.Generic;

@@ -1,11 +1,7 @@
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.Validation.Ptype;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Domain;
-using TelriDor.Web.CoreModules.Core.Stock.Stock.Domain;
-using TelriDor.Web.CoreModules.Core.Stock.Stock.Output;
-using TelriDor.Web.FrameWorks.Repository.CollectionModels.Inputs;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationSaleBill.Dtos
 {

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Domain;
-using TelriDor.Web.FrameWorks.Entities;
-using TelriDor.Web.FrameWorks.ModelManager;
 using TelriDor.Web.Models;
 using Galbenia.AutoMappers;
-using Galbenia.AutoMappers.Attributes;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Ajax.ModelBinders;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationSaleBill.Dtos
 {

@@ -3,7 +3,6 @@ using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stock;
-using TelriDor.Web.FrameWorks.Exceptions;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,12 +1,10 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Utilities;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
-using TelriDor.Web.FrameWorks.Exceptions;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,7 +1,5 @@
-using TelriDor.Application.Services.Dto;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.CommonModules.Dto;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
@@ -14,7 +12,6 @@ using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using JalviTec.ORM.DataModel;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos.Validation
 {

@@ -1,21 +1,15 @@
 using System.Collections.Generic;
 using TelriDor.Web.FrameWorks.Runtime;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Security;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.Models;
-using TelriDor.Web.FrameWorks.Application.Interface;
 using System.ComponentModel.DataAnnotations;
 using AutoMapper;
-using TelriDor.Web.FrameWorks.MultiTenancy;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Etype;
-using TelriDor.Web.CommonModules.Validation.Rules;
-using TelriDor.Web.DataValidation;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos.Validation

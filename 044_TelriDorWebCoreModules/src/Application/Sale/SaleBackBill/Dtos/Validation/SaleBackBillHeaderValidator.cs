@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TelriDor.DbConnection;
-using TelriDor.Util.Helper;
-using TelriDor.Util.Helper.Message;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
@@ -10,14 +8,10 @@ using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.CommonModules.Validation.Btype.Impl;
-using TelriDor.Web.CoreModules.Application.Common.Dto;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBackBill;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.CoreModules.Application.CommonBill.PurBill;
-using TelriDor.Web.CoreModules.Application.CommonBill.SaleBill;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos.Validation
 {

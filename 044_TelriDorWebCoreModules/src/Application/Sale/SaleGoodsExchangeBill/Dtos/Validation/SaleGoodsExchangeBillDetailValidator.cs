@@ -11,8 +11,6 @@ using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.Config;
 using System;
 using TelriDor.Web.CommonModules.Validation.Etype;
-using TelriDor.Web.FrameWorks.Runtime.Dependency;
-using TelriDor.DbConnection.Extension;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.Validation
 {

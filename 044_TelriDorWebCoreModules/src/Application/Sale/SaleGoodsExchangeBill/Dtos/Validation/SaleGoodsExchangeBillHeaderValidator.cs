@@ -8,8 +8,6 @@ using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
-using TelriDor.Web.CommonModules.Validation.Wtype;
-using TelriDor.Web.CommonModules.Validation.Cway;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation;
 using TelriDor.Web.CoreModules.Application.Common.Validation;

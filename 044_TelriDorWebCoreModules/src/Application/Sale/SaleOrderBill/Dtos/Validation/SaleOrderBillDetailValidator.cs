@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.Repository.Const;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.Config;
@@ -10,7 +9,6 @@ using TelriDor.Web.Models;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Etype;
-using TelriDor.Web.CommonModules.Sys;
 using System.ComponentModel.DataAnnotations;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validation

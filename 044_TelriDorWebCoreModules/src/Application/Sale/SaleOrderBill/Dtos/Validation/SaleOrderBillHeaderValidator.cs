@@ -1,13 +1,7 @@
 using Galbenia;
 using TelriDor.DbConnection;
-using TelriDor.PushMessageSDK.Models;
-using TelriDor.PushMessageSDK.Utils;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.Caches.BillATypeSetting;
-using TelriDor.Web.Caches.BillStypesets;
-using TelriDor.Web.CommonModules.Bill.Validation;
-using TelriDor.Web.CommonModules.SalaryExt.DeriveSalaryExt2.Validation;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
@@ -24,21 +18,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using JalviTec.ORM.Builder;
 using JalviTec.ORM;
-using JalviTec.ORM.Builder.Sql;
 using System.Data.SqlClient;
 using System.Data;
-using TelriDor.Web.CoreModules.ChargingProject;
-using TelriDor.Web.CoreModules.Application.Storage.Inventory;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.CoreModules.Application.Common;
-using TelriDor.Web.CoreModules.Application.Common.Dtos.SystemParametersDto;
-using TelriDor.Web.Core.Billings.Entities.Bill;
-using static TelriDor.Web.Core._Utility.MessageFormatHelper;
-using TelriDor.Web.CoreModules.Application.Common.Validation.ProjectTask;
-using TelriDor.Web.Core.Data.Repositories.Billings;
-using static JalviTec.ORM.Builder.OrmDbContextFactory;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validation
 {

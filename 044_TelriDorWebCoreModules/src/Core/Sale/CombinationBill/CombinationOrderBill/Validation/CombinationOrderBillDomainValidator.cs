@@ -9,18 +9,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.Languages;
     using TelriDor.Web.Models.Bill;
-    using TelriDor.Web.Repository;
     using System;
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
     using System.Text;
     using TelriDor.Web.Config;
-    using TelriDor.Web.Caches.Bill;
     using TelriDor.Repository;
     using Dapper;
-    using TelriDor.Web.CoreModules.Common.Services;
-    using TelriDor.Web.CoreModules.Core.Authorizer.VIP.Domain;
 
     /// <summary>
     /// Class CombinationOrderBillDomainValidator.

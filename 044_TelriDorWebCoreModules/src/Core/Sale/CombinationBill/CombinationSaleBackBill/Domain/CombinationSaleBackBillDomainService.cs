@@ -12,7 +12,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Sale.Combination.Entities;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBackBill.Validation;
 using TelriDor.Web.FrameWorks;
 

@@ -8,36 +8,18 @@ using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Repository.Dtos;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Common.Entities.ContainerAndBin;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Validation;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.SaleBill.Domain;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.SaleBill.Entities;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.SaleBill.Validation;
-using TelriDor.Web.CoreModules.Core.Stock.Entities;
-using TelriDor.Web.CoreModules.CustomColumn.Entites;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.ReportData;
-using TelriDor.Web.QueryParamsFinder.Sale;
-using LorneDor.BarCodeService.Web.CoreModules.Core.CombinationGoodsImportBill.Domain;
-using LorneDor.BarCodeService.Web.CoreModules.Core.CombinationGoodsImportBill.Entities;
-using LorneDor.BarCodeService.Web.CoreModules.Core.CombinationGoodsImportBill.Enums;
-using LorneDor.BarCodeService.Web.Query.InventoryWorksapceSearchService.Dtos;
-using LorneDor.BarCodeService.Web.Query.SaleWorkspaceSearchService.Dtos;
-using LorneDor.BillModels.Dtos.DtoParams.BillInfo;
-using LorneDor.BillModels.Enums;
 using JalviTec.ORM;
-using TelriDor.Web.CoreModules.Core.Common.Entities.LastBillInfo;
-using LorneDor.BillModels.Dtos.DtoParams.LastBillInfo;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Domain
 {

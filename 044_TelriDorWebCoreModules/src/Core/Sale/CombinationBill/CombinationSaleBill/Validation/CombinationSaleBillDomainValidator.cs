@@ -5,14 +5,12 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Promotion.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Domain;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models.Bill;
 using System;
 using Galbenia;
 using System.Linq;
-using TelriDor.Web.CoreModules.Core.Purchase.Bill.BuyBillOut.Validation;
 using TelriDor.DbConnection;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Validation

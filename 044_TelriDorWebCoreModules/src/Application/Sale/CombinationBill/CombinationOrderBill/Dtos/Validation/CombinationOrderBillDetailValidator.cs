@@ -15,7 +15,6 @@ using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
-using TelriDor.Web.CoreModules.Application.ESTypeAccount.SType;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 

@@ -9,7 +9,6 @@ using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
-using TelriDor.Web.CoreModules.Application.ESTypeAccount.SType;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 

@@ -3,7 +3,6 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
     using Castle.Core;
     using Castle.MicroKernel.Registration;
     using Galbenia;
-    using Galbenia.Extensions;
     using TelriDor.DbConnection;
     using TelriDor.Web.CommonModules.Validation.Cargo;
     using TelriDor.Web.CommonModules.Validation.Etype;
@@ -12,7 +11,6 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.Billings.Validation;
     using TelriDor.Web.CoreModules.Application.Common.Validation;
-    using TelriDor.Web.FrameWorks.Runtime.Interfaces;
     using TelriDor.Web.FrameWorks.Runtime.Validation;
     using TelriDor.Web.Models;
     using System.Collections.Generic;

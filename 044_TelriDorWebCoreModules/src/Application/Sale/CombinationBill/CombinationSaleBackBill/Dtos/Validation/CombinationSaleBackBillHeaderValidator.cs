@@ -3,7 +3,6 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
     using Castle.Core;
     using Castle.MicroKernel.Registration;
     using Galbenia;
-    using Galbenia.Extensions;
     using TelriDor.DbConnection;
     using TelriDor.Web.BillPublicService.MultipleAccount;
     using TelriDor.Web.CommonModules.Validation.Atype;
@@ -14,7 +13,6 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
     using TelriDor.Web.CommonModules.Validation.Stype;
     using TelriDor.Web.Core.Billings.Validation;
     using TelriDor.Web.CoreModules.Application.Common.Validation;
-    using TelriDor.Web.FrameWorks.Runtime.Interfaces;
     using TelriDor.Web.FrameWorks.Runtime.Validation;
     using TelriDor.Web.Models;
     using System.Collections.Generic;
