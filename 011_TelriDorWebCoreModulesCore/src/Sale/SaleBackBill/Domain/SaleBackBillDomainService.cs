@@ -104,7 +104,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             IBillAuditingProvider billAudit = IocInstance.Resolve<IBillAuditingProvider>();
             // Starts as error. For initial bills no status query is made, so the index is written
             // with this value.
-            SaleBackBillEntity.IfAudit = IfAuditStatus.error;
+            SaleBackBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
 
             if (!SaleBackBillEntity.IsIni)
             {
@@ -121,29 +121,29 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
 
                     // Error and notexist are stored as otheradmin before the index is saved. The
                     // checks below still test the raw status.
-                    if (billStatus == IfAuditStatus.error || billStatus == IfAuditStatus.notexist)
+                    if (billStatus == IfAuditStatus.NoNeedAudit || billStatus == IfAuditStatus.TurnDown)
                     {
-                        SaleBackBillEntity.IfAudit = IfAuditStatus.otheradmin;
+                        SaleBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
 
                     // A bill under audit or with its audit suspended must not be changed. The
                     // method returns before anything is written.
-                    if (billStatus == IfAuditStatus.checking || billStatus == IfAuditStatus.checksuspended)
+                    if (billStatus == IfAuditStatus.Auditing || billStatus == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = SaleBackBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{SaleBackBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                         };
                     }
 
-                    if (billStatus == IfAuditStatus.auditted)
+                    if (billStatus == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = SaleBackBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{SaleBackBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                         };
                     }
@@ -186,28 +186,28 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                 var reasonParams = mapper.Map<AuditingReasonParams>(SaleBackBillEntity);
                 var verifyResult = billAudit.Verify(reasonParams);
 
-                if (verifyResult.Result(AuditingResult.NoPass))
+                if (verifyResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = SaleBackBillEntity.BillNumberId,
-                        State = BillHandleState.AuditStopped,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = verifyResult.Msg
                     };
                 }
-                else if (verifyResult.Result(AuditingResult.OK))
+                else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = SaleBackBillEntity.BillNumberId,
                         State = BillHandleState.Success,
-                        Type = MsgType.Prompt,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verifyResult.Msg,
                         Message = $"编号为：{entity.BillCode}的单据保存成功！"
                     };
                 }
-                else if (verifyResult.Result(AuditingResult.Checking) || verifyResult.Result(AuditingResult.NoConfig))
+                else if (verifyResult.Result(AuditingResult.NotSet) || verifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     using (var dbContext = DbContextFacotry.Create())
                     {
@@ -215,7 +215,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                         {
                             BillnumberID = SaleBackBillEntity.BillNumberId,
                             BillType = SaleBackBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.error
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         billAudit.UpdateBillIfAudit(dbContext, updateAudit);
                     }
@@ -225,7 +225,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = SaleBackBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
         }
@@ -247,7 +247,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             }
 
             SaleBackBillEntity = entity;
-            IfAuditStatus billStatus = IfAuditStatus.otheradmin;
+            IfAuditStatus billStatus = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider billAudit = IocInstance.Resolve<IBillAuditingProvider>();
 
             using (var dbContext = DbContextFacotry.Create())
@@ -261,17 +261,17 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                 billStatus = billAudit.QueryBillStatus(dbContext, queryStatus);
                 SaleBackBillEntity.IfAudit = billStatus;
 
-                if (billStatus == IfAuditStatus.error || billStatus == IfAuditStatus.notexist)
+                if (billStatus == IfAuditStatus.NoNeedAudit || billStatus == IfAuditStatus.TurnDown)
                 {
-                    SaleBackBillEntity.IfAudit = IfAuditStatus.otheradmin;
+                    SaleBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
-                if (billStatus == IfAuditStatus.checking || billStatus == IfAuditStatus.checksuspended)
+                if (billStatus == IfAuditStatus.Auditing || billStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = SaleBackBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{SaleBackBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -303,7 +303,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                     }
 
                     // Bills that are already audited skip verification and go straight to posting.
-                    if (billStatus != IfAuditStatus.auditted)
+                    if (billStatus != IfAuditStatus.AuditedPass)
                     {
                         IMapper mapper = new MapperConfiguration(configExpression =>
                         {
@@ -314,23 +314,23 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                         var reasonParams = mapper.Map<AuditingReasonParams>(SaleBackBillEntity);
                         var verifyResult = billAudit.Verify(reasonParams);
                         // Throwing here rolls back the save done above, as well as the posting.
-                        if (verifyResult.Result(AuditingResult.NoPass))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult()
                             {
                                 BillNumberid = SaleBackBillEntity.BillNumberId,
                                 Message = verifyResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (verifyResult.Result(AuditingResult.OK))
+                        else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             DbContext.Commit();
                             return new BillHandleResult
                             {
                                 BillNumberid = SaleBackBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.Prompt,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -341,7 +341,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                             {
                                 BillnumberID = SaleBackBillEntity.BillNumberId,
                                 BillType = SaleBackBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.error
+                                UpdateStatus = IfAuditStatus.NoNeedAudit
                             };
                             billAudit.UpdateBillIfAudit(DbContext, updateAudit);
                         }
@@ -370,7 +370,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = SaleBackBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！" + "\n" + okResultMsg
             };
         }

@@ -108,7 +108,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
                         var entityContext = new DomainEntityContext<PriceResponseBillEntity>(dbContext);
                         entityContext.Entity = entity;
                         var result = domainService.Save(entityContext);
-                        if (result.State == BillHandleState.Sucess && result.BillNumberid > 0)
+                        if (result.State == BillHandleState.Success && result.BillNumberid > 0)
                         {
                             // Custom columns, attachments and the seed are written only when the
                             // domain save reports success with a positive bill id; otherwise they
@@ -198,11 +198,11 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
         public BillResultOutput Auditing(PriceResponseBillInput input)
         {
             if (input == null)
-                return new BillResultOutput(new BillHandleResult { Type = MsgType.Failed, Message = string.Format("数据异常：{0}", "PriceResponseBillInput") });
+                return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", "PriceResponseBillInput") });
             // Only a bill that already has a positive id can be submitted; an unsaved bill is
             // rejected before any audit work.
             if (input.BillNumberID <= 0)
-                return new BillResultOutput(new BillHandleResult { Type = MsgType.Failed, Message = string.Format("{0}", "提交审核的单据必须已经保存") });
+                return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = string.Format("{0}", "提交审核的单据必须已经保存") });
 
             // Totals and comment are recomputed here as well, so the audit check sees the same
             // values a save would produce.
@@ -220,12 +220,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
             var auditingVerifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(auditParams);
             // An exception from the pre-audit check is reported as a failure but the bill stays
             // saved as a draft.
-            if (auditingVerifyResult.Result(AuditingResult.Exception))
+            if (auditingVerifyResult.Result(AuditingResult.Error))
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditParams.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingVerifyResult.Msg)
                 });
 
@@ -247,12 +247,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
 
 
             // Any outcome other than NotNeed is described as submitted for audit.
-            var auditDescription = auditingVerifyResult.Result(AuditingResult.NotNeed) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
+            var auditDescription = auditingVerifyResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = auditParams.BillNumberId,
-                State = BillHandleState.Sucess,
-                Type = MsgType.Sucess,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditingVerifyResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditDescription
             });

@@ -607,7 +607,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "RetailBackBillInput")
                 });
             }
@@ -617,7 +617,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -639,14 +639,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
             var result = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(paramPara);
             // When the verification leaves the bill cancellable or editable, it stays a draft and
             // a failure is returned with the reason.
-            if (result.Result(AuditingResult.CanCancel | AuditingResult.CanModify))
+            if (result.Result(AuditingResult.Error | AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = paramPara.BillNumberId,
                     //草稿
-                    State = BillHandleState.CanCancel | BillHandleState.CanModify,
-                    Type = MsgType.Failed,
+                    State = BillHandleState.Error | BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg)
                 });
             }
@@ -668,7 +668,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
                 if (result.IsSuccess())
                 {
                     //记录单据提交审核日志
-                    if (makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.Yes)
+                    if (makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                     {
                         RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.BillAuditingCommit, true);
                         #region 判定审核后直接过账
@@ -679,13 +679,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
                             // Pass runs PrepareData again on the same input; totals are recomputed
                             // from details, so the second run gives the same values.
                             var act = Pass(input);
-                            if (act.Result.Type == MsgType.Success)
+                            if (act.Result.Type == MsgType.WithOk)
                             {
                                 RecordBillOperationLog(input.BillNumberId ?? act.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditingAutoPassFlagSuccess, false);
                             }
                             // The returned result is always marked audited and given this bill ID,
                             // whether or not the post succeeded.
-                            act.Result.AuditStatu = IfAuditStatus.Yes;
+                            act.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             act.Result.BillNumberid = input.BillNumberId ?? 0;
                             return act;
                         }
@@ -694,12 +694,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
                 }
                 // Message order: an error result means no audit was needed; a draft or any failed
                 // or unaudited step means submitted; otherwise audit completed.
-                string audMsg = result.Result(AuditingResult.Error) ? "\n 单据无需审核！" : ((input.Draft || !result.IsSuccess() || !makerAuditResult.IsSuccess() || makerAuditResult.IfAudit != IfAuditStatus.Yes) ? "\n 单据已经提交审核！" : "\n 单据审核完成！");
+                string audMsg = result.Result(AuditingResult.Error) ? "\n 单据无需审核！" : ((input.Draft || !result.IsSuccess() || !makerAuditResult.IsSuccess() || makerAuditResult.IfAudit != IfAuditStatus.AuditedPass) ? "\n 单据已经提交审核！" : "\n 单据审核完成！");
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = paramPara.BillNumberId,
-                    State = BillHandleState.Completed,
-                    Type = MsgType.Success,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithOk,
                     MetaData = result.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + audMsg,
                 });

@@ -859,7 +859,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "RetailBillInput")
                 });
             }
@@ -868,7 +868,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -894,8 +894,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = reasonParams.BillNumberId,
-                    State = BillHandleState.Failed,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, verifyResult.Msg)
                 });
             }
@@ -915,7 +915,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
 
             // Auto-pass only runs when the check succeeded and the maker audit actually marked the
             // bill as Audited.
-            if(verifyResult.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.Audited)
+            if(verifyResult.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
                     input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.Auditing, true);
@@ -925,14 +925,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
                     // Pass runs PrepareData again on this same input and can post the bill. The
                     // audit is already logged at this point, whatever the pass result.
                     var passResult = Pass(input);
-                    if(passResult.Result.Type == MsgType.Success)
+                    if(passResult.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
                             input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.AuditPass, false);
                     }
                     // Whatever the pass result, the bill is reported as audited and under its
                     // original bill number.
-                    passResult.Result.AuditStatu = IfAuditStatus.Audited;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberId ?? 0;
                     return passResult;
                 }
@@ -940,16 +940,16 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
 
             // The tip is "no audit needed" first, then "audited" when not a draft and audited, and
             // otherwise "submitted".
-            string tip = verifyResult.Result(AuditingResult.NoNeed)
+            string tip = verifyResult.Result(AuditingResult.NotSet)
                 ? "\n 单据无需审核！"
-                : (!input.Draft && verifyResult.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.Audited)
+                : (!input.Draft && verifyResult.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.AuditedPass)
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = reasonParams.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = verifyResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + tip
             });

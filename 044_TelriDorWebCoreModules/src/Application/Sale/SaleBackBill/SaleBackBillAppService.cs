@@ -196,7 +196,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
                 if (handleResult != null)
                 {
                     //消息推送
-                    if (handleResult.Type == MsgType.Success && UserConfigSetting.isallchannel)
+                    if (handleResult.Type == MsgType.WithOk && UserConfigSetting.isallchannel)
                     {
                         SendPostMessage sendPost = new SendPostMessage();
                         // A push message is sent only for a successful pass with a positive bill
@@ -825,7 +825,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = String.Format("数据异常：{0}", "SaleBackBillInput")
 
                 });
@@ -835,7 +835,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -859,14 +859,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
 
             // On an Again result the bill is reported with an error type and no operation log is
             // written.
-            if (auditResult.Result(AuditingResult.Again))
+            if (auditResult.Result(AuditingResult.Error))
             {
                
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditingReasonParams.BillNumberId,
-                    State = BillHandleState.Again,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}",
                      input.BillCode, auditResult.Msg)
                 });
@@ -899,7 +899,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
                     {
                         var passoutput = Pass(input);
 
-                        if (passoutput.Result.Type == MsgType.Success)
+                        if (passoutput.Result.Type == MsgType.WithOk)
                         {
                             RecordBillOperationLog((input.BillNumberID <= 0 ? passoutput.Result.BillNumberid : input.BillNumberID), (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
                             input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.提交审核自动过账, false);
@@ -915,13 +915,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             }
 
             //是否需要过账
-            var passMsg = auditResult.Result(AuditingResult.NotNeed) ? "\n 单据无需审核！" : !(input.Draft || !(auditResult.IsSuccess()) || !(checkIfCanAudit.IsSuccess()) ||
+            var passMsg = auditResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : !(input.Draft || !(auditResult.IsSuccess()) || !(checkIfCanAudit.IsSuccess()) ||
                                                                                               checkIfCanAudit.IfAudit != IfAuditStatus.Auditing) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = auditingReasonParams.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + passMsg
 

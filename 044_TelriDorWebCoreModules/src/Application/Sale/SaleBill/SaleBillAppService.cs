@@ -771,7 +771,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 if (result != null)
                 {
                     //推送消息
-                    if (result.Type == MsgType.Success)
+                    if (result.Type == MsgType.WithOk)
                     {
                         // Messages are pushed only after a successful post with the all-channel
                         // setting on and a positive bill ID; a push failure would land in the
@@ -871,7 +871,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 if (result != null)
                 {
                     //推送消息
-                    if (result.Type == MsgType.Success)
+                    if (result.Type == MsgType.WithOk)
                     {
                         if (UserConfigSetting.isallchannel)
                         {
@@ -1594,7 +1594,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 //输入对象为空
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SaleBillInput")
                 });
             }
@@ -1605,7 +1605,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 //未保存的单据不允许提交审核
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -1628,13 +1628,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             var advResult = adutingPro.SaveAuditingVerify(inputModel);
             // On a fetch failure the bill is reported as already saved as a draft, and no
             // operation log is written.
-            if (advResult.Result(AuditingResult.DataFetchFailure))
+            if (advResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = inputModel.BillNumberId,
-                    State = BillHandleState.DataFetchFailure,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, advResult.Msg)
                 });
             }
@@ -1652,7 +1652,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 });
                 if (advResult.IsSuccess())
                 {
-                    if (MakerResult.IsSuccess() && MakerResult.IfAudit == IfAuditStatus.AuditPassed)
+                    if (MakerResult.IsSuccess() && MakerResult.IfAudit == IfAuditStatus.AuditedPass)
                     {
                         RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.审核完成, true);
                         //系统配置，审核通过的时候，自动调用为过账
@@ -1660,11 +1660,11 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                         {
                             //内部调用过账程序
                             BillResultOutput passResult = this.Pass(input);
-                            if (passResult.Result.Type == MsgType.Success)
+                            if (passResult.Result.Type == MsgType.WithOk)
                             {
                                 RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.配置自动过账, false);
                             }
-                            passResult.Result.AuditStatu = IfAuditStatus.AuditPassed;
+                            passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             // Overwrites the ID set by Pass with the input ID, which gives 0 when
                             // the input ID is null.
                             passResult.Result.BillNumberid = input.BillNumberId ?? 0;
@@ -1675,12 +1675,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 // NoAuditing takes priority over all other outcomes; any draft, failure or
                 // non-passed maker result reports "submitted", and only a full pass reports
                 // "completed".
-                string adutingResutlMsg = advResult.Result(AuditingResult.NoAuditing) ? "\n 单据无需审核！" : (input.Draft || !advResult.IsSuccess() || !MakerResult.IsSuccess() || MakerResult.IfAudit != IfAuditStatus.AuditPassed) ? "\n 单据已经提交审核！" : "\n 单据审核完成！";
+                string adutingResutlMsg = advResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (input.Draft || !advResult.IsSuccess() || !MakerResult.IsSuccess() || MakerResult.IfAudit != IfAuditStatus.AuditedPass) ? "\n 单据已经提交审核！" : "\n 单据审核完成！";
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = inputModel.BillNumberId,
-                    State = BillHandleState.Successed,
-                    Type = MsgType.Success,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithOk,
                     MetaData = advResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + adutingResutlMsg
                 });

@@ -182,7 +182,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 			bill.NFeeTotalInMoney = bill.FeeAccount.Sum(t => t.FeeMulAccountDetails.Sum(e => e.NTotalInMoney));
 			bill.FeeTotalInMoney = bill.FeeAccount.Sum(t => t.FeeMulAccountDetails.Sum(e => e.TotalInMoney));
 			bill.SID = UserInfoSetting.SID;
-			bill.IfAudit = IfAuditStatus.True;
+			bill.IfAudit = IfAuditStatus.NoNeedAudit;
 			bill.VipId = -1;
 			bill.IsImport = 1;
 			bill.PrePriceNum = 0;

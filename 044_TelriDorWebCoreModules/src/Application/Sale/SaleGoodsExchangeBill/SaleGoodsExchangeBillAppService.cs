@@ -748,7 +748,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SaleGoodsExchangeBillInput"),
                 });
             }
@@ -756,7 +756,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("提交审核的单据必须已经保存"),
                 });
             }
@@ -822,13 +822,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             var result = this.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(mainIn);
 
             // On an exception the bill remains a draft, and the message tells the user so.
-            if (result.Result(AuditingResult.Exception))
+            if (result.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = mainIn.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg),
                 });
             }
@@ -845,7 +845,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                 // Auto-pass runs only when the audit check succeeds, the maker needs audit, the
                 // bill is not a draft, and the auto-pass limit is enabled. Pass then calls
                 // PrepareData a second time on the same input.
-                if (maker.IsSuccess() && maker.IfAudit == IfAuditStatus.Need)
+                if (maker.IsSuccess() && maker.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate,
                         input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.SubmittedAudited, true);
@@ -856,7 +856,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                         {
                             var pass = Pass(input);
 
-                            if (pass.Result.Type == MsgType.Success)
+                            if (pass.Result.Type == MsgType.WithOk)
                             {
                                 RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate,
                                 input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.BillHasBeenPass, false);
@@ -864,7 +864,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
 
                             // The pass result is returned even if posting failed, marked as
                             // needing audit and carrying the bill number.
-                            pass.Result.AuditStatu = IfAuditStatus.Need;
+                            pass.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             pass.Result.BillNumberid = input.BillNumberId;
 
                             return pass;
@@ -876,14 +876,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             // The message depends on the result: "no audit needed" when the audit check says so,
             // "audit complete" when the same conditions as auto-pass hold except the limit, and
             // otherwise "submitted for audit".
-            string message = result.Result(AuditingResult.IfAudit) ? "\n 单据无需审核！" :
-                    (!input.Draft && result.IsSuccess() && maker.IsSuccess() && maker.IfAudit == IfAuditStatus.Need) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            string message = result.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
+                    (!input.Draft && result.IsSuccess() && maker.IsSuccess() && maker.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = mainIn.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = result.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + message,
             });

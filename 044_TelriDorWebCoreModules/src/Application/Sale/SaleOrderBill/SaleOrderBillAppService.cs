@@ -108,14 +108,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 // Dependent bills are generated only when the save fully succeeded and the order
                 // is already passed or needs no audit. Orders still awaiting audit generate
                 // nothing here.
-                if (result != null && result.Type == Core.Billings.MsgType.Success && (saleBillEntity.IfAudit == IfAuditStatus.Passing || saleBillEntity.IfAudit == IfAuditStatus.NoAuditing))
+                if (result != null && result.Type == Core.Billings.MsgType.WithOk && (saleBillEntity.IfAudit == IfAuditStatus.AuditedPass || saleBillEntity.IfAudit == IfAuditStatus.NoNeedAudit))
                 {
                     GenerateBillCore(result.BillNumberid, saleBillEntity.BillType, result);
                 }
 
                 // Follow-up bookkeeping runs on both success and warning results. Generation above
                 // needs success only.
-                if (result != null && (result.Type == Core.Billings.MsgType.Success || result.Type == Core.Billings.MsgType.Warning))
+                if (result != null && (result.Type == Core.Billings.MsgType.WithOk || result.Type == Core.Billings.MsgType.WithAuditConfirm))
                 {
                     if (saleBillEntity.Details.Any(a => a.FromBillType == TelriDor.Web.Models.BillType.PriceResponseBill))
                     {
@@ -175,7 +175,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             var gatherBill = SaleOrderBillDomainService.GenerateDepositBill(billnumberid, BillType.SaleOrderBill);
             // The deposit branch runs only when a bill was created and its message names it.
             // Otherwise nothing is posted.
-            if (gatherBill.Type == Web.Core.Billings.MsgType.Success && gatherBill.BillNumberid > 0 && !string.IsNullOrEmpty(gatherBill.Message))
+            if (gatherBill.Type == Web.Core.Billings.MsgType.WithOk && gatherBill.BillNumberid > 0 && !string.IsNullOrEmpty(gatherBill.Message))
             {
                 handleResult.Message = handleResult.Message + "\n" + string.Format("订金生成关联单据:{0}", gatherBill.Message);
                 try
@@ -324,7 +324,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                                     try
                                     {
                                         var saleOrderBillResult = SaleOrderBillDomainService.AutoPostSaleBill(saleBillNumberId, autoCostAccounting);
-                                        if (saleOrderBillResult.Result.Type == Core.Billings.MsgType.Success)
+                                        if (saleOrderBillResult.Result.Type == Core.Billings.MsgType.WithOk)
                                         {
                                             // A successful post with null MetaData means fully
                                             // posted. Otherwise MetaData holds log IDs, and the
@@ -390,7 +390,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             SaleOrder_LoadBillOutputEntity entity = SaleOrderBillDomainService.LoadBill(billnumberID);
             // Orders not passed or exempt from audit also return an empty success, so callers
             // treat them as nothing to generate.
-            if (entity.IfAudit != (int)IfAuditStatus.Passing && entity.IfAudit != (int)IfAuditStatus.NoAuditing)
+            if (entity.IfAudit != (int)IfAuditStatus.AuditedPass && entity.IfAudit != (int)IfAuditStatus.NoNeedAudit)
             {
                 return new BillBatchHandleResult { State = BillHandleState.Success, Message = "", BillNumberid = new List<long>(), MetaData = new List<string>() };
             }
@@ -514,7 +514,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             }
             var baseCurrency = GetBaseCurrency();
             SaleOrder_LoadBillOutputEntity entity = SaleOrderBillDomainService.LoadBill(billnumberID);
-            if (entity.IfAudit != (int)IfAuditStatus.Passing && entity.IfAudit != (int)IfAuditStatus.NoAuditing)
+            if (entity.IfAudit != (int)IfAuditStatus.AuditedPass && entity.IfAudit != (int)IfAuditStatus.NoNeedAudit)
             {
                 return new BillBatchHandleResult { State = BillHandleState.Success, Message = "", BillNumberid = new List<long>(), MetaData = new List<string>() };
             }
@@ -634,7 +634,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 return new BillBatchHandleResult { State = BillHandleState.Success, Message = "", BillNumberid = new List<long>(), MetaData = new List<string>() };
             }
             SaleOrder_LoadBillOutputEntity entity = SaleOrderBillDomainService.LoadBill(billnumberID);
-            if (entity.IfAudit != (int)IfAuditStatus.Passing && entity.IfAudit != (int)IfAuditStatus.NoAuditing)
+            if (entity.IfAudit != (int)IfAuditStatus.AuditedPass && entity.IfAudit != (int)IfAuditStatus.NoNeedAudit)
             {
                 return new BillBatchHandleResult { State = BillHandleState.Success, Message = "", BillNumberid = new List<long>(), MetaData = new List<string>() };
             }
@@ -1335,13 +1335,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             if (input == null)
             {
                 // A null input returns an error result instead of throwing.
-                return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult() { Type = Core.Billings.MsgType.Error, Message = string.Format("数据异常：{0}", "SaleOrder_SaveBillInput") });
+                return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult() { Type = Core.Billings.MsgType.WithError, Message = string.Format("数据异常：{0}", "SaleOrder_SaveBillInput") });
             }
             else if (input.BillNumberId <= 0)
             {
                 // Auditing requires a bill that has already been saved, with BillNumberId greater
                 // than 0.
-                return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult() { Type = Core.Billings.MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult() { Type = Core.Billings.MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
             else
             {
@@ -1362,7 +1362,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
 
                 // When audit verification throws, the bill remains a saved draft, and the message
                 // says so.
-                if (result.Result(AuditingResult.Exception))
+                if (result.Result(AuditingResult.Error))
                 {
                     return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult()
                     {
@@ -1370,7 +1370,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                         BillNumberid = eventArgs.BillNumberId,
                         BillCode = input.BillCode,
                         State = Core.Billings.BillHandleState.Exception,
-                        Type = Core.Billings.MsgType.Error,
+                        Type = Core.Billings.MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg)
                     });
                 }
@@ -1397,8 +1397,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                             });
 
                         //单据审核成功/无需审核
-                        if (outResult.IfAudit == IfAuditStatus.Passing ||
-                            outResult.IfAudit == IfAuditStatus.NoAuditing)
+                        if (outResult.IfAudit == IfAuditStatus.AuditedPass ||
+                            outResult.IfAudit == IfAuditStatus.NoNeedAudit)
                         {
                             // Auditing generates the purchase bills before the deposit bills, the
                             // reverse of GenerateBillCore, and it never generates delivery bills.
@@ -1468,7 +1468,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                             try
                             {
                                 var result1 = SaleOrderBillDomainService.GenerateDepositBill(input.BillNumberId, BillType.SaleOrderBill);
-                                if (result1.Type == Core.Billings.MsgType.Success)
+                                if (result1.Type == Core.Billings.MsgType.WithOk)
                                 {
                                     msg.AppendLine(string.Format("订金生成关联单据:{0}", result1.Message));
                                     // Posting is attempted only when the deposit result names a
@@ -1516,13 +1516,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
 
                     // The final text says whether the bill needed no audit or was submitted for
                     // audit. Generation messages come before it.
-                    string resultstr = result.Result(AuditingResult.NoNeed) ? string.Concat("\n", " 单据无需审核！") : string.Concat("\n", " 单据已经提交审核！");
+                    string resultstr = result.Result(AuditingResult.NotSet) ? string.Concat("\n", " 单据无需审核！") : string.Concat("\n", " 单据已经提交审核！");
                     return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult()
                     {
                         BillNumberid = eventArgs.BillNumberId,
                         BillCode = input.BillCode,
                         State = Core.Billings.BillHandleState.Success,
-                        Type = Core.Billings.MsgType.Success,
+                        Type = Core.Billings.MsgType.WithOk,
                         MetaData = result.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msg.ToString() + resultstr
                     });

@@ -91,7 +91,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CutOffPromoRuleBill
                 _handlerResult = new BillHandleResult()
                 {
                     BillNumberid = PromoRuleBillEntity.ID,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     //已保存
                     Message = "促销方案保存成功！",
                     MetaData = PromoRuleBillEntity.ID

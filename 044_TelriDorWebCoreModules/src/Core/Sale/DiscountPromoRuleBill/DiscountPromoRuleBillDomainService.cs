@@ -94,7 +94,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
                 return new BillHandleResult()
                 {
                     BillNumberid = PromoRuleBillEntity.ID,
-                    Type = MsgType.Ok,
+                    Type = MsgType.WithOk,
                     Message = "促销方案保存成功！",
                     MetaData = PromoRuleBillEntity.ID
                 };

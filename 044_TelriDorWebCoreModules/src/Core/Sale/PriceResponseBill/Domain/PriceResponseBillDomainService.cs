@@ -46,7 +46,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
         {
             try
             {
-                IfAuditStatus ifaudit = IfAuditStatus.未审核;
+                IfAuditStatus ifaudit = IfAuditStatus.OriginalDraft;
                 //1.判断单据是不是已经生成，如果已经生成则获取该单据的审核状态（如果单据已经存在）以及生成银单据对象
                 var iBillAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
                 //修改操作
@@ -69,20 +69,20 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                 doMainContext.Entity.IfAudit = (int)ifaudit;
                 // Saving is refused while an audit or reverse audit is in progress, so that it
                 // cannot race the workflow.
-                if (ifaudit == IfAuditStatus.审核中 || ifaudit == IfAuditStatus.反审核中)
+                if (ifaudit == IfAuditStatus.Auditing || ifaudit == IfAuditStatus.WaitAudit)
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", doMainContext.Entity.BillCode)
                     };
 
                 // 3. 如果上一条判断出来的审核状态为 "审核通过" ，则不允许操作。消息返回为：单据已经审核通过，不允许此操作
-                if (ifaudit == IfAuditStatus.审核通过)
+                if (ifaudit == IfAuditStatus.AuditedPass)
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", doMainContext.Entity.BillCode)
                     };
 
@@ -90,14 +90,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                 var isDoneRefer = getIsDoneRefer(doMainContext);
                 // A rejected bill always returns to unaudited. A returned bill also returns to
                 // unaudited, but only when nothing has referenced it yet.
-                if (ifaudit == IfAuditStatus.驳回 || (!isDoneRefer && ifaudit == IfAuditStatus.退回))
+                if (ifaudit == IfAuditStatus.TurnDown || (!isDoneRefer && ifaudit == IfAuditStatus.NoNeedAudit))
                 {
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.未审核;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.OriginalDraft;
                 }
                 // A returned bill that is already referenced may only be saved when no audit
                 // conditions are configured for its bill type and department. In that case it
                 // stays in the returned state.
-                if (isDoneRefer && ifaudit == IfAuditStatus.退回)
+                if (isDoneRefer && ifaudit == IfAuditStatus.NoNeedAudit)
                 {
                     var iProvider = TelriDor.Web.FrameWorks.IocInstance.Resolve<IAuditingProvider>();
                     var configsDto = new AuditingConfiguationParams();
@@ -111,11 +111,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = doMainContext.Entity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经被引用且存在审核条件，不允许保存！", doMainContext.Entity.BillCode)
                         };
                     }
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.退回;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.NoNeedAudit;
                 }
 
 
@@ -144,49 +144,49 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                 var bResult = iBillAuditingProvider.Verify(model);
 
                 //6. 不满足审核条件  则直接返回
-                if (bResult.Result(AuditingResult.IlllegalParams))
+                if (bResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        State = BillHandleState.IgonreBack,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = msg + string.Format("\n审核结果:{0}", bResult.Msg)
                     };
                 }
 
 
                 //7.  存在阶梯审核 直接返回
-                if (bResult.Result(AuditingResult.VerifyLadder))
+                if (bResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        State = BillHandleState.IgonreAndGetBack,
-                        Type = MsgType.VerifyLadder,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = bResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
                 }
 
                 //8.  满足审核条件  但是只保存不执行审核操作  则直接返回 不需要改对象
-                if (bResult.Result(AuditingResult.UnverifySafe) || bResult.Result(AuditingResult.Others))
+                if (bResult.Result(AuditingResult.NotSet) || bResult.Result(AuditingResult.NotMatchConditions))
                 {
                     //更新单据的状态
                     var dto = new BillAuditUpdateDto
                     {
                         BillnumberID = doMainContext.Entity.BillNumberId,
                         BillType = doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.退回
+                        UpdateStatus = IfAuditStatus.NoNeedAudit
                     };
                     iBillAuditingProvider.UpdateBillIfAudit(doMainContext.dbContext, dto);
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.退回;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.NoNeedAudit;
                 }
                 // 满足审核条件 执行审核操作
                 return new BillHandleResult
                 {
                     BillNumberid = doMainContext.Entity.BillNumberId,
-                    Type = MsgType.success,//MsgType = 0
+                    Type = MsgType.WithOk,//MsgType = 0
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                 };
             }

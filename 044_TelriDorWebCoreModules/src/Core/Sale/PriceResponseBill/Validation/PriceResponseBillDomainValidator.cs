@@ -197,7 +197,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Validation
             {
                 // This is raised as a confirmation carrying the table, so the user sees every row
                 // below the limit.
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WarningShow, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 

@@ -114,7 +114,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = PromoRuleBillEntity.ID,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "促销方案保存成功！",
                     MetaData = PromoRuleBillEntity.ID,
                 };
@@ -242,7 +242,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = PromoRuleBillEntity.ID,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "促销方案新增成功！",
                     ID = PromoRuleBillEntity.ID
                 };

@@ -71,29 +71,29 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                 this.retailBackBillEntity.IfAudit = isAuditabled;
                 // UnAuditabled and OK are both saved as NoAudit, so an approval flow can start
                 // fresh after the save.
-                if (isAuditabled == IfAuditStatus.UnAuditabled || isAuditabled == IfAuditStatus.OK)
+                if (isAuditabled == IfAuditStatus.TurnDown || isAuditabled == IfAuditStatus.NoNeedAudit)
                 {
-                    this.retailBackBillEntity.IfAudit = IfAuditStatus.NoAudit;
+                    this.retailBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Bills that are in approval or waiting for it cannot be saved. The check runs
                 // before any write, so nothing is changed.
-                if (isAuditabled == IfAuditStatus.Ing || isAuditabled == IfAuditStatus.Waiting)
+                if (isAuditabled == IfAuditStatus.Auditing || isAuditabled == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = entity.BillNumberId,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{entity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
                 // An approved bill cannot be re-saved. Pass has no such check, so an approved bill
                 // can still be posted there.
-                if (isAuditabled == IfAuditStatus.AuditFinished)
+                if (isAuditabled == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = entity.BillNumberId,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{entity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
                 }
@@ -134,31 +134,31 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                 // Verify runs after commit, so BillNumberId is the real id even for a new bill.
                 var verifyResult = _auditingProvider.Verify(auditParams);
 
-                if (verifyResult.Result(AuditingResult.Fail))
+                if (verifyResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.retailBackBillEntity.BillNumberId,
-                        State = BillHandleState.ValidateFailure,
-                        Type = MsgType.Warning,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = verifyResult.Msg
                     };
                 }
-                if (verifyResult.Result(AuditingResult.OK))
+                if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.retailBackBillEntity.BillNumberId,
-                        State = BillHandleState.SUCCESS,
-                        Type = MsgType.Prompt,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verifyResult.Msg,
                         Message = $"编号为：{entity.BillCode}的单据保存成功！"
                     };
                 }
                 // When no checker is set, or the checker must act, the bill is marked UnAudited.
                 // This runs on a new connection, outside the committed save transaction.
-                if (verifyResult.Result(AuditingResult.CheckerNotSet)
-                    || verifyResult.Result(AuditingResult.CheckerActiveAudit))
+                if (verifyResult.Result(AuditingResult.NotSet)
+                    || verifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     using (var db = DbContextFacotry.Create())
                     {
@@ -166,7 +166,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                         {
                             BillnumberID = this.retailBackBillEntity.BillNumberId,
                             BillType = this.retailBackBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.UnAudited
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         _auditingProvider.UpdateBillIfAudit(db, updateParams);
                     }
@@ -174,7 +174,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = this.retailBackBillEntity.BillNumberId,
-                    Type = MsgType.Normal,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
@@ -191,7 +191,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                 throw new System.NullReferenceException(nameof(RetailBackBillEntity));
             }
             this.retailBackBillEntity = entity;
-            var oldIfAudit = IfAuditStatus.NoAudit;
+            var oldIfAudit = IfAuditStatus.OriginalDraft;
             var _auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
 
             using (var dbContext = DbContextFacotry.Create())
@@ -205,16 +205,16 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                 // entity may be rewritten to NoAudit below.
                 var isAuditabled = oldIfAudit = _auditingProvider.QueryBillStatus(dbContext, queryParams);
                 this.retailBackBillEntity.IfAudit = isAuditabled;
-                if (isAuditabled == IfAuditStatus.UnAuditabled || isAuditabled == IfAuditStatus.OK)
+                if (isAuditabled == IfAuditStatus.TurnDown || isAuditabled == IfAuditStatus.NoNeedAudit)
                 {
-                    this.retailBackBillEntity.IfAudit = IfAuditStatus.NoAudit;
+                    this.retailBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
-                if (isAuditabled == IfAuditStatus.Ing || isAuditabled == IfAuditStatus.Waiting)
+                if (isAuditabled == IfAuditStatus.Auditing || isAuditabled == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = entity.BillNumberId,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{entity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -244,7 +244,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                         BaseUtil.BillDealQTY(false, retailBackBillEntity.BillNumberId, retailBackBillEntity.BillType);
                     }
                     // Bills already approved skip the approval rules and go straight to posting.
-                    if (oldIfAudit != IfAuditStatus.AuditFinished)
+                    if (oldIfAudit != IfAuditStatus.AuditedPass)
                     {
                         var configCopy = new MapperConfiguration(configExpression =>
                         {
@@ -259,25 +259,25 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
 
                         // Throwing here lets the catch below roll back the whole save, unlike
                         // Save, which keeps the draft.
-                        if (verifyResult.Result(AuditingResult.Fail))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult()
                             {
                                 BillNumberid = this.retailBackBillEntity.BillNumberId,
                                 Message = verifyResult.Msg,
-                                Type = MsgType.Warning
+                                Type = MsgType.WithError
                             });
                         }
                         // OK means the bill waits for approval. The save is committed and the bill
                         // is not posted.
-                        if (verifyResult.Result(AuditingResult.OK))
+                        if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             this.IDbContext.Commit();
                             return new BillHandleResult()
                             {
                                 BillNumberid = this.retailBackBillEntity.BillNumberId,
-                                State = BillHandleState.SUCCESS,
-                                Type = MsgType.Prompt,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -286,7 +286,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                         {
                             BillnumberID = this.retailBackBillEntity.BillNumberId,
                             BillType = this.retailBackBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.UnAudited
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // Runs inside the posting transaction, so the status change is rolled back
                         // if posting fails.
@@ -309,7 +309,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = retailBackBillEntity.BillNumberId,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！" + "\n" + resultMsg
             };
         }

@@ -271,7 +271,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Validation
             if (tb.Rows.Count > 0)
             {
                 //注意：这里是允许单笔操作的，所以IsPromptEmployee必须为TRUE
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.DISCOUNT_BELOW, tb);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, tb);
             }
         }
         /// <summary>
@@ -496,7 +496,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Validation
                         }
                     }
                     // The row index i is passed so that a confirmation can resume after this row.
-                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(strMessageSalesPrice), string.Format("单据第{0}行商品【{1}】：\n\n{2}", item.__RowIndex + 1, item.FullName, strMessageSalesPrice), MsgType.LOW_SALEPRICE, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(strMessageSalesPrice), string.Format("单据第{0}行商品【{1}】：\n\n{2}", item.__RowIndex + 1, item.FullName, strMessageSalesPrice), MsgType.WithBillConfirm, i);
                     // Service products carry no stock cost, so a negative cost is not reported for
                     // them.
                     if (!ValidatorUtil.IsServicePType(Convert.ToInt32(item.PID)))
@@ -512,7 +512,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Validation
                         }
                     }
 
-                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(strMessageSalesPrice), string.Format("单据第{0}行商品【{1}】：\n\n{2}", item.__RowIndex + 1, item.FullName, strException), MsgType.COST_LT_ZERO, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(strMessageSalesPrice), string.Format("单据第{0}行商品【{1}】：\n\n{2}", item.__RowIndex + 1, item.FullName, strException), MsgType.WithBillConfirm, i);
                 }
 
                 // When NoNeedQtySave is set, a zero-quantity line may keep a zero price.
@@ -563,7 +563,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Validation
             if (mapPType != null && mapPType.Count > 0 && RetailBackBillEntity.CheckIndex == -1)// 所有行检查一次
             {
                 //对话框确认 显示结果
-                BillHandleResultException.ThrowConfirmWithDtSkip(true, "", MsgType.LIMITEDQTY,
+                BillHandleResultException.ThrowConfirmWithDtSkip(true, "", MsgType.WithAlarmStock,
                      mapPType.ToDataTable(), -999);
             }
         }

@@ -79,29 +79,29 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
                 retailBillEntity.IfAudit = auditResult;
                 // A returned slip is stored as 全部待审核 so that it re-enters approval. The status
                 // kept on the entity is what BillIndexSave writes as @IfAudit.
-                if (auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.统一退回 ||
-                    auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.已退回)
+                if (auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit ||
+                    auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown)
                 {
-                    retailBillEntity.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.全部待审核;
+                    retailBillEntity.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
                 }
                 // A slip still under approval, with or without rejections, may not be changed. The
                 // call returns a 否 result instead of throwing.
-                if (auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.审核中 ||
-                    auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.审核中_有驳回)
+                if (auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing ||
+                    auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = retailBillEntity.BillNumberId,
-                        Type = MsgType.否,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", retailBillEntity.BillCode)
                     };
                 }
-                else if (auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.审核完毕)
+                else if (auditResult == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = retailBillEntity.BillNumberId,
-                        Type = MsgType.否,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", retailBillEntity.BillCode)
                     };
                 }
@@ -145,32 +145,32 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
                 var verifyResult = billAuditingProvider.Verify(reasonParam);
                 // For OtherError the caller gets a 否 result with the approval service's message,
                 // but the draft is already saved. The State value tells the caller this.
-                if (verifyResult.Result(AuditingResult.OtherError))
+                if (verifyResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = retailBillEntity.BillNumberId,
-                        State = BillHandleState.远程服务器审核服务出错进行保存,
-                        Type = MsgType.否,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = verifyResult.Msg
                     };
                 }
-                else if (verifyResult.Result(AuditingResult.SaveOnly))
+                else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     // For SaveOnly the draft is kept and the audit status is left untouched. The
                     // verify message travels in MetaData with type 退回.
                     return new BillHandleResult()
                     {
                         BillNumberid = retailBillEntity.BillNumberId,
-                        State = BillHandleState.流程中不需审核暂存所以不进行更新审核状态,
-                        Type = MsgType.退回,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verifyResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                 }
                 // The status update uses a fresh context, outside the committed save transaction,
                 // so it is stored on its own.
-                if (verifyResult.Result(AuditingResult.HaveAuditStream) || verifyResult.Result(AuditingResult.SUCCESS))
+                if (verifyResult.Result(AuditingResult.NotSet) || verifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     using (IDbContext _db = DbContextFacotry.Create())
                     {
@@ -178,7 +178,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
                         {
                             BillnumberID = retailBillEntity.BillNumberId,
                             BillType = retailBillEntity.BillType,
-                            UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.统一退回
+                            UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit
                         };
                         billAuditingProvider.UpdateBillIfAudit(_db, updateDto);
                     }
@@ -188,7 +188,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = retailBillEntity.BillNumberId,
-                Type = MsgType.是,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -301,24 +301,24 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
             this.retailBillEntity = entity;
             var billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>("");
 
-            TelriDor.Web.Models.Auditing.IfAuditStatus IfAuto = TelriDor.Web.Models.Auditing.IfAuditStatus.全部待审核;
+            TelriDor.Web.Models.Auditing.IfAuditStatus IfAuto = TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
             using (IDbContext _dbcontext = DbContextFacotry.Create())
             {
                 var dto = new QueryBillStatusDto() { BillnumberID = retailBillEntity.BillNumberId, BillType = retailBillEntity.BillType };
 
                 IfAuto = billAuditingProvider.QueryBillStatus(_dbcontext, dto);
                 retailBillEntity.IfAudit = IfAuto;
-                if (IfAuto == TelriDor.Web.Models.Auditing.IfAuditStatus.统一退回 ||
-                    IfAuto == TelriDor.Web.Models.Auditing.IfAuditStatus.已退回)
+                if (IfAuto == TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit ||
+                    IfAuto == TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown)
                 {
-                    retailBillEntity.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.全部待审核;
+                    retailBillEntity.IfAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
                 }
-                if (IfAuto == TelriDor.Web.Models.Auditing.IfAuditStatus.审核中 || IfAuto == TelriDor.Web.Models.Auditing.IfAuditStatus.审核中_有驳回)
+                if (IfAuto == TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing || IfAuto == TelriDor.Web.Models.Auditing.IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = retailBillEntity.BillNumberId,
-                        Type = MsgType.否,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", retailBillEntity.BillCode)
                     };
                 }
@@ -338,7 +338,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
 
                     // A slip already marked 审核完毕 skips the approval check and goes straight to
                     // posting.
-                    if (IfAuto != TelriDor.Web.Models.Auditing.IfAuditStatus.审核完毕)
+                    if (IfAuto != TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                     {
                         var mapCfg = new MapperConfiguration(configExpression =>
                         {
@@ -351,7 +351,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
                         reasonParam.UserDefineDetail = retailBillEntity.UserDefineDetail;
 
                         var verifyResult = billAuditingProvider.Verify(reasonParam);
-                        if (verifyResult.Result(AuditingResult.OtherError))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             // Throwing here rolls back any re-save made above. The catch below
                             // then returns the carried result.
@@ -359,18 +359,18 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
                             {
                                 BillNumberid = retailBillEntity.BillNumberId,
                                 Message = verifyResult.Msg,
-                                Type = MsgType.否
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (verifyResult.Result(AuditingResult.SaveOnly))
+                        else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // SaveOnly commits the re-saved draft and returns without posting it.
                             IDbContext.Commit();
                             return new BillHandleResult()
                             {
                                 BillNumberid = retailBillEntity.BillNumberId,
-                                State = BillHandleState.流程中不需审核暂存所以不进行更新审核状态,
-                                Type = MsgType.退回,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -380,7 +380,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
                         {
                             BillnumberID = retailBillEntity.BillNumberId,
                             BillType = retailBillEntity.BillType,
-                            UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.统一退回
+                            UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.NoNeedAudit
                         };
                         // Unlike Save, the status update here joins the posting transaction, so it
                         // is undone if posting fails.
@@ -411,7 +411,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = retailBillEntity.BillNumberId,
-                Type = MsgType.是,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) + "\n" + okResultMsg
             };
         }
@@ -512,7 +512,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = retailBillEntity.BillNumberId,
-                Type = MsgType.是,
+                Type = MsgType.WithOk,
                 Message = "验证通过！"
             };
         }
@@ -558,7 +558,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = retailBillEntity.BillNumberId,
-                    Type = MsgType.是,
+                    Type = MsgType.WithOk,
                     Message = "单据保存成功！",
                     MetaData = retailBillEntity.BeforePromoteBillnumberId
                 };

@@ -153,7 +153,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Validation
                 // Cash received must cover the total less the discount. For example, total 100
                 // with preference 5 needs at least 95, so 90 raises a warning. This is skipped
                 // when CheckIndex is -999, and -999 is sent back so a confirmed retry skips it.
-                if (RetailBillEntity.NTotalInMoney < RetailBillEntity.NTotalMoney - RetailBillEntity.NPreferenceMoney) BillHandleResultException.ThrowConfirmWithSkip(true, "收现金额不足\n\n", TelriDor.Web.Core.Billings.MsgType.Warn, -999);
+                if (RetailBillEntity.NTotalInMoney < RetailBillEntity.NTotalMoney - RetailBillEntity.NPreferenceMoney) BillHandleResultException.ThrowConfirmWithSkip(true, "收现金额不足\n\n", TelriDor.Web.Core.Billings.MsgType.WithBillConfirm, -999);
             }
             
         }
@@ -345,7 +345,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Validation
                 {
                     // All offending rows are collected into one table, so the user confirms them
                     // together.
-                    BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", TelriDor.Web.Core.Billings.MsgType.Mindiscount, dt);
+                    BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", TelriDor.Web.Core.Billings.MsgType.WithMinDiscountConfirm, dt);
                 }
             }
         }
@@ -569,10 +569,10 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Validation
                     var straler = MsgTxt + MsgText + (AlertSalePriceUnderGoodsStocksValue ? AlertSalePriceUnderGoodsStocksMsg : string.Empty);
                     // LowSalePriceCheck 3 raises the below-limit case as an error-type
                     // confirmation. This throws before the warning on the next line can be raised.
-                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(MsgTxt) && UserConfigSetting.LowSalePriceCheck == 3, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detailRow.__RowIndex + 1, detailRow.FullName, straler), TelriDor.Web.Core.Billings.MsgType.Error, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(MsgTxt) && UserConfigSetting.LowSalePriceCheck == 3, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detailRow.__RowIndex + 1, detailRow.FullName, straler), TelriDor.Web.Core.Billings.MsgType.WithError, i);
                     // Any remaining text (a price below the limit, a negative cost, or low stock)
                     // becomes a warning the user may skip for this row.
-                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(straler), string.Format("单据第{0}行商品【{1}】：\n\n{2}", detailRow.__RowIndex + 1, detailRow.FullName, straler), TelriDor.Web.Core.Billings.MsgType.Warn, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(straler), string.Format("单据第{0}行商品【{1}】：\n\n{2}", detailRow.__RowIndex + 1, detailRow.FullName, straler), TelriDor.Web.Core.Billings.MsgType.WithBillConfirm, i);
                 }
                 // A non-gift line with unit price 0 is rejected unless zero prices are allowed. A
                 // zero-quantity line is exempt only when NoNeedQtySave is on.
@@ -620,7 +620,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Validation
                 // retry does not raise it again.
                 if (getStockAlarmEx != null && getStockAlarmEx.Count > 0 && RetailBillEntity.CheckIndex == -1)
                 {
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, TelriDor.Web.Core.Billings.MsgType.StockAlarm, getStockAlarmEx.ToDataTable<StockAlarmEntity>(), -999);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, TelriDor.Web.Core.Billings.MsgType.WithAlarmStock, getStockAlarmEx.ToDataTable<StockAlarmEntity>(), -999);
                 }
             }
         }

@@ -256,7 +256,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
             {
                 // All offending rows are collected first, so the user sees one confirmation
                 // listing every row instead of one error per row.
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.会员资格过期, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 
@@ -454,9 +454,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     BillHandleResultException.ThrowError(salePriceCheck != string.Empty && TelriDor.Web.Config.UserConfigSetting.TopBuyPriceCheck == 4 ,
                         string.Format("单据第{0}行商品【{1}】：\n{2}\n 不允许保存", entity.__RowIndex + 1, entity.FullName, salePriceCheck));
                     BillHandleResultException.ThrowConfirmWithSkip(salePriceCheck != string.Empty && TelriDor.Web.Config.UserConfigSetting.LowControlPrice == 3,
-                        string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.连续销售天数, iIndex);
+                        string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.LowSalePriceCheckPSW, iIndex);
                     BillHandleResultException.ThrowConfirmWithSkip(salePriceCheck != string.Empty,
-                        string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.使用日期超过系统参数, iIndex);
+                        string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.WithBillConfirm, iIndex);
 
                 }
                 // A zero unit price on a non-gift row is rejected unless allowed. Rows with zero
@@ -491,7 +491,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                 // CheckIndex is -1. After the user confirms once, it is not raised again.
                 if (SaleBackBillEntity.CheckIndex == -1)
                 {
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.销售商品库存过低, stockAlarmExList.ToDataTable(), -999);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, stockAlarmExList.ToDataTable(), -999);
                 }
             }
             #endregion

@@ -381,7 +381,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 
 
 
-            IfAuditStatus ifaudit = IfAuditStatus.开启订单不要审核;
+            IfAuditStatus ifaudit = IfAuditStatus.NoNeedAudit;
             
             // A normal post runs the audit workflow and posting in one transaction. A full modify
             // of an already posted bill takes the else branch.
@@ -400,9 +400,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     // A bill whose audit failed, was returned or is still pending is posted as not
                     // needing audit. Only the entity flag is changed here, while the ifaudit local
                     // keeps the queried status for the checks below.
-                    if (ifaudit == IfAuditStatus.开启订单要审核审核失败或已退回 || ifaudit == IfAuditStatus.开启订单要审核未审核)
+                    if (ifaudit == IfAuditStatus.TurnDown || ifaudit == IfAuditStatus.NoNeedAudit)
                     {
-                        SaleBillEntity.IfAudit = IfAuditStatus.开启订单不要审核;
+                        SaleBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
                     }
                 }
                 string alert = string.Empty;
@@ -416,7 +416,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         // Under either limit setting the bill is saved first, inside the same
                         // transaction, so a later failure rolls the save back too.
                         if (LimitSetting.LIMIT_SALE_BILL || LimitSetting.LIMIT_SALE_MODIFY) { SaveCore(true); }
-                        if (ifaudit != IfAuditStatus.关闭_不必审核)
+                        if (ifaudit != IfAuditStatus.AuditedPass)
                         {
                             var config = new MapperConfiguration(configExpression =>
                             {
@@ -431,7 +431,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                             // The audit rules decide among three outcomes: reject, save and audit
                             // at once, or save as unaudited and keep posting.
                             var verifyResult = service.Verify(paramsVM);
-                            if (verifyResult.Result(AuditingResult.不通过_不允许保存))
+                            if (verifyResult.Result(AuditingResult.Error))
                             {
                                 // The rejection is thrown as BillHandleResultException so the
                                 // catch below rolls back and returns the message instead of
@@ -440,20 +440,20 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                                 {
                                     BillNumberid = SaleBillEntity.BillNumberId,
                                     Message = verifyResult.Msg,
-                                    Type = MsgType.错误
+                                    Type = MsgType.WithError
                                 });
                             }
                             // Commits the save and returns at once. PassCore and AfterPassHandle
                             // are never run on this path, and the verify message goes back in
                             // MetaData.
-                            if (verifyResult.Result(AuditingResult.通过_直接保存并审核))
+                            if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                             {
                                 iDbContext.Commit();
                                 return new BillHandleResult()
                                 {
                                     BillNumberid = SaleBillEntity.BillNumberId,
-                                    State = BillHandleState.编辑,
-                                    Type = MsgType.警告,
+                                    State = BillHandleState.NotFinished,
+                                    Type = MsgType.WithAuditConfirm,
                                     MetaData = verifyResult.Msg,
                                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                                 };
@@ -466,7 +466,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                                 {
                                     BillnumberID = SaleBillEntity.BillNumberId,
                                     BillType = SaleBillEntity.BillType,
-                                    UpdateStatus = IfAuditStatus.开启订单要审核未审核
+                                    UpdateStatus = IfAuditStatus.NoNeedAudit
                                 };
                                 service.UpdateBillIfAudit(iDbContext, updateDto);
                             }
@@ -496,7 +496,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberid = SaleBillEntity.BillNumberId,
                     BillCode = entity.BillCode,
-                    Type = MsgType.通知,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) + "\n" + alert
                 };
             }
@@ -514,7 +514,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = SaleBillEntity.BillNumberId,
-                        Type = MsgType.错误,
+                        Type = MsgType.WithError,
                         Message = String.Format("单据{0}已不存在，不能审核过账！", SaleBillEntity.BillCode)
                     };
                 }
@@ -541,7 +541,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = SaleBillEntity.BillNumberId,
-                        Type = MsgType.错误,
+                        Type = MsgType.WithError,
                         Message = String.Format("单据{0}已被收款单【{1}】等结算，请取消结算后再执行全面修改！", SaleBillEntity.BillCode, settlementBillCode)
                     };
                 }
@@ -550,7 +550,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = SaleBillEntity.BillNumberId,
-                        Type = MsgType.错误,
+                        Type = MsgType.WithError,
                         Message = String.Format("单据{0}已开销售发票【{1}】等，请取消开票后再执行全面修改！", SaleBillEntity.BillCode, invoiceBillCode)
                     };
                 }
@@ -584,7 +584,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult()
                         {
                             BillNumberid = entity.BillNumberId,
-                            Type = MsgType.错误,
+                            Type = MsgType.WithError,
                             Message = showError
                         };
                     }
@@ -607,7 +607,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult()
                         {
                             BillNumberid = entity.BillNumberId,
-                            Type = MsgType.错误,
+                            Type = MsgType.WithError,
                             Message = showError
                         };
                     }
@@ -630,7 +630,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     {
                         BillNumberid = SaleBillEntity.BillNumberId,
                         BillCode = entity.BillCode,
-                        Type = MsgType.通知,
+                        Type = MsgType.WithOk,
                         Message = String.Format("编号为：{0}的单据过账成功！", entity.BillCode + "\n" + allModifyPassInfoAll)
                     };
                 }
@@ -674,7 +674,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberid = SaleBillEntity.BillNumberId,
                     BillCode = entity.BillCode,
-                    Type = MsgType.通知,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }

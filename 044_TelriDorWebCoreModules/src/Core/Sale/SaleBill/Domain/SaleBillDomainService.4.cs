@@ -582,7 +582,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 throw ex;
             }
 
-            return new BillHandleResult { BillNumberid = SaleBillEntity.BillNumberId, Type = MsgType.Success, Message = "验证通过！" };
+            return new BillHandleResult { BillNumberid = SaleBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "验证通过！" };
         }
 
         /// <summary>
@@ -636,7 +636,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = SaleBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "单据保存成功！",
                     MetaData = SaleBillEntity.BeforePromoteBillnumberId
                 };

@@ -75,7 +75,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     {
                         BillNumberid = billNumberList,
                         Message = "",
-                        State = BillHandleState.Succeed,
+                        State = BillHandleState.Success,
                         MetaData= billCodeList
                     };
                 }
@@ -89,7 +89,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.HandleResult.Message,
-                        State = BillHandleState.SaveException
+                        State = BillHandleState.Error
                     };
                 }
                 catch (Exception ex)
@@ -101,7 +101,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.Message,
-                        State = BillHandleState.SaveException
+                        State = BillHandleState.Error
                     };
                 }
 

@@ -88,7 +88,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             var auditService = IocInstance.Resolve<IBillAuditingProvider>("");
 
             // 默认不需审核
-            this.SaleBillEntity.IfAudit = IfAuditStatus.Pass;
+            this.SaleBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
 
             // 只有新增时才检查是否需要审核，修改_审核时不需要检查
             // 初始化的数据都不需要审核,应付账款的返利费用单也是不需要审批；
@@ -106,11 +106,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     };
                     IfAuditStatus is_status = auditService.QueryBillStatus(readContext, auditParams);
                     this.SaleBillEntity.IfAudit = is_status;
-                    if (is_status == IfAuditStatus.Pass || is_status == IfAuditStatus.Reject)
+                    if (is_status == IfAuditStatus.NoNeedAudit || is_status == IfAuditStatus.TurnDown)
                     {
                         // A bill that earlier passed or was rejected is reset to No, so the
                         // approval checks after the save run again on the changed bill.
-                        this.SaleBillEntity.IfAudit = IfAuditStatus.No;
+                        this.SaleBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                 }
             }
@@ -144,7 +144,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 // This repeats the condition used before saving, and further excludes bills whose
                 // audit status is Auditing, ReNoPass or WaitingSave, so those return the plain
                 // success result without running the approval checks.
-                if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.RequestBill || (this.SaleBillEntity.ImportType == (int)BillType.RequestBill && this.SaleBillEntity.BillNumberId > 0)) && (this.SaleBillEntity.IfAudit != IfAuditStatus.Auditing && this.SaleBillEntity.IfAudit != IfAuditStatus.ReNoPass && this.SaleBillEntity.IfAudit != IfAuditStatus.WaitingSave))
+                if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.RequestBill || (this.SaleBillEntity.ImportType == (int)BillType.RequestBill && this.SaleBillEntity.BillNumberId > 0)) && (this.SaleBillEntity.IfAudit != IfAuditStatus.Auditing && this.SaleBillEntity.IfAudit != IfAuditStatus.TurnDown && this.SaleBillEntity.IfAudit != IfAuditStatus.WaitAudit))
                 {
                     // The mapper is built on every call; only the listed entity and detail types
                     // are mapped, and the user-defined fields are copied by hand after mapping.
@@ -166,12 +166,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         {
                             BillNumberid = this.SaleBillEntity.BillNumberId,
                             BillCode = this.SaleBillEntity.BillCode,
-                            State = BillHandleState.Failed,
-                            Type = MsgType.Error,
+                            State = BillHandleState.Error,
+                            Type = MsgType.WithError,
                             Message = verifyResult.Msg
                         };
                     }
-                    else if (verifyResult.Result(AuditingResult.Warning))
+                    else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                     {//返回的信息是提示信息
                         // A warning still counts as a successful save; the warning text goes back
                         // in MetaData.
@@ -180,12 +180,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                             BillNumberid = this.SaleBillEntity.BillNumberId,
                             BillCode = this.SaleBillEntity.BillCode,
                             State = BillHandleState.Success,
-                            Type = MsgType.SaveTips,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = verifyResult.Msg,
                             Message = $"编号为：{entity.BillCode}的单据保存成功！",
                         };
                     }
-                    else if (verifyResult.Result(AuditingResult.NeedAudit) || verifyResult.Result(AuditingResult.Pass))
+                    else if (verifyResult.Result(AuditingResult.NotSet) || verifyResult.Result(AuditingResult.NotMatchConditions))
                     {
                         // The audit flag is written on a new context outside the save transaction,
                         // which has already been committed at this point.
@@ -195,7 +195,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                             {
                                 BillnumberID = this.SaleBillEntity.BillNumberId,
                                 BillType = this.SaleBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.Pass,
+                                UpdateStatus = IfAuditStatus.NoNeedAudit,
                             });
                         }
                     }
@@ -206,7 +206,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberid = this.SaleBillEntity.BillNumberId,
                     BillCode = entity.BillCode,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！",
                 };
             }
@@ -288,7 +288,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         {
                             BillNumberid = SaleBillEntity.BillNumberId,
                             BillCode = entity.BillCode,
-                            Type = MsgType.Success,
+                            Type = MsgType.WithOk,
                             Message = $"编号为：{entity.BillCode}的单据过账成功！"
                         };
                     }
@@ -327,7 +327,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = arBillNumberID,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -339,7 +339,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = fundBillNumberID,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -358,7 +358,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = SaleBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -422,7 +422,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberid = SaleBillEntity.BillNumberId,
                     BillCode = SaleBillEntity.BillCode,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据过账成功！" + "\n" + okResultMsg
                 };
             }

@@ -606,7 +606,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Validation
                     }
                 }
                 //如果检查结果不为空则报错
-                BillHandleResultException.ThrowConfirmWithDt(dt.Rows.Count > 0, "该商品折扣小于折扣下限！", MsgType.SaleMinDiscountControl, dt);
+                BillHandleResultException.ThrowConfirmWithDt(dt.Rows.Count > 0, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 
@@ -940,9 +940,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Validation
                     // The row index is passed so that, once the user confirms, CheckIndex moves
                     // past this row and it is not asked about again.
                     BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(rightMsg) && UserConfigSetting.LowSalePriceCheck == 3, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, strAllMsg),
-                     MsgType.SaleMinPriceControl, iDetail);//控制限价
+                     MsgType.LowSalePriceCheckPSW, iDetail);//控制限价
                     BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(strAllMsg), string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, strAllMsg),
-                        MsgType.SalePriceControl, iDetail);//不可服售提醒
+                        MsgType.WithBillConfirm, iDetail);//不可服售提醒
                 }
                 // Zero-price check for non-gift lines, independent of CheckIndex.
                 if (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && !(detail.Qty == 0 && UserConfigSetting.NoNeedQtySave))
@@ -978,7 +978,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Validation
                     SaleBillEntity.BillType, stockAlarmEntities, 1);
                 if (returnStockAlarms != null && returnStockAlarms.Count > 0 && SaleBillEntity.CheckIndex == -1)
                 {//-1是第一次检验的时候传进去的值
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.SaleStockAlarm, returnStockAlarms.ToDataTable(), -999);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, returnStockAlarms.ToDataTable(), -999);
                 }
             }
         }
@@ -1101,7 +1101,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Validation
                 // confirmation. Without it, the breach is an error. Opening bills are exempt.
                 if ((SaleBillEntity.Draft && LimitSetting.LIMIT_OVER_CREDIT_SALEBILL_SAVE) || (!SaleBillEntity.Draft && LimitSetting.LIMIT_OVER_CREDIT_SALEBILL_PASS))
                 {
-                    BillHandleResultException.ThrowConfirmWithSkip(aractrllimit >= 0 && totalMoney > aractrllimit && !SaleBillEntity.IsIni, string.Format("本张单据如果过账，那么对结算单位的应收金额（{0} 元）将超过他的信用额度（{1}）！\n\n", nTotalMoney, aractrllimit.ToTotalDiaplay()), MsgType.SalePriceControl, SaleBillEntity.Details.Count * 3);
+                    BillHandleResultException.ThrowConfirmWithSkip(aractrllimit >= 0 && totalMoney > aractrllimit && !SaleBillEntity.IsIni, string.Format("本张单据如果过账，那么对结算单位的应收金额（{0} 元）将超过他的信用额度（{1}）！\n\n", nTotalMoney, aractrllimit.ToTotalDiaplay()), MsgType.WithBillConfirm, SaleBillEntity.Details.Count * 3);
                 }
                 else
                 {

@@ -114,7 +114,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
             var auditProvider = IocInstance.Resolve<IBillAuditingProvider>("");
             // Initial-period bills skip the status query, so they keep this AuditUnPassed value
             // when the index is written.
-            this.saleGoodsExchangeBillEntity.IfAudit = IfAuditStatus.AuditUnPassed;
+            this.saleGoodsExchangeBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
 
             if (!this.saleGoodsExchangeBillEntity.IsIni)
             {
@@ -131,28 +131,28 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                     this.saleGoodsExchangeBillEntity.IfAudit = status;
                     // A rejected or still-pending audit is reset to NotAudit, so saving again
                     // starts the audit over.
-                    if (status == IfAuditStatus.AuditUnPassed || status == IfAuditStatus.Auditing)
+                    if (status == IfAuditStatus.NoNeedAudit || status == IfAuditStatus.Auditing)
                     {
-                        this.saleGoodsExchangeBillEntity.IfAudit = IfAuditStatus.NotAudit;
+                        this.saleGoodsExchangeBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
 
                     // Bills whose audit is running or already passed are refused before anything
                     // is written.
-                    if (status == IfAuditStatus.PassDependingAudit || status == IfAuditStatus.PassingAudit)
+                    if (status == IfAuditStatus.Auditing || status == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", saleGoodsExchangeBillEntity.BillCode)
                         };
                     }
-                    else if (status == IfAuditStatus.PassAudited)
+                    else if (status == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", saleGoodsExchangeBillEntity.BillCode)
                         };
                     }
@@ -247,24 +247,24 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                     {
                         BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
                         State = BillHandleState.Error,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = auditingResult.Msg
                     };
                 }
                 // Possible means approval may be needed. The save still counts as successful, and
                 // the audit detail goes back in MetaData.
-                if (auditingResult.Result(AuditingResult.Possible))
+                if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
-                        State = BillHandleState.Normal,
-                        Type = MsgType.AuditPossible,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditingResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                 }
-                else if (auditingResult.Result(AuditingResult.No) || auditingResult.Result(AuditingResult.Pass))
+                else if (auditingResult.Result(AuditingResult.NotSet) || auditingResult.Result(AuditingResult.NotMatchConditions))
                 {
                     // No or Pass sets the stored audit flag to AuditUnPassed on a new connection
                     // outside the save transaction.
@@ -274,7 +274,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                         {
                             BillnumberID = this.saleGoodsExchangeBillEntity.BillNumberId,
                             BillType = this.saleGoodsExchangeBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.AuditUnPassed,
+                            UpdateStatus = IfAuditStatus.NoNeedAudit,
                         };
 
                         auditProvider.UpdateBillIfAudit(Connection, dt);
@@ -285,7 +285,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
         }
@@ -303,7 +303,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
 
             this.saleGoodsExchangeBillEntity = entity;
 
-            IfAuditStatus passStatus = IfAuditStatus.NotAudit;
+            IfAuditStatus passStatus = IfAuditStatus.OriginalDraft;
 
             var auditProvider = IocInstance.Resolve<IBillAuditingProvider>("");
             using (IDbContext Connection = DbContextFacotry.Create())
@@ -319,19 +319,19 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                 // below needs the original value.
                 passStatus = status;
                 this.saleGoodsExchangeBillEntity.IfAudit = status;
-                if (status == IfAuditStatus.AuditUnPassed || status == IfAuditStatus.Auditing)
+                if (status == IfAuditStatus.NoNeedAudit || status == IfAuditStatus.Auditing)
                 {
-                    this.saleGoodsExchangeBillEntity.IfAudit = IfAuditStatus.NotAudit;
+                    this.saleGoodsExchangeBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
                 // Only an audit in progress blocks posting. Bills with PassAudited go on and skip
                 // the approval checks.
-                if (status == IfAuditStatus.PassDependingAudit || status == IfAuditStatus.PassingAudit)
+                if (status == IfAuditStatus.Auditing || status == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", saleGoodsExchangeBillEntity.BillCode)
                     };
                 }
@@ -365,7 +365,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                     }
 
                     // A bill whose audit already passed goes straight to posting.
-                    if (passStatus != IfAuditStatus.PassAudited)
+                    if (passStatus != IfAuditStatus.AuditedPass)
                     {
                         var param = new AuditingReasonParams
                         {
@@ -412,10 +412,10 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                             {
                                 BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
                                 Message = result.Msg,
-                                Type = MsgType.Error,
+                                Type = MsgType.WithError,
                             });
                         }
-                        else if (result.Result(AuditingResult.Possible))
+                        else if (result.Result(AuditingResult.WithAuditConfirm))
                         {
                             // The draft is committed and the method returns before PassCore, so
                             // the bill is saved but left unposted until its audit ends.
@@ -423,8 +423,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                             return new BillHandleResult()
                             {
                                 BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
-                                State = BillHandleState.Normal,
-                                Type = MsgType.AuditPossible,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = result.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -435,7 +435,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                             {
                                 BillnumberID = this.saleGoodsExchangeBillEntity.BillNumberId,
                                 BillType = this.saleGoodsExchangeBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.AuditUnPassed,
+                                UpdateStatus = IfAuditStatus.NoNeedAudit,
                             };
 
                             // This goes through the transaction context, so the flag change is
@@ -467,7 +467,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = this.saleGoodsExchangeBillEntity.BillNumberId,
-                    Type = MsgType.Normal,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
                 };
             }

@@ -317,7 +317,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Validation
             }
             if (dt.Rows.Count > 0)
             {
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.SaleMinDiscount, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
         #endregion
@@ -452,11 +452,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Validation
                     //提示直接过账
                     BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msgformat) && (UserConfigSetting.TopBuyPriceCheck == (int)CheckType.Confirm || UserConfigSetting.TopBuyPriceCheck == (int)CheckType.SystemConfigure),
                         string.Format("单据第{0}行商品【{1}】：\n\n{2}", (it.__RowIndex + 1).ToString(), it.FullName, msgformat),
-                        MsgType.BuyTopBuyPrice, i - 999);
+                        MsgType.TopBuyPriceCheckPSW, i - 999);
                     //提示是否保存
                     BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msgformat) && UserConfigSetting.TopBuyPriceCheck == (int)CheckType.Handle,
                         string.Format("单据第{0}行商品【{1}】：\n\n{2}", (it.__RowIndex + 1).ToString(), it.FullName, msgformat),
-                        MsgType.BuyHandle, i - 999);
+                        MsgType.TopBuyPriceCheckPSW, i - 999);
                 }
             }
         }
@@ -722,12 +722,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Validation
                         BillHandleResultException.ThrowConfirmWithSkip(
                             caclSaleSalePrice != string.Empty && UserConfigSetting.LowSalePriceCheck == (int)CheckType.Handle,
                             string.Format("单据第{0}行商品【{1}】：\n\n{2}", (it.__RowIndex + 1).ToString(), it.FullName, msgformat),
-                            MsgType.SaleLowSalePrice, i + 999);
+                            MsgType.LowSalePriceCheckPSW, i + 999);
 
                         //提示是否保存
                         BillHandleResultException.ThrowConfirmWithSkip(!string.IsNullOrEmpty(msgformat),
                             string.Format("单据第{0}行商品【{1}】：\n\n{2}", (it.__RowIndex + 1).ToString(), it.FullName, msgformat),
-                            MsgType.LowSale, i + 999);
+                            MsgType.WithBillConfirm, i + 999);
                     }
                 }
 
@@ -757,11 +757,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Validation
                 // rows being checked before the out rows in CheckBillDetails.
                 if (belowList != null && belowList.Count > 0 && SaleGoodsExchangeBillEntity.CheckIndex == -1 && inOrOut == 0)
                 {
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.BelowStockAlarm, belowList.ToDataTable<StockAlarmEntity>(), -999);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, belowList.ToDataTable<StockAlarmEntity>(), -999);
                 }
                 if (belowList != null && belowList.Count > 0 && (SaleGoodsExchangeBillEntity.CheckIndex == -1 || SaleGoodsExchangeBillEntity.CheckIndex == -999) && inOrOut == 1)
                 {
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.BelowStockAlarm, belowList.ToDataTable<StockAlarmEntity>(), -998);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, belowList.ToDataTable<StockAlarmEntity>(), -998);
                 }
             }
 

@@ -103,7 +103,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             }
             this.saleOrderBillEntity = entity;
             var isGoodsBillrefer = this.saleOrderBillEntity.IsGoodsBillRefer;
-            var result = IfAuditStatus.NoPass;
+            var result = IfAuditStatus.OriginalDraft;
             var provider = IocInstance.Resolve<IBillAuditingProvider>();
             string message;
             // The stored audit status is looked up for every save except a new bill with
@@ -132,9 +132,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                     // A Timed status, or DataChange on a bill no goods document has referenced
                     // yet, is treated as NoPass. The save then goes through the audit check below
                     // as if the bill were fresh.
-                    if (result == IfAuditStatus.Timed || (!isGoodsBillrefer && result == IfAuditStatus.DataChange))
+                    if (result == IfAuditStatus.TurnDown || (!isGoodsBillrefer && result == IfAuditStatus.NoNeedAudit))
                     {
-                        this.saleOrderBillEntity.IfAudit = IfAuditStatus.NoPass;
+                        this.saleOrderBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                 }
             }
@@ -178,7 +178,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             if ((this.saleOrderBillEntity.ImportType != 1030) || (this.saleOrderBillEntity.ImportType == 1030 && this.saleOrderBillEntity.BillNumberId > 0))
             {
                 //审核后修正保存状态
-                if (this.saleOrderBillEntity.IfAudit != IfAuditStatus.Audited && this.saleOrderBillEntity.IfAudit != IfAuditStatus.InTheAudit && !(this.saleOrderBillEntity.IfAudit == IfAuditStatus.Invalid))
+                if (this.saleOrderBillEntity.IfAudit != IfAuditStatus.AuditedPass && this.saleOrderBillEntity.IfAudit != IfAuditStatus.Auditing && !(this.saleOrderBillEntity.IfAudit == IfAuditStatus.WaitAudit))
                 {
                     // Both the header and the detail mappings are needed, because the audit
                     // parameters carry the order lines as well as the header.
@@ -192,30 +192,30 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                     param.UserDefineIndex = this.saleOrderBillEntity.UserDefineIndex;
                     param.UserDefineDetail = this.saleOrderBillEntity.UserDefineDetail;
                     var data = provider.Verify(param);
-                    if (data.Result(AuditingResult.Fail))
+                    if (data.Result(AuditingResult.Error))
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.saleOrderBillEntity.BillNumberId,
                             BillCode = this.saleOrderBillEntity.BillCode,
-                            State = BillHandleState.NotPass,
-                            Type = MsgType.Refuse,
+                            State = BillHandleState.Error,
+                            Type = MsgType.WithError,
                             Message = message + $"\n审核结果:{data.Msg}"
                         };
                     }
-                    else if (data.Result(AuditingResult.Retain))
+                    else if (data.Result(AuditingResult.WithAuditConfirm))
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.saleOrderBillEntity.BillNumberId,
                             BillCode = this.saleOrderBillEntity.BillCode,
-                            State = BillHandleState.Submit,
-                            Type = MsgType.Submit,
+                            State = BillHandleState.Success,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = data.Msg,
                             Message = message
                         };
                     }
-                    else if (data.Result(AuditingResult.Success) || data.Result(AuditingResult.JustSaveSuccessNoPop))
+                    else if (data.Result(AuditingResult.Success) || data.Result(AuditingResult.NotMatchConditions))
                     {
                         // This runs on a new context after the save has committed. A failure here
                         // does not undo the saved bill.
@@ -225,13 +225,13 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                             {
                                 BillnumberID = this.saleOrderBillEntity.BillNumberId,
                                 BillType = this.saleOrderBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.DataChange
+                                UpdateStatus = IfAuditStatus.NoNeedAudit
                             };
                             provider.UpdateBillIfAudit(db, query);
                         }
                         // The in-memory status is kept in step with the value just written, so
                         // later reads of the entity agree with the database.
-                        this.saleOrderBillEntity.IfAudit = IfAuditStatus.DataChange;
+                        this.saleOrderBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
                     }
                 }
             }
@@ -239,7 +239,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             {
                 BillNumberid = this.saleOrderBillEntity.BillNumberId,
                 BillCode = this.saleOrderBillEntity.BillCode,
-                Type = MsgType.Sucess,
+                Type = MsgType.WithOk,
                 Message = message
             };
         }
@@ -1187,7 +1187,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             var result = new BillHandleResult();
             // The result starts as Refuse. Every early return therefore reports that no document
             // was created.
-            result.Type = MsgType.Refuse;
+            result.Type = MsgType.WithError;
             var message = "";
             int ifautodadecombine = 0;
             string strreturncode = "";
@@ -1268,7 +1268,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             // BillNumberid.
             if (ifautodadecombine > 0)
             {
-                result.Type = MsgType.Sucess;
+                result.Type = MsgType.WithOk;
                 result.Message = strreturncode;
                 result.BillNumberid = ifautodadecombine;
             }
@@ -1277,7 +1277,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             // leaves the result as Refuse.
             if (ifautodadecombine == -999)
             {
-                result.Type = MsgType.Sucess;
+                result.Type = MsgType.WithOk;
                 result.Message = "";
                 result.BillNumberid = ifautodadecombine;
             }

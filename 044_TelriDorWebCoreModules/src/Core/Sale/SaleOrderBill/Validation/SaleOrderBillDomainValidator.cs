@@ -312,7 +312,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Validation
                 {
                     // All offending rows are gathered first, so one confirmation lists every row
                     // below the floor.
-                    BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.DiscountLimit, sqlTable);
+                    BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, sqlTable);
                 }
             }
         }
@@ -368,8 +368,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Validation
                         TempPtypeName += string.Format($"◆ 售价（ {ShowPrice}  元）低于最低售价（ {ShowByLowPrice}  元）！\n\n");
                         if (!string.IsNullOrEmpty(TempPtypeName))
                         {
-                            BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.LowSalePriceCheck == 2, $"单据第{detail.__RowIndex + 1}行商品【{detail.FullName}】：\n\n{TempPtypeName}", MsgType.SalePrice, index);
-                            BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.LowSalePriceCheck == 3, $"单据第{detail.__RowIndex + 1}行商品【{detail.FullName}】：\n\n{TempPtypeName}", MsgType.DoSaveStop, index);
+                            BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.LowSalePriceCheck == 2, $"单据第{detail.__RowIndex + 1}行商品【{detail.FullName}】：\n\n{TempPtypeName}", MsgType.WithBillConfirm, index);
+                            BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.LowSalePriceCheck == 3, $"单据第{detail.__RowIndex + 1}行商品【{detail.FullName}】：\n\n{TempPtypeName}", MsgType.LowSalePriceCheckPSW, index);
                             BillHandleResultException.ThrowError(UserConfigSetting.LowSalePriceCheck == 4, $"单据第{detail.__RowIndex + 1}行商品【{detail.FullName}】：\n\n{TempPtypeName}");
                         }
                     }
@@ -474,7 +474,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Validation
                 {
                     // A negative credit limit disables the check. This setting decides whether
                     // exceeding the limit gives a skippable confirmation or a hard error.
-                    BillHandleResultException.ThrowConfirmWithSkip(creditLimit >= 0 && (m + o > creditLimit), $"本张单据保存，那么对结算单位的〖累计未发货订单金额（{o.ToTotalDiaplay()} 元） + 应收金额（{m.ToTotalDiaplay()} 元）〗 将超过他的信用额度（{creditLimit.ToTotalDiaplay()}）！\n\n", MsgType.OverCreaditLimit, saleOrderBillEntity.Details.Count * 3);
+                    BillHandleResultException.ThrowConfirmWithSkip(creditLimit >= 0 && (m + o > creditLimit), $"本张单据保存，那么对结算单位的〖累计未发货订单金额（{o.ToTotalDiaplay()} 元） + 应收金额（{m.ToTotalDiaplay()} 元）〗 将超过他的信用额度（{creditLimit.ToTotalDiaplay()}）！\n\n", MsgType.WithBillConfirm, saleOrderBillEntity.Details.Count * 3);
                 }
                 else
                 {

@@ -74,7 +74,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = this.WtSendBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！",
                 };
             }
@@ -116,7 +116,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = this.WtSendBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！",
                 };
             }

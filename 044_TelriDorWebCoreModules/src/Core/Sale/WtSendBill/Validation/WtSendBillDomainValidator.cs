@@ -186,7 +186,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Validation
             {
                 // All rows below the limit are returned in one table as a confirmation, not a hard
                 // error, so the user can still choose to continue.
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.BuyQty, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
         #endregion
@@ -329,7 +329,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Validation
 
                     // Throws only when a message was built. If LowSalePriceCheck is not 2, 3 or 4,
                     // strMsg stays empty and no row is stopped.
-                    BillHandleResultException.ThrowConfirmWithSkip(strMsg != string.Empty, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, strMsg), MsgType.LowPrice, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(strMsg != string.Empty, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, strMsg), MsgType.WithBillConfirm, i);
                 }
             }
         }

@@ -126,17 +126,17 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                     // Both branches report success, because the order was committed. Only the
                     // wording changes. With no deposit or auto-create turned off, result.Message
                     // is empty, so only the saved text shows.
-                    if (result.Type == MsgType.Success)
+                    if (result.Type == MsgType.WithOk)
                     {
                         BillHandleResult result2 = new BillHandleResult();
                         result2.BillNumberid = this.CombinationOrderBillEntity.BillNumberId;
-                        result2.Type = MsgType.Success;
+                        result2.Type = MsgType.WithOk;
                         result2.Message = "编号:" + this.CombinationOrderBillEntity.Billcode + "单据保存成功！\n生成单据:" + result.MetaData;
                         return result2;
                     }
                     else
                     {
-                        return new BillHandleResult() { BillNumberid = this.CombinationOrderBillEntity.BillNumberId, Type = MsgType.Success, Message = "编号:" + this.CombinationOrderBillEntity.Billcode + "单据保存成功！" + result.Message };
+                        return new BillHandleResult() { BillNumberid = this.CombinationOrderBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "编号:" + this.CombinationOrderBillEntity.Billcode + "单据保存成功！" + result.Message };
                     }
 
                 }
@@ -601,7 +601,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
         public BillHandleResult BuyOrSaleCreateOrder(long billnumberid, int billtype)
         {
             BillHandleResult returnvalue = new BillHandleResult();
-            returnvalue.Type = MsgType.Error;
+            returnvalue.Type = MsgType.WithError;
             string description = "";
 
 
@@ -698,12 +698,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
             // in MetaData so Save can show it.
             if (reslut > 0)
             {
-                returnvalue.Type = MsgType.Success;
+                returnvalue.Type = MsgType.WithOk;
                 returnvalue.MetaData = returnBillcode;
             }
             else
             {
-                returnvalue.Type = MsgType.Error;
+                returnvalue.Type = MsgType.WithError;
                 // The procedure's return id 1 changes the failure text to show the generated code.
                 // Any other id uses the bill kind with the code.
                 if (returnValue == 1)

@@ -265,7 +265,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                 {
                     // All rows below the floor are gathered into one table, so the user confirms
                     // them together instead of one at a time.
-                    BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.MinDiscount, dt);
+                    BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
                 }
             }
         }
@@ -300,7 +300,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                             BillHandleResultException.ThrowConfirmWithSkip(true, string.Format("单据第{0}行商品【{1}】：\n\n{2}"
                                 , (detail.__RowIndex + 1)
                                 , detail.FullName
-                                , UserConfigSetting.LowSalePriceCheck == 4 ? str : str), MsgType.Error, i);
+                                , UserConfigSetting.LowSalePriceCheck == 4 ? str : str), MsgType.WithError, i);
                         }
                     }
                 }
@@ -412,7 +412,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                         , UntakenMoney.ToTotalDiaplay()
                         , Receivable.ToTotalDiaplay()
                         , amount.ToTotalDiaplay()),
-                        MsgType.ConfirmSaveButton, CombinationOrderBillEntity.Details.Count * 3);
+                        MsgType.WithBillConfirm, CombinationOrderBillEntity.Details.Count * 3);
                 }
                 else
                 {

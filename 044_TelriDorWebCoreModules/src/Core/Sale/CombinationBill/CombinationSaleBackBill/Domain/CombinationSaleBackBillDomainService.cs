@@ -223,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
 
             return new BillHandleResult {
                 BillNumberid = this.CombinationSaleBackBillEntity.BillNumberId,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = "编号为：" + entity.BillCode + "的单据过账成功！" + okResultMsg
             };
             }
@@ -259,7 +259,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
 
             return new BillHandleResult {
                 BillNumberid = this.CombinationSaleBackBillEntity.BillNumberId,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = "编号为：" + entity.BillCode + "的单据保存成功！"
             };
            }

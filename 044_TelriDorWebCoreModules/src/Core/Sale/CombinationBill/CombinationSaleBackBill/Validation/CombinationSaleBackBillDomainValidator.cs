@@ -257,7 +257,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
 
             if (dt.Rows.Count > 0)
             {
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.MinDiscountCall, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 
@@ -450,7 +450,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
                     // Passing the row index i as the skip index is what lets a confirmed row move
                     // CheckIndex forward; the low-price and cost-price alerts share that index, so
                     // confirming one row also skips that row's other alert on the retry.
-                    BillHandleResultException.ThrowConfirmWithSkip((billMsg != string.Empty), string.Format("单据第{0}行商品【{1}】：\n\n{2}", childentity.__RowIndex + 1, childentity.FullName, billMsg), MsgType.LowSalePriceAlert, i);
+                    BillHandleResultException.ThrowConfirmWithSkip((billMsg != string.Empty), string.Format("单据第{0}行商品【{1}】：\n\n{2}", childentity.__RowIndex + 1, childentity.FullName, billMsg), MsgType.WithBillConfirm, i);
                     if (!childentity.IsGift && !ValidatorUtil.IsServicePType(Convert.ToInt32(childentity.PID)))
                     {
                         // 是否低于成本价
@@ -487,7 +487,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
 
                     }
 
-                    BillHandleResultException.ThrowConfirmWithSkip((costPriceMsg != string.Empty), string.Format("单据第{0}行商品【{1}】：\n\n{2}", childentity.__RowIndex + 1, childentity.FullName, costPriceMsg), MsgType.CostPriceAlert, i);
+                    BillHandleResultException.ThrowConfirmWithSkip((costPriceMsg != string.Empty), string.Format("单据第{0}行商品【{1}】：\n\n{2}", childentity.__RowIndex + 1, childentity.FullName, costPriceMsg), MsgType.WithBillConfirm, i);
 
                 }
 
@@ -529,7 +529,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
             // -1).
             if (stockAlarList != null && stockAlarList.Count > 0 && CombinationSaleBackBillEntity.CheckIndex == -1)
             {
-                BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.StockAlarm, stockAlarList.ToDataTable<StockAlarmEntity>());
+                BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, stockAlarList.ToDataTable<StockAlarmEntity>());
             }
         }
 
@@ -640,7 +640,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
                     // limit only asks for confirmation; without it the same condition is a hard
                     // error. A negative LastARMoney never triggers either branch, and
                     // opening-balance bills are exempt.
-                    BillHandleResultException.ThrowConfirmWithSkip(LastARMoney >= 0 && curMoney > LastARMoney && !CombinationSaleBackBillEntity.IsIni, string.Format("本张单据如果过账，那么对结算单位的应收金额（{0} 元）将超过他的信用额度（{1}）！\n\n", curMoney.ToTotalDiaplay(), LastARMoney.ToTotalDiaplay()), MsgType.CostPriceAlert, CombinationSaleBackBillEntity.Details.Count * 3);
+                    BillHandleResultException.ThrowConfirmWithSkip(LastARMoney >= 0 && curMoney > LastARMoney && !CombinationSaleBackBillEntity.IsIni, string.Format("本张单据如果过账，那么对结算单位的应收金额（{0} 元）将超过他的信用额度（{1}）！\n\n", curMoney.ToTotalDiaplay(), LastARMoney.ToTotalDiaplay()), MsgType.WithBillConfirm, CombinationSaleBackBillEntity.Details.Count * 3);
                 }
                 else
                 {

@@ -217,7 +217,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
             return new BillHandleResult()
             {
                 BillNumberid = this.CombinationSaleBillEntity.BillNumberId,
-                Type = MsgType.Succeed,
+                Type = MsgType.WithOk,
                 Message = "验证通过！"
             };
         }
@@ -272,7 +272,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                 return new BillHandleResult()
                 {
                     BillNumberid = this.CombinationSaleBillEntity.BillNumberId,
-                    Type = MsgType.Succeed,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！" + okResultMsg
                 };
             }
@@ -317,7 +317,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                 return new BillHandleResult()
                 {
                     BillNumberid = this.CombinationSaleBillEntity.BillNumberId,
-                    Type = MsgType.Succeed,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！"
                 };
             }
@@ -454,7 +454,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                 {
                     BillNumberid = this.CombinationSaleBillEntity.BillNumberId,
                     MetaData=this.CombinationSaleBillEntity.BeforePromoteBillnumberId,
-                    Type = MsgType.Succeed,
+                    Type = MsgType.WithOk,
                     Message = "单据保存成功！"
                 };
             }

@@ -227,7 +227,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
             }
             if (dtCheck.Rows.Count > 0)
             {
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.MinDiscount, dtCheck);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dtCheck);
             }
         }
 
@@ -362,7 +362,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                             checkLowSalePrice += string.Format("◆ {2}（ {0}  元）低于最低售价（ {1}  元）！\n\n", price.ToPriceDisplay(), priceSalePrice, UserConfigSetting.LowControlPrice == 0 ? "销售单价" : (UserConfigSetting.LowControlPrice == 1 ? "折后单价" : "含税单价"));
                         }
                     }
-                    BillHandleResultException.ThrowConfirmWithSkip(checkLowSalePrice != string.Empty, string.Format("单据第{0}行商品【{1}】：\n\n{2}", (dr.__RowIndex + 1), dr.FullName, checkLowSalePrice), MsgType.ShouldCancelDetail, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(checkLowSalePrice != string.Empty, string.Format("单据第{0}行商品【{1}】：\n\n{2}", (dr.__RowIndex + 1), dr.FullName, checkLowSalePrice), MsgType.WithBillConfirm, i);
                     if (!dr.IsGift && !ValidatorUtil.IsServicePType(Convert.ToInt32(dr.PID)))
                     {
                         if (costPrice < 0)
@@ -386,7 +386,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                             checkCostPrice += string.Format("◆ 售价（ {0}  元）低于该商品最近进价（ {1}  元）！\n\n", dr.NMDiscountPrice.ToPriceDisplay(), sRecPrice);
                         }
                     }
-                    BillHandleResultException.ThrowConfirmWithSkip(checkCostPrice != string.Empty, string.Format("单据第{0}行商品【{1}】：\n\n{2}", (dr.__RowIndex + 1), dr.FullName, checkCostPrice), MsgType.ShouldInterfereDetail, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(checkCostPrice != string.Empty, string.Format("单据第{0}行商品【{1}】：\n\n{2}", (dr.__RowIndex + 1), dr.FullName, checkCostPrice), MsgType.WithBillConfirm, i);
                 }
 
                 if (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && !(dr.Qty.Equals(decimal.Zero) && UserConfigSetting.NoNeedQtySave))
@@ -410,7 +410,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                         {
                             checkUnderGoodsStocks = ValidatorUtil.CheckUnderGoodsStocks(dr.CostingMethod, CombinationSaleBillEntity.IsIni, dr.PID, dr.KID, dr.Qty, ref dialogResult);
                         }
-                        BillHandleResultException.ThrowConfirmWithSkip(checkUnderGoodsStocks != string.Empty && dialogResult, string.Format("单据第{0}行商品【{1}】：\n\n{2}", (dr.__RowIndex + 1), dr.FullName, checkUnderGoodsStocks), MsgType.ShouldInterfereDetail, i);
+                        BillHandleResultException.ThrowConfirmWithSkip(checkUnderGoodsStocks != string.Empty && dialogResult, string.Format("单据第{0}行商品【{1}】：\n\n{2}", (dr.__RowIndex + 1), dr.FullName, checkUnderGoodsStocks), MsgType.WithBillConfirm, i);
                     }
                 }
             }
@@ -432,7 +432,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                 List<StockAlarmEntity> WarningInfos = ValidatorUtil.GetStockAlarmExList(CombinationSaleBillEntity.ModifyAuditBill, CombinationSaleBillEntity.BillNumberId, CombinationSaleBillEntity.BillType, list, 1);
                 if (WarningInfos != null && WarningInfos.Count > 0 && CombinationSaleBillEntity.CheckIndex == -1)
                 {
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.StockAlarm, WarningInfos.ToDataTable(), -999);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, WarningInfos.ToDataTable(), -999);
                 }
             }
         }
@@ -498,7 +498,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                     BillHandleResultException.ThrowConfirmWithSkip(arCredit >= 0 && totalSum > arCredit && !CombinationSaleBillEntity.IsIni, string.Format("本张单据如果过账，那么对结算单位的应收金额（{0} 元）将超过他的信用额度（{1}）！\n\n",
                                       totalSum.ToTotalDiaplay(),
                                       arCredit.ToTotalDiaplay()),
-                                      MsgType.ShouldInterfereDetail, CombinationSaleBillEntity.Details.Count * 3);
+                                      MsgType.WithBillConfirm, CombinationSaleBillEntity.Details.Count * 3);
                 }
                 else
                 {
