@@ -533,7 +533,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             {
                 // Any error from the posting procedure is turned into a SqlException-type bill
                 // error. The caller then rolls back.
-                BillHandleResultException.ThrowError(true, ErrorType.SqlException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative return means posting failed. The procedure's own message is raised when

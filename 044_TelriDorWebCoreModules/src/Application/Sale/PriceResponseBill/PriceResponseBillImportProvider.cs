@@ -206,7 +206,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
         public ValidationResult VerifyDetaiData(List<WholeAskResponseBillModelDto> list, WholeAskResponseIndexModelDto dto)
         {
             var index = 0;
-            int priceDigit = DigitConfigSetting.GetRountDigit(TelriDor.DigitType.price);
+            int priceDigit = DigitConfigSetting.GetRountDigit(TelriDor.DigitType.Price);
             foreach (var item in list)
             {
                 //表体

@@ -652,7 +652,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
             }
             else
             {
-                RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.SaveDraft, true);
+                RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
                 var auditManager = IocManager.Resolve<IBillAuditingActionManager>();
                 var makerparam = new AuditingWayOfMakerParams()
@@ -670,7 +670,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
                     //记录单据提交审核日志
                     if (makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                     {
-                        RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.BillAuditingCommit, true);
+                        RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
                         #region 判定审核后直接过账
                         // Auto posting happens only for a non-draft bill with the auto pass limit
                         // on, and only after the maker audit reports audited.
@@ -681,7 +681,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
                             var act = Pass(input);
                             if (act.Result.Type == MsgType.WithOk)
                             {
-                                RecordBillOperationLog(input.BillNumberId ?? act.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditingAutoPassFlagSuccess, false);
+                                RecordBillOperationLog(input.BillNumberId ?? act.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                             }
                             // The returned result is always marked audited and given this bill ID,
                             // whether or not the post succeeded.

@@ -903,7 +903,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
             // The submit is logged before the maker audit runs, so it is recorded whether or not
             // auditing completes.
             RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.SubmitAuditing, true);
+                input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.Auditing, true);
 
             var actionManager = IocManager.Resolve<IBillAuditingActionManager>();
             var makerResult = actionManager.MakerAudit(new AuditingWayOfMakerParams()
@@ -928,7 +928,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
                     if(passResult.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                            input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.AuditPass, false);
+                            input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.AutoPass, false);
                     }
                     // Whatever the pass result, the bill is reported as audited and under its
                     // original bill number.

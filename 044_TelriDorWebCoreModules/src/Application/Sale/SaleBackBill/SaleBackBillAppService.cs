@@ -873,7 +873,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             }
             // A save is logged before the audit check, whatever its result.
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.单据保存, true);
+                input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
             var makerWatiAudit = IocManager.Resolve<IBillAuditingActionManager>();
 
@@ -890,7 +890,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
                 if (checkIfCanAudit.IsSuccess() && checkIfCanAudit.IfAudit == IfAuditStatus.Auditing)
                 {
                     RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                        input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.单据提交审核, true);
+                        input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
 
                     // Auto-pass runs only for non-draft bills that are auditable now and only when
                     // the limit setting is on; the input has already been prepared, and Pass
@@ -902,7 +902,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
                         if (passoutput.Result.Type == MsgType.WithOk)
                         {
                             RecordBillOperationLog((input.BillNumberID <= 0 ? passoutput.Result.BillNumberid : input.BillNumberID), (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                            input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.提交审核自动过账, false);
+                            input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                         }
                         passoutput.Result.AuditStatu = IfAuditStatus.Auditing;
                         // The result's bill number is reset to the input's, overriding the number

@@ -196,7 +196,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             if (detailsList.Count > 0)
             {
                 //自由辅助属性
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, ((int)Models.BillType.BT_Sale));
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, ((int)Models.BillType.SALE_VCHTYPE));
                 //商品库存数量和常规虚拟库存数量
                 var stockData = MultGoodsStocksQTYAndVirtualStockQty(appReult);
 
@@ -257,7 +257,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             using (var conn = IocManager.Resolve<IDbContextFactory>().Create())
             {
                 //自由辅助属性
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberList, ((int)Models.BillType.BT_Sale),conn);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberList, ((int)Models.BillType.SALE_VCHTYPE),conn);
                 for (int i=0; i< billNumberIDList.BillNumerId.Count; i++ )
                 { 
                    long billNumberID=billNumberIDList.BillNumerId[i];
@@ -555,7 +555,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 if (details.Count > 0)
                 {
                     string ids = string.Join(",", input.OrderIds);
-                    var assistance = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(((int)Models.BillType.BT_SaleOrder), ids));
+                    var assistance = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(((int)Models.BillType.SALEORDER_VCHTYPE), ids));
                     details.ForEach(item =>
                     {
                         if (!BillNumberIds.Contains(item.OrderBillNumberID))
@@ -584,7 +584,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 {
                     // Fee account custom data is read from the source sales orders collected
                     // above, not from this bill.
-                    var getFeeAccounts = userdefinProvider.GetUserDefineFeeAccountsData(BillNumberIds, Models.BillType.BT_SaleOrder);
+                    var getFeeAccounts = userdefinProvider.GetUserDefineFeeAccountsData(BillNumberIds, Models.BillType.SALEORDER_VCHTYPE);
                     applicationDto.FeeAccount.ForEach(item =>
                     {
                         userdefinProvider.SetUserDefineFeeAccountsDataBinder(getFeeAccounts, item);
@@ -669,7 +669,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 if (details.Count > 0)
                 {
 					string ids = string.Join(",", input.Ids);
-					var assistance = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(((int)Models.BillType.BT_PriceResponse), ids));
+					var assistance = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(((int)Models.BillType.PRICERESPONSE_VCHTYPE), ids));
 					details.ForEach(item =>
                    {
                        if (!BillNumberIds.Contains(item.FromBillNumberID))
@@ -702,7 +702,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 
                 if (applicationDto.FeeAccount != null && applicationDto.FeeAccount.Count > 0)
                 {
-                    var getFeeAccounts = userdefinProvider.GetUserDefineFeeAccountsData(BillNumberIds, Models.BillType.BT_PriceResponse);
+                    var getFeeAccounts = userdefinProvider.GetUserDefineFeeAccountsData(BillNumberIds, Models.BillType.PRICERESPONSE_VCHTYPE);
                     applicationDto.FeeAccount.ForEach(item =>
                     {
                         userdefinProvider.SetUserDefineFeeAccountsDataBinder(getFeeAccounts, item);
@@ -918,7 +918,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             if (detailsList.Count > 0)
             {
                 //自由辅助属性
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, ((int)Models.BillType.BT_Sale));
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, ((int)Models.BillType.SALE_VCHTYPE));
                 detailsList.ForEach(item =>
                 {
                     //自由辅助属性
@@ -1654,7 +1654,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 {
                     if (MakerResult.IsSuccess() && MakerResult.IfAudit == IfAuditStatus.AuditedPass)
                     {
-                        RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.审核完成, true);
+                        RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.AuditedPass, true);
                         //系统配置，审核通过的时候，自动调用为过账
                         if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                         {
@@ -1662,7 +1662,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                             BillResultOutput passResult = this.Pass(input);
                             if (passResult.Result.Type == MsgType.WithOk)
                             {
-                                RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.配置自动过账, false);
+                                RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.AutoPass, false);
                             }
                             passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             // Overwrites the ID set by Pass with the input ID, which gives 0 when

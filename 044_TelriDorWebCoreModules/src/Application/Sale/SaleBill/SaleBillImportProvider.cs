@@ -151,7 +151,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 			{
 				// Only "代客垫付" maps to ReplaceApply; any other pay type, including unknown text,
 				// becomes OurPayments. With no fee lines FeePayType is left as mapped.
-				bill.FeePayType = dto.FeeSharelist[0].FeePayType == "代客垫付" ? FeePayType.ReplaceApply : FeePayType.OurPayments;
+				bill.FeePayType = dto.FeeSharelist[0].FeePayType == "代客垫付" ? FeePayType.ValetAdvances : FeePayType.WePay;
 			}
 		}
 		/// <summary>
@@ -300,7 +300,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 
 			#region 表体验证
 			int r = 0;
-			int round = DigitConfigSetting.GetRountDigit(DigitType.UnitPriceDecimals);
+			int round = DigitConfigSetting.GetRountDigit(DigitType.Price);
 			foreach (WholeBillModelDto detail in list)
 			{
 				//效期验证

@@ -835,7 +835,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             // The submit log entry is written before the maker check, whatever the result of the
             // audit check.
             RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate,
-                    input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.SubmitAudit, true);
+                    input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
             IBillAuditingActionManager _auditingManager = IocManager.Resolve<IBillAuditingActionManager>();
             var maker = _auditingManager.MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = input.BillNumberId, BillType = input.BillType, Maker = input.Maker });
@@ -848,7 +848,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                 if (maker.IsSuccess() && maker.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate,
-                        input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.SubmittedAudited, true);
+                        input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
 
                     if (!input.Draft)
                     {
@@ -859,7 +859,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                             if (pass.Result.Type == MsgType.WithOk)
                             {
                                 RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate,
-                                input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.BillHasBeenPass, false);
+                                input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                             }
 
                             // The pass result is returned even if posting failed, marked as

@@ -117,7 +117,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 // needs success only.
                 if (result != null && (result.Type == Core.Billings.MsgType.WithOk || result.Type == Core.Billings.MsgType.WithAuditConfirm))
                 {
-                    if (saleBillEntity.Details.Any(a => a.FromBillType == TelriDor.Web.Models.BillType.PriceResponseBill))
+                    if (saleBillEntity.Details.Any(a => a.FromBillType == TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE))
                     {
                         using (var dbContext = IocManager.Resolve<IDbContextFactory>().Create())
                         {
@@ -172,7 +172,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
         public void GenerateBillCore(long billnumberid, Models.BillType billType, Core.Billings.BillHandleResult handleResult)
         {
             #region 自动生成订金收款单/预收预付
-            var gatherBill = SaleOrderBillDomainService.GenerateDepositBill(billnumberid, BillType.SaleOrderBill);
+            var gatherBill = SaleOrderBillDomainService.GenerateDepositBill(billnumberid, BillType.SALEORDER_VCHTYPE);
             // The deposit branch runs only when a bill was created and its message names it.
             // Otherwise nothing is posted.
             if (gatherBill.Type == Web.Core.Billings.MsgType.WithOk && gatherBill.BillNumberid > 0 && !string.IsNullOrEmpty(gatherBill.Message))
@@ -191,12 +191,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                         if (UserConfigSetting.AllowAutoCreatSaleItem == 0 && LimitSetting.LIMIT_GATHERING_PASS)
                         {
                             SaleOrderBillDomainService.AutoPostGatherBill(gatherBill.BillNumberid);
-                            credenceBillType = BillType.Gather.AsInt();
+                            credenceBillType = BillType.GATHERING_VCHTYPE.AsInt();
                         }
                         else if (UserConfigSetting.AllowAutoCreatSaleItem != 0 && LimitSetting.LIMIT_PREGATHER_PASS)
                         {
                             SaleOrderBillDomainService.AutoPostPreBill(gatherBill.BillNumberid);
-                            credenceBillType = BillType.PreGather.AsInt();
+                            credenceBillType = BillType.PREGATHER_VCHTYPE.AsInt();
                         }
                         if (credenceBillType > 0 && UserConfigSetting.Finance)
                         {
@@ -403,7 +403,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             buyOrderBillInput.BillDate = DateTime.Now.FormatCN();
             buyOrderBillInput.SID = entity.SID;
             buyOrderBillInput.SFullName = entity.SFullName;
-            buyOrderBillInput.Billtype = Models.BillType.BuyOrderBill;
+            buyOrderBillInput.Billtype = Models.BillType.BUYORDER_VCHTYPE;
             buyOrderBillInput.KID = entity.KID;
             buyOrderBillInput.KFullName = entity.KFullName;
             buyOrderBillInput.ImportType = -789;
@@ -426,7 +426,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             List<BuyOrderInputDetail> inputDetailList = new List<BuyOrderInputDetail>();
             CargoStockDto dto = new CargoStockDto();
             //检查是否启用了多仓管理和仓库数据
-            bool stockMul = MulStockSetting.GetIsMulStock(Models.BillType.BuyOrderBill);
+            bool stockMul = MulStockSetting.GetIsMulStock(Models.BillType.BUYORDER_VCHTYPE);
             // Without multi-warehouse management, every line is sent to the default warehouse and
             // default cargo position of the order's warehouse.
             if (!stockMul)
@@ -490,7 +490,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             if (buyOrderBillInput.Details.Any())
             {
                 var buyOrderBill = IocManager.Resolve<IBuyOrderBillAppService>();
-                buyOrderBill.Bind(BillType.BuyOrderBill);
+                buyOrderBill.Bind(BillType.BUYORDER_VCHTYPE);
                 return buyOrderBill.BatchGenerateSave(buyOrderBillInput);
             }
             else
@@ -526,7 +526,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             inputDto.BillDate = DateTime.Now.FormatCN();
             inputDto.SID = entity.SID;
             inputDto.SFullName = entity.SFullName;
-            inputDto.BillType = BillType.BuyBill;
+            inputDto.BillType = BillType.BUY_VCHTYPE;
             inputDto.KInID = entity.KID;
             inputDto.KInFullName = entity.KFullName;
             inputDto.ImportType = -680;
@@ -553,7 +553,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             List<BuyBillInputDetail> inputDetailList = new List<BuyBillInputDetail>();
             CargoStockDto dto = new CargoStockDto();
             //检查是否启用了多仓管理和仓库数据
-            bool stockMul = MulStockSetting.GetIsMulStock(BillType.BuyBill);
+            bool stockMul = MulStockSetting.GetIsMulStock(BillType.BUY_VCHTYPE);
             if (!stockMul)
             {
                 //未启用  找出 默认仓库  再找 默认货位
@@ -607,7 +607,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             BuyOrderBillGenerateDealWithQty(inputDto);
             if (inputDto.Details.Any())
             {
-                buyBillAppService.Bind(BillType.BuyBill);
+                buyBillAppService.Bind(BillType.BUY_VCHTYPE);
 
                 return buyBillAppService.BatchGenerateSave(inputDto);
             }
@@ -1043,7 +1043,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 #region 表体自定义字段
                 var eventArgs = new QueryBillUserDefineDetailsDto();
                 eventArgs.BillNumberId = input.BillNumberId;
-                eventArgs.BillType = BillType.PriceResponseBill;
+                eventArgs.BillType = BillType.PRICERESPONSE_VCHTYPE;
                 List<long> BillNumberIds = new List<long>();
                 var getDetails = provider.GetDetailsData(eventArgs);
                 #endregion
@@ -1052,7 +1052,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 {
                     //获取表体内容对应的自定义助理档案信息
                     string pidStr = string.Join(",", input.Ids);
-                    var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.PriceResponseBill, pidStr));
+                    var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.PRICERESPONSE_VCHTYPE, pidStr));
 
                     //多辅助单位
                     listBill.ForEach(item =>
@@ -1084,7 +1084,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 appReult.Details = listBill;
                 if (appReult.FeeAccount != null && appReult.FeeAccount.Count > 0)
                 {
-                    var getFeeAccounts = provider.GetUserDefineFeeAccountsData(BillNumberIds, BillType.PriceResponseBill);
+                    var getFeeAccounts = provider.GetUserDefineFeeAccountsData(BillNumberIds, BillType.PRICERESPONSE_VCHTYPE);
                     appReult.FeeAccount.ForEach(item =>
                     {
                         provider.SetUserDefineFeeAccountsDataBinder(getFeeAccounts, item);
@@ -1467,7 +1467,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                             //生成订金相关单据
                             try
                             {
-                                var result1 = SaleOrderBillDomainService.GenerateDepositBill(input.BillNumberId, BillType.SaleOrderBill);
+                                var result1 = SaleOrderBillDomainService.GenerateDepositBill(input.BillNumberId, BillType.SALEORDER_VCHTYPE);
                                 if (result1.Type == Core.Billings.MsgType.WithOk)
                                 {
                                     msg.AppendLine(string.Format("订金生成关联单据:{0}", result1.Message));

@@ -185,7 +185,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             if (dto.FeeSharelist.Count > 0)
             {
                 // Only "代客垫付" maps to 客户垫付; every other pay type, including "我方支付", becomes 代垫.
-                bill.FeePayType = dto.FeeSharelist[0].FeePayType == "代客垫付" ? FeePayType.客户垫付 : FeePayType.代垫;
+                bill.FeePayType = dto.FeeSharelist[0].FeePayType == "代客垫付" ? FeePayType.ValetAdvances : FeePayType.WePay;
             }
 
         }
@@ -314,7 +314,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             }
 
             int index = 0;
-            int NTotalFeeFormat = DigitConfigSetting.GetRountDigit(TelriDor.DigitType.TotalFDigit);
+            int NTotalFeeFormat = DigitConfigSetting.GetRountDigit(TelriDor.DigitType.Total);
             foreach (var item in list)
             {
                 // Line numbers in messages are 1-based, while ErrNum stores the 0-based row so

@@ -241,7 +241,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
             sqlParams.Add("@billnumberId", billnumberId);
             sqlParams.Add("@billType", billType);
 
-            if (billType == BillType.BillType_SaleOrderBill)
+            if (billType == BillType.SALEORDER_VCHTYPE)
             {
                 // First the directly referenced quote lines are marked done. Then every other
                 // ARType 1 line in the same duplicate group (same PID, ItemID, MUID and dates) is
@@ -289,7 +289,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
             sqlParams.Add("@billnumberId", billnumberId);
             sqlParams.Add("@billType", billType);
 
-            if (billType == BillType.BillType_SaleOrderBill)
+            if (billType == BillType.SALEORDER_VCHTYPE)
             {
                 // Order quantities are summed per source quote line from order rows that are not
                 // stopped, rounded by F_RoundQty, then added to OrderQty and OrderFloatQty.
@@ -320,7 +320,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                                     where BillNumberID=@billnumberId and BillType=@billType and FromBillType=184 Group by FromBillNumberID,FromBillType) b on a.BillNumberID=b.FromBillNumberID and a.BillType=b.FromBillType
                                     Group by b.FromBillNumberID,b.FromBillType) b on A.BillNumberID=b.FromBillNumberID and A.BillType=b.FromBillType";
             }
-            if (billType == BillType.BillType_SaleBill)
+            if (billType == BillType.SALE_VCHTYPE)
             {
                 // A sale made from an order adds ReachQty to the quote line the order came from,
                 // following sale to order to quote.
@@ -367,7 +367,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                                     where BillNumberID=@billnumberId and BillType=@billType and FromBillType=184 Group by FromBillNumberID,FromBillType) b on a.BillNumberID=b.FromBillNumberID and a.BillType=b.FromBillType
                                     Group by b.FromBillNumberID,b.FromBillType) b on A.BillNumberID=b.FromBillNumberID and A.BillType=b.FromBillType;";
             }
-            if (billType == BillType.BillType_SaleBackBill)
+            if (billType == BillType.SALEBACK_VCHTYPE)
             {
                 // Returns only add BackQty when BackAffectsCompleteStatus is on. Otherwise nothing
                 // is written for returns.
@@ -389,7 +389,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                                     where a.FromBillNumberID=Bill_PriceResponseBill.BillNumberID and a.FromBillType=Bill_PriceResponseBill.BillType and a.FromBillID=Bill_PriceResponseBill.Id;";
                 }
             }
-            if (billType == BillType.BillType_SaleGoodsExchangeBill)
+            if (billType == BillType.SALEGOODS_EXCHANGE_VCHTYPE)
             {
                 if (UserConfigSetting.BackAffectsCompleteStatus)
                 {

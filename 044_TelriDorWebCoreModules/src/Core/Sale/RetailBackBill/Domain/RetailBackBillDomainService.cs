@@ -371,7 +371,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
             {
                 // Database or driver errors from posting are rethrown as user-handled bill errors,
                 // carrying the original exception.
-                BillHandleResultException.ThrowError(true, ErrorType.UserHandled, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // A negative return fails the post. The procedure's message is used if it gave one,
             // and otherwise the generic message with the return code.

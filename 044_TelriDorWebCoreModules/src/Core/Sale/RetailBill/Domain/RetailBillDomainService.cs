@@ -448,7 +448,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
             {
                 // Any exception from the procedure is turned into a bill handling error, so Pass
                 // rolls back and returns a result.
-                BillHandleResultException.ThrowError(true, ErrorType.存储过程出错进行捕获, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             if (returnValue < 0)

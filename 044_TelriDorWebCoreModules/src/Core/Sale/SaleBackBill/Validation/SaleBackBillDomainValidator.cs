@@ -247,8 +247,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     nrow["RowIndex"] = saleBackBillDetailEntity.__RowIndex + 1;
                     nrow["PtypeCode"] = saleBackBillDetailEntity.UserCode;
                     nrow["PtypeFullName"] = saleBackBillDetailEntity.FullName;
-                    nrow["MinDiscount"] = discount.FormaDigit(DigitType.折扣);
-                    nrow["Discount"] = saleBackBillDetailEntity.Discount.FormaDigit(DigitType.折扣);
+                    nrow["MinDiscount"] = discount.FormaDigit(DigitType.Discount);
+                    nrow["Discount"] = saleBackBillDetailEntity.Discount.FormaDigit(DigitType.Discount);
                     dt.Rows.Add(nrow);
                 }
             }

@@ -92,7 +92,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
         {
             // Only retail bills create follow-up bills and write price data. Every bill type still
             // reaches the partner record step below.
-            if (SaleBillEntity.BillType == BillType.RetailAccount)
+            if (SaleBillEntity.BillType == BillType.SALE_VCHTYPE)
             {
                 // The branches exclude each other. Advance payments made on behalf of others
                 // create gather and pay bills, and every other fee pay type creates fee bills.

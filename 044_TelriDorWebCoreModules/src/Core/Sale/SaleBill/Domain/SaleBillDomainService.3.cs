@@ -711,7 +711,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
         {
             SqlDbParameters p = new SqlDbParameters();
             p.Add("@billNumberID", billNumberID);
-            p.Add("@BillType", TelriDor.Web.Models.BillType.销售单);
+            p.Add("@BillType", TelriDor.Web.Models.BillType.SALE_VCHTYPE);
             var bill = db.Query<SaleBill_LoadBillOutputEntity>("[Web_Stat_SaleBillIndexDraftQuery]", new { billNumberID = billNumberID }, commandType: CommandType.StoredProcedure).FirstOrDefault();
             // A missing header stops the load with a message instead of returning an empty bill.
             if (bill == null) throw new MessageException("单据不存在");
@@ -747,7 +747,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 SqlDbParameters p = new SqlDbParameters();
                 p.Add("@billNumberID", BeforePromoBillnumberID);
-                p.Add("@BillType", TelriDor.Web.Models.BillType.销售单);
+                p.Add("@BillType", TelriDor.Web.Models.BillType.SALE_VCHTYPE);
                 var bill = db.Query<SaleBill_LoadBillOutputEntity>("[Web_Stat_LoadBeforePromoSaleBillQuery]", new { billNumberID = BeforePromoBillnumberID }, commandType: CommandType.StoredProcedure).FirstOrDefault();
 
                 output = bill;

@@ -88,7 +88,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 // Any database failure is rethrown as an enterprise error, which makes the
                 // surrounding save abort rather than continue with half-updated data.
-                BillHandleResultException.ThrowError(true, ErrorType.EnterpriseException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
         }
 
@@ -145,7 +145,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.EnterpriseException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
         }
 
@@ -257,7 +257,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.EnterpriseException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
         }
 
@@ -465,7 +465,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.EnterpriseException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             //处理过账失败的情况

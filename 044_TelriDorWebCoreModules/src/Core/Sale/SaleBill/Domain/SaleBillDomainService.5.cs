@@ -66,9 +66,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         // returned as 【A001】.
                         billCodeList.Add(string.Format("【{0}】", saleBill.BillCode));
                         this.UpdateBillAuditState(IDbContext,this.SaleBillEntity);
-                        // A ByQtyOption of 0 logs the operation as BillByQty, and any other value
-                        // logs it as BillByValue.
-                        this.RecordBillOperationLog(SaleBillEntity.BillNumberId, (int)SaleBillEntity.BillType, saleBill.BillCode, saleBill.BillDate, SaleBillEntity.DealBID, SaleBillEntity.BID, SaleBillEntity.EID, SaleBillEntity.DID, SaleBillEntity.NTotalMoney, UserConfigSetting.ByQtyOption==0? TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillByQty: TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillByValue, true);
+                        // Both ByQtyOption settings log the operation as a batch generation.
+                        this.RecordBillOperationLog(SaleBillEntity.BillNumberId, (int)SaleBillEntity.BillType, saleBill.BillCode, saleBill.BillDate, SaleBillEntity.DealBID, SaleBillEntity.BID, SaleBillEntity.EID, SaleBillEntity.DID, SaleBillEntity.NTotalMoney, UserConfigSetting.ByQtyOption==0? TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill: TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill, true);
                     }
                     IDbContext.Commit();
                     return new BillBatchHandleResult

@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 
             SqlDbParameters dbp = new SqlDbParameters();
             dbp.Add("@billNumberID", billNumberID);
-            dbp.Add("@BillType", TelriDor.Web.Models.BillType.批发批量配货销售单);
+            dbp.Add("@BillType", TelriDor.Web.Models.BillType.SALE_VCHTYPE);
 
             // Only the draft tables are read. A missing draft raises a user-facing message instead
             // of returning an empty entity.
@@ -105,8 +105,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 BillNumberId = -1,
                 BillDate = SaleBillEntity.BillDate,
-                BillCode = GetBillCode(IDbContext, BillType.单据收款, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, "", ""),
-                BillType = BillType.单据收款,
+                BillCode = GetBillCode(IDbContext, BillType.GETMONEY_ADD_VCHTYPE, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, "", ""),
+                BillType = BillType.GETMONEY_ADD_VCHTYPE,
                 DID = SaleBillEntity.DID,
                 EID = SaleBillEntity.EID,
                 CID = SaleBillEntity.CID,
@@ -125,7 +125,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         // line.
                         AlertDay= SaleBillEntity.AlertDay,
                         BID=SaleBillEntity.BID,
-                        BillType=BillType.单据收款,
+                        BillType=BillType.GETMONEY_ADD_VCHTYPE,
                         Draft=true,
                         Total=SaleBillEntity.TotalFee,
                         NTotal=SaleBillEntity.NTotalFee,
@@ -146,8 +146,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 BillNumberId = -1,
                 BillDate = SaleBillEntity.BillDate,
-                BillCode = GetBillCode(IDbContext, BillType.单据付款, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, "", ""),
-                BillType = BillType.单据付款,
+                BillCode = GetBillCode(IDbContext, BillType.PUTMONEY_ADD_VCHTYPE, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, "", ""),
+                BillType = BillType.PUTMONEY_ADD_VCHTYPE,
                 DID = SaleBillEntity.DID,
                 EID = SaleBillEntity.EID,
                 CID = SaleBillEntity.CID,
@@ -165,7 +165,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     AlertDay = SaleBillEntity.AlertDay,
                     BID = a.FeeBID,
                     FullName = a.BFullName,
-                    BillType = BillType.单据付款,
+                    BillType = BillType.PUTMONEY_ADD_VCHTYPE,
                     Draft = true,
                     Total = SaleBillEntity.TotalFee,
                     NTotal = SaleBillEntity.NTotalFee,
@@ -190,14 +190,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 // This reads the row ID of the payable bill that was just saved, so the settlement
                 // can point at it. It relies on SaveAndPass having replaced the -1 BillNumberId.
                 // If no row matches, the query returns 0.
-                int sourceBillNumberId = IDbContext.QueryFirstOrDefault<int>("SELECT top 1 ID FROM Bill_AddebtBill WHERE BillNumberID=@BillNumberID and billtype=@BillType", new { BillNumberID = payAddBillEntity.BillNumberId, BillType = (int)BillType.单据付款 }, IDbContext.Transaction);
+                int sourceBillNumberId = IDbContext.QueryFirstOrDefault<int>("SELECT top 1 ID FROM Bill_AddebtBill WHERE BillNumberID=@BillNumberID and billtype=@BillType", new { BillNumberID = payAddBillEntity.BillNumberId, BillType = (int)BillType.PUTMONEY_ADD_VCHTYPE }, IDbContext.Transaction);
                 int postIndex = 0;
                 int TeamNo = 0;
                 PaymentBillEntity paymentBillEntity = new PaymentBillEntity()
                 {
                     BillNumberId = -1,
                     BillDate = SaleBillEntity.BillDate,
-                    BillCode = GetBillCode(IDbContext, BillType.单据结算, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, payAddBillEntity.Details.FirstOrDefault().FullName, ""),
+                    BillCode = GetBillCode(IDbContext, BillType.PAYMENT_VCHTYPE, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, payAddBillEntity.Details.FirstOrDefault().FullName, ""),
                     DealBID = payAddBillEntity.Details.FirstOrDefault().BID,
                     BID = payAddBillEntity.Details.FirstOrDefault().BID,
                     EID = SaleBillEntity.EID,
@@ -206,7 +206,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     Rate = SaleBillEntity.Rate,
                     SID = SaleBillEntity.SID,
                     Maker = SaleBillEntity.Maker,
-                    BillType = BillType.单据结算,
+                    BillType = BillType.PAYMENT_VCHTYPE,
                     SettleStyle = (int)EnumSettleStyle.现付,
                     ImportType = (int)BillResource.批发批量配货销售单,
                     Explain = "",
@@ -332,7 +332,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
         {
             // The quotation write-back happens only when at least one line comes from a quote or
             // an order-side sales quote. It runs once for the whole bill.
-            if (SaleBillEntity.Details.Any(a => a.FromBillType == (int)BillType.PRICERESPONSE_VCHTYPE || a.OrderBillType == (int)BillType.销售报价单))
+            if (SaleBillEntity.Details.Any(a => a.FromBillType == (int)BillType.PRICERESPONSE_VCHTYPE || a.OrderBillType == (int)BillType.PRICERESPONSE_VCHTYPE))
             {
                 _ipriceResponseBillDomainService.WriteSaleData(IDbContext, SaleBillEntity.BillNumberId, SaleBillEntity.BillType);
             }

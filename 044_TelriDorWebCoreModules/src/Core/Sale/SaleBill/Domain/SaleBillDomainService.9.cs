@@ -174,9 +174,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 BillNumberId = -1,
                 BillDate = SaleBillEntity.BillDate,
-                BillCode = GetBillCode(IDbContext, BillType.Voucher, SaleBillEntity.BillDate, SaleBillEntity.SID, SaleBillEntity.EID, SaleBillEntity.EFullName, SaleBillEntity.MakerName, SaleBillEntity.DFullName, "", ""),
+                BillCode = GetBillCode(IDbContext, BillType.ACCOUNT_CREDENCE_VCHTYPE, SaleBillEntity.BillDate, SaleBillEntity.SID, SaleBillEntity.EID, SaleBillEntity.EFullName, SaleBillEntity.MakerName, SaleBillEntity.DFullName, "", ""),
                 SID = SaleBillEntity.SID,
-                BillType = BillType.Voucher,
+                BillType = BillType.ACCOUNT_CREDENCE_VCHTYPE,
                 CID = SaleBillEntity.CID,
                 Comment = $"由销售出库单{SaleBillEntity.BillCode}，事前费用生成",
                 CreateDate = SaleBillEntity.CreateDate,

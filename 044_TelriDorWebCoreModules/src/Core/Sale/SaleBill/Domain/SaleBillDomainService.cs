@@ -93,7 +93,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             // 只有新增时才检查是否需要审核，修改_审核时不需要检查
             // 初始化的数据都不需要审核,应付账款的返利费用单也是不需要审批；
             // 需求单是从招采单接单时产生，并且需求单不需要审核；
-            if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.RequestBill || (this.SaleBillEntity.ImportType == (int)BillType.RequestBill && this.SaleBillEntity.BillNumberId > 0)))
+            if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.BUYREQUESTBILL_VCHTYPE || (this.SaleBillEntity.ImportType == (int)BillType.BUYREQUESTBILL_VCHTYPE && this.SaleBillEntity.BillNumberId > 0)))
             {
                 // The status lookup uses its own context, opened and disposed before the write
                 // transaction starts.
@@ -144,7 +144,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 // This repeats the condition used before saving, and further excludes bills whose
                 // audit status is Auditing, ReNoPass or WaitingSave, so those return the plain
                 // success result without running the approval checks.
-                if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.RequestBill || (this.SaleBillEntity.ImportType == (int)BillType.RequestBill && this.SaleBillEntity.BillNumberId > 0)) && (this.SaleBillEntity.IfAudit != IfAuditStatus.Auditing && this.SaleBillEntity.IfAudit != IfAuditStatus.TurnDown && this.SaleBillEntity.IfAudit != IfAuditStatus.WaitAudit))
+                if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.BUYREQUESTBILL_VCHTYPE || (this.SaleBillEntity.ImportType == (int)BillType.BUYREQUESTBILL_VCHTYPE && this.SaleBillEntity.BillNumberId > 0)) && (this.SaleBillEntity.IfAudit != IfAuditStatus.Auditing && this.SaleBillEntity.IfAudit != IfAuditStatus.TurnDown && this.SaleBillEntity.IfAudit != IfAuditStatus.WaitAudit))
                 {
                     // The mapper is built on every call; only the listed entity and detail types
                     // are mapped, and the user-defined fields are copied by hand after mapping.
@@ -299,7 +299,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     // Settled totals are adjusted only for a plain sale bill whose fee pay type is
                     // 0 and that has received money; this runs before the linked receivable bills
                     // are removed later in this method.
-                    if (SaleBillEntity.BillType == BillType.Sale && SaleBillEntity.FeePayType == 0 && SaleBillEntity.NTotalInMoney != 0)
+                    if (SaleBillEntity.BillType == BillType.SALE_VCHTYPE && SaleBillEntity.FeePayType == 0 && SaleBillEntity.NTotalInMoney != 0)
                     {
                         UpdateSaleIndexCompleteTotal();
                     }
@@ -504,7 +504,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             IHashObjectList list = IDbContext.Select(sql, parameters, IDbContext.Transaction, null, CommandType.Text);
 
             string fundBillNumberIDList = string.Empty;
-            int fundBillType = (int)BillType.Fund;
+            int fundBillType = (int)BillType.EXPENSE_VCHTYPE;
             fundBillNumberID = 0;
             returnValue = 0;
             returnMsg = string.Empty;
@@ -539,7 +539,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 Dictionary<BillType, List<long>> billAndNumbers = new Dictionary<BillType, List<long>>();
                 // The comma list built in the loop is split back into ids for the delete handling
                 // step.
-                billAndNumbers.Add(BillType.Fund, fundBillNumberIDList.Split(',').Select(A => Convert.ToInt64(A)).ToList());
+                billAndNumbers.Add(BillType.EXPENSE_VCHTYPE, fundBillNumberIDList.Split(',').Select(A => Convert.ToInt64(A)).ToList());
                 deleteService.HandleCommitAfter(billAndNumbers);
 
                 // Each row gives a "red,blue" id pair, placed straight into the IN lists of the

@@ -590,7 +590,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
             {
                 // Any failure in the call becomes a BillHandleResultException, so Pass returns it
                 // as a result.
-                BillHandleResultException.ThrowError(true, ErrorType.SaveError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             if (postResult < 0)
             {

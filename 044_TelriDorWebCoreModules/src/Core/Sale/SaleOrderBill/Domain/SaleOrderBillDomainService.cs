@@ -432,7 +432,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             parameters.Add("@billNumberID", billNumberID);
             SaleOrder_LoadBillOutputEntity tempEntity = db.Query<SaleOrder_LoadBillOutputEntity>(
                 "Web_GetOrderIndex",
-                new { billNumberId = billNumberID, billType = BillType.OrderBill_Sale },
+                new { billNumberId = billNumberID, billType = BillType.SALEORDER_VCHTYPE },
                 null, true, null, CommandType.StoredProcedure).FirstOrDefault();
 
             // An unknown bill number stops the load with a user-facing message instead of
@@ -491,7 +491,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                                                       inner join Bas_Stock k on o.KID=k.KID
                                                       inner join Bas_CargoType c on o.KID=c.KID and c.IsDefault=1
                                                       where billnumberid=@id and billtype=@billtype",
-                    new { id = id,billtype=BillType.OrderBill_Sale});
+                    new { id = id,billtype=BillType.SALEORDER_VCHTYPE});
 
                 return fidDic;
 
@@ -511,7 +511,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             {
                 var dt = db.Query<SaleOrder_LoadBillOutputDetailEntity>(
                     "Web_GetOrderbillByIds",
-                    new { ids = ids, billType = BillType.OrderBill_Sale },
+                    new { ids = ids, billType = BillType.SALEORDER_VCHTYPE },
                     null, true, null, CommandType.StoredProcedure);
                 List<SaleOrder_LoadBillOutputDetailEntity> detailEntity = dt.ToList();
                 if (detailEntity.Any())
@@ -521,7 +521,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                     // The ids string is split on commas in the database, so the caller must pass a
                     // comma-separated list of line IDs.
                     var qtysql = $"select id,{sql} qty from bill_orderbill where id in (select A from f_split(@ids,',')) and billtype=@billtype; ";
-                    var qtyResult = db.Query(qtysql, new { ids = ids, billType = BillType.OrderBill_Sale }, db.Transaction);
+                    var qtyResult = db.Query(qtysql, new { ids = ids, billType = BillType.SALEORDER_VCHTYPE }, db.Transaction);
                     detailEntity.ForEach(a =>
                     {
                         // Qty is replaced with the configured quantity. The units are then derived
@@ -548,7 +548,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             {
                 List<SaleOrder_LoadBillOutputDetailEntity> detailEntity = db.Query<SaleOrder_LoadBillOutputDetailEntity>(
                     "Web_GetOrderbill",
-                    new { billNumberId = billNumberID, billType = BillType.OrderBill_Sale },
+                    new { billNumberId = billNumberID, billType = BillType.SALEORDER_VCHTYPE },
                     null, true, null, CommandType.StoredProcedure).ToList();
 
                 return detailEntity;
@@ -565,7 +565,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
 
             List<SaleOrder_LoadBillOutputDetailEntity> detailEntity = db.Query<SaleOrder_LoadBillOutputDetailEntity>(
                     "Web_GetOrderbill",
-                    new { billNumberId = billNumberID, billType = BillType.OrderBill_Sale },
+                    new { billNumberId = billNumberID, billType = BillType.SALEORDER_VCHTYPE },
                     null, true, null, CommandType.StoredProcedure).ToList();
             return detailEntity;
         }
@@ -600,7 +600,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                 this.UpdateBillAuditState(dbContext, entity);
 
                 // The operation log is written as an Import and marked as a draft.
-                this.RecordBillOperationLog(this.saleOrderBillEntity.BillNumberId, (int)this.saleOrderBillEntity.BillType, entity.BillCode, entity.BillDate, this.saleOrderBillEntity.DealBID, this.saleOrderBillEntity.BID, this.saleOrderBillEntity.EID, this.saleOrderBillEntity.DID, this.saleOrderBillEntity.NTotalMoney, BillOperationType.Import,true);
+                this.RecordBillOperationLog(this.saleOrderBillEntity.BillNumberId, (int)this.saleOrderBillEntity.BillType, entity.BillCode, entity.BillDate, this.saleOrderBillEntity.DealBID, this.saleOrderBillEntity.BID, this.saleOrderBillEntity.EID, this.saleOrderBillEntity.DID, this.saleOrderBillEntity.NTotalMoney, BillOperationType.BillImport,true);
                 result.Success("");
                 if (this.IDbContext.HasBeginTransaction())
                     this.IDbContext.Commit();
@@ -1207,13 +1207,13 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
 
             // Auto-creation is controlled by separate settings for combined orders and for sale
             // orders.
-            if (billtype == BillType.OrderBill_Combine && !UserConfigSetting.AllowAutoCreatCombin)
+            if (billtype == BillType.COMBINATION_ORDERBILL_VCHTYPE && !UserConfigSetting.AllowAutoCreatCombin)
                 return result;
 
-            if ((int)billtype == (int)BillType.OrderBill_Sale && !UserConfigSetting.AllowAutoCreatSale)
+            if ((int)billtype == (int)BillType.SALEORDER_VCHTYPE && !UserConfigSetting.AllowAutoCreatSale)
                 return result;
 
-            if ((int)billtype == (int)BillType.OrderBill_Sale)
+            if ((int)billtype == (int)BillType.SALEORDER_VCHTYPE)
             {
                 // Item setting 0 creates a receipt. Any other value creates an advance receipt.
                 // The user needs entry permission for the chosen document type.
@@ -1231,7 +1231,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                     return result;
                 }
             }
-            else if (billtype == BillType.OrderBill_Combine)
+            else if (billtype == BillType.COMBINATION_ORDERBILL_VCHTYPE)
             {
                 message = UserConfigSetting.AllowAutoCreatCombinItem == 0 ? "收款单" : "预收款单";
                 if (UserConfigSetting.AllowAutoCreatCombinItem == 0
@@ -1432,7 +1432,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                 var billValidator =IocInstance.Resolve<TelriDor.Web.CommonModules.Validation.UserParam.BillDefineValidator>();
                 // The draft is loaded as a purchase bill and mapped to input, so it can go through
                 // the same validators as a manual entry.
-                BuyBill_LoadBillDto entity = BillAppService.LoadBill(billnumberid, BillType.BuyBill);
+                BuyBill_LoadBillDto entity = BillAppService.LoadBill(billnumberid, BillType.BUY_VCHTYPE);
 
                 #region 映射到BuyBillInput对象
                 var config1 = new AutoMapper.MapperConfiguration(configExpression =>

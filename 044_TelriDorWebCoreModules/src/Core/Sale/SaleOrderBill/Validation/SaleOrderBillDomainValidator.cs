@@ -301,8 +301,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Validation
                             dr["RowIndex"] = detail.__RowIndex + 1;
                             dr["PtypeCode"] = detail.UserCode;
                             dr["PtypeFullName"] = detail.FullName;
-                            dr["MinDiscount"] = DigitConfigSetting.FormaDigit(minDiscount, DigitType.DiscountDigit);
-                            dr["Discount"] = DigitConfigSetting.FormaDigit(detail.Discount, DigitType.DiscountDigit);
+                            dr["MinDiscount"] = DigitConfigSetting.FormaDigit(minDiscount, DigitType.Discount);
+                            dr["Discount"] = DigitConfigSetting.FormaDigit(detail.Discount, DigitType.Discount);
                             sqlTable.Rows.Add(dr);
                         }
                     }

@@ -182,7 +182,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
             {
                 // A database exception becomes a system-error result. The transaction is then
                 // rolled back by the caller.
-                BillHandleResultException.ThrowError(true, ErrorType.SystemError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             if (intRes < 0)
             {

@@ -92,7 +92,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos.Validation
                         return msg;
 
                     //出库仓库检查
-                    msg = StockValidator.Validate(dbContext, item.KID ?? 0, model.SID, item.__RowIndex + 1, item.KFullName, "kid", "出库仓库", BillType.销售);
+                    msg = StockValidator.Validate(dbContext, item.KID ?? 0, model.SID, item.__RowIndex + 1, item.KFullName, "kid", "出库仓库", BillType.SALE_VCHTYPE);
                     if (msg.HasError())
                         return msg;
 

@@ -118,7 +118,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                     this.SaveCore();
 
                     //根据设置处理联动
-                    BillHandleResult result = this.BuyOrSaleCreateOrder(this.CombinationOrderBillEntity.BillNumberId, (int)BillType.Combination);
+                    BillHandleResult result = this.BuyOrSaleCreateOrder(this.CombinationOrderBillEntity.BillNumberId, (int)BillType.COMBINATION_ORDERBILL_VCHTYPE);
 
                     // Commit happens before the linked bill result is checked. When the receipt
                     // bill cannot be created, the order itself stays saved.
@@ -190,7 +190,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                 // The helper is bound to this read context. A later Save replaces it with one on
                 // the write context.
                 this.BaseUtil = new Common.Domain.BaseDomainService(db);
-                BaseUtil.GetCustomColumns<CombinationOrderBillEntity>(billNumberID, BillType.Combination, _CombinationOrderBillEntity);
+                BaseUtil.GetCustomColumns<CombinationOrderBillEntity>(billNumberID, BillType.COMBINATION_ORDERBILL_VCHTYPE, _CombinationOrderBillEntity);
             }
 
             return _CombinationOrderBillEntity;
@@ -617,20 +617,20 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
             }
 
             // Each bill type has its own enable switch, and the matching one must be on.
-            if (billtype == (int)BillType.Combination && !UserConfigSetting.AllowAutoCreatCombin)
+            if (billtype == (int)BillType.COMBINATION_ORDERBILL_VCHTYPE && !UserConfigSetting.AllowAutoCreatCombin)
             {
                 return returnvalue;
             }
-            if (billtype == (int)BillType.Sale && !UserConfigSetting.AllowAutoCreatSale)
+            if (billtype == (int)BillType.SALE_VCHTYPE && !UserConfigSetting.AllowAutoCreatSale)
             {
                 return returnvalue;
             }
-            if (billtype == (int)BillType.Buy && !UserConfigSetting.AllowAutoCreatBuy)
+            if (billtype == (int)BillType.BUYORDER_VCHTYPE && !UserConfigSetting.AllowAutoCreatBuy)
             {
                 return returnvalue;
             }
 
-            if ((int)billtype == (int)BillType.Buy)
+            if ((int)billtype == (int)BillType.BUYORDER_VCHTYPE)
             {
                 // Setting 0 means a plain payment bill. Any other value means a prepayment bill,
                 // and that also decides which permission is checked.
@@ -648,7 +648,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                 }
 
             }
-            else if ((int)billtype == (int)BillType.Sale)
+            else if ((int)billtype == (int)BillType.SALE_VCHTYPE)
             {
                 description = UserConfigSetting.AllowAutoCreatSaleItem == 0 ? "收款单" : "预收款单";
                 if (UserConfigSetting.AllowAutoCreatSaleItem == 0 && !LimitSetting.LIMIT_GATHERING_BILL)
@@ -663,7 +663,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                 }
 
             }
-            else if ((int)billtype == (int)BillType.Combination)
+            else if ((int)billtype == (int)BillType.COMBINATION_ORDERBILL_VCHTYPE)
             {
                 // A combination order follows the sale rules: a receipt bill or an advance receipt
                 // bill, with the same permissions.

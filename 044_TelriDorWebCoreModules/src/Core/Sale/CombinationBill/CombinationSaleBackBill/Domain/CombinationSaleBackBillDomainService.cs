@@ -134,7 +134,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
             catch (Exception ex) {
                 // Database errors from the procedure become a bill result of type DATABASE, so the
                 // caller's catch rolls back.
-                BillHandleResultException.ThrowError(true, ErrorType.DATABASE, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative result means the post failed. The procedure's message is used when it

@@ -147,7 +147,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
             {
                 // A database exception is turned into a bill handling error, so the caller returns
                 // a result instead of propagating a raw exception.
-                BillHandleResultException.ThrowError(true, ErrorType.Expection, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // When the procedure gives a message, that message is reported first. Only when
             // @strMsg is empty does the generic text with the numeric code apply. For example, a

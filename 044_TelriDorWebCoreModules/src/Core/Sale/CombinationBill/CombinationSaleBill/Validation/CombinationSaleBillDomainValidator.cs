@@ -220,8 +220,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                     row["RowIndex"] = dr.__RowIndex + 1;
                     row["PtypeCode"] = dr.UserCode;
                     row["PtypeFullName"] = dr.FullName;
-                    row["MinDiscount"] = DigitConfigSetting.FormaDigit(minDiscount, DigitType.DisCountDigit);
-                    row["Discount"] = DigitConfigSetting.FormaDigit(dr.Discount, DigitType.DisCountDigit);
+                    row["MinDiscount"] = DigitConfigSetting.FormaDigit(minDiscount, DigitType.Discount);
+                    row["Discount"] = DigitConfigSetting.FormaDigit(dr.Discount, DigitType.Discount);
                     dtCheck.Rows.Add(row);
                 }
             }

@@ -108,7 +108,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
                 if (resultValidCheck.HasError())
                     return resultValidCheck;
 
-                var resultFree = _dbConnectionFactory.CheckFreeItem(mainRow.PID ?? 0, mainRow.ItemID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "itemid", BillType.Sale_CombinationOrderBill).WithGridClassify();
+                var resultFree = _dbConnectionFactory.CheckFreeItem(mainRow.PID ?? 0, mainRow.ItemID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "itemid", BillType.COMBINATION_ORDERBILL_VCHTYPE).WithGridClassify();
                 if (resultFree.HasError())
                     return resultFree;
 

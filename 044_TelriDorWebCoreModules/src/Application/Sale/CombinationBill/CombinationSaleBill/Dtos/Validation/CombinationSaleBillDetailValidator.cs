@@ -113,7 +113,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 }
 
                 //6、仓库
-                errors = StockValidator.Validate(row.KID ?? 0, model.SID, row.__RowIndex + 1, row.KFullName, "kfullname", "出库仓库", BillType.Not)
+                errors = StockValidator.Validate(row.KID ?? 0, model.SID, row.__RowIndex + 1, row.KFullName, "kfullname", "出库仓库", BillType.NOT_VCHTYPE)
                                        .WithGridClassify(overage: "");
 
                 if (errors.HasError())
