@@ -1,7 +1,7 @@
 
 namespace TelriDor.Web.CoreModules.Application
 {
-    public interface IBillBaseAppService
+    public interface IBillBaseAppService : TelriDor.IBillBaseAppService
     {
         /// <summary>
         /// Typed as the base class, so callers see only BillType unless they cast.

@@ -29,6 +29,14 @@ namespace Galbenia.AutoMappers
             return configuration;
         }
 
+        /// <summary>
+        /// 建立 T 上特性所声明的映射
+        /// </summary>
+        public static IMapperConfigurationExpression CreateAutoAttributeMaps<T>(this IMapperConfigurationExpression configuration)
+        {
+            return configuration.CreateAutoAttributeMaps(typeof(T));
+        }
+
         private static void Scan(IMapperConfigurationExpression configuration, Type type, HashSet<Type> done)
         {
             if (type == null || !done.Add(type))

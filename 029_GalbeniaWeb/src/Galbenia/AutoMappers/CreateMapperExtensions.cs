@@ -45,6 +45,16 @@ namespace Galbenia.AutoMappers
             return MapTo<TSource, TDestination>(source, MapperValidation.None, expression);
         }
 
+        /// <summary>
+        /// 按 source 的实际类型转换为 TDestination；source 为 null 时返回 null
+        /// </summary>
+        public static TDestination MapTo<TDestination>(this object source, MapperconfigExpression expression = null)
+        {
+            if (source == null)
+                return default(TDestination);
+            return (TDestination)GetMapper(source.GetType(), typeof(TDestination), MapperValidation.None, expression).Map(source, source.GetType(), typeof(TDestination));
+        }
+
         public static TDestination MapTo<TSource, TDestination>(TSource source)
         {
             return MapTo<TSource, TDestination>(source, MapperValidation.None, null);

@@ -253,7 +253,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                     // goods.
                     item.InOrOut = 0;
 
-                    this.SetUserDefineDetailsDataBinder(getDetails, item);
+                    queryBillUserDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item);
 
                     #region 表体序列号处理
                     serPro.SetSerialColumns(serialList, item);
@@ -290,7 +290,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                 {
                     item.InOrOut = 1;
 
-                    this.SetUserDefineDetailsDataBinder(getDetails, item);
+                    queryBillUserDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item);
 
                     #region 表体序列号处理
                     serPro.SetSerialColumns(serialList, item);

@@ -24,6 +24,7 @@ using TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
@@ -191,12 +192,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                         if (UserConfigSetting.AllowAutoCreatSaleItem == 0 && LimitSetting.LIMIT_GATHERING_PASS)
                         {
                             SaleOrderBillDomainService.AutoPostGatherBill(gatherBill.BillNumberid);
-                            credenceBillType = BillType.GATHERING_VCHTYPE.AsInt();
+                            credenceBillType = BillType.GATHERING_VCHTYPE.ToInt();
                         }
                         else if (UserConfigSetting.AllowAutoCreatSaleItem != 0 && LimitSetting.LIMIT_PREGATHER_PASS)
                         {
                             SaleOrderBillDomainService.AutoPostPreBill(gatherBill.BillNumberid);
-                            credenceBillType = BillType.PREGATHER_VCHTYPE.AsInt();
+                            credenceBillType = BillType.PREGATHER_VCHTYPE.ToInt();
                         }
                         if (credenceBillType > 0 && UserConfigSetting.Finance)
                         {

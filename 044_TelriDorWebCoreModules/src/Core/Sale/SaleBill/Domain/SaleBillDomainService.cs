@@ -24,7 +24,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Transaction = Galbenia.DapperHelper.Script.Transaction;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {
