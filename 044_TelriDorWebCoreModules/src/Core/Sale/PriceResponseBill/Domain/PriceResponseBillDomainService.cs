@@ -4,7 +4,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Core.ConfigLocations;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.Caches;
@@ -47,7 +46,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
         {
             try
             {
-                IfAuditStatus ifaudit = IfAuditStatus.未审核;
+                IfAuditStatus ifaudit = IfAuditStatus.OriginalDraft;
                 //1.判断单据是不是已经生成，如果已经生成则获取该单据的审核状态（如果单据已经存在）以及生成银单据对象
                 var iBillAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
                 //修改操作
@@ -70,20 +69,20 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                 doMainContext.Entity.IfAudit = (int)ifaudit;
                 // Saving is refused while an audit or reverse audit is in progress, so that it
                 // cannot race the workflow.
-                if (ifaudit == IfAuditStatus.审核中 || ifaudit == IfAuditStatus.反审核中)
+                if (ifaudit == IfAuditStatus.Auditing || ifaudit == IfAuditStatus.WaitAudit)
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", doMainContext.Entity.BillCode)
                     };
 
                 // 3. 如果上一条判断出来的审核状态为 "审核通过" ，则不允许操作。消息返回为：单据已经审核通过，不允许此操作
-                if (ifaudit == IfAuditStatus.审核通过)
+                if (ifaudit == IfAuditStatus.AuditedPass)
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", doMainContext.Entity.BillCode)
                     };
 
@@ -91,14 +90,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                 var isDoneRefer = getIsDoneRefer(doMainContext);
                 // A rejected bill always returns to unaudited. A returned bill also returns to
                 // unaudited, but only when nothing has referenced it yet.
-                if (ifaudit == IfAuditStatus.驳回 || (!isDoneRefer && ifaudit == IfAuditStatus.退回))
+                if (ifaudit == IfAuditStatus.TurnDown || (!isDoneRefer && ifaudit == IfAuditStatus.NoNeedAudit))
                 {
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.未审核;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.OriginalDraft;
                 }
                 // A returned bill that is already referenced may only be saved when no audit
                 // conditions are configured for its bill type and department. In that case it
                 // stays in the returned state.
-                if (isDoneRefer && ifaudit == IfAuditStatus.退回)
+                if (isDoneRefer && ifaudit == IfAuditStatus.NoNeedAudit)
                 {
                     var iProvider = TelriDor.Web.FrameWorks.IocInstance.Resolve<IAuditingProvider>();
                     var configsDto = new AuditingConfiguationParams();
@@ -112,11 +111,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = doMainContext.Entity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经被引用且存在审核条件，不允许保存！", doMainContext.Entity.BillCode)
                         };
                     }
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.退回;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.NoNeedAudit;
                 }
 
 
@@ -145,49 +144,49 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                 var bResult = iBillAuditingProvider.Verify(model);
 
                 //6. 不满足审核条件  则直接返回
-                if (bResult.Result(AuditingResult.IlllegalParams))
+                if (bResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        State = BillHandleState.IgonreBack,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = msg + string.Format("\n审核结果:{0}", bResult.Msg)
                     };
                 }
 
 
                 //7.  存在阶梯审核 直接返回
-                if (bResult.Result(AuditingResult.VerifyLadder))
+                if (bResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberId,
-                        State = BillHandleState.IgonreAndGetBack,
-                        Type = MsgType.VerifyLadder,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = bResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
                 }
 
                 //8.  满足审核条件  但是只保存不执行审核操作  则直接返回 不需要改对象
-                if (bResult.Result(AuditingResult.UnverifySafe) || bResult.Result(AuditingResult.Others))
+                if (bResult.Result(AuditingResult.NotSet) || bResult.Result(AuditingResult.NotMatchConditions))
                 {
                     //更新单据的状态
                     var dto = new BillAuditUpdateDto
                     {
                         BillnumberID = doMainContext.Entity.BillNumberId,
                         BillType = doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.退回
+                        UpdateStatus = IfAuditStatus.NoNeedAudit
                     };
                     iBillAuditingProvider.UpdateBillIfAudit(doMainContext.dbContext, dto);
-                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.退回;
+                    doMainContext.Entity.IfAudit = (int)IfAuditStatus.NoNeedAudit;
                 }
                 // 满足审核条件 执行审核操作
                 return new BillHandleResult
                 {
                     BillNumberid = doMainContext.Entity.BillNumberId,
-                    Type = MsgType.success,//MsgType = 0
+                    Type = MsgType.WithOk,//MsgType = 0
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                 };
             }
@@ -242,7 +241,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
             sqlParams.Add("@billnumberId", billnumberId);
             sqlParams.Add("@billType", billType);
 
-            if (billType == BillType.BillType_SaleOrderBill)
+            if (billType == BillType.SALEORDER_VCHTYPE)
             {
                 // First the directly referenced quote lines are marked done. Then every other
                 // ARType 1 line in the same duplicate group (same PID, ItemID, MUID and dates) is
@@ -290,7 +289,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
             sqlParams.Add("@billnumberId", billnumberId);
             sqlParams.Add("@billType", billType);
 
-            if (billType == BillType.BillType_SaleOrderBill)
+            if (billType == BillType.SALEORDER_VCHTYPE)
             {
                 // Order quantities are summed per source quote line from order rows that are not
                 // stopped, rounded by F_RoundQty, then added to OrderQty and OrderFloatQty.
@@ -321,7 +320,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                                     where BillNumberID=@billnumberId and BillType=@billType and FromBillType=184 Group by FromBillNumberID,FromBillType) b on a.BillNumberID=b.FromBillNumberID and a.BillType=b.FromBillType
                                     Group by b.FromBillNumberID,b.FromBillType) b on A.BillNumberID=b.FromBillNumberID and A.BillType=b.FromBillType";
             }
-            if (billType == BillType.BillType_SaleBill)
+            if (billType == BillType.SALE_VCHTYPE)
             {
                 // A sale made from an order adds ReachQty to the quote line the order came from,
                 // following sale to order to quote.
@@ -368,7 +367,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                                     where BillNumberID=@billnumberId and BillType=@billType and FromBillType=184 Group by FromBillNumberID,FromBillType) b on a.BillNumberID=b.FromBillNumberID and a.BillType=b.FromBillType
                                     Group by b.FromBillNumberID,b.FromBillType) b on A.BillNumberID=b.FromBillNumberID and A.BillType=b.FromBillType;";
             }
-            if (billType == BillType.BillType_SaleBackBill)
+            if (billType == BillType.SALEBACK_VCHTYPE)
             {
                 // Returns only add BackQty when BackAffectsCompleteStatus is on. Otherwise nothing
                 // is written for returns.
@@ -390,7 +389,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                                     where a.FromBillNumberID=Bill_PriceResponseBill.BillNumberID and a.FromBillType=Bill_PriceResponseBill.BillType and a.FromBillID=Bill_PriceResponseBill.Id;";
                 }
             }
-            if (billType == BillType.BillType_SaleGoodsExchangeBill)
+            if (billType == BillType.SALEGOODS_EXCHANGE_VCHTYPE)
             {
                 if (UserConfigSetting.BackAffectsCompleteStatus)
                 {

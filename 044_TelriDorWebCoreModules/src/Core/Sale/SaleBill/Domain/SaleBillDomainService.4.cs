@@ -88,7 +88,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 // Any database failure is rethrown as an enterprise error, which makes the
                 // surrounding save abort rather than continue with half-updated data.
-                BillHandleResultException.ThrowError(true, ErrorType.EnterpriseException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
         }
 
@@ -145,7 +145,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.EnterpriseException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
         }
 
@@ -257,7 +257,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.EnterpriseException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
         }
 
@@ -465,7 +465,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.EnterpriseException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             //处理过账失败的情况
@@ -582,7 +582,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 throw ex;
             }
 
-            return new BillHandleResult { BillNumberid = SaleBillEntity.BillNumberId, Type = MsgType.Success, Message = "验证通过！" };
+            return new BillHandleResult { BillNumberid = SaleBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "验证通过！" };
         }
 
         /// <summary>
@@ -636,7 +636,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = SaleBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "单据保存成功！",
                     MetaData = SaleBillEntity.BeforePromoteBillnumberId
                 };
