@@ -165,14 +165,14 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
             detailquery.BillType = appReult.BillType;
             var getDetails = provider.GetDetailsData(detailquery);
             SerialProvider serPro = new SerialProvider();
-            IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams() { BillNumberId = appReult.BillNumberID.ToString(), billtype = appReult.BillType });
+            IList<TelriDor.Web.Models.Serial.SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams() { BillNumberId = appReult.BillNumberID.ToString(), billtype = appReult.BillType });
             if (details.Count > 0)
             {
                 // Stock rows are keyed by detail ID, which is unique within one bill.
                 var stockData = MultGoodsStocksQTYAndVirtualStockQty(appReult);
                 // Unit conversions are keyed by product ID, so lines for the same product share
                 // one conversion list.
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.BackBill);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.BUYBACK_VCHTYPE);
                 details.ForEach(item =>
                 {
                     provider.SetUserDefineDetailsDataBinder(getDetails, item);
@@ -195,7 +195,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
             }
             // A configured grid type is used only when it is positive. Otherwise the
             // colour-and-width default applies.
-            appReult.GridType = UserConfigSetting.Gridtype > 0 ? UserConfigSetting.Gridtype : (int)SystemTableColumnTypes.GridType.DistinctColorAndWidth;
+            appReult.GridType = UserConfigSetting.Gridtype > 0 ? UserConfigSetting.Gridtype : 3;
             BuyBackBillOutput result = appReult;
             return result;
         }
@@ -211,7 +211,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
                 // The IDs are joined as a comma-separated list for a single conversion lookup
                 // across all bills.
                 string billNumberIDstr = string.Join(",", billNumberIDList.BillNumerId);
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberIDstr, (int)BillType.BackBill, conn);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberIDstr, (int)BillType.BUYBACK_VCHTYPE, conn);
                 for (int i = 0; i < billNumberIDList.BillNumerId.Count; i++)
                 {
                     var billNumberID = billNumberIDList.BillNumerId[i];
@@ -237,7 +237,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
                     detailquery.BillType = appReult.BillType;
                     var getDetails = provider.GetDetailsDataList(detailquery, conn);
                     SerialProvider serPro = new SerialProvider();
-                    IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams() { BillNumberId = appReult.BillNumberID.ToString(), billtype = appReult.BillType });
+                    IList<TelriDor.Web.Models.Serial.SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams() { BillNumberId = appReult.BillNumberID.ToString(), billtype = appReult.BillType });
                     if (details1.Count > 0)
                     {
                         details1.ForEach(item =>
@@ -252,7 +252,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
                             }
                         });
                     }
-                    appReult.GridType = UserConfigSetting.Gridtype > 0 ? UserConfigSetting.Gridtype : (int)SystemTableColumnTypes.GridType.DistinctColorAndWidth;
+                    appReult.GridType = UserConfigSetting.Gridtype > 0 ? UserConfigSetting.Gridtype : 3;
                     details.Add(appReult);
                 }
                 // Stock must be fetched after the loop, because it needs the lines of every bill
@@ -720,7 +720,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "BuyBackBillInput")
                 });
             }
@@ -730,7 +730,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("提交审核的单据必须已经保存")
                 });
             }
@@ -754,28 +754,28 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
 
             var resultVerify = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(reason);
             // On a type exception, the bill stays a draft and the error message says so.
-            if (resultVerify.Result(AuditingResult.TypeException))
+            if (resultVerify.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = reason.BillNumberId,
-                    State = BillHandleState.TypeException,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, resultVerify.Msg)
                 }); ;
             }
 
             // The Saved entry is written before the maker check, whatever approval path follows.
-            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Saved, true);
+            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
             var auditingProvider = IocManager.Resolve<IBillAuditingActionManager>();
 
             MakerAuditResult auditOfMaker = auditingProvider.MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = input.BillNumberID, BillType = input.BillType, Maker = input.Maker });
             if (resultVerify.IsSuccess())
             {
-                if (auditOfMaker.IsSuccess() && auditOfMaker.IfAudit == IfAuditStatus.Yes)
+                if (auditOfMaker.IsSuccess() && auditOfMaker.IfAudit == IfAuditStatus.Auditing)
                 {
-                    this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Committed, true);
+                    this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
                     if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
                         // Pass repeats PrepareData on the already prepared input. The totals are
@@ -783,12 +783,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
                         // returned with its status forced to approved, even when posting failed,
                         // and the CheckThroug log entry is written only on success.
                         var result = this.Pass(input);
-                        if (result.Result.Type == MsgType.Success)
+                        if (result.Result.Type == MsgType.WithOk)
                         {
-                            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.CheckThroug, false);
+                            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                         }
 
-                        result.Result.AuditStatu = IfAuditStatus.Yes;
+                        result.Result.AuditStatu = IfAuditStatus.Auditing;
                         result.Result.BillNumberid = input.BillNumberID;
                         return result;
                     }
@@ -797,13 +797,13 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
 
             // Message choice: no approval needed, still submitted (a draft, a failed check, or no
             // maker approval), or otherwise approval complete.
-            var auditMsg = resultVerify.Result(AuditingResult.TypeNoneNeed) ? "\n 单据无需审核！" : (input.Draft || !resultVerify.IsSuccess() || !auditOfMaker.IsSuccess() || auditOfMaker.IfAudit != IfAuditStatus.Yes ? "\n 单据已经提交审核！" : "\n 单据审核完成！");
+            var auditMsg = resultVerify.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (input.Draft || !resultVerify.IsSuccess() || !auditOfMaker.IsSuccess() || auditOfMaker.IfAudit != IfAuditStatus.Auditing ? "\n 单据已经提交审核！" : "\n 单据审核完成！");
 
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = reason.BillNumberId,
-                State = BillHandleState.TypeSuccess,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = resultVerify.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditMsg
             });

@@ -102,7 +102,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     // bill type.
                     var keys = string.Join(",", input.Ids);
                     var assistant = ptypeAsBillApp.ConvertAssistantData(
-                        ptypeAsBillApp.GetCustomAssistant((int)TelriDor.Web.Models.BillType.POAsk, keys)
+                        ptypeAsBillApp.GetCustomAssistant((int)TelriDor.Web.Models.BillType.PRICEQUERY_VCHTYPE, keys)
                         );
 
                     details.ForEach(item =>

@@ -42,7 +42,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             {
                 string strPId = string.Join(",", billNumberIDList.BillNumerId);
                 //处理多辅助单位
-                IDictionary<int, List<Assistant>> CustomAssistantDic = ptypeAsBillApp.GetCustomAssistantWithPID(strPId, (int)BillType.BuyStockIn, conn);
+                IDictionary<int, List<Assistant>> CustomAssistantDic = ptypeAsBillApp.GetCustomAssistantWithPID(strPId, (int)TelriDor.Web.Models.BillType.BUY_VCHTYPE, conn);
 
                 for (int i = 0; i < billNumberIDList.BillNumerId.Count; i++)
                 {
@@ -79,7 +79,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     IList<BillUserDefineEntity> UserDefineDetailsList = provider.GetDetailsDataList(userDefineDetailsDto, conn);
 
                     SerialProvider serPro = new SerialProvider();
-                    IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams
+                    IList<TelriDor.Web.Models.Serial.SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams
                     {
                         BillNumberId = appResult.BillNumberID.ToString(),
                         billtype = appResult.BillType

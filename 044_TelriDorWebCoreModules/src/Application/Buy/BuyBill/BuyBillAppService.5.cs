@@ -223,13 +223,13 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
         {
             if (input == null)
             {
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = string.Format("数据异常：{0}", "BuyBillInput") });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", "BuyBillInput") });
             }
 
             // Only a bill that already has a saved id can be submitted for approval.
             if (input.BillNumberId <= 0L)
             {
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
             // The data is prepared before it is mapped, so the approval check sees the final
             // values.
@@ -254,11 +254,11 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             // as a draft, and nothing is logged or submitted.
             if (result.Result(AuditingResult.Error))
             {
-                return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Fail, Type = MsgType.Error, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg) });
+                return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Error, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg) });
             }
             // The maker's submission is logged before the submission call is made, so this log
             // entry exists even if MakerAudit does not succeed.
-            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Bill_Maker_Audit, true);
+            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
             //提交审核
             var manager = IocManager.Resolve<IBillAuditingActionManager>();
             var markerResult = manager.MakerAudit(new AuditingWayOfMakerParams()
@@ -272,16 +272,16 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             // succeed, and the bill is now in the Auditing state.
             if (result.IsSuccess() && markerResult.IsSuccess() && markerResult.IfAudit == Models.Auditing.IfAuditStatus.Auditing)
             {
-                RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Pass_Bill_Audit, true);
+                RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
                 // A draft bill is never auto-approved, even when the automatic-pass limit setting
                 // is on.
                 if (!input.Draft && TelriDor.Web.Config.LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     //如果开启单据自动审核： 则立即执行审核操作
                     BillResultOutput passOutput = Pass(input);
-                    if (passOutput.Result.Type == MsgType.Info)
+                    if (passOutput.Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Audit_Auto_Fail, false);
+                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                     }
                     // The pass result is returned with the Auditing status and this bill's id,
                     // whatever Pass itself reported.
@@ -295,10 +295,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             // "No approval needed" takes precedence in the message. Otherwise a non-draft bill
             // that reached Auditing is reported as approval complete, and any other bill as
             // submitted for approval.
-            string msg = result.Result(AuditingResult.NoNeedAuditing) ? "\n 单据无需审核！" : ((!input.Draft && result.IsSuccess() && markerResult.IsSuccess() && markerResult.IfAudit == Models.Auditing.IfAuditStatus.Auditing) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            string msg = result.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : ((!input.Draft && result.IsSuccess() && markerResult.IsSuccess() && markerResult.IfAudit == Models.Auditing.IfAuditStatus.Auditing) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
 
             // The approval provider's message is returned as metadata alongside the success text.
-            return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Success, Type = MsgType.Info, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msg });
+            return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithOk, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msg });
         }
 
 

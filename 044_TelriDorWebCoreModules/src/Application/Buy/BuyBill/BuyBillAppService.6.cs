@@ -30,7 +30,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             // Generation runs only when ordering from sales orders is switched on or the
             // sales-order generate type is 1; otherwise the caller gets null rather than an empty
             // result.
-            if (!BuyOrderGenerateOnSaleOrder && UserConfigSetting.SaleOrderBillGenerateBillType != 1)
+            if (!BuyOrderGenerateOnSaleOrder && TelriDor.Web.Config.UserConfigSetting.SaleOrderBillGenerateBillType != 1)
                 return null;
 
             if (Configuration.ValueHandler != null)
@@ -130,7 +130,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                 }
                 // All per-supplier orders are saved in one batch call, so the caller gets a single
                 // result for the whole set.
-                resultDto = BuyBillDomainService.BatchGenerateSave(mainEntitys, BillOperationType.NewSave);
+                resultDto = BuyBillDomainService.BatchGenerateSave(mainEntitys, BillOperationType.BatchGenBill);
             }
             else
             {
@@ -188,7 +188,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     var entity1 = mapper.Map<BuyBillEntity>(dto);
                     IList<BuyBillEntity> entitys = new List<BuyBillEntity>();
                     entitys.Add(entity1);
-                    resultDto = BuyBillDomainService.BatchGenerateSave(entitys, BillOperationType.NewSave);
+                    resultDto = BuyBillDomainService.BatchGenerateSave(entitys, BillOperationType.BatchGenBill);
                 }
             }
             return resultDto;
@@ -286,7 +286,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     var entityTemp = mapper.Map<BuyBillEntity>(e);
                     mainEntitys.Add(entityTemp);
                 }
-                resultDto = BuyBillDomainService.BatchGenerateSave(mainEntitys, BillOperationType.NewSave);
+                resultDto = BuyBillDomainService.BatchGenerateSave(mainEntitys, BillOperationType.BatchGenBill);
             }
             else
             {
@@ -339,7 +339,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     var entity1 = mapper.Map<BuyBillEntity>(dto);
                     IList<BuyBillEntity> entitys = new List<BuyBillEntity>();
                     entitys.Add(entity1);
-                    resultDto = BuyBillDomainService.BatchGenerateSave(entitys, BillOperationType.NewSave);
+                    resultDto = BuyBillDomainService.BatchGenerateSave(entitys, BillOperationType.BatchGenBill);
                 }
             }
             return resultDto;

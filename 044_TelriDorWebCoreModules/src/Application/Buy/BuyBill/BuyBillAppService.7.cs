@@ -96,7 +96,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                 addEntities.Add(entity);
             }
 
-             return BuyBillDomainService.BatchGenerateSave(addEntities, BillOperationType.Buy_Balance);
+             return BuyBillDomainService.BatchGenerateSave(addEntities, BillOperationType.BatchGenBill);
                
         }
         #endregion
@@ -137,14 +137,14 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             if (input.GenBillIsPass == 1)
             {
                 BillBatchPassInfoDto passInfo = new Models.Bill.BillBatchPassInfoDto();
-                var IPassVchBatch = IocInstance.Resolve<Application.Common.IPassVchBatch>("");
-                var savelsit = GetGenBuyBillSavedData(batchHandleResult.BillNumberid, BillType.BuyBill);
+                var IPassVchBatch = IocInstance.Resolve<TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>("");
+                var savelsit = GetGenBuyBillSavedData(batchHandleResult.BillNumberid, BillType.BUY_VCHTYPE);
                 passInfo.BillInfos = savelsit.ToList();
                 passInfo.IfCheckBillCode = true;
                 // passBillNumberids is handed in here and later passed to GetGenBuyBillResult
                 // along with the approval messages.
                 var passResult = IPassVchBatch.BatchPass(passInfo, 0, passBillNumberids);
-                if (passResult.Result.Type == MsgType.Success)
+                if (passResult.Result.Type == MsgType.WithOk)
                 {
                     // On success the approval messages, if any, come back in MetaData as a list of
                     // strings. On failure the single message is kept instead.
@@ -294,7 +294,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                 }
                 catch (Exception ex)
                 {
-                    var msg = new BatchGenerateMetaData() { BillCode = dto.BillCode, Message = ex.Message, State = BillHandleState.Fail };
+                    var msg = new BatchGenerateMetaData() { BillCode = dto.BillCode, Message = ex.Message, State = BillHandleState.Error };
                     pmsg.Add(msg);
                 }
             }

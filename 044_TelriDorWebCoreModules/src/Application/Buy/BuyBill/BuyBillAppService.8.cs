@@ -315,13 +315,13 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 
 					// This status is overwritten below by the user's SID, so only the later
 					// assignment takes effect.
-					buyBillInput.SID = (int)StockStatus.QualifiedProducts;
+					buyBillInput.SID = 0;
 					//采购单调入采购入库
 					buyBillInput.BillType = BillType.BUYORDER_VCHTYPE;
 					// -1 together with Draft marks a new unsaved bill; detail ids are reset to 0
 					// so saving inserts rather than updates the source lines.
 					buyBillInput.BillNumberId = -1;
-					buyBillInput.ImportType = (int)BillMarkType.InConversion;
+					buyBillInput.ImportType = (int)ImportTypeEnum.GenerateBill;
 					//预付款金额为转入单据中的合计付款/自付金额
 
 					buyBillInput.PrePriceNum = firstBill.PrePriceNum;
@@ -438,14 +438,14 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 				if (!string.IsNullOrWhiteSpace(generateMetaData.Message))
 				{
 					item.IsOk = true;
-					item.Result = GenBillOutputStatus.OK;
+					item.Result = GenBillOutputStatus.Success;
 					item.data = generateMetaData.Message;
 				}
 				else
 				{
 					item.IsOk = true;
 					item.data = "生成的采购入库单单据编号为:【" + generateMetaData.BillCode + "】";
-					item.Result = GenBillOutputStatus.OK;
+					item.Result = GenBillOutputStatus.Success;
 				}
 				results.Add(item);
 			}

@@ -19,6 +19,7 @@ using System.Linq;
 using JalviTec.ORM;
 using Castle.Core;
 using TelriDor.Web.Models.Bill.BuyModules;
+using StypeEntity = TelriDor.Repository.Entitys.Bas.StypeEntity;
  
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 {
@@ -145,7 +146,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                         var assistant = ptypeAsBillApp.GetCustomAssistantByPIDs(outputEntity.Details.Select(a => a.PID).ToList());
                         outputEntity.Details.ForEach(item =>
                         {
-                            item.BillType = Models.BillType.BuyBill;
+                            item.BillType = Models.BillType.BUY_VCHTYPE;
                             //未收货数量和商品数量不一样时，需要产生订单转单据的数量变更
                             if (item.NoCompleteQty > 0 && item.Qty != item.NoCompleteQty)
                             {
@@ -198,7 +199,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     outputEntity.BillNumberID = -1;
                     // The draft is typed as a purchase bill only after the stock lookup, which
                     // used the source bill type in its key.
-                    outputEntity.BillType = BillType.BuyBill;
+                    outputEntity.BillType = BillType.BUY_VCHTYPE;
                     return outputEntity;
                 }
                 catch (BillHandleResultException ex)

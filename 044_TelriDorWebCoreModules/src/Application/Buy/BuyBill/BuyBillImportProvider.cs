@@ -202,7 +202,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             bill.DeliveryAddress = bill.DeliveryAddress ?? "";
             bill.TaxMoney = bill.Details.Sum(t => t.TaxMoney);
             bill.NTaxMoney = bill.Details.Sum(t => t.NTaxMoney);
-            bill.IfAudit = IfAuditStatus.未审核;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
             bill.IsImport = 1;//表示是外部导入的
             bill.PrePriceNum = 0;
@@ -276,7 +276,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
         /// <returns></returns>
         public override List<TelriDor.Web.Core.Import.Model.ResultData> Verify(object data)
         {
-            List<TelriDor.Web.Core.Import.Model.ResultData> resultData = new List<Core.Import.Model.ResultData>();
+            List<TelriDor.Web.Core.Import.Model.ResultData> resultData = new List<TelriDor.Web.Core.Import.Model.ResultData>();
             List<WholeIndexModelDto> indexs = data as List<WholeIndexModelDto>;
             // rowId counts bills, not detail lines. Each bill adds DetailNum results that share
             // one rowId.

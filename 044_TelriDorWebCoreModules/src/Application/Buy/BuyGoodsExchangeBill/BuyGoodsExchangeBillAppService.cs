@@ -221,7 +221,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
             // row. A null result becomes an empty map, so the lookups below never see null.
             if (detailsDataIn.Count > 0 || detailsDataOut.Count > 0)
             {
-                assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)PTypeComputerType.BuyExchange) ?? new Dictionary<int, List<Assistant>>();
+                assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)TelriDor.Web.Models.BillType.BUYGOODS_EXCHANGE_VCHTYPE) ?? new Dictionary<int, List<Assistant>>();
             }
 
             if (detailsDataIn.Count > 0)
@@ -233,7 +233,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     item.InOrOut = 0;
 
                     //绑定表体自定义项
-                    SetUserDefineDetailsDataBinder(getDetails, item);
+                    provider.SetUserDefineDetailsDataBinder(getDetails, item);
 
                     //绑定串号数据集
                     serPro.SetSerialColumns(serialList, item);
@@ -269,7 +269,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     item.InOrOut = 1;
 
                     //绑定表体自定义项
-                    SetUserDefineDetailsDataBinder(getDetails, item);
+                    provider.SetUserDefineDetailsDataBinder(getDetails, item);
 
                     //绑定串号数据集
                     serPro.SetSerialColumns(serialList, item);
@@ -791,7 +791,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.MessageWarn,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "BuyGoodsExchange_SaveBillInput")
                 });
             }
@@ -800,7 +800,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.MessageWarn,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -866,20 +866,20 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
 
             // An Unchecked result means the audit check itself failed. The bill stays a draft, and
             // the reason is returned as a warning.
-            if (auditResult.Result(AuditingResult.Unchecked))
+            if (auditResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditingReasonParam.BillNumberId,
-                    State = BillHandleState.InitialStatus,
-                    Type = MsgType.MessageWarn,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditResult.Msg)
                 });
             }
             else
             {
                 // The submit is logged before the maker's audit step is run.
-                RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditCommit, true);
+                RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
                 var makerResult = this.IocManager.Resolve<IBillAuditingActionManager>()
                     .MakerAudit(new AuditingWayOfMakerParams()
@@ -890,9 +890,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     });
                 if (auditResult.IsSuccess())
                 {
-                    if (makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.IsForAudit)
+                    if (makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.Auditing)
                     {
-                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditPass, true);
+                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
 
                         // An automatic post happens only when the audit passed, the maker's step
                         // finished the audit, the bill is not a draft and the auto-pass limit is
@@ -903,11 +903,11 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                             // The auto-pass log entry is written only when Pass returns a plain
                             // success message. The audit status and bill ID are set on the result
                             // either way.
-                            if (passResult.Result.Type == MsgType.Message)
+                            if (passResult.Result.Type == MsgType.WithOk)
                             {
                                 RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                             }
-                            passResult.Result.AuditStatu = IfAuditStatus.IsForAudit;
+                            passResult.Result.AuditStatu = IfAuditStatus.Auditing;
                             passResult.Result.BillNumberid = input.BillNumberId;
                             return passResult;
                         }
@@ -917,13 +917,13 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                 // "No audit needed" takes priority. "Audit complete" needs the same conditions as
                 // auto-pass apart from the limit setting, and every other case reads as submitted
                 // for audit.
-                var msg = auditResult.Result(AuditingResult.NoAudit) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.IsForAudit) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+                var msg = auditResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.Auditing) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditingReasonParam.BillNumberId,
-                    State = BillHandleState.SuccessStatus,
-                    Type = MsgType.Message,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithOk,
                     MetaData = auditResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msg
                 });

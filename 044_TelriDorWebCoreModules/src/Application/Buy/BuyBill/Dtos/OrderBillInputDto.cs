@@ -16,7 +16,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos
         /// <summary>
         /// Sent on as Ids. An empty or null list gives no orders to query.
         /// </summary>
-        [AutoMapper.Configuration.Conventions.MapTo("Ids")]
+        [MapTo("Ids")]
         public List<int> OrderIds { get; set; }
         public Int32 BillType { get; set; }
         public Int32 OrderBillType { get; set; }

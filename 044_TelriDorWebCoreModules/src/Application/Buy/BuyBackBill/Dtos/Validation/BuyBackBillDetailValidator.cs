@@ -69,7 +69,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
             // below always has at least one row.
             if (input.Details == null || input.Details.Count == 0)
             {
-                return new List<ValidationResult>().AddError("请选择商品", LocationEnum.Client, "usercode");
+                return new List<ValidationResult>().AddError("请选择商品", 1, "usercode");
             }
 
             foreach (var d in input.Details)
@@ -98,7 +98,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
                 if (validationResults.HasError()) return validationResults;
 
                 //仓库核对
-                validationResults = this.StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, "kid", "出库仓库", Models.BillType.BuyBack);
+                validationResults = this.StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, "kid", "出库仓库", Models.BillType.BUYBACK_VCHTYPE);
                 if (validationResults.HasError()) return validationResults;
 
                 //货位核对
@@ -151,7 +151,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
                         {
                             return results.AddError(messageWay + "单价不允许为零！", d.__RowIndex + 1, "nmprice");
                         }
-                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", LocationEnum.Server);
+                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", -1);
                     }
                     if (!LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && (d.NMTaxPrice == default(decimal) || d.NMTaxPrice == default(decimal)) && !d.IsGift)
                     {
@@ -159,7 +159,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
                         {
                             return results.AddError(messageWay + "税后单价不允许为零！", d.__RowIndex + 1, "nmtaxprice");
                         }
-                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", LocationEnum.Server);
+                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", -1);
 
                     }
                     // Unlike the two price checks above, a null NMDiscountPrice is also tested
@@ -171,7 +171,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
                         {
                             return results.AddError(messageWay + "折后单价不允许为零！", d.__RowIndex + 1, "nmdiscountprice");
                         }
-                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", LocationEnum.Server);
+                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", -1);
 
                     }
                     if (d.Discount == null) { return results.AddError(messageWay2 + "扣率！", d.__RowIndex + 1, "discount"); };
@@ -188,7 +188,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
                         {
                             return results.AddError(messageWay + "金额不允许为零！", d.__RowIndex + 1, "ntotal");
                         }
-                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", LocationEnum.Server);
+                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", -1);
 
                     }
                     if (!LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && (d.NDiscountTotal == default(decimal) || d.NDiscountTotal == default(decimal)) && !d.IsGift)
@@ -197,7 +197,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
                         {
                             return results.AddError(messageWay + "折后金额不允许为零！", d.__RowIndex + 1, "ndiscounttotal");
                         }
-                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", LocationEnum.Server);
+                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", -1);
 
                     }
                     if (!LimitSetting.LIMIT_BUY_NOTGIFT_PRICEZERO && (d.NTaxTotal == default(decimal) || d.NTaxTotal == default(decimal)) && !d.IsGift)
@@ -206,7 +206,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
                         {
                             return results.AddError(messageWay + "含税金额不允许为零！", d.__RowIndex + 1, "ntaxtotal");
                         }
-                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", LocationEnum.Server);
+                        return results.AddError("没有“允许采购单据中非赠品商品单价为0”的权限，" + string.Format("表体第{0}行", d.__RowIndex + 1) + "不能保存！", -1);
 
                     }
                     // Floating-unit fields are required only in double-unit mode when FloatUID is

@@ -83,7 +83,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
             if (validationResults.HasError()) return validationResults;
 
             //出库仓库核对
-            validationResults = this.StockValidator.Validate(input.KOutID, input.SID, -1, input.KFullName, "koutid", "出库仓库", Models.BillType.BuyBack);
+            validationResults = this.StockValidator.Validate(input.KOutID, input.SID, -1, input.KFullName, "koutid", "出库仓库", Models.BillType.BUYBACK_VCHTYPE);
             if (validationResults.HasError()) return validationResults;
 
             //经手人核对
@@ -119,7 +119,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
             {
                 foreach (var p in input.MultAType)
                 {
-                    validationResults = this.AtypeValidator.Validate(p.AID, p.AFullName, "aid", Enums.ATypeDAccountType.NotDisplay);
+                    validationResults = this.AtypeValidator.Validate(p.AID, p.AFullName, "aid", 0);
                     if (validationResults.HasError()) return validationResults;
                 }
             }

@@ -11,6 +11,7 @@ using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Config;
+using CommonAppValidator = TelriDor.Web.CoreModules.Application.Common.Validation.CommonAppValidator;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
 {

@@ -75,7 +75,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
 
             // A saved bill that is pending audit must keep the department stored for it, so the
             // stored DID is read back and compared with the incoming one.
-            if (buy.BillNumberId > 0 && buy.IfAudit == IfAuditStatus.PendingAudit)
+            if (buy.BillNumberId > 0 && buy.IfAudit == IfAuditStatus.WaitAudit)
             {
                 using (var dbcon = _dbConnectionFactory.Create())
                 {
@@ -195,7 +195,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
 
             foreach (var item in buy.FeeAccount)
             {
-                var r10 = AtypeValidator.Validate(item.FeeAID, item.FullName, "feeid", FeeRFlag.Fee);
+                var r10 = AtypeValidator.Validate(item.FeeAID, item.FullName, "feeid", 1);
                 if (r10.HasError()) return r10;
 
                 var r13 = BtypeValidator.Validate(item.FeeBID, -1, item.BFullName, "feebid", "费用结算单位");

@@ -97,7 +97,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                     result = CommonAppValidator.CheckFreeItem(_dbConnectionFactory, d.PID ?? 0, d.ItemID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.ITEMID).WithGridClassify(1, "");
                     if (result.HasError()) return result;
                     //检查出库仓库
-                    result = StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, ValidationResultListExtensions.KID, "出库仓库", BillType.Init).WithGridClassify(1, "");
+                    result = StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, ValidationResultListExtensions.KID, "出库仓库", BillType.NOT_VCHTYPE).WithGridClassify(1, "");
                     if (result.HasError()) return result;
                     //检查货位
                     result = CargoValidator.Validate(d.CargoID, d.__RowIndex + 1, d.KID ?? 0, d.CargoFullName, ValidationResultListExtensions.CARGOID, "货位").WithGridClassify(1, "");
@@ -291,7 +291,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                     result = CommonAppValidator.CheckFreeItem(_dbConnectionFactory, d.PID ?? 0, d.ItemID ?? 0, d.__RowIndex + 1, d.FullName, ValidationResultListExtensions.ITEMID).WithGridClassify(0, "");
                     if (result.HasError()) return result;
                     //检查入库仓库
-                    result = StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, ValidationResultListExtensions.KID, "入库仓库", BillType.Init).WithGridClassify(0, "");
+                    result = StockValidator.Validate(d.KID, input.SID, d.__RowIndex + 1, d.KFullName, ValidationResultListExtensions.KID, "入库仓库", BillType.NOT_VCHTYPE).WithGridClassify(0, "");
                     if (result.HasError()) return result;
                     //检查货位
                     result = CargoValidator.Validate(d.CargoID, d.__RowIndex + 1, d.KID ?? 0, d.CargoFullName, ValidationResultListExtensions.CARGOID, "货位").WithGridClassify(0, "");
