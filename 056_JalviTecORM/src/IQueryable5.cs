@@ -22,5 +22,10 @@ namespace JalviTec.ORM
         /// 描述: 由各表选出结果
         /// </summary>
         IQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, T5, TResult>> expression);
+
+        /// <summary>
+        /// 描述: 内连接第 6 个表
+        /// </summary>
+        IQueryable<T, T2, T3, T4, T5, T6> InnerJoin<T6>(Expression<Func<T, T2, T3, T4, T5, T6, bool>> joinExpression);
     }
 }

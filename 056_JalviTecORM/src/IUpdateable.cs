@@ -20,6 +20,11 @@ namespace JalviTec.ORM
         IUpdateable<T> UpdateColumns(Expression<Func<T, object>> columnsExpression);
 
         /// <summary>
+        /// 描述:条件成立时只更新的列
+        /// </summary>
+        IUpdateable<T> UpdateColumnsIF(bool isUpdateColumns, Expression<Func<T, object>> columnsExpression);
+
+        /// <summary>
         /// 描述:按这些列(代替主键)匹配记录
         /// </summary>
         IUpdateable<T> WhereColumns(Expression<Func<T, object>> keysExpression);

@@ -31,5 +31,6 @@ namespace SqlSugar
         public ISugarQueryable<T, T2, T3, T4, T5> OrderBy(Expression<Func<T, T2, T3, T4, T5, object>> expression, OrderByType type = OrderByType.Asc) { Builder.AddOrderBy(expression, type); return this; }
         public ISugarQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, T4, T5, TResult>> expression) => Project<TResult>(expression);
         public ISugarQueryable<T, T2, T3, T4, T5> GroupBy(Expression<Func<T, T2, T3, T4, T5, object>> expression) { Builder.AddGroupBy(expression); return this; }
+        public ISugarQueryable<T, T2, T3, T4, T5, T6> InnerJoin<T6>(Expression<Func<T, T2, T3, T4, T5, T6, bool>> joinExpression) { Builder.AddJoin(typeof(T6), joinExpression, "INNER JOIN"); return new QueryableProvider<T, T2, T3, T4, T5, T6>(Builder); }
     }
 }

@@ -193,5 +193,15 @@ namespace TelriDor.Web.Core.Billings
             return Math.Round(number, digit, MidpointRounding.AwayFromZero);
         }
         #endregion
+
+        /// <summary>
+        /// 单据明细自定义字段绑定: one row's user-defined fields from the bill's user-defined rows,
+        /// through the bill public service's provider
+        /// </summary>
+        protected void SetUserDefineDetailsDataBinder<T>(System.Collections.Generic.IList<TelriDor.Web.BillPublicService.UserDefine.BillUserDefineEntity> getUserDefineEntity, T detailBillEntity)
+            where T : IBillUserDefineDetailsAgreeOn
+        {
+            new TelriDor.Web.BillPublicService.UserDefine.QueryBillUserDefineDataProvider().SetUserDefineDetailsDataBinder(getUserDefineEntity, detailBillEntity);
+        }
     }
 }

@@ -42,6 +42,12 @@ namespace TelriDor.Web.Models.Auditing
         /// </summary>
         // numbers not shown by the project
         EndPassed = 7,
+
+        /// <summary>
+        /// 已修改（集团公司审批标记为已修改，再保存时回到草稿）
+        /// </summary>
+        // numbers not shown by the project
+        Modified = 2600,
     }
 
     /// <summary>

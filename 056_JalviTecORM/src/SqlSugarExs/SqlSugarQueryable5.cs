@@ -50,4 +50,9 @@ public class SqlSugarQueryable<T, T2, T3, T4, T5> : SqlSugarQueryable<T>, IQuery
     {
         return new SqlSugarQueryable<TResult>(dbContext, joinQueryable.Select(expression));
     }
+
+    public IQueryable<T, T2, T3, T4, T5, T6> InnerJoin<T6>(Expression<Func<T, T2, T3, T4, T5, T6, bool>> joinExpression)
+    {
+        return new SqlSugarQueryable<T, T2, T3, T4, T5, T6>(dbContext, joinQueryable.InnerJoin(joinExpression));
+    }
 }

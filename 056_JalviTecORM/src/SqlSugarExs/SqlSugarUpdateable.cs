@@ -114,6 +114,11 @@ namespace JalviTec.ORM.SqlSugarExs
             return this;
         }
 
+        public IUpdateable<T> UpdateColumnsIF(bool isUpdateColumns, Expression<Func<T, object>> columnsExpression)
+        {
+            return isUpdateColumns ? UpdateColumns(columnsExpression) : this;
+        }
+
         public IUpdateable<T> WhereColumns(Expression<Func<T, object>> keysExpression)
         {
             whereColumns.Add(keysExpression);

@@ -18,5 +18,10 @@ namespace Galbenia.AutoMappers
         {
             return CreateMapperExtensions.MapTo<TSource, TDestination>(source, expression);
         }
+
+        public TDestination Map<TSource, TDestination>(TSource source, TDestination destination, MapperconfigExpression expression = null)
+        {
+            return CreateMapperExtensions.MapTo(source, destination, expression);
+        }
     }
 }

@@ -14,5 +14,10 @@ namespace Galbenia.AutoMappers
         /// 按 TSource 到 TDestination 的映射转换 source
         /// </summary>
         TDestination Map<TSource, TDestination>(TSource source, MapperconfigExpression expression = null);
+
+        /// <summary>
+        /// 把 source 的值填入已有的 destination；expression 为附加的映射配置
+        /// </summary>
+        TDestination Map<TSource, TDestination>(TSource source, TDestination destination, MapperconfigExpression expression = null);
     }
 }

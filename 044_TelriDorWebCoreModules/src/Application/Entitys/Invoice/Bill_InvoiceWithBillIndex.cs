@@ -16,7 +16,7 @@ namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice
         /// <summary>
         /// The grid row index is stored as ShowOrder, which sets the line order.
         /// </summary>
-        [global::AutoMapper.Configuration.Conventions.MapTo("ShowOrder")]
+        [global::Galbenia.AutoMappers.MapTo("ShowOrder")]
         public int __RowIndex { get; set; }
         public long BillNumberID { get; set; }
         public BillType BillType { get; set; }

@@ -65,7 +65,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.GatheringBill
                     else { msg = returnObj.Msg; }
                     // Every row of the group gets the same outcome, since the bill is saved as a
                     // whole.
-                    for (int i = 0; i < ((WholeIndexModelBase)list[j]).DetailNum; i++)
+                    for (int i = 0; i < list[j].DetailNum; i++)
                     {
                        
 

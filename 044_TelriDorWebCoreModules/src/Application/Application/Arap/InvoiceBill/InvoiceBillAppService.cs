@@ -740,7 +740,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
 
                 { "ntotalmoney",  entity.NTotalMoney},
 
-                { "operationtype",  BillOperationLog.BillOperationType.AutoCreateNewBill},
+                { "operationtype",  TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutoAdd},
 
                 { "operateeid",  SessionManager.EID},
 
@@ -803,7 +803,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
 
             result.BillNumberID = 0;
             // 单据日期 = 登录日期
-            result.BillDate = DateTime.Now.FormatCN().ConverterDate();
+            result.BillDate = DateTime.Now.FormatCN().ConverterDate(DateTime.MinValue);
             //发票编号 = ""
             result.InvoiceCode = "";
             //单据类型 = base.Configuration.BillType
@@ -1026,11 +1026,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
 
         public IList<ResultOutput> BatchAudit(InvoiceBatchAudit batchAudit)
         {
-            var type = BillOperationLog.BillOperationType.Audit;
+            var type = TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditedPass;
 
             if (batchAudit != null && batchAudit.IfAudit == 0)
             {
-                type = BillOperationLog.BillOperationType.UnAudit;
+                type = TelriDor.Web.Logger.BillOperationLog.BillOperationType.ReverseAudit;
             }
 
             if (userConfig.IniCanModify == "0")
@@ -1123,7 +1123,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
             return resultList;
         }
 
-        private void writeBillLogs(BillOperationLog.BillOperationType type, Bill_InvoiceIndex_Entity entity)
+        private void writeBillLogs(TelriDor.Web.Logger.BillOperationLog.BillOperationType type, Bill_InvoiceIndex_Entity entity)
         {
             IHashObject logEntity = new HashObject
                 {
@@ -1227,7 +1227,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
 
                     dbcontext.BeginTransaction();
 
-                    this.writeBillLogs(BillOperationLog.BillOperationType.UnReverseaudit, entity);
+                    this.writeBillLogs(TelriDor.Web.Logger.BillOperationLog.BillOperationType.ReverseAudit, entity);
                     entity.IfAudit = input.IfAudit;
                     entity.Auditor = input.Auditor;
                     entity.CheckTime = input.CheckTime;

@@ -2,6 +2,7 @@ using System;
 using Galbenia.AutoMappers;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
+using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 
 namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
+using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.UserDefine;
 

@@ -32,7 +32,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
         #region 依賴對象
         protected ICreateMapper _mapper;
         protected IDbContext IDbContext { get; set; }
-        protected IDbContextFactory DbContextFacotry => IocInstance.Resolve<IDbContextFactory>(ContextNames.ErpDbContext);
+        protected IDbContextFactory DbContextFacotry => IocInstance.Resolve<IDbContextFactory>(TelriDor.Web.BillPublicService.UserDefine.Const.IocDataResolveKey);
         
         protected IBuyBackBillDomainService _BuyBackBillDomainService;
         #endregion
@@ -357,8 +357,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
             parms.Add("@strRedReason", "");
             parms.Add("@intBillType", entity.BillType);
             parms.Add("@isAllModify", 1);
-            parms.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parms.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parms.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parms.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             db.Execute("Gp_RedWord", parms, db.Transaction, commandType: CommandType.StoredProcedure, commandTimeout: 3600);
             int resultNum = parms.Get<int>("@intReturn");
@@ -1231,8 +1231,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
             parms.Add("@SID", entity.SID);
             parms.Add("@Monthmodifyday", 0);
             parms.Add("@isAllModify", 1);
-            parms.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parms.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parms.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parms.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             context.dbContext.Execute("Web_UpdateBill", parms, context.dbContext.Transaction, commandType: CommandType.StoredProcedure);
 

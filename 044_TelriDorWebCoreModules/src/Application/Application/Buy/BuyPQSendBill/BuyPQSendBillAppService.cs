@@ -92,7 +92,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
 
         public BillResultOutput Save(BuyPQSendBillInput input)
         {
-            int opUserId = this.SessionManager.EID;
+            int opUserId = SessionManager.EID;
             // Invalid input returns before any value handling or database work happens.
             if (!input.IsValid) return input.AsResult();
             try
@@ -148,7 +148,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
 
         public ResultOutput ReverseAudit(long billnumberId, BillType billType)
         {
-            int opUserID = this.SessionManager.EID;
+            int opUserID = SessionManager.EID;
             ResultOutput result = new ResultOutput();
             var entity = this.LoadBill(billnumberId, billType);
             // A bill that is not audited returns SUCCESS without opening a database context.
@@ -579,7 +579,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
             log.Add("eid", entity.EID);
             log.Add("did", entity.DID);
             log.Add("operationtype", type);
-            log.Add("operateeid", this.SessionManager.EID);
+            log.Add("operateeid", SessionManager.EID);
             log.Add("draft", true);
             log.Add("ip", BillOperationLogHandler.GetIP());
             LogWrite.BillOperation(log);

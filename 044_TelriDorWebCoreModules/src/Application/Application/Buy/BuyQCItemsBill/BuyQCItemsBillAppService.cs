@@ -1,3 +1,4 @@
+using JalviTec.ORM;
 using Castle.Core;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;

@@ -757,7 +757,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill
                             (a, b, c) => a.DealBID == c.BID)
                         .InnerJoin<DtypeEntity>(
                             (a, b, c, d) => a.DID == d.DID)
-                        .InnerJoin<StypeEntity>(
+                        .InnerJoin<Repository.Entitys.Bas.StypeEntity>(
                             (a, b, c, d, e) => a.SID == e.SID)
                         .Where(a => a.BillNumberID == dto.BillNumberId && (int)a.BillType == (int)dto.FromBillType.ToBillType())
                         .Select((a, b, c, d, e) => new BuyQCRejectBillOutput

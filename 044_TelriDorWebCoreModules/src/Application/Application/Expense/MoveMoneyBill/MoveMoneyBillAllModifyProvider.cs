@@ -235,7 +235,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
             var dic = new SqlDbParameters();
             dic.Add("@intBillNumberID", entity.BillNumberID);
             dic.Add("@intBillType", entity.BillType);
-            var data = db.Select(sql, dic, db.Transaction, isWriteLog: true);
+            var data = db.Select(sql, dic, db.Transaction);
             foreach (var item in data)
             {
                 var billids = item.GetValue<string>("billids");

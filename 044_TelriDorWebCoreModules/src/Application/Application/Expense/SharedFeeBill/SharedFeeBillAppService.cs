@@ -556,7 +556,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.SharedFeeBill
                 });
             }
             //单据审核操作日志信息
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.Auditing);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.Auditing, true);
             //单据审核业务处理
             IBillAuditingActionManager verifier = base.IocManager.Resolve<IBillAuditingActionManager>();
             // MakerAudit runs even when verification did not succeed. Maker must have a value
@@ -566,7 +566,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.SharedFeeBill
             {
                 if (indentAuditingResult.IsSuccess() && indentAuditingResult.IfAudit == IfAuditStatus.Auditing)
                 {
-                    base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.AuditedPass);
+                    base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID.HasValue ? input.EID.GetValueOrDefault() : 0, input.DID.HasValue ? input.DID.GetValueOrDefault() : 0, input.TotalMoney, BillOperationType.AuditedPass, true);
                     // Auto-posting happens only when the maker audit completed the audit, the bill
                     // is not a draft, and the limit setting allows it. A failed post is still
                     // returned to the caller, with the audit status attached.

@@ -103,7 +103,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.SaleBackBill
             bill.BillNumberId = -1;
             bill.PackWay = "";
             bill.Draft = true;
-            bill.Maker = TelriDor.Web.Config.SessionManager.EID;
+            bill.Maker = TelriDor.Web.SessionManager.EID;
             bill.ArticlesNumber = "";
             bill.WayBillcode = bill.WayBillcode == null ? "" : bill.WayBillcode;
             bill.RedReason = bill.RedReason == null ? "" : bill.RedReason;
@@ -113,7 +113,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.SaleBackBill
             bill.NTaxMoney = bill.Details.Sum(t => t.NTaxMoney);
             bill.IfAudit = IfAuditStatus.TurnDown;
             bill.SID = UserInfoSetting.SID;
-            bill.IsImport = (int)WholeImport.oneBill;
+            bill.IsImport = 1;
             bill.PrePriceNum = 0;
             //服务商品折扣总和
             bill.ServiceDiscountMoney = bill.Details.Where(t => t.IsService == true).Sum(t => t.DiscountTotal);

@@ -182,7 +182,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
             //校验
             MoveMoneyBillDomainValidator validator = new MoveMoneyBillDomainValidator(doMainContext.dbContext, doMainContext.Entity);
             // Uses the initial-commit rules and skips the grid line count check.
-            validator.ProcessValidation(iniCommit: true, checkGridNum: false);
+            validator.ProcessValidation(true, false);
 
             //主表保存
             BillIndexSave(doMainContext);
@@ -642,7 +642,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
             {
                 // Any database error is wrapped as a BillHandleResultException. Callers that catch
                 // it can then roll back and return the result.
-                BillHandleResultException.ThrowError(true, ErrorType.SqlExecError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             //01-01-自行处理返回值及信息-开始
@@ -665,6 +665,25 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill
 
 
         #endregion
+
+        /// <summary>
+        /// 加载指定单据: the header from Bill_FundIndex, its lines from Bill_MoveMoneyBill in their
+        /// saved order, the receiving accounts (InOrOut 0) as Details and the paying ones (InOrOut 1)
+        /// as outdetails, as SaveCore stores them
+        /// </summary>
+        public MoveMoneyBillOutputEntity LoadBill(long billNumberID)
+        {
+            using (IDbContext db = DbContextFacotry.Create())
+            {
+                var bill = db.Query<MoveMoneyBillOutputEntity>("SELECT * FROM Bill_FundIndex WHERE BillNumberID=@BillNumberID", new { BillNumberID = billNumberID }).FirstOrDefault();
+                if (bill == null)
+                    throw new MessageException("单据不存在");
+                const string detailSql = "SELECT * FROM Bill_MoveMoneyBill WHERE BillNumberID=@BillNumberID AND BillType=@BillType AND InOrOut=@InOrOut ORDER BY ShowOrder";
+                bill.Details = db.Query<MoveMoneyBillDetailOutputEntity>(detailSql, new { BillNumberID = billNumberID, BillType = (int)bill.BillType, InOrOut = 0 }).ToList();
+                bill.outdetails = db.Query<Application.Expense.MoveMoneyBill.Dtos.MoveMoneyOutBillDetailOutputEntity>(detailSql, new { BillNumberID = billNumberID, BillType = (int)bill.BillType, InOrOut = 1 }).ToList();
+                return bill;
+            }
+        }
 
         /// <summary>
         /// Saves without the audit state checks and does not roll back. The caller owns the

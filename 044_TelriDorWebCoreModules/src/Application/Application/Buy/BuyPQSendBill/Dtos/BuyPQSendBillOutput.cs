@@ -14,7 +14,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dto
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
     [CreateMapFrom(true, typeof(OrdersQueryEntity))]
-    public class BuyPQSendBillOutput : IBillUserDefineAgreeOn
+    public class BuyPQSendBillOutput : IBillUserDefineIndexAgreeOn
 
     {
         #region 自定义字段
@@ -86,6 +86,16 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dto
 
         public int? BillDIY_Ud30 { get; set; }
         public int? BillDIY_Ud31 { get; set; }
+
+        /// <summary>
+        /// 整数自定义字段 26 至 31 的名称（表头自定义字段读取时填入）
+        /// </summary>
+        public string BillDIYFullname_Ud26 { get; set; }
+        public string BillDIYFullname_Ud27 { get; set; }
+        public string BillDIYFullname_Ud28 { get; set; }
+        public string BillDIYFullname_Ud29 { get; set; }
+        public string BillDIYFullname_Ud30 { get; set; }
+        public string BillDIYFullname_Ud31 { get; set; }
 
         public string BillDIYFullname_Ud26 { get; set; }
 

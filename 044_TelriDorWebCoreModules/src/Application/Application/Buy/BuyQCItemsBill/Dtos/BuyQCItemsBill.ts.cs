@@ -196,7 +196,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCItemsBill.Dt
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class BuyQCItemsBillOutput : BillBase_IndexModel, INewBillResponse
+    public class BuyQCItemsBillOutput : BillBase_IndexModel, INewBillResponse, IBillIndexAgreeOn
     {
         #region 单据表头
 

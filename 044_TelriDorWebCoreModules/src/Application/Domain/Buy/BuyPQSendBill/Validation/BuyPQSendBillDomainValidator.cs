@@ -1,3 +1,4 @@
+using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Repository.Entitys;

@@ -1,3 +1,4 @@
+using JalviTec.ORM;
 using System;
 using System.Collections.Generic;
 using System.Data;

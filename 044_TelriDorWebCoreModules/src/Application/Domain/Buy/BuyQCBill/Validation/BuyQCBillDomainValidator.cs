@@ -116,7 +116,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCBill.Validation
             if (BuyQCBillEntity.CheckIndex < 1 && BuyQCBillEntity.Details.Any(a=>a.FailQty!= BuyQCBillEntity.QCFailDetails.Where(b=>b.RelativeRowID==a.RelativeRowID).Sum(b=>b.Qty)))
             {
                 var valFullNames = BuyQCBillEntity.Details.Where(a => a.FailQty != BuyQCBillEntity.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID).Sum(b => b.Qty)).Select(a => a.FullName);
-                TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowConfirmWithSkip(true,string.Format("商品[{0}{1}]不合格数量同处理数量不一致，是否继续保存？",string.Join(",", valFullNames.Take(3)),valFullNames.Count()>3?"......":""));
+                TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException.ThrowConfirmWithSkip(true,string.Format("商品[{0}{1}]不合格数量同处理数量不一致，是否继续保存？",string.Join(",", valFullNames.Take(3)),valFullNames.Count()>3?"......":""), MsgType.WithBillConfirm, 1);
             }
             //检查修改单据
             if (BuyQCBillEntity.BillNumberID > 0)

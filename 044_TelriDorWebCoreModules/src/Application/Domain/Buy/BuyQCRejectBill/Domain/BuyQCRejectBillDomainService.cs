@@ -74,7 +74,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCRejectBill.Domain
         /// <summary>
         /// 单据生成保存
         /// </summary>
-        public BillBatchHandleResult GenerateSave(IList<BuyQCRejectBillEntity> list, int eid, BillOperationLog.BillOperationType type)
+        public BillBatchHandleResult GenerateSave(IList<BuyQCRejectBillEntity> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
             if (list == null)
                 throw new System.NullReferenceException(nameof(list));

@@ -3,7 +3,6 @@ using System.Web;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
 using System.ComponentModel.DataAnnotations;
-using ColumnMapper = JalviTec.ORM.ColumnMapperAttribute;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill.Domain

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using ColumnMapper = JalviTec.ORM.ColumnMapperAttribute;
 using TelriDor.Web.Models.Auditing;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Expense.MoveMoneyBill.Domain

@@ -87,13 +87,13 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PriceResponseBil
                 return biderr;
             }
             //验证往来单位，指定为客户
-            var bdealbiderr = BtypeValidator.Validate(PriceResponse.DealBID, -1, PriceResponse.DealBName, "dealbid", "往来单位", billType: BillType.PRICERESPONSE_VCHTYPE);
+            var bdealbiderr = BtypeValidator.Validate(PriceResponse.DealBID, -1, PriceResponse.DealBName, "dealbid", "往来单位", billtype: BillType.PRICERESPONSE_VCHTYPE);
             if (bdealbiderr.HasError())
             {
                 return bdealbiderr;
             }
             //验证往来单位，指定为客户
-            var bcustomerr = BtypeValidator.Validate(PriceResponse.BID, -1, PriceResponse.BFullName, "bid", "结算单位", billType: BillType.PRICERESPONSE_VCHTYPE);
+            var bcustomerr = BtypeValidator.Validate(PriceResponse.BID, -1, PriceResponse.BFullName, "bid", "结算单位", billtype: BillType.PRICERESPONSE_VCHTYPE);
             if (bcustomerr.HasError())
             {
                 return bcustomerr;
@@ -261,7 +261,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PriceResponseBil
                     //验证费用单位
                     if (item.FeeBID != 0)
                     {
-                        var errfeebid = BtypeValidator.Validate(item.FeeBID, -1, item.BFullName, "feebid", "费用结算单位", billType: BillType.PRICERESPONSE_VCHTYPE);
+                        var errfeebid = BtypeValidator.Validate(item.FeeBID, -1, item.BFullName, "feebid", "费用结算单位", billtype: BillType.PRICERESPONSE_VCHTYPE);
                         if (errfeebid.HasError())
                         {
                             return errfeebid;
@@ -336,7 +336,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PriceResponseBil
                     if (feeAccount.FeeBID > 0)
                     {
                         //验证费用相关往来单位
-                        var feebiderr = BtypeValidator.SaleFeeValidate(feeAccount.FeeBID, -1, feeAccount.BFullName, "feebid", "费用结算单位", billType: BillType.PRICERESPONSE_VCHTYPE);
+                        var feebiderr = BtypeValidator.SaleFeeValidate(feeAccount.FeeBID, -1, feeAccount.BFullName, "feebid", "费用结算单位", billtype: BillType.PRICERESPONSE_VCHTYPE);
                         if (feebiderr.HasError())
                         {
                             return feebiderr;
