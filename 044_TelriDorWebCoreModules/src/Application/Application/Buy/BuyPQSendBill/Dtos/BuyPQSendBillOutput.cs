@@ -87,16 +87,6 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dto
         public int? BillDIY_Ud30 { get; set; }
         public int? BillDIY_Ud31 { get; set; }
 
-        /// <summary>
-        /// 整数自定义字段 26 至 31 的名称（表头自定义字段读取时填入）
-        /// </summary>
-        public string BillDIYFullname_Ud26 { get; set; }
-        public string BillDIYFullname_Ud27 { get; set; }
-        public string BillDIYFullname_Ud28 { get; set; }
-        public string BillDIYFullname_Ud29 { get; set; }
-        public string BillDIYFullname_Ud30 { get; set; }
-        public string BillDIYFullname_Ud31 { get; set; }
-
         public string BillDIYFullname_Ud26 { get; set; }
 
         public string BillDIYFullname_Ud27 { get; set; }
