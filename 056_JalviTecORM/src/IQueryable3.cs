@@ -24,6 +24,11 @@ namespace JalviTec.ORM
         IQueryable<TResult> Select<TResult>(Expression<Func<T, T2, T3, TResult>> expression);
 
         /// <summary>
+        /// 描述: 按各表的字段排序
+        /// </summary>
+        IQueryable<T, T2, T3> OrderBy(Expression<Func<T, T2, T3, object>> expression);
+
+        /// <summary>
         /// 描述: 内连接下一个表
         /// </summary>
         IQueryable<T, T2, T3, T4> InnerJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression);

@@ -51,6 +51,12 @@ public class SqlSugarQueryable<T, T2, T3> : SqlSugarQueryable<T>, IQueryable<T, 
         return new SqlSugarQueryable<TResult>(dbContext, joinQueryable.Select(expression));
     }
 
+    public IQueryable<T, T2, T3> OrderBy(Expression<Func<T, T2, T3, object>> expression)
+    {
+        joinQueryable.OrderBy(expression);
+        return this;
+    }
+
     public IQueryable<T, T2, T3, T4> InnerJoin<T4>(Expression<Func<T, T2, T3, T4, bool>> joinExpression)
     {
         return new SqlSugarQueryable<T, T2, T3, T4>(dbContext, joinQueryable.InnerJoin(joinExpression));

@@ -142,7 +142,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     }
                 }
                 // All supplier orders are saved in a single call.
-                return BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenerate);
+                return BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenBill);
             }
             else
             {   //多单一供
@@ -190,7 +190,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 var inputentity = mapper.Map<BuyOrderBillEntity>(dto);
                 IList<BuyOrderBillEntity> BuyOrderlist = new List<BuyOrderBillEntity>();
                 BuyOrderlist.Add(inputentity);
-                return BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenerate);
+                return BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenBill);
             }
         }
 
@@ -258,9 +258,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     BuyOrderlist.Add(inputentity);
 
                     // Each order is saved on its own, so a failure affects only its own entry.
-                    var saveResult = BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenerateByMDSS);//保存采购订单结束
+                    var saveResult = BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenBill);//保存采购订单结束
 
-                    if (saveResult.State == BillHandleState.SUCCESS)
+                    if (saveResult.State == BillHandleState.Success)
                     {
                         // Only one order is in the list, so the first returned id belongs to it.
                         billMetaData.BillNumberID = saveResult.BillNumberid.FirstOrDefault();
@@ -279,7 +279,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     {
                         BillCode = data.Billcode,
                         Message = ex.Message,
-                        State = BillHandleState.UNKNOWERR
+                        State = BillHandleState.Error
                     };
                     metaDataResult.Add(metaData);
                 }
@@ -287,7 +287,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
             var generateResult = new BillBatchHandleResult
             {
                 State =
-                BillHandleState.SUCCESS,
+                BillHandleState.Success,
                 MetaData = metaDataResult
             };
             return generateResult;

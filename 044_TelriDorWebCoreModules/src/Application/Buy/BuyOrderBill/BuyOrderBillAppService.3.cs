@@ -111,7 +111,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     IBillCalculatorManager manager = IocManager.Resolve<IBillCalculatorManager>(new { config = calcuatorConfig });
 
                     //是否启用多仓多货主
-                    if (MulStockSetting.Setting.GetValue<int>(MulSetting.ENABLE_ADD_MUL_CARGO_MUL_STOCK.ToString()) != 1)
+                    if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUYORDER_VCHTYPE).ToString()) != 1)
                     {
                         //查询转入仓库的默认货主
                         defaultCargo = appService.GetDefaultCargo(outputEntity.KID);
@@ -126,7 +126,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                         else manager.AllNMPriceChange(item);
 
                         //如果没有开启多仓多货主
-                        if (MulStockSetting.Setting.GetValue<int>(MulSetting.ENABLE_ADD_MUL_CARGO_MUL_STOCK.ToString()) != 1)
+                        if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUYORDER_VCHTYPE).ToString()) != 1)
                         {
                             // With multi-warehouse multi-owner disabled, every line is forced into
                             // the order's warehouse, whatever warehouse the line came from.
@@ -204,7 +204,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     var stockDatas = BacthMultGoodsStocksQTYAndVirtualStockQty(new List<BuyOrderBillOutput>() { (outputEntity) }, db);
 
                     var ptypeUnit =
-                        appService.GetPtypeUnitInfoList(pIds, (BillType)BillTypeEnum.BUYPURCHASE_OR_VCHTYPE);
+                        appService.GetPtypeUnitInfoList(pIds, BillType.BUYORDER_VCHTYPE);
                     if (outputEntity.Details.Count > 0)
                     {
                         outputEntity.Details.ToList().ForEach(item =>

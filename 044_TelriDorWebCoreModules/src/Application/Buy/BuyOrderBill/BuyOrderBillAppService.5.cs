@@ -274,7 +274,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
             if (input == null)
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "BuyOrderBillInput")
                 });
             // Only an order that already has a bill number can be submitted; unsaved orders are
@@ -282,7 +282,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
             if (input.BillNumberId <= 0)
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
 
@@ -306,13 +306,13 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 
             // On an audit exception the bill stays a draft and the method exits without generating
             // any deposit bill.
-            if (auditingVerifyResult.Result(AuditingResult.Exception))
+            if (auditingVerifyResult.Result(AuditingResult.Error))
             {//出现异常
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = args.BillNumberId,
-                    State = BillHandleState.Exit,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.Billcode, auditingVerifyResult.Msg)
                 });
             }
@@ -330,23 +330,23 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 
                 // Deposit bills are created only when the creator's submission needs no further
                 // approval or is approved at once; otherwise they wait for later approval.
-                if (makerStatus.IfAudit == IfAuditStatus.NoNeed || makerStatus.IfAudit == IfAuditStatus.AuditSuccess) //制单后无需审核
+                if (makerStatus.IfAudit == IfAuditStatus.NoNeedAudit || makerStatus.IfAudit == IfAuditStatus.AuditedPass) //制单后无需审核
                 {
                     sbdepositMsg.AppendLine("");
                     try
                     {
                         // Failures here are logged and reported in the message but never stop the
                         // save from being returned as a success.
-                        BillHandleResult message = BuyOrderBillDomainService.GenerateDepositBill(input.BillNumberId, BillType.DepositBill);
+                        BillHandleResult message = BuyOrderBillDomainService.GenerateDepositBill(input.BillNumberId, BillType.BUYORDER_VCHTYPE);
 
-                        if (message.Type == MsgType.Success)
+                        if (message.Type == MsgType.WithOk)
                         {
                             sbdepositMsg.AppendLine(string.Format("订金生成关联单据:{0}", message.Message));
                         }
 
                         // Auto-posting needs a generated bill number and a non-empty message; a
                         // success with nothing generated posts nothing.
-                        if (message.Type == MsgType.Success && message.BillNumberid > 0 && !string.IsNullOrEmpty(message.Message))
+                        if (message.Type == MsgType.WithOk && message.BillNumberid > 0 && !string.IsNullOrEmpty(message.Message))
                         {
                             try
                             {
@@ -386,12 +386,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 
             // The message says no audit was needed or that the bill was submitted; either way the
             // result reports success.
-            string resultInfo = auditingVerifyResult.Result(AuditingResult.NoNeed) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
+            string resultInfo = auditingVerifyResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = args.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditingVerifyResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.Billcode) + sbdepositMsg.ToString() + resultInfo
             });

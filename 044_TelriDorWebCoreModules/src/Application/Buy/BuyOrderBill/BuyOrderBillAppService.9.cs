@@ -26,8 +26,6 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
     /// <summary>
     /// 采购订单管理
     /// </summary>
-    [IocServiceNamed("BUYORDER_VCHTYPE")]  //订单
-    [Interceptor(typeof(ParameterValidationInterceptor))]
     public partial class BuyOrderBillAppService : BillBaseAppProvider, IBuyOrderBillAppService, ISaveBillCoreAppProvider<BuyOrderBillInput>, IBillAuditingAppService<BuyOrderBillInput>, IGenBillAppProvider<BuyOrderBillDto>, ILicenseIdentifier
     {
     }

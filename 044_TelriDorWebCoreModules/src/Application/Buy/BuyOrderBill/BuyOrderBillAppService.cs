@@ -118,14 +118,14 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 var handleResult = BuyOrderBillDomainService.Save(output);
                 // Follow-up writes run only on Success or SuccessTip. Any other result from the
                 // domain save is returned unchanged at 168.
-                if (handleResult != null && (handleResult.Type == MsgType.Success || handleResult.Type == MsgType.SuccessTip))
+                if (handleResult != null && (handleResult.Type == MsgType.WithOk || handleResult.Type == MsgType.WithAuditConfirm))
                 {
                     // The inquiry status, the purchase-request status and the supplier history are
                     // all written through this one context.
                     using (var dbcontext = IocManager.Resolve<IDbContextFactory>().Create())
                     {
                         //判断是否存在从询价单生成的单据
-                        if (output.Details.Any(a => (int)a.FromBillType == (int)BillType.PRICEQUERY_VCHTYPE || (int)a.FromBillType == (int)BillType.AskPriceEnquireBill))
+                        if (output.Details.Any(a => (int)a.FromBillType == (int)BillType.PRICEQUERY_VCHTYPE || (int)a.FromBillType == (int)BillType.PRICERESPONSE_VCHTYPE))
                         {
                             //更新询价单单据状态-更新询价状态
                             var askPriceBillAppService = IocManager.Resolve<IAskPriceBillAppService>();
@@ -217,7 +217,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
         {
             //如果销售订单不启动默认生成销售订单，则先停止
             //采购订单具备生成销售订单功能-【生成销售订单】销售订单生成采购订单也是判断零销类型
-            if (!UserConfigSetting.BuyOrderGenerateOnSaleOrder && UserConfigSetting.SaleOrderBillGenerateBillType != SaleOrderBillGenerateBillType.BillMode)
+            if (!UserConfigSetting.BuyOrderGenerateOnSaleOrder && UserConfigSetting.SaleOrderBillGenerateBillType != 1)
             {
                 // This returns null, not an empty result, when generation from sales orders is
                 // disabled by both settings, so callers must check for null.
@@ -248,7 +248,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
             var calcmanager = IocManager.Resolve<IBillCalculatorManager>(new { config = calcconfig });
 
             //按照往来单位进行分组，把不同的商品生成不同的单据
-            if (UserConfigSetting.GenerateSuppliersType == GenerateSuppliersType.DealBIDs)
+            if (UserConfigSetting.GenerateSuppliersType == 1)
             {
                 var dicbidgroup = new Dictionary<int, List<PtypeSupplierEntity>>();
                 // Each supplier record is grouped by DealBID, so each key becomes one purchase
@@ -342,7 +342,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 
                 // All per-supplier orders are saved together in one batch call with the generating
                 // operation type.
-                const BillOperationType billOperationType = BillOperationType.Generateing;
+                const BillOperationType billOperationType = BillOperationType.BatchGenBill;
                 return BuyOrderBillDomainService.BatchGenerateSave(BCodelist, billOperationType);
             }
             else
@@ -408,7 +408,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 var output = mapper.Map<BuyOrderBillEntity>(dto);
                 IList<BuyOrderBillEntity> BCodelist = new List<BuyOrderBillEntity>();
                 BCodelist.Add(output);
-                const BillOperationType billOperationType = BillOperationType.Generateing;
+                const BillOperationType billOperationType = BillOperationType.BatchGenBill;
                 return BuyOrderBillDomainService.BatchGenerateSave(BCodelist, billOperationType);
             }
 

@@ -56,7 +56,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 {
                     returnSuccessList.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = $"【{loadInput.BillCode}】未审核，请审核后生单！"
                     });
 
@@ -77,7 +77,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 {
                     returnSuccessList.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = $"【{loadInput.BillCode}】暂无需要生成的明细！"
                     });
                 }
@@ -185,7 +185,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 {
                     returnSuccessList.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = $"【{prInput.BillCode}】往来单位为空！不能生成送检单！"
                     });
 
@@ -194,7 +194,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 
                 var input = new BuyPQSendBillInput()
                 {
-                    BillType = BillType.BuyPQSendBill,
+                    BillType = BillType.BUY_PQSENDBILL_VCHTYPE,
                     BillDate = prInput.BillDate,
                     SID = prInput.SID,
                     DealBID = prInput.DealBID,
@@ -214,7 +214,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                         var d = new BuyPQSendBillInputDetail()
                         {
                             PID = a.PID,
-                            BillType = BillType.BuyPQSendBill
+                            BillType = BillType.BUY_PQSENDBILL_VCHTYPE
                         };
                         // The post-increment has no effect on later rows; the row index comes from
                         // Select's index, starting at zero.
@@ -250,7 +250,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     // uses up a number even if the save below fails.
                     input.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity
                     {
-                        BillType = BillType.BuyPQSendBill,
+                        BillType = BillType.BUY_PQSENDBILL_VCHTYPE,
                         BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                         DealBFullName = prInput.DealBName,
                         DFullName = prInput.DFullName,
@@ -267,7 +267,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 {
                     returnSuccessList.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = $"【{prInput.BillCode}】暂无需要生成的明细！"
                     });
                 }
@@ -291,7 +291,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 {
                     // All bills are saved in one call; the caller gets one success entry per
                     // returned bill code, or one error carrying the returned message.
-                    var result = _buyPQSendBillAppService.GenerateBill(buyPQSendInputs, userId, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AddAndGenBillAP);
+                    var result = _buyPQSendBillAppService.GenerateBill(buyPQSendInputs, userId, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill);
 
                     if (result.MetaData is List<string> billCodes && billCodes.Count > 0)
                     {
@@ -306,7 +306,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     {
                         returnSuccessList.Add(new GenBillOutputPro
                         {
-                            Result = GenBillOutputStatus.Error,
+                            Result = GenBillOutputStatus.Fail,
                             data = result.Message,
                         });
                     }
@@ -322,7 +322,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 
                 returnSuccessList.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = "生成采购送检单失败！" + (!string.IsNullOrEmpty(exceptionMessage) ? "异常ID：" + exceptionMessage : string.Empty),
                 });
             }
@@ -341,7 +341,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
             // kept, while a fresh bill's number, date and maker replace the header fields.
             var sOutDto = this.LoadBuyQCRejectBill(billNumberId, billType);
 
-            var dto = this.appService.NewBill(BillType.BuyOrderBill);
+            var dto = this.appService.NewBill(BillType.BUYORDER_VCHTYPE);
 
             sOutDto.BillDate = dto.BillDate;
             sOutDto.BillNumberID = dto.BillNumberId;

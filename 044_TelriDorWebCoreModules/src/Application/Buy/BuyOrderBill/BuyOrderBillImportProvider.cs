@@ -178,7 +178,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                         // the generic text ends with "!".
                         string tempErrMsg = dto.ErrNum != null ? "导入验证失败!" : dto.ErrMsg;
                         tempErrMsg = i == dto.ErrNum ? dto.ErrMsg : tempErrMsg;
-                        ResultData returnData = new ResultData(imortOrders, (int)BillErrorCodeEnum.NormalErr,
+                        ResultData returnData = new ResultData(imortOrders, -2,
                             tempErrMsg);
                         output.Add(returnData);
                     }
@@ -249,7 +249,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                         resultList[imortOrders] = new ResultData()
                         {
                             ErrMsg = tempErrMgr,
-                            ReturnID = result.IsSuccess() ? 0 : (int)BillErrorCodeEnum.NormalErr,
+                            ReturnID = result.IsSuccess() ? 0 : -2,
                             RowID = imortOrders,
                         };
                         imortOrders++;
@@ -264,7 +264,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 for (int i = 0; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = ex.Message;
-                    resultList[i].ReturnID = (int)BillErrorCodeEnum.NormalErr;
+                    resultList[i].ReturnID = -2;
                 }
             }
 

@@ -222,12 +222,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill {
         /// <returns></returns>
         public BillResultOutput Auditing(BuyRequestBillInput input) {
             if (input == null) {
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Failure, Message = string.Format("数据异常：{0}", "BuyRequestBillInput") });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", "BuyRequestBillInput") });
             }
             // Approval needs a bill that has already been saved. A new bill must go through Save
             // first so that BillNumberID is positive.
             if (input.BillNumberID <= 0) {
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Failure, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
             this.PrepareData(input);
 
@@ -247,8 +247,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill {
 
             AuditingVerifyResult auditingResult = this.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(reasonData);
             //如果失败则直接返回提示信息
-            if (auditingResult.Result(AuditingResult.Failed)) {
-                return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonData.BillNumberId, State = BillHandleState.Failure, Type = MsgType.Failure, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingResult.Msg) });
+            if (auditingResult.Result(AuditingResult.Error)) {
+                return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonData.BillNumberId, State = BillHandleState.Error, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingResult.Msg) });
             }
            
             //当校验结果是成功时才进行如下操作
@@ -261,7 +261,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill {
             // Result(Success) picks the "no approval needed" tip. Every other non-failed outcome
             // reports the bill as submitted for approval.
             var isNoNeedCheckeTip = auditingResult.Result(AuditingResult.Success) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
-            return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonData.BillNumberId, State = BillHandleState.Success, Type = MsgType.Success, MetaData = auditingResult.Msg, Message = $"编号为：{input.BillCode}的单据保存成功！" + isNoNeedCheckeTip });
+            return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonData.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithOk, MetaData = auditingResult.Msg, Message = $"编号为：{input.BillCode}的单据保存成功！" + isNoNeedCheckeTip });
         }
 
 

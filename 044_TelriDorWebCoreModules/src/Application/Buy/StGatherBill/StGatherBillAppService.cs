@@ -86,7 +86,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.StGatherBill
 			{
 				// Any other exception is logged here and the caller only receives the generic
 				// message.
-				Logger.Log(TelriDor.LogLevel.M, ex.Message, ex);
+				Logger.Log(TelriDor.LogLevel.Fatal, ex.Message, ex);
 				return BillResultOutput.Failed($"单据保存失败！");
 			}
 		}
@@ -129,7 +129,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.StGatherBill
 			}
 			catch (Exception ex)
 			{
-				Logger.Log(TelriDor.LogLevel.M, ex.Message, ex);
+				Logger.Log(TelriDor.LogLevel.Fatal, ex.Message, ex);
 				return BillResultOutput.Failed($"单据过账失败！");
 			}
 		}

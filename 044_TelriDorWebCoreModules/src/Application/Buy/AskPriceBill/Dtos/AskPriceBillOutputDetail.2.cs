@@ -14,6 +14,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill.Dtos
     [CreateMapFrom(true, typeof(AskPriceBillOutputDetail))]
     public class AskPriceBillOutputDetail :BuyModules_DetailsBaseDto
     {
+        /// <summary>
+        /// This is the id of the document the line belongs to. It is a long, matching BillNumberId
+        /// on the output header.
+        /// </summary>
+        public long BillNumberID { get; set; }
+
         public BillType BillType { get; set; }
         public string BillCode { get; set; }
         public DateTime? StartDate { get; set; }

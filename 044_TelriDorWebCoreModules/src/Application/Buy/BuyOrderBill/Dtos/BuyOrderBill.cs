@@ -659,7 +659,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos
         /// <summary>
         /// 来源单据类型
         /// </summary>
-        public BillType FromBillType { get; set; } = BillType.DBL_BuyOrder_PUB;
+        public BillType FromBillType { get; set; } = BillType.BUYORDER_VCHTYPE;
         /// <summary>
         /// 旧系统中，此处要发生变化，FromBillNumber指向的是商品表，新的系统中，可以指向到订货单，采购增单单据编号
         /// 但此处也要有前面的那个值，因为要去搜索

@@ -73,7 +73,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Dtos.Validatio
                 }
 
                 // Product check runs before the unit checks, which substitute 0 when PID is null.
-                var checktypedetail = PTypeValidator.Validate((int)model.BillType, true, pid: item.PID, pType: null, (int)item.CostingMethod,
+                var checktypedetail = PTypeValidator.Validate((int)model.BillType, true, id: item.PID, costprice: null, (int)item.CostingMethod,
                     item.__RowIndex + 1, item.FullName, "usercode");
                 if (checktypedetail.HasError()) return checktypedetail;
 
