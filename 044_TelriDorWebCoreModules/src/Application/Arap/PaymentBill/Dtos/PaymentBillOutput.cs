@@ -5,8 +5,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
 using BillBase_IndexModel = TelriDor.Web.Models.Bill.BillBase_IndexModel;
 using BillBase_DetailModel = TelriDor.Web.Models.Bill.BillBase_DetailsModel;
-using UserDefinedOutput = TelriDor.Web.BillPublicService.UserDefine.Dto.UserDefinedOutput;
-using ForeignCurrencyOutput = TelriDor.Web.BillPublicService.ForeignCurrency.Dtos.ForeignCurrencyOutput;
 
 namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos
 {
