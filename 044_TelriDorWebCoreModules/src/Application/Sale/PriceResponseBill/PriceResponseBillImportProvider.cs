@@ -4,11 +4,9 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Import.Attributes;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
-using TelriDor.Web.CoreModules.Application.CreateBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain;
 using TelriDor.Web.Models;
 using System;
@@ -208,7 +206,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
         public ValidationResult VerifyDetaiData(List<WholeAskResponseBillModelDto> list, WholeAskResponseIndexModelDto dto)
         {
             var index = 0;
-            int priceDigit = DigitConfigSetting.GetRountDigit(TelriDor.DigitType.price);
+            int priceDigit = DigitConfigSetting.GetRountDigit(TelriDor.DigitType.Price);
             foreach (var item in list)
             {
                 //表体

@@ -2,7 +2,6 @@ using Galbenia.AutoMappers;
 using Castle.Core;
 using TelriDor.DbConnection;
 using TelriDor.PushMessageSDK;
-using TelriDor.Validation;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
@@ -17,7 +16,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.CoreModules.Application.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Application.Application.Common.Dtos;
 using TelriDor.Web.CoreModules.Application.Application.Sale.SaleBackBill;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
@@ -198,7 +196,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
                 if (handleResult != null)
                 {
                     //消息推送
-                    if (handleResult.Type == MsgType.Success && UserConfigSetting.isallchannel)
+                    if (handleResult.Type == MsgType.WithOk && UserConfigSetting.isallchannel)
                     {
                         SendPostMessage sendPost = new SendPostMessage();
                         // A push message is sent only for a successful pass with a positive bill
@@ -827,7 +825,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = String.Format("数据异常：{0}", "SaleBackBillInput")
 
                 });
@@ -837,7 +835,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -861,21 +859,21 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
 
             // On an Again result the bill is reported with an error type and no operation log is
             // written.
-            if (auditResult.Result(AuditingResult.Again))
+            if (auditResult.Result(AuditingResult.Error))
             {
                
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditingReasonParams.BillNumberId,
-                    State = BillHandleState.Again,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}",
                      input.BillCode, auditResult.Msg)
                 });
             }
             // A save is logged before the audit check, whatever its result.
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.单据保存, true);
+                input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
             var makerWatiAudit = IocManager.Resolve<IBillAuditingActionManager>();
 
@@ -892,7 +890,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
                 if (checkIfCanAudit.IsSuccess() && checkIfCanAudit.IfAudit == IfAuditStatus.Auditing)
                 {
                     RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                        input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.单据提交审核, true);
+                        input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
 
                     // Auto-pass runs only for non-draft bills that are auditable now and only when
                     // the limit setting is on; the input has already been prepared, and Pass
@@ -901,10 +899,10 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
                     {
                         var passoutput = Pass(input);
 
-                        if (passoutput.Result.Type == MsgType.Success)
+                        if (passoutput.Result.Type == MsgType.WithOk)
                         {
                             RecordBillOperationLog((input.BillNumberID <= 0 ? passoutput.Result.BillNumberid : input.BillNumberID), (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
-                            input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.提交审核自动过账, false);
+                            input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                         }
                         passoutput.Result.AuditStatu = IfAuditStatus.Auditing;
                         // The result's bill number is reset to the input's, overriding the number
@@ -917,13 +915,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             }
 
             //是否需要过账
-            var passMsg = auditResult.Result(AuditingResult.NotNeed) ? "\n 单据无需审核！" : !(input.Draft || !(auditResult.IsSuccess()) || !(checkIfCanAudit.IsSuccess()) ||
+            var passMsg = auditResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : !(input.Draft || !(auditResult.IsSuccess()) || !(checkIfCanAudit.IsSuccess()) ||
                                                                                               checkIfCanAudit.IfAudit != IfAuditStatus.Auditing) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = auditingReasonParams.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + passMsg
 

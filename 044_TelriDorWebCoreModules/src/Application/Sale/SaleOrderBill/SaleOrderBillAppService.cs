@@ -1,5 +1,4 @@
 using AutoMapper;
-using TelriDor.Web.CommonModules.PriceSelector.DataProvider.ValueHandlers;
 using TelriDor.Web.CommonModules.Selectors.Service;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.Common;
@@ -15,7 +14,6 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Application.Common.Printing;
 using TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
@@ -26,13 +24,13 @@ using TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Bill.Procedures;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.DbConnection;
 using System;
@@ -45,7 +43,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using Castle.Core;
 using SqlSugar;
-using TelriDor.Web.CoreModules.Application.Common.Printing.Dtos;
 
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
@@ -112,16 +109,16 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 // Dependent bills are generated only when the save fully succeeded and the order
                 // is already passed or needs no audit. Orders still awaiting audit generate
                 // nothing here.
-                if (result != null && result.Type == Core.Billings.MsgType.Success && (saleBillEntity.IfAudit == IfAuditStatus.Passing || saleBillEntity.IfAudit == IfAuditStatus.NoAuditing))
+                if (result != null && result.Type == Core.Billings.MsgType.WithOk && (saleBillEntity.IfAudit == IfAuditStatus.AuditedPass || saleBillEntity.IfAudit == IfAuditStatus.NoNeedAudit))
                 {
                     GenerateBillCore(result.BillNumberid, saleBillEntity.BillType, result);
                 }
 
                 // Follow-up bookkeeping runs on both success and warning results. Generation above
                 // needs success only.
-                if (result != null && (result.Type == Core.Billings.MsgType.Success || result.Type == Core.Billings.MsgType.Warning))
+                if (result != null && (result.Type == Core.Billings.MsgType.WithOk || result.Type == Core.Billings.MsgType.WithAuditConfirm))
                 {
-                    if (saleBillEntity.Details.Any(a => a.FromBillType == TelriDor.Web.Models.BillType.PriceResponseBill))
+                    if (saleBillEntity.Details.Any(a => a.FromBillType == TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE))
                     {
                         using (var dbContext = IocManager.Resolve<IDbContextFactory>().Create())
                         {
@@ -176,10 +173,10 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
         public void GenerateBillCore(long billnumberid, Models.BillType billType, Core.Billings.BillHandleResult handleResult)
         {
             #region 自动生成订金收款单/预收预付
-            var gatherBill = SaleOrderBillDomainService.GenerateDepositBill(billnumberid, BillType.SaleOrderBill);
+            var gatherBill = SaleOrderBillDomainService.GenerateDepositBill(billnumberid, BillType.SALEORDER_VCHTYPE);
             // The deposit branch runs only when a bill was created and its message names it.
             // Otherwise nothing is posted.
-            if (gatherBill.Type == Web.Core.Billings.MsgType.Success && gatherBill.BillNumberid > 0 && !string.IsNullOrEmpty(gatherBill.Message))
+            if (gatherBill.Type == Web.Core.Billings.MsgType.WithOk && gatherBill.BillNumberid > 0 && !string.IsNullOrEmpty(gatherBill.Message))
             {
                 handleResult.Message = handleResult.Message + "\n" + string.Format("订金生成关联单据:{0}", gatherBill.Message);
                 try
@@ -195,12 +192,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                         if (UserConfigSetting.AllowAutoCreatSaleItem == 0 && LimitSetting.LIMIT_GATHERING_PASS)
                         {
                             SaleOrderBillDomainService.AutoPostGatherBill(gatherBill.BillNumberid);
-                            credenceBillType = BillType.Gather.AsInt();
+                            credenceBillType = BillType.GATHERING_VCHTYPE.ToInt();
                         }
                         else if (UserConfigSetting.AllowAutoCreatSaleItem != 0 && LimitSetting.LIMIT_PREGATHER_PASS)
                         {
                             SaleOrderBillDomainService.AutoPostPreBill(gatherBill.BillNumberid);
-                            credenceBillType = BillType.PreGather.AsInt();
+                            credenceBillType = BillType.PREGATHER_VCHTYPE.ToInt();
                         }
                         if (credenceBillType > 0 && UserConfigSetting.Finance)
                         {
@@ -328,7 +325,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                                     try
                                     {
                                         var saleOrderBillResult = SaleOrderBillDomainService.AutoPostSaleBill(saleBillNumberId, autoCostAccounting);
-                                        if (saleOrderBillResult.Result.Type == Core.Billings.MsgType.Success)
+                                        if (saleOrderBillResult.Result.Type == Core.Billings.MsgType.WithOk)
                                         {
                                             // A successful post with null MetaData means fully
                                             // posted. Otherwise MetaData holds log IDs, and the
@@ -394,7 +391,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             SaleOrder_LoadBillOutputEntity entity = SaleOrderBillDomainService.LoadBill(billnumberID);
             // Orders not passed or exempt from audit also return an empty success, so callers
             // treat them as nothing to generate.
-            if (entity.IfAudit != (int)IfAuditStatus.Passing && entity.IfAudit != (int)IfAuditStatus.NoAuditing)
+            if (entity.IfAudit != (int)IfAuditStatus.AuditedPass && entity.IfAudit != (int)IfAuditStatus.NoNeedAudit)
             {
                 return new BillBatchHandleResult { State = BillHandleState.Success, Message = "", BillNumberid = new List<long>(), MetaData = new List<string>() };
             }
@@ -407,7 +404,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             buyOrderBillInput.BillDate = DateTime.Now.FormatCN();
             buyOrderBillInput.SID = entity.SID;
             buyOrderBillInput.SFullName = entity.SFullName;
-            buyOrderBillInput.Billtype = Models.BillType.BuyOrderBill;
+            buyOrderBillInput.Billtype = Models.BillType.BUYORDER_VCHTYPE;
             buyOrderBillInput.KID = entity.KID;
             buyOrderBillInput.KFullName = entity.KFullName;
             buyOrderBillInput.ImportType = -789;
@@ -430,7 +427,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             List<BuyOrderInputDetail> inputDetailList = new List<BuyOrderInputDetail>();
             CargoStockDto dto = new CargoStockDto();
             //检查是否启用了多仓管理和仓库数据
-            bool stockMul = MulStockSetting.GetIsMulStock(Models.BillType.BuyOrderBill);
+            bool stockMul = MulStockSetting.GetIsMulStock(Models.BillType.BUYORDER_VCHTYPE);
             // Without multi-warehouse management, every line is sent to the default warehouse and
             // default cargo position of the order's warehouse.
             if (!stockMul)
@@ -494,7 +491,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             if (buyOrderBillInput.Details.Any())
             {
                 var buyOrderBill = IocManager.Resolve<IBuyOrderBillAppService>();
-                buyOrderBill.Bind(BillType.BuyOrderBill);
+                buyOrderBill.Bind(BillType.BUYORDER_VCHTYPE);
                 return buyOrderBill.BatchGenerateSave(buyOrderBillInput);
             }
             else
@@ -518,7 +515,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             }
             var baseCurrency = GetBaseCurrency();
             SaleOrder_LoadBillOutputEntity entity = SaleOrderBillDomainService.LoadBill(billnumberID);
-            if (entity.IfAudit != (int)IfAuditStatus.Passing && entity.IfAudit != (int)IfAuditStatus.NoAuditing)
+            if (entity.IfAudit != (int)IfAuditStatus.AuditedPass && entity.IfAudit != (int)IfAuditStatus.NoNeedAudit)
             {
                 return new BillBatchHandleResult { State = BillHandleState.Success, Message = "", BillNumberid = new List<long>(), MetaData = new List<string>() };
             }
@@ -530,7 +527,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             inputDto.BillDate = DateTime.Now.FormatCN();
             inputDto.SID = entity.SID;
             inputDto.SFullName = entity.SFullName;
-            inputDto.BillType = BillType.BuyBill;
+            inputDto.BillType = BillType.BUY_VCHTYPE;
             inputDto.KInID = entity.KID;
             inputDto.KInFullName = entity.KFullName;
             inputDto.ImportType = -680;
@@ -557,7 +554,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             List<BuyBillInputDetail> inputDetailList = new List<BuyBillInputDetail>();
             CargoStockDto dto = new CargoStockDto();
             //检查是否启用了多仓管理和仓库数据
-            bool stockMul = MulStockSetting.GetIsMulStock(BillType.BuyBill);
+            bool stockMul = MulStockSetting.GetIsMulStock(BillType.BUY_VCHTYPE);
             if (!stockMul)
             {
                 //未启用  找出 默认仓库  再找 默认货位
@@ -611,7 +608,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             BuyOrderBillGenerateDealWithQty(inputDto);
             if (inputDto.Details.Any())
             {
-                buyBillAppService.Bind(BillType.BuyBill);
+                buyBillAppService.Bind(BillType.BUY_VCHTYPE);
 
                 return buyBillAppService.BatchGenerateSave(inputDto);
             }
@@ -638,7 +635,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 return new BillBatchHandleResult { State = BillHandleState.Success, Message = "", BillNumberid = new List<long>(), MetaData = new List<string>() };
             }
             SaleOrder_LoadBillOutputEntity entity = SaleOrderBillDomainService.LoadBill(billnumberID);
-            if (entity.IfAudit != (int)IfAuditStatus.Passing && entity.IfAudit != (int)IfAuditStatus.NoAuditing)
+            if (entity.IfAudit != (int)IfAuditStatus.AuditedPass && entity.IfAudit != (int)IfAuditStatus.NoNeedAudit)
             {
                 return new BillBatchHandleResult { State = BillHandleState.Success, Message = "", BillNumberid = new List<long>(), MetaData = new List<string>() };
             }
@@ -1047,7 +1044,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 #region 表体自定义字段
                 var eventArgs = new QueryBillUserDefineDetailsDto();
                 eventArgs.BillNumberId = input.BillNumberId;
-                eventArgs.BillType = BillType.PriceResponseBill;
+                eventArgs.BillType = BillType.PRICERESPONSE_VCHTYPE;
                 List<long> BillNumberIds = new List<long>();
                 var getDetails = provider.GetDetailsData(eventArgs);
                 #endregion
@@ -1056,7 +1053,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 {
                     //获取表体内容对应的自定义助理档案信息
                     string pidStr = string.Join(",", input.Ids);
-                    var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.PriceResponseBill, pidStr));
+                    var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.PRICERESPONSE_VCHTYPE, pidStr));
 
                     //多辅助单位
                     listBill.ForEach(item =>
@@ -1088,7 +1085,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 appReult.Details = listBill;
                 if (appReult.FeeAccount != null && appReult.FeeAccount.Count > 0)
                 {
-                    var getFeeAccounts = provider.GetUserDefineFeeAccountsData(BillNumberIds, BillType.PriceResponseBill);
+                    var getFeeAccounts = provider.GetUserDefineFeeAccountsData(BillNumberIds, BillType.PRICERESPONSE_VCHTYPE);
                     appReult.FeeAccount.ForEach(item =>
                     {
                         provider.SetUserDefineFeeAccountsDataBinder(getFeeAccounts, item);
@@ -1339,13 +1336,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             if (input == null)
             {
                 // A null input returns an error result instead of throwing.
-                return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult() { Type = Core.Billings.MsgType.Error, Message = string.Format("数据异常：{0}", "SaleOrder_SaveBillInput") });
+                return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult() { Type = Core.Billings.MsgType.WithError, Message = string.Format("数据异常：{0}", "SaleOrder_SaveBillInput") });
             }
             else if (input.BillNumberId <= 0)
             {
                 // Auditing requires a bill that has already been saved, with BillNumberId greater
                 // than 0.
-                return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult() { Type = Core.Billings.MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult() { Type = Core.Billings.MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
             else
             {
@@ -1366,7 +1363,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
 
                 // When audit verification throws, the bill remains a saved draft, and the message
                 // says so.
-                if (result.Result(AuditingResult.Exception))
+                if (result.Result(AuditingResult.Error))
                 {
                     return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult()
                     {
@@ -1374,7 +1371,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                         BillNumberid = eventArgs.BillNumberId,
                         BillCode = input.BillCode,
                         State = Core.Billings.BillHandleState.Exception,
-                        Type = Core.Billings.MsgType.Error,
+                        Type = Core.Billings.MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg)
                     });
                 }
@@ -1401,8 +1398,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                             });
 
                         //单据审核成功/无需审核
-                        if (outResult.IfAudit == IfAuditStatus.Passing ||
-                            outResult.IfAudit == IfAuditStatus.NoAuditing)
+                        if (outResult.IfAudit == IfAuditStatus.AuditedPass ||
+                            outResult.IfAudit == IfAuditStatus.NoNeedAudit)
                         {
                             // Auditing generates the purchase bills before the deposit bills, the
                             // reverse of GenerateBillCore, and it never generates delivery bills.
@@ -1471,8 +1468,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                             //生成订金相关单据
                             try
                             {
-                                var result1 = SaleOrderBillDomainService.GenerateDepositBill(input.BillNumberId, BillType.SaleOrderBill);
-                                if (result1.Type == Core.Billings.MsgType.Success)
+                                var result1 = SaleOrderBillDomainService.GenerateDepositBill(input.BillNumberId, BillType.SALEORDER_VCHTYPE);
+                                if (result1.Type == Core.Billings.MsgType.WithOk)
                                 {
                                     msg.AppendLine(string.Format("订金生成关联单据:{0}", result1.Message));
                                     // Posting is attempted only when the deposit result names a
@@ -1520,13 +1517,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
 
                     // The final text says whether the bill needed no audit or was submitted for
                     // audit. Generation messages come before it.
-                    string resultstr = result.Result(AuditingResult.NoNeed) ? string.Concat("\n", " 单据无需审核！") : string.Concat("\n", " 单据已经提交审核！");
+                    string resultstr = result.Result(AuditingResult.NotSet) ? string.Concat("\n", " 单据无需审核！") : string.Concat("\n", " 单据已经提交审核！");
                     return new Core.Billings.BillResultOutput(new Core.Billings.BillHandleResult()
                     {
                         BillNumberid = eventArgs.BillNumberId,
                         BillCode = input.BillCode,
                         State = Core.Billings.BillHandleState.Success,
-                        Type = Core.Billings.MsgType.Success,
+                        Type = Core.Billings.MsgType.WithOk,
                         MetaData = result.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msg.ToString() + resultstr
                     });

@@ -4,7 +4,6 @@ using System.Linq;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain;
-using TelriDor.Web.Core.Arap.PaymentBill.Validation;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
@@ -225,7 +224,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
 
             //提醒付款总金额大于结算的总金额
             if (nTotal.ToTotal() < nCompleteTotal.ToTotal() && PaymentBillEntity.CheckIndex != -1)
-                BillHandleResultException.ThrowConfirmWithSkip(true, $"付款总金额大于结算的总金额，您确认要继续结算吗？", MsgType.Warning, -1);
+                BillHandleResultException.ThrowConfirmWithSkip(true, $"付款总金额大于结算的总金额，您确认要继续结算吗？", MsgType.WithBillConfirm, -1);
         }
     }
 }

@@ -1,9 +1,6 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.BasicInfo.PriceStratgy;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Promotion.GiftActivity;
-using TelriDor.Web.CoreModules.Core.Promotion.PromotionActivity;
 using TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
@@ -11,26 +8,12 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Gifts;
-using TelriDor.Web.Models.Promotion;
 using System;
 using System.Linq;
 using System.Web;
 using System.Data;
 using JalviTec.ORM;
 using Dapper;
-using TelriDor.ViewModel;
-using JalviTec.Standard.WebAPI;
-using JalviTec.Standard.Model;
-using TelriDor.Web.CoreModules.Core.BasicInfo.Model.PType;
-using TelriDor.Web.CoreModules.Core.Promotion.DirectActivity;
-using TelriDor.Web.CoreModules.Core.Promotion.SinglePromotion;
-using TelriDor.Web.CoreModules.Core.Promotion.VouchersActivity;
-using TelriDor.InventoryOperation.Model;
-using TelriDor.Web.Core.Account;
-using TelriDor.Web.Billing.Shared.Pub;
-using TelriDor.Web.CoreModules.Core.Account.AccountFlow.Validation;
-using TelriDor.ViewModel.Promotion.BuySubsidy;
 
 namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 {
@@ -244,7 +227,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 					BillHandleResultException.ThrowError(detail.Qty <= 0, string.Format("单据第{0}行的商品，数量不能为 0 或负数，请确认后重试！", detail.__RowIndex + 1));
 
 					//调整单据金额不能超过上月商业销售月结金额和本月销售金额
-					ValidatorUtil.CheckBuyAndSaleAmountValidator(detail);
+					ValidatorUtil.CheckBuyAndSaleAmountValidator(detail, false);
 				}
 
 				//商品默认大单位转换比为1校验
@@ -330,7 +313,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 			{
 				// All lines below the limit are gathered first and shown in one confirm table,
 				// rather than stopping at the first one.
-				BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.Question, minDiscountTable);
+				BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, minDiscountTable);
 			}
 		}
 
@@ -376,8 +359,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 							// TopBuyPriceCheck 2 and 3 raise a skippable confirm (information or
 							// warning), 4 raises a hard error; other values never reach here
 							// because of the "2,3,4" test above.
-							BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.TopBuyPriceCheck == 2, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg), MsgType.Information, ii);
-							BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.TopBuyPriceCheck == 3, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg), MsgType.Warning, ii);
+							BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.TopBuyPriceCheck == 2, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg), MsgType.WithBillConfirm, ii);
+							BillHandleResultException.ThrowConfirmWithSkip(UserConfigSetting.TopBuyPriceCheck == 3, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg), MsgType.TopBuyPriceCheckPSW, ii);
 							BillHandleResultException.ThrowError(UserConfigSetting.TopBuyPriceCheck == 4, String.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, errMsg));
 						}
 

@@ -12,7 +12,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Sale.Combination.Entities;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBackBill.Validation;
 using TelriDor.Web.FrameWorks;
 
@@ -135,7 +134,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
             catch (Exception ex) {
                 // Database errors from the procedure become a bill result of type DATABASE, so the
                 // caller's catch rolls back.
-                BillHandleResultException.ThrowError(true, ErrorType.DATABASE, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative result means the post failed. The procedure's message is used when it
@@ -224,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
 
             return new BillHandleResult {
                 BillNumberid = this.CombinationSaleBackBillEntity.BillNumberId,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = "编号为：" + entity.BillCode + "的单据过账成功！" + okResultMsg
             };
             }
@@ -260,7 +259,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
 
             return new BillHandleResult {
                 BillNumberid = this.CombinationSaleBackBillEntity.BillNumberId,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = "编号为：" + entity.BillCode + "的单据保存成功！"
             };
            }

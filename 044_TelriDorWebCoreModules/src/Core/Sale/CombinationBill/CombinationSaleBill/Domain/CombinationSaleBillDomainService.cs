@@ -8,36 +8,18 @@ using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Repository.Dtos;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Common.Entities.ContainerAndBin;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Validation;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.SaleBill.Domain;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.SaleBill.Entities;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.SaleBill.Validation;
-using TelriDor.Web.CoreModules.Core.Stock.Entities;
-using TelriDor.Web.CoreModules.CustomColumn.Entites;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.ReportData;
-using TelriDor.Web.QueryParamsFinder.Sale;
-using LorneDor.BarCodeService.Web.CoreModules.Core.CombinationGoodsImportBill.Domain;
-using LorneDor.BarCodeService.Web.CoreModules.Core.CombinationGoodsImportBill.Entities;
-using LorneDor.BarCodeService.Web.CoreModules.Core.CombinationGoodsImportBill.Enums;
-using LorneDor.BarCodeService.Web.Query.InventoryWorksapceSearchService.Dtos;
-using LorneDor.BarCodeService.Web.Query.SaleWorkspaceSearchService.Dtos;
-using LorneDor.BillModels.Dtos.DtoParams.BillInfo;
-using LorneDor.BillModels.Enums;
 using JalviTec.ORM;
-using TelriDor.Web.CoreModules.Core.Common.Entities.LastBillInfo;
-using LorneDor.BillModels.Dtos.DtoParams.LastBillInfo;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Domain
 {
@@ -165,7 +147,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
             {
                 // A database exception is turned into a bill handling error, so the caller returns
                 // a result instead of propagating a raw exception.
-                BillHandleResultException.ThrowError(true, ErrorType.Expection, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // When the procedure gives a message, that message is reported first. Only when
             // @strMsg is empty does the generic text with the numeric code apply. For example, a
@@ -235,7 +217,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
             return new BillHandleResult()
             {
                 BillNumberid = this.CombinationSaleBillEntity.BillNumberId,
-                Type = MsgType.Succeed,
+                Type = MsgType.WithOk,
                 Message = "验证通过！"
             };
         }
@@ -290,7 +272,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                 return new BillHandleResult()
                 {
                     BillNumberid = this.CombinationSaleBillEntity.BillNumberId,
-                    Type = MsgType.Succeed,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！" + okResultMsg
                 };
             }
@@ -335,7 +317,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                 return new BillHandleResult()
                 {
                     BillNumberid = this.CombinationSaleBillEntity.BillNumberId,
-                    Type = MsgType.Succeed,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！"
                 };
             }
@@ -472,7 +454,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                 {
                     BillNumberid = this.CombinationSaleBillEntity.BillNumberId,
                     MetaData=this.CombinationSaleBillEntity.BeforePromoteBillnumberId,
-                    Type = MsgType.Succeed,
+                    Type = MsgType.WithOk,
                     Message = "单据保存成功！"
                 };
             }

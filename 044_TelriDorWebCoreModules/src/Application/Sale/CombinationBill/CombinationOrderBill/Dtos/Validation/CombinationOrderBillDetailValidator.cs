@@ -15,7 +15,6 @@ using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
-using TelriDor.Web.CoreModules.Application.ESTypeAccount.SType;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 
@@ -109,7 +108,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
                 if (resultValidCheck.HasError())
                     return resultValidCheck;
 
-                var resultFree = _dbConnectionFactory.CheckFreeItem(mainRow.PID ?? 0, mainRow.ItemID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "itemid", BillType.Sale_CombinationOrderBill).WithGridClassify();
+                var resultFree = _dbConnectionFactory.CheckFreeItem(mainRow.PID ?? 0, mainRow.ItemID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "itemid", BillType.COMBINATION_ORDERBILL_VCHTYPE).WithGridClassify();
                 if (resultFree.HasError())
                     return resultFree;
 
