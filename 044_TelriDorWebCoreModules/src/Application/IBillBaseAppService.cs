@@ -1,11 +1,7 @@
-using TelriDor.Web.CoreModules.Core.Bill;
-using TelriDor.Web.CoreModules.Core.Bill.ViewModels;
-using TelriDor.Web.Models.VwModels;
-using TelriDor.Web.Models.VwModels.Receive;
 
 namespace TelriDor.Web.CoreModules.Application
 {
-    public interface IBillBaseAppService
+    public interface IBillBaseAppService : TelriDor.IBillBaseAppService
     {
         /// <summary>
         /// Typed as the base class, so callers see only BillType unless they cast.

@@ -2,15 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Implementations;
-using TelriDor.Locations;
-using TelriDor.Web.Core.Billings.Details;
-using TelriDor.Web.Core.Billings.Details.Interfaces;
-using TelriDor.Web.Core.Data.Extensions;
 using TelriDor.Web.Models;
 using JalviTec.ORM.DapperExtensions;
-using JalviTec.ORM.DatabaseExtensions;
-using JalviTec.Standard.Extensions.ORM.Dapper;
 
 namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 {
@@ -52,7 +45,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
         /// </summary>
         public virtual void QueryDetails(Bill_InvoiceIndex_Entity entity)
         {
-            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.PTypeDetails)//商品明细
+            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.BillDetail)//商品明细
             {
                 PredicateGroup pg = new PredicateGroup
                 {
@@ -65,7 +58,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                 // re-read later.
                 Entity.PtypeDetails = dbContext.GetList<Bill_Invoice_PType_Entity>(pg, dbContext.Transaction).ToList();
             }
-            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.SourceBill)//整单开票
+            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.BillIndex)//整单开票
             {
                 PredicateGroup pg = new PredicateGroup
                 {
@@ -76,7 +69,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                 pg.Predicates.Add(Predicates.Field<Bill_InvoiceBill_Entity>(f => f.BillType, Operator.Eq, entity.BillType));
                 Entity.Details = dbContext.GetList<Bill_InvoiceBill_Entity>(pg, dbContext.Transaction).ToList();
             }
-            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.HandMade)
+            if (this.Configuration.MakeOutMode == Invoice_MakeOutMode.BillInput)
             {
                 PredicateGroup pg = new PredicateGroup
                 {

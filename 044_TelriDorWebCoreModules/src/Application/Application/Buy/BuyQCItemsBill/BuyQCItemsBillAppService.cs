@@ -8,17 +8,11 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.BillPublicService.Views;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Dtos;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Generating;
-using TelriDor.Web.Core.Billings.States;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.Dtos;
-using TelriDor.Web.Core.Files;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCItemsBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCItemsBill.Domain;
@@ -367,11 +361,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCItemsBill
                 // type as ProcessReportForWork; this overrides the BillType assigned just above.
                 if (outputEntity.FromBillType == 34)
                 {
-                    index.BillType = TelriDor.Web.Models.BillType.QualityReport;
+                    index.BillType = TelriDor.Web.Models.BillType.BUY_QCItemsBILL_VCHTYPE;
                 }
                 else
                 {
-                    index.BillType = TelriDor.Web.Models.BillType.ProcessReportForWork;
+                    index.BillType = TelriDor.Web.Models.BillType.SELFMADE_QCITEMSBILL_VCHTYPE;
                 }
                 index.DId = outputEntity.DID;
                 index.EId = outputEntity.EID;

@@ -13,7 +13,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.ImportBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
@@ -38,7 +37,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
 
                 var details = dbContext.Query<BuyRequestBillOutputDetailEntity>(
                     "Web_Stat_BuyRequestBillDetailDraftQuery",
-                    new { billNumberID = billNumberID, billType = BillType.BuyRequestBill },
+                    new { billNumberID = billNumberID, billType = BillType.BUYREQUESTBILL_VCHTYPE },
                     commandType: CommandType.StoredProcedure).ToList();
                 outputDo.Details = details;
 
@@ -169,7 +168,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
                 UpdateBillAuditState(dbContext, entity);
                 RecordBillOperationLog(buyRequestBillEntity.BillNumberId, (int)buyRequestBillEntity.BillType, entity.BillCode,
                     entity.BillDate, buyRequestBillEntity.DealBID, buyRequestBillEntity.EID, buyRequestBillEntity.DID,
-                    buyRequestBillEntity.TotalMoney, BillOperationLog.BillOperationType.Import, true);
+                    buyRequestBillEntity.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillImport, true);
 
                 result.Success("");
 
@@ -206,7 +205,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
         }
 
         public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid,
-            int eid, int did, decimal totalmoney, BillOperationLog.BillOperationType type, bool draft)
+            int eid, int did, decimal totalmoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType type, bool draft)
         {
             // The log write happens inside its own context from the factory, separate from the
             // bill's transaction.
