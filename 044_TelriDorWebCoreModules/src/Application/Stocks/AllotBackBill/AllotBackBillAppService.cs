@@ -82,7 +82,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBackBill
                 var stockData = this.MultGoodsStocksQTYAndVirtualStockQty(dto);
                 // Custom units are keyed by product ID, so rows with the same product share one
                 // list.
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.AllotBack);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.ALLOT_BACK_VCHTYPE);
                 dtoDetails.ForEach(item =>
                 {
                     serPro.SetSerialColumns(serialList, item);

@@ -127,7 +127,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 var stockData = MultGoodsStocksQTYAndVirtualStockQty(dto);
                 // Auxiliary units are keyed by product ID for the whole bill, so rows with the
                 // same PID share one unit list.
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.Allot);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.ALLOT_VCHTYPE);
                 produceViewItems.ForEach(item =>
                 {
                     provider.SetUserDefineDetailsDataBinder<AllotBillDetailOutput>(getDetails, item);
@@ -223,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 {
                     BId = 0,
                     BillNumberId = billNumberID,
-                    BillType = BillType.AllotApply,
+                    BillType = BillType.ALLOT_APPLY_VCHTYPE,
                     DealBId = 0,
                     DId = dto.DID,
                     EId = dto.EID,
@@ -238,13 +238,13 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 var detailDto = new QueryBillUserDefineDetailsDto
                 {
                     BillNumberId = 0,
-                    BillType = BillType.AllotApply,
+                    BillType = BillType.ALLOT_APPLY_VCHTYPE,
                     Ids = OrderIds
                 };
                 IList<BillUserDefineEntity> getDetails = provider.GetDetailsData(detailDto);
                 // Serial columns and stock figures are not loaded on this path; only custom fields
                 // and auxiliary units are.
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.AllotApply);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.ALLOT_APPLY_VCHTYPE);
                 produceViewItems.ForEach(item =>
                 {
                     provider.SetUserDefineDetailsDataBinder<AllotBillDetailOutput>(getDetails, item);

@@ -105,7 +105,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             // Every imported bill is saved as an unaudited draft made by the current session user,
             // with -1 as its bill number id.
             bill.BillNumberId = -1;
-            bill.BillType = BillType.OtherIn;
+            bill.BillType = BillType.OTHERINBILLL_VCHTYPE;
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";

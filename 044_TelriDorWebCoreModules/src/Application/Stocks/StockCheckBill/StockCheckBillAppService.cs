@@ -246,7 +246,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill
             var str = string.Empty;
             if ((string.IsNullOrEmpty(comment)) && UserConfigSetting.AutoCreateResume)
             {
-                if (billtype == (int)BillType.入库单)
+                if (billtype == (int)BillType.OTHERINBILLL_VCHTYPE)
                 {
                     str = string.Format("入库【{0}】等：{1}", fullname, efullname);
                 }

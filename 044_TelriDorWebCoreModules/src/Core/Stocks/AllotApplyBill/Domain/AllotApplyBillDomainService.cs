@@ -83,29 +83,29 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                 AllotApplyBillEntity.IfAudit = ifAuditStatus;
                 // An approved bill, or one that is being audited, is never changed. The method
                 // returns before the write transaction starts.
-                if (ifAuditStatus == Models.Auditing.IfAuditStatus.AuditPass) //已审核通过不允许修改！
+                if (ifAuditStatus == Models.Auditing.IfAuditStatus.AuditedPass) //已审核通过不允许修改！
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = AllotApplyBillEntity.BillNumberId,
-                        Type = MsgType.DEFAULT_FAIL_MSG,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", AllotApplyBillEntity.BillCode)
                     };
                 }
-                else if (ifAuditStatus == Models.Auditing.IfAuditStatus.AuditingInbackground || ifAuditStatus == IfAuditStatus.Manual)
+                else if (ifAuditStatus == Models.Auditing.IfAuditStatus.Auditing || ifAuditStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = AllotApplyBillEntity.BillNumberId,
-                        Type = MsgType.DEFAULT_FAIL_MSG,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", AllotApplyBillEntity.BillCode)
                     };
                 }
-                else if (ifAuditStatus == IfAuditStatus.AuditRefuse || !IsBillRefer && ifAuditStatus == IfAuditStatus.NonExamine) //审核不通过则改为待审核，如果不存在引用条件并且单据审核类型为需要审核时也改为待审核，以便可以正常保存
+                else if (ifAuditStatus == IfAuditStatus.TurnDown || !IsBillRefer && ifAuditStatus == IfAuditStatus.NoNeedAudit) //审核不通过则改为待审核，如果不存在引用条件并且单据审核类型为需要审核时也改为待审核，以便可以正常保存
                 {
-                    AllotApplyBillEntity.IfAudit = Models.Auditing.IfAuditStatus.AuditPending;
+                    AllotApplyBillEntity.IfAudit = Models.Auditing.IfAuditStatus.OriginalDraft;
                 }
-                else if (IsBillRefer && ifAuditStatus == Models.Auditing.IfAuditStatus.NonExamine) //获取当前单据的审核类型 
+                else if (IsBillRefer && ifAuditStatus == Models.Auditing.IfAuditStatus.NoNeedAudit) //获取当前单据的审核类型 
                 {
                     var BillAuditingProvider = IocInstance.Resolve<IAuditingProvider>();
                     var reasons = new AuditingConfiguationParams();
@@ -119,12 +119,12 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                         return new BillHandleResult()
                         {
                             BillNumberid = AllotApplyBillEntity.BillNumberId,
-                            Type = MsgType.DEFAULT_FAIL_MSG,
+                            Type = MsgType.WithError,
                             Message = string.Format("编号为：{0}的单据已经被引用且存在审核条件，不允许保存！", AllotApplyBillEntity.BillCode)
                         };
                     } else
                     {
-                        AllotApplyBillEntity.IfAudit = Models.Auditing.IfAuditStatus.NonExamine;
+                        AllotApplyBillEntity.IfAudit = Models.Auditing.IfAuditStatus.NoNeedAudit;
                     }
                 }
             }
@@ -172,28 +172,28 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
 
                         // Audit submission happens only after the commit. A RisingFail result is
                         // reported to the caller, but the bill stays saved.
-                        if (result.Result(AuditingResult.RisingFail))
+                        if (result.Result(AuditingResult.Error))
                         {
                             return new BillHandleResult()
                             {
                                 BillNumberid = AllotApplyBillEntity.BillNumberId, 
-                                State = BillHandleState.RisingFail,
-                                Type = MsgType.DEFAULT_FAIL_MSG,
+                                State = BillHandleState.Error,
+                                Type = MsgType.WithError,
                                 Message = result.Msg
                             };
                         }
-                        else if (result.Result(AuditingResult.AuditingInbackgroundSuccess))
+                        else if (result.Result(AuditingResult.WithAuditConfirm))
                         {
                             return new BillHandleResult()
                             {
                                 BillNumberid = AllotApplyBillEntity.BillNumberId,
-                                State = BillHandleState.AuditingSuccess,
-                                Type = MsgType.AUDITING_INBACKGROUND_MSG,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = result.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", AllotApplyBillEntity.BillCode)
                             };
                         }
-                        else if (result.Result(AuditingResult.Success) || result.Result(AuditingResult.AuditConditionsNotReached))
+                        else if (result.Result(AuditingResult.Success) || result.Result(AuditingResult.NotMatchConditions))
                         {
                             // The status update runs on a fresh connection after the save
                             // transaction has committed. A failure here does not roll back the
@@ -204,7 +204,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                                {
                                     BillnumberID = AllotApplyBillEntity.BillNumberId,
                                     BillType = AllotApplyBillEntity.BillType,
-                                    UpdateStatus = IfAuditStatus.NonExamine
+                                    UpdateStatus = IfAuditStatus.NoNeedAudit
                                 };
                                 BillAuditing.UpdateBillIfAudit(connSub, AuditDTO);
                             }                    
@@ -217,7 +217,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                         return new BillHandleResult()
                         {
                             BillNumberid = AllotApplyBillEntity.BillNumberId,
-                            Type = MsgType.DEFAULT_SUCCESS_DAG,
+                            Type = MsgType.WithOk,
                             Message = succmsg
                         };
                     }
@@ -270,7 +270,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = AllotApplyBillEntity.BillNumberId,
-                    Type = MsgType.DEFAULT_SUCCESS_DAG,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }
@@ -290,7 +290,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
         {
             BaseUtil = new BaseDomainService(IDbContext);
             Validator = new AllotApplyBillDomainValidator(IDbContext, AllotApplyBillEntity);
-            Validator.ProcessValidation();
+            Validator.ProcessValidation(true, false);
 
             BillIndexSave();
             BillDetailDTSave();
@@ -335,7 +335,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
             {
                 // Any exception from the procedure call becomes a post-process error, so the
                 // caller's transaction is rolled back.
-                BillHandleResultException.ThrowError(true, ErrorType.POST_PROCESS, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             if (num < 0)
@@ -365,7 +365,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
 
                 var param = new SqlDbParameters();
                 param.Add("@billNumberID", billNumberID);
-                param.Add("@BillType", BillType.AllotApplyBill);
+                param.Add("@BillType", BillType.ALLOT_APPLY_VCHTYPE);
 
                 {
                     var AIndex = conn.Query<AllotApplyBillOutputEntity>("[Web_Stat_AllotApplyBillIndexDraftQuery]",

@@ -77,7 +77,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Domain
             BillHandleResult result = new BillHandleResult
             {
                 BillNumberid = allotBackBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
             return result;
@@ -128,7 +128,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Domain
             BillHandleResult result = new BillHandleResult
             {
                 BillNumberid = allotBackBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
             return result;
@@ -194,7 +194,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Domain
             {
                 // Any database exception is wrapped as a BillHandleResultException, so Pass
                 // returns a result instead of throwing.
-                BillHandleResultException.ThrowError(true, ErrorType.DB_ERROR, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // Only a negative return code counts as failure; zero and positive values are treated

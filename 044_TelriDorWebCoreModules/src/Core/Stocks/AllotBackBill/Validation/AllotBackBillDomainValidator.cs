@@ -130,7 +130,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Validation
                 {
                     // The message says same-price transfer for AllotNoPriceBill and changed-price
                     // transfer for any other source type.
-                    BillHandleResultException.ThrowError(string.Format("该单据关联的" + (detailInfo.MoveBillType == BillType.AllotNoPriceBill ? "同价调拨单" : "变价调拨单") + "【{0}】已红冲，请确认后重试！", mustExsit.GetValue("billcode", string.Empty)));
+                    BillHandleResultException.ThrowError(string.Format("该单据关联的" + (detailInfo.MoveBillType == BillType.ALLOT_VCHTYPE ? "同价调拨单" : "变价调拨单") + "【{0}】已红冲，请确认后重试！", mustExsit.GetValue("billcode", string.Empty)));
                 }
 
             }
@@ -171,15 +171,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Validation
                         {
                             // __RowIndex is zero-based, so one is added to show the row number the
                             // user sees.
-                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.AllotNoPriceBill ? "同价调拨单" : "变价调拨单") + "中的退回数量【{1}】与该单据中的退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundMQty.ToQtyDisplay(), DemandGoods.MQty.ToQtyDisplay()));
+                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.ALLOT_VCHTYPE ? "同价调拨单" : "变价调拨单") + "中的退回数量【{1}】与该单据中的退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundMQty.ToQtyDisplay(), DemandGoods.MQty.ToQtyDisplay()));
                         }
                         if (DemandGoods.Qty != RefundQty)
                         {
-                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.AllotNoPriceBill ? "同价调拨单" : "变价调拨单") + "中的基本单位退回数量【{1}】与该单据中的基本单位退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundQty.ToQtyDisplay(), DemandGoods.Qty.ToQtyDisplay()));
+                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.ALLOT_VCHTYPE ? "同价调拨单" : "变价调拨单") + "中的基本单位退回数量【{1}】与该单据中的基本单位退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundQty.ToQtyDisplay(), DemandGoods.Qty.ToQtyDisplay()));
                         }
                         if (DemandGoods.FloatQty != RefundFloatQty)
                         {
-                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.AllotNoPriceBill ? "同价调拨单" : "变价调拨单") + "中的浮动单位退回数量【{1}】与该单据中的浮动单位退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundFloatQty.ToQtyDisplay(), DemandGoods.FloatQty.ToQtyDisplay()));
+                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.ALLOT_VCHTYPE ? "同价调拨单" : "变价调拨单") + "中的浮动单位退回数量【{1}】与该单据中的浮动单位退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundFloatQty.ToQtyDisplay(), DemandGoods.FloatQty.ToQtyDisplay()));
                         }
                     }
 

@@ -19,6 +19,7 @@ using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
 using TelriDor.Web.Logger;
+using TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
 {
@@ -104,33 +105,33 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                 // unless it is reset below.
                 this.allotBillEntity.IfAudit = ifAudit;
                 //这里自动更新，已经判断过单据状态，单据状态只有保存和【审核中】，如果是审核中的直接将状态改为保存
-                if (ifAudit == IfAuditStatus.审核中
-                    || ifAudit == IfAuditStatus.审核未通过)
+                if (ifAudit == IfAuditStatus.NoNeedAudit
+                    || ifAudit == IfAuditStatus.TurnDown)
                 {
                     // A bill that is under audit or was rejected goes back to 保存 on save. Editing
                     // it restarts the audit flow, and the index is written with 保存.
-                    this.allotBillEntity.IfAudit = IfAuditStatus.保存;
+                    this.allotBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // 保存待审 and 未审已保存 mean the bill is waiting for audit, so saving is refused with a
                 // prompt and nothing is written.
-                if (ifAudit == IfAuditStatus.保存待审
-                    || ifAudit == IfAuditStatus.未审已保存)
+                if (ifAudit == IfAuditStatus.Auditing
+                    || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.allotBillEntity.BillNumberId,
-                        Type = MsgType.提示,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.allotBillEntity.BillCode)
                     };
                 }
                 // An approved bill cannot be saved again. Pass does not have this check, because
                 // an approved bill is posted there.
-                if (ifAudit == IfAuditStatus.审核通过)
+                if (ifAudit == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.allotBillEntity.BillNumberId,
-                        Type = MsgType.提示,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", this.allotBillEntity.BillCode)
                     };
                 }
@@ -177,26 +178,26 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
             AuditingVerifyResult auditResult = auditingService.Verify(auditParams);
 
             // StateError returns 未知状态 with the provider's message. The bill stays saved.
-            if (auditResult.Result(AuditingResult.StateError))
+            if (auditResult.Result(AuditingResult.Error))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = allotBillEntity.BillNumberId,
-                    State = BillHandleState.未知状态,
-                    Type = MsgType.提示,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = auditResult.Msg
                 };
             }
             //暂时无权限审核，转入保存未审核状态，
-            else if (auditResult.Result(AuditingResult.Save))
+            else if (auditResult.Result(AuditingResult.WithAuditConfirm))
             {
                 // Result Save means the bill stays saved but unaudited. The provider message
                 // travels in MetaData for the client to show.
                 return new BillHandleResult()
                 {
                     BillNumberid = allotBillEntity.BillNumberId,
-                    State = BillHandleState.成功,
-                    Type = MsgType.个性化提示,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = auditResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                 };
@@ -205,8 +206,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
             {
                 // Audit or Passed both set the bill to 审核中. This runs on a new context outside the
                 // committed save, so a failure here does not undo the save.
-                if (auditResult.Result(AuditingResult.Audit)
-                    || auditResult.Result(AuditingResult.Passed))
+                if (auditResult.Result(AuditingResult.NotMatchConditions)
+                    || auditResult.Result(AuditingResult.Success))
                 {
                     using (var dbContext = DbContextFacotry.Create())
                     {
@@ -214,7 +215,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                         {
                             BillnumberID = this.allotBillEntity.BillNumberId,
                             BillType = this.allotBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.审核中
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         auditingService.UpdateBillIfAudit(dbContext, dt);
                     }
@@ -224,7 +225,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.allotBillEntity.BillNumberId,
-                Type = MsgType.正常,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
             #endregion
@@ -242,7 +243,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
             this.allotBillEntity = entity;
 
             // Defaults to 保存 and is overwritten by the stored status below.
-            IfAuditStatus ifAudit = IfAuditStatus.保存;
+            IfAuditStatus ifAudit = IfAuditStatus.OriginalDraft;
 
             //检查是否有过账权限
             var auditingService = IocInstance.Resolve<IBillAuditingProvider>("");
@@ -261,18 +262,18 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                 ifAudit = auditingService.QueryBillStatus(dbContext, queryParams);
                 this.allotBillEntity.IfAudit = ifAudit;
                 //这里自动更新，已经判断过单据状态，单据状态只有保存和【审核中】，如果是审核中的直接将状态改为保存
-                if (ifAudit == IfAuditStatus.审核中
-                    || ifAudit == IfAuditStatus.审核未通过)
+                if (ifAudit == IfAuditStatus.NoNeedAudit
+                    || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.allotBillEntity.IfAudit = IfAuditStatus.保存;
+                    this.allotBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
-                if (ifAudit == IfAuditStatus.保存待审
-                    || ifAudit == IfAuditStatus.未审已保存)
+                if (ifAudit == IfAuditStatus.Auditing
+                    || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = this.allotBillEntity.BillNumberId,
-                        Type = MsgType.提示,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", this.allotBillEntity.BillCode)
                     };
                 }
@@ -292,7 +293,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                     }
 
                     //因为是保存到审核，不需要纠正
-                    if (!(ifAudit == IfAuditStatus.审核通过))
+                    if (!(ifAudit == IfAuditStatus.AuditedPass))
                     {
                         #region 过账前的判断是否有权限继续过账，不通过直接返回单据不通过
                         var config = new AutoMapper.MapperConfiguration(configExpression =>
@@ -309,25 +310,25 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                         AuditingVerifyResult auditResult = auditingService.Verify(auditParams);
                         // Throwing here lands in the catch below, which rolls back any SaveCore
                         // writes and returns the message.
-                        if (auditResult.Result(AuditingResult.StateError))
+                        if (auditResult.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult()
                             {
                                 BillNumberid = this.allotBillEntity.BillNumberId,
                                 Message = auditResult.Msg,
-                                Type = MsgType.提示
+                                Type = MsgType.WithError
                             });
                         }
                         //保存的
-                        if (auditResult.Result(AuditingResult.Save))
+                        if (auditResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // Result Save commits the saved draft and returns without posting.
                             this.IDbContext.Commit();
                             return new BillHandleResult()
                             {
                                 BillNumberid = this.allotBillEntity.BillNumberId,
-                                State = BillHandleState.成功,
-                                Type = MsgType.个性化提示,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = auditResult.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -339,7 +340,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                         {
                             BillnumberID = this.allotBillEntity.BillNumberId,
                             BillType = this.allotBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.审核中
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         auditingService.UpdateBillIfAudit(IDbContext, dt);
                         #endregion
@@ -364,7 +365,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = this.allotBillEntity.BillNumberId,
-                Type = MsgType.正常,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
         }
@@ -510,7 +511,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
             {
                 // Any exception raised by the post call is reported as the 编号已被使用 error type, with
                 // the original exception attached.
-                BillHandleResultException.ThrowError(true, ErrorType.编号已被使用, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // A negative return uses the procedure's message when one is given. Otherwise a
             // generic message is used with the code, for example "【-3】".
@@ -702,10 +703,10 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                 dr["GoodsNumber"] = bd.GoodsNumber;
                 dr["ProduceDate"] = bd.ProduceDate;
                 dr["ValidDate"] = bd.ValidDate;
-                // The goods cost price is kept only under 报价法 costing, or under 零售价倒扣法 when the
-                // line itself uses 报价法. In all other cases -1 is sent.
-                dr["GoodsCostPrice"] = (UserConfigSetting.Costing == (int)CostingMethodEnum.报价法
-                    || (UserConfigSetting.Costing == (int)CostingMethodEnum.零售价倒扣法 && bd.CostingMethod == (int)CostingMethodEnum.报价法)) ? bd.GoodsCostPrice : -1;
+                // The goods cost price is kept only under specified (batch) costing, or under each product's own method when the
+                // line itself uses it. In all other cases -1 is sent.
+                dr["GoodsCostPrice"] = (UserConfigSetting.Costing == (int)Models.CostType.Specified
+                    || (UserConfigSetting.Costing == (int)Models.CostType.PTypeCost && bd.CostingMethod == (int)Models.CostType.Specified)) ? bd.GoodsCostPrice : -1;
                 dr["IsInputCostPrice"] = bd.IsInputCostPrice;
                 dr["SID"] = this.allotBillEntity.SID;
                 dr["Qty"] = bd.Qty;
@@ -802,7 +803,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
                 UpdateBillAuditState(dbContext, entity);
 
                 // bid is logged as 0 and draft as true for imports.
-                RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, entity.EID, entity.DID, entity.TotalMoney, BillOperationLog.BillOperationType.导入单据, true);
+                RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, entity.EID, entity.DID, entity.TotalMoney, BillOperationType.BillImport, true);
 
 
                 result.Success("");
@@ -857,7 +858,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain
         /// <param name="type"></param>
         /// <param name="draft"></param>
         public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate,
-            int bid, int eid, int did, decimal ntotalmoney, BillOperationLog.BillOperationType type, bool draft)
+            int bid, int eid, int did, decimal ntotalmoney, BillOperationType type, bool draft)
         {
             // Logging happens only when a BillOperationLogExecute logger is registered and enabled
             // for that key. Otherwise the call does nothing.

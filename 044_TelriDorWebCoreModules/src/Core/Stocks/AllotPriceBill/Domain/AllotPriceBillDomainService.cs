@@ -19,6 +19,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Web;
 using TelriDor.Web.Logger;
+using TelriDor.Web.Logger.BillOperationLog;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
@@ -84,7 +85,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
             allotPriceBillEntity = entity;
 
             var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
-            var billStatus = IfAuditStatus.NoAudit;
+            var billStatus = IfAuditStatus.OriginalDraft;
 
             #region 前置条件验证
 
@@ -103,27 +104,27 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                 allotPriceBillEntity.IfAudit = billStatus;
                 // A draft that was modified, or modified and then rejected, goes back to NoAudit
                 // so it can enter approval again with a fresh status.
-                if (billStatus == IfAuditStatus.DraftModifyAudit || billStatus == IfAuditStatus.DraftModifyAuditNoPass)
+                if (billStatus == IfAuditStatus.TurnDown || billStatus == IfAuditStatus.NoNeedAudit)
                 {
-                    allotPriceBillEntity.IfAudit = IfAuditStatus.NoAudit;
+                    allotPriceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // A bill that is under approval or already approved is refused before any write,
                 // so nothing is opened or rolled back.
-                if (billStatus == IfAuditStatus.Audit || billStatus == IfAuditStatus.ModifyAudit)
+                if (billStatus == IfAuditStatus.Auditing || billStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = allotPriceBillEntity.BillNumberId,
-                        Type = MsgType.Exclamation,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", allotPriceBillEntity.BillCode)
                     };
                 }
-                if (billStatus == IfAuditStatus.AuditPass)
+                if (billStatus == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = allotPriceBillEntity.BillNumberId,
-                        Type = MsgType.Exclamation,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", allotPriceBillEntity.BillCode)
                     };
                 }
@@ -171,13 +172,13 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
             reasonParams.UserDefineDetail = allotPriceBillEntity.UserDefineDetail;
             var verifyResult = auditingProvider.Verify(reasonParams);
             // 规则判断-修改草稿单据/不保存
-            if (verifyResult.Result(AuditingResult.ALL_BILL_TYPE_AUDIT_SYSTEM_NOT_SET))
+            if (verifyResult.Result(AuditingResult.Error))
             {
                 var auditResult = new BillHandleResult()
                 {
                     BillNumberid = allotPriceBillEntity.BillNumberId,
-                    State = BillHandleState.ALL_BILL_TYPE_AUDIT_SYSTEM_NOT_SET,
-                    Type = MsgType.Exclamation,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = verifyResult.Msg
                 };
                 // No approval system is configured. The draft stays saved, and only the rule
@@ -185,13 +186,13 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                 return auditResult;
             }
             // 规则判断-无需草稿单据/保存
-            else if (verifyResult.Result(AuditingResult.ALL_BILL_TYPE_AUDIT_SAVE))
+            else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
             {
                 var auditResult = new BillHandleResult()
                 {
                     BillNumberid = allotPriceBillEntity.BillNumberId,
                     State = BillHandleState.Success,
-                    Type = MsgType.AuditSave,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = verifyResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                 };
@@ -202,8 +203,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
             else
             {
                 // 规则判断-不保存提交
-                if (verifyResult.Result(AuditingResult.ALL_BILL_TYPE_AUDIT_SAVE_DRAFT_NO_PASS)
-                    || verifyResult.Result(AuditingResult.ALL_BILL_TYPE_AUDIT_SAVE_DRAFT_SAVE)
+                if (verifyResult.Result(AuditingResult.NotMatchConditions)
+                    || verifyResult.Result(AuditingResult.Success)
                     )
                 {
                     // The status change is written in a new context, separate from the committed
@@ -214,7 +215,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                         {
                             BillnumberID = allotPriceBillEntity.BillNumberId,
                             BillType = allotPriceBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.DraftModifyAuditNoPass
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         auditingProvider.UpdateBillIfAudit(ctx, updateDto);
                     }
@@ -222,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                 var auditResult = new BillHandleResult()
                 {
                     BillNumberid = allotPriceBillEntity.BillNumberId,
-                    Type = MsgType.DBSave,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                 };
                 return auditResult;
@@ -243,7 +244,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
             allotPriceBillEntity = entity;
 
             // Holds the stored audit status, not a simple draft flag; the name is kept as is.
-            var codeIsDraft = IfAuditStatus.NoAudit;//是否草稿
+            var codeIsDraft = IfAuditStatus.OriginalDraft;//是否草稿
             var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
 
             #region 前置条件验证
@@ -257,18 +258,18 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                 };
                 codeIsDraft = auditingProvider.QueryBillStatus(ctx, queryStatus);
                 allotPriceBillEntity.IfAudit = codeIsDraft;
-                if (codeIsDraft == IfAuditStatus.DraftModifyAudit || codeIsDraft == IfAuditStatus.DraftModifyAuditNoPass)
+                if (codeIsDraft == IfAuditStatus.TurnDown || codeIsDraft == IfAuditStatus.NoNeedAudit)
                 {
-                    allotPriceBillEntity.IfAudit = IfAuditStatus.NoAudit;
+                    allotPriceBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Unlike Save, an already approved bill is not refused here. AuditPass skips the
                 // approval rules below and goes straight to posting.
-                if (codeIsDraft == IfAuditStatus.Audit || codeIsDraft == IfAuditStatus.ModifyAudit)
+                if (codeIsDraft == IfAuditStatus.Auditing || codeIsDraft == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = allotPriceBillEntity.BillNumberId,
-                        Type = MsgType.Exclamation,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", allotPriceBillEntity.BillCode)
                     };
                 }
@@ -288,7 +289,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                     {
                         SaveCore();
                     }
-                    if (codeIsDraft != IfAuditStatus.AuditPass)
+                    if (codeIsDraft != IfAuditStatus.AuditedPass)
                     {
                         #region 单据审核
 
@@ -301,7 +302,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                         reasonParams.UserDefineIndex = allotPriceBillEntity.UserDefineIndex;
                         reasonParams.UserDefineDetail = allotPriceBillEntity.UserDefineDetail;
                         var verifyResult = auditingProvider.Verify(reasonParams);
-                        if (verifyResult.Result(AuditingResult.ALL_BILL_TYPE_AUDIT_SYSTEM_NOT_SET))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             // Thrown rather than returned so the catch below rolls back the
                             // re-save done in this transaction.
@@ -309,10 +310,10 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                             {
                                 BillNumberid = allotPriceBillEntity.BillNumberId,
                                 Message = verifyResult.Msg,
-                                Type = MsgType.Exclamation
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (verifyResult.Result(AuditingResult.ALL_BILL_TYPE_AUDIT_SAVE))
+                        else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // 过账事务提交
                             IDbContext.Commit();
@@ -321,7 +322,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                             {
                                 BillNumberid = allotPriceBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.AuditSave,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -332,7 +333,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                         {
                             BillnumberID = allotPriceBillEntity.BillNumberId,
                             BillType = allotPriceBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.DraftModifyAuditNoPass
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // Unlike Save, this status update runs on the posting transaction, so a
                         // later posting failure rolls it back too.
@@ -359,13 +360,13 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
 
             #region 过账核心
 
-            var auditResult = new BillHandleResult()
+            var passResult = new BillHandleResult()
             {
                 BillNumberid = allotPriceBillEntity.BillNumberId,
-                Type = MsgType.DBSave,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
-            return auditResult;
+            return passResult;
 
             #endregion
         }
@@ -384,7 +385,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
             Validator = new AllotPriceBillDomainValidator(IDbContext, allotPriceBillEntity);
 
             //操作前验证
-            Validator.ProcessValidation(saving: true);
+            Validator.ProcessValidation(true, false);
 
             //单据索引保存
             BillIndexSave();
@@ -447,7 +448,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
                 // Any exception from the procedure call is turned into a
                 // BillHandleResultException, so Pass rolls back and returns a result instead of
                 // throwing.
-                BillHandleResultException.ThrowError(true, TelriDor.Web.Core.Billings.Exceptions.ErrorType.QuerySql, ex);
+                BillHandleResultException.ThrowError(true, TelriDor.Web.Core.Billings.Exceptions.ErrorType.PassError, ex);
             }
 
             // A negative return code means posting failed. The procedure's own message is used
@@ -798,7 +799,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
 
                 //保存单据操作日志
                 RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate,
-                    0, entity.EID, entity.DID, entity.TotalMoney, BillOperationLog.BillOperationType.导入新增, true);
+                    0, entity.EID, entity.DID, entity.TotalMoney, BillOperationType.BillImport, true);
 
                 rst.Success("");
                 if (dbContext.HasBeginTransaction()) dbContext.Commit();
@@ -834,7 +835,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Domain
         /// 记录单据日志
         /// </summary>
         public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate,
-            int bid, int eid, int did, decimal ntotalmoney, BillOperationLog.BillOperationType type, bool draft)
+            int bid, int eid, int did, decimal ntotalmoney, BillOperationType type, bool draft)
         {
             // Logging is skipped without error when no executor is registered or when it is
             // switched off for this log type.

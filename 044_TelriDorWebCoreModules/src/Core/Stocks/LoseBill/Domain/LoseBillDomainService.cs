@@ -106,32 +106,32 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
                 //将审核状态保存至实体中
                 loseBillEntity.IfAudit = ifAudit;
                 //将所有状态的待提交，驳回都状态为0
-                if (ifAudit == IfAuditStatus.SubmitFail || ifAudit == IfAuditStatus.WaitingSubmit)
+                if (ifAudit == IfAuditStatus.TurnDown || ifAudit == IfAuditStatus.NoNeedAudit)
                 {
                     // Rejected and waiting-to-submit bills are stored as NoAudit, so an edited
                     // bill re-enters approval from the start.
-                    loseBillEntity.IfAudit = IfAuditStatus.NoAudit;
+                    loseBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
                 //审核中或已审核的单据，不允许保存
-                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.BatchAuditing)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = loseBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{loseBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
 
                 // Unlike Pass, Save rejects an already approved bill, because saving would change
                 // data that has passed approval.
-                if (ifAudit == IfAuditStatus.Audited)
+                if (ifAudit == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = loseBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{loseBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
                 }
@@ -210,13 +210,13 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
             #region 单据审核提交
             //所有因审核出现的问题提示为error...
 
-            if (validateResult.Result(AuditingResult.ValidationError))
+            if (validateResult.Result(AuditingResult.Error))
             {
                 return new BillHandleResult
                 {
                     BillNumberid = loseBillEntity.BillNumberId,
-                    State = BillHandleState.Unknow,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = validateResult.Msg
                 };
             }
@@ -224,20 +224,20 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
             // An Auto result means an approval scheme took the bill; the Auditing message type and
             // MetaData tell the client to continue the approval flow rather than treat this as a
             // plain save.
-            if (validateResult.Result(AuditingResult.Auto))
+            if (validateResult.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult
                 {
                     BillNumberid = loseBillEntity.BillNumberId,
-                    State = BillHandleState.None,
-                    Type = MsgType.Auditing,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = validateResult.Msg,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
 
             //如果是无审核方案或已跳过审核，则修改审核状态
-            if (validateResult.Result(AuditingResult.Skip) || validateResult.Result(AuditingResult.None))
+            if (validateResult.Result(AuditingResult.NotMatchConditions) || validateResult.Result(AuditingResult.Success))
             {
                 // This update runs on a fresh context outside the save transaction, so a failure
                 // here leaves the saved draft committed.
@@ -247,7 +247,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
                     {
                         BillnumberID = loseBillEntity.BillNumberId,
                         BillType = loseBillEntity.BillType,
-                        UpdateStatus = IfAuditStatus.WaitingSubmit
+                        UpdateStatus = IfAuditStatus.NoNeedAudit
 
                     };
                     // Skip and None mark the bill WaitingSubmit, which the status check above maps
@@ -264,7 +264,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = loseBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
 
@@ -284,7 +284,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
             loseBillEntity = entity;
 
             // NoAudit is only a default; the query below always overwrites it before use.
-            var ifAudit = IfAuditStatus.NoAudit;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             //实例化单据审核服务
             var billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             #region 查询单据审核状态
@@ -300,18 +300,18 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
                 //将审核状态保存至实体中
                 loseBillEntity.IfAudit = ifAudit;
                 //将所有状态的待提交，驳回都状态为0
-                if (ifAudit == IfAuditStatus.SubmitFail || ifAudit == IfAuditStatus.WaitingSubmit)
+                if (ifAudit == IfAuditStatus.TurnDown || ifAudit == IfAuditStatus.NoNeedAudit)
                 {
-                    loseBillEntity.IfAudit = IfAuditStatus.NoAudit;
+                    loseBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
                 //审核中的单据，不允许过账
-                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.BatchAuditing)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = loseBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{loseBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -335,7 +335,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
 
                     // The raw status is tested, not the normalized entity value, so an approved
                     // bill skips verification and goes straight to posting.
-                    if (ifAudit != IfAuditStatus.Audited)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
 
                         #region 如果单据状态为已审核，则不需进行单据审核的操作
@@ -360,7 +360,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
                         #region 单据审核提交
                         //所有因审核出现的问题提示为error...
 
-                        if (validateResult.Result(AuditingResult.ValidationError))
+                        if (validateResult.Result(AuditingResult.Error))
                         {
                             //如果审核存在问题，则回滚单据
                             //为抛出异常做Client可处理的异常
@@ -368,12 +368,12 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
                             {
                                 BillNumberid = loseBillEntity.BillNumberId,
                                 Message = validateResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
 
                         //如果是需自动审核的，则提交当前保存操作
-                        if (validateResult.Result(AuditingResult.Auto))
+                        if (validateResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             //此种在保存后，先提交操作
                             IDbContext.Commit();
@@ -381,8 +381,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
                             return new BillHandleResult
                             {
                                 BillNumberid = loseBillEntity.BillNumberId,
-                                State = BillHandleState.None,
-                                Type = MsgType.Auditing,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = validateResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -394,7 +394,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
                         {
                             BillnumberID = loseBillEntity.BillNumberId,
                             BillType = loseBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.WaitingSubmit
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // Unlike Save, the status update joins the posting transaction, so it
                         // rolls back together with the post if posting fails.
@@ -418,7 +418,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
                     return new BillHandleResult
                     {
                         BillNumberid = loseBillEntity.BillNumberId,
-                        Type = MsgType.Success,
+                        Type = MsgType.WithOk,
                         Message = $"编号为：{entity.BillCode}的单据过账成功！"
                     };
                 }
@@ -561,7 +561,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LoseBill.Domain
             {
                 // ThrowError with true always throws, so a failed call never reaches the
                 // return-code check with stale defaults.
-                BillHandleResultException.ThrowError(true,ErrorType.Data, ex);
+                BillHandleResultException.ThrowError(true,ErrorType.PassError, ex);
             }
 
             if (outData < 0)

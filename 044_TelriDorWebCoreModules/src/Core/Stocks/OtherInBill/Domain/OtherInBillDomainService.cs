@@ -14,6 +14,7 @@ using TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Validation;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Logger;
+using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.BillPublicService.Auditing;
 using Galbenia.Web.Script;
@@ -95,26 +96,26 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
 
                 // A bill that was submitted but not yet under review goes back to "not submitted".
                 // The index is then saved with that state, and approval is checked again below.
-                if (IfAudit == IfAuditStatus.Submitted || IfAudit == IfAuditStatus.SubmittedSubmit) {
-                    otherInBillEntity.IfAudit = IfAuditStatus.NotSubmit;
+                if (IfAudit == IfAuditStatus.NoNeedAudit || IfAudit == IfAuditStatus.TurnDown) {
+                    otherInBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // A bill that is under review is never changed. A bill that has passed review is
                 // also refused here. Pass, by contrast, only refuses bills that are under review.
-                if (IfAudit == IfAuditStatus.Audit || IfAudit == IfAuditStatus.Audited)
+                if (IfAudit == IfAuditStatus.Auditing || IfAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = otherInBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{otherInBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
-                else if (IfAudit == IfAuditStatus.Pass)
+                else if (IfAudit == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = otherInBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{otherInBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
 
@@ -169,18 +170,18 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = otherInBillEntity.BillNumberId,
-                    State = BillHandleState.Cancel,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = auditingResult.Msg
                 };
             }
-            else if (auditingResult.Result(AuditingResult.NeedApprove))
+            else if (auditingResult.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = otherInBillEntity.BillNumberId,
-                    State = BillHandleState.NeedApprove,
-                    Type = MsgType.NeedApprove,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = auditingResult.Msg,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
@@ -189,7 +190,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
             {
                 // Only NeedCommit and Success mark the bill as Submitted. The update uses a
                 // separate connection, outside the save transaction.
-                if (auditingResult.Result(AuditingResult.NeedCommit) || auditingResult.Result(AuditingResult.Success))
+                if (auditingResult.Result(AuditingResult.NotMatchConditions) || auditingResult.Result(AuditingResult.Success))
                 {
                     using (var db = DbContextFacotry.Create())
                     {
@@ -197,7 +198,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                         {
                             BillnumberID = otherInBillEntity.BillNumberId,
                             BillType = otherInBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Submitted
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         auditingProvider.UpdateBillIfAudit(db, bid);
                     }
@@ -205,7 +206,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = otherInBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
@@ -235,7 +236,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                 // The audit check procedure runs after SaveCore, so the bill already has its final
                 // BillNumberId when it is called.
                 UpdateBillAuditState(dbContext, entity);
-                RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.BID, entity.EID, entity.DID, entity.TotalMoney, BillOperationLog.BillOperationType.Import, true);
+                RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, entity.BillCode, entity.BillDate, entity.BID, entity.EID, entity.DID, entity.TotalMoney, BillOperationType.BillImport, true);
 
                 ri.Success("");
 
@@ -275,7 +276,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
         /// <param name="ntotalmoney"></param>
         /// <param name="type"></param>
         /// <param name="draft"></param>
-        public void RecordBillOperationLog(Int64 BillNumberID, Int32 BillType, string BillCode, string BillDate, int bid, int eid, int did, decimal ntotalmoney, BillOperationLog.BillOperationType type, bool draft)
+        public void RecordBillOperationLog(Int64 BillNumberID, Int32 BillType, string BillCode, string BillDate, int bid, int eid, int did, decimal ntotalmoney, BillOperationType type, bool draft)
         {
             // Logging is skipped quietly when no BillOperationLogExecute logger is registered, or
             // when it is switched off.
@@ -371,7 +372,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
 
             #endregion
 
-            IfAuditStatus IfAudit = IfAuditStatus.NotSubmit;
+            IfAuditStatus IfAudit = IfAuditStatus.OriginalDraft;
 
             IBillAuditingProvider auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
 
@@ -387,16 +388,16 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                 IfAudit = auditingProvider.QueryBillStatus(db, queryParam);
                 otherInBillEntity.IfAudit = IfAudit;
 
-                if (IfAudit == IfAuditStatus.Submitted || IfAudit == IfAuditStatus.SubmittedSubmit)
+                if (IfAudit == IfAuditStatus.NoNeedAudit || IfAudit == IfAuditStatus.TurnDown)
                 {
-                    otherInBillEntity.IfAudit = IfAuditStatus.NotSubmit;
+                    otherInBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
-                if (IfAudit == IfAuditStatus.Audit || IfAudit == IfAuditStatus.Audited)
+                if (IfAudit == IfAuditStatus.Auditing || IfAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = otherInBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{otherInBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -420,7 +421,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
 
                     // A bill that has already passed review skips the approval rules and goes
                     // straight to posting.
-                    if (IfAudit != IfAuditStatus.Pass)
+                    if (IfAudit != IfAuditStatus.AuditedPass)
                     {
                         var config = new MapperConfiguration(configExpression =>
                         {
@@ -442,10 +443,10 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                             {
                                 BillNumberid = otherInBillEntity.BillNumberId,
                                 Message = auditingResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (auditingResult.Result(AuditingResult.NeedApprove))
+                        else if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // When approval is needed, the saved draft is committed but the bill
                             // is not posted. PassCore only runs once approval is no longer
@@ -454,8 +455,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                             return new BillHandleResult()
                             {
                                 BillNumberid = otherInBillEntity.BillNumberId,
-                                State = BillHandleState.NeedApprove,
-                                Type = MsgType.NeedApprove,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = auditingResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -466,7 +467,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                             {
                                 BillnumberID = otherInBillEntity.BillNumberId,
                                 BillType = otherInBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.Submitted
+                                UpdateStatus = IfAuditStatus.NoNeedAudit
                             };
                             // Unlike Save, this status update runs inside the posting transaction.
                             // It is undone if PassCore fails.
@@ -496,7 +497,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = otherInBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！"
             };
         }
@@ -541,7 +542,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
 
             // Validation runs before any write. A failure throws before the index or the lines are
             // touched.
-            this.Validator.ProcessValidation(processDetail: true, validData: false);
+            this.Validator.ProcessValidation(true, false);
 
             // The index must be saved before the lines. For a new bill it replaces BillNumberId,
             // which is -1, with the generated id that the detail rows, serials, attachments and
@@ -602,7 +603,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
             {
                 // Any failure of the call itself becomes a posting-process error. That keeps the
                 // callers' catch blocks on the BillHandleResult path.
-                BillHandleResultException.ThrowError(true, TelriDor.Web.Core.Billings.Exceptions.ErrorType.PassProcess, ex);
+                BillHandleResultException.ThrowError(true, TelriDor.Web.Core.Billings.Exceptions.ErrorType.PassError, ex);
             }
 
             #region 处理过程Return反馈
@@ -997,7 +998,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
             {
                 BillNumberid = otherInBillEntity.BillNumberId,
                 BillCode = entity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
         }
@@ -1024,7 +1025,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
             {
                 BillNumberid = otherInBillEntity.BillNumberId,
                 BillCode = otherInBillEntity.BillCode,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{otherInBillEntity.BillCode}的单据过账成功！"
             };
         }

@@ -366,7 +366,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OverFlowBill.Domain
 
             // Validation runs before any write, so a rejected bill leaves nothing in the
             // transaction.
-            this.Validator.ProcessValidation(true);
+            this.Validator.ProcessValidation(true, false);
 
             // The header must be saved first: for a new bill it assigns BillNumberId, which the
             // detail rows, attachments, custom fields and seed below all use.

@@ -113,7 +113,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain
                     )
                 {
                     BillNumberid = this.StockCheckBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！"
                 };
             }
@@ -162,7 +162,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain
                     )
                 {
                     BillNumberid = this.StockCheckBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }

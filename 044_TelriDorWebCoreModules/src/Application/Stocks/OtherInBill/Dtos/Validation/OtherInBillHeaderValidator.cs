@@ -57,7 +57,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill.Dtos.Validatio
                 // scoped by SID.
                 if (result.HasError()) return result;
                 //作为调出方已经验证了，调入方需要通过
-                result = StockValidator.Validate(targetEntity.KInID, targetEntity.SID, -1, targetEntity.KInFullName, "kinid", "入库仓库", BillType.BusinessBill);
+                result = StockValidator.Validate(targetEntity.KInID, targetEntity.SID, -1, targetEntity.KInFullName, "kinid", "入库仓库", BillType.OTHERINBILLL_VCHTYPE);
                 // The receiving warehouse is checked against the branch using the fixed business
                 // bill type and a -1 row, which marks it as a header error.
                 if (result.HasError()) return result;
@@ -90,7 +90,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill.Dtos.Validatio
                     foreach (var atInfo in targetEntity.MultAType)
                     {
                         result = AtypeValidator.Validate(atInfo.AID, atInfo.AFullName,
-                        "aid", (byte)BillType.BusinessBill);
+                        "aid", 0);
                         if (result.HasError()) return result;
                     }
                 }

@@ -32,7 +32,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill.Dtos.Valida
 
             // The value -1 is passed through to the warehouse check as given; the bill type lets
             // that check apply stock-count rules.
-            var valResult = StockValidator.Validate(entity.KID, entity.SID, -1, entity.KFullName, "kid", "出库仓库", Models.BillType.STOCKCHECKBILL);
+            var valResult = StockValidator.Validate(entity.KID, entity.SID, -1, entity.KFullName, "kid", "出库仓库", Models.BillType.StockCheck_VCHTYPE);
             if (valResult.HasError()) return valResult;
 
             valResult = EtypeValidator.Validate(entity.EID, -1, entity.EFullName, "eid", "经手人");
