@@ -43,6 +43,13 @@ namespace TelriDor.Web.Models
         /// <summary>
         /// 单据导入
         /// </summary>
-        BillImport = -989
+        BillImport = -989,
+
+        #region 费用模块（044）的会计凭证导入方式
+        // numbers not shown by the project
+        APPImport = 2400,
+        FlightBillImport = 2401,
+        WorkFlow = 2402,
+        #endregion
     }
 }

@@ -1,4 +1,4 @@
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using System;

@@ -1,4 +1,4 @@
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using System;
@@ -228,6 +228,17 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
         /// 导入方式  0=清除原有表身数据  1=保留原有表身新增数据
         /// </summary>
         public int ImportType { get; set; } = -999;
+
+        /// <summary>
+        /// 0 for a voucher entered by hand (the validator limits only those)
+        /// </summary>
+        public int BillIsAuto { get; set; }
+
+        /// <summary>
+        /// The bill the voucher was made from (the purchase bill that makes its fee voucher)
+        /// </summary>
+        public int FromBillNumberID { get; set; }
+        public int FromBillType { get; set; }
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -190,6 +190,12 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain{
 
         /// <summary>修改审核后的单据时的状态：true为追加被审核，false为修改被审核</summary>
         public bool IsAppended { get; set; }
+
+        /// <summary>The input's PrePriceNum, written with the header</summary>
+        public int PrePriceNum { get; set; }
+
+        /// <summary>The input's AdjustType (0, 1, 2 as its validator checks), written with the header</summary>
+        public int AdjustType { get; set; }
 
         /// <summary>
         /// Distinct from BillDate (a string) and CreateDate; none of the three is derived from

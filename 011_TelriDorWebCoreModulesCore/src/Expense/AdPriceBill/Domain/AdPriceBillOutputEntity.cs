@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.Models;
 

@@ -290,7 +290,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill
             }
             // The submit is logged before the maker-audit action, so it is recorded even if that
             // action fails.
-            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0m, BillOperationType.提交审核, true);
+            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0m, BillOperationType.Auditing, true);
             IBillAuditingActionManager billAuditingActionManager = IocManager.Resolve<IBillAuditingActionManager>();
             var result2 = billAuditingActionManager.MakerAudit(new AuditingWayOfMakerParams
             {
@@ -302,7 +302,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill
             // bill is fully audited.
             if (auditingVerifyResult.IsSuccess() && result2.IsSuccess() && result2.IfAudit == IfAuditStatus.AuditedPass)
             {
-                RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0m, BillOperationType.单据审核通过, true);
+                RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0m, BillOperationType.AuditedPass, true);
                 // Drafts are never auto-posted, and only when the auto-pass limit setting is on.
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -311,7 +311,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill
                     BillResultOutput passBillObj = this.Pass(input);
                     if (passBillObj.Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0m, BillOperationType.单据过账, false);
+                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0m, BillOperationType.AutoPass, false);
                     }
 
                     // The audit status and bill number are set on the pass result whether posting

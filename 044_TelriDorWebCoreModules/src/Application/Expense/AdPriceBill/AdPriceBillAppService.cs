@@ -352,7 +352,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, verifyResult.Msg)
                 });
             }
-            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Audit, true);
+            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
             var actionMgr = IocManager.Resolve<IBillAuditingActionManager>();
             var resultMk = actionMgr.MakerAudit(new AuditingWayOfMakerParams
@@ -369,7 +369,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill
             {
                 if (resultMk.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoYes, true);
+                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
                         if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
                         var aid = Pass(input);

@@ -3,6 +3,7 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AllModify;
+using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
@@ -15,6 +16,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
 {
@@ -41,7 +43,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
         {
             //前端参数验证
             if (input == null)
-                BillHandleResult.Throw(BillMessage.InputParameterIncorrect("input"));
+                BillHandleResultException.ThrowError(string.Format("参数{0}错误。", "input"));
             AllModifyBillNumberId = input.BillNumberID;
             AllModifyBillType = input.BillType;
             // Records whether formula-critical fields changed. This choice decides whether the
@@ -116,11 +118,11 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
             {
                 nameof(CashExpenseBillInput.NTotalInMoney).ToUpper()
                 ,nameof(CashExpenseBillInput.MultAType).ToUpper()
-                ,$"{nameof(CashExpenseBillInput.MultAType)}.{nameof(CashExpenseBillInput.MultAType.AID)}".ToUpper()
-                ,$"{nameof(CashExpenseBillInput.MultAType)}.{nameof(CashExpenseBillInput.MultAType.NTotalInMoney)}".ToUpper()
+                ,$"{nameof(CashExpenseBillInput.MultAType)}.{nameof(ATypeDetailEntity.AID)}".ToUpper()
+                ,$"{nameof(CashExpenseBillInput.MultAType)}.{nameof(ATypeDetailEntity.NTotalInMoney)}".ToUpper()
                 ,nameof(CashExpenseBillInput.Details).ToUpper()
                 ,$"{nameof(CashExpenseBillInput.Details)}.{nameof(CashExpenseBillDetailInput.ID)}".ToUpper()
-                ,$"{nameof(CashExpenseBillInput.Details)}.{nameof(CashExpenseBillDetailInput.BillNumberID)}".ToUpper()
+                ,$"{nameof(CashExpenseBillInput.Details)}.{nameof(CashExpenseBillDetailInput.BillNumberId)}".ToUpper()
                 ,$"{nameof(CashExpenseBillInput.Details)}.{nameof(CashExpenseBillDetailInput.BillType)}".ToUpper()
                 ,$"{nameof(CashExpenseBillInput.Details)}.{nameof(CashExpenseBillDetailInput.AID)}".ToUpper()
                 ,$"{nameof(CashExpenseBillInput.Details)}.{nameof(CashExpenseBillDetailInput.EID)}".ToUpper()
@@ -306,13 +308,13 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                 dbParameters_deleteRedWordBill = new SqlDbParameters();
                 dbParameters_deleteRedWordBill.Add("@intBillNumberID", entity.BillNumberID);
                 dbParameters_deleteRedWordBill.Add("@BillType", entity.BillType);
-                db.Execute(@"DELETE FROM dbo.Main_ListTable WHERE BillNumberId in ({0}) AND BillType=@BillType;
+                db.Execute(string.Format(@"DELETE FROM dbo.Main_ListTable WHERE BillNumberId in ({0}) AND BillType=@BillType;
                               DELETE {1} WHERE BillNumberId in ({2}) AND BillType=@BillType AND BillNumberID NOT IN (@intBillNumberID)
 	                          DELETE {3} WHERE BillNumberId in ({4}) AND BillType=@BillType AND BillNumberID NOT IN (@intBillNumberID)
 	                          DELETE {5} WHERE BillNumberId in ({6}) AND BillType=@BillType AND BillNumberID NOT IN (@intBillNumberID)
 	                          DELETE {7} WHERE BillNumberId in ({8}) AND BillType=@BillType AND BillNumberID NOT IN (@intBillNumberID)
-                              DELETE Bill_MulAccount WHERE BillNumberId in ({9}) AND BillType = @BillType AND BillNumberID NOT IN (@intBillNumberID);"
-                                .FormatWith(redIds, BillTypeOfTable.GetIndexTable(entity.BillType), redIds,
+                              DELETE Bill_MulAccount WHERE BillNumberId in ({9}) AND BillType = @BillType AND BillNumberID NOT IN (@intBillNumberID);",
+                                redIds, BillTypeOfTable.GetIndexTable(entity.BillType), redIds,
                                 BillTypeOfTable.GetDetailTable(entity.BillType), redIds,
                                 BillTypeOfTable.GetUserdefineIndexTable(entity.BillType), redIds,
                                 BillTypeOfTable.GetUserDefineDetailTable(entity.BillType), redIds, redIds), dbParameters_deleteRedWordBill, db.Transaction);

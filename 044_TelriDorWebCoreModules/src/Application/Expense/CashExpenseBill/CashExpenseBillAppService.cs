@@ -466,7 +466,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                       input.BillCode, input.BillDate,
                       0, 0,
                       input.EID ?? 0, input.DID ?? 0,
-                      input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.Tj);
+                      input.NTotalMoney ?? 0, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Auditing, true);
 
             IBillAuditingActionManager auditActionBll = IocManager.Resolve<IBillAuditingActionManager>();
 
@@ -479,7 +479,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                       input.BillCode, input.BillDate,
                       0, 0,
                       input.EID ?? 0, input.DID ?? 0,
-                      input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.Tjsh);
+                      input.NTotalMoney ?? 0, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditedPass, true);
 
                 // Auto-posting happens only when the bill is not a draft; a null Draft is treated
                 // as a draft. The limit setting must also allow it. Pass runs PrepareData again on
@@ -494,7 +494,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                           input.BillCode, input.BillDate,
                           0, 0,
                           input.EID ?? 0, input.DID ?? 0,
-                          input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.Record, false);
+                          input.NTotalMoney ?? 0, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);
                     }
                     // The pass result is marked as audited even when posting failed, so the caller
                     // always sees the audit status together with the bill id.

@@ -17,6 +17,7 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using JalviTec.ORM;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
 {
@@ -347,7 +348,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
             // parameters
             param.Add("@intBillNumberID", entity.BillNumberID);
             param.Add("@intBillType", entity.BillType);
-            var listredwordbill = db.Select(strSql, param, db.Transaction, type: System.Data.CommandType.Text, buffered: true);
+            var listredwordbill = db.Select(strSql, param, db.Transaction, commandType: System.Data.CommandType.Text);
             foreach (var redwordbill in listredwordbill)
             {
                 var billids = redwordbill.GetValue<string>("billids");

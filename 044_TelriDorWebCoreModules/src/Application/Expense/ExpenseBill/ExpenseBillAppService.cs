@@ -325,7 +325,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
                 var makerName = string.Empty;
                 // Both the maker ID and the maker name are replaced with what FetchCheckeId
                 // resolves from the entered name.
-                PublicAppCaculator.FetchCheckeId(input.makername, out empid, out makerName);
+                PublicAppCaculator.FetchCheckeId(input.makername, ref empid, ref makerName);
                 input.Maker = empid;
                 input.makername = makerName;
             }
@@ -407,7 +407,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
             if (input.MultAType != null || input.AID != 0)
             {
                 decimal temAType = 0.00M;
-                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0.00M, out temAType);
+                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0.00M, ref temAType);
                 input.TotalInMoney = temAType;
             }
             else
@@ -457,7 +457,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
                 return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParams.BillNumberId, State = BillHandleState.Exception, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingReasonResult.Msg) });
             }
             //记录日志
-            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.Create, true);
+            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.Auditing, true);
             //执行提交审核
             var ibillAuditingActionManager = IocManager.Resolve<IBillAuditingActionManager>();
             var makerParams = new AuditingWayOfMakerParams
@@ -472,7 +472,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
                 if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     //记录操作日志
-                    this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.ToAuditing, true);
+                    this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.AuditedPass, true);
                     // Automatic posting happens only for non-draft bills when the limit setting
                     // allows it. Pass runs PrepareData on this input a second time. The totals are
                     // recomputed from the details, and the summary is already filled in, so it is
@@ -482,7 +482,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
                         var passResult = this.Pass(input);
                         if (passResult.Result.Type == MsgType.WithOk)
                         {
-                            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.aftAuditAutoPass, false);
+                            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0.00M, BillOperationType.AutoPass, false);
                         }
                         // The audit status and bill number are stamped on the Pass result even
                         // when posting failed, so the caller still sees that the bill was audited.

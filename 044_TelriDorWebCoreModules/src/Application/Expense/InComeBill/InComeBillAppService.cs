@@ -11,6 +11,7 @@ using TelriDor.Web.BillPublicService.RedWord;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Application.Expense.InComeBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain;
@@ -442,8 +443,8 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
             {
                 //记录创建和修改成功Log
                 RecordBillOperationLog(
-                    billnumberid: input.BillNumberID,
-                    btype: (int)input.BillType,
+                    input.BillNumberID,
+                    (int)input.BillType,
                     input.BillCode,
                     input.BillDate,
                     input.DealBID ?? 0,
@@ -451,7 +452,8 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
                     input.EID ?? 0,
                     input.DID ?? 0,
                     input.NTotalMoney ?? 0m,
-                    BillOperationType.GenerateSaveDraft
+                    BillOperationType.Auditing,
+                    true
                 );
                 var billAuditingActionManager = this.IocManager.Resolve<IBillAuditingActionManager>();
                 var parameter = new AuditingWayOfMakerParams
@@ -469,8 +471,8 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
                 {
                     //记录创建和修改成功Log
                     RecordBillOperationLog(
-                        billnumberid: input.BillNumberID,
-                        btype: (int)input.BillType,
+                        input.BillNumberID,
+                        (int)input.BillType,
                         input.BillCode,
                         input.BillDate,
                         input.DealBID ?? 0,
@@ -478,7 +480,8 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
                         input.EID ?? 0,
                         input.DID ?? 0,
                         input.NTotalMoney ?? 0m,
-                        BillOperationType.GenerateSubmitAudit
+                        BillOperationType.AuditedPass,
+                        true
                     );
                     // Auto-posting happens only for formal, non-draft bills when the auto-pass
                     // limit setting is on.
@@ -495,8 +498,8 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
                         {
                             //记录创建和修改成功Log
                             RecordBillOperationLog(
-                              billnumberid: input.BillNumberID,
-                              btype: (int)input.BillType,
+                              input.BillNumberID,
+                              (int)input.BillType,
                               input.BillCode,
                               input.BillDate,
                               input.DealBID ?? 0,
@@ -504,7 +507,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
                               input.EID ?? 0,
                               input.DID ?? 0,
                               input.NTotalMoney ?? 0m,
-                              BillOperationType.FlashToEffective,
+                              BillOperationType.AutoPass,
                               false
                           );
                         }

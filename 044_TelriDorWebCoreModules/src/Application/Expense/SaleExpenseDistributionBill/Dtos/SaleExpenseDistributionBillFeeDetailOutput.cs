@@ -1,3 +1,4 @@
+using Galbenia.Web.Ajax;
 using Galbenia.AutoMappers;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Domain;

@@ -1,3 +1,4 @@
+using Galbenia.Web.Ajax;
 using System;
 using System.Collections.Generic;
 using Galbenia.AutoMappers;

@@ -362,7 +362,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
             {
                 // Any driver or procedure exception becomes a BillHandleResultException, so
                 // callers roll back and return a result instead of crashing.
-                BillHandleResultException.ThrowError(true, ErrorType.程序异常, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             if (flag < 0)
@@ -395,14 +395,14 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
             // writes no log entry.
             switch (entity.ImportType)
             {
-                case (Int32)ImportType.APPImport:
-                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_CredenceIndex", false, BillOperationType.APP导入, dbContext);
+                case (Int32)TelriDor.Web.Models.ImportTypeEnum.APPImport:
+                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_CredenceIndex", false, BillOperationType.AddByApp, dbContext);
                     break;
-                case (Int32)ImportType.FlightBillImport:
-                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_CredenceIndex", false, BillOperationType.机票导入, dbContext);
+                case (Int32)TelriDor.Web.Models.ImportTypeEnum.FlightBillImport:
+                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_CredenceIndex", false, BillOperationType.BillImport, dbContext);
                     break;
-                case (Int32)ImportType.WorkFlow:
-                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_CredenceIndex", false, BillOperationType.工作台导入, dbContext);
+                case (Int32)TelriDor.Web.Models.ImportTypeEnum.WorkFlow:
+                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "dbo.Bill_CredenceIndex", false, BillOperationType.BillImport, dbContext);
                     break;
                 default:
                     break;

@@ -377,7 +377,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Domain
             {
                 // Any exception from the post call is turned into a system-error
                 // BillHandleResultException.
-                BillHandleResultException.ThrowError(true, ErrorType.SystemError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // A negative return fails the post. The procedure's message is used when it is
             // present; otherwise a generic message with the return code is used, for example 【-3】.

@@ -130,7 +130,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AdPriceBill.Validation
         {
             // Whether a reserved or maximum code is replaced is left to the common validator,
             // following the rules in the summary above.
-            ValidatorUtil.BeforeSaveIndexValidate(AdPriceBillEntity.BillDate, AdPriceBillEntity.BillType, AdPriceBillEntity.SID, false);
+            ValidatorUtil.BeforeSaveIndexValidate(AdPriceBillEntity.BillDate, AdPriceBillEntity.BillType, AdPriceBillEntity.SID, false, -999);
         }
 
         /// <summary>

@@ -150,7 +150,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domai
 			}
 			catch (Exception ex)
 			{
-				BillHandleResultException.ThrowError(true, ErrorType.Exception, ex);
+				BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
 			}
 			// The procedure's own message wins when present; otherwise a generic message carrying
 			// the return code is raised.

@@ -448,7 +448,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             {
                 // A database fault in the posting procedure is turned into a
                 // BillHandleResultException, so callers roll back and return it as a result.
-                BillHandleResultException.ThrowError(true, ErrorType.DataBase, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative @intReturn means the procedure rejected the posting. If it supplied

@@ -36,6 +36,7 @@ using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Web;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
 {
@@ -394,13 +395,13 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             switch (entity.ImportType)
             {
                 case -784:
-                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberID, (int)entity.BillType, "dbo.Bill_FundIndex", false, BillOperationType.CancelExpenseAccrued, dbContext);
+                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberID, (int)entity.BillType, "dbo.Bill_FundIndex", false, BillOperationType.PacketAdd, dbContext);
                     break;
                 case -785:
-                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberID, (int)entity.BillType, "dbo.Bill_FundIndex", false, BillOperationType.ReverseCancelExpenseAccrued, dbContext);
+                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberID, (int)entity.BillType, "dbo.Bill_FundIndex", false, BillOperationType.SaleAdd, dbContext);
                     break;
                 case -786:
-                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberID, (int)entity.BillType, "dbo.Bill_FundIndex", false, BillOperationType.ApportionExpense, dbContext);
+                    BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberID, (int)entity.BillType, "dbo.Bill_FundIndex", false, BillOperationType.BuyAdd, dbContext);
                     break;
                 default:
                     break;
@@ -497,7 +498,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 };
                 // The procedure reports failure through @intReturn and @strMsg rather than raising
                 // an error, so both output values are read after it runs.
-                IDbContext.Execute("GP_Post_Expense_Fund", parameters, IDbContext.Transaction, CommandType.StoredProcedure);
+                IDbContext.Execute("GP_Post_Expense_Fund", parameters, IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                 returnValue = parameters.Get<int>("@intReturn");
                 strMsg = parameters.Get<string>("@strMsg");
             }
@@ -505,7 +506,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             {
                 // Database or driver exceptions are turned into BillHandleResultException, so
                 // callers handle them the same way as business failures.
-                BillHandleResultException.ThrowError(true, ErrorType.Error, x);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, x);
             }
             // On a negative return the procedure's own message is raised when it has one.
             // Otherwise a generic message including the code is raised, for example a return of -3
@@ -556,7 +557,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 ImportSaveMultAtype(entity.MultATypeList, entity.BillNumberID, (int)BillType.EXPENSE_VCHTYPE);
                 // The log entry receives the sum of detail Total values in the ntotalmoney slot,
                 // and draft is true.
-                RecordBillOperationLog(entity.BillNumberID, (int)BillType.EXPENSE_VCHTYPE, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.list.Sum(t => t.Total), BillOperationType.Create, true);
+                RecordBillOperationLog(entity.BillNumberID, (int)BillType.EXPENSE_VCHTYPE, entity.BillCode, entity.BillDate, entity.DealBID, entity.BID, entity.EID, entity.DID, entity.list.Sum(t => t.Total), BillOperationType.ExcelImport, true);
 
                 //保存费用结算的自定义栏位
                 BaseUtil = new BaseDomainService(IDbContext);
@@ -642,7 +643,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                     { "ShareFee", 0d },
                     { "@returnValue", 0, System.Data.DbType.Int32,ParameterDirection.Output}
                 };
-                this.IDbContext.Execute("Gp_InsertFundIndex", parameters, this.IDbContext.Transaction, CommandType.StoredProcedure);
+                this.IDbContext.Execute("Gp_InsertFundIndex", parameters, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                 returnValue = parameters.Get<int>("@returnValue");
             }
             catch (SqlException e)
@@ -742,7 +743,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 {
                     { "@details", dt }
                 };
-                this.IDbContext.Execute("GP_InsertMoneyBillDT", parameters, this.IDbContext.Transaction, CommandType.StoredProcedure);
+                this.IDbContext.Execute("GP_InsertMoneyBillDT", parameters, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (SqlException e)
             {
@@ -817,7 +818,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                     {"@billtype",billtype },
                     { "@Details", dt }
                 };
-                this.IDbContext.Execute("Gp_InsertMultAtype", parameters, this.IDbContext.Transaction, CommandType.StoredProcedure);
+                this.IDbContext.Execute("Gp_InsertMultAtype", parameters, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception e)
             {
@@ -889,7 +890,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                     #endregion
                     // The procedure's return value is taken from Execute, and -5 is treated as a
                     // failure.
-                    returnValue = this.IDbContext.Execute("GP_InsertCustom_BillIndex", parameters, this.IDbContext.Transaction, CommandType.StoredProcedure);
+                    returnValue = this.IDbContext.Execute("GP_InsertCustom_BillIndex", parameters, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                 }
                 catch (Exception e)
                 {
@@ -1017,7 +1018,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                         parameters.Add("@InorOut", 0);
                         // The table is sent even when every row was skipped, in which case it is
                         // empty.
-                        returnValue = this.IDbContext.Execute("GP_InsertCustom_BillDetail", parameters, this.IDbContext.Transaction, CommandType.StoredProcedure);
+                        returnValue = this.IDbContext.Execute("GP_InsertCustom_BillDetail", parameters, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                     }
                     catch (Exception e)
                     {
@@ -1171,7 +1172,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                     { "@DID",entity.DID },
                     { "@TableName","Bill_ARAPIndex" }
                 };
-                dbContext.Execute("GP_BillAuditCheck", parameters, dbContext.Transaction, CommandType.StoredProcedure);
+                dbContext.Execute("GP_BillAuditCheck", parameters, dbContext.Transaction, commandType: CommandType.StoredProcedure);
         }
 
         private string GetIP()
@@ -1264,7 +1265,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                         { "@returnValue", 0, System.Data.DbType.Int32,ParameterDirection.Output}
                     };
 
-                    this.IDbContext.Execute("Gp_InsertFundIndex", parameters, this.IDbContext.Transaction, CommandType.StoredProcedure);
+                    this.IDbContext.Execute("Gp_InsertFundIndex", parameters, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                     returnValue = parameters.Get<int>("@returnValue");
 
                 }
@@ -1349,7 +1350,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                         { "@strMsg", string.Empty, System.Data.DbType.String,ParameterDirection.Output}
                     };
 
-                    this.IDbContext.Execute("Gp_UpdateFundIndex", parameters, this.IDbContext.Transaction, CommandType.StoredProcedure);
+                    this.IDbContext.Execute("Gp_UpdateFundIndex", parameters, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
 
                     returnValue = parameters.Get<int>("@intReturn");
                     strMsg = parameters.Get<string>("@strMsg");
@@ -1453,7 +1454,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
                 {
                         { "@details", dt }
                     };
-                this.IDbContext.Execute("GP_InsertMoneyBillDT", parameters, this.IDbContext.Transaction, CommandType.StoredProcedure);
+                this.IDbContext.Execute("GP_InsertMoneyBillDT", parameters, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (SqlException e)
             {

@@ -350,7 +350,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
 
             // Validation runs before any header or detail write, so a rejected bill leaves only
             // the IsIni effect removal above, and the caller's rollback undoes that.
-            this.Validator.ProcessValidation(saveAction: true);
+            this.Validator.ProcessValidation(true, false);
 
             // Order matters: the header save may assign BillNumberID, and the detail, annex,
             // account, custom-column and seed writes all use that id.
@@ -410,7 +410,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.InComeBill.Domain
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.ThrowException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             // A negative return code means the procedure refused to post. If it sent a message,
             // that message is reported; otherwise a generic text with the code is shown, for

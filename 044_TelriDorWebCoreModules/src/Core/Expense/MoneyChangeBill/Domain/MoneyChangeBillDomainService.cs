@@ -223,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain
             {
                 // Database errors are wrapped as a bill error, so Pass rolls back and returns a
                 // result rather than throwing.
-                BillHandleResultException.ThrowError(true, ErrorType.Exception, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative return means posting failed. The procedure's own message is preferred;

@@ -196,7 +196,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Doma
             }
             catch (Exception ex)
             {
-                BillHandleResultException.ThrowError(true, ErrorType.ExceptionWhenSave, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             if (intReturn < 0)
             {

@@ -431,9 +431,9 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Domain
             }
             catch (Exception e)
             {
-                // Any database exception here is turned into a RefreshCache error rather than
+                // Any database exception here is turned into a PassError rather than
                 // passed on unchanged.
-                BillHandleResultException.ThrowError(true, ErrorType.RefreshCache, e); //刷新缓存
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, e); //刷新缓存
             }
 
             // A non-empty @strMsg becomes the error text. Otherwise a generic message carries the

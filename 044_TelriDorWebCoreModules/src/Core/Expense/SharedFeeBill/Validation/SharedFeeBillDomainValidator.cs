@@ -104,7 +104,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Validation
         /// </summary>
         public void BeforeSaveIndexValidate()
         {
-            ValidatorUtil.BeforeSaveIndexValidate(SharedFeeBillEntity.BillDate, SharedFeeBillEntity.BillType, SharedFeeBillEntity.SID);
+            ValidatorUtil.BeforeSaveIndexValidate(SharedFeeBillEntity.BillDate, SharedFeeBillEntity.BillType, SharedFeeBillEntity.SID, false, -999);
         }
         #endregion
 

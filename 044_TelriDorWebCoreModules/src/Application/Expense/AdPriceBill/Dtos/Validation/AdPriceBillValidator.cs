@@ -112,7 +112,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill.Dtos.Validati
                     int currentIndex = item.__RowIndex + 1;
                     // The product check runs first, because unit and service checks depend on a
                     // valid PID.
-                    var ptypeMsg = PTypeValidator.Validate((int)model.BillType, model.Draft, item.PID, item.GoodsCostPrice, item.CostingMethod, item.__RowIndex + 1, item.FullName);
+                    var ptypeMsg = PTypeValidator.Validate((int)model.BillType, model.Draft, item.PID, item.GoodsCostPrice, item.CostingMethod, item.__RowIndex + 1, item.FullName, "usercode");
                     List<ValidationResult> resultList = new List<ValidationResult>();
                     // Prefix for missing-field messages; each error appends the name of the
                     // missing field.
@@ -123,7 +123,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AdPriceBill.Dtos.Validati
                     }
                     // A null PID or UID becomes 0 here, so an empty field goes through the same
                     // check as an unknown id.
-                    var unitMsg = CommonAppValidator.CheckUnit(_dbConnectionFactory, item.PID ?? 0, item.UID ?? 0, item.__RowIndex + 1, item.FullName);
+                    var unitMsg = CommonAppValidator.CheckUnit(_dbConnectionFactory, item.PID ?? 0, item.UID ?? 0, item.__RowIndex + 1, item.FullName, "usercode");
                     if (unitMsg.HasError())
                     {
                         return unitMsg;

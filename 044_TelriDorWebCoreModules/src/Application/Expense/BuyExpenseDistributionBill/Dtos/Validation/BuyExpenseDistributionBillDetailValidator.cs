@@ -49,7 +49,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.BuyExpenseDistributionBil
                     if (model.ShareFee == null)
                     {
                         var message = $"第{model.__RowIndex + 1}行出库单没有填写费用摊销金额！";
-                        return results.AddError(message, model.__RowIndex + 1, "sharefee").WithGridClassify(GridCalssify.Body);
+                        return results.AddError(message, model.__RowIndex + 1, "sharefee").WithGridClassify(1);
                     }
            
             }

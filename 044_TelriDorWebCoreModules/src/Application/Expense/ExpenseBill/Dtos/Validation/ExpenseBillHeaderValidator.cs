@@ -78,7 +78,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill.Dtos.Validati
             }
 
             // A null currency is validated as 0.
-            var checkCID = CommonAppValidator.CheckCurrencyalidate(_dbConnectionFactory, cid: input.CID ?? 0, input.CFullName);
+            var checkCID = CommonAppValidator.CheckCurrencyalidate(_dbConnectionFactory, cid: input.CID ?? 0, input.CFullName, -1, "cid");
             if (checkCID.HasError())
                 return checkCID;
             // Account and paid amount go together: a non-zero payment needs an account.

@@ -92,8 +92,8 @@ namespace TelriDor.Web.CoreModules.Application.Expense.SharedFeeBill.Dtos.Valida
             }
 
             //检查金额合计的一致性
-            var deTotals = sourceBill.Details.GroupBy(a => a.FeeAID).Select(a => new ak<int, decimal>(a.Key, a.Sum(b => b.Total))).ToList();
-            var feeTotals = sourceBill.FeeDetails.GroupBy(a => a.FeeAID).Select(a => new ak<int, decimal>(a.Key, a.Sum(b => b.TotalFee))).ToList();
+            var deTotals = sourceBill.Details.GroupBy(a => a.FeeAID).Select(a => new { Key = a.Key, Total = a.Sum(b => b.Total) }).ToList();
+            var feeTotals = sourceBill.FeeDetails.GroupBy(a => a.FeeAID).Select(a => new { Key = a.Key, Total = a.Sum(b => b.TotalFee) }).ToList();
 
             // Only accounts present in Details are checked; an account that appears only in
             // FeeDetails passes this step.
