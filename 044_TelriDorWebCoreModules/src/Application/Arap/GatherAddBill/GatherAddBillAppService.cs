@@ -267,7 +267,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
                 decimal Fix = default(decimal);
                 // A missing currency id or rate is passed on as 0. The rounding difference
                 // returned in Fix is ignored.
-                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, out Fix);
+                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, ref Fix);
             }
         }
 
@@ -282,7 +282,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
             {
                 int Checke = 0;
                 string CheckeName = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.makername, out Checke, out CheckeName);
+                PublicAppCaculator.FetchCheckeId(input.makername, ref Checke, ref CheckeName);
                 input.Maker = Checke;
                 input.makername = CheckeName;
             }
@@ -297,7 +297,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
             {
                 int Reviser = 0;
                 string ReviserName = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.ReviserName, out Reviser, out ReviserName);
+                PublicAppCaculator.FetchCheckeId(input.ReviserName, ref Reviser, ref ReviserName);
                 input.Reviser = Reviser;
                 input.ReviserName = ReviserName;
             }
@@ -436,7 +436,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
                 });
             }
             //记录提交审核日志
-            RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Auditing);
+            RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Auditing, true);
             //执行提交审核
             var auditingManager = IocManager.Resolve<TelriDor.Web.BillPublicService.Auditing.IBillAuditingActionManager>();
             // The maker approval step runs even when the approval checks did not succeed. Its
@@ -453,7 +453,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
                 if (makerResult.IsSuccess() && makerResult.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
                 {
                     //记录审核通过日志
-                    RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditedPass);
+                    RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditedPass, true);
                     // Auto-posting happens only for a non-draft document that the maker step fully
                     // approved, and only when the auto-pass limit setting is on. Pass runs
                     // PrepareData a second time on the same input.

@@ -211,7 +211,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
                 // Finds the money bills that settled this bill through Bill_CompleteTotal, keyed
                 // by the goods-side bill number.
                 string sql = @"select b.BillNumberId,b.billtype from Bill_CompleteTotal a inner join Bill_ARAPIndex b on a.MoneyBillNumberID = b.BillNumberId where a.GoodsBillNumberID=@billnumberid";
-                var result = conn.Select(sql, new { billnumberid = billnumberid }, commandType: System.Data.CommandType.Text, buffered: true);
+                var result = conn.Select(sql, new { billnumberid = billnumberid }, commandType: System.Data.CommandType.Text);
                 return result;
             }
         }

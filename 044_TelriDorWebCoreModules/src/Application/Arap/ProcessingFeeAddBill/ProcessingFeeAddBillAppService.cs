@@ -406,7 +406,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
             }
 
             // 记录提交日志
-            this.RecordBillOperationLog(input.BillNumberId ?? 0, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.Auditing);
+            this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.Auditing, true);
 
             // 提交后置处理：设置单据为已提交状态。
             var actionManager = IocManager.Resolve<IBillAuditingActionManager>();
@@ -426,7 +426,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
                 if (makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     // 审核后置处理：审核完成，标记已审核状态。
-                    RecordBillOperationLog(input.BillNumberId ?? 0, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.AuditedPass);
+                    RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.AuditedPass, true);
 
                     //单据审核完成以后，如果设置由系统单据自动过账 
                     if (!(input.Draft) && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS) //提交审核时如果保存为草稿的单据不会自动过账
@@ -436,7 +436,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
                         var passResult = Pass(input);
                         if (passResult.Result.Type == MsgType.WithOk)
                         {
-                            RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);
+                            RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney, Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);
                         }
 
                         // The pass result is returned whether or not the pass succeeded. Its audit

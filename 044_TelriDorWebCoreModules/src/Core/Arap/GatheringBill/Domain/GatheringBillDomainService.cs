@@ -10,6 +10,7 @@ using TelriDor.Web.CoreModules.Core.Common.Entities;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;

@@ -103,7 +103,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayReduceBill.Validation
             this.PayReduceBillEntity.BillDate,
             this.PayReduceBillEntity.BillType,
             this.PayReduceBillEntity.SID,
-            this.PayReduceBillEntity.IsIni);
+            this.PayReduceBillEntity.IsIni, -999);
         }
 
         /// <summary>

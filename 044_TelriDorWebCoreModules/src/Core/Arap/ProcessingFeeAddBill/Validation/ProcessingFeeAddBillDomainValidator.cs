@@ -141,7 +141,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.ProcessingFeeAddBill.Validation
         public void BeforeSaveIndexValidate()
         {
             ValidatorUtil.BeforeSaveIndexValidate(ProcessingFeeAddBillEntity.BillDate,
-                ProcessingFeeAddBillEntity.BillType, ProcessingFeeAddBillEntity.SID, ProcessingFeeAddBillEntity.IsIni);
+                ProcessingFeeAddBillEntity.BillType, ProcessingFeeAddBillEntity.SID, ProcessingFeeAddBillEntity.IsIni, -999);
         }
 
         /// <summary>

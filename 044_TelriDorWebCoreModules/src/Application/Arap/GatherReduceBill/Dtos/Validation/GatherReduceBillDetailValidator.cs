@@ -51,7 +51,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill.Dtos.Valida
                         // __RowIndex is zero-based, so the user-facing row number is __RowIndex +
                         // 1. For example, the first row (__RowIndex 0) is reported as row 1. The
                         // first failing row stops validation of all later rows.
-                        var results = BTypeValidator.Validate(detail.BID, detail.__RowIndex + 1, detail.FullName, "usercode", "单位", BillType.Null);
+                        var results = BTypeValidator.Validate(detail.BID, detail.__RowIndex + 1, detail.FullName, "usercode", "单位", BillType.NOT_VCHTYPE);
                         if (results.HasError()) return results;
                     }
                     #endregion

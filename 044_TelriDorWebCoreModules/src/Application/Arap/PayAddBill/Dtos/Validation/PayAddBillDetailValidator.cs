@@ -41,14 +41,14 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill.Dtos.Validation
             PayAddBillInput input = target as PayAddBillInput;
             if (input == null) return null;
             if (input.Details == null || input.Details.Count == 0)
-                return new List<ValidationResult>().AddError("没有填写单据明细！", ReturnMsgType.FormValidate, "usercode");
+                return new List<ValidationResult>().AddError("没有填写单据明细！", 1, "usercode");
 
             // Lines are checked in list order, and an earlier line's error hides any errors in
             // later lines.
             foreach (var item in input.Details)
             {
                 // Row number passed is one-based, e.g. __RowIndex 2 is reported as row 3.
-                var error = BTypeValidator.Validate(item.BID, item.__RowIndex + 1, item.FullName, "usercode", "单位", BillType.PayAdd);
+                var error = BTypeValidator.Validate(item.BID, item.__RowIndex + 1, item.FullName, "usercode", "单位", BillType.PUTMONEY_ADD_VCHTYPE);
                 if (error.HasError()) return error;
 
                 var result = new List<ValidationResult>();

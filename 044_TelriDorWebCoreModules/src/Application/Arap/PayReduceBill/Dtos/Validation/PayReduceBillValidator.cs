@@ -55,7 +55,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill.Dtos.Validatio
                         item.FullName,
                         "usercode", 
                         "单位", 
-                        BillType.IsNull);
+                        BillType.NOT_VCHTYPE);
                 if(_vr.HasError())
                     return _vr;
 

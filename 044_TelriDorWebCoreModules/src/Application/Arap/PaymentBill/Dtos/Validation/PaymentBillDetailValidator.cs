@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
             PaymentBillInput input = target as PaymentBillInput;
             if (input == null) return null;
             // A voucher without payment lines fails at once and is reported against the first row.
-            if (input.Details == null || input.Details.Count == 0) return new List<ValidationResult>().AddError("请填写明细", 1, "usercode").WithGridClassify(GridDetailClassify.PaymentBillDetails, "付款表体：");
+            if (input.Details == null || input.Details.Count == 0) return new List<ValidationResult>().AddError("请填写明细", 1, "usercode").WithGridClassify(2, "付款表体：");
 
             // Starts at zero so that the null-lifted additions below never turn the total null.
             decimal? completeTotal = 0;
@@ -82,15 +82,15 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
 
 
                 // 按单结算的付款单 付款金额允许为0
-                if (input.SettleStyle == (int)CompleteType.Bill)
+                if (input.SettleStyle == 1)
                 {
                     if (item.NTotal == null)
-                        return new List<ValidationResult>().AddError(errorMsg + "原币金额！", item.__RowIndex + 1, "ntotal").WithGridClassify(GridDetailClassify.PaymentBillDetails, "付款表体：");
+                        return new List<ValidationResult>().AddError(errorMsg + "原币金额！", item.__RowIndex + 1, "ntotal").WithGridClassify(2, "付款表体：");
                 }
                 else
                 {
                     if (item.NTotal == null || item.NTotal == 0)
-                        return new List<ValidationResult>().AddError(errorMsg + "原币金额！", item.__RowIndex + 1, "ntotal").WithGridClassify(GridDetailClassify.PaymentBillDetails, "付款表体：");
+                        return new List<ValidationResult>().AddError(errorMsg + "原币金额！", item.__RowIndex + 1, "ntotal").WithGridClassify(2, "付款表体：");
                 }
 
 
@@ -119,9 +119,9 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
             completeTotal += input.NPreferenceMoney ?? 0;
 
 
-            if (input.SettleStyle == (int)Models.CompleteType.Bill)
+            if (input.SettleStyle == 1)
             {
-                if (input.billDetails == null || input.billDetails.Count == 0) return new List<ValidationResult>().AddError("请填写单据结算明细", 1, "billcode").WithGridClassify(GridDetailClassify.PaymentBillCompleteBillDetails, "单据结算表体：");
+                if (input.billDetails == null || input.billDetails.Count == 0) return new List<ValidationResult>().AddError("请填写单据结算明细", 1, "billcode").WithGridClassify(3, "单据结算表体：");
                 // More than 500 settlement rows are refused before any row is checked.
                 if (input.billDetails.Count > 500)
                     return new List<ValidationResult>().AddError("单据结算明细超过500页，不能结算", string.Empty);
@@ -137,7 +137,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
                     // Every settled bill row must carry a non-zero amount, so the null branch in
                     // the sum below is never taken.
                     if (item.NCompleteTotal == null || item.NCompleteTotal == 0)
-                        return new List<ValidationResult>().AddError("本次结算金额不能为0", item.__RowIndex + 1, "ncompletetotal").WithGridClassify(GridDetailClassify.PaymentBillCompleteBillDetails, "单据结算表体：");
+                        return new List<ValidationResult>().AddError("本次结算金额不能为0", item.__RowIndex + 1, "ncompletetotal").WithGridClassify(3, "单据结算表体：");
                     totalCompleteBillTotal = totalCompleteBillTotal + (item.NCompleteTotal == null ? 0 : Convert.ToDecimal(item.NCompleteTotal).ToTotal());
                     // A missing bill type is treated as 0, which always counts as a non-outsourced
                     // bill.
@@ -185,14 +185,14 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
             }
 
             //商品结算
-            if (input.SettleStyle == (int)Models.CompleteType.SettleBillGoods)
+            if (input.SettleStyle == 2)
             {
-                if (input.GoodsDetails == null || input.GoodsDetails.Count == 0) return new List<ValidationResult>().AddError("请填写商品结算明细", 1, "usercode").WithGridClassify(GridDetailClassify.PaymentBillCompleteGoodsDetails, "商品结算表体：");
+                if (input.GoodsDetails == null || input.GoodsDetails.Count == 0) return new List<ValidationResult>().AddError("请填写商品结算明细", 1, "usercode").WithGridClassify(4, "商品结算表体：");
                 foreach (var dto in input.GoodsDetails)
                 {
 
                     //往来核销单不支持按商品结算
-                    if (dto.BillType == (int)BillType.WlhxBarterBill)
+                    if (dto.BillType == (int)BillType.WLCancelAfterVerification)
                     {
                         return new List<ValidationResult>().AddError("往来核销单不支持按商品结算", string.Empty);
                     }
@@ -207,7 +207,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
                         return new List<ValidationResult>().AddError("商品结算明细第{0}只能按单结算", dto.__RowIndex + 1, "");
                     }
                     if (dto.CompleteQTY == null || dto.CompleteQTY == 0)
-                        return new List<ValidationResult>().AddError("本次结算数量为0，不能保存！", dto.__RowIndex + 1, "ncompletetotal").WithGridClassify(GridDetailClassify.PaymentBillCompleteGoodsDetails, "商品结算表体：");
+                        return new List<ValidationResult>().AddError("本次结算数量为0，不能保存！", dto.__RowIndex + 1, "ncompletetotal").WithGridClassify(4, "商品结算表体：");
                 }
             }
 

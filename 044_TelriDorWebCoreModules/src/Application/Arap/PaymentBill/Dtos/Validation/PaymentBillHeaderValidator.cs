@@ -55,7 +55,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
             var mapResult = new List<ValidationResult>();
 
             //待审核单据不允许更改部门
-            if (input.BillNumberId != null && input.BillNumberId > 0 && input.IfAudit == (int)IfAudit.UnderAudit)
+            if (input.BillNumberId != null && input.BillNumberId > 0 && input.IfAudit == (int)TelriDor.Web.Models.Auditing.IfAuditStatus.WaitAudit)
             {
                 using (var _dbContext = _dbConnectionFactory.Create())
                 {

@@ -1,6 +1,7 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using TelriDor.Web.Core.Billings.Validation;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 

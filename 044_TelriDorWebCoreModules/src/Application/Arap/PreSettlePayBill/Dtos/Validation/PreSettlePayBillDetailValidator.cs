@@ -35,7 +35,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill.Dtos.Valida
             }
             if (input.Details == null || input.Details.Count == 0)
             {
-                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(new List<ValidationResult>(), "请选择单据明细", 1, "usercode");
+                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(new List<ValidationResult>(), "请选择单据明细", 1, "usercode");
             }
             foreach (var item in input.Details)
             {
@@ -44,12 +44,12 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill.Dtos.Valida
                 string msg = string.Format("单据表体第{0}行数据没有填写", item.__RowIndex + 1);
                 if (string.IsNullOrEmpty(item.usercode))
                 {
-                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResult, msg + "账户编号！", item.__RowIndex + 1, "usercode");
+                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResult, msg + "账户编号！", item.__RowIndex + 1, "usercode");
 
                 }
                 if (string.IsNullOrEmpty(item.fullname))
                 {
-                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResult, msg + "账户名称！", item.__RowIndex + 1, "fullname");
+                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResult, msg + "账户名称！", item.__RowIndex + 1, "fullname");
 
                 }
                 // Checks the line's account id against its name; only the first error message is
@@ -57,23 +57,23 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill.Dtos.Valida
                 var atypeValidateResult = AtypeValidator.Validate(item.AID, item.fullname, "aid", 0);
                 if (atypeValidateResult.HasError())
                 {
-                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResult, string.Format("单据表体第{0}行数据" + atypeValidateResult[0].ErrorMessage, item.__RowIndex + 1), item.__RowIndex + 1, "usercode");
+                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResult, string.Format("单据表体第{0}行数据" + atypeValidateResult[0].ErrorMessage, item.__RowIndex + 1), item.__RowIndex + 1, "usercode");
                 }
                 if (string.IsNullOrEmpty(item.NTotal.ToString()))
                 {
-                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResult, msg + "原币金额！", item.__RowIndex + 1, "ntotal");
+                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResult, msg + "原币金额！", item.__RowIndex + 1, "ntotal");
 
                 }
                 if (string.IsNullOrEmpty(item.Total.ToString()))
                 {
-                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResult, msg + "本币金额！", item.__RowIndex + 1, "total");
+                    return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResult, msg + "本币金额！", item.__RowIndex + 1, "total");
 
                 }
                 // A zero amount fails as well as a missing one; the error is tagged to the
                 // payments grid so the client can place it.
                 if (item.NTotal == null || item.NTotal == 0)
                 {
-                    return validationResult.AddError(msg + "原币金额！", item.__RowIndex + 1, "ntotal").WithGridClassify(BillEntryListType.Payments, "收款表体：");
+                    return validationResult.AddError(msg + "原币金额！", item.__RowIndex + 1, "ntotal").WithGridClassify(2, "收款表体：");
                 }
             }
             return null;
