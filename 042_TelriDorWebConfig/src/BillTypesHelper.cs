@@ -136,6 +136,14 @@ namespace TelriDor.Web.Config
         }
 
         /// <summary>
+        /// 是否三表体单据：质检单
+        /// </summary>
+        public static bool If3GridBill(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.BUY_QCBILL_VCHTYPE, BillType.SELFMADE_QCBILL_VCHTYPE, BillType.SUBCONTRACT_QCBILL_VCHTYPE });
+        }
+
+        /// <summary>
         /// 往来单位须为客户的单据（销售类模块）
         /// </summary>
         public static bool IfClientBill(BillType billType)

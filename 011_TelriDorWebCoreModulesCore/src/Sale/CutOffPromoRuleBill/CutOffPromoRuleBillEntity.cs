@@ -82,6 +82,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CutOffPromoRuleBill
     /// </summary>
     public class PromotionCutOff_PTypeEntity
     {
+        public int __RowIndex { get; set; }
+
         public int PromoRuleID { get; set; }
         public int PID { get; set; }
         public string PTypeID { get; set; }

@@ -79,6 +79,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
 
     public class PromotionDiscount_PTypeEntity
     {
+        public int __RowIndex { get; set; }
+
         public int PromoRuleID { get; set; }
         public int PID { get; set; }
         public string PTypeID { get; set; }

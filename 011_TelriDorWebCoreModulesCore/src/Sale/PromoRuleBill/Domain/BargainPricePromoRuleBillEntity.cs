@@ -150,6 +150,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Domain
     /// </summary>
     public class PromoRuleBill_PTypeEntity
     {
+        public int __RowIndex { get; set; }
+
         public int PromoRuleID { get; set; }
 
         public int PID { get; set; }

@@ -12,13 +12,13 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Validation
 	/// </summary>
 	public class BargainPricePromoRuleBillDomainValidator : IBargainPricePromoRuleBillDomainValidator, IDomainValidator
 	{
-		protected DbContext DbContext { get; set; }
+		protected IDbContext DbContext { get; set; }
 
 		protected BargainPricePromoRuleBillEntity PromoRuleBillEntity { get; set; }
 
 		protected CommonDomainValidator ValidatorUtil { get; set; }
 
-		public BargainPricePromoRuleBillDomainValidator( DbContext dbContext, BargainPricePromoRuleBillEntity promoRuleBillEntity )
+		public BargainPricePromoRuleBillDomainValidator( IDbContext dbContext, BargainPricePromoRuleBillEntity promoRuleBillEntity )
 		{
 			DbContext = dbContext;
 			PromoRuleBillEntity = promoRuleBillEntity;
@@ -26,15 +26,15 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Validation
 			ValidatorUtil = new CommonDomainValidator( dbContext );
 		}
 
-		public void ProcessValidation()
+		public void ProcessValidation(bool IsCruxDataModify, bool IsPreSaveCheck)
 		{
 			// Header check runs before line checks; an exception from the header stops validation
 			// before any line is examined.
-			CheckBillIndex();
-			CheckBillDetails();
+			CheckBillIndex(IsCruxDataModify);
+			CheckBillDetails(IsCruxDataModify, IsPreSaveCheck);
 		}
 
-		public void CheckBillIndex()
+		public void CheckBillIndex(bool IsCruxDataModify)
 		{
 			// Account check comes first, so a failure there blocks the bill-code query entirely.
 			ValidatorUtil.CheckValidateAccount();
@@ -61,7 +61,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Validation
 			BillHandleResultException.ThrowError( existingBillCode != null, $"系统数据库中已经存在与 [ {PromoRuleBillEntity.BillCode} ] 相同编号的单据，不允许保存" );
 		}
 
-		public void CheckBillDetails()
+		public void CheckBillDetails(bool IsCruxDataModify, bool IsPreSaveCheck)
 		{
 			CheckCommonDetails();
 		}
@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Validation
 		{
 		}
 
-		public void CheckBillEnd()
+		public void CheckBillEnd(bool IsCruxDataModify, bool IsPreSaveCheck)
 		{
 		}
 
@@ -83,7 +83,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Validation
 		/// </summary>
 		public void PassProcessValidation()
 		{
-			ProcessValidation();
+			ProcessValidation(true, false);
 		}
 	}
 }

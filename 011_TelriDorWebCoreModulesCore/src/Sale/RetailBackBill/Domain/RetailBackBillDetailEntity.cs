@@ -6,6 +6,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
 	/// </summary>
 	public class RetailBackBillDetailEntity
 	{
+		public int PBUsercodeID { get; set; }
+
 		/// <summary>
 		/// Row position of the line within the bill.
 		/// </summary>

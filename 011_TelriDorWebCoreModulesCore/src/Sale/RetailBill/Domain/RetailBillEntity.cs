@@ -12,6 +12,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
     /// </summary>
     public class RetailBillEntity
     {
+        public string DzPrintGuid { get; set; }
+
         /// <summary>
         /// 单据号唯一id
         /// </summary>
@@ -378,6 +380,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain
     /// </summary>
     public class RetailBillDetailEntity
     {
+        public int PBUsercodeID { get; set; }
+
         /// <summary>
         /// Row position carried on each detail line. It defaults to 0, so lines that never get it
         /// assigned all share the same index.

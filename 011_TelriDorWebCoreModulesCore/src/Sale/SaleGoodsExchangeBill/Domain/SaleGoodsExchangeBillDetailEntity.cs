@@ -6,6 +6,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
     /// </summary>
     public class SaleGoodsExchangeBillDetailEntity
     {
+        public int PBUsercodeID { get; set; }
+
         /// <summary>
         /// The double-underscore name is kept as it stands, because binding matches on this exact
         /// property name.

@@ -335,7 +335,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
                 }
                 catch (Exception ex)
                 {
-                    this.Logger.Log(LogLevel.Critical, ex.Message, ex);
+                    this.Logger.Log(LogLevel.Fatal, ex.Message, ex);
                     // The raw error is logged at Critical level, but the caller only gets a
                     // generic message.
                     BillHandleResultException.ThrowError(true, "系统修改明细失败，请确认后重试！");

@@ -25,6 +25,7 @@ using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 
 
 namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
@@ -461,7 +462,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain
                     UpdateBillAuditState(dbContext, entity);
 
                     // 记录日志
-                    this.RecordBillOperationLog(priceResponseBillEntity.BillNumberId, (int)priceResponseBillEntity.BillType, entity.BillCode, entity.BillDate, priceResponseBillEntity.DealBID, priceResponseBillEntity.EID, priceResponseBillEntity.DID, BillOperationLog.BillOperationType.新增单据, true);
+                    this.RecordBillOperationLog(priceResponseBillEntity.BillNumberId, (int)priceResponseBillEntity.BillType, entity.BillCode, entity.BillDate, priceResponseBillEntity.DealBID, priceResponseBillEntity.EID, priceResponseBillEntity.DID, BillOperationLog.BillOperationType.Add, true);
 
                     resultInfo.Success("");
                     if (dbContext.HasBeginTransaction())//DbContext

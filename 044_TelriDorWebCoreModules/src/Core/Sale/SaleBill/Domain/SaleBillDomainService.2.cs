@@ -5,6 +5,7 @@ using System;
 using Galbenia.Web.Script;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.Billings.Exceptions;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {
@@ -182,7 +183,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 UpdateBillAuditState(dbContext, entity);
 
                 RecordBillOperationLog(this.SaleBillEntity.BillNumberId, (int)this.SaleBillEntity.BillType, entity.BillCode,
-                    entity.BillDate, this.SaleBillEntity.DealBID, this.SaleBillEntity.BID, this.SaleBillEntity.EID, this.SaleBillEntity.DID, this.SaleBillEntity.NTotalMoney, BillOperationLog.BillOperationType.ImportNew, true);
+                    entity.BillDate, this.SaleBillEntity.DealBID, this.SaleBillEntity.BID, this.SaleBillEntity.EID, this.SaleBillEntity.DID, this.SaleBillEntity.NTotalMoney, BillOperationLog.BillOperationType.BillImport, true);
 
                 result.Success("");
 

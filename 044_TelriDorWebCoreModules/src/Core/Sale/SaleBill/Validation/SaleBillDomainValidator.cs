@@ -1039,7 +1039,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Validation
         {
             foreach (var detail in SaleBillEntity.Details)
             {
-                if (detail.FromBillID > 0 && detail.FromBillType == (int)BillTypeEnum.PriceResponseBill)
+                if (detail.FromBillID > 0 && detail.FromBillType == (int)BillType.PRICERESPONSE_VCHTYPE)
                 {
                     var orderID = IDbContext.QueryFirstOrDefault(
  @"

@@ -13,6 +13,7 @@ using TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Languages;
+using Exceptions = TelriDor.Web.Core.Billings.Exceptions;
 namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBill.Domain
 {
     /// <summary>

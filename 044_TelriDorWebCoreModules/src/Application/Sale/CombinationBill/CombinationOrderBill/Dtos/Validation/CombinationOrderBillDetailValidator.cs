@@ -88,78 +88,78 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
             {
                 // __RowIndex is zero-based; the +1 gives the row number shown to the user, e.g.
                 // index 0 is reported as row 1.
-                var resultPType = PTypeValidator.Validate((int)billEntity.Billtype, true, mainRow.PID, null, mainRow.CostingMethod, mainRow.__RowIndex + 1, mainRow.FullName, "usercode").WithGridClassify();
+                var resultPType = PTypeValidator.Validate((int)billEntity.Billtype, true, mainRow.PID, null, mainRow.CostingMethod, mainRow.__RowIndex + 1, mainRow.FullName, "usercode").WithGridClassify(1);
                 if (resultPType.HasError()) return resultPType;
 
                 // The same CheckUnit is run twice: with UID and true here, and with MUID and false
                 // below. A missing id is passed as 0.
-                var resultUnit = _dbConnectionFactory.CheckUnit(mainRow.PID ?? 0, mainRow.UID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "usercode", true).WithGridClassify();
+                var resultUnit = CommonAppValidator.CheckUnit(_dbConnectionFactory, mainRow.PID ?? 0, mainRow.UID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "usercode", true).WithGridClassify(1);
                 if (resultUnit.HasError())
                     return resultUnit;
 
-                var resultMUnit = _dbConnectionFactory.CheckUnit(mainRow.PID ?? 0, mainRow.MUID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "usercode", false).WithGridClassify();
+                var resultMUnit = CommonAppValidator.CheckUnit(_dbConnectionFactory, mainRow.PID ?? 0, mainRow.MUID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "usercode", false).WithGridClassify(1);
                 if (resultMUnit.HasError())
                     return resultMUnit;
 
                 // The goods-number check also gets the costing method, so the same number can pass
                 // or fail depending on the product's costing method.
-                var resultValidCheck = _dbConnectionFactory.CheckGoodsNumber(true, mainRow.PID ?? 0, mainRow.CostingMethod, mainRow.GoodsNumber, mainRow.__RowIndex + 1, mainRow.FullName,
-                    "goodsnumber", false).WithGridClassify();
+                var resultValidCheck = CommonAppValidator.CheckGoodsNumber(_dbConnectionFactory, true, mainRow.PID ?? 0, mainRow.CostingMethod, mainRow.GoodsNumber, mainRow.__RowIndex + 1, mainRow.FullName,
+                    "goodsnumber", false).WithGridClassify(1);
                 if (resultValidCheck.HasError())
                     return resultValidCheck;
 
-                var resultFree = _dbConnectionFactory.CheckFreeItem(mainRow.PID ?? 0, mainRow.ItemID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "itemid", BillType.COMBINATION_ORDERBILL_VCHTYPE).WithGridClassify();
+                var resultFree = CommonAppValidator.CheckFreeItem(_dbConnectionFactory, mainRow.PID ?? 0, mainRow.ItemID ?? 0, mainRow.__RowIndex + 1, mainRow.FullName, "itemid", BillType.COMBINATION_ORDERBILL_VCHTYPE).WithGridClassify(1);
                 if (resultFree.HasError())
                     return resultFree;
 
-                var result = _dbConnectionFactory.CheckPtypeValidate(mainRow.ValidDate, mainRow.__RowIndex + 1, mainRow.FullName, "usercode").WithGridClassify();
+                var result = CommonAppValidator.CheckPtypeValidate(mainRow.ValidDate, mainRow.__RowIndex + 1, mainRow.FullName, "usercode").WithGridClassify(1);
                 if (result.HasError()) return result;
 
                 #region 商品上仓库验证
                 // The warehouse is checked against the header sale type (SID), not just on its
                 // own.
-                var resultStockValidator = StockValidator.Validate(mainRow.KID ?? 0, billEntity.SID, mainRow.__RowIndex + 1, mainRow.KFullName, "kfullname", "出库仓库").WithGridClassify();
+                var resultStockValidator = StockValidator.Validate(mainRow.KID ?? 0, billEntity.SID, mainRow.__RowIndex + 1, mainRow.KFullName, "kfullname", "出库仓库").WithGridClassify(1);
                 if (resultStockValidator.HasError()) return resultStockValidator;
                 // The location is checked within the row's warehouse, so the warehouse must be
                 // valid first.
-                var resultCargoValidator = CargoValidator.Validate(mainRow.CargoID, mainRow.__RowIndex + 1, mainRow.KID ?? 0, mainRow.CargoFullName, "cargofullname", "货位").WithGridClassify();
+                var resultCargoValidator = CargoValidator.Validate(mainRow.CargoID, mainRow.__RowIndex + 1, mainRow.KID ?? 0, mainRow.CargoFullName, "cargofullname", "货位").WithGridClassify(1);
                 if (resultCargoValidator.HasError()) return resultCargoValidator;
                 #endregion
 
                 // All "not filled in" messages for this grid share this row prefix.
                 var formateStr = string.Format("单据下表体第{0}行商品没有填写", mainRow.__RowIndex + 1);
                 if (string.IsNullOrEmpty(mainRow.UserCode))
-                    return new List<ValidationResult>().AddError(formateStr + "商品！", mainRow.__RowIndex + 1, "usercode").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "商品！", mainRow.__RowIndex + 1, "usercode").WithGridClassify(1);
                 // A zero quantity is treated the same as an empty one.
                 if (mainRow.MQty == null || mainRow.MQty == 0)
-                    return new List<ValidationResult>().AddError(formateStr + "数量！", mainRow.__RowIndex + 1, "mqty").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "数量！", mainRow.__RowIndex + 1, "mqty").WithGridClassify(1);
 
                 // A null price always fails. A zero price passes only when
                 // LIMIT_SALE_NOTGIFT_PRICEZERO is on. The same rule applies to the other prices
                 // and to the three amounts below.
                 if (mainRow.NMPrice == null || (mainRow.NMPrice == 0 && !LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO))
-                    return new List<ValidationResult>().AddError(formateStr + "单价！", mainRow.__RowIndex + 1, "nmprice").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "单价！", mainRow.__RowIndex + 1, "nmprice").WithGridClassify(1);
 
                 if (mainRow.NMTaxPrice == null || (mainRow.NMTaxPrice == 0 && !LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO))
-                    return new List<ValidationResult>().AddError(formateStr + "税后单价！", mainRow.__RowIndex + 1, "nmtaxprice").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "税后单价！", mainRow.__RowIndex + 1, "nmtaxprice").WithGridClassify(1);
 
                 if (mainRow.NMDiscountPrice == null || (mainRow.NMDiscountPrice == 0 && !LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO))
-                    return new List<ValidationResult>().AddError(formateStr + "折后单价！", mainRow.__RowIndex + 1, "nmdiscountprice").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "折后单价！", mainRow.__RowIndex + 1, "nmdiscountprice").WithGridClassify(1);
 
                 if (mainRow.Discount == null)
-                    return new List<ValidationResult>().AddError(formateStr + "扣率！", mainRow.__RowIndex + 1, "discount").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "扣率！", mainRow.__RowIndex + 1, "discount").WithGridClassify(1);
                 // Any discount of 0 or above passes; only a negative one fails.
                 if (mainRow.Discount < 0)
-                    return new List<ValidationResult>().AddError(formateStr + "扣率，且系统要求大于等于0！", mainRow.__RowIndex + 1, "discount").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "扣率，且系统要求大于等于0！", mainRow.__RowIndex + 1, "discount").WithGridClassify(1);
                 if (mainRow.Tax == null)
-                    return new List<ValidationResult>().AddError(formateStr + "税率！", mainRow.__RowIndex + 1, "tax").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "税率！", mainRow.__RowIndex + 1, "tax").WithGridClassify(1);
 
                 if (mainRow.NTotal == null || (mainRow.NTotal == 0 && !LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO))
-                    return new List<ValidationResult>().AddError(formateStr + "金额！", mainRow.__RowIndex + 1, "ntotal").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "金额！", mainRow.__RowIndex + 1, "ntotal").WithGridClassify(1);
                 if (mainRow.NDiscountTotal == null || (mainRow.NDiscountTotal == 0 && !LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO))
-                    return new List<ValidationResult>().AddError(formateStr + "折后金额！", mainRow.__RowIndex + 1, "ndiscounttotal").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "折后金额！", mainRow.__RowIndex + 1, "ndiscounttotal").WithGridClassify(1);
                 if (mainRow.NTaxTotal == null || (mainRow.NTaxTotal == 0 && !LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO))
-                    return new List<ValidationResult>().AddError(formateStr + "含税金额！", mainRow.__RowIndex + 1, "ntaxtotal").WithGridClassify();
+                    return new List<ValidationResult>().AddError(formateStr + "含税金额！", mainRow.__RowIndex + 1, "ntaxtotal").WithGridClassify(1);
                 if (!string.IsNullOrEmpty(mainRow.ReachDate))
                 {
                     // A delivery date earlier than the bill date fails; the same day passes. Both
@@ -171,7 +171,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
             }
             #region 下子表格验证
             // These are the upper-grid (combined) rows. WithGridClassify(0) tags their errors for
-            // that grid, while lower-grid errors use the default.
+            // that grid, while lower-grid errors use WithGridClassify(1).
             foreach (var detailSub in billEntity.DetailsCombination)
             {
                 var formateStr = string.Format("单据上表体第{0}行商品没有填写", detailSub.__RowIndex + 1);

@@ -109,7 +109,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
 
             // The account list as a whole is checked against the sale type before each account in
             // it is checked. A missing SID is passed as 0.
-            var resultCheckStypeAccount = _dbConnectionFactory.CheckStypeAccount(billEntity.SID ?? 0, billEntity.MultAType, billEntity.SFullName, "aid");
+            var resultCheckStypeAccount = CommonAppValidator.CheckStypeAccount(_dbConnectionFactory, billEntity.SID ?? 0, billEntity.MultAType, billEntity.SFullName, "aid");
             if (resultCheckStypeAccount.HasError()) return resultCheckStypeAccount;
 
             #region 收款账户处理

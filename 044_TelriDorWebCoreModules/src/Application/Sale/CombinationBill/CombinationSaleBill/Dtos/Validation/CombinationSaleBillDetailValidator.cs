@@ -61,7 +61,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
             {
                 //1、商品
                 errors = PTypeValidator.Validate((int)model.BillType, model.Draft, row.PID, row.GoodsCostPrice, row.CostingMethod, row.__RowIndex + 1, row.FullName, "usercode")
-                                      .WithGridClassify(overage: "");
+                                      .WithGridClassify(1);
 
                 if (errors.HasError())
                 {
@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
 
                 //2、单位
                 errors = CommonAppValidator.CheckUnit(_dbConnectionFactory, row.PID ?? 0, row.UID ?? 0, row.__RowIndex + 1, row.FullName, "usercode", true)
-                                           .WithGridClassify(overage: "");
+                                           .WithGridClassify(1);
 
                 if (errors.HasError())
                 {
@@ -78,7 +78,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 }
 
                 errors = CommonAppValidator.CheckUnit(_dbConnectionFactory, row.PID ?? 0, row.MUID ?? 0, row.__RowIndex + 1, row.FullName, "usercode", false)
-                                           .WithGridClassify(overage: "");
+                                           .WithGridClassify(1);
 
                 if (errors.HasError())
                 {
@@ -87,7 +87,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
 
                 //3、批号
                 errors = CommonAppValidator.CheckGoodsNumber(_dbConnectionFactory, model.Draft, row.PID ?? 0, row.CostingMethod, row.GoodsNumber, row.__RowIndex + 1, row.FullName, "goodsnumber", false)
-                                           .WithGridClassify(overage: "");
+                                           .WithGridClassify(1);
 
                 if (errors.HasError())
                 {
@@ -96,7 +96,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
 
                 //4、赠品
                 errors = CommonAppValidator.CheckFreeItem(_dbConnectionFactory, row.PID ?? 0, row.ItemID ?? 0, row.__RowIndex + 1, row.FullName, "itemid")
-                                           .WithGridClassify(overage: "");
+                                           .WithGridClassify(1);
 
                 if (errors.HasError())
                 {
@@ -105,7 +105,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
 
                 //5、有效期
                 errors = CommonAppValidator.CheckPtypeValidate(row.ValidDate, row.__RowIndex + 1, row.FullName, "usercode")
-                                           .WithGridClassify(overage: "");
+                                           .WithGridClassify(1);
 
                 if (errors.HasError())
                 {
@@ -114,7 +114,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
 
                 //6、仓库
                 errors = StockValidator.Validate(row.KID ?? 0, model.SID, row.__RowIndex + 1, row.KFullName, "kfullname", "出库仓库", BillType.NOT_VCHTYPE)
-                                       .WithGridClassify(overage: "");
+                                       .WithGridClassify(1);
 
                 if (errors.HasError())
                 {
@@ -123,7 +123,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
 
                 //7、货位
                 errors = CargoValidator.Validate(row.CargoID, row.__RowIndex + 1, row.KID ?? 0, row.CargoFullName, "cargofullname", "货位")
-                                       .WithGridClassify(overage: "");
+                                       .WithGridClassify(1);
 
 
                 if (errors.HasError())
@@ -136,12 +136,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
 
                 if (string.IsNullOrEmpty(row.UserCode))
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}商品！", row.__RowIndex + 1, "usercode").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}商品！", row.__RowIndex + 1, "usercode").WithGridClassify(1);
                 }
 
                 if (row.MQty == null || row.MQty == 0)
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}数量！", row.__RowIndex + 1, "mqty").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}数量！", row.__RowIndex + 1, "mqty").WithGridClassify(1);
                 }
 
                 // A null price always fails. A zero price fails only when the limit setting is off
@@ -149,49 +149,49 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 // below.
                 if (row.NMPrice == null || (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && row.NMPrice == 0 && !row.IsGift))
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}单价！", row.__RowIndex + 1, "nmprice").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}单价！", row.__RowIndex + 1, "nmprice").WithGridClassify(1);
                 }
 
                 if (row.NMTaxPrice == null || (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && row.NMTaxPrice == 0 && !row.IsGift))
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}税后单价！", row.__RowIndex + 1, "nmtaxprice").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}税后单价！", row.__RowIndex + 1, "nmtaxprice").WithGridClassify(1);
                 }
 
                 if (row.NMDiscountPrice == null || (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && row.NMDiscountPrice == 0 && !row.IsGift))
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}折后单价！", row.__RowIndex + 1, "nmdiscountprice").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}折后单价！", row.__RowIndex + 1, "nmdiscountprice").WithGridClassify(1);
                 }
 
                 // Discount must be set and at least zero. Tax only has to be set, and its range is
                 // not checked here.
                 if (row.Discount == null)
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}扣率！", row.__RowIndex + 1, "discount").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}扣率！", row.__RowIndex + 1, "discount").WithGridClassify(1);
                 }
 
                 if (row.Discount < 0)
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}扣率，且系统要求大于等于0！", row.__RowIndex + 1, "discount").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}扣率，且系统要求大于等于0！", row.__RowIndex + 1, "discount").WithGridClassify(1);
                 }
 
                 if (row.Tax == null)
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}税率！", row.__RowIndex + 1, "tax").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}税率！", row.__RowIndex + 1, "tax").WithGridClassify(1);
                 }
 
                 if (row.NTotal == null || (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && row.NTotal == 0 && !row.IsGift))
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}金额！", row.__RowIndex + 1, "ntotal").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}金额！", row.__RowIndex + 1, "ntotal").WithGridClassify(1);
                 }
 
                 if (row.NDiscountTotal == null || (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && row.NDiscountTotal == 0 && !row.IsGift))
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}折后金额！", row.__RowIndex + 1, "ndiscounttotal").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}折后金额！", row.__RowIndex + 1, "ndiscounttotal").WithGridClassify(1);
                 }
 
                 if (row.NTaxTotal == null || (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && row.NTaxTotal == 0 && !row.IsGift))
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}含税金额！", row.__RowIndex + 1, "ntaxtotal").WithGridClassify();
+                    return gridErrors.AddError($"{billGridErrorPrefix}含税金额！", row.__RowIndex + 1, "ntaxtotal").WithGridClassify(1);
                 }
             }
 
@@ -202,7 +202,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 string billGridErrorPrefix = $"单据上表体第{row.__RowIndex + 1}行商品没有填写";
                 if (row.MQty == null || row.MQty == 0)
                 {
-                    return gridErrors.AddError($"{billGridErrorPrefix}数量！", row.__RowIndex + 1, "mqty").WithGridClassify(0, overage: "");
+                    return gridErrors.AddError($"{billGridErrorPrefix}数量！", row.__RowIndex + 1, "mqty").WithGridClassify(0);
                 }
             }
 
@@ -218,7 +218,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
 
                 if (crow.MQty == null || crow.MQty == 0)
                 {
-                    return gridErrors.AddError($"单据上表体第{crow.__RowIndex + 1}行商品没有填写数量！", crow.__RowIndex + 1, "mqty").WithGridClassify(0, overage: "");
+                    return gridErrors.AddError($"单据上表体第{crow.__RowIndex + 1}行商品没有填写数量！", crow.__RowIndex + 1, "mqty").WithGridClassify(0);
                 }
 
                 // Both sides compare MQty exactly. For example, 10 against 10.0 passes, but 10
@@ -226,7 +226,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 // errors above.
                 if (row.MQty != crow.MQty)
                 {
-                    return ValidationResultExtension.AddError(gridErrors, $"单据上下表体第{crow.__RowIndex + 1}行商品[{crow.FullName}] 数量不一致！", "");
+                    return ValidationResultListExtensions.AddError(gridErrors, $"单据上下表体第{crow.__RowIndex + 1}行商品[{crow.FullName}] 数量不一致！", "");
                 }
             }
 
