@@ -1,3 +1,4 @@
+using Galbenia.Dependency;
 
 namespace TelriDor.Web.CoreModules.Application.Sale
 {

@@ -8,14 +8,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
     {
         /// <summary>
         /// Position of this line within its bill; unlike BillNumberId and BillType it carries no
-        /// SqlNoColumn mark, so it is treated like the other properties.
+        /// IgnoreColumn mark, so it is treated like the other properties.
         /// </summary>
         public int __RowIndex { get; set; }
         //发货单ID
-        [SqlNoColumn]
+        [IgnoreColumn]
         public long BillNumberId { get; set; }
         //发货单类型
-        [SqlNoColumn]
+        [IgnoreColumn]
         public BillType BillType { get; set; }
 
         //货品(表FitGoods中的NumberID)

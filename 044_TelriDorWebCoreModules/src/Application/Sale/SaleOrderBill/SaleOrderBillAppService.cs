@@ -15,6 +15,7 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill;
+using TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
@@ -778,7 +779,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 string billNumberIDListStr = string.Join(",", billNumberIDList.BillNumerId);
                 // Custom assistant units for all the printed bills are fetched in one call from
                 // the comma-joined IDs.
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberIDListStr, BillModule.SaleOrderBill, dbContext);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberIDListStr, (int)BillType.SALEORDER_VCHTYPE, dbContext);
                 for (int i = 0; i < billNumberIDList.BillNumerId.Count; i++)
                 {
                     long billNumberId = billNumberIDList.BillNumerId[i];
@@ -907,7 +908,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             if (details.Count > 0)
             {
                 // Assistant units and stock are fetched only when the order has lines.
-                var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetOrderCustomAssistant(billNumberID, BillModule.SaleOrderBill));
+                var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetOrderCustomAssistant(billNumberID, (int)BillType.SALEORDER_VCHTYPE));
                 //获取对应多仓库多货位的库存数量//虚拟仓库>实际仓库>帐面库存
                 Dictionary<int, PtypeStockDto> stockData = MultGoodsStocksQTYAndVirtualStockQty(appReult);
 

@@ -5,6 +5,7 @@ using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.FrameWorks.Dtos;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Models;
+using JetBrains.Annotations;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.CommonModules.Validation.UserParam;

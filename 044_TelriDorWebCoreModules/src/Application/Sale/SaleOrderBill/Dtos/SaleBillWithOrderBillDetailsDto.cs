@@ -46,23 +46,23 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos
         /// <summary>
         /// 业务操作历程
         /// </summary> 
-        [MapFrom(nameof(BaseEntity<int>.BillNumberId))]
+        [MapFrom("BillNumberId")]
         public Int64 OrderBillNumberID { get; set; }
         /// <summary>
         /// 业务操作历程
         /// </summary>
-        [MapFrom(nameof(BaseEntity<int>.ID))]
+        [MapFrom("ID")]
         public int OrderBillID { get; set; }
         /// <summary>
         /// 业务操作历程
         /// </summary>
-        [MapFrom(nameof(SaleBaseEntity.BillType))]
+        [MapFrom("BillType")]
         public int OrderBillType { get; set; }
 
         /// <summary>
         /// 业务操作历程
         /// </summary>
-        [MapFrom(nameof(SaleBaseEntity.BillCode))]
+        [MapFrom("BillCode")]
         public string FromBillCode { get; set; }
 
         #endregion  

@@ -21,22 +21,22 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos
         /// <summary>
         /// 业务操作历程
         /// </summary>
-        [MapFrom(nameof(ISaleBase.Billtype))]
+        [MapFrom("Billtype")]
         public int FromBilltype { get; set; }
         /// <summary>
         /// 业务操作历程
         /// </summary> 
-        [MapFrom(nameof(ISaleBase.BillNumberId))]
+        [MapFrom("BillNumberId")]
         public Int64 FromBillNumberID { get; set; }
         /// <summary>
         /// 业务操作历程
         /// </summary>
-        [MapFrom(nameof(BaseEntity<int>.ID))]
+        [MapFrom("ID")]
         public int FromBillID { get; set; }
         /// <summary>
         /// 业务操作历程
         /// </summary>
-        [MapFrom(nameof(SaleBaseEntity.BillCode))]
+        [MapFrom("BillCode")]
         public string FromBillCode { get; set; }
 
         /// <summary>

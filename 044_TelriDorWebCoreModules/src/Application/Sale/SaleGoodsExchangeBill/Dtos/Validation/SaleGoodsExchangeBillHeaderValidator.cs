@@ -87,7 +87,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
 
             //数据验证
             validResult = BtypeValidator.Validate(inputList.DealBID,
-                BillBTypeDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.DealBName,
                 "dealbid",
                 "往来单位",
@@ -101,7 +101,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
 
             //数据验证
             validResult = BtypeValidator.Validate(inputList.BID,
-                BillBTypeDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.BFullName,
                 "bid",
                 "结算单位",
@@ -116,7 +116,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
             //入库仓库
             validResult = StockValidator.Validate(inputList.KInID,
                 inputList.SID,
-                BillStockDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.KInFullName,
                 "kinid",
                 "入库仓库");
@@ -131,7 +131,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
             //出库仓库
             validResult = StockValidator.Validate(inputList.KOutID,
                 inputList.SID,
-                BillStockDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.KOutFullName,
                 "koutid",
                 "出库仓库");
@@ -143,7 +143,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
 
             //经手人
             validResult = EtypeValidator.Validate(inputList.EID,
-                BillETypeDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.EFullName,
                 "eid",
                 "经手人");
