@@ -1,11 +1,14 @@
 using AutoMapper;
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace Galbenia.AutoMappers
 {
     /// <summary>
-    /// 对象转换：先按同名成员建立源类型到目标类型的映射，再加上两个类型特性声明的映射和调用方给出的配置。
+    /// 对象转换：先加入各模块的映射配置（GalbeniaMapperProfile），再按同名成员建立源类型到目标类型的映射，再加上两个类型特性声明的映射和调用方给出的配置。
     /// 没有附加配置时，每对类型的映射只建一次。
     /// </summary>
     public static class CreateMapperExtensions
@@ -26,10 +29,44 @@ namespace Galbenia.AutoMappers
         {
             return new MapperConfiguration(cfg =>
             {
+                // the modules' mapping profiles first: their maps (detail rows, renamed members) carry
+                // the nested and configured maps a bill's dto needs on its way to its entity
+                foreach (var profile in ProfileTypes())
+                    cfg.AddProfile(profile);
                 AttributeMapExtensions.CreateMap(cfg, source, destination, (MemberList)memberList);
                 cfg.CreateAutoAttributeMaps(source, destination);
                 expression?.Invoke(cfg);
             }).CreateMapper();
+        }
+
+        private static Type[] profileTypes = new Type[0];
+        private static int scannedAssemblies;
+
+        /// <summary>
+        /// The GalbeniaMapperProfile classes of the loaded assemblies, looked up again when more are loaded
+        /// </summary>
+        private static Type[] ProfileTypes()
+        {
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (assemblies.Length != scannedAssemblies)
+            {
+                profileTypes = assemblies.SelectMany(LoadableTypes)
+                    .Where(type => type.IsClass && !type.IsAbstract && typeof(GalbeniaMapperProfile).IsAssignableFrom(type)).ToArray();
+                scannedAssemblies = assemblies.Length;
+            }
+            return profileTypes;
+        }
+
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(type => type != null);
+            }
         }
 
         /// <summary>
