@@ -90,7 +90,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
             return dtDiscount;
         }
 
-        public void AppendVirtualToTable( List<VirtualStockEntity> virtualDt, int kid, int pid, string producedate, string validdate, int itemid, string goodsnumber, int cargoid, decimal qty, int unit, int munit, decimal costprice, int orderid)
+        public void AppendVirtualToTable( List<VirtualStockEntity> virtualDt, int kid, int pid, string producedate, string validdate, int itemid, string goodsnumber, int cargoid, decimal qty, int unit, int munit, decimal costprice, int orderid = 0)
         {
             virtualDt.Add(new VirtualStockEntity
             {

@@ -301,7 +301,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
         /// <param name="sid"></param>
         /// <param name="isini"></param>
         /// <param name="importtype"></param>
-        public void BeforeSaveIndexValidate(string billdate, BillType billtype, int sid, bool isini, int importtype)
+        public void BeforeSaveIndexValidate(string billdate, BillType billtype, int sid, bool isini = false, int importtype = -999)
         {
             // Date-closing checks are delegated unchanged to the shared validator.
             Validator.BeforeSaveIndexValidate(billdate, billtype, sid, isini, importtype);
