@@ -16,10 +16,8 @@ using System;
 using System.Collections.Generic;
 
 using System.Linq;
-using TelriDor.Web.Core.Billings.BillService;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 
-using TelriDor.Web.Models.SaleModules.Filter;
 
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.Common;
@@ -29,11 +27,7 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Models.UserDefine;
 
-using TelriDor.Web.Logger.UserOperationLog;
-using TelriDor.Web.FrameWorks.Exceptions.Notification.Model;
-using TelriDor.Web.Logger.OperationLog;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.ResourceModules;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.Core;
 using TelriDor.DbConnection;
@@ -44,7 +38,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.PTypeAsBill;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
 {
@@ -260,7 +253,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                     // goods.
                     item.InOrOut = 0;
 
-                    this.SetUserDefineDetailsDataBinder(getDetails, item);
+                    queryBillUserDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item);
 
                     #region 表体序列号处理
                     serPro.SetSerialColumns(serialList, item);
@@ -297,7 +290,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                 {
                     item.InOrOut = 1;
 
-                    this.SetUserDefineDetailsDataBinder(getDetails, item);
+                    queryBillUserDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item);
 
                     #region 表体序列号处理
                     serPro.SetSerialColumns(serialList, item);
@@ -755,7 +748,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SaleGoodsExchangeBillInput"),
                 });
             }
@@ -763,7 +756,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("提交审核的单据必须已经保存"),
                 });
             }
@@ -829,20 +822,20 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             var result = this.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(mainIn);
 
             // On an exception the bill remains a draft, and the message tells the user so.
-            if (result.Result(AuditingResult.Exception))
+            if (result.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = mainIn.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg),
                 });
             }
             // The submit log entry is written before the maker check, whatever the result of the
             // audit check.
             RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate,
-                    input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.SubmitAudit, true);
+                    input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
             IBillAuditingActionManager _auditingManager = IocManager.Resolve<IBillAuditingActionManager>();
             var maker = _auditingManager.MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = input.BillNumberId, BillType = input.BillType, Maker = input.Maker });
@@ -852,10 +845,10 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                 // Auto-pass runs only when the audit check succeeds, the maker needs audit, the
                 // bill is not a draft, and the auto-pass limit is enabled. Pass then calls
                 // PrepareData a second time on the same input.
-                if (maker.IsSuccess() && maker.IfAudit == IfAuditStatus.Need)
+                if (maker.IsSuccess() && maker.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate,
-                        input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.SubmittedAudited, true);
+                        input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
 
                     if (!input.Draft)
                     {
@@ -863,15 +856,15 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                         {
                             var pass = Pass(input);
 
-                            if (pass.Result.Type == MsgType.Success)
+                            if (pass.Result.Type == MsgType.WithOk)
                             {
                                 RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate,
-                                input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.BillHasBeenPass, false);
+                                input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                             }
 
                             // The pass result is returned even if posting failed, marked as
                             // needing audit and carrying the bill number.
-                            pass.Result.AuditStatu = IfAuditStatus.Need;
+                            pass.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             pass.Result.BillNumberid = input.BillNumberId;
 
                             return pass;
@@ -883,14 +876,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
             // The message depends on the result: "no audit needed" when the audit check says so,
             // "audit complete" when the same conditions as auto-pass hold except the limit, and
             // otherwise "submitted for audit".
-            string message = result.Result(AuditingResult.IfAudit) ? "\n 单据无需审核！" :
-                    (!input.Draft && result.IsSuccess() && maker.IsSuccess() && maker.IfAudit == IfAuditStatus.Need) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            string message = result.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
+                    (!input.Draft && result.IsSuccess() && maker.IsSuccess() && maker.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = mainIn.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = result.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + message,
             });

@@ -1,11 +1,9 @@
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.Modules.Stock;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models.Bill;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.SqlBuilder;
 using TelriDor.Web.Languages;
 using System;
 using System.Collections.Generic;
@@ -92,7 +90,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
             return dtDiscount;
         }
 
-        public void AppendVirtualToTable( List<VirtualStockEntity> virtualDt, int kid, int pid, string producedate, string validdate, int itemid, string goodsnumber, int cargoid, decimal qty, int unit, int munit, decimal costprice, int orderid)
+        public void AppendVirtualToTable( List<VirtualStockEntity> virtualDt, int kid, int pid, string producedate, string validdate, int itemid, string goodsnumber, int cargoid, decimal qty, int unit, int munit, decimal costprice, int orderid = 0)
         {
             virtualDt.Add(new VirtualStockEntity
             {

@@ -1,12 +1,9 @@
 using AutoMapper;
-using Galbenia.DapperHelper.Script;
 using Galbenia.Dependency;
-using Galbenia.Utility;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.Price;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -27,7 +24,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Transaction = Galbenia.DapperHelper.Script.Transaction;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {
@@ -91,12 +87,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             var auditService = IocInstance.Resolve<IBillAuditingProvider>("");
 
             // 默认不需审核
-            this.SaleBillEntity.IfAudit = IfAuditStatus.Pass;
+            this.SaleBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
 
             // 只有新增时才检查是否需要审核，修改_审核时不需要检查
             // 初始化的数据都不需要审核,应付账款的返利费用单也是不需要审批；
             // 需求单是从招采单接单时产生，并且需求单不需要审核；
-            if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.RequestBill || (this.SaleBillEntity.ImportType == (int)BillType.RequestBill && this.SaleBillEntity.BillNumberId > 0)))
+            if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.BUYREQUESTBILL_VCHTYPE || (this.SaleBillEntity.ImportType == (int)BillType.BUYREQUESTBILL_VCHTYPE && this.SaleBillEntity.BillNumberId > 0)))
             {
                 // The status lookup uses its own context, opened and disposed before the write
                 // transaction starts.
@@ -109,11 +105,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     };
                     IfAuditStatus is_status = auditService.QueryBillStatus(readContext, auditParams);
                     this.SaleBillEntity.IfAudit = is_status;
-                    if (is_status == IfAuditStatus.Pass || is_status == IfAuditStatus.Reject)
+                    if (is_status == IfAuditStatus.NoNeedAudit || is_status == IfAuditStatus.TurnDown)
                     {
                         // A bill that earlier passed or was rejected is reset to No, so the
                         // approval checks after the save run again on the changed bill.
-                        this.SaleBillEntity.IfAudit = IfAuditStatus.No;
+                        this.SaleBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                 }
             }
@@ -147,7 +143,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 // This repeats the condition used before saving, and further excludes bills whose
                 // audit status is Auditing, ReNoPass or WaitingSave, so those return the plain
                 // success result without running the approval checks.
-                if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.RequestBill || (this.SaleBillEntity.ImportType == (int)BillType.RequestBill && this.SaleBillEntity.BillNumberId > 0)) && (this.SaleBillEntity.IfAudit != IfAuditStatus.Auditing && this.SaleBillEntity.IfAudit != IfAuditStatus.ReNoPass && this.SaleBillEntity.IfAudit != IfAuditStatus.WaitingSave))
+                if (this.SaleBillEntity.IsIni == false && (this.SaleBillEntity.ImportType != (int)BillType.BUYREQUESTBILL_VCHTYPE || (this.SaleBillEntity.ImportType == (int)BillType.BUYREQUESTBILL_VCHTYPE && this.SaleBillEntity.BillNumberId > 0)) && (this.SaleBillEntity.IfAudit != IfAuditStatus.Auditing && this.SaleBillEntity.IfAudit != IfAuditStatus.TurnDown && this.SaleBillEntity.IfAudit != IfAuditStatus.WaitAudit))
                 {
                     // The mapper is built on every call; only the listed entity and detail types
                     // are mapped, and the user-defined fields are copied by hand after mapping.
@@ -169,12 +165,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         {
                             BillNumberid = this.SaleBillEntity.BillNumberId,
                             BillCode = this.SaleBillEntity.BillCode,
-                            State = BillHandleState.Failed,
-                            Type = MsgType.Error,
+                            State = BillHandleState.Error,
+                            Type = MsgType.WithError,
                             Message = verifyResult.Msg
                         };
                     }
-                    else if (verifyResult.Result(AuditingResult.Warning))
+                    else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                     {//返回的信息是提示信息
                         // A warning still counts as a successful save; the warning text goes back
                         // in MetaData.
@@ -183,12 +179,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                             BillNumberid = this.SaleBillEntity.BillNumberId,
                             BillCode = this.SaleBillEntity.BillCode,
                             State = BillHandleState.Success,
-                            Type = MsgType.SaveTips,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = verifyResult.Msg,
                             Message = $"编号为：{entity.BillCode}的单据保存成功！",
                         };
                     }
-                    else if (verifyResult.Result(AuditingResult.NeedAudit) || verifyResult.Result(AuditingResult.Pass))
+                    else if (verifyResult.Result(AuditingResult.NotSet) || verifyResult.Result(AuditingResult.NotMatchConditions))
                     {
                         // The audit flag is written on a new context outside the save transaction,
                         // which has already been committed at this point.
@@ -198,7 +194,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                             {
                                 BillnumberID = this.SaleBillEntity.BillNumberId,
                                 BillType = this.SaleBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.Pass,
+                                UpdateStatus = IfAuditStatus.NoNeedAudit,
                             });
                         }
                     }
@@ -209,7 +205,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberid = this.SaleBillEntity.BillNumberId,
                     BillCode = entity.BillCode,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！",
                 };
             }
@@ -291,7 +287,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         {
                             BillNumberid = SaleBillEntity.BillNumberId,
                             BillCode = entity.BillCode,
-                            Type = MsgType.Success,
+                            Type = MsgType.WithOk,
                             Message = $"编号为：{entity.BillCode}的单据过账成功！"
                         };
                     }
@@ -302,7 +298,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     // Settled totals are adjusted only for a plain sale bill whose fee pay type is
                     // 0 and that has received money; this runs before the linked receivable bills
                     // are removed later in this method.
-                    if (SaleBillEntity.BillType == BillType.Sale && SaleBillEntity.FeePayType == 0 && SaleBillEntity.NTotalInMoney != 0)
+                    if (SaleBillEntity.BillType == BillType.SALE_VCHTYPE && SaleBillEntity.FeePayType == 0 && SaleBillEntity.NTotalInMoney != 0)
                     {
                         UpdateSaleIndexCompleteTotal();
                     }
@@ -330,7 +326,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = arBillNumberID,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -342,7 +338,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = fundBillNumberID,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -361,7 +357,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult
                         {
                             BillNumberid = SaleBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = returnMsg
                         };
                     }
@@ -425,7 +421,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberid = SaleBillEntity.BillNumberId,
                     BillCode = SaleBillEntity.BillCode,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据过账成功！" + "\n" + okResultMsg
                 };
             }
@@ -507,7 +503,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             IHashObjectList list = IDbContext.Select(sql, parameters, IDbContext.Transaction, null, CommandType.Text);
 
             string fundBillNumberIDList = string.Empty;
-            int fundBillType = (int)BillType.Fund;
+            int fundBillType = (int)BillType.EXPENSE_VCHTYPE;
             fundBillNumberID = 0;
             returnValue = 0;
             returnMsg = string.Empty;
@@ -542,7 +538,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 Dictionary<BillType, List<long>> billAndNumbers = new Dictionary<BillType, List<long>>();
                 // The comma list built in the loop is split back into ids for the delete handling
                 // step.
-                billAndNumbers.Add(BillType.Fund, fundBillNumberIDList.Split(',').Select(A => Convert.ToInt64(A)).ToList());
+                billAndNumbers.Add(BillType.EXPENSE_VCHTYPE, fundBillNumberIDList.Split(',').Select(A => Convert.ToInt64(A)).ToList());
                 deleteService.HandleCommitAfter(billAndNumbers);
 
                 // Each row gives a "red,blue" id pair, placed straight into the IN lists of the

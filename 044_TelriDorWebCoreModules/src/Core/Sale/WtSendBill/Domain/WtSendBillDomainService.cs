@@ -1,15 +1,9 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.GetAdminByEidModule;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.CoreModules.Core.Agreement.Dtos;
-using TelriDor.Web.CoreModules.Core.BillNumberMaking.Entities;
-using TelriDor.Web.CoreModules.Core.BillNumberMaking.Service;
-using TelriDor.Web.CoreModules.Core.Common.DataDefinition.Entities;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Purchase.Services;
 using TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Validation;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -80,7 +74,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = this.WtSendBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！",
                 };
             }
@@ -122,7 +116,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = this.WtSendBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！",
                 };
             }
@@ -188,7 +182,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
             {
                 // A database exception becomes a system-error result. The transaction is then
                 // rolled back by the caller.
-                BillHandleResultException.ThrowError(true, ErrorType.SystemError, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             if (intRes < 0)
             {

@@ -7,13 +7,9 @@ using JalviTec.ORM;
 using TelriDor.DbConnection;
 using System.Data;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Core.StockDeal.DealStock.Domain;
-using TelriDor.Web.CoreModules.Core.StockDeal.DealStock.FormBill;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Core.StockDeal.DealVirtualStock.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBill.Models;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Languages;
@@ -122,7 +118,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                     this.SaveCore();
 
                     //根据设置处理联动
-                    BillHandleResult result = this.BuyOrSaleCreateOrder(this.CombinationOrderBillEntity.BillNumberId, (int)BillType.Combination);
+                    BillHandleResult result = this.BuyOrSaleCreateOrder(this.CombinationOrderBillEntity.BillNumberId, (int)BillType.COMBINATION_ORDERBILL_VCHTYPE);
 
                     // Commit happens before the linked bill result is checked. When the receipt
                     // bill cannot be created, the order itself stays saved.
@@ -130,17 +126,17 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                     // Both branches report success, because the order was committed. Only the
                     // wording changes. With no deposit or auto-create turned off, result.Message
                     // is empty, so only the saved text shows.
-                    if (result.Type == MsgType.Success)
+                    if (result.Type == MsgType.WithOk)
                     {
                         BillHandleResult result2 = new BillHandleResult();
                         result2.BillNumberid = this.CombinationOrderBillEntity.BillNumberId;
-                        result2.Type = MsgType.Success;
+                        result2.Type = MsgType.WithOk;
                         result2.Message = "编号:" + this.CombinationOrderBillEntity.Billcode + "单据保存成功！\n生成单据:" + result.MetaData;
                         return result2;
                     }
                     else
                     {
-                        return new BillHandleResult() { BillNumberid = this.CombinationOrderBillEntity.BillNumberId, Type = MsgType.Success, Message = "编号:" + this.CombinationOrderBillEntity.Billcode + "单据保存成功！" + result.Message };
+                        return new BillHandleResult() { BillNumberid = this.CombinationOrderBillEntity.BillNumberId, Type = MsgType.WithOk, Message = "编号:" + this.CombinationOrderBillEntity.Billcode + "单据保存成功！" + result.Message };
                     }
 
                 }
@@ -194,7 +190,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                 // The helper is bound to this read context. A later Save replaces it with one on
                 // the write context.
                 this.BaseUtil = new Common.Domain.BaseDomainService(db);
-                BaseUtil.GetCustomColumns<CombinationOrderBillEntity>(billNumberID, BillType.Combination, _CombinationOrderBillEntity);
+                BaseUtil.GetCustomColumns<CombinationOrderBillEntity>(billNumberID, BillType.COMBINATION_ORDERBILL_VCHTYPE, _CombinationOrderBillEntity);
             }
 
             return _CombinationOrderBillEntity;
@@ -605,7 +601,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
         public BillHandleResult BuyOrSaleCreateOrder(long billnumberid, int billtype)
         {
             BillHandleResult returnvalue = new BillHandleResult();
-            returnvalue.Type = MsgType.Error;
+            returnvalue.Type = MsgType.WithError;
             string description = "";
 
 
@@ -621,20 +617,20 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
             }
 
             // Each bill type has its own enable switch, and the matching one must be on.
-            if (billtype == (int)BillType.Combination && !UserConfigSetting.AllowAutoCreatCombin)
+            if (billtype == (int)BillType.COMBINATION_ORDERBILL_VCHTYPE && !UserConfigSetting.AllowAutoCreatCombin)
             {
                 return returnvalue;
             }
-            if (billtype == (int)BillType.Sale && !UserConfigSetting.AllowAutoCreatSale)
+            if (billtype == (int)BillType.SALE_VCHTYPE && !UserConfigSetting.AllowAutoCreatSale)
             {
                 return returnvalue;
             }
-            if (billtype == (int)BillType.Buy && !UserConfigSetting.AllowAutoCreatBuy)
+            if (billtype == (int)BillType.BUYORDER_VCHTYPE && !UserConfigSetting.AllowAutoCreatBuy)
             {
                 return returnvalue;
             }
 
-            if ((int)billtype == (int)BillType.Buy)
+            if ((int)billtype == (int)BillType.BUYORDER_VCHTYPE)
             {
                 // Setting 0 means a plain payment bill. Any other value means a prepayment bill,
                 // and that also decides which permission is checked.
@@ -652,7 +648,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                 }
 
             }
-            else if ((int)billtype == (int)BillType.Sale)
+            else if ((int)billtype == (int)BillType.SALE_VCHTYPE)
             {
                 description = UserConfigSetting.AllowAutoCreatSaleItem == 0 ? "收款单" : "预收款单";
                 if (UserConfigSetting.AllowAutoCreatSaleItem == 0 && !LimitSetting.LIMIT_GATHERING_BILL)
@@ -667,7 +663,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                 }
 
             }
-            else if ((int)billtype == (int)BillType.Combination)
+            else if ((int)billtype == (int)BillType.COMBINATION_ORDERBILL_VCHTYPE)
             {
                 // A combination order follows the sale rules: a receipt bill or an advance receipt
                 // bill, with the same permissions.
@@ -702,12 +698,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
             // in MetaData so Save can show it.
             if (reslut > 0)
             {
-                returnvalue.Type = MsgType.Success;
+                returnvalue.Type = MsgType.WithOk;
                 returnvalue.MetaData = returnBillcode;
             }
             else
             {
-                returnvalue.Type = MsgType.Error;
+                returnvalue.Type = MsgType.WithError;
                 // The procedure's return id 1 changes the failure text to show the generated code.
                 // Any other id uses the bill kind with the code.
                 if (returnValue == 1)
