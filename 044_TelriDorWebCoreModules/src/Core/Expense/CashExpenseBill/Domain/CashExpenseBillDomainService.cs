@@ -352,7 +352,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             using (IDbContext db = DbContextFacotry.Create())
             {
                 // Both procedures below receive the same parameter set. BillType is always
-                // CashExpense here, whatever type the stored bill has.
+                // EXPENSE_CASH_VCHTYPE here, whatever type the stored bill has.
                 SqlDbParameters parameters = new SqlDbParameters() { { "@BillNumberID", billNumberID }, { "@BillType", BillType.EXPENSE_CASH_VCHTYPE } };
 
                 //获取单据主表信息

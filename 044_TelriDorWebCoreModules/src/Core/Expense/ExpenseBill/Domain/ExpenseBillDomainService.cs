@@ -354,7 +354,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
             using (var db = DbContextFacotry.Create())
             {
                 // One parameter set is shared by the index and the detail procedures. The bill
-                // type is fixed to Expense_Bill, whatever type the stored bill has.
+                // type is fixed to EXPENSE_VCHTYPE, whatever type the stored bill has.
                 var dbParams = new SqlDbParameters { { "@BillNumberID", billNumberID }, { "@BillType", BillType.EXPENSE_VCHTYPE } };
 
                 ret = db.Query<ExpenseBillOutputEntity>("[Web_Query_ExpenseBillIndex]", dbParams, commandType: CommandType.StoredProcedure).FirstOrDefault();
