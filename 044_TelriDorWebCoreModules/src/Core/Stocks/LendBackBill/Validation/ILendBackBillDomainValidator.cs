@@ -1,11 +1,9 @@
-using TelriDor.Web.CoreModules.Core.Common.Validation;
-
 namespace TelriDor.Web.CoreModules.Core.Stocks.LendBackBill.Validation
 {
     /// <summary>
-    /// The validator the bill's domain service runs on save and on posting
+    /// The validator the bill's domain service holds (neither has a save or post yet)
     /// </summary>
-    public interface ILendBackBillDomainValidator : IDomainValidator
+    public interface ILendBackBillDomainValidator
     {
     }
 }
