@@ -3,8 +3,6 @@ using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Castle.Core;
 using TelriDor;
-using TelriDor.Extensions;
-using TelriDor.Extensions.Dtos.InitialBills;
 using TelriDor.Web.CoreModules.Core.Arap.SaleInvoiceBill.Domain;
 using TelriDor.Web.CoreModules.Application.Arap.SaleInvoiceBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
@@ -12,8 +10,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Core.Common.Entity;
-using Dto = TelriDor.Extensions;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 

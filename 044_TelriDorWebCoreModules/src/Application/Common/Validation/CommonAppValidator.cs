@@ -3,7 +3,6 @@ using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
-using TelriDor.Web.FrameWorks.Common;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using System.Collections.Generic;
@@ -163,7 +162,7 @@ namespace TelriDor.Web.CoreModules.Application.Common.Validation
                     // The check runs for SalesOut and SaleReturnIn unless sales may save without
                     // free items. It runs for PurIn unless purchases may save without them. Every
                     // other bill type skips the check entirely.
-                    if (!(billtype != BillType.SalesOut && billtype != BillType.SaleReturnIn || UserConfigSetting.allowsaleswithoutcheckfreeitemstosave) || (billtype == BillType.PurIn && !UserConfigSetting.allowpurchasewithoutcheckfreeitemstosave))
+                    if (!(billtype != BillType.SALE_VCHTYPE && billtype != BillType.SALEBACK_VCHTYPE || UserConfigSetting.allowsaleswithoutcheckfreeitemstosave) || (billtype == BillType.BUY_VCHTYPE && !UserConfigSetting.allowpurchasewithoutcheckfreeitemstosave))
                     {
                         // A row means the item has a free item type (ItemTypeid > 0). An itemid of
                         // 0 counts as "no free item entered".

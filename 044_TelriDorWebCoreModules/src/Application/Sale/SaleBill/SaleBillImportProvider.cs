@@ -10,7 +10,6 @@ using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.WebMq.Core.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -18,8 +17,6 @@ using System.Linq;
 using TelriDor.Web.Config;
 using System.Linq.Expressions;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.CommonModules.Models.Account;
-using TelriDor.Web.CommonModules.Models.Customers;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Models.Auditing;
 
@@ -154,7 +151,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 			{
 				// Only "代客垫付" maps to ReplaceApply; any other pay type, including unknown text,
 				// becomes OurPayments. With no fee lines FeePayType is left as mapped.
-				bill.FeePayType = dto.FeeSharelist[0].FeePayType == "代客垫付" ? FeePayType.ReplaceApply : FeePayType.OurPayments;
+				bill.FeePayType = dto.FeeSharelist[0].FeePayType == "代客垫付" ? FeePayType.ValetAdvances : FeePayType.WePay;
 			}
 		}
 		/// <summary>
@@ -185,7 +182,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 			bill.NFeeTotalInMoney = bill.FeeAccount.Sum(t => t.FeeMulAccountDetails.Sum(e => e.NTotalInMoney));
 			bill.FeeTotalInMoney = bill.FeeAccount.Sum(t => t.FeeMulAccountDetails.Sum(e => e.TotalInMoney));
 			bill.SID = UserInfoSetting.SID;
-			bill.IfAudit = IfAuditStatus.True;
+			bill.IfAudit = IfAuditStatus.NoNeedAudit;
 			bill.VipId = -1;
 			bill.IsImport = 1;
 			bill.PrePriceNum = 0;
@@ -303,7 +300,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 
 			#region 表体验证
 			int r = 0;
-			int round = DigitConfigSetting.GetRountDigit(DigitType.UnitPriceDecimals);
+			int round = DigitConfigSetting.GetRountDigit(DigitType.Price);
 			foreach (WholeBillModelDto detail in list)
 			{
 				//效期验证

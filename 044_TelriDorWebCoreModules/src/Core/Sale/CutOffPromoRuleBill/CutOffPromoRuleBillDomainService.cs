@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Enums;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -92,7 +91,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CutOffPromoRuleBill
                 _handlerResult = new BillHandleResult()
                 {
                     BillNumberid = PromoRuleBillEntity.ID,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     //已保存
                     Message = "促销方案保存成功！",
                     MetaData = PromoRuleBillEntity.ID

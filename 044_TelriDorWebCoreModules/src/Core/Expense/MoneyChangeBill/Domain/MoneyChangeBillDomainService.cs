@@ -108,7 +108,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = MoneyChangeBillEntity.BillNumberID,
-                    Type = MsgType.Info,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！"
                 };
             }
@@ -156,7 +156,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = MoneyChangeBillEntity.BillNumberID,
-                    Type = MsgType.Info,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }
@@ -223,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain
             {
                 // Database errors are wrapped as a bill error, so Pass rolls back and returns a
                 // result rather than throwing.
-                BillHandleResultException.ThrowError(true, ErrorType.Exception, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative return means posting failed. The procedure's own message is preferred;

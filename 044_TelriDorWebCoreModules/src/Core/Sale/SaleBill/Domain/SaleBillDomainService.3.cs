@@ -5,45 +5,20 @@ using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.Project;
-using TelriDor.Web.BillPublicService.Sale;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Uow;
-using TelriDor.Web.Domain.PayType.Repository;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Price;
-using TelriDor.Web.Models.PriceManagement;
-using TelriDor.Web.Models.Sale;
 using Galbenia.Web.Script;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TelriDor.Web.RedisCaches;
 using TelriDor.Web.Config;
-using TelriDor.Repository.Services.Sale;
-using TelriDor.Repository.Services.ExchangeRate;
-using TelriDor.Repository.Services.ItemAlias;
-using TelriDor.Repository.Services.BillAuditModify;
-using TelriDor.Repository.Services.BillCorrelation;
-using TelriDor.Repository.Services.Company;
-using TelriDor.Repository.Services.CompanyDepart;
-using TelriDor.Repository.Services.PayType;
-using TelriDor.Repository.Services.CustomerManager;
-using TelriDor.Repository.Services.UnitOfMeasure.Repository;
-using TelriDor.Repository.Services.CurrencyMoney.Repository;
-using TelriDor.Repository.Services.ProjectGroup.Repository;
-using TelriDor.Repository.Services.Bill;
-using TelriDor.Repository.Services.EmployeeRelation.Repository;
-using TelriDor.Repository.Services.ItemDepartment.Repository;
-using TelriDor.Web.Models.Marketing;
-using TelriDor.Repository.Services.BarCodeMappingService;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {
@@ -406,7 +381,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 
 
 
-            IfAuditStatus ifaudit = IfAuditStatus.开启订单不要审核;
+            IfAuditStatus ifaudit = IfAuditStatus.NoNeedAudit;
             
             // A normal post runs the audit workflow and posting in one transaction. A full modify
             // of an already posted bill takes the else branch.
@@ -425,9 +400,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     // A bill whose audit failed, was returned or is still pending is posted as not
                     // needing audit. Only the entity flag is changed here, while the ifaudit local
                     // keeps the queried status for the checks below.
-                    if (ifaudit == IfAuditStatus.开启订单要审核审核失败或已退回 || ifaudit == IfAuditStatus.开启订单要审核未审核)
+                    if (ifaudit == IfAuditStatus.TurnDown || ifaudit == IfAuditStatus.NoNeedAudit)
                     {
-                        SaleBillEntity.IfAudit = IfAuditStatus.开启订单不要审核;
+                        SaleBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
                     }
                 }
                 string alert = string.Empty;
@@ -441,7 +416,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         // Under either limit setting the bill is saved first, inside the same
                         // transaction, so a later failure rolls the save back too.
                         if (LimitSetting.LIMIT_SALE_BILL || LimitSetting.LIMIT_SALE_MODIFY) { SaveCore(true); }
-                        if (ifaudit != IfAuditStatus.关闭_不必审核)
+                        if (ifaudit != IfAuditStatus.AuditedPass)
                         {
                             var config = new MapperConfiguration(configExpression =>
                             {
@@ -456,7 +431,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                             // The audit rules decide among three outcomes: reject, save and audit
                             // at once, or save as unaudited and keep posting.
                             var verifyResult = service.Verify(paramsVM);
-                            if (verifyResult.Result(AuditingResult.不通过_不允许保存))
+                            if (verifyResult.Result(AuditingResult.Error))
                             {
                                 // The rejection is thrown as BillHandleResultException so the
                                 // catch below rolls back and returns the message instead of
@@ -465,20 +440,20 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                                 {
                                     BillNumberid = SaleBillEntity.BillNumberId,
                                     Message = verifyResult.Msg,
-                                    Type = MsgType.错误
+                                    Type = MsgType.WithError
                                 });
                             }
                             // Commits the save and returns at once. PassCore and AfterPassHandle
                             // are never run on this path, and the verify message goes back in
                             // MetaData.
-                            if (verifyResult.Result(AuditingResult.通过_直接保存并审核))
+                            if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                             {
                                 iDbContext.Commit();
                                 return new BillHandleResult()
                                 {
                                     BillNumberid = SaleBillEntity.BillNumberId,
-                                    State = BillHandleState.编辑,
-                                    Type = MsgType.警告,
+                                    State = BillHandleState.NotFinished,
+                                    Type = MsgType.WithAuditConfirm,
                                     MetaData = verifyResult.Msg,
                                     Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                                 };
@@ -491,7 +466,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                                 {
                                     BillnumberID = SaleBillEntity.BillNumberId,
                                     BillType = SaleBillEntity.BillType,
-                                    UpdateStatus = IfAuditStatus.开启订单要审核未审核
+                                    UpdateStatus = IfAuditStatus.NoNeedAudit
                                 };
                                 service.UpdateBillIfAudit(iDbContext, updateDto);
                             }
@@ -521,7 +496,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberid = SaleBillEntity.BillNumberId,
                     BillCode = entity.BillCode,
-                    Type = MsgType.通知,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode) + "\n" + alert
                 };
             }
@@ -539,7 +514,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = SaleBillEntity.BillNumberId,
-                        Type = MsgType.错误,
+                        Type = MsgType.WithError,
                         Message = String.Format("单据{0}已不存在，不能审核过账！", SaleBillEntity.BillCode)
                     };
                 }
@@ -566,7 +541,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = SaleBillEntity.BillNumberId,
-                        Type = MsgType.错误,
+                        Type = MsgType.WithError,
                         Message = String.Format("单据{0}已被收款单【{1}】等结算，请取消结算后再执行全面修改！", SaleBillEntity.BillCode, settlementBillCode)
                     };
                 }
@@ -575,7 +550,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     return new BillHandleResult()
                     {
                         BillNumberid = SaleBillEntity.BillNumberId,
-                        Type = MsgType.错误,
+                        Type = MsgType.WithError,
                         Message = String.Format("单据{0}已开销售发票【{1}】等，请取消开票后再执行全面修改！", SaleBillEntity.BillCode, invoiceBillCode)
                     };
                 }
@@ -609,7 +584,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult()
                         {
                             BillNumberid = entity.BillNumberId,
-                            Type = MsgType.错误,
+                            Type = MsgType.WithError,
                             Message = showError
                         };
                     }
@@ -632,7 +607,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         return new BillHandleResult()
                         {
                             BillNumberid = entity.BillNumberId,
-                            Type = MsgType.错误,
+                            Type = MsgType.WithError,
                             Message = showError
                         };
                     }
@@ -655,7 +630,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     {
                         BillNumberid = SaleBillEntity.BillNumberId,
                         BillCode = entity.BillCode,
-                        Type = MsgType.通知,
+                        Type = MsgType.WithOk,
                         Message = String.Format("编号为：{0}的单据过账成功！", entity.BillCode + "\n" + allModifyPassInfoAll)
                     };
                 }
@@ -699,7 +674,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 {
                     BillNumberid = SaleBillEntity.BillNumberId,
                     BillCode = entity.BillCode,
-                    Type = MsgType.通知,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }
@@ -736,7 +711,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
         {
             SqlDbParameters p = new SqlDbParameters();
             p.Add("@billNumberID", billNumberID);
-            p.Add("@BillType", TelriDor.Web.Models.BillType.销售单);
+            p.Add("@BillType", TelriDor.Web.Models.BillType.SALE_VCHTYPE);
             var bill = db.Query<SaleBill_LoadBillOutputEntity>("[Web_Stat_SaleBillIndexDraftQuery]", new { billNumberID = billNumberID }, commandType: CommandType.StoredProcedure).FirstOrDefault();
             // A missing header stops the load with a message instead of returning an empty bill.
             if (bill == null) throw new MessageException("单据不存在");
@@ -772,7 +747,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 SqlDbParameters p = new SqlDbParameters();
                 p.Add("@billNumberID", BeforePromoBillnumberID);
-                p.Add("@BillType", TelriDor.Web.Models.BillType.销售单);
+                p.Add("@BillType", TelriDor.Web.Models.BillType.SALE_VCHTYPE);
                 var bill = db.Query<SaleBill_LoadBillOutputEntity>("[Web_Stat_LoadBeforePromoSaleBillQuery]", new { billNumberID = BeforePromoBillnumberID }, commandType: CommandType.StoredProcedure).FirstOrDefault();
 
                 output = bill;

@@ -1,18 +1,11 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.Caches.Parameters.OtherParams;
-using TelriDor.Web.Caches.Parameters.SystemParams;
-using TelriDor.Web.Caches.SystemFormats;
-using TelriDor.Web.Caches.SystemParams;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Billings.AssistParams;
-using TelriDor.Web.Core.Billings.Config;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Stock.Stock.Output;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using System.Collections.Generic;
@@ -120,7 +113,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 }
 
                 //6、仓库
-                errors = StockValidator.Validate(row.KID ?? 0, model.SID, row.__RowIndex + 1, row.KFullName, "kfullname", "出库仓库", BillType.Not)
+                errors = StockValidator.Validate(row.KID ?? 0, model.SID, row.__RowIndex + 1, row.KFullName, "kfullname", "出库仓库", BillType.NOT_VCHTYPE)
                                        .WithGridClassify(overage: "");
 
                 if (errors.HasError())
