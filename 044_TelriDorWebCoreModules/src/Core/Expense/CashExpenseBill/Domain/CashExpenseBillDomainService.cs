@@ -352,7 +352,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             using (IDbContext db = DbContextFacotry.Create())
             {
                 // Both procedures below receive the same parameter set. BillType is always
-                // CashExpense here, whatever type the stored bill has.
+                // EXPENSE_CASH_VCHTYPE here, whatever type the stored bill has.
                 SqlDbParameters parameters = new SqlDbParameters() { { "@BillNumberID", billNumberID }, { "@BillType", BillType.EXPENSE_CASH_VCHTYPE } };
 
                 //获取单据主表信息
@@ -448,7 +448,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
             {
                 // A database fault in the posting procedure is turned into a
                 // BillHandleResultException, so callers roll back and return it as a result.
-                BillHandleResultException.ThrowError(true, ErrorType.DataBase, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative @intReturn means the procedure rejected the posting. If it supplied

@@ -1,3 +1,4 @@
+using JalviTec.ORM;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -48,7 +49,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = doMainContext.Entity.BillNumberID,
-                    Type = MsgType.SUCCESS,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                 };
             }
@@ -158,7 +159,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyQCBill.Domain
             {
                 BillNumberid = minBillNumberIds,
                 Message = "",
-                State = BillHandleState.SUCCESS,
+                State = BillHandleState.Success,
                 MetaData = billCodes,
             };
 
