@@ -42,6 +42,7 @@ using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.SaleModules;
 using TelriDor.Web.Models.Currency;
+using TelriDor.Web.Models.Finance;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -1101,8 +1102,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             PrepareData(dto);
             var inputModel = mapper.Map<SaleBillEntity>(dto);
             var list = new List<SaleBillEntity>();
-            // Bills generated in batch are marked with the buy-action import type.
-            inputModel.IsImport = (int)ImportType.Buyaction;
+            // Bills generated in batch are marked with the generated-bill import type.
+            inputModel.IsImport = (int)ImportTypeEnum.GenerateBill;
             list.Add(inputModel);
 
             return SaleDomainService.BatchGenerateSave(list);
@@ -1313,7 +1314,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
         {
             // Only bills imported by a material action get cargo filled in; every other bill keeps
             // its cargo as sent.
-            if (input.ImportType != ((int)ImportType.Materialaction))
+            if (input.ImportType != ((int)ImportTypeEnum.GenerateBill))
             {
                 //非料号更新生成的销售单
 
@@ -1554,27 +1555,27 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 else if (input.NCompleteTotal != 0 && totalCompleteQty == 0)
                 {
                     //当金额不为零，数量为零 
-                    input.SettleStyle = (int)SettleStateType.Flat;
+                    input.SettleStyle = (int)BillXSettleStyle.MoneySettle;
                     if (input.NCompleteTotal < input.NTotalMoney && input.NCompleteTotal != null)
                     {
-                        input.SettleState = (int)SettleBillStatusType.PartialExecute;
+                        input.SettleState = (int)BillXSettleState.PartSettle;
                     }
                     else if (input.NCompleteTotal == input.NTotalMoney)
                     {
-                        input.SettleState = (int)SettleBillStatusType.Executed;
+                        input.SettleState = (int)BillXSettleState.Settled;
                     }
                 }
                 else if (totalCompleteQty > 0)
                 {
                     //当数量执行则为100%数量执行
-                    input.SettleStyle = (int)SettleStateType.Quantity;
+                    input.SettleStyle = (int)BillXSettleStyle.MoneyAndQuantitySettle;
                     if (input.NCompleteTotal < input.NTotalMoney && input.NCompleteTotal != null)
                     {
-                        input.SettleState = (int)SettleBillStatusType.PartialExecute;
+                        input.SettleState = (int)BillXSettleState.PartSettle;
                     }
                     else if (input.NCompleteTotal == input.NTotalMoney)
                     {
-                        input.SettleState = (int)SettleBillStatusType.Executed;
+                        input.SettleState = (int)BillXSettleState.Settled;
                     }
                 }
             }

@@ -11,6 +11,7 @@ using TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain;
 using TelriDor.Web.Models;
+using TelriDor.Web.Models.Finance;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
@@ -112,7 +113,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 CID = SaleBillEntity.CID,
                 Rate = SaleBillEntity.Rate,
                 Comment = $"由销售出库单{SaleBillEntity.BillCode}，事前费用生成",
-                ImportType = (int)BillResource.批发批量配货销售单,
+                ImportType = (int)ImportTypeEnum.GenerateBill,
                 SID = SaleBillEntity.SID,
                 Maker = SaleBillEntity.Maker,
                 Explain = "",
@@ -153,7 +154,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 CID = SaleBillEntity.CID,
                 Rate = SaleBillEntity.Rate,
                 Comment = $"由销售出库单{SaleBillEntity.BillCode}，事前费用生成",
-                ImportType = (int)BillResource.批发批量配货销售单,
+                ImportType = (int)ImportTypeEnum.GenerateBill,
                 SID = SaleBillEntity.SID,
                 Maker = SaleBillEntity.Maker,
                 Explain = "",
@@ -207,8 +208,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     SID = SaleBillEntity.SID,
                     Maker = SaleBillEntity.Maker,
                     BillType = BillType.PAYMENT_VCHTYPE,
-                    SettleStyle = (int)EnumSettleStyle.现付,
-                    ImportType = (int)BillResource.批发批量配货销售单,
+                    SettleStyle = (int)BillXSettleStyle.MoneySettle,
+                    ImportType = (int)ImportTypeEnum.GenerateBill,
                     Explain = "",
                     Comment = $"由销售出库单{SaleBillEntity.BillCode}，事前费用生成",
                     FromBillNumberId = SaleBillEntity.BillNumberId,
@@ -273,12 +274,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 // operators nest right to left, so the comparison only runs when NTotalInMoney is
                 // positive.
                 dbParameters.Add("@saleNCompleteTotal", SaleBillEntity.NTotalInMoney > 0 ? SaleBillEntity.NTotalInMoney <= gatherAddBillEntity.NTotalMoney ? -SaleBillEntity.NTotalInMoney : -gatherAddBillEntity.NTotalMoney : 0);
-                dbParameters.Add("@SettleStyle", SaleBillEntity.NTotalInMoney == 0 ? (int)EnumSettleStyle.赊销 : (int)EnumSettleStyle.现收);
+                dbParameters.Add("@SettleStyle", SaleBillEntity.NTotalInMoney == 0 ? (int)BillXSettleStyle.NoSettle : (int)BillXSettleStyle.MoneySettle);
                 // The receivable is partly settled when the paid-in amount is below its total, and
                 // fully settled when the paid-in amount reaches or exceeds it. A paid-in amount
                 // that is not positive leaves it unsettled. For example, 300 against 500 gives
                 // partly settled, and 500 against 500 gives settled.
-                dbParameters.Add("@SettleState", SaleBillEntity.NTotalInMoney > 0 ? (SaleBillEntity.NTotalInMoney < gatherAddBillEntity.NTotalMoney ? (int)EnumSettleState.部分核销 : (int)EnumSettleState.已结清) : (int)EnumSettleState.未结清);
+                dbParameters.Add("@SettleState", SaleBillEntity.NTotalInMoney > 0 ? (SaleBillEntity.NTotalInMoney < gatherAddBillEntity.NTotalMoney ? (int)BillXSettleState.PartSettle : (int)BillXSettleState.Settled) : (int)BillXSettleState.NoSettled);
                 // With isAllModify, the sale's settled amounts become the negated receivable
                 // amount plus everything already recorded in Bill_CompleteTotal for this sale.
                 // Without it, they are overwritten by the negated amount alone. Settle style and

@@ -8,6 +8,7 @@ using TelriDor.Web.Models.Bill;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TelriDor.Web.CoreModules.Core.Common.Enums;
 using System.Data;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 
