@@ -38,7 +38,7 @@ using System.Linq;
 namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
 {
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class AskPriceBillAppService : BillBaseAppProvider, IAskPriceBillAppService
+    public class AskPriceBillAppService : BillBaseAppProvider, IAskPriceBillAppService, Galbenia.Dependency.ITransientDependency
     {
         protected readonly IAskPriceBillDomainService domainService;
         #region 工具

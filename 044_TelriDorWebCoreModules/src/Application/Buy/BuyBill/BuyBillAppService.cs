@@ -35,7 +35,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
     ///采购单应用层业务逻辑
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public partial class BuyBillAppService : BillBaseAppService, IBuyBillAppService
+    public partial class BuyBillAppService : BillBaseAppService, IBuyBillAppService, Galbenia.Dependency.ITransientDependency
     {
         private readonly ICreateMapper mapper;
 

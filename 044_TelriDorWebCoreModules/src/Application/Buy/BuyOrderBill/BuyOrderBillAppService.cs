@@ -38,7 +38,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 {
     [IocServiceNamed("BUYORDER_VCHTYPE")]
 	[Interceptor(typeof(ParameterValidationInterceptor))]
-    public partial class BuyOrderBillAppService:BillBaseAppProvider, IBuyOrderBillAppService
+    public partial class BuyOrderBillAppService:BillBaseAppProvider, IBuyOrderBillAppService, ITransientDependency
     {
         #region 依赖注入
         public IBuyOrderBillDomainService BuyOrderBillDomainService

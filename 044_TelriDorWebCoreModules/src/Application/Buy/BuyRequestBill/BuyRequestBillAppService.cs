@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill {
     /// </summary> 
     /// <remarks>加载请购单据或修改、增加请购单据并保存的相关操作的实现</remarks>
     [Castle.Core.Interceptor(typeof(ParameterValidationInterceptor))]
-    public class BuyRequestBillAppService : BillBaseAppProvider, IBuyRequestBillAppService {
+    public class BuyRequestBillAppService : BillBaseAppProvider, IBuyRequestBillAppService, ITransientDependency {
 
         protected readonly IBuyRequestBillDomainService domainService;
         protected readonly ISaleOrderBillAppService _isaleOrderBillAppService;

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using Castle.DynamicProxy;
+using Microsoft.Data.SqlClient;
+using TelriDor;
+using TelriDor.DbConnection;
+using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.Core.Connection;
+using TelriDor.Web.CoreModules.Application;
+using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
+using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
+using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos;
+using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Validation;
+using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain;
+using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
+using TelriDor.Web.FrameWorks.Application;
+using TelriDor.Web.FrameWorks.Modules;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
+using TelriDor.Web.Models;
+using Galbenia.Web;
+using Xunit;
+using IocManager = Galbenia.Dependency.IocManager;
+
+namespace Enterprise.Tests.TelriDorCoreModules
+{
+    /// <summary>
+    /// As the program's StartupModule, which names the core modules' module
+    /// </summary>
+    [DependsOn(typeof(AppCoreModule))]
+    public class CoreBuyStartModule : AppModule { }
+
+    /// <summary>
+    /// The purchase bills of the core modules (044 Application/Buy and Core/Buy): a purchase bill's
+    /// and a purchase order's save as their app services take their domain services, the purchase
+    /// bill's app service as its page resolves it, behind the licence, and the goods-exchange bill's
+    /// refusal of a bill with nothing going out.
+    /// </summary>
+    // alone: it boots the modules into the shared container
+    [Collection("ContentRoot")]
+    public class CoreModulesBuyTests
+    {
+        private class Answer : IInterceptor
+        {
+            private readonly Func<object> answer;
+            public Answer(Func<object> answer) { this.answer = answer; }
+            public void Intercept(IInvocation invocation) => invocation.ReturnValue = answer();
+        }
+
+        // nothing listens on 127.0.0.1:1; a job ends at the SQL Server connection error
+        private static readonly IDbContextFactory Database = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbContextFactory>(
+            new Answer(() => new DbContext("Server=127.0.0.1,1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;Encrypt=false")));
+
+        private static IocManager Boot()
+        {
+            var ioc = IocManager.Instance;
+            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
+            var app = AppBootstrapper.Create<CoreBuyStartModule>();
+            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
+            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
+            // the ERP's modules share one assembly, registered once a process: another test may have booted it
+            if (!ioc.IsRegistered<IBuyBillDomainService>()) app.Initialize();
+            return ioc;
+        }
+
+        [Fact]
+        public void APurchaseBillsSaveAndLoadReachTheAccountDatabase()
+        {
+            // as BuyBillAppService takes its domain service
+            var buy = Boot().Resolve<IBuyBillDomainService>(new { dbContextFacotry = Database });
+
+            // a saved bill's save first reads its audit state; an opening bill has none, and opens its save's transaction
+            Assert.ThrowsAny<SqlException>(() => buy.Save(new BuyBillEntity { BillNumberId = 9, BillType = BillType.BUY_VCHTYPE, BillCode = "JH-1" }, true));
+            Assert.ThrowsAny<SqlException>(() => buy.Save(new BuyBillEntity { BillNumberId = -1, BillType = BillType.BUY_VCHTYPE, BillCode = "JH-2", IsIni = true }, true));
+            Assert.ThrowsAny<SqlException>(() => buy.LoadBill(9));
+        }
+
+        [Fact]
+        public void APurchaseOrdersSaveReachesTheAccountDatabase()
+        {
+            // as BuyOrderBillAppService takes its domain service: a saved order's references are read first
+            var order = Boot().Resolve<IBuyOrderBillDomainService>(new { dbContextFacotry = Database });
+
+            Assert.ThrowsAny<SqlException>(() => order.Save(new BuyOrderBillEntity { BillNumberId = 9, BillType = BillType.BUYORDER_VCHTYPE, Billcode = "DD-1" }));
+        }
+
+        [Fact]
+        public void APurchaseBillsSaveThroughItsPagesServiceStaysBehindTheLicence()
+        {
+            // the purchase bill page resolves the service by its interface
+            var service = Boot().Resolve<IBuyBillAppService>();
+
+            // no licence passes here: the save is refused before its input is looked at
+            var refusal = Assert.Throws<ValidationException>(() => service.Save(new BuyBillInput { BillType = BillType.BUY_VCHTYPE }));
+            Assert.NotEmpty(refusal.Message);
+        }
+
+        [Fact]
+        public void AGoodsExchangeBillNeedsGoodsGoingOutOnItsOutGrid()
+        {
+            var validator = new BuyGoodsExchangeBillDetailValidator(Database);
+
+            var error = Assert.IsType<GridClassifyOrderedValidationResult>(Assert.Single(validator.Validate(new BuyGoodsExchange_SaveBillInput
+            {
+                BillType = BillType.BUYGOODS_EXCHANGE_VCHTYPE,
+                DetailsOut = new List<BuyGoodsExchangeBillInputDetail>(),
+                DetailsIn = new List<BuyGoodsExchangeBillInputDetail> { new BuyGoodsExchangeBillInputDetail() },
+            })));
+            // the first row of the out grid (1), on its product code
+            Assert.Equal((1, 1, "出库表体：请选择出库商品", "usercode"), (error.InOrOut, error.Order, error.ErrorMessage, Assert.Single(error.MemberNames)));
+        }
+    }
+}
