@@ -408,7 +408,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     this.BuyBillEntity.IfAudit = status;
                     //已审核(1) 审核中(4) 审核不通过(3)
 
-                    if (status == IfAuditStatus.Auditing || status == IfAuditStatus.TurnDown)
+                    if (status == IfAuditStatus.NoNeedAudit || status == IfAuditStatus.TurnDown)
                     {
                         this.BuyBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
@@ -467,10 +467,10 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                                 };
                             }
-                            // Once verification passes, the status is set to under approval inside
+                            // Once verification passes, the status is set to no audit needed inside
                             // the same transaction, so a later failure rolls it back together with
                             // the posting.
-                            Provider.UpdateBillIfAudit(IDbContext, new BillAuditUpdateDto() { BillnumberID = this.BuyBillEntity.BillNumberId, BillType = this.BuyBillEntity.BillType, UpdateStatus = IfAuditStatus.Auditing });
+                            Provider.UpdateBillIfAudit(IDbContext, new BillAuditUpdateDto() { BillnumberID = this.BuyBillEntity.BillNumberId, BillType = this.BuyBillEntity.BillType, UpdateStatus = IfAuditStatus.NoNeedAudit });
                         }
 
                         //过账 

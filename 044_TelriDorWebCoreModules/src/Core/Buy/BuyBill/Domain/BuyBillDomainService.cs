@@ -91,8 +91,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
             //审核判断
              //保存之前先判断一下如果之前被驳回了，重置一下状态
             var billAuditingService = IocInstance.Resolve<IBillAuditingProvider>("");
-            // A new (initial) bill skips the status lookup below and keeps UnderReview.
-            BuyBillEntity.IfAudit = IfAuditStatus.Auditing;
+            // A new (initial) bill skips the status lookup below and keeps NoNeedAudit.
+            BuyBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
 
             if(!BuyBillEntity.IsIni)
             {
@@ -103,9 +103,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     billStatusDto.BillType = BuyBillEntity.BillType;
                     var ifaduit = billAuditingService.QueryBillStatus(t,billStatusDto);
                     BuyBillEntity.IfAudit = ifaduit;
-                    // A bill that was under review or driven back starts over as Untreated, so the
+                    // A bill that needed no audit or was turned down starts over as a draft, so the
                     // approval rules below run again after the save.
-                    if (ifaduit == IfAuditStatus.Auditing || ifaduit==IfAuditStatus.TurnDown)
+                    if (ifaduit == IfAuditStatus.NoNeedAudit || ifaduit==IfAuditStatus.TurnDown)
                     {
                         BuyBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
@@ -157,8 +157,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 reasonParam.UserDefineIndex = BuyBillEntity.UserDefineIndex;
                 reasonParam.UserDefineDetail = BuyBillEntity.UserDefineDetail;
                 var result =  billAuditingService.Verify(reasonParam);
-                // Benen returns its AuditingResult value cast straight to BillHandleState, with
-                // the rule message as a warning.
+                // An error returns its AuditingResult value cast straight to BillHandleState, with
+                // the rule message.
                 if (result.Result(AuditingResult.Error))
                 {
 
@@ -170,8 +170,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                         Message = result.Msg
                     };
                 }
-                // Stop still reports success, because the bill is already committed. The rule text
-                // goes in MetaData and the type tells the caller to exit.
+                // A bill the rules send to audit still reports success, because the bill is already
+                // committed. The rule text goes in MetaData.
                 if (result.Result(AuditingResult.WithAuditConfirm))
                 {
 
@@ -184,16 +184,16 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                 }
-                // Both NeedAudit and Pass set the stored status to UnderReview. This runs in its
+                // A bill no rule sends to audit is stored as needing none. This runs in its
                 // own context, outside the committed save transaction.
-                if (result.Result(AuditingResult.Success)||result.Result(AuditingResult.Success))
+                if (|result.Result(AuditingResult.Success)|result.Result(AuditingResult.NotMatchConditions)||result.Result(AuditingResult.NotSet)|||result.Result(AuditingResult.Success)|result.Result(AuditingResult.NotMatchConditions)||result.Result(AuditingResult.NotSet))
                 {
                     using (var t = DbContextFacotry.Create())
                     {
                         BillAuditUpdateDto billStatusDto = new BillAuditUpdateDto();
                         billStatusDto.BillnumberID = BuyBillEntity.BillNumberId;
                         billStatusDto.BillType = BuyBillEntity.BillType;
-                        billStatusDto.UpdateStatus = IfAuditStatus.Auditing;
+                        billStatusDto.UpdateStatus = IfAuditStatus.NoNeedAudit;
                         billAuditingService.UpdateBillIfAudit(t,billStatusDto);
                     }
 
