@@ -28,7 +28,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill
     /// AppServices
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class ChargeOffBillAppService : BillBaseAppService, IChargeOffBillAppService
+    public class ChargeOffBillAppService : BillBaseAppService, IChargeOffBillAppService, ITransientDependency
     {
         public IChargeOffBillDomainService ChargeOffBillDomainService { get; }
         public IPublicAppCaculator PublicAppCaculator { get; }

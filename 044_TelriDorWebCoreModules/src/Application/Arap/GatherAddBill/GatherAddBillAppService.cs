@@ -18,7 +18,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
     /// 调账单(调账单)服务
     /// </summary>
     [Castle.Core.Interceptor(typeof(ParameterValidationInterceptor))]
-    public class GatherAddBillAppService : BillBaseAppService, IGatherAddBillAppService
+    public class GatherAddBillAppService : BillBaseAppService, IGatherAddBillAppService, Galbenia.Dependency.ITransientDependency
     {
         /// <summary>
         /// 映射构建器

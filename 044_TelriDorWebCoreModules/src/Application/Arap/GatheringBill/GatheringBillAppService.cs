@@ -46,7 +46,7 @@ using GetBillCodeEntity = TelriDor.Web.BillPublicService.BillCodes.GetBillCodeEn
 namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
 {
     [Castle.Core.Interceptor(typeof(ParameterValidationInterceptor))]
-    public class GatheringBillAppService : BillBaseAppProvider, IGatheringBillAppService
+    public class GatheringBillAppService : BillBaseAppProvider, IGatheringBillAppService, Galbenia.Dependency.ITransientDependency
     {
         private IDbContextFactory _dbConnectionFacotry;
         private readonly ICreateMapper mapper;

@@ -34,7 +34,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
     /// Every public method first goes through parameter validation by this interceptor.
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class PayAddBillAppService : BillBaseAppService, IPayAddBillAppService
+    public class PayAddBillAppService : BillBaseAppService, IPayAddBillAppService, Galbenia.Dependency.ITransientDependency
     {
         public IPayAddBillDomainService PayAddBillDomainService { get; }
         private readonly ICreateMapper mapper;

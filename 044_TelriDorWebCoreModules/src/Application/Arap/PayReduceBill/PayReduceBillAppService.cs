@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill
     /// 减免单据应用层
     /// </summary>
     [Castle.Core.Interceptor(typeof(ParameterValidationInterceptor))]
-    public class PayReduceBillAppService : BillBaseAppService, IPayReduceBillAppService
+    public class PayReduceBillAppService : BillBaseAppService, IPayReduceBillAppService, ITransientDependency
     {
         private readonly ICreateMapper mapper;
         /// <summary>

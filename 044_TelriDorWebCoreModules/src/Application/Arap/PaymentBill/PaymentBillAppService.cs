@@ -43,7 +43,7 @@ using JalviTec.ORM;
 namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
 {
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class PaymentBillAppService : BillBaseAppProvider, IPaymentBillAppService
+    public class PaymentBillAppService : BillBaseAppProvider, IPaymentBillAppService, Galbenia.Dependency.ITransientDependency
     {
         private IDbContextFactory _dbConnectionFacotry;
 

@@ -31,7 +31,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill
     /// 预收应用服务
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]//服务端数据验证
-    public class PreSettleBillAppService : BillBaseAppService, IPreSettleBillAppService
+    public class PreSettleBillAppService : BillBaseAppService, IPreSettleBillAppService, ITransientDependency
     {
         #region IOC
         /// <summary>

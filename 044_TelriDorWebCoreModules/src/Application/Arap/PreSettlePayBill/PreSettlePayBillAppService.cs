@@ -32,7 +32,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill
     /// 预付款单据应用服务
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class PreSettlePayBillAppService : BillBaseAppService, IPreSettlePayBillAppService
+    public class PreSettlePayBillAppService : BillBaseAppService, IPreSettlePayBillAppService, ITransientDependency
     {
         private IDbContextFactory _dbConnectionFacotry;
         private readonly ICreateMapper mapper;

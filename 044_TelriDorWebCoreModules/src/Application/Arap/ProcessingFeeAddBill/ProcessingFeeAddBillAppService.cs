@@ -25,7 +25,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
     /// 手工费申请单应用层服务接口实现
     /// </summary>
     [Castle.Core.Interceptor(typeof(ParameterValidationInterceptor))]
-    public class ProcessingFeeAddBillAppService : BillBaseAppService, IProcessingFeeAddBillAppService
+    public class ProcessingFeeAddBillAppService : BillBaseAppService, IProcessingFeeAddBillAppService, ITransientDependency
     {
         #region 相关的属性字段
         private readonly Galbenia.AutoMappers.ICreateMapper mapper;

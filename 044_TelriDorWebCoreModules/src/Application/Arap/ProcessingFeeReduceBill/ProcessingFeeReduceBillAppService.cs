@@ -30,7 +30,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill
     /// 杂项赔付单appservice
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class ProcessingFeeReduceBillAppService : BillBaseAppService, IProcessingFeeReduceBillAppService
+    public class ProcessingFeeReduceBillAppService : BillBaseAppService, IProcessingFeeReduceBillAppService, ITransientDependency
     {
         private readonly ICreateMapper mapper;
         #region 依赖注入
