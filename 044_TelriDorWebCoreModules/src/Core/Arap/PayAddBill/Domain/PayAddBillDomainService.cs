@@ -138,14 +138,14 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                 }
                 else if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                 {
-                    // None means no approval rule applied. The bill is saved, and the verifier's
-                    // text is passed back in MetaData for the client to show.
+                    // Approval rules apply. The bill is saved, and the verifier's reasons are
+                    // passed back in MetaData for the client to confirm the audit.
                     return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
                 }
                 else if (auditingResult.Result(AuditingResult.NotSet) || auditingResult.Result(AuditingResult.NotMatchConditions))
                 {
-                    // Pass or NoPass means an approval flow started. The status is set to
-                    // ChekingStart in its own context, outside the committed save.
+                    // No approval is set up or no rule applies. The status is set to
+                    // NoNeedAudit in its own context, outside the committed save.
                     using (var db = this.DbContextFacotry.Create())
                     {
                         var param = new BillAuditUpdateDto
@@ -230,8 +230,8 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                         }
                         else if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                         {
-                            // With no approval rule, the save is committed and the method returns
-                            // without posting. The caller gets Saved, not a posted result.
+                            // When approval rules apply, the save is committed and the method returns
+                            // without posting. The caller gets the audit confirmation, not a posted result.
                             this.IDbContext.Commit();
                             return new BillHandleResult { BillNumberid = this.payAddBillEntity.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode) };
                         }
@@ -247,7 +247,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain
                         // together with a failed post.
                         iAuditing.UpdateBillIfAudit(this.IDbContext, param);
                     }
-                    // This is reached for approved bills and for Pass or NoPass results. The
+                    // This is reached for approved bills and for bills that need no approval. The
                     // status update above is part of the same commit.
                     this.PassCore();
                     this.IDbContext.Commit();
