@@ -14,7 +14,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dto
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
     [CreateMapFrom(true, typeof(OrdersQueryEntity))]
-    public class BuyPQSendBillOutput : IBillUserDefineAgreeOn
+    public class BuyPQSendBillOutput : IBillUserDefineIndexAgreeOn
 
     {
         #region 自定义字段
