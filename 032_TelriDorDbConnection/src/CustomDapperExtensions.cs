@@ -126,12 +126,12 @@ namespace TelriDor.DbConnection
         /// Returns defaultValue when the ORM finds no value; the rules for that are in
         /// ExecuteSingle itself.
         /// </summary>
-        public static T ExecuteSingle<T>(this IDbContext cnn, T defaultValue, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text) => IORMContextExtensions.ExecuteSingle<T>(cnn, defaultValue, sql, param, dbTransaction, timeout, mandType);
+        public static T ExecuteSingle<T>(this IDbContext cnn, T defaultValue, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text) => IORMContextExtensions.ExecuteSingle<T>(cnn, defaultValue, sql, param, dbTransaction, timeout, commandType);
 
         /// <summary>
         /// The first column of the first row, or default(T) when there is none.
         /// </summary>
-        public static T ExecuteSingle<T>(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text) => IORMContextExtensions.ExecuteSingle<T>(cnn, default(T), sql, param, dbTransaction, timeout, mandType);
+        public static T ExecuteSingle<T>(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text) => IORMContextExtensions.ExecuteSingle<T>(cnn, default(T), sql, param, dbTransaction, timeout, commandType);
 
         /// <summary>  
         /// 执行查询，并把查询到的第一行数据返回。  

@@ -92,7 +92,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CutOffPromoRuleBill
             {
                 // StartDate must be set before this call because it is passed in; output.ID is
                 // still 0 for a new bill.
-                output.BillCode = PublicAppService.GetBillCode(8888, Convert.ToString(DateTime.Now.Month), Convert.ToString(DateTime.Now.Day), output.StartDate, "CXZC", 0, output.ID);
+                output.BillCode = PublicAppService.GetBillCode(8888, Convert.ToString(DateTime.Now.Month), Convert.ToString(DateTime.Now.Day), output.StartDate, "CXZC", 0, output.ID, string.Empty, "", "", "", false);
             }
 
             // These defaults select rad1 and rad31, the whole-day window 00:00:00 to 23:59:00, and

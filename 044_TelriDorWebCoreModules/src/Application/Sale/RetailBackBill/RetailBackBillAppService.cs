@@ -491,7 +491,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
             if (input.MultAType != null || input.AID != 0)
             {
                 decimal totalInMoney = 0;
-                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, out totalInMoney);
+                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, ref totalInMoney);
                 input.TotalInMoney = totalInMoney;
             }
             else
@@ -507,7 +507,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
             {
                 int Makerid = 0;
                 string MakerName = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out Makerid, out MakerName);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref Makerid, ref MakerName);
                 input.Maker = Makerid;
                 input.MakerName = MakerName;
             }

@@ -646,7 +646,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             {
                 decimal TotalInMoney = 0;
                 input.MultAType =
-                    PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, out TotalInMoney);
+                    PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, ref TotalInMoney);
                 input.TotalInMoney = TotalInMoney;
             }
             else
@@ -664,7 +664,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
             {
                 var id = 0;
                 var checkName = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out id, out checkName);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref id, ref checkName);
                 input.Maker = id;
                 input.MakerName = checkName;
             }

@@ -120,7 +120,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 var inputModel = mapper.Map<SaleBillEntity>(input);
 
                 //保存
-                BillHandleResult result = SaleDomainService.Save(inputModel);
+                BillHandleResult result = SaleDomainService.Save(inputModel, true);
 
                 //处理结果统一处理
                 if (result != null)
@@ -1399,7 +1399,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 decimal totalIn = 0;
                 // A missing Rate is passed as 0 here, while BatchGenerateSave treats a missing
                 // Rate as 1.
-                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? decimal.Zero, out totalIn);
+                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? decimal.Zero, ref totalIn);
                 input.TotalInMoney = totalIn;
             }
             else
@@ -1420,7 +1420,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             {
                 int checkeUID = 0;
                 string checkerName = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out checkeUID, out checkerName);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref checkeUID, ref checkerName);
                 input.Maker = checkeUID;
                 input.MakerName = checkerName;
             }
@@ -1441,7 +1441,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             {
                 if (input.NCompleteTotal != null)
                 {
-                    input.NCompleteTotal = Convert.ToDecimal(input.NCompleteTotal).ToTotal();
+                    input.NCompleteTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(input.NCompleteTotal));
                 }
                 input.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, (input.NCompleteTotal ?? decimal.Zero), input.Rate ?? decimal.Zero, "0");
                 input.IniNCompleteTotal = input.NCompleteTotal;
@@ -1466,15 +1466,15 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             {
                 if (detail.Qty != null)
                 {
-                    detail.Qty = Convert.ToDecimal(detail.Qty).ToQty();
+                    detail.Qty = DigitConfigExtension.ToQty(Convert.ToDecimal(detail.Qty));
                 }
                 if (detail.TaxTotal != null)
                 {
-                    detail.TaxTotal = Convert.ToDecimal(detail.TaxTotal).ToTotal();
+                    detail.TaxTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.TaxTotal));
                 }
                 if (detail.NTaxTotal != null)
                 {
-                    detail.NTaxTotal = Convert.ToDecimal(detail.NTaxTotal).ToTotal();
+                    detail.NTaxTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.NTaxTotal));
                 }
 
                 input.TotalQty = input.TotalQty + (detail.Qty != null ? Convert.ToDecimal(detail.Qty) : 0);
@@ -1486,11 +1486,11 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 {
                     if (detail.CompleteQTY != null)
                     {
-                        detail.CompleteQTY = Convert.ToDecimal(detail.CompleteQTY).ToQty();
+                        detail.CompleteQTY = DigitConfigExtension.ToQty(Convert.ToDecimal(detail.CompleteQTY));
                     }
                     if (detail.NMPrice != null)
                     {
-                        detail.NMPrice = Convert.ToDecimal(detail.NMPrice).ToPrice();
+                        detail.NMPrice = DigitConfigExtension.ToPrice(Convert.ToDecimal(detail.NMPrice));
                     }
                     detail.IniCompleteQTY = detail.CompleteQTY;
                     // Product of two nullables is null when either is null, and the Currency call
@@ -1510,19 +1510,19 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 
                 if (detail.DiscountTotal != null)
                 {
-                    detail.DiscountTotal = Convert.ToDecimal(detail.DiscountTotal).ToTotal();
+                    detail.DiscountTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.DiscountTotal));
                 }
                 if (detail.NDiscountTotal != null)
                 {
-                    detail.NDiscountTotal = Convert.ToDecimal(detail.NDiscountTotal).ToTotal();
+                    detail.NDiscountTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.NDiscountTotal));
                 }
                 if (detail.TaxMoney != null)
                 {
-                    detail.TaxMoney = Convert.ToDecimal(detail.TaxMoney).ToTotal();
+                    detail.TaxMoney = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.TaxMoney));
                 }
                 if (detail.NTaxMoney != null)
                 {
-                    detail.NTaxMoney = Convert.ToDecimal(detail.NTaxMoney).ToTotal();
+                    detail.NTaxMoney = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.NTaxMoney));
                 }
                 if (detail.IsService)
                 {

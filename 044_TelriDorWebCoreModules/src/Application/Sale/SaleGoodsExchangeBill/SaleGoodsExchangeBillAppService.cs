@@ -474,7 +474,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                 // A missing CID or Rate is passed as 0, so the calculator decides what a zero rate
                 // means.
                 input.MultAType = this.PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0
-                , input.Rate ?? 0, out firstBeforeConvertTotal);
+                , input.Rate ?? 0, ref firstBeforeConvertTotal);
 
                 input.TotalInMoney = firstBeforeConvertTotal;
             }
@@ -498,7 +498,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                 int resultId = 0;
                 string resultFulname = string.Empty;
 
-                this.PublicAppCaculator.FetchCheckeId(input.MakerName, out resultId, out resultFulname);
+                this.PublicAppCaculator.FetchCheckeId(input.MakerName, ref resultId, ref resultFulname);
                 input.Maker = resultId;
                 input.MakerName = resultFulname;
             }

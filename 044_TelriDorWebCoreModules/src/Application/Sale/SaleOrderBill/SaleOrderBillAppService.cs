@@ -1043,11 +1043,11 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
 
 
                 #region 表体自定义字段
-                var eventArgs = new QueryBillUserDefineDetailsDto();
-                eventArgs.BillNumberId = input.BillNumberId;
-                eventArgs.BillType = BillType.PRICERESPONSE_VCHTYPE;
+                var detailsArgs = new QueryBillUserDefineDetailsDto();
+                detailsArgs.BillNumberId = input.BillNumberId;
+                detailsArgs.BillType = BillType.PRICERESPONSE_VCHTYPE;
                 List<long> BillNumberIds = new List<long>();
-                var getDetails = provider.GetDetailsData(eventArgs);
+                var getDetails = provider.GetDetailsData(detailsArgs);
                 #endregion
                 #region 供应商辅助属性
                 if (listBill.Count > 0)
@@ -1250,7 +1250,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 string outMarkName = string.Empty;
                 // The maker name is resolved to an ID and a canonical name. Both replace the input
                 // values.
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out outMark, out outMarkName);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref outMark, ref outMarkName);
                 input.Maker = outMark;
                 input.MakerName = outMarkName;
             }
@@ -1282,16 +1282,16 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 {
                     // Quantities and totals are rounded per line first, so the header totals equal
                     // the sum of the rounded line values.
-                    item.Qty = Convert.ToDecimal(item.Qty).ToQty();
+                    item.Qty = DigitConfigExtension.ToQty(Convert.ToDecimal(item.Qty));
                 }
                 //价税合计相关
                 if (item.TaxTotal != null)
                 {
-                    item.TaxTotal = Convert.ToDecimal(item.TaxTotal).ToTotal();
+                    item.TaxTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(item.TaxTotal));
                 }
                 if (item.NTaxTotal != null)
                 {
-                    item.NTaxTotal = Convert.ToDecimal(item.NTaxTotal).ToTotal();
+                    item.NTaxTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(item.NTaxTotal));
                 }
                 // Convert.ToDecimal on a null value gives 0, so a line without Qty or totals adds
                 // nothing.
@@ -1301,20 +1301,20 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 //折扣相关
                 if (item.DiscountTotal != null)
                 {
-                    item.DiscountTotal = Convert.ToDecimal(item.DiscountTotal).ToTotal();
+                    item.DiscountTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(item.DiscountTotal));
                 }
                 if (item.NDiscountTotal != null)
                 {
-                    item.NDiscountTotal = Convert.ToDecimal(item.NDiscountTotal).ToTotal();
+                    item.NDiscountTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(item.NDiscountTotal));
                 }
                 //税额相关
                 if (item.TaxMoney != null)
                 {
-                    item.TaxMoney = Convert.ToDecimal(item.TaxMoney).ToTotal();
+                    item.TaxMoney = DigitConfigExtension.ToTotal(Convert.ToDecimal(item.TaxMoney));
                 }
                 if (item.NTaxMoney != null)
                 {
-                    item.NTaxMoney = Convert.ToDecimal(item.NTaxMoney).ToTotal();
+                    item.NTaxMoney = DigitConfigExtension.ToTotal(Convert.ToDecimal(item.NTaxMoney));
                 }
                 // Discounts on service lines go to the service discount totals. Discounts on goods
                 // lines go to the ordinary discount totals. Tax is summed for both.

@@ -247,7 +247,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
                     p.Add("@WhichWeek", PromoRuleBillEntity.WhichWeek);
                     p.Add("@EID",SessionManager.EID);
                     p.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
-                    IDbContext.Execute("Gp_PromotionIndex_Discount", p, dataTransaction: IDbContext.Transaction,
+                    IDbContext.Execute("Gp_PromotionIndex_Discount", p, transaction: IDbContext.Transaction,
                         commandType: CommandType.StoredProcedure);
                     // The output value can only be read after Execute returns. If the call throws,
                     // the catch raises a BillHandleResultException and this line is never reached.
@@ -309,7 +309,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
                     p.Add("@PConfig", PromoRuleBillEntity.PConfig == 1 ? 0 : 1);
                     p.Add("@Comment", PromoRuleBillEntity.Comment);
                     p.Add("@EID", SessionManager.EID);
-                    IDbContext.Execute("Gp_UpdatePromoIndex_Discount", p, dataTransaction: IDbContext.Transaction,
+                    IDbContext.Execute("Gp_UpdatePromoIndex_Discount", p, transaction: IDbContext.Transaction,
                         commandType: CommandType.StoredProcedure);
 
                 }
@@ -323,15 +323,15 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
                 {
                     SqlDbParameters dp = new SqlDbParameters();
                     dp.Add("@PromoRuleID", PromoRuleBillEntity.ID);
-                    IDbContext.Execute("DELETE Bas_Promotion_BConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, dataTransaction: IDbContext.Transaction, commandType: CommandType.Text);
-                    IDbContext.Execute("DELETE Bas_Promotion_EConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, dataTransaction: IDbContext.Transaction, commandType: CommandType.Text);
-                    IDbContext.Execute("DELETE Bas_Promotion_KConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, dataTransaction: IDbContext.Transaction, commandType: CommandType.Text);
+                    IDbContext.Execute("DELETE Bas_Promotion_BConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, transaction: IDbContext.Transaction, commandType: CommandType.Text);
+                    IDbContext.Execute("DELETE Bas_Promotion_EConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, transaction: IDbContext.Transaction, commandType: CommandType.Text);
+                    IDbContext.Execute("DELETE Bas_Promotion_KConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, transaction: IDbContext.Transaction, commandType: CommandType.Text);
                     // Product rows are deleted by PromotionID alone, with no PromotionType filter,
                     // which matches the load query for this table.
-                    IDbContext.Execute("DELETE Bas_PromotionDiscount_PConfig WHERE PromotionID=@PromoRuleID", dp, dataTransaction: IDbContext.Transaction, commandType: CommandType.Text);
-                    IDbContext.Execute("DELETE Bas_Promotion_DealBConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, dataTransaction: IDbContext.Transaction, commandType: CommandType.Text);
-                    IDbContext.Execute("DELETE Bas_Promotion_SConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, dataTransaction: IDbContext.Transaction, commandType: CommandType.Text);
-                    IDbContext.Execute("DELETE Bas_Promotion_VIPConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, dataTransaction: IDbContext.Transaction, commandType: CommandType.Text);
+                    IDbContext.Execute("DELETE Bas_PromotionDiscount_PConfig WHERE PromotionID=@PromoRuleID", dp, transaction: IDbContext.Transaction, commandType: CommandType.Text);
+                    IDbContext.Execute("DELETE Bas_Promotion_DealBConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, transaction: IDbContext.Transaction, commandType: CommandType.Text);
+                    IDbContext.Execute("DELETE Bas_Promotion_SConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, transaction: IDbContext.Transaction, commandType: CommandType.Text);
+                    IDbContext.Execute("DELETE Bas_Promotion_VIPConfig WHERE PromotionID=@PromoRuleID AND PromotionType =2", dp, transaction: IDbContext.Transaction, commandType: CommandType.Text);
                 }
                 catch (Exception ex)
                 {
@@ -413,7 +413,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
             {
                 SqlDbParameters p = new SqlDbParameters();
                 p.Add("@details", dt);
-                IDbContext.Execute("GP_InsertPromotion_BConfigDT", p, dataTransaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                IDbContext.Execute("GP_InsertPromotion_BConfigDT", p, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -445,7 +445,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
             {
                 SqlDbParameters p = new SqlDbParameters();
                 p.Add("@details", dt);
-                IDbContext.Execute("GP_InsertPromotion_DBConfigDT", p, dataTransaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                IDbContext.Execute("GP_InsertPromotion_DBConfigDT", p, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -477,7 +477,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
             {
                 SqlDbParameters p = new SqlDbParameters();
                 p.Add("@details", dt);
-                IDbContext.Execute("Gp_InsertPromotion_EConfigDT", p, dataTransaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                IDbContext.Execute("Gp_InsertPromotion_EConfigDT", p, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -509,7 +509,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
             {
                 SqlDbParameters p = new SqlDbParameters();
                 p.Add("@details", dt);
-                IDbContext.Execute("Gp_InsertPromotion_KConfigDT", p, dataTransaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                IDbContext.Execute("Gp_InsertPromotion_KConfigDT", p, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -553,7 +553,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
             {
                 SqlDbParameters p = new SqlDbParameters();
                 p.Add("@details", dt);
-                IDbContext.Execute("GP_InsertPromotion_SConfigDT", p, dataTransaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                IDbContext.Execute("GP_InsertPromotion_SConfigDT", p, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -592,7 +592,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
                 // Unlike the other detail procedures, the product procedure also receives the
                 // current employee id.
                 p.Add("@EID", SessionManager.EID);
-                IDbContext.Execute("GP_InsertPromotionDiscount_PConfig", p, dataTransaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                IDbContext.Execute("GP_InsertPromotionDiscount_PConfig", p, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -624,7 +624,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
             {
                 SqlDbParameters p = new SqlDbParameters();
                 p.Add("@details", dt);
-                IDbContext.Execute("Gp_InsertPromotion_VIPConfigDT", p, dataTransaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                IDbContext.Execute("Gp_InsertPromotion_VIPConfigDT", p, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {

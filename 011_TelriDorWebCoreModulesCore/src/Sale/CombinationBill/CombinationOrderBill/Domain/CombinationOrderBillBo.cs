@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TelriDor.Web.Models;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBill.Domain

@@ -1,5 +1,5 @@
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.CommonModules.Validation.UserParam.Dto.Entity;
+using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill.Domain

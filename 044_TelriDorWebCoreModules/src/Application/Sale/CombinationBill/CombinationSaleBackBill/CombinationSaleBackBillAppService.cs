@@ -181,7 +181,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
             if (input.MultAType != null || input.AID != 0)
             {
                 decimal curCurrency = 0;
-                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, out curCurrency);
+                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, ref curCurrency);
                 input.TotalInMoney = curCurrency;
             }
         }
@@ -195,7 +195,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
             {
                 int checkerID = 0;
                 string checkerName = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out checkerID, out checkerName);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref checkerID, ref checkerName);
                 input.Maker = checkerID;
                 input.MakerName = checkerName;
             }

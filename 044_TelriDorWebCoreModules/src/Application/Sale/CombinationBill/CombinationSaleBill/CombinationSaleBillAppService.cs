@@ -309,7 +309,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 // tax total it reports. This runs when either a split is given or a single AID is
                 // set; with neither, TotalInMoney keeps its incoming value. A null CID or Rate is
                 // passed as 0.
-                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, out oTaxTotal);
+                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, ref oTaxTotal);
                 input.TotalInMoney = oTaxTotal;
             }
         }
@@ -326,7 +326,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 // Replaces both the maker id and name with what the lookup returns, so a name that
                 // does not resolve overwrites Maker with whatever id the lookup yields. An empty
                 // MakerName leaves Maker untouched.
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out id, out outname);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref id, ref outname);
                 input.Maker = id;
                 input.MakerName = outname;
             }

@@ -285,7 +285,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos
     /// </summary>
     [CreateMapFrom(typeof(SaleBackBillOutputDetailEntity))]
     [EntityClass(LowerCaseKey = true)]
-    public class SaleBackBillOutputDetail :SaleModules_DetailsBaseDto, IAgreeOn
+    public class SaleBackBillOutputDetail :SaleModules_DetailsBaseDto, IAgreeOn, IBillSerialEntityAgreeOn
     {
         /// <summary>
         /// 商品Java的明细唯一编码

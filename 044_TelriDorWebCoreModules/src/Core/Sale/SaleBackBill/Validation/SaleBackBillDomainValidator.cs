@@ -484,7 +484,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                 StockAlarmEntityList.Add(new StockAlarmEntity() { PID = entity.PID, KID = entity.KID, Qty = entity.Qty, RowIndex = entity.__RowIndex, FullName = entity.FullName, UserCode = entity.UserCode });
             }
             // A null or empty result means no shortage and no prompt.
-            List<StockAlarmEntity> stockAlarmExList = ValidatorUtil.GetStockAlarmExList(SaleBackBillEntity.ModifyAuditBill, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType, StockAlarmEntityList);
+            List<StockAlarmEntity> stockAlarmExList = ValidatorUtil.GetStockAlarmExList(SaleBackBillEntity.ModifyAuditBill, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType, StockAlarmEntityList, 0);
             if (stockAlarmExList != null && stockAlarmExList.Count > 0)
             {
                 // The stock warning appears only when no row has been confirmed yet, that is, when
@@ -552,7 +552,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     {
                         if (!entity.IsInputCostPrice && (entity.CostingMethod == 1 || entity.CostingMethod == 3))
                         {
-                            ValidatorUtil.AppendCostPriceToTable(CheckPriceList, entity.KID, entity.PID, entity.ProduceDate, entity.ValidDate, entity.ItemID, entity.GoodsNumber, entity.CargoID);
+                            ValidatorUtil.AppendCostPriceToTable(CheckPriceList, entity.KID, entity.PID, entity.ProduceDate, entity.ValidDate, entity.ItemID, entity.GoodsNumber, entity.CargoID, 0);
                         }
                     }
                     ValidatorUtil.ValidateCostPrice(CheckPriceList, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType, SaleBackBillEntity.SID, SaleBackBillEntity.BillDate);
@@ -568,7 +568,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     {
                         if (!entity.IsInputCostPrice)
                         {
-                            ValidatorUtil.AppendCostPriceToTable(CheckPriceList, entity.KID, entity.PID, entity.ProduceDate, entity.ValidDate, entity.ItemID, entity.GoodsNumber, entity.CargoID);
+                            ValidatorUtil.AppendCostPriceToTable(CheckPriceList, entity.KID, entity.PID, entity.ProduceDate, entity.ValidDate, entity.ItemID, entity.GoodsNumber, entity.CargoID, 0);
                         }
                     }
                     ValidatorUtil.ValidateCostPrice(CheckPriceList, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType, SaleBackBillEntity.SID, SaleBackBillEntity.BillDate);

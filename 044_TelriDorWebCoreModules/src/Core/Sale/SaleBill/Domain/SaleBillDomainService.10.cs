@@ -14,6 +14,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Security.Policy;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

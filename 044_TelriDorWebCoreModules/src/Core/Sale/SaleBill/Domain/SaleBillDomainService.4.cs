@@ -11,6 +11,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

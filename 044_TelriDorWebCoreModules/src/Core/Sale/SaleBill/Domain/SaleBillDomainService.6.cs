@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using JalviTec.ORM;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

@@ -16,6 +16,7 @@ using TelriDor.Web.Logger;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
 using Galbenia.Web.Script;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

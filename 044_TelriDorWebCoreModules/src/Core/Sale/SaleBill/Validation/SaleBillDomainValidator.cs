@@ -1039,7 +1039,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Validation
         {
             foreach (var detail in SaleBillEntity.Details)
             {
-                if (detail.FromBillID > 0 && detail.FromBillType == (int)BillType.PRICERESPONSE_VCHTYPE)
+                if (detail.FromBillID > 0 && detail.FromBillType == (int)TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE)
                 {
                     var orderID = IDbContext.QueryFirstOrDefault(
  @"

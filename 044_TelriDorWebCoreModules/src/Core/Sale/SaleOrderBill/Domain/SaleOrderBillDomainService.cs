@@ -41,6 +41,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
     using TelriDor.Web.Core.Billings;
     using TelriDor.Web.Core.Billings.Exceptions;
     using TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain;
+using DbType = System.Data.DbType;
 
     /// <summary>
     /// 销售订单单据领域服务，负责核心业务逻辑实现

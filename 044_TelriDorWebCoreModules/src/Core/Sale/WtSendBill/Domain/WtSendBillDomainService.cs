@@ -13,6 +13,7 @@ using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
 {

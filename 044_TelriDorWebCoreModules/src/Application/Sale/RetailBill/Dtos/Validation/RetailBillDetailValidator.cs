@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos.Validation
                         detail.__RowIndex + 1,
                         detail.FullName,
                         "usercode",
-                        retailBillID: 0);
+                        0);
                 // Each check stops the whole bill at the first error; later rows are not examined.
                 if (retInfo.HasError()) return retInfo;
                 //校验商品单位

@@ -50,7 +50,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos.Validation
                 // The checks run in a fixed order: product, unit, MUID unit, batch, free item,
                 // warehouse, location, then the field rules. The first failure ends validation for
                 // the whole bill, so later rows are not examined.
-                var PTypeValidatorlst = this.PTypeValidator.Validate((int)item.BillType, item.Draft, detail.PID, null, detail.CostingMethod, detail.__RowIndex + 1, detail.FullName);
+                var PTypeValidatorlst = this.PTypeValidator.Validate((int)item.BillType, item.Draft, detail.PID, null, detail.CostingMethod, detail.__RowIndex + 1, detail.FullName, "usercode");
                 if (PTypeValidatorlst.HasError())
                     return PTypeValidatorlst;
                 // __RowIndex is zero-based, so 1 is added to report a one-based row. Null PID or

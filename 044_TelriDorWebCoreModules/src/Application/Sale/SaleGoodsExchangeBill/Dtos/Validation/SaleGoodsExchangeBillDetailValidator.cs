@@ -67,7 +67,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
                     // ahead of missing quantity or price on the same row. The outgoing side passes
                     // the goods cost price; the incoming side passes null.
                     var pTypeResult = PTypeValidator
-                        .Validate(info.BillType
+                        .Validate((int)info.BillType
                         , info.Draft//保存验证零库存或编辑时重算未判断
                         , detail.PID
                         , detail.GoodsCostPrice
@@ -288,7 +288,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
                 {
                     // No cost price is passed for incoming goods, unlike the outgoing side.
                     var pTypeResult = PTypeValidator
-                                .Validate(info.BillType
+                                .Validate((int)info.BillType
                                 , info.Draft//保存验证零库存或编辑时重算未判断
                                 , detail.PID
                                 , null

@@ -194,7 +194,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validatio
                         // row index 2 shows as row 3.
                         var rowIndex = saleOrder.Details.Select(a => a.__RowIndex).OrderBy(a => a).Except(saleOrder.FeeDetails.Select(a => a.__RowIndex)).FirstOrDefault();
                         return
-                          new List<ValidationResult>().AddError(new Core.Billings.Validation.GridIDBinderValidationResult("grid", rowIndex + 1, "请填写分摊金额", new[] { $"nfeedetail{feeaid}" }));
+                          new List<ValidationResult>().AddError(new TelriDor.Web.Core.Billings.Validation.GridIDBinderValidationResult("grid", rowIndex + 1, "请填写分摊金额", new[] { $"nfeedetail{feeaid}" }));
                     }
 
                     #region 费用验证
@@ -241,7 +241,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validatio
                             return errors.AddError("请填写费用项目！", "feeid");
                         }
                         return
-                          new List<ValidationResult>().AddError(new Core.Billings.Validation.GridIDBinderValidationResult("grid", 1, "费用金额和分摊的费用金额不等，请重新费用分摊！", new[] { $"nfeedetail{feeaid}" }));
+                          new List<ValidationResult>().AddError(new TelriDor.Web.Core.Billings.Validation.GridIDBinderValidationResult("grid", 1, "费用金额和分摊的费用金额不等，请重新费用分摊！", new[] { $"nfeedetail{feeaid}" }));
                     }
                     // The per-item check is followed by three whole-order totals. Allocation rows,
                     // detail rows and fee items must all agree on TotalFee, and details and fee

@@ -524,12 +524,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
                 });
             }
 
-            List<StockAlarmEntity> stockAlarList = ValidatorUtil.GetStockAlarmExList(CombinationSaleBackBillEntity.ModifyAuditBill, CombinationSaleBackBillEntity.BillNumberId, CombinationSaleBackBillEntity.BillType, detailIDList);
+            List<StockAlarmEntity> stockAlarList = ValidatorUtil.GetStockAlarmExList(CombinationSaleBackBillEntity.ModifyAuditBill, CombinationSaleBackBillEntity.BillNumberId, CombinationSaleBackBillEntity.BillType, detailIDList, 0);
             // The stock alarm is offered only before any row has been confirmed (CheckIndex is
             // -1).
             if (stockAlarList != null && stockAlarList.Count > 0 && CombinationSaleBackBillEntity.CheckIndex == -1)
             {
-                BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, stockAlarList.ToDataTable<StockAlarmEntity>());
+                BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, stockAlarList.ToDataTable<StockAlarmEntity>(), -999);
             }
         }
 
