@@ -49,6 +49,18 @@ namespace TelriDor.Web.BillPublicService.UserDefine
             CopyUserDefine(row, detailBillEntity, detailBillEntity);
         }
 
+        /// <summary>
+        /// Binds the row that find picks for the detail (matched by more than its ID, its source
+        /// order line, say); a detail for which find picks none keeps its values.
+        /// </summary>
+        public void SetUserDefineDetailsDataBinder<T>(IList<BillUserDefineEntity> getUserDefineEntity, T detailBillEntity, int InOrOut, Func<IList<BillUserDefineEntity>, T, BillUserDefineEntity> find) where T : IBillUserDefineDetailsAgreeOn
+        {
+            if (detailBillEntity == null) return;
+            var row = find(getUserDefineEntity, detailBillEntity);
+            if (row == null) return;
+            CopyUserDefine(row, detailBillEntity, detailBillEntity);
+        }
+
         private static void CopyUserDefine(BillUserDefineEntity from, IBillUserDefineAgreeOn to, IBillUserDefineBaseSelectorAgreeOn names)
         {
             to.BillDIY_Ud1 = from.BillDIY_Ud1;

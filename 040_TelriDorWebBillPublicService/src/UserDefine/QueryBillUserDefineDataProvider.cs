@@ -91,7 +91,7 @@ namespace TelriDor.Web.BillPublicService.UserDefine
         /// </summary>
         public void SetUserDefineDetailsDataBinder<T>(IList<BillUserDefineEntity> getUserDefineEntity, T detailBillEntity, int InOrOut = 0) where T : IBillUserDefineDetailsAgreeOn
         {
-            SetUserDefineDetailsDataBinder(getUserDefineEntity, detailBillEntity, InOrOut, null);
+            SetUserDefineDetailsDataBinder(getUserDefineEntity, detailBillEntity, InOrOut, (BillUserDefineEntity)null);
         }
 
         /// <summary>

@@ -417,7 +417,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
         {
             if (input == null) return new BillResultOutput(new BillHandleResult
             {
-                Type = MsgType.Error,
+                Type = MsgType.WithError,
                 Message = string.Format("数据异常：{0}", "AllotApplyBillInput")
             });
 
@@ -429,7 +429,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -459,14 +459,14 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
 
             // An Unknown result means the audit scheme itself failed; the message says the bill is
             // a draft and includes the reason.
-            if (vResult.Result(AuditingResult.Unknow))
+            if (vResult.Result(AuditingResult.Error))
             {
                 //执行审核方案时出现错误，有异常
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = obj.BillNumberId,
-                    State = BillHandleState.Unknown,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, vResult.Msg)
                 });
             }
@@ -486,12 +486,12 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
             }
             // NonInspect means the bill needs no audit; any other non-error result is reported as
             // submitted for audit.
-            var msgResult = vResult.Result(AuditingResult.NonInspect) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
+            var msgResult = vResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = obj.BillNumberId,
-                State = BillHandleState.Successfully,
-                Type = MsgType.None,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = vResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msgResult
             });

@@ -216,7 +216,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
             if (!string.IsNullOrEmpty(input.MakerName))
             {
                 int makerid = 0; string makername = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out makerid, out makername);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref makerid, ref makername);
                 input.Maker = makerid;
                 input.MakerName = makername;
             }
@@ -267,7 +267,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "AllotBillInput")
                 });
             }
@@ -277,7 +277,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -301,15 +301,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 this.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(auditingReason);
 
             //审核日志
-            if (saveResult.Result(AuditingResult.Other))
+            if (saveResult.Result(AuditingResult.Error))
             {
                 // An Other result means the bill remains a draft and submission failed. This is
                 // returned as a VerifyError with the verifier's message.
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditingReason.BillNumberId,
-                    State = BillHandleState.VerifyError,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}",
                                             input.BillCode, saveResult.Msg)
                 });
@@ -320,7 +320,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 // even if that approval does not go through.
                 this.RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0,
                                               input.EID ?? 0, input.DID ?? 0,
-                                              input.TotalMoney ?? 0, BillOperationType.操作_审核提交, true);
+                                              input.TotalMoney ?? 0, BillOperationType.Auditing, true);
                 IBillAuditingActionManager actionManager = IocManager.Resolve<IBillAuditingActionManager>();
                 IBillAuditingActionManager s1 = actionManager;
                 var makerAuditResult = s1.MakerAudit(new AuditingWayOfMakerParams
@@ -331,11 +331,11 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 });
                 // Automatic posting needs all of these: a successful save, a successful maker
                 // approval with IfAudit Yes, a non-draft bill, and the auto-post setting on.
-                if (saveResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.Yes)
+                if (saveResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     //日志：完成制单人审核
                     this.RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0,
-                              input.TotalMoney ?? 0, BillOperationType.操作_完成制单审核, true);
+                              input.TotalMoney ?? 0, BillOperationType.AuditedPass, true);
                     //如果保存并制单人审核通过，并且自动过账为通过
                     if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
@@ -343,17 +343,17 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                         BillResultOutput passResult = Pass(input);
 
                         //过账结果成功则直接返回
-                        if (passResult.Result.Type == MsgType.Success)
+                        if (passResult.Result.Type == MsgType.WithOk)
                         {
                             // Only a successful post adds the posted log entry. A failed post
                             // result is still returned to the caller.
                             this.RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0,
-                              input.TotalMoney ?? 0, BillOperationType.操作_过账_通过, false);
+                              input.TotalMoney ?? 0, BillOperationType.AutoPass, false);
                         }
 
                         // AuditStatu is set to Yes whether or not the post succeeded, because
                         // maker approval has already completed.
-                        passResult.Result.AuditStatu = IfAuditStatus.Yes;
+                        passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         passResult.Result.BillNumberid = input.BillNumberId;
                         return passResult;
                     }
@@ -362,12 +362,12 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 // NoAudit takes priority in the message. "Approval complete" is shown only for a
                 // non-draft bill that the maker approved; otherwise the message says the bill was
                 // submitted.
-                var infoadd = saveResult.Result(AuditingResult.NoAudit) ? "\n 单据无需审核！" : (!input.Draft && saveResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.Yes ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+                var infoadd = saveResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (!input.Draft && saveResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditingReason.BillNumberId,
                     State = BillHandleState.Success,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     MetaData = saveResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + infoadd
                 });

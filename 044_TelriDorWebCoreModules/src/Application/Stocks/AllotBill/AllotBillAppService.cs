@@ -113,7 +113,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
             IList<BillUserDefineEntity> getDetails = provider.GetDetailsData(detailDto);
 
             var serPro = new SerialProvider();
-            IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams
+            IList<Models.Serial.SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams
             {
                 BillNumberId = dto.BillNumberID.ToString(),
                 billtype = dto.BillType

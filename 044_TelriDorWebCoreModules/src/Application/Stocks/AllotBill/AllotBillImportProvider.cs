@@ -132,7 +132,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";
-            bill.IfAudit = IfAuditStatus.NotAudit;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
             bill.PrePriceNum = 0;
 

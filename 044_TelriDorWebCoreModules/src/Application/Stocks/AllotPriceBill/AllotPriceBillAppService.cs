@@ -94,7 +94,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
 
             // 序列号
             SerialProvider serPro = new SerialProvider();
-            IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams() { BillNumberId = output.BillNumberID.ToString(), billtype = (BillType)output.BillType });
+            IList<Models.Serial.SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams() { BillNumberId = output.BillNumberID.ToString(), billtype = (BillType)output.BillType });
 
             // Serial columns and the custom-field detail data are fetched once per bill and only
             // bound per row below; with no detail rows the stock query and extra-unit lookup are
@@ -429,11 +429,11 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
             // ID.
             if (input == null)
             {
-                return new BillResultOutput(new BillHandleResult() { Type = TelriDor.Web.Core.Billings.MsgType.Error, Message = string.Format("数据异常：{0}", "AllotPriceBillInput") });
+                return new BillResultOutput(new BillHandleResult() { Type = TelriDor.Web.Core.Billings.MsgType.WithError, Message = string.Format("数据异常：{0}", "AllotPriceBillInput") });
             }
             if (input.BillNumberId <= 0)
             {
-                return new BillResultOutput(new BillHandleResult() { Type = TelriDor.Web.Core.Billings.MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult() { Type = TelriDor.Web.Core.Billings.MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
             #endregion
             // Recomputes comment, maker and totals so the audit record and the log amounts match
@@ -456,19 +456,19 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
             AuditingVerifyResult result = auditProvider.SaveAuditingVerify(reasonParam);
             // An undefined audit result means the bill stays saved as a draft and the caller gets
             // an error; the submit log below is then not written.
-            if (result.Result(AuditingResult.UnDefined))
+            if (result.Result(AuditingResult.Error))
             {
-                return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParam.BillNumberId, State = BillHandleState.Undefined, Type =  TelriDor.Web.Core.Billings.MsgType.Error, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg) });
+                return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParam.BillNumberId, State = BillHandleState.Error, Type =  TelriDor.Web.Core.Billings.MsgType.WithError, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, result.Msg) });
             }
             #region 审核日志
-            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.UpdateAudit, true);
+            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.Auditing, true);
             #endregion
             //生成制单人审核信息
             var res = IocManager.Resolve<IBillAuditingActionManager>();
             MakerAuditResult makerResult = res.MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = input.BillNumberId, BillType = input.BillType, Maker = input.Maker ?? 0 });
             // Automatic posting only happens when both the audit save and the maker's own audit
             // succeed and the maker's audit already counts as passed.
-            if (result.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.Passed)
+            if (result.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 #region 审核日志
                 RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.Auditing, true);
@@ -478,24 +478,24 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
                 if (redo)
                 {
                     var redoResult = Pass(input);
-                    if (redoResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                    if (redoResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                     {
                         #region 操作日志
-                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.BillPass, false);//此处未重载保存，所以标志为false
+                        RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.AutoPass, false);//此处未重载保存，所以标志为false
                         #endregion
                     }
                     // Pass returns its own result, so the audit status and bill ID are set here;
                     // the pass log is written only on success, but the result is returned either
                     // way.
-                    redoResult.Result.AuditStatu = IfAuditStatus.Passed;
+                    redoResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     redoResult.Result.BillNumberid = input.BillNumberId;
                     return redoResult;
                 }
             }
             // The message suffix says no audit was needed, the audit was completed, or the bill
             // was only submitted, depending on the audit and maker results.
-            string extension = !result.Result(AuditingResult.NotNeed) ? (input.Draft || !result.IsSuccess() || !makerResult.IsSuccess() || makerResult.IfAudit != IfAuditStatus.Passed ? "\n 单据已经提交审核！" : "\n 单据审核完成！") : "\n 单据无需审核！";
-            return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParam.BillNumberId, State = BillHandleState.Success, Type =  TelriDor.Web.Core.Billings.MsgType.Success, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + extension });
+            string extension = !result.Result(AuditingResult.NotSet) ? (input.Draft || !result.IsSuccess() || !makerResult.IsSuccess() || makerResult.IfAudit != IfAuditStatus.AuditedPass ? "\n 单据已经提交审核！" : "\n 单据审核完成！") : "\n 单据无需审核！";
+            return new BillResultOutput(new BillHandleResult() { BillNumberid = reasonParam.BillNumberId, State = BillHandleState.Success, Type =  TelriDor.Web.Core.Billings.MsgType.WithOk, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + extension });
         }
         #endregion
     }

@@ -119,7 +119,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
             bill.AllotAccepterID = "0";
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";
-            bill.IfAudit = IfAuditStatus.NotAudit;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
             bill.PrePriceNum = 0;
             bill.ImImport = true;

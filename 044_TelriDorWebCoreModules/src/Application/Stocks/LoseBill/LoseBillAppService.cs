@@ -371,14 +371,14 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.LoseBill
 
             // A Disagree verdict returns at once with the bill left as a draft. No operation log
             // is written and MakerAudit is not called.
-            if (auditingResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Disagree))
+            if (auditingResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Error))
             {
-                return new BillResultOutput(new BillHandleResult { BillNumberid = AuditingReasonParams.BillNumberId, State = BillHandleState.Draft, Type = MsgType.Exception, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingResult.Msg) });
+                return new BillResultOutput(new BillHandleResult { BillNumberid = AuditingReasonParams.BillNumberId, State = BillHandleState.Error, Type = MsgType.Exception, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingResult.Msg) });
             }
 
 
             // Submit is logged for every verdict except Disagree, before MakerAudit runs.
-            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? 0, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Submit, true);
+            RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? 0, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Auditing, true);
 
 
             //校验通过就将单据置为审核中的状态
@@ -403,7 +403,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.LoseBill
                             // and logging. The remark set earlier is kept because it is no longer
                             // empty.
                             var result = Pass(input);
-                            if (result.Result.Type == TelriDor.Web.Core.Billings.MsgType.Information)
+                            if (result.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                             {
                                 #region 记录相关单据操作
                                 RecordBillOperationLog(input.BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? 0, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Pass, false);
@@ -424,8 +424,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.LoseBill
             // Messages: NULL verdict gives "no audit needed". A non-draft bill that both checks
             // passed and that is now Auditing gives "audit completed". Anything else gives
             // "submitted for audit". The state is always Success here.
-            string addMsg = auditingResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NULL) ? "\n 单据无需审核！" : (!(input.Draft) && (auditingResult.IsSuccess()) && (MakerAuditResult.IsSuccess()) && MakerAuditResult.IfAudit == IfAuditStatus.Auditing) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
-            return new BillResultOutput(new BillHandleResult { BillNumberid = AuditingReasonParams.BillNumberId, State = BillHandleState.Success, Type = MsgType.Information, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + addMsg });
+            string addMsg = auditingResult.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NotSet) ? "\n 单据无需审核！" : (!(input.Draft) && (auditingResult.IsSuccess()) && (MakerAuditResult.IsSuccess()) && MakerAuditResult.IfAudit == IfAuditStatus.Auditing) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            return new BillResultOutput(new BillHandleResult { BillNumberid = AuditingReasonParams.BillNumberId, State = BillHandleState.Success, Type = MsgType.WithOk, MetaData = auditingResult.Msg, Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + addMsg });
         }
     }
 }

@@ -40,7 +40,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 {
                     Message = "参数{0}错误。".FormatString(nameof(input)),
                     State = BillHandleState.Error,
-                    Type = MsgType.Error
+                    Type = MsgType.WithError
                 };
                 // A null input is rejected before any database work, so this exception is not
                 // turned into a result by the catch blocks below.
@@ -83,7 +83,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                     var output = _OtherInBillDomainService.AllModifySave(orderEntity, db);
                     // The save counts as passed only with Success state and an Information type,
                     // so a Success that carries a warning type is still rolled back.
-                    var _isPass = output.State == BillHandleState.Success && output.Type == MsgType.Information;
+                    var _isPass = output.State == BillHandleState.Success && output.Type == MsgType.WithOk;
                     if (!_isPass)
                     {
                         db.Rollback();
@@ -104,7 +104,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                     output = _OtherInBillDomainService.AllModifyPass();
                     // A null result from the pass step is treated as a failure and rolled back. In
                     // that case a BillResultOutput is built from null.
-                    if (output == null || output.Type != MsgType.Information)
+                    if (output == null || output.Type != MsgType.WithOk)
                     {
                         db.Rollback();
                         return new BillResultOutput(output);
@@ -144,23 +144,23 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                     nameof(OtherInBillEntity.DealBID).ToUpper(),
                     "Details".ToUpper(),
                     $"Details.{nameof(OtherInBillInputDetail.ID)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.BillNumberId)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.BillNumberID)}".ToUpper(),
                     $"Details.{nameof(OtherInBillInputDetail.BillType)}".ToUpper(),
                     $"Details.{nameof(OtherInBillInputDetail.PID)}".ToUpper(),
                     $"Details.{nameof(OtherInBillInputDetail.KID)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.CARGOID)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.ITEMID)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.PRODUCEDATE)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.VALIDDATE)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.GOODSNUMBER)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.QTY)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.MQTY)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.CargoID)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.ItemID)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.ProduceDate)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.ValidDate)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.GoodsNumber)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.Qty)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.MQty)}".ToUpper(),
                     $"Details.{nameof(OtherInBillInputDetail.Serial)}".ToUpper(),
                     $"Details.{nameof(OtherInBillInputDetail.Price)}".ToUpper(),
                     $"Details.{nameof(OtherInBillInputDetail.MPrice)}".ToUpper(),
                     $"Details.{nameof(OtherInBillInputDetail.Total)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.FLOATUNITRATE)}".ToUpper(),
-                    $"Details.{nameof(OtherInBillInputDetail.FLOATQTY)}".ToUpper()
+                    $"Details.{nameof(OtherInBillInputDetail.FloatUnitRate)}".ToUpper(),
+                    $"Details.{nameof(OtherInBillInputDetail.FloatQty)}".ToUpper()
 
             };
         }
@@ -298,7 +298,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             var parms = new SqlDbParameters();
             parms.Add("@intBillNumberID", entity.BillNumberId);
             parms.Add("@intBillType", entity.BillType);
-            IHashObjectList dt = db.Select(sql, parms, transaction: db.Transaction);
+            IHashObjectList dt = db.Select(sql, parms, dbTransaction: db.Transaction);
             foreach (IHashObject row in dt)
             {
                 string billids = row.GetValue<string>("billids");

@@ -534,7 +534,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.ErrorMsg,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", nameof(OtherInBillInput))
                 });
             }
@@ -545,7 +545,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.ErrorMsg,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -571,13 +571,13 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             var validateRes = BillAuditingProvider.SaveAuditingVerify(param);//单据提交审核-验证提交审核。（包括table MakerAuditRecord无记录校验/单据明细校验）
             // An existing MakerAuditRecord row stops submission before any log entry or maker
             // action is written; State is set to AuditError, which the inline note gives as -1.
-            if (validateRes.Result(AuditingResult.MakerAuditRecordIsExists))
+            if (validateRes.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = param.BillNumberId,
-                    State = BillHandleState.AuditError,   //-1
-                    Type = MsgType.ErrorMsg,
+                    State = BillHandleState.Error,   //-1
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, validateRes.Msg)
                 });
             }
@@ -595,7 +595,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 input.EID ?? 0,
                 input.DID ?? 0,
                 input.TotalMoney ?? 0,
-                LogType.MakeTableSure,
+                LogType.Auditing,
                 true); //审核（提交审核）
             #endregion
 
@@ -615,7 +615,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 // Runs only when the maker step returned InAuditing, as the inline note on this
                 // condition says of bills that need no review; every other status falls through to
                 // the summary message below with no automatic posting.
-                if (MakeTableSureRes.IsSuccess() && MakeTableSureRes.IfAudit == IfAuditStatus.InAuditing)//无需审核的单据，则自动过账
+                if (MakeTableSureRes.IsSuccess() && MakeTableSureRes.IfAudit == IfAuditStatus.AuditedPass)//无需审核的单据，则自动过账
                 {
                     #region 记录审核完成日志
                     RecordBillOperationLog(
@@ -628,7 +628,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                         input.EID ?? 0,
                         input.DID ?? 0,
                         input.TotalMoney ?? 0,
-                        LogType.MakeTableSureComplete,
+                        LogType.AuditedPass,
                         true);
                     #endregion
                     
@@ -642,7 +642,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                         {
                             //执行自动过账操作
                             BillResultOutput _tempPass = Pass(input);
-                            if (_tempPass.Result.Type == MsgType.SuccessMsg)
+                            if (_tempPass.Result.Type == MsgType.WithOk)
                             {
                                 #region 记录单据过账日志
                                 RecordBillOperationLog(
@@ -663,7 +663,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                             // The result of the automatic post goes back to the caller even when
                             // posting failed, always stamped InAuditing and the submitted
                             // BillNumberID, so the client still sees the bill as submitted.
-                            _tempPass.Result.AuditStatu = IfAuditStatus.InAuditing;
+                            _tempPass.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             _tempPass.Result.BillNumberid = input.BillNumberID;
                             return _tempPass;
                         }
@@ -674,11 +674,11 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             // Message order matters: NotConfig wins over every other check and reports that no
             // review is needed; "review complete" needs a non-draft bill, both calls successful
             // and status InAuditing; anything else reads as submitted for review.
-            var passMsg = validateRes.Result(AuditingResult.NotConfig) ? "\n 单据无需审核！" :
+            var passMsg = validateRes.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
                    !input.Draft
                    && validateRes.IsSuccess()
                    && MakeTableSureRes.IsSuccess()
-                   && MakeTableSureRes.IfAudit == IfAuditStatus.InAuditing ?
+                   && MakeTableSureRes.IfAudit == IfAuditStatus.AuditedPass ?
                     "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
             #region 日志记录完成
@@ -686,8 +686,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = param.BillNumberId,
-                State = BillHandleState.Auditinged,
-                Type = MsgType.SuccessMsg,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = validateRes.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + passMsg
             });

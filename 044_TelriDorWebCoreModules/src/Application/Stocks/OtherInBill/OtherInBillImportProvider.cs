@@ -109,7 +109,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";
-            bill.IfAudit = IfAuditStatus.未审核;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
 
             // Details and user-defined rows are numbered from 0 in the same list order, so both
@@ -230,7 +230,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 else
                 {
                     // The decimal-place check only runs when the price passed the range check.
-                    int len = DigitConfigSetting.GetRountDigit(DigitType.单价);
+                    int len = DigitConfigSetting.GetRountDigit(DigitType.Price);
                     if (!CheckNumberLength(item.MPrice.ToString(), len))
                     {
                         group.ErrNum = index;
@@ -244,7 +244,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 }
                 else
                 {
-                    int len = DigitConfigSetting.GetRountDigit(DigitType.数量);
+                    int len = DigitConfigSetting.GetRountDigit(DigitType.Qty);
                     if (!CheckNumberLength(item.MQty.ToString(), len))
                     {
                         group.ErrNum = index;
@@ -259,7 +259,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 }
                 else if (item.FloatQty != null)
                 {
-                    int len = DigitConfigSetting.GetRountDigit(DigitType.数量);
+                    int len = DigitConfigSetting.GetRountDigit(DigitType.Qty);
                     if (!CheckNumberLength(item.FloatQty.ToString(), len))
                     {
                         group.ErrNum = index;

@@ -39,8 +39,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString("input");
-                result.State = BillHandleState.LogicError;
-                result.Type = MsgType.Error;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
             AllModifyBillNumberId = input.BillNumberID;
@@ -77,7 +77,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
 
                     // A save counts only when both State and Type are Success; anything else rolls
                     // back and returns the result without throwing.
-                    if (r.State != BillHandleState.Success || r.Type != MsgType.Success)
+                    if (r.State != BillHandleState.Success || r.Type != MsgType.WithOk)
                     {
                         db.Rollback();
                         return new BillResultOutput(r);
@@ -95,7 +95,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
                     r = _OtherOutBillDomainService.AllModifyPass();
 
                     // The audit result may be null, and that is treated as failure as well.
-                    if (r == null || r.Type != MsgType.Success)
+                    if (r == null || r.Type != MsgType.WithOk)
                     {
                         db.Rollback();
                         return new BillResultOutput(r);

@@ -232,7 +232,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
 
             //序列号专用
             SerialProvider serPro = new SerialProvider();
-            IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams() { BillNumberId = res.BillNumberID.ToString(), billtype = res.BillType });
+            IList<Models.Serial.SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams() { BillNumberId = res.BillNumberID.ToString(), billtype = res.BillType });
 
 
 
@@ -457,7 +457,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Exclamation,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "OtherOutBillInput")
                 });
             }
@@ -465,7 +465,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Exclamation,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -489,19 +489,19 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
             AuditingVerifyResult outres = auditingProvider.SaveAuditingVerify(auditingReason);
             // An exception during audit verification returns at once. The bill stays a draft, no
             // operation log is written, and no maker audit is attempted.
-            if (outres.Result(AuditingResult.ExceptionThrow))
+            if (outres.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditingReason.BillNumberId,
-                    State = BillHandleState.ExceptionThrow,
-                    Type = MsgType.Exclamation,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, outres.Msg),
                 });
             }
             #region 记录单据操作日志
             //记录单据操作日志
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.单据保存为草稿, true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.Auditing, true);
             #endregion
 
             #region 单据的创制人审批
@@ -516,23 +516,23 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
                     // Auto-post runs only when the maker audit reports the bill as audited and
                     // posted, the input is not a draft, and the auto-pass limit setting is on.
                     // Otherwise the method falls through to the plain success message below.
-                    if (madeAuditingRes.IfAudit == IfAuditStatus.已经审核_已过账)
+                    if (madeAuditingRes.IfAudit == IfAuditStatus.AuditedPass)
                     {
                         //记录单据操作日志
-                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.提交审核_自动通过, true);
+                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.AuditedPass, true);
                         #region 自动过账（若系统设置单据提交审核万之后自动过账）
                         if (!input.Draft&&LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                         {
                             //过账，已经审核通过，请过账
                             BillResultOutput passres = this.Pass(input);
-                            if (passres.Result.Type == MsgType.Success)
+                            if (passres.Result.Type == MsgType.WithOk)
                             {
                                 //记录单据操作日志
-                                RecordBillOperationLog(passres.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.审核完成_自动过账, false);
+                                RecordBillOperationLog(passres.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney ?? decimal.Zero, BillOperationType.AutoPass, false);
                             }
                             // The audit status and bill id are overwritten even when Pass failed,
                             // so the caller always gets the id of the bill that was submitted.
-                            passres.Result.AuditStatu = IfAuditStatus.已经审核_已过账;
+                            passres.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             passres.Result.BillNumberid = input.BillNumberID;
                             return passres;
                         }
@@ -544,13 +544,13 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill
             // Message priority: an Success audit result means the bill needed no audit. A
             // non-draft bill that the maker audit already audited and posted reports audit
             // completion. Anything else reports that the bill was submitted for audit.
-            string passMsg = outres.Result(AuditingResult.Success) ? "\n 单据无需审核！" : ((!input.Draft && outres.IsSuccess() && madeAuditingRes.IsSuccess() && madeAuditingRes.IfAudit == IfAuditStatus.已经审核_已过账) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            string passMsg = outres.Result(AuditingResult.Success) ? "\n 单据无需审核！" : ((!input.Draft && outres.IsSuccess() && madeAuditingRes.IsSuccess() && madeAuditingRes.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
 
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = auditingReason.BillNumberId,
-                State = BillHandleState.Successed,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = outres.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + passMsg
             });

@@ -336,13 +336,13 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
         {
             if (input == null)
             {
-                return new BillResultOutput(new BillHandleResult { Type = MsgType.Error, Message = string.Format("数据异常：{0}", "OverFlowBillInput") });
+                return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", "OverFlowBillInput") });
             }
 
             // Only slips that already have an id can be submitted.
             if (input.BillNumberId <= 0)
             {
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
 
             PrepareData(input);
@@ -364,15 +364,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
             var verifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(reason);
 
             //如果验证不通过，则直接返回
-            if (verifyResult.Result(AuditingResult.Saver | AuditingResult.Created | AuditingResult.Modifier))
+            if (verifyResult.Result(AuditingResult.Error))
             {
                 // When verification reports the Saver, Created or Modifier outcome, the slip stays
                 // a draft and the verify message is returned to the caller.
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = reason.BillNumberId,
-                    State = BillHandleState.Draft,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}",
                                             input.BillCode,
                                             verifyResult.Msg)
@@ -392,7 +392,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
                                              ((int?)input.EID) ?? 0,
                                              ((int?)input.DID) ?? 0,
                                              input.TotalMoney ?? decimal.Zero,
-                                             BillOperationType.ADOS,
+                                             BillOperationType.Auditing,
                                              true);
 
             #endregion
@@ -409,7 +409,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
             {
                 // Automatic approval needs a successful verification, a successful maker-audit
                 // call and IfAudit set to Yes.
-                if (makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.Yes)
+                if (makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     #region log
 
@@ -422,7 +422,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
                                              ((int?)input.EID) ?? 0,
                                              ((int?)input.DID) ?? 0,
                                              input.TotalMoney ?? decimal.Zero,
-                                                     BillOperationType.ADOT,
+                                                     BillOperationType.AuditedPass,
                                                      true);
 
                     #endregion
@@ -435,7 +435,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
                             // Pass runs PrepareData and mapping again on the same input; the
                             // totals are recomputed, not added to.
                             var result = Pass(input);
-                            if (result.Result.Type == MsgType.Normal)
+                            if (result.Result.Type == MsgType.WithOk)
                             {
                                 #region log
 
@@ -450,7 +450,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
                                              ((int?)input.EID) ?? 0,
                                              ((int?)input.DID) ?? 0,
                                              input.TotalMoney ?? decimal.Zero,
-                                    BillOperationType.Auding,
+                                    BillOperationType.AutoPass,
                                     false);
 
                                 #endregion
@@ -458,7 +458,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
                             }
                             // The posting result is returned even when posting failed, marked as
                             // audited and carrying the input's id, or 0 if it has none.
-                            result.Result.AuditStatu = IfAuditStatus.Yes;
+                            result.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             result.Result.BillNumberid = input.BillNumberId ?? 0;
                             return result;
                         }
@@ -468,10 +468,10 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
 
             // The message suffix reports one of three outcomes: no approval needed, approval
             // completed (maker-audited and not a draft), or submitted for approval.
-            string msgExten = verifyResult.Result(AuditingResult.Saver | AuditingResult.Modifier | AuditingResult.Pass)
+            string msgExten = verifyResult.Result(AuditingResult.NotSet)
                                     ? "\n 单据无需审核！"
                                     : (
-                                        (!input.Draft && verifyResult.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.Yes
+                                        (!input.Draft && verifyResult.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AuditedPass
                                         ? "\n 单据审核完成！"
                                         : "\n 单据已经提交审核！"));
 
@@ -479,8 +479,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
                new BillResultOutput(new BillHandleResult()
                {
                    BillNumberid = reason.BillNumberId,
-                   State = BillHandleState.Normal,
-                   Type = MsgType.Normal,
+                   State = BillHandleState.Success,
+                   Type = MsgType.WithOk,
                    MetaData = verifyResult.Msg,
                    Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msgExten,
                });

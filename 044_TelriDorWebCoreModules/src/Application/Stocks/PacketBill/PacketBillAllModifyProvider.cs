@@ -3,6 +3,7 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AllModify;
+using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core.Billings;
@@ -46,8 +47,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
             {
                 var eResult = new BillHandleResult();
                 eResult.Message = "参数{0}错误。".FormatString(nameof(input));
-                eResult.State = BillHandleState.参数为空;
-                eResult.Type = MsgType.Error;
+                eResult.State = BillHandleState.Error;
+                eResult.Type = MsgType.WithError;
                 throw new BillHandleResultException(eResult);
             }
 
@@ -96,7 +97,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
                     // Counts as success only when the state is 成功 and the message type is None.
                     // Anything else, including a success that carries a warning, rolls back and
                     // returns the result.
-                    if (!(allModifySave.State == BillHandleState.成功 && allModifySave.Type == MsgType.None))
+                    if (!(allModifySave.State == BillHandleState.Success && allModifySave.Type == MsgType.WithOk))
                     {
                         db.Rollback();
                         return new BillResultOutput(allModifySave);
@@ -120,7 +121,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
                     allModifySave = _packetBillBillDomainService.AllModifyPass();
                     // A null result counts as failure here, just like any type other than None, so
                     // nothing is committed.
-                    if (allModifySave == null || (int)allModifySave.Type != (int)MsgType.None)
+                    if (allModifySave == null || (int)allModifySave.Type != (int)MsgType.WithOk)
                     {
                         db.Rollback();
                         return new BillResultOutput(allModifySave);
@@ -166,7 +167,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
 
                 nameof(PacketBillInput.DetailsIn).ToUpper(),
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.ID).ToUpper(),
-                nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.BillNumberId).ToUpper(),
+                nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.BillNumberID).ToUpper(),
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.BillType).ToUpper(),
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.PID).ToUpper(),
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.KID).ToUpper(),
@@ -179,14 +180,14 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+"MQTY",
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.Serial).ToUpper(),
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.Price).ToUpper(),
-                nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.MPrice).ToUpper(),
+                nameof(PacketBillInput.DetailsIn).ToUpper()+"."+"MPRICE",
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+nameof(PacketBillInputDetail.Total).ToUpper(),
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+"FLOATUNITRATE",
                 nameof(PacketBillInput.DetailsIn).ToUpper()+"."+"FLOATQTY",
 
                 nameof(PacketBillInput.DetailsOut).ToUpper(),
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.ID).ToUpper(),
-                nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.BillNumberId).ToUpper(),
+                nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.BillNumberID).ToUpper(),
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.BillType).ToUpper(),
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.PID).ToUpper(),
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.KID).ToUpper(),
@@ -199,24 +200,24 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+"MQTY",
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.Serial).ToUpper(),
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.Price).ToUpper(),
-                nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.MPrice).ToUpper(),
+                nameof(PacketBillInput.DetailsOut).ToUpper()+"."+"MPRICE",
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+nameof(PacketBillInputDetail.Total).ToUpper(),
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+"FLOATUNITRATE",
                 nameof(PacketBillInput.DetailsOut).ToUpper()+"."+"FLOATQTY",
 
                 nameof(PacketBillInput.FeeAccount).ToUpper(),
-                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(PacketBillIndexFeeAccountDto.FeeAID).ToUpper(),
-                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(PacketBillIndexFeeAccountDto.TotalFee).ToUpper(),
-                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(PacketBillIndexFeeAccountDto.NTotalFee).ToUpper(),
-                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(PacketBillIndexFeeAccountDto.FeeBID).ToUpper(),
-                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(PacketBillIndexFeeAccountDto.FeePayAID).ToUpper(),
-                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(PacketBillIndexFeeAccountDto.TotalInMoney).ToUpper(),
-                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(PacketBillIndexFeeAccountDto.NTotalInMoney).ToUpper(),
+                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(FeeAccountEntity.FeeAID).ToUpper(),
+                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(FeeAccountEntity.TotalFee).ToUpper(),
+                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(FeeAccountEntity.NTotalFee).ToUpper(),
+                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(FeeAccountEntity.FeeBID).ToUpper(),
+                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(FeeAccountEntity.FeePayAID).ToUpper(),
+                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(FeeAccountEntity.TotalInMoney).ToUpper(),
+                nameof(PacketBillInput.FeeAccount).ToUpper()+"."+nameof(FeeAccountEntity.NTotalInMoney).ToUpper(),
 
                 nameof(PacketBillInput.FeeDetails).ToUpper(),
-                nameof(PacketBillInput.FeeDetails).ToUpper()+"."+nameof(PacketBillIndexFeeDetailsDto.FeeAID).ToUpper(),
-                nameof(PacketBillInput.FeeDetails).ToUpper()+"."+nameof(PacketBillIndexFeeDetailsDto.TotalFee).ToUpper(),
-                nameof(PacketBillInput.FeeDetails).ToUpper()+"."+nameof(PacketBillIndexFeeDetailsDto.NTotalFee).ToUpper()
+                nameof(PacketBillInput.FeeDetails).ToUpper()+"."+nameof(FeeDetailEntity.FeeAID).ToUpper(),
+                nameof(PacketBillInput.FeeDetails).ToUpper()+"."+nameof(FeeDetailEntity.TotalFee).ToUpper(),
+                nameof(PacketBillInput.FeeDetails).ToUpper()+"."+nameof(FeeDetailEntity.NTotalFee).ToUpper()
             };
         }
         #endregion

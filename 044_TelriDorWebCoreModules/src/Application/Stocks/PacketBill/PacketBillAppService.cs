@@ -566,7 +566,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
 
             input.DetailsIn.ForEach(item =>
             {
-                item.Qty = item.Qty.ToQty();
+                item.Qty = NumericCalculatorExtensions.ToQty(item.Qty);
                 item.Price = item.Price.ToPrice();
                 item.Total = item.Total.ToTotal();
 
@@ -604,12 +604,12 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
 
             if (input == null)
             {
-                return result = new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = string.Format("数据异常：{0}", "PacketBillInput") });
+                return result = new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", "PacketBillInput") });
             }
 
             if (input.BillNumberID <= 0)
             {
-                return result = new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = string.Format("提交审核的单据必须已经保存") });
+                return result = new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = string.Format("提交审核的单据必须已经保存") });
             }
 
             #endregion
@@ -660,7 +660,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
                 {
                     BillNumberid = reasonParams.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditResult.Msg)
                 });
             }
@@ -668,7 +668,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
             {
                 // A draft save is logged once verification has passed, whatever the approval level
                 // turns out to be.
-                this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney, BillOperationType.DraftSave);//记录日志
+                this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney, BillOperationType.Auditing, true);//记录日志
 
                 //单据审核等级判断
                 var auditBillProvider = IocManager.Resolve<IBillAuditingActionManager>();
@@ -682,19 +682,19 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
                 // Posting happens automatically only when both checks succeed, the maker's level
                 // counts as approved, the bill is not a draft, and the auto-post limit is on. In
                 // that case this method returns the Pass result directly.
-                if (auditResult.IsSuccess() && auditBillResult.IsSuccess() && auditBillResult.IfAudit == IfAuditStatus.Audited)
+                if (auditResult.IsSuccess() && auditBillResult.IsSuccess() && auditBillResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney, BillOperationType.SubmitAudit);//记录日志
+                    this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney, BillOperationType.AuditedPass, true);//记录日志
                     if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
                         BillResultOutput passResult = this.Pass(input);
-                        if (passResult.Result.Type == MsgType.None)
+                        if (passResult.Result.Type == MsgType.WithOk)
                         {
                             // The post log is written only when Pass returns no message type. The
                             // result is still marked Audited either way.
-                            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney, BillOperationType.PostBill, false);
+                            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID ?? 0, input.DID ?? 0, input.TotalMoney, BillOperationType.AutoPass, false);
                         }
-                        passResult.Result.AuditStatu = IfAuditStatus.Audited;
+                        passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         passResult.Result.BillNumberid = input.BillNumberID;
 
                         result = passResult;
@@ -704,13 +704,13 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill
 
                 // "No approval needed" takes priority. Next comes "approval complete" for an
                 // approved non-draft bill. Everything else reads as "submitted for approval".
-                var tip = auditResult.Result(AuditingResult.Auditing) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && auditBillResult.IsSuccess() && auditBillResult.IfAudit == IfAuditStatus.Audited) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+                var tip = auditResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && auditBillResult.IsSuccess() && auditBillResult.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
                 result = new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = reasonParams.BillNumberId,
-                    State = BillHandleState.None,
-                    Type = MsgType.None,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithOk,
                     MetaData = auditResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + tip
                 });

@@ -194,7 +194,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill
                 queryDto.DId = 0;
                 queryDto.EId = returnDto.EID;
                 queryDto.KId = returnDto.KID;
-                var model = userDefineDataProvider.UserDefineIndexDataBind(queryDto, returnDto);
+                userDefineDataProvider.UserDefineIndexDataBind(queryDto, returnDto);
                 
             }
             QueryBillUserDefineDetailsDto queryDetails = new QueryBillUserDefineDetailsDto();

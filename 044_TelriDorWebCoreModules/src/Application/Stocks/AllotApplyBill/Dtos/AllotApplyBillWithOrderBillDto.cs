@@ -185,7 +185,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill.Dtos
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
     public class AllotApplyBillWithOrderBillDetailsDto : StocksModules_DetailsBaseModel,
-        IPtypeEntityAgreeOn_Int,
+        IPtypeEntityAgreeOn_Int, IPtypePropertyAgreeOn,
         IBillSerialEntityAgreeOn,
         IBillDetailsIDAgreeOn,
         IBillDetailsIDAgreeOn<int>

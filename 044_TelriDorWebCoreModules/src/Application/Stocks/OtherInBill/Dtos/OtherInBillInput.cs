@@ -569,7 +569,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill.Dtos
     /// </summary>
     [CreateMapFrom(true, typeof(OtherInBillDetailOutputEntity))]
     [EntityClass(LowerCaseKey = true)]
-    public class OtherInBillDetailOutput : OtherBill_DetailsBaseDto
+    public class OtherInBillDetailOutput : OtherBill_DetailsBaseDto, IBillSerialEntityAgreeOn
     {
         /// <summary>
         ///  手工输入的成本单价

@@ -150,7 +150,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill.Dtos
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
     [CreateMapFrom(typeof(OverFlowBillDetailOutputEntity))]
-    public class OverFlowBillDetailOutput : StocksModules_DetailsBaseDto, IBillSerialEntityAgreeOn
+    public class OverFlowBillDetailOutput : StocksModules_DetailsBaseDto, IBillSerialEntityAgreeOn, IPtypeEntityAgreeOn_Int, IPtypePropertyAgreeOn
     {
         /// <summary>
         /// 单位成本

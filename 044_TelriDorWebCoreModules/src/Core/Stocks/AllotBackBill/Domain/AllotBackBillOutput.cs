@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill.AllotModules;
+using TelriDor.Web.Models.Entity.Attributes;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Domain
 {

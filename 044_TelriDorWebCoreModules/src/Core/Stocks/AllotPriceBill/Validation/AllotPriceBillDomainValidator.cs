@@ -93,7 +93,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Validation
             }
 
             //验证单据日期是否属于单据的独立帐套时段
-            ValidatorUtil.CheckBillDateWhenStypeIndependentOpen(AllotPriceBillEntity.SID, false, (DateTime)AllotPriceBillEntity.BillDate, AllotPriceBillEntity.Draft, AllotPriceBillEntity.BillType);
+            ValidatorUtil.CheckBillDateWhenStypeIndependentOpen(AllotPriceBillEntity.SID, false, AllotPriceBillEntity.BillDate, AllotPriceBillEntity.Draft, AllotPriceBillEntity.BillType);
         }
 
 

@@ -360,7 +360,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Validation
                             && UserConfigSetting.PromotCost != 0)
                         {
                             ValidatorUtil.AppendCostPriceToTable(validateParam, detail.KID, detail.PID, detail.ProduceDate,
-                                detail.ValidDate, detail.ItemID, detail.GoodsNumber, detail.CargoID);
+                                detail.ValidDate, detail.ItemID, detail.GoodsNumber, detail.CargoID, 1);
                         }
                     }
                     // Under Costing 4 this call is made even if no line was added to the list.
@@ -380,7 +380,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Validation
                             if (!detail.IsInputCostPrice)
                             {
                                 ValidatorUtil.AppendCostPriceToTable(validateParam, detail.KID, detail.PID, detail.ProduceDate,
-                                    detail.ValidDate, detail.ItemID, detail.GoodsNumber, detail.CargoID);
+                                    detail.ValidDate, detail.ItemID, detail.GoodsNumber, detail.CargoID, 1);
                             }
                         }
                         ValidatorUtil.ValidateCostPrice(validateParam, OtherOutBillEntity.BillNumberId, OtherOutBillEntity.BillType

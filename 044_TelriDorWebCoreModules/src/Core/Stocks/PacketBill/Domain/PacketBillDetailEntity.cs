@@ -2,7 +2,6 @@ using TelriDor;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.FeeAccount;
-using User = TelriDor.Web.Models.User;
 
 namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
 {

@@ -208,8 +208,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Validation
             // when a full modify is checked.
             foreach (PacketBillDetailEntity inRow in PacketBillEntity.DetailsIn)
             {
-                if (inRow.CostingMethod != (int)StockAccounting.Normal &&
-                   inRow.CostingMethod != (int)StockAccounting.Month)
+                if (inRow.CostingMethod != (int)CostType.移动加权 &&
+                   inRow.CostingMethod != (int)CostType.WeightedAVE)
                 {
                     // __RowIndex is zero-based; one is added so the message shows the row number
                     // the user sees.
@@ -219,8 +219,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Validation
 
             foreach (PacketBillDetailEntity outRow in PacketBillEntity.DetailsOut)
             {
-                if (outRow.CostingMethod != (int)StockAccounting.Normal &&
-                    outRow.CostingMethod != (int)StockAccounting.Month)
+                if (outRow.CostingMethod != (int)CostType.移动加权 &&
+                    outRow.CostingMethod != (int)CostType.WeightedAVE)
                 {
                     BillHandleResultException.ThrowError($"出库表体第[{outRow.__RowIndex + 1}]行中存在不是移动加权/全月平均的商品，不能全面修改，请确认后重试！");
                 }
@@ -313,19 +313,19 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Validation
                 isMain = packetInRow.MUID == packetInRow.UID ? true : false;
 
                 this.ValidatorUtil.CheckSeriaDetails(
-                    IsToCheck: false,
-                    IsDraft: PacketBillEntity.Draft,
-                    BillType: PacketBillEntity.BillType,
-                    PID: packetInRow.PID,
-                    PFullName: packetInRow.FullName,
-                    Serial: packetInRow.Serial,
-                    __RowIndex: packetInRow.__RowIndex,
-                    IsMain: isMain,
-                    Qty: packetInRow.Qty,
-                    IsContainSelectValue: false,
-                    IsTemplate: false,
-                    IsUnusableStore: false,
-                    isLocking: false);
+                    isini: false,
+                    draft: PacketBillEntity.Draft,
+                    billtype: PacketBillEntity.BillType,
+                    pid: packetInRow.PID,
+                    fullname: packetInRow.FullName,
+                    serial: packetInRow.Serial,
+                    rowIndex: packetInRow.__RowIndex,
+                    isBaseUid: isMain,
+                    qty: packetInRow.Qty,
+                    ifCheckSerialCount: false,
+                    ifCheckKSQty: false,
+                    inorout: false,
+                    IsImport: false);
             }
 
             // Outgoing rows pass IsUnusableStore true, while incoming rows pass false.
@@ -333,19 +333,19 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Validation
             {
                 isMain = packetOutRow.MUID == packetOutRow.UID ? true : false;
                 this.ValidatorUtil.CheckSeriaDetails(
-                    IsToCheck: false,
-                    IsDraft: PacketBillEntity.Draft,
-                    BillType: PacketBillEntity.BillType,
-                    PID: packetOutRow.PID,
-                    PFullName: packetOutRow.FullName,
-                    Serial: packetOutRow.Serial,
-                    __RowIndex: packetOutRow.__RowIndex,
-                    IsMain: isMain,
-                    Qty: packetOutRow.Qty,
-                    IsContainSelectValue: false,
-                    IsTemplate: false,
-                    IsUnusableStore: true,
-                    isLocking: false);
+                    isini: false,
+                    draft: PacketBillEntity.Draft,
+                    billtype: PacketBillEntity.BillType,
+                    pid: packetOutRow.PID,
+                    fullname: packetOutRow.FullName,
+                    serial: packetOutRow.Serial,
+                    rowIndex: packetOutRow.__RowIndex,
+                    isBaseUid: isMain,
+                    qty: packetOutRow.Qty,
+                    ifCheckSerialCount: false,
+                    ifCheckKSQty: false,
+                    inorout: true,
+                    IsImport: false);
             }
         }
 
@@ -363,7 +363,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Validation
                     // Rows whose cost price was typed in by hand are left out of the check.
                     if (!packetOutRow.IsInputCostPrice)
                     {
-                        if ((packetOutRow.CostingMethod == (int)StockAccounting.Normal || packetOutRow.CostingMethod == (int)StockAccounting.Month) && UserConfigSetting.PromotCost != 0)
+                        if ((packetOutRow.CostingMethod == (int)CostType.移动加权 || packetOutRow.CostingMethod == (int)CostType.WeightedAVE) && UserConfigSetting.PromotCost != 0)
                         {
 
                             this.ValidatorUtil.AppendCostPriceToTable(costpriceparams, packetOutRow.KID, packetOutRow.PID, packetOutRow.ProduceDate, packetOutRow.ValidDate, packetOutRow.ItemID, packetOutRow.GoodsNumber, packetOutRow.CargoID ?? 0, 1);
@@ -376,7 +376,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Validation
             {
                 // With a single global method, the check runs only for weighted or monthly
                 // average, a non-zero PromotCost and at least one outgoing row.
-                if ((UserConfigSetting.Costing == (int)StockAccounting.Normal || UserConfigSetting.Costing == (int)StockAccounting.Month) && UserConfigSetting.PromotCost != 0 && PacketBillEntity.DetailsOut != null && PacketBillEntity.DetailsOut.Count > 0)
+                if ((UserConfigSetting.Costing == (int)CostType.移动加权 || UserConfigSetting.Costing == (int)CostType.WeightedAVE) && UserConfigSetting.PromotCost != 0 && PacketBillEntity.DetailsOut != null && PacketBillEntity.DetailsOut.Count > 0)
                 {
                     var costpriceparams = new List<CostPriceEntity>();
                     foreach (var packetOutRow in PacketBillEntity.DetailsOut)

@@ -88,7 +88,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill.Dtos.Validation
 
                 // Checks the row's outbound warehouse with the header's KOutID as the reference. A
                 // null header KOutID throws InvalidOperationException here.
-                result = StockValidator.NewValidate(_dbConnectionFactory.Create(), item.KOutID ?? 0, oAllotBill.SID, item.__RowIndex + 1, item.KOutFullName, "koutid", "出库仓库", oAllotBill.BillType, (long)(oAllotBill.KOutID.Value));
+                result = StockValidator.NewValidate(_dbConnectionFactory.Create(), item.KOutID ?? 0, oAllotBill.SID, item.__RowIndex + 1, item.KOutFullName, "koutid", "出库仓库", oAllotBill.BillType, oAllotBill.KOutID.Value);
                 if (result.HasError())
                     return result;
 
@@ -99,7 +99,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill.Dtos.Validation
                     return result;
 
                 // Checks the inbound warehouse the same way, against the header's KInID.
-                result = StockValidator.NewValidate(_dbConnectionFactory.Create(), item.KInID ?? 0, oAllotBill.SID, item.__RowIndex + 1, item.KInFullName, "kinid", "入库仓库", oAllotBill.BillType, (long)(oAllotBill.KInID.Value));
+                result = StockValidator.NewValidate(_dbConnectionFactory.Create(), item.KInID ?? 0, oAllotBill.SID, item.__RowIndex + 1, item.KInFullName, "kinid", "入库仓库", oAllotBill.BillType, oAllotBill.KInID.Value);
                 if (result.HasError())
                     return result;
 
@@ -170,8 +170,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill.Dtos.Validation
                 }
 
                 // Price and amount are checked only when setting "2" is on and costing is not
-                // PSUB_NO_COST.
-                if (UserConfigSetting.IfUsePAllotCostPrice == "2" && UserConfigSetting.Costing != (int)Costing.PSUB_NO_COST)
+                // single-batch (NoCost) costing.
+                if (UserConfigSetting.IfUsePAllotCostPrice == "2" && UserConfigSetting.Costing != (int)Core.Common.Enums.CostingTypeEnum.NoCost)
                 {
                     if (item.Price == null)
                     {

@@ -236,38 +236,38 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill.Dtos.Validation
                     return new List<ValidationResult>().AddError("由于出库成本金额合计为负数，拆装差价按金额比例无法计算，请选择“计入拆装差价”后重试！");
                 }
                 /*入库出库商品成本算法是否符合组合*/
-                if (UserConfigSetting.Costing == (int)CostingMethodEnum.ByPType)
+                if (UserConfigSetting.Costing == (int)CostType.PTypeCost)
                 {
 
                     // With amount-ratio splitting under per-product costing, this check and the
                     // three after it reject any bill where Moment and Weight rows exist together.
                     // The mix can be inside DetailsIn, inside DetailsOut, or across the two lists.
-                    if (inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Moment) && (inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Weight)
-                        || inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Weight)))
+                    if (inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostType.移动加权) && (inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostType.WeightedAVE)
+                        || inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostType.WeightedAVE)))
                     {
                         return new List<ValidationResult>().AddError("使用“按金额比例重新计算差额成本”出入库明细不允许移动加权、全月平均成本算法的商品同时存在，请确认后重试！");
                     }
-                    if (inputData.DetailsOut.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Moment) && (inputData.DetailsOut.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Weight)
-                                                                                                              || inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Weight)))
+                    if (inputData.DetailsOut.Exists(t => t.CostingMethod == (int)CostType.移动加权) && (inputData.DetailsOut.Exists(t => t.CostingMethod == (int)CostType.WeightedAVE)
+                                                                                                              || inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostType.WeightedAVE)))
                     {
                         return new List<ValidationResult>().AddError("使用“按金额比例重新计算差额成本”出入库明细不允许移动加权、全月平均成本算法的商品同时存在，请确认后重试！");
                     }
-                    if (inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Weight) && (inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Moment)
-                         || inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Moment)))
+                    if (inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostType.WeightedAVE) && (inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostType.移动加权)
+                         || inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostType.移动加权)))
                     {
                         return new List<ValidationResult>().AddError("使用“按金额比例重新计算差额成本”出入库明细不允许移动加权、全月平均成本算法的商品同时存在，请确认后重试！");
                     }
-                    if (inputData.DetailsOut.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Weight) && (inputData.DetailsOut.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Moment)
-                        || inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostingMethodEnum.Moment)))
+                    if (inputData.DetailsOut.Exists(t => t.CostingMethod == (int)CostType.WeightedAVE) && (inputData.DetailsOut.Exists(t => t.CostingMethod == (int)CostType.移动加权)
+                        || inputData.DetailsIn.Exists(t => t.CostingMethod == (int)CostType.移动加权)))
                     {
                         return new List<ValidationResult>().AddError("使用“按金额比例重新计算差额成本”出入库明细不允许移动加权、全月平均成本算法的商品同时存在，请确认后重试！");
                     }
 
                     // This counts outgoing rows whose CostingMethod is Moment.
-                    var outCostWeightCount = inputData.DetailsOut.Where(i => i.CostingMethod == (int)CostingMethodEnum.Moment).Count();
+                    var outCostWeightCount = inputData.DetailsOut.Where(i => i.CostingMethod == (int)CostType.移动加权).Count();
                     // This counts outgoing rows whose CostingMethod is Weight.
-                    var outCostMomentCount = inputData.DetailsOut.Where(i => i.CostingMethod == (int)CostingMethodEnum.Weight).Count();
-                    var inCostFifoCount = inputData.DetailsIn.Where(i => i.CostingMethod == (int)CostingMethodEnum.Fifo || i.CostingMethod == (int)CostingMethodEnum.Appoint).Count();
+                    var outCostMomentCount = inputData.DetailsOut.Where(i => i.CostingMethod == (int)CostType.WeightedAVE).Count();
+                    var inCostFifoCount = inputData.DetailsIn.Where(i => i.CostingMethod == (int)CostType.First || i.CostingMethod == (int)CostType.Specified).Count();
 
                     // An outgoing Moment row together with any incoming Fifo or Appoint row is
                     // refused. Such bills must use the other PacketDiff option.

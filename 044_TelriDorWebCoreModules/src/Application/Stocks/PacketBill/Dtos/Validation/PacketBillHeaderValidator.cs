@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill.Dtos.Validation
             if (supplierValidateResult.HasError()) return supplierValidateResult;
 
             //检查经手人
-            var emntValidateResult = EtypeValidator.Validate(packetBill.EID, emtId: -1, packetBill.EFullname, target: "eid", otherMessage: "经手人");
+            var emntValidateResult = EtypeValidator.Validate(packetBill.EID, -1, packetBill.EFullname, "eid", "经手人");
             if (emntValidateResult.HasError()) return emntValidateResult;
 
             //检查部门
@@ -117,7 +117,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.PacketBill.Dtos.Validation
                         var feeidValidateResult = AtypeValidator.Validate(item.FeeAID, item.FullName, "feeid", 1);
                         if (feeidValidateResult.HasError()) return feeidValidateResult;
 
-                        var BidValidateResult = BtypeValidator.Validate(item.FeeBID, bID: -1, item.BFullName, "feebid", "费用结算单位");
+                        var BidValidateResult = BtypeValidator.Validate(item.FeeBID, -1, item.BFullName, "feebid", "费用结算单位");
                         if (BidValidateResult.HasError()) return BidValidateResult;
 
                         var feeaidValidateResult = AtypeValidator.Validate(item.FeePayAID, item.AFullName, "feeaid", 0);
