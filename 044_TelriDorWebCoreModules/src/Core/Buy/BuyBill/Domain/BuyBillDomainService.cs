@@ -186,7 +186,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 }
                 // A bill no rule sends to audit is stored as needing none. This runs in its
                 // own context, outside the committed save transaction.
-                if (|result.Result(AuditingResult.Success)|result.Result(AuditingResult.NotMatchConditions)||result.Result(AuditingResult.NotSet)|||result.Result(AuditingResult.Success)|result.Result(AuditingResult.NotMatchConditions)||result.Result(AuditingResult.NotSet))
+                if (result.Result(AuditingResult.NotMatchConditions)||result.Result(AuditingResult.NotSet))
                 {
                     using (var t = DbContextFacotry.Create())
                     {
