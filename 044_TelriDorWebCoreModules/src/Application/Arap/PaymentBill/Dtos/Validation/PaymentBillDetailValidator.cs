@@ -82,7 +82,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
 
 
                 // 按单结算的付款单 付款金额允许为0
-                if (input.SettleStyle == 1)
+                if (input.SettleStyle == (int)Models.Finance.BillXSettleStyle.MoneySettle)
                 {
                     if (item.NTotal == null)
                         return new List<ValidationResult>().AddError(errorMsg + "原币金额！", item.__RowIndex + 1, "ntotal").WithGridClassify(2, "付款表体：");
@@ -119,7 +119,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
             completeTotal += input.NPreferenceMoney ?? 0;
 
 
-            if (input.SettleStyle == 1)
+            if (input.SettleStyle == (int)Models.Finance.BillXSettleStyle.MoneySettle)
             {
                 if (input.billDetails == null || input.billDetails.Count == 0) return new List<ValidationResult>().AddError("请填写单据结算明细", 1, "billcode").WithGridClassify(3, "单据结算表体：");
                 // More than 500 settlement rows are refused before any row is checked.
@@ -185,7 +185,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.Validation
             }
 
             //商品结算
-            if (input.SettleStyle == 2)
+            if (input.SettleStyle == (int)Models.Finance.BillXSettleStyle.MoneyAndQuantitySettle)
             {
                 if (input.GoodsDetails == null || input.GoodsDetails.Count == 0) return new List<ValidationResult>().AddError("请填写商品结算明细", 1, "usercode").WithGridClassify(4, "商品结算表体：");
                 foreach (var dto in input.GoodsDetails)
