@@ -1,4 +1,5 @@
 using Galbenia.Dependency;
+using Galbenia.AutoMappers;
 using Castle.Core;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
