@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using Castle.DynamicProxy;
+using Microsoft.Data.SqlClient;
+using TelriDor;
+using TelriDor.DbConnection;
+using TelriDor.Web.CommonModules.Validation.Ptype;
+using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.Core.Connection;
+using TelriDor.Web.CoreModules.Application;
+using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos;
+using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.Validation;
+using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain;
+using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Validation;
+using TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain;
+using TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain;
+using TelriDor.Web.FrameWorks.Application;
+using TelriDor.Web.FrameWorks.Modules;
+using TelriDor.Web.Models;
+using Galbenia.Web;
+using Xunit;
+using IocManager = Galbenia.Dependency.IocManager;
+
+namespace Enterprise.Tests.TelriDorCoreModules
+{
+    /// <summary>
+    /// As the program's StartupModule, which names the core modules' module
+    /// </summary>
+    [DependsOn(typeof(AppCoreModule))]
+    public class CoreSaleStartModule : AppModule { }
+
+    /// <summary>
+    /// The sale bills of the core modules (011 Sale, 044 Application/Sale and Core/Sale): a sale
+    /// bill's and a sale return's jobs as their app services call the domain services, and the
+    /// rules the sale bills rest on (what a retail slip must take in cash, where an exchange
+    /// reports its missing goods).
+    /// </summary>
+    // alone: it boots the modules into the shared container
+    [Collection("ContentRoot")]
+    public class CoreModulesSaleTests
+    {
+        private class Answer : IInterceptor
+        {
+            private readonly Func<object> answer;
+            public Answer(Func<object> answer) { this.answer = answer; }
+            public void Intercept(IInvocation invocation) => invocation.ReturnValue = answer();
+        }
+
+        private static T Answering<T>(Func<object> answer) where T : class
+            => new ProxyGenerator().CreateInterfaceProxyWithoutTarget<T>(new Answer(answer));
+
+        // nothing listens on 127.0.0.1:1; a job ends at the SQL Server connection error
+        private static IDbContext Context() => new DbContext("Server=127.0.0.1,1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;Encrypt=false");
+
+        private static readonly IDbContextFactory Database = Answering<IDbContextFactory>(() => Context());
+
+        private static IocManager Boot()
+        {
+            var ioc = IocManager.Instance;
+            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
+            var app = AppBootstrapper.Create<CoreSaleStartModule>();
+            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
+            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
+            // the ERP's modules share one assembly, registered once a process: another test may have booted it
+            if (!ioc.IsRegistered<ISaleBillDomainService>()) app.Initialize();
+            return ioc;
+        }
+
+        [Fact]
+        public void ASaleBillsSaveAndLoadReachTheAccountDatabase()
+        {
+            // as SaleBillAppService takes its domain service
+            var sale = Boot().Resolve<ISaleBillDomainService>(new { dbContextFacotry = Database });
+
+            // a save first reads the bill's audit state
+            Assert.ThrowsAny<SqlException>(() => sale.Save(new SaleBillEntity { BillNumberId = 9, BillType = BillType.SALE_VCHTYPE, BillCode = "XS-1" }, true));
+            Assert.ThrowsAny<SqlException>(() => sale.LoadBill(9));
+        }
+
+        [Fact]
+        public void ASaleReturnsSaveImportAndPrintReachTheAccountDatabase()
+        {
+            var back = Boot().Resolve<ISaleBackBillDomainService>(new { dbContextFacotry = Database });
+            var bill = new SaleBackBillEntity { BillNumberId = -1, BillType = BillType.SALEBACK_VCHTYPE, BillCode = "XT-1" };
+
+            Assert.ThrowsAny<SqlException>(() => back.Save(bill));
+            // the import and the batch print run on the caller's context
+            Assert.ThrowsAny<SqlException>(() => back.ImportBill(Context(), bill));
+            Assert.ThrowsAny<SqlException>(() => back.BacthPrintBill(9, Context()));
+        }
+
+        [Fact]
+        public void ARetailSlipTakesInCashItsTotalLessDiscount()
+        {
+            Boot();
+            void Check(decimal total, decimal taken, int checkIndex = 0, decimal homeTotal = decimal.MinValue)
+                => new RetailBillDomainValidator(Context(), new RetailBillEntity
+                {
+                    Rate = 1,
+                    TotalMoney = homeTotal == decimal.MinValue ? total : homeTotal, NTotalMoney = total,
+                    TotalInMoney = taken, NTotalInMoney = taken,
+                    CheckIndex = checkIndex,
+                }).CheckBillEnd(true, true);
+
+            Check(100, 100);
+            // short of it, the slip asks to confirm, and the confirmed retry (-999) passes
+            var shortOf = Assert.Throws<BillHandleResultException>(() => Check(100, 90)).HandleResult;
+            Assert.Equal((MsgType.WithBillConfirm, -999, "收现金额不足\n\n"), (shortOf.Type, shortOf.SkipOrder, shortOf.Message));
+            Check(100, 90, checkIndex: -999);
+            // a return slip gives cash back, never takes it
+            Assert.Equal("系统控制单据上的收付款不能大于本单金额，本单金额为负，收付款金额不能大于0，请确认后重试！",
+                Assert.Throws<BillHandleResultException>(() => Check(-100, 1)).HandleResult.Message);
+            // in the home currency both totals agree
+            Assert.Equal("单据币种为人民币，但原币合计与本币合计不等，不能保存！",
+                Assert.Throws<BillHandleResultException>(() => Check(100, 100, homeTotal: 99)).HandleResult.Message);
+        }
+
+        [Fact]
+        public void AnExchangeWithoutIssuedGoodsIsReportedOnItsOutGrid()
+        {
+            var validator = new SaleGoodsExchangeBillDetailValidator(Database) { PTypeValidator = Answering<IBillPTypeValidator>(() => null) };
+
+            var error = Assert.IsType<GridClassifyOrderedValidationResult>(Assert.Single(validator.Validate(new SaleGoodsExchangeBillInput
+            {
+                BillType = BillType.SALEGOODS_EXCHANGE_VCHTYPE,
+                DetailsOut = new List<SaleGoodsExchangeBillDetailInput>(),
+                DetailsIn = new List<SaleGoodsExchangeBillDetailInput>(),
+            })));
+            Assert.Equal((1, 1, "出库表体：请选择出库商品"), (error.InOrOut, error.Order, error.ErrorMessage));
+        }
+    }
+}
