@@ -57,6 +57,8 @@ namespace Enterprise.Tests.TelriDorCoreModules
             var app = AppBootstrapper.Create<CoreStocksStartModule>();
             if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
+            if (!ioc.IsRegistered<ILogger>())
+                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
             // the ERP's modules share one assembly, registered once a process: another test may have booted it
             if (!ioc.IsRegistered<IPublicAppCaculator>()) app.Initialize();
             return ioc;
