@@ -112,12 +112,14 @@ namespace JalviTec.ORM
 
         private void Dispose(bool disposing)
         {
-            if (disposing)
+            // A second Dispose (a using around a block that disposes the context itself) does
+            // nothing, as IDisposable asks.
+            if (disposing && SqlSugarClient != null)
             {
                 Close();
                 SqlSugarClient.Dispose();
-                // The client is set to null after disposal. Any later member access throws
-                // NullReferenceException.
+                // The client is set to null after disposal. Any later member access but Dispose
+                // throws NullReferenceException.
                 SqlSugarClient = null;
             }
         }

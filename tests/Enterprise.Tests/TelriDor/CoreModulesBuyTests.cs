@@ -1,10 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Castle.DynamicProxy;
+using Microsoft.AspNetCore.DataProtection;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Http.Features;
+using Microsoft.AspNetCore.Session;
+using Microsoft.Extensions.Caching.Distributed;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
 using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
+using TelriDor.Web;
 using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
@@ -20,6 +31,9 @@ using TelriDor.Web.Models;
 using Galbenia.Web;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
+using NullLogger = TelriDor.NullLogger;
+using LoginUserInfo = TelriDor.Web.LoginUserInfo;
+using TelriDorSession = TelriDor.TelriDorSession;
 
 namespace Enterprise.Tests.TelriDorCoreModules
 {
@@ -57,6 +71,10 @@ namespace Enterprise.Tests.TelriDorCoreModules
             var app = AppBootstrapper.Create<CoreBuyStartModule>();
             if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
+            // as the program's start registers its logger and IocStartup its validation
+            if (!ioc.IsRegistered<ILogger>())
+                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
+            app.UseValidation();
             // the ERP's modules share one assembly, registered once a process: another test may have booted it
             if (!ioc.IsRegistered<IBuyBillDomainService>()) app.Initialize();
             return ioc;
@@ -84,14 +102,33 @@ namespace Enterprise.Tests.TelriDorCoreModules
         }
 
         [Fact]
-        public void APurchaseBillsSaveThroughItsPagesServiceStaysBehindTheLicence()
+        public void APurchaseBillsSaveThroughItsPagesServiceReachesTheAccountDatabase()
         {
-            // the purchase bill page resolves the service by its interface
-            var service = Boot().Resolve<IBuyBillAppService>();
+            var ioc = Boot();
+            // behind the login: the user is put into the session as LoginService does once its licence check has passed
+            var context = new DefaultHttpContext();
+            context.Features.Set<ISessionFeature>(new SessionFeature { Session = new DistributedSession(new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions())), Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true) });
+            HttpContextHelper.Configure(new HttpContextAccessor { HttpContext = context }, new EphemeralDataProtectionProvider());
+            if (AppConfig.Current == null)
+            {
+                Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "settings"));
+                new AppConfig().Init(); // as the program's start does
+            }
+            SessionManager.SetLoginInfo(new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1 });
+            // the account database's server, as the program reads it from Script/acs.dat
+            ConnectionUtils.AddConnection(new ConnectionConfig { ConfigId = "TelriDor_db__file0", ConnectionString = new ConnectionEntity { DBServer = "127.0.0.1,1", DBName = "fxmaster", DBUserName = "sa", DBPassword = "x" } });
+            try
+            {
+                // the purchase bill page resolves the service by its interface; the save's licence check passes
+                // while no one is online, and its input checks read the bill's user-defined fields
+                var service = ioc.Resolve<IBuyBillAppService>();
 
-            // no licence passes here: the save is refused before its input is looked at
-            var refusal = Assert.Throws<ValidationException>(() => service.Save(new BuyBillInput { BillType = BillType.BUY_VCHTYPE }));
-            Assert.NotEmpty(refusal.Message);
+                Assert.ThrowsAny<SqlException>(() => service.Save(new BuyBillInput { BillType = BillType.BUY_VCHTYPE, BillCode = "JH-3" }));
+            }
+            finally
+            {
+                ConnectionUtils.ClearConnection();
+            }
         }
 
         [Fact]
