@@ -158,6 +158,44 @@ namespace TelriDor.Web.CoreModules.Application
             // compatible with MoveMoneyBillInputDetail's members.
             CreateEnityMap<MoveMoneyOutBillDetailOutputEntity, MoveMoneyBillInputDetail>();
             #endregion
+
+            #region 往来单据
+            // The receivable and payable bills' rows (and their settled bills and goods), as their
+            // dtos' CreateMapTo/CreateMapFrom name them, on their way to the entities and back from them.
+            CreateEnityMap<Arap.BuyInvoiceBill.Dtos.BuyInvoiceBillDetailInput, Core.Arap.BuyInvoiceBill.Domain.BuyInvoiceBillDetailEntity>();
+            CreateEnityMap<Arap.ChargeOffBill.Dtos.ChargeOffBillInputDetail, Core.Arap.ChargeOffBill.Domain.ChargeOffBillDetailEntity>();
+            CreateEnityMap<Arap.ChargeOffBill.Dtos.ChargeOffBillInputDetailTwo, Core.Arap.ChargeOffBill.Domain.ChargeOffBillDetailTwoEntity>();
+            CreateEnityMap<Arap.GatherAddBill.Dtos.GatherAddBillInputDetail, Core.Arap.GatherAddBill.Domain.GatherAddBillDetailEntity>();
+            CreateEnityMap<Arap.GatherReduceBill.Dtos.GatherReduceBillInputDetail, Core.Arap.GatherReduceBill.Domain.GatherReduceBillDetailEntity>();
+            CreateEnityMap<Arap.GatheringBill.Dtos.GatheringBillDetailInput, Core.Arap.GatheringBill.Domain.GatheringBillDetailEntity>();
+            CreateEnityMap<Arap.GatheringBill.Dtos.CompleteTotalByBillInput, Core.Arap.GatheringBill.Domain.CompleteTotalByBillEntity>();
+            CreateEnityMap<Arap.GatheringBill.Dtos.CompleteTotalByGoodsInput, Core.Arap.GatheringBill.Domain.CompleteTotalByGoodsEntity>();
+            CreateEnityMap<Arap.PayAddBill.Dtos.PayAddBillInputDetail, Core.Arap.PayAddBill.Domain.PayAddBillDetailEntity>();
+            CreateEnityMap<Arap.PayReduceBill.Dtos.PayReduceBillInputDetail, Core.Arap.PayReduceBill.Domain.PayReduceBillDetailEntity>();
+            CreateEnityMap<Arap.PaymentBill.Dtos.PaymentBillDetailInput, Core.Arap.PaymentBill.Domain.PaymentBillDetailEntity>();
+            CreateEnityMap<Arap.PaymentBill.Dtos.CompleteTotalByBillInput, Core.Arap.PaymentBill.Domain.CompleteTotalByBillEntity>();
+            CreateEnityMap<Arap.PaymentBill.Dtos.CompleteTotalByGoodsInput, Core.Arap.PaymentBill.Domain.CompleteTotalByGoodsEntity>();
+            CreateEnityMap<Arap.PreSettleBill.Dtos.PreSettleBillInputDetail, Core.Arap.PreSettleBill.Domain.PreSettleBillDetailEntity>();
+            CreateEnityMap<Arap.PreSettlePayBill.Dtos.PreSettlePayBillInputDetail, Core.Arap.PreSettlePayBill.Domain.PreSettlePayBillDetailEntity>();
+            CreateEnityMap<Arap.ProcessingFeeAddBill.Dtos.ProcessingFeeAddBillInputDetail, Core.Arap.ProcessingFeeAddBill.Domain.ProcessingFeeAddBillDetailEntity>();
+            CreateEnityMap<Arap.ProcessingFeeReduceBill.Dtos.ProcessingFeeReduceBillInputDetail, Core.Arap.ProcessingFeeReduceBill.Domain.ProcessingFeeReduceBillDetailEntity>();
+            CreateEnityMap<Core.Arap.BuyInvoiceBill.Domain.BuyInvoiceBillDetailOutputEntity, Arap.BuyInvoiceBill.Dtos.BuyInvoiceBillDetailOutput>();
+            CreateEnityMap<Core.Arap.ChargeOffBill.Domain.ChargeOffBillDetailOutputEntity, Arap.ChargeOffBill.Dtos.ChargeOffBillDetailOutput>();
+            CreateEnityMap<Core.Arap.GatherAddBill.Domain.AddebtBillDetailOutputEntity, Arap.GatherAddBill.Dtos.AddebtBillDetailOutput>();
+            CreateEnityMap<Core.Arap.GatherReduceBill.Domain.AddebtBillDetailOutputEntity, Arap.GatherReduceBill.Dtos.AddebtBillDetailOutput>();
+            CreateEnityMap<Core.Arap.GatheringBill.Domain.GatheringBillDetailOutputEntity, Arap.GatheringBill.Dtos.GatheringBillDetailOutput>();
+            CreateEnityMap<Core.Arap.GatheringBill.Domain.CompleteTotalByBillOutputEntity, Arap.GatheringBill.Dtos.CompleteTotalByBillOutput>();
+            CreateEnityMap<Core.Arap.GatheringBill.Domain.CompleteTotalByGoodsOutputEntity, Arap.GatheringBill.Dtos.CompleteTotalByGoodsOutput>();
+            CreateEnityMap<Core.Arap.PayAddBill.Domain.AddebtBillDetailOutputEntity, Arap.PayAddBill.Dtos.AddebtBillDetailOutput>();
+            CreateEnityMap<Core.Arap.PayReduceBill.Domain.AddebtBillDetailOutputEntity, Arap.PayReduceBill.Dtos.AddebtBillDetailOutput>();
+            CreateEnityMap<Core.Arap.PaymentBill.Domain.PaymentBillDetailOutputEntity, Arap.PaymentBill.Dtos.PaymentBillDetailOutput>();
+            CreateEnityMap<Core.Arap.PaymentBill.Domain.CompleteTotalByBillOutputEntity, Arap.PaymentBill.Dtos.CompleteTotalByBillOutput>();
+            CreateEnityMap<Core.Arap.PaymentBill.Domain.CompleteTotalByGoodsOutputEntity, Arap.PaymentBill.Dtos.CompleteTotalByGoodsOutput>();
+            CreateEnityMap<Core.Arap.PreSettleBill.Domain.PreSettleBillDetailOutputEntity, Arap.PreSettleBill.Dtos.PreSettleBillDetailOutput>();
+            CreateEnityMap<Core.Arap.PreSettlePayBill.Domain.PreSettlePayBillDetailOutputEntity, Arap.PreSettlePayBill.Dtos.PreSettlePayBillDetailOutput>();
+            CreateEnityMap<Core.Arap.ProcessingFeeAddBill.Domain.AddebtBillDetailOutputEntity, Arap.ProcessingFeeAddBill.Dtos.AddebtBillDetailOutput>();
+            CreateEnityMap<Core.Arap.ProcessingFeeReduceBill.Domain.AddebtBillDetailOutputEntity, Arap.ProcessingFeeReduceBill.Dtos.AddebtBillDetailOutput>();
+            #endregion
         }
 
 

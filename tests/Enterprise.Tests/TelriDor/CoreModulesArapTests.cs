@@ -1,14 +1,25 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.ComponentModel.DataAnnotations;
 using Castle.DynamicProxy;
+using Microsoft.AspNetCore.DataProtection;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Http.Features;
+using Microsoft.AspNetCore.Session;
+using Microsoft.Extensions.Caching.Distributed;
+using Microsoft.Extensions.Caching.Memory;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
 using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
+using TelriDor.Web;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill;
@@ -30,21 +41,27 @@ using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Validation;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation;
+using TelriDor.Web.CoreModules.Core;
 using TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Result;
 using TelriDor.Web.Models;
 using Galbenia.Web;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
+using LoginUserInfo = TelriDor.Web.LoginUserInfo;
+using NullLogger = TelriDor.NullLogger;
+using TelriDorSession = TelriDor.TelriDorSession;
+using ReceiptSettledBill = TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain.CompleteTotalByBillEntity;
 
 namespace Enterprise.Tests.TelriDorCoreModules
 {
     /// <summary>
-    /// As the program's StartupModule, which names the core modules' module
+    /// As the program's StartupModule, which names the core modules' module, with the domain module beside it
     /// </summary>
-    [DependsOn(typeof(AppCoreModule))]
+    [DependsOn(typeof(AppCoreModule), typeof(AppCoreDomainModule))]
     public class CoreArapStartModule : AppModule { }
 
     /// <summary>
@@ -64,6 +81,14 @@ namespace Enterprise.Tests.TelriDorCoreModules
             public void Intercept(IInvocation invocation) => invocation.ReturnValue = answer();
         }
 
+        private class Recorder : ILogger
+        {
+            public Exception Error;
+            public bool IsEnabeld(LogLevel level) => true;
+            public string Log(LogLevel level, LogData logData) => string.Empty;
+            public string Log(LogLevel level, string msg, Exception e) { Error = e; return "1"; }
+        }
+
         private static T Answering<T>(Func<object> answer) where T : class
             => new ProxyGenerator().CreateInterfaceProxyWithoutTarget<T>(new Answer(answer));
 
@@ -79,9 +104,32 @@ namespace Enterprise.Tests.TelriDorCoreModules
             var app = AppBootstrapper.Create<CoreArapStartModule>();
             if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
+            // as the program's start registers its logger and the parameter validation the bill services are intercepted by
+            if (!ioc.IsRegistered<ILogger>())
+                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
+            app.UseValidation();
             // the ERP's modules share one assembly, registered once a process: another test may have booted it
             if (!ioc.IsRegistered<IPaymentBillDomainService>()) app.Initialize();
             return ioc;
+        }
+
+        /// <summary>
+        /// Behind the login: the user put into the session as LoginService does once its licence check has passed
+        /// </summary>
+        private static void LogIn()
+        {
+            var context = new DefaultHttpContext();
+            var session = new DistributedSession(new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions())), Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true);
+            context.Features.Set<ISessionFeature>(new SessionFeature { Session = session });
+            HttpContextHelper.Configure(new HttpContextAccessor { HttpContext = context }, new EphemeralDataProtectionProvider());
+            if (AppConfig.Current == null)
+            {
+                Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "settings"));
+                new AppConfig().Init(); // as the program's start does
+            }
+            SessionManager.SetLoginInfo(new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1 });
+            // the account database's server, as the program reads it from Script/acs.dat; nothing listens on 127.0.0.1:1
+            ConnectionUtils.AddConnection(new ConnectionConfig { ConfigId = "TelriDor_db__file0", ConnectionString = new ConnectionEntity { DBServer = "127.0.0.1,1", DBName = "fxmaster", DBUserName = "sa", DBPassword = "x" } });
         }
 
         private static string Refusal(Action check) => Assert.Throws<BillHandleResultException>(check).HandleResult.Message;
@@ -116,6 +164,9 @@ namespace Enterprise.Tests.TelriDorCoreModules
         {
             // the service's own class, as the container builds it; its save joins the domain service
             var service = Boot().Resolve<GatherReduceBillAppService>();
+            LogIn();
+            var log = new Recorder();
+            service.Logger = log;
             var bill = new GatherReduceBillInput
             {
                 BillNumberId = -1, BillType = BillType.GETMONEY_REDUCE_VCHTYPE, BillCode = "SJ-1", IsIni = true, CID = 0, Comment = "期初",
@@ -128,6 +179,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
 
             // the opening bill opens its save's transaction and ends at the connection error, reported as an exception
             Assert.Equal(MsgType.Exception, service.Save(bill).Result.Type);
+            Assert.True(log.Error is SqlException, log.Error?.ToString());
             // totals are the lines' sums; part of it settled makes the bill settled by bill, in part
             Assert.Equal((100m, 100m, (decimal?)30m), (bill.TotalMoney, bill.NTotalMoney, bill.NCompleteTotal));
             Assert.Equal(((int?)1, (int?)1), (bill.SettleStyle, bill.SettleState));
@@ -202,7 +254,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
             {
                 SettleStyle = 1, CID = 1,
                 Details = new List<GatheringBillDetailEntity> { new GatheringBillDetailEntity { NTotal = 100 } },
-                BillDetails = new List<TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain.CompleteTotalByBillEntity> { new TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain.CompleteTotalByBillEntity { BillType = 11, CID = 2, NCompleteTotal = 100 } },
+                BillDetails = new List<ReceiptSettledBill> { new ReceiptSettledBill { BillType = 11, CID = 2, NCompleteTotal = 100 } },
             };
             Assert.Equal("表头币种与结算单据币种不一致!", Refusal(() => new GatheringBillDomainValidator(Context(), receipt).CheckGatheringBillReBalance()));
         }
