@@ -63,6 +63,8 @@ namespace Enterprise.Tests.TelriDorCoreModules
             var app = AppBootstrapper.Create<CoreSaleStartModule>();
             if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
+            // the program's log, as the other module tests stand it in
+            if (!ioc.IsRegistered<ILogger>()) ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
             // the ERP's modules share one assembly, registered once a process: another test may have booted it
             if (!ioc.IsRegistered<ISaleBillDomainService>()) app.Initialize();
             return ioc;
