@@ -4,7 +4,9 @@ using Castle.DynamicProxy;
 using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
+using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Ptype;
+using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
@@ -12,6 +14,8 @@ using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.Validation;
+using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
+using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validation;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Validation;
 using TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain;
@@ -34,8 +38,8 @@ namespace Enterprise.Tests.TelriDorCoreModules
     /// <summary>
     /// The sale bills of the core modules (011 Sale, 044 Application/Sale and Core/Sale): a sale
     /// bill's and a sale return's jobs as their app services call the domain services, and the
-    /// rules the sale bills rest on (what a retail slip must take in cash, where an exchange
-    /// reports its missing goods).
+    /// rules the sale bills rest on (what a sale order's row must carry, what a retail slip must take
+    /// in cash, where an exchange reports its missing goods).
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -117,6 +121,40 @@ namespace Enterprise.Tests.TelriDorCoreModules
             // in the home currency both totals agree
             Assert.Equal("单据币种为人民币，但原币合计与本币合计不等，不能保存！",
                 Assert.Throws<BillHandleResultException>(() => Check(100, 100, homeTotal: 99)).HandleResult.Message);
+        }
+
+        [Fact]
+        public void ASaleOrdersRowNeedsItsQuantityPricesAndAmountsItsDiscountAndATaxUnderAHundred()
+        {
+            // product, warehouse and location pass; the row's unit is set and its product is not looked up
+            var validator = new SaleOrderBillDetailValidator(Database)
+            {
+                PTypeValidator = Answering<IBillPTypeValidator>(() => null),
+                StockValidator = Answering<IBillStockValidator>(() => null),
+                CargoValidator = Answering<IBillCargoValidator>(() => null),
+            };
+            string Refused(Action<SaleOrderBillInputDetail> change)
+            {
+                var row = new SaleOrderBillInputDetail
+                {
+                    UserCode = "P1", UID = 1, MUID = 1, MQty = 2, NMPrice = 10, NMTaxPrice = 11.3m, NMDiscountPrice = 10,
+                    Discount = 1, Tax = 13, NTotal = 20, NDiscountTotal = 20, NTaxTotal = 22.6m, ReachDate = "2024-01-02",
+                };
+                change(row);
+                var errors = validator.Validate(new SaleOrder_SaveBillInput { BillType = BillType.SALEORDER_VCHTYPE, BillDate = "2024-01-01", Details = new List<SaleOrderBillInputDetail> { row } });
+                return errors == null ? null : Assert.Single(errors).ErrorMessage;
+            }
+
+            Assert.Null(Refused(r => { }));
+            Assert.Equal("单据表体第1行商品没有填写数量！", Refused(r => r.MQty = 0));
+            Assert.Equal("单据表体第1行商品单价不允许为零！", Refused(r => r.NMPrice = 0));
+            // a gift may go for nothing
+            Assert.Null(Refused(r => { r.IsGift = true; r.NMPrice = r.NMTaxPrice = r.NMDiscountPrice = r.NTotal = r.NDiscountTotal = r.NTaxTotal = 0; }));
+            Assert.Null(Refused(r => r.Discount = 0));
+            Assert.Equal("单据表体第1行商品没有填写扣率，且系统要求大于等于0！", Refused(r => r.Discount = -0.1m));
+            Assert.Null(Refused(r => r.Tax = 0));
+            Assert.Equal("单据表体第1行商品税率不能小于0或者大于等于100！", Refused(r => r.Tax = 100));
+            Assert.Equal("交货时间不能小于单据日期！", Refused(r => r.ReachDate = "2023-12-31"));
         }
 
         [Fact]
