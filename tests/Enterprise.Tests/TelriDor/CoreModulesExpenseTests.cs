@@ -9,6 +9,8 @@ using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Expense.BuyExpenseDistributionBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Expense.BuyExpenseDistributionBill.Dtos.Validation;
@@ -64,6 +66,9 @@ namespace Enterprise.Tests.TelriDorCoreModules
             var app = AppBootstrapper.Create<CoreExpenseStartModule>();
             if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
+            // as the program's start registers its logger
+            if (!ioc.IsRegistered<ILogger>())
+                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
             // the ERP's modules share one assembly, registered once a process: another test may have booted it
             if (!ioc.IsRegistered<IExpenseBillDomainService>()) app.Initialize();
             return ioc;
@@ -123,7 +128,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Equal("请选择上表体明细", Assert.Single(validator.Validate(upperEmpty)).ErrorMessage);
 
             // the missing share is reported on the lower (out) grid's row
-            var missing = Assert.IsType<TelriDor.Web.Core.Billings.Validation.GridClassifyOrderedValidationResult>(Assert.Single(validator.Validate(Bill(5m, null))));
+            var missing = Assert.IsType<GridClassifyOrderedValidationResult>(Assert.Single(validator.Validate(Bill(5m, null))));
             Assert.Equal((1, 2, "出库表体：第2行出库单没有填写费用摊销金额！"), (missing.InOrOut, missing.Order, missing.ErrorMessage));
         }
 
