@@ -12,9 +12,10 @@ using System;
 namespace TelriDor.Web.Core.Billings
 {
     /// <summary>
-    /// 单据应用逻辑
+    /// 单据应用逻辑; its bill services are registered by convention (transient), as the bill pages resolve them by
+    /// their interfaces and the red word and bill deletion by their bill type's name
     /// </summary>
-    public abstract partial class BillBaseAppProvider : IBillBaseAppService
+    public abstract partial class BillBaseAppProvider : IBillBaseAppService, ITransientDependency
     {
         protected Galbenia.Dependency.IIocManager IocManager { get; set; }
 

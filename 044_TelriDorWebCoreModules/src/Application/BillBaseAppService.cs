@@ -20,7 +20,7 @@ namespace TelriDor.Web.CoreModules.Application
     ///<summary>
     ///单据应用服务 基类
     ///</summary>
-    public abstract class BillBaseAppService : IBillBaseAppService
+    public abstract class BillBaseAppService : IBillBaseAppService, ITransientDependency
     {
         public TelriDor.ILogger Logger { get; set; }
 

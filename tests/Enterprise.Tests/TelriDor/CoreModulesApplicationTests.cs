@@ -17,6 +17,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.BillPublicService.RedWord;
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
@@ -28,6 +29,7 @@ using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Domain;
 using TelriDor.Web.CoreModules.Core;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
@@ -46,7 +48,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
     /// <summary>
     /// The core modules' own bill services (044 Application/Application, Domain, Entitys and the
     /// modules): the module chain and the bill-type names the services are resolved by, a transfer
-    /// bill's red word and load, and a quality bill's save with its failed rows, behind the login: the
+    /// bill's load and red word, and a quality bill's save with its failed rows, behind the login: the
     /// user is put into the session as LoginService does once its licence check has passed.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
@@ -67,6 +69,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
             ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
             var app = AppBootstrapper.Create<CoreApplicationStartModule>();
             if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
+            app.UseValidation(); // as the start's IocStartup does
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
             if (!ioc.IsRegistered<ILogger>())
                 ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
@@ -89,7 +92,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
         }
 
         [Fact]
-        public void TheModulesInstallAsTheirChainsSayAndATransferBillsRedWordReachesItsDatabase()
+        public void TheModulesInstallAsTheirChainsSayAndATransferBillFoundByItsBillTypesNameReachesItsDatabase()
         {
             var ioc = Boot();
             try
@@ -100,8 +103,10 @@ namespace Enterprise.Tests.TelriDorCoreModules
                 var redWord = ioc.Resolve<IBillRedWordBaseAppService>(BillType.MONEY_CHANGE_VCHTYPE.ToString());
                 Assert.IsAssignableFrom<IMoveMoneyBillAppService>(redWord);
 
-                Assert.ThrowsAny<SqlException>(() => redWord.RedWord(new RedWordPageParams { BillnumberId = 9, BillType = BillType.MONEY_CHANGE_VCHTYPE }));
                 Assert.ThrowsAny<SqlException>(() => ((IMoveMoneyBillAppService)redWord).LoadBill(9));
+                // its red word first asks the master database whether the account set is active, and takes no answer for no
+                var refusal = Assert.Throws<BillHandleResultException>(() => redWord.RedWord(new RedWordPageParams { BillnumberId = 9, BillType = BillType.MONEY_CHANGE_VCHTYPE }));
+                Assert.Equal("您的账套没有被激活，不允许红冲，请确认后重试！", refusal.HandleResult.Message);
             }
             finally
             {
@@ -138,7 +143,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
 
                 var result = service.Save(input);
 
-                Assert.StartsWith("单据保存失败！", result.Result.Message);
+                Assert.StartsWith("单据保存失败！", result.Errors[0].ErrorMessage);
                 Assert.IsType<SqlException>(log.Error);
                 // each row takes its own failed rows: let through on concession, or rejected
                 Assert.Equal(new[] { 3m, 0m }, new[] { input.Details[0].ConcessionQty, input.Details[1].ConcessionQty });
