@@ -1,4 +1,4 @@
-using TelriDor.Web.FrameWorks.Dependency;
+using Galbenia.Dependency;
 
 namespace TelriDor.Web.CoreModules.Application.Sale
 {

@@ -14,6 +14,11 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models.Auditing;
+using TelriDor.Web.Models;
+using TelriDor.Web.BillPublicService.CommonDomain;
+using TelriDor.Web.Core.BusinessLog;
+using TelriDor.Web.Logger.BillOperationLog;
+using TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain;
 using Galbenia.Dependency;
 using System;
 using TelriDor;
@@ -35,7 +40,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
         /// <summary>
         /// 数据操作上下文
         /// </summary>
-        protected DbContext DbContext { get; set; }
+        protected IDbContext DbContext { get; set; }
 
         /// <summary>
         /// 标准销售退货单领域实体
@@ -104,7 +109,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             IBillAuditingProvider billAudit = IocInstance.Resolve<IBillAuditingProvider>();
             // Starts as error. For initial bills no status query is made, so the index is written
             // with this value.
-            SaleBackBillEntity.IfAudit = IfAuditStatus.error;
+            SaleBackBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
 
             if (!SaleBackBillEntity.IsIni)
             {
@@ -121,29 +126,29 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
 
                     // Error and notexist are stored as otheradmin before the index is saved. The
                     // checks below still test the raw status.
-                    if (billStatus == IfAuditStatus.error || billStatus == IfAuditStatus.notexist)
+                    if (billStatus == IfAuditStatus.NoNeedAudit || billStatus == IfAuditStatus.TurnDown)
                     {
-                        SaleBackBillEntity.IfAudit = IfAuditStatus.otheradmin;
+                        SaleBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
 
                     // A bill under audit or with its audit suspended must not be changed. The
                     // method returns before anything is written.
-                    if (billStatus == IfAuditStatus.checking || billStatus == IfAuditStatus.checksuspended)
+                    if (billStatus == IfAuditStatus.Auditing || billStatus == IfAuditStatus.WaitAudit)
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = SaleBackBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{SaleBackBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                         };
                     }
 
-                    if (billStatus == IfAuditStatus.auditted)
+                    if (billStatus == IfAuditStatus.AuditedPass)
                     {
                         return new BillHandleResult
                         {
                             BillNumberid = SaleBackBillEntity.BillNumberId,
-                            Type = MsgType.Error,
+                            Type = MsgType.WithError,
                             Message = $"编号为：{SaleBackBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                         };
                     }
@@ -186,28 +191,28 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                 var reasonParams = mapper.Map<AuditingReasonParams>(SaleBackBillEntity);
                 var verifyResult = billAudit.Verify(reasonParams);
 
-                if (verifyResult.Result(AuditingResult.NoPass))
+                if (verifyResult.Result(AuditingResult.Error))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = SaleBackBillEntity.BillNumberId,
-                        State = BillHandleState.AuditStopped,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = verifyResult.Msg
                     };
                 }
-                else if (verifyResult.Result(AuditingResult.OK))
+                else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = SaleBackBillEntity.BillNumberId,
                         State = BillHandleState.Success,
-                        Type = MsgType.Prompt,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verifyResult.Msg,
                         Message = $"编号为：{entity.BillCode}的单据保存成功！"
                     };
                 }
-                else if (verifyResult.Result(AuditingResult.Checking) || verifyResult.Result(AuditingResult.NoConfig))
+                else if (verifyResult.Result(AuditingResult.NotSet) || verifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     using (var dbContext = DbContextFacotry.Create())
                     {
@@ -215,7 +220,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                         {
                             BillnumberID = SaleBackBillEntity.BillNumberId,
                             BillType = SaleBackBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.error
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         billAudit.UpdateBillIfAudit(dbContext, updateAudit);
                     }
@@ -225,7 +230,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = SaleBackBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
         }
@@ -247,7 +252,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             }
 
             SaleBackBillEntity = entity;
-            IfAuditStatus billStatus = IfAuditStatus.otheradmin;
+            IfAuditStatus billStatus = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider billAudit = IocInstance.Resolve<IBillAuditingProvider>();
 
             using (var dbContext = DbContextFacotry.Create())
@@ -261,17 +266,17 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                 billStatus = billAudit.QueryBillStatus(dbContext, queryStatus);
                 SaleBackBillEntity.IfAudit = billStatus;
 
-                if (billStatus == IfAuditStatus.error || billStatus == IfAuditStatus.notexist)
+                if (billStatus == IfAuditStatus.NoNeedAudit || billStatus == IfAuditStatus.TurnDown)
                 {
-                    SaleBackBillEntity.IfAudit = IfAuditStatus.otheradmin;
+                    SaleBackBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
-                if (billStatus == IfAuditStatus.checking || billStatus == IfAuditStatus.checksuspended)
+                if (billStatus == IfAuditStatus.Auditing || billStatus == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = SaleBackBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{SaleBackBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -303,7 +308,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                     }
 
                     // Bills that are already audited skip verification and go straight to posting.
-                    if (billStatus != IfAuditStatus.auditted)
+                    if (billStatus != IfAuditStatus.AuditedPass)
                     {
                         IMapper mapper = new MapperConfiguration(configExpression =>
                         {
@@ -314,23 +319,23 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                         var reasonParams = mapper.Map<AuditingReasonParams>(SaleBackBillEntity);
                         var verifyResult = billAudit.Verify(reasonParams);
                         // Throwing here rolls back the save done above, as well as the posting.
-                        if (verifyResult.Result(AuditingResult.NoPass))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult()
                             {
                                 BillNumberid = SaleBackBillEntity.BillNumberId,
                                 Message = verifyResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (verifyResult.Result(AuditingResult.OK))
+                        else if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             DbContext.Commit();
                             return new BillHandleResult
                             {
                                 BillNumberid = SaleBackBillEntity.BillNumberId,
                                 State = BillHandleState.Success,
-                                Type = MsgType.Prompt,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -341,7 +346,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                             {
                                 BillnumberID = SaleBackBillEntity.BillNumberId,
                                 BillType = SaleBackBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.error
+                                UpdateStatus = IfAuditStatus.NoNeedAudit
                             };
                             billAudit.UpdateBillIfAudit(DbContext, updateAudit);
                         }
@@ -370,7 +375,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = SaleBackBillEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！" + "\n" + okResultMsg
             };
         }
@@ -384,8 +389,23 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
         /// <returns></returns>
         public SaleBackBillOutputEntity LoadBill(long billNumberID)
         {
+            using (IDbContext dbContext = DbContextFacotry.Create())
+            {
+                return LoadBillDataSource(billNumberID, dbContext);
+            }
+        }
+
+        /// <summary>
+        /// 批量打印：在调用方的数据库上下文中读取单据草稿。
+        /// </summary>
+        public SaleBackBillOutputEntity BacthPrintBill(long billNumberID, IDbContext conn)
+        {
+            return LoadBillDataSource(billNumberID, conn);
+        }
+
+        private SaleBackBillOutputEntity LoadBillDataSource(long billNumberID, IDbContext dbContext)
+        {
             SaleBackBillOutputEntity dtOutput = new SaleBackBillOutputEntity();
-            using (DbContext dbContext = DbContextFacotry.Create())
             {
                 SqlDbParameters para = new SqlDbParameters();
                 para.Add("@billNumberID", billNumberID);
@@ -413,6 +433,104 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             return dtOutput;
         }
 
+        /// <summary>
+        /// 导入单据：在调用方的数据库上下文和事务中保存，随后检查审核状态并记录操作日志。
+        /// </summary>
+        public ResultInfo ImportBill(IDbContext dbContext, SaleBackBillEntity entity)
+        {
+            var result = new ResultInfo();
+            DbContext = dbContext;
+            if (!dbContext.HasBeginTransaction()) dbContext.BeginTransaction();
+            if (entity == null)
+            {
+                throw new NullReferenceException("entity");
+            }
+            try
+            {
+                entity.ImportType = (int)ImportTypeEnum.BillImport;
+                SaleBackBillEntity = entity;
+                SaveCore();
+                new CommonDomainService().UpdateBillAuditState(dbContext, entity.BillNumberId, entity.BillType, entity.DID);
+                BillOperationLogHandler.RecordBillOperationLog(entity.BillNumberId, (int)entity.BillType, "Bill_SaleIndex", true, BillOperationType.BillImport, dbContext);
+                result.Success("");
+                if (dbContext.HasBeginTransaction()) dbContext.Commit();
+                return result;
+            }
+            catch (BillHandleResultException ex)
+            {
+                string message = ex.HandleResult.Message;
+                // An import cannot answer the prompt for a new bill code, so it fails as a
+                // duplicate code.
+                if (message.IndexOf("是否由系统自动生成新的单据编号？") > -1)
+                {
+                    message = "单据编号重复，导入失败！";
+                }
+                if (dbContext.HasBeginTransaction()) dbContext.Rollback();
+                result.Error(message);
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// 批量过账后，在调用方的上下文中回写报价单的销售数据。
+        /// </summary>
+        public void BatchAutoGenerateData(long billNumberID, IDbContext db)
+        {
+            var bill = LoadBillDataSource(billNumberID, db);
+            IocInstance.Resolve<IPriceResponseBillDomainService>().WriteSaleData(db, billNumberID, (BillType)bill.BillType);
+        }
+
+        /// <summary>
+        /// 全面修改保存：在调用方的上下文和事务中保存，不提交也不回滚。
+        /// </summary>
+        public BillHandleResult AllModifySave(SaleBackBillEntity entity, IDbContext db)
+        {
+            if (entity == null)
+            {
+                throw new NullReferenceException("entity");
+            }
+            SaleBackBillEntity = entity;
+            DbContext = db;
+            try
+            {
+                SaveCore();
+            }
+            catch (BillHandleResultException ex)
+            {
+                return ex.HandleResult;
+            }
+            return new BillHandleResult
+            {
+                BillNumberid = SaleBackBillEntity.BillNumberId,
+                BillCode = entity.BillCode,
+                Type = MsgType.WithOk,
+                Message = $"编号为：{entity.BillCode}的单据保存成功！"
+            };
+        }
+
+        /// <summary>
+        /// 全面修改过账：过账 AllModifySave 留下的单据和上下文。
+        /// </summary>
+        public BillHandleResult AllModifyPass()
+        {
+            string okResultMsg = string.Empty;
+            try
+            {
+                PassCore(ref okResultMsg);
+            }
+            catch (BillHandleResultException ex)
+            {
+                return ex.HandleResult;
+            }
+            return new BillHandleResult
+            {
+                BillNumberid = SaleBackBillEntity.BillNumberId,
+                BillCode = SaleBackBillEntity.BillCode,
+                Type = MsgType.WithOk,
+                Message = $"编号为：{SaleBackBillEntity.BillCode}的单据过账成功！" + "\n" + okResultMsg
+            };
+        }
+
         #region 保存核心
 
         /// <summary>
@@ -425,7 +543,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             Validator = new SaleBackBillDomainValidator(DbContext, SaleBackBillEntity);
 
             //进行数据合法性验证
-            Validator.ProcessValidation();
+            Validator.ProcessValidation(true, false);
 
             // -1 marks a new bill. An existing initial bill has its earlier effect removed before
             // it is rewritten.
@@ -533,7 +651,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
             {
                 // Any error from the posting procedure is turned into a SqlException-type bill
                 // error. The caller then rolls back.
-                BillHandleResultException.ThrowError(true, ErrorType.SqlException, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
             // A negative return means posting failed. The procedure's own message is raised when

@@ -1,25 +1,13 @@
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Extensions;
-using TelriDor.ISqlProvider;
 using TelriDor.Repository.Entitys.Bas;
-using TelriDor.Model.Bill;
-using TelriDor.Model.Public;
-using TelriDor.Util;
-using TelriDor.Util.Helpers;
-using TelriDor.Util.Reflection;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Helpers;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.CoreModules.Core.Common.MatterAttributions;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Caches;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.PublicBase;
-using TelriDor.Web.Models.Public;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
@@ -31,6 +19,7 @@ using System.Linq;
 using JalviTec.ORM;
 using Castle.Core;
 using TelriDor.Web.Models.Bill.BuyModules;
+using StypeEntity = TelriDor.Repository.Entitys.Bas.StypeEntity;
  
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 {
@@ -157,7 +146,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                         var assistant = ptypeAsBillApp.GetCustomAssistantByPIDs(outputEntity.Details.Select(a => a.PID).ToList());
                         outputEntity.Details.ForEach(item =>
                         {
-                            item.BillType = Models.BillType.BuyBill;
+                            item.BillType = Models.BillType.BUY_VCHTYPE;
                             //未收货数量和商品数量不一样时，需要产生订单转单据的数量变更
                             if (item.NoCompleteQty > 0 && item.Qty != item.NoCompleteQty)
                             {
@@ -210,7 +199,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     outputEntity.BillNumberID = -1;
                     // The draft is typed as a purchase bill only after the stock lookup, which
                     // used the source bill type in its key.
-                    outputEntity.BillType = BillType.BuyBill;
+                    outputEntity.BillType = BillType.BUY_VCHTYPE;
                     return outputEntity;
                 }
                 catch (BillHandleResultException ex)

@@ -1,8 +1,6 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Frameworks.MutipleAccountAndFee;
-using TelriDor.Frameworks.UserDefine;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
@@ -204,7 +202,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             bill.DeliveryAddress = bill.DeliveryAddress ?? "";
             bill.TaxMoney = bill.Details.Sum(t => t.TaxMoney);
             bill.NTaxMoney = bill.Details.Sum(t => t.NTaxMoney);
-            bill.IfAudit = IfAuditStatus.未审核;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
             bill.IsImport = 1;//表示是外部导入的
             bill.PrePriceNum = 0;
@@ -278,7 +276,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
         /// <returns></returns>
         public override List<TelriDor.Web.Core.Import.Model.ResultData> Verify(object data)
         {
-            List<TelriDor.Web.Core.Import.Model.ResultData> resultData = new List<Core.Import.Model.ResultData>();
+            List<TelriDor.Web.Core.Import.Model.ResultData> resultData = new List<TelriDor.Web.Core.Import.Model.ResultData>();
             List<WholeIndexModelDto> indexs = data as List<WholeIndexModelDto>;
             // rowId counts bills, not detail lines. Each bill adds DetailNum results that share
             // one rowId.

@@ -4,37 +4,23 @@ using System.Linq;
 
 using AutoMapper;
 using Galbenia.AutoMappers;
-using Galbenia.Bill.MessageNotifier;
-using Galbenia.Bill.UlitService;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.UserConfigGroup;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.BillPublicService.BillBackupDataSerivce.Manager;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Core.Authorization.Bill.UlitService;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain.SqlDao;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Caches.Users.Auth;
-using TelriDor.Web.Core.Authorization.Bill.Auth;
-using TelriDor.Web.Core.BasicConfigModules;
 using TelriDor.Web.Core.Billings.GenBill;
-using TelriDor.Web.Core.GeneralBill;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Logger.BillOperationLog;
 using Galbenia.Dependency;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.BasicInfo;
-using TelriDor.Paging;
 using Galbenia;
 using SqlSugar;
-using Galbenia.Helper;
-using TelriDor.IService;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 {
@@ -156,7 +142,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     }
                 }
                 // All supplier orders are saved in a single call.
-                return BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenerate);
+                return BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenBill);
             }
             else
             {   //多单一供
@@ -204,7 +190,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 var inputentity = mapper.Map<BuyOrderBillEntity>(dto);
                 IList<BuyOrderBillEntity> BuyOrderlist = new List<BuyOrderBillEntity>();
                 BuyOrderlist.Add(inputentity);
-                return BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenerate);
+                return BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenBill);
             }
         }
 
@@ -272,9 +258,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     BuyOrderlist.Add(inputentity);
 
                     // Each order is saved on its own, so a failure affects only its own entry.
-                    var saveResult = BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenerateByMDSS);//保存采购订单结束
+                    var saveResult = BuyOrderBillDomainService.BatchGenerateSave(BuyOrderlist, BillOperationType.BatchGenBill);//保存采购订单结束
 
-                    if (saveResult.State == BillHandleState.SUCCESS)
+                    if (saveResult.State == BillHandleState.Success)
                     {
                         // Only one order is in the list, so the first returned id belongs to it.
                         billMetaData.BillNumberID = saveResult.BillNumberid.FirstOrDefault();
@@ -293,7 +279,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     {
                         BillCode = data.Billcode,
                         Message = ex.Message,
-                        State = BillHandleState.UNKNOWERR
+                        State = BillHandleState.Error
                     };
                     metaDataResult.Add(metaData);
                 }
@@ -301,7 +287,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
             var generateResult = new BillBatchHandleResult
             {
                 State =
-                BillHandleState.SUCCESS,
+                BillHandleState.Success,
                 MetaData = metaDataResult
             };
             return generateResult;

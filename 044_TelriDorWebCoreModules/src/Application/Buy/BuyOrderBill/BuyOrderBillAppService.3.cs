@@ -7,25 +7,19 @@ using JalviTec.ORM;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.StorageTruckage;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.CoreModules.Application.Buy.BuyAdvanceAgainstPayBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.BuyReqBill.Domain;
-using TelriDor.Web.CoreModules.Core.CommonUsed.Common.Domain;
-using TelriDor.Web.CoreModules.Core.SaleStockChecking.SaleStockCheckingBill.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.BuyModules;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.Bas;
-using TelriDor.Repository.Entitys.Bill;
 using Galbenia.Dependency;
 
 namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
@@ -117,7 +111,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     IBillCalculatorManager manager = IocManager.Resolve<IBillCalculatorManager>(new { config = calcuatorConfig });
 
                     //是否启用多仓多货主
-                    if (MulStockSetting.Setting.GetValue<int>(MulSetting.ENABLE_ADD_MUL_CARGO_MUL_STOCK.ToString()) != 1)
+                    if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUYORDER_VCHTYPE).ToString()) != 1)
                     {
                         //查询转入仓库的默认货主
                         defaultCargo = appService.GetDefaultCargo(outputEntity.KID);
@@ -132,7 +126,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                         else manager.AllNMPriceChange(item);
 
                         //如果没有开启多仓多货主
-                        if (MulStockSetting.Setting.GetValue<int>(MulSetting.ENABLE_ADD_MUL_CARGO_MUL_STOCK.ToString()) != 1)
+                        if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUYORDER_VCHTYPE).ToString()) != 1)
                         {
                             // With multi-warehouse multi-owner disabled, every line is forced into
                             // the order's warehouse, whatever warehouse the line came from.
@@ -210,7 +204,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     var stockDatas = BacthMultGoodsStocksQTYAndVirtualStockQty(new List<BuyOrderBillOutput>() { (outputEntity) }, db);
 
                     var ptypeUnit =
-                        appService.GetPtypeUnitInfoList(pIds, (BillType)BillTypeEnum.BUYPURCHASE_OR_VCHTYPE);
+                        appService.GetPtypeUnitInfoList(pIds, BillType.BUYORDER_VCHTYPE);
                     if (outputEntity.Details.Count > 0)
                     {
                         outputEntity.Details.ToList().ForEach(item =>

@@ -42,6 +42,7 @@ using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.SaleModules;
 using TelriDor.Web.Models.Currency;
+using TelriDor.Web.Models.Finance;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -119,7 +120,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 var inputModel = mapper.Map<SaleBillEntity>(input);
 
                 //保存
-                BillHandleResult result = SaleDomainService.Save(inputModel);
+                BillHandleResult result = SaleDomainService.Save(inputModel, true);
 
                 //处理结果统一处理
                 if (result != null)
@@ -196,7 +197,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             if (detailsList.Count > 0)
             {
                 //自由辅助属性
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, ((int)Models.BillType.BT_Sale));
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, ((int)Models.BillType.SALE_VCHTYPE));
                 //商品库存数量和常规虚拟库存数量
                 var stockData = MultGoodsStocksQTYAndVirtualStockQty(appReult);
 
@@ -257,7 +258,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             using (var conn = IocManager.Resolve<IDbContextFactory>().Create())
             {
                 //自由辅助属性
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberList, ((int)Models.BillType.BT_Sale),conn);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberList, ((int)Models.BillType.SALE_VCHTYPE),conn);
                 for (int i=0; i< billNumberIDList.BillNumerId.Count; i++ )
                 { 
                    long billNumberID=billNumberIDList.BillNumerId[i];
@@ -555,7 +556,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 if (details.Count > 0)
                 {
                     string ids = string.Join(",", input.OrderIds);
-                    var assistance = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(((int)Models.BillType.BT_SaleOrder), ids));
+                    var assistance = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(((int)Models.BillType.SALEORDER_VCHTYPE), ids));
                     details.ForEach(item =>
                     {
                         if (!BillNumberIds.Contains(item.OrderBillNumberID))
@@ -584,7 +585,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 {
                     // Fee account custom data is read from the source sales orders collected
                     // above, not from this bill.
-                    var getFeeAccounts = userdefinProvider.GetUserDefineFeeAccountsData(BillNumberIds, Models.BillType.BT_SaleOrder);
+                    var getFeeAccounts = userdefinProvider.GetUserDefineFeeAccountsData(BillNumberIds, Models.BillType.SALEORDER_VCHTYPE);
                     applicationDto.FeeAccount.ForEach(item =>
                     {
                         userdefinProvider.SetUserDefineFeeAccountsDataBinder(getFeeAccounts, item);
@@ -669,7 +670,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 if (details.Count > 0)
                 {
 					string ids = string.Join(",", input.Ids);
-					var assistance = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(((int)Models.BillType.BT_PriceResponse), ids));
+					var assistance = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(((int)Models.BillType.PRICERESPONSE_VCHTYPE), ids));
 					details.ForEach(item =>
                    {
                        if (!BillNumberIds.Contains(item.FromBillNumberID))
@@ -702,7 +703,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 
                 if (applicationDto.FeeAccount != null && applicationDto.FeeAccount.Count > 0)
                 {
-                    var getFeeAccounts = userdefinProvider.GetUserDefineFeeAccountsData(BillNumberIds, Models.BillType.BT_PriceResponse);
+                    var getFeeAccounts = userdefinProvider.GetUserDefineFeeAccountsData(BillNumberIds, Models.BillType.PRICERESPONSE_VCHTYPE);
                     applicationDto.FeeAccount.ForEach(item =>
                     {
                         userdefinProvider.SetUserDefineFeeAccountsDataBinder(getFeeAccounts, item);
@@ -771,7 +772,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 if (result != null)
                 {
                     //推送消息
-                    if (result.Type == MsgType.Success)
+                    if (result.Type == MsgType.WithOk)
                     {
                         // Messages are pushed only after a successful post with the all-channel
                         // setting on and a positive bill ID; a push failure would land in the
@@ -871,7 +872,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 if (result != null)
                 {
                     //推送消息
-                    if (result.Type == MsgType.Success)
+                    if (result.Type == MsgType.WithOk)
                     {
                         if (UserConfigSetting.isallchannel)
                         {
@@ -918,7 +919,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             if (detailsList.Count > 0)
             {
                 //自由辅助属性
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, ((int)Models.BillType.BT_Sale));
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, ((int)Models.BillType.SALE_VCHTYPE));
                 detailsList.ForEach(item =>
                 {
                     //自由辅助属性
@@ -1101,8 +1102,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             PrepareData(dto);
             var inputModel = mapper.Map<SaleBillEntity>(dto);
             var list = new List<SaleBillEntity>();
-            // Bills generated in batch are marked with the buy-action import type.
-            inputModel.IsImport = (int)ImportType.Buyaction;
+            // Bills generated in batch are marked with the generated-bill import type.
+            inputModel.IsImport = (int)ImportTypeEnum.GenerateBill;
             list.Add(inputModel);
 
             return SaleDomainService.BatchGenerateSave(list);
@@ -1313,7 +1314,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
         {
             // Only bills imported by a material action get cargo filled in; every other bill keeps
             // its cargo as sent.
-            if (input.ImportType != ((int)ImportType.Materialaction))
+            if (input.ImportType != ((int)ImportTypeEnum.GenerateBill))
             {
                 //非料号更新生成的销售单
 
@@ -1398,7 +1399,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 decimal totalIn = 0;
                 // A missing Rate is passed as 0 here, while BatchGenerateSave treats a missing
                 // Rate as 1.
-                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? decimal.Zero, out totalIn);
+                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? decimal.Zero, ref totalIn);
                 input.TotalInMoney = totalIn;
             }
             else
@@ -1419,7 +1420,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             {
                 int checkeUID = 0;
                 string checkerName = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out checkeUID, out checkerName);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref checkeUID, ref checkerName);
                 input.Maker = checkeUID;
                 input.MakerName = checkerName;
             }
@@ -1440,7 +1441,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             {
                 if (input.NCompleteTotal != null)
                 {
-                    input.NCompleteTotal = Convert.ToDecimal(input.NCompleteTotal).ToTotal();
+                    input.NCompleteTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(input.NCompleteTotal));
                 }
                 input.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, (input.NCompleteTotal ?? decimal.Zero), input.Rate ?? decimal.Zero, "0");
                 input.IniNCompleteTotal = input.NCompleteTotal;
@@ -1465,15 +1466,15 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             {
                 if (detail.Qty != null)
                 {
-                    detail.Qty = Convert.ToDecimal(detail.Qty).ToQty();
+                    detail.Qty = DigitConfigExtension.ToQty(Convert.ToDecimal(detail.Qty));
                 }
                 if (detail.TaxTotal != null)
                 {
-                    detail.TaxTotal = Convert.ToDecimal(detail.TaxTotal).ToTotal();
+                    detail.TaxTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.TaxTotal));
                 }
                 if (detail.NTaxTotal != null)
                 {
-                    detail.NTaxTotal = Convert.ToDecimal(detail.NTaxTotal).ToTotal();
+                    detail.NTaxTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.NTaxTotal));
                 }
 
                 input.TotalQty = input.TotalQty + (detail.Qty != null ? Convert.ToDecimal(detail.Qty) : 0);
@@ -1485,11 +1486,11 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 {
                     if (detail.CompleteQTY != null)
                     {
-                        detail.CompleteQTY = Convert.ToDecimal(detail.CompleteQTY).ToQty();
+                        detail.CompleteQTY = DigitConfigExtension.ToQty(Convert.ToDecimal(detail.CompleteQTY));
                     }
                     if (detail.NMPrice != null)
                     {
-                        detail.NMPrice = Convert.ToDecimal(detail.NMPrice).ToPrice();
+                        detail.NMPrice = DigitConfigExtension.ToPrice(Convert.ToDecimal(detail.NMPrice));
                     }
                     detail.IniCompleteQTY = detail.CompleteQTY;
                     // Product of two nullables is null when either is null, and the Currency call
@@ -1509,19 +1510,19 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 
                 if (detail.DiscountTotal != null)
                 {
-                    detail.DiscountTotal = Convert.ToDecimal(detail.DiscountTotal).ToTotal();
+                    detail.DiscountTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.DiscountTotal));
                 }
                 if (detail.NDiscountTotal != null)
                 {
-                    detail.NDiscountTotal = Convert.ToDecimal(detail.NDiscountTotal).ToTotal();
+                    detail.NDiscountTotal = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.NDiscountTotal));
                 }
                 if (detail.TaxMoney != null)
                 {
-                    detail.TaxMoney = Convert.ToDecimal(detail.TaxMoney).ToTotal();
+                    detail.TaxMoney = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.TaxMoney));
                 }
                 if (detail.NTaxMoney != null)
                 {
-                    detail.NTaxMoney = Convert.ToDecimal(detail.NTaxMoney).ToTotal();
+                    detail.NTaxMoney = DigitConfigExtension.ToTotal(Convert.ToDecimal(detail.NTaxMoney));
                 }
                 if (detail.IsService)
                 {
@@ -1554,27 +1555,27 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 else if (input.NCompleteTotal != 0 && totalCompleteQty == 0)
                 {
                     //当金额不为零，数量为零 
-                    input.SettleStyle = (int)SettleStateType.Flat;
+                    input.SettleStyle = (int)BillXSettleStyle.MoneySettle;
                     if (input.NCompleteTotal < input.NTotalMoney && input.NCompleteTotal != null)
                     {
-                        input.SettleState = (int)SettleBillStatusType.PartialExecute;
+                        input.SettleState = (int)BillXSettleState.PartSettle;
                     }
                     else if (input.NCompleteTotal == input.NTotalMoney)
                     {
-                        input.SettleState = (int)SettleBillStatusType.Executed;
+                        input.SettleState = (int)BillXSettleState.Settled;
                     }
                 }
                 else if (totalCompleteQty > 0)
                 {
                     //当数量执行则为100%数量执行
-                    input.SettleStyle = (int)SettleStateType.Quantity;
+                    input.SettleStyle = (int)BillXSettleStyle.MoneyAndQuantitySettle;
                     if (input.NCompleteTotal < input.NTotalMoney && input.NCompleteTotal != null)
                     {
-                        input.SettleState = (int)SettleBillStatusType.PartialExecute;
+                        input.SettleState = (int)BillXSettleState.PartSettle;
                     }
                     else if (input.NCompleteTotal == input.NTotalMoney)
                     {
-                        input.SettleState = (int)SettleBillStatusType.Executed;
+                        input.SettleState = (int)BillXSettleState.Settled;
                     }
                 }
             }
@@ -1594,7 +1595,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 //输入对象为空
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SaleBillInput")
                 });
             }
@@ -1605,7 +1606,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 //未保存的单据不允许提交审核
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -1628,13 +1629,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
             var advResult = adutingPro.SaveAuditingVerify(inputModel);
             // On a fetch failure the bill is reported as already saved as a draft, and no
             // operation log is written.
-            if (advResult.Result(AuditingResult.DataFetchFailure))
+            if (advResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = inputModel.BillNumberId,
-                    State = BillHandleState.DataFetchFailure,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, advResult.Msg)
                 });
             }
@@ -1652,19 +1653,19 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 });
                 if (advResult.IsSuccess())
                 {
-                    if (MakerResult.IsSuccess() && MakerResult.IfAudit == IfAuditStatus.AuditPassed)
+                    if (MakerResult.IsSuccess() && MakerResult.IfAudit == IfAuditStatus.AuditedPass)
                     {
-                        RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.审核完成, true);
+                        RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.AuditedPass, true);
                         //系统配置，审核通过的时候，自动调用为过账
                         if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                         {
                             //内部调用过账程序
                             BillResultOutput passResult = this.Pass(input);
-                            if (passResult.Result.Type == MsgType.Success)
+                            if (passResult.Result.Type == MsgType.WithOk)
                             {
-                                RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.配置自动过账, false);
+                                RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.AutoPass, false);
                             }
-                            passResult.Result.AuditStatu = IfAuditStatus.AuditPassed;
+                            passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             // Overwrites the ID set by Pass with the input ID, which gives 0 when
                             // the input ID is null.
                             passResult.Result.BillNumberid = input.BillNumberId ?? 0;
@@ -1675,12 +1676,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                 // NoAuditing takes priority over all other outcomes; any draft, failure or
                 // non-passed maker result reports "submitted", and only a full pass reports
                 // "completed".
-                string adutingResutlMsg = advResult.Result(AuditingResult.NoAuditing) ? "\n 单据无需审核！" : (input.Draft || !advResult.IsSuccess() || !MakerResult.IsSuccess() || MakerResult.IfAudit != IfAuditStatus.AuditPassed) ? "\n 单据已经提交审核！" : "\n 单据审核完成！";
+                string adutingResutlMsg = advResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (input.Draft || !advResult.IsSuccess() || !MakerResult.IsSuccess() || MakerResult.IfAudit != IfAuditStatus.AuditedPass) ? "\n 单据已经提交审核！" : "\n 单据审核完成！";
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = inputModel.BillNumberId,
-                    State = BillHandleState.Successed,
-                    Type = MsgType.Success,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithOk,
                     MetaData = advResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + adutingResutlMsg
                 });

@@ -1,7 +1,6 @@
 using AutoMapper;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using TelriDor.ComponentModel;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
@@ -9,31 +8,23 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
-using TelriDor.Web.Common.Execeptions;
-using TelriDor.Web.Common.Net.MSExcel.Data;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.CoreModules.Application.Buy.BuyArrisBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Application.Common.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill.Dtos;
-using TelriDor.Web.CoreModules.Cache.Modules.BillEdit.Databases.BillEdit;
-using TelriDor.Web.CoreModules.Core.Buy.BuyArrisBill.Domain;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain;
-using TelriDor.Web.Exceptions;
-using TelriDor.Web.FrameWorks.Authorization;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Session;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.MoidleBase.Stocks.AllotApplyBill;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -426,7 +417,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
         {
             if (input == null) return new BillResultOutput(new BillHandleResult
             {
-                Type = MsgType.Error,
+                Type = MsgType.WithError,
                 Message = string.Format("数据异常：{0}", "AllotApplyBillInput")
             });
 
@@ -438,7 +429,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -468,14 +459,14 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
 
             // An Unknown result means the audit scheme itself failed; the message says the bill is
             // a draft and includes the reason.
-            if (vResult.Result(AuditingResult.Unknow))
+            if (vResult.Result(AuditingResult.Error))
             {
                 //执行审核方案时出现错误，有异常
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = obj.BillNumberId,
-                    State = BillHandleState.Unknown,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, vResult.Msg)
                 });
             }
@@ -495,12 +486,12 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
             }
             // NonInspect means the bill needs no audit; any other non-error result is reported as
             // submitted for audit.
-            var msgResult = vResult.Result(AuditingResult.NonInspect) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
+            var msgResult = vResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = obj.BillNumberId,
-                State = BillHandleState.Successfully,
-                Type = MsgType.None,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = vResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msgResult
             });

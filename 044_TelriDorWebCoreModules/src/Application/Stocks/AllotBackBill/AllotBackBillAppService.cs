@@ -4,20 +4,15 @@ using System.Collections.Generic;
 
 using System.Linq;
 using AutoMapper;
-using Galbenia.Utils.Misc.Serials;
 using Castle.Core;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Serial;
-using TelriDor.Web.BillPublicService.ValueHandle;
-using TelriDor.Web.Caches.PublicData.Abstracts;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Serials;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Application.Core;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotBackBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Domain;
 using TelriDor.Web.FrameWorks;
@@ -87,7 +82,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBackBill
                 var stockData = this.MultGoodsStocksQTYAndVirtualStockQty(dto);
                 // Custom units are keyed by product ID, so rows with the same product share one
                 // list.
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.AllotBack);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.ALLOT_BACK_VCHTYPE);
                 dtoDetails.ForEach(item =>
                 {
                     serPro.SetSerialColumns(serialList, item);

@@ -3,13 +3,9 @@ using System.Linq;
 using System.Collections.Generic;
 using AutoMapper;
 using Galbenia.Dependency;
-using TelriDor.Web.Repository.Repositorys;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Domain.Model.Sys;
-using TelriDor.Web.Core.Caches.Configs;
-using TelriDor.Web.FrameWorks.Runtime.Sessions;
 using Galbenia.AutoMappers;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotBill.Dtos;
 using Castle.Core;
@@ -17,14 +13,9 @@ using TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-using TelriDor.Web.Core.Toolbars;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.CommonModules.Selectors.Forms;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.Core.Archives.ContactUnits.Jobs;
-using TelriDor.Web.Core.Caches;
-using TelriDor.Web.Core.Toolbars.ExportImports;
-using TelriDor.Web.Core.Billings.WorkFlows;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.AppServices;
@@ -122,7 +113,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
             IList<BillUserDefineEntity> getDetails = provider.GetDetailsData(detailDto);
 
             var serPro = new SerialProvider();
-            IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams
+            IList<Models.Serial.SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams
             {
                 BillNumberId = dto.BillNumberID.ToString(),
                 billtype = dto.BillType
@@ -136,7 +127,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 var stockData = MultGoodsStocksQTYAndVirtualStockQty(dto);
                 // Auxiliary units are keyed by product ID for the whole bill, so rows with the
                 // same PID share one unit list.
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.Allot);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.ALLOT_VCHTYPE);
                 produceViewItems.ForEach(item =>
                 {
                     provider.SetUserDefineDetailsDataBinder<AllotBillDetailOutput>(getDetails, item);
@@ -232,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 {
                     BId = 0,
                     BillNumberId = billNumberID,
-                    BillType = BillType.AllotApply,
+                    BillType = BillType.ALLOT_APPLY_VCHTYPE,
                     DealBId = 0,
                     DId = dto.DID,
                     EId = dto.EID,
@@ -247,13 +238,13 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
                 var detailDto = new QueryBillUserDefineDetailsDto
                 {
                     BillNumberId = 0,
-                    BillType = BillType.AllotApply,
+                    BillType = BillType.ALLOT_APPLY_VCHTYPE,
                     Ids = OrderIds
                 };
                 IList<BillUserDefineEntity> getDetails = provider.GetDetailsData(detailDto);
                 // Serial columns and stock figures are not loaded on this path; only custom fields
                 // and auxiliary units are.
-                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.AllotApply);
+                var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, (int)BillType.ALLOT_APPLY_VCHTYPE);
                 produceViewItems.ForEach(item =>
                 {
                     provider.SetUserDefineDetailsDataBinder<AllotBillDetailOutput>(getDetails, item);

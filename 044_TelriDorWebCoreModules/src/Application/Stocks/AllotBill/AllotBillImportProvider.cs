@@ -1,27 +1,17 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using Galbenia.Web.WebSocket;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.PaymentWayProviders;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.UserDefine.Provider;
-using TelriDor.Web.CoreModules.Application.Common.Domain;
-using TelriDor.Web.CoreModules.Application.Common.rpInterface;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
-using TelriDor.Web.CoreModules.Application.Master.BalanceCenter.Provider;
-using TelriDor.Web.CoreModules.Application.Purchase.PurorderBill.Provider;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotBill;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotBill.Domain;
 using TelriDor.Web.Core.Import;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
-using TelriDor.Web.Core.Import.PreviewManager;
-using TelriDor.Web.CoreModules.Core.Purchase.PurorderBill.Domain;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Runtime.Domain.Services.Db;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -142,7 +132,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";
-            bill.IfAudit = IfAuditStatus.NotAudit;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
             bill.PrePriceNum = 0;
 

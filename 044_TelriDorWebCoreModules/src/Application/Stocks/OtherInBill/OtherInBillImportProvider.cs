@@ -4,28 +4,20 @@ using Galbenia.Dependency;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
-using TelriDor.Web.Core.Import.WholeBillVertify;
 using TelriDor.Web.CoreModules.Application.Common;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain;
-using TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Service;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Languages.Lang;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.UserDefine.Service;
 using TelriDor.Repository;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using JalviTec.ORM.Data;
 using TelriDor.Web.Config;
-using TelriDor.Web.BillPublicService.BasicService;
-using TelriDor.Web.BillPublicService.Standard.Service;
-using TelriDor.Web.BillPublicService.Standard.Domain;
 
 namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
 {
@@ -113,11 +105,11 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             // Every imported bill is saved as an unaudited draft made by the current session user,
             // with -1 as its bill number id.
             bill.BillNumberId = -1;
-            bill.BillType = BillType.OtherIn;
+            bill.BillType = BillType.OTHERINBILLL_VCHTYPE;
             bill.Draft = true;
             bill.Maker = SessionManager.EID;
             bill.RedReason = bill.RedReason ?? "";
-            bill.IfAudit = IfAuditStatus.未审核;
+            bill.IfAudit = IfAuditStatus.OriginalDraft;
             bill.SID = UserInfoSetting.SID;
 
             // Details and user-defined rows are numbered from 0 in the same list order, so both
@@ -238,7 +230,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 else
                 {
                     // The decimal-place check only runs when the price passed the range check.
-                    int len = DigitConfigSetting.GetRountDigit(DigitType.单价);
+                    int len = DigitConfigSetting.GetRountDigit(DigitType.Price);
                     if (!CheckNumberLength(item.MPrice.ToString(), len))
                     {
                         group.ErrNum = index;
@@ -252,7 +244,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 }
                 else
                 {
-                    int len = DigitConfigSetting.GetRountDigit(DigitType.数量);
+                    int len = DigitConfigSetting.GetRountDigit(DigitType.Qty);
                     if (!CheckNumberLength(item.MQty.ToString(), len))
                     {
                         group.ErrNum = index;
@@ -267,7 +259,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
                 }
                 else if (item.FloatQty != null)
                 {
-                    int len = DigitConfigSetting.GetRountDigit(DigitType.数量);
+                    int len = DigitConfigSetting.GetRountDigit(DigitType.Qty);
                     if (!CheckNumberLength(item.FloatQty.ToString(), len))
                     {
                         group.ErrNum = index;

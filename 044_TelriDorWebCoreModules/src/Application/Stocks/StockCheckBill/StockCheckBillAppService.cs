@@ -3,8 +3,6 @@ using System;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using Galbenia.Dependency;
 using Castle.Core;
-using TelriDor.Web.FrameWorks.Common;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.Validation;
@@ -13,16 +11,11 @@ using TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain;
 using TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill.Dtos;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
-using Galbenia.AutoMappers.Mappers;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.BaseSelectorService;
-using TelriDor.Web.Models.BaseSelector;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.FrameWorks.Calculator;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.Models.Serial;
-using TelriDor.Web.Models.Input;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 
@@ -201,7 +194,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill
                 queryDto.DId = 0;
                 queryDto.EId = returnDto.EID;
                 queryDto.KId = returnDto.KID;
-                var model = userDefineDataProvider.UserDefineIndexDataBind(queryDto, returnDto);
+                userDefineDataProvider.UserDefineIndexDataBind(queryDto, returnDto);
                 
             }
             QueryBillUserDefineDetailsDto queryDetails = new QueryBillUserDefineDetailsDto();
@@ -253,7 +246,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill
             var str = string.Empty;
             if ((string.IsNullOrEmpty(comment)) && UserConfigSetting.AutoCreateResume)
             {
-                if (billtype == (int)BillType.入库单)
+                if (billtype == (int)BillType.OTHERINBILLL_VCHTYPE)
                 {
                     str = string.Format("入库【{0}】等：{1}", fullname, efullname);
                 }

@@ -32,7 +32,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
         #region 依賴對象
         protected ICreateMapper _mapper;
         protected IDbContext IDbContext { get; set; }
-        protected IDbContextFactory DbContextFacotry => IocInstance.Resolve<IDbContextFactory>(ContextNames.ErpDbContext);
+        protected IDbContextFactory DbContextFacotry => IocInstance.Resolve<IDbContextFactory>(TelriDor.Web.BillPublicService.UserDefine.Const.IocDataResolveKey);
         
         protected IBuyBackBillDomainService _BuyBackBillDomainService;
         #endregion
@@ -49,8 +49,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString("input");
-                result.State = BillHandleState.NoData;
-                result.Type = MsgType.异常;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.Exception;
 
                 throw new BillHandleResultException(result);
             }
@@ -119,7 +119,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
 
                     // The save only counts as successful when the state is Success and the message
                     // type is None. A warning-type result also rolls back.
-                    bool succeed = result.State == BillHandleState.Success && result.Type == MsgType.None;
+                    bool succeed = result.State == BillHandleState.Success && result.Type == MsgType.WithOk;
                     if (!succeed)
                     {
                         db.Rollback();
@@ -141,7 +141,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
 
                     // A null result from the pass step is treated as failure, and the null is
                     // passed to BillResultOutput.
-                    if (result == null || result.Type != MsgType.None)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         db.Rollback();
                         return new BillResultOutput(result);
@@ -357,8 +357,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
             parms.Add("@strRedReason", "");
             parms.Add("@intBillType", entity.BillType);
             parms.Add("@isAllModify", 1);
-            parms.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parms.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parms.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parms.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             db.Execute("Gp_RedWord", parms, db.Transaction, commandType: CommandType.StoredProcedure, commandTimeout: 3600);
             int resultNum = parms.Get<int>("@intReturn");
@@ -1231,8 +1231,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
             parms.Add("@SID", entity.SID);
             parms.Add("@Monthmodifyday", 0);
             parms.Add("@isAllModify", 1);
-            parms.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-            parms.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+            parms.Add("@intReturn", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+            parms.Add("@strMsg", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
 
             context.dbContext.Execute("Web_UpdateBill", parms, context.dbContext.Transaction, commandType: CommandType.StoredProcedure);
 

@@ -3,16 +3,11 @@ using Dapper;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Arap.BillFacade.BillARAP.Parameter;
-using TelriDor.Web.Core.Arap.BillFacade.BillARAP.Services;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.BillPlugin;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Common.ValueAdapter;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.Frameworks.Application;
 using TelriDor.Web.Logger;
 using System;
 using System.Data;
@@ -281,7 +276,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
             // is -1. For example, NTotal 510 against NCompleteTotal 600 asks for confirmation.
             if (NTotal.ToTotal() < NCompleteTotal.ToTotal())
                 if (GatheringBillEntity.CheckIndex != -1)
-                    BillHandleResultException.ThrowConfirmWithSkip(true, string.Format(@"收款总金额大于结算的总金额，您确认要继续结算吗？"), MsgType.YesNo);
+                    BillHandleResultException.ThrowConfirmWithSkip(true, string.Format(@"收款总金额大于结算的总金额，您确认要继续结算吗？"), MsgType.WithBillConfirm, -1);
         }
     }
 }

@@ -8,13 +8,6 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain;
-using TelriDor.Web.FrameWorks.Exceptions;
-using TelriDor.Web.Models.Common;
-using TelriDor.Utils.Extensions;
-using TelriDor.Web.Caches.Basic;
-using TelriDor.Repository.Basic.Interface.IService;
-using TelriDor.Repository.Common.Interface.IService;
-using TelriDor.Web.CoreModules.Core.Basic.Dto;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
@@ -254,8 +247,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     nrow["RowIndex"] = saleBackBillDetailEntity.__RowIndex + 1;
                     nrow["PtypeCode"] = saleBackBillDetailEntity.UserCode;
                     nrow["PtypeFullName"] = saleBackBillDetailEntity.FullName;
-                    nrow["MinDiscount"] = discount.FormaDigit(DigitType.折扣);
-                    nrow["Discount"] = saleBackBillDetailEntity.Discount.FormaDigit(DigitType.折扣);
+                    nrow["MinDiscount"] = discount.FormaDigit(DigitType.Discount);
+                    nrow["Discount"] = saleBackBillDetailEntity.Discount.FormaDigit(DigitType.Discount);
                     dt.Rows.Add(nrow);
                 }
             }
@@ -263,7 +256,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
             {
                 // All offending rows are collected first, so the user sees one confirmation
                 // listing every row instead of one error per row.
-                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.会员资格过期, dt);
+                BillHandleResultException.ThrowConfirmWithDt(true, "该商品折扣小于折扣下限！", MsgType.WithMinDiscountConfirm, dt);
             }
         }
 
@@ -461,9 +454,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     BillHandleResultException.ThrowError(salePriceCheck != string.Empty && TelriDor.Web.Config.UserConfigSetting.TopBuyPriceCheck == 4 ,
                         string.Format("单据第{0}行商品【{1}】：\n{2}\n 不允许保存", entity.__RowIndex + 1, entity.FullName, salePriceCheck));
                     BillHandleResultException.ThrowConfirmWithSkip(salePriceCheck != string.Empty && TelriDor.Web.Config.UserConfigSetting.LowControlPrice == 3,
-                        string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.连续销售天数, iIndex);
+                        string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.LowSalePriceCheckPSW, iIndex);
                     BillHandleResultException.ThrowConfirmWithSkip(salePriceCheck != string.Empty,
-                        string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.使用日期超过系统参数, iIndex);
+                        string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.WithBillConfirm, iIndex);
 
                 }
                 // A zero unit price on a non-gift row is rejected unless allowed. Rows with zero
@@ -491,14 +484,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                 StockAlarmEntityList.Add(new StockAlarmEntity() { PID = entity.PID, KID = entity.KID, Qty = entity.Qty, RowIndex = entity.__RowIndex, FullName = entity.FullName, UserCode = entity.UserCode });
             }
             // A null or empty result means no shortage and no prompt.
-            List<StockAlarmEntity> stockAlarmExList = ValidatorUtil.GetStockAlarmExList(SaleBackBillEntity.ModifyAuditBill, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType, StockAlarmEntityList);
+            List<StockAlarmEntity> stockAlarmExList = ValidatorUtil.GetStockAlarmExList(SaleBackBillEntity.ModifyAuditBill, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType, StockAlarmEntityList, 0);
             if (stockAlarmExList != null && stockAlarmExList.Count > 0)
             {
                 // The stock warning appears only when no row has been confirmed yet, that is, when
                 // CheckIndex is -1. After the user confirms once, it is not raised again.
                 if (SaleBackBillEntity.CheckIndex == -1)
                 {
-                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.销售商品库存过低, stockAlarmExList.ToDataTable(), -999);
+                    BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, stockAlarmExList.ToDataTable(), -999);
                 }
             }
             #endregion
@@ -559,7 +552,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     {
                         if (!entity.IsInputCostPrice && (entity.CostingMethod == 1 || entity.CostingMethod == 3))
                         {
-                            ValidatorUtil.AppendCostPriceToTable(CheckPriceList, entity.KID, entity.PID, entity.ProduceDate, entity.ValidDate, entity.ItemID, entity.GoodsNumber, entity.CargoID);
+                            ValidatorUtil.AppendCostPriceToTable(CheckPriceList, entity.KID, entity.PID, entity.ProduceDate, entity.ValidDate, entity.ItemID, entity.GoodsNumber, entity.CargoID, 0);
                         }
                     }
                     ValidatorUtil.ValidateCostPrice(CheckPriceList, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType, SaleBackBillEntity.SID, SaleBackBillEntity.BillDate);
@@ -575,7 +568,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     {
                         if (!entity.IsInputCostPrice)
                         {
-                            ValidatorUtil.AppendCostPriceToTable(CheckPriceList, entity.KID, entity.PID, entity.ProduceDate, entity.ValidDate, entity.ItemID, entity.GoodsNumber, entity.CargoID);
+                            ValidatorUtil.AppendCostPriceToTable(CheckPriceList, entity.KID, entity.PID, entity.ProduceDate, entity.ValidDate, entity.ItemID, entity.GoodsNumber, entity.CargoID, 0);
                         }
                     }
                     ValidatorUtil.ValidateCostPrice(CheckPriceList, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType, SaleBackBillEntity.SID, SaleBackBillEntity.BillDate);

@@ -2,16 +2,10 @@ using TelriDor.DbConnection;
 using SaleStockInBillDetails = System.Collections.Generic.List<TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain.SaleBillDetailEntity>;
 using System.Collections.Generic;
 using System;
-using TelriDor.Web.Core.Basis.Domain;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Basis.Domain.Entities;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.ApplicationService.Dtos;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Handlers;
-using TelriDor.Web.Core.Authorization.Service;
-using TelriDor.Web.Core.Permission.Permissions;
-using TelriDor.Web.Core.Authorization.Model;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {
@@ -189,7 +183,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 UpdateBillAuditState(dbContext, entity);
 
                 RecordBillOperationLog(this.SaleBillEntity.BillNumberId, (int)this.SaleBillEntity.BillType, entity.BillCode,
-                    entity.BillDate, this.SaleBillEntity.DealBID, this.SaleBillEntity.BID, this.SaleBillEntity.EID, this.SaleBillEntity.DID, this.SaleBillEntity.NTotalMoney, BillOperationLog.BillOperationType.ImportNew, true);
+                    entity.BillDate, this.SaleBillEntity.DealBID, this.SaleBillEntity.BID, this.SaleBillEntity.EID, this.SaleBillEntity.DID, this.SaleBillEntity.NTotalMoney, BillOperationLog.BillOperationType.BillImport, true);
 
                 result.Success("");
 

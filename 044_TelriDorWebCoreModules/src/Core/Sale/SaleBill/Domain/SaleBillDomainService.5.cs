@@ -4,30 +4,15 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using Galbenia.Dependency;
-using GeneratedAPIs;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Costing;
-using TelriDor.Web.CoreModules.Core.Bill.IOrderBill.Entities;
-using TelriDor.Web.CoreModules.Core.Bill.ISaleBill.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Bill.ISaleBill.Purchase.Entities;
-using TelriDor.Web.CoreModules.Core.Bill.ISaleBill.Purchase.Enums;
-using TelriDor.Web.CoreModules.Core.Bill.ISaleBill.Sale.Entities;
-using TelriDor.Web.CoreModules.Core.Bill.ISaleBill.Sale.Enums;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.DBSql;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.Entities;
-using TelriDor.Web.CoreModules.Core.Storage.StorageBill.Entities;
-using TelriDor.Web.CoreModules.Core.Storage.StorageBill.Enums;
 using TelriDor.Web.Models;
-using TelriDor.Web.Service.Interface;
 using JalviTec.ORM;
-using Entity = JalviTec.ORM.Entity;
 using BillHandleState = TelriDor.Web.Core.Billings.BillHandleState;
-using AccountDetailEntity = TelriDor.Web.CoreModules.Core.Common.Entities.AccountDetailEntity;
 using SerialEntity = TelriDor.Web.CoreModules.Core.Common.Entities.SerialEntity;
 using PromotionEntity = TelriDor.Web.CoreModules.Core.Common.Entities.PromotionEntity;
 using TelriDor;
@@ -79,16 +64,15 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         // returned as 【A001】.
                         billCodeList.Add(string.Format("【{0}】", saleBill.BillCode));
                         this.UpdateBillAuditState(IDbContext,this.SaleBillEntity);
-                        // A ByQtyOption of 0 logs the operation as BillByQty, and any other value
-                        // logs it as BillByValue.
-                        this.RecordBillOperationLog(SaleBillEntity.BillNumberId, (int)SaleBillEntity.BillType, saleBill.BillCode, saleBill.BillDate, SaleBillEntity.DealBID, SaleBillEntity.BID, SaleBillEntity.EID, SaleBillEntity.DID, SaleBillEntity.NTotalMoney, UserConfigSetting.ByQtyOption==0? TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillByQty: TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillByValue, true);
+                        // Both ByQtyOption settings log the operation as a batch generation.
+                        this.RecordBillOperationLog(SaleBillEntity.BillNumberId, (int)SaleBillEntity.BillType, saleBill.BillCode, saleBill.BillDate, SaleBillEntity.DealBID, SaleBillEntity.BID, SaleBillEntity.EID, SaleBillEntity.DID, SaleBillEntity.NTotalMoney, UserConfigSetting.ByQtyOption==0? TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill: TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill, true);
                     }
                     IDbContext.Commit();
                     return new BillBatchHandleResult
                     {
                         BillNumberid = billNumberList,
                         Message = "",
-                        State = BillHandleState.Succeed,
+                        State = BillHandleState.Success,
                         MetaData= billCodeList
                     };
                 }
@@ -102,7 +86,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.HandleResult.Message,
-                        State = BillHandleState.SaveException
+                        State = BillHandleState.Error
                     };
                 }
                 catch (Exception ex)
@@ -114,7 +98,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.Message,
-                        State = BillHandleState.SaveException
+                        State = BillHandleState.Error
                     };
                 }
 

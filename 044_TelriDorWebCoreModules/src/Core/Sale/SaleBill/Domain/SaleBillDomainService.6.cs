@@ -1,43 +1,23 @@
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Helper;
 using TelriDor;
-using TelriDor.BasicConfigModules.Application.Branch.Domain;
-using TelriDor.BasicConfigModules.Application.Department.Domain;
-using TelriDor.BasicConfigModules.Application.Employee.Domain;
-using TelriDor.BasicConfigModules.Application.Product.Domain;
-using TelriDor.BasicConfigModules.Application.Units.Domain;
 using TelriDor.DbConnection;
-using TelriDor.PushMessage.SDK;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
-using TelriDor.Web.CoreModules.Core.Common.Filter;
-using TelriDor.Web.CoreModules.Core.Common.Specification;
-using TelriDor.Web.CoreModules.Core.Common.Utils;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Core.Finance.FeeAccount.Domain;
-using TelriDor.Web.CoreModules.Core.Inventory.Store.Domain;
-using TelriDor.Web.CoreModules.Core.Purchases.PurchaseBill.Domain;
-using TelriDor.Web.CoreModules.Core.Sale.SaleBill.Dtos;
 using TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Languages.Models;
-using TelriDor.Web.Languages.Services;
-using TelriDor.Web.Models.Core.BasicConfig;
-using TelriDor.Web.Models.Core.Sale;
-using TelriDor.Web.Models.View;
-using TelriDor.Web.ReceiptNo;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using JalviTec.ORM;
-using JalviTec.Standard.Common;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

@@ -12,17 +12,11 @@ using System.Web;
 using JalviTec.ORM;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.Languages;
-using TelriDor.Web.CoreModules.Core.Basic.Entities;
-using TelriDor.Web.BasicModules.Core.Entities;
-using TelriDor.Web.CoreModules.Core.YB.Entities;
-using TelriDor.Web.BasicModules.Core.Domain;
-using TelriDor.Web.BasicModules.Core.Entities.MemberClub;
-using TelriDor.Dynamic;
 using TelriDor.Web.Logger;
-using TelriDor.Web.CoreModules.Application.Bill.Dtos;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
 using Galbenia.Web.Script;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {

@@ -2,32 +2,22 @@ using Galbenia;
 using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Transaction;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.CommonModules.Core;
-using TelriDor.Web.CommonModules.Core.Bill;
-using TelriDor.Web.CommonModules.Core.Pay.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.GatherAddBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.PayAddBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Sale.SaleBill;
+using TelriDor.Web.Models.Finance;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
-using TT.Common.Entity;
-using TT.Common.Framework;
-using TT.Common.Utility;
-using TT.ObjectRelation;
 using JalviTec.ORM;
 using JalviTec.Standard;
-using static TelriDor.Web.FrameWorks.Enums.EnumArap;
-using static TelriDor.Web.FrameWorks.Enums.EnumCommon;
 
 namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 {
@@ -47,7 +37,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
 
             SqlDbParameters dbp = new SqlDbParameters();
             dbp.Add("@billNumberID", billNumberID);
-            dbp.Add("@BillType", TelriDor.Web.Models.BillType.批发批量配货销售单);
+            dbp.Add("@BillType", TelriDor.Web.Models.BillType.SALE_VCHTYPE);
 
             // Only the draft tables are read. A missing draft raises a user-facing message instead
             // of returning an empty entity.
@@ -116,14 +106,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 BillNumberId = -1,
                 BillDate = SaleBillEntity.BillDate,
-                BillCode = GetBillCode(IDbContext, BillType.单据收款, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, "", ""),
-                BillType = BillType.单据收款,
+                BillCode = GetBillCode(IDbContext, BillType.GETMONEY_ADD_VCHTYPE, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, "", ""),
+                BillType = BillType.GETMONEY_ADD_VCHTYPE,
                 DID = SaleBillEntity.DID,
                 EID = SaleBillEntity.EID,
                 CID = SaleBillEntity.CID,
                 Rate = SaleBillEntity.Rate,
                 Comment = $"由销售出库单{SaleBillEntity.BillCode}，事前费用生成",
-                ImportType = (int)BillResource.批发批量配货销售单,
+                ImportType = (int)ImportTypeEnum.GenerateBill,
                 SID = SaleBillEntity.SID,
                 Maker = SaleBillEntity.Maker,
                 Explain = "",
@@ -136,7 +126,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                         // line.
                         AlertDay= SaleBillEntity.AlertDay,
                         BID=SaleBillEntity.BID,
-                        BillType=BillType.单据收款,
+                        BillType=BillType.GETMONEY_ADD_VCHTYPE,
                         Draft=true,
                         Total=SaleBillEntity.TotalFee,
                         NTotal=SaleBillEntity.NTotalFee,
@@ -157,14 +147,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
             {
                 BillNumberId = -1,
                 BillDate = SaleBillEntity.BillDate,
-                BillCode = GetBillCode(IDbContext, BillType.单据付款, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, "", ""),
-                BillType = BillType.单据付款,
+                BillCode = GetBillCode(IDbContext, BillType.PUTMONEY_ADD_VCHTYPE, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, "", ""),
+                BillType = BillType.PUTMONEY_ADD_VCHTYPE,
                 DID = SaleBillEntity.DID,
                 EID = SaleBillEntity.EID,
                 CID = SaleBillEntity.CID,
                 Rate = SaleBillEntity.Rate,
                 Comment = $"由销售出库单{SaleBillEntity.BillCode}，事前费用生成",
-                ImportType = (int)BillResource.批发批量配货销售单,
+                ImportType = (int)ImportTypeEnum.GenerateBill,
                 SID = SaleBillEntity.SID,
                 Maker = SaleBillEntity.Maker,
                 Explain = "",
@@ -176,7 +166,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     AlertDay = SaleBillEntity.AlertDay,
                     BID = a.FeeBID,
                     FullName = a.BFullName,
-                    BillType = BillType.单据付款,
+                    BillType = BillType.PUTMONEY_ADD_VCHTYPE,
                     Draft = true,
                     Total = SaleBillEntity.TotalFee,
                     NTotal = SaleBillEntity.NTotalFee,
@@ -201,14 +191,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 // This reads the row ID of the payable bill that was just saved, so the settlement
                 // can point at it. It relies on SaveAndPass having replaced the -1 BillNumberId.
                 // If no row matches, the query returns 0.
-                int sourceBillNumberId = IDbContext.QueryFirstOrDefault<int>("SELECT top 1 ID FROM Bill_AddebtBill WHERE BillNumberID=@BillNumberID and billtype=@BillType", new { BillNumberID = payAddBillEntity.BillNumberId, BillType = (int)BillType.单据付款 }, IDbContext.Transaction);
+                int sourceBillNumberId = IDbContext.QueryFirstOrDefault<int>("SELECT top 1 ID FROM Bill_AddebtBill WHERE BillNumberID=@BillNumberID and billtype=@BillType", new { BillNumberID = payAddBillEntity.BillNumberId, BillType = (int)BillType.PUTMONEY_ADD_VCHTYPE }, IDbContext.Transaction);
                 int postIndex = 0;
                 int TeamNo = 0;
                 PaymentBillEntity paymentBillEntity = new PaymentBillEntity()
                 {
                     BillNumberId = -1,
                     BillDate = SaleBillEntity.BillDate,
-                    BillCode = GetBillCode(IDbContext, BillType.单据结算, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, payAddBillEntity.Details.FirstOrDefault().FullName, ""),
+                    BillCode = GetBillCode(IDbContext, BillType.PAYMENT_VCHTYPE, this.SaleBillEntity.BillDate, SaleBillEntity.SID, this.SaleBillEntity.EID, this.SaleBillEntity.EFullName, this.SaleBillEntity.MakerName, this.SaleBillEntity.DFullName, payAddBillEntity.Details.FirstOrDefault().FullName, ""),
                     DealBID = payAddBillEntity.Details.FirstOrDefault().BID,
                     BID = payAddBillEntity.Details.FirstOrDefault().BID,
                     EID = SaleBillEntity.EID,
@@ -217,9 +207,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                     Rate = SaleBillEntity.Rate,
                     SID = SaleBillEntity.SID,
                     Maker = SaleBillEntity.Maker,
-                    BillType = BillType.单据结算,
-                    SettleStyle = (int)EnumSettleStyle.现付,
-                    ImportType = (int)BillResource.批发批量配货销售单,
+                    BillType = BillType.PAYMENT_VCHTYPE,
+                    SettleStyle = (int)BillXSettleStyle.MoneySettle,
+                    ImportType = (int)ImportTypeEnum.GenerateBill,
                     Explain = "",
                     Comment = $"由销售出库单{SaleBillEntity.BillCode}，事前费用生成",
                     FromBillNumberId = SaleBillEntity.BillNumberId,
@@ -284,12 +274,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 // operators nest right to left, so the comparison only runs when NTotalInMoney is
                 // positive.
                 dbParameters.Add("@saleNCompleteTotal", SaleBillEntity.NTotalInMoney > 0 ? SaleBillEntity.NTotalInMoney <= gatherAddBillEntity.NTotalMoney ? -SaleBillEntity.NTotalInMoney : -gatherAddBillEntity.NTotalMoney : 0);
-                dbParameters.Add("@SettleStyle", SaleBillEntity.NTotalInMoney == 0 ? (int)EnumSettleStyle.赊销 : (int)EnumSettleStyle.现收);
+                dbParameters.Add("@SettleStyle", SaleBillEntity.NTotalInMoney == 0 ? (int)BillXSettleStyle.NoSettle : (int)BillXSettleStyle.MoneySettle);
                 // The receivable is partly settled when the paid-in amount is below its total, and
                 // fully settled when the paid-in amount reaches or exceeds it. A paid-in amount
                 // that is not positive leaves it unsettled. For example, 300 against 500 gives
                 // partly settled, and 500 against 500 gives settled.
-                dbParameters.Add("@SettleState", SaleBillEntity.NTotalInMoney > 0 ? (SaleBillEntity.NTotalInMoney < gatherAddBillEntity.NTotalMoney ? (int)EnumSettleState.部分核销 : (int)EnumSettleState.已结清) : (int)EnumSettleState.未结清);
+                dbParameters.Add("@SettleState", SaleBillEntity.NTotalInMoney > 0 ? (SaleBillEntity.NTotalInMoney < gatherAddBillEntity.NTotalMoney ? (int)BillXSettleState.PartSettle : (int)BillXSettleState.Settled) : (int)BillXSettleState.NoSettled);
                 // With isAllModify, the sale's settled amounts become the negated receivable
                 // amount plus everything already recorded in Bill_CompleteTotal for this sale.
                 // Without it, they are overwritten by the negated amount alone. Settle style and
@@ -343,7 +333,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
         {
             // The quotation write-back happens only when at least one line comes from a quote or
             // an order-side sales quote. It runs once for the whole bill.
-            if (SaleBillEntity.Details.Any(a => a.FromBillType == (int)BillType.PRICERESPONSE_VCHTYPE || a.OrderBillType == (int)BillType.销售报价单))
+            if (SaleBillEntity.Details.Any(a => a.FromBillType == (int)BillType.PRICERESPONSE_VCHTYPE || a.OrderBillType == (int)BillType.PRICERESPONSE_VCHTYPE))
             {
                 _ipriceResponseBillDomainService.WriteSaleData(IDbContext, SaleBillEntity.BillNumberId, SaleBillEntity.BillType);
             }

@@ -16,7 +16,6 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
     using TelriDor.Web.BillPublicService.Common.Dto;
     using TelriDor.Web.BillPublicService.FeeAccount;
     using TelriDor.Web.BillPublicService.MultipleAccount;
-    using TelriDor.Web.BillPublicService.ProNameAndDescription;
     using TelriDor.Web.CommonModules.BillHelper;
     using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos;
     using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.Validation;
@@ -42,6 +41,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
     using TelriDor.Web.Core.Billings;
     using TelriDor.Web.Core.Billings.Exceptions;
     using TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain;
+using DbType = System.Data.DbType;
 
     /// <summary>
     /// 销售订单单据领域服务，负责核心业务逻辑实现
@@ -104,7 +104,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             }
             this.saleOrderBillEntity = entity;
             var isGoodsBillrefer = this.saleOrderBillEntity.IsGoodsBillRefer;
-            var result = IfAuditStatus.NoPass;
+            var result = IfAuditStatus.OriginalDraft;
             var provider = IocInstance.Resolve<IBillAuditingProvider>();
             string message;
             // The stored audit status is looked up for every save except a new bill with
@@ -133,9 +133,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                     // A Timed status, or DataChange on a bill no goods document has referenced
                     // yet, is treated as NoPass. The save then goes through the audit check below
                     // as if the bill were fresh.
-                    if (result == IfAuditStatus.Timed || (!isGoodsBillrefer && result == IfAuditStatus.DataChange))
+                    if (result == IfAuditStatus.TurnDown || (!isGoodsBillrefer && result == IfAuditStatus.NoNeedAudit))
                     {
-                        this.saleOrderBillEntity.IfAudit = IfAuditStatus.NoPass;
+                        this.saleOrderBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                     }
                 }
             }
@@ -179,7 +179,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             if ((this.saleOrderBillEntity.ImportType != 1030) || (this.saleOrderBillEntity.ImportType == 1030 && this.saleOrderBillEntity.BillNumberId > 0))
             {
                 //审核后修正保存状态
-                if (this.saleOrderBillEntity.IfAudit != IfAuditStatus.Audited && this.saleOrderBillEntity.IfAudit != IfAuditStatus.InTheAudit && !(this.saleOrderBillEntity.IfAudit == IfAuditStatus.Invalid))
+                if (this.saleOrderBillEntity.IfAudit != IfAuditStatus.AuditedPass && this.saleOrderBillEntity.IfAudit != IfAuditStatus.Auditing && !(this.saleOrderBillEntity.IfAudit == IfAuditStatus.WaitAudit))
                 {
                     // Both the header and the detail mappings are needed, because the audit
                     // parameters carry the order lines as well as the header.
@@ -193,30 +193,30 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                     param.UserDefineIndex = this.saleOrderBillEntity.UserDefineIndex;
                     param.UserDefineDetail = this.saleOrderBillEntity.UserDefineDetail;
                     var data = provider.Verify(param);
-                    if (data.Result(AuditingResult.Fail))
+                    if (data.Result(AuditingResult.Error))
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.saleOrderBillEntity.BillNumberId,
                             BillCode = this.saleOrderBillEntity.BillCode,
-                            State = BillHandleState.NotPass,
-                            Type = MsgType.Refuse,
+                            State = BillHandleState.Error,
+                            Type = MsgType.WithError,
                             Message = message + $"\n审核结果:{data.Msg}"
                         };
                     }
-                    else if (data.Result(AuditingResult.Retain))
+                    else if (data.Result(AuditingResult.WithAuditConfirm))
                     {
                         return new BillHandleResult()
                         {
                             BillNumberid = this.saleOrderBillEntity.BillNumberId,
                             BillCode = this.saleOrderBillEntity.BillCode,
-                            State = BillHandleState.Submit,
-                            Type = MsgType.Submit,
+                            State = BillHandleState.Success,
+                            Type = MsgType.WithAuditConfirm,
                             MetaData = data.Msg,
                             Message = message
                         };
                     }
-                    else if (data.Result(AuditingResult.Success) || data.Result(AuditingResult.JustSaveSuccessNoPop))
+                    else if (data.Result(AuditingResult.Success) || data.Result(AuditingResult.NotMatchConditions))
                     {
                         // This runs on a new context after the save has committed. A failure here
                         // does not undo the saved bill.
@@ -226,13 +226,13 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                             {
                                 BillnumberID = this.saleOrderBillEntity.BillNumberId,
                                 BillType = this.saleOrderBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.DataChange
+                                UpdateStatus = IfAuditStatus.NoNeedAudit
                             };
                             provider.UpdateBillIfAudit(db, query);
                         }
                         // The in-memory status is kept in step with the value just written, so
                         // later reads of the entity agree with the database.
-                        this.saleOrderBillEntity.IfAudit = IfAuditStatus.DataChange;
+                        this.saleOrderBillEntity.IfAudit = IfAuditStatus.NoNeedAudit;
                     }
                 }
             }
@@ -240,7 +240,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             {
                 BillNumberid = this.saleOrderBillEntity.BillNumberId,
                 BillCode = this.saleOrderBillEntity.BillCode,
-                Type = MsgType.Sucess,
+                Type = MsgType.WithOk,
                 Message = message
             };
         }
@@ -433,7 +433,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             parameters.Add("@billNumberID", billNumberID);
             SaleOrder_LoadBillOutputEntity tempEntity = db.Query<SaleOrder_LoadBillOutputEntity>(
                 "Web_GetOrderIndex",
-                new { billNumberId = billNumberID, billType = BillType.OrderBill_Sale },
+                new { billNumberId = billNumberID, billType = BillType.SALEORDER_VCHTYPE },
                 null, true, null, CommandType.StoredProcedure).FirstOrDefault();
 
             // An unknown bill number stops the load with a user-facing message instead of
@@ -492,7 +492,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                                                       inner join Bas_Stock k on o.KID=k.KID
                                                       inner join Bas_CargoType c on o.KID=c.KID and c.IsDefault=1
                                                       where billnumberid=@id and billtype=@billtype",
-                    new { id = id,billtype=BillType.OrderBill_Sale});
+                    new { id = id,billtype=BillType.SALEORDER_VCHTYPE});
 
                 return fidDic;
 
@@ -512,7 +512,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             {
                 var dt = db.Query<SaleOrder_LoadBillOutputDetailEntity>(
                     "Web_GetOrderbillByIds",
-                    new { ids = ids, billType = BillType.OrderBill_Sale },
+                    new { ids = ids, billType = BillType.SALEORDER_VCHTYPE },
                     null, true, null, CommandType.StoredProcedure);
                 List<SaleOrder_LoadBillOutputDetailEntity> detailEntity = dt.ToList();
                 if (detailEntity.Any())
@@ -522,7 +522,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                     // The ids string is split on commas in the database, so the caller must pass a
                     // comma-separated list of line IDs.
                     var qtysql = $"select id,{sql} qty from bill_orderbill where id in (select A from f_split(@ids,',')) and billtype=@billtype; ";
-                    var qtyResult = db.Query(qtysql, new { ids = ids, billType = BillType.OrderBill_Sale }, db.Transaction);
+                    var qtyResult = db.Query(qtysql, new { ids = ids, billType = BillType.SALEORDER_VCHTYPE }, db.Transaction);
                     detailEntity.ForEach(a =>
                     {
                         // Qty is replaced with the configured quantity. The units are then derived
@@ -549,7 +549,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             {
                 List<SaleOrder_LoadBillOutputDetailEntity> detailEntity = db.Query<SaleOrder_LoadBillOutputDetailEntity>(
                     "Web_GetOrderbill",
-                    new { billNumberId = billNumberID, billType = BillType.OrderBill_Sale },
+                    new { billNumberId = billNumberID, billType = BillType.SALEORDER_VCHTYPE },
                     null, true, null, CommandType.StoredProcedure).ToList();
 
                 return detailEntity;
@@ -566,7 +566,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
 
             List<SaleOrder_LoadBillOutputDetailEntity> detailEntity = db.Query<SaleOrder_LoadBillOutputDetailEntity>(
                     "Web_GetOrderbill",
-                    new { billNumberId = billNumberID, billType = BillType.OrderBill_Sale },
+                    new { billNumberId = billNumberID, billType = BillType.SALEORDER_VCHTYPE },
                     null, true, null, CommandType.StoredProcedure).ToList();
             return detailEntity;
         }
@@ -601,7 +601,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                 this.UpdateBillAuditState(dbContext, entity);
 
                 // The operation log is written as an Import and marked as a draft.
-                this.RecordBillOperationLog(this.saleOrderBillEntity.BillNumberId, (int)this.saleOrderBillEntity.BillType, entity.BillCode, entity.BillDate, this.saleOrderBillEntity.DealBID, this.saleOrderBillEntity.BID, this.saleOrderBillEntity.EID, this.saleOrderBillEntity.DID, this.saleOrderBillEntity.NTotalMoney, BillOperationType.Import,true);
+                this.RecordBillOperationLog(this.saleOrderBillEntity.BillNumberId, (int)this.saleOrderBillEntity.BillType, entity.BillCode, entity.BillDate, this.saleOrderBillEntity.DealBID, this.saleOrderBillEntity.BID, this.saleOrderBillEntity.EID, this.saleOrderBillEntity.DID, this.saleOrderBillEntity.NTotalMoney, BillOperationType.BillImport,true);
                 result.Success("");
                 if (this.IDbContext.HasBeginTransaction())
                     this.IDbContext.Commit();
@@ -1188,7 +1188,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             var result = new BillHandleResult();
             // The result starts as Refuse. Every early return therefore reports that no document
             // was created.
-            result.Type = MsgType.Refuse;
+            result.Type = MsgType.WithError;
             var message = "";
             int ifautodadecombine = 0;
             string strreturncode = "";
@@ -1208,13 +1208,13 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
 
             // Auto-creation is controlled by separate settings for combined orders and for sale
             // orders.
-            if (billtype == BillType.OrderBill_Combine && !UserConfigSetting.AllowAutoCreatCombin)
+            if (billtype == BillType.COMBINATION_ORDERBILL_VCHTYPE && !UserConfigSetting.AllowAutoCreatCombin)
                 return result;
 
-            if ((int)billtype == (int)BillType.OrderBill_Sale && !UserConfigSetting.AllowAutoCreatSale)
+            if ((int)billtype == (int)BillType.SALEORDER_VCHTYPE && !UserConfigSetting.AllowAutoCreatSale)
                 return result;
 
-            if ((int)billtype == (int)BillType.OrderBill_Sale)
+            if ((int)billtype == (int)BillType.SALEORDER_VCHTYPE)
             {
                 // Item setting 0 creates a receipt. Any other value creates an advance receipt.
                 // The user needs entry permission for the chosen document type.
@@ -1232,7 +1232,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                     return result;
                 }
             }
-            else if (billtype == BillType.OrderBill_Combine)
+            else if (billtype == BillType.COMBINATION_ORDERBILL_VCHTYPE)
             {
                 message = UserConfigSetting.AllowAutoCreatCombinItem == 0 ? "收款单" : "预收款单";
                 if (UserConfigSetting.AllowAutoCreatCombinItem == 0
@@ -1269,7 +1269,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             // BillNumberid.
             if (ifautodadecombine > 0)
             {
-                result.Type = MsgType.Sucess;
+                result.Type = MsgType.WithOk;
                 result.Message = strreturncode;
                 result.BillNumberid = ifautodadecombine;
             }
@@ -1278,7 +1278,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
             // leaves the result as Refuse.
             if (ifautodadecombine == -999)
             {
-                result.Type = MsgType.Sucess;
+                result.Type = MsgType.WithOk;
                 result.Message = "";
                 result.BillNumberid = ifautodadecombine;
             }
@@ -1433,7 +1433,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                 var billValidator =IocInstance.Resolve<TelriDor.Web.CommonModules.Validation.UserParam.BillDefineValidator>();
                 // The draft is loaded as a purchase bill and mapped to input, so it can go through
                 // the same validators as a manual entry.
-                BuyBill_LoadBillDto entity = BillAppService.LoadBill(billnumberid, BillType.BuyBill);
+                BuyBill_LoadBillDto entity = BillAppService.LoadBill(billnumberid, BillType.BUY_VCHTYPE);
 
                 #region 映射到BuyBillInput对象
                 var config1 = new AutoMapper.MapperConfiguration(configExpression =>

@@ -1,30 +1,13 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Caches.Cache;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.Core.Dicts;
 using TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Domain;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.AllotModules;
-using TelriDor.Web.Models.Bill.PriceAllotModules;
-using TelriDor.Web.Models.Bill.PurchaseModules;
-using TelriDor.Web.Models.MQ;
-using TelriDor.Web.Repository;
-using TelriDor.Web.Repository.Bill.AldotFrameWork;
-using TelriDor.Web.Repository.Bill.BillSynchronousRecord;
-using TelriDor.Web.Repository.Bill.FrameWork;
-using TelriDor.Web.Repository.Bill.LastBillAndStockRepository;
-using TelriDor.Web.Repository.Bill.PriceAllotFrameWork;
-using TelriDor.Web.Repository.Bill.SaleFrameWork;
-using TelriDor.Web.Repository.Bill.ValidateRepository;
-using TelriDor.Web.Repository.Dicts.ExpenseSubject;
-using TelriDor.Web.Repository.Goods;
-using TelriDor.Web.Repository.Stocks.CargoInfoAning;
-using TelriDor.Web.Repository.Stocks.Cargo;
 using System.Data;
 using System.Linq;
 using System.Text;
@@ -147,7 +130,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Validation
                 {
                     // The message says same-price transfer for AllotNoPriceBill and changed-price
                     // transfer for any other source type.
-                    BillHandleResultException.ThrowError(string.Format("该单据关联的" + (detailInfo.MoveBillType == BillType.AllotNoPriceBill ? "同价调拨单" : "变价调拨单") + "【{0}】已红冲，请确认后重试！", mustExsit.GetValue("billcode", string.Empty)));
+                    BillHandleResultException.ThrowError(string.Format("该单据关联的" + (detailInfo.MoveBillType == BillType.ALLOT_VCHTYPE ? "同价调拨单" : "变价调拨单") + "【{0}】已红冲，请确认后重试！", mustExsit.GetValue("billcode", string.Empty)));
                 }
 
             }
@@ -188,15 +171,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Validation
                         {
                             // __RowIndex is zero-based, so one is added to show the row number the
                             // user sees.
-                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.AllotNoPriceBill ? "同价调拨单" : "变价调拨单") + "中的退回数量【{1}】与该单据中的退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundMQty.ToQtyDisplay(), DemandGoods.MQty.ToQtyDisplay()));
+                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.ALLOT_VCHTYPE ? "同价调拨单" : "变价调拨单") + "中的退回数量【{1}】与该单据中的退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundMQty.ToQtyDisplay(), DemandGoods.MQty.ToQtyDisplay()));
                         }
                         if (DemandGoods.Qty != RefundQty)
                         {
-                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.AllotNoPriceBill ? "同价调拨单" : "变价调拨单") + "中的基本单位退回数量【{1}】与该单据中的基本单位退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundQty.ToQtyDisplay(), DemandGoods.Qty.ToQtyDisplay()));
+                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.ALLOT_VCHTYPE ? "同价调拨单" : "变价调拨单") + "中的基本单位退回数量【{1}】与该单据中的基本单位退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundQty.ToQtyDisplay(), DemandGoods.Qty.ToQtyDisplay()));
                         }
                         if (DemandGoods.FloatQty != RefundFloatQty)
                         {
-                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.AllotNoPriceBill ? "同价调拨单" : "变价调拨单") + "中的浮动单位退回数量【{1}】与该单据中的浮动单位退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundFloatQty.ToQtyDisplay(), DemandGoods.FloatQty.ToQtyDisplay()));
+                            BillHandleResultException.ThrowError(string.Format("单据明细第{0}行，" + (DemandGoods.MoveBillType == BillType.ALLOT_VCHTYPE ? "同价调拨单" : "变价调拨单") + "中的浮动单位退回数量【{1}】与该单据中的浮动单位退回数量【{2}】不一致，请确认后重试！", (DemandGoods.__RowIndex + 1), RefundFloatQty.ToQtyDisplay(), DemandGoods.FloatQty.ToQtyDisplay()));
                         }
                     }
 

@@ -4,39 +4,14 @@ using System.Data;
 using System.Linq;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Application;
-using TelriDor.Repository.Domain.Bf_Repositories;
-using TelriDor.Web.BillPublicService.PublicLogic.SelfWarehouseProcess;
-using TelriDor.Web.BillPublicService.PublicLogic.InOutSetoffProcess;
-using TelriDor.Web.BillPublicService.PublicLogic.OtherBillRelationProcess;
-using TelriDor.Web.BillPublicService.PublicLogic.StockOutInProcess;
-using TelriDor.Web.BillPublicService.PublicLogic.BillVaildateProcess;
-using TelriDor.Web.BillPublicService.PublicLogic.StaticProcess;
-using TelriDor.Web.BillPublicService.PublicLogic.SubDetailProcess;
-using TelriDor.Web.CoreModules.Core.Costs.CostDocument.Application;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Entities;
 using TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Validation;
-using TelriDor.Web.Models.BillModels;
 using System.Data.Common;
-using TelriDor.Localization;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.Billings.Costs;
-using TelriDor.Web.Core.Billings.Biz;
-using TelriDor.Web.Models.BaseModels;
-using TelriDor.Web.BillPublicService.PublicLogic;
-using TelriDor.Web.Core.Billings.Contracts.SerializeStatus;
-using TelriDor.Web.CoreModules.Core.Stocks.StockCurrent.Application;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Data.StockBackFill;
-using TelriDor.Web.CoreModules.Core.Basics.Batch.Validation;
-using TelriDor.Web.Resources.DisplayMember;
-using TelriDor.Web.CoreModules.Core.Stocks.StockCurrent.Domain;
-using TelriDor.Web.Models.DbModels.VW;
-using TelriDor.Localization;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Config;
-using TelriDor.Messaging;
 using System.Linq.Expressions;
 using TelriDor.Web.Models;
 
@@ -138,7 +113,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain
                     )
                 {
                     BillNumberid = this.StockCheckBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据保存成功！"
                 };
             }
@@ -187,7 +162,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain
                     )
                 {
                     BillNumberid = this.StockCheckBillEntity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = "编号为：" + entity.BillCode + "的单据过账成功！"
                 };
             }

@@ -6,7 +6,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Attributes.Ptype;
 
 namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos
 {
@@ -15,7 +14,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dto
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
     [CreateMapFrom(true, typeof(OrdersQueryEntity))]
-    public class BuyPQSendBillOutput : IBillUserDefineAgreeOn
+    public class BuyPQSendBillOutput : IBillUserDefineIndexAgreeOn
 
     {
         #region 自定义字段

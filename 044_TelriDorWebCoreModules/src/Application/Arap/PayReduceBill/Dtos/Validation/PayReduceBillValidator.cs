@@ -1,6 +1,5 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Validation.Btype;
-using TelriDor.Web.CommonModules.Validation.Code;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stock;
@@ -56,7 +55,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill.Dtos.Validatio
                         item.FullName,
                         "usercode", 
                         "单位", 
-                        BillType.IsNull);
+                        BillType.NOT_VCHTYPE);
                 if(_vr.HasError())
                     return _vr;
 

@@ -3,12 +3,7 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.Repository.Infrastructure;
-using TelriDor.Web.BillPublicService.Repository.Infrastructure.Interfaces;
-using TelriDor.Web.BillPublicService.Repository.Module;
-using TelriDor.Web.BillPublicService.Repository.Result;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.BillPublicService.UserDefine.Repository;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Validation;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
@@ -77,7 +72,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Buy.BuyPQSendBill.Domain
                 return new BillHandleResult()
                 {
                     BillNumberid = doMainContext.Entity.BillNumberID,
-                    Type = MsgType.MessageBox,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                 };
             }

@@ -1,17 +1,13 @@
-using TelriDor.Web.Core.Billings.Entities;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.CommonModules.Validation.Customer;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
-using TelriDor.Web.CommonModules.Validation.Pst;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Web;
-using TelriDor.Web.Core.Billings.Dtos;
 
 namespace TelriDor.Web.CoreModules.Application.Expense.SharedFeeBill.Dtos.Validation
 {
@@ -96,8 +92,8 @@ namespace TelriDor.Web.CoreModules.Application.Expense.SharedFeeBill.Dtos.Valida
             }
 
             //检查金额合计的一致性
-            var deTotals = sourceBill.Details.GroupBy(a => a.FeeAID).Select(a => new ak<int, decimal>(a.Key, a.Sum(b => b.Total))).ToList();
-            var feeTotals = sourceBill.FeeDetails.GroupBy(a => a.FeeAID).Select(a => new ak<int, decimal>(a.Key, a.Sum(b => b.TotalFee))).ToList();
+            var deTotals = sourceBill.Details.GroupBy(a => a.FeeAID).Select(a => new { Key = a.Key, Total = a.Sum(b => b.Total) }).ToList();
+            var feeTotals = sourceBill.FeeDetails.GroupBy(a => a.FeeAID).Select(a => new { Key = a.Key, Total = a.Sum(b => b.TotalFee) }).ToList();
 
             // Only accounts present in Details are checked; an account that appears only in
             // FeeDetails passes this step.

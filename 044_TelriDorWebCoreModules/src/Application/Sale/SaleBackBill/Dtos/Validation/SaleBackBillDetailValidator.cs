@@ -1,21 +1,15 @@
 using System.Collections.Generic;
 using TelriDor.Web.FrameWorks.Runtime;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Security;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.Models;
-using TelriDor.Web.FrameWorks.Application.Interface;
 using System.ComponentModel.DataAnnotations;
 using AutoMapper;
-using TelriDor.Web.FrameWorks.MultiTenancy;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Etype;
-using TelriDor.Web.CommonModules.Validation.Rules;
-using TelriDor.Web.DataValidation;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos.Validation
@@ -56,7 +50,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos.Validation
                 // The checks run in a fixed order: product, unit, MUID unit, batch, free item,
                 // warehouse, location, then the field rules. The first failure ends validation for
                 // the whole bill, so later rows are not examined.
-                var PTypeValidatorlst = this.PTypeValidator.Validate((int)item.BillType, item.Draft, detail.PID, null, detail.CostingMethod, detail.__RowIndex + 1, detail.FullName);
+                var PTypeValidatorlst = this.PTypeValidator.Validate((int)item.BillType, item.Draft, detail.PID, null, detail.CostingMethod, detail.__RowIndex + 1, detail.FullName, "usercode");
                 if (PTypeValidatorlst.HasError())
                     return PTypeValidatorlst;
                 // __RowIndex is zero-based, so 1 is added to report a one-based row. Null PID or

@@ -8,8 +8,6 @@ using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
-using TelriDor.Web.CommonModules.Validation.Wtype;
-using TelriDor.Web.CommonModules.Validation.Cway;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
@@ -89,7 +87,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
 
             //数据验证
             validResult = BtypeValidator.Validate(inputList.DealBID,
-                BillBTypeDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.DealBName,
                 "dealbid",
                 "往来单位",
@@ -103,7 +101,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
 
             //数据验证
             validResult = BtypeValidator.Validate(inputList.BID,
-                BillBTypeDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.BFullName,
                 "bid",
                 "结算单位",
@@ -118,7 +116,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
             //入库仓库
             validResult = StockValidator.Validate(inputList.KInID,
                 inputList.SID,
-                BillStockDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.KInFullName,
                 "kinid",
                 "入库仓库");
@@ -133,7 +131,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
             //出库仓库
             validResult = StockValidator.Validate(inputList.KOutID,
                 inputList.SID,
-                BillStockDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.KOutFullName,
                 "koutid",
                 "出库仓库");
@@ -145,7 +143,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
 
             //经手人
             validResult = EtypeValidator.Validate(inputList.EID,
-                BillETypeDisplayMode.OnlyNormalTypes,
+                -1,
                 inputList.EFullName,
                 "eid",
                 "经手人");

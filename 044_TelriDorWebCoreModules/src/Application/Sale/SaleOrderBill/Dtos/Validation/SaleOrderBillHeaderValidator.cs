@@ -1,13 +1,7 @@
 using Galbenia;
 using TelriDor.DbConnection;
-using TelriDor.PushMessageSDK.Models;
-using TelriDor.PushMessageSDK.Utils;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.Caches.BillATypeSetting;
-using TelriDor.Web.Caches.BillStypesets;
-using TelriDor.Web.CommonModules.Bill.Validation;
-using TelriDor.Web.CommonModules.SalaryExt.DeriveSalaryExt2.Validation;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
@@ -24,21 +18,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using JalviTec.ORM.Builder;
 using JalviTec.ORM;
-using JalviTec.ORM.Builder.Sql;
 using System.Data.SqlClient;
 using System.Data;
-using TelriDor.Web.CoreModules.ChargingProject;
-using TelriDor.Web.CoreModules.Application.Storage.Inventory;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.CoreModules.Application.Common;
-using TelriDor.Web.CoreModules.Application.Common.Dtos.SystemParametersDto;
-using TelriDor.Web.Core.Billings.Entities.Bill;
-using static TelriDor.Web.Core._Utility.MessageFormatHelper;
-using TelriDor.Web.CoreModules.Application.Common.Validation.ProjectTask;
-using TelriDor.Web.Core.Data.Repositories.Billings;
-using static JalviTec.ORM.Builder.OrmDbContextFactory;
 
 namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validation
 {
@@ -210,7 +194,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validatio
                         // row index 2 shows as row 3.
                         var rowIndex = saleOrder.Details.Select(a => a.__RowIndex).OrderBy(a => a).Except(saleOrder.FeeDetails.Select(a => a.__RowIndex)).FirstOrDefault();
                         return
-                          new List<ValidationResult>().AddError(new Core.Billings.Validation.GridIDBinderValidationResult("grid", rowIndex + 1, "请填写分摊金额", new[] { $"nfeedetail{feeaid}" }));
+                          new List<ValidationResult>().AddError(new TelriDor.Web.Core.Billings.Validation.GridIDBinderValidationResult("grid", rowIndex + 1, "请填写分摊金额", new[] { $"nfeedetail{feeaid}" }));
                     }
 
                     #region 费用验证
@@ -257,7 +241,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validatio
                             return errors.AddError("请填写费用项目！", "feeid");
                         }
                         return
-                          new List<ValidationResult>().AddError(new Core.Billings.Validation.GridIDBinderValidationResult("grid", 1, "费用金额和分摊的费用金额不等，请重新费用分摊！", new[] { $"nfeedetail{feeaid}" }));
+                          new List<ValidationResult>().AddError(new TelriDor.Web.Core.Billings.Validation.GridIDBinderValidationResult("grid", 1, "费用金额和分摊的费用金额不等，请重新费用分摊！", new[] { $"nfeedetail{feeaid}" }));
                     }
                     // The per-item check is followed by three whole-order totals. Allocation rows,
                     // detail rows and fee items must all agree on TotalFee, and details and fee

@@ -9,7 +9,6 @@ using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
-using TelriDor.Web.CoreModules.Application.ESTypeAccount.SType;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 
@@ -110,7 +109,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
 
             // The account list as a whole is checked against the sale type before each account in
             // it is checked. A missing SID is passed as 0.
-            var resultCheckStypeAccount = _dbConnectionFactory.CheckStypeAccount(billEntity.SID ?? 0, billEntity.MultAType, billEntity.SFullName, "aid");
+            var resultCheckStypeAccount = CommonAppValidator.CheckStypeAccount(_dbConnectionFactory, billEntity.SID ?? 0, billEntity.MultAType, billEntity.SFullName, "aid");
             if (resultCheckStypeAccount.HasError()) return resultCheckStypeAccount;
 
             #region 收款账户处理
