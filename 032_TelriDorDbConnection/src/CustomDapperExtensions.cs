@@ -430,9 +430,11 @@ namespace TelriDor.DbConnection
         /// <param name="columnNameToLower">是否将列名转换为小写</param>  
         /// <param name="parameters"></param>  
         /// <returns></returns>  
-        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text, bool columnNameToLower = true)
+        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text, bool columnNameToLower = true, bool retainConnectionOpenAfterCommand = true)
         {
-            return IORMContextExtensions.QueryDataTable(cnn, sql, param, dbTransaction, timeout, commandType, columnNameToLower);
+            var table = IORMContextExtensions.QueryDataTable(cnn, sql, param, dbTransaction, timeout, commandType, columnNameToLower);
+            if (!retainConnectionOpenAfterCommand) cnn.Close();
+            return table;
         }
 
         /// <summary>  

@@ -1,4 +1,3 @@
-using Galbenia.Web.Module;
 using Galbenia.Dependency;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.CoreModules.Application;

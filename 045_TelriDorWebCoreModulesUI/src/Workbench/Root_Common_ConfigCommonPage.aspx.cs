@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Data;
 using Galbenia.Dependency;
-using Galbenia.JalviTecS.Extensioins.Menus;
+using Galbenia.CalbeLix.Extensioins.Menus;
 using Galbenia.Web.Script;
 using Galbenia.Web.Common;
 using Galbenia.Web.Ajax;

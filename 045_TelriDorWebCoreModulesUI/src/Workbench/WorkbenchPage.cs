@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using Galbenia.JalviTecS.Extensioins.Menus;
+using Galbenia.CalbeLix.Extensioins.Menus;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor;

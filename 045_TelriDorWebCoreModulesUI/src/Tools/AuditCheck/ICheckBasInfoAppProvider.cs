@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.Models.SubmitInfo;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck
 {

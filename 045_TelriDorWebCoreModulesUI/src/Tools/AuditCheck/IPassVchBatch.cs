@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BasicConfigModules.Application.PayMode;
 using TelriDor.DbConnection;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck

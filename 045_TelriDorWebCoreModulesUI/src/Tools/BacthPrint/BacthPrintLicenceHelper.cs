@@ -2,7 +2,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Security;
 using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Web.UI;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script.UI;

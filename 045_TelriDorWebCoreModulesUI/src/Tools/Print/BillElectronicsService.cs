@@ -2,14 +2,11 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using Galbenia.Dependency;
-using Galbenia.Utility.IO;
-using ExpressBirdHelper;
-using Galbenia.Utility.Core;
+using static TelriDor.Web.CoreModules.UI.Tools.Print.ExpressBirdHelper;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Print
 {
@@ -198,7 +195,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
         public List<ExpressResultInfo> ExpressPrint(List<BillTypeInfoDto> dtos)
         {
             List<ExpressResultInfo> ResultList = new List<ExpressResultInfo>();
-            ExpressBirdHelper.ExpressBirdHelper ExpressHelper = new ExpressBirdHelper.ExpressBirdHelper();
+            ExpressBirdHelper ExpressHelper = new ExpressBirdHelper();
             ExpressSting ExpressStingInfo = new ExpressSting();
             bool bIsReceiver = false;
 

@@ -10,10 +10,8 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Application;
 using Galbenia.Web.Script;
 using TelriDor;
-using TelriDor.Web.BillPublicService.Contracts.Services;
 using System.Linq;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Helpers;
 using System.Data;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Print

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galbenia.JQueryCAP;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using TelriDor;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Web.Data;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;

@@ -3,16 +3,13 @@ using AutoMapper;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.CoreModules.Application.Arap.GatherAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatherAddBill.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.CoreModules.Application.Arap.VchtypeAudit;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Core.ModelBuilder;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap

@@ -2,24 +2,12 @@ using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Application.Arap.ConditionsReceipt.Dtos;
 using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.BizMan.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.CurrencyType.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.DbTable.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.Departments.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.EmployeesType.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.MakeTicketRule.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.Place.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.Types.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.WorkBanks.Dtos;
-using TelriDor.Web.CoreModules.Application.Sales.ProductSaleModel.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Sale;
 using System;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap

@@ -1,25 +1,13 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.Basdata.BizMan.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.Basdata.CurrencyType.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.Basdata.Departments.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.Basdata.EmployeesType.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.Basdata.MakeTicketRule.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.Basdata.Place.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.Basdata.Types.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.Basdata.WorkBanks.Dtos;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Application.Arap.ConditionsReceipt.Dtos;
 using TelriDor.Web.CoreModules.Application.Arap.PayAddBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.DbTable.Dtos;
-using TelriDor.Web.CoreModules.Application.Sales.ProductSaleModel.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Sale;
 using System;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap

@@ -1,8 +1,6 @@
 using System;
 using Galbenia.Dependency;
-using JalviTec.ORM.Impl;
 using JalviTec.ORM;
-using JalviTec.ORM.Sql;
 using System.Data.SqlClient;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
@@ -11,7 +9,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.DbConnection;
-using Galbenia.Data;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.CoreModules.Application.Base.Dto;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill;
 using TelriDor.Web.FrameWorks;

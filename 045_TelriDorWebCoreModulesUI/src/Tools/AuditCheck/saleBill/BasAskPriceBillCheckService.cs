@@ -5,7 +5,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill;
 using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill.Params;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models;

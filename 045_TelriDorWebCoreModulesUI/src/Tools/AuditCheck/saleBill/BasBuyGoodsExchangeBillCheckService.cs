@@ -7,7 +7,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.BackgroundBill.Application.Tools.Auditing;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;

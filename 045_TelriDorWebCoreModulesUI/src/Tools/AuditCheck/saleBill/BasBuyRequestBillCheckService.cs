@@ -5,7 +5,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Params;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models;

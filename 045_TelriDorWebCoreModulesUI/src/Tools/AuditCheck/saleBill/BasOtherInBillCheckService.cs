@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Application.Base.Dto;
 using TelriDor.Web.CoreModules.Application.Stocks.OtherInBill;
 using TelriDor.Web.CoreModules.Application.Stocks.OtherInBill.Dtos;
 using TelriDor.Web.FrameWorks;
@@ -10,8 +9,6 @@ using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill.OtherBills;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Inventory;
-using TelriDor.Web.Models.Inventory;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models.Bill;

@@ -4,27 +4,17 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BillPublicService.Auditing;
 using Galbenia.Dependency;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.BillPublicService.Dto;
 using TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill.Dtos;
-using TelriDor.Web.BillPublicService.Send;
-using TelriDor.Web.BillPublicService.Dto.OverFlowBill;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models.Bill;
-using Galbenia.Web.CoreModules.UI.Tools.BusinessPublicForms;
 using TelriDor.Web.BillPublicService;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using System;
 using TelriDor.Web.Models;
-using TelriDor.Web.BillPublicService.Employee;
-using TelriDor.Web.BillPublicService.Stock;
-using TelriDor.Web.CoreModules.Application.BasicConfig.CurrencyFlow;
-using TelriDor.Web.BillPublicService.CurrencyFlow;
-using Galbenia.Web.CoreModules.UI.CommonDataAccess;
 using Galbenia.Web;
 using System.Web;
 using TelriDor.Web.Models.Bill.StocksModules;
-using Galbenia.Web.CoreModules.UI.Tools.AuditCheck.Saler;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
 {

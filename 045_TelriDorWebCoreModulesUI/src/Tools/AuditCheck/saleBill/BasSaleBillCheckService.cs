@@ -2,7 +2,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
-using TelriDor.Web.CoreModules.Common.Dtos;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.UI.Tools.AuditCheck;
 using TelriDor.Web.FrameWorks;
