@@ -421,6 +421,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 
             public int DataTypeID { get; set; }
 
+            /// <summary>
+            /// The user field's kind and length as its configuration holds them (FiledType, DataLen of
+            /// the display-name configuration); IsNullable marks a column that may stay empty.
+            /// </summary>
+            public int FiledType { get; set; }
+            public int DataLen { get; set; }
+            public bool IsNullable { get; set; }
+
 
         }
 

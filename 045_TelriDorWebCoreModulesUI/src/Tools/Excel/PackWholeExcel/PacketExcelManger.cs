@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Galbenia.Dependency;
 using TelriDor;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel;
 using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.Models;

@@ -1,4 +1,4 @@
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel

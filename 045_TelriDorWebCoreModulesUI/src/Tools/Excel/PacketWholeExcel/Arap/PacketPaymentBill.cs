@@ -1,7 +1,7 @@
 using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.Runtime;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using System;

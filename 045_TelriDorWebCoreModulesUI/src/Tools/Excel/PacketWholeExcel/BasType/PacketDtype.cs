@@ -3,7 +3,7 @@ using TelriDor;
 using TelriDor.Web.BasicConfigModules.Domain.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketDefineColumn;
 using TelriDor.Web.CoreModules.UI.Tools.PrintTemplateTool.Column;
 using System;

@@ -1,7 +1,7 @@
 using Galbenia.Dependency;
 using TelriDor.ResultOutput;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;

@@ -2,7 +2,7 @@ using GalbeniaJalviTecsExtensioins;
 using Galbenia.Dependency;
 using TelriDor.Tools;
 using TelriDor.Tools.Extension;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using System;

@@ -1,5 +1,5 @@
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using Microsoft.Extensions.Primitives;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;

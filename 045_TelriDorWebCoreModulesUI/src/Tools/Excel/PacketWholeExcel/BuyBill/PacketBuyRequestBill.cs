@@ -9,7 +9,7 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.CoreModules.Domain.User;
 using TelriDor.Web.CoreModules.UI.QueryPackage.BasicConfig;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketDefineColumn;
 using TelriDor.Web.CoreModules.UI.Tools.PrintTemplateTool.Column;
 using TelriDor.Web.Models;

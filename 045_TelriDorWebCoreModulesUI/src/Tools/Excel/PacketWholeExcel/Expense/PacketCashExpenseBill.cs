@@ -21,7 +21,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
 {

@@ -5,7 +5,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SelfMade
     using System.IO;
     using System.Linq;
     using Galbenia.Dependency;
-    using CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+    using static CoreModules.UI.Tools.Excel.Import.PacketColumnList;
     using TelriDor.Web.Config;
     using TelriDor.Web.CoreModules.UI.Tools.Excel;
     using NPOI.SS.UserModel;

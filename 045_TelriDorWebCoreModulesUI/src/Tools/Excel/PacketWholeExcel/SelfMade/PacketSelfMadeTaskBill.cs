@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Galbenia.Dependency;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketForm;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.SS.UserModel;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SelfMade

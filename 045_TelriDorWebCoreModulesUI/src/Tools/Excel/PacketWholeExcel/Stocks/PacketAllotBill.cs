@@ -16,7 +16,7 @@ using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.SS.Util;
 using ICSharpCode.SharpZipLib.Zip;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using System.Data;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.UserDefine;

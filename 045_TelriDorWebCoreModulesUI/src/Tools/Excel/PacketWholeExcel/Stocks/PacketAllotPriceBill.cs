@@ -1,5 +1,5 @@
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 
 using TelriDor.Web.CoreModules.UI.Tools.Grid;
 using Galbenia.Dependency;

@@ -1,7 +1,7 @@
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using System.Collections.Generic;

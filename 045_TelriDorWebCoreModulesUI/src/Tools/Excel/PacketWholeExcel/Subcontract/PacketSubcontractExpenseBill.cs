@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using TelriDor.Web.Config;
 using NPOI.SS.Util;
 using NPOI.SS.UserModel;

@@ -9,7 +9,7 @@ using Galbenia.Dependency;
 using NPOI.SS.Formula;
 using NPOI.SS.Formula.Functions;
 using NPOI.SS.UserModel;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
 {
