@@ -2,24 +2,18 @@ using Galbenia.Web;
 using System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.SmartFilter;
 using System.Data;
 using TelriDor.DbConnection;
 using System.Linq;
-using Galbenia.Web.Script.Extension;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pagers;
 using TelriDor.Web.CoreModules.UI.Credence.PageParam;
-using TelriDor.Web.ExcelExport.Export;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Report.Documents;
 using TelriDor.Web.Config;
 using TelriDor.Web.Logger;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common;
-using Galbenia.Common.Extensions;
 
 namespace TelriDor.Web.CoreModules.UI.Credence
 {

@@ -2,19 +2,14 @@ using Galbenia.Web;
 using System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.SmartFilter;
 using System.Data;
 using TelriDor.DbConnection;
 using System.Linq;
-using Galbenia.Web.Script.Extension;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pagers;
 using TelriDor.Web.CoreModules.UI.Credence.PageParam;
-using TelriDor.Web.ExcelExport.Export;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Report.Documents;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common;
@@ -58,7 +53,7 @@ namespace TelriDor.Web.CoreModules.UI.Credence
             Context["showexchangespage"] = pageParams.IsShowExChange;
             AccountCredenceSelfMadeParam newpageparam = pageParams.Clone();
             newpageparam.BillNumberId = 0;
-            newpageparam.BillType = (int)BillType.AccountCredence;
+            newpageparam.BillType = (int)BillType.ACCOUNT_CREDENCE_VCHTYPE;
             string str_SQL =
                 "SELECT TOP 1 ISNULL(CredenceBillNumberID,0) AS CredenceBillNumberID FROM Main_MonthProc_ImportCost A INNER JOIN Main_ListTable B ON A.MonthProcID=B.MonthProcID WHERE A.BillNumberId=@BillNumberID AND A.BillType=@BillType";
             SqlDbParameters dbParams = new SqlDbParameters();

@@ -1,6 +1,4 @@
 using System;
-using TelriDor.Web.Core.Common;
-using TelriDor.Web.Core.Models;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.CoreModules.UI.Credence

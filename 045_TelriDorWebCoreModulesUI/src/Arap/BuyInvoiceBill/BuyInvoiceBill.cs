@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor;
-using TelriDor.PushMessageSDK.Models;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.CommonModules.Selectors;
@@ -36,7 +35,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
         public BillType BillTypes
         {
             get
-            { return BillType.BuyInvoice; }
+            { return BillType.INVOICE_BUY_VCHTYPE; }
         }
 
 
@@ -133,7 +132,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
         public BillHeader NewBill(BillHeader refreshparams = null)
         {
             //调用公共方法获取主表信息
-            var bus = PublicAppService.NewBill(BillType.BuyInvoice, refreshparams);
+            var bus = PublicAppService.NewBill(BillType.INVOICE_BUY_VCHTYPE, refreshparams);
 
             //获取发票方式
             InvoiceModeDto mode = null;
@@ -202,7 +201,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
         /// <returns></returns>
         [WebMethod()]
         [MethodAuthority(BuyInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Saving)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(Bill_InvoiceIndexInput buyBill)
         {
             try
@@ -531,7 +530,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
         [WebMethod()]
         public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid)
         {
-            return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, BillType.NULL);
+            return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, BillType.NOT_VCHTYPE);
         }
         #endregion
 

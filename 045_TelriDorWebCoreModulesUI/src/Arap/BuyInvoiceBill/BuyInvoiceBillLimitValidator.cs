@@ -1,20 +1,14 @@
 using System.Linq;
 using TelriDor.Web.Core.Operator;
-using Galbenia.Base.Storage;
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.Domain.Service;
 using TelriDor.Web.Core.Operator.Power;
 using JalviTec.ORM;
-using Galbenia.Data;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Core;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
-using TelriDor.Web.FrameWorks.Reflection.Services;
-using TelriDor.Web.FrameWorks.Dependency;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
 {
@@ -40,7 +34,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
             {
                 case BuyInvoiceBillPagePowerItem.SeePage:
                     var pageparams = data.PageParams as BuyInvoiceBillPageParams;
-                    return base.IsVisit((int)BillType.BuyInvoice, pageparams.BillNumberId, "Bill_InvoiceIndex", LimitSetting.LIMIT_BUY_INVOICE_BILL, false/*special参数为false应该正常录入*/, LimitSetting.LIMIT_BUY_INVOICE_VIEW, false);
+                    return base.IsVisit((int)BillType.INVOICE_BUY_VCHTYPE, pageparams.BillNumberId, "Bill_InvoiceIndex", LimitSetting.LIMIT_BUY_INVOICE_BILL, false/*special参数为false应该正常录入*/, LimitSetting.LIMIT_BUY_INVOICE_VIEW, false);
                 case BuyInvoiceBillPagePowerItem.SaveDraft:
                     {
                         if (getBillNumberID(data) > 0)

@@ -3,25 +3,15 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web.Routing;
 using Galbenia;
-using Galbenia.Http;
 using Galbenia.Web.Script;
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Script.Serialization;
-using Galbenia.JalviTecS.Extensioins;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Core;
-using TelriDor.Web.DbConnection;
-using TelriDor.Web.Pages;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.DBI.Microsoft;
-using TelriDor.Web.DBI.Oracle;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill.Dtos;
-using TelriDor.Web.FrameWorks.DbConnection;
 using TelriDor.Web.Logger;
 using JalviTec.ORM;
 using TelriDor.Web.Core.Pages;
@@ -51,7 +41,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ChargeOffBill
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.ChargeOff; }
+            get { return BillType.WLCancelAfterVerification; }
         }
         #endregion 单据类型 -必须属性
 
@@ -93,7 +83,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ChargeOffBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.ChargeOff);
+                Context["Bill"] = PublicAppService.NewBill(BillType.WLCancelAfterVerification);
             }
             #endregion
             #region 是否显示从分析或者业务单据跳转 0不显示，1显示
@@ -345,7 +335,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ChargeOffBill
         /// <param name="ChargeOffBill">表头信息输入对象</param>
         [WebMethod]
         [MethodAuthority(ChargeOffBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(ChargeOffBillInput ChargeOffBill)
         {
             try
@@ -393,7 +383,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ChargeOffBill
 		/// </summary>
 		/// <param name="ChargeOffBill"></param>
 		[WebMethod]
-		[BillOperationLog(BillOperationType.Reverse)]
+		[BillOperationLog(BillOperationType.ReverseAudit)]
 		public ResultOutput RevokeAuditBill(ChargeOffBillInput ChargeOffBill)
 		{
 			RevokeAuditParams entity = new RevokeAuditParams();

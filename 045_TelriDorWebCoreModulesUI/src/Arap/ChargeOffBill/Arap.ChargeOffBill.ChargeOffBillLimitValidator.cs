@@ -3,7 +3,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Navigation;
 
 
 namespace TelriDor.Web.CoreModules.UI.Arap.ChargeOffBill
@@ -59,7 +58,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ChargeOffBill
         // 查看单据验证
         if (type == ChargeOffBillPagePowerItem.SeePage)
         {
-            return IsVisit((int)BillType.ChargeOff,
+            return IsVisit((int)BillType.WLCancelAfterVerification,
             param.BillNumberId,
             "Bill_ARAPIndex",
             LimitSetting.LIMIT_CHARGEOFF_BILL,

@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.ServiceCore.Bill;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.ChargeOffBill

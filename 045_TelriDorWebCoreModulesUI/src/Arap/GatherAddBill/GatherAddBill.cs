@@ -4,22 +4,15 @@ using System.Linq;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using TelriDor;
-using TelriDor.Web.Billing;
-using TelriDor.Web.Billing.Attributes;
-using TelriDor.Web.Billing.Operator;
-using TelriDor.Web.Billing.Operator.Actions;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Helper;
-using TelriDor.Web.Billing.Operator.Provider;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Extend;
 using TelriDor.Web.CoreModules.Application.Arap.GatherAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatherAddBill.Dtos;
 using TelriDor.Web.Core.Operator.Power;
@@ -29,8 +22,6 @@ using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Service.Billing;
-using TelriDor.Web.Core.Pages.Bill;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using System.Data;
 using TelriDor.DbConnection;
@@ -48,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
     {
         public BillType BillTypes
         {
-            get { return BillType.GatheringAdd; }
+            get { return BillType.GETMONEY_ADD_VCHTYPE; }
         }
         public IGatherAddBillAppService GatherAddBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
@@ -94,7 +85,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.GatheringAdd);
+                Context["Bill"] = PublicAppService.NewBill(BillType.GETMONEY_ADD_VCHTYPE);
             }
 
             // IsShow equal to 1 selects the alternate layout and hides the elements that isshow
@@ -246,7 +237,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
         [WebMethod]
 
         [MethodAuthority(GatherAddBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(GatherAddBillInput GatherAddBill)
         {
             try
@@ -263,7 +254,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Revoke)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(GatherAddBillInput GatherAddBill)
         {
             var revokeParams = new RevokeAuditParams();
@@ -344,7 +335,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
                         {
                             if (v == 1)
                             {
-                                configs.Add(column, DatafieldStatus.Hide, DatafieldStatus.ReadOnly);
+                                configs.Add(column, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                             }
                             else if (v == 2)
                             {

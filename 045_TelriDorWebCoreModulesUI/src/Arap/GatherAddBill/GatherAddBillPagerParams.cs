@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Pages.Bill;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
 

@@ -38,7 +38,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherReduceBill
 				
 		public BillType BillTypes
         {
-            get { return BillType.Gather_Reduce; }
+            get { return BillType.GETMONEY_REDUCE_VCHTYPE; }
         }
 
 		public IGatherReduceBillAppService GatherReduceBillAppService { get; }
@@ -103,7 +103,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherReduceBill
             }
 			else
 			{
-				Context["Bill"] = PublicAppService.NewBill(BillType.Gather_Reduce);
+				Context["Bill"] = PublicAppService.NewBill(BillType.GETMONEY_REDUCE_VCHTYPE);
 			}
 
 			if (pageParams.IsShow == 1)
@@ -305,7 +305,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherReduceBill
 		/// <param name="GatherReduceBill">应收款减少单动作参数</param>
 		[WebMethod]
 		[MethodAuthority(GatherReduceBillPagePowerItem.SaveDraft)]
-		[BillOperationLog(BillOperationType.Save)]
+		[BillOperationLog(BillOperationType.Add)]
 		public BillResultOutput Save(GatherReduceBillInput GatherReduceBill)
 		{
 			try
@@ -350,7 +350,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherReduceBill
 		/// 单据撤销
 		/// </summary>
 		[WebMethod]
-		[BillOperationLog(BillOperationType.Revoked)]
+		[BillOperationLog(BillOperationType.ReverseAudit)]
 		public ResultOutput RevokeAuditBill(GatherReduceBillInput GatherReduceBill)
         {
 			RevokeAuditParams revoke = new RevokeAuditParams();
@@ -396,11 +396,11 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherReduceBill
 						{
 							if (visble == 1)
 							{
-								config.Add(datafield, DatafieldStatus.Enabled, DatafieldStatus.Enabled);
+								config.Add(datafield, DatafieldStatus.Editable, DatafieldStatus.Editable);
 							}
 							else if (visble == 2)
 							{
-								config.Add(datafield, DatafieldStatus.ReadOnly, DatafieldStatus.Enabled);
+								config.Add(datafield, DatafieldStatus.ReadOnly, DatafieldStatus.Editable);
 							}
 						}
 					}
@@ -463,7 +463,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherReduceBill
 
 			if (limitEnum == GatherReduceBillPagePowerItem.SeePage)
 			{
-				return IsVisit((int)BillType.Gather_Reduce, pageParams.BillNumberId, "Bill_ARAPIndex",
+				return IsVisit((int)BillType.GETMONEY_REDUCE_VCHTYPE, pageParams.BillNumberId, "Bill_ARAPIndex",
 								LimitSetting.LIMIT_GATHERING_REDUCE_BILL,		//进销存 - 应收款减少单 - 开单
 								LimitSetting.LIMIT_GATHERING_REDUCE_LOAD,		//进销存 - 应收款减少单 - 查询
 								LimitSetting.LIMIT_GATHERING_REDUCE_VIEW,		//进销存 - 应收款减少单 - 查询界面预览

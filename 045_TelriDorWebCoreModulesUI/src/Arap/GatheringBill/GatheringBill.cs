@@ -13,7 +13,6 @@ using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.Operator.Usages.Arap.GatheringBill;
 using TelriDor.Web.CoreModules.Application.Arap.LoadOrderBill;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Application.Arap.GatheringBill;
@@ -275,7 +274,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
         [WebMethod]
         [MethodAuthority((int)GatheringBillPagePowerItem.SaveDraft)]
 
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(GatheringBillInput GatheringBill)
         {
             try
@@ -350,7 +349,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
         /// <param name="gatheringBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.CancelPass)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(GatheringBillInput GatheringBill)
         {
             var revokeAudit = new RevokeAuditParams();
@@ -459,11 +458,11 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
                         {
                             if (state == 1)//全部在表体可用
                             {
-                                collection.Add(visible, DatafieldStatus.可见, DatafieldStatus.可见);
+                                collection.Add(visible, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             }
                             else if (state == 2)
                             {
-                                collection.Add(visible, DatafieldStatus.不可见, DatafieldStatus.可见);
+                                collection.Add(visible, DatafieldStatus.Hidden, DatafieldStatus.Visible);
                             }
                         }
                     }

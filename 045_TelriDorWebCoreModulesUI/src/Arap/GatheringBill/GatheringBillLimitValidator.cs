@@ -5,7 +5,6 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.CoreModules.UI.Arap.GatheringBill;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Operator.Usages.Arap.GatheringBill;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -16,7 +14,6 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.CoreModules.Application.Arap.PayAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.PayAddBill.Dtos;
-using TelriDor.Web.Core.Application.IService.IProvider.Arap.PayReceiveBill;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Operator;
@@ -24,17 +21,13 @@ using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.Security;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.Core.Auditing;
 using TelriDor.Web.Core;
 using JalviTec.ORM;
 
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Export;
-using TelriDor.Web.CoreModules.Application.Arap.PayAddBill.AdapterSelect;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.PayAddBill
 {
@@ -46,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayAddBill
         #region 构造方法和属性
         public BillType BillTypes
         {
-            get { return BillType.PayAddMoney; }
+            get { return BillType.PUTMONEY_ADD_VCHTYPE; }
         }
         public IPayAddBillAppService PayAddBillAppService { get; }
 
@@ -94,7 +87,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayAddBill
             }
             else
             {
-                this.Context["Bill"] = this.PublicAppService.NewBill(BillType.PayAddMoney);
+                this.Context["Bill"] = this.PublicAppService.NewBill(BillType.PUTMONEY_ADD_VCHTYPE);
             }
             if(this.pageParams.IsShow==1)
             {
@@ -255,7 +248,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayAddBill
         // 保存
         [WebMethod]
         [MethodAuthority(PayAddBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(PayAddBillInput PayAddBill)
         {
             try
@@ -285,7 +278,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayAddBill
 
         // 反审核
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(PayAddBillInput PayAddBill)
         {
             var iParams = new RevokeAuditParams();
@@ -323,11 +316,11 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayAddBill
                         {
                             if (_status == 1)
                             {
-                                configCollection.Add(column, DatafieldStatus.TextNoEdit, DatafieldStatus.TextNoEdit);
+                                configCollection.Add(column, DatafieldStatus.ReadOnly, DatafieldStatus.ReadOnly);
                             }
                             else if (_status == 2)
                             {
-                                configCollection.Add(column, DatafieldStatus.Hidden, DatafieldStatus.TextNoEdit);
+                                configCollection.Add(column, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                             }
                         }
                     }
@@ -391,7 +384,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayAddBill
             if (factter == PayAddBillPagePowerItem.SeePage)
             {
                 // 查看权限：增加、加载、查看 如果BillNumberId大于0 浏览权限
-                return IsVisit((int)BillType.PayAddMoney, pages.BillNumberId
+                return IsVisit((int)BillType.PUTMONEY_ADD_VCHTYPE, pages.BillNumberId
                     , "Bill_ARAPIndex"
                     , LimitSetting.LIMIT_PAY_ADD_BILL
                     , LimitSetting.LIMIT_PAY_ADD_LOAD

@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayReduceBill
 	[AuthorityProvider(typeof(PayReduceBillLimitValidator), PayReduceBillPagePowerItem.SeePage)]
 	public class PayReduceBill : BillBaseController<PayReduceBillPageParams>, IBillPages, IGridConfigColumns
 	{
-        public BillType BillTypes { get { return BillType.PayReduceBill; } }
+        public BillType BillTypes { get { return BillType.PUTMONEY_REDUCE_VCHTYPE; } }
 
         public IPayReduceBillAppService PayReduceBillAppService { get; }
 		/// <summary>
@@ -243,7 +243,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayReduceBill
 		/// <param name="PayReduceBill">单据信息</param>
 		/// <returns></returns>
 		[WebMethod]
-		[BillOperationLog(BillOperationType.Save)]
+		[BillOperationLog(BillOperationType.Add)]
 		[MethodAuthority(PayReduceBillPagePowerItem.SaveDraft)]
         public BillResultOutput Save(PayReduceBillInput PayReduceBill)
 		{
@@ -283,7 +283,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayReduceBill
 		/// <param name="PayReduceBill"></param>
 		/// <returns></returns>
 		[WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(PayReduceBillInput PayReduceBill)
 		{
 			var revokeauditparam = new RevokeAuditParams() {
@@ -326,7 +326,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayReduceBill
                             }
                             else if (intGridVisibleControlRight == 2)//明细表不可见
                             {
-                                configs.Add(columnName, DatafieldStatus.Invisible, DatafieldStatus.ReadOnly);
+                                configs.Add(columnName, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                             }
                         }
                     }

@@ -3,7 +3,6 @@ using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Collections.Extensions;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 
@@ -38,7 +37,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayReduceBill
 
 			if (localLimit == PayReduceBillPagePowerItem.SeePage)
 			{
-				return IsVisit((int)BillType.PayReduceBill, param.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_PAY_REDUCE_BILL, LimitSetting.LIMIT_PAY_REDUCE_LOAD, LimitSetting.LIMIT_PAY_REDUCE_VIEW, true);
+				return IsVisit((int)BillType.PUTMONEY_REDUCE_VCHTYPE, param.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_PAY_REDUCE_BILL, LimitSetting.LIMIT_PAY_REDUCE_LOAD, LimitSetting.LIMIT_PAY_REDUCE_VIEW, true);
 			}
 			if (localLimit == PayReduceBillPagePowerItem.SaveDraft)
 			{

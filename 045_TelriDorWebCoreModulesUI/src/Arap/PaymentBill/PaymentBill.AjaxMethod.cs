@@ -176,7 +176,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
 
         [WebMethod]
         [MethodAuthority(PaymentBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(PaymentBillInput parmentbill)
         {
             try
@@ -232,7 +232,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public TelriDor.ResultOutput RevokeAuditBill(PaymentBillInput paymentBill)
         {
             var revokeAuditParams = new RevokeAuditParams();
@@ -272,11 +272,11 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
                         {
                             if (status == 1)
                             {
-                                _columnConfig.Add(gridKey, DatafieldStatus.NotRequired, DatafieldStatus.NotRequired);
+                                _columnConfig.Add(gridKey, DatafieldStatus.Auto, DatafieldStatus.Auto);
                             }
                             else if (status == 2)
                             {
-                                _columnConfig.Add(gridKey, DatafieldStatus.Required, DatafieldStatus.NotRequired);
+                                _columnConfig.Add(gridKey, DatafieldStatus.Required, DatafieldStatus.Auto);
                             }
                         }
                     }

@@ -47,7 +47,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
 
             if (limitEnum == PaymentBillPagePowerItem.SeePage)
             {
-                return this.IsVisit(BillType.PaymentBill, pageParams.BillNumberId,
+                return this.IsVisit(BillType.PAYMENT_VCHTYPE, pageParams.BillNumberId,
                    "Bill_ARAPIndex",
                    LimitSetting.LIMIT_PAY_BILL,
                    LimitSetting.LIMIT_PAY_LOAD,
@@ -102,7 +102,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
         {
             get
             {
-                return BillType.PaymentBill;
+                return BillType.PAYMENT_VCHTYPE;
             }
         }
 

@@ -2,17 +2,13 @@ using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Services;
-using Galbenia.Web.UI.Controls;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
-using System.Web.UI.WebControls;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.IoC;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -20,13 +16,11 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Offline;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application.Arap.LoadOrderBill;
 using TelriDor.Web.CoreModules.Application.Arap.PreSettleBill;
 using TelriDor.Web.CoreModules.Application.Arap.PreSettleBill.Dtos;
-using TelriDor.Web.CoreModules.UI.Arap.PrePaymentSettle;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
@@ -46,7 +40,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettleBill
     public partial class PreSettleBill : BillBaseController<PreSettleBillPageParams>, IBillPages
     {
         #region 属性(Properties)      
-        public BillType BillTypes { get { return BillType.ARAPGather; } }
+        public BillType BillTypes { get { return BillType.PREGATHER_VCHTYPE; } }
         public IPreSettleBillAppService PreSettleBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
         #endregion
@@ -301,7 +295,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettleBill
         /// </summary>
         [WebMethod]
         [MethodAuthority(PreSettleBillPagePowerItem.Pass)]
-        [BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Check)]
+        [BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Pass)]
         public BillResultOutput Pass(PreSettleBillInput PreSettleBill)
         {
             try
@@ -318,7 +312,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettleBill
         /// 反审核
         /// </summary>
         [WebMethod]
-        [BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Check_NOT_Discount)]
+        [BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(PreSettleBillInput PreSettleBill)
         {
             RevokeAuditParams revoke = new RevokeAuditParams();

@@ -41,7 +41,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettleBill
                 return LimitSetting.LIMIT_INI_BILL_SEARCH;
             }
             PreSettleBillPagePowerItem item = (PreSettleBillPagePowerItem)data.LimitEnum;
-            if (item == PreSettleBillPagePowerItem.SeePage) return IsVisit((int)BillType.ARAPGather, model.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_PREGATHER_BILL, LimitSetting.LIMIT_PREGATHER_LOAD, LimitSetting.LIMIT_PREGATHER_VIEW, true);
+            if (item == PreSettleBillPagePowerItem.SeePage) return IsVisit((int)BillType.PREGATHER_VCHTYPE, model.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_PREGATHER_BILL, LimitSetting.LIMIT_PREGATHER_LOAD, LimitSetting.LIMIT_PREGATHER_VIEW, true);
             if (item == PreSettleBillPagePowerItem.SaveDraft)
             {
                 if (getBillNumberID(data) > 0)

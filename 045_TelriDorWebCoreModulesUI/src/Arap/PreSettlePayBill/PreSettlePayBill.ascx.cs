@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Json;
 using Galbenia.Web.Ajax;
 using TelriDor;
 using TelriDor.Web.Core.Pages;
@@ -16,8 +15,6 @@ using TelriDor.Web.CoreModules.Application.Arap.LoadOrderBill;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core;
-using Galbenia.JalviTecS.Extensioins;
-using Galbenia.Utility;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using System.Data;
@@ -42,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettlePayBill
         {
             get
             {
-                return BillType.PreReceiptBill;
+                return BillType.PREPAY_VCHTYPE;
             }
         }
         public IPreSettlePayBillAppService PreSettlePayBillAppService { get; }
@@ -84,7 +81,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettlePayBill
             base.Initialize();
             //初始化界面相关数据
             if (pageParams == null) {//new
-                Context["Bill"] = this.PublicAppService.NewBill(BillType.PreReceiptBill);
+                Context["Bill"] = this.PublicAppService.NewBill(BillType.PREPAY_VCHTYPE);
             } else {
                 if (pageParams.BillNumberId>0) {
                     //load
@@ -263,7 +260,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettlePayBill
         /// </summary>
         [WebMethod]
         [MethodAuthority(PreSettlePayBillPagePowerItem.Pass)]
-        [BillOperationLog(BillOperationType.审核单据)]
+        [BillOperationLog(BillOperationType.Pass)]
         public TelriDor.Web.Core.Billings.BillResultOutput Pass(PreSettlePayBillInput PreSettlePayBill)
         {
             try
@@ -276,7 +273,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettlePayBill
             }
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.弃审单据)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(PreSettlePayBillInput PreSettlePayBill)
         {
             RevokeAuditParams _params = new RevokeAuditParams();

@@ -35,7 +35,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PreSettlePayBill
             PreSettlePayBillPagePowerItem item = (PreSettlePayBillPagePowerItem)data.LimitEnum;
             if (item == PreSettlePayBillPagePowerItem.SeePage)
             {
-                return this.IsVisit((int)BillType.PreReceiptBill, pageParems.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_PREPAY_BILL, LimitSetting.LIMIT_PREPAY_LOAD, LimitSetting.LIMIT_PREPAY_VIEW);
+                return this.IsVisit((int)BillType.PREPAY_VCHTYPE, pageParems.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_PREPAY_BILL, LimitSetting.LIMIT_PREPAY_LOAD, LimitSetting.LIMIT_PREPAY_VIEW);
             }
             else if (item == PreSettlePayBillPagePowerItem.SaveDraft)
             {

@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Json;
 using TelriDor.Web.Core.Pages;
 namespace TelriDor.Web.CoreModules.UI.Arap.PreSettlePayBill
 {

@@ -20,7 +20,6 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Config;
-using Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
@@ -38,7 +37,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeAddBill {
     [AuthorityProvider(typeof(ProcessingFeeAddBillLimitValidator), ProcessingFeeAddBillPagePowerItem.SeePage)]
     [NeedLogin]
     public class ProcessingFeeAddBill : BillBaseController<ProcessingFeeAddBillPageParams>, IBillPages, IGridConfigColumns {
-        public BillType BillTypes { get { return BillType.ProcessingFeeAddBill; } }
+        public BillType BillTypes { get { return BillType.PROCESSINGFEE_ADD_VCHTYPE; } }
         public IProcessingFeeAddBillAppService ProcessingFeeAddBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
         public ProcessingFeeAddBill() {
@@ -80,7 +79,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeAddBill {
                 Context["Bill"] = bill;
                 PublicAppService._IsIni = bill.IsIni;
             } else {
-                Context["Bill"] = PublicAppService.NewBill(BillType.ProcessingFeeAddBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.PROCESSINGFEE_ADD_VCHTYPE);
             }
             if (pageParams.IsShow == 1) { //显示表头
                 Context["style"] = "MyFlexBlock";
@@ -279,7 +278,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeAddBill {
             }
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.Recheck)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(ProcessingFeeAddBillInput ProcessingFeeAddBill) {
             var revokeauditparams = new RevokeAuditParams();
             revokeauditparams.BillnumberID = ProcessingFeeAddBill.BillNumberId;
@@ -328,9 +327,9 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeAddBill {
                         int vis = Convert.ToInt32(visible);
                         if (configlist.Contains(dataField)) {
                             if (vis == 1) {
-                                configs.Add(dataField, DatafieldStatus.Yes, DatafieldStatus.Yes);
+                                configs.Add(dataField, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             } else if (vis == 2) {
-                                configs.Add(dataField, DatafieldStatus.No, DatafieldStatus.Yes);
+                                configs.Add(dataField, DatafieldStatus.Hidden, DatafieldStatus.Visible);
                             }
                         }
                     }
@@ -371,7 +370,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeAddBill {
             }
             ProcessingFeeAddBillPagePowerItem power = (ProcessingFeeAddBillPagePowerItem)data.LimitEnum;
             if (power == ProcessingFeeAddBillPagePowerItem.SeePage) {
-                return base.IsVisit((int)BillType.ProcessingFeeAddBill, pageParams.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_PAY_ADD_BILL, LimitSetting.LIMIT_PAY_ADD_LOAD, LimitSetting.LIMIT_PAY_ADD_VIEW);
+                return base.IsVisit((int)BillType.PROCESSINGFEE_ADD_VCHTYPE, pageParams.BillNumberId, "Bill_ARAPIndex", LimitSetting.LIMIT_PAY_ADD_BILL, LimitSetting.LIMIT_PAY_ADD_LOAD, LimitSetting.LIMIT_PAY_ADD_VIEW);
             }
             if (power == ProcessingFeeAddBillPagePowerItem.SaveDraft) {
                 if (getBillNumberID(data) > 0) {

@@ -3,7 +3,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Billings;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Config;
@@ -13,10 +12,8 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Printing;
 using TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill;
 using TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill.Dtos;
-using TelriDor.Web.DTO.ProcessingFeeReduceBill.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -38,7 +35,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeReduceBill
         {
             get
             {
-                return TelriDor.Web.Models.BillType.ProcessingFeeReduce;
+                return TelriDor.Web.Models.BillType.PROCESSINGFEE_REDUCE_VCHTYPE;
             }
         }
 
@@ -328,7 +325,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeReduceBill
         /// <returns>单据保存结果对象</returns>
         [WebMethod]
         [MethodAuthority(ProcessingFeeReduceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(ProcessingFeeReduceBillInput ProcessingFeeReduceBill)
         {
             try
@@ -367,7 +364,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeReduceBill
         /// <param name="ProcessingFeeReduceBill">保存的单据</param>
         /// <returns>单据保存结果对象</returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(ProcessingFeeReduceBillInput ProcessingFeeReduceBill)
         {
             var contact = new TelriDor.Web.Models.Auditing.RevokeAuditParams()
@@ -445,11 +442,11 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeReduceBill
                     {
                         if (ST == 1)
                         {
-                            config.Add(DbField, DatafieldStatus.Optional, DatafieldStatus.Optional);
+                            config.Add(DbField, DatafieldStatus.Auto, DatafieldStatus.Auto);
                         }
                         else if (ST == 2)
                         {
-                            config.Add(DbField, DatafieldStatus.Hidden, DatafieldStatus.Optional);
+                            config.Add(DbField, DatafieldStatus.Hidden, DatafieldStatus.Auto);
                         }
                     }
                 }

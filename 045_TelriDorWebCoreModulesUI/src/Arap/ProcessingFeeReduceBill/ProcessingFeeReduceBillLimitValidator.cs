@@ -48,7 +48,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeReduceBill
                 ProcessingFeeReduceBillPagePowerItem powerlimit = (ProcessingFeeReduceBillPagePowerItem)data.LimitEnum;
                 if (powerlimit == ProcessingFeeReduceBillPagePowerItem.SeePage)
                 {
-                    return this.IsVisit((int)TelriDor.Web.Models.BillType.ProcessingFeeReduce, pm.BillNumberId, "Bill_ARAPIndex",
+                    return this.IsVisit((int)TelriDor.Web.Models.BillType.PROCESSINGFEE_REDUCE_VCHTYPE, pm.BillNumberId, "Bill_ARAPIndex",
                         LimitSetting.LIMIT_PAY_ADD_BILL, LimitSetting.LIMIT_PAY_ADD_LOAD, LimitSetting.LIMIT_PAY_ADD_VIEW, true);
                 }
                 else if (powerlimit == ProcessingFeeReduceBillPagePowerItem.SaveDraft)

@@ -10,13 +10,8 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;
 using System.Data;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.CommonModules.Selectors;
-using Galbenia.Data.Dynamic;
-using TelriDor.Web.CommonModules.Models;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.UI.GridPrintModel;
-using TelriDor.Web.Core.BasicConfig;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
 {

@@ -12,7 +12,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill;
-using TelriDor.Web.CoreModules.Application.Application.ArapBill;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Models;
@@ -50,7 +49,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
         {
             get
             {
-                return BillType.Bill_SaleInvoice;
+                return BillType.INVOICE_SALE_VCHTYPE;
             }
         }
 
@@ -167,7 +166,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(SaleInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Draft)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(Bill_InvoiceIndexInput saleBill)
         {
             try

@@ -14,7 +14,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
             {//查看权利
                 var _pageparams = data.PageParams as SaleInvoiceBillPageParams;
                 return this.IsVisit(
-                    (int)BillType.Bill_SaleInvoice,
+                    (int)BillType.INVOICE_SALE_VCHTYPE,
                     _pageparams.BillNumberId,
                     "Bill_InvoiceIndex",
                     LimitSetting.LIMIT_SALE_INVOICE_BILL,

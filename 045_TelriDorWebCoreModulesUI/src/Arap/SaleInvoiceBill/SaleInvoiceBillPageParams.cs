@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Application.ArapBill;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
 {

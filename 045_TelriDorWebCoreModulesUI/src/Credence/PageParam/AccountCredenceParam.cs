@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.CoreModules.UI.Credence.PageParam

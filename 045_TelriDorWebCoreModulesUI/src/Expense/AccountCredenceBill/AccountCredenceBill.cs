@@ -6,12 +6,9 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Extensions.WebParams;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.Core.Operator.OpenSource.BillOperationLog;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.Voucher.Dtos;
 using TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
@@ -20,29 +17,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TelriDor.Web.Core.Billings.Validation;
-using Galbenia.Web.Script.SmartFilter;
-using Galbenia.Web.Script.Serialization;
-using TelriDor.Web.Core.Auditing;
-using Galbenia.Models.BuildInBase.Data;
-using TelriDor.Web.Core.Dto;
-using TelriDor.Web.Core.Operator.Auditing;
-using TelriDor.Web.CoreModules.UI.Common.Dtos;
 using TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Custom.Dtos;
-using TelriDor.Web.CoreModules.Application.Custom;
-using TelriDor.Web.CoreModules.Application.Expense.ImportCost;
 using TelriDor.Web.Config;
 using System.ComponentModel.DataAnnotations;
-using Galbenia.Web.Script.HTML.HtmlLabels;
-using TelriDor.Web.Core.Extensions.DataExport;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Logger.DTOs;
-using TelriDor.Web.Core.Operator.OpenSource.Tasks;
-using TelriDor.Web.Core.Operator.OpenSource.Tasks.Progresser;
-using TelriDor.Web.Core.BatchOpertions;
-using Galbenia.Web.Script.Extension;
 
 namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
 {
@@ -52,7 +32,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
     {
         public BillType BillTypes
         {
-            get { return BillType.AccountCredence; }
+            get { return BillType.ACCOUNT_CREDENCE_VCHTYPE; }
         }
 
         public IAccountCredenceBillAppService AccountCredenceBillAppService { get; }
@@ -197,7 +177,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
         /// <param name="accountCredenceBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(AccountCredenceBillInput accountCredenceBill)
         {
             try
@@ -235,7 +215,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
         /// <param name="accountCredenceBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.CheckBack)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(AccountCredenceBillInput accountCredenceBill)
         {
             RevokeAuditParams revokeAuditParams = new RevokeAuditParams();
@@ -319,7 +299,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
             var pageParams = data.PageParams as AccountCredenceBillPageParams;
             if (type == AccountCredenceBillPagePowerItem.SeePage)
             {
-                return IsVisit((int) BillType.AccountCredence, pageParams.BillNumberId, "Bill_CredenceIndex", LimitSetting.LIMIT_ACCOUNT_CREDENCE_BILL, LimitSetting.LIMIT_ACCOUNT_CREDENCE_LOAD, LimitSetting.LIMIT_ACCOUNT_CREDENCE_VIEW);
+                return IsVisit((int) BillType.ACCOUNT_CREDENCE_VCHTYPE, pageParams.BillNumberId, "Bill_CredenceIndex", LimitSetting.LIMIT_ACCOUNT_CREDENCE_BILL, LimitSetting.LIMIT_ACCOUNT_CREDENCE_LOAD, LimitSetting.LIMIT_ACCOUNT_CREDENCE_VIEW);
             }
             else
             {

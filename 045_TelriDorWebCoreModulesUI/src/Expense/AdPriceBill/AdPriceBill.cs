@@ -30,7 +30,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AdPriceBill
     {
         public BillType BillTypes
         {
-            get { return BillType.AdPriceBill; }
+            get { return BillType.CHANGE_PRICE_VCHTYPE; }
         }
 
         public IAdPriceBillAppService AdPriceBillAppService { get; }
@@ -116,7 +116,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AdPriceBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(AdPriceBillPagePowerItem.SaveDraft)]
-        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Save)]
+        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Add)]
         public BillResultOutput Save(AdPriceBillInput AdPriceBill)
         {
             try
@@ -154,7 +154,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AdPriceBill
         /// </summary>
         /// <returns></returns>
         [WebMethod]
-        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.RevokeAudit)]
+        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.ReverseAudit)]
         public TelriDor.ResultOutput RevokeAuditBill(AdPriceBillInput AdPriceBill)
         {
             var revoke = new RevokeAuditParams();
@@ -346,7 +346,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AdPriceBill
         [WebMethod]
         public List<OrderBillDto> LoadOrderBill(List<OrderBillIDDto> orderIDs)
         {
-            return PublicAppService.LoadOrderBill(orderIDs, BillType.CustomerOrder);
+            return PublicAppService.LoadOrderBill(orderIDs, BillType.SALEORDER_VCHTYPE);
         }
         /// <summary>
         /// 功能：判断人员是否业务员
@@ -418,9 +418,9 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AdPriceBill
                     if (colFields.Contains(fieldName))
                     {
                         if (status == 1)
-                            dbDefaultsGridCols.Add(fieldName, DatafieldStatus.hide, DatafieldStatus.unable);
+                            dbDefaultsGridCols.Add(fieldName, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                         else if (status == 2)
-                            dbDefaultsGridCols.Add(fieldName, DatafieldStatus.show, DatafieldStatus.unable);
+                            dbDefaultsGridCols.Add(fieldName, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                     }
                 }
             }

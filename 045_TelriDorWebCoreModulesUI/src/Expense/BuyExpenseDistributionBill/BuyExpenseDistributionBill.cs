@@ -26,7 +26,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
         BuyExpenseDistributionBillPagePowerItem.SeePage)]
     public class BuyExpenseDistributionBill : BillBaseController<BuyExpenseDistributionBillPageParams>, IBillPages, IGridConfigColumns
     {
-        public BillType BillTypes { get { return BillType.BuyExpenseDistributionBill; } }
+        public BillType BillTypes { get { return BillType.BUYSHAREFEEBILL_VCHTYPE; } }
         public IBuyExpenseDistributionBillAppService BuyExpenseDistributionBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
 
@@ -44,7 +44,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
             var isloadVisitHistoryBill = false;
             if (pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.BuyExpenseDistributionBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYSHAREFEEBILL_VCHTYPE);
             }
             else if (pageParams.BillNumberId > 0)
             {
@@ -57,7 +57,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.BuyExpenseDistributionBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYSHAREFEEBILL_VCHTYPE);
             }
             Context["GridReadOnly"] = false;
             Context["Costing"] = false;
@@ -192,11 +192,11 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
                         {
                             if (state == 1)
                             {
-                                result.Add(dataname, DatafieldStatus.None, DatafieldStatus.None);
+                                result.Add(dataname, DatafieldStatus.Auto, DatafieldStatus.Auto);
                             }
                             else if (state == 2)
                             {
-                                result.Add(dataname, DatafieldStatus.ReadOnly, DatafieldStatus.None);
+                                result.Add(dataname, DatafieldStatus.ReadOnly, DatafieldStatus.Auto);
                             }
                         }
                        

@@ -3,7 +3,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.GetBillData;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
@@ -79,7 +78,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CashExpenseBill
 
         public BillType BillTypes
         {
-            get { return BillType.CashExpenseBill; }
+            get { return BillType.EXPENSE_CASH_VCHTYPE; }
         }
 
         /// <summary>
@@ -291,7 +290,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CashExpenseBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(CashExpenseBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(CashExpenseBillInput cashExpenseBill)
         {
             try
@@ -341,7 +340,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CashExpenseBill
         /// <param name="cashExpenseBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(CashExpenseBillInput cashExpenseBill)
         {
             RevokeAuditParams rap = new RevokeAuditParams();
@@ -409,7 +408,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CashExpenseBill
                             }
                             else if (status == (int)HideTextVisible.ReadOnly) //可见不可编辑
                             {
-                                fxGridColumnsConfigCollection.Add(datafield, DatafieldStatus.Init, DatafieldStatus.ReadOnly); //只设置可见不可用 不设置可见性
+                                fxGridColumnsConfigCollection.Add(datafield, DatafieldStatus.Auto, DatafieldStatus.ReadOnly); //只设置可见不可用 不设置可见性
                             }
                         }
                     }

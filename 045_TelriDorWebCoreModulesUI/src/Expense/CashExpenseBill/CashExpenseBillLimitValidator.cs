@@ -22,7 +22,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CashExpenseBill
             var pageParams = data.PageParams as CashExpenseBillPageParams;
             if (option == CashExpenseBillPagePowerItem.SeePage)
             {
-                return this.IsVisit((int)BillType.CashExpenseBill, pageParams.BillNumberId, "Bill_FeeIndex", LimitSetting.LIMIT_CASH_EXPENSE_BILL, LimitSetting.LIMIT_CASH_EXPENSE_LOAD, LimitSetting.LIMIT_CASH_EXPENSE_VIEW);
+                return this.IsVisit((int)BillType.EXPENSE_CASH_VCHTYPE, pageParams.BillNumberId, "Bill_FeeIndex", LimitSetting.LIMIT_CASH_EXPENSE_BILL, LimitSetting.LIMIT_CASH_EXPENSE_LOAD, LimitSetting.LIMIT_CASH_EXPENSE_VIEW);
             }
             else if (option == CashExpenseBillPagePowerItem.SaveDraft)
             {

@@ -2,7 +2,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Resources;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.UI.Expense.CostCompute

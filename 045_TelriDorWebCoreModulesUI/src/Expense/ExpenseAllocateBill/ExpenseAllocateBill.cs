@@ -1,6 +1,4 @@
 using Galbenia;
-using Galbenia.DbAccess;
-using Galbenia.DomainModel;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;
@@ -11,7 +9,6 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Models;
 using System;
-using JalviTec.Expression;
 
 namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseAllocateBill
 {
@@ -42,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseAllocateBill
         {
             base.Initialize();
             // Starts the page on a fresh bill of the allocation type.
-            Context["Bill"] = PublicAppService.NewBill(BillType.ExpenseAllocateBill);
+            Context["Bill"] = PublicAppService.NewBill(BillType.EXPENSE_ALLOCATE_VCHTYPE);
 
             //是否处于修改状态
             Context["GridReadOnly"] = false;
@@ -115,7 +112,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseAllocateBill
                         }
                         else if (statusInt == 2)
                         {
-                            columns.Add(columnName, DatafieldStatus.ReadOnly, DatafieldStatus.NoStatus);
+                            columns.Add(columnName, DatafieldStatus.ReadOnly, DatafieldStatus.Auto);
                         }
                     }
                 }

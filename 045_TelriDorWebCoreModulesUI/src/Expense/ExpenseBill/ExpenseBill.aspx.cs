@@ -8,7 +8,6 @@ using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using AutoMapper;
-using System.Web.Script.Serialization;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill.Dtos;
@@ -36,7 +35,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill
     {
         public BillType BillTypes
         {
-            get { return BillType.LeftCulationBill; }
+            get { return BillType.EXPENSE_VCHTYPE; }
         }
 
         public IExpenseBillAppService ExpenseBillAppService { get; }
@@ -259,7 +258,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill
         }
 
         [WebMethod, MethodAuthority(ExpenseBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Saved)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(ExpenseBillInput expenseBill)
         {
             try
@@ -305,7 +304,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill
         #endregion
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(ExpenseBillInput expenseBill)
         {
             RevokeAuditParams billparams = new RevokeAuditParams();
@@ -351,11 +350,11 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill
                         {
                             if (nVisible == 1)
                             {
-                                gridconfig.Add(Name, DatafieldStatus.Show, DatafieldStatus.Show);
+                                gridconfig.Add(Name, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             }
                             else if (nVisible == 2)
                             {
-                                gridconfig.Add(Name, DatafieldStatus.Hide, DatafieldStatus.Show);
+                                gridconfig.Add(Name, DatafieldStatus.Hidden, DatafieldStatus.Visible);
                             }
                         }
                     }

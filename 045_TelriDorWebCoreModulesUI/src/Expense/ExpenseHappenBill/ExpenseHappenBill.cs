@@ -1,5 +1,3 @@
-using Galbenia.Domain;
-using TelriDor.Web.Core.Battlefront;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.CoreModules.Application.Expense.ExpenseHappenBill;
 using TelriDor.Web.FrameWorks.ControlsEx;
@@ -33,7 +31,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseHappenBill
             // by it.
             base.Initialize();
             //单据类型 BillType
-            Context["Bill"] = PublicAppService.NewBill(BillType.TT_EXPENSE_HAPPEN);//在Init中new出实体
+            Context["Bill"] = PublicAppService.NewBill(BillType.EXPENSE_HAPPEN_VCHTYPE);//在Init中new出实体
             // Unlike the depreciation page, this page starts with a read-only grid body.
             Context["GridReadOnly"] = true; //表体只否可以编辑
             Context["RedWordColor"] = string.Empty;//负单标识颜色
@@ -96,11 +94,11 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseHappenBill
                         }
                         else if (fields == 1)
                         {
-                            result.Add(num, DatafieldStatus.Must, DatafieldStatus.Modify); //必填必改
+                            result.Add(num, DatafieldStatus.Required, DatafieldStatus.Editable); //必填必改
                         }
                         else if (fields == 2)
                         {
-                            result.Add(num, DatafieldStatus.Must, DatafieldStatus.ReadOnly); //必填不改
+                            result.Add(num, DatafieldStatus.Required, DatafieldStatus.ReadOnly); //必填不改
                         }
                     }
                 }

@@ -1,5 +1,3 @@
-using Galbenia.Domain;
-using TelriDor.Web.Core.Battlefront;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.CoreModules.Application.Expense.FixedBuyBill;
 using TelriDor.Web.FrameWorks.ControlsEx;
@@ -33,7 +31,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.FixedBuyBill
             // by it.
             base.Initialize();
             //单据类型 BillType
-            Context["Bill"] = PublicAppService.NewBill(BillType.INSTRUMENT);//在Init中new出实体
+            Context["Bill"] = PublicAppService.NewBill(BillType.FIXED_BUY_VCHTYPE);//在Init中new出实体
             //不得不防的安全隐患之DOM改造
             Context["PrintOrder"] = true;//打印权限
             Context["PrintDraft"] = true;//无用，打印另一方法BillPreserve.SetPrintDraft()来控制
@@ -106,11 +104,11 @@ namespace TelriDor.Web.CoreModules.UI.Expense.FixedBuyBill
                         }
                         else if (fields == 1)
                         {
-                            result.Add(num, DatafieldStatus.Must, DatafieldStatus.Modify); //必填必改
+                            result.Add(num, DatafieldStatus.Required, DatafieldStatus.Editable); //必填必改
                         }
                         else if (fields == 2)
                         {
-                            result.Add(num, DatafieldStatus.Must, DatafieldStatus.ReadOnly); //必填不改
+                            result.Add(num, DatafieldStatus.Required, DatafieldStatus.ReadOnly); //必填不改
                         }
                     }
                 }

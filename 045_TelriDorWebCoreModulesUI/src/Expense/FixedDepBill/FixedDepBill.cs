@@ -1,5 +1,3 @@
-using Galbenia.Domain;
-using TelriDor.Web.Core.Battlefront;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.CoreModules.Application.Expense.FixedDepBill;
 using TelriDor.Web.FrameWorks.ControlsEx;
@@ -33,7 +31,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.FixedDepBill
             // by it.
             base.Initialize();
             //单据类型 BillType
-            Context["Bill"] = PublicAppService.NewBill(BillType.TT_FIXED_DEPRECIATION);//在Init中new出实体
+            Context["Bill"] = PublicAppService.NewBill(BillType.FIXED_DEPRECIATION_VCHTYPE);//在Init中new出实体
             // The grid body stays editable on this page; the expense bill page sets this to true.
             Context["GridReadOnly"] = false; //表体只否可以编辑
             //不得不防的安全隐患之DOM改造
@@ -105,11 +103,11 @@ namespace TelriDor.Web.CoreModules.UI.Expense.FixedDepBill
                         }
                         else if (fields == 1)
                         {
-                            result.Add(num, DatafieldStatus.Must, DatafieldStatus.Modify); //必填必改
+                            result.Add(num, DatafieldStatus.Required, DatafieldStatus.Editable); //必填必改
                         }
                         else if (fields == 2)
                         {
-                            result.Add(num, DatafieldStatus.Must, DatafieldStatus.ReadOnly); //必填不改
+                            result.Add(num, DatafieldStatus.Required, DatafieldStatus.ReadOnly); //必填不改
                         }
                     }
                 }

@@ -38,7 +38,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.InComeBill
         {
             get
             {
-                return BillType.InComeBill;
+                return BillType.OTHER_INCOME_VCHTYPE;
             }
         }
 
@@ -86,7 +86,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.InComeBill
             if (this.pageParams == null)
             {
 
-                Context["Bill"] = PublicAppService.NewBill(BillType.InComeBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.OTHER_INCOME_VCHTYPE);
             }
             else
             {
@@ -241,7 +241,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.InComeBill
 
         [WebMethod]
         [MethodAuthority(InComeBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(InComeBillInput InComeBill)
         {
             try
@@ -272,7 +272,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.InComeBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAuditBill)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(InComeBillInput InComeBill)
         {
             RevokeAuditParams revokeAuditParams = new RevokeAuditParams();

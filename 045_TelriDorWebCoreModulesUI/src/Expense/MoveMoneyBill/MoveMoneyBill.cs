@@ -38,7 +38,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
     {
         public BillType BillTypes
         {
-            get { return BillType.TransferBill; }
+            get { return BillType.MONEY_CHANGE_VCHTYPE; }
         }
 
         public IMoveMoneyBillAppService MoveMoneyBillAppService
@@ -138,7 +138,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
 
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill.MoveMoneyBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.编辑单据)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(MoveMoneyBillInput moveMoneyPriceBill)
         {
             try
@@ -159,7 +159,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
 
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(ExpenseBillPagePowerItem.Pass, null)]
-        [BillOperationLog(BillOperationType.保存过账)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(MoveMoneyBillInput moveMoneyPriceBill)
         {
             try
@@ -348,7 +348,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
         /// <param name="expenseBill"></param>
         /// <returns></returns>
         [Galbenia.Web.Ajax.WebMethod]
-        [BillOperationLog(BillOperationType.撤销审核)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(ExpenseBillInput expenseBill)
         {
             RevokeAuditParams model = new RevokeAuditParams();
@@ -398,11 +398,11 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
                         {
                             if (value == 1)
                             {
-                                result.Add(name, DatafieldStatus.Display, DatafieldStatus.Display);
+                                result.Add(name, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             }
                             else if (value == 2)
                             {
-                                result.Add(name, DatafieldStatus.Edit, DatafieldStatus.Display);
+                                result.Add(name, DatafieldStatus.Editable, DatafieldStatus.Visible);
                             }
                         }
                     }

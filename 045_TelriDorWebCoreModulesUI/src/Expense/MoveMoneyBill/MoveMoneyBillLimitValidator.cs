@@ -1,7 +1,6 @@
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.BillPublicService.Predicate;
 using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
@@ -33,7 +32,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
 
             if (item == MoveMoneyBillPagePowerItem.SeePage)
             {
-                return IsVisit((int)BillType.TransferBill, pageParams.BillNumberId, "Bill_FundIndex",
+                return IsVisit((int)BillType.MONEY_CHANGE_VCHTYPE, pageParams.BillNumberId, "Bill_FundIndex",
                     LimitSetting.LIMIT_TRANSFER_BILL, LimitSetting.LIMIT_TRANSFER_LOAD, LimitSetting.LIMIT_TRANSFER_VIEW, true);
             }
             else if (item == MoveMoneyBillPagePowerItem.SaveDraft)

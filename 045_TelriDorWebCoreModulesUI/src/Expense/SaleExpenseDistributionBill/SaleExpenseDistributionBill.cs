@@ -2,20 +2,14 @@ using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.UI;
-using TelriDor.Diagnostics;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Exceptions;
-using TelriDor.Web.Core.Log;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Object.Limit;
-using TelriDor.Web.Core.Report;
-using TelriDor.Web.Core.UI;
 using TelriDor.Web.CoreModules.Application.Expense.SaleExpenseDistributionBill;
 using TelriDor.Web.CoreModules.Application.Expense.SaleExpenseDistributionBill.Dtos;
 using TelriDor.Web.Models;
@@ -36,7 +30,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SaleExpenseDistributionBill
     {
         public BillType BillTypes
         {
-            get { return BillType.SaleExpenseDistributionBill;}
+            get { return BillType.SALESHAREFEEBILL_VCHTYPE;}
         }
 
         /// <summary>
@@ -324,7 +318,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SaleExpenseDistributionBill
             if (s == SaleExpenseDistributionBillPagePowerItem.SeePage)
             {
                 var p = data.PageParams as SaleExpenseDistributionBillPageParams;
-                return IsVisit(BillType.SaleExpenseDistributionBill, p?.BillNumberId, "Bill_SharedFeeIndex",
+                return IsVisit(BillType.SALESHAREFEEBILL_VCHTYPE, p?.BillNumberId, "Bill_SharedFeeIndex",
                     Config.LimitSetting.LIMIT_SALE_SHAREFEE_BILL,
                     Config.LimitSetting.LIMIT_SALE_SHAREFEE_LOAD,
                     Config.LimitSetting.LIMIT_SALE_SHAREFEE_VIEW);

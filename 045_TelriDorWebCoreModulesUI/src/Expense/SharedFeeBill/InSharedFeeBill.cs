@@ -44,7 +44,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
         {
             get
             {
-                return BillType.InSharedFeeBill;
+                return BillType.BUYSHAREFEEBILL_VCHTYPE;
             }
         }
 
@@ -82,7 +82,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
             // loads the saved one.
             if (pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.InSharedFeeBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYSHAREFEEBILL_VCHTYPE);
             }
             else if (pageParams.BillNumberId > default(long))//如果是从单据列表传过来的，右边是单据特定背景颜色，表示不是新单
             {
@@ -91,7 +91,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.InSharedFeeBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYSHAREFEEBILL_VCHTYPE);
             }
 
             Context["GridReadOnly"] = false;
@@ -211,7 +211,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
         [WebMethod]
         public SharedBill_LoadBillDto LoadBill(long billnumberId)
         {
-            return SharedFeeBillAppService.LoadBill(billnumberId, (int)BillType.InSharedFeeBill);
+            return SharedFeeBillAppService.LoadBill(billnumberId, (int)BillType.BUYSHAREFEEBILL_VCHTYPE);
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(InSharedFeeBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.ModifyDraft)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SharedFeeBillInput sharedFeeBillInput)
         {
             try
@@ -277,7 +277,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(InSharedFeeBillPagePowerItem.Pass)]
-        [BillOperationLog(BillOperationType.SaveAndGenerateBill)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(SharedFeeBillInput sharedFeeBillInput)
         {
             try
@@ -335,7 +335,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
         /// <param name="saleBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.DeleteAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SharedFeeBillInput saleBill)
         {
             // EID comes from the session, so the client cannot choose the enterprise.

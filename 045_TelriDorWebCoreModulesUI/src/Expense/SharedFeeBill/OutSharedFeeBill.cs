@@ -33,7 +33,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
     [AuthorityProvider(typeof(OutSharedFeeBillPageLimit), InSharedFeeBillPagePowerItem.SeePage)]
     public class OutSharedFeeBill : BillBaseController<SharedFeeBillPageParams>, IBillPages
     {
-        public BillType BillTypes => BillType.GoodsSharedFeesBill;
+        public BillType BillTypes => BillType.SALESHAREFEEBILL_VCHTYPE;
 
         public ISharedFeeBillAppService SharedFeeBillAppService { get; }
 
@@ -52,7 +52,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
             var isshowNtotalAndtotal = false;
             if (pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.GoodsSharedFeesBill);   
+                Context["Bill"] = PublicAppService.NewBill(BillType.SALESHAREFEEBILL_VCHTYPE);   
             }               
             else
             {
@@ -63,7 +63,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
                 }
                 else
                 {
-                    Context["Bill"] = PublicAppService.NewBill(BillType.GoodsSharedFeesBill);
+                    Context["Bill"] = PublicAppService.NewBill(BillType.SALESHAREFEEBILL_VCHTYPE);
                 }
             }
 
@@ -173,7 +173,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
       
         [WebMethod]
         [MethodAuthority(InSharedFeeBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SharedFeeBillInput sharedFeeBillInput)
         {
             try
@@ -188,7 +188,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
 
         [WebMethod]
         [MethodAuthority(InSharedFeeBillPagePowerItem.Pass)]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(SharedFeeBillInput sharedFeeBillInput)
         {
             try
@@ -230,7 +230,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
 
        
         [WebMethod]
-        [BillOperationLog(BillOperationType.Revoke)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public TelriDor.ResultOutput RevokeAuditBill(SharedFeeBillInput saleBill)
         {
             RevokeAuditParams input = new RevokeAuditParams()

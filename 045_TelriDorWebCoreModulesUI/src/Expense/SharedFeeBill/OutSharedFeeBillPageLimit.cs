@@ -31,7 +31,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
             {
                 case InSharedFeeBillPagePowerItem.SeePage:
                     var pageParams = ((SharedFeeBillPageParams)data.PageParams);
-                    return IsVisit((int)BillType.GoodsSharedFeesBill, pageParams.BillNumberId,
+                    return IsVisit((int)BillType.SALESHAREFEEBILL_VCHTYPE, pageParams.BillNumberId,
                         ("Bill_SharedFeeIndex"),LimitSetting.LIMIT_SALE_SHAREFEE_BILL, LimitSetting.LIMIT_SALE_SHAREFEE_LOAD,
                         LimitSetting.LIMIT_SALE_SHAREFEE_VIEW);
                 case InSharedFeeBillPagePowerItem.SaveDraft:
