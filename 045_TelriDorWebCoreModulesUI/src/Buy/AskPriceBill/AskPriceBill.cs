@@ -1,94 +1,20 @@
 namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
 {
-    using TelriDor.Web.CoreModules.UI.Shared;
     using TelriDor.Web.Core;
     using TelriDor.Web.Core.Pages;
     using TelriDor.Web.Core.Operator.Power;
     using TelriDor.Web.Core.Billings;
     using TelriDor.Web.Core.Billings.Validation;
     using TelriDor.Web.Config;
-    using TelriDor.Demo.Library.Templates.Download;
-    using TelriDor.FrameWork.Collections;
     using TelriDor.Web.CommonModules;
     using TelriDor.Web.CoreModules;
     using TelriDor.Web.CoreModules.Application;
-    using TelriDor.Web.CoreModules.Application.Accounts;
-    using TelriDor.Web.CoreModules.Application.ArtificialCost;
-    using TelriDor.Web.CoreModules.Application.Basic;
     using TelriDor.Web.CoreModules.Application.Buy;
-    using TelriDor.Web.CoreModules.Application.CheckStock;
     using TelriDor.Web.CoreModules.Application.Common;
-    using TelriDor.Web.CoreModules.Application.CreditFee;
-    using TelriDor.Web.CoreModules.Application.CRM;
     using TelriDor.Web.CoreModules.Application.Domain;
-    using TelriDor.Web.CoreModules.Application.Domain.Inventory.InventoryModel;
     using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Domain.Finance.ReceivePayment;
-    using TelriDor.Web.CoreModules.Application.Domain.SaleStock.SaleStocakBill;
-    using TelriDor.Web.CoreModules.Application.General;
-    using TelriDor.Web.CoreModules.Application.GuildFee;
-    using TelriDor.Web.CoreModules.Application.IDCard;
-    using TelriDor.Web.CoreModules.Application.Interfaces;
-    using TelriDor.Web.CoreModules.Application.LossException;
-    using TelriDor.Web.CoreModules.Application.Members;
-    using TelriDor.Web.CoreModules.Application.MoveStorage;
-    using TelriDor.Web.CoreModules.Application.NsfreshManage;
-    using TelriDor.Web.CoreModules.Application.NsVegManage;
-    using TelriDor.Web.CoreModules.Application.OtherInBill;
-    using TelriDor.Web.CoreModules.Application.OtherOutBill;
-    using TelriDor.Web.CoreModules.Application.Permissions;
-    using TelriDor.Web.CoreModules.Application.Permissions.Dtos;
-    using TelriDor.Web.CoreModules.Application.PriceAdjust;
-    using TelriDor.Web.CoreModules.Application.PtypeCheck;
-    using TelriDor.Web.CoreModules.Application.Purchase;
-    using TelriDor.Web.CoreModules.Application.Public.Dtos;
-    using TelriDor.Web.CoreModules.Application.PurchaseStock;
-    using TelriDor.Web.CoreModules.Application.PurchaseStockOrder;
-    using TelriDor.Web.CoreModules.Application.PurchaseStockStock;
-    using TelriDor.Web.CoreModules.Application.RecallBill;
     using TelriDor.Web.CoreModules.Application.Sale;
     using TelriDor.Web.CoreModules.Application.Sale.SaleBackBill;
-    using TelriDor.Web.CoreModules.Application.Sale.SaleReFund;
-    using TelriDor.Web.CoreModules.Application.Sale.SaleStocakBill;
-    using TelriDor.Web.CoreModules.Application.SaleChangeBill;
-    using TelriDor.Web.CoreModules.Application.SaleOrderRemind;
-    using TelriDor.Web.CoreModules.Application.SalePlan;
-    using TelriDor.Web.CoreModules.Application.SalePush;
-    using TelriDor.Web.CoreModules.Application.Shoe;
-    using TelriDor.Web.CoreModules.Application.StockManagement;
-    using TelriDor.Web.CoreModules.Application.StockManagement.Domain;
-    using TelriDor.Web.CoreModules.Application.StockTakingBill;
-    using TelriDor.Web.CoreModules.Application.TallyStock;
-    using TelriDor.Web.CoreModules.Application.TallyStockManage_GG;
-    using TelriDor.Web.CoreModules.Application.Templates;
-    using TelriDor.Web.CoreModules.Application.TransChangeBill;
-    using TelriDor.Web.CoreModules.Application.TransferBill;
-    using TelriDor.Web.CoreModules.Application.Validation;
-    using TelriDor.Web.CoreModules.Application.VIPFight;
-    using TelriDor.Web.CoreModules.Application.Wipe;
-    using TelriDor.Web.CoreModules.BasicModules.VIPInfos;
-    using TelriDor.Web.CoreModules.Chat;
-    using TelriDor.Web.CoreModules.Dto;
-    using TelriDor.Web.CoreModules.Dto.Common.Limits;
-    using TelriDor.Web.CoreModules.Dto.Common.Custom;
-    using TelriDor.Web.CoreModules.Dto.Common.Multiple;
-    using TelriDor.Web.CoreModules.Dto.Common.PType;
-    using TelriDor.Web.CoreModules.Dto.Common.Queries;
-    using TelriDor.Web.CoreModules.Dto.Vip;
-    using TelriDor.Web.CoreModules.Managers;
-    using TelriDor.Web.CoreModules.Trans;
-    using TelriDor.Web.CoreModules.UI.Common.Operator;
-    using TelriDor.Web.CoreModules.UI.Common.Member;
-    using TelriDor.Web.CoreModules.UI.Components;
-    using TelriDor.Web.CoreModules.UI.Controls.Contract;
-    using TelriDor.Web.CoreModules.UI.Operator;
-    using TelriDor.Web.CoreModules.UI.Shared.Authorization;
-    using TelriDor.Web.CoreModules.UI.Shared.Login;
-    using TelriDor.Web.CoreModules.UI.Templates;
-    using TelriDor.Web.CoreModules.UI.Trans;
-    using TelriDor.Web.CoreModules.UI.Vip;
-    using TelriDor.Web.Logger.Logging;
-    using TelriDor.Web.PushSDK.Exceptions;
     using Galbenia.Web;
     using Galbenia.Web.Script;
     using System;
@@ -99,17 +25,13 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
     using TelriDor.Web.BillPublicService.Common.Dto;
     using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
     using TelriDor.Web.Models;
-    using TelriDor.Web.CoreModules.UI.Components.Bill.Sale.SaleBill.Impl;
     using TelriDor.Web.CommonModules.Selectors;
-    using TelriDor.Web.Models.PriceTrackLog.Dtos;
     using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill;
     using TelriDor.Web.CoreModules.UI.Buy.AskPriceBill;
-    using Galbenia.Web.Script.Serialization;
     using TelriDor.Web.CoreModules.Application.Buy.AskPriceBill.Dtos;
     using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyRequestBill.Domain;
     using TelriDor.Web.BillPublicService.MultipleAccount;
     using TelriDor.Web.BillPublicService.Common;
-    using TelriDor.Web.CoreModules.UI.Components.Bill.Buy.BuyRequestBill.Impl;
 
     [NeedLogin]
     [AuthorityProvider(typeof(AskPriceBillLimitValidator), AskPriceBillPagePowerItem.SeePage)]
@@ -287,7 +209,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
         /// </summary>
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(AskPriceBillPagePowerItem.SaveDraft)]
-        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Save)]
+        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Modify)]
         public BillResultOutput Save(AskPriceBillInput AskPriceBill)
         {
             try
@@ -306,7 +228,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
         /// 审核
         /// </summary>
         [Galbenia.Web.Ajax.WebMethod]
-        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Audit)]
+        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Pass)]
         public BillResultOutput Auditing(AskPriceBillInput askPriceBill)
         {
             return this.AskPriceBillAppService.Auditing(askPriceBill);
@@ -316,7 +238,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
         /// 反审
         /// </summary>
         [Galbenia.Web.Ajax.WebMethod]
-        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.RevokeAudit)]
+        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(AskPriceBillInput saleBill)
         {
             var para = new TelriDor.Web.Models.Auditing.RevokeAuditParams();

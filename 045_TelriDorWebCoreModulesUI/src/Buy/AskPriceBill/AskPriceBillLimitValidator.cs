@@ -1,7 +1,6 @@
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Utils;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
 {

@@ -2,8 +2,6 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor;
-using TelriDor.Logging;
-using TelriDor.Web.Core.Applicaitions;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBackBill;
@@ -15,15 +13,11 @@ using TelriDor.Web.Models.Bill;
 using TelriDor.Web.CommonModules.CallUpStreamBill;
 using System.Collections.Generic;
 using TelriDor.Web.Logger.BillOperationLog;
-using Galbenia.Web.Script.Serialization;
-using TelriDor.Tools;
 using TelriDor.DbConnection;
 using System;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BillPublicService.Common.Dto.PtypePrice;
-using TelriDor.Web.BillPublicService.Common.Dto.OrderBill;
 using System.Linq;
 using System.Data;
 using JalviTec.ORM;
@@ -250,7 +244,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
         /// <returns>BillResultOutput，根据输出结果，根据需要对界面，进行一定的处理</returns>
         [WebMethod]
         [MethodAuthority(BuyBackBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.草稿保存)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Save(BuyBackBillInput buyOrderBill)
         {
             try
@@ -264,7 +258,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.撤销审核)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(BuyBackBillInput buyBackBill)
         {
             var model = new RevokeAuditParams();
@@ -301,7 +295,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
         /// <returns>根据输出结果，根据需要对界面，进行一定的处理</returns>
         [WebMethod]
         [MethodAuthority(BuyBackBillPagePowerItem.Pass)]
-        [BillOperationLog(BillOperationType.审核)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(BuyBackBillInput buyOrderBill)
         {
             try
@@ -727,7 +721,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
 
 
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.全部单据)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }

@@ -12,18 +12,14 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.BillPublicService.GridConfigProvider;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.SharedService;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.Service;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Mapper;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.Core.Operator.Models;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.CoreModules.Application.Common.Dtos;
 using TelriDor.Web.Core.Pages;
@@ -34,7 +30,6 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill.BuyModules;
-using TelriDor.Web.Selector;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
 {
@@ -450,7 +445,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <param name="billtype">单据类型</param>
         /// <returns>返回商品库存数据(仓位)</returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.Wrong)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -810,7 +805,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <returns>保存结果</returns>
         [WebMethod]
         [MethodAuthority(BuyBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyBillInput buyBill)
         {
             try
@@ -1058,7 +1053,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <returns>返回BillResultOutput</returns>
         [WebMethod]
         [MethodAuthority(BuyBillPagePowerItem.Pass)]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(BuyBillInput buyBill)
         {
             try
@@ -1591,7 +1586,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// </summary>
         /// <returns>BillData信息</returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.AntiAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(BuyBillInput buyBill)
         {
             var param = new RevokeAuditParams();

@@ -1,9 +1,7 @@
 using Galbenia.Dependency;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Holder;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.FrameWorks.Pages;
 using System;
 using System.Linq;
 

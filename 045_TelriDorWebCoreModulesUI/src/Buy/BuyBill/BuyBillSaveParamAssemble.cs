@@ -1,6 +1,4 @@
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.Application.Buy.Dtos;
-using TelriDor.Web.CoreModules.UI.Common.Dtos;
 using TelriDor.Web.FrameWorks.ParamIntercept;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill

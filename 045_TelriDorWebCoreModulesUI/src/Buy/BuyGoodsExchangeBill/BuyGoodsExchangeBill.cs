@@ -2,14 +2,12 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.ResultInfo;
 using TelriDor.Web.CommonModules.CallUpStreamBill;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Bill.BillBase.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
@@ -24,7 +22,6 @@ using System.Linq;
 using System.Collections.Generic;
 using TelriDor.Web.Models.Auditing;
 using System.Data;
-using TelriDor.Web.Core.Permission;
 using TelriDor.Web.BillPublicService.Auditing;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
@@ -478,7 +475,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// <param name="discount"></param>
         /// <returns></returns>
         [WebMethod]
-        public ResultInfo.ResultInfo CheckDiscount(decimal discount)
+        public ResultInfo CheckDiscount(decimal discount)
         {
             return PublicAppService.CheckDiscount(BillTypes, discount);
         }
@@ -536,7 +533,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// <returns></returns>
         [MethodAuthority(BuyGoodsExchangeBillPagePowerItem.SaveDraft)]
         [WebMethod]
-        [BillOperationLog]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyGoodsExchange_SaveBillInput buyBill)
         {
             try
@@ -555,7 +552,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// <param name="buyGoodsExchangeBillBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(BuyGoodsExchange_SaveBillInput buyGoodsExchangeBillBill)
         {
             var revokeAuditParams = new RevokeAuditParams();

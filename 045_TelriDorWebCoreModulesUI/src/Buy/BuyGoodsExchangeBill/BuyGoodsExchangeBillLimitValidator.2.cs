@@ -26,7 +26,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             }
             #endregion
             var item = (BuyGoodsExchangeBillPagePowerItem)data.LimitEnum;
-            if (item == BuyGoodsExchangeBillPagePowerItem.DataGrid)
+            if (item == BuyGoodsExchangeBillPagePowerItem.SeePage)
             {
                 // Grid access also depends on the opened bill, so it goes through IsVisit with the
                 // bill, load and view flags instead of a single flag.

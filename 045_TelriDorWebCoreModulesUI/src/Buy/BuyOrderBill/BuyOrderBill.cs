@@ -4,15 +4,11 @@ using System.Linq;
 using System.Web;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Services;
 using Galbenia.Web.UI;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Service;
-using TelriDor.Web.Core.UI;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.WebControls;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Pages;
@@ -24,29 +20,19 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.BasicConfigModules.Application.Models;
-using TelriDor.Web.CoreModules.UI.Pay;
-using TelriDor.Web.Core.Service.Dto;
 using System.ComponentModel.DataAnnotations;
 using TelriDor;
 using TelriDor.Web.Core;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.UI.Validation;
-using TelriDor.Web.VipModules.Application;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
-using TelriDor.Web.CoreModules.UI.Buy.BuyBill.BuyBill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Connections;
 using Galbenia.Web.Script;
-using TelriDor.Web.Sale.Extension;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using Newtonsoft.Json;
-using TelriDor.Web.BasicConfigModules.Application.ICYCMSysTxn.BasicDataMngSys.BillPowerSys;
-using TelriDor.Object;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 {
@@ -243,7 +229,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		}
 
 		[WebMethod]
-		public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.Normal)
+		public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
 		{
 			return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
 		}
@@ -357,7 +343,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		#region 采购订单增删改查
 
 		[WebMethod]
-		[BillOperationLog(BillOperationType.AuditBill)]
+		[BillOperationLog(BillOperationType.Pass)]
 		public BillResultOutput Auditing(BuyOrderBillInput buyOrderBill)
 		{
 			// Auditing is reached through the auditing interface on the same app service, so that
@@ -372,7 +358,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		/// <returns></returns>
 		[WebMethod]
 		[MethodAuthorityAttribute(BuyOrderBillPagePowerItem.SaveDraft)]
-		[BillOperationLog(BillOperationType.SaveBill)]
+		[BillOperationLog(BillOperationType.Modify)]
 		public BillResultOutput Save(BuyOrderBillInput buyOrderBill)
 		{
 			try
@@ -395,7 +381,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		/// <param name="buyOrderBill"></param>
 		/// <returns></returns>
 		[WebMethod]
-		[BillOperationLog(BillOperationType.RevokeAudit)]
+		[BillOperationLog(BillOperationType.ReverseAudit)]
 		public ResultOutput RevokeAuditBill(BuyOrderBillInput buyOrderBill)
 		{
 			var obj = new RevokeAuditParams();

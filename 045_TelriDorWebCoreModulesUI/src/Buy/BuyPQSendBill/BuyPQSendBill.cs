@@ -11,7 +11,6 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.CoreModules.UI.PublicUIModel;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -23,11 +22,7 @@ using System.Web;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Printing;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.UploadFile;
-using TelriDor.Web.CoreModules.Application.Buy.BuyPQSendBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Application.Buy.BuyRequestBill.Dtos;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
 {
@@ -225,7 +220,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
 
         [WebMethod]
         [MethodAuthority(BuyPQSendBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyPQSendBillInput input)
         {
             try
@@ -259,7 +254,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
         /// <param name="input"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Audit(BuyPQSendBillInput input)
         {
             try

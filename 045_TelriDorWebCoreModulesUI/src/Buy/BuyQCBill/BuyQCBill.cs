@@ -215,7 +215,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
         /// </summary>
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(BuyQCBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyQCBillInput input)
         {
             try
@@ -239,7 +239,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
         /// </summary>
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(BuyQCBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Audit(BuyQCBillInput input)
         {
             try

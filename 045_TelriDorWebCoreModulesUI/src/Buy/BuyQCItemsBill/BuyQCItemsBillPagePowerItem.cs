@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Page.Power.PagePowerItem.Default;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill
 {

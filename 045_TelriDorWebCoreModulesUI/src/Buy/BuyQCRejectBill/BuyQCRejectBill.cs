@@ -6,7 +6,6 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Operator.Access;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
@@ -21,7 +20,6 @@ using System.Linq;
 using System.Web;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.Data;
-using TelriDor.Web.Models.Publics;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
 {
@@ -276,7 +274,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(BuyInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyQCRejectBillInput input)
         {
             try

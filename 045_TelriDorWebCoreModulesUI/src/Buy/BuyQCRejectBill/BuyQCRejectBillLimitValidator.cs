@@ -5,31 +5,17 @@ using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Dto.FifoMacthDetail;
-using TelriDor.Web.BillPublicService.Common.Dto.MultipleAccount.AccountDto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BillPublicService.Common.Dto.Unit;
-using TelriDor.Web.BillPublicService.CoreData;
-using TelriDor.Web.BillPublicService.Print;
-using TelriDor.Web.BillPublicService.Print.Dto;
-using TelriDor.Web.BillPublicService.Unit.Dto;
-using TelriDor.Web.CommonModules.Print.Dto;
-using TelriDor.Web.CoreModules.Application.Buy.BuyQCRejectBill;
-using TelriDor.Web.CoreModules.Application.Buy.BuyQCRejectBill.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Framework;
-using TelriDor.Web.Core.IoC;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Extensions.Core;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Core.Operator.Atype;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
 {

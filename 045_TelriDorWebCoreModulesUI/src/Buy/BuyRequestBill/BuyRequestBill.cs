@@ -6,9 +6,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BillPublicService.Print;
-using TelriDor.Web.BillPublicService.Print.Dto;
-using TelriDor.Web.CommonModules.Print.Dto;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill;
@@ -16,11 +13,9 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Framework;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Extensions.Core;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
@@ -31,9 +26,6 @@ using System.Linq;
 using System.Data;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using AutoMapper;
-using TelriDor.Web.BillPublicService.Common.Dto.MultipleAccount.AccountDto;
-using TelriDor.Web.BillPublicService.Common.Dto.Unit;
-using TelriDor.Web.BillPublicService.Common.Dto.CargoSpace;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
 {
@@ -270,7 +262,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
 
         [WebMethod]
         [MethodAuthority(BuyRequestBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyRequestBillInput BuyRequestBill)
         {
 
@@ -314,7 +306,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
             return BuyRequestBillAppService.Auditing(buyRequestBill);
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAuditBill)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(BuyRequestBillInput buyRequestBill)
         {
             var revokeAuditing = new RevokeAuditParams();

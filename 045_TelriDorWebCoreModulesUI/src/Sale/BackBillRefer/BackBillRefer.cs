@@ -1,12 +1,10 @@
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Api;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
 
 
 using Galbenia.Web.Ajax;
-using TelriDor.Web.FrameWorks.BaseLibraries.Json;
 using System;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.BackBillRefer

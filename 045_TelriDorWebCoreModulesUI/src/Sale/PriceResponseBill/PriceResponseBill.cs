@@ -5,12 +5,9 @@ using System.Web;
 
 using Galbenia;
 using Galbenia.Web.Script;
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Ajax;
-using Galbenia.MultiTenancyExtensioins;
 
 using TelriDor;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Billings;
@@ -21,30 +18,16 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.DPingCheGZ;
-using TelriDor.Web.Models.Stock;
-using TelriDor.Web.CommonModules.StockModule.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale;
 using TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill;
-using TelriDor.Web.CoreModules.Application.Account;
-using TelriDor.Web.CoreModules.UI.Common;
-using TelriDor.Web.CoreModules.UI.Stock.Stock;
-using TelriDor.Web.CoreModules.UI.Account.Atype.BillRefAtype;
-using TelriDor.Web.CoreModules.UI.Setting.System.Add.BillAssist;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Common.Dto.Ptype;
 using TelriDor.Web.BillPublicService.GridConfigProvider;
-using TelriDor.Web.BillPublicService.Common.Dto.BillHeaderDiy;
 using TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill.Dtos;
 using Galbenia.Web.Script.UI;
-using TelriDor.Web.CoreModules.Application.Common.Dto.VIP;
-using TelriDor.Web.BillPublicService.Common.Dto.PValueAdd;
-using TelriDor.Web.CommonModules.BasicConfigModules.Common.Dtos;
-using TelriDor.Web.CommonModules.CommonModules.PrintTemplate.Dtos;
 using AutoMapper;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
@@ -591,7 +574,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(PriceResponseBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.RefreshUIAfterSave)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(PriceResponseBillInput PriceResponseBill)
         {
             try
@@ -618,7 +601,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
         /// </summary>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.AuditBill)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Auditing(PriceResponseBillInput askPriceBill)
         {
             return PriceResponseBillAppService.Auditing(askPriceBill);
@@ -629,7 +612,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
         /// </summary>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAuditBill)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(PriceResponseBillInput saleBill)
         {
             // The revoke runs under the current session employee rather than an id supplied by the

@@ -1,6 +1,5 @@
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Transactions;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
 using JalviTec.ORM;

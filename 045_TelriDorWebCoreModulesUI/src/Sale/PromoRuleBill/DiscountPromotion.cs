@@ -4,16 +4,12 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BillPublicService.SalesStock.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.Enum;
 using TelriDor.Web.CoreModules.Application.Sale.PromoRuleBill.Dtos;
 
-using Galbenia.JalviTecS.Extensions.Web.Billings;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.FrameWorks.Application.Services.Dto;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules.Application.Sale.DiscountPromoRuleBill.Dtos;

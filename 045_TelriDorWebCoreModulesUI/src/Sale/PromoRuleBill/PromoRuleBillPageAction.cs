@@ -2,23 +2,14 @@ using System.Collections.Generic;
 using Galbenia.Web;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Domain;
-using TelriDor.Web.Application.Base.DTO;
-using TelriDor.Web.Application.Base.Dtos;
 using TelriDor.Web.Config;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Operator;
-using Galbenia.JalviTecS.Extensions.Web.Billings;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.FrameWorks.Application.Services.Dto;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.SalesStock.Dto;
 using TelriDor.Web.CoreModules.Application.Sale.PromoRuleBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.PromoRuleBill;
-using TelriDor.Web.CoreModules.Application.Sale.AccessoriesReplenishBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Sale.AccessoriesReplenishBill;
-using TelriDor.Web.BillPublicService.EnumCommon;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.PromoRuleBill
 {

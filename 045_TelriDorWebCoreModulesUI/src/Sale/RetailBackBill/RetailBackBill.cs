@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Galbenia.Web;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.FrameWorks.Presentation.PageComponent;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
@@ -24,9 +23,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using IEmployeeRelationShipAppService = TelriDor.Web.CommonModules.EmployeeRelationShip.IEmployeeRelationShipAppService;
-using GetControlRelationShipInput = TelriDor.Web.CommonModules.EmployeeRelationShip.GetControlRelationShipInput;
-using TelriDor.Web.Config.LimitSetting.LimitObject;
 using TelriDor.Web.Models.Auditing;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.RetailBackBill
@@ -349,7 +345,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBackBill
         /// <param name="itemid"></param>
         /// <returns></returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.Default)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -527,7 +523,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBackBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(RetailBackBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(RetailBackBillInput saleBill)
         {
             try
@@ -593,7 +589,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBackBill
         /// <param name="retailBackBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Revoke)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(RetailBackBillInput retailBackBill)
         {
             // Only the bill id and type are taken from the client input. The operator id always

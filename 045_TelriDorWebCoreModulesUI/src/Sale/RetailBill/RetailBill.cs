@@ -1,7 +1,5 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Json;
-using TelriDor.IocContainerConfiguration;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -180,7 +178,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(RetailBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]//操作日志
+        [BillOperationLog(BillOperationType.Modify)]//操作日志
         public BillResultOutput Save(RetailBillInput retailBill)
         {
             try
@@ -221,7 +219,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
         /// <param name="retailBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.AntiAuditing)]//操作日志
+        [BillOperationLog(BillOperationType.ReverseAudit)]//操作日志
         public ResultOutput RevokeAuditBill(RetailBillInput retailBill)
         {
             RevokeAuditParams obj = new RevokeAuditParams()

@@ -1,6 +1,5 @@
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Operator.Data;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
 {

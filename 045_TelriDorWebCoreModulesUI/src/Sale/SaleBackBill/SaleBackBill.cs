@@ -2,7 +2,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
 {
     using Application.Sale.SaleBackBill;
     using Application.Sale.SaleBackBill.Dtos;
-    using Core.Billings;
+    using TelriDor.Web.Core.Billings;
     using BillPublicService.Auditing;
     using BillPublicService.Common;
     using BillPublicService.Common.Dto;
@@ -14,8 +14,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
     using CommonModules.CallUpStreamBill;
     using CommonModules.Selectors;
     using Config;
-    using Core.Operator.Power;
-    using Core.Pages;
+    using TelriDor.Web.Core.Operator.Power;
+    using TelriDor.Web.Core.Pages;
     using FrameWorks;
     using FrameWorks.ControlsEx;
     using TelriDor.DbConnection;
@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
     using System.Data;
     using System.Linq;
     using System.Web;
-    using Core.Billings.Validation;
+    using TelriDor.Web.Core.Billings.Validation;
 
     [NeedLogin]
     [AuthorityProvider(typeof(SaleBackBillLimitValidator), SaleBackBillPagePowerItem.SeePage)]
@@ -339,7 +339,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
         /// <param name="kid"></param>
         /// <param name="itemid"></param>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.BillStockCheck)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -476,7 +476,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
 
         [WebMethod]
         [MethodAuthority(SaleBackBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(SaleBackBillInput saleBill)
         {
             try
@@ -490,7 +490,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.SaleBackBillRevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SaleBackBillInput saleBackBill)
         {
             var param = new RevokeAuditParams();

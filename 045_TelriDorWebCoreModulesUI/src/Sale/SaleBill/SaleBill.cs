@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Ajax.Json;
-using Galbenia.Web.Cookies;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.ClientScripts;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
-using TelriDor.Loggers;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -23,25 +19,20 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.VersionManage;
 using TelriDor.Web.CoreModules.Application.Common.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
-using TelriDor.Web.CoreModules.UI.Sale.SaleBill.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Logger.AccessAuthority;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill.SaleModules;
 using Newtonsoft.Json;
 using JalviTec.ORM;
-using System.Web.UI;
-using TelriDor.Web.Config.MulStockSettings;
 using TelriDor.Web.Core.Operator;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
@@ -468,7 +459,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
         /// </summary>
         /// <returns>仓位信息</returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.Default)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -709,7 +700,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
         #region 保存
         [WebMethod]
         [MethodAuthority(SaleBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.SaveDraft)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Save(SaleBillInput saleBill)
         {
             try
@@ -1053,7 +1044,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
         /// 撤销业务员审核
         /// </summary>
         [WebMethod]
-        [BillOperationLog(BillOperationType.CancleSalerAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SaleBillInput saleBill)
         {
             // Revoking records the session employee as the one who revoked the audit.

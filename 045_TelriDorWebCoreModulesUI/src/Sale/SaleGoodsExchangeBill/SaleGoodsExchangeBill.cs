@@ -486,7 +486,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
         /// <param name="saleGoodsExchangeBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.New)]
+        [BillOperationLog(BillOperationType.Add)]
         [MethodAuthority(SaleGoodsExchangeBillPagePowerItem.SaveDraft)]
         public BillResultOutput Save(SaleGoodsExchangeBillInput saleGoodsExchangeBill)
         {
@@ -506,7 +506,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
         /// <param name="saleGoodsExchangeBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SaleGoodsExchangeBillInput saleGoodsExchangeBill)
         {
             RevokeAuditParams revokeAuditParams = new RevokeAuditParams();
@@ -571,7 +571,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         [MethodAuthority(SaleGoodsExchangeBillPagePowerItem.Pass)]
         public BillResultOutput Pass(SaleGoodsExchangeBillInput saleGoodsExchangeBill)
         {

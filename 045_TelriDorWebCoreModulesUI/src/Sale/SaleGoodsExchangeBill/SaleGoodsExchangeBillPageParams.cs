@@ -1,4 +1,3 @@
-using System.Web.UI.WebControls;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill

@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using Galbenia.Extensions;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
@@ -12,30 +11,21 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.AccountSetting.ReportSchemeSetting;
-using TelriDor.Web.CoreModules.Application.AccountSetting.ReportSchemeSetting.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
-using TelriDor.Web.CoreModules.Application.WorkBench.CommonConfigSetting;
-using TelriDor.Web.CoreModules.Application.WorkBench.CommonConfigSetting.Dtos;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.BillExport.BillExportPDF;
-using TelriDor.Web.Models.BillExport.BillExportPDF.Dto;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Serialization;
 using Galbenia.Web.Script.UI;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.CoreModules.Domain;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -639,7 +629,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
         /// <param name="saleOrderBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.销售订单_审核单据)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Auditing(SaleOrder_SaveBillInput saleOrderBill)
         {
             // The bill service is cast to the auditing interface; it must implement it or this
@@ -653,7 +643,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
         /// <param name="saleOrderBill"></param>
         /// <returns></returns>
         [WebMethod, MethodAuthority(SaleOrderBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.销售订单_保存单据)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(SaleOrder_SaveBillInput saleOrderBill)
         {
             try
@@ -727,7 +717,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
         /// </summary>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.销售订单_撤销审核)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SaleOrder_SaveBillInput saleOrderBill)
         {
             RevokeAuditParams revokeAuditParams = new RevokeAuditParams();

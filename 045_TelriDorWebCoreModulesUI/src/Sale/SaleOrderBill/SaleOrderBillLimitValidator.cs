@@ -1,6 +1,4 @@
 using Galbenia.Dependency;
-using Galbenia.Json;
-using Galbenia.Models.Providers;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;

@@ -1,6 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using Galbenia.Extensions;
-using Galbenia.Json;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using Newtonsoft.Json;

@@ -5,18 +5,14 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Api;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Bills;
-using TelriDor.Web.Core.Consts;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application.Common.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationOrderBill;
 using TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationOrderBill.Dtos;
-using TelriDor.Web.CoreModules.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
@@ -27,9 +23,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JalviTec.ORM;
 using System.Data;
-using TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationOrderBill.Service;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using JalviTec.ORM.Repositories;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
 {
@@ -468,7 +462,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
         /// <param name="dto"></param>
         [WebMethod]
         [MethodAuthority((int)CombinationOrderBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(CombinationOrderBillInput combinationOrderBillBill)
         {
             try

@@ -5,27 +5,18 @@ using System.Collections.Generic;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.ConvertingFilters;
-using TelriDor.Web.CommonModules.Domain.Bill.Common.BillTypeDest;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Authentication;
-using TelriDor.Web.Core.Bill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.DBExtension;
-using TelriDor.Web.FrameWorks.MVC;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Models.Bases.Common.MuCurrency;
-using TelriDor.Web.Models.Core.Tax;
 using TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationSaleBackBill;
 using TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationSaleBackBill.Dtos;
-using TelriDor.Web.CommonModules.UserInstance;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Billings.Validation;
 using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
@@ -583,7 +574,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBackBi
 		/// <returns></returns>
 		[WebMethod]
 		[MethodAuthority(CombinationSaleBackBillPagePowerItem.SaveDraft)]
-		[BillOperationLog(BillOperationType.Save)]
+		[BillOperationLog(BillOperationType.Modify)]
 		public BillResultOutput Save(CombinationSaleBackBillInput CombinationSaleBackBill)
 		{
 			// Validation failures become an error result instead of an exception. The errors from
@@ -605,7 +596,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBackBi
 		/// <returns></returns>
 		[WebMethod]
 		[MethodAuthority(CombinationSaleBackBillPagePowerItem.Pass)]
-		[BillOperationLog(BillOperationType.SaveAndAudit)]
+		[BillOperationLog(BillOperationType.Pass)]
 		public BillResultOutput Pass(CombinationSaleBackBillInput CombinationSaleBackBill)
 		{
 			// Passing an unapproved bill follows the same error handling as saving.

@@ -503,7 +503,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(CombinationSaleBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.DraftNew)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Save(CombinationSaleBillInput CombinationSaleBill)
         {
             try

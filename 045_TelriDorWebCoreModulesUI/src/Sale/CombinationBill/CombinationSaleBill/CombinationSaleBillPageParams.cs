@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.FrameWorks.MVC;
 
 namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
 {
