@@ -4,6 +4,4 @@ using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.CoreModules.UI.Tools;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.VipModules.Application;
 using Microsoft.AspNetCore.Http;
-using PuppeteerSharp.Input;

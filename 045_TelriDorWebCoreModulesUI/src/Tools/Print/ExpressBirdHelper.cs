@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Application;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
 using TelriDor;
 using System.Linq;
 using TelriDor.DbConnection;
