@@ -10,14 +10,11 @@ using TelriDor;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.SystemConfig;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using AutoMapper;
 using Galbenia.Dependency;
 using TelriDor.Web.Logger;
-using TelriDor.Web.VipCore.Common;
-using TelriDor.Web.Core.SystemConfig.Common;
 using TelriDor.Web.BillPublicService.UserDefine;
 
 namespace TelriDor.Web.VipModules.Application.Common
@@ -870,7 +867,7 @@ namespace TelriDor.Web.VipModules.Application.Common
             SqlDbParameters parameters = new SqlDbParameters();
             // The number is returned through an output parameter; the query result itself is
             // ignored.
-            parameters.Add("@BCode", string.Empty, DbType.String, ParameterDirection.Output);
+            parameters.Add("@BCode", string.Empty, System.Data.DbType.String, ParameterDirection.Output);
             parameters.Add("@BType", billType);
             parameters.Add("@Month", szMonth);
             parameters.Add("@Day", szDay);
@@ -1051,10 +1048,10 @@ namespace TelriDor.Web.VipModules.Application.Common
         {
             QueryRelativeBaseInfoProvider QueryRelativeBaseInfoProvider = new QueryRelativeBaseInfoProvider();
 
-            int configModuleId = 0;
+            string configModuleId = string.Empty;
             QueryRelativeBaseInfoProvider.GetRelativeBaseInfoByBillType(billType, out configModuleId);
             // Types without a configured module have no header user-defined fields.
-            if (configModuleId == 0)
+            if (string.IsNullOrEmpty(configModuleId))
                 return;
 
             // With no staff, department, partner or store set there is nothing to look up.

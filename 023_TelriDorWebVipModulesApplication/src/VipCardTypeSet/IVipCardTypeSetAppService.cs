@@ -1,5 +1,4 @@
 using TelriDor.Web.VipModules.Application.VipCardTypeSet.Dtos;
-using TelriDor.Web.VipModules.Application.VipCardTypeSet.Dtos.List;
 
 namespace TelriDor.Web.VipModules.Application.VipCardTypeSet
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.FrameWorks.Extension;
 
 namespace TelriDor.Web.VipModules.Core.VipCardSign
 {

@@ -5,7 +5,6 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using System.Linq;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.VipModules.UI.Report.DataSource;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Ajax;

@@ -2,18 +2,12 @@ using System;
 using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Data;
-using TelriDor.DataBase;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.Area;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;
-using TelriDor.Web.BillPublicService.Stock.PType;
-using Galbenia.Web.DataFilters;
-using TelriDor.Web.VipModules.DataProvider.Period;
 
 namespace TelriDor.Web.VipModules.UI.Report
 {

@@ -1,8 +1,6 @@
 using TelriDor.Web.FrameWorks;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Controllers;
-using TelriDor.Web.DataSource.WebExtension;
 using TelriDor.DbConnection;
 
 namespace TelriDor.Web.VipModules.UI.VipCardSign

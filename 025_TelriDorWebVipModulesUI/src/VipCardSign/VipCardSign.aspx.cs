@@ -1,10 +1,6 @@
 using System;
 using TelriDor.Web.Core.Pages;
-using System.Web.UI.WebControls;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ViewService.Bllhandler;
-using TelriDor.Web.Core.ExtJS;
-using TelriDor.Web.Common;
 using Galbenia.Web.Ajax;
 using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService.Common;

@@ -1,7 +1,5 @@
 using Galbenia.Common;
 using Galbenia.Dependency;
-using Galbenia.Localization;
-using Galbenia.Utility;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -10,7 +8,6 @@ using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Partial;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;

@@ -1,7 +1,6 @@
 using System;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.ViewDataSources;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;

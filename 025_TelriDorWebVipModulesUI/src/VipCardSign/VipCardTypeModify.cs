@@ -3,7 +3,6 @@ using System.Linq;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.VipModules.UI.VipCardSign.DataSource;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.ViewDataSources;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web;

@@ -11,14 +11,12 @@ using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.Enums;
 using TelriDor.Web.Core.Operator;
 using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.FrameWorks.Query.TypedArgumnets;
 using TelriDor.Web.VipModules.Application.VipParameterSetting;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Core;
 
 namespace TelriDor.Web.VipModules.UI.VipConsume

@@ -14,7 +14,6 @@ using TelriDor.Web.Core;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.Core.Enums;
 using TelriDor.Web.Core.Operator;
 using Galbenia.Dependency;
 using TelriDor.Web.Config;

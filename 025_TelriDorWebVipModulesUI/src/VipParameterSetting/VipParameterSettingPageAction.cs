@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Providers.ViewStateProvider.Power;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Web;

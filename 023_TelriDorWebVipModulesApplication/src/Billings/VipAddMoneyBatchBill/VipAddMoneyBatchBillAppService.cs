@@ -1,6 +1,5 @@
 using AutoMapper;
 using Galbenia.AutoMappers;
-using Galbenia.AutoMappers.Extensions;
 using Galbenia.Dependency;
 using Castle.Core;
 using TelriDor.DbConnection;
@@ -14,14 +13,12 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.Application.Billings.VipOutputBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
-using TelriDor.Web.CoreModules.Core.Billings.VipOutputBill.Domain;
-using TelriDor.Web.CoreModules.Domain.Billings.Spider.VipOutputBill;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Session;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Logger;
+using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill;
 using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill.Dtos;
@@ -351,7 +348,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", nameof(VipAddMoneyBatchBillInput))
                 });
             }
@@ -362,7 +359,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -382,20 +379,20 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
             var createReason = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(reasonModel); ;
             // An unknown audit outcome is reported as an error, while the message says the bill
             // itself stays saved as a draft.
-            if (createReason.Result(AuditingResult.BillAduitNeedUnknown))
+            if (createReason.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = reasonModel.BillNumberId,
-                    State = BillHandleState.Unknown,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{createReason.Msg}"
                 });
             }
 
             // The submit step is logged before the maker audit runs, so it is recorded whatever
             // the audit outcome is.
-            base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.BillAuditing);
+            base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.Auditing, true);
 
             var makerAudit = IocManager.Resolve<IBillAuditingActionManager>()
               .MakerAudit(new AuditingWayOfMakerParams()
@@ -405,9 +402,9 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
                   Maker = input.Maker ?? 0
               });
 
-            if (createReason.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AlreadyAudited)
+            if (createReason.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AuditedPass)
             {
-                base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.BillAudit);
+                base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AuditedPass, true);
 
                 // Auto-post runs only when the bill is not a draft, the auto-pass limit setting is
                 // on, and both the audit request and the maker audit succeeded with the bill
@@ -418,17 +415,17 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
                     // above, so every preparation step must give the same result when repeated.
                     var passResult = this.Pass(input);
 
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         // If the input has no bill number, the number returned by the pass result
                         // is logged instead.
-                        base.RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationLog.BillOperationType.BillPass, false);
+                        base.RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? 0, BillOperationType.AutoPass, false);
                     }
 
                     // The pass result is returned even when posting failed, but it is always
                     // marked as already audited and given the input's bill number, or 0 when none
                     // is set.
-                    passResult.Result.AuditStatu = IfAuditStatus.AlreadyAudited;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberId ?? 0;
 
                     return passResult;
@@ -437,9 +434,9 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
 
             // "No need to audit" wins over the other messages; "audit complete" is shown only for
             // the same non-draft, already-audited case that allows auto-posting.
-            var message = createReason.Result(AuditingResult.BillAduitStatusNoNeed)
+            var message = createReason.Result(AuditingResult.NotSet)
                 ? "\n 单据无需审核！"
-                : (input.Draft != true && createReason.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AlreadyAudited)
+                : (input.Draft != true && createReason.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AuditedPass)
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！";
 
@@ -447,7 +444,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
             {
                 BillNumberid = reasonModel.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = createReason.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{message}"
             });

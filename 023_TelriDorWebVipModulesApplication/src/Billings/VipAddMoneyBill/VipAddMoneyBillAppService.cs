@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.EntityFramwork;
 using Castle.Core;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
@@ -16,13 +15,8 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill.Dtos;
 using TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain;
 using Galbenia;
-using Galbenia.Dependency.BasicTask;
-using Galbenia.Dependency.TaskLib.LocalImp;
-using TelriDor.Web.FrameWorks.Runtime.Exceptions;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Common;
-using Th.Galbenia.Dependency.BasicTask;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.BillPublicService.AppServices;
 namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill
@@ -200,7 +194,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill
             if ((input.MultAType == null || input.MultAType.Count == 0) && input.AID != null && input.AID != 0)
             {
                 decimal totaltotal = 0m;
-                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.AID, 1.00m, out totaltotal);
+                input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.AID ?? 0, 1.00m, ref totaltotal);
                 input.TotalInMoney = totaltotal;
             }
         }
@@ -215,7 +209,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill
             {
                 int makerid = 0;
                 string makername = string.Empty;
-                PublicAppCaculator.FetchCheckeId(input.MakerName, out makerid, out makername);
+                PublicAppCaculator.FetchCheckeId(input.MakerName, ref makerid, ref makername);
                 input.Maker = makerid;
                 input.MakerName = makername;
             }
@@ -257,10 +251,10 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill
         public BillResultOutput Auditing(VipAddMoneyBillInput input)
         {
             if (input == null)
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = string.Format("数据异常：{0}", nameof(VipAddMoneyBillInput)) });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", nameof(VipAddMoneyBillInput)) });
 
             if (input.BillNumberId == null || input.BillNumberId <= 0)
-                return new BillResultOutput(new BillHandleResult() { Type = MsgType.Error, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             PrepareData(input);
             AuditingReasonParams auditingReason = new AuditingReasonParams()
             {
@@ -275,15 +269,14 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill
 
             };
             AuditingVerifyResult auditingResult = this.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(auditingReason);
-            // A NoNeed verdict returns here as an error, so the NoNeed branch of the message below
-            // is never reached.
-            if (auditingResult.Result(AuditingResult.NoNeed))
-                return new BillResultOutput(new BillHandleResult() { BillNumberid = auditingReason.BillNumberId, State = BillHandleState.NotChange, Type = MsgType.Error, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingResult.Msg) });
+            // A verify error returns here: the bill stays a draft
+            if (auditingResult.Result(AuditingResult.Error))
+                return new BillResultOutput(new BillHandleResult() { BillNumberid = auditingReason.BillNumberId, State = BillHandleState.Error, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingResult.Msg) });
 
           
 
             // The save entry is logged before the maker audit, whatever that audit decides.
-            this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.nTotalMoney ?? 0, BillOperationType.BillSave, true);
+            this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.nTotalMoney ?? 0, BillOperationType.保存草稿, true);
 
             IBillAuditingActionManager IBill = this.IocManager.Resolve<IBillAuditingActionManager>();
             AuditingWayOfMakerParams Way = new AuditingWayOfMakerParams();
@@ -293,19 +286,19 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill
 
             MakerAuditResult auditedmake = IBill.MakerAudit(Way);
 
-            if (auditingResult.IsSuccess() && auditedmake.IsSuccess() && auditedmake.IfAudit == IfAuditStatus.Audit)
+            if (auditingResult.IsSuccess() && auditedmake.IsSuccess() && auditedmake.IfAudit == IfAuditStatus.AuditedPass)
             {
-                this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.nTotalMoney ?? 0, BillOperationType.BillAudit, true);
+                this.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.nTotalMoney ?? 0, BillOperationType.AuditedPass, true);
                 //提交审核 并且设置了自动过账
 
                 if (input.Draft == false && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     BillResultOutput passResult = this.Pass(input);
-                    if (passResult.Result.Type != MsgType.Success)
+                    if (passResult.Result.Type != MsgType.WithOk)
                     {
                         this.RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.nTotalMoney ?? 0, BillOperationType.AutoPass, false);
                     }
-                    passResult.Result.AuditStatu = IfAuditStatus.Audit;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     // The returned bill number is forced to the input's id, even if Pass reported
                     // a different one.
                     passResult.Result.BillNumberid = input.BillNumberId ?? 0;
@@ -316,14 +309,14 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill
 
             // The "audit complete" text needs Draft to be false, so a draft that passed the maker
             // audit still reads "submitted".
-            string strmessage = (auditingResult.Result(AuditingResult.NoNeed)) ? "\n 单据无需审核！" :
-                (!input.Draft && auditingResult.IsSuccess() && auditedmake.IsSuccess() && auditedmake.IfAudit == IfAuditStatus.Audit) ?
+            string strmessage = (auditingResult.Result(AuditingResult.NotSet)) ? "\n 单据无需审核！" :
+                (!input.Draft && auditingResult.IsSuccess() && auditedmake.IsSuccess() && auditedmake.IfAudit == IfAuditStatus.AuditedPass) ?
                     "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = auditingReason.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditingResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + strmessage
             });

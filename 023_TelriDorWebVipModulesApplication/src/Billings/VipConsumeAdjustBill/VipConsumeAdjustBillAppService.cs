@@ -1,5 +1,6 @@
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill.Dtos;
@@ -7,7 +8,6 @@ using TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Domain;
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.DI;
 using Galbenia.Web;
 using Castle.Core;
 using System;

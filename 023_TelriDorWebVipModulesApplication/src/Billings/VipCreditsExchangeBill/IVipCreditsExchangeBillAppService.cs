@@ -1,4 +1,5 @@
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill.Dtos;
 
 namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
@@ -6,7 +7,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
     /// <summary>
     /// Points-exchange bill service; loading is by bill number like the top-up bills.
     /// </summary>
-    public interface IVipCreditsExchangeBillAppService : IBillAuditingAppService<VipCreditsExchangeBillInput>
+    public interface IVipCreditsExchangeBillAppService : IBillAuditingAppService<VipCreditsExchangeBillInput>, IBillBaseAppService
     {
 
         /// <summary>
@@ -14,6 +15,10 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
         /// </summary>
         /// <param name="billnumberId"></param>
         /// <returns></returns>
+        BillResultOutput Save(VipCreditsExchangeBillInput input);
+
+        BillResultOutput Pass(VipCreditsExchangeBillInput input);
+
         VipCreditsExchangeBillOutput LoadBill(long billnumberId);
     }
 }

@@ -9,7 +9,6 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.DB.ORM;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
@@ -19,13 +18,14 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Serial;
+using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill.Dtos;
 using TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using static TelriDor.Web.Core.Billings.BillHandleResult;
-using ILogger = TelriDor.Web.Core.Logger.ILogger;
+using ILogger = TelriDor.ILogger;
 
 namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
 {
@@ -210,7 +210,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
             };
             var getDetails = indexDataProvider.GetDetailsData(query);
             SerialProvider serPro = new SerialProvider();
-            IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams()
+            var serialList = serPro.GetSerialColumns(new SerialProvider_InParams()
             {
                 BillNumberId = output.BillNumberID.ToString(),
                 billtype = output.BillType
@@ -372,7 +372,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = $"数据异常：{nameof(VipCreditsExchangeBillInput)}"
                 });
             }
@@ -383,7 +383,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Failed,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -394,7 +394,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
 
 
             //审核原因参数
-            AuditingReasonParams reason = Mapper.DoMap<VipCreditsExchangeBillInput, AuditingReasonParams>(input, configExpression =>
+            AuditingReasonParams reason = mapper.Map<VipCreditsExchangeBillInput, AuditingReasonParams>(input, configExpression =>
             {
                 configExpression.CreateMap<VipCreditsExchangeBillInput, AuditingReasonParams>();
                 configExpression.CreateMap<VipCreditsExchangeBillInputDetail, AuditingReasonDetailsParams>();
@@ -405,13 +405,13 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
             AuditingVerifyResult resultSaveAuth = auditProvider.SaveAuditingVerify(reason);
             // On a failed check the bill stays a saved draft. The caller gets a failed result in
             // Audit state along with the reason from the provider.
-            if (resultSaveAuth.Result(AuditingResult.验证失败))
+            if (resultSaveAuth.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = reason.BillNumberId,
-                    State = BillHandleState.Audit,
-                    Type = MsgType.Failed,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $@"编号为：{input.BillCode}的单据已经保存为草稿，
 
 提交审核时出现异常。异常原因：{resultSaveAuth.Msg}"
@@ -434,11 +434,11 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
             var resultMaker = actionProvider.MakerAudit(maker);
             // The bill is posted at once only when the check and the maker audit both succeed and
             // the audit is complete.
-            if (resultSaveAuth.IsSuccess() && resultMaker.IsSuccess() && resultMaker.IfAudit == IfAuditStatus.审核完成)
+            if (resultSaveAuth.IsSuccess() && resultMaker.IsSuccess() && resultMaker.IfAudit == IfAuditStatus.AuditedPass)
             {
                 #region 单据日志记录
                 base.RecordBillOperationLog(input.BillNumberId ?? 0, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.Total,
-                    BillOperationType.Audited, false);
+                    BillOperationType.AuditedPass, false);
                 #endregion
 
                 // Drafts are never posted here, and auto-posting also needs the limit setting
@@ -448,17 +448,17 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
                     // Pass runs PrepareData again, which is harmless because the note and total
                     // steps give the same result on repeated runs.
                     var passResult = Pass(input);
-                    if (passResult.Result.Type == MsgType.Succeed)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         #region 单据日志记录
                         base.RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.Total,
-                            BillOperationType.Submited, false);
+                            BillOperationType.AutoPass, false);
                         #endregion
                     }
 
                     // The pass result is returned even when posting failed, but it is still marked
                     // as fully audited.
-                    passResult.Result.AuditStatu = IfAuditStatus.审核完成;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberId ?? 0;
                     return passResult;
                 }
@@ -466,16 +466,16 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
             }
             // The message checks first for a bill that needs no audit, then for a completed audit
             // on a non-draft bill, and otherwise says the bill was submitted.
-            string tempMsg = resultSaveAuth.Result(AuditingResult.未配置审核) ? $@"
+            string tempMsg = resultSaveAuth.Result(AuditingResult.NotSet) ? $@"
  单据无需审核！" :
-            (!input.Draft && resultSaveAuth.IsSuccess() && resultMaker.IsSuccess() && resultMaker.IfAudit == IfAuditStatus.审核完成) ? $@"
+            (!input.Draft && resultSaveAuth.IsSuccess() && resultMaker.IsSuccess() && resultMaker.IfAudit == IfAuditStatus.AuditedPass) ? $@"
  单据审核完成！" : $@"
  单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = reason.BillNumberId,
-                State = BillHandleState.Edit,
-                Type = MsgType.Succeed,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = resultSaveAuth.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{tempMsg}"
             });

@@ -5,12 +5,11 @@ using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Extension;
-using TelriDor.Web.Core.Utility;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.VipModules.Core.Common.Domain;
 using TelriDor.Web.VipModules.Core.Common.Entities;
+using VirtualStockEntity = TelriDor.Web.VipModules.Core.Common.Entities.VirtualStockEntity;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -63,7 +62,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
             var model = IDbContext.QueryFirstOrDefault(strSql.ToString(), new { billnumberid = billnumberid, billcode = billcode });
 
             // Instead of failing, this asks the user whether a new code should be generated.
-            BillHandleResultException.ThrowConfirm(model != null && !UserConfigSetting.BillCodeAllowRepeat, string.Format("【{0}】单据编号重复，不能过账。是否由系统自动生成新的单据编号？", billcode), MsgType.YES_OR_NO);
+            BillHandleResultException.ThrowConfirm(model != null && !UserConfigSetting.BillCodeAllowRepeat, string.Format("【{0}】单据编号重复，不能过账。是否由系统自动生成新的单据编号？", billcode), MsgType.WithRecode);
         }
         public void CheckAcItems(int aid1, int sid)
         {
@@ -127,7 +126,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
         }
 
 
-        public void AppendVirtualToTable(List<VirtualStockEntity> virtualDt, int kid, int pid, string producedate, string validdate, int itemid, string goodsnumber, int cargoid, decimal qty, int unit, int munit, decimal costprice, int orderid)
+        public void AppendVirtualToTable(List<VirtualStockEntity> virtualDt, int kid, int pid, string producedate, string validdate, int itemid, string goodsnumber, int cargoid, decimal qty, int unit, int munit, decimal costprice, int orderid = 0)
         {
             virtualDt.Add(new VirtualStockEntity()
             {
@@ -159,9 +158,9 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
                 sqlparams.Add("@details", DomianUtil.ListToTable(virtualdetails));
                 // Any rows returned are shortages; they are passed to a yes/no confirmation that
                 // carries the table.
-                DataTable dt = IDbContext.QueryDataTable("Web_QueryCompareVirtualStock", sqlparams, type: CommandType.StoredProcedure);
+                DataTable dt = IDbContext.QueryDataTable("Web_QueryCompareVirtualStock", sqlparams, commandType: CommandType.StoredProcedure);
                 if (dt != null && dt.Rows.Count > 0)
-                    BillHandleResultException.ThrowConfirmWithDt(true, string.Empty, MsgType.YES_OR_NO_AND_VIRTUALSTOCK, dt);
+                    BillHandleResultException.ThrowConfirmWithDt(true, string.Empty, MsgType.WithVirtualStockConfirm, dt);
 
             }
         }
@@ -177,7 +176,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
                 SqlDbParameters sqlparams = new SqlDbParameters();
                 sqlparams.Add("@OperatorID", SessionManager.EID);
                 sqlparams.Add("@details", DomianUtil.ListToTable(virtualdetails));
-                DataTable dt = IDbContext.QueryDataTable("Web_QueryCompareVirtualStockAfterSave", sqlparams, type: CommandType.StoredProcedure);
+                DataTable dt = IDbContext.QueryDataTable("Web_QueryCompareVirtualStockAfterSave", sqlparams, commandType: CommandType.StoredProcedure);
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     // Messages are joined with blank lines between them and no leading separator.
@@ -243,7 +242,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
         }
 
         //过账前检查 库存预警
-        public List<StockAlarmEntity> GetStockAlarmExList(int ModifyAuditBill, long billnumberid, BillType billtype, List<StockAlarmEntity> details, int inout)
+        public List<StockAlarmEntity> GetStockAlarmExList(int ModifyAuditBill, long billnumberid, BillType billtype, List<StockAlarmEntity> details, int inout = 0)
         {
             List<StockAlarmEntity> retListEntity = new List<StockAlarmEntity>(), allistEntity = new List<StockAlarmEntity>(), ModifyAuditlist = new List<StockAlarmEntity>();
             var sqlSb = new StringBuilder();
@@ -255,29 +254,29 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
                 sqlSb.Append("SELECT PId,KID,SUM(QTY) AS QTY FROM ");
                 switch (billtype)
                 {
-                    case BillType.BILL_TYPE_SALE:
+                    case BillType.SALE_VCHTYPE:
                         sqlSb.Append(" dbo.Bill_SaleBill ");
                         break;
-                    case BillType.BILL_TYPE_BUY:
+                    case BillType.BUY_VCHTYPE:
                         sqlSb.Append(" dbo.Bill_BuyBill ");
                         break;
-                    case BillType.BILL_TYPE_BUYBACK:
+                    case BillType.BUYBACK_VCHTYPE:
                         sqlSb.Append(" dbo.Bill_BuyBackBill ");
                         break;
-                    case BillType.BILL_TYPE_BUYGOODSEXCHANGE:
+                    case BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                         sqlSb.Append(" dbo.Bill_BuyGoodsExchangeBill ");
                         // Exchange bills keep both directions in one table, so only rows matching
                         // the requested direction are summed; "O" is used for inout 0 and "I"
                         // otherwise.
                         wheresql = " AND InOrOut=@InOrOut";
                         break;
-                    case BillType.BILL_TYPE_RETAILBACK:
+                    case BillType.RetailBackBill:
                         sqlSb.Append(" dbo.Bill_RetailBackBill ");
                         break;
-                    case BillType.BILL_TYPE_SALEBACK:
+                    case BillType.SALEBACK_VCHTYPE:
                         sqlSb.Append(" dbo.Bill_SaleBackBill ");
                         break;
-                    case BillType.BILL_TYPE_SALEGOODSEXCHANGE:
+                    case BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                         sqlSb.Append(" dbo.Bill_SaleGoodsExchangeBill ");
                         wheresql = " AND InOrOut=@InOrOut";
                         break;
@@ -395,7 +394,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
         /// <param name="sid"></param>
         /// <param name="isini"></param>
         /// <param name="importtype"></param>
-        public void BeforeSaveIndexValidate(string billdate, BillType billtype, int sid, bool isini, int importtype)
+        public void BeforeSaveIndexValidate(string billdate, BillType billtype, int sid, bool isini, int importtype = 0)
         {
             var parms = new SqlDbParameters();
             parms.Add("@BillDate", billdate);
@@ -404,7 +403,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
             parms.Add("@IsIni", isini);
             parms.Add("@ImportType", importtype);
             parms.Add("@returnValue", 0);
-            var dr = IDbContext.QueryFirstOrDefault("Web_BeforeSaveIndexValidate", parms, type: CommandType.StoredProcedure);
+            var dr = IDbContext.QueryFirstOrDefault("Web_BeforeSaveIndexValidate", parms, commandType: CommandType.StoredProcedure);
             // This assumes the procedure always returns a row with returnValue; a null row would
             // throw here.
             var outValue = Convert.ToInt32(dr.returnValue);
@@ -581,7 +580,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
         public void AppendCostPriceToTable(List<CostPriceEntity> costpriceDt, int kid, int pid,
                                                         string producedate,
                                                         string validdate, int itemid, string goodsnumber,
-                                                        int cargoid, int inorout)
+                                                        int cargoid, int inorout = 1)
         {
             costpriceDt.Add(new CostPriceEntity()
             {
@@ -606,7 +605,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
                 parms.Add("@datBillDate", billdate);
                 parms.Add("@SID", sid);
                 parms.Add("@costpriceDT", DomianUtil.ListToTable(costpricedetails));
-                DataTable dt = IDbContext.QueryDataTable("GP_ValidateCostPrice", parms, type: CommandType.StoredProcedure);
+                DataTable dt = IDbContext.QueryDataTable("GP_ValidateCostPrice", parms, commandType: CommandType.StoredProcedure);
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     // Without permission to enter cost prices, bad cost prices stop posting; with
@@ -614,7 +613,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
                     if (!LimitSetting.LIMIT_INPUT_COSTPRICE)
                         BillHandleResultException.ThrowError("单据中商品没有成本单价，或成本单价小于0，且您没有录入成本价的权限，不能过账！");
                     else
-                        BillHandleResultException.ThrowConfirmWithDt(true, string.Empty, MsgType.YES_OR_NO_AND_DATATABLE,
+                        BillHandleResultException.ThrowConfirmWithDt(true, string.Empty, MsgType.WithCostPriceInput,
                                                                      dt);
                 }
             }

@@ -3,7 +3,6 @@ using System.Data;
 using System.Reflection;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.FrameWorks.Core.DrAccounting;
 using TelriDor.Web.VipModules.Core;
 
 namespace TelriDor.Web.VipModules.Core.VipParameterSetting.Domain

@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.ORM.Helper;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Config;
@@ -31,7 +30,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBatchBill
     [AuthorityProvider(typeof(VipAddMoneyBatchBillLimitValidator), VipAddMoneyBatchBillPagePowerItem.SeePage)]
     public class VipAddMoneyBatchBill : BillBaseController<VipAddMoneyBatchBillPageParams>, IBillPages
     {
-        public BillType BillTypes => BillType.VipAddMoneyBatchBill;
+        public BillType BillTypes => BillType.QP_VIP_PLADDMONEY_VCHTYPE;
         /// <summary>
         /// 批量会员储值充值参数设置管理
         /// </summary>
@@ -306,7 +305,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBatchBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(VipAddMoneyBatchBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Save(VipAddMoneyBatchBillInput VipAddMoneyBatchBill)
         {
 

@@ -1,7 +1,6 @@
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using TelriDor.Web.Auth;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
@@ -50,7 +49,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBatchBill
                 VipAddMoneyBatchBillPageParams pageParams = data.PageParams as VipAddMoneyBatchBillPageParams;
                 // Seeing the page needs the entry, load or view limit for this bill type and bill
                 // number.
-                return IsVisit((int)BillType.VipAddMoneyBatchBill, pageParams.BillNumberId, "Bill_VIPChargeIndex"
+                return IsVisit((int)BillType.QP_VIP_PLADDMONEY_VCHTYPE, pageParams.BillNumberId, "Bill_VIPChargeIndex"
                     , LimitSetting.LIMIT_VIPCZ_BATCH_BILL, LimitSetting.LIMIT_VIPCZ_BATCH_LOAD, LimitSetting.LIMIT_VIPCZ_BATCH_VIEW);
             }
             else if (ctx == VipAddMoneyBatchBillPagePowerItem.SaveDraft)

@@ -2,7 +2,6 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using Galbenia.Web.Extension;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBatchBill

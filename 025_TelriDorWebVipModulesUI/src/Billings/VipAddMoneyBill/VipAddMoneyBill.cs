@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using Galbenia.Web.Ajax.Mvc;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -9,7 +8,6 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Dto;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
@@ -18,7 +16,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Args;
 using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill;
 using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill.Dtos;
 using System;
@@ -27,8 +24,6 @@ using System.Data;
 using System.Linq;
 using JalviTec.ORM;
 using Galbenia.Web.Utils;
-using TelriDor.Web.VipModules.UI.Base;
-using TelriDor.Web.Models.Args.AutoReceive;
 
 namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBill
 {
@@ -143,7 +138,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBill
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.ChargeMoneyBill; }
+            get { return BillType.QP_VIP_CZMONEY_VCHTYPE; }
         }
 
 

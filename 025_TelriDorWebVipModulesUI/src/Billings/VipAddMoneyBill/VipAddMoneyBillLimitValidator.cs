@@ -32,7 +32,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBill
             {
                 var parameter = data.PageParams as VipAddMoneyBillPageParams;
                 return IsVisit(
-                    (int)BillType.ChargeMoneyBill, parameter.BillNumberId,
+                    (int)BillType.QP_VIP_CZMONEY_VCHTYPE, parameter.BillNumberId,
                     "Bill_VIPChargeIndex",
                     LimitSetting.LIMIT_VIPCZ_BILL,
                     LimitSetting.LIMIT_VIPCZ_LOAD,

@@ -21,7 +21,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.VipModules.UI.Billings.VipConsumeBill;
 
 namespace TelriDor.Web.VipModules.UI.Billings.VipConsumeAdjustBill
 {

@@ -13,7 +13,6 @@ using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill.Dtos;
-using TelriDor.Web.VipModules.UI.Billings.VipConsumeBill;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 

@@ -21,7 +21,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.VipModules.UI.Billings.VipConsumeBill;
 
 namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsAdjustBill
 {      
@@ -33,7 +32,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsAdjustBill
         [AuthorityProvider(typeof(VipCreditsAdjustBillLimitValidator), VipCreditsAdjustBillPagePowerItem.SaveDraft)]
         public class VipCreditsAdjustBill : BillBaseController<VipCreditsAdjustBillPageParams>, IBillPages
         {
-            public BillType BillTypes { get { return BillType.缴费调整单; } }
+            public BillType BillTypes { get { return BillType.VIP_JFTZ_BILL; } }
 
             protected IIocManager Manger = IocManager.Instance;
             

@@ -34,7 +34,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsExchangeBill
     {
         public BillType BillTypes
         {//！！重要！！必须重写单据类型
-            get { return BillType.VipPointsExchange; }
+            get { return BillType.QP_CENTCHANGE_VCHTYPE; }
         }
 
         public IVipCreditsExchangeBillAppService VipCreditsExchangeBillAppService
@@ -100,7 +100,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsExchangeBill
 
             Context[KeyConst.IsUserTransport] = UserConfigSetting.UseTransport;//启用物流运费功能
 
-            Context[KeyConst.IfUseMulKtype] = MulStockSetting.Setting.GetValue<int>(((int)BillType.VipPointsExchange).ToString()) == 1;
+            Context[KeyConst.IfUseMulKtype] = MulStockSetting.Setting.GetValue<int>(((int)BillType.QP_CENTCHANGE_VCHTYPE).ToString()) == 1;
             Context[KeyConst.IfUseGoodsNumber] = UserConfigSetting.IfUseGoodsNumber && GoodsPublicAppService.AllowDateGoodsnumberCosting();
             //电子保质期管理启用后，商品生产日期可见；差异（业务选项、GoodsNumberBillAgent、UI相应代码）、批号明细表功能
             Context[KeyConst.IfUseProduceDate] = UserConfigSetting.IfUseProduceDate && GoodsPublicAppService.AllowDateGoodsnumberCosting();
@@ -309,7 +309,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsExchangeBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return GoodsPublicAppService.GetPtypeUnitInfo(pid, BillType.VipPointsExchange);
+            return GoodsPublicAppService.GetPtypeUnitInfo(pid, BillType.QP_CENTCHANGE_VCHTYPE);
         }
 
         [WebMethod]

@@ -34,7 +34,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsExchangeBill
             if (limit == VipCreditsExchangeBillPagePowerItem.SeePage)
             {
                 var pageParams = data.PageParams as VipCreditsExchangeBillPageParams;
-                return IsVisit((int)BillType.VipPointsExchange, pageParams.BillNumberId, "Bill_VipPointExchangeIndex",
+                return IsVisit((int)BillType.QP_CENTCHANGE_VCHTYPE, pageParams.BillNumberId, "Bill_VipPointExchangeIndex",
                 LimitSetting.LIMIT_CENTCHANGE_BILL,
                 LimitSetting.LIMIT_CENTCHANGE_LOAD,
                 LimitSetting.LIMIT_CENTCHANGE_VIEW);

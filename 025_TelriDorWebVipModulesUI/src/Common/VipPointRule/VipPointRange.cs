@@ -1,14 +1,8 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.DataFilters;
-using TelriDor.Data;
-using TelriDor.DataBase;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.Stock.PType;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Area;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.VipModules.DataProvider.Period;
 using System;
 using System.Data;
 using JalviTec.ORM;

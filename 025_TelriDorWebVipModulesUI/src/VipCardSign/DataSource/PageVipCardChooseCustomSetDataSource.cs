@@ -2,7 +2,6 @@ using System;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.ViewDataSources;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;

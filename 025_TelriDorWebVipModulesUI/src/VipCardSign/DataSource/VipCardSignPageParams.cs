@@ -1,7 +1,6 @@
 using System;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.ViewDataSources;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.VipModules.UI.VipCardSign.DataSource

@@ -6,7 +6,6 @@ using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain;
-using static TelriDor.Web.BillPublicService.UserDefine.Service.UserDefineBillApp;
 
 namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill.Dtos
 {

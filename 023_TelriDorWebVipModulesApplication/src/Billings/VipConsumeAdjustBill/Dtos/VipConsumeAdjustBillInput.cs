@@ -1,5 +1,3 @@
-using TelriDor.Web.CoreModules.Dtos;
-using TelriDor.Web.Dtos;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Models;

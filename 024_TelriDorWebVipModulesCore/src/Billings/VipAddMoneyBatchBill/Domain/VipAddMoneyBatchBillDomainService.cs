@@ -69,29 +69,29 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
                 vipAddMoneyBatchBillEntity.IfAudit = iftype;
                 // A rejected or to-be-audited bill is reset to NotAudited, so editing it starts
                 // the approval cycle again rather than keeping the old state.
-                if (iftype == IfAuditStatus.Rejected || iftype == IfAuditStatus.ToBeAudit)
+                if (iftype == IfAuditStatus.TurnDown || iftype == IfAuditStatus.NoNeedAudit)
                 {
-                    vipAddMoneyBatchBillEntity.IfAudit = IfAuditStatus.NotAudited;
+                    vipAddMoneyBatchBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // A bill that is being approved cannot be changed. The method returns an error
                 // result before anything is written.
-                if (iftype == IfAuditStatus.Approve || iftype == IfAuditStatus.Auditing)
+                if (iftype == IfAuditStatus.WaitAudit || iftype == IfAuditStatus.Auditing)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{vipAddMoneyBatchBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
                 // Save also refuses a bill that has already passed audit. Pass does not have this
                 // check; there, a Pass status only skips the approval rules.
-                if (iftype == IfAuditStatus.Pass)
+                if (iftype == IfAuditStatus.AuditedPass)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{vipAddMoneyBatchBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
                 }
@@ -141,30 +141,30 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
             AuditingVerifyResult verifyResult =
                 auditingProvider.Verify(auditingReasonParams);
             //验证无效
-            if (verifyResult.Result(AuditingResult.None_Valid))
+            if (verifyResult.Result(AuditingResult.Error))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
-                    State = BillHandleState.None_Valid,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = verifyResult.Msg
                 };
             }
             //审核流程， 单据还未审核；
-            if (verifyResult.Result(AuditingResult.FunctionSwitch))
+            if (verifyResult.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
-                    State = BillHandleState.Ok,
-                    Type = MsgType.NotPost,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = verifyResult.Msg,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
             //审核流程， 单据已审核完成
-            if (verifyResult.Result(AuditingResult.YesNeedAudit) || verifyResult.Result(AuditingResult.isNeedAudit))
+            if (verifyResult.Result(AuditingResult.NotSet) || verifyResult.Result(AuditingResult.NotMatchConditions))
             {
                 using (var DbContext = DbContextFacotry.Create())
                 {
@@ -172,7 +172,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
                     {
                         BillnumberID = vipAddMoneyBatchBillEntity.BillNumberId,
                         BillType = vipAddMoneyBatchBillEntity.BillType,
-                        UpdateStatus = IfAuditStatus.ToBeAudit
+                        UpdateStatus = IfAuditStatus.NoNeedAudit
                     };
                     auditingProvider.UpdateBillIfAudit(DbContext, upAuditStaus);
                 }
@@ -181,7 +181,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
-                Type = MsgType.Ok,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
             };
 
@@ -205,7 +205,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
             var auditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             // This default is replaced by the status query below. It is declared here because the
             // transaction block needs it later to decide whether to skip the approval rules.
-            var iftype = IfAuditStatus.NotAudited;
+            var iftype = IfAuditStatus.OriginalDraft;
 
             using (var db = DbContextFacotry.Create())
             {
@@ -217,18 +217,18 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
                 };
                 iftype = auditingProvider.QueryBillStatus(db, queryB);
                 vipAddMoneyBatchBillEntity.IfAudit = iftype;
-                if (iftype == IfAuditStatus.Rejected || iftype == IfAuditStatus.ToBeAudit)
+                if (iftype == IfAuditStatus.TurnDown || iftype == IfAuditStatus.NoNeedAudit)
                 {
-                    vipAddMoneyBatchBillEntity.IfAudit = IfAuditStatus.NotAudited;
+                    vipAddMoneyBatchBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Only bills under approval are blocked here. An already passed bill goes on to be
                 // posted.
-                if (iftype == IfAuditStatus.Approve || iftype == IfAuditStatus.Auditing)
+                if (iftype == IfAuditStatus.WaitAudit || iftype == IfAuditStatus.Auditing)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{vipAddMoneyBatchBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -262,7 +262,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
 
                     // A bill that has already passed audit skips the approval rules and goes
                     // straight to posting.
-                    if (iftype != IfAuditStatus.Pass)
+                    if (iftype != IfAuditStatus.AuditedPass)
                     {
                         //处理“保存后不过账” 且需要审核的单据
                         var mapper =
@@ -279,7 +279,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
                         //过账验证是否不过账；
                         AuditingVerifyResult verifyResult = auditingProvider.Verify(auditingReasonParams);
                         //验证无效
-                        if (verifyResult.Result(AuditingResult.None_Valid))
+                        if (verifyResult.Result(AuditingResult.Error))
                         {
                             // Inside the transaction, errors are thrown as
                             // BillHandleResultException. The catch below rolls back the save and
@@ -288,12 +288,12 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
                             {
                                 BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
                                 Message = verifyResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
 
                         //审核流程， 单据还未审核；
-                        if (verifyResult.Result(AuditingResult.FunctionSwitch))
+                        if (verifyResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // This path commits the save and returns without posting. It is the
                             // only exit from the try block other than the one after PassCore.
@@ -301,8 +301,8 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
                             return new BillHandleResult()
                             {
                                 BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
-                                State = BillHandleState.Ok,
-                                Type = MsgType.NotPost,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = verifyResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -312,7 +312,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
                         {
                             BillnumberID = vipAddMoneyBatchBillEntity.BillNumberId,
                             BillType = vipAddMoneyBatchBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.ToBeAudit
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // The ToBeAudit status is written in the same transaction as the posting,
                         // so a failed post also rolls back this status change.
@@ -343,7 +343,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
             return new BillHandleResult()
             {
                 BillNumberid = vipAddMoneyBatchBillEntity.BillNumberId,
-                Type = MsgType.Ok,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据过账成功！"
             };
         }
@@ -705,8 +705,8 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Domain
             catch (Exception e)
             {
                 // Every exception from the posting call, including SQL errors, is wrapped and
-                // recorded through ErrorType.AutoRecord.
-                BillHandleResultException.ThrowError(true, ErrorType.AutoRecord, e);
+                // recorded through ErrorType.PassError.
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, e);
             }
 
             if (result < 0)

@@ -13,7 +13,6 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.Billings;
     using TelriDor.Web.Core.Billings.Exceptions;
-    using TelriDor.Web.Core.Units;
     using TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Validation;
     using TelriDor.Web.BillPublicService.Auditing;
     using TelriDor.Web.Models.Auditing;
@@ -109,26 +108,26 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
 
                 // A rejected slip, or one sent back for resubmission, is saved as New. The header
                 // procedures then receive IfAudit = New instead of the rejected status.
-                if (ifAudit == IfAuditStatus.Reject || ifAudit == IfAuditStatus.RejectToSubmit)
+                if (ifAudit == IfAuditStatus.TurnDown || ifAudit == IfAuditStatus.NoNeedAudit)
                 {
-                    vipAddMoneyBillEntity.IfAudit = IfAuditStatus.New;
+                    vipAddMoneyBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
-                else if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.Auditted)
+                else if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     result = new BillHandleResult()
                     {
                         BillNumberid = vipAddMoneyBillEntity.BillNumberId,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", vipAddMoneyBillEntity.BillCode)
                     };
                     return result;
                 }
-                else if (ifAudit == IfAuditStatus.Pass)
+                else if (ifAudit == IfAuditStatus.AuditedPass)
                 {
                     result = new BillHandleResult()
                     {
                         BillNumberid = vipAddMoneyBillEntity.BillNumberId,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经审核通过，不允许此操作！", vipAddMoneyBillEntity.BillCode)
                     };
                     return result;
@@ -176,30 +175,30 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
                     DiscountMoney = 0,
                 };
                 var Result = BillAuditingProvider.Verify(AuditingReasonParams);
-                if (Result.Result(AuditingResult.NotAuditing))
+                if (Result.Result(AuditingResult.Error))
                 {
                     result = new BillHandleResult()
                     {
                         BillNumberid = vipAddMoneyBillEntity.BillNumberId,
-                        State = BillHandleState.None,
-                        Type = MsgType.Warning,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = Result.Msg
                     };
                     return result;
                 }
-                else if (Result.Result(AuditingResult.InAuditList))
+                else if (Result.Result(AuditingResult.WithAuditConfirm))
                 {
                     result = new BillHandleResult()
                     {
                         BillNumberid = vipAddMoneyBillEntity.BillNumberId,
-                        State = BillHandleState.New,
-                        Type = MsgType.MetaData,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = Result.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                     };
                     return result;
                 }
-                else if (Result.Result(AuditingResult.Auditting) || Result.Result(AuditingResult.NotIn))
+                else if (Result.Result(AuditingResult.NotSet) || Result.Result(AuditingResult.NotMatchConditions))
                 {
                     using (var db = DbContextFacotry.Create())
                     {
@@ -207,7 +206,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
                         {
                             BillnumberID = vipAddMoneyBillEntity.BillNumberId,
                             BillType = vipAddMoneyBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.RejectToSubmit
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         BillAuditingProvider.UpdateBillIfAudit(db, update);
                     }
@@ -216,7 +215,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
             result = new BillHandleResult()
             {
                 BillNumberid = vipAddMoneyBillEntity.BillNumberId,
-                Type = MsgType.Finish,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
             };
             return result;
@@ -236,7 +235,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
             // not refused. It skips rule checking further down and goes straight to posting.
             if (entity == null) throw new NullReferenceException("entity");
             this.vipAddMoneyBillEntity = entity;
-            IfAuditStatus ifAudit = IfAuditStatus.New;
+            IfAuditStatus ifAudit = IfAuditStatus.OriginalDraft;
             var BillAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>("");
             using (var db = DbContextFacotry.Create())
             {
@@ -248,16 +247,16 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
                 ifAudit = BillAuditingProvider.QueryBillStatus(db, parms);
                 vipAddMoneyBillEntity.IfAudit = ifAudit;
 
-                if (ifAudit == IfAuditStatus.Reject || ifAudit == IfAuditStatus.RejectToSubmit)
+                if (ifAudit == IfAuditStatus.TurnDown || ifAudit == IfAuditStatus.NoNeedAudit)
                 {
-                    vipAddMoneyBillEntity.IfAudit = IfAuditStatus.New;
+                    vipAddMoneyBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
-                else if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.Auditted)
+                else if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     BillHandleResult result = new BillHandleResult()
                     {
                         BillNumberid = vipAddMoneyBillEntity.BillNumberId,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", vipAddMoneyBillEntity.BillCode)
                     };
                     return result;
@@ -280,7 +279,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
                     // Approval rules are skipped for a slip that is already approved. This check
                     // uses the status as read, not the entity's IfAudit, which may have been reset
                     // to New above.
-                    if (ifAudit != IfAuditStatus.Pass)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
                         /* 单据审核规则处理 */
                         AuditingReasonParams AuditingReasonParams = new AuditingReasonParams()
@@ -301,23 +300,23 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
                         var Result = BillAuditingProvider.Verify(AuditingReasonParams);
                         // Throwing here, inside the transaction, rolls back the save made just
                         // above. Save behaves differently: it keeps the data and only warns.
-                        if (Result.Result(AuditingResult.NotAuditing))
+                        if (Result.Result(AuditingResult.Error))
                         {
                             throw new BillHandleResultException(new BillHandleResult()
                             {
                                 BillNumberid = vipAddMoneyBillEntity.BillNumberId,
                                 Message = Result.Msg,
-                                Type = MsgType.Warning
+                                Type = MsgType.WithError
                             });
                         }
-                        else if (Result.Result(AuditingResult.InAuditList))
+                        else if (Result.Result(AuditingResult.WithAuditConfirm))
                         {
                             IDbContext.Commit();
                             BillHandleResult result = new BillHandleResult()
                             {
                                 BillNumberid = vipAddMoneyBillEntity.BillNumberId,
-                                State = BillHandleState.New,
-                                Type = MsgType.MetaData,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = Result.Msg,
                                 Message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode)
                             };
@@ -331,7 +330,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
                             {
                                 BillnumberID = vipAddMoneyBillEntity.BillNumberId,
                                 BillType = vipAddMoneyBillEntity.BillType,
-                                UpdateStatus = IfAuditStatus.RejectToSubmit
+                                UpdateStatus = IfAuditStatus.NoNeedAudit
                             };
                             BillAuditingProvider.UpdateBillIfAudit(IDbContext, update);
                         }
@@ -356,7 +355,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
             BillHandleResult resultPass = new BillHandleResult()
             {
                 BillNumberid = vipAddMoneyBillEntity.BillNumberId,
-                Type = MsgType.Finish,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entity.BillCode)
             };
             return resultPass;
@@ -429,7 +428,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
             {
                 // Errors from the call itself are turned into a BillHandleResultException, so Pass
                 // rolls back and returns a result instead of rethrowing.
-                BillHandleResultException.ThrowError(true, ErrorType.ORM, ex);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
             if (returnValue < 0)
             {

@@ -133,7 +133,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Domain
                         {
                             newmstr = "单据编号重复！";
                         }
-                        return new BillHandleResult() { Type = MsgType.Error, Message = newmstr };
+                        return new BillHandleResult() { Type = MsgType.WithError, Message = newmstr };
                     }
                     // The commit comes before SaveSeed, so a failure in SaveSeed goes to a catch
                     // that calls Rollback after the commit has already happened.
@@ -143,7 +143,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Domain
                     // date and code.
                     if (Config.UserConfigSetting.BillCodeCreateTime == "0")
                     {
-                        BaseUtil.SaveSeed(newGuid, entity.BillDate, BillType.VipAdjustBill, entity.BillCode);
+                        BaseUtil.SaveSeed(newGuid, entity.BillDate, BillType.VIP_XFTZ_VCHTYPE, entity.BillCode);
                     }
                 }
                 catch (BillHandleResultException re)
@@ -161,7 +161,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Domain
                 }
                 // Reached only after a commit; the message includes the bill code the caller
                 // supplied.
-                return new BillHandleResult() { Type = MsgType.Success, Message = "编号为：" + entity.BillCode + "的单据保存成功！" };
+                return new BillHandleResult() { Type = MsgType.WithOk, Message = "编号为：" + entity.BillCode + "的单据保存成功！" };
             }
         }
     }
@@ -225,7 +225,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Domain
          /// <summary>
         /// 录单人
         /// </summary>
-        public int Maker { get; set; } = TelriDor.Web.FrameWorks.SessionManager.EID;
+        public int Maker { get; set; } = TelriDor.Web.SessionManager.EID;
 
         /// <summary>
         /// 是否短信提示

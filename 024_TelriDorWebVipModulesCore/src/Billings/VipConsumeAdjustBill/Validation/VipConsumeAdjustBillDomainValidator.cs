@@ -62,7 +62,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Validation
             {
                  throw new BillHandleResultException(new BillHandleResult()
                  {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "请录入正确的卡号！"
                 });
              }
@@ -76,7 +76,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Validation
             {
                  throw new BillHandleResultException(new BillHandleResult()
                  {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "经手人不正确！"
                 });
              }
@@ -98,7 +98,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Validation
             {
                 throw new BillHandleResultException(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "单据日期不能大于会员卡的有效期！"
                 });
             }

@@ -133,7 +133,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Domain
                         {
                             newmstr = "单据编号重复！";
                         }
-                        return new BillHandleResult() { Type = MsgType.Error, Message = newmstr };
+                        return new BillHandleResult() { Type = MsgType.WithError, Message = newmstr };
                     }
                     // SaveSeed runs after the commit, so if it throws, the bill is already saved
                     // and the later Rollback call comes after the commit.
@@ -142,7 +142,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Domain
                     // The code seed is stored only when the setting equals "0".
                     if (Config.UserConfigSetting.BillCodeCreateTime == "0")
                     {
-                        BaseUtil.SaveSeed(newGuid, entity.BillDate, BillType.VipCreditsAdjustBill, entity.BillCode);
+                        BaseUtil.SaveSeed(newGuid, entity.BillDate, BillType.VIP_JFTZ_BILL, entity.BillCode);
                     }
                 }
                 catch (BillHandleResultException re)
@@ -158,7 +158,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Domain
                     throw ex;
                 }
                 // Only reached after a successful commit; it echoes the caller's bill code.
-                return new BillHandleResult() { Type = MsgType.Success, Message = "编号为：" + entity.BillCode + "的单据保存成功！" };
+                return new BillHandleResult() { Type = MsgType.WithOk, Message = "编号为：" + entity.BillCode + "的单据保存成功！" };
             }
         }
     }
@@ -222,7 +222,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Domain
          /// <summary>
         /// 录单人
         /// </summary>
-        public int Maker { get; set; } = TelriDor.Web.FrameWorks.SessionManager.EID;
+        public int Maker { get; set; } = TelriDor.Web.SessionManager.EID;
 
          /// <summary>
         /// 是否短信提示

@@ -62,7 +62,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Validation
             {
                  throw new BillHandleResultException(new BillHandleResult()
                  {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "请录入正确的卡号！"
                 });
              }
@@ -75,7 +75,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Validation
             {
                  throw new BillHandleResultException(new BillHandleResult()
                  {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "经手人不正确！"
                 });
              }

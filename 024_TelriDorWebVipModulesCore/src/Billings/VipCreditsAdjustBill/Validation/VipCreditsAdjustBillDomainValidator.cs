@@ -35,7 +35,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Validation
            new { cardno = VipCreditsAdjustBillEntity.CardNo }, IDbContext.Transaction);
             if (cardnoCheck == null)
             {
-                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.Error, Message = "请录入正确的卡号！" });
+                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.WithError, Message = "请录入正确的卡号！" });
             }
             // SonNum = 0 accepts only leaf employees with no children, and Deleted = 0 rejects
             // removed ones.
@@ -43,7 +43,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Validation
       new { EID = VipCreditsAdjustBillEntity.Eid }, IDbContext.Transaction);
             if (empCheck == null)
             {
-                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.Error, Message = "经手人不正确！" });
+                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.WithError, Message = "经手人不正确！" });
             }
 
             //单据日期不能大于会员卡的有效期
@@ -51,7 +51,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Validation
             new { cardno = VipCreditsAdjustBillEntity.CardNo, billdate = VipCreditsAdjustBillEntity.BillDate }, IDbContext.Transaction);
             if (validDatedr == null)
             {
-                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.Error, Message = "单据日期不能大于会员卡的有效期！" });
+                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.WithError, Message = "单据日期不能大于会员卡的有效期！" });
             }
 
             // Reads by the ID of the row found above, so this lookup is expected to find a card.
@@ -61,12 +61,12 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsAdjustBill.Validation
             // ahead.
             if (deleted.Deleted == 3)
             {
-                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.Error, Message = "该会员卡已被挂失！" });
+                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.WithError, Message = "该会员卡已被挂失！" });
             }
             if (deleted.Deleted == 2)
             {
 
-                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.Error, Message = "该会员卡已被停用！" });
+                throw new BillHandleResultException(new BillHandleResult() { Type = MsgType.WithError, Message = "该会员卡已被停用！" });
             }
         }
     }

@@ -80,19 +80,19 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                 // A bill waiting for edit or sent back is saved with its status reset to
                 // AuditRefuse. The check below still uses the queried value, so these two states
                 // pass through to the save.
-                if (ifAudit == IfAuditStatus.WaitEdit || ifAudit == IfAuditStatus.AuditBack)
+                if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.vipCreditsExchangeBillEntity.IfAudit = IfAuditStatus.AuditRefuse;
+                    this.vipCreditsExchangeBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
 
                 // Bills under audit or waiting to post are refused before any transaction opens,
                 // and nothing is written for them.
-                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitPost)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     handleResult = new BillHandleResult
                     {
                         BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{vipCreditsExchangeBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                     return handleResult;
@@ -100,12 +100,12 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
 
                 // Save refuses an approved bill, but Pass lets one through and only skips the
                 // approval check for it.
-                if (ifAudit == IfAuditStatus.AuditSuccess)
+                if (ifAudit == IfAuditStatus.AuditedPass)
                 {
                     handleResult = new BillHandleResult
                     {
                         BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{vipCreditsExchangeBillEntity.BillCode}的单据已经审核通过，不允许此操作！"
                     };
                     return handleResult;
@@ -152,30 +152,30 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
             // to WaitEdit.
             var result = AuditingService.Verify(reasonParam);
 
-            if (result.Result(AuditingResult.Everthing))
+            if (result.Result(AuditingResult.Error))
             {
                 return new BillHandleResult
                 {
                     BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
-                    State = BillHandleState.AuditingFail,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = result.Msg
                 };
             }
 
-            if (result.Result(AuditingResult.Audited))
+            if (result.Result(AuditingResult.WithAuditConfirm))
             {
                 return new BillHandleResult
                 {
                     BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
-                    State = BillHandleState.Audited,
-                    Type = MsgType.Audit,
+                    State = BillHandleState.Success,
+                    Type = MsgType.WithAuditConfirm,
                     MetaData = result.Msg,
                     Message = $"编号为：{entity.BillCode}的单据保存成功！"
                 };
             }
 
-            if (result.Result(AuditingResult.PostSuccess) || result.Result(AuditingResult.NotAudit))
+            if (result.Result(AuditingResult.NotSet) || result.Result(AuditingResult.NotMatchConditions))
             {
                 // This update runs on its own context, outside the save transaction, which has
                 // already committed.
@@ -185,7 +185,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                     {
                         BillnumberID = vipCreditsExchangeBillEntity.BillNumberId,
                         BillType = vipCreditsExchangeBillEntity.BillType,
-                        UpdateStatus = IfAuditStatus.WaitEdit
+                        UpdateStatus = IfAuditStatus.NoNeedAudit
                     };
                     AuditingService.UpdateBillIfAudit(dbContext, auditParam);
                 }
@@ -194,7 +194,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
             return new BillHandleResult
             {
                 BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
-                Type = MsgType.Save,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{entity.BillCode}的单据保存成功！",
             };
         }
@@ -209,7 +209,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
             this.vipCreditsExchangeBillEntity = entity;
 
             // This starting value is always overwritten by the status query below.
-            var ifAudit = IfAuditStatus.AuditRefuse;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             var AuditingService = IocInstance.Resolve<IBillAuditingProvider>();
             using (var dbContext = DbContextFacotry.Create())
             {
@@ -221,18 +221,18 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                 ifAudit = AuditingService.QueryBillStatus(dbContext, param);
                 this.vipCreditsExchangeBillEntity.IfAudit = ifAudit;
 
-                if (ifAudit == IfAuditStatus.WaitEdit || ifAudit == IfAuditStatus.AuditBack)
+                if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 {
-                    this.vipCreditsExchangeBillEntity.IfAudit = IfAuditStatus.AuditRefuse;
+                    this.vipCreditsExchangeBillEntity.IfAudit = IfAuditStatus.OriginalDraft;
                 }
                 // Unlike Save, Pass has no check for AuditSuccess here. An approved bill goes on
                 // to be posted, and only the approval check below is skipped for it.
-                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitPost)
+                if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
                 {
                     return new BillHandleResult
                     {
                         BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = $"编号为：{vipCreditsExchangeBillEntity.BillCode}的单据目前正在审核，不允许此操作！"
                     };
                 }
@@ -250,7 +250,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                     if (LimitSetting.LIMIT_CENTCHANGE_BILL || LimitSetting.LIMIT_CENTCHANGE_MODIFY)
                         SaveCore();
 
-                    if (ifAudit != IfAuditStatus.AuditSuccess)
+                    if (ifAudit != IfAuditStatus.AuditedPass)
                     {
                         var configMapper = new MapperConfiguration(configExpression =>
                         {
@@ -262,7 +262,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                         reasonParam.UserDefineIndex = vipCreditsExchangeBillEntity.UserDefineIndex;
                         reasonParam.UserDefineDetail = vipCreditsExchangeBillEntity.UserDefineDetail;
                         var auditingResult = AuditingService.Verify(reasonParam);
-                        if (auditingResult.Result(AuditingResult.Everthing))
+                        if (auditingResult.Result(AuditingResult.Error))
                         {
                             // A failed approval check is thrown, not returned, so the catch below
                             // rolls back anything SaveCore wrote.
@@ -270,11 +270,11 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                             {
                                 BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
                                 Message = auditingResult.Msg,
-                                Type = MsgType.Error
+                                Type = MsgType.WithError
                             });
                         }
 
-                        if (auditingResult.Result(AuditingResult.Audited))
+                        if (auditingResult.Result(AuditingResult.WithAuditConfirm))
                         {
                             // A bill that goes into approval keeps its saved data: the transaction
                             // is committed and the method returns before posting.
@@ -282,8 +282,8 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                             return new BillHandleResult
                             {
                                 BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
-                                State = BillHandleState.Audited,
-                                Type = MsgType.Audit,
+                                State = BillHandleState.Success,
+                                Type = MsgType.WithAuditConfirm,
                                 MetaData = auditingResult.Msg,
                                 Message = $"编号为：{entity.BillCode}的单据保存成功！"
                             };
@@ -293,7 +293,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                         {
                             BillnumberID = vipCreditsExchangeBillEntity.BillNumberId,
                             BillType = vipCreditsExchangeBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.WaitEdit
+                            UpdateStatus = IfAuditStatus.NoNeedAudit
                         };
                         // The status reset shares the posting transaction, so it is rolled back if
                         // posting fails.
@@ -320,7 +320,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                 return new BillHandleResult
                 {
                     BillNumberid = vipCreditsExchangeBillEntity.BillNumberId,
-                    Type = MsgType.Save,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{entity.BillCode}的单据过账成功！",
                 };
             }
@@ -550,7 +550,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
                 // The client row index sets the display order and also ties each serial to its
                 // line.
                 row["ShowOrder"] = detail.__RowIndex;
-                row["BillType"] = (int)BillType.VipCreditsExchangeBill;
+                row["BillType"] = (int)BillType.QP_CENTCHANGE_VCHTYPE;
                 row["IsService"] = detail.IsService;
                 row["PBUsercodeID"] = detail.PBUsercodeID;
                 dataTable.Rows.Add(row);
@@ -617,7 +617,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain
             {
                 // Every failure while posting, SQL errors included, is wrapped as a Panic error
                 // and not parsed by severity.
-                BillHandleResultException.ThrowError(true, ErrorType.Panic, e);
+                BillHandleResultException.ThrowError(true, ErrorType.PassError, e);
             }
             if (result < 0)
             {

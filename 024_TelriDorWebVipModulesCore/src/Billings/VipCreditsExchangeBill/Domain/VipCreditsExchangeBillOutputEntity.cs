@@ -4,15 +4,6 @@ using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.Serial;
-using TelriDor.Web.BillPublicService.Stock.Entity;
-using TelriDor.Web.BillPublicService.Location.Entity;
-using TelriDor.Web.BillPublicService.DeTailAccount.Entity;
-using TelriDor.Web.BillPublicService.Batch;
-using TelriDor.Web.BillPublicService.Detail.Entity;
-using TelriDor.Web.BillPublicService.ItemOut.Entity;
-using TelriDor.Web.BillPublicService.AccountEntity;
-using TelriDor.Web.BillPublicService.GetHandover.Entity;
-using TelriDor.Web.BillPublicService.Combine.Core;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 
 namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain

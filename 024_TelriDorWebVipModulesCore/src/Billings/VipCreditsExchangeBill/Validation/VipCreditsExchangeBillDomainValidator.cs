@@ -7,43 +7,15 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Domain;
-using TelriDor.Web.Core.Billings.DbInput;
 
-using TelriDor.Web.Core.Settlement;
-using TelriDor.Web.Core.Server;
-using TelriDor.Web.Core.Settlement.Param;
-using TelriDor.Web.Core.Settlement.Result;
-using TelriDor.Web.Core.Billings.DbOutput;
-using TelriDor.Web.Core.List;
-using TelriDor.Web.Core.List.Param;
-using TelriDor.Web.Core.List.Result;
-using TelriDor.Web.Core.New.Billings.DbOutput;
-using TelriDor.Web.Core.New.Billings.DbInput.BillBackFillSParamEntity;
-using TelriDor.Web.Core.New.Sql.Common;
-using TelriDor.Web.Core.New.Sql.Common.DbInput.Param;
-using TelriDor.Web.Core.New.Config.Cache;
-using TelriDor.Web.Core.New.Settlement.Core;
-using TelriDor.Web.Core.New.Authority.Cache;
 using TelriDor.Web.Config;
-using TelriDor.Web.Cache;
-using TelriDor.Web.Cache.Core;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.CostAccount;
-using TelriDor.Web.Models.Accounts;
-using TelriDor.Web.Models.Basis;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.New.Authority;
-using TelriDor.Web.Core.New.Settlement.Enum;
-using TelriDor.Web.Core.New.List.Result;
 
 using TelriDor.Web.VipModules.Core.Common.Validation;
-using TelriDor.Web.BillPublicService.Stock;
-using TelriDor.Web.BillPublicService.GetHandover.Entity;
-using TelriDor.Web.BillPublicService.Stock.Entity;
-using TelriDor.Web.BillPublicService.Batch;
-using TelriDor.Web.BillPublicService.Batch.Entities;
-using TelriDor.Extend;
 using TelriDor.Web.VipModules.Core.Common.Entities;
+using TelriDor.Web.VipModules.Core.Common.Domain;
+using VirtualStockEntity = TelriDor.Web.VipModules.Core.Common.Entities.VirtualStockEntity;
 
 namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Validation
 {
@@ -229,7 +201,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipCreditsExchangeBill.Validatio
 				{
 					// The over-limit rows go back as a DataTable so the caller can show them and
 					// let the user confirm or skip.
-					BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.超出库存限制, stockAlarmEx.ToDataTable());
+					BillHandleResultException.ThrowConfirmWithDtSkip(true, string.Empty, MsgType.WithAlarmStock, stockAlarmEx.ToDataTable(), -999);
 				}
 			}
 		}

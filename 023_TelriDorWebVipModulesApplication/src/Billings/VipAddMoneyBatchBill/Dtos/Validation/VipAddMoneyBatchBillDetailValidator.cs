@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Galbenia;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;

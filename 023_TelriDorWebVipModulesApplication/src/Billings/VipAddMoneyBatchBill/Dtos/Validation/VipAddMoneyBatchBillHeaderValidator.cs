@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using Galbenia;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.Dto;
 using TelriDor.Web.CommonModules.Validation.Atype;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
@@ -73,7 +72,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill.Dtos
             // received; a null NTotalInMoney makes the test false, so the check is skipped.
             if ((nzzjezcjeNew - (source.NTotalInMoney)) > 0)
             {
-                results = BtypeValidator.Validate(source.BID, -1, source.BFullName, "bid", "结算单位", BillType.MS_NULL);
+                results = BtypeValidator.Validate(source.BID, -1, source.BFullName, "bid", "结算单位", BillType.NOT_VCHTYPE);
                 if (results.HasError()) return results;
             }
 
@@ -119,7 +118,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill.Dtos
                 foreach (var item in source.MultAType)
                 {
                     // Each split account is checked in turn, stopping at the first that fails.
-                    var result3 = AtypeValidator.Validate(item.AID, item.AFullName, "aid", BillRowState.Default);
+                    var result3 = AtypeValidator.Validate(item.AID, item.AFullName, "aid", 0);
                     if (result3.HasError()) return result3;
                 }
             }

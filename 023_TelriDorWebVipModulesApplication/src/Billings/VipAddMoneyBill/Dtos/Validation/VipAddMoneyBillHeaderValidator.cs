@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Utils;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
@@ -10,11 +9,9 @@ using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.Caches.ILimitCaches;
 using TelriDor.Web.Config;
 using TelriDor.Web.VipModules.Core.Billings;
 using TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill;
-using System.Runtime.Remoting.Contexts;
 
 namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill.Dtos.Validation
 {
@@ -69,33 +66,33 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill.Dtos.Vali
             { }
             else
             {
-                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResults3, "收款账户不能为空！", "aid");
+                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResults3, "收款账户不能为空！", "aid");
             } 
 
             if(input.nTotalMoney == null || input.nTotalMoney == 0)
-                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResults3, "充值金额不能为空！", "ntotalmoney");
+                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResults3, "充值金额不能为空！", "ntotalmoney");
             // Negative top-ups are rejected only while LIMIT_VIP_CARD_MONEY_DEACTIVE is false.
             // Zero was already rejected above.
             if(!LimitSetting.LIMIT_VIP_CARD_MONEY_DEACTIVE && input.nTotalMoney != null && input.nTotalMoney<0)
-                return ValidationResultExtension.AddError(validationResults3, "充值金额不允许为负数！", "ntotalmoney");
+                return ValidationResultListExtensions.AddError(validationResults3, "充值金额不允许为负数！", "ntotalmoney");
             if (input.vipczhmoney < 0M)
-                return ValidationResultExtension.AddError(validationResults3, "充值后金额不能小于零！", "ntotalmoney");
+                return ValidationResultListExtensions.AddError(validationResults3, "充值后金额不能小于零！", "ntotalmoney");
             //选择了收款账户 就必须收款
             if(input.AID!=null && input.AID!=0 && (input.nTotalInMoney == null || input.nTotalInMoney == 0))
-                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResults3, "实收金额不能为空！", "ntotalinmoney");
+                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResults3, "实收金额不能为空！", "ntotalinmoney");
 
             if (string.IsNullOrEmpty(input.enddate))
             {
-                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResults3, "有效期到不能为空！", "enddate");
+                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResults3, "有效期到不能为空！", "enddate");
             }
             
             //没有结算单位时 只能收取全额
             if((input.BID == null || input.BID == 0) && (input.nTotalMoney - input.nPreferenceMoney) != input.nTotalInMoney)
-                return ValidationResultExtension.AddError(validationResults3, "该会员卡没有结算单位，故收款时只能收等额全款！", "ntotalinmoney");
+                return ValidationResultListExtensions.AddError(validationResults3, "该会员卡没有结算单位，故收款时只能收等额全款！", "ntotalinmoney");
 
 
             if ((input.BID == null || input.BID == 0) && input.AID == 39)
-                return ValidationResultExtension.AddError(validationResults3, "该会员卡没有结算单位，故不能选择预收账款！", "aid");
+                return ValidationResultListExtensions.AddError(validationResults3, "该会员卡没有结算单位，故不能选择预收账款！", "aid");
 
             // For AID -9999 the same rule is applied to every entry in MultAType, and the first
             // entry with AID 39 fails.
@@ -104,7 +101,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill.Dtos.Vali
                 foreach (ATypeDetailEntity entity in input.MultAType)
                 {
                     if (entity.AID == 39)
-                        return ValidationResultExtension.AddError(validationResults3, "该会员卡没有结算单位，故不能选择预收账款！", "aid");
+                        return ValidationResultListExtensions.AddError(validationResults3, "该会员卡没有结算单位，故不能选择预收账款！", "aid");
                 }
             }
 
@@ -124,7 +121,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBill.Dtos.Vali
             // 9999. Only values above 9999 are rejected; negatives pass.
             input.AlertDay = input.AlertDay == null ? 9999 : input.AlertDay;
             if(input.AlertDay>9999)
-                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultExtension.AddError(validationResults3, "付款期限不能大于9999！", "alertday");
+                return TelriDor.Web.FrameWorks.Runtime.Validation.ValidationResultListExtensions.AddError(validationResults3, "付款期限不能大于9999！", "alertday");
             return null;
         }
     }

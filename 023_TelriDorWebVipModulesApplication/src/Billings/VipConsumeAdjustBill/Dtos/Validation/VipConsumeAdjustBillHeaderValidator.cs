@@ -1,7 +1,6 @@
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using Galbenia.Dependency;
-using Galbenia.DI;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
