@@ -160,7 +160,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck
                
                 // Any answer that matches none of these four branches leaves the result at its
                 // defaults with no message set, so callers see whatever AuditResult starts with.
-                if (auditresult == AuditingResult.Failed.ToString())
+                if (auditresult == AuditingResult.Error.ToString())
                 {
                     result.Issuccess = false;
                     result.Message  = string.Format(AuditError, BillCode);
@@ -436,7 +436,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck
                 result = false;
                 message = string.Format(WaitAudit_Error, BillCode);
             }
-            else if (type == (int)IfAuditStatus.Pass)
+            else if (type == (int)IfAuditStatus.AuditedPass)
             {
                 result = false;
                 message = string.Format(AuditedPass_Error, BillCode);
@@ -492,7 +492,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck
         /// <param name="did"></param>
         /// <param name="type"></param>
         /// <param name="draft"></param>
-        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int  eid, int did, decimal ntotalmoney, BillOperationLog.BillOperationType type, bool draft)
+        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int  eid, int did, decimal ntotalmoney, Logger.BillOperationLog.BillOperationType type, bool draft = true)
         {
             // The context created here is disposed after the log is written; the logger is
             // resolved inside it so it runs with a database context in scope.

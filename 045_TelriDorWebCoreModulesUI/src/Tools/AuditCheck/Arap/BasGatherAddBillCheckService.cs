@@ -137,17 +137,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
             var result = IocInstance.Resolve<IBillAuditingActionManager>("").MakerAudit(new BillPublicService.Auditing.AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = (BillType)BillTypeConst.GATHER_ADD_VCHTYPE_116,
+                BillType = BillType.GETMONEY_ADD_VCHTYPE,
                 Maker = input.Maker
             });
 
             //记录---录单日志
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationLog.BillOperationType.MAKE_929, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, Logger.BillOperationLog.BillOperationType.Auditing, true);
             //修改审核状态
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.Finish)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录---审核日志
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationLog.BillOperationType.AUDIT_PASS_914, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, Logger.BillOperationLog.BillOperationType.AuditedPass, true);
                 //过账
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -169,12 +169,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
                     //调用过账
                     var passResult = BatchPassBill(PacketPassBill(bill), 0);
                     //记录 过账日志
-                    if (passResult.Result.Type == Core.Billings.MsgType.Success)
+                    if (passResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                     {
                         // The posting log is written only when the batch post reports Success, and
                         // it is the only log call here that passes false as the last argument.
                         RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney,
-                            BillOperationLog.BillOperationType.POST_920, false);
+                            Logger.BillOperationLog.BillOperationType.AutoPass, false);
                     }
                 }
             }

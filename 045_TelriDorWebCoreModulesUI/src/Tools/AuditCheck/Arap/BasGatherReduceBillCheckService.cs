@@ -116,13 +116,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
         public void MakerPass(long BillNumberId, GatherReduceBillOutput input)
         {
             // The maker log entry below is written whatever MakerAudit returns.
-            MakerAuditResult _result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = BillNumberId, BillType = TelriDor.Web.Models.BillType.收款冲回单, Maker = input.Maker });
-            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.单据制单, true);
+            MakerAuditResult _result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = BillNumberId, BillType = TelriDor.Web.Models.BillType.GETMONEY_REDUCE_VCHTYPE, Maker = input.Maker });
+            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             if (_result.IsSuccess())
             {
-                if (_result.IfAudit == IfAuditStatus.直接审核已结案)
+                if (_result.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.审核成功, true);
+                    this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                     #region 自动批量审核通过
                     // Auto approval needs both the voucher's Draft flag and the global auto-pass
                     // setting.
@@ -143,10 +143,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
                         batchPass.NTotalMoney = input.NTotalMoney;
                         // A failed batch pass is not logged and not reported.
                         var result = this.BatchPassBill(this.PacketPassBill(batchPass), 0);
-                        if (result.Result.Type == MsgType.Success)
+                        if (result.Result.Type == MsgType.WithOk)
                         {
                             //记录操作日志
-                            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.批量审核通过, false);
+                            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                     #endregion

@@ -138,14 +138,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
             // The maker log entry below is written whether or not MakerAudit succeeds, so it does
             // not prove the maker step took effect.
             MakerAuditResult _result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = BillNumberId, BillType = TelriDor.Web.Models.BillType.GATHERING_VCHTYPE, Maker = input.Maker });
-            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.单据制单, true);
+            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             if (_result.IsSuccess())
             {
                 // Only a voucher that was approved and closed directly logs an audit success and
                 // may go on to auto-approval.
-                if (_result.IfAudit == IfAuditStatus.直接审核已结案)
+                if (_result.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.审核成功, true);
+                    this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                     #region 自动批量审核通过
                     // Auto batch approval needs both the voucher's Draft flag and the global
                     // auto-pass setting.
@@ -167,10 +167,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
                         // The second argument is always 0 here. A failed batch pass is not logged
                         // and is not reported to the caller.
                         var result = this.BatchPassBill(this.PacketPassBill(batchPass), 0);
-                        if (result.Result.Type == MsgType.Success)
+                        if (result.Result.Type == MsgType.WithOk)
                         {
                             //记录操作日志
-                            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.批量审核通过, false);
+                            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                     #endregion

@@ -114,14 +114,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
         /// </summary>
         public void MakerPass(long BillNumberId, PayReduceBillOutput input)
         {
-            MakerAuditResult _result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = BillNumberId, BillType = TelriDor.Web.Models.BillType.付款冲回单, Maker = input.Maker });
+            MakerAuditResult _result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = BillNumberId, BillType = TelriDor.Web.Models.BillType.PUTMONEY_REDUCE_VCHTYPE, Maker = input.Maker });
             // The maker log entry is written whatever MakerAudit returns.
-            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.单据制单, true);
+            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             if (_result.IsSuccess())
             {
-                if (_result.IfAudit == IfAuditStatus.直接审核已结案)
+                if (_result.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.审核成功, true);
+                    this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
 
                     #region 自动批量审核通过
                     // Auto approval needs both the voucher's Draft flag and the global auto-pass
@@ -143,10 +143,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
                         batchPass.NTotalMoney = input.NTotalMoney;
                         // A failed batch pass is not logged and not reported.
                         var result = this.BatchPassBill(this.PacketPassBill(batchPass), 0);
-                        if (result.Result.Type == MsgType.Success)
+                        if (result.Result.Type == MsgType.WithOk)
                         {
                             //记录操作日志
-                            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.批量审核通过, false);
+                            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                     #endregion

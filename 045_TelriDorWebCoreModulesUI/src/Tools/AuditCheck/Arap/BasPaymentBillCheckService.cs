@@ -125,7 +125,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
                 var auditing = AuditingVerify(bill.BillCode, reason, db);
                 // The maker's approval only runs when the rules accept the bill and leave it
                 // waiting for audit.
-                if (auditing.Issuccess && auditing.AuditType == AuditType.WaitAudit.ToString())
+                if (auditing.Issuccess && auditing.AuditType == IfAuditStatus.WaitAudit.ToString())
                 {
                     MakerPass(billNumberID, bill);
                 }
@@ -150,7 +150,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
             var makerAudit = new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = Models.BillType.PaymentBill,
+                BillType = Models.BillType.PAYMENT_VCHTYPE,
                 Maker = input.Maker
             };
 
@@ -158,8 +158,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
             // need both a success and a Pass state.
             MakerAuditResult result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(makerAudit);
             RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID,
-                input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.MakePass);
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.Pass)
+                input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing);
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Pass);
                 // Auto-pass applies only to drafts, and only when the auto-pass setting is on.
@@ -181,9 +181,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
                     var operResult = BatchPassBill(packetMsg);
                     // The pass-through entry is written only when the batch pass succeeds; a
                     // failure leaves no entry.
-                    if (operResult.Result.Type == MsgType.Success)
+                    if (operResult.Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.PassThrough, false);
+                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                     }
                 }
             }

@@ -120,16 +120,16 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
             MakerAuditResult result = IocInstance.Resolve<IBillAuditingActionManager>("").MakerAudit(new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.ACCOUNT_CREDENCE,
+                BillType = BillType.ACCOUNT_CREDENCE_VCHTYPE,
                 Maker = input.Maker
             });
             //添加日志
-            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.NTotalMoney, BillOperationType.ModifyAuditStatus, true);
+            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             // Auto-audit logging and the batch pass require a successful maker audit that left the
             // bill Passed.
-            if (result.IsSuccess() && (int)result.IfAudit == (int)IfAuditStatus.Passed)
+            if (result.IsSuccess() && (int)result.IfAudit == (int)IfAuditStatus.AuditedPass)
             {
-                this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.NTotalMoney, BillOperationType.ByAutoAudit, true);
+                this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 //如果开启自动审核，则执行自动审批
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -149,9 +149,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                     // The batch pass runs only for drafts with the auto-pass setting enabled.
                     // AuditPassed is logged only when it reports success.
                     var BatchPassResult = BatchPassBill(PacketPassBill(packetInfo), 0);
-                    if (BatchPassResult.Result.Type == MsgType.Success)
+                    if (BatchPassResult.Result.Type == MsgType.WithOk)
                     {
-                        this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditPassed, false);
+                        this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                     }
                 }
             }

@@ -7,6 +7,7 @@ using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill.Dtos;
 using AutoMapper;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
+using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -184,12 +185,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                                       input.EID,
                                       input.DID,
                                       input.NTotalMoney,
-                                      BillOperationType.SaveForReadyAudit, true);   //记录保存为待审核状态日志
+                                      BillOperationType.Auditing, true);   //记录保存为待审核状态日志
             if (makerResult.IsSuccess())
             {
                 // If the document is already approved immediately after submission, an audit log
                 // is added on top of the pending-approval log.
-                if (makerResult.IfAudit == IfAuditStatus.IsSure)    //若提交审核之后已经通过了审核，则提交日志
+                if (makerResult.IfAudit == IfAuditStatus.AuditedPass)    //若提交审核之后已经通过了审核，则提交日志
                 {
                     RecordBillOperationLog(BillNumberId,
                                               (int)input.BillType,
@@ -200,7 +201,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                                               input.EID,
                                               input.DID,
                                               input.NTotalMoney,
-                                              BillOperationType.Audit, true); //记录审核日志
+                                              BillOperationType.AuditedPass, true); //记录审核日志
 
                     #region 如果单据系统参数设置中"通过时自动关闭审批"的值为是，则把单据设置为：关闭
                     // Auto-close runs only when the bill is a draft and the system setting for
@@ -225,7 +226,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                         var refBillPass = BatchPassBill(this.PacketPassBill(detailDto));
                         // The close log is written only when the batch close reports Success; a
                         // failed close leaves the approved bill open and writes no log.
-                        if (refBillPass.Result.Type == Web.Core.Billings.MsgType.Success)
+                        if (refBillPass.Result.Type == Web.Core.Billings.MsgType.WithOk)
                         {
                             //记录自动关闭日志
                             RecordBillOperationLog(BillNumberId,
@@ -237,7 +238,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                                 input.EID,
                                 input.DID,
                                 input.NTotalMoney,
-                                BillOperationType.GoClose, false);
+                                BillOperationType.AutoPass, false);
                         }
                     }
                     #endregion

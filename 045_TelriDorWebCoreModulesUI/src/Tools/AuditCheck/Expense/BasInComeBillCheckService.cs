@@ -137,16 +137,16 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
             MakerAuditResult result = IocInstance.Resolve<IBillAuditingActionManager>("").MakerAudit(new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.IN_COME,
+                BillType = BillType.OTHER_INCOME_VCHTYPE,
                 Maker = input.Maker
             });
             //添加日志
-            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.ModifyAuditStatus, true);
+            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             // Auto-audit logging and the auto-pass happen only when the maker audit succeeded and
             // the bill is Passed.
-            if (result.IsSuccess() && (int)result.IfAudit == (int)IfAuditStatus.Passed)
+            if (result.IsSuccess() && (int)result.IfAudit == (int)IfAuditStatus.AuditedPass)
             {
-                this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.ByAutoAudit, true);
+                this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 //如果开启自动审核，则执行自动审批
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -166,9 +166,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                     // The batch pass runs for drafts only, with the auto-pass setting enabled.
                     // AuditPassed is logged only on success.
                     var BatchPassResult = BatchPassBill(PacketPassBill(packetInfo), 0);
-                    if (BatchPassResult.Result.Type == MsgType.Success)
+                    if (BatchPassResult.Result.Type == MsgType.WithOk)
                     {
-                        this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditPassed, false);
+                        this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                     }
                 }
             }

@@ -88,7 +88,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                ISharedFeeBillAppService sharedfeebillprovide = IocInstance.Resolve<ISharedFeeBillAppService>("");
                 // The bill is loaded with type SALEFEESHAREBILL. This must match the type
                 // MakerPass submits with.
-                SharedBill_LoadBillDto input = sharedfeebillprovide.LoadBill(billNumberID, (int)BillType.SALEFEESHAREBILL);
+                SharedBill_LoadBillDto input = sharedfeebillprovide.LoadBill(billNumberID, (int)BillType.BUYSHAREFEEBILL_VCHTYPE);
 
                 if (input == null)
                 {
@@ -165,23 +165,23 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
             AuditingWayOfMakerParams audit = new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.SALEFEESHAREBILL,
+                BillType = BillType.BUYSHAREFEEBILL_VCHTYPE,
                 Maker = input.Maker
             };
             MakerAuditResult ret = billAuditingActionManager.MakerAudit(audit);
             //审核过程结束
 
             //接口：【审核通过后回调】
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, Logger.BillOperationLog.BillOperationType.MakerAudit, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, Logger.BillOperationLog.BillOperationType.Auditing, true);
 
 
             // Both IsSuccess() and a Pass status are required before Consent is logged and any
             // auto-pass is tried.
-            if (ret.IsSuccess() && ret.IfAudit == Models.Auditing.IfAuditStatus.Pass)
+            if (ret.IsSuccess() && ret.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
                
                 /////接口:【审核】
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, Logger.BillOperationLog.BillOperationType.Consent, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, Logger.BillOperationLog.BillOperationType.AuditedPass, true);
                 //用户体验优化：费用模块的单据不需要进入临时区，即平台默认制单以后自动审核通过。
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -203,10 +203,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                 modelPass.EID = input.EID;
                 // The pass record takes NTotalMoney, while every log line takes TotalMoney.
                 modelPass.NTotalMoney = input.NTotalMoney;
-                List<int> param = PacketPassBill(modelPass);
+                var param = PacketPassBill(modelPass);
                 // .Result blocks until the batch pass completes. Only a Success message type
                 // writes the Pass log, with false as its last argument.
-                if (BatchPassBill(param, 0).Result.Type == MsgType.Success)
+                if (BatchPassBill(param, 0).Result.Type == MsgType.WithOk)
                 {
                    
                     ////接口:【通过】

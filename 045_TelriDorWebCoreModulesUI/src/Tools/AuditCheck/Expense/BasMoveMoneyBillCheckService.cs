@@ -157,23 +157,23 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
             AuditingWayOfMakerParams audit = new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.MoveMoneyBill,
+                BillType = BillType.MONEY_CHANGE_VCHTYPE,
                 Maker = input.Maker
             };
             MakerAuditResult ret = billAuditingActionManager.MakerAudit(audit);
             //审核过程结束
 
             //接口：【审核通过后回调】
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, Logger.BillOperationLog.BillOperationType.MakerAudit, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, Logger.BillOperationLog.BillOperationType.Auditing, true);
 
 
-            // Both IsSuccess() and a Pass status are required. A Fully status does not take this
+            // Both IsSuccess() and an AuditedPass status are required. An EndPassed status does not take this
             // branch.
-            if (ret.IsSuccess() && ret.IfAudit == Models.Auditing.IfAuditStatus.Pass)
+            if (ret.IsSuccess() && ret.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
                 
                 /////接口:【审核】
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, Logger.BillOperationLog.BillOperationType.Consent, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, Logger.BillOperationLog.BillOperationType.AuditedPass, true);
                 //用户体验优化：费用模块的单据不需要进入临时区，即平台默认制单以后自动审核通过。
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -194,13 +194,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                     modelPass.DID = input.DID;
                     modelPass.EID = input.EID;
                     modelPass.NTotalMoney = input.NTotalMoney;
-                    // PacketPassBill turns the pass record into the id list that BatchPassBill
+                    // PacketPassBill wraps the pass record into the batch of one that BatchPassBill
                     // takes.
-                    List<int> param = PacketPassBill(modelPass);
+                    var param = PacketPassBill(modelPass);
                     // .Result blocks until the batch pass finishes. The Pass log is written only
                     // when the message type is Success, and unlike the earlier logs it is passed
                     // false as its last argument.
-                    if (BatchPassBill(param, 0).Result.Type == MsgType.Success)
+                    if (BatchPassBill(param, 0).Result.Type == MsgType.WithOk)
                     {
 
                         ////接口:【通过】

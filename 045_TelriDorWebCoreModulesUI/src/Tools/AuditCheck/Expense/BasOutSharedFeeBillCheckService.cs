@@ -86,7 +86,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                  ISharedFeeBillAppService sharedfeebillprovider = IocInstance.Resolve<ISharedFeeBillAppService>("");
                 // The bill is loaded with type PURCHFEESHAREBILL. This must match the type
                 // MakerPass submits with.
-                SharedBill_LoadBillDto input = sharedfeebillprovider.LoadBill(billNumberID, (int)BillType.PURCHFEESHAREBILL);
+                SharedBill_LoadBillDto input = sharedfeebillprovider.LoadBill(billNumberID, (int)BillType.SALESHAREFEEBILL_VCHTYPE);
 
                 if (input == null)
                 {
@@ -162,21 +162,21 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
             AuditingWayOfMakerParams audit = new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.PURCHFEESHAREBILL,
+                BillType = BillType.SALESHAREFEEBILL_VCHTYPE,
                 Maker = input.Maker
             };
             MakerAuditResult ret = billAuditingActionManager.MakerAudit(audit);
             //审核过程结束
 
             //接口：【审核通过后回调】
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, Logger.BillOperationLog.BillOperationType.MakerAudit, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, Logger.BillOperationLog.BillOperationType.Auditing, true);
 
-            // A Fully status does not take this branch, so no Consent log is written for it.
-            if (ret.IsSuccess() && ret.IfAudit == Models.Auditing.IfAuditStatus.Pass)
+            // An EndPassed status does not take this branch, so no audit-passed log is written for it.
+            if (ret.IsSuccess() && ret.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
 
                 /////接口:【审核】
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, Logger.BillOperationLog.BillOperationType.Consent, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, Logger.BillOperationLog.BillOperationType.AuditedPass, true);
                 //用户体验优化：费用模块的单据不需要进入临时区，即平台默认制单以后自动审核通过。
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -198,10 +198,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Expense
                 modelPass.EID = input.EID;
                 // The pass record takes NTotalMoney, while the logs take TotalMoney.
                 modelPass.NTotalMoney = input.NTotalMoney;
-                List<int> param = PacketPassBill(modelPass);
+                var param = PacketPassBill(modelPass);
                 // .Result waits on the batch pass. The Pass log is written only for a Success
                 // message type.
-                if (BatchPassBill(param, 0).Result.Type == MsgType.Success)
+                if (BatchPassBill(param, 0).Result.Type == MsgType.WithOk)
                 {
                   
                     ////接口:【通过】

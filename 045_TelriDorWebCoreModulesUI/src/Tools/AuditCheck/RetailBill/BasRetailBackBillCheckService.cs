@@ -170,13 +170,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
                 Maker = input.Maker
             });
             //记录日志
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Verify_RetailBackBill, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             // Only a successful result that reaches final approval (审定) writes the approval log
             // and can trigger automatic posting.
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.审定)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
 
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing_RetailBackBill, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 // Automatic posting applies only to draft bills, and only when the auto-pass limit
                 // setting is on.
                 if (input.Draft)
@@ -200,11 +200,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
                         // The detail is packed into a batch before posting; the second argument 0
                         // is passed as-is.
                         var rs = BatchPassBill(PacketPassBill(PassDetail), 0);
-                        if (rs.Result.Type == MsgType.Success)
+                        if (rs.Result.Type == MsgType.WithOk)
                         {
                             // The auto-pass log is written only when posting returns Success. A
                             // failed post leaves no entry here, and approval still stands.
-                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass_RetailBackBill, false);
+                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                 }

@@ -165,16 +165,16 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
             var result = auditor.MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.P_RetailSale,
+                BillType = BillType.RETAILSALE_VCHTYPE,
                 Maker = input.Maker
             });
             //记录日志
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Verify_RetailSale, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             // Only final approval (审定) writes the approval log and can lead to automatic posting.
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.审定)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
 
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing_RetailSale, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 // Automatic posting needs both a draft bill and the auto-pass limit setting.
                 if (input.Draft)
                 {
@@ -197,11 +197,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
                         // The detail is packed into a batch before posting; the second argument 0
                         // is passed as-is.
                         var rs = BatchPassBill(PacketPassBill(PassDetail), 0);
-                        if (rs.Result.Type == MsgType.Success)
+                        if (rs.Result.Type == MsgType.WithOk)
                         {
                             // Logged only when posting returns Success. A failed post does not
                             // undo the approval.
-                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass_RetailSale, false);
+                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                 }

@@ -34,7 +34,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
             if (o == null)
             {
                 result.Issuccess = false;
-                result.Message = base.Error;
+                result.Message = Error;
                 return result;
             }
             if (!CheckEmployee(o.BillCode, o.EID, db, out message))//检查业务员是否有效
@@ -83,13 +83,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                 if (bill == null)
                 {
                     result.Issuccess = false;
-                    result.Message = base.Error;
+                    result.Message = Error;
                     return result;
                 }
                 if (bill.BillNumberID <= 0)
                 {
                     result.Issuccess = false;
-                    result.Message = base.Error;
+                    result.Message = Error;
                     return result;
                 }
                 //审核
@@ -132,13 +132,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                     BillType = BillType.QP_VIP_PLADDMONEY_VCHTYPE,
                     Maker = input.Maker
                 });
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Submited, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             if (makerAuditResult.IsSuccess())
             {
                 //审批完成时
-                if (makerAuditResult.IfAudit == IfAuditStatus.审核完成)
+                if (makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Approved, true);
+                    base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                     //草稿，并且审批完成时
                     if (input.Draft == true && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
@@ -155,11 +155,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                         detail.NTotalMoney = input.NTotalMoney;
                         var packetReturn = base.PacketPassBill(detail);
                         var batchPassReturn = base.BatchPassBill(packetReturn);
-                        if (batchPassReturn.Result.Type == TelriDor.Web.Core.Billings.MsgType.SaveSuccess)
+                        if (batchPassReturn.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                         {
                             // Unlike the other two bill types, the auto-posted log here passes
                             // true as the last flag.
-                            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.B_AUTO_PASS, true);
+                            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, true);
 
                         }
                     }

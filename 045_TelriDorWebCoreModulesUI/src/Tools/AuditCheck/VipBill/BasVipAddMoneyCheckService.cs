@@ -33,7 +33,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
             if (o == null)
             {
                 result.Issuccess = false;
-                result.Message = base.Error;
+                result.Message = Error;
                 return result;
             }
             if (!CheckEmployee(o.BillCode, o.EID, db, out message))//检查业务员是否有效
@@ -78,13 +78,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                 if (bill == null)
                 {
                     result.Issuccess = false;
-                    result.Message = base.Error;
+                    result.Message = Error;
                     return result;
                 }
                 if (bill.BillNumberID <= 0)
                 {
                     result.Issuccess = false;
-                    result.Message = base.Error;
+                    result.Message = Error;
                     return result;
                 }
                 // The approval reason is built by hand instead of mapped. It has no detail lines,
@@ -130,13 +130,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                     BillType = BillType.QP_VIP_CZMONEY_VCHTYPE,
                     Maker = input.Maker
                 });
-            base.RecordBillOperationLog(BillNumberId, input.BillType, input.BillCode, input.BillDate.ToString(), 0, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Submited, true);
+            base.RecordBillOperationLog(BillNumberId, input.BillType, input.BillCode, input.BillDate.ToString(), 0, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             if (makerAuditResult.IsSuccess())
             {
                 //审批完成时
-                if (makerAuditResult.IfAudit == IfAuditStatus.审核完成)
+                if (makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    base.RecordBillOperationLog(BillNumberId, input.BillType, input.BillCode, input.BillDate.ToString(), 0, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Approved, true);
+                    base.RecordBillOperationLog(BillNumberId, input.BillType, input.BillCode, input.BillDate.ToString(), 0, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                     //草稿，并且审批完成时
                     if (input.Draft == true && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
@@ -156,9 +156,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                         var packetReturn = base.PacketPassBill(detail);
                         var batchPassReturn = base.BatchPassBill(packetReturn);
                         // The auto-posted log is written only on SaveSuccess.
-                        if (batchPassReturn.Result.Type == TelriDor.Web.Core.Billings.MsgType.SaveSuccess)
+                        if (batchPassReturn.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                         {
-                            base.RecordBillOperationLog(BillNumberId, input.BillType, input.BillCode, input.BillDate.ToString(), 0, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.B_AUTO_PASS, false);
+                            base.RecordBillOperationLog(BillNumberId, input.BillType, input.BillCode, input.BillDate.ToString(), 0, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                 }

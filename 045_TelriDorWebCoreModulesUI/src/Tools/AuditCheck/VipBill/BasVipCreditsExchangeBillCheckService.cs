@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
             if (o == null)
             {
                 result.Issuccess = false;
-                result.Message = base.Error;
+                result.Message = Error;
                 return result;
             }
             if (!CheckEmployee(o.BillCode, o.EID, db, out message))//检查业务员是否有效
@@ -101,7 +101,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                 if (bill == null)
                 {
                     result.Issuccess = false;
-                    result.Message = base.Error;
+                    result.Message = Error;
                     return result;
                 }
                 // A loaded bill with a non-positive BillNumberID is treated the same as a missing
@@ -109,7 +109,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                 if (bill.BillNumberID <= 0)
                 {
                     result.Issuccess = false;
-                    result.Message = base.Error;
+                    result.Message = Error;
                     return result;
                 }
                 // The mapper configuration is built on every call. Fields are copied by matching
@@ -153,13 +153,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                     BillType = BillType.QP_CENTCHANGE_VCHTYPE,
                     Maker = input.Maker
                 });
-            base.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Total, BillOperationType.Submited, true);
+            base.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Total, BillOperationType.Auditing, true);
             if (makerAuditResult.IsSuccess())
             {
                 //审批完成时
-                if (makerAuditResult.IfAudit == IfAuditStatus.审核完成)
+                if (makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    base.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Total, BillOperationType.Approved, true);
+                    base.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Total, BillOperationType.AuditedPass, true);
                     //草稿，并且审批完成时
                     if (input.Draft == true && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
@@ -179,9 +179,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.VipBill
                         // The auto-posted log is written only when posting returns SaveSuccess.
                         // Any other result leaves the bill approved but unposted, with no log
                         // entry.
-                        if (batchPassReturn.Result.Type == TelriDor.Web.Core.Billings.MsgType.SaveSuccess)//成功
+                        if (batchPassReturn.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)//成功
                         {
-                            base.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Total, BillOperationType.B_AUTO_PASS, false);
+                            base.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Total, BillOperationType.AutoPass, false);
                         }
 
                     }

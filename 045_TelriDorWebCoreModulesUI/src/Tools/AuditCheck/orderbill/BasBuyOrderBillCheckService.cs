@@ -142,27 +142,27 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
                 {
                     // Here the Verify log is written before MakerAudit runs, so it is recorded
                     // even if submission then throws.
-                    RecordBillOperationLog(billNumberID, (int)buyOrderBillOutput.BillType, buyOrderBillOutput.BillCode, buyOrderBillOutput.BillDate, buyOrderBillOutput.DealBID, buyOrderBillOutput.BID, buyOrderBillOutput.EID, buyOrderBillOutput.DID, buyOrderBillOutput.NTotalMoney, BillOperationType.Verify_BuyOrderBill, true);
+                    RecordBillOperationLog(billNumberID, (int)buyOrderBillOutput.BillType, buyOrderBillOutput.BillCode, buyOrderBillOutput.BillDate, buyOrderBillOutput.DealBID, buyOrderBillOutput.BID, buyOrderBillOutput.EID, buyOrderBillOutput.DID, buyOrderBillOutput.NTotalMoney, BillOperationType.Auditing, true);
                     var auditor = IocInstance.Resolve<IBillAuditingActionManager>("");
                     var Auditingmsg = auditor.MakerAudit(new AuditingWayOfMakerParams()
                     {
                         BillNumberID = billNumberID,
-                        BillType = BillType.P_BuyOrderBill,
+                        BillType = BillType.BUYORDER_VCHTYPE,
                         Maker = buyOrderBillOutput.Maker
                     });
 
                     var handlemsg = new StringBuilder();
                     IBuyOrderBillDomainService _buyOrderBillDomainService = IocInstance.Resolve<IBuyOrderBillDomainService>("");
 
-                    // A deposit bill is generated on either 审批 or 审定, not only on final approval
+                    // A deposit bill is generated on either AuditedPass or EndPassed, not only on final approval
                     // as in the retail checkers.
-                    if (Auditingmsg.IfAudit == IfAuditStatus.审批 || Auditingmsg.IfAudit == IfAuditStatus.审定)
+                    if (Auditingmsg.IfAudit == IfAuditStatus.AuditedPass || Auditingmsg.IfAudit == IfAuditStatus.EndPassed)
                     {
                         handlemsg.AppendLine("");
                         try
                         {
-                            var _billresult = _buyOrderBillDomainService.GenerateDepositBill(billNumberID, BillType.P_BuyOrderBill);
-                            if (_billresult.Type == MsgType.Success)
+                            var _billresult = _buyOrderBillDomainService.GenerateDepositBill(billNumberID, BillType.BUYORDER_VCHTYPE);
+                            if (_billresult.Type == MsgType.WithOk)
                             {
                                 handlemsg.AppendLine($"订金生成关联单据:{_billresult.Message}");
                             }
@@ -170,7 +170,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
 
                             // Auto-posting is attempted only when generation succeeded, returned a
                             // positive bill id, and returned a non-empty message.
-                            if (_billresult.Type == MsgType.Success && _billresult.BillNumberid > 0 && !string.IsNullOrEmpty(_billresult.Message))
+                            if (_billresult.Type == MsgType.WithOk && _billresult.BillNumberid > 0 && !string.IsNullOrEmpty(_billresult.Message))
                             {
                                 try
                                 {

@@ -154,7 +154,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
                 if (auditResult.Issuccess == true && auditResult.AuditType == "WaitAudit")
                 {
                     //记录审核指向和指向时间
-                    RecordBillOperationLog(billNumberID, (int)inputppm.BillType, inputppm.BillCode, inputppm.BillDate, inputppm.DealBID, inputppm.BID, inputppm.EID, inputppm.DID, inputppm.NTotalMoney, Logger.BillOperationLog.BillOperationType.MakerAudit, true);
+                    RecordBillOperationLog(billNumberID, (int)inputppm.BillType, inputppm.BillCode, inputppm.BillDate, inputppm.DealBID, inputppm.BID, inputppm.EID, inputppm.DID, inputppm.NTotalMoney, Logger.BillOperationLog.BillOperationType.Auditing, true);
 
                     //直接审核通过
                     IBillAuditingActionManager billAuditingActionManager = IocInstance.Resolve<IBillAuditingActionManager>("");
@@ -162,19 +162,19 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
                     AuditingWayOfMakerParams audit = new AuditingWayOfMakerParams
                     {
                         BillNumberID = billNumberID,
-                        BillType = BillType.SaleOrderBill,
+                        BillType = BillType.SALEORDER_VCHTYPE,
                         Maker = inputppm.Maker
                     };
                     MakerAuditResult ret = billAuditingActionManager.MakerAudit(audit);
 
                     //非生产审核通过后生成单据
-                    if (ret.IfAudit == Models.Auditing.IfAuditStatus.Fully || ret.IfAudit == Models.Auditing.IfAuditStatus.Pass)
+                    if (ret.IfAudit == Models.Auditing.IfAuditStatus.EndPassed || ret.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
                     {
-                        // Follow-up bills are generated only when the maker audit ends as Fully or
-                        // Pass. The result object is discarded, so the generation outcome never
+                        // Follow-up bills are generated only when the maker audit ends as EndPassed or
+                        // AuditedPass. The result object is discarded, so the generation outcome never
                         // reaches the caller, who always gets the earlier auditResult.
                         BillHandleResult result = new BillHandleResult();
-                        saleappprovider.GenerateBillCore(billNumberID, BillType.SaleOrderBill, result);
+                        saleappprovider.GenerateBillCore(billNumberID, BillType.SALEORDER_VCHTYPE, result);
                     }
                 }
                 return auditResult;

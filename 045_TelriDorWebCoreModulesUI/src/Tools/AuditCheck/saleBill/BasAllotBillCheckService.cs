@@ -134,18 +134,18 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             MakerAuditResult _result = FrameWorks.IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.调拨单,
+                BillType = BillType.ALLOT_VCHTYPE,
                 Maker = input.Maker
             });
             //自动提交
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.录单, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.Auditing, true);
             // The audit is logged and confirmation tried only when the maker call returns fully
             // approved.
-            if (_result.IsSuccess() && _result.IfAudit == IfAuditStatus.已审核)
+            if (_result.IsSuccess() && _result.IfAudit == IfAuditStatus.AuditedPass)
             {
 
                 //记录日志
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.审核, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.AuditedPass, true);
                 // Auto-confirm runs only for drafts when the setting is on.
                 if(input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -164,9 +164,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                     var _entity_PassBill = PacketPassBill(_BillBatchPassInfoDetail);
                     var _result_PassBill = BatchPassBill(_entity_PassBill,0);
                     // Only a successful confirmation writes the confirm log entry.
-                    if(_result_PassBill.Result.Type== MsgType.success)
+                    if(_result_PassBill.Result.Type== MsgType.WithOk)
                     {
-                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.确认, false);
+                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.AutoPass, false);
                     }
                 }
 

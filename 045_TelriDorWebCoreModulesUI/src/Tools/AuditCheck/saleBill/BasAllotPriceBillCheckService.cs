@@ -137,17 +137,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             MakerAuditResult _result = FrameWorks.IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.调价单,
+                BillType = BillType.PRICE_ALLOT_VCHTYPE,
                 Maker = input.Maker
             });
             //自动提交
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.录单, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.Auditing, true);
             // Audit and confirmation go ahead only when the maker call returns fully approved.
-            if (_result.IsSuccess() && _result.IfAudit == IfAuditStatus.已审核)
+            if (_result.IsSuccess() && _result.IfAudit == IfAuditStatus.AuditedPass)
             {
 
                 //记录日志
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.审核, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.AuditedPass, true);
                 // Confirmation runs only for drafts with auto-pass turned on.
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -168,9 +168,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                     var _entity_PassBill = PacketPassBill(_BillBatchPassInfoDetail);
                     var _result_PassBill = BatchPassBill(_entity_PassBill,0);
                     // A failed confirmation is neither logged nor returned.
-                    if(_result_PassBill.Result.Type== MsgType.success)
+                    if(_result_PassBill.Result.Type== MsgType.WithOk)
                     {
-                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.确认, false);
+                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.AutoPass, false);
                     }
                 }
             }

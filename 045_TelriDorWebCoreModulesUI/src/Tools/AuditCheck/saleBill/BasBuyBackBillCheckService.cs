@@ -160,16 +160,16 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             MakerAuditResult result = enginee.MakerAudit(new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.BuyBack,
+                BillType = BillType.BUYBACK_VCHTYPE,
                 Maker = input.Maker
             });
             //记录操作日志-提交审核
-            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.SubmitAudit, true);
+            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             //校验制单审核结果
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.Yes)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录审核日志
-                this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Passed, true);
+                this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 //记录单据信息：当单据为草稿且设置为制单审核后自动审核时，执行审核操作
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -188,9 +188,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                     // The batch approval log is written only when this returns Success. A failure
                     // is silent.
                     var passResult = this.BatchPassBill(canPassBill, 0);//自动审核
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
-                        this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.BatchPassForMaker, false);//自动审核时，记录批量审核操作日志
+                        this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);//自动审核时，记录批量审核操作日志
                     }
                 }
             }

@@ -4,6 +4,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -72,7 +73,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                 // The bill is always loaded as BUY_STOCKIN_VCHTYPE, whatever billtype was passed
                 // to the batch check.
                 var modelApp = IocInstance.Resolve<IBuyBillAppService>();
-                var model = modelApp.LoadBill(billNumberID, BillType.BUY_STOCKIN_VCHTYPE);
+                var model = modelApp.LoadBill(billNumberID, BillType.BUY_VCHTYPE);
                 if (model == null)
                 {
                     validateReult.Issuccess = false;
@@ -125,14 +126,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                 new AuditingWayOfMakerParams
                 {
                     BillNumberID = BillNumberId,
-                    BillType = BillType.BUY_STOCKIN_VCHTYPE,
+                    BillType = BillType.BUY_VCHTYPE,
                     Maker = input.Maker,
                 });
             //增加操作日志
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AUDIT_COMMIT, true);
-            if (maResult.IsSuccess() && maResult.IfAudit == IfAuditStatus.AuditPass)
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
+            if (maResult.IsSuccess() && maResult.IfAudit == IfAuditStatus.AuditedPass)
             {
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AUDIT_PASS, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 //审核通过后草稿单据自动过账
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -151,9 +152,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                     passInfo.NTotalMoney = input.NTotalMoney;
                     // The bill is posted on its own (a batch of one). The post log is written only
                     // when the result type is Success.
-                    if (BatchPassBill(PacketPassBill(passInfo), 0).Result.Type == MsgType.Success)
+                    if (BatchPassBill(PacketPassBill(passInfo), 0).Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.BILL_PASS, false);
+                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                     }
                 }
             }

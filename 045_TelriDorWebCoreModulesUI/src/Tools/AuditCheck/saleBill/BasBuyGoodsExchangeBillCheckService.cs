@@ -220,12 +220,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                 Maker = input.Maker
             });
             //记录操作日志-提交审核
-            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.SubmitAudit, true);
+            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             //校验制单审核结果
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.Yes)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录审核日志
-                this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Passed, true);
+                this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 //记录单据信息：当单据为草稿且设置为制单审核后自动审核时，执行审核操作
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -247,9 +247,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                     // result type is Success. A failed auto-approval leaves no log entry and
                     // raises no error.
                     var passResult = this.BatchPassBill(canPassBill, 0);//自动审核
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
-                        this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.BatchPassForMaker, false);//自动审核时，记录批量审核操作日志
+                        this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);//自动审核时，记录批量审核操作日志
                     }
                 }
             }

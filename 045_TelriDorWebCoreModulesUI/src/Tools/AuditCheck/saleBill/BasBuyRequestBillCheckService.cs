@@ -3,6 +3,7 @@ using System.Web;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Dtos;
 using AutoMapper;
@@ -135,7 +136,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                                                   input.EID,
                                                   input.DID,
                                                   decimal.Zero,
-                                                  BillOperationType.SaveForReadyAudit, true);   //记录保存为待审核状态日志
+                                                  BillOperationType.Auditing, true);   //记录保存为待审核状态日志
 
                         IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
                         {

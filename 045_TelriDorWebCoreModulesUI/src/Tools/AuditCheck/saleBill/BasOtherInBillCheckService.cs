@@ -161,18 +161,18 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             MakerAuditResult _result = FrameWorks.IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.五金其他入库,
+                BillType = BillType.OTHERINBILLL_VCHTYPE,
                 Maker = input.Maker
             });
 
             //自动提交
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, BillOperationType.录单, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, BillOperationType.Auditing, true);
             // The audit is logged and confirmation tried only when the maker call succeeds and the
             // bill comes back fully approved.
-            if (_result.IsSuccess() && _result.IfAudit == IfAuditStatus.已审核)
+            if (_result.IsSuccess() && _result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录日志
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, BillOperationType.审核, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, BillOperationType.AuditedPass, true);
                 // Automatic confirmation needs both a draft bill and the auto-pass setting turned
                 // on.
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -195,10 +195,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                     // The confirm entry is logged only when the batch pass reports success; a
                     // failure leaves no confirm entry and is not passed back to the caller.
                     var _result_PassBill = BatchPassBill(_entity_PassBill,0);
-                    if(_result_PassBill.Result.Type== MsgType.success)
+                    if(_result_PassBill.Result.Type== MsgType.WithOk)
                     {
                         //记录日志
-                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, BillOperationType.确认, false);
+                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, BillOperationType.AutoPass, false);
                     }
                 }
             }

@@ -1,6 +1,7 @@
 using AutoMapper;
 using TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Core.Billings;
 using TelriDor.Web.BillPublicService.Auditing;
 using Galbenia.Dependency;
 using TelriDor.Web.Models.Auditing;
@@ -154,21 +155,21 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             var resultInfo = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.OverFlowBill,
+                BillType = BillType.GET_VCHTYPE,
                 Maker = input.Maker
             });
 
             // The Audit log entry is written whether or not MakerAudit succeeded, so it records
             // the attempt, not the result. Receipts and loss bills have no business partners, so 0
             // is logged for both partner ids.
-            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Audit);//记录操作日志
+            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Auditing);//记录操作日志
             if (resultInfo.IsSuccess())
             {
                 // A successful call may still leave the bill pending. Only a bill that has reached
                 // Auditd is logged as passed and can be posted.
-                if (resultInfo.IfAudit == IfAuditStatus.Auditd)
+                if (resultInfo.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditPass);
+                    RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditedPass);
                     // Automatic posting needs both a draft bill and the global setting. Otherwise
                     // the bill stays audited but unposted.
                     if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -193,8 +194,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                         var message = BatchPassBill(PacketPassBill(billbatch), 0);
                         // The IssueAudit entry is written only when posting succeeded. A failed
                         // posting leaves no entry and raises no error.
-                        if (message.Result.Type == MsgType.Success) {
-                            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.IssueAudit, false);//记录操作日志
+                        if (message.Result.Type == MsgType.WithOk) {
+                            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);//记录操作日志
                         } 
                     }
                 }
@@ -331,18 +332,18 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             var resultInfo = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.LoseBill,
+                BillType = BillType.LOSE_VCHTYPE,
                 Maker = input.Maker
             });
 
             // This entry is logged before the success check, so it appears even when MakerAudit
             // fails.
-            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Audit);//记录操作日志
+            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Auditing);//记录操作日志
             if (resultInfo.IsSuccess())
             {
-                if (resultInfo.IfAudit == IfAuditStatus.Auditd)
+                if (resultInfo.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditPass);
+                    RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditedPass);
                     // Posting happens only for drafts when the automatic-pass setting is on.
                     if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
@@ -361,8 +362,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                         var message = BatchPassBill(PacketPassBill(billbatch), 0);
                         // Only a successful posting is logged. Failures are not reported back to
                         // the caller.
-                        if (message.Result.Type == MsgType.Success) {
-                            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.IssueAudit, false);//记录操作日志
+                        if (message.Result.Type == MsgType.WithOk) {
+                            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate,0, 0, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);//记录操作日志
                         }
 
                     }
@@ -520,18 +521,18 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             var resultInfo = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.OtherOutBill,
+                BillType = BillType.OTHEROUTBILL_VCHTYPE,
                 Maker = input.Maker
             });
 
             // Unlike the other two bill types, the real DealBID and BID are logged here. The entry
             // is written whether or not MakerAudit succeeded.
-            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Audit);//记录操作日志
+            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.Auditing);//记录操作日志
             if (resultInfo.IsSuccess())
             {
-                if (resultInfo.IfAudit == IfAuditStatus.Auditd)
+                if (resultInfo.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditPass);
+                    RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AuditedPass);
                     // Automatic posting needs both a draft and the global setting.
                     if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                     {
@@ -550,9 +551,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                         billbatch.NTotalMoney = input.TotalMoney;
                         var message = BatchPassBill(PacketPassBill(billbatch), 0);
                         // The IssueAudit entry is written only after posting succeeds.
-                        if (message.Result.Type == MsgType.Success)
+                        if (message.Result.Type == MsgType.WithOk)
                         {
-                            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.IssueAudit, false);//记录操作日志
+                            RecordBillOperationLog(BillNumberId, Convert.ToInt32(input.BillType), input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.TotalMoney, TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);//记录操作日志
                         }
                     }
                 }

@@ -170,18 +170,18 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
             MakerAuditResult res = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.PACKET_BILL,
+                BillType = BillType.PACKET_VCHTYPE,
                 Maker = input.Maker
             });
             //记录报审单据日志
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.Prepare, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.Auditing, true);
             // The "prepare" log above is written whatever MakerAudit returns. The audit log and
             // the auto-pass run only when MakerAudit succeeds and the bill actually ends up
             // audited.
-            if (res.IsSuccess() && res.IfAudit == IfAuditStatus.IsAudited)
+            if (res.IsSuccess() && res.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录审核日志
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.Audit, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.AuditedPass, true);
                 //自动通过处理
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -200,7 +200,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                     dModel.NTotalMoney = input.TotalMoney;
                     // .Result blocks until the batch pass finishes. The pass log is written only
                     // when the returned message type is Success.
-                    if (BatchPassBill(PacketPassBill(dModel), 0).Result.Type == MsgType.Success)
+                    if (BatchPassBill(PacketPassBill(dModel), 0).Result.Type == MsgType.WithOk)
                     {
                         //记录通过日志
                         RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.TotalMoney, BillOperationType.Pass, false);

@@ -5,6 +5,7 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill;
 using TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill.Dtos;
 using TelriDor.Web.Logger.BillOperationLog;
+using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 
@@ -95,13 +96,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                 {
                     // The total is logged as zero for quotations, and the submit log is written
                     // before the maker audit runs.
-                    RecordBillOperationLog(billNumberID, (int)model.BillType, model.BillCode, model.BillDate, model.DealBID, model.BID, model.EID, model.DID, decimal.Zero, BillOperationType.AUDIT_COMMIT, true);
+                    RecordBillOperationLog(billNumberID, (int)model.BillType, model.BillCode, model.BillDate, model.DealBID, model.BID, model.EID, model.DID, decimal.Zero, BillOperationType.Auditing, true);
                     //制单处理
                     var maResult = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(
                                 new AuditingWayOfMakerParams
                                 {
                                     BillNumberID = billNumberID,
-                                    BillType = TelriDor.Web.Models.BillType.SALE_QUOTATION_VCHTYPE,
+                                    BillType = TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE,
                                     Maker = model.Maker,
                                 });
                 }

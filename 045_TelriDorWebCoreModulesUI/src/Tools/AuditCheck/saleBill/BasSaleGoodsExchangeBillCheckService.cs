@@ -4,6 +4,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -159,16 +160,16 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                 new AuditingWayOfMakerParams
                 {
                     BillNumberID = BillNumberId,
-                    BillType = BillType.SALE_GOODS_EXCHANGE_VCHTYPE,
+                    BillType = BillType.SALEGOODS_EXCHANGE_VCHTYPE,
                     Maker = input.Maker,
                 });
             //增加操作日志
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AUDIT_COMMIT, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             // Pass and post logs are written only when the maker audit succeeds and the status is
             // AuditPass.
-            if (maResult.IsSuccess() && maResult.IfAudit == IfAuditStatus.AuditPass)
+            if (maResult.IsSuccess() && maResult.IfAudit == IfAuditStatus.AuditedPass)
             {
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AUDIT_PASS, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 //审核通过后草稿单据自动过账
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -187,9 +188,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.saleBill
                     passInfo.NTotalMoney = input.NTotalMoney;
                     // The final log flag is false here, unlike the submit and pass logs, which
                     // pass true.
-                    if (BatchPassBill(PacketPassBill(passInfo), 0).Result.Type == MsgType.Success)
+                    if (BatchPassBill(PacketPassBill(passInfo), 0).Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.BILL_PASS, false);
+                        RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                     }
                 }
             }
