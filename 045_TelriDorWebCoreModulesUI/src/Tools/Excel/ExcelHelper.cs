@@ -8,12 +8,13 @@ using System;
 using System.IO;
 using System.Linq;
 using Galbenia.Web.Common;
-using TelriDor.Web.CoreModules.Application.Common.PrePrice;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
+using TelriDor.Web.BillPublicService.UserDefine;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel
@@ -1603,6 +1604,75 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
             A = new CellRangeAddressList(2, 65535, Index, Index);
             aa = (XSSFDataValidation)helper.CreateValidation(bb, A);
             sheet.AddValidationData(aa);
+        }
+        /// <summary>
+        /// 单据模板插入自定义列：在两行表头的末尾各加一格，标题（Name + 显示名）移到 InsertIndex 处，
+        /// 其后的标题右移；IsLastOne 时标题就写在末尾。firstrow 为空时只处理标题行。
+        /// </summary>
+        public static void AddBillUseDefine(IWorkbook workbook, List<UdColumn> ColumnList, IRow firstrow, IRow secondrow, int InsertIndex, string Name = "", bool IsLastOne = false)
+        {
+            AddUseDefineColumns(workbook, ColumnList.Select(s => Tuple.Create(s.DisplayName, s.IsNullable)).ToList(), firstrow, secondrow, InsertIndex, Name, IsLastOne);
+        }
+
+        /// <summary>
+        /// 基础资料模板插入自定义列（标题取显示名），做法同 AddBillUseDefine
+        /// </summary>
+        public static void AddBaseUseDefine(IWorkbook workbook, IList<UserDefineColumnDto> ColumnList, IRow headrow, IRow firstrow, int InsertIndex)
+        {
+            AddUseDefineColumns(workbook, ColumnList.Select(s => Tuple.Create(s.DisplayName, s.IsNullable)).ToList(), firstrow, headrow, InsertIndex, "", false);
+        }
+
+        private static void AddUseDefineColumns(IWorkbook workbook, List<Tuple<string, bool>> ColumnList, IRow firstrow, IRow secondrow, int InsertIndex, string Name, bool IsLastOne)
+        {
+            for (int i = 0; i < ColumnList.Count; i++)
+            {
+                int cellIndex = secondrow.LastCellNum;
+                ICellStyle cellStyle = CreateCellStyle(workbook, ColumnList[i].Item2);
+                firstrow?.CreateCell(cellIndex).SetCellValue("");
+                ICell cell = secondrow.CreateCell(cellIndex);
+                cell.CellStyle = cellStyle;
+                cell.SetCellType(CellType.String);
+                int titleIndex = IsLastOne ? cellIndex : InsertIndex + i;
+                for (int j = cellIndex; j > titleIndex; j--)
+                {
+                    secondrow.Cells[j].SetCellValue(secondrow.Cells[j - 1].StringCellValue);
+                }
+                secondrow.Cells[titleIndex].SetCellValue(Name + ColumnList[i].Item1);
+                ApplyColumnStyle(secondrow.Sheet, cellIndex, cellStyle);
+            }
+        }
+
+        /// <summary>
+        /// 表头样式：粗体，必填（不可为空）的标红
+        /// </summary>
+        public static ICellStyle CreateCellStyle(IWorkbook workbook, bool IsNullable)
+        {
+            IFont font = workbook.CreateFont();
+            font.Boldweight = (short)FontBoldWeight.Bold;
+            if (!IsNullable)
+            {
+                font.Color = NPOI.HSSF.Util.HSSFColor.Red.Index;
+            }
+            ICellStyle style = workbook.CreateCellStyle();
+            style.SetFont(font);
+            return style;
+        }
+
+        /// <summary>
+        /// 整列的样式和宽度（字符数）
+        /// </summary>
+        public static void ApplyColumnStyle(ISheet sheet, int Index, ICellStyle cellStyle, int width = 20)
+        {
+            sheet.SetDefaultColumnStyle(Index, cellStyle);
+            sheet.SetColumnWidth(Index, width * 256);
+        }
+
+        /// <summary>
+        /// 自定义字段的数据类型（同 PacketColumnList）
+        /// </summary>
+        public static string GetDataTypeByDataTypeID(int dataTypeId)
+        {
+            return PacketColumnList.GetDataTypeByDataTypeID(dataTypeId);
         }
     }
 }

@@ -14,24 +14,12 @@ using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill;
 using TelriDor.Web.CommonModules.Import.Common;
 using Galbenia.AutoMappers;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Model.Excel;
 using Galbenia.Web.Common;
 using Galbenia.Dependency;
 using Galbenia;
-using Galbenia.Web.Pages;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.UI.Context;
-using Galbenia.Maps;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
-using TelriDor.Web.Core.Import.Model.Excel.Process;
-using Galbenia.Data;
-using Galbenia.Data.Dapper;
-using Galbenia.Data.Query;
-using Galbenia.Data.Configuration;
-using TelriDor.Web.JalviTecConfig;
-using TelriDor.Web.JalviTecConfig.UserSetting;
-using TelriDor.Xml;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import

@@ -379,7 +379,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
         /// </summary>
         /// <param name="dataTypeId"></param>
         /// <returns></returns>
-        private string GetDataTypeByDataTypeID(int dataTypeId)
+        internal static string GetDataTypeByDataTypeID(int dataTypeId)
         {
             var dto = "";
 

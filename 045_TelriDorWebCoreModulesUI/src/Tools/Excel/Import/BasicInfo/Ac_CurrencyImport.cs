@@ -7,6 +7,7 @@ using System;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.PushMessageSDK;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

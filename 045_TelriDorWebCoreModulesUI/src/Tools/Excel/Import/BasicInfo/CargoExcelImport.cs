@@ -1,5 +1,3 @@
-using Galbenia.Web.Script.JavaScript.Extensions.Fluent;
-using Galbenia.Windsor;
 using TelriDor.DbConnection;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.Config;
@@ -9,7 +7,6 @@ using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using JalviTec.Config;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo

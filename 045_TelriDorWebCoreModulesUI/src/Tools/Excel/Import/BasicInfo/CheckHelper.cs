@@ -4,7 +4,6 @@ using System.Text;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.BtypeProcess;
 using TelriDor.Web;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo

@@ -1,4 +1,3 @@
-using Galbenia.Web.Script.JavaScript.Extensions.Fluent;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
@@ -8,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using JalviTec.Config;
 using JalviTec.ORM;
 using TelriDor.PushMessageSDK;
 

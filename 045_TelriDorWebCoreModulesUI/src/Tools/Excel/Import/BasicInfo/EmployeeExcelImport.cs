@@ -7,10 +7,10 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Core;
 using JalviTec.ORM;
 using TelriDor.Web.Config;
 using TelriDor.PushMessageSDK;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

@@ -1,15 +1,7 @@
-using Galbenia.Web.CoreContract;
-using Galbenia.Web.Extensions.Exceptions;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.Core.ValidationRules;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Common;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.ReceiveHandler;
-using TelriDor.Web.Domain.Core.Infrastructure.Messaging.Boq;
-using TelriDor.Web.Domain.Core.Infrastructure.Messaging.Tenant;
-using TelriDor.Web.Domain.Repositories;
-using TelriDor.Web.Fx;
 using TelriDor.Web.Models;
 using System.Collections.Generic;
 using System.Data;

@@ -5,7 +5,6 @@ using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo.Model;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfoModel;
-using Galbenia.JalviTecS.Extensioins;
 using Galbenia.Web.Script;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using Galbenia.Web.Script;
-using Common;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using Grasp.Common.DB;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;

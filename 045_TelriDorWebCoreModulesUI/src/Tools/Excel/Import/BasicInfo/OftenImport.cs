@@ -1,13 +1,11 @@
 using Galbenia.Web.Script;
-using Common;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using Grasp.Common;
-using Grasp.Common.DB;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

@@ -5,15 +5,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.CoreModules.Application.Basics.BasEmpApp;
-using TelriDor.Web.CoreModules.UI.Stocks.OtherBill;
 using TelriDor.Web.CoreModules.UI.Stocks.PacketBill;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo.Model;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.OtherOutPut;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.OtherOutPut.Dvo;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.OtherInPut;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.OtherInPut.Dvo;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
@@ -24,7 +18,6 @@ using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Logger;
-using Galbenia.JalviTecS.Extensioins;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

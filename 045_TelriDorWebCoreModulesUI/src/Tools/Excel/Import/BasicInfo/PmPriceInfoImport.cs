@@ -1,14 +1,11 @@
 using Galbenia.Dependency;
-using Galbenia.Json;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.OrmLits;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PtypePriceInfo;
 using TelriDor.Web.BasicConfigModules.Application.Services.PtypePriceInfo;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Excel.Infrastructure.Model;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel;

@@ -8,7 +8,6 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Web;
-using TelriDor.Web.CoreModules.Infrastructure;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web;

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using TelriDor.Web.CoreModules.Infrastructure;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 

@@ -1,13 +1,12 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Sysuser;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Model;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

@@ -1,18 +1,10 @@
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
 using TelriDor;
-using TelriDor.DataExtensions;
-using TelriDor.DataExtensions.DataSetSchemaImport;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.BIModel.ImportModel.Model.BasicInfo;
-using TelriDor.Web.Tools;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo.Model;
-using TelriDor.Web.DataAccess;
-using TelriDor.Web.DataAccess.DB.Model;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
 using System;
@@ -29,6 +21,7 @@ using System.Threading.Tasks;
 using System.Diagnostics;
 using TelriDor.Web.Core.Import;
 using TelriDor.Web.Config.BaseInfoCache.Ptype;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

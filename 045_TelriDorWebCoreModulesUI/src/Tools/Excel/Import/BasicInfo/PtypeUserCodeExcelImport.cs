@@ -1,7 +1,5 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Sysuser;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Model;
 using System;
 using System.Collections.Generic;
 using System.Data;

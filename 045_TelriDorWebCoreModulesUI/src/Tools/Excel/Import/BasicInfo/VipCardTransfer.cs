@@ -6,6 +6,7 @@ using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

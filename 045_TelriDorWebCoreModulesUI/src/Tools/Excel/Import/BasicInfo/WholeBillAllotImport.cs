@@ -1,24 +1,12 @@
 using AutoMapper;
 using Galbenia;
 using Galbenia.AutoMappers;
-using Galbenia.DapperExtend;
 using Galbenia.Web;
 using Galbenia.Web.Extensions;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.Core;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.BillImport.WholeBill;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Application.BillRulable;
-using TelriDor.Web.CoreModules.Application.BillSetting;
-using TelriDor.Web.CoreModules.Application.Core;
-using TelriDor.Web.CoreModules.Application.Core.Import.Dto.WholeInfo;
-using TelriDor.Web.CoreModules.Domain.BillRulable;
-using TelriDor.Web.CoreModules.Domain.BillSetting;
-using TelriDor.Web.CoreModules.Domain.Core;
-using TelriDor.Web.CoreModules.Domain.Core.Repositories;
-using TelriDor.Web.CoreModules.UI.Controllers;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo.WholeModel.AllotModel;
@@ -29,12 +17,10 @@ using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.SDKMessage;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TelriDor.Utils;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

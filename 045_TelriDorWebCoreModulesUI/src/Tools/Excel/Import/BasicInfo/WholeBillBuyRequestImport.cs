@@ -1,5 +1,4 @@
 using Galbenia.AutoMappers;
-using Galbenia.AutoMapper;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Import.Model;
@@ -14,15 +13,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TelriDor.Web.Config;
-using TelriDor.CommonModules.Bill.Application;
 using System.Data.SqlClient;
-using TelriDor.CommonModules.UI.Tools.Excel.Import;
 using TelriDor.Web.Models;
 using Galbenia.Web.Script;
-using TelriDor.CommonModules.Application;
 using Galbenia.Dependency;
-using TelriDor.Web.SqlContent;
-using Galbenia.JalviTecS.Extensioins;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

@@ -9,7 +9,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.Core.Import.Model.BillStockInfo;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;

@@ -1,26 +1,18 @@
 using Galbenia.AutoMappers;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Filters;
 using TelriDor.Web.Core.Import;
-using TelriDor.Web.Core.Import.IImport.Web;
-using TelriDor.Web.Core.Import.IImport.Wire;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo.Subcontract;
-using TelriDor.Web.Core.Import.SpreadJS;
 using TelriDor.Web.Core.Import.WholeBillImport;
-using TelriDor.Web.CoreModules.Application.SystemSetting;
-using TelriDor.Web.CoreModules.UI.Base;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Common;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Model;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using JalviTec.Common.GeneralEnumDefinition;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo

@@ -1,5 +1,4 @@
 using System.Web;
-using TelriDor.Web.CoreModules.UI.ErpModules.Tool.Excel.Import;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

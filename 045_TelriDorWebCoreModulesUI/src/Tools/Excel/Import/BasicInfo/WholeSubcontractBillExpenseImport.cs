@@ -14,8 +14,8 @@ using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.Util;
 using Galbenia.AutoMappers;
-using System.Windows.Forms;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

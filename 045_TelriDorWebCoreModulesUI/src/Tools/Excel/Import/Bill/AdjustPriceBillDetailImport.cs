@@ -4,8 +4,6 @@ using System.Linq;
 using System.Data;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Sale;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Check;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Rent;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using Galbenia.AutoMappers;
@@ -13,28 +11,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 {
     using TelriDor.Web.CommonModules;
     using TelriDor.Web.CommonModules.Import.Common;
-    using TelriDor.Web.CommonModules.Import.Controllers;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core;
-    using TelriDor.Web.Core.Extensions;
     using TelriDor.Web.Core.Import.Model;
     using TelriDor.Web.Core.NumericCalculator;
     using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.AdPrice;
-    using TelriDor.Web.DataAuthority;
     using TelriDor.Web.Models;
     using TelriDor.Web.Models.Bill;
-    using TelriDor.Web.VipModules.Application.VipConfig;
-    using TelriDor.Extensions;
-    using JalviTec.Mathematics;
-    using TelriDor.Mathematics;
     using System.Web;
     using Galbenia;
-    using TelriDor.Containers;
-    using Galbenia.Web.Mapper;
     using Galbenia.AutoMappers;
     using TelriDor.Web.BillPublicService.Common;
-    using TelriDor.Web.BillPublicService.Common.Entity;
-    using TelriDor.Web.CoreModules.UI.PreImportForBill;
 
     [IocServiceNamed("AdjustPriceBillDetailImport")]
     public class AdjustPriceBillDetailImport : Bill, IBill, ITransientDependency

@@ -1,9 +1,5 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Employee;
 using TelriDor.Web.CommonModules.Import.Common;
-using TelriDor.Web.CommonModules.InitInfo;
-using TelriDor.Web.CommonModules.PType;
-using TelriDor.Web.CommonModules.Project;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.Buy;
@@ -18,7 +14,6 @@ using System.Data;
 using System.Linq;
 using Galbenia.Dependency;
 using Galbenia.AutoMappers;
-using TelriDor.HSSFM;
 using TelriDor.Web.CommonModules.EntityHelper;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill

@@ -17,7 +17,6 @@ using System.Linq;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.Web.CommonModules.EntityHelper;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Utils;
 using TelriDor.Web.Core.NumericCalculator;
 using ObjectExtensions = TelriDor.ObjectExtensions;
 using GUID = TelriDor.Web.Core.Helpers.GUID;

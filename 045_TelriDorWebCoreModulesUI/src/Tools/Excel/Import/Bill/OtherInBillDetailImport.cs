@@ -1,19 +1,8 @@
 using Galbenia.Dependency;
-using Galbenia.Web.Base;
 using Galbenia.Web.Script;
 using Galbenia.AutoMappers;
-using TelriDor.BasicConfigModels.Employee.Domain;
-using TelriDor.BasicConfigModels.Ktype.Domain;
-using TelriDor.BasicConfigModels.Ptype.Domain;
-using TelriDor.BasicConfigModels.Unit.Domain;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.CommonModules.EntityHelper;
-using TelriDor.Web.CommonModules.Excel.Import.Common;
-using TelriDor.Web.CommonModules.Employee;
-using TelriDor.Web.CommonModules.InitInfo;
-using TelriDor.Web.CommonModules.Ktype;
-using TelriDor.Web.CommonModules.PType;
-using TelriDor.Web.CommonModules.Project;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill;
@@ -30,7 +19,6 @@ using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Import.Common;
 using TelriDor.Web.Core.Import.Model.Buy;
-using TelriDor.HSSFM;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 {

@@ -8,8 +8,6 @@ using TelriDor.Web.CoreModules.Application.Arap.PreSettleBill.Dtos;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.AutoMapper;
-using TelriDor.Web.FrameWorks.Dependency;
 using TelriDor.Web.Logger;
 using System;
 using System.Collections.Generic;

@@ -10,8 +10,6 @@ using TelriDor;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Entity;
-using TelriDor.Web.Core.ExtAPI;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Config;
 
@@ -19,22 +17,16 @@ using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
 
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.BasicConfig;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Other;
-using TelriDor.Web.SettingConfig;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 
 using Galbenia.Dependency;
-using Galbenia.JalviTecS.Dependency;
-using Galbenia.Extensions;
-using Galbenia.Extensions.JalviTec;
 using JalviTec.ORM;
 
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.EntityHelper;
 using Galbenia.AutoMappers;
 using TelriDor.Web.CommonModules.Import.Common;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Warehousing;
 using TelriDor.Web.Models.Bill;
 using NPOI.HSSF.UserModel;
 

@@ -8,7 +8,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.SaleBack;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.Core.Stock.Com.Dto;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Other;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Sale;
@@ -20,7 +19,6 @@ using System.Data;
 using System.Linq;
 using TelriDor.Web.CommonModules.Import.Common;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Bill.Dto;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 {

@@ -1,7 +1,6 @@
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Timing;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.Web.CommonModules.EntityHelper;
@@ -16,7 +15,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.FirstBasic;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -7,15 +7,12 @@ using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
 
 using Galbenia.Dependency;
-using Galbenia.JalviTecS.Dependency;
 using Galbenia.AutoMappers;
-using Galbenia.Extensions.JalviTec;
 
 using JalviTec.ORM;
 
 using TelriDor.DbConnection;
 
-using TelriDor.Web.Core.Entity;
 
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.BillPublicService;

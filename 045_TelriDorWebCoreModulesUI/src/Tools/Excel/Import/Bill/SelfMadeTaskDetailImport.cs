@@ -2,7 +2,6 @@ using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Tools.IOC;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.SelfMade;

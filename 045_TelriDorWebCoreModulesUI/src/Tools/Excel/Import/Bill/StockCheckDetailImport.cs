@@ -5,7 +5,6 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.CoreModules.Application.Common.BillAndMaster.GoodsManage;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Other;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Sale;

@@ -12,13 +12,11 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
-using TelriDor.Web.CoreModules.UI.Core;
-using TelriDor.Web.CoreModules.UI.Service.Controllers;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Utils;
+using DbType = System.Data.DbType;
 
 #endregion
 

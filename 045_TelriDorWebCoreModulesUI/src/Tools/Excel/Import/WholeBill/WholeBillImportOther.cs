@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
@@ -11,17 +10,12 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Model;
 using TelriDor.Web.Models;
-using TelriDor.Web.Resource;
-using TelriDor.Web.Serialize.Seria;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.Config;
-using TelriDor.Web.Common.Enums;
-using Galbenia.Logger;
 using TelriDor;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
-using TelriDor.Web.CoreModules.UI.Reference.Condition;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
 {

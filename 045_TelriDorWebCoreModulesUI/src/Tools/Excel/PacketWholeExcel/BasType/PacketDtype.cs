@@ -1,11 +1,8 @@
 using Galbenia.Dependency;
 using TelriDor;
-using TelriDor.Web.BasicConfigModules.Domain.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketDefineColumn;
-using TelriDor.Web.CoreModules.UI.Tools.PrintTemplateTool.Column;
 using System;
 using System.Collections.Generic;
 using System.Linq;

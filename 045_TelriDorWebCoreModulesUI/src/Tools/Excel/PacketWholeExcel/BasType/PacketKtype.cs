@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using TelriDor.ResultOutput;
 using TelriDor.Web.BillPublicService.UserDefine;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.HSSF.UserModel;

@@ -1,41 +1,18 @@
-using GalbeniaJalviTecsExtensioins;
 using Galbenia.Dependency;
-using TelriDor.Tools;
-using TelriDor.Tools.Extension;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.TableColumn.Web;
 using System.IO;
 using NPOI.HSSF.UserModel;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using NPOI.SS.Util;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.TableColumn;
-using TelriDor.Web.BillPublicService.Billity;
 using System.Security.Cryptography;
-using TelriDor.Web.BillPublicService.Billity.Dto;
-using TelriDor.Web.CoreModules.VIPCustomer;
 using TelriDor.Web.Config;
-using TelriDor.DbUtility;
-using TelriDor.Web.BillPublicService.Billity.BillBusinessPublicService;
-using TelriDor.Tools.List;
-using TelriDor.Web.BasicConfigModules.Domain.Dto.WarecontactorsSplitTax;
-using Galbenia.JalviTec.ORM.Dao;
-using TelriDor.DataBase.Store;
-using TelriDor.Web.CommonModules.Dto;
-using TelriDor.Web.CommonModules.TableColumn;
-using TelriDor.Web.CoreModules.Service.Orders;
-using TelriDor.Tools.Seria;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using TelriDor.Web.CoreModules.UI.ViewModel.Entry;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.DefineList.Bill;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.DefineList;
-using TelriDor.Web.CoreModules.UI.Bill.MainBill;
-using TelriDor.Web.BillPublicService.Exam.Register;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
 {

@@ -1,33 +1,21 @@
 using Galbenia.Dependency;
-using Galbenia.Tools.Data;
-using Galbenia.Tools.Json;
 using TelriDor;
-using TelriDor.Web.Base;
-using TelriDor.Web.BasicConfigModules.Domain.Billvoucher;
-using TelriDor.Web.BasicConfigModules.Domain.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.CoreModules.Domain.User;
-using TelriDor.Web.CoreModules.UI.QueryPackage.BasicConfig;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketDefineColumn;
-using TelriDor.Web.CoreModules.UI.Tools.PrintTemplateTool.Column;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
-using TelriDor.Web.PublicUiService;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XWPF.UserModel;
-using PuppeteerSharp.Cdp.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using JalviTec.ORM.Model;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill

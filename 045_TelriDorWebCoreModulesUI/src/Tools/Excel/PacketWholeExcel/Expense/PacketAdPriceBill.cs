@@ -1,16 +1,7 @@
 using TelriDor;
 using Galbenia.Dependency;
-using TelriDor.ProtocolBuilder;
-using Grasp.Query.SqlBuilderKinds;
-using TelriDor.Web.Core.Session;
-using TelriDor.Web.CoreModules.UI.Mapper;
-using TelriDor.Web.CoreModules.UI.Models;
-using TelriDor.Web.CornerstoneModules.Infrastructure;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.RequestProtocol;
-using TelriDor.Web.FrameWorks.ResponseProtocol;
 using TelriDor.Web.Logger;
-using TelriDor.Web.VipModules.Application.Services.Task;
 using NPOI.OpenXmlFormats.Spreadsheet;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;

@@ -1,8 +1,5 @@
-using TelriDor.Web.CoreModules.Application.DataTableExtension;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.FrameWork;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.M8AFlex;
 using Galbenia.Dependency;
 using System.Collections.Generic;
 using System.IO;

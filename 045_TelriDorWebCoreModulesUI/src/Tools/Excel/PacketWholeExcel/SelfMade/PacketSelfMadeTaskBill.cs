@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketForm;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.SS.UserModel;
 

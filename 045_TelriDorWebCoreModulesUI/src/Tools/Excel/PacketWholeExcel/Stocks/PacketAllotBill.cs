@@ -1,7 +1,6 @@
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.WebApi.Application.PublicServices.ConfigParams;
 using Galbenia.Dependency;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
@@ -10,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TelriDor.Web;
 using System.IO;
-using TelriDor.WebApi.Application.BaseServices;
 using TelriDor.Web.Core;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;

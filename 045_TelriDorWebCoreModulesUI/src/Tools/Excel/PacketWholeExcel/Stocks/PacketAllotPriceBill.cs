@@ -1,7 +1,6 @@
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 
-using TelriDor.Web.CoreModules.UI.Tools.Grid;
 using Galbenia.Dependency;
 using TelriDor;
 using NPOI.HSSF.Util;
@@ -14,7 +13,6 @@ using System.Linq;
 using NPOI.HSSF.UserModel;
 using System.IO;
 using NPOI.XSSF.UserModel;
-using Galbenia.JalviTecS.Extensioins;
 using TelriDor.Web.BillPublicService;
 using Galbenia;
 

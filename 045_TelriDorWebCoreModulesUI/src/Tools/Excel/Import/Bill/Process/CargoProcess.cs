@@ -41,12 +41,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             string readCode = string.Empty;
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.Code:
+                case BaseInfoCheckerKey.ByCode:
                     strCargoName = "UserCode = @Value";
                     strDefId = "编号";
                     readCode = "CargoCode";
                     break;
-                case BaseInfoCheckerKey.Name:
+                case BaseInfoCheckerKey.ByFullName:
                     strCargoName = "FullName = @Value";
                     strDefId = "名称";
                     // Under both key settings the value comes from CargoCode, so in Name mode the

@@ -19,11 +19,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // row then fails with the cannot-be-empty message.
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.Code:
+                case BaseInfoCheckerKey.ByCode:
                     strCurrencyName = "UserCode = @Value";
                     readCode = "CurrencyCode";
                     break;
-                case BaseInfoCheckerKey.Name:
+                case BaseInfoCheckerKey.ByFullName:
                     strCurrencyName = "FullName = @Value";
                     readCode = "CFullName";
                     break;

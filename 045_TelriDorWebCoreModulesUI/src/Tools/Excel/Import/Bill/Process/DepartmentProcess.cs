@@ -18,12 +18,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             string readCode = string.Empty;
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.Code:
+                case BaseInfoCheckerKey.ByCode:
                     strDepartmentName = "UserCode = @Value";
                     strDefId = "编号";
                     readCode = "DepartmentCode";
                     break;
-                case BaseInfoCheckerKey.Name:
+                case BaseInfoCheckerKey.ByFullName:
                     strDepartmentName = "FullName = @Value";
                     strDefId = "名称";
                     readCode = "DFullName";

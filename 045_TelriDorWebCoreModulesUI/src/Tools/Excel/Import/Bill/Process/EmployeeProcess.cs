@@ -18,12 +18,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             string readCode = string.Empty;
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.Code:
+                case BaseInfoCheckerKey.ByCode:
                     strEmployeeName = "UserCode = @Value";
                     strDefId = "编号";
                     readCode = "EmployeeCode";
                     break;
-                case BaseInfoCheckerKey.Name:
+                case BaseInfoCheckerKey.ByFullName:
                     strEmployeeName = "FullName = @Value";
                     strDefId = "名称";
                     readCode = "EFullName";

@@ -3,7 +3,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using JalviTec.ORM;
-using Galbenia.Utility;
 using Galbenia.Web;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
@@ -30,14 +29,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // becomes " WHERE  AND Deleted=0".
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.Code:
+                case BaseInfoCheckerKey.ByCode:
                     where = "UserCode = @Value";
                     keyValueText = "编号";
                     // Both keys read the same column pattern; the {0} slot is filled by the stock
                     // type below, e.g. "K{0}Code" with In gives "KInCode".
                     keyName = "K{0}Code";
                     break;
-                case BaseInfoCheckerKey.Name:
+                case BaseInfoCheckerKey.ByFullName:
                     where = "FullName = @Value";
                     keyValueText = "名称";
                     keyName = "K{0}Code";

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using JalviTec.ORM;
-using TelriDor.ObjectExtensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
@@ -69,7 +68,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             parameters.Add("@UserCode", usercode);
             // The same setting decides whether products, free items and units are matched by full
             // name or by code. It must stay consistent across those lookups.
-            if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.FullName)
+            if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByFullName)
             {
                 sb.AppendFormat(" WHERE P.FullName = @UserCode ");
             }
@@ -641,7 +640,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     stringBuilder.Append(" SELECT distinct ItemTypeid,FullName,UserCode,ItemID  ");//获取自由项样式
                     stringBuilder.Append(" FROM Bas_PType_Item D");
                     stringBuilder.Append(" INNER JOIN f_split(@values, 'я') a ");
-                    if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.FullName)
+                    if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByFullName)
                     {
                         stringBuilder.Append(" ON a.a = D.FullName ");
                     }
@@ -674,7 +673,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                         {
                             return "自由项不存在!";
                         }
-                        if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.FullName)
+                        if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByFullName)
                         {
                             items.Add(ItemValueName.ToLower(), new ItemData()
                             {
@@ -731,7 +730,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 {
                     stringBuilder.Append(" SELECT ItemID,ItemTypeid ");//获取自由项样式
                     stringBuilder.Append(" FROM Bas_PType_Item ");
-                    if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.FullName)
+                    if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByFullName)
                     {
                         stringBuilder.Append(" WHERE FullName = @FreeItemValue  ");
                     }
@@ -854,7 +853,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // product through its rate row.
             string str = "SELECT uid FROM Bas_PType_Unit";
             string msg = "";
-            if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.FullName)
+            if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByFullName)
             {
                 str += " where FullName =@UserCode";
                 msg = "按名称匹配,";

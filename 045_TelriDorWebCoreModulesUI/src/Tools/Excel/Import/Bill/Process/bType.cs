@@ -42,12 +42,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     // readCode is set only when the key setting is Code, so under any other
                     // setting the lookup reads an empty field name and the row fails with the
                     // cannot-be-empty message.
-                    if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.Code)
+                    if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode)
                         readCode = "DealBCode";
                     break;
                 case (int)CommData.DictBtype.KBtype:// 默认保存 带出的单位
                     strDefId = "结算单位";
-                    if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.Code)
+                    if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode)
                         readCode = "BtypeCode";
                     break;
                 default:
@@ -57,7 +57,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // why readCode above is also tied to Code.
             switch (_configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.Code:
+                case BaseInfoCheckerKey.ByCode:
                     bTypeName = "UserCode = @Value";
                     strKeyName = "编号";
                     break;

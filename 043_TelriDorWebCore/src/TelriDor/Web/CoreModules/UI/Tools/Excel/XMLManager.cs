@@ -32,5 +32,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
         /// Starts as an empty string, not null, so reading it without a check is fine.
         /// </summary>
         public string RC { get; set; } = "";
+        /// <summary>
+        /// The part of a bill a user-defined column belongs to (0 the header, 1 the body...), as its UdColumn says.
+        /// </summary>
+        public int DetailPart { get; set; }
     }
 }

@@ -410,7 +410,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     stringBuilder.Append(" SELECT distinct ItemTypeid,FullName,UserCode,ItemID  ");
                     stringBuilder.Append(" FROM Bas_PType_Item D");
                     stringBuilder.Append(" INNER JOIN f_split(@values, 'я') a ");
-                    if (this._configInfo.BaseInfoKey == BaseInfoCheckerKey.编码)
+                    if (this._configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode)
                     {
                         stringBuilder.Append(" ON a.a = D.UserCode ");
                     }
@@ -448,7 +448,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                         // Keys are compared in lowercase, so entered parts match regardless of
                         // case. Dictionary.Add throws ArgumentException if two rows give the same
                         // key.
-                        var key = this._configInfo.BaseInfoKey == BaseInfoCheckerKey.编码 ? code.ToLower() : name.ToLower();
+                        var key = this._configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode ? code.ToLower() : name.ToLower();
                         dic.Add(key, new ItemData() { BaseItemID = int.Parse(itemid), valueName = name, valueUserCode = code });
                     }
 
@@ -494,7 +494,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
                     stringBuilder.Append(" SELECT ItemID,ItemTypeid,FullName ");
                     stringBuilder.Append(" FROM Bas_PType_Item ");
-                    if (this._configInfo.BaseInfoKey == BaseInfoCheckerKey.编码)
+                    if (this._configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode)
                     {
                         stringBuilder.Append(" WHERE usercode = @FreeItemValue AND ItemTypeid = @ItemTypeid");
                     }
@@ -585,10 +585,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 // key.
                 switch (this._configInfo.BaseInfoKey)
                 {
-                    case BaseInfoCheckerKey.编码:
+                    case BaseInfoCheckerKey.ByCode:
                         str2 = "pu.UserCode = @MUnit";
                         break;
-                    case BaseInfoCheckerKey.全名:
+                    case BaseInfoCheckerKey.ByFullName:
                         str2 = "pu.FullName = @MUnit";
                         break;
                 }

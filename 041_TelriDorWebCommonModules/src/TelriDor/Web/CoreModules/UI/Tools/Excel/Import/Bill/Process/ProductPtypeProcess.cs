@@ -254,7 +254,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     stringBuilder.Append(" SELECT distinct ItemTypeid,FullName,UserCode,ItemID  ");
                     stringBuilder.Append(" FROM Bas_PType_Item D");
                     stringBuilder.Append(" INNER JOIN f_split(@values, 'я') a ");
-                    if (this._configInfo.BaseInfoKey == BaseInfoCheckerKey.UserCode)
+                    if (this._configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode)
                     {
                         stringBuilder.Append(" ON a.a = D.UserCode ");
                     }
@@ -285,7 +285,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                         }
                         // Keys are lower-cased on both sides, so the lookup of each sheet value is
                         // case-insensitive in C#.
-                        string key = this._configInfo.BaseInfoKey == BaseInfoCheckerKey.UserCode? usercode.ToLower() : fullname.ToLower();
+                        string key = this._configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode? usercode.ToLower() : fullname.ToLower();
                         var item = new ItemData()
                         {
                             BaseItemID = int.Parse(itemid),
@@ -332,7 +332,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 {
                     stringBuilder.Append(" SELECT ItemID,ItemTypeid,FullName ");
                     stringBuilder.Append(" FROM Bas_PType_Item ");
-                    if (this._configInfo.BaseInfoKey == BaseInfoCheckerKey.UserCode)
+                    if (this._configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode)
                     {    
                         stringBuilder.Append(" WHERE usercode = @FreeItemValue AND ItemTypeid = @ItemTypeid");
                     }
@@ -419,10 +419,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 p.Add("@PID", detail.GetIntValue("PID"));
                 switch (_configInfo.BaseInfoKey)
                 {
-                    case BaseInfoCheckerKey.UserCode:
+                    case BaseInfoCheckerKey.ByCode:
                         where = "pu.UserCode = @MUnit";
                         break;
-                    case BaseInfoCheckerKey.Fullname:
+                    case BaseInfoCheckerKey.ByFullName:
                         where = "pu.FullName = @MUnit";
                         break;
                 }
