@@ -14,6 +14,7 @@ using System.Data.Common;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.UserDefine;
+using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 
 
@@ -1672,7 +1673,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
         /// </summary>
         public static string GetDataTypeByDataTypeID(int dataTypeId)
         {
-            return PacketColumnList.GetDataTypeByDataTypeID(dataTypeId);
+            return Import.PacketColumnList.GetDataTypeByDataTypeID(dataTypeId);
         }
     }
 }

@@ -432,6 +432,22 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 
         }
 
+        /// <summary>
+        /// UdColumn.DetailPart 的取值：0 表头，1 表体（产成品），2 物料，如 UdColumn 所说
+        /// </summary>
+        public static class DetailPart
+        {
+            public const int Head = 0;
+            public const int HomeTable = 0;
+            public const int Main = 0;
+            public const int Detal = 1;
+            public const int RearsTable = 1;
+            public const int Material = 2;
+            // numbers not shown by the project: the packet bill's out and in grids
+            public const int DetailOut = 1;
+            public const int DetailIn = 2;
+        }
+
         #endregion
     }
 }

@@ -320,7 +320,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                         {
                                             StringBuilder sb = new StringBuilder();
                                             CellFormatter cf = CellFormatType.DATE.Formatter(cell.CellStyle.GetDataFormatString());
-                                            DateTime dateCellValue = cell.DateCellValue;
+                                            DateTime dateCellValue = cell.DateCellValue.Value;
                                             cf.FormatValue(sb, dateCellValue);
                                             cf.SimpleFormat(dateCellValue);
                                             StringBuilder sb2 = new StringBuilder();
@@ -417,7 +417,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                 {
                                     StringBuilder builder3 = new StringBuilder();
                                     CellFormatter formatter2 = CellFormatType.DATE.Formatter(cell.CellStyle.GetDataFormatString());
-                                    DateTime time2 = cell.DateCellValue;
+                                    DateTime time2 = cell.DateCellValue.Value;
                                     formatter2.FormatValue(builder3, time2);
                                     formatter2.SimpleFormat(time2);
                                     StringBuilder builder4 = new StringBuilder();
@@ -547,7 +547,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                         {
                                             StringBuilder sb = new StringBuilder();
                                             CellFormatter cf = CellFormatType.DATE.Formatter(cell.CellStyle.GetDataFormatString());
-                                            DateTime dateCellValue = cell.DateCellValue;
+                                            DateTime dateCellValue = cell.DateCellValue.Value;
                                             cf.FormatValue(sb, dateCellValue);
                                             cf.SimpleFormat(dateCellValue);
                                             StringBuilder sb2 = new StringBuilder();

@@ -64,10 +64,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PackWholeExcel
             switch (ExcelType)
             {
                 case 1035: case 701001:
-                    typeStr = BillType.SUBCONTRACT_RECEIVE_VCHTYPE.ToString();
+                    typeStr = BillType.SELFMADE_TASKBILL_VCHTYPE.ToString();
                     break;
                 case 1036:case 801001:
-                    typeStr = BillType.SUBCONTRACT_SEND_VCHTYPE.ToString();
+                    typeStr = BillType.SUBCONTRACT_TASKBILL_VCHTYPE.ToString();
                     break;
                 case 1037:
                     typeStr = BillType.SUBCONTRACT_FEEBILL_VCHTYPE.ToString();

@@ -116,5 +116,20 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
         public void PackTableColumn(List<Column> tableColumn, int exceType, List<UdColumn> defineList)
         {
         }
+        /// <summary>
+        /// 打包数据
+        /// </summary>
+        public ResultOutput PacketExcel(string sourceFilePath, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

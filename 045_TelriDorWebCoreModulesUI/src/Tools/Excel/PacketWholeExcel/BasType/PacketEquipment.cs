@@ -27,7 +27,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
         public ResultInfo PacketBaseExcel(string sourceFilePath, IList<UserDefineColumnDto> definelist, string newFilePath)
         {
             //返回实体
-            ResultInfo result = new ResultInfo();
+            ResultOutput result = new ResultOutput();
             try
             {
                 //路径错误，返回错误
@@ -131,6 +131,21 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
         public void PackTableColumn(List<Column> tableColumn, int exceType, List<UdColumn> defineList)
         {
 
+        }
+        /// <summary>
+        /// 打包数据
+        /// </summary>
+        public ResultOutput PacketExcel(string sourceFilePath, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
         }
     }
 }

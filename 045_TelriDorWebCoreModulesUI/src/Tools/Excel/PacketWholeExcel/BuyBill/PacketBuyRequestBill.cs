@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using ICell = NPOI.SS.UserModel.ICell;
 using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
@@ -105,11 +106,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
         {
             #region 添加自定义列
             var pos = secondrow.Cells.FindIndex(s => s.StringCellValue == "摘要");
-            List<UdColumn> defList = definelist.Where(s => s.DetailPart == (int)ETableDisplayType.BillHead).ToList();
+            List<UdColumn> defList = definelist.Where(s => s.DetailPart == (int)DetailPart.Head).ToList();
             AddBillUseDefine(workbook, defList, firstrow, secondrow, pos + 1, "", false);
 
             pos = secondrow.Cells.FindIndex(s => s.StringCellValue == "备注");
-            defList = definelist.Where(s => s.DetailPart == (int)ETableDisplayType.DetailTable).ToList();
+            defList = definelist.Where(s => s.DetailPart == (int)DetailPart.Detal).ToList();
             AddBillUseDefine(workbook, defList, firstrow, secondrow, pos + 1, "表体", false);
             #endregion
         }
@@ -212,7 +213,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
         public static void ExcelCreateDetailCell(ISheet sheet, IWorkbook workbook, IRow secondrow, List<UdColumn> definelist)
         {
             var pos = secondrow.Cells.FindIndex(s => s.StringCellValue == "备注");
-            List<UdColumn> detailList = definelist.Where(s => s.DetailPart == (int)ETableDisplayType.DetailTable).ToList();
+            List<UdColumn> detailList = definelist.Where(s => s.DetailPart == (int)DetailPart.Detal).ToList();
             // A null first row and IsLastOne true make the columns be appended in the single
             // header row and not shifted into place.
             AddBillUseDefine(workbook, detailList, null, secondrow, pos + 1, "", true);
@@ -331,7 +332,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
             List<int> fullNameTypes = new List<int>() { 6, 7, 8, 9, 10, 11, 12 };
 
             //表头自定义列 加在摘要后
-            List<UdColumn> defList = defineList.Where(s => s.DetailPart == (int)ETableDisplayType.BillHead).ToList();
+            List<UdColumn> defList = defineList.Where(s => s.DetailPart == (int)DetailPart.Head).ToList();
             // When Comment is missing, IndexOf(null) is -1, so pos becomes 0 and the columns are
             // put at the front.
             int pos = tableColumn.IndexOf(tableColumn.Find(v => v.DataField == "Comment")) + 1;
@@ -356,7 +357,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
             }
 
             //表体自定义列 加在备注后
-            defList = defineList.Where(s => s.DetailPart == (int)ETableDisplayType.DetailTable).ToList();
+            defList = defineList.Where(s => s.DetailPart == (int)DetailPart.Detal).ToList();
             // Remarks is found again after the head inserts, so its index already includes them.
             pos = tableColumn.IndexOf(tableColumn.Find(v => v.DataField == "Remarks")) + 1;
             foreach (UdColumn item in defList)

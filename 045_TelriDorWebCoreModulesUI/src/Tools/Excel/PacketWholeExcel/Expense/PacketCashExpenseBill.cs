@@ -193,5 +193,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
         }
 
 
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

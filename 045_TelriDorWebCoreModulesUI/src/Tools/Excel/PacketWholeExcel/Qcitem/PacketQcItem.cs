@@ -296,5 +296,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Qcitem
             }
         }
 
+        /// <summary>
+        /// 打包数据
+        /// </summary>
+        public ResultOutput PacketExcel(string sourceFilePath, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

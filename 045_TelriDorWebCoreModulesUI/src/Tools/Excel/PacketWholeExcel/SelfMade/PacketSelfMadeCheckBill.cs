@@ -262,7 +262,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SelfMade
             var idx2 = headrow.Cells.FindIndex(s => s.StringCellValue == "物料信息");
             // LastCellNum is one past the last used column, so idx3 - 1 below is the final column.
             // Example: with 18 cells, the material section runs to column 17.
-            var idx3 = headrow.LastCellNum;
+            int idx3 = headrow.LastCellNum;
             // When process functions are on, the material section ends at the material-process
             // title, and a separate process section runs to the end of the row.
             if (UserConfigSetting.allowprocessfunction)

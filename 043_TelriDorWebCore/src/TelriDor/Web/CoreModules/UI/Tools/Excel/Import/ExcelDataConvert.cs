@@ -11,6 +11,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
     public partial class ExcelDataConvert
     {
         /// <summary>
+        /// The key of a row's error message, as the imports' checks write it.
+        /// </summary>
+        public const string ErrMsgName = "ErrMsg";
+
+        /// <summary>
         /// Groups consecutive rows into documents: a row whose key columns are filled starts a new
         /// group, later rows with empty keys join it. Each group becomes one hash object holding
         /// two detail lists.
