@@ -1,16 +1,7 @@
 using TelriDor;
 using Galbenia.Dependency;
-using TelriDor.ProtocolBuilder;
-using Grasp.Query.SqlBuilderKinds;
-using TelriDor.Web.Core.Session;
-using TelriDor.Web.CoreModules.UI.Mapper;
-using TelriDor.Web.CoreModules.UI.Models;
-using TelriDor.Web.CornerstoneModules.Infrastructure;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.RequestProtocol;
-using TelriDor.Web.FrameWorks.ResponseProtocol;
 using TelriDor.Web.Logger;
-using TelriDor.Web.VipModules.Application.Services.Task;
 using NPOI.OpenXmlFormats.Spreadsheet;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
@@ -202,5 +193,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
         }
 
 
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
     }
 }
