@@ -122,7 +122,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 fileInfo.excelFile.SaveAs(fileName);
                 // 转换
                 importConfig = new ImportConfig(fileInfo.ExcelType);
-                var imp = new ImportService(importConfig.xmlConfig);
+                var imp = new SelfImportService(importConfig.xmlConfig, fileInfo.ExcelType, false, false);
                 var excelData = imp.ExcelToBillDataTable(fileInfo.excelFile);
 
                 //  将参数转化为ImportPageParams
@@ -219,7 +219,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                     result.Msg = "文件不存在";
                     return result;
                 }
-                var cacheValue = import_manger.getCacheValue<List<Core.Import.Model.ResultData>>(entity.ResultKeyId);
+                var cacheValue = import_manger.getCacheValue<List<TelriDor.Web.Core.Import.Model.ResultData>>(entity.ResultKeyId);
                 if (cacheValue == null)
                 {
                     result.Failure("不存在导出结果");
@@ -250,7 +250,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 
         public void ClearResultData(string ResultKeyId)
         {
-            var cacheValue = import_manger.getCacheValue<List<Core.Import.Model.ResultData>>(ResultKeyId);
+            var cacheValue = import_manger.getCacheValue<List<TelriDor.Web.Core.Import.Model.ResultData>>(ResultKeyId);
             cacheValue.RemoveAll(item => item.ReturnID == -2);
             import_manger.setCacheValue(ResultKeyId, cacheValue);
         }
@@ -400,7 +400,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
             try
             {
                 importConfig = new ImportConfig(excelType);
-                ImportService importService = new ImportService(importConfig.xmlConfig);
+                SelfImportService importService = new SelfImportService(importConfig.xmlConfig, excelType, false, false);
                 if (importService.CreateExcelFile())
                 {
                     listResult.Add("Success");

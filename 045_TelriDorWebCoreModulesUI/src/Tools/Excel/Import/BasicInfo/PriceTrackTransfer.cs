@@ -32,7 +32,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
         public List<IHashObject> LoadVerify(DataTable excelData, List<Excel.Column> columns)
         {
             var dtResult = DataPreCheck(excelData, columns);
-            return dtResult.DataTabelToList();
+            return ExcelDataConvert.DataTabelToList(dtResult);
         }
         public List<ResultData> SaveExcelData(List<IHashObject> excelData)
         {

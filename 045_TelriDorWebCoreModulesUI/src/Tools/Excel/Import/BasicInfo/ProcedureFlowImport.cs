@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
          
             // SaveExcelData reads the "Detail" and "ProcPtype" lists from each returned item, so
             // these two key names must stay in step with it.
-            return ExcelDataConvert.MultiRowToSingleRow<ProcedureFlowDetail, ProcedureFlowPtype>(excelData, "Detail", "ProcPtype", ExcelType.Xlsx);
+            return ExcelDataConvert.MultiRowToSingleRow<ProcedureFlowDetail, ProcedureFlowPtype>(excelData, "Detail", "ProcPtype", ExcelType.ProcedureFlowMode);
         }
         #endregion
         /// <summary>

@@ -1363,7 +1363,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 if (importtype != 0)
                 {
                     // A null merge result becomes an empty list, so the loop below is safe.
-                    rtn= ExcelDataConvert.MultiRowToSingleRow<PtypePriceUnits>(excelData, "PtypePriceUnits", ExcelType.Standard) ?? new List<IHashObject>();
+                    rtn= ExcelDataConvert.MultiRowToSingleRow<PtypePriceUnits>(excelData, "PtypePriceUnits", ExcelType.Ptype) ?? new List<IHashObject>();
                 }
 
 
@@ -1440,7 +1440,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 
             public void BatchUpdateBillBaseUnit(string constr, int eid, string ip)
             {
-                using (var db = IocInstance.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(constr))
+                using (var db = Galbenia.Dependency.IocManager.Instance.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(constr))
                 {
                     var parameters = new TelriDor.DbConnection.SqlDbParameters();
                     parameters.Add("@operatorid", eid);

@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
             var dbContext = this.DataPreCheck(excelData, columns);
             // The result of the pre-check is not returned; the original rows are converted
             // instead.
-            return excelData.DataTabelToList();
+            return ExcelDataConvert.DataTabelToList(excelData);
         }
 
         public List<ResultData> SaveExcelData(List<IHashObject> excelData)

@@ -10,7 +10,6 @@ using System.IO;
 using System.Linq;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using Column = TelriDor.Web.BillPublicService.Enum.Column;
 using System.Web;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill

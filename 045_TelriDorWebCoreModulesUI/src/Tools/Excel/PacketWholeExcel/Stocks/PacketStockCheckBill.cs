@@ -255,7 +255,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
             //输出自定义表身物料列
             int outputindex = firstrow.Cells.FindIndex(s => s.StringCellValue == "序列号备注2");
             // Only the fields defined for the body material part are added to the detail template.
-            List<TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn> definematerialList = definelist.Where(s => s.DetailPart == (int)enumUserDefineDetailPart.表身物料字段).ToList();
+            List<TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn> definematerialList = definelist.Where(s => s.DetailPart == TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.DetailPart.Material).ToList();
             // User-defined body material columns are placed right after the "序列号备注2" caption. A
             // missing caption gives -1 + 1, which is position 0.
             AddUseDefine( workbook, definematerialList, firstrow, outputindex+1, "");

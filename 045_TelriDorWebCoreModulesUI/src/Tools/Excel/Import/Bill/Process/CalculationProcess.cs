@@ -901,9 +901,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 case NumberType.Price:
                     return checkDecimalFractionLen(num, TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(TelriDor.DigitType.Price));
                 case NumberType.DiscountRate:
-                    return checkDecimalFractionLen(num, TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(TelriDor.DigitType.DiscountRate));
+                    return checkDecimalFractionLen(num, TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(TelriDor.DigitType.Discount));
                 case NumberType.Total:
-                    return checkDecimalFractionLen(num, TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(TelriDor.DigitType.Amount));
+                    return checkDecimalFractionLen(num, TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(TelriDor.DigitType.Total));
                 case NumberType.ExchangeRate:
                     return checkDecimalFractionLen(num, TelriDor.Web.Config.DigitConfigSetting.GetRountDigit(TelriDor.DigitType.ExchangeRate));
 
@@ -1246,13 +1246,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     digitType = TelriDor.DigitType.Price;
                     break;
                 case NumberType.Total:
-                    digitType = TelriDor.DigitType.Amount;
+                    digitType = TelriDor.DigitType.Total;
                     break;
                 case NumberType.Tax:
                     digitType = TelriDor.DigitType.Tax;
                     break;
                 case NumberType.DiscountRate:
-                    digitType = TelriDor.DigitType.DiscountRate;
+                    digitType = TelriDor.DigitType.Discount;
                     break;
                 case NumberType.ExchangeRate:
                     digitType = TelriDor.DigitType.ExchangeRate;

@@ -108,7 +108,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 return "币种信息获取失败！";
             }
             bill.SetPropertyValue("CID", intCID);
-            bill.SetPropertyValue("calcType", CalcType.Divide);
+            bill.SetPropertyValue("calcType", CalcType.OC_Division);
             // With rate 1 and divide as the calculation type, amounts in the standard currency
             // stay unchanged, e.g. 100 / 1 = 100.
             bill.SetPropertyValue("Rate", 1);

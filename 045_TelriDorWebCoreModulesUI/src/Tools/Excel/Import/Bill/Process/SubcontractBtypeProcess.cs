@@ -39,11 +39,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             //生产商或委托商
             switch (this._configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.BCode:
+                case BaseInfoCheckerKey.ByCode:
                     columnName = "UserCode = @Value";
                     valueErrorMsg = "委外加工单位编号";
                     break;
-                case BaseInfoCheckerKey.BFullname:
+                case BaseInfoCheckerKey.ByFullName:
                     columnName = "FullName = @Value";
                     valueErrorMsg = "委外加工单位名称";
                     break;

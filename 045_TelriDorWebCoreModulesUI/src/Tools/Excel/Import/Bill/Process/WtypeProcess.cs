@@ -38,11 +38,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // leaves it null.
             switch (this._configInfo.BaseInfoKey)
             {
-                case BaseInfoCheckerKey.BCode:
+                case BaseInfoCheckerKey.ByCode:
                     columnName = "UserCode = @Value";
                     valueErrorMsg = "编号";
                     break;
-                case BaseInfoCheckerKey.BFullname:
+                case BaseInfoCheckerKey.ByFullName:
                     columnName = "FullName = @Value";
                     valueErrorMsg = "名称";
                     break;
