@@ -214,6 +214,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
                 headerIndex += 1;
             }
         }
+
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public TelriDor.ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, System.Collections.Generic.List<TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
     }
 }
 
