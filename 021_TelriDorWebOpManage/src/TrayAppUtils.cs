@@ -61,7 +61,7 @@ namespace TelriDor.Web.OpManage
         /// </summary>
         public static bool IsOverLength(string filepath)
         {
-            var file = new FileInfo(filepath);
+            var file = new System.IO.FileInfo(filepath);
             return file.Exists && file.Length > 30L * 1024 * 1024 * 1024;
         }
 

@@ -100,7 +100,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.BackUpData
                 }
                 for (int i = 0; i < files.Length; i++)
                 {
-                    FileInfo fi = new FileInfo(files[i]);
+                    System.IO.FileInfo fi = new System.IO.FileInfo(files[i]);
                     string strtype = fi.Name.Substring(fi.Name.LastIndexOf(".") + 1, fi.Name.Length - fi.Name.LastIndexOf(".") - 1).ToLower();
                     if (strtype == "sys" || strtype == "ini" || strtype == "bin" || strtype == "log" || strtype == "com" || strtype == "bat" || strtype == "db")
                     {

@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
             {
                 throw new Exception("文件未找到！");
             }
-            FileInfo fileInfo = new FileInfo(filePath);
+            System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
             byte[] buffer = new byte[102400L];
             base.Response.Clear();
             long remaining = fileStream.Length;
