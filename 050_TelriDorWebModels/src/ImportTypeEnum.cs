@@ -51,5 +51,10 @@ namespace TelriDor.Web.Models
         FlightBillImport = 2401,
         WorkFlow = 2402,
         #endregion
+
+        #region 045a: the credence bill page's exchange credence
+        // numbers not shown by the project
+        ExchangeCredence = 2700,
+        #endregion
     }
 }

@@ -11,6 +11,7 @@ using System;
 using System.Data;
 using System.Text.RegularExpressions;
 using System.Web;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.ExchangeDeal
 {

@@ -26,7 +26,6 @@ using TelriDor.Web.FrameWorks.ControlsEx;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models.Bill;
-using Module = TelriDor.Web.BillPublicService.Common.Dto.Module;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
 {
@@ -110,7 +109,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
             // is not an admin.
             Context["IfChangeEmployee"] = UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin;
             Context["Currencies"] = GetAccountCurrency();
-            Context["IsT9Version"] = Core.VersionInfo.IsS9Version();
+            Context["IsT9Version"] = TelriDor.Web.Core.VersionInfo.IsS9Version();
             Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency;
             Context["IsFinance"] = UserConfigSetting.Finance;
             Context["configId"] = 168;

@@ -46,7 +46,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill {
             switch (menu) {
                 //打开应收款增加单的权限
                 case GatherAddBillPagePowerItem.SeePage:
-                    return IsVisit(TelriDor.Web.Models.BillType.GETMONEY_ADD_VCHTYPE, p.BillNumberId, "Bill_ARAPIndex",
+                    return IsVisit((int)TelriDor.Web.Models.BillType.GETMONEY_ADD_VCHTYPE, p.BillNumberId, "Bill_ARAPIndex",
                               LimitSetting.LIMIT_GATHERING_ADD_BILL, LimitSetting.LIMIT_GATHERING_ADD_LOAD,
                               LimitSetting.LIMIT_GATHERING_ADD_VIEW);
                 //保存草稿

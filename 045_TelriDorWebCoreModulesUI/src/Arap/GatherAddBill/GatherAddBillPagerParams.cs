@@ -1,3 +1,4 @@
+using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
 

@@ -24,6 +24,8 @@ using TelriDor.Web.FrameWorks.ControlsEx;
 using System.Data;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Core;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
+using TelriDor.Web.Core.Billings.Validation;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
 {

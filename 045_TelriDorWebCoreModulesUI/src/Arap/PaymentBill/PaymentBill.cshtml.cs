@@ -2,15 +2,11 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
 {
     using Galbenia.Web.Script;
     using TelriDor.Web.BillPublicService.Common;
-    using TelriDor.Web.CommonModules.Enums;
     using TelriDor.Web.Config;
-    using TelriDor.Web.Config.Entities;
     using TelriDor.Web.Core;
-    using TelriDor.Web.Core.HttpAjax;
     using TelriDor.Web.Core.Operator;
     using TelriDor.Web.Core.Operator.Power;
     using TelriDor.Web.Core.Pages;
-    using TelriDor.Web.Logger.BillHistory;
     using TelriDor.Web.Models;
     using TelriDor.Web.BillPublicService.Common.Dto;
     using TelriDor.Web.Logger.BillOperationLog;
@@ -47,7 +43,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
 
             if (limitEnum == PaymentBillPagePowerItem.SeePage)
             {
-                return this.IsVisit(BillType.PAYMENT_VCHTYPE, pageParams.BillNumberId,
+                return this.IsVisit((int)BillType.PAYMENT_VCHTYPE, pageParams.BillNumberId,
                    "Bill_ARAPIndex",
                    LimitSetting.LIMIT_PAY_BILL,
                    LimitSetting.LIMIT_PAY_LOAD,

@@ -1,4 +1,4 @@
-using TelriDor.Web.CoreModules.Application.Common.Dtos;
+using TelriDor.Web.BillPublicService.Common.Dto;
 namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
 {
     public class PayMentBillHeaderDto:BillHeaderDto

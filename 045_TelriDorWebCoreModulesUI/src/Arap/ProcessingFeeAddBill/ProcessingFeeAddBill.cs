@@ -29,6 +29,7 @@ using System.Linq;
 using System.Web;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Models.Bill;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeAddBill {
     /// <summary>
@@ -259,7 +260,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeAddBill {
         }
         [WebMethod]
         [MethodAuthority(ProcessingFeeAddBillPagePowerItem.SaveDraft)]
-        [BillOperationLog()]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(ProcessingFeeAddBillInput ProcessingFeeAddBill) {
             try {
                 return ProcessingFeeAddBillAppService.Save(ProcessingFeeAddBill);

@@ -174,7 +174,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
                 //修改单据
                 if (saleBill.BillNumberID > 0)
                 {
-                    saleBill.Reviser = this.SessionManager.EID;
+                    saleBill.Reviser = SessionManager.EID;
                 }
                 var _result = SaleInvoiceBillAppService.Save(saleBill);
                 PublicAppService.SetBillPhysicalMemory(saleBill);
@@ -197,12 +197,12 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
             try
             {
                 input.IfAudit = 1;
-                input.Auditor = this.SessionManager.EID;
+                input.Auditor = SessionManager.EID;
                 input.CheckTime = DateTime.Now;
                 //修改单据
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = this.SessionManager.EID;
+                    input.Reviser = SessionManager.EID;
                 }
                 var _result = SaleInvoiceBillAppService.Save(input);
                 PublicAppService.SetBillPhysicalMemory(input);
@@ -231,7 +231,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
             //修改单据
             if (input.BillNumberID > 0)
             {
-                input.Reviser = this.SessionManager.EID;
+                input.Reviser = SessionManager.EID;
             }
 
             var _result = SaleInvoiceBillAppService.ReverseAudit(input);

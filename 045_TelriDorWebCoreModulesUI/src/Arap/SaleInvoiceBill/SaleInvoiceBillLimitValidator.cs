@@ -9,7 +9,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
     {
         public bool Invoke(ILimitData data)
         {
-            var limit = (SaleInvoiceBillPagePowerItem)(int)data.LimitEnum;
+            var limit = (SaleInvoiceBillPagePowerItem)data.LimitEnum;
             if (limit == SaleInvoiceBillPagePowerItem.SeePage)
             {//查看权利
                 var _pageparams = data.PageParams as SaleInvoiceBillPageParams;

@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
                 long billNumberID = pageParams.BillNumberId;
                 //根据单据编号查询返回数据
                 AccountCredenceBillOutput outputbill = LoadBill(billNumberID);
-                isExchange = outputbill.ImportType == (int) ImportCostType.ExchangeCredence;
+                isExchange = outputbill.ImportType == (int) ImportTypeEnum.ExchangeCredence;
                 Context["Bill"] = outputbill;
             }
             else

@@ -27,7 +27,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AdPriceBill
             var param = data.PageParams as AdPriceBillPageParams;
             var powerItem = (AdPriceBillPagePowerItem)data.LimitEnum;
             if (powerItem == AdPriceBillPagePowerItem.SeePage)
-                return IsVisit(BillType.CHANGE_PRICE_VCHTYPE, param.BillNumberId, "Bill_AdjustPriceIndex", 
+                return IsVisit((int)BillType.CHANGE_PRICE_VCHTYPE, param.BillNumberId, "Bill_AdjustPriceIndex", 
                     LimitSetting.LIMIT_CHANGE_PRICE_BILL,
                     LimitSetting.LIMIT_CHANGE_PRICE_LOAD, LimitSetting.LIMIT_CHANGE_PRICE_VIEW);
           

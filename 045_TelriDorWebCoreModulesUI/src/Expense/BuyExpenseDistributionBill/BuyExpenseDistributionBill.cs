@@ -19,6 +19,8 @@ using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
+using TelriDor.Web.BillPublicService.Common;
+using TelriDor.Web.BillPublicService.Common.Dto;
 namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
 {
     [NeedLogin]
@@ -66,7 +68,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
 
             Context["IsPass"] = false;
 
-            Context["IsT9Version"] = VersionInfo.ProductTag == ProductTagList.竞天使;
+            Context["IsT9Version"] = VersionInfo.IsS9Version();
             Context["ShowBillUpFile"] = true;
             Context["ShowBillCustom"] = true;
             Context["IfChangeEmployee"] = (UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin);

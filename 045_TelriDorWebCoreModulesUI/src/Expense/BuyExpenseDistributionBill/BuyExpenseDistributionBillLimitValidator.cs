@@ -34,7 +34,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
             if (itemEnum == BuyExpenseDistributionBillPagePowerItem.SeePage)
             {
                 var pageParams = data.PageParams as BuyExpenseDistributionBillPageParams;
-                return IsVisit(BillType.BUYSHAREFEEBILL_VCHTYPE, pageParams.BillNumberId, "Bill_ShareFeeIndex",
+                return IsVisit((int)BillType.BUYSHAREFEEBILL_VCHTYPE, pageParams.BillNumberId, "Bill_ShareFeeIndex",
                     LimitSetting.LIMIT_BUY_SHAREFEE_BILL, LimitSetting.LIMIT_BUY_SHAREFEE_LOAD,
                     LimitSetting.LIMIT_BUY_SHAREFEE_VIEW);
             }

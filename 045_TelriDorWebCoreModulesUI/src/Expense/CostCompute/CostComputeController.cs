@@ -11,6 +11,7 @@ using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 using System.Data;
 using System.Reflection;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Expense.CostCompute
 {
@@ -84,7 +85,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostCompute
 
           // Recalculation can be long, so the command timeout is one hour (60 * 60 seconds).
           var resultTables = connection.ExecuteProcedureEx("GP_Costing_ReRun", sqlPars,
-              transactionOrNull: connection.Transaction, commandTimeout: 60 * 60);
+              dbTransaction: connection.Transaction, timeout: 60 * 60, commandType: CommandType.StoredProcedure);
 
           intReturn = sqlPars.Get<int>("@intReturn");
           Message = sqlPars.Get<string>("@strMsg");
@@ -97,7 +98,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostCompute
             return new BillResultOutput(new BillHandleResult
             {
               Message = String.Empty,
-              Type = MsgType.ReCostPriceInput,
+              Type = MsgType.WithCostPriceInput,
               MetaData = resultTables[0]
             });
           }
@@ -118,7 +119,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostCompute
             return new BillResultOutput(new BillHandleResult
             {
               Message = String.Empty,
-              Type = MsgType.Success,
+              Type = MsgType.WithOk,
               MetaData = hash
             });
           }
@@ -129,7 +130,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostCompute
             return new BillResultOutput(new BillHandleResult
             {
               Message = Message,
-              Type = MsgType.Warning//弹出提示框
+              Type = MsgType.WithError//弹出提示框
             });
           }
         }
@@ -142,7 +143,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostCompute
           return new BillResultOutput(new BillHandleResult
           {
             Message = ex.Message,
-            Type = MsgType.Warning
+            Type = MsgType.WithError
           });
         }
       }

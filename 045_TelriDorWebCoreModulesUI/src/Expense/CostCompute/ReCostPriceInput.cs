@@ -35,7 +35,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostCompute
   /// 成本价录入模块数据源
   /// </summary>
   [Serializable]
-  public class ReCostPriceInputDataProvider : Core.DataProviderQuery.MemoryDataProviderBase<ReCostPriceInputPageParam>
+  public class ReCostPriceInputDataProvider : TelriDor.Web.Core.DataProviderQuery.MemoryDataProviderBase<ReCostPriceInputPageParam>
   {
     private DataTable dt = new DataTable();
     /// <summary>

@@ -229,14 +229,14 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostingCompute
                 OperatorID = UserInfoSetting.UserTypeID,
                 SID = sid,
                 CalculateDate = DateTime.Now,
-                CostingInputType = CostingInputType.Single//计算模式：单商品计算
+                CostingInputType = CostingInputType.PID//计算模式：单商品计算
             };
 
             // With no product IDs the calculation runs in batch over all products. Otherwise pids
             // is a comma list such as "12,40", and any non-numeric item throws FormatException.
             if (string.IsNullOrEmpty(pids))
             {
-                inputDto.CostingInputType = CostingInputType.Batch;//计算模式：批量计算
+                inputDto.CostingInputType = CostingInputType.All;//计算模式：批量计算
             }
             else
             {
@@ -294,12 +294,12 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostingCompute
                     OperatorID = UserInfoSetting.UserTypeID,
                     SID = sid,
                     CalculateDate = DateTime.Now,
-                    CostingInputType = CostingInputType.Single//计算模式：单商品计算
+                    CostingInputType = CostingInputType.PID//计算模式：单商品计算
                 };
 
                 if (string.IsNullOrEmpty(pids))
                 {
-                    inputDto.CostingInputType = CostingInputType.Batch;//计算模式：批量计算
+                    inputDto.CostingInputType = CostingInputType.All;//计算模式：批量计算
                 }
                 else
                 {
@@ -331,7 +331,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostingCompute
                         new BillHandleResult
                         {
                             Message = result.Msg,
-                            Type = MsgType.Succeeded,
+                            Type = MsgType.WithOk,
                             MetaData = result.ResultData
                         });
                 }
@@ -344,7 +344,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostingCompute
                     new BillHandleResult
                     {
                         Message = result.Msg, 
-                        Type = MsgType.Succeeded
+                        Type = MsgType.WithOk
                     });
                 }
                 else
@@ -353,7 +353,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostingCompute
                         new BillHandleResult
                         {
                             Message = result.Msg,
-                            Type = MsgType.Failed
+                            Type = MsgType.WithError
                         });
 
 
@@ -369,7 +369,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CostingCompute
                     new BillHandleResult
                     {
                         Message = ex.Message,
-                        Type = MsgType.Failed
+                        Type = MsgType.WithError
                     });
             }
 

@@ -26,6 +26,7 @@ using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 
 namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill
 {

@@ -39,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill {
       var type = (ExpenseBillPagePowerItem)data.LimitEnum;
       // Visiting also checks the specific business record by bill number; any one of the bill,
       // load or view limits grants access.
-      if (type == ExpenseBillPagePowerItem.Visit) {
+      if (type == ExpenseBillPagePowerItem.SeePage) {
         //另外验证业务是否存在权限
         return IsVisit(36, pageParams.BillNumberId, "Bill_FundIndex",
             LimitSetting.LIMIT_EXPENSE_BILL, LimitSetting.LIMIT_EXPENSE_LOAD, LimitSetting.LIMIT_EXPENSE_VIEW);

@@ -46,7 +46,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.InComeBill
             }
 
             var limitItem = (InComeBillPagePowerItem)data.LimitEnum;
-            if (limitItem == InComeBillPagePowerItem.DataBind)
+            if (limitItem == InComeBillPagePowerItem.SeePage)
             {
                 // Opening the page defers to the shared visit check with this bill type's create,
                 // load and view flags.

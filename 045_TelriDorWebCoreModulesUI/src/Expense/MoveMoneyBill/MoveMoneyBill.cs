@@ -26,6 +26,7 @@ using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.FrameWorks.ControlsEx;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
 {

@@ -318,7 +318,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SaleExpenseDistributionBill
             if (s == SaleExpenseDistributionBillPagePowerItem.SeePage)
             {
                 var p = data.PageParams as SaleExpenseDistributionBillPageParams;
-                return IsVisit(BillType.SALESHAREFEEBILL_VCHTYPE, p?.BillNumberId, "Bill_SharedFeeIndex",
+                return IsVisit((int)BillType.SALESHAREFEEBILL_VCHTYPE, p?.BillNumberId, "Bill_SharedFeeIndex",
                     Config.LimitSetting.LIMIT_SALE_SHAREFEE_BILL,
                     Config.LimitSetting.LIMIT_SALE_SHAREFEE_LOAD,
                     Config.LimitSetting.LIMIT_SALE_SHAREFEE_VIEW);

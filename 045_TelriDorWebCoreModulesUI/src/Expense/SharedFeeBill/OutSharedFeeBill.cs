@@ -88,7 +88,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
             Context["HasTax"] = UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4;
             Context["LIMIT_BILL_UPLOADFILES"] = LimitSetting.LIMIT_BILL_UPLOADFILES;
 
-            GridConfigData gridConfigData = new GridCustomConfigStoreProvider().LoadData("SALESHAREFEEBILL_VCHTYPE_0_gridptype_230");
+            GridConfigData gridConfigData = ((IGridConfigStoreProvider)new GridCustomConfigStoreProvider()).LoadData("SALESHAREFEEBILL_VCHTYPE_0_gridptype_230");
 
             Context["billdiy_ud16"] = "数字自定义1";
             Context["billdiy_ud17"] = "数字自定义2";
