@@ -202,7 +202,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
         /// <returns></returns>
         [WebMethod()]
         [MethodAuthority(BuyInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(Bill_InvoiceIndexInput buyBill)
         {
             try

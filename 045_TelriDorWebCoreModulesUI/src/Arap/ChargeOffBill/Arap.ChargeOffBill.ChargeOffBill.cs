@@ -335,7 +335,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ChargeOffBill
         /// <param name="ChargeOffBill">表头信息输入对象</param>
         [WebMethod]
         [MethodAuthority(ChargeOffBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(ChargeOffBillInput ChargeOffBill)
         {
             try

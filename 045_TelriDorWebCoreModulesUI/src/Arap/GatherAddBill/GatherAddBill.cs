@@ -236,7 +236,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
         [WebMethod]
 
         [MethodAuthority(GatherAddBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(GatherAddBillInput GatherAddBill)
         {
             try

@@ -305,7 +305,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherReduceBill
 		/// <param name="GatherReduceBill">应收款减少单动作参数</param>
 		[WebMethod]
 		[MethodAuthority(GatherReduceBillPagePowerItem.SaveDraft)]
-		[BillOperationLog(BillOperationType.Add)]
+		[BillOperationLog(BillOperationType.Modify)]
 		public BillResultOutput Save(GatherReduceBillInput GatherReduceBill)
 		{
 			try

@@ -276,7 +276,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
         [WebMethod]
         [MethodAuthority((int)GatheringBillPagePowerItem.SaveDraft)]
 
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(GatheringBillInput GatheringBill)
         {
             try

@@ -248,7 +248,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayAddBill
         // 保存
         [WebMethod]
         [MethodAuthority(PayAddBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(PayAddBillInput PayAddBill)
         {
             try

@@ -243,7 +243,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PayReduceBill
 		/// <param name="PayReduceBill">单据信息</param>
 		/// <returns></returns>
 		[WebMethod]
-		[BillOperationLog(BillOperationType.Add)]
+		[BillOperationLog(BillOperationType.Modify)]
 		[MethodAuthority(PayReduceBillPagePowerItem.SaveDraft)]
         public BillResultOutput Save(PayReduceBillInput PayReduceBill)
 		{

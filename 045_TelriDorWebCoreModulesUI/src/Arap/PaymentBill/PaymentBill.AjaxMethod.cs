@@ -176,7 +176,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.PaymentBill
 
         [WebMethod]
         [MethodAuthority(PaymentBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(PaymentBillInput parmentbill)
         {
             try

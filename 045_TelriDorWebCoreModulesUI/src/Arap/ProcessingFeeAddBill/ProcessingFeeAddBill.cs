@@ -260,7 +260,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeAddBill {
         }
         [WebMethod]
         [MethodAuthority(ProcessingFeeAddBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(ProcessingFeeAddBillInput ProcessingFeeAddBill) {
             try {
                 return ProcessingFeeAddBillAppService.Save(ProcessingFeeAddBill);

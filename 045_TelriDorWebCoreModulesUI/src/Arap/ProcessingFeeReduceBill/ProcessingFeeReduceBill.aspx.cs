@@ -325,7 +325,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.ProcessingFeeReduceBill
         /// <returns>单据保存结果对象</returns>
         [WebMethod]
         [MethodAuthority(ProcessingFeeReduceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(ProcessingFeeReduceBillInput ProcessingFeeReduceBill)
         {
             try

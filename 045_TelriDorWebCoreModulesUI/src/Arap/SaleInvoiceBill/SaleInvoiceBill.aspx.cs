@@ -166,7 +166,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(SaleInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(Bill_InvoiceIndexInput saleBill)
         {
             try

@@ -177,7 +177,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
         /// <param name="accountCredenceBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(AccountCredenceBillInput accountCredenceBill)
         {
             try

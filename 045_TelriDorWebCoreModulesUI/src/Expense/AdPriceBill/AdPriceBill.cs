@@ -116,7 +116,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AdPriceBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(AdPriceBillPagePowerItem.SaveDraft)]
-        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Add)]
+        [TelriDor.Web.Logger.BillOperationLog.BillOperationLog(TelriDor.Web.Logger.BillOperationLog.BillOperationType.Modify)]
         public BillResultOutput Save(AdPriceBillInput AdPriceBill)
         {
             try

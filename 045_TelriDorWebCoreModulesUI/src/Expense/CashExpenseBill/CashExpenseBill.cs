@@ -290,7 +290,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.CashExpenseBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(CashExpenseBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(CashExpenseBillInput cashExpenseBill)
         {
             try

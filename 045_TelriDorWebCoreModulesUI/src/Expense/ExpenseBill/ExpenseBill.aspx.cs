@@ -259,7 +259,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill
         }
 
         [WebMethod, MethodAuthority(ExpenseBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(ExpenseBillInput expenseBill)
         {
             try

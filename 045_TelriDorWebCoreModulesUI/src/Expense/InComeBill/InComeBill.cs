@@ -241,7 +241,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.InComeBill
 
         [WebMethod]
         [MethodAuthority(InComeBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(InComeBillInput InComeBill)
         {
             try

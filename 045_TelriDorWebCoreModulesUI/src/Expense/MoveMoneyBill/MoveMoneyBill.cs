@@ -139,7 +139,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
 
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill.MoveMoneyBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(MoveMoneyBillInput moveMoneyPriceBill)
         {
             try

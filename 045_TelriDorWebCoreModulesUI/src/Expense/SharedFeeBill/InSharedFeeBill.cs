@@ -255,7 +255,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(InSharedFeeBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(SharedFeeBillInput sharedFeeBillInput)
         {
             try

@@ -173,7 +173,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
       
         [WebMethod]
         [MethodAuthority(InSharedFeeBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(SharedFeeBillInput sharedFeeBillInput)
         {
             try
