@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
                 long billNumberID = pageParams.BillNumberId;
                 //根据单据编号查询返回数据
                 AccountCredenceBillOutput outputbill = LoadBill(billNumberID);
-                isExchange = outputbill.ImportType == (int) ImportCostType.ExchangeCredence;
+                isExchange = outputbill.ImportType == (int) ImportTypeEnum.ExchangeCredence;
                 Context["Bill"] = outputbill;
             }
             else
@@ -177,7 +177,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
         /// <param name="accountCredenceBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(AccountCredenceBillInput accountCredenceBill)
         {
             try

@@ -26,6 +26,7 @@ using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 
 namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill
 {
@@ -258,7 +259,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.ExpenseBill
         }
 
         [WebMethod, MethodAuthority(ExpenseBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(ExpenseBillInput expenseBill)
         {
             try

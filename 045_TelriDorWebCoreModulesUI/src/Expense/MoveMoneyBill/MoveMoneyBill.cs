@@ -26,6 +26,7 @@ using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.FrameWorks.ControlsEx;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
 {
@@ -138,7 +139,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
 
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill.MoveMoneyBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(MoveMoneyBillInput moveMoneyPriceBill)
         {
             try
