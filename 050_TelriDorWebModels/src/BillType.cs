@@ -1591,5 +1591,17 @@ namespace TelriDor.Web.Models
         Grasp_Bill_CheckMoreMore = 2504,
         Grasp_Bill_AdjustSingle = 2505,
         #endregion
+
+        #region 核心模块页面（045 Stocks）所用的单据类型
+        // numbers not shown by the project (the numbers in the names are not the bills' own: 184 is 价格应答单's)
+        /// <summary>
+        /// 暂估入库单
+        /// </summary>
+        ESTIMATE_RK_184 = 2800,
+        /// <summary>
+        /// 暂估出库单
+        /// </summary>
+        ESTIMATE_CK_195 = 2801,
+        #endregion
     }
 }

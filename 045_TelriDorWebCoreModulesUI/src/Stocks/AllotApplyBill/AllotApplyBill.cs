@@ -1,5 +1,4 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Request;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;
@@ -7,13 +6,10 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.Client.Config;
-using TelriDor.Web.ClientConfig;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.BillPrints;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
@@ -21,8 +17,6 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill.Dtos;
-using TelriDor.Web.CoreModules.UI.Buy.OrderBill;
-using TelriDor.Web.CoreModules.UI.Sales.SaleOrderBill;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -342,7 +336,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
         /// <summary>
         /// 审核单据
         /// </summary>
-        [WebMethod, BillOperationLog(BillOperationType.Audit)]
+        [WebMethod, BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Auditing(AllotApplyBillInput AllotApplyBill)
         {
             return AllotApplyBillAppService.Auditing(AllotApplyBill);
@@ -351,7 +345,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
         /// <summary>
         /// 保存调拨申请单
         /// </summary>
-        [WebMethod, MethodAuthority(AllotApplyBillPagePowerItem.SaveDraft), BillOperationLog(BillOperationType.Save)]
+        [WebMethod, MethodAuthority(AllotApplyBillPagePowerItem.SaveDraft), BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(AllotApplyBillInput AllotApplyBill)
         {
             try
@@ -395,7 +389,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
         /// <summary>
         /// 反审核
         /// </summary>
-        [WebMethod, BillOperationLog(BillOperationType.Unaudit)]
+        [WebMethod, BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(AllotApplyBillInput AllotApplyBill)
         {
             RevokeAuditParams revokeParam = new RevokeAuditParams();
@@ -446,12 +440,12 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
                             else if (codeValue == 1)
                             {
                                 //字段状态
-                                columnsConfig.Add(columnName, DatafieldStatus.Disable, DatafieldStatus.Disable);
+                                columnsConfig.Add(columnName, DatafieldStatus.ReadOnly, DatafieldStatus.ReadOnly);
                             }
                             else if (codeValue == 2)
                             {
                                 //字段状态
-                                columnsConfig.Add(columnName, DatafieldStatus.Disable, DatafieldStatus.Enable);
+                                columnsConfig.Add(columnName, DatafieldStatus.ReadOnly, DatafieldStatus.Editable);
                             }
                         }
                     }
@@ -531,7 +525,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
                     param.Add("@billnumberid", billnumberid);
                     param.Add("@billtype", billtype);
                     param.Add("@OperatoreId", SessionManager.EID);
-                    param.Add("@Ip", Core.BusinessLog.BillOperationLogHandler.GetIP());
+                    param.Add("@Ip", TelriDor.Web.Core.BusinessLog.BillOperationLogHandler.GetIP());
                     var ret = wrapper.ExecuteReturnValueProcedure("Gp_DelAllotBill", param, wrapper.Transaction);
                     if (ret == 0)
                     {

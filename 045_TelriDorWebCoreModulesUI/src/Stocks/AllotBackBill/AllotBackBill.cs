@@ -26,7 +26,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBackBill
         /// <summary>
         /// Every service call on this page passes this bill type.
         /// </summary>
-        public BillType BillTypes { get { return BillType.AllotBackBill; } }
+        public BillType BillTypes { get { return BillType.ALLOT_BACK_VCHTYPE; } }
         public IAllotBackBillAppService AllotBackBillAppService { get; private set; }
         public IPublicAppService PublicAppService { get; private set; }
         public AllotBackBill()
@@ -81,7 +81,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBackBill
 
         [WebMethod]
         [MethodAuthority(AllotBackBillPagePowerItem.Modify)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(AllotBackBillInput allotBill)
         {
             // Validation failures are turned into an error result so the page can list them; any
@@ -221,7 +221,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBackBill
                         // BillNumberId would then throw, so the SeePage check relies on the page
                         // always passing AllotBackBillPageParams.
                         var _param = data.PageParams as AllotBackBillPageParams;
-                        bool _limitFlag = IsVisit((long)BillType.AllotBackBill,
+                        bool _limitFlag = IsVisit((int)BillType.ALLOT_BACK_VCHTYPE,
                                             _param.BillNumberId,
                                             "Bill_StockIndex",
                                             LimitSetting.LIMIT_ALLOTRETURN_BILL,

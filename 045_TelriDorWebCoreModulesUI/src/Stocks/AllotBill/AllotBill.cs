@@ -1,6 +1,4 @@
 using Galbenia.Dependency;
-using Galbenia.Extensions;
-using Galbenia.JalviTecS.Extensions;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
@@ -22,15 +20,15 @@ using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using SessionManager = TelriDor.Web.Core.Operator.SessionManager;
+using SessionManager = TelriDor.Web.SessionManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 using System.Data;
 using System.Linq;
 using System.Web;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.CommonModules.Dto;
 
 namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
     /// <summary>
@@ -219,7 +217,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
         /// <param name="allotBill">The buy bill.</param>
         [WebMethod]
         [MethodAuthority(AllotBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(AllotBillInput allotBill) {
             try {
                 // The app service is cast to the save provider interface. It must implement that
@@ -238,7 +236,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
         /// <param name="allotBill">The allot bill.</param>
         /// <returns>ResultOutput.</returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeBillAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(AllotBillInput allotBill) {
             // The enterprise id comes from the session, not from the posted bill, so the client
             // cannot choose it.
@@ -372,7 +370,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
         /// <param name="billtype"></param>
         /// <returns>CargoStockDto.</returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.None) {
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE) {
             // An itemid of -1 returns the warehouse total. Any other itemid returns the figures
             // for that location.
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Core.UI;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -14,17 +13,10 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Basic.MergeBillQuery.Dtos;
-using TelriDor.Web.CoreModules.Application.Basic.PageReport.PageReportRecord;
-using TelriDor.Web.CoreModules.Application.Basic.PeopleMap.PeopleQQ;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Stocks.Common;
-using TelriDor.Web.CoreModules.Application.Stocks.Common.Dtos;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.AutoMapper;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.Domain;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
@@ -32,9 +24,9 @@ using TelriDor.Web.Models.Auditing;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 using System.Data;
 using System.Linq;
-using System.Web.UI;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
@@ -54,7 +46,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.AllotPriceBill; }
+            get { return BillType.PRICE_ALLOT_VCHTYPE; }
         }
 
         /// <summary>
@@ -93,7 +85,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
 
             if (pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.AllotPriceBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.PRICE_ALLOT_VCHTYPE);
             }
             else if (pageParams.BillNumberId > 0)
             {
@@ -143,7 +135,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
             Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber && PublicAppService.AllowDateGoodsnumberCosting();//是否启用批号，参数
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && PublicAppService.AllowDateGoodsnumberCosting();//是否启用生产日期，参数
             Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && PublicAppService.AllowDateGoodsnumberCosting();//是否启用保质期，参数
-            Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.AllotPriceBill).ToString()) == 1;//是否启用多仓库，参数
+            Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.PRICE_ALLOT_VCHTYPE).ToString()) == 1;//是否启用多仓库，参数
             Context["IfUsePAssistantUnit"] = UserConfigSetting.DoubleUnit && UserConfigSetting.IfUsePAssistantUnit;//是否启用副数量，参数
             Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;//启用自由项，参数
             Context["IfUseSerial"] = ApplicationSetting.CheckCanSerial();//是否启用序列号，参数
@@ -179,7 +171,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(AllotPriceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.BillOperationDraft)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Save(AllotPriceBillInput allotBill)
         {
             try
@@ -198,7 +190,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(AllotPriceBillPagePowerItem.Pass)]
-        [BillOperationLog(BillOperationType.BillOperationAudited)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(AllotPriceBillInput saleBill)
         {
             try
@@ -217,7 +209,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
         /// <param name="allotPriceBill">单据</param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.BillOperationUnAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(AllotPriceBillInput allotPriceBill)
         {
             RevokeAuditParams revoke = new RevokeAuditParams();
@@ -428,7 +420,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.AllotPriceBill);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.PRICE_ALLOT_VCHTYPE);
         }
 
         /// <summary>
@@ -555,11 +547,11 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
                         {
                             if (numberControlValue == 1)
                             {
-                                configCollection.Add(controlKey, DatafieldStatus.Visible, DatafieldStatus.Enable);
+                                configCollection.Add(controlKey, DatafieldStatus.Visible, DatafieldStatus.Editable);
                             }
                             else if (numberControlValue == 2)
                             {
-                                configCollection.Add(controlKey, DatafieldStatus.Unvisible, DatafieldStatus.Enable);
+                                configCollection.Add(controlKey, DatafieldStatus.Hidden, DatafieldStatus.Editable);
                             }
                         }
                     }
@@ -626,7 +618,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
             {
                 var pageparams = data.PageParams as AllotPriceBillPageParams;
                 //1.查看该页面是否有限制,控制单据权限的处理,所有单据页面都要加载权限(public为默认单据权限)
-                return IsVisit((int)BillType.AllotPriceBill,
+                return IsVisit((int)BillType.PRICE_ALLOT_VCHTYPE,
                                     pageparams.BillNumberId,
                                     "Bill_StockIndex",
                                     LimitSetting.LIMIT_PRICE_ALLOT_BILL,

@@ -34,7 +34,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.BorrowBackBill
         {
             base.Initialize();
 
-            Context["Bill"] = PublicAppService.NewBill(BillType.BorrowBackBill);
+            Context["Bill"] = PublicAppService.NewBill(BillType.BORROWBACK_VCHTYPE);
             // Serial management and costing both follow user settings.
             Context["mngSerial"] = UserConfigSetting.mngSerial;
             Context["costing"] = UserConfigSetting.Costing;

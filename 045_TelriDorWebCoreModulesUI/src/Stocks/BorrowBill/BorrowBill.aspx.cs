@@ -34,7 +34,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.BorrowBill
         {
             base.Initialize();
 
-            Context["Bill"] = PublicAppService.NewBill(BillType.BorrowBill);
+            Context["Bill"] = PublicAppService.NewBill(BillType.BORROW_VCHTYPE);
             // Serial management follows the user setting, where both lending pages send an empty
             // string.
             Context["mngSerial"] = UserConfigSetting.mngSerial;

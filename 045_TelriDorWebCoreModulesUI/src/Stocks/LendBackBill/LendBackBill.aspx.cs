@@ -34,7 +34,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LendBackBill
         {
             base.Initialize();
 
-            Context["Bill"] = PublicAppService.NewBill(BillType.LendBackBill);
+            Context["Bill"] = PublicAppService.NewBill(BillType.LENDBACK_VCHTYPE);
             Context["mngSerial"] = "";
             // Costing follows the user setting here, while the lending page always sends an empty
             // string.

@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LendBill
 
             // Starts from a blank lending bill. The screen flags below are fixed for this bill
             // type and do not read user or limit settings, except the goods-number flag.
-            Context["Bill"] = PublicAppService.NewBill(BillType.LendBill);
+            Context["Bill"] = PublicAppService.NewBill(BillType.LEND_VCHTYPE);
             Context["mngSerial"] = "";
             Context["costing"] = "";
             // Goods numbers are offered only when the user setting is on and the public service

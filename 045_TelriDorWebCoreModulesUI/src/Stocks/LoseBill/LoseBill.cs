@@ -19,11 +19,7 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using System.Linq;
-using TelriDor.Web.CoreModules.Application.Stocks.BillScan;
-using TelriDor.Web.BillPublicService.ProcessHandling;
-using TelriDor.Web.BillPublicService.ProcessHandling.Dtos;
 using Galbenia.Dependency;
-using TelriDor.Web.Config.Core;
 using System.Data;
 using System;
 
@@ -36,7 +32,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
         /// <summary>
         /// 单据类型
         /// </summary>
-        public BillType BillTypes { get { return BillType.LoseBill; } }
+        public BillType BillTypes { get { return BillType.LOSE_VCHTYPE; } }
 
         /// <summary>
         /// 业务逻辑接口对象属性
@@ -70,7 +66,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
             }
             else
             {
-                base.Context["Bill"] = PublicAppService.NewBill(BillType.LoseBill);
+                base.Context["Bill"] = PublicAppService.NewBill(BillType.LOSE_VCHTYPE);
             }
 
             #region 菜单按钮控制
@@ -273,7 +269,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
         /// <param name="billtype"></param>
         /// <returns></returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NonConcrete)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -340,7 +336,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.LoseBill);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.LOSE_VCHTYPE);
         }
 
         /// <summary>
@@ -457,7 +453,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthorityAttribute(LoseBillPagePowerItem.SaveDraft)]
-        [BillOperationLogAttribute(BillOperationType.SaveDocument)]
+        [BillOperationLogAttribute(BillOperationType.Modify)]
         public BillResultOutput Save(LoseBillInput loseBill)
         {
             try
@@ -476,12 +472,12 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
         #region 反审核
         //反审核
         [WebMethod]
-        [BillOperationLogAttribute(BillOperationType.RevokeAduit)]
+        [BillOperationLogAttribute(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(LoseBillInput loseBill)
         {
             RevokeAuditParams revokeParams = new RevokeAuditParams();
             revokeParams.BillnumberID = loseBill.BillNumberId;
-            revokeParams.BillType = BillType.LoseBill;
+            revokeParams.BillType = BillType.LOSE_VCHTYPE;
             revokeParams.EID = SessionManager.EID;
             return base.Resolve<IBillAuditingProvider>().RevokeAuditBill(revokeParams);
         }
@@ -491,7 +487,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
         {
             RevokeAuditParams revokeParams = new RevokeAuditParams();
             revokeParams.BillnumberID = loseBill.BillNumberId;
-            revokeParams.BillType = BillType.LoseBill;
+            revokeParams.BillType = BillType.LOSE_VCHTYPE;
             return base.Resolve<IBillAuditingProvider>().IsContainAudit(revokeParams);
         }
         #endregion

@@ -30,7 +30,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.LoseBill
             if (item == LoseBillPagePowerItem.SeePage)
             {
                 LoseBillPageParams pageParams = data.PageParams as LoseBillPageParams;
-                return IsVisit((int)BillType.LoseBill, pageParams.BillNumberId, "Bill_StockIndex",
+                return IsVisit((int)BillType.LOSE_VCHTYPE, pageParams.BillNumberId, "Bill_StockIndex",
                     LimitSetting.LIMIT_LOSE_BILL, LimitSetting.LIMIT_LOSE_LOAD, LimitSetting.LIMIT_LOSE_VIEW);
             }
             else

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Web.UI;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
@@ -30,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherInBill
     [AuthorityProvider(typeof(OtherInBillLimitValidator), OtherInBillPagePowerItem.SeePage)]
     public class OtherInBill : BillBaseController<OtherInBillPageParams>, IBillPages
     {
-        public BillType BillTypes { get { return BillType.OtherInBill; } }
+        public BillType BillTypes { get { return BillType.OTHERINBILLL_VCHTYPE; } }
 
         public IOtherInBillAppService OtherInBillAppService { get; private set; }
         public IPublicAppService PublicAppService { get; private set; }
@@ -115,7 +114,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherInBill
             this.Context["IsVirtualStockQtyVisible"] = UserConfigSetting.PtypeVirtualStock;
             this.Context["LIMIT_BILL_UPLOADFILES"] = LimitSetting.LIMIT_BILL_UPLOADFILES;
 
-            this.Context["DefaultPrices"] = Resolve<PriceNameSetUtils>().GetStockPriceTypeList(1, PriceNameEnum.P20);
+            this.Context["DefaultPrices"] = Resolve<PriceNameSetUtils>().GetStockPriceTypeList(1, PriceNameEnum.GoodsCostPrice);
         }
 
         [WebMethod]
@@ -126,7 +125,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherInBill
 
         [WebMethod]
         [MethodAuthority(OtherInBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Saved)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(OtherInBillInput OtherInBill)
         {
             try
@@ -148,14 +147,14 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherInBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Revoked)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(OtherInBillInput OtherInBill)
         {
             var auditParams = new RevokeAuditParams();
             auditParams.BillnumberID = OtherInBill.BillNumberID;
             auditParams.BillType = OtherInBill.BillType;
             // The revoking employee comes from the session, not from the client payload.
-            auditParams.EID = base.SessionManager.EID;
+            auditParams.EID = SessionManager.EID;
 
             return this.Resolve<IBillAuditingProvider>().RevokeAuditBill(auditParams);
         }
@@ -263,7 +262,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherInBill
         }
 
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.AllBill)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }

@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherInBill
             if (item == OtherInBillPagePowerItem.SeePage)
             {
                 OtherInBillPageParams pageParams = data.PageParams as OtherInBillPageParams;
-                return IsVisit((int)BillType.OtherRKBill, pageParams.BillNumberId, "Bill_StockIndex",
+                return IsVisit((int)TelriDor.Web.Models.BillType.OTHERINBILLL_VCHTYPE, pageParams.BillNumberId, "Bill_StockIndex",
                     LimitSetting.LIMIT_OTHERIN_BILL, LimitSetting.LIMIT_OTHERIN_LOAD, LimitSetting.LIMIT_OTHERIN_VIEW);
             }
             else

@@ -12,7 +12,6 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.DbExtensions;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill;
@@ -38,7 +37,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.OtherOutBill; }
+            get { return BillType.OTHEROUTBILL_VCHTYPE; }
         }
 
         /// <summary>
@@ -178,7 +177,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(OtherOutBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.SaveDraft)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Save(OtherOutBillInput OtherOutBill)
         {
 
@@ -206,7 +205,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
         /// <param name="OtherOutBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(OtherOutBillInput OtherOutBill)
         {
             var param = new RevokeAuditParams();
@@ -247,7 +246,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
         /// <returns></returns>
         [MethodAuthority(OtherOutBillPagePowerItem.Pass)]
         [WebMethod]
-        [BillOperationLog(BillOperationType.Passing)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(OtherOutBillInput OtherOutBill)
         {
             try
@@ -363,7 +362,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
         /// <param name="itemid">属性id</param>
         /// <returns></returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.None)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -572,7 +571,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
                             }
                             else if (controlNum == 2)
                             {
-                                collection.Add(colHandlerName, DatafieldStatus.Enabled, DatafieldStatus.Visible);
+                                collection.Add(colHandlerName, DatafieldStatus.Editable, DatafieldStatus.Visible);
                             }
                         }
                     }
@@ -665,7 +664,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
                 {
                     var paras = new SqlDbParameters();
                     paras.Add("@intBillNumberID", billnumberId);
-                    paras.Add("@intBillType", (int)BillType.OtherOutBill);
+                    paras.Add("@intBillType", (int)BillType.OTHEROUTBILL_VCHTYPE);
                     IHashObject result = db.SelectFirstRow(dsql, paras);
                     if (result == null || result.Count <= 0)
                     {
@@ -683,7 +682,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
                 {
                     var paras = new SqlDbParameters();
                     paras.Add("@intBillNumberID", billnumberId);
-                    paras.Add("@intBillType", (int)BillType.OtherOutBill);
+                    paras.Add("@intBillType", (int)BillType.OTHEROUTBILL_VCHTYPE);
                     IHashObject result = db.SelectFirstRow(dsql, paras);
                     if (result != null && result.Count > 0)
                     {
@@ -704,7 +703,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
                     {
                         var paras = new SqlDbParameters();
                         paras.Add("@billnumberid", billnumberId);
-                        paras.Add("@billtype", (int)BillType.OtherOutBill);
+                        paras.Add("@billtype", (int)BillType.OTHEROUTBILL_VCHTYPE);
                         // Reading the row by index assumes the bill exists. That holds here
                         // because msg is empty only when the first query found it. Called on its
                         // own, a missing row would throw and end up in the catch block.
@@ -783,7 +782,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
                         {
                             var paras = new SqlDbParameters();
                             paras.Add("@billnumberid", billnumberId);
-                            paras.Add("@billtype", (int)BillType.OtherOutBill);
+                            paras.Add("@billtype", (int)BillType.OTHEROUTBILL_VCHTYPE);
                             var result = (db.SelectFirstRow(dsql, paras)) ?? new HashObject();
                             if (result.Count != 0)
                             {

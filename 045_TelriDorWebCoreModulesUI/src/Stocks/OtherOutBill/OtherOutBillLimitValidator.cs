@@ -26,7 +26,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OtherOutBill
                 var pars = data.PageParams as OtherOutBillPageParams;
                 // Assumes PageParams is an OtherOutBillPageParams; any other type makes pars null
                 // and the BillNumberId read throws.
-                return IsVisit(PowerStockEnum.other_outbill_search_index, pars.BillNumberId, "Bill_StockIndex", LimitSetting.LIMIT_OTHEROUT_BILL, LimitSetting.LIMIT_OTHEROUT_LOAD, LimitSetting.LIMIT_OTHEROUT_VIEW, true);
+                return IsVisit((int)TelriDor.Web.Models.BillType.OTHEROUTBILL_VCHTYPE, pars.BillNumberId, "Bill_StockIndex", LimitSetting.LIMIT_OTHEROUT_BILL, LimitSetting.LIMIT_OTHEROUT_LOAD, LimitSetting.LIMIT_OTHEROUT_VIEW, true);
             }
 
             if ((OtherOutBillPagePowerItem)data.LimitEnum == OtherOutBillPagePowerItem.SaveDraft)

@@ -36,7 +36,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
         {
             get
             {
-                return BillType.OverFlowBill;
+                return BillType.GET_VCHTYPE;
             }
         }
 
@@ -64,7 +64,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.OverFlowBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.GET_VCHTYPE);
             }
 
 
@@ -139,7 +139,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
 
             Context["LIMIT_BILL_UPLOADFILES"] = LimitSetting.LIMIT_BILL_UPLOADFILES;  //附件上传大小功能控制
 
-            Context["DefaultPrices"] = Resolve<PriceNameSetUtils>().GetStockPriceTypeList((int)BillIOType.Output, PriceNameEnum.Free12);
+            Context["DefaultPrices"] = Resolve<PriceNameSetUtils>().GetStockPriceTypeList((int)BillIOType.Output, PriceNameEnum.GoodsCostPrice);
 
         }
 
@@ -276,7 +276,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
         [WebMethod()]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            var result = PublicAppService.GetPtypeUnitInfo(pid, BillType.OverFlowBill);
+            var result = PublicAppService.GetPtypeUnitInfo(pid, BillType.GET_VCHTYPE);
             return result;
         }
 
@@ -380,7 +380,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
         /// <returns></returns>
         [WebMethod()]
         [MethodAuthority(OverFlowBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.DraftSave)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Save(OverFlowBillInput OverFlowBill)
         {
 
@@ -401,7 +401,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
         /// <returns></returns>
         [WebMethod()]
         [MethodAuthority(OverFlowBillPagePowerItem.Pass)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Pass(OverFlowBillInput OverFlowBill)
         {
 
@@ -416,13 +416,13 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
         }
 
         [WebMethod()]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(OverFlowBillInput OverFlowBill)
         {
             var revokeAuditParams = new RevokeAuditParams()
             {
                 BillnumberID = OverFlowBill.BillNumberId,
-                BillType = BillType.OverFlowBill,
+                BillType = BillType.GET_VCHTYPE,
                 EID = SessionManager.EID
             };
 
@@ -436,7 +436,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
             var revokeAuditParams = new RevokeAuditParams()
             {
                 BillnumberID = OverFlowBill.BillNumberId,
-                BillType = BillType.OverFlowBill,
+                BillType = BillType.GET_VCHTYPE,
 
             };
 

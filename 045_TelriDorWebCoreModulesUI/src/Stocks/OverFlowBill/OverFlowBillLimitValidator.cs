@@ -19,7 +19,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.OverFlowBill
                 case OverFlowBillPagePowerItem.SeePage:
                     {
                         var param = data.PageParams as OverFlowBillPageParams;
-                        return IsVisit((int)FormType.报溢单, param.BillNumberId, "Bill_StockIndex",
+                        return IsVisit((int)TelriDor.Web.Models.BillType.GET_VCHTYPE, param.BillNumberId, "Bill_StockIndex",
                             TelriDor.Web.Config.LimitSetting.LIMIT_OVERFLOW_BILL, TelriDor.Web.Config.LimitSetting.LIMIT_OVERFLOW_LOAD, TelriDor.Web.Config.LimitSetting.LIMIT_OVERFLOW_VIEW);
                     }
                 case OverFlowBillPagePowerItem.SaveDraft:

@@ -1,5 +1,4 @@
 using Galbenia.Web.Ajax;
-using Galbenia.JalviTecArgument;
 using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;

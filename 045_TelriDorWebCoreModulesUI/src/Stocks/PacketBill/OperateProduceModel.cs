@@ -4,23 +4,19 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.UI.Stocks.PacketBill;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Application.Common.Param;
 using TelriDor.Web.CoreModules.Application;
-using Galbenia.Web.Ajax.Json;
-using Galbenia.JalviTecArgument;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Galbenia.Utils;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Billings.Validation;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.BillPublicService.Common.Param;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
+using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
 {
@@ -81,7 +77,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
         /// 页面业务类型
         /// </summary>
         /// 
-        public BillType BillTypes => BillType.CustomerPacket;
+        public BillType BillTypes => BillType.PRODUCE_MOUDLE_VCHTYPE;
 
         #region 商品部分  
         /// <summary>
@@ -215,7 +211,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             {
                 // Only a successful save is logged; a null result or any other message type writes
                 // nothing.
-                if (result.Result != null && result.Result.Type.Equals(MsgType.Success))
+                if (result.Result != null && result.Result.Type.Equals(MsgType.WithOk))
                 {
                     using (var content = IocInstance.Resolve<IDbContextFactory>("").Create())
                     {
@@ -235,7 +231,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
                                 }
                                 IDictionary<string, object> log = new HashObject();
                                 log.Add("billnumberid", id);
-                                log.Add("billtype", Models.BillType.CustomerPacket);//"BillType"
+                                log.Add("billtype", Models.BillType.PRODUCE_MOUDLE_VCHTYPE);//"BillType"
                                 log.Add("billcode", input.ModelName);
                                 log.Add("billdate", DateTime.Now);
                                 log.Add("operationtype", types);//"OperationType", 

@@ -6,7 +6,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
-using PeldeTix;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
@@ -45,7 +44,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             // At least one produced item is required; the error points at row 1 of the first grid.
             if (input.details1 == null || input.details1.Count == 0)
             {
-                return new List<ValidationResult>() { }.AddError("请选择生成商品", 1, "usercode").WithGridClassify((int)BillComponentType.Grid1);
+                return new List<ValidationResult>() { }.AddError("请选择生成商品", 1, "usercode").WithGridClassify(DetailClassify.入库);
             }
             using (var context = _dbConnectionFactory.Create())
             {
@@ -55,7 +54,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
                 {
                     var ptypeValidators = new List<ValidationResult> { };
                     //返回
-                    var ptyverror = PTypeValidator.Validate((int)BillType.CustomerPacket, true, item.PID, 0, 0, item.__RowIndex + 1, item.FullName, "usercode").WithGridClassify((int)BillComponentType.Grid1);
+                    var ptyverror = PTypeValidator.Validate((int)BillType.PRODUCE_MOUDLE_VCHTYPE, true, item.PID, 0, 0, item.__RowIndex + 1, item.FullName, "usercode").WithGridClassify(DetailClassify.入库);
                     // Each check stops at the first failing row, so only one error is reported at
                     // a time.
                     if (ptyverror.HasError())
@@ -63,7 +62,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
                         return ptyverror;
                     }
                     // A missing product id is checked as id 0 so the unit check still runs.
-                    var uniterror = CommonAppValidator.CheckUnit(_dbConnectionFactory, item.PID.HasValue ? item.PID.Value : 0, item.MUID, item.__RowIndex + 1, item.FullName, "usercode").WithGridClassify((int)BillComponentType.Grid1);
+                    var uniterror = CommonAppValidator.CheckUnit(_dbConnectionFactory, item.PID.HasValue ? item.PID.Value : 0, item.MUID, item.__RowIndex + 1, item.FullName, "usercode").WithGridClassify(DetailClassify.入库);
                     if (uniterror.HasError())
                     {
                         return uniterror;
@@ -71,16 +70,16 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
                     string msg = string.Format("单据表体第{0}行商品没有填写", item.__RowIndex + 1);
                     if (string.IsNullOrEmpty(item.UserCode))
                     {
-                        return ptypeValidators.AddError(msg + "商品！", item.__RowIndex + 1, "usercode").WithGridClassify((int)BillComponentType.Grid1);
+                        return ptypeValidators.AddError(msg + "商品！", item.__RowIndex + 1, "usercode").WithGridClassify(DetailClassify.入库);
                     }
                     // The quantity must be present and positive; null, zero and negative values
                     // all fail.
                     if (item.MQty == null || item.MQty <= 0)
                     {
-                        return ptypeValidators.AddError(string.Format("单据表体第{0}行商品生产数量必须大于0！", item.__RowIndex + 1), item.__RowIndex + 1, "mqty").WithGridClassify((int)BillComponentType.Grid1);
+                        return ptypeValidators.AddError(string.Format("单据表体第{0}行商品生产数量必须大于0！", item.__RowIndex + 1), item.__RowIndex + 1, "mqty").WithGridClassify(DetailClassify.入库);
                     }
                     //组装单金额配置 开启全月平均、移动加权算法的商品出入库量值且对应成本值全部为0
-                    if (UserConfigSetting.Costing == (int)CostingType.Moving)
+                    if (UserConfigSetting.Costing == (int)CostType.移动加权)
                     {
                         // Writes the product's costing method back onto the row, so later steps
                         // see the database value rather than the client's.
@@ -97,33 +96,33 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
                 // also needs at least one row.
                 if (input.details2 == null || input.details2.Count == 0)
                 {
-                    return new List<ValidationResult>() { }.AddError("请选择商品", 1, "usercode").WithGridClassify((int)BillComponentType.Grid2);
+                    return new List<ValidationResult>() { }.AddError("请选择商品", 1, "usercode").WithGridClassify(DetailClassify.出库);
                 }
                 foreach (var item in input.details2)
                 {
                     var ptypeValidators = new List<ValidationResult> { };
                     //返回
-                    var ptyverror = PTypeValidator.Validate((int)BillType.CustomerPacket, true,item.PID, 0, 0, item.__RowIndex + 1, item.FullName, "usercode").WithGridClassify((int)BillComponentType.Grid2);
+                    var ptyverror = PTypeValidator.Validate((int)BillType.PRODUCE_MOUDLE_VCHTYPE, true,item.PID, 0, 0, item.__RowIndex + 1, item.FullName, "usercode").WithGridClassify(DetailClassify.出库);
                     if (ptyverror.HasError())
                     {
                         return ptyverror;
                     }
                     string msg = string.Format("单据表体第{0}行商品没有填写", item.__RowIndex + 1);
-                    var uniterror = CommonAppValidator.CheckUnit(_dbConnectionFactory, item.PID.HasValue ? item.PID.Value : 0, item.MUID, item.__RowIndex + 1, item.FullName, "usercode").WithGridClassify((int)BillComponentType.Grid2);
+                    var uniterror = CommonAppValidator.CheckUnit(_dbConnectionFactory, item.PID.HasValue ? item.PID.Value : 0, item.MUID, item.__RowIndex + 1, item.FullName, "usercode").WithGridClassify(DetailClassify.出库);
                     if (uniterror.HasError())
                     {
                         return uniterror;
                     }
                     if (string.IsNullOrEmpty(item.UserCode))
                     {
-                        return ptypeValidators.AddError(msg + "商品！", item.__RowIndex + 1, "usercode").WithGridClassify((int)BillComponentType.Grid2);
+                        return ptypeValidators.AddError(msg + "商品！", item.__RowIndex + 1, "usercode").WithGridClassify(DetailClassify.出库);
                     }
                     if (item.MQty == null || item.MQty <= 0)
                     {
-                        return ptypeValidators.AddError(string.Format("单据表体第{0}行商品配套数量必须大于0！", item.__RowIndex + 1), item.__RowIndex + 1, "mqty").WithGridClassify((int)BillComponentType.Grid2);
+                        return ptypeValidators.AddError(string.Format("单据表体第{0}行商品配套数量必须大于0！", item.__RowIndex + 1), item.__RowIndex + 1, "mqty").WithGridClassify(DetailClassify.出库);
                     }
                     //组装单金额配置 开启全月平均、移动加权算法的商品出入库量值且对应成本值全部为0
-                    if (UserConfigSetting.Costing == (int)CostingType.Moving)
+                    if (UserConfigSetting.Costing == (int)CostType.移动加权)
                     {
                         item.CostingMethod = context.QueryFirstOrDefault<int>(@"Select CostingMethod From Bas_Ptype where PID=@PID", new { PID = item.PID }, commandType: System.Data.CommandType.Text);
 
@@ -135,7 +134,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
                 }//end foreach
 
                 //组装单金额配置 开启全月平均、移动加权算法的商品出入库量值且对应成本值全部为0
-                if (UserConfigSetting.Costing == (int)CostingType.Moving && isCostFlag && isPerioddFlag && input.PacketDiff == 1)
+                if (UserConfigSetting.Costing == (int)CostType.移动加权 && isCostFlag && isPerioddFlag && input.PacketDiff == 1)
                 {
                     // This error is tied to no grid or field, so it applies to the whole template.
                     return new List<ValidationResult>().AddError("使用“按金额比例重新计算差额成本”出入库明细不允许移动加权、全月平均成本算法的商品同时存在，请确认后重试！", "");

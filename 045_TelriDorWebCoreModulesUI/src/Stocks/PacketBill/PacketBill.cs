@@ -3,21 +3,12 @@ using System.Linq;
 using System.Data;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Dal;
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
-using Galbenia.Web.Script.Json;
-using Galbenia.Web.Mvc.Fragments;
-using Galbenia.Web.Mvc.Filter;
-using Galbenia.Web.Mvc.Template;
 using System.Web;
-using TelriDor.FxDapperExtensions.FxDapper;
-using Galbenia.Web.Script.Json.Internal;
 using System.Collections.Generic;
 using System.Web.SessionState;
 using System.IO;
-using System.Web.UI.WebControls;
 
 using TelriDor;
 using TelriDor.DbConnection;
@@ -25,38 +16,24 @@ using TelriDor.Web;
 using TelriDor.Web.CoreModules;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Application;
-using TelriDor.Web.FrameWorks.Domain.Entities.Auditing;
-using TelriDor.Web.FrameWorks.ExceptionExt;
-using TelriDor.Web.FrameWorks.Localization.Sources;
 using TelriDor.Web.FrameWorks.Modules;
-using TelriDor.Web.FrameWorks.Net.Mail;
-using TelriDor.Web.FrameWorks.Providers;
 using TelriDor.Web.FrameWorks.Runtime;
 using TelriDor.Web.FrameWorks.Runtime.Session;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.TimeZoneInfo;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.BillPublicService.Common.Enums;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.Models;
-using TelriDor.Web.Core.Security;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.CoreModules.Application.Stocks.PacketBill;
 using TelriDor.Web.CoreModules.Application.Stocks.PacketBill.Dtos;
-using TelriDor.Web.CoreModules.Application.BasicConfigModeles;
-using TelriDor.Web.CoreModules.Application.BasicConfigModeles.Dtos;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Models;
-using TelriDor.Web.BillPublicService.Common.Models.PrintModel;
-using TelriDor.Web.BillPublicService.Common.Dto.PackageMatching;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.GridConfigProvider;
@@ -72,7 +49,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
 
         public IPacketBillAppService PacketBillAppService { get; }
 
-        public BillType BillTypes => BillType.PacketBill;
+        public BillType BillTypes => BillType.PACKET_VCHTYPE;
 
         public IPublicAppService PublicAppService { get; }
 
@@ -87,7 +64,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             OperateProduceModelAppService = Resolve<IOperateProduceModelAppService>();
             // This second service is bound to the template bill type, so SavePacketModel writes a
             // template rather than a packet bill.
-            OperateProduceModelAppService.Bind(BillType.OperateProduceModel);
+            OperateProduceModelAppService.Bind(BillType.PRODUCE_MOUDLE_VCHTYPE);
         }
 
         public override void Initialize()
@@ -161,7 +138,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             Context["ShowCostPriceIn"] = (pageParams.BillNumberId > 0 && !LimitSetting.LIMIT_CHECKCOSTPRICE) ? "****" : "";
 
             //默认价格类型
-            Context["DefaultPrices"] = this.Resolve<PriceNameSetUtils>().GetStockPriceTypeList(1, new PriceNameEnum[] { PriceNameEnum.salecostprice });
+            Context["DefaultPrices"] = this.Resolve<PriceNameSetUtils>().GetStockPriceTypeList(1, new PriceNameEnum[] { PriceNameEnum.GoodsCostPrice });
 
             IGridConfigStoreProvider ddj = new GridCustomConfigStoreProvider();
             // The stored grid layout is read here so that, further down, its column captions can
@@ -253,7 +230,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
         #region 保存草稿
         [WebMethod]
         [MethodAuthority(PacketBillPagePowerItem.SaveDraft)]
-        [BillOperationLog.BillOperationLog(BillOperationLog.BillOperationType.SaveDraft)]
+        [BillOperationLog.BillOperationLog(BillOperationLog.BillOperationType.保存草稿)]
         public BillResultOutput Save(PacketBillInput PacketBill)
         {
             try
@@ -486,7 +463,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
         #region 撤销审核
 
         [WebMethod]
-        [BillOperationLog.BillOperationLog(BillOperationLog.BillOperationType.RevokeAudit)]
+        [BillOperationLog.BillOperationLog(BillOperationLog.BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(PacketBillInput packetBill)
         {
             // The operator's EID comes from the session, not from the client input.
@@ -599,13 +576,13 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
 
                         if (visibleindex == 1)//全可用
                         {
-                            columns.Add(columnname, DatafieldStatus.Visible, DatafieldStatus.Enabled);
+                            columns.Add(columnname, DatafieldStatus.Visible, DatafieldStatus.Editable);
                             continue;
                         }
 
                         if (visibleindex == 2)//显示，不可修改
                         {
-                            columns.Add(columnname, DatafieldStatus.Visible, DatafieldStatus.Readonly);
+                            columns.Add(columnname, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                             continue;
                         }
                     }
@@ -672,7 +649,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             try
             {
                 // Only results of type Ok are logged. A null Result writes nothing.
-                if (result.Result != null && result.Result.Type == Core.Billings.MsgType.Ok)
+                if (result.Result != null && result.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                 {
                     using (var db = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>().Create())
                     {
@@ -693,10 +670,10 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
                             var dictionary = new HashObject
                             {
                                 { "billnumberid", record },
-                                { "billtype", BillType.OperateProduceModel },
+                                { "billtype", BillType.PRODUCE_MOUDLE_VCHTYPE },
                                 { "billcode", input.ModelName },
                                 { "billdate", DateTime.Now },
-                                { "operationtype", Logger.BillOperationLog.BillOperationType.Save },
+                                { "operationtype", Logger.BillOperationLog.BillOperationType.Modify },
                                 { "operateeid", SessionManager.EID },
                                 { "draft", true },
                                 { "ip", BillOperationLogHandler.GetIP() },

@@ -1,7 +1,6 @@
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.Vips.PersonnelLimit;
 
 namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
 {
@@ -25,7 +24,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             {
                 // Opening the bill goes through IsVisit with the bill, load and view settings
                 // rather than a single flag.
-                case PacketBillPagePowerItem.Bill:
+                case PacketBillPagePowerItem.SeePage:
                     // The as-cast yields null if PageParams is another type, and
                     // param.BillNumberId would then throw.
                     PacketBillPageParams param = data.PageParams as PacketBillPageParams;

@@ -3,7 +3,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Domain.Orders;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -115,12 +114,12 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             {
                 // PacketModelID is the id returned by Gp_InsertOPModelIndex; if it is null the
                 // result id becomes 0.
-                return new BillHandleResult { BillNumberid = (long)OperateProduceEntity.PacketModelID.GetValueOrDefault(), Type = MsgType.Info, Message = $"组装拆卸单，{billCode}按计划生产数量生成成功！" };
+                return new BillHandleResult { BillNumberid = (long)OperateProduceEntity.PacketModelID.GetValueOrDefault(), Type = MsgType.WithOk, Message = $"组装拆卸单，{billCode}按计划生产数量生成成功！" };
 
             }
             else
             {
-                return new BillHandleResult { BillNumberid = (long)OperateProduceEntity.PacketModelID.GetValueOrDefault(), Type = MsgType.Info, Message = $"模板保存成功！" };
+                return new BillHandleResult { BillNumberid = (long)OperateProduceEntity.PacketModelID.GetValueOrDefault(), Type = MsgType.WithOk, Message = $"模板保存成功！" };
             }
         }
         /// <summary>

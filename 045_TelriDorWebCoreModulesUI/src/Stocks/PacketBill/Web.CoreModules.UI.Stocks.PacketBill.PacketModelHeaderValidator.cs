@@ -1,9 +1,6 @@
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Validation.Stock;
-using TelriDor.Web.CoreModules.UI.Stocks.AssemblyTeamMemberPower;
-using TelriDor.Web.CoreModules.UI.Stocks.InitialBalance;
-using TelriDor.Web.CoreModules.UI.Stocks.PublishForBasicConfig;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
@@ -57,7 +54,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             {
                 // A null KoutID is passed as 0, so a draft with no warehouse still goes through
                 // ValidateLimit.
-                var kinValidateResult = StockValidator.ValidateLimit(input.KoutID ?? 0, input.SID, -1, input.KOutFullName, "koutid", "出库仓库", BillType.Pkg);
+                var kinValidateResult = StockValidator.ValidateLimit(input.KoutID ?? 0, input.SID, -1, input.KOutFullName, "koutid", "出库仓库", BillType.PACKET_VCHTYPE);
                 if (kinValidateResult.HasError())
                 {
                     return kinValidateResult;
@@ -66,7 +63,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             //组装拆卸单入库仓库校验
             if ((input.KinID != null && input.KinID != 0) || input.IsCreateDraftBill)
             {
-                var kinValidateResult = StockValidator.ValidateLimit(input.KinID ?? 0, input.SID, -1, input.KInFullName, "kinid", "入库仓库", BillType.Pkg);
+                var kinValidateResult = StockValidator.ValidateLimit(input.KinID ?? 0, input.SID, -1, input.KInFullName, "kinid", "入库仓库", BillType.PACKET_VCHTYPE);
                 if (kinValidateResult.HasError())
                 {
                     return kinValidateResult;

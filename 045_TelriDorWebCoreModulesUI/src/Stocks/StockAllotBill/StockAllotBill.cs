@@ -1,12 +1,8 @@
 using Galbenia.Dependency;
-using Galbenia.JalviTecService;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Core.Dynamic;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfig.Application.DiySetting;
-using TelriDor.Web.BasicConfig.Application.WareHoseAndCargo;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
@@ -16,26 +12,15 @@ using TelriDor.Web.Logger.BillOperationLog;
 using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
-using TelriDor.Web.MembershipAndAuthorize;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BasicConfig.Application.Ptype;
 using TelriDor.Web.Models;
 using System.Linq.Expressions;
-using Galbenia.JalviTecS.Extensions;
-using TelriDor.Web.CoreModules.Application.Stocks.SerialNumberHandle;
 using Newtonsoft.Json;
-using TelriDor.Web.CoreModules.Application.Stocks.Goods;
-using TelriDor.Web.CoreModules.Application.Customer;
-using TelriDor.Web.CoreModules.Application.Sale.SaleUnconfirmedBill;
 using TelriDor.Web.Core.Pages;
-using Galbenia.JalviTecS.Extensioins;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BasicConfig.Application.EmployeeAndArea;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill;
-using TelriDor.Web.CoreModules.Application.Stocks.StockAdjustmentBill;
-using TelriDor.Web.CoreModules.Application.Stocks.StockAdjustmentBill.Dtos;
 
 
 using TelriDor.Web.Core.Operator.Power;
@@ -62,7 +47,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockAllotBill
         public override void Initialize()
         {
             base.Initialize();
-            base.Context["Bill"] = PublicAppService.NewBill(BillType.StockAllotBill);
+            base.Context["Bill"] = PublicAppService.NewBill(BillType.ALLOT_VCHTYPE);
             base.Context["IfChangeEmployee"] = false;
             base.Context["IfUseCargoSpace"] = true;
             base.Context["IfUseGoodsNumber"] = (TelriDor.Web.Config.UserConfigSetting.IfUseGoodsNumber && PublicAppService.AllowDateGoodsnumberCosting());

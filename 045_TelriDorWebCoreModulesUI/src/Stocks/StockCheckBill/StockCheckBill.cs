@@ -1,16 +1,9 @@
 using Galbenia.Dependency;
-using Galbenia.JalviTecService;
-using Galbenia.JalviTecS.Extensions;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Core.Dynamic;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfig.Application.DiySetting;
-using TelriDor.Web.BasicConfig.Application.EmployeeAndArea;
-using TelriDor.Web.BasicConfig.Application.Ptype;
-using TelriDor.Web.BasicConfig.Application.WareHoseAndCargo;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.CommonModules.BillHelper;
@@ -22,21 +15,12 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Customer;
-using TelriDor.Web.CoreModules.Application.Sale.SaleUnconfirmedBill;
-using TelriDor.Web.CoreModules.Application.Stocks.Goods;
-using TelriDor.Web.CoreModules.Application.Stocks.SerialNumberHandle;
-using TelriDor.Web.CoreModules.Application.Stocks.StockAdjustmentBill;
-using TelriDor.Web.CoreModules.Application.Stocks.StockAdjustmentBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill;
 using TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill.Dtos;
-using TelriDor.Web.CoreModules.Data;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.ComponentModel;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.MembershipAndAuthorize;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
 using System;
@@ -56,7 +40,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockCheckBill
         {
             get
             {
-                return TelriDor.Web.Models.BillType.StockCheckBill;
+                return TelriDor.Web.Models.BillType.StockCheck_VCHTYPE;
             }
         }
         //依赖注入库存盘点单业务
@@ -132,7 +116,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockCheckBill
         /// <returns></returns>
         [Galbenia.Web.Ajax.WebMethod]
         [TelriDor.Web.Core.Operator.Power.MethodAuthority(StockCheckBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public TelriDor.Web.Core.Billings.BillResultOutput Save(TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill.Dtos.StockCheckBillInput StockCheckBill)
         {
             try
@@ -267,7 +251,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockCheckBill
         /// <param name="kid">仓库ID</param>
         /// <returns></returns>
         [Galbenia.Web.Ajax.WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.Undefined)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -375,7 +359,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockCheckBill
         [Galbenia.Web.Ajax.WebMethod]
         public List<OrderBillDto> LoadOrderBill(List<OrderBillIDDto> orderIDs)
         {
-            return PublicAppService.LoadOrderBill(orderIDs, BillType.StockBill);
+            return PublicAppService.LoadOrderBill(orderIDs, BillType.StockCheck_VCHTYPE);
         }
         /// <summary>
         /// 判断员工是否已经被删除
@@ -456,11 +440,11 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockCheckBill
                         {
                             if (iValue == 1)
                             {
-                                ret.Add(keys, DatafieldStatus.VIEW, DatafieldStatus.VIEW);
+                                ret.Add(keys, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             }
                             else if (iValue == 2)
                             {
-                                ret.Add(keys, DatafieldStatus.HIDDEN, DatafieldStatus.VIEW);
+                                ret.Add(keys, DatafieldStatus.Hidden, DatafieldStatus.Visible);
                             }
 
                         }
@@ -580,7 +564,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockCheckBill
                     paragms.Add("@billNumberids", billnumberid);
                     paragms.Add("@OperatoreId", SessionManager.EID);
                     paragms.Add("@Ip", BillOperationLogHandler.GetIP());
-                    paragms.Add("@returnValue", "", DbType.Int32, ParameterDirection.Output);
+                    paragms.Add("@returnValue", "", System.Data.DbType.Int32, ParameterDirection.Output);
                     context.Execute("Gp_DelStockCheckDraft", paragms, context.Transaction, 3600, CommandType.StoredProcedure);
                     if (paragms.Get<Int32>("returnValue") == 0)
                     {

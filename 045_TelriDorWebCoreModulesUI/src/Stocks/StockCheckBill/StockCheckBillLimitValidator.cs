@@ -18,7 +18,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockCheckBill
             if (limitEnum == StockCheckBillPagePowerItem.SeePage)
             {
                 StockCheckBillPageParams pageParams = data.PageParams as StockCheckBillPageParams;
-                return IsVisit((int)BillType.StockCheckBill, pageParams.BillNumberId, "Bill_StockCheckIndex"
+                return IsVisit((int)BillType.StockCheck_VCHTYPE, pageParams.BillNumberId, "Bill_StockCheckIndex"
                     , LimitSetting.LIMIT_STOCKCHECK_BILL
                     , true, LimitSetting.LIMIT_STOCKCHECK_BILL_VIEW || LimitSetting.LIMIT_STOCKCHECK_BILL_MODIFY
                     , true);
