@@ -336,7 +336,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
         /// <summary>
         /// 审核单据
         /// </summary>
-        [WebMethod, BillOperationLog(BillOperationType.Pass)]
+        [WebMethod, BillOperationLog(BillOperationType.Auditing)]
         public BillResultOutput Auditing(AllotApplyBillInput AllotApplyBill)
         {
             return AllotApplyBillAppService.Auditing(AllotApplyBill);
