@@ -1471,7 +1471,6 @@ namespace TelriDor.Web.Models
         SelfMakePlan = 1189,
         SubcontractRequest = 1190,
         BuyPc = 1191,
-        AllotBill = 1192,
         BT_GATHERING8 = 1193,
         BT_PAYMENT_ACCEPTED = 1194,
         BT_CASH = 1195,

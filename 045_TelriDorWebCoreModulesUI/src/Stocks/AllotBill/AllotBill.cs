@@ -40,7 +40,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
         /// <summary>
         /// 单据类型
         /// </summary>
-        public BillType BillTypes => BillType.AllotBill;
+        public BillType BillTypes => BillType.ALLOT_VCHTYPE;
         /// <summary>
         /// 调拨单
         /// </summary>
@@ -68,7 +68,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
             // With no page parameters, or a bill id of zero or less, a blank bill is prepared.
             // Only a positive id loads an existing bill.
             if (pageParams == null) {
-                Context["Bill"] = PublicAppService.NewBill(BillType.AllotBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.ALLOT_VCHTYPE);
             }
             else if (pageParams.BillNumberId > 0) {
                 long billnumberId = pageParams.BillNumberId;
@@ -450,7 +450,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
         public PtypeUnitsDto GetPtypeUnitInfo(int pid) {
             // The unit lookup is always made for the allot bill type, whatever the caller's
             // context.
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.AllotBill);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.ALLOT_VCHTYPE);
         }
         /// <summary>
         /// 获得序列号信息
@@ -627,7 +627,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
                 var pageParams = data.PageParams as AllotBillPageParams;
                 // Viewing the page is checked against create, load and view rights, within the
                 // stock index context and for the requested bill id.
-                return IsVisit((int)BillType.AllotBill, pageParams.BillNumberId, "Bill_StockIndex",
+                return IsVisit((int)BillType.ALLOT_VCHTYPE, pageParams.BillNumberId, "Bill_StockIndex",
                     LimitSetting.LIMIT_ALLOT_BILL,
                     LimitSetting.LIMIT_ALLOT_LOAD,
                     LimitSetting.LIMIT_ALLOT_VIEW);

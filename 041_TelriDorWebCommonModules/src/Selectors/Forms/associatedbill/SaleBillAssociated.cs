@@ -15,7 +15,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms.associatedbill
             base.Initialize();
             // This is set after base.Initialize because it reads pageParams, which the base fills.
             // It is true only when the bill is an allot bill.
-            base.Context["allotbillshow"] = base.pageParams.BillType == BillType.AllotBill ? true : false;
+            base.Context["allotbillshow"] = base.pageParams.BillType == BillType.ALLOT_VCHTYPE ? true : false;
         }
 
         public void InitView()

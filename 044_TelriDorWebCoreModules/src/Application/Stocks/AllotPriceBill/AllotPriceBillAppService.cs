@@ -192,7 +192,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
                 var item = new QueryBillSelectorIndexDto();
                 item.BId = 0;
                 item.BillNumberId = billNumberID;
-                item.BillType = BillType.AllotBill;
+                item.BillType = BillType.ALLOT_VCHTYPE;
                 item.DealBId = 0;
                 item.DId = output.DID;
                 item.EId = output.EID;
@@ -208,7 +208,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
             {
                 var inputDetails = new QueryBillUserDefineDetailsDto();
                 inputDetails.BillNumberId = 0;
-                inputDetails.BillType = BillType.AllotBill;
+                inputDetails.BillType = BillType.ALLOT_VCHTYPE;
                 inputDetails.Ids = OrderIds;
                 IList<BillUserDefineEntity> getDetails = dataProvider.GetDetailsData(inputDetails);
                 var assistant = ptypeAsBillApp.GetCustomAssistantWithPID(billNumberID, 22);
