@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using System.IO;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Http;
@@ -17,8 +18,11 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
+using TelriDor.Web.CoreModules.Application.Stocks.LendBill;
+using TelriDor.Web.CoreModules.Application.Stocks.LendBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.LoseBill;
 using TelriDor.Web.CoreModules.Application.Stocks.LoseBill.Dtos;
+using TelriDor.Web.CoreModules.UI.Stocks.LendBill;
 using TelriDor.Web.CoreModules.UI.Stocks.LoseBill;
 using TelriDor.Web.CoreModules.UI.Stocks.PacketBill;
 using TelriDor.Web.FrameWorks.Application;
@@ -41,13 +45,22 @@ namespace Enterprise.Tests.TelriDorCoreModules
     public class CoreUIStocksStartModule : AppModule { }
 
     /// <summary>
-    /// The stock bill pages of the core modules (045 Stocks): a loss bill's save through its page's
-    /// web method, behind the login, and the rule the assembly template's page checks its grids by.
+    /// The stock bill pages of the core modules (045 Stocks): a loss bill's and a lend bill's save
+    /// through their pages' web methods, behind the login, and the rules the lend bill's save and the
+    /// assembly template's page check without the database.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
     public class CoreModulesUIStocksTests
     {
+        private class Recorder : ILogger
+        {
+            public Exception Error;
+            public bool IsEnabeld(LogLevel level) => true;
+            public string Log(LogLevel level, LogData logData) => string.Empty;
+            public string Log(LogLevel level, string msg, Exception e) { Error = e; return "1"; }
+        }
+
         private static void LoggedIn()
         {
             var ioc = IocManager.Instance;
@@ -86,6 +99,47 @@ namespace Enterprise.Tests.TelriDorCoreModules
                 Assert.Equal(BillType.LOSE_VCHTYPE, page.BillTypes);
 
                 Assert.ThrowsAny<SqlException>(() => page.Save(new LoseBillInput { BillType = BillType.LOSE_VCHTYPE, BillCode = "BS-1" }));
+            }
+            finally
+            {
+                ConnectionUtils.ClearConnection();
+            }
+        }
+
+        [Fact]
+        public void ALendBillsSaveThroughItsPageReachesTheAccountDatabase()
+        {
+            LoggedIn();
+            try
+            {
+                // lend, lend-back, borrow, borrow-back, stock allot, estimated stock-in and stock-out bills save their stock index alike
+                var page = new LendBill();
+                var log = new Recorder();
+                ((LendBillAppService)page.LendBillAppService).Logger = log;
+
+                var result = page.Save(new LendBillInput { BillNumberID = -1, BillType = BillType.LEND_VCHTYPE });
+
+                Assert.StartsWith("单据保存失败！", result.Result.Message);
+                Assert.IsAssignableFrom<SqlException>(log.Error);
+            }
+            finally
+            {
+                ConnectionUtils.ClearConnection();
+            }
+        }
+
+        [Fact]
+        public void ALendBillsInputItsValidationRefusedComesBackAsItsErrorsBeforeTheDatabase()
+        {
+            LoggedIn();
+            try
+            {
+                var input = new LendBillInput { BillNumberID = -1, BillType = BillType.LEND_VCHTYPE };
+                input.Errors.Add(new ValidationResult("请选择借出仓库", new[] { "KID" }));
+
+                var result = new LendBill().Save(input);
+
+                Assert.Equal("请选择借出仓库", Assert.Single(result.Errors).ErrorMessage);
             }
             finally
             {

@@ -1,3 +1,4 @@
+using Galbenia.Dependency;
 using Castle.Core;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Billings;
@@ -18,10 +19,10 @@ using TelriDor.Web.BillPublicService.Serial;
 namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBackBill
 {
     /// <summary>
-    /// The interceptor runs parameter validation on calls, but no methods are defined here yet.
+    /// The interceptor runs parameter validation on calls; save and post run as StockIndexBillApp does.
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class BorrowBackBillAppService : IBorrowBackBillAppService
+    public class BorrowBackBillAppService : IBorrowBackBillAppService, ITransientDependency
     {
         public IBorrowBackBillDomainService BorrowBackBillDomainService { get; }
         public IPublicAppCaculator PublicAppCaculator { get; }
@@ -43,5 +44,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBackBill
         /// Falls back to the container-wide logger unless another one is injected.
         /// </summary>
         public TelriDor.ILogger Logger { get; set; } = IocInstance.Log;
+
+        /// <summary>
+        /// 保存数据
+        /// </summary>
+        public BillResultOutput Save(BorrowBackBillInput input) => StockIndexBillApp.Handle<BorrowBackBillEntity>(input, ValueHandler, Logger, BorrowBackBillDomainService.Save, "保存");
+
+        /// <summary>
+        /// 审核数据: saved and posted
+        /// </summary>
+        public BillResultOutput Pass(BorrowBackBillInput input) => StockIndexBillApp.Handle<BorrowBackBillEntity>(input, ValueHandler, Logger, BorrowBackBillDomainService.Pass, "过账");
     }
 }

@@ -1,3 +1,4 @@
+using Galbenia.Dependency;
 using Castle.Core;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Billings;
@@ -18,11 +19,11 @@ using TelriDor.Web.BillPublicService.Serial;
 namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBill
 {
     /// <summary>
-    /// The interceptor validates parameters before any method runs, but this service exposes no
-    /// methods yet.
+    /// The interceptor validates parameters before any method runs; save and post run as
+    /// StockIndexBillApp does.
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class BorrowBillAppService : IBorrowBillAppService
+    public class BorrowBillAppService : IBorrowBillAppService, ITransientDependency
     {
         public IBorrowBillDomainService BorrowBillDomainService { get; }
         public IPublicAppCaculator PublicAppCaculator { get; }
@@ -46,5 +47,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBill
         /// the setter.
         /// </summary>
         public TelriDor.ILogger Logger { get; set; } = IocInstance.Log;
+
+        /// <summary>
+        /// 保存数据
+        /// </summary>
+        public BillResultOutput Save(BorrowBillInput input) => StockIndexBillApp.Handle<BorrowBillEntity>(input, ValueHandler, Logger, BorrowBillDomainService.Save, "保存");
+
+        /// <summary>
+        /// 审核数据: saved and posted
+        /// </summary>
+        public BillResultOutput Pass(BorrowBillInput input) => StockIndexBillApp.Handle<BorrowBillEntity>(input, ValueHandler, Logger, BorrowBillDomainService.Pass, "过账");
     }
 }

@@ -30,5 +30,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.LendBackBill
             this.LendBackBillDomainService = lendBackBillDomainService;
             this.PublicAppCaculator = publicAppCaculator;
         }
+
+        /// <summary>
+        /// 保存数据
+        /// </summary>
+        public BillResultOutput Save(LendBackBillInput input) => StockIndexBillApp.Handle<LendBackBillEntity>(input, ValueHandler, Logger, LendBackBillDomainService.Save, "保存");
+
+        /// <summary>
+        /// 审核数据: saved and posted
+        /// </summary>
+        public BillResultOutput Pass(LendBackBillInput input) => StockIndexBillApp.Handle<LendBackBillEntity>(input, ValueHandler, Logger, LendBackBillDomainService.Pass, "过账");
     }
 }

@@ -31,5 +31,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.LendBill
             this.LendBillDomainService = lendBillDomainService;
             this.PublicAppCaculator = publicAppCaculator;
         }
+
+        /// <summary>
+        /// 保存数据
+        /// </summary>
+        public BillResultOutput Save(LendBillInput input) => StockIndexBillApp.Handle<LendBillEntity>(input, ValueHandler, Logger, LendBillDomainService.Save, "保存");
+
+        /// <summary>
+        /// 审核数据: saved and posted
+        /// </summary>
+        public BillResultOutput Pass(LendBillInput input) => StockIndexBillApp.Handle<LendBillEntity>(input, ValueHandler, Logger, LendBillDomainService.Pass, "过账");
     }
 }

@@ -37,5 +37,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockAllotBill
             StockAllotBillDomainService = stockAllotBillDomainService;
             PublicAppCaculator = publicAppCaculator;
         }
+
+        /// <summary>
+        /// 保存数据
+        /// </summary>
+        public BillResultOutput Save(StockAllotBillInput input) => StockIndexBillApp.Handle<StockAllotBillEntity>(input, ValueHandler, Logger, StockAllotBillDomainService.Save, "保存");
+
+        /// <summary>
+        /// 审核数据: saved and posted
+        /// </summary>
+        public BillResultOutput Pass(StockAllotBillInput input) => StockIndexBillApp.Handle<StockAllotBillEntity>(input, ValueHandler, Logger, StockAllotBillDomainService.Pass, "过账");
     }
 }

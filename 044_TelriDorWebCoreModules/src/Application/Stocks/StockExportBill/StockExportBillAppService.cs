@@ -1,3 +1,4 @@
+using Galbenia.Dependency;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Core.Stocks.StockExportBill.Domain;
 using TelriDor.Web.FrameWorks;
@@ -26,7 +27,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockExportBill
     /// Method parameters are checked by the validation interceptor before any method body runs.
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class StockExportBillAppService : IStockExportBillAppService
+    public class StockExportBillAppService : IStockExportBillAppService, ITransientDependency
     {
 
         /// <summary>
@@ -54,5 +55,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockExportBill
             StockExportBillDomainService = stockExportBillDomainService;
             PublicAppCaculator = publicAppCaculator;
         }
+
+        /// <summary>
+        /// 保存数据
+        /// </summary>
+        public BillResultOutput Save(StockExportBillInput input) => StockIndexBillApp.Handle<StockExportBillEntity>(input, ValueHandler, Logger, StockExportBillDomainService.Save, "保存");
+
+        /// <summary>
+        /// 审核数据: saved and posted
+        /// </summary>
+        public BillResultOutput Pass(StockExportBillInput input) => StockIndexBillApp.Handle<StockExportBillEntity>(input, ValueHandler, Logger, StockExportBillDomainService.Pass, "过账");
     }
 }

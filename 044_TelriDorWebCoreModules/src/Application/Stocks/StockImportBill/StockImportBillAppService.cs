@@ -1,3 +1,4 @@
+using Galbenia.Dependency;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Core.Stocks.StockImportBill.Domain;
 using TelriDor.Web.FrameWorks;
@@ -26,7 +27,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockImportBill
     /// Method parameters are checked by the validation interceptor before any method body runs.
     /// </summary>
     [Interceptor(typeof(ParameterValidationInterceptor))]
-    public class StockImportBillAppService : IStockImportBillAppService
+    public class StockImportBillAppService : IStockImportBillAppService, ITransientDependency
     {
 
         /// <summary>
@@ -54,5 +55,15 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockImportBill
             StockImportBillDomainService = stockImportBillDomainService;
             PublicAppCaculator = publicAppCaculator;
         }
+
+        /// <summary>
+        /// 保存数据
+        /// </summary>
+        public BillResultOutput Save(StockImportBillInput input) => StockIndexBillApp.Handle<StockImportBillEntity>(input, ValueHandler, Logger, StockImportBillDomainService.Save, "保存");
+
+        /// <summary>
+        /// 审核数据: saved and posted
+        /// </summary>
+        public BillResultOutput Pass(StockImportBillInput input) => StockIndexBillApp.Handle<StockImportBillEntity>(input, ValueHandler, Logger, StockImportBillDomainService.Pass, "过账");
     }
 }

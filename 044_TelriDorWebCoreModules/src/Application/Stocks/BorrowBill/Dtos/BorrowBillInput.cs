@@ -1,3 +1,4 @@
+using TelriDor.Web.Core.Billings;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
@@ -6,9 +7,9 @@ using TelriDor.Web.CoreModules.Application.Stocks.BorrowBill.Dtos.Validation;
 namespace TelriDor.Web.CoreModules.Application.Stocks.BorrowBill.Dtos
 {
     /// <summary>
-    /// Input for the borrow bill; it carries only what BillEntityDto defines.
+    /// Input for the borrow bill; it carries only what BillInputDto defines.
     /// </summary>
-    public class BorrowBillInput : BillEntityDto
+    public class BorrowBillInput : BillInputDto
     {
         public BorrowBillInput()
         {

@@ -6,7 +6,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.StockAllotBill.Dtos
     /// <summary>
     /// 仓库调拨单输入Dto  
     /// </summary>
-    public class StockAllotBillInput : BillEntityDto
+    public class StockAllotBillInput : BillInputDto
     { 
         
     }

@@ -1,3 +1,4 @@
+using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Stocks.StockImportBill.Domain;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
@@ -11,9 +12,9 @@ using TelriDor.Web.BillPublicService.UserDefine.Dto;
 namespace TelriDor.Web.CoreModules.Application.Stocks.StockImportBill.Dtos
 {
     /// <summary>
-    /// The stock import bill input adds no fields of its own; everything comes from BillEntityDto.
+    /// The stock import bill input adds no fields of its own; everything comes from BillInputDto.
     /// </summary>
-    public class StockImportBillInput : BillEntityDto
+    public class StockImportBillInput : BillInputDto
     {
 
     }

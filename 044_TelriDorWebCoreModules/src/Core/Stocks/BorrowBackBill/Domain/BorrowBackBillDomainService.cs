@@ -57,5 +57,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.BorrowBackBill.Domain
             this.DbContextFacotry = dbContextFacotry;
         }
         #endregion
+
+        /// <summary>
+        /// 保存: the bill's stock index, as the other stock bills save theirs (StockIndexBill)
+        /// </summary>
+        public BillHandleResult Save(BorrowBackBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, BorrowBackBillEntity = entity, false);
+
+        /// <summary>
+        /// 过账: saved as Save does, then posted
+        /// </summary>
+        public BillHandleResult Pass(BorrowBackBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, BorrowBackBillEntity = entity, true);
     }
 }

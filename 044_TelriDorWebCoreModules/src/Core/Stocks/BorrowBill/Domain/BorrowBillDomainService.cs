@@ -55,5 +55,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.BorrowBill.Domain
             this.DbContextFacotry = dbContextFacotry;
         }
         #endregion
+
+        /// <summary>
+        /// 保存: the bill's stock index, as the other stock bills save theirs (StockIndexBill)
+        /// </summary>
+        public BillHandleResult Save(BorrowBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, BorrowBillEntity = entity, false);
+
+        /// <summary>
+        /// 过账: saved as Save does, then posted
+        /// </summary>
+        public BillHandleResult Pass(BorrowBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, BorrowBillEntity = entity, true);
     }
 }

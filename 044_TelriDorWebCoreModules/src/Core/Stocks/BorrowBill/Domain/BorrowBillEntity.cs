@@ -1,7 +1,9 @@
+using TelriDor.Web.Models.Bill.StocksModules;
+
 namespace TelriDor.Web.CoreModules.Core.Stocks.BorrowBill.Domain
 {
     /// <summary>
     /// 单据实体
     /// </summary>
-    public class BorrowBillEntity { }
+    public class BorrowBillEntity : StocksModules_IndexBaseModel { }
 }

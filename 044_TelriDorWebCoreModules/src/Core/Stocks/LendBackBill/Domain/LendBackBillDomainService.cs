@@ -56,5 +56,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LendBackBill.Domain
             this.DbContextFacotry = dbContextFacotry;
         }
         #endregion
+
+        /// <summary>
+        /// 保存: the bill's stock index, as the other stock bills save theirs (StockIndexBill)
+        /// </summary>
+        public BillHandleResult Save(LendBackBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, LendBackBillEntity = entity, false);
+
+        /// <summary>
+        /// 过账: saved as Save does, then posted
+        /// </summary>
+        public BillHandleResult Pass(LendBackBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, LendBackBillEntity = entity, true);
     }
 }

@@ -56,5 +56,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.LendBill.Domain
             this.DbContextFacotry = dbContextFacotry;
         }
         #endregion
+
+        /// <summary>
+        /// 保存: the bill's stock index, as the other stock bills save theirs (StockIndexBill)
+        /// </summary>
+        public BillHandleResult Save(LendBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, LendBillEntity = entity, false);
+
+        /// <summary>
+        /// 过账: saved as Save does, then posted
+        /// </summary>
+        public BillHandleResult Pass(LendBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, LendBillEntity = entity, true);
     }
 }

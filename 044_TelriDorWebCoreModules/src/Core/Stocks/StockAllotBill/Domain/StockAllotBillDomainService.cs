@@ -32,5 +32,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockAllotBill.Domain
         /// </summary>
         public ILogger Logger { get; set; } = IocInstance.Log;
 
+
+        /// <summary>
+        /// 保存: the bill's stock index, as the other stock bills save theirs (StockIndexBill)
+        /// </summary>
+        public BillHandleResult Save(StockAllotBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, StockAllotBillEntity = entity, false);
+
+        /// <summary>
+        /// 过账: saved as Save does, then posted
+        /// </summary>
+        public BillHandleResult Pass(StockAllotBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, StockAllotBillEntity = entity, true);
     }
 }

@@ -1,9 +1,11 @@
+using TelriDor.Web.Models.Bill.StocksModules;
+
 namespace TelriDor.Web.CoreModules.Core.Stocks.StockAllotBill.Domain
 {
     /// <summary>
-    /// Stock transfer bill with no fields defined yet.
+    /// Stock transfer bill: the stock index header, as its save and post take it.
     /// </summary>
-    public class StockAllotBillEntity
+    public class StockAllotBillEntity : StocksModules_IndexBaseModel
     {
     }
 }

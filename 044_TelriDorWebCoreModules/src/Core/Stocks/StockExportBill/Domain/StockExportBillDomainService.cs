@@ -70,5 +70,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockExportBill.Domain
         }
 
         #endregion
+
+        /// <summary>
+        /// 保存: the bill's stock index, as the other stock bills save theirs (StockIndexBill)
+        /// </summary>
+        public BillHandleResult Save(StockExportBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, StockExportBillEntity = entity, false);
+
+        /// <summary>
+        /// 过账: saved as Save does, then posted
+        /// </summary>
+        public BillHandleResult Pass(StockExportBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, StockExportBillEntity = entity, true);
     }
 }

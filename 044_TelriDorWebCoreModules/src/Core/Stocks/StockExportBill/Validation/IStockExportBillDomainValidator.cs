@@ -1,7 +1,7 @@
 namespace TelriDor.Web.CoreModules.Core.Stocks.StockExportBill.Validation
 {
     /// <summary>
-    /// The validator the bill's domain service holds (neither has a save or post yet)
+    /// The validator the bill's domain service holds (it has no checks of its own: the bill saves and posts its stock index alone)
     /// </summary>
     public interface IStockExportBillDomainValidator
     {

@@ -71,5 +71,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockImportBill.Domain
         }
 
         #endregion
+
+        /// <summary>
+        /// 保存: the bill's stock index, as the other stock bills save theirs (StockIndexBill)
+        /// </summary>
+        public BillHandleResult Save(StockImportBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, StockImportBillEntity = entity, false);
+
+        /// <summary>
+        /// 过账: saved as Save does, then posted
+        /// </summary>
+        public BillHandleResult Pass(StockImportBillEntity entity) => StockIndexBill.Handle(DbContextFacotry, StockImportBillEntity = entity, true);
     }
 }
