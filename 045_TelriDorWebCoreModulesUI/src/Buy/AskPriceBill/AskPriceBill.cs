@@ -41,7 +41,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
         {
             get
             {
-                return BillType.PRQ01;
+                return BillType.PRICEQUERY_VCHTYPE;
             }
         }
 
@@ -98,7 +98,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
             this.Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
             this.Context["MultiSelect"] = !UserConfigSetting.sameptypebtypesupportmulbarcode;
             this.Context["IFBuyOrderBuyPrice"] = UserConfigSetting.IFBuyOrderBuyPrice;
-            this.Context["PriceInfo"] = this.PublicAppService.GetPriceInfo((int)BillType.PRQ01);
+            this.Context["PriceInfo"] = this.PublicAppService.GetPriceInfo((int)BillType.PRICEQUERY_VCHTYPE);
 
             this.Context["HasTax"] = (UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4);
             this.Context["HasDiscount"] = (UserConfigSetting.Gridtype == 2 || UserConfigSetting.Gridtype == 4);
@@ -127,7 +127,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
             this.Context["ShowIsCustom"] = true;
             this.Context["IfChangeEmployee"] = UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin;
             this.Context["ShowBillIsCustom"] = true;
-            this.Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<Int32>(((int)BillType.PRQ01).ToString()) == 1;
+            this.Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<Int32>(((int)BillType.PRICEQUERY_VCHTYPE).ToString()) == 1;
             this.Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace;
             this.Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;
             this.Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber && PublicAppService.AllowDateGoodsnumberCosting();
@@ -437,7 +437,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
         [Galbenia.Web.Ajax.WebMethod]
         public List<OrderBillDto> LoadOrderBill(List<OrderBillIDDto> orderIDs)
         {
-            var dtos = PublicAppService.LoadOrderBill(orderIDs, BillType.SAE30);
+            var dtos = PublicAppService.LoadOrderBill(orderIDs, BillType.BUYREQUESTBILL_VCHTYPE);
             return dtos;
         }
 

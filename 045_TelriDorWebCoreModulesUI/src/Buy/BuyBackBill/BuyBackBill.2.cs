@@ -56,7 +56,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
             if (pagePowerItem == BuyBackBillPagePowerItem.SeePage)
             {
                 //请参考销售单
-                return base.IsVisit((int)BillType.DRA01, pageParams.BillNumberId, "Bill_BuyIndex", LimitSetting.LIMIT_BUY_BACK_BILL, LimitSetting.LIMIT_BUY_BACK_LOAD, LimitSetting.LIMIT_BUY_BACK_VIEW, true);
+                return base.IsVisit((int)BillType.BUYBACK_VCHTYPE, pageParams.BillNumberId, "Bill_BuyIndex", LimitSetting.LIMIT_BUY_BACK_BILL, LimitSetting.LIMIT_BUY_BACK_LOAD, LimitSetting.LIMIT_BUY_BACK_VIEW, true);
             }
             else if (pagePowerItem == BuyBackBillPagePowerItem.SaveDraft)
             {

@@ -41,7 +41,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <summary>
         /// 单据类型
         /// </summary>
-        public BillType BillTypes => BillType.BuyBill;
+        public BillType BillTypes => BillType.BUY_VCHTYPE;
 
         /// <summary>
         /// 数据库Context
@@ -151,7 +151,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                     BillNumberId = pageParams.FromBillnumberId,
                     Ids = pageParams.FromIds,
                     FromOrderBillnumberIds = pageParams.FromOrderBillnumberIds,
-                    FromBillType = BillType.BuyQCBill.ToInt()
+                    FromBillType = BillType.BUY_QCBILL_VCHTYPE.ToInt()
                 });
             }
             else if (pageParams.IsBuyOrderGenBill) //从采购订单生成
@@ -161,14 +161,14 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                 {
                     BillNumberId = pageParams.FromBillnumberId,
                     OrderIds = pageParams.FromIds,
-                    OrderBillType = (int)BillType.BuyOrder,
+                    OrderBillType = (int)BillType.BUYORDER_VCHTYPE,
                     BillType = BillTypes.ToInt()
                 };
                 Context["Bill"] = buyBillAppService.BuyOrderGenBuyBill(dto);
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.BuyBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUY_VCHTYPE);
             }
 
             if (pageParams.IsShow == 1)
@@ -541,7 +541,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.BuyBill);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.BUY_VCHTYPE);
         }
         #endregion
 
@@ -1294,7 +1294,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                 {
                     SqlDbParameters parameter = new SqlDbParameters();
                     parameter.Add("@intBillNumberID", billnumberId);
-                    parameter.Add("@intBillType", (int)BillType.BuyBill);
+                    parameter.Add("@intBillType", (int)BillType.BUY_VCHTYPE);
                     var retHash = db.SelectFirstRow(sql, parameter);
                     if (retHash != null && retHash.Count > 0)
                     {
@@ -1309,7 +1309,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                     {
                         SqlDbParameters parameter = new SqlDbParameters();
                         parameter.Add("@billnumberid", billnumberId);
-                        parameter.Add("@billtype", (int)BillType.BuyBill);
+                        parameter.Add("@billtype", (int)BillType.BUY_VCHTYPE);
                         var retHash = db.SelectFirstRow(sql, parameter);
                         buybilldate = Convert.ToDateTime(retHash["billdate"]);
                     }
@@ -1368,7 +1368,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                         {
                             SqlDbParameters parameter = new SqlDbParameters();
                             parameter.Add("@billnumberid", billnumberId);
-                            parameter.Add("@billtype", (int)BillType.BuyBill);
+                            parameter.Add("@billtype", (int)BillType.BUY_VCHTYPE);
                             var fullname = db.SelectFirstRow(sql, parameter) ?? new HashObject();
                             if (fullname.Count != 0)
                             {
@@ -1414,7 +1414,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                         {
                             SqlDbParameters parameter = new SqlDbParameters();
                             parameter.Add("@BillNumberID", billnumberId);
-                            parameter.Add("@BillType", (int)BillType.BuyBill);
+                            parameter.Add("@BillType", (int)BillType.BUY_VCHTYPE);
                             var BillCode = db.SelectFirstRow(sql, parameter) ?? new HashObject();
                             if (BillCode.Count != 0)
                             {
@@ -1480,7 +1480,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                         {
                             SqlDbParameters parameter = new SqlDbParameters();
                             parameter.Add("@billnumberid", billnumberId);
-                            parameter.Add("@billtype", (int)BillType.BuyBill);
+                            parameter.Add("@billtype", (int)BillType.BUY_VCHTYPE);
                             var BillCode = db.SelectFirstRow(sql, parameter) ?? new HashObject();
                             if (BillCode.Count != 0)
                             {

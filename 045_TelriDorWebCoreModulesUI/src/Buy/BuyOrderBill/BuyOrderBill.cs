@@ -43,7 +43,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		{
 			get
 			{
-				return BillType.BuyOrder;
+				return BillType.BUYORDER_VCHTYPE;
 			}
 		}
 
@@ -285,7 +285,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		[WebMethod]
 		public PtypeUnitsDto GetPtypeUnitInfo(int pid)
 		{
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.BuyOrder);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.BUYORDER_VCHTYPE);
 		}
 
 		[WebMethod]

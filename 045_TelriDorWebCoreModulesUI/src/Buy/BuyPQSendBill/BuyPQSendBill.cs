@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
     [AuthorityProvider(typeof(BuyPQSendBillLimitValidator), BuyPQSendBillPagePowerItem.SeePage)]
     public class BuyPQSendBill : BillBaseController<BuyPQSendPageParams>, IBillPages
     {
-        public BillType BillTypes { get { return BillType.BuyPQSend; } }
+        public BillType BillTypes { get { return BillType.BUY_PQSENDBILL_VCHTYPE; } }
         public IBuyPQSendBillAppService BuyPQSendBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
         private BillType billType { get; }
@@ -69,14 +69,14 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
                         EId = pageParams.GenEID,
                         DId = pageParams.GenDID,
                         OrderIds = pageParams.GenFromIds,
-                        BillType = BillType.BuyPQSend.ToInt(),
-                        OrderBillType = BillType.BuyOrder.ToInt()
+                        BillType = BillType.BUY_PQSENDBILL_VCHTYPE.ToInt(),
+                        OrderBillType = BillType.BUYORDER_VCHTYPE.ToInt()
                     });
                 }
                 else
                 {
                     // 新建一个单据默认数据
-                    Context["Bill"] = PublicAppService.NewBill(BillType.BuyPQSend);
+                    Context["Bill"] = PublicAppService.NewBill(BillType.BUY_PQSENDBILL_VCHTYPE);
                 }
             }
 

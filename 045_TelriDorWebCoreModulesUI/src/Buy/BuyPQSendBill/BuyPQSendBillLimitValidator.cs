@@ -27,7 +27,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
             if (limItem == BuyPQSendBillPagePowerItem.VisitPage)//访问页面
             {
                 //当true时，判断提交的单据类型、过账表、单据ID和用户查看修改的单据（1代表查看）是一致且必须具有所属职员权限
-                return base.IsVisit((int)BillType.BuyPQSendBill, pagerParams.BillNumberId, "Bill_BuyPQIndex",
+                return base.IsVisit((int)BillType.BUY_PQSENDBILL_VCHTYPE, pagerParams.BillNumberId, "Bill_BuyPQIndex",
                     LimitSetting.LIMIT_BUY_PQSEND_BILL, false, LimitSetting.LIMIT_BUY_PQSEND_VIEW, false);
             }
             if (limItem == BuyPQSendBillPagePowerItem.SaveDraft)

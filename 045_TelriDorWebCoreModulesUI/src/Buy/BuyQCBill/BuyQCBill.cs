@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
     [AuthorityProvider(typeof(BuyQCBillLimitValidator), BuyQCBillPagePowerItem.SeePage)]
     public class BuyQCBill : BillBaseController<BuyQCPageParams>, IBillPages
     {
-        public BillType BillTypes => BillType.BuyQCBill;
+        public BillType BillTypes => BillType.BUY_QCBILL_VCHTYPE;
         public IBuyQCBillAppService BuyQCBillAppService { get;}
         public IPublicAppService PublicAppService { get;}
 
@@ -63,12 +63,12 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
                 {
                     BillNumberId = pageParams.FromBillnumberId,
                     Ids = pageParams.FromIds,
-                    FromBillType = BillType.BuyPQSendBill.ToInt()
+                    FromBillType = BillType.BUY_PQSENDBILL_VCHTYPE.ToInt()
                 });
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.BuyQCBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUY_QCBILL_VCHTYPE);
             }
             if (pageParams.IsShow == 1)
             {

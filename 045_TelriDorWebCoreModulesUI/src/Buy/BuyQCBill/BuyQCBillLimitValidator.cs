@@ -25,7 +25,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
             if (limItem == BuyQCBillPagePowerItem.VisitPage)//访问页面
             {
                 //当true时，判断提交的单据类型、过账表、单据ID和用户查看修改的单据（1代表查看）是一致且必须具有所属职员权限
-                return base.IsVisit((int)BillType.BuyQCBill, pagerParams.BillNumberId, "Bill_BuyPQIndex",
+                return base.IsVisit((int)BillType.BUY_QCBILL_VCHTYPE, pagerParams.BillNumberId, "Bill_BuyPQIndex",
                     LimitSetting.LIMIT_BUY_QC_BILL, false, LimitSetting.LIMIT_BUY_QC_VIEW,false);
             }
             if (limItem == BuyQCBillPagePowerItem.SaveDraft)

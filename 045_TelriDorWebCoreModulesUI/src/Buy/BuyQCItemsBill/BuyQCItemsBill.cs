@@ -30,7 +30,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill
     [AuthorityProvider(typeof(BuyQCItemsBillLimitValidator), BuyQCItemsBillPagePowerItem.SeePage)]
     public class BuyQCItemsBill : BillBaseController<BuyQCItemsBillPageParams>, IBillPages
     {
-        public BillType BillTypes => global::TelriDor.Web.Models.BillType.BuyQCItemsBill;
+        public BillType BillTypes => global::TelriDor.Web.Models.BillType.BUY_QCItemsBILL_VCHTYPE;
 
         public IBuyQCItemsBillAppService BuyQCItemsBillAppService { get; }
 

@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
     /// </summary>
     public class BuyQCRejectBill : BillBaseController<BuyQCRejectBillPageParams>, IBillPages
     {
-        public BillType BillTypes { get { return BillType.BuyQCRejectBill; } }
+        public BillType BillTypes { get { return BillType.BUY_REJECTBILL_VCHTYPE; } }
         public IBuyQCRejectBillAppService BuyQCRejectBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
         BillType billType { get; }
@@ -98,7 +98,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
                         // a derived bill. Saved and blank bills keep the false set above.
                         this.Context["FirstRefreshFormula"] = UserConfigSetting.FormulaRecalc;
 
-                        // The derived bill always treats its source as a BuyRejectionNotice,
+                        // The derived bill always treats its source as a quality check bill (BUY_QCBILL_VCHTYPE),
                         // whatever page sent the ids. FromIds and FromOrderBillnumberIds are
                         // passed on as given, including null.
                         this.Context["Bill"] = BuyQCRejectBillAppService.QCGenBuyQCRejectBill(new LoadBuyQCBillInputDto
@@ -106,12 +106,12 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
                             BillNumberId = pageParams.FromBillnumberId,
                             Ids = pageParams.FromIds,
                             FromOrderBillnumberIds = pageParams.FromOrderBillnumberIds,
-                            FromBillType = BillType.BuyRejectionNotice.ToInt()
+                            FromBillType = BillType.BUY_QCBILL_VCHTYPE.ToInt()
                         });
                     }
                     else
                     {
-                        Context["Bill"] = PublicAppService.NewBill(BillType.BuyQCRejectBill);
+                        Context["Bill"] = PublicAppService.NewBill(BillType.BUY_REJECTBILL_VCHTYPE);
                     }
                 }
             }

@@ -31,7 +31,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
             var powerEnum = (BuyQCRejectBillPagePowerItem)data.LimitEnum;
             if (powerEnum == BuyQCRejectBillPagePowerItem.SeePage)
             {
-                return IsVisit((int)BillType.BuyPQSend, param.BillNumberId, "Bill_BuyPQIndex", LimitSetting.LIMIT_BUY_PQSEND_BILL, false, LimitSetting.LIMIT_BUY_ORDER_VIEW, false);
+                return IsVisit((int)BillType.BUY_PQSENDBILL_VCHTYPE, param.BillNumberId, "Bill_BuyPQIndex", LimitSetting.LIMIT_BUY_PQSEND_BILL, false, LimitSetting.LIMIT_BUY_ORDER_VIEW, false);
             }
             else if (powerEnum == BuyQCRejectBillPagePowerItem.SaveDraft)
             {

@@ -39,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
         /// <summary>
         /// 单据类型:采购申请单
         /// </summary>
-        public BillType BillTypes => BillType.BuyRequestBill;
+        public BillType BillTypes => BillType.BUYREQUESTBILL_VCHTYPE;
 
         public IBuyRequestBillAppService BuyRequestBillAppService { get; }
 
@@ -83,7 +83,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
                 Context["isshow"] = true;
             }
             Context["GridReadOnly"] = false;
-            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.BuyRequestBill);
+            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.BUYREQUESTBILL_VCHTYPE);
             Context["RedWordColor"] = string.Empty;
             Context["RedWord"] = string.Empty;
             Context["HasTax"] = UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4;
@@ -164,7 +164,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
         [WebMethod]
         public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid)
         {
-            return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, BillType.Empty);
+            return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, BillType.NOT_VCHTYPE);
         }
 
         [WebMethod]
@@ -364,7 +364,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
             var powerEnum = (BuyRequestBillPagePowerItem)data.LimitEnum;
             if (powerEnum == BuyRequestBillPagePowerItem.SeePage)
             {
-                return IsVisit((int)BillType.BuyRequestBill, param.BillNumberId, "Bill_RequestIndex", LimitSetting.LIMIT_BUY_REQUEST_BILL, false, LimitSetting.LIMIT_BUY_REQUEST_VIEW, false);
+                return IsVisit((int)BillType.BUYREQUESTBILL_VCHTYPE, param.BillNumberId, "Bill_RequestIndex", LimitSetting.LIMIT_BUY_REQUEST_BILL, false, LimitSetting.LIMIT_BUY_REQUEST_VIEW, false);
             }
             else if (powerEnum == BuyRequestBillPagePowerItem.SaveDraft)
             {

@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.StBackBill
         public override void Initialize()
         {
             base.Initialize();
-            Context["Bill"] = PublicAppService.NewBill(BillType.StBackBill);
+            Context["Bill"] = PublicAppService.NewBill(BillType.COMMISSION_BUY_BACK_VCHTYPE);
             Context["GridReadOnly"] = false;
             Context["IsMngSerial"] = UserConfigSetting.mngSerial;
             Context["IsPass"] = false;

@@ -40,7 +40,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.StChangePriceBill
         public override void Initialize()
         {
             base.Initialize();
-            Context["Bill"] = PublicAppService.NewBill(BillType.ST_CHANGEPRICE);
+            Context["Bill"] = PublicAppService.NewBill(BillType.COMMISSION_BUY_CHANGE_PRICE_VCHTYPE);
             Context["GridReadOnly"] = false;
             Context["IsMngSerial"] = UserConfigSetting.mngSerial;
             Context["IsPass"] = false;

@@ -17,7 +17,7 @@ using TelriDor.Web.FrameWorks.Runtime.Validation;
 namespace TelriDor.Web.CoreModules.UI.Buy.StGatherBill
 {
     /// <summary>
-    /// Page for the gather bill, built on the ST_COLLECT bill type.
+    /// Page for the gather bill, built on the consignment gathering bill type (COMMISSION_BUY_GATHERING_VCHTYPE).
     /// </summary>
     public class StGatherBill : IocResolvePage<StGatherBillPageAction>
     {
@@ -39,15 +39,15 @@ namespace TelriDor.Web.CoreModules.UI.Buy.StGatherBill
         public override void Initialize()
         {
             base.Initialize();
-            Context["Bill"] = PublicAppService.NewBill(BillType.ST_COLLECT);
+            Context["Bill"] = PublicAppService.NewBill(BillType.COMMISSION_BUY_GATHERING_VCHTYPE);
             Context["GridReadOnly"] = false;
             Context["IsMngSerial"] = UserConfigSetting.mngSerial;
             Context["IsPass"] = false;
             Context["ShowGridComment"] = false;
             Context["IsUserTransport"] = UserConfigSetting.UseTransport;
-            // The price style is looked up by the numeric value of ST_COLLECT, so it matches the
+            // The price style is looked up by the numeric value of COMMISSION_BUY_GATHERING_VCHTYPE, so it matches the
             // bill created above.
-            Context["PriceStyle"] = PublicAppService.GetPriceStyle((int)BillType.ST_COLLECT);
+            Context["PriceStyle"] = PublicAppService.GetPriceStyle((int)BillType.COMMISSION_BUY_GATHERING_VCHTYPE);
             Context["PrePrices"] = PublicAppService.GetPriceTypeList();
             Context["CloseVisible"] = true;
             Context["Costing"] = "";

@@ -36,9 +36,9 @@ namespace TelriDor.Web.CoreModules.UI.Buy.StSendBill
         public override void Initialize()
         {
             base.Initialize();
-            // The blank bill is created with the ST_ORDER type, and this page saves it as a send
+            // The blank bill is created with the consignment send type (COMMISSION_BUY_SEND_VCHTYPE), and this page saves it as a send
             // bill.
-            Context["Bill"] = PublicAppService.NewBill(BillType.ST_ORDER);
+            Context["Bill"] = PublicAppService.NewBill(BillType.COMMISSION_BUY_SEND_VCHTYPE);
             Context["CloseVisible"] = true;
             Context["Currencies"] = "";
             Context["IfDoubleUnit"] = "";

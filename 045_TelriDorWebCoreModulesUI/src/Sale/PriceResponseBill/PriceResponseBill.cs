@@ -44,7 +44,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
         /// Bill type constant passed to the shared public service so it picks price-response rules;
         /// every WebMethod that forwards BillTypes depends on this value.
         /// </summary>
-        public BillType BillTypes { get { return BillType.PriceResponseBill; } }
+        public BillType BillTypes { get { return BillType.PRICERESPONSE_VCHTYPE; } }
         /// <summary>
         /// Only read by GetPtypeUnitInfo; it is never assigned here, so it holds the default enum
         /// value rather than BillTypes.
@@ -117,7 +117,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
             Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
             Context["MultiSelect"] = !UserConfigSetting.sameptypebtypesupportmulbarcode;
             Context["IFSaleOrderSalePrice"] = UserConfigSetting.IFSaleOrderSalePrice;//销售订单是否可以改价
-            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.PriceResponseBill);//价格信息          
+            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.PRICERESPONSE_VCHTYPE);//价格信息          
             // Gridtype 1 and 4 carry tax columns, 2 and 4 carry discount columns, so 4 shows both;
             // for example Gridtype 2 gives HasTax false and HasDiscount true.
             Context["HasTax"] = UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4;

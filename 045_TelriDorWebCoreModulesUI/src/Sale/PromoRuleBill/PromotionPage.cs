@@ -73,7 +73,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PromoRuleBill
         [WebMethod]
         public PtypeUnitsDto GetUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.CutOffRule);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.PromoRuleBill);
         }
     }
 

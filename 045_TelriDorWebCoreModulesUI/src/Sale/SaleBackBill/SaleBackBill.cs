@@ -37,7 +37,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
     {
         public BillType BillTypes
         {
-            get { return BillType.SaleReturns; }
+            get { return BillType.SALEBACK_VCHTYPE; }
         }
 
         public ISaleBackBillAppService SaleBackBillAppService { get; private set; }
@@ -134,10 +134,10 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
             Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
             Context["MultiSelect"] = !UserConfigSetting.sameptypebtypesupportmulbarcode;
 
-            Context["PriceStyle"] = this.PublicAppService.GetPriceStyle((int)BillType.SaleReturns);
+            Context["PriceStyle"] = this.PublicAppService.GetPriceStyle((int)BillType.SALEBACK_VCHTYPE);
             Context["RedWordColor"] = string.Empty;
             Context["RedWord"] = string.Empty;
-            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.SaleReturns);
+            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.SALEBACK_VCHTYPE);
 
             //是否启用折扣
             Context["HasDiscount"] = UserConfigSetting.Gridtype == 2 || UserConfigSetting.Gridtype == 4;
@@ -170,7 +170,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
             Context["ShowGridComment"] = true;
             Context["IsUserTransport"] = false;
 
-            Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.SaleReturns).ToString()) == 1;
+            Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.SALEBACK_VCHTYPE).ToString()) == 1;
             Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace;
             Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && PublicAppService.AllowDateGoodsnumberCosting();
@@ -249,7 +249,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.HoleProduct);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.SALEBACK_VCHTYPE);
         }
 
         [WebMethod]
@@ -543,7 +543,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
             {
                 var sqlParameters = new SqlDbParameters();
                 sqlParameters.Add("@intBillNumberID", billnumberId);
-                sqlParameters.Add("@intBillType", (int)BillType.SaleReturns);
+                sqlParameters.Add("@intBillType", (int)BillType.SALEBACK_VCHTYPE);
                 var statusTable = dbConnection.SelectFirstRow(strSql, sqlParameters);
 
                 if (statusTable == null)
@@ -566,7 +566,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                 {
                     var parameters = new SqlDbParameters();
                     parameters.Add("@intBillNumberID", billnumberId);
-                    parameters.Add("@intBillType", (int)BillType.SaleReturns);
+                    parameters.Add("@intBillType", (int)BillType.SALEBACK_VCHTYPE);
                     var table = dbConnection.SelectFirstRow(strSql2, parameters);
                     if (table != null && table.Count > 0)
                     {
@@ -589,7 +589,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     {
                         var parameters = new SqlDbParameters();
                         parameters.Add("@billnumberid", billnumberId);
-                        parameters.Add("@billtype", (int)BillType.SaleReturns);
+                        parameters.Add("@billtype", (int)BillType.SALEBACK_VCHTYPE);
                         billdate = Convert.ToDateTime(dbConnection.SelectFirstRow(strSql2, parameters)["billdate"]);
                     }
 
@@ -658,7 +658,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     {
                         var parameters = new SqlDbParameters();
                         parameters.Add("@billnumberid", billnumberId);
-                        parameters.Add("@billtype", (int)BillType.SaleReturns);
+                        parameters.Add("@billtype", (int)BillType.SALEBACK_VCHTYPE);
                         IHashObject Data = dbConnection.SelectFirstRow(strSql2, parameters) ?? new HashObject();
                         if (Data.Count != 0)
                         {
@@ -705,7 +705,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     {
                         var parameters = new SqlDbParameters();
                         parameters.Add("@BillNumberID", billnumberId);
-                        parameters.Add("@BillType", (int)BillType.SaleReturns);
+                        parameters.Add("@BillType", (int)BillType.SALEBACK_VCHTYPE);
                         IHashObject Data = dbConnection.SelectFirstRow(strSql2, parameters) ?? new HashObject();
                         if (Data.Count != 0)
                         {
@@ -772,7 +772,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     {
                         var parameters = new SqlDbParameters();
                         parameters.Add("@billnumberid", billnumberId);
-                        parameters.Add("@billtype", (int)BillType.SaleReturns);
+                        parameters.Add("@billtype", (int)BillType.SALEBACK_VCHTYPE);
                         IHashObject Data = dbConnection.SelectFirstRow(strSql2, parameters) ?? new HashObject();
                         if (Data.Count != 0)
                         {

@@ -31,7 +31,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
     {
         public BillType BillTypes
         {
-            get { return BillType.SaleGoodsExchangeBill; }
+            get { return BillType.SALEGOODS_EXCHANGE_VCHTYPE; }
         }
         /// <summary>
         /// 销售换货
@@ -93,7 +93,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
             }
             else if (pageParams.ModifyAuditBill != 1)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.SaleGoodsExchangeBill); 
+                Context["Bill"] = PublicAppService.NewBill(BillType.SALEGOODS_EXCHANGE_VCHTYPE); 
             }
 
             #region 已审核单据明细中参考单据列表的显示
@@ -123,10 +123,10 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
             this.Context["Costing"] = UserConfigSetting.Costing;
             this.Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
             this.Context["MultiSelect"] = !UserConfigSetting.sameptypebtypesupportmulbarcode;
-            this.Context["PriceStyle"] = PublicAppService.GetPriceStyle(Convert.ToInt32(BillType.SaleGoodsExchangeBill));
+            this.Context["PriceStyle"] = PublicAppService.GetPriceStyle(Convert.ToInt32(BillType.SALEGOODS_EXCHANGE_VCHTYPE));
             this.Context["RedWordColor"] = string.Empty;
             this.Context["RedWord"] = string.Empty;
-            this.Context["PriceInfo"] = PublicAppService.GetPriceInfo(Convert.ToInt32(BillType.SaleGoodsExchangeBill));
+            this.Context["PriceInfo"] = PublicAppService.GetPriceInfo(Convert.ToInt32(BillType.SALEGOODS_EXCHANGE_VCHTYPE));
             this.Context["HasTax"] = (UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4);
             this.Context["HasDiscount"] = (UserConfigSetting.Gridtype == 2 || UserConfigSetting.Gridtype == 4);
             this.Context["HasCTax"] = (UserConfigSetting.IsForeignCurrency
@@ -148,7 +148,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
             this.Context["ShowNoCompleteQty"] = false;
             this.Context["ShowGridComment"] = false;
             this.Context["IsUserTransport"] = UserConfigSetting.UseTransport;
-            this.Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.SaleGoodsExchangeBill).ToString()) == 1;
+            this.Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.SALEGOODS_EXCHANGE_VCHTYPE).ToString()) == 1;
             this.Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace;
             this.Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;
             this.Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && PublicAppService.AllowDateGoodsnumberCosting();

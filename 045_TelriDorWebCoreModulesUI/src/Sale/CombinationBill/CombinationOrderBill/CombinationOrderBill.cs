@@ -38,7 +38,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
         /// 单据类型   组合订单
         /// 12中止明细时需要传递参数
         /// </summary>
-        public BillType BillTypes => BillType.CombinationOrderBill;
+        public BillType BillTypes => BillType.COMBINATION_ORDERBILL_VCHTYPE;
 
         /// <summary>
         ///  非泛型化的服务接口

@@ -27,7 +27,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
                 case CombinationOrderBillPagePowerItem.SeePage:
                     var pageParams = data.PageParams as CombinationOrderPageParams;
                     return this.IsVisit(
-                        (int)BillType.CombinationOrderBill,
+                        (int)BillType.COMBINATION_ORDERBILL_VCHTYPE,
                         pageParams.BillNumberId,
                         "Bill_OrderIndex",
                         LimitSetting.LIMIT_COMBINATION_ORDER_BILL,

@@ -35,7 +35,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBackBi
 		/// <summary>
 		/// 单据类型
 		/// </summary>
-		public BillType BillTypes => BillType.PTypeCombinationSaleBack;
+		public BillType BillTypes => BillType.COMBINATION_SALEBACKBILL_VCHTYPE;
 
 		/// <summary>
 		/// 组合装销售退货单服务

@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
     {
         public BillType BillTypes
         {
-            get { return BillType.CombinationSaleBill; }
+            get { return BillType.COMBINATION_SALEBILL_VCHTYPE; }
         }
 
         public Application.Sale.CombinationBill.CombinationSaleBill.ICombinationSaleBillAppService CombinationSaleBillAppService { get; }
@@ -60,7 +60,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
             #region 单据初始化
             if (pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.CombinationSaleBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.COMBINATION_SALEBILL_VCHTYPE);
             }
             else if (pageParams.BillNumberId > 0)
             {
@@ -74,7 +74,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.CombinationSaleBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.COMBINATION_SALEBILL_VCHTYPE);
             }
 
             Context["IfDoubleUnit"] = UserConfigSetting.DoubleUnit;
@@ -346,7 +346,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.CombinationSaleBill);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.COMBINATION_SALEBILL_VCHTYPE);
         }
         #endregion
 
@@ -405,7 +405,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
         public List<OrderBillDto> LoadOrderBill(List<OrderBillIDDto> orderIDs)
         {
 
-            return PublicAppService.LoadOrderBill(orderIDs, BillType.CombinationSaleOrderBill);
+            return PublicAppService.LoadOrderBill(orderIDs, BillType.COMBINATION_ORDERBILL_VCHTYPE);
 
         }
         #endregion
