@@ -16,7 +16,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
             // Assumes LimitEnum holds an AskPriceBillPagePowerItem value and PageParams is an
             // AskPriceBillPageParams, or the cast fails or pageParms is null.
             var item = (AskPriceBillPagePowerItem)data.LimitEnum;
-            if (item == AskPriceBillPagePowerItem.Query)
+            if (item == AskPriceBillPagePowerItem.SeePage)
             {
                 // Viewing goes through the base visit check with the bill number, so the bill and
                 // view rights are weighed against the specific bill.

@@ -26,6 +26,7 @@ using TelriDor.Web.BillPublicService.Auditing;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -846,7 +847,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
                                 result.Add(datafield, DatafieldStatus.Hidden, DatafieldStatus.Hidden);
                             else if (hfid == 2)
                             {
-                                result.Add(datafield, DatafieldStatus.Show, DatafieldStatus.Hidden);
+                                result.Add(datafield, DatafieldStatus.Visible, DatafieldStatus.Hidden);
                             }
                         }
                     }

@@ -211,7 +211,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
             Context["MonthProcDate"] = StypeMonthProcSetting.MonthProcDate;
 
             var priceNameSetUtils = Resolve<PriceNameSetUtils>();
-            Context["PrePrices"] = priceNameSetUtils.GetBuyPriceTypeListBill((int)PrintType.InBill);
+            Context["PrePrices"] = priceNameSetUtils.GetBuyPriceTypeListBill(2);
 
             Context["IfChangeEmployee"] = UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin;
 
@@ -286,7 +286,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
 
             Context["IsShowBarcodePrint"] = LimitSetting.LIMIT_BARCODEPRINT;
             #region 录单界面栏目设置
-            var gridConfigData = new GridCustomConfigStoreProvider().LoadData("BUY_VCHTYPE_0_gridin_134");
+            var gridConfigData = ((Galbenia.Web.Script.UI.IGridConfigStoreProvider)new GridCustomConfigStoreProvider()).LoadData("BUY_VCHTYPE_0_gridin_134");
             #endregion
 
             /* 设置切换自定义和图档切换时所有的标题 */
@@ -315,7 +315,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
             Context["v_Ptype_pid_Standard"] = false;
             Context["v_Ptype_pid_Type"] = false;
 
-            var billdiyColumns = PublicAppService.GetBillDiyColumns(134.ToStr(), BillBar.SubBar);
+            var billdiyColumns = PublicAppService.GetBillDiyColumns("134", 3);
             foreach (var billdiy in billdiyColumns)
             {
                 if (!string.IsNullOrEmpty(billdiy.GetValue<string>("columnname")) && !string.IsNullOrEmpty(billdiy.GetValue<string>("displayname")))
@@ -664,8 +664,8 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
             {
                 for (var i = 0; i < dt.Rows.Count; i++)
                 {
-                    var column = dt.Rows[i][0].ToStr();
-                    var value = dt.Rows[i][1].ToStr();
+                    var column = Convert.ToString(dt.Rows[i][0]);
+                    var value = Convert.ToString(dt.Rows[i][1]);
                     if (!string.IsNullOrEmpty(value))//表格栏目设置里存在该控件
                     {
                         var visibleType = Convert.ToInt32(value);
@@ -673,11 +673,11 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                         {
                             if (visibleType == 1)//有查看权限
                             {
-                                gridColumns.Add(column, DatafieldStatus.OnlyView, DatafieldStatus.OnlyView);
+                                gridColumns.Add(column, DatafieldStatus.ReadOnly, DatafieldStatus.ReadOnly);
                             }
                             else if (visibleType == 2)//有查看，编辑权限
                             {
-                                gridColumns.Add(column, DatafieldStatus.Normal, DatafieldStatus.OnlyView);
+                                gridColumns.Add(column, DatafieldStatus.Editable, DatafieldStatus.ReadOnly);
                             }
                         }
                     }
@@ -720,7 +720,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         public DataTable GetLastOrNextBillInfo(HashObject param)
         {
             var billNumberID = param.GetValue<long>("billNumberID", -1);
-            var falg = param.GetValue<int>("falg", (int)RecordFlag.Next);
+            var falg = param.GetValue<int>("falg", 0);
             var isIni = param.GetValue<bool>("IsIni", false);
 
             return PublicAppService.GetLastOrNextBillInfo(BillTypes, billNumberID, falg, isIni);
@@ -805,7 +805,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <returns>保存结果</returns>
         [WebMethod]
         [MethodAuthority(BuyBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyBillInput buyBill)
         {
             try

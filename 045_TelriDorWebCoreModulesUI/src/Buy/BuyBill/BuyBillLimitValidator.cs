@@ -47,7 +47,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                 return LimitSetting.LIMIT_INI_BILL_SEARCH;
             }
             BuyBillPagePowerItem item = (BuyBillPagePowerItem)data.LimitEnum;
-            if (item == BuyBillPagePowerItem.Index)
+            if (item == BuyBillPagePowerItem.SeePage)
             {
                 // Opening the page passes the bill id with the new-bill, load and view
                 // permissions, so the check depends on whether a bill is being opened.

@@ -11,6 +11,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -125,7 +126,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             Context["Costing"] = UserConfigSetting.Costing;
             Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
             Context["MultiSelect"] = !UserConfigSetting.sameptypebtypesupportmulbarcode;
-            Context["PriceStyle"] = PublicAppService.GetPriceStyle(this.BillTypes);
+            Context["PriceStyle"] = PublicAppService.GetPriceStyle((int)this.BillTypes);
             var s = base.Resolve<PriceNameSetUtils>();
             Context["PrePrices"] = s.GetBuyPriceTypeListBill(2);//获取PrePrices
             Context["IsPass"] = false;
@@ -136,7 +137,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
 
             Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency;
             Context["Currencies"] = GetAccountCurrency();
-            Context["PriceInfo"] = PublicAppService.GetPriceInfo(this.BillTypes);
+            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)this.BillTypes);
             Context["IfChangeEmployee"] = UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin;//单据是否可以更改经手人
             Context["BillSettings_CostPrice"] = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";
             Context["IsAccountQtyVisible"] = UserConfigSetting.PtypeAccountqty;
@@ -313,7 +314,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         public bool IsPrintTipRequired(int billtype, int draft)
         {
             int bs = 0;
-            if (draft == (int)FormStatus.Drafted)
+            if (draft == 1)
                 bs = 0;
             else
                 bs = 1;
@@ -533,7 +534,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// <returns></returns>
         [MethodAuthority(BuyGoodsExchangeBillPagePowerItem.SaveDraft)]
         [WebMethod]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyGoodsExchange_SaveBillInput buyBill)
         {
             try
@@ -637,7 +638,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
                             }
                             else if (value == 2)
                             {
-                                result.Add(controlName, DatafieldStatus.Hide, DatafieldStatus.ReadOnly);
+                                result.Add(controlName, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                             }
                         }
                     }

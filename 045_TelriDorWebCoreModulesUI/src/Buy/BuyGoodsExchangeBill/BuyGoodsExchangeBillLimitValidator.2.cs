@@ -2,6 +2,7 @@ using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
 {
@@ -30,7 +31,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             {
                 // Grid access also depends on the opened bill, so it goes through IsVisit with the
                 // bill, load and view flags instead of a single flag.
-                return IsVisit(Other.SystemEnum.BU, pageParams.BillNumberId, "Bill_BuyIndex", LimitSetting.LIMIT_BUY_GOODS_EXCHANGE_BILL, LimitSetting.LIMIT_BUY_GOODS_EXCHANGE_LOAD, LimitSetting.LIMIT_BUY_GOODS_EXCHANGE_VIEW, true);
+                return IsVisit((int)BillType.BUYGOODS_EXCHANGE_VCHTYPE, pageParams.BillNumberId, "Bill_BuyIndex", LimitSetting.LIMIT_BUY_GOODS_EXCHANGE_BILL, LimitSetting.LIMIT_BUY_GOODS_EXCHANGE_LOAD, LimitSetting.LIMIT_BUY_GOODS_EXCHANGE_VIEW, true);
             }
             if (item == BuyGoodsExchangeBillPagePowerItem.SaveDraft)
             {

@@ -358,7 +358,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		/// <returns></returns>
 		[WebMethod]
 		[MethodAuthorityAttribute(BuyOrderBillPagePowerItem.SaveDraft)]
-		[BillOperationLog(BillOperationType.Modify)]
+		[BillOperationLog(BillOperationType.Add)]
 		public BillResultOutput Save(BuyOrderBillInput buyOrderBill)
 		{
 			try
@@ -604,7 +604,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
                             }
                             else if (value == 2)
                             {
-                                result.Add(dataColumn, DatafieldStatus.Normal, DatafieldStatus.ReadOnly);
+                                result.Add(dataColumn, DatafieldStatus.Editable, DatafieldStatus.ReadOnly);
                             }
                         }
                     }

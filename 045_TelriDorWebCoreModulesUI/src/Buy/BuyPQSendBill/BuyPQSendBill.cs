@@ -220,7 +220,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
 
         [WebMethod]
         [MethodAuthority(BuyPQSendBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyPQSendBillInput input)
         {
             try

@@ -24,7 +24,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
         {
             var pagerParams = data.PageParams as BuyPQSendPageParams;
             var limItem = (BuyPQSendBillPagePowerItem)data.LimitEnum;
-            if (limItem == BuyPQSendBillPagePowerItem.VisitPage)//访问页面
+            if (limItem == BuyPQSendBillPagePowerItem.SeePage)//访问页面
             {
                 //当true时，判断提交的单据类型、过账表、单据ID和用户查看修改的单据（1代表查看）是一致且必须具有所属职员权限
                 return base.IsVisit((int)BillType.BUY_PQSENDBILL_VCHTYPE, pagerParams.BillNumberId, "Bill_BuyPQIndex",

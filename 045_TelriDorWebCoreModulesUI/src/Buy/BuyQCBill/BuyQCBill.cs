@@ -215,7 +215,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
         /// </summary>
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(BuyQCBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyQCBillInput input)
         {
             try

@@ -22,7 +22,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
         {
             var pagerParams = data.PageParams as BuyQCPageParams;
             var limItem = (BuyQCBillPagePowerItem)data.LimitEnum;
-            if (limItem == BuyQCBillPagePowerItem.VisitPage)//访问页面
+            if (limItem == BuyQCBillPagePowerItem.SeePage)//访问页面
             {
                 //当true时，判断提交的单据类型、过账表、单据ID和用户查看修改的单据（1代表查看）是一致且必须具有所属职员权限
                 return base.IsVisit((int)BillType.BUY_QCBILL_VCHTYPE, pagerParams.BillNumberId, "Bill_BuyPQIndex",

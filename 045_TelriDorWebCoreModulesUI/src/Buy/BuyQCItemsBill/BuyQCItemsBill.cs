@@ -328,7 +328,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyQCItemsBillInput input)
         {
             try

@@ -19,7 +19,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill
         {
             BuyQCItemsBillPageParams pagerParams = data.PageParams as BuyQCItemsBillPageParams;
             BuyQCItemsBillPagePowerItem limItem = (BuyQCItemsBillPagePowerItem)data.LimitEnum;
-            if (limItem == BuyQCItemsBillPagePowerItem.VisitPage)
+            if (limItem == BuyQCItemsBillPagePowerItem.SeePage)
             {
                 return IsVisit(pagerParams.FromBillNumberId, pagerParams.FromBillType, pagerParams.FromBillId,
                     LimitSetting.LIMIT_BUYQC_REPORT_ADD, false, LimitSetting.LIMIT_BUYQC_REPORT_VIEW);

@@ -274,7 +274,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(BuyInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyQCRejectBillInput input)
         {
             try

@@ -262,7 +262,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
 
         [WebMethod]
         [MethodAuthority(BuyRequestBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyRequestBillInput BuyRequestBill)
         {
 
@@ -336,7 +336,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
         public DataTable GetLastOrNextBillInfo(HashObject param)
         {
             var billNumberID = param.GetValue<long>("billNumberID", -1);
-            var falg = param.GetValue<int>("falg", (int)BillNumerIDConvertDirection.Up);
+            var falg = param.GetValue<int>("falg", 1);
             var billType = BillTypes;
             bool IsIni = param.GetValue<bool>("IsIni", false);
             return PublicAppService.GetLastOrNextBillInfo(billType, billNumberID, (int)falg, IsIni);

@@ -574,7 +574,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(PriceResponseBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(PriceResponseBillInput PriceResponseBill)
         {
             try

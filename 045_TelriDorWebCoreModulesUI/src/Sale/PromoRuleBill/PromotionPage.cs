@@ -39,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PromoRuleBill
         {
             base.Initialize();
 
-            Context["IfSType"] = Core.VersionInfo.IsS9Version();
+            Context["IfSType"] = TelriDor.Web.Core.VersionInfo.IsS9Version();
 
             Context["VipTypeDs"] = GetViptype();
             Context["canreturncheck"] = false;

@@ -20,6 +20,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks.ControlsEx;
@@ -523,7 +524,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBackBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(RetailBackBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(RetailBackBillInput saleBill)
         {
             try
@@ -659,7 +660,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBackBill
                             }
                             else if (visiblevalue == 2)
                             {
-                                configs.Add(controlKey, DatafieldStatus.Hiddened, DatafieldStatus.Visible);
+                                configs.Add(controlKey, DatafieldStatus.Hidden, DatafieldStatus.Visible);
                             }
                         }
                     }

@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBackBill
         public bool Invoke(ILimitData data)
         {
             RetailBackBillPagePowerItem item = (RetailBackBillPagePowerItem)data.LimitEnum;
-            if (item == RetailBackBillPagePowerItem.Index)
+            if (item == RetailBackBillPagePowerItem.SeePage)
             {
                 RetailBackPageParams p = data.PageParams as RetailBackPageParams;
                 return IsVisit(215, p.BillNumberId, "Bill_RetailIndex", LimitSetting.LIMIT_RETAIL_BACK_BILL, LimitSetting.LIMIT_RETAIL_BACK_LOAD, LimitSetting.LIMIT_RETAIL_BACK_VIEW, true);

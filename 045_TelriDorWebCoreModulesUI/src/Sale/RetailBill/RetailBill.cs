@@ -13,6 +13,7 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -178,7 +179,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(RetailBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Modify)]//操作日志
+        [BillOperationLog(BillOperationType.Add)]//操作日志
         public BillResultOutput Save(RetailBillInput retailBill)
         {
             try
@@ -688,11 +689,11 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
                         {
                             if (type == 1)
                             {
-                                configs.Add(columnid, DatafieldStatus.True, DatafieldStatus.True);
+                                configs.Add(columnid, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             }
                             else if (type == 2)
                             {
-                                configs.Add(columnid, DatafieldStatus.False, DatafieldStatus.True);
+                                configs.Add(columnid, DatafieldStatus.Hidden, DatafieldStatus.Visible);
                             }
                         }
                     }

@@ -25,7 +25,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
             RetailBillPageParams pageParams = data.PageParams as RetailBillPageParams;
             switch (item)
             {
-                case RetailBillPagePowerItem.Show:
+                case RetailBillPagePowerItem.SeePage:
                     // Opening the page goes through IsVisit with the bill number id, so it depends
                     // on the bill, not on one setting.
                     return IsVisit(305, pageParams.BillNumberId, "Bill_RetailIndex", LimitSetting.LIMIT_RETAIL_BILL, LimitSetting.LIMIT_RETAIL_LOAD, LimitSetting.LIMIT_RETAIL_VIEW, true);

@@ -476,7 +476,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
 
         [WebMethod]
         [MethodAuthority(SaleBackBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Modify)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SaleBackBillInput saleBill)
         {
             try
@@ -821,12 +821,12 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                         {
                             if (controlRightInt == 1)
                             {
-                                configCollection.Add(columnName, DatafieldStatus.Readonly, DatafieldStatus.Readonly);
+                                configCollection.Add(columnName, DatafieldStatus.ReadOnly, DatafieldStatus.ReadOnly);
                             }
                             else if (controlRightInt == 2)
                             {
                                 //有数量权限无价格权限的时候就需要隐藏所有价格列
-                                configCollection.Add(columnName, DatafieldStatus.Hide, DatafieldStatus.Readonly);
+                                configCollection.Add(columnName, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                             }
                         }
                     }

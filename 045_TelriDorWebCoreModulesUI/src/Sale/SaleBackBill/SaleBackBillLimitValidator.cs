@@ -17,7 +17,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
             var fmt = (SaleBackBillPagePowerItem)data.LimitEnum;
             switch (fmt)
             {
-                case SaleBackBillPagePowerItem.None:
+                case SaleBackBillPagePowerItem.SeePage:
                     return base.IsVisit(45, pp.BillNumberId, "Bill_SaleIndex"
                         , LimitSetting.LIMIT_SALE_BACK_BILL
                         , LimitSetting.LIMIT_SALE_BACK_LOAD

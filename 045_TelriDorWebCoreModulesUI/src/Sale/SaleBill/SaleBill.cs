@@ -27,6 +27,7 @@ using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using TelriDor.Web.CoreModules.UI.Sale.SaleBill.Config;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -1167,11 +1168,11 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                         // equals a plain field name.
                         if (noEditFields.Contains(dataField) && visible == 1)
                         {
-                            result.Add(dataField, DatafieldStatus.Visible, DatafieldStatus.RequiredField);
+                            result.Add(dataField, DatafieldStatus.Visible, DatafieldStatus.Required);
                         }
                         else if (noEditFields.Contains(dataField) && visible == 2)
                         {
-                            result.Add(dataField, DatafieldStatus.Hidden, DatafieldStatus.RequiredField);
+                            result.Add(dataField, DatafieldStatus.Hidden, DatafieldStatus.Required);
                         }
                     }
                 }

@@ -18,7 +18,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                 return LimitSetting.LIMIT_INI_BILL_SEARCH;
 
             SaleBillPagePowerItem item = (SaleBillPagePowerItem)data.LimitEnum;
-            if (item == SaleBillPagePowerItem.Show)
+            if (item == SaleBillPagePowerItem.SeePage)
             {
                 return IsVisit(11, pageParams.BillNumberId, "Bill_SaleIndex",
                     LimitSetting.LIMIT_SALE_BILL,

@@ -626,11 +626,11 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
                         {
                             if (flag_convert == 1)//可见编辑
                             {
-                                result.Add(fieldname, DatafieldStatus.Visible, DatafieldStatus.Edit);
+                                result.Add(fieldname, DatafieldStatus.Visible, DatafieldStatus.Editable);
                             }
                             else if (flag_convert == 2)//可见
                             {
-                                result.Add(fieldname, DatafieldStatus.ReadOnly, DatafieldStatus.Edit);
+                                result.Add(fieldname, DatafieldStatus.ReadOnly, DatafieldStatus.Editable);
                             }
                         }
                     }

@@ -24,7 +24,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
                 return LimitSetting.LIMIT_INI_BILL_SEARCH;
             }
             SaleGoodsExchangeBillPagePowerItem _powerItem = (SaleGoodsExchangeBillPagePowerItem)data.LimitEnum;
-            if (_powerItem== SaleGoodsExchangeBillPagePowerItem.Visit)
+            if (_powerItem== SaleGoodsExchangeBillPagePowerItem.SeePage)
             {
                 // Opening the page goes through IsVisit with the bill, load and view rights of
                 // this bill type; its other arguments are passed as they stand.

@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
             // The limit value is read as a SaleOrderBillPagePowerItem, so other enums must share
             // its numeric values.
             SaleOrderBillPagePowerItem barItem = (SaleOrderBillPagePowerItem)data.LimitEnum;
-            if (barItem == SaleOrderBillPagePowerItem.View)
+            if (barItem == SaleOrderBillPagePowerItem.SeePage)
             {
                 var param = data.PageParams as SaleOrderPageParams;
                 // Page params must be SaleOrderPageParams; any other type makes param null and

@@ -574,7 +574,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBackBi
 		/// <returns></returns>
 		[WebMethod]
 		[MethodAuthority(CombinationSaleBackBillPagePowerItem.SaveDraft)]
-		[BillOperationLog(BillOperationType.Modify)]
+		[BillOperationLog(BillOperationType.Add)]
 		public BillResultOutput Save(CombinationSaleBackBillInput CombinationSaleBackBill)
 		{
 			// Validation failures become an error result instead of an exception. The errors from
@@ -673,12 +673,12 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBackBi
 							{
 								// Status 1 keeps the column visible but read-only. Status 2 hides
 								// it. Any other status leaves the column unchanged.
-								config.Add(codes, DatafieldStatus.Visible, DatafieldStatus.Readonly);
+								config.Add(codes, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
 							}
 							//不可见
 							else if (status == 2)
 							{
-								config.Add(codes, DatafieldStatus.Hidden, DatafieldStatus.Readonly);
+								config.Add(codes, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
 							}
 						}
 

@@ -669,8 +669,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
                         int iVal = Convert.ToInt32(val);
                         if (cols.Contains(fieldName))
                         {
-                            if (iVal == 1) columnsCfg.Add(fieldName, DatafieldStatus.Editable, DatafieldStatus.ShowInList);
-                            else if (iVal == 2) columnsCfg.Add(fieldName, DatafieldStatus.Readonly, DatafieldStatus.ShowInList);
+                            if (iVal == 1) columnsCfg.Add(fieldName, DatafieldStatus.Editable, DatafieldStatus.Visible);
+                            else if (iVal == 2) columnsCfg.Add(fieldName, DatafieldStatus.ReadOnly, DatafieldStatus.Visible);
                         }
                     }
                 }
