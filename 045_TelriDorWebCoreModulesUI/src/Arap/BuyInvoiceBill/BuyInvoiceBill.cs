@@ -22,6 +22,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
 {
@@ -201,7 +202,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
         /// <returns></returns>
         [WebMethod()]
         [MethodAuthority(BuyInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(Bill_InvoiceIndexInput buyBill)
         {
             try
