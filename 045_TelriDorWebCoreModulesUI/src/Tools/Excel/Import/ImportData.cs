@@ -14,24 +14,12 @@ using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill;
 using TelriDor.Web.CommonModules.Import.Common;
 using Galbenia.AutoMappers;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Model.Excel;
 using Galbenia.Web.Common;
 using Galbenia.Dependency;
 using Galbenia;
-using Galbenia.Web.Pages;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.UI.Context;
-using Galbenia.Maps;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
-using TelriDor.Web.Core.Import.Model.Excel.Process;
-using Galbenia.Data;
-using Galbenia.Data.Dapper;
-using Galbenia.Data.Query;
-using Galbenia.Data.Configuration;
-using TelriDor.Web.JalviTecConfig;
-using TelriDor.Web.JalviTecConfig.UserSetting;
-using TelriDor.Xml;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
@@ -134,7 +122,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 fileInfo.excelFile.SaveAs(fileName);
                 // 转换
                 importConfig = new ImportConfig(fileInfo.ExcelType);
-                var imp = new ImportService(importConfig.xmlConfig);
+                var imp = new SelfImportService(importConfig.xmlConfig, fileInfo.ExcelType, false, false);
                 var excelData = imp.ExcelToBillDataTable(fileInfo.excelFile);
 
                 //  将参数转化为ImportPageParams
@@ -231,7 +219,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                     result.Msg = "文件不存在";
                     return result;
                 }
-                var cacheValue = import_manger.getCacheValue<List<Core.Import.Model.ResultData>>(entity.ResultKeyId);
+                var cacheValue = import_manger.getCacheValue<List<TelriDor.Web.Core.Import.Model.ResultData>>(entity.ResultKeyId);
                 if (cacheValue == null)
                 {
                     result.Failure("不存在导出结果");
@@ -262,7 +250,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 
         public void ClearResultData(string ResultKeyId)
         {
-            var cacheValue = import_manger.getCacheValue<List<Core.Import.Model.ResultData>>(ResultKeyId);
+            var cacheValue = import_manger.getCacheValue<List<TelriDor.Web.Core.Import.Model.ResultData>>(ResultKeyId);
             cacheValue.RemoveAll(item => item.ReturnID == -2);
             import_manger.setCacheValue(ResultKeyId, cacheValue);
         }
@@ -412,7 +400,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
             try
             {
                 importConfig = new ImportConfig(excelType);
-                ImportService importService = new ImportService(importConfig.xmlConfig);
+                SelfImportService importService = new SelfImportService(importConfig.xmlConfig, excelType, false, false);
                 if (importService.CreateExcelFile())
                 {
                     listResult.Add("Success");
