@@ -4,9 +4,7 @@ using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.CoreModules.UI.Tools;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.VipModules.Application;
 using Microsoft.AspNetCore.Http;
-using PuppeteerSharp.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -215,6 +213,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
                 tableColumn.Insert(headerIndex, tableIndex);
                 headerIndex += 1;
             }
+        }
+
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public TelriDor.ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, System.Collections.Generic.List<TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
         }
     }
 }
