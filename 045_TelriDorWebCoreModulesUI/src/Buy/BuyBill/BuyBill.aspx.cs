@@ -805,7 +805,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <returns>保存结果</returns>
         [WebMethod]
         [MethodAuthority(BuyBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyBillInput buyBill)
         {
             try

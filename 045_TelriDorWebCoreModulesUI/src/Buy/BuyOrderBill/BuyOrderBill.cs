@@ -358,7 +358,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		/// <returns></returns>
 		[WebMethod]
 		[MethodAuthorityAttribute(BuyOrderBillPagePowerItem.SaveDraft)]
-		[BillOperationLog(BillOperationType.Add)]
+		[BillOperationLog(BillOperationType.Modify)]
 		public BillResultOutput Save(BuyOrderBillInput buyOrderBill)
 		{
 			try

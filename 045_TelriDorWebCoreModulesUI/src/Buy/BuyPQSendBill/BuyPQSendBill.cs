@@ -220,7 +220,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
 
         [WebMethod]
         [MethodAuthority(BuyPQSendBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyPQSendBillInput input)
         {
             try

@@ -215,7 +215,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
         /// </summary>
         [Galbenia.Web.Ajax.WebMethod]
         [MethodAuthority(BuyQCBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyQCBillInput input)
         {
             try

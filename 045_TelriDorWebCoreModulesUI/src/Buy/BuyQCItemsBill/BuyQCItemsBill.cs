@@ -328,7 +328,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyQCItemsBillInput input)
         {
             try

@@ -274,7 +274,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(BuyInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyQCRejectBillInput input)
         {
             try

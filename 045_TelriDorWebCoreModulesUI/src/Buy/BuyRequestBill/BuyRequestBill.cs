@@ -262,7 +262,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
 
         [WebMethod]
         [MethodAuthority(BuyRequestBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(BuyRequestBillInput BuyRequestBill)
         {
 

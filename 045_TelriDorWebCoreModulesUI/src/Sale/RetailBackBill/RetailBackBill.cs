@@ -524,7 +524,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBackBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(RetailBackBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(RetailBackBillInput saleBill)
         {
             try

@@ -179,7 +179,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(RetailBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]//操作日志
+        [BillOperationLog(BillOperationType.Modify)]//操作日志
         public BillResultOutput Save(RetailBillInput retailBill)
         {
             try

@@ -476,7 +476,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
 
         [WebMethod]
         [MethodAuthority(SaleBackBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(SaleBackBillInput saleBill)
         {
             try

@@ -643,7 +643,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
         /// <param name="saleOrderBill"></param>
         /// <returns></returns>
         [WebMethod, MethodAuthority(SaleOrderBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(SaleOrder_SaveBillInput saleOrderBill)
         {
             try

@@ -462,7 +462,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
         /// <param name="dto"></param>
         [WebMethod]
         [MethodAuthority((int)CombinationOrderBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(CombinationOrderBillInput combinationOrderBillBill)
         {
             try

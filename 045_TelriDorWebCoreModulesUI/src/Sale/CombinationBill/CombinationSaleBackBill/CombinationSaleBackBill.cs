@@ -574,7 +574,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBackBi
 		/// <returns></returns>
 		[WebMethod]
 		[MethodAuthority(CombinationSaleBackBillPagePowerItem.SaveDraft)]
-		[BillOperationLog(BillOperationType.Add)]
+		[BillOperationLog(BillOperationType.Modify)]
 		public BillResultOutput Save(CombinationSaleBackBillInput CombinationSaleBackBill)
 		{
 			// Validation failures become an error result instead of an exception. The errors from
