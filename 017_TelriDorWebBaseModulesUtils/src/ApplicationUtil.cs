@@ -12,7 +12,7 @@ using System.Configuration;
 
 namespace TelriDor.Web.BaseModules.Utils
 {
-    public class ApplicationUtil
+    public static class ApplicationUtil
     {
         public static string GetMd5(string password)
         {
@@ -53,7 +53,7 @@ namespace TelriDor.Web.BaseModules.Utils
             }
         }
 
-        public static string Left(string str, int len)
+        public static string Left(this string str, int len)
         {
             if (str.Length == 0) { return ""; }
             if (str.Length <= len)
@@ -103,7 +103,7 @@ namespace TelriDor.Web.BaseModules.Utils
         /// 1,如果为0则返回0
         /// 2,传进来是decimal类型
         /// </summary>
-        public static string FormatNumberZero(object number, int zero)
+        public static string FormatNumberZero(this object number, int zero)
         {
             switch (zero)
             {
@@ -137,7 +137,7 @@ namespace TelriDor.Web.BaseModules.Utils
         /// <summary>
         /// 格式化 数量类型的格式
         /// </summary>
-        public static string FormatNumberZeroQty(object number, int zero)
+        public static string FormatNumberZeroQty(this object number, int zero)
         {
             switch (zero)
             {

@@ -21,7 +21,7 @@ namespace TelriDor.Web.VipModules.UI
         [WebMethod]
         public void ChangeVipCardReaderPort(string port)
         {
-            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 var param = new SqlDbParameters();
                 param.Add("@port", port);

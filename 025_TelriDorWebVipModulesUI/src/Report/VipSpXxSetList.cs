@@ -7,6 +7,7 @@ using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
 using JalviTec.ORM;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.VipModules.UI.Report
 {

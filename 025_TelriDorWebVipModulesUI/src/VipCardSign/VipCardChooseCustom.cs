@@ -10,6 +10,7 @@ using TelriDor.Web.BaseModules.Utils;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
+using TelriDor.Web.BillPublicService.Common;
 
 namespace TelriDor.Web.VipModules.UI.VipCardSign
 {
@@ -23,8 +24,8 @@ namespace TelriDor.Web.VipModules.UI.VipCardSign
             base.Initialize();
             Context["Btypes"] = new VipCardChooseCustomSetDataSource(pageParams);
             // "0=无" adds a "none" choice ahead of the price type list.
-            Context["buyprice"] = "0=无," + new BillUtils().GetBuyPriceTypeList();
-            Context["saleprice"] = "0=无," + new BillUtils().GetPriceTypeList();
+            Context["buyprice"] = "0=无," + Resolve<IPublicAppService>().GetBuyPriceTypeList();
+            Context["saleprice"] = "0=无," + Resolve<IPublicAppService>().GetPriceTypeList();
         }
     }
 

@@ -198,7 +198,7 @@ namespace TelriDor.Web.VipModules.UI.VipCardSign
             }
             else
             {
-                if (Context.GetValue<IHashObject>("bill").GetValue<bool>("iswashtimes", false))
+                if (Context.Items.GetValue<IHashObject>("bill").GetValue<bool>("iswashtimes", false))
                 {
                     Context["readqccs"] = false;
                 }

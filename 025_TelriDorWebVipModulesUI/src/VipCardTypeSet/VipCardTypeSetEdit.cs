@@ -168,8 +168,8 @@ namespace TelriDor.Web.VipModules.UI.VipCardTypeSet
                     return "";
                 }
 
-                var total = DigitConfigSetting.FormattingData(Convert.ToDecimal(dt.Rows[0]["total"]), DigitType.Jine);
-                var jf = DigitConfigSetting.FormattingData(Convert.ToDecimal(dt.Rows[0]["point"]), DigitType.Jine);
+                var total = DigitConfigSetting.FormattingData(Convert.ToDecimal(dt.Rows[0]["total"]), DigitType.Total);
+                var jf = DigitConfigSetting.FormattingData(Convert.ToDecimal(dt.Rows[0]["point"]), DigitType.Total);
                 // Example: total 100 and point 1 give "每消费100元积1分", with digits as set by
                 // DigitConfigSetting.
                 return string.Format("每消费{0}元积{1}分", total, jf);

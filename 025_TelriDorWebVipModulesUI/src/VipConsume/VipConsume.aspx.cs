@@ -94,7 +94,7 @@ namespace TelriDor.Web.VipModules.UI.VipConsume
                         ORDER BY vipcardtypeid; ";
             }
 
-            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 var param = new SqlDbParameters();
                 // The query for all types has no @tid placeholder, so the parameter is sent but
@@ -209,7 +209,7 @@ namespace TelriDor.Web.VipModules.UI.VipConsume
             // breaks apart on the server. An empty list gives "", so no rows match and the method
             // returns "操作失败！".
             string list = string.Join(",", VipCardIDList);
-            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 try
                 {
@@ -260,7 +260,7 @@ namespace TelriDor.Web.VipModules.UI.VipConsume
             parm.Add("@Etypeid", pageparam.Etypeid);
             parm.Add("@LjTotal", pageparam.LjTotal);
             parm.Add("@LjJf", pageparam.LjJf);
-            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 try
                 {
@@ -315,7 +315,7 @@ namespace TelriDor.Web.VipModules.UI.VipConsume
 
         protected override DataTable Query()
         {
-            using (var dbContext = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var dbContext = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 var queryParams = new SqlDbParameters();
                 // The operator is taken from SessionManager.EID, not from the ChvOperatorId

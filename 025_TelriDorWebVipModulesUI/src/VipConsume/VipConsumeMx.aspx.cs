@@ -52,7 +52,7 @@ namespace TelriDor.Web.VipModules.UI.VipConsume
         {
             // Only these bill types are offered as filters.
             string sql = "select s.BillType,s.BillName from Sys_BillName s where s.BillType in (215,305,11,45,183,601,602)";
-            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 var vt = new HashObjectList();
                 // "全部单据" with billtype "0" is added first, so it is the first choice in the list.
@@ -91,7 +91,7 @@ namespace TelriDor.Web.VipModules.UI.VipConsume
 
         protected override DataTable Query()
         {
-            using (var dbContext = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var dbContext = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 var queryParams = new SqlDbParameters();
                 queryParams.Add("@chvOperatorID", SessionManager.EID);

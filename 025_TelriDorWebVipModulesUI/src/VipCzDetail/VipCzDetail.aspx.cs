@@ -57,7 +57,7 @@ namespace TelriDor.Web.VipModules.UI.VipCzDetail
             queryParam.Add("@SID", queryParams.SID);
             queryParam.Add("@BillType", queryParams.BillType);
             queryParam.Add("@EID", queryParams.EID);
-            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 return ctx.QueryDataTable("Web_VipCzXfDetail", queryParam, commandType: CommandType.StoredProcedure);
             }

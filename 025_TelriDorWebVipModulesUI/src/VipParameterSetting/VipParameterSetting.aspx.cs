@@ -72,7 +72,7 @@ namespace TelriDor.Web.VipModules.UI.VipParameterSetting
         /// </summary>
         public DataTable GetVipRule(IHashObject queryParams)
         {
-            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Config.DbConnectionSetting.DbConnectionIocName).Create())
+            using (var ctx = IocInstance.Resolve<IDbContextFactory>(Constant.ERP).Create())
             {
                 var date = ctx.QueryDataTable("SELECT * FROM Bas_VipPointRuleSet ORDER BY Title", null);
 

@@ -12,5 +12,13 @@ namespace Galbenia.Web.Script
             : base(collection)
         {
         }
+
+        /// <summary>
+        /// Adds a row whose keys and values stand at the same places of the two arrays.
+        /// </summary>
+        public void Add(string[] keys, object[] values)
+        {
+            Add(new HashObject(keys, values));
+        }
     }
 }

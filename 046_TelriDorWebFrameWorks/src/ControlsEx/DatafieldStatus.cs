@@ -7,6 +7,14 @@ namespace TelriDor.Web.FrameWorks.ControlsEx
     {
         // numbers not shown by the project
         Auto = 0,
-        Visible = 1
+        Visible = 1,
+
+        #region 045a: Arap, Credence, Expense
+        // numbers not shown by the project
+        Hidden = 2700,
+        ReadOnly = 2701,
+        Editable = 2702,
+        Required = 2703
+        #endregion
     }
 }

@@ -22,7 +22,15 @@ using TelriDor.Web.Models;
 using TelriDor.Web.VipModules.Application;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill.Dtos;
+using TelriDor.Web.VipModules.Application.VipCardTypeSet.Dtos;
+using TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain;
+using TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Validation;
 using TelriDor.Web.VipModules.Core.Billings.VipConsumeAdjustBill.Domain;
+using TelriDor.Web.VipModules.UI;
+using TelriDor.Web.VipModules.UI.VipCardTypeSet;
+using TelriDor.Web.Core.Billings.Exceptions;
+using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
 using LoginUserInfo = TelriDor.Web.LoginUserInfo;
@@ -32,16 +40,17 @@ using TelriDorSession = TelriDor.TelriDorSession;
 namespace Enterprise.Tests.TelriDorVipModules
 {
     /// <summary>
-    /// As the program's StartupModule, which names the VIP modules (AppVipModule brings its domain
-    /// module and the common module in)
+    /// As the program's StartupModule, which names the VIP pages' module (AppVipUIModule brings
+    /// AppVipModule in, and that its domain module and the common module)
     /// </summary>
-    [DependsOn(typeof(AppVipModule))]
+    [DependsOn(typeof(AppVipUIModule))]
     public class VipStartModule : AppModule { }
 
     /// <summary>
-    /// The VIP bills (023, 024): the module chain, a consumption adjustment's save as its page calls
-    /// it, behind the login (the user is put into the session as LoginService does once its
-    /// licence check has passed), and the adjustment's input checks.
+    /// The VIP modules (023, 024, 025): the module chain, a consumption adjustment's save as its page
+    /// calls it and a card type's save through its page, behind the login (the user is put into the
+    /// session as LoginService does once its licence check has passed), the adjustment's input
+    /// checks and the top-up's check of the money received.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
@@ -58,7 +67,13 @@ namespace Enterprise.Tests.TelriDorVipModules
             if (!ioc.IsRegistered<ILogger>())
                 ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
             // the ERP's modules share one assembly, registered once a process: another test may have booted it
-            if (!ioc.IsRegistered<IVipConsumeAdjustBillDomainService>()) app.Initialize();
+            if (!ioc.IsRegistered<IVipConsumeAdjustBillDomainService>())
+            {
+                app.Initialize();
+                // the pages' module after the app services' module its DependsOn names
+                var order = app.Modules.Select(m => m.GetType()).ToList();
+                Assert.True(order.IndexOf(typeof(AppVipModule)) < order.IndexOf(typeof(AppVipUIModule)));
+            }
 
             var context = new DefaultHttpContext();
             var session = new DistributedSession(new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions())), Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true);
@@ -105,6 +120,45 @@ namespace Enterprise.Tests.TelriDorVipModules
             {
                 ConnectionUtils.ClearConnection();
             }
+        }
+
+        [Fact]
+        public void ACardTypesSaveThroughItsPageSendsTheTypeAndItsPointTiersToTheAccountDatabase()
+        {
+            Boot();
+            try
+            {
+                var card = new VipCardTypeSetDto
+                {
+                    Ntype = "a", Typename = "金卡", Discounttype = "1", Ifjf = "1", Validdate = 1, PointRules = 9999,
+                    Centtomoneyset = new List<IntegralExchangeDto> { new IntegralExchangeDto { JfCent = 100, JfMoney = 10 } },
+                };
+                Assert.ThrowsAny<SqlException>(() => new VipCardTypeSetEdit().DealLxSet(card));
+            }
+            finally
+            {
+                ConnectionUtils.ClearConnection();
+            }
+        }
+
+        [Fact]
+        public void ATopUpsMoneyReceivedAndDiscountStayWithinItsAmount()
+        {
+            Boot();
+            string Refusal(decimal total, decimal received, decimal discount)
+            {
+                var bill = new VipAddMoneyBillEntity { nTotalMoney = total, nTotalInMoney = received, nPreferenceMoney = discount };
+                try { new VipAddMoneyBillDomainValidator(null, bill).CheckBillEnd(true, true); return null; }
+                catch (BillHandleResultException e) { return e.HandleResult.Message; }
+            }
+
+            Assert.Null(Refusal(100, 80, 20));
+            Assert.Equal("系统控制单据上的收付款不能大于本单金额，请确认后重试!", Refusal(100, 80, 30));
+            Assert.Equal("系统控制单据上的收付款不能大于本单金额，本单金额为正，收付款金额不能小于0，请确认后重试！", Refusal(100, -1, 0));
+            // a negative top-up is held to the same rule with the signs turned
+            Assert.Null(Refusal(-100, -80, -20));
+            Assert.Equal("系统控制单据上的收付款不能大于本单金额，请确认后重试！", Refusal(-100, -80, -30));
+            Assert.Equal("系统控制单据上的收付款不能大于本单金额，本单金额为负，收付款金额不能大于0，请确认后重试！", Refusal(-100, 1, 0));
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace TelriDor.Web.VipModules.Application.VipCardTypeSet.Dtos
     /// Mapped to the card type entity by attribute; property names must match the entity's for
     /// values to be copied.
     /// </summary>
-    [CreateMapTo(typeof(VipCardTypeSetEntity))]
+    [CreateMapTo(typeof(VipCardTypeSetEntity), ScanProperty = true)]
     public class VipCardTypeSetDto
     {
         public string Ntype { get; set; }
@@ -68,6 +68,7 @@ namespace TelriDor.Web.VipModules.Application.VipCardTypeSet.Dtos
     /// <summary>
     /// One tier: JfCent points exchange for JfMoney.
     /// </summary>
+    [CreateMapTo(typeof(IntegralExchangeEntity))]
     public class IntegralExchangeDto
     {
         public decimal JfCent { get; set; }

@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
+using MultipleAccount = TelriDor.Web.BillPublicService.MultipleAccount;
 
 namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBatchBill
 {
@@ -367,7 +368,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBatchBill
         /// <param name="VipAddMoneyBatchBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Revoke)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(VipAddMoneyBatchBillInput VipAddMoneyBatchBill)
         {
             // The revoke is recorded under the session operator, not under any operator named in

@@ -24,6 +24,7 @@ using System.Data;
 using System.Linq;
 using JalviTec.ORM;
 using Galbenia.Web.Utils;
+using Galbenia.Web.Ajax;
 
 namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBill
 {
@@ -224,7 +225,7 @@ CASE WHEN  ISNULL(@efullname,'')='' THEN e.FullName ELSE @efullname END AS 'eful
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(VipAddMoneyBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.New)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(VipAddMoneyBillInput VipAddMoneyBill)
         {
             try

@@ -2,6 +2,7 @@ using Galbenia.Dependency;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBill
 {

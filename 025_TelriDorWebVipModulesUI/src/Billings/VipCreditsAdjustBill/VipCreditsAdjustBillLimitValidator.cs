@@ -23,7 +23,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsAdjustBill
         public bool Invoke(ILimitData data)
         {
             var limit = (VipCreditsAdjustBillPagePowerItem)data.LimitEnum;
-            if (limit == VipCreditsAdjustBillPagePowerItem.SeePage)
+            if (limit == VipCreditsAdjustBillPagePowerItem.SaveDraft)
             {
                 return LimitSetting.LIMIT_VIP_JFCL_BILL;
             }

@@ -145,7 +145,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsExchangeBill
 
         [WebMethod]
         [MethodAuthority(VipCreditsExchangeBillPagePowerItem.SaveDraft)]
-        [BillOperationLog]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(VipCreditsExchangeBillInput VipCreditsExchangeBill)
         {
             try
@@ -159,7 +159,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsExchangeBill
         }
 
         [WebMethod]
-        [BillOperationLog(action: BillOperationType.BillRevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(VipCreditsExchangeBillInput VipCreditsExchangeBill)
         {
             var param = new RevokeAuditParams();
@@ -186,7 +186,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsExchangeBill
 
         [WebMethod]
         [MethodAuthority(VipCreditsExchangeBillPagePowerItem.Pass)]
-        [BillOperationLog(action: BillOperationType.BillReview)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(VipCreditsExchangeBillInput VipCreditsExchangeBill)
         {
             try

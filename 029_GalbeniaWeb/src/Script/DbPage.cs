@@ -1,0 +1,10 @@
+namespace Galbenia.Web.Script
+{
+    /// <summary>
+    /// A page whose controller reads and writes the database itself, through the data contexts it
+    /// opens in its own methods.
+    /// </summary>
+    public abstract class DbPage : Page
+    {
+    }
+}
