@@ -1471,7 +1471,6 @@ namespace TelriDor.Web.Models
         SelfMakePlan = 1189,
         SubcontractRequest = 1190,
         BuyPc = 1191,
-        AllotBill = 1192,
         BT_GATHERING8 = 1193,
         BT_PAYMENT_ACCEPTED = 1194,
         BT_CASH = 1195,
@@ -1590,6 +1589,18 @@ namespace TelriDor.Web.Models
         Grasp_Bill_AdjustMoreMore = 2503,
         Grasp_Bill_CheckMoreMore = 2504,
         Grasp_Bill_AdjustSingle = 2505,
+        #endregion
+
+        #region 核心模块页面（045 Stocks）所用的单据类型
+        // numbers not shown by the project (the numbers in the names are not the bills' own: 184 is 价格应答单's)
+        /// <summary>
+        /// 暂估入库单
+        /// </summary>
+        ESTIMATE_RK_184 = 2800,
+        /// <summary>
+        /// 暂估出库单
+        /// </summary>
+        ESTIMATE_CK_195 = 2801,
         #endregion
     }
 }

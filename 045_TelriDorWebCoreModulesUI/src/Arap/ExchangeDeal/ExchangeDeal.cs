@@ -3,17 +3,15 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Bill;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.Service.Common;
-using TelriDor.Web.Service.Common.Dto;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using System;
 using System.Data;
 using System.Text.RegularExpressions;
 using System.Web;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.ExchangeDeal
 {

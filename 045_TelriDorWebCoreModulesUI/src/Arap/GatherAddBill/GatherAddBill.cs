@@ -4,22 +4,15 @@ using System.Linq;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using TelriDor;
-using TelriDor.Web.Billing;
-using TelriDor.Web.Billing.Attributes;
-using TelriDor.Web.Billing.Operator;
-using TelriDor.Web.Billing.Operator.Actions;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Helper;
-using TelriDor.Web.Billing.Operator.Provider;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Extend;
 using TelriDor.Web.CoreModules.Application.Arap.GatherAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatherAddBill.Dtos;
 using TelriDor.Web.Core.Operator.Power;
@@ -29,13 +22,10 @@ using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Service.Billing;
-using TelriDor.Web.Core.Pages.Bill;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models.Bill;
-using Module = TelriDor.Web.BillPublicService.Common.Dto.Module;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
 {
@@ -48,7 +38,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
     {
         public BillType BillTypes
         {
-            get { return BillType.GatheringAdd; }
+            get { return BillType.GETMONEY_ADD_VCHTYPE; }
         }
         public IGatherAddBillAppService GatherAddBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
@@ -94,7 +84,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.GatheringAdd);
+                Context["Bill"] = PublicAppService.NewBill(BillType.GETMONEY_ADD_VCHTYPE);
             }
 
             // IsShow equal to 1 selects the alternate layout and hides the elements that isshow
@@ -119,7 +109,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
             // is not an admin.
             Context["IfChangeEmployee"] = UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin;
             Context["Currencies"] = GetAccountCurrency();
-            Context["IsT9Version"] = Core.VersionInfo.IsS9Version();
+            Context["IsT9Version"] = TelriDor.Web.Core.VersionInfo.IsS9Version();
             Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency;
             Context["IsFinance"] = UserConfigSetting.Finance;
             Context["configId"] = 168;
@@ -246,7 +236,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
         [WebMethod]
 
         [MethodAuthority(GatherAddBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(GatherAddBillInput GatherAddBill)
         {
             try
@@ -263,7 +253,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Revoke)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(GatherAddBillInput GatherAddBill)
         {
             var revokeParams = new RevokeAuditParams();
@@ -344,7 +334,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatherAddBill
                         {
                             if (v == 1)
                             {
-                                configs.Add(column, DatafieldStatus.Hide, DatafieldStatus.ReadOnly);
+                                configs.Add(column, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                             }
                             else if (v == 2)
                             {

@@ -12,7 +12,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill;
-using TelriDor.Web.CoreModules.Application.Application.ArapBill;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Models;
@@ -50,7 +49,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
         {
             get
             {
-                return BillType.Bill_SaleInvoice;
+                return BillType.INVOICE_SALE_VCHTYPE;
             }
         }
 
@@ -167,7 +166,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(SaleInvoiceBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Draft)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(Bill_InvoiceIndexInput saleBill)
         {
             try
@@ -175,7 +174,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
                 //修改单据
                 if (saleBill.BillNumberID > 0)
                 {
-                    saleBill.Reviser = this.SessionManager.EID;
+                    saleBill.Reviser = SessionManager.EID;
                 }
                 var _result = SaleInvoiceBillAppService.Save(saleBill);
                 PublicAppService.SetBillPhysicalMemory(saleBill);
@@ -198,12 +197,12 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
             try
             {
                 input.IfAudit = 1;
-                input.Auditor = this.SessionManager.EID;
+                input.Auditor = SessionManager.EID;
                 input.CheckTime = DateTime.Now;
                 //修改单据
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = this.SessionManager.EID;
+                    input.Reviser = SessionManager.EID;
                 }
                 var _result = SaleInvoiceBillAppService.Save(input);
                 PublicAppService.SetBillPhysicalMemory(input);
@@ -232,7 +231,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
             //修改单据
             if (input.BillNumberID > 0)
             {
-                input.Reviser = this.SessionManager.EID;
+                input.Reviser = SessionManager.EID;
             }
 
             var _result = SaleInvoiceBillAppService.ReverseAudit(input);

@@ -9,12 +9,12 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
     {
         public bool Invoke(ILimitData data)
         {
-            var limit = (SaleInvoiceBillPagePowerItem)(int)data.LimitEnum;
+            var limit = (SaleInvoiceBillPagePowerItem)data.LimitEnum;
             if (limit == SaleInvoiceBillPagePowerItem.SeePage)
             {//查看权利
                 var _pageparams = data.PageParams as SaleInvoiceBillPageParams;
                 return this.IsVisit(
-                    (int)BillType.Bill_SaleInvoice,
+                    (int)BillType.INVOICE_SALE_VCHTYPE,
                     _pageparams.BillNumberId,
                     "Bill_InvoiceIndex",
                     LimitSetting.LIMIT_SALE_INVOICE_BILL,

@@ -12,18 +12,14 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.BillPublicService.GridConfigProvider;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.SharedService;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.Service;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Mapper;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.Core.Operator.Models;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.CoreModules.Application.Common.Dtos;
 using TelriDor.Web.Core.Pages;
@@ -34,7 +30,6 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill.BuyModules;
-using TelriDor.Web.Selector;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
 {
@@ -46,7 +41,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <summary>
         /// 单据类型
         /// </summary>
-        public BillType BillTypes => BillType.BuyBill;
+        public BillType BillTypes => BillType.BUY_VCHTYPE;
 
         /// <summary>
         /// 数据库Context
@@ -156,7 +151,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                     BillNumberId = pageParams.FromBillnumberId,
                     Ids = pageParams.FromIds,
                     FromOrderBillnumberIds = pageParams.FromOrderBillnumberIds,
-                    FromBillType = BillType.BuyQCBill.ToInt()
+                    FromBillType = BillType.BUY_QCBILL_VCHTYPE.ToInt()
                 });
             }
             else if (pageParams.IsBuyOrderGenBill) //从采购订单生成
@@ -166,14 +161,14 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                 {
                     BillNumberId = pageParams.FromBillnumberId,
                     OrderIds = pageParams.FromIds,
-                    OrderBillType = (int)BillType.BuyOrder,
+                    OrderBillType = (int)BillType.BUYORDER_VCHTYPE,
                     BillType = BillTypes.ToInt()
                 };
                 Context["Bill"] = buyBillAppService.BuyOrderGenBuyBill(dto);
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.BuyBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUY_VCHTYPE);
             }
 
             if (pageParams.IsShow == 1)
@@ -216,7 +211,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
             Context["MonthProcDate"] = StypeMonthProcSetting.MonthProcDate;
 
             var priceNameSetUtils = Resolve<PriceNameSetUtils>();
-            Context["PrePrices"] = priceNameSetUtils.GetBuyPriceTypeListBill((int)PrintType.InBill);
+            Context["PrePrices"] = priceNameSetUtils.GetBuyPriceTypeListBill(2);
 
             Context["IfChangeEmployee"] = UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin;
 
@@ -291,7 +286,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
 
             Context["IsShowBarcodePrint"] = LimitSetting.LIMIT_BARCODEPRINT;
             #region 录单界面栏目设置
-            var gridConfigData = new GridCustomConfigStoreProvider().LoadData("BUY_VCHTYPE_0_gridin_134");
+            var gridConfigData = ((Galbenia.Web.Script.UI.IGridConfigStoreProvider)new GridCustomConfigStoreProvider()).LoadData("BUY_VCHTYPE_0_gridin_134");
             #endregion
 
             /* 设置切换自定义和图档切换时所有的标题 */
@@ -320,7 +315,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
             Context["v_Ptype_pid_Standard"] = false;
             Context["v_Ptype_pid_Type"] = false;
 
-            var billdiyColumns = PublicAppService.GetBillDiyColumns(134.ToStr(), BillBar.SubBar);
+            var billdiyColumns = PublicAppService.GetBillDiyColumns("134", 3);
             foreach (var billdiy in billdiyColumns)
             {
                 if (!string.IsNullOrEmpty(billdiy.GetValue<string>("columnname")) && !string.IsNullOrEmpty(billdiy.GetValue<string>("displayname")))
@@ -450,7 +445,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <param name="billtype">单据类型</param>
         /// <returns>返回商品库存数据(仓位)</returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.Wrong)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -546,7 +541,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.BuyBill);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.BUY_VCHTYPE);
         }
         #endregion
 
@@ -669,8 +664,8 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
             {
                 for (var i = 0; i < dt.Rows.Count; i++)
                 {
-                    var column = dt.Rows[i][0].ToStr();
-                    var value = dt.Rows[i][1].ToStr();
+                    var column = Convert.ToString(dt.Rows[i][0]);
+                    var value = Convert.ToString(dt.Rows[i][1]);
                     if (!string.IsNullOrEmpty(value))//表格栏目设置里存在该控件
                     {
                         var visibleType = Convert.ToInt32(value);
@@ -678,11 +673,11 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                         {
                             if (visibleType == 1)//有查看权限
                             {
-                                gridColumns.Add(column, DatafieldStatus.OnlyView, DatafieldStatus.OnlyView);
+                                gridColumns.Add(column, DatafieldStatus.ReadOnly, DatafieldStatus.ReadOnly);
                             }
                             else if (visibleType == 2)//有查看，编辑权限
                             {
-                                gridColumns.Add(column, DatafieldStatus.Normal, DatafieldStatus.OnlyView);
+                                gridColumns.Add(column, DatafieldStatus.Editable, DatafieldStatus.ReadOnly);
                             }
                         }
                     }
@@ -725,7 +720,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         public DataTable GetLastOrNextBillInfo(HashObject param)
         {
             var billNumberID = param.GetValue<long>("billNumberID", -1);
-            var falg = param.GetValue<int>("falg", (int)RecordFlag.Next);
+            var falg = param.GetValue<int>("falg", 0);
             var isIni = param.GetValue<bool>("IsIni", false);
 
             return PublicAppService.GetLastOrNextBillInfo(BillTypes, billNumberID, falg, isIni);
@@ -810,7 +805,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <returns>保存结果</returns>
         [WebMethod]
         [MethodAuthority(BuyBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyBillInput buyBill)
         {
             try
@@ -1058,7 +1053,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// <returns>返回BillResultOutput</returns>
         [WebMethod]
         [MethodAuthority(BuyBillPagePowerItem.Pass)]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(BuyBillInput buyBill)
         {
             try
@@ -1299,7 +1294,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                 {
                     SqlDbParameters parameter = new SqlDbParameters();
                     parameter.Add("@intBillNumberID", billnumberId);
-                    parameter.Add("@intBillType", (int)BillType.BuyBill);
+                    parameter.Add("@intBillType", (int)BillType.BUY_VCHTYPE);
                     var retHash = db.SelectFirstRow(sql, parameter);
                     if (retHash != null && retHash.Count > 0)
                     {
@@ -1314,7 +1309,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                     {
                         SqlDbParameters parameter = new SqlDbParameters();
                         parameter.Add("@billnumberid", billnumberId);
-                        parameter.Add("@billtype", (int)BillType.BuyBill);
+                        parameter.Add("@billtype", (int)BillType.BUY_VCHTYPE);
                         var retHash = db.SelectFirstRow(sql, parameter);
                         buybilldate = Convert.ToDateTime(retHash["billdate"]);
                     }
@@ -1373,7 +1368,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                         {
                             SqlDbParameters parameter = new SqlDbParameters();
                             parameter.Add("@billnumberid", billnumberId);
-                            parameter.Add("@billtype", (int)BillType.BuyBill);
+                            parameter.Add("@billtype", (int)BillType.BUY_VCHTYPE);
                             var fullname = db.SelectFirstRow(sql, parameter) ?? new HashObject();
                             if (fullname.Count != 0)
                             {
@@ -1419,7 +1414,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                         {
                             SqlDbParameters parameter = new SqlDbParameters();
                             parameter.Add("@BillNumberID", billnumberId);
-                            parameter.Add("@BillType", (int)BillType.BuyBill);
+                            parameter.Add("@BillType", (int)BillType.BUY_VCHTYPE);
                             var BillCode = db.SelectFirstRow(sql, parameter) ?? new HashObject();
                             if (BillCode.Count != 0)
                             {
@@ -1485,7 +1480,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                         {
                             SqlDbParameters parameter = new SqlDbParameters();
                             parameter.Add("@billnumberid", billnumberId);
-                            parameter.Add("@billtype", (int)BillType.BuyBill);
+                            parameter.Add("@billtype", (int)BillType.BUY_VCHTYPE);
                             var BillCode = db.SelectFirstRow(sql, parameter) ?? new HashObject();
                             if (BillCode.Count != 0)
                             {
@@ -1591,7 +1586,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
         /// </summary>
         /// <returns>BillData信息</returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.AntiAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(BuyBillInput buyBill)
         {
             var param = new RevokeAuditParams();

@@ -2,17 +2,16 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.ResultInfo;
 using TelriDor.Web.CommonModules.CallUpStreamBill;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Bill.BillBase.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -24,7 +23,6 @@ using System.Linq;
 using System.Collections.Generic;
 using TelriDor.Web.Models.Auditing;
 using System.Data;
-using TelriDor.Web.Core.Permission;
 using TelriDor.Web.BillPublicService.Auditing;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
@@ -128,7 +126,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             Context["Costing"] = UserConfigSetting.Costing;
             Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
             Context["MultiSelect"] = !UserConfigSetting.sameptypebtypesupportmulbarcode;
-            Context["PriceStyle"] = PublicAppService.GetPriceStyle(this.BillTypes);
+            Context["PriceStyle"] = PublicAppService.GetPriceStyle((int)this.BillTypes);
             var s = base.Resolve<PriceNameSetUtils>();
             Context["PrePrices"] = s.GetBuyPriceTypeListBill(2);//获取PrePrices
             Context["IsPass"] = false;
@@ -139,7 +137,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
 
             Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency;
             Context["Currencies"] = GetAccountCurrency();
-            Context["PriceInfo"] = PublicAppService.GetPriceInfo(this.BillTypes);
+            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)this.BillTypes);
             Context["IfChangeEmployee"] = UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin;//单据是否可以更改经手人
             Context["BillSettings_CostPrice"] = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";
             Context["IsAccountQtyVisible"] = UserConfigSetting.PtypeAccountqty;
@@ -316,7 +314,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         public bool IsPrintTipRequired(int billtype, int draft)
         {
             int bs = 0;
-            if (draft == (int)FormStatus.Drafted)
+            if (draft == 1)
                 bs = 0;
             else
                 bs = 1;
@@ -478,7 +476,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// <param name="discount"></param>
         /// <returns></returns>
         [WebMethod]
-        public ResultInfo.ResultInfo CheckDiscount(decimal discount)
+        public ResultInfo CheckDiscount(decimal discount)
         {
             return PublicAppService.CheckDiscount(BillTypes, discount);
         }
@@ -536,7 +534,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// <returns></returns>
         [MethodAuthority(BuyGoodsExchangeBillPagePowerItem.SaveDraft)]
         [WebMethod]
-        [BillOperationLog]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyGoodsExchange_SaveBillInput buyBill)
         {
             try
@@ -555,7 +553,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// <param name="buyGoodsExchangeBillBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(BuyGoodsExchange_SaveBillInput buyGoodsExchangeBillBill)
         {
             var revokeAuditParams = new RevokeAuditParams();
@@ -640,7 +638,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
                             }
                             else if (value == 2)
                             {
-                                result.Add(controlName, DatafieldStatus.Hide, DatafieldStatus.ReadOnly);
+                                result.Add(controlName, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                             }
                         }
                     }

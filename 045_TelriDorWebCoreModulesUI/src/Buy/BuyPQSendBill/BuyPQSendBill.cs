@@ -11,7 +11,6 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.CoreModules.UI.PublicUIModel;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -23,18 +22,14 @@ using System.Web;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Printing;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.UploadFile;
-using TelriDor.Web.CoreModules.Application.Buy.BuyPQSendBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Application.Buy.BuyRequestBill.Dtos;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
 {
     [AuthorityProvider(typeof(BuyPQSendBillLimitValidator), BuyPQSendBillPagePowerItem.SeePage)]
     public class BuyPQSendBill : BillBaseController<BuyPQSendPageParams>, IBillPages
     {
-        public BillType BillTypes { get { return BillType.BuyPQSend; } }
+        public BillType BillTypes { get { return BillType.BUY_PQSENDBILL_VCHTYPE; } }
         public IBuyPQSendBillAppService BuyPQSendBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
         private BillType billType { get; }
@@ -74,14 +69,14 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
                         EId = pageParams.GenEID,
                         DId = pageParams.GenDID,
                         OrderIds = pageParams.GenFromIds,
-                        BillType = BillType.BuyPQSend.ToInt(),
-                        OrderBillType = BillType.BuyOrder.ToInt()
+                        BillType = BillType.BUY_PQSENDBILL_VCHTYPE.ToInt(),
+                        OrderBillType = BillType.BUYORDER_VCHTYPE.ToInt()
                     });
                 }
                 else
                 {
                     // 新建一个单据默认数据
-                    Context["Bill"] = PublicAppService.NewBill(BillType.BuyPQSend);
+                    Context["Bill"] = PublicAppService.NewBill(BillType.BUY_PQSENDBILL_VCHTYPE);
                 }
             }
 
@@ -225,7 +220,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
 
         [WebMethod]
         [MethodAuthority(BuyPQSendBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyPQSendBillInput input)
         {
             try
@@ -259,7 +254,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
         /// <param name="input"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Audit(BuyPQSendBillInput input)
         {
             try

@@ -6,9 +6,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BillPublicService.Print;
-using TelriDor.Web.BillPublicService.Print.Dto;
-using TelriDor.Web.CommonModules.Print.Dto;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill;
@@ -16,11 +13,9 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Framework;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Extensions.Core;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
@@ -31,9 +26,6 @@ using System.Linq;
 using System.Data;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using AutoMapper;
-using TelriDor.Web.BillPublicService.Common.Dto.MultipleAccount.AccountDto;
-using TelriDor.Web.BillPublicService.Common.Dto.Unit;
-using TelriDor.Web.BillPublicService.Common.Dto.CargoSpace;
 
 namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
 {
@@ -47,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
         /// <summary>
         /// 单据类型:采购申请单
         /// </summary>
-        public BillType BillTypes => BillType.BuyRequestBill;
+        public BillType BillTypes => BillType.BUYREQUESTBILL_VCHTYPE;
 
         public IBuyRequestBillAppService BuyRequestBillAppService { get; }
 
@@ -91,7 +83,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
                 Context["isshow"] = true;
             }
             Context["GridReadOnly"] = false;
-            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.BuyRequestBill);
+            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.BUYREQUESTBILL_VCHTYPE);
             Context["RedWordColor"] = string.Empty;
             Context["RedWord"] = string.Empty;
             Context["HasTax"] = UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4;
@@ -172,7 +164,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
         [WebMethod]
         public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid)
         {
-            return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, BillType.Empty);
+            return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, BillType.NOT_VCHTYPE);
         }
 
         [WebMethod]
@@ -270,7 +262,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
 
         [WebMethod]
         [MethodAuthority(BuyRequestBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(BuyRequestBillInput BuyRequestBill)
         {
 
@@ -314,7 +306,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
             return BuyRequestBillAppService.Auditing(buyRequestBill);
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAuditBill)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(BuyRequestBillInput buyRequestBill)
         {
             var revokeAuditing = new RevokeAuditParams();
@@ -344,7 +336,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
         public DataTable GetLastOrNextBillInfo(HashObject param)
         {
             var billNumberID = param.GetValue<long>("billNumberID", -1);
-            var falg = param.GetValue<int>("falg", (int)BillNumerIDConvertDirection.Up);
+            var falg = param.GetValue<int>("falg", 1);
             var billType = BillTypes;
             bool IsIni = param.GetValue<bool>("IsIni", false);
             return PublicAppService.GetLastOrNextBillInfo(billType, billNumberID, (int)falg, IsIni);
@@ -372,7 +364,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
             var powerEnum = (BuyRequestBillPagePowerItem)data.LimitEnum;
             if (powerEnum == BuyRequestBillPagePowerItem.SeePage)
             {
-                return IsVisit((int)BillType.BuyRequestBill, param.BillNumberId, "Bill_RequestIndex", LimitSetting.LIMIT_BUY_REQUEST_BILL, false, LimitSetting.LIMIT_BUY_REQUEST_VIEW, false);
+                return IsVisit((int)BillType.BUYREQUESTBILL_VCHTYPE, param.BillNumberId, "Bill_RequestIndex", LimitSetting.LIMIT_BUY_REQUEST_BILL, false, LimitSetting.LIMIT_BUY_REQUEST_VIEW, false);
             }
             else if (powerEnum == BuyRequestBillPagePowerItem.SaveDraft)
             {

@@ -5,19 +5,13 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Dto.MultipleAccount.AccountDto;
-using TelriDor.Web.BillPublicService.Print;
-using TelriDor.Web.BillPublicService.Print.Dto;
-using TelriDor.Web.CommonModules.Print.Dto;
 using TelriDor.Web.CoreModules.Application.Buy.StBackBill;
 using TelriDor.Web.CoreModules.Application.Buy.StBackBill.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Framework;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Extensions.Core;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 
@@ -35,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.StBackBill
         public override void Initialize()
         {
             base.Initialize();
-            Context["Bill"] = PublicAppService.NewBill(BillType.StBackBill);
+            Context["Bill"] = PublicAppService.NewBill(BillType.COMMISSION_BUY_BACK_VCHTYPE);
             Context["GridReadOnly"] = false;
             Context["IsMngSerial"] = UserConfigSetting.mngSerial;
             Context["IsPass"] = false;

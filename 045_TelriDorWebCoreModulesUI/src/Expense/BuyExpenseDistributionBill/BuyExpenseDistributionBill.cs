@@ -19,6 +19,8 @@ using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
+using TelriDor.Web.BillPublicService.Common;
+using TelriDor.Web.BillPublicService.Common.Dto;
 namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
 {
     [NeedLogin]
@@ -26,7 +28,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
         BuyExpenseDistributionBillPagePowerItem.SeePage)]
     public class BuyExpenseDistributionBill : BillBaseController<BuyExpenseDistributionBillPageParams>, IBillPages, IGridConfigColumns
     {
-        public BillType BillTypes { get { return BillType.BuyExpenseDistributionBill; } }
+        public BillType BillTypes { get { return BillType.BUYSHAREFEEBILL_VCHTYPE; } }
         public IBuyExpenseDistributionBillAppService BuyExpenseDistributionBillAppService { get; }
         public IPublicAppService PublicAppService { get; }
 
@@ -44,7 +46,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
             var isloadVisitHistoryBill = false;
             if (pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.BuyExpenseDistributionBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYSHAREFEEBILL_VCHTYPE);
             }
             else if (pageParams.BillNumberId > 0)
             {
@@ -57,7 +59,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.BuyExpenseDistributionBill);
+                Context["Bill"] = PublicAppService.NewBill(BillType.BUYSHAREFEEBILL_VCHTYPE);
             }
             Context["GridReadOnly"] = false;
             Context["Costing"] = false;
@@ -66,7 +68,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
 
             Context["IsPass"] = false;
 
-            Context["IsT9Version"] = VersionInfo.ProductTag == ProductTagList.竞天使;
+            Context["IsT9Version"] = VersionInfo.IsS9Version();
             Context["ShowBillUpFile"] = true;
             Context["ShowBillCustom"] = true;
             Context["IfChangeEmployee"] = (UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin);
@@ -192,11 +194,11 @@ namespace TelriDor.Web.CoreModules.UI.Expense.BuyExpenseDistributionBill
                         {
                             if (state == 1)
                             {
-                                result.Add(dataname, DatafieldStatus.None, DatafieldStatus.None);
+                                result.Add(dataname, DatafieldStatus.Auto, DatafieldStatus.Auto);
                             }
                             else if (state == 2)
                             {
-                                result.Add(dataname, DatafieldStatus.ReadOnly, DatafieldStatus.None);
+                                result.Add(dataname, DatafieldStatus.ReadOnly, DatafieldStatus.Auto);
                             }
                         }
                        

@@ -39,7 +39,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PromoRuleBill
         {
             base.Initialize();
 
-            Context["IfSType"] = Core.VersionInfo.IsS9Version();
+            Context["IfSType"] = TelriDor.Web.Core.VersionInfo.IsS9Version();
 
             Context["VipTypeDs"] = GetViptype();
             Context["canreturncheck"] = false;
@@ -73,7 +73,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PromoRuleBill
         [WebMethod]
         public PtypeUnitsDto GetUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.CutOffRule);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.PromoRuleBill);
         }
     }
 

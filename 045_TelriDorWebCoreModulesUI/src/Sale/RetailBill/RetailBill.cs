@@ -1,7 +1,5 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Json;
-using TelriDor.IocContainerConfiguration;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -15,6 +13,7 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -180,7 +179,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(RetailBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]//操作日志
+        [BillOperationLog(BillOperationType.Add)]//操作日志
         public BillResultOutput Save(RetailBillInput retailBill)
         {
             try
@@ -221,7 +220,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
         /// <param name="retailBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.AntiAuditing)]//操作日志
+        [BillOperationLog(BillOperationType.ReverseAudit)]//操作日志
         public ResultOutput RevokeAuditBill(RetailBillInput retailBill)
         {
             RevokeAuditParams obj = new RevokeAuditParams()
@@ -690,11 +689,11 @@ namespace TelriDor.Web.CoreModules.UI.Sale.RetailBill
                         {
                             if (type == 1)
                             {
-                                configs.Add(columnid, DatafieldStatus.True, DatafieldStatus.True);
+                                configs.Add(columnid, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             }
                             else if (type == 2)
                             {
-                                configs.Add(columnid, DatafieldStatus.False, DatafieldStatus.True);
+                                configs.Add(columnid, DatafieldStatus.Hidden, DatafieldStatus.Visible);
                             }
                         }
                     }

@@ -2,7 +2,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
 {
     using Application.Sale.SaleBackBill;
     using Application.Sale.SaleBackBill.Dtos;
-    using Core.Billings;
+    using TelriDor.Web.Core.Billings;
     using BillPublicService.Auditing;
     using BillPublicService.Common;
     using BillPublicService.Common.Dto;
@@ -14,8 +14,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
     using CommonModules.CallUpStreamBill;
     using CommonModules.Selectors;
     using Config;
-    using Core.Operator.Power;
-    using Core.Pages;
+    using TelriDor.Web.Core.Operator.Power;
+    using TelriDor.Web.Core.Pages;
     using FrameWorks;
     using FrameWorks.ControlsEx;
     using TelriDor.DbConnection;
@@ -29,7 +29,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
     using System.Data;
     using System.Linq;
     using System.Web;
-    using Core.Billings.Validation;
+    using TelriDor.Web.Core.Billings.Validation;
 
     [NeedLogin]
     [AuthorityProvider(typeof(SaleBackBillLimitValidator), SaleBackBillPagePowerItem.SeePage)]
@@ -37,7 +37,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
     {
         public BillType BillTypes
         {
-            get { return BillType.SaleReturns; }
+            get { return BillType.SALEBACK_VCHTYPE; }
         }
 
         public ISaleBackBillAppService SaleBackBillAppService { get; private set; }
@@ -134,10 +134,10 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
             Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
             Context["MultiSelect"] = !UserConfigSetting.sameptypebtypesupportmulbarcode;
 
-            Context["PriceStyle"] = this.PublicAppService.GetPriceStyle((int)BillType.SaleReturns);
+            Context["PriceStyle"] = this.PublicAppService.GetPriceStyle((int)BillType.SALEBACK_VCHTYPE);
             Context["RedWordColor"] = string.Empty;
             Context["RedWord"] = string.Empty;
-            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.SaleReturns);
+            Context["PriceInfo"] = PublicAppService.GetPriceInfo((int)BillType.SALEBACK_VCHTYPE);
 
             //是否启用折扣
             Context["HasDiscount"] = UserConfigSetting.Gridtype == 2 || UserConfigSetting.Gridtype == 4;
@@ -170,7 +170,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
             Context["ShowGridComment"] = true;
             Context["IsUserTransport"] = false;
 
-            Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.SaleReturns).ToString()) == 1;
+            Context["IfUseMulKtype"] = MulStockSetting.Setting.GetValue<int>(((int)BillType.SALEBACK_VCHTYPE).ToString()) == 1;
             Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace;
             Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && PublicAppService.AllowDateGoodsnumberCosting();
@@ -249,7 +249,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, BillType.HoleProduct);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillType.SALEBACK_VCHTYPE);
         }
 
         [WebMethod]
@@ -339,7 +339,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
         /// <param name="kid"></param>
         /// <param name="itemid"></param>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.BillStockCheck)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NOT_VCHTYPE)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -476,7 +476,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
 
         [WebMethod]
         [MethodAuthority(SaleBackBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SaleBackBillInput saleBill)
         {
             try
@@ -490,7 +490,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.SaleBackBillRevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SaleBackBillInput saleBackBill)
         {
             var param = new RevokeAuditParams();
@@ -543,7 +543,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
             {
                 var sqlParameters = new SqlDbParameters();
                 sqlParameters.Add("@intBillNumberID", billnumberId);
-                sqlParameters.Add("@intBillType", (int)BillType.SaleReturns);
+                sqlParameters.Add("@intBillType", (int)BillType.SALEBACK_VCHTYPE);
                 var statusTable = dbConnection.SelectFirstRow(strSql, sqlParameters);
 
                 if (statusTable == null)
@@ -566,7 +566,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                 {
                     var parameters = new SqlDbParameters();
                     parameters.Add("@intBillNumberID", billnumberId);
-                    parameters.Add("@intBillType", (int)BillType.SaleReturns);
+                    parameters.Add("@intBillType", (int)BillType.SALEBACK_VCHTYPE);
                     var table = dbConnection.SelectFirstRow(strSql2, parameters);
                     if (table != null && table.Count > 0)
                     {
@@ -589,7 +589,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     {
                         var parameters = new SqlDbParameters();
                         parameters.Add("@billnumberid", billnumberId);
-                        parameters.Add("@billtype", (int)BillType.SaleReturns);
+                        parameters.Add("@billtype", (int)BillType.SALEBACK_VCHTYPE);
                         billdate = Convert.ToDateTime(dbConnection.SelectFirstRow(strSql2, parameters)["billdate"]);
                     }
 
@@ -658,7 +658,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     {
                         var parameters = new SqlDbParameters();
                         parameters.Add("@billnumberid", billnumberId);
-                        parameters.Add("@billtype", (int)BillType.SaleReturns);
+                        parameters.Add("@billtype", (int)BillType.SALEBACK_VCHTYPE);
                         IHashObject Data = dbConnection.SelectFirstRow(strSql2, parameters) ?? new HashObject();
                         if (Data.Count != 0)
                         {
@@ -705,7 +705,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     {
                         var parameters = new SqlDbParameters();
                         parameters.Add("@BillNumberID", billnumberId);
-                        parameters.Add("@BillType", (int)BillType.SaleReturns);
+                        parameters.Add("@BillType", (int)BillType.SALEBACK_VCHTYPE);
                         IHashObject Data = dbConnection.SelectFirstRow(strSql2, parameters) ?? new HashObject();
                         if (Data.Count != 0)
                         {
@@ -772,7 +772,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     {
                         var parameters = new SqlDbParameters();
                         parameters.Add("@billnumberid", billnumberId);
-                        parameters.Add("@billtype", (int)BillType.SaleReturns);
+                        parameters.Add("@billtype", (int)BillType.SALEBACK_VCHTYPE);
                         IHashObject Data = dbConnection.SelectFirstRow(strSql2, parameters) ?? new HashObject();
                         if (Data.Count != 0)
                         {
@@ -821,12 +821,12 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                         {
                             if (controlRightInt == 1)
                             {
-                                configCollection.Add(columnName, DatafieldStatus.Readonly, DatafieldStatus.Readonly);
+                                configCollection.Add(columnName, DatafieldStatus.ReadOnly, DatafieldStatus.ReadOnly);
                             }
                             else if (controlRightInt == 2)
                             {
                                 //有数量权限无价格权限的时候就需要隐藏所有价格列
-                                configCollection.Add(columnName, DatafieldStatus.Hide, DatafieldStatus.Readonly);
+                                configCollection.Add(columnName, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                             }
                         }
                     }

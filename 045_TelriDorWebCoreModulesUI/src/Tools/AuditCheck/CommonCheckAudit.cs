@@ -1,22 +1,13 @@
-using Galbenia.Sql.ToSql.Expand;
-using Galbenia.Web.Sql.Text;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.CommonModules.Service.Bill.Cache;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.DTO.BasInfo;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.BillType;
-using TelriDor.Web.PublicConst;
-using TelriDor.Web.PublicMethod.Extensions;
-using TelriDor.Web.UI.Unity.IocShardFrame;
-using TelriDor.WebServices.Dto.UserDefine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -169,7 +160,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck
                
                 // Any answer that matches none of these four branches leaves the result at its
                 // defaults with no message set, so callers see whatever AuditResult starts with.
-                if (auditresult == AuditingResult.Failed.ToString())
+                if (auditresult == AuditingResult.Error.ToString())
                 {
                     result.Issuccess = false;
                     result.Message  = string.Format(AuditError, BillCode);
@@ -445,7 +436,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck
                 result = false;
                 message = string.Format(WaitAudit_Error, BillCode);
             }
-            else if (type == (int)IfAuditStatus.Pass)
+            else if (type == (int)IfAuditStatus.AuditedPass)
             {
                 result = false;
                 message = string.Format(AuditedPass_Error, BillCode);
@@ -501,7 +492,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck
         /// <param name="did"></param>
         /// <param name="type"></param>
         /// <param name="draft"></param>
-        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int  eid, int did, decimal ntotalmoney, BillOperationLog.BillOperationType type, bool draft)
+        public void RecordBillOperationLog(long BillNumberID, int BillType, string BillCode, string BillDate, int dealbid, int bid, int  eid, int did, decimal ntotalmoney, Logger.BillOperationLog.BillOperationType type, bool draft = true)
         {
             // The context created here is disposed after the log is written; the logger is
             // resolved inside it so it runs with a database context in scope.

@@ -9,11 +9,10 @@ using Newtonsoft.Json;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Application;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
 using TelriDor;
-using TelriDor.Web.BillPublicService.Contracts.Services;
 using System.Linq;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Helpers;
 using System.Data;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Print

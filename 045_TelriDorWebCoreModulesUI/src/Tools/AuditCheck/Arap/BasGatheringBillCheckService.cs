@@ -2,24 +2,12 @@ using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Application.Arap.ConditionsReceipt.Dtos;
 using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.BizMan.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.CurrencyType.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.DbTable.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.Departments.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.EmployeesType.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.MakeTicketRule.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.Place.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.Types.Dtos;
-using TelriDor.Web.CoreModules.Application.Basdata.WorkBanks.Dtos;
-using TelriDor.Web.CoreModules.Application.Sales.ProductSaleModel.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Sale;
 using System;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
@@ -150,14 +138,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
             // The maker log entry below is written whether or not MakerAudit succeeds, so it does
             // not prove the maker step took effect.
             MakerAuditResult _result = IocInstance.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = BillNumberId, BillType = TelriDor.Web.Models.BillType.GATHERING_VCHTYPE, Maker = input.Maker });
-            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.单据制单, true);
+            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             if (_result.IsSuccess())
             {
                 // Only a voucher that was approved and closed directly logs an audit success and
                 // may go on to auto-approval.
-                if (_result.IfAudit == IfAuditStatus.直接审核已结案)
+                if (_result.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.审核成功, true);
+                    this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                     #region 自动批量审核通过
                     // Auto batch approval needs both the voucher's Draft flag and the global
                     // auto-pass setting.
@@ -179,10 +167,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.Arap
                         // The second argument is always 0 here. A failed batch pass is not logged
                         // and is not reported to the caller.
                         var result = this.BatchPassBill(this.PacketPassBill(batchPass), 0);
-                        if (result.Result.Type == MsgType.Success)
+                        if (result.Result.Type == MsgType.WithOk)
                         {
                             //记录操作日志
-                            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.批量审核通过, false);
+                            this.RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                     #endregion

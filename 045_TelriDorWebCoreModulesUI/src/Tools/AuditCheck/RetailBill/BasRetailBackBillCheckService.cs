@@ -2,17 +2,9 @@ using System;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.OriginateBillService;
-using TelriDor.Web.BillPublicService.VchCode;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBackBill;
-using TelriDor.Web.CoreModules.Application.Sale.SaleOrder;
-using TelriDor.Web.CoreModules.Core.Buy.OutPurchaseBill.Domain;
-using TelriDor.Web.CoreModules.Core.Sale.BackBill.Domain;
-using TelriDor.Web.CoreModules.Core.Sale.BackBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Sale.EnterBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBackBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Sale.SaleOrder.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
@@ -20,16 +12,12 @@ using TelriDor.Web.Models.Bill.SaleModules;
 using AutoMapper;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBill;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.WebBillTasks;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Core.Common;
-using TelriDor.Web.Extensions;
-using GalbeniaV4.Linq;
-using TelriDor.Web.CommonModules.Log;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 
@@ -182,13 +170,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
                 Maker = input.Maker
             });
             //记录日志
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Verify_RetailBackBill, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             // Only a successful result that reaches final approval (审定) writes the approval log
             // and can trigger automatic posting.
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.审定)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
 
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing_RetailBackBill, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 // Automatic posting applies only to draft bills, and only when the auto-pass limit
                 // setting is on.
                 if (input.Draft)
@@ -212,11 +200,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
                         // The detail is packed into a batch before posting; the second argument 0
                         // is passed as-is.
                         var rs = BatchPassBill(PacketPassBill(PassDetail), 0);
-                        if (rs.Result.Type == MsgType.Success)
+                        if (rs.Result.Type == MsgType.WithOk)
                         {
                             // The auto-pass log is written only when posting returns Success. A
                             // failed post leaves no entry here, and approval still stands.
-                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass_RetailBackBill, false);
+                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                 }

@@ -2,17 +2,9 @@ using System;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.OriginateBillService;
-using TelriDor.Web.BillPublicService.VchCode;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBackBill;
-using TelriDor.Web.CoreModules.Application.Sale.SaleOrder;
-using TelriDor.Web.CoreModules.Core.Buy.OutPurchaseBill.Domain;
-using TelriDor.Web.CoreModules.Core.Sale.BackBill.Domain;
-using TelriDor.Web.CoreModules.Core.Sale.BackBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Sale.EnterBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBackBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Sale.SaleOrder.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
@@ -20,16 +12,12 @@ using TelriDor.Web.Models.Bill.SaleModules;
 using AutoMapper;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBill;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.WebBillTasks;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Core.Common;
-using TelriDor.Web.Extensions;
-using GalbeniaV4.Linq;
-using TelriDor.Web.CommonModules.Log;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 
@@ -177,16 +165,16 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
             var result = auditor.MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.P_RetailSale,
+                BillType = BillType.RETAILSALE_VCHTYPE,
                 Maker = input.Maker
             });
             //记录日志
-            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Verify_RetailSale, true);
+            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing, true);
             // Only final approval (审定) writes the approval log and can lead to automatic posting.
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.审定)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
 
-                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.Auditing_RetailSale, true);
+                RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AuditedPass, true);
                 // Automatic posting needs both a draft bill and the auto-pass limit setting.
                 if (input.Draft)
                 {
@@ -209,11 +197,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.RetailBill
                         // The detail is packed into a batch before posting; the second argument 0
                         // is passed as-is.
                         var rs = BatchPassBill(PacketPassBill(PassDetail), 0);
-                        if (rs.Result.Type == MsgType.Success)
+                        if (rs.Result.Type == MsgType.WithOk)
                         {
                             // Logged only when posting returns Success. A failed post does not
                             // undo the approval.
-                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass_RetailSale, false);
+                            RecordBillOperationLog(BillNumberId, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.NTotalMoney, BillOperationType.AutoPass, false);
                         }
                     }
                 }

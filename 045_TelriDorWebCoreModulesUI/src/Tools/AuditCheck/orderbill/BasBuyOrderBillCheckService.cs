@@ -5,8 +5,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Buy.InBill.Domain;
-using TelriDor.Web.CoreModules.Core.Buy.InBill.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
@@ -15,13 +13,6 @@ using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.BuyModules;
 using AutoMapper;
 using System.Text;
-using TelriDor.Web.BillPublicService.VchCode;
-using TelriDor.Web.CoreModules.Core.Buy.EnterBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Buy.OutBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Buy.PurChase.Dtos;
-using TelriDor.Web.CoreModules.Core.Buy.PurchaseBill.Dtos;
-using TelriDor.Web.CoreModules.Core.Sale.OrderBill.Dtos;
-using TelriDor.Web.BillPublicService.OriginateBillService;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -151,27 +142,27 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
                 {
                     // Here the Verify log is written before MakerAudit runs, so it is recorded
                     // even if submission then throws.
-                    RecordBillOperationLog(billNumberID, (int)buyOrderBillOutput.BillType, buyOrderBillOutput.BillCode, buyOrderBillOutput.BillDate, buyOrderBillOutput.DealBID, buyOrderBillOutput.BID, buyOrderBillOutput.EID, buyOrderBillOutput.DID, buyOrderBillOutput.NTotalMoney, BillOperationType.Verify_BuyOrderBill, true);
+                    RecordBillOperationLog(billNumberID, (int)buyOrderBillOutput.BillType, buyOrderBillOutput.BillCode, buyOrderBillOutput.BillDate, buyOrderBillOutput.DealBID, buyOrderBillOutput.BID, buyOrderBillOutput.EID, buyOrderBillOutput.DID, buyOrderBillOutput.NTotalMoney, BillOperationType.Auditing, true);
                     var auditor = IocInstance.Resolve<IBillAuditingActionManager>("");
                     var Auditingmsg = auditor.MakerAudit(new AuditingWayOfMakerParams()
                     {
                         BillNumberID = billNumberID,
-                        BillType = BillType.P_BuyOrderBill,
+                        BillType = BillType.BUYORDER_VCHTYPE,
                         Maker = buyOrderBillOutput.Maker
                     });
 
                     var handlemsg = new StringBuilder();
                     IBuyOrderBillDomainService _buyOrderBillDomainService = IocInstance.Resolve<IBuyOrderBillDomainService>("");
 
-                    // A deposit bill is generated on either 审批 or 审定, not only on final approval
+                    // A deposit bill is generated on either AuditedPass or EndPassed, not only on final approval
                     // as in the retail checkers.
-                    if (Auditingmsg.IfAudit == IfAuditStatus.审批 || Auditingmsg.IfAudit == IfAuditStatus.审定)
+                    if (Auditingmsg.IfAudit == IfAuditStatus.AuditedPass || Auditingmsg.IfAudit == IfAuditStatus.EndPassed)
                     {
                         handlemsg.AppendLine("");
                         try
                         {
-                            var _billresult = _buyOrderBillDomainService.GenerateDepositBill(billNumberID, BillType.P_BuyOrderBill);
-                            if (_billresult.Type == MsgType.Success)
+                            var _billresult = _buyOrderBillDomainService.GenerateDepositBill(billNumberID, BillType.BUYORDER_VCHTYPE);
+                            if (_billresult.Type == MsgType.WithOk)
                             {
                                 handlemsg.AppendLine($"订金生成关联单据:{_billresult.Message}");
                             }
@@ -179,7 +170,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
 
                             // Auto-posting is attempted only when generation succeeded, returned a
                             // positive bill id, and returned a non-empty message.
-                            if (_billresult.Type == MsgType.Success && _billresult.BillNumberid > 0 && !string.IsNullOrEmpty(_billresult.Message))
+                            if (_billresult.Type == MsgType.WithOk && _billresult.BillNumberid > 0 && !string.IsNullOrEmpty(_billresult.Message))
                             {
                                 try
                                 {

@@ -1,8 +1,6 @@
 using System;
 using Galbenia.Dependency;
-using JalviTec.ORM.Impl;
 using JalviTec.ORM;
-using JalviTec.ORM.Sql;
 using System.Data.SqlClient;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
@@ -11,7 +9,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.DbConnection;
-using Galbenia.Data;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
@@ -157,7 +154,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
                 if (auditResult.Issuccess == true && auditResult.AuditType == "WaitAudit")
                 {
                     //记录审核指向和指向时间
-                    RecordBillOperationLog(billNumberID, (int)inputppm.BillType, inputppm.BillCode, inputppm.BillDate, inputppm.DealBID, inputppm.BID, inputppm.EID, inputppm.DID, inputppm.NTotalMoney, Logger.BillOperationLog.BillOperationType.MakerAudit, true);
+                    RecordBillOperationLog(billNumberID, (int)inputppm.BillType, inputppm.BillCode, inputppm.BillDate, inputppm.DealBID, inputppm.BID, inputppm.EID, inputppm.DID, inputppm.NTotalMoney, Logger.BillOperationLog.BillOperationType.Auditing, true);
 
                     //直接审核通过
                     IBillAuditingActionManager billAuditingActionManager = IocInstance.Resolve<IBillAuditingActionManager>("");
@@ -165,19 +162,19 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
                     AuditingWayOfMakerParams audit = new AuditingWayOfMakerParams
                     {
                         BillNumberID = billNumberID,
-                        BillType = BillType.SaleOrderBill,
+                        BillType = BillType.SALEORDER_VCHTYPE,
                         Maker = inputppm.Maker
                     };
                     MakerAuditResult ret = billAuditingActionManager.MakerAudit(audit);
 
                     //非生产审核通过后生成单据
-                    if (ret.IfAudit == Models.Auditing.IfAuditStatus.Fully || ret.IfAudit == Models.Auditing.IfAuditStatus.Pass)
+                    if (ret.IfAudit == Models.Auditing.IfAuditStatus.EndPassed || ret.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
                     {
-                        // Follow-up bills are generated only when the maker audit ends as Fully or
-                        // Pass. The result object is discarded, so the generation outcome never
+                        // Follow-up bills are generated only when the maker audit ends as EndPassed or
+                        // AuditedPass. The result object is discarded, so the generation outcome never
                         // reaches the caller, who always gets the earlier auditResult.
                         BillHandleResult result = new BillHandleResult();
-                        saleappprovider.GenerateBillCore(billNumberID, BillType.SaleOrderBill, result);
+                        saleappprovider.GenerateBillCore(billNumberID, BillType.SALEORDER_VCHTYPE, result);
                     }
                 }
                 return auditResult;

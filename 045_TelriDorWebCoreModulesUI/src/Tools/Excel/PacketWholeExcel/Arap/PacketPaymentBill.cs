@@ -1,7 +1,7 @@
 using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.Runtime;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using System;
@@ -213,6 +213,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Arap
                 tableColumn.Insert(index, temp);
                 index++;
             }
+        }
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
         }
     }
 }

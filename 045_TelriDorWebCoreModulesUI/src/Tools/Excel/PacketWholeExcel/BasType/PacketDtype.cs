@@ -1,11 +1,8 @@
 using Galbenia.Dependency;
 using TelriDor;
-using TelriDor.Web.BasicConfigModules.Domain.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketDefineColumn;
-using TelriDor.Web.CoreModules.UI.Tools.PrintTemplateTool.Column;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -118,6 +115,21 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
 
         public void PackTableColumn(List<Column> tableColumn, int exceType, List<UdColumn> defineList)
         {
+        }
+        /// <summary>
+        /// 打包数据
+        /// </summary>
+        public ResultOutput PacketExcel(string sourceFilePath, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
         }
     }
 }

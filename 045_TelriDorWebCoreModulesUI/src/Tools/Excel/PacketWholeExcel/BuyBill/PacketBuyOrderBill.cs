@@ -1,5 +1,5 @@
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 using Microsoft.Extensions.Primitives;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
@@ -8,10 +8,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using TelriDor.Web.VipModules.Const;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
-using Column = TelriDor.Web.BillPublicService.Enum.Column;
 using System.Web;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill

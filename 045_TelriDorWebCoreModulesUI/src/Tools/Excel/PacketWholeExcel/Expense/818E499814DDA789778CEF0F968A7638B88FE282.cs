@@ -1,119 +1,10 @@
-using CoreModule.Application;
-using CoreModule.Domain;
 using TelriDor;
-using TelriDor.Web.BaseModules.WebPrintHelper;
-using TelriDor.Web.BipMessage;
-using TelriDor.Web.BipMessage.MessageEvent;
-using TelriDor.Web.BusinessModules.VchDomain.VchType;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.Application.Crypto;
-using TelriDor.Web.CoreModules.Application.PrintCenter;
-using TelriDor.Web.CoreModules.Application.PrintCenter.Entity;
-using TelriDor.Web.CoreModules.Application.PublicInterface;
-using TelriDor.Web.CoreModules.Application.PurchaseInvoice.WebApi.Model;
-using TelriDor.Web.CoreModules.Domain;
-using TelriDor.Web.CoreModules.Domain.Dtos;
-using TelriDor.Web.CoreModules.Domain.PrintCenter;
-using TelriDor.Web.CoreModules.Domain.SystemCommonEntitys;
-using TelriDor.Web.CoreModules.Domain.SystemData;
-using TelriDor.Web.CoreModules.Domain.Tables;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.CoreModules.UI.API.ExternalImport;
-using TelriDor.Web.CoreModules.UI.AuditEngineApi;
-using TelriDor.Web.CoreModules.UI.BillHelper;
-using TelriDor.Web.CoreModules.UI.BllRegulation;
-using TelriDor.Web.CoreModules.UI.Common.Controllers.SystemAdmin;
-using TelriDor.Web.CoreModules.UI.Common.FreeMarker;
-using TelriDor.Web.CoreModules.UI.Common.Filter;
-using TelriDor.Web.CoreModules.UI.Common.Models.ApiOrder;
-using TelriDor.Web.CoreModules.UI.Common.Models.Bill;
-using TelriDor.Web.CoreModules.UI.Common.Models.Reports.FundBills;
-using TelriDor.Web.CoreModules.UI.Common.Models.Reports.Opening;
-using TelriDor.Web.CoreModules.UI.Common.Models.ThirdPartyPublic;
-using TelriDor.Web.CoreModules.UI.Common.Entity;
-using TelriDor.Web.CoreModules.UI.Controllers;
-using TelriDor.Web.CoreModules.UI.Controllers.FITDocument;
-using TelriDor.Web.CoreModules.UI.Controllers.PlatformApplication;
-using TelriDor.Web.CoreModules.UI.Controllers.Query;
-using TelriDor.Web.CoreModules.UI.Controllers.SystemAdmin;
-using TelriDor.Web.CoreModules.UI.Dtos.Bill;
-using TelriDor.Web.CoreModules.UI.Dtos.FITDocument;
-using TelriDor.Web.CoreModules.UI.Dtos.ThirdParty;
-using TelriDor.Web.CoreModules.UI.ExpandPropertyWarningHelper;
-using TelriDor.Web.CoreModules.UI.Filter;
-using TelriDor.Web.CoreModules.UI.LocaliserGroup;
-using TelriDor.Web.CoreModules.UI.Models.AliubDataModel;
-using TelriDor.Web.CoreModules.UI.Models.AliubDataModel.Entity;
-using TelriDor.Web.CoreModules.UI.Models.ApiOrder;
-using TelriDor.Web.CoreModules.UI.Models.Bill;
-using TelriDor.Web.CoreModules.UI.Models.BoeGenerator;
-using TelriDor.Web.CoreModules.UI.Models.BusinessLogHelper;
-using TelriDor.Web.CoreModules.UI.Models.DetailBillAccount;
-using TelriDor.Web.CoreModules.UI.Models.FlatboxDatabase;
-using TelriDor.Web.CoreModules.UI.Models.FlatboxDatabase.Dtos;
-using TelriDor.Web.CoreModules.UI.Models.FlatboxDatabase.ExpressBill;
-using TelriDor.Web.CoreModules.UI.Models.FlatboxDatabase.SimpleCloud;
-using TelriDor.Web.CoreModules.UI.Models.FlatboxDatabase.SimpleSupply;
-using TelriDor.Web.CoreModules.UI.Models.FlatboxDatabase.ThreeRule;
-using TelriDor.Web.CoreModules.UI.Models.FreeReport.Datasource;
-using TelriDor.Web.CoreModules.UI.Models.Rpt.OperationLog;
-using TelriDor.Web.CoreModules.UI.Models.Tools;
-using TelriDor.Web.CoreModules.UI.Models.Tools.JsonFile;
-using TelriDor.Web.CoreModules.UI.Models.Tools.WebExcel;
-using TelriDor.Web.CoreModules.UI.Models.Tools.XmlFile;
 using TelriDor.Web.CoreModules.UI.Tools;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketDetailExcel.Query;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Select;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Export;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Export.DetailExcelColumnList;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Export.Enums;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Export.PacketWholeExcel;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Export.PublicClass;
-using TelriDor.Web.CoreModules.UI.Tools.FreeReport;
-using TelriDor.Web.CoreModules.UI.Tools.FreeReport.Entity;
-using TelriDor.Web.CoreModules.UI.Tools.FreeReport.FPrintUI.Private;
-using TelriDor.Web.CoreModules.UI.Tools.FreeReport.GenerationCode;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Bill;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Bill.FITBill;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Bill.Generate;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Bill.Generate.Common;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Bill.Generate.FITBill;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Bill.ThreeRule;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Entity.FalseType;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Entity.FalseType.Fit;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Entity.FalseType.View;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Hisbill;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Util;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Voucher;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Voucher.Element;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Voucher.FITVoucher;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Voucher.Generate;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Voucher.VoucherBook;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Gsp4.Voucher.VoucherBook.Voucherlog;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.UsePrint;
-using TelriDor.Web.CoreModules.UI.Tools.Gspapi.Voucher;
-using TelriDor.Web.CoreModules.UI.Tools.HistoryBill;
-using TelriDor.Web.CoreModules.UI.Tools.PdfHelper;
-using TelriDor.Web.CoreModules.UI.Tools.UPrint;
-using TelriDor.Web.CoreModules.UI.Tools.Word.ContractWord.WordClownHelper;
-using TelriDor.Web.CoreModules.UI.Tools.Word.ContractWord.WordClownHelper.PublicClass;
-using TelriDor.Web.CoreModules.UI.Tools.Word.ContractWord.WordExportManger;
-using TelriDor.Web.CoreModules.UI.Tools.Xml;
-using TelriDor.Web.CoreModules.UI.Utilities;
-using TelriDor.Web.CoreModules.UI.Utilities.NPOIData;
-using TelriDor.Web.CoreModules.UI.Wechat;
-using TelriDor.Web.CoreModules.UI.Wechat.WechatClient;
-using TelriDor.Web.CoreModules.UI.Wechat.WechatClient.WeChatPC;
-using TelriDor.Web.CoreModules.UI.Wechat.WechatServices;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.NPOIData;
-using TelriDor.Web.FrameWorks.NPOIHelper;
-using TelriDor.Web.VipModules.Application;
-using TelriDor.Web.VipModules.Application.AccountCheck;
 using Microsoft.AspNetCore.Http;
-using PuppeteerSharp.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -322,6 +213,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
                 tableColumn.Insert(headerIndex, tableIndex);
                 headerIndex += 1;
             }
+        }
+
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public TelriDor.ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, System.Collections.Generic.List<TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -1,16 +1,7 @@
 using TelriDor;
 using Galbenia.Dependency;
-using TelriDor.ProtocolBuilder;
-using Grasp.Query.SqlBuilderKinds;
-using TelriDor.Web.Core.Session;
-using TelriDor.Web.CoreModules.UI.Mapper;
-using TelriDor.Web.CoreModules.UI.Models;
-using TelriDor.Web.CornerstoneModules.Infrastructure;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.RequestProtocol;
-using TelriDor.Web.FrameWorks.ResponseProtocol;
 using TelriDor.Web.Logger;
-using TelriDor.Web.VipModules.Application.Services.Task;
 using NPOI.OpenXmlFormats.Spreadsheet;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
@@ -21,7 +12,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
 {
@@ -109,6 +100,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
         /// </summary>
         public void PackTableColumn(List<Column> tableColumn, int exceType, List<UdColumn> defineList)
         {
+        }
+        /// <summary>
+        /// 打包数据
+        /// </summary>
+        public ResultOutput PacketExcel(string sourceFilePath, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
         }
     }
 }
