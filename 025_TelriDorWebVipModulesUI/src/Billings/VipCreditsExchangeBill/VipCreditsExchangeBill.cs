@@ -145,7 +145,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsExchangeBill
 
         [WebMethod]
         [MethodAuthority(VipCreditsExchangeBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Add)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(VipCreditsExchangeBillInput VipCreditsExchangeBill)
         {
             try
