@@ -126,6 +126,17 @@ namespace System
         /// </summary>
         // numbers not shown by the project
         PP = 36,
+
+        /// <summary>
+        /// The asset bills' names: their account rows' items, settlement units, change types and
+        /// departments
+        /// </summary>
+        Item = AcItem,
+        Project_Items = AcItem,
+        Entor = Btype,
+        Customer = Btype,
+        BillDevalChange = AssetChangeType,
+        Archives = Dtype,
     }
      
     /// <summary>
@@ -174,7 +185,10 @@ namespace System
         报表列表 = 16777216,
         data = 33554432,
         // numbers not shown by the project
-        AccountingRulesMaintenance = 67108864
+        AccountingRulesMaintenance = 67108864,
+        // numbers not shown by the project (the voucher's business-bill list, which sets its bill
+        // type column's source itself)
+        Billtype = 134217728
     }
 
     /// <summary>

@@ -67,11 +67,11 @@ namespace S3.Sdk.ForAc.Services
             }
             else if (addResult.Result != null)
             {
-                if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Warning)
+                if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithAuditConfirm)
                 {
                     result.MetaData = addResult.Result.BillNumberid;
                 }
-                else if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                else if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                 {
                     // Pass works on the input object, so it must carry the id that Save assigned.
                     // Otherwise it would still hold the -1 placeholder from assembly.
@@ -106,7 +106,7 @@ namespace S3.Sdk.ForAc.Services
             // The bill is created only if at least one referenced advance bill is already posted.
             // With one posted bill out of several, all details are still passed on to
             // AssemblePaymentInput.
-            var passBillnumberids= PayAddBillAppService.GetPassBillByBillnumberIds(BillType.PayAdvance, goodsIds.ToArray());
+            var passBillnumberids= PayAddBillAppService.GetPassBillByBillnumberIds(BillType.PUTMONEY_ADD_VCHTYPE, goodsIds.ToArray());
             // An empty or null list means none of the referenced advance bills are posted, so
             // nothing is saved.
             if (passBillnumberids != null && passBillnumberids.Count > 0)
@@ -120,11 +120,11 @@ namespace S3.Sdk.ForAc.Services
                 }
                 else if (addResult.Result != null)
                 {
-                    if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Warning)
+                    if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithAuditConfirm)
                     {
                         result.MetaData = addResult.Result.BillNumberid;
                     }
-                    else if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                    else if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                     {
                         input.BillNumberId = addResult.Result.BillNumberid;
                         result.MetaData = addResult.Result.BillNumberid;
@@ -165,11 +165,11 @@ namespace S3.Sdk.ForAc.Services
             }
             else if (addResult.Result != null)
             {
-                if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Warning)
+                if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithAuditConfirm)
                 {
                     result.MetaData = addResult.Result.BillNumberid;
                 }
-                else if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                else if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                 {
                     input.BillNumberId = addResult.Result.BillNumberid;
                     result.MetaData = addResult.Result.BillNumberid;
@@ -199,7 +199,7 @@ namespace S3.Sdk.ForAc.Services
             // This service takes the id array first and the bill type second, which is the reverse
             // of the pay-side call.
             var passBillnumberids = GatherAddBillAppService.GetPassBillByBillnumberIds(
-                gatheringBillIndexParams.BillDetails.Select(a => a.GoodsBillNumberID.Value).ToArray(), BillType.GatherAdvance);
+                gatheringBillIndexParams.BillDetails.Select(a => a.GoodsBillNumberID.Value).ToArray(), BillType.GETMONEY_ADD_VCHTYPE);
             if (passBillnumberids != null && passBillnumberids.Count > 0)
             {
                 // Keeps only the details whose advance bill is posted. For example, references 11,
@@ -215,11 +215,11 @@ namespace S3.Sdk.ForAc.Services
                 }
                 else if (addResult.Result != null)
                 {
-                    if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Warning)
+                    if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithAuditConfirm)
                     {
                         result.MetaData = addResult.Result.BillNumberid;
                     }
-                    else if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                    else if (addResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                     {
                         input.BillNumberId = addResult.Result.BillNumberid;
                         result.MetaData = addResult.Result.BillNumberid;
@@ -297,7 +297,7 @@ namespace S3.Sdk.ForAc.Services
                             });
                         if (deleteResult.Result != null)
                         {
-                            if (deleteResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                            if (deleteResult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                             {
                                 result.MetaData.SuccessBills.Add(new DeletedBillParams
                                 {
@@ -357,7 +357,7 @@ namespace S3.Sdk.ForAc.Services
             var result=new PayAddBillInput();
             // -1 marks a new bill that has no id yet. The real id comes back from Save.
             result.BillNumberId = -1L;
-            result.BillType = BillType.PayAdvance;
+            result.BillType = BillType.PUTMONEY_ADD_VCHTYPE;
             result.BillDate=param.BillDate;
             // A bill code supplied by the caller is kept. Only a null or empty code is generated
             // for this bill type, date and session.
@@ -411,7 +411,7 @@ namespace S3.Sdk.ForAc.Services
         {
             var result = new PaymentBillInput();
             result.BillNumberId = -1L;
-            result.BillType = BillType.Payment;
+            result.BillType = BillType.PAYMENT_VCHTYPE;
             result.BillDate = param.BillDate;
             result.BillCode = string.IsNullOrEmpty(param.BillCode)
                 ? PublicAppService.GetBillCode(new BillCodeDto()
@@ -460,7 +460,7 @@ namespace S3.Sdk.ForAc.Services
             result.billDetails = param.BillDetails?.Select(a => new TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.CompleteTotalByBillInput
             {
                 GoodsBillNumberID = a.GoodsBillNumberID,
-                GoodsBillID= PayAddBillAppService.GetBillIdByBidAndBillnumberId(a.GoodsBillNumberID.Value,BillType.PayAdvance, param.DealBID),
+                GoodsBillID= PayAddBillAppService.GetBillIdByBidAndBillnumberId(a.GoodsBillNumberID.Value,BillType.PUTMONEY_ADD_VCHTYPE, param.DealBID),
                 BillType = a.BillType,
                 CompleteTotal = a.CompleteTotal,
                 NCompleteTotal = a.NCompleteTotal,
@@ -495,7 +495,7 @@ namespace S3.Sdk.ForAc.Services
         {
             var result = new GatherAddBillInput();
             result.BillNumberId = -1L;
-            result.BillType = BillType.GatherAdvance;
+            result.BillType = BillType.GETMONEY_ADD_VCHTYPE;
             result.BillDate = param.BillDate;
             result.BillCode = string.IsNullOrEmpty(param.BillCode)
                 ? PublicAppService.GetBillCode(new BillCodeDto()
@@ -542,7 +542,7 @@ namespace S3.Sdk.ForAc.Services
         {
             var result = new GatheringBillInput();
             result.BillNumberId = -1L;
-            result.BillType = BillType.Gathering;
+            result.BillType = BillType.GATHERING_VCHTYPE;
             result.BillDate = param.BillDate;
             result.BillCode = string.IsNullOrEmpty(param.BillCode)
                 ? PublicAppService.GetBillCode(new BillCodeDto()
@@ -589,7 +589,7 @@ namespace S3.Sdk.ForAc.Services
             result.BillDetails = param.BillDetails?.Select(a => new TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.CompleteTotalByBillInput
             {
                 GoodsBillNumberID = a.GoodsBillNumberID,
-                GoodsBillID = GatherAddBillAppService.GetBillIdByBidAndBillnumberId(a.GoodsBillNumberID.Value, BillType.GatherAdvance, param.DealBID),
+                GoodsBillID = GatherAddBillAppService.GetBillIdByBidAndBillnumberId(a.GoodsBillNumberID.Value, BillType.GETMONEY_ADD_VCHTYPE, param.DealBID),
                 BillType = a.BillType,
                 CompleteTotal = a.CompleteTotal,
                 NCompleteTotal = a.NCompleteTotal,

@@ -21,7 +21,7 @@ namespace Enterprise.Tests.AcWeb
     /// Ajax calls to the accounting pages at FxAc/&lt;page&gt;.gspx.ajax/&lt;Method&gt;.
     /// </summary>
     [Collection("AcWeb host")]
-    public class AcWebPageTests : IClassFixture<AcWebHostFixture>
+    public partial class AcWebPageTests : IClassFixture<AcWebHostFixture>
     {
         private readonly AcWebHostFixture host;
 

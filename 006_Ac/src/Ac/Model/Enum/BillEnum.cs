@@ -77,6 +77,11 @@ namespace Ac.Model.Enum.Bill
         VoucherTransferMend = 8,
 
         /// <summary>
+        /// The asset decrease bill's vouchers: 5, as the decrease list deletes them
+        /// </summary>
+        BillAssetDecrease = 5,
+
+        /// <summary>
         /// 期末调汇生成凭证; numbers not shown by the project (0-3, 5, 6, 10 and 20 are taken)
         /// </summary>
         FinanceRateAdjust = 21
@@ -105,7 +110,13 @@ namespace Ac.Model.Enum.Bill
         /// The states the journal's voucher audit step leaves out; numbers not shown by the project
         /// </summary>
         CancelSigned = 4,
-        CancelAudit = 5
+        CancelAudit = 5,
+
+        /// <summary>
+        /// The asset bills' states: saved 1, posted 2, as the asset entry bill's service writes them
+        /// </summary>
+        Audit = 1,
+        Posting = 2
     }
 
  
@@ -241,7 +252,26 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 结转损益: the carry-forward voucher of the month-end close, a transfer (转) voucher
         /// </summary>
-        结转损益 = Turn
+        结转损益 = Turn,
+
+        /// <summary>
+        /// The asset bills' vouchers are written as the depreciation voucher is (Original); Auto and
+        /// Manual also tell the decrease bill's voucher step a posting from the list's batch voucher
+        /// </summary>
+        Dispose = Remember,
+        Auto = Remember,
+        // numbers not shown by the project
+        Manual = 5
+    }
+
+    /// <summary>
+    /// What an asset voucher stands on: its source (5 for the asset bills' vouchers, as the entry
+    /// and decrease lists delete them) and the bill its relation row names.
+    /// </summary>
+    public enum BillIndexItemType
+    {
+        Asset = 5,
+        AssetEntryBill = BillType.AssetEntryBill
     }
 
     /// <summary>

@@ -2,6 +2,8 @@ using Ac.Model.S3.Enum;
 using Ac.Model.S3;
 using S3.Sdk.ForAc.Interface;
 using Ac.IBusiness.S3Service;
+using S3.Sdk.ForAc.Models;
+using S3.Sdk.ForAc.Response;
 
 namespace Ac.Business.TypeS.S3Service
 {
@@ -23,6 +25,15 @@ namespace Ac.Business.TypeS.S3Service
             // Register returns null when ICommonService cannot be resolved, leaving the field
             // null.
             this.billService = this.Register<ICommonService>();
+        }
+
+        /// <summary>
+        /// <see cref="IS3BillShowService.GetBillUrl"/>
+        /// </summary>
+        public SdkResult<BillLoadUrl> GetBillUrl(int billType)
+        {
+            if (this.billService == null) { return this.GetNotRegisterResult<ICommonService, BillLoadUrl>(); }
+            return this.InvokeApiRequest<int, BillLoadUrl>(this.billService.GetLoadUrl, billType);
         }
     }
 }

@@ -60,6 +60,17 @@ namespace Ac.Model.Enum.Asset
         /// inventory while the ledger is open (折旧中) is 3, as the decrease list restores them.
         /// </summary>
         正常 = Initialization,
-        折旧中 = Recorded
+        折旧中 = Recorded,
+        /// <summary>
+        /// The asset bills' names: an entry bill books a card that is not booked (the entry list
+        /// sets it back to 2), a decrease bill clears a booked one, and the decrease list restores
+        /// a card to 1 (opening) or 3 (after opening)
+        /// </summary>
+        HasBook = Recorded,
+        NoBook = NotRecorded,
+        Unrecognized = NotRecorded,
+        Cleared = Cleaned,
+        Using = Initialization,
+        InUseAfterStartingUpsage = Recorded
     }
 }

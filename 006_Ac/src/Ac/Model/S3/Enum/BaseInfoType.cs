@@ -34,7 +34,9 @@ namespace Ac.Model.S3.Enum
         Ac_Dep = Dtype,
         部门 = Dtype,
         Ac_EmpId = Etype,
-        员工 = Etype
+        员工 = Etype,
+        Employee = Etype,
+        Customer = Btype
     }
 
     /// <summary>

@@ -9,9 +9,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SqlSugar;
-using Ac.Model.Result;
 using Ac.Model.S3;
-using Ac.Model.S3.Report.SubLedger;
+using Tallenex.Model.Asset;
 using S3.Sdk.ForAc.Models;
 using System.Transactions;
 using Ac.Business.Core.Bill;
@@ -19,11 +18,9 @@ using Models;
 using Ac.IBusiness.Bill;
 using Ac.Model.Enum.Bill;
 using Ac.Business.Core.Extension;
-using Ac.Model.Enum.BasicSet;
 using Ac.Model.Enum.Asset;
 using Ac.IBusiness.BasicSet.BaseInfo;
 using Ac.Business.TypeS.S3Service;
-using S3.Sdk.ForAc.Models.Bill;
 using Ac.Model.System;
 
 namespace Ac.Business.TypeS.Asset.Business
@@ -111,6 +108,77 @@ namespace Ac.Business.TypeS.Asset.Business
                 catch (Exception ex)
                 {
                     listError.Add($"单据【{par.Id}】凭证生成异常：{ex.Message}");
+                }
+            }
+
+            return new ObjResult<List<string>>(listError);
+        }
+
+        /// <summary>
+        /// Makes the receivable bills of posted bills that have none yet, on the date, handler and
+        /// department given (the page's 批量生成业务单据): one for each bill with its receipt bill,
+        /// or, with CreateType 2, one receivable bill for all, a row for each bill.
+        /// </summary>
+        public ObjResult<List<string>> BatchCreateBusinessBill(BusinessBillDto billInfo)
+        {
+            List<string> listError = new List<string>();
+            sid = user.SID;
+            var joinedIds = DbManger.GetList<Ac_Bill_Asset_Decrease_Relation_Db>(p => billInfo.Ids.Contains(p.BillId)).Select(p => p.BillId).ToArray();
+            var list = GetBillIndexList(billInfo.Ids.Except(joinedIds).ToArray(), (byte)BillState.Posting, false);
+            if (list.Count == 0)
+            {
+                return ObjResult<List<string>>.Error("所选单据不满足当前操作条件，请重新选择！");
+            }
+            var dicAccount = GetBillAccountDic(list.Select(p => p.Id).ToArray(), false);
+            list.ForEach(x =>
+            {
+                x.DecreaseDate = billInfo.BillDate;
+                x.EId = billInfo.EId;
+                x.DId = billInfo.DId;
+                x.ListAccount = dicAccount.ContainsKey(x.Id) ? dicAccount[x.Id] : new List<Ac_Bill_Asset_Decrease_Account_Dto>();
+            });
+
+            if (billInfo.CreateType == 2)
+            {
+                var request = new GatheringAddBillIndexParams
+                {
+                    BillDate = billInfo.BillDate.Format("yyyy-MM-dd"),
+                    EID = billInfo.EId,
+                    DID = billInfo.DId,
+                    CID = 1,
+                    Rate = 1,
+                    Details = list.Where(x => x.ClearTotal + x.TaxTotal > 0).Select(x => new GatheringAddBillDetailsParams() { BID = x.SettlementId, Total = x.ClearTotal + x.TaxTotal, NTotal = x.ClearTotal + x.TaxTotal }).ToList()
+                };
+                var resultAdd = new S3BillService().CreateGatherAddBill(request);
+                if (resultAdd.Code != 200)
+                {
+                    return ObjResult<List<string>>.Error($"生成应收增加单失败：{resultAdd.Message}");
+                }
+                list.ForEach(x => { par = x; InsertAcBillAssetDecreaseRelation(116, resultAdd.MetaData); });
+                return new ObjResult<List<string>>(listError);
+            }
+
+            foreach (var item in list)
+            {
+                par = item;
+                try
+                {
+                    long billNumberId = 0;
+                    var msg = CreateGatherAddBill(out billNumberId);
+                    if (msg.IsNotNullOrEmpty())
+                    {
+                        listError.Add($"单据【{par.Id}】生成应收增加单失败：{msg}");
+                        continue;
+                    }
+                    msg = CreateGatheringBill(billNumberId);
+                    if (msg.IsNotNullOrEmpty())
+                    {
+                        listError.Add($"单据【{par.Id}】生成收款单失败：{msg}");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    listError.Add($"单据【{par.Id}】生成业务单据异常：{ex.Message}");
                 }
             }
 

@@ -11,6 +11,7 @@ using Ac.Model.Bill;
 using Ac.Model.Enum.Bill;
 using Ac.Model.S3;
 using Ac.Model.System;
+using Tallenex.Model.Asset;
 using Models;
 using S3.Sdk.ForAc.Models;
 using SqlSugar;
@@ -307,6 +308,103 @@ namespace Ac.Business.TypeS.Asset.Business
                 catch (Exception ex)
                 {
                     errorInfos.Add($"单据【{par.Id}】过账异常：{ex.Message}");
+                }
+            }
+
+            return new ObjResult<List<string>>(errorInfos);
+        }
+
+        /// <summary>
+        /// Makes the vouchers of posted bills (the list page's batch voucher); one message per bill
+        /// whose voucher fails.
+        /// </summary>
+        public ObjResult<List<string>> BatchCreateVoucher(long[] Ids)
+        {
+            List<string> errorInfos = new List<string>();
+            sid = user.SID;
+            if (!PeriodService.IsAccountOpening(sid)) { return new ObjResult<List<string>>(errorInfos); }
+
+            List<Ac_Bill_Asset_Entry_Edit_Dto> indexList = GetBillIndexList(Ids, 2, true);
+            if (indexList.Count == 0) { return ObjResult<List<string>>.Error("所选单据不满足当前操作条件，请重新选择！"); }
+
+            Ids = indexList.Select(p => p.Id).ToArray();
+            var itemDic = GetBillItemDic(Ids, true);
+            var accountDic = GetBillAccountDic(Ids, true);
+            listPeriod = DbManger.GetList<Ac_Bas_Period_Db>(p => p.Sid == sid);
+
+            foreach (var index in indexList)
+            {
+                try
+                {
+                    index.ListAsset = itemDic.ContainsKey(index.Id) ? itemDic[index.Id] : new List<Ac_Bill_Asset_Entry_Item_Dto>();
+                    index.ListAccount = accountDic.ContainsKey(index.Id) ? accountDic[index.Id] : new List<Ac_Bill_Asset_Entry_Account_Dto>();
+                    var voucherResult = CreateVoucher(index);
+                    if (!voucherResult.data) { errorInfos.Add($"单据【{index.Id}】凭证生成失败:{voucherResult.message ?? string.Empty}"); }
+                }
+                catch (Exception ex)
+                {
+                    errorInfos.Add($"单据【{index.Id}】凭证生成异常：{ex.Message}");
+                }
+            }
+
+            return new ObjResult<List<string>>(errorInfos);
+        }
+
+        /// <summary>
+        /// Makes the payable bills of posted bills that have none yet, on the date, handler and
+        /// department given (the page's 生成应付增加单): one for each bill with its payment bill, or,
+        /// with CreateType 2, one payable bill for all, a row for each bill.
+        /// </summary>
+        public ObjResult<List<string>> BatchCreateBusinessBill(BusinessBillDto billInfo)
+        {
+            List<string> errorInfos = new List<string>();
+            sid = user.SID;
+            long[] joinedIds = DbManger.GetList<Ac_Bill_Asset_Entry_Relation_Db>(p => billInfo.Ids.Contains(p.BillId)).Select(p => p.BillId).ToArray();
+            List<Ac_Bill_Asset_Entry_Edit_Dto> indexList = GetBillIndexList(billInfo.Ids.Except(joinedIds).ToArray(), 2, false);
+            if (indexList.Count == 0) { return ObjResult<List<string>>.Error("所选单据不满足当前操作条件，请重新选择！"); }
+
+            var accountDic = GetBillAccountDic(indexList.Select(p => p.Id).ToArray(), false);
+            indexList.ForEach(x =>
+            {
+                x.PostingDate = billInfo.BillDate;
+                x.EId = billInfo.EId;
+                x.DId = billInfo.DId;
+                x.ListAccount = accountDic.ContainsKey(x.Id) ? accountDic[x.Id] : new List<Ac_Bill_Asset_Entry_Account_Dto>();
+            });
+
+            if (billInfo.CreateType == 2)
+            {
+                par = indexList[0];
+                PayAddBillIndexParams request = new PayAddBillIndexParams()
+                {
+                    BillDate = billInfo.BillDate.Format("yyyy-MM-dd"),
+                    EID = billInfo.EId,
+                    DID = billInfo.DId,
+                    CID = 1,
+                    Rate = 1,
+                    Details = indexList.Select(x => new PayAddBillDetailsParams() { BID = x.SettlementId, Total = x.OriginalTotal + x.TaxTotal, NTotal = x.OriginalTotal + x.TaxTotal }).ToList()
+                };
+                SdkResult<long> response = new S3BillService().CreatePayAddBill(request);
+                if (response.Code != 200) { return ObjResult<List<string>>.Error($"生成应付增加单失败：{response.Message}"); }
+                indexList.ForEach(x => { par = x; InsertAcBillAssetEntryRelation(128, response.MetaData); });
+                return new ObjResult<List<string>>(errorInfos);
+            }
+
+            foreach (var index in indexList)
+            {
+                par = index;
+                try
+                {
+                    long newBillId = 0L;
+                    string msg = CreatePayAddBill(out newBillId);
+                    if (msg.IsNullOrEmpty() == false) { errorInfos.Add($"单据【{par.Id}】生成应付增加单失败：{msg}"); continue; }
+
+                    msg = CreatePaymentBill(newBillId);
+                    if (msg.IsNullOrEmpty() == false) { errorInfos.Add($"单据【{par.Id}】生成付款单失败：{msg}"); }
+                }
+                catch (Exception ex)
+                {
+                    errorInfos.Add($"单据【{par.Id}】生成业务单据异常：{ex.Message}");
                 }
             }
 

@@ -10,6 +10,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ac.Core.Cache;
+using Ac.Model.QueryParams.Asset;
+using Tallenex.Model.Asset;
+using Ac.Model.Enum.Asset;
 
 namespace Ac.Business.TypeS.Asset.Report
 {
@@ -95,7 +98,7 @@ namespace Ac.Business.TypeS.Asset.Report
                     BEGIN TRY  
                     BEGIN TRAN @TransactionName 
 
-                    update b set b.AssetState  = case when b.PostingDate >='{startDate}' then {(int)AssetState.InUseAfterStartingUpsage} else {(int)AssetState.Using} end  from Ac_Bill_Asset_Decrease_Item a join Ac_Bas_Asset_Index b on a.AsId = b.Id where a.Mid in ({string.Join(",", ids)}) 
+                    update b set b.AssetState  = case when b.PostingDate >='{startDate}' then {(int)AssetStateType.InUseAfterStartingUpsage} else {(int)AssetStateType.Using} end  from Ac_Bill_Asset_Decrease_Item a join Ac_Bas_Asset_Index b on a.AsId = b.Id where a.Mid in ({string.Join(",", ids)}) 
 
                     delete Ac_Bill_Asset_Decrease_Index where id in ({string.Join(",", ids)})
                     delete Ac_Bill_Asset_Decrease_Item where mid in ({string.Join(",", ids)})
@@ -140,6 +143,49 @@ namespace Ac.Business.TypeS.Asset.Report
         public ObjResult<List<string>> GetDeleteMessage(List<string> listMsg)
         {
             return new ObjResult<List<string>>(listMsg);
+        }
+
+        /// <summary>
+        /// The decrease bills of the date range that the list page filters on: asset code or name
+        /// on their rows, change types, handlers, and state (-1 any), with their names.
+        /// </summary>
+        public List<Ac_Bill_Asset_Decrease_Index_Dto> GetList(AssetDecreaseListQueryParams par)
+        {
+            string where = " a.DecreaseDate >= @DecreaseDateStart AND a.DecreaseDate <= @DecreaseDateEnd ";
+            where += $" AND {par.IdsEmployee.PermissionFiltering("a.EId", BaseInfoType.Employee)}";
+            if (par.BillState != -1)
+            {
+                where += $" AND a.BillState = {par.BillState}";
+            }
+            long[] changeTypeIds = (par.IdsChangeType ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(long.Parse).ToArray();
+            if (changeTypeIds.Length > 0)
+            {
+                where += $" AND a.ChangeTypeId IN ({string.Join(",", changeTypeIds)})";
+            }
+            if (!par.UserCode.IsNullOrEmpty() || !par.FullName.IsNullOrEmpty())
+            {
+                where += $@" AND EXISTS ( SELECT TOP 1 1 FROM dbo.Ac_Bill_Asset_Decrease_Item b JOIN dbo.Ac_Bas_Asset_Index b1 ON b1.Id = b.AsId WHERE b.Mid = a.Id {(!par.UserCode.IsNullOrEmpty() ? " AND b1.UserCode Like @UserCode " : string.Empty)} {(!par.FullName.IsNullOrEmpty() ? " AND b1.FullName Like @FullName " : string.Empty)} )";
+            }
+
+            var list = DbManger.Ado.SqlQuery<Ac_Bill_Asset_Decrease_Index_Dto>($"SELECT a.* FROM dbo.Ac_Bill_Asset_Decrease_Index a WHERE {where}", new
+            {
+                DecreaseDateStart = par.DecreaseDateStart.Format("yyyy-MM-dd"),
+                DecreaseDateEnd = par.DecreaseDateEnd.Format("yyyy-MM-dd"),
+                UserCode = "%" + par.UserCode + "%",
+                FullName = "%" + par.FullName + "%",
+            });
+            if (!list.Any())
+            {
+                return list;
+            }
+
+            list.SetFullName(p => p.DId, p => p.DFullName, BasType.Dtype);
+            list.SetFullName(p => p.EId, p => p.EFullName);
+            list.SetFullName(p => p.ChangeTypeId, p => p.ChangeTypeFullName, BasType.BillDevalChange);
+            list.SetFullName(p => p.SettlementId, p => p.SettlementFullName, BasType.Entor);
+            list.SetFullName(p => p.CreateId, p => p.CreateName);
+            list.SetFullName(p => p.BookId, p => p.BookName);
+            return list;
         }
     }
 }

@@ -7,7 +7,7 @@ using Ac.Model.QueryParams.Asset;
 using S3.Sdk.ForAc.Models;
 using System;
 using System.Collections.Generic;
-using System.DbManger;
+using static System.DbManger;
 using System.Linq;
 using System.Text;
 
