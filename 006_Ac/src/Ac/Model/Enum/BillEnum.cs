@@ -46,7 +46,12 @@ namespace Ac.Model.Enum.Bill
         /// The member name is spelled Reviewe, and code refers to it by that name.
         /// </summary>
         Draft = 0,
-        Reviewe = 1
+        Reviewe = 1,
+
+        /// <summary>
+        /// Not reviewed: the voucher bill page's name for Draft
+        /// </summary>
+        None = Draft
     }
 
     /// <summary>
@@ -116,7 +121,12 @@ namespace Ac.Model.Enum.Bill
         /// The asset bills' states: saved 1, posted 2, as the asset entry bill's service writes them
         /// </summary>
         Audit = 1,
-        Posting = 2
+        Posting = 2,
+
+        /// <summary>
+        /// A new voucher's state (the voucher bill page's copy): Draft
+        /// </summary>
+        Create = Draft
     }
 
  
@@ -255,6 +265,11 @@ namespace Ac.Model.Enum.Bill
         结转损益 = Turn,
 
         /// <summary>
+        /// 记 (ji), the word a new voucher on the voucher bill page takes: Remember
+        /// </summary>
+        JVoucher = Remember,
+
+        /// <summary>
         /// The asset bills' vouchers are written as the depreciation voucher is (Original); Auto and
         /// Manual also tell the decrease bill's voucher step a posting from the list's batch voucher
         /// </summary>
@@ -333,6 +348,14 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 标红
         /// </summary>
-        Red = 11
+        Red = 11,
+
+        /// <summary>
+        /// The voucher bill page's names: 审核 (Reviewed), 撤销审核 (ReviewedCancel), 取消记账 (BookCancel),
+        /// as the voucher list's BatchUpdateStatus checks the same permissions for them
+        /// </summary>
+        Audit = Reviewed,
+        AuditReverse = ReviewedCancel,
+        BookReverse = BookCancel
     }
 }

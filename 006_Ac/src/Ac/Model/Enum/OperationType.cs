@@ -19,6 +19,15 @@ namespace Ac.Model.Enum
         Stop = 6,
         ReadOnly = 7,
         // numbers not shown by the project
-        Audit = 8
+        Audit = 8,
+
+        /// <summary>
+        /// The voucher bill page's names: a blank new voucher (空白新增) and a copy (复制新增), as
+        /// the edit pages' titles number them
+        /// </summary>
+        Add = NewAdd,
+        Copy = CopyAdd,
+        // numbers not shown by the project (the voucher bill page opens it as a new voucher)
+        AdvanceAdd = 9
     }
 }
