@@ -46,7 +46,12 @@ namespace Ac.Model.Enum.Bill
         /// The member name is spelled Reviewe, and code refers to it by that name.
         /// </summary>
         Draft = 0,
-        Reviewe = 1
+        Reviewe = 1,
+
+        /// <summary>
+        /// Not reviewed: the voucher bill page's name for Draft
+        /// </summary>
+        None = Draft
     }
 
     /// <summary>
@@ -77,6 +82,11 @@ namespace Ac.Model.Enum.Bill
         VoucherTransferMend = 8,
 
         /// <summary>
+        /// The asset decrease bill's vouchers: 5, as the decrease list deletes them
+        /// </summary>
+        BillAssetDecrease = 5,
+
+        /// <summary>
         /// 期末调汇生成凭证; numbers not shown by the project (0-3, 5, 6, 10 and 20 are taken)
         /// </summary>
         FinanceRateAdjust = 21
@@ -105,7 +115,18 @@ namespace Ac.Model.Enum.Bill
         /// The states the journal's voucher audit step leaves out; numbers not shown by the project
         /// </summary>
         CancelSigned = 4,
-        CancelAudit = 5
+        CancelAudit = 5,
+
+        /// <summary>
+        /// The asset bills' states: saved 1, posted 2, as the asset entry bill's service writes them
+        /// </summary>
+        Audit = 1,
+        Posting = 2,
+
+        /// <summary>
+        /// A new voucher's state (the voucher bill page's copy): Draft
+        /// </summary>
+        Create = Draft
     }
 
  
@@ -241,7 +262,31 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 结转损益: the carry-forward voucher of the month-end close, a transfer (转) voucher
         /// </summary>
-        结转损益 = Turn
+        结转损益 = Turn,
+
+        /// <summary>
+        /// 记 (ji), the word a new voucher on the voucher bill page takes: Remember
+        /// </summary>
+        JVoucher = Remember,
+
+        /// <summary>
+        /// The asset bills' vouchers are written as the depreciation voucher is (Original); Auto and
+        /// Manual also tell the decrease bill's voucher step a posting from the list's batch voucher
+        /// </summary>
+        Dispose = Remember,
+        Auto = Remember,
+        // numbers not shown by the project
+        Manual = 5
+    }
+
+    /// <summary>
+    /// What an asset voucher stands on: its source (5 for the asset bills' vouchers, as the entry
+    /// and decrease lists delete them) and the bill its relation row names.
+    /// </summary>
+    public enum BillIndexItemType
+    {
+        Asset = 5,
+        AssetEntryBill = BillType.AssetEntryBill
     }
 
     /// <summary>
@@ -303,6 +348,14 @@ namespace Ac.Model.Enum.Bill
         /// <summary>
         /// 标红
         /// </summary>
-        Red = 11
+        Red = 11,
+
+        /// <summary>
+        /// The voucher bill page's names: 审核 (Reviewed), 撤销审核 (ReviewedCancel), 取消记账 (BookCancel),
+        /// as the voucher list's BatchUpdateStatus checks the same permissions for them
+        /// </summary>
+        Audit = Reviewed,
+        AuditReverse = ReviewedCancel,
+        BookReverse = BookCancel
     }
 }
