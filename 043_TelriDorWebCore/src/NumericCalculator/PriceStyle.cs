@@ -9,5 +9,8 @@ namespace TelriDor.Web.Core.NumericCalculator
         public const int InputPrice = 0;
 
         public const int TaxPrice = 2;
+
+        // numbers not shown by the project
+        public const int DiscountPrice = 3250;
     }
 }

@@ -16,6 +16,11 @@ using Galbenia.Web;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
 using UdColumn = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn;
+using ExcelType = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.ExcelType;
+using ConfigInfo = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.ConfigInfo;
+using PriceSelect = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.PriceSelect;
+using ProcProcess = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.ProcProcess;
+using WholeBillModelDto = TelriDor.Web.Core.Import.Model.WholeInfo.WholeBillModelDto;
 
 namespace Enterprise.Tests.TelriDorCoreModules
 {
@@ -158,6 +163,20 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Equal(new[] { 0, 1, 2 }, saved.Select(r => r.RowID));
             Assert.All(saved, r => Assert.Equal(-2, r.ReturnID));
             Assert.Equal(rows[1].GetValue<string>("ErrMsg", ""), saved[0].ErrMsg);
+        }
+
+        [Fact]
+        public void ABuyBillImportsLineStepsRefuseAMissingOrNegativePriceAndAQuantityNotAboveZero()
+        {
+            var config = new ConfigInfo { PriceSelect = PriceSelect.Price };
+            config.SetBillType(ExcelType.BUY_VCHTYPE_DETAIL);
+            var proc = new ProcProcess(null, config);
+
+            Assert.Equal("单价填写错误，请确认后重试！", proc.CheckPriceInfo(new WholeBillModelDto { PID = 1 }));
+            Assert.Equal("单价不能小于0", proc.CheckPriceInfo(new WholeBillModelDto { PID = 1, PriceInfo = -1 }));
+            // the message names the price the import reads (PriceSelect's description)
+            Assert.Equal("单价必须大于等于零！", proc.CalculaDetailProcess(new WholeBillModelDto { PID = 1, PriceInfo = -1, MQty = 1 }));
+            Assert.Equal("采购单位数量, 必须大于零！", proc.CalculaDetailProcess(new WholeBillModelDto { PID = 1, PriceInfo = 1, MQty = 0 }));
         }
     }
 }

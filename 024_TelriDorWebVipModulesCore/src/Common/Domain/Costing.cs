@@ -17,5 +17,10 @@ namespace TelriDor.Web.VipModules.Core.Common.Domain
     {
         采购价 = 0,
         出货价 = 2,
+        // numbers not shown by the project
+        FIFO = 3250,
+        WContinued = 3251,
+        CostContribute = 3252,
+        LastPurchasePrice = 3253,
     }
 }

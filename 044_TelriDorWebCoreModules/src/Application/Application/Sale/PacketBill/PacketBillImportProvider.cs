@@ -270,7 +270,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PacketBill
             bill.DetailsIn = new List<PacketBillDetailEntity>();
             TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.ConfigInfo configinfo = new UI.Tools.Excel.Import.Bill.Process.ConfigInfo();
 
-            configinfo.billtype = (UI.Tools.Excel.Import.ExcelType)ExportExtType.PacketBill;
+            configinfo.billtype = (UI.Tools.Excel.Import.ExcelType)UI.Tools.Excel.Import.BasicInfo.WholeBillTypeEnum.PacketBillImportProvider;
             configinfo.Bybtypemulticode = false;
             configinfo.PriceSelect = UI.Tools.Excel.Import.Bill.Process.PriceSelect.PurchasePrice;
             configinfo.Rate = jgb;

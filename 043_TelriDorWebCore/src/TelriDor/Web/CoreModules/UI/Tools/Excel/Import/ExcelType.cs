@@ -341,5 +341,22 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import {
         COMBINATION_ORDERBILL_VCHTYPE = 313,
         COMBINATION_SALEBILL_VCHTYPE = 12,
         COMBINATION_SALEBACKBILL_VCHTYPE = 46,
+        // numbers not shown by the project
+        InvoiceBill = 3250,
+        SaleBusDeficitBill = 3251,
+        PQC_TrialQARequestBill = 3252,
+        SA_PriceAgreementBill = 3253,
+        CheckBackBill = 3254,
+        QC_InspectionBill = 3255,
+        PIBill = 3256,
+        SIBill = 3257,
+        ESD = 3258,
+        AndAskPackage = 3259,
+        线上发货退货订单 = 3260,
+        线上采购退货订单 = 3261,
+        质检报告单 = 3262,
+        订单盘点处理 = 3263,
+        采购计划订单 = 3264,
+        调拨建议订单 = 3265,
     }
 }

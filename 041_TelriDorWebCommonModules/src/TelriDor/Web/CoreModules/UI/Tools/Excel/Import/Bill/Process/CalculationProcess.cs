@@ -1,10 +1,11 @@
+using TelriDor.Web.Core.NumericCalculator;
+
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 {
     using Galbenia.Dependency;
     using TelriDor.DbConnection;
     using TelriDor.Web.CommonModules.EntityHelper;
     using TelriDor.Web.Config;
-    using TelriDor.Web.Core.NumericCalculator;
     using TelriDor.Web.Core.NumericCalculator.AskResponsePrice;
     using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Common;
     using TelriDor.Web.Models.Currency;
@@ -162,7 +163,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             var discount = detail.GetDecimalValue("Discount") ?? DefaultNumberValue.PI;
             // Invoice bills take their price from Price instead of PriceInfo.
             var price = detail.GetDecimalValue("PriceInfo") ?? DefaultNumberValue.PI;
-            if(this._configInfo.billtype == BillTypeEnum.BillTypeEnum.InvoiceBill)
+            if(this._configInfo.billtype == ExcelType.InvoiceBill)
             {
                 price = detail.GetDecimalValue("Price") ?? DefaultNumberValue.PI;
             }
@@ -175,14 +176,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             var priceName = EnumDescriptionAttribute.GetFieldText(_configInfo.PriceSelect);
 
             // Only this bill type allows a negative price.
-            if (!price.Equals(DefaultNumberValue.PI) && price < decimal.Zero && this._configInfo.billtype != BillTypeEnum.BillTypeEnum.SaleBusDeficitBill)
+            if (!price.Equals(DefaultNumberValue.PI) && price < decimal.Zero && this._configInfo.billtype != ExcelType.SaleBusDeficitBill)
             {
                 return $"{priceName}必须大于等于零！";
             }
 
             // These bill types carry a quantity range instead of a single quantity. The lower
             // bound is required unless ImportType is "单一". The upper bound is optional.
-            if (this._configInfo.billtype == BillTypeEnum.BillTypeEnum.PQC_TrialQARequestBill || this._configInfo.billtype == BillTypeEnum.BillTypeEnum.SA_PriceAgreementBill)
+            if (this._configInfo.billtype == ExcelType.PQC_TrialQARequestBill || this._configInfo.billtype == ExcelType.SA_PriceAgreementBill)
             {
                 if (minqty.Equals(DefaultNumberValue.PI) && this._configInfo.ImportType != "单一")
                 {
@@ -224,7 +225,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
                 // CheckBackBill skips the positive-quantity rule, so zero or negative quantities
                 // pass there.
-                if (qty <= decimal.Zero && this._configInfo.billtype != BillTypeEnum.BillTypeEnum.CheckBackBill)
+                if (qty <= decimal.Zero && this._configInfo.billtype != ExcelType.CheckBackBill)
                 {
                     return builder.AppendFormat("{0}数量, 必须大于零！", _configInfo.munitname).ToString();
                 }
@@ -258,7 +259,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
             // Inspection bills skip discount and tax checks, but the grid-type defaults below
             // still apply.
-            if (!discount.Equals(DefaultNumberValue.PI) && this._configInfo.billtype != BillTypeEnum.BillTypeEnum.QC_InspectionBill)
+            if (!discount.Equals(DefaultNumberValue.PI) && this._configInfo.billtype != ExcelType.QC_InspectionBill)
             {
                 if (!CheckNumberLength(discount, NumberType.DiscountRate))
                 {
@@ -273,7 +274,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 }
             }
 
-            if (!tax.Equals(DefaultNumberValue.PI) && this._configInfo.billtype != BillTypeEnum.BillTypeEnum.QC_InspectionBill)
+            if (!tax.Equals(DefaultNumberValue.PI) && this._configInfo.billtype != ExcelType.QC_InspectionBill)
             {
                 if (!CheckNumberLength(tax, NumberType.Tax))
                 {
@@ -314,7 +315,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             detail.SetPropertyValue("Discount", discount);
             // The fee total is checked only for digit count, and only on these bill types when
             // present.
-            if(this._configInfo.billtype == BillTypeEnum.BillTypeEnum.PIBill || this._configInfo.billtype == BillTypeEnum.BillTypeEnum.SIBill || this._configInfo.billtype == BillTypeEnum.BillTypeEnum.PQC_TrialQARequestBill)
+            if(this._configInfo.billtype == ExcelType.PIBill || this._configInfo.billtype == ExcelType.SIBill || this._configInfo.billtype == ExcelType.PQC_TrialQARequestBill)
             {
                 var NFeeTotal = detail.GetDecimalValue("NFeeTotal");
                 if (NFeeTotal != null)
@@ -611,7 +612,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
                 // Request and agreement bills use the ask/response calculator. ESD seeds NPrice
                 // instead of NMPrice for the Tax choice.
-                if (_configInfo.billtype == BillTypeEnum.BillTypeEnum.PQC_TrialQARequestBill || this._configInfo.billtype == BillTypeEnum.BillTypeEnum.SA_PriceAgreementBill)
+                if (_configInfo.billtype == ExcelType.PQC_TrialQARequestBill || this._configInfo.billtype == ExcelType.SA_PriceAgreementBill)
                 {
                     var calc = IocManager.Resolve<IAskResponseBillCalculatorManager>(new
                     {
@@ -620,21 +621,21 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
                     switch (_configInfo.PriceSelect)
                     {
-                        case PriceSelect.Tax:
+                        case PriceSelect.Price:
                             detail.NMPrice = price;
                             calc.AllNMPriceChange(detail);
                             break;
-                        case PriceSelect.Discount:
+                        case PriceSelect.DiscountPrice:
                             detail.NMDiscountPrice = price;
                             calc.AllNMDiscontPriceChange(detail);
                             break;
-                        case PriceSelect.TaxIncluded:
+                        case PriceSelect.TaxPrice:
                             detail.NMTaxPrice = price;
                             calc.AllNMTaxPriceChange(detail);
                             break;
                     }
                 }
-                else if (_configInfo.billtype == BillTypeEnum.BillTypeEnum.ESD)
+                else if (_configInfo.billtype == ExcelType.ESD)
                 {
                     var calc = IocManager.Resolve<IBillCalculatorManager>(new
                     {
@@ -642,15 +643,15 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     });
                     switch (_configInfo.PriceSelect)
                     {
-                        case PriceSelect.Tax:
+                        case PriceSelect.Price:
                             detail.NPrice = price;
                             calc.AllNPriceChange(detail);
                             break;
-                        case PriceSelect.Discount:
+                        case PriceSelect.DiscountPrice:
                             detail.NMDiscountPrice = price;
                             calc.AllNMDiscontPriceChange(detail); 
                             break;
-                        case PriceSelect.TaxIncluded:
+                        case PriceSelect.TaxPrice:
                             detail.NMTaxPrice = price;
                             calc.AllNMTaxPriceChange(detail);
                             break;
@@ -665,15 +666,15 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
                     switch (_configInfo.PriceSelect)
                     {
-                        case PriceSelect.Tax:
+                        case PriceSelect.Price:
                             detail.NMPrice = price;
                             calc.AllNMPriceChange(detail);
                             break;
-                        case PriceSelect.Discount:
+                        case PriceSelect.DiscountPrice:
                             detail.NMDiscountPrice = price;
                             calc.AllNMDiscontPriceChange(detail);
                             break;
-                        case PriceSelect.TaxIncluded:
+                        case PriceSelect.TaxPrice:
                             detail.NMTaxPrice = price;
                             calc.AllNMTaxPriceChange(detail);
                             break;

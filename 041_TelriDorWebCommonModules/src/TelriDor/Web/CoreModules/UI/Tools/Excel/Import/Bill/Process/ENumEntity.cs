@@ -41,4 +41,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         Out = 2,      
 
     }
+
+    /// <summary>
+    /// 单位换算类型 (a goods unit's ratetype): 1 the floating unit, as the goods units' checks read it
+    /// </summary>
+    public enum RateType
+    {
+        FloatUnit = 1
+    }
 }

@@ -41,7 +41,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             decimal mqty = detail.GetDecimalValue<T>("MQty") ?? 0;
             // Only the return-type bills listed here may carry zero or negative quantities; every
             // other bill needs a quantity above zero.
-            if (this._configInfo.billtype != ExcelType.采购退货 && this._configInfo.billtype != ExcelType.线上发货退货订单
+            if (this._configInfo.billtype != ExcelType.BUYBACK_VCHTYPE_DETAIL && this._configInfo.billtype != ExcelType.线上发货退货订单
                 && this._configInfo.billtype != ExcelType.线上采购退货订单 && mqty <= 0)
             {
                 return "“数量”必须大于零!";
@@ -60,7 +60,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             decimal munitrate = detail.GetDecimalValue<T>("MUnitRate") ?? 0;
             decimal qty = 0;
 
-            if (this._configInfo.billtype == ExcelType.采购退货 || this._configInfo.billtype == Web.CoreModules.UI.Tools.Excel.Import.ExcelType.质检报告单 || this._configInfo.billtype == ExcelType.订单盘点处理 || this._configInfo.billtype == ExcelType.线上发货退货订单 || this._configInfo.billtype == ExcelType.线上采购退货订单)
+            if (this._configInfo.billtype == ExcelType.BUYBACK_VCHTYPE_DETAIL || this._configInfo.billtype == Web.CoreModules.UI.Tools.Excel.Import.ExcelType.质检报告单 || this._configInfo.billtype == ExcelType.订单盘点处理 || this._configInfo.billtype == ExcelType.线上发货退货订单 || this._configInfo.billtype == ExcelType.线上采购退货订单)
             {
                 if (this._configInfo.BaseqtyType == 0)
                 {
@@ -115,7 +115,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     }
                     else
                     {
-                        munitrate = DigitConfigSetting.FormattingData(qty / floatQty, DigitType.UnitRate);
+                        munitrate = DigitConfigSetting.FormattingData(qty / floatQty, DigitType.TranslateRate);
                     }
                     
                     detail.SetPropertyValue("FloatUnitRate", munitrate);
@@ -347,7 +347,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             {
                 detail.SetPropertyValue("GoodsCostPrice", -1);
             }
-            if (this._configInfo.billtype == ExcelType.采购订单 || this._configInfo.billtype == Web.CoreModules.UI.Tools.Excel.Import.ExcelType.采购计划订单 || this._configInfo.billtype == Web.CoreModules.UI.Tools.Excel.Import.ExcelType.调拨建议订单)
+            if (this._configInfo.billtype == ExcelType.BUYORDER_VCHTYPE_DETAIL || this._configInfo.billtype == Web.CoreModules.UI.Tools.Excel.Import.ExcelType.采购计划订单 || this._configInfo.billtype == Web.CoreModules.UI.Tools.Excel.Import.ExcelType.调拨建议订单)
             {
                 // For the order types listed, any costing method other than 3, including none,
                 // takes its cost from F_GetCostingPrice. When the function gives nothing,
@@ -380,11 +380,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             if (ifProcess)
             {
                 bool isEmptyItem = true;
-                if (ExcelType == Import.ExcelType.销售订单)
+                if (ExcelType == Import.ExcelType.SALEORDER_VCHTYPE_DETAIL)
                 {
                     isEmptyItem = !UserConfigSetting.allowsaleswithoutcheckfreeitemstosave;
                 }
-                if (ExcelType == Import.ExcelType.采购订单)
+                if (ExcelType == Import.ExcelType.BUYORDER_VCHTYPE_DETAIL)
                 {
                     isEmptyItem = !UserConfigSetting.allowpurchasewithoutcheckfreeitemstosave;
                 }
@@ -858,7 +858,7 @@ INNER JOIN Bas_PType_Unit pu ON pa.UId = pu.UId WHERE pa.PID = @PID AND {0}", st
                 }
                 this.SetProperty(detail, data[0]);
                 //采购订单 要按仓位及成本价格 允许为 0
-                if (this._configInfo.billtype == ExcelType.采购订单 || this._configInfo.billtype == ExcelType.采购计划订单 || this._configInfo.billtype == ExcelType.调拨建议订单 || this._configInfo.billtype == ExcelType.订单盘点处理)
+                if (this._configInfo.billtype == ExcelType.BUYORDER_VCHTYPE_DETAIL || this._configInfo.billtype == ExcelType.采购计划订单 || this._configInfo.billtype == ExcelType.调拨建议订单 || this._configInfo.billtype == ExcelType.订单盘点处理)
                 {
                     detail.SetPropertyValue("CostPrice", costprice);
                     detail.SetPropertyValue("Price", costprice);

@@ -2,7 +2,6 @@ using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Import;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
@@ -32,6 +31,9 @@ using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 {
+    using TelriDor.Web.Config;
+    using TelriDor.Web.VipModules.Core.Common.Domain;
+
     public class ProcProcess : CalculationProcess
     {
 
@@ -94,6 +96,72 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 }
             }
         }
+        /// <summary>
+        /// 序列号验证: a line's serials (Serial, Remarks1, Remarks2) under the rules PacketSerialProcess applies to each side
+        /// </summary>
+        public string SerialProcess<T>(T detail)
+        {
+            bool mngSerial = UserConfigSetting.mngSerial;
+            SqlDbParameters param = new SqlDbParameters();
+            param.Add("@pid", detail.GetIntValue("PID"));
+            IHashObject hash = _dbContext.SelectFirstRow("select ifserial ,SerialCount from Bas_PType where PID=@pid", param);
+            bool ifserial = hash != null && hash.GetValue<bool>("ifserial");
+            int serialCount = hash == null ? 0 : hash.GetValue("serialcount", 0);
+
+            var serialList = (detail.GetStringValue("Serial") ?? "").Replace("；", ";").Replace("，", ";").Replace(",", ";").Replace("\r\n", ";").Trim().Split(';');
+            var remarks1Lists = (detail.GetStringValue("Remarks1") ?? "").Replace("；", ";").Replace("，", ";").Replace(",", ";").Replace("\r\n", ";").Trim().Split(';');
+            var remarks2Lists = (detail.GetStringValue("Remarks2") ?? "").Replace("；", ";").Replace("，", ";").Replace(",", ";").Replace("\r\n", ";").Trim().Split(';');
+            List<string> sList = new List<string>();
+            List<string> remarks1List = new List<string>();
+            List<string> remarks2List = new List<string>();
+            for (int i = 0; i < serialList.Length; i++)
+            {
+                var s = serialList[i].Trim();
+                if (string.IsNullOrEmpty(s))
+                    continue;
+                if (sList.Contains(s))
+                {
+                    return "序列号" + s + "出现重复";
+                }
+                if (mngSerial && serialCount > 0 && s.Length != serialCount)
+                {
+                    return "序列号" + s + "不符合设置长度" + serialCount;
+                }
+                if ((!mngSerial || serialCount <= 0) && s.Length > 50)
+                {
+                    return "序列号" + s + "超过了最大长度50";
+                }
+                sList.Add(s);
+                if (i < remarks1Lists.Length)
+                {
+                    remarks1List.Add(remarks1Lists[i].Length <= 250 ? remarks1Lists[i] : "");
+                }
+                if (i < remarks2Lists.Length)
+                {
+                    remarks2List.Add(remarks2Lists[i].Length <= 250 ? remarks2Lists[i] : "");
+                }
+            }
+            if (sList.Count > 0)
+            {
+                if (!UserConfigSetting.SerialNumberFunction)
+                {
+                    return "系统未启用序列号功能，不能导入序列号";
+                }
+                if (mngSerial && !ifserial)
+                {
+                    return "系统启用序列号严密管理，未勾选该商品序列号强制管理，不能导入序列号";
+                }
+                if (sList.Count > 1000)
+                {
+                    return "序列号个数不能超过1000个";
+                }
+            }
+            detail.SetPropertyValue("Serial", string.Join("я", sList));
+            detail.SetPropertyValue("Remarks1", string.Join("я", remarks1List));
+            detail.SetPropertyValue("Remarks2", string.Join("я", remarks2List));
+            return string.Empty;
+        }
+
         /// <summary>
         /// 序列号入库验证
         /// </summary>
@@ -429,7 +497,7 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
                     { "@ValidDate", detail.GetStringValue("ValidDate") },
                     { "@Qty", detail.GetDecimalValue("Qty") }
                 };
-            if (detail.GetIntValue("CostingMethod") == (int)CostingMethodValue.FIFO || detail.GetIntValue("CostingMethod") == (int)CostingMethodValue.WContinued)
+            if (detail.GetIntValue("CostingMethod") == (int)CostingMethod.FIFO || detail.GetIntValue("CostingMethod") == (int)CostingMethod.WContinued)
             {
                 // Serial lookup is used only when serial relation is on and the row has serials.
                 // Otherwise the query is by stock batch (Main_GoodsStocks_Qty).
@@ -450,12 +518,12 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
             // For return-type bills and non-FIFO costing, cost and price come from
             // F_GetCostingPrice for the row's quantity. A NULL result sets CostPrice to 0 and
             // leaves Price untouched.
-            if ((int)_configInfo.billtype == 202 || _configInfo.billtype == ExcelType.BUYRETURN || _configInfo.billtype == ExcelType.SALERETURN || (int)_configInfo.billtype == 170001
+            if ((int)_configInfo.billtype == 202 || _configInfo.billtype == ExcelType.BUYBACK_VCHTYPE_DETAIL || _configInfo.billtype == ExcelType.SALEBACK_VCHTYPE_DETAIL || (int)_configInfo.billtype == 170001
                 || (int)_configInfo.billtype == 1033 || (int)_configInfo.billtype == 210001)
             {
                 //（要货退货，采购退货，销售退货，核价单）
 
-                if (detail.GetIntValue("CostingMethod") != (int)CostingMethodValue.FIFO)
+                if (detail.GetIntValue("CostingMethod") != (int)CostingMethod.FIFO)
                 {
                     dynamic costPrice = _dbContext.Query("SELECT dbo.F_GetCostingPrice(@pid,@kid,@qty) AS costprice", param, null, true).FirstOrDefault();
 
@@ -570,7 +638,7 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
             {
                 // A missing cost column reads as -1, the same "unknown" marker used elsewhere.
                 decimal costPrice = hashList[0].GetValue<decimal>("costprice", -1);
-                if (detail.GetIntValue("CostingMethod") == (int)CostingMethodValue.FIFO)
+                if (detail.GetIntValue("CostingMethod") == (int)CostingMethod.FIFO)
                 {
                     detail.SetPropertyValue("GoodsCostPrice", costPrice);
                 }
@@ -585,7 +653,7 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
 
                 // Return and outbound-adjustment bills price the row at the batch cost,
                 // overwriting any imported price.
-                if ((int)this._configInfo.billtype == 202 || _configInfo.billtype == ExcelType.SALERETURN || _configInfo.billtype == ExcelType.BUYRETURN || (int)_configInfo.billtype == 170001 || (int)_configInfo.billtype == 210001
+                if ((int)this._configInfo.billtype == 202 || _configInfo.billtype == ExcelType.SALEBACK_VCHTYPE_DETAIL || _configInfo.billtype == ExcelType.BUYBACK_VCHTYPE_DETAIL || (int)_configInfo.billtype == 170001 || (int)_configInfo.billtype == 210001
                     || (int)this._configInfo.billtype == 160001 || (int)_configInfo.billtype == 1033)
                 {
                     //退货（要货退货，销售退货，采购退货,出库调整单）
@@ -705,7 +773,7 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
                     return "抽检比率的值必须大于等于0小于等于100，请确认后重试！";
                 }
                 //检查小数位数
-                var ratioLen = DigitConfigSetting.GetRountDigit(DigitType.PQRatio);
+                var ratioLen = DigitConfigSetting.GetRountDigit(DigitType.Percentage);
                 if (!CheckNumberLength(PQRatio.ToString(), ratioLen))
                 {
 
@@ -797,7 +865,7 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
             var priceInfo = detail.GetDecimalValue("PriceInfo");
 
             // Types 204, bundled ask and ask allow an empty price, which is treated as 0 below.
-            if (priceInfo != null || (int)_configInfo.billtype == 204 || _configInfo.billtype == ExcelType.AndAskPackage || _configInfo.billtype == ExcelType.ASK)
+            if (priceInfo != null || (int)_configInfo.billtype == 204 || _configInfo.billtype == ExcelType.AndAskPackage || _configInfo.billtype == ExcelType.ASKPRICE_VCHTYPE_DETAIL)
             {
 
 
@@ -827,25 +895,25 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
                     //二次验证
                     switch (_configInfo.PriceSelect)
                     {
-                        case PriceSelect.PriceSelect:
+                        case PriceSelect.Price:
                             detail.NMPrice = priceInfo;
-                            detail.PriceStyle = (int)PriceStyle.InCluded; ;
+                            detail.PriceStyle = PriceStyle.InputPrice; ;
                             //批量计算
                             billCalcuratorManager.AllNMPriceChange(detail);
                             break;
-                        case PriceSelect.NMDiscountPriceSelect:
+                        case PriceSelect.DiscountPrice:
                             {
                                 //二次验证
                                 detail.NMDiscountPrice = priceInfo;
-                                detail.PriceStyle = (int)PriceStyle.Discount; ;
+                                detail.PriceStyle = PriceStyle.DiscountPrice; ;
                                 //批量计算
                                 billCalcuratorManager.AllNMDiscontPriceChange(detail);
                             }
                             break;
-                        case PriceSelect.NMTaxPriceSelect:
+                        case PriceSelect.TaxPrice:
                             //二次验证
                             detail.NMTaxPrice = priceInfo;
-                            detail.PriceStyle = (int)PriceStyle.Tax; ;
+                            detail.PriceStyle = PriceStyle.TaxPrice; ;
                             //批量计算
                             billCalcuratorManager.AllNMTaxPriceChange(detail);
                             break;
@@ -860,24 +928,24 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
                     var billCalcuratorManager = IocManager.Resolve<IBillCalculatorManager>(new { billCalculatorConfig = billCalculatorConfig });
                     switch (_configInfo.PriceSelect)
                     {
-                        case PriceSelect.PriceSelect:
+                        case PriceSelect.Price:
 
                             detail.NPrice = priceInfo;
-                            detail.PriceStyle = (int)PriceStyle.InCluded;
+                            detail.PriceStyle = PriceStyle.InputPrice;
 
                             billCalcuratorManager.AllNPriceChange(detail);
                             break;
-                        case PriceSelect.NMDiscountPriceSelect:
+                        case PriceSelect.DiscountPrice:
 
                             detail.NMDiscountPrice = priceInfo;
-                            detail.PriceStyle = (int)PriceStyle.Discount;
+                            detail.PriceStyle = PriceStyle.DiscountPrice;
 
                             billCalcuratorManager.AllNMDiscontPriceChange(detail);
                             break;
-                        case PriceSelect.NMTaxPriceSelect:
+                        case PriceSelect.TaxPrice:
 
                             detail.NMTaxPrice = priceInfo;
-                            detail.PriceStyle = (int)PriceStyle.Tax;
+                            detail.PriceStyle = PriceStyle.TaxPrice;
 
                             billCalcuratorManager.AllNMTaxPriceChange(detail);
                             break;
@@ -892,25 +960,25 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
 
                     switch (_configInfo.PriceSelect)
                     {
-                        case PriceSelect.PriceSelect:
+                        case PriceSelect.Price:
 
                             //二次验证
                             detail.NMPrice = priceInfo;
-                            detail.PriceStyle = (int)PriceStyle.InCluded;
+                            detail.PriceStyle = PriceStyle.InputPrice;
                             //批量计算
                             billCalcuratorManager.AllNMPriceChange(detail);
                             break;
-                        case PriceSelect.NMDiscountPriceSelect:
+                        case PriceSelect.DiscountPrice:
                             //二次验证
                             detail.NMDiscountPrice = priceInfo;
-                            detail.PriceStyle = (int)PriceStyle.Discount;
+                            detail.PriceStyle = PriceStyle.DiscountPrice;
                             //批量计算
                             billCalcuratorManager.AllNMDiscontPriceChange(detail);
                             break;
-                        case PriceSelect.NMTaxPriceSelect:
+                        case PriceSelect.TaxPrice:
                             //二次验证
                             detail.NMTaxPrice = priceInfo;
-                            detail.PriceStyle = (int)PriceStyle.Tax;
+                            detail.PriceStyle = PriceStyle.TaxPrice;
                             //批量计算
                             billCalcuratorManager.AllNMTaxPriceChange(detail);
                             break;
@@ -946,7 +1014,7 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
                 detail.SetPropertyValue("PriceInfo", 0);
                 return "";
             }
-            if (!priceInfo.HasValue && (int)_configInfo.billtype != 204 && _configInfo.billtype != ExcelType.AndAskPackage && _configInfo.billtype != ExcelType.ASK)
+            if (!priceInfo.HasValue && (int)_configInfo.billtype != 204 && _configInfo.billtype != ExcelType.AndAskPackage && _configInfo.billtype != ExcelType.ASKPRICE_VCHTYPE_DETAIL)
             {
                 return "单价填写错误，请确认后重试！";
             }

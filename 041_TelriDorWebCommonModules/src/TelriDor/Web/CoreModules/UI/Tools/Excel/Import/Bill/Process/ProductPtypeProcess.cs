@@ -11,6 +11,7 @@ using TelriDor.Web.Config;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill;
+using TelriDor.Web.VipModules.Core.Common.Domain;
 using NPOI.SS.UserModel;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
@@ -46,7 +47,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // For product assembly/disassembly bills the finished-goods sheet gives the processing
             // quantity in base units, and the measurement-unit quantity is derived from it. Every
             // other case works the other way round.
-            if ((int)_configInfo.billtype == (int)BillType.装拆单_产品 && _configInfo.DesignaTion == "产成品")
+            if ((int)_configInfo.billtype == (int)ExcelType.PACKET_VCHTYPE_DETAIL && _configInfo.DesignaTion == "产成品")
             {
                 if (string.IsNullOrEmpty(detail.GetStringValue("Qty")) && _configInfo.DesignaTion != "产成品")
                 {
@@ -76,7 +77,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 decimal mqty = new decimal();
                 // The measurement-unit quantity is base quantity divided by the unit rate, e.g.
                 // Qty 36 with MUnitRate 12 gives MQty 3.
-                mqty = DigitConfigSetting.FormattingData(qty / munitRate, DigitType.SkuMainUnit);
+                mqty = DigitConfigSetting.FormattingData(qty / munitRate, DigitType.Qty);
                 detail.SetPropertyValue("MQty", mqty);
             }
             else
@@ -110,7 +111,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 }
                 // The base quantity is measurement quantity times the unit rate, e.g. MQty 3 with
                 // MUnitRate 12 gives Qty 36, rounded with the SkuMainMz digit setting.
-                qty = DigitConfigSetting.FormattingData(mqty * munitRate, DigitType.SkuMainMz);
+                qty = DigitConfigSetting.FormattingData(mqty * munitRate, DigitType.Qty);
             }
             #endregion
 
@@ -129,7 +130,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     // A zero float rate leaves FloatQty at 0 rather than dividing by zero.
                     if (floatUnitRate != 0)
                     {
-                        floatQty = DigitConfigSetting.FormattingData(qty / floatUnitRate, DigitType.SkuMainMz);
+                        floatQty = DigitConfigSetting.FormattingData(qty / floatUnitRate, DigitType.Qty);
                     }
                 }
                 else
@@ -150,7 +151,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                         // The float rate is base quantity over float quantity, e.g. Qty 36 with
                         // FloatQty 4 gives a FloatUnitRate of 9, rounded with the cost-price digit
                         // setting.
-                        munitRate = DigitConfigSetting.FormattingData(qty / floatQty, DigitType.PriceCostPrice);
+                        munitRate = DigitConfigSetting.FormattingData(qty / floatQty, DigitType.TranslateRate);
                     }
 
                     detail.SetPropertyValue("FloatUnitRate", munitRate);

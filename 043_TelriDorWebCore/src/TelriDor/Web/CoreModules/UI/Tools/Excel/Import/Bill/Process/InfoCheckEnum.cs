@@ -25,5 +25,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process {
         [EnumDescription("含税单价")] TaxPrice = 1,
 
         [EnumDescription("折后单价")] DiscountPrice = 2,
+
+        // numbers not shown by the project
+        PurchasePrice = 3250,
     }
 }
