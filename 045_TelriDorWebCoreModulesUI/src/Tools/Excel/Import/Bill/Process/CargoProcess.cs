@@ -98,11 +98,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             string key = string.Empty;
             switch (cargoType)
             {
-                case CargoType.KInId:
+                case CargoType.In:
                     strTitle = "入库";
                     key = "KInID";
                     break;
-                case CargoType.KOutId:
+                case CargoType.Out:
                     strTitle = "出库";
                     key = "KOutID";
                     break;

@@ -56,7 +56,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // always bound as @Value. strSFullName picks the bill property that holds that value.
             switch (baseInfoKey)
             {
-                case BaseInfoCheckerKey.PublicToCode: //对应editUserCode
+                case BaseInfoCheckerKey.ByCode: //对应editUserCode
                     {
                         strCodeOrName = "UserCode = @Value";
                         strCodeOrNameMsg = "编号";
@@ -64,7 +64,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
                         break;
                     }
-                case BaseInfoCheckerKey.PublicToNode: //对应FullName
+                case BaseInfoCheckerKey.ByFullName: //对应FullName
                     {
                         strCodeOrName = "FullName = @Value";
                         strCodeOrNameMsg = "名称";

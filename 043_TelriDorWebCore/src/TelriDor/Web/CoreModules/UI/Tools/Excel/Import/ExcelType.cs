@@ -358,5 +358,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import {
         订单盘点处理 = 3263,
         采购计划订单 = 3264,
         调拨建议订单 = 3265,
+        BillFkdVipCashWith = 3266,
+        BillSkdVipCashWith = 3267,
+        VIPDETAILCOLLECTION = 3268,
+        VIPDETAILPAYMENT = 3269,
     }
 }
