@@ -161,5 +161,10 @@ namespace Galbenia.Web.Script
             }
             return items;
         }
+
+        /// <summary>
+        /// The grid's sort orders are applied to the loaded rows.
+        /// </summary>
+        public bool UseMemorySort { get; set; } = Settings.DbPagerDataSourceDefaultUseMemorySort;
     }
 }

@@ -25,10 +25,5 @@ namespace Galbenia.Web.Script
         public string ExpandParentIDField { get; set; }
 
         public object ExpandRootValue { get; set; }
-
-        /// <summary>
-        /// The grid's sort orders are applied to the loaded rows.
-        /// </summary>
-        public bool UseMemorySort { get; set; } = Settings.DbPagerDataSourceDefaultUseMemorySort;
     }
 }

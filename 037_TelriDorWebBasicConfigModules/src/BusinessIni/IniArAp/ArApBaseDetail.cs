@@ -4,15 +4,11 @@ using System.Linq;
 using System.Web;
 using System.IO;
 using System.Data;
-using Galbenia.Utility;
-using Galbenia.Data.Linq;
 using Galbenia.Web;
 using Galbenia.Web.Configuration;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.UI.FormWizard;
 
-using TelriDor.Web.Core.PermissionCore;
 using TelriDor.Web.Core;
 using TelriDor.DbConnection;
 using TelriDor.Web;
@@ -83,7 +79,6 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniArAp
     using TelriDor.DbConnection;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.DataProviderQuery;
-    using Galbenia.Data.Linq;
     using Galbenia.Web.Script;
     using JalviTec.ORM;
 

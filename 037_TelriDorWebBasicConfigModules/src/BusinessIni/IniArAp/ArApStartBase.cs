@@ -3,15 +3,11 @@ using System.Linq;
 using System.Web;
 using System.Data;
 
-using Galbenia.Utility;
-using Galbenia.Data.Linq;
 using Galbenia.Web;
 using Galbenia.Web.Configuration;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.UI.FormWizard;
 
-using TelriDor.Web.Core.PermissionCore;
 using TelriDor.Web.Core;
 using TelriDor.DbConnection;
 using TelriDor.Web;

@@ -11,7 +11,6 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniArAp
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.DataProviderQuery;
     using TelriDor.Web.FrameWorks;
-    using Galbenia.Data.Linq;
     using Galbenia.Web.Script;
     using JalviTec.ORM;
 

@@ -1,26 +1,16 @@
 using System;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.PageAuth;
-using TelriDor.Web.Core.PageState;
-using TelriDor.Web.Core.PermissionCore;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Script;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
-using Galbenia.Data.Linq;
-using Galbenia.Utility;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Configuration;
 using Galbenia.Web.Script;
-using Galbenia.Web.UI.FormWizard;
-using Galbenia.Data.Util;
 using System.Data;
-using TelriDor.BizLogic;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniArAp
 {

@@ -5,17 +5,16 @@ using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.CommonModules.ServiceUtils;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Controllers;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.DataValidate;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.OpManage.Core.Controllers;
 using System;
 using System.Data;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniAtype
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     public class AtypeStartBase : ReportBaseController<AtypeStartBasePageParam>
     {
         public override void Initialize()

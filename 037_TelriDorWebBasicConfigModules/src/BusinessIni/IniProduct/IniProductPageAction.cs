@@ -1,7 +1,7 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.CoreModules.UI.Page.Power;
+using TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct

@@ -1,23 +1,12 @@
 using AutoMapper;
-using Galbenia.Data.Dynamic;
-using Galbenia.Data.Extensions;
 using Galbenia.Web.Ajax;
 using Dapper;
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys.Bas;
-using TelriDor.Repository.Entitys.FrmView;
-using TelriDor.Repository.Entitys.Sys;
 using TelriDor.Versions;
-using TelriDor.Web.BasicConfigModules.Domain.Ptype;
-using TelriDor.Web.BasicConfigModules.DtypeAndBtype.InventoryDatas.UnitDatas;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.Controls;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Extention;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.JqGrid;
-using TelriDor.Web.OpManage.Contract;
-using TelriDor.Web.OpManage.JqGridExtention;
 using Newtonsoft.Json;
 using JalviTec.ORM;
 

@@ -1,8 +1,6 @@
 using System;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Domain;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Web.Interface;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using JalviTec.ORM;

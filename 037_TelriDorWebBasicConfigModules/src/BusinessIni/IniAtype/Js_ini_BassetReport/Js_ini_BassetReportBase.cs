@@ -5,11 +5,9 @@ using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.CommonModules.ServiceUtils;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Controllers;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.DataValidate;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.OpManage.Core.Controllers;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniAtype.Js_ini_BassetReport
 {

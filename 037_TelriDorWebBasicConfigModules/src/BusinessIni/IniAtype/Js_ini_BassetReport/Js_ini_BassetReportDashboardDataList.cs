@@ -11,7 +11,6 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniAtype.Js_ini_BassetRepo
     using TelriDor.DbConnection;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.DataProviderQuery;
-    using Galbenia.Data.Linq;
     using Galbenia.Web.Script;
     using JalviTec.ORM;
 

@@ -21,6 +21,7 @@ using TelriDor.Repository;
 using TelriDor.Web.DataValidate;
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     /// <summary>
     /// Page for editing opening stock of one product (PID) in one workshop (WID); Costing 0 is
     /// moving average, any other value is shown as monthly average.

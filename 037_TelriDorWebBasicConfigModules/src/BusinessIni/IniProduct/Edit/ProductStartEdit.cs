@@ -1,8 +1,8 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Extend;
 using Galbenia.Web.Script;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.CommonModules.ServiceUtils;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
@@ -11,6 +11,7 @@ using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     public class ProductStartEdit : Page
     {
         public int SID = UserInfoSetting.SID;

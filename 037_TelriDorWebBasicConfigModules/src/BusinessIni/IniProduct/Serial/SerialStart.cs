@@ -1,9 +1,7 @@
 using System;
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Script;
 using System.Data;
 using Galbenia.Web.Ajax;
-using Galbenia.Data;
 using System.Collections.Generic;
 using Galbenia;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -26,7 +24,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Serial
     public class SerialDataProvider : TelriDor.Web.Core.DataProviderQuery.MemoryDataProviderBase<SerialPageParam>
     {
         public SerialDataProvider(SerialPageParam pageparam)
-            : base(new Func<string>(ConnectionUtils.GetSessionConnectionString), pageparam, true)
+            : base(ConnectionUtils.GetSessionConnectionString, pageparam, true)
         {
             // Query on first load so the serial list appears straight away.
             this.IsFirstSkipQuery = false;

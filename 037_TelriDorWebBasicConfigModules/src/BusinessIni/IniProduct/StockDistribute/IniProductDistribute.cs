@@ -1,10 +1,8 @@
 using Galbenia;
 using TelriDor;
-using Galbenia.Data;
 using System;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using Galbenia.Web.Mvc;
 using System.Web;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;

@@ -1,17 +1,10 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.TelriDorJson;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.CommonModules.ServiceUtils;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.ComponentUlits;
-using TelriDor.Web.Core.Converter;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.DataValidate.Script;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Collaboration.History;
-using TelriDor.Web.Models.Collaboration.MessageTypeAModels;
-using TelriDor.Web.Models.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
@@ -20,6 +13,7 @@ using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Tree
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     /// <summary>
     /// Page controller for opening finished-product stock; Initialize fills the Context values the
     /// page script reads, and the WebMethods answer per-product questions about serial entry.

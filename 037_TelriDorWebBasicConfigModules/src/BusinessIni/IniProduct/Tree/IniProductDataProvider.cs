@@ -1,10 +1,7 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.GridModel;
-using TelriDor.Web.CommonModules.GridServices;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Helpers;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System;

@@ -3,36 +3,27 @@ using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.StockIntegrated.Dtos;
-using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.StockIntegrated.Outputs;
-using TelriDor.Web.BasicConfigModules.Domain.BusinessBase.CheckOut.StockIntegrated;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.BaseSetting;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Validation;
 using TelriDor.Web.CommonModules.ServiceUtils;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CoreModules.ModuleServices.PrintService;
-using TelriDor.Web.Models.Entitys.BillEntity;
-using TelriDor.Web.Permissions;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
 using System.Transactions;
-using JalviTec.ORM.Mapper;
 using JalviTec.Standard;
 using JalviTec.Standard.Extensions;
 using TelriDor.Web.Config;
-using TelriDor.Web.DataValidate.Warehouse;
 using Galbenia.Web.Script;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     public class EditIni_FIFO : IocResolvePage<IniStockPageAction>
     {
         public int PID = 0;

@@ -4,7 +4,6 @@ using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Models;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;

@@ -2,8 +2,6 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.EmployeeModule;
-using TelriDor.Utility.Container;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos;
 using TelriDor.Web.BillPublicService.Common;
@@ -18,12 +16,11 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     public class EditIni_Manually : IocResolvePage<IniStockPageAction>
     {
         public int PID = 0;

@@ -12,9 +12,9 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit
     using TelriDor.Web.Core.Billings.Validation;
     using TelriDor.Web.Core.Operator;
     using TelriDor.Web.Core.Operator.Power;
-    using TelriDor.Web.Core.Runtime;
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.FrameWorks.Runtime.Validation;
+    using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;

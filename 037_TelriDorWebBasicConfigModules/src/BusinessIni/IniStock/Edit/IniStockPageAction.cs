@@ -2,7 +2,6 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit
 {
     using System.Collections.Generic;
     using TelriDor.Web.Config;
-    using TelriDor.Web.Core.Billings.Bills.Listing;
     using TelriDor.Web.Core.Operator.Power;
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
@@ -12,6 +13,7 @@ using TelriDor.Web.Config;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     /// <summary>
     /// Opening-stock editor for one product in one warehouse, keyed by the pid and kid page
     /// parameters.

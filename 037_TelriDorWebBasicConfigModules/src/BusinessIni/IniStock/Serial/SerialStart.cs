@@ -6,8 +6,6 @@ using System.Web;
 using Galbenia;
 using TelriDor;
 using  TelriDor.DbConnection;
-using TelriDor.DbConnection.DataAccess;
-using TelriDor.Web.BasicConfigModules.Model;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
@@ -15,7 +13,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.OpManage.Core;
 using JalviTec.ORM;
-using static TelriDor.Web.BaseModules.BasePage.BasePageInformation;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Serial
 {
@@ -30,7 +27,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Serial
             // SID must be set here, before GetStatus and GetIniSflag run further down. Both read
             // pageParams.SID to decide whether the opening balance is locked.
             pageParams.SID = ( UserInfoSetting.SID ).ToString();
-            int ifToKTypeId = pageParams.toKtypeid;
+            int ifToKTypeId = Convert.ToInt32(pageParams.toKtypeid);
             string state = pageParams.State;                                                  //状态
 
             string statusLabel = string.Empty;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.ServiceUtils;
@@ -16,6 +14,7 @@ using Galbenia.Web.Script;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Tree
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     public class IniStock_TreeList : ReportBaseController<IniStock_TreeList_PageParam>
     {
         public override void Initialize()

@@ -16,10 +16,11 @@ using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     /// <summary>
     /// Editor for one product and unit pair. The title and the serial panel change with the costing
     /// mode passed in the page parameters.

@@ -5,11 +5,9 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
 using TelriDor.Web.Config;
 
 using Galbenia.Web.Ajax;
@@ -17,6 +15,7 @@ using System.Data.SqlClient;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     /// <summary>
     /// Edit page for one product's opening balance held at one subcontractor partner, keyed by the
     /// pid and bid page parameters.

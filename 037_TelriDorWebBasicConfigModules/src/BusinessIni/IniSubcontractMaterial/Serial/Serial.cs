@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using TelriDor.Web.Core.Extensions;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core;
 using JalviTec.ORM;
@@ -10,7 +8,6 @@ using Galbenia;
 using Galbenia.Web;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Serialize;
 using TelriDor.Web.Core.DataProviderQuery;
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Serial
 {

@@ -4,7 +4,6 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Ser
     using Galbenia.Web.Ajax;
     using Galbenia.Web.Script;
     using DbConnection;
-    using TelriDor.Web.CommonModules.BusinessIni.IniSerial;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core;
     using TelriDor.Web.Core.Pages;

@@ -1,39 +1,20 @@
 using System;
-using TelriDor.Web.BasicConfigModules.BusinessIni.Utils;
-using TelriDor.Web.FrameWorks.Constants;
 using Galbenia.Web;
-using TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniPTypeSerialManage.Service;
-using TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniPTypeSerialManage.Domain;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CommonModules.BusinessUtils;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.ServiceUtils;
 using Galbenia;
-using TelriDor.Web.CoreModules.UI.Utils;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Base;
-using TelriDor.Web.CommonModules.BusinessUtils.Model;
 using TelriDor.Web.DataValidate;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniPTypeSerialManage.Repository;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using TelriDor.Web.Config.Model.Errors;
-using TelriDor.Web.CommonModules.Model;
-using TelriDor.Web.CommonModules.BusinessUtils.Service;
-using TelriDor.Web.OpManage.Core.Util;
 using TelriDor.Web.Logger;
 using Galbenia.Web.Script;
-using TelriDor.Web.CoreModules.UI.Report;
-using TelriDor.Web.CoreModules.Pages;
-using TelriDor.Web.CoreModules.Pages.UIServices;
-using TelriDor.Web.Core.Service;
-using TelriDor.Web.Core.Pages.Services;
-using TelriDor.Web.Models.Core;
-using TelriDor.Web.CoreModules.UI.Grid;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Tree
 {   
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     public class IniSubcontractMaterial : ReportBaseController<IniSubcontractMaterialPageParam>
     {
         public override void Initialize()

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using Galbenia.Web.Script;
@@ -10,11 +9,8 @@ using System.Data.SqlClient;
 using Galbenia;
 using Galbenia.Web;
 using TelriDor;
-using Galbenia.Extensions;
 using Galbenia.Web.Extensions;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.CoreModules.Core.BillReferLog;
-using TelriDor.Web.CoreModules.Domain.BillRefer;
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Tree
 {
     /// <summary>

@@ -2,7 +2,6 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Application.Core.Security;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniWorkShop;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
@@ -11,7 +10,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
@@ -20,6 +18,7 @@ using System.Linq;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     /// <summary>
     /// 车间期初录入
     /// </summary>

@@ -2,6 +2,7 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.ServiceUtils;
@@ -9,6 +10,7 @@ using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Edit
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     /// <summary>
     /// Page for one product's opening stock in one workshop; pid and wid come from the page
     /// parameters and drive every query.

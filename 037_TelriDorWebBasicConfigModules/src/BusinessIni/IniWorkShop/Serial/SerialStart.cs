@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Web.UI;
 using System.Linq;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
@@ -8,12 +7,9 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Provider;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.OpManage.Core.Utilities;
-using TelriDor.Web.Core.Utilities;
 using JalviTec.ORM;
 using System.Data;
 

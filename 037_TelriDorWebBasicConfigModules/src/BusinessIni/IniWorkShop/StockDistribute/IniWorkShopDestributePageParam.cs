@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Attributes;
 using TelriDor.Web.Core.Pages;
 using System;
 

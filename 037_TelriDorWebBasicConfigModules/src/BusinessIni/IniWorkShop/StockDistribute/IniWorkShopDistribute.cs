@@ -1,12 +1,6 @@
-using Galbenia.Web.Mvc;
-using Galbenia.Web.Script.GridControl;
-using TelriDor.Resource;
 using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Document;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Reports;
-using TelriDor.Web.Core.Reports.Scripts;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.StockDistribute

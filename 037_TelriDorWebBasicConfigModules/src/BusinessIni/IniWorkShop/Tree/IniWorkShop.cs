@@ -1,12 +1,8 @@
 using System;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Domain;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.DataModel;
-using Galbenia.Web.Interface;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.ServiceUtils;
-using TelriDor.Protocol.Data;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using AutoMapper;
@@ -14,12 +10,10 @@ using TelriDor.Web.FrameWorks;
 using JalviTec.Standard;
 using NPOI.OpenXmlFormats.Dml.WordProcessing;
 using JalviTec.ORM;
-using Galbenia.Web.Application;
 using Galbenia.Web.Script;
-using TelriDor.Protocol;
-using JalviTec.Wrapper;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Tree {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     public class IniWorkShop: ReportBaseController<IniWorkShopPageParam> {
         public override void Initialize() {
             base.Initialize();

@@ -1,15 +1,10 @@
 using System;
 using TelriDor.DbConnection;
-using TelriDor.Logger;
 using JalviTec.ORM;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
-using Galbenia.Web.Script.GridControl;
 using TelriDor.Web.Core.Pages;
 using System.Data;
-using Galbenia.Web.JSON;
-using Galbenia.Web.Pager;
-using TelriDor.Resource;
 using JalviTec.Standard;
 
 namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Tree
