@@ -5,14 +5,10 @@ using System.IO;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Domain;
-using TelriDor.Domain.Repositories;
-using TelriDor.Domain.UnitOfWork;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Entities;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
 {
@@ -31,7 +27,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
 
         public ComplexRuleForPrice()
         {
-            billType = BillType.复杂规则;
+            billType = BillType.COMPLEX_PRICERULE;
             PublicAppService = Resolve<Web.BillPublicService.Common.IPublicAppService>();
             complexRuleForPriceAppSevice = Resolve<Application.Services.PriceInfo.IComplexRuleForPriceAppSevice>();
         }
@@ -41,7 +37,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
             base.Initialize();
             if (pageParams == null)
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.复杂规则);
+                Context["Bill"] = PublicAppService.NewBill(BillType.COMPLEX_PRICERULE);
                 Context["billnumberid"] = -1;
             }
             else if (pageParams.ContainsKey("billnumberid") && int.Parse(pageParams["billnumberid"].ToString()) > 0)
@@ -52,10 +48,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
             }
             else
             {
-                Context["Bill"] = PublicAppService.NewBill(BillType.复杂规则);
+                Context["Bill"] = PublicAppService.NewBill(BillType.COMPLEX_PRICERULE);
                 Context["billnumberid"] = -1;
             }
-            Context["billtype"] = BillType.复杂规则;
+            Context["billtype"] = BillType.COMPLEX_PRICERULE;
             Context["Maker"] = UserInfoSetting.UserName;
             Context["IsT9Version"] = Core.VersionInfo.IsS9Version();
             Context["viptypes"] = GetViptype();

@@ -1,4 +1,3 @@
-using TelriDor.Domain.Repositories;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;

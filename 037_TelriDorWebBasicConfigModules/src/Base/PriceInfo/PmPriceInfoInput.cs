@@ -1,4 +1,3 @@
-using TelriDor.Domain.Repositories;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
@@ -7,7 +6,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Models;
 using Galbenia.Web.Script;
-using TelriDor.Domain;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
 {

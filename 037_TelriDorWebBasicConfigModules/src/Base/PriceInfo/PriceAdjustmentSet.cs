@@ -25,9 +25,9 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
             {
                 Context["title"] = "生成新价格表";
             }
-            Context["digitlist"] = GetDigitList(TelriDor.DigitType.单价小数);
-            Context["disdigitlist"] = GetDigitList(TelriDor.DigitType.折扣小数);
-            Context["ratedigitlist"] = GetDigitList(TelriDor.DigitType.汇率整数);
+            Context["digitlist"] = GetDigitList(TelriDor.DigitType.Price);
+            Context["disdigitlist"] = GetDigitList(TelriDor.DigitType.Discount);
+            Context["ratedigitlist"] = GetDigitList(TelriDor.DigitType.ExchangeRate);
         }
 
         private string GetDigitList(TelriDor.DigitType type)

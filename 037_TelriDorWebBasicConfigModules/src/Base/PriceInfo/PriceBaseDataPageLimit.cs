@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.BasicConfigModules.Domain.Power;
 using TelriDor.Web.Config;
 
 
@@ -19,7 +18,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
         public bool Invoke(ILimitData data)
         {
             PriceBaseDataPagePowerItem item = (PriceBaseDataPagePowerItem)data.LimitEnum;
-            if (item == PriceBaseDataPagePowerItem.Set)
+            if (item == PriceBaseDataPagePowerItem.SaveDraft)
             {
                 return LimitSetting.LIMIT_PRICE_BASEINFO_SET;
             }

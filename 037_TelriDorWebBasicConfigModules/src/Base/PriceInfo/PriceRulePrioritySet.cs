@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 
-using TelriDor.Web.Core.Pages.Attributes;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core;

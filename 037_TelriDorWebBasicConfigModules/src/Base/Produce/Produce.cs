@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Transactions;
-using Galbenia.Dependency.Impl;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor;

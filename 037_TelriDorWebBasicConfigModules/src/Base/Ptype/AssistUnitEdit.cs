@@ -6,9 +6,7 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Linq;
 using TelriDor.DbConnection;
-using TelriDor.Support.Exceptions;
 using Galbenia.Exceptions;
 using JalviTec.ORM;
 

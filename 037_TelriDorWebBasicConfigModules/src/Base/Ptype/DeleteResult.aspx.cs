@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using Galbenia.Windsor;
 using System.Linq;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Ptype

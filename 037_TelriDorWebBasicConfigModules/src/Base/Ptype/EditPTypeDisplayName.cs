@@ -5,10 +5,7 @@ using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Linq;
-using TelriDor.Support.Services;
 using TelriDor.DbConnection;
-using ICSharpCode.SharpZipLib.Checksums;
 using System.Data;
 using Galbenia.Dependency;
 using Galbenia.Language;
@@ -17,7 +14,6 @@ using TelriDor.Web.BasicConfigModules.Application.Services.Ptype;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
 using JalviTec.ORM;
 using TelriDor.Web.Config;
-using TelriDor.Web.Db.Model;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Ptype
 {

@@ -1,7 +1,5 @@
-using Galbenia.Linq;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Support.Services;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using Galbenia.Language;

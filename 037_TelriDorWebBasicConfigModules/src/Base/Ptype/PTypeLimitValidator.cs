@@ -13,7 +13,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
             var power = (PtypePagePowerItem)data.LimitEnum;
             switch (power)
             {
-                case PtypePagePowerItem.View:
+                case PtypePagePowerItem.SeePage:
                     if(data.PageParams is PTypeEditPageParams pTypeEditPageParams && pTypeEditPageParams.isBillLook==1)
                     {
                         return LimitSetting.LIMIT_PTYPEDETAIL;

@@ -1,26 +1,16 @@
 using Galbenia.Language;
-using Galbenia.Linq;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Script.AmisSchema;
-using Galbenia.Web.Script.Components;
-using Galbenia.Web.Script.Settings;
-using TelriDor.Support.Services;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
 using TelriDor.Web.BasicConfigModules.Application.Services.Ptype;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.BasicConfigModules.Base.Ptype.ColumnSetSupport;
 using TelriDor.Web.BasicConfigModules.Base.Ptype.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.Ptype.PageRefrences;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Service;
-using TelriDor.Web.BasicConfigModules.Base.StaticPtypes;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Controllers.Basis.Ptype;
-using TelriDor.Web.Db.Model;
-using PageRefrences;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -107,7 +97,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
                 INNER JOIN Bas_ptype P2 ON P.TYPEID LIKE P2.TYPEID +'%'
 				 WHERE L.EID = @eid
                 AND P2.typeId like @typeid +'%'
-                AND L.flag = 1", dbDataParams, returnDbDefaultValue: true);
+                AND L.flag = 1", dbDataParams);
                 if (res == null)
                     return new UserRangeDto
                     {
@@ -163,7 +153,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
                 var dbDataParams = new SqlDbParameters();
                 dbDataParams.Add("@eid", SessionManager.EID);
 
-                return dbContext.SelectFirstRow("SELECT MangerPTypeID FROM dbo.Sys_Loginuser WHERE EID = @eid", dbDataParams, returnDbDefaultValue: true).GetValue<string>("mangerptypeid", "00000");
+                return dbContext.SelectFirstRow("SELECT MangerPTypeID FROM dbo.Sys_Loginuser WHERE EID = @eid", dbDataParams).GetValue<string>("mangerptypeid", "00000");
             }
         }
 

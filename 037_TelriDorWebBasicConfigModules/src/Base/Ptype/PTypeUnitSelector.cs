@@ -1,10 +1,6 @@
-using Galbenia.Linq;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.FrameSupportModel.ErrorPrompt;
-using TelriDor.Support.Exceptions;
-using TelriDor.Support.Services;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Service;
 using TelriDor.Web.Core.DataProviderQuery;

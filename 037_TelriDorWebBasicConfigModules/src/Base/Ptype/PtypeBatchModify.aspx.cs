@@ -1,6 +1,5 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.BasicConfigModules.Application.Ptype;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.IO;
 using System.Reflection;
@@ -24,28 +25,15 @@ using TelriDor.Web.Core.DataProviderQuery;
 
 using TelriDor.Web.Config;
 using TelriDor.Web.Config.BaseInfoCache;
-using TelriDor.Web.Config.ApplyService;
-using TelriDor.Web.PageRefrences;
-using TelriDor.Web.Core.InitializationRule;
-using TelriDor.Web.Core.Session;
 using TelriDor.Web.Logger;
 using TelriDor.Web.OpManage.Core;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.Core.Log;
-using TelriDor.Web.Script.CoreService;
 using TelriDor.Web.BasicConfigModules.Base.Ptype.PageRefrences;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
-using TelriDor.Web.Core.Operator.Power.ProhibitItem;
-using TelriDor.Web.BasicConfigModules.PublicService.Services;
-using TelriDor.Web.Core.CustomDesgin;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
-using TelriDor.Web.Core.Infos;
-using TelriDor.Web.Core.Localize;
-using TelriDor.Web.DataValidate.DbAccess.T6;
 using TelriDor.Web.CommonModules.BaseInfoFiles;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BasicConfigModules.Base.Ptype.Domain.Service;
 using TelriDor.Web.BasicConfigModules.Base.Ptype;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Ptype
@@ -73,64 +61,64 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
             {
                 entry["isservice"] = IsServiceVaule(this.pageParams);
             }
-            this.Context.stopbuy = entry.GetValue<int>("stopbuy");//停用往来客商
-            this.Context.FreeItemEnabled = UserConfigSetting.IsFreeItem;
+            this.Context["stopbuy"] = entry.GetValue<int>("stopbuy");//停用往来客商
+            this.Context["FreeItemEnabled"] = UserConfigSetting.IsFreeItem;
 
             if (this.pageParams.Type == (int)FBaseInfoType.AddFans || this.pageParams.Type == (int)FBaseInfoType.AddBrothers)
             {
                 if ("00000".Equals(this.pageParams.ParentTypeId))
                 {
-                    this.Context.PTypeIsUsed = false;
-                    this.Context.IsServiceOld = 0;
+                    this.Context["PTypeIsUsed"] = false;
+                    this.Context["IsServiceOld"] = 0;
                 }
                 else
                 {
-                    this.Context.IsServiceOld = entry.GetValue<bool>("isservice") ? 1 : 2;
+                    this.Context["IsServiceOld"] = entry.GetValue<bool>("isservice") ? 1 : 2;
                 }
             }
             else
             {
-                this.Context.IsServiceOld = entry.GetValue<bool>("isservice") ? 1 : 2;
+                this.Context["IsServiceOld"] = entry.GetValue<bool>("isservice") ? 1 : 2;
             }
             bool PTypeIsUsed = CheckIsExistDraftAndOrderM(int.Parse(entry["id"].ToString()));
-            this.Context.PTypeIsUsed = PTypeIsUsed;
+            this.Context["PTypeIsUsed"] = PTypeIsUsed;
             entry["details"] = this.GetBaseAttachFiles(entry.GetValue<string>("id"), (int)TelriDor.Web.CommonModules.BaseExcelInfoConfig.BaseExcelInfoType.PTypeInfo, "").GetValue<HashObjectList>("details");
             entry["baseid"] = entry.GetValue<int>("id");
 
-            Context.Entry = entry;
-            Context.IsNotV8Version = !VersionInfo.IsS9Version();
-            Context.IsNotV8VersionAndUsedCargo = UserConfigSetting.mngcargospace && !VersionInfo.IsS9Version();
-            Context.UsedSerial = UserConfigSetting.mngSerial;
-            Context.UsedValidDays = true;
-            Context.Iamges = null;
-            Context.IniCanModify = UserConfigSetting.IniCanModify;
-            Context.UsedServiceProduct = UserConfigSetting.useserviceproduct == 1;
-            Context.UsedScaleWeight = UserConfigSetting.UseRelectronWeigh;
-            Context.UsedATypeFrom = UserConfigSetting.UseAtypeFrom;
-            Context.UsedCargo = UserConfigSetting.mngcargospace;
-            Context.UsedDoubleUnit = UserConfigSetting.DoubleUnit;
-            Context.defaultunitrow = UserConfigSetting.DoubleUnit ? 3 : 1;
-            Context.UsedCombinationProduct = UserConfigSetting.CombinAtionProduct;
-            Context.UsedGoodsNumber = UserConfigSetting.IfUseGoodsNumber;
-            Context.UsedTransport = UserConfigSetting.UseTransport;
-            Context.CodeRepeatTip = UserConfigSetting.CodeRepeatTip;//商品多条码相同多单位是否允许重复
-            Context.EuqalProName = UserConfigSetting.EqualProName;//商品名称与商品简称相同
-            Context.SID = UserInfoSetting.SID;
-            Context.DefaultStockEnabled = entry.GetValue<string>("kfullname") != "******";
-            Context.DefaultCargoEnabled = entry.GetValue<string>("kfullname") != "******";
-            Context.AllEntryCodes = (this.pageParams.Type == (int)FBaseInfoType.EditFans || this.pageParams.Type == (int)FBaseInfoType.EditBrothers) ? GetEntryCodes() : null;//其他多条码
-            Context.PermitedToModify = LimitSetting.LIMIT_PTYPE_BASE_MODIFY;
+            Context["Entry"] = entry;
+            Context["IsNotV8Version"] = !VersionInfo.IsS9Version();
+            Context["IsNotV8VersionAndUsedCargo"] = UserConfigSetting.mngcargospace && !VersionInfo.IsS9Version();
+            Context["UsedSerial"] = UserConfigSetting.mngSerial;
+            Context["UsedValidDays"] = true;
+            Context["Iamges"] = null;
+            Context["IniCanModify"] = UserConfigSetting.IniCanModify;
+            Context["UsedServiceProduct"] = UserConfigSetting.useserviceproduct == 1;
+            Context["UsedScaleWeight"] = UserConfigSetting.UseRelectronWeigh;
+            Context["UsedATypeFrom"] = UserConfigSetting.UseAtypeFrom;
+            Context["UsedCargo"] = UserConfigSetting.mngcargospace;
+            Context["UsedDoubleUnit"] = UserConfigSetting.DoubleUnit;
+            Context["defaultunitrow"] = UserConfigSetting.DoubleUnit ? 3 : 1;
+            Context["UsedCombinationProduct"] = UserConfigSetting.CombinAtionProduct;
+            Context["UsedGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber;
+            Context["UsedTransport"] = UserConfigSetting.UseTransport;
+            Context["CodeRepeatTip"] = UserConfigSetting.CodeRepeatTip;//商品多条码相同多单位是否允许重复
+            Context["EuqalProName"] = UserConfigSetting.EqualProName;//商品名称与商品简称相同
+            Context["SID"] = UserInfoSetting.SID;
+            Context["DefaultStockEnabled"] = entry.GetValue<string>("kfullname") != "******";
+            Context["DefaultCargoEnabled"] = entry.GetValue<string>("kfullname") != "******";
+            Context["AllEntryCodes"] = (this.pageParams.Type == (int)FBaseInfoType.EditFans || this.pageParams.Type == (int)FBaseInfoType.EditBrothers) ? GetEntryCodes() : null;//其他多条码
+            Context["PermitedToModify"] = LimitSetting.LIMIT_PTYPE_BASE_MODIFY;
             //自定义项
-            Context.customControls = CustomDesignHelper.GetCustomControls("1");
-            Context.costing = UserConfigSetting.Costing == 4;
-            Context.EqualEntryCode = UserConfigSetting.EqualEntryCode;
-            Context.UsedPtypeBrand = UserConfigSetting.UserPtypeBrand;
-            Context.Ischeckcostprice = LimitSetting.LIMIT_CHECKCOSTPRICE;//true表示查看成本隐藏   
-            Context.fixedcostprice = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";//true表示查看成本隐藏 false表示查看成本不隐藏
+            Context["customControls"] = CustomDesignHelper.GetCustomControls("1");
+            Context["costing"] = UserConfigSetting.Costing == 4;
+            Context["EqualEntryCode"] = UserConfigSetting.EqualEntryCode;
+            Context["UsedPtypeBrand"] = UserConfigSetting.UserPtypeBrand;
+            Context["Ischeckcostprice"] = LimitSetting.LIMIT_CHECKCOSTPRICE;//true表示查看成本隐藏   
+            Context["fixedcostprice"] = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";//true表示查看成本隐藏 false表示查看成本不隐藏
 
-            Context.title = "";
-            Context.ProdcutClassify = "1".Equals(SysDataSetting.ProdcutClassify) || "999".Equals(SysDataSetting.ProdcutClassify);
-            Context.AllowQC = UserConfigSetting.AllowBuyQC || UserConfigSetting.AllowSelfMadeQC || UserConfigSetting.AllowSubcontractQC;
+            Context["title"] = "";
+            Context["ProdcutClassify"] = "1".Equals(SysDataSetting.ProdcutClassify) || "999".Equals(SysDataSetting.ProdcutClassify);
+            Context["AllowQC"] = UserConfigSetting.AllowBuyQC || UserConfigSetting.AllowSelfMadeQC || UserConfigSetting.AllowSubcontractQC;
             bool BASE_MODIFY = false;
             // 1. 新增菜单
             if (this.pageParams.Type == (int)FBaseInfoType.AddFans || this.pageParams.Type == (int)FBaseInfoType.AddBrothers)
@@ -149,24 +137,24 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
             }
             if (this.pageParams.Id > 0 && this.pageParams.Type != (int)FBaseInfoType.AddBrothers)
             {
-                Context.title = "--修改";
+                Context["title"] = "--修改";
             }
-            Context.stocklist = GetStockList();
-            Context.isfreeitem = UserConfigSetting.IsFreeItem; //清仓加载
-            Context.user = SessionManager.EID;
-            Context.BASE_MODIFY = BASE_MODIFY;//商品修改
-            Context.isPrint = LimitSetting.LIMIT_PTYPE_BASE_PRINT;//商品打印
-            Context.isImport = LimitSetting.LIMIT_PTYPE_BASE_IMPORT;//商品导入
-            Context.isExport = LimitSetting.LIMIT_PTYPE_BASE_EXPORT;//商品导出
-            Context.ifserialt = UserConfigSetting.mngSerial && UserConfigSetting.SerialNumberFunction;
-            Context.fileuplimit = AppConfig.Current.MaxResponseFileMB;
+            Context["stocklist"] = GetStockList();
+            Context["isfreeitem"] = UserConfigSetting.IsFreeItem; //清仓加载
+            Context["user"] = SessionManager.EID;
+            Context["BASE_MODIFY"] = BASE_MODIFY;//商品修改
+            Context["isPrint"] = LimitSetting.LIMIT_PTYPE_BASE_PRINT;//商品打印
+            Context["isImport"] = LimitSetting.LIMIT_PTYPE_BASE_IMPORT;//商品导入
+            Context["isExport"] = LimitSetting.LIMIT_PTYPE_BASE_EXPORT;//商品导出
+            Context["ifserialt"] = UserConfigSetting.mngSerial && UserConfigSetting.SerialNumberFunction;
+            Context["fileuplimit"] = AppConfig.Current.MaxResponseFileMB;
             InitializePrePriceContext();
             //录单权限
-            Context.LIMIT_ANNEX_UPLOAD = LimitSetting.LIMIT_ANNEX_UPLOAD;
-            Context.LIMIT_ANNEX_DOWNLOAD = LimitSetting.LIMIT_ANNEX_DOWNLOAD;
-            Context.LIMIT_ANNEX_DELETE = LimitSetting.LIMIT_ANNEX_DELETE;
+            Context["LIMIT_ANNEX_UPLOAD"] = LimitSetting.LIMIT_ANNEX_UPLOAD;
+            Context["LIMIT_ANNEX_DOWNLOAD"] = LimitSetting.LIMIT_ANNEX_DOWNLOAD;
+            Context["LIMIT_ANNEX_DELETE"] = LimitSetting.LIMIT_ANNEX_DELETE;
             //计价方式，0为移动加权，1为先进先出，2为全月平均
-            Context.costlist = GetCostList();
+            Context["costlist"] = GetCostList();
             int prepid;
             int nextpid;
             int firstpid;
@@ -225,16 +213,16 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
                     }
                 }
             }
-            Context.prepid = prepid;
-            Context.nextpid = nextpid;
-            Context.firstpid = firstpid;
-            Context.lastpid = lastpid;
-            Context.score = scorepid;
-            Context.totalnum = totalnum;
-            Context.CanGoPre = prepid > 0 && (this.pageParams.Id != firstpid || (this.pageParams.FromPage == "bill" && this.pageParams.__rowIndex != 0)) ? "" : "gobtn-disabled";
-            Context.CanGoNext = nextpid > 0 && (this.pageParams.Id != lastpid || (this.pageParams.FromPage == "bill" && this.pageParams.__rowIndex != this.pageParams.rows.Count - 1)) ? "" : "gobtn-disabled";
-            Context.CanGoFirst = firstpid > 0 && (this.pageParams.Id != firstpid || (this.pageParams.FromPage == "bill" && this.pageParams.__rowIndex != 0)) ? "" : "gobtn-disabled";
-            Context.CanGoLast = lastpid > 0 && (this.pageParams.Id != lastpid || (this.pageParams.FromPage == "bill" && this.pageParams.__rowIndex != this.pageParams.rows.Count - 1)) ? "" : "gobtn-disabled";
+            Context["prepid"] = prepid;
+            Context["nextpid"] = nextpid;
+            Context["firstpid"] = firstpid;
+            Context["lastpid"] = lastpid;
+            Context["score"] = scorepid;
+            Context["totalnum"] = totalnum;
+            Context["CanGoPre"] = prepid > 0 && (this.pageParams.Id != firstpid || (this.pageParams.FromPage == "bill" && this.pageParams.__rowIndex != 0)) ? "" : "gobtn-disabled";
+            Context["CanGoNext"] = nextpid > 0 && (this.pageParams.Id != lastpid || (this.pageParams.FromPage == "bill" && this.pageParams.__rowIndex != this.pageParams.rows.Count - 1)) ? "" : "gobtn-disabled";
+            Context["CanGoFirst"] = firstpid > 0 && (this.pageParams.Id != firstpid || (this.pageParams.FromPage == "bill" && this.pageParams.__rowIndex != 0)) ? "" : "gobtn-disabled";
+            Context["CanGoLast"] = lastpid > 0 && (this.pageParams.Id != lastpid || (this.pageParams.FromPage == "bill" && this.pageParams.__rowIndex != this.pageParams.rows.Count - 1)) ? "" : "gobtn-disabled";
         }
 
         /// <summary>

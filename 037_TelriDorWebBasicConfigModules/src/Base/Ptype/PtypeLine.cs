@@ -12,23 +12,15 @@ using TelriDor.Web.BasicConfigModules.Base.Ptype.PageRefrences;
 using TelriDor.Web.BasicConfigModules.Base.Ptype.DataSources;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.BasicConfigModules.Base.Ptype;
-using Galbenia.Web.Script.DataSource;
 using Galbenia.Web.Script.UI;
-using TelriDor.Web.CoreModules.UI.Ptype;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.CommonModules.BillHelper;
-using TelriDor.Web.CommonModules.Operator.Dto;
 using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Config.Public;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
-using TelriDor.Web.BasicConfigModules.Base.Ptype.Config;
-using TelriDor.Web.BasicConfigModules.Base.Ptype.ExportStrategies.CommonStrategies;
-using TelriDor.Web.BasicConfigModules.Base.Ptype.DataSources.ExcelExport;
-using TelriDor.Web.BasicConfigModules.Base.Ptype.Domain;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Ptype
 {

@@ -5,7 +5,6 @@ using Galbenia.Web;
 using TelriDor.Repository;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script.UI;
-using Galbenia.Web.Script.DataSource;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 

@@ -18,10 +18,7 @@ using TelriDor.Web.BasicConfigModules.Base.Ptype.PageRefrences;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Ptype;
-using TelriDor.Web.Enums;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Repository;
 using TelriDor.DbConnection;
 using PTypeDomain = TelriDor.Web.BasicConfigModules.Base.Ptype;
 
@@ -99,7 +96,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
                 null; //直接在ASPX页面控制
             this.Context["MangerPTypeID"] = this.ReturnUserRange();
             this.Context["isfreeitem"] = Config.UserConfigSetting.IsFreeItem;
-            this.Context["user"] = this.SessionManager.EID;
+            this.Context["user"] = SessionManager.EID;
             this.Context["costing"] = Config.UserConfigSetting.Costing == 4 ? true : false;
             this.Context["department"] = Config.LimitSetting.LIMIT_BASE_PTYPE_SORT;
             // An empty string lets the real value through; "****" is what the page shows in place
@@ -185,7 +182,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
                 sqlParameters.Add("@rootURL", WebUtils.AppRootPath);
                 sqlParameters.Add("@AccountID", SessionManager.AccountId());
                 return dbContext.QueryDataTable("Web_Bas_QueryPtype", sqlParameters,
-                    commandType: CommandType.StoredProcedure, buffered: true);
+                    commandType: CommandType.StoredProcedure);
             }
 
         }

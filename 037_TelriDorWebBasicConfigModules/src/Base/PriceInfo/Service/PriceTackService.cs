@@ -1,23 +1,11 @@
-using TelriDor.Standard.Dict;
-using TelriDor.Standard.Extensions;
 using TelriDor.Web.BasicConfigModules.Base.PriceInfo.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Query;
 using System;
 using System.Data;
 using System.Collections.Generic;
 using TelriDor.Web.OpManage.Core;
 using TelriDor.DbConnection;
-using TelriDor.Web.OpManage.Core.Base.Security;
-using TelriDor.Web.OpManage.Core.Manage.Employee;
-using TelriDor.Web.OpManage.Core.Manage.Employee.PropPlan;
-using TelriDor.Web.OpManage.Core.Manage.Employee.PropPlan.Clause;
-using TelriDor.Web.PublicService.DictService;
-using TelriDor.Web.PublicService.PublicDataService;
-using TelriDor.Web.PublicService.PurchaseStockService.Dtos;
-using TelriDor.Web.PublicService.SupplierService.Dtos;
-using TelriDor.Web.System.Standards.Dict;
 namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo.Service
 {
     /// <summary>

@@ -6,7 +6,7 @@ using TelriDor.Web.BasicConfigModules.Base.PriceStrategy.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.PriceStrategy.PageAction;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.VersionInfo;
+using static TelriDor.Web.Core.VersionInfo;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 

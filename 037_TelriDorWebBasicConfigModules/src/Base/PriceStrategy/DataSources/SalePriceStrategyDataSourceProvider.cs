@@ -3,7 +3,7 @@ using System.Data;
 
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.VersionInfo;
+using static TelriDor.Web.Core.VersionInfo;
 namespace TelriDor.Web.BasicConfigModules.Base.PriceStrategy.DataSources
 {
     /// <summary>

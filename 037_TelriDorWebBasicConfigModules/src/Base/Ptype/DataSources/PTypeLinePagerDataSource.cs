@@ -8,6 +8,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Web;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Ptype.DataSources

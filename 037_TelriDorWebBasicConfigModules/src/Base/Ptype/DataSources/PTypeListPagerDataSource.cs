@@ -10,9 +10,7 @@ using Galbenia.Web.Script;
 using JalviTec.ORM;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BasicConfigModules.Base.Ptype.PageRefrences;
-using TelriDor.Web.BasicConfigModules.Application.Service.Ptype;
 using TelriDor.Web.BasicConfigModules.Domain;
-using TelriDor.Web.BasicConfigModules.Domain.Entities;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Ptype.DataSources
 {

@@ -1,9 +1,7 @@
-using Galbenia.Data.Extensions;
 using Galbenia.Web.Ajax;
 using Dapper;
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys.Bas;
-using TelriDor.Repository.Entitys.Sys;
 using TelriDor.Versions;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
