@@ -479,7 +479,7 @@ namespace Galbenia.Web.Script
         /// Runs the procedure with its parameters given by position: their names are read from the
         /// database (SqlCommandBuilder.DeriveParameters) in the procedure's order.
         /// </summary>
-        public DataTable ExecuteProcedure(string procedureName, object[] parameterValues)
+        public DataTable ExecuteProcedure(string procedureName, params object[] parameterValues)
         {
             using (var command = new SqlCommand(procedureName, this.Connection, this.transaction) { CommandType = CommandType.StoredProcedure })
             {

@@ -182,7 +182,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
                 sqlParameters.Add("@rootURL", WebUtils.AppRootPath);
                 sqlParameters.Add("@AccountID", SessionManager.AccountId());
                 return dbContext.QueryDataTable("Web_Bas_QueryPtype", sqlParameters,
-                    commandType: CommandType.StoredProcedure);
+                    commandType: CommandType.StoredProcedure, buffered: true);
             }
 
         }

@@ -43,7 +43,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
 
                 sqlParameters.Add("@codeTypeID", codeTypeID);
                 return dbContext.QueryDataTable("select CodeValueID,CodeTypeID,CodeValue from Bas_CodeValue where CodeTypeID=@codeTypeID and Deleted=0 order by ShowOrder", sqlParameters,
-                    commandType: CommandType.Text);
+                    commandType: CommandType.Text, buffered: true);
             }
 
         }

@@ -43,7 +43,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo.DataSource
                 {
                     // The 120-second timeout is longer than the default because this procedure can
                     // run long.
-                    data = dbContext.QueryDataTable("Web_MemoPtypeQuery", sparams, timeout: 120, commandType: CommandType.StoredProcedure);
+                    data = dbContext.QueryDataTable("Web_MemoPtypeQuery", sparams, commandTimeout: 120, commandType: CommandType.StoredProcedure);
                 }
                 return data;
         }
