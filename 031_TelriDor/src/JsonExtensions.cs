@@ -12,7 +12,7 @@ namespace TelriDor
         /// Returns null for null input. lowerproperty wins over camelCase when both are set, and
         /// type only matters when it is typeof(DataTable).
         /// </summary>
-        public static string ToJsonString(this object obj, Type type = null, bool camelCase = false, bool indented = false, bool lowerproperty = false)
+        public static string ToJsonString(this object obj, Type type = null, bool camelCase = false, bool indented = false, bool lowerproperty = false, bool useUtcTime = false)
         {
             if (obj == null)
             {
@@ -34,6 +34,10 @@ namespace TelriDor
             }
             IsoDateTimeConverter isoDateTimeConverter = new IsoDateTimeConverter();
             isoDateTimeConverter.DateTimeFormat = "yyyy-MM-dd HH:mm:ss";
+            if (useUtcTime)
+            {
+                isoDateTimeConverter.DateTimeStyles = System.Globalization.DateTimeStyles.AdjustToUniversal;
+            }
 
             if (type == typeof(DataTable))
             {

@@ -474,5 +474,22 @@ namespace Galbenia.Web.Script
         {
             return value ?? string.Empty;
         }
+
+        /// <summary>
+        /// Runs the procedure with its parameters given by position: their names are read from the
+        /// database (SqlCommandBuilder.DeriveParameters) in the procedure's order.
+        /// </summary>
+        public DataTable ExecuteProcedure(string procedureName, params object[] parameterValues)
+        {
+            using (var command = new SqlCommand(procedureName, this.Connection, this.transaction) { CommandType = CommandType.StoredProcedure })
+            {
+                SqlCommandBuilder.DeriveParameters(command);
+                int i = 0;
+                foreach (SqlParameter parameter in command.Parameters)
+                    if (parameter.Direction != ParameterDirection.ReturnValue && i < parameterValues.Length)
+                        this.AddParameter(parameter.ParameterName, parameterValues[i++]);
+            }
+            return this.ExecuteProcedure(procedureName);
+        }
     }
 }

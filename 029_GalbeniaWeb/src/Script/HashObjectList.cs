@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Galbenia.Web.Script
 {
@@ -19,6 +20,20 @@ namespace Galbenia.Web.Script
         public void Add(string[] keys, object[] values)
         {
             Add(new HashObject(keys, values));
+        }
+
+        public void Sort(string key, bool desc = false)
+        {
+            var sorted = desc ? this.OrderByDescending(r => Value(r, key)).ToList()
+                : this.OrderBy(r => Value(r, key)).ToList();
+            Clear();
+            AddRange(sorted);
+        }
+
+        private static object Value(IHashObject row, string key)
+        {
+            var value = row[key];
+            return value is System.DBNull ? null : value;
         }
     }
 }

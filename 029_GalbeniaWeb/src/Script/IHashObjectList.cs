@@ -7,5 +7,9 @@ namespace Galbenia.Web.Script
     /// </summary>
     public interface IHashObjectList : IList<IHashObject>
     {
+        /// <summary>
+        /// Orders the rows by the value of one key, ascending, or descending when desc is set.
+        /// </summary>
+        void Sort(string key, bool desc = false);
     }
 }

@@ -5,7 +5,6 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
 
     using TelriDor.DbConnection;
     using TelriDor.Web.Config;
-    using TelriDor.Web.CoreBusiness;
     using System;
     using System.IO;
     using TelriDor.Web.FrameWorks;
@@ -18,7 +17,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
     using System.Data.SqlClient;
     using JalviTec.ORM;
     using System.Data;
-    using TelriDor.Web.Model;
+    using DbType = System.Data.DbType;
 
     public partial class BackCreateAccount : Page
     {

@@ -2,16 +2,13 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
 {
     using Galbenia.Web.Ajax;
     using Galbenia.Web.Script;
-    using Galbenia.Web.Script.Serialization;
 
-    using TelriDor.Web.CoreBusiness;
     using System;
     using System.Collections.Generic;
     using System.Data;
     using TelriDor.DbConnection;
     using TelriDor.Web.FrameWorks;
     using JalviTec.ORM;
-    using TelriDor.Web.Model;
 
     public partial class CalendarBatchSet : Page
     {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using JalviTec.ORM;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -11,7 +12,6 @@ using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.RealTime;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.FrameWorks.Cache;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 

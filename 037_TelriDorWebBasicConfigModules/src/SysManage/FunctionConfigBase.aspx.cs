@@ -10,23 +10,16 @@ using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.DataValidate.VipManage;
-using TelriDor.Web.DataValidate.WriteOffBill;
 using TelriDor.Repository.Entitys;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.BasicConfigModules.Domain;
-using TelriDor.Web.BasicConfigModules.Domain.BasicConfiguration;
-using TelriDor.Web.BasicConfigModules.Domain.BillConfigurations;
 using TelriDor.Web.Config;
 using System.Data;
 using TelriDor.Web.Config.BaseInfoCache.Ptype;
 using TelriDor.Web.BasicConfigModules.Base.PriceStrategy.DataSources;
 using TelriDor.Web.DataValidate.SysManage;
 using TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations;
-using TelriDor.Web.BasicConfigModules.SysManage.FunctionConfig;
-using TelriDor.Web.BasicConfigModules.Domain.BuyBill;
-using TelriDor.Web.BasicConfigModules.Domain.Inventory.Handler;
 using TelriDor.Web.DataValidate.SysManage.PriceTrackOptions;
 using AutoMapper;
 using Galbenia.AutoMappers;
@@ -35,9 +28,7 @@ using TelriDor.Web.DataValidate.SysManage.PriceStrategyConfig;
 using TelriDor.Web.BillPublicService.Common;
 using System.IO;
 using Galbenia.Web.Common;
-using TelriDor.Web.Core.JsonConvert;
 using System.Text;
-using TelriDor.Core;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage
 {
@@ -238,7 +229,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
                 sql.Append("ELSE SELECT 0");
                 try
                 {
-                    object[] states = db.ExecuteFirstRowSQL(sql.ToString());
+                    object[] states = db.ExecuteFirstRowSQL(sql.ToString()).ItemArray;
                     // The cast expects the IF EXISTS result as an int. Any error is logged and
                     // read as "no rows".
                     return (int)states[0] == 1;
@@ -282,7 +273,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
                 string sql = $@" SELECT TOP 1  1 FROM Main_GoodsStocks_Allot WHERE Qty > 0
                 UNION ALL
                 SELECT TOP 1  1 FROM Ini_Main_GoodsStocks_Allot WHERE Qty > 0";
-                DataTable dt = db.QueryDataTable(sql, null, null, null, null, true);
+                DataTable dt = db.QueryDataTable(sql, null, null, null, CommandType.Text, true);
                 if (dt == null || dt.Rows.Count == 0)
                 {
                     return false;
@@ -964,7 +955,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
              ELSE
              SELECT 0 AS result
             ";
-                var dr = db.SelectFirstRow(sql, null, null, null, null, true);
+                var dr = db.SelectFirstRow(sql, null, null, null, CommandType.Text, true);
                 return dr.GetValue<string>("result", "0") == "1";
 
             }
@@ -993,7 +984,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
              ELSE
              SELECT 0 AS result
             ";
-                var dr = db.SelectFirstRow(sql, null, null, null, null, true);
+                var dr = db.SelectFirstRow(sql, null, null, null, CommandType.Text, true);
                 return dr.GetValue<string>("result", "0") == "1";
 
             }
@@ -1014,7 +1005,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
              ELSE
              SELECT 0 AS result
             ";
-                var dr = db.SelectFirstRow(sql, null, null, null, null, true);
+                var dr = db.SelectFirstRow(sql, null, null, null, CommandType.Text, true);
 
                 return dr.GetValue<bool>("result", false);
             }
@@ -1046,7 +1037,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
 SELECT 1 AS result
 ELSE
 SELECT 0 AS result";
-                var dr = db.SelectFirstRow(sql, null, null, null, null, true);
+                var dr = db.SelectFirstRow(sql, null, null, null, CommandType.Text, true);
                 return dr.GetValue<string>("result", "0") == "1";
             }
 
@@ -1124,7 +1115,7 @@ SELECT 0 AS result";
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 string sql = @"SELECT COUNT(*) as result FROM Ini_Main_GoodsStocks_Qty WHERE ISNULL(ProduceDate,'')<>'' OR ISNULL(ValidDate,'')<>''";
-                bool flag = db.SelectFirstRow(sql, null, null, null, null, true).GetValue<int>("result", 0) > 0;
+                bool flag = db.SelectFirstRow(sql, null, null, null, CommandType.Text, true).GetValue<int>("result", 0) > 0;
                 return flag;
             }
         }
@@ -1157,7 +1148,7 @@ SELECT 0 AS result";
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 string sql = @"SELECT COUNT(*) as result FROM Ini_Main_GoodsStocks_Qty";
-                bool flag = db.SelectFirstRow(sql, null, null, null, null, true).GetValue<int>("result", 0) > 0;
+                bool flag = db.SelectFirstRow(sql, null, null, null, CommandType.Text, true).GetValue<int>("result", 0) > 0;
                 return flag;
             }
         }
@@ -1523,7 +1514,7 @@ UPDATE SysData SET SubValue=@Value WHERE SubName='assets'";
                 sql.Append("ELSE SELECT 1");
                 try
                 {
-                    object[] states = db.ExecuteFirstRowSQL(sql.ToString());
+                    object[] states = db.ExecuteFirstRowSQL(sql.ToString()).ItemArray;
                     // The result is inverted: 1 means no service products exist, so the service
                     // setting can change.
                     return (int)states[0] == 1;
@@ -1950,7 +1941,7 @@ UPDATE SysData SET SubValue=@Value WHERE SubName='assets'";
                 }
                 //“科目可修改”若为“否”，则不能执行开账后的成本核算方式保存操作
                 string sql = "SELECT Value FROM Sys_SType_UserConfig a INNER JOIN Bas_SType b ON  a.SID=b.SID WHERE a.ConfigNo=1 AND a.Value=1 ";
-                var dr = db.SelectFirstRow(sql, null, null, null, null, true);
+                var dr = db.SelectFirstRow(sql, null, null, null, CommandType.Text, true);
                 // This check runs after the draft-bill clean-up and the IfUseGoodsNum update
                 // above. Throwing here relies on the outer transaction in Save to undo those
                 // writes.

@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfig;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.FrameWorks;

@@ -31,5 +31,9 @@ namespace TelriDor.Web.FrameWorks.Attributes
         /// 所有: any login
         /// </summary>
         所有 = 2,
+        /// <summary>
+        /// the pages of both systems: any login
+        /// </summary>
+        Both = 所有,
     }
 }

@@ -1,10 +1,8 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.ServiceUtils;
 using TelriDor.Web.FrameWorks;
 using System;
 using JalviTec.Standard;
-using JalviTec.Wrapper;
 namespace TelriDor.Web.BasicConfigModules.Common.BackupDatabase
 {
     public class BackupDatabaseProvider

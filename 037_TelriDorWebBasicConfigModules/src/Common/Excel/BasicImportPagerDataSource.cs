@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using TelriDor.DbConnection.Condition;
 using TelriDor.Web.BasicConfigModules.Common.PageRefrences.Excel;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Script;

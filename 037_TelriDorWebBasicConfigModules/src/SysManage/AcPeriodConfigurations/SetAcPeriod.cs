@@ -5,14 +5,11 @@ using System.Linq;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicService.Dtos;
-using TelriDor.Web.Core.Model.DbSchemas;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Attributes;
-using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.AcPeriodConfigurations
 {

@@ -186,7 +186,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BalanceSetting
         [WebMethod]
         public bool IsOverLength(string filepath)
         {
-            FileInfo fileInfo = new FileInfo(filepath);
+            System.IO.FileInfo fileInfo = new System.IO.FileInfo(filepath);
             if (fileInfo != null)
             {
                 if ((fileInfo.Length > (long)30 * 1024 * 1024 * 1024))

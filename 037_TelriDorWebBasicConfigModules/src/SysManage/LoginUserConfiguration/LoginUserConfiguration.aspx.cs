@@ -1,11 +1,7 @@
 using TelriDor.DbConnection;
-using TelriDor.Repository.Factories;
-using TelriDor.Repository.Repositories;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.DataValidate;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Service;
-using TelriDor.Web.FrameWorks.SetDefault;
 using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Logger;
 using TelriDor.Web.OpManage.Core;

@@ -3,7 +3,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using System.Collections.Generic;
 using System.Data;
-using JalviTec.Extend;
 using TelriDor.Web.Core;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.Sms

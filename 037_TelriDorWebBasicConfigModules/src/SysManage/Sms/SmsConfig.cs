@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.SysManage.Sms.ConfigProviders;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Aop;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using TelriDor.Web.Logger;

@@ -7,7 +7,6 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 
-using TelriDor.Web.BaseModules.Pager.Sources;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.Sms
 {

@@ -1,7 +1,5 @@
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Controls;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.OpManage.Tree;
 using JalviTec.ORM;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Config;

@@ -1,16 +1,10 @@
 using System;
 using System.Data;
 using System.Web;
-using System.Web.Security;
-using System.Web.Services;
 using System.IO;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Standard;
-using TelriDor.Web.BasicConfigModules.Base.BillParam;
-using TelriDor.Web.BasicConfigModules.ProductModule.Core;
 using TelriDor.Web.BasicConfigModules.SysManage.UserParameterSetting.Dtos;
-using TelriDor.Web.Core.Application.Login;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Query.TypedArgumnets;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.Services;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.SysManage.UserParameterSetting.Dtos;

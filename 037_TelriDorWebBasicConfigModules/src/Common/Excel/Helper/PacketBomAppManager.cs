@@ -297,5 +297,12 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel.Helper
 
             }
         }
+        /// <summary>
+        /// 导出明细
+        /// </summary>
+        public ResultOutput PacketDetailExcel(string sourceFilePath, bool IsMaterial, bool IsProcedure, List<UdColumn> definelist, string newFilePath)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

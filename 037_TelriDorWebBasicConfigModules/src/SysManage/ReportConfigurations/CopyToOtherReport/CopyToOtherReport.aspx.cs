@@ -3,11 +3,9 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UploadFiles;
 using TelriDor.Web.FrameWorks;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.ReportConfigurations.CopyToOtherReport

@@ -1,20 +1,15 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.SysManage.SysProfileSettings;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.DataValidate;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.CommonData;
-using TelriDor.Web.FrameWorks.Service;
-using TelriDor.Web.FrameWorks.SetDefault;
 using System;
 using System.Data;
 using System.IO;
 using System.Text;
 using System.Web;
-using System.Web.UI;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.ReportConfigurations.CopyToOtherReport
 {

@@ -47,7 +47,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.ReportConfigurations.ReportC
                 parms.Add("@ifindex", ifindex);
                 parms.Add("@ifstype", UserConfigSetting.IfSType ? 1 : 0);
                 parms.Add("@isUsedThirdPartyPay", UserConfigSetting.UsedThirdPartyPay ? 1 : 0);
-                return dbcontext.QueryDataTable("Web_GetDiyReportDataConfig", parms, null, CommandType.StoredProcedure);
+                return dbcontext.QueryDataTable("Web_GetDiyReportDataConfig", parms, null, null, CommandType.StoredProcedure);
             }
         }
 
