@@ -791,5 +791,9 @@ namespace TelriDor.Web.Config
         /// 允许删除寄售销退单
         /// </summary>
         public static bool LIMIT_COMMISSION_SALE_BACK_DELETE { get { return GetValue(OperatorLimit.LIMIT_COMMISSION_SALE_BACK_DELETE); } }
+        /// <summary>
+        /// 允许修改单据种子数
+        /// </summary>
+        public static bool LIMIT_BILL_SEED_MODIFY { get { return GetValue(OperatorLimit.LIMIT_BILL_SEED_MODIFY); } }
     }
 }

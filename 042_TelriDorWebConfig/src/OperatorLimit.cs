@@ -3680,6 +3680,8 @@ namespace TelriDor.Web.Config
         LIMITCOLUMN_WORKGROUP_CODE_VIEV = 3668,
         LIMITCOLUMN_WORKGROUP_NAME_VIEV = 3669,
         LIMITCOLUMN_EQUIPMEN_CODE_VIEV = 3670,
-        LIMITCOLUMN_EQUIPMEN_NAME_VIEV = 3671
+        LIMITCOLUMN_EQUIPMEN_NAME_VIEV = 3671,
+        // numbers not shown by the project (0 to 3671 all taken: the range 3650-3699 plus 10000)
+        LIMIT_BILL_SEED_MODIFY = 13650
     }
 }
