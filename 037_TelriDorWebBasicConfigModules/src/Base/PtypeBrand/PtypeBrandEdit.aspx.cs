@@ -3,7 +3,6 @@ using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.PageGe.Const;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
 using TelriDor.Web.BasicConfigModules.Base.PtypeBrand.DataSources;

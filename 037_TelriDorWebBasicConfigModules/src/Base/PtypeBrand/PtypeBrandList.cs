@@ -9,28 +9,18 @@ using System.Timers;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dapper;
-using TelriDor.PushMessageSDK.Enums;
-using TelriDor.PushMessageSDK.Models;
-using TelriDor.PushMessageSDK.Util;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PtypeBrand;
 using TelriDor.Web.BasicConfigModules.Application.Services.PtypeBrand;
 using TelriDor.Web.Config;
 using BaseInfoCacheSetting = TelriDor.Web.Config.BaseInfoCache.BaseInfoCacheSetting;
-using TelriDor.Web.Config.Impl;
-using TelriDor.Web.Config.PushMessageReceiveAndDeliver;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Basic.Commons;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UI;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.OpManage;
-using TelriDor.Web.OpManage.Core.Definitions.Adaptives;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.CommonModules.Log.Infrastracture;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeBrand
 {

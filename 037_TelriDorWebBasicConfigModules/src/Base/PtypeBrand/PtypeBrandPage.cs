@@ -12,7 +12,6 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.OpManage.Core.Definitions.Adaptives;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using TelriDor.DbConnection.Utility;
 using TelriDor.Web.BasicConfigModules.Base.PtypeCategory.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.PtypeCategory.Service;
 

@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using TelriDor.DbConnection.Utility;
 using TelriDor.Web.BasicConfigModules.Base.PtypeCategory.Dtos;
 using TelriDor.Web.Core.Pages;
 using System;

@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Utility;
 using TelriDor.Web.BasicConfigModules.Base.PtypeDbm.Dtos;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;

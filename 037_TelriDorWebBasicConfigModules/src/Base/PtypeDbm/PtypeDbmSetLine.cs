@@ -1,6 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Utility;
-using TelriDor.Web.BasicConfigModules.Base.BusinessType;
 using TelriDor.Web.BasicConfigModules.Base.PtypeDbm.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.PtypeDbm.Dtos;
 using TelriDor.Web.Core.Pages;
@@ -12,9 +10,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeDbm
     using Galbenia.Web.Script;
     using TelriDor.Web.Config;
     using Galbenia.Web.Ajax;
-    using Galbenia.ObjectMapper;
     using TelriDor.Web.FrameWorks;
-    using Models.Dtos;
     using System.Data;
     using JalviTec.ORM;
 

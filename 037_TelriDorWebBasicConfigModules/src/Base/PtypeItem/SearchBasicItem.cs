@@ -1,10 +1,8 @@
 using System;
 using Galbenia.Web.Script;
 using System.Data;
-using Galbenia.Web.Data;
 using TelriDor.DbConnection;
 using TelriDor.Versions;
-using TelriDor.Repository.Commands;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeItem

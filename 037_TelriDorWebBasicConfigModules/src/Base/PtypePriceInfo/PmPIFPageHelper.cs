@@ -1,17 +1,12 @@
-using DbConnection;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PtypePriceInfo;
 using TelriDor.Web.BasicConfigModules.Application.Services.PtypePriceInfo;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.SystemControllers.Entities;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Data;
-using Galbenia.Data.Script.Library;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Settings;
 using System.Data;
 using JalviTec.ORM;
 namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo

@@ -9,23 +9,17 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo
 	using TelriDor.Web.BasicConfigModules.Application.Services.PtypePriceInfo;
 	using TelriDor.Web.BasicConfigModules.Application.Dto;
 	using TelriDor.Web.BasicConfigModules.Application.Dto.PtypePriceInfo;
-	using TelriDor.Web.Core.Operator.Model;
 	using TelriDor.Web.Core.Pages;
 	using TelriDor.Web.Core;
 	using TelriDor.Web.FrameWorks;
 	using Galbenia.Web;
-	using Galbenia.Web.Data;
 	using Galbenia.Web.Ajax;
 	using Galbenia.Web.UI;
 	using Galbenia.Web.Script;
 	using System.Web;
-	using TelriDor.Web.Core.Operator.Service;
 	using TelriDor.Web.Models;
-	using TelriDor.Web.Models.Repositorys;
-	using TelriDor.Web.Models.Repositorys.Base;
 	using AutoMapper;
 	using TelriDor.Web.Core.Operator.Power;
-	using TelriDor.Web.BillModule.BillWork;
 	using TelriDor.Web.Config;
 
 	/// <summary>
@@ -368,19 +362,14 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.PageRefrences
 	using System.ComponentModel.DataAnnotations;
 	using System.Data;
 	using TelriDor.DbConnection;
-	using TelriDor.Web.Core.Operator.Model;
 	using TelriDor.Web.Core.Pages;
 	using TelriDor.Web.Core;
 	using Galbenia.Web;
-	using Galbenia.Web.Data;
 	using Galbenia.Web.Ajax;
 	using Galbenia.Web.UI;
 	using Galbenia.Web.Script;
 	using System.Web;
-	using TelriDor.Web.Core.Operator.Service;
 	using TelriDor.Web.Models;
-	using TelriDor.Web.Models.Repositorys;
-	using TelriDor.Web.Models.Repositorys.Base;
 	using TelriDor.Web.Core.Operator.Power;
 	using TelriDor.Web.Config;
 

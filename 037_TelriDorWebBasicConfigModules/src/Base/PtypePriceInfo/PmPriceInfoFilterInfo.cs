@@ -1,11 +1,7 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.FunctionPageTabs.Operation;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Data;
-using Galbenia.Data.Script.Library;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Settings;
 using System.Data;
 using JalviTec.ORM;
 namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo

@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using Galbenia.Web.Script;
-using Galbenia.Data;
 using JalviTec.ORM;
-using DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.CommonPages;
-using TelriDor.Web.Core.Extension;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
 using System.Data;
-using TelriDor.Web.Core.Pages.SystemControllers.Entities;
 using TelriDor.DbConnection;
-using Galbenia.Data.Script.CommonModel;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeStock

@@ -1,17 +1,10 @@
 using System.Linq;
 using System.Web;
 using Galbenia.Web.Script;
-using Galbenia.Data;
 using TelriDor.Web.Config;
-using Galbenia.Data.Script.Library;
-using DbConnection;
-using TelriDor.Web.Core.Extension;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.SystemControllers;
 using Galbenia.Web.Ajax;
-using JalviTec.Standard.Utils;
-using Galbenia.Data.Script.CommonModel;
 using JalviTec.ORM;
 using System.Data;
 using TelriDor.DbConnection;

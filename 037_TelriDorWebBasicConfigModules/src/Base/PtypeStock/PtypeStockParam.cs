@@ -1,19 +1,11 @@
-using TelriDor.Web.CommonPages;
 using System;
 using System.Web;
 using Galbenia.Web.Script;
-using Galbenia.Data;
 using TelriDor.Web.Config;
-using Galbenia.Data.Script.Library;
-using DbConnection;
-using TelriDor.Web.Core.Extension;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.SystemControllers;
-using TelriDor.Web.Core.Pages.SystemControllers.Entities;
 using TelriDor.Web.CoreModules.UI;
 using Galbenia.Web.Ajax;
-using JalviTec.Standard.Utils;
 
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeStock

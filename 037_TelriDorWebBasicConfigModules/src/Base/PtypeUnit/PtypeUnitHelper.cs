@@ -1,10 +1,8 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.BasicConfigModules.Application.Service;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Service;
 using TelriDor.Web.BasicConfigModules.Domain;
-using TelriDor.Web.BasicConfigModules.Domain.Entities;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;

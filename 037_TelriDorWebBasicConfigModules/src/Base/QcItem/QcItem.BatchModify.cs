@@ -4,7 +4,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.QcItem.PageRefrences;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.GridPager;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Galbenia.Web.UI.Pagers;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Base.QcItem.DataSources;
 using System.Linq;
@@ -14,11 +13,9 @@ using TelriDor.Web.BaseModules.Utils;
 using Galbenia.Logging;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.BasicConfigModules.Base.QcItem.PageRefrences;
-using TelriDor.Domain;
 using TelriDor.Web.CommonModules.BaseInfoFiles;
 using TelriDor.Web.Core.PictureManager;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
-using TelriDor.Web.Core.Commom;
 
 namespace TelriDor.Web.BasicConfigModules.Base.QcItem
 {

@@ -1,16 +1,12 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Settings;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Contract;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcItem;
 using TelriDor.Web.BasicConfigModules.Application.Services.QcItem;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
-using TelriDor.Web.BasicConfigModules.Base.Message;
-using TelriDor.Web.BasicConfigModules.Domain.QcItem.Service;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;

@@ -2,18 +2,13 @@ using Galbenia.Dependency;
 using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dapper;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.DataProviderQuery.DataProviderObject;
-using TelriDor.Web.Core.Basic.Commons;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.Core.RefreshRuleSetting;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
 using TelriDor.Web.BasicConfigModules.Base.PtypeBrand.PageRefrences;
-using TelriDor.Web.OpManage.Core.Definitions.Adaptives;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeBrand.DataSources
 {

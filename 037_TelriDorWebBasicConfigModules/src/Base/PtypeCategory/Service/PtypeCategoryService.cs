@@ -4,7 +4,6 @@ using TelriDor.Web.BasicConfigModules.Base.PtypeCategory.Dtos;
 using TelriDor.Web.Config.BaseInfoCache.Ptype;
 using TelriDor.Web.FrameWorks;
 using System.Linq;
-using JalviTec.ORM.Interface;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeCategory.Service
 {

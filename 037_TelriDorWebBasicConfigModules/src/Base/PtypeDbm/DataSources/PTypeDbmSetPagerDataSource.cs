@@ -8,7 +8,6 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core;
 using TelriDor.Web.BasicConfigModules.Base.PtypeDbm.Dtos;
 using Newtonsoft.Json;
-using Galbenia.ObjectMapper;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeDbm.DataSources
 {

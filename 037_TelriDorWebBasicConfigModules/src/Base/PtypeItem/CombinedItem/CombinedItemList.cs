@@ -1,10 +1,8 @@
 using System;
 using Galbenia.Web.Script;
 using System.Data;
-using Galbenia.Web.Data;
 using TelriDor.DbConnection;
 using TelriDor.Versions;
-using TelriDor.Repository.Commands;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script.UI;
 using Galbenia.Dependency;

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Repository.Commands;
 using TelriDor.Versions;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;

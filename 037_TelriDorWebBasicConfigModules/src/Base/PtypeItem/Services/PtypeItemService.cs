@@ -1,8 +1,6 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Commands;
-using TelriDor.Repository.Commonment;
 using TelriDor.Web.BasicConfigModules.Base.PtypeItem.Dtos;
 using TelriDor.Web.Logger;
 using System;

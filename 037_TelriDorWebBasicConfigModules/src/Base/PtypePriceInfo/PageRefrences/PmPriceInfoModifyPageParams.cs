@@ -1,8 +1,6 @@
 	using System;
 	using System.ComponentModel.DataAnnotations;
 	using TelriDor.DbConnection;
-	using Galbenia.Web.Data;
-	using TelriDor.Web.Core.Operator.Model;
 	using TelriDor.Web.Core.Pages;
 	using TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.DataSources;
 	using Galbenia.Web.Ajax;
@@ -10,13 +8,10 @@
 	using Galbenia.Web.Script;
 	using System.Web;
 	using TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.PageRefrences;
-	using TelriDor.Web.Core.Operator.Service;
 	using TelriDor.Web.Models;
-	using TelriDor.Web.Models.Repositorys;
 	using AutoMapper;
 	using TelriDor.Web.Core.Operator.Power;
 	using TelriDor.Web.Config;
-	using TelriDor.Web.CommonModules.Components.TreeSet;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.PageRefrences
 {

@@ -2,8 +2,6 @@
 	using System.Collections.Generic;
 	using System.ComponentModel.DataAnnotations;
 	using TelriDor.DbConnection;
-	using Galbenia.Web.Data;
-	using TelriDor.Web.Core.Operator.Model;
 	using TelriDor.Web.Core.Pages;
 	using TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.DataSources;
 	using Galbenia.Web.Ajax;
@@ -11,12 +9,9 @@
 	using Galbenia.Web.Script;
 	using System.Web;
 	using TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.PageRefrences;
-	using TelriDor.Web.Core.Operator.Service;
 	using TelriDor.Web.Models;
-	using TelriDor.Web.Models.Repositorys;
 	using AutoMapper;
 	using TelriDor.Web.Core.Operator.Power;
-	using TelriDor.Web.BillModule.BillWork;
 	using TelriDor.Web.Config;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.PageRefrences

@@ -1,4 +1,3 @@
-using TelriDor.Web.Script;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Dtos
 {

@@ -12,7 +12,6 @@ using System.Data.SqlClient;
 using System.Web.UI;
 using JalviTec.ORM;
 using System.Data;
-using TelriDor.Web.BasicConfigModules.Domain.Entities;
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeUnit.PageAction
 {
     /// <summary>

@@ -1,8 +1,5 @@
-using TelriDor.Web.BasicConfigModules.Base.PtypeCategory.PageReferences;
-using TelriDor.Web.Core.Extension;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.SystemControllers.Entities;
 using System;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeUnit.PageReferences

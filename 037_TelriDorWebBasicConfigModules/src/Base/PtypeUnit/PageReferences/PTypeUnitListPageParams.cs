@@ -2,8 +2,6 @@ using System;
 
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
-using TelriDor.Web.CoreModules.Query.Entities.Dtos;
-using TelriDor.Web.CoreModules.Domain.Component;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.BasicConfigModules.Domain;

@@ -1,6 +1,5 @@
 using TelriDor.Web.BasicConfigModules.Base.PtypeCategory.PageActions;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.SystemControllers.Entities;
 
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeUnit.PageReferences
 {
