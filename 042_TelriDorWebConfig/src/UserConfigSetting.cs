@@ -3590,6 +3590,13 @@ namespace TelriDor.Web.Config
         {
             get { return Setting.GetValue<bool>("formularecalc"); }
         }
+        /// <summary>
+        /// 全渠道商品推送的操作类型（未设置时为空）
+        /// </summary>
+        public static string infosend
+        {
+            get { return Setting.GetValue<string>("infosend", string.Empty); }
+        }
         #endregion Static Field
     }
 }

@@ -122,9 +122,10 @@ namespace Galbenia.Web.Script
             this.transaction = null;
         }
 
-        public void AddParameter(string name, object value)
+        public DbHelper AddParameter(string name, object value)
         {
             this.parameters.Add(new SqlParameter(ParameterName(name), value ?? DBNull.Value));
+            return this;
         }
 
         public void AddOutputParameter(string name, object value)
@@ -473,6 +474,33 @@ namespace Galbenia.Web.Script
         public static string CheckParameter(string value)
         {
             return value ?? string.Empty;
+        }
+
+        /// <summary>
+        /// Runs the procedure with its parameters given by position: their names are read from the
+        /// database (SqlCommandBuilder.DeriveParameters) in the procedure's order.
+        /// </summary>
+        public DataTable ExecuteProcedure(string procedureName, params object[] parameterValues)
+        {
+            using (var command = new SqlCommand(procedureName, this.Connection, this.transaction) { CommandType = CommandType.StoredProcedure })
+            {
+                SqlCommandBuilder.DeriveParameters(command);
+                int i = 0;
+                foreach (SqlParameter parameter in command.Parameters)
+                    if (parameter.Direction != ParameterDirection.ReturnValue && i < parameterValues.Length)
+                        this.AddParameter(parameter.ParameterName, parameterValues[i++]);
+            }
+            return this.ExecuteProcedure(procedureName);
+        }
+
+        /// <summary>
+        /// Runs the SQL with the parameters of the object (a key is a parameter's name).
+        /// </summary>
+        public DataTable ExecuteSQL(string sql, IHashObject parameters)
+        {
+            foreach (var pair in parameters)
+                this.AddParameter(pair.Key, pair.Value);
+            return this.ExecuteSQL(sql);
         }
     }
 }

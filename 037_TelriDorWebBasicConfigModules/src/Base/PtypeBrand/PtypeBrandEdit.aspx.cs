@@ -3,6 +3,7 @@ using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
+using TelriDor.Web.BaseModules.PageGe.Const;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
 using TelriDor.Web.BasicConfigModules.Base.PtypeBrand.DataSources;
@@ -30,7 +31,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeBrand
             Context["PtypeBrand"] = ptypeBrand;
             Context["customControls"] = CustomDesignHelper.GetCustomControls("3");
             //小数位
-            Context["Ddiscount"] = DigitConfigSetting.GetRountDigit(DigitType.FixPrice);//小数位
+            Context["Ddiscount"] = DigitConfigSetting.GetRountDigit(DigitType.Discount);//小数位
             Context["title"] = "";
             // All navigation ids stay -1 when the page was not opened from "list" or "line", or
             // when the brand is not in that pager's rows, which disables every navigation button.

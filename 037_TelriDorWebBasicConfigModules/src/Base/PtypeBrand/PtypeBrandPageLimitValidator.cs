@@ -12,7 +12,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeBrand
         public bool Invoke(ILimitData data)
         {
             PtypeBrandPagePowerItem limitEnum = (PtypeBrandPagePowerItem)data.LimitEnum;
-            if (limitEnum == PtypeBrandPagePowerItem.See)
+            if (limitEnum == PtypeBrandPagePowerItem.SeePage)
                 return LimitSetting.LIMIT_PTYPEBRAND_BASE_VIEW;
             if (limitEnum == PtypeBrandPagePowerItem.Add)
                 return LimitSetting.LIMIT_PTYPEBRAND_BASE_ADD;

@@ -8,7 +8,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeBrand
         public override void Initialize()
         {
             base.Initialize();
-            Context["Ddiscount"] = DigitConfigSetting.GetRountDigit(DigitType.DiscountDigit);
+            Context["Ddiscount"] = DigitConfigSetting.GetRountDigit(DigitType.Discount);
         }
     }
 }

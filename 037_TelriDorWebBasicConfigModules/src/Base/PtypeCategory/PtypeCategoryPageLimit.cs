@@ -20,7 +20,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeCategory
         {
             PtypeCategoryPagePowerItem itemLimit = (PtypeCategoryPagePowerItem)data.LimitEnum;          
 
-            if (itemLimit == PtypeCategoryPagePowerItem.View)
+            if (itemLimit == PtypeCategoryPagePowerItem.SeePage)
                 return LimitSetting.LIMIT_PTYPE_CATEGORY_VIEW;
             else if (itemLimit == PtypeCategoryPagePowerItem.Add)
                 return LimitSetting.LIMIT_PTYPE_CATEGORY_ADD;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -164,7 +165,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeDbm
             }
             catch (Exception ex)
             {
-                Log.Log(LogLevel.ERROR, ex.Message, ex);
+                Log.Log(LogLevel.Error, ex.Message, ex);
                 return -1;
             }
         }

@@ -63,7 +63,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo
                     string.IsNullOrEmpty(PageParams["unitid"].ToString()) ? "" : PageParams["unitid"].ToString());
                 return
                     context.QueryDataTable("Web_QueryPtypeInfoUnits", p, commandType: CommandType.StoredProcedure,
-                        ignoreCase: true);
+                        columnNameToLower: true);
             }
         }
         /// <summary>

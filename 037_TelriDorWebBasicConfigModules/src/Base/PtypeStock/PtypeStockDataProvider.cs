@@ -45,7 +45,7 @@ left join Ac_Bas_Account ac1 on pst.gainitemid=ac1.id left join Ac_Bas_Account a
         {
             // The cache is cleared before the new filter is stored, so the next read queries the
             // table again.
-            QueryCacheManager.Clear();
+            this.InvalidateCache();
             this.queryParams.UserCode = argument.UserCode;
             this.queryParams.FullName = argument.FullName;
         }

@@ -88,7 +88,7 @@ left join Ac_Bas_Account gain on pst.gainitemid=gain.Id left join Ac_Bas_Account
 
                 p.Add("@id", id);
                 // Returns the first matching row, so a missing id gives no record from the query.
-                return context.SelectFirstRow(sql, p, true);
+                return context.SelectFirstRow(sql, p, fieldNameToLower: true);
             }
         }
 

@@ -66,7 +66,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeStock
                 var p = new SqlDbParameters();
                 p.Add("@ids", ids);
 
-                return context.Select(sql, p, true);
+                return context.Select(sql, p, fieldNameToLower: true);
 
             }
         }

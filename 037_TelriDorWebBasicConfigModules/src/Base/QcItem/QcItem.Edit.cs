@@ -14,6 +14,7 @@ using Galbenia.Logging;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.BasicConfigModules.Base.QcItem.PageRefrences;
 using TelriDor.Web.CommonModules.BaseInfoFiles;
+using TelriDor.Web.CommonModules.BaseExcelInfoConfig;
 using TelriDor.Web.Core.PictureManager;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
 
@@ -185,7 +186,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.QcItem
 
                 // Attachments are looked up by the item id as a string. For a new item this is
                 // "-1".
-                entry["details"] = GetBaseAttachFiles(entry.GetValue<string>("pqid"), (int)E_RelationBta.QcItem, "").GetValue<HashObjectList>("details");
+                entry["details"] = GetBaseAttachFiles(entry.GetValue<string>("pqid"), (int)BaseExcelInfoType.QcItem, "").GetValue<HashObjectList>("details");
                 entry["baseid"] = entry.GetValue<int>("pqid");
                 return entry;
             }
@@ -286,7 +287,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.QcItem
                 entry["CanGoNext"] = nextid > 0 && (pageParams.Id != lastid || (pageParams.FromPage == "bill" && pageParams.__rowIndex != pageParams.rows.Count - 1)) ? "" : "gobtn-disabled";
                 entry["CanGoFirst"] = firstid > 0 && (pageParams.Id != firstid || (pageParams.FromPage == "bill" && pageParams.__rowIndex != 0)) ? "" : "gobtn-disabled";
                 entry["CanGoLast"] = lastid > 0 && (pageParams.Id != lastid || (pageParams.FromPage == "bill" && pageParams.__rowIndex != pageParams.rows.Count - 1)) ? "" : "gobtn-disabled";
-                entry["details"] = GetBaseAttachFiles(entry.GetValue<string>("pqid"), (int)E_RelationBta.QcItem, "").GetValue<HashObjectList>("details");
+                entry["details"] = GetBaseAttachFiles(entry.GetValue<string>("pqid"), (int)BaseExcelInfoType.QcItem, "").GetValue<HashObjectList>("details");
                 entry["baseid"] = entry.GetValue<int>("pqid");
                 return entry;
             }
@@ -309,12 +310,12 @@ namespace TelriDor.Web.BasicConfigModules.Base.QcItem
 
         #region 附件
         [WebMethod]
-        public Galbenia.Web.Script.HashObject UpLoadSaveData(FileInfo fileInfo)
+        public Galbenia.Web.Script.HashObject UpLoadSaveData(CommonModules.BaseInfoFiles.FileInfo fileInfo)
         {
             BaseUpFile action = new BaseUpFile();
             // Forces the relation type, so an upload from this page is always filed under
             // quality-inspection items.
-            fileInfo.BaseType = (int)E_RelationBta.QcItem;
+            fileInfo.BaseType = (int)BaseExcelInfoType.QcItem;
             return action.UpLoadSaveData(fileInfo);
         }
 

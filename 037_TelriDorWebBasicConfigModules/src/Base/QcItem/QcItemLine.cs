@@ -1,5 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcItem;

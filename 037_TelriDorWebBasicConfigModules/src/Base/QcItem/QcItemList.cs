@@ -1,5 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.UI;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcItem;
 using TelriDor.Web.BasicConfigModules.Application.Services.QcItem;
 using TelriDor.Web.BasicConfigModules.Base.Common;

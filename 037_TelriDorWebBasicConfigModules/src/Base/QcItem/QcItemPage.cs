@@ -1,6 +1,7 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using static Galbenia.Web.Script.Settings;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcItem;

@@ -45,7 +45,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeCategory.DataSources
       {
         return new DataTable();
       }
-      using (DbHelper db = base.CreateDbHelper(ConnectionUtils.GetSessionConnectionString, isCus: true))
+      using (DbHelper db = base.CreateDbHelper(ConnectionUtils.GetSessionConnectionString, true))
       {
         db.AddParameter("@OperatorID", SessionManager.EID)
       .AddParameter("@Filter", queryParams.Filter)
@@ -74,7 +74,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeCategory.DataSources
             {
                 return new DataTable();
             }
-            using (DbHelper db = base.CreateDbHelper(ConnectionUtils.GetSessionConnectionString, isCus: true))
+            using (DbHelper db = base.CreateDbHelper(ConnectionUtils.GetSessionConnectionString, true))
             {
                 db.AddParameter("@OperatorID", SessionManager.EID)
                 .AddParameter("@Filter", queryParams.Filter)

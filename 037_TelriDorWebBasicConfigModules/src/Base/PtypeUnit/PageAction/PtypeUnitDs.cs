@@ -9,7 +9,6 @@ using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.PageReferences;
 using System.Data.SqlClient;
-using System.Web.UI;
 using JalviTec.ORM;
 using System.Data;
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeUnit.PageAction
