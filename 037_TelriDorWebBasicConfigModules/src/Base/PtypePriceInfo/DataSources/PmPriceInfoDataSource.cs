@@ -67,7 +67,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.DataSources
             DataTable dt = new DataTable();
             using (var dataContext = DbContextFactory.Create())
             {
-                 dt = dataContext.QueryDataTable("QP_GP_Priceinfo", pdRequest, commandType: CommandType.StoredProcedure);
+                 dt = dataContext.QueryDataTable("QP_GP_Priceinfo", pdRequest, commandType: CommandType.StoredProcedure, buffered: true);
             }
             return dt;
         }
