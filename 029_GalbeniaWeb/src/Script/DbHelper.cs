@@ -122,9 +122,10 @@ namespace Galbenia.Web.Script
             this.transaction = null;
         }
 
-        public void AddParameter(string name, object value)
+        public DbHelper AddParameter(string name, object value)
         {
             this.parameters.Add(new SqlParameter(ParameterName(name), value ?? DBNull.Value));
+            return this;
         }
 
         public void AddOutputParameter(string name, object value)
@@ -490,6 +491,16 @@ namespace Galbenia.Web.Script
                         this.AddParameter(parameter.ParameterName, parameterValues[i++]);
             }
             return this.ExecuteProcedure(procedureName);
+        }
+
+        /// <summary>
+        /// Runs the SQL with the parameters of the object (a key is a parameter's name).
+        /// </summary>
+        public DataTable ExecuteSQL(string sql, IHashObject parameters)
+        {
+            foreach (var pair in parameters)
+                this.AddParameter(pair.Key, pair.Value);
+            return this.ExecuteSQL(sql);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeBrand
             Context["PtypeBrand"] = ptypeBrand;
             Context["customControls"] = CustomDesignHelper.GetCustomControls("3");
             //小数位
-            Context["Ddiscount"] = DigitConfigSetting.GetRountDigit(DigitType.FixPrice);//小数位
+            Context["Ddiscount"] = DigitConfigSetting.GetRountDigit(DigitType.Discount);//小数位
             Context["title"] = "";
             // All navigation ids stay -1 when the page was not opened from "list" or "line", or
             // when the brand is not in that pager's rows, which disables every navigation button.

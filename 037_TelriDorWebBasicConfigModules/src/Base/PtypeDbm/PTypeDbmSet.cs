@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -10,9 +11,7 @@ using TelriDor.Web.Models;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.BaseModules.Register.Categories;
 using TelriDor.Web.BasicConfigModules.Base.PtypeDbm.DataSources;
-using TelriDor.Web.Core.Utils;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
@@ -166,7 +165,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeDbm
             }
             catch (Exception ex)
             {
-                Log.Log(LogLevel.ERROR, ex.Message, ex);
+                Log.Log(LogLevel.Error, ex.Message, ex);
                 return -1;
             }
         }

@@ -1,17 +1,10 @@
 using System.Linq;
 using System.Web;
 using Galbenia.Web.Script;
-using Galbenia.Data;
 using TelriDor.Web.Config;
-using Galbenia.Data.Script.Library;
-using DbConnection;
-using TelriDor.Web.Core.Extension;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.SystemControllers;
 using Galbenia.Web.Ajax;
-using JalviTec.Standard.Utils;
-using Galbenia.Data.Script.CommonModel;
 using JalviTec.ORM;
 using System.Data;
 using TelriDor.DbConnection;
@@ -73,7 +66,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeStock
                 var p = new SqlDbParameters();
                 p.Add("@ids", ids);
 
-                return context.Select(sql, p, true);
+                return context.Select(sql, p, fieldNameToLower: true);
 
             }
         }

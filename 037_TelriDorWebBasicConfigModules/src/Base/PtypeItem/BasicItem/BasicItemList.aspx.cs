@@ -1,13 +1,12 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
-using TelriDor.BasicConfigModules.Application;
 using TelriDor.DbConnection;
-using TelriDor.MVP;
 using TelriDor.Web.BasicConfigModules.Base.PtypeItem.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.PtypeItem.Services;
 using TelriDor.Web.Core.Pages;

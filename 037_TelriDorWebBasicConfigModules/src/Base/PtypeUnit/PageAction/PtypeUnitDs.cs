@@ -9,10 +9,8 @@ using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.PageReferences;
 using System.Data.SqlClient;
-using System.Web.UI;
 using JalviTec.ORM;
 using System.Data;
-using TelriDor.Web.BasicConfigModules.Domain.Entities;
 namespace TelriDor.Web.BasicConfigModules.Base.PtypeUnit.PageAction
 {
     /// <summary>
