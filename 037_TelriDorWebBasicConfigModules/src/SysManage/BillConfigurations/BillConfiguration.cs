@@ -2,22 +2,13 @@ using Galbenia;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.BillPublicService;
-using TelriDor.DbConnection.PriceCheck;
 using TelriDor.Web.Core;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.BasicConfigModules.Application.ReWritePrice.DataAccess;
-using TelriDor.Web.BasicConfigModules.Domain.ReWritePrice.Service;
 using TelriDor.Web.Config;
-using TelriDor.Web.Controls;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UI.Controls;
-using TelriDor.Web.DataValidate.Models;
-using TelriDor.Web.DataValidate.Models.BasicConfiguration;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Script;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using System;
@@ -26,7 +17,6 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using static TelriDor.DbConnection.CustomDapperExtensions;
-using ConfigContext = TelriDor.Web.DataValidate.Ioc.ContainerManager;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations
 {

@@ -3,17 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 
-using Galbenia.Data;
 using Galbenia;
-using TelriDor.ClassFactory;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
-using JalviTec.Standard.DataProvider;
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfiguration
 {
     /// <summary>

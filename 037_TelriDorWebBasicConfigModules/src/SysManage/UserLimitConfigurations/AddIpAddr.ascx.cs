@@ -1,11 +1,7 @@
 using Galbenia.Web.Script;
-using JalviTec.DoTNetFx;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.Core;
-using TelriDor.Versions.OperationCode;
-using TelriDor.Web.UI;
-using TelriDor.Versions.Entity;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
 {

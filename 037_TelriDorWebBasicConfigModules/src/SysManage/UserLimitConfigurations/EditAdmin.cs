@@ -1,12 +1,9 @@
 using System;
 using Galbenia;
-using Galbenia.Data;
 using Galbenia.Web.Script;
-using TelriDor.ClassFactory;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.GalbeniaImplementaction;
-using TelriDor.Web.OpManage.Entity;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
 {

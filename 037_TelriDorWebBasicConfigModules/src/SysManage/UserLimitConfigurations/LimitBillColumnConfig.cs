@@ -7,7 +7,6 @@ using TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations.Dto;
 using TelriDor.Web.Config.ControlsEx;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.KeyJson;
 using TelriDor.Web.Languages.ColumnConfig;
 using TelriDor.Web.Languages.Dto;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using Galbenia.Web.Serialization;
 using TelriDor.Web.Core.Pages;
 using System;
 

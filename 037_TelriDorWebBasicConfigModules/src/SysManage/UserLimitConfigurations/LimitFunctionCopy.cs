@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Galbenia.Common;
-using Galbenia.DataAccess;
-using Galbenia.IoC;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
@@ -15,7 +13,6 @@ using JalviTec.ORM;
 using JalviTec.Standard;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Compile;
 using Galbenia.Web;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations

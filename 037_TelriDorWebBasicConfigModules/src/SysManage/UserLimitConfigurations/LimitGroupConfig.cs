@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 
-using TelriDor.ConstValues;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations;
 using TelriDor.Web.Config;
@@ -80,7 +79,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
     }
 
     [Serializable]
-    public class UNGroupedUserSource : Galbenia.Web.DataSources.CustomDbPagerDataSource
+    public class UNGroupedUserSource : Galbenia.Web.Script.CustomDbPagerDataSource
     {
         private int _count = 0;
 
@@ -113,7 +112,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
     }
 
     [Serializable]
-    public class GroupedUserSource : Galbenia.Web.DataSources.CustomDbPagerDataSource
+    public class GroupedUserSource : Galbenia.Web.Script.CustomDbPagerDataSource
     {
         private int _count=0;
         protected LimitGroupConfigPageParam Params { get; set; } = new LimitGroupConfigPageParam();

@@ -1,19 +1,16 @@
 using System;
 using Galbenia.Common;
-using Galbenia.DataAccess;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using System.Data;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.DataProviderQuery;
 using JalviTec.ORM;
-using TelriDor.Web.Core.Validator;
 using Galbenia.Web;
 using TelriDor.DbConnection;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core;
-using TelriDor.Compile;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations

@@ -1,17 +1,11 @@
 using Galbenia;
-using Galbenia.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.LogConfigs;
 using TelriDor.PushMessageSDK;
-using TelriDor.Web.Adapter;
 using TelriDor.Web.BasicConfigModules.MiniProgram;
-using TelriDor.Web.BasicConfigModules.MiniProgram.ConnectConfig;
 using TelriDor.Web.BasicConfigModules.MiniProgram.MiniProgramUser;
-using TelriDor.Web.BasicConfigModules.MiniProgram.Other;
 using TelriDor.Web.CommonModules.MiniProgram;
-using TelriDor.Web.CommonModules.MiniProgram.SendMessage;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.DataValidate;

@@ -1,16 +1,12 @@
 using System;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 using Galbenia;
 using Galbenia.Web.Script;
-using TelriDor.ClassFactory;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.OpManage.Core;
 using TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations;
-using JalviTec.Standard.DataProvider;
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
 {
     /// <summary>

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Galbenia;
-using Galbenia.Data;
-using Galbenia.Tool;
 using Galbenia.Web.Script;
-using TelriDor.ClassFactory;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations.Dto;
 using TelriDor.Web.Config;
@@ -14,7 +11,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.OpManage;
-using JalviTec.Standard.DataProvider;
 using TelriDor.Web.OpManage.Core;
 using TelriDor.Web.Core;
 

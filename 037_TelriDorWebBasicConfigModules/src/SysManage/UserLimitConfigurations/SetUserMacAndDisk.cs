@@ -3,15 +3,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Data;
 using Galbenia;
-using Galbenia.Data;
-using Galbenia.IO.ClassSerialization;
-using Galbenia.Web.ASPNetHelper;
-using Galbenia.Web.FieldAnnotation;
 using Galbenia.Web.Script;
 using System.Web;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.OrgManage;
-using TelriDor.Web.BasicConfigModules.SysManage.LoginedUserManages;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
 {

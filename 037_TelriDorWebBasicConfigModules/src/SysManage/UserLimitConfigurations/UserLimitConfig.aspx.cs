@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Entities;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations;
 using TelriDor.Web.Config;
@@ -9,10 +8,8 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UploadFiles;
 using TelriDor.Web.DataValidate.SysManage;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.ntkoOfficeService;
 using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Logger;
 using TelriDor.Web.OpManage.Core;
@@ -24,7 +21,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web;
-using System.Web.UI;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations

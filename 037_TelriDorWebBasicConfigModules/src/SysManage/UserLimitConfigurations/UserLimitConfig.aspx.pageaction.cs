@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Page;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
 

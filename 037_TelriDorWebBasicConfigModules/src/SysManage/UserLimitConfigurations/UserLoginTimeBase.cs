@@ -2,12 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Galbenia;
 using Galbenia.Web.Script;
-using TelriDor.ClassFactory;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using JalviTec.Standard.DataProvider;
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
 {
     /// <summary>

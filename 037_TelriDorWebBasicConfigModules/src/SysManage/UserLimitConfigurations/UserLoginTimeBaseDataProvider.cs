@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Galbenia.Common;
-using Galbenia.DataAccess;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using System.Linq;
 using Galbenia.Web.Ajax;
 using System.Web.SessionState;
-using TelriDor.Div;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
@@ -17,8 +15,6 @@ using JalviTec.ORM;
 using JalviTec.Standard;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Validator;
-using TelriDor.Compile;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
 {

@@ -1,17 +1,13 @@
 using System;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Pages;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Attributes.AO;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Entities;
-using TelriDor.Web.Core.BillMessageManage;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAuditConfig
 {

@@ -5,31 +5,13 @@ using System.Data;
 using TelriDor.DbConnection;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Utils.Extentions;
 using JalviTec.ORM;
 using TelriDor.Web.Config;
-using TelriDor.Web.BasicConfigModules.Base.BillDesignBase.SaveBillDesign;
-using TelriDor.Web.BasicConfigModules.Base.BillDesignBase;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Customization;
 using System.Data.SqlClient;
-using TelriDor.Web.Models.BillDesign;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.ExpressionModule;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.DataValidate.Models;
-using TelriDor.Web.DataValidate.Helper;
-using TelriDor.Web.CommonModules.RelationData;
-using TelriDor.Web.BasicConfigModules.Custom;
-using TelriDor.Web.CommonModules.ExportModule;
-using TelriDor.Web.BasicConfigModules.Base.Script.RelationData;
-using TelriDor.Web.BasicConfigModules.Base.BillDesignBase.Scripts;
-using TelriDor.Web.Utils.Encrypt;
-using TelriDor.Web.Models.BaseInfoDp;
-using TelriDor.Web.Models.Grid;
-using TelriDor.Web.BasicConfigModules.Grid;
 using Newtonsoft.Json.Linq;
-using TelriDor.Web.Models.Versions;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAuditConfig
 {

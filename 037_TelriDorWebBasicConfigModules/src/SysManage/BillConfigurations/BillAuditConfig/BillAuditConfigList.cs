@@ -1,4 +1,3 @@
-using Galbenia.Utility.DataType;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;

@@ -1,6 +1,5 @@
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Annotations;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
@@ -9,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TelriDor.Web.Utils.Extentions;
 using TelriDor.Web.BillPublicService.Auditing;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAuditConfig

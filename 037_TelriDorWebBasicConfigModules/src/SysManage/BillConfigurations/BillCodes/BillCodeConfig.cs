@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
-using System.Web.UI;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Data;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Web.UI.Mvc;
 using TelriDor.Web.Core.Operator.Power;
 using System.Linq.Expressions;
 using TelriDor.Web.Core;

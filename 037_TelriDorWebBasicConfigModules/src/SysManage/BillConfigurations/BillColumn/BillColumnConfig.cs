@@ -1,14 +1,10 @@
-using Galbenia.Data;
-using Galbenia.Web.Pager;
 using Galbenia.Web.Script;
-using Galbenia.Web.UI.Mvc;
 using TelriDor.Web.DataValidate.SysManage.BillConfigurations;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.ViewModels;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using TelriDor.Web.Logger;
@@ -22,11 +18,8 @@ using System.Web.SessionState;
 using TelriDor.Web.BasicConfigModules.Application;
 using TelriDor.Web.Core;
 using Galbenia;
-using TelriDor.Web.Models.Reports;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Json;
-using TelriDor.Web.Core.ViewControl;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillColumn
 {

@@ -1,26 +1,11 @@
-using Galbenia.Data.Extensions;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys.Bas;
-using TelriDor.Repository.Entitys.Bill;
-using TelriDor.Repository.Entitys.Sys;
-using TelriDor.Rule;
-using TelriDor.Rule.Models;
 using TelriDor.Versions;
-using TelriDor.Web.BasicConfigModules.Controls;
-using TelriDor.Web.Controls;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.Models;
-using TelriDor.Web.CustomizeBillTemplate.Models;
-using TelriDor.Web.CustomizeBillTemplate.Models.Field;
-using TelriDor.Web.Extention;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
-using TelriDor.Web.OpManage.Contract;
-using TelriDor.Web.OpManage.Models;
-using TelriDor.Web.Services;
-using TelriDor.Web.Services.Login;
 using Microsoft.Extensions.Primitives;
 using JalviTec.ORM;
 

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Repository.BasicConfigEntitys;
 using TelriDor.Repository.Entitys.BillUserDefineConfig;
 using Galbenia.Dependency;
 using System;

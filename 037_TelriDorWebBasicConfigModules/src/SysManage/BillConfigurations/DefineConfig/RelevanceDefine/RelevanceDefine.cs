@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Repository.BasicConfigEntitys;
 using Galbenia.Dependency;
 using System;
 using System.Linq;
