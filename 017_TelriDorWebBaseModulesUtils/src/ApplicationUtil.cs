@@ -14,7 +14,7 @@ namespace TelriDor.Web.BaseModules.Utils
 {
     public static class ApplicationUtil
     {
-        public static string GetMd5(string password)
+        public static string GetMd5(this string password)
         {
             if (string.IsNullOrWhiteSpace(password))
             {

@@ -20,5 +20,15 @@ namespace TelriDor.Web.BaseModules.Utils
             }
             return hash;
         }
+
+        /// <summary>
+        /// The separator between a bill code's prefix and its number: the bill-code separator the
+        /// account set saves (billcodedateseparator), none when it is "0" or unset.
+        /// </summary>
+        public string BillCodeSplit()
+        {
+            var separator = TelriDor.Web.Config.UserConfigSetting.BillCodeDateSeparator;
+            return string.IsNullOrEmpty(separator) || separator == "0" ? string.Empty : separator;
+        }
     }
 }

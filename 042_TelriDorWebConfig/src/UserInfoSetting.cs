@@ -70,5 +70,8 @@ namespace TelriDor.Web.Config
         {
             AppCache.CacheMgrs?.Remove(Key, userId, tenantId, companyId);
         }
+
+        /// <summary>The departments the user manages; "00000" is all of them.</summary>
+        public static string PublicManDtyM => Setting.GetValue("publicmandtym", string.Empty);
     }
 }

@@ -6,5 +6,9 @@ namespace Galbenia.Web.Script
     /// </summary>
     public abstract class DbPage : Page
     {
+        private DbHelper dbHelper;
+
+        /// <summary>The helper of the current request (DbHelper.GetContextDbHelper), made on first use.</summary>
+        public DbHelper DbHelper => dbHelper ??= DbHelper.GetContextDbHelper();
     }
 }

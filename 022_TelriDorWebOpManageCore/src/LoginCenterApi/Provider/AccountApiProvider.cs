@@ -21,5 +21,11 @@ namespace TelriDor.Web.OpManage.Core.LoginCenterApi.Provider
         {
             return Invoker<AccountDto>("/api/Account/Del", request).ToResultInfo();
         }
+
+        /// <summary>Unbinds a third-party login (its unionid) from an operator of the account set.</summary>
+        public ResultInfo UnBind(ThirdUnBindingDto request)
+        {
+            return Invoker<ThirdUnBindingDto>("/api/Account/UnBind", request).ToResultInfo();
+        }
     }
 }

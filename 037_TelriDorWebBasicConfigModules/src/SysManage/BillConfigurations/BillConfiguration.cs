@@ -9,6 +9,7 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
+using Galbenia.Web.Script;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using System;
@@ -398,7 +399,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations
                 string codesplitter = new BillUtils().BillCodeSplit();
 
                 //根据参数，得到单据编号显示对象
-                var dt = db.QueryDataTable("Gp_SetCode", sqlparam, isProcedure: true);
+                var dt = db.QueryDataTable("Gp_SetCode", sqlparam, commandType: CommandType.StoredProcedure);
 
                 //编号前缀
                 for (int i = 0, len = dt.Rows.Count; i < len; i++)

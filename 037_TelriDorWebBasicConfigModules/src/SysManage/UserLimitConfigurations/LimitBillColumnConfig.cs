@@ -39,7 +39,7 @@ public class LimitBillColumnConfig : ParamsPagerController<LimitBillColumnPagePa
         var param = new SqlDbParameters();
         param.Add("@EID", pageParams.EID);
 
-        var dt = dbcontext.QueryDataTable("Web_QueryLimitModule", param, commandType: CommandType.StoredProcedure, buffered: true);
+        var dt = dbcontext.QueryDataTable("Web_QueryLimitModule", param, commandType: CommandType.StoredProcedure);
         return dt;
     }
     #endregion
@@ -71,17 +71,17 @@ public class LimitBillColumnConfig : ParamsPagerController<LimitBillColumnPagePa
             {
                 // Columns flagged Hidden for configuration never appear, whatever mode the page is
                 // in.
-                if (ConvertValue(column.IsConfigShow, ColumnAttributeValue.Hidden))
+                if (ConvertValue(column.IsConfigShow, ColumnAttributeValue.False))
                 {
                     continue;
                 }
                 // Without an operator only columns whose required flag is Custom can be set; with
                 // an operator a column qualifies if visibility or editability is Custom.
-                if (input.EID <= 0 && !ConvertValue(column.IsRequire, ColumnAttributeValue.Custom))
+                if (input.EID <= 0 && !ConvertValue(column.IsRequire, ColumnAttributeValue.AllowSet))
                 {
                     continue;
                 }
-                if (input.EID > 0 && !ConvertValue(column.IsVisible, ColumnAttributeValue.Custom) && !ConvertValue(column.IsModify, ColumnAttributeValue.Custom))
+                if (input.EID > 0 && !ConvertValue(column.IsVisible, ColumnAttributeValue.AllowSet) && !ConvertValue(column.IsModify, ColumnAttributeValue.AllowSet))
                 {
                     continue;
                 }
@@ -154,15 +154,15 @@ public class LimitBillColumnConfig : ParamsPagerController<LimitBillColumnPagePa
 
         foreach (var item in columnXmlConfigTable.Columns)
         {
-            if (ConvertValue(item.IsConfigShow, ColumnAttributeValue.Hidden))
+            if (ConvertValue(item.IsConfigShow, ColumnAttributeValue.False))
             {
                 continue;
             }
-            if (input.EID <= 0 && !ConvertValue(item.IsRequire, ColumnAttributeValue.Custom))
+            if (input.EID <= 0 && !ConvertValue(item.IsRequire, ColumnAttributeValue.AllowSet))
             {
                 continue;
             }
-            if (input.EID > 0 && !ConvertValue(item.IsVisible, ColumnAttributeValue.Custom) && !ConvertValue(item.IsModify, ColumnAttributeValue.Custom))
+            if (input.EID > 0 && !ConvertValue(item.IsVisible, ColumnAttributeValue.AllowSet) && !ConvertValue(item.IsModify, ColumnAttributeValue.AllowSet))
             {
                 continue;
             }
@@ -196,12 +196,12 @@ public class LimitBillColumnConfig : ParamsPagerController<LimitBillColumnPagePa
                     GridConfigID = string.IsNullOrWhiteSpace(item.GridConfigID) ? columnXmlConfigTable.GridConfigID : item.GridConfigID,
                     ColumnDataField = item.DataField,
                     ColumnName = string.IsNullOrWhiteSpace(item.LangID) ? item.Caption : AppLanguage.GetText(item.LangID, item.Caption),
-                    IsVisible = ConvertValue(item.IsVisible, ColumnAttributeValue.Custom),
-                    IsVisible_Val = findLimitColumnUser == null ? ConvertValue(item.IsVisible, ColumnAttributeValue.Default) : findLimitColumnUser.IsVisible,
-                    IsModify = ConvertValue(item.IsModify, ColumnAttributeValue.Custom),
-                    IsModify_Val = findLimitColumnUser == null ? ConvertValue(item.IsModify, ColumnAttributeValue.Default) : findLimitColumnUser.IsModify,
-                    IsRequire = ConvertValue(item.IsRequire, ColumnAttributeValue.Custom),
-                    IsRequire_Val = findLimitColumnUser == null ? ConvertValue(item.IsRequire, ColumnAttributeValue.Default) : findLimitColumnUser.IsRequire
+                    IsVisible = ConvertValue(item.IsVisible, ColumnAttributeValue.AllowSet),
+                    IsVisible_Val = findLimitColumnUser == null ? ConvertValue(item.IsVisible, ColumnAttributeValue.True) : findLimitColumnUser.IsVisible,
+                    IsModify = ConvertValue(item.IsModify, ColumnAttributeValue.AllowSet),
+                    IsModify_Val = findLimitColumnUser == null ? ConvertValue(item.IsModify, ColumnAttributeValue.True) : findLimitColumnUser.IsModify,
+                    IsRequire = ConvertValue(item.IsRequire, ColumnAttributeValue.AllowSet),
+                    IsRequire_Val = findLimitColumnUser == null ? ConvertValue(item.IsRequire, ColumnAttributeValue.True) : findLimitColumnUser.IsRequire
                 });
             }
         }

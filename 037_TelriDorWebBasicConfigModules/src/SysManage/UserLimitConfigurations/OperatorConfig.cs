@@ -6,6 +6,7 @@ using TelriDor.PushMessageSDK;
 using TelriDor.Web.BasicConfigModules.MiniProgram;
 using TelriDor.Web.BasicConfigModules.MiniProgram.MiniProgramUser;
 using TelriDor.Web.CommonModules.MiniProgram;
+using ConnectConfig = TelriDor.Web.CommonModules.MiniProgram.SendMessage;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.DataValidate;
@@ -35,7 +36,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             Context["title"] = string.IsNullOrEmpty(pageParams.TypeId) == true ? "新增操作员" : "设置用户属性";
             Context["showGroup"] = UserConfigSetting.IfUseUserGroup;
 
-            if (CompanyConfigSettings.UseWLT == 1)
+            if (CompanyConfigSettings.UseWLT)
             {
                 Context["UseWLT"] = 1;
             }

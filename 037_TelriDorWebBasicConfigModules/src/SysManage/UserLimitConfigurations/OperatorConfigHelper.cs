@@ -112,7 +112,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                 param.Add("@isApp", isApp);
                 param.Add("@isMiniProgram", isMiniProgram);
                 param.Add("@isSaas", isSaas);
-                param.Add("@ID", 0, DbType.Int32, parameterDirection: ParameterDirection.Output);
+                param.Add("@ID", 0, DbType.Int32, direction: ParameterDirection.Output);
 
                 db.Execute("Gp_AddNewLogin", param, tran, commandType: CommandType.StoredProcedure);
                 ext = param.Get<int>("@ID");
@@ -163,7 +163,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             {
                 SqlDbParameters param = new SqlDbParameters();
                 param.Add("@EID", eid);
-                param.Add("@index", 0, DbType.Int32, parameterDirection: ParameterDirection.Output);
+                param.Add("@index", 0, DbType.Int32, direction: ParameterDirection.Output);
                 var result = db.ExecuteReturnValueProcedure("Gp_RemoveLogin", param, db.Transaction);
 
                 if (result >= 0)

@@ -31,7 +31,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
         {
             base.Initialize();
             Context["UserGroup"] = UserConfigSetting.IfUseUserGroup ? new DbTreeDataSource(GetUserGroup(), "name", "id", "parentid", -1) : null;
-            OperatorLimitPageParam searchcondition = new OperatorLimitPageParam { Id = this.SessionManager.EID.ToString(), searchFlag = 0 };
+            OperatorLimitPageParam searchcondition = new OperatorLimitPageParam { Id = SessionManager.EID.ToString(), searchFlag = 0 };
             Context["OperatorDataSource"] = new OperatorLimitDataProvider(searchcondition);
             Context["showGroup"] = UserConfigSetting.IfUseUserGroup;
             Context["showUser"] = UserConfigSetting.IfUseUserGroup == true ? true : false;
@@ -39,7 +39,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             Context["hasCtlBillRep"] = true;
             Context["ProdcutClassify"] = SysDataSetting.ProdcutClassify == "1" || string.Compare(SysDataSetting.ProdcutClassify, "999") == 0;
             Context["UseWLT"] = CompanyConfigSettings.UseWLT;
-            Context["isAdmin"] = this.SessionManager.IsAdmin;
+            Context["isAdmin"] = SessionManager.IsAdmin;
             Context["UseApp"] = UserConfigSetting.IsUseApp;
 
             Context["operatorAdd"] = LimitSetting.LIMIT_OPERATOR_ADD;
@@ -144,7 +144,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             queryParm.Id = operatorid;
             queryParm.searchFlag = searchflag;
 
-            DbPagerDataSourceBase ds = new OperatorLimitDataProvider(queryParm);
+            var ds = new OperatorLimitDataProvider(queryParm);
 
             var t = ds.QueryData;
 
@@ -240,7 +240,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
         public ResultInfo ResertPassword(string etypeid)
         {
             string password = GetRandomString(8);//明文密码
-            string encryPassword = MD5Utils.GetCustomMD5(password);
+            string encryPassword = JalviTec.Standard.Encrypt.md5.MD5Utils.GetCustomMD5(password);
 
             using (IDbContext context = IocInstance.Resolve<IDbContextFactory>().Create())
             {
@@ -301,8 +301,8 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                         if (!string.IsNullOrWhiteSpace(input.unionid))
                         {
                             AccountApiProvider provider = new AccountApiProvider();
-                            input.UserCode = this.SessionManager.UserCode;
-                            input.UserName = this.SessionManager.UserName;
+                            input.UserCode = SessionManager.UserCode;
+                            input.UserName = SessionManager.UserName;
                             provider.UnBind(input);
                         }
                     }

@@ -75,6 +75,6 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAudit
         /// <summary>
         /// 单据类型
         /// </summary>
-        public BillType BillType { get; set; } = BillType.SalesInvoice;
+        public BillType BillType { get; set; } = BillType.INVOICE_SALE_VCHTYPE;
     }
 }

@@ -153,7 +153,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAudit
             List<string> excludeValue = new List<string>();
 
             // Sales invoices hide the "最近售价" option from the dropdown.
-            if (billtype == (int)BillType.SalesInvoice)
+            if (billtype == (int)BillType.INVOICE_SALE_VCHTYPE)
             {
                 excludeValue.Add("最近售价");
             }

@@ -84,7 +84,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillCodes
             IHashObjectList list = new HashObjectList();
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
-                list = db.Select("GP_GETSETCODE", parms, commandType: System.Data.CommandType.StoredProcedure, useAssa: true);
+                list = db.Select("GP_GETSETCODE", parms, commandType: System.Data.CommandType.StoredProcedure);
             }
             var codes = new List<BillCodeItem>();
             // With no saved row, the page gets a date segment followed by fourteen empty ones, so
@@ -142,7 +142,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillCodes
             IHashObject HashObject = new HashObject();
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
-                var entity = db.Select("Web_PreviewBillCode", parms, commandType: System.Data.CommandType.StoredProcedure, useAssa: true);
+                var entity = db.Select("Web_PreviewBillCode", parms, commandType: System.Data.CommandType.StoredProcedure);
                 if (entity == null)
                 {
                     entity = new HashObjectList();
@@ -230,7 +230,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillCodes
                     }
                     else
                     {
-                        sBillCodePreview = new BillUtils().CheckBillInfo(options.BillType, 2, 1) + sCutSplit + sBillCodePreview;
+                        sBillCodePreview = ApplicationUtil.CheckBillInfo(options.BillType, 2, 1) + sCutSplit + sBillCodePreview;
                     }
                 }
                 else

@@ -36,7 +36,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillColum
             Context["GridDetailOut"] = null;
             Context["GridDetailProcedure"] = null;
 
-            AddClientContext("IsS1Version", TelriDor.Web.Core.VersionInfo.IsS1Version(), isDefault: true);
+            AddClientContext("IsS1Version", TelriDor.Web.Core.VersionInfo.IsS1Version(), true);
         }
 
   

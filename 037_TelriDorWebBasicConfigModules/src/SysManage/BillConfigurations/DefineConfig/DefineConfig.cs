@@ -20,7 +20,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using JalviTec.ORM;
-using static TelriDor.Web.Core.Exp.ExceptionManager;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.DefineConfig
 {

@@ -65,7 +65,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.DefineCon
         /// </summary>
         public void ModifyTetxColumnLen(IDbContext db, UserDefineHelper ud, List<UserDefineColumnInput> UserDefineColumnList)
         {
-            var userDefines = ud.GetUserDefineColumnList(db, (int)FiledTypeEnum.FiledTypeText, true);
+            var userDefines = ud.GetUserDefineColumnList(db, (int)DefineFiledTypeEnum.TextDefine, true);
 
             var updateMoudleParam = userDefines.Join(UserDefineColumnList, c => c.DefaultName,
                     d => d.DefaultName,
