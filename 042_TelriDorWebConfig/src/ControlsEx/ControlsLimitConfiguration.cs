@@ -14,7 +14,7 @@ namespace TelriDor.Web.Config.ControlsEx
     /// <summary>
     /// 控件I配置情况
     /// </summary>
-    public class ControlsLimitConfiguration : IControlsLimitConfiguration
+    public class ControlsLimitConfiguration : IControlsLimitConfiguration, Galbenia.Dependency.ISingletonDependency
     {
         /// <summary>
         /// The cache name is the account id, then the company id (eid), then this key, joined with
