@@ -22,13 +22,12 @@ namespace TelriDor.Web.BaseModules.Utils
         }
 
         /// <summary>
-        /// The separator between a bill code's prefix and its number: the bill-code separator the
-        /// account set saves (billcodedateseparator), none when it is "0" or unset.
+        /// The separator between a bill code's prefix and its number: the "-" that the bill number
+        /// page (BillNumberCustomDefine) joins them with.
         /// </summary>
         public string BillCodeSplit()
         {
-            var separator = TelriDor.Web.Config.UserConfigSetting.BillCodeDateSeparator;
-            return string.IsNullOrEmpty(separator) || separator == "0" ? string.Empty : separator;
+            return "-";
         }
     }
 }
