@@ -20,5 +20,14 @@ namespace TelriDor.Web.BaseModules.Utils
             }
             return hash;
         }
+
+        /// <summary>
+        /// The separator between a bill code's prefix and its number: the "-" that the bill number
+        /// page (BillNumberCustomDefine) joins them with.
+        /// </summary>
+        public string BillCodeSplit()
+        {
+            return "-";
+        }
     }
 }

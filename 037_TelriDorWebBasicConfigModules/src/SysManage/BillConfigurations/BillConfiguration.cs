@@ -2,22 +2,14 @@ using Galbenia;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.BillPublicService;
-using TelriDor.DbConnection.PriceCheck;
 using TelriDor.Web.Core;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.BasicConfigModules.Application.ReWritePrice.DataAccess;
-using TelriDor.Web.BasicConfigModules.Domain.ReWritePrice.Service;
 using TelriDor.Web.Config;
-using TelriDor.Web.Controls;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UI.Controls;
-using TelriDor.Web.DataValidate.Models;
-using TelriDor.Web.DataValidate.Models.BasicConfiguration;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Script;
+using Galbenia.Web.Script;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using System;
@@ -26,7 +18,6 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using static TelriDor.DbConnection.CustomDapperExtensions;
-using ConfigContext = TelriDor.Web.DataValidate.Ioc.ContainerManager;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations
 {
@@ -408,7 +399,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations
                 string codesplitter = new BillUtils().BillCodeSplit();
 
                 //根据参数，得到单据编号显示对象
-                var dt = db.QueryDataTable("Gp_SetCode", sqlparam, isProcedure: true);
+                var dt = db.QueryDataTable("Gp_SetCode", sqlparam, commandType: CommandType.StoredProcedure);
 
                 //编号前缀
                 for (int i = 0, len = dt.Rows.Count; i < len; i++)

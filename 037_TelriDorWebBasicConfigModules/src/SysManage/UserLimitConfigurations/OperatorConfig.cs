@@ -1,17 +1,12 @@
 using Galbenia;
-using Galbenia.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.LogConfigs;
 using TelriDor.PushMessageSDK;
-using TelriDor.Web.Adapter;
 using TelriDor.Web.BasicConfigModules.MiniProgram;
-using TelriDor.Web.BasicConfigModules.MiniProgram.ConnectConfig;
 using TelriDor.Web.BasicConfigModules.MiniProgram.MiniProgramUser;
-using TelriDor.Web.BasicConfigModules.MiniProgram.Other;
 using TelriDor.Web.CommonModules.MiniProgram;
-using TelriDor.Web.CommonModules.MiniProgram.SendMessage;
+using ConnectConfig = TelriDor.Web.CommonModules.MiniProgram.SendMessage;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.DataValidate;
@@ -41,7 +36,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             Context["title"] = string.IsNullOrEmpty(pageParams.TypeId) == true ? "新增操作员" : "设置用户属性";
             Context["showGroup"] = UserConfigSetting.IfUseUserGroup;
 
-            if (CompanyConfigSettings.UseWLT == 1)
+            if (CompanyConfigSettings.UseWLT)
             {
                 Context["UseWLT"] = 1;
             }

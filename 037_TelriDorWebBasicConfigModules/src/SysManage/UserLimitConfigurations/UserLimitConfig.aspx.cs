@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Entities;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations;
 using TelriDor.Web.Config;
@@ -9,10 +8,8 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UploadFiles;
 using TelriDor.Web.DataValidate.SysManage;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.ntkoOfficeService;
 using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Logger;
 using TelriDor.Web.OpManage.Core;
@@ -24,7 +21,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web;
-using System.Web.UI;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
@@ -35,7 +31,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
         {
             base.Initialize();
             Context["UserGroup"] = UserConfigSetting.IfUseUserGroup ? new DbTreeDataSource(GetUserGroup(), "name", "id", "parentid", -1) : null;
-            OperatorLimitPageParam searchcondition = new OperatorLimitPageParam { Id = this.SessionManager.EID.ToString(), searchFlag = 0 };
+            OperatorLimitPageParam searchcondition = new OperatorLimitPageParam { Id = SessionManager.EID.ToString(), searchFlag = 0 };
             Context["OperatorDataSource"] = new OperatorLimitDataProvider(searchcondition);
             Context["showGroup"] = UserConfigSetting.IfUseUserGroup;
             Context["showUser"] = UserConfigSetting.IfUseUserGroup == true ? true : false;
@@ -43,7 +39,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             Context["hasCtlBillRep"] = true;
             Context["ProdcutClassify"] = SysDataSetting.ProdcutClassify == "1" || string.Compare(SysDataSetting.ProdcutClassify, "999") == 0;
             Context["UseWLT"] = CompanyConfigSettings.UseWLT;
-            Context["isAdmin"] = this.SessionManager.IsAdmin;
+            Context["isAdmin"] = SessionManager.IsAdmin;
             Context["UseApp"] = UserConfigSetting.IsUseApp;
 
             Context["operatorAdd"] = LimitSetting.LIMIT_OPERATOR_ADD;
@@ -148,7 +144,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             queryParm.Id = operatorid;
             queryParm.searchFlag = searchflag;
 
-            DbPagerDataSourceBase ds = new OperatorLimitDataProvider(queryParm);
+            var ds = new OperatorLimitDataProvider(queryParm);
 
             var t = ds.QueryData;
 
@@ -244,7 +240,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
         public ResultInfo ResertPassword(string etypeid)
         {
             string password = GetRandomString(8);//明文密码
-            string encryPassword = MD5Utils.GetCustomMD5(password);
+            string encryPassword = JalviTec.Standard.Encrypt.md5.MD5Utils.GetCustomMD5(password);
 
             using (IDbContext context = IocInstance.Resolve<IDbContextFactory>().Create())
             {
@@ -305,8 +301,8 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                         if (!string.IsNullOrWhiteSpace(input.unionid))
                         {
                             AccountApiProvider provider = new AccountApiProvider();
-                            input.UserCode = this.SessionManager.UserCode;
-                            input.UserName = this.SessionManager.UserName;
+                            input.UserCode = SessionManager.UserCode;
+                            input.UserName = SessionManager.UserName;
                             provider.UnBind(input);
                         }
                     }

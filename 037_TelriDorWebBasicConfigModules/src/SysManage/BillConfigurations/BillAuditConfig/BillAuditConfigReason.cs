@@ -1,6 +1,5 @@
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Annotations;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
@@ -9,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TelriDor.Web.Utils.Extentions;
 using TelriDor.Web.BillPublicService.Auditing;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAuditConfig
@@ -155,7 +153,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAudit
             List<string> excludeValue = new List<string>();
 
             // Sales invoices hide the "最近售价" option from the dropdown.
-            if (billtype == (int)BillType.SalesInvoice)
+            if (billtype == (int)BillType.INVOICE_SALE_VCHTYPE)
             {
                 excludeValue.Add("最近售价");
             }

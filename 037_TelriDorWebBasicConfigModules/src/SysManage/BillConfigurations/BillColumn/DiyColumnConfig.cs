@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.ViewModels;
 using TelriDor.Web.DataValidate.SysManage.BillConfigurations;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
@@ -12,13 +11,8 @@ using TelriDor.Web.Core.Operator;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Logger;
 using System.Collections.Generic;
-using TelriDor.Web.Json;
-using TelriDor.Web.Models.Reports;
-using Galbenia.Web.Pager;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor;
-using TelriDor.ConfigModule.SysManage.BillConfigurations;
-using Galbenia.Web.Descriptors;
 using Galbenia.Web.Script;
 using System.Web;
 using TelriDor.Web.Models;
@@ -42,7 +36,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillColum
             Context["GridDetailOut"] = null;
             Context["GridDetailProcedure"] = null;
 
-            AddClientContext("IsS1Version", TelriDor.Web.Core.VersionInfo.IsS1Version(), isDefault: true);
+            AddClientContext("IsS1Version", TelriDor.Web.Core.VersionInfo.IsS1Version(), true);
         }
 
   

@@ -1,21 +1,11 @@
-using Galbenia.DllScanning;
 using Galbenia.Web.Ajax;
 using Dapper;
 using TelriDor.DbConnection;
-using TelriDor.DecomposConfigurations.Commons.Utils;
-using TelriDor.Extensions;
-using TelriDor.Helpers;
-using TelriDor.Json;
-using TelriDor.Modules.EPB;
 using TelriDor.Repository;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.BillUserDefineConfig;
-using TelriDor.Repository.Entitys.PagerParams;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Commons.Extensions;
-using TelriDor.Web.Core.ModelUtil;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UserAuthority;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
@@ -30,7 +20,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using JalviTec.ORM;
-using static TelriDor.Web.Core.Exp.ExceptionManager;
 
 namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.DefineConfig
 {
