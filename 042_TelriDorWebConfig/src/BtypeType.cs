@@ -9,5 +9,9 @@ namespace TelriDor.Web.Config
         Customer = 1,
         [TelriDor.EnumDescription("供货商", "00002")]
         Supplier = 2,
+        // numbers not shown by the project
+        [TelriDor.EnumDescription("往来单位", "00000")]
+        往来单位 = 3350,
+        类别并列 = 3351,
     }
 }

@@ -9,6 +9,8 @@ namespace TelriDor.Web.Config
         CopyToAdd = 2,
         Modify = 3,
         Look = 4,
-        Class = 5
+        Class = 5,
+        // numbers not shown by the project
+        快速批量设置 = 3350
     }
 }

@@ -11,7 +11,6 @@ using TelriDor.Web.Core;
 using Galbenia.Web.Ajax;
 
 using System.Data.SqlClient;
-using Galbenia.Web.Command;
 
 using System.Transactions;
 
@@ -19,11 +18,8 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using TelriDor.Web.DataValidate;
 using TelriDor.Repository;
-using TelriDor.Repository.Dto;
-using TelriDor.Repository.DbOperator;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign.Dtos;
-using System.Web.Script.Serialization;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Btype

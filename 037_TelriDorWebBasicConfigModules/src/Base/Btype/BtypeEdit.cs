@@ -2,37 +2,27 @@ using Galbenia;
 using Galbenia.Common;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.BaseWeb;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Btype;
 using TelriDor.Web.BasicConfigModules.Application.Services.Btype;
-using TelriDor.Web.BasicConfigModules.Base.BtypeSecurity;
 using TelriDor.Web.BasicConfigModules.Base.Btype.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.Btype.PageRefrences;
-using TelriDor.Web.BasicConfigModules.Base.Btype.PageClasses;
 using TelriDor.Web.CommonModules.BaseInfoFiles;
+using TelriDor.Web.CommonModules.BaseExcelInfoConfig;
 using TelriDor.Web.Config;
 using TelriDor.Web.Config.BaseInfoCache;
-using TelriDor.Web.Config.Common;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.ExtendPages;
-using TelriDor.Web.Core.Helpers;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.PictureManager;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TelriDor.Web.CoreModules.UI.DataGrid;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.BasicConfigModules.Application.Dto.CommonSetting.UserControl;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
-using DapperExtensions;
-using TelriDor.Web.BasicConfigModules.Base.Users.PageRefrences;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Btype
@@ -116,7 +106,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
             var result = new BtypeEdit_InitDataBind(pageParams,dbFactory).GetData();
 
             //设置应收余额控制状态
-            if (pageParams.Type == OperationType.新增 || pageParams.Type == OperationType.分类)
+            if (pageParams.Type == OperationType.Add || pageParams.Type == OperationType.Class)
             {
                 if (UserConfigSetting.ArlimitControl)
                 {
@@ -132,7 +122,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
             }
 
             //附件
-            result["details"] = GetBaseAttachFiles(result.GetValue<string>("bid"), (int)ReltBaseType.往来单位, "").GetValue<HashObjectList>("details");
+            result["details"] = GetBaseAttachFiles(result.GetValue<string>("bid"), (int)BaseExcelInfoType.往来单位, "").GetValue<HashObjectList>("details");
             // The attachment widget reads baseid, which is the same value as bid.
             result["baseid"] = result.GetValue<int>("bid");
 
@@ -156,12 +146,12 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
             else//修改往来单位
             {
 
-                if (pageParams.Type != OperationType.复制)
+                if (pageParams.Type != OperationType.CopyToAdd)
                 {
                     Context["endtitle"] = "--修改";
                 }
 
-                if (pageParams.Type == OperationType.分类)
+                if (pageParams.Type == OperationType.Class)
                 {
                     //分类时不让编辑。直接使用查看的界面
                     Context["IsRead"] = true;
@@ -198,19 +188,19 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
             Context["customControls"] = CustomDesignHelper.GetCustomControls("2");
 
             //是否往来单位：增加，修改，分类和复制按钮有效性
-            if (pageParams.Type == OperationType.新增 || (pageParams.Type == OperationType.复制 && pageParams.CopyType == 0))//往来单位：增加
+            if (pageParams.Type == OperationType.Add || (pageParams.Type == OperationType.CopyToAdd && pageParams.CopyType == 0))//往来单位：增加
             {
                 // && binds tighter than ||, so this reads as (customer and may add) or (supplier
                 // and may add).
-                Context["isokenabled"] = (pageParams.BtypeType == 1 && LimitSetting.LIMIT_CLIENT_BASE_ADD || pageParams.BtypeType == 2 && LimitSetting.LIMIT_SUPPLY_BASE_ADD);
+                Context["isokenabled"] = ((int)pageParams.BtypeType == 1 && LimitSetting.LIMIT_CLIENT_BASE_ADD || (int)pageParams.BtypeType == 2 && LimitSetting.LIMIT_SUPPLY_BASE_ADD);
             }
-            else if (pageParams.Type == OperationType.修改 || pageParams.Type == OperationType.快速批量设置)//往来单位：修改
+            else if (pageParams.Type == OperationType.Modify || pageParams.Type == OperationType.快速批量设置)//往来单位：修改
             {
                 Context["isokenabled"] = (iClient == 1 && LimitSetting.LIMIT_CLIENT_BASE_MODIFY || iClient == 2 && LimitSetting.LIMIT_SUPPLY_BASE_MODIFY);
             }
-            else if (pageParams.Type == OperationType.分类 || (pageParams.Type == OperationType.复制 && pageParams.CopyType == 1))//往来单位：分类
+            else if (pageParams.Type == OperationType.Class || (pageParams.Type == OperationType.CopyToAdd && pageParams.CopyType == 1))//往来单位：分类
             {
-                Context["isokenabled"] = (pageParams.BtypeType == 1 && LimitSetting.LIMIT_CLIENT_BASE_CLASSIFY || pageParams.BtypeType == 2 && LimitSetting.LIMIT_SUPPLY_BASE_CLASSIFY);
+                Context["isokenabled"] = ((int)pageParams.BtypeType == 1 && LimitSetting.LIMIT_CLIENT_BASE_CLASSIFY || (int)pageParams.BtypeType == 2 && LimitSetting.LIMIT_SUPPLY_BASE_CLASSIFY);
             }
 
             // -1 means "no target". totalnum is never filled here and is always sent as -1.
@@ -333,7 +323,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
         /// <returns></returns>
         private bool IfParidCarrier(string parid)
         {
-            var row = new HashObject();
+            IHashObject row = new HashObject();
             using (IDbContext dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 var parameters = new SqlDbParameters();
@@ -816,7 +806,7 @@ select @index";
             }
 
             //附件
-            result["details"] = GetBaseAttachFiles(result.GetValue<string>("bid"), (int)ReltBaseType.往来单位, "").GetValue<HashObjectList>("details");
+            result["details"] = GetBaseAttachFiles(result.GetValue<string>("bid"), (int)BaseExcelInfoType.往来单位, "").GetValue<HashObjectList>("details");
             result["baseid"] = result.GetValue<int>("bid");
             result["prebid"] = prebid;
             result["nextbid"] = nextbid;
@@ -840,11 +830,11 @@ select @index";
         /// <param name="fileInfo"></param>
         /// <returns></returns>
         [WebMethod]
-        public HashObject UpLoadSaveData(FileInfo fileInfo)
+        public HashObject UpLoadSaveData(CommonModules.BaseInfoFiles.FileInfo fileInfo)
         {
             var upFile = new BaseUpFile();
             // The base type is always forced to the unit type, whatever the client sent.
-            fileInfo.BaseType = (int)ReltBaseType.往来单位;//往来单位
+            fileInfo.BaseType = (int)BaseExcelInfoType.往来单位;//往来单位
             return upFile.UpLoadSaveData(fileInfo);
         }
         public IHashObject GetBaseAttachFiles(string baseid, int basetype, string baseguid)

@@ -8,13 +8,10 @@ using Galbenia.Web;
 
 using TelriDor.Web.Core;
 using Galbenia.Web.Ajax;
-using TelriDor.Repository.DbOperator;
 using NPOI.HSSF.Record;
 using NPOI.XSSF.UserModel;
-using TelriDor.Repository.Dto.BargainDto;
 using NPOI.SS.Formula.Functions;
 using Newtonsoft.Json;
-using TelriDor.Repository.Dto;
 using TelriDor.Repository;
 
 

@@ -25,12 +25,12 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
             {
                 // Customers use the C action enum and every other type uses the S enum. LimitEnum
                 // is cast to match, so its values must come from the enum for that type.
-                if (pageParams.BtypeType == BtypeType.CLIENT)
+                if (pageParams.BtypeType == BtypeType.Customer)
                 {
                     var btypePagePowerItem = (BtypePagePowerItemC)data.LimitEnum;
                     switch (btypePagePowerItem)
                     {
-                        case BtypePagePowerItemC.View:
+                        case BtypePagePowerItemC.SeePage:
                             {
                                 // This branch is reached only when PageParams is
                                 // BtypeListPageParams, so the cast here works only if
@@ -70,7 +70,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
                     var btypePagePowerItem = (BtypePagePowerItemS)data.LimitEnum;
                     switch (btypePagePowerItem)
                     {
-                        case BtypePagePowerItemS.View:
+                        case BtypePagePowerItemS.SeePage:
                             return LimitSetting.LIMIT_SUPPLY_BASE_VIEW;
                         case BtypePagePowerItemS.Add:
                             return LimitSetting.LIMIT_SUPPLY_BASE_ADD;

@@ -1,18 +1,13 @@
 using System;
 using System.Text.RegularExpressions;
 using Galbenia.Web.Script;
-using TelriDor.Web.WebComponents;
-using Galbenia.Actions;
+using Galbenia.Web.Script.Controllers;
 using System.Data;
-using Galbenia.Utility;
 using System.IO;
 using System.Drawing;
 using TelriDor.Versions;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.Web;
-using TelriDor.Web.Services;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Domain;
 using TelriDor.Web.Core;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Common
@@ -37,7 +32,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
             int order;
             int.TryParse(orderid, out order);
 
-            var Response = this.Response;
+            var Response = new System.Web.HttpResponse(this.Response);
 
             var connectDBName = getDBName(Request);
      
@@ -207,7 +202,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
                     {
                         if (get["type"].ToString() == "image/gif")
                         {
-                            Image.FromStream(new MemoryStream(buff)).Save(base.Context.Response.OutputStream, System.Drawing.Imaging.ImageFormat.Png);
+                            Image.FromStream(new MemoryStream(buff)).Save(Response.OutputStream, System.Drawing.Imaging.ImageFormat.Png);
                         }
                         else if (get["type"] != null && String.Compare(get["type"].ToString(), "image/PNG", true) == 0)
                         {

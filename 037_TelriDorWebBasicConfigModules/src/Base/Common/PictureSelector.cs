@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
-using System.Web.UI;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.Picture;

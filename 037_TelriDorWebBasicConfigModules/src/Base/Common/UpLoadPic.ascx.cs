@@ -1,6 +1,8 @@
 using Galbenia.Web.Script;
 using System;
 using System.Collections.Generic;
+using JalviTec.ORM;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Common
 {

@@ -9,7 +9,6 @@ using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.BasicConfigModules.Base.DataTransfer.Dtos;
 using JalviTec.ORM;
-using TelriDor.Web.BasicConfigModules.AppCore;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.BasicConfigModules.Base.DataTransfer

@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using TelriDor.Web.BasicConfigModules.Base.Department.PageRefrences.PagePowerItem.Extension;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Config;
 
@@ -18,7 +17,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Department
             switch ((DepartmentPagePowerItem)data.LimitEnum)
             {
                 // Each known item maps to its own department permission setting.
-                case DepartmentPagePowerItem.View: return LimitSetting.LIMIT_DEPARTMENT_BASE_VIEW;
+                case DepartmentPagePowerItem.SeePage: return LimitSetting.LIMIT_DEPARTMENT_BASE_VIEW;
                 case DepartmentPagePowerItem.Add: return LimitSetting.LIMIT_DEPARTMENT_BASE_ADD;
                 case DepartmentPagePowerItem.Modify: return LimitSetting.LIMIT_DEPARTMENT_BASE_MODIFY;
                 case DepartmentPagePowerItem.Classify: return LimitSetting.LIMIT_DEPARTMENT_BASE_CLASSIFY;

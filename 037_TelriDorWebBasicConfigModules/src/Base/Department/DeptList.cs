@@ -8,7 +8,6 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.BasicConfigModules.Application.Service;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Department;
 using System;
 using System.Collections.Generic;

@@ -8,8 +8,6 @@ using System.Web;
 using JalviTec.ORM;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Base.CoreCode.MetaCodes;
-using System.Web.UI.WebControls;
 
 using TelriDor.Web.BasicConfigModules.Base.Department.PageRefrences;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Galbenia.Data;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Common;
@@ -13,7 +12,6 @@ using TelriDor.Web.BasicConfigModules.Application.Services.Etype;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.BasicConfigModules.Base.Employee;
-using TelriDor.Web.ServiceContract.DTOExt;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.DbConnection;
@@ -41,19 +39,19 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
         [WebMethod]
         public SaveEtypeOutput Save(SaveEtypeInput dto)
         {
-            dto.ImportType = ETypeImportType.RealTime;
+            dto.ImportType = -999;
             SaveEtypeOutput ret = EtypeAppService.SaveEtype(dto);
-            SessionManager.CacheProvider.ClearAll();
+            Settings.CacheProvider.ClearAll();
             //推送消息
             TelriDor.PushMessageSDK.SendPostMessage pushMessage = new TelriDor.PushMessageSDK.SendPostMessage();
             if (dto.Id > 0)
             {
 
-                pushMessage.QQDSendMessage(dto.Id, "employee", "update", 0, 0, (int)EnumReceiverInfo.PerEmployee);
+                pushMessage.QQDSendMessage(dto.Id, "employee", "update", 0, 0, 0);
             }
             else
             {
-                pushMessage.QQDSendMessage(ret.Id, "employee", "add", 0, 0, (int)EnumReceiverInfo.PerEmployee);
+                pushMessage.QQDSendMessage(ret.Id, "employee", "add", 0, 0, 0);
             }
             return ret;
         }
@@ -91,7 +89,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
                 UserId = SessionManager.EID.ToString(),
                 DeleteTime = DateTime.Now
             });
-            SessionManager.CacheProvider.ClearAll();
+            Settings.CacheProvider.ClearAll();
             return ret;
         }
         /// <summary>
@@ -102,7 +100,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
         {
             var typeids = BaseUtils.GetSubLeafs(typeId, "Bas_Employee").Select(item => item.GetValue<string>("typeid")).ToList();
             DeleteEtypeOutput ret = Delete(typeids, true);
-            SessionManager.CacheProvider.ClearAll();
+            Settings.CacheProvider.ClearAll();
             return new BatchHandleOutput()
             {
                 Total = typeids.Count,
@@ -149,7 +147,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
                 StartedOrStopedTypeIds = startedorstopedTypeIds,
                 IsStart = 1
             });
-            SessionManager.CacheProvider.ClearAll();
+            Settings.CacheProvider.ClearAll();
             return ret;
 
         }
@@ -167,7 +165,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
                 StartedOrStopedTypeIds = startedorstopedTypeIds,
                 IsStart = 0
             });
-            SessionManager.CacheProvider.ClearAll();
+            Settings.CacheProvider.ClearAll();
             return ret;
         }
 
@@ -185,7 +183,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
                 SqlDbParameters para = new SqlDbParameters();
                 para.Add("@operaterid", SessionManager.EID);
                 para.Add("@typeid", typeid);
-                para.Add("@flag", (int)EnumParentPathFlag.AllMenu);
+                para.Add("@flag", (int)BaseTypeOfDeleteBaseInfo.Employee);
                 var dirTable = db.Select("Web_GetParentPath", para, null, null,
                     System.Data.CommandType.StoredProcedure);
                 return dirTable?.FirstOrDefault()?.GetValue<string>("path");

@@ -6,26 +6,16 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Collections;
 using System.Collections.Generic;
-using TelriDor.Web.Core.FileSystem;
 using TelriDor.Web.Core.PictureManager;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Basic;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.Employee.DataSources;
-using System.Web.UI;
-using TelriDor.UIEngine.Rule;
-using TelriDorUIEnginFrameWorkCommon.Rule;
-using TelriDor.Web.Core.Extension;
-using TelriDor.Web.BasicConfigModules.Base.BaseFocus;
 using System.Data;
-using TelriDor.Web.Core.CopyRules;
-using TelriDor.Web.BasicConfigModules.Base.Employee.DTO;
 using JalviTec.ORM;
-using TelriDor.Web.CoreModules.UI.rule;
 using System.Linq;
 using TelriDor.Web.BasicConfigModules.Base.Employee.PageRefrences;
 
@@ -43,14 +33,14 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
             var customControls = BasicConfigModules.Base.CustomDesign.CustomDesignHelper.GetCustomControls("6");
             Context["customControls"] = customControls;
             #region 分店
-            bool BranchOpen = SessionManager.SessionOperator.GetBasicConfigValue(ConfigConstant.BasInfoOpenBranch, false);
-            bool BranchDataLimit = SessionManager.SessionOperator.GetBasicConfigValue(BasInfoViewConfig.BasInfoBranchDataLimit, false);
+            bool BranchOpen = UserConfigSetting.Setting.GetValue<bool>("basinfoopenbranch", false);
+            bool BranchDataLimit = UserConfigSetting.Setting.GetValue<bool>("basinfobranchdatalimit", false);
 
                 Context["Branchbox"] = BranchOpen && BranchDataLimit ? "" : "display: none";
                 Context["tabswidth"] = BranchOpen && BranchDataLimit ? "tabs_horizontal" : "tabs_horizontal";
             #endregion
-            int Ddiscount = DigitConfigSetting.GetRountDigit(DigitType.BillItemDiscount);//折扣
-            int Dtotal = DigitConfigSetting.GetRountDigit(DigitType.Amount);
+            int Ddiscount = DigitConfigSetting.GetRountDigit(DigitType.Discount);//折扣
+            int Dtotal = DigitConfigSetting.GetRountDigit(DigitType.Total);
             Context["Ddiscount"] = Ddiscount;
             Context["Dtotal"] = Dtotal;
             Context["title"] = "";
@@ -143,7 +133,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
 						case when EA.Birthday='2050-01-01' then null else EA.Birthday end as Birthday,EA.Marriage,EA.Job,EA.Job2,
 						case when EA.JobTime='2050-01-01' then null else EA.JobTime end as JobTime,EA.Tel2,EA.Mob,EA.Mail,EA.political,EA.nat_place,EA.college,EA.for_language,EA.reg_place,EA.com_level,EA.weight,EA.stature,EA.fam_status,EA.informer,EA.speciality,EA.for_lan_level,EA.PostCode,
 						e.DID,e.PyCode,case when EA.MaxPre =-1 then null else EA.maxpre end as maxpre,EA.qq,EA.msn,EA.blog,EA.mblog ,EA.BuyerMinvalue as buyerminvalue,EA.SaleMinvalue as saleminvalue,EA.BonusRate as tichengrate from bas_Employee e inner join Bas_Employee_Assist EA on e.eid=EA.eid where e.typeid= @typeid
-                        --and e.typeid in (select typeid from  F_BaseGetManETypeAll('" + ModelInfo.Operator.SessionManager.EID + "'))", param);
+                        --and e.typeid in (select typeid from  F_BaseGetManETypeAll('" + SessionManager.EID + "'))", param);
                     ApplicationUtil.CheckError(pageParams.Id != -1 && obj == null, "职员不在管辖的权限范围内！");//Id==-1 表示新增
                 }
                 if (obj == null)
@@ -201,7 +191,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
         public string GetBtypePicMin()
         {
             string MinPicId = "SELECT  ISNULL(MIN(EID)-1,-1) FROM dbo.Bas_EType_Picture WHERE EID<0";
-            string first = ModelInfo.Operator.SessionManager.EID.ToString();
+            string first = SessionManager.EID.ToString();
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 string PicId = dbContext.ExecuteScalar<string>(MinPicId, null);
@@ -353,7 +343,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
             {
                 var ps = new SqlDbParameters();
                 ps.Add("@EID", eid);
-                if (ModelInfo.Operator.SessionManager.EID == 0)
+                if (SessionManager.EID == 0)
                 {
                     dbContext.Execute("UPDATE dbo.Bas_Employee SET WithPic=0 WHERE EID=@EID", ps);
                     ps.Add("@ID", id);

@@ -15,7 +15,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
             EmployeePagePowerItem emplimit = (EmployeePagePowerItem)data.LimitEnum;
             switch (emplimit)
             {
-                case EmployeePagePowerItem.View:
+                case EmployeePagePowerItem.SeePage:
                     return LimitSetting.LIMIT_EMPLOYEE_BASE_VIEW;
                 case EmployeePagePowerItem.Add:
                     return LimitSetting.LIMIT_EMPLOYEE_BASE_ADD;

@@ -6,11 +6,9 @@ using TelriDor.Web.BasicConfigModules.Base.Employee.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.Employee.PageRefrences;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
-using JalviTec.Utils;
 
 using static TelriDor.DbConnection.CustomDapperExtensions;
 using static TelriDor.Web.BasicConfigModules.Base.Common.BaseUtils;
-using static TelriDor.Web.Core.Backup.BackupUtils;
 using static TelriDor.Web.FrameWorks.IocInstance;
 using TelriDor.Web.DataValidate.Bases;
 

@@ -2,20 +2,15 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Base.Common.Templates;
 using TelriDor.Web.BasicConfigModules.Base.Employee.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.Employee.PageRefrences;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Backup;
 using TelriDor.Web.Core.Operator.Power;
 using JalviTec.ORM;
 
 using static TelriDor.DbConnection.CustomDapperExtensions;
 using static TelriDor.Web.BasicConfigModules.Base.Common.BaseUtils;
-using static TelriDor.Web.Core.Backup.BackupUtils;
 using static TelriDor.Web.FrameWorks.IocInstance;
-using TelriDor.Web.BasicConfigModules.Base.Employee.Templates;
-using TelriDor.Web.BasicConfigModules.Base.Employee.Views;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Employee
 {

@@ -2,14 +2,12 @@ using System;
 using System.Data;
 using Galbenia.Web.Script;
 using System.Data.Common;
-using Galbenia.Web.Extension;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Common;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.ExpComment.Dtos;
-using TelriDor.Web.FrameWorks.Logging;
 using TelriDor.Web.OpManage;
 
 namespace TelriDor.Web.BasicConfigModules.Base.ExpComment
@@ -40,7 +38,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.ExpComment
 
         public override void SetQueryParams(ExpAndCommentListPageParams argument)
         {
-            SessionManager.CacheProvider.ClearAll();
+            Settings.CacheProvider.ClearAll();
             this.queryParams.UserCode = argument.UserCode;
             this.queryParams.Content = argument.Content;
             this.queryParams.NType = argument.NType;

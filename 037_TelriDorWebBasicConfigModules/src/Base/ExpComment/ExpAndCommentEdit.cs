@@ -1,6 +1,5 @@
 using System;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Extension;
 using Galbenia.Web.Script;
 using Galbenia.Web.Common;
 using TelriDor.Web.Config;

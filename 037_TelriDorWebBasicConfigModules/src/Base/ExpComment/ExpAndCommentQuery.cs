@@ -1,10 +1,8 @@
 using Galbenia.Dependency;
-using Galbenia.Ioc;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Dependency;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;

@@ -17,7 +17,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.ExpComment {
             //ExpPagePowerItem和CommentPagePowerItem对应的数值都是从0开始
 			var  expcurrentItem=(ExpPagePowerItem)data.LimitEnum;
 
-			if(expcurrentItem==ExpPagePowerItem.View)//说明
+			if(expcurrentItem==ExpPagePowerItem.SeePage)//说明
 				return LimitSetting.LIMIT_COMMON_EXPANDCOM_EXP_VIEW;
 
 			if(expcurrentItem==ExpPagePowerItem.Add)//说明新增
@@ -34,7 +34,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.ExpComment {
 				return LimitSetting.LIMIT_COMMON_EXPANDCOM_EXP_EXPORT;
 
 			var curcomment= (CommentPagePowerItem)data.LimitEnum;
-			if (curcomment == CommentPagePowerItem.View)//摘要
+			if (curcomment == CommentPagePowerItem.SeePage)//摘要
 				return LimitSetting.LIMIT_COMMON_EXPANDCOM_COM_VIEW;
 
 			if (curcomment == CommentPagePowerItem.Add)//摘要新增

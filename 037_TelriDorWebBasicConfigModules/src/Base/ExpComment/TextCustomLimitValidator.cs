@@ -17,7 +17,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.ExpComment {
 
 			var curItem= (TextCustomPagePowerItem)data.LimitEnum;
 
-			if(curItem==TextCustomPagePowerItem.Query)//查询
+			if(curItem==TextCustomPagePowerItem.SeePage)//查询
 				return LimitSetting.LIMIT_TEXT_CUSTOM_BASE_QUERY;
 
 			if(curItem==TextCustomPagePowerItem.Add)//新增

@@ -13,7 +13,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.BasicConfigModules.Application.Services.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Common;
-using TelriDor.Web.BasicConfigModules.Domain.Repository;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ac_Items;
 using TelriDor.Web.BasicConfigModules.Domain.Model;
 
@@ -80,6 +79,11 @@ namespace TelriDor.Web.BasicConfigModules.Base.NewACItem
         /// 操作人
         /// </summary>
         public int OperatorId { get; set; } = SessionManager.EID;
+
+        /// <summary>
+        /// 页面上下文的键名.
+        /// </summary>
+        public enum EnumField { finance, ShowStopTitle, showpath, replacetext, itemtype, feerate, caption, isAdd, isModify, isStop, isDelete, isPrint, isImport, isExport, typename, title, parid, tre1, isClassify, accountlimit }
     }
 
 
@@ -110,7 +114,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.NewACItem
             using (var fact = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 // The stored procedure can run for up to 120 seconds.
-                dt = fact.QueryDataTable("Web_Bas_QueryACItem", pa, commandTimeout: 120, commandType: System.Data.CommandType.StoredProcedure);
+                dt = fact.QueryDataTable("Web_Bas_QueryACItem", pa, timeout: 120, commandType: System.Data.CommandType.StoredProcedure);
             }
             return dt;
         }

@@ -6,7 +6,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.PictureManager;
-using TelriDor.Web.BasicConfigModules.Base.PictureManager;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System;
@@ -17,9 +16,6 @@ using System.Web;
 using System.Linq.Expressions;
 using TelriDor.Web.Config.BaseInfoCache;
 using ICSharpCode.SharpZipLib.Zip;
-using TelriDor.Web.BasicConfigModules.Base.PictureManager.Dto;
-using TelriDor.Web.BasicConfigModules.Application.Services.PictureManager;
-using PictureManagementPageParams = TelriDor.Web.Core.PictureManager.PictureManagementPageParams;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Picture
 {

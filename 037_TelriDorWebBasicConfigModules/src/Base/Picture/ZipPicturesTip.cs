@@ -2,10 +2,7 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Win;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.BasicConfigModules.Base.SysBilltype;
-using TelriDor.Web.Core.SysBilltype;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Picture
 {

@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.BtypeBrandDiscount.Dtos;
-using TelriDor.Web.BasicConfigModules.Base.BtypeBrandDiscount.Models;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using System;

@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.Repository;
 using TelriDor.Web.BasicConfigModules.Base.Btype.PageRefrences;
 using TelriDor.Web.Config;
-using TelriDor.Web.DataValidate.Utils;
 using TelriDor.Web.Models;
 using TelriDor.Web.BaseModules.Utils;
 using System;
@@ -45,7 +44,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype.DataSources
         {
             get
             {
-                return this.pageParamsObject.BtypeType.GetFieldText();
+                return EnumDescriptionAttribute.GetFieldText(this.pageParamsObject.BtypeType);
             }
         }
         /// <summary>
@@ -60,28 +59,28 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype.DataSources
             data["bid"] = this.Id;
             switch (this.pageParamsObject.Type)
             {
-                case OperationType.添加:
+                case OperationType.Add:
                     {
                         data = this.InitEmptyAdd(data);
                         break;
                     }
-                case OperationType.复制添加:       //复制添加
+                case OperationType.CopyToAdd:       //复制添加
                     {
                         data = this.InitWithCopyToAdd(data);
                         break;
                     }
-                case OperationType.修改:
+                case OperationType.Modify:
                     {
                         data = this.InitWithModify(data);
                         break;
                     }
                 // View loads exactly like modify. Only the "type" value set below differs.
-                case OperationType.查看:
+                case OperationType.Look:
                     {
                         data = this.InitWithModify(data);
                         break;
                     }
-                case OperationType.添加下级:
+                case OperationType.Class:
                     {
                         data = this.InitClass(data);
                         return data;
@@ -223,7 +222,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype.DataSources
 
         internal string GetTitle()
         {
-            return this.pageParamsObject.BtypeType.GetFieldText();
+            return EnumDescriptionAttribute.GetFieldText(this.pageParamsObject.BtypeType);
         }
 
         #region 根据bid字段检查是否存在下级类别

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
-using TelriDor.Web.BaseModules.Validate;
 using TelriDor.Web.Core.Pages;
 namespace TelriDor.Web.BasicConfigModules.Base.Btype.PageRefrences
 {

@@ -1,7 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.OpManage.Operator.Host;
-using TelriDor.Web.OpManage.Operator.Power;
 using System;
 using System.Collections.Generic;
 

@@ -7,7 +7,6 @@ using System.Web;
 using JalviTec.Standard;
 using TelriDor.Web.BasicConfigModules.Base.Department.PageRefrences;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.AppCore;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Department.DataSources
 {

@@ -8,7 +8,6 @@ using System.Web;
 using JalviTec.Standard;
 using JalviTec.ORM;
 using TelriDor.Web.BasicConfigModules.Base.Department.PagerRefrences;
-using TelriDor.Web.BasicConfigModules.AppCore;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Department.DataSources
 {

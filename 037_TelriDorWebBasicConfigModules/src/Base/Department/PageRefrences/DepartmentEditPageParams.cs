@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.BasicConfigModules.AppCore;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Department.PageRefrences
 {

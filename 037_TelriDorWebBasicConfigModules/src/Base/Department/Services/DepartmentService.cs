@@ -1,5 +1,4 @@
 using TelriDor.Web.BasicConfigModules.Base.Department.PagerRefrences;
-using TelriDor.Web.Models.Bas_DType_UserDefine;
 using Galbenia.Web.Script;
 using System.Data;
 using System.Linq;

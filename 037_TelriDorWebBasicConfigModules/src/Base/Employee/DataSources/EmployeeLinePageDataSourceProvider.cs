@@ -5,7 +5,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.BasicConfigModules.Base.Employee.Enum;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.DataValidate.Bases;
 using System;
@@ -38,7 +37,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee.DataSources
             hashArgument["MagEType"] = queryParams.MagEType;
             // Mode is always the link label type here; queryParams.Mode is copied in
             // SetQueryParams but never sent to the search.
-            hashArgument["Mode"] = EmployeeLabelType.LinkConfigLabel;
+            hashArgument["Mode"] = BaseTypeOfSearch.Etype;
             hashArgument["PageCount"] = queryParams.PageCount;
             hashArgument["PageNo"] = queryParams.PageNo;
             hashArgument["ParID"] = queryParams.ParID;

@@ -1,4 +1,3 @@
-using TelriDor.Web.BasicConfigModules.Controllers;
 using TelriDor.Web.Core.Operator.Power;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Galbenia.Data.Mapping;
 
 namespace TelriDor.Web.BasicConfigModules.Base.ExpComment.Dtos
 {
