@@ -430,9 +430,9 @@ namespace TelriDor.DbConnection
         /// <param name="columnNameToLower">是否将列名转换为小写</param>  
         /// <param name="parameters"></param>  
         /// <returns></returns>  
-        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType commandType = CommandType.Text, bool columnNameToLower = true, bool retainConnectionOpenAfterCommand = true)
+        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? commandTimeout = null, CommandType commandType = CommandType.Text, bool columnNameToLower = true, bool retainConnectionOpenAfterCommand = true)
         {
-            var table = IORMContextExtensions.QueryDataTable(cnn, sql, param, dbTransaction, timeout, commandType, columnNameToLower);
+            var table = IORMContextExtensions.QueryDataTable(cnn, sql, param, dbTransaction, commandTimeout, commandType, columnNameToLower);
             if (!retainConnectionOpenAfterCommand) cnn.Close();
             return table;
         }
@@ -463,10 +463,10 @@ namespace TelriDor.DbConnection
         /// <param name="procedureName"></param>  
         /// <param name="parameters"></param>  
         /// <returns></returns>  
-        public static int ExecuteNonQueryProcedure(this IDbContext dbConn, string procedureName, object param = null, IDbTransaction dbTransaction = null, int? timeout = null)
+        public static int ExecuteNonQueryProcedure(this IDbContext dbConn, string procedureName, object param = null, IDbTransaction transaction = null, int? timeout = null)
         {
             // Runs procedureName as a stored procedure and returns the ORM's affected-row count.
-            return dbConn.Execute(procedureName, param, dbTransaction, timeout, CommandType.StoredProcedure);
+            return dbConn.Execute(procedureName, param, transaction, timeout, CommandType.StoredProcedure);
         }
 
 

@@ -114,7 +114,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.NewACItem
             using (var fact = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 // The stored procedure can run for up to 120 seconds.
-                dt = fact.QueryDataTable("Web_Bas_QueryACItem", pa, timeout: 120, commandType: System.Data.CommandType.StoredProcedure);
+                dt = fact.QueryDataTable("Web_Bas_QueryACItem", pa, commandTimeout: 120, commandType: System.Data.CommandType.StoredProcedure);
             }
             return dt;
         }
