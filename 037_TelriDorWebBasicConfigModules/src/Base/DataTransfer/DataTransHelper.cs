@@ -29,7 +29,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.DataTransfer
             int result = 0;
             //可移到任何地方，移动前先判断仓库的分支机构是否一致
             //仓库转移有限制：情形：1.仓库有记账库存，2.将1个仓库的分支机构移动到另外一个分支机构（非1，2公司），3.仓库分支机构不能修改
-            if (data.GetValue<string>("dbname", "") == "stock" && data.GetValue<string>("parid", "")!="00000")
+            if (data.GetValue<string>("dbname", "") == "bas_stock" && data.GetValue<string>("parid", "")!="00000")
             {
                 // Runs before the transaction so a branch mismatch aborts the whole batch without
                 // any move being attempted; root "00000" skips the check.
