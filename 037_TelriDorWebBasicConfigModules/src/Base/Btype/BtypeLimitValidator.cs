@@ -66,7 +66,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
                 }
                 else
                 {
-                    // Any BtypeType other than CLIENT is treated as a supplier.
+                    // Any BtypeType other than Customer is treated as a supplier.
                     var btypePagePowerItem = (BtypePagePowerItemS)data.LimitEnum;
                     switch (btypePagePowerItem)
                     {

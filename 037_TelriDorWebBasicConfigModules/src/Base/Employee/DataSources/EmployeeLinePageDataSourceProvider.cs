@@ -35,7 +35,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee.DataSources
             hashArgument["FullName"] = queryParams.FullName;
             hashArgument["KTypeID"] = queryParams.KtypeID;
             hashArgument["MagEType"] = queryParams.MagEType;
-            // Mode is always the link label type here; queryParams.Mode is copied in
+            // Mode is always the employees' search mode here; queryParams.Mode is copied in
             // SetQueryParams but never sent to the search.
             hashArgument["Mode"] = BaseTypeOfSearch.Etype;
             hashArgument["PageCount"] = queryParams.PageCount;
