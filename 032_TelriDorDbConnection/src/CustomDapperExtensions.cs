@@ -602,6 +602,15 @@ namespace TelriDor.DbConnection
         public static void RedisWriteData(this IDbConnection cnn, string sql,  string keyname,RedisCoreCache cache, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text, bool fieldNameToLower = true)
         {
         }
+
+        /// <summary>
+        /// QueryDataTable for callers that name Dapper's buffered: a DataTable is always read whole,
+        /// so the flag changes nothing.
+        /// </summary>
+        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param, bool buffered, IDbTransaction dbTransaction = null, int? commandTimeout = null, CommandType commandType = CommandType.Text)
+        {
+            return IORMContextExtensions.QueryDataTable(cnn, sql, param, dbTransaction, commandTimeout, commandType);
+        }
     }
 
     #endregion

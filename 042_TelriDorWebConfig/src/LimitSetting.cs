@@ -791,5 +791,9 @@ namespace TelriDor.Web.Config
         /// 允许删除寄售销退单
         /// </summary>
         public static bool LIMIT_COMMISSION_SALE_BACK_DELETE { get { return GetValue(OperatorLimit.LIMIT_COMMISSION_SALE_BACK_DELETE); } }
+        /// <summary>
+        /// 往来单位字段名称修改权限
+        /// </summary>
+        public static bool LIMIT_ALLOW_MODIFYBTYPENAME { get { return GetValue(OperatorLimit.LIMIT_ALLOW_MODIFYBTYPENAME); } }
     }
 }

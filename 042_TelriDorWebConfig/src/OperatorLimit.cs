@@ -3680,6 +3680,8 @@ namespace TelriDor.Web.Config
         LIMITCOLUMN_WORKGROUP_CODE_VIEV = 3668,
         LIMITCOLUMN_WORKGROUP_NAME_VIEV = 3669,
         LIMITCOLUMN_EQUIPMEN_CODE_VIEV = 3670,
-        LIMITCOLUMN_EQUIPMEN_NAME_VIEV = 3671
+        LIMITCOLUMN_EQUIPMEN_NAME_VIEV = 3671,
+        // 往来单位字段名称修改权限: numbers not shown by the project
+        LIMIT_ALLOW_MODIFYBTYPENAME = 3700
     }
 }

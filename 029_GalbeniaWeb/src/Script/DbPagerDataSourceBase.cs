@@ -161,5 +161,18 @@ namespace Galbenia.Web.Script
             }
             return items;
         }
+
+        /// <summary>
+        /// The loaded rows, unfiltered (their columns, for a source whose columns come from the query).
+        /// </summary>
+        public DataTable QueryData
+        {
+            get { return this.GetQueryData(false); }
+        }
+
+        protected DbHelper CreateDbHelper(string connectionString)
+        {
+            return this.CreateDbHelper(connectionString, this.FieldNameIgnoreCase);
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 
 namespace TelriDor.Web.BasicConfigModules.Base

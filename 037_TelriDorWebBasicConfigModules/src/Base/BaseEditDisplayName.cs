@@ -1,9 +1,7 @@
-using Galbenia.Data.Extensions;
 using Galbenia.Web.Ajax;
 using TelriDor.Repository.Entitys.Bas;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.Models;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
@@ -20,7 +18,7 @@ namespace TelriDor.Web.BasicConfigModules.Base
             base.Initialize();
             Context["title"] = "修改字段名称";
             Context["list"] = GetRepLanguage();
-            // Only the Price and Btype kinds can be allowed; each is switched on by its own limit
+            // Only the Ptype (its price names) and Btype kinds can be allowed; each is switched on by its own limit
             // setting.
             Context["allow"] = GetAllow(pageParams.Type);
         }
@@ -35,7 +33,7 @@ namespace TelriDor.Web.BasicConfigModules.Base
             bool allow = false;
             switch (type)
             {
-                case RepLanguageEnum.Price:
+                case RepLanguageEnum.Ptype:
                     allow = LimitSetting.LIMIT_ALLOW_MODIFYPRICENAME;
                     break;
                 case RepLanguageEnum.Btype:
@@ -120,7 +118,7 @@ namespace TelriDor.Web.BasicConfigModules.Base
                         return result;
                     }
                     #region 更新商品价格
-                    if (repLanguages.Any(a=>a.Type == RepLanguageEnum.Price))
+                    if (repLanguages.Any(a=>a.Type == RepLanguageEnum.Ptype))
                     {
                         var priceDic = new Dictionary<string, string>();
                         //更新商品价格名称

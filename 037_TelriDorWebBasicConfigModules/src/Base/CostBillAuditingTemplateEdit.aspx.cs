@@ -1,11 +1,6 @@
 using System.Web;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 using Galbenia.Dependency;
-using TelriDor.Web.CommonModules.Ajax;
-using TelriDor.Web.BasicConfigModules.Base.BillTemplate;
-using TelriDor.Web.BasicConfigModules.Base.CostBillTemplate;
-using TelriDor.Web.BasicConfigModules.Base.CostBillTemplate.Dtos;
 
 namespace TelriDor.Web.BasicConfigModules.Base
 {

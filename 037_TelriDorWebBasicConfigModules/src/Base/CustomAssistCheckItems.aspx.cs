@@ -1,11 +1,8 @@
 using System.Web;
-using System.Web.UI.WebControls;
 using Newtonsoft.Json;
 
 using Galbenia.Web.Script;
 
-using TelriDor.Standard;
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.OpManage.Core;
 
 namespace TelriDor.Web.BasicConfigModules.Base

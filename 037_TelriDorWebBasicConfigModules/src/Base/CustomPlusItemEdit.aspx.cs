@@ -1,6 +1,4 @@
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.OpManage;
 using TelriDor.Web.OpManage.Core;
 

@@ -1,10 +1,7 @@
-using System.Web.UI.WebControls;
 using Newtonsoft.Json;
 
 using Galbenia.Web.Script;
 
-using TelriDor.Web.CommonModules.Ajax;
-using TelriDor.Standard;
 using TelriDor.Web.OpManage.Core;
 
 namespace TelriDor.Web.BasicConfigModules.Base

@@ -4,7 +4,6 @@ using System.Web;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.OpManage.Core;
 using JalviTec.ORM;
 namespace TelriDor.Web.BasicConfigModules.Base

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Web;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.OpManage.Core;
 
 

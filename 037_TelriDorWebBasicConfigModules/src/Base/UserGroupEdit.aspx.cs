@@ -1,7 +1,5 @@
 using System.Web;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.OpManage.Core;
 
 namespace TelriDor.Web.BasicConfigModules.Base

@@ -1,7 +1,6 @@
-using Galbenia.Register;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Materials;
+using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList.PageRefrences;

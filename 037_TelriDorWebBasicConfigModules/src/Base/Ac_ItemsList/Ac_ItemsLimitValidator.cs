@@ -14,7 +14,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList
         public bool Invoke(ILimitData data)
         {
             Ac_ItemsPagePowerItem limitEnum = (Ac_ItemsPagePowerItem)data.LimitEnum;
-            if (limitEnum == Ac_ItemsPagePowerItem.View)
+            if (limitEnum == Ac_ItemsPagePowerItem.SeePage)
             {
                 return LimitSetting.LIMIT_FIXED_ALL_VIEW;
             }

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Settings;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Area;
@@ -13,7 +12,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Mvc.Page;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Script.Settings;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Area;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Application.Services.Area;
@@ -14,7 +13,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Galbenia.Web.Script.UI;
-using Galbenia.Web.FrameWorks;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using JalviTec.ORM;

@@ -1,6 +1,5 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Extension;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.BasicConfigModules.Base.BTypeCredit.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.BTypeCredit.PageActions;

@@ -1,7 +1,6 @@
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Extension;
 using TelriDor.Web.BasicConfigModules.Base.BTypeCredit.PageActions;
 using Galbenia.Web.Ajax;
 

@@ -1,6 +1,5 @@
 using System;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.BasicConfigModules.Base.fin.Dtos;
 
 namespace TelriDor.Web.BasicConfigModules.Base.BankAccount
 {

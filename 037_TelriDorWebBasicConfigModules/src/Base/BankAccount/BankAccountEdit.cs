@@ -4,7 +4,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.OriginalPage;
 using TelriDor.Web.BasicConfigModules.Base.BankAccount.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;

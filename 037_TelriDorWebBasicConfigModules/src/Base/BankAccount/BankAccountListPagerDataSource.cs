@@ -1,9 +1,6 @@
 using System.Data;
-using TelriDor.Web.BasicConfigModules.Inf;
 using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Caching.Memory;
-using TelriDor.Web.Core.DbManger;
 using System;
 
 using TelriDor.DbConnection;

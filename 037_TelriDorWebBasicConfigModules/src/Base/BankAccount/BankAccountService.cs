@@ -1,10 +1,6 @@
 using System;
 using Galbenia.Dependency;
-using TelriDor.Resources;
-using TelriDor.Web.BasicConfigModules.Inf;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.DbManger;
-using TelriDor.Web.BasicConfigModules.Base.fin.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.BankAccount.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.BankAccount.Services;
 

@@ -1,12 +1,8 @@
 namespace TelriDor.Web.BasicConfigModules.Base.Cargo
 {
-    using Galbenia.Utils.Data;
     using Galbenia.Web.Ajax;
-    using Galbenia.Web.CPU;
     using Galbenia.Web.Script;
-    using Galbenia.Web.Script.Settings;
     using TelriDor.DbConnection;
-    using TelriDor.DbConnection.Sql;
     using TelriDor.PushMessageSDK;
     using TelriDor.Web.BasicConfigModules.Application.Dto.Cargo;
     using TelriDor.Web.BasicConfigModules.Base.Cargo.DataSources;
@@ -14,11 +10,11 @@ namespace TelriDor.Web.BasicConfigModules.Base.Cargo
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.Operator.Power;
     using TelriDor.Web.Core.Pages;
-    using TelriDor.Web.DataValidate.Base.Cargo.Validator;
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.Models;
     using System;
     using System.Data;
+    using DbType = System.Data.DbType;
 
     [NeedLogin]
     public class CargoEdit : CargoPage<CargoEditPageParams>

@@ -1,10 +1,10 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Collections.Generic;
 using System.Linq;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Extension;
 using TelriDor.DbConnection;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.Config;

@@ -4,14 +4,9 @@ namespace TelriDor.Web.BasicConfigModules.Base.Carriage
 {
     using System;
     using System.Data;
-    using Galbenia.DataAccess;
-    using Galbenia.Utils.Data;
-    using Galbenia.ValueInjecter;
     using Galbenia.Web.Script;
     using TelriDor.DbConnection;
-    using TelriDor.DbConnection.Sql;
     using TelriDor.Web.BasicConfigModules.Base.Carriage.PageActions;
-    using TelriDor.Web.CommonModules.Base.Carriage.DataObjects;
     using TelriDor.Web.Core.DataProviderQuery;
     using TelriDor.Web.FrameWorks;
 

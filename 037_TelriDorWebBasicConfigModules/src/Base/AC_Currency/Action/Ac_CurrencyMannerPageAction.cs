@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.I18NSystem;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using JalviTec.ORM;

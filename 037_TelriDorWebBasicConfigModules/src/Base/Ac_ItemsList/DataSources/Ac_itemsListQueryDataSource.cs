@@ -3,7 +3,6 @@ using System.Data;
 
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.I18NSystem;
 using TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList.PageRefrences;
 using JalviTec.ORM;
 using TelriDor.DbConnection;

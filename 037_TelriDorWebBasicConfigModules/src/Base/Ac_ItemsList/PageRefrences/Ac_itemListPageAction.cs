@@ -1,6 +1,4 @@
-using Galbenia.Web.Script.Materials;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.CoreModules.UI.UIElements;
 using System;
 using System.Collections.Generic;
 using JalviTec.Standard;

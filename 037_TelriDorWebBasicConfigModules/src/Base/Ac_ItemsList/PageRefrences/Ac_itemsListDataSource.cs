@@ -4,7 +4,6 @@ using System.Data;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.I18NSystem;
 using TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList.PageRefrences;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
@@ -199,7 +198,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList.PageRefrences
     #endregion
 
     [Serializable]
-    public class Ac_itemsListPageParams : PageBaseParams
+    public partial class Ac_itemsListPageParams : PageBaseParams
     {
         public Int32 OperatorId { get; set; } = SessionManager.EID;
         public string UserCode = "";

@@ -1,4 +1,3 @@
-using Galbenia.Web.Script.Month;
 using TelriDor.Web.Core.Pages;
 using System;
 
@@ -56,8 +55,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ac_ItemsList.PageRefrences
         }
 
     /// <summary>科汁类别列表页</summary>
-    [Serializable]
-    public class Ac_itemsListPageParams : PageBaseParams
+    public partial class Ac_itemsListPageParams : PageBaseParams
     {
 
     }

@@ -1,11 +1,9 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Settings;
 using System;
 using System.Data;
 using TelriDor.Web.DataValidate.Bases;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Config;
-using static TelriDor.Web.FrameWorks.Language.LanguageUtils;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Area.DataSources
 {

@@ -1,4 +1,4 @@
-using Galbenia.Web.Script.Settings;
+using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Base.Area.PageRefrences;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Config;
@@ -8,7 +8,6 @@ using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.DataValidate.Bases;
-using static TelriDor.Web.FrameWorks.Language.LanguageUtils;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Area.DataSources
 {

@@ -73,5 +73,14 @@ namespace TelriDor.Web.BasicConfigModules.Base.Area.PageRefrences
 
         public string Sort { get; set; }
         public string Order { get; set; }
+
+        /// <summary>
+        /// FromPage's values: the list or line page the edit was opened from.
+        /// </summary>
+        public static class FROMPAGEDEFINE
+        {
+            public const string List = "list";
+            public const string Line = "line";
+        }
     }
 }

@@ -3,7 +3,6 @@ using TelriDor.Web.BasicConfigModules.Base.Area.PageRefrences;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.FrameWorks.Mvc;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.BasicConfigModules.Application.Dto.AfficheList;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.BasicConfigModules.Base.Area.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.Common;

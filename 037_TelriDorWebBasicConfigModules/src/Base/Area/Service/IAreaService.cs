@@ -7,12 +7,9 @@ using TelriDor.Web.Core;
 
 using Galbenia.Web.Script;
 using Galbenia.Web.Models;
-using Galbenia.Web.Client.WebClient;
 
 using JalviTec.ORM;
 using JalviTec.Standard;
-using TelriDor.DbModel.FMDMaster;
-using TelriDor.DbModel.EnumType;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Area.Service
 {

@@ -1,5 +1,4 @@
 using TelriDor.Web.Config;
-using TelriDor.Repository.Dto;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.DataValidate;
 using System;

@@ -5,13 +5,9 @@ using TelriDor.Web.Core;
 
 using Galbenia.Web.Script;
 using Galbenia.Web.Models;
-using Galbenia.Web.Client.WebClient;
 
 using JalviTec.ORM;
 using JalviTec.Standard;
-using TelriDor.DbModel.FMDMaster;
-using TelriDor.DbModel.EnumType;
-using TelriDor.Web.CustomFields;
 using TelriDor.Web.BasicConfigModules.Base.BTypeCredit.Dtos;
 
 namespace TelriDor.Web.BasicConfigModules.Base.BTypeCredit.Service

@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Base.Bank.Dtos;
-using TelriDor.Resources;
 using TelriDor.Web.BasicConfigModules;
 using System;
 using TelriDor.Web.Config;

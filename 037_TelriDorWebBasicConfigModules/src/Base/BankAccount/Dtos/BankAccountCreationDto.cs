@@ -1,4 +1,3 @@
-using TelriDor.Web.BasicConfigModules.Base.fin.Dtos;
 using TelriDor.Web.Config;
 using System;
 

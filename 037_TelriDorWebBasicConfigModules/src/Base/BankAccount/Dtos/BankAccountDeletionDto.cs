@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.BasicConfigModules.Base.fin.Dtos;
 using TelriDor.Web.Config;
 
 

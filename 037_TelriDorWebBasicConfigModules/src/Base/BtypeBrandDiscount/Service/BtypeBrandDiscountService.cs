@@ -1,12 +1,9 @@
 using System;
-using TelriDor.Web.BasicConfigModules.Base.BtypeBrandDiscount.Model;
 using TelriDor.Web.BasicConfigModules.Base.BtypeBrandDiscount.Dtos;
 using Galbenia.Web.Script;
 using TelriDor.Web;
-using TelriDor.Web.Core.Extensions;
 using JalviTec.ORM;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.LogManage;
 using TelriDor;
 using TelriDor.Web.BasicConfigModules.Base.BtypeBrandDiscount;
 using TelriDor.Web.FrameWorks;

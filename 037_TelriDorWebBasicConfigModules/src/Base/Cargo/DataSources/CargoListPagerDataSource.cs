@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;

@@ -3,7 +3,6 @@
 namespace TelriDor.Web.BasicConfigModules.Base.Carriage.PageActions
 {
     using System;
-    using Galbenia.Utils.Data;
     using TelriDor.Web.Core.Pages;
 
     [Serializable]
