@@ -33,7 +33,7 @@ namespace TelriDor.Web.BasicConfigModules.Base
                 {
                     var dbParameters = new SqlDbParameters();
                     dbParameters.Add("@sid", pageParams.GetValue<int>("sid"));
-                    int iSPPtype = dbContext.Execute("SELECT PriceType FROM bas_stype WHERE SID = @sid", dbParameters);
+                    int iSPPtype = dbContext.ExecuteScalar<int>("SELECT PriceType FROM bas_stype WHERE SID = @sid", dbParameters);
 
                     dbParameters.Add("@vipCardCode", pageParams.GetValue<string>("vipcardno", ""));
                     var vipDs = dbContext.QueryDataTable(@"SELECT TOP 1
