@@ -3681,7 +3681,7 @@ namespace TelriDor.Web.Config
         LIMITCOLUMN_WORKGROUP_NAME_VIEV = 3669,
         LIMITCOLUMN_EQUIPMEN_CODE_VIEV = 3670,
         LIMITCOLUMN_EQUIPMEN_NAME_VIEV = 3671,
-        // 往来单位字段名称修改权限: numbers not shown by the project
-        LIMIT_ALLOW_MODIFYBTYPENAME = 3700
+        // 往来单位字段名称修改权限: numbers not shown by the project (0 to 3671 all taken: the range 3300-3349 plus 10000)
+        LIMIT_ALLOW_MODIFYBTYPENAME = 13300
     }
 }
