@@ -795,5 +795,9 @@ namespace TelriDor.Web.Config
         /// 允许修改单据种子数
         /// </summary>
         public static bool LIMIT_BILL_SEED_MODIFY { get { return GetValue(OperatorLimit.LIMIT_BILL_SEED_MODIFY); } }
+        /// <summary>
+        /// 往来单位字段名称修改权限
+        /// </summary>
+        public static bool LIMIT_ALLOW_MODIFYBTYPENAME { get { return GetValue(OperatorLimit.LIMIT_ALLOW_MODIFYBTYPENAME); } }
     }
 }

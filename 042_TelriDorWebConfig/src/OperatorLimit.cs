@@ -3682,6 +3682,8 @@ namespace TelriDor.Web.Config
         LIMITCOLUMN_EQUIPMEN_CODE_VIEV = 3670,
         LIMITCOLUMN_EQUIPMEN_NAME_VIEV = 3671,
         // numbers not shown by the project (0 to 3671 all taken: the range 3650-3699 plus 10000)
-        LIMIT_BILL_SEED_MODIFY = 13650
+        LIMIT_BILL_SEED_MODIFY = 13650,
+        // 往来单位字段名称修改权限: numbers not shown by the project (0 to 3671 all taken: the range 3300-3349 plus 10000)
+        LIMIT_ALLOW_MODIFYBTYPENAME = 13300
     }
 }

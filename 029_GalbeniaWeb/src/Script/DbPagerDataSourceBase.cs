@@ -166,5 +166,18 @@ namespace Galbenia.Web.Script
         /// The grid's sort orders are applied to the loaded rows.
         /// </summary>
         public bool UseMemorySort { get; set; } = Settings.DbPagerDataSourceDefaultUseMemorySort;
+
+        /// <summary>
+        /// The loaded rows, unfiltered (their columns, for a source whose columns come from the query).
+        /// </summary>
+        public DataTable QueryData
+        {
+            get { return this.GetQueryData(false); }
+        }
+
+        protected DbHelper CreateDbHelper(string connectionString)
+        {
+            return this.CreateDbHelper(connectionString, this.FieldNameIgnoreCase);
+        }
     }
 }

@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 using Galbenia.Web;
 using TelriDor.Web.Config;
 using TelriDor.Web.BaseModules.Utils;
-using JalviTec.Data.Abstractions;
 using TelriDor.Web.BasicConfigModules.Domain;
-using JalviTec.Caching;
-using JalviTec.Data;
 using JalviTec.Standard;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
@@ -37,7 +33,7 @@ namespace TelriDor.Web.BasicConfigModules.Base
                 {
                     var dbParameters = new SqlDbParameters();
                     dbParameters.Add("@sid", pageParams.GetValue<int>("sid"));
-                    int iSPPtype = dbContext.Execute("SELECT PriceType FROM bas_stype WHERE SID = @sid", dbParameters);
+                    int iSPPtype = dbContext.ExecuteScalar<int>("SELECT PriceType FROM bas_stype WHERE SID = @sid", dbParameters);
 
                     dbParameters.Add("@vipCardCode", pageParams.GetValue<string>("vipcardno", ""));
                     var vipDs = dbContext.QueryDataTable(@"SELECT TOP 1
