@@ -1,6 +1,5 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.helpers;
 using Galbenia.Web.Caches;
 using Galbenia.Web.Common;
 using Galbenia.Web.Handlers;
@@ -11,7 +10,6 @@ using Galbenia.Web.Script.UI.Configurations;
 using Castle.Core;
 using Castle.DynamicProxy;
 using Castle.MicroKernel.Registration;
-using TelriDor.GalbeniaProvider;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations;
 using TelriDor.Web.BillPublicService.GridConfigProvider;
@@ -26,14 +24,10 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Caching;
 using TelriDor.Web.FrameWorks.Caching.Redis;
-using TelriDor.Web.FrameWorks.Logging;
-using TelriDor.Web.FrameWorks.Runtime.Exceptions;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Utils;
-using TelriDor.Web.HyEntity;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Sys_Data;
 using System.Web;
 
 namespace TelriDor.Web
@@ -73,7 +67,7 @@ namespace TelriDor.Web
             app.IocManager
                 .Register<Galbenia.Web.UI.Grid.IGridConfigLimitProvider, GridConfigLimitProvider>();
 
-            app.IocManager.Register<INumberDigitConfiguration, NumberColumnDigitConfiguration>();
+            app.IocManager.Register<INumberDigitConfiguration, FxNumberColumnDigitConfiguration>();
 
             app.IocManager
              .Register<IConfigIdCreator, PageConfigIDCreator>();
@@ -87,12 +81,12 @@ namespace TelriDor.Web
 
 
             app.IocManager
-                                   .Register<Galbenia.Web.ILoginValidation, Authorizations.CustomLoginChecker>();
+                                   .Register<Galbenia.Web.Script.ILoginChecker, Authorizations.CustomLoginChecker>();
             app.IocManager
             .Register<IExceptionFriendly, CustomExceptionFriendly>();
 
             app.IocManager
-                  .Register<Galbenia.Web.IMethodIntercept, ControllerMethodIntercept>();
+                  .Register<Galbenia.Web.Script.IMethodIntercept, ControllerMethodIntercept>();
 
 
             app.IocManager

@@ -157,12 +157,12 @@ namespace TelriDor.Web
                     result.Code = "LOGIN_COUNT_MIN";
                     result.Msg = "非首次登录，请登录之后再修改操作员密码"; return result;
                 }
-                if (TelriDor.Web.FrameWorks.Utils.MD5Utils.GetCustomMD5((dto.OrginalPassword ?? "").Trim()) != dbPassword)
+                if (JalviTec.Standard.Encrypt.md5.MD5Utils.GetCustomMD5((dto.OrginalPassword ?? "").Trim()) != dbPassword)
                 {
                     result.Code = "LOGIN_COUNT_MIN";
                     result.Msg = "旧密码不一致，请重新输入"; return result;
                 }
-                var newpwd = TelriDor.Web.FrameWorks.Utils.MD5Utils.GetCustomMD5((dto.NewPassword ?? "").Trim());
+                var newpwd = JalviTec.Standard.Encrypt.md5.MD5Utils.GetCustomMD5((dto.NewPassword ?? "").Trim());
                 UpdateUserInfo(dbName, dto.EId, newpwd);
                 result.Code = "SUCCESS";
                 result.Msg = "密码设置成功";

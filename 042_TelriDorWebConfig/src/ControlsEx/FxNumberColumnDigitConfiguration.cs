@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using Galbenia.Dependency;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor;
+using Galbenia.Web.Script.UI.Columns;
+using Galbenia.Web.Script.UI.Configurations;
 
 namespace TelriDor.Web.Config.ControlsEx
 {
-    public class FxNumberColumnDigitConfiguration : IFxNumberColumnDigitConfiguration, ISingletonDependency
+    public class FxNumberColumnDigitConfiguration : IFxNumberColumnDigitConfiguration, ISingletonDependency, INumberDigitConfiguration
     {
         public FxNumberColumnDigitConfigModel LoadDecimalDigit(string typeName)
         {
@@ -25,6 +28,20 @@ namespace TelriDor.Web.Config.ControlsEx
             numberDigitConfigModel.Digits = DigitConfigSetting.GetRountDigit(digitType);
 
             return numberDigitConfigModel;
+        }
+
+        /// <summary>
+        /// The digits of every digit type by its name (the numeric columns' INumberDigitConfiguration)
+        /// </summary>
+        public IDictionary<string, NumberDigitEntity> TypeNameList()
+        {
+            var list = new Dictionary<string, NumberDigitEntity>();
+            foreach (var typeName in Enum.GetNames(typeof(DigitType)))
+            {
+                var model = LoadDecimalDigit(typeName);
+                list.Add(typeName, new NumberDigitEntity { TypeName = typeName, Digits = model.Digits, SupplyZero = model.SupplyZero });
+            }
+            return list;
         }
     }
 }

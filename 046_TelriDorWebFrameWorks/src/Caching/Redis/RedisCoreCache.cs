@@ -10,7 +10,7 @@ namespace TelriDor.Web.FrameWorks.Caching.Redis
     /// <summary>
     /// Redis 上的命名缓存(CSRedisCore): 键为 "缓存名:键", 值经 IRedisCacheSerializer 序列化
     /// </summary>
-    public class RedisCoreCache : ICache
+    public class RedisCoreCache : IRedisCache
     {
         private readonly IRedisCacheSerializer serializer;
 

@@ -8,7 +8,7 @@ namespace TelriDor.Web.FrameWorks.Caching.Redis
     /// The Redis client of the settings SysConfig.RedisConfig: ConnectionString, or when it is
     /// empty ServerURL with DatabaseId as the default database. Made on first use, once.
     /// </summary>
-    public class RedisCoreCacheState : IRedisCoreClient
+    public class RedisCoreCacheState : IRedisCoreClient, IRedisState
     {
         private readonly Lazy<CSRedisClient> client = new Lazy<CSRedisClient>(() => new CSRedisClient(GetConnectionString()));
 
