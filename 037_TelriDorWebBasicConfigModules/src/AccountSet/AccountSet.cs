@@ -9,7 +9,6 @@ using Galbenia.Web.Models;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 
-using TelriDor.Web.Export;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
@@ -18,23 +17,13 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Dependency;
 using TelriDor.Web.Core.GalbeniaImplementaction;
-using TelriDor.Web.OpManage.AccountManagement.Accounts.Dto;
-using TelriDor.Web.OpManage.AccountManagement.Accounts.Service;
 using TelriDor.Web.OpManage.AccountManagement.ModflyAccount.Dto;
 using TelriDor.Web.OpManage.AccountManagement.ModflyAccount.Service;
 using TelriDor.Web.FrameWorks.RealTime;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.Config.SaaS.Redis;
-using TelriDor.Web.CoreModules.UI.DataGridViews;
-using TelriDor.Web.CoreModules.UI.ImageHelper;
-using TelriDor.Web.CoreModules.UI.Toolbars;
-using TelriDor.Web.CoreModules.UI.SearchPanels;
-using TelriDor.Web.CoreModules.UI.Components;
-using TelriDor.Web.CoreModules.UI.Toolbars.SearchPanels;
 using TelriDor.Web.OpManage.Core.LoginCenterApi.Provider;
 using TelriDor.Web.OpManage.Core.Dtos;
 using TelriDor.Web.OpManage.Core.LoginCenterApi;
-using TelriDor.Web.BaseModules.PublicService;
 using TelriDor.Web.Core.Dogs;
 
 namespace TelriDor.Web.BasicConfigModules.AccountSet

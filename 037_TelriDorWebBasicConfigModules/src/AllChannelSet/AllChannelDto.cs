@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Web;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Json;
 using Galbenia.Web.Script;
 
 

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Core;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using System.Linq;
-using TelriDor.Web.Core.Pages.Forms;
 using Galbenia.Web.Models;
 
 namespace TelriDor.Web.BasicConfigModules.AllChannelSet

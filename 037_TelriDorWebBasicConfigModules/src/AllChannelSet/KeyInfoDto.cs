@@ -7,26 +7,15 @@ using Galbenia.Dependency;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Forms;
 using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator.Power;
 
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.CoreModules.UI.DataGridViews;
-using TelriDor.Web.CoreModules.UI.ImageHelper;
-using TelriDor.Web.CoreModules.UI.Toolbars;
-using TelriDor.Web.CoreModules.UI.SearchPanels;
-using TelriDor.Web.CoreModules.UI.Components;
-using TelriDor.Web.CoreModules.UI.Toolbars.SearchPanels;
 using TelriDor.Web.OpManage.Core.LoginCenterApi;
-using TelriDor.Web.OpManage.Core.LoginCenterApi.Enum;
 using ICSharpCode.SharpZipLib.Zip;
-using TelriDor.Web.Export.Excel;
 using TelriDor.Web.Config;
-using TelriDor.Web.Export;
 using TelriDor.DbConnection;
-using TelriDor.Web.Export.Pdf;
 
 namespace TelriDor.Web.BasicConfigModules.AllChannelSet
 {

@@ -7,7 +7,6 @@ using Galbenia.Web.Validation;
 using Galbenia.Web.Validation.Validators;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;

@@ -2,7 +2,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using System;
 using System.Data;
-using TelriDor.Web.Core.Common;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Validation.Validators;

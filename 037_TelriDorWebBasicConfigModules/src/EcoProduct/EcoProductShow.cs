@@ -2,7 +2,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.UrlEncrypt;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.OpManage.Core;
 using System.IO;

@@ -1,18 +1,11 @@
 using Galbenia;
-using Galbenia.Data.Extensions;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Entitys.FrmView;
-using TelriDor.Web.BasicConfigModules.CommonInterface;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.Extention;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
-using TelriDor.Web.OpManage.Contract;
-using TelriDor.Web.OpManage.Models;
-using TelriDor.Web.Services;
 using System.Data;
 
 namespace TelriDor.Web.BasicConfigModules.EcoProduct

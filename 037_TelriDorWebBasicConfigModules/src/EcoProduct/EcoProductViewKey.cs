@@ -1,17 +1,10 @@
 using Galbenia;
-using Galbenia.Data.Extensions;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Entitys.FrmView;
-using TelriDor.Web.BasicConfigModules.CommonInterface;
-using TelriDor.Web.Extention;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
-using TelriDor.Web.OpManage.Contract;
-using TelriDor.Web.OpManage.Models;
-using TelriDor.Web.Services;
 using System.Data;
 using System.Linq;
 

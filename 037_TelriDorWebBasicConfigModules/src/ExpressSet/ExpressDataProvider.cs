@@ -2,7 +2,6 @@ using System;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.UserConfig.User;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 using System.Data;

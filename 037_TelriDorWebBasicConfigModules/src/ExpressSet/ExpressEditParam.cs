@@ -1,6 +1,5 @@
 using System;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UserConfig;
 
 namespace TelriDor.Web.BasicConfigModules.ExpressSet
 {

@@ -1,7 +1,6 @@
 using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Logging;
-using Galbenia.Serialization.Json;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.GraspCloundPrint;
 using Galbenia.Web.Script;
@@ -11,7 +10,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.OpManage;
-using TelriDor.Web.OpManage.Services;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Galbenia.Common;
-using Galbenia.Common.Extensions;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
@@ -10,17 +9,10 @@ using TelriDor.Web.BasicConfigModules.Base.Stock.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.Stock.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.Stock.PageRefrences;
 using TelriDor.Web.BaseModules;
-using TelriDor.Web.BaseModules.Configs;
-using TelriDor.Web.BaseModules.Tagging;
-using TelriDor.Web.BasicConfigModules.Domain.CusRep;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.BaseInfo.Interfaces;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Protocol;
-using TelriDor.Web.Core.Uploading;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Interface;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
@@ -32,15 +24,10 @@ using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
-using TempStockDetail = TelriDor.Web.BasicConfigModules.Base.Frame.Application.TempStockDetail;
 using BaseUtil = TelriDor.Web.BaseModules.Utils;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stock
 {
-    using TelriDor.Web.BasicConfigModules.Base.CustomControls;
-    using TelriDor.Web.Core.Specification;
     using TelriDor.Web.OpManage;
 
     [NeedLogin]

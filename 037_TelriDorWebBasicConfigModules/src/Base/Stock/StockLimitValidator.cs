@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.Common.Services.Branches;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Config;
 

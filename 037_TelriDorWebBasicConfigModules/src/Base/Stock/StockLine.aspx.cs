@@ -3,7 +3,6 @@ using TelriDor.Web.BasicConfigModules.Base.Stock.DataSources;
 using TelriDor.Web.BasicConfigModules.Base.Stock.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.Stock.PageRefrences;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.Uploading;
 using TelriDor.Web.Config;
 using TelriDor.Web.BaseModules;
 using System;
@@ -13,29 +12,17 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Newtonsoft.Json;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
-using Galbenia.Common.Extensions;
 using Galbenia.Common;
-using TelriDor.Web.BaseModules.Tagging;
 using TelriDor.Web.Core;
-using TempStockDetail = TelriDor.Web.BasicConfigModules.Base.Frame.Application.TempStockDetail;
-using TelriDor.Web.Core.Protocol;
-using TelriDor.Web.Interface;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BasicConfigModules.Domain.CusRep;
-using TelriDor.Web.BaseModules.Configs;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stock
 {
-    using TelriDor.Web.BasicConfigModules.Base.CustomControls;
-    using TelriDor.Web.BasicConfigModules.Base.Stock.Specifications;
-    using TelriDor.Web.Core.Specification;
     using TelriDor.Web.Models;
     using TelriDor.Web.OpManage;
 

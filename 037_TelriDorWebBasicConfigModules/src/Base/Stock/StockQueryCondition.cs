@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Application.Services.Stock;
-using TelriDor.Web.BasicConfigModules.Domain.Stock.CommonQueryService;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stock
 {

@@ -5,11 +5,8 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.OpManage.Common;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Standard;
-using TelriDor.Standard.Collections.Generic;
 
 namespace TelriDor.Web.BasicConfigModules.Base.StockWarning
 {

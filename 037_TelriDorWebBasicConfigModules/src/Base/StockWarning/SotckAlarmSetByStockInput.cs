@@ -1,14 +1,10 @@
 using Galbenia.Web.Script;
-using TelriDor.Web.Common;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.BasicConfigModules.Base.StockWarning;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
 
-using TelriDor.Web.BasicConfigModules.Application.Dto.WarningDto;
 using TelriDor.Web.Models;
-using TelriDor.Web.BasicConfigModules.Domain.Service.Impl.Base;
-using TelriDor.Web.BasicConfigModules.Domain.Service.Base;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.BasicConfigModules.Base.StockWarning

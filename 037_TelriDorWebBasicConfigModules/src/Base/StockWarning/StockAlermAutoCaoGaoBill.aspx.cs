@@ -7,21 +7,12 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.OpManage;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.OpManage.Core;
-using Galbenia.Sql;
 using System.Data.SqlClient;
 using Galbenia.Web.Script;
-using TelriDor.Web.OpManage.Common.AspxComponents.Providers;
 using TelriDor.Web.Core;
-using TelriDor.DbConnection.BackOffice;
 using TelriDor.Web.Config;
-using TelriDor.Web.OpManage.Base.AccessControl;
-using TelriDor.Web.OpManage.Base.Sets;
-using TelriDor.Web.OpManage.BillStatementDependency;
-using TelriDor.Web.OpManage.Common;
-using Galbenia.Web.DataValidate;
 using Galbenia.Configuration;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BillPublicService.Services.PrePrice;
 
 namespace TelriDor.Web.BasicConfigModules.Base.StockWarning
 {

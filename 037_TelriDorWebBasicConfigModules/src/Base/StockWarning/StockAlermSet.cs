@@ -1,6 +1,5 @@
 using Galbenia;
 using Galbenia.Web.Script.UI;
-using System.Web.UI;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Versions;

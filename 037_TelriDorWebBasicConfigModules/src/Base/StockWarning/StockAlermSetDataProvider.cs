@@ -1,15 +1,11 @@
 using System;
 using System.Data;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Bootstrap;
 using Galbenia.Web.Script;
-using Galbenia.UI;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.OpManage.Common;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Standard;
 
 
 namespace TelriDor.Web.BasicConfigModules.Base.StockWarning

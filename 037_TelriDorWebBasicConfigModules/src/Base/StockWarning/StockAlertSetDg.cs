@@ -8,7 +8,6 @@ using System.IO;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 
-using System.Web.UI;
 using TelriDor.Versions;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Pages;

@@ -4,7 +4,6 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Versions;
-using TelriDor.Web.BasicConfigModules.Application.Services.StockWarning;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;

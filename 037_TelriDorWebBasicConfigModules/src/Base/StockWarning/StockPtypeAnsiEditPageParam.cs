@@ -1,8 +1,6 @@
 using System;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Bootstrap;
 using Galbenia.Web.Script;
-using Galbenia.UI;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.BasicConfigModules.Base.StockWarning

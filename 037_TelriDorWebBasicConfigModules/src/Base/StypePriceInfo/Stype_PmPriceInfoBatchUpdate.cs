@@ -4,7 +4,6 @@ using TelriDor.Web.BasicConfigModules.Application.Dto.StypePriceInfo;
 using TelriDor.Web.BasicConfigModules.Base.Stype.PageActions;
 using TelriDor.Web.BasicConfigModules.Base.StypePriceInfo.PageRefrences;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Operator.NeedLogin;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

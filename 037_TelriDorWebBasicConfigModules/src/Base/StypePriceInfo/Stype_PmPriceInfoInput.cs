@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Base.Stype.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.StypePriceInfo.PageRefrences;
 using TelriDor.Web.Core.GalbeniaImplementaction;
-using TelriDor.Web.Core.Operator.NeedLogin;
 
 
 namespace TelriDor.Web.BasicConfigModules.Base.StypePriceInfo

@@ -7,17 +7,12 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 
-using TelriDor.Standard;
-using TelriDor.StandardModels.Models;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.Arguments;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Web.Toolkit;
 
 namespace TelriDor.Web.BasicConfigModules.Base.TextCustom
 {

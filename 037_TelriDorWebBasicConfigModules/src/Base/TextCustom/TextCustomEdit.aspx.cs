@@ -1,12 +1,9 @@
 using System;
-using System.Web.UI.WebControls;
 
 using JalviTec.ORM;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 
-using TelriDor.StandardModels.Models;
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.BasicConfigModules.Base.TextCustom.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.TextCustom.Services;
 using TelriDor.Web.Config;

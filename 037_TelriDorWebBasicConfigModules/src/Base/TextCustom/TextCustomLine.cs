@@ -6,16 +6,12 @@ using JalviTec.ORM;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 
-using TelriDor.StandardModels.Models;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Arguments;
 using TelriDor.DbConnection;
 
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
-using Galbenia.Web.Toolkit;
 
 namespace TelriDor.Web.BasicConfigModules.Base.TextCustom
 {

@@ -1,5 +1,4 @@
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
-using TelriDor.Web.BasicConfigModules.Application.Dto.Config;
 using System;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stock.Dtos

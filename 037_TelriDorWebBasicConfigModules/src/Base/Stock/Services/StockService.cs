@@ -1,8 +1,6 @@
 using TelriDor.Web.BasicConfigModules.Application.Dto.Stock;
 using System.Data;
 using Galbenia.Web.Script;
-using TelriDor.Web.BasicConfigModules.Application.Dto.Config;
-using TelriDor.DbConnection.Utils;
 
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stock.Services

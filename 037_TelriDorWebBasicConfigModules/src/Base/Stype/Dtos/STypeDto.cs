@@ -1,7 +1,6 @@
 using System;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using TelriDor.Domain.Util;
 using TelriDor.Web.Core;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Config;
@@ -16,17 +15,12 @@ using NPOI.SS.Util;
 using TelriDor.Web.Models;
 using JalviTec.Standard;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.OpManage.Core.TempBill;
-using TelriDor.Web.BasicConfigModules.Application.Service;
 using TelriDor.Web.BasicConfigModules.Application.Dto;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Repository;
-using TelriDor.Web.BasicConfigModules.Application.BasicDataDict.Service.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.Stype.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.Stype.PageActions;
-using TelriDor.Web.BasicConfigModules.Application.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
-using TelriDor.Web.BasicConfigModules.Base.AloneType;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stype.Dtos
 {

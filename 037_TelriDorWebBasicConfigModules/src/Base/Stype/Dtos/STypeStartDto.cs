@@ -7,14 +7,8 @@ using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.Core;
 using TelriDor.Web.DataValidate;
 using TelriDor.Web.Models;
-using TelriDor.Domain.Util;
-using TelriDor.Web.CoreModules.Domain.Base;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Repository;
-using TelriDor.Web.BasicConfigModules.Base.Stype.Service;
-using Galbenia.Web.Ajax.Annotation;
-using Galbenia.IOC.Annotation;
-using TelriDor.Web.CoreModules.Domain.Standard.Grasp;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stype.Dtos
 {

@@ -5,13 +5,9 @@ using TelriDor.Web.OpManage.Core;
 using TelriDor.Web.CoreModules.Application;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Galbenia.IOC.Annotation;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Application.Service;
 using TelriDor.Web.BasicConfigModules.Application.Dto;
-using TelriDor.Web.CoreModules.Domain.Standard.Grasp;
 using TelriDor.Web.Models;
-using TelriDor.Domain.Util;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Common;
 using TelriDor.Web.Config;
 

@@ -3,32 +3,18 @@ using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 
 
-using TelriDor.Domain.Extension;
 
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.Core;
 using TelriDor.Web.DataValidate;
-using TelriDor.Domain.Util;
-using TelriDor.Web.CoreModules.Domain.Base;
-using TelriDor.Web.Finance;
-using TelriDor.Web.CoreModules.Domain.Standard.Finance;
-using TelriDor.Web.Finance.LogicServices;
 using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.OpManage;
-using TelriDor.Web.Finance.LogicServices.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.StypePriceInfo.PageRefrences;
 
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BasicConfigModules.Base.PriceEntry.Entities;
-using TelriDor.Domain.Util.SpecialClass;
 using TelriDor.Repository;
-using TelriDor.Web.BasicConfigModules.Application.Common;
-using TelriDor.Web.BasicConfigModules.Base.AloneType;
-using TelriDor.Web.BasicConfigModules.Base.Stype.Service;
-using TelriDor.Web.CoreModules.Domain.Standard.Basic;
-using TelriDor.Web.BasicConfigModules.Base.PriceEntry.Entities.Extension;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stype.Dtos

@@ -1,23 +1,12 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Stype;
 using TelriDor.Web.BasicConfigModules.Base.Stype.Dtos;
-using TelriDor.Web.BasicConfigModules.Domain.Bas;
-using TelriDor.Web.BusinessBase.Security.UserTypes.Domian;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.CacheProvider;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.Extensions.Common;
-using TelriDor.Web.Core.Extensions.Validator;
-using TelriDor.Web.Core.Service;
-using TelriDor.Web.Log;
 using TelriDor.DbConnection;
-using TelriDor.Web.Security.UserTypeAuthorization.Domain;
-using TelriDor.Web.Core.Component;
 using System.Data;
-using TelriDor.Web.Modules.BAS.Publics.Filters;
 
 namespace TelriDor.Web.BasicConfigModules.Base.Stype.Services
 {
