@@ -791,5 +791,25 @@ namespace TelriDor.Web.Config
         /// 允许删除寄售销退单
         /// </summary>
         public static bool LIMIT_COMMISSION_SALE_BACK_DELETE { get { return GetValue(OperatorLimit.LIMIT_COMMISSION_SALE_BACK_DELETE); } }
+        /// <summary>
+        /// 允许查看生态产品
+        /// </summary>
+        public static bool LIMIT_ECOLOGY_PRODUCT_SEARCH { get { return GetValue(OperatorLimit.LIMIT_ECOLOGY_PRODUCT_SEARCH); } }
+        /// <summary>
+        /// 允许新增生态产品
+        /// </summary>
+        public static bool LIMIT_ECOLOGY_PRODUCT_ADD { get { return GetValue(OperatorLimit.LIMIT_ECOLOGY_PRODUCT_ADD); } }
+        /// <summary>
+        /// 允许修改生态产品
+        /// </summary>
+        public static bool LIMIT_ECOLOGY_PRODUCT_MODIFY { get { return GetValue(OperatorLimit.LIMIT_ECOLOGY_PRODUCT_MODIFY); } }
+        /// <summary>
+        /// 允许删除生态产品
+        /// </summary>
+        public static bool LIMIT_ECOLOGY_PRODUCT_DELETE { get { return GetValue(OperatorLimit.LIMIT_ECOLOGY_PRODUCT_DELETE); } }
+        /// <summary>
+        /// 允许查看生态产品密码
+        /// </summary>
+        public static bool LIMIT_ECOLOGY_PRODUCT_PASSWORD { get { return GetValue(OperatorLimit.LIMIT_ECOLOGY_PRODUCT_PASSWORD); } }
     }
 }

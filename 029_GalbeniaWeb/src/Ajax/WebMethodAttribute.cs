@@ -12,7 +12,7 @@ namespace Galbenia.Web.Ajax
         {
         }
 
-        public WebMethodAttribute(string apiName, bool needLogin)
+        public WebMethodAttribute(string apiName, bool needLogin = true)
         {
             ApiName = apiName;
             NeedLogin = needLogin;

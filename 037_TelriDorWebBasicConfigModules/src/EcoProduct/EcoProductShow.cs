@@ -3,6 +3,7 @@ using Galbenia.Web.Common;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Core.UrlEncrypt;
 using TelriDor.Web.OpManage.Core;
 using System.IO;
 using System.Linq;

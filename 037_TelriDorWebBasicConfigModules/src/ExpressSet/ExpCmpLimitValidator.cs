@@ -23,7 +23,7 @@ namespace TelriDor.Web.BasicConfigModules.ExpressSet
             var limitEnum = (BasicConfigModules.ExpressSet.ExpCmpLimit)data.LimitEnum;
             switch (limitEnum)
             {
-                case ExpCmpLimit.BaseLimit:
+                case ExpCmpLimit.SeePage:
                     return LimitSetting.LIMIT_EXPRESSCMP_BASE_VIEW;
                 case ExpCmpLimit.Add:
                     return LimitSetting.LIMIT_EXPRESSCMP_BASE_ADD;

@@ -13,6 +13,7 @@ using TelriDor.Web.OpManage;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace TelriDor.Web.BasicConfigModules.GraspCloundInfo

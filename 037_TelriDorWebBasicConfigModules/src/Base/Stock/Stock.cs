@@ -56,8 +56,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stock
             Context["list"] = new StockListPagerDataSource(pageParams);
             // The tree starts from an empty parent id at depth 0 and is keyed by typeid and parid
             // under a node named root.
-            Context["Categories"] = new DbTreeDataSource(BaseUtils.GetTreeViewData("", EnumModuleType.Bas_Stock.ToString(), 0), "fullname", "typeid", "parid", "root");
-            Context["IsShowTree"] = BaseUtils.GetTreeIsShow(EnumModuleType.Bas_Stock.ToString());
+            Context["Categories"] = new DbTreeDataSource(BaseUtils.GetTreeViewData("", TableWithKey.Bas_Stock.ToString(), 0), "fullname", "typeid", "parid", "root");
+            Context["IsShowTree"] = BaseUtils.GetTreeIsShow(TableWithKey.Bas_Stock.ToString());
             Context["title"] = "仓库";
         }
 
@@ -90,7 +90,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stock
                 parms.Add("@operaterid", SessionManager.EID);
                 parms.Add("@typeid", typeid);
                 parms.Add("@flag", 5);
-                var ds = db.Select("Web_GetParentPath", parms, procedure: true);
+                var ds = db.Select("Web_GetParentPath", parms, null, null, CommandType.StoredProcedure);
                 return ds?.FirstOrDefault()?.GetValue<string>("path");
             }
         }
@@ -128,7 +128,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stock
         [Galbenia.Web.Ajax.WebMethod]
         public object GetTreeData()
         {
-            return TreeView.GetNodeScriptData(new DbTreeDataSource(BaseUtils.GetTreeViewData("", EnumModuleType.Bas_Stock.ToString(), 0), "fullname", "typeid", "parid", "root"));
+            return TreeView.GetNodeScriptData(new DbTreeDataSource(BaseUtils.GetTreeViewData("", TableWithKey.Bas_Stock.ToString(), 0), "fullname", "typeid", "parid", "root"));
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stock
             // The cast assumes LimitEnum holds a StockPagePowerItem value.
             var limit = (StockPagePowerItem)data.LimitEnum;
 
-            if (limit is StockPagePowerItem.View)
+            if (limit is StockPagePowerItem.SeePage)
             {
                 return LimitSetting.LIMIT_STOCK_BASE_VIEW;
             }

@@ -38,7 +38,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.StockWarning
             var PriceNameSetUtils = Resolve<PriceNameSetUtils>();
             Context["PreBuyPriceString"] = PriceNameSetUtils.GetBuyPriceTypeList(2);
             Context["PreSalePriceString"] = PriceNameSetUtils.GetSalePriceTypeList(2);
-            Context["PreOverflowPriceString"] = PriceNameSetUtils.GetStockPriceTypeList(1, PriceNameEnum.Cost);
+            Context["PreOverflowPriceString"] = PriceNameSetUtils.GetStockPriceTypeList(1, PriceNameEnum.GoodsCostPrice);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.StypePriceInfo
             // Builds "1=1,2=2,...,n=n" up to the configured wholesale price rounding digits. For
             // example, 3 gives "1=1,2=2,3=3". Zero or less gives an empty string, and the trailing
             // comma is trimmed only when something was added.
-            int cos = DigitConfigSetting.GetRountDigit(DigitType.WholeSalePrice);
+            int cos = DigitConfigSetting.GetRountDigit(DigitType.Price);
             string dats = string.Empty;
             for (int i = 1; i <= cos; i++)
             {

@@ -119,8 +119,8 @@ delete t from Bas_OftenTextCustom t inner join Bas_OftenTextCustom tt on t.typei
             {
                 var param = new SqlDbParameters();
                 param.Add("@id", id);
-                param.Add("@returnN", 0, DbType.Int32, ParameterDirection.Output);
-                param.Add("@billname", "", DbType.String, ParameterDirection.Output);
+                param.Add("@returnN", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+                param.Add("@billname", "", System.Data.DbType.String, ParameterDirection.Output);
 
                 db.Execute("Gp_GetDefineUserd", param, null, null, System.Data.CommandType.StoredProcedure);
                 if (

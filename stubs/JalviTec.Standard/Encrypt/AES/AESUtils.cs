@@ -16,7 +16,8 @@ namespace JalviTec.Standard.Encrypt.AES
             Size_128 = 128,
             size128 = 128,
             BIT128 = 128,
-            Size256 = 256
+            Size256 = 256,
+            Key128 = 128
         }
 
         public static string Encrypt(string text, string key, string iv = "", AesKey_Size size = AesKey_Size.Size128)
@@ -31,7 +32,7 @@ namespace JalviTec.Standard.Encrypt.AES
             }
         }
 
-        public static string Descrypt(string cipherText, string key, string iv, AesKey_Size size = AesKey_Size.Size128)
+        public static string Descrypt(string cipherText, string key, string iv = "", AesKey_Size size = AesKey_Size.Size128)
         {
             if (string.IsNullOrWhiteSpace(cipherText))
                 return string.Empty;

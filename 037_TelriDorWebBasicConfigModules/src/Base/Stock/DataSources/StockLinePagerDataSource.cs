@@ -50,7 +50,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stock.DataSources
                 parms.Add("@rootURL", WebUtils.AppRootPath);
                 parms.Add("@AccountID", SessionManager.AccountId());
                 parms.Add("@ShowPath", queryParams.ShowPath);
-                return db.QueryDataTable(sql:"Web_SearchBase", parameters: parms, procedure:true);
+                return db.QueryDataTable("Web_SearchBase", parms, null, null, CommandType.StoredProcedure);
             }
         }
 

@@ -28,7 +28,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stock.DataSources
             parms.Add("@IsAll", 0);
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
-                return db.QueryDataTable("Web_BaseInfo_QueryStock",parms, procedure: true);
+                return db.QueryDataTable("Web_BaseInfo_QueryStock",parms, null, null, CommandType.StoredProcedure);
             }
         }
 

@@ -7,7 +7,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.StypePriceInfo.PageRefrences
     [System.Serializable]
     public class StypePmPriceInfoPageParams : PageBaseParams
     {
-        public int OperatorId { get; set; } = TelriDor.Web.FrameWorks.SessionManager.EID;
+        public int OperatorId { get; set; } = TelriDor.Web.SessionManager.EID;
 
         public string Pid { get; set; } = string.Empty;
 
