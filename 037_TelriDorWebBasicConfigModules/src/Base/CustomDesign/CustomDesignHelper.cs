@@ -68,7 +68,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.CustomDesign
             {
                 var p = new SqlDbParameters();
                 p.Add("@name", "IfUserParamSetting");
-                return context.SelectFirstRow("select value from sys_userconfig where ConfigName=@name", p).GetValue<int>("value", 0);
+                return context.SelectFirstRow("select value from sys_userconfig where ConfigName=@name", p)?.GetValue<int>("value", 0) ?? 0;
             }
         }
     }
