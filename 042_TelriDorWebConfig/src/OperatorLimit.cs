@@ -3681,9 +3681,14 @@ namespace TelriDor.Web.Config
         LIMITCOLUMN_WORKGROUP_NAME_VIEV = 3669,
         LIMITCOLUMN_EQUIPMEN_CODE_VIEV = 3670,
         LIMITCOLUMN_EQUIPMEN_NAME_VIEV = 3671,
-        // numbers not shown by the project (0 to 3671 all taken: the range 3650-3699 plus 10000)
-        LIMIT_BILL_SEED_MODIFY = 13650,
-        // 往来单位字段名称修改权限: numbers not shown by the project (0 to 3671 all taken: the range 3300-3349 plus 10000)
-        LIMIT_ALLOW_MODIFYBTYPENAME = 13300
+        // numbers not shown by the project: the next free ones past the enum's last (3671)
+        LIMIT_BILL_SEED_MODIFY = 3672,
+        // 往来单位字段名称修改权限
+        LIMIT_ALLOW_MODIFYBTYPENAME = 3673,
+        LIMIT_ECOLOGY_PRODUCT_SEARCH = 3674,
+        LIMIT_ECOLOGY_PRODUCT_ADD = 3675,
+        LIMIT_ECOLOGY_PRODUCT_MODIFY = 3676,
+        LIMIT_ECOLOGY_PRODUCT_DELETE = 3677,
+        LIMIT_ECOLOGY_PRODUCT_PASSWORD = 3678
     }
 }

@@ -8,28 +8,16 @@ using Galbenia.Language;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.Core;
 using TelriDor.Web.DataValidate;
-using TelriDor.Domain.Extension;
-using TelriDor.Domain.Util;
-using TelriDor.Web.CoreModules.Domain.Base;
-using TelriDor.Web.CoreModules.Domain.Standard.Grasp;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Finance.LogicServices;
-using TelriDor.Web.Finance;
-using TelriDor.Web.CoreModules.Domain.Standard.Finance;
 using TelriDor.Repository;
-using TelriDor.Web.BasicConfigModules.Base.Product.Entities;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Core.GalbeniaImplementaction;
-using Galbenia.IOC.Annotation;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.BasicConfigModules.Base.StypePriceInfo.PageActions;
 using TelriDor.Web.BasicConfigModules.Base.StypePriceInfo.PageRefrences;
-using Galbenia.Web.Ajax.Annotation;
 using TelriDor.Web.Models;
-using TelriDor.Web.BasicConfigModules.Base.AloneType;
 using TelriDor.Web.BasicConfigModules.Base.Stype.PageActions;
 
 namespace TelriDor.Web.BasicConfigModules.Base.StypePriceInfo
@@ -65,7 +53,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.StypePriceInfo
             // Builds "1=1,2=2,...,n=n" up to the configured wholesale price rounding digits. For
             // example, 3 gives "1=1,2=2,3=3". Zero or less gives an empty string, and the trailing
             // comma is trimmed only when something was added.
-            int cos = DigitConfigSetting.GetRountDigit(DigitType.WholeSalePrice);
+            int cos = DigitConfigSetting.GetRountDigit(DigitType.Price);
             string dats = string.Empty;
             for (int i = 1; i <= cos; i++)
             {

@@ -7,17 +7,12 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 
-using TelriDor.Standard;
-using TelriDor.StandardModels.Models;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.Arguments;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CommonModules.Ajax;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Web.Toolkit;
 
 namespace TelriDor.Web.BasicConfigModules.Base.TextCustom
 {
@@ -124,8 +119,8 @@ delete t from Bas_OftenTextCustom t inner join Bas_OftenTextCustom tt on t.typei
             {
                 var param = new SqlDbParameters();
                 param.Add("@id", id);
-                param.Add("@returnN", 0, DbType.Int32, ParameterDirection.Output);
-                param.Add("@billname", "", DbType.String, ParameterDirection.Output);
+                param.Add("@returnN", 0, System.Data.DbType.Int32, ParameterDirection.Output);
+                param.Add("@billname", "", System.Data.DbType.String, ParameterDirection.Output);
 
                 db.Execute("Gp_GetDefineUserd", param, null, null, System.Data.CommandType.StoredProcedure);
                 if (
