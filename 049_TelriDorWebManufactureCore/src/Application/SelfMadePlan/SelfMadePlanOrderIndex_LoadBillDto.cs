@@ -1,4 +1,3 @@
-using Galbenia.Ajax.Mvc;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Billings;
 using System;
@@ -6,9 +5,7 @@ using System.Collections.Generic;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Attributes;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.BillTypeModel;
-using TelriDor.Web.Validation.Attributes;
-using TelriDor.Web.BillPublicService.AppDtos.Bills;
+using DisplayAttribute = TelriDor.Web.Models.Attributes.DisplayAttribute;
 
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
