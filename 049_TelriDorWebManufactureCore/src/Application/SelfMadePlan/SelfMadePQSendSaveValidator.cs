@@ -1,12 +1,9 @@
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys;
-using TelriDor.Utility;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Manufacture.Core.Application.Bills;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Manufacture;
 using System;
 using System.Linq;
 using JalviTec.ORM;

@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
-using TelriDor.Web.BillTypeModel;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stype;

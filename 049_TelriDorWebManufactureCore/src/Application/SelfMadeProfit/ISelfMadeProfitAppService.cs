@@ -1,4 +1,3 @@
-using Galbenia.Web.Login;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Application.Sale.PriceResponseBill.Dtos;

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.IOC;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules.Validation.Atype;
@@ -13,7 +12,6 @@ using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.FrameWorks.Runtime.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Save;
 using TelriDor.Web.Models;

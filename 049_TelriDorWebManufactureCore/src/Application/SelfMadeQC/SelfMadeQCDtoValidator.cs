@@ -7,8 +7,6 @@ using TelriDor.Web.CommonModules.Validation.wtype;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC.Dtos;
-using TelriDor.Web.Models.Manufacture.SelfMade;
-using TelriDor.Web.Models.Manufacture.SelfMade.Dtos;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;

@@ -4,10 +4,8 @@ using System.Linq;
 using Castle.Core;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Web.Controllers;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.ServicesCommon;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.BillPublicService.BillCodes;
@@ -22,12 +20,10 @@ using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-using TelriDor.Web.FrameWorks.Runtime.ValueHandler;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQCItems.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCItems;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.MyAutoMapper;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCItems
 {

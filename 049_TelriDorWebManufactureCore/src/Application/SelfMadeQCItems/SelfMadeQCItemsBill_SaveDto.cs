@@ -1,4 +1,3 @@
-using TelriDor.Web.CoreModules.Application.Printing.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using System;
 using System.Collections.Generic;

@@ -9,8 +9,6 @@ using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CommonModules.Validation.wtype;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.CoreModules.Application.Printing.Dtos;
-using TelriDor.Web.FrameWorks.Entity;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject.Dtos;
 

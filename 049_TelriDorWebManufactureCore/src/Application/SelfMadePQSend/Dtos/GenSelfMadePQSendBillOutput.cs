@@ -1,6 +1,4 @@
-using Galbenia.Utility;
 using Galbenia.Web.Ajax;
-using TelriDor.Extensions;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;

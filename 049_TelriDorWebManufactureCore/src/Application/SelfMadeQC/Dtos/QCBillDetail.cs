@@ -1,16 +1,10 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CoreModules.Application.Application.PQMetadata.PQItem.Models;
-using TelriDor.Web.CoreModules.Application.Application.PQMetadata.PQServices.Models;
-using TelriDor.Web.CoreModules.Application.Application.PQMetadata.PQSubject.Models;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models.Bill;
 using System;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.Models.BasicData;
 using TelriDor.Web.Models;
 using AutoMapper;
-using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQRawBill.Models;
-using TelriDor.Web.Core.Common;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC.Dtos
 {

@@ -1,4 +1,3 @@
-using TelriDor.Web.CoreModules.Application.Printing.Dtos;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject.Dtos
 {

@@ -1,5 +1,4 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Login;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
