@@ -1602,5 +1602,9 @@ namespace TelriDor.Web.Models
         /// </summary>
         ESTIMATE_CK_195 = 2801,
         #endregion
+        /// <summary>
+        /// 自制利润测算单 (numbers not shown by the project)
+        /// </summary>
+        SELFMADEPROFIT = 3750,
     }
 }

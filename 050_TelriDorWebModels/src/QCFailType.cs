@@ -14,5 +14,10 @@ namespace TelriDor.Web.Models
         /// 让步接收（FailType 1）
         /// </summary>
         Concession = 1,
+
+        /// <summary>
+        /// 报废（FailType 2）
+        /// </summary>
+        Scrap = 2,
     }
 }

@@ -351,7 +351,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                             (a, b, c) => a.DID == c.DID)
                             .InnerJoin< WorkShopEntity >(
                             (a, b, c, d) => a.WID == d.WID)
-                            .Where(a => a.BillNumberId == firstbillnumberid && a.BillType == (int)BillType.SelfMadeDispatchBill)
+                            .Where(a => a.BillNumberId == firstbillnumberid && a.BillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                             .Select((a, b, c, d) => new SelfMadePQSendBillOutput
                             {
                                 BillType = (BillType)a.BillType,
@@ -419,7 +419,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                         // A BillNumberID of -1 and the request bill type turn the loaded source
                         // header into a new, unsaved send request.
                         returnMode.BillNumberID = -1;
-                        returnMode.BillType = BillType.SelfMadePQSendBill;
+                        returnMode.BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE;
 
                         cfg.Commit();
                     }
@@ -458,7 +458,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                             (a, b, c) => a.DID == c.DID)
                             .InnerJoin<WorkShopEntity>(
                             (a, b, c, d) => a.WID == d.WID)
-                            .Where(a => a.BillNumberID == firstbillnumberid && a.BillType == (int)BillType.SelfMadeOrderBill)
+                            .Where(a => a.BillNumberID == firstbillnumberid && a.BillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE)
                             .Select((a, b, c, d) => new SelfMadePQSendBillOutput
                             {
                                 BillType = (BillType)a.BillType,
@@ -524,7 +524,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                             });
                         }
                         returnMode.BillNumberID = -1;
-                        returnMode.BillType = BillType.SelfMadePQSendBill;
+                        returnMode.BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE;
 
                         cfg.Commit();
                     }
@@ -543,7 +543,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
 
         public SelfMadePQSendBillOutput GenSelfMadePQSendBillByDispatch(string billnumberID,string DetailIDs, string billcode)
         {
-            BillHeaderDto headerDto = appService.NewBill(BillType.SelfMadePQSendBill);
+            BillHeaderDto headerDto = appService.NewBill(BillType.SELFMADE_PQSENDBILL_VCHTYPE);
             // LoadDispatchBill sends the whole ID list to the query, but the long.Parse below
             // requires billnumberID to be a single number.
             SelfMadePQSendBillOutput mode = LoadDispatchBill(billnumberID, DetailIDs);
@@ -558,7 +558,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
             LoadBillInputDto LoadDispatchbillInput = new LoadBillInputDto
             {
                 BillNumberID = long.Parse(billnumberID),
-                BillType = BillType.SelfMadeDispatchBill
+                BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE
             };
             var planDto = IocManager.Resolve<ISelfMadeDispatchAppService>().LoadBill(LoadDispatchbillInput);
             if (mode.Details!=null&&mode.Details.Count>0)
@@ -567,7 +567,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
             };
             mode.Explain = planDto.Explain;
             var codeDot = mode.MapTo<BillCodeDto>();
-            codeDot.BillType = BillType.SelfMadePQSendBill;
+            codeDot.BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE;
             codeDot.BillDate = headerDto.BillDate;
             mode.BillCode = appService.GetBillCode(codeDot);
 
@@ -576,11 +576,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
         }
         public SelfMadePQSendBillOutput GenSelfMadePQSendBill(long billnumberID)
         {
-            BillHeaderDto headerDto = appService.NewBill(BillType.SelfMadePQSendBill);
+            BillHeaderDto headerDto = appService.NewBill(BillType.SELFMADE_PQSENDBILL_VCHTYPE);
             SelfMadePQSendBillOutput mode = LoadSelfMadeTaskBill(billnumberID, headerDto);
 
             var codeDot = mode.MapTo<BillCodeDto>();
-            codeDot.BillType = BillType.SelfMadePQSendBill;
+            codeDot.BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE;
             codeDot.BillDate = headerDto.BillDate;
             mode.BillCode = appService.GetBillCode(codeDot);
 
@@ -594,7 +594,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 LoadBillInputDto LoadTaskbillInput = new LoadBillInputDto
                 {
                     BillNumberID = billnumberID,
-                    BillType = BillType.SelfMadeOrderBill
+                    BillType = BillType.SELFMADE_TASKBILL_VCHTYPE
                 };
                 var Taskbill = IocManager.Resolve<ISelfMadeTaskAppService>().LoadBill(LoadTaskbillInput);
 
@@ -733,7 +733,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 // code" text.
                 if (!string.IsNullOrWhiteSpace(item.Message))
                 {
-                    temp.Result = GenBillOutputStatus.GenerateFailed;
+                    temp.Result = GenBillOutputStatus.Fail;
                     temp.data = item.Message;
                     result.Add(temp);
                 }
@@ -742,14 +742,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                     if (!string.IsNullOrWhiteSpace(item.Message))
                     {
                         temp.IsOk = true;
-                        temp.Result = GenBillOutputStatus.GenerateSuccess;
+                        temp.Result = GenBillOutputStatus.Success;
                         temp.data = item.Message;
                     }
                     else
                     {
                         temp.IsOk = true;
                         temp.data = "生成的生产送检单单据编号为:【" + item.BillCode + "】";
-                        temp.Result = GenBillOutputStatus.GenerateSuccess;
+                        temp.Result = GenBillOutputStatus.Success;
                     }
                     result.Add(temp);
                 }
@@ -785,7 +785,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 }
                 result.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.GenerateFailed,
+                    Result = GenBillOutputStatus.Fail,
                     data = billcodes + "没有单据明细可生成生产送检单，请重新选择后重试",
                 });
                 return result;
@@ -851,7 +851,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 var result = this.domainService.GenerateSave(entity, eid, BillOperationLog.BillOperationType.GenerateBill);
                 // Only a Normal state records the new BillNumberID. Any other state keeps the
                 // domain message, which later marks that entry as failed.
-                if (result.State == BillHandleState.Normal)
+                if (result.State == BillHandleState.Success)
                 {
                     tempmode.BillNumberID = result.BillNumberid.FirstOrDefault();
                 }
@@ -865,7 +865,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
             }
             return new BillBatchHandleResult
             {
-                State = BillHandleState.Normal,
+                State = BillHandleState.Success,
                 MetaData = tempResult
             };
 
@@ -918,7 +918,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                     // SID is set again a few lines below from UserInfoSetting, so the final value
                     // is the configured one.
                     SelfMadePQSendBillInput.SID = 2;
-                    SelfMadePQSendBillInput.BillType = BillType.SelfMadePQSendBill;
+                    SelfMadePQSendBillInput.BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE;
                     SelfMadePQSendBillInput.BillNumberID = -1;
                     SelfMadePQSendBillInput.ImportType = -888;
                     SelfMadePQSendBillInput.BillDate = DateTime.Now.FormatCN();
@@ -940,7 +940,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                         SelfMadePQSendBillDetailInput.FromBillNumberID = (int)x1.BillNumberID;
                         SelfMadePQSendBillDetailInput.FromBillType = (int)x1.BillType;
                         SelfMadePQSendBillDetailInput.BillNumberId = 0;
-                        SelfMadePQSendBillDetailInput.BillType = BillType.SelfMadePQSendBill;
+                        SelfMadePQSendBillDetailInput.BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE;
                         SelfMadePQSendBillDetailInput.ID = 0;
                         SelfMadePQSendBillDetailInput.ShowOrder = index;
                         SelfMadePQSendBillDetailInput.__RowIndex = index;
@@ -1019,12 +1019,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
         {
             if (inputs == null)
             {
-                return new BillBatchHandleResult { State = BillHandleState.ValidateFailed, Message = "参数不能为空" };
+                return new BillBatchHandleResult { State = BillHandleState.ValidatorError, Message = "参数不能为空" };
             }
 
             if (!inputs.Any())
             {
-                return new BillBatchHandleResult { State = BillHandleState.DataEmpty, Message = "数据不能为空" };
+                return new BillBatchHandleResult { State = BillHandleState.ValidatorError, Message = "数据不能为空" };
             }
 
             try
@@ -1042,7 +1042,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 return new BillBatchHandleResult
                 {
                     State = BillHandleState.Exception,
-                    Message = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadePQSendBill)) + bilex.HandleResult.Message
+                    Message = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE)) + bilex.HandleResult.Message
                 };
             }
             catch (Exception ex)
@@ -1052,7 +1052,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 return new BillBatchHandleResult
                 {
                     State = BillHandleState.Exception,
-                    Message = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadePQSendBill)) + (!string.IsNullOrEmpty(exceptionId) ? "异常ID：" + exceptionId : string.Empty)
+                    Message = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE)) + (!string.IsNullOrEmpty(exceptionId) ? "异常ID：" + exceptionId : string.Empty)
                 };
             }
         }
@@ -1076,7 +1076,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
             {
                 // An empty input is reported with GenerateSuccess while carrying the message
                 // "参数不能为空".
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.GenerateSuccess, data = "参数不能为空" });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Success, data = "参数不能为空" });
                 return result;
             }
 
@@ -1086,7 +1086,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 // LoadBill throws MessageException when the request does not exist. That happens
                 // outside the try block, so it stops the whole batch rather than being reported
                 // per item.
-                var pqSendBill = this.LoadBill(genItem.BillnumberId, BillType.SelfMadePQSendBill);
+                var pqSendBill = this.LoadBill(genItem.BillnumberId, BillType.SELFMADE_PQSENDBILL_VCHTYPE);
 
                 // Only requests with IfAudit 1 or 4 can produce a quality-check document. Any
                 // other request is reported and skipped, and the loop moves on to the next one.
@@ -1094,7 +1094,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 {
                     result.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.GenerateFailed,
+                        Result = GenBillOutputStatus.Fail,
                         data = string.Format(Languages.App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, pqSendBill.BillCode)
                     });
                     continue;
@@ -1111,7 +1111,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 {
                     result.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.GenerateFailed,
+                        Result = GenBillOutputStatus.Fail,
                         data = string.Format(Languages.App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, pqSendBill.BillCode)
                     });
                     continue;
@@ -1124,10 +1124,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                     #region 创建生产质检单
                     qcSaveDtoItem = new SelfMadeQCBill_SaveDto()
                     {
-                        BillType = BillType.SelfMadeQCBill,
+                        BillType = BillType.SELFMADE_QCBILL_VCHTYPE,
                         BillCode = this.billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity()
                         {
-                            BillType = BillType.SelfMadeQCBill,
+                            BillType = BillType.SELFMADE_QCBILL_VCHTYPE,
                             BillDate = DateTime.Now.ToString("yyyy-MM-dd"),
                             WFullName = pqSendBill.WFullName,
                             DFullName = pqSendBill.DFullName,
@@ -1148,10 +1148,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                         ImportType = -888,
                         MakerName = input.UserName,
                         Comment = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Comment,
-                            BillTypeOfTable.GetBillName(BillType.SelfMadePQSendBill),
+                            BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE),
                             pqSendBill.BillCode,
                             pqSendBill.Details.FirstOrDefault().FullName,
-                            BillTypeOfTable.GetBillName(BillType.SelfMadeQCBill), input.UserName),
+                            BillTypeOfTable.GetBillName(BillType.SELFMADE_QCBILL_VCHTYPE), input.UserName),
                         Explain = "",
                         Maker = input.UserId,
                         Draft = true,
@@ -1186,7 +1186,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                     Draft = true,
 
                     PID = a.PID,
-                    BillType = BillType.SelfMadeQCBill,
+                    BillType = BillType.SELFMADE_QCBILL_VCHTYPE,
                                                       
                     UserCode = a.UserCode,
                     FullName = a.FullName,
@@ -1243,15 +1243,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                     result.AddRange(billCodeInfo.Select(a => new GenBillOutputPro
                     {
                         IsOk = true,
-                        Result = GenBillOutputStatus.GenerateSuccess,
-                        data = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SelfMadeQCBill), a)
+                        Result = GenBillOutputStatus.Success,
+                        data = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_QCBILL_VCHTYPE), a)
                     }));
                 }
                 else
                 {
                     result.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.GenerateFailed,
+                        Result = GenBillOutputStatus.Fail,
                         data = genResult.Message
                     });
                 }
@@ -1264,8 +1264,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
 
                 result.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.GenerateFailed,
-                    data = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadeQCBill)) + (!string.IsNullOrEmpty(exceptionId) ? "异常ID：" + exceptionId : string.Empty)
+                    Result = GenBillOutputStatus.Fail,
+                    data = string.Format(Languages.App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_QCBILL_VCHTYPE)) + (!string.IsNullOrEmpty(exceptionId) ? "异常ID：" + exceptionId : string.Empty)
                 });
             }
 

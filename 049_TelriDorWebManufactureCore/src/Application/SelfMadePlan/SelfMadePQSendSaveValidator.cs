@@ -109,13 +109,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
                         );
             }
             //准备再引用
-            var disDetails = details.Where(a => a.FromBillType == BillType.SelfMadeDispatchBill.ToInt());
+            var disDetails = details.Where(a => a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt());
             // From here on, ids holds dispatch line IDs rather than task IDs. The existence check
             // below relies on this reassignment.
             ids = disDetails.Select(b => b.FromBillID);
             var dispatches = db.Queryable<Bill_SelfMadeDispatchBill>()
                 .InnerJoin<Bill_SelfMadeDispatchIndex>((a, b) => a.BillNumberId == b.BillNumberId && a.BillType == b.BillType)
-                .Where(a => disDetails.Select(b => b.FromBillNumberID).Contains(a.BillNumberId) && ids.Contains(a.ID) && a.BillType == (int)BillType.SelfMadeDispatchBill && a.IsStop == false)
+                .Where(a => disDetails.Select(b => b.FromBillNumberID).Contains(a.BillNumberId) && ids.Contains(a.ID) && a.BillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE && a.IsStop == false)
                 .Select((a, b) => new
                 {
                     a.ID,
@@ -155,7 +155,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
             // The inner join on dispatch ID drops rows whose dispatch line was not found. Those
             // rows were already rejected by the existence check above.
             var excptDetail = dispatches.
-                Join(details.Where(a => a.FromBillType == BillType.SelfMadeDispatchBill.ToInt()).GroupBy(a => a.FromBillID),
+                Join(details.Where(a => a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).GroupBy(a => a.FromBillID),
                     d => d.ID, g => g.Key, (d, g) => new { d, g }).
                 Where(a =>
                 {

@@ -91,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
         public bool IsMRPRefer { get; set; }
     }
     /// <summary>
-    /// Binds this DTO to BillType.SelfMakePlanBill for the shared bill-mapping base.
+    /// Binds this DTO to BillType.SELFMADE_PLAYBILL_VCHTYPE for the shared bill-mapping base.
     /// </summary>
     public class SelfMadePlanBillSaveObject : BillObjectMapper<SelfMadePlanOrderIndexDto>
     {
@@ -103,7 +103,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
 
         public override BillType GetBillType()
         {
-            return BillType.SelfMakePlanBill;
+            return BillType.SELFMADE_PLAYBILL_VCHTYPE;
         }
     }
     [Serializable]

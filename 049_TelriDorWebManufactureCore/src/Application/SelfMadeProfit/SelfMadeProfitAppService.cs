@@ -566,7 +566,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
         {
             ResultOutput result = new ResultOutput();
             var billName = "销售订单";
-            if (ToBillType == (int)BillType.PRICERESPONSEBILL)
+            if (ToBillType == (int)BillType.PRICERESPONSE_VCHTYPE)
                 billName = "报价单";
 
             try
@@ -608,7 +608,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
         {
             int CargoID = 0;
             int discountStockID = 0;
-            var cargoData = appService.GetGoodsOnlyCargo(pid, kid, discountStockID, BillType.SALEORDERBILL);
+            var cargoData = appService.GetGoodsOnlyCargo(pid, kid, discountStockID, BillType.SALEORDER_VCHTYPE);
             if (cargoData != null)
             {
                 CargoID = cargoData.CargoID;
@@ -707,7 +707,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 // Empty input is reported with status Ok, not Error.
                 result.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Ok,
+                    Result = GenBillOutputStatus.Success,
                     data = "参数不能为空"
                 });
                 return result;
@@ -716,20 +716,20 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
             List<PriceResponseBillInput> inputData = new List<PriceResponseBillInput>();
             foreach (var genItem in generateAskResponsePriceBillInput.GenPriceResponseBillBillParams)
             {
-                var selfMadeProfitBill = LoadBill(genItem.BillnumberId, BillType.SELFMADE_PROFITBILL); //来源单
+                var selfMadeProfitBill = LoadBill(genItem.BillnumberId, BillType.SELFMADEPROFIT); //来源单
                 // IfAudit values 1 and 4 both count as audited. Any other value skips the bill.
                 if (selfMadeProfitBill.IfAudit != 1 && selfMadeProfitBill.IfAudit != 4)
                 {
                     result.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, selfMadeProfitBill.BillCode)
                     });
                     continue;
                 }
                 // The audit state of the new bill follows the last source bill processed, because
                 // ifAudit is overwritten on each pass.
-                ifAudit = IsExistsAuditFlow((int)BillType.PRICERESPONSEBILL, selfMadeProfitBill.DID);
+                ifAudit = IsExistsAuditFlow((int)BillType.PRICERESPONSE_VCHTYPE, selfMadeProfitBill.DID);
 
                 // IsAllDetail takes every product row. Otherwise only the rows whose IDs are
                 // listed are kept.
@@ -738,7 +738,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 {
                     result.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, selfMadeProfitBill.BillCode)
                     });
                     continue;
@@ -749,10 +749,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     toBill = new PriceResponseBillInput
                     {
                         BillNumberID = -1,
-                        BillType = BillType.PRICERESPONSEBILL,
+                        BillType = BillType.PRICERESPONSE_VCHTYPE,
                         BillCode = this.billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity
                         {
-                            BillType = BillType.PRICERESPONSEBILL,
+                            BillType = BillType.PRICERESPONSE_VCHTYPE,
                             BillDate = DateTime.Now.ToString("yyyy-MM-dd"),//送審期限
                             DealBID = selfMadeProfitBill.DealBID,
                             DealBFullName = selfMadeProfitBill.DealBFullName,
@@ -771,7 +771,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                         DFullName = selfMadeProfitBill.DFullName, BID = selfMadeProfitBill.BID, BFullName = selfMadeProfitBill.BFullName, CID = selfMadeProfitBill.CID,
                         CFullName = selfMadeProfitBill.CFullName, Rate = selfMadeProfitBill.Rate, Tax = selfMadeProfitBill.Tax, Discount = selfMadeProfitBill.Discount, ImportType = -888,
                         MakerName = generateAskResponsePriceBillInput.UserName,
-                        Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SELFMADE_PROFITBILL), selfMadeProfitBill.BillCode, selfMadeProfitBill.Products.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.PRICERESPONSEBILL), generateAskResponsePriceBillInput.UserName),
+                        Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SELFMADEPROFIT), selfMadeProfitBill.BillCode, selfMadeProfitBill.Products.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.PRICERESPONSE_VCHTYPE), generateAskResponsePriceBillInput.UserName),
                         Explain = selfMadeProfitBill.Explain,
                         Maker = generateAskResponsePriceBillInput.UserId,
                         ARType = 0,
@@ -790,7 +790,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     ARType = 0,
                     PID = data.PID,
                     PBUsercodeID = GetPBUserCodeID((int)selfMadeProfitBill.DealBID, (int)data.PID),
-                    BillType = BillType.PRICERESPONSEBILL, UID = data.UID, MUID = data.MUID, MUnitRate = data.MUnitRate, MUnitMsg = "", FloatUID = data.FloatUID, FloatUnitRate = data.FloatUnitRate,
+                    BillType = BillType.PRICERESPONSE_VCHTYPE, UID = data.UID, MUID = data.MUID, MUnitRate = data.MUnitRate, MUnitMsg = "", FloatUID = data.FloatUID, FloatUnitRate = data.FloatUnitRate,
                     MaxFloatQty = data.FloatUnitRate == 0 ? 0 : (data.Qty / data.FloatUnitRate).ToQty(), MinFloatQty = data.FloatUnitRate == 0 ? 0 : (data.Qty / data.FloatUnitRate).ToQty(),
                     MinQty = data.Qty, MaxQty = data.Qty, MaxMQty = data.MQty, MinMQty = data.MQty, Price = data.Price, NPrice = data.NPrice, MPrice = data.MPrice, NMPrice = data.NMPrice,
                     DiscountPrice = data.DiscountPrice, TaxPrice = data.TaxPrice, MDiscountPrice = data.MDiscountPrice, MTaxPrice = data.MTaxPrice, NDiscountPrice = data.NDiscountPrice,
@@ -814,13 +814,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     result.AddRange(listResult.Select(a => new GenBillOutputPro
                     {
                         IsOk = true,
-                        Result = GenBillOutputStatus.Ok,
-                        data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.PRICERESPONSEBILL), a)
+                        Result = GenBillOutputStatus.Success,
+                        data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.PRICERESPONSE_VCHTYPE), a)
                     }));
                 }
                 else
                 {
-                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = genBillBatchResult.Message });
+                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = genBillBatchResult.Message });
                 }
                 return result;
             }
@@ -829,8 +829,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 var errmsg = Logger.Error("生成报价单失败!", ex);
                 result.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Error,
-                    data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.PRICERESPONSEBILL)) + (!string.IsNullOrEmpty(errmsg) ? "异常ID：" + errmsg : string.Empty)
+                    Result = GenBillOutputStatus.Fail,
+                    data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.PRICERESPONSE_VCHTYPE)) + (!string.IsNullOrEmpty(errmsg) ? "异常ID：" + errmsg : string.Empty)
                 });
             }
             return result;
@@ -851,7 +851,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
             {
                 result.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Ok,
+                    Result = GenBillOutputStatus.Success,
                     data = "参数不能为空"
                 });
                 return result;
@@ -866,7 +866,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
             using (var db = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 var inParams = new SqlDbParameters();
-                inParams.Add("@billtype", BillType.SALEORDERBILL.ToInt());
+                inParams.Add("@billtype", BillType.SALEORDER_VCHTYPE.ToInt());
                 var mulStockConfigLoadBillDto = db.SelectFirstRow("SELECT ischecked FROM Sys_MulStockConfig WHERE BillType=@BillType", inParams);
                 if (mulStockConfigLoadBillDto != null)
                 {
@@ -883,12 +883,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
             #endregion
             foreach (var genItem in generateSaleOrderBillInput.GenSaleOrderBillBillParams)
             {
-                var selfMadeProfitBill = LoadBill(genItem.BillnumberId, BillType.SELFMADE_PROFITBILL); //来源单
+                var selfMadeProfitBill = LoadBill(genItem.BillnumberId, BillType.SELFMADEPROFIT); //来源单
                 if (selfMadeProfitBill.IfAudit != 1 && selfMadeProfitBill.IfAudit != 4)
                 {
                     result.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, selfMadeProfitBill.BillCode)
                     });
                     continue;
@@ -901,7 +901,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 {
                     result.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, selfMadeProfitBill.BillCode)
                     });
                     continue;
@@ -920,10 +920,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     toBill = new SaleOrder_SaveBillInput
                     {
                         BillNumberId = -1,
-                        BillType = BillType.SALEORDERBILL,
+                        BillType = BillType.SALEORDER_VCHTYPE,
                         BillCode = this.billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity
                         {
-                            BillType = BillType.SALEORDERBILL,
+                            BillType = BillType.SALEORDER_VCHTYPE,
                             BillDate = DateTime.Now.ToString("yyyy-MM-dd"),//送審期限
                             DealBID = selfMadeProfitBill.DealBID,
                             DealBFullName = selfMadeProfitBill.DealBFullName,
@@ -956,7 +956,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                         Discount = selfMadeProfitBill.Discount,
                         ImportType = -888,//来源于生产预估毛利单
                         MakerName = generateSaleOrderBillInput.UserName,
-                        Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SELFMADE_PROFITBILL), selfMadeProfitBill.BillCode, selfMadeProfitBill.Products.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.SALEORDERBILL), generateSaleOrderBillInput.UserName),
+                        Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SELFMADEPROFIT), selfMadeProfitBill.BillCode, selfMadeProfitBill.Products.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.SALEORDER_VCHTYPE), generateSaleOrderBillInput.UserName),
                         Explain = "",
                         Maker = generateSaleOrderBillInput.UserId,
                         IfAudit = ifAudit,
@@ -973,7 +973,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     PBUsercodeID = GetPBUserCodeID((int)selfMadeProfitBill.DealBID, (int)data.PID),
                     KID = data.KID,
                     CargoID = GetCargoID(data.PID, data.KID),
-                    BillType = (int)BillType.SALEORDERBILL, Qty = data.Qty, MQty = data.MQty, UID = data.UID, MUID = data.MUID, MUnitRate = data.MUnitRate, MUnitMsg = "",
+                    BillType = (int)BillType.SALEORDER_VCHTYPE, Qty = data.Qty, MQty = data.MQty, UID = data.UID, MUID = data.MUID, MUnitRate = data.MUnitRate, MUnitMsg = "",
                     FloatUID = data.FloatUID, FloatUnitRate = data.FloatUnitRate,
                     FloatQty = data.FloatUnitRate == 0 ? 0 : (data.Qty / data.FloatUnitRate).ToQty(),
                     Discount = data.Discount, Tax = data.Tax,
@@ -981,7 +981,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     TaxPrice = data.TaxPrice, MTaxPrice = data.MTaxPrice, TaxTotal = data.TaxTotal, TaxMoney = data.TaxMoney, NPrice = data.NPrice, NTotal = data.NTotal,
                     NMPrice = data.NMPrice, NDiscountPrice = data.NDiscountPrice, NMDiscountPrice = data.NMDiscountPrice, NDiscountTotal = data.NDiscountTotal, NTaxPrice = data.NTaxPrice, NMTaxPrice = data.NMTaxPrice, NTaxTotal = data.NTaxTotal, NTaxMoney = data.NTaxMoney,
                     ReachDate = "", GoodsNumber = "", ProduceDate = "", ValidDate = "",
-                    Remarks = data.Remarks, FromBillNumberID = data.BillNumberID, FromBillType = BillType.SELFMADE_PROFITBILL,
+                    Remarks = data.Remarks, FromBillNumberID = data.BillNumberID, FromBillType = BillType.SELFMADEPROFIT,
                     FromBillID = data.ID, PriceSource = "来自生产预估毛利单调入", __RowIndex = rowIndex++
                 }).ToList());
             }
@@ -994,13 +994,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     result.AddRange(listResult.Select(a => new GenBillOutputPro
                     {
                         IsOk = true,
-                        Result = GenBillOutputStatus.Ok,
-                        data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SALEORDERBILL), a)
+                        Result = GenBillOutputStatus.Success,
+                        data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SALEORDER_VCHTYPE), a)
                     }));
                 }
                 else
                 {
-                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = genBillBatchResult.Message });
+                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = genBillBatchResult.Message });
                 }
                 return result;
             }
@@ -1009,8 +1009,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 var errmsg = Logger.Error("生成销售订单失败!", ex);
                 result.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Error,
-                    data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SALEORDERBILL)) + (!string.IsNullOrEmpty(errmsg) ? "异常ID：" + errmsg : string.Empty)
+                    Result = GenBillOutputStatus.Fail,
+                    data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SALEORDER_VCHTYPE)) + (!string.IsNullOrEmpty(errmsg) ? "异常ID：" + errmsg : string.Empty)
                 });
             }
             return result;
@@ -1023,12 +1023,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
         /// </summary>
         public SelfMadeProfitBillIndex_LoadBillDto SaleOrderGenProfitBill(OrderBillInputDto input)
         {
-            var bill_Base = this.appService.NewBill(BillType.SELFMADE_PROFITBILL);
+            var bill_Base = this.appService.NewBill(BillType.SELFMADEPROFIT);
 
             var nowDate = DateTime.Now;
             var load_bill = LoadOrderBill(input.BillNumberId, String.Join(',',input.OrderIds), 0);
             var sourceBillCode = load_bill.BillCode;
-            load_bill.BillType = BillType.SELFMADE_PROFITBILL;
+            load_bill.BillType = BillType.SELFMADEPROFIT;
             load_bill.ImportType = -888;
             load_bill.BillDate = bill_Base.BillDate;
             load_bill.BillCode = bill_Base.BillCode;
@@ -1096,7 +1096,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
             {
                 load_bill.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity
                 {
-                    BillType = BillType.SELFMADE_PROFITBILL,
+                    BillType = BillType.SELFMADEPROFIT,
                     BillDate = System.DateTime.Now.ToString("yyyy-MM-dd"),
                     DID = load_bill.DID,
                     DFullName = load_bill.DFullName,
@@ -1150,8 +1150,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     {
                         BId = data.BID,
                         BillNumberId = billNumberID,
-                        BillType = BillType.SALEORDERBILL,
-                        CurrentBillType = BillType.SELFMADE_PROFITBILL,
+                        BillType = BillType.SALEORDER_VCHTYPE,
+                        CurrentBillType = BillType.SELFMADEPROFIT,
                         DealBId = data.DealBID,
                         DId = data.DID,
                         EId = data.EID,
@@ -1160,7 +1160,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     if (data.Products.Count > 0)
                     {
 
-                        var itemDetail = new QueryBillUserDefineDetailsDto() { BillNumberId = 0, BillType = BillType.SALEORDERBILL };
+                        var itemDetail = new QueryBillUserDefineDetailsDto() { BillNumberId = 0, BillType = BillType.SALEORDER_VCHTYPE };
                         itemDetail.Ids = DetailID.Split(',').ToList().ConvertAll(x => Convert.ToInt32(x));
                         var getDetails = provider.GetDetailsData(itemDetail);
                         if (data.Products.Count > 0)
@@ -1228,8 +1228,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     {
                         BId = data.BID,
                         BillNumberId = billNumberID,
-                        BillType = BillType.PLAN,
-                        CurrentBillType = BillType.SELFMADE_PROFITBILL,
+                        BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE,
+                        CurrentBillType = BillType.SELFMADEPROFIT,
                         DealBId = data.DealBID,
                         DId = data.DID,
                         EId = data.EID,
@@ -1238,7 +1238,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     if (data.Products.Count > 0)
                     {
 
-                        var itemDetail = new QueryBillUserDefineDetailsDto() { BillNumberId = 0, BillType = BillType.PLAN };
+                        var itemDetail = new QueryBillUserDefineDetailsDto() { BillNumberId = 0, BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE };
                         itemDetail.Ids = DetailID.Split(',').ToList().ConvertAll(x => Convert.ToInt32(x));
                         var getDetails = provider.GetDetailsData(itemDetail);
                         if (data.Products.Count > 0)
@@ -1329,7 +1329,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 ps.BaseUnitID = item.UID;
                 ps.MUID = item.UID;
                 ps.IsProduct = true;
-                ps.BillType = BillType.SELFMADE_PROFITBILL;
+                ps.BillType = BillType.SELFMADEPROFIT;
                 plist.Add(ps);
             });
             // A positive KID gets stock for that one warehouse. Zero or a negative KID gets stock
@@ -1562,7 +1562,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 }
                 foreach (var item in Products)
                 {
-                    if (item.FromBillType == (int)BillType.SALEORDERBILL)
+                    if (item.FromBillType == (int)BillType.SALEORDER_VCHTYPE)
                     {
                         var inParams = new SqlDbParameters();
                         inParams.Add("@id", item.FromBillID);
@@ -1600,7 +1600,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
         public SelfMadeProfitBillIndex_LoadBillDto LoadBillByBom(List<BomProfitParams> BomTypes, int OperatorID)
         {
             var bill_detail = new InSearchPTypeDto();
-            var bill_Base = this.appService.NewBill(BillType.SELFMADE_PROFITBILL);
+            var bill_Base = this.appService.NewBill(BillType.SELFMADEPROFIT);
             var data = mapper.Map<SelfMadeProfitBillIndex_LoadBillDto>(bill_Base);
             data.Draft = true;
             using (var db = IocManager.Resolve<IDbContextFactory>().Create())
@@ -1608,7 +1608,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 var inParams = new SqlDbParameters();
                 inParams.Add("@PTypeList", BomTypes.ToDataTable());
                 inParams.Add("@intOperatorID", OperatorID);
-                inParams.Add("@BillType", BillType.SELFMADE_PROFITBILL.ToInt());
+                inParams.Add("@BillType", BillType.SELFMADEPROFIT.ToInt());
                 data.Products = db.Query<SelfMadeProfitBillProduct_LoadBillDto>("Web_SearchPType_Bom", inParams).ToList();
                 var procedures = db.Query<SelfMadeProfitBillProcedureFlow_LoadBillDto>("Web_SearchPType_Procedures_Bom", inParams).ToList();
                 data.ProcedureFlows = new List<SelfMadeProfitBillProcedureFlow_LoadBillDto>();

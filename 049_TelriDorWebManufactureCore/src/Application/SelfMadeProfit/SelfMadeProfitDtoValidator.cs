@@ -77,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
             // DTO.
             if (dto.DealBID != 0)
             {
-                errors = BtypeValidator.Validate(dto.DealBID, -1, dto.DealBFullName, "dealbid", "往来单位", BillType.CommonBill);
+                errors = BtypeValidator.Validate(dto.DealBID, -1, dto.DealBFullName, "dealbid", "往来单位", BillType.NOT_VCHTYPE);
                 if (errors.HasError())
                 {
                     return errors;
@@ -85,7 +85,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
             }
             if (dto.BID != 0)
             {
-                errors = BtypeValidator.Validate(dto.BID, -1, dto.BFullName, "bid", "结算单位", BillType.CommonBill);
+                errors = BtypeValidator.Validate(dto.BID, -1, dto.BFullName, "bid", "结算单位", BillType.NOT_VCHTYPE);
                 if (errors.HasError())
                 {
                     return errors;
@@ -95,7 +95,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
             {
                 // The warehouse is checked against the branch in SID, so the branch check must
                 // stay ahead of this one.
-                errors = StockValidator.Validate(dto.KID, dto.SID, -1, dto.KFullName, "kid", "仓库", BillType.CommonBill);
+                errors = StockValidator.Validate(dto.KID, dto.SID, -1, dto.KFullName, "kid", "仓库", BillType.NOT_VCHTYPE);
                 if (errors.HasError())
                 {
                     return errors;

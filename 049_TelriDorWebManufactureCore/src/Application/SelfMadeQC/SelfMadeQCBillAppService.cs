@@ -250,10 +250,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
                 // gets 0 for all three.
                 input.Details.ForEach(a =>
                 {
-                    a.ConcessionQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.Concessions).Sum(b => b.Qty);
-                    a.ConcessionFloatQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.Concessions).Sum(b => b.FloatQty);
-                    a.RejectQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.Report).Sum(b => b.Qty);
-                    a.RejectFloatQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.Report).Sum(b => b.FloatQty);
+                    a.ConcessionQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.Concession).Sum(b => b.Qty);
+                    a.ConcessionFloatQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.Concession).Sum(b => b.FloatQty);
+                    a.RejectQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.UnQuanlified).Sum(b => b.Qty);
+                    a.RejectFloatQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.UnQuanlified).Sum(b => b.FloatQty);
                     a.TrashQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.Scrap).Sum(b => b.Qty);
                     a.TrashFloatQty = input.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID && b.FailType == (int)QCFailType.Scrap).Sum(b => b.FloatQty);
                 });
@@ -594,7 +594,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
                     //查询并赋值明细表自定义列
                     QueryBillUserDefineDetailsDto detailDto = new QueryBillUserDefineDetailsDto();
                     detailDto.BillNumberId = 0;
-                    detailDto.BillType = Models.BillType.SELFMADE_PQ;
+                    detailDto.BillType = Models.BillType.SELFMADE_PQSENDBILL_VCHTYPE;
                     // An empty Ids string sends no id filter to GetDetailsData. Any id that is not
                     // an integer throws.
                     if (Ids != "")
@@ -642,7 +642,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
                     // The header is returned as an unsaved quality-inspection bill. It is marked
                     // -1 and its type is switched from the send bill to SELFMADE_QC.
                     outputEntity.BillNumberID = -1;
-                    outputEntity.BillType = Models.BillType.SELFMADE_QC;
+                    outputEntity.BillType = Models.BillType.SELFMADE_QCBILL_VCHTYPE;
                     db.Commit();
                     return outputEntity;
                 }
@@ -672,7 +672,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
             InitLoadBillDto(outputEntity, true);
             // The comment uses the first detail row. LoadPQSendBill has already ensured that at
             // least one row exists.
-            outputEntity.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, Web.Models.BillTypeOfTable.GetBillName(Models.BillType.SELFMADE_PQ), outputEntity.Details.First().FromBillCode, outputEntity.Details.First().FullName, Web.Models.BillTypeOfTable.GetBillName(outputEntity.BillType), outputEntity.MakerName);
+            outputEntity.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, Web.Models.BillTypeOfTable.GetBillName(Models.BillType.SELFMADE_PQSENDBILL_VCHTYPE), outputEntity.Details.First().FromBillCode, outputEntity.Details.First().FullName, Web.Models.BillTypeOfTable.GetBillName(outputEntity.BillType), outputEntity.MakerName);
             return outputEntity;
         }
 
@@ -740,12 +740,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
         {
             if (inputs == null)
             {
-                return new BillBatchHandleResult() { State = BillHandleState.BIZ_PARAM_NULL, Message = "参数不能为空" };
+                return new BillBatchHandleResult() { State = BillHandleState.ValidatorError, Message = "参数不能为空" };
             }
 
             if (!inputs.Any())
             {
-                return new BillBatchHandleResult() { State = BillHandleState.BIZ_PARAM_INVALID, Message = "数据不能为空" };
+                return new BillBatchHandleResult() { State = BillHandleState.ValidatorError, Message = "数据不能为空" };
             }
 
             // The method owns the transaction only when the caller passes no context. Otherwise
@@ -782,7 +782,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
                 }
                 // Errors come back as a result object and are not thrown, so a caller batching
                 // several generators can keep going.
-                return new BillBatchHandleResult() { State = BillHandleState.COMMON_UNCATCHED_EXCEPTION, Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, Web.Models.BillTypeOfTable.GetBillName(Models.BillType.SELFMADE_QC)) + e.HandleResult.Message };
+                return new BillBatchHandleResult() { State = BillHandleState.Exception, Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, Web.Models.BillTypeOfTable.GetBillName(Models.BillType.SELFMADE_QCBILL_VCHTYPE)) + e.HandleResult.Message };
             }
             catch (Exception e)
             {
@@ -793,7 +793,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
                 string errorLogId = Logger.Error("生成生产质检单失败!", e);
                 // The log id is appended only when logging returned one, so the message can be
                 // traced to the log entry.
-                return new BillBatchHandleResult() { State = BillHandleState.COMMON_UNCATCHED_EXCEPTION, Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, Web.Models.BillTypeOfTable.GetBillName(Models.BillType.SELFMADE_QC)) + (!string.IsNullOrEmpty(errorLogId) ? "异常ID：" + errorLogId : string.Empty) };
+                return new BillBatchHandleResult() { State = BillHandleState.Exception, Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, Web.Models.BillTypeOfTable.GetBillName(Models.BillType.SELFMADE_QCBILL_VCHTYPE)) + (!string.IsNullOrEmpty(errorLogId) ? "异常ID：" + errorLogId : string.Empty) };
             }
             finally
             {

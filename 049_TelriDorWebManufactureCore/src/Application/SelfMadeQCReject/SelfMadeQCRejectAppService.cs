@@ -164,7 +164,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
                 }
                 ret.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = message + "没有单据明细可生成生产质检退回单，请重新选择后重试"
                 });
                 return ret;
@@ -183,7 +183,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
                     {
                         results.Add(new GenBillOutputPro()
                         {
-                            Result = GenBillOutputStatus.Error,
+                            Result = GenBillOutputStatus.Fail,
                             data = "单据编号【" + group.FirstOrDefault().BillCode + "】没有数据可生成生产质检退回单，请重新选择后重试"
                         });
                     }
@@ -555,7 +555,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
                     // SID is set twice and the value from the user settings on the next lines is
                     // the one that stays.
                     dto.SID = 2;
-                    dto.BillType = BillType.SelfMadeQCRejectBill;
+                    dto.BillType = BillType.SELFMADE_REJECTBILL_VCHTYPE;
                     dto.BillNumberID = -1;
                     dto.ImportType = -888;
                     dto.BillDate = DateTime.Now.FormatCN();
@@ -584,7 +584,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
                         // Source identity is carried in the From* fields, and the bill's own IDs
                         // are cleared so the detail saves as a new line.
                         detail.BillNumberId = 0;
-                        detail.BillType = BillType.SelfMadeQCRejectBill;
+                        detail.BillType = BillType.SELFMADE_REJECTBILL_VCHTYPE;
                         detail.ID = 0;
                         detail.ShowOrder = numberId;
                         detail.__RowIndex = numberId;
@@ -614,14 +614,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
                 // Any non-blank message is treated as a failure, whatever the recorded state is.
                 if (!string.IsNullOrWhiteSpace(item.Message))
                 {
-                    genOutput.Result = GenBillOutputStatus.Error;
+                    genOutput.Result = GenBillOutputStatus.Fail;
                     genOutput.data = item.Message;
                     ret.Add(genOutput);
                     continue;
                 }
                 genOutput.IsOk = true;
                 genOutput.data = "生成的生产质检退回单单据编号为:【" + item.BillCode + "】";
-                genOutput.Result = GenBillOutputStatus.OK;
+                genOutput.Result = GenBillOutputStatus.Success;
                 ret.Add(genOutput);
             }
             return ret;
@@ -656,7 +656,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
             result.ImportType = -598;
             // A new bill header supplies the date, maker and stype, so the pre-filled bill matches
             // a freshly opened one.
-            var biillHeader = this.IocManager.Resolve<IPublicAppService>().NewBill(BillType.SelfMadeQCRejectBill);
+            var biillHeader = this.IocManager.Resolve<IPublicAppService>().NewBill(BillType.SELFMADE_REJECTBILL_VCHTYPE);
             result.BillDate = StringExtensions.FormatDate(biillHeader.BillDate, "yyyy-MM-dd");
             result.Maker = biillHeader.Maker;
             result.MakerName = biillHeader.MakerName;
@@ -729,7 +729,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
                     // BillNumberID -1 with the reject bill type marks the result as a new, unsaved
                     // bill.
                     result.BillNumberID = -1;
-                    result.BillType = BillType.SelfMadeQCRejectBill;
+                    result.BillType = BillType.SELFMADE_REJECTBILL_VCHTYPE;
                     return result;
                 }
                 catch (Exception)
