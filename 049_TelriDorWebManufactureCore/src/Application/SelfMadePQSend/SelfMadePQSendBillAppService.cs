@@ -41,6 +41,7 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
 using static TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill.SelfMadeDispatchBillIndex_LoadBillDto;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
 {

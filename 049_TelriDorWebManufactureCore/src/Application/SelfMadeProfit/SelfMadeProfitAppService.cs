@@ -44,6 +44,7 @@ using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
 {

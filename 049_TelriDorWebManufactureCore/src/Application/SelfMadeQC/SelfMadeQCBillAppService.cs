@@ -192,7 +192,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
                     db.BeginTransaction();
                     // The operation log is written before the reverse audit runs, so it is
                     // recorded even when the domain reports an error and rolls back.
-                    writeBillLogs(BillOperationType.BillReverseAudit, entity);
+                    writeBillLogs(BillOperationType.ReverseAudit, entity);
                     var handleResult = domainService.ReverseAudit(db, billnumberId, billType, entity.BillCode, eid);
                     // Domain-reported errors roll back and are returned, not thrown. Exceptions
                     // are turned into a failed result that carries the bill code.

@@ -6,6 +6,7 @@ using System.Linq;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC;
 using JalviTec.ORM;
 using TelriDor.Web.Core.Billings;
+using Bill_SelfMadeQCFailBillEntity = TelriDor.Repository.Entitys.SelfMade.Bill_SelfMadeQCFailBillEntity;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
 {
@@ -98,7 +99,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
                     .Select(a => a.FullName);
                 BillHandleResultException.ThrowConfirmWithSkip(true,
                     $"商品[{string.Join(",", names.Take(3))}{(names.Count() > 3 ? "......" : "")}]不合格数量同处理数量不一致，是否继续保存？",
-                    MsgType.Warning);
+                    MsgType.WithBillConfirm, 1);
             }
             //4.检查送检单是否已经变更
             var pqSendBills = db.Queryable<Bill_SelfMadeQCBillDetailEntity>()

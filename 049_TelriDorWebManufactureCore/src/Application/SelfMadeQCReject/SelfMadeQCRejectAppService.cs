@@ -37,7 +37,7 @@ using JalviTec.ORM;
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
 {
     [Castle.Core.Interceptor(typeof(ParameterValidationInterceptor))]
-    [IocServiceNamed(new string[] { "SELFMADE_REJECTBILL_VCHTYPE" })]
+    [IocServiceNamed("SELFMADE_REJECTBILL_VCHTYPE")]
     public class SelfMadeQCRejectAppService : BillBaseAppProvider, ISelfMadeQCRejectAppService, ITransientDependency
     {
         protected IPublicAppService appService;
@@ -252,7 +252,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
                 };
                 // Each bill is saved on its own. A failure is recorded in its metadata and the
                 // loop goes on to the next bill.
-                var result = this._domainService.GenerateSave(entities, eid, BillOperationType.LogSelfMadeRejectBillGenerate);
+                var result = this._domainService.GenerateSave(entities, eid, BillOperationType.GenQCToSelfMadeRejectBill);
                 if (result.State == BillHandleState.Success)
                 {
                     temp.BillNumberID = result.BillNumberid.FirstOrDefault();
@@ -308,7 +308,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
             {
                 var id = 0;
                 var checkername = string.Empty;
-                this.PublicAppCaculator.FetchCheckeId(input.MakerName, out id, out checkername);
+                this.PublicAppCaculator.FetchCheckeId(input.MakerName, ref id, ref checkername);
                 input.Maker = id;
                 input.MakerName = checkername;
             }
@@ -697,7 +697,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject
                         .InnerJoin<EmployeeEntity>((a, b) => a.EID == b.EID)
                         .InnerJoin<WorkShopEntity>((a, b, c) => a.WID == c.WID)
                         .InnerJoin<DtypeEntity>((a, b, c, d) => a.DID == d.DID)
-                        .InnerJoin<StypeEntity>((a, b, c, d, e) => a.SID == e.SID)
+                        .InnerJoin<global::TelriDor.Repository.Entitys.Bas.StypeEntity>((a, b, c, d, e) => a.SID == e.SID)
                         .Where(a => a.BillNumberID == dto.BillNumberId && (int)a.BillType == (int)dto.FromBillType.ToBillType())
                         .Select((a, b, c, d, e) => new SelfMadeQCRejectBillOutput()
                         {

@@ -160,9 +160,8 @@ where pq.FromFailBillID in (select a from dbo.f_split(@ids,','))";
             }
             foreach (var item in input.Details)
             {
-                // Product rows use the same one-based row number, and products marked disused are
-                // checked as well because ifValidateDisuse is true.
-                var results = PTypeValidator.Validate(mustExist: item.PID, rowIndex: item.__RowIndex + 1, fullname: item.FullName, fieldName: "usercode", title: "商品", ifValidateDisuse: true);
+                // Product rows use the same one-based row number; the validator refuses deleted products.
+                var results = PTypeValidator.Validate(item.PID, item.__RowIndex + 1, item.FullName, "usercode", "商品");
                 if (results.HasError())
                 {
                     return results;
