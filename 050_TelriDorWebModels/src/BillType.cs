@@ -1606,5 +1606,9 @@ namespace TelriDor.Web.Models
         /// 自制利润测算单 (numbers not shown by the project)
         /// </summary>
         SELFMADEPROFIT = 3750,
+        /// <summary>
+        /// 自制追加检验单（来源为送检单时的自定义字段） (numbers not shown by the project)
+        /// </summary>
+        SELFMADE_QCITEMSBILL_PQ = 3751,
     }
 }

@@ -4,6 +4,8 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend;
 using TelriDor.Web.Models;
+using TelriDor.Web.Models.Auditing;
+using TelriDor.Web.Models.Manufacture;
 using System;
 using System.Linq;
 using JalviTec.ORM;
@@ -51,7 +53,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
                 }
                 // The status is read from the stored bill, not from the submitted one, so an
                 // audited bill cannot be overwritten.
-                if (vw.IfAudit == (int)BillAuditStatus.OK)
+                if (vw.IfAudit == (int)IfAuditStatus.AuditedPass)
                 {
                     BillHandleResultException.ThrowError($"该单据已审核，请重新调入单据处理！");
                 }
@@ -59,7 +61,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
             var details = args.Details;
             // ids is a deferred query over details. It is re-evaluated each time it is used, so
             // the later reassignment does not affect earlier uses.
-            var ids = details.Select(a => a.TaskBillID);
+            var ids = details.Select(a => (long)a.TaskBillID);
 
             // The bill number and the line ID must both be in the submitted sets. These are
             // matched independently, not as pairs, and only task type 701 lines that are not
@@ -75,9 +77,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
                     a.PQType
                 }).ToList();
             //1.检查工序单未审核
-            if (bills.Any(a => a.IfAudit != (int)BillAuditStatus.OK && a.IfAudit != 4))
+            if (bills.Any(a => a.IfAudit != (int)IfAuditStatus.AuditedPass && a.IfAudit != 4))
             {
-                var val = bills.FirstOrDefault(a => a.IfAudit != (int)BillAuditStatus.OK && a.IfAudit != 4);
+                var val = bills.FirstOrDefault(a => a.IfAudit != (int)IfAuditStatus.AuditedPass && a.IfAudit != 4);
                 // This assumes a submitted row exists for the task ID found. If none matches,
                 // detail is null and building the message fails.
                 var detail = details.FirstOrDefault(a => val.ID == a.TaskBillID);
@@ -112,7 +114,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
             var disDetails = details.Where(a => a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt());
             // From here on, ids holds dispatch line IDs rather than task IDs. The existence check
             // below relies on this reassignment.
-            ids = disDetails.Select(b => b.FromBillID);
+            ids = disDetails.Select(b => (long)b.FromBillID);
             var dispatches = db.Queryable<Bill_SelfMadeDispatchBill>()
                 .InnerJoin<Bill_SelfMadeDispatchIndex>((a, b) => a.BillNumberId == b.BillNumberId && a.BillType == b.BillType)
                 .Where(a => disDetails.Select(b => b.FromBillNumberID).Contains(a.BillNumberId) && ids.Contains(a.ID) && a.BillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE && a.IsStop == false)
@@ -128,9 +130,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
                 }).ToList();
 
             // An IfAudit value of 4 is accepted alongside OK, the same as for task bills.
-            if (dispatches.Any(a => a.IfAudit != (int)BillAuditStatus.OK && a.IfAudit != 4))
+            if (dispatches.Any(a => a.IfAudit != (int)IfAuditStatus.AuditedPass && a.IfAudit != 4))
             {
-                var val = dispatches.FirstOrDefault(a => a.IfAudit != (int)BillAuditStatus.OK && a.IfAudit != 4);
+                var val = dispatches.FirstOrDefault(a => a.IfAudit != (int)IfAuditStatus.AuditedPass && a.IfAudit != 4);
 
                 var detail = details.FirstOrDefault(a => val.ID == a.FromBillID && val.BillType == a.FromBillType);
 

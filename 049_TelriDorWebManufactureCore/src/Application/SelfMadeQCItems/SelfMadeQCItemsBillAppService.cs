@@ -144,7 +144,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCItems
 
                     
                     //生成新单据编码种子
-                    if (new int[] { (int)BillCodeCreateTime.AfterBill, (int)BillCodeCreateTime.AfterType }
+                    if (new int[] { 0, 2 }
                         .Any(n => n == userConfig.BillCodeCreateTime))
 
                     {
@@ -292,11 +292,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCItems
                 // BillType assigned just above.
                 if (outputEntity.FromBillType == 705)
                 {
-                    indexParam.BillType = Models.Bill.SelfMadeQCItemsBillType.SelfMadeQCItemsBill;
+                    indexParam.BillType = BillType.SELFMADE_QCITEMSBILL_VCHTYPE;
                 }
                 else
                 {
-                    indexParam.BillType = Models.Bill.SelfMadeQCItemsBillType.SelfMadeQCItemsBillPq;
+                    indexParam.BillType = BillType.SELFMADE_QCITEMSBILL_PQ;
                 }
 
 
