@@ -849,7 +849,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 {
                     BillCode = saveDto.BillCode,
                 };
-                var result = this.domainService.GenerateSave(entity, eid, BillOperationLog.BillOperationType.GenerateBill);
+                var result = this.domainService.GenerateSave(entity, eid, BillOperationLog.BillOperationType.GenDispatchToPQSendBill);
                 // Only a Normal state records the new BillNumberID. Any other state keeps the
                 // domain message, which later marks that entry as failed.
                 if (result.State == BillHandleState.Success)
@@ -1234,7 +1234,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
                 var genResult = qcService.GenerateBill(
                     qcSaveDtoList.Where(a => a.Details.Any()).ToList(),
                     input.UserId,
-                    BillOperationLog.BillOperationType.GenerateBill);
+                    BillOperationLog.BillOperationType.GenPQSendToQC);
 
                 // MetaData is read as a list of bill codes. If it is another type, or the list is
                 // empty, the result reports genResult.Message as a failure instead.

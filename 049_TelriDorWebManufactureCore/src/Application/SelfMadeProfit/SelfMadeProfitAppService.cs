@@ -517,7 +517,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     new CommonDomainValidator(db).CheckAccountActived(session.TenantId);
                     db.BeginTransaction();
                     // The log is written inside the transaction, before the domain call.
-                    writeBillLogs(BillOperationLog.BillOperationType.UnAudit, entity);
+                    writeBillLogs(BillOperationLog.BillOperationType.ReverseAudit, entity);
                     var handleResult = this.domainService.ReverseAudit(db, billnumberId, billType, entity.BillCode, EID);
                     if (handleResult.IsError())
                     {

@@ -162,7 +162,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 // against row 1 of the product grid.
                 if (productBaseInfos == null || productBaseInfos.Count == 0)
                 {
-                    return new List<ValidationResult>().AddError("请选择产成品相关明细数据", GridIDList.ManufactureProduct, 1);
+                    return new List<ValidationResult>().AddError("请选择产成品相关明细数据", GridIDList.Product, 1);
                 }
 
                 // Ids of zero or below are dropped before the lookup. A bill whose products are

@@ -1,5 +1,6 @@
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
+using TelriDor.Web.Models.Bill;
 using System;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.LoadBill

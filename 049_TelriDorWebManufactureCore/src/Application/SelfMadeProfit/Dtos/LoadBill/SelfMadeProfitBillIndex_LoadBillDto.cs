@@ -13,7 +13,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.LoadBill
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class SelfMadeProfitBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse
+    public class SelfMadeProfitBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillIndexAgreeOn
     {
         /// <summary>
         /// Header of a loaded profit-costing document, carrying its four detail lists and the

@@ -6,7 +6,7 @@ using System;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Save
 {
-    public class SelfMadeProfitBillDetail_SaveDto : BillBase_DetailsModel, IPtypeEntityAgreeOn
+    public class SelfMadeProfitBillDetail_SaveDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int
     {
         /// <summary>
         /// Given per row, apart from the bill type on the header.
@@ -47,6 +47,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Save
         /// </summary>
         public int Level { get; set; }
 
-
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Remarks { get; set; }
     }
 }

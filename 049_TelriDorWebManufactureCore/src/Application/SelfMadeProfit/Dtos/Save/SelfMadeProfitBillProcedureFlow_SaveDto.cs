@@ -54,5 +54,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Save
         public int BomType { get; set; }
 
         public int ProcedureFlowID { get; set; }
+
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Remarks { get; set; }
     }
 }

@@ -135,5 +135,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Save
         /// Row ID the material, process step and fee rows point back to.
         /// </summary>
         public int RelativeProductRowID { get; set; }
+
+        /// <summary>
+        /// 备注
+        /// </summary>
+        public string Remarks { get; set; }
     }
 }
