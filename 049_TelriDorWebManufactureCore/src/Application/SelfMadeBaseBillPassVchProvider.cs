@@ -186,7 +186,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             #region ***初始状态***
             // Only the Pass state is armed. The caller owns dbContext and its transaction, so this
             // method never commits or rolls back.
-            configuration.States = billStateContext.Initialize(BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.PassVch);
             configuration.Initialize(dbContext);
             #endregion
             // 调用方已经实现任务调度
@@ -197,8 +197,8 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.DefaultError,
-                    State = BillHandleState.Unknown,
+                    Type = MsgType.WithError,
+                    State = BillHandleState.Error,
                     Message = "未知异常",
                     BillNumberid = passIndexEntity.BillNumberID
                 });
@@ -218,8 +218,8 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString("input");
-                result.State = BillHandleState.Unknown;
-                result.Type = MsgType.DefaultError;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -248,7 +248,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     BillHandleResult result = save(input, domainentity);
                     // Success needs both State == Success and Type == Ok. Either check failing
                     // rolls back the whole save.
-                    if (result.State != BillHandleState.Success || result.Type != MsgType.Ok)
+                    if (result.State != BillHandleState.Success || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -272,7 +272,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.DefaultError,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }
@@ -303,8 +303,8 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString("input");
-                result.State = BillHandleState.Unknown;
-                result.Type = MsgType.DefaultError;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -330,13 +330,13 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     // validation, the existence and posted checks, code validation, draft stock
                     // handling and SubmitAudit.
                     BillHandleResult result = SaveCore(input, domainentity);
-                    if (result.State != BillHandleState.Success || result.Type != MsgType.Ok)
+                    if (result.State != BillHandleState.Success || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
                     }
                     this.BillNumberID = result.BillNumberid;
-                    if (result == null || result.Type != MsgType.Ok)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -359,7 +359,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         // A missing SID becomes 0.
                         passBillIndexEntity.SID = input.GetIntValue("SID") ?? 0;
                         result = passVch(dbContext, passBillIndexEntity);
-                        if (result == null || result.Type != MsgType.Ok)
+                        if (result == null || result.Type != MsgType.WithOk)
                         {
                             dbContext.Rollback();
                             return new BillResultOutput(result);
@@ -372,13 +372,13 @@ namespace TelriDor.Web.Manufacture.Core.Application
                                 dbContext.Rollback();
                                 return new BillResultOutput(new BillHandleResult
                                 {
-                                    Type = MsgType.DefaultError,
-                                    State = BillHandleState.Unknown,
+                                    Type = MsgType.WithError,
+                                    State = BillHandleState.Error,
                                     Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                                 });
                             }
 
-                            if (result == null || result.Type != MsgType.Ok)
+                            if (result == null || result.Type != MsgType.WithOk)
                             {
                                 dbContext.Rollback();
                                 return new BillResultOutput(result);
@@ -406,7 +406,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.DefaultError,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }
@@ -438,7 +438,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             var indexValidation = configuration.CreateProvider<IBillIndexSaveValidation>(db);
 
             // Produce and Plan bills skip the bill date check. Every other type is checked.
-            if (entity.BillType != BillType.Produce.ToInt() && entity.BillType != BillType.Plan.ToInt())
+            if (entity.BillType != BillType.SELFMADE_TASKBILL_VCHTYPE.ToInt() && entity.BillType != BillType.SELFMADE_PLAYBILL_VCHTYPE.ToInt())
             {
                 indexValidation.CheckBillDate(entity);
             }
@@ -452,7 +452,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             // Audit validation runs first. If it fails, the method rolls back and returns before
             // any state is marked as running.
             BillHandleResult handle = AuditValidation(input, doMainContext);
-            if (handle.Type != MsgType.Ok)
+            if (handle.Type != MsgType.WithOk)
             {
                 doMainContext.dbContext.Rollback();
                 return handle;
@@ -474,11 +474,11 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     BillHandleResultException_Extenstions.ToBillHandle_Exception(string.Format("单据保存失败,请确认后重试！原因：{0}", "检测到该单据不存在"));
             // The types listed here, and all-modify requests, skip the "already posted" check. The
             // last argument 0 asks whether the draft row shows the bill as posted.
-            if (input.BillType != BillType.Produce
-                && input.BillType != BillType.Plan
+            if (input.BillType != BillType.SELFMADE_TASKBILL_VCHTYPE
+                && input.BillType != BillType.SELFMADE_PLAYBILL_VCHTYPE
                 && input.BillType != BillType.PlanAdjust
                 && input.BillType != BillType.PlanConform
-                && input.BillType != BillType.ProduceDemand
+                && input.BillType != BillType.MRP_VCHTYPE
                 && !input.IsAllModify)
             {
                 // 草稿Draft表数据r为1，单据已经过账
@@ -499,7 +499,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
             // 草稿库存
             if (configuration.Settings.IsDraftQty
-                && handle.Type == MsgType.Ok
+                && handle.Type == MsgType.WithOk
                 && handle.State == BillHandleState.Success
                 && !(input.IsAllModify))
             {
@@ -514,7 +514,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             var r = this.SubmitAudit(input, doMainContext);
             // A failed SubmitAudit replaces the save result, so the caller sees the submit error
             // instead of the save success.
-            if (r.Type != MsgType.Ok) return r;
+            if (r.Type != MsgType.WithOk) return r;
 
             return handle;
         }
@@ -567,15 +567,15 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString("input");
-                result.State = BillHandleState.Unknown;
-                result.Type = MsgType.DefaultError;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
             #region ###初始状态###
             // Both the Save and Pass states are armed, because this path saves and then posts in
             // one transaction.
-            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.PassVch);
             #endregion
 
             BillNumberID = input.BillNumberID;
@@ -595,7 +595,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     configuration.Initialize(dbContext);
                     DomainEntityContext<TEntity> domainentity = new DomainEntityContext<TEntity>(dbContext) { Entity = entity };
                     BillHandleResult result = save(input, domainentity);
-                    if (result.State != BillHandleState.Success || result.Type != MsgType.Ok)
+                    if (result.State != BillHandleState.Success || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -609,7 +609,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     // A missing SID becomes 0.
                     passBillIndexEntity.SID = input.GetIntValue("SID") ?? 0;
                     result = passVch(dbContext, passBillIndexEntity);
-                    if (result == null || result.Type != MsgType.Ok)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -621,13 +621,13 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         dbContext.Rollback();
                         return new BillResultOutput(new BillHandleResult
                         {
-                            Type = MsgType.DefaultError,
-                            State = BillHandleState.Unknown,
+                            Type = MsgType.WithError,
+                            State = BillHandleState.Error,
                             Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                         });
                     }
 
-                    if (result == null || result.Type != MsgType.Ok)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -651,7 +651,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.DefaultError,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }
@@ -673,14 +673,14 @@ namespace TelriDor.Web.Manufacture.Core.Application
         /// </summary>
         private BillHandleResult passVch(IDbContext dbCon, PassBillIndexEntity entity)
         {
-            this.billStateContext.Runing(BillPassStates.Pass);
+            this.billStateContext.Runing(BillPassStates.PassVch);
             indexPassValidator.IsDraft(dbCon, entity);
             indexPassValidator.AccountControl(dbCon, entity);
             //过账前验证，根据需求添加
             PassCore_Before(dbCon, entity);
             var handleResult = PassCore(dbCon, entity);
             // 处理草稿库存
-            if (configuration.Settings.IsDraftQty && handleResult.Type == MsgType.Ok
+            if (configuration.Settings.IsDraftQty && handleResult.Type == MsgType.WithOk
                 && handleResult.State == BillHandleState.Success && !entity.IsAllModify)
             {
                 DraftQtyStock(dbCon).Substract(new BillIndexEntity(entity.BillType, handleResult.BillNumberid));
@@ -749,14 +749,14 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString("input");
-                result.State = BillHandleState.Unknown;
-                result.Type = MsgType.DefaultError;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
             #region ### 初始状态 ###
             // Both states are armed, because a core-data modification saves and then posts again.
-            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.PassVch);
             #endregion
 
             // The all-modify number and type are set together with the regular fields, so both
@@ -788,7 +788,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     AllModifySaveBefore(domainentity);
 
                     BillHandleResult result = save(input, domainentity);
-                    if (result.State != BillHandleState.Success || result.Type != MsgType.Ok)
+                    if (result.State != BillHandleState.Success || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -819,7 +819,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     // reservation a second time.
                     passBillIndexEntity.IsAllModify = input.IsAllModify;
                     result = passVch(dbContext, passBillIndexEntity);
-                    if (result == null || result.Type != MsgType.Ok)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -831,13 +831,13 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         dbContext.Rollback();
                         return new BillResultOutput(new BillHandleResult
                         {
-                            Type = MsgType.DefaultError,
-                            State = BillHandleState.Unknown,
+                            Type = MsgType.WithError,
+                            State = BillHandleState.Error,
                             Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                         });
                     }
 
-                    if (result == null || result.Type != MsgType.Ok)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -864,7 +864,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.DefaultError,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }

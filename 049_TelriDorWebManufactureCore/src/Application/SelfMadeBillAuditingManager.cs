@@ -1,11 +1,7 @@
 using Galbenia.Dependency;
-using TelriDor.ResultCodes;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Caches.Managers;
-using TelriDor.Web.Core.Caches.Monitors;
-using TelriDor.Web.Core.Model;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.Models;

@@ -1,10 +1,7 @@
 using AutoMapper;
-using TelriDor.Caching;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.AllModify;
-using TelriDor.Web.BillPublicService.BillAccruedLimit;
-using TelriDor.Web.BillPublicService.BillProvider.DomainEntity;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.Caches;
@@ -13,20 +10,9 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.GoodsStocks;
 using TelriDor.Web.Core.Billings.PassVch;
-using TelriDor.Web.Core.Billings.ReferenceRelations;
-using TelriDor.Web.Core.Porvider;
-using TelriDor.Web.Libraries.Core;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core.Domain;
-using TelriDor.Web.Manufacture.Service.ProductionPlan.BillAccruedLimit.Subcontract;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.BillAccruedLimit;
-using TelriDor.Web.Models.Manufacture;
-using TelriDor.Web.Service.Basic.Object;
-using TelriDor.Web.Service.Produciton;
-using TelriDor.Web.Service.Produciton.DomainEntity;
-using TelriDor.Web.Service.UserDefine.CopyAndCreate;
-using TelriDor.Web.WebSite.Library.ModelDefine;
 using System;
 using System.Collections.Generic;
 using JalviTec.ORM;
@@ -71,7 +57,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         /// </summary>
         public IDbContextFactory dbFactory { get; protected set; }
 
-        protected BillType BillType { get; set; } = BillType.Unknown;
+        protected BillType BillType { get; set; } = BillType.NOT_VCHTYPE;
 
         protected int OperatorID { get; set; }
 
@@ -166,7 +152,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         {
             // Pass neither opens nor commits a transaction; the caller owns dbContext and must
             // commit or roll back, and configuration.After is not called here.
-            configuration.States = billStateContext.Initialize(BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.PassVch);
             configuration.Initialize(dbContext);
             var result = passVch(dbContext, passIndexEntity);
             // passVch returns whatever PassCore returned, so a null from the subclass is turned
@@ -175,8 +161,8 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.警告,
-                    State = BillHandleState.Failed,
+                    Type = MsgType.WithError,
+                    State = BillHandleState.Error,
                     Message = "未知异常",
                     BillNumberid = passIndexEntity.BillNumberID
                 });
@@ -200,8 +186,8 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
-                result.State = BillHandleState.Failed;
-                result.Type = MsgType.警告;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -229,7 +215,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.OK) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -249,7 +235,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
                     // Settle returns nothing, so this check sees the same result that passed the
                     // check above; it is redundant unless a step mutates result in place.
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -268,7 +254,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.警告,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }
@@ -298,8 +284,8 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
-                result.State = BillHandleState.Failed;
-                result.Type = MsgType.警告;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -322,7 +308,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = SaveCore(input, doMainContext);
-                    if ((result.State != BillHandleState.OK) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -330,7 +316,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
                     BillNumberID = result.BillNumberid;
 
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -347,7 +333,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         passBillEntity.PostTime = DateTime.Now;
                         passBillEntity.SID = input.GetIntValue("SID") ?? 0;
                         result = passVch(dbContext, passBillEntity);
-                        if (result == null || result.Type != MsgType.正确)
+                        if (result == null || result.Type != MsgType.WithOk)
                         {
                             dbContext.Rollback();
                             return new BillResultOutput(result);
@@ -362,12 +348,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
                             dbContext.Rollback();
                             return new BillResultOutput(new BillHandleResult
                             {
-                                Type = MsgType.警告,
-                                State = BillHandleState.Failed,
+                                Type = MsgType.WithError,
+                                State = BillHandleState.Error,
                                 Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                             });
                         }
-                        if (result == null || result.Type != MsgType.正确)
+                        if (result == null || result.Type != MsgType.WithOk)
                         {
                             dbContext.Rollback();
                             return new BillResultOutput(result);
@@ -394,7 +380,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.警告,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }
@@ -459,7 +445,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         private BillHandleResult save(TDto input, DomainEntityContext<TEntity> doMainContext)
         {
             var auditValidationResult = AuditValidation(input, doMainContext); //审核前验证
-            if (auditValidationResult.Type != MsgType.正确)
+            if (auditValidationResult.Type != MsgType.WithOk)
             {
                 // Rolls back the caller's transaction early; the caller then checks the same
                 // result and calls Rollback a second time.
@@ -505,7 +491,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
             auditValidationResult = SaveCore(input, doMainContext);
 
-            if (configuration.Settings.IsDraftQty && auditValidationResult.Type == MsgType.正确 && auditValidationResult.State == BillHandleState.OK
+            if (configuration.Settings.IsDraftQty && auditValidationResult.Type == MsgType.WithOk && auditValidationResult.State == BillHandleState.Success
                 && !input.IsAllModify)
             {
                 var draftQtyStock = DraftQtyStock(db);
@@ -526,7 +512,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             var submitResult = SubmitAudit(input, doMainContext);
             // A failed submit or audit replaces the save result, so the caller sees that error and
             // rolls back.
-            if (submitResult.Type != MsgType.正确)
+            if (submitResult.Type != MsgType.WithOk)
             {
                 return submitResult;
             }
@@ -543,14 +529,14 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
-                result.State = BillHandleState.Failed;
-                result.Type = MsgType.警告;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
             // Both Save and Pass states are marked, since this call runs save and passVch in one
             // transaction.
-            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.PassVch);
 
             BillNumberID = input.BillNumberID;
             BillType = input.BillType;
@@ -575,7 +561,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.OK) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -589,7 +575,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     passIndexEntity.PostTime = DateTime.Now;
                     passIndexEntity.SID = input.GetIntValue("SID") ?? 0;
                     result = passVch(dbContext, passIndexEntity);
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -601,12 +587,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         dbContext.Rollback();
                         return new BillResultOutput(new BillHandleResult
                         {
-                            Type = MsgType.警告,
-                            State = BillHandleState.Failed,
+                            Type = MsgType.WithError,
+                            State = BillHandleState.Error,
                             Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                         });
                     }
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -629,8 +615,8 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.警告,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = ex.Message
                     });
                 }
@@ -655,7 +641,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         {
             var db = dbCon;
 
-            billStateContext.Runing(BillPassStates.Pass);
+            billStateContext.Runing(BillPassStates.PassVch);
 
             // IsDraft and AccountControl run before PassCore, so an already posted bill or a
             // closed or missing accounting month stops the post before any posting rows are
@@ -670,7 +656,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             BillNumberID = result.BillNumberid;
             // Posting removes the bill's draft stock; a modify post keeps it, since the modify
             // save did not add any.
-            if (configuration.Settings.IsDraftQty && result.Type == MsgType.正确 && result.State == BillHandleState.OK
+            if (configuration.Settings.IsDraftQty && result.Type == MsgType.WithOk && result.State == BillHandleState.Success
                 && !entity.IsAllModify)
             {
                 //  草稿库存减少.
@@ -680,7 +666,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
             // Only a result of type 正确 is settled; State is not checked here, unlike the
             // draft-stock step above.
-            if (result.Type == MsgType.正确)
+            if (result.Type == MsgType.WithOk)
             {
                 Settle(db, new PassBillIndexEntity()
                 {
@@ -821,12 +807,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
-                result.State = BillHandleState.Failed;
-                result.Type = MsgType.警告;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
-            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.PassVch);
 
             AllModifyBillNumberId = BillNumberID = input.BillNumberID;
             AllModifyBillType = BillType = input.BillType;
@@ -861,7 +847,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     AllModifySaveBefore(doMainContext);
 
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.OK) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -890,7 +876,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     // subtraction, matching the skipped addition in save.
                     passIndexEntity.IsAllModify = input.IsAllModify;
                     result = passVch(dbContext, passIndexEntity);
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -902,12 +888,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         dbContext.Rollback();
                         return new BillResultOutput(new BillHandleResult
                         {
-                            Type = MsgType.警告,
-                            State = BillHandleState.Failed,
+                            Type = MsgType.WithError,
+                            State = BillHandleState.Error,
                             Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                         });
                     }
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -931,7 +917,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.警告,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }

@@ -13,10 +13,8 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.GenBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Print;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Models;
@@ -90,7 +88,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             InitLoadBillDto(result, true);
 
             result.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment
-                , BillTypeOfTable.GetBillName(BillType.SelfMadeTaskBill)
+                , BillTypeOfTable.GetBillName(BillType.SELFMADE_TASKBILL_VCHTYPE)
                 , result.Details.First().TaskBillCode
                 , result.Details.First().FullName
                 , BillTypeOfTable.GetBillName(result.BillType)
@@ -167,7 +165,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                     });
 
                     result.BillNumberID = -1;
-                    result.BillType = BillType.SelfMadeDispatchBill;
+                    result.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                     return result;
                 }
                 catch (BillHandleResultException ex)
@@ -353,7 +351,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.ERROR,
+                    Type = MsgType.WithError,
                     Message = $"数据异常：{nameof(SelfMadeDispatchBillIndex_SaveDto)}"
                 });
             }
@@ -361,7 +359,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.ERROR,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -374,48 +372,48 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             billAppUtils.SetUserDefineIndexDataBinder(input.UserDefineIndex, inputDto.UserDefineIndex);
             billAppUtils.SetUserDefineDetailsBinder(input.UserDefineDetail, inputDto.UserDefineDetail);
             var auditingVerifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(inputDto);
-            if (auditingVerifyResult.Result(AuditingResult.UpdateFail))
+            if (auditingVerifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = inputDto.BillNumberId,
-                    State = BillHandleState.AuditingError,
-                    Type = MsgType.ERROR,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{auditingVerifyResult.Msg}"
                 });
             }
             //添加审核成功的日志
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate
                 , 0, 0, input.EID, input.DID, 0,
-                BillOperationType.AuditBillSuccess, true);
+                BillOperationType.Auditing, true);
             var auditResult = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = input.BillNumberID, BillType = input.BillType, Maker = input.Maker });
-            if (auditingVerifyResult.IsSuccess() && auditResult.IsSuccess() && auditResult.IfAudit == Models.Auditing.IfAuditStatus.Pass)
+            if (auditingVerifyResult.IsSuccess() && auditResult.IsSuccess() && auditResult.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate
                     , 0, 0, input.EID, input.DID, 0,
-                    BillOperationType.AutoPassWhenAuditingPassSuccess, true);
+                    BillOperationType.AuditedPass, true);
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     var passResult = SavePass(input);
-                    if (passResult.Result.Type == MsgType.SUCCESS)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate
                             , 0, 0, input.EID, input.DID, 0,
-                            BillOperationType.AutoPassWhenAuditingPassFail, false);
+                            BillOperationType.AutoPass, false);
                     }
-                    passResult.Result.AuditStatu = Models.Auditing.IfAuditStatus.Pass;
+                    passResult.Result.AuditStatu = Models.Auditing.IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberID;
                     return passResult;
                 }
             }
-            var msgResult = auditingVerifyResult.Result(AuditingResult.AuditingNotNeed) ? $"\n 单据无需审核！" :
-                (!input.Draft && auditingVerifyResult.IsSuccess() && auditResult.IsSuccess() && auditResult.IfAudit == Models.Auditing.IfAuditStatus.Pass) ?
+            var msgResult = auditingVerifyResult.Result(AuditingResult.NotMatchConditions) ? $"\n 单据无需审核！" :
+                (!input.Draft && auditingVerifyResult.IsSuccess() && auditResult.IsSuccess() && auditResult.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass) ?
                 $"\n 单据审核完成！" : $"\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = inputDto.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.SUCCESS,
+                Type = MsgType.WithOk,
                 MetaData = auditingVerifyResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + msgResult
             });
@@ -428,8 +426,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                 throw new BillHandleResultException(new BillHandleResult
                 {
                     Message = "参数{0}错误。".FormatString(nameof(SelfMadeDispatchBillIndex_SaveDto)),
-                    State = BillHandleState.InfoError,
-                    Type = MsgType.ERROR
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError
                 });
 
             return savePassProvider.SavePass(dto);
@@ -463,11 +461,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             List<SelfMadeDispatchBillIndex_LoadBillDto> toDtos = new List<SelfMadeDispatchBillIndex_LoadBillDto>();
             foreach (var id in toPQSendParams.Details.Select(a => a.BillNumberID).Distinct())
             {
-                var detail = LoadBill(new LoadBillInputDto { BillNumberID = id, BillType = BillType.SelfMadeDispatchBill });
+                var detail = LoadBill(new LoadBillInputDto { BillNumberID = id, BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE });
                 //送检检序限制
                 if (detail.IfAudit == 0)
                 {
-                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Warning, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, detail.BillCode) });
+                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, detail.BillCode) });
                     continue;
                 }
                 detail.Details = detail.Details.Where(a =>
@@ -486,7 +484,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                 }
                 else
                 {
-                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Warning, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, detail.BillCode) });
+                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, detail.BillCode) });
                     continue;
                 }
             }
@@ -553,7 +551,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             {
                 if (oDto.WID == 0)
                 {
-                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Warning, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotWID, oDto.BillCode) });
+                    result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotWID, oDto.BillCode) });
                     continue;
                 }
                 //按仓库拆分
@@ -561,7 +559,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                 {
                     var dto = new SelfMadePQSendBill_SaveDto
                     {
-                        BillType = BillType.SelfMadePQSendBill,
+                        BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE,
                         BillDate = oDto.BillDate,
                         SID = oDto.SID,
                         WID = wid,
@@ -573,10 +571,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                         ImportType = -888,
                         MakerName = oDto.MakerName,
                         Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment
-                        , BillTypeOfTable.GetBillName(BillType.SelfMadeDispatchBill)
+                        , BillTypeOfTable.GetBillName(BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                         , oDto.BillCode
                         , oDto.Details.FirstOrDefault().FullName
-                        , BillTypeOfTable.GetBillName(BillType.SelfMadePQSendBill)
+                        , BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE)
                         , toPQSendParams.UserName),
                         Explain = string.Empty,
                         Maker = (int)toPQSendParams.UserId,
@@ -584,7 +582,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                         Details = oDto.Details.Where(t => t.WID == wid).Select((product, index) => new SelfMadePQSendBillDetail_SaveDto
                         {
                             PID = product.PID,
-                            BillType = BillType.SelfMadePQSendBill,
+                            BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE,
                             __RowIndex = index++,
                             UserCode = product.UserCode,
                             FullName = product.FullName,
@@ -612,7 +610,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                     {
                         dto.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity
                         {
-                            BillType = BillType.SelfMadePQSendBill,
+                            BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE,
                             BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                             WFullName = oDto.WFullName,
                             DFullName = oDto.DFullName,
@@ -626,7 +624,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                     }
                     else
                     {
-                        result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Warning, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, oDto.BillCode) });
+                        result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, oDto.BillCode) });
                         continue;
                     }
                 }
@@ -644,14 +642,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             {
                 if (pqSendDtos.Any())
                 {
-                    var saveResult = selfMadePQSendBillAppService.GenerateBill(pqSendDtos, (int)toPQSendParams.UserId, BillOperationType.FromSelfMadeDispatchGenNewBill);
+                    var saveResult = selfMadePQSendBillAppService.GenerateBill(pqSendDtos, (int)toPQSendParams.UserId, BillOperationType.GenDispatchToPQSendBill);
                     if (saveResult.MetaData is List<string> successIds && successIds.Count > 0)
                     {
-                        result.AddRange(successIds.Select(a => new GenBillOutputPro { IsOk = true, Result = GenBillOutputStatus.Success, data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SelfMadePQSendBill), a) }));
+                        result.AddRange(successIds.Select(a => new GenBillOutputPro { IsOk = true, Result = GenBillOutputStatus.Success, data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE), a) }));
                     }
                     else
                     {
-                        result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Warning, data = saveResult.Message });
+                        result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = saveResult.Message });
                     }
                     return result;
                 }
@@ -659,7 +657,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             catch (Exception process)
             {
                 var logGUID = Logger.Error($"生成生产送检单失败!", process);
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Warning, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadePQSendBill)) + (!string.IsNullOrEmpty(logGUID) ? "异常ID：" + logGUID : string.Empty) });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE)) + (!string.IsNullOrEmpty(logGUID) ? "异常ID：" + logGUID : string.Empty) });
             }
             return result;
         }

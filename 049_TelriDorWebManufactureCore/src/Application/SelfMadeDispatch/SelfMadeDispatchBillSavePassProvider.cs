@@ -11,7 +11,6 @@ using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Common.Domain;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex;
 using TelriDor.Web.Manufacture.Core.Entitys;
@@ -165,12 +164,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
 
         protected override BillHandleResult AuditValidation(SelfMadeDispatchBillIndex_SaveDto input, DomainEntityContext<Bill_SelfMadeDispatchIndex_Entity> doMainContext)
         {
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.Infomation };
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         protected override BillHandleResult SubmitAudit(SelfMadeDispatchBillIndex_SaveDto input, DomainEntityContext<Bill_SelfMadeDispatchIndex_Entity> doMainContext)
         {
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.Infomation};
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk};
         }
 
         protected override BillHandleResult SaveCore(SelfMadeDispatchBillIndex_SaveDto dto, DomainEntityContext<Bill_SelfMadeDispatchIndex_Entity> doMainContext)
@@ -188,7 +187,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             #region 附件处理
             // Attachments are saved only after a successful informational save; any other result
             // is returned at once, skipping both attachments and the numbering seed.
-            if (rs.State == BillHandleState.Success && rs.Type == MsgType.Infomation)
+            if (rs.State == BillHandleState.Success && rs.Type == MsgType.WithOk)
             {
                 var savAnnexEntity = new SaveAnnexEntity
                 {
@@ -307,7 +306,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             return new BillHandleResult
             {
                 BillNumberid = indexEntity.BillNumberID,
-                Type = MsgType.Infomation,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", indexEntity.BillCode)
             };
         }

@@ -106,12 +106,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                 // An empty or null product list is rejected before either grid is looked at, so
                 // the flow grid is never checked without products.
                 if (ddetailList == null || ddetailList.Count == 0)
-                    return new List<System.ComponentModel.DataAnnotations.ValidationResult>().AddError("请选择产成品相关明细数据", GridIDList.BArchiveGridIDList, 1, "usercode");
+                    return new List<System.ComponentModel.DataAnnotations.ValidationResult>().AddError("请选择产成品相关明细数据", GridIDList.GridProduct, 1, "usercode");
 
                 var pdetailList = target.ProcedureFlows;
                 if (pdetailList == null || pdetailList.Count == 0)
                     return new List<System.ComponentModel.DataAnnotations.ValidationResult>()
-                        .AddError("请选择工序流程相关明细数据", GridIDList.BPcsFlowIDList, 1, "usercode");
+                        .AddError("请选择工序流程相关明细数据", GridIDList.GridProcedureFlow, 1, "usercode");
                 foreach (var item in ddetailList)
                 {
                     // __RowIndex is zero-based. Messages and grid binders use the one-based row,

@@ -6,7 +6,7 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save;
 using TelriDor.Web.Models;
 using System.Linq;
 using JalviTec.ORM;
-using static TelriDor.Repository.Entitys;
+using TelriDor.Repository.Entitys;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
 {

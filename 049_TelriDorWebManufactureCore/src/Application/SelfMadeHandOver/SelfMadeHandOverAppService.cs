@@ -10,7 +10,6 @@ using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.Commons;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -232,7 +231,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
 
                     //辅助计量
                     var assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant(
-                        (int)BillType.SelfMadeDispatchBill,
+                        (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE,
                         string.Join(",", returnValue.Details.Select(a => a.ID).ToList())
                         ));
                     foreach (var item in returnValue.Details)
@@ -252,13 +251,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                         // Each row is re-labelled as an unsaved handover row: it gets the handover
                         // type, BillNumberID -1 and ID 0, so saving inserts new rows instead of
                         // touching the dispatch rows.
-                        item.BillType = (int)BillType.SelfMadeHandOverBill;
+                        item.BillType = (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE;
                         item.BillNumberID = -1L;
                         item.ID = 0;
                     }
                     // The header gets the same reset, so the caller sees a new, unsaved document.
                     returnValue.BillNumberID = -1;
-                    returnValue.BillType = BillType.SelfMadeHandOverBill;
+                    returnValue.BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE;
                     return returnValue;
                 }
                 catch (BillHandleResultException ex)
@@ -284,8 +283,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             // LoadDispatchBill may return a handover document that already exists. The header
             // fields below are still overwritten with a fresh number, the current date and the
             // current maker.
-            var dto = LoadDispatchBill(billnumberID, BillType.SelfMadeDispatchBill, HandOverType, DetailIDs);
-            var headDto = PublicAppService.NewBill(BillType.SelfMadeHandOverBill);
+            var dto = LoadDispatchBill(billnumberID, BillType.SELFMADE_DISPATCHBILL_VCHTYPE, HandOverType, DetailIDs);
+            var headDto = PublicAppService.NewBill(BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
             dto.BillDate = headDto.BillDate;//默认使用当前日期
             dto.BillType = headDto.BillType;
             dto.BillNumberID = headDto.BillNumberId;
@@ -300,7 +299,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             // The bill code is worked out from the mapped document but with the handover type and
             // today's date, so numbering follows the new document rather than the dispatch order.
             var billCodeGetDto = dto.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, BillCodeDto>();
-            billCodeGetDto.BillType = BillType.SelfMadeHandOverBill;
+            billCodeGetDto.BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE;
             billCodeGetDto.BillDate = headDto.BillDate;
             dto.BillCode = PublicAppService.GetBillCode(billCodeGetDto);
             // The comment names only the first row's product. For example, rows "Bolt" and "Nut"
@@ -382,7 +381,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Message,
+                    Type = MsgType.WithError,
                     Message = "数据异常：{0}"
                     .FormatString("SelfMadeHandOverBillIndex_SaveDto")
                 });
@@ -393,7 +392,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Message,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -417,13 +416,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             AuditingVerifyResult verifyResult = auditProvider.SaveAuditingVerify(auditParam);
             // An UnKnow verify result means the document stays a saved draft. The user is shown
             // the reason and nothing is logged.
-            if (verifyResult.Result(AuditingResult.UnKnow))
+            if (verifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = auditParam.BillNumberId,
-                    State = BillHandleState.ERROR,
-                    Type = MsgType.Message,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，"
                     + $"\r\n\r\n提交审核时出现异常。"
                     + $"异常原因：{verifyResult.Msg}"
@@ -439,7 +438,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                 input.EID,
                 input.DID,
                 0,
-                BillOperationType.Submit, true);
+                BillOperationType.Auditing, true);
             //记录操作用户是否具有不需要审单的权力
             MakerAuditResult makerAudit = IocManager.Resolve<IBillAuditingActionManager>()
                 .MakerAudit(new AuditingWayOfMakerParams
@@ -450,7 +449,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                 });
             // Posting on submit needs all three: verification succeeds, the maker check succeeds,
             // and the maker is allowed to pass without review.
-            if (verifyResult.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.HaveAuditPass)
+            if (verifyResult.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录单据的审单过程
                 RecordBillOperationLog(
@@ -463,7 +462,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                     input.EID,
                     input.DID,
                     0,
-                    BillOperationType.SubmitOfAuditPass, true);
+                    BillOperationType.AuditedPass, true);
                 //当单据允许自动审过时进入审过流程
                 //双判断，当并不是保存为草稿时才能触发审过
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -473,7 +472,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                     // The auto-pass entry is logged only when posting returned no message. The
                     // result is returned either way, marked as passed and tagged with the document
                     // number.
-                    if (passResult.Result.Type == MsgType.None)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         //记录自动自动审过的操作
                         RecordBillOperationLog(input.BillNumberID,
@@ -485,9 +484,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                             input.EID,
                             input.DID,
                             0,
-                            BillOperationType.PassBillDoAuto, false);
+                            BillOperationType.AutoPass, false);
                     }
-                    passResult.Result.AuditStatu = IfAuditStatus.HaveAuditPass;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberID;
                     return passResult;
                 }
@@ -495,14 +494,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             // NoStepPublish takes priority: the message says no review is needed. Otherwise
             // "review complete" needs the same conditions as auto-pass plus a non-draft document,
             // and anything else says the document was submitted for review.
-            var msgAuditPostfix = verifyResult.Result(AuditingResult.NoStepPublish) ? $"\n 单据无需审核！" :
-                (!input.Draft && verifyResult.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.HaveAuditPass)
+            var msgAuditPostfix = verifyResult.Result(AuditingResult.NotMatchConditions) ? $"\n 单据无需审核！" :
+                (!input.Draft && verifyResult.IsSuccess() && makerAudit.IsSuccess() && makerAudit.IfAudit == IfAuditStatus.AuditedPass)
                 ? $"\n 单据审核完成！" : $"\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = auditParam.BillNumberId,
-                State = BillHandleState.SUCCESS,
-                Type = MsgType.None,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = verifyResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + msgAuditPostfix
             });
@@ -522,8 +521,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(SelfMadeHandOverBillIndex_SaveDto));
-                result.State = BillHandleState.ERROR;
-                result.Type = MsgType.Message;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
             return savePassProvider.SavePass(inputDto);

@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Standard.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
@@ -26,7 +25,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
         {
             // Ties this save object to the process handover bill type; the mapper base uses it to
             // pick bill-type-specific handling.
-            return BillType.SelfMadeHandOverBill;
+            return BillType.SELFMADE_HANDOVERBILL_VCHTYPE;
         }
     }
 }

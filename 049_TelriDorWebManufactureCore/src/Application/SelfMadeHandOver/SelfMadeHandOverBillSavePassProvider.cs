@@ -1,14 +1,10 @@
 using Galbenia.Dependency;
-using Galbenia.Validation;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.AttachFiles;
-using TelriDor.Web.BillPublicService.AutoBillCode;
 using TelriDor.Web.BillPublicService.BillCodes;
-using TelriDor.Web.BillPublicService.BillDrafts;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Settings.Bill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.Save;
@@ -20,7 +16,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using TelriDor.DbConnection;
-using TelriDor.Logger;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
@@ -160,7 +155,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -177,7 +172,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
         #endregion 数据准备和校验
@@ -193,7 +188,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail, db);
             // Attachments and bill code seeds are written only when both the state and the message
             // type report success.
-            if (result.State == BillHandleState.Success && result.Type == MsgType.Success)
+            if (result.State == BillHandleState.Success && result.Type == MsgType.WithOk)
             {
                 var attach = new SaveAnnexEntity();
                 attach.BillType = dto.BillType.ToInt();
@@ -310,7 +305,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             return new BillHandleResult()
             {
                 BillNumberid = indexEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{indexEntity.BillCode}的单据过账成功！"
             };
         }

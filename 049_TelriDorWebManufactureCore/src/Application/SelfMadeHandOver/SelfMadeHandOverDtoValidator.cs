@@ -4,7 +4,6 @@ using System.Linq;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.Save;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOver;
 using Galbenia.Web;
 using TelriDor.Web.Core.Billings;
 using System.ComponentModel.DataAnnotations;
@@ -18,8 +17,6 @@ using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.WorkGroup;
-using TelriDor.Web.CommonModules.Extensions;
-using TelriDor.Web.CommonModules.Validation.Insteadwtype;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.DbConnection;
@@ -118,7 +115,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                 var details = target.Details;
                 // An empty or null detail list stops here, before any grouping or database lookup.
                 if (details == null || details.Count == 0)
-                    return results.AddError("请选择产成品相关明细数据", GridIDList.ProductGridRow, 1, "usercode");
+                    return results.AddError("请选择产成品相关明细数据", GridIDList.GridProduct, 1, "usercode");
 
                 // An audit needs at least one row with a positive handover, self-made scrap or
                 // material scrap quantity. Saving without audit skips this rule.

@@ -1,13 +1,11 @@
 using AutoMapper;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Idioms;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.AuditState;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -16,13 +14,9 @@ using TelriDor.Web.BillPublicService.GetProcedureMaterial.Entity;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.All;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Biz;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.Core.Domain.AuditState;
-using TelriDor.Web.Core.Domain.Billings.ProcedureMaterials;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
@@ -35,16 +29,11 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterial;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Printing;
-using TelriDor.Web.Models.MaterialDemandPlans;
-using TelriDor.Web.Models.MaterialIssuingStateTooles;
-using TelriDor.Web.Models.SelfMadeMaterials;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using TelriDor.DbConnection;
-using TelriDor.Web.Models.Enums;
 using TelriDor.Repository;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
@@ -102,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SelfMadeMaterialBillIndexDto")
                 });
             }
@@ -111,7 +100,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -176,13 +165,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             var AuditingVerifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(mainParams);
             // An exception during verification returns before the operation log is written and
             // before the maker audit runs, so the bill stays saved as a draft.
-            if (AuditingVerifyResult.Result(AuditingResult.Exception))
+            if (AuditingVerifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = mainParams.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, AuditingVerifyResult.Msg)
                 });
             }
@@ -200,7 +189,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
             if (AuditingVerifyResult.IsSuccess() && AuditingActionResult.IsSuccess())
             {
-                if (AuditingActionResult.IfAudit == IfAuditStatus.Yes)
+                if (AuditingActionResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationLog.BillOperationType.审核);
 
@@ -214,14 +203,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                             var passResult = SavePass<SelfMadeMaterialBillIndexDto>(input);
 
                             //记录操作日志
-                            if (passResult.Result.Type == MsgType.Success)
+                            if (passResult.Result.Type == MsgType.WithOk)
                             {
                                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationLog.BillOperationType.过账, false);
                             }
 
                             // The audit status and bill ID are stamped on the result even when
                             // posting failed, so callers must check its Type.
-                            passResult.Result.AuditStatu = IfAuditStatus.Yes;
+                            passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                             passResult.Result.BillNumberid = input.BillNumberID;
                             return passResult;
                         }
@@ -233,9 +222,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             #region 设置返回信息
             // "No audit needed" takes priority over the other messages. "Audit complete" is shown
             // only for non-draft bills that were audited.
-            string resultMessage = AuditingVerifyResult.Result(AuditingResult.NoNeed)
+            string resultMessage = AuditingVerifyResult.Result(AuditingResult.NotMatchConditions)
                 ? "\n 单据无需审核！"
-                : (!input.Draft) && AuditingVerifyResult.IsSuccess() && AuditingActionResult.IsSuccess() && (AuditingActionResult.IfAudit == IfAuditStatus.Yes)
+                : (!input.Draft) && AuditingVerifyResult.IsSuccess() && AuditingActionResult.IsSuccess() && (AuditingActionResult.IfAudit == IfAuditStatus.AuditedPass)
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！";
             #endregion
@@ -245,7 +234,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             {
                 BillNumberid = mainParams.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = AuditingVerifyResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + resultMessage
             });
@@ -296,7 +285,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                         new ProcedureMaterialProvider_InParams
                         {
                             BillNumberID = input.BillNumberID.ToString(),
-                            billtype = (int)BillType.自制材料单,
+                            billtype = (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                             DetailID = ""
                         },
                         processRead);
@@ -556,7 +545,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                 {
                     new BillBatchHandleResult
                     {
-                        State = BillHandleState.NoDate, Message = "参数不能为空"
+                        State = BillHandleState.Error, Message = "参数不能为空"
                     }
                 };
             }
@@ -566,7 +555,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                 {
                     new BillBatchHandleResult
                     {
-                        State = BillHandleState.NoDataMinus, Message = "数据不能为空"
+                        State = BillHandleState.Error, Message = "数据不能为空"
                     }
                 };
             }
@@ -582,7 +571,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                 {
                     //生成单据
                     var result = savePassProvider.GenerateSave(input, eid, billOperationType, isPass);
-                    if (result.Result.State != BillHandleState.Success || result.Result.Type != MsgType.Success)
+                    if (result.Result.State != BillHandleState.Success || result.Result.Type != MsgType.WithOk)
                     {
                         listresult.Add(new BillBatchHandleResult
                         {
@@ -605,7 +594,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     new BillBatchHandleResult
                     {
                         State = BillHandleState.Exception,
-                        Message =  string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillType.自制材料单.GetBillName()) + e.HandleResult.Message
+                        Message =  string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillType.SELFMADE_MATERIALBILL_VCHTYPE.GetBillName()) + e.HandleResult.Message
                     }
                 };
             }
@@ -617,7 +606,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     new BillBatchHandleResult
                     {
                         State = BillHandleState.Exception,
-                        Message =  string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillType.自制材料单.GetBillName()) + ( erroid.IsNullOrEmpty() ? String.Empty : "异常ID：" + erroid)
+                        Message =  string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillType.SELFMADE_MATERIALBILL_VCHTYPE.GetBillName()) + ( erroid.IsNullOrEmpty() ? String.Empty : "异常ID：" + erroid)
                     }
                 };
             }
@@ -774,7 +763,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     outputEntity.GridType = userConfig.Gridtype;
                     // -1 marks this as an unsaved bill built from a task order.
                     outputEntity.BillNumberID =-1;//将id设置为初始id
-                    outputEntity.BillType = Models.BillType.自制材料单;                 
+                    outputEntity.BillType = Models.BillType.SELFMADE_MATERIALBILL_VCHTYPE;                 
 
                     db.Commit();
                     return outputEntity;
@@ -842,7 +831,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                 var r = new BillHandleResult();
                 r.Message = "参数{0}错误。".FormatString("SelfMadeMaterialBillIndexDto");
                 r.State = BillHandleState.Exception;
-                r.Type = MsgType.Error;
+                r.Type = MsgType.WithError;
                 throw new BillHandleResultException(r);
             }
             // A full modify reloads the saved bill and attaches it as AllModifyInput before
@@ -911,11 +900,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
         public SelfMadeMeterialBillIndex_LoadBillDto GenSelfMadeMaterialBill(long billnumberID)
         {
-            var header = PublicAppService.NewBill(BillType.自制材料单);
+            var header = PublicAppService.NewBill(BillType.SELFMADE_MATERIALBILL_VCHTYPE);
             var taskLoadReuslt = LoadSelfMadeTaskBill(billnumberID, header);
             //单据编号
             var billCodecode = taskLoadReuslt.MapTo<SelfMadeMeterialBillIndex_LoadBillDto, BillCodeDto>();
-            billCodecode.BillType = BillType.自制材料单;
+            billCodecode.BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE;
             billCodecode.BillDate = header.BillDate;
             billCodecode.wfullname = taskLoadReuslt.WInFullName;
             billCodecode.KFullName = taskLoadReuslt.KOutFullName;
@@ -961,7 +950,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
         private SelfMadeMeterialBillIndex_LoadBillDto LoadSelfMadeTaskBill(long billnumberID, BillHeaderDto header)
         {
-            var loadReq = new LoadBillInputDto { BillNumberID = billnumberID, BillType = Models.BillType.自制任务单 };
+            var loadReq = new LoadBillInputDto { BillNumberID = billnumberID, BillType = Models.BillType.SELFMADE_TASKBILL_VCHTYPE };
             var taskLoadReuslt = IocManager.Resolve<ISelfMadeTaskAppService>().LoadBill(loadReq);
             #region 调单验证及数据
             if (taskLoadReuslt.BillNumberID <= 0)
@@ -1047,9 +1036,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                         new ProcedureMaterialProvider_InParams
                         {
                             BillNumberID = tmpbillnberid,
-                            billtype = (int)BillType.自制任务单,
+                            billtype = (int)BillType.SELFMADE_TASKBILL_VCHTYPE,
                             DetailID = genIds,
-                            inbilltype = (int)BillType.自制材料单
+                            inbilltype = (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE
                         },
                         db);
                 products.ForEach(item =>
@@ -1063,7 +1052,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
 
                 outputEntity.Products = products;
-                var childData = db.Query<SelfMadeMaterialBill_Material_LoadBillDto>("Web_LoadBill_Material_TaskBillDetail", new { detailId = genIds, Billtype = (int)BillType.自制材料单 }, commandType: CommandType.StoredProcedure, transaction: db.Transaction).ToList();
+                var childData = db.Query<SelfMadeMaterialBill_Material_LoadBillDto>("Web_LoadBill_Material_TaskBillDetail", new { detailId = genIds, Billtype = (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE }, commandType: CommandType.StoredProcedure, transaction: db.Transaction).ToList();
                 outputEntity.MaterialDetails = childData;
             }
             #endregion

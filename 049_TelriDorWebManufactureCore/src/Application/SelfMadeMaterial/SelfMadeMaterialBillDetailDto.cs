@@ -1,16 +1,8 @@
 using System;
 using AutoMapper;
-using AutoMapper.Mappers;
 using TelriDor.Web.Models.Bill;
 using Galbenia.Web.Ajax;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.MasterModels.Business.Settings.BaseUnit;
-using TelriDor.Web.MasterModels.Business.Inventory.Storage;
-using TelriDor.Web.MasterModels.Business.Inventory.Wares;
-using TelriDor.Web.MasterModels.Business.Inventory.Damage;
-using TelriDor.Web.MasterModels.Business.Inventory.Location;
-using TelriDor.Web.MasterModels.Business.Organization;
-using TelriDor.Web.MasterModels.Mapping;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 

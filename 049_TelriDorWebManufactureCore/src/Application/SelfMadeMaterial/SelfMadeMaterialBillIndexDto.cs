@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using TelriDor.Web.Models.Bill;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.MasterModels.Business.Organization.Person;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.CommonModules.Validation.UserParam;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
-using TelriDor.Web.MasterModels.Mapping;
 using TelriDor.Web.Models;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial

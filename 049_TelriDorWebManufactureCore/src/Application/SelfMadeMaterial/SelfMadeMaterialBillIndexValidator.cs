@@ -1,10 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.Caches;
-using TelriDor.Web.CommonModules.Validation.BillDTypeValidationTestss;
-using TelriDor.Web.CommonModules.Validation.BillETypeValidationTests;
-using TelriDor.Web.CommonModules.Validation.BillPTypeValidationTests;
-using TelriDor.Web.CommonModules.Validation.BillWorkShopValidationTests;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
@@ -19,17 +15,8 @@ using TelriDor.Web.CommonModules.Validation.wtype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Cargo;
-using TelriDor.Collections.Generic.Extensions;
-using TelriDor.ComponentModel.DataAnnotations.Extensions;
-using TelriDor.Linq.Extensions;
-using static TelriDor.Web.CoreModules.Help.BasicFileInfo.HPSImportConfig_BasicData;
-using TelriDor.Collections.Generic;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CommonModules.Validation.Procedure;
-using Galbenia.Web.Script.Converters;
-using Galbenia.Web.Newtonsoft;
-using TelriDor.Web.FrameWorks.Runtime.Extensions;
-using TelriDor.Web.CommonModules.Utils;
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 {
     public class SelfMadeMaterialBillIndexValidator : ValidatorBase
@@ -329,7 +316,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             var result = new List<ValidationResult>();
             var datas = target.Details;
             // A bill must have at least one material line.
-            if (datas == null || datas.Count == 0) return new List<ValidationResult>().AddError("请选择物料相关明细数据", GridIDList.Detail, 1);
+            if (datas == null || datas.Count == 0) return new List<ValidationResult>().AddError("请选择物料相关明细数据", GridIDList.GridMaterial, 1);
 
             // Only positive IDs are sent to the item, workshop and process step lookups; the loop
             // then rejects rows whose ID is absent from the result.

@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BillPublicService.AppDtos.Bills;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Attributes;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.IOC;
 using TelriDor.Repository;
 using TelriDor.Web.Models;
-using TelriDor.Web.Repository;
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 {
     /// <summary>

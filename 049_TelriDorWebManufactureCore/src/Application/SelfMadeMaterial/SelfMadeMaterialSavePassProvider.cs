@@ -238,7 +238,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
         protected override BillHandleResult AuditValidation(SelfMadeMaterialBillIndexDto input, DomainEntityContext<Bill_SelfMadeMaterialIndex_Entity> doMainContext)
         {
-            IfAuditStatus auditType = Models.Auditing.IfAuditStatus.UnAudited;
+            IfAuditStatus auditType = Models.Auditing.IfAuditStatus.OriginalDraft;
             var auditServices = IocInstance.Resolve<IBillAuditingProvider>("");
             var auditQueryData = new QueryBillStatusDto
             {
@@ -250,24 +250,24 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             input.IfAudit = (int)auditType;
             // A rejected or passed status is reset to unaudited, so the saved bill goes through
             // auditing again.
-            if (auditType == IfAuditStatus.AuditReject || auditType == IfAuditStatus.AuditPass)
+            if (auditType == IfAuditStatus.TurnDown || auditType == IfAuditStatus.AuditedPass)
             {
-                input.IfAudit = (int)IfAuditStatus.UnAudited;
+                input.IfAudit = (int)IfAuditStatus.OriginalDraft;
             }
 
             doMainContext.Entity.IfAudit = input.IfAudit;
 
             // A bill that has been submitted or is in progress cannot be saved.
-            if (auditType == Models.Auditing.IfAuditStatus.Submited || auditType == Models.Auditing.IfAuditStatus.InProgress)
+            if (auditType == Models.Auditing.IfAuditStatus.WaitAudit || auditType == Models.Auditing.IfAuditStatus.Auditing)
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                 };
             }
-            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Normal };
+            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         ///<summary>
@@ -316,16 +316,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                 auditData.UserDefineDetail = doMainContext.Entity.UserDefineDetail;
                 var verifyResult = auditServices.Verify(auditData);
                 // If the user lacks permission, a BillHandleResultException is raised.
-                if (verifyResult.Result(AuditingResult.AccessReject)) //没有权限--在审核分配中判断
+                if (verifyResult.Result(AuditingResult.Error)) //没有权限--在审核分配中判断
                 {
                     throw new BillHandleResultException(new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = verifyResult.Msg,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                     });
                 }
-                else if (verifyResult.Result(AuditingResult.AccessAllowNoAudit))
+                else if (verifyResult.Result(AuditingResult.NotMatchConditions))
                 {
                     // When auditing is not required, the transaction is committed here and the
                     // result returned as saved. This ends the save, so it does not continue with
@@ -334,8 +334,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.SaveSuccessed,
-                        Type = MsgType.Save,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithOk,
                         MetaData = verifyResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -345,13 +345,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                 {
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
-                    UpdateStatus = IfAuditStatus.AuditReject
+                    UpdateStatus = IfAuditStatus.TurnDown
                 };
                 // After auditing is handled, the status is set to AuditReject, which
                 // AuditValidation treats as unaudited.
                 auditServices.UpdateBillIfAudit(doMainContext.dbContext, updateBillIfAudit);
             }
-            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Normal };
+            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         protected override BillHandleResult SaveCore(SelfMadeMaterialBillIndexDto input, DomainEntityContext<Bill_SelfMadeMaterialIndex_Entity> doMainContext)
@@ -360,7 +360,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             //保存单据
             var resultState = domainService.Save(doMainContext);
 
-            if (resultState.State == BillHandleState.SaveSuccessed && resultState.Type == MsgType.Normal)
+            if (resultState.State == BillHandleState.Success && resultState.Type == MsgType.WithOk)
             {
                 // 保存表体物料自定义
                 billAppUtils.BillUserDefineManager.CustomColumnsSave(resultState.BillNumberid,
@@ -466,7 +466,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             return new BillHandleResult()
             {
                 BillNumberid = entityDto.BillNumberID,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", entityDto.BillCode)
             };
         }
@@ -531,19 +531,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     // Save and post run inside the caller's transaction. Any failure throws, so
                     // the receipt's work rolls back together with these bills.
                     var saveResult = SaveCore(item, newcontext);
-                    if (!(saveResult.State == BillHandleState.SaveSuccessed && saveResult.Type == MsgType.Normal))
+                    if (!(saveResult.State == BillHandleState.Success && saveResult.Type == MsgType.WithOk))
                     {
                         throw new PromptException(-1, "保存领料单出错！" + saveResult.Message);
                     }
 
-                    var passInput = new PassBillIndexEntity((int)BillType.SelfMade_Material, saveResult.BillNumberid)
+                    var passInput = new PassBillIndexEntity((int)BillType.SELFMADE_MATERIALBILL_VCHTYPE, saveResult.BillNumberid)
                     {
                         Poster = session.UserId,
                         PostTime = DateTime.Now,
                         SID = input.GetIntValue("SID") ?? 0
                     };
                     saveResult = PassCore(db, passInput);
-                    if (saveResult == null || saveResult.Type != MsgType.Normal)
+                    if (saveResult == null || saveResult.Type != MsgType.WithOk)
                     {
                         // If saveResult is null, building this message itself throws a
                         // NullReferenceException rather than the prompt.
@@ -558,7 +558,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     newcontext.Entity.BillType,
                     "dbo.Bill_SelfMadeIndex",
                     false,
-                    BillOperationType.AutoGeneration,
+                    BillOperationType.GenSelfMadeTaskToMaterialBill,
                     db);
                 }
             }
@@ -591,19 +591,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                         var newcontext = new DomainEntityContext<Bill_SelfMadeMaterialIndex_Entity>(db);
                         newcontext.Entity = ToEntity(item);
                         var saveResult = SaveCore(item, newcontext);
-                        if (!(saveResult.State == BillHandleState.SaveSuccessed && saveResult.Type == MsgType.Normal))
+                        if (!(saveResult.State == BillHandleState.Success && saveResult.Type == MsgType.WithOk))
                         {
                             throw new PromptException(-1, "保存领料单出错！" + saveResult.Message);
                         }
 
-                        var passInput = new PassBillIndexEntity((int)BillType.SelfMade_Material, saveResult.BillNumberid)
+                        var passInput = new PassBillIndexEntity((int)BillType.SELFMADE_MATERIALBILL_VCHTYPE, saveResult.BillNumberid)
                         {
                             Poster = session.UserId,
                             PostTime = DateTime.Now,
                             SID = input.GetIntValue("SID") ?? 0
                         };
                         saveResult = PassCore(db, passInput);
-                        if (saveResult == null || saveResult.Type != MsgType.Normal)
+                        if (saveResult == null || saveResult.Type != MsgType.WithOk)
                         {
                             throw new PromptException(-1, "领料单过账出错！" + saveResult.Message);
                         }
@@ -616,7 +616,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                         newcontext.Entity.BillType,
                         "dbo.Bill_SelfMadeIndex",
                         false,
-                        BillOperationType.AutoGeneration,
+                        BillOperationType.GenSelfMadeTaskToMaterialBill,
                         db);
                     }
                     else
@@ -690,12 +690,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
                         AllModifySaveBefore(newcontext);
                         var saveResult = SaveCore(item, newcontext);
-                        if (!(saveResult.State == BillHandleState.SaveSuccessed && saveResult.Type == MsgType.Normal))
+                        if (!(saveResult.State == BillHandleState.Success && saveResult.Type == MsgType.WithOk))
                         {
                             throw new PromptException(-1, "保存领料单出错！" + saveResult.Message);
                         }
                         AllModifyCoreModifyPassBefore(item, newcontext);
-                        var passInput = new PassBillIndexEntity((int)BillType.SelfMade_Material, saveResult.BillNumberid)
+                        var passInput = new PassBillIndexEntity((int)BillType.SELFMADE_MATERIALBILL_VCHTYPE, saveResult.BillNumberid)
                         {
                             Poster = session.UserId,
                             PostTime = DateTime.Now,
@@ -703,7 +703,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                             IsAllModify = input.IsAllModify
                         };
                         saveResult = PassCore(db, passInput);
-                        if (saveResult == null || saveResult.Type != MsgType.Normal)
+                        if (saveResult == null || saveResult.Type != MsgType.WithOk)
                         {
                             throw new PromptException(-1, "领料单过账出错！" + saveResult.Message);
                         }
@@ -730,7 +730,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     //领料单
                     CreateDate = rec.CreateDate,
                     BillDate = rec.BillDate,
-                    BillCode = GetBillCode(db, BillType.SelfMade_Material, rec, groupProduct.FirstOrDefault().WFullName),
+                    BillCode = GetBillCode(db, BillType.SELFMADE_MATERIALBILL_VCHTYPE, rec, groupProduct.FirstOrDefault().WFullName),
                     SID = rec.SID,
                     SFullName = rec.SFullName,
                     KOutID = rec.KOutID,
@@ -740,13 +740,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     EFullName = rec.EFullName,
                     DID = rec.DID,
                     DFullName = rec.DFullName,
-                    OtherInOutType = GetBusinessType(db, rec.OtherInOutType, BillType.SelfMade_Material),
+                    OtherInOutType = GetBusinessType(db, rec.OtherInOutType, BillType.SELFMADE_MATERIALBILL_VCHTYPE),
                     Explain = "",
                     Comment = string.Format("由完工验收单{0}自动生成领料单", rec.BillCode),
                     Maker = rec.Maker,
                     MakerName = rec.MakerName,
                     ImportType = -610,
-                    BillType = BillType.SelfMade_Material,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     FromBillNumberID = input.BillNumberID,
                     FromBillType = input.BillType,
                     UserDefineIndex = rec.UserDefineIndex,
@@ -1157,7 +1157,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
             // Procedure materials are always loaded as requisition type, whatever input.BillType
             // is.
-            var procedureMaterialList = matPro.GetProcedureMaterial(new ProcedureMaterialProvider_InParams() { BillNumberID = input.BillNumberID.ToString(), billtype = (int)BillType.SelfMade_Material, DetailID = "" }, db);
+            var procedureMaterialList = matPro.GetProcedureMaterial(new ProcedureMaterialProvider_InParams() { BillNumberID = input.BillNumberID.ToString(), billtype = (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE, DetailID = "" }, db);
 
             //填充工序物料明细
             products.ForEach(item =>

@@ -1,10 +1,7 @@
-using Galbenia.Ajax.Mvc;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Models.Attributes;
 using System;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Models;
-using TelriDor.Web.BillTypeModel;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 {

@@ -1,32 +1,20 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor;
-using TelriDor.Authorization.Users;
-using TelriDor.Threading;
-using TelriDor.Web.BasicConfigModules.PrivateUserIntents;
 using TelriDor.Web.Caches;
-using TelriDor.Web.CommonModules.Messages;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.FrameWorks.Structure.Locations;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.LoadBill;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterialBack;
-using TelriDor.Web.Manufacture.Core.Entity.SelfMadeMaterialBack;
-using TelriDor.Web.Manufacture.Core.Entity.SelfMadeTask;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Items;
-using TelriDor.Web.Models.ItemTypes;
-using TelriDor.Web.Models.KStock;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.BillCodes;
@@ -47,7 +35,6 @@ using TelriDor.Web.Logger;
 using AutoMapper;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
 using TelriDor.Repository;
-using TelriDor.Web.Models.ReturnModels;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
@@ -141,7 +128,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                 var procedureMaterialList = matPro.GetProcedureMaterial(new ProcedureMaterialProvider_InParams
                 {
                     BillNumberID = input.BillNumberID.ToString(),
-                    billtype = Convert.ToInt32(BillType.SEIFMADE_MATERIALBACKBILL_VCHTYPE),
+                    billtype = Convert.ToInt32(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE),
                     DetailID = ""
                 }, db);
 
@@ -419,13 +406,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
             if (inputs == null)
             {
                 return new List<BillBatchHandleResult>() {
-                    new BillBatchHandleResult{ State = BillHandleState.HandleArgumentsError, Message = "参数不能为空" }
+                    new BillBatchHandleResult{ State = BillHandleState.Error, Message = "参数不能为空" }
                 };
             }
             if (!inputs.Any())
             {
                 return new List<BillBatchHandleResult>() {
-                    new BillBatchHandleResult{ State = BillHandleState.GetDataFail, Message = "数据不能为空" }
+                    new BillBatchHandleResult{ State = BillHandleState.Error, Message = "数据不能为空" }
                 };
             }
 
@@ -441,7 +428,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     // report success. A failed row is recorded and the batch continues with the
                     // next row.
                     if (result.Result.State != BillHandleState.Success ||
-                        result.Result.Type != MsgType.Success)
+                        result.Result.Type != MsgType.WithOk)
                     {
                         listResult.Add(
                             new BillBatchHandleResult { State = BillHandleState.Exception, Message = result.Result.Message });
@@ -454,14 +441,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
             catch (BillHandleResultException ex)
             {
                 return new List<BillBatchHandleResult>() { new BillBatchHandleResult(){ State=BillHandleState.Exception,
-                    Message=$"{string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SEIFMADE_MATERIALBACKBILL_VCHTYPE))}{ex.HandleResult.Message}"
+                    Message=$"{string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE))}{ex.HandleResult.Message}"
                 } };
             }
             catch (Exception ex)
             {
                 var errID = this.Logger.Error("生成退料单失败!", ex);
                 return new List<BillBatchHandleResult>() { new BillBatchHandleResult(){ State=BillHandleState.Exception,
-                    Message=$"{string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SEIFMADE_MATERIALBACKBILL_VCHTYPE))}{(!string.IsNullOrEmpty(errID)? $"异常ID：{errID}":string.Empty)}"
+                    Message=$"{string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE))}{(!string.IsNullOrEmpty(errID)? $"异常ID：{errID}":string.Empty)}"
                 } };
             }
 
@@ -621,7 +608,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
 
                     target.GridType = userConfig.Gridtype;
                     target.BillNumberID = -1;
-                    target.BillType = BillType.SEIFMADE_MATERIALBACKBILL_VCHTYPE;
+                    target.BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE;
                     db.Commit();
                     return target;
                 }
@@ -646,7 +633,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
             if (input == null)
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SelfMadeMaterialBackBillIndexDto")
                 });
             // Only bills that have been saved, with a positive bill number, can be submitted for
@@ -654,7 +641,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
             if (input.BillNumberID <= 0)
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             var configuration = new MapperConfiguration(configExpression =>
@@ -700,19 +687,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
 
             // When the audit write raises an exception, the bill stays saved as a draft and the
             // method returns an error without running maker approval.
-            if (writeDone.Result(AuditingResult.Exception))
+            if (writeDone.Result(AuditingResult.Error))
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = Reason.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{writeDone.Msg}"
                 });
 
             //原单据记录审核审核记录
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate
             , Models.Common.OtherEnumerate.InvExceptionState.Default, Models.Common.OtherEnumerate.ProduceState.启用
-            , input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.SBSubmitAudit, true);
+            , input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing, true);
 
             #endregion
 
@@ -729,28 +716,28 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
             //是否启动 单据审核自动过帐
             #region
 
-            if (writeDone.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditDone)
+            if (writeDone.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //制单人能审核
                 //原单据记录审核意见
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate
                 , Models.Common.OtherEnumerate.InvExceptionState.Default, Models.Common.OtherEnumerate.ProduceState.启用
-                , input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.SBAuditPass, true);
+                , input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
                 //如果是非草稿保存则进行过账审核单据自动过账
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     //原单据记录过账信息
                     var passDone = SavePass(input);
-                    if (passDone.Result.Type == MsgType.Success)
+                    if (passDone.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode,
                             input.BillDate, Models.Common.OtherEnumerate.InvExceptionState.Default,
                             Models.Common.OtherEnumerate.ProduceState.启用, input.EID, input.DID,
-                            input.Details.Sum(a => a.CostTotal), BillOperationType.SBAutoPosting, false);
+                            input.Details.Sum(a => a.CostTotal), BillOperationType.AutoPass, false);
                     }
                     // The audit status and bill number are stamped onto the result whether or not
                     // posting succeeded.
-                    passDone.Result.AuditStatu = IfAuditStatus.AuditDone;
+                    passDone.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passDone.Result.BillNumberid = input.BillNumberID;
                     return passDone;
                 }
@@ -763,13 +750,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
 
             // The message reports no audit needed, audit completed, or submitted for audit,
             // checked in that order.
-            var done = writeDone.Result(AuditingResult.NoAduit) ? "\n 单据无需审核！"
-                : input.Draft == false && writeDone.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditDone ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            var done = writeDone.Result(AuditingResult.NotMatchConditions) ? "\n 单据无需审核！"
+                : input.Draft == false && writeDone.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = Reason.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = writeDone.Msg,//审核流程信息
                 Message = $"编号为：{input.BillCode}的单据保存成功！{done}"
             });
@@ -790,7 +777,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
             // Any DTO other than this bill's index DTO is rejected by throwing.
             if (!(obj is SelfMadeMaterialBackBillIndexDto))
             {
-                throw new BillHandleResultException(new BillHandleResult { Message = "参数{0}错误。".FormatString(nameof(SelfMadeMaterialBackBillIndexDto)), State = BillHandleState.Exception, Type = MsgType.Error });
+                throw new BillHandleResultException(new BillHandleResult { Message = "参数{0}错误。".FormatString(nameof(SelfMadeMaterialBackBillIndexDto)), State = BillHandleState.Exception, Type = MsgType.WithError });
             }
             return savePassProvider.SavePass(obj as SelfMadeMaterialBackBillIndexDto);
         }
@@ -851,12 +838,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
 
         public SelfMadeMaterialBackBillIndex_LoadBillDto GenSelfMadeMaterialBackBill(long billnumberID)
         {
-            var tempDto = PublicAppService.NewBill(BillType.SEIFMADE_MATERIALBACKBILL_VCHTYPE);
+            var tempDto = PublicAppService.NewBill(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE);
             // The generated bill copies the new-bill header, including its bill date, and then has
             // its code computed from the loaded task data.
             var dto = LoadSelfMadeTaskBill(billnumberID, tempDto);
             var param = dto.MapTo<BillCodeDto>();
-            param.BillType = BillType.SEIFMADE_MATERIALBACKBILL_VCHTYPE;
+            param.BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE;
             param.BillDate = tempDto.BillDate;
             param.wfullname = dto.WOutFullName;
             param.KFullName = dto.KInFullName;
@@ -906,7 +893,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
             var loadParam = new LoadBillInputDto()
             {
                 BillNumberID = billnumberID,
-                BillType = BillType.SEIFMADE_TASKBILL_VCHTYPE
+                BillType = BillType.SELFMADE_TASKBILL_VCHTYPE
             };
             var returnData = IocManager.Resolve<ISelfMadeTaskAppService>().LoadBill(loadParam);
             //采购任务单绑定检查
@@ -985,9 +972,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                 var procedureMaterialList = matPro.GetProcedureMaterial(new ProcedureMaterialProvider_InParams
                 {
                     BillNumberID = cvnumber,
-                    billtype = Convert.ToInt32(BillType.SEIFMADE_TASKBILL_VCHTYPE),
+                    billtype = Convert.ToInt32(BillType.SELFMADE_TASKBILL_VCHTYPE),
                     DetailID = idstr,
-                    inbilltype = Convert.ToInt32(BillType.SEIFMADE_MATERIALBACKBILL_VCHTYPE)
+                    inbilltype = Convert.ToInt32(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)
                 }, db);
 
                 Products.ForEach(item =>
@@ -1000,7 +987,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                 outputEntity.Products = Products;
 
                 var Details = db.Query<SelfMadeMaterialBackBill_Material_LoadBillDto>("Web_LoadBill_Material_TaskBillDetail",
-                    new { idlist = idstr, billtype = (int)BillType.SEIFMADE_MATERIALBACKBILL_VCHTYPE }, db.Transaction, true, null, System.Data.CommandType.StoredProcedure
+                    new { idlist = idstr, billtype = (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE }, db.Transaction, true, null, System.Data.CommandType.StoredProcedure
                     ).ToList();
 
                 outputEntity.MaterialDetails = Details;

@@ -3,7 +3,6 @@ using TelriDor.Web.CommonModules.Validation.UserParam;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Input;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

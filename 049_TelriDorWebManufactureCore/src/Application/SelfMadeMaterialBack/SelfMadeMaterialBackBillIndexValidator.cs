@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
 using Galbenia.Web.Script;
-using TelriDor.Core;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.Caches;
@@ -17,10 +16,8 @@ using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CommonModules.Validation.wtype;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Billings.Validation.resultExtension;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialIn;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
@@ -275,7 +272,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
 
             // A return bill with no material lines is rejected before any database lookups.
             if (details == null || details.Count == 0)
-                return validationResults.AddError("请选择物料相关明细数据", GridIDList.Detail, 1, "usercode");
+                return validationResults.AddError("请选择物料相关明细数据", GridIDList.GridMaterial, 1, "usercode");
 
             var materialIDs = details.Select((selector) => selector.PID).Where((pre) => pre > 0).ToList();
             // Workshop and procedure IDs are gathered for one batch lookup each, rather than

@@ -28,7 +28,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM
     using TelriDor.Web.BillPublicService.UserDefine.Dto;
     using TelriDor.Web.BillPublicService.UserDefine.Entity;
     using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM;
-    using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
 
     /// <summary>
     /// BOM应用服务
@@ -265,11 +264,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM
 
             if ( _errorCount == 0 )
             {
-                return this.ThrowBillResultOutput(MsgType.Success, $@"已有{bomIds.Length}张BOM修改成功！");
+                return this.ThrowBillResultOutput(MsgType.WithOk, $@"已有{bomIds.Length}张BOM修改成功！");
             }
             // Success count is total minus skipped; for example, 5 ids with 2 skipped reports 3
             // succeeded and 2 not.
-            return this.ThrowBillResultOutput(MsgType.Success, $@"已有{bomIds.Length - _errorCount}张BOM修改成功，{_errorCount}张BOM未修改成功，请确认后重试！", ErrorMsg);
+            return this.ThrowBillResultOutput(MsgType.WithOk, $@"已有{bomIds.Length - _errorCount}张BOM修改成功，{_errorCount}张BOM未修改成功，请确认后重试！", ErrorMsg);
         }
 
         /// <summary>
@@ -437,7 +436,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM
                     {
                         // The log is written on the same db, so it commits or rolls back together
                         // with the inserts.
-                        BomOperationLogHandler.RecordBillOperationLog(susIds, 0, BomOperationType.BatchInsertDetail, db);
+                        BomOperationLogHandler.RecordBillOperationLog(susIds, 0, BomOperationType.AddMaterial, db);
                     }
 
                     db.Commit();
@@ -446,14 +445,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM
                 catch
                 {
                     db.Rollback();
-                    return this.ThrowBillResultOutput(MsgType.Error, $@"批量新增错误！请稍后重试！");
+                    return this.ThrowBillResultOutput(MsgType.WithError, $@"批量新增错误！请稍后重试！");
                 }
 
                 if ( errorCount == 0 )
                 {
-                    return this.ThrowBillResultOutput(MsgType.Success, $@"已有{bomIds.Count}张BOM新增物料成功！", ErrorMsg);
+                    return this.ThrowBillResultOutput(MsgType.WithOk, $@"已有{bomIds.Count}张BOM新增物料成功！", ErrorMsg);
                 }
-                return this.ThrowBillResultOutput(MsgType.Success, $@"已有{bomIds.Count - errorCount}张BOM新增物料成功，{errorCount}张BOM未新增物料成功，请确认后重试！", ErrorMsg);
+                return this.ThrowBillResultOutput(MsgType.WithOk, $@"已有{bomIds.Count - errorCount}张BOM新增物料成功，{errorCount}张BOM未新增物料成功，请确认后重试！", ErrorMsg);
 
             }
         }
@@ -473,7 +472,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM
             // point, so this guard is never true.
             if (!bomDetailIds.Any() || !bomIds.Any())
             {
-                return this.ThrowBillResultOutput(MsgType.Error, "请传入正确的参数信息");
+                return this.ThrowBillResultOutput(MsgType.WithError, "请传入正确的参数信息");
             }
 
             var successPCodes = new List<string>();
@@ -521,19 +520,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM
                     // A BOM that lost several details counts once, both in the log and in the
                     // success count below.
                     susBomIds = susBomIds.Distinct().ToList();
-                    BomOperationLogHandler.RecordBillOperationLog(susBomIds, 0, BomOperationType.BatchDeleteDetail, db);
+                    BomOperationLogHandler.RecordBillOperationLog(susBomIds, 0, BomOperationType.DelMaterial, db);
 
                     db.Commit();
                 }
                 catch
                 {
                     db.Rollback();
-                    return this.ThrowBillResultOutput(MsgType.Error, $@"批量删除错误！请稍后重试！");
+                    return this.ThrowBillResultOutput(MsgType.WithError, $@"批量删除错误！请稍后重试！");
                 }
             }
             // The failure count is BOM ids minus distinct successful BOMs, so a BOM that lost at
             // least one detail counts as a success.
-            return this.ThrowBillResultOutput(MsgType.Success, $@"已有{susBomIds.Count}张BOM删除物料成功，{bomIds.Count - susBomIds.Count}张BOM未删除物料成功，请确认后重试！", ErrorMsg, successPCodes, susIds);
+            return this.ThrowBillResultOutput(MsgType.WithOk, $@"已有{susBomIds.Count}张BOM删除物料成功，{bomIds.Count - susBomIds.Count}张BOM未删除物料成功，请确认后重试！", ErrorMsg, successPCodes, susIds);
 
         }
 

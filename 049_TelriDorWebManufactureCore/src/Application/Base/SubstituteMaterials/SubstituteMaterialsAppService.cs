@@ -14,8 +14,6 @@ using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto.InD
 using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterials;
 using TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterials.Entity;
-using TelriDor.Web.Manufacture.Core.Domain.Base.Tools;
-using TelriDor.Web.Manufacture.Tools;
 
 namespace TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials 
 {

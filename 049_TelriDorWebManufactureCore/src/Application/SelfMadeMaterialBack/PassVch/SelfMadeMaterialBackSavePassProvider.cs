@@ -128,7 +128,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch
             return new BillHandleResult()
             {
                 BillNumberid = dto.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", dto.BillCode)
             };
         }
@@ -175,7 +175,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch
         /// <returns></returns>
         protected override BillHandleResult AuditValidation(SelfMadeMaterialBackBillIndexDto input, DomainEntityContext<Bill_SelfMadeMaterialBackIndex_Entity> doMainContext)
         {
-            IfAuditStatus status = IfAuditStatus.Default;
+            IfAuditStatus status = IfAuditStatus.OriginalDraft;
             var billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             var queryBillStatusDto = new QueryBillStatusDto() { BillnumberID = input.BillNumberID, BillType = input.BillType };
             status = billAuditingProvider.QueryBillStatus(doMainContext.dbContext, queryBillStatusDto);
@@ -183,20 +183,20 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch
             // Waiting-for-approval and approved bills are reset to the default state before
             // saving, so the edited bill re-enters the approval flow in SubmitAudit. The status
             // read from the provider is still what decides the warning below.
-            if (status == IfAuditStatus.AwaitingAudit || status == IfAuditStatus.Approved) { input.IfAudit = (int)IfAuditStatus.Default; }
+            if (status == IfAuditStatus.WaitAudit || status == IfAuditStatus.AuditedPass) { input.IfAudit = (int)IfAuditStatus.OriginalDraft; }
             doMainContext.Entity.IfAudit = input.IfAudit;
             //进入审核中判断
-            if (status == IfAuditStatus.BeingAudited || status == IfAuditStatus.Others)
+            if (status == IfAuditStatus.Auditing || status == IfAuditStatus.WaitAudit)
             {
                 return
                     new BillHandleResult()
                     {
                         BillNumberid = input.BillNumberID,
-                        Type = MsgType.Warning,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                     };
             }
-            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Success };
+            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         /// <summary>
@@ -252,28 +252,28 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch
 
                 // A Failure result aborts the save by throwing. The caller is then expected to
                 // discard the surrounding transaction.
-                if (verfiyinfo.Result(AuditingResult.Failure))
+                if (verfiyinfo.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = verfiyinfo.Msg,
-                        Type = MsgType.Warning
+                        Type = MsgType.WithError
                     });
                 }
 
                 // Ok means no approval is required. The transaction is committed here and the
                 // verifier's message goes back as metadata with a Saved state, so the caller does
                 // not run its own commit for this path.
-                if (verfiyinfo.Result(AuditingResult.Ok))
+                if (verfiyinfo.Result(AuditingResult.NotMatchConditions))
                 {
                     doMainContext.dbContext.Commit();
 
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.Saved,
-                        Type = MsgType.Metadata,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithOk,
                         MetaData = verfiyinfo.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode),
                     };
@@ -284,11 +284,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch
                     var billAuditUpdateDto = new BillAuditUpdateDto();
                     billAuditUpdateDto.BillnumberID = doMainContext.Entity.BillNumberID;
                     billAuditUpdateDto.BillType = (BillType)doMainContext.Entity.BillType;
-                    billAuditUpdateDto.UpdateStatus = IfAuditStatus.AwaitingAudit;//待审核
+                    billAuditUpdateDto.UpdateStatus = IfAuditStatus.WaitAudit;//待审核
                     billAuditingProvider.UpdateBillIfAudit(doMainContext.dbContext, billAuditUpdateDto);
                 }
             }
-            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Success };
+            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch
             var handleresult = domainService.Save(doMainContext);
             // Custom columns, attachments and code seeds are written only after a successful save.
             // They need the bill number ID that the save assigns to a new bill.
-            if (!(handleresult.State == BillHandleState.Saved && handleresult.Type == MsgType.Success))
+            if (!(handleresult.State == BillHandleState.Success && handleresult.Type == MsgType.WithOk))
             {
                 return handleresult;
             }

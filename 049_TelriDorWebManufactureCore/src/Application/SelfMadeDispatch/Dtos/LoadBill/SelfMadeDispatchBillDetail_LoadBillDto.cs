@@ -4,9 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Ajax;
 
 using AutoMapper;
-using TelriDor.Web.Core.Applications;
-using TelriDor.Web.Core.Applications.Mapping;
-using TelriDor.Web.Core.Users.Applications;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 

@@ -3,11 +3,9 @@ using Galbenia.Web.Ajax;
 
 using AutoMapper;
 
-using TelriDor.Web.Core.Applications.Mapping;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Core.Users.Applications;
 using System;
 using System.Reflection;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;

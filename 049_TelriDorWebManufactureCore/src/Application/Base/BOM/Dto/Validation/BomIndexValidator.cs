@@ -40,15 +40,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.Validation
                     return new List<ValidationResult>().AddError("产成品【" + dto.FullName + "】" + ptypeValidator.FirstOrDefault().ErrorMessage, -1, "pid");
                 }
                 if (dto.PId <= 0)
-                    return new List<ValidationResult>().AddError("产成品编号不能为空!", GridIDList.Index, -1, "pid");
+                    return new List<ValidationResult>().AddError("产成品编号不能为空!", GridIDList.Grid, -1, "pid");
                 if (string.IsNullOrEmpty(dto.FullName))
-                    return new List<ValidationResult>().AddError("产成品名称不能为空！", GridIDList.Index, -1, "fullname");
+                    return new List<ValidationResult>().AddError("产成品名称不能为空！", GridIDList.Grid, -1, "fullname");
                 // Qty must be strictly positive; zero is rejected.
                 if (dto.Qty <= 0)
-                    return new List<ValidationResult>().AddError("产成品数量不能小于等于0", GridIDList.Index, -1, "qty");
+                    return new List<ValidationResult>().AddError("产成品数量不能小于等于0", GridIDList.Grid, -1, "qty");
                 // FixedTime may be zero but not negative.
                 if (dto.FixedTime < 0)
-                    return new List<ValidationResult>().AddError("定额工时不能小于0", GridIDList.Index, -1, "fixedtime");
+                    return new List<ValidationResult>().AddError("定额工时不能小于0", GridIDList.Grid, -1, "fixedtime");
 
                 #region 检验工序录入
                 // ProcedureType above 1 (strict) requires at least one procedure row, and only

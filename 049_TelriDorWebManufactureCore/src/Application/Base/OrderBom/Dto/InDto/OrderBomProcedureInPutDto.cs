@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Galbenia.Core.Data;
 using Galbenia.Web.Ajax;
 
 namespace TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.InDto

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using Galbenia.Web.Ajax;
 using Galbenia.AutoMappers;
 using TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom.Entity;
-using TelriDor.Web.Manufacture.Core.Domain.Base.OrderBomProcedure.Entity;
-using TelriDor.Web.Manufacture.Core.Domain.Base.OrderBomSideProduct.Entity;
-using TelriDor.Web.Manufacture.Core.Domain.Base.OrderBomDetail.Entity;
-using Galbenia.Core.Data;
 
 namespace TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.OutDto
 {

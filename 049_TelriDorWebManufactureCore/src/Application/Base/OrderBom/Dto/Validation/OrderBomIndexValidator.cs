@@ -141,23 +141,23 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.Validation
                 List<ValidationResult> validationResults = PTypeValidator.Validate(item.Pid, -1, item.Name, "", "物料", true);
                 if (validationResults != null && validationResults.Any())
                 {
-                    return vrList.AddError($"第{item.__RowIndex + 1}行" + validationResults.FirstOrDefault().ErrorMessage, GridIDList.None, item.__RowIndex + 1, "usercode");
+                    return vrList.AddError($"第{item.__RowIndex + 1}行" + validationResults.FirstOrDefault().ErrorMessage, GridIDList.Grid, item.__RowIndex + 1, "usercode");
                 }
                 else if (target.Details.FirstOrDefault(a => a.DetailId == 1).Pid == item.Pid)
                 {
-                    return vrList.AddError($"第{item.__RowIndex + 1}行物料与产成品重复", GridIDList.None, item.__RowIndex + 1, "usercode");
+                    return vrList.AddError($"第{item.__RowIndex + 1}行物料与产成品重复", GridIDList.Grid, item.__RowIndex + 1, "usercode");
                 }
                 else if (item.Qty <= 0)
                 {
-                    return vrList.AddError($"第{item.__RowIndex + 1}行数量不能为0!", GridIDList.None, item.__RowIndex + 1, "qty");
+                    return vrList.AddError($"第{item.__RowIndex + 1}行数量不能为0!", GridIDList.Grid, item.__RowIndex + 1, "qty");
                 }
                 else if (item.RequireQty <= 0)
                 {
-                    return vrList.AddError($"第{item.__RowIndex + 1}行预计耗用量不能为0!", GridIDList.None, item.__RowIndex + 1, "requireqty");
+                    return vrList.AddError($"第{item.__RowIndex + 1}行预计耗用量不能为0!", GridIDList.Grid, item.__RowIndex + 1, "requireqty");
                 }
                 else if (item.RequireQty < item.Qty)
                 {
-                    return vrList.AddError($"第{item.__RowIndex + 1}行预计耗用量必须大于等于物料数量", GridIDList.None, item.__RowIndex + 1, "requireqty");
+                    return vrList.AddError($"第{item.__RowIndex + 1}行预计耗用量必须大于等于物料数量", GridIDList.Grid, item.__RowIndex + 1, "requireqty");
                 }
             }
             // This is the same save-or-audit condition as in Validate.
@@ -194,7 +194,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.Validation
                         if (proids.Any())
                         {
                             var pros2 = trees.FirstOrDefault(a => a.ProcedureID == proids.First());
-                            return vrList.AddError($"第{pros2.__RowIndex + 1}行物料所属加工工序必须在工序流程加工工序范围内\r\n", GridIDList.None, pros2.__RowIndex + 1, "procedureusercode");
+                            return vrList.AddError($"第{pros2.__RowIndex + 1}行物料所属加工工序必须在工序流程加工工序范围内\r\n", GridIDList.Grid, pros2.__RowIndex + 1, "procedureusercode");
                         }
                     }
                 }

@@ -19,7 +19,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto
             // An empty or missing detail list is reported against the first row of the grid.
             if (entity.Detail == null || entity.Detail.Count == 0)
                 return new List<ValidationResult>().AddError(
-                        "请选择替代料", GridIDList.Detail, 1, "substituteusercode");
+                        "请选择替代料", GridIDList.GridSubstitute, 1, "substituteusercode");
 
             // Checking stops at the first failing field of the first failing row, so each call
             // reports at most one error.
@@ -29,28 +29,28 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto
                 if (item.SubstitutePid <= 0)
                     return errors.AddError(
                         $"替代物料表体中第{item.__RowIndex + 1}行替代料编号没有填写",
-                        GridIDList.Detail, item.__RowIndex + 1, "substituteusercode");
+                        GridIDList.GridSubstitute, item.__RowIndex + 1, "substituteusercode");
                 if (item.SubstituteQty <= 0)
                     return errors.AddError(
                         $"替代物料表体中第{item.__RowIndex + 1}行替代物料用量没有填写",
-                        GridIDList.Detail, item.__RowIndex + 1, "substituteqty");
+                        GridIDList.GridSubstitute, item.__RowIndex + 1, "substituteqty");
                 if (item.OriginalQty <= 0)
                     return errors.AddError(
                         $"替代物料表体中第{item.__RowIndex + 1}行原物料用量没有填写",
-                        GridIDList.Detail, item.__RowIndex + 1, "originalqty");
+                        GridIDList.GridSubstitute, item.__RowIndex + 1, "originalqty");
                 // A priority must be positive before the uniqueness check, so zero never counts as
                 // a duplicate.
                 if (item.Priority <= 0)
                     return errors.AddError(
                         $"替代物料表体中第{item.__RowIndex + 1}行优先级没有填写",
-                        GridIDList.Detail, item.__RowIndex + 1, "priority");
+                        GridIDList.GridSubstitute, item.__RowIndex + 1, "priority");
                 // The duplicate check scans the whole list for every row. With rows at priorities
                 // 1, 2, 2, the second row is the first one flagged, because the checks run in
                 // order.
                 if (entity.Detail.Count(a => a.Priority == item.Priority) > 1)
                     return errors.AddError(
                         $"替代物料表体中第{item.__RowIndex + 1}行优先级已经存在，请重新填写",
-                        GridIDList.Detail, item.__RowIndex + 1, "priority");
+                        GridIDList.GridSubstitute, item.__RowIndex + 1, "priority");
 
             }
             return null;

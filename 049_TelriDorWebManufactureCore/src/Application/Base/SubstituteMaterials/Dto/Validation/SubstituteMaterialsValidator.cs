@@ -20,20 +20,20 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto
 			{
 				return new List<ValidationResult>().AddError(
 					"关系编码不能为空！",
-					GridIDList.None, -1, "relationshipcode");
+					GridIDList.Grid, -1, "relationshipcode");
 			}
 			// The original material id must be positive; zero means it was not selected.
 			if (entity.OriginalPid <= 0)
 			{
 				return new List<ValidationResult>().AddError(
 					"原物料编号不能为空！",
-					GridIDList.None, -1, "originalpid");
+					GridIDList.Grid, -1, "originalpid");
 			}
 			if (string.IsNullOrEmpty(entity.OriginalFullName))
 			{
 				return new List<ValidationResult>().AddError(
 					"原物料名称不能为空！",
-					GridIDList.None, -1, "originalfullname");
+					GridIDList.Grid, -1, "originalfullname");
 			}
 			return null;
 		}
