@@ -56,5 +56,10 @@ namespace TelriDor.Web.Models
         // numbers not shown by the project
         ExchangeCredence = 2700,
         #endregion
+
+        #region 048a: the self-made hand-over bill made from a dispatch bill
+        // numbers not shown by the project
+        SelfMadeHandOverBill_By_Dispatch = 3706,
+        #endregion
     }
 }

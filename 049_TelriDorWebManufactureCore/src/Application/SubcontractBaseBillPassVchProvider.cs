@@ -278,7 +278,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         /// Unlike Save, this skips the audit, permission, existence, date, draft-stock and
         /// bill-code checks in save and calls SaveCore directly, and it never calls Before.
         /// </summary>
-        public virtual BillResultOutput GenerateSave(TDto input, int eid, BillOperationLog.BillOperationType type, bool isPass = false)
+        public virtual BillResultOutput GenerateSave(TDto input, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type, bool isPass = false)
         {
             if (input == null)
             {
@@ -790,7 +790,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
         }
 
-        protected virtual void RecordBillOperationLog(TEntity input, int eid, BillOperationLog.BillOperationType type)
+        protected virtual void RecordBillOperationLog(TEntity input, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
         }
 

@@ -245,5 +245,38 @@ namespace TelriDor.Web.Manufacture.Core.Application
             // caller unchanged.
             return iocManager.Resolve<ILoadBillAppProvider<TResult, Tinput>>(billType.ToString()).LoadBill(obj.QueryParams);
         }
+
+        /// <summary>
+        /// 保存审核: the bill type's pass provider saves and posts the bill
+        /// </summary>
+        public BillResultOutput Pass<T>(BillObjectMapper<T> obj) where T : BillInputDto
+        {
+            try
+            {
+                if (obj == null || obj.Dto == null)
+                {
+                    BillHandleResultException.ThrowError("单据保存参数错误");
+                }
+                licenseValidation();
+                using (var wrapper = iocManager.ResolveAsDisposable<IPassBillAppProvider>(obj.GetBillType().ToString()))
+                {
+                    if (wrapper.Object == null)
+                    {
+                        throw new FatalException(string.Format("应用程序调用时产生错误！方法来源：{0}", "SubcontractBillManager.Pass"));
+                    }
+                    return wrapper.Object.SavePass(obj.Dto);
+                }
+            }
+            catch (BillHandleResultException ex)
+            {
+                Logger.Debug(ex);
+                return new BillResultOutput(ex.HandleResult);
+            }
+            catch (Exception ex)
+            {
+                string errorCode = Logger.Error("单据过账异常，异常来源：", ex);
+                return BillResultOutput.Exception("单据过账失败！" + (!string.IsNullOrEmpty(errorCode) ? "异常ID：" + errorCode : string.Empty));
+            }
+        }
     }
 }

@@ -74,10 +74,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             };
             // Only when employee editing is off and the user is not an admin does the bill code
             // take the current user and department. Otherwise those code fields stay unset.
-            if (!UserConfigSetting.BillEditEmployee && !this.SessionManager.IsAdmin)
+            if (!UserConfigSetting.BillEditEmployee && !SessionManager.IsAdmin)
             {
                 //非管理员不允许修改经手人时，自动使用当前用户
-                code.EFullName = this.SessionManager.UserName;
+                code.EFullName = SessionManager.UserName;
                 code.DFullName = UserInfoSetting.DepartmentName;
             }
 
@@ -290,7 +290,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
             dto.BillNumberID = headDto.BillNumberId;
             dto.Maker = headDto.Maker;
             dto.MakerName = headDto.MakerName;
-            dto.ImportType = (int)BillImportType.SelfMadeHandOverBill_By_Dispatch;
+            dto.ImportType = (int)ImportTypeEnum.SelfMadeHandOverBill_By_Dispatch;
             dto.Draft = true;
             //获取默认供应商
             dto.SID = headDto.SID;

@@ -178,7 +178,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
             // The submit log entry is written before the maker audit is attempted, whatever its
             // outcome.
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationLog.BillOperationType.提交审核);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing);
 
             var AuditingActionResult = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
@@ -191,7 +191,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             {
                 if (AuditingActionResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationLog.BillOperationType.审核);
+                    RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass);
 
                     // Automatic posting happens only for non-draft bills, when the audit has
                     // completed and the auto-pass setting is on. Otherwise the method falls
@@ -205,7 +205,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                             //记录操作日志
                             if (passResult.Result.Type == MsgType.WithOk)
                             {
-                                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationLog.BillOperationType.过账, false);
+                                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AutoPass, false);
                             }
 
                             // The audit status and bill ID are stamped on the result even when
@@ -752,7 +752,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                                 if (costItem != null)
                                 {
                                     obj.CostPrice = costItem.GetValue<decimal>("costprice", 0);
-                                    obj.CostTotal = (obj.CostPrice * obj.Qty).ToTotal();
+                                    obj.CostTotal = DigitConfigExtension.ToTotal(obj.CostPrice * obj.Qty);
                                 }
                             }
                         }
@@ -1187,7 +1187,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                             obj.CostPrice = costItem.GetValue<decimal>("costprice", 0);
                             // The total is the cost price times the quantity, rounded by ToTotal.
                             // For example, 2.5 × 4 gives 10.
-                            obj.CostTotal = (obj.CostPrice * obj.Qty).ToTotal();
+                            obj.CostTotal = DigitConfigExtension.ToTotal(obj.CostPrice * obj.Qty);
                         }
                     }
                 }

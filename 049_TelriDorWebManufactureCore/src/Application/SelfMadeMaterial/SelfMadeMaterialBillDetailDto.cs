@@ -1,6 +1,7 @@
 using System;
 using AutoMapper;
 using TelriDor.Web.Models.Bill;
+using TelriDor.Web.Models;
 using Galbenia.Web.Ajax;
 using System.ComponentModel.DataAnnotations;
 
@@ -13,7 +14,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
     /// </summary> \
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class SelfMadeMaterialBillDetailDto: BillBase_DetailsModel
+    public class SelfMadeMaterialBillDetailDto: BillBase_DetailsModel, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
 {                                   
              /// <summary>
         /// 单据类型

@@ -203,7 +203,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                         // (IfAudit=1) and not be stopped (IsStop=0) at save time, since it may
                         // have changed after it was brought in.
                         var productkey = "SELECT * FROM dbo.Bill_SelfMadeOrderIndex WHERE BillNumberId=@BillNumberId AND BillType=701 AND IfAudit=1 AND IsStop=0";
-                        var productsData = context.SelectFirstRow(productkey, new { BillNumberId = item.TaskBillNumberID },stopWatchBit: true);
+                        var productsData = context.SelectFirstRow(productkey, new { BillNumberId = item.TaskBillNumberID });
                         if (productsData == null)
                         {
                             return new List<ValidationResult>().AddGridProductError($"调入的生产任务单【{item.TaskBillCode}】不存在或不是审核状态，请重新引入单据再保存！", -1, "");
@@ -213,7 +213,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                         // number, bill type and line ID; a missing line means it was removed from
                         // the order.
                         var productkey2 = "SELECT * FROM dbo.Bill_SelfMadeTaskBill_Product WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND ID=@ID";
-                        var productdata = context.SelectFirstRow(productkey2, new { BillNumberId = item.TaskBillNumberID, BillType = item.TaskBillType, ID = item.TaskBillID },stopWatchBit: true);
+                        var productdata = context.SelectFirstRow(productkey2, new { BillNumberId = item.TaskBillNumberID, BillType = item.TaskBillType, ID = item.TaskBillID });
                         if (productdata == null)
                         {
                             return new List<ValidationResult>().AddGridProductError($"调入的生产任务单【{productsData["billcode"]}】【{item.FullName}】不存在，请重新引入单据再保存！", -1, "");
@@ -282,7 +282,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
                     // The unit result is kept in result, so later errors on this row are added to
                     // the same list.
-                    result = CommonAppValidator.CheckUnit(context, item.PID, item.UID, gridRow, item.FullName).WithGridProductBinder(gridRow);
+                    result = CommonAppValidator.CheckUnit(context, item.PID, item.UID, gridRow, item.FullName, "usercode").WithGridProductBinder(gridRow);
                     if (result.HasError()) return result;
 
                     // 未关联产成品的物料不能保存！
@@ -385,7 +385,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
                     // The base unit and the requisition unit (MUID) are both checked against the
                     // item's units.
-                    result = CommonAppValidator.CheckUnit(context, item.PID, item.UID, gridRow, item.FullName).WithGridMaterialBinder(gridRow);
+                    result = CommonAppValidator.CheckUnit(context, item.PID, item.UID, gridRow, item.FullName, "usercode").WithGridMaterialBinder(gridRow);
                     if (result.HasError()) return result;
 
                     result = CommonAppValidator.CheckUnit(context, item.PID, item.MUID, gridRow, item.FullName, "usercode", false, false).WithGridMaterialBinder(gridRow);

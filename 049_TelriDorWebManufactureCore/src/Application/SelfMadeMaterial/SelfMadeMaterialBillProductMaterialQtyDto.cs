@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
+using TelriDor.Web.Models.Attributes;
+using DisplayAttribute = TelriDor.Web.Models.Attributes.DisplayAttribute;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 {

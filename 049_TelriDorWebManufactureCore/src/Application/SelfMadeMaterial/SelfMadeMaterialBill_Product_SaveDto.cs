@@ -9,7 +9,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
     /// must stay serializable too.
     /// </summary>
     [Serializable]
-    public class SelfMadeMaterialBill_Product_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn
+    public class SelfMadeMaterialBill_Product_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn
     {
         /// <summary>
         /// Row position of this line in the edited bill.

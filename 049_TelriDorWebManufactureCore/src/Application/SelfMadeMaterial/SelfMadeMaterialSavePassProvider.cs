@@ -35,6 +35,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
     using System.Collections;
     using System.Collections.Generic;
     using System.Data;
+    using DbType = System.Data.DbType;
     using System.Linq;
     using System.Threading.Tasks;
     using JalviTec.ORM;

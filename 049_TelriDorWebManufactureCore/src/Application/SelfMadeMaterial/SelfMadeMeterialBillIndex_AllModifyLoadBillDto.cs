@@ -2,6 +2,8 @@ using Galbenia.Web.Ajax;
 using System;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Models;
+using TelriDor.Web.Models.Attributes;
+using DisplayAttribute = TelriDor.Web.Models.Attributes.DisplayAttribute;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 {

@@ -1,3 +1,4 @@
+using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor;
@@ -138,7 +139,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     // non-zero.
                     if (item.ProcedureType != 0)
                     {
-                        matPro.SetProcedureMaterial(procedureMaterialList, item, Convert.ToInt32(ProductInOutType.出库));
+                        matPro.SetProcedureMaterial(procedureMaterialList, item, Convert.ToInt32(InOrOutEnum.Out));
                     }
                 });
                 //用户定义项
@@ -174,8 +175,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     var stockData = MultGoodsStocksQTYAndVirtualStockQty(dto);
                     dto.Products.ForEach(item =>
                     {
-                        item.InOrOut = Convert.ToInt32(ProductInOutType.出库);
-                        qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(ProductInOutType.出库));
+                        item.InOrOut = Convert.ToInt32(InOrOutEnum.Out);
+                        qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(InOrOutEnum.Out));
 
                         PtypeStockDto stockDto;
                         if (stockData.TryGetValue(item.ID, out stockDto))
@@ -193,11 +194,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     var workShopData = MultGoodsWorkShopsQTY(dto);
                     dto.Details.ForEach(item =>
                     {
-                        item.InOrOut = Convert.ToInt32(ProductInOutType.入库);
-                        qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(ProductInOutType.入库));
+                        item.InOrOut = Convert.ToInt32(InOrOutEnum.In);
+                        qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(InOrOutEnum.In));
                         // Serial columns are bound with the outbound flag even though these detail
                         // rows are marked inbound.
-                        serPro.SetSerialColumns(serialList, item, Convert.ToInt32(ProductInOutType.出库));
+                        serPro.SetSerialColumns(serialList, item, Convert.ToInt32(InOrOutEnum.Out));
                         PtypeStockDto stock21Dto;
                         if (workShopData.TryGetValue(item.ID, out stock21Dto))
                         {
@@ -525,14 +526,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     var stockData = MultGoodsStocksQTYAndVirtualStockQty(target);
                     target.Products.ForEach(item =>
                     {
-                        item.InOrOut = Convert.ToInt32(ProductInOutType.出库);
+                        item.InOrOut = Convert.ToInt32(InOrOutEnum.Out);
                         // Products temporarily take their task row ID and task bill number. The
                         // stock lookup is keyed by row ID, and the user-defined binder matches on
                         // these values, so both must be set before those calls.
                         item.ID = item.TaskBillID;
                         item.BillNumberID = item.TaskBillNumberID;
                         //显示最后一次自定义项数据
-                        qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(ProductInOutType.出库));
+                        qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(InOrOutEnum.Out));
                         PtypeStockDto stock10Dto;
                         if (stockData.TryGetValue(item.ID, out stock10Dto))
                         {
@@ -553,13 +554,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                         var ptypeKtypeDtos = new List<PtypeKtypeDto>();
                         target.MaterialDetails.ForEach(item =>
                         {
-                            item.InOrOut = Convert.ToInt32(ProductInOutType.入库);
+                            item.InOrOut = Convert.ToInt32(InOrOutEnum.In);
                             // TaskBillID is narrowed to int here. A value above int.MaxValue would
                             // overflow, which would break the workshop-quantity match keyed by ID.
                             item.ID = (int)item.TaskBillID;
                             item.BillNumberID = item.TaskBillNumberID;
                             //显示最后一次自定义项数据
-                            qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(ProductInOutType.入库));
+                            qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(InOrOutEnum.In));
                             item.BillNumberID = -1;
                             var pk = new PtypeKtypeDto()
                             {
@@ -698,7 +699,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
 
             //原单据记录审核审核记录
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate
-            , Models.Common.OtherEnumerate.InvExceptionState.Default, Models.Common.OtherEnumerate.ProduceState.启用
+            , 0, 0
             , input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing, true);
 
             #endregion
@@ -721,7 +722,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                 //制单人能审核
                 //原单据记录审核意见
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate
-                , Models.Common.OtherEnumerate.InvExceptionState.Default, Models.Common.OtherEnumerate.ProduceState.启用
+                , 0, 0
                 , input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
                 //如果是非草稿保存则进行过账审核单据自动过账
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -731,8 +732,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     if (passDone.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode,
-                            input.BillDate, Models.Common.OtherEnumerate.InvExceptionState.Default,
-                            Models.Common.OtherEnumerate.ProduceState.启用, input.EID, input.DID,
+                            input.BillDate, 0,
+                            0, input.EID, input.DID,
                             input.Details.Sum(a => a.CostTotal), BillOperationType.AutoPass, false);
                     }
                     // The audit status and bill number are stamped onto the result whether or not
@@ -981,7 +982,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                {
                    if (item.ProcedureType != 0)
                    {
-                       matPro.SetProcedureMaterial(procedureMaterialList, item, Convert.ToInt32(ProductInOutType.出库));
+                       matPro.SetProcedureMaterial(procedureMaterialList, item, Convert.ToInt32(InOrOutEnum.Out));
                    }
                });
                 outputEntity.Products = Products;
@@ -1024,10 +1025,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                 var stockData = MultGoodsStocksQTYAndVirtualStockAllQty(outputEntity);
                 outputEntity.Products.ForEach(item =>
                 {
-                    item.InOrOut = Convert.ToInt32(ProductInOutType.出库);
+                    item.InOrOut = Convert.ToInt32(InOrOutEnum.Out);
                     item.ID = item.TaskBillID;
                     item.BillNumberID = item.TaskBillNumberID;
-                    qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(ProductInOutType.出库));
+                    qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(InOrOutEnum.Out));
                     PtypeStockDto stock10Dto;
                     if (stockData.TryGetValue(item.ID, out stock10Dto))
                     {
@@ -1062,7 +1063,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
 
                 outputEntity.MaterialDetails.ForEach(item =>
                 {
-                    item.InOrOut = Convert.ToInt32(ProductInOutType.入库);
+                    item.InOrOut = Convert.ToInt32(InOrOutEnum.In);
                     item.ID = (int)item.TaskBillID;
                     item.BillNumberID = item.TaskBillNumberID;
                     // The quantities to return are copied into MQty and Qty so the generated bill
@@ -1111,7 +1112,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                 outputEntity.MaterialDetails.ForEach(item =>
                 {
                     //显示最后一次自定义项数据
-                    qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(ProductInOutType.入库));
+                    qupro.SetUserDefineDetailsDataBinder(getDetails, item, Convert.ToInt32(InOrOutEnum.In));
                     PtypeStockDto stock21Dto;
                     if (workShopData.TryGetValue(item.ID, out stock21Dto))
                     {

@@ -14,7 +14,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
   public  class SelfMadeMaterialBackBillDetailDto : BillBase_DetailsModel,
-      IDto, IPtypeEntityAgreeOn, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn,
+      IDto, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn,
       IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
     {
         /// <summary>

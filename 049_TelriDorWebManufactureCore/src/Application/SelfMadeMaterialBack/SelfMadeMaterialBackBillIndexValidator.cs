@@ -172,18 +172,18 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                         var taskInfo = context.SelectFirstRow(sql, new { BillNumberId = productData.TaskBillNumberID });
 
                         if (taskInfo == null)
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + productData.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + productData.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！", displayIndex);
 
                         sql = "SELECT * FROM dbo.Bill_SelfMadeTaskBill_Product WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND ID=@ID";
                         var taskItemInfo = context.SelectFirstRow(sql, new { BillNumberId = productData.TaskBillNumberID, BillType = productData.TaskBillType, ID = productData.TaskBillID });
 
                         if (taskItemInfo == null)
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + productData.TaskBillCode + "】【" + productData.FullName + "】不存在，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + productData.TaskBillCode + "】【" + productData.FullName + "】不存在，请重新引入单据再保存！", displayIndex);
 
                         // The task line can be stopped on its own even when its header is still
                         // open, so the line's isstop flag is checked separately.
                         if (Convert.ToInt64(taskItemInfo["isstop"]) == 1)
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + productData.TaskBillCode + "】【" + productData.FullName + "】明细已中止，不能保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + productData.TaskBillCode + "】【" + productData.FullName + "】明细已中止，不能保存！", displayIndex);
                     }
                 }
 

@@ -11,7 +11,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
     /// <summary>
     /// 保存成品回冲单/// </summary>
     [Serializable]
-    public class SelfMadeMaterialBackBill_Product_SaveDto :  IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SelfMadeMaterialBackBill_Product_SaveDto :  IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
         /// <summary>
      /// 前台行号/// </summary>

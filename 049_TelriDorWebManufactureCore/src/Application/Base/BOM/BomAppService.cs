@@ -28,6 +28,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM
     using TelriDor.Web.BillPublicService.UserDefine.Dto;
     using TelriDor.Web.BillPublicService.UserDefine.Entity;
     using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM;
+    using static TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
 
     /// <summary>
     /// BOM应用服务

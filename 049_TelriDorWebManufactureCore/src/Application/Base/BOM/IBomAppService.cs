@@ -1,5 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM;
+using static TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.OutDto;

@@ -89,7 +89,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch
             // checks below then run against stored data, not the caller's copy.
             var dto = indexPassValidator.Query<Bill_SelfMadeMaterialBackIndex_Entity>
                   (new DomainEntityContext<BillIndexEntity>
-                  (dbContext, new BillIndexEntity(entity.BillType, entity.BillNumberID), WhereState.NoDeleted));
+                  (dbContext, new BillIndexEntity(entity.BillType, entity.BillNumberID), 0));
             var indexEntity = dto.MapTo<CheckBillDateEntity>();
             //最后检查账期
             //有关账期最后一道的检查，避免其他业务功能修改账期，导致此处检查账期异常
@@ -529,7 +529,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.PassVch
                 FromBillIDs = input.Details.Select(m => m.TaskBillID).ToList(),
                 FromBillnumberIDs2 = input.Products.Select(m => m.TaskBillNumberID).ToList(),
                 FromBillTypes2 = input.Products.Select(m => m.TaskBillType).ToList(),
-                FromBillIDs2 = input.Products.Select(m => m.TaskBillID).ToList()
+                FromBillIDs2 = input.Products.Select(m => (long)m.TaskBillID).ToList()
             };
             //要复制生产任务单的单据自定义列
             billCommonAppService.BatchGenerateCopyUserDefine(dbContext, billUdf, true);

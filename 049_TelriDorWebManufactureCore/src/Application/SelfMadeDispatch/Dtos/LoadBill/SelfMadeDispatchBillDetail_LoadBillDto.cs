@@ -12,7 +12,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBi
     /// 分单明细_列表展示(单据详情_加载所需)
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
-    public class SelfMadeDispatchBillDetail_LoadBillDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn {
+    public class SelfMadeDispatchBillDetail_LoadBillDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn {
         // 【SEP:1】1. Start　访问基类公共属性
         /// <summary>
         /// 【SEP:1】访问单据ID

@@ -8,7 +8,7 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using System;
 using System.Reflection;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill
 {
@@ -17,7 +17,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBi
 	/// </summary>
 	[Serializable]
 	[EntityClass(LowerCaseKey = true)]
-	public class SelfMadeDispatchBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillIndexAgreeOn {
+	public class SelfMadeDispatchBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillIndexAgreeOn, IObjectClone {
 
 		// 【SEP:1】1. Start
 		/// <summary>

@@ -15,7 +15,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBi
 	/// </summary>
 	public class SelfMadeDispatchBillProcedureFlow_LoadBillDto : BillBase_DetailsModel,
 		IBillDetailsIDAgreeOn,
-		IPtypeEntityAgreeOn {
+		IPtypeEntityAgreeOn_Int {
 
 		/// <summary>
 		/// 编码

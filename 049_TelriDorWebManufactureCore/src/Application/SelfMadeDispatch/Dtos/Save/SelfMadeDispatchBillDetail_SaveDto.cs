@@ -6,7 +6,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save
     /// <summary>
     /// 自产派工发料单保存接口单据表体Dto
     /// </summary>
-    public class SelfMadeDispatchBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SelfMadeDispatchBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
         #region IBillDetailIDAgreeOn
         /// <summary>

@@ -6,7 +6,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save
     /// <summary>
     /// 自产派工发料单保存接口工序明细Dto
     /// </summary>
-    public class SelfMadeDispatchBillProcedureFlow_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn
+    public class SelfMadeDispatchBillProcedureFlow_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int
     {
         #region IBillDetailIDAgreeOn
         /// <summary>

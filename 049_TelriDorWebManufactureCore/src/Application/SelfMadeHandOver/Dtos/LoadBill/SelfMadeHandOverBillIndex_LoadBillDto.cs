@@ -15,7 +15,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.LoadBi
     /// user codes for each referenced record and the lineage of the source documents.
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
-    public class SelfMadeHandOverBillDetail_LoadBillDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn
+    public class SelfMadeHandOverBillDetail_LoadBillDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int
     {
         public int BillType { get; set; }
         public string BillCode { get; set; }

@@ -23,7 +23,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.Validation
             }
             else if (string.IsNullOrEmpty(item.FullName))
             {
-                return errors.AddError("类别名称不能为空!", fieldName: "fullname");
+                return errors.AddError("类别名称不能为空!", field: "fullname");
             }
             return null;
         }
