@@ -239,7 +239,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                         // Custom field values are matched to each row by FromBillID, the flow row
                         // it came from. This must run before item.ID is cleared below.
                         userDefineProvider.SetUserDefineDetailsDataBinder<SelfMadeHandOverBillDetail_LoadBillDto>(getDetails, item,
-                        (InOrOutEnum.In.ToInt()),
+                        ((int)InOrOutEnum.In),
                         (a, b) => a.FirstOrDefault(o => o.Id == b.FromBillID));
                         
                         var itemAssData = new List<Models.Bill.Assistant>();

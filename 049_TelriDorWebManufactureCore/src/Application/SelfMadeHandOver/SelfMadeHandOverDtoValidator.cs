@@ -213,7 +213,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
 
                     // Only rows sourced from a dispatch handover bill are checked against their
                     // dispatch bill. The procedure-flow check also needs a positive FromBillID.
-                    if (bill.FromBillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
+                    if (bill.FromBillType == (int)Models.BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                     {
                         try
                         {

@@ -178,7 +178,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 
             // The submit log entry is written before the maker audit is attempted, whatever its
             // outcome.
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing, true);
 
             var AuditingActionResult = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
@@ -191,7 +191,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             {
                 if (AuditingActionResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
-                    RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass);
+                    RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
 
                     // Automatic posting happens only for non-draft bills, when the audit has
                     // completed and the auto-pass setting is on. Otherwise the method falls

@@ -8,6 +8,7 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using System;
 using System.Reflection;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill
