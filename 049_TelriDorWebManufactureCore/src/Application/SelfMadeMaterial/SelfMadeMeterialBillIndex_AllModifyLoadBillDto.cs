@@ -1,10 +1,9 @@
-using Galbenia.Ajax.Mvc;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Models.Attributes;
 using System;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Models;
-using TelriDor.Web.BillTypeModel;
+using TelriDor.Web.Models.Attributes;
+using DisplayAttribute = TelriDor.Web.Models.Attributes.DisplayAttribute;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
 {

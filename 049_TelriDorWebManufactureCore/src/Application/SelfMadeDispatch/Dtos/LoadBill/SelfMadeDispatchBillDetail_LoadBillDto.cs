@@ -4,9 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Ajax;
 
 using AutoMapper;
-using TelriDor.Web.Core.Applications;
-using TelriDor.Web.Core.Applications.Mapping;
-using TelriDor.Web.Core.Users.Applications;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 
@@ -15,7 +12,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBi
     /// 分单明细_列表展示(单据详情_加载所需)
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
-    public class SelfMadeDispatchBillDetail_LoadBillDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn {
+    public class SelfMadeDispatchBillDetail_LoadBillDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn {
         // 【SEP:1】1. Start　访问基类公共属性
         /// <summary>
         /// 【SEP:1】访问单据ID

@@ -3,14 +3,13 @@ using Galbenia.Web.Ajax;
 
 using AutoMapper;
 
-using TelriDor.Web.Core.Applications.Mapping;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Core.Users.Applications;
 using System;
 using System.Reflection;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill
 {
@@ -19,7 +18,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBi
 	/// </summary>
 	[Serializable]
 	[EntityClass(LowerCaseKey = true)]
-	public class SelfMadeDispatchBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillIndexAgreeOn {
+	public class SelfMadeDispatchBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillIndexAgreeOn, IObjectClone {
 
 		// 【SEP:1】1. Start
 		/// <summary>

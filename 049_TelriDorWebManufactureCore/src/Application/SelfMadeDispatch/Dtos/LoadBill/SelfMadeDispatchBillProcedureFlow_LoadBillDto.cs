@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using Galbenia.Web.Ajax;
 
 using AutoMapper;
-using TelriDor.Web.Core.Applications;  
 
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
@@ -16,7 +15,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBi
 	/// </summary>
 	public class SelfMadeDispatchBillProcedureFlow_LoadBillDto : BillBase_DetailsModel,
 		IBillDetailsIDAgreeOn,
-		IPtypeEntityAgreeOn {
+		IPtypeEntityAgreeOn_Int {
 
 		/// <summary>
 		/// 编码
