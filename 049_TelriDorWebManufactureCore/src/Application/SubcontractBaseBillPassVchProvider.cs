@@ -1,10 +1,7 @@
 using AutoMapper;
-using TelriDor.Caching;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.AllModify;
-using TelriDor.Web.BillPublicService.BillAccruedLimit;
-using TelriDor.Web.BillPublicService.BillProvider.DomainEntity;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.Caches;
@@ -13,20 +10,9 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.GoodsStocks;
 using TelriDor.Web.Core.Billings.PassVch;
-using TelriDor.Web.Core.Billings.ReferenceRelations;
-using TelriDor.Web.Core.Porvider;
-using TelriDor.Web.Libraries.Core;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core.Domain;
-using TelriDor.Web.Manufacture.Service.ProductionPlan.BillAccruedLimit.Subcontract;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.BillAccruedLimit;
-using TelriDor.Web.Models.Manufacture;
-using TelriDor.Web.Service.Basic.Object;
-using TelriDor.Web.Service.Produciton;
-using TelriDor.Web.Service.Produciton.DomainEntity;
-using TelriDor.Web.Service.UserDefine.CopyAndCreate;
-using TelriDor.Web.WebSite.Library.ModelDefine;
 using System;
 using System.Collections.Generic;
 using JalviTec.ORM;
@@ -71,7 +57,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         /// </summary>
         public IDbContextFactory dbFactory { get; protected set; }
 
-        protected BillType BillType { get; set; } = BillType.Unknown;
+        protected BillType BillType { get; set; } = BillType.NOT_VCHTYPE;
 
         protected int OperatorID { get; set; }
 
@@ -166,7 +152,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         {
             // Pass neither opens nor commits a transaction; the caller owns dbContext and must
             // commit or roll back, and configuration.After is not called here.
-            configuration.States = billStateContext.Initialize(BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.PassVch);
             configuration.Initialize(dbContext);
             var result = passVch(dbContext, passIndexEntity);
             // passVch returns whatever PassCore returned, so a null from the subclass is turned
@@ -176,7 +162,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                 return new BillResultOutput(new BillHandleResult
                 {
                     Type = MsgType.警告,
-                    State = BillHandleState.Failed,
+                    State = BillHandleState.Error,
                     Message = "未知异常",
                     BillNumberid = passIndexEntity.BillNumberID
                 });
@@ -200,7 +186,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
-                result.State = BillHandleState.Failed;
+                result.State = BillHandleState.Error;
                 result.Type = MsgType.警告;
                 throw new BillHandleResultException(result);
             }
@@ -229,7 +215,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.OK) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.正确)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -298,7 +284,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
-                result.State = BillHandleState.Failed;
+                result.State = BillHandleState.Error;
                 result.Type = MsgType.警告;
                 throw new BillHandleResultException(result);
             }
@@ -322,7 +308,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = SaveCore(input, doMainContext);
-                    if ((result.State != BillHandleState.OK) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.正确)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -363,7 +349,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                             return new BillResultOutput(new BillHandleResult
                             {
                                 Type = MsgType.警告,
-                                State = BillHandleState.Failed,
+                                State = BillHandleState.Error,
                                 Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                             });
                         }
@@ -505,7 +491,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
             auditValidationResult = SaveCore(input, doMainContext);
 
-            if (configuration.Settings.IsDraftQty && auditValidationResult.Type == MsgType.正确 && auditValidationResult.State == BillHandleState.OK
+            if (configuration.Settings.IsDraftQty && auditValidationResult.Type == MsgType.正确 && auditValidationResult.State == BillHandleState.Success
                 && !input.IsAllModify)
             {
                 var draftQtyStock = DraftQtyStock(db);
@@ -543,14 +529,14 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
-                result.State = BillHandleState.Failed;
+                result.State = BillHandleState.Error;
                 result.Type = MsgType.警告;
                 throw new BillHandleResultException(result);
             }
 
             // Both Save and Pass states are marked, since this call runs save and passVch in one
             // transaction.
-            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.PassVch);
 
             BillNumberID = input.BillNumberID;
             BillType = input.BillType;
@@ -575,7 +561,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.OK) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.正确)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -602,7 +588,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         return new BillResultOutput(new BillHandleResult
                         {
                             Type = MsgType.警告,
-                            State = BillHandleState.Failed,
+                            State = BillHandleState.Error,
                             Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                         });
                     }
@@ -630,7 +616,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     return new BillResultOutput(new BillHandleResult()
                     {
                         Type = MsgType.警告,
-                        State = BillHandleState.Failed,
+                        State = BillHandleState.Error,
                         Message = ex.Message
                     });
                 }
@@ -655,7 +641,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         {
             var db = dbCon;
 
-            billStateContext.Runing(BillPassStates.Pass);
+            billStateContext.Runing(BillPassStates.PassVch);
 
             // IsDraft and AccountControl run before PassCore, so an already posted bill or a
             // closed or missing accounting month stops the post before any posting rows are
@@ -670,7 +656,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             BillNumberID = result.BillNumberid;
             // Posting removes the bill's draft stock; a modify post keeps it, since the modify
             // save did not add any.
-            if (configuration.Settings.IsDraftQty && result.Type == MsgType.正确 && result.State == BillHandleState.OK
+            if (configuration.Settings.IsDraftQty && result.Type == MsgType.正确 && result.State == BillHandleState.Success
                 && !entity.IsAllModify)
             {
                 //  草稿库存减少.
@@ -821,12 +807,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
-                result.State = BillHandleState.Failed;
+                result.State = BillHandleState.Error;
                 result.Type = MsgType.警告;
                 throw new BillHandleResultException(result);
             }
 
-            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.Pass);
+            configuration.States = billStateContext.Initialize(BillPassStates.Save, BillPassStates.PassVch);
 
             AllModifyBillNumberId = BillNumberID = input.BillNumberID;
             AllModifyBillType = BillType = input.BillType;
@@ -861,7 +847,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     AllModifySaveBefore(doMainContext);
 
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.OK) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.正确)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -903,7 +889,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         return new BillResultOutput(new BillHandleResult
                         {
                             Type = MsgType.警告,
-                            State = BillHandleState.Failed,
+                            State = BillHandleState.Error,
                             Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                         });
                     }

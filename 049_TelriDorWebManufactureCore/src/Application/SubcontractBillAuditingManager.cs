@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using TelriDor.Web.BillPublicService.Transfer;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;

@@ -1,11 +1,9 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.CoreEntity.BasicConfigEntity.BillNumberConfigs;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractBack;
 using System;
 using System.Data;
 using TelriDor.Web.Core.Billings.ListTable;
-using TelriDor.Web.Core.Helpers;
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 {
     public class SubContractBackBill_ListTableManager : ListTableManager

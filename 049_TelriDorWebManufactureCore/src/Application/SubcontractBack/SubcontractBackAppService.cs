@@ -1,8 +1,6 @@
 using AutoMapper;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Extensions;
-using Galbenia.IocService;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -11,37 +9,19 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.ConcurrentBill;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.RoleData;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.Caches.DataSource.CachesCompare;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Dtos;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Runtime.BaseSession;
-using TelriDor.Web.FrameWorks.Runtime.Caches;
-using TelriDor.Web.FrameWorks.Runtime.Notifications;
-using TelriDor.Web.FrameWorks.Runtime.Prompts;
 using TelriDor.Web.FrameWorks.Runtime.Session;
-using TelriDor.Web.FrameWorks.Runtime.Startups;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Logger.BillDataLog;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Logger.BillProfitSnapShotLog;
-using TelriDor.Web.Logger.Loggers;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Config;
-using TelriDor.Web.Models.Data;
-using TelriDor.Web.Models.Pagings;
-using TelriDor.Web.Models.Results;
-using TelriDor.Web.Models.Users;
 using TelriDor.Web.Config;
 using System;
 using System.Collections.Generic;
@@ -352,7 +332,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $@"数据异常：{nameof(SubcontractBackBillIndex_SaveDto)}"
                 });
             }
@@ -361,7 +341,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -409,8 +389,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = arp.BillNumberId,
-                    State = BillHandleState.Failed,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $@"编号为：{input.BillCode}的单据已经保存为草稿，{Environment.NewLine}{Environment.NewLine}提交审核时出现异常。异常原因：{verfyRust.Msg}"
                 });
             }
@@ -435,7 +415,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             #region 制单人已审核
             // Auto-pass needs three things: the maker's own audit has completed, the bill is not a
             // draft, and the auto-pass limit is on. Otherwise only a message is returned.
-            if (verfyRust.IsSuccess() && auditMaker.IsSuccess() && auditMaker.IfAudit == IfAuditStatus.YeAudit)
+            if (verfyRust.IsSuccess() && auditMaker.IsSuccess() && auditMaker.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberID,
                                                  (int)input.BillType,
@@ -450,7 +430,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     var passResult = SavePass(input);
-                    if (passResult.Result.Type==MsgType.Success)
+                    if (passResult.Result.Type==MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberID,
                                (int)input.BillType,
@@ -464,7 +444,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                     }
 
                     // The result is marked as audited even when the pass failed.
-                    passResult.Result.AuditStatu = IfAuditStatus.YeAudit;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberID;
                     return passResult;
                     
@@ -475,12 +455,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             // "No audit needed" takes priority. "Audit complete" appears only in the non-draft,
             // maker-audited case that did not auto-pass.
             var appendMsg = verfyRust.Result(AuditingResult.BILL_AllOW_ACCESS) ? "\n 单据无需审核！"
-                : ((!input.Draft) && verfyRust.IsSuccess() && auditMaker.IsSuccess() && auditMaker.IfAudit == IfAuditStatus.YeAudit) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+                : ((!input.Draft) && verfyRust.IsSuccess() && auditMaker.IsSuccess() && auditMaker.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid= arp.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,                
+                Type = MsgType.WithOk,                
                 MetaData= verfyRust.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + appendMsg
 
@@ -707,7 +687,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                     // -1 marks the result as a new, unsaved subcontract return bill built from
                     // receipt lines.
                     data.BillNumberID = -1L;
-                    data.BillType = BillType.SubcontractBack;
+                    data.BillType = BillType.SUBCONTRACT_BACKBILL_VCHTYPE;
                     return data;
                 }
                 catch (BillHandleResultException bex)
@@ -847,8 +827,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             {
                 BillHandleResult result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(SubcontractBackBillIndex_SaveDto));
-                result.State = BillHandleState.Failed;
-                result.Type = MsgType.Error;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -864,8 +844,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = string.Format(@"单据过账失败,请确认后重试！{0}", msg)
                     });
                 }

@@ -1,7 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Dtos;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
@@ -19,7 +18,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         {
             // Reuses the self-made receipt save DTO; only this bill type distinguishes a
             // subcontract return from a self-made receipt when saved.
-            return BillType.Subcontractback;
+            return BillType.SUBCONTRACT_BACKBILL_VCHTYPE;
         }
     }
 

@@ -1,21 +1,15 @@
 using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.AutoMapperExtension;
-using TelriDor.Configurations;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.CoreParameter;
 using TelriDor.Repository;
-using TelriDor.SystemReflection.RuntimeTypeBuilder;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.PassVch;
-using TelriDor.Web.Caches.PersistentData;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.DispatchProvider;
 using TelriDor.Web.Core.Billings.GoodsStocks;
 using TelriDor.Web.Core.Billings.ListTable;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractBack;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Caches;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -101,15 +95,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                 return new BillHandleResult
                 {
                     BillNumberid = _entity.BillNumberID,
-                    State = BillHandleState.Fail,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = result.Msg,
                 };
             else
                 return new BillHandleResult
                 {
                     BillNumberid = _entity.BillNumberID,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据过账成功！", _entity.BillCode),
                 };
         }

@@ -1,20 +1,9 @@
 using System;
 using System.Linq;
-using Grasp.Bill.PublicService;
-using Galbenia.Repository.EntityFramework;
-using TelriDor.Web.Core.AccountManagement;
-using TelriDor.Web.BillPublicService.SaveFrameWork;
-using Galbenia.Extensions.AutoMapperExt;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractBack;
-using TelriDor.Web.Core.PublicModels;
-using TelriDor.Web.Core.Utilities;
-using Galbenia.FrameWork.Entrance;
-using TelriDor.Web.FrameWork.Entrance;
-using Galbenia.DbConnection;
 using TelriDor.DbConnection;
 using Galbenia.Dependency;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Domain.Bill.Enums;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 {

@@ -95,7 +95,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
             // The header warehouse is checked against the picking bill type, the same type used
             // for each product row's warehouse further down.
-            var StockFullNameValidate = StockValidator.Validate(targetDto.KOutID, targetDto.SID, -1, targetDto.KOutFullName, "koutid", "出库仓库", BillType.Manufacture_PickingBill);
+            var StockFullNameValidate = StockValidator.Validate(targetDto.KOutID, targetDto.SID, -1, targetDto.KOutFullName, "koutid", "出库仓库", BillType.SUBCONTRACT_BACKBILL_VCHTYPE);
             if (StockFullNameValidate.HasError())
             {
                 return StockFullNameValidate;
@@ -379,7 +379,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                     }
 
                     //验证出库仓库
-                    var stockErrors = StockValidator.Validate(item1.KID??0, target.SID, item1.__RowIndex + 1, item1.KFullName, "kid", "出库仓库", BillType.Manufacture_PickingBill).WithGridProductBinder(item1.__RowIndex + 1, "");
+                    var stockErrors = StockValidator.Validate(item1.KID??0, target.SID, item1.__RowIndex + 1, item1.KFullName, "kid", "出库仓库", BillType.SUBCONTRACT_BACKBILL_VCHTYPE).WithGridProductBinder(item1.__RowIndex + 1, "");
                     if (stockErrors.HasError())
                     {
                         return stockErrors;

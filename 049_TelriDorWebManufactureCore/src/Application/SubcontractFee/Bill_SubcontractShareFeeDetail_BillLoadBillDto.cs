@@ -1,25 +1,11 @@
 using AutoMapper;
-using TelriDor.Web.Application;
 using TelriDor.Web.Caches;
-using TelriDor.Web.CommonModules.Dtos.Bill;
-using TelriDor.Web.CoreModules.Application.Config.Users.UserConfig.Input.Dtos;
 using TelriDor.Web.Models;
-using TelriDor.Web.Services;
-using TelriDor.Web.Models.Common;
-using TelriDor.Web.Models.CommonExts;
-using TelriDor.Web.Models.Purchase;
-using TelriDor.Web.Models.Web;
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.Application.CacheServices;
-using TelriDor.Web.Core.Autofac;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Tools;
 using SqlSugar;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Services;
-using TelriDor.Web.Manufacture.Core.Models.Subcontract;
-using TelriDor.Web.Manufacture.Core.Models.Subcontract.SubcontractFee;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
 {
@@ -115,7 +101,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
     public class Bill_SubcontractShareFeeIndex_LoadBillDto :
         TelriDor.Web.Models.Bill.BillBase_IndexModel,
-        INewBillResponse
+        INewBillResponse, IBillIndexAgreeOn
     {
         /// <summary>
         /// 内码

@@ -3,9 +3,6 @@ using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Core.Application.AppService;
-using TelriDor.Web.Core.Domain.Entities.Core;
-using TelriDor.Web.Core.Domain.Repositories;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
@@ -117,7 +114,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             bill.BillNumberID = -1;
             bill.BillDate = billdata.BillDate; //单据日期
             bill.BillCode = billdata.BillCode; //单据编码
-            bill.BillType = BillType.SubcontractShareFee;
+            bill.BillType = BillType.SUBCONTRACT_FEEBILL_VCHTYPE;
             bill.CID = billdata.CID ?? 0;
             bill.EID = billdata.EID ?? 0;
             bill.DID = billdata.DID ?? 0;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using Galbenia.Dependency;
-using Galbenia.Web.Mvc.Alerts;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
@@ -15,13 +14,11 @@ using TelriDor.Web.Manufacture.Core.Domain.SubcontractFee;
 using AutoMapper;
 using System.Collections.Generic;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Save;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Load;
 using Galbenia.AutoMappers;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.BillPublicService.Entity;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Config;
 
@@ -194,7 +191,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             if (input == null)
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SubcontractShareFeeIndex_SaveDto")
                 });
 
@@ -202,7 +199,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             if (input.BillNumberID <= 0)
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
 
@@ -227,7 +224,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 {
                     BillNumberid = auditingEngine.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingResult.Msg)
                 });
             //保存草稿
@@ -243,7 +240,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             });
             // Auto-posting only happens when verification succeeded and the maker's audit came
             // back fully passed.
-            if (auditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.Passed)
+            if (auditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID,
                   input.DID, input.Details.Sum(a => a.Total),
@@ -253,13 +250,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     var output = this.SavePass(input);
-                    if (output.Result.Type == MsgType.Success)
+                    if (output.Result.Type == MsgType.WithOk)
                         base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID,
                        input.DID, input.Details.Sum(a => a.Total),
                        BillOperationType.SavePassBill, false);
                     // The status is forced to Passed even if posting failed, since the audit
                     // itself already passed.
-                    output.Result.AuditStatu = IfAuditStatus.Passed;
+                    output.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     output.Result.BillNumberid = input.BillNumberID;
                     return output;
                 }
@@ -267,12 +264,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             // State is OperationFailed while Type is Success: the save worked but the bill was not
             // posted, and callers read both.
             var message = auditingResult.Result(AuditingResult.HasVerify) ? "\n 单据无需审核！" :
-                (!input.Draft && auditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.Passed ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+                (!input.Draft && auditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = auditingEngine.BillNumberId,
-                State = BillHandleState.OperationFailed,
-                Type = MsgType.Success,
+                State = BillHandleState.Error,
+                Type = MsgType.WithOk,
                 MetaData = auditingResult.Msg,
                 Message = string.Concat(string.Format("编号为：{0}的单据保存成功！", input.BillCode), message)
             });
@@ -287,7 +284,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(SubcontractShareFeeIndex_SaveDto));
                 result.State = BillHandleState.Exception;
-                result.Type = MsgType.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
             // For a full modification the stored bill is reloaded and attached so the provider can
@@ -372,14 +369,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 entity.ImportType = -989;
                 var result = Save(entity);
                 string msg = string.Empty;
-                if (result.Result.Type == MsgType.Error)
+                if (result.Result.Type == MsgType.WithError)
                 {
                     info.Error(result.Result.Message);
                     return info;
                 }
                 else
                 {
-                    if (result.Result.Type != MsgType.Success)
+                    if (result.Result.Type != MsgType.WithOk)
                     {
                         // A duplicate-code prompt cannot be answered during import, so it is
                         // reported as a failure.

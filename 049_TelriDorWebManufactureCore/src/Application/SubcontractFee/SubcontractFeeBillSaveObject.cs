@@ -20,7 +20,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
         /// </summary>
         public override BillType GetBillType()
         {
-            return BillType.SubcontractShareFeeIndex;
+            return BillType.SUBCONTRACT_FEEBILL_VCHTYPE;
         }
     }
 }

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galbenia.DbConnection;
 using Galbenia.Dependency;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Application.Dto;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Save;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Query;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractFee;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.BillPublicService.AppServices;
-using TelriDor.Web.Manufacture.Core.Services.SubcontractFee;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.BillPublicService.BillCodes;
 using System.Data;
@@ -21,11 +17,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using AutoMapper;
-using TelriDor.Web.Manufacture.Core.Services.OpenBill.Dto.Query;
-using TelriDor.Web.DataFactory;
-using TelriDor.Web.Core.DataSources;
-using TelriDor.Web.Resource;
-using TelriDor.Web.Models.Manufactures;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using JalviTec.ORM;
@@ -34,7 +25,6 @@ using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.MergedSource.Dto;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
 {
@@ -202,7 +192,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -263,7 +253,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
 
         }
@@ -340,7 +330,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             return new BillHandleResult()
             {
                 BillNumberid = query_entity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", query_entity.BillCode)
             };
         }

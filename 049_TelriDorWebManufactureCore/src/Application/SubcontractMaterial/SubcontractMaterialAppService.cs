@@ -8,7 +8,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
     using Galbenia.Dependency;
     using Galbenia.Web.Script;
     using TelriDor.Web.Core.Billings;
-    using TelriDor.Web.Core.Billings.Auditing;
     using TelriDor.Web.Core.Billings.Exceptions;
     using TelriDor.Web.Core.Dogs;
     using TelriDor.Web.Core.NumericCalculator;
@@ -18,14 +17,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
     using Models.Auditing;
     using BillPublicService.BillCodes;
     using BillPublicService.Auditing;
-    using BillPublicService.Auditing.IAuditImproper;
     using BillPublicService.Common;
     using BillPublicService.Common.Dto;
     using BillPublicService.AppServices;
-    using BillPublicService.BillQuoteObjs;
-    using BillPublicService.BillQuoteObjs.OnlyStockAuditQuoteObjs;
-    using BillPublicService.ClosingAccounts;
-    using BillPublicService.PMSPush;
     using BillPublicService.Serial;
     using BillPublicService.UserDefine;
     using Galbenia.AutoMappers;
@@ -33,9 +27,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
     using Dtos.LoadBill;
     using Dtos.Save;
     using FrameWorks;
-    using FrameWorks.Caches;
-    using FrameWorks.Utilities.Excutors;
-    using FrameWorks.Exceptions;
     using Manufacture.Core.Domain.SubcontractMaterial;
     using Manufacture.Core.Application.SubcontractTask;
     using Web.Logger;
@@ -381,7 +372,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             if (input == null)
             {
                 var errorMsg = string.Format("数据异常：{0}", "SubcontractMaterialBillIndex_SaveDto");
-                return new BillResultOutput(new BillHandleResult { Type = MsgType.Error, Message = errorMsg });
+                return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = errorMsg });
             }
 
             // A bill can only go into audit after it has been saved, because the audit, the log
@@ -390,7 +381,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -442,7 +433,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 {
                     BillNumberid = optionData.BillNumberId,
                     State = (BillHandleState)BillHandleState.驳回,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{saveResult.Msg}",
                 });
             }
@@ -492,7 +483,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 if (input.Draft == false && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     var passResult = this.SavePass(input);
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         this.RecordBillOperationLog(
                             input.BillNumberID,
@@ -539,7 +530,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             {
                 BillNumberid = optionData.BillNumberId,
                 State = BillHandleState.成功,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = saveResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{actionMsg}"
             });
@@ -644,7 +635,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 result.Message = StringExtensions.FormatString("参数{0}错误。",
                     ("SubcontractMaterialBillIndex_SaveDto"));
                 result.State = BillHandleState.驳回;
-                result.Type = MsgType.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 

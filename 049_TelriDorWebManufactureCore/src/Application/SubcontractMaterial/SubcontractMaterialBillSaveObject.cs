@@ -21,7 +21,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
         /// </summary>
         public override BillType GetBillType()
         {
-            return BillType.SubcontractMaterialBill;
+            return BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE;
         }
     }
 }

@@ -1,9 +1,7 @@
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using TelriDor.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Extensions;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -256,34 +254,34 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
 
         protected override BillHandleResult AuditValidation(SubcontractMaterialBillIndex_SaveDto input, DomainEntityContext<SubcontractMaterialBillIndex_Entity> doMainContext)
         {
-            var auditStatus = IfAuditStatus.Draft;
+            var auditStatus = IfAuditStatus.OriginalDraft;
             var auditProvider = IocInstance.Resolve<IBillAuditingProvider>();
 
             auditStatus = auditProvider.QueryBillStatus(doMainContext.dbContext, new QueryBillStatusDto() { BillnumberID = input.BillNumberID, BillType = input.BillType });
             input.IfAudit = (int)auditStatus;
             // A bill that was already passed or rejected goes back to draft, so saving it again
             // runs the approval flow again.
-            if (auditStatus == IfAuditStatus.Passed || auditStatus == IfAuditStatus.Rejected)
+            if (auditStatus == IfAuditStatus.AuditedPass || auditStatus == IfAuditStatus.TurnDown)
             {
-                input.IfAudit = (int)IfAuditStatus.Draft;
+                input.IfAudit = (int)IfAuditStatus.OriginalDraft;
             }
 
             doMainContext.Entity.IfAudit = input.IfAudit;
             // Bills still in auditing or review cannot be saved; this returns an error result
             // instead of throwing.
-            if (auditStatus == IfAuditStatus.InAuditing || auditStatus == IfAuditStatus.InReview)
+            if (auditStatus == IfAuditStatus.Auditing || auditStatus == IfAuditStatus.Auditing)
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据目前正在审核，不允许此操作！"
                 };
             }
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -291,7 +289,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
         {
             var auditProvider = IocInstance.Resolve<IBillAuditingProvider>();
             // Bills that need no audit skip verification and keep their status.
-            if (input.IfAudit != (int)IfAuditStatus.DontNeedAudit)
+            if (input.IfAudit != (int)IfAuditStatus.NoNeedAudit)
             {
                 var mapper = new AutoMapper.MapperConfiguration(configExpression =>
                 {
@@ -336,7 +334,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = result.Msg,
-                        Type = MsgType.Error
+                        Type = MsgType.WithError
                     });
                 }
                 // When a flow starts, the save is committed here and an Audit-type result is
@@ -358,14 +356,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 {
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
-                    UpdateStatus = IfAuditStatus.Passed
+                    UpdateStatus = IfAuditStatus.AuditedPass
                 };
                 auditProvider.UpdateBillIfAudit(doMainContext.dbContext, updateDto);
             }
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -375,7 +373,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             var result = domainService.Save(doMainContext);
             // A failed domain save returns before any custom columns, attachments or code seed are
             // written.
-            if (result.State != BillHandleState.Success || result.Type != MsgType.Success)
+            if (result.State != BillHandleState.Success || result.Type != MsgType.WithOk)
                 return result;
             #region 数据链存储
 
@@ -454,7 +452,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             return new BillHandleResult()
             {
                 BillNumberid = subcontractMaterIndex.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", subcontractMaterIndex.BillCode)
             };
         }
@@ -499,17 +497,17 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             var entity = new DomainEntityContext<SubcontractMaterialBillIndex_Entity>(db);
             entity.Entity = ToEntity(input2);
             var sveOut = this.SaveCore(input2, entity);
-            if (sveOut.State != BillHandleState.Success || sveOut.Type != MsgType.Success)
+            if (sveOut.State != BillHandleState.Success || sveOut.Type != MsgType.WithOk)
             {
                 throw new PromptException(-1, "保存发料单出错！" + sveOut.Message);
             }
-            PassBillIndexEntity inData2 = new PassBillIndexEntity(BillType.SubcontractMaterialBill.ToInt(), sveOut.BillNumberid);
+            PassBillIndexEntity inData2 = new PassBillIndexEntity(BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE.ToInt(), sveOut.BillNumberid);
             inData2.Poster = session.UserId;
             inData2.PostTime = DateTime.Now;
             // SID comes from the input's values and defaults to 0.
             inData2.SID = input.GetIntValue("SID") ?? 0;
             sveOut = this.PassCore(db, inData2);
-            if (sveOut == null || sveOut.Type != MsgType.Success)
+            if (sveOut == null || sveOut.Type != MsgType.WithOk)
             {
                 throw new PromptException(-1, "发料单过账出错！" + sveOut.Message);
             }
@@ -584,14 +582,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 this.AllModifySaveBefore(entity);
                 #endregion
                 var sveOut = this.SaveCore(input2, entity);
-                if (sveOut.State != BillHandleState.Success || sveOut.Type != MsgType.Success)
+                if (sveOut.State != BillHandleState.Success || sveOut.Type != MsgType.WithOk)
                 {
                     throw new PromptException(-1, "保存发料单出错！" + sveOut.Message);
                 }
                 #region 整单修改
                 AllModifyCoreModifyPassBefore(input2, entity);
                 #endregion
-                PassBillIndexEntity inData2 = new PassBillIndexEntity(BillType.SubcontractMaterialBill.ToInt(), sveOut.BillNumberid);
+                PassBillIndexEntity inData2 = new PassBillIndexEntity(BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE.ToInt(), sveOut.BillNumberid);
                 inData2.Poster = session.UserId;
                 inData2.PostTime = DateTime.Now;
                 inData2.SID = input.GetIntValue("SID") ?? 0;
@@ -599,7 +597,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 // Post_Serial_SubcontractMaterial.
                 inData2.IsAllModify = input.IsAllModify;
                 sveOut = this.PassCore(db, inData2);
-                if (sveOut == null || sveOut.Type != MsgType.Success)
+                if (sveOut == null || sveOut.Type != MsgType.WithOk)
                 {
                     throw new PromptException(-1, "发料单过账出错！" + sveOut.Message);
                 }
@@ -622,7 +620,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             {
                 CreateDate = rec.CreateDate,
                 BillDate = rec.BillDate,
-                BillCode = GetBillCode(db, BillType.SubcontractMaterialBill, rec),//单据编号
+                BillCode = GetBillCode(db, BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE, rec),//单据编号
                 SID = rec.SID,
                 SFullName = rec.SFullName,
                 KOutID = rec.KOutID,
@@ -635,13 +633,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 EFullName = rec.EFullName,
                 DID = rec.DID,
                 DFullName = rec.DFullName,
-                OtherInOutType = GetBusinessType(db, rec.OtherInOutType, BillType.SubcontractMaterialBill),
+                OtherInOutType = GetBusinessType(db, rec.OtherInOutType, BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE),
                 Explain = "",
                 Comment = $"由委外完工验收单{rec.BillCode}自动生成发料单",
                 Maker = rec.Maker,
                 MakerName = rec.MakerName,
                 ImportType = -609,
-                BillType = BillType.SubcontractMaterialBill,
+                BillType = BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE,
                 FromBillNumberID = input.BillNumberID,
                 FromBillType = input.BillType,
                 UserDefineIndex = rec.UserDefineIndex,

@@ -8,7 +8,6 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Exceptions;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -17,7 +16,6 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask;
-using TelriDor.Web.Manufacture.Core.Domain.SubcontractLoanOrder;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractMaterialBack;
 using TelriDor.Web.Models.Serial;
 using TelriDor.Web.Caches;
@@ -26,22 +24,12 @@ using System.Collections.Generic;
 using System.Linq;
 using TelriDor.Web.Models;
 using System.Data;
-using TelriDor.Web.Core.Billings.UserDefine;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Manufacture.Models.Extensions;
 using AutoMapper;
 using AutoMapper.QueryableExtensions;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Common.SearchJson;
-using TelriDor.Web.BillPublicService.Operator;
-using TelriDor.Web.Config.Common;
-using TelriDor.Web.Core.Query;
-using TelriDor.Web.Core.Query.Dtos;
-using TelriDor.Web.CoreModules.Business.DataRuleLimits.Reader;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Configuration;
-using Galbenia.UI.Result;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
 {
@@ -418,7 +406,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             {
                 var res = new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"数据异常：{nameof(SubcontractMaterialBackBillIndex_SaveDto)}",
                 });
                 return res;
@@ -430,7 +418,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             {
                 var res = new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存",
                 });
                 return res;
@@ -481,7 +469,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 {
                     BillNumberid = _auditParams.BillNumberId,
                     State = (BillHandleState)(-1),
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{_vret.Msg}"
                 });
                 return res;
@@ -517,7 +505,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
 
             // An audit entry and auto-posting happen only when verification and the maker audit
             // both succeed and the bill ends up verified.
-            if (_vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.IsVerified)
+            if (_vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.AuditedPass)
             {
               
 
@@ -541,7 +529,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     var savepass = this.SavePass(input);
                     // The auto-post log is written only when posting succeeds. The SavePass result
                     // is returned either way, stamped as verified.
-                    if (savepass.Result.Type == MsgType.Success)
+                    if (savepass.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(
                             input.BillNumberID,
@@ -557,7 +545,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                             false);
                     }
 
-                    savepass.Result.AuditStatu = IfAuditStatus.IsVerified;
+                    savepass.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     savepass.Result.BillNumberid = input.BillNumberID;
 
                     return savepass;
@@ -568,7 +556,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             // bill that was verified; every other case reports that the bill was submitted for
             // audit.
             var str = _vret.Result(AuditingResult.NoNeedAudit) ? "\n 单据无需审核！" :
-                !input.Draft && _vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.IsVerified
+                !input.Draft && _vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.AuditedPass
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！";
 
@@ -576,7 +564,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             {
                 BillNumberid = _auditParams.BillNumberId,
                 State = BillHandleState.Null,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = _vret.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + str
             });
@@ -598,7 +586,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 {
                     Message = "参数{0}错误。".FormatString(nameof(SubcontractMaterialBackBillIndex_SaveDto)),
                     State = (BillHandleState)(-1),
-                    Type = MsgType.Error
+                    Type = MsgType.WithError
                 };
                 throw new BillHandleResultException(resulte);
             }

@@ -165,7 +165,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
 
             // Rejected and reviewed bills are reset to 0 so that SubmitAudit runs the audit rules
             // again after an edit; the original status is still used for the block below.
-            if (ifAudit == IfAuditStatus.Rejected || ifAudit == IfAuditStatus.Reviewed)
+            if (ifAudit == IfAuditStatus.TurnDown || ifAudit == IfAuditStatus.AuditedPass)
             {
                 input.IfAudit = (int)0;
             }
@@ -178,7 +178,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 return new BillHandleResult
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                 };
             }
@@ -186,7 +186,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -243,7 +243,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = verify.Msg,
-                        Type = MsgType.Error
+                        Type = MsgType.WithError
                     });
                 }
 
@@ -269,14 +269,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 {
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
-                    UpdateStatus = IfAuditStatus.Rejected
+                    UpdateStatus = IfAuditStatus.TurnDown
                 };
                 provider.UpdateBillIfAudit(doMainContext.dbContext, param);
             }
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -289,7 +289,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             var result = this.domainService.Save(doMainContext);
             // Only state 0 with a Success type goes on; any other result is returned as is, and
             // custom fields, attachments and seed are not written.
-            if (!(result.State == 0 && result.Type == MsgType.Success))
+            if (!(result.State == 0 && result.Type == MsgType.WithOk))
             {
                 return result;
             }
@@ -396,7 +396,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             return new BillHandleResult
             {
                 BillNumberid = indexEntiy.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", indexEntiy.BillCode)
             };
         }

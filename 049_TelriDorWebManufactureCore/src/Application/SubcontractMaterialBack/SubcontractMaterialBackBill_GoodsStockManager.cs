@@ -7,7 +7,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.ORMs;
 using System.Data;
 using TelriDor.Web.Core.Billings.Exceptions;
 

@@ -13,7 +13,6 @@ using TelriDor.Web.Core.Dogs;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.Bas;
 using TelriDor.DbConnection;
-using TelriDor.Web.Frameworks.Domain;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
@@ -34,18 +33,13 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractTask;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Manufacture.Core.Repository.ErpPlan;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.Framework.Domain.Objects.ValidationDomain.Rule;
 using System.Data.Common;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using Galbenia.Extension;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQC.Dtos.Save;
-using TelriDor.Web.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQC.Dtos;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill;
 using TelriDor.Web.Languages;
-using TelriDor.Web.CoreModules.Application.Application.Product.ProductPQSendBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQC;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
@@ -357,8 +351,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
             {
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.Fail,
-                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SubcontractPQSendBill)) + ex.HandleResult.Message
+                    State = BillHandleState.Error,
+                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE)) + ex.HandleResult.Message
                 };
             }
             catch (Exception ex)
@@ -366,8 +360,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                 string traceid = Logger.Error("生成委外送检单失败!", ex);
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.Fail,
-                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SubcontractPQSendBill)) + (string.IsNullOrEmpty(traceid) ? string.Empty : "异常ID：" + traceid)
+                    State = BillHandleState.Error,
+                    Message = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE)) + (string.IsNullOrEmpty(traceid) ? string.Empty : "异常ID：" + traceid)
                 };
             }
         }
@@ -455,7 +449,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                         // The output is turned into an unsaved send bill. The source bill's number
                         // and type were only needed for the lookups above.
                         output.BillNumberID = -1;
-                        output.BillType = BillType.SubcontractPQSendBill;
+                        output.BillType = BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE;
 
                         db.Commit();
                     }
@@ -532,10 +526,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
         {
             // The header supplies the new bill's number and date, and the code is then requested
             // for the generated content with that date.
-            BillHeaderDto header = appService.NewBill(BillType.SubcontractPQSendBill);
+            BillHeaderDto header = appService.NewBill(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE);
             var output = LoadSubcontractTaskBill(billnumberID, header);
             var obj = AutoMapperExtension.MapTo<SubcontractPQSendBillOutput, BillCodeDto>(output);
-            obj.BillType = BillType.SubcontractPQSendBill;
+            obj.BillType = BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE;
             obj.BillDate = header.BillDate;
             obj.DealBFullName = output.DealBName;
             output.BillCode = appService.GetBillCode(obj);
@@ -549,7 +543,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                 LoadBillInputDto inputDto = new LoadBillInputDto()
                 {
                     BillNumberID = billnumberID,
-                    BillType = BillType.SubcontractTaskOrderBill
+                    BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE
                 };
                 output = IocManager.Resolve<ISubcontractTaskAppService>().LoadBill(inputDto);
                 // Generation is refused unless the task order exists, is audited, is not stopped,
@@ -706,7 +700,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                 // Empty input is reported with an OK status and a message, not as an error.
                 genBills.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.OK,
+                    Result = GenBillOutputStatus.Success,
                     data = "参数不能为空"
                 });
                 return genBills;
@@ -715,14 +709,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
             foreach (var genItem in input.GenQCBillParams)
             {
                 //载入送检单信息
-                var pqSendBill = LoadBill(genItem.BillnumberId, BillType.SubcontractPQSendBill);
+                var pqSendBill = LoadBill(genItem.BillnumberId, BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE);
                 // Only send bills with IfAudit 1 or 4 may generate quality-check bills. Others are
                 // reported and skipped, while the rest of the batch still runs.
                 if (pqSendBill.IfAudit != 1 && pqSendBill.IfAudit != 4)
                 {
                     genBills.Add(new GenBillOutputPro()
                     {
-                        Result = GenBillOutputStatus.SERVERERROR,
+                        Result = GenBillOutputStatus.Fail,
                         data = string.Format(TelriDor.Web.Languages.App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, pqSendBill.BillCode)
                     });
                     continue;
@@ -737,7 +731,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                 {
                     genBills.Add(new GenBillOutputPro()
                     {
-                        Result = GenBillOutputStatus.SERVERERROR,
+                        Result = GenBillOutputStatus.Fail,
                         data = string.Format(TelriDor.Web.Languages.App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, pqSendBill.BillCode)
                     });
                     continue;
@@ -748,10 +742,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                 {
                     pqBill = new SubcontractQCBill_SaveDto()
                     {
-                        BillType = BillType.SubcontractQCBill,
+                        BillType = BillType.SUBCONTRACT_QCBILL_VCHTYPE,
                         BillCode = this.billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity
                         {
-                            BillType = BillType.SubcontractQCBill,
+                            BillType = BillType.SUBCONTRACT_QCBILL_VCHTYPE,
                             BillDate = (DateTime.Now).ToString("yyyy-MM-dd"),
                             DealBFullName = pqSendBill.DealBName,
                             DFullName = pqSendBill.DFullName,
@@ -771,7 +765,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                         DFullName = pqSendBill.DFullName,
                         ImportType = -888,
                         MakerName = input.UserName,
-                        Comment = string.Format(TelriDor.Web.Languages.App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SubcontractPQSendBill), pqSendBill.BillCode, pqSendBill.Details.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.SubcontractQCBill), input.UserName),
+                        Comment = string.Format(TelriDor.Web.Languages.App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE), pqSendBill.BillCode, pqSendBill.Details.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_QCBILL_VCHTYPE), input.UserName),
                         Explain = "",
                         Maker = input.UserId,
                         Draft = true,
@@ -796,7 +790,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                 {
                     Draft = true,
                     PID = a.PID,
-                    BillType = BillType.SubcontractQCBill,
+                    BillType = BillType.SUBCONTRACT_QCBILL_VCHTYPE,
                     UserCode = a.UserCode,
                     FullName = a.FullName,
                     PQType = a.PQType,
@@ -844,15 +838,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                     genBills.AddRange(BillCodes.Select(a => new GenBillOutputPro()
                     {
                         IsOk = true,
-                        Result = GenBillOutputStatus.OK,
-                        data = string.Format(TelriDor.Web.Languages.App_Lang.Applocation_Bill_Generate_Success, TelriDor.Web.Models.BillTypeOfTable.GetBillName(BillType.SubcontractQCBill), a)
+                        Result = GenBillOutputStatus.Success,
+                        data = string.Format(TelriDor.Web.Languages.App_Lang.Applocation_Bill_Generate_Success, TelriDor.Web.Models.BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_QCBILL_VCHTYPE), a)
                     }));
                 }
                 else
                 {
                     genBills.Add(new GenBillOutputPro()
                     {
-                        Result = GenBillOutputStatus.SERVERERROR,
+                        Result = GenBillOutputStatus.Fail,
                         data = r.Message
                     });
                 }
@@ -863,8 +857,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                 string traceid = Logger.Error("生成委外质检单失败!", ex);
                 genBills.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.SERVERERROR,
-                    data = string.Format(TelriDor.Web.Languages.App_Lang.Applocation_Bill_Generate_Fail, TelriDor.Web.Models.BillTypeOfTable.GetBillName(BillType.SubcontractQCBill)) + (string.IsNullOrEmpty(traceid) ? string.Empty : "异常ID：" + traceid)
+                    Result = GenBillOutputStatus.Fail,
+                    data = string.Format(TelriDor.Web.Languages.App_Lang.Applocation_Bill_Generate_Fail, TelriDor.Web.Models.BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_QCBILL_VCHTYPE)) + (string.IsNullOrEmpty(traceid) ? string.Empty : "异常ID：" + traceid)
                 });
             }
             return genBills;

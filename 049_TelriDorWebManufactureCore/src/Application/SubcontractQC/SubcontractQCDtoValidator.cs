@@ -5,7 +5,6 @@ using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.FrameWorks.Runtime.Dependency;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQC.Dtos.Save;
 using TelriDor.Web.Models;
@@ -104,7 +103,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
             if (resultDType.HasError()) { return resultDType; }
 
             //往来单位
-            var resultBtype = BtypeValidator.Validate(input.DealBID, -1, input.DealBName, "dealbid", "往来单位", BillType.loss);
+            var resultBtype = BtypeValidator.Validate(input.DealBID, -1, input.DealBName, "dealbid", "往来单位", BillType.SUBCONTRACT_QCBILL_VCHTYPE);
             if (resultBtype.HasError()) { return resultBtype; }
 
             return result;

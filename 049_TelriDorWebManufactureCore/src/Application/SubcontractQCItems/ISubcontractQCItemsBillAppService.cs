@@ -1,7 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems.Dtos;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Manufacture.Core.Application.StockInOut.Dtos.Save;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems
 {

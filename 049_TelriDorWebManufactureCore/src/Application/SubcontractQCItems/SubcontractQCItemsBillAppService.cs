@@ -17,16 +17,11 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.Core.Services;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems.Dtos;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.FrameWorks.Dtos;
-using TelriDor.Web.FrameWorks.Implements;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
-using TelriDor.Web.CoreModules.Application.Authorize;
-using TelriDor.Web.CoreModules.Application.Dtos;
-using TelriDor.Web.CoreModules.Application.PriceAuthorize;
 using JalviTec.ORM;
 using TelriDor;
 

@@ -24,7 +24,6 @@ using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Core.Billings.ValueHandlers;
-using Galbenia.Web.Script.Extensions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using Castle.Core;
 using TelriDor.Repository.Entitys.Bas;
@@ -146,7 +145,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                 message = message.Remove(message.Length - 1);
                 if (input.Details.Count() > 3)
                     message += "等";
-                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Failed, data = message + "没有单据明细可生成委外加工拒收单，请重新选择后重试" });
+                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = message + "没有单据明细可生成委外加工拒收单，请重新选择后重试" });
                 return result;
             }
             var batchResult = BatchSubcontractQCRejectBillGenerateSave(subcontractQCRejectBillInputs);
@@ -160,7 +159,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                 {
                     if (!subcontractQCRejectBillInputLookup.Contains(selfMadeQCRejectBillDetail.Key))
                     {
-                        result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Failed, data = "单据编号【" + selfMadeQCRejectBillDetail.FirstOrDefault().BillCode + "】没有数据可生成委外加工拒收单，请重新选择后重试" });
+                        result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = "单据编号【" + selfMadeQCRejectBillDetail.FirstOrDefault().BillCode + "】没有数据可生成委外加工拒收单，请重新选择后重试" });
                     }
                 }
             }
@@ -552,7 +551,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                     // This SID is overwritten a few lines below by the user's default SID, so the
                     // final value is the user's one.
                     subcontractQCRejectBillInput.SID = (int)BillSubTypeEnum.DefectProduct;
-                    subcontractQCRejectBillInput.BillType = BillType.SubcontractQCReject;
+                    subcontractQCRejectBillInput.BillType = BillType.SUBCONTRACT_REJECTBILL_VCHTYPE;
                     subcontractQCRejectBillInput.BillNumberID = -1;
                     subcontractQCRejectBillInput.ImportType = -888;
                     // The bill date is always "now" for generated bills, regardless of the source
@@ -585,7 +584,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                         // Clears the copied identity so each detail is inserted as a new row; the
                         // origin is preserved in the From* fields set above.
                         detail.BillNumberId = 0;
-                        detail.BillType = BillType.SubcontractQCReject;
+                        detail.BillType = BillType.SUBCONTRACT_REJECTBILL_VCHTYPE;
                         detail.ID = 0;
                         detail.ShowOrder = ii;
                         detail.__RowIndex = ii;
@@ -617,7 +616,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                 // always blank, so the success text quoting the bill code is what gets reported.
                 if (!string.IsNullOrWhiteSpace(batchGenerateMetaData.Message))
                 {
-                    temGen.Result = GenBillOutputStatus.Failed;
+                    temGen.Result = GenBillOutputStatus.Fail;
                     temGen.data = batchGenerateMetaData.Message;
                     tempResult.Add(temGen);
                 }
@@ -626,14 +625,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                     if (!string.IsNullOrWhiteSpace(batchGenerateMetaData.Message))
                     {
                         temGen.IsOk = true;
-                        temGen.Result = GenBillOutputStatus.Ok;
+                        temGen.Result = GenBillOutputStatus.Success;
                         temGen.data = batchGenerateMetaData.Message;
                     }
                     else
                     {
                         temGen.IsOk = true;
                         temGen.data = "生成的委外加工拒收单单据编号为:【" + batchGenerateMetaData.BillCode + "】";
-                        temGen.Result = GenBillOutputStatus.Ok;
+                        temGen.Result = GenBillOutputStatus.Success;
                     }
                     tempResult.Add(temGen);
                 }
@@ -684,7 +683,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
             // This ImportType is overwritten by -888 below, so the earlier value never reaches the
             // caller.
             result.ImportType = -598;
-            var billHeader = IocManager.Resolve<TelriDor.Web.BillPublicService.Common.IPublicAppService>().NewBill(TelriDor.Web.Models.BillType.SubcontractQCReject);
+            var billHeader = IocManager.Resolve<TelriDor.Web.BillPublicService.Common.IPublicAppService>().NewBill(TelriDor.Web.Models.BillType.SUBCONTRACT_REJECTBILL_VCHTYPE);
             result.BillDate = billHeader.BillDate.FormatDate("yyyy-MM-dd");
             result.BillCode = billHeader.BillCode;
             result.Maker = billHeader.Maker;
@@ -770,7 +769,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                         result.Details.ToList().ForEach(item => { item.BillNumberID = -1; item.ID = 0; });
                     }
                     result.BillNumberID = -1;
-                    result.BillType = BillType.SubcontractQCReject;
+                    result.BillType = BillType.SUBCONTRACT_REJECTBILL_VCHTYPE;
                     return result;
                 }
                 catch (Exception ex)

@@ -2,7 +2,6 @@ using Galbenia.Web.Extensions;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks.Dtos;
-using TelriDor.Web.FrameWorks.Models;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;

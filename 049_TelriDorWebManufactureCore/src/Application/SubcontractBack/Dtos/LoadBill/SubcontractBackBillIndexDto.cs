@@ -16,7 +16,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.LoadBil
     /// </summary>
     [Serializable]
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
-    public class SubcontractBackBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillUserDefineIndexAgreeOn
+    public class SubcontractBackBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillUserDefineIndexAgreeOn, IBillIndexAgreeOn
     {
         /// <summary>
         /// 客户端展示界面类型

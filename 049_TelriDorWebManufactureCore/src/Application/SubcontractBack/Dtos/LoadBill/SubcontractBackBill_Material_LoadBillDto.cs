@@ -7,8 +7,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.LoadBil
     using TelriDor;
     using TelriDor.Web.Models;
     using TelriDor.Web.Models.Bill;
-    using TelriDor.Web.CommonModules.Ptypes;
-    using TelriDor.Web.CommonModules.Ptypes.Dto;
 
     /// <summary>
     /// 委外加工单半成品明细显示模型

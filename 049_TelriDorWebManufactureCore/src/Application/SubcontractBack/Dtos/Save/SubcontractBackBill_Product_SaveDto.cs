@@ -6,14 +6,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.Save
     using System.Runtime.Serialization; //序列化的命名空间
     using TelriDor.Web.Models;
     using TelriDor.Web.Models.Bill;
-    using TelriDor.Web.CommonModules.Ptypes;
-    using TelriDor.Web.CommonModules.Ptypes.Dto;
 
     /// <summary>
     /// 委外加工单产品产成品保存模型数据结构
     /// </summary>
     [Serializable]
-    public class SubcontractBackBill_Product_SaveDto : BillBase_DetailsModel, IPtypeEntityAgreeOn
+    public class SubcontractBackBill_Product_SaveDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int
     {
         /// <summary>
         /// 单据类型 

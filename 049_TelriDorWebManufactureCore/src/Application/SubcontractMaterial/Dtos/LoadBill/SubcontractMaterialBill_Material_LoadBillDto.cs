@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.StockManager;
 using System;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial.Dtos.LoadBill
@@ -12,7 +11,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial.Dtos.Loa
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class SubcontractMaterialBill_Material_LoadBillDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
+    public class SubcontractMaterialBill_Material_LoadBillDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
     {
         /// <summary>
         /// 物料默认计价方式

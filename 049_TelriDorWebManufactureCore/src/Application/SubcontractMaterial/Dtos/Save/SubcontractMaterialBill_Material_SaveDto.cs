@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.StockManager;
 using System;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial.Dtos.Save
@@ -11,7 +10,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial.Dtos.Sav
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class SubcontractMaterialBill_Material_SaveDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
+    public class SubcontractMaterialBill_Material_SaveDto : BillBase_DetailsModel, IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
     {
         /// <summary>
         /// Defaults to draft, so a line counts as a draft unless the caller clears this.

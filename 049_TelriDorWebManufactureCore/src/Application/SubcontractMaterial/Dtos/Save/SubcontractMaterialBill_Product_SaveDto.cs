@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.StockManager;
 using System;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial.Dtos.Save
@@ -12,7 +11,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial.Dtos.Sav
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
 
-    public class SubcontractMaterialBill_Product_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SubcontractMaterialBill_Product_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
         /// <summary>
         /// 前端行号

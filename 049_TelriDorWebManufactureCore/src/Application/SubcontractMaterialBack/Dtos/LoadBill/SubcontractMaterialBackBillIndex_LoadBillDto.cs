@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.BillIndexs;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos.LoadBill
 {
@@ -11,7 +10,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos
     /// Header returned when loading a bill; the explicit interface members below all map to the
     /// base model, so every interface sees the same values.
     /// </summary>
-    public class SubcontractMaterialBackBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillUserDefineIndexAgreeOn
+    public class SubcontractMaterialBackBillIndex_LoadBillDto : BillBase_IndexModel, INewBillResponse, IBillUserDefineIndexAgreeOn, IBillIndexAgreeOn
     {
         /// <summary>
         /// Grid layout used by the client.

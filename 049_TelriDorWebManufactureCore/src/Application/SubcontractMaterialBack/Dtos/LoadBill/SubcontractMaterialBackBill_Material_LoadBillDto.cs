@@ -3,7 +3,6 @@ using TelriDor;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Models.BillIndexs;
 
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos.LoadBill
@@ -14,7 +13,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class SubcontractMaterialBackBill_Material_LoadBillDto:BillBase_DetailsModel, IDto, IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IPtypeEntityAgreeOn, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
+    public class SubcontractMaterialBackBill_Material_LoadBillDto:BillBase_DetailsModel, IDto, IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
     {
         /// <summary>
         /// Costing method used for this line.

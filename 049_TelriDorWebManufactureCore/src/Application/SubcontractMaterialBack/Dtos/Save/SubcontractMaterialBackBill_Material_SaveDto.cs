@@ -12,7 +12,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class SubcontractMaterialBackBill_Material_SaveDto:BillBase_DetailsModel, IDto, IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IPtypeEntityAgreeOn, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
+    public class SubcontractMaterialBackBill_Material_SaveDto:BillBase_DetailsModel, IDto, IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillSerialEntityAgreeOn
     {
         public int BillType { get; set; }
         

@@ -7,7 +7,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos
     /// Finished product line sent when saving; not serializable and without lower-cased keys,
     /// unlike the material line.
     /// </summary>
-    public class SubcontractMaterialBackBill_Product_SaveDto : IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IDto, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SubcontractMaterialBackBill_Product_SaveDto : IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IDto, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
         /// <summary>
         /// Row index of the line on the client grid.

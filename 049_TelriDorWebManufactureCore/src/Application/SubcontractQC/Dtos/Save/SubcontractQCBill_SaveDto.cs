@@ -2,7 +2,6 @@ using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.CommonModules.Validation.UserParam;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
-using TelriDor.Web.Manufacture.Core.Domain.QCI.Entities;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
