@@ -1601,6 +1601,26 @@ namespace TelriDor.Web.Models
         /// 暂估出库单
         /// </summary>
         ESTIMATE_CK_195 = 2801,
+        /// <summary>
+        /// 自制需求调整单 (numbers not shown by the project)
+        /// </summary>
+        PlanAdjust = 3700,
+        /// <summary>
+        /// 自制需求确认单 (numbers not shown by the project)
+        /// </summary>
+        PlanConform = 3701,
+        /// <summary>
+        /// 原材料通知单在途 (numbers not shown by the project)
+        /// </summary>
+        原材料通知单在途 = 3702,
+        /// <summary>
+        /// 半成品通知单在途 (numbers not shown by the project)
+        /// </summary>
+        半成品通知单在途 = 3703,
+        /// <summary>
+        /// 外协发料通知单在途 (numbers not shown by the project)
+        /// </summary>
+        外协发料通知单在途 = 3704,
         #endregion
     }
 }

@@ -161,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.警告,
+                    Type = MsgType.WithError,
                     State = BillHandleState.Error,
                     Message = "未知异常",
                     BillNumberid = passIndexEntity.BillNumberID
@@ -187,7 +187,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
                 result.State = BillHandleState.Error;
-                result.Type = MsgType.警告;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -215,7 +215,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -235,7 +235,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
                     // Settle returns nothing, so this check sees the same result that passed the
                     // check above; it is redundant unless a step mutates result in place.
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -254,7 +254,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.警告,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }
@@ -278,14 +278,14 @@ namespace TelriDor.Web.Manufacture.Core.Application
         /// Unlike Save, this skips the audit, permission, existence, date, draft-stock and
         /// bill-code checks in save and calls SaveCore directly, and it never calls Before.
         /// </summary>
-        public virtual BillResultOutput GenerateSave(TDto input, int eid, BillOperationLog.BillOperationType type, bool isPass = false)
+        public virtual BillResultOutput GenerateSave(TDto input, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type, bool isPass = false)
         {
             if (input == null)
             {
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
                 result.State = BillHandleState.Error;
-                result.Type = MsgType.警告;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -308,7 +308,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = SaveCore(input, doMainContext);
-                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -316,7 +316,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
                     BillNumberID = result.BillNumberid;
 
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -333,7 +333,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         passBillEntity.PostTime = DateTime.Now;
                         passBillEntity.SID = input.GetIntValue("SID") ?? 0;
                         result = passVch(dbContext, passBillEntity);
-                        if (result == null || result.Type != MsgType.正确)
+                        if (result == null || result.Type != MsgType.WithOk)
                         {
                             dbContext.Rollback();
                             return new BillResultOutput(result);
@@ -348,12 +348,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
                             dbContext.Rollback();
                             return new BillResultOutput(new BillHandleResult
                             {
-                                Type = MsgType.警告,
+                                Type = MsgType.WithError,
                                 State = BillHandleState.Error,
                                 Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                             });
                         }
-                        if (result == null || result.Type != MsgType.正确)
+                        if (result == null || result.Type != MsgType.WithOk)
                         {
                             dbContext.Rollback();
                             return new BillResultOutput(result);
@@ -380,7 +380,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.警告,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }
@@ -445,7 +445,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
         private BillHandleResult save(TDto input, DomainEntityContext<TEntity> doMainContext)
         {
             var auditValidationResult = AuditValidation(input, doMainContext); //审核前验证
-            if (auditValidationResult.Type != MsgType.正确)
+            if (auditValidationResult.Type != MsgType.WithOk)
             {
                 // Rolls back the caller's transaction early; the caller then checks the same
                 // result and calls Rollback a second time.
@@ -491,7 +491,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
             auditValidationResult = SaveCore(input, doMainContext);
 
-            if (configuration.Settings.IsDraftQty && auditValidationResult.Type == MsgType.正确 && auditValidationResult.State == BillHandleState.Success
+            if (configuration.Settings.IsDraftQty && auditValidationResult.Type == MsgType.WithOk && auditValidationResult.State == BillHandleState.Success
                 && !input.IsAllModify)
             {
                 var draftQtyStock = DraftQtyStock(db);
@@ -512,7 +512,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             var submitResult = SubmitAudit(input, doMainContext);
             // A failed submit or audit replaces the save result, so the caller sees that error and
             // rolls back.
-            if (submitResult.Type != MsgType.正确)
+            if (submitResult.Type != MsgType.WithOk)
             {
                 return submitResult;
             }
@@ -530,7 +530,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
                 result.State = BillHandleState.Error;
-                result.Type = MsgType.警告;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -561,7 +561,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         Entity = entity
                     };
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -575,7 +575,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     passIndexEntity.PostTime = DateTime.Now;
                     passIndexEntity.SID = input.GetIntValue("SID") ?? 0;
                     result = passVch(dbContext, passIndexEntity);
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -587,12 +587,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         dbContext.Rollback();
                         return new BillResultOutput(new BillHandleResult
                         {
-                            Type = MsgType.警告,
+                            Type = MsgType.WithError,
                             State = BillHandleState.Error,
                             Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                         });
                     }
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -615,7 +615,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.警告,
+                        Type = MsgType.WithError,
                         State = BillHandleState.Error,
                         Message = ex.Message
                     });
@@ -656,7 +656,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
             BillNumberID = result.BillNumberid;
             // Posting removes the bill's draft stock; a modify post keeps it, since the modify
             // save did not add any.
-            if (configuration.Settings.IsDraftQty && result.Type == MsgType.正确 && result.State == BillHandleState.Success
+            if (configuration.Settings.IsDraftQty && result.Type == MsgType.WithOk && result.State == BillHandleState.Success
                 && !entity.IsAllModify)
             {
                 //  草稿库存减少.
@@ -666,7 +666,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
             // Only a result of type 正确 is settled; State is not checked here, unlike the
             // draft-stock step above.
-            if (result.Type == MsgType.正确)
+            if (result.Type == MsgType.WithOk)
             {
                 Settle(db, new PassBillIndexEntity()
                 {
@@ -790,7 +790,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
 
         }
 
-        protected virtual void RecordBillOperationLog(TEntity input, int eid, BillOperationLog.BillOperationType type)
+        protected virtual void RecordBillOperationLog(TEntity input, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
         }
 
@@ -808,7 +808,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(input));
                 result.State = BillHandleState.Error;
-                result.Type = MsgType.警告;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -847,7 +847,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     AllModifySaveBefore(doMainContext);
 
                     var result = save(input, doMainContext);
-                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.正确)
+                    if ((result.State != BillHandleState.Success) || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -876,7 +876,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     // subtraction, matching the skipped addition in save.
                     passIndexEntity.IsAllModify = input.IsAllModify;
                     result = passVch(dbContext, passIndexEntity);
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -888,12 +888,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
                         dbContext.Rollback();
                         return new BillResultOutput(new BillHandleResult
                         {
-                            Type = MsgType.警告,
+                            Type = MsgType.WithError,
                             State = BillHandleState.Error,
                             Message = string.Format("单据过账失败,请确认后重试！{0}", "检查过账后单据的Draft状态异常！")
                         });
                     }
-                    if (result == null || result.Type != MsgType.正确)
+                    if (result == null || result.Type != MsgType.WithOk)
                     {
                         dbContext.Rollback();
                         return new BillResultOutput(result);
@@ -917,7 +917,7 @@ namespace TelriDor.Web.Manufacture.Core.Application
                     dbContext.Rollback();
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.警告,
+                        Type = MsgType.WithError,
                         Message = ex.Message
                     });
                 }

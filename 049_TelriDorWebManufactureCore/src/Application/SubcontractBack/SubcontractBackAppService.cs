@@ -384,7 +384,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             var verfyRust = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(arp);
             // The bill is already saved as a draft at this point, so a failed check only reports
             // the problem and does not roll anything back.
-            if (verfyRust.Result(AuditingResult.FAIL))
+            if (verfyRust.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
@@ -404,7 +404,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                                              input.BID ?? 0,
                                              input.EID ?? 0,
                                              input.DID ?? 0,
-                                             input.Details.Sum(a => a.CostTotal), BillOperationType.Save, true);
+                                             input.Details.Sum(a => a.CostTotal), BillOperationType.Add, true);
             #region 制单人审核
             var auditMaker = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams
             {
@@ -425,7 +425,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                                                 input.BID ?? 0,
                                                 input.EID ?? 0,
                                                 input.DID ?? 0,
-                                                input.Details.Sum(a => a.CostTotal), BillOperationType.AuditAndPass, true);
+                                                input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
 
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -440,7 +440,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                               input.BID ?? 0,
                               input.EID ?? 0,
                               input.DID ?? 0,
-                              input.Details.Sum(a => a.CostTotal), BillOperationType.SaveAndPass, false);
+                              input.Details.Sum(a => a.CostTotal), BillOperationType.Pass, false);
                     }
 
                     // The result is marked as audited even when the pass failed.
@@ -454,7 +454,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             #endregion
             // "No audit needed" takes priority. "Audit complete" appears only in the non-draft,
             // maker-audited case that did not auto-pass.
-            var appendMsg = verfyRust.Result(AuditingResult.BILL_AllOW_ACCESS) ? "\n 单据无需审核！"
+            var appendMsg = verfyRust.Result(AuditingResult.Success) ? "\n 单据无需审核！"
                 : ((!input.Draft) && verfyRust.IsSuccess() && auditMaker.IsSuccess() && auditMaker.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {

@@ -180,7 +180,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
         protected override BillHandleResult AuditValidation(SubcontractBackBillIndex_SaveDto input, DomainEntityContext<SubcontractBackBillIndex_Entity> doMainContext)
         {
-            IfAuditStatus result = IfAuditStatus.初始验证;
+            IfAuditStatus result = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider auditinfo = IocInstance.Resolve<IBillAuditingProvider>();
 
             var queryDto = new QueryBillStatusDto();
@@ -192,7 +192,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
             // A rejected or draft bill is treated as never submitted (0), so a later save runs
             // approval again instead of keeping the old status.
-            if (result == IfAuditStatus.审批拒绝 || result == IfAuditStatus.草稿保存)
+            if (result == IfAuditStatus.TurnDown || result == IfAuditStatus.OriginalDraft)
             {
                 input.IfAudit = 0;
             }
@@ -201,11 +201,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             doMainContext.Entity.IfAudit = input.IfAudit;
             // Bills that are under review or moving through an approval flow may not be changed; a
             // prompt is returned instead of a normal result.
-            if (result == IfAuditStatus.审核中 || result == IfAuditStatus.流转中)
+            if (result == IfAuditStatus.Auditing || result == IfAuditStatus.WaitAudit)
             {
-                return new BillHandleResult() { BillNumberid = input.BillNumberID, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode), Type = MsgType.提示 };
+                return new BillHandleResult() { BillNumberid = input.BillNumberID, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode), Type = MsgType.WithError };
             }
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.正常 };
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         protected override BillHandleResult SubmitAudit(SubcontractBackBillIndex_SaveDto input, DomainEntityContext<SubcontractBackBillIndex_Entity> doMainContext)
@@ -259,18 +259,18 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
                 // Having no approval permission aborts the save by throwing, so the caller's
                 // transaction is not committed on this path.
-                if (result.Result(AuditingResult.无操作权限))
+                if (result.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = result.Msg,
-                        Type = MsgType.提示
+                        Type = MsgType.WithError
 
                     });
                 }
 
-                else if (result.Result(AuditingResult.审核规则))
+                else if (result.Result(AuditingResult.WithAuditConfirm))
                 {
                     // An approval rule matched, so the save is committed here and a SaveFinish
                     // result carrying the rule message is returned, which ends the flow before the
@@ -279,8 +279,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.SaveFinish,
-                        Type = MsgType.保存提示,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = result.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -292,13 +292,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                     var dto = new BillAuditUpdateDto();
                     dto.BillnumberID = doMainContext.Entity.BillNumberID;
                     dto.BillType = (BillType)doMainContext.Entity.BillType;
-                    dto.UpdateStatus = IfAuditStatus.草稿保存;
+                    dto.UpdateStatus = IfAuditStatus.OriginalDraft;
                     var updateBillIfAuditDto = dto;
                     iBillAuditingProvider.UpdateBillIfAudit(doMainContext.dbContext, updateBillIfAuditDto);
                 }
 
             }
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.正常 };
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
 
         }
 
@@ -307,9 +307,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             var dbContext = doMainContext.dbContext;
             var result = domainService.Save(doMainContext);
             // Custom columns, accounts, attachments and the code seed are written only when the
-            // domain save reports InitFinish with a normal message type; any other result is
+            // domain save reports Success with a normal message type; any other result is
             // returned as is, with none of these steps run.
-            if (result.State == BillHandleState.InitFinish && result.Type == MsgType.正常)
+            if (result.State == BillHandleState.Success && result.Type == MsgType.WithOk)
             {
                 //保存自定义列   
                 billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail, dbContext);

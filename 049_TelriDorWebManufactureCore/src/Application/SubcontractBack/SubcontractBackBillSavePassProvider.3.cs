@@ -144,8 +144,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             // Both outputs are seeded so they can be read back after the call. Any nonzero
             // @intReturn is raised as a PromptException carrying the procedure's message, which
             // aborts the post.
-            sqlParam.AddOutParams("@intReturn", 0);
-            sqlParam.AddOutParams("@strMsg", "");
+            sqlParam.AddOutParams("@intReturn", 0, System.Data.DbType.Int32);
+            sqlParam.AddOutParams("@strMsg", "", System.Data.DbType.String);
 
             db.Execute("GP_Serial_SubcontractBackBill_Product",
                 sqlParam, db.Transaction, 
@@ -182,8 +182,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             sqlParam.Add("@intKID", entity_SerialPost.KID);
             sqlParam.Add("@intSID", entity_SerialPost.SID);
             sqlParam.Add("@intDealBID", entity_SerialPost.DealBID);
-            sqlParam.AddOutParams("@intReturn", 0);
-            sqlParam.AddOutParams("@strMsg", "");
+            sqlParam.AddOutParams("@intReturn", 0, System.Data.DbType.Int32);
+            sqlParam.AddOutParams("@strMsg", "", System.Data.DbType.String);
 
             db.Execute("GP_Serial_AllModify_SubcontractBackBill_Product",
                 sqlParam, db.Transaction, 

@@ -10,13 +10,14 @@ using TelriDor.Web.Manufacture.Core.Domain.SubcontractBack;
 using System.Data;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 {
     /// <summary>
     /// 委托加工退货单审核
     /// </summary>
-    public class SubcontractBackBillSavePassProvider: SubcontractBaseBillPassVchProvider<SubcontractBackBillIndex_SaveDto, SubcontractBackBillIndex_Entity>, IPerThreadDependency
+    public partial class SubcontractBackBillSavePassProvider: SubcontractBaseBillPassVchProvider<SubcontractBackBillIndex_SaveDto, SubcontractBackBillIndex_Entity>, IPerThreadDependency
     {
         protected override void CreateModifyTempTable(SubcontractBackBillIndex_SaveDto input, IDbContext db)
         {

@@ -219,7 +219,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             var auditingResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(auditingEngine);
             // On a verification exception the bill stays a draft and the message tells the user
             // so; no operation log is written.
-            if (auditingResult.Result(AuditingResult.Exception))
+            if (auditingResult.Result(AuditingResult.Error))
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = auditingEngine.BillNumberId,
@@ -230,7 +230,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             //保存草稿
             base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID,
                 input.DID, input.Details.Sum(a => a.Total),
-                BillOperationType.SaveDraftBill);
+                BillOperationType.保存草稿);
             //审核
             var makerAuditResult = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
@@ -244,7 +244,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             {
                 base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID,
                   input.DID, input.Details.Sum(a => a.Total),
-                 BillOperationType.MakerAuditingBill);
+                 BillOperationType.Auditing);
 
                 // Drafts never auto-post, even when the audit passes and the setting allows it.
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -253,7 +253,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                     if (output.Result.Type == MsgType.WithOk)
                         base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID,
                        input.DID, input.Details.Sum(a => a.Total),
-                       BillOperationType.SavePassBill, false);
+                       BillOperationType.Pass, false);
                     // The status is forced to Passed even if posting failed, since the audit
                     // itself already passed.
                     output.Result.AuditStatu = IfAuditStatus.AuditedPass;
@@ -263,7 +263,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             }
             // State is OperationFailed while Type is Success: the save worked but the bill was not
             // posted, and callers read both.
-            var message = auditingResult.Result(AuditingResult.HasVerify) ? "\n 单据无需审核！" :
+            var message = auditingResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
                 (!input.Draft && auditingResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
             return new BillResultOutput(new BillHandleResult
             {
@@ -390,7 +390,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 }
                 // The log for an import records zero for both business-partner ids and for the
                 // amount.
-                base.RecordBillOperationLog(result.Result.BillNumberid, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, 0, entity.EID, entity.DID, Decimal.Zero, BillOperationType.ImportBill);
+                base.RecordBillOperationLog(result.Result.BillNumberid, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, 0, entity.EID, entity.DID, Decimal.Zero, BillOperationType.BillImport);
                 info.Success(msg);
             }
             catch (BillHandleResultException err)

@@ -25,6 +25,7 @@ using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BillPublicService.CommonDomain;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
 {
@@ -173,19 +174,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             input.IfAudit = (int)ifAudit;
             // If auditing is forbidden or already done, IfAudit is stored as 0, so SubmitAudit
             // goes through its audit branch unless 0 is the "no flag" value.
-            if (ifAudit == IfAuditStatus.禁止审核 || ifAudit == IfAuditStatus.已经审核)
+            if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.AuditedPass)
             {
                 input.IfAudit = 0;
             }
             doMainContext.Entity.IfAudit = input.IfAudit;
             // A bill that is in approval, or whose approval is finished, cannot be saved again
             // through this path.
-            if (ifAudit == IfAuditStatus.审批中 || ifAudit == IfAuditStatus.已经完成)
+            if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.UserNoFind,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                 };
             }
@@ -201,7 +202,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             IBillAuditingProvider BillAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             // The audit check runs whenever the flag is anything other than "no forbid-audit
             // flag".
-            if (input.IfAudit != (int)IfAuditStatus.无禁止审核标识)
+            if (input.IfAudit != (int)IfAuditStatus.AuditedPass)
             {
                 MapperConfiguration config = new MapperConfiguration(configExpression =>
                 {
@@ -219,10 +220,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = verify.Msg,
-                        Type = MsgType.UserNoFind
+                        Type = MsgType.WithError
                     });
                 }
-                else if (verify.Result(AuditingResult.必须保存))
+                else if (verify.Result(AuditingResult.WithAuditConfirm))
                 {
                     // When the outcome is "must save", the transaction is committed here and the
                     // method returns without posting, so the caller gets NeedAudit with the audit
@@ -232,7 +233,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.NeedAudit,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verify.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -243,7 +244,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                     {
                         BillnumberID = doMainContext.Entity.BillNumberID,
                         BillType = (BillType)doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.禁止审核
+                        UpdateStatus = IfAuditStatus.NoNeedAudit
                     };
                     // Otherwise the bill is marked as audit-forbidden, so that posting can go
                     // ahead.

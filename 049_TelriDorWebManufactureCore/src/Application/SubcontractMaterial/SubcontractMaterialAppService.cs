@@ -427,12 +427,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             var saveResult = this.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(optionData);
             // A failed pre-check returns a rejection. The bill stays a draft and no operation is
             // logged.
-            if (saveResult.Result(AuditingResult.Fail))
+            if (saveResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = optionData.BillNumberId,
-                    State = (BillHandleState)BillHandleState.驳回,
+                    State = (BillHandleState)BillHandleState.Error,
                     Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{saveResult.Msg}",
                 });
@@ -448,7 +448,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     input.BID ?? 0,
                     input.EID, input.DID,
                     input.Details.Sum(a => a.CostTotal),
-                    BillOperationType.托收,
+                    BillOperationType.Pass,
                     true);
 
             //制单人审核
@@ -461,7 +461,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 });
 
             //审核后续操作
-            if (saveResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.已审核)
+            if (saveResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 this.RecordBillOperationLog(
                     input.BillNumberID,
@@ -473,7 +473,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     input.EID,
                     input.DID,
                     input.Details.Sum(a => a.CostTotal),
-                    BillOperationType.审核,
+                    BillOperationType.AuditedPass,
                     true);
 
 
@@ -495,13 +495,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                             input.EID,
                             input.DID,
                             input.Details.Sum(a => a.CostTotal),
-                            BillOperationType.过账,
+                            BillOperationType.Pass,
                             false);
                     }
 
                     // The audit status and bill number are set on the result even when posting
                     // failed. The posting log entry is written only on success.
-                    passResult.Result.AuditStatu = IfAuditStatus.已审核;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberID;
                     return passResult;
                 }
@@ -510,14 +510,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             var actionMsg = string.Empty;
             // NoAudit takes precedence over the other messages. For a draft, an audited bill still
             // gets the "submitted" message.
-            if (saveResult.Result(AuditingResult.NoAudit))
+            if (saveResult.Result(AuditingResult.NotSet))
             {
                 actionMsg = "\n 单据无需审核！";
             }
             else if (input.Draft == false
                 && saveResult.IsSuccess()
                 && makerAuditResult.IsSuccess()
-                && makerAuditResult.IfAudit == IfAuditStatus.已审核)
+                && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 actionMsg = "\n 单据审核完成！";
             }
@@ -529,7 +529,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = optionData.BillNumberId,
-                State = BillHandleState.成功,
+                State = BillHandleState.Success,
                 Type = MsgType.WithOk,
                 MetaData = saveResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{actionMsg}"
@@ -634,7 +634,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 BillHandleResult result = new BillHandleResult();
                 result.Message = StringExtensions.FormatString("参数{0}错误。",
                     ("SubcontractMaterialBillIndex_SaveDto"));
-                result.State = BillHandleState.驳回;
+                result.State = BillHandleState.Error;
                 result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }

@@ -106,7 +106,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             // less passes without any warehouse check.
             if (data.KOutID > 0)//出庫仓库
             {
-                var koutidCheckResult = KtypeValidator.Validate(data.KOutID, data.SID, -1, data.KOutFullName, "koutid", "出库仓库", Web.Models.BillType.通用进销存单据);
+                var koutidCheckResult = KtypeValidator.Validate(data.KOutID, data.SID, -1, data.KOutFullName, "koutid", "出库仓库", Web.Models.BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE);
                 if (koutidCheckResult.HasError()) return koutidCheckResult;
             }
             var eidCheckResult = EtypeValidator.Validate(data.EID, -1, data.EFullName, "eid", "经手人");//经手人
@@ -345,7 +345,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     var ummuidCheckResult = CommonAppValidator.CheckUnit(db, item.PID, item.MUID, index, item.FullName, "usercode", false, false).WithGridMaterialBinder(index);
                     if (ummuidCheckResult.HasError()) return ummuidCheckResult;
                     //仓库验证
-                    var kidCheckResult = KtypeValidator.Validate(db, item.KID, target.SID, index, item.KFullName, "kid", "出库仓库", Web.Models.BillType.通用进销存单据).WithGridMaterialBinder(index);
+                    var kidCheckResult = KtypeValidator.Validate(db, item.KID, target.SID, index, item.KFullName, "kid", "出库仓库", Web.Models.BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE).WithGridMaterialBinder(index);
                     if (kidCheckResult.HasError()) return kidCheckResult;
                     //货位验证
                     var cargoidCheckResult = CargoValidator.Validate(item.CargoID, index, item.KID, item.CargoFullName, "cargoid", "货位").WithGridMaterialBinder(index);

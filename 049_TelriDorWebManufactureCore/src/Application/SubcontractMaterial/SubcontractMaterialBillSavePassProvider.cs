@@ -328,7 +328,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 auditSource.UserDefineIndex = doMainContext.Entity.UserDefineIndex;
                 auditSource.UserDefineDetail = doMainContext.Entity.UserDefineDetail;
                 var result = auditProvider.Verify(auditSource);
-                if (result.Result(AuditingResult.RequestError))
+                if (result.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult()
                     {
@@ -339,14 +339,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 }
                 // When a flow starts, the save is committed here and an Audit-type result is
                 // returned carrying the flow data. The bill does not get marked passed.
-                if (result.Result(AuditingResult.StartAuditing))
+                if (result.Result(AuditingResult.WithAuditConfirm))
                 {
                     doMainContext.dbContext.Commit();
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.Audit,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = result.Msg,
                         Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"
                     };
@@ -514,7 +514,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
 
             //记录操作批次
             BillOperationLogHandler.RecordBillOperationLog(entity.Entity.BillNumberID, entity.Entity.BillType, "dbo.Bill_SubcontractIndex", false,
-                BillOperationType.InOutboundBillSave_SubcontractMaterialBill, db);
+                BillOperationType.Add, db);
 
 
         }

@@ -47,8 +47,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             var paras = new SqlDbParameters();
             paras.Add("@intBillNumberID", Entity.BillNumberID);
             paras.Add("@intBillType", Entity.BillType);
-            paras.AddOutParams("@intReturn", 0);
-            paras.AddOutParams("@strMsg", "");
+            paras.AddOutParams("@intReturn", 0, System.Data.DbType.Int32);
+            paras.AddOutParams("@strMsg", "", System.Data.DbType.String);
             // This runs inside the caller's transaction, so the check sees the same data that the
             // deduction will change.
             this.dbContext.Execute("GP_Post_CheckQty_AVE_SubcontractMaterialBill", paras, dbContext.Transaction, commandType: System.Data.CommandType.StoredProcedure);
@@ -73,8 +73,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             paras.Add("@Poster", Entity.Poster);
             paras.Add("@intBillNumberID", Entity.BillNumberID);
             paras.Add("@intBillType", Entity.BillType);
-            paras.AddOutParams("@intReturn", 0);
-            paras.AddOutParams("@strMsg", "");
+            paras.AddOutParams("@intReturn", 0, System.Data.DbType.Int32);
+            paras.AddOutParams("@strMsg", "", System.Data.DbType.String);
 
             this.dbContext.Execute("GP_Post_AVE_SubcontractMaterialBill_Substract", paras, dbContext.Transaction, commandType: System.Data.CommandType.StoredProcedure);
             var intReturn = paras.Get<int>("@intReturn");

@@ -463,7 +463,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 .SaveAuditingVerify(_auditParams);
 
             //判断审核是否通过
-            if (_vret.Result(AuditingResult.IsSOrderSave))
+            if (_vret.Result(AuditingResult.WithAuditConfirm))
             {
                 var res = new BillResultOutput(new BillHandleResult()
                 {
@@ -488,7 +488,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 input.EID,
                 input.DID,
                 input.Details.Sum(a=>a.CostTotal),
-                BillOperationType.Save,
+                BillOperationType.Add,
                 true);
 
             //进行单据保存提交 即调用 MakerAudit
@@ -519,7 +519,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     input.EID,
                     input.DID,
                     input.Details.Sum(a=>a.CostTotal),
-                    BillOperationType.Audit,
+                    BillOperationType.AuditedPass,
                     true);
 
                 // Auto-posting runs only for non-draft bills, and only when the
@@ -541,7 +541,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                             input.EID,
                             input.DID,
                             input.Details.Sum(a=>a.CostTotal),
-                            BillOperationType.AutoPostSing,
+                            BillOperationType.AutoPass,
                             false);
                     }
 
@@ -555,7 +555,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             // "No need to audit" wins over the other texts. "Audit complete" needs a non-draft
             // bill that was verified; every other case reports that the bill was submitted for
             // audit.
-            var str = _vret.Result(AuditingResult.NoNeedAudit) ? "\n 单据无需审核！" :
+            var str = _vret.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
                 !input.Draft && _vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.AuditedPass
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！";
@@ -563,7 +563,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = _auditParams.BillNumberId,
-                State = BillHandleState.Null,
+                State = BillHandleState.Error,
                 Type = MsgType.WithOk,
                 MetaData = _vret.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + str
@@ -668,7 +668,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
         {
             var billInput = new LoadBillInputDto()
             {
-                BillType = BillType.委外加工任务单,
+                BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE,
                 BillNumberID = billnumberID,
             };
             var taskBill = this.IocManager.Resolve<ISubcontractTaskAppService>().LoadBill(billInput);

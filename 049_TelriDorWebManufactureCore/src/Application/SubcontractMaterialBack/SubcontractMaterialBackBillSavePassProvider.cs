@@ -152,7 +152,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
         /// </summary>
         protected override BillHandleResult AuditValidation(SubcontractMaterialBackBillIndex_SaveDto input, DomainEntityContext<SubcontractMaterialBackBillIndex_Entity> doMainContext)
         {
-            var ifAudit = IfAuditStatus.Edited;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             var provider = IocInstance.Resolve<IBillAuditingProvider>("");
             var dto = new QueryBillStatusDto
             {
@@ -173,7 +173,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
 
             // Only a bill that is waiting for audit or has changed data is blocked; every other
             // status lets the save go on.
-            if (ifAudit == IfAuditStatus.WaitAudit || ifAudit == IfAuditStatus.DataChanged)
+            if (ifAudit == IfAuditStatus.WaitAudit || ifAudit == IfAuditStatus.Auditing)
             {
                 return new BillHandleResult
                 {
@@ -237,7 +237,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 res.UserDefineDetail = doMainContext.Entity.UserDefineDetail;
                 var verify = provider.Verify(res);
                 // 是否审单失败
-                if (verify.Result(AuditingResult.AuditingFailed))
+                if (verify.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult
                     {
@@ -248,7 +248,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 }
 
                 // 审单成功，需要重新获取审核状态
-                if (verify.Result(AuditingResult.AuditingSuccess))
+                if (verify.Result(AuditingResult.Success))
                 {
                     //save
                     doMainContext.dbContext.Commit();
@@ -257,7 +257,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.Auditing,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verify.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };

@@ -217,7 +217,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                     db.BeginTransaction();
                     // The operation log is written before the reverse audit runs, inside the
                     // transaction.
-                    writeBillLogs(BillOperationType.ReverseCheck, entity);
+                    writeBillLogs(BillOperationType.ReverseAudit, entity);
                     //反审核
                     var handleResult = domainService.ReverseAudit(db, billnumberId, billType, entity.BillCode, operateEid);
                     // An error result from the domain is returned as-is after rolling back, not
@@ -322,7 +322,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
             {
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.Arguments,
+                    State = BillHandleState.Error,
                     Message = "参数不能为空",
                 };
             }
@@ -331,7 +331,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
             {
                 return new BillBatchHandleResult()
                 {
-                    State = BillHandleState.DataNotFind,
+                    State = BillHandleState.Error,
                     Message = "数据不能为空"
                 };
             }
@@ -829,7 +829,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
             {
                 // Only bills that ended up with rows are saved, and they are saved together in a
                 // single batch call.
-                var r = qcService.GenerateBill(pqBillList.Where(a => a.Details.Any()).ToList(), input.UserId, BillOperationType.BatchAdd);
+                var r = qcService.GenerateBill(pqBillList.Where(a => a.Details.Any()).ToList(), input.UserId, BillOperationType.BatchGenBill);
                 var BillCodes = r.MetaData as List<string>;
                 // Success is judged by the bill codes returned in MetaData. When there are none,
                 // the batch result message is reported as one error entry.

@@ -33,6 +33,7 @@ using TelriDor.Web.FrameWorks.Runtime.Session;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.Bas;
+using JalviTec.ORM;
 
 
 
@@ -223,7 +224,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
             // The generated comment names the source request code and the item of the first detail
             // row. LoadPQSendBill throws when there are no detail rows, so First() always has a
             // row here.
-            dto.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.委外报验单), dto.Details.First().FromBillCode, dto.Details.First().FullName, BillTypeOfTable.GetBillName(dto.BillType), dto.MakerName);
+            dto.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE), dto.Details.First().FromBillCode, dto.Details.First().FullName, BillTypeOfTable.GetBillName(dto.BillType), dto.MakerName);
             return dto;
         }
 
@@ -355,7 +356,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
             newDto.MakerName = name;
             newDto.BillDate = DateTime.Now.FormatCN();
 
-            StypeEntity stype = billAppUtils.GetDefaultStype();
+            var stype = billAppUtils.GetDefaultStype();
             newDto.SID = stype.SID;
             newDto.SFullName = stype.SFullname;
 
@@ -398,8 +399,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
         [IgnoreValidation]
         public BillBatchHandleResult GenerateBill(List<SubcontractQCBill_SaveDto> inputs, int eid, BillOperationType billOperationType, IDbContext db = null)
         {
-            if (inputs == null) { return new BillBatchHandleResult { State = BillHandleState.参数不能为空, Message = "参数不能为空" }; }
-            if (!inputs.Any()) { return new BillBatchHandleResult { State = BillHandleState.数据不能为空, Message = "数据不能为空" }; }
+            if (inputs == null) { return new BillBatchHandleResult { State = BillHandleState.Error, Message = "参数不能为空" }; }
+            if (!inputs.Any()) { return new BillBatchHandleResult { State = BillHandleState.Error, Message = "数据不能为空" }; }
             // When the caller passes a context, that caller owns the transaction. This method then
             // neither commits, rolls back nor disposes it; it only does so for a context it
             // created itself.
@@ -446,8 +447,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
                 // message adds the handler's own reason.
                 return new BillBatchHandleResult
                 {
-                    State = BillHandleState.其它,
-                    Message = String.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.委外质检单)) + bhre.HandleResult.Message
+                    State = BillHandleState.Error,
+                    Message = String.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_QCBILL_VCHTYPE)) + bhre.HandleResult.Message
                 };
             }
             catch (Exception e)
@@ -464,8 +465,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
 
                 return new BillBatchHandleResult
                 {
-                    State = BillHandleState.其它,
-                    Message = String.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.委外质检单)) + (!string.IsNullOrEmpty(riskID) ? "异常ID：" + riskID : String.Empty)
+                    State = BillHandleState.Error,
+                    Message = String.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_QCBILL_VCHTYPE)) + (!string.IsNullOrEmpty(riskID) ? "异常ID：" + riskID : String.Empty)
                 };
             }
             finally
@@ -570,7 +571,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
 
                     QueryBillUserDefineDetailsDto queryDeatilDto = new QueryBillUserDefineDetailsDto();
                     queryDeatilDto.BillNumberId = 0;
-                    queryDeatilDto.BillType = BillType.委外报验单;
+                    queryDeatilDto.BillType = BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE;
                     // An empty Ids list joins to an empty string, so no id filter is set on the
                     // detail custom-field query. Every non-empty part must parse as an Int32, or
                     // Convert throws and the transaction is rolled back.
@@ -619,7 +620,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
                     // A BillNumberID of -1 together with the QC bill type marks the result as a
                     // new QC document built from the request, not as the stored request itself.
                     outputEntity.BillNumberID = -1;
-                    outputEntity.BillType = BillType.委外质检单;
+                    outputEntity.BillType = BillType.SUBCONTRACT_QCBILL_VCHTYPE;
                     //提交
                     db.Commit();
                     return outputEntity;
@@ -768,7 +769,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
                 using (var DbContext2 = IocManager.Resolve<IDbContextFactory>().Create())
                 {
                     // A row qualifies only if its product is neither stopped for buying nor
-                    // deleted, its done state is 爆单激活, and some quantity is still unreceived:
+                    // deleted, it is not done yet (IsDone 0, as the QC domain service sets it), and some quantity is still unreceived:
                     // concession, trash, or qualified stock. Qualified stock left is PQReachQty
                     // minus concession received, reject and trash received. For example, 100 - (5
                     // + 3 + 2) = 90, so a row with ReachQty below 90 still counts.
@@ -778,7 +779,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
                         .Where((a, b, c) =>
                                    !c.StopBuy && !c.Deleted
                                    && checkIdVals.Contains(a.ID)
-                                   && (int)a.IsDone == (int)BillDoneState.爆单激活
+                                   && (int)a.IsDone == 0
                                    && (a.ConcessionReachQty < a.ConcessionQty
                                        || a.TrashReachQty < a.TrashQty
                                        || a.ReachQty < (a.PQReachQty - (a.ConcessionReachQty + a.RejectQty + a.TrashReachQty)))

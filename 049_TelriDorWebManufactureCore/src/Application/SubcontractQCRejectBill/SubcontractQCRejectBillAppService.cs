@@ -219,7 +219,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                 // Each bill is saved in its own call, so a failure affects only that bill. Its
                 // message is recorded, and the loop continues with the rest.
                 var batchHandelResult = _domainService.GenerateSave(entities, eid,
-                    BillOperationLog.BillOperationType.BatchGenerate);
+                    TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill);
                 if (batchHandelResult.State == BillHandleState.Success)
                 {
                     batchGenerateMetaData.BillNumberID = batchHandelResult.BillNumberid.FirstOrDefault();
@@ -358,7 +358,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
             }
         }
      
-        private void writeBillLogs(BillOperationLog.BillOperationType type, SubcontractQCRejectBillInput entity)
+        private void writeBillLogs(TelriDor.Web.Logger.BillOperationLog.BillOperationType type, SubcontractQCRejectBillInput entity)
         {
             var inputDto = new HashObject();
             inputDto.Add("billnumberid", entity.BillNumberID);
@@ -738,7 +738,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill
                         .InnerJoin<EmployeeEntity>((a, b) => a.EID == b.EID)
                         .InnerJoin<BtypeEntity>((a, b, c) => a.DealBID == c.BID)
                         .InnerJoin<DtypeEntity>((a, b, c, d) => a.DID == d.DID)
-                        .InnerJoin<StypeEntity>((a, b, c, d, e) => a.SID == e.SID)
+                        .InnerJoin<TelriDor.Repository.Entitys.Bas.StypeEntity>((a, b, c, d, e) => a.SID == e.SID)
                         .Where(a => a.BillNumberID == dto.BillNumberId && (int)a.BillType == (int)dto.FromBillType.ToBillType())
                         .Select((a, b, c, d, e) => new SubcontractQCRejectBillOutput
                         {
