@@ -57,5 +57,11 @@ namespace TelriDor.DbConnection
         {
             return ParameterNames.GetEnumerator();
         }
+
+        public new SqlDbParameters AddOutParams(string name, object value, System.Data.DbType dbType, int? size = null)
+        {
+            base.AddOutParams(name, value, dbType, size);
+            return this;
+        }
     }
 }

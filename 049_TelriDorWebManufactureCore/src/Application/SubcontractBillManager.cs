@@ -245,5 +245,13 @@ namespace TelriDor.Web.Manufacture.Core.Application
             // caller unchanged.
             return iocManager.Resolve<ILoadBillAppProvider<TResult, Tinput>>(billType.ToString()).LoadBill(obj.QueryParams);
         }
+
+        /// <summary>
+        /// 过账：由单据过账管理器按单据类型找到过账提供者执行。
+        /// </summary>
+        public BillResultOutput Pass<TDto>(BillObjectMapper<TDto> obj) where TDto : BillInputDto
+        {
+            return iocManager.Resolve<TelriDor.Web.Core.Billings.PassVch.IPassVchManager>().SavePass(obj);
+        }
     }
 }

@@ -122,7 +122,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             if (input.MultAType == null && input.AID == 0)
             {
                 decimal totalInMoney = 0;
-                input.MultAType = billAppUtils.ConvertAtype(input.MultAType, input.CID, input.Rate ?? decimal.Zero, out totalInMoney);
+                input.MultAType = billAppUtils.ConvertAtype(input.MultAType, input.CID, input.Rate ?? decimal.Zero, ref totalInMoney);
                 input.IfMulAccount = input.MultAType.Count > 1 ? 1 : 0;
                 input.TotalInMoney = totalInMoney;
             }
@@ -173,7 +173,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             if (input.BillNumberID <= 0)
             {
                 string cheeker = string.Empty;
-                billAppUtils.FetchCheckeId(input.Maker, out cheeker);
+                billAppUtils.FetchCheckeId(input.Maker, ref cheeker);
                 input.MakerName = cheeker;
             }
         }
@@ -221,8 +221,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                 {
                     configExpression.CreateMap<SubcontractBackBillIndex_Entity, AuditingReasonParams>()
                                         .ForMember(a => a.ProductTotalQty, n => n.MapFrom(a => a.Details.Sum(k => k.Qty)))
-                                        .ForMember(a => a.ProcessingTotalMoney, n => n.MapFrom(a => a.Details.Sum(k => k.TaxTotal)))
-                                        .ForMember(a => a.OtherFeesTotalMoney, n => n.MapFrom(a => a.Details.Sum(k => k.OtherFeeTotal)));
+                                        .ForMember(a => a.ProcessingTotalMoney, n => n.MapFrom(a => a.Products.Sum(k => k.TaxTotal)))
+                                        .ForMember(a => a.OtherFeesTotalMoney, n => n.MapFrom(a => a.Products.Sum(k => k.OtherFee)));
                     configExpression.CreateMap<SubcontractBackBill_Material_Entity, AuditingReasonDetailsParams>();
 
                 }

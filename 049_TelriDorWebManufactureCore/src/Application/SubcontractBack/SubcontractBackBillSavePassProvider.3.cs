@@ -1,6 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor;
-using TelriDor.AutoMapperExtension;
+using Galbenia.AutoMappers;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService.CommonDomain;
@@ -35,7 +35,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
             // Validation runs before anything is written. A rejection here leaves the draft and
             // the receipts untouched.
-            new CommonDomainValidator(dbContext).BeforeModifySaveIndexValidate(_entity.BillDate, _entity.BillType, _entity.SID, false, -999,
+            new CommonDomainValidator(dbContext).BeforeModifySaveIndexValidate(_entity.BillDate, (BillType)_entity.BillType, _entity.SID, false, -999,
            _entity.BillNumberID, _entity.IsAllModify);
 
             var param = _entity.MapTo<CheckBillDateEntity>();
@@ -121,7 +121,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         private void Post_Serial_Product(IDbContext db, PassBillIndexEntity entity, SubcontractBackBillIndex_Entity indexEntity)
         {
             SubcontractSerialPostEntity entity_SerialPost = new SubcontractSerialPostEntity();
-            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate();
+            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate(DateTime.MinValue);
             entity_SerialPost.BillNumberID = indexEntity.BillNumberID;
             entity_SerialPost.BillType = indexEntity.BillType;
             entity_SerialPost.DetailsTableName = "Bill_SubcontractBackBill_Product";
@@ -164,7 +164,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         private void Post_Serial_AllModify_Product(IDbContext db, PassBillIndexEntity entity, SubcontractBackBillIndex_Entity indexEntity)
         {
             SubcontractSerialPostEntity entity_SerialPost = new SubcontractSerialPostEntity();
-            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate();
+            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate(DateTime.MinValue);
             entity_SerialPost.BillNumberID = indexEntity.BillNumberID;
             entity_SerialPost.BillType = indexEntity.BillType;
             entity_SerialPost.DetailsTableName = "Bill_SubcontractBackBill_Product";
@@ -202,7 +202,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         private void Post_Serial_Material(IDbContext db, PassBillIndexEntity entity, SubcontractBackBillIndex_Entity indexEntity)
         {
             var entity_SerialPost = new SubcontractSerialPostEntity();
-            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate();
+            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate(DateTime.MinValue);
             entity_SerialPost.BillNumberID = indexEntity.BillNumberID;
             entity_SerialPost.BillType = indexEntity.BillType;
             entity_SerialPost.DetailsTableName = "Bill_SubcontractBackBill";
@@ -222,7 +222,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         private void Post_Serial_AllModify_Material(IDbContext db, PassBillIndexEntity entity, SubcontractBackBillIndex_Entity indexEntity)
         {
             var entity_SerialPost = new SubcontractSerialPostEntity();
-            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate();
+            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate(DateTime.MinValue);
             entity_SerialPost.BillNumberID = indexEntity.BillNumberID;
             entity_SerialPost.BillType = indexEntity.BillType;
             entity_SerialPost.DetailsTableName = "Bill_SubcontractBackBill";

@@ -92,12 +92,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
 
             // Non-admin users who may not edit the employee get their own name and department fed
             // into the numbering rule, so codes that include them match the user.
-            if (!UserConfigSetting.BillEditEmployee && !this.SessionManager.IsAdmin)
+            if (!UserConfigSetting.BillEditEmployee && !SessionManager.IsAdmin)
             {
                 billCodeEntity.EFullName = SessionManager.UserName;
                 billCodeEntity.DFullName = UserInfoSetting.DepartmentName;
             }
-            billCodeEntity.MakerName = this.SessionManager.UserName;
+            billCodeEntity.MakerName = SessionManager.UserName;
 
             // The code is generated after BillDate and SID are set because both feed the numbering
             // rule.
@@ -314,6 +314,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 action.Settings.IsSettle = true;
             });
             return savePassProvider.Pass(dbContext, input);
+        }
+
+        /// <summary>
+        /// 审核时加载单据：按单号加载委外费用单（DetailID 不参与加载）。
+        /// </summary>
+        public Bill_SubcontractShareFeeIndex_LoadBillDto LoadAuditBill(long billnumberID, int DetailID)
+        {
+            return LoadBill(new LoadBillInputDto { BillNumberID = billnumberID, BillType = BillType.SUBCONTRACT_FEEBILL_VCHTYPE });
         }
 
         public Bill_SubcontractShareFeeIndex_LoadBillDto LoadAllModifyBill(long billnumberid, BillType billType)

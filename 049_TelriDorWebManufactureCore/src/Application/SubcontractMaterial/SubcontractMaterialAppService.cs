@@ -205,8 +205,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                             item.InOrOut = 1;
                             // Cost is priced per row from PID, KID and Qty, then rounded. For
                             // example, price 2.50 × Qty 4 gives CostTotal 10.00.
-                            item.CostPrice = PublicAppService.GetCostPrice(item.PID, item.KID, item.Qty).ToPrice();
-                            item.CostTotal = (item.CostPrice * item.Qty).ToTotal();
+                            item.CostPrice = NumericCalculatorExtensions.ToPrice(PublicAppService.GetCostPrice(item.PID, item.KID, item.Qty));
+                            item.CostTotal = NumericCalculatorExtensions.ToTotal(item.CostPrice * item.Qty);
                             item.ID = item.TaskBillID;
                             //库存
                             PtypeStockDto tmp;
@@ -956,7 +956,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                         if (batch != null)
                         {
                             obj.CostPrice = batch.GetValue<decimal>("costprice", 0m);
-                            obj.CostTotal = (obj.CostPrice * obj.Qty).ToTotal();
+                            obj.CostTotal = NumericCalculatorExtensions.ToTotal(obj.CostPrice * obj.Qty);
                         }
                     }
                 }

@@ -72,7 +72,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
             List<SubcontractPQSendBillDetail_SaveDto> details = this.args.Details;
             // This query is deferred. It is evaluated again by each later Contains and Except,
             // always against the current details list.
-            var ids = details.Select(a => a.TaskBillID);
+            var ids = details.Select(a => (long)a.TaskBillID);
             // Task lines are read fresh rather than trusted from the client, so a task bill
             // unaudited or stopped after first use is caught here. Stopped lines (IsStop other
             // than 0) and lines not of bill type 801 are filtered out. They then fail the

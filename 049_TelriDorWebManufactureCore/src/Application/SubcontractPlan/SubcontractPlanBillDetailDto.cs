@@ -14,7 +14,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPlan
     /// </summary>
     [CreateMapTo(typeof(Bill_SubcontractPlanBill_Entity))]
     [Serializable]
-    public class SubcontractPlanBillDetailDto : IDto, IBillDetailsIDAgreeOn
+    public class SubcontractPlanBillDetailDto : IDto, IBillDetailsIDAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn
     {
         
     
@@ -111,7 +111,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPlan
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
     [Serializable]
-    public class SubcontractPlanBill_LoadBillDto : IDto, IBillDetailsIDAgreeOn
+    public class SubcontractPlanBill_LoadBillDto : IDto, IBillDetailsIDAgreeOn, IBillUserDefineDetailsAgreeOn
     {
         /// <summary>
         /// Read shape of a plan line. Keys are matched in lower case, and BillType is a plain int

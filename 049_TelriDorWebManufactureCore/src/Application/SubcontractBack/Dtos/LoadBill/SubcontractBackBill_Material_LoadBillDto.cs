@@ -13,7 +13,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.LoadBil
     /// </summary>
     [Serializable]
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
-    public class SubcontractBackBill_Material_LoadBillDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn
+    public class SubcontractBackBill_Material_LoadBillDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillSerialEntityAgreeOn, IObjectClone
     {
         /// <summary>
         /// 单据类型 

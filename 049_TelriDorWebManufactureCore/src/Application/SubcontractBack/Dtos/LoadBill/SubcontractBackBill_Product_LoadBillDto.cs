@@ -13,7 +13,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.LoadBil
     /// </summary>
     [Serializable]
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
-    public class SubcontractBackBill_Product_LoadBillDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int
+    public class SubcontractBackBill_Product_LoadBillDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillSerialEntityAgreeOn, IObjectClone
     {
         /// <summary>
         /// 单据类型 

@@ -11,7 +11,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.Save
     /// 委外加工单半成品明细保存模型数据结构
     /// </summary>
     [Serializable]
-    public class SubcontractBackBill_Material_SaveDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn
+    public class SubcontractBackBill_Material_SaveDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn
     {
         /// <summary>
         /// 单据类型 

@@ -11,7 +11,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.Save
     /// 委外加工单产品产成品保存模型数据结构
     /// </summary>
     [Serializable]
-    public class SubcontractBackBill_Product_SaveDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int
+    public class SubcontractBackBill_Product_SaveDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn
     {
         /// <summary>
         /// 单据类型 
