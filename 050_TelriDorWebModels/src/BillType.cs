@@ -1622,5 +1622,9 @@ namespace TelriDor.Web.Models
         /// </summary>
         外协发料通知单在途 = 3704,
         #endregion
+        /// <summary>
+        /// 委外追加检验单的自定义字段（来源为委外报验单时） (numbers not shown by the project)
+        /// </summary>
+        SUBCONTRACT_QCITEMSBILL_PQ = 3850,
     }
 }

@@ -381,7 +381,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
                     if (billnumberID.Split(',')[0] != "")
                     {
                         output = db.Queryable<Bill_SubcontractOrderIndexEntity>().InnerJoin<EmployeeEntity>((a, b) => a.EID == b.EID).InnerJoin<DtypeEntity>((a, b, c) => a.DID == c.DID).InnerJoin<BtypeEntity>((a, b, c, d) => a.DealBID == d.BID).
-                         Where(a => a.BillNumberID == firstBillnumberid && a.BillType == (int)BillType.SubcontractOrderBill).Select((a, b, c, d) => new SubcontractPQSendBillOutput()
+                         Where(a => a.BillNumberID == firstBillnumberid && a.BillType == (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE).Select((a, b, c, d) => new SubcontractPQSendBillOutput()
                          {
                              BillType = (BillType)a.BillType,
                              EID = a.EID,

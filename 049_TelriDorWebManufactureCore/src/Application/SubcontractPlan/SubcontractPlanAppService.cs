@@ -186,12 +186,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPlan
             {
                 // Throws when the stored procedure returns no header row; details are only queried
                 // once the header exists.
-                result = orm.Query<SubcontractPlanOrderIndex_LoadBillDto>("[Web_SubcontractOrderIndexQuery]", new q<long, int>(obj.BillNumberID, (int)obj.BillType), commandType: CommandType.StoredProcedure).FirstOrDefault();
+                result = orm.Query<SubcontractPlanOrderIndex_LoadBillDto>("[Web_SubcontractOrderIndexQuery]", new { Web_BillNumberID = obj.BillNumberID, Web_BillType = (int)obj.BillType }, commandType: CommandType.StoredProcedure).FirstOrDefault();
                 if (result == null)
                 {
                     throw new FatalException("单据不存在！");
                 }
-                var details = orm.Query<SubcontractPlanBill_LoadBillDto>("[Web_SubcontractPlanDetailsQuery]", new q<long, int>(obj.BillNumberID, (int)obj.BillType), commandType: CommandType.StoredProcedure).ToList();
+                var details = orm.Query<SubcontractPlanBill_LoadBillDto>("[Web_SubcontractPlanDetailsQuery]", new { v_billnumberid = obj.BillNumberID, v_billtype = (int)obj.BillType }, commandType: CommandType.StoredProcedure).ToList();
                 result.Details = details;
                 result.GridType = this.userConfig.Gridtype;
                 QueryBillUserDefineDataProvider queryBill = new QueryBillUserDefineDataProvider();

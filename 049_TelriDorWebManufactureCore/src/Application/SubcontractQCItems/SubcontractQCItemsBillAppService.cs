@@ -24,6 +24,7 @@ using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using JalviTec.ORM;
 using TelriDor;
+using TelriDor.Web.Core.Billings.Validation;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems
 {
@@ -223,13 +224,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems
                 };
                 // The custom field domain depends on the source type: inspection sources read the
                 // inspection domain, all others read the report domain.
-                if (outputEntity.FromBillType == (int)BillType.质量检验_送检)
+                if (outputEntity.FromBillType == (int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE)
                 {
-                    userys.BillType = BillType.质量检验_自定义_送检域;
+                    userys.BillType = BillType.SUBCONTRACT_QCITEMSBILL_PQ;
                 }
                 else
                 {
-                    userys.BillType = BillType.质量检验_自定义_报检域;
+                    userys.BillType = BillType.SUBCONTRACT_QCITEMSBILL_VCHTYPE;
                 }
 
                 // Custom header values are bound only when the draft already has a bill number id.
@@ -256,7 +257,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems
                         {
                             // InOrOut is 0 for inspection sources and 2 for all others, and
                             // selects which custom detail values bind to each row.
-                            if (outputEntity.FromBillType == (int)BillType.质量检验_送检)
+                            if (outputEntity.FromBillType == (int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE)
                             {
                                 item.InOrOut = 0;
                                 quser.SetUserDefineDetailsDataBinder(getDetails, item, item.InOrOut);
