@@ -230,7 +230,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             //保存草稿
             base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID,
                 input.DID, input.Details.Sum(a => a.Total),
-                BillOperationType.保存草稿);
+                BillOperationType.保存草稿, true);
             //审核
             var makerAuditResult = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
@@ -244,7 +244,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             {
                 base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID,
                   input.DID, input.Details.Sum(a => a.Total),
-                 BillOperationType.Auditing);
+                 BillOperationType.Auditing, true);
 
                 // Drafts never auto-post, even when the audit passes and the setting allows it.
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -398,7 +398,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 }
                 // The log for an import records zero for both business-partner ids and for the
                 // amount.
-                base.RecordBillOperationLog(result.Result.BillNumberid, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, 0, entity.EID, entity.DID, Decimal.Zero, BillOperationType.BillImport);
+                base.RecordBillOperationLog(result.Result.BillNumberid, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, 0, entity.EID, entity.DID, Decimal.Zero, BillOperationType.BillImport, true);
                 info.Success(msg);
             }
             catch (BillHandleResultException err)

@@ -213,8 +213,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 auditParams.UserDefineIndex = doMainContext.Entity.UserDefineIndex;
                 auditParams.UserDefineDetail = doMainContext.Entity.UserDefineDetail;
                 AuditingVerifyResult verify = BillAuditingProvider.Verify(auditParams);
-                // If Result() is true, the bill is blocked and nothing is saved.
-                if (verify.Result())
+                // If the result is Error, the bill is blocked and nothing is saved.
+                if (verify.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult()
                     {

@@ -27,6 +27,7 @@ using System.Data;
 using TelriDor.Web.Models.Auditing;
 using AutoMapper;
 using AutoMapper.QueryableExtensions;
+using Galbenia.AutoMappers;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Configuration;

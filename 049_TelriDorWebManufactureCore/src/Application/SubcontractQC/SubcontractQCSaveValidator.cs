@@ -127,7 +127,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractQC
             {
                 var QualityFailNames = this.args.Details.Where(a => a.FailQty != this.args.QCFailDetails.Where(b => b.RelativeRowID == a.RelativeRowID).Sum(b => b.Qty))
                     .Select(a => a.FullName);
-                BillHandleResultException.ThrowConfirmWithSkip(isSkip: true, message: $"商品[{string.Join(",", QualityFailNames.Take(3))}{(QualityFailNames.Count() > 3 ? "......" : "")}]不合格数量同处理数量不一致，是否继续保存？", type: MsgType.WithBillConfirm);
+                BillHandleResultException.ThrowConfirmWithSkip(condition: true, message: $"商品[{string.Join(",", QualityFailNames.Take(3))}{(QualityFailNames.Count() > 3 ? "......" : "")}]不合格数量同处理数量不一致，是否继续保存？", type: MsgType.WithBillConfirm, skiporder: -999);
 
 
             }
