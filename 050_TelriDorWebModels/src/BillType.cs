@@ -1633,5 +1633,9 @@ namespace TelriDor.Web.Models
         /// 自制追加检验单（来源为送检单时的自定义字段） (numbers not shown by the project)
         /// </summary>
         SELFMADE_QCITEMSBILL_PQ = 3751,
+        /// <summary>
+        /// 委外追加检验单的自定义字段（来源为委外报验单时） (numbers not shown by the project)
+        /// </summary>
+        SUBCONTRACT_QCITEMSBILL_PQ = 3850,
     }
 }

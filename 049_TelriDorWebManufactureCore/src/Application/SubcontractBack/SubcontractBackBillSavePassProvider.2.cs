@@ -1,14 +1,9 @@
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Web.Json;
 using TelriDor;
-using TelriDor.Config;
 using TelriDor.DbConnection;
-using TelriDor.ErrorMessages;
 using TelriDor.Repository;
-using TelriDor.SequenceServices;
-using TelriDor.SequenceServices.Implementation;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.BillPublicService.Auditing;
@@ -18,52 +13,23 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Application;
-using TelriDor.Web.Core.BaseApp.Persons.Dtos.Query;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.CommonDto;
-using TelriDor.Web.Core.SpecialCodes;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Languages;
-using TelriDor.Web.Langs;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.Save.Excel;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractBack;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Exceptions;
-using TelriDor.Web.Repository.Library;
-using TelriDor.Web.Service.SystemAdministration.Implementation;
-using TelriDor.Web.Utils.Linq;
-using TelriDor.Web.Utils.ObjectMapper;
-using RevertCore.Dto;
-using RevertCore.Model.DataModel.BusinessEntity;
-using RevertCore.Model.DataModel.CommonEntity;
-using RevertCore.Model.DataModel.Logistsc;
-using RevertCore.ViewModule.Dto.BasePartnerShipDto.CompanyDetail;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using JalviTec.ORM;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.Utils;
-using TelriDor.Caches.DependencyInfrastructure;
-using TelriDor.Web.Models.SystemAdmin.Newaccountsettings;
-using TelriDor.Web.Models.CommonEntity.AccreditationStatus;
 using AutoMapper;
-using TelriDor.Basis.MessageBoxModel;
-using ErpCommon.ProductExtensionAttr;
-using TelriDor.FormulaEvaluators;
-using TelriDor.Data;
-using TelriDor.FormulaEvaluators.Models;
-using TelriDor.Web.Models.SystemSettings;
-using TelriDor.HttpUtilities;
-using RevertCore.ViewModule.Dto.ProduceManagementDto.OrderOptimization.ShowDocumentationDto;
-using TelriDor.Web.Repository.Excels;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 {
@@ -156,7 +122,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             if (input.MultAType == null && input.AID == 0)
             {
                 decimal totalInMoney = 0;
-                input.MultAType = billAppUtils.ConvertAtype(input.MultAType, input.CID, input.Rate ?? decimal.Zero, out totalInMoney);
+                input.MultAType = billAppUtils.ConvertAtype(input.MultAType, input.CID, input.Rate ?? decimal.Zero, ref totalInMoney);
                 input.IfMulAccount = input.MultAType.Count > 1 ? 1 : 0;
                 input.TotalInMoney = totalInMoney;
             }
@@ -207,14 +173,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             if (input.BillNumberID <= 0)
             {
                 string cheeker = string.Empty;
-                billAppUtils.FetchCheckeId(input.Maker, out cheeker);
+                billAppUtils.FetchCheckeId(input.Maker, ref cheeker);
                 input.MakerName = cheeker;
             }
         }
 
         protected override BillHandleResult AuditValidation(SubcontractBackBillIndex_SaveDto input, DomainEntityContext<SubcontractBackBillIndex_Entity> doMainContext)
         {
-            IfAuditStatus result = IfAuditStatus.初始验证;
+            IfAuditStatus result = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider auditinfo = IocInstance.Resolve<IBillAuditingProvider>();
 
             var queryDto = new QueryBillStatusDto();
@@ -226,7 +192,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
             // A rejected or draft bill is treated as never submitted (0), so a later save runs
             // approval again instead of keeping the old status.
-            if (result == IfAuditStatus.审批拒绝 || result == IfAuditStatus.草稿保存)
+            if (result == IfAuditStatus.TurnDown || result == IfAuditStatus.OriginalDraft)
             {
                 input.IfAudit = 0;
             }
@@ -235,11 +201,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             doMainContext.Entity.IfAudit = input.IfAudit;
             // Bills that are under review or moving through an approval flow may not be changed; a
             // prompt is returned instead of a normal result.
-            if (result == IfAuditStatus.审核中 || result == IfAuditStatus.流转中)
+            if (result == IfAuditStatus.Auditing || result == IfAuditStatus.WaitAudit)
             {
-                return new BillHandleResult() { BillNumberid = input.BillNumberID, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode), Type = MsgType.提示 };
+                return new BillHandleResult() { BillNumberid = input.BillNumberID, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode), Type = MsgType.WithError };
             }
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.正常 };
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         protected override BillHandleResult SubmitAudit(SubcontractBackBillIndex_SaveDto input, DomainEntityContext<SubcontractBackBillIndex_Entity> doMainContext)
@@ -255,8 +221,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                 {
                     configExpression.CreateMap<SubcontractBackBillIndex_Entity, AuditingReasonParams>()
                                         .ForMember(a => a.ProductTotalQty, n => n.MapFrom(a => a.Details.Sum(k => k.Qty)))
-                                        .ForMember(a => a.ProcessingTotalMoney, n => n.MapFrom(a => a.Details.Sum(k => k.TaxTotal)))
-                                        .ForMember(a => a.OtherFeesTotalMoney, n => n.MapFrom(a => a.Details.Sum(k => k.OtherFeeTotal)));
+                                        .ForMember(a => a.ProcessingTotalMoney, n => n.MapFrom(a => a.Products.Sum(k => k.TaxTotal)))
+                                        .ForMember(a => a.OtherFeesTotalMoney, n => n.MapFrom(a => a.Products.Sum(k => k.OtherFee)));
                     configExpression.CreateMap<SubcontractBackBill_Material_Entity, AuditingReasonDetailsParams>();
 
                 }
@@ -293,18 +259,18 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
                 // Having no approval permission aborts the save by throwing, so the caller's
                 // transaction is not committed on this path.
-                if (result.Result(AuditingResult.无操作权限))
+                if (result.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = result.Msg,
-                        Type = MsgType.提示
+                        Type = MsgType.WithError
 
                     });
                 }
 
-                else if (result.Result(AuditingResult.审核规则))
+                else if (result.Result(AuditingResult.WithAuditConfirm))
                 {
                     // An approval rule matched, so the save is committed here and a SaveFinish
                     // result carrying the rule message is returned, which ends the flow before the
@@ -313,8 +279,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.SaveFinish,
-                        Type = MsgType.保存提示,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = result.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -326,13 +292,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                     var dto = new BillAuditUpdateDto();
                     dto.BillnumberID = doMainContext.Entity.BillNumberID;
                     dto.BillType = (BillType)doMainContext.Entity.BillType;
-                    dto.UpdateStatus = IfAuditStatus.草稿保存;
+                    dto.UpdateStatus = IfAuditStatus.OriginalDraft;
                     var updateBillIfAuditDto = dto;
                     iBillAuditingProvider.UpdateBillIfAudit(doMainContext.dbContext, updateBillIfAuditDto);
                 }
 
             }
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.正常 };
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
 
         }
 
@@ -341,9 +307,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             var dbContext = doMainContext.dbContext;
             var result = domainService.Save(doMainContext);
             // Custom columns, accounts, attachments and the code seed are written only when the
-            // domain save reports InitFinish with a normal message type; any other result is
+            // domain save reports Success with a normal message type; any other result is
             // returned as is, with none of these steps run.
-            if (result.State == BillHandleState.InitFinish && result.Type == MsgType.正常)
+            if (result.State == BillHandleState.Success && result.Type == MsgType.WithOk)
             {
                 //保存自定义列   
                 billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail, dbContext);

@@ -1,21 +1,15 @@
 using Galbenia.Dependency;
 using TelriDor;
-using TelriDor.AutoMapperExtension;
-using TelriDor.Configurations;
+using Galbenia.AutoMappers;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.CoreParameter;
 using TelriDor.Repository;
-using TelriDor.SystemReflection.RuntimeTypeBuilder;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.PassVch;
-using TelriDor.Web.Caches.PersistentData;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.DispatchProvider;
 using TelriDor.Web.Core.Billings.GoodsStocks;
 using TelriDor.Web.Core.Billings.ListTable;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractBack;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Caches;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -41,7 +35,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
             // Validation runs before anything is written. A rejection here leaves the draft and
             // the receipts untouched.
-            new CommonDomainValidator(dbContext).BeforeModifySaveIndexValidate(_entity.BillDate, _entity.BillType, _entity.SID, false, -999,
+            new CommonDomainValidator(dbContext).BeforeModifySaveIndexValidate(_entity.BillDate, (BillType)_entity.BillType, _entity.SID, false, -999,
            _entity.BillNumberID, _entity.IsAllModify);
 
             var param = _entity.MapTo<CheckBillDateEntity>();
@@ -101,15 +95,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
                 return new BillHandleResult
                 {
                     BillNumberid = _entity.BillNumberID,
-                    State = BillHandleState.Fail,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = result.Msg,
                 };
             else
                 return new BillHandleResult
                 {
                     BillNumberid = _entity.BillNumberID,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据过账成功！", _entity.BillCode),
                 };
         }
@@ -127,7 +121,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         private void Post_Serial_Product(IDbContext db, PassBillIndexEntity entity, SubcontractBackBillIndex_Entity indexEntity)
         {
             SubcontractSerialPostEntity entity_SerialPost = new SubcontractSerialPostEntity();
-            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate();
+            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate(DateTime.MinValue);
             entity_SerialPost.BillNumberID = indexEntity.BillNumberID;
             entity_SerialPost.BillType = indexEntity.BillType;
             entity_SerialPost.DetailsTableName = "Bill_SubcontractBackBill_Product";
@@ -150,8 +144,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             // Both outputs are seeded so they can be read back after the call. Any nonzero
             // @intReturn is raised as a PromptException carrying the procedure's message, which
             // aborts the post.
-            sqlParam.AddOutParams("@intReturn", 0);
-            sqlParam.AddOutParams("@strMsg", "");
+            sqlParam.AddOutParams("@intReturn", 0, System.Data.DbType.Int32);
+            sqlParam.AddOutParams("@strMsg", "", System.Data.DbType.String);
 
             db.Execute("GP_Serial_SubcontractBackBill_Product",
                 sqlParam, db.Transaction, 
@@ -170,7 +164,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         private void Post_Serial_AllModify_Product(IDbContext db, PassBillIndexEntity entity, SubcontractBackBillIndex_Entity indexEntity)
         {
             SubcontractSerialPostEntity entity_SerialPost = new SubcontractSerialPostEntity();
-            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate();
+            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate(DateTime.MinValue);
             entity_SerialPost.BillNumberID = indexEntity.BillNumberID;
             entity_SerialPost.BillType = indexEntity.BillType;
             entity_SerialPost.DetailsTableName = "Bill_SubcontractBackBill_Product";
@@ -188,8 +182,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
             sqlParam.Add("@intKID", entity_SerialPost.KID);
             sqlParam.Add("@intSID", entity_SerialPost.SID);
             sqlParam.Add("@intDealBID", entity_SerialPost.DealBID);
-            sqlParam.AddOutParams("@intReturn", 0);
-            sqlParam.AddOutParams("@strMsg", "");
+            sqlParam.AddOutParams("@intReturn", 0, System.Data.DbType.Int32);
+            sqlParam.AddOutParams("@strMsg", "", System.Data.DbType.String);
 
             db.Execute("GP_Serial_AllModify_SubcontractBackBill_Product",
                 sqlParam, db.Transaction, 
@@ -208,7 +202,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         private void Post_Serial_Material(IDbContext db, PassBillIndexEntity entity, SubcontractBackBillIndex_Entity indexEntity)
         {
             var entity_SerialPost = new SubcontractSerialPostEntity();
-            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate();
+            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate(DateTime.MinValue);
             entity_SerialPost.BillNumberID = indexEntity.BillNumberID;
             entity_SerialPost.BillType = indexEntity.BillType;
             entity_SerialPost.DetailsTableName = "Bill_SubcontractBackBill";
@@ -228,7 +222,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
         private void Post_Serial_AllModify_Material(IDbContext db, PassBillIndexEntity entity, SubcontractBackBillIndex_Entity indexEntity)
         {
             var entity_SerialPost = new SubcontractSerialPostEntity();
-            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate();
+            entity_SerialPost.BillDate = indexEntity.BillDate.ConverterDate(DateTime.MinValue);
             entity_SerialPost.BillNumberID = indexEntity.BillNumberID;
             entity_SerialPost.BillType = indexEntity.BillType;
             entity_SerialPost.DetailsTableName = "Bill_SubcontractBackBill";

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galbenia.DbConnection;
 using Galbenia.Dependency;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Application.Dto;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Save;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Query;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractFee;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.BillPublicService.AppServices;
-using TelriDor.Web.Manufacture.Core.Services.SubcontractFee;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.BillPublicService.BillCodes;
 using System.Data;
@@ -21,11 +17,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using AutoMapper;
-using TelriDor.Web.Manufacture.Core.Services.OpenBill.Dto.Query;
-using TelriDor.Web.DataFactory;
-using TelriDor.Web.Core.DataSources;
-using TelriDor.Web.Resource;
-using TelriDor.Web.Models.Manufactures;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using JalviTec.ORM;
@@ -34,7 +25,7 @@ using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.MergedSource.Dto;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
 {
@@ -183,26 +174,26 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             input.IfAudit = (int)ifAudit;
             // If auditing is forbidden or already done, IfAudit is stored as 0, so SubmitAudit
             // goes through its audit branch unless 0 is the "no flag" value.
-            if (ifAudit == IfAuditStatus.禁止审核 || ifAudit == IfAuditStatus.已经审核)
+            if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.AuditedPass)
             {
                 input.IfAudit = 0;
             }
             doMainContext.Entity.IfAudit = input.IfAudit;
             // A bill that is in approval, or whose approval is finished, cannot be saved again
             // through this path.
-            if (ifAudit == IfAuditStatus.审批中 || ifAudit == IfAuditStatus.已经完成)
+            if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.UserNoFind,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                 };
             }
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -211,7 +202,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             IBillAuditingProvider BillAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>();
             // The audit check runs whenever the flag is anything other than "no forbid-audit
             // flag".
-            if (input.IfAudit != (int)IfAuditStatus.无禁止审核标识)
+            if (input.IfAudit != (int)IfAuditStatus.AuditedPass)
             {
                 MapperConfiguration config = new MapperConfiguration(configExpression =>
                 {
@@ -222,17 +213,17 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                 auditParams.UserDefineIndex = doMainContext.Entity.UserDefineIndex;
                 auditParams.UserDefineDetail = doMainContext.Entity.UserDefineDetail;
                 AuditingVerifyResult verify = BillAuditingProvider.Verify(auditParams);
-                // If Result() is true, the bill is blocked and nothing is saved.
-                if (verify.Result())
+                // If the result is Error, the bill is blocked and nothing is saved.
+                if (verify.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = verify.Msg,
-                        Type = MsgType.UserNoFind
+                        Type = MsgType.WithError
                     });
                 }
-                else if (verify.Result(AuditingResult.必须保存))
+                else if (verify.Result(AuditingResult.WithAuditConfirm))
                 {
                     // When the outcome is "must save", the transaction is committed here and the
                     // method returns without posting, so the caller gets NeedAudit with the audit
@@ -242,7 +233,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.NeedAudit,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verify.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -253,7 +244,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
                     {
                         BillnumberID = doMainContext.Entity.BillNumberID,
                         BillType = (BillType)doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.禁止审核
+                        UpdateStatus = IfAuditStatus.NoNeedAudit
                     };
                     // Otherwise the bill is marked as audit-forbidden, so that posting can go
                     // ahead.
@@ -263,7 +254,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
 
         }
@@ -340,7 +331,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             return new BillHandleResult()
             {
                 BillNumberid = query_entity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", query_entity.BillCode)
             };
         }

@@ -8,7 +8,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
     using Galbenia.Dependency;
     using Galbenia.Web.Script;
     using TelriDor.Web.Core.Billings;
-    using TelriDor.Web.Core.Billings.Auditing;
     using TelriDor.Web.Core.Billings.Exceptions;
     using TelriDor.Web.Core.Dogs;
     using TelriDor.Web.Core.NumericCalculator;
@@ -18,14 +17,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
     using Models.Auditing;
     using BillPublicService.BillCodes;
     using BillPublicService.Auditing;
-    using BillPublicService.Auditing.IAuditImproper;
     using BillPublicService.Common;
     using BillPublicService.Common.Dto;
     using BillPublicService.AppServices;
-    using BillPublicService.BillQuoteObjs;
-    using BillPublicService.BillQuoteObjs.OnlyStockAuditQuoteObjs;
-    using BillPublicService.ClosingAccounts;
-    using BillPublicService.PMSPush;
     using BillPublicService.Serial;
     using BillPublicService.UserDefine;
     using Galbenia.AutoMappers;
@@ -33,9 +27,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
     using Dtos.LoadBill;
     using Dtos.Save;
     using FrameWorks;
-    using FrameWorks.Caches;
-    using FrameWorks.Utilities.Excutors;
-    using FrameWorks.Exceptions;
     using Manufacture.Core.Domain.SubcontractMaterial;
     using Manufacture.Core.Application.SubcontractTask;
     using Web.Logger;
@@ -214,8 +205,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                             item.InOrOut = 1;
                             // Cost is priced per row from PID, KID and Qty, then rounded. For
                             // example, price 2.50 × Qty 4 gives CostTotal 10.00.
-                            item.CostPrice = PublicAppService.GetCostPrice(item.PID, item.KID, item.Qty).ToPrice();
-                            item.CostTotal = (item.CostPrice * item.Qty).ToTotal();
+                            item.CostPrice = NumericCalculatorExtensions.ToPrice(PublicAppService.GetCostPrice(item.PID, item.KID, item.Qty));
+                            item.CostTotal = NumericCalculatorExtensions.ToTotal(item.CostPrice * item.Qty);
                             item.ID = item.TaskBillID;
                             //库存
                             PtypeStockDto tmp;
@@ -381,7 +372,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             if (input == null)
             {
                 var errorMsg = string.Format("数据异常：{0}", "SubcontractMaterialBillIndex_SaveDto");
-                return new BillResultOutput(new BillHandleResult { Type = MsgType.Error, Message = errorMsg });
+                return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = errorMsg });
             }
 
             // A bill can only go into audit after it has been saved, because the audit, the log
@@ -390,7 +381,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -436,13 +427,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             var saveResult = this.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(optionData);
             // A failed pre-check returns a rejection. The bill stays a draft and no operation is
             // logged.
-            if (saveResult.Result(AuditingResult.Fail))
+            if (saveResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = optionData.BillNumberId,
-                    State = (BillHandleState)BillHandleState.驳回,
-                    Type = MsgType.Error,
+                    State = (BillHandleState)BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{saveResult.Msg}",
                 });
             }
@@ -457,7 +448,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     input.BID ?? 0,
                     input.EID, input.DID,
                     input.Details.Sum(a => a.CostTotal),
-                    BillOperationType.托收,
+                    BillOperationType.Pass,
                     true);
 
             //制单人审核
@@ -470,7 +461,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 });
 
             //审核后续操作
-            if (saveResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.已审核)
+            if (saveResult.IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 this.RecordBillOperationLog(
                     input.BillNumberID,
@@ -482,7 +473,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     input.EID,
                     input.DID,
                     input.Details.Sum(a => a.CostTotal),
-                    BillOperationType.审核,
+                    BillOperationType.AuditedPass,
                     true);
 
 
@@ -492,7 +483,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 if (input.Draft == false && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
                     var passResult = this.SavePass(input);
-                    if (passResult.Result.Type == MsgType.Success)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         this.RecordBillOperationLog(
                             input.BillNumberID,
@@ -504,13 +495,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                             input.EID,
                             input.DID,
                             input.Details.Sum(a => a.CostTotal),
-                            BillOperationType.过账,
+                            BillOperationType.Pass,
                             false);
                     }
 
                     // The audit status and bill number are set on the result even when posting
                     // failed. The posting log entry is written only on success.
-                    passResult.Result.AuditStatu = IfAuditStatus.已审核;
+                    passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     passResult.Result.BillNumberid = input.BillNumberID;
                     return passResult;
                 }
@@ -519,14 +510,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             var actionMsg = string.Empty;
             // NoAudit takes precedence over the other messages. For a draft, an audited bill still
             // gets the "submitted" message.
-            if (saveResult.Result(AuditingResult.NoAudit))
+            if (saveResult.Result(AuditingResult.NotSet))
             {
                 actionMsg = "\n 单据无需审核！";
             }
             else if (input.Draft == false
                 && saveResult.IsSuccess()
                 && makerAuditResult.IsSuccess()
-                && makerAuditResult.IfAudit == IfAuditStatus.已审核)
+                && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 actionMsg = "\n 单据审核完成！";
             }
@@ -538,8 +529,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = optionData.BillNumberId,
-                State = BillHandleState.成功,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = saveResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{actionMsg}"
             });
@@ -643,8 +634,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 BillHandleResult result = new BillHandleResult();
                 result.Message = StringExtensions.FormatString("参数{0}错误。",
                     ("SubcontractMaterialBillIndex_SaveDto"));
-                result.State = BillHandleState.驳回;
-                result.Type = MsgType.Error;
+                result.State = BillHandleState.Error;
+                result.Type = MsgType.WithError;
                 throw new BillHandleResultException(result);
             }
 
@@ -965,7 +956,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                         if (batch != null)
                         {
                             obj.CostPrice = batch.GetValue<decimal>("costprice", 0m);
-                            obj.CostTotal = (obj.CostPrice * obj.Qty).ToTotal();
+                            obj.CostTotal = NumericCalculatorExtensions.ToTotal(obj.CostPrice * obj.Qty);
                         }
                     }
                 }

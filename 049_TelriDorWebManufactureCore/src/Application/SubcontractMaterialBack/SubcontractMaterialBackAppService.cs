@@ -8,7 +8,6 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Exceptions;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -17,7 +16,6 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask;
-using TelriDor.Web.Manufacture.Core.Domain.SubcontractLoanOrder;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractMaterialBack;
 using TelriDor.Web.Models.Serial;
 using TelriDor.Web.Caches;
@@ -26,22 +24,13 @@ using System.Collections.Generic;
 using System.Linq;
 using TelriDor.Web.Models;
 using System.Data;
-using TelriDor.Web.Core.Billings.UserDefine;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Manufacture.Models.Extensions;
 using AutoMapper;
 using AutoMapper.QueryableExtensions;
+using Galbenia.AutoMappers;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Common.SearchJson;
-using TelriDor.Web.BillPublicService.Operator;
-using TelriDor.Web.Config.Common;
-using TelriDor.Web.Core.Query;
-using TelriDor.Web.Core.Query.Dtos;
-using TelriDor.Web.CoreModules.Business.DataRuleLimits.Reader;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Configuration;
-using Galbenia.UI.Result;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
 {
@@ -418,7 +407,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             {
                 var res = new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"数据异常：{nameof(SubcontractMaterialBackBillIndex_SaveDto)}",
                 });
                 return res;
@@ -430,7 +419,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             {
                 var res = new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存",
                 });
                 return res;
@@ -475,13 +464,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 .SaveAuditingVerify(_auditParams);
 
             //判断审核是否通过
-            if (_vret.Result(AuditingResult.IsSOrderSave))
+            if (_vret.Result(AuditingResult.WithAuditConfirm))
             {
                 var res = new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = _auditParams.BillNumberId,
                     State = (BillHandleState)(-1),
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{_vret.Msg}"
                 });
                 return res;
@@ -500,7 +489,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 input.EID,
                 input.DID,
                 input.Details.Sum(a=>a.CostTotal),
-                BillOperationType.Save,
+                BillOperationType.Add,
                 true);
 
             //进行单据保存提交 即调用 MakerAudit
@@ -517,7 +506,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
 
             // An audit entry and auto-posting happen only when verification and the maker audit
             // both succeed and the bill ends up verified.
-            if (_vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.IsVerified)
+            if (_vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.AuditedPass)
             {
               
 
@@ -531,7 +520,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     input.EID,
                     input.DID,
                     input.Details.Sum(a=>a.CostTotal),
-                    BillOperationType.Audit,
+                    BillOperationType.AuditedPass,
                     true);
 
                 // Auto-posting runs only for non-draft bills, and only when the
@@ -541,7 +530,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     var savepass = this.SavePass(input);
                     // The auto-post log is written only when posting succeeds. The SavePass result
                     // is returned either way, stamped as verified.
-                    if (savepass.Result.Type == MsgType.Success)
+                    if (savepass.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(
                             input.BillNumberID,
@@ -553,11 +542,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                             input.EID,
                             input.DID,
                             input.Details.Sum(a=>a.CostTotal),
-                            BillOperationType.AutoPostSing,
+                            BillOperationType.AutoPass,
                             false);
                     }
 
-                    savepass.Result.AuditStatu = IfAuditStatus.IsVerified;
+                    savepass.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     savepass.Result.BillNumberid = input.BillNumberID;
 
                     return savepass;
@@ -567,16 +556,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             // "No need to audit" wins over the other texts. "Audit complete" needs a non-draft
             // bill that was verified; every other case reports that the bill was submitted for
             // audit.
-            var str = _vret.Result(AuditingResult.NoNeedAudit) ? "\n 单据无需审核！" :
-                !input.Draft && _vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.IsVerified
+            var str = _vret.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
+                !input.Draft && _vret.IsSuccess() && _makerAudit.IsSuccess() && _makerAudit.IfAudit == IfAuditStatus.AuditedPass
                     ? "\n 单据审核完成！"
                     : "\n 单据已经提交审核！";
 
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = _auditParams.BillNumberId,
-                State = BillHandleState.Null,
-                Type = MsgType.Success,
+                State = BillHandleState.Error,
+                Type = MsgType.WithOk,
                 MetaData = _vret.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + str
             });
@@ -598,7 +587,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 {
                     Message = "参数{0}错误。".FormatString(nameof(SubcontractMaterialBackBillIndex_SaveDto)),
                     State = (BillHandleState)(-1),
-                    Type = MsgType.Error
+                    Type = MsgType.WithError
                 };
                 throw new BillHandleResultException(resulte);
             }
@@ -680,7 +669,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
         {
             var billInput = new LoadBillInputDto()
             {
-                BillType = BillType.委外加工任务单,
+                BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE,
                 BillNumberID = billnumberID,
             };
             var taskBill = this.IocManager.Resolve<ISubcontractTaskAppService>().LoadBill(billInput);

@@ -152,7 +152,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
         /// </summary>
         protected override BillHandleResult AuditValidation(SubcontractMaterialBackBillIndex_SaveDto input, DomainEntityContext<SubcontractMaterialBackBillIndex_Entity> doMainContext)
         {
-            var ifAudit = IfAuditStatus.Edited;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             var provider = IocInstance.Resolve<IBillAuditingProvider>("");
             var dto = new QueryBillStatusDto
             {
@@ -165,7 +165,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
 
             // Rejected and reviewed bills are reset to 0 so that SubmitAudit runs the audit rules
             // again after an edit; the original status is still used for the block below.
-            if (ifAudit == IfAuditStatus.Rejected || ifAudit == IfAuditStatus.Reviewed)
+            if (ifAudit == IfAuditStatus.TurnDown || ifAudit == IfAuditStatus.AuditedPass)
             {
                 input.IfAudit = (int)0;
             }
@@ -173,12 +173,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
 
             // Only a bill that is waiting for audit or has changed data is blocked; every other
             // status lets the save go on.
-            if (ifAudit == IfAuditStatus.WaitAudit || ifAudit == IfAuditStatus.DataChanged)
+            if (ifAudit == IfAuditStatus.WaitAudit || ifAudit == IfAuditStatus.Auditing)
             {
                 return new BillHandleResult
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                 };
             }
@@ -186,7 +186,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -237,18 +237,18 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 res.UserDefineDetail = doMainContext.Entity.UserDefineDetail;
                 var verify = provider.Verify(res);
                 // 是否审单失败
-                if (verify.Result(AuditingResult.AuditingFailed))
+                if (verify.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = verify.Msg,
-                        Type = MsgType.Error
+                        Type = MsgType.WithError
                     });
                 }
 
                 // 审单成功，需要重新获取审核状态
-                if (verify.Result(AuditingResult.AuditingSuccess))
+                if (verify.Result(AuditingResult.Success))
                 {
                     //save
                     doMainContext.dbContext.Commit();
@@ -257,7 +257,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.Auditing,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = verify.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -269,14 +269,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                 {
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
-                    UpdateStatus = IfAuditStatus.Rejected
+                    UpdateStatus = IfAuditStatus.TurnDown
                 };
                 provider.UpdateBillIfAudit(doMainContext.dbContext, param);
             }
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -289,7 +289,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             var result = this.domainService.Save(doMainContext);
             // Only state 0 with a Success type goes on; any other result is returned as is, and
             // custom fields, attachments and seed are not written.
-            if (!(result.State == 0 && result.Type == MsgType.Success))
+            if (!(result.State == 0 && result.Type == MsgType.WithOk))
             {
                 return result;
             }
@@ -396,7 +396,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             return new BillHandleResult
             {
                 BillNumberid = indexEntiy.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", indexEntiy.BillCode)
             };
         }

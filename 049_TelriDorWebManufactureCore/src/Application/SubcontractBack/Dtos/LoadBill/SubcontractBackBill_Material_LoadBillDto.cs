@@ -7,15 +7,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.LoadBil
     using TelriDor;
     using TelriDor.Web.Models;
     using TelriDor.Web.Models.Bill;
-    using TelriDor.Web.CommonModules.Ptypes;
-    using TelriDor.Web.CommonModules.Ptypes.Dto;
 
     /// <summary>
     /// 委外加工单半成品明细显示模型
     /// </summary>
     [Serializable]
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
-    public class SubcontractBackBill_Material_LoadBillDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn
+    public class SubcontractBackBill_Material_LoadBillDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillSerialEntityAgreeOn, IObjectClone
     {
         /// <summary>
         /// 单据类型 

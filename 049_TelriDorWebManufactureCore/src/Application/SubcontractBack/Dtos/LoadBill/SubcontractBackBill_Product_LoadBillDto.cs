@@ -7,15 +7,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack.Dtos.LoadBil
     using TelriDor;
     using TelriDor.Web.Models;
     using TelriDor.Web.Models.Bill;
-    using TelriDor.Web.CommonModules.Ptypes;
-    using TelriDor.Web.CommonModules.Ptypes.Dto;
 
     /// <summary>
     /// 委外加工单产品明细模型
     /// </summary>
     [Serializable]
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
-    public class SubcontractBackBill_Product_LoadBillDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int
+    public class SubcontractBackBill_Product_LoadBillDto : BillBase_DetailsModel, IPtypeEntityAgreeOn_Int, IBillSerialEntityAgreeOn, IObjectClone
     {
         /// <summary>
         /// 单据类型 
