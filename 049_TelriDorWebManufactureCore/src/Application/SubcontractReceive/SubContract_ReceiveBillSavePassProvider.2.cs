@@ -1,55 +1,32 @@
 using Galbenia.Dependency;
-using Galbenia.Tookit.Kits.Mapper;
 using TelriDor.DbConnection;
-using TelriDor.Ioc;
-using TelriDor.Repositories;
-using TelriDor.Web.BillHelper;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.CommonModules.BillHelper;
-using TelriDor.Web.CommonModules.BillHelper.BillDeleteService;
 using TelriDor.Web.Config;
 using TelriDor.Web.Config.BaseInfoCache.Ptype;
-using TelriDor.Web.Core.BaseData.CargoInfoConfigs;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.GoodsStocks;
 using TelriDor.Web.Core.Billings.ListTable;
-using TelriDor.Web.Core.Billings.Models;
-using TelriDor.Web.Core.Billings.Services;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.Billings.Validation.Abstract;
-using TelriDor.Web.Core.Business.LocalData.Tables;
-using TelriDor.Web.Core.Common.SerialNumbers;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.Application.Acmos;
-using TelriDor.Web.CoreModules.Common;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Sale.SaleOrder.Service;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractMaterial;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Sale.SaleOrder;
-using TelriDor.Web.ORMAccessor.BaseInfo;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JalviTec.ERP;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
 {
-    public class SubContract_ReceiveBillSavePassProvider : SubcontractBaseBillPassVchProvider<SubcontractReceiveBillIndex_SaveDto, Bill_SubcontractIndex_Entity>, IPerThreadDependency
+    public partial class SubContract_ReceiveBillSavePassProvider : SubcontractBaseBillPassVchProvider<SubcontractReceiveBillIndex_SaveDto, Bill_SubcontractIndex_Entity>, IPerThreadDependency
     {
-        protected readonly ISubcontractReceiveDoMainService domainService;
-
-        protected readonly SubcontractMaterialBillSavePassProvider _subcontractMaterialBillSavePassProvider;
-
-        private ISubcontractBillPassService subcontractPass;
-
         protected override BillHandleResult PassCore(IDbContext dbContext, PassBillIndexEntity entity)
         {
             // The stored index row is reloaded, but the full-modification flag still comes from
@@ -110,8 +87,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 return new BillHandleResult
                 {
                     BillNumberid = indexEntity.BillNumberID,
-                    State = BillHandleState.Failure,
-                    Type = MsgType.Error,
+                    State = BillHandleState.Error,
+                    Type = MsgType.WithError,
                     Message = opret.Msg
                 };
 
@@ -119,7 +96,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             return new BillHandleResult
             {
                 BillNumberid = indexEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", indexEntity.BillCode)
             };
         }

@@ -2,7 +2,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Manufacture.Core.Application.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive;
 using TelriDor.Web.Models;

@@ -7,8 +7,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Models;
-using TelriDor.Web.Core.Models.Query;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive;
@@ -18,8 +16,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Transactions;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Consts;
-using JalviTec.Extensions;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
 {

@@ -1,7 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Application.Bills;
-using TelriDor.Web.Core.Billings.Enums;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.GoodsStocks;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;

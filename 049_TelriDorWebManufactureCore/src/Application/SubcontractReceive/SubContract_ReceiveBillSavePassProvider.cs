@@ -14,30 +14,23 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.AopPassBillHandle.PasstoPassVch;
-using TelriDor.Web.Core.AopSaveBillHandle.SaveRecord;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.FiledException;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.BillPublicService.Logger;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.BillPublicService.AppServices;
-using TelriDor.Web.BillPublicService.QueryOfIndex.Bill;
-using TelriDor.Web.BillPublicService.UserDefine.Handles;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Auditing.Attributes.Manager;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
 {
-    public class SubContract_ReceiveBillSavePassProvider : SubcontractBaseBillPassVchProvider<SubcontractReceiveBillIndex_SaveDto, Bill_SubcontractIndex_Entity>, IPerThreadDependency
+    public partial class SubContract_ReceiveBillSavePassProvider : SubcontractBaseBillPassVchProvider<SubcontractReceiveBillIndex_SaveDto, Bill_SubcontractIndex_Entity>, IPerThreadDependency
     {
         protected readonly ISubcontractReceiveDoMainService domainService;
         protected readonly SubcontractMaterialBillSavePassProvider _subcontractMaterialBillSavePassProvider;
@@ -248,31 +241,31 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
         #region 保存的自定义方法实现
         protected override BillHandleResult AuditValidation(SubcontractReceiveBillIndex_SaveDto input, DomainEntityContext<Bill_SubcontractIndex_Entity> doMainContext)
         {
-            var ifAudit = IfAuditStatus.UnCheck;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             var auditProvider = IocInstance.Resolve<IBillAuditingProvider>("");
             var query = new QueryBillStatusDto() { BillnumberID = input.BillNumberID, BillType = input.BillType };
             ifAudit = auditProvider.QueryBillStatus(doMainContext.dbContext, query);
             input.IfAudit = (int)ifAudit;
             // NoNeedAudit and AuditReturn are both saved as IfAudit 0, so a returned bill can be
             // edited and saved again.
-            if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.AuditReturn)
+            if (ifAudit == IfAuditStatus.NoNeedAudit || ifAudit == IfAuditStatus.TurnDown)
                 input.IfAudit = 0;
             doMainContext.Entity.IfAudit = input.IfAudit;
             // A bill that is in audit or in change-audit cannot be saved; this returns an error
             // result and does not throw.
-            if (ifAudit == IfAuditStatus.Checking || ifAudit == IfAuditStatus.ChangeChecking)
+            if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据目前正在审核，不允许此操作！"
                 };
             }
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.OK
+                Type = MsgType.WithOk
             };
         }
 
@@ -280,7 +273,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
         {
             var auditProvider = IocInstance.Resolve<IBillAuditingProvider>("");
             // Verification is skipped for bills that are already approved.
-            if (input.IfAudit != (int)IfAuditStatus.Check)
+            if (input.IfAudit != (int)IfAuditStatus.Auditing)
             {
                 var config = new MapperConfiguration(configExpression =>
                 {
@@ -321,17 +314,17 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 auditReason.UserDefineDetail = doMainContext.Entity.UserDefineDetail;
                 var auditResult = auditProvider.Verify(auditReason);
                 // WithoutAudit throws, so the save is abandoned.
-                if (auditResult.Result(AuditingResult.WithoutAudit))
+                if (auditResult.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = auditResult.Msg,
-                        Type = MsgType.error
+                        Type = MsgType.WithError
                     });
                 }
 
-                else if (auditResult.Result(AuditingResult.Auditing))
+                else if (auditResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     // When the bill needs auditing, the transaction is committed here and an OK2
                     // result ends the save while the bill stays editable. Any other result marks
@@ -340,8 +333,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.Edit,
-                        Type = MsgType.OK2,
+                        State = BillHandleState.NotFinished,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditResult.Msg,
                         Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"
                     };
@@ -361,7 +354,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.OK
+                Type = MsgType.WithOk
             };
         }
 

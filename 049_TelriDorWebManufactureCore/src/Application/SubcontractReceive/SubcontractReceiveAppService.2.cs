@@ -3,27 +3,17 @@ using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Exceptions;
 using Galbenia.Web.Script;
-using TelriDor.BasicConfigModules.Application.BasicConfigEditing.Dto;
-using TelriDor.Dependency;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Configs;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.CommonModules.Application.Ordinarily.Prompt.Dto.LoadBill;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Application.UserDefine.Dto;
-using TelriDor.Web.CoreModules.Auditing.Auditing;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Dtos;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Util;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.FrameWorks.Runtime.Session;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.SearchBill;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive;
 using TelriDor.Web.Models.Auditing;
 using System;
@@ -31,18 +21,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using TelriDor.Web.Models;
-using TelriDor.Web.BillPublicService.Application.System.BillType;
 using TelriDor.DbConnection;
 using SqlSugar;
-using TelriDor.Check.RightCheck;
-using TelriDor.Web.BillPublicService.Setting;
 using System.Linq.Expressions;
 using System.Data;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Core.Billings.Dtos.load;
-using TelriDor.Web.Manufacture.Core.Domain.SubContractReceiveDealBill;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
 {
@@ -149,7 +135,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     // receive bill before returning; -1 keeps a later save from treating it as the
                     // task bill.
                     loadData.BillNumberID = -1;
-                    loadData.BillType = BillType.SubContract_ReceiveBill;
+                    loadData.BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
                     // Falls back to grid type 3 when the user setting is zero or negative.
                     loadData.GridType = UserConfigSetting.Gridtype > 0 ? UserConfigSetting.Gridtype : 3;
 
@@ -226,7 +212,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             AuditingVerifyResult result = this.IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(data);
             // A failed check leaves the bill as a saved draft; the message returned says so and
             // passes on the reason.
-            if (result.Result(AuditingResult.验证不通过))
+            if (result.Result(AuditingResult.Error))
             {
                 return BillOutput.Error(input.BillNumberID, "编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}",
                     input.BillCode, result.Msg);
@@ -235,7 +221,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             // The draft-save log is written before the maker approval, so it is recorded even if
             // approval does not pass.
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0,
-    input.BID ?? 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal) ?? 0, BillOperationLog.BillOperationType.SAVEDRAFT_CREATE, true);
+    input.BID ?? 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal) ?? 0, BillOperationLog.BillOperationType.Add, true);
             var makerResult = this.IocManager.Resolve<IBillAuditingActionManager>()
                                    .MakerAudit(new AuditingWayOfMakerParams()
                                    {
@@ -245,10 +231,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                                    });
             if (result.IsSuccess() && makerResult.IsSuccess())
             {
-                if (makerResult.IfAudit == IfAuditStatus.Pass)
+                if (makerResult.IfAudit == IfAuditStatus.AuditedPass)
                 {
                     this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0,
-                                                input.BID ?? 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal) ?? 0, BillOperationLog.BillOperationType.AUDIT, true);
+                                                input.BID ?? 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal) ?? 0, BillOperationLog.BillOperationType.AuditedPass, true);
 
                     // Auto-posting needs both a non-draft bill and the auto-pass limit setting;
                     // otherwise an approved bill stays unposted.
@@ -258,12 +244,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         // written only on success, but the result is always marked approved and
                         // carries the bill ID.
                         var passResult = SavePass(input);
-                        if (passResult.Result.Type == MsgType.Success)
+                        if (passResult.Result.Type == MsgType.WithOk)
                         {
                             this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0,
-                                                        input.BID ?? 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal) ?? 0, BillOperationLog.BillOperationType.POST, false);
+                                                        input.BID ?? 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal) ?? 0, BillOperationLog.BillOperationType.AutoPass, false);
                         }
-                        passResult.Result.AuditStatu = IfAuditStatus.Pass;
+                        passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         passResult.Result.BillNumberid = input.BillNumberID;
                         return passResult;
                     }
@@ -272,7 +258,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             }
             // Message order: a skipped check wins, then full approval of a non-draft bill,
             // otherwise the bill is only reported as submitted.
-            var resultDesc = result.Result(AuditingResult.跳过) ? "\n 单据无需审核！" : result.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.Pass && !input.Draft ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+            var resultDesc = result.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : result.IsSuccess() && makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.AuditedPass && !input.Draft ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
             return BillOutput.Success(input.BillNumberID, result.Msg, "编号为：{0}的单据保存成功！{1}", input.BillCode, resultDesc);
 
         }

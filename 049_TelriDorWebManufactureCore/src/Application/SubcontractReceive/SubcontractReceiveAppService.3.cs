@@ -12,13 +12,8 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.Core.Billings.Services;
-using TelriDor.Web.Core.Application;
 using Galbenia.AutoMappers;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.Core.Billings.Tracks;
-using TelriDor.Web.Core.Global.AppProviders;
-using TelriDor.Web.Core.Global.AppProviders.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.Languages;
 
@@ -190,7 +185,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
 
                     if (dto.details.Count > 0)
                     {
-                        d.BillType = BillType.委外任务单;
+                        d.BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
                         d.Ids = dto.details.Select(x => (int)x.TaskBillID).ToList();
 
                         var materialUds = userDefinedb.GetDetailsData(d);
@@ -241,7 +236,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     // -1 with the receive-bill type marks the result as a new receive bill instead
                     // of the loaded source.
                     dto.BillNumberID = -1;
-                    dto.BillType = BillType.委外接货单;
+                    dto.BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
                     return dto;
                 }
                 catch (BillHandleResultException e)
@@ -261,7 +256,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             InitLoadBillDto(result, true);
             // Uses the first goods row for the source code and name; LoadQCBill already throws
             // when there are no rows.
-            result.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.物流调拨单),
+            result.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_QCBILL_VCHTYPE),
                 result.products.First().FromBillCode,
                 result.products.First().FullName, BillTypeOfTable.GetBillName(result.BillType), result.MakerName);
 
@@ -280,7 +275,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     {
                         // Rows created from a task order count as referenced regardless of the
                         // query result.
-                        if (result.products.Any(a => a.TaskBillNumberID > 0 && a.TaskBillType == BillType.委外任务单 && a.TaskBillID > 0))
+                        if (result.products.Any(a => a.TaskBillNumberID > 0 && a.TaskBillType == BillType.SUBCONTRACT_TASKBILL_VCHTYPE && a.TaskBillID > 0))
                         {
                             result.IsModifyBillRefer = true;
                         }
@@ -338,10 +333,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
         {
             SubcontractReceiveBillIndex_LoadBillDto result = null;
 
-            var bfit = this.PublicAppService.NewBill(BillType.委外接货单);
+            var bfit = this.PublicAppService.NewBill(BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
             result = LoadSubcontractTaskBill(billnumberID, bfit);
             var dep = result.MapTo<SubcontractReceiveBillIndex_LoadBillDto, BillCodeDto>();
-            dep.BillType = BillType.委外接货单;
+            dep.BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
             dep.BillDate = bfit.BillDate;
             dep.DealBFullName = result.DealBname;
             // The bill code is built from the new bill's date and the task order's dealer.

@@ -1,45 +1,23 @@
 using Galbenia.Dependency;
-using Galbenia.Extension;
-using Galbenia.Helper;
-using Galbenia.Runtime.Validation.Licenses;
 using TelriDor;
-using TelriDor.Data.Linq;
-using TelriDor.Enum.Manufacture;
-using TelriDor.Build;
-using TelriDor.HelpOld;
-using TelriDor.Language;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Repository;
-using TelriDor.Runtime.Application.Service;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Core.BillCommon;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Common;
-using TelriDor.Web.CoreModules.Application.DockingManager.Dtos;
-using TelriDor.Web.CoreModules.Application.DockingManager.Provider;
-using TelriDor.Web.CoreModules.Application.Menu;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Identity;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.List;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.MyEnum;
-using TelriDor.Web.Models.MyInputDto;
-using TelriDor.Web.Models.Rs;
 using SqlSugar;
-using SynAppService.Core.Bill;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using BasicConfigModules.Application.ValueHandler;
-using TelriDor.Web.BasicConfigModules.Application.ValueHandler;
 using TelriDor.Web.Models.Bill;
 using System.Data;
-using TelriDor.Language.Extension;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
 {
@@ -74,7 +52,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 {
                     billocde += "等";
                 }
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = $"{  billocde}没有单据明细可生成完工验收单，请重新选择后重试" });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = $"{  billocde}没有单据明细可生成完工验收单，请重新选择后重试" });
                 return result;
             }
             //批量保存
@@ -87,13 +65,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 // The empty name is passed as the component key; which IPassVchBatch
                 // implementation is used depends on how that key is registered in the container.
                 var generater = IocInstance.Resolve<IPassVchBatch>("");
-                var billBatchPassInfoDetail = GetGenSubcontractReceiveBillSavedData(billBatchHandleResult.BillNumberid, BillType.DYEINGWORKSBILL);
+                var billBatchPassInfoDetail = GetGenSubcontractReceiveBillSavedData(billBatchHandleResult.BillNumberid, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
                 batchPassInfo.BillInfos = billBatchPassInfoDetail.ToList();
                 batchPassInfo.IfCheckBillCode = true;
                 // passBillNumberids starts empty and is filled by BatchPass with the ids it
                 // approved; the result builder reads it afterwards.
                 var passDtoRt = generater.BatchPass(batchPassInfo, 0, passBillNumberids);
-                if (passDtoRt.Result.Type == MsgType.Success)
+                if (passDtoRt.Result.Type == MsgType.WithOk)
                 {
                     if (passDtoRt.Result.MetaData != null)
                     {
@@ -125,7 +103,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     {
                         genList.Add(new GenBillOutputPro
                         {
-                            Result = GenBillOutputStatus.Error,
+                            Result = GenBillOutputStatus.Fail,
                             data = $"单据编号【{item.FirstOrDefault().BillCode}】没有数据可生成完工验收单，请重新选择后重试"
                         });
                     }
@@ -165,10 +143,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     return new BillBatchHandleResult();
                 }
                 BatchGenerateMetaData meta = new BatchGenerateMetaData { BillCode = dto.BillCode };
-                var saveRes = savePassProvider.GenerateSave(dto, userID, BillOperationType.CreateReceive, false);
+                var saveRes = savePassProvider.GenerateSave(dto, userID, BillOperationType.BatchGenBill, false);
                 // A bill counts as saved only when both State and Type report success; only then
                 // is its id kept for approval.
-                if (saveRes.Result.State == BillHandleState.Success && saveRes.Result.Type == MsgType.Success)
+                if (saveRes.Result.State == BillHandleState.Success && saveRes.Result.Type == MsgType.WithOk)
                 {
                     meta.BillNumberID = saveRes.Result.BillNumberid;
                     passBillNumberids.Add(saveRes.Result.BillNumberid);

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Galbenia.Data.Domain.Repository;
 using Galbenia.Dependency;
-using Galbenia.Web.Script.Serialization;
 using TelriDor.DbConnection;
-using TelriDor.Utility.Helper;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
@@ -31,7 +28,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             var input = new LoadBillInputDto
             {
                 BillNumberID = billnumberID,
-                BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_TASKBILLVCH
+                BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE
             };
             var outputEntity = IocManager.Resolve<ISubcontractTaskAppService>().LoadBill(input);
             // The task bill must exist, be audited, be active and not yet completed. Any failure

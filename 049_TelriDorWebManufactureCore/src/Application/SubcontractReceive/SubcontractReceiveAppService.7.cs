@@ -5,43 +5,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Exceptions;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Formulate;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.DbConnection;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Caching.Redis;
-using TelriDor.Web.Core.L;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.ReceiveTypes;
-using TelriDor.Web.Config.OpenApi;
-using TelriDor.Web.Core.ProductSelects;
-using TelriDor.Web.Models.UI.Grid;
-using TelriDor.Web.Models.UI;
 using System.ComponentModel.DataAnnotations;
 using SqlSugar;
-using TelriDor.Web.Models.DynamicControls;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.BillSource;
-using TelriDor.Web.Core.Application.ProductSubmitTransfers;
-using TelriDor.Web.Core.Application.ProductSubmitTransfers.Dtos;
-using TelriDor.Web.Core.Bases;
-using TelriDor.Web.Core.Domin;
-using TelriDor.Web.Core.Rpts.BillBiz;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Formulate.Dtos;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.GeneratedBill.Dtos;
-using TelriDor.Web.Manufacture.Core.Bases;
-using TelriDor.Web.Manufacture.Core.CacheHelper.Models;
-using TelriDor.Web.Manufacture.Core.Domin.SubcontractReceive;
-using TelriDor.Web.Manufacture.Core.Provider.SubcontractReceive;
-using TelriDor.Web.Models.TableTemplates.Auto;
-using TelriDor.Web.Core.BillNumbers;
-using TelriDor.Web.Core.Billings.Dtos;
-using TelriDor.Web.Core.Services.BillGen;
-using TelriDor.Web.Core.Services.EntryMonths;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive {
@@ -249,14 +221,14 @@ where BillNumberID in(select t.a from dbo.f_split(@BillNumberIds,',') t) and Bil
             if (!string.IsNullOrWhiteSpace(obj.Message))
             {
                 output.IsOk = true;
-                output.Result = GenBillOutputStatus.Pass;
+                output.Result = GenBillOutputStatus.Success;
                 output.data = obj.Message;
             }
             else
             {
                 output.IsOk = true;
                 output.data = "生成的完工验收单单据编号为:【" + obj.BillCode + "】";
-                output.Result = GenBillOutputStatus.Pass;
+                output.Result = GenBillOutputStatus.Success;
             }
             listResult.Add(output);
         }

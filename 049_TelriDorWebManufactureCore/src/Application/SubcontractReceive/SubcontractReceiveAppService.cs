@@ -1,7 +1,6 @@
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Utils;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -11,7 +10,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Domain.SubcontractCheck;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Serial;

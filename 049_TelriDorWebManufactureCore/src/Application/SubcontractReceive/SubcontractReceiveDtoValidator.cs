@@ -255,7 +255,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         // When self-made QC is on, a task line whose pqtype is 1 or 2 must go
                         // through inspection first. Such a line is accepted only when the row
                         // comes from a SubcontractReceiveBill.
-                        if (UserConfigSetting.AllowSelfMadeQC && data.FromBillType != BillType.SubcontractReceiveBill.ToInt())
+                        if (UserConfigSetting.AllowSelfMadeQC && data.FromBillType != BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE.ToInt())
                         {
                             if (Convert.ToInt64(vrow["pqtype"]) == 1 || Convert.ToInt64(vrow["pqtype"]) == 2)
                             {

@@ -1,6 +1,4 @@
-using Galbenia.Utils;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Application.Bills;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.GoodsStocks;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;

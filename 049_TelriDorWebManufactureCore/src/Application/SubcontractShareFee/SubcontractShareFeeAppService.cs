@@ -1,11 +1,9 @@
 using AutoMapper;
 using Galbenia.Dependency;
-using TelriDor.Authorization.Users;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.BillCodes;
-using TelriDor.Web.BillPublicService.Operating;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
@@ -16,7 +14,6 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Manufacture;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -154,8 +151,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
         var result = new BillHandleResult
         {
           Message = "参数{0}错误。".FormatString(nameof(SubcontractShareFeeIndexInPutDto)),
-          State = BillHandleState.Failure,
-          Type = MsgType.Failure
+          State = BillHandleState.Error,
+          Type = MsgType.WithError
         };
         throw new BillHandleResultException(result);
       }
@@ -200,7 +197,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
       {
         return new BillResultOutput(new BillHandleResult
         {
-          Type = MsgType.Failure,
+          Type = MsgType.WithError,
           Message = "数据异常：{0}".FormatString(nameof(SubcontractShareFeeIndexInPutDto))
         });
       }
@@ -211,7 +208,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
       {
         return new BillResultOutput(new BillHandleResult
         {
-          Type = MsgType.Failure,
+          Type = MsgType.WithError,
           Message = "提交审核的单据必须已经保存"
         });
       }
@@ -265,13 +262,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
       var auditVerify = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(auditingInput);
       // A WaitDownAudit verdict stops the submission before anything is logged or the maker audit
       // runs; the message tells the user the bill remains a saved draft.
-      if (auditVerify.Result(AuditingResult.WaitDownAudit))
+      if (auditVerify.Result(AuditingResult.Error))
       {
         return new BillResultOutput(new BillHandleResult
         {
           BillNumberid = auditingInput.BillNumberId,
-          State = BillHandleState.Failure,
-          Type = MsgType.Failure,
+          State = BillHandleState.Error,
+          Type = MsgType.WithError,
           Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{auditVerify.Msg}"
         });
       }
@@ -279,7 +276,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
       base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType,
         input.BillCode, input.BillDate,
         input.DealBID, input.BID, input.EID, input.DID,
-        input.Details.Sum(a => a.Fee), BillOperationType.BillSave, true);
+        input.Details.Sum(a => a.Fee), BillOperationType.Add, true);
       var billMaker = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams
       {
         BillNumberID = input.BillNumberID,
@@ -287,46 +284,46 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
         Maker = input.Maker
       });
 
-      if (auditVerify.IsSuccess() && billMaker.IsSuccess() && billMaker.IfAudit == IfAuditStatus.Audited)
+      if (auditVerify.IsSuccess() && billMaker.IsSuccess() && billMaker.IfAudit == IfAuditStatus.AuditedPass)
       {
         base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType,
           input.BillCode, input.BillDate,
           input.DealBID, input.BID, input.EID, input.DID,
-          input.Details.Sum(a => a.Fee), BillOperationType.CommitSubmitAuditingS, true);
+          input.Details.Sum(a => a.Fee), BillOperationType.AuditedPass, true);
         // Auto-posting happens only when the maker's own audit completed, the bill is not a draft
         // and the auto-pass limit setting is on; a draft stays unposted even when fully audited.
         if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
         {
           //单据审核过账操作
           var resultOutput = SavePass(input);
-          if (resultOutput.Result.Type == MsgType.Success)
+          if (resultOutput.Result.Type == MsgType.WithOk)
           {
             //单据操作日志
             base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode,
               input.BillDate,
               input.DealBID, input.BID, input.EID, input.DID,
               input.Details.Sum(a => a.Fee),
-              BillOperationType.PassAfterCommitSubmitAudit, false);
+              BillOperationType.AutoPass, false);
           }
           // The audit status and bill id are stamped onto whatever SavePass returned, so the
           // caller sees the bill as audited even when posting failed; only the third log entry
           // depends on posting success.
-          resultOutput.Result.AuditStatu = IfAuditStatus.Audited;
+          resultOutput.Result.AuditStatu = IfAuditStatus.AuditedPass;
           resultOutput.Result.BillNumberid = input.BillNumberID;
           return resultOutput;
         }
       }
       //判断是否需要审
-      var isOrNotNeedAudit = auditVerify.Result(AuditingResult.NoNeedAudit) ? "\n 单据无需审核！" :
+      var isOrNotNeedAudit = auditVerify.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
         !input.Draft && auditVerify.IsSuccess() && billMaker.IsSuccess() &&
-        billMaker.IfAudit == IfAuditStatus.Audited
+        billMaker.IfAudit == IfAuditStatus.AuditedPass
          ? "\n 单据审核完成！"
          : "\n 单据已经提交审核！";
       return new BillResultOutput(new BillHandleResult
       {
         BillNumberid = auditingInput.BillNumberId,
         State = BillHandleState.Success,
-        Type = MsgType.Success,
+        Type = MsgType.WithOk,
         MetaData = auditVerify.Msg,
         Message = $"编号为：{input.BillCode}的单据保存成功！" + isOrNotNeedAudit
       });

@@ -2,7 +2,6 @@ using AutoMapper;
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using TelriDor.Resources;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.AttachFiles;
@@ -14,10 +13,8 @@ using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.PassVch;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.InDto;
-using TelriDor.Web.Manufacture.Core.Domain.ProductionCardReport.Entity;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee.Entity;
 using TelriDor.Web.Models;
@@ -129,7 +126,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
         /// <returns></returns>
         protected override BillHandleResult AuditValidation(SubcontractShareFeeIndexInPutDto input, DomainEntityContext<SubcontractShareFeeIndexEntity> doMainContext)
         {
-            IfAuditStatus begAudit = IfAuditStatus.Normal;
+            IfAuditStatus begAudit = IfAuditStatus.OriginalDraft;
             var queryService = IocInstance.Resolve<IBillAuditingProvider>("");
 
             QueryBillStatusDto queryPara = new QueryBillStatusDto
@@ -141,24 +138,24 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
             input.IfAudit = (int)begAudit;
             // A bill that was already passed or anti-audited is saved back as Normal, so editing
             // it sends it through audit again.
-            if (begAudit == IfAuditStatus.Pass || begAudit == IfAuditStatus.Anti)
+            if (begAudit == IfAuditStatus.AuditedPass || begAudit == IfAuditStatus.TurnDown)
             {
-                input.IfAudit = (int)IfAuditStatus.Normal;
+                input.IfAudit = (int)IfAuditStatus.OriginalDraft;
             }
 
             doMainContext.Entity.IfAudit = input.IfAudit;
             // Bills in auditing or pre-pass state are rejected. IfAudit was already written to the
             // entity above, but the error result stops the save.
-            if ((begAudit == IfAuditStatus.Auditing || begAudit == IfAuditStatus.BeforePassStatus))
+            if ((begAudit == IfAuditStatus.Auditing || begAudit == IfAuditStatus.WaitAudit))
             {
                 return new BillHandleResult
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format(@"编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                 };
             }
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.Success };
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
         /// <summary>
         /// 提交审核操作
@@ -170,7 +167,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
             var auditService = IocInstance.Resolve<IBillAuditingProvider>("");
             // Only a bill not already marked Enable goes through the audit check. A bill already
             // Enable skips straight to the success result with its audit state untouched.
-            if (input.IfAudit != (byte)IfAuditStatus.Enable)
+            if (input.IfAudit != (byte)IfAuditStatus.AuditedPass)
             {
                 //检查是否需要预审检查 
                 var config = new MapperConfiguration(configExpression =>
@@ -219,18 +216,18 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
                 // A warning result is raised as an exception rather than returned, so the caller's
                 // handler turns it into the error message and the pass-status update below never
                 // runs.
-                if (auditResult.Result(AuditingResult.飞白))//需要提示警告信息
+                if (auditResult.Result(AuditingResult.Error))//需要提示警告信息
                 {
                     //以异常到外部捕获返回提示信息
                     throw new BillHandleResultException(new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = auditResult.Msg,
-                        Type = MsgType.Error
+                        Type = MsgType.WithError
                     });
                 }
                 //对尚未审核的预警结果提示预制审核流程  
-                if (auditResult.Result(AuditingResult.必须预审))
+                if (auditResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     // Commits the save before returning, so the bill is stored even though audit
                     // status is left unchanged and the pre-audit flow has not run. Returning here
@@ -240,7 +237,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.Info,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditResult.Msg,
                         Message = string.Format(@"编号为：{0}的单据保存成功！",
                                   doMainContext.Entity.BillCode)
@@ -251,11 +248,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
                 {
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
-                    UpdateStatus = IfAuditStatus.Pass
+                    UpdateStatus = IfAuditStatus.AuditedPass
                 };
                 auditService.UpdateBillIfAudit(doMainContext.dbContext, info);
             }
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.Success };
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
         /// <summary>
         /// 保存操作
@@ -364,7 +361,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
             return new BillHandleResult()
             {
                 BillNumberid = indexEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format(
                     @"编号为：{0}的单据过账成功！",
                     indexEntity.BillCode)

@@ -3,8 +3,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex;
 using TelriDor.Web.Models;
 using Galbenia.Dependency;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractStockBill;
-using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockBill;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
 {

@@ -1,6 +1,5 @@
 using AutoMapper;
 using Galbenia.Dependency;
-using Galbenia.Helpers;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -260,7 +259,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", nameof(SubcontractStockBillIndex_SaveDto))
                 });
             }
@@ -271,7 +270,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -299,19 +298,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
 
             // A prohibited submission returns before any operation log is written. By this point
             // the bill has already been saved, which is why the message calls it a draft.
-            if (auditVerifyResult.Result(AuditingResult.SudResult_SubmitAuditProhibit))
+            if (auditVerifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = model.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditVerifyResult.Msg)
                 });
             }
             // Sum over Total yields null when every line's Total is null, and the coalesce turns
             // that into 0. An empty Details list also sums to 0, but a null Details throws here.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.SUBMIT_AUDIT);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.Add);
 
             //// 确认审核方式
             MakerAuditResult result = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams
@@ -324,9 +323,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             // Auto-posting runs only when verification succeeded, the maker-audit step succeeded
             // and the bill came back as Audited. Any other outcome falls through to the plain
             // success message below, so the bill stays submitted but unposted.
-            if (auditVerifyResult.IsSuccess() && result.IsSuccess() && result.IfAudit == IfAuditStatus.Audited)
+            if (auditVerifyResult.IsSuccess() && result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.SUBMIT_AUDITSUCCESS);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.AuditedPass);
 
                 // Drafts are never auto-posted, even when fully audited. Posting also requires the
                 // auto-pass limit setting, and the result of SavePass is returned as is, including
@@ -335,16 +334,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                 {
                     BillResultOutput resultOutput = this.SavePass(input);
 
-                    if (resultOutput.Result.Type == MsgType.Success)
+                    if (resultOutput.Result.Type == MsgType.WithOk)
                     {
                         // The SUBMIT_AU_PASS entry is written only when posting returned Success.
                         // A failed post leaves just the SUBMIT_AUDIT and SUBMIT_AUDITSUCCESS
                         // entries in the log.
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.SUBMIT_AU_PASS, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.AutoPass, false);
                     }
                     // These are set on both success and failure of the post, so the caller always
                     // learns that the audit itself completed and which bill it applied to.
-                    resultOutput.Result.AuditStatu = IfAuditStatus.Audited;
+                    resultOutput.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     resultOutput.Result.BillNumberid = input.BillNumberID;
                     return resultOutput;
                 }
@@ -352,16 +351,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             // The message depends on a priority order. "No need to audit" is checked first, then
             // "audit complete", which also requires a non-draft bill. Everything else reads as
             // "submitted for audit", including an audited draft.
-            string result_msg = auditVerifyResult.Result(AuditingResult.SudResult_NoNeedAudit)
+            string result_msg = auditVerifyResult.Result(AuditingResult.NotSet)
                 ? "\n 单据无需审核！"
-                : (!input.Draft && auditVerifyResult.IsSuccess() && result.IsSuccess() && result.IfAudit == IfAuditStatus.Audited)
+                : (!input.Draft && auditVerifyResult.IsSuccess() && result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
                 ? "\n 单据审核完成！"
                 : "\n 单据已经提交审核！";
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = model.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditVerifyResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{result_msg}",
             });
@@ -379,7 +378,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                 BillHandleResult billresult = new BillHandleResult();
                 billresult.Message = $"参数{nameof(SubcontractStockBillIndex_SaveDto)}错误。".FormatString();
                 billresult.State = BillHandleState.Error;
-                billresult.Type = MsgType.Error;
+                billresult.Type = MsgType.WithError;
                 throw new BillHandleResultException(billresult);
             }
 

@@ -127,7 +127,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             if (string.IsNullOrEmpty(comment) && this.userConfig.AutoCreateresume)
             {
                 // Any bill type other than the loss bill is labelled as overflow.
-                return string.Format("委外加工单位【{0}】【{1}】等{3}：{2}", sOppName, sNumber, dto.EFullName, dto.BillType == BillType.SubcontractStockLossBill ? "报损" : "报溢");
+                return string.Format("委外加工单位【{0}】【{1}】等{3}：{2}", sOppName, sNumber, dto.EFullName, dto.BillType == BillType.SUBCONTRACT_LOSS_VCHTYPE ? "报损" : "报溢");
             }
             else if (!string.IsNullOrEmpty(comment))
             {
@@ -185,7 +185,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
         /// <returns></returns>
         protected override BillHandleResult AuditValidation(SubcontractStockBillIndex_SaveDto input, DomainEntityContext<Bill_SubcontractStockIndex_Entity> doMainContext)
         {
-            var ifAudit = IfAuditStatus.Not;
+            var ifAudit = IfAuditStatus.OriginalDraft;
             var bz = IocInstance.Resolve<IBillAuditingProvider>();
             var query = new QueryBillStatusDto()
             {
@@ -197,9 +197,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
 
             // Pass and None are stored as Not, so an approved or unaudited bill is saved with
             // IfAudit reset to Not.
-            if (ifAudit == IfAuditStatus.Pass || ifAudit == IfAuditStatus.None)
+            if (ifAudit == IfAuditStatus.AuditedPass || ifAudit == IfAuditStatus.NoNeedAudit)
             {
-                input.IfAudit = (int)(IfAuditStatus.Not);
+                input.IfAudit = (int)(IfAuditStatus.OriginalDraft);
             }
 
             // The entity carries the normalized status, because the entity, not the dto, is what
@@ -207,13 +207,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             doMainContext.Entity.IfAudit = input.IfAudit;
 
             // Only OnAudit and Invalid block the operation; every other status lets it continue.
-            if (ifAudit == IfAuditStatus.OnAudit || ifAudit == IfAuditStatus.Invalid)
+            if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.WaitAudit)
             {
-                return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.Error, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode) };
+                return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithError, Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode) };
             }
             else
             {
-                return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.Suc };
+                return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
             }
         }
 
@@ -236,12 +236,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                {
                    configExpression.CreateMap<Bill_SubcontractStockIndex_Entity, AuditingReasonParams>();
 
-                   if (input.BillType == BillType.SubcontractStockLossBill)
+                   if (input.BillType == BillType.SUBCONTRACT_LOSS_VCHTYPE)
                    {
                        configExpression.CreateMap<Bill_SubcontractLossBill_Entity, AuditingReasonParams>();
                        configExpression.CreateMap<Bill_SubcontractLossBillDetail_Entity, AuditingReasonDetailsParams>();
                    }
-                   else if (input.BillType == BillType.SubcontractStockOverflowBill)
+                   else if (input.BillType == BillType.SUBCONTRACT_OVERFLOW_VCHTYPE)
                    {
                        configExpression.CreateMap<Bill_SubcontractOverFlowBill_Entity, AuditingReasonParams>();
                        configExpression.CreateMap<Bill_SubcontractOverFlowBillDetail_Entity, AuditingReasonDetailsParams>();
@@ -257,9 +257,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                 // 审核验证
                 if (auditResult.Result(AuditingResult.Error))
                 {
-                    throw new BillHandleResultException(new BillHandleResult { BillNumberid = doMainContext.Entity.BillNumberID, Message = auditResult.Msg, Type = MsgType.Error });
+                    throw new BillHandleResultException(new BillHandleResult { BillNumberid = doMainContext.Entity.BillNumberID, Message = auditResult.Msg, Type = MsgType.WithError });
                 }
-                else if (auditResult.Result(AuditingResult.Saved))
+                else if (auditResult.Result(AuditingResult.WithAuditConfirm))
                 {
                     // Saved means the bill is held for auditing: the save is committed here and
                     // the result goes back as an audit warning rather than continuing.
@@ -268,8 +268,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.Data,
-                        Type = MsgType.AuditWarning,
+                        State = BillHandleState.NotFinished,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -282,12 +282,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                     {
                         BillnumberID = doMainContext.Entity.BillNumberID,
                         BillType = (BillType)doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.Pass
+                        UpdateStatus = IfAuditStatus.AuditedPass
                     };
                     bz.UpdateBillIfAudit(doMainContext.dbContext, updateParamsOnerror);
                 }
             }
-            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.Suc };
+            return new BillHandleResult { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
 
             // Attachments and the bill-number seed are saved only after a successful save that
             // returned data.
-            if (result.State == BillHandleState.Data && result.Type == MsgType.Suc)
+            if (result.State == BillHandleState.NotFinished && result.Type == MsgType.WithOk)
             {
                 // 保存附件
                 var annexEntityParams = new SaveAnnexEntity();
@@ -372,7 +372,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
         {
             // The loss type maps to loss-bill entities; every other type maps to overflow
             // entities. ShowOrder takes the row index.
-            if (dto.BillType == BillType.SubcontractStockLossBill)
+            if (dto.BillType == BillType.SUBCONTRACT_LOSS_VCHTYPE)
             {
                 return dto.MapTo<Bill_SubcontractLossBill_Entity>(cfg =>
                 {
@@ -412,8 +412,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                 IndexTableName = "Bill_SubcontractStockIndex",
                 Poster = entity.Poster,
                 PostTime = entity.PostTime,
-                DetailsTableName = entity.BillType == (int)BillType.SubcontractStockLossBill ? "Bill_SubcontractLossBill" : "Bill_SubcontractOverFlowBill",
-                ProductTableName = entity.BillType == (int)BillType.SubcontractStockLossBill ? "Bill_SubcontractLossBill" : "Bill_SubcontractOverFlowBill",
+                DetailsTableName = entity.BillType == (int)BillType.SUBCONTRACT_LOSS_VCHTYPE ? "Bill_SubcontractLossBill" : "Bill_SubcontractOverFlowBill",
+                ProductTableName = entity.BillType == (int)BillType.SUBCONTRACT_LOSS_VCHTYPE ? "Bill_SubcontractLossBill" : "Bill_SubcontractOverFlowBill",
 
             });
             // 库存修改
@@ -425,7 +425,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             //6 修改计算序列号出库明细
             Post_Serial_SubcontractDetail(dbContext, entity, master);
 
-            return new BillHandleResult { BillNumberid = master.BillNumberID, Type = MsgType.Suc, Message = string.Format("编号为：{0}的单据过账成功！", master.BillCode) };
+            return new BillHandleResult { BillNumberid = master.BillNumberID, Type = MsgType.WithOk, Message = string.Format("编号为：{0}的单据过账成功！", master.BillCode) };
         }
 
         /// <summary>
@@ -451,11 +451,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             local.BillNumberID = indexEntity.BillNumberID;
             local.BillType = indexEntity.BillType;
             // Any bill type that is neither loss nor overflow leaves DetailsTableName unset.
-            if (indexEntity.BillType == (int)BillType.SubcontractStockLossBill)
+            if (indexEntity.BillType == (int)BillType.SUBCONTRACT_LOSS_VCHTYPE)
             {
                 local.DetailsTableName = "Bill_SubcontractLossBill";
             }
-            else if (indexEntity.BillType == (int)BillType.SubcontractStockOverflowBill)
+            else if (indexEntity.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE)
             {
                 local.DetailsTableName = "Bill_SubcontractOverFlowBill";
             }
@@ -499,7 +499,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             // Loss bills are checked and then subtracted from the processor's stock; overflow
             // bills are added with no check. Any other bill type changes nothing and still returns
             // true.
-            if (Entity.BillType == (int)BillType.SubcontractStockLossBill)
+            if (Entity.BillType == (int)BillType.SUBCONTRACT_LOSS_VCHTYPE)
             {
                 result = AVE_Subcontract_GoodStock_Check();
                 // Subtraction runs only after the quantity check passes, so a failed check leaves
@@ -509,7 +509,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                     result = AVE_Subcontract_GoodStock_Substract();
                 }
             }
-            else if (Entity.BillType == (int)BillType.SubcontractStockOverflowBill)
+            else if (Entity.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE)
             {
                 result = AVE_Subcontract_GoodStock_Add();
             }

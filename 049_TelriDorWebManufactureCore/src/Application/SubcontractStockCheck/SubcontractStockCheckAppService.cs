@@ -8,7 +8,6 @@ using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Serial;
-using TelriDor.Web.BillPublicService.Stock;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
@@ -20,8 +19,6 @@ using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockCheckIndex;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Serial;
-using TelriDor.Web.Models.Stocks;
-using TelriDor.Web.WebApiCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -263,7 +260,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", nameof(SubcontractStockCheckBillIndex_SaveDto))
                 });
             }
@@ -271,7 +268,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             // requested for it; this check returns an error result rather than throwing.
             if (input.BillNumberID <= 0) return new BillResultOutput(new BillHandleResult()
             {
-                Type = MsgType.Error,
+                Type = MsgType.WithError,
                 Message = "提交审核的单据必须已经保存"
             });
             // The mapping is configured again on every call. TotalQty is the sum of Qty over all
@@ -293,18 +290,18 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             AuditingVerifyResult auditingVerifyResult = auditingVerifyService.SaveAuditingVerify(auditparams);
             // A verify result of None is treated as a failure. The bill stays a saved draft, and
             // the message returned includes the verifier's own reason.
-            if (auditingVerifyResult.Result(AuditingResult.None))
+            if (auditingVerifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = auditparams.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{auditingVerifyResult.Msg}"
                 });
             }
             //先保存没有直接审核日志，后面存在要给审核时操作
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, 0, 0, Web.Logger.BillOperationLog.BillOperationType.Save, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, 0, 0, Web.Logger.BillOperationLog.BillOperationType.Add, true);
             IBillAuditingActionManager manager = base.IocManager.Resolve<IBillAuditingActionManager>();
             var makerauditresult = manager.MakerAudit(new AuditingWayOfMakerParams
             {
@@ -317,9 +314,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             // audit state is already End, that is, the maker may approve directly.
             if (auditingVerifyResult.IsSuccess()
                && makerauditresult.IsSuccess()
-               && makerauditresult.IfAudit == IfAuditStatus.End)//创建人直接创建
+               && makerauditresult.IfAudit == IfAuditStatus.AuditedPass)//创建人直接创建
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, 0, 0, Web.Logger.BillOperationLog.BillOperationType.OnSelfAudit, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, 0, 0, Web.Logger.BillOperationLog.BillOperationType.AuditedPass, true);
                 // A draft bill is never posted automatically, even after approval by its maker.
                 if (!input.Draft)
                 {
@@ -333,11 +330,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                         var r = SavePass(input);//审核后保存通过
                         // The auto-pass log entry is written only when the save-and-post result is
                         // an Info message.
-                        if (r.Result.Type == MsgType.Info)
+                        if (r.Result.Type == MsgType.WithOk)
                         {
                             base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, 0, 0, Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);
                         }
-                        r.Result.AuditStatu = IfAuditStatus.End;
+                        r.Result.AuditStatu = IfAuditStatus.AuditedPass;
                         r.Result.BillNumberid = input.BillNumberID;
                         return r;
                     }
@@ -346,17 +343,17 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             // Passed takes priority and reports that no approval is needed. Otherwise the message
             // reports completion only when the same conditions as the auto-post branch hold,
             // including not being a draft.
-            string strMsg = auditingVerifyResult.Result(AuditingResult.Passed) ? "\n 单据无需审核！" :
+            string strMsg = auditingVerifyResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
                 (!input.Draft
                 && auditingVerifyResult.IsSuccess()
                 && makerauditresult.IsSuccess()
-                && makerauditresult.IfAudit == IfAuditStatus.End) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
+                && makerauditresult.IfAudit == IfAuditStatus.AuditedPass) ? "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
             return new BillResultOutput(new BillHandleResult()
             {
                 BillNumberid = auditparams.BillNumberId,
-                State = BillHandleState.Normal,
-                Type = MsgType.Info,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditingVerifyResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + strMsg
             });
@@ -375,7 +372,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                 {
                     Message = StringExtensions.FormatString("参数{0}错误。", nameof(SubcontractStockCheckBillIndex_SaveDto)),
                     State = BillHandleState.Exception,//异常单据
-                    Type = MsgType.Error
+                    Type = MsgType.WithError
                 });
             }
             return savePassProvider.SavePass(objvalue);

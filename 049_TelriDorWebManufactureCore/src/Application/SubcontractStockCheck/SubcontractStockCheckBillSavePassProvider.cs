@@ -7,9 +7,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.ComPassService;
 using TelriDor.Web.BillPublicService.PassVch;
-using TelriDor.Web.BillPublicService.TransHold;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -17,7 +15,6 @@ using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Domain.InOutStockSubContractIndex;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockCheckIndex;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
@@ -126,7 +123,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
 
             // The UnSubmit value is overwritten by the query result right away and never read in
             // between.
-            IfAuditStatus status = IfAuditStatus.UnSubmit;
+            IfAuditStatus status = IfAuditStatus.OriginalDraft;
             IBillAuditingProvider auditProvider = IocInstance.Resolve<IBillAuditingProvider>();
             QueryBillStatusDto queryBillDto = new QueryBillStatusDto()
             {
@@ -139,9 +136,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             // A status of NoThrough or AuditingEnd is reset to UnSubmit, so saving a rejected or
             // finished bill sends it back through the audit flow instead of keeping the old
             // result.
-            if (status == IfAuditStatus.NoThrough || status == IfAuditStatus.AuditingEnd)
+            if (status == IfAuditStatus.TurnDown || status == IfAuditStatus.AuditedPass)
             {
-                input.IfAudit = (int)IfAuditStatus.UnSubmit;
+                input.IfAudit = (int)IfAuditStatus.OriginalDraft;
             }
 
 
@@ -152,12 +149,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
 
             // Only Auditing and ReAuditing block the save; every other status, including the reset
             // ones, returns Success.
-            if (status == IfAuditStatus.Auditing || status == IfAuditStatus.ReAuditing)
+            if (status == IfAuditStatus.Auditing || status == IfAuditStatus.WaitAudit)
             {
-                return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Error, Message = String.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode) };
+                return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithError, Message = String.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode) };
             }
             else
-                return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Success };
+                return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         protected override BillHandleResult SubmitAudit(SubcontractStockCheckBillIndex_SaveDto input, DomainEntityContext<Bill_SubcontractStockCheckIndex_Entity> doMainContext)
@@ -179,16 +176,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                 var needAudit = auditProvider.Verify(auditingQueryDto);
                 // A verification error is raised as an exception carrying the message, so the
                 // caller stops the save instead of reading a returned result.
-                if (needAudit.Result(AuditingResult.Errow))
+                if (needAudit.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = needAudit.Msg,
-                        Type = MsgType.Error
+                        Type = MsgType.WithError
                     });
                 }
-                else if (needAudit.Result(AuditingResult.FlowOut))
+                else if (needAudit.Result(AuditingResult.WithAuditConfirm))
                 {
                     // The transaction is committed here because this branch returns with CommitEnd
                     // instead of continuing the normal flow; the audit verdict goes back in
@@ -197,8 +194,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.CommitEnd,
-                        Type = MsgType.Ignore,
+                        State = BillHandleState.NotFinished,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = needAudit.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -212,13 +209,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                     {
                         BillnumberID = doMainContext.Entity.BillNumberID,
                         BillType = (BillType)doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.Audited
+                        UpdateStatus = IfAuditStatus.AuditedPass
                     };
                     auditProvider.UpdateBillIfAudit(doMainContext.dbContext, queryUpdate);
                 }
             }
 
-            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Success };
+            return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
         }
 
         protected override BillHandleResult SaveCore(SubcontractStockCheckBillIndex_SaveDto dto, DomainEntityContext<Bill_SubcontractStockCheckIndex_Entity> doMainContext)
@@ -232,7 +229,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             this.billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail, context);
             // Attachments and bill code seeds are saved only when the domain save reports both
             // CommitEnd and Success, while custom columns above are saved whatever the result.
-            if (result.State == BillHandleState.CommitEnd && result.Type == MsgType.Success)
+            if (result.State == BillHandleState.NotFinished && result.Type == MsgType.WithOk)
             {
                 BillPublicService.AttachFiles.SaveAnnexEntity savefile = new BillPublicService.AttachFiles.SaveAnnexEntity();
                 savefile.BillType = dto.BillType.ToInt();
@@ -324,7 +321,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
 
             Post_Serial_SelfMadeDetail(dbContext, entity, indexEntity);
 
-            return new BillHandleResult() { BillNumberid = indexEntity.BillNumberID, Type = MsgType.Success, Message = String.Format("编号为：{0}的单据过账成功！", indexEntity.BillCode) };
+            return new BillHandleResult() { BillNumberid = indexEntity.BillNumberID, Type = MsgType.WithOk, Message = String.Format("编号为：{0}的单据过账成功！", indexEntity.BillCode) };
         }
 
         /// <summary>

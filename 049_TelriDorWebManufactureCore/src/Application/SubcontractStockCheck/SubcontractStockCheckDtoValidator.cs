@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
-using TelriDor.Web.BillPublicService.ValidDtos;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules.Validation.Btype;
 using TelriDor.Web.CommonModules.Validation.Cargo;

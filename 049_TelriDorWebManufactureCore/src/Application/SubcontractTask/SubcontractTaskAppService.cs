@@ -9,7 +9,6 @@ using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.BillPublicService.Models;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractTask;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Entitys;
@@ -27,7 +26,7 @@ using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Config;
 using TelriDor.Web.Languages;
-using TelriDor.Web.BillPublicService.BasicQuery.Dtos;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
 {
@@ -385,8 +384,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                         {
                             result.Products.ForEach(item =>
                             {
-                                item.InOrOut = (int)UserDefineInOrOut.InIndex;
-                                dataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (int)UserDefineInOrOut.InIndex, (userDefineItems, entity) =>
+                                item.InOrOut = (int)UserDefineInOrOut.in_Detail;
+                                dataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (int)UserDefineInOrOut.in_Detail, (userDefineItems, entity) =>
                                 {
                                     // Custom field values are matched against the source document
                                     // row (FromBillID, FromBillType, FromBillNumberID), not the
@@ -394,7 +393,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                                     return userDefineItems.Where(findItems => findItems.Id == entity.FromBillID
                                    && findItems.BillType == entity.FromBillType
                                    && findItems.BillNumberId == entity.FromBillNumberID
-                                   && findItems.InOrOut == (int)UserDefineInOrOut.InIndex).FirstOrDefault();
+                                   && findItems.InOrOut == (int)UserDefineInOrOut.in_Detail).FirstOrDefault();
                                 });
                             });
                         }
@@ -496,13 +495,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                         {
                             result.Products.ForEach(item =>
                             {
-                                item.InOrOut = (int)UserDefineInOrOut.InIndex;
-                                dataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (int)UserDefineInOrOut.InIndex, (userDefineItems, entity) =>
+                                item.InOrOut = (int)UserDefineInOrOut.in_Detail;
+                                dataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (int)UserDefineInOrOut.in_Detail, (userDefineItems, entity) =>
                                 {
                                     return userDefineItems.Where(findItems => findItems.Id == entity.FromBillID
                                    && findItems.BillType == entity.FromBillType
                                    && findItems.BillNumberId == entity.FromBillNumberID
-                                   && findItems.InOrOut == (int)UserDefineInOrOut.InIndex).FirstOrDefault();
+                                   && findItems.InOrOut == (int)UserDefineInOrOut.in_Detail).FirstOrDefault();
                                 });
                             });
                         }
@@ -614,8 +613,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     Dictionary<Int32, PtypeStockDto> stockData = MultGoodsStocksQTYAndVirtualStockQty(subcontractTaskOrderIndex_LoadBillDto);
                     subcontractTaskOrderIndex_LoadBillDto.Products.ForEach(item =>
                     {
-                        item.InOrOut = (int)UserDefineInOrOut.InIndex;
-                        dataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (int)UserDefineInOrOut.InIndex);
+                        item.InOrOut = (int)UserDefineInOrOut.in_Detail;
+                        dataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (int)UserDefineInOrOut.in_Detail);
                         PtypeStockDto psItem;
                         // Rows with no stock entry keep their AccountQty unchanged.
                         if (stockData.TryGetValue(item.ID, out psItem))
@@ -665,13 +664,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                 entity.ImportType = (int)ImportType.ZIndex_ImportType;
                 BillResultOutput saveResult = Save(entity);
                 string msg = "";
-                if (saveResult.Result.Type != MsgType.Success)
+                if (saveResult.Result.Type != MsgType.WithOk)
                 {
                     msg = "新增单据失败！";
                 }
                 // The log entry is written even when the save did not succeed, and result.Success
                 // is called with the failure message in that case.
-                base.RecordBillOperationLog(saveResult.Result.BillNumberid, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, 0, entity.EID, entity.DID, decimal.Zero, BillOperationLog.BillOperationType.Insert, true);
+                base.RecordBillOperationLog(saveResult.Result.BillNumberid, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, 0, entity.EID, entity.DID, decimal.Zero, BillOperationLog.BillOperationType.Add, true);
                 result.Success(msg);
                 if (dbContext.HasBeginTransaction())
                     dbContext.Commit();
@@ -709,7 +708,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                 SubcontractTaskOrderIndex_LoadBillDto taskbill;
                 // Every follow-up check loads the document as SCIC_RECEIVEBILL_VCHTYPE, the same
                 // type GeneratePQSendBill uses.
-                var check = CheckSubcontractTaskBill(billnumberID, BillType.SCIC_RECEIVEBILL_VCHTYPE, out taskbill);
+                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, out taskbill);
                 if (!check.IsSuccess())
                 {
                     return check;
@@ -758,7 +757,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             try
             {
                 SubcontractTaskOrderIndex_LoadBillDto taskbill;
-                var check = CheckSubcontractTaskBill(billnumberID, BillType.SCIC_RECEIVEBILL_VCHTYPE, out taskbill);
+                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, out taskbill);
                 if (!check.IsSuccess())
                 {
                     return check;
@@ -801,7 +800,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             try
             {
                 SubcontractTaskOrderIndex_LoadBillDto taskbill;
-                var check = CheckSubcontractTaskBill(billnumberID, BillType.SCIC_RECEIVEBILL_VCHTYPE, out taskbill);
+                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, out taskbill);
                 if (!check.IsSuccess())
                 {
                     return check;
@@ -845,7 +844,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             try
             {
                 SubcontractTaskOrderIndex_LoadBillDto taskbill;
-                var check = CheckSubcontractTaskBill(billnumberID, BillType.SCIC_RECEIVEBILL_VCHTYPE, out taskbill);
+                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, out taskbill);
                 if (!check.IsSuccess())
                 {
                     return check;
@@ -961,7 +960,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                 var data = LoadBill(new LoadBillInputDto
                 {
                     BillNumberID = id,
-                    BillType = BillType.SCIC_RECEIVEBILL_VCHTYPE
+                    BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE
                 });
                 // An unaudited source document is skipped with a Fail entry while the others go
                 // on, so one bad document never stops the whole batch.
@@ -1105,7 +1104,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                 // document row so the link can be traced.
                 var m = new SubcontractPQSendBill_SaveDto
                 {
-                    BillType = BillType.OT_PQSENDBILL_VCHTYPE,
+                    BillType = BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE,
                     BillDate = b.BillDate,
                     SID = b.SID,
                     DealBID = b.DealBID,
@@ -1116,10 +1115,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     DFullName = b.DFullName,
                     ImportType = (int)ImportType.ZIndex2_ImportType,
                     MakerName = b.MakerName,
-                    Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SCIC_RECEIVEBILL_VCHTYPE),
+                    Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE),
                         b.BillCode,
                         b.Products.FirstOrDefault().FullName,
-                        BillTypeOfTable.GetBillName(BillType.OT_PQSENDBILL_VCHTYPE),
+                        BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE),
                         toPQSendParams.UserName),
                     Explain = "",
                     Maker = (int)toPQSendParams.UserId,
@@ -1127,7 +1126,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     Details = b.Products.Select((sa, index) => new SubcontractPQSendBillDetail_SaveDto
                     {
                         PID = sa.PID,
-                        BillType = BillType.OT_PQSENDBILL_VCHTYPE,
+                        BillType = BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE,
                         __RowIndex = index++,
                         UserCode = sa.UserCode,
                         FullName = sa.FullName,
@@ -1159,7 +1158,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     // in one batch don't repeat.
                     m.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity()
                     {
-                        BillType = BillType.OT_PQSENDBILL_VCHTYPE,
+                        BillType = BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE,
                         BillDate = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                         DealBFullName = b.DealBName,
                         DFullName = b.DFullName,
@@ -1202,11 +1201,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     // a non-empty List<string> in MetaData counts as success, with one entry per
                     // document made. Anything else is reported as a single failure carrying the
                     // service message.
-                    var output_c = subcontractPQSendBillAppService.GenerateBill(sSave, (int)toPQSendParams.UserId, BillOperationLog.BillOperationType.AutoCreate);
+                    var output_c = subcontractPQSendBillAppService.GenerateBill(sSave, (int)toPQSendParams.UserId, BillOperationLog.BillOperationType.AutoAdd);
 
                     if (output_c.MetaData is List<string> msgs && msgs.Count > 0)
                     {
-                        output.AddRange(msgs.Select(s => new GenBillOutputPro { IsOk = true, Result = GenBillOutputStatus.Success, data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.OT_PQSENDBILL_VCHTYPE), s) }));
+                        output.AddRange(msgs.Select(s => new GenBillOutputPro { IsOk = true, Result = GenBillOutputStatus.Success, data = string.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE), s) }));
                     }
                     else
                     {
@@ -1221,7 +1220,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                 // Exceptions are logged and turned into a Fail entry with the log ID, so callers
                 // always get a list back and nothing is thrown.
                 string id = Logger.Error("生成委外送检单失败!", ex);
-                output.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.OT_PQSENDBILL_VCHTYPE)) + (!string.IsNullOrEmpty(id) ? "异常ID：" + id : string.Empty) });
+                output.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE)) + (!string.IsNullOrEmpty(id) ? "异常ID：" + id : string.Empty) });
             }
 
             return output;

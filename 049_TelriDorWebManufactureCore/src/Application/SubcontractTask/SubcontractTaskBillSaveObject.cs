@@ -14,7 +14,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
         public override BillType GetBillType()
         {
             // This bill type decides how the framework stores and processes the order.
-            return BillType.委外任务单;
+            return BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
         }
     }
 }

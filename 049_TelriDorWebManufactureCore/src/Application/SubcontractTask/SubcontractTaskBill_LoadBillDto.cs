@@ -1,5 +1,4 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Application;
 using TelriDor.Web.Models;
 using System;
 using System.ComponentModel.DataAnnotations;

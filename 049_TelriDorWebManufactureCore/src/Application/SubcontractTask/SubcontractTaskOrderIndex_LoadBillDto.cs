@@ -1,5 +1,4 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Application;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos;
 using TelriDor.Web.Models;

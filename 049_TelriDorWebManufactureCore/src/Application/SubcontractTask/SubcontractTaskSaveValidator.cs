@@ -1,6 +1,5 @@
 using System;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractOrder;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.DbConnection;
 

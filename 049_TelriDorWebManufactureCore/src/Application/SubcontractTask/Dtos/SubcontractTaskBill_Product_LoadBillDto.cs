@@ -1,21 +1,6 @@
 using AutoMapper;
-using TelriDor.Transpions.KeyValues;
-using TelriDor.Web.Application;
-using TelriDor.Web.Application.Conditions;
-using TelriDor.Web.Application.DropDown;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Core.Autofac;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Services;
-using TelriDor.Web.CommonModules.Dtos.Bill;
-using TelriDor.Web.CoreModules.Application.Config.Libraries.BillDIY.Dtos;
-using TelriDor.Web.CoreModules.Application.Config.Users.UserConfig.Input.Dtos;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.AccountServices;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Common;
-using TelriDor.Web.Models.CommonExts;
-using TelriDor.Web.Models.Manufacture;
-using TelriDor.Web.Models.Web;
-using TelriDor.Web.Services;
 using System;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos

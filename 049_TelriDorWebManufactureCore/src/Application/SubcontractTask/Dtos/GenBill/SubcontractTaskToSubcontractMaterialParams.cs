@@ -1,22 +1,7 @@
 using AutoMapper;
-using TelriDor.Tools;
-using TelriDor.Transpions.KeyValues;
-using TelriDor.Web.Application.CacheServices;
-using TelriDor.Web.Application.PublicMethods;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Core.Autofac;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.AccountServices;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Manufacture.Core.Application.Subcontract.AccountServices;
-using TelriDor.Web.Manufacture.Core.Models.Subcontract;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Account.Subcontract;
-using TelriDor.Web.Models.Common;
-using TelriDor.Web.Models.Manufacture;
-using TelriDor.Web.Models.Purchase;
-using TelriDor.Web.Models.Sell;
-using TelriDor.Web.Models.Storage;
-using TelriDor.Web.Services;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos.GenBill
