@@ -19,5 +19,10 @@ namespace TelriDor.Web.Models
         /// 检验项目明细
         /// </summary>
         in_QCItemsDetail = 2,
+
+        /// <summary>
+        /// 第二个明细表（原材料）: the number the project shows, InOrOut = 1 as the manufacture app services set it for the material rows
+        /// </summary>
+        OutIndex = 1,
     }
 }

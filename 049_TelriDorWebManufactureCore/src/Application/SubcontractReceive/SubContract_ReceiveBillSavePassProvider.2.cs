@@ -1,8 +1,10 @@
+using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.CommonModules.BillHelper;
+using static TelriDor.Web.CommonModules.BillHelper.BillDeleteService;
 using TelriDor.Web.Config;
 using TelriDor.Web.Config.BaseInfoCache.Ptype;
 using TelriDor.Web.Core.Billings;

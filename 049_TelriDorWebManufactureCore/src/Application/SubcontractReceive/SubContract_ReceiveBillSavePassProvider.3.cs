@@ -7,6 +7,7 @@ using TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive;
 using TelriDor.Web.Models;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive

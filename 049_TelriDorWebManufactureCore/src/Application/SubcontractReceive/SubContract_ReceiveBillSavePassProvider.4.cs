@@ -14,6 +14,7 @@ using TelriDor.Web.Models;
 using JalviTec.ORM;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.Transactions;
 

@@ -141,7 +141,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 // ConvertAtype returns the converted account list and gives the summed local
                 // amount through the out parameter; the bill is flagged multi-account only when
                 // there is more than one account.
-                input.MultAType = billAppUtils.MultipleAccountManager.ConvertAtype(input.MultAType, input.CID, input.Rate, out totalInmoney);
+                input.MultAType = billAppUtils.MultipleAccountManager.ConvertAtype(input.MultAType, input.CID, input.Rate, ref totalInmoney);
                 input.IfMulAccount = input.MultAType.Count > 1 ? true : false;
                 input.TotalInMoney = totalInmoney;
             }

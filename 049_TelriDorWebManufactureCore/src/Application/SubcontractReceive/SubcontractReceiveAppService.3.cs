@@ -134,7 +134,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                             // Source references on material rows are cleared after their key is
                             // taken, so only goods rows keep the link used to match details by
                             // source below.
-                            if (item.Producttype == Producttype.物料)
+                            if (item.Producttype == 0)
                             {
                                 item.FromBillNumberID = 0;
                                 item.FromBillType = 0;
@@ -148,13 +148,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         var product_stockData = MultGoodsStocksQTYAndVirtualStockQty(dto);
                         dto.products.ForEach(item =>
                         {
-                            if (item.Producttype == Producttype.物料)
+                            if (item.Producttype == 0)
                             {
                                 // Material rows carry a per-unit quantity; multiply it by the
                                 // summed goods quantity sharing the same RelativeProductRowID.
                                 // E.g. a material of 2 per unit against goods rows of 3 and 2
                                 // becomes 10.
-                                item.Qty = (dto.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID && a.Producttype == Producttype.商品).Sum(a => a.Qty) * item.Qty).ToQty();   //取得生成任务单物料对应数量
+                                item.Qty = (dto.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID && a.Producttype == 1).Sum(a => a.Qty) * item.Qty).ToQty();   //取得生成任务单物料对应数量
                             }   
                             item.InOrOut = 0;
                             var tmp = new PtypeStockDto();
@@ -201,7 +201,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                             // received. E.g. received goods 40 against a ProductQty of 100 gives
                             // 0.4, so Qty, MQty and CostTotal are all multiplied by 0.4. A
                             // ProductQty of 0 makes this division throw.
-                            var coefficientOfMaterial = dto.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID && a.Producttype == Producttype.商品).Sum(a => a.Qty) / item.ProductQty;
+                            var coefficientOfMaterial = dto.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID && a.Producttype == 1).Sum(a => a.Qty) / item.ProductQty;
                             item.Qty = (item.Qty * coefficientOfMaterial).ToQty();
                             item.MQty = (item.MQty * coefficientOfMaterial).ToQty();
                             if (item.FloatQty != 0 && item.FloatUnitRate != 0)
@@ -252,7 +252,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
         public SubcontractReceiveBillIndex_LoadBillDto QCGenReceiveBill(string billnumberID, string ProductDetailID)
         {
             var result = LoadQCBill(billnumberID, ProductDetailID);
-            result.ImportType = ImportType.QCGenReceiveBill;
+            result.ImportType = (int)ImportTypeEnum.GenerateBill;
             InitLoadBillDto(result, true);
             // Uses the first goods row for the source code and name; LoadQCBill already throws
             // when there are no rows.
@@ -275,7 +275,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     {
                         // Rows created from a task order count as referenced regardless of the
                         // query result.
-                        if (result.products.Any(a => a.TaskBillNumberID > 0 && a.TaskBillType == BillType.SUBCONTRACT_TASKBILL_VCHTYPE && a.TaskBillID > 0))
+                        if (result.products.Any(a => a.TaskBillNumberID > 0 && a.TaskBillType == (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE && a.TaskBillID > 0))
                         {
                             result.IsModifyBillRefer = true;
                         }

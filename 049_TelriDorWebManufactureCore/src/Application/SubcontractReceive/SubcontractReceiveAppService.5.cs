@@ -1,3 +1,4 @@
+using Galbenia.Web.Script;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -250,7 +251,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 }
 
                 // 填充自定义项
-                queryBillDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (short)ESortBy.Product);
+                queryBillDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (short)UserDefineInOrOut.in_Detail);
                 // Only after the custom-field binder has run on the task-bill ID is the row reset
                 // to a new, unsaved row: ID 0 and BillNumberID -1. If the reset ran first, the
                 // custom fields would be looked up against the new-row IDs instead of the task
@@ -281,7 +282,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         item.RelativeProductRowID = map[item.TaskProductDetailID];
                     }
 
-                    queryBillDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (short)ESortBy.Material);
+                    queryBillDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (short)UserDefineInOrOut.OutIndex);
 
                     #region 委外成本加权
 

@@ -10,7 +10,6 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using System;
 using System.Data;
 using System.Linq;
-using static TelriDor.Web.Core.Basics.SubmitDto.MaterialDto.DataBillDto;
 using static TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill.GenSubcontractReceiveBill_Product_Output;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive

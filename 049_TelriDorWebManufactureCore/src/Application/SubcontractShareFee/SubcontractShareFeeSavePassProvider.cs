@@ -289,7 +289,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee
             };
 
             //如果是保存时创建 则在保存的时候创建种子 修改时不可创建
-            if (Array.IndexOf(new int[] { Convert.ToInt32(BillCodeCreateType.Save), Convert.ToInt32(BillCodeCreateType.Both) }, userConfig.BillCodeCreateTime) >= 0)
+            if (Array.IndexOf(new int[] { 0, 2 }, userConfig.BillCodeCreateTime) >= 0)
             {
                 appUtils.BillCodeManager.SaveSeed(seedEntity);
             }

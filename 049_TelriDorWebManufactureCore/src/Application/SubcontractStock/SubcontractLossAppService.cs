@@ -9,7 +9,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
     /// <summary>
     /// 委外损耗
     /// </summary>
-    [IocServiceNamed(nameof(BillContent.SUBCONTRACT_LOSS_VCHTYPE))]
+    [IocServiceNamed(nameof(BillType.SUBCONTRACT_LOSS_VCHTYPE))]
     public class SubcontractLossAppService : SubcontractStockAppService
     {
         public SubcontractLossAppService(IBillAppConfiguration configuration

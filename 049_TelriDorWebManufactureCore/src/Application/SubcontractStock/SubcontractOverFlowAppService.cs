@@ -9,7 +9,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
     /// <summary>
     /// 委外溢余
     /// </summary>
-    [IocServiceNamed(nameof(BillContent.SUBCONTRACT_OVERFLOW_VCHTYPE))]
+    [IocServiceNamed(nameof(BillType.SUBCONTRACT_OVERFLOW_VCHTYPE))]
     public class SubcontractOverFlowAppService : SubcontractStockAppService
     {
         public SubcontractOverFlowAppService(IBillAppConfiguration configuration

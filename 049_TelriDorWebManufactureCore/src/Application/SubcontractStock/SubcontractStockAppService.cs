@@ -157,7 +157,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
 
                 #region 序列号列
                 SerialProvider serPro = new SerialProvider();
-                IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams { BillNumberId = input.BillNumberID.ToString(), billtype = input.BillType });
+                IList<TelriDor.Web.Models.Serial.SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams { BillNumberId = input.BillNumberID.ToString(), billtype = input.BillType });
 
                 #endregion
 
@@ -310,7 +310,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             }
             // Sum over Total yields null when every line's Total is null, and the coalesce turns
             // that into 0. An empty Details list also sums to 0, but a null Details throws here.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.Add);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.Add, true);
 
             //// 确认审核方式
             MakerAuditResult result = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams
@@ -325,7 +325,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             // success message below, so the bill stays submitted but unposted.
             if (auditVerifyResult.IsSuccess() && result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.AuditedPass);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.Total) ?? 0M, BillOperationType.AuditedPass, true);
 
                 // Drafts are never auto-posted, even when fully audited. Posting also requires the
                 // auto-pass limit setting, and the result of SavePass is returned as is, including

@@ -1,5 +1,6 @@
 using AutoMapper;
 using Galbenia;
+using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;

@@ -78,7 +78,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             {
                 return result;
             }
-            result = CommonAppValidator.CheckBusinessType(dbConnectionFactory, st.BillType, st.OtherInOutType);
+            result = CommonAppValidator.CheckBusinessType(dbConnectionFactory, st.BillType, st.OtherInOutType, "otherinouttype");
             if (result.HasError())
             {
                 return result;
@@ -113,7 +113,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                 if (details == null || details.Count == 0)
                 {
                     // An empty bill is rejected and the error is pointed at the first grid row.
-                    return result.AddError("请选择物料相关明细数据", GridIDList.ProductGrid, 1);
+                    return result.AddError("请选择物料相关明细数据", GridIDList.Product, 1);
                 }
 
                 #region 物料明细验证
@@ -152,13 +152,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                     }
                     // Grid rows are numbered from 1, while __RowIndex starts at 0.
                     var index = dto.__RowIndex + 1;
-                    result = CommonAppValidator.CheckUnit(dbContext, dto.PID, dto.UID, dto.__RowIndex + 1, dto.FullName).WithGridProductBinder(dto.__RowIndex + 1, "");
+                    result = CommonAppValidator.CheckUnit(dbContext, dto.PID, dto.UID, dto.__RowIndex + 1, dto.FullName, "unit").WithGridProductBinder(dto.__RowIndex + 1, "");
                     if (result.HasError())
                     {
                         return result;
                     }
                     //辅助换算率单位判断
-                    result = CommonAppValidator.CheckUnit(dbContext, dto.PID, dto.MUID, dto.__RowIndex + 1, dto.FullName).WithGridProductBinder(dto.__RowIndex + 1, "");
+                    result = CommonAppValidator.CheckUnit(dbContext, dto.PID, dto.MUID, dto.__RowIndex + 1, dto.FullName, "munit").WithGridProductBinder(dto.__RowIndex + 1, "");
                     if (UserConfigSetting.IsFreeItem)
                     {
                         var freeItemRresult = CommonAppValidator.CheckFreeItem(dbContext, dto.PID, dto.ItemID, dto.__RowIndex + 1, dto.FullName, "itemid").WithGridProductBinder(dto.__RowIndex + 1, "");
@@ -174,13 +174,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                         return chgoodsresult;
                     }
                     //生产日期检查
-                    var prodateresult = CommonAppValidator.CheckProducedateValidate(dto.CostingMethod, dto.ProduceDate, dto.__RowIndex + 1, dto.FullName).WithGridProductBinder(dto.__RowIndex + 1, "");
+                    var prodateresult = CommonAppValidator.CheckProducedateValidate(dto.CostingMethod, dto.ProduceDate, dto.__RowIndex + 1, dto.FullName, "producedate").WithGridProductBinder(dto.__RowIndex + 1, "");
                     if (prodateresult.HasError())
                     {
                         return prodateresult;
                     }
                     //有效期
-                    var validdateresult = CommonAppValidator.CheckValiddateValidate(dto.CostingMethod, dto.ValidDate, dto.__RowIndex + 1, dto.FullName).WithGridProductBinder(dto.__RowIndex + 1, "");
+                    var validdateresult = CommonAppValidator.CheckValiddateValidate(dto.CostingMethod, dto.ValidDate, dto.__RowIndex + 1, dto.FullName, "validdate").WithGridProductBinder(dto.__RowIndex + 1, "");
                     if (validdateresult.HasError())
                     {
                         return validdateresult;

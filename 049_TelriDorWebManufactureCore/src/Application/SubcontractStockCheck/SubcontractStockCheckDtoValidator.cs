@@ -152,11 +152,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                     }
 
                     // 单位检查
-                    validationResults = dbContext.CheckUnit(item.PID, item.UID, item.__RowIndex + 1, item.FullName, "usercode").WithGridProductBinder(item.__RowIndex + 1);
+                    validationResults = CommonAppValidator.CheckUnit(dbContext, item.PID, item.UID, item.__RowIndex + 1, item.FullName, "usercode").WithGridProductBinder(item.__RowIndex + 1);
                     if (validationResults.HasError()) { return validationResults; }
 
                     // 辅助单位赠送单位的检查
-                    validationResults = dbContext.CheckUnit(item.PID, item.MUID, item.__RowIndex + 1, item.FullName, "usercode").WithGridProductBinder(item.__RowIndex + 1);
+                    validationResults = CommonAppValidator.CheckUnit(dbContext, item.PID, item.MUID, item.__RowIndex + 1, item.FullName, "usercode").WithGridProductBinder(item.__RowIndex + 1);
                     if (validationResults.HasError()) { return validationResults; }
 
                     // The custom-item check runs only when the free-item setting is on; otherwise
@@ -164,7 +164,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                     if (UserConfigSetting.IsFreeItem)
                     {
                         // 自定义项的检查
-                        var itemInfoResult = dbContext.CheckFreeItem(item.PID
+                        var itemInfoResult = CommonAppValidator.CheckFreeItem(dbContext, item.PID
                             , item.ItemID
                             , item.__RowIndex + 1
                             , item.FullName
@@ -173,7 +173,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                         if (itemInfoResult.HasError()) { return itemInfoResult; }
                     }
                     // 数量校验
-                    var goodsNumberResult = dbContext.CheckGoodsNumber(false, item.PID, item.CostingMethod, item.GoodsNumber, item.__RowIndex + 1, item.FullName, "goodsnumber").WithGridProductBinder(item.__RowIndex + 1);
+                    var goodsNumberResult = CommonAppValidator.CheckGoodsNumber(dbContext, false, item.PID, item.CostingMethod, item.GoodsNumber, item.__RowIndex + 1, item.FullName, "goodsnumber").WithGridProductBinder(item.__RowIndex + 1);
                     if (goodsNumberResult.HasError()) { return goodsNumberResult; }
                     // 生产日期
                     var produceDateResult = CommonAppValidator.CheckProducedateValidate(item.CostingMethod, item.ProduceDate, item.__RowIndex + 1, item.FullName, "producedate").WithGridProductBinder(item.__RowIndex + 1);
@@ -183,7 +183,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                     var validDateResult = CommonAppValidator.CheckValiddateValidate(item.CostingMethod, item.ValidDate, item.__RowIndex + 1, item.FullName, "validdate").WithGridProductBinder(item.__RowIndex + 1);
                     if (validDateResult.HasError()) { return validDateResult; }
                     //序列号的数据有效性检查
-                    var serialResult = dbContext.CheckSeriaDetails(target.Draft
+                    var serialResult = CommonAppValidator.CheckSeriaDetails(dbContext, target.Draft
                              , target.BillType
                              , item.PID
                              , item.FullName

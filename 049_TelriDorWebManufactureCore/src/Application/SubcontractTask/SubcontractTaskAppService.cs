@@ -329,7 +329,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             // An automatic summary is made only when no comment was entered, the user setting
             // allows it, and the document is not an import. It uses the first product's name, or
             // an empty name when there are no products.
-            if (string.IsNullOrEmpty(comment) && userConfig.AutoCreateresume && dto.ImportType != (int)ImportType.ZIndex_ImportType)
+            if (string.IsNullOrEmpty(comment) && userConfig.AutoCreateresume && dto.ImportType != (int)ImportTypeEnum.BillImport)
             {
                 return string.Format("进行【{0}】商品加工任务：{1}", ptypes, dto.EFullName);
             }
@@ -661,7 +661,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             try
             {
                 // Marking the document as an import stops Save from building an automatic summary.
-                entity.ImportType = (int)ImportType.ZIndex_ImportType;
+                entity.ImportType = (int)ImportTypeEnum.BillImport;
                 BillResultOutput saveResult = Save(entity);
                 string msg = "";
                 if (saveResult.Result.Type != MsgType.WithOk)
@@ -1113,7 +1113,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     EFullName = b.EFullName,
                     DID = b.DID,
                     DFullName = b.DFullName,
-                    ImportType = (int)ImportType.ZIndex2_ImportType,
+                    ImportType = (int)ImportTypeEnum.GenerateBill,
                     MakerName = b.MakerName,
                     Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE),
                         b.BillCode,

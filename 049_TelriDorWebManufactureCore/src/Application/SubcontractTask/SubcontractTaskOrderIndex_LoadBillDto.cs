@@ -1,4 +1,5 @@
 using Galbenia.Web.Ajax;
+using TelriDor;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos;
 using TelriDor.Web.Models;
@@ -20,6 +21,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
         : INewBillResponse
         , IBillUserDefineIndexAgreeOn
         , IBillUserDefineAgreeOn
+        , IObjectClone
 
     {
         /// <summary>

@@ -279,7 +279,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
     /// </summary>
     /// <see cref="SubcontractTaskBill_Product_SaveDto"/>
     [Serializable]
-    public class SubcontractTaskBillDetail_SaveDto : IPtypeEntityAgreeOn, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn
+    public class SubcontractTaskBillDetail_SaveDto : IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn
     {
 
         /// <summary>
@@ -507,7 +507,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
     [CreateMapTo(typeof(Bill_SubcontractTaskBill_Product_Entity))]
     public class SubcontractTaskBill_Product_SaveDto :
         IBillDetailsFloatQtyPropertyAgreeOn
-        , IPtypeEntityAgreeOn
+        , IPtypeEntityAgreeOn_Int
     {
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.DbConnection;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
 {

@@ -6,7 +6,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save
     /// <summary> 
     /// 委外及生产任务收货单物料 Dto 
     /// </summary> 
-    public class SubcontractReceiveBill_Material_SaveDto : IDto, IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IModel
+    public class SubcontractReceiveBill_Material_SaveDto : IDto, IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IModel, IBillDetailsFloatQtyPropertyAgreeOn
     {
         /// <summary>
         /// Empty constructor, so every member starts at its type default: 0, false or null.

@@ -7,7 +7,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save
     /// <summary> 
     /// 委外及未匹配生产任务收货单资料 Dto 
     /// </summary> 
-    public class SubcontractReceiveBill_Product_SaveDto : IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>
+    public class SubcontractReceiveBill_Product_SaveDto : IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IBillDetailsFloatQtyPropertyAgreeOn
     {
         /// <summary>
         /// 分摊比

@@ -5,7 +5,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock.Dtos.Save
     /// <summary>
     /// One material line of a subcontract stock bill as it is posted for saving.
     /// </summary>
-    public class SubcontractStockBillDetail_SaveDto : IBillDetailsIDAgreeOn<int>, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn
+    public class SubcontractStockBillDetail_SaveDto : IBillDetailsIDAgreeOn<int>, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn
     {
         public long BillNumberID { get; set; }
         public int BillType { get; set; }

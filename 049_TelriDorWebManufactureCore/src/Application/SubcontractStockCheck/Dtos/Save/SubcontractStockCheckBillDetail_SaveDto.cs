@@ -10,7 +10,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck.Dtos.S
     /// <summary>
     /// 物料明细
     /// </summary>
-    public class SubcontractStockCheckBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SubcontractStockCheckBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
         #region 头信息
 
