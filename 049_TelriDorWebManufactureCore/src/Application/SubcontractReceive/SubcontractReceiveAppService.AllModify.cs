@@ -1,4 +1,4 @@
-using Galbenia.IocService;
+using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
