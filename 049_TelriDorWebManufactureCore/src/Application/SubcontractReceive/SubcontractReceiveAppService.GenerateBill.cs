@@ -226,7 +226,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         // A row that comes from a failed bill looks up its custom fields by
                         // FromFailBillID instead of FromBillID. The same rule is used in the
                         // lookup below.
-                        userDefined_material_QueryInput.Ids = subcontractReceiveBillSaveInput.Products.Select((x) => (x.FromFailBillID > 0 ? (int)x.FromFailBillID : x.FromBillID)).ToList();
+                        userDefined_material_QueryInput.Ids = subcontractReceiveBillSaveInput.Products.Select((x) => (int)(x.FromFailBillID > 0 ? x.FromFailBillID : x.FromBillID)).ToList();
                         productUserDefineDic = queryBillUserDefineDataProvider.GetDetailsData(userDefined_material_QueryInput).ToLookup((x) => x.Id);
                     }
                     foreach (var productDetail in subcontractReceiveBillSaveInput.Products)
@@ -251,7 +251,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         // Because FromBillID was cleared just above for main products, they look
                         // up their custom fields with key 0 unless FromFailBillID is set.
                         // productUserDefineDic is null if the bill has no products.
-                        var relateUserDefinedDetail = productUserDefineDic[(productDetail.FromFailBillID > 0 ? (int)productDetail.FromFailBillID : productDetail.FromBillID)].FirstOrDefault();
+                        var relateUserDefinedDetail = productUserDefineDic[(int)(productDetail.FromFailBillID > 0 ? productDetail.FromFailBillID : productDetail.FromBillID)].FirstOrDefault();
                         if (relateUserDefinedDetail != null)
                         {
                             var assembleUserDefinedDetail = _mapper.Map<UserDefineBillDetailDto>(relateUserDefinedDetail);
@@ -265,7 +265,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     if (subcontractReceiveBillSaveInput.Details.Count > 0)
                     {
                         userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
-                        userDefined_material_QueryInput.Ids = subcontractReceiveBillSaveInput.Details.Select((x) => x.TaskBillID).ToList();
+                        userDefined_material_QueryInput.Ids = subcontractReceiveBillSaveInput.Details.Select((x) => (int)x.TaskBillID).ToList();
                         materialUserDefineDic = queryBillUserDefineDataProvider.GetDetailsData(userDefined_material_QueryInput).ToLookup((x) => x.Id);
                     }
                     foreach (var detailItem in subcontractReceiveBillSaveInput.Details)
@@ -286,10 +286,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         {
                             detailItem.FloatUnitRate = (detailItem.Qty / detailItem.FloatQty).ToTranslateRateDecimal();
                         }
-                        detailItem.CostTotal = (detailItem.CostTotal * decMultiple).ToTotal();
+                        detailItem.CostTotal = (detailItem.CostTotal * decMultiple)?.ToTotal();
                         detailItem.BillNumberID = -1;
                         detailItem.ID = 0;
-                        var relateUserDefinedDetail = materialUserDefineDic[detailItem.TaskBillID].FirstOrDefault();
+                        var relateUserDefinedDetail = materialUserDefineDic[(int)detailItem.TaskBillID].FirstOrDefault();
                         if (relateUserDefinedDetail != null)
                         {
                             var assembleUserDefinedDetail = _mapper.Map<UserDefineBillDetailDto>(relateUserDefinedDetail);
@@ -309,6 +309,5 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             }
 
         }
-    }
     }
 }
