@@ -333,7 +333,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.NotFinished,
+                        State = BillHandleState.Success,
                         Type = MsgType.WithAuditConfirm,
                         MetaData = auditResult.Msg,
                         Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"

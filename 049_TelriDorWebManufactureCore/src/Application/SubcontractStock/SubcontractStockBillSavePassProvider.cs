@@ -269,7 +269,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.NotFinished,
+                        State = BillHandleState.Success,
                         Type = MsgType.WithAuditConfirm,
                         MetaData = auditResult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
@@ -307,7 +307,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
 
             // Attachments and the bill-number seed are saved only after a successful save that
             // returned data.
-            if (result.State == BillHandleState.NotFinished && result.Type == MsgType.WithOk)
+            if (result.State == BillHandleState.Success && result.Type == MsgType.WithOk)
             {
                 // 保存附件
                 var annexEntityParams = new SaveAnnexEntity();

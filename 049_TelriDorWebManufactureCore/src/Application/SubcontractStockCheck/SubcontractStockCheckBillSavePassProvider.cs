@@ -194,7 +194,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.NotFinished,
+                        State = BillHandleState.Success,
                         Type = MsgType.WithAuditConfirm,
                         MetaData = needAudit.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
@@ -229,7 +229,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             this.billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail, context);
             // Attachments and bill code seeds are saved only when the domain save reports both
             // CommitEnd and Success, while custom columns above are saved whatever the result.
-            if (result.State == BillHandleState.NotFinished && result.Type == MsgType.WithOk)
+            if (result.State == BillHandleState.Success && result.Type == MsgType.WithOk)
             {
                 BillPublicService.AttachFiles.SaveAnnexEntity savefile = new BillPublicService.AttachFiles.SaveAnnexEntity();
                 savefile.BillType = dto.BillType.ToInt();
