@@ -706,9 +706,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             try
             {
                 SubcontractTaskOrderIndex_LoadBillDto taskbill;
-                // Every follow-up check loads the document as SCIC_RECEIVEBILL_VCHTYPE, the same
+                // Every follow-up check loads the document as SUBCONTRACT_TASKBILL_VCHTYPE, the same
                 // type GeneratePQSendBill uses.
-                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, out taskbill);
+                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_TASKBILL_VCHTYPE, out taskbill);
                 if (!check.IsSuccess())
                 {
                     return check;
@@ -757,7 +757,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             try
             {
                 SubcontractTaskOrderIndex_LoadBillDto taskbill;
-                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, out taskbill);
+                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_TASKBILL_VCHTYPE, out taskbill);
                 if (!check.IsSuccess())
                 {
                     return check;
@@ -800,7 +800,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             try
             {
                 SubcontractTaskOrderIndex_LoadBillDto taskbill;
-                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, out taskbill);
+                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_TASKBILL_VCHTYPE, out taskbill);
                 if (!check.IsSuccess())
                 {
                     return check;
@@ -844,7 +844,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             try
             {
                 SubcontractTaskOrderIndex_LoadBillDto taskbill;
-                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, out taskbill);
+                var check = CheckSubcontractTaskBill(billnumberID, BillType.SUBCONTRACT_TASKBILL_VCHTYPE, out taskbill);
                 if (!check.IsSuccess())
                 {
                     return check;
@@ -960,7 +960,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                 var data = LoadBill(new LoadBillInputDto
                 {
                     BillNumberID = id,
-                    BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE
+                    BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE
                 });
                 // An unaudited source document is skipped with a Fail entry while the others go
                 // on, so one bad document never stops the whole batch.
@@ -1115,7 +1115,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     DFullName = b.DFullName,
                     ImportType = (int)ImportTypeEnum.GenerateBill,
                     MakerName = b.MakerName,
-                    Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE),
+                    Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_TASKBILL_VCHTYPE),
                         b.BillCode,
                         b.Products.FirstOrDefault().FullName,
                         BillTypeOfTable.GetBillName(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE),
