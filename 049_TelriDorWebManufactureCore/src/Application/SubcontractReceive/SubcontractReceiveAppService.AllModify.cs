@@ -105,7 +105,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
         
         public BillResultOutput SavePass<TDto>(TDto obj) where TDto : BillInputDto
         {
-            // Any DTO type other than the subcontract return save DTO is rejected with an
+            // Any DTO type other than the subcontract receive save DTO is rejected with an
             // exception, not with a failed result.
             var input = obj as SubcontractReceiveBillIndex_SaveDto;
             if (input == null)
