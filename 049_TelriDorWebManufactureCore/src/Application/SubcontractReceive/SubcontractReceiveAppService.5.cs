@@ -1,12 +1,10 @@
+using Galbenia.Web.Script;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Galbenia.Data.Domain.Repository;
 using Galbenia.Dependency;
-using Galbenia.Web.Script.Serialization;
 using TelriDor.DbConnection;
-using TelriDor.Utility.Helper;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
@@ -31,7 +29,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             var input = new LoadBillInputDto
             {
                 BillNumberID = billnumberID,
-                BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_TASKBILLVCH
+                BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE
             };
             var outputEntity = IocManager.Resolve<ISubcontractTaskAppService>().LoadBill(input);
             // The task bill must exist, be audited, be active and not yet completed. Any failure
@@ -253,7 +251,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 }
 
                 // 填充自定义项
-                queryBillDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (short)ESortBy.Product);
+                queryBillDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (short)UserDefineInOrOut.in_Detail);
                 // Only after the custom-field binder has run on the task-bill ID is the row reset
                 // to a new, unsaved row: ID 0 and BillNumberID -1. If the reset ran first, the
                 // custom fields would be looked up against the new-row IDs instead of the task
@@ -284,7 +282,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         item.RelativeProductRowID = map[item.TaskProductDetailID];
                     }
 
-                    queryBillDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (short)ESortBy.Material);
+                    queryBillDefineDataProvider.SetUserDefineDetailsDataBinder(getDetails, item, (short)UserDefineInOrOut.OutIndex);
 
                     #region 委外成本加权
 

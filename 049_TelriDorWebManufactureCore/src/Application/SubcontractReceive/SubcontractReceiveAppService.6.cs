@@ -1,28 +1,15 @@
 using AutoMapper;
 using Galbenia.Dependency;
-using Galbenia.Dependency.Aop;
-using Galbenia.Timing;
-using Galbenia.Web.Mvc.Query;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Configs;
-using TelriDor.Web.Core.Globals;
-using TelriDor.Web.Core.Linq.Extends;
-using TelriDor.Web.Core.ORM.Shards;
-using TelriDor.Web.Core.ORM.Shards.Linq;
 using TelriDor.Web.FrameWorks.Runtime.Session;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Basic.Bills.SubcontractReceive_bills;
-using TelriDor.Web.Manufacture.Core.Extensions;
-using TelriDor.Web.Models.Extensions;
-using TelriDor.Web.Models.SubcontractRecedit;
 using System;
 using System.Data;
 using System.Linq;
-using static TelriDor.Web.Core.Basics.SubmitDto.MaterialDto.DataBillDto;
 using static TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill.GenSubcontractReceiveBill_Product_Output;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive

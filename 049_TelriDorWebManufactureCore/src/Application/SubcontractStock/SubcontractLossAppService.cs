@@ -3,15 +3,13 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex;
 using TelriDor.Web.Models;
 using Galbenia.Dependency;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractStockBill;
-using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockBill;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
 {
     /// <summary>
     /// 委外损耗
     /// </summary>
-    [IocServiceNamed(nameof(BillContent.SUBCONTRACT_LOSS_VCHTYPE))]
+    [IocServiceNamed(nameof(BillType.SUBCONTRACT_LOSS_VCHTYPE))]
     public class SubcontractLossAppService : SubcontractStockAppService
     {
         public SubcontractLossAppService(IBillAppConfiguration configuration

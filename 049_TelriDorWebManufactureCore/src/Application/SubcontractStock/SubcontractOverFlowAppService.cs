@@ -3,15 +3,13 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex;
 using TelriDor.Web.Models;
 using Galbenia.Dependency;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractStockBill;
-using TelriDor.Web.Manufacture.Core.Domain.SubcontractStockBill;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
 {
     /// <summary>
     /// 委外溢余
     /// </summary>
-    [IocServiceNamed(nameof(BillContent.SUBCONTRACT_OVERFLOW_VCHTYPE))]
+    [IocServiceNamed(nameof(BillType.SUBCONTRACT_OVERFLOW_VCHTYPE))]
     public class SubcontractOverFlowAppService : SubcontractStockAppService
     {
         public SubcontractOverFlowAppService(IBillAppConfiguration configuration

@@ -1,5 +1,5 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Application;
+using TelriDor;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos;
 using TelriDor.Web.Models;
@@ -21,6 +21,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
         : INewBillResponse
         , IBillUserDefineIndexAgreeOn
         , IBillUserDefineAgreeOn
+        , IObjectClone
 
     {
         /// <summary>

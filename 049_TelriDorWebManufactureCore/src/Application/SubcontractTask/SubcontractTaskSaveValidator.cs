@@ -1,8 +1,8 @@
 using System;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractOrder;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.DbConnection;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
 {
