@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using System.Web.Security;
 using System.Web.SessionState;
 using TelriDor.DbConnection;
 using TelriDor.Web;

@@ -1,17 +1,7 @@
 using Galbenia.Dependency;
-using TelriDor.Services;
-using TelriDor.Web.BillPublicService.BillInfoService;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Audit;
-using TelriDor.Web.Core.Services;
-using TelriDor.Web.Core.UI.DynamicForms;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.Services.BizDocLinkService;
-using TelriDor.Web.CoreModules.Services;
-using TelriDor.Web.CoreModules.SettingUpServices;
-using TelriDor.Web.Core.Utils;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Modules;
 

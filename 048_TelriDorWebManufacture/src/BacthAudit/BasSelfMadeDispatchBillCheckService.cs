@@ -97,8 +97,8 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             try
             {
                 var appService = IocInstance.Resolve<ISelfMadeBillManager>("");
-                var dto = new LoadBillInputDto { BillNumberID = billNumberID, BillType = BillType.自制指令采购领料单 };
-                var request = new DefaultLoadBillObjectMapper<LoadBillInputDto>(dto, BillType.自制指令采购领料单);
+                var dto = new LoadBillInputDto { BillNumberID = billNumberID, BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE };
+                var request = new DefaultLoadBillObjectMapper<LoadBillInputDto>(dto, BillType.SELFMADE_MATERIALBILL_VCHTYPE);
                 basBillInfo = appService.LoadBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(request);
                 if (basBillInfo == null)
                 {
@@ -155,10 +155,10 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             });
 
             //批量审核时 添加记录审核日志记录
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AUDITED_BILL, true);
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.已审核)
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, true);
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AUDITED_PASS, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, true);
                 //OA自建单据默认审核时，审核通过之后，自动生成关联单据
                 if (input.Draft == true && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -172,9 +172,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     tmpModel.EID = input.EID;
                     var ret = base.BatchPassBill(base.PacketPassBill(tmpModel));
                     // The created-bill log is written only when batch pass reports success.
-                    if (ret.Result.Type == MsgType.Success)
+                    if (ret.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.OTHER_BILL_CREATED, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AutoAdd, false);
                     }
                 }
             }

@@ -98,8 +98,8 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 ISelfMadeBillManager manager = IocInstance.Resolve<ISelfMadeBillManager>();
                 // The bill type is fixed here, not taken from the billtype argument, so this
                 // service always loads the bill as a self-made hand-over bill.
-                var loadBillInput = new LoadBillInputDto { BillNumberID = billNumberID, BillType = BillType.SelfMadeHandOverBill };
-                LoadBillObjectMapper<LoadBillInputDto> loadBillMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(loadBillInput, BillType.SelfMadeHandOverBill);
+                var loadBillInput = new LoadBillInputDto { BillNumberID = billNumberID, BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE };
+                LoadBillObjectMapper<LoadBillInputDto> loadBillMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(loadBillInput, BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                 var output = manager.LoadBill<SelfMadeHandOverBillIndex_LoadBillDto, LoadBillInputDto>(loadBillMapper);
                 if (output == null)
                 {
@@ -165,18 +165,18 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                  0, 0,
                 input.EID, input.DID,
                 decimal.Zero,
-                BillOperationType.DocumentOperations_Maker, true);
+                BillOperationType.Add, true);
 
             // Auto approval runs only after a successful maker audit, and only for draft bills
             // when the auto-pass limit setting is on.
-            if (MakerPass.IsSuccess() && MakerPass.IfAudit == IfAuditStatus.Audited)
+            if (MakerPass.IsSuccess() && MakerPass.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //审核操作日志
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
                      0, 0,
                     input.EID, input.DID,
                     decimal.Zero,
-                    BillOperationType.DocumentOperations_Audit, true);
+                    BillOperationType.AuditedPass, true);
 
 
                 //制单是否自动审核 （针对制单当天的单据）
@@ -201,14 +201,14 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     var apppass = BatchPassBill(PacketPassBill(approveParam), 0);
                     // The approval log is written only when batch approval reports success; a
                     // failed approval is not recorded and is not reported to the caller.
-                    if (apppass.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                    if (apppass.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                     {
                         //审批操作日志
                         RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
                              0, 0,
                             input.EID, input.DID,
                             decimal.Zero,
-                            BillOperationType.DocumentOperations_ApprovePass, false);
+                            BillOperationType.AuditedPass, false);
                     }
                     #endregion
                 }

@@ -156,12 +156,12 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
             // The logged amount is the sum of the detail totals, the same figure used as
             // NTotalMoney below.
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0,input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.OpeBillMaker, true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0,input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.Add, true);
 
-            if (result.IsSuccess() && result.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Pass)
+            if (result.IsSuccess() && result.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
             {//单据审核通过时记录
 
-                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0, input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.OpeBillAdopt, true);
+                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0, input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.AuditedPass, true);
 
                 // The automatic pass happens only for drafts, and only when the auto-pass setting
                 // is on.
@@ -183,9 +183,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     // when that pass reports success.
                     var output = BatchPassBill(PacketPassBill(packetInfo), 0);
 
-                    if (output.Result.Type == MsgType.Succeed)
+                    if (output.Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0, input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.OpeBillMakerPass, false);
+                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0, input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.Pass, false);
                     }
                 }
                 

@@ -11,7 +11,6 @@ using System.Linq;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Core.BillNumberCenter;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Config;
 
@@ -83,8 +82,8 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 var modelInput = new TelriDor.Web.Core.Billings.DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto
                 {
                     BillNumberID = billNumberID,
-                    BillType = TelriDor.Web.Models.BillType.SelfMadeMaterialBackBill
-                }, TelriDor.Web.Models.BillType.SelfMadeMaterialBackBill);
+                    BillType = TelriDor.Web.Models.BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE
+                }, TelriDor.Web.Models.BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE);
                 var model = Manager.LoadBill<SelfMadeMaterialBackBillIndex_LoadBillDto, LoadBillInputDto>(modelInput);
                 if (model == null)
                 {
@@ -154,19 +153,19 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var manager = TelriDor.Web.FrameWorks.IocInstance.Resolve<IBillAuditingActionManager>("");
             var inputModel = new AuditingWayOfMakerParams
             {
-                BillType = TelriDor.Web.Models.BillType.SelfMadeMaterialBackBill,
+                BillType = TelriDor.Web.Models.BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                 BillNumberID = BillNumberId,
                 Maker = input.Maker
             };
             var masterResult = manager.MakerAudit(inputModel);
             // The maker-pass log entry is written whether or not MakerAudit succeeded; its amount
             // is the sum of detail CostTotal, e.g. details of 30 and 12.5 log 42.5.
-            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.MakerPass, true);
+            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Pass, true);
             // Only a successful maker step that leaves the bill in the IsBlack state counts as
             // fully audited and may move on to the audit log and auto-pass.
-            if (masterResult.IsSuccess() && masterResult.IfAudit == Models.Auditing.IfAuditStatus.IsBlack)
+            if (masterResult.IsSuccess() && masterResult.IfAudit == Models.Auditing.IfAuditStatus.TurnDown)
             {
-                this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Audit, true);
+                this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
                 // Auto-pass needs both a draft bill and the global setting; otherwise the bill
                 // stays audited but unposted.
                 if (input.Draft && TelriDor.Web.Config.LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -186,10 +185,10 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     var entity1 = PacketPassBill(entity);
                     var result = BatchPassBill(entity1, 0);
                     //红冲单据开始
-                    if (result.Result.Type == MsgType.响应成功)
+                    if (result.Result.Type == MsgType.WithOk)
                     {
                         //主单开始
-                        this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.WashRedAdd, false);
+                        this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.RedWord, false);
                         //主单结束
                     }
                     //红冲单据结束

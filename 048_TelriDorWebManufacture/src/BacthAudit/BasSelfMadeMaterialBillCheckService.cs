@@ -104,8 +104,8 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 var mapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto()
                 {
                     BillNumberID = billNumberID,
-                    BillType = BillType.Manufacture_SelfMade_Requisition
-                }, BillType.Manufacture_SelfMade_Requisition);
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE
+                }, BillType.SELFMADE_MATERIALBILL_VCHTYPE);
                 var input = manager.LoadBill<SelfMadeMeterialBillIndex_LoadBillDto, LoadBillInputDto>(mapper);
 
                 if (input == null)
@@ -199,7 +199,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var result = manager.MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.Manufacture_SelfMade_Requisition,
+                BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                 Maker = input.Maker,
 
             });
@@ -210,7 +210,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
             // The approved entry and automatic posting both need a successful MakerAudit that also
             // reports IfAudit as Yes; a success that leaves the bill unapproved stops here.
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.Yes)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.已审核, true);
 
@@ -238,7 +238,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
                         // The automatic-posting entry is logged only on a Success result; a failed
                         // post is not reported back, because MakerPass returns nothing.
-                        if (result1.Result.Type == MsgType.Success)
+                        if (result1.Result.Type == MsgType.WithOk)
                         {
                             base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.自动过账, false);
                         }

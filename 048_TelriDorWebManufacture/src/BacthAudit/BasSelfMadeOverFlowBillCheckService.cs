@@ -83,7 +83,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             {
                 #region  单据
                 ISelfMadeBillManager billManager = IocInstance.Resolve<ISelfMadeBillManager>("");
-                DefaultLoadBillObjectMapper<LoadBillInputDto> request = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billNumberID, BillType = BillType.SELFMADE_OVERFLOW_VCHTYPE_AUDIT }, BillType.SELFMADE_OVERFLOW_VCHTYPE_AUDIT);
+                DefaultLoadBillObjectMapper<LoadBillInputDto> request = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billNumberID, BillType = BillType.SELFMADE_OVERFLOW_VCHTYPE }, BillType.SELFMADE_OVERFLOW_VCHTYPE);
                 SelfMadeStockBillIndex_LoadBillDto Bill = billManager.LoadBill<SelfMadeStockBillIndex_LoadBillDto, LoadBillInputDto>(request);
                 if (Bill == null)
                 {
@@ -139,10 +139,10 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             });
             // The logged amount is the sum of detail totals. The ticket service logs 0 here
             // instead.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.SelfMadeWWillCheck, true);
-            if (makerout.IsSuccess() && makerout.IfAudit == IfAuditStatus.No)
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, true);
+            if (makerout.IsSuccess() && makerout.IfAudit == IfAuditStatus.OriginalDraft)
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.FinishCheckBill, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, true);
                 // Auto-pass needs both a draft bill and the global auto-pass setting.
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -162,9 +162,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     // The auto-approve entry is logged without the flag used for the earlier
                     // entries, and only when batch passing reports success.
                     var result = base.BatchPassBill(base.PacketPassBill(objParam), 0);
-                    if (result.Result.Type == MsgType.Success)
+                    if (result.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AutoMakerBillApprove, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, false);
                     }
                 }
 

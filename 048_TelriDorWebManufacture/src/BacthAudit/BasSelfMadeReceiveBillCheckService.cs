@@ -13,7 +13,6 @@ using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Index;
 using TelriDor.Web.CoreModules.UI.Tools.AuditCheck;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Config;
@@ -92,7 +91,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             try
             {
                 var m = IocInstance.Resolve<ISelfMadeBillManager>("");
-                var input = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billNumberID, BillType = TelriDor.Web.Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE_AUDIT }, BillType.SELFMADE_RECEIVEBILL_VCHTYPE_AUDIT);
+                var input = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billNumberID, BillType = TelriDor.Web.Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE }, BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
                 var dto = m.LoadBill<SelfMadeReceiveBillIndex_LoadBillDto, LoadBillInputDto>(input);
                 if (dto == null)
                 {
@@ -169,17 +168,17 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             //制单
             var param = new AuditingWayOfMakerParams();
             param.BillNumberID = BillNumberId;
-            param.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE_AUDIT;
+            param.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
             param.Maker = input.Maker;//制单人
 
 
             var result = rs.MakerAudit(param);
             // Logged amount is the sum of product Total values, the same figure used for the batch
             // pass below.
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.Bill_CreateElectron, true);
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.CompleteAudit)
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.AutoAdd, true);
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
-                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.Bill_SelfMadeReceive_NoAudit_Audit, true);
+                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.AuditedPass, true);
                 //制单提交审核，如果这里配置匹配到用户未通过条件，则使用系统自动提交再审核到最高级
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -198,9 +197,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     // Success message, and a failure here is not reported to the caller.
                     var packetInfo = PacketPassBill(detail);
                     var finalresult = BatchPassBill(packetInfo, 0);
-                    if (finalresult.Result.Type == MsgType.Success)
+                    if (finalresult.Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.Bill_SelfMadeReceive_Pass, false);
+                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.Pass, false);
                     }
                 }
 

@@ -182,12 +182,12 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 Maker = input.Maker
             });
             // The add-bill log entry is written whatever the maker audit returned.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.FeeDetails.Sum(a=>a.Total), BillOperationType.ADD_BILL, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.FeeDetails.Sum(a=>a.Total), BillOperationType.Add, true);
 
             // Later steps run only when the maker audit succeeded and left the bill fully audited.
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.已审核)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.FeeDetails.Sum(a=>a.Total), BillOperationType.MAKER_AUDIT, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.FeeDetails.Sum(a=>a.Total), BillOperationType.AuditedPass, true);
 
                 // Auto pass needs both a draft bill and the global auto-pass limit setting;
                 // otherwise the bill stays audited by the maker only.
@@ -211,10 +211,10 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     var result_private = this.BatchPassBill(base.PacketPassBill(detail), 0).Result;
                     // The match-audit entry is logged only on success; a failed batch pass leaves
                     // no log entry here.
-                    if (result_private.Type == MsgType.SUCCESS)
+                    if (result_private.Type == MsgType.WithOk)
                     {
                         base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID,
-                            input.FeeDetails.Sum(a => a.Total), BillOperationType.MATCH_AUDIT, false);
+                            input.FeeDetails.Sum(a => a.Total), BillOperationType.AuditedPass, false);
                     }
                 }
             }

@@ -76,7 +76,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             {
                 #region  单据
                 ISelfMadeBillManager billManager = IocInstance.Resolve<ISelfMadeBillManager>("");
-                DefaultLoadBillObjectMapper<LoadBillInputDto> request = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billNumberID, BillType = BillType.SELFMADE_TICKET_VCHTYPE_AUDIT }, BillType.SELFMADE_TICKET_VCHTYPE_AUDIT);
+                DefaultLoadBillObjectMapper<LoadBillInputDto> request = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billNumberID, BillType = BillType.SELFMADE_TICKET_VCHTYPE }, BillType.SELFMADE_TICKET_VCHTYPE);
                 SelfMadeTicketBillIndex_LoadBillDto Bill = billManager.LoadBill<SelfMadeTicketBillIndex_LoadBillDto, LoadBillInputDto>(request);
                 if (Bill == null)
                 {
@@ -125,12 +125,12 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 Maker = input.Maker,
             });
             // Amounts are logged as 0 for ticket bills, unlike the overflow service.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.SelfMadeWWillCheck, true);
-            if (makerout.IsSuccess() && makerout.IfAudit == IfAuditStatus.No)
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, true);
+            if (makerout.IsSuccess() && makerout.IfAudit == IfAuditStatus.OriginalDraft)
             {
                 // The finish entry here uses FinishAuditBill, while the overflow service logs
                 // FinishCheckBill.
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.FinishAuditBill, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, true);
                 // Auto-pass requires a draft bill and the global auto-pass setting.
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
@@ -148,9 +148,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     objParam.NTotalMoney = 0;
                     var result = base.BatchPassBill(base.PacketPassBill(objParam), 0);
                     // The auto-approve entry is written only on a successful batch pass.
-                    if (result.Result.Type == MsgType.Success)
+                    if (result.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AutoMakerBillApprove, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, false);
                     }
                 }
 

@@ -80,10 +80,10 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 var loadInput = new LoadBillInputDto
                 {
                     BillNumberID = billNumberID,
-                    BillType = Models.BillType.SUBCONTRACT_BILL
+                    BillType = Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE
                 };
                 SubcontractBackBillIndex_LoadBillDto bill;
-                var loadMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(loadInput, Models.BillType.SUBCONTRACT_BILL);
+                var loadMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(loadInput, Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                 bill = billAppMgr.LoadBill<SubcontractBackBillIndex_LoadBillDto, LoadBillInputDto>(loadMapper);
                 if (bill == null)
                 {
@@ -170,7 +170,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var makerAuditingParams = new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = Models.BillType.SUBCONTRACT_BILL,
+                BillType = Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE,
                 Maker = input.Maker,
             };
             var passParams = billAuditingActionManager.MakerAudit(makerAuditingParams);
@@ -185,13 +185,13 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     input.EID,
                     input.DID,
                     input.Details.Sum(a => a.CostTotal),
-                    BillOperationType.SELF_MADE_BILL_PASS,
+                    BillOperationType.Pass,
                     true);
 
             #region 重复审核的情况处理
             // Reached when the creator's step leaves the bill fully approved. This is logged as
             // already approved before any automatic approval.
-            if (passParams.IsSuccess() && passParams.IfAudit == IfAuditStatus.Done)
+            if (passParams.IsSuccess() && passParams.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog
                 (
@@ -204,7 +204,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     input.EID,
                     input.DID,
                     input.Details.Sum(a => a.CostTotal),
-                    BillOperationType.SELF_MADE_BILL_ALREADY_AUDITED,
+                    BillOperationType.AuditedPass,
                     true);
                 // Drafts are passed automatically only when the approval limit setting allows it.
                 // The amount is the sum of material cost totals, the same figure used in the logs.
@@ -228,7 +228,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     var passResult = BatchPassBill(PacketPassBill(batchPassInfo), 0);
 
                     // The approval log is written only when the batch pass reports success.
-                    if (passResult.Result.Type == MsgType.SUCCESS)
+                    if (passResult.Result.Type == MsgType.WithOk)
                     {
                         //记录单据审核日志
                         RecordBillOperationLog
@@ -242,7 +242,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                             input.EID,
                             input.DID,
                             input.Details.Sum(a => a.CostTotal),
-                            BillOperationType.SELF_MADE_BILL_AUDIT,
+                            BillOperationType.AuditedPass,
                             false);
                     }
                     #endregion

@@ -95,9 +95,9 @@ public class BasSubcontractFeeBillCheckService : CommonCheckAudit, ICheckBasInfo
         {
             var billManager =
                 IocInstance.Resolve<ISelfMadeBillManager>("");
-            var loadRuleInput = new LoadBillInputDto {BillNumberID = billNumberID, BillType = BillType.SUBCONTRACTSHAREFEEBILL};
+            var loadRuleInput = new LoadBillInputDto {BillNumberID = billNumberID, BillType = BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE};
             var mapper =
-                new DefaultLoadBillObjectMapper<LoadBillInputDto>(loadRuleInput, BillType.SUBCONTRACTSHAREFEEBILL);
+                new DefaultLoadBillObjectMapper<LoadBillInputDto>(loadRuleInput, BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE);
             var model = billManager.LoadBill<Bill_SubcontractShareFeeIndex_LoadBillDto, LoadBillInputDto>(mapper);
             if (model == null)
             {
@@ -156,19 +156,19 @@ public class BasSubcontractFeeBillCheckService : CommonCheckAudit, ICheckBasInfo
         var auditInput = new AuditingWayOfMakerParams
         {
             BillNumberID = BillNumberId,
-            BillType = BillType.SUBCONTRACTSHAREFEEBILL,
+            BillType = BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE,
             Maker = input.Maker
         };
         var output = auditManager.MakerAudit(auditInput);
         //操作单据操作记录
         this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
             input.DealBID, input.BID, input.EID, input.DID,
-            input.Details.Sum(a => a.ShareFee), BillOperationType.SAVE, true);
-        if (output.IsSuccess() && output.IfAudit == IfAuditStatus.AUDIT)
+            input.Details.Sum(a => a.ShareFee), BillOperationType.Add, true);
+        if (output.IsSuccess() && output.IfAudit == IfAuditStatus.AuditedPass)
         {
             this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
                 input.DealBID, input.BID, input.EID, input.DID,
-                input.Details.Sum(a => a.ShareFee), BillOperationType.AUDIT, true);
+                input.Details.Sum(a => a.ShareFee), BillOperationType.AuditedPass, true);
             //转单后拿到BillNumberID后执行批量自动审核
             if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
             {
@@ -187,10 +187,10 @@ public class BasSubcontractFeeBillCheckService : CommonCheckAudit, ICheckBasInfo
                 // Blocks on the asynchronous batch pass. The PASS log is written only when it
                 // returns SUCCESS; otherwise nothing is logged.
                 var result1 = this.BatchPassBill(bParams, 0).Result;
-                if (result1.Type == MsgType.SUCCESS)
+                if (result1.Type == MsgType.WithOk)
                     this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
                         input.DealBID, input.BID, input.EID, input.DID,
-                        input.Details.Sum(a => a.ShareFee), BillOperationType.PASS, false);
+                        input.Details.Sum(a => a.ShareFee), BillOperationType.Pass, false);
             }
         }
     }

@@ -96,8 +96,8 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 ISelfMadeBillManager manager = IocInstance.Resolve<ISelfMadeBillManager>();
                 // The bill type is fixed to SubcontractLoss whatever billtype was passed to
                 // CheckBacthAduit.
-                var loadBillInput = new LoadBillInputDto { BillNumberID = billNumberID, BillType = BillType.SubcontractLoss };
-                LoadBillObjectMapper<LoadBillInputDto> loadBillMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(loadBillInput, BillType.SubcontractLoss);
+                var loadBillInput = new LoadBillInputDto { BillNumberID = billNumberID, BillType = BillType.SUBCONTRACT_LOSS_VCHTYPE };
+                LoadBillObjectMapper<LoadBillInputDto> loadBillMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(loadBillInput, BillType.SUBCONTRACT_LOSS_VCHTYPE);
                 var output = manager.LoadBill<SubcontractStockBillIndex_LoadBillDto, LoadBillInputDto>(loadBillMapper);
                 if (output == null)
                 {
@@ -161,18 +161,18 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                  0, 0,
                 input.EID, input.DID,
                 input.details.Sum(a => a.Total),
-                BillOperationType.DocumentOperations_Maker, true);
+                BillOperationType.Add, true);
 
             // The audit log and any auto approval follow only when the maker audit succeeds and
             // leaves the bill Audited.
-            if (MakerPass.IsSuccess() && MakerPass.IfAudit == IfAuditStatus.Audited)
+            if (MakerPass.IsSuccess() && MakerPass.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //审核操作日志
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
                      0, 0,
                     input.EID, input.DID,
                     input.details.Sum(a => a.Total),
-                    BillOperationType.DocumentOperations_Audit, true);
+                    BillOperationType.AuditedPass, true);
 
 
                 //制单是否自动审核 （针对制单当天的单据）
@@ -197,14 +197,14 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     var apppass = BatchPassBill(PacketPassBill(approveParam), 0);
                     // The approval is logged only on success; a failed approval leaves no log
                     // entry and is not reported to the caller.
-                    if (apppass.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                    if (apppass.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                     {
                         //审批操作日志
                         RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
                              0, 0,
                             input.EID, input.DID,
                             input.details.Sum(a => a.Total),
-                            BillOperationType.DocumentOperations_ApprovePass, false);
+                            BillOperationType.AuditedPass, false);
                     }
                     #endregion
                 }

@@ -89,7 +89,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             try
             {
                 var selfMadeBillManager = IocInstance.Resolve<ISelfMadeBillManager>("");
-                var input = selfMadeBillManager.LoadBill<SubcontractMaterialBackBillIndex_LoadBillDto, LoadBillInputDto>(new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billNumberID, BillType = Models.BillType.Subcontract_MaterialBack }, Models.BillType.Subcontract_MaterialBack));
+                var input = selfMadeBillManager.LoadBill<SubcontractMaterialBackBillIndex_LoadBillDto, LoadBillInputDto>(new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billNumberID, BillType = Models.BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE }, Models.BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE));
                 if (input == null)
                 {
                     r.Issuccess = false;
@@ -166,16 +166,16 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var makerAuditRes = auditManager.MakerAudit(new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = Models.BillType.Subcontract_MaterialBack,
+                BillType = Models.BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE,
                 Maker = input.Maker,
             });
             // The 制单 entry is written right after MakerAudit returns, whatever its result.
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.制单,true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Add,true);
             // The 审核 entry and the auto-pass step need both a successful maker audit and the
             // status 无需审核.
-            if (makerAuditRes.IsSuccess() && makerAuditRes.IfAudit == IfAuditStatus.无需审核)
+            if (makerAuditRes.IsSuccess() && makerAuditRes.IfAudit == IfAuditStatus.NoNeedAudit)
             {
-                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.审核,true);
+                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass,true);
                 // Auto-pass runs only for a draft bill, and only when LIMIT_AUDIT_BILL_AUTO_PASS
                 // is set.
                 if (input.Draft)
@@ -200,9 +200,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                         var batchResult = BatchPassBill(packetpass, 0);
                         // 审核通过 is logged only when the batch result type is 成功. No entry is
                         // written for any other type.
-                        if (batchResult.Result.Type == MsgType.成功)
+                        if (batchResult.Result.Type == MsgType.WithOk)
                         {
-                            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.审核通过,false);
+                            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass,false);
                         }
                     }
 

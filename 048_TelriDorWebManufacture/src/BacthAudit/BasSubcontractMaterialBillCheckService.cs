@@ -92,9 +92,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 var inputDto = new LoadBillInputDto
                 {
                     BillNumberID = billNumberID,
-                    BillType = BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE_AUDIT
+                    BillType = BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE
                 };
-                var mapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(inputDto, BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE_AUDIT);
+                var mapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(inputDto, BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE);
                 var model = managerService.LoadBill<SubcontractMaterialBillIndex_LoadBillDto, LoadBillInputDto>(mapper);
                 if (model == null)
                 {
@@ -171,17 +171,17 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var makerResult = service.MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE_AUDIT,
+                BillType = BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE,
                 Maker = input.Maker
             });
             // The approval-pass log is written whether or not the maker approval succeeded. The
             // success log below is written only after the approval has gone through.
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID,
-            input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AUDIT_PASS, true);
-            if (makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.已通过)
+            input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
+            if (makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID,
-                input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AUDIT_SUCCESS, true);
+                input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
                 // An automatic batch pass is tried only for a draft bill, and only when the
                 // auto-pass limit setting is on.
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -201,10 +201,10 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     item.NTotalMoney = Convert.ToDecimal(input.Details.Sum(a => a.CostTotal));
                     var bachomaker = BatchPassBill(PacketPassBill(item), 0);
 
-                    if (bachomaker.Result.Type == MsgType.Success)
+                    if (bachomaker.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID,
-                        input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.MakerAudit_Success, false);
+                        input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, false);
                     }
                 }
             }

@@ -12,8 +12,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application;
 
 
-using TelriDor.Web.Models.Link;
-using TelriDor.Web.Core.Paging;
 
 
 using TelriDor.Web.Config;
@@ -28,21 +26,14 @@ using AutoMapper;
 using System.ComponentModel.DataAnnotations;
 
 
-using TelriDor.Web.CoreModules.UI.Billing;
 
 
 using System.Web;
 using TelriDor.Web.CoreModules.UI.Tools.AuditCheck;
-using TelriDor.Web.Core.Resource;
-using TelriDor.Web.Core.DataAccess;
 
-using TelriDor.Web.Manufacture.Core.Application.SubcontractOverflow;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStock.Dtos.LoadBill;
-using TelriDor.Web.CommonModules.Application.Mar;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Core.DependencyInjection.OutSideInterface.Service;
-using TelriDor.Web.CommonModules.Application;
 
 namespace TelriDor.Web.Manufacture.BacthAudit
 {
@@ -159,12 +150,12 @@ namespace TelriDor.Web.Manufacture.BacthAudit
         public void MakerPass(long BillNumberId, SubcontractStockBillIndex_LoadBillDto input)
         {
             var outdto = IocInstance.Resolve<IBillAuditingActionManager>("").MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = input.BillNumberID, BillType = input.BillType, Maker = input.Maker });
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.制单退回, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.ReverseAudit, true);
             // The approved-operation log and auto-pass are only attempted when the maker audit
             // succeeds and leaves the bill in the Passed state.
             if (outdto.IsSuccess() && outdto.IfAudit == IfAuditStatus.Passed)
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.审核通过, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, true);
                 // Auto-pass applies only to draft bills, and only when the auto-pass limit setting
                 // is on.
                 if (input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -188,9 +179,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     // The auto-pass log entry is written only when the batch pass result type is
                     // Success; a failed batch pass leaves the bill approved without it.
                     var batchout = base.BatchPassBill(bacthAudit, 0);
-                    if (batchout.Result.Type == MsgType.Success)
+                    if (batchout.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.自动批准_管理批准, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, false);
                     }
                 }
             }

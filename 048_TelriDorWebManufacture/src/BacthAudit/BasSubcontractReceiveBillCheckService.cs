@@ -6,15 +6,12 @@ using System.Linq;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.CoreModules.UI.Tools;
 using TelriDor.DbConnection;
-using TelriDor.Web.Manufacture.Models;
-using TelriDor.Web.Manufacture.Models.SubcontractReceive;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Inv;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.UI.Tools.AuditCheck;
@@ -114,7 +111,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 // The bill is reloaded in full here because the index data from CheckBasInfo holds
                 // no product or material rows, and the approval totals need those rows.
                 var re = IocInstance.Resolve<ISelfMadeBillManager>();
-                var loadParams = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto { BillNumberID = billNumberID, BillType = BillType.SUBCONTRACT_RECEIVEBILL }, BillType.SUBCONTRACT_RECEIVEBILL);
+                var loadParams = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto { BillNumberID = billNumberID, BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE }, BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
                 var baseInfo = re.LoadBill<SubcontractReceiveBillIndex_LoadBillDto, LoadBillInputDto>(loadParams);
 
                 if (baseInfo == null)
@@ -197,7 +194,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var param = new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.SUBCONTRACT_RECEIVEBILL,
+                BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE,
                 Maker = input.Maker
             };
             //制单人修改
@@ -209,11 +206,11 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
             // The batch-audit log entry and any force-pass happen only after the creator approval
             // has actually brought the bill to Passed.
-            if (result.IsSuccess() == true && result.IfAudit == IfAuditStatus.Passed)
+            if (result.IsSuccess() == true && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录单据操作日志
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBid, input.Bid,
-                    input.EID, input.DID, input.details.Sum(a => a.CostTotal), BillOperationType.BatchAudit, true);
+                    input.EID, input.DID, input.details.Sum(a => a.CostTotal), BillOperationType.BatchAuditor, true);
 
                 //判断是否开启制单人审核通过1.调用强行通过审核接口2.记录单据操作日志
                 if (input.Draft)
@@ -244,7 +241,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                         var b = BatchPassBill(model, 0).Result;
                         // The AutoPass entry is logged only on success. A failed force-pass leaves
                         // no log entry and no error result.
-                        if (b.Type == MsgType.Success)
+                        if (b.Type == MsgType.WithOk)
                         {
                             //记录单据操作日志    
                             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBid, input.Bid,

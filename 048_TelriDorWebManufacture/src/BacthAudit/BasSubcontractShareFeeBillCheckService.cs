@@ -71,9 +71,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 var loadObjMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto
                 {
                     BillNumberID = billNumberID,
-                    BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_SHAREFEEBILL
+                    BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE
                 },
-                TelriDor.Web.Models.BillType.SUBCONTRACT_SHAREFEEBILL);
+                TelriDor.Web.Models.BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE);
                 //单据信息
                 var input = IocInstance.Resolve<ISelfMadeBillManager>().LoadBill<SubcontractShareFeeIndexOutPutDto, LoadBillInputDto>(loadObjMapper);
 
@@ -174,7 +174,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var result = manager.MakerAudit(new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_SHAREFEEBILL,
+                BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE,
                 Maker = input.Maker
             });
 
@@ -189,11 +189,11 @@ namespace TelriDor.Web.Manufacture.BacthAudit
               input.EID,
               input.DID,
               input.Details.Sum(a => a.Fee),
-              BillOperationType.SUBCONTRACT_SHAREFEEBILLAudit,
+              BillOperationType.AuditedPass,
               true
               );
             //制单人通过，则记录审核日志
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.YesAudit)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录审核日志
                 base.RecordBillOperationLog(
@@ -206,7 +206,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                   input.EID,
                   input.DID,
                   input.Details.Sum(a => a.Fee),
-                  BillOperationType.SUBCONTRACT_SHAREFEEBILL_PASS,
+                  BillOperationType.Pass,
                   true
                   );
 
@@ -236,7 +236,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
                     // The auto-approval log entry is written only when the batch pass reports
                     // success. A failed batch pass leaves no trace here.
-                    if (passRed.Result.Type == MsgType.Success)
+                    if (passRed.Result.Type == MsgType.WithOk)
                     {
                         //记录审核日志
                         base.RecordBillOperationLog(
@@ -249,7 +249,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                           input.EID,
                           input.DID,
                           input.Details.Sum(a => a.Fee),
-                          BillOperationType.SUBCONTRACT_SHAREFEEBILLAutoAuditing,
+                          BillOperationType.AutoPass,
                           false
                           );
                     }

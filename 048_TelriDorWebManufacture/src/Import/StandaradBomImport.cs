@@ -16,17 +16,15 @@ using TelriDor.Web.Manufacture.Core.Domain.Base.BOM;
 using TelriDor.Web.Manufacture.Core.Domain.Base.BOM.Entity;
 using TelriDor.DbConnection;
 using TelriDor;
-using TelriDor.Core;
-using TelriDor.Core.LogicValidate;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.Core.Utility;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.Validation;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM;
 using TelriDor.Web.Manufacture.Import.Model;
 using TelriDor.Web.Logger.BomOperateLog;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
+using DbType = System.Data.DbType;
 
 
 

@@ -133,7 +133,7 @@ namespace TelriDor.Web.Manufacture.Base.BOM
         }
 
         [WebMethod]
-        [BomOperationLog(BomOperationType.修改)]
+        [BomOperationLog(BomOperationType.Modify)]
         public BillResultOutput Save(BomIndexInPutDto inPut)
         {
             try

@@ -104,7 +104,7 @@ namespace TelriDor.Web.Manufacture.Base.BOM
         }
 
         [WebMethod]
-        [BomOperationLog(BomOperationType.审核)]
+        [BomOperationLog(BomOperationType.Auditing)]
         public BillResultOutput Audit(List<int> bomIds)
         {
             var ids = string.Join(",", bomIds);
@@ -113,7 +113,7 @@ namespace TelriDor.Web.Manufacture.Base.BOM
         }
 
         [WebMethod]
-        [BomOperationLog(BomOperationType.反审核)]
+        [BomOperationLog(BomOperationType.ReverseAudit)]
         public BillResultOutput ReverseAudit(List<int> bomIds)
         {
             var ids = string.Join(",", bomIds);

@@ -1,6 +1,5 @@
 using TelriDor.Web.Manufacture.Core.Domain.Base.BOM;
 using Galbenia.Web.Script;
-using TelriDor.Web.Manufacture.Core.Domain.Base.BOM.PublicApi;
 
 namespace TelriDor.Web.Manufacture.Base.BOM
 {

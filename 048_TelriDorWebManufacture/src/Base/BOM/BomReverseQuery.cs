@@ -2,7 +2,6 @@ using TelriDor.Web.Manufacture.Core.Domain.Base.BOM;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script.UI;
-using TelriDor.Web.Manufacture.Core.Domain.Base.BOM.PublicApi;
 using System.Data;
 
 namespace TelriDor.Web.Manufacture.Base.BOM

@@ -9,7 +9,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Manufacture.Core.Domain.Base.BOM;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.InDto;
-using TelriDor.Web.Manufacture.Core.Domain.Base.BOM.PublicApi;
 
 namespace TelriDor.Web.Manufacture.Base.BOM
 {

@@ -8,6 +8,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
 using JalviTec.ORM;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Base.OrderBom
 {

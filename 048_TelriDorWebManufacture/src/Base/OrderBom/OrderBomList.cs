@@ -136,7 +136,7 @@ namespace TelriDor.Web.Manufacture.Base.OrderBom
         /// 审核
         /// </summary>
         /// <returns></returns>
-        [WebMethod, BomOperationLog(BomOperationType.Audit)]
+        [WebMethod, BomOperationLog(BomOperationType.Auditing)]
         public BillResultOutput Audit(List<int> bomIds)
         {
             var ids = string.Join(",", bomIds);

@@ -6,6 +6,7 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.Config;
 using System.Collections.Generic;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Base.OrderBom
 {

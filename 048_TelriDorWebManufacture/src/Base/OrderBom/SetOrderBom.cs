@@ -208,7 +208,7 @@ namespace TelriDor.Web.Manufacture.Base.OrderBom
         /// <summary>
         /// 保存Bom
         /// </summary>
-        [WebMethod, BomOperationLog(BomOperationType.Save)]
+        [WebMethod, BomOperationLog(BomOperationType.Add)]
         public BillResultOutput Save(OrderBomInPutDto inPut)
         {
             var app = _orderBomAppService;

@@ -1,10 +1,8 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
-using TelriDor.Web.BasicConfigModules.Base.CustomDesign.Parameters;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Domain.Base.Location;
 using TelriDor.Web.Manufacture.Core.Domain.Base.Procedure;
 using System;
 using System.Collections.Generic;

@@ -2,12 +2,9 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Domain.Base.Location;
 using TelriDor.Web.Manufacture.Core.Domain.Base.Procedure;
 using System;
 using Galbenia.Web.Script.UI;
-using TelriDor.Web.Core.Exceptions.DbExceptions;
-using TelriDor.Web.Manufacture.Core.Domain.WareHouse.PortionScan;
 
 namespace TelriDor.Web.Manufacture.Base.Procedure
 {

@@ -1,13 +1,9 @@
-using Galbenia.Web.Ajax.Pager;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utilities;
-using TelriDor.Web.Core.ValidateResult;
 using TelriDor.Web.Manufacture.Core.Domain.Base.ProcedureFlow;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Domain.WareHouse.PortionScan;
 
 namespace TelriDor.Web.Manufacture.Base.ProcedureFlow
 {

@@ -2,7 +2,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.Core.Application.Production.MakePlan.PlanListPlanning.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Domain.Base.ProcedureFlow;
 
 namespace TelriDor.Web.Manufacture.Base.ProcedureFlow

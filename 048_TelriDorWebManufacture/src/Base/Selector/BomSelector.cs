@@ -9,8 +9,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Manufacture.Core.Application.Base.OrderBom;
 using System.Data;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.UI.Pages;
-using TelriDor.Web.Manufacture.Core.Dto.Base.OrderBom;
 
 namespace TelriDor.Web.Manufacture.Base.Selector
 {

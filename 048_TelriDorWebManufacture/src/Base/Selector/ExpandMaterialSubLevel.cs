@@ -7,9 +7,7 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.Session;
-using TelriDor.Web.Core.Exceptions;
-using TelriDor.Web.Core.UI.Pages;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Base.Selector
 {

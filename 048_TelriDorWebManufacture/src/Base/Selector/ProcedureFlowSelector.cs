@@ -4,7 +4,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utilities;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Domain.Base.Procedure;
 using System;

@@ -1,12 +1,9 @@
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.ExchangeRateHelper;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Domain.Base.Procedure;
-using TelriDor.Web.Models.Base.Procedure;
-using TelriDor.Web.Utility.ValueChanges;
 
 namespace TelriDor.Web.Manufacture.Base.Selector
 {

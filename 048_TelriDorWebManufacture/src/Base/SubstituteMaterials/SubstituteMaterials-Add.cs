@@ -5,7 +5,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.Core.Application.Base.Calendar.Dto;
 using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials;
 using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto.OutDto;

@@ -1,13 +1,11 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Paging;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.DataProviderQuery.Paging;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials;
 using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto.InDto;
@@ -16,6 +14,7 @@ using System.Collections.Generic;
 using System.Data;
 using Common = TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Config;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Base.SubstituteMaterials
 {

@@ -4,13 +4,8 @@ using Galbenia.Web.Script;
 using JalviTec.ORM;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
-using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterialsRelationship;
 using TelriDor.Web.Core.DataProviderQuery;
 using System.Data;
-using TelriDor.Web.Core.UI.Pages;
-using TelriDor.Web.Manufacture.Core.Dto.Application.Base.SubstituteMaterialsRelationship;
-using TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterialsRelationship;
-using TelriDor.Web.Manufacture.Core.Domain.Base.Material;
 
 namespace TelriDor.Web.Manufacture.Base.SubstituteMaterials
 {

@@ -1,10 +1,8 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
-using TelriDor.Web.BasicConfigModules.Base.CustomFilterCustomer;
 using TelriDor.Web.BasicConfigModules.Base.Common;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.UI.CustomCheckBoxList;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Domain.Base.WType;
 

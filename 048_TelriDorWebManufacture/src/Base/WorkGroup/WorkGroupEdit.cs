@@ -11,7 +11,6 @@ using System.Data;
 using System.Linq;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.CoreModules.UI.Controls;
 using System.Collections.Generic;
 using System.Data;
 using TelriDor.Web.Manufacture.Core.Domain.Base.WorkGroup;
@@ -22,7 +21,6 @@ using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.Manufacture.Base.Device;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.Manufacture.Base.WorkGroup

@@ -13,7 +13,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CommonModules.Findret;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application;
@@ -26,6 +25,7 @@ using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.BillPublicService.UIServices.Dtos;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Logger;
+using DbType = System.Data.DbType;
 
 
 namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation

@@ -1,7 +1,6 @@
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Dependency;
-using TelriDor.Web.Core.Classify;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Config;
 using TelriDor;

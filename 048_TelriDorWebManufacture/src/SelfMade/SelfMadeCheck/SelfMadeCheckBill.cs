@@ -27,6 +27,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.CommonModules.BillHelper;
     using TelriDor.Web.Logger.BillOperationLog;
+    using DbType = System.Data.DbType;
 
     /// <summary>
     /// 自制品盘点单

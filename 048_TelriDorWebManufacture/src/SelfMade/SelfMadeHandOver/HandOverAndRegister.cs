@@ -325,7 +325,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
 
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Info,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "移交退回成功！"
                     });

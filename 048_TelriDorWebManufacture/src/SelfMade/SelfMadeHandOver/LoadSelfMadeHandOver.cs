@@ -5,7 +5,6 @@ using System;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.DbConnection.Models.Manufacture;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Dependency;

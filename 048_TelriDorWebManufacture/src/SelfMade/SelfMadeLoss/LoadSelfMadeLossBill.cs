@@ -7,7 +7,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
 
-using JalviTec.ORM.Sql;
 
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;

@@ -3,14 +3,12 @@ using System.Data;
 
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.UI.JPControls;
 
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 
-using JalviTec.ORM.Sql;
 
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.Auditing;

@@ -39,7 +39,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeLoss
         /// Fixed bill type used in every mapper and load request, so this page only ever reads or
         /// writes self-made loss bills.
         /// </summary>
-        public BillType BillTypes { get { return BillType.SelfMadeLoss; } }
+        public BillType BillTypes { get { return BillType.SELFMADE_LOSS_VCHTYPE; } }
         public IPublicAppService PublicAppService { get; }
         protected BillUISearchUtil billUISearchUtils;
 
@@ -94,7 +94,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeLoss
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public ResultOutput RevokeAuditBill(SelfMadeStockBillIndex_SaveDto enity)
         {
             RevokeAuditParams revokeAuditParam = new RevokeAuditParams();

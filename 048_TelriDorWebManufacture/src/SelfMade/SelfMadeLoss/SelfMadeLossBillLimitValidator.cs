@@ -5,8 +5,6 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeLoss
 	using TelriDor.Web.Core.Operator;
 	using TelriDor.Web.Core.Pages;
 	using TelriDor.Web.Models;
-	using TelriDor.Web.Core.Extensions;
-	using TelriDor.Web.Core.V8;
 
 	/// <summary>
 	/// Maps each page action to its permission setting for self-made loss bills.
@@ -28,7 +26,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeLoss
             {
                 // Seeing the page uses the combined visit rule, which looks at the bill id
                 // together with the create, load and view rights.
-                return base.IsVisit((int)BillType.SelfMadeLoss, pageParams.BillNumberId, "Bill_SelfMadeStockIndex", LimitSetting.LIMIT_SELFMADELOSS_BILL, LimitSetting.LIMIT_SELFMADELOSS_BILL_LOAD, LimitSetting.LIMIT_SELFMADELOSS_BILL_VIEW, true);
+                return base.IsVisit((int)BillType.SELFMADE_LOSS_VCHTYPE, pageParams.BillNumberId, "Bill_SelfMadeStockIndex", LimitSetting.LIMIT_SELFMADELOSS_BILL, LimitSetting.LIMIT_SELFMADELOSS_BILL_LOAD, LimitSetting.LIMIT_SELFMADELOSS_BILL_VIEW, true);
             }
             if (flag == SelfMadeLossBillPagePowerItem.SaveDraft)
             {

@@ -15,7 +15,6 @@ using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.Common;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -44,7 +43,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
         {
             get
             {
-                return Models.BillType.SelfMadeMetarial;
+                return Models.BillType.SELFMADE_MATERIALBILL_VCHTYPE;
             }
         }
 
@@ -134,9 +133,9 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
                         if (vol == 0)
                             _config.AddVisible(_columnName, false);
                         else if (vol == 1)
-                            _config.Add(_columnName, DatafieldStatus.EditEnable, DatafieldStatus.Visible);
+                            _config.Add(_columnName, DatafieldStatus.Editable, DatafieldStatus.Visible);
                         else if (vol == 2)
-                            _config.Add(_columnName, DatafieldStatus.EditEnable, DatafieldStatus.Hidden);
+                            _config.Add(_columnName, DatafieldStatus.Editable, DatafieldStatus.Hidden);
                     }
                 }
             }
@@ -153,7 +152,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Update)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Pass(SelfMadeMaterialBillIndexDto dto)
         {
             var _manager = Resolve<IPassVchManager>();
@@ -172,7 +171,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.New)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeMaterialBillIndexDto dto)
         {
             var _manager = Resolve<Manufacture.Core.Application.ISelfMadeBillManager>();
@@ -190,7 +189,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
         /// <param name="bill">要操作的单据数据</param>
         /// <returns>客户端数据返回供客户端解析处理</returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.New)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput SaveBillByApp(int EID, string bill)
         {
             //是 新增别 或 修改
@@ -255,10 +254,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
 
             if (result.Errors == null || result.Errors.Count == 0)
             {
-                if (result.Result.Type == MsgType.Normal || result.Result.Type == MsgType.NewToPass)
+                if (result.Result.Type == MsgType.WithOk || result.Result.Type == MsgType.WithOk)
                 {
                     BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)this.BillTypes, "dbo.Bill_SelfMadeIndex", true, _operationType);
-                    if (result.Result.Type == MsgType.NewToPass)
+                    if (result.Result.Type == MsgType.WithOk)
                     {
                         dto.BillNumberID = result.Result.BillNumberid;
                         return this.Auditing(dto);
@@ -279,7 +278,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
         /// <param name="bill">要操作的单据数据</param>
         /// <returns>手机App的数据返回格式</returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Update)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput PassBillByApp(int EID, string bill)
         {
             //序列化单据数据
@@ -337,10 +336,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
             BillResultOutput result = _manager.SavePass<SelfMadeMaterialBillIndexDto>(_handler);
             if (result.Errors == null || result.Errors.Count == 0)
             {
-                if (result.Result.Type == MsgType.Normal || result.Result.Type == MsgType.NewToPass)
+                if (result.Result.Type == MsgType.WithOk || result.Result.Type == MsgType.WithOk)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)this.BillTypes, "dbo.Bill_SelfMadeIndex", true, BillOperationType.Audit);
-                    if (result.Result.Type == MsgType.NewToPass)
+                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)this.BillTypes, "dbo.Bill_SelfMadeIndex", true, BillOperationType.AuditedPass);
+                    if (result.Result.Type == MsgType.WithOk)
                     {
                         billDto.BillNumberID = result.Result.BillNumberid;
                         return this.Auditing(billDto);
@@ -394,7 +393,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
         /// <param name="enity"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.back)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeMaterialBillIndexDto enity)
         {
             var _handler = new RevokeAuditParams();

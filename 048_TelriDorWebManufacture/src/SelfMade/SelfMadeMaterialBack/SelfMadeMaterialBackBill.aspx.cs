@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.ResultOutput;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.BillCodes;
@@ -23,9 +22,7 @@ using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Base;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Entitys;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -46,7 +43,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
         {
             get
             {
-                return BillType.SelfMadeMaterialBack;
+                return BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE;
             }
         }
 
@@ -170,7 +167,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeMaterialBackBillIndexDto dto)
         {
             ISelfMadeBillManager manager = base.Resolve<ISelfMadeBillManager>();
@@ -193,7 +190,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput SaveBackBillByApp(int EID, string bill)
         {
             var dto = JsonConvert.DeserializeObject<SelfMadeMaterialBackBillIndexDto>(bill);
@@ -249,17 +246,17 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
                 appSerivce.GenerateProcedureMaterial(dto, db);
             }
 
-            var logType = dto.BillNumberID > 0 ? BillOperationType.ModifySave : BillOperationType.SaveDraft;
+            var logType = dto.BillNumberID > 0 ? BillOperationType.Modify : BillOperationType.保存草稿;
 
             DefaultBillObjectMapper<SelfMadeMaterialBackBillIndexDto> map = new DefaultBillObjectMapper<SelfMadeMaterialBackBillIndexDto>(dto, BillTypes);
             var result = manager.Save<SelfMadeMaterialBackBillIndexDto>(map);
             if (result.Errors == null || result.Errors.Count == 0)
             {
-                if (result.Result.Type == MsgType.SaveSuccess || result.Result.Type == MsgType.PassSuccess)
+                if (result.Result.Type == MsgType.WithOk || result.Result.Type == MsgType.WithOk)
                 {
                     //保存审核日志
-                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SelfMadeMaterialBack, "dbo.Bill_SelfMadeIndex", true, logType);
-                    if (result.Result.Type == MsgType.PassSuccess)
+                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE, "dbo.Bill_SelfMadeIndex", true, logType);
+                    if (result.Result.Type == MsgType.WithOk)
                     {
                         dto.BillNumberID = result.Result.BillNumberid;
                         return this.Auditing(dto);
@@ -275,7 +272,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
         public BillResultOutput PassBackBillByApp(int EID, string bill)
         {
             var dto = JsonConvert.DeserializeObject<SelfMadeMaterialBackBillIndexDto>(bill);
-            var logType = BillOperationType.PassSave;
+            var logType = BillOperationType.Pass;
             IPassVchManager vchManager = base.Resolve<IPassVchManager>();
             if (dto.BillNumberID <= 0)
             {
@@ -332,11 +329,11 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
             var result = vchManager.SavePass<SelfMadeMaterialBackBillIndexDto>(map);
             if (result.Errors == null || result.Errors.Count == 0)
             {
-                if (result.Result.Type == MsgType.SaveSuccess || result.Result.Type == MsgType.PassSuccess)
+                if (result.Result.Type == MsgType.WithOk || result.Result.Type == MsgType.WithOk)
                 {
                     //保存审核日志
-                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SelfMadeMaterialBack, "dbo.Bill_SelfMadeIndex", true, logType);
-                    if (result.Result.Type == MsgType.PassSuccess)
+                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE, "dbo.Bill_SelfMadeIndex", true, logType);
+                    if (result.Result.Type == MsgType.WithOk)
                     {
                         dto.BillNumberID = result.Result.BillNumberid;
                         return this.Auditing(dto);
@@ -388,7 +385,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
         /// <param name="enity"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeMaterialBackBillIndexDto enity)
         {
             RevokeAuditParams input = new RevokeAuditParams();

@@ -16,12 +16,10 @@ using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeStock.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeStock.Dtos.PrintSetting;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeStock.Dtos.Save;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 
@@ -133,12 +131,12 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
                         else if (ptypevisiblenum == 1)
                         {
                             //当商品列中显示
-                            configCollection.Add(ptypefield, DatafieldStatus.Show, DatafieldStatus.Show);
+                            configCollection.Add(ptypefield, DatafieldStatus.Visible, DatafieldStatus.Visible);
                         }
                         else if (ptypevisiblenum == 2)
                         {
                             //当商品列中显示，新建不显示
-                            configCollection.Add(ptypefield, DatafieldStatus.Show, DatafieldStatus.Hide);
+                            configCollection.Add(ptypefield, DatafieldStatus.Visible, DatafieldStatus.Hidden);
                         }
                     }
                 }
@@ -155,7 +153,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.SaveBill)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeStockBillIndex_SaveDto dto)
         {
             var manager = Resolve<ISelfMadeBillManager>();
@@ -190,7 +188,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeStockBillIndex_SaveDto enity)
         {
             // Only the bill id and type are read from the posted bill; the operator comes from the

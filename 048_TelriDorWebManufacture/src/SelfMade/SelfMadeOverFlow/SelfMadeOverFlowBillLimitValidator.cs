@@ -2,32 +2,14 @@ using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.MfgBillUtilities;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.CommonModules.CommonBills;
-using TelriDor.Web.CommonModules.DtoUtilities;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Custom;
-using TelriDor.Web.Manufacture.Common;
-using TelriDor.Web.BillPublicService.Validators;
-using TelriDor.Web.BillPublicService.IndexPage.Validators.V51;
-using TelriDor.Web.BillPublicService.IndexPage;
-using TelriDor.Web.CommonModules.ErrorMsgUtilities;
-using TelriDor.Web.Core.Printers;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Controls.Pager;
 using Galbenia.Web;
-using TelriDor.Web.Manufacture.Api.Valuation.Stock;
-using TelriDor.Web.Manufacture.JmxUtilities;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Porcessor.MinMaxStock;
-using TelriDor.Web.ReportModules.Stock;
-using TelriDor.Web.Core.ReportForm;
-using static TelriDor.Web.BasicConfigModules.DataObjectClass;
-using static TelriDor.Web.CommonModules.CommonBills.CommonBillConstants;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
 {

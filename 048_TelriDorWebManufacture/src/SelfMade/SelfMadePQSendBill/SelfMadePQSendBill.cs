@@ -43,7 +43,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePQSendBill
         {
             get
             {
-                return BillType.SelfMadePQSendBill;
+                return BillType.SELFMADE_PQSENDBILL_VCHTYPE;
             }
         }
         /// <summary>
@@ -230,7 +230,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePQSendBill
         /// <returns>返回单据保存草稿后的信息结果</returns>
         [WebMethod]
         [MethodAuthority(SelfMadePQSendBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadePQSendBill_SaveDto input)
         {
             try
@@ -255,7 +255,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePQSendBill
         /// <param name="input">参数对象</param>
         /// <returns>返回单据审核信息结果</returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Check)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadePQSendBill_SaveDto input)
         {
             try
@@ -402,7 +402,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePQSendBill
             switch (limitItem)
             {
                 case SelfMadePQSendBillPagePowerItem.SeePage: //进入单据页面
-                    return base.IsVisit((int)BillType.SelfMadePQSendBill,
+                    return base.IsVisit((int)BillType.SELFMADE_PQSENDBILL_VCHTYPE,
                         pageParam.BillNumberId,
                         "Bill_SelfMadePQIndex",
                         LimitSetting.LIMIT_SELFMADE_PQSEND_BILL,

@@ -1,48 +1,30 @@
 using Galbenia.Web;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.LogMiddleware;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Provider;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.Billings.BillValidator;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.Core.Operator.XData;
-using TelriDor.Web.CoreModules.Application.Caching;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.ReportModules;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePlan;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadePlan.domain.Bill;
 using TelriDor.Web.Manufacture.Core.Domain.MRP;
-using TelriDor.Web.Manufacture.Core.PublicApplication;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.Core.JobTask.Register;
-using TelriDor.Web.CoreModules.Application.SD;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Common;
-using TelriDor.Web.CommonModules.Bill;
-using TelriDor.Web.CommonModules.Operators;
-using TelriDor.Web.Core.UI.Buttons;
-using TelriDor.Web.BillPublicService.Common.Provider.BillJsonProvider;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.SD.Public.Application.Dto;
-using TelriDor.Web.SD.Public.Application;
-using TelriDor.Domain.BasicFiles.PersonnelFiles.API;
-using TelriDor.Web.BasicModule.Service;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
 {
@@ -62,7 +44,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
         /// 单据类型
         /// </summary>
         public BillType BillTypes {
-            get { return BillType.SelfMadePlanBill; }
+            get { return BillType.SELFMADE_PLAYBILL_VCHTYPE; }
         }
 
         public IPublicAppService PublicAppService { get; }
@@ -142,11 +124,11 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
                         }
                         else if (DataStatus == 1)//可改
                         {
-                            FxGriColumnsConfig.Add(MarkName, DatafieldStatus.visible, DatafieldStatus.editable);
+                            FxGriColumnsConfig.Add(MarkName, DatafieldStatus.Visible, DatafieldStatus.Editable);
                         }
                         else if (DataStatus == 2)//不可改
                         {
-                            FxGriColumnsConfig.Add(MarkName, DatafieldStatus.visible, DatafieldStatus.readonly_);
+                            FxGriColumnsConfig.Add(MarkName, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                         }
                     }
                 }
@@ -161,7 +143,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadePlanOrderIndexDto dto)
         {
 
@@ -175,7 +157,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
         /// </summary>
         /// <param name="dto"></param>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadePlanOrderIndexDto dto)
         {
 
@@ -340,7 +322,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
                 {
                     SqlDbParameters sp = new SqlDbParameters();
                     sp.Add("@BillNumberID", billnumberID);
-                    sp.Add("@billtype", BillType.SelfMadePlanBill);
+                    sp.Add("@billtype", BillType.SELFMADE_PLAYBILL_VCHTYPE);
                     sp.Add("@IfAudit", 0);
                     sp.AddOutParams("@intReturn", 0);
                     sp.AddOutParams("@strMsg", "");
@@ -564,7 +546,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
             if (pageItem == SelfMadePlanBillPagePowerItem.SeePage)
             {
                 return base.IsVisit(
-                    (int)BillType.SelfMadePlanBill,
+                    (int)BillType.SELFMADE_PLAYBILL_VCHTYPE,
                     pageParams.BillNumberId,
                     "Bill_SelfMadeOrderIndex",
                     LimitSetting.LIMIT_SELFMADEPLAN_BILL, false,

@@ -2,9 +2,7 @@ using System;
 
 using TelriDor.Common;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Controls.Pager;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Manufacture.Common;
 using System.Data;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan

@@ -3,7 +3,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.Common;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
 {

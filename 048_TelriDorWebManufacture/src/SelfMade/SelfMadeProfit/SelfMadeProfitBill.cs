@@ -1,29 +1,22 @@
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Mvc;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.BillPublicService.UIServices.Dtos;
-using TelriDor.Web.CommonModules.Dto;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Application.Dtos;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Repositories;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Load;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Save;
 using TelriDor;
-using TelriDor.Utils;
-using TelriDor.Web.DbModels;
 using TelriDor.Web.Models;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.Validation;
@@ -34,7 +27,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Repositories;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeProfit
@@ -149,7 +141,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeProfit
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(SelfMadeProfitBillPagePowerItem.SaveDraft, null)]
-        [BillOperationLog(BillOperationType.SaveDraft)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Save(SelfMadeProfitBillIndex_SaveDto input)
         {
             try
@@ -173,7 +165,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeProfit
         /// </summary>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeProfitBillIndex_SaveDto input)
         {
             try
@@ -532,7 +524,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeProfit
             {
                 this.SelfMadeProfitBillAppService.UpdateLastEstimateTime(BillNumberID);
                 //更新试算时间 后面记录记录操作
-                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, BillType.SELFMADEPROFIT.ToInt(), "dbo.Bill_SelfMadeProfitIndex", true, BillOperationType.SelfMadeProfit_Ok);
+                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, BillType.SELFMADEPROFIT.ToInt(), "dbo.Bill_SelfMadeProfitIndex", true, BillOperationType.AuditedPass);
             }
             var result = this.PublicAppService.GetProfitCostPrice(dto);
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
@@ -630,7 +622,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeProfit
             {
                 this.SelfMadeProfitBillAppService.UpdateLastEstimateTime(BillNumberID);
                 //更新试算时间 后面记录记录操作
-                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, BillType.SELFMADEPROFIT.ToInt(), "dbo.Bill_SelfMadeProfitIndex", true, BillOperationType.SelfMadeProfit_Save);
+                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, BillType.SELFMADEPROFIT.ToInt(), "dbo.Bill_SelfMadeProfitIndex", true, BillOperationType.Add);
             }
         }
 

@@ -1,17 +1,12 @@
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Utilities;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Repository.ZaldaVex;
-using TelriDor.Repository.ZaldaVex.GRPBill;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Service.Grasp;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Db.ZaldaVex.GRPBill;
 using System.ComponentModel.DataAnnotations;
 using System.Web;
 using TelriDor.Web.Config;

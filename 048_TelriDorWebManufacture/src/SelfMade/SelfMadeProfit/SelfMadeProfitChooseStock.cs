@@ -1,17 +1,9 @@
 using Galbenia;
-using Galbenia.Utilities;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Modularity;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Repository.LanvaTor.GRPBasic;
-using TelriDor.Repository.ZaldaVex.GRPInventory;
-using TelriDor.Repository.DalteLin.MRP;
-using TelriDor.Web.Core.Define;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Service.Grasp;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Db.LanvaTor.GRPBasic;
 using System;
 using System.Data;
 using System.Linq;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Repository.Entitys.BaseData;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit;
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeProfit
 {

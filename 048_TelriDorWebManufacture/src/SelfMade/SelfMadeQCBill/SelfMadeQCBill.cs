@@ -6,7 +6,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.DataSource;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -14,8 +13,6 @@ using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC.Dtos;
 using TelriDor.Web.Models;
-using TelriDor.Web.Pages;
-using TelriDor.Web.Url;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -38,7 +35,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
 
         public BillType BillTypes
         {
-            get { return BillType.SelfMadePQ; }
+            get { return BillType.SELFMADE_PQSENDBILL_VCHTYPE; }
         }
         public ISelfMadeQCBillAppService qcBillAppService { get; }
         public override void Initialize()
@@ -56,7 +53,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
                 {
                     BillNumberID = pageParams.FromBillnumberId,
                     Ids = pageParams.FromIds,
-                    BillType = BillType.SelfMadePQSend.ToInt(),
+                    BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE.ToInt(),
                 });
             }
             else
@@ -107,7 +104,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
         }
         [WebMethod]
         [MethodAuthority(SelfMadeQCBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(type: BillOperationType.BillSave)]
+        [BillOperationLog(type: BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeQCBill_SaveDto input)
         {
             try
@@ -126,7 +123,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
         }
 
         [WebMethod]
-        [BillOperationLog(type: BillOperationType.BillAudit)]
+        [BillOperationLog(type: BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeQCBill_SaveDto input)
         {
             try

@@ -16,7 +16,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
             var limit = (SelfMadeQCBillPagePowerItem)data.LimitEnum;
             if (limit == SelfMadeQCBillPagePowerItem.SeePage)
             {
-                return this.IsVisit( BillType.SelfMadePQ.ToInt(), pageParams.BillNumberId, "Bill_SELFMADEPQIndex",
+                return this.IsVisit( BillType.SELFMADE_PQSENDBILL_VCHTYPE.ToInt(), pageParams.BillNumberId, "Bill_SELFMADEPQIndex",
                     LimitSetting.LIMIT_SELFMADE_QC_BILL, false, LimitSetting.LIMIT_SELFMADE_QC_VIEW, false);
             }
             else if (limit == SelfMadeQCBillPagePowerItem.SaveDraft)

@@ -20,7 +20,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
-using System.Web.UI;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
@@ -29,7 +28,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
     [AuthorityProvider(typeof(SelfMadeQCItemsBillLimitValidator), SelfMadeQCItemsBillPagePowerItem.SeePage)]
     public class SelfMadeQCItemsBill : BillBaseController<SelfMadeQCItemsBillPageParams>, IBillPages
     {
-        public BillType BillTypes => BillType.SelfMadeQCItemsBill;
+        public BillType BillTypes => BillType.SELFMADE_QCITEMSBILL_VCHTYPE;
 
         public ISelfMadeQCItemsBillAppService SelfMadeQCItemsBillAppService { get; private set; }
 
@@ -247,7 +246,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
             }
             catch (Exception ex)
             {
-                this.Log.Log(TelriDor.LogLevel.ERROR, "LoadBill错误", ex);
+                this.Log.Log(TelriDor.LogLevel.Error, "LoadBill错误", ex);
                 throw new Exception("质检报告不存在或者被删除！");
             }
         }
@@ -288,7 +287,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
             return PublicAppService.GetBillAssist(billAssist);
         }
 
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         [WebMethod]
         public BillResultOutput Save(SelfMadeQCItemsBill_SaveDto input)
         {
@@ -336,7 +335,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
             {
                 SqlDbParameters param = new SqlDbParameters();
                 param.Add("@BillNumberID", billNumberID);
-                param.Add("@BillType", (int)TelriDor.Web.Models.BillType.SelfMadeQCItemsBill);
+                param.Add("@BillType", (int)TelriDor.Web.Models.BillType.SELFMADE_QCITEMSBILL_VCHTYPE);
 
                 string sql = @"
                     UPDATE a

@@ -3,8 +3,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.DataSource;
-using TelriDor.Web.Dtos;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 

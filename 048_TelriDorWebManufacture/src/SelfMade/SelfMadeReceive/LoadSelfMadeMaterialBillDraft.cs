@@ -2,25 +2,15 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.IO.FileSystem;
-using TelriDor.Security;
-using TelriDor.Web.Application;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.Logging;
-using TelriDor.Web.Page;
-using TelriDor.Web.ReportModules.FastReports;
-using TelriDor.Web.ReportModules.GridView;
-using TelriDor.Web.UI.Bind.Grid;
 using System;
 using System.Data;
 using JalviTec.ORM;
-using TelriDor.Web.Core.DataExporters.Excel;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Data;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
 {

@@ -1,15 +1,12 @@
 using AutoMapper;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.ORM.Repositories;
 using Galbenia.Web.Script;
-using Galbenia.Web.ViewEngine;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Services;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.BillPublicService.UIServices.Dtos;
 using TelriDor.Web.CommonModules.Selectors;
@@ -20,7 +17,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.BillFrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -28,20 +24,16 @@ using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Logger;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems.SelfMadeQCItemsBill;
 using TelriDor.Web.Core;
-using TelriDor.Web.Manufacture.Core.Enum;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
 {
@@ -67,7 +59,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
         /// <summary>
         /// 单据类型
         /// </summary>
-        public BillType BillTypes => BillType.SelfMadeReceiveBill;
+        public BillType BillTypes => BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
 
         /// <summary>
         /// 公用的appService
@@ -104,11 +96,11 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
                         }
                         else if (auth == 1)
                         {
-                            columnsConfig.Add(controlID, DatafieldStatus.Enable, DatafieldStatus.Enable);
+                            columnsConfig.Add(controlID, DatafieldStatus.Visible, DatafieldStatus.Visible);
                         }
                         else if (auth == 2)
                         {
-                            columnsConfig.Add(controlID, DatafieldStatus.Enable, DatafieldStatus.Disable);
+                            columnsConfig.Add(controlID, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                         }
                     }
                 }
@@ -312,7 +304,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
         /// <param name="enity"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeReceiveBillIndex_SaveDto enity)
         {
             RevokeAuditParams param = new RevokeAuditParams();
@@ -366,7 +358,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
         /// </summary>
         /// <param name="dto"></param>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeReceiveBillIndex_SaveDto dto)
         {
             var billManager = Resolve<ISelfMadeBillManager>();
@@ -384,7 +376,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
         /// </summary>
         /// <param name="dto"></param>
         [WebMethod]
-        [BillOperationLog(BillOperationType.SavePass)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(SelfMadeReceiveBillIndex_SaveDto dto)
         {
             var passvchManager = Resolve<IPassVchManager>();
@@ -557,7 +549,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
                             pTypeList.Add(newItem);
 
                             //自动加载物料
-                            var materials = billUISearchUtils.GetPTypeMaterials(BillType.SelfMadeReceiveBill, 0, pTypeList);
+                            var materials = billUISearchUtils.GetPTypeMaterials(BillType.SELFMADE_RECEIVEBILL_VCHTYPE, 0, pTypeList);
                             foreach (var material in materials)
                             {
                                 var dtoMaterial = config.CreateMapper().Map<SelfMadeReceiveBill_Material_SaveDto>(material);
@@ -749,7 +741,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
         /// <param name="bill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput SaveBillByApp(int EID, string aguid, string bill)
         {
             try
@@ -768,9 +760,9 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
 
                 if (result.Errors == null || result.Errors.Count == 0)
                 {
-                    if (result.Result.Type == MsgType.Success)
+                    if (result.Result.Type == MsgType.WithOk)
                     {
-                        BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SelfMadeReceiveBill, "dbo.Bill_SelfMadeIndex", true, ifadd);
+                        BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE, "dbo.Bill_SelfMadeIndex", true, ifadd);
                     }
                 }
                 return result;
@@ -788,7 +780,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
         /// <param name="aguid"></param>
         /// <param name="bill"></param>
         [WebMethod]
-        [BillOperationLog(BillOperationType.SavePass)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput PassBillByApp(int EID, string aguid, string bill)
         {
             try
@@ -805,9 +797,9 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
 
                 if (result.Errors == null || result.Errors.Count == 0)
                 {
-                    if (result.Result.Type == MsgType.Success)
+                    if (result.Result.Type == MsgType.WithOk)
                     {
-                        BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SelfMadeReceiveBill, "dbo.Bill_SelfMadeIndex", true, BillOperationType.Summary);
+                        BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE, "dbo.Bill_SelfMadeIndex", true, BillOperationType.Add);
                     }
                 }
                 return result;

@@ -44,7 +44,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeShareFee
         /// <summary>
         /// 单据类型
         /// </summary>
-        public BillType BillTypes { get { return BillType.SelfMadeShareFee; } }
+        public BillType BillTypes { get { return BillType.SELFMADE_SHAREFEEBILL_VCHTYPE; } }
 
         public FxGridColumnsConfigCollection GridColumnsConfig(FxGridConfigParams configParams)
         {
@@ -78,10 +78,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeShareFee
                         result.AddVisible(name, false);
                         break;
                     case 1:
-                        result.Add(name, DatafieldStatus.visible, DatafieldStatus.visible);
+                        result.Add(name, DatafieldStatus.Visible, DatafieldStatus.Visible);
                         break;
                     case 2:
-                        result.Add(name, DatafieldStatus.visible, DatafieldStatus.readonly_);
+                        result.Add(name, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                         break;
                 }
             }
@@ -213,7 +213,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeShareFee
         /// <param name="enity"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.BillRevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeShareFeeIndexInputDto enity)
         {
             // Revoking uses the bill number and type sent by the client, together with the session
@@ -235,7 +235,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeShareFee
         /// 保存
         /// </summary>
         [WebMethod]
-        [BillOperationLog(BillOperationType.BillEdit)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(SelfMadeShareFeeIndexInputDto input)
         {
             // Saving sends the input with this page's bill type whatever the type inside the DTO,
@@ -250,7 +250,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeShareFee
         /// <param name="input"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.BillPass)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(SelfMadeShareFeeIndexInputDto input)
         {
             // A draft is stored through the pass-voucher manager, apart from the normal save path,

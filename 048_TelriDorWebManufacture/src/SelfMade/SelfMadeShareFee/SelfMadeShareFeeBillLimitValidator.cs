@@ -26,7 +26,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeShareFee
                 case SelfMadeShareFeeBillPagePowerItem.SeePage:
                     // Viewing is denied when the page parameters are missing; otherwise IsVisit
                     // decides from the bill number together with the create, load and view flags.
-                    return objPage != null && IsVisit((int)Models.BillType.SelfMadeShareFee, objPage.BillNumberId, "Bill_SelfMadeShareFeeIndex", LimitSetting.LIMIT_SELFMADESHAREFEE_BILL, LimitSetting.LIMIT_SELFMADESHAREFEE_BILL_LOAD, LimitSetting.LIMIT_SELFMADESHAREFEE_BILL_VIEW, true);
+                    return objPage != null && IsVisit((int)Models.BillType.SELFMADE_SHAREFEEBILL_VCHTYPE, objPage.BillNumberId, "Bill_SelfMadeShareFeeIndex", LimitSetting.LIMIT_SELFMADESHAREFEE_BILL, LimitSetting.LIMIT_SELFMADESHAREFEE_BILL_LOAD, LimitSetting.LIMIT_SELFMADESHAREFEE_BILL_VIEW, true);
                 case SelfMadeShareFeeBillPagePowerItem.SaveDraft:
                     // Without page parameters there is no way to tell a new bill from an existing
                     // one, so saving a draft is refused.

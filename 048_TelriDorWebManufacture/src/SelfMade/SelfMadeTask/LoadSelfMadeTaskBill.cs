@@ -1,33 +1,17 @@
 using System;
-using Galbenia.Web.Script.Serialization;
 using Galbenia.Web.Ajax;
 using System.Web;
 using AutoMapper;
-using Galbenia.Data.Model;
-using Galbenia.Debug;
-using Galbenia.Logger;
-using Galbenia.Reporting;
-using Galbenia.Script.Serialization;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Galbenia.Web.Reporting;
 using TelriDor;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Models;
-using TelriDor.Reports;
-using TelriDor.Validation;
-using TelriDor.Web.Billlib;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.BillBase;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Localization.Resource;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.PageValidations;
-using TelriDor.Web.Reports;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.Data;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Web;
-using System.Web.UI;
 using System.Linq.Expressions;
 
 using Galbenia.Web.Script;
@@ -19,23 +18,18 @@ using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Logger.BusinessLog;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Manufacture.Core.Application;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeOrder;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
-using TelriDor.Web.Manufacture.Core.Application.CommonModules.Validator;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.CommonModules.SystemHelper;
-using TelriDor.Web.ReportModules.PrintOut;
-using TelriDor.Web.CommonModules.NumberSet;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
 {

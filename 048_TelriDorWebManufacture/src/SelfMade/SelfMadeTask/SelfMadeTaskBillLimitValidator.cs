@@ -24,7 +24,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
             SelfMadeTaskBillPagePowerItem p = (SelfMadeTaskBillPagePowerItem)data.LimitEnum;
             if (p == SelfMadeTaskBillPagePowerItem.SeePage)
             {
-                return IsVisit((int)Models.BillType.SelfMadeTask, pageParams.BillNumberId, "Bill_SelfMadeOrderIndex", LimitSetting.LIMIT_SELFMADETASK_BILL, bool.Parse(false.ToString()), LimitSetting.LIMIT_SELFMADETASK_BILL_VIEW, bool.Parse(false.ToString()));
+                return IsVisit((int)Models.BillType.SELFMADE_TASKBILL_VCHTYPE, pageParams.BillNumberId, "Bill_SelfMadeOrderIndex", LimitSetting.LIMIT_SELFMADETASK_BILL, bool.Parse(false.ToString()), LimitSetting.LIMIT_SELFMADETASK_BILL_VIEW, bool.Parse(false.ToString()));
             }
             else if (p == SelfMadeTaskBillPagePowerItem.SaveDraft)
             {

@@ -2,14 +2,9 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.Web.Config;
-using TelriDor.Web.ConfigurationReader;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.SelfMade.Models.ProductionReport;
 using System;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.Service;
-using TelriDor.ORM;
-using TelriDor.Web.Models.Public;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
 {

@@ -4,7 +4,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor;
 using System;
 using System.Data;
-using TelriDor.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;
 

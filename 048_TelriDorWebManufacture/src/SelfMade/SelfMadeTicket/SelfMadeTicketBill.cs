@@ -35,6 +35,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
+    using DbType = System.Data.DbType;
 
     [NeedLogin]
     [AuthorityProvider(typeof(SelfMadeTicketBillLimitValidotor), SelfMadeTicketBillPagePowerItem.SeePage)]

@@ -7,7 +7,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.Selectors.BillPublicService;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor;

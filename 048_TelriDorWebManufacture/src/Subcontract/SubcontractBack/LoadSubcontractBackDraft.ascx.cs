@@ -11,7 +11,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.Selectors.BillPublicService;
 using TelriDor.Web.Config;
 using TelriDor;
 using Galbenia.Web.Ajax;

@@ -5,7 +5,6 @@ using TelriDor.Web.Core.Operator;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 
-using TelriDor.Web.ReportModules.Applying;
 
 using TelriDor.Web.Models;
 using TelriDor.Web.CommonModules.Selectors;

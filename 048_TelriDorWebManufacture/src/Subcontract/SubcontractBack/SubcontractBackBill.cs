@@ -7,13 +7,10 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Core.Application.Dtos;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Core.ValcServices;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.Extentions;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -33,7 +30,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
     [AuthorityProvider(typeof(SubcontractBackBillLimitValidator), SubcontractBackBillPagePowerItem.SeePage)]
     public class SubcontractBackBill : BillBaseController<SubcontractBackBillPageParams>, IBillPages
     {
-        public BillType BillTypes => BillType.SubcontractBackBill;
+        public BillType BillTypes => BillType.SUBCONTRACT_BACKBILL_VCHTYPE;
 
         public IPublicAppService PublicAppService { get; private set; }
 
@@ -107,7 +104,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractBackBillIndex_SaveDto dto)
         {
             // A missing AlertDay defaults to 9999 before the bill is saved. Pass applies the same
@@ -157,7 +154,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractBackBillIndex_SaveDto enity)
         {
             RevokeAuditParams record = new RevokeAuditParams();
@@ -550,7 +547,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
                         {
                             var pair = new SqlDbParameters();
                             pair.Add("@BillNumberID", billnumberId);
-                            pair.Add("@BillType", (int)BillType.SubcontractBackBill);
+                            pair.Add("@BillType", (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE);
                             var reader = ctx.SelectFirstRow(sql, pair) ?? new HashObject();
                             if (reader.Count != 0)
                             {
@@ -625,7 +622,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
                         {
                             var pair = new SqlDbParameters();
                             pair.Add("@billnumberid", billnumberId);
-                            pair.Add("@billtype", (int)BillType.SubcontractBackBill);
+                            pair.Add("@billtype", (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE);
                             var reader = ctx.SelectFirstRow(sql, pair) ?? new HashObject();
                             if (reader.Count != 0)
                             {

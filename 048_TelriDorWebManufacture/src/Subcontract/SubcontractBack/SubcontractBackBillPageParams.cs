@@ -1,10 +1,6 @@
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CurrencyModules;
-using TelriDor.Web.BaseModules.Selectors;
-using TelriDor.Web.FrameworkModules;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.Principal;
 using Newtonsoft.Json;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack

@@ -1,23 +1,17 @@
 using Galbenia.Dependency;
-using Galbenia.Web.Script.Dto;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.CommonModules;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.Script;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Manufacture.Control.DrpdSelManufacture_Vchkcode;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Billings;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Manufacture.Core.Operator.Power;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Auditing;
@@ -32,7 +26,7 @@ using System.Data;
 using System.Linq;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.DomainModels;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
 {

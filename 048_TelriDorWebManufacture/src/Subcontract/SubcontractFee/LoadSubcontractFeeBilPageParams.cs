@@ -3,10 +3,8 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application;
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
 {
-	using TelriDor.DbConnection.Common;
 	using Newtonsoft.Json;
 	using System;
-	using JalviTec.Business.Production.StakingPrdSort.SubGetMaterialRecord;
 
 	/// <summary>
 	/// Search filters for the fee-bill selection page. Marked serializable so the whole filter set

@@ -2,39 +2,31 @@ using AutoMapper;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Resources;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UIServices;
-using TelriDor.Web.CommonModules.Print.PrintSettings;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.PassVch;
-using TelriDor.Web.Core.Common;
-using TelriDor.Web.Core.Extensions;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Logger.ServiceProviders;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractFee;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Save;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.CustomAttribute;
-using TelriDor.Web.Models.Fee;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web.Caching;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
 {
@@ -52,7 +44,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
         {
             get
             {
-                return BillType.SubcontractFeeBill;
+                return BillType.SUBCONTRACT_FEEBILL_VCHTYPE;
             }
         }
 
@@ -104,7 +96,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
                             }
                             else if (access == 2)
                             {
-                                coll.Add(field, DatafieldStatus.NotEditable, DatafieldStatus.Visible);
+                                coll.Add(field, DatafieldStatus.ReadOnly, DatafieldStatus.Visible);
                             }
                         }
 
@@ -198,7 +190,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
         /// <param name="enity"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractShareFeeIndex_SaveDto enity)
         {
             var billAudit = Resolve<IBillAuditingProvider>();
@@ -251,7 +243,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractShareFeeIndex_SaveDto dto)
         {
             var billManager = Resolve<ISubcontractBillManager>();
@@ -268,7 +260,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.SaveAndPass)]
+        [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(SubcontractShareFeeIndex_SaveDto dto)
         {
             var passVchManager = Resolve<IPassVchManager>();

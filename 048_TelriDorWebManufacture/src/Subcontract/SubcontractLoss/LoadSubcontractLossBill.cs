@@ -1,4 +1,3 @@
-using Galbenia.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;

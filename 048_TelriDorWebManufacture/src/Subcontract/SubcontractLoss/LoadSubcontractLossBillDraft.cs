@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Galbenia.Web.Ajax;
-using Galbenia.Data;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Selectors;

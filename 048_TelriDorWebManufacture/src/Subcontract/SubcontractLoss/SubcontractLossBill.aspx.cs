@@ -9,10 +9,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Search;
 using TelriDor.Web.BillPublicService.UIServices;
-using TelriDor.Web.CommonModules.Authorities;
-using TelriDor.Web.CommonModules.Duty;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
@@ -21,15 +18,12 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.Logger.BizLog;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStock.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStock.Dtos.Save;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.DataDictionaryEnum;
-using TelriDor.Web.Ptype;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
 {
@@ -46,7 +40,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.SubcontractLoss; }
+            get { return BillType.SUBCONTRACT_LOSS_VCHTYPE; }
         }
 
         /// <summary>
@@ -147,7 +141,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
         /// <param name="dto"></param>
         /// <returns></returns>
         [Galbenia.Web.Ajax.WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractStockBillIndex_SaveDto dto)
         {
             var manager = base.Resolve<ISubcontractBillManager>();
@@ -213,7 +207,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
         /// <param name="enity"></param>
         /// <returns></returns>
         [Galbenia.Web.Ajax.WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractStockBillIndex_SaveDto enity)
         {
             // The bill type is taken from the submitted dto, not from BillTypes, and the operator
@@ -283,12 +277,12 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
                     else if (visible == 1)
                     {
                         //可编辑
-                        collection.Add(name, DatafieldStatus.ReadWrite, DatafieldStatus.ReadWrite);
+                        collection.Add(name, DatafieldStatus.Editable, DatafieldStatus.Editable);
                     }
                     else if (visible == 2)
                     {
                         //只读
-                        collection.Add(name, DatafieldStatus.ReadWrite, DatafieldStatus.DisableInput);
+                        collection.Add(name, DatafieldStatus.Editable, DatafieldStatus.ReadOnly);
                     }
                 }
             }

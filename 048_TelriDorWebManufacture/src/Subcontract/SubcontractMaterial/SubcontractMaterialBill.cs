@@ -1,7 +1,5 @@
-using Galbenia.Bpt.ComponentModel;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using DapperExtensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.CommonModules.Selectors;
@@ -21,7 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using TT.Common;
 using BillPublicService = TelriDor.Web.BillPublicService;
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterial
 {
@@ -32,7 +29,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterial
         protected BillPublicService.UIServices.BillUISearchUtil billUISearchUtils;
         public BillType BillTypes
         {
-            get { return BillType.VchtypeSubcontractMaterialBill; }
+            get { return BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE; }
         }
 
         public TelriDor.Web.BillPublicService.Common.IPublicAppService PublicAppService { get; }
@@ -102,7 +99,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterial
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.PassAudit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Pass(SubcontractMaterialBillIndex_SaveDto dto)
         {
             var mana = Resolve<IPassVchManager>();
@@ -111,7 +108,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterial
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.BillEdit)]
+        [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(SubcontractMaterialBillIndex_SaveDto dto)
         {
             var billMana = Resolve<ISubcontractBillManager>();
@@ -138,7 +135,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterial
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractMaterialBillIndex_SaveDto enity)
         {
             // Only the bill number and type from the posted bill are used, and the EID is taken

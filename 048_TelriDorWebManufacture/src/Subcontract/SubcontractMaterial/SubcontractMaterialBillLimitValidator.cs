@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.Core.Sessions;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Pages;
 
@@ -32,7 +31,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterial
             switch (pi)
             {
                 case SubcontractMaterialBillPagePowerItem.SeePage:
-					BillType billtype = BillType.Subcontract_Bill;
+					BillType billtype = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
 					string webParentName = "Bill_SubcontractIndex";
 			
                     // Page access is checked against the subcontract bill type and its parent page

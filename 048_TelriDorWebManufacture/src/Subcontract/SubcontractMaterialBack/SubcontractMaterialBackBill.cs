@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using TelriDor.ORM;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -13,7 +12,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Sessions;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application;
@@ -26,7 +24,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using TelriDor.Web.Core.Sys;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
@@ -43,7 +40,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
         /// Every mapper on this page is built with this bill type, so loads and saves always target
         /// return bills.
         /// </summary>
-        public BillType BillTypes { get { return BillType.SubMaterial_Return; } }
+        public BillType BillTypes { get { return BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE; } }
 
         /// <summary>
         /// 单据公共方法
@@ -140,7 +137,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
         /// </summary>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.UnAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractMaterialBackBillIndex_SaveDto enity)
         {
             // Revoking audit needs only the bill id, its type and the current session EID; the
@@ -158,7 +155,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
         /// <param name="buyBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.New)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractMaterialBackBillIndex_SaveDto dto)
         {
 
@@ -172,7 +169,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
 
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Pass(SubcontractMaterialBackBillIndex_SaveDto dto)
         {
             // Approving saves the bill and passes it in one call through the pass-voucher manager.

@@ -6,19 +6,12 @@ using System;
 using System.Web;
 using System.Web.SessionState;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BillPublicService.BillSet;
-using Galbenia.Data;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using Galbenia.Web.Script;
 using JalviTec.ORM;
-using TelriDor.ORM;
-using TelriDor.Web.BillPublicService.Enum.BillTypeEnum;
-using TelriDor.DataUtils;
-using TelriDor.Action;
-using TelriDor.Web.BillPublicService.Enum.Selector;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
 {

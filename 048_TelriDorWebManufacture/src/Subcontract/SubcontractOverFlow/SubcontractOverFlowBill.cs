@@ -6,7 +6,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
-using TelriDor.Web.BillPublicService.Entities;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
@@ -19,12 +18,8 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStock.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStock.Dtos.Save;
-using TelriDor.Web.Manufacture.Entities;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
-using TelriDor.Web.Models.Enums;
-using TelriDor.Web.Models.Users;
-using TelriDor.Web.Script;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -172,7 +167,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
                         }
                         else if (ColumnVisibles == 2)
                         {
-                            columsConfigCollection.Add(code, DatafieldStatus.Visible, DatafieldStatus.Readonly);
+                            columsConfigCollection.Add(code, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                         }
                     }
                 }
@@ -192,7 +187,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
             return bManager.LoadBill<SubcontractStockBillIndex_LoadBillDto, LoadBillInputDto>(loadBillMapper);
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.保存)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractStockBillIndex_SaveDto dto)
         {
             var bManager = this.Resolve<ISubcontractBillManager>();
@@ -204,7 +199,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
             return bManager.SaveWithNull<SubcontractStockBillIndex_SaveDto>(saveMapper);
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.存档)]
+        [BillOperationLog(BillOperationType.保存草稿)]
         public BillResultOutput Pass(SubcontractStockBillIndex_SaveDto dto)
         {
             var bManager = this.Resolve<IPassVchManager>();
@@ -225,7 +220,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
             return bManager.Auditing<SubcontractStockBillIndex_SaveDto>(signBillMapper);
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.修改审核)]
+        [BillOperationLog(BillOperationType.Modify)]
         public ResultOutput RevokeAuditBill(SubcontractStockBillIndex_SaveDto enity)
         {
             // Only the id and type from the posted bill are used. The operator comes from the

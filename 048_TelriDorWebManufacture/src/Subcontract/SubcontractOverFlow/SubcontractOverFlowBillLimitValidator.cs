@@ -1,12 +1,10 @@
 using Galbenia.Dependency;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Application.Sessions;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using System.Web;
-using System.Web.UI;
 
 namespace  TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
 {

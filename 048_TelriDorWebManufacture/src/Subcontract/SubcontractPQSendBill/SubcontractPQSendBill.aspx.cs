@@ -3,7 +3,6 @@ using System;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.XPK;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core;
@@ -15,21 +14,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using TelriDor.Web.Core.Messages.Email;
-using TelriDor.Web.Core.Report.Domain;
-using TelriDor.Web.ReportModules.Services.Pdf;
-using TelriDor.Web.FrameWorks.DataBase;
 
 using TelriDor.Web.Logger.BillOperationLog;
 
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Modules.ViewReports.Services;
 
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.ReportModules.PrintConfig.Services;
-using TelriDor.Web.Models.Basic;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -38,8 +30,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
-using TelriDor.Web.Models.SubcontractTask;
-using TelriDor.Web.Models.SubcontractPQSend;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend.Dtos;
@@ -47,7 +37,6 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend;
-using TelriDor.Web.Models.Modules;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill
 {
@@ -240,7 +229,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill
 		}
 
 		[WebMethod]
-		[BillOperationLog(BillOperationType.Audit)]
+		[BillOperationLog(BillOperationType.AuditedPass)]
 		public BillResultOutput Audit(SubcontractPQSendBill_SaveDto input)
 		{
             try

@@ -23,6 +23,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using JalviTec.ORM;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
 {

@@ -25,7 +25,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
 
             var powerItem = (SubcontractPlanBillPagePowerItem)data.LimitEnum;
             if (powerItem == SubcontractPlanBillPagePowerItem.SeePage)
-                return IsVisit((int)BillType.Subcontractorder, pageParams.BillNumberId, "Bill_SubcontractOrderIndex", LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL, false, LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL_VIEW, false);
+                return IsVisit((int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE, pageParams.BillNumberId, "Bill_SubcontractOrderIndex", LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL, false, LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL_VIEW, false);
 
             if (powerItem == SubcontractPlanBillPagePowerItem.SaveDraft)
             {

@@ -3,7 +3,6 @@ using TelriDor;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.Pages;
-using System.Web.UI;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
 {

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.Security;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -27,7 +22,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractDiscount;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
 {

@@ -1,9 +1,4 @@
 using System.Web;
-using System.Web.Security;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
@@ -18,17 +13,13 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems;
 using TelriDor.Web.Models;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems.Dtos;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems.Dtos.Save;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using System.Data.SqlClient;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractQCItems;
-using Galbenia.Data;
 using JalviTec.ORM;
 using TelriDor.Web.Config;
 using System.Runtime.CompilerServices;
-using CellEditType = TelriDor.Web.Models.CellEditType;
-using BillDetailListEditInfo = TelriDor.Web.CoreModules.Billings.BillDetailListEditInfo;
 using TelriDor.Web.Manufacture.Core;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems

@@ -18,7 +18,6 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems.Dtos;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Entity.SubcontractQCItems;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
@@ -31,7 +30,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems
     [AuthorityProviderAttribute(typeof(SubcontractQCItemsBillLimitValidator), SubcontractQCItemsBillPagePowerItem.SeePage)]
     public class SubcontractQCItemsBill : BillBaseController<SubcontractQCItemsBillPageParams>, IBillPages
     {
-        public BillType BillTypes => BillType.SubcontractQCItemsBill;
+        public BillType BillTypes => BillType.SUBCONTRACT_QCITEMSBILL_VCHTYPE;
 
         /// <summary>
         /// 委外质检报告AppService
@@ -174,13 +173,13 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems
             //生产批号
             Context["goodsnumber"] = strGoodsNumber;
 
-            Context["showbilllog"] = intFromBilltype == (int)BillType.SubcontractReceiveBill;
+            Context["showbilllog"] = intFromBilltype == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
             //产品Id
             Context["pid"] = intPId;
             //制单人名称
             Context["makername"] = strMakerName;
             //是否允许删除
-            Context["candel"] = intFromBilltype == (int)BillType.SubcontractReceiveBill && 
+            Context["candel"] = intFromBilltype == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE && 
                 lngSubcontractQCItemsBillNumberID > 0 && LimitSetting.LIMIT_SUBCONTRACTQC_REPORT_DELETE;
 
             Context["Bill"] = LoadBill(pageParams);
@@ -197,7 +196,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems
                                                  && PublicAppService.AllowDateGoodsnumberCosting();
 
             // 来源为委外质检单时不允许上传附件
-            if (intFromBilltype == (int)BillType.SubcontractQCBill)
+            if (intFromBilltype == (int)BillType.SUBCONTRACT_QCBILL_VCHTYPE)
             {
                 Context["LIMIT_BILL_UPLOADFILES"] = false;
             }
@@ -310,7 +309,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems
         /// 保存数据
         /// </summary>
         /// <param name="input">数据入口</param>
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         [WebMethod]
         public BillResultOutput Save(SubcontractQCItemsBill_SaveDto input)
         {
@@ -378,7 +377,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems
             {
                 var dbParams = new SqlDbParameters();
                 dbParams.Add("@BillNumberID", billNumberID);
-                dbParams.Add("@BillType", (int)BillType.SubcontractQCItemsBill);
+                dbParams.Add("@BillType", (int)BillType.SUBCONTRACT_QCITEMSBILL_VCHTYPE);
                 string sqlText = @"
                     UPDATE a
                     SET IsExistsQCItems=0

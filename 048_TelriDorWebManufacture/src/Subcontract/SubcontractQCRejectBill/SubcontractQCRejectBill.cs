@@ -27,7 +27,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
     {
         public BillType BillTypes
         {
-            get { return BillType.SubcontractQCReject; }
+            get { return BillType.SUBCONTRACT_REJECTBILL_VCHTYPE; }
         }
 
         public ISubcontractQCRejectBillAppService subcontractQCRejectBillAppService { get; }
@@ -88,12 +88,12 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
                         BillNumberId = this.pageParams.FromBillnumberId,
                         Ids = pageParams.FromIds,
                         FromOrderBillnumberIds = pageParams.FromOrderBillnumberIds,
-                        FromBillType = BillType.SubcontractQC.ToInt()
+                        FromBillType = BillType.SUBCONTRACT_QCBILL_VCHTYPE.ToInt()
                     });
             }
             else
             {
-                this.Context["Bill"] = PublicAppService.NewBill(BillType.SubcontractQCReject);
+                this.Context["Bill"] = PublicAppService.NewBill(BillType.SUBCONTRACT_REJECTBILL_VCHTYPE);
             }
             
             // IsShow set to 1 means display mode, which uses the other layout style and hides the
@@ -251,7 +251,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
         /// </summary>
         /// <param name="input"></param>
         /// <returns></returns>
-        [WebMethod, BillOperationLog(BillOperationType.SaveAs),
+        [WebMethod, BillOperationLog(BillOperationType.Add),
             MethodAuthority(BuyInvoiceBillPagePowerItem.Default)]
         public BillResultOutput Save(SubcontractQCRejectBillInput input)
         {

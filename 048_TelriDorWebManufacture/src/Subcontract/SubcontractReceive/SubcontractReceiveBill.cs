@@ -16,10 +16,8 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.Manufacture.Core.Application.ReceiveBill.Dtos.Save;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Printing.BillPrint;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Manufacture.Core.Application;
@@ -97,7 +95,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
                     else if (v == 1)
                         fx.Add(json, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                     else if (v == 2)
-                        fx.Add(json, DatafieldStatus.Visible, DatafieldStatus.WriteRead);
+                        fx.Add(json, DatafieldStatus.Visible, DatafieldStatus.Editable);
                 }
             }
             return fx;
@@ -243,7 +241,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
         /// <param name="item"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.取消审核)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractReceiveBillIndex_SaveDto enity)
         {
             var provider = Resolve<IBillAuditingProvider>();
@@ -351,7 +349,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.保存)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractReceiveBillIndex_SaveDto dto)
         {
             dto.AlertDay = (!dto.AlertDay.HasValue ? dto.AlertDay = 9999 : dto.AlertDay);
@@ -372,7 +370,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.保存冲销)]
+        [BillOperationLog(BillOperationType.RedWord)]
         public BillResultOutput Pass(SubcontractReceiveBillIndex_SaveDto dto)
         {
             dto.AlertDay = (!dto.AlertDay.HasValue ? dto.AlertDay = 9999 : dto.AlertDay);
@@ -689,7 +687,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
 
                         var parames = new SqlDbParameters();
                         parames.Add("@intBillNumberID", billnumberId);
-                        parames.Add("@intBillType", BillType.SubcontractReceive);
+                        parames.Add("@intBillType", BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
                         var dt = db.SelectFirstRow(sql, parames);
                         if (dt != null && dt.Count > 0)
                         {

@@ -3,7 +3,6 @@ using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.Core.Domains.Subcontract;
 using TelriDor.Web.Models;
 
 
@@ -34,7 +33,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
 				//默认项
                 if (item == SubcontractReceiveBillPagePowerItem.Default)
 				{
-					return IsVisit(BillType.SubcontractReceive.ToInt(), pageParams.BillNumberId, "Bill_SubcontractIndex", LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL, LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL_VIEW);
+					return IsVisit(BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE.ToInt(), pageParams.BillNumberId, "Bill_SubcontractIndex", LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL, LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL_VIEW);
                 }else  if (item == SubcontractReceiveBillPagePowerItem.SaveDraft)
                 {
                     // A positive bill id means an existing bill is being saved as draft again, so

@@ -1,9 +1,4 @@
-using Galbenia.Web.Html;
-using TelriDor.Localization;
-using TelriDor.Web.Core.Modules.Printer;
-using TelriDor.Web.Core.Modules.PrinterImplements;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.Core.Application.Subcontract;
 using TelriDor.Web.Models;
 
 

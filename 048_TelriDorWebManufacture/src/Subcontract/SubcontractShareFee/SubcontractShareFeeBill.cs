@@ -1,7 +1,6 @@
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.ResultOutput;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.PassVch;
@@ -19,7 +18,6 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee;
 using System.Linq.Expressions;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.DbConnection;
-using TelriDor.Web.Models.Preferences;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Models.Auditing;
@@ -52,7 +50,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractShareFee
         {
             get
             {
-                return BillType.SubcontractShareFeeBill;
+                return BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE;
             }
         }
 
@@ -86,12 +84,12 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractShareFee
                     {
                         // "Visible only" keeps the field on screen but hides it in print, so both
                         // statuses are set to Hide here.
-                        configs.Add(fieldName, DatafieldStatus.Hide, DatafieldStatus.Hide);
+                        configs.Add(fieldName, DatafieldStatus.Hidden, DatafieldStatus.Hidden);
                     }
                     else if (type == (int)ConfigGridUserColumnsVisbile.VisiblePrint)
                     {
                         // The second status is Show, so the field can also be printed.
-                        configs.Add(fieldName, DatafieldStatus.Hide, DatafieldStatus.Show);
+                        configs.Add(fieldName, DatafieldStatus.Hidden, DatafieldStatus.Visible);
                     }
                 }
             }
@@ -153,7 +151,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractShareFee
             return saleManager.Auditing(objMap);
         }
         [Galbenia.Web.Ajax.WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractShareFeeIndexInPutDto enity)
         {
             var pageParam = new RevokeAuditParams();
@@ -199,7 +197,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractShareFee
         /// The save is recorded in the operation log through the attribute.
         /// </summary>
         [Galbenia.Web.Ajax.WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractShareFeeIndexInPutDto input)
         {
             var saveMap = new DefaultBillObjectMapper<SubcontractShareFeeIndexInPutDto>(input, BillTypes);

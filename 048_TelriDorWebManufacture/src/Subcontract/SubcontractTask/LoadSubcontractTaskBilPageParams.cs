@@ -1,10 +1,8 @@
 using System;
 using Galbenia.Web.Common;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Utils;
 using TelriDor.Web;
 using Newtonsoft.Json;
-using TelriDor.Extensions;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
 {

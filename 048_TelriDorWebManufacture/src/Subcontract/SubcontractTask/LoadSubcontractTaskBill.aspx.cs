@@ -1,26 +1,14 @@
 using System;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Common.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CommonModules.Entity;
-using TelriDor.Cache;
 using TelriDor.Web;
-using Galbenia.Utils;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Extensions;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core;
-using TelriDor.Web.Extensions;
-using TelriDor.SCMDomain;
-using TelriDor.Web.Core.Models;
-using TelriDor.Services;
-using TelriDor.Web.CommonModules.Service;
-using TelriDor.Web.CommonModules.Selectors.RefPages;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Applications;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
 {

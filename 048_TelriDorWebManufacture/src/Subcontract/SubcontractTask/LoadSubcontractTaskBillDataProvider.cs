@@ -1,6 +1,5 @@
 using System;
 using TelriDor.DbConnection;
-using TelriDor.Extensions;
 using TelriDor.Web.Core.DataProviderQuery;
 using JalviTec.ORM;
 using System.Data;

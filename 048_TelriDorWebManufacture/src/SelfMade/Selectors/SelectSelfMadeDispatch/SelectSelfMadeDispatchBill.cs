@@ -7,7 +7,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Script;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

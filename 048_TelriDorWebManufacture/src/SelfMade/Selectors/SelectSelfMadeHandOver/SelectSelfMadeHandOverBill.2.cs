@@ -4,7 +4,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Script;
 using TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeDispatch;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeHandOver

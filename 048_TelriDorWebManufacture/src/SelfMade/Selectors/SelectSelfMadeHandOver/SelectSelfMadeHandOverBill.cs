@@ -1,9 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using System.Web.UI;
-using TelriDor.Tools;
-using TelriDor.Web.BillPublicService.Extensions;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;

@@ -1,9 +1,6 @@
 using System;
 using System.Web;
-using System.Web.UI;
-using TelriDor.Tools;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Extensions;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;

@@ -1,18 +1,13 @@
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
 using System;
 using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.UI;
 using TelriDor.DbConnection;
-using TelriDor.Tools.Dev;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.File;
 using Newtonsoft.Json;
 using JalviTec.ORM;
-using TelriDor.Web.Models.Code;
-using TelriDor.Web.Core.Model;
 
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeMaterial

@@ -1,9 +1,6 @@
 using System;
 using System.Web;
-using System.Web.UI;
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
-using TelriDor.Web.BillPublicService.Extensions;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;

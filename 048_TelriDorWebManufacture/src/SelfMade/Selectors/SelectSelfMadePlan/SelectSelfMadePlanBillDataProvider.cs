@@ -4,8 +4,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Tools;
-using TelriDor.Web.BillPublicService.Services;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 

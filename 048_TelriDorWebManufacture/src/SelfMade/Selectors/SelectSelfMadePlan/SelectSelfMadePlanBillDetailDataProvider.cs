@@ -1,12 +1,8 @@
 using System;
 using System.Data;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DebugLog;
-using TelriDor.Tools;
-using TelriDor.Web.BillPublicService.Services;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;

@@ -4,7 +4,6 @@ using System.Web;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.CoreModules.DataProvider;
 using TelriDor.Web.Models;
 using TelriDor.Web.ReportModules;
 using JalviTec.ORM;

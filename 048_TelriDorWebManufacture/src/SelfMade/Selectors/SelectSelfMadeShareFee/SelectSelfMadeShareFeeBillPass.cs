@@ -8,7 +8,6 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.SellManager.Helpers;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeShareFee
 {

@@ -3,9 +3,7 @@ using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using System.Data;
-using TelriDor.Web.Models.SelfMade;
 using TelriDor.DbConnection;
-using TelriDor.Web.Manufacture.Core.Services;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeTask

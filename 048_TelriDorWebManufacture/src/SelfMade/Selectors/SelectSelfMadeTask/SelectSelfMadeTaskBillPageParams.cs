@@ -1,6 +1,5 @@
 using System;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CommonModules.CommonConfig;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeTask

@@ -3,14 +3,11 @@ using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.SellManager.Helpers;
-using TelriDor.Web.Core.Contexts;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeTask;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Controls;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeTaskDispatchBill

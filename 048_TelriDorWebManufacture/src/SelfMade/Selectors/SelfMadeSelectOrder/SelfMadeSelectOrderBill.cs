@@ -39,7 +39,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelfMadeSelectOrder
             // Only for in-house processing bills is the first listed order preloaded; column 1 of
             // the first row is taken as its bill number id. For other bill types the detail list
             // starts empty.
-            if (dataProvider.QueryData.Rows.Count > 0 && pageParams.BillType == BillType.自制品加工单)
+            if (dataProvider.QueryData.Rows.Count > 0 && pageParams.BillType == BillType.SELFMADE_TASKBILL_VCHTYPE)
             {
                 billNumberId = dataProvider.QueryData.Rows[0][1].ToString();
             }
@@ -89,7 +89,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelfMadeSelectOrder
         protected virtual DropDownItemsModel TaskStateListItems(BillType billtype)
         {
             var dropDownItems = new DropDownItemsModel();
-            if (billtype == BillType.自制品加工单)
+            if (billtype == BillType.SELFMADE_TASKBILL_VCHTYPE)
             {
                 dropDownItems.AddItem((int)CommonTaskState.UnReferenced, "未引用", false, true);
                 dropDownItems.AddItem((int)CommonTaskState.Referenced, "已引用未完成", false, true);

@@ -86,7 +86,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelfMadeSelectOrder
         /// </summary>
         public override string reportName()
         {
-            if (queryParams.OrderBillType != BillType.委外加工单)
+            if (queryParams.OrderBillType != BillType.SUBCONTRACT_TASKBILL_VCHTYPE)
                 return "301";
             return "300";
         }
@@ -173,7 +173,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelfMadeSelectOrder
 
         public override string reportName()
         {
-            if (queryParams.OrderBillType != BillType.委外加工单)
+            if (queryParams.OrderBillType != BillType.SUBCONTRACT_TASKBILL_VCHTYPE)
                 return "301";
             return "300";
         }

@@ -4,10 +4,8 @@ using TelriDor;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.ConfigurationReader;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Public;
 using System;
 
 namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractMaterial

@@ -5,9 +5,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Public;
 using System;
-using TelriDor.Web.ConfigurationReader;
 
 namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractMaterial
 {

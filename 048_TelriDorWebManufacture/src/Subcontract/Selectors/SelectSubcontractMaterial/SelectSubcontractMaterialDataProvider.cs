@@ -1,6 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.ORM;
 using System;
 using System.Data;
 using TelriDor.Web.Core.DataProviderQuery;

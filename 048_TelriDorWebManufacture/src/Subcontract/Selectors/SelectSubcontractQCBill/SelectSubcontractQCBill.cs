@@ -3,7 +3,6 @@ using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Models;
-using Galbenia.Web.Ajax.MVC;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors;
 

@@ -2,12 +2,10 @@ using System;
 using System.Data;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BaseModules.Utils.Reports;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Models;
-using TelriDor.Web.BaseModules.Utils.Resources;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 

@@ -6,7 +6,6 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.ReportModules.ReportModels;
 using System;
 
 namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractShareFee

@@ -4,7 +4,6 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.ReportModules.ReportModels;
 
 namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractShareFee
 {

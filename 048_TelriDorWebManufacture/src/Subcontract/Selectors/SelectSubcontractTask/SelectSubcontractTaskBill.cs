@@ -5,14 +5,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
-using TelriDor.Web.CommonModules.CommonValues.Common;
-using TelriDor.Web.CoreModules.BillComponents;
-using TelriDor.Web.CurrencyModules.CommonValues;
-using TelriDor.Common.Reflections;
-using TelriDor.Web.Core.QueryFilter;
-using TelriDor.Web.CoreModules.Logging;
-using TelriDor.Web.CoreModules.QueryFilter.GeneralFilter;
-using TelriDor.Web.CoreModules.ReportTemplate;
 
 namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractTask
 {

@@ -1,12 +1,7 @@
 using Galbenia.Web.Common;
-using Galbenia.Web.Common.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web;
-using TelriDor.Web.CommonModules.Entity;
-using TelriDor.Web.CommonModules.Service;
-using TelriDor.Web.CoreModules.Service;
-using TelriDor.Web.CoreModules.Services;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockCheck

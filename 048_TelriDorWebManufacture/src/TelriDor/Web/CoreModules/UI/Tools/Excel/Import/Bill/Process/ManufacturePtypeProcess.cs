@@ -1,6 +1,4 @@
-using TelriDor.Web.CommonModules.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
-using TelriDor.Web.CoreModules.Utils;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 {
@@ -9,7 +7,6 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
     using TelriDor.DbConnection;
     using Cacting = TelriDor.Web.CommonModules;
     using Config = TelriDor.Web.Config;
-    using Application = TelriDor.Web.Core.Applications.Application;
     using System.Collections.Generic;
 
     /// <summary>
