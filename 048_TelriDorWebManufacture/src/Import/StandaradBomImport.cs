@@ -380,12 +380,12 @@ namespace TelriDor.Web.Manufacture.Import
                         // Domain validation failures surface as row errors, the same as local
                         // ones.
                         var result = Manger.Resolve<IBomDomainService>().Save(bill);
-                        if (result.Type == MsgType.Error)
+                        if (result.Type == MsgType.WithError)
                         {
                             throw new Exception(result.Message);
                         }
                         // Logged only after a successful save, so BomId is set.
-                        BomOperationLogHandler.RecordBillOperationLog(new List<int>() { bill.BomId }, 0, BomOperationType.Import, IDbContext);
+                        BomOperationLogHandler.RecordBillOperationLog(new List<int>() { bill.BomId }, 0, BomOperationType.ExcelImport, IDbContext);
                         #endregion
 
                     }

@@ -42,7 +42,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation
         {
             get
             {
-                return BillType.MRP;
+                return BillType.MRP_VCHTYPE;
             }
         }
         
@@ -435,7 +435,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation
             // Saving is refused only when validation returns MsgType.Error, which happens when a
             // source forecast bill no longer exists.
             BillResultOutput resultOutput = DoValidateUpBill(dto.ComputeBill);
-            if (resultOutput.Result.Type == MsgType.Error)
+            if (resultOutput.Result.Type == MsgType.WithError)
             {
                 return resultOutput;
             }
@@ -839,7 +839,7 @@ ORDER BY info.ShowOrder
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 BillBatchHandleResult resultOut = DoValidateBill(db, mrpbillnumberid, 3, dto);
-                if (resultOut.State == BillHandleState.Fail)
+                if (resultOut.State == BillHandleState.Error)
                 {
                     return resultOut;
                 }
@@ -968,12 +968,12 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "成功下达" + returnvalue.Split(',').Count() + "张采购订单。\r\n" + string.Join("\r\n", returnvalue.Split(',')),
-                        State = BillHandleState.OK,
+                        State = BillHandleState.Success,
                         MetaData = returnvalue
                     };
                     // The state was just set to OK, so this branch always commits. The rollback
                     // below is reached only through the catch block.
-                    if (result.State == BillHandleState.OK)
+                    if (result.State == BillHandleState.Success)
                     {
                         if (db.HasBeginTransaction())
                         {
@@ -1002,7 +1002,7 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "生成采购订单失败，请确认后重试！异常来源：" + logid,
-                        State = BillHandleState.Fail
+                        State = BillHandleState.Error
                     };
                 }
             }
@@ -1014,7 +1014,7 @@ ORDER BY info.ShowOrder
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 BillBatchHandleResult resultOut = DoValidateBill(db, mrpbillnumberid, 3, dto);
-                if (resultOut.State == BillHandleState.Fail)
+                if (resultOut.State == BillHandleState.Error)
                 {
                     return resultOut;
                 }
@@ -1125,10 +1125,10 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "成功下达" + returnvalue.Split(',').Count() + "张采购入库单。\r\n" + string.Join("\r\n", returnvalue.Split(',')),
-                        State = BillHandleState.OK,
+                        State = BillHandleState.Success,
                         MetaData = returnvalue
                     };
-                    if (result.State == BillHandleState.OK)
+                    if (result.State == BillHandleState.Success)
                     {
                         if (db.HasBeginTransaction())
                         {
@@ -1155,7 +1155,7 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "生成采购入库单失败，请确认后重试！异常来源：" + logid,
-                        State = BillHandleState.Fail
+                        State = BillHandleState.Error
                     };
                 }
             }
@@ -1167,7 +1167,7 @@ ORDER BY info.ShowOrder
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 BillBatchHandleResult resultOut = DoValidateBill(db, mrpbillnumberid, 4, dto);
-                if (resultOut.State == BillHandleState.Fail)
+                if (resultOut.State == BillHandleState.Error)
                 {
                     return resultOut;
                 }
@@ -1279,10 +1279,10 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "成功下达" + returnvalue.Split(',').Count() + "张请购单。\r\n" + string.Join("\r\n", returnvalue.Split(',')),
-                        State = BillHandleState.OK,
+                        State = BillHandleState.Success,
                         MetaData = returnvalue
                     };
-                    if (result.State == BillHandleState.OK)
+                    if (result.State == BillHandleState.Success)
                     {
                         if (db.HasBeginTransaction())
                         {
@@ -1309,7 +1309,7 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "生成请购单失败，请确认后重试！异常来源：" + logid,
-                        State = BillHandleState.Fail
+                        State = BillHandleState.Error
                     };
                 }
             }
@@ -1321,7 +1321,7 @@ ORDER BY info.ShowOrder
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 BillBatchHandleResult resultOut = DoValidateBill(db, mrpbillnumberid, 1, dto);
-                if (resultOut.State == BillHandleState.Fail)
+                if (resultOut.State == BillHandleState.Error)
                 {
                     return resultOut;
                 }
@@ -1388,10 +1388,10 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "成功下达" + returnvalue.Split(',').Count() + "张生产任务单。\r\n" + string.Join("\r\n", returnvalue.Split(',')),
-                        State = BillHandleState.OK,
+                        State = BillHandleState.Success,
                         MetaData = returnvalue
                     };
-                    if (result.State == BillHandleState.OK)
+                    if (result.State == BillHandleState.Success)
                     {
                         if (db.HasBeginTransaction())
                         {
@@ -1418,7 +1418,7 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "生成生产任务单失败，请确认后重试！异常来源：" + logid,
-                        State = BillHandleState.Fail
+                        State = BillHandleState.Error
                     };
                 }
             }
@@ -1436,7 +1436,7 @@ ORDER BY info.ShowOrder
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 BillBatchHandleResult resultOut = DoValidateBill(db, mrpbillnumberid,2,dto);
-                if (resultOut.State == BillHandleState.Fail)
+                if (resultOut.State == BillHandleState.Error)
                 {
                     return resultOut;
                 }
@@ -1511,10 +1511,10 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "成功下达" + returnvalue.Split(',').Count() + "张委外加工任务单。\r\n" + string.Join("\r\n", returnvalue.Split(',')),
-                        State = BillHandleState.OK,
+                        State = BillHandleState.Success,
                         MetaData = returnvalue
                     };
-                    if (result.State == BillHandleState.OK)
+                    if (result.State == BillHandleState.Success)
                     {
                         if (db.HasBeginTransaction())
                         {
@@ -1541,7 +1541,7 @@ ORDER BY info.ShowOrder
                     {
                         BillNumberid = new List<long>(),
                         Message = "生成委外加工任务单失败，请确认后重试！异常来源：" + logid,
-                        State = BillHandleState.Fail
+                        State = BillHandleState.Error
                     };
                 }
             }
@@ -1560,7 +1560,7 @@ ORDER BY info.ShowOrder
             {
                 BillNumberid = new List<long>(),
                 Message = string.Empty,
-                State = BillHandleState.OK,
+                State = BillHandleState.Success,
                 MetaData = string.Empty
             };
 
@@ -1569,14 +1569,14 @@ ORDER BY info.ShowOrder
             IHashObject row = db.SelectFirstRow(@"SELECT COUNT(*) AS NUM FROM dbo.Bill_MRPIndex WHERE BillNumberID=@BillNumberID", new { @BillNumberID = mrpbillnumberid });
             if (row != null && row.GetValue<int>("num", 0) == 0)
             {
-                handleResult.State = BillHandleState.Fail;
+                handleResult.State = BillHandleState.Error;
                 handleResult.Message = "MRP单不存在，不能生单！";
                 return handleResult;
             }
             row = db.SelectFirstRow(@"SELECT COUNT(*) AS NUM FROM dbo.Bill_MRPIndex WHERE BillNumberID=@BillNumberID AND IsStop=1", new { @BillNumberID = mrpbillnumberid });
             if (row != null && row.GetValue<int>("num", 0) > 0)
             {
-                handleResult.State = BillHandleState.Fail;
+                handleResult.State = BillHandleState.Error;
                 handleResult.Message = "MRP单已中止，不能生单！";
                 return handleResult;
             }
@@ -1596,7 +1596,7 @@ ORDER BY info.ShowOrder
                     row = db.SelectFirstRow(@"SELECT COUNT(*) AS NUM FROM dbo.Bas_PType WHERE PID=@PID AND deleted=1", new { PID = entity.MaterialPID });
                     if (row != null && row.GetValue<int>("num", 0) > 0)
                     {
-                        handleResult.State = BillHandleState.Fail;
+                        handleResult.State = BillHandleState.Error;
                         handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行商品【" + entity.MaterialFullName + "】，已停用，不能生单！";
                         return handleResult;
                     }
@@ -1607,13 +1607,13 @@ ORDER BY info.ShowOrder
                     {
                         if (row.GetValue<int>("sonnum", 0) > 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex+1).ToString() + "行车间【" + row.GetValue<string>("fullname", string.Empty) + "】存在子节点，不能生单！";
                             return handleResult;
                         }
                         if (row.GetValue<int>("deleted", 0) > 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行车间【" + row.GetValue<string>("fullname", string.Empty) + "】不存在，不能生单！";
                             return handleResult;
                         }
@@ -1627,7 +1627,7 @@ ORDER BY info.ShowOrder
                     row = db.SelectFirstRow(@"SELECT COUNT(*) AS NUM FROM dbo.Bas_PType WHERE PID=@PID AND deleted=1", new { PID = entity.PID });
                     if (row != null && row.GetValue<int>("num", 0) > 0)
                     {
-                        handleResult.State = BillHandleState.Fail;
+                        handleResult.State = BillHandleState.Error;
                         handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行商品【" + entity.FullName + "】，已停用，不能生单！";
                         return handleResult;
                     }
@@ -1638,19 +1638,19 @@ ORDER BY info.ShowOrder
                     {
                         if (row.GetValue<int>("sonnum", 0) > 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行加工单位【" + row.GetValue<string>("fullname", string.Empty) + "】存在子节点，不能生单！";
                             return handleResult;
                         }
                         if (row.GetValue<int>("deleted", 0) > 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行加工单位【" + row.GetValue<string>("fullname", string.Empty) + "】不存在，不能生单！";
                             return handleResult;
                         }
                         if (row.GetValue<int>("isoutsourcing", 0) <= 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行加工单位【" + row.GetValue<string>("fullname", string.Empty) + "】不是委外加工单位，不能生单！";
                             return handleResult;
                         }
@@ -1666,7 +1666,7 @@ ORDER BY info.ShowOrder
                     row = db.SelectFirstRow(@"SELECT COUNT(*) AS NUM FROM dbo.Bas_PType WHERE PID=@PID AND deleted=1", new { PID = entity.PID });
                     if (row != null && row.GetValue<int>("num", 0) > 0)
                     {
-                        handleResult.State = BillHandleState.Fail;
+                        handleResult.State = BillHandleState.Error;
                         handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行商品【" + entity.FullName + "】，已停用，不能生单！";
                         return handleResult;
                     }
@@ -1675,7 +1675,7 @@ ORDER BY info.ShowOrder
                     row = db.SelectFirstRow(@"SELECT COUNT(*) AS NUM FROM dbo.Bas_PType WHERE PID=@PID AND StopBuy=1", new { PID = entity.PID });
                     if (row != null && row.GetValue<int>("num", 0) > 0)
                     {
-                        handleResult.State = BillHandleState.Fail;
+                        handleResult.State = BillHandleState.Error;
                         handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行商品【" + entity.FullName + "】，已停止采购，不能生单！";
                         return handleResult;
                     }
@@ -1684,13 +1684,13 @@ ORDER BY info.ShowOrder
                     {
                         if (row.GetValue<int>("sonnum", 0) > 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行供货商【" + row.GetValue<string>("fullname", string.Empty) + "】存在子节点，不能生单！";
                             return handleResult;
                         }
                         if (row.GetValue<int>("deleted", 0) > 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行供货商【" + row.GetValue<string>("fullname", string.Empty) + "】不存在，不能生单！";
                             return handleResult;
                         }
@@ -1700,13 +1700,13 @@ ORDER BY info.ShowOrder
                     {
                         if (row.GetValue<int>("sonnum", 0) > 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行仓库【" + row.GetValue<string>("fullname", string.Empty) + "】存在子节点，不能生单！";
                             return handleResult;
                         }
                         if (row.GetValue<int>("deleted", 0) > 0)
                         {
-                            handleResult.State = BillHandleState.Fail;
+                            handleResult.State = BillHandleState.Error;
                             handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行仓库【" + row.GetValue<string>("fullname", string.Empty) + "】不存在，不能生单！";
                             return handleResult;
                         }
@@ -1722,14 +1722,14 @@ ORDER BY info.ShowOrder
                     row = db.SelectFirstRow(@"SELECT COUNT(*) AS NUM FROM dbo.Bas_PType WHERE PID=@PID AND deleted=1", new { PID = entity.PID });
                     if (row != null && row.GetValue<int>("num", 0) > 0)
                     {
-                        handleResult.State = BillHandleState.Fail;
+                        handleResult.State = BillHandleState.Error;
                         handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行商品【" + entity.FullName + "】，已停用，不能生单！";
                         return handleResult;
                     }
                     row = db.SelectFirstRow(@"SELECT COUNT(*) AS NUM FROM dbo.Bas_PType WHERE PID=@PID AND StopBuy=1", new { PID = entity.PID });
                     if (row != null && row.GetValue<int>("num", 0) > 0)
                     {
-                        handleResult.State = BillHandleState.Fail;
+                        handleResult.State = BillHandleState.Error;
                         handleResult.Message = "第" + (entity.__RowIndex + 1).ToString() + "行商品【" + entity.FullName + "】，已停止采购，不能生单！";
                         return handleResult;
                     }
@@ -1746,7 +1746,7 @@ ORDER BY info.ShowOrder
         /// </summary>
         private BillResultOutput DoValidateUpBill(List<MRPComputeBillEntity> ComputeBill)
         {
-            BillResultOutput result = new BillResultOutput(new BillHandleResult() { State = BillHandleState.OK, Type = MsgType.Nothing, Message = string.Empty });
+            BillResultOutput result = new BillResultOutput(new BillHandleResult() { State = BillHandleState.Success, Type = MsgType.WithOk, Message = string.Empty });
             string errorbilltype = string.Empty;
             
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
@@ -1793,8 +1793,8 @@ ORDER BY info.ShowOrder
 
                 if (!string.IsNullOrEmpty(errorbilltype))
                 {
-                    result.Result.State = BillHandleState.Fail;
-                    result.Result.Type = MsgType.Error;
+                    result.Result.State = BillHandleState.Error;
+                    result.Result.Type = MsgType.WithError;
                     result.Result.Message = "预测单据：\r\n" + string.Join("\r\n", errorbilltype.Split(',')) + "\r\n不存在，不能保存MRP单！";
                 }
                 return result;

@@ -38,7 +38,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
     {
         public BillType BillTypes
         {
-            get { return BillType.SelfMadeStockCheckBill; }
+            get { return BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE; }
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         /// so a bill is always saved under the logged-in user.
         /// </summary>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeStockCheckBillIndex_SaveDto dto)
         {
             var manager = Resolve<ISelfMadeBillManager>();
@@ -185,7 +185,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         /// <param name="enity"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeStockCheckBillIndex_SaveDto enity)
         {
             // Only the bill ID and bill type are taken from the client; the operator is always the

@@ -95,7 +95,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         {
             get
             {
-                return BillType.SelfMadeDispatchBill;
+                return BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
             }
         }
 
@@ -125,7 +125,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
                         }
                         else if (fieldSts == 2)
                         {
-                            res.Add(fieldName, DatafieldStatus.Visible, DatafieldStatus.Readonly);
+                            res.Add(fieldName, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                         }
                     }
                 }
@@ -143,7 +143,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             return appSerivce.NewBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(data);
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeDispatchBillIndex_SaveDto dto)
         {
             var appSerivce = Resolve<ISelfMadeBillManager>();
@@ -164,7 +164,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         /// <param name="bill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput SaveBillByApp(int EID, string aguid, string bill)
         {
             var dto = JsonConvert.DeserializeObject<SelfMadeDispatchBillIndex_SaveDto>(bill);
@@ -227,7 +227,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
 
             if (res.Errors == null || res.Errors.Count == 0)
             {
-                if (res.Result != null && res.Result.Type == MsgType.Success)
+                if (res.Result != null && res.Result.Type == MsgType.WithOk)
                 {
                     //操作日志
                     BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, operate);
@@ -236,7 +236,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             return res;
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput AuditBillByApp(int EID, string aguid, string bill)
         {
             var dto = JsonConvert.DeserializeObject<SelfMadeDispatchBillIndex_SaveDto>(bill);
@@ -293,10 +293,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
 
             if (res.Errors == null || res.Errors.Count == 0)
             {
-                if (res.Result != null && res.Result.Type == MsgType.Success)
+                if (res.Result != null && res.Result.Type == MsgType.WithOk)
                 {
                     //操作日志
-                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.SaveAndAudit);
+                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.AuditedPass);
 
                     //自动生成派工领料单
                     var s = IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(res.Result.BillNumberid, dto.SID, SessionManager.TenantId, 2, false, true, false);
@@ -330,7 +330,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeDispatchBillIndex_SaveDto dto)
         {
             var appSerivce = Resolve<ISelfMadeBillManager>();
@@ -342,14 +342,14 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
                 dto.TenantId = SessionManager.TenantId;
             dto.CurrentEID = SessionManager.EID;
             var res = appSerivce.Save<SelfMadeDispatchBillIndex_SaveDto>(data);
-            if (res.Result != null && res.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+            if (res.Result != null && res.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
             {
                 if (UserConfigSetting.AutoGenerateHandOverBill == 1) //自动生成领料单
                 {
                     var s = IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(res.Result.BillNumberid, dto.SID, this.SessionManager.TenantId, 2, false, true, false);
                     res.Result.Message += s.Result.Message;
                 }
-                new SendMessage().PacketData(res.Result.BillNumberid, (int)BillType.SelfMadeDispatchBill);
+                new SendMessage().PacketData(res.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
             }
             return res;
         }
@@ -385,7 +385,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
                         db.Rollback();
                         return result;
                     }
-                    BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.Unaudit);
+                    BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.ReverseAudit);
                     result.Success("");
                     db.Commit();
                     return result;
@@ -406,7 +406,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         /// </summary>
         /// <param name="enity"></param>
         /// <returns></returns>
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeDispatchBillIndex_SaveDto enity)
         {
             RevokeAuditParams param = new RevokeAuditParams();
@@ -434,7 +434,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             //生成派工领料单界面参数
             var publicAppService = IocInstance.Resolve<IPublicAppService>();
             var commandText = "INSERT INTO Sys_RecordInfo (SID,BillType,OPID,DealBID,BID,EID,DID,CID,KInID,KOutID,PacketDiff,ARType,DispatchGenerateType) VALUES(@SID,@BillType,@OPID,@DealBID,@BID,@EID,@DID,@CID,@KInID,@KOutID,@PacketDiff,@ARType,@DispatchGenerateType)";
-            if (publicAppService.GetBillPhysicalMemory(BillType.SelfMadeDispatchBill, SessionManager.EID) != null)
+            if (publicAppService.GetBillPhysicalMemory(BillType.SELFMADE_DISPATCHBILL_VCHTYPE, SessionManager.EID) != null)
             {
                 commandText = $@" 
                     update Sys_RecordInfo  set SID=@sid,DealBID=@DealBID,BID=@BID,EID=@EID,DID=@DID,CID=@CID,KInID=@KInID,KOutID=@KOutID,PacketDiff=@PacketDiff,ARType=@ARType,DispatchGenerateType=@DispatchGenerateType where BillType=@BillType and OPID=@OPID ";
@@ -444,7 +444,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             {
                 SqlDbParameters dbParams = new SqlDbParameters();
                 dbParams.Add("@SID", SID);
-                dbParams.Add("@BillType", (int)BillType.SelfMadeDispatchBill);
+                dbParams.Add("@BillType", (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                 dbParams.Add("@OPID", SessionManager.EID);
                 dbParams.Add("@DealBID", 0);
                 dbParams.Add("@BID", 0);
@@ -471,7 +471,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             //生成派工领料单界面参数
             var publicAppService = IocInstance.Resolve<IPublicAppService>();
             var commandText = "INSERT INTO Sys_RecordInfo (SID,BillType,OPID,DealBID,BID,EID,DID,CID,KInID,KOutID,PacketDiff,ARType,DispatchGenerateType) VALUES(@SID,@BillType,@OPID,@DealBID,@BID,@EID,@DID,@CID,@KInID,@KOutID,@PacketDiff,@ARType,@DispatchGenerateType)";
-            if (publicAppService.GetBillPhysicalMemory(BillType.SelfMadeDispatchBill, SessionManager.EID) != null)
+            if (publicAppService.GetBillPhysicalMemory(BillType.SELFMADE_DISPATCHBILL_VCHTYPE, SessionManager.EID) != null)
             {
                 commandText = $@" 
                     update Sys_RecordInfo  set SID=@sid,DealBID=@DealBID,BID=@BID,EID=@EID,DID=@DID,CID=@CID,KInID=@KInID,KOutID=@KOutID,PacketDiff=@PacketDiff,ARType=@ARType,DispatchGenerateType=@DispatchGenerateType where BillType=@BillType and OPID=@OPID ";
@@ -481,7 +481,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             {
                 SqlDbParameters dbParams = new SqlDbParameters();
                 dbParams.Add("@SID", SID);
-                dbParams.Add("@BillType", (int)BillType.SelfMadeDispatchBill);
+                dbParams.Add("@BillType", (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                 dbParams.Add("@OPID", SessionManager.EID);
                 dbParams.Add("@DealBID", 0);
                 dbParams.Add("@BID", 0);

@@ -40,7 +40,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.SelfMadeHandOverBill; }
+            get { return BillType.SELFMADE_HANDOVERBILL_VCHTYPE; }
         }
 
         public IPublicAppService PublicAppService { get;  }
@@ -113,9 +113,9 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                         if (visibility == 0)
                             result.AddVisible(ctrlID, false);
                         else if (visibility == 1)
-                            result.Add(ctrlID, DatafieldStatus.Show, DatafieldStatus.Edit);
+                            result.Add(ctrlID, DatafieldStatus.Visible, DatafieldStatus.Editable);
                         else if (visibility == 2)
-                            result.Add(ctrlID, DatafieldStatus.Show, DatafieldStatus.ReadOnly);
+                            result.Add(ctrlID, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                     }
                 }
             }
@@ -191,7 +191,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
         /// </summary>
         /// <param name="dto"></param>
         /// <returns></returns>
-        [WebMethod, BillOperationLog(BillOperationType.Save)]
+        [WebMethod, BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeHandOverBillIndex_SaveDto dto)
         {
             var billManager = Resolve<ISelfMadeBillManager>();
@@ -220,7 +220,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
         /// </summary>
         /// <param name="dto"></param>
         /// <returns></returns>
-        [WebMethod, BillOperationLog(BillOperationType.Audit)]
+        [WebMethod, BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeHandOverBillIndex_SaveDto dto)
         {
             // The mapper is built before the audit fields are set on dto; those fields still reach
@@ -236,13 +236,13 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
             // Ticket and acceptance-bill generation run only after a successful save that returned
             // a positive bill number; their outcome is appended to the message and never changes
             // the save result.
-            if (result.Result != null && result.Result.Type == MsgType.Succeed && result.Result.BillNumberid > 0)
+            if (result.Result != null && result.Result.Type == MsgType.WithOk && result.Result.BillNumberid > 0)
             {
                 if (UserConfigSetting.alloprocessapprovedworkticket) //审核自制件派工时，通过审批自动生成工票
                 {
                     // Generate type 1 is passed here for the regenerate-on-audit case.
                     var ticketResult = CreateTicketBill(result.Result.BillNumberid, 1); //审核重新生成
-                    if (ticketResult.Result.Type == MsgType.Succeed && !string.IsNullOrEmpty(ticketResult.Result.BillCode))
+                    if (ticketResult.Result.Type == MsgType.WithOk && !string.IsNullOrEmpty(ticketResult.Result.BillCode))
                         result.Result.Message += "\n已生成工票【" + ticketResult.Result.BillCode + "】";
                     else
                         result.Result.Message += "\n" + ticketResult.Result.Message;
@@ -252,7 +252,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                 if (dto.IfGenerateReceiveBill)
                 {
                     var qcBillResult = CreateReceiveBill(result.Result.BillNumberid);
-                    if (qcBillResult.Result.Type == MsgType.Succeed && !string.IsNullOrEmpty(qcBillResult.Result.BillCode))
+                    if (qcBillResult.Result.Type == MsgType.WithOk && !string.IsNullOrEmpty(qcBillResult.Result.BillCode))
                         result.Result.Message += "\n已生成完工验收单【" + qcBillResult.Result.BillCode + "】";
                     else
                         result.Result.Message += "\n" + qcBillResult.Result.Message;
@@ -296,7 +296,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                 }
                 // The operation log is written only after the connection is disposed and only when
                 // the procedure returned 0.
-                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillType.SelfMadeHandOverBill, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.Return_Audit);
+                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.ReverseAudit);
                 result.Success(string.Empty);
                 return result;
             }
@@ -309,7 +309,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                 return result;
             }
         }
-        [WebMethod, BillOperationLog(BillOperationType.RevokeAudit)]
+        [WebMethod, BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeHandOverBillIndex_SaveDto enity)
         {
             var revokeAuditProvide = Resolve<IBillAuditingProvider>();
@@ -467,12 +467,12 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                     // transaction, and passed so the domain service can refresh handover
                     // quantities of those dispatch bills.
                     var dispatchNumberids = dbContext.Query<long>(@"select distinct frombillnumberid from bill_selfmadehandoverbill where ID = @ID", dbparams, dbContext.Transaction).ToList();
-                    domainService.RefreshHandOverQty(BillNumberID,(int)BillType.SelfMadeHandOverBill, dbContext, dispatchNumberids);
+                    domainService.RefreshHandOverQty(BillNumberID,(int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, dbContext, dispatchNumberids);
                     dbContext.Commit();
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Succeed,
-                        State = BillHandleState.Finished,
+                        Type = MsgType.WithOk,
+                        State = BillHandleState.Success,
                         Message = "移交退回成功！",
                     });
                 }
@@ -519,7 +519,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
         {
             // Handover procedure statistics are requested for the dispatch bill and only the
             // detail rows are returned.
-            return this.appSerivce.LoadDispatchBill(billnumberID, BillType.SelfMadeDispatchBill, (int)ProcedureStatistics.Handover, relativeProductRowIDs).Details;
+            return this.appSerivce.LoadDispatchBill(billnumberID, BillType.SELFMADE_DISPATCHBILL_VCHTYPE, (int)ProcedureStatistics.Handover, relativeProductRowIDs).Details;
         }
     }
 }

@@ -27,6 +27,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using JalviTec.ORM;
+using InSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeDto;
+using OutSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto;
 using SqlParameters = JalviTec.ORM.SqlParameters;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial

@@ -29,6 +29,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using JalviTec.ORM;
+using InSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeDto;
+using OutSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
 {

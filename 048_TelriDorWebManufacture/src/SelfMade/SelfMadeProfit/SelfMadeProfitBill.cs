@@ -28,6 +28,8 @@ using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
+using InSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeDto;
+using OutSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeProfit
 {

@@ -34,6 +34,8 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using TelriDor.Web.Core;
+using InSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeDto;
+using OutSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
 {

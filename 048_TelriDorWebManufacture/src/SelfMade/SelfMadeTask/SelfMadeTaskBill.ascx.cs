@@ -43,7 +43,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
         {
             get
             {
-                return BillType.SelfMadeTaskOrder;
+                return BillType.SELFMADE_TASKBILL_VCHTYPE;
             }
         }
         public ISelfMadeTaskAppService appSerivce
@@ -154,7 +154,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
                         }
                         else if (visible == 2)
                         {
-                            grid.Add(columnname, Visible: DatafieldStatus.Visible, Edit: DatafieldStatus.Fixed);
+                            grid.Add(columnname, Visible: DatafieldStatus.Visible, Edit: DatafieldStatus.Visible);
                         }
                     }
                 }
@@ -165,7 +165,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
 
         #region ***** 保存单据 *****
         [WebMethod]
-        [BillOperationLog(BillOperationType.New)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeTaskOrderIndex_SaveDto dto)
         {
             ISelfMadeBillManager manager = base.Resolve<ISelfMadeBillManager>();
@@ -591,7 +591,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeTaskOrderIndex_SaveDto dto)
         {
             ISelfMadeBillManager manager = base.Resolve<ISelfMadeBillManager>();
@@ -646,8 +646,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
                     }
                 }
                 //单据反审核完成后，记录操作日志
-                BillOperationLogHandler.RecordBillOperationLog((Int64)BillNumberID, (int)BillType.SelfMadeTaskOrder,
-                   "dbo.Bill_SelfMadeOrderIndex", true, BillOperationType.ReturnAudit);
+                BillOperationLogHandler.RecordBillOperationLog((Int64)BillNumberID, (int)BillType.SELFMADE_TASKBILL_VCHTYPE,
+                   "dbo.Bill_SelfMadeOrderIndex", true, BillOperationType.ReverseAudit);
                 result.Success("");
                 return result;
             }

@@ -45,7 +45,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
         public ICreateMapper createmapper { get; set; }
 
 
-        public BillType BillTypes { get { return BillType.SelfMadeTicketBill; } }
+        public BillType BillTypes { get { return BillType.SELFMADE_TICKET_VCHTYPE; } }
 
         /// <summary>
         ///  公用业务接口
@@ -259,7 +259,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
         }
 
 
-        [WebMethod, BillOperationLog(BillOperationType.SAVE)]
+        [WebMethod, BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeTicketBillIndex_SaveDto dto)
         {
             var BillManager = this.Resolve<ISelfMadeBillManager>();
@@ -281,12 +281,12 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
         /// <param name="aguid"></param>
         /// <param name="bill"></param>
         /// <returns></returns>
-        [WebMethod, BillOperationLog(BillOperationType.SAVE)]
+        [WebMethod, BillOperationLog(BillOperationType.Add)]
         public BillResultOutput SaveBillByApp(string aguid, string bill)
         {
             var EID = SessionManager.EID;
             var dto = GetBillByApp(EID, aguid, bill);
-            var logType = dto.BillNumberID > 0 ? BillOperationType.MODIFY : BillOperationType.ADD;
+            var logType = dto.BillNumberID > 0 ? BillOperationType.Modify : BillOperationType.Add;
 
             var BillManager = this.Resolve<ISelfMadeBillManager>();
             if (dto.TenantId == 0)
@@ -297,7 +297,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
             var Result = BillManager.SaveWithNull<SelfMadeTicketBillIndex_SaveDto>(mapper);
             if (Result.Errors == null || Result.Errors.Count == 0)
             {
-                if (Result.Result.Type == MsgType.Success || Result.Result.Type == MsgType.BillHasBeenReference)
+                if (Result.Result.Type == MsgType.WithOk || Result.Result.Type == MsgType.WithError)
                 {
                     BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, logType);
                 }
@@ -311,7 +311,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
         /// <param name="aguid"></param>
         /// <param name="bill"></param>
         /// <returns></returns>
-        [WebMethod, BillOperationLog(BillOperationType.APPROVE)]
+        [WebMethod, BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput AuditBillByApp(string aguid, string bill)
         {
             var EID = SessionManager.EID;
@@ -331,7 +331,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                 cfg.CreateMap<UserDefineBillDetailDto, UserDefineBillDetailEntity>();
             }).CreateMapper().Map<AuditingReasonParams>(dto);
             var verifyResult = provider.Verify(parm);
-            if (verifyResult.Result(AuditingResult.CompaniesAuditingProcess) == false && verifyResult.Result(AuditingResult.BackAudited) == false)
+            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.NotMatchConditions) == false)
             {
                 dto.IfAudit = 1;
                 dto.IfAuditTrue = 1;
@@ -354,9 +354,9 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
             var Result = BillManager.SaveWithNull<SelfMadeTicketBillIndex_SaveDto>(mapper);
             if (Result.Errors == null || Result.Errors.Count == 0)
             {
-                if (Result.Result.Type == MsgType.Success)
+                if (Result.Result.Type == MsgType.WithOk)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.AUDIT);
+                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.AuditedPass);
                 }
             }
             return Result;
@@ -385,9 +385,9 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
             var result = audit.Auditing(mapper);
             if (result.Errors == null || result.Errors.Count == 0)
             {
-                if (result.Result.Type == MsgType.Success)
+                if (result.Result.Type == MsgType.WithOk)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.AUDITING);
+                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.Auditing);
                 }
             }
             return result;
@@ -450,7 +450,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
 
 
 
-        [WebMethod, BillOperationLog(BillOperationType.APPROVE)]
+        [WebMethod, BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeTicketBillIndex_SaveDto dto)
         {
             var BillManager = this.Resolve<ISelfMadeBillManager>();
@@ -466,7 +466,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                 cfg.CreateMap<UserDefineBillDetailDto, UserDefineBillDetailEntity>();
             }).CreateMapper().Map<AuditingReasonParams>(dto);
             var verifyResult = provider.Verify(parm);
-            if (verifyResult.Result(AuditingResult.CompaniesAuditingProcess) == false && verifyResult.Result(AuditingResult.BackAudited) == false)
+            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.NotMatchConditions) == false)
             {
                 dto.IfAudit = 1;
                 dto.IfAuditTrue = 1;
@@ -531,7 +531,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                 cfg.CreateMap<UserDefineBillDetailDto, UserDefineBillDetailEntity>();
             }).CreateMapper().Map<AuditingReasonParams>(saleEntity);
             var verifyResult = provider.Verify(parm);
-            if (verifyResult.Result(AuditingResult.CompaniesAuditingProcess) == false && verifyResult.Result(AuditingResult.BackAudited) == false)
+            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.NotMatchConditions) == false)
             {
                 saleEntity.IfAudit = 1;
                 saleEntity.IfAuditTrue = 1;
@@ -557,13 +557,13 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
 
             if (Result.Errors == null || Result.Errors.Count == 0)
             {
-                if (Result.Result.Type == MsgType.Success)
+                if (Result.Result.Type == MsgType.WithOk)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.AUDITING);
+                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.Auditing);
                 }
             }
 
-            if (Result.Result != null && Result.Result.Type == MsgType.BillHasBeenReference)
+            if (Result.Result != null && Result.Result.Type == MsgType.WithError)
             {
                 return Auditing(saleEntity);
             }
@@ -591,7 +591,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
         /// </summary>
         /// <param name="enity"></param>
         /// <returns></returns>
-        [WebMethod, BillOperationLog(BillOperationType.RESAUDIT)]
+        [WebMethod, BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeTicketBillIndex_SaveDto enity)
         {
             RevokeAuditParams parm = new RevokeAuditParams();
@@ -635,7 +635,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                     }
                 }
 
-                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.RETURNAUDIT);
+                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.ReverseAudit);
 
                 result.Success();
                 return result;
@@ -674,11 +674,11 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                         }
                         else if (intControlValue == 1)
                         {
-                            configCol.Add(strUITableName, DatafieldStatus.Invisible, DatafieldStatus.Invisible);
+                            configCol.Add(strUITableName, DatafieldStatus.Hidden, DatafieldStatus.Hidden);
                         }
                         else if (intControlValue == 2)
                         {
-                            configCol.Add(strUITableName, DatafieldStatus.Invisible, DatafieldStatus.ReadOnly);
+                            configCol.Add(strUITableName, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                         }
                     }
                 }

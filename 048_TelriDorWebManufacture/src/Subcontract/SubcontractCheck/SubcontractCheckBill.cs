@@ -43,7 +43,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.SubcontractCheckBill; }
+            get { return BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE; }
         }
 
         public IPublicAppService PublicAppService { get; }
@@ -116,7 +116,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractStockCheckBillIndex_SaveDto dto)
         {
             ISubcontractBillManager manager = Resolve<ISubcontractBillManager>();
@@ -163,7 +163,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         /// </summary>
         /// <param name="enity"></param>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudited)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractStockCheckBillIndex_SaveDto enity)
         {
             // Only the bill number and type are taken from the posted entity; the operator comes
@@ -366,11 +366,11 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
                         {
                             if (gridVisible == 1)
                             {
-                                collection.Add(datafield, DatafieldStatus.Disabled, DatafieldStatus.Visible);
+                                collection.Add(datafield, DatafieldStatus.ReadOnly, DatafieldStatus.Visible);
                             }
                             else if (gridVisible == 2)
                             {
-                                collection.Add(datafield, DatafieldStatus.Enable, DatafieldStatus.Visible);
+                                collection.Add(datafield, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             }
                         }
                     }

@@ -25,6 +25,8 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack.Dtos;
+using InSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeDto;
+using OutSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
 {

@@ -41,7 +41,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
         /// Plans share the subcontract order bill type, so every lookup, log entry and stored
         /// procedure call below is keyed by that type.
         /// </summary>
-        public BillType BillTypes => BillType.Subcontractorder;
+        public BillType BillTypes => BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
 
         public IPublicAppService PublicAppService { get; }
 
@@ -83,11 +83,11 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
                     #endregion
                     #region 显示
                     else if (ctrlStatus == 1)
-                        configuration.Add(ctrlFiledCode, DatafieldStatus.None, DatafieldStatus.None);//显示/可录入
+                        configuration.Add(ctrlFiledCode, DatafieldStatus.Hidden, DatafieldStatus.Hidden);//显示/可录入
                     #endregion
                     #region 只读
                     else if (ctrlStatus == 2)
-                        configuration.Add(ctrlFiledCode, DatafieldStatus.None, DatafieldStatus.ReadOnly);
+                        configuration.Add(ctrlFiledCode, DatafieldStatus.Hidden, DatafieldStatus.ReadOnly);
                     #endregion
                 }
                 #endregion
@@ -136,7 +136,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.BillSave)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractPlanOrderIndexDto dto)
         {
             var billManager = Resolve<ISelfMadeBillManager>();
@@ -150,7 +150,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.BillAudit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SubcontractPlanOrderIndexDto dto)
         {
             var billManager = Resolve<ISelfMadeBillManager>();
@@ -291,7 +291,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
                 {
                     var dbParams = new SqlDbParameters();
                     dbParams.Add("@BillNumberID", billnumberID);
-                    dbParams.Add("@billtype", BillType.Subcontractorder);
+                    dbParams.Add("@billtype", BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                     dbParams.Add("@IfAudit", 0);
                     dbParams.AddOutParams("@intReturn", 0, DbType.Int32);
                     dbParams.AddOutParams("@strMsg", "", DbType.String);
@@ -307,8 +307,8 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
 
                 // Logging runs outside the database context, so a failure here reaches the catch
                 // and is reported as an error even though the reversal already happened.
-                BillOperationLogHandler.RecordBillOperationLog(billnumberID, (int)BillType.Subcontractorder,
-                      "dbo.Bill_SubcontractOrderIndex", true, BillOperationType.BillReturnAudit);
+                BillOperationLogHandler.RecordBillOperationLog(billnumberID, (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE,
+                      "dbo.Bill_SubcontractOrderIndex", true, BillOperationType.ReverseAudit);
                 resultInfo.Success("反审核操作成功!");
                 return resultInfo;
             }

@@ -29,6 +29,8 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
+using InSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeDto;
+using OutSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
 {

@@ -25,6 +25,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using JalviTec.ORM;
+using InSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeDto;
+using OutSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto;
 using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
@@ -36,7 +38,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
     [AuthorityProvider(typeof(SubcontractTaskBillLimitValidator), SubcontractTaskBillPagePowerItem.SeePage)]
     public class SubcontractTaskBill : BillBaseController<SubcontractTaskBillPageParams>, IBillPages, IGridConfigColumns
     {
-        public BillType BillTypes => BillType.SubcontractTaskBill;
+        public BillType BillTypes => BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
 
         public ISubcontractTaskAppService appSerivce { get; }
 
@@ -87,11 +89,11 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
                         }
                         else if (value == 1)
                         {
-                            configCollection.Add(field, DatafieldStatus.Visible, DatafieldStatus.Able);
+                            configCollection.Add(field, DatafieldStatus.Visible, DatafieldStatus.Editable);
                         }
                         else if (value == 2)
                         {
-                            configCollection.Add(field, DatafieldStatus.Visible, DatafieldStatus.Disable);
+                            configCollection.Add(field, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                         }
                     }
                 }
@@ -183,7 +185,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
 		/// <param name="dto"></param>
 		/// <returns></returns>
 		[WebMethod()]
-        [BillOperationLog(BillOperationType.add)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractTaskOrderIndex_SaveDto dto)
         {
             ISubcontractBillManager manager = Resolve<ISubcontractBillManager>();
@@ -445,7 +447,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod()]
-        [BillOperationLog(BillOperationType.audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SubcontractTaskOrderIndex_SaveDto dto)
         {
             ISubcontractBillManager manager = Resolve<ISubcontractBillManager>();
@@ -501,7 +503,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
                 }
 
                 //记录单据修改记录
-                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillType.SubcontractTaskBill, "dbo.Bill_SubcontractOrderIndex", true, BillOperationType.returnaudit);
+                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE, "dbo.Bill_SubcontractOrderIndex", true, BillOperationType.ReverseAudit);
 
                 resultOutput.Success("");
                 return resultOutput;
