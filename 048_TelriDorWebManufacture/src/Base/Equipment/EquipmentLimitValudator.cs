@@ -14,7 +14,7 @@ namespace TelriDor.Web.Manufacture.Base.Equipment
             var flag = (EquipmentPowerLimit)data.LimitEnum;
             switch (flag)
             {
-                case EquipmentPowerLimit.View:
+                case EquipmentPowerLimit.SeePage:
                     return LimitSetting.LIMIT_EQUIPMENT_BASE_VIEW;
 
                 case EquipmentPowerLimit.Modify:

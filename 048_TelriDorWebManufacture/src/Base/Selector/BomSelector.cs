@@ -88,7 +88,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
         protected override DataTable Query()
         {
             SqlDbParameters cSqlDbParameters = new SqlDbParameters();
-            cSqlDbParameters.Add("@OperatorID", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+            cSqlDbParameters.Add("@OperatorID", TelriDor.Web.SessionManager.EID);
             cSqlDbParameters.Add("@Pid", queryParams.Pid);
             cSqlDbParameters.Add("@BomCode", queryParams.BomCode);
             cSqlDbParameters.Add("@BomName", queryParams.BomName);

@@ -53,7 +53,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
                 //订单Boom
                 if (pageParams.BomType == 2)
                 {
-                    cSqlDbParameters.Add("@OperatorId", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+                    cSqlDbParameters.Add("@OperatorId", TelriDor.Web.SessionManager.EID);
                     cSqlDbParameters.Add("@StartDate", "");
                     cSqlDbParameters.Add("@EndDate", "");
                     cSqlDbParameters.Add("@BillCode", pageParams.OrderBillCode);
@@ -88,7 +88,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
                     cSqlDbParameters.Add("@comment", "");
                     // -1 is passed for ifaudit here, whereas QueryExactly passes 1.
                     cSqlDbParameters.Add("@ifaudit", -1);
-                    cSqlDbParameters.Add("@eid", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+                    cSqlDbParameters.Add("@eid", TelriDor.Web.SessionManager.EID);
 
                     dr = ctx.SelectFirstRow("Web_QueryStandardBom", cSqlDbParameters);
 
@@ -266,7 +266,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
                 //订单Boom
                 if (bomtype == 2)
                 {
-                    cSqlDbParameters.Add("@OperatorId", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+                    cSqlDbParameters.Add("@OperatorId", TelriDor.Web.SessionManager.EID);
                     cSqlDbParameters.Add("@StartDate", "");
                     cSqlDbParameters.Add("@EndDate", "");
                     cSqlDbParameters.Add("@BillCode", orderbillcode);
@@ -298,7 +298,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
                     cSqlDbParameters.Add("@maker", "");
                     cSqlDbParameters.Add("@comment", "");
                     cSqlDbParameters.Add("@ifaudit", 1);
-                    cSqlDbParameters.Add("@eid", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+                    cSqlDbParameters.Add("@eid", TelriDor.Web.SessionManager.EID);
 
                     dr = ctx.SelectFirstRow("Web_QueryStandardBom", cSqlDbParameters);
                 }

@@ -30,7 +30,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation
             // allowed by the final return.
             var limitData = (MRPComputePagePowerItem)data.LimitEnum;
 
-            if (limitData == MRPComputePagePowerItem.Add)
+            if (limitData == MRPComputePagePowerItem.SaveDraft)
             {
                 // A positive BillNumberId means an existing record is being opened, which needs
                 // the view permission rather than the add permission.

@@ -674,7 +674,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
                     //删除数据包括：主表、明细表、多单位、多账龄、条码套号、多账户、货位、计算参数表 
                     var proParam = new SqlDbParameters();
                     proParam.Add("@billNumberid", billnumberid);
-                    proParam.Add("@OperatoreId", this.SessionManager.EID);
+                    proParam.Add("@OperatoreId", SessionManager.EID);
                     proParam.Add("@Ip", BillOperationLogHandler.GetIP());
                     // The procedure reports its result in @returnValue; 0 means success and any
                     // other value rolls back everything, history row included.

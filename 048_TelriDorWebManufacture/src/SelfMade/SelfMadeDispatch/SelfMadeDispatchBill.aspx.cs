@@ -346,7 +346,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             {
                 if (UserConfigSetting.AutoGenerateHandOverBill == 1) //自动生成领料单
                 {
-                    var s = IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(res.Result.BillNumberid, dto.SID, this.SessionManager.TenantId, 2, false, true, false);
+                    var s = IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(res.Result.BillNumberid, dto.SID, SessionManager.TenantId, 2, false, true, false);
                     res.Result.Message += s.Result.Message;
                 }
                 new SendMessage().PacketData(res.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);

@@ -29,7 +29,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             }
             var queyVal = (SelfMadeDispatchBillPagePowerItem)data.LimitEnum;
 
-            if (queyVal == SelfMadeDispatchBillPagePowerItem.Index)
+            if (queyVal == SelfMadeDispatchBillPagePowerItem.SeePage)
             {
                 // Opening the bill page goes through IsVisit with the create and view limits for
                 // this bill, keyed by the bill's BillNumberId.

@@ -34,7 +34,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver {
                 return LimitSetting.LIMIT_INI_BILL_SEARCH;
             }
             SelfMadeHandOverBillPagePowerItem item = ( SelfMadeHandOverBillPagePowerItem )data.LimitEnum;
-            if ( item == SelfMadeHandOverBillPagePowerItem.GetBill ) {
+            if ( item == SelfMadeHandOverBillPagePowerItem.SeePage ) {
                 // Viewing checks access to this bill number under bill type 708 with both the bill
                 // and view limits.
                 return base.IsVisit(708, model.BillNumberId, "Bill_SelfMadeHandOverIndex", LimitSetting.LIMIT_SELFMADEHANDOVER_BILL, false, LimitSetting.LIMIT_SELFMADEHANDOVER_BILL_VIEW, false);

@@ -25,7 +25,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
             var itemEnum = (SelfMadeMaterialBillPagePowerItem)data.LimitEnum;
             switch (itemEnum)
             {
-                case SelfMadeMaterialBillPagePowerItem.InitializePage:
+                case SelfMadeMaterialBillPagePowerItem.SeePage:
                     // Page entry checks visit rights for bill type 703 against the create, load
                     // and view rights of this bill.
                     return IsVisit(703, param.BillNumberId, "Bill_SelfMadeIndex", LimitSetting.LIMIT_SELFMADEMATERIAL_BILL, LimitSetting.LIMIT_SELFMADEMATERIAL_BILL_LOAD, LimitSetting.LIMIT_SELFMADEMATERIAL_BILL_VIEW, true);
@@ -49,11 +49,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
                     return LimitSetting.LIMIT_SELFMADEMATERIAL_BILL_PRINT;
                 case SelfMadeMaterialBillPagePowerItem.Export:
                     return LimitSetting.LIMIT_SELFMADEMATERIAL_BILL_EXPORT;
-                // Auditing, revoking audit and any action not listed are always allowed here.
-                case SelfMadeMaterialBillPagePowerItem.Auditing:
-                    return true;
-                case SelfMadeMaterialBillPagePowerItem.RevokeAudit:
-                    return true;
+                // Any action not listed is always allowed here.
                 default:
                     return true;
             }

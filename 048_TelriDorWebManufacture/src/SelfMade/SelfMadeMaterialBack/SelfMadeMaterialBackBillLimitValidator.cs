@@ -28,7 +28,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
 
             var item = (SelfMadeMaterialBackBillPagePowerItem)data.LimitEnum;
 
-            if (item == SelfMadeMaterialBackBillPagePowerItem.VisitPage)
+            if (item == SelfMadeMaterialBackBillPagePowerItem.SeePage)
             {
                 // Visiting checks base entry, load and view permissions together for bill 704 and
                 // the given bill number.

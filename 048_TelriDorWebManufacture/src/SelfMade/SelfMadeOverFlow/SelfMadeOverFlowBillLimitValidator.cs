@@ -34,7 +34,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
                 return LimitSetting.LIMIT_INI_BILL_SEARCH;
             }
             var limitEnum = (SelfMadeOverFlowBillPagePowerItem)data.LimitEnum;
-            if (limitEnum == SelfMadeOverFlowBillPagePowerItem.INDEX)
+            if (limitEnum == SelfMadeOverFlowBillPagePowerItem.SeePage)
             {
                 // Opening the page is checked by IsVisit with the save, load and view permissions.
                 return IsVisit(712, pageParams.BillNumberId, "Bill_SelfMadeStockIndex", LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL, LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL_LOAD, LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL_VIEW);

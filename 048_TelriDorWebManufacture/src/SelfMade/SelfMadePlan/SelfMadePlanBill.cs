@@ -324,8 +324,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
                     sp.Add("@BillNumberID", billnumberID);
                     sp.Add("@billtype", BillType.SELFMADE_PLAYBILL_VCHTYPE);
                     sp.Add("@IfAudit", 0);
-                    sp.AddOutParams("@intReturn", 0);
-                    sp.AddOutParams("@strMsg", "");
+                    sp.AddOutParams("@intReturn", 0, System.Data.DbType.Int32);
+                    sp.AddOutParams("@strMsg", "", System.Data.DbType.String, 500);
                     dbContext.ExecuteNonQueryProcedure("GP_SelfMadePlanBill_ReturnAudit", sp);
                     if (sp.Get<int>("@intReturn") != 0)
                     {
@@ -336,7 +336,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
 
                 // The log entry is written only after a successful reversal, outside the database
                 // context above.
-                BillOperationLogHandler.RecordBillOperationLog(billnumberID, 800, "dbo.Bill_SubcontractOrderIndex", true);
+                BillOperationLogHandler.RecordBillOperationLog(billnumberID, 800, "dbo.Bill_SubcontractOrderIndex", true, BillOperationType.ReverseAudit);
                 result.Success("反审核操作成功!");
                 return result;
             }

@@ -242,7 +242,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
                 long FromBillId = pageParams.FromBillId;
 
                 var pid = pageParams.PID;
-                return this.SelfMadeQCItemsBillAppService.LoadBill(FromBillNumberId, FromBillType, FromBillId, pid, TelriDor.Web.FrameWorks.SessionManager.EID);
+                return this.SelfMadeQCItemsBillAppService.LoadBill(FromBillNumberId, FromBillType, FromBillId, pid, TelriDor.Web.SessionManager.EID);
             }
             catch (Exception ex)
             {
@@ -295,7 +295,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
             {
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = TelriDor.Web.FrameWorks.SessionManager.EID;
+                    input.Reviser = TelriDor.Web.SessionManager.EID;
                 }
                 return this.SelfMadeQCItemsBillAppService.Save(input);
             }

@@ -19,7 +19,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
 
             SelfMadeTicketBillPagePowerItem limitEnum = (SelfMadeTicketBillPagePowerItem)data.LimitEnum;
 
-            if (limitEnum == SelfMadeTicketBillPagePowerItem.Run)
+            if (limitEnum == SelfMadeTicketBillPagePowerItem.SeePage)
             {
                 // Running the page goes through the visit check with the bill number, the bill
                 // setting and the view setting; the numeric and string arguments are passed as

@@ -35,7 +35,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
             SubcontractBackBillPagePowerItem powerItem = (SubcontractBackBillPagePowerItem)(object)data.LimitEnum;
 
             //页面单据列表查看权限
-            if (powerItem == SubcontractBackBillPagePowerItem.查看单据列表)
+            if (powerItem == SubcontractBackBillPagePowerItem.SeePage)
             {
                 // The list is visible with the base, load or view right, each passed in
                 // separately.

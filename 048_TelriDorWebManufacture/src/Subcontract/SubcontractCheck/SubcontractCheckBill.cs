@@ -349,7 +349,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         public FxGridColumnsConfigCollection GridColumnsConfig(FxGridConfigParams configParams)
         {
             FxGridColumnsConfigCollection collection = new FxGridColumnsConfigCollection();
-            DataTable dtControlRight = this.PublicAppService.GetBillGridVisibleControlRight(configParams.ConfigID, TelriDor.Web.Core.SessionManager.EID);
+            DataTable dtControlRight = this.PublicAppService.GetBillGridVisibleControlRight(configParams.ConfigID, TelriDor.Web.SessionManager.EID);
             var disableList = "stockmqty,stockqty,stockfloatqty,mqty,qty,floatqty,countmqty,countqty,countnqty".Split(',').ToList();
 
             if (dtControlRight != null)

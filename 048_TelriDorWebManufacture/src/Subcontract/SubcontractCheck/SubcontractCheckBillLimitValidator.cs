@@ -25,7 +25,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
             SubcontractCheckBillPagePowerItem powerItem = (SubcontractCheckBillPagePowerItem)(object)data.LimitEnum;
 
             //页面单据列表查看权限
-            if (powerItem == SubcontractCheckBillPagePowerItem.查看单据列表)
+            if (powerItem == SubcontractCheckBillPagePowerItem.SeePage)
             {
                 // A null pageParams makes the next line throw, so this branch requires the page to
                 // supply SubcontractCheckBillPageParams.

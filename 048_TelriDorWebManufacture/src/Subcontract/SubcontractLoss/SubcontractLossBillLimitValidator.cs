@@ -21,7 +21,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
             SubcontractLossBillPagePowerItem powerItem = (SubcontractLossBillPagePowerItem)data.LimitEnum;
             // Opening the page defers to IsVisit with the bill type, the bill id and the stock
             // index page name, passing the create, load and view rights.
-            if (powerItem == SubcontractLossBillPagePowerItem.Begin)
+            if (powerItem == SubcontractLossBillPagePowerItem.SeePage)
                 return IsVisit(809, pageParams.BillNumberId, "Bill_SubcontractStockIndex",
                     LimitSetting.LIMIT_SUBCONTRACTLOSS_BILL,
                     LimitSetting.LIMIT_SUBCONTRACTLOSS_BILL_LOAD,

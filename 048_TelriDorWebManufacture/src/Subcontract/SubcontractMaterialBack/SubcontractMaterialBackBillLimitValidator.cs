@@ -21,7 +21,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
             SubcontractMaterialBackBillPagePowerItem powerItem = (SubcontractMaterialBackBillPagePowerItem)data.LimitEnum;
             // Opening the page defers to IsVisit with the bill type, the bill id and the index
             // page name, passing the create, load and view rights.
-            if (powerItem == SubcontractMaterialBackBillPagePowerItem.Begin)
+            if (powerItem == SubcontractMaterialBackBillPagePowerItem.SeePage)
                 return IsVisit(803, pageParams.BillNumberId, "Bill_SubcontractIndex",
                     LimitSetting.LIMIT_SUBCONTRACTMATERIALBACK_BILL,
                     LimitSetting.LIMIT_SUBCONTRACTMATERIALBACK_LOAD,

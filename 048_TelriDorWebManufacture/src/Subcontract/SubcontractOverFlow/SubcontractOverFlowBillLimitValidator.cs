@@ -27,7 +27,7 @@ namespace  TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
             }
             switch ((SubcontractOverFlowBillPagePowerItem)data.LimitEnum)
             {
-                case SubcontractOverFlowBillPagePowerItem.QueryPage:
+                case SubcontractOverFlowBillPagePowerItem.SeePage:
                     // 810 is passed to IsVisit along with the bill id and the index name; the
                     // bill, load and view flags decide whether the page opens.
                     return base.IsVisit(810, pageParams.BillNumberId, "Bill_SubcontractStockIndex", LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL, LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL_VIEW, true);

@@ -156,7 +156,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
             {
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = this.SessionManager.EID;
+                    input.Reviser = SessionManager.EID;
                 }
 
                 return billManager.Save(new DefaultBillObjectMapper<SubcontractQCBill_SaveDto>(input, this.BillTypes));
@@ -179,12 +179,12 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
             try
             {
                 input.IfAudit = 1;
-                input.Auditor = this.SessionManager.EID;
+                input.Auditor = SessionManager.EID;
                 input.CheckTime = DateTime.Now;
 
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = this.SessionManager.EID;
+                    input.Reviser = SessionManager.EID;
                 }
 
                 return billManager.Save(new DefaultBillObjectMapper<SubcontractQCBill_SaveDto>(input, this.BillTypes));

@@ -261,7 +261,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
                 // as reviser; new bills leave it unchanged.
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = Galbenia.Web.SessionManager.EID;
+                    input.Reviser = TelriDor.Web.SessionManager.EID;
                 }
 
                 // The in-memory copy is updated only after a successful save; a validation failure

@@ -31,7 +31,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
                 // allowed.
                 SubcontractReceiveBillPagePowerItem item = (SubcontractReceiveBillPagePowerItem)data.LimitEnum;
 				//默认项
-                if (item == SubcontractReceiveBillPagePowerItem.Default)
+                if (item == SubcontractReceiveBillPagePowerItem.SeePage)
 				{
 					return IsVisit(BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE.ToInt(), pageParams.BillNumberId, "Bill_SubcontractIndex", LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL, LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTRECEIVE_BILL_VIEW);
                 }else  if (item == SubcontractReceiveBillPagePowerItem.SaveDraft)
