@@ -57,6 +57,7 @@ namespace TelriDor.Web.Config
         public static string PublicManSty => Setting.GetValue("publicmansty", string.Empty);
         public static string PublicManStyM => Setting.GetValue("publicmanstym", string.Empty);
         public static string PublicManEtyM => Setting.GetValue("publicmanetym", string.Empty);
+        public static string PublicManEty => Setting.GetValue("publicmanety", string.Empty);
 
         /// <summary>Drops the signed-in user's row, so the next read loads it again.</summary>
         public static void InvalidateCache()

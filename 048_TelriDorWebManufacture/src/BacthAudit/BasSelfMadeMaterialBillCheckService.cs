@@ -18,6 +18,7 @@ using AuditResult = TelriDor.Web.CoreModules.UI.Tools.AuditCheck.AuditResult;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Config;
+using TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.Manufacture.BacthAudit
 {
@@ -206,13 +207,13 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
             // The pending-approval entry is written whatever MakerAudit returns, so a failed
             // approval still leaves a 待审核 record in the operation log.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.待审核, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing, true);
 
             // The approved entry and automatic posting both need a successful MakerAudit that also
             // reports IfAudit as Yes; a success that leaves the bill unapproved stops here.
             if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.已审核, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
 
                 // Only drafts are posted, and only when LIMIT_AUDIT_BILL_AUTO_PASS is on; bills
                 // that are already posted just get the approved log entry.
@@ -240,7 +241,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                         // post is not reported back, because MakerPass returns nothing.
                         if (result1.Result.Type == MsgType.WithOk)
                         {
-                            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.自动过账, false);
+                            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AutoPass, false);
                         }
                     }
                 }

@@ -34,6 +34,7 @@ using TelriDor.Web.CoreModules.UI.Tools.AuditCheck;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStock.Dtos.LoadBill;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Logger.BillOperationLog;
+using TelriDor.Web.Models.Auditing;
 
 namespace TelriDor.Web.Manufacture.BacthAudit
 {
@@ -153,7 +154,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.ReverseAudit, true);
             // The approved-operation log and auto-pass are only attempted when the maker audit
             // succeeds and leaves the bill in the Passed state.
-            if (outdto.IsSuccess() && outdto.IfAudit == IfAuditStatus.Passed)
+            if (outdto.IsSuccess() && outdto.IfAudit == IfAuditStatus.AuditedPass)
             {
                 base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, true);
                 // Auto-pass applies only to draft bills, and only when the auto-pass limit setting

@@ -72,7 +72,7 @@ namespace TelriDor.Web.Manufacture.Base.BOM
             {
                 var parm = new SqlDbParameters();
                 parm.Add("@bomcode", bomcode);
-                var temp = ctx.Select("select bomid from Bas_BomIndex where bomcode=@bomcode", commandType: CommandType.Text, parms: parm);
+                var temp = ctx.Select("select bomid from Bas_BomIndex where bomcode=@bomcode", param: parm, commandType: CommandType.Text);
                 // Returns the first match, or null when no BOM has this code.
                 if (temp.Count > 0)
                 {

@@ -50,7 +50,7 @@ namespace TelriDor.Web.Manufacture.Base.BOM
             {
                 // Timeout is raised to 120 seconds because this procedure can scan many BOM
                 // procedure rows.
-                dt = db.QueryDataTable("Web_QueryBomProcedureSalaryEdit", Parameters, storedProcedure: true, commandTimeOut: 120);
+                dt = db.QueryDataTable("Web_QueryBomProcedureSalaryEdit", Parameters, commandType: CommandType.StoredProcedure, commandTimeout: 120);
             }
 
             return dt;

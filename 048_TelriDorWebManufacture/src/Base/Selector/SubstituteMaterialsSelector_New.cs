@@ -7,6 +7,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Base.Procedure;
 using System;
 using System.Data;
+using TelriDor.Web.Config;
 
 namespace TelriDor.Web.Manufacture.Base.Selector
 {

@@ -106,8 +106,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation
                 {
                     // Ids and codes are matched by position, so both lists must have the same
                     // order and length; a shorter codes list throws and falls into the catch.
-                    var arrNumberIDs = billnumberids.Split(',').AsList<string>();
-                    var arrBillcodes = billcodes.Split(',').AsList<string>();
+                    var arrNumberIDs = billnumberids.Split(',').ToList();
+                    var arrBillcodes = billcodes.Split(',').ToList();
                     StringBuilder stErrMsg = new StringBuilder();
                     StringBuilder stSucMsg = new StringBuilder();
                     string msg1 = string.Empty;

@@ -308,7 +308,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         /// <param name="itemid"></param>
         /// <returns></returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.None)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = 0)
         {
             return this.PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -452,7 +452,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         {
             // Units are requested under the general stock-check bill type, not the self-made bill
             // type used elsewhere on this page.
-            return this.PublicAppService.GetPtypeUnitInfo(pid, BillType.StockCheckBill);
+            return this.PublicAppService.GetPtypeUnitInfo(pid, BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE);
         }
 
         /// <summary>

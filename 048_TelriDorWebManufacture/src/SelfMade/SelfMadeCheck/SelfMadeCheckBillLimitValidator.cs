@@ -30,7 +30,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
                 // Viewing the page needs the general bill right, and for an existing bill also
                 // either view or modify rights.
                 return IsVisit(
-                    BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE,
+                    (int)BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE,
                     pageParamE.BillNumberId,
                     "Bill_SelfMadeStockCheckIndex",
                     LimitSetting.LIMIT_SELFMADESTOCKCHECK_BILL,

@@ -57,7 +57,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeLoss
         }
 
         [WebMethod]
-        [BillOperationLog()]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeStockBillIndex_SaveDto dto)
         {
             var manager = this.Resolve<ISelfMadeBillManager>();

@@ -488,7 +488,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
         /// <returns></returns>
         [WebMethod]
 
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.None)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = 0)
         {
 
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);

@@ -38,7 +38,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
         {
             get
             {
-                return TelriDor.Web.Models.BillType.B9MadeStockBill;
+                return TelriDor.Web.Models.BillType.SELFMADE_OVERFLOW_VCHTYPE;
             }
         }
         public IPublicAppService PublicAppService
@@ -90,7 +90,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
 
             // The first argument 1 and the costing price name select which stock price types are
             // offered as defaults.
-            Context["DefaultPrices"] = Resolve<BillPublicService.Common.Dto.PrePrice.PriceNameSetUtils>().GetStockPriceTypeList(1, BillPublicService.Common.Dto.PrePrice.PriceNameEnum.CostingPriceName);
+            Context["DefaultPrices"] = Resolve<BillPublicService.Common.Dto.PrePrice.PriceNameSetUtils>().GetStockPriceTypeList(1, BillPublicService.Common.Dto.PrePrice.PriceNameEnum.GoodsCostPrice);
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
         }
         [WebMethod]
         [MethodAuthority(SelfMadeQCBillPagePowerItem.SaveDraft)]
-        [BillOperationLog(type: BillOperationType.Add)]
+        [BillOperationLog(operationtype: BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeQCBill_SaveDto input)
         {
             try
@@ -123,7 +123,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
         }
 
         [WebMethod]
-        [BillOperationLog(type: BillOperationType.AuditedPass)]
+        [BillOperationLog(operationtype: BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeQCBill_SaveDto input)
         {
             try

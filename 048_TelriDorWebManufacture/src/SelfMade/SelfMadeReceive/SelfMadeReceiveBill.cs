@@ -332,7 +332,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
         /// 获取商品是否有唯一上架货位
         /// </summary>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.Unknown)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = 0)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }

@@ -213,7 +213,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
         }
 
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.None)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = 0)
         {
             return this.PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }

@@ -309,7 +309,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillTypes);
         }
 
         [WebMethod]

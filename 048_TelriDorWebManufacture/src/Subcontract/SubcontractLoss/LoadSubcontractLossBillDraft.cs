@@ -52,7 +52,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
         /// <returns></returns>
         private IHashObjectList auditBindList()
         {
-            return AuditStatusOfDraftBillHelper.BindAuditStatus();
+            return AuditStatusOfDraftBillHelper.BindAuditStatus(false);
         }
     }
 

@@ -37,7 +37,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterial
                     // Page access is checked against the subcontract bill type and its parent page
                     // name, with the bill, load and view limits; the bill number lets an existing
                     // bill be judged differently from a new one.
-                    return IsVisit((long)billtype, pageParams.BillNumberId, webParentName,
+                    return IsVisit((int)billtype, pageParams.BillNumberId, webParentName,
                         LimitSetting.LIMIT_SUBCONTRACTMATERIAL_BILL,
                         LimitSetting.LIMIT_SUBCONTRACTMATERIAL_BILL_LOAD,
                         LimitSetting.LIMIT_SUBCONTRACTMATERIAL_BILL_VIEW,

@@ -279,7 +279,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
         /// <param name="ItemID"></param>
         /// <returns></returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.CommonBill)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = 0)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }

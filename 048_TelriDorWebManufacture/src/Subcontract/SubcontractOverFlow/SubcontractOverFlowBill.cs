@@ -44,7 +44,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
         {
             get
             {
-                return BillType.GT_ZJRKD;
+                return BillType.SUBCONTRACT_OVERFLOW_VCHTYPE;
             }
         }
 
@@ -123,7 +123,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
 
             // The default price list is read for price type 委工加工单价. The first argument is passed
             // as 1.
-            Context["DefaultPrices"] = this.Resolve<PriceNameSetUtils>().GetStockPriceTypeList(1, PriceNameEnum.委工加工单价);
+            Context["DefaultPrices"] = this.Resolve<PriceNameSetUtils>().GetStockPriceTypeList(1, PriceNameEnum.GoodsCostPrice);
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
             //从数据库获取当前用户是否有控制当前应用表格的相关权限配置
             DataTable dt = PublicAppService.GetBillGridVisibleControlRight(configParams.ConfigID, SessionManager.EID);
             // This value is read but plays no part in the result.
-            string virtualstock = UserConfigSetting.PtypeVirtualStock;
+            var virtualstock = UserConfigSetting.PtypeVirtualStock;
             //如果相应配置项记录存在
             if (dt.Rows.Count > 0)
             {

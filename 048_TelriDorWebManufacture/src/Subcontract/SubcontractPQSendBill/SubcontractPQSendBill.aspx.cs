@@ -50,7 +50,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill
 			get
 			{
 				//显示单据类型
-				return BillType.PQSendBill;
+				return BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE;
             }
 		}
 

@@ -19,7 +19,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill
 
 			switch (page)
 			{
-				case SubcontractPQSendBillPagePowerItem.SeePage: return base.IsVisit((int)BillType.PQSendBill, info.BillNumberId, "Bill_SubcontractPQIndex", LimitSetting.LIMIT_SUBCONTRACT_PQSEND_BILL, false, LimitSetting.LIMIT_SUBCONTRACT_PQSEND_VIEW);
+				case SubcontractPQSendBillPagePowerItem.SeePage: return base.IsVisit((int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE, info.BillNumberId, "Bill_SubcontractPQIndex", LimitSetting.LIMIT_SUBCONTRACT_PQSEND_BILL, false, LimitSetting.LIMIT_SUBCONTRACT_PQSEND_VIEW);
                 case SubcontractPQSendBillPagePowerItem.SaveDraft: return getBillNumberID(data) > 0 ? LimitSetting.LIMIT_SUBCONTRACT_PQSEND_MODIFY : LimitSetting.LIMIT_SUBCONTRACT_PQSEND_BILL;
 				case SubcontractPQSendBillPagePowerItem.Modify: return LimitSetting.LIMIT_SUBCONTRACT_PQSEND_MODIFY;
 				case SubcontractPQSendBillPagePowerItem.Delete: return LimitSetting.LIMIT_SUBCONTRACT_PQSEND_DELETE;

@@ -61,7 +61,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
         {
             get
             {
-                return BillType.CompleteUploadBill;
+                return BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
             }
         }
 
@@ -308,7 +308,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
         /// <param name="kid"></param>
         /// <returns></returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.NotKnowBilltype)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = 0)
         {
             return PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -816,7 +816,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
                     {
                         var param = new SqlDbParameters();
                         param.Add("@BillNumberID", billnumberId);
-                        param.Add("@BillType", BillType.CompleteUploadBill);
+                        param.Add("@BillType", BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
                         var dt = db.SelectFirstRow(sql, param) ?? new HashObject();
                         if (dt.Count != 0)
                         {
@@ -884,7 +884,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
                     {
                         var param = new SqlDbParameters();
                         param.Add("@billnumberid", billnumberId);
-                        param.Add("@billtype", BillType.CompleteUploadBill);
+                        param.Add("@billtype", BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
                         var dt = db.SelectFirstRow(sql, param) ?? new HashObject();
                         if (dt.Count != 0)
                         {

@@ -29,7 +29,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractShareFee
                 case SubcontractShareFeeBillPagePowerItem.SeePage:
                     // Without page params of this type the page is refused outright. The load
                     // right is passed here, unlike the task bill validator, which passes false.
-                    return param != null && IsVisit(BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE, param.BillNumberId, "Bill_SubcontractShareFeeIndex",
+                    return param != null && IsVisit((int)BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE, param.BillNumberId, "Bill_SubcontractShareFeeIndex",
                         LimitSetting.LIMIT_SUBCONTRACTSHAREFEE_BILL,
                         LimitSetting.LIMIT_SUBCONTRACTSHAREFEE_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTSHAREFEE_BILL_VIEW, true);
                 case SubcontractShareFeeBillPagePowerItem.SaveDraft:

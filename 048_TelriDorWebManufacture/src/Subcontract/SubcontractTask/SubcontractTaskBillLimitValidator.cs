@@ -30,7 +30,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
             switch ((SubcontractTaskBillPagePowerItem)data.LimitEnum)
             {
                 case SubcontractTaskBillPagePowerItem.SeePage:
-                    return IsVisit(BillType.SUBCONTRACT_TASKBILL_VCHTYPE, param.BillNumberId, "Bill_SubcontractOrderIndex",
+                    return IsVisit((int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE, param.BillNumberId, "Bill_SubcontractOrderIndex",
                         LimitSetting.LIMIT_SUBCONTRACTTASKBILL_BILL, false, LimitSetting.LIMIT_SUBCONTRACTTASKBILL_BILL_VIEW, false);
                 case SubcontractTaskBillPagePowerItem.SaveDraft:
                     // A positive bill number means the bill already exists, so saving a draft
