@@ -7,6 +7,7 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
+using Galbenia.Web.Script.UI;
 using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Base.Selector

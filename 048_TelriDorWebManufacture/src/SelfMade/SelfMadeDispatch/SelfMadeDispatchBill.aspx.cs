@@ -34,6 +34,7 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.MiniProgram;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch

@@ -30,6 +30,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
     using System;
     using System.Data;
     using System.Linq;
+    using TelriDor.Web.Core.Billings.Exceptions;
     using DbType = System.Data.DbType;
 
     [NeedLogin, AuthorityProvider(typeof(SelfMadeHandOverBillLimitValidator), SelfMadeHandOverBillPagePowerItem.SeePage)]

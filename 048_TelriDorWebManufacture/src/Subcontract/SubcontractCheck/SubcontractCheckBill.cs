@@ -26,6 +26,7 @@ using System.Data;
 using System.Linq;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.BusinessLog;
+using TelriDor.DbConnection;
 using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck

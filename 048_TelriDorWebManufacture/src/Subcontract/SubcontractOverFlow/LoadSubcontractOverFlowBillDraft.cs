@@ -9,6 +9,7 @@ using TelriDor.Web.CoreModules.Application;
 using System;
 using System.Data;
 using System.Web;
+using TelriDor.Web.CommonModules.Selectors;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
 {

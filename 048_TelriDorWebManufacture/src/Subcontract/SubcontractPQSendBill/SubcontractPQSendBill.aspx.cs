@@ -192,9 +192,9 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill
         {
             int ispre = 0;
             if (draft == 1)
-                ispre = (int)BillPrintValue.UnSubmit;
+                ispre = 0;
             else
-                ispre = (int)BillPrintValue.Preview;
+                ispre = 1;
             return this.PublicAppService.IsPrintTipRequired(billtype, ispre);
         }
 
@@ -209,7 +209,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill
 
         [WebMethod]
 		[MethodAuthority(SubcontractPQSendBillPagePowerItem.SaveDraft)]
-		[BillOperationLog]
+		[BillOperationLog(BillOperationType.Add)]
 		public BillResultOutput Save(SubcontractPQSendBill_SaveDto input)
 		{
             try

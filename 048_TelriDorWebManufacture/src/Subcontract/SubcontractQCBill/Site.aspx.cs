@@ -149,7 +149,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(SubcontractQCBillPagePowerItem.SaveDraft)]
-        [BillOperationLog]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractQCBill_SaveDto input)
         {
             try

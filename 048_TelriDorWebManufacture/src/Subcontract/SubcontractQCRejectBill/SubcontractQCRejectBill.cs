@@ -17,6 +17,8 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill.Dtos;
 using TelriDor.Web.Models;
 using System.Data;
+using TelriDor.Web.Core.Operator.Power;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
 {
@@ -252,7 +254,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
         /// <param name="input"></param>
         /// <returns></returns>
         [WebMethod, BillOperationLog(BillOperationType.Add),
-            MethodAuthority(BuyInvoiceBillPagePowerItem.Default)]
+            MethodAuthority(SubcontractQCRejectBillPagePowerItem.SaveDraft)]
         public BillResultOutput Save(SubcontractQCRejectBillInput input)
         {
             try

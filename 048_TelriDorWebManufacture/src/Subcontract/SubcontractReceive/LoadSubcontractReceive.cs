@@ -19,6 +19,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules;
 using Newtonsoft.Json;
 using JalviTec.ORM;
+using InitializeContextList = TelriDor.Web.Core.Pages.InitializeContextList;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
 {
@@ -110,92 +111,22 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
 
     }
 
-    public class LoadSubcontractReceivePageParam : SelectBillPageBaseParams
+    /// <summary>
+    /// The rest of its members stand in LoadSubcontractReceiveBill.cs
+    /// </summary>
+    public partial class LoadSubcontractReceivePageParam : SelectBillPageBaseParams
     {
-        /// <summary>
-        /// 下拉选择后的值
-        /// </summary>
-        public int CID { get; set; }
-        /// <summary>
-        /// 客户
-        /// </summary>
-        public string ClientBIDs { get; set; }
-        /// <summary>
-        /// 加工方式
-        /// </summary>
-        public int SID { get; set; }
-        /// <summary>
-        /// 加工方式
-        /// </summary>
-        public string SFullName { get; set; }
-        /// <summary>
-        /// 往来单位，客户，供应商，加工户
-        /// </summary>               
-        public string DealBIDs { get; set; }
-        /// <summary>
-        /// 供应商
-        /// </summary>
-        public string BIDs { get; set; }
-        /// <summary>
-        /// 制单人
-        /// </summary>
-        public string EIDs { get; set; }
-        /// <summary>
-        /// 部门
-        /// </summary>
-        public string DIDs { get; set; }
-        /// <summary>
-        /// 类型
-        /// </summary>
-        public string KOutIDs { get; set; }
-        /// <summary>
-        /// 录单人
-        /// </summary>
-        public string Makers { get; set; }
-        /// <summary>
-        /// 单据编码
-        /// </summary>
-        public string BillCode { get; set; }
-        /// <summary>
-        /// 摘要
-        /// </summary>
-        public string Explain { get; set; }
-        /// <summary>
-        /// 备注
-        /// </summary>
-        public string Comment { get; set; }
-        /// <summary>
-        /// 货品
-        /// </summary>
-        public string ProductPIDs { get; set; }
-        /// <summary>
-        /// 辅料
-        /// </summary>
-        public string MaterialPIDs { get; set; }
-        /// <summary>
-        /// 货品备注
-        /// </summary>
-        public string ProductRemarks { get; set; }
-        /// <summary>
-        /// 辅料备注
-        /// </summary>
-        public string MaterialRemarks { get; set; }
         /// <summary>
         /// 不通过原因
         /// </summary>
         public string IfAudit { get; set; } = "0";
-
-        /// <summary>
-        /// 自定义搜索条件
-        /// </summary>
-        public string DiyConditon { get; set; } = "";
     }
     #endregion
 
     /// <summary>
     /// 加工收货（草稿）
     /// </summary>
-    public class LoadSubcontractReceiveDraft : SelectBillBaseController<LoadSubcontractReceiveDraftPageParam>
+    public class LoadSubcontractReceiveDraft : TelriDor.Web.Core.Pages.SelectBillBaseController<LoadSubcontractReceiveDraftPageParam>
     {
         /// <summary>
         /// Sets the draft page defaults: the date range runs from the month processing date to

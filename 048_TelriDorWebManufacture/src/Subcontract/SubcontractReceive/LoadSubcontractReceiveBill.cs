@@ -99,7 +99,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
     /// 委外收货单源头单据搜索参数
     /// </summary>
     [Serializable]
-    public class LoadSubcontractReceivePageParam : SelectBillPageBaseParams
+    public partial class LoadSubcontractReceivePageParam : SelectBillPageBaseParams
     {
         /// <summary>
         /// 客商类别

@@ -10,6 +10,8 @@ using TelriDor.Web.Models;
 using Galbenia.Web.Script;
 using Newtonsoft.Json;
 using JalviTec.ORM;
+using Galbenia.Web;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeHandOver
 {

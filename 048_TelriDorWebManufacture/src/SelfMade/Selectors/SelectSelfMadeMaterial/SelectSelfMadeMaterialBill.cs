@@ -5,6 +5,7 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
+using Galbenia.Web;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeMaterial
 {

@@ -9,6 +9,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 
 using JalviTec.ORM;
+using Galbenia.Web;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
 {

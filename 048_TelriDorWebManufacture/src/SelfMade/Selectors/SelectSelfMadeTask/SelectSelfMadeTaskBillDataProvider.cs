@@ -5,6 +5,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using System.Data;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeTask
 {

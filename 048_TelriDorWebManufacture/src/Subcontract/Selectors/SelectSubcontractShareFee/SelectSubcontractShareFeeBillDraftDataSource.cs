@@ -4,6 +4,7 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Core.DataProviderQuery;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractShareFee
 {

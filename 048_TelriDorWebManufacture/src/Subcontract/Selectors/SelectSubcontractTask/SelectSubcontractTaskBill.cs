@@ -5,6 +5,9 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
+using Galbenia.Web.Script;
+using TelriDor.DbConnection;
+using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractTask
 {
