@@ -1602,5 +1602,33 @@ namespace TelriDor.Web.Models
         /// </summary>
         ESTIMATE_CK_195 = 2801,
         #endregion
+        /// <summary>
+        /// 自制生产任务选单 (numbers not shown by the project)
+        /// </summary>
+        GP_SelfMadeTaskBill = 4000,
+        /// <summary>
+        /// 自制生产任务选单（领料） (numbers not shown by the project)
+        /// </summary>
+        GP_SelfMadeTaskBill_Issue = 4001,
+        /// <summary>
+        /// 自制生产任务选单（退料） (numbers not shown by the project)
+        /// </summary>
+        GP_SelfMadeTaskBill_IssueMaterial = 4002,
+        /// <summary>
+        /// 自制生产任务选单（完工验收） (numbers not shown by the project)
+        /// </summary>
+        GP_SelfMadeTaskBill_ReachIn = 4003,
+        /// <summary>
+        /// 自制生产任务选单（返工） (numbers not shown by the project)
+        /// </summary>
+        GP_SelfMadeTaskBill_Rework = 4004,
+        /// <summary>
+        /// 自制生产任务选单（委外） (numbers not shown by the project)
+        /// </summary>
+        GP_SelfMadeTaskBill_Trus = 4005,
+        /// <summary>
+        /// 自制生产任务选单（无工序委外） (numbers not shown by the project)
+        /// </summary>
+        GP_SelfMadeTaskBill_NoProcedureTrus = 4006,
     }
 }

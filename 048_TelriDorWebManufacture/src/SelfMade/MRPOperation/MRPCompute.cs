@@ -950,7 +950,7 @@ ORDER BY info.ShowOrder
                     dynamicParameters.Add("@operator", SessionManager.EID);
                     dynamicParameters.Add("@mrpbillnumberid", mrpbillnumberid);
                     dynamicParameters.Add("@generatetype", generatetype);
-                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRP2BuyOrderBill);
+                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRPGenBuyOrderBill);
                     dynamicParameters.Add("@pricesource", pricesource);
                     dynamicParameters.Add("@buybill", table);
                     dynamicParameters.Add("@hidezero", hidezero);
@@ -1108,7 +1108,7 @@ ORDER BY info.ShowOrder
                     dynamicParameters.Add("@operator", SessionManager.EID);
                     dynamicParameters.Add("@mrpbillnumberid", mrpbillnumberid);
                     dynamicParameters.Add("@generatetype", generatetype);
-                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRP2BuyBill);
+                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRPGenBuyBill);
                     dynamicParameters.Add("@pricesource", pricesource);
                     dynamicParameters.Add("@buybill", table);
                     dynamicParameters.Add("@hidezero", hidezero);
@@ -1261,7 +1261,7 @@ ORDER BY info.ShowOrder
                     dynamicParameters.Add("@operator", SessionManager.EID);
                     dynamicParameters.Add("@mrpbillnumberid", mrpbillnumberid);
                     dynamicParameters.Add("@generatetype", generatetype);
-                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRP2BuyRequestBill);
+                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRPGenBuyRequestBill);
                     dynamicParameters.Add("@pricesource", pricesource);
                     dynamicParameters.Add("@buybill", table);
                     dynamicParameters.Add("@hidezero", hidezero);
@@ -1374,7 +1374,7 @@ ORDER BY info.ShowOrder
                     dynamicParameters.Add("@operator", SessionManager.EID);
                     dynamicParameters.Add("@mrpbillnumberid", mrpbillnumberid);
                     dynamicParameters.Add("@generatetype", generatetype);
-                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRP2SelfMadeTask);
+                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRPGenSelfMadeTaskBill);
                     dynamicParameters.Add("@selfmadebill", table);
                     // pageCount and ifAudit are passed as given by the client. The page defaults
                     // come from the saved per-user setting, or 10 and 1 when there is none.
@@ -1498,7 +1498,7 @@ ORDER BY info.ShowOrder
                     dynamicParameters.Add("@operator", SessionManager.EID);
                     dynamicParameters.Add("@mrpbillnumberid", mrpbillnumberid);
                     dynamicParameters.Add("@generatetype", generatetype);
-                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRP2SubcontractTask);
+                    dynamicParameters.Add("@importtype", ImportTypeEnum.MRPGenSubcontractTaskBill);
                     dynamicParameters.Add("@pricesource", pricesource);
                     dynamicParameters.Add("@subcontractbill", table);
                     dynamicParameters.Add("@pageCount", pagecount);

@@ -29,6 +29,9 @@ using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
+using InSearchPtypeMaterialDto = TelriDor.Web.BillPublicService.UIServices.Dtos.InSearchPtypeMaterialDto;
+using OutSearchPtypeMaterialDto = TelriDor.Web.BillPublicService.UIServices.Dtos.OutSearchPtypeMaterialDto;
+using OutSearchPtypeProcedureDto = TelriDor.Web.BillPublicService.UIServices.Dtos.OutSearchPtypeProcedureDto;
 using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
@@ -150,11 +153,11 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
                         }
                         else if (visible == 1)
                         {
-                            grid.Add(columnname, Visible: DatafieldStatus.Visible, Edit: DatafieldStatus.Visible);
+                            grid.Add(columnname, DatafieldStatus.Visible, DatafieldStatus.Visible);
                         }
                         else if (visible == 2)
                         {
-                            grid.Add(columnname, Visible: DatafieldStatus.Visible, Edit: DatafieldStatus.Visible);
+                            grid.Add(columnname, DatafieldStatus.Visible, DatafieldStatus.Visible);
                         }
                     }
                 }
@@ -179,7 +182,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
             if (dto.IfAudit == 1 && UserConfigSetting.madetaskapprovedworkbill && result.Result != null && result.Result.BillNumberid > 0)
             {
                 var dispatchResult = this.appSerivce.GenerateSelfMadeDispatchBill(result.Result.BillNumberid, 1, false);
-                if (dispatchResult.Result.State != TelriDor.State.Error)
+                if (dispatchResult.Result.State != BillHandleState.Error)
                 {
                     result.Result.Message = result.Result.Message + "\r\n" + dispatchResult.Result.Message;
                 }
@@ -565,7 +568,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
         #endregion
         #region 获取仓位商品的库存信息
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid,BillType billtype=BillType.Unknown)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid,BillType billtype=0)
         {
             return this.PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -607,7 +610,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
             if (UserConfigSetting.madetaskapprovedworkbill && result.Result != null && result.Result.BillNumberid > 0)
             {
                 var dispatchResult =this.appSerivce.GenerateSelfMadeDispatchBill(result.Result.BillNumberid,1, false);
-                if (dispatchResult.Result.State != TelriDor.State.Error)
+                if (dispatchResult.Result.State != BillHandleState.Error)
                 {
                     result.Result.Message = result.Result.Message +"\r\n" + dispatchResult.Result.Message;
                 }
