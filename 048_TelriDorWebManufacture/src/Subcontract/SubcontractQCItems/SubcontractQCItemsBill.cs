@@ -20,6 +20,7 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using SubcontractQCItemsBill_SaveDto = TelriDor.Web.Manufacture.Core.Application.SubcontractQCItems.SubcontractQCItemsBill_SaveDto;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems
 {
@@ -260,7 +261,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems
         [WebMethod]
         public IHashObjectList GetPQSolution(int PID)
         {
-            return PublicAppService.GetPQSolution(PID, (int)PQSolutionType.DisqualificationSolution);
+            return PublicAppService.GetPQSolution(PID, 0);
         }
 
         /// <summary>

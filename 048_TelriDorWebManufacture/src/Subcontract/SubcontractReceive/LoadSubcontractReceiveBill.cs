@@ -1,7 +1,6 @@
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.ResultOutput.Enum;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Operator.Power;

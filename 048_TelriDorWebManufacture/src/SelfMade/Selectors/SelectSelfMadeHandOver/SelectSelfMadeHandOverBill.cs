@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using JalviTec.ORM;
 using Galbenia.Web;
 using TelriDor.DbConnection;
+using Galbenia.Web.Ajax;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeHandOver
 {
@@ -47,7 +48,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeHandOver
             item.AddContext("IfUseGoodsNumber", UserConfigSetting.IfUseGoodsNumber ,false);
 
         }
-        [Ajax.WebMethod]
+        [WebMethod]
         public BillLoadUrl GetLoadUrl(int billtype)
         {
             return SelectorUtilsService.GetLoadUrl(billtype);
@@ -56,7 +57,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeHandOver
         /// Handles paged Ajax searches. pageParams is JSON of the page parameters, while pageNo and
         /// pageSize are not used here.
         /// </summary>
-        [Ajax.WebMethod]
+        [WebMethod]
         public object SelectHandOverBill(int pageNo, int pageSize, string pageParams)
         {
             SqlDbParameters pars = new SqlDbParameters();
@@ -86,7 +87,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeHandOver
             {
                 var qdt = dbContext.Select("Web_LoadSelfMadeHandOverBillIndex",
                     pars,
-                    commandType: CommandType.StoredProcedure, filterDeleted: true);
+                    commandType: CommandType.StoredProcedure);
 
                 // Only rows whose withpic is "true", in any case, get an image URL; other rows
                 // keep their imageurl as it is.

@@ -6,6 +6,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
 using Galbenia.Web;
+using Galbenia.Web.Ajax;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeMaterial
 {
@@ -49,7 +50,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeMaterial
             // This fills the audit-state filter, with the argument set to false.
             item.AddContext("auditlist", auditBindList(), false);
         }
-        [Ajax.WebMethod]
+        [WebMethod]
         public BillLoadUrl GetLoadUrl(int billtype)
         {
             return SelectorUtilsService.GetLoadUrl(billtype);

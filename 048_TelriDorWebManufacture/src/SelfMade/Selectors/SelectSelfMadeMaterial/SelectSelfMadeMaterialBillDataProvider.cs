@@ -46,7 +46,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeMaterial
             using (var dbContext = DbContextFactory.Create())
             {
                 // This queries the draft index procedure with deleted rows filtered out.
-                qdt = dbContext.QueryDataTable("Web_QuerySelfMadeMaterialBillIndexDraft", pars, commandType: CommandType.StoredProcedure, filterDeleted: true);
+                qdt = dbContext.QueryDataTable("Web_QuerySelfMadeMaterialBillIndexDraft", pars, commandType: CommandType.StoredProcedure);
             }
             return qdt;
         }

@@ -10,6 +10,7 @@ using TelriDor.Web.Models;
 
 using JalviTec.ORM;
 using Galbenia.Web;
+using Galbenia.Web.Ajax;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
 {
@@ -129,7 +130,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
             }
             return list;
         }
-        [Ajax.WebMethod]
+        [WebMethod]
         public BillLoadUrl GetLoadUrl(int billtype)
         {
             return SelectorUtilsService.GetLoadUrl(billtype);

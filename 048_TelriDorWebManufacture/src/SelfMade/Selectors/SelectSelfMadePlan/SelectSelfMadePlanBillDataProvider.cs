@@ -73,7 +73,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
             var qdt = new DataTable();
             using (var dbContext = DbContextFactory.Create())
             {
-                qdt = dbContext.QueryDataTable("Web_LoadPlanBillIndex", pars, commandType: CommandType.StoredProcedure, filterDeleted: true);
+                qdt = dbContext.QueryDataTable("Web_LoadPlanBillIndex", pars, commandType: CommandType.StoredProcedure);
 
             }
             return qdt;

@@ -70,7 +70,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
                 // Rows flagged as deleted are filtered out of the result.
                 qdt = dbContext.QueryDataTable("Web_LoadPlanBillDetail",
                 pars,    
-                    commandType: CommandType.StoredProcedure, filterDeleted: true);
+                    commandType: CommandType.StoredProcedure);
             }
             return qdt;
         }

@@ -16,7 +16,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractShareF
     /// </summary>
     [Serializable]
     public class SelectSubcontractShareFeeBillPassDataSource
-        : Core.DataProviderQuery.ReportMemoryDataSource<SelectSubcontractShareFeeBillPassPageParams>
+        : TelriDor.Web.Core.DataProviderQuery.ReportMemoryDataSource<SelectSubcontractShareFeeBillPassPageParams>
     {
         public SelectSubcontractShareFeeBillPassDataSource(SelectSubcontractShareFeeBillPassPageParams pageParams)
             : base(DbConnection.ConnectionUtils.GetSessionConnectionString, pageParams,false)
@@ -91,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractShareF
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class SelectSubcontractShareFeeBillPassPageParams : Core.Pages.SelectBillPageBaseParams
+    public class SelectSubcontractShareFeeBillPassPageParams : TelriDor.Web.Core.Pages.SelectBillPageBaseParams
     {
         public string BillNumberId { get; set; } = string.Empty;
         public string Bid { get; set; } = string.Empty;

@@ -9,7 +9,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity
     /// requirement, the adjusted BOM and the three suggestion lists
     /// </summary>
     [Serializable]
-    public class MRPIndexEntity : BillInputDto, IEntity
+    public class MRPIndexEntity : BillInputDto, IEntity, TelriDor.IDto
     {
         public string BillCode { get; set; }
         public DateTime BillDate { get; set; }

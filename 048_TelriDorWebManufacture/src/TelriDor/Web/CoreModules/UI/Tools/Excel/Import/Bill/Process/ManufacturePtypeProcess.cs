@@ -54,7 +54,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     return null;
                 }
 
-                return new Result("信息不能为空!");
+                return new Result("信息不能为空!", -1);
             }
 
             //得到口令对应的商品类型 过滤器。
@@ -81,7 +81,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
             // Matches by code or by full name, depending on the import configuration; both use
             // parameters.
-            if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.UserCode)
+            if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode)
             {
                 builder.AppendFormat(" WHERE P.UserCode = @UserCode ");
                 // 赋值
@@ -101,13 +101,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // 如果结果为空则提示
             if (infolist == null || infolist.Count == 0)
             {
-                return new Result(_configInfo.tip + ("ProductionCode" == UserCode ? "产成品信息不存在或者已停用或者非子节点或者不在权限范围内！" : ("SideProductCode" == UserCode ? "副产成品" : "物料") + "信息不存在或者已停用或者非子节点或者不在权限范围内！"));
+                return new Result(_configInfo.tip + ("ProductionCode" == UserCode ? "产成品信息不存在或者已停用或者非子节点或者不在权限范围内！" : ("SideProductCode" == UserCode ? "副产成品" : "物料") + "信息不存在或者已停用或者非子节点或者不在权限范围内！"), -1);
             }
             // More than one row can only come back when matching by name, so the message tells the
             // user to switch to matching by code.
             if (infolist.Count > 1)
             {
-                return new Result("ProductionCode" == UserCode ? "按名称匹配导入情况下：产成品信息存在重复名称，无法匹配一个具体的信息，请选择按编号匹配！" : "按名称匹配导入情况下：" + ("SideProductCode" == UserCode ? "副产成品" : "物料") + "信息存在重复名称，无法匹配一个具体的信息，请选择按编号匹配！");
+                return new Result("ProductionCode" == UserCode ? "按名称匹配导入情况下：产成品信息存在重复名称，无法匹配一个具体的信息，请选择按编号匹配！" : "按名称匹配导入情况下：" + ("SideProductCode" == UserCode ? "副产成品" : "物料") + "信息存在重复名称，无法匹配一个具体的信息，请选择按编号匹配！", -1);
             }
 
             var ptypeinfo = infolist[0];
@@ -116,7 +116,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
             if (string.IsNullOrEmpty(pid))
             {
-                return new Result("商品信息不合法!");
+                return new Result("商品信息不合法!", -1);
             }
 
             //是否叶子 0: 是 1：不是
@@ -125,7 +125,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // sonnum > 0 means the product has children; only leaf products can be imported.
             if (sonNum > 0)
             {
-                return new Result("不能导入父类商品！");
+                return new Result("不能导入父类商品！", -1);
             }
 
             detail.SetPropertyValue("PID", pid);
@@ -157,7 +157,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
                 if (freeItemvalue != null)
                 {
-                    return new Result(freeItemvalue);
+                    return new Result(freeItemvalue, -1);
                 }
             }
 
@@ -170,7 +170,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // first.
             if (ifService)
             {
-                return new Result(string.Format("标准BOM导入不支持服务商品{0}", usercode));
+                return new Result(string.Format("标准BOM导入不支持服务商品{0}", usercode), -1);
             }
 
             return null;

@@ -54,7 +54,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             var dbParams = new SqlDbParameters();
             // The configured key decides whether the row is matched by product code or by full
             // name.
-            if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.Code)
+            if (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode)
             {
                 strBuider.AppendFormat(string.Format(" WHERE P.UserCode = @UserCode "));
                 ptypeUserCode = ptypeInfo;
