@@ -319,7 +319,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                     var service = IocInstance.Resolve<SelfMadeHandOverDomainService>();
                     // Handover quantities on plan bills linked to this task bill are refreshed
                     // inside the same transaction, so they commit or roll back with the take-back.
-                    service.RefreshHandOverQty(BillNumberID, (int)PlanOrTaskBillType.生产任务单, dbContext, lstPlanRowIDs);
+                    service.RefreshHandOverQty(BillNumberID, (int)BillType.SELFMADE_TASKBILL_VCHTYPE, dbContext, lstPlanRowIDs);
 
                     dbContext.Commit();
 

@@ -520,7 +520,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
         {
             // Handover procedure statistics are requested for the dispatch bill and only the
             // detail rows are returned.
-            return this.appSerivce.LoadDispatchBill(billnumberID, BillType.SELFMADE_DISPATCHBILL_VCHTYPE, (int)ProcedureStatistics.Handover, relativeProductRowIDs).Details;
+            return this.appSerivce.LoadDispatchBill(billnumberID, BillType.SELFMADE_DISPATCHBILL_VCHTYPE, 2 /* the handover type whose flow rows LoadDispatchBill narrows to relativeProductRowIDs */, relativeProductRowIDs).Details;
         }
     }
 }

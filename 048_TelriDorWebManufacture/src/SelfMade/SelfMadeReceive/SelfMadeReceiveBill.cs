@@ -34,6 +34,7 @@ using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
 using TelriDor.Web.Core;
+using ResultDto = TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems.SelfMadeQCItemsBill.ResultDto;
 using InSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeDto;
 using OutSearchPTypeDto = TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto;
 
