@@ -155,7 +155,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             });
 
             //批量审核时 添加记录审核日志记录
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Auditing, true);
             if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, true);
@@ -174,7 +174,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     // The created-bill log is written only when batch pass reports success.
                     if (ret.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AutoAdd, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AutoPass, false);
                     }
                 }
             }

@@ -165,7 +165,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                  0, 0,
                 input.EID, input.DID,
                 decimal.Zero,
-                BillOperationType.Add, true);
+                BillOperationType.Auditing, true);
 
             // Auto approval runs only after a successful maker audit, and only for draft bills
             // when the auto-pass limit setting is on.
@@ -208,7 +208,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                              0, 0,
                             input.EID, input.DID,
                             decimal.Zero,
-                            BillOperationType.AuditedPass, false);
+                            BillOperationType.AutoPass, false);
                     }
                     #endregion
                 }

@@ -156,7 +156,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
             // The logged amount is the sum of the detail totals, the same figure used as
             // NTotalMoney below.
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0,input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.Add, true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0,input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.Auditing, true);
 
             if (result.IsSuccess() && result.IfAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.AuditedPass)
             {//单据审核通过时记录
@@ -185,7 +185,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
                     if (output.Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0, input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.Pass, false);
+                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,0,0, input.EID, input.DID, (decimal)input.details.Sum(a => a.Total), BillOperationType.AutoPass, false);
                     }
                 }
                 

@@ -160,10 +160,10 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var masterResult = manager.MakerAudit(inputModel);
             // The maker-pass log entry is written whether or not MakerAudit succeeded; its amount
             // is the sum of detail CostTotal, e.g. details of 30 and 12.5 log 42.5.
-            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Pass, true);
+            this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing, true);
             // Only a successful maker step that leaves the bill in the IsBlack state counts as
             // fully audited and may move on to the audit log and auto-pass.
-            if (masterResult.IsSuccess() && masterResult.IfAudit == Models.Auditing.IfAuditStatus.TurnDown)
+            if (masterResult.IsSuccess() && masterResult.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
                 this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
                 // Auto-pass needs both a draft bill and the global setting; otherwise the bill
@@ -188,7 +188,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     if (result.Result.Type == MsgType.WithOk)
                     {
                         //主单开始
-                        this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.RedWord, false);
+                        this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AutoPass, false);
                         //主单结束
                     }
                     //红冲单据结束

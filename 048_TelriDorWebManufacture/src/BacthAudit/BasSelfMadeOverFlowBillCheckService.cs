@@ -139,8 +139,8 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             });
             // The logged amount is the sum of detail totals. The ticket service logs 0 here
             // instead.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, true);
-            if (makerout.IsSuccess() && makerout.IfAudit == IfAuditStatus.OriginalDraft)
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.Auditing, true);
+            if (makerout.IsSuccess() && makerout.IfAudit == IfAuditStatus.AuditedPass)
             {
                 base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, true);
                 // Auto-pass needs both a draft bill and the global auto-pass setting.
@@ -164,7 +164,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     var result = base.BatchPassBill(base.PacketPassBill(objParam), 0);
                     if (result.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AutoPass, false);
                     }
                 }
 

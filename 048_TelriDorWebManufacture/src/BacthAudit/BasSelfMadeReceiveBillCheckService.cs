@@ -175,7 +175,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var result = rs.MakerAudit(param);
             // Logged amount is the sum of product Total values, the same figure used for the batch
             // pass below.
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.AutoAdd, true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.Auditing, true);
             if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.AuditedPass, true);
@@ -199,7 +199,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     var finalresult = BatchPassBill(packetInfo, 0);
                     if (finalresult.Result.Type == MsgType.WithOk)
                     {
-                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.Pass, false);
+                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.products.Sum(a => a.Total), BillOperationType.AutoPass, false);
                     }
                 }
 

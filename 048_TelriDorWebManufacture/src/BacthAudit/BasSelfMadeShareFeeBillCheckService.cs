@@ -182,7 +182,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 Maker = input.Maker
             });
             // The add-bill log entry is written whatever the maker audit returned.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.FeeDetails.Sum(a=>a.Total), BillOperationType.Add, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.FeeDetails.Sum(a=>a.Total), BillOperationType.Auditing, true);
 
             // Later steps run only when the maker audit succeeded and left the bill fully audited.
             if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
@@ -214,7 +214,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     if (result_private.Type == MsgType.WithOk)
                     {
                         base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID,
-                            input.FeeDetails.Sum(a => a.Total), BillOperationType.AuditedPass, false);
+                            input.FeeDetails.Sum(a => a.Total), BillOperationType.AutoPass, false);
                     }
                 }
             }

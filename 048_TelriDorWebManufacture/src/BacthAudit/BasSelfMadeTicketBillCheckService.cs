@@ -125,8 +125,8 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 Maker = input.Maker,
             });
             // Amounts are logged as 0 for ticket bills, unlike the overflow service.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, true);
-            if (makerout.IsSuccess() && makerout.IfAudit == IfAuditStatus.OriginalDraft)
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Auditing, true);
+            if (makerout.IsSuccess() && makerout.IfAudit == IfAuditStatus.AuditedPass)
             {
                 // The finish entry here uses FinishAuditBill, while the overflow service logs
                 // FinishCheckBill.
@@ -150,7 +150,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     // The auto-approve entry is written only on a successful batch pass.
                     if (result.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AuditedPass, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.AutoPass, false);
                     }
                 }
 

@@ -163,7 +163,7 @@ public class BasSubcontractFeeBillCheckService : CommonCheckAudit, ICheckBasInfo
         //操作单据操作记录
         this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
             input.DealBID, input.BID, input.EID, input.DID,
-            input.Details.Sum(a => a.ShareFee), BillOperationType.Add, true);
+            input.Details.Sum(a => a.ShareFee), BillOperationType.Auditing, true);
         if (output.IsSuccess() && output.IfAudit == IfAuditStatus.AuditedPass)
         {
             this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
@@ -190,7 +190,7 @@ public class BasSubcontractFeeBillCheckService : CommonCheckAudit, ICheckBasInfo
                 if (result1.Type == MsgType.WithOk)
                     this.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate,
                         input.DealBID, input.BID, input.EID, input.DID,
-                        input.Details.Sum(a => a.ShareFee), BillOperationType.Pass, false);
+                        input.Details.Sum(a => a.ShareFee), BillOperationType.AutoPass, false);
             }
         }
     }

@@ -161,7 +161,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                  0, 0,
                 input.EID, input.DID,
                 input.details.Sum(a => a.Total),
-                BillOperationType.Add, true);
+                BillOperationType.Auditing, true);
 
             // The audit log and any auto approval follow only when the maker audit succeeds and
             // leaves the bill Audited.
@@ -204,7 +204,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                              0, 0,
                             input.EID, input.DID,
                             input.details.Sum(a => a.Total),
-                            BillOperationType.AuditedPass, false);
+                            BillOperationType.AutoPass, false);
                     }
                     #endregion
                 }

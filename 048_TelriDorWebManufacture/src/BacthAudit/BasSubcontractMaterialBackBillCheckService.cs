@@ -170,10 +170,10 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 Maker = input.Maker,
             });
             // The 制单 entry is written right after MakerAudit returns, whatever its result.
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Add,true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing,true);
             // The 审核 entry and the auto-pass step need both a successful maker audit and the
             // status 无需审核.
-            if (makerAuditRes.IsSuccess() && makerAuditRes.IfAudit == IfAuditStatus.NoNeedAudit)
+            if (makerAuditRes.IsSuccess() && makerAuditRes.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass,true);
                 // Auto-pass runs only for a draft bill, and only when LIMIT_AUDIT_BILL_AUTO_PASS
@@ -202,7 +202,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                         // written for any other type.
                         if (batchResult.Result.Type == MsgType.WithOk)
                         {
-                            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass,false);
+                            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AutoPass,false);
                         }
                     }
 

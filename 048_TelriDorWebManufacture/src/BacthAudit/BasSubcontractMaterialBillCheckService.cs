@@ -177,7 +177,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             // The approval-pass log is written whether or not the maker approval succeeded. The
             // success log below is written only after the approval has gone through.
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID,
-            input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
+            input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing, true);
             if (makerResult.IsSuccess() && makerResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID,
@@ -204,7 +204,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     if (bachomaker.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID, input.BID,
-                        input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, false);
+                        input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AutoPass, false);
                     }
                 }
             }

@@ -151,7 +151,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
         public void MakerPass(long BillNumberId, SubcontractStockBillIndex_LoadBillDto input)
         {
             var outdto = IocInstance.Resolve<IBillAuditingActionManager>("").MakerAudit(new AuditingWayOfMakerParams() { BillNumberID = input.BillNumberID, BillType = input.BillType, Maker = input.Maker });
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.ReverseAudit, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.Auditing, true);
             // The approved-operation log and auto-pass are only attempted when the maker audit
             // succeeds and leaves the bill in the Passed state.
             if (outdto.IsSuccess() && outdto.IfAudit == IfAuditStatus.AuditedPass)
@@ -182,7 +182,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                     var batchout = base.BatchPassBill(bacthAudit, 0);
                     if (batchout.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AuditedPass, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.details.Sum(a => a.Total), BillOperationType.AutoPass, false);
                     }
                 }
             }

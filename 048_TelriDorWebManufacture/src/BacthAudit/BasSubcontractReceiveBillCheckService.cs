@@ -210,7 +210,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             {
                 //记录单据操作日志
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, input.DealBid, input.Bid,
-                    input.EID, input.DID, input.details.Sum(a => a.CostTotal), BillOperationType.BatchAuditor, true);
+                    input.EID, input.DID, input.details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
 
                 //判断是否开启制单人审核通过1.调用强行通过审核接口2.记录单据操作日志
                 if (input.Draft)

@@ -189,7 +189,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
               input.EID,
               input.DID,
               input.Details.Sum(a => a.Fee),
-              BillOperationType.AuditedPass,
+              BillOperationType.Auditing,
               true
               );
             //制单人通过，则记录审核日志
@@ -206,7 +206,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                   input.EID,
                   input.DID,
                   input.Details.Sum(a => a.Fee),
-                  BillOperationType.Pass,
+                  BillOperationType.AuditedPass,
                   true
                   );
 

@@ -331,7 +331,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                 cfg.CreateMap<UserDefineBillDetailDto, UserDefineBillDetailEntity>();
             }).CreateMapper().Map<AuditingReasonParams>(dto);
             var verifyResult = provider.Verify(parm);
-            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.NotMatchConditions) == false)
+            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.Error) == false)
             {
                 dto.IfAudit = 1;
                 dto.IfAuditTrue = 1;
@@ -466,7 +466,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                 cfg.CreateMap<UserDefineBillDetailDto, UserDefineBillDetailEntity>();
             }).CreateMapper().Map<AuditingReasonParams>(dto);
             var verifyResult = provider.Verify(parm);
-            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.NotMatchConditions) == false)
+            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.Error) == false)
             {
                 dto.IfAudit = 1;
                 dto.IfAuditTrue = 1;
@@ -531,7 +531,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                 cfg.CreateMap<UserDefineBillDetailDto, UserDefineBillDetailEntity>();
             }).CreateMapper().Map<AuditingReasonParams>(saleEntity);
             var verifyResult = provider.Verify(parm);
-            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.NotMatchConditions) == false)
+            if (verifyResult.Result(AuditingResult.WithAuditConfirm) == false && verifyResult.Result(AuditingResult.Error) == false)
             {
                 saleEntity.IfAudit = 1;
                 saleEntity.IfAuditTrue = 1;
