@@ -18,6 +18,7 @@ using AuditResult = TelriDor.Web.CoreModules.UI.Tools.AuditCheck.AuditResult;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Config;
+using TelriDor.Web.Logger.BillOperationLog;
 
 namespace TelriDor.Web.Manufacture.BacthAudit
 {
@@ -104,8 +105,8 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 var mapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto()
                 {
                     BillNumberID = billNumberID,
-                    BillType = BillType.Manufacture_SelfMade_Requisition
-                }, BillType.Manufacture_SelfMade_Requisition);
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE
+                }, BillType.SELFMADE_MATERIALBILL_VCHTYPE);
                 var input = manager.LoadBill<SelfMadeMeterialBillIndex_LoadBillDto, LoadBillInputDto>(mapper);
 
                 if (input == null)
@@ -199,20 +200,20 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             var result = manager.MakerAudit(new AuditingWayOfMakerParams()
             {
                 BillNumberID = BillNumberId,
-                BillType = BillType.Manufacture_SelfMade_Requisition,
+                BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                 Maker = input.Maker,
 
             });
 
             // The pending-approval entry is written whatever MakerAudit returns, so a failed
             // approval still leaves a 待审核 record in the operation log.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.待审核, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.Auditing, true);
 
             // The approved entry and automatic posting both need a successful MakerAudit that also
             // reports IfAudit as Yes; a success that leaves the bill unapproved stops here.
-            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.Yes)
+            if (result.IsSuccess() && result.IfAudit == IfAuditStatus.AuditedPass)
             {
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.已审核, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AuditedPass, true);
 
                 // Only drafts are posted, and only when LIMIT_AUDIT_BILL_AUTO_PASS is on; bills
                 // that are already posted just get the approved log entry.
@@ -238,9 +239,9 @@ namespace TelriDor.Web.Manufacture.BacthAudit
 
                         // The automatic-posting entry is logged only on a Success result; a failed
                         // post is not reported back, because MakerPass returns nothing.
-                        if (result1.Result.Type == MsgType.Success)
+                        if (result1.Result.Type == MsgType.WithOk)
                         {
-                            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.自动过账, false);
+                            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Details.Sum(a => a.CostTotal), BillOperationType.AutoPass, false);
                         }
                     }
                 }

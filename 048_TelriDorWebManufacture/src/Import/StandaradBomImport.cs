@@ -16,17 +16,15 @@ using TelriDor.Web.Manufacture.Core.Domain.Base.BOM;
 using TelriDor.Web.Manufacture.Core.Domain.Base.BOM.Entity;
 using TelriDor.DbConnection;
 using TelriDor;
-using TelriDor.Core;
-using TelriDor.Core.LogicValidate;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Import.Model;
-using TelriDor.Web.Core.Utility;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.Validation;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM;
 using TelriDor.Web.Manufacture.Import.Model;
 using TelriDor.Web.Logger.BomOperateLog;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
+using DbType = System.Data.DbType;
 
 
 
@@ -382,12 +380,12 @@ namespace TelriDor.Web.Manufacture.Import
                         // Domain validation failures surface as row errors, the same as local
                         // ones.
                         var result = Manger.Resolve<IBomDomainService>().Save(bill);
-                        if (result.Type == MsgType.Error)
+                        if (result.Type == MsgType.WithError)
                         {
                             throw new Exception(result.Message);
                         }
                         // Logged only after a successful save, so BomId is set.
-                        BomOperationLogHandler.RecordBillOperationLog(new List<int>() { bill.BomId }, 0, BomOperationType.Import, IDbContext);
+                        BomOperationLogHandler.RecordBillOperationLog(new List<int>() { bill.BomId }, 0, BomOperationType.ExcelImport, IDbContext);
                         #endregion
 
                     }

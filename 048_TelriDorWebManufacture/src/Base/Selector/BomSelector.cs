@@ -9,8 +9,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Manufacture.Core.Application.Base.OrderBom;
 using System.Data;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.UI.Pages;
-using TelriDor.Web.Manufacture.Core.Dto.Base.OrderBom;
 
 namespace TelriDor.Web.Manufacture.Base.Selector
 {
@@ -90,7 +88,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
         protected override DataTable Query()
         {
             SqlDbParameters cSqlDbParameters = new SqlDbParameters();
-            cSqlDbParameters.Add("@OperatorID", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+            cSqlDbParameters.Add("@OperatorID", TelriDor.Web.SessionManager.EID);
             cSqlDbParameters.Add("@Pid", queryParams.Pid);
             cSqlDbParameters.Add("@BomCode", queryParams.BomCode);
             cSqlDbParameters.Add("@BomName", queryParams.BomName);

@@ -7,9 +7,8 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.Session;
-using TelriDor.Web.Core.Exceptions;
-using TelriDor.Web.Core.UI.Pages;
+using Galbenia.Web.Script.UI;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Base.Selector
 {
@@ -55,7 +54,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
                 //订单Boom
                 if (pageParams.BomType == 2)
                 {
-                    cSqlDbParameters.Add("@OperatorId", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+                    cSqlDbParameters.Add("@OperatorId", TelriDor.Web.SessionManager.EID);
                     cSqlDbParameters.Add("@StartDate", "");
                     cSqlDbParameters.Add("@EndDate", "");
                     cSqlDbParameters.Add("@BillCode", pageParams.OrderBillCode);
@@ -90,7 +89,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
                     cSqlDbParameters.Add("@comment", "");
                     // -1 is passed for ifaudit here, whereas QueryExactly passes 1.
                     cSqlDbParameters.Add("@ifaudit", -1);
-                    cSqlDbParameters.Add("@eid", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+                    cSqlDbParameters.Add("@eid", TelriDor.Web.SessionManager.EID);
 
                     dr = ctx.SelectFirstRow("Web_QueryStandardBom", cSqlDbParameters);
 
@@ -268,7 +267,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
                 //订单Boom
                 if (bomtype == 2)
                 {
-                    cSqlDbParameters.Add("@OperatorId", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+                    cSqlDbParameters.Add("@OperatorId", TelriDor.Web.SessionManager.EID);
                     cSqlDbParameters.Add("@StartDate", "");
                     cSqlDbParameters.Add("@EndDate", "");
                     cSqlDbParameters.Add("@BillCode", orderbillcode);
@@ -300,7 +299,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
                     cSqlDbParameters.Add("@maker", "");
                     cSqlDbParameters.Add("@comment", "");
                     cSqlDbParameters.Add("@ifaudit", 1);
-                    cSqlDbParameters.Add("@eid", TelriDor.Web.CoreModules.Application.SessionManager.EID);
+                    cSqlDbParameters.Add("@eid", TelriDor.Web.SessionManager.EID);
 
                     dr = ctx.SelectFirstRow("Web_QueryStandardBom", cSqlDbParameters);
                 }

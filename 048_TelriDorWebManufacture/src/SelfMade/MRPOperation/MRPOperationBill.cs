@@ -8,13 +8,11 @@ using System;
 using TelriDor.Web.Config;
 using System.Linq;
 using System.Web;
-using TelriDor.Web.Core.JS;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.ReportModules;
 using System.Text;
 using TelriDor.DbConnection;
 using System.Data;
-using Galbenia.Web.UI.SelectData;
 using JalviTec.ORM;
 using TelriDor;
 using TelriDor.Web.CommonModules.Selectors;
@@ -108,8 +106,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation
                 {
                     // Ids and codes are matched by position, so both lists must have the same
                     // order and length; a shorter codes list throws and falls into the catch.
-                    var arrNumberIDs = billnumberids.Split(',').AsList<string>();
-                    var arrBillcodes = billcodes.Split(',').AsList<string>();
+                    var arrNumberIDs = billnumberids.Split(',').ToList();
+                    var arrBillcodes = billcodes.Split(',').ToList();
                     StringBuilder stErrMsg = new StringBuilder();
                     StringBuilder stSucMsg = new StringBuilder();
                     string msg1 = string.Empty;

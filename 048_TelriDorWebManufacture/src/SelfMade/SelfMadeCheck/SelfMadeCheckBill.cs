@@ -27,6 +27,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
     using TelriDor.Web.FrameWorks;
     using TelriDor.Web.CommonModules.BillHelper;
     using TelriDor.Web.Logger.BillOperationLog;
+    using DbType = System.Data.DbType;
 
     /// <summary>
     /// 自制品盘点单
@@ -37,7 +38,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
     {
         public BillType BillTypes
         {
-            get { return BillType.SelfMadeStockCheckBill; }
+            get { return BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE; }
         }
 
         /// <summary>
@@ -138,7 +139,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         /// so a bill is always saved under the logged-in user.
         /// </summary>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeStockCheckBillIndex_SaveDto dto)
         {
             var manager = Resolve<ISelfMadeBillManager>();
@@ -184,7 +185,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         /// <param name="enity"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeStockCheckBillIndex_SaveDto enity)
         {
             // Only the bill ID and bill type are taken from the client; the operator is always the
@@ -307,7 +308,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         /// <param name="itemid"></param>
         /// <returns></returns>
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = BillType.None)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid, BillType billtype = 0)
         {
             return this.PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -451,7 +452,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         {
             // Units are requested under the general stock-check bill type, not the self-made bill
             // type used elsewhere on this page.
-            return this.PublicAppService.GetPtypeUnitInfo(pid, BillType.StockCheckBill);
+            return this.PublicAppService.GetPtypeUnitInfo(pid, BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE);
         }
 
         /// <summary>
@@ -673,7 +674,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
                     //删除数据包括：主表、明细表、多单位、多账龄、条码套号、多账户、货位、计算参数表 
                     var proParam = new SqlDbParameters();
                     proParam.Add("@billNumberid", billnumberid);
-                    proParam.Add("@OperatoreId", this.SessionManager.EID);
+                    proParam.Add("@OperatoreId", SessionManager.EID);
                     proParam.Add("@Ip", BillOperationLogHandler.GetIP());
                     // The procedure reports its result in @returnValue; 0 means success and any
                     // other value rolls back everything, history row included.

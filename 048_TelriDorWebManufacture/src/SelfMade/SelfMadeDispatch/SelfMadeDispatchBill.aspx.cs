@@ -6,40 +6,21 @@ using AutoMapper;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Newtonsoft.Json;
-using Galbenia.Web.AutoMapper;
-using Galbenia.Web.EasyUIContext;
-using Galbenia.Web.Grid;
 using TelriDor;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.Input;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.Config.Domains;
-using TelriDor.Web.Core.Models;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utils.Caching;
-using TelriDor.Web.Core.Utils.Excels;
-using TelriDor.Web.Core.Utils.Security;
-using TelriDor.Web.Core.Utils.Validation;
-using TelriDor.Web.Core.ViewModels;
-using TelriDor.Web.CoreModules.Budget.Core;
-using TelriDor.Web.CoreModules.Cost.Core;
-using TelriDor.Web.CoreModules.Cost.Core.Application;
-using TelriDor.Web.CoreModules.Cost.Core.Config;
-using TelriDor.Web.CoreModules.Cost.Core.Domain;
-using TelriDor.Web.CoreModules.SecurityUnits;
-using TelriDor.Web.CoreModules.Settlements.Settlements.Core.Application;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.Extensions;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
@@ -51,14 +32,10 @@ using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.CommonModules.Selectors;
-using Utils.Excels;
-using Galbenia.Web.Script.Data;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Apis;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.PublicData.Dtos;
-using System.Web.UI;
 using TelriDor.Web.CommonModules.MiniProgram;
-using TelriDor.Web.Manufacture.Core.IE;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
 {
@@ -119,7 +96,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         {
             get
             {
-                return BillType.SelfMadeDispatchBill;
+                return BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
             }
         }
 
@@ -149,7 +126,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
                         }
                         else if (fieldSts == 2)
                         {
-                            res.Add(fieldName, DatafieldStatus.Visible, DatafieldStatus.Readonly);
+                            res.Add(fieldName, DatafieldStatus.Visible, DatafieldStatus.ReadOnly);
                         }
                     }
                 }
@@ -167,7 +144,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             return appSerivce.NewBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(data);
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeDispatchBillIndex_SaveDto dto)
         {
             var appSerivce = Resolve<ISelfMadeBillManager>();
@@ -188,7 +165,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         /// <param name="bill"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput SaveBillByApp(int EID, string aguid, string bill)
         {
             var dto = JsonConvert.DeserializeObject<SelfMadeDispatchBillIndex_SaveDto>(bill);
@@ -251,7 +228,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
 
             if (res.Errors == null || res.Errors.Count == 0)
             {
-                if (res.Result != null && res.Result.Type == MsgType.Success)
+                if (res.Result != null && res.Result.Type == MsgType.WithOk)
                 {
                     //操作日志
                     BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, operate);
@@ -260,7 +237,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             return res;
         }
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput AuditBillByApp(int EID, string aguid, string bill)
         {
             var dto = JsonConvert.DeserializeObject<SelfMadeDispatchBillIndex_SaveDto>(bill);
@@ -317,10 +294,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
 
             if (res.Errors == null || res.Errors.Count == 0)
             {
-                if (res.Result != null && res.Result.Type == MsgType.Success)
+                if (res.Result != null && res.Result.Type == MsgType.WithOk)
                 {
                     //操作日志
-                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.SaveAndAudit);
+                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.AuditedPass);
 
                     //自动生成派工领料单
                     var s = IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(res.Result.BillNumberid, dto.SID, SessionManager.TenantId, 2, false, true, false);
@@ -354,7 +331,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeDispatchBillIndex_SaveDto dto)
         {
             var appSerivce = Resolve<ISelfMadeBillManager>();
@@ -366,14 +343,14 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
                 dto.TenantId = SessionManager.TenantId;
             dto.CurrentEID = SessionManager.EID;
             var res = appSerivce.Save<SelfMadeDispatchBillIndex_SaveDto>(data);
-            if (res.Result != null && res.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+            if (res.Result != null && res.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
             {
                 if (UserConfigSetting.AutoGenerateHandOverBill == 1) //自动生成领料单
                 {
-                    var s = IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(res.Result.BillNumberid, dto.SID, this.SessionManager.TenantId, 2, false, true, false);
+                    var s = IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(res.Result.BillNumberid, dto.SID, SessionManager.TenantId, 2, false, true, false);
                     res.Result.Message += s.Result.Message;
                 }
-                new SendMessage().PacketData(res.Result.BillNumberid, (int)BillType.SelfMadeDispatchBill);
+                new SendMessage().PacketData(res.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
             }
             return res;
         }
@@ -409,7 +386,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
                         db.Rollback();
                         return result;
                     }
-                    BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.Unaudit);
+                    BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillTypes, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.ReverseAudit);
                     result.Success("");
                     db.Commit();
                     return result;
@@ -430,7 +407,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         /// </summary>
         /// <param name="enity"></param>
         /// <returns></returns>
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeDispatchBillIndex_SaveDto enity)
         {
             RevokeAuditParams param = new RevokeAuditParams();
@@ -458,7 +435,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             //生成派工领料单界面参数
             var publicAppService = IocInstance.Resolve<IPublicAppService>();
             var commandText = "INSERT INTO Sys_RecordInfo (SID,BillType,OPID,DealBID,BID,EID,DID,CID,KInID,KOutID,PacketDiff,ARType,DispatchGenerateType) VALUES(@SID,@BillType,@OPID,@DealBID,@BID,@EID,@DID,@CID,@KInID,@KOutID,@PacketDiff,@ARType,@DispatchGenerateType)";
-            if (publicAppService.GetBillPhysicalMemory(BillType.SelfMadeDispatchBill, SessionManager.EID) != null)
+            if (publicAppService.GetBillPhysicalMemory(BillType.SELFMADE_DISPATCHBILL_VCHTYPE, SessionManager.EID) != null)
             {
                 commandText = $@" 
                     update Sys_RecordInfo  set SID=@sid,DealBID=@DealBID,BID=@BID,EID=@EID,DID=@DID,CID=@CID,KInID=@KInID,KOutID=@KOutID,PacketDiff=@PacketDiff,ARType=@ARType,DispatchGenerateType=@DispatchGenerateType where BillType=@BillType and OPID=@OPID ";
@@ -468,7 +445,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             {
                 SqlDbParameters dbParams = new SqlDbParameters();
                 dbParams.Add("@SID", SID);
-                dbParams.Add("@BillType", (int)BillType.SelfMadeDispatchBill);
+                dbParams.Add("@BillType", (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                 dbParams.Add("@OPID", SessionManager.EID);
                 dbParams.Add("@DealBID", 0);
                 dbParams.Add("@BID", 0);
@@ -495,7 +472,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             //生成派工领料单界面参数
             var publicAppService = IocInstance.Resolve<IPublicAppService>();
             var commandText = "INSERT INTO Sys_RecordInfo (SID,BillType,OPID,DealBID,BID,EID,DID,CID,KInID,KOutID,PacketDiff,ARType,DispatchGenerateType) VALUES(@SID,@BillType,@OPID,@DealBID,@BID,@EID,@DID,@CID,@KInID,@KOutID,@PacketDiff,@ARType,@DispatchGenerateType)";
-            if (publicAppService.GetBillPhysicalMemory(BillType.SelfMadeDispatchBill, SessionManager.EID) != null)
+            if (publicAppService.GetBillPhysicalMemory(BillType.SELFMADE_DISPATCHBILL_VCHTYPE, SessionManager.EID) != null)
             {
                 commandText = $@" 
                     update Sys_RecordInfo  set SID=@sid,DealBID=@DealBID,BID=@BID,EID=@EID,DID=@DID,CID=@CID,KInID=@KInID,KOutID=@KOutID,PacketDiff=@PacketDiff,ARType=@ARType,DispatchGenerateType=@DispatchGenerateType where BillType=@BillType and OPID=@OPID ";
@@ -505,7 +482,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             {
                 SqlDbParameters dbParams = new SqlDbParameters();
                 dbParams.Add("@SID", SID);
-                dbParams.Add("@BillType", (int)BillType.SelfMadeDispatchBill);
+                dbParams.Add("@BillType", (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                 dbParams.Add("@OPID", SessionManager.EID);
                 dbParams.Add("@DealBID", 0);
                 dbParams.Add("@BID", 0);

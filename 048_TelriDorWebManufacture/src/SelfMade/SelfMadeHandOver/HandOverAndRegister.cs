@@ -319,13 +319,13 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                     var service = IocInstance.Resolve<SelfMadeHandOverDomainService>();
                     // Handover quantities on plan bills linked to this task bill are refreshed
                     // inside the same transaction, so they commit or roll back with the take-back.
-                    service.RefreshHandOverQty(BillNumberID, (int)PlanOrTaskBillType.生产任务单, dbContext, lstPlanRowIDs);
+                    service.RefreshHandOverQty(BillNumberID, (int)BillType.SELFMADE_TASKBILL_VCHTYPE, dbContext, lstPlanRowIDs);
 
                     dbContext.Commit();
 
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Info,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "移交退回成功！"
                     });

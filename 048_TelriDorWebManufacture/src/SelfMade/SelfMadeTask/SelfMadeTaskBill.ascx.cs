@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Web;
-using System.Web.UI;
 using System.Linq.Expressions;
 
 using Galbenia.Web.Script;
@@ -19,23 +18,21 @@ using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Logger.BusinessLog;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Manufacture.Core.Application;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeOrder;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
-using TelriDor.Web.Manufacture.Core.Application.CommonModules.Validator;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.CommonModules.SystemHelper;
-using TelriDor.Web.ReportModules.PrintOut;
-using TelriDor.Web.CommonModules.NumberSet;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
+using InSearchPtypeMaterialDto = TelriDor.Web.BillPublicService.UIServices.Dtos.InSearchPtypeMaterialDto;
+using OutSearchPtypeMaterialDto = TelriDor.Web.BillPublicService.UIServices.Dtos.OutSearchPtypeMaterialDto;
+using OutSearchPtypeProcedureDto = TelriDor.Web.BillPublicService.UIServices.Dtos.OutSearchPtypeProcedureDto;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
 {
@@ -49,7 +46,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
         {
             get
             {
-                return BillType.SelfMadeTaskOrder;
+                return BillType.SELFMADE_TASKBILL_VCHTYPE;
             }
         }
         public ISelfMadeTaskAppService appSerivce
@@ -156,11 +153,11 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
                         }
                         else if (visible == 1)
                         {
-                            grid.Add(columnname, Visible: DatafieldStatus.Visible, Edit: DatafieldStatus.Visible);
+                            grid.Add(columnname, DatafieldStatus.Visible, DatafieldStatus.Visible);
                         }
                         else if (visible == 2)
                         {
-                            grid.Add(columnname, Visible: DatafieldStatus.Visible, Edit: DatafieldStatus.Fixed);
+                            grid.Add(columnname, DatafieldStatus.Visible, DatafieldStatus.Visible);
                         }
                     }
                 }
@@ -171,7 +168,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
 
         #region ***** 保存单据 *****
         [WebMethod]
-        [BillOperationLog(BillOperationType.New)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SelfMadeTaskOrderIndex_SaveDto dto)
         {
             ISelfMadeBillManager manager = base.Resolve<ISelfMadeBillManager>();
@@ -185,7 +182,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
             if (dto.IfAudit == 1 && UserConfigSetting.madetaskapprovedworkbill && result.Result != null && result.Result.BillNumberid > 0)
             {
                 var dispatchResult = this.appSerivce.GenerateSelfMadeDispatchBill(result.Result.BillNumberid, 1, false);
-                if (dispatchResult.Result.State != TelriDor.State.Error)
+                if (dispatchResult.Result.State != BillHandleState.Error)
                 {
                     result.Result.Message = result.Result.Message + "\r\n" + dispatchResult.Result.Message;
                 }
@@ -571,7 +568,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
         #endregion
         #region 获取仓位商品的库存信息
         [WebMethod]
-        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid,BillType billtype=BillType.Unknown)
+        public CargoStockDto GetGoodsOnlyCargo(int pid, int kid, int itemid,BillType billtype=0)
         {
             return this.PublicAppService.GetGoodsOnlyCargo(pid, kid, itemid, billtype);
         }
@@ -597,7 +594,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeTaskOrderIndex_SaveDto dto)
         {
             ISelfMadeBillManager manager = base.Resolve<ISelfMadeBillManager>();
@@ -613,7 +610,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
             if (UserConfigSetting.madetaskapprovedworkbill && result.Result != null && result.Result.BillNumberid > 0)
             {
                 var dispatchResult =this.appSerivce.GenerateSelfMadeDispatchBill(result.Result.BillNumberid,1, false);
-                if (dispatchResult.Result.State != TelriDor.State.Error)
+                if (dispatchResult.Result.State != BillHandleState.Error)
                 {
                     result.Result.Message = result.Result.Message +"\r\n" + dispatchResult.Result.Message;
                 }
@@ -652,8 +649,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
                     }
                 }
                 //单据反审核完成后，记录操作日志
-                BillOperationLogHandler.RecordBillOperationLog((Int64)BillNumberID, (int)BillType.SelfMadeTaskOrder,
-                   "dbo.Bill_SelfMadeOrderIndex", true, BillOperationType.ReturnAudit);
+                BillOperationLogHandler.RecordBillOperationLog((Int64)BillNumberID, (int)BillType.SELFMADE_TASKBILL_VCHTYPE,
+                   "dbo.Bill_SelfMadeOrderIndex", true, BillOperationType.ReverseAudit);
                 result.Success("");
                 return result;
             }

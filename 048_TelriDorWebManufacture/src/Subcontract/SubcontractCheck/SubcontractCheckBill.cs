@@ -1,23 +1,17 @@
 using Galbenia.Dependency;
-using Galbenia.Web.Script.Dto;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.CommonModules;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.Script;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Manufacture.Control.DrpdSelManufacture_Vchkcode;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Billings;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.Manufacture.Core.Operator.Power;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Auditing;
@@ -32,7 +26,8 @@ using System.Data;
 using System.Linq;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.DomainModels;
+using TelriDor.DbConnection;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
 {
@@ -49,7 +44,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         /// </summary>
         public BillType BillTypes
         {
-            get { return BillType.SubcontractCheckBill; }
+            get { return BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE; }
         }
 
         public IPublicAppService PublicAppService { get; }
@@ -122,7 +117,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         /// <param name="dto"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Save)]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractStockCheckBillIndex_SaveDto dto)
         {
             ISubcontractBillManager manager = Resolve<ISubcontractBillManager>();
@@ -169,7 +164,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         /// </summary>
         /// <param name="enity"></param>
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudited)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SubcontractStockCheckBillIndex_SaveDto enity)
         {
             // Only the bill number and type are taken from the posted entity; the operator comes
@@ -315,7 +310,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillTypes);
         }
 
         [WebMethod]
@@ -355,7 +350,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         public FxGridColumnsConfigCollection GridColumnsConfig(FxGridConfigParams configParams)
         {
             FxGridColumnsConfigCollection collection = new FxGridColumnsConfigCollection();
-            DataTable dtControlRight = this.PublicAppService.GetBillGridVisibleControlRight(configParams.ConfigID, TelriDor.Web.Core.SessionManager.EID);
+            DataTable dtControlRight = this.PublicAppService.GetBillGridVisibleControlRight(configParams.ConfigID, TelriDor.Web.SessionManager.EID);
             var disableList = "stockmqty,stockqty,stockfloatqty,mqty,qty,floatqty,countmqty,countqty,countnqty".Split(',').ToList();
 
             if (dtControlRight != null)
@@ -372,11 +367,11 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
                         {
                             if (gridVisible == 1)
                             {
-                                collection.Add(datafield, DatafieldStatus.Disabled, DatafieldStatus.Visible);
+                                collection.Add(datafield, DatafieldStatus.ReadOnly, DatafieldStatus.Visible);
                             }
                             else if (gridVisible == 2)
                             {
-                                collection.Add(datafield, DatafieldStatus.Enable, DatafieldStatus.Visible);
+                                collection.Add(datafield, DatafieldStatus.Visible, DatafieldStatus.Visible);
                             }
                         }
                     }

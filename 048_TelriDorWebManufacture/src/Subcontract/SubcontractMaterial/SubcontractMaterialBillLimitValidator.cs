@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.Core.Sessions;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Pages;
 
@@ -32,13 +31,13 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterial
             switch (pi)
             {
                 case SubcontractMaterialBillPagePowerItem.SeePage:
-					BillType billtype = BillType.Subcontract_Bill;
+					BillType billtype = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
 					string webParentName = "Bill_SubcontractIndex";
 			
                     // Page access is checked against the subcontract bill type and its parent page
                     // name, with the bill, load and view limits; the bill number lets an existing
                     // bill be judged differently from a new one.
-                    return IsVisit((long)billtype, pageParams.BillNumberId, webParentName,
+                    return IsVisit((int)billtype, pageParams.BillNumberId, webParentName,
                         LimitSetting.LIMIT_SUBCONTRACTMATERIAL_BILL,
                         LimitSetting.LIMIT_SUBCONTRACTMATERIAL_BILL_LOAD,
                         LimitSetting.LIMIT_SUBCONTRACTMATERIAL_BILL_VIEW,

@@ -1,21 +1,15 @@
-using Galbenia.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.BillModule.GoodsSendDetailModule.Enum;
-using TelriDor.BillPublicService;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.BillSet;
-using TelriDor.Web.BillPublicService.Enum.BillTypeEnum;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Reports;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.UI.Widgets.ManageView;
 using System;
 using System.Data;
 using System.Web;
+using TelriDor.Web.CommonModules.Selectors;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
 {

@@ -1,12 +1,10 @@
 using Galbenia.Dependency;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Application.Sessions;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using System.Web;
-using System.Web.UI;
 
 namespace  TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
 {
@@ -29,7 +27,7 @@ namespace  TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
             }
             switch ((SubcontractOverFlowBillPagePowerItem)data.LimitEnum)
             {
-                case SubcontractOverFlowBillPagePowerItem.QueryPage:
+                case SubcontractOverFlowBillPagePowerItem.SeePage:
                     // 810 is passed to IsVisit along with the bill id and the index name; the
                     // bill, load and view flags decide whether the page opens.
                     return base.IsVisit(810, pageParams.BillNumberId, "Bill_SubcontractStockIndex", LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL, LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL_VIEW, true);

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.Security;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -27,7 +22,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractDiscount;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
 {
@@ -155,14 +149,14 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
         /// <returns></returns>
         [WebMethod]
         [MethodAuthority(SubcontractQCBillPagePowerItem.SaveDraft)]
-        [BillOperationLog]
+        [BillOperationLog(BillOperationType.Add)]
         public BillResultOutput Save(SubcontractQCBill_SaveDto input)
         {
             try
             {
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = this.SessionManager.EID;
+                    input.Reviser = SessionManager.EID;
                 }
 
                 return billManager.Save(new DefaultBillObjectMapper<SubcontractQCBill_SaveDto>(input, this.BillTypes));
@@ -185,12 +179,12 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
             try
             {
                 input.IfAudit = 1;
-                input.Auditor = this.SessionManager.EID;
+                input.Auditor = SessionManager.EID;
                 input.CheckTime = DateTime.Now;
 
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = this.SessionManager.EID;
+                    input.Reviser = SessionManager.EID;
                 }
 
                 return billManager.Save(new DefaultBillObjectMapper<SubcontractQCBill_SaveDto>(input, this.BillTypes));

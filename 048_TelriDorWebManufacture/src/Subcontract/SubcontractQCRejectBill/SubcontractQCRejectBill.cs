@@ -17,6 +17,8 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQCRejectBill.Dtos;
 using TelriDor.Web.Models;
 using System.Data;
+using TelriDor.Web.Core.Operator.Power;
+using ValidationException = TelriDor.Web.FrameWorks.Runtime.Validation.ValidationException;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
 {
@@ -27,7 +29,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
     {
         public BillType BillTypes
         {
-            get { return BillType.SubcontractQCReject; }
+            get { return BillType.SUBCONTRACT_REJECTBILL_VCHTYPE; }
         }
 
         public ISubcontractQCRejectBillAppService subcontractQCRejectBillAppService { get; }
@@ -88,12 +90,12 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
                         BillNumberId = this.pageParams.FromBillnumberId,
                         Ids = pageParams.FromIds,
                         FromOrderBillnumberIds = pageParams.FromOrderBillnumberIds,
-                        FromBillType = BillType.SubcontractQC.ToInt()
+                        FromBillType = BillType.SUBCONTRACT_QCBILL_VCHTYPE.ToInt()
                     });
             }
             else
             {
-                this.Context["Bill"] = PublicAppService.NewBill(BillType.SubcontractQCReject);
+                this.Context["Bill"] = PublicAppService.NewBill(BillType.SUBCONTRACT_REJECTBILL_VCHTYPE);
             }
             
             // IsShow set to 1 means display mode, which uses the other layout style and hides the
@@ -251,8 +253,8 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
         /// </summary>
         /// <param name="input"></param>
         /// <returns></returns>
-        [WebMethod, BillOperationLog(BillOperationType.SaveAs),
-            MethodAuthority(BuyInvoiceBillPagePowerItem.Default)]
+        [WebMethod, BillOperationLog(BillOperationType.Add),
+            MethodAuthority(SubcontractQCRejectBillPagePowerItem.SaveDraft)]
         public BillResultOutput Save(SubcontractQCRejectBillInput input)
         {
             try
@@ -261,7 +263,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCRejectBill
                 // as reviser; new bills leave it unchanged.
                 if (input.BillNumberID > 0)
                 {
-                    input.Reviser = Galbenia.Web.SessionManager.EID;
+                    input.Reviser = TelriDor.Web.SessionManager.EID;
                 }
 
                 // The in-memory copy is updated only after a successful save; a validation failure

@@ -1,18 +1,12 @@
-using Galbenia.Utility;
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.ResultOutput;
-using TelriDor.ResultOutput.Enum;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Contracts.Subcontract.Receive.Dto.InputDto;
-using TelriDor.Web.Manufacture.Contracts.Subcontract.Receive.Dto.OutputDto;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Preferences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -104,7 +98,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
     /// 委外收货单源头单据搜索参数
     /// </summary>
     [Serializable]
-    public class LoadSubcontractReceivePageParam : SelectBillPageBaseParams
+    public partial class LoadSubcontractReceivePageParam : SelectBillPageBaseParams
     {
         /// <summary>
         /// 客商类别

@@ -1,13 +1,12 @@
 using System;
 using System.Web;
-using System.Web.UI;
-using TelriDor.Tools;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.BillPublicService.Extensions;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
+using Galbenia.Web;
+using Galbenia.Web.Ajax;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeMaterial
 {
@@ -51,7 +50,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeMaterial
             // This fills the audit-state filter, with the argument set to false.
             item.AddContext("auditlist", auditBindList(), false);
         }
-        [Ajax.WebMethod]
+        [WebMethod]
         public BillLoadUrl GetLoadUrl(int billtype)
         {
             return SelectorUtilsService.GetLoadUrl(billtype);

@@ -1,9 +1,6 @@
 using System;
 using System.Web;
-using System.Web.UI;
-using Galbenia.Web.Data;
 using Galbenia.Web.Script;
-using TelriDor.Web.BillPublicService.Extensions;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -12,6 +9,8 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 
 using JalviTec.ORM;
+using Galbenia.Web;
+using Galbenia.Web.Ajax;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
 {
@@ -131,7 +130,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
             }
             return list;
         }
-        [Ajax.WebMethod]
+        [WebMethod]
         public BillLoadUrl GetLoadUrl(int billtype)
         {
             return SelectorUtilsService.GetLoadUrl(billtype);

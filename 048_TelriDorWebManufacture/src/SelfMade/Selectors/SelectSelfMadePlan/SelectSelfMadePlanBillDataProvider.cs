@@ -4,8 +4,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Tools;
-using TelriDor.Web.BillPublicService.Services;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 
@@ -75,7 +73,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
             var qdt = new DataTable();
             using (var dbContext = DbContextFactory.Create())
             {
-                qdt = dbContext.QueryDataTable("Web_LoadPlanBillIndex", pars, commandType: CommandType.StoredProcedure, filterDeleted: true);
+                qdt = dbContext.QueryDataTable("Web_LoadPlanBillIndex", pars, commandType: CommandType.StoredProcedure);
 
             }
             return qdt;

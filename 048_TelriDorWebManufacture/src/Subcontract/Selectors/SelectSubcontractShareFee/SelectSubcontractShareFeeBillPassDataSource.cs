@@ -2,14 +2,11 @@ using System;
 using System.Data;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.BaseModules.Utils.Reports;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Models;
-using TelriDor.Web.BaseModules.Utils.Resources;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.Common;
 
 namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractShareFee
 {
@@ -19,7 +16,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractShareF
     /// </summary>
     [Serializable]
     public class SelectSubcontractShareFeeBillPassDataSource
-        : Core.DataProviderQuery.ReportMemoryDataSource<SelectSubcontractShareFeeBillPassPageParams>
+        : TelriDor.Web.Core.DataProviderQuery.ReportMemoryDataSource<SelectSubcontractShareFeeBillPassPageParams>
     {
         public SelectSubcontractShareFeeBillPassDataSource(SelectSubcontractShareFeeBillPassPageParams pageParams)
             : base(DbConnection.ConnectionUtils.GetSessionConnectionString, pageParams,false)
@@ -94,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractShareF
     /// </summary>
     [Serializable]
     [EntityClass(LowerCaseKey = true)]
-    public class SelectSubcontractShareFeeBillPassPageParams : Core.Pages.SelectBillPageBaseParams
+    public class SelectSubcontractShareFeeBillPassPageParams : TelriDor.Web.Core.Pages.SelectBillPageBaseParams
     {
         public string BillNumberId { get; set; } = string.Empty;
         public string Bid { get; set; } = string.Empty;
