@@ -25,6 +25,12 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         /// </summary>
         private DateTime mintime { get; set; }
 
+        public GenerateSuggestions(IUserIdentifier userIdentifier, IDbContextFactory dbfactory)
+        {
+            _userIdentifier = userIdentifier;
+            _dbfactory = dbfactory;
+        }
+
         #endregion
 
         /// <summary>
