@@ -4,18 +4,9 @@ using System.Linq.Expressions;
 using System.Data;
 using System.Linq;
 using TelriDor.DbConnection;
-using TelriDor.Web.Manufacture.Core.Domain.BillSolution.Repository;
-using TelriDor.Web.Manufacture.Core.Domain.InvolveMe;
 using TelriDor.Web.Models;
-using TelriDor.Web.Manufacture.Core.Domain.BillDataResult;
-using TelriDor.Properties;
 using Galbenia.Web.Script;
-using TelriDor.Web.Manufacture.Core.Domain.BillSolution.Enum;
-using TelriDor.ConfigManage.Domain;
-using TelriDor.ConfigManage.Domain.Repository;
-using TelriDor.Logger;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Repository;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity;
 using TelriDor.Web.FrameWorks;
 

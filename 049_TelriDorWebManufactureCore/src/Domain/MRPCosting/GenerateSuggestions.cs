@@ -5,7 +5,6 @@ using System.Linq;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Inventory;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity;
 using TelriDor;

@@ -1,20 +1,9 @@
 using Galbenia;
-using Galbenia.Ddd;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Multilingual;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.DataSources;
-using TelriDor.Web.Core.Enums;
-using TelriDor.Web.Core.ERPServices;
-using TelriDor.Web.Interface;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core.Entitys;
-using TelriDor.Web.Manufacture.Core.IRepository;
-using TelriDor.Web.Manufacture.Core.Repository;
-using TelriDor.Web.Manufacture.Core.Service.REST.Request.Person;
-using TelriDor.Web.Manufacture.Core.Service.REST.Response.Person;
-using TelriDor.Web.Services;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex

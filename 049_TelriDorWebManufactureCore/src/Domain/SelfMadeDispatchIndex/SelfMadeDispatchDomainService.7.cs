@@ -11,11 +11,8 @@ using System.Data;
 using TelriDor;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Caches;
-using TelriDor.Web.DbLayer.BentityService;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.BillPublicService.Services;
-using TelriDor.Web.BillPublicService.Dtos.BillNumber;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Entitys;
@@ -28,10 +25,7 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive;
-using TelriDor.Web.BillPublicService.Dtos.BillTrace;
-using TelriDor.Config.Handle;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch;
-using TelriDor.Web.Manufacture.Core.Services.SelfMadeDispatchIndex;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 {

@@ -1,6 +1,5 @@
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Rbac;
 using TelriDor.Repository;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
@@ -13,8 +12,6 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using Galbenia.Dependency;
-using TelriDor.Web.Common;
-using TelriDor.Web.BasicData.IService;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing
 {

@@ -1,11 +1,9 @@
-using TelriDor.Web.BillPublicService.Bill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.DbConnection;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack.LoadBill;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Constants;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterialBack
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 
-using TelriDor.Serializations;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 

@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations;
 
 using TelriDor;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Serializations;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 

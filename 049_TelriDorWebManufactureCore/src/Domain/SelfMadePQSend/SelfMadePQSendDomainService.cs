@@ -1,8 +1,6 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Extensions;
-using TelriDor.Web.BasicConfigModules.Domain.Entities;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules.BillHelper;
@@ -10,8 +8,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Core.Inventory.Domain;
-using TelriDor.Web.CoreModules.Core.Inventory.Repository;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using System;

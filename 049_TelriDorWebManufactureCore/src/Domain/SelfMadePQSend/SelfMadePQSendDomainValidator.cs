@@ -1,4 +1,3 @@
-using Galbenia.Extensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Core.Billings.Exceptions;

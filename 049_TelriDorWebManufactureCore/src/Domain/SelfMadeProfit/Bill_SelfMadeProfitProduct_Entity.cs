@@ -1,6 +1,5 @@
 using System;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CoreModules.UI.MapperFilter;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit

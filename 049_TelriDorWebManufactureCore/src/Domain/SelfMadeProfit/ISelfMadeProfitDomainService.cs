@@ -1,7 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Domain.Bill;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit

@@ -1,28 +1,12 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.CoreModules.Core.Models;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Models;
-using TelriDor.Core;
-using TelriDor.Web.Core.Accounts;
-using TelriDor.Web.Core.Bills;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Caches.Basic;
 using TelriDor.Web.Config;
-using TelriDor.Repository.Applications;
-using TelriDor.Repository.Commons.Bills;
-using TelriDor.Repository.Commons.Bills.Services;
-using TelriDor.Repository.Commons.Seriese;
-using TelriDor.Repository.SystemUsers;
-using TelriDor.Repository.UI;
-using TelriDor.Repository.Commons.Bills.Batchs;
 using TelriDor.Web.Manufacture.Core.Domain;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Repository.Commons.Bills.PrintTemplates;
-using TelriDor.Web.ExcelConfig.Domains;
-using TelriDor.Repository.Account;
-using TelriDor.Repository.Accounts;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
 {

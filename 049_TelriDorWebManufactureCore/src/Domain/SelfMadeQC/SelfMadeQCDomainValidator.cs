@@ -5,16 +5,10 @@ using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
-using TelriDor.Serializations;
-using TelriDor.Utilities;
 using TelriDor.Web.Models;
 using Galbenia;
-using Galbenia.ResultHandlers;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Data;
-using TelriDor.BillRuleEngine;
-using TelriDor.Web.BillPublicService.Lock;
 using TelriDor.Repository;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC

@@ -6,13 +6,9 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.Caches;
-using TelriDor.Web.CoreModules.Basic.OtherInfoDomain;
-using TelriDor.Web.CoreModules.Basic.StypeDomain.Validations;
 
 using TelriDor.Repository;
-using TelriDor.Repository.Electroning;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.WebRequest.ModelHandles;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;

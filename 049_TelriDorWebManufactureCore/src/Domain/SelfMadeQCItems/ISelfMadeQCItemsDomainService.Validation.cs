@@ -5,16 +5,12 @@ using TelriDor.Web.Caches;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.CoreModules.Basic.OtherInfoDomain;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Repository.Electroning;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.Core.WebRequest.ModelHandles;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Extensions;
 using AutoMapper;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCItems

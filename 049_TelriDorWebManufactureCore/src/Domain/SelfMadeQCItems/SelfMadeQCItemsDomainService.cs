@@ -6,18 +6,13 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.CoreModules.Basic.OtherInfoDomain;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Repository.Electroning;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.Core.WebRequest.ModelHandles;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
-using TelriDor.Web.Core.Domain.UserDefine.Entity;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Extensions;
 using AutoMapper;
 using JalviTec.ORM;
 

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dependency;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -16,9 +15,7 @@ using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.CommonData;
 using Galbenia.Dependency;
-using TelriDor.Web.Manufacture.Core.Domain.SelfMade;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject

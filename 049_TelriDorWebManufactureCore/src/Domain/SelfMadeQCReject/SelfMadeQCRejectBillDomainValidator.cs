@@ -3,16 +3,9 @@ using System.Linq;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
-using TelriDor.Web.CoreModules.UI.BaseForm.Service;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Core.Common.BillNumber;
-using TelriDor.Web.CoreModules.Core.Common.TaskReach.Entity;
-using TelriDor.Web.CoreModules.Core.Common.StorageMgt;
-using TelriDor.Web.CoreModules.Core.Common.SerialMgt;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.WebCache;
-using TelriDor.Web.Core.Cache.Entities.SystemParams;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
 {

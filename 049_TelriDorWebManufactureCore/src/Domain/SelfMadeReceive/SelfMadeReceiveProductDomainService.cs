@@ -3,7 +3,6 @@ using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.Serial.Entity;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Domain.Entities;
 using System.Collections.Generic;
 using System.Data;
 

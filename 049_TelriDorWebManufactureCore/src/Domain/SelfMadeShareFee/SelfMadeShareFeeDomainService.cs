@@ -14,7 +14,6 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee.Dto.InDto;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Models;
-using TelriDor.Web.Manufacture.Core.Domain.MadeInvoice.Entity;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService.UserDefine;
 using System.Data;

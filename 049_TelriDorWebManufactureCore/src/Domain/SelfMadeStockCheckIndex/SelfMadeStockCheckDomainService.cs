@@ -2,7 +2,6 @@ using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Entles;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Manufacture.Core.Entitys;
@@ -12,8 +11,6 @@ using System.Linq;
 using System.Text;
 using TelriDor.DbConnection;
 using TelriDor.Web.Models;
-using TelriDor.Extensions;
-using TelriDor.Caches;
 using Galbenia.Dependency;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockCheckIndex

@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Core.Domain;
 using System;
 using JalviTec.ORM;
 

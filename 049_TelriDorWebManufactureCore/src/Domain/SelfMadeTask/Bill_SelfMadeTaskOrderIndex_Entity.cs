@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Core.Domain;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Core.Domain;
-using TelriDor.Web.Core.Core.Tools.DapperExtensions;
 using System.Data;
 using JalviTec.ORM;
 

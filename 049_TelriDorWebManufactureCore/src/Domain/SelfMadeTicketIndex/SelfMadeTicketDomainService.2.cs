@@ -5,29 +5,20 @@ using System.Collections.Generic;
 using Galbenia.Dependency;
 
 using TelriDor.Web.BillPublicService.BillCodes;
-using TelriDor.Web.BillPublicService.RWKCStatus.Dtos;
-using TelriDor.Web.BillPublicService.RWKCStatus.Input;
-using TelriDor.Web.BillPublicService.BillWriteStatus;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Exceptions;
-using TelriDor.Web.Entities;
-using TelriDor.Web.FrameWorks.Runtime.Validation.DataBaseTypeConverter;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.CoreModules.Models;
-using TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex.Input;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using System.Data;
 using Dapper;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.InventoryManager;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex

@@ -1,9 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor;
-using TelriDor.UIAS;
-using TelriDor.UIAS.Configuration;
-using TelriDor.UIAS.Exceptions;
-using TelriDor.Web.BillPublicService.BasicData;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.Config;
@@ -13,7 +9,6 @@ using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
-using IMS.Primitives.ExceptionHandling;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,7 +16,6 @@ using System.Linq;
 using System.Text;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
-using IMS.Primitives.Base;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex
 {

@@ -2,7 +2,6 @@ using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Attributes;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;

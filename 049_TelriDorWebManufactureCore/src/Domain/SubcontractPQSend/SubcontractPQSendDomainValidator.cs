@@ -5,7 +5,6 @@ using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Prints.BillPrintSelect;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
 {

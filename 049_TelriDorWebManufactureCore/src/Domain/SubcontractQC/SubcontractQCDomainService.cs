@@ -1,6 +1,5 @@
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys;
-using TelriDor.Repository.Extentions;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;

@@ -2,7 +2,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.Language.LangResources;
 using TelriDor.Web.BillPublicService.CommonDomain;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQC

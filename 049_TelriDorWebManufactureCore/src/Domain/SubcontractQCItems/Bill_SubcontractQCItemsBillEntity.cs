@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TelriDor;
 using TelriDor.Repository.Entitys;
-using TelriDor.Repository.Filters;
 using TelriDor.Web.Models;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;

@@ -1,4 +1,3 @@
-using TelriDor.Web.Language.LangResources;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;

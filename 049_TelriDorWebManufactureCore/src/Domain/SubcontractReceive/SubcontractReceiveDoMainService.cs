@@ -1,5 +1,4 @@
 using Galbenia.Dependency;
-using Galbenia.Kernel;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys;
@@ -7,7 +6,6 @@ using TelriDor.Repository.Entitys.Bas;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Application.UpBill;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Models.Bill;

@@ -7,24 +7,18 @@ using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.BillPublicService.VoucherDomain;
 using TelriDor;
-using TelriDor.Utils;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Helpers;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee.Entity;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Dto.Output;
-using TelriDor.Web.Models.TableModels;
 using JalviTec.ORM;
-using TelriDor.Web.Utils;
 
 #endregion
 

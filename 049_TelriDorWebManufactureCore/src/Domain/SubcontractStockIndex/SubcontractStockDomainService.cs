@@ -14,7 +14,6 @@ using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.BillPublicService.Serial.Entity;
-using TelriDor.Web.BillPublicService.Product;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex
 {

@@ -1,7 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.BillCode;
-using TelriDor.Web.BillPublicService.BillResult;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
@@ -10,13 +8,10 @@ using TelriDor.Web.Models;
 using System.Linq;
 using System;
 using System.Data;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Contracts;
 using TelriDor.Web.Core.Billings.Exceptions;
 using System.Text;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask;
-using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Contracts.Inputs;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos;
-using TelriDor.Web.BillPublicService.BillFilter;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
 {

@@ -1,5 +1,4 @@
 using System;
-using TelriDor.Web.Core.Billings.Pages;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM

@@ -1,6 +1,5 @@
 using System;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Billings.Pages;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM

@@ -8,8 +8,6 @@ using System.Data;
 using System.Web;
 using TelriDor.Web.Manufacture.Core.Domain.Base.WorkGroup;
 using Galbenia.Web.Ajax;
-using System.Web.Http;
-using Galbenia.Web.Script.Json;
 using TelriDor.Web.BasicConfigModules;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.Equipment

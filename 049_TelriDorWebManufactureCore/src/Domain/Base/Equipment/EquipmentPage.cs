@@ -1,7 +1,5 @@
-using Galbenia.Net;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Json;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.Core.Pages;

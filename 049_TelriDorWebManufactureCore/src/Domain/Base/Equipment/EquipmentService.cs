@@ -1,7 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Web.Manufacture.Core.Caching;
-using TelriDor.Web.Manufacture.Core.Domain.Base.WorkGroup.ResourceSet;
 using System.Linq;
 using System.Data;
 using Galbenia.Web.Script;

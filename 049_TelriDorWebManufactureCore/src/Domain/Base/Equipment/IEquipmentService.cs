@@ -1,9 +1,5 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
-using TelriDor.Web.Manufacture.Core.Application.Base.Equipment.Dtos;
-using TelriDor.Web.Manufacture.Core.Application.Base.Equipment.Dtos.EquipmentModel;
-using TelriDor.Web.Manufacture.Core.Domain.Base.Equipment.Entity;
-using TelriDor.Web.Manufacture.Core.Domain.Domain.Base.Equipment.Repository;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.Equipment

@@ -6,11 +6,9 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using Grasp.Web.Business.Common;
 using Galbenia.Web.Script;
 using System.Data;
 using TelriDor.Web.Manufacture.Core.Domain.Base.Procedure;
-using System.Web.UI;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.Procedure
 {

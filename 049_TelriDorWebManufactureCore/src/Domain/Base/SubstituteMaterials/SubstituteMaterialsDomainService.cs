@@ -7,10 +7,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Query;
 using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterials.Entity;
 

@@ -1,8 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.Core.Channels;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;

@@ -2,22 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Galbenia.ComponentModel;
 using Galbenia.Dependency;
-using Galbenia.Reflection;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Serialization;
-using TelriDor.Caching;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using System.Data;
-using TelriDor.Language;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.FrameWorks.Cache;
 using TelriDor.Web.FrameWorks.Dtos;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.WType

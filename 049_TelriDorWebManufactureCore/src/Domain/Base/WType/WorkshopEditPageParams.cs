@@ -3,7 +3,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Base.Common;
-using TelriDor.Web.Core.Channels;
 using TelriDor.Web.Core.Pages;
 using JalviTec.ORM;
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.WType

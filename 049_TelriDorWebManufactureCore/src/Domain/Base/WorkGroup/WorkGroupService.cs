@@ -6,10 +6,7 @@ using System.Data;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using System.Dynamic;
-using TelriDor.Web.Manufacture.Core.Entities.Base.Procedure;
-using System.Web.UI;
 using Galbenia.Web.Script;
-using Grasp.Web.Business.Common;
 
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.WorkGroup

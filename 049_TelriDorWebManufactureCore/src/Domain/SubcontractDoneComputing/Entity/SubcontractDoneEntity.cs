@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using TelriDor.Enums;
-using TelriDor.Models;
 
 using Galbenia.Web.Ajax;
 
