@@ -64,7 +64,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRP
             {
                 BillNumberid = model.BillNumberID,
                 BillDate = model.BillDate,
-                Type = MsgType.Successful,
+                Type = MsgType.WithOk,
                 Message = str
             };
         }

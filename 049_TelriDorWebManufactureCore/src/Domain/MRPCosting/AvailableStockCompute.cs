@@ -526,7 +526,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
             IHashObjectList list = new HashObjectList();
             // Every getter opens its own tenant-scoped connection, so each enabled source costs
             // one round trip.
-            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BillSolution))
+            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -561,7 +561,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private IHashObjectList GetWorkShopQty(bool ifusematerialitem, string wids, DataTable dt)
         {
             IHashObjectList list = new HashObjectList();
-            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BillSolution))
+            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -594,7 +594,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private IHashObjectList GetSubcontractQty(bool ifusematerialitem, string subcontractbids, DataTable dt)
         {
             IHashObjectList list = new HashObjectList();
-            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BillSolution))
+            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -626,7 +626,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private IHashObjectList GetBuyOrderQty(bool ifusematerialitem, string kids, bool ifreachdate, bool ifbuyoverdue, DataTable dt)
         {
             IHashObjectList list = new HashObjectList();
-            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BillSolution))
+            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -659,7 +659,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private IHashObjectList GetProductQty(bool ifusematerialitem, bool ifenddate, DataTable dt)
         {
             IHashObjectList list = new HashObjectList();
-            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BillSolution))
+            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -693,7 +693,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private IHashObjectList GetAllotQty(bool ifusematerialitem, string kids, DataTable dt)
         {
             IHashObjectList list = new HashObjectList();
-            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BillSolution))
+            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -724,7 +724,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private IHashObjectList GetSaleOrderQty(bool ifusematerialitem, string kids, bool ifsaleoverdue, DataTable dt)
         {
             IHashObjectList list = new HashObjectList();
-            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BillSolution))
+            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -756,7 +756,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private IHashObjectList GetOccupyQty(bool ifusematerialitem, string kids, DataTable dt)
         {
             IHashObjectList list = new HashObjectList();
-            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BillSolution))
+            using (var db = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {

@@ -8,6 +8,7 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity;
 using TelriDor;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
 {
@@ -472,7 +473,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         {
             var result = new List<MRPPtypeInfo>();
             // Opens a new inventory connection for the current tenant on every call.
-            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Inventory))
+            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -881,7 +882,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
             DateTime result = startdate;
             // GetBuyDate and GetWorkDay each open a connection, so every dated suggestion makes
             // several database round trips.
-            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Inventory))
+            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -920,7 +921,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private DateTime GetWorkDay(DateTime requiredate)
         {
             DateTime result = requiredate;
-            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Inventory))
+            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {

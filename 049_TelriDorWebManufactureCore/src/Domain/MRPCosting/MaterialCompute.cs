@@ -266,7 +266,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private List<MRPReportBillEntity> GetStandardBomMaterials(string kids, int level, int pardetailid, int parpid, decimal parqty, DateTime requiredate, DateTime computebillrequiredate, string frombillnumberid, string frombilltype, string frombillid, int maxdetailid, long itemid, string itemname, bool ifusematerialitem)
         {
             List<MRPReportBillEntity> list = new List<MRPReportBillEntity>();
-            using (var conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BOM))
+            using (var conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -315,7 +315,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private List<MRPReportBillEntity> GetOrderBomMaterials(int level, int pardetailid, int parpid, decimal parqty, string frombillnumberid, string frombilltype, string frombillid, DateTime requiredate, DateTime computebillrequiredate, long bomid, int maxdetailid, long bomdetailid, long itemid, string itemname, bool ifusematerialitem)
         {
             List<MRPReportBillEntity> list = new List<MRPReportBillEntity>();
-            using (var conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BOM))
+            using (var conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -363,7 +363,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private List<MRPReportBillEntity> GetSubstituteMaterials(string kids, int bomid, BOMType bomtype, int pid, decimal requireqty, string frombillnumberid, string frombilltype, string frombillid)
         {
             List<MRPReportBillEntity> list = new List<MRPReportBillEntity>();
-            using (var conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.BOM))
+            using (var conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {

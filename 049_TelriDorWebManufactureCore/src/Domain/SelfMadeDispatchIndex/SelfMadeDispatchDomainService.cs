@@ -145,7 +145,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             return new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.BillSave,
+                Type = MsgType.WithOk,
                 Message = strMsg,
                 BillCode = entity.BillCode,
             };

@@ -29,6 +29,7 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
 {
@@ -171,7 +172,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
             return new BillHandleResult
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.OK,
+                Type = MsgType.WithOk,
                 Message = message
             };
         }
@@ -576,7 +577,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     //5.返回成功！
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.OK,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "移交成功！",
                         ID = multiHandOverID
@@ -736,7 +737,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     }
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.OK,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "移交保存成功！"
                     });
@@ -1130,14 +1131,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     b = false;
                 }
                 if (b == false || loaddto == null)
-                    return new BillResultOutput(new BillHandleResult { Type = MsgType.Warning, State = BillHandleState.Failed, Message = "单据不存在！" });
+                    return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, State = BillHandleState.Error, Message = "单据不存在！" });
                 // Tickets are only generated from audited handover bills.
                 if (loaddto.IfAudit == 0)
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Warning,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据未审核，无法生单!"
                     });
                 }
@@ -1416,7 +1417,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                 //排除已工票记录的明细
                 inputdto.Details.RemoveAll(t => t.ReportQty <= 0);
                 if (inputdto.Details.Count <= 0)
-                    return new BillResultOutput(new BillHandleResult { Type = MsgType.Warning, State = BillHandleState.Failed, Message = "没有可生成的工票！" });
+                    return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, State = BillHandleState.Error, Message = "没有可生成的工票！" });
 
                 //判断是否要弹出一个不合格选择框
                 if (IfShowModal)
@@ -1430,7 +1431,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
 
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.OK,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "有可生成的工票！",
                         MetaData = string.Join(",", billids1)
@@ -1555,7 +1556,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     BillOperationLogHandler.RecordBillOperationLog(output.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.ReportBalance2: BillOperationType.Convert);
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.OK,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "已生成工票【" + inputdto.BillCode + "】",
                         BillCode = inputdto.BillCode,

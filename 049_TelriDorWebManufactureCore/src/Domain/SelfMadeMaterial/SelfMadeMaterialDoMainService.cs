@@ -149,7 +149,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterial
             return new BillHandleResult
             {
                 BillNumberid = doMainEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = strMsg,
                 State = BillHandleState.成功
             };

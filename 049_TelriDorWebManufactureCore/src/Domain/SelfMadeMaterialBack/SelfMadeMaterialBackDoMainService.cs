@@ -148,7 +148,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterialBack
             return new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = successMsg,
                 State = BillHandleState.Success
             };

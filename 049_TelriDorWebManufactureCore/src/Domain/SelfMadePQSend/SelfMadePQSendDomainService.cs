@@ -61,7 +61,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
             return new BillHandleResult
             {
                 BillNumberid = billEntity.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = message
             };
         }
@@ -366,7 +366,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.HandleResult.Message,
-                        State = BillHandleState.Failure
+                        State = BillHandleState.Error
                     };
                 }
                 catch (Exception ex)
@@ -376,7 +376,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.Message,
-                        State = BillHandleState.Failure
+                        State = BillHandleState.Error
                     };
                 }
             }

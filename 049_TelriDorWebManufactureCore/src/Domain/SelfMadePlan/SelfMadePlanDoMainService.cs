@@ -88,7 +88,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePlan
             SaveCore(context);
 
             string msg = string.Format("编号为：{0}的单据保存成功！", entity.BillCode);
-            return new BillHandleResult() { BillNumberid = entity.BillNumberID, Type = MsgType.Success, Message = msg };
+            return new BillHandleResult() { BillNumberid = entity.BillNumberID, Type = MsgType.WithOk, Message = msg };
         }
 
         #region 保存单据

@@ -80,7 +80,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
             var result = new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.Suceess,
+                Type = MsgType.WithOk,
                 Message = message,
             };
 

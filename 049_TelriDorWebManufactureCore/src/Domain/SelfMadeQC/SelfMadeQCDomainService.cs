@@ -54,7 +54,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
 
             var message = string.Format("编号为：{0}的单据保存成功！", orderBill_Entity.BillCode);
 
-            return new BillHandleResult { BillNumberid = orderBill_Entity.BillNumberId, Type = MsgType.success, Message = message };
+            return new BillHandleResult { BillNumberid = orderBill_Entity.BillNumberId, Type = MsgType.WithOk, Message = message };
         }
         #endregion
 

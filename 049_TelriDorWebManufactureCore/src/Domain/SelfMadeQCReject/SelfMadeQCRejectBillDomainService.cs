@@ -43,7 +43,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
                 return new BillHandleResult
                 {
                     BillNumberid = doMainContext.Entity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"
                 };
             }

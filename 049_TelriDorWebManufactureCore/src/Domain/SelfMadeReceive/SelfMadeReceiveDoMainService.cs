@@ -21,6 +21,7 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
 {
@@ -159,7 +160,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
             return new BillHandleResult()
             {
                 BillNumberid = bill.BillNumberID,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = msg
             };
         }

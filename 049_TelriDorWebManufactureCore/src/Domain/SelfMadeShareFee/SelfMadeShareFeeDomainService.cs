@@ -120,7 +120,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeShareFee
       return new BillHandleResult
       {
         BillNumberid = entity.BillNumberID,
-        Type = MsgType.Info,
+        Type = MsgType.WithOk,
         Message = message,
         State = BillHandleState.Success
       };

@@ -72,7 +72,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockIndex
 
             string msg = string.Format("编号为：{0}的单据保存成功！", entity.BillCode);
             
-            return new BillHandleResult { BillNumberid = entity.BillNumberID, Type = MsgType.Success, Message = msg };
+            return new BillHandleResult { BillNumberid = entity.BillNumberID, Type = MsgType.WithOk, Message = msg };
         }
         
         /// <summary>

@@ -99,7 +99,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
             return new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = msg
             };
 

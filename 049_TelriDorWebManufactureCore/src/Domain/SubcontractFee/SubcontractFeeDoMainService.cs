@@ -106,7 +106,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractFee
             BillHandleResult result = new BillHandleResult
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = msg,
             };
             return result;

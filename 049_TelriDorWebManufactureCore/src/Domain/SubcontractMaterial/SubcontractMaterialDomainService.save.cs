@@ -41,7 +41,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractMaterial
             CheckBillDetails(context);
             SaveCore(context);
             string msg = $"编号为：{entity.BillCode}的单据保存成功！";
-            return new BillHandleResult { BillNumberid = (context.Entity as SubcontractMaterialBillIndex_Entity).BillNumberID, Type = MsgType.Success, Message = msg, State = BillHandleState.Success };
+            return new BillHandleResult { BillNumberid = (context.Entity as SubcontractMaterialBillIndex_Entity).BillNumberID, Type = MsgType.WithOk, Message = msg, State = BillHandleState.Success };
         }
 
         /// <summary>

@@ -61,7 +61,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
             return new BillHandleResult
             {
                 BillNumberid = doMainEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = msg
             };
         }

@@ -128,7 +128,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPlan
             // The success message includes the bill code, and the result carries the BillNumberID
             // that is now assigned.
             string message = string.Format("编号为：{0}的单据保存成功！", entity.BillCode);
-            return new BillHandleResult() { BillNumberid = entity.BillNumberID, Type = MsgType.Success, Message = message };
+            return new BillHandleResult() { BillNumberid = entity.BillNumberID, Type = MsgType.WithOk, Message = message };
         }
 
         #region 保存表

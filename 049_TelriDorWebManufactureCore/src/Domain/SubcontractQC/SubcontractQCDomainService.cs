@@ -60,7 +60,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQC
             return new BillHandleResult()
             {
                 BillNumberid = dto.BillNumberId,
-                Type = MsgType.success,
+                Type = MsgType.WithOk,
                 Message = msg
             };
         }

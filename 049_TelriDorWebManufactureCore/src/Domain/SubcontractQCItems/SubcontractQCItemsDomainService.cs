@@ -68,7 +68,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQCItems
             BillHandleResult handleResult = new BillHandleResult();
             //返回成功消息
             handleResult.BillNumberid = BillMaster.BillNumberId;
-            handleResult.Type = MsgType.Success;
+            handleResult.Type = MsgType.WithOk;
             handleResult.Message = "质检报告保存成功！";
             return handleResult;
         }

@@ -20,6 +20,7 @@ using System.Text;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractQC;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractTask;
 using JalviTec.ORM;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
 {
@@ -170,7 +171,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             return new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = Message
             };
         }

@@ -150,7 +150,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee
             var result = new BillHandleResult
             {
                 BillNumberid = model.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", model.BillCode),
                 State = BillHandleState.Save
             };

@@ -42,7 +42,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractStockCheckIndex
             return new BillHandleResult
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.success,
+                Type = MsgType.WithOk,
                 Message = msg,
             };
         }

@@ -81,7 +81,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex
             #endregion
 
             string message = string.Format("编号为：{0}的单据保存成功！", model.BillCode);
-            return new BillHandleResult { BillNumberid = model.BillNumberID, Type = TelriDor.Web.Core.Billings.MsgType.success, Message = message };
+            return new BillHandleResult { BillNumberid = model.BillNumberID, Type = TelriDor.Web.Core.Billings.MsgType.WithOk, Message = message };
         }
 
         private void CheckBillIndex(DomainEntityContext<Bill_SubcontractStockIndex_Entity> context)

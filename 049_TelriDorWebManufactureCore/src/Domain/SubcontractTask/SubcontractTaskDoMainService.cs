@@ -94,7 +94,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
             After_SaveCore(context);
 
             var msg = $"编号为：{Entity.BillCode}的单据保存成功！";
-            return new BillHandleResult { BillNumberid = Entity.BillNumberID, Type = MsgType.Success, Message = msg };
+            return new BillHandleResult { BillNumberid = Entity.BillNumberID, Type = MsgType.WithOk, Message = msg };
         }
 
         private void SaveCore(DomainEntityContext<Bill_SubcontractTaskOrderIndex_Entity> context)

@@ -251,17 +251,17 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
                 return new BillHandleResult
                 {
                     BillNumberid = Entity.BomId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号:{Entity.BomCode} 保存成功！",
-                    AuditStatu = Entity.IfAudit ? IfAuditStatus.Auditing : IfAuditStatus.Default
+                    AuditStatu = Entity.IfAudit ? IfAuditStatus.Auditing : IfAuditStatus.OriginalDraft
                 };
             else
                 return new BillHandleResult
                 {
                     BillNumberid = Entity.BomId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = Entity.IfAudit ? $"编号:{Entity.BomCode} 审核成功！" : $"编号:{Entity.BomCode} 反审核成功！",
-                    AuditStatu = Entity.IfAudit ? IfAuditStatus.Auditing : IfAuditStatus.Default
+                    AuditStatu = Entity.IfAudit ? IfAuditStatus.Auditing : IfAuditStatus.OriginalDraft
                 };
         }
 
@@ -302,7 +302,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
                 return new BillHandleResult
                 {
                     Type = string.IsNullOrEmpty(res.Item3) ?
-                        MsgType.Success : MsgType.PartWarning,
+                        MsgType.WithOk : MsgType.WithError,
                     Message = string.IsNullOrEmpty(res.Item3) ?
                         $"删除成功{res.Item2}条" :
                         $"删除成功{res.Item2}条;\r\n失败{res.Item1}条,原因:{res.Item3}"
@@ -339,7 +339,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
             return new BillHandleResult
             {
                 Type = string.IsNullOrEmpty(res.Item3) ?
-                    MsgType.Success : MsgType.PartWarning,
+                    MsgType.WithOk : MsgType.WithError,
                 Message = status == 0 ? (string.IsNullOrEmpty(res.Item3) ?
                     $"反审核成功{res.Item2}条" :
                     $"反审核成功{res.Item2}条;\r\n失败{res.Item1}条,原因:{res.Item3}") :
@@ -434,7 +434,7 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
             return new BillHandleResult
             {
                 BillNumberid = BomTypeEntity.BomTypeId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"类别:{BomTypeEntity.FullName} 保存成功！"
             };
         }
@@ -470,7 +470,7 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
             return new BillHandleResult
             {
                 BillNumberid = BomTypeEntity.BomTypeId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"类别:{BomTypeEntity.FullName} 修改成功！"
             };
         }
@@ -503,7 +503,7 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
             return new BillHandleResult
             {
                 BillNumberid = bomTypeId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"类别删除成功！"
             };
 

@@ -11,6 +11,7 @@ using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using System.Linq;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
 {

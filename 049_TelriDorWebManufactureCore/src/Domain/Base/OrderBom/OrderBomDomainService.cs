@@ -261,16 +261,16 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
             if (Entity.SaveOrAudit == 0)
             {
                 billHandleResult.BillNumberid = Entity.BomId;
-                billHandleResult.Type = MsgType.Success;
+                billHandleResult.Type = MsgType.WithOk;
                 billHandleResult.Message = string.Format("编号:{0} 保存成功！", Entity.BomCode);
-                billHandleResult.AuditStatu = Entity.IfAudit ? IfAuditStatus.Yes : IfAuditStatus.No;
+                billHandleResult.AuditStatu = Entity.IfAudit ? IfAuditStatus.AuditedPass : IfAuditStatus.OriginalDraft;
             }
             else
             {
                 billHandleResult.BillNumberid = Entity.BomId;
-                billHandleResult.Type = MsgType.Success;
+                billHandleResult.Type = MsgType.WithOk;
                 billHandleResult.Message = Entity.IfAudit ? string.Format("编号:{0} 审核成功！", Entity.BomCode) : string.Format("编号:{0} 反审核成功！", Entity.BomCode);
-                billHandleResult.AuditStatu = Entity.IfAudit ? IfAuditStatus.Yes : IfAuditStatus.No;
+                billHandleResult.AuditStatu = Entity.IfAudit ? IfAuditStatus.AuditedPass : IfAuditStatus.OriginalDraft;
             }
             return billHandleResult;
         }
@@ -302,7 +302,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
             }
             return new BillHandleResult
             {
-                Type = string.IsNullOrEmpty(result.Item3) ? MsgType.Success : MsgType.Error,
+                Type = string.IsNullOrEmpty(result.Item3) ? MsgType.WithOk : MsgType.WithError,
                 Message = string.IsNullOrEmpty(result.Item3) ? string.Format("删除成功{0}条", result.Item2) : string.Format("删除成功{0}条;\r\n失败{1}条,原因:{2}", result.Item2, result.Item1, result.Item3)
             };
         }
@@ -394,7 +394,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
             }
             return new BillHandleResult
             {
-                Type = string.IsNullOrEmpty(result.Item3) ? MsgType.Success : MsgType.Error,
+                Type = string.IsNullOrEmpty(result.Item3) ? MsgType.WithOk : MsgType.WithError,
                 Message = status == 0 ? (string.IsNullOrEmpty(result.Item3) ? string.Format("反审核成功{0}条", result.Item2) : string.Format("反审核成功{0}条;\r\n失败{1}条,原因:{2}", result.Item2, result.Item1, result.Item3)) : (string.IsNullOrEmpty(result.Item3) ? string.Format("审核成功{0}条", result.Item2) : string.Format("审核成功{0}条;\r\n失败{1}条,原因:{2}", result.Item2, result.Item1, result.Item3))
             };
         }

@@ -8,6 +8,7 @@ using JalviTec.ORM;
 using TelriDor.DbConnection;
 using System.Data;
 using TelriDor.Web.Manufacture.Core.Domain.Base.Procedure;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.Procedure
 {

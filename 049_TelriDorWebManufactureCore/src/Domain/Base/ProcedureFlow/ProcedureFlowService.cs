@@ -4,6 +4,7 @@ using System.Data;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.ProcedureFlow
 {

@@ -75,7 +75,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterials
             return new BillHandleResult
             {
                 BillNumberid = this.Entity.RefId,
-                Type = MsgType.Succeed,
+                Type = MsgType.WithOk,
                 Message = $"编号：{Entity.RelationshipCode} 保存成功!"
             };
         }
@@ -112,7 +112,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterials
 
             return new BillHandleResult
             {
-                Type = MsgType.Succeed,
+                Type = MsgType.WithOk,
                 Message = $"本次操作共删除{total}张，删除成功{failed}张,失败{total-failed}张!"
             };
         }

@@ -13,6 +13,7 @@ using TelriDor.Web.Config;
 using System.Data;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.FrameWorks.Dtos;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.WType
 {

@@ -7,6 +7,7 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using System.Dynamic;
 using Galbenia.Web.Script;
+using DbType = System.Data.DbType;
 
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.WorkGroup
