@@ -7,7 +7,7 @@ namespace TelriDor.Repository.Entitys
     /// </summary>
     [TableMapper("Bill_SubcontractPQIndex", "委外检验主表")]
     [Serializable]
-    public class Bill_SubcontractPQIndexEntity
+    public class Bill_SubcontractPQIndexEntity : IEntity, IModel
     {
         #region	构造函数
         /// <summary>

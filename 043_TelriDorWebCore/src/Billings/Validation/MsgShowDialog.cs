@@ -60,6 +60,12 @@ namespace TelriDor.Web.Core.Billings.Validation
         /// 其它的GridView
         /// </summary>
         /// <remarks>制造工序流程</remarks>
-        GridProcedureFlow
+        GridProcedureFlow,
+
+        // numbers not shown by the project: the manufacture bills' grids, whose ID is the lower-cased name (ManufactureValidationResultExtesions)
+        Product = 3950,
+        Meterial = 3951,
+        Base = 3952,
+        ProcedureFlow = 3953
     }
 }

@@ -13,6 +13,7 @@ using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
 {

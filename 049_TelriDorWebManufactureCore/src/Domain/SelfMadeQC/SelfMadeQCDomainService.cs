@@ -21,6 +21,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCItems;
+using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
 {

@@ -6,6 +6,7 @@ using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Billings.Exceptions;
+using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
 {

@@ -22,6 +22,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC;
 using DbType = System.Data.DbType;
+using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
 {
