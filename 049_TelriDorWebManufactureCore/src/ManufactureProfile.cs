@@ -36,6 +36,7 @@ using TelriDor.Web.Manufacture.Core.Domain.SubcontractQC;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractQCItems;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractQCReject;
 using TelriDor.Web.Manufacture.Core.Entitys;
+using Bill_SelfMadeQCFailBillEntity = TelriDor.Repository.Entitys.SelfMade.Bill_SelfMadeQCFailBillEntity;
 
 namespace TelriDor.Web.Manufacture.Core
 {
@@ -157,7 +158,7 @@ namespace TelriDor.Web.Manufacture.Core
             #endregion
 
             #region 委外制程检验单 Core
-            CreateEnityMap<SubcontractQCItemsBill_SaveDto, Bill_SubcontractQCItemsBillEntity>();//主表
+            CreateEnityMap<Application.SubcontractQCItems.SubcontractQCItemsBill_SaveDto, Bill_SubcontractQCItemsBillEntity>();//主表
             CreateEnityMap<SubcontractQCItemsBillDetail_SaveDto, Bill_SubcontractQCItemsBillDetailEntity>().ForMember(dest => dest.ShowOrder, opt =>
             {
                 //项次用前端传过来的

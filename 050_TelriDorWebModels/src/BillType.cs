@@ -1602,5 +1602,13 @@ namespace TelriDor.Web.Models
         /// </summary>
         ESTIMATE_CK_195 = 2801,
         #endregion
+        /// <summary>
+        /// 自制利润测算单 (numbers not shown by the project)
+        /// </summary>
+        SELFMADEPROFIT = 3750,
+        /// <summary>
+        /// 自制追加检验单（来源为送检单时的自定义字段） (numbers not shown by the project)
+        /// </summary>
+        SELFMADE_QCITEMSBILL_PQ = 3751,
     }
 }

@@ -21,7 +21,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             // IfGenerate marks the bill as generated, and it is saved through SaveWithNoValidate,
             // so no validation runs.
             dto.IfGenerate = true;
-            return service.SaveWithNoValidate(new DefaultBillObjectMapper<SelfMadeReceiveBillIndex_SaveDto>(dto, Models.BillType.GR_FX_MCG_WorkShopDDInstore_Enty));
+            return service.SaveWithNoValidate(new DefaultBillObjectMapper<SelfMadeReceiveBillIndex_SaveDto>(dto, Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE));
         }
         public BillResultOutput SaveHandOverBill(SelfMadeHandOverBillIndex_SaveDto dto, int EID, int TenantId)
         {
@@ -31,7 +31,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             dto.TenantId = TenantId;
             dto.CurrentEID = EID;
             dto.IfGenerate = true;
-            return service.SaveWithNoValidate(new DefaultBillObjectMapper<SelfMadeHandOverBillIndex_SaveDto>(dto, Models.BillType.GR_FX_WorkShopDDDispatchNewEnt));
+            return service.SaveWithNoValidate(new DefaultBillObjectMapper<SelfMadeHandOverBillIndex_SaveDto>(dto, Models.BillType.SELFMADE_HANDOVERBILL_VCHTYPE));
 
         }
     }

@@ -1114,9 +1114,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     new LoadBillInputDto
                     {
                         BillNumberID = billnumberID,
-                        BillType = BillType.Bill_SelfMadeHandOver
+                        BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE
                     },
-                    BillType.Bill_SelfMadeHandOver);
+                    BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                 SelfMadeHandOverBillIndex_LoadBillDto loaddto = null;
                 //单据不存在
                 bool b = true;
@@ -1148,9 +1148,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     new LoadBillInputDto
                     {
                         BillNumberID = -1,
-                        BillType = BillType.Bill_SelfMadeTicket
+                        BillType = BillType.SELFMADE_TICKET_VCHTYPE
                     },
-                    BillType.Bill_SelfMadeTicket);
+                    BillType.SELFMADE_TICKET_VCHTYPE);
                 var loaddto1 = billManager.NewBill<SelfMadeTicketBillIndex_LoadBillDto, LoadBillInputDto>(mapper1);
                 var inputdto = loaddto1.MapTo<SelfMadeTicketBillIndex_LoadBillDto, SelfMadeTicketBillIndex_SaveDto>(cfg => cfg.CreateMap<SelfMadeTicketBillIndex_LoadBillDto, SelfMadeTicketBillIndex_SaveDto>());
 
@@ -1236,9 +1236,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                         new LoadBillInputDto
                         {
                             BillNumberID = item.FromBillNumberID,
-                            BillType = BillType.Bill_SelfMadeDispatch
+                            BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE
                         },
-                        BillType.Bill_SelfMadeDispatch);
+                        BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     var dispatchloaddto = billManager.LoadBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(mapper2);
                     var dispatchdetail = dispatchloaddto.ProcedureFlows.Find(f => f.ID == item.FromBillID && f.BillNumberID == item.FromBillNumberID && f.BillType == item.FromBillType);
                     var dispatchdetail1 = dispatchloaddto.Details.Find(d => d.RelativeProductRowID == dispatchdetail.RelativeProductRowID);
@@ -1595,7 +1595,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
             dto.CurrentEID = EID;
             dto.IfGenerate = true;
             //生成工票
-            var mapper = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto, BillType.Bill_SelfMadeTicket);
+            var mapper = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto, BillType.SELFMADE_TICKET_VCHTYPE);
             return billManager.SaveWithNoValidate<SelfMadeTicketBillIndex_SaveDto>(mapper);
         }
 
@@ -1608,7 +1608,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
         {
             var billManager = FrameWorks.IocInstance.Resolve<ISelfMadeBillManager>();
             //生产领料申请单
-            var mapper = new DefaultBillObjectMapper<SelfMadeReceiveBillIndex_SaveDto>(dto, BillType.Bill_SelfMadeReceive);
+            var mapper = new DefaultBillObjectMapper<SelfMadeReceiveBillIndex_SaveDto>(dto, BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             return billManager.SaveWithNoValidate<SelfMadeReceiveBillIndex_SaveDto>(mapper);
         }
         #endregion

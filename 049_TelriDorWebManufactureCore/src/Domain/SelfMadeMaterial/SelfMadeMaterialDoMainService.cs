@@ -151,7 +151,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterial
                 BillNumberid = doMainEntity.BillNumberID,
                 Type = MsgType.WithOk,
                 Message = strMsg,
-                State = BillHandleState.成功
+                State = BillHandleState.Success
             };
         }
 

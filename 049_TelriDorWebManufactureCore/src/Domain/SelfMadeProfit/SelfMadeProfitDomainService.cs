@@ -384,7 +384,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
             SqlDbParameters dbp = new SqlDbParameters();
             dbp.Add("@BillNumberID", BillNumberID);
             dbp.Add("@DetailID", DetailID);
-            dbp.Add("@BillType", BillType.加工利润分析单);
+            dbp.Add("@BillType", BillType.SELFMADEPROFIT);
             var prods = dbContext.Query<SelfMadeProfitBillProduct_LoadBillDto>("[Gp_ProfitLoadUpBill_OrderBillIndex]", dbp, dbContext.Transaction, commandType: CommandType.StoredProcedure).ToList();
             // The product query provides the header values for the new analysis. With no rows the
             // source document counts as missing, and nothing else is loaded.
@@ -473,7 +473,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
             SqlDbParameters dbp = new SqlDbParameters();
             dbp.Add("@BillNumberID", BillNumberID);
             dbp.Add("@DetailID", DetailID);
-            dbp.Add("@BillType", BillType.产成品生产计划单);
+            dbp.Add("@BillType", BillType.SELFMADE_PLAYBILL_VCHTYPE);
             var prods = dbContext.Query<SelfMadeProfitBillProduct_LoadBillDto>("[Gp_LoadUpBill_PlanBillIndex]", dbp, dbContext.Transaction, commandType: CommandType.StoredProcedure).ToList();
 
 
@@ -504,7 +504,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
             result.DDeleted = prods[0].DDeleted;
             result.Products = prods;
             //耗用明细
-            var details = dbContext.Query<SelfMadeProfitBillDetail_LoadBillDto>("[Gp_LoadUpBill_PlanBillDetail]", new { DetailID, Billtype = BillType.产成品生产计划单, Iflastbomcost = IfGetLastMatr, BomBillType = BillType.产成品BOM单 }, dbContext.Transaction, commandType: CommandType.StoredProcedure).ToList();
+            var details = dbContext.Query<SelfMadeProfitBillDetail_LoadBillDto>("[Gp_LoadUpBill_PlanBillDetail]", new { DetailID, Billtype = BillType.SELFMADE_PLAYBILL_VCHTYPE, Iflastbomcost = IfGetLastMatr, BomBillType = BillType.BOM_ING }, dbContext.Transaction, commandType: CommandType.StoredProcedure).ToList();
 
 
             result.Details = details;

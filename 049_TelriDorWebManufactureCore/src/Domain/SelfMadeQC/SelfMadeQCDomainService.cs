@@ -22,6 +22,7 @@ using System.Linq;
 using System.Text;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCItems;
 using JalviTec.ORM;
+using TelriDor.Repository.Entitys.SelfMade;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
 {

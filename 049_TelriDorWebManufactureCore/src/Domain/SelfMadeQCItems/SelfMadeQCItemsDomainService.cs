@@ -65,7 +65,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCItems
             return new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberId,
-                Type = MsgType.成功,
+                Type = MsgType.WithOk,
                 Message = "质检报告保存成功！"
             };
         }

@@ -63,7 +63,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
             {
                 #region 加载单表单据
                 var param = new SqlDbParameters();
-                param.Add("@billtype", BillType.生产领料任务单);
+                param.Add("@billtype", BillType.SELFMADE_TASKBILL_VCHTYPE);
                 param.Add("@billnumberid", BillNumberID.Split(',')[0]);
 
                 entity = db.Query<SelfMadeReceiveBillIndex_LoadBillDto>(@"
@@ -514,7 +514,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
             {
                 #region 加载单表单据
                 var param = new SqlDbParameters();
-                param.Add("@billtype", BillType.返工任务单);
+                param.Add("@billtype", BillType.SELFMADE_TASKBILL_VCHTYPE);
                 param.Add("@billnumberid", BillNumberID.Split(',')[0]);
 
                 entity = db.Query<SelfMadeReceiveBillIndex_LoadBillDto>(@"
@@ -574,7 +574,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
         .InnerJoin<EmployeeEntity>((a, b) => a.EID == b.EID)
         .InnerJoin<DtypeEntity>((a, b, c) => a.DID == c.DID)
         .InnerJoin<StypeEntity>((a, b, c, d) => a.SID == d.SID)
-        .Where((a, b, c, d) => a.BillNumberId == Convert.ToInt64(BillNumberID.Split(',')[0]) && a.BillType == BillType.品质不合格品联系单.ToInt())
+        .Where((a, b, c, d) => a.BillNumberId == Convert.ToInt64(BillNumberID.Split(',')[0]) && a.BillType == BillType.SELFMADE_REJECTBILL_VCHTYPE.ToInt())
         .Select((a, b, c, d) => new SelfMadeReceiveBillIndex_LoadBillDto()
         {
             BillNumberID = a.BillNumberId,

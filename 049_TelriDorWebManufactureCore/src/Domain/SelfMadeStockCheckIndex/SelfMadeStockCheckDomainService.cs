@@ -42,7 +42,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockCheckIndex
             return new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = TelriDor.Web.Core.Billings.MsgType.SUCCESS,
+                Type = TelriDor.Web.Core.Billings.MsgType.WithOk,
                 Message = msg
             };
         }

@@ -41,7 +41,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockIndex
             parameters.Add("@intBillType", entity.BillType);
             // Only a loss bill maps to the loss detail table; every other bill type is checked
             // against the overflow detail table.
-            parameters.Add("@strDetailTableName", entity.BillType == (int)BillType.SelfMadeLossBill ? "Bill_SelfMadeLossBill" : "Bill_SelfMadeOverFlowBill");
+            parameters.Add("@strDetailTableName", entity.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE ? "Bill_SelfMadeLossBill" : "Bill_SelfMadeOverFlowBill");
             parameters.AddOutParams("@intReturn", 0, DbType.Int32);
             parameters.AddOutParams("@strMsg", "", DbType.String);
             db.Execute("GP_Post_Before_CheckSelfMade", parameters, db.Transaction, null, CommandType.StoredProcedure);
@@ -222,7 +222,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockIndex
             Bill_SelfMadeStockIndex_Entity entity = context.Entity;
 
             //报损单
-            if (entity.BillType == (int)BillType.SelfMadeLossBill)
+            if (entity.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE)
             {
 
                 // Assumes a loss bill entity is a Bill_SelfMadeLossBill_Entity; otherwise the cast
@@ -253,7 +253,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockIndex
                 dbcontext.Execute("GP_Save_SelfMadeStockBill_Detail", parameters, dbcontext.Transaction, null, CommandType.StoredProcedure);
             }
             //报溢单
-            else if (entity.BillType == (int)BillType.SelfMadeOverFlowBill)
+            else if (entity.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE)
             {
 
                 // Same steps as the loss branch, but the entity is read as

@@ -211,7 +211,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
             SqlDbParameters param = new SqlDbParameters();
             param.Add("@BillNumberID", BillNumberID);
             param.Add("@DetailID", DetailID);
-            param.Add("@BillType", BillType.PlanBill);
+            param.Add("@BillType", BillType.SELFMADE_PLAYBILL_VCHTYPE);
             List<SelfMadeTaskBill_Product_LoadBillDto> products = dbContext.Query<SelfMadeTaskBill_Product_LoadBillDto>("[Gp_LoadUpBill_PlanBillIndex]", param, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
             // An empty result means the plan bill is missing or the requested detail IDs do not
             // match its products. Without this check, products[0] below would throw.
@@ -229,7 +229,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
             backdto.WID = products[0].WID;
             backdto.WFullName = products[0].WFullname;
             List<SelfMadeTaskBill_LoadBillDto> details = dbContext.Query<SelfMadeTaskBill_LoadBillDto>("[Gp_LoadUpBill_PlanBillDetail]", 
-                new { DetailID = DetailID, BillType = BillType.PlanBill, IfGetLastMatr = IfGetLastMatr }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
+                new { DetailID = DetailID, BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE, IfGetLastMatr = IfGetLastMatr }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
 
             backdto.Details = details;
             if (UserConfigSetting.allowprocessfunction)
@@ -261,7 +261,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
             var dbContext = context.dbContext;
             SqlDbParameters param = new SqlDbParameters();
             param.Add("@BillNumberID", BillNumberID);
-            param.Add("@BillType", (long)BillType.TaskBill);
+            param.Add("@BillType", (long)BillType.SELFMADE_TASKBILL_VCHTYPE);
             param.Add("@DetailID", DetailID);
             List<SelfMadeTaskBill_Product_LoadBillDto> products = dbContext.Query<SelfMadeTaskBill_Product_LoadBillDto>("Web_LoadBill_Product_TaskBillDetail", param, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
             if (products == null || products.Count == 0)
@@ -273,12 +273,12 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
             // the new DTO holds it.
             if (IfGetLastMatr)
             {
-                List<SelfMadeTaskBill_LoadBillDto> details = dbContext.Query<SelfMadeTaskBill_LoadBillDto>("Web_LoadBill_Material_TaskBillDetail", new { @DetailID = DetailID, @BillType = (long)BillType.TaskBill }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
+                List<SelfMadeTaskBill_LoadBillDto> details = dbContext.Query<SelfMadeTaskBill_LoadBillDto>("Web_LoadBill_Material_TaskBillDetail", new { @DetailID = DetailID, @BillType = (long)BillType.SELFMADE_TASKBILL_VCHTYPE }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
                 backdto.Details = details;
             }
             if (UserConfigSetting.allowprocessfunction)
             {
-                List<SelfMadeTaskBill_ProcedureFlow_LoadBillDto> procedures = dbContext.Query<SelfMadeTaskBill_ProcedureFlow_LoadBillDto>("Web_LoadBill_Procedure_TaskBillDetail", new { @DetailID = DetailID, @BillType = (long)BillType.TaskBill }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
+                List<SelfMadeTaskBill_ProcedureFlow_LoadBillDto> procedures = dbContext.Query<SelfMadeTaskBill_ProcedureFlow_LoadBillDto>("Web_LoadBill_Procedure_TaskBillDetail", new { @DetailID = DetailID, @BillType = (long)BillType.SELFMADE_TASKBILL_VCHTYPE }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
                 backdto.Procedure = procedures;
             }
             return backdto;
@@ -291,7 +291,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
             SqlDbParameters param = new SqlDbParameters();
             param.Add("@BillNumberID", BillNumberID);
             param.Add("@DetailID", DetailID);
-            param.Add("@BillType", BillType.OrderBill);
+            param.Add("@BillType", BillType.SALEORDER_VCHTYPE);
             List<SelfMadeTaskBill_Product_LoadBillDto> products = dbContext.Query<SelfMadeTaskBill_Product_LoadBillDto>("[Gp_TaskLoadUpBill_OrderBillIndex]", param, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
             if (products == null || products.Count == 0)
             {
@@ -404,7 +404,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
                               from Bill_SelfMadeTaskBill_Product
                               where billnumberid = @billnumberid and billtype = @billtype and frombilltype = {0} and FinishType=1 AND ReachQty<=0 and ReachFloatQty<=0 {1}
                               Group by frombillnumberid,frombilltype,frombillid) b on A.billnumberid = b.frombillnumberid and A.billtype = b.frombilltype and A.id = b.frombillid
-                              where B.dqty > A.DPQty-a.UndoneDPQty; ", BillType.TaskBill.ToInt(), wherestr), p, context.dbContext.Transaction);
+                              where B.dqty > A.DPQty-a.UndoneDPQty; ", BillType.SELFMADE_TASKBILL_VCHTYPE.ToInt(), wherestr), p, context.dbContext.Transaction);
                         if (result != null)
                         {
                             // showorder is zero-based, and the smallest one in the group is
@@ -421,7 +421,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
                               from Bill_SelfMadeTaskBill_Product
                               where billnumberid = @billnumberid and billtype = @billtype and frombilltype = {0} and FinishType=2 AND ReachQty<=0 and ReachFloatQty<=0 {1}
                               Group by frombillnumberid,frombilltype,frombillid) b on A.billnumberid = b.frombillnumberid and A.billtype = b.frombilltype and A.id = b.frombillid
-                              where B.tqty>A.TrashInStockQty-a.UndoneTrashQty; ", BillType.TaskBill.ToInt(), wherestr), p, context.dbContext.Transaction);
+                              where B.tqty>A.TrashInStockQty-a.UndoneTrashQty; ", BillType.SELFMADE_TASKBILL_VCHTYPE.ToInt(), wherestr), p, context.dbContext.Transaction);
                         if (result != null)
                         {
                             throw new BillHandleResultException(string.Format("第{0}行，产成品废品的数量超过了主任务单入库废品的数量", result.showorder + 1));
@@ -447,7 +447,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
                               from Bill_SelfMadeTaskBill_Product 
                               where billnumberid=@billnumberid and billtype=@billtype and frombilltype={8} {9}
                               Group by frombillnumberid,frombilltype,frombillid) b on A.billnumberid=b.frombillnumberid and A.billtype=b.frombilltype and A.id=b.frombillid;",
-                              operate, operate, operate, operate, operate, operate, operate, operate, BillType.TaskBill.ToInt(), wherestr);
+                              operate, operate, operate, operate, operate, operate, operate, operate, BillType.SELFMADE_TASKBILL_VCHTYPE.ToInt(), wherestr);
                 }
                 if (!string.IsNullOrEmpty(strSql))
                 {

@@ -60,7 +60,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex
             var result = new BillHandleResult
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.BillHandleSuccess,
+                Type = MsgType.WithOk,
                 Message = message,
                 BillCode = entity.BillCode
             };
@@ -153,15 +153,15 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex
                         new { entity.BillNumberID }, db.Transaction).ToList();
             // Union removes duplicates, so each source bill id is passed to the write-back only
             // once, even when it appears in both the stored and the incoming lines.
-            fromBillNumberIds = fromBillNumberIds.Union(entity.Details.Where(t => t.FromBilltype == (int)BillType.SelfMadeTaskBill).Select(t => t.FromBillNumberID)).ToList();
+            fromBillNumberIds = fromBillNumberIds.Union(entity.Details.Where(t => t.FromBilltype == (int)BillType.SELFMADE_TASKBILL_VCHTYPE).Select(t => t.FromBillNumberID)).ToList();
 
             var fromBillNumberIds1 = db.Query<long>("select distinct frombillnumberid from bill_selfmadeticketbill where billnumberid = @BillNumberID AND FromBillType = 707",
                         new { entity.BillNumberID }, db.Transaction).ToList();
-            fromBillNumberIds1 = fromBillNumberIds1.Union(entity.Details.Where(t => t.FromBilltype == (int)BillType.SelfMadeDispatchBill).Select(t => t.FromBillNumberID)).ToList();
+            fromBillNumberIds1 = fromBillNumberIds1.Union(entity.Details.Where(t => t.FromBilltype == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE).Select(t => t.FromBillNumberID)).ToList();
 
             var fromBillNumberIds2 = db.Query<long>("select distinct frombillnumberid from bill_selfmadeticketbill where billnumberid = @BillNumberID AND FromBillType = 708",
                         new { entity.BillNumberID }, db.Transaction).ToList();
-            fromBillNumberIds2 = fromBillNumberIds2.Union(entity.Details.Where(t => t.FromBilltype == (int)BillType.SelfMadeHandOverBill).Select(t => t.FromBillNumberID)).ToList();
+            fromBillNumberIds2 = fromBillNumberIds2.Union(entity.Details.Where(t => t.FromBilltype == (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE).Select(t => t.FromBillNumberID)).ToList();
 
             // A BillNumberID of zero or less marks a new ticket. The id returned by the insert is
             // written back to the entity, because the detail save and write-back both key on it.
@@ -294,7 +294,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex
             if (BillNumberIDs.Split(',')[0] != "")
             {
                 SqlDbParameters paramsss = new SqlDbParameters();
-                paramsss.Add("@billtype", BillType.SelfMadeOrderBill);
+                paramsss.Add("@billtype", BillType.SELFMADE_TASKBILL_VCHTYPE);
                 // The header is looked up in the order index with BillType SelfMadeOrderBill. If
                 // no header is found, an error is thrown.
                 paramsss.Add("@billnumberid", BillNumberIDs.Split(',')[0]);

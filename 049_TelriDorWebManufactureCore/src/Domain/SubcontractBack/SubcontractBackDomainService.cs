@@ -62,7 +62,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractBack
             return new BillHandleResult
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.SuccessNotDefaultAlert,
+                Type = MsgType.WithOk,
                 Message = errormsg
             };
         }
@@ -289,7 +289,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractBack
             var result = new SubcontractBackBillIndex_LoadBillDto();
             var dbcontext = context.dbContext;
             var sqlPara = new SqlDbParameters();
-            sqlPara.Add("@billtype", BillType.SubcontractBackBill);
+            sqlPara.Add("@billtype", BillType.SUBCONTRACT_BACKBILL_VCHTYPE);
             // Only the first ID in the comma-separated list supplies the header fields. The
             // procedures below receive the full ID and detail lists.
             sqlPara.Add("@billnumberid", BillNumberIDs.Split(',')[0]);

@@ -124,9 +124,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractMaterialBack
             var result = new BillHandleResult()
             {
                 BillNumberid = instance.BillNumberID,
-                Type = MsgType.None,
+                Type = MsgType.WithOk,
                 Message = result1,
-                State = BillHandleState.Sucess
+                State = BillHandleState.Success
             };
 
             return result;

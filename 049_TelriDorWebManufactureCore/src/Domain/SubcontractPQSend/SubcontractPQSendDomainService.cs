@@ -374,7 +374,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
                     {
                         BillNumberid = newbillnumberids,
                         Message = "",
-                        State = TelriDor.Web.Core.Billings.BillHandleState.SUCCESS,
+                        State = TelriDor.Web.Core.Billings.BillHandleState.Success,
                         MetaData = listbillcodes
                     };
                 }
@@ -387,7 +387,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.HandleResult.Message,
-                        State = TelriDor.Web.Core.Billings.BillHandleState.FAILED
+                        State = TelriDor.Web.Core.Billings.BillHandleState.Error
                     };
                 }
                 catch (Exception ex)
@@ -397,7 +397,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.Message,
-                        State = TelriDor.Web.Core.Billings.BillHandleState.FAILED
+                        State = TelriDor.Web.Core.Billings.BillHandleState.Error
                     };
                 }
             }

@@ -475,7 +475,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQC
             {
                 BillNumberid = billnumberIds,
                 Message = "",
-                State = BillHandleState.success,
+                State = BillHandleState.Success,
                 MetaData = billcodes
             };
         }

@@ -55,7 +55,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             if (BillNumberID.Split(',')[0] != "")
             {
                 parames = new SqlDbParameters();
-                parames.Add("@billtype", BillType.SubcontractTaskBill);
+                parames.Add("@billtype", BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                 parames.Add("@billnumberid", BillNumberID.Split(',')[0]);
                 returnBill = db.Query<SubcontractReceiveBillIndex_LoadBillDto>(@"
                                                 SELECT	idx.BillType
@@ -603,7 +603,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
                 .InnerJoin<StypeEntity>((a, b, c, d) => a.SID == d.SID)
                 .InnerJoin<BtypeEntity>((a, b, c, d, e) => a.DealBID == e.BID)
                 .Where(a => a.BillNumberId == Convert.ToInt64(BillNumberID.Split(',')[0])
-                            && a.BillType == BillType.SubcontractPQBill.ToInt());
+                            && a.BillType == BillType.SUBCONTRACT_QCBILL_VCHTYPE.ToInt());
             returnBill = pq.Select((a, b, c, d, e) => new SubcontractReceiveBillIndex_LoadBillDto
             {
                 BillNumberID = a.BillNumberId,

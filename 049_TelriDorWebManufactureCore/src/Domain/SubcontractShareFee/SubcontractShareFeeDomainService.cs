@@ -97,7 +97,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee
                 // the lookup itself is made under the share-fee bill type.
                 item.BillType = (int)BillOutBillCategory.Subcontract;
                 item.ID = item.ReceiveBillId;
-                queryUserDefineDto.BillType = BillType.工序外协费分摊单;
+                queryUserDefineDto.BillType = BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE;
                 var result = userDefineProvider.GetDetailsData(queryUserDefineDto);
                 userDefineProvider.SetUserDefineDetailsDataBinder(result, item);
             });
@@ -152,7 +152,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee
                 BillNumberid = model.BillNumberID,
                 Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", model.BillCode),
-                State = BillHandleState.Save
+                State = BillHandleState.Success
             };
             return result;
         }

@@ -224,7 +224,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
             var param = new SqlDbParameters();
             param.Add("@BillNumberID", BillNumberID);
             param.Add("@DetailID", DetailID);
-            param.Add("@BillType", BillType.PlanTask);
+            param.Add("@BillType", BillType.SUBCONTRACT_PLAYBILL_VCHTYPE);
             var list_product = dbContext.Query<SubcontractTaskBill_Product_LoadBillDto>("[Gp_LoadUpBill_PlanBillIndex]", param, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
             // Fails when the plan has no matching product lines.
             if (list_product == null || list_product.Count <= 0)
@@ -241,7 +241,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
             resultDto.DFullName = list_product[0].DFullName;
             resultDto.EFullName = list_product[0].EFullName;
 
-            var list_details = dbContext.Query<SubcontractTaskBill_LoadBillDto>("[Gp_LoadUpBill_PlanBillDetail]", new { SelectDetailID = DetailID, BillType = BillType.PlanTask, IfGetLastMatr }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
+            var list_details = dbContext.Query<SubcontractTaskBill_LoadBillDto>("[Gp_LoadUpBill_PlanBillDetail]", new { SelectDetailID = DetailID, BillType = BillType.SUBCONTRACT_PLAYBILL_VCHTYPE, IfGetLastMatr }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
             resultDto.Details = list_details;
             return resultDto;
         }
@@ -255,14 +255,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
             var dbContext = context.dbContext;
             var param = new SqlDbParameters();
             param.Add("@BillNumberID", BillNumberID);
-            param.Add("@BillType", (int)BillType.SubcontractTask);
+            param.Add("@BillType", (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
             param.Add("@DetailID", DetailID);
             var list_product = dbContext.Query<SubcontractTaskBill_Product_LoadBillDto>("Web_LoadBill_Product_SubcontractTaskBillDetail", param, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
             // No rows is not an error here. Details is set only when IfGetLastMatr is true.
             resultDto.Products = list_product;
             if (IfGetLastMatr)
             {
-                var list_details = dbContext.Query<SubcontractTaskBill_LoadBillDto>("Web_LoadBill_Material_SubcontractTaskBillDetail", new { SelectDetailID = DetailID, BillType = (int)BillType.SubcontractTask }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
+                var list_details = dbContext.Query<SubcontractTaskBill_LoadBillDto>("Web_LoadBill_Material_SubcontractTaskBillDetail", new { SelectDetailID = DetailID, BillType = (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE }, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
                 resultDto.Details = list_details;
             }
             return resultDto;
@@ -281,7 +281,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
             var param = new SqlDbParameters();
             param.Add("@BillNumberID", BillNumberID);
             param.Add("@DetailID", DetailID);
-            param.Add("@BillType", BillType.SubcontractTask);
+            param.Add("@BillType", BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
             var list_product = dbContext.Query<SubcontractTaskBill_Product_LoadBillDto>("[Gp_TaskLoadUpBill_OrderBillIndex]", param, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();
             if (list_product == null || list_product.Count <= 0)
             {
@@ -428,7 +428,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
                               from Bill_SubcontractTaskBill_Product
                               where billnumberid = @billnumberid and billtype = @billtype and frombilltype = {0} and FinishType=1 AND ReachQty<=0 and ReachFloatQty<=0 {1}
                               Group by frombillnumberid,frombilltype,frombillid) b on A.billnumberid = b.frombillnumberid and A.billtype = b.frombilltype and A.id = b.frombillid
-                              where B.dqty > A.DPQty-a.UndoneDPQty-a.BackDPQty;", BillType.SubcontractTask.ToInt(), str2), param, context.dbContext.Transaction);
+                              where B.dqty > A.DPQty-a.UndoneDPQty-a.BackDPQty;", BillType.SUBCONTRACT_TASKBILL_VCHTYPE.ToInt(), str2), param, context.dbContext.Transaction);
                         if (OverflowShowOrder != null)
                         {
                             // showorder is zero-based, so 1 is added to show the row number the
@@ -444,7 +444,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
                               from Bill_SubcontractTaskBill_Product
                               where billnumberid = @billnumberid and billtype = @billtype and frombilltype = {0} and FinishType=2 AND ReachQty<=0 and ReachFloatQty<=0 {1}
                               Group by frombillnumberid,frombilltype,frombillid) b on A.billnumberid = b.frombillnumberid and A.billtype = b.frombilltype and A.id = b.frombillid
-                              where B.tqty>A.TrashInStockQty-a.UndoneTrashQty-a.BackTrashQty; ", BillType.SubcontractTask.ToInt(), str2), param, context.dbContext.Transaction);
+                              where B.tqty>A.TrashInStockQty-a.UndoneTrashQty-a.BackTrashQty; ", BillType.SUBCONTRACT_TASKBILL_VCHTYPE.ToInt(), str2), param, context.dbContext.Transaction);
                         if (OverflowShowOrder != null)
                         {
                             throw new BillHandleResultException(string.Format("第{0}行，产成品废品的数量超过了主任务单入库废品的数量", OverflowShowOrder.showorder + 1));
@@ -465,7 +465,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
                               from Bill_SubcontractTaskBill_Product 
                               where billnumberid=@billnumberid and billtype=@billtype and frombilltype={8} {9}
                               Group by frombillnumberid,frombilltype,frombillid) b on A.billnumberid=b.frombillnumberid and A.billtype=b.frombilltype and A.id=b.frombillid;",
-                        str, str, str, str, str, str, str, str, BillType.SubcontractTask.ToInt(), str2);
+                        str, str, str, str, str, str, str, str, BillType.SUBCONTRACT_TASKBILL_VCHTYPE.ToInt(), str2);
                 }
                 if (!string.IsNullOrEmpty(sqlQCWrite))
                 {
