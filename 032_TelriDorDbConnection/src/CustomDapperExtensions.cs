@@ -611,6 +611,15 @@ namespace TelriDor.DbConnection
         {
             return IORMContextExtensions.QueryDataTable(cnn, sql, param, dbTransaction, commandTimeout, commandType);
         }
+
+        /// <summary>
+        /// QueryDataTable whose isEmptyToNull asks for null in place of a table without rows (the BOM trees' callers)
+        /// </summary>
+        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param, IDbTransaction dbTransaction, int? commandTimeout, CommandType commandType, bool isEmptyToNull)
+        {
+            var table = cnn.QueryDataTable(sql, param, dbTransaction, commandTimeout, commandType);
+            return isEmptyToNull && (table == null || table.Rows.Count == 0) ? null : table;
+        }
     }
 
     #endregion

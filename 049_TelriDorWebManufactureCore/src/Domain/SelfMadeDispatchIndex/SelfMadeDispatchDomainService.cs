@@ -13,7 +13,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
-using Consts = TelriDor.Web.Models.Consts;
 using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.FrameWorks;
@@ -191,7 +190,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             dogResult = dog.ValidateToken(db);
             BillHandleResultException.ThrowError(dogResult.Code != "SUCCESS", dogResult.Msg);
             // 账户组不可用
-            dogResult = dog.ValidateAccount(db, tenantId: DbConnection.ConnectionUtils.GetFxMasterDBName);
+            dogResult = dog.ValidateAccount(db, masterDBName: DbConnection.ConnectionUtils.GetFxMasterDBName);
             // The account check runs against the master database name, not the bill's tenant.
             BillHandleResultException.ThrowError(dogResult.Code != "SUCCESS", dogResult.Msg);
 

@@ -8,7 +8,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQCItems
     /// <summary>
     /// 生产检验项目明细
     /// </summary>
-    [TableMapper(TableName = "Bill_SubcontractQCItemsBill", TableDescription = "生产质检报告明细")]
+    [TableMapper(TableName = "Bill_SubcontractQCItemsBill", Description = "生产质检报告明细")]
     [Serializable]
     public class Bill_SubcontractQCItemsBillDetailEntity : IEntity, IModel
     {

@@ -14,7 +14,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQCItems
     /// <summary>
     /// 生产检验主表
     /// </summary>
-    [TableMapper(TableName = "Bill_SubcontractPQIndex", TableDescription = "生产检验主表")]
+    [TableMapper(TableName = "Bill_SubcontractPQIndex", Description = "生产检验主表")]
     [Serializable]
     public class Bill_SubcontractQCItemsBillEntity : IEntity, IModel
     {

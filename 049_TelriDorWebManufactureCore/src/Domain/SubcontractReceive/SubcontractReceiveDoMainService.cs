@@ -46,7 +46,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
         {
             SubcontractReceiveBillIndex_LoadBillDto returnBill = new SubcontractReceiveBillIndex_LoadBillDto();
             var db = context.dbContext;
-            IDbParameters parames;
+            SqlDbParameters parames;
             List<SubcontractReceiveBill_Product_LoadBillDto> products;
             List<SubcontractReceiveBill_Material_LoadBillDto> details;
             // Only the first id of the comma-separated list is used to load the header. If the
@@ -275,7 +275,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
 
             sqlBuilder.AppendLine("WHERE BillnumberID=@billnumberid AND Billtype=@billtype");
 
-            IDbParameters parames = new SqlDbParameters();
+            SqlDbParameters parames = new SqlDbParameters();
 
             #region 条件
             parames.Add("@billnumberid", entity.BillNumberID);
@@ -402,7 +402,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
 
         public void Post_Before_Check(IDbContext db, PassBillIndexEntity entity)
         {
-            IDbParameters parameters = new SqlDbParameters();
+            SqlDbParameters parameters = new SqlDbParameters();
             parameters.Add("@intBillNumberID", entity.BillNumberID);
             parameters.Add("@intBillType", entity.BillType);
             parameters.Add("@strDetailTableName", "Bill_SubcontractReceiveBill");
@@ -420,7 +420,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
 
         private void Post_Before_CheckSubContractReceive(IDbContext db, PassBillIndexEntity entity)
         {
-            IDbParameters parameters = new SqlDbParameters();
+            SqlDbParameters parameters = new SqlDbParameters();
             parameters.Add("@intBillNumberID", entity.BillNumberID);
             parameters.Add("@intBillType", entity.BillType);
             parameters.AddOutParams("@intReturn", 0, DbType.Int32);
@@ -449,7 +449,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             //专门汇总回写验收数量
             string strSql = "";
 
-            IDbParameters parameters = new SqlDbParameters();
+            SqlDbParameters parameters = new SqlDbParameters();
             // Each receipt line's FinishType decides where its quantity is added on the task
             // product line: 0 adds to QP, 1 adds to DP (concession) and 2 adds to Trash (scrap).
             // Only ProductType=1 lines are counted. When the receipt header has IfTrashInStock=1,
@@ -649,7 +649,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             returnBill.Cid = order.CID;
             returnBill.Rate = order.Rate;
             returnBill.Draft = true;
-            IDbParameters parames = new SqlDbParameters();
+            SqlDbParameters parames = new SqlDbParameters();
 
             parames.Add("@ProductDetailID", DetailID);
             List<SubcontractReceiveBill_Product_LoadBillDto> products = db.Query<SubcontractReceiveBill_Product_LoadBillDto>("Gp_LoadUp_Product_SubcontractQCBillDetail",

@@ -7,7 +7,7 @@ using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.CoreModules.UI.Tools;
 using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM;
-using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
+using static TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.InDto;
@@ -371,7 +371,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
                     pid = input.PId
                 }, dbcontext.Transaction);
                 BatchUpdateReviser(new List<int>() { input.BomId }, userId, dbcontext);
-                BomOperationLogHandler.RecordBillOperationLog(new List<int>() { input.BomId }, 0, BomOperationType.批量修改物料, dbcontext);
+                BomOperationLogHandler.RecordBillOperationLog(new List<int>() { input.BomId }, 0, BomOperationType.BatchModify, dbcontext);
             }
         }
 
@@ -978,7 +978,7 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
         }
         private void RecordBomDeletedLog(List<int> bomids)
         {
-            BomOperationLogHandler.RecordBillOperationLog(bomids, 0, BomOperationType.删除BOM, IDbContext);
+            BomOperationLogHandler.RecordBillOperationLog(bomids, 0, BomOperationType.Deleted, IDbContext);
         }
 
         /// <summary>

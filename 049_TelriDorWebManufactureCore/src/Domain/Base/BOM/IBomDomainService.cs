@@ -2,7 +2,7 @@ using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM;
-using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
+using static TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.InDto;

@@ -48,7 +48,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
             // The EID from the session is added to every query whatever the page sends.
             parames.Add("@eid", SessionManager.EID);
             // The context is disposed once the DataTable has been returned.
-            using (IDbContext connection = DbConnectionManager.GetDbConnectionProvider().Create())
+            using (IDbContext connection = IocInstance.Resolve<IDbContextFactory>().Create())
                 return connection.QueryDataTable("Web_QueryStandardBom", parames);
         }
     }

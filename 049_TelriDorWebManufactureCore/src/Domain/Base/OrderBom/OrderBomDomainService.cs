@@ -280,10 +280,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
         /// <param name="bomIds"></param>
         public BillHandleResult Delete(string bomIds)
         {
+            Tuple<int, int, string> result;
             using (IDbContext = _dbContextFactory.Create())
             {
                 IDbContext.BeginTransaction();
-                Tuple<int, int, string> result;
                 try
                 {
                     result = DeleteAll(bomIds);
@@ -372,10 +372,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
         /// <param name="status">0:反审核  ,1:审核</param>
         public BillHandleResult AuditOrReverseAudit(string bomIds, int status)
         {
+            Tuple<int, int, string> result;
             using (IDbContext = _dbContextFactory.Create())
             {
                 IDbContext.BeginTransaction();
-                Tuple<int, int, string> result;
                 try
                 {
                     result = AuditOrReverseAuditAll(bomIds, status);
@@ -1002,7 +1002,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
 
         private void RecordOrderBomDeletedLog(List<int> bomids)
         {
-            BomOperationLogHandler.RecordBillOperationLog(bomids, 1, BomOperationType.Stock_DeleteOrderBom, IDbContext);
+            BomOperationLogHandler.RecordBillOperationLog(bomids, 1, BomOperationType.Deleted, IDbContext);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.WType
                 try
                 {
                     // Add insert query parameters
-                    IDbParameters param = new SqlDbParameters();
+                    SqlDbParameters param = new SqlDbParameters();
                     param.Add("@WID", request.WID);
                     param.Add("@Type", request.Type);
                     param.Add("@ParID", request.ParID);
@@ -67,7 +67,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.WType
 
                     // The cache refresh runs before the procedure's outcome is checked, so it
                     // happens even when the save is then reported as a failure.
-                    BaseInfoCache.Ptype.PtypeBaseInfoSetting.RefreshPartCacheBaseInfoWrap();
+                    TelriDor.Web.Config.BaseInfoCache.Ptype.PtypeBaseInfoSetting.RefreshPartCacheBaseInfoWrap();
                     // A true @result from GP_InsertWorkshop is reported as failure, with the
                     // procedure's @msg passed back and the request's Type echoed. This return
                     // leaves the using block without reaching Commit.
@@ -133,7 +133,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.WType
                         && userDefineItem.UD50 == decimal.Zero) {
                         // The delete is keyed by the WID carried inside CustomItems, not by the
                         // @id the insert procedure returned.
-                        IDbParameters wopParam = new SqlDbParameters();
+                        SqlDbParameters wopParam = new SqlDbParameters();
                         wopParam.Add("@wid", userDefineItem.WID);
                         IDbContext.Execute("delete Bas_WorkShop_UserDefine where WID=@wid", param, IDbContext.Transaction);
                     }
@@ -141,7 +141,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.WType
                     {
                         if (userDefineItem != null)
                         {
-                            IDbParameters wopParamUD = new SqlDbParameters();
+                            SqlDbParameters wopParamUD = new SqlDbParameters();
                             // The custom row is keyed by the @id output of GP_InsertWorkshop, so a
                             // new workshop gets its own id here even when request.WID is 0.
                             wopParamUD.Add("@WID", outWid);
@@ -228,7 +228,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.WType
                 try
                 {
                     var result = new Galbenia.Web.Script.HashObject();
-                    IDbParameters param = new SqlDbParameters();
+                    SqlDbParameters param = new SqlDbParameters();
                     param.Add("@WID", wid);
                     param.Add("@eid", SessionManager.EID);
                     // Permission check: the wid must appear among the rows F_GetManAllWType
@@ -289,7 +289,7 @@ left join dbo.bas_employee l on t.eid = l.eid
                 IDbContext.BeginTransaction();
                 try
                 {
-                    IDbParameters param = new SqlDbParameters();
+                    SqlDbParameters param = new SqlDbParameters();
                     param.Add("@WID", request.WID);
                     param.Add("@Type", request.Type);
                     param.Add("@ParID", request.ParID);
@@ -434,7 +434,7 @@ left join dbo.bas_employee l on t.eid = l.eid
         {
             using (IDbContext = (DbContextFacotry.Create()))
             {
-                IDbParameters param = new SqlDbParameters();
+                SqlDbParameters param = new SqlDbParameters();
                 param.Add("@WID", wid);
                 var sql = @"SELECT TOP 1 wid ,
  UD1 ,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,
