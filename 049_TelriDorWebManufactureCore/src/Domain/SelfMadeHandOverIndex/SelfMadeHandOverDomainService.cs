@@ -557,7 +557,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                                 @"Update A Set A.IfAudit = 1,A.AuditTime = @AuditTime,A.Auditor = @Auditor from bill_selfmadehandoverindex A 
                                       WHERE A.BillNumberID = @BillNumberID ", param, db.Transaction);
                             //写入单据操作记录
-                            BillOperationLogHandler.RecordBillOperationLog(detail.BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.Audit);
+                            BillOperationLogHandler.RecordBillOperationLog(detail.BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.AuditedPass);
                         }
                     }
                     #region 更新工序交接表头的合格数量等
@@ -722,7 +722,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                                     @"Update A Set A.IfAudit = 1,A.AuditTime = @AuditTime,A.Auditor = @Auditor from bill_selfmadehandoverindex A 
                                       WHERE A.BillNumberID = @BillNumberID ", param, db.Transaction);
                                 //写入单据操作记录
-                                BillOperationLogHandler.RecordBillOperationLog(details[0].BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.Audit);
+                                BillOperationLogHandler.RecordBillOperationLog(details[0].BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.AuditedPass);
                             }
                         }
                         RefreshHandOverQty(details[0].BillNumberID, details[0].BillType, db, billnumberids);
@@ -1553,7 +1553,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                 if (output.Result.BillNumberid > 0)
                 {
                     //单据操作记录
-                    BillOperationLogHandler.RecordBillOperationLog(output.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.ReportBalance2: BillOperationType.Convert);
+                    BillOperationLogHandler.RecordBillOperationLog(output.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.HandOverReportAutoAdd: BillOperationType.HandOverAutoAdd);
                     return new BillResultOutput(new BillHandleResult
                     {
                         Type = MsgType.WithOk,
@@ -1575,8 +1575,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                 string traceID = this.Logger.Error("单据生成异常", ex);
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = unchecked((MsgType)NumberCode.UnknowError),
-                    State = unchecked((BillHandleState)NumberCode.UnknowError),
+                    Type = MsgType.Exception,
+                    State = BillHandleState.Exception,
                     Message = "工序交接单->工票生成失败！" + (!string.IsNullOrEmpty(traceID) ? "异常ID：" + traceID : string.Empty)
                 });
             }

@@ -11,6 +11,7 @@ using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial.LoadBill;
 using TelriDor.Web.Models;
+using TelriDor.Web.Config;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -297,7 +297,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
         /// Saves all bills in one transaction. If any bill fails, everything is rolled back and no
         /// IDs come back. A failure is returned as a Failure result with the message, not thrown.
         /// </summary>
-        public BillBatchHandleResult GenerateSave(IList<Bill_SelfMadePQSendBillEntity> list, int eid, BillOperationLog.BillOperationType type)
+        public BillBatchHandleResult GenerateSave(IList<Bill_SelfMadePQSendBillEntity> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
             if (list is null)
             {

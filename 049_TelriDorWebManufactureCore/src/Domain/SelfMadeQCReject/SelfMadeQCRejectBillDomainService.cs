@@ -62,7 +62,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
             }
         }
 
-        public BillBatchHandleResult GenerateSave(IList<Bill_SelfMadeQCRejectBillEntity> list, int eid, BillOperationLog.BillOperationType type)
+        public BillBatchHandleResult GenerateSave(IList<Bill_SelfMadeQCRejectBillEntity> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
             if (list == null)
             {

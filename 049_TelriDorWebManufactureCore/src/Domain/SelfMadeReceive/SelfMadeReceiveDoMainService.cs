@@ -16,6 +16,7 @@ using TelriDor.Web.Logger;
 using Galbenia.Web.Script;
 using Galbenia.Dependency;
 using TelriDor.Repository.Entitys.Bas;
+using StypeEntity = TelriDor.Repository.Entitys.Bas.StypeEntity;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.DbConnection;
@@ -591,7 +592,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
             if (data == null)
             {
                 // Raises the bill-not-exist message when no QC order matched.
-                ExceptionFactory.ThrowMessage(EntityExceptionMessage.BillNotExist);
+                BillHandleResultException.ThrowError(true, "单据不存在！");
             }
 
             var param = new SqlDbParameters();

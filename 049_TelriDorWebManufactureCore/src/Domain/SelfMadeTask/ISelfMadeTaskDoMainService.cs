@@ -1,6 +1,7 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Models;
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
 {

@@ -204,7 +204,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask
             dbContext.Execute(strSql.ToString(), param, dbContext.Transaction);
         }
 
-        public TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.SelfMadeTaskOrderIndex_LoadBillDto LoadPlanBill(DomainEntityContext context, long BillNumberID, string DetailID, int IfGetLastMatr)
+        public TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.SelfMadeTaskOrderIndex_LoadBillDto LoadPlanBill(DomainEntityContext context, long BillNumberID, string DetailID, int IfGetLastMatr)
         {
             SelfMadeTaskOrderIndex_LoadBillDto backdto = new SelfMadeTaskOrderIndex_LoadBillDto();
             var dbContext = context.dbContext;

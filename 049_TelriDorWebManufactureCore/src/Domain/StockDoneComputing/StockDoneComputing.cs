@@ -32,7 +32,7 @@ public class StockDoneComputing(IIocManager iocManager, IUserIdentifier userIden
     {
         var result = new List<StockDoneMaterial>();
         using (var conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId,
-            ComponentInBasicComponents.DapperDb))
+            ComponentInBasicComponents.Default))
         {
             try
             {
@@ -61,7 +61,7 @@ public class StockDoneComputing(IIocManager iocManager, IUserIdentifier userIden
     {
         var result = new List<StockDoneMaterial>();
         using (var conn = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId,
-            ComponentInBasicComponents.DapperDb))
+            ComponentInBasicComponents.Default))
         {
             try
             {
@@ -115,7 +115,7 @@ public class StockDoneComputing(IIocManager iocManager, IUserIdentifier userIden
         List<StockDoneMaterial> originalMaterialKeepTable = new List<StockDoneMaterial>();
 
         //进行四舍五入的折等系数
-        int digit = DigitConfigSetting.GetRountDigit(DigitType.QtyDigits);
+        int digit = DigitConfigSetting.GetRountDigit(DigitType.Qty);
         // Scale factor for truncating to the quantity precision: with 2 digits, multiple is 100,
         // so 3.456 becomes 3.45.
         decimal multiple = (decimal)Math.Pow(10, digit);
@@ -523,7 +523,7 @@ public class StockDoneComputing(IIocManager iocManager, IUserIdentifier userIden
         }
         else
         {
-            output.Success(message: "库存配套计算成功！");
+            output.Success(msg: "库存配套计算成功！");
         }
 
 

@@ -159,7 +159,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
             cps.Add("@intOPID", SessionManager.EID);
             cps.Add("@SubcontractDoneProductResult", dt_product_in);
 
-            using (var db = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>(DictConstant.CST_DBCONTEX_BIZ).Create())
+            using (var db = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 // Each returned material row links to a product row by BillNumberID and
                 // RelativeProductRowID and carries its own PID, ItemID, stock, need and ShowOrder.
@@ -195,10 +195,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
                         decimal firstUnsets = 0;
                         // Rows for the same material are merged so each material limits the
                         // product once, with needs and quantities summed.
-                        var groupsAccount = materialrowes.Where(s => s.BillNumberID == row.BillNumberID && s.RelativeProductRowID == row.RelativeProductRowID).GroupBy(s => new { s.PID, s.ItemID }, (g) => new
+                        var groupsAccount = materialrowes.Where(s => s.BillNumberID == row.BillNumberID && s.RelativeProductRowID == row.RelativeProductRowID).GroupBy(s => new { s.PID, s.ItemID }, (key, g) => new
                         {
-                            PID = g.Key.PID,
-                            ItemID = g.Key.ItemID,
+                            PID = key.PID,
+                            ItemID = key.ItemID,
                             UnReachQty = g.Sum(s => s.UnReachQty),
                             Qty = g.Sum(s => s.Qty)
                         }).Select(g => new { PID = g.PID, ItemID = g.ItemID, UnReachQty = g.UnReachQty, Qty = g.Qty }).ToList();

@@ -422,7 +422,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQC
         /// <summary>
         /// 生成单据批量保存
         /// </summary>
-        public BillBatchHandleResult GenerateSave(List<Bill_SubcontractQCBillEntityDto> list, int eid, BillOperationLog.BillOperationType type, IDbContext dbContext)
+        public BillBatchHandleResult GenerateSave(List<Bill_SubcontractQCBillEntityDto> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type, IDbContext dbContext)
         {
             if (list == null)
             {

@@ -77,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQCReject
         /// <summary>
         /// eid 操作员ID
         /// </summary>
-        public BillBatchHandleResult GenerateSave(IList<Bill_SubcontractQCRejectBillEntity> list, int eid, BillOperationLog.BillOperationType type)
+        public BillBatchHandleResult GenerateSave(IList<Bill_SubcontractQCRejectBillEntity> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
             if (list == null)
             {

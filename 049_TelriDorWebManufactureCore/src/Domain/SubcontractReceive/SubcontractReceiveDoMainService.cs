@@ -3,6 +3,7 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.Bas;
+using StypeEntity = TelriDor.Repository.Entitys.Bas.StypeEntity;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill;

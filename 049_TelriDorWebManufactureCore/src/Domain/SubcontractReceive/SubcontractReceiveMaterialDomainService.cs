@@ -40,11 +40,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
                 serialService.AppendSerialToTable(serialEntities, item.Serial, item.Remarks1, item.Remarks2, indexEntity.BillNumberID, item.ShowOrder);
             }
 
-            DataTable dataTable = dbContext.ToTbTable(nameof(TB_Bill_SubcontractReceiveBill), list);
+            DataTable dataTable = dbContext.ToTbTable("TB_Bill_SubcontractReceiveBill", list);
             SqlDbParameters InputPars = new SqlDbParameters();
             InputPars.Add("@billNumberID", indexEntity.BillNumberID);
             InputPars.Add("@billType", indexEntity.BillType);
-            InputPars.Add("@details", dataTable, "dbo." + nameof(TB_Bill_SubcontractReceiveBill));
+            InputPars.Add("@details", dataTable, "dbo." + "TB_Bill_SubcontractReceiveBill");
             InputPars.Add("@serials", serialEntities.ToDataTable());
             // Runs on the caller's transaction, so a failure here rolls back with the rest of the
             // bill.

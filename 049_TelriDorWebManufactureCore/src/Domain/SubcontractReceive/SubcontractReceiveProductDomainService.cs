@@ -33,11 +33,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
                 serialService.AppendSerialToTable(serialEntities, item.Serial, item.Remarks1, item.Remarks2, indexEntity.BillNumberID, item.ShowOrder);
             }
 
-            DataTable dataTable = dbContext.ToTbTable(nameof(TB_Bill_SubcontractReceiveBill_Product), list);
+            DataTable dataTable = dbContext.ToTbTable("TB_Bill_SubcontractReceiveBill_Product", list);
             SqlDbParameters InputPars = new SqlDbParameters();
             InputPars.Add("@billNumberID", indexEntity.BillNumberID);
             InputPars.Add("@billType", indexEntity.BillType);
-            InputPars.Add("@details", dataTable, "dbo." + nameof(TB_Bill_SubcontractReceiveBill_Product));
+            InputPars.Add("@details", dataTable, "dbo." + "TB_Bill_SubcontractReceiveBill_Product");
             InputPars.Add("@serials", serialEntities.ToDataTable());
             // One call saves the product lines and their serials inside the current transaction.
             dbContext.Execute("GP_Save_SubcontractReceiveBill_Product", InputPars, dbContext.Transaction, null, CommandType.StoredProcedure);
