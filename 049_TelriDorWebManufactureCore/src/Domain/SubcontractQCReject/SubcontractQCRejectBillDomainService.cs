@@ -163,7 +163,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQCReject
 
             var buyQCRejectBillValidator = new SubcontractQCRejectBillDomainValidator(doMainContext.dbContext, doMainContext.Entity);
             // Validation runs before any write; a failure throws, and the caller rolls back.
-            buyQCRejectBillValidator.ProcessValidation();
+            buyQCRejectBillValidator.ProcessValidation(true, false);
 
             BillIndexSave(doMainContext);
             BillDetailDTSave(doMainContext);

@@ -18,6 +18,7 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee.Entity;
 using TelriDor.Web.Models;
+using TelriDor.Web.Models.Auditing;
 using JalviTec.ORM;
 
 #endregion
@@ -95,7 +96,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee
                 item.BillNumberID = item.ReceiveBillNumberId;
                 // The bill type written onto the item is the subcontract receive category, while
                 // the lookup itself is made under the share-fee bill type.
-                item.BillType = (int)BillOutBillCategory.Subcontract;
+                item.BillType = (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
                 item.ID = item.ReceiveBillId;
                 queryUserDefineDto.BillType = BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE;
                 var result = userDefineProvider.GetDetailsData(queryUserDefineDto);
@@ -371,7 +372,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee
             parameter.Add("@Comment", entity.Comment);
             parameter.Add("@TotalQty", entity.Details.Sum(item => item.Qty));
             // A new bill always starts as a draft, whatever audit state the entity carries.
-            parameter.Add("@IfAudit", (int)BillAudit.Draft);
+            parameter.Add("@IfAudit", (int)IfAuditStatus.OriginalDraft);
             parameter.Add("@ImportType", entity.ImportType);
             // BillTime combines the chosen bill date with the current time of day.
             parameter.Add("@BillTime", entity.BillDate.ToDayAppendNowTime());

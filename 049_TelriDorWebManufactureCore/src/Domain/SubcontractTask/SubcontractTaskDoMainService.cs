@@ -50,11 +50,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractTask
             // Selects which bill-number validation runs, depending on the user setting.
             if (!UserConfigSetting.IfBillCode)
             {
-                comoonDomain.CheckBillCode(Entity.BillType, Entity.BillCode, Entity.BillNumberID);
+                comoonDomain.CheckBillCode((BillType)Entity.BillType, Entity.BillCode, Entity.BillNumberID);
                 return;
             }
 
-            comoonDomain.CheckBillCodeWithConfirm(Entity.BillType, Entity.BillCode, Entity.BillNumberID);
+            comoonDomain.CheckBillCodeWithConfirm((BillType)Entity.BillType, Entity.BillCode, Entity.BillNumberID);
         }
 
         private void CheckBillDetails(DomainEntityContext<Bill_SubcontractTaskOrderIndex_Entity> context)
