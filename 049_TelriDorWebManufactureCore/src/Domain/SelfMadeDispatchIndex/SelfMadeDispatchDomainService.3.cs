@@ -39,7 +39,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             {
                 
                 var dispatchbillApplicationService = IocInstance.Resolve<ISelfMadeBillManager>();
-                var loadBillMappr = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billnumberID, BillType = BillType.LFW }, BillType.LFW);
+                var loadBillMappr = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billnumberID, BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE }, BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
 
                 SelfMadeDispatchBillIndex_LoadBillDto dispatchbill=null;
                 var Flag = true;
@@ -57,8 +57,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.BillNotFound,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据不存在！"
                     });
                 }
@@ -98,15 +98,15 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         {
                             return new BillResultOutput(new BillHandleResult()
                             {
-                                Type = MsgType.Error,
-                                State = BillHandleState.BillNotFound,
+                                Type = MsgType.WithError,
+                                State = BillHandleState.Error,
                                 Message = "派工单已有下游工序交接单【" + lstbillcode[0] + "】,无法再次生单！"
                             });
                         }
                     }
                     // BillNumberID -1 asks for a blank new handover bill with its default values,
                     // which the mapping then turns into a save model.
-                    var newBillLoadBillMappr = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = -1, BillType = BillType.LGXJSQ }, BillType.LGXJSQ);
+                    var newBillLoadBillMappr = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = -1, BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE }, BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                     
                     var newBill = dispatchbillApplicationService.NewBill<SelfMadeHandOverBillIndex_LoadBillDto, LoadBillInputDto>(newBillLoadBillMappr);
                     
@@ -328,8 +328,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     {
                         return new BillResultOutput(new BillHandleResult()
                         {
-                            Type = MsgType.Error,
-                            State = BillHandleState.BillNotFound,
+                            Type = MsgType.WithError,
+                            State = BillHandleState.Error,
                             Message = "没有可生成的工序交接单！"
                         });
                     }
@@ -388,11 +388,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         {
                             // When IfReport is set the operation is logged as printed rather than
                             // created.
-                            BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.LGXJSQ, "dbo.Bill_SelfMadeHandOverIndex", true, IfReport ? BillOperationType.Printed : BillOperationType.Created);
+                            BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd);
                             if (IfSendMessage)
                             {
                                 SendMessage sendInstance = new SendMessage();
-                                sendInstance.PacketData(result.Result.BillNumberid, (int)BillType.LGXJSQ);
+                                sendInstance.PacketData(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                             }
                             // The returned number is read from the saved entity, while the check
                             // above used the number inside the save result.
@@ -414,7 +414,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 }
                 else if (DispatchGenerateType == 2)//递独立性质
                 {
-                    var newBillLoadBillMapprMany = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = -1, BillType = BillType.LGXJSQ }, BillType.LGXJSQ);
+                    var newBillLoadBillMapprMany = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = -1, BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE }, BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                     List<string> lstbillcode = new List<string>();
                     // Collects product row indexes across all products of the order and is never
                     // cleared between them. Each pass therefore walks the indexes of earlier
@@ -681,14 +681,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                                     if (IfSendMessage)
                                     {
                                         SendMessage sendInstance = new SendMessage();
-                                        sendInstance.PacketData(result.Result.BillNumberid, (int)BillType.LGXJSQ);
+                                        sendInstance.PacketData(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                                     }
                                     lstbillcode.Add("【" + entitymany.BillCode + "】");
                                 }
                                 
                                 // The log is written after every save attempt, including one that
                                 // returned no positive bill number.
-                                BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.LGXJSQ, "dbo.Bill_SelfMadeHandOverIndex", true, IfReport ? BillOperationType.Printed : BillOperationType.Created);
+                                BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd);
                             }
                         }
                     }
@@ -698,8 +698,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     {
                         return new BillResultOutput(new BillHandleResult()
                         {
-                            Type = MsgType.Error,
-                            State = BillHandleState.BillNotFound,
+                            Type = MsgType.WithError,
+                            State = BillHandleState.Error,
                             Message = "派工单产成品均已存在下游工序交接单，无法再次生单！"
                         });
                     }
@@ -723,8 +723,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         {
                             return new BillResultOutput(new BillHandleResult()
                             {
-                                Type = MsgType.Error,
-                                State = BillHandleState.BillNotFound,
+                                Type = MsgType.WithError,
+                                State = BillHandleState.Error,
                                 Message = "没有可生成的工序交接单！"
                             });
                         }
@@ -749,7 +749,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 // Any other failure is logged and the error ID, when one is returned, is added to
                 // the message so it can be traced in the log.
                 var errorId = this.Logger.Error("单据生成异常", ex);
-                return new BillResultOutput(new BillHandleResult() { Type = (MsgType)BillHandleState.ServerException, State = BillHandleState.ServerException, Message = "派工单->工序交接单生成失败！" + (!String.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : String.Empty) });
+                return new BillResultOutput(new BillHandleResult() { Type = (MsgType)BillHandleState.Exception, State = BillHandleState.Exception, Message = "派工单->工序交接单生成失败！" + (!String.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : String.Empty) });
             }
 
             // Reached only for a generation type other than 0, 1 or 2; the result carries no

@@ -5,6 +5,8 @@ using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Exceptions;
+using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch;
@@ -55,8 +57,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                   new LoadBillInputDto()
                   {
                       BillNumberID = billnumberID,
-                      BillType = BillType.SELFMADEDISPATCHBILL,
-                  }, BillType.SELFMADEDISPATCHBILL);
+                      BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE,
+                  }, BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
 
                 SelfMadeDispatchBillIndex_LoadBillDto order = null;
 
@@ -78,7 +80,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 if (!tempflag || order == null)
                 {
                     return new BillResultOutput(new BillHandleResult()
-                    { Type = MsgType.NOTAUDITALLOWS, State = BillHandleState.OperationFailed, Message = "单据不存在！" });
+                    { Type = MsgType.WithError, State = BillHandleState.Error, Message = "单据不存在！" });
                 }
 
                 // An unapproved order, IfAudit of 0, is turned away before any filtering or saving
@@ -86,7 +88,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 if (order.IfAudit == 0)
                 {
                     return new BillResultOutput(new BillHandleResult()
-                    { Type = MsgType.NOTAUDITALLOWS, State = BillHandleState.OperationFailed, Message = "派工单未审核,无法生单！" });
+                    { Type = MsgType.WithError, State = BillHandleState.Error, Message = "派工单未审核,无法生单！" });
                 }
 
                 // When billids is given, only lines whose FromBillID is in that list are kept. An
@@ -144,14 +146,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                   new LoadBillInputDto()
                   {
                       BillNumberID = HandOverBillnumberID,
-                      BillType = BillType.SELFMADEHANDOVERBILL,
-                  }, BillType.SELFMADEHANDOVERBILL);
+                      BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE,
+                  }, BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
 
                     var singleBill = appService.LoadBill<SelfMadeHandOverBillIndex_LoadBillDto, LoadBillInputDto>(_mapperHandleOver);
                     if (singleBill != null)
                     {
-                        var fromdispatchbillids = singleBill.Details.Where(c=>c.FromBillType == (int)BillType.SELFMADEDISPATCHBILL).Select(c => c.FromBillNumberID).ToList();
-                        var frombillids = singleBill.Details.Where(c => c.FromBillType == (int)BillType.SELFMADEDISPATCHBILL).Select(c => c.FromBillID).ToList();
+                        var fromdispatchbillids = singleBill.Details.Where(c=>c.FromBillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE).Select(c => c.FromBillNumberID).ToList();
+                        var frombillids = singleBill.Details.Where(c => c.FromBillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE).Select(c => c.FromBillID).ToList();
                         // The two ID lists are checked separately, not as pairs. A line whose bill
                         // number is in one row and whose ID is in another still passes.
                         order.Details.RemoveAll(delegate (SelfMadeDispatchBillDetail_LoadBillDto c){ return !fromdispatchbillids.Contains(c.BillNumberID) || !frombillids.Contains(c.ID); });
@@ -169,8 +171,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                   new LoadBillInputDto()
                   {
                       BillNumberID = -1L,
-                      BillType = BillType.SELFMADERECEIVEBILL,
-                  }, BillType.SELFMADERECEIVEBILL);
+                      BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE,
+                  }, BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
 
                  // NewBill returns a blank receive bill with its defaults, and the save DTO is
                  // built from it. Only the first such mapping is used: Products and Details are
@@ -414,7 +416,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 if (entity.Products.Count <= 0)
                 {
                     return new BillResultOutput(new BillHandleResult()
-                    { Type = MsgType.NOTAUDITALLOWS, State = BillHandleState.OperationFailed, Message = "没有可生成的完工验收单！" });
+                    { Type = MsgType.WithError, State = BillHandleState.Error, Message = "没有可生成的完工验收单！" });
                 }
 
                 // Rows are rebuilt from the dispatch bill for the distinct source bill numbers.
@@ -580,8 +582,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         new LoadBillInputDto()
                         {
                             BillNumberID = item.TaskBillNumberID,
-                            BillType = BillType.SELFMADETASKORDER,
-                        }, BillType.SELFMADETASKORDER));
+                            BillType = BillType.SELFMADE_TASKBILL_VCHTYPE,
+                        }, BillType.SELFMADE_TASKBILL_VCHTYPE));
 
                     // This finds the task order's product line and then the dispatch line with
                     // that same ID. The material takes its row group from the receive product that
@@ -643,7 +645,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 if (entity.Products.Count <= 0)
                 {
                     return new BillResultOutput(new BillHandleResult()
-                    { Type = MsgType.NOTAUDITALLOWS, State = BillHandleState.OperationFailed, Message = "没有可生成的完工验收单！" });
+                    { Type = MsgType.WithError, State = BillHandleState.Error, Message = "没有可生成的完工验收单！" });
                 }
 
                 // In modal mode the method stops before costing, coding and saving. It returns the
@@ -652,7 +654,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     var productid01 = entity.Products.Select(c => c.MainProductPID);
                     return new BillResultOutput(new BillHandleResult()
-                    { Type = MsgType.PROMPT, State = BillHandleState.OperationSucceeded, Message = "有可生成的完工验收单！" , MetaData = String.Join(",", productid01)});
+                    { Type = MsgType.WithOk, State = BillHandleState.Success, Message = "有可生成的完工验收单！" , MetaData = String.Join(",", productid01)});
                 }
 
                 // Costing runs in two passes per TaskBillID. Accepted (完工验收) rows first take their
@@ -810,11 +812,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 // otherwise report acceptance when IfReport is set, otherwise plain generation.
                 if (result.Result.BillNumberid > 0)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADERECEIVEBILL, "dbo.Bill_SelfMadeIndex", true, HandOverBillnumberID > 0 ? BillOperationType.交接验收 : (IfReport ? BillOperationType.报工验收 : BillOperationType.生成验收));
+                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE, "dbo.Bill_SelfMadeIndex", true, HandOverBillnumberID > 0 ? BillOperationType.HandOverAutoAdd : (IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd));
 
                     // If some product lacked a handover, the success message is the earlier
                     // warning with the new bill code appended in place of the standard text.
-                    return new BillResultOutput(new BillHandleResult(){ Type = MsgType.PROMPT, State = BillHandleState.OperationSucceeded, Message = string.IsNullOrEmpty(tempmsg) ? ("已生成完工验收单【" + entity.BillCode + "】"): tempmsg + "【" + entity.BillCode + "】", BillCode = entity.BillCode ,BillNumberid=entity.BillNumberID});
+                    return new BillResultOutput(new BillHandleResult(){ Type = MsgType.WithOk, State = BillHandleState.Success, Message = string.IsNullOrEmpty(tempmsg) ? ("已生成完工验收单【" + entity.BillCode + "】"): tempmsg + "【" + entity.BillCode + "】", BillCode = entity.BillCode ,BillNumberid=entity.BillNumberID});
                 }
                 else
                 {
@@ -833,8 +835,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 var expId = this.Logger.Error("单据生成异常", ex);
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.EXPCEPTION,
-                    State = BillHandleState.OperationExcetption,
+                    Type = MsgType.Exception,
+                    State = BillHandleState.Exception,
                     Message = "派工单->完工验收单生成失败！" + (!string.IsNullOrEmpty(expId) ? "异常ID：" + expId : string.Empty)
                 });
             }

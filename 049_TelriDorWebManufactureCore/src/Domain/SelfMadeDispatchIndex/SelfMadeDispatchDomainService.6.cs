@@ -4,6 +4,7 @@ using System.Linq;
 using Galbenia;
 using Galbenia.Dependency;
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.Languages;
 using TelriDor.Web.CommonModules;
@@ -69,8 +70,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.BusinessError,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据不存在！"
                     });
                 }
@@ -81,8 +82,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.BusinessError,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "派工单未审核,无法生票！"
                     });
                 }
@@ -318,8 +319,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.BusinessError,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "无可生成工票单据工序，请确认！"
                     });
                 }
@@ -340,7 +341,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Success,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "有可生成的工票！"
                         ,
@@ -439,10 +440,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                     // The log entry is written only after a successful save, and it records Report
                     // or Save depending on IfReport.
-                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.Report : BillOperationType.Save);
+                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd);
                     result = new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Success,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "已生成工票【" + Bill.BillCode + "】",
                         BillCode = Bill.BillCode,
@@ -468,8 +469,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 string errorId = this.Logger.Error("单据生成异常", ex);
                 result = new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.UnKnowError,
-                    State = BillHandleState.UnKnowError,
+                    Type = MsgType.Exception,
+                    State = BillHandleState.Exception,
                     Message = "派工单->工票生成失败！" + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty)
                 });
             }

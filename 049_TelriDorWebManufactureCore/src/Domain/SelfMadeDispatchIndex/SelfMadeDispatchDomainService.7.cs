@@ -43,8 +43,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 var _thisBillManager = IocInstance.Resolve<ISelfMadeBillManager>("");
 
 
-                var billinput = new LoadBillInputDto() { BillNumberID = billnumberID, BillType = BillType.生产派工单 };
-                var billMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(billinput, BillType.生产派工单);
+                var billinput = new LoadBillInputDto() { BillNumberID = billnumberID, BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE };
+                var billMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(billinput, BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
 
                 SelfMadeDispatchBillIndex_LoadBillDto dispatchbill = null;
 
@@ -63,14 +63,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 if (!_succ || dispatchbill == null)
                 {
                     return new BillResultOutput(
-                        new BillHandleResult() { Type = MsgType.Error, State = BillHandleState.Invalid, Message = "单据不存在！" });
+                        new BillHandleResult() { Type = MsgType.WithError, State = BillHandleState.Error, Message = "单据不存在！" });
                 }
 
                 // IfAudit 0 means unaudited, and no bill may be generated from it.
                 if (dispatchbill.IfAudit == 0)
                 {
                     return new BillResultOutput(
-                        new BillHandleResult() { Type = MsgType.Error, State = BillHandleState.Invalid, Message = "派工单未审核,无法生单！" });
+                        new BillHandleResult() { Type = MsgType.WithError, State = BillHandleState.Error, Message = "派工单未审核,无法生单！" });
                 }
                 else
                 {
@@ -110,7 +110,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     if (dispatchbill.Details.Where(t => DetailIDs.Contains(t.ID)).ToList().ToLookup(t => t.WID).Count() > 1)
                     {
                         return new BillResultOutput(
-                        new BillHandleResult() { Type = MsgType.Error, State = BillHandleState.Invalid, Message = "车间不一致，不能单据生单，请到报表生单！" });
+                        new BillHandleResult() { Type = MsgType.WithError, State = BillHandleState.Error, Message = "车间不一致，不能单据生单，请到报表生单！" });
                     }
 
 
@@ -119,11 +119,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     if (DetailIDs.Count <= 0)
                     {
                         return new BillResultOutput(
-                        new BillHandleResult() { Type = MsgType.Error, State = BillHandleState.Invalid, Message = "无产品可生成送检，请确认！" });
+                        new BillHandleResult() { Type = MsgType.WithError, State = BillHandleState.Error, Message = "无产品可生成送检，请确认！" });
                     }
 
                     return new BillResultOutput(
-                        new BillHandleResult() { Type = MsgType.Info, State = BillHandleState.Valid, Message = "有可生成的送检单！", MetaData = string.Join(",", DetailIDs) });
+                        new BillHandleResult() { Type = MsgType.WithOk, State = BillHandleState.ValidatorError, Message = "有可生成的送检单！", MetaData = string.Join(",", DetailIDs) });
                 }
             }
             catch (BillHandleResultException ex)
@@ -137,8 +137,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 return new BillResultOutput(
                     new BillHandleResult()
                     {
-                        Type = MsgType.Unknown,
-                        State = BillHandleState.Unkonw,
+                        Type = MsgType.Exception,
+                        State = BillHandleState.Exception,
                         Message = "派工单->工票生成失败！" +
                         (!string.IsNullOrEmpty(logid) ? ("异常ID：" + logid) : string.Empty)
                     });
@@ -167,7 +167,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             dto.IfGenerate = true;
 
             var billMapper = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto,
-                          BillType.工票单);
+                          BillType.SELFMADE_TICKET_VCHTYPE);
 
             return _thisBillManager.SaveWithNoValidate(billMapper);
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using TelriDor.Repository.Entitys.SelfMade;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
@@ -7,10 +8,190 @@ using JalviTec.ORM;
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
 {
     /// <summary>
-    /// 自制生产检验单: the header (Bill_SelfMadePQIndex) with its rows, as the subcontract QC bill's Bill_SubcontractQCBillEntityDto
+    /// 自制生产检验单: its header in Bill_SelfMadePQIndex (the columns of Bill_SelfMadePQIndexEntity, keyed
+    /// BillNumberId, with the check and update times empty until set) and its rows, as the subcontract QC
+    /// bill's Bill_SubcontractQCBillEntityDto
     /// </summary>
-    public class Bill_SelfMadeQCBillEntity : Bill_SelfMadePQIndexEntity
+    [Serializable]
+    [TableMapper("Bill_SelfMadePQIndex", "生产检验主表")]
+    public class Bill_SelfMadeQCBillEntity : IEntity, IModel
     {
+        #region 属性
+        /// <summary>
+        /// 单据编号。
+        /// </summary>
+        [ColumnMapper(ColumnName = "BillNumberId", ColumnDataType = "BIGINT", IsPrimaryKey = true, IsIdentity = true, ColumnDescription = "单据主编号")]
+        public long BillNumberId { get; set; }
+
+        /// <summary>
+        /// 单据类型。
+        /// </summary>
+        [ColumnMapper(ColumnName = "BillType", ColumnDataType = "INT", ColumnDescription = "单据类型")]
+        public int BillType { get; set; }
+
+        /// <summary>
+        /// 单据日期。
+        /// </summary>
+        [ColumnMapper(ColumnName = "BillDate", ColumnDataType = "DATETIME", ColumnDescription = "单据日期")]
+        public DateTime BillDate { get; set; }
+
+        /// <summary>
+        /// 单据编号。
+        /// </summary>
+        [ColumnMapper(ColumnName = "BillCode", ColumnDataType = "NVARCHAR(200)", ColumnDescription = "单据编号")]
+        public string BillCode { get; set; }
+
+        /// <summary>
+        /// 车间ID。
+        /// </summary>
+        [ColumnMapper(ColumnName = "WID", ColumnDataType = "INT", ColumnDescription = "车间ID")]
+        public int WID { get; set; }
+
+        /// <summary>
+        /// 职员ID。
+        /// </summary>
+        [ColumnMapper(ColumnName = "EID", ColumnDataType = "INT", ColumnDescription = "职员ID")]
+        public int EID { get; set; }
+
+        /// <summary>
+        /// 部门ID。
+        /// </summary>
+        [ColumnMapper(ColumnName = "DID", ColumnDataType = "INT", ColumnDescription = "部门ID")]
+        public int DID { get; set; }
+
+        /// <summary>
+        /// 分支机构ID。
+        /// </summary>
+        [ColumnMapper(ColumnName = "SID", ColumnDataType = "INT", ColumnDescription = "分支机构ID")]
+        public int SID { get; set; }
+
+        /// <summary>
+        /// 制单人。
+        /// </summary>
+        [ColumnMapper(ColumnName = "Maker", ColumnDataType = "INT", ColumnDescription = "制单人")]
+        public int Maker { get; set; }
+
+            /// <summary>
+            /// 修改人。
+            /// </summary>
+            [ColumnMapper(ColumnName = "Reviser", ColumnDataType = "INT", ColumnDescription = "修改人")]
+            public int Reviser { get; set; }
+
+        /// <summary>
+        /// 创建时间。
+        /// </summary>
+        [ColumnMapper(ColumnName = "CreateDate", ColumnDataType = "DATETIME", ColumnDescription = "创建时间")]
+        public DateTime CreateDate { get; set; }
+
+        /// <summary>
+        /// 最后一次修改时间。
+        /// </summary>
+        [ColumnMapper(ColumnName = "LastUpdateTime", ColumnDataType = "DATETIME", ColumnDescription = "最后一次修改时间")]
+        public DateTime? LastUpdateTime { get; set; }
+
+        /// <summary>
+        /// 制单时间。
+        /// </summary>
+        [ColumnMapper(ColumnName = "CheckTime", ColumnDataType = "DATETIME", ColumnDescription = "制单时间")]
+        public DateTime? CheckTime { get; set; }
+
+        /// <summary>
+        /// 单据总数量。
+        /// </summary>
+        [ColumnMapper(ColumnName = "TotalQty", ColumnDataType = "NUMERIC(28,8)", ColumnDescription = "单据总数量")]
+        public Decimal TotalQty { get; set; }
+
+        /// <summary>
+        /// 基本单位质检合格总数量。
+        /// </summary>
+        [ColumnMapper(ColumnName = "QualifiedQty", ColumnDataType = "NUMERIC(28,8)", ColumnDescription = "基本单位质检合格总数量")]
+        public Decimal QualifiedQty { get; set; }
+
+        /// <summary>
+        /// 基本单位质检合格浮动总数量。
+        /// </summary>
+        [ColumnMapper(ColumnName = "QualifiedFloatQty", ColumnDataType = "NUMERIC(28,8)", ColumnDescription = "基本单位质检合格浮动总数量")]
+        public Decimal QualifiedFloatQty { get; set; }
+
+        /// <summary>
+        /// 基本单位不合格总数量。
+        /// </summary>
+        [ColumnMapper(ColumnName = "FailQty", ColumnDataType = "NUMERIC(28,8)", ColumnDescription = "基本单位不合格总数量")]
+        public Decimal FailQty { get; set; }
+
+        /// <summary>
+        /// 基本单位不合格浮动总数量。
+        /// </summary>
+        [ColumnMapper(ColumnName = "FailFloatQty", ColumnDataType = "NUMERIC(28,8)", ColumnDescription = "基本单位不合格浮动总数量")]
+        public Decimal FailFloatQty { get; set; }
+
+        /// <summary>
+        /// 说明。
+        /// </summary>
+        [ColumnMapper(ColumnName = "Explain", ColumnDataType = "NVARCHAR(600)", ColumnDescription = "说明")]
+        public string Explain { get; set; }
+
+        /// <summary>
+        /// 摘要。
+        /// </summary>
+        [ColumnMapper(ColumnName = "Comment", ColumnDataType = "NVARCHAR(600)", ColumnDescription = "摘要")]
+        public string Comment { get; set; }
+
+        /// <summary>
+        /// 草稿。
+        /// </summary>
+        [ColumnMapper(ColumnName = "Draft", ColumnDataType = "BIT", ColumnDescription = "草稿")]
+        public bool Draft { get; set; }
+
+        /// <summary>
+        /// 是否审核。
+        /// </summary>
+        [ColumnMapper(ColumnName = "IfAudit", ColumnDataType = "TINYINT", ColumnDescription = "是否审核")]
+        public byte IfAudit { get; set; }
+
+        /// <summary>
+        /// 单据来源。
+        /// </summary>
+        [ColumnMapper(ColumnName = "ImportType", ColumnDataType = "INT", ColumnDescription = "单据来源")]
+        public int ImportType { get; set; }
+
+        /// <summary>
+        /// 单据时间。
+        /// </summary>
+        [ColumnMapper(ColumnName = "BillTime", ColumnDataType = "DATETIME", ColumnDescription = "单据时间")]
+        public DateTime BillTime { get; set; }
+
+        /// <summary>
+        /// 是否存在附件。
+        /// </summary>
+        [ColumnMapper(ColumnName = "WithFile", ColumnDataType = "BIT", ColumnDescription = "是否存在附件")]
+        public bool WithFile { get; set; }
+
+        /// <summary>
+        /// 审核人。
+        /// </summary>
+        [ColumnMapper(ColumnName = "Auditor", ColumnDataType = "INT", ColumnDescription = "审核人")]
+        public int Auditor { get; set; }
+
+        /// <summary>
+        /// 是否被下游单据引用，质检回写送检，入库回写质检。
+        /// </summary>
+        [ColumnMapper(ColumnName = "IsBillRefer", ColumnDataType = "BIT", ColumnDescription = "是否被下游单据引用，质检回写送检，入库回写质检")]
+        public bool IsBillRefer { get; set; }
+
+        /// <summary>
+        /// 质检是否生成了拒收单。
+        /// </summary>
+        [ColumnMapper(ColumnName = "IsRejectBillRefer", ColumnDataType = "BIT", ColumnDescription = "质检是否生成了拒收单")]
+        public bool IsRejectBillRefer { get; set; }
+
+        /// <summary>
+        /// 是否质检完成，质检引用送检的情况（0=未完成未引用、1=已完成）
+        /// </summary>
+        [ColumnMapper(ColumnName = "IsQCDone", ColumnDataType = "TINYINT", ColumnDescription = "是否质检完成，质检引用送检的情况（0=未完成未引用、1=已完成）")]
+        public byte IsQCDone { get; set; }
+        #endregion
+
         /// <summary>
         /// 质检明细
         /// </summary>

@@ -275,7 +275,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                     {
                         a.BillNumberId = item.BillNumberId;
                         a.BillType = item.BillType;
-                        a.BillId = item.ID;
+                        a.Billid = item.ID;
                     });
             }
 
@@ -291,7 +291,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                 var updateItemDtals = orderFailDetails.Where(a => a.ID > 0);
                 doMainContext.dbContext.UpdateableRange(updateItemDtals, doMainContext.dbContext.Transaction).UpdateColumns(a => new
                 {
-                    a.BillId,
+                    a.Billid,
                     a.Qty,
                     a.FloatUID,
                     a.FloatUnitRate,
@@ -397,7 +397,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                     FromBillType = orderBillEntity.Details.FirstOrDefault().FromBillType.ToBillType(),
                     FromBillnumberIDs = orderBillEntity.Details.Select(a => a.FromBillNumberID).ToList(),
                     FromBillTypes = orderBillEntity.Details.Select(a => a.FromBillType).ToList(),
-                    FromBillIDs = orderBillEntity.Details.Select(a => a.FromBillID).ToList()
+                    FromBillIDs = orderBillEntity.Details.Select(a => (long)a.FromBillID).ToList()
                 }, false, false);
 
                 list2.Add(orderBillEntity.BillNumberId);
@@ -422,7 +422,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                 });
             }
 
-            return new BillBatchHandleResult { BillNumberid = list2, Message = "", State = BillHandleState.SUCCESS, MetaData = list3 };
+            return new BillBatchHandleResult { BillNumberid = list2, Message = "", State = BillHandleState.Success, MetaData = list3 };
         }
 
         #endregion

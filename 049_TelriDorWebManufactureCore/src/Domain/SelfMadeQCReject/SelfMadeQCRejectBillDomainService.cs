@@ -17,6 +17,7 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using Galbenia.Dependency;
 using JalviTec.ORM;
+using Bill_SelfMadeQCFailBillEntity = TelriDor.Repository.Entitys.SelfMade.Bill_SelfMadeQCFailBillEntity;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
 {

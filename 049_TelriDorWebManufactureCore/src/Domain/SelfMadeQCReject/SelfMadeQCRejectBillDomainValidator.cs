@@ -7,6 +7,7 @@ using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Billings.Exceptions;
 using JalviTec.ORM;
+using Bill_SelfMadeQCFailBillEntity = TelriDor.Repository.Entitys.SelfMade.Bill_SelfMadeQCFailBillEntity;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
 {
