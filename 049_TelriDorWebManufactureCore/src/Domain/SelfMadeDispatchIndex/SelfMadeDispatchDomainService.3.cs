@@ -67,10 +67,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     if(item.IsStop > 0)
                     {
                         // Flow rows of a stopped product are removed first, while the product rows
-                        // still exist, because they are matched through DetailRowIndex. Removing
+                        // still exist, because they are matched through RelativeProductRowID. Removing
                         // the products first would leave their flow rows behind and they would be
                         // turned into handover lines.
-                        dispatchbill.ProcedureFlows.RemoveAll(r => r.RelativeProductRowID == item.DetailRowIndex);
+                        dispatchbill.ProcedureFlows.RemoveAll(r => r.RelativeProductRowID == item.RelativeProductRowID);
                     }
                 });
                 // After this, Details and ProcedureFlows hold only running products, so every
@@ -110,10 +110,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     
                     var newBill = dispatchbillApplicationService.NewBill<SelfMadeHandOverBillIndex_LoadBillDto, LoadBillInputDto>(newBillLoadBillMappr);
                     
-                    // The task source on the save model is cleared so the mapped blank bill
-                    // carries no link of its own; the link to this order is set per row through
-                    // the From fields.
-                    var entity = newBill.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, SelfMadeHandOverBillIndex_SaveDto>(x => x.bill_HandOverTaskisHandOverTaskFrom = null);
+                    // The blank bill carries no link of its own; the link to this order is set
+                    // per row through the From fields.
+                    var entity = newBill.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, SelfMadeHandOverBillIndex_SaveDto>();
                     
                     List<SelfMadeHandOverBillDetail_SaveDto> lstdetail = new List<SelfMadeHandOverBillDetail_SaveDto>();
 
@@ -452,7 +451,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                         var newBillMany = dispatchbillApplicationService.NewBill<SelfMadeHandOverBillIndex_LoadBillDto, LoadBillInputDto>(newBillLoadBillMapprMany);
 
-                        var entitymany = newBillMany.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, SelfMadeHandOverBillIndex_SaveDto>(x => x.bill_HandOverTaskisHandOverTaskFrom = null);
+                        var entitymany = newBillMany.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, SelfMadeHandOverBillIndex_SaveDto>();
 
                         
 
@@ -528,7 +527,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         entitymany.Details = new List<SelfMadeHandOverBillDetail_SaveDto>();
                         List<SelfMadeHandOverBillDetail_SaveDto> lstdetailmany = new List<SelfMadeHandOverBillDetail_SaveDto>();
 
-                        foreach (var item in dispatchbill.ProcedureFlows.Where(p=>p.RelativeProductRowID == product.DetailRowIndex))
+                        foreach (var item in dispatchbill.ProcedureFlows.Where(p=>p.RelativeProductRowID == product.RelativeProductRowID))
                         {
                             var saveitem = new SelfMadeHandOverBillDetail_SaveDto();
                             var dispatchbillinfo = dispatchbill.Details.Find(p => p.ID == item.FromBillID);

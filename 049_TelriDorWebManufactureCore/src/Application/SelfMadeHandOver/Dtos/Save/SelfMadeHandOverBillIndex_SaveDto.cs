@@ -107,6 +107,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.Save
         /// stored columns, but nothing in this type enforces that.
         /// </summary>
         public int __RowIndex { get; set; }
+
+        /// <summary>
+        /// The hand-over product row this row hands over with; 0 for a row of its own (the dispatch domain's generated hand-over takes those)
+        /// </summary>
+        public int RelativeHOProductRowID { get; set; }
     }
 
     /// <summary>
