@@ -9,7 +9,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity
     /// requirement, the adjusted BOM and the three suggestion lists
     /// </summary>
     [Serializable]
-    public class MRPIndexEntity : BillInputDto, IEntity
+    public class MRPIndexEntity : BillInputDto, IEntity, IDto
     {
         public string BillCode { get; set; }
         public DateTime BillDate { get; set; }
@@ -29,5 +29,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity
         public List<MRPSelfMadeEntity> SelfMadeBill { get; set; } = new List<MRPSelfMadeEntity>();
         public List<MRPSubcontractEntity> SubcontractBill { get; set; } = new List<MRPSubcontractEntity>();
         public List<MRPBuyEntity> BuyBill { get; set; } = new List<MRPBuyEntity>();
+        /// <summary>默认仓库名: the run numbers its bill code by it (MRPComputeAppService.Save)</summary>
+        public string WFullName { get; set; }
     }
 }
