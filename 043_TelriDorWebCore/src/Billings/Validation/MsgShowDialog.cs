@@ -62,6 +62,12 @@ namespace TelriDor.Web.Core.Billings.Validation
         /// <remarks>制造工序流程</remarks>
         GridProcedureFlow,
 
+        /// <summary>
+        /// 费用的GridView（分摊费用单的费用合计列表）
+        /// </summary>
+        // numbers not shown by the project
+        FeeDetails = 3800,
+
         // numbers not shown by the project: the manufacture bills' grids, whose ID is the lower-cased name (ManufactureValidationResultExtesions)
         Product = 3950,
         Meterial = 3951,

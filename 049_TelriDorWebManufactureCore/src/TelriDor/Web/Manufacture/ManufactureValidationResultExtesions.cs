@@ -64,5 +64,9 @@ namespace TelriDor.Web.Manufacture
         {
             return errors.WithGridIDBinder(GridIDList.Base, rowIndex, Msg);
         }
+        public static List<ValidationResult> AddGridFeeError(this List<ValidationResult> errors, string error, int rowIndex, string field = "")
+        {
+            return errors.AddError(new GridIDBinderValidationResult(GridIDList.FeeDetails.ToString().ToLower(), rowIndex, error, new[] { field }));
+        }
     }
 }
