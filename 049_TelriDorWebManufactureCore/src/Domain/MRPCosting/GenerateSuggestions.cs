@@ -5,10 +5,10 @@ using System.Linq;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Inventory;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity;
 using TelriDor;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
 {
@@ -24,6 +24,12 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         /// or end date.
         /// </summary>
         private DateTime mintime { get; set; }
+
+        public GenerateSuggestions(IUserIdentifier userIdentifier, IDbContextFactory dbfactory)
+        {
+            _userIdentifier = userIdentifier;
+            _dbfactory = dbfactory;
+        }
 
         #endregion
 
@@ -467,7 +473,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         {
             var result = new List<MRPPtypeInfo>();
             // Opens a new inventory connection for the current tenant on every call.
-            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Inventory))
+            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -876,7 +882,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
             DateTime result = startdate;
             // GetBuyDate and GetWorkDay each open a connection, so every dated suggestion makes
             // several database round trips.
-            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Inventory))
+            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {
@@ -915,7 +921,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
         private DateTime GetWorkDay(DateTime requiredate)
         {
             DateTime result = requiredate;
-            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.Inventory))
+            using (var cmd = _dbfactory.CreateModuleConn_BasicComponents(_userIdentifier.TenantId, ComponentInBasicComponents.MRPCompute))
             {
                 try
                 {

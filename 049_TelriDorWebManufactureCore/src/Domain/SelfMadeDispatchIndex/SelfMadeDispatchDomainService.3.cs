@@ -4,44 +4,26 @@ using System.Linq;
 using JalviTec.ORM;
 using Galbenia;
 using Galbenia.Dependency;
-using TelriDor.DataMapper;
 using TelriDor;
-using TelriDor.Dependency;
-using TelriDor.MultiTenant;
-using TelriDor.Security;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.SignalRMsg.Queue;
-using TelriDor.Web.CommonModules.ModuleSwitch;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.ExtensionMethods;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Billings.DomainServices;
-using TelriDor.Web.Core.Base.Dto;
-using TelriDor.Web.Core.Authorization;
-using TelriDor.Web.Core.Caching;
-using TelriDor.Web.Core.CodeGenmerators;
-using TelriDor.Web.Core.Queries.Models;
-using TelriDor.Web.Core.Utils;
 
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.PrintTemplet;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using SqlSugar;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.DataStructure;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Core.SignalRMsg.Utils;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.RedisManager;
 using TelriDor.Web.CommonModules.MiniProgram;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common;
@@ -57,7 +39,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             {
                 
                 var dispatchbillApplicationService = IocInstance.Resolve<ISelfMadeBillManager>();
-                var loadBillMappr = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billnumberID, BillType = BillType.LFW }, BillType.LFW);
+                var loadBillMappr = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = billnumberID, BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE }, BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
 
                 SelfMadeDispatchBillIndex_LoadBillDto dispatchbill=null;
                 var Flag = true;
@@ -75,8 +57,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.BillNotFound,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据不存在！"
                     });
                 }
@@ -85,10 +67,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     if(item.IsStop > 0)
                     {
                         // Flow rows of a stopped product are removed first, while the product rows
-                        // still exist, because they are matched through DetailRowIndex. Removing
+                        // still exist, because they are matched through RelativeProductRowID. Removing
                         // the products first would leave their flow rows behind and they would be
                         // turned into handover lines.
-                        dispatchbill.ProcedureFlows.RemoveAll(r => r.RelativeProductRowID == item.DetailRowIndex);
+                        dispatchbill.ProcedureFlows.RemoveAll(r => r.RelativeProductRowID == item.RelativeProductRowID);
                     }
                 });
                 // After this, Details and ProcedureFlows hold only running products, so every
@@ -116,22 +98,21 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         {
                             return new BillResultOutput(new BillHandleResult()
                             {
-                                Type = MsgType.Error,
-                                State = BillHandleState.BillNotFound,
+                                Type = MsgType.WithError,
+                                State = BillHandleState.Error,
                                 Message = "派工单已有下游工序交接单【" + lstbillcode[0] + "】,无法再次生单！"
                             });
                         }
                     }
                     // BillNumberID -1 asks for a blank new handover bill with its default values,
                     // which the mapping then turns into a save model.
-                    var newBillLoadBillMappr = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = -1, BillType = BillType.LGXJSQ }, BillType.LGXJSQ);
+                    var newBillLoadBillMappr = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = -1, BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE }, BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                     
                     var newBill = dispatchbillApplicationService.NewBill<SelfMadeHandOverBillIndex_LoadBillDto, LoadBillInputDto>(newBillLoadBillMappr);
                     
-                    // The task source on the save model is cleared so the mapped blank bill
-                    // carries no link of its own; the link to this order is set per row through
-                    // the From fields.
-                    var entity = newBill.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, SelfMadeHandOverBillIndex_SaveDto>(x => x.bill_HandOverTaskisHandOverTaskFrom = null);
+                    // The blank bill carries no link of its own; the link to this order is set
+                    // per row through the From fields.
+                    var entity = newBill.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, SelfMadeHandOverBillIndex_SaveDto>();
                     
                     List<SelfMadeHandOverBillDetail_SaveDto> lstdetail = new List<SelfMadeHandOverBillDetail_SaveDto>();
 
@@ -346,8 +327,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     {
                         return new BillResultOutput(new BillHandleResult()
                         {
-                            Type = MsgType.Error,
-                            State = BillHandleState.BillNotFound,
+                            Type = MsgType.WithError,
+                            State = BillHandleState.Error,
                             Message = "没有可生成的工序交接单！"
                         });
                     }
@@ -406,11 +387,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         {
                             // When IfReport is set the operation is logged as printed rather than
                             // created.
-                            BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.LGXJSQ, "dbo.Bill_SelfMadeHandOverIndex", true, IfReport ? BillOperationType.Printed : BillOperationType.Created);
+                            BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd);
                             if (IfSendMessage)
                             {
                                 SendMessage sendInstance = new SendMessage();
-                                sendInstance.PacketData(result.Result.BillNumberid, (int)BillType.LGXJSQ);
+                                sendInstance.PacketData(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                             }
                             // The returned number is read from the saved entity, while the check
                             // above used the number inside the save result.
@@ -432,7 +413,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 }
                 else if (DispatchGenerateType == 2)//递独立性质
                 {
-                    var newBillLoadBillMapprMany = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = -1, BillType = BillType.LGXJSQ }, BillType.LGXJSQ);
+                    var newBillLoadBillMapprMany = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto() { BillNumberID = -1, BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE }, BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                     List<string> lstbillcode = new List<string>();
                     // Collects product row indexes across all products of the order and is never
                     // cleared between them. Each pass therefore walks the indexes of earlier
@@ -470,7 +451,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                         var newBillMany = dispatchbillApplicationService.NewBill<SelfMadeHandOverBillIndex_LoadBillDto, LoadBillInputDto>(newBillLoadBillMapprMany);
 
-                        var entitymany = newBillMany.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, SelfMadeHandOverBillIndex_SaveDto>(x => x.bill_HandOverTaskisHandOverTaskFrom = null);
+                        var entitymany = newBillMany.MapTo<SelfMadeHandOverBillIndex_LoadBillDto, SelfMadeHandOverBillIndex_SaveDto>();
 
                         
 
@@ -546,7 +527,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         entitymany.Details = new List<SelfMadeHandOverBillDetail_SaveDto>();
                         List<SelfMadeHandOverBillDetail_SaveDto> lstdetailmany = new List<SelfMadeHandOverBillDetail_SaveDto>();
 
-                        foreach (var item in dispatchbill.ProcedureFlows.Where(p=>p.RelativeProductRowID == product.DetailRowIndex))
+                        foreach (var item in dispatchbill.ProcedureFlows.Where(p=>p.RelativeProductRowID == product.RelativeProductRowID))
                         {
                             var saveitem = new SelfMadeHandOverBillDetail_SaveDto();
                             var dispatchbillinfo = dispatchbill.Details.Find(p => p.ID == item.FromBillID);
@@ -699,14 +680,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                                     if (IfSendMessage)
                                     {
                                         SendMessage sendInstance = new SendMessage();
-                                        sendInstance.PacketData(result.Result.BillNumberid, (int)BillType.LGXJSQ);
+                                        sendInstance.PacketData(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                                     }
                                     lstbillcode.Add("【" + entitymany.BillCode + "】");
                                 }
                                 
                                 // The log is written after every save attempt, including one that
                                 // returned no positive bill number.
-                                BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.LGXJSQ, "dbo.Bill_SelfMadeHandOverIndex", true, IfReport ? BillOperationType.Printed : BillOperationType.Created);
+                                BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd);
                             }
                         }
                     }
@@ -716,8 +697,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     {
                         return new BillResultOutput(new BillHandleResult()
                         {
-                            Type = MsgType.Error,
-                            State = BillHandleState.BillNotFound,
+                            Type = MsgType.WithError,
+                            State = BillHandleState.Error,
                             Message = "派工单产成品均已存在下游工序交接单，无法再次生单！"
                         });
                     }
@@ -741,8 +722,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         {
                             return new BillResultOutput(new BillHandleResult()
                             {
-                                Type = MsgType.Error,
-                                State = BillHandleState.BillNotFound,
+                                Type = MsgType.WithError,
+                                State = BillHandleState.Error,
                                 Message = "没有可生成的工序交接单！"
                             });
                         }
@@ -767,7 +748,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 // Any other failure is logged and the error ID, when one is returned, is added to
                 // the message so it can be traced in the log.
                 var errorId = this.Logger.Error("单据生成异常", ex);
-                return new BillResultOutput(new BillHandleResult() { Type = (MsgType)BillHandleState.ServerException, State = BillHandleState.ServerException, Message = "派工单->工序交接单生成失败！" + (!String.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : String.Empty) });
+                return new BillResultOutput(new BillHandleResult() { Type = (MsgType)BillHandleState.Exception, State = BillHandleState.Exception, Message = "派工单->工序交接单生成失败！" + (!String.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : String.Empty) });
             }
 
             // Reached only for a generation type other than 0, 1 or 2; the result carries no

@@ -3,43 +3,29 @@ using System.Collections.Generic;
 using System.Linq; 
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Extensions;
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.BasicConfigModules;
-using TelriDor.Web.BasicConfig.Contract.Dtos;
 using TelriDor.Web.Languages;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Attaches.Dto;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.Models;
-using TelriDor.Web.BillPublicService.OperationRight.Dto;
-using TelriDor.Web.BillPublicService.OperationRight;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using static TelriDor.Web.Core.Billings.BillResultOutput;
-using TelriDor.Web.BasicConfig.Contract;
-using TelriDor.Web.BillPublicService.Common.Dtos;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Repository;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeBillIndex;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
-using TelriDor.Web.Core.DomainService;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save.ImportServiceDtos;
 using TelriDor.Web.Manufacture.Core.Entitys;
-using TelriDor.Web.FrameWorks.FrameWork.Service;
-using TelriDor.Web.FrameWorks.FrameWork.Service.Messages;
-using TelriDor.Web.FrameWorks.FrameWork.Service.Queries;
-using TelriDor.Upgrade.Contract.Versions;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Collection;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 
@@ -84,8 +70,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.BusinessError,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据不存在！"
                     });
                 }
@@ -96,8 +82,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.BusinessError,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "派工单未审核,无法生票！"
                     });
                 }
@@ -333,8 +319,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.BusinessError,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "无可生成工票单据工序，请确认！"
                     });
                 }
@@ -355,7 +341,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Success,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "有可生成的工票！"
                         ,
@@ -454,10 +440,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                     // The log entry is written only after a successful save, and it records Report
                     // or Save depending on IfReport.
-                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.Report : BillOperationType.Save);
+                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd);
                     result = new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Success,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "已生成工票【" + Bill.BillCode + "】",
                         BillCode = Bill.BillCode,
@@ -483,8 +469,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 string errorId = this.Logger.Error("单据生成异常", ex);
                 result = new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.UnKnowError,
-                    State = BillHandleState.UnKnowError,
+                    Type = MsgType.Exception,
+                    State = BillHandleState.Exception,
                     Message = "派工单->工票生成失败！" + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty)
                 });
             }

@@ -5,19 +5,14 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using AutoMapper;
-using Galbenia.Dependency.Lifetime;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.CustomDbSign;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.Stocker;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.Core.Models;
-using Consts = TelriDor.Web.Models.Consts;
 using Galbenia.Dependency;
 using TelriDor.Web.BillPublicService.Serial;
 using TelriDor.Web.FrameWorks;
@@ -149,7 +144,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             return new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.BillSave,
+                Type = MsgType.WithOk,
                 Message = strMsg,
                 BillCode = entity.BillCode,
             };
@@ -195,7 +190,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             dogResult = dog.ValidateToken(db);
             BillHandleResultException.ThrowError(dogResult.Code != "SUCCESS", dogResult.Msg);
             // 账户组不可用
-            dogResult = dog.ValidateAccount(db, tenantId: DbConnection.ConnectionUtils.GetFxMasterDBName);
+            dogResult = dog.ValidateAccount(db, masterDBName: DbConnection.ConnectionUtils.GetFxMasterDBName);
             // The account check runs against the master database name, not the bill's tenant.
             BillHandleResultException.ThrowError(dogResult.Code != "SUCCESS", dogResult.Msg);
 

@@ -29,6 +29,7 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
 {
@@ -171,7 +172,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
             return new BillHandleResult
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.OK,
+                Type = MsgType.WithOk,
                 Message = message
             };
         }
@@ -556,7 +557,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                                 @"Update A Set A.IfAudit = 1,A.AuditTime = @AuditTime,A.Auditor = @Auditor from bill_selfmadehandoverindex A 
                                       WHERE A.BillNumberID = @BillNumberID ", param, db.Transaction);
                             //写入单据操作记录
-                            BillOperationLogHandler.RecordBillOperationLog(detail.BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.Audit);
+                            BillOperationLogHandler.RecordBillOperationLog(detail.BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.AuditedPass);
                         }
                     }
                     #region 更新工序交接表头的合格数量等
@@ -576,7 +577,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     //5.返回成功！
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.OK,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "移交成功！",
                         ID = multiHandOverID
@@ -721,7 +722,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                                     @"Update A Set A.IfAudit = 1,A.AuditTime = @AuditTime,A.Auditor = @Auditor from bill_selfmadehandoverindex A 
                                       WHERE A.BillNumberID = @BillNumberID ", param, db.Transaction);
                                 //写入单据操作记录
-                                BillOperationLogHandler.RecordBillOperationLog(details[0].BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.Audit);
+                                BillOperationLogHandler.RecordBillOperationLog(details[0].BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.AuditedPass);
                             }
                         }
                         RefreshHandOverQty(details[0].BillNumberID, details[0].BillType, db, billnumberids);
@@ -736,7 +737,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     }
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.OK,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "移交保存成功！"
                     });
@@ -1113,9 +1114,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     new LoadBillInputDto
                     {
                         BillNumberID = billnumberID,
-                        BillType = BillType.Bill_SelfMadeHandOver
+                        BillType = BillType.SELFMADE_HANDOVERBILL_VCHTYPE
                     },
-                    BillType.Bill_SelfMadeHandOver);
+                    BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                 SelfMadeHandOverBillIndex_LoadBillDto loaddto = null;
                 //单据不存在
                 bool b = true;
@@ -1130,14 +1131,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     b = false;
                 }
                 if (b == false || loaddto == null)
-                    return new BillResultOutput(new BillHandleResult { Type = MsgType.Warning, State = BillHandleState.Failed, Message = "单据不存在！" });
+                    return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, State = BillHandleState.Error, Message = "单据不存在！" });
                 // Tickets are only generated from audited handover bills.
                 if (loaddto.IfAudit == 0)
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Warning,
-                        State = BillHandleState.Failed,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据未审核，无法生单!"
                     });
                 }
@@ -1147,9 +1148,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     new LoadBillInputDto
                     {
                         BillNumberID = -1,
-                        BillType = BillType.Bill_SelfMadeTicket
+                        BillType = BillType.SELFMADE_TICKET_VCHTYPE
                     },
-                    BillType.Bill_SelfMadeTicket);
+                    BillType.SELFMADE_TICKET_VCHTYPE);
                 var loaddto1 = billManager.NewBill<SelfMadeTicketBillIndex_LoadBillDto, LoadBillInputDto>(mapper1);
                 var inputdto = loaddto1.MapTo<SelfMadeTicketBillIndex_LoadBillDto, SelfMadeTicketBillIndex_SaveDto>(cfg => cfg.CreateMap<SelfMadeTicketBillIndex_LoadBillDto, SelfMadeTicketBillIndex_SaveDto>());
 
@@ -1235,9 +1236,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                         new LoadBillInputDto
                         {
                             BillNumberID = item.FromBillNumberID,
-                            BillType = BillType.Bill_SelfMadeDispatch
+                            BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE
                         },
-                        BillType.Bill_SelfMadeDispatch);
+                        BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     var dispatchloaddto = billManager.LoadBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(mapper2);
                     var dispatchdetail = dispatchloaddto.ProcedureFlows.Find(f => f.ID == item.FromBillID && f.BillNumberID == item.FromBillNumberID && f.BillType == item.FromBillType);
                     var dispatchdetail1 = dispatchloaddto.Details.Find(d => d.RelativeProductRowID == dispatchdetail.RelativeProductRowID);
@@ -1416,7 +1417,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                 //排除已工票记录的明细
                 inputdto.Details.RemoveAll(t => t.ReportQty <= 0);
                 if (inputdto.Details.Count <= 0)
-                    return new BillResultOutput(new BillHandleResult { Type = MsgType.Warning, State = BillHandleState.Failed, Message = "没有可生成的工票！" });
+                    return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, State = BillHandleState.Error, Message = "没有可生成的工票！" });
 
                 //判断是否要弹出一个不合格选择框
                 if (IfShowModal)
@@ -1430,7 +1431,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
 
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.OK,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "有可生成的工票！",
                         MetaData = string.Join(",", billids1)
@@ -1552,10 +1553,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                 if (output.Result.BillNumberid > 0)
                 {
                     //单据操作记录
-                    BillOperationLogHandler.RecordBillOperationLog(output.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.ReportBalance2: BillOperationType.Convert);
+                    BillOperationLogHandler.RecordBillOperationLog(output.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.HandOverReportAutoAdd: BillOperationType.HandOverAutoAdd);
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.OK,
+                        Type = MsgType.WithOk,
                         State = BillHandleState.Success,
                         Message = "已生成工票【" + inputdto.BillCode + "】",
                         BillCode = inputdto.BillCode,
@@ -1574,8 +1575,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                 string traceID = this.Logger.Error("单据生成异常", ex);
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = unchecked((MsgType)NumberCode.UnknowError),
-                    State = unchecked((BillHandleState)NumberCode.UnknowError),
+                    Type = MsgType.Exception,
+                    State = BillHandleState.Exception,
                     Message = "工序交接单->工票生成失败！" + (!string.IsNullOrEmpty(traceID) ? "异常ID：" + traceID : string.Empty)
                 });
             }
@@ -1594,7 +1595,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
             dto.CurrentEID = EID;
             dto.IfGenerate = true;
             //生成工票
-            var mapper = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto, BillType.Bill_SelfMadeTicket);
+            var mapper = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto, BillType.SELFMADE_TICKET_VCHTYPE);
             return billManager.SaveWithNoValidate<SelfMadeTicketBillIndex_SaveDto>(mapper);
         }
 
@@ -1607,7 +1608,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
         {
             var billManager = FrameWorks.IocInstance.Resolve<ISelfMadeBillManager>();
             //生产领料申请单
-            var mapper = new DefaultBillObjectMapper<SelfMadeReceiveBillIndex_SaveDto>(dto, BillType.Bill_SelfMadeReceive);
+            var mapper = new DefaultBillObjectMapper<SelfMadeReceiveBillIndex_SaveDto>(dto, BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             return billManager.SaveWithNoValidate<SelfMadeReceiveBillIndex_SaveDto>(mapper);
         }
         #endregion

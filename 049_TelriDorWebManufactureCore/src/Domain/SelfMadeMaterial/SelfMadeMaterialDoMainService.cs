@@ -11,6 +11,7 @@ using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial.LoadBill;
 using TelriDor.Web.Models;
+using TelriDor.Web.Config;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -149,9 +150,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterial
             return new BillHandleResult
             {
                 BillNumberid = doMainEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = strMsg,
-                State = BillHandleState.成功
+                State = BillHandleState.Success
             };
         }
 

@@ -1,8 +1,6 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Extensions;
-using TelriDor.Web.BasicConfigModules.Domain.Entities;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules.BillHelper;
@@ -10,13 +8,12 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Core.Inventory.Domain;
-using TelriDor.Web.CoreModules.Core.Inventory.Repository;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
 {
@@ -65,7 +62,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
             return new BillHandleResult
             {
                 BillNumberid = billEntity.BillNumberId,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = message
             };
         }
@@ -300,7 +297,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
         /// Saves all bills in one transaction. If any bill fails, everything is rolled back and no
         /// IDs come back. A failure is returned as a Failure result with the message, not thrown.
         /// </summary>
-        public BillBatchHandleResult GenerateSave(IList<Bill_SelfMadePQSendBillEntity> list, int eid, BillOperationLog.BillOperationType type)
+        public BillBatchHandleResult GenerateSave(IList<Bill_SelfMadePQSendBillEntity> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
             if (list is null)
             {
@@ -370,7 +367,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.HandleResult.Message,
-                        State = BillHandleState.Failure
+                        State = BillHandleState.Error
                     };
                 }
                 catch (Exception ex)
@@ -380,7 +377,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.Message,
-                        State = BillHandleState.Failure
+                        State = BillHandleState.Error
                     };
                 }
             }

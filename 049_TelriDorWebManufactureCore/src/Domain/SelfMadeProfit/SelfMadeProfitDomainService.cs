@@ -1,31 +1,20 @@
 using AutoMapper;
-using Galbenia.Data.Entities.Web.Tokens;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Uow;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.CacheCore.CacheEntitys;
-using TelriDor.Web.CacheCore.EntityCache;
 using TelriDor.Web.Caches;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Constant;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.Log;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.BillCommon.BillSelect.AppService.Dtos.Public;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.EntityDto;
-using TelriDor.Web.Models.Msg;
-using TelriDor.Web.Sql.Queries.CenterApplication.Dtos;
-using TelriDor.Web.UICommon.Module.CommonSqlHandle.Dto;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
@@ -91,7 +80,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
             var result = new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.Suceess,
+                Type = MsgType.WithOk,
                 Message = message,
             };
 
@@ -395,7 +384,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
             SqlDbParameters dbp = new SqlDbParameters();
             dbp.Add("@BillNumberID", BillNumberID);
             dbp.Add("@DetailID", DetailID);
-            dbp.Add("@BillType", BillType.加工利润分析单);
+            dbp.Add("@BillType", BillType.SELFMADEPROFIT);
             var prods = dbContext.Query<SelfMadeProfitBillProduct_LoadBillDto>("[Gp_ProfitLoadUpBill_OrderBillIndex]", dbp, dbContext.Transaction, commandType: CommandType.StoredProcedure).ToList();
             // The product query provides the header values for the new analysis. With no rows the
             // source document counts as missing, and nothing else is loaded.
@@ -484,7 +473,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
             SqlDbParameters dbp = new SqlDbParameters();
             dbp.Add("@BillNumberID", BillNumberID);
             dbp.Add("@DetailID", DetailID);
-            dbp.Add("@BillType", BillType.产成品生产计划单);
+            dbp.Add("@BillType", BillType.SELFMADE_PLAYBILL_VCHTYPE);
             var prods = dbContext.Query<SelfMadeProfitBillProduct_LoadBillDto>("[Gp_LoadUpBill_PlanBillIndex]", dbp, dbContext.Transaction, commandType: CommandType.StoredProcedure).ToList();
 
 
@@ -515,7 +504,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
             result.DDeleted = prods[0].DDeleted;
             result.Products = prods;
             //耗用明细
-            var details = dbContext.Query<SelfMadeProfitBillDetail_LoadBillDto>("[Gp_LoadUpBill_PlanBillDetail]", new { DetailID, Billtype = BillType.产成品生产计划单, Iflastbomcost = IfGetLastMatr, BomBillType = BillType.产成品BOM单 }, dbContext.Transaction, commandType: CommandType.StoredProcedure).ToList();
+            var details = dbContext.Query<SelfMadeProfitBillDetail_LoadBillDto>("[Gp_LoadUpBill_PlanBillDetail]", new { DetailID, Billtype = BillType.SELFMADE_PLAYBILL_VCHTYPE, Iflastbomcost = IfGetLastMatr, BomBillType = BillType.BOM_ING }, dbContext.Transaction, commandType: CommandType.StoredProcedure).ToList();
 
 
             result.Details = details;

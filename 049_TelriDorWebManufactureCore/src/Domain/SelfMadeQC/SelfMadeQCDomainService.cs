@@ -1,27 +1,18 @@
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.Data;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.ReceptacleLib;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.Core.DomainValidations;
-using TelriDor.Web.CoreModules.Application.SingleDoc.billDefine;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.Models.Common;
-using TelriDor.Web.Models.CommonCore;
-using TelriDor.Web.Models.CommonModels;
-using TelriDor.Web.CoreModules.UI.Domains.BaseInfo.Auths.Readwrite;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Logger.LoginLog;
 using SqlSugar;
 using System;
 using System.Collections.Generic;
@@ -30,6 +21,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCItems;
+using JalviTec.ORM;
+using TelriDor.Repository.Entitys.SelfMade;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
 {
@@ -63,7 +56,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
 
             var message = string.Format("编号为：{0}的单据保存成功！", orderBill_Entity.BillCode);
 
-            return new BillHandleResult { BillNumberid = orderBill_Entity.BillNumberId, Type = MsgType.success, Message = message };
+            return new BillHandleResult { BillNumberid = orderBill_Entity.BillNumberId, Type = MsgType.WithOk, Message = message };
         }
         #endregion
 
@@ -282,7 +275,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                     {
                         a.BillNumberId = item.BillNumberId;
                         a.BillType = item.BillType;
-                        a.BillId = item.ID;
+                        a.Billid = item.ID;
                     });
             }
 
@@ -298,7 +291,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                 var updateItemDtals = orderFailDetails.Where(a => a.ID > 0);
                 doMainContext.dbContext.UpdateableRange(updateItemDtals, doMainContext.dbContext.Transaction).UpdateColumns(a => new
                 {
-                    a.BillId,
+                    a.Billid,
                     a.Qty,
                     a.FloatUID,
                     a.FloatUnitRate,
@@ -404,7 +397,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                     FromBillType = orderBillEntity.Details.FirstOrDefault().FromBillType.ToBillType(),
                     FromBillnumberIDs = orderBillEntity.Details.Select(a => a.FromBillNumberID).ToList(),
                     FromBillTypes = orderBillEntity.Details.Select(a => a.FromBillType).ToList(),
-                    FromBillIDs = orderBillEntity.Details.Select(a => a.FromBillID).ToList()
+                    FromBillIDs = orderBillEntity.Details.Select(a => (long)a.FromBillID).ToList()
                 }, false, false);
 
                 list2.Add(orderBillEntity.BillNumberId);
@@ -429,7 +422,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                 });
             }
 
-            return new BillBatchHandleResult { BillNumberid = list2, Message = "", State = BillHandleState.SUCCESS, MetaData = list3 };
+            return new BillBatchHandleResult { BillNumberid = list2, Message = "", State = BillHandleState.Success, MetaData = list3 };
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dependency;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
@@ -16,10 +15,9 @@ using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.CommonData;
 using Galbenia.Dependency;
-using TelriDor.Web.Manufacture.Core.Domain.SelfMade;
 using JalviTec.ORM;
+using Bill_SelfMadeQCFailBillEntity = TelriDor.Repository.Entitys.SelfMade.Bill_SelfMadeQCFailBillEntity;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
 {
@@ -46,7 +44,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
                 return new BillHandleResult
                 {
                     BillNumberid = doMainContext.Entity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号为：{doMainContext.Entity.BillCode}的单据保存成功！"
                 };
             }
@@ -65,7 +63,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQCReject
             }
         }
 
-        public BillBatchHandleResult GenerateSave(IList<Bill_SelfMadeQCRejectBillEntity> list, int eid, BillOperationLog.BillOperationType type)
+        public BillBatchHandleResult GenerateSave(IList<Bill_SelfMadeQCRejectBillEntity> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
             if (list == null)
             {

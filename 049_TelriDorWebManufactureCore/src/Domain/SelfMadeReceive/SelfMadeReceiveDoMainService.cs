@@ -6,31 +6,24 @@ using System.Data;
 using System.Data.SqlClient;
 using TelriDor;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.Trees;
 using TelriDor.Web.Core;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.Core.AccessControls;
-using TelriDor.Web.Core.Applications.UI;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Core.UI;
 using Galbenia.Web.Script;
 using Galbenia.Dependency;
 using TelriDor.Repository.Entitys.Bas;
+using StypeEntity = TelriDor.Repository.Entitys.Bas.StypeEntity;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.BillPublicService.BillApplicationService;
-using TelriDor.Web.BillPublicService.BillApplicationService.Input;
-using TelriDor.Repository.Billing.Entitys;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using Galbenia.Data.Model;
-using TelriDor.Repository.Billing.Defines.FM;
-using TelriDor.Web.Models.FM;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC;
+using DbType = System.Data.DbType;
+using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
 {
@@ -71,7 +64,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
             {
                 #region 加载单表单据
                 var param = new SqlDbParameters();
-                param.Add("@billtype", BillType.生产领料任务单);
+                param.Add("@billtype", BillType.SELFMADE_TASKBILL_VCHTYPE);
                 param.Add("@billnumberid", BillNumberID.Split(',')[0]);
 
                 entity = db.Query<SelfMadeReceiveBillIndex_LoadBillDto>(@"
@@ -169,7 +162,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
             return new BillHandleResult()
             {
                 BillNumberid = bill.BillNumberID,
-                Type = MsgType.Info,
+                Type = MsgType.WithOk,
                 Message = msg
             };
         }
@@ -522,7 +515,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
             {
                 #region 加载单表单据
                 var param = new SqlDbParameters();
-                param.Add("@billtype", BillType.返工任务单);
+                param.Add("@billtype", BillType.SELFMADE_TASKBILL_VCHTYPE);
                 param.Add("@billnumberid", BillNumberID.Split(',')[0]);
 
                 entity = db.Query<SelfMadeReceiveBillIndex_LoadBillDto>(@"
@@ -582,7 +575,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
         .InnerJoin<EmployeeEntity>((a, b) => a.EID == b.EID)
         .InnerJoin<DtypeEntity>((a, b, c) => a.DID == c.DID)
         .InnerJoin<StypeEntity>((a, b, c, d) => a.SID == d.SID)
-        .Where((a, b, c, d) => a.BillNumberId == Convert.ToInt64(BillNumberID.Split(',')[0]) && a.BillType == BillType.品质不合格品联系单.ToInt())
+        .Where((a, b, c, d) => a.BillNumberId == Convert.ToInt64(BillNumberID.Split(',')[0]) && a.BillType == BillType.SELFMADE_REJECTBILL_VCHTYPE.ToInt())
         .Select((a, b, c, d) => new SelfMadeReceiveBillIndex_LoadBillDto()
         {
             BillNumberID = a.BillNumberId,
@@ -599,7 +592,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
             if (data == null)
             {
                 // Raises the bill-not-exist message when no QC order matched.
-                ExceptionFactory.ThrowMessage(EntityExceptionMessage.BillNotExist);
+                BillHandleResultException.ThrowError(true, "单据不存在！");
             }
 
             var param = new SqlDbParameters();

@@ -14,7 +14,6 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee.Dto.InDto;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Models;
-using TelriDor.Web.Manufacture.Core.Domain.MadeInvoice.Entity;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService.UserDefine;
 using System.Data;
@@ -121,7 +120,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeShareFee
       return new BillHandleResult
       {
         BillNumberid = entity.BillNumberID,
-        Type = MsgType.Info,
+        Type = MsgType.WithOk,
         Message = message,
         State = BillHandleState.Success
       };

@@ -1,6 +1,5 @@
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Repository;
 using TelriDor.Repository;
 using TelriDor.Repository.Entitys;
 using TelriDor.Web.BillPublicService.CommonDomain;
@@ -9,7 +8,6 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Billing.Common.BillDeleteService;
 using JalviTec.ORM;
 using System;
 using System.Collections.Generic;
@@ -18,10 +16,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.BillHelper;
-using TelriDor.DbConnection.Repository.BillingRepository;
-using TelriDor.Web.Models.Model.Auxiliary;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.Models.Prints.BillPrintSelect;
 using TelriDor.Web.BillPublicService;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
@@ -66,7 +61,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
             return new BillHandleResult
             {
                 BillNumberid = doMainEntity.BillNumberId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = msg
             };
         }
@@ -379,7 +374,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
                     {
                         BillNumberid = newbillnumberids,
                         Message = "",
-                        State = TelriDor.Web.Core.Billings.BillHandleState.SUCCESS,
+                        State = TelriDor.Web.Core.Billings.BillHandleState.Success,
                         MetaData = listbillcodes
                     };
                 }
@@ -392,7 +387,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.HandleResult.Message,
-                        State = TelriDor.Web.Core.Billings.BillHandleState.FAILED
+                        State = TelriDor.Web.Core.Billings.BillHandleState.Error
                     };
                 }
                 catch (Exception ex)
@@ -402,7 +397,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractPQSend
                     {
                         BillNumberid = new List<long>(),
                         Message = ex.Message,
-                        State = TelriDor.Web.Core.Billings.BillHandleState.FAILED
+                        State = TelriDor.Web.Core.Billings.BillHandleState.Error
                     };
                 }
             }

@@ -1,6 +1,5 @@
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys;
-using TelriDor.Repository.Extentions;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
@@ -61,7 +60,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQC
             return new BillHandleResult()
             {
                 BillNumberid = dto.BillNumberId,
-                Type = MsgType.success,
+                Type = MsgType.WithOk,
                 Message = msg
             };
         }
@@ -423,7 +422,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQC
         /// <summary>
         /// 生成单据批量保存
         /// </summary>
-        public BillBatchHandleResult GenerateSave(List<Bill_SubcontractQCBillEntityDto> list, int eid, BillOperationLog.BillOperationType type, IDbContext dbContext)
+        public BillBatchHandleResult GenerateSave(List<Bill_SubcontractQCBillEntityDto> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type, IDbContext dbContext)
         {
             if (list == null)
             {
@@ -476,7 +475,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQC
             {
                 BillNumberid = billnumberIds,
                 Message = "",
-                State = BillHandleState.success,
+                State = BillHandleState.Success,
                 MetaData = billcodes
             };
         }

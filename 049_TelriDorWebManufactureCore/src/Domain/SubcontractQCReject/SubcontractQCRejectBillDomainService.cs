@@ -54,7 +54,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQCReject
                 return new BillHandleResult
                 {
                     BillNumberid = doMainContext.Entity.BillNumberId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                 };
             }
@@ -77,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQCReject
         /// <summary>
         /// eid 操作员ID
         /// </summary>
-        public BillBatchHandleResult GenerateSave(IList<Bill_SubcontractQCRejectBillEntity> list, int eid, BillOperationLog.BillOperationType type)
+        public BillBatchHandleResult GenerateSave(IList<Bill_SubcontractQCRejectBillEntity> list, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
         {
             if (list == null)
             {
@@ -163,7 +163,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQCReject
 
             var buyQCRejectBillValidator = new SubcontractQCRejectBillDomainValidator(doMainContext.dbContext, doMainContext.Entity);
             // Validation runs before any write; a failure throws, and the caller rolls back.
-            buyQCRejectBillValidator.ProcessValidation();
+            buyQCRejectBillValidator.ProcessValidation(true, false);
 
             BillIndexSave(doMainContext);
             BillDetailDTSave(doMainContext);

@@ -1,13 +1,12 @@
 using Galbenia.Dependency;
-using Galbenia.Kernel;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Repository.Entitys;
 using TelriDor.Repository.Entitys.Bas;
+using StypeEntity = TelriDor.Repository.Entitys.Bas.StypeEntity;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Application.UpBill;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.Models.Bill;
@@ -22,6 +21,7 @@ using System.Text;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractQC;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractTask;
 using JalviTec.ORM;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
 {
@@ -47,7 +47,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
         {
             SubcontractReceiveBillIndex_LoadBillDto returnBill = new SubcontractReceiveBillIndex_LoadBillDto();
             var db = context.dbContext;
-            IDbParameters parames;
+            SqlDbParameters parames;
             List<SubcontractReceiveBill_Product_LoadBillDto> products;
             List<SubcontractReceiveBill_Material_LoadBillDto> details;
             // Only the first id of the comma-separated list is used to load the header. If the
@@ -56,7 +56,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             if (BillNumberID.Split(',')[0] != "")
             {
                 parames = new SqlDbParameters();
-                parames.Add("@billtype", BillType.SubcontractTaskBill);
+                parames.Add("@billtype", BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                 parames.Add("@billnumberid", BillNumberID.Split(',')[0]);
                 returnBill = db.Query<SubcontractReceiveBillIndex_LoadBillDto>(@"
                                                 SELECT	idx.BillType
@@ -172,7 +172,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             return new BillHandleResult()
             {
                 BillNumberid = entity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = Message
             };
         }
@@ -276,7 +276,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
 
             sqlBuilder.AppendLine("WHERE BillnumberID=@billnumberid AND Billtype=@billtype");
 
-            IDbParameters parames = new SqlDbParameters();
+            SqlDbParameters parames = new SqlDbParameters();
 
             #region 条件
             parames.Add("@billnumberid", entity.BillNumberID);
@@ -403,7 +403,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
 
         public void Post_Before_Check(IDbContext db, PassBillIndexEntity entity)
         {
-            IDbParameters parameters = new SqlDbParameters();
+            SqlDbParameters parameters = new SqlDbParameters();
             parameters.Add("@intBillNumberID", entity.BillNumberID);
             parameters.Add("@intBillType", entity.BillType);
             parameters.Add("@strDetailTableName", "Bill_SubcontractReceiveBill");
@@ -421,7 +421,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
 
         private void Post_Before_CheckSubContractReceive(IDbContext db, PassBillIndexEntity entity)
         {
-            IDbParameters parameters = new SqlDbParameters();
+            SqlDbParameters parameters = new SqlDbParameters();
             parameters.Add("@intBillNumberID", entity.BillNumberID);
             parameters.Add("@intBillType", entity.BillType);
             parameters.AddOutParams("@intReturn", 0, DbType.Int32);
@@ -450,7 +450,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             //专门汇总回写验收数量
             string strSql = "";
 
-            IDbParameters parameters = new SqlDbParameters();
+            SqlDbParameters parameters = new SqlDbParameters();
             // Each receipt line's FinishType decides where its quantity is added on the task
             // product line: 0 adds to QP, 1 adds to DP (concession) and 2 adds to Trash (scrap).
             // Only ProductType=1 lines are counted. When the receipt header has IfTrashInStock=1,
@@ -604,7 +604,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
                 .InnerJoin<StypeEntity>((a, b, c, d) => a.SID == d.SID)
                 .InnerJoin<BtypeEntity>((a, b, c, d, e) => a.DealBID == e.BID)
                 .Where(a => a.BillNumberId == Convert.ToInt64(BillNumberID.Split(',')[0])
-                            && a.BillType == BillType.SubcontractPQBill.ToInt());
+                            && a.BillType == BillType.SUBCONTRACT_QCBILL_VCHTYPE.ToInt());
             returnBill = pq.Select((a, b, c, d, e) => new SubcontractReceiveBillIndex_LoadBillDto
             {
                 BillNumberID = a.BillNumberId,
@@ -650,7 +650,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             returnBill.Cid = order.CID;
             returnBill.Rate = order.Rate;
             returnBill.Draft = true;
-            IDbParameters parames = new SqlDbParameters();
+            SqlDbParameters parames = new SqlDbParameters();
 
             parames.Add("@ProductDetailID", DetailID);
             List<SubcontractReceiveBill_Product_LoadBillDto> products = db.Query<SubcontractReceiveBill_Product_LoadBillDto>("Gp_LoadUp_Product_SubcontractQCBillDetail",

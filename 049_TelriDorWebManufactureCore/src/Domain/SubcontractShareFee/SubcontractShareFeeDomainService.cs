@@ -7,24 +7,19 @@ using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.CommonDomain;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.BillPublicService.VoucherDomain;
 using TelriDor;
-using TelriDor.Utils;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Helpers;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee.Entity;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Dto.Output;
-using TelriDor.Web.Models.TableModels;
+using TelriDor.Web.Models.Auditing;
 using JalviTec.ORM;
-using TelriDor.Web.Utils;
 
 #endregion
 
@@ -101,9 +96,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee
                 item.BillNumberID = item.ReceiveBillNumberId;
                 // The bill type written onto the item is the subcontract receive category, while
                 // the lookup itself is made under the share-fee bill type.
-                item.BillType = (int)BillOutBillCategory.Subcontract;
+                item.BillType = (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
                 item.ID = item.ReceiveBillId;
-                queryUserDefineDto.BillType = BillType.工序外协费分摊单;
+                queryUserDefineDto.BillType = BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE;
                 var result = userDefineProvider.GetDetailsData(queryUserDefineDto);
                 userDefineProvider.SetUserDefineDetailsDataBinder(result, item);
             });
@@ -156,9 +151,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee
             var result = new BillHandleResult
             {
                 BillNumberid = model.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据保存成功！", model.BillCode),
-                State = BillHandleState.Save
+                State = BillHandleState.Success
             };
             return result;
         }
@@ -377,7 +372,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractShareFee
             parameter.Add("@Comment", entity.Comment);
             parameter.Add("@TotalQty", entity.Details.Sum(item => item.Qty));
             // A new bill always starts as a draft, whatever audit state the entity carries.
-            parameter.Add("@IfAudit", (int)BillAudit.Draft);
+            parameter.Add("@IfAudit", (int)IfAuditStatus.OriginalDraft);
             parameter.Add("@ImportType", entity.ImportType);
             // BillTime combines the chosen bill date with the current time of day.
             parameter.Add("@BillTime", entity.BillDate.ToDayAppendNowTime());

@@ -1,29 +1,19 @@
 using Galbenia.Dependency;
-using GalbeniaLib.DateTimeEx;
-using GalbeniaLib.Extension;
 using TelriDor.DbConnection;
-using TelriDor.Web.Caches.BaseData;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.Common.AuditDocNotice;
-using TelriDor.Web.Core.Common.DbAccess;
-using TelriDor.Web.Core.Models.BaseMod;
-using TelriDor.Web.Core.Prints;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Data;
 using TelriDor.Web.CoreModules.UI.Tools;
 using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM;
-using TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
-using TelriDor.Web.CoreModules.UI.Tools.DateFilteredAttachment;
+using static TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM.BomTemplate;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.Validation;
 using TelriDor.Web.Manufacture.Core.Domain.Base.BOM.Entity;
-using TelriDor.Web.Manufacture.Core.Models.Products;
 using TelriDor.Web.Models.Auditing;
 using System;
 using System.Collections.Generic;
@@ -261,17 +251,17 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
                 return new BillHandleResult
                 {
                     BillNumberid = Entity.BomId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = $"编号:{Entity.BomCode} 保存成功！",
-                    AuditStatu = Entity.IfAudit ? IfAuditStatus.Auditing : IfAuditStatus.Default
+                    AuditStatu = Entity.IfAudit ? IfAuditStatus.Auditing : IfAuditStatus.OriginalDraft
                 };
             else
                 return new BillHandleResult
                 {
                     BillNumberid = Entity.BomId,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     Message = Entity.IfAudit ? $"编号:{Entity.BomCode} 审核成功！" : $"编号:{Entity.BomCode} 反审核成功！",
-                    AuditStatu = Entity.IfAudit ? IfAuditStatus.Auditing : IfAuditStatus.Default
+                    AuditStatu = Entity.IfAudit ? IfAuditStatus.Auditing : IfAuditStatus.OriginalDraft
                 };
         }
 
@@ -312,7 +302,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
                 return new BillHandleResult
                 {
                     Type = string.IsNullOrEmpty(res.Item3) ?
-                        MsgType.Success : MsgType.PartWarning,
+                        MsgType.WithOk : MsgType.WithError,
                     Message = string.IsNullOrEmpty(res.Item3) ?
                         $"删除成功{res.Item2}条" :
                         $"删除成功{res.Item2}条;\r\n失败{res.Item1}条,原因:{res.Item3}"
@@ -349,7 +339,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
             return new BillHandleResult
             {
                 Type = string.IsNullOrEmpty(res.Item3) ?
-                    MsgType.Success : MsgType.PartWarning,
+                    MsgType.WithOk : MsgType.WithError,
                 Message = status == 0 ? (string.IsNullOrEmpty(res.Item3) ?
                     $"反审核成功{res.Item2}条" :
                     $"反审核成功{res.Item2}条;\r\n失败{res.Item1}条,原因:{res.Item3}") :
@@ -381,7 +371,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.BOM
                     pid = input.PId
                 }, dbcontext.Transaction);
                 BatchUpdateReviser(new List<int>() { input.BomId }, userId, dbcontext);
-                BomOperationLogHandler.RecordBillOperationLog(new List<int>() { input.BomId }, 0, BomOperationType.批量修改物料, dbcontext);
+                BomOperationLogHandler.RecordBillOperationLog(new List<int>() { input.BomId }, 0, BomOperationType.BatchModify, dbcontext);
             }
         }
 
@@ -444,7 +434,7 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
             return new BillHandleResult
             {
                 BillNumberid = BomTypeEntity.BomTypeId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"类别:{BomTypeEntity.FullName} 保存成功！"
             };
         }
@@ -480,7 +470,7 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
             return new BillHandleResult
             {
                 BillNumberid = BomTypeEntity.BomTypeId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"类别:{BomTypeEntity.FullName} 修改成功！"
             };
         }
@@ -513,7 +503,7 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
             return new BillHandleResult
             {
                 BillNumberid = bomTypeId,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = $"类别删除成功！"
             };
 
@@ -988,7 +978,7 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
         }
         private void RecordBomDeletedLog(List<int> bomids)
         {
-            BomOperationLogHandler.RecordBillOperationLog(bomids, 0, BomOperationType.删除BOM, IDbContext);
+            BomOperationLogHandler.RecordBillOperationLog(bomids, 0, BomOperationType.Deleted, IDbContext);
         }
 
         /// <summary>

@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using Galbenia.Dependency;
 using System.Data;
 using TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom.Entity;
-using TelriDor.Repository.OrderBom;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Repositories;
-using TelriDor.Web.CoreModules.Core.Common.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.OutDto;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models.Auditing;
@@ -264,16 +261,16 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
             if (Entity.SaveOrAudit == 0)
             {
                 billHandleResult.BillNumberid = Entity.BomId;
-                billHandleResult.Type = MsgType.Success;
+                billHandleResult.Type = MsgType.WithOk;
                 billHandleResult.Message = string.Format("编号:{0} 保存成功！", Entity.BomCode);
-                billHandleResult.AuditStatu = Entity.IfAudit ? IfAuditStatus.Yes : IfAuditStatus.No;
+                billHandleResult.AuditStatu = Entity.IfAudit ? IfAuditStatus.AuditedPass : IfAuditStatus.OriginalDraft;
             }
             else
             {
                 billHandleResult.BillNumberid = Entity.BomId;
-                billHandleResult.Type = MsgType.Success;
+                billHandleResult.Type = MsgType.WithOk;
                 billHandleResult.Message = Entity.IfAudit ? string.Format("编号:{0} 审核成功！", Entity.BomCode) : string.Format("编号:{0} 反审核成功！", Entity.BomCode);
-                billHandleResult.AuditStatu = Entity.IfAudit ? IfAuditStatus.Yes : IfAuditStatus.No;
+                billHandleResult.AuditStatu = Entity.IfAudit ? IfAuditStatus.AuditedPass : IfAuditStatus.OriginalDraft;
             }
             return billHandleResult;
         }
@@ -283,10 +280,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
         /// <param name="bomIds"></param>
         public BillHandleResult Delete(string bomIds)
         {
+            Tuple<int, int, string> result;
             using (IDbContext = _dbContextFactory.Create())
             {
                 IDbContext.BeginTransaction();
-                Tuple<int, int, string> result;
                 try
                 {
                     result = DeleteAll(bomIds);
@@ -305,7 +302,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
             }
             return new BillHandleResult
             {
-                Type = string.IsNullOrEmpty(result.Item3) ? MsgType.Success : MsgType.Error,
+                Type = string.IsNullOrEmpty(result.Item3) ? MsgType.WithOk : MsgType.WithError,
                 Message = string.IsNullOrEmpty(result.Item3) ? string.Format("删除成功{0}条", result.Item2) : string.Format("删除成功{0}条;\r\n失败{1}条,原因:{2}", result.Item2, result.Item1, result.Item3)
             };
         }
@@ -375,10 +372,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
         /// <param name="status">0:反审核  ,1:审核</param>
         public BillHandleResult AuditOrReverseAudit(string bomIds, int status)
         {
+            Tuple<int, int, string> result;
             using (IDbContext = _dbContextFactory.Create())
             {
                 IDbContext.BeginTransaction();
-                Tuple<int, int, string> result;
                 try
                 {
                     result = AuditOrReverseAuditAll(bomIds, status);
@@ -397,7 +394,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
             }
             return new BillHandleResult
             {
-                Type = string.IsNullOrEmpty(result.Item3) ? MsgType.Success : MsgType.Error,
+                Type = string.IsNullOrEmpty(result.Item3) ? MsgType.WithOk : MsgType.WithError,
                 Message = status == 0 ? (string.IsNullOrEmpty(result.Item3) ? string.Format("反审核成功{0}条", result.Item2) : string.Format("反审核成功{0}条;\r\n失败{1}条,原因:{2}", result.Item2, result.Item1, result.Item3)) : (string.IsNullOrEmpty(result.Item3) ? string.Format("审核成功{0}条", result.Item2) : string.Format("审核成功{0}条;\r\n失败{1}条,原因:{2}", result.Item2, result.Item1, result.Item3))
             };
         }
@@ -1005,7 +1002,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
 
         private void RecordOrderBomDeletedLog(List<int> bomids)
         {
-            BomOperationLogHandler.RecordBillOperationLog(bomids, 1, BomOperationType.Stock_DeleteOrderBom, IDbContext);
+            BomOperationLogHandler.RecordBillOperationLog(bomids, 1, BomOperationType.Deleted, IDbContext);
         }
     }
 }

@@ -7,10 +7,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Query;
 using TelriDor.Web.Manufacture.Core.Application.Base.SubstituteMaterials.Dto.OutDto;
 using TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterials.Entity;
 
@@ -77,7 +75,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterials
             return new BillHandleResult
             {
                 BillNumberid = this.Entity.RefId,
-                Type = MsgType.Succeed,
+                Type = MsgType.WithOk,
                 Message = $"编号：{Entity.RelationshipCode} 保存成功!"
             };
         }
@@ -114,7 +112,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.SubstituteMaterials
 
             return new BillHandleResult
             {
-                Type = MsgType.Succeed,
+                Type = MsgType.WithOk,
                 Message = $"本次操作共删除{total}张，删除成功{failed}张,失败{total-failed}张!"
             };
         }

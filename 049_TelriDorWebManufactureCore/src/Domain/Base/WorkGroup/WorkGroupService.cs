@@ -6,10 +6,8 @@ using System.Data;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using System.Dynamic;
-using TelriDor.Web.Manufacture.Core.Entities.Base.Procedure;
-using System.Web.UI;
 using Galbenia.Web.Script;
-using Grasp.Web.Business.Common;
+using DbType = System.Data.DbType;
 
 
 namespace TelriDor.Web.Manufacture.Core.Domain.Base.WorkGroup
