@@ -60,6 +60,12 @@ namespace TelriDor.Web.Core.Billings.Validation
         /// 其它的GridView
         /// </summary>
         /// <remarks>制造工序流程</remarks>
-        GridProcedureFlow
+        GridProcedureFlow,
+
+        /// <summary>
+        /// 费用的GridView（分摊费用单的费用合计列表）
+        /// </summary>
+        // numbers not shown by the project
+        FeeDetails = 3800
     }
 }

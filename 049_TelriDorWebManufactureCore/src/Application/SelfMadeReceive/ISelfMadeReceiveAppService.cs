@@ -5,7 +5,6 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using Galbenia.Dependency;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.TaskProduct;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.Common.Dto;

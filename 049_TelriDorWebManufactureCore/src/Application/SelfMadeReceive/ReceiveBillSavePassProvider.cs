@@ -30,7 +30,6 @@ using TelriDor.Web.Logger.BillOperationLog;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using JalviTec.ORM.UnitOfWorks;
 using TelriDor.Web.CommonModules.BillHelper;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
@@ -181,7 +180,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 return new BillHandleResult()
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.OK,
+                    Type = MsgType.WithOk,
                 };
             }
 
@@ -195,7 +194,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             ifAudit = auditProvider.QueryBillStatus(doMainContext.dbContext, parms);
             input.IfAudit = (int)ifAudit;
             //如果是以保存作废退回保存
-            if (ifAudit == IfAuditStatus.Saved || ifAudit == IfAuditStatus.Cancelled)
+            if (ifAudit == IfAuditStatus.OriginalDraft || ifAudit == IfAuditStatus.Cancelled)
             {
                 input.IfAudit = 0;
             }
@@ -203,19 +202,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             doMainContext.Entity.IfAudit = input.IfAudit;
             // Bills in review or already reviewed cannot be saved again. IfAudit has already been
             // copied to the entity at this point.
-            if (ifAudit == IfAuditStatus.InReview || ifAudit == IfAuditStatus.Reviewed)
+            if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.Reviewed)
             {
                 return new BillHandleResult()
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                 };
             }
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.OK,
+                Type = MsgType.WithOk,
             };
         }
 
@@ -266,7 +265,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = auditresult.Msg,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                     });
                 }
                 else if (auditresult.Result(AuditingResult.ReviewPostAndPass))
@@ -275,7 +274,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.Successful,
+                        State = BillHandleState.Success,
                         Type = MsgType.Callback,
                         MetaData = auditresult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
@@ -288,7 +287,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     {
                         BillnumberID = doMainContext.Entity.BillNumberID,
                         BillType = (BillType)doMainContext.Entity.BillType,
-                        UpdateStatus = IfAuditStatus.Saved
+                        UpdateStatus = IfAuditStatus.OriginalDraft
                     };
                     auditProvider.UpdateBillIfAudit(doMainContext.dbContext, bind);
                 }
@@ -298,7 +297,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             return new BillHandleResult()
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.OK,
+                Type = MsgType.WithOk,
             };
         }
 
@@ -310,7 +309,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail, context);
             // Custom columns are saved even when the domain save failed. Attachments and the code
             // seed need both Successful and OK.
-            if (result.State == BillHandleState.Successful && result.Type == MsgType.OK)
+            if (result.State == BillHandleState.Success && result.Type == MsgType.WithOk)
             {
                 var saveAnnexEntity = new SaveAnnexEntity();
                 saveAnnexEntity.BillType = dto.BillType.ToInt();
@@ -452,7 +451,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             return new BillHandleResult
             {
                 BillNumberid = inDto.BillNumberID,
-                Type = MsgType.OK,
+                Type = MsgType.WithOk,
                 Message = $"编号为：{inDto.BillCode}的单据过账成功！"
             };
         }
@@ -644,7 +643,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         try
                         {
                             var deleteResult = delete_service.DeleteWithTran(pageParam, SessionManager.EID, context.dbContext, isAll: false);
-                            if (deleteResult.State != BillHandleState.Successful)
+                            if (deleteResult.State != BillHandleState.Success)
                             {
                                 BillHandleResultException.ThrowError(true, "关联的领料单" + deleteResult.Message + "验收单不允许全面修改！");
                             }

@@ -1,15 +1,9 @@
 using System;
 using TelriDor.Web.Core.Billings.GoodsStocks;
-using TelriDor.Web.Core.Contracts.Provider;
-using TelriDor.Web.Core.Contracts.Provider.Billings.GoodsStocks;
-using TelriDor.Web.Core.Resources.NLanguages;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
 using TelriDor.DbConnection;
 using System.Data;
-using TelriDor.Web.Core.Billings.StockIns;
-using TelriDor.Web.Core.Entity;
-using TelriDor.Web.Core.Util;
 using TelriDor.Web.Core.Billings;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Core.Billings.Exceptions;

@@ -4,14 +4,11 @@ using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.BillPublicService.Xfac;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Logger.Db.Providers;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Search;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -23,17 +20,10 @@ using System.Data;
 using System.Linq;
 using Galbenia.Web.Script;
 using TelriDor.Web.Caches;
-using TelriDor.ComponentModel.Collections;
-using TelriDor.Web.Core.AutoMapper;
-using TelriDor.Web.Core.Entities;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.Config;
-using Galbenia.Data;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Attributes;
 using TelriDor.DbConnection;
-using Galbenia.Conditions;
-using TelriDor.Web.Manufacture.Core.Application.CicingReceive.Dtos.Save;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 {
@@ -221,7 +211,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             var auditDto = auditingProvider.SaveAuditingVerify(saveDto);
             // When the audit check fails, the bill stays saved as a draft and the message tells
             // the user so.
-            if (auditDto.Result(AuditingResult.OperationFailed))
+            if (auditDto.Result(AuditingResult.Error))
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = saveDto.BillNumberId,
@@ -244,7 +234,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             });
 
             // Posting runs only when every audit step succeeded and the maker's audit finished.
-            if (auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditComplete)
+            if (auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditedPass)
             {
 
                 base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.电子审核, true);
@@ -261,7 +251,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     {
                         base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.过账, false);
                     }
-                    savePassDto.Result.AuditStatu = IfAuditStatus.AuditComplete;
+                    savePassDto.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     savePassDto.Result.BillNumberid = input.BillNumberID;
                     return savePassDto;
                 }
@@ -273,7 +263,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             string postMsg =
             auditDto.Result(AuditingResult.NoRequired) ?
                 "\n 单据无需审核！" :
-            !input.Draft && auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditComplete ?
+            !input.Draft && auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditedPass ?
                 "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
             return new BillResultOutput(new BillHandleResult

@@ -6,18 +6,13 @@ using System.Linq;
 using System.Linq.Expressions;
 
 using Galbenia.Dependency;
-using Galbenia.Web.DynamicApi;
 
-using TelriDor.Resource;
 
 using TelriDor.Web.Caches;
-using TelriDor.Web.Response;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
-using TelriDor.Web.Map;
 using AutoMapper;
 using TelriDor.Web.Config;
-using TelriDor.Web.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -28,9 +23,6 @@ using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatch.Services;
-using TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive.Services;
-using TelriDor.Web.Manufacture.Core.Domain.Model;
 
 
 

@@ -49,7 +49,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     billcode += "等";
                 }
 
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = billcode + "没有单据明细可生成完工验收单，请重新选择后重试" });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = billcode + "没有单据明细可生成完工验收单，请重新选择后重试" });
                 return result;
             }
             var resultHandle = BatchSelfMadeReceiveBillGenerateSave(dtoList);
@@ -66,7 +66,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 passinfo.IfCheckBillCode = true;
                 var output = passRepository.BatchPass(passinfo, 0, vchids);
 
-                if (output.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                if (output.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                 {
                     if (output.Result.MetaData != null)
                     {
@@ -91,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 {
                     if (!ids.Contains(d.Key))
                     {
-                        outresult.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "单据编号【" + d.FirstOrDefault().BillCode + "】没有数据可生成完工验收单，请重新选择后重试" });
+                        outresult.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "单据编号【" + d.FirstOrDefault().BillCode + "】没有数据可生成完工验收单，请重新选择后重试" });
                     }
                 }
             }
@@ -149,7 +149,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 BillResultOutput outputresult = this.savePassProvider.GenerateSave(dto, eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType.FromFormula, false);
                 // A bill counts as saved only when both the handle state and the message type
                 // report success; otherwise only its message is kept and its id is not added.
-                if (outputresult.Result.State == BillHandleState.Success && outputresult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                if (outputresult.Result.State == BillHandleState.Success && outputresult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                 {
                     meta.BillNumberID = outputresult.Result.BillNumberid;
                     resultbillnumberidList.Add(outputresult.Result.BillNumberid);

@@ -1,6 +1,5 @@
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Services;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using System;
 using System.Collections.Generic;
@@ -21,7 +20,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 using TelriDor.Web.CommonModules.Validation.Procedure;
-using TelriDor.Web.CoreModules.Application.Models.Dtos.DtoDescription;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.Caches;

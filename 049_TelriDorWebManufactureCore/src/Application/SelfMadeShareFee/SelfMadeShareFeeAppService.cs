@@ -165,7 +165,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"数据异常：{nameof(SelfMadeShareFeeIndexInputDto)}"
                 });
             }
@@ -175,7 +175,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -248,13 +248,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
 
             // An exception result means the bill stays a draft and no operation log is written;
             // the message tells the user so.
-            if (verifyResult.Result(AuditingResult.Exception))
+            if (verifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
                     BillNumberid = input2Params.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n" +
                               $"提交审核时出现异常。异常原因：{verifyResult.Msg}"
                 });
@@ -266,7 +266,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             RecordBillOperationLog(input.BillNumberID, (int)input.BillType,
                 input.BillCode, input.BillDate,
                 0, 0, input.Eid, input.Did, input.FeeDetails.Sum(a => a.Total),
-                TelriDor.Web.Logger.BillOperationLog.BillOperationType.Edit, true);
+                TelriDor.Web.Logger.BillOperationLog.BillOperationType.Modify, true);
 
             var make = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(new AuditingWayOfMakerParams()
             {
@@ -283,7 +283,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType,
                 input.BillCode, input.BillDate,
                 0, 0, input.Eid, input.Did, input.FeeDetails.Sum(a => a.Total),
-                TelriDor.Web.Logger.BillOperationLog.BillOperationType.Audit, true);
+                TelriDor.Web.Logger.BillOperationLog.BillOperationType.Pass, true);
                 //自动审核,进入审核完成通过状态，直接库存更新
                 #region 自动通过
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -294,7 +294,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
 
                     // The automatic-pass log entry is written only when the pass reports success;
                     // a failed pass still returns its own result.
-                    if (saveResult.Result.Type == MsgType.Success)
+                    if (saveResult.Result.Type == MsgType.WithOk)
                     {
                         //基类单据日志
                         RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.Eid, input.Did, input.FeeDetails.Sum(a => a.Total), TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutomaticPass, false);
@@ -311,7 +311,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             // A bill that needs no audit reports that first. "Audit complete" is shown only for a
             // non-draft bill that met the same three conditions as the auto-pass branch. Every
             // other case reports the bill as submitted for audit.
-            var approveAuditMsg = verifyResult.Result(AuditingResult.None) ? "\n 单据无需审核！" :
+            var approveAuditMsg = verifyResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
                 !input.Draft && verifyResult.IsSuccess() && make.IsSuccess() && make.IfAudit == IfAuditStatus.Showup ?
                 "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
@@ -319,7 +319,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             {
                 BillNumberid = input2Params.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 MetaData = verifyResult.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！" + approveAuditMsg
             });
@@ -360,7 +360,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                 var result = new BillHandleResult();
                 result.Message = "参数{0}错误。".FormatString(nameof(SelfMadeShareFeeIndexInputDto));
                 result.State = BillHandleState.Exception;
-                result.Type = MsgType.Error;
+                result.Type = MsgType.WithError;
 
                 throw new TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException(result);
             }

@@ -126,7 +126,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
         protected override BillHandleResult AuditValidation(SelfMadeShareFeeIndexInputDto input, DomainEntityContext<SelfMadeShareFeeIndexEntity> doMainContext)
         {
 
-            IfAuditStatus status = IfAuditStatus.Deny; //默认禁止保存
+            IfAuditStatus status = IfAuditStatus.TurnDown; //默认禁止保存
             IBillAuditingProvider auditingProvider = TelriDor.Web.FrameWorks.IocInstance.Resolve<IBillAuditingProvider>();
             QueryBillStatusDto auditParams = new QueryBillStatusDto
             {
@@ -137,7 +137,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             input.IfAudit = (int)status;
             // DenyAudited and ReOpen count as not audited, so IfAudit is stored as 0 and the save
             // goes through as a fresh edit instead of keeping the audit state.
-            if (status == IfAuditStatus.DenyAudited || status == IfAuditStatus.ReOpen)
+            if (status == IfAuditStatus.TurnDown || status == IfAuditStatus.ReOpen)
             {
                 input.IfAudit = 0;
             }
@@ -146,7 +146,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             doMainContext.Entity.IfAudit = input.IfAudit;
             // Nopassed and Auditing block the save with a form message; every other status,
             // including Deny and Passed, returns Normal and the save goes on.
-            if (status == IfAuditStatus.Nopassed || status == IfAuditStatus.Auditing)
+            if (status == IfAuditStatus.TurnDown || status == IfAuditStatus.Auditing)
             {
                 return new BillHandleResult
                 {
@@ -166,7 +166,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
         protected override BillHandleResult SubmitAudit(SelfMadeShareFeeIndexInputDto input, DomainEntityContext<SelfMadeShareFeeIndexEntity> doMainContext)
         {
             IBillAuditingProvider auditingProvider = TelriDor.Web.FrameWorks.IocInstance.Resolve<IBillAuditingProvider>();
-            if (input.IfAudit != (int)IfAuditStatus.Passed)
+            if (input.IfAudit != (int)IfAuditStatus.AuditedPass)
             {
                 //构造审核原因参数
                 var reasonConfiguration = new MapperConfiguration(
@@ -244,8 +244,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.Normal,
-                        Type = MsgType.SaveSuccess,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithOk,
                         MetaData = reason.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！",
                                            doMainContext.Entity.BillCode)
@@ -256,7 +256,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                 {
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
-                    UpdateStatus = IfAuditStatus.DenyAudited
+                    UpdateStatus = IfAuditStatus.TurnDown
                 };
                 // Reached only when Verify gives neither error nor warning; the bill is then
                 // marked DenyAudited, and a bill already Passed never reaches this block.

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using Galbenia.Dependency;
-using Galbenia.Dependency.AppBuilder;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Web.BasicConfig.Config;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.BillCodes;
@@ -19,7 +17,6 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.FrameWorks.Excel;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeStock.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeStock.Dtos.Save;
@@ -27,12 +24,8 @@ using TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockIndex;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Bill.ProduceWorkShop;
-using TelriDor.Web.Models.Bill.ProduceWorkShop.SelfMade;
-using TelriDor.Web.Models.Enums;
 using TelriDor.Web.Models.Serial;
 using TelriDor.Web.Models.UserDefine;
-using TelriDor.Web.Utility;
 using SqlSugar;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
@@ -306,7 +299,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 return new BillResultOutput(
                     new BillHandleResult()
                     {
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("数据异常：{0}", nameof(SelfMadeStockBillIndex_SaveDto))
                     });
             }
@@ -316,7 +309,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 return new BillResultOutput(
                     new BillHandleResult()
                     {
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
 
                         Message = "提交审核的单据必须已经保存",
                     });
@@ -344,8 +337,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     new BillHandleResult()
                     {
                         BillNumberid = auditParams.BillNumberId,
-                        State = BillHandleState.ParameterError,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingVerifyResult.Msg)
                     });
             }
@@ -372,7 +365,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 RecordBillOperationLog(input.BillNumberID
                     , (int)input.BillType, input.BillCode, input.BillDate
                     , 0, 0, input.EID, input.DID
-                    , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Audit, true);
+                    , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Pass, true);
 
                 // Automatic posting runs only for a non-draft bill, with the auto-pass limit
                 // setting on, after both the audit verify and the maker audit succeed and the
@@ -385,7 +378,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     // The pass entry goes into the operation log only when SavePass reports
                     // success. The audit status and bill number are still stamped on the output
                     // and returned when it fails.
-                    if (output.Result.Type == MsgType.Success)
+                    if (output.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberID
                             , (int)input.BillType, input.BillCode, input.BillDate
@@ -414,7 +407,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 {
                     BillNumberid = auditParams.BillNumberId,
                     State = BillHandleState.Success,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     MetaData = auditingVerifyResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditingReasonMsg,
                 });
@@ -429,8 +422,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             {
                 var ex = new BillHandleResult();
                 ex.Message = StringExtensions.FormatString("参数{0}错误。", nameof(SelfMadeStockBillIndex_SaveDto));
-                ex.State = BillHandleState.ParameterError;
-                ex.Type = MsgType.Error;
+                ex.State = BillHandleState.Error;
+                ex.Type = MsgType.WithError;
 
                 throw new BillHandleResultException(ex);
             }

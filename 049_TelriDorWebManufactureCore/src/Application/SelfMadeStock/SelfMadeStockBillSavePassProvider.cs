@@ -202,8 +202,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
 
             // A bill that is Passing or UnderReview blocks the operation. The result is typed
             // AutoSave, so the front end shows no prompt.
-            if (fAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Passing
-              || fAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.UnderReview)
+            if (fAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing
+              || fAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Auditing)
             {
                 //单据正在审核中不进行其他操作
                 return new BillHandleResult
@@ -264,7 +264,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
 
                 // Verification failure throws, which aborts the save transaction and returns the
                 // message as an AutoSave result.
-                if (vals.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Failed))
+                if (vals.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.Error))
                 {
                     throw new TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException(new BillHandleResult()
                     {
@@ -281,8 +281,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.OK,
-                        Type = MsgType.Succ,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithOk,
                         MetaData = vals.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode),
                     };
@@ -320,7 +320,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail, db);
             // Attachments and the number seed are saved only on a clean success (OK with no
             // message type).
-            if (result.State == BillHandleState.OK && result.Type == MsgType.None)
+            if (result.State == BillHandleState.Success && result.Type == MsgType.None)
             {//新增或者修改成功
                 SaveAnnexEntity saveAnnex = new SaveAnnexEntity();
                 saveAnnex.BillType = dto.BillType.ToInt();

@@ -10,7 +10,6 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Util;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -304,7 +303,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", typeof(SelfMadeStockCheckBillIndex_SaveDto).Name),
                 });
             }
@@ -313,7 +312,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -344,7 +343,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                 {
                     BillNumberid = auditParam.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, resultAuditing.Msg)
                 });
             }
@@ -401,7 +400,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                     //执行单据批准
                     var passOutput = SavePass(input);
 
-                    if (passOutput.Result.Type == MsgType.Success)
+                    if (passOutput.Result.Type == MsgType.WithOk)
                     {
                         base.RecordBillOperationLog(input.BillNumberID,
                                                    (int)input.BillType,
@@ -447,8 +446,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = auditParam.BillNumberId,
-                State = BillHandleState.Sueecss,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = resultAuditing.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + appendMsg
             });
@@ -471,7 +470,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                 var handleResult = new BillHandleResult();
                 handleResult.Message = "参数{0}错误。".FormatString(nameof(SelfMadeStockCheckBillIndex_SaveDto));
                 handleResult.State = BillHandleState.Error;
-                handleResult.Type = MsgType.Error;
+                handleResult.Type = MsgType.WithError;
 
                 throw new BillHandleResultException(handleResult);
             }

@@ -6,18 +6,12 @@ using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.Guids;
 using TelriDor.Web.BillPublicService.PassVch;
-using TelriDor.Web.BillPublicService.Pub;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Core.Common.Const;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
-using TelriDor.Web.CoreModules.Entitys;
-using TelriDor.Web.CoreModules.Logger;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Logging;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockCheckIndex;
@@ -28,7 +22,6 @@ using System;
 using System.Collections.Generic;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
-using TelriDor.Web.BillPublicService.Pub.PeriodConfig;
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 {
 	/// <summary>
@@ -170,7 +163,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 			input.IfAudit = (int)currentAudtiStatus;
 			// Not-audited and abandoned states are both saved as 0, so a bill abandoned in audit
 			// restarts as unaudited.
-			if (currentAudtiStatus == IfAuditStatus.NotAudited || currentAudtiStatus == IfAuditStatus.AbandonedAudit)
+			if (currentAudtiStatus == IfAuditStatus.OriginalDraft || currentAudtiStatus == IfAuditStatus.AbandonedAudit)
 			{
 				input.IfAudit = 0;
 			}
@@ -178,17 +171,17 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 			doMainContext.Entity.IfAudit = input.IfAudit;
 			// Saving is refused while an audit is in progress or suspended; any other state
 			// passes.
-			if (currentAudtiStatus == IfAuditStatus.Auditting || currentAudtiStatus == IfAuditStatus.SuspendAudit)
+			if (currentAudtiStatus == IfAuditStatus.Auditing || currentAudtiStatus == IfAuditStatus.SuspendAudit)
 			{
 				return new BillHandleResult()
 				{
 					BillNumberid = input.BillNumberID,
-					Type = MsgType.Error,
+					Type = MsgType.WithError,
 					Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode),
 				};
 			}
 
-			return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Success };
+			return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
 		}
 		#endregion
 		#region 审核
@@ -196,7 +189,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 		{
 			IBillAuditingProvider provider = IocInstance.Resolve<IBillAuditingProvider>();
 			//修改时状态
-			if (input.IfAudit != (int)IfAuditStatus.Audited)
+			if (input.IfAudit != (int)IfAuditStatus.AuditedPass)
 			{
 				// The mapper configuration is rebuilt on every call; the custom-field lists are
 				// copied by hand afterwards rather than through the map.
@@ -211,13 +204,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 				var result = provider.Verify(reasonParams);
 				// A failed audit check throws, so the caller's transaction does not complete the
 				// save.
-				if (result.Result(AuditingResult.Fail))
+				if (result.Result(AuditingResult.Error))
 				{
 					throw new TelriDor.Web.Core.Billings.Exceptions.BillHandleResultException(new BillHandleResult()
 					{
 						BillNumberid = doMainContext.Entity.BillNumberID,
 						Message = result.Msg,
-						Type = MsgType.Error
+						Type = MsgType.WithError
 					});
 				}
 				if (result.Result(AuditingResult.AuditAuto))
@@ -234,14 +227,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 					{
 						BillnumberID = doMainContext.Entity.BillNumberID,
 						BillType = (BillType)doMainContext.Entity.BillType,
-						UpdateStatus = IfAuditStatus.NotAudited,
+						UpdateStatus = IfAuditStatus.OriginalDraft,
 					};
 					// Non-auto audit resets the stored state to not audited after every edit.
 					provider.UpdateBillIfAudit(doMainContext.dbContext, updateDto);
 				}
 			}
 
-			return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.Success };
+			return new BillHandleResult() { BillNumberid = input.BillNumberID, Type = MsgType.WithOk };
 		}
 		#endregion
 		#region 保存核心
@@ -258,7 +251,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 
 			// Attachments and the number seed are written only when the save reports a newly
 			// created code with success.
-			if (result.State == BillHandleState.BillCodeCreate && result.Type == MsgType.Success)
+			if (result.State == BillHandleState.BillCodeCreate && result.Type == MsgType.WithOk)
 			{
 
 				//保存附件信息
@@ -347,7 +340,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 			return new BillHandleResult()
 			{
 				BillNumberid = indexEntity.BillNumberID,
-				Type = MsgType.Success,
+				Type = MsgType.WithOk,
 				Message = string.Format("编号为：{0}的单据过账成功！", indexEntity.BillCode)
 			};
 		}

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using Galbenia.Dependency;
-using TelriDor.Config;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.PdaRemOption;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
@@ -22,7 +20,6 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Manufactures.BaseData.SapProcedureCenter;
 using SqlSugar;
 using System.Transactions;
 using Galbenia.Web;
@@ -521,7 +518,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // A save result that is not Success still gets logged and reported through
                 // Success(msg), with only the message set. Only a BillHandleResultException turns
                 // into an Error result.
-                if (rsobj.Result.Type != MsgType.Success)
+                if (rsobj.Result.Type != MsgType.WithOk)
                 {
                     msg = "新增单据失败！";
                 }

@@ -1,31 +1,20 @@
 using System;
 using Galbenia.Dependency;
-using TelriDor.Domain.Security;
-using TelriDor.Result;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.FrameWorks.Runtime.Query;
-using TelriDor.Web.IdgeneratorClient;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex;
 using TelriDor.Web.Models;
-using TelriDor.Models.SysTable;
 using System.Collections.Generic;
-using TelriDor.Domain.Clients;
 using System.Linq;
 using Galbenia.Web;
-using TelriDor.Web.Core.Extension;
-using TelriDor.Web.Core.Models;
-using TelriDor.Web.Core.Persistence.Repository;
-using TelriDor.Web.Manufacture.Core.Models.SelfMadeTask;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Caches.Common;
 using TelriDor.Web.CommonModules.MiniProgram;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
@@ -57,8 +46,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataError,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据不存在，无法生单!",
                     });
                 }
@@ -66,8 +55,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataError,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据未审核，无法生单!",
                     });
                 }
@@ -77,8 +66,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataError,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "任务单无启用工序流程管理产成品，无法生成派工单，请确认后重试！",
                     });
                 }
@@ -183,8 +172,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataError,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "无可生成派工单产成品！",
                     });
                 }
@@ -273,7 +262,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // whatever bill number Save returned.
                 BillOperationLogHandler.RecordBillOperationLog(billOutput.Result.BillNumberid, (int)BillType.SelfMade_DispatchBill, "dbo.Bill_SelfMadeDispatchIndex", true,IfReport?BillOperationType.WarehouseAuditForReportin: BillOperationType.Bill2BillAdd);
                 // The mobile message and the automatic handover only run after a successful save.
-                if (billOutput.Result.Type == MsgType.Success)
+                if (billOutput.Result.Type == MsgType.WithOk)
                 {
                     billOutput.Result.Message = string.Format("已生成派工单【{0}】！", bill.BillCode);
                     //派工发小程序消息

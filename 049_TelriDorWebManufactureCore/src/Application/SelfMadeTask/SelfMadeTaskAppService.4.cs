@@ -9,10 +9,8 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
-using TelriDor.Web.BillPublicService.CROSSBill.Dto;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.BusinessLog.Dto;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 
@@ -44,8 +42,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataInvalid,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据不存在，无法生单!"
                     });
                 }
@@ -54,7 +52,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         State = BillHandleState.NoAudit,
                         Message = "单据未审核，无法生单!"
                     });
@@ -67,7 +65,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         State = BillHandleState.NoAudit,
                         Message = "任务单均为启用工序流程管理产成品，无法生成工票，请确认后重试！"
                     });
@@ -173,7 +171,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         State = BillHandleState.NoAudit,
                         Message = "无可生成工票数据，生单失败！"
                     });
@@ -222,7 +220,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // operation.
                 BillOperationLogHandler.RecordBillOperationLog(billResult.Result.BillNumberid, (int)Models.BillType.SELFMADE_TICKET, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.Form : BillOperationType.Default);
 
-                if (billResult.Result.Type == MsgType.Success)
+                if (billResult.Result.Type == MsgType.WithOk)
                 {
                     billResult.Result.Message = string.Format("已生成工票【{0}】！", SelfMadeTicketBill.BillCode);
                 }

@@ -7,8 +7,6 @@ using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill;
-using TelriDor.Web.Manufacture.Core.Models;
-using TelriDor.Web.Manufacture.Core.Models.SelfMadePQSend;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
@@ -31,12 +29,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             List<GenBillOutputPro> result = new List<GenBillOutputPro>();//生成单据返回的结果
             if (toPQSendParams == null)
             {
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "参数错误。" });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "参数错误。" });
                 return result;
             }
             if (toPQSendParams.Details == null || !toPQSendParams.Details.Any())
             {
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = $"数据不能为空" });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = $"数据不能为空" });
                 return result;
             }
 
@@ -49,7 +47,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             foreach (var id in taskIds)
             {
                 var billData = LoadBill(new LoadBillInputDto { BillNumberID = id, BillType = BillType.自制任务单 });
-                if (!billData.IfAudit) { result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Erroring, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, billData.BillCode) }); continue; }
+                if (!billData.IfAudit) { result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, billData.BillCode) }); continue; }
 
                 //过滤需要生成检验单的行
                 billData.Products = billData.Products.Where(d => d.TaskIsNeedProdInspection).ToList();
@@ -71,7 +69,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     });
                     billDatas.Add(billData);
                 }
-                else result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Erroring, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, billData.BillCode) });
+                else result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, billData.BillCode) });
             }
 
             if (!billDatas.Any()) { return result; };
@@ -141,7 +139,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             foreach (var dtData in billGroupDatas)
             {
                 // A group with no WID (0) is reported per document and skipped, not saved.
-                if (dtData.WID == 0) { result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Erroring, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotWID, dtData.BillCode) }); continue; }
+                if (dtData.WID == 0) { result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotWID, dtData.BillCode) }); continue; }
 
                 SelfMadePQSendBill_SaveDto saveDto = new SelfMadePQSendBill_SaveDto()
                 {
@@ -196,7 +194,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     addSaveDtos.Add(saveDto);
                     continue;
                 }
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Erroring, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, dtData.BillCode) });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, dtData.BillCode) });
             }
 
             if (toPQSendParams.IsAutoAudit)
@@ -223,7 +221,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     }
                     else
                     {
-                        result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Erroring, data = handleResult.Message });
+                        result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = handleResult.Message });
                     }
 
                     return result;
@@ -234,7 +232,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 string errorId = Logger.Error($"生成生产送检单失败!", e);
                 // The error ID from the log is added to the message, when there is one, so the
                 // failure can be traced.
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Erroring, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE)) + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty) });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE)) + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty) });
             }
 
             // Reached when nothing was saved or the save threw, so the list then holds only error

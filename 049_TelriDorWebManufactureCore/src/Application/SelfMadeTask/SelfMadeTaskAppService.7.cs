@@ -5,41 +5,18 @@ using System.Data;
 using System.Linq;
 using AutoMapper;
 using Galbenia.Dependency;
-using Galbenia.Utility;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Extension.DateTimeTaskAlgorithm;
-using TelriDor.ExtensionMethod;
-using TelriDor.Repository.Trans;
-using TelriDor.JalviTecORM;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Caches.DALCaches;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Dto.Input;
-using TelriDor.Web.Core.Dto.Output;
-using TelriDor.Web.Core.Exceptions;
-using TelriDor.Web.Core.ExtensionMethod.BillTypes;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill;
-using TelriDor.Web.Manufacture.Core.Entities.Records;
-using TelriDor.Web.BillPublicService.Validators;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.Validators;
-using TelriDor.Web.Core.Dto.Output.BaseQueryOrExport;
-using TelriDor.Web.CoreModules.Application.Modules.ChangePrice;
-using TelriDor.Web.Manufacture.Core.Application.Dtos.ModuleConfigs.TaskOrderConfigs;
-using TelriDor.Web.Manufacture.Core.Application.DALCaches.DALCaches;
-using TelriDor.Web.Manufacture.Core.Application.Validators;
-using TelriDor.Web.Manufacture.Core.AutoMapper;
-using TelriDor.Web.Manufacture.Core.Entities.Config;
-using TelriDor.Web.Manufacture.Core.Entities.Records.WorkingMethod;
-using TelriDor.Linq.Expression;
-using TelriDor.Web.Core.ExtensionMethod.DateTimeEx;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 {
@@ -57,13 +34,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
             if (toBillParams == null)
             {
-                returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.OK, data = "参数错误。" });
+                returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Success, data = "参数错误。" });
                 return returnOutputPros;
             }
 
             if (toBillParams.Details == null || !toBillParams.Details.Any())
             {
-                returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.OK, data = "数据不能为空" });
+                returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Success, data = "数据不能为空" });
                 return returnOutputPros;
             }
 
@@ -83,7 +60,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 //检测商检单是否审核。
                 if (!data.IfAudit)
                 {
-                    returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.None, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, data.BillCode) });
+                    returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, data.BillCode) });
                 }
                 else
                 {
@@ -127,7 +104,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     }
                     else
                     {
-                        returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.None, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, data.BillCode) });
+                        returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, data.BillCode) });
                     }
                 }
             }
@@ -234,7 +211,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // and skipped.
                 if (generBill.WID == 0)
                 {
-                    returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.None, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotWID, generBill.BillCode) });
+                    returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotWID, generBill.BillCode) });
                     continue;
                 }
                 var billIndex = new SelfMadeMaterialBillIndexDto();
@@ -386,7 +363,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     }
                     else
                     {
-                        returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.None, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToMaterial_NotOtherInOutType) });
+                        returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToMaterial_NotOtherInOutType) });
                         continue;
                     }
 
@@ -436,7 +413,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 }
                 else
                 {
-                    returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.None, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, generBill.BillCode) });
+                    returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, generBill.BillCode) });
                 }
             }
 
@@ -452,11 +429,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     {
                         if (generBillResult.State == BillHandleState.Success)
                         {
-                            returnOutputPros.Add(new GenBillOutputPro { IsOk = true, Result = GenBillOutputStatus.OK, data = generBillResult.Message });
+                            returnOutputPros.Add(new GenBillOutputPro { IsOk = true, Result = GenBillOutputStatus.Success, data = generBillResult.Message });
                         }
                         else
                         {
-                            returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.None, data = generBillResult.Message });
+                            returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = generBillResult.Message });
                         }
                     }
 
@@ -471,7 +448,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // message so that the user's report can be matched to the log entry. Results
                 // collected before the exception are still returned.
                 string logId = Logger.Error("生成领料单失败!", ex);
-                returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.None, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadeMaterial)) + (!string.IsNullOrEmpty(logId) ? "异常ID：" + logId : string.Empty) });
+                returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadeMaterial)) + (!string.IsNullOrEmpty(logId) ? "异常ID：" + logId : string.Empty) });
             }
 
             return returnOutputPros;

@@ -1,33 +1,21 @@
 using AutoMapper;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Data.UnitOfWorks;
-using TelriDor.Repository.Daos.Bills.Datas;
 using TelriDor.Repository.Entitys;
-using TelriDor.Utils;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.CommPurchaseMake;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Caches;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Caches;
-using TelriDor.Web.FrameWorks.Localization;
-using TelriDor.Web.FrameWorks.Runtime.Remotings;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Sessions.Values;
-using TelriDor.Web.FrameWorks.Tenants;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill;
-using TelriDor.Web.Manufacture.Core.Domain.Repositories;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
-using SqlSugar.Extensions;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -125,7 +113,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
+                Result = GenBillOutputStatus.Success,
                 data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制领料单_27), ret.BillNumber)
             };
         }
@@ -208,7 +196,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
+                Result = GenBillOutputStatus.Success,
                 data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制领料单_27), ret.BillNumber),
                 BillNumberID = ret.ID,
                 billType = BillType.vchtype_自制领料单_27
@@ -291,7 +279,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
+                Result = GenBillOutputStatus.Success,
                 data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料出库单_21), ret.BillNumber),
                 BillNumberID = ret.ID,
                 billType = BillType.vchtype_自制材料出库单_21
@@ -445,7 +433,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
+                Result = GenBillOutputStatus.Success,
                 data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料出库单_21), ret.BillNumber),
                 BillNumberID = ret.ID,
                 billType = BillType.vchtype_自制材料出库单_21
@@ -524,7 +512,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
+                Result = GenBillOutputStatus.Success,
                 data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料退库单_104), ret.BillNumber),
                 BillNumberID = ret.ID,
                 billType = BillType.vchtype_自制材料退库单_104
@@ -679,7 +667,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
+                Result = GenBillOutputStatus.Success,
                 data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料退库单_104), ret.BillNumber),
                 BillNumberID = ret.ID,
                 billType = BillType.vchtype_自制材料退库单_104

@@ -11,7 +11,6 @@ using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.CoreModules.Application.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Session;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Manufacture.Core.Import.Validation;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;

@@ -16,7 +16,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
     /// row of the same save request.
     /// </summary>
     [Serializable]
-    public class SelfMadeTaskBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IDto
+    public class SelfMadeTaskBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsMQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IDto
     {
         public long BillNumberID { get; set; }
         public int BillType { get; set; }
@@ -91,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
     /// material issue, dispatch and receipt, are closed for this product.
     /// </summary>
     [Serializable]
-    public class SelfMadeTaskBill_Product_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SelfMadeTaskBill_Product_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
         public long BillNumberID { get; set; }
         public int BillType { get; set; }

@@ -14,7 +14,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.Manufacture.Core.Enumeration;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

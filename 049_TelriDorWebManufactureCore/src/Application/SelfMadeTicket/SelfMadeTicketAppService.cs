@@ -17,14 +17,12 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Selector;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
-using TelriDor.Web.Core.Billings.VchTypeServices;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.DbConnection;
@@ -705,7 +703,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SelfMadeTicketBillIndex_SaveDto")
                 });
             }
@@ -715,7 +713,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -769,7 +767,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 {
                     BillNumberid = auditParams.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditResult.Msg)
                 });
             }
@@ -788,9 +786,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             #region 审核依据管理，审核后追加审核动作
             // The reported quantity is written back to the source bills only after a successful
             // audit.
-            if (auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditSuccess)
+            if (auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditedPass)
             {
-                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Audit, true);
+                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Pass, true);
                 #region 单据提交后，对生产单据进行报工进度的反写
                 using (var connection = IocInstance.Resolve<IDbContextFactory>().Create())
                 {
@@ -803,12 +801,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             // The message order matters: "no audit needed" wins, then "audit complete" (only for a
             // non-draft), and otherwise "submitted for audit".
-            var msginfo = auditResult.Result(AuditingResult.NotAudit) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditSuccess ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            var msginfo = auditResult.Result(AuditingResult.NotAudit) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = auditParams.BillNumberId,
-                State = BillHandleState.OK,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msginfo
             });
@@ -833,7 +831,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 var msg = new BillHandleResult();
                 msg.Message = "参数{0}错误。".FormatString("SelfMadeTicketBillIndex_SaveDto");
                 msg.State = BillHandleState.Error;
-                msg.Type = MsgType.Error;
+                msg.Type = MsgType.WithError;
                 throw new BillHandleResultException(msg);
             }
 

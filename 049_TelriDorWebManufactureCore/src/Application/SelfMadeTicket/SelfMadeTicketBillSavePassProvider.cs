@@ -14,7 +14,6 @@ using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Billings.Extensions;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.CoreModules.Core.Common.Domain;
 using TelriDor.Web.FrameWorks;
@@ -142,7 +141,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             // truly audited skips the check and always returns success.
             if (input.IfAuditTrue != 1)
             {
-                var if_state = IfAuditStatus.NoSubmit;
+                var if_state = IfAuditStatus.OriginalDraft;
 
                 IBillAuditingProvider billAuditing = IocInstance.
                     Resolve<IBillAuditingProvider>(string.Empty);
@@ -161,22 +160,22 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 // A bill that is still verifying or was sent back is reset from IfAuditTrue.
                 // Inside this branch IfAuditTrue is never 1, so the result here is always
                 // NoSubmit.
-                if (if_state == IfAuditStatus.Verifing || if_state == IfAuditStatus.VerifyRepulse)
+                if (if_state == IfAuditStatus.Auditing || if_state == IfAuditStatus.TurnDown)
                 {
                     input.IfAudit = input.IfAuditTrue == 1 ?
-                        (int)IfAuditStatus.Passed : (int)IfAuditStatus.NoSubmit;
+                        (int)IfAuditStatus.AuditedPass : (int)IfAuditStatus.OriginalDraft;
                 }
 
                 doMainContext.Entity.IfAudit = input.IfAudit;
 
                 // Repulsed and StopVerify block the save. IfAudit has already been written to the
                 // entity by this point, but save() rolls back on this error result.
-                if (if_state == IfAuditStatus.Repulsed || if_state == IfAuditStatus.StopVerify)
+                if (if_state == IfAuditStatus.TurnDown || if_state == IfAuditStatus.StopVerify)
                 {
                     return new BillHandleResult()
                     {
                         BillNumberid = input.BillNumberID,
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！",
                                    input.BillCode)
                     };
@@ -187,7 +186,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             {
                 BillNumberid = input.BillNumberID,
                 BillCode = input.BillCode,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
         protected override BillHandleResult SubmitAudit(SelfMadeTicketBillIndex_SaveDto input,
@@ -196,7 +195,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             IBillAuditingProvider billAuditing = IocInstance.Resolve<IBillAuditingProvider>(string.Empty);
 
             //校验审核设置
-            if (input.IfAudit != (int)IfAuditStatus.Passed)
+            if (input.IfAudit != (int)IfAuditStatus.AuditedPass)
             {
                 var mapper = new MapperConfiguration(configExpression =>
                 {
@@ -221,7 +220,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = commaonResult.Msg,
-                        Type = MsgType.Error
+                        Type = MsgType.WithError
                     });
                 }
 
@@ -249,7 +248,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
                     UpdateStatus = doMainContext.Entity.IfAuditTrue == 1 ?
-                        IfAuditStatus.Passed : IfAuditStatus.NoSubmit
+                        IfAuditStatus.AuditedPass : IfAuditStatus.OriginalDraft
                 };
 
                 // Modifying a bill that already has a code while it is under an audit process
@@ -257,7 +256,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 if (commaonResult.Result(AuditingResult.AuditingBillModify) &&
                     !string.IsNullOrEmpty(input.BillCode))
                 {
-                    updateDto.UpdateStatus = IfAuditStatus.VerifyRepulse;
+                    updateDto.UpdateStatus = IfAuditStatus.TurnDown;
 
                     domainService.UpdateIfExistAuditProcess(doMainContext.Entity.BillNumberID,
                         doMainContext.Entity.BillType,
@@ -270,7 +269,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 // default and VerifyRepulse set above, so this check must stay after them.
                 if (input.IfGenerate)
                 {
-                    updateDto.UpdateStatus = IfAuditStatus.NoSubmit;
+                    updateDto.UpdateStatus = IfAuditStatus.OriginalDraft;
                 }
 
                 billAuditing.UpdateBillIfAudit(doMainContext.dbContext, updateDto);
@@ -291,7 +290,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             {
                 BillNumberid = input.BillNumberID,
                 BillCode = input.BillCode,
-                Type = MsgType.Success
+                Type = MsgType.WithOk
             };
         }
 
@@ -301,13 +300,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             var auditValidation = AuditValidation(input, doMainContext);
             // Anything but Success from AuditValidation rolls back the transaction and ends the
             // save before any validation or write.
-            if (auditValidation.Type != MsgType.Success)
+            if (auditValidation.Type != MsgType.WithOk)
             {
                 doMainContext.dbContext.Rollback();
                 return auditValidation;
             }
 
-            billStateContext.Runing(BillPassStates.Saving);
+            billStateContext.Runing(BillPassStates.Save);
 
             IDbContext db = doMainContext.dbContext;
 
@@ -351,7 +350,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             //保存成功后，增加草稿数量
             if (
                 configuration.Settings.IsDraftQty &&
-                auditValidation.Type == MsgType.Success &&
+                auditValidation.Type == MsgType.WithOk &&
                 auditValidation.State == BillHandleState.Success)
             {
                 // The add uses the BillNumberid returned by the save, not input.BillNumberID,
@@ -367,7 +366,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             var auditingResult =
                 SubmitAudit(input, doMainContext);
-            if (auditingResult.Type != MsgType.Success)
+            if (auditingResult.Type != MsgType.WithOk)
             {
                 return auditingResult;
             }
@@ -388,7 +387,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 doMainContext.Entity.UserDefineDetail, db);
 
             if (!(handleResult.State == BillHandleState.Success
-                && handleResult.Type == MsgType.Success))
+                && handleResult.Type == MsgType.WithOk))
             {
                 return handleResult;
             }
@@ -515,7 +514,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             return new BillHandleResult()
             {
                 BillNumberid = indexEntity.BillNumberID,
-                Type = MsgType.Success,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！",
                                 indexEntity.BillCode)
             };

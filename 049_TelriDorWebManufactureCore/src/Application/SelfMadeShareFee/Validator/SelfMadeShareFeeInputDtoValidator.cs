@@ -69,20 +69,20 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee.Validator
             if (feeDetails == null || feeDetails.Count == 0)
             {
                 // Reported on row 1 of the fee grid, as there is no row to point to.
-                return resultError.AddError("请选择费用类别", GridIDList.费用合计列表, 1, "typename");
+                return resultError.AddError("请选择费用类别", GridIDList.FeeDetails, 1, "typename");
             }
             foreach (var item in feeDetails)
             {
                 ///费用类别
-                var aresultError = ATypeValidator.Validate(item.AId, item.AFullName, "typename", (int)GridIDList.费用合计列表);
+                var aresultError = ATypeValidator.Validate(item.AId, item.AFullName, "typename", (int)GridIDList.FeeDetails);
                 if (aresultError.HasError())
-                    return resultError.AddError($"第{item.__RowIndex + 1}行{aresultError[0].ErrorMessage}", GridIDList.费用合计列表,
+                    return resultError.AddError($"第{item.__RowIndex + 1}行{aresultError[0].ErrorMessage}", GridIDList.FeeDetails,
                         item.__RowIndex + 1, "typename");
 
 
                 ///总价
                 if (item.Total == 0)
-                    return resultError.AddError($"第{item.__RowIndex + 1}行金额不能等于0", GridIDList.费用合计列表,
+                    return resultError.AddError($"第{item.__RowIndex + 1}行金额不能等于0", GridIDList.FeeDetails,
                         item.__RowIndex + 1, "total");
             }
             // null means no error; the HasError calls in Validate are assumed to treat null as no
@@ -101,7 +101,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee.Validator
             var feeList = target.FeeDetails;
             if (details == null || details.Count == 0)
             {
-                return resultError.AddError("请先引入完工验收单", GridIDList.分摊表列表, 1, "");
+                return resultError.AddError("请先引入完工验收单", GridIDList.Grid, 1, "");
             }
           
             ///商品验证
@@ -148,7 +148,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee.Validator
                             name = "otherfee";
                             break;
                     }
-                    return resultError.AddError($"第{item.__RowIndex+1}行{feeType.TypeName}没有填写!", GridIDList.分摊表列表, item.__RowIndex+1, name);
+                    return resultError.AddError($"第{item.__RowIndex+1}行{feeType.TypeName}没有填写!", GridIDList.Grid, item.__RowIndex+1, name);
                 }
 
 
@@ -159,22 +159,22 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee.Validator
             // 99.99 against a 100 fee fail.
             if (details.Sum(s => s.DirectLabour) != feeList.Where(item => item.FeeType == 1).Sum(s => s.Total))
             {
-                return resultError.AddError($"直接人工合计与完工验收分摊表格的直接人工合计不等，不能保存。", GridIDList.分摊表列表,
+                return resultError.AddError($"直接人工合计与完工验收分摊表格的直接人工合计不等，不能保存。", GridIDList.Grid,
                         1, "directlabour");
             }
             if (details.Sum(s => s.AidedProduction) != feeList.Where(item => item.FeeType == 2).Sum(s => s.Total))
             {
-                return resultError.AddError($"辅助生产合计与完工验收分摊表格的辅助生产合计合计不等，不能保存。", GridIDList.分摊表列表,
+                return resultError.AddError($"辅助生产合计与完工验收分摊表格的辅助生产合计合计不等，不能保存。", GridIDList.Grid,
                         1, "aidedproduction");
             }
             if (details.Sum(s => s.FatoryBurden) != feeList.Where(item => item.FeeType == 3).Sum(s => s.Total))
             {
-                return resultError.AddError($"制造费用合计与完工验收分摊表格的制造费用合计不等，不能保存。", GridIDList.分摊表列表,
+                return resultError.AddError($"制造费用合计与完工验收分摊表格的制造费用合计不等，不能保存。", GridIDList.Grid,
                         1, "fatoryburden");
             }
             if (details.Sum(s => s.OtherFee) != feeList.Where(item => item.FeeType == 4).Sum(s => s.Total))
             {
-                return resultError.AddError($"其他费用合计与完工验收分摊表格的其他费用合计不等，不能保存。", GridIDList.分摊表列表,
+                return resultError.AddError($"其他费用合计与完工验收分摊表格的其他费用合计不等，不能保存。", GridIDList.Grid,
                         1, "otherfee");
             }
             // Reached only when no row check and no total check has failed.

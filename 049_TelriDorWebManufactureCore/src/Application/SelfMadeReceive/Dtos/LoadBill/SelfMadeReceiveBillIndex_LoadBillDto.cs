@@ -1,9 +1,5 @@
 using System.Collections.Generic;
-using Grasp.FunctionPermission;
-using Grasp.BillNumber;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.SelfMadeReceive;
-using TelriDor.Web.TestParameterService.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill

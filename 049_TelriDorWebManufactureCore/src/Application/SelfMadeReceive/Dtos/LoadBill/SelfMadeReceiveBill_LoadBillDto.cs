@@ -2,8 +2,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using JalviTec.Model;
-using JalviTec.Model.ProductModel;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill
 {

@@ -1,7 +1,3 @@
-using TelriDor.Web.Models.SelfMadeReceive;
-using TelriDor.Web.TestParameterService.Dto;
-using TelriDor.Web.Core.Config.ModelExtentions;
-using TelriDor.Web.PriceInformationService.Dto;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill
 {

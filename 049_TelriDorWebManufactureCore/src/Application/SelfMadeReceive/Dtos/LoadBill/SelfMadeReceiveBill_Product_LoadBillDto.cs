@@ -1,6 +1,3 @@
-using TelriDor.Web.Models.SelfMadeReceive;
-using TelriDor.Web.TestParameterService.Dto;
-using TelriDor.Web.Core.Config.ModelExtentions;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill
 {

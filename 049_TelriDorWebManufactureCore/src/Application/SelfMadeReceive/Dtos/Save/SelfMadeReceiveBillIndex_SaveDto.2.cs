@@ -306,7 +306,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save
     /// Material line of the bill. It implements the shared quantity and unit interfaces, so common
     /// bill code can handle Qty, FloatQty and unit rates here the same way as on product lines.
     /// </summary>
-    public class SelfMadeReceiveBill_Material_SaveDto : IDto, IBillDetailsIDAgreeOn<int>, IPtypeEntityAgreeOn, IPtypeEntityBaseAgreeOn<int>, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SelfMadeReceiveBill_Material_SaveDto : IDto, IBillDetailsIDAgreeOn<int>, IPtypeEntityAgreeOn_Int, IPtypeEntityBaseAgreeOn<int>, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
 
         /// <summary>
@@ -525,7 +525,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save
     /// may leave warehouse room and cargo space unset. Price and Total are also nullable, so a line
     /// can carry no price at all.
     /// </summary>
-    public class SelfMadeReceiveBill_Product_SaveDto : IBillDetailsIDAgreeOn<int>, IDto, IPtypeEntityAgreeOn, IPtypeEntityBaseAgreeOn<int>, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SelfMadeReceiveBill_Product_SaveDto : IBillDetailsIDAgreeOn<int>, IDto, IPtypeEntityAgreeOn_Int, IPtypeEntityBaseAgreeOn<int>, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
         /// <summary>
         /// 必填：单据对应的BillNumberID

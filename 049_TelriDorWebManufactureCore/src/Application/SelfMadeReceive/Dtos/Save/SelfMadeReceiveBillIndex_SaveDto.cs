@@ -1,14 +1,9 @@
-using Grasp.FunctionPermission;
-using Grasp.BillNumber;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.SelfMadeReceive;
 using AutoMapper;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.CommonModules.Auditing.Dto;
 
-using TelriDor.Web.TestParameterService.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.Common.Dto;
 

@@ -1,7 +1,3 @@
-using TelriDor.Web.Core.Config.ModelExtentions;
-using TelriDor.Web.Models.SelfMadeReceive;
-using TelriDor.Web.PriceInformationService.Dto;
-using TelriDor.Web.TestParameterService.Dto;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save
 {

@@ -1,8 +1,4 @@
-using TelriDor.Web.Models.SelfMadeReceive;
-using TelriDor.Web.TestParameterService.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.Core.Config.ModelExtentions;
-using TelriDor.Web.PriceInformationService.Dto;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save
 {

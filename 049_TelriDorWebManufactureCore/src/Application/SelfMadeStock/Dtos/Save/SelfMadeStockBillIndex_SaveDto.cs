@@ -118,7 +118,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock.Dtos.Save
     /// <summary>
     /// 原料单据表体保存Dto
     /// </summary>
-    public class SelfMadeStockBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
+    public class SelfMadeStockBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn
     {
         /// <summary>
         /// 单据编号

@@ -1,6 +1,5 @@
 using Galbenia.Web;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Bom;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using System;

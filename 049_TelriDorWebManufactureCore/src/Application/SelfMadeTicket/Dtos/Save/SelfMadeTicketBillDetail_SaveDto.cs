@@ -6,7 +6,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save
     /// This is one line of the work report. The validator relies on PID, UID, EID, BID, the
     /// quantity fields, PricingType, the From* source fields, and __RowIndex.
     /// </summary>
-    public class SelfMadeTicketBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn
+    public class SelfMadeTicketBillDetail_SaveDto : IBillDetailsIDAgreeOn, IPtypeEntityAgreeOn_Int
     {
         public int ID { get; set; }
         /// <summary>
