@@ -194,7 +194,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             ifAudit = auditProvider.QueryBillStatus(doMainContext.dbContext, parms);
             input.IfAudit = (int)ifAudit;
             //如果是以保存作废退回保存
-            if (ifAudit == IfAuditStatus.OriginalDraft || ifAudit == IfAuditStatus.Cancelled)
+            if (ifAudit == IfAuditStatus.OriginalDraft || ifAudit == IfAuditStatus.TurnDown)
             {
                 input.IfAudit = 0;
             }
@@ -202,7 +202,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             doMainContext.Entity.IfAudit = input.IfAudit;
             // Bills in review or already reviewed cannot be saved again. IfAudit has already been
             // copied to the entity at this point.
-            if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.Reviewed)
+            if (ifAudit == IfAuditStatus.Auditing || ifAudit == IfAuditStatus.AuditedPass)
             {
                 return new BillHandleResult()
                 {
@@ -388,7 +388,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         protected override void PassCoreCommit_After(PassBillIndexEntity input)
         {
             base.PassCoreCommit_After(input);
-            if (input.BillType == (int)BillType.SelfMadeReceive)
+            if (input.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
             {
                 // The base info cache is refreshed after commit, only for SelfMadeReceive bills,
                 // only when the auto-update of sale price is enabled, and not on a full modify.

@@ -145,7 +145,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             var taskloaddto = new LoadBillInputDto
             {
                 BillNumberID = task.TaskBillNumberID,
-                BillType = BillType.制造任务单
+                BillType = BillType.SELFMADE_TASKBILL_VCHTYPE
             };
             var taskAuditDto = new SelfMadeReceiveBillTask_SaveDto();
             taskAuditDto.Details = new List<SelfMadeReceiveBillTaskProduct_SaveDto>();
@@ -230,7 +230,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             await billUserService.UpdateBillAsync(new BillUserDefineParams
             {
                 BillNumberId = dto.Guid,
-                InOrOut = (int)BillType.制造入库单
+                InOrOut = (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE
             });
 
             // A null or empty list skips the loop because a null Count makes the comparison false.
@@ -242,7 +242,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     var detailBillUser = new BillUserDefineEntity();
                     detailBillUser.Id = item.RowID;
                     detailBillUser.BillNumberId = dto.Guid;
-                    detailBillUser.InOrOut = (int)BillType.制造入库单;
+                    detailBillUser.InOrOut = (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
 
                     // Header fields go through the resolved billUserService, while row fields go
                     // through the billUserApp field.
@@ -366,8 +366,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var taskBillData = billManager.LoadBill<SelfMadeTaskOrderIndex_LoadBillDto, LoadBillInputDto>(new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto
                 {
                     BillNumberID = item.TaskBillNumberID,
-                    BillType = BillType.制造任务单
-                }, BillType.制造任务单));
+                    BillType = BillType.SELFMADE_TASKBILL_VCHTYPE
+                }, BillType.SELFMADE_TASKBILL_VCHTYPE));
 
                 // Each material finds its task order product by RelativeProductRowID, then the
                 // dispatch detail sourced from that task product, then the receive product sourced
@@ -568,7 +568,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var taskBillData = await this.GetBillByBillNumberId<SelfMadeTaskOrderIndex_LoadBillDto>(new LoadBillInputDto
                 {
                     BillNumberID = temp.ID.ToString(),
-                    BillType = BillType.制造任务单
+                    BillType = BillType.SELFMADE_TASKBILL_VCHTYPE
                 });
                 temp.RelativeProductRowID = taskBillData.Products.FirstOrDefault(a => a.RelativeProductRowID == taskBillData.LastRelativeRowID).RelativeProductRowID;
                 dataSource.Add(temp);
@@ -643,7 +643,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var taskBillData = await this.GetBillByBillNumberId<SelfMadeTaskOrderIndex_LoadBillDto>(new LoadBillInputDto
                 {
                     BillNumberID = temp.ID.ToString(),
-                    BillType = BillType.制造任务单
+                    BillType = BillType.SELFMADE_TASKBILL_VCHTYPE
                 });
                 temp.RelativeRowID = taskBillData.Products.FirstOrDefault(a => a.RelativeProductRowID == taskBillData.LastRelativeRowID).RelativeProductRowID;
                 dataSource.Add(temp);
@@ -722,7 +722,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
         public override BillType GetBillType()
         {
-            return BillType.制造入库单;
+            return BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
         }
     }
 }

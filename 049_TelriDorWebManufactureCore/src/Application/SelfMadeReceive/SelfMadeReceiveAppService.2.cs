@@ -140,7 +140,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     // The loaded data is returned as an unsaved self-made receipt bill (type 705).
                     // A BillNumberID of -1 marks it as new.
                     dto.BillNumberID = -1;
-                    dto.BillType = BillType.SELFMADE_RECEIVEBILL_705;
+                    dto.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                     return dto;
                 }
                 catch (BillHandleResultException er)
@@ -161,14 +161,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         {
             if (input == null)
             {
-                var error = string.Format("数据异常：{0}", typeof(SelfMadeReceiveBillIndex_SaveDto).Name).FailureBillResult(MsgType.DataDirty);
+                var error = string.Format("数据异常：{0}", typeof(SelfMadeReceiveBillIndex_SaveDto).Name).FailureBillResult(MsgType.WithError);
                 return new BillResultOutput(error);
             }
             // Only a bill that has already been saved can be submitted; a zero or negative number
             // means it was never stored.
             if (input.BillNumberID <= 0)
             {
-                return new BillResultOutput(new BillHandleResult { Type = MsgType.DataDirty, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
             // The mapping adds up product and material quantities separately, so the audit rules
             // can check totals for each side.
@@ -216,7 +216,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 {
                     BillNumberid = saveDto.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.DataDirty,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{auditDto.Msg}"
 
                 });
@@ -247,7 +247,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     var savePassDto = SavePass(input);
 
                     // The posting log entry is written only when SavePass returns a Prompt result.
-                    if (savePassDto.Result.Type == MsgType.Prompt)
+                    if (savePassDto.Result.Type == MsgType.WithAuditConfirm)
                     {
                         base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.过账, false);
                     }
@@ -261,7 +261,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             // the same conditions as auto-posting, and any other case reads as "submitted for
             // audit".
             string postMsg =
-            auditDto.Result(AuditingResult.NoRequired) ?
+            auditDto.Result(AuditingResult.NotSet) ?
                 "\n 单据无需审核！" :
             !input.Draft && auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditedPass ?
                 "\n 单据审核完成！" : "\n 单据已经提交审核！";
@@ -270,7 +270,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             {
                 BillNumberid = saveDto.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Prompt,
+                Type = MsgType.WithAuditConfirm,
                 MetaData = auditDto.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{postMsg}"
 
@@ -379,7 +379,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var r = new BillHandleResult();
                 r.Message = "参数{0}错误。".FormatString("SelfMadeMaterialBillIndexDto");
                 r.State = BillHandleState.Exception;
-                r.Type = MsgType.DataDirty;
+                r.Type = MsgType.WithError;
                 // A wrong dto type is thrown as an exception, not returned, unlike the null check
                 // in Auditing.
                 throw new BillHandleResultException(r);

@@ -233,7 +233,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     // -1 with the receipt bill type marks the loaded inspection data as a new,
                     // unsaved receipt.
                     model.BillNumberID = -1;
-                    model.BillType = BillType.自制品入库单;
+                    model.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                     return model;
                 }
                 catch (BillHandleResultException ex)

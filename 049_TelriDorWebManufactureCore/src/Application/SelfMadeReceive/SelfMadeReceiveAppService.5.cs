@@ -105,7 +105,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             // InitLoadBillDto runs.
             result.ImportType = -888;
             InitLoadBillDto(result, true);
-            result.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.PRODUCT_QCIndex), result.products.First().FromBillCode, result.products.First().FullName, BillTypeOfTable.GetBillName(result.BillType), result.MakerName);
+            result.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SELFMADE_QCBILL_VCHTYPE), result.products.First().FromBillCode, result.products.First().FullName, BillTypeOfTable.GetBillName(result.BillType), result.MakerName);
             return result;
         }
         /// <summary>

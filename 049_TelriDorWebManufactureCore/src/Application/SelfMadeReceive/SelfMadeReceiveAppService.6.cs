@@ -43,7 +43,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         /// <returns></returns>
         public SelfMadeReceiveBillIndex_LoadBillDto GenSelfMadeReceiveBillByDispatch(string billnumberID, string DetailIDs, string DispatchBillCode)
         {
-            BillHeaderDto newbillheader = PublicAppService.NewBill(BillType.SELFMADE_RECEIVEBILL_CODE);
+            BillHeaderDto newbillheader = PublicAppService.NewBill(BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             SelfMadeReceiveBillIndex_LoadBillDto selfMadeReceiveBillData = LoadDispatchBill(billnumberID, DetailIDs);
             selfMadeReceiveBillData.BillDate = newbillheader.BillDate;
             selfMadeReceiveBillData.Draft = true;
@@ -73,9 +73,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
             // The dispatch bill is reloaded by the same ID to copy its employee, department and
             // explanation into the new header.
-            LoadBillInputDto input = new LoadBillInputDto() { BillNumberID = long.Parse(billnumberID), BillType = BillType.SELFMADE_DISPATCHBILL_CODE };
+            LoadBillInputDto input = new LoadBillInputDto() { BillNumberID = long.Parse(billnumberID), BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE };
 
-            SelfMadeDispatchBillIndex_LoadBillDto dispatchbill = bill.LoadBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(new DefaultLoadBillObjectMapper<LoadBillInputDto>(input, BillType.SELFMADE_DISPATCHBILL_CODE));
+            SelfMadeDispatchBillIndex_LoadBillDto dispatchbill = bill.LoadBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(new DefaultLoadBillObjectMapper<LoadBillInputDto>(input, BillType.SELFMADE_DISPATCHBILL_VCHTYPE));
 
             selfMadeReceiveBillData.EID = dispatchbill.EID;
             selfMadeReceiveBillData.EFullName = dispatchbill.EFullName;
@@ -257,7 +257,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             // the new receive bill, not the dispatch bill.
             BillCodeDto billCodeData = AutoMapperExtension.MapTo<SelfMadeReceiveBillIndex_LoadBillDto, BillCodeDto>(selfMadeReceiveBillData);
 
-            billCodeData.BillType = BillType.SELFMADE_RECEIVEBILL_CODE;
+            billCodeData.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
 
             billCodeData.BillDate = newbillheader.BillDate;
 

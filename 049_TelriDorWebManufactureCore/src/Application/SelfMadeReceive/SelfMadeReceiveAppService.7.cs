@@ -61,7 +61,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             {
                 var passinfo = new Models.Bill.BillBatchPassInfoDto();
                 var passRepository = IocInstance.Resolve<CoreModules.Application.Common.IPassVchBatch>("");
-                var bis = this.GetGenSelfMadeReceiveBillSavedData(resultHandle.BillNumberid, Models.BillType.SelfMadeReceive_Bill);
+                var bis = this.GetGenSelfMadeReceiveBillSavedData(resultHandle.BillNumberid, Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
                 passinfo.BillInfos = bis.ToList();
                 passinfo.IfCheckBillCode = true;
                 var output = passRepository.BatchPass(passinfo, 0, vchids);
@@ -174,7 +174,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         /// </summary>
         private SelfMadeReceiveBillIndex_LoadBillDto LoadSelfMadeTaskBill(long billnumberID, BillPublicService.Common.Dto.BillHeaderDto header)
         {
-            var dto = new LoadBillInputDto { BillNumberID = billnumberID, BillType = BillType.SelfMade_Task_Bill };
+            var dto = new LoadBillInputDto { BillNumberID = billnumberID, BillType = BillType.SELFMADE_TASKBILL_VCHTYPE };
             var taskBillObj = this.IocManager.Resolve<Application.SelfMadeTask.ISelfMadeTaskAppService>();
             var taskBillOutput = taskBillObj.LoadBill(dto);
 

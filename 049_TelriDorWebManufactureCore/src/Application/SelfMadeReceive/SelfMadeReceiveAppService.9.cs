@@ -39,7 +39,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             }
 
             var genScopes = GetGroupKey(input.GenScope);
-            var otherInOutType = (IHashObject)PublicAppService.GetBillOtherInOutType(BillType.BT_SELFMADERECEIVE_BILL);
+            var otherInOutType = (IHashObject)PublicAppService.GetBillOtherInOutType(BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             foreach (IGrouping<string, GenSelfMadeReceiveBill_Product_Output> group in loadDtoLookup)
             {
                 string groupKey = group.Key;
@@ -103,7 +103,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     selfMadeReceiveBillSaveInput.KInFullName = input.KFullName;
                     // This SID is overwritten from the user settings a few lines below.
                     selfMadeReceiveBillSaveInput.SID = 2;
-                    selfMadeReceiveBillSaveInput.BillType = BillType.BT_SELFMADERECEIVE_BILL;
+                    selfMadeReceiveBillSaveInput.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                     // A BillNumberID of -1, together with Draft, marks a new unsaved bill.
                     selfMadeReceiveBillSaveInput.BillNumberID = -1;
                     selfMadeReceiveBillSaveInput.ImportType = -888;
@@ -158,7 +158,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     {
                         var selfMadeProduct_SaveInput = _mapper.Map<SelfMadeReceiveBill_Product_SaveDto>(productDetail);
                         selfMadeProduct_SaveInput.BillNumberID = 0;
-                        selfMadeProduct_SaveInput.BillType = (Int32)BillType.BT_SELFMADERECEIVE_BILL;
+                        selfMadeProduct_SaveInput.BillType = (Int32)BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                         selfMadeProduct_SaveInput.ID = 0;
                         if (selfMadeReceiveBillSaveInput.KInId > 0)
                         {
@@ -223,7 +223,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     userDefined_material_QueryInput.BillNumberId = 0;
                     if (selfMadeReceiveBillSaveInput.Products.Count > 0)
                     {
-                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.BT_WIPTASK_BILL;
+                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SELFMADE_TASKBILL_VCHTYPE;
                         // A row that comes from a failed bill looks up its custom fields by
                         // FromFailBillID instead of FromBillID. The same rule is used in the
                         // lookup at line 231.
@@ -270,7 +270,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     }
                     if (selfMadeReceiveBillSaveInput.Details.Count > 0)
                     {
-                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.BT_SELFMADE_MATERIALSCHD_BILL;
+                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SELFMADE_MATERIALBILL_VCHTYPE;
                         userDefined_material_QueryInput.Ids = selfMadeReceiveBillSaveInput.Details.Select((x) => x.TaskBillID).ToList();
                         materialUserDefineDic = queryBillUserDefineDataProvider.GetDetailsData(userDefined_material_QueryInput).ToLookup((x) => x.Id);
                     }

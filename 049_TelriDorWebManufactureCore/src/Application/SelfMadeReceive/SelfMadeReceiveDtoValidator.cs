@@ -245,7 +245,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】明细已中止，不能保存！");
                         }
                         //自制件入库单引用自制件任务单时，判断任务单是否送检
-                        if (UserConfigSetting.AllowSelfMadeQC && item.FromBillType != BillType.自制件完工验收单.ToInt())
+                        if (UserConfigSetting.AllowSelfMadeQC && item.FromBillType != BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt())
                         {
                             if (Convert.ToInt64(taskBillDetailData["pqtype"]) == 1 || Convert.ToInt64(taskBillDetailData["pqtype"]) == 2)
                             {
@@ -263,7 +263,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         string bill_billname = BillTypeOfTable.GetBillName((BillType)item.FromBillType);
                         // Completion acceptance bills are not checked for IsStop, on either the
                         // head or the detail row. The other source types must not be stopped.
-                        string sql = $"SELECT * FROM dbo.{bill_indexTable} WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND IfAudit=1 {(item.FromBillType != BillType.自制件完工验收单.ToInt() ? " AND IsStop=0 " : "")}";
+                        string sql = $"SELECT * FROM dbo.{bill_indexTable} WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND IfAudit=1 {(item.FromBillType != BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt() ? " AND IsStop=0 " : "")}";
                         var head = conn.SelectFirstRow(sql, new { BillNumberId = item.FromBillNumberID, BillType = item.FromBillType });
                         if (head == null)
                         {
@@ -277,7 +277,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！");
                         }
 
-                        if (item.FromBillType != BillType.自制件完工验收单.ToInt() && Convert.ToInt64(detail["isstop"]) == 1)
+                        if (item.FromBillType != BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt() && Convert.ToInt64(detail["isstop"]) == 1)
                         {
                             return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】明细已中止，不能保存！");
                         }
@@ -428,11 +428,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
                 // Limit checks apply only to rows sourced from a self-made dispatch bill whose
                 // ProcedureType is above 1.
-                if (data.Any(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt()))
+                if (data.Any(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()))
                 {
-                    var products = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt());
-                    var productsFromBillNumberID = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt()).Select(a => a.FromBillNumberID);
-                    var productsFromBillID = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt()).Select(a => a.FromBillID);
+                    var products = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt());
+                    var productsFromBillNumberID = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).Select(a => a.FromBillNumberID);
+                    var productsFromBillID = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).Select(a => a.FromBillID);
                     // The ID lists are passed as comma-joined strings and split in SQL by f_split,
                     // so the row count is not limited by the number of parameters. The base query
                     // reports CurrentNormQty and CurrentCrashQty as 0, so a new bill gets no
@@ -440,7 +440,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     string parentCheckSql = @"SELECT ID,Qty,ReceiveQty,HandOverQty-ReceiveNormalQty LastFlowQty,SumScrapQty,0 CurrentNormQty,0 CurrentCrashQty FROM dbo.Bill_SelfMadeDispatchBill WHERE BillNumberId in (select a from dbo.f_split(@BillNumberIds,',')) AND BillType=@BillType AND ID in (select a from dbo.f_split(@IDs,','))";
                     SqlDbParameters conditions = new SqlDbParameters();
                     conditions.Add("@BillNumberIds", string.Join(",", productsFromBillNumberID));
-                    conditions.Add("@BillType", BillType.自制件派工单);
+                    conditions.Add("@BillType", BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     conditions.Add("@IDs", string.Join(",", productsFromBillID));
                     if (target.IsAllModify)
                     {
@@ -455,7 +455,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                                 WHERE a.BillNumberId in (select a from dbo.f_split(@BillNumberIds,',')) AND a.BillType=@BillType AND a.ID in (select a from dbo.f_split(@IDs,','))";
                         conditions.Add("@CurrentBillNumberid", target.BillNumberID);
                         conditions.Add("@CurrentBillType", target.BillType);
-                        conditions.Add("@CurrentBillIds", string.Join(",", data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt()).Select(a => a.ID)));
+                        conditions.Add("@CurrentBillIds", string.Join(",", data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).Select(a => a.ID)));
                     }
 
                     var parentCheckCheck = conn.Query(parentCheckSql, conditions);
@@ -490,7 +490,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                                             inner join Bill_SelfMadeDispatchIndex idx on flow.billnumberid=idx.billnumberid and flow.billtype=idx.billtype
                                             inner join Bill_SelfMadeDispatchBill detail on flow.billnumberid=detail.billnumberid and flow.billtype=detail.billtype and flow.RelativeProductRowID=detail.RelativeProductRowID
                                             WHERE flow.BillNumberId in (select a from dbo.f_split(@BillNumberIds,',')) AND flow.BillType=@BillType and (flow.handoverqty+flow.materialscrapqty+flow.selfmadescrapqty) = 0";
-                    var checkLastIsWanziCheck = conn.Query(checkLastIsWanziSql, new { BillNumberIds = string.Join(",", productsFromBillNumberID), BillType = BillType.自制件派工单 });
+                    var checkLastIsWanziCheck = conn.Query(checkLastIsWanziSql, new { BillNumberIds = string.Join(",", productsFromBillNumberID), BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE });
 
                     var data3 = products.Where(a => a.ProcedureType == 2).FirstOrDefault(a => checkLastIsWanziCheck.Any(b => b.ID == a.FromBillID));
                     if (data3 != null)

@@ -227,7 +227,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                 {
                     FromBillType = t2.ReceiveBillType,
                     FromBillNumberId = t2.ReceiveBillNumberId,
-                    FromBillId = t2.ReceiveBillId.IntToLong(),
+                    FromBillId = t2.ReceiveBillId,
                     Fullname = t2.PFullName,
                     __RowIndex = t2.__RowIndex
                 };
@@ -278,7 +278,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             // Auto-pass needs all three: a successful verify, a successful maker check, and the
             // maker check asking to show the audit result. Otherwise control falls through to the
             // plain success message.
-            if (verifyResult.IsSuccess() && make.IsSuccess() && make.IfAudit == IfAuditStatus.Showup)
+            if (verifyResult.IsSuccess() && make.IsSuccess() && make.IfAudit == IfAuditStatus.AuditedPass)
             {
                 RecordBillOperationLog(input.BillNumberID, (int)input.BillType,
                 input.BillCode, input.BillDate,
@@ -297,11 +297,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                     if (saveResult.Result.Type == MsgType.WithOk)
                     {
                         //基类单据日志
-                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.Eid, input.Did, input.FeeDetails.Sum(a => a.Total), TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutomaticPass, false);
+                        RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.Eid, input.Did, input.FeeDetails.Sum(a => a.Total), TelriDor.Web.Logger.BillOperationLog.BillOperationType.AutoPass, false);
                     }
                     // The audit status and bill number are set on the result whether or not the
                     // pass succeeded, so the caller always gets them back from this branch.
-                    saveResult.Result.AuditStatu = IfAuditStatus.Showup;
+                    saveResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     saveResult.Result.BillNumberid = input.BillNumberID;
                     return saveResult;
                 }
@@ -312,7 +312,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             // non-draft bill that met the same three conditions as the auto-pass branch. Every
             // other case reports the bill as submitted for audit.
             var approveAuditMsg = verifyResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" :
-                !input.Draft && verifyResult.IsSuccess() && make.IsSuccess() && make.IfAudit == IfAuditStatus.Showup ?
+                !input.Draft && verifyResult.IsSuccess() && make.IsSuccess() && make.IfAudit == IfAuditStatus.AuditedPass ?
                 "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
             return new BillResultOutput(new BillHandleResult

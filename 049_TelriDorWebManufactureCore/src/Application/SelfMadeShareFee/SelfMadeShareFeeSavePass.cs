@@ -137,7 +137,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             input.IfAudit = (int)status;
             // DenyAudited and ReOpen count as not audited, so IfAudit is stored as 0 and the save
             // goes through as a fresh edit instead of keeping the audit state.
-            if (status == IfAuditStatus.TurnDown || status == IfAuditStatus.ReOpen)
+            if (status == IfAuditStatus.TurnDown || status == IfAuditStatus.OriginalDraft)
             {
                 input.IfAudit = 0;
             }
@@ -151,7 +151,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                 return new BillHandleResult
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.FormMsg,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
 
                 };
@@ -159,7 +159,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Normal
+                Type = MsgType.WithOk
             };
         }
 
@@ -231,10 +231,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = reason.Msg,
-                        Type = MsgType.FormMsg
+                        Type = MsgType.WithError
                     });
                 }
-                else if (reason.Result(AuditingResult.Warning))
+                else if (reason.Result(AuditingResult.WithAuditConfirm))
                 {
 
                     // A warning from the audit rules commits the work so far and returns early
@@ -265,7 +265,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Normal
+                Type = MsgType.WithOk
             };
         }
 
@@ -339,7 +339,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             // Posting always runs the validation as a non-import with import type -999, whatever
             // ImportType was saved with the bill.
             new CommonDomainValidator(dbContext).BeforeModifySaveIndexValidate(main.BillDate.LongDateFormatCN(),
-                (BillType)main.BillType, main.SID, isImport: false, importType: -999, main.BillNumberID, false);
+                (BillType)main.BillType, main.SID, false, -999, main.BillNumberID, false);
 
             CheckBillDateEntity checkBillDateEntity = main.MapTo<SelfMadeShareFeeIndexEntity, CheckBillDateEntity>();
             //检查日期
@@ -366,7 +366,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             return new BillHandleResult
             {
                 BillNumberid = main.BillNumberID,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", main.BillCode)
             };
         }

@@ -17,6 +17,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
         /// <summary>
         /// Decides which document type the shared save DTO is stored as.
         /// </summary>
-        public override BillType GetBillType() => BillType.SelfMadeLoss;
+        public override BillType GetBillType() => BillType.SELFMADE_LOSS_VCHTYPE;
     }
 }

@@ -16,6 +16,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
         /// <summary>
         /// The reported BillType is what separates a saved surplus document from a loss document.
         /// </summary>
-        public override BillType GetBillType() => BillType.SelfMadeOverflow;
+        public override BillType GetBillType() => BillType.SELFMADE_OVERFLOW_VCHTYPE;
     }
 }

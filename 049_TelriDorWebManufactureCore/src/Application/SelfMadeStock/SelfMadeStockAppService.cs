@@ -331,7 +331,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             var auditingVerifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(auditParams);
             // Invalid audit parameters stop here with a parameter error. The bill stays a draft
             // and no operation log is written.
-            if (auditingVerifyResult.Result(AuditingResult.InvalidParams))
+            if (auditingVerifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(
                     new BillHandleResult()
@@ -346,7 +346,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             RecordBillOperationLog(input.BillNumberID
                 , (int)input.BillType, input.BillCode, input.BillDate
                 , 0, 0, input.EID, input.DID
-                , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Save, true);
+                , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Modify, true);
 
             //单据制单
             var makerAuditResult = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(
@@ -359,7 +359,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                    );
 
             //如果需要审核
-            if ((auditingVerifyResult).IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.YES)
+            if ((auditingVerifyResult).IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录单据审核日志
                 RecordBillOperationLog(input.BillNumberID
@@ -385,7 +385,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                             , 0, 0, input.EID, input.DID
                             , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Pass, false);
                     }
-                    output.Result.AuditStatu = IfAuditStatus.YES;
+                    output.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     output.Result.BillNumberid = input.BillNumberID;
                     return output;
                     #endregion
@@ -396,9 +396,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             // Message order matters: "no need to audit" wins over everything else. After that,
             // "audit completed" needs a non-draft bill and the same success conditions used for
             // auto-posting. Any other outcome reads as "submitted for audit".
-            var auditingReasonMsg = auditingVerifyResult.Result(AuditingResult.NoNeedAudit)
+            var auditingReasonMsg = auditingVerifyResult.Result(AuditingResult.NotSet)
                        ? "\n 单据无需审核！"
-                       : ((!input.Draft) && (auditingVerifyResult).IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.YES)
+                       : ((!input.Draft) && (auditingVerifyResult).IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                        ? "\n 单据审核完成！"
                        : "\n 单据已经提交审核！";
 

@@ -176,7 +176,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
         /// <returns></returns>
         protected override BillHandleResult AuditValidation(Dtos.Save.SelfMadeStockBillIndex_SaveDto input, DomainEntityContext<Bill_SelfMadeStockIndex_Entity> doMainContext)
         {
-            TelriDor.Web.Models.Auditing.IfAuditStatus fAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.NotStarted;
+            TelriDor.Web.Models.Auditing.IfAuditStatus fAudit = TelriDor.Web.Models.Auditing.IfAuditStatus.OriginalDraft;
 
             TelriDor.Web.BillPublicService.Auditing.IBillAuditingProvider ad = IocInstance.Resolve<TelriDor.Web.BillPublicService.Auditing.IBillAuditingProvider>();
 
@@ -192,8 +192,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             // not in review and can be edited again.
             input.IfAudit = (int)fAudit;
             //冻结
-            if (fAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Frozen ||
-                fAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.Failed)
+            if (fAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown ||
+                fAudit == TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown)
             {
                 input.IfAudit = 0;
             }
@@ -209,7 +209,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 return new BillHandleResult
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.AutoSave, //直接改为自动保存 前端不提示即可
+                    Type = MsgType.WithError, //直接改为自动保存 前端不提示即可
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
                 };
             }
@@ -217,7 +217,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.None,
+                Type = MsgType.WithOk,
             };
         }
 
@@ -270,10 +270,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = vals.Msg,
-                        Type = MsgType.AutoSave
+                        Type = MsgType.WithError
                     });
                 }
-                else if (vals.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NoSettings))
+                else if (vals.Result(TelriDor.Web.BillPublicService.Auditing.AuditingResult.NotSet))
                 {
                     //不存在审核信息 正常操作并update数据到if_Audit字段维持正常操作状态
                     doMainContext.dbContext.Commit();
@@ -292,7 +292,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 {
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
-                    UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.Frozen
+                    UpdateStatus = TelriDor.Web.Models.Auditing.IfAuditStatus.TurnDown
                 };
 
                 // When approval settings apply, the bill's audit status is set to Frozen.
@@ -302,7 +302,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.None,
+                Type = MsgType.WithOk,
             };
         }
 
@@ -320,7 +320,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             billAppUtils.BillUserDefineManager.CustomColumnsSave(result.BillNumberid, doMainContext.Entity.BillType, doMainContext.Entity.UserDefineIndex, doMainContext.Entity.UserDefineDetail, db);
             // Attachments and the number seed are saved only on a clean success (OK with no
             // message type).
-            if (result.State == BillHandleState.Success && result.Type == MsgType.None)
+            if (result.State == BillHandleState.Success && result.Type == MsgType.WithOk)
             {//新增或者修改成功
                 SaveAnnexEntity saveAnnex = new SaveAnnexEntity();
                 saveAnnex.BillType = dto.BillType.ToInt();
@@ -455,7 +455,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             return new BillHandleResult
             {
                 BillNumberid = bill_SelfMadeStockIndex.BillNumberID,
-                Type = MsgType.None,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", bill_SelfMadeStockIndex.BillCode)
             };
             #endregion

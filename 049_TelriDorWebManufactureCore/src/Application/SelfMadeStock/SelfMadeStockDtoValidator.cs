@@ -64,16 +64,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 // type skips the workshop check entirely.
                 if ((int)dto.BillType == StorageBillType)
                 {
-                    var winresult = wtypeValidator.Validate(dbContext, dto.WInId, dto.SID, fullName: dto.WInFullName, binderName:"winid", labelName: "入库车间");
+                    var winresult = wtypeValidator.Validate(dbContext, dto.WInId, dto.SID, -1, dto.WInFullName, "winid", "入库车间");
                     if (winresult.HasError()) { return winresult; }
                 }
                 else if ((int)dto.BillType == OutBillType)
                 {
-                    var wresult = wtypeValidator.Validate(dbContext, dto.WOutID, dto.SID, fullName: dto.WOutFullName, binderName: "woutid", labelName: "出库车间");
+                    var wresult = wtypeValidator.Validate(dbContext, dto.WOutID, dto.SID, -1, dto.WOutFullName, "woutid", "出库车间");
                     if (wresult.HasError()) { return wresult; }
                 }
             }
-            var eresult = EtypeValidator.Validate(dto.EID, fullName: dto.EFullName, binderName: "eid", labelName: "经手人");
+            var eresult = EtypeValidator.Validate(dto.EID, -1, dto.EFullName, "eid", "经手人");
             if (eresult.HasError()) { return eresult; }
             var dresult = DtypeValidator.Validate(dto.DID, dto.DFullName, "did");
             if (dresult.HasError()) { return dresult; }
@@ -154,12 +154,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     int rowIndex = detail.__RowIndex + 1;
                     //单位普通
                     results = TelriDor.Web.BillPublicService.AppServices.CommonAppValidator
-                             .CheckUnit(dbConnection, detail.PID, detail.UID, detail.__RowIndex + 1, detail.FullName).WithGridBinder(detail.__RowIndex + 1);
+                             .CheckUnit(dbConnection, detail.PID, detail.UID, detail.__RowIndex + 1, detail.FullName, "unit").WithGridBinder(detail.__RowIndex + 1);
                     if (results.HasError()) { return results; }
 
                     //辅助单位普通
                     results = TelriDor.Web.BillPublicService.AppServices.CommonAppValidator
-                             .CheckUnit(dbConnection, detail.PID, detail.MUID, detail.__RowIndex + 1, detail.FullName).WithGridBinder(detail.__RowIndex + 1);
+                             .CheckUnit(dbConnection, detail.PID, detail.MUID, detail.__RowIndex + 1, detail.FullName, "munit").WithGridBinder(detail.__RowIndex + 1);
                     // The auxiliary unit result is not checked for errors here, and it is
                     // overwritten by the batch number check unless the service-goods test returns
                     // first.
@@ -177,7 +177,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     }
                     //批号
                     results = TelriDor.Web.BillPublicService.AppServices.CommonAppValidator
-                          .CheckGoodsNumber(dbConnection, target.Draft, detail.PID, detail.CostingMethod, detail.GoodsNumber, detail.__RowIndex + 1, detail.FullName, "goodsnumber", billType: (int)target.BillType == StorageBillType).
+                          .CheckGoodsNumber(dbConnection, target.Draft, detail.PID, detail.CostingMethod, detail.GoodsNumber, detail.__RowIndex + 1, detail.FullName, "goodsnumber", inorout: (int)target.BillType == StorageBillType).
                           WithGridBinder(detail.__RowIndex + 1);
                     if (results.HasError()) { return results; }
 

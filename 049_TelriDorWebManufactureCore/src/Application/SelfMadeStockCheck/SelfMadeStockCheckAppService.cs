@@ -358,7 +358,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                                         input.EID,
                                         0,
                                         0,
-                                        BillOperationType.BillOperationLogSubmitApproval,
+                                        BillOperationType.Auditing,
                                         true);
             #region 开始审核过程
 
@@ -381,7 +381,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             // Both verification and the maker audit must succeed, and the audit must be Done. Only
             // then is the audit logged and an automatic pass considered.
             if (resultAuditing.IsSuccess() && resultSugAuditAction.IsSuccess()
-                && resultSugAuditAction.IfAudit == Models.Auditing.IfAuditStatus.Done)
+                && resultSugAuditAction.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
                 base.RecordBillOperationLog(input.BillNumberID,
                                             (int)input.BillType,
@@ -392,7 +392,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                                             input.EID,
                                             0,
                                             0,
-                                            BillOperationType.BillOperationLogAudit,
+                                            BillOperationType.Pass,
                                             true);
                 //单据非草稿且启用审核自动过账
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -411,12 +411,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                                                    input.EID,
                                                    0,
                                                    0,
-                                                   BillOperationType.AuditPassFailed,
+                                                   BillOperationType.AuditTurnDown,
                                                    false);
                     }
                     // The result is marked as audited and carries this bill's ID whatever the pass
                     // outcome was.
-                    passOutput.Result.AuditStatu = Models.Auditing.IfAuditStatus.Done;
+                    passOutput.Result.AuditStatu = Models.Auditing.IfAuditStatus.AuditedPass;
                     passOutput.Result.BillNumberid = input.BillNumberID;
 
                     return passOutput;
@@ -427,12 +427,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             string appendMsg = null;
 
             //判断是否无需审核
-            if (resultAuditing.Result(AuditingResult.NotAuditing)) //如果无需审核
+            if (resultAuditing.Result(AuditingResult.NotSet)) //如果无需审核
             {
                 appendMsg = "\n 单据无需审核！";
             }
             else if (!input.Draft && resultAuditing.IsSuccess() && resultSugAuditAction.IsSuccess()
-                && resultSugAuditAction.IfAudit == Models.Auditing.IfAuditStatus.Done)
+                && resultSugAuditAction.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
                 appendMsg = "\n 单据审核完成！";
             }

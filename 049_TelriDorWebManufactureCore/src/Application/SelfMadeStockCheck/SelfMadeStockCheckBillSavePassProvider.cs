@@ -163,7 +163,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 			input.IfAudit = (int)currentAudtiStatus;
 			// Not-audited and abandoned states are both saved as 0, so a bill abandoned in audit
 			// restarts as unaudited.
-			if (currentAudtiStatus == IfAuditStatus.OriginalDraft || currentAudtiStatus == IfAuditStatus.AbandonedAudit)
+			if (currentAudtiStatus == IfAuditStatus.OriginalDraft || currentAudtiStatus == IfAuditStatus.TurnDown)
 			{
 				input.IfAudit = 0;
 			}
@@ -171,7 +171,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 			doMainContext.Entity.IfAudit = input.IfAudit;
 			// Saving is refused while an audit is in progress or suspended; any other state
 			// passes.
-			if (currentAudtiStatus == IfAuditStatus.Auditing || currentAudtiStatus == IfAuditStatus.SuspendAudit)
+			if (currentAudtiStatus == IfAuditStatus.Auditing || currentAudtiStatus == IfAuditStatus.Auditing)
 			{
 				return new BillHandleResult()
 				{

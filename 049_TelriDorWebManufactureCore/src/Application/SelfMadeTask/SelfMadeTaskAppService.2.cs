@@ -168,7 +168,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     {
                         BId = 0,
                         BillNumberId = billNumberID,
-                        BillType = BillType.SELFMADE_TASKPLAN_VCHTYPE,
+                        BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE,
                         DealBId = 0,
                         DId = outdto.DID,
                         EId = outdto.EID,
@@ -182,7 +182,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         var query1 = new QueryBillUserDefineDetailsDto()
                         {
                             BillNumberId = billNumberID,
-                            BillType = BillType.SELFMADE_TASKPLAN_VCHTYPE,
+                            BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE,
                             Ids = DetailID.Split(',').ToList().ConvertAll(x => Convert.ToInt32(x))
                         };
                         var getDetails = qlFormat.GetDetailsData(query1);
@@ -298,7 +298,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     {
                         BId = 0,
                         BillNumberId = billNumberID,
-                        BillType = BillType.MAKE_ORDER_VCHTYPE,
+                        BillType = BillType.SELFMADE_TASKBILL_VCHTYPE,
                         DealBId = 0,
                         DId = outdto.DID,
                         EId = outdto.EID,
@@ -312,7 +312,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         var query1 = new QueryBillUserDefineDetailsDto()
                         {
                             BillNumberId = billNumberID,
-                            BillType = BillType.MAKE_ORDER_VCHTYPE,
+                            BillType = BillType.SELFMADE_TASKBILL_VCHTYPE,
                             Ids = DetailID.Split(',').ToList().ConvertAll(x => Convert.ToInt32(x))
                         };
                         var getDetails = qlFormat.GetDetailsData(query1);

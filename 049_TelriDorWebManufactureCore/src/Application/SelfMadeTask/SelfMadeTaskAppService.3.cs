@@ -39,7 +39,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 LoadBillInputDto ComdditiLoadBillInputDto = new LoadBillInputDto();
                 ComdditiLoadBillInputDto.BillNumberID = billnumberID;
-                ComdditiLoadBillInputDto.BillType = BillType.SelfMade_TaskBill;
+                ComdditiLoadBillInputDto.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
                 SelfMadeTaskOrderIndex_LoadBillDto jageorder = LoadBill(ComdditiLoadBillInputDto);
                 // A BillNumberID of 0 means LoadBill found no task order for the given id.
                 if (jageorder.BillNumberID == 0)
@@ -80,11 +80,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 userdefineDetails = userdefineDetails.Concat(jageorder.Procedure.ToJsonString().ToObject<List<UserDefine.Dto.UserDefineBillDetailDto>>());
 
                 LoadBillInputDto Comddi = new LoadBillInputDto();
-                Comddi.BillType = BillType.SelfMade_DispatchBill;
+                Comddi.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                 var dto = selfMadeDispatchAppService.NewBill(Comddi);
                 var bill = dto.MapTo<SelfMadeDispatchBillIndex_LoadBillDto, SelfMadeDispatchBillIndex_SaveDto>();
                 bill.Maker = dto.Maker;
-                bill.BillType = BillType.SelfMade_DispatchBill;
+                bill.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                 bill.SID = jageorder.SID;//单据来源
                 bill.SFullName = jageorder.SFullName;
                 bill.WID = jageorder.WID;
@@ -96,7 +96,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // -1 separates these custom-field rows from the saved task order, so they are
                 // stored under the new bill.
                 userdefineDto.BillNumberId = -1;
-                userdefineDto.BillType = BillType.SelfMade_DispatchBill;
+                userdefineDto.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                 bill.UserDefineIndex = userdefineDto;
                 bill.Explain = jageorder.Explain;
                 // The import type is a fixed marker for this bill-to-bill generation path.
@@ -106,7 +106,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // The bill code is built from the task order's fields, dated on the new bill's
                 // date. It is set before Save, so a clash comes back as EnterBillCodeRepeatError.
                 BillCodeDto codeDto = jageorder.MapTo<SelfMadeTaskOrderIndex_LoadBillDto, BillCodeDto>();
-                codeDto.BillType = BillType.SelfMade_DispatchBill;
+                codeDto.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                 codeDto.BillDate = bill.BillDate;
                 bill.BillCode = appService.GetBillCode(codeDto);
 
@@ -246,7 +246,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     // Matching above uses the original source ids, so these ids may only be reset
                     // after the match.
                     item.BillNumberId = -1;
-                    item.BillType = BillType.SelfMade_DispatchBill;
+                    item.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                     item.ID = -1;
                 }
                 bill.UserDefineDetail = userdefineDetails.ToList();
@@ -260,13 +260,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var billOutput = selfMadeDispatchAppService.Save(bill);
                 // The operation is logged after every save attempt, including failed ones, using
                 // whatever bill number Save returned.
-                BillOperationLogHandler.RecordBillOperationLog(billOutput.Result.BillNumberid, (int)BillType.SelfMade_DispatchBill, "dbo.Bill_SelfMadeDispatchIndex", true,IfReport?BillOperationType.WarehouseAuditForReportin: BillOperationType.Bill2BillAdd);
+                BillOperationLogHandler.RecordBillOperationLog(billOutput.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, "dbo.Bill_SelfMadeDispatchIndex", true,IfReport?BillOperationType.WarehouseAuditForReportin: BillOperationType.Bill2BillAdd);
                 // The mobile message and the automatic handover only run after a successful save.
                 if (billOutput.Result.Type == MsgType.WithOk)
                 {
                     billOutput.Result.Message = string.Format("已生成派工单【{0}】！", bill.BillCode);
                     //派工发小程序消息
-                    new SendMessage().PacketData(billOutput.Result.BillNumberid, (int)BillType.SelfMade_DispatchBill);
+                    new SendMessage().PacketData(billOutput.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     //生单自动转交
                     if(UserConfigSetting.AutoGenerateHandOverBill == 1 && IfAudit==1)
                     {

@@ -35,7 +35,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 LoadBillInputDto input = new LoadBillInputDto {
                     BillNumberID = billnumberID,
-                    BillType = Models.BillType.SELFMADE_TASK
+                    BillType = Models.BillType.SELFMADE_TASKBILL_VCHTYPE
                 };
                 var billDto = LoadBill(input);
                 if (billDto.BillNumberID == 0)
@@ -76,7 +76,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
                 input = new LoadBillInputDto
                 {
-                    BillType = Models.BillType.SELFMADE_TICKET
+                    BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE
                 };
 
                 SelfMadeTicketBillIndex_LoadBillDto SelfMadeTicketBillDto = selfMadeTicketAppService.NewBill(input);
@@ -85,7 +85,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
                 SelfMadeTicketBill.Maker = SelfMadeTicketBillDto.Maker;
 
-                SelfMadeTicketBill.BillType = Models.BillType.SELFMADE_TICKET;
+                SelfMadeTicketBill.BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE;
                 SelfMadeTicketBill.SID = billDto.SID;
                 SelfMadeTicketBill.SFullName = billDto.SFullName;
                 SelfMadeTicketBill.EID = billDto.EID;
@@ -96,7 +96,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // BillNumberId -1 turns the copied task-order header fields into a new record for
                 // the ticket rather than a link to the task order.
                 billIndex.BillNumberId = -1;
-                billIndex.BillType = Models.BillType.SELFMADE_TICKET;
+                billIndex.BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE;
 
                 SelfMadeTicketBill.UserDefineIndex = billIndex;
                 SelfMadeTicketBill.Explain = billDto.Explain;
@@ -107,7 +107,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // type and the new ticket's bill date, so numbering follows the ticket sequence.
                 var codeInput = billDto.MapTo<BillCodeDto>();
 
-                codeInput.BillType = Models.BillType.SELFMADE_TICKET;
+                codeInput.BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE;
                 codeInput.BillDate = SelfMadeTicketBill.BillDate;
                 SelfMadeTicketBill.BillCode = appService.GetBillCode(codeInput);
 
@@ -202,7 +202,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     }
                     // Bill type and ID are reset after the match above, because the match reads
                     // the original values. ID -1 marks the row for insert under the ticket.
-                    item.BillType = Models.BillType.SELFMADE_TICKET;
+                    item.BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE;
                     item.ID = -1;
                 }
 
@@ -218,7 +218,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // The operation log is written before the result type is checked, so it is
                 // recorded for a failed or duplicate save too. A report-driven call logs as a form
                 // operation.
-                BillOperationLogHandler.RecordBillOperationLog(billResult.Result.BillNumberid, (int)Models.BillType.SELFMADE_TICKET, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.Form : BillOperationType.Default);
+                BillOperationLogHandler.RecordBillOperationLog(billResult.Result.BillNumberid, (int)Models.BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.Form : BillOperationType.Default);
 
                 if (billResult.Result.Type == MsgType.WithOk)
                 {
@@ -259,7 +259,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生工票条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;
@@ -303,7 +303,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生送检单条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;
@@ -353,7 +353,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生领料单条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;
@@ -390,7 +390,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生退料单条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;
@@ -427,7 +427,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生完工验收单条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;

@@ -46,7 +46,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             var taskIds = toPQSendParams.Details.Select(d => d.BillNumberID).Distinct();
             foreach (var id in taskIds)
             {
-                var billData = LoadBill(new LoadBillInputDto { BillNumberID = id, BillType = BillType.自制任务单 });
+                var billData = LoadBill(new LoadBillInputDto { BillNumberID = id, BillType = BillType.SELFMADE_TASKBILL_VCHTYPE });
                 if (!billData.IfAudit) { result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, billData.BillCode) }); continue; }
 
                 //过滤需要生成检验单的行
@@ -154,7 +154,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     DFullName = dtData.DFullName,
                     ImportType = -888,//导入标志
                     MakerName = dtData.MakerName,
-                    Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.自制任务单), dtData.BillCode, dtData.Products.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE), toPQSendParams.UserName),
+                    Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SELFMADE_TASKBILL_VCHTYPE), dtData.BillCode, dtData.Products.FirstOrDefault().FullName, BillTypeOfTable.GetBillName(BillType.SELFMADE_PQSENDBILL_VCHTYPE), toPQSendParams.UserName),
                     Explain = "",
                     Maker = (int)toPQSendParams.UserId,
                     Draft = true,

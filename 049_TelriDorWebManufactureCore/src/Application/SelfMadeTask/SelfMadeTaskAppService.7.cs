@@ -55,7 +55,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             foreach (var id in ids)
             {
                 //加载商检单数据。
-                var data = LoadBill(new LoadBillInputDto { BillNumberID = id, BillType = BillType.SelfMadeTask });
+                var data = LoadBill(new LoadBillInputDto { BillNumberID = id, BillType = BillType.SELFMADE_TASKBILL_VCHTYPE });
 
                 //检测商检单是否审核。
                 if (!data.IfAudit)
@@ -216,7 +216,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 }
                 var billIndex = new SelfMadeMaterialBillIndexDto();
                 #region 公共属性
-                billIndex.BillType = BillType.SelfMadeMaterial;
+                billIndex.BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE;
                 billIndex.BillDate = generBill.BillDate;
 
                 billIndex.SID = generBill.SID;
@@ -234,10 +234,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // The comment names the source order type and code, the first product's name, the
                 // target type and the user who generated it.
                 billIndex.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment,
-                    BillTypeOfTable.GetBillName(BillType.SelfMadeTask),
+                    BillTypeOfTable.GetBillName(BillType.SELFMADE_TASKBILL_VCHTYPE),
                     generBill.BillCode,
                     generBill.Products.FirstOrDefault().FullName,
-                    BillTypeOfTable.GetBillName(BillType.SelfMadeMaterial),
+                    BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE),
                     toBillParams.UserName
                    );
                 billIndex.Explain = "";
@@ -372,7 +372,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     // saved.
                     billIndex.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity
                     {
-                        BillType = BillType.SelfMadeMaterial,
+                        BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                         BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                         WFullName = generBill.WFullName,
                         DFullName = generBill.DFullName,
@@ -448,7 +448,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // message so that the user's report can be matched to the log entry. Results
                 // collected before the exception are still returned.
                 string logId = Logger.Error("生成领料单失败!", ex);
-                returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadeMaterial)) + (!string.IsNullOrEmpty(logId) ? "异常ID：" + logId : string.Empty) });
+                returnOutputPros.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Overview, data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE)) + (!string.IsNullOrEmpty(logId) ? "异常ID：" + logId : string.Empty) });
             }
 
             return returnOutputPros;

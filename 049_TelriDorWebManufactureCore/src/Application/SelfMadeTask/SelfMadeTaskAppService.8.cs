@@ -80,7 +80,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var data = this.LoadBill(new LoadBillInputDto()
                 {
                     BillNumberID = id,
-                    BillType = BillType.SelfMadeTaskOrder
+                    BillType = BillType.SELFMADE_TASKBILL_VCHTYPE
                 });
 
                 #region 单据状态校验
@@ -297,7 +297,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     SelfMadeMaterialBackBillIndexDto oval = new SelfMadeMaterialBackBillIndexDto()
                     {
-                        BillType = BillType.SelfMadeMaterialBack,
+                        BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                         BillDate = mod.BillDate,
                         SID = mod.SID,
                         KInID = toBillParams.KinID,
@@ -311,10 +311,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         ImportType = -888,
                         MakerName = mod.MakerName,
                         Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment,
-                            BillTypeOfTable.GetBillName(BillType.SelfMadeTaskOrder),
+                            BillTypeOfTable.GetBillName(BillType.SELFMADE_TASKBILL_VCHTYPE),
                             mod.BillCode,
                             mod.Products.FirstOrDefault().FullName,
-                            BillTypeOfTable.GetBillName(BillType.SelfMadeMaterialBack),
+                            BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE),
                             toBillParams.UserName),
                         Explain = "",
                         Maker = (int)toBillParams.UserId,
@@ -377,7 +377,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         // seed to move on, so bills in the same batch get their own codes.
                         oval.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity()
                         {
-                            BillType = BillType.SelfMadeMaterialBack,
+                            BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                             BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                             WFullName = mod.WFullName,
                             DFullName = mod.DFullName,
@@ -497,7 +497,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 genList.Add(new GenBillOutputPro()
                 {
                     Result = GenBillOutputStatus.ParticalSuccess,
-                    data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadeMaterialBack)) + (!string.IsNullOrEmpty(logException) ? "异常ID：" + logException : string.Empty)
+                    data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)) + (!string.IsNullOrEmpty(logException) ? "异常ID：" + logException : string.Empty)
                 });
             }
             #endregion

@@ -77,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var _d = new SelfMadePQSendBillDetail_SaveDto
                 {
                     PID = d.PID,
-                    BillType = BillType.vchtype_自制领料单_27,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     __RowIndex = index,
                     UserCode = d.UserCode,
                     FullName = d.FullName,
@@ -114,7 +114,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 IsOk = true,
                 Result = GenBillOutputStatus.Success,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制领料单_27), ret.BillNumber)
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE), ret.BillNumber)
             };
         }
 
@@ -164,7 +164,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     PQType = d.PQType,
 
                     PID = d.PID,
-                    BillType = BillType.vchtype_自制领料单_27,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     __RowIndex = 0,
                     UserCode = d.UserCode,
                     FullName = d.FullName,
@@ -197,9 +197,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 IsOk = true,
                 Result = GenBillOutputStatus.Success,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制领料单_27), ret.BillNumber),
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制领料单_27
+                billType = BillType.SELFMADE_MATERIALBILL_VCHTYPE
             };
         }
 
@@ -243,7 +243,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var _d = new SelfMadeMaterialBillDetail_SaveDto
                 {
                     PID = d.PID,
-                    BillType = BillType.vchtype_自制材料出库单_21,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     __RowIndex = d.RowIndex,
                     UserCode = d.UserCode,
                     FullName = d.FullName,
@@ -280,9 +280,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 IsOk = true,
                 Result = GenBillOutputStatus.Success,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料出库单_21), ret.BillNumber),
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制材料出库单_21
+                billType = BillType.SELFMADE_MATERIALBILL_VCHTYPE
             };
         }
 
@@ -396,7 +396,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // material lines in DetailDtos are reduced by what was already issued.
                 return new SelfMadeMaterialBillDetail_SaveDto { 
                     PID = _d.PID,
-                    BillType = BillType.vchtype_自制材料出库单_21,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     __RowIndex = index,
                     UserCode = _d.UserCode,
                     FullName = _d.FullName,
@@ -434,9 +434,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 IsOk = true,
                 Result = GenBillOutputStatus.Success,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料出库单_21), ret.BillNumber),
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制材料出库单_21
+                billType = BillType.SELFMADE_MATERIALBILL_VCHTYPE
             };
         }
 
@@ -476,7 +476,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var _d = new SelfMadeMaterialBackBillDetail_SaveDto
                 {
                     PID = d.PID,
-                    BillType = BillType.vchtype_自制材料退库单_104,
+                    BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                     __RowIndex = d.RowIndex,
                     UserCode = d.UserCode,
                     FullName = d.FullName,
@@ -513,9 +513,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 IsOk = true,
                 Result = GenBillOutputStatus.Success,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料退库单_104), ret.BillNumber),
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制材料退库单_104
+                billType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE
             };
         }
 
@@ -630,7 +630,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     return new SelfMadeMaterialBackBillDetail_SaveDto
                     {
                         PID = _d.PID,
-                        BillType = BillType.vchtype_自制材料退库单_104,
+                        BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                         __RowIndex = index,
                         UserCode = _d.UserCode,
                         FullName = _d.FullName,
@@ -668,9 +668,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 IsOk = true,
                 Result = GenBillOutputStatus.Success,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料退库单_104), ret.BillNumber),
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制材料退库单_104
+                billType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE
             };
         }
 

@@ -251,12 +251,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     // The load provider is resolved by the dispatch bill type's name. It is
                     // resolved again on every pass of the loop.
-                    var dispatchLoadBill = IocManager.Resolve<ILoadBillAppProvider<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>>(BillType.SelfMadeDispatchIndex.ToString());
+                    var dispatchLoadBill = IocManager.Resolve<ILoadBillAppProvider<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>>(BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToString());
                     var loadObj = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto()
                     {
                         BillNumberID = billNumberid,
-                        BillType = BillType.SelfMadeDispatchIndex
-                    }, BillType.SelfMadeDispatchIndex);
+                        BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE
+                    }, BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     // The stored dispatch order is reloaded and mapped back to an entity. Rows and
                     // fields not changed below are saved back as they were loaded.
                     dispatchEnt = dispatchLoadBill.LoadBill(loadObj.QueryParams).MapTo<Bill_SelfMadeDispatchIndex_Entity>(cfg =>
@@ -422,7 +422,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     this.billAppUtils.BillUserDefineManager.CustomColumnsSave(dispatchEnt.BillNumberID, dispatchEnt.BillType, dispatchEnt.UserDefineIndex, dispatchEnt.UserDefineDetail, db);
                     // Logged as a create operation on the dispatch table, even though an existing
                     // dispatch order is being updated.
-                    BillOperationLogHandler.RecordBillOperationLog(dispatchEnt.BillNumberID, (int)BillType.SelfMadeDispatchIndex, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.CreateBill);
+                    BillOperationLogHandler.RecordBillOperationLog(dispatchEnt.BillNumberID, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.CreateBill);
                 }
                 #endregion
             }

@@ -281,7 +281,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     var userDefineDetsils = new QueryBillUserDefineDetailsDto { BillNumberId = dto.BillNumberID, BillType = dto.BillType };
                     // Assistant units are looked up under the dispatch bill type, keyed by the
                     // chosen procedure flow IDs, then grouped by PID.
-                    IDictionary<int, List<TelriDor.Web.Models.Bill.Assistant>> assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.ProductDispatch, procedureFlowIds));
+                    IDictionary<int, List<TelriDor.Web.Models.Bill.Assistant>> assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, procedureFlowIds));
                     foreach (var detail in dto.details)
                     {
                         var assData = new List<TelriDor.Web.Models.Bill.Assistant>();
@@ -293,12 +293,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                         // Each row is retyped as a self-made ticket row and reset to ID 0,
                         // BillNumberID -1, so saving inserts new rows and does not update the
                         // dispatch rows.
-                        detail.BillType = (int)BillType.SelfMadeTicket;
+                        detail.BillType = (int)BillType.SELFMADE_TICKET_VCHTYPE;
                         detail.BillNumberID = -1;
                         detail.ID = 0;
                     }
                     dto.BillNumberID = -1;
-                    dto.BillType = BillType.SelfMadeTicket;
+                    dto.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
                     return dto;
                 }
                 catch (BillHandleResultException bEx)
@@ -339,7 +339,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     var userDefineDetsils = new QueryBillUserDefineDetailsDto { BillNumberId = dto.BillNumberID, BillType = dto.BillType };
                     // The assistant lookup uses the dispatch bill type with the handover detail
                     // IDs, as the dispatch import does.
-                    IDictionary<int, List<TelriDor.Web.Models.Bill.Assistant>> assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.ProductDispatch, Ids));
+                    IDictionary<int, List<TelriDor.Web.Models.Bill.Assistant>> assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, Ids));
                     foreach (var detail in dto.details)
                     {
                         var assData = new List<TelriDor.Web.Models.Bill.Assistant>();
@@ -348,12 +348,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                             detail.CustomAssistantUnits = assData;
                             detail.CustomAssistantUnit = ptypeAsBillApp.ConvertAssistant(detail.Qty, assData);
                         }
-                        detail.BillType = (int)BillType.SelfMadeTicket;
+                        detail.BillType = (int)BillType.SELFMADE_TICKET_VCHTYPE;
                         detail.BillNumberID = -1;
                         detail.ID = 0;
                     }
                     dto.BillNumberID = -1;
-                    dto.BillType = BillType.SelfMadeTicket;
+                    dto.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
                     return dto;
                 }
                 catch (BillHandleResultException bEx)
@@ -378,7 +378,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             // The header takes a fresh self-made ticket number, date, maker and SID; the source
             // bill's identity is not kept on the header.
-            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SelfMadeTicket);
+            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SELFMADE_TICKET_VCHTYPE);
             dto.BillDate = headerDto.BillDate;
             dto.BillType = headerDto.BillType;
             dto.BillNumberID = headerDto.BillNumberId;
@@ -392,7 +392,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             //收取单据号
             BillCodeDto billCode = dto.MapTo<BillCodeDto>();
-            billCode.BillType = BillType.SelfMadeTicket;
+            billCode.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
             billCode.BillDate = headerDto.BillDate;
             dto.BillCode = PublicAppService.GetBillCode(billCode);
 
@@ -416,9 +416,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
         /// <returns></returns>
         public SelfMadeTicketBillIndex_LoadBillDto GenSelfMadeTicketBillByDispatch(long billnumberID, string procedureflowids,string billcode)
         {
-            var dto = LoadDispatchBill(billnumberID, BillType.ProductDispatch, procedureflowids);
+            var dto = LoadDispatchBill(billnumberID, BillType.SELFMADE_DISPATCHBILL_VCHTYPE, procedureflowids);
 
-            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SelfMadeTicket);
+            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SELFMADE_TICKET_VCHTYPE);
             dto.BillDate = headerDto.BillDate;
             dto.BillType = headerDto.BillType;
             dto.BillNumberID = headerDto.BillNumberId;
@@ -432,7 +432,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             //收取单据号
             BillCodeDto billCode = dto.MapTo<BillCodeDto>();
-            billCode.BillType = BillType.SelfMadeTicket;
+            billCode.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
             billCode.BillDate = headerDto.BillDate;
             dto.BillCode = PublicAppService.GetBillCode(billCode);
 
@@ -486,9 +486,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
         /// <returns></returns>
         public SelfMadeTicketBillIndex_LoadBillDto GenSelfMadeTicketBillByHandOver(long billnumberID, string detailids, string billcode,int introducemode)
         {
-            var dto = LoadHandOverBill(billnumberID, BillType.SelfMadeTicketHandOver, detailids, introducemode);
+            var dto = LoadHandOverBill(billnumberID, BillType.SELFMADE_HANDOVERBILL_VCHTYPE, detailids, introducemode);
 
-            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SelfMadeTicket);
+            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SELFMADE_TICKET_VCHTYPE);
             dto.BillDate = headerDto.BillDate;
             dto.BillType = headerDto.BillType;
             dto.BillNumberID = headerDto.BillNumberId;
@@ -502,7 +502,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             //收取单据号
             BillCodeDto billCode = dto.MapTo<BillCodeDto>();
-            billCode.BillType = BillType.SelfMadeTicket;
+            billCode.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
             billCode.BillDate = headerDto.BillDate;
             dto.BillCode = PublicAppService.GetBillCode(billCode);
 
@@ -772,7 +772,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 });
             }
 
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Save, true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Modify, true);
             //单据审核
             var IBillAuditingManager = IocManager.Resolve<IBillAuditingActionManager>();
             // The maker's own audit is attempted even when the checks above needed no audit.
@@ -801,7 +801,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             // The message order matters: "no audit needed" wins, then "audit complete" (only for a
             // non-draft), and otherwise "submitted for audit".
-            var msginfo = auditResult.Result(AuditingResult.NotAudit) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            var msginfo = auditResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = auditParams.BillNumberId,

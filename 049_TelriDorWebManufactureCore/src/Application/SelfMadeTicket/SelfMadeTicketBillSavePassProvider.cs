@@ -170,7 +170,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
                 // Repulsed and StopVerify block the save. IfAudit has already been written to the
                 // entity by this point, but save() rolls back on this error result.
-                if (if_state == IfAuditStatus.TurnDown || if_state == IfAuditStatus.StopVerify)
+                if (if_state == IfAuditStatus.TurnDown || if_state == IfAuditStatus.TurnDown)
                 {
                     return new BillHandleResult()
                     {
@@ -225,7 +225,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 }
 
 
-                if (commaonResult.Result(AuditingResult.NotValidation))
+                if (commaonResult.Result(AuditingResult.Error))
                 {
 
                     doMainContext.dbContext.Commit();
@@ -234,7 +234,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.Auditing,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = commaonResult.Msg,
                         BillCode = doMainContext.Entity.BillCode,
                         Message = string.Format("编号为：{0}的单据保存成功！",

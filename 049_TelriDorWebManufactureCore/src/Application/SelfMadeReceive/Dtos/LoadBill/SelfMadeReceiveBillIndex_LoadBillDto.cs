@@ -7,7 +7,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBil
     /// <summary>
     /// 自制入库 自制入库单 查询
     /// </summary>
-    [BillNumber(BillMajorType.Produce, BillMinorType.SelfMadeReceive, BillType.制造入库单, BillType.制造入库单)]
+    [BillNumber(BillMajorType.Produce, BillMinorType.SelfMadeReceive, BillType.SELFMADE_RECEIVEBILL_VCHTYPE, BillType.SELFMADE_RECEIVEBILL_VCHTYPE)]
     [FunctionPermission("SELFMADE_RECEIVEBILL", "SELFMADE_RECEIVEBILL_VIEW")]
     public class SelfMadeReceiveBillIndex_LoadBillDto : SelfMadeReceiveBillEntity, ILoadBillAppProvider
     {
