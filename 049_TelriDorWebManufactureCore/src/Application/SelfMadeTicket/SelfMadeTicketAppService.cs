@@ -723,7 +723,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 // Throws if any row is already taken up or reported, which stops the submission
                 // before any audit work starts.
                 this.domainService.UpdateIfExistAuditProcess(input.BillNumberID, (int)input.BillType
-                    , AuditProcessState.Enter
+                    , 1
                     , connection);
             }
 
