@@ -56,5 +56,13 @@ namespace TelriDor.Web.Models
         // numbers not shown by the project
         ExchangeCredence = 2700,
         #endregion
+
+        #region 048c: the self-made ticket made from a task, dispatch or hand-over bill
+        // numbers not shown by the project
+        SelfMadeTask = 3800,
+        SelfMadeDispatchBill = 3801,
+        SelfMadeHandOverBill = 3802,
+        ImportMultHandover = 3803,
+        #endregion
     }
 }

@@ -1,3 +1,4 @@
+using Galbenia.AutoMappers;
 using AutoMapper;
 using Galbenia.Dependency;
 using TelriDor;
@@ -213,12 +214,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 						Type = MsgType.WithError
 					});
 				}
-				if (result.Result(AuditingResult.AuditAuto))
+				if (result.Result(AuditingResult.Success))
 				{
 
 					//如果要自动审核并且审核 就审核完了  ，如果是已自动审核，就压根不会走到个流程中
 					doMainContext.dbContext.Commit();
-					return new BillHandleResult() { BillNumberid = doMainContext.Entity.BillNumberID, State = BillHandleState.BillCodeCreate, Type = MsgType.AutoAudit, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode) };
+					return new BillHandleResult() { BillNumberid = doMainContext.Entity.BillNumberID, State = BillHandleState.Success, Type = MsgType.WithOk, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode) };
 				}
 				else
 				{
@@ -251,7 +252,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 
 			// Attachments and the number seed are written only when the save reports a newly
 			// created code with success.
-			if (result.State == BillHandleState.BillCodeCreate && result.Type == MsgType.WithOk)
+			if (result.State == BillHandleState.Success && result.Type == MsgType.WithOk)
 			{
 
 				//保存附件信息

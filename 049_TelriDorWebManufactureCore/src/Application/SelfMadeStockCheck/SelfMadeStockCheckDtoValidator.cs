@@ -75,7 +75,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                     return validationResultsWid;
                 }
             }
-            var validationResultsEid = EtypeValidator.Validate((object)model.EID, (long)-1, model.EFullName, "eid", "经手人");
+            var validationResultsEid = EtypeValidator.Validate((object)model.EID, -1, model.EFullName, "eid", "经手人");
             
 
             if (validationResultsEid.HasError())
@@ -121,7 +121,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                     // __RowIndex is zero-based, while messages and grid binders use 1-based rows.
                     // __RowIndex 0 shows as row 1.
                     int rowIndex = item.__RowIndex + 1;
-                    var validationResultsPtype = ptypeValidator.Validate(item.BillType, false, item.PID, item.GoodsCostPrice,item.CostingMethod, item.__RowIndex + 1, item.FullName).WithGridBinder(item.__RowIndex + 1);
+                    var validationResultsPtype = ptypeValidator.Validate(item.BillType, false, item.PID, item.GoodsCostPrice,item.CostingMethod, item.__RowIndex + 1, item.FullName, "usercode").WithGridBinder(item.__RowIndex + 1);
 
                     if (validationResultsPtype.HasError())
                     {

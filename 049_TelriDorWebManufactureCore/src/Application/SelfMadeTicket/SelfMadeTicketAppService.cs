@@ -1,3 +1,4 @@
+using Galbenia.AutoMappers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -384,7 +385,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             dto.BillNumberID = headerDto.BillNumberId;
             dto.Maker = headerDto.Maker;
             dto.MakerName = headerDto.MakerName;
-            dto.ImportType = (int)BillImportType.SelfMadeTask;
+            dto.ImportType = (int)ImportTypeEnum.SelfMadeTask;
             dto.Draft = true;
             //有产品类型工票收发类型如果在工艺路线上进行输入
             dto.SID = headerDto.SID;
@@ -424,7 +425,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             dto.BillNumberID = headerDto.BillNumberId;
             dto.Maker = headerDto.Maker;
             dto.MakerName = headerDto.MakerName;
-            dto.ImportType = (int)BillImportType.SelfMadeDispatchBill;
+            dto.ImportType = (int)ImportTypeEnum.SelfMadeDispatchBill;
             dto.Draft = true;
             //有产品类型工票收发类型如果在工艺路线上进行输入
             dto.SID = headerDto.SID;
@@ -494,7 +495,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             dto.BillNumberID = headerDto.BillNumberId;
             dto.Maker = headerDto.Maker;
             dto.MakerName = headerDto.MakerName;
-            dto.ImportType = (int)BillImportType.SelfMadeHandOverBill;
+            dto.ImportType = (int)ImportTypeEnum.SelfMadeHandOverBill;
             dto.Draft = true;
             //有产品类型工票收发类型如果在工艺路线上进行输入
             dto.SID = headerDto.SID;

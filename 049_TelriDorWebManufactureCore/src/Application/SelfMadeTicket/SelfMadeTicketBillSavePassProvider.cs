@@ -151,8 +151,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     BillType = input.BillType
                 };
 
-                if_state = billAuditing.QueryBillStatus(dbContext: doMainContext.dbContext,
-                 queryDto: queryBillStatusDto
+                if_state = billAuditing.QueryBillStatus(doMainContext.dbContext,
+                 queryBillStatusDto
                  );
 
                 input.IfAudit = (int)if_state;
@@ -214,7 +214,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 // A Validation result throws, so the caller's transaction handling takes over. A
                 // NotValidation result commits right here and returns an Auditing-typed result, so
                 // save() passes it on instead of its own result.
-                if (commaonResult.Result(AuditingResult.Validation))
+                if (commaonResult.Result(AuditingResult.Error))
                 {
                     throw new BillHandleResultException(new BillHandleResult()
                     {
@@ -225,7 +225,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 }
 
 
-                if (commaonResult.Result(AuditingResult.Error))
+                if (commaonResult.Result(AuditingResult.NotMatchConditions))
                 {
 
                     doMainContext.dbContext.Commit();
@@ -253,7 +253,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
                 // Modifying a bill that already has a code while it is under an audit process
                 // marks it VerifyRepulse and updates the existing audit process.
-                if (commaonResult.Result(AuditingResult.AuditingBillModify) &&
+                if (commaonResult.Result(AuditingResult.WithAuditConfirm) &&
                     !string.IsNullOrEmpty(input.BillCode))
                 {
                     updateDto.UpdateStatus = IfAuditStatus.TurnDown;

@@ -119,7 +119,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 {
                     // An empty bill is reported against row 1, the product code column, because
                     // there is no line to bind the error to.
-                    return new List<ValidationResult>().AddError("请选择产成品相关明细数据", GridIDList.usercode, 1, "usercode");
+                    return new List<ValidationResult>().AddError("请选择产成品相关明细数据", GridIDList.GridProduct, 1, "usercode");
                 }
                 foreach (var detail in details)
                 {
@@ -131,7 +131,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     }
                     // This overwrites result. Later row errors are appended to the unit check's
                     // list, which has no error at that point.
-                    result = CommonAppValidator.CheckUnit(conn, detail.PID, detail.UID, detail.__RowIndex + 1, detail.FullName).WithGridBinder(detail.__RowIndex + 1, "");
+                    result = CommonAppValidator.CheckUnit(conn, detail.PID, detail.UID, detail.__RowIndex + 1, detail.FullName, "unit").WithGridBinder(detail.__RowIndex + 1, "");
                     if (result.HasError())
                     {
                         return result;
@@ -203,7 +203,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                         }
                     }
 
-                    if (detail.FromBilltype == (int)SelfMadeTicketBusinessTypeCodeEnums.FromTaskPlan)
+                    if (detail.FromBilltype == (int)BillType.SELFMADE_TASKBILL_VCHTYPE)
                     {
                         // The CommonDomainValidator checks signal failure by throwing
                         // BillHandleResultException. Its message is turned into a row error on the
@@ -224,7 +224,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                             return result.AddError(ex.HandleResult.Message, detail.__RowIndex + 1, "taskbillcode").WithGridBinder(detail.__RowIndex + 1, "");
                         }
                     }
-                    if (detail.FromBilltype == (int)SelfMadeTicketBusinessTypeCodeEnums.FromWorkOrderDispatch)
+                    if (detail.FromBilltype == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                     {
                         try
                         {
@@ -240,11 +240,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                             return result.AddError(ex.HandleResult.Message, detail.__RowIndex + 1, "taskbillcode").WithGridBinder(detail.__RowIndex + 1, "");
                         }
                     }
-                    if (detail.FromBilltype == (int)SelfMadeTicketBusinessTypeCodeEnums.FromHandoverPlan)
+                    if (detail.FromBilltype == (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE)
                     {
                         // When a whole bill comes from a multi-handover import, the check on the
                         // single handover bill header is skipped.
-                        if (target.ImportType != (int)BillImportTypeEnums.ImportMultHandover)
+                        if (target.ImportType != (int)ImportTypeEnum.ImportMultHandover)
                         {
                             try
                             {

@@ -8,7 +8,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck.Dtos.Load
     /// 自制品盘点单明细表
     /// </summary>
     [Galbenia.Web.Ajax.EntityClass(LowerCaseKey = true)]
-    public class SelfMadeStockCheckBillDetail_LoadBillDto : TelriDor.Web.Models.Bill.BillBase_DetailsModel
+    public class SelfMadeStockCheckBillDetail_LoadBillDto : TelriDor.Web.Models.Bill.BillBase_DetailsModel, TelriDor.Web.Models.IBillSerialEntityAgreeOn
     {
         public int WID { get; set; }
         public string WFullName { get; set; }

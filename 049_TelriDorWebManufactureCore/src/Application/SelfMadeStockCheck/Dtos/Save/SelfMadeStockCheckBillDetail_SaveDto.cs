@@ -8,7 +8,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck.Dtos.Save
     /// <summary>
     /// 自制盘点单明细表
     /// </summary>
-    public class SelfMadeStockCheckBillDetail_SaveDto : IBillDetailsIDAgreeOn
+    public class SelfMadeStockCheckBillDetail_SaveDto : IBillDetailsIDAgreeOn, TelriDor.Web.Models.IBillDetailsFloatQtyPropertyAgreeOn
     {
         /// <summary>
         /// 盘点单据号

@@ -1,4 +1,5 @@
 using Galbenia.Web;
+using Galbenia.Web;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;

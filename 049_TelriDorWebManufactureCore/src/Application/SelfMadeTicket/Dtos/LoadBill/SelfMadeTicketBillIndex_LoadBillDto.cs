@@ -1,4 +1,5 @@
 using Galbenia.Web;
+using Galbenia.Web;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
