@@ -1,3 +1,4 @@
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.Core.Billings;

@@ -1,3 +1,4 @@
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using System;
 using System.Collections.Generic;
 

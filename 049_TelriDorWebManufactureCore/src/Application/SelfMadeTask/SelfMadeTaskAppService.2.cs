@@ -524,7 +524,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 }
                 //记录审核流水
                 base.RecordBillOperationLog(rsobj.Result.BillNumberid, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, 0,
-                    entity.EID, entity.DID, 0, Logger.BillOperationLog.BillOperationType.BillInsert, true);
+                    entity.EID, entity.DID, 0, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillImport, true);
                 outputdto.Success(msg);
                 //判断是否有事物开启，如果有就提交
                 if (dbContext.HasBeginTransaction())

@@ -260,7 +260,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var billOutput = selfMadeDispatchAppService.Save(bill);
                 // The operation is logged after every save attempt, including failed ones, using
                 // whatever bill number Save returned.
-                BillOperationLogHandler.RecordBillOperationLog(billOutput.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, "dbo.Bill_SelfMadeDispatchIndex", true,IfReport?BillOperationType.WarehouseAuditForReportin: BillOperationType.Bill2BillAdd);
+                BillOperationLogHandler.RecordBillOperationLog(billOutput.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, "dbo.Bill_SelfMadeDispatchIndex", true,IfReport?BillOperationType.DispatchReportAutoAdd: BillOperationType.DispatchAutoAdd);
                 // The mobile message and the automatic handover only run after a successful save.
                 if (billOutput.Result.Type == MsgType.WithOk)
                 {
@@ -279,7 +279,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 }
                 // A duplicate bill code replaces the save message with one that names the clashing
                 // code.
-                if (billOutput.Result.Type == MsgType.EnterBillCodeRepeatError)
+                if (billOutput.Result.Type == MsgType.WithRecode)
                 {
                     billOutput.Result.Message = String.Format("本操作将造成【{0}】单据编号重复，此次生单失败！", bill.BillCode);
                 }

@@ -1,3 +1,4 @@
+using Galbenia.AutoMappers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,7 +54,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     return new BillResultOutput(new BillHandleResult
                     {
                         Type = MsgType.WithError,
-                        State = BillHandleState.NoAudit,
+                        State = BillHandleState.Error,
                         Message = "单据未审核，无法生单!"
                     });
                 }
@@ -66,7 +67,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     return new BillResultOutput(new BillHandleResult
                     {
                         Type = MsgType.WithError,
-                        State = BillHandleState.NoAudit,
+                        State = BillHandleState.Error,
                         Message = "任务单均为启用工序流程管理产成品，无法生成工票，请确认后重试！"
                     });
                 }
@@ -172,7 +173,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     return new BillResultOutput(new BillHandleResult
                     {
                         Type = MsgType.WithError,
-                        State = BillHandleState.NoAudit,
+                        State = BillHandleState.Error,
                         Message = "无可生成工票数据，生单失败！"
                     });
                 }
@@ -218,7 +219,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // The operation log is written before the result type is checked, so it is
                 // recorded for a failed or duplicate save too. A report-driven call logs as a form
                 // operation.
-                BillOperationLogHandler.RecordBillOperationLog(billResult.Result.BillNumberid, (int)Models.BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.Form : BillOperationType.Default);
+                BillOperationLogHandler.RecordBillOperationLog(billResult.Result.BillNumberid, (int)Models.BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.TaskReportAutoAdd : BillOperationType.TaskAutoAdd);
 
                 if (billResult.Result.Type == MsgType.WithOk)
                 {
@@ -227,7 +228,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
                 // Exists means the generated code collided with an existing bill, so nothing was
                 // created under that code.
-                if (billResult.Result.Type == MsgType.Exists)
+                if (billResult.Result.Type == MsgType.WithRecode)
                 {
                     billResult.Result.Message = string.Format("本操作将造成【{0}】单据编号重复，此次生单失败！", SelfMadeTicketBill.BillCode);
                 }

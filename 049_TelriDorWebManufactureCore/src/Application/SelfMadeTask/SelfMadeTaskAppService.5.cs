@@ -20,7 +20,6 @@ using System.Linq;
 
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask {
-    [IocServiceNamed("SELFMADE_TASKBILL_VCHTYPE")]
     public partial class SelfMadeTaskAppService : BillBaseAppProvider, ISelfMadeTaskAppService, ISaveBillAppProvider<SelfMadeTaskOrderIndex_SaveDto>, ISaveBillProvider, IBillProvider, ILicenseIdentifier, ILoadBillAppProvider<SelfMadeTaskOrderIndex_LoadBillDto, LoadBillInputDto>, INewBillAppProvider<SelfMadeTaskOrderIndex_LoadBillDto, LoadBillInputDto>, ITransientDependency {
         /// <summary>
         /// 检查自制生检生成

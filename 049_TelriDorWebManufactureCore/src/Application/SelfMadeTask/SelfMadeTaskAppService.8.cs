@@ -28,7 +28,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
     /// <summary>
     /// 自制件制造任务单应用服务
     /// </summary>
-    [IocServiceNamedAttribute("SELFMADE_TASKBILL_VCHTYPE")]
     public partial class SelfMadeTaskAppService : BillBaseAppProvider, ISelfMadeTaskAppService
     {
         #region 生成单据

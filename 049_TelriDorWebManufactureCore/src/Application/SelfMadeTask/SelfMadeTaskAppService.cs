@@ -422,7 +422,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     this.billAppUtils.BillUserDefineManager.CustomColumnsSave(dispatchEnt.BillNumberID, dispatchEnt.BillType, dispatchEnt.UserDefineIndex, dispatchEnt.UserDefineDetail, db);
                     // Logged as a create operation on the dispatch table, even though an existing
                     // dispatch order is being updated.
-                    BillOperationLogHandler.RecordBillOperationLog(dispatchEnt.BillNumberID, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.CreateBill);
+                    BillOperationLogHandler.RecordBillOperationLog(dispatchEnt.BillNumberID, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.DispatchAutoAdd);
                 }
                 #endregion
             }

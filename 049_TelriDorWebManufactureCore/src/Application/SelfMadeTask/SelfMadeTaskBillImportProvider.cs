@@ -91,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             bill.BillNumberID = -1;
             bill.BillDate = billdata.BillDate;
             bill.BillCode = billdata.BillCode;
-            bill.BillType = BillType.BillCode_701;
+            bill.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
             // Missing warehouse, employee and department IDs become 0 rather than null.
             bill.WID = billdata.WID ?? 0;
             bill.EID = billdata.EID ?? 0;
@@ -139,13 +139,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 userdefind.BillDIY_Ud23 = billdata.UserDefineIndex.BillDIY_Ud23 ?? default(decimal?);
                 userdefind.BillDIY_Ud24 = billdata.UserDefineIndex.BillDIY_Ud24 ?? default(decimal?);
                 userdefind.BillDIY_Ud25 = billdata.UserDefineIndex.BillDIY_Ud25 ?? default(decimal?);
-                userdefind.BillDIY_Ud26 = billdata.UserDefineIndex.BillDIY_Ud26 ?? default(decimal?);
-                userdefind.BillDIY_Ud27 = billdata.UserDefineIndex.BillDIY_Ud27 ?? default(decimal?);
-                userdefind.BillDIY_Ud28 = billdata.UserDefineIndex.BillDIY_Ud28 ?? default(decimal?);
-                userdefind.BillDIY_Ud29 = billdata.UserDefineIndex.BillDIY_Ud29 ?? default(decimal?);
-                userdefind.BillDIY_Ud30 = billdata.UserDefineIndex.BillDIY_Ud30 ?? default(decimal?);
+                userdefind.BillDIY_Ud26 = (int?)(billdata.UserDefineIndex.BillDIY_Ud26 ?? default(decimal?));
+                userdefind.BillDIY_Ud27 = (int?)(billdata.UserDefineIndex.BillDIY_Ud27 ?? default(decimal?));
+                userdefind.BillDIY_Ud28 = (int?)(billdata.UserDefineIndex.BillDIY_Ud28 ?? default(decimal?));
+                userdefind.BillDIY_Ud29 = (int?)(billdata.UserDefineIndex.BillDIY_Ud29 ?? default(decimal?));
+                userdefind.BillDIY_Ud30 = (int?)(billdata.UserDefineIndex.BillDIY_Ud30 ?? default(decimal?));
                 // Field 31 is not copied here. Field 32 is the only integer-valued custom field.
-                userdefind.BillDIY_Ud32 = billdata.UserDefineIndex.BillDIY_Ud32 ?? default(int?);
+                userdefind.BillDIY_Ud32 = (billdata.UserDefineIndex.BillDIY_Ud32 ?? default(int?))?.ToString();
                 bill.UserDefineIndex = userdefind;
             }
             #endregion
@@ -348,12 +348,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             define.BillDIY_Ud23 = model.BillDIY_Ud23 ?? default(decimal?);
             define.BillDIY_Ud24 = model.BillDIY_Ud24 ?? default(decimal?);
             define.BillDIY_Ud25 = model.BillDIY_Ud25 ?? default(decimal?);
-            define.BillDIY_Ud26 = model.BillDIY_Ud26 ?? default(decimal?);
-            define.BillDIY_Ud27 = model.BillDIY_Ud27 ?? default(decimal?);
-            define.BillDIY_Ud28 = model.BillDIY_Ud28 ?? default(decimal?);
-            define.BillDIY_Ud29 = model.BillDIY_Ud29 ?? default(decimal?);
-            define.BillDIY_Ud30 = model.BillDIY_Ud30 ?? default(decimal?);
-            define.BillDIY_Ud32 = model.BillDIY_Ud32 ?? default(Int32?);
+            define.BillDIY_Ud26 = (int?)(model.BillDIY_Ud26 ?? default(decimal?));
+            define.BillDIY_Ud27 = (int?)(model.BillDIY_Ud27 ?? default(decimal?));
+            define.BillDIY_Ud28 = (int?)(model.BillDIY_Ud28 ?? default(decimal?));
+            define.BillDIY_Ud29 = (int?)(model.BillDIY_Ud29 ?? default(decimal?));
+            define.BillDIY_Ud30 = (int?)(model.BillDIY_Ud30 ?? default(decimal?));
+            define.BillDIY_Ud32 = (model.BillDIY_Ud32 ?? default(Int32?))?.ToString();
             define.InOrOut = model.InOrOut;
         }
         #endregion

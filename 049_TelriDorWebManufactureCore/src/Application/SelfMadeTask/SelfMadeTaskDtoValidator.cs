@@ -1,3 +1,4 @@
+using TelriDor.Web.Manufacture.Core.Enumeration;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.Caches;
@@ -113,8 +114,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             // When IsMain is false, every product row must come from an in-process product
             // receipt. When IsMain is true, no product row may. A mixed list is rejected before
             // any database lookup.
-            if ((!target.IsMain && Products.Any(a => a.FromBillType != (int)CWBillType.InProcessProductReceipt))
-                || (target.IsMain && Products.Any(a => a.FromBillType == (int)CWBillType.InProcessProductReceipt)))
+            if ((!target.IsMain && Products.Any(a => a.FromBillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE))
+                || (target.IsMain && Products.Any(a => a.FromBillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)))
             {
                 return new List<ValidationResult>().AddGridProductError("返工任务单：调返工任务单产成品和没有调返工任务单产成品不能同时存在，请删除产成品再保存！", 1, "usercode");
             }
@@ -367,10 +368,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     // order's store.
                     if (item.KID > 0)
                     {
-                        var kvalidator = ktypeValidator.Validate(dbEngine, item.KID, target.SID, index, item.KFullname, "kid", enumMsg: "出库仓库").WithGridMaterialBinder(index);
+                        var kvalidator = ktypeValidator.Validate(dbEngine, item.KID, target.SID, index, item.KFullname, "kid", "出库仓库").WithGridMaterialBinder(index);
                         if (kvalidator.HasError()) { return kvalidator; }
 
-                        var cargoValidator = CargoValidator.Validate(dbEngine, item.CargoID, index, item.KID, item.CargoFullName, "cargoid", enumMsg: "货位").WithGridMaterialBinder(index);
+                        var cargoValidator = CargoValidator.Validate(dbEngine, item.CargoID, index, item.KID, item.CargoFullName, "cargoid", "货位").WithGridMaterialBinder(index);
                         if (cargoValidator.HasError()) { return cargoValidator; }
                     }
                     #endregion
