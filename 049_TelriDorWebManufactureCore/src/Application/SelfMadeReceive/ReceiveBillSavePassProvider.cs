@@ -1,3 +1,4 @@
+using DbType = System.Data.DbType;
 using AutoMapper;
 using Galbenia.AutoMappers;
 using TelriDor.DbConnection;
@@ -268,14 +269,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         Type = MsgType.WithError,
                     });
                 }
-                else if (auditresult.Result(AuditingResult.ReviewPostAndPass))
+                else if (auditresult.Result(AuditingResult.Success))
                 {
                     doMainContext.dbContext.Commit();
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.Callback,
+                        Type = MsgType.WithOk,
                         MetaData = auditresult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };
@@ -642,7 +643,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
                         try
                         {
-                            var deleteResult = delete_service.DeleteWithTran(pageParam, SessionManager.EID, context.dbContext, isAll: false);
+                            var deleteResult = delete_service.DeleteWithTran(pageParam, SessionManager.EID, context.dbContext, false);
                             if (deleteResult.State != BillHandleState.Success)
                             {
                                 BillHandleResultException.ThrowError(true, "关联的领料单" + deleteResult.Message + "验收单不允许全面修改！");

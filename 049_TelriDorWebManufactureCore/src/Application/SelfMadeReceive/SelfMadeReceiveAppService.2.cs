@@ -161,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         {
             if (input == null)
             {
-                var error = string.Format("数据异常：{0}", typeof(SelfMadeReceiveBillIndex_SaveDto).Name).FailureBillResult(MsgType.WithError);
+                var error = new BillHandleResult { State = BillHandleState.Error, Type = MsgType.WithError, Message = string.Format("数据异常：{0}", typeof(SelfMadeReceiveBillIndex_SaveDto).Name) };
                 return new BillResultOutput(error);
             }
             // Only a bill that has already been saved can be submitted; a zero or negative number
@@ -223,7 +223,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
             // The draft submission is logged before the maker audit runs, so it is recorded even
             // if the audit later stops partway.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.电子审核草稿, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.Modify, true);
 
             var makerProvider = IocManager.Resolve<IBillAuditingActionManager>();
             var makerDto = makerProvider.MakerAudit(new AuditingWayOfMakerParams
@@ -237,7 +237,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             if (auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditedPass)
             {
 
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.电子审核, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.Pass, true);
 
 
                 // Automatic posting happens only for a non-draft bill when the audit-pass limit
@@ -246,10 +246,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 {
                     var savePassDto = SavePass(input);
 
-                    // The posting log entry is written only when SavePass returns a Prompt result.
-                    if (savePassDto.Result.Type == MsgType.WithAuditConfirm)
+                    // The posting log entry is written only when SavePass succeeds.
+                    if (savePassDto.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.过账, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.AutoPass, false);
                     }
                     savePassDto.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     savePassDto.Result.BillNumberid = input.BillNumberID;

@@ -1,3 +1,4 @@
+using TelriDor.Web.BillPublicService.ProductType;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,7 +123,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             // The source fields are cleared on product rows only after the
                             // grouping key was built, because the key needs them; packaging rows
                             // keep theirs so raw materials can still find their group at 169.
-                            if (item.Producttype == (int)Producttype.产品)
+                            if (item.Producttype == (int)BillChooseProductType.Product)
                             {
                                 item.FromBillNumberID = 0;
                                 item.FromBillType = 0;
@@ -135,16 +136,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         Dictionary<int, PtypeStockDto> product_stockData = MultGoodsStocksQTYAndVirtualStockQty(model);
                         model.products.ForEach(item =>
                         {
-                            if (item.Producttype == (int)Producttype.产品)
+                            if (item.Producttype == (int)BillChooseProductType.Product)
                             {
                                 // A product quantity becomes its own quantity times the summed
                                 // packaging quantity of the same group, e.g. packaging rows of 3
                                 // and 2 with a product Qty of 4 give 20; with no packaging row in
                                 // the group the sum is 0 and so is the result.
                                 item.Qty = (model.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID
-                            && a.Producttype == (int)Producttype.包材).Sum(a => a.Qty) * item.Qty).ToQty();
+                            && a.Producttype == (int)BillChooseProductType.SubProduct).Sum(a => a.Qty) * item.Qty).ToQty();
                                 item.SelfMadeType = model.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID &&
-                                    a.Producttype == (int)Producttype.包材).FirstOrDefault()?.SelfMadeType ?? 0;//虚拟和成品
+                                    a.Producttype == (int)BillChooseProductType.SubProduct).FirstOrDefault()?.SelfMadeType ?? 0;//虚拟和成品
                             }
                             item.InOrOut = 0;//获取账面数量
 
@@ -198,7 +199,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             // product quantity, e.g. 20 packed against a ProductQty of 10 doubles
                             // Qty, MQty and cost; a ProductQty of 0 throws a divide-by-zero error.
                             decimal rate = model.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID &&
-                          a.Producttype == (int)Producttype.包材).Sum(a => a.Qty) / item.ProductQty;
+                          a.Producttype == (int)BillChooseProductType.SubProduct).Sum(a => a.Qty) / item.ProductQty;
                             item.Qty = (item.Qty * rate).ToQty();
                             item.MQty = (item.MQty * rate).ToQty();
                             if (item.FloatQty != 0 && item.FloatUnitRate != 0)

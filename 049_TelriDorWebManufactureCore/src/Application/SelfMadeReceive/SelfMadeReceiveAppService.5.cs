@@ -114,12 +114,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         /// </summary>
         public SelfMadeReceiveBillIndex_LoadBillDto GenSelfMadeReceiveBill(long billnumberID)
         {
-            var InitBill = PublicAppService.NewBill(BillType.QUOTATION_SELFMADE_RECEIVEMASTER_VCHTYPE);
+            var InitBill = PublicAppService.NewBill(BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             var result = LoadSelfMadeTaskBill(billnumberID, InitBill);
             // The mapped DTO carries the task bill's fields, so BillType and BillDate are
             // overwritten before the code is generated.
             var commonDto = result.MapTo<BillCodeDto>();
-            commonDto.BillType = BillType.QUOTATION_SELFMADE_RECEIVEMASTER_VCHTYPE;
+            commonDto.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
             commonDto.BillDate = InitBill.BillDate;
             result.BillCode = PublicAppService.GetBillCode(commonDto);
             return result;

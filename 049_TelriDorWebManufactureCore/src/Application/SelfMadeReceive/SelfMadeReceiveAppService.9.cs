@@ -1,3 +1,4 @@
+using TelriDor.Web.BillPublicService.ProductType;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,3 +1,4 @@
+using SerialDto = TelriDor.Web.Models.Serial.SerialDto;
 using WebBillPublicService = TelriDor.Web.BillPublicService;
 using System.Collections.Generic;
 using System.Data;
