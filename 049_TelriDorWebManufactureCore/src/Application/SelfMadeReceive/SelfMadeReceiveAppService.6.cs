@@ -69,7 +69,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 k++;
             }
 
-            ISelfMadeBillManager bill = IocInstance.Resolve<ISelfMadeBillManager>(AppBillService.BillChannel);
+            ISelfMadeBillManager bill = IocInstance.Resolve<ISelfMadeBillManager>();
 
             // The dispatch bill is reloaded by the same ID to copy its employee, department and
             // explanation into the new header.
@@ -86,11 +86,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             IList<StockDto> stocks = null;
             //仓库问题调整            
             StockDto onlyStock = null;
-            CargoDto onlyStockDefaultCargo = null;
+            CargoStockDto onlyStockDefaultCargo = null;
 
             // The stock list is queried only when no product row names a warehouse. Otherwise
             // stocks stays null and no warehouse is filled in.
-            if (selfMadeReceiveBillData.products.Where(i => !string.IsNullOrWhiteSpace(i.WFullName)).Count() <= 0)
+            if (selfMadeReceiveBillData.products.Where(i => !string.IsNullOrWhiteSpace(i.KFullName)).Count() <= 0)
             {
                 stocks = PublicAppService.QueryStock();
             }
@@ -108,28 +108,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
                 // Only rows without a warehouse name are filled, together with the default cargo
                 // of the single warehouse.
-                if (String.IsNullOrWhiteSpace(product.WFullName) && stocks != null && stocks.Count == 1)
+                if (String.IsNullOrWhiteSpace(product.KFullName) && stocks != null && stocks.Count == 1)
                 {
-                    product.WID = onlyStock.Kid;
-                    product.WFullName = onlyStock.FullName;
-                    product.DItemID = onlyStockDefaultCargo.Kid;
-                    product.DItemFullName = onlyStockDefaultCargo.FullName;
+                    product.KID = onlyStock.Kid;
+                    product.KFullName = onlyStock.Kfullname;
+                    product.CargoId = onlyStockDefaultCargo.CargoID;
+                    product.CargoFullName = onlyStockDefaultCargo.CargoFullName;
                 }
             });
 
-            //领料单与派工单物料区域合并问题解决
-            selfMadeReceiveBillData.details.ForEach(details =>
-            {
-
-                if (String.IsNullOrWhiteSpace(details.FullName) && stocks != null && stocks.Count == 1)
-                {
-                    details.CID = onlyStock.Kid;
-                    details.FullName = onlyStock.FullName;
-                    details.DItemID = onlyStockDefaultCargo.Kid;
-                    details.DItemFullName = onlyStockDefaultCargo.FullName;
-                }
-
-            });
 
             #region 分摊成本逻辑
 

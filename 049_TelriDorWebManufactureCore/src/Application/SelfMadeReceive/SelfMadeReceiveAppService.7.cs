@@ -146,7 +146,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 }
                 BatchGenerateMetaData meta = new BatchGenerateMetaData { BillCode = dto.BillCode };
 
-                BillResultOutput outputresult = this.savePassProvider.GenerateSave(dto, eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType.FromFormula, false);
+                BillResultOutput outputresult = this.savePassProvider.GenerateSave(dto, eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill, false);
                 // A bill counts as saved only when both the handle state and the message type
                 // report success; otherwise only its message is kept and its id is not added.
                 if (outputresult.Result.State == BillHandleState.Success && outputresult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
@@ -404,5 +404,41 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             return outputEntity;
         }
 
+    
+
+        /// <summary>
+        /// 批量生成后已保存的单据（过账用）
+        /// </summary>
+        private IEnumerable<BillBatchPassInfoDetail> GetGenSelfMadeReceiveBillSavedData(IList<long> billNumberIds, BillType billType)
+        {
+            using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
+            {
+                var parameters = new SqlDbParameters();
+                parameters.Add("@BillType", billType);
+                parameters.Add("@BillNumberIds", string.Join(",", billNumberIds));
+                return db.Query<BillBatchPassInfoDetail>(@"select * from Bill_SelfMadeIndex
+where BillNumberID in(select t.a from dbo.f_split(@BillNumberIds,',') t) and BillType=@BillType", parameters, null, true);
+            }
+        }
+
+        /// <summary>
+        /// 批量生成的结果：每张单据一行，过账的错误按单据号对上
+        /// </summary>
+        private List<GenBillOutputPro> GetGenSelfMadeReceiveBillResult(object metaData, IList<long> errorBillNumberID, IList<string> errorMsg)
+        {
+            var results = new List<GenBillOutputPro>();
+            foreach (var meta in metaData as List<BatchGenerateMetaData>)
+            {
+                if (!string.IsNullOrWhiteSpace(meta.Message))
+                {
+                    results.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = meta.Message });
+                    continue;
+                }
+                var index = errorBillNumberID.IndexOf(meta.BillNumberID);
+                var message = index != -1 && errorMsg.Count > index ? errorMsg[index] : errorBillNumberID.Count == 0 ? errorMsg.FirstOrDefault() : null;
+                results.Add(new GenBillOutputPro { IsOk = true, Result = GenBillOutputStatus.Success, data = string.IsNullOrWhiteSpace(message) ? "生成的完工验收单单据编号为:【" + meta.BillCode + "】" : message });
+            }
+            return results;
+        }
     }
 }

@@ -316,5 +316,57 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             }
 
         }
+    
+
+        /// <summary>
+        /// 分摊比例与金额：先是各组的成品行（ProductType 0）按其分摊比例分得材料成本，
+        /// 再是副产品行（ProductType 1）按数量分得余下的比例（100 减成品的比例），最后一行取尾差；
+        /// 料废入库时，料废行不分摊
+        /// </summary>
+        private void CalcMainProductRates(SelfMadeReceiveBillIndex_SaveDto input)
+        {
+            var mainRates = new Dictionary<int, decimal>();
+            foreach (var rowId in input.Products.Where(t => t.ProductType == 0).Select(t => t.RelativeProductRowID).Distinct().ToList())
+            {
+                var products = input.Products.Where(t => t.RelativeProductRowID == rowId && t.ProductType == 0).ToList();
+                var rate = products.Sum(t => t.ShareRate);
+                mainRates[rowId] = rate;
+                var cost = (input.Details.Where(t => t.RelativeProductRowID == rowId).Sum(t => t.CostTotal) * (rate / 100m)).ToTotal();
+                var sumQty = products.Sum(t => t.FinishType != "2" ? t.Qty : (input.IfTrashInStock ? 0 : t.Qty));
+                foreach (var item in products)
+                {
+                    if (sumQty != 0) item.Total = (cost * (item.Qty / sumQty)).ToTotal();
+                    if (item.Qty != 0) item.Price = (item.Total / item.Qty)?.ToPrice();
+                }
+            }
+            foreach (var rowId in input.Products.Where(t => t.ProductType == 1).Select(t => t.RelativeProductRowID).Distinct().ToList())
+            {
+                var products = input.Products.Where(t => t.RelativeProductRowID == rowId && t.ProductType == 1).ToList();
+                var rate = 100m - (mainRates.ContainsKey(rowId) ? mainRates[rowId] : 0);
+                var cost = (input.Details.Where(t => t.RelativeProductRowID == rowId).Sum(t => t.CostTotal) * (rate / 100m)).ToTotal();
+                var sumQty = products.Sum(t => t.FinishType != "2" ? t.Qty : (input.IfTrashInStock ? 0 : t.Qty));
+                decimal given = 0;
+                for (var index = 0; index < products.Count; index++)
+                {
+                    var item = products[index];
+                    if (index == products.Count - 1)
+                        item.ShareRate = rate - given;
+                    else if (sumQty != 0)
+                    {
+                        item.ShareRate = (rate * (item.Qty / sumQty)).ToPercentage();
+                        given += item.ShareRate;
+                    }
+                    if (input.IfTrashInStock && item.FinishType == "2")
+                    {
+                        item.Total = 0;
+                        item.Price = 0;
+                        item.ShareRate = 0;
+                        continue;
+                    }
+                    if (sumQty != 0) item.Total = (cost * (item.Qty / sumQty)).ToTotal();
+                    if (item.Qty != 0) item.Price = (item.Total / item.Qty)?.ToPrice();
+                }
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using TelriDor.Web.CoreModules.Application.Models.Dtos.DtoDescription;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
@@ -230,26 +231,26 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         var taskBillData = conn.SelectFirstRow(taskBillSql, new { BillNumberId = item.TaskBillNumberID });
                         if (taskBillData == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！", _rowIndex);
                         }
 
                         taskBillSql = $"SELECT * FROM dbo.Bill_SelfMadeTaskBill_Product WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND ID=@ID";
                         var taskBillDetailData = conn.SelectFirstRow(taskBillSql, new { BillNumberId = item.TaskBillNumberID, BillType = item.TaskBillType, ID = item.TaskBillID });
                         if (taskBillDetailData == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！", _rowIndex);
                         }
 
                         if (Convert.ToInt64(taskBillDetailData["isstop"]) == 1)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】明细已中止，不能保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】明细已中止，不能保存！", _rowIndex);
                         }
                         //自制件入库单引用自制件任务单时，判断任务单是否送检
                         if (UserConfigSetting.AllowSelfMadeQC && item.FromBillType != BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt())
                         {
                             if (Convert.ToInt64(taskBillDetailData["pqtype"]) == 1 || Convert.ToInt64(taskBillDetailData["pqtype"]) == 2)
                             {
-                                return new List<ValidationResult>().AddGridProductError(string.Format("调入的生产任务单【{0}】【{1}】对应的生产任务单明细需要送检！请重新调单处理！", item.TaskBillCode, item.FullName));
+                                return new List<ValidationResult>().AddGridProductError(string.Format("调入的生产任务单【{0}】【{1}】对应的生产任务单明细需要送检！请重新调单处理！", item.TaskBillCode, item.FullName), _rowIndex);
                             }
                         }
                     }
@@ -267,19 +268,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         var head = conn.SelectFirstRow(sql, new { BillNumberId = item.FromBillNumberID, BillType = item.FromBillType });
                         if (head == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】不存在或不是审核状态，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】不存在或不是审核状态，请重新引入单据再保存！", _rowIndex);
                         }
 
                         sql = $"SELECT * FROM dbo.{bill_detailTable} WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND ID=@ID";
                         var detail = conn.SelectFirstRow(sql, new { BillNumberId = item.FromBillNumberID, BillType = item.FromBillType, ID = item.FromBillID });
                         if (detail == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！", _rowIndex);
                         }
 
                         if (item.FromBillType != BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt() && Convert.ToInt64(detail["isstop"]) == 1)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】明细已中止，不能保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】明细已中止，不能保存！", _rowIndex);
                         }
                     }
                     var ptype = ptypesDic[item.PID];
@@ -530,7 +531,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var data = (List<SelfMadeReceiveBill_Material_SaveDto>)target.Details;
                 if (data == null || data.Count == 0)
                 {
-                    return new List<ValidationResult>().AddError("请选择物料相关明细数据", GridIDList.ent_prototype, 1, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.UserCode));
+                    return new List<ValidationResult>().AddError("请选择物料相关明细数据", GridIDList.GridMaterial, 1, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.UserCode));
                 }
                 #region 验证车间的有效性【车间内码WID】
                 // Material workshops are checked as a batch only. Individual rows are not matched
@@ -563,7 +564,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         var taskBillData = conn.SelectFirstRow(taskBillSql, new { BillNumberId = item.TaskBillNumberID });
                         if (taskBillData == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！", _rowIndex);
                         }
 
                         // Material rows point to Bill_SelfMadeTaskBill, while product rows use
@@ -572,7 +573,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         var taskBillDetailData = conn.SelectFirstRow(taskBillSql, new { BillNumberId = item.TaskBillNumberID, BillType = item.TaskBillType, ID = item.TaskBillID });
                         if (taskBillDetailData == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！", _rowIndex);
                         }
                     }
                     if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))

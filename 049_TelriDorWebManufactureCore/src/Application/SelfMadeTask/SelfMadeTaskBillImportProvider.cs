@@ -145,7 +145,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 userdefind.BillDIY_Ud29 = (int?)(billdata.UserDefineIndex.BillDIY_Ud29 ?? default(decimal?));
                 userdefind.BillDIY_Ud30 = (int?)(billdata.UserDefineIndex.BillDIY_Ud30 ?? default(decimal?));
                 // Field 31 is not copied here. Field 32 is the only integer-valued custom field.
-                userdefind.BillDIY_Ud32 = (billdata.UserDefineIndex.BillDIY_Ud32 ?? default(int?))?.ToString();
+                userdefind.BillDIY_Ud32 = billdata.UserDefineIndex.BillDIY_Ud32 ?? default(string);
                 bill.UserDefineIndex = userdefind;
             }
             #endregion
@@ -353,7 +353,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             define.BillDIY_Ud28 = (int?)(model.BillDIY_Ud28 ?? default(decimal?));
             define.BillDIY_Ud29 = (int?)(model.BillDIY_Ud29 ?? default(decimal?));
             define.BillDIY_Ud30 = (int?)(model.BillDIY_Ud30 ?? default(decimal?));
-            define.BillDIY_Ud32 = (model.BillDIY_Ud32 ?? default(Int32?))?.ToString();
+            define.BillDIY_Ud32 = model.BillDIY_Ud32 ?? default(string);
             define.InOrOut = model.InOrOut;
         }
         #endregion

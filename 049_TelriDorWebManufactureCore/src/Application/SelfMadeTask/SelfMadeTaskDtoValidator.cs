@@ -114,8 +114,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             // When IsMain is false, every product row must come from an in-process product
             // receipt. When IsMain is true, no product row may. A mixed list is rejected before
             // any database lookup.
-            if ((!target.IsMain && Products.Any(a => a.FromBillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE))
-                || (target.IsMain && Products.Any(a => a.FromBillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)))
+            if ((!target.IsMain && Products.Any(a => a.FromBillType != (int)TelriDor.Web.Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE))
+                || (target.IsMain && Products.Any(a => a.FromBillType == (int)TelriDor.Web.Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE)))
             {
                 return new List<ValidationResult>().AddGridProductError("返工任务单：调返工任务单产成品和没有调返工任务单产成品不能同时存在，请删除产成品再保存！", 1, "usercode");
             }

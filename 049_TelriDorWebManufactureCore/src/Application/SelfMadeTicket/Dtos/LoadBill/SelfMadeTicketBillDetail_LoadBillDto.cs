@@ -1,5 +1,4 @@
 using Ajax = Galbenia.Web.Ajax;
-using Ajax = Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;

@@ -1,5 +1,4 @@
 using Ajax = Galbenia.Web.Ajax;
-using Ajax = Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
