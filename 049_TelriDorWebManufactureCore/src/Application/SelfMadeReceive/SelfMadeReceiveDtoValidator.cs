@@ -540,7 +540,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var wtypeValid = wtypeValidator.Validate(conn, detailWIDs);
                 if (wtypeValid == null || wtypeValid.Count <= 0)
                 {
-                    return new List<ValidationResult>().AddGridMaterialError("物料的生产车间无效", 1, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.WFullName));
+                    return new List<ValidationResult>().AddGridMaterialError("物料的生产车间无效", 1, "wfullname");
                 }
                 #endregion
                 #region 验证工序的有效性【工序内码ProcedureID】
@@ -653,7 +653,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
                     if (item.WID == 0)
                     {
-                        return valids.AddError(string.Format("物料表体第{0}行车间不能为空", (item.__RowIndex + 1)), item.__RowIndex + 1, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.WFullName)).WithGridMaterialBinder(item.__RowIndex + 1);
+                        return valids.AddError(string.Format("物料表体第{0}行车间不能为空", (item.__RowIndex + 1)), item.__RowIndex + 1, "wfullname").WithGridMaterialBinder(item.__RowIndex + 1);
                     }
                     //检测浮动换算率的数据合法性
                     var valid_details_floatqty = CommonAppValidator.CheckFloatQty(item, _rowIndex, "物料明细表体");
