@@ -13,7 +13,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
     /// <summary>
     /// 自制生产任务单 提供程序
     /// </summary>
-    public interface ISelfMadeTaskAppService : ISaveBillAppProvider<SelfMadeTaskOrderIndex_SaveDto>, ILoadBillAppProvider<SelfMadeTaskOrderIndex_LoadBillDto, LoadBillInputDto>, INewBillAppProvider<SelfMadeTaskOrderIndex_LoadBillDto, LoadBillInputDto>
+    public partial interface ISelfMadeTaskAppService : ISaveBillAppProvider<SelfMadeTaskOrderIndex_SaveDto>, ILoadBillAppProvider<SelfMadeTaskOrderIndex_LoadBillDto, LoadBillInputDto>, INewBillAppProvider<SelfMadeTaskOrderIndex_LoadBillDto, LoadBillInputDto>
     {
         /// <summary>
         /// 自制生产任务单根据生产计划单生成任务单
@@ -82,18 +82,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
         ResultOutput CheckGenSelfMadeDispatchBill(long billnumberID);
         ResultOutput CheckGenSelfMadeMaterialBill(long billnumberID);
         ResultOutput CheckGenSelfMadeMaterialBackBill(long billnumberID);
-
-        /// <summary>
-        /// The Generate methods create follow-up bills from task bills, returning one output entry
-        /// per generated bill.
-        /// </summary>
-        List<GenBillOutputPro> GenerateSelfMadePQSendBill(SelfMadeTaskToSelfMadePQSendParams buyOrderToBuyPQSendParams);
-        List<GenBillOutputPro> GenerateSelfMadeMaterialBill(SelfMadeTaskToSelfMadeMaterialParams toBillParams);
-        /// <summary>
-        /// Uses the same parameter type as material bill generation, so callers prepare both
-        /// requests the same way.
-        /// </summary>
-        List<GenBillOutputPro> GenerateSelfMadeMaterialBackBill(SelfMadeTaskToSelfMadeMaterialParams toBillParams);
 
     }
 }
