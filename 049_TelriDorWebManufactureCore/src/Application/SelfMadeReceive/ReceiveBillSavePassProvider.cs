@@ -269,14 +269,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         Type = MsgType.WithError,
                     });
                 }
-                else if (auditresult.Result(AuditingResult.Success))
+                else if (auditresult.Result(AuditingResult.WithAuditConfirm))
                 {
                     doMainContext.dbContext.Commit();
                     return new BillHandleResult()
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         State = BillHandleState.Success,
-                        Type = MsgType.WithOk,
+                        Type = MsgType.WithAuditConfirm,
                         MetaData = auditresult.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode)
                     };

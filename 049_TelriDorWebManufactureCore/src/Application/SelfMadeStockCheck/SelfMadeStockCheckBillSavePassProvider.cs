@@ -214,12 +214,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
 						Type = MsgType.WithError
 					});
 				}
-				if (result.Result(AuditingResult.Success))
+				if (result.Result(AuditingResult.WithAuditConfirm))
 				{
 
 					//如果要自动审核并且审核 就审核完了  ，如果是已自动审核，就压根不会走到个流程中
 					doMainContext.dbContext.Commit();
-					return new BillHandleResult() { BillNumberid = doMainContext.Entity.BillNumberID, State = BillHandleState.Success, Type = MsgType.WithOk, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode) };
+					return new BillHandleResult() { BillNumberid = doMainContext.Entity.BillNumberID, State = BillHandleState.Success, Type = MsgType.WithAuditConfirm, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", doMainContext.Entity.BillCode) };
 				}
 				else
 				{

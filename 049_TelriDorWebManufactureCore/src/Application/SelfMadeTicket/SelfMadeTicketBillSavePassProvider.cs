@@ -211,8 +211,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
                 var commaonResult = billAuditing.Verify(parms);
 
-                // A Validation result throws, so the caller's transaction handling takes over. A
-                // NotValidation result commits right here and returns an Auditing-typed result, so
+                // An Error result throws, so the caller's transaction handling takes over. A bill the
+                // audit rules send to approval commits right here and returns the reasons, so
                 // save() passes it on instead of its own result.
                 if (commaonResult.Result(AuditingResult.Error))
                 {
@@ -225,7 +225,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 }
 
 
-                if (commaonResult.Result(AuditingResult.NotMatchConditions))
+                if (commaonResult.Result(AuditingResult.WithAuditConfirm))
                 {
 
                     doMainContext.dbContext.Commit();
