@@ -57,9 +57,17 @@ namespace TelriDor.Web.Models
         ExchangeCredence = 2700,
         #endregion
 
-        #region 048a: the self-made hand-over bill made from a dispatch bill
+        #region the self-made hand-over bill made from a dispatch bill
         // numbers not shown by the project
         SelfMadeHandOverBill_By_Dispatch = 3706,
+        #endregion
+
+        #region the self-made ticket made from a task, dispatch or hand-over bill
+        // numbers not shown by the project
+        SelfMadeTask = 3800,
+        SelfMadeDispatchBill = 3801,
+        SelfMadeHandOverBill = 3802,
+        ImportMultHandover = 3803,
         #endregion
     }
 }

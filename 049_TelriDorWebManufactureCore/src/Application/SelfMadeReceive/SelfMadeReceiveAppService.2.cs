@@ -4,14 +4,11 @@ using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
-using TelriDor.Web.BillPublicService.Xfac;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Logger.Db.Providers;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Search;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -23,17 +20,10 @@ using System.Data;
 using System.Linq;
 using Galbenia.Web.Script;
 using TelriDor.Web.Caches;
-using TelriDor.ComponentModel.Collections;
-using TelriDor.Web.Core.AutoMapper;
-using TelriDor.Web.Core.Entities;
-using TelriDor.Web.Extensions;
 using TelriDor.Web.Config;
-using Galbenia.Data;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Attributes;
 using TelriDor.DbConnection;
-using Galbenia.Conditions;
-using TelriDor.Web.Manufacture.Core.Application.CicingReceive.Dtos.Save;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 {
@@ -150,7 +140,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     // The loaded data is returned as an unsaved self-made receipt bill (type 705).
                     // A BillNumberID of -1 marks it as new.
                     dto.BillNumberID = -1;
-                    dto.BillType = BillType.SELFMADE_RECEIVEBILL_705;
+                    dto.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                     return dto;
                 }
                 catch (BillHandleResultException er)
@@ -171,14 +161,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         {
             if (input == null)
             {
-                var error = string.Format("数据异常：{0}", typeof(SelfMadeReceiveBillIndex_SaveDto).Name).FailureBillResult(MsgType.DataDirty);
+                var error = new BillHandleResult { State = BillHandleState.Error, Type = MsgType.WithError, Message = string.Format("数据异常：{0}", typeof(SelfMadeReceiveBillIndex_SaveDto).Name) };
                 return new BillResultOutput(error);
             }
             // Only a bill that has already been saved can be submitted; a zero or negative number
             // means it was never stored.
             if (input.BillNumberID <= 0)
             {
-                return new BillResultOutput(new BillHandleResult { Type = MsgType.DataDirty, Message = "提交审核的单据必须已经保存" });
+                return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
             // The mapping adds up product and material quantities separately, so the audit rules
             // can check totals for each side.
@@ -221,19 +211,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             var auditDto = auditingProvider.SaveAuditingVerify(saveDto);
             // When the audit check fails, the bill stays saved as a draft and the message tells
             // the user so.
-            if (auditDto.Result(AuditingResult.OperationFailed))
+            if (auditDto.Result(AuditingResult.Error))
                 return new BillResultOutput(new BillHandleResult
                 {
                     BillNumberid = saveDto.BillNumberId,
                     State = BillHandleState.Exception,
-                    Type = MsgType.DataDirty,
+                    Type = MsgType.WithError,
                     Message = $"编号为：{input.BillCode}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{auditDto.Msg}"
 
                 });
 
             // The draft submission is logged before the maker audit runs, so it is recorded even
             // if the audit later stops partway.
-            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.电子审核草稿, true);
+            base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.Modify, true);
 
             var makerProvider = IocManager.Resolve<IBillAuditingActionManager>();
             var makerDto = makerProvider.MakerAudit(new AuditingWayOfMakerParams
@@ -244,10 +234,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             });
 
             // Posting runs only when every audit step succeeded and the maker's audit finished.
-            if (auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditComplete)
+            if (auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditedPass)
             {
 
-                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.电子审核, true);
+                base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.Pass, true);
 
 
                 // Automatic posting happens only for a non-draft bill when the audit-pass limit
@@ -256,12 +246,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 {
                     var savePassDto = SavePass(input);
 
-                    // The posting log entry is written only when SavePass returns a Prompt result.
-                    if (savePassDto.Result.Type == MsgType.Prompt)
+                    // The posting log entry is written only when SavePass succeeds.
+                    if (savePassDto.Result.Type == MsgType.WithOk)
                     {
-                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.过账, false);
+                        base.RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, input.Products.Sum(a => a.Total) ?? 0, BillOperationType.AutoPass, false);
                     }
-                    savePassDto.Result.AuditStatu = IfAuditStatus.AuditComplete;
+                    savePassDto.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     savePassDto.Result.BillNumberid = input.BillNumberID;
                     return savePassDto;
                 }
@@ -271,16 +261,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             // the same conditions as auto-posting, and any other case reads as "submitted for
             // audit".
             string postMsg =
-            auditDto.Result(AuditingResult.NoRequired) ?
+            auditDto.Result(AuditingResult.NotSet) ?
                 "\n 单据无需审核！" :
-            !input.Draft && auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditComplete ?
+            !input.Draft && auditDto.IsSuccess() && makerDto.IsSuccess() && makerDto.IfAudit == IfAuditStatus.AuditedPass ?
                 "\n 单据审核完成！" : "\n 单据已经提交审核！";
 
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = saveDto.BillNumberId,
                 State = BillHandleState.Success,
-                Type = MsgType.Prompt,
+                Type = MsgType.WithAuditConfirm,
                 MetaData = auditDto.Msg,
                 Message = $"编号为：{input.BillCode}的单据保存成功！{postMsg}"
 
@@ -389,7 +379,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var r = new BillHandleResult();
                 r.Message = "参数{0}错误。".FormatString("SelfMadeMaterialBillIndexDto");
                 r.State = BillHandleState.Exception;
-                r.Type = MsgType.DataDirty;
+                r.Type = MsgType.WithError;
                 // A wrong dto type is thrown as an exception, not returned, unlike the null check
                 // in Auditing.
                 throw new BillHandleResultException(r);

@@ -1,3 +1,4 @@
+using TelriDor.Web.BillPublicService.ProductType;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,11 +8,8 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Bill.Exceptions;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.Dtos;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Common.Consts;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
@@ -125,7 +123,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             // The source fields are cleared on product rows only after the
                             // grouping key was built, because the key needs them; packaging rows
                             // keep theirs so raw materials can still find their group at 169.
-                            if (item.Producttype == (int)Producttype.产品)
+                            if (item.Producttype == (int)BillChooseProductType.Product)
                             {
                                 item.FromBillNumberID = 0;
                                 item.FromBillType = 0;
@@ -138,16 +136,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         Dictionary<int, PtypeStockDto> product_stockData = MultGoodsStocksQTYAndVirtualStockQty(model);
                         model.products.ForEach(item =>
                         {
-                            if (item.Producttype == (int)Producttype.产品)
+                            if (item.Producttype == (int)BillChooseProductType.Product)
                             {
                                 // A product quantity becomes its own quantity times the summed
                                 // packaging quantity of the same group, e.g. packaging rows of 3
                                 // and 2 with a product Qty of 4 give 20; with no packaging row in
                                 // the group the sum is 0 and so is the result.
                                 item.Qty = (model.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID
-                            && a.Producttype == (int)Producttype.包材).Sum(a => a.Qty) * item.Qty).ToQty();
+                            && a.Producttype == (int)BillChooseProductType.SubProduct).Sum(a => a.Qty) * item.Qty).ToQty();
                                 item.SelfMadeType = model.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID &&
-                                    a.Producttype == (int)Producttype.包材).FirstOrDefault()?.SelfMadeType ?? 0;//虚拟和成品
+                                    a.Producttype == (int)BillChooseProductType.SubProduct).FirstOrDefault()?.SelfMadeType ?? 0;//虚拟和成品
                             }
                             item.InOrOut = 0;//获取账面数量
 
@@ -201,7 +199,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             // product quantity, e.g. 20 packed against a ProductQty of 10 doubles
                             // Qty, MQty and cost; a ProductQty of 0 throws a divide-by-zero error.
                             decimal rate = model.products.Where(a => a.RelativeProductRowID == item.RelativeProductRowID &&
-                          a.Producttype == (int)Producttype.包材).Sum(a => a.Qty) / item.ProductQty;
+                          a.Producttype == (int)BillChooseProductType.SubProduct).Sum(a => a.Qty) / item.ProductQty;
                             item.Qty = (item.Qty * rate).ToQty();
                             item.MQty = (item.MQty * rate).ToQty();
                             if (item.FloatQty != 0 && item.FloatUnitRate != 0)
@@ -236,7 +234,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     // -1 with the receipt bill type marks the loaded inspection data as a new,
                     // unsaved receipt.
                     model.BillNumberID = -1;
-                    model.BillType = BillType.自制品入库单;
+                    model.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                     return model;
                 }
                 catch (BillHandleResultException ex)

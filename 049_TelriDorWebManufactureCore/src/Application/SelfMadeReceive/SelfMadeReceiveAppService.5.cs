@@ -4,41 +4,23 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using System.Linq.Expressions;
 using Galbenia.AutoMappers;
-using Galbenia.Commons.Expansions;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.Core.Masters;
-using TelriDor.Web.Core.Masters.Selectors;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.Application.Dtos;
-using TelriDor.Web.Manufacture.Core.Repositories.IRepositories;
 using Galbenia.Dependency;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Extras;
 using Castle.Core.Logging;
-using Galbenia.Commons.Logger;
-using TelriDor.Web.Core.Events;
-using Galbenia.Web.Core.Assamblies;
-using TelriDor.Web.CommonModules.Events.Bus.Core;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.Language;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
-using System.Linq.Dynamic.Core;
 using TelriDor.Web.BasicConfigModules;
-using Galbenia.Dependency.ServiceNamedSelectors;
-using TelriDor.AutoMapper;
-using TelriDor.Web.Utilities;
-using Galbenia.Check;
 using TelriDor.DbConnection;
 using Dapper;
 using TelriDor.Web.Models.Report;
 using AutoMapper;
 using TelriDor.Web.Languages;
-using System.Linq.Expressions.Extensions;
-using Galbenia.Commons.Expansions.Exceptions;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 {
@@ -123,7 +105,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             // InitLoadBillDto runs.
             result.ImportType = -888;
             InitLoadBillDto(result, true);
-            result.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.PRODUCT_QCIndex), result.products.First().FromBillCode, result.products.First().FullName, BillTypeOfTable.GetBillName(result.BillType), result.MakerName);
+            result.Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment, BillTypeOfTable.GetBillName(BillType.SELFMADE_QCBILL_VCHTYPE), result.products.First().FromBillCode, result.products.First().FullName, BillTypeOfTable.GetBillName(result.BillType), result.MakerName);
             return result;
         }
         /// <summary>
@@ -132,12 +114,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         /// </summary>
         public SelfMadeReceiveBillIndex_LoadBillDto GenSelfMadeReceiveBill(long billnumberID)
         {
-            var InitBill = PublicAppService.NewBill(BillType.QUOTATION_SELFMADE_RECEIVEMASTER_VCHTYPE);
+            var InitBill = PublicAppService.NewBill(BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             var result = LoadSelfMadeTaskBill(billnumberID, InitBill);
             // The mapped DTO carries the task bill's fields, so BillType and BillDate are
             // overwritten before the code is generated.
             var commonDto = result.MapTo<BillCodeDto>();
-            commonDto.BillType = BillType.QUOTATION_SELFMADE_RECEIVEMASTER_VCHTYPE;
+            commonDto.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
             commonDto.BillDate = InitBill.BillDate;
             result.BillCode = PublicAppService.GetBillCode(commonDto);
             return result;

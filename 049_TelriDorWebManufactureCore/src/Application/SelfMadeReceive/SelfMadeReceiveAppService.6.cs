@@ -6,18 +6,13 @@ using System.Linq;
 using System.Linq.Expressions;
 
 using Galbenia.Dependency;
-using Galbenia.Web.DynamicApi;
 
-using TelriDor.Resource;
 
 using TelriDor.Web.Caches;
-using TelriDor.Web.Response;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
-using TelriDor.Web.Map;
 using AutoMapper;
 using TelriDor.Web.Config;
-using TelriDor.Web.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -28,9 +23,6 @@ using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatch.Services;
-using TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive.Services;
-using TelriDor.Web.Manufacture.Core.Domain.Model;
 
 
 
@@ -51,7 +43,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         /// <returns></returns>
         public SelfMadeReceiveBillIndex_LoadBillDto GenSelfMadeReceiveBillByDispatch(string billnumberID, string DetailIDs, string DispatchBillCode)
         {
-            BillHeaderDto newbillheader = PublicAppService.NewBill(BillType.SELFMADE_RECEIVEBILL_CODE);
+            BillHeaderDto newbillheader = PublicAppService.NewBill(BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             SelfMadeReceiveBillIndex_LoadBillDto selfMadeReceiveBillData = LoadDispatchBill(billnumberID, DetailIDs);
             selfMadeReceiveBillData.BillDate = newbillheader.BillDate;
             selfMadeReceiveBillData.Draft = true;
@@ -77,13 +69,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 k++;
             }
 
-            ISelfMadeBillManager bill = IocInstance.Resolve<ISelfMadeBillManager>(AppBillService.BillChannel);
+            ISelfMadeBillManager bill = IocInstance.Resolve<ISelfMadeBillManager>();
 
             // The dispatch bill is reloaded by the same ID to copy its employee, department and
             // explanation into the new header.
-            LoadBillInputDto input = new LoadBillInputDto() { BillNumberID = long.Parse(billnumberID), BillType = BillType.SELFMADE_DISPATCHBILL_CODE };
+            LoadBillInputDto input = new LoadBillInputDto() { BillNumberID = long.Parse(billnumberID), BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE };
 
-            SelfMadeDispatchBillIndex_LoadBillDto dispatchbill = bill.LoadBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(new DefaultLoadBillObjectMapper<LoadBillInputDto>(input, BillType.SELFMADE_DISPATCHBILL_CODE));
+            SelfMadeDispatchBillIndex_LoadBillDto dispatchbill = bill.LoadBill<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>(new DefaultLoadBillObjectMapper<LoadBillInputDto>(input, BillType.SELFMADE_DISPATCHBILL_VCHTYPE));
 
             selfMadeReceiveBillData.EID = dispatchbill.EID;
             selfMadeReceiveBillData.EFullName = dispatchbill.EFullName;
@@ -94,11 +86,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             IList<StockDto> stocks = null;
             //仓库问题调整            
             StockDto onlyStock = null;
-            CargoDto onlyStockDefaultCargo = null;
+            CargoStockDto onlyStockDefaultCargo = null;
 
             // The stock list is queried only when no product row names a warehouse. Otherwise
             // stocks stays null and no warehouse is filled in.
-            if (selfMadeReceiveBillData.products.Where(i => !string.IsNullOrWhiteSpace(i.WFullName)).Count() <= 0)
+            if (selfMadeReceiveBillData.products.Where(i => !string.IsNullOrWhiteSpace(i.KFullName)).Count() <= 0)
             {
                 stocks = PublicAppService.QueryStock();
             }
@@ -116,28 +108,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
                 // Only rows without a warehouse name are filled, together with the default cargo
                 // of the single warehouse.
-                if (String.IsNullOrWhiteSpace(product.WFullName) && stocks != null && stocks.Count == 1)
+                if (String.IsNullOrWhiteSpace(product.KFullName) && stocks != null && stocks.Count == 1)
                 {
-                    product.WID = onlyStock.Kid;
-                    product.WFullName = onlyStock.FullName;
-                    product.DItemID = onlyStockDefaultCargo.Kid;
-                    product.DItemFullName = onlyStockDefaultCargo.FullName;
+                    product.KID = onlyStock.Kid;
+                    product.KFullName = onlyStock.Kfullname;
+                    product.CargoId = onlyStockDefaultCargo.CargoID;
+                    product.CargoFullName = onlyStockDefaultCargo.CargoFullName;
                 }
             });
 
-            //领料单与派工单物料区域合并问题解决
-            selfMadeReceiveBillData.details.ForEach(details =>
-            {
-
-                if (String.IsNullOrWhiteSpace(details.FullName) && stocks != null && stocks.Count == 1)
-                {
-                    details.CID = onlyStock.Kid;
-                    details.FullName = onlyStock.FullName;
-                    details.DItemID = onlyStockDefaultCargo.Kid;
-                    details.DItemFullName = onlyStockDefaultCargo.FullName;
-                }
-
-            });
 
             #region 分摊成本逻辑
 
@@ -265,7 +244,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             // the new receive bill, not the dispatch bill.
             BillCodeDto billCodeData = AutoMapperExtension.MapTo<SelfMadeReceiveBillIndex_LoadBillDto, BillCodeDto>(selfMadeReceiveBillData);
 
-            billCodeData.BillType = BillType.SELFMADE_RECEIVEBILL_CODE;
+            billCodeData.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
 
             billCodeData.BillDate = newbillheader.BillDate;
 

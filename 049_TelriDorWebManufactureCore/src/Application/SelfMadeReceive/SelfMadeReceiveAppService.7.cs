@@ -49,7 +49,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     billcode += "等";
                 }
 
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = billcode + "没有单据明细可生成完工验收单，请重新选择后重试" });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = billcode + "没有单据明细可生成完工验收单，请重新选择后重试" });
                 return result;
             }
             var resultHandle = BatchSelfMadeReceiveBillGenerateSave(dtoList);
@@ -61,12 +61,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             {
                 var passinfo = new Models.Bill.BillBatchPassInfoDto();
                 var passRepository = IocInstance.Resolve<CoreModules.Application.Common.IPassVchBatch>("");
-                var bis = this.GetGenSelfMadeReceiveBillSavedData(resultHandle.BillNumberid, Models.BillType.SelfMadeReceive_Bill);
+                var bis = this.GetGenSelfMadeReceiveBillSavedData(resultHandle.BillNumberid, Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
                 passinfo.BillInfos = bis.ToList();
                 passinfo.IfCheckBillCode = true;
                 var output = passRepository.BatchPass(passinfo, 0, vchids);
 
-                if (output.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                if (output.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                 {
                     if (output.Result.MetaData != null)
                     {
@@ -91,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 {
                     if (!ids.Contains(d.Key))
                     {
-                        outresult.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "单据编号【" + d.FirstOrDefault().BillCode + "】没有数据可生成完工验收单，请重新选择后重试" });
+                        outresult.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "单据编号【" + d.FirstOrDefault().BillCode + "】没有数据可生成完工验收单，请重新选择后重试" });
                     }
                 }
             }
@@ -146,10 +146,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 }
                 BatchGenerateMetaData meta = new BatchGenerateMetaData { BillCode = dto.BillCode };
 
-                BillResultOutput outputresult = this.savePassProvider.GenerateSave(dto, eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType.FromFormula, false);
+                BillResultOutput outputresult = this.savePassProvider.GenerateSave(dto, eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill, false);
                 // A bill counts as saved only when both the handle state and the message type
                 // report success; otherwise only its message is kept and its id is not added.
-                if (outputresult.Result.State == BillHandleState.Success && outputresult.Result.Type == TelriDor.Web.Core.Billings.MsgType.Success)
+                if (outputresult.Result.State == BillHandleState.Success && outputresult.Result.Type == TelriDor.Web.Core.Billings.MsgType.WithOk)
                 {
                     meta.BillNumberID = outputresult.Result.BillNumberid;
                     resultbillnumberidList.Add(outputresult.Result.BillNumberid);
@@ -174,7 +174,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         /// </summary>
         private SelfMadeReceiveBillIndex_LoadBillDto LoadSelfMadeTaskBill(long billnumberID, BillPublicService.Common.Dto.BillHeaderDto header)
         {
-            var dto = new LoadBillInputDto { BillNumberID = billnumberID, BillType = BillType.SelfMade_Task_Bill };
+            var dto = new LoadBillInputDto { BillNumberID = billnumberID, BillType = BillType.SELFMADE_TASKBILL_VCHTYPE };
             var taskBillObj = this.IocManager.Resolve<Application.SelfMadeTask.ISelfMadeTaskAppService>();
             var taskBillOutput = taskBillObj.LoadBill(dto);
 
@@ -404,5 +404,41 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             return outputEntity;
         }
 
+    
+
+        /// <summary>
+        /// 批量生成后已保存的单据（过账用）
+        /// </summary>
+        private IEnumerable<BillBatchPassInfoDetail> GetGenSelfMadeReceiveBillSavedData(IList<long> billNumberIds, BillType billType)
+        {
+            using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
+            {
+                var parameters = new SqlDbParameters();
+                parameters.Add("@BillType", billType);
+                parameters.Add("@BillNumberIds", string.Join(",", billNumberIds));
+                return db.Query<BillBatchPassInfoDetail>(@"select * from Bill_SelfMadeIndex
+where BillNumberID in(select t.a from dbo.f_split(@BillNumberIds,',') t) and BillType=@BillType", parameters, null, true);
+            }
+        }
+
+        /// <summary>
+        /// 批量生成的结果：每张单据一行，过账的错误按单据号对上
+        /// </summary>
+        private List<GenBillOutputPro> GetGenSelfMadeReceiveBillResult(object metaData, IList<long> errorBillNumberID, IList<string> errorMsg)
+        {
+            var results = new List<GenBillOutputPro>();
+            foreach (var meta in metaData as List<BatchGenerateMetaData>)
+            {
+                if (!string.IsNullOrWhiteSpace(meta.Message))
+                {
+                    results.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = meta.Message });
+                    continue;
+                }
+                var index = errorBillNumberID.IndexOf(meta.BillNumberID);
+                var message = index != -1 && errorMsg.Count > index ? errorMsg[index] : errorBillNumberID.Count == 0 ? errorMsg.FirstOrDefault() : null;
+                results.Add(new GenBillOutputPro { IsOk = true, Result = GenBillOutputStatus.Success, data = string.IsNullOrWhiteSpace(message) ? "生成的完工验收单单据编号为:【" + meta.BillCode + "】" : message });
+            }
+            return results;
+        }
     }
 }

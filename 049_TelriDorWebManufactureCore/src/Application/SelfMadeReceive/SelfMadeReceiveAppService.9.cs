@@ -1,33 +1,19 @@
+using TelriDor.Web.BillPublicService.ProductType;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Galbenia.AutoMappers;
-using Galbenia.Collections;
 using Galbenia.Dependency;
-using Galbenia.Domain.Repositories;
-using Galbenia.Justinmind;
-using Galbenia.SqlExecuter;
 using Galbenia.Web.Extensions;
 using Galbenia.Web.Script;
 using TelriDor;
-using TelriDor.ObjectMapping;
-using TelriDor.Repositories.Extensions;
-using TelriDor.Web.AspNetCore.Authorization;
-using TelriDor.Web.BasicConfigModules.Basic.ProductType.Dtos;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.ProductType;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModule.Billings;
-using TelriDor.Web.CoreModules.UI.Billings;
-using TelriDor.Web.CoreModules.UI.Billings.Dtos;
-using TelriDor.Web.CoreModules.UI.Grid.GridOperator;
-using TelriDor.Web.CoreModules.UI.Grid.GridTab;
-using TelriDor.Web.CoreModules.UI.Grid.GridTab.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using TelriDor.Web.Models;
@@ -54,7 +40,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             }
 
             var genScopes = GetGroupKey(input.GenScope);
-            var otherInOutType = (IHashObject)PublicAppService.GetBillOtherInOutType(BillType.BT_SELFMADERECEIVE_BILL);
+            var otherInOutType = (IHashObject)PublicAppService.GetBillOtherInOutType(BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             foreach (IGrouping<string, GenSelfMadeReceiveBill_Product_Output> group in loadDtoLookup)
             {
                 string groupKey = group.Key;
@@ -118,7 +104,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     selfMadeReceiveBillSaveInput.KInFullName = input.KFullName;
                     // This SID is overwritten from the user settings a few lines below.
                     selfMadeReceiveBillSaveInput.SID = 2;
-                    selfMadeReceiveBillSaveInput.BillType = BillType.BT_SELFMADERECEIVE_BILL;
+                    selfMadeReceiveBillSaveInput.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                     // A BillNumberID of -1, together with Draft, marks a new unsaved bill.
                     selfMadeReceiveBillSaveInput.BillNumberID = -1;
                     selfMadeReceiveBillSaveInput.ImportType = -888;
@@ -173,7 +159,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     {
                         var selfMadeProduct_SaveInput = _mapper.Map<SelfMadeReceiveBill_Product_SaveDto>(productDetail);
                         selfMadeProduct_SaveInput.BillNumberID = 0;
-                        selfMadeProduct_SaveInput.BillType = (Int32)BillType.BT_SELFMADERECEIVE_BILL;
+                        selfMadeProduct_SaveInput.BillType = (Int32)BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                         selfMadeProduct_SaveInput.ID = 0;
                         if (selfMadeReceiveBillSaveInput.KInId > 0)
                         {
@@ -238,7 +224,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     userDefined_material_QueryInput.BillNumberId = 0;
                     if (selfMadeReceiveBillSaveInput.Products.Count > 0)
                     {
-                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.BT_WIPTASK_BILL;
+                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SELFMADE_TASKBILL_VCHTYPE;
                         // A row that comes from a failed bill looks up its custom fields by
                         // FromFailBillID instead of FromBillID. The same rule is used in the
                         // lookup at line 231.
@@ -285,7 +271,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     }
                     if (selfMadeReceiveBillSaveInput.Details.Count > 0)
                     {
-                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.BT_SELFMADE_MATERIALSCHD_BILL;
+                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SELFMADE_MATERIALBILL_VCHTYPE;
                         userDefined_material_QueryInput.Ids = selfMadeReceiveBillSaveInput.Details.Select((x) => x.TaskBillID).ToList();
                         materialUserDefineDic = queryBillUserDefineDataProvider.GetDetailsData(userDefined_material_QueryInput).ToLookup((x) => x.Id);
                     }
@@ -329,6 +315,58 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 }
             }
 
+        }
+    
+
+        /// <summary>
+        /// 分摊比例与金额：先是各组的成品行（ProductType 0）按其分摊比例分得材料成本，
+        /// 再是副产品行（ProductType 1）按数量分得余下的比例（100 减成品的比例），最后一行取尾差；
+        /// 料废入库时，料废行不分摊
+        /// </summary>
+        private void CalcMainProductRates(SelfMadeReceiveBillIndex_SaveDto input)
+        {
+            var mainRates = new Dictionary<int, decimal>();
+            foreach (var rowId in input.Products.Where(t => t.ProductType == 0).Select(t => t.RelativeProductRowID).Distinct().ToList())
+            {
+                var products = input.Products.Where(t => t.RelativeProductRowID == rowId && t.ProductType == 0).ToList();
+                var rate = products.Sum(t => t.ShareRate);
+                mainRates[rowId] = rate;
+                var cost = (input.Details.Where(t => t.RelativeProductRowID == rowId).Sum(t => t.CostTotal) * (rate / 100m)).ToTotal();
+                var sumQty = products.Sum(t => t.FinishType != "2" ? t.Qty : (input.IfTrashInStock ? 0 : t.Qty));
+                foreach (var item in products)
+                {
+                    if (sumQty != 0) item.Total = (cost * (item.Qty / sumQty)).ToTotal();
+                    if (item.Qty != 0) item.Price = (item.Total / item.Qty)?.ToPrice();
+                }
+            }
+            foreach (var rowId in input.Products.Where(t => t.ProductType == 1).Select(t => t.RelativeProductRowID).Distinct().ToList())
+            {
+                var products = input.Products.Where(t => t.RelativeProductRowID == rowId && t.ProductType == 1).ToList();
+                var rate = 100m - (mainRates.ContainsKey(rowId) ? mainRates[rowId] : 0);
+                var cost = (input.Details.Where(t => t.RelativeProductRowID == rowId).Sum(t => t.CostTotal) * (rate / 100m)).ToTotal();
+                var sumQty = products.Sum(t => t.FinishType != "2" ? t.Qty : (input.IfTrashInStock ? 0 : t.Qty));
+                decimal given = 0;
+                for (var index = 0; index < products.Count; index++)
+                {
+                    var item = products[index];
+                    if (index == products.Count - 1)
+                        item.ShareRate = rate - given;
+                    else if (sumQty != 0)
+                    {
+                        item.ShareRate = (rate * (item.Qty / sumQty)).ToPercentage();
+                        given += item.ShareRate;
+                    }
+                    if (input.IfTrashInStock && item.FinishType == "2")
+                    {
+                        item.Total = 0;
+                        item.Price = 0;
+                        item.ShareRate = 0;
+                        continue;
+                    }
+                    if (sumQty != 0) item.Total = (cost * (item.Qty / sumQty)).ToTotal();
+                    if (item.Qty != 0) item.Price = (item.Total / item.Qty)?.ToPrice();
+                }
+            }
         }
     }
 }

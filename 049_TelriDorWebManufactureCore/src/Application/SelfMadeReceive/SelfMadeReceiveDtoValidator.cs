@@ -1,6 +1,6 @@
+using TelriDor.Web.CoreModules.Application.Models.Dtos.DtoDescription;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Services;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 using TelriDor.Web.CommonModules.Validation.Procedure;
-using TelriDor.Web.CoreModules.Application.Models.Dtos.DtoDescription;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.Caches;
@@ -232,26 +231,26 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         var taskBillData = conn.SelectFirstRow(taskBillSql, new { BillNumberId = item.TaskBillNumberID });
                         if (taskBillData == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！", _rowIndex);
                         }
 
                         taskBillSql = $"SELECT * FROM dbo.Bill_SelfMadeTaskBill_Product WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND ID=@ID";
                         var taskBillDetailData = conn.SelectFirstRow(taskBillSql, new { BillNumberId = item.TaskBillNumberID, BillType = item.TaskBillType, ID = item.TaskBillID });
                         if (taskBillDetailData == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！", _rowIndex);
                         }
 
                         if (Convert.ToInt64(taskBillDetailData["isstop"]) == 1)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】明细已中止，不能保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】明细已中止，不能保存！", _rowIndex);
                         }
                         //自制件入库单引用自制件任务单时，判断任务单是否送检
-                        if (UserConfigSetting.AllowSelfMadeQC && item.FromBillType != BillType.自制件完工验收单.ToInt())
+                        if (UserConfigSetting.AllowSelfMadeQC && item.FromBillType != BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt())
                         {
                             if (Convert.ToInt64(taskBillDetailData["pqtype"]) == 1 || Convert.ToInt64(taskBillDetailData["pqtype"]) == 2)
                             {
-                                return new List<ValidationResult>().AddGridProductError(string.Format("调入的生产任务单【{0}】【{1}】对应的生产任务单明细需要送检！请重新调单处理！", item.TaskBillCode, item.FullName));
+                                return new List<ValidationResult>().AddGridProductError(string.Format("调入的生产任务单【{0}】【{1}】对应的生产任务单明细需要送检！请重新调单处理！", item.TaskBillCode, item.FullName), _rowIndex);
                             }
                         }
                     }
@@ -265,23 +264,23 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         string bill_billname = BillTypeOfTable.GetBillName((BillType)item.FromBillType);
                         // Completion acceptance bills are not checked for IsStop, on either the
                         // head or the detail row. The other source types must not be stopped.
-                        string sql = $"SELECT * FROM dbo.{bill_indexTable} WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND IfAudit=1 {(item.FromBillType != BillType.自制件完工验收单.ToInt() ? " AND IsStop=0 " : "")}";
+                        string sql = $"SELECT * FROM dbo.{bill_indexTable} WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND IfAudit=1 {(item.FromBillType != BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt() ? " AND IsStop=0 " : "")}";
                         var head = conn.SelectFirstRow(sql, new { BillNumberId = item.FromBillNumberID, BillType = item.FromBillType });
                         if (head == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】不存在或不是审核状态，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】不存在或不是审核状态，请重新引入单据再保存！", _rowIndex);
                         }
 
                         sql = $"SELECT * FROM dbo.{bill_detailTable} WHERE BillNumberId=@BillNumberId AND BillType=@BillType AND ID=@ID";
                         var detail = conn.SelectFirstRow(sql, new { BillNumberId = item.FromBillNumberID, BillType = item.FromBillType, ID = item.FromBillID });
                         if (detail == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！", _rowIndex);
                         }
 
-                        if (item.FromBillType != BillType.自制件完工验收单.ToInt() && Convert.ToInt64(detail["isstop"]) == 1)
+                        if (item.FromBillType != BillType.SELFMADE_RECEIVEBILL_VCHTYPE.ToInt() && Convert.ToInt64(detail["isstop"]) == 1)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】明细已中止，不能保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的" + bill_billname + "【" + item.FromBillCode + "】【" + item.FullName + "】明细已中止，不能保存！", _rowIndex);
                         }
                     }
                     var ptype = ptypesDic[item.PID];
@@ -430,11 +429,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
                 // Limit checks apply only to rows sourced from a self-made dispatch bill whose
                 // ProcedureType is above 1.
-                if (data.Any(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt()))
+                if (data.Any(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()))
                 {
-                    var products = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt());
-                    var productsFromBillNumberID = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt()).Select(a => a.FromBillNumberID);
-                    var productsFromBillID = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt()).Select(a => a.FromBillID);
+                    var products = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt());
+                    var productsFromBillNumberID = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).Select(a => a.FromBillNumberID);
+                    var productsFromBillID = data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).Select(a => a.FromBillID);
                     // The ID lists are passed as comma-joined strings and split in SQL by f_split,
                     // so the row count is not limited by the number of parameters. The base query
                     // reports CurrentNormQty and CurrentCrashQty as 0, so a new bill gets no
@@ -442,7 +441,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     string parentCheckSql = @"SELECT ID,Qty,ReceiveQty,HandOverQty-ReceiveNormalQty LastFlowQty,SumScrapQty,0 CurrentNormQty,0 CurrentCrashQty FROM dbo.Bill_SelfMadeDispatchBill WHERE BillNumberId in (select a from dbo.f_split(@BillNumberIds,',')) AND BillType=@BillType AND ID in (select a from dbo.f_split(@IDs,','))";
                     SqlDbParameters conditions = new SqlDbParameters();
                     conditions.Add("@BillNumberIds", string.Join(",", productsFromBillNumberID));
-                    conditions.Add("@BillType", BillType.自制件派工单);
+                    conditions.Add("@BillType", BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     conditions.Add("@IDs", string.Join(",", productsFromBillID));
                     if (target.IsAllModify)
                     {
@@ -457,7 +456,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                                 WHERE a.BillNumberId in (select a from dbo.f_split(@BillNumberIds,',')) AND a.BillType=@BillType AND a.ID in (select a from dbo.f_split(@IDs,','))";
                         conditions.Add("@CurrentBillNumberid", target.BillNumberID);
                         conditions.Add("@CurrentBillType", target.BillType);
-                        conditions.Add("@CurrentBillIds", string.Join(",", data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.自制件派工单.ToInt()).Select(a => a.ID)));
+                        conditions.Add("@CurrentBillIds", string.Join(",", data.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).Select(a => a.ID)));
                     }
 
                     var parentCheckCheck = conn.Query(parentCheckSql, conditions);
@@ -492,7 +491,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                                             inner join Bill_SelfMadeDispatchIndex idx on flow.billnumberid=idx.billnumberid and flow.billtype=idx.billtype
                                             inner join Bill_SelfMadeDispatchBill detail on flow.billnumberid=detail.billnumberid and flow.billtype=detail.billtype and flow.RelativeProductRowID=detail.RelativeProductRowID
                                             WHERE flow.BillNumberId in (select a from dbo.f_split(@BillNumberIds,',')) AND flow.BillType=@BillType and (flow.handoverqty+flow.materialscrapqty+flow.selfmadescrapqty) = 0";
-                    var checkLastIsWanziCheck = conn.Query(checkLastIsWanziSql, new { BillNumberIds = string.Join(",", productsFromBillNumberID), BillType = BillType.自制件派工单 });
+                    var checkLastIsWanziCheck = conn.Query(checkLastIsWanziSql, new { BillNumberIds = string.Join(",", productsFromBillNumberID), BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE });
 
                     var data3 = products.Where(a => a.ProcedureType == 2).FirstOrDefault(a => checkLastIsWanziCheck.Any(b => b.ID == a.FromBillID));
                     if (data3 != null)
@@ -532,7 +531,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var data = (List<SelfMadeReceiveBill_Material_SaveDto>)target.Details;
                 if (data == null || data.Count == 0)
                 {
-                    return new List<ValidationResult>().AddError("请选择物料相关明细数据", GridIDList.ent_prototype, 1, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.UserCode));
+                    return new List<ValidationResult>().AddError("请选择物料相关明细数据", GridIDList.GridMaterial, 1, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.UserCode));
                 }
                 #region 验证车间的有效性【车间内码WID】
                 // Material workshops are checked as a batch only. Individual rows are not matched
@@ -541,7 +540,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var wtypeValid = wtypeValidator.Validate(conn, detailWIDs);
                 if (wtypeValid == null || wtypeValid.Count <= 0)
                 {
-                    return new List<ValidationResult>().AddGridMaterialError("物料的生产车间无效", 1, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.WFullName));
+                    return new List<ValidationResult>().AddGridMaterialError("物料的生产车间无效", 1, "wfullname");
                 }
                 #endregion
                 #region 验证工序的有效性【工序内码ProcedureID】
@@ -565,7 +564,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         var taskBillData = conn.SelectFirstRow(taskBillSql, new { BillNumberId = item.TaskBillNumberID });
                         if (taskBillData == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】不存在或不是审核状态，请重新引入单据再保存！", _rowIndex);
                         }
 
                         // Material rows point to Bill_SelfMadeTaskBill, while product rows use
@@ -574,7 +573,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         var taskBillDetailData = conn.SelectFirstRow(taskBillSql, new { BillNumberId = item.TaskBillNumberID, BillType = item.TaskBillType, ID = item.TaskBillID });
                         if (taskBillDetailData == null)
                         {
-                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！");
+                            return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！", _rowIndex);
                         }
                     }
                     if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
@@ -654,7 +653,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
                     if (item.WID == 0)
                     {
-                        return valids.AddError(string.Format("物料表体第{0}行车间不能为空", (item.__RowIndex + 1)), item.__RowIndex + 1, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.WFullName)).WithGridMaterialBinder(item.__RowIndex + 1);
+                        return valids.AddError(string.Format("物料表体第{0}行车间不能为空", (item.__RowIndex + 1)), item.__RowIndex + 1, "wfullname").WithGridMaterialBinder(item.__RowIndex + 1);
                     }
                     //检测浮动换算率的数据合法性
                     var valid_details_floatqty = CommonAppValidator.CheckFloatQty(item, _rowIndex, "物料明细表体");

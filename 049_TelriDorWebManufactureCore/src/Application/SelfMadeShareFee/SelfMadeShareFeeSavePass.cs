@@ -126,7 +126,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
         protected override BillHandleResult AuditValidation(SelfMadeShareFeeIndexInputDto input, DomainEntityContext<SelfMadeShareFeeIndexEntity> doMainContext)
         {
 
-            IfAuditStatus status = IfAuditStatus.Deny; //默认禁止保存
+            IfAuditStatus status = IfAuditStatus.TurnDown; //默认禁止保存
             IBillAuditingProvider auditingProvider = TelriDor.Web.FrameWorks.IocInstance.Resolve<IBillAuditingProvider>();
             QueryBillStatusDto auditParams = new QueryBillStatusDto
             {
@@ -137,7 +137,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             input.IfAudit = (int)status;
             // DenyAudited and ReOpen count as not audited, so IfAudit is stored as 0 and the save
             // goes through as a fresh edit instead of keeping the audit state.
-            if (status == IfAuditStatus.DenyAudited || status == IfAuditStatus.ReOpen)
+            if (status == IfAuditStatus.TurnDown || status == IfAuditStatus.OriginalDraft)
             {
                 input.IfAudit = 0;
             }
@@ -146,12 +146,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             doMainContext.Entity.IfAudit = input.IfAudit;
             // Nopassed and Auditing block the save with a form message; every other status,
             // including Deny and Passed, returns Normal and the save goes on.
-            if (status == IfAuditStatus.Nopassed || status == IfAuditStatus.Auditing)
+            if (status == IfAuditStatus.TurnDown || status == IfAuditStatus.Auditing)
             {
                 return new BillHandleResult
                 {
                     BillNumberid = input.BillNumberID,
-                    Type = MsgType.FormMsg,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据目前正在审核，不允许此操作！", input.BillCode)
 
                 };
@@ -159,14 +159,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Normal
+                Type = MsgType.WithOk
             };
         }
 
         protected override BillHandleResult SubmitAudit(SelfMadeShareFeeIndexInputDto input, DomainEntityContext<SelfMadeShareFeeIndexEntity> doMainContext)
         {
             IBillAuditingProvider auditingProvider = TelriDor.Web.FrameWorks.IocInstance.Resolve<IBillAuditingProvider>();
-            if (input.IfAudit != (int)IfAuditStatus.Passed)
+            if (input.IfAudit != (int)IfAuditStatus.AuditedPass)
             {
                 //构造审核原因参数
                 var reasonConfiguration = new MapperConfiguration(
@@ -231,10 +231,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
                         Message = reason.Msg,
-                        Type = MsgType.FormMsg
+                        Type = MsgType.WithError
                     });
                 }
-                else if (reason.Result(AuditingResult.Warning))
+                else if (reason.Result(AuditingResult.WithAuditConfirm))
                 {
 
                     // A warning from the audit rules commits the work so far and returns early
@@ -244,8 +244,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                     return new BillHandleResult
                     {
                         BillNumberid = doMainContext.Entity.BillNumberID,
-                        State = BillHandleState.Normal,
-                        Type = MsgType.SaveSuccess,
+                        State = BillHandleState.Success,
+                        Type = MsgType.WithOk,
                         MetaData = reason.Msg,
                         Message = string.Format("编号为：{0}的单据保存成功！",
                                            doMainContext.Entity.BillCode)
@@ -256,7 +256,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
                 {
                     BillnumberID = doMainContext.Entity.BillNumberID,
                     BillType = (BillType)doMainContext.Entity.BillType,
-                    UpdateStatus = IfAuditStatus.DenyAudited
+                    UpdateStatus = IfAuditStatus.TurnDown
                 };
                 // Reached only when Verify gives neither error nor warning; the bill is then
                 // marked DenyAudited, and a bill already Passed never reaches this block.
@@ -265,7 +265,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             return new BillHandleResult
             {
                 BillNumberid = input.BillNumberID,
-                Type = MsgType.Normal
+                Type = MsgType.WithOk
             };
         }
 
@@ -339,7 +339,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             // Posting always runs the validation as a non-import with import type -999, whatever
             // ImportType was saved with the bill.
             new CommonDomainValidator(dbContext).BeforeModifySaveIndexValidate(main.BillDate.LongDateFormatCN(),
-                (BillType)main.BillType, main.SID, isImport: false, importType: -999, main.BillNumberID, false);
+                (BillType)main.BillType, main.SID, false, -999, main.BillNumberID, false);
 
             CheckBillDateEntity checkBillDateEntity = main.MapTo<SelfMadeShareFeeIndexEntity, CheckBillDateEntity>();
             //检查日期
@@ -366,7 +366,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee
             return new BillHandleResult
             {
                 BillNumberid = main.BillNumberID,
-                Type = MsgType.Normal,
+                Type = MsgType.WithOk,
                 Message = string.Format("编号为：{0}的单据过账成功！", main.BillCode)
             };
         }

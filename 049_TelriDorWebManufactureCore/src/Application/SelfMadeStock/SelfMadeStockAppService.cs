@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using Galbenia.Dependency;
-using Galbenia.Dependency.AppBuilder;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
-using TelriDor.Web.BasicConfig.Config;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.BillCodes;
@@ -19,7 +17,6 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.FrameWorks.Excel;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeStock.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeStock.Dtos.Save;
@@ -27,12 +24,8 @@ using TelriDor.Web.Manufacture.Core.Domain.SelfMadeStockIndex;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.Bill.ProduceWorkShop;
-using TelriDor.Web.Models.Bill.ProduceWorkShop.SelfMade;
-using TelriDor.Web.Models.Enums;
 using TelriDor.Web.Models.Serial;
 using TelriDor.Web.Models.UserDefine;
-using TelriDor.Web.Utility;
 using SqlSugar;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
@@ -306,7 +299,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 return new BillResultOutput(
                     new BillHandleResult()
                     {
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("数据异常：{0}", nameof(SelfMadeStockBillIndex_SaveDto))
                     });
             }
@@ -316,7 +309,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 return new BillResultOutput(
                     new BillHandleResult()
                     {
-                        Type = MsgType.Error,
+                        Type = MsgType.WithError,
 
                         Message = "提交审核的单据必须已经保存",
                     });
@@ -338,14 +331,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             var auditingVerifyResult = IocManager.Resolve<IBillAuditingProvider>().SaveAuditingVerify(auditParams);
             // Invalid audit parameters stop here with a parameter error. The bill stays a draft
             // and no operation log is written.
-            if (auditingVerifyResult.Result(AuditingResult.InvalidParams))
+            if (auditingVerifyResult.Result(AuditingResult.Error))
             {
                 return new BillResultOutput(
                     new BillHandleResult()
                     {
                         BillNumberid = auditParams.BillNumberId,
-                        State = BillHandleState.ParameterError,
-                        Type = MsgType.Error,
+                        State = BillHandleState.Error,
+                        Type = MsgType.WithError,
                         Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditingVerifyResult.Msg)
                     });
             }
@@ -353,7 +346,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             RecordBillOperationLog(input.BillNumberID
                 , (int)input.BillType, input.BillCode, input.BillDate
                 , 0, 0, input.EID, input.DID
-                , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Save, true);
+                , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Modify, true);
 
             //单据制单
             var makerAuditResult = IocManager.Resolve<IBillAuditingActionManager>().MakerAudit(
@@ -366,13 +359,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                    );
 
             //如果需要审核
-            if ((auditingVerifyResult).IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.YES)
+            if ((auditingVerifyResult).IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
             {
                 //记录单据审核日志
                 RecordBillOperationLog(input.BillNumberID
                     , (int)input.BillType, input.BillCode, input.BillDate
                     , 0, 0, input.EID, input.DID
-                    , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Audit, true);
+                    , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Pass, true);
 
                 // Automatic posting runs only for a non-draft bill, with the auto-pass limit
                 // setting on, after both the audit verify and the maker audit succeed and the
@@ -385,14 +378,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     // The pass entry goes into the operation log only when SavePass reports
                     // success. The audit status and bill number are still stamped on the output
                     // and returned when it fails.
-                    if (output.Result.Type == MsgType.Success)
+                    if (output.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberID
                             , (int)input.BillType, input.BillCode, input.BillDate
                             , 0, 0, input.EID, input.DID
                             , input.Details.Sum(a => a.Total) ?? 0, BillOperationType.Pass, false);
                     }
-                    output.Result.AuditStatu = IfAuditStatus.YES;
+                    output.Result.AuditStatu = IfAuditStatus.AuditedPass;
                     output.Result.BillNumberid = input.BillNumberID;
                     return output;
                     #endregion
@@ -403,9 +396,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             // Message order matters: "no need to audit" wins over everything else. After that,
             // "audit completed" needs a non-draft bill and the same success conditions used for
             // auto-posting. Any other outcome reads as "submitted for audit".
-            var auditingReasonMsg = auditingVerifyResult.Result(AuditingResult.NoNeedAudit)
+            var auditingReasonMsg = auditingVerifyResult.Result(AuditingResult.NotSet)
                        ? "\n 单据无需审核！"
-                       : ((!input.Draft) && (auditingVerifyResult).IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.YES)
+                       : ((!input.Draft) && (auditingVerifyResult).IsSuccess() && makerAuditResult.IsSuccess() && makerAuditResult.IfAudit == IfAuditStatus.AuditedPass)
                        ? "\n 单据审核完成！"
                        : "\n 单据已经提交审核！";
 
@@ -414,7 +407,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 {
                     BillNumberid = auditParams.BillNumberId,
                     State = BillHandleState.Success,
-                    Type = MsgType.Success,
+                    Type = MsgType.WithOk,
                     MetaData = auditingVerifyResult.Msg,
                     Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + auditingReasonMsg,
                 });
@@ -429,8 +422,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             {
                 var ex = new BillHandleResult();
                 ex.Message = StringExtensions.FormatString("参数{0}错误。", nameof(SelfMadeStockBillIndex_SaveDto));
-                ex.State = BillHandleState.ParameterError;
-                ex.Type = MsgType.Error;
+                ex.State = BillHandleState.Error;
+                ex.Type = MsgType.WithError;
 
                 throw new BillHandleResultException(ex);
             }

@@ -10,7 +10,6 @@ using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Util;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
@@ -304,7 +303,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", typeof(SelfMadeStockCheckBillIndex_SaveDto).Name),
                 });
             }
@@ -313,7 +312,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -344,7 +343,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                 {
                     BillNumberid = auditParam.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, resultAuditing.Msg)
                 });
             }
@@ -359,7 +358,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                                         input.EID,
                                         0,
                                         0,
-                                        BillOperationType.BillOperationLogSubmitApproval,
+                                        BillOperationType.Auditing,
                                         true);
             #region 开始审核过程
 
@@ -382,7 +381,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             // Both verification and the maker audit must succeed, and the audit must be Done. Only
             // then is the audit logged and an automatic pass considered.
             if (resultAuditing.IsSuccess() && resultSugAuditAction.IsSuccess()
-                && resultSugAuditAction.IfAudit == Models.Auditing.IfAuditStatus.Done)
+                && resultSugAuditAction.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
                 base.RecordBillOperationLog(input.BillNumberID,
                                             (int)input.BillType,
@@ -393,7 +392,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                                             input.EID,
                                             0,
                                             0,
-                                            BillOperationType.BillOperationLogAudit,
+                                            BillOperationType.Pass,
                                             true);
                 //单据非草稿且启用审核自动过账
                 if (!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
@@ -401,7 +400,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                     //执行单据批准
                     var passOutput = SavePass(input);
 
-                    if (passOutput.Result.Type == MsgType.Success)
+                    if (passOutput.Result.Type == MsgType.WithOk)
                     {
                         base.RecordBillOperationLog(input.BillNumberID,
                                                    (int)input.BillType,
@@ -412,12 +411,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                                                    input.EID,
                                                    0,
                                                    0,
-                                                   BillOperationType.AuditPassFailed,
+                                                   BillOperationType.AuditTurnDown,
                                                    false);
                     }
                     // The result is marked as audited and carries this bill's ID whatever the pass
                     // outcome was.
-                    passOutput.Result.AuditStatu = Models.Auditing.IfAuditStatus.Done;
+                    passOutput.Result.AuditStatu = Models.Auditing.IfAuditStatus.AuditedPass;
                     passOutput.Result.BillNumberid = input.BillNumberID;
 
                     return passOutput;
@@ -428,12 +427,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             string appendMsg = null;
 
             //判断是否无需审核
-            if (resultAuditing.Result(AuditingResult.NotAuditing)) //如果无需审核
+            if (resultAuditing.Result(AuditingResult.NotSet)) //如果无需审核
             {
                 appendMsg = "\n 单据无需审核！";
             }
             else if (!input.Draft && resultAuditing.IsSuccess() && resultSugAuditAction.IsSuccess()
-                && resultSugAuditAction.IfAudit == Models.Auditing.IfAuditStatus.Done)
+                && resultSugAuditAction.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
             {
                 appendMsg = "\n 单据审核完成！";
             }
@@ -447,8 +446,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = auditParam.BillNumberId,
-                State = BillHandleState.Sueecss,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = resultAuditing.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + appendMsg
             });
@@ -471,7 +470,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                 var handleResult = new BillHandleResult();
                 handleResult.Message = "参数{0}错误。".FormatString(nameof(SelfMadeStockCheckBillIndex_SaveDto));
                 handleResult.State = BillHandleState.Error;
-                handleResult.Type = MsgType.Error;
+                handleResult.Type = MsgType.WithError;
 
                 throw new BillHandleResultException(handleResult);
             }

@@ -1,12 +1,7 @@
 using TelriDor.Web.CommonModules.Validation.Cargo;
-using TelriDor.Web.CommonModules.Validation.CostingMethod;
-using TelriDor.Web.CommonModules.Validation.Dplace;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
-using TelriDor.Web.CommonModules.Validation.PropertyValidator;
 using TelriDor.Web.CommonModules.Validation.Ptype;
-using TelriDor.Web.CommonModules.Validation.Rdp;
-using TelriDor.Web.CommonModules.Validation.Sproject;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CommonModules.Validation.wtype;
@@ -19,7 +14,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Repository.CachesRedis.PType;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -81,7 +75,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                     return validationResultsWid;
                 }
             }
-            var validationResultsEid = EtypeValidator.Validate((object)model.EID, (long)-1, model.EFullName, "eid", "经手人");
+            var validationResultsEid = EtypeValidator.Validate((object)model.EID, -1, model.EFullName, "eid", "经手人");
             
 
             if (validationResultsEid.HasError())
@@ -127,7 +121,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                     // __RowIndex is zero-based, while messages and grid binders use 1-based rows.
                     // __RowIndex 0 shows as row 1.
                     int rowIndex = item.__RowIndex + 1;
-                    var validationResultsPtype = ptypeValidator.Validate(item.BillType, false, item.PID, item.GoodsCostPrice,item.CostingMethod, item.__RowIndex + 1, item.FullName).WithGridBinder(item.__RowIndex + 1);
+                    var validationResultsPtype = ptypeValidator.Validate(item.BillType, false, item.PID, item.GoodsCostPrice,item.CostingMethod, item.__RowIndex + 1, item.FullName, "usercode").WithGridBinder(item.__RowIndex + 1);
 
                     if (validationResultsPtype.HasError())
                     {

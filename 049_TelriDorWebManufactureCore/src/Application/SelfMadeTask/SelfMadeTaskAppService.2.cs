@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using AutoMapper;
 using Galbenia.Dependency;
-using TelriDor.Config;
 using TelriDor.DbConnection;
 using TelriDor.Repository;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Common.PdaRemOption;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
@@ -22,7 +20,6 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Manufactures.BaseData.SapProcedureCenter;
 using SqlSugar;
 using System.Transactions;
 using Galbenia.Web;
@@ -171,7 +168,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     {
                         BId = 0,
                         BillNumberId = billNumberID,
-                        BillType = BillType.SELFMADE_TASKPLAN_VCHTYPE,
+                        BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE,
                         DealBId = 0,
                         DId = outdto.DID,
                         EId = outdto.EID,
@@ -185,7 +182,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         var query1 = new QueryBillUserDefineDetailsDto()
                         {
                             BillNumberId = billNumberID,
-                            BillType = BillType.SELFMADE_TASKPLAN_VCHTYPE,
+                            BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE,
                             Ids = DetailID.Split(',').ToList().ConvertAll(x => Convert.ToInt32(x))
                         };
                         var getDetails = qlFormat.GetDetailsData(query1);
@@ -301,7 +298,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     {
                         BId = 0,
                         BillNumberId = billNumberID,
-                        BillType = BillType.MAKE_ORDER_VCHTYPE,
+                        BillType = BillType.SELFMADE_TASKBILL_VCHTYPE,
                         DealBId = 0,
                         DId = outdto.DID,
                         EId = outdto.EID,
@@ -315,7 +312,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         var query1 = new QueryBillUserDefineDetailsDto()
                         {
                             BillNumberId = billNumberID,
-                            BillType = BillType.MAKE_ORDER_VCHTYPE,
+                            BillType = BillType.SELFMADE_TASKBILL_VCHTYPE,
                             Ids = DetailID.Split(',').ToList().ConvertAll(x => Convert.ToInt32(x))
                         };
                         var getDetails = qlFormat.GetDetailsData(query1);
@@ -521,13 +518,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // A save result that is not Success still gets logged and reported through
                 // Success(msg), with only the message set. Only a BillHandleResultException turns
                 // into an Error result.
-                if (rsobj.Result.Type != MsgType.Success)
+                if (rsobj.Result.Type != MsgType.WithOk)
                 {
                     msg = "新增单据失败！";
                 }
                 //记录审核流水
                 base.RecordBillOperationLog(rsobj.Result.BillNumberid, (int)entity.BillType, entity.BillCode, entity.BillDate, 0, 0,
-                    entity.EID, entity.DID, 0, Logger.BillOperationLog.BillOperationType.BillInsert, true);
+                    entity.EID, entity.DID, 0, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BillImport, true);
                 outputdto.Success(msg);
                 //判断是否有事物开启，如果有就提交
                 if (dbContext.HasBeginTransaction())

@@ -1,31 +1,20 @@
 using System;
 using Galbenia.Dependency;
-using TelriDor.Domain.Security;
-using TelriDor.Result;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.FrameWorks.Runtime.Query;
-using TelriDor.Web.IdgeneratorClient;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex;
 using TelriDor.Web.Models;
-using TelriDor.Models.SysTable;
 using System.Collections.Generic;
-using TelriDor.Domain.Clients;
 using System.Linq;
 using Galbenia.Web;
-using TelriDor.Web.Core.Extension;
-using TelriDor.Web.Core.Models;
-using TelriDor.Web.Core.Persistence.Repository;
-using TelriDor.Web.Manufacture.Core.Models.SelfMadeTask;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Caches.Common;
 using TelriDor.Web.CommonModules.MiniProgram;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
@@ -50,15 +39,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 LoadBillInputDto ComdditiLoadBillInputDto = new LoadBillInputDto();
                 ComdditiLoadBillInputDto.BillNumberID = billnumberID;
-                ComdditiLoadBillInputDto.BillType = BillType.SelfMade_TaskBill;
+                ComdditiLoadBillInputDto.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
                 SelfMadeTaskOrderIndex_LoadBillDto jageorder = LoadBill(ComdditiLoadBillInputDto);
                 // A BillNumberID of 0 means LoadBill found no task order for the given id.
                 if (jageorder.BillNumberID == 0)
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataError,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据不存在，无法生单!",
                     });
                 }
@@ -66,8 +55,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataError,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据未审核，无法生单!",
                     });
                 }
@@ -77,8 +66,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataError,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "任务单无启用工序流程管理产成品，无法生成派工单，请确认后重试！",
                     });
                 }
@@ -91,11 +80,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 userdefineDetails = userdefineDetails.Concat(jageorder.Procedure.ToJsonString().ToObject<List<UserDefine.Dto.UserDefineBillDetailDto>>());
 
                 LoadBillInputDto Comddi = new LoadBillInputDto();
-                Comddi.BillType = BillType.SelfMade_DispatchBill;
+                Comddi.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                 var dto = selfMadeDispatchAppService.NewBill(Comddi);
                 var bill = dto.MapTo<SelfMadeDispatchBillIndex_LoadBillDto, SelfMadeDispatchBillIndex_SaveDto>();
                 bill.Maker = dto.Maker;
-                bill.BillType = BillType.SelfMade_DispatchBill;
+                bill.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                 bill.SID = jageorder.SID;//单据来源
                 bill.SFullName = jageorder.SFullName;
                 bill.WID = jageorder.WID;
@@ -107,7 +96,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // -1 separates these custom-field rows from the saved task order, so they are
                 // stored under the new bill.
                 userdefineDto.BillNumberId = -1;
-                userdefineDto.BillType = BillType.SelfMade_DispatchBill;
+                userdefineDto.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                 bill.UserDefineIndex = userdefineDto;
                 bill.Explain = jageorder.Explain;
                 // The import type is a fixed marker for this bill-to-bill generation path.
@@ -117,7 +106,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // The bill code is built from the task order's fields, dated on the new bill's
                 // date. It is set before Save, so a clash comes back as EnterBillCodeRepeatError.
                 BillCodeDto codeDto = jageorder.MapTo<SelfMadeTaskOrderIndex_LoadBillDto, BillCodeDto>();
-                codeDto.BillType = BillType.SelfMade_DispatchBill;
+                codeDto.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                 codeDto.BillDate = bill.BillDate;
                 bill.BillCode = appService.GetBillCode(codeDto);
 
@@ -183,8 +172,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult()
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataError,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "无可生成派工单产成品！",
                     });
                 }
@@ -257,7 +246,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     // Matching above uses the original source ids, so these ids may only be reset
                     // after the match.
                     item.BillNumberId = -1;
-                    item.BillType = BillType.SelfMade_DispatchBill;
+                    item.BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
                     item.ID = -1;
                 }
                 bill.UserDefineDetail = userdefineDetails.ToList();
@@ -271,13 +260,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var billOutput = selfMadeDispatchAppService.Save(bill);
                 // The operation is logged after every save attempt, including failed ones, using
                 // whatever bill number Save returned.
-                BillOperationLogHandler.RecordBillOperationLog(billOutput.Result.BillNumberid, (int)BillType.SelfMade_DispatchBill, "dbo.Bill_SelfMadeDispatchIndex", true,IfReport?BillOperationType.WarehouseAuditForReportin: BillOperationType.Bill2BillAdd);
+                BillOperationLogHandler.RecordBillOperationLog(billOutput.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, "dbo.Bill_SelfMadeDispatchIndex", true,IfReport?BillOperationType.DispatchReportAutoAdd: BillOperationType.DispatchAutoAdd);
                 // The mobile message and the automatic handover only run after a successful save.
-                if (billOutput.Result.Type == MsgType.Success)
+                if (billOutput.Result.Type == MsgType.WithOk)
                 {
                     billOutput.Result.Message = string.Format("已生成派工单【{0}】！", bill.BillCode);
                     //派工发小程序消息
-                    new SendMessage().PacketData(billOutput.Result.BillNumberid, (int)BillType.SelfMade_DispatchBill);
+                    new SendMessage().PacketData(billOutput.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     //生单自动转交
                     if(UserConfigSetting.AutoGenerateHandOverBill == 1 && IfAudit==1)
                     {
@@ -290,7 +279,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 }
                 // A duplicate bill code replaces the save message with one that names the clashing
                 // code.
-                if (billOutput.Result.Type == MsgType.EnterBillCodeRepeatError)
+                if (billOutput.Result.Type == MsgType.WithRecode)
                 {
                     billOutput.Result.Message = String.Format("本操作将造成【{0}】单据编号重复，此次生单失败！", bill.BillCode);
                 }

@@ -1,3 +1,4 @@
+using Galbenia.AutoMappers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,10 +10,8 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
-using TelriDor.Web.BillPublicService.CROSSBill.Dto;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.BusinessLog.Dto;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 
@@ -37,15 +36,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 LoadBillInputDto input = new LoadBillInputDto {
                     BillNumberID = billnumberID,
-                    BillType = Models.BillType.SELFMADE_TASK
+                    BillType = Models.BillType.SELFMADE_TASKBILL_VCHTYPE
                 };
                 var billDto = LoadBill(input);
                 if (billDto.BillNumberID == 0)
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.DataInvalid,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据不存在，无法生单!"
                     });
                 }
@@ -54,8 +53,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.NoAudit,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "单据未审核，无法生单!"
                     });
                 }
@@ -67,8 +66,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.NoAudit,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "任务单均为启用工序流程管理产成品，无法生成工票，请确认后重试！"
                     });
                 }
@@ -78,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
                 input = new LoadBillInputDto
                 {
-                    BillType = Models.BillType.SELFMADE_TICKET
+                    BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE
                 };
 
                 SelfMadeTicketBillIndex_LoadBillDto SelfMadeTicketBillDto = selfMadeTicketAppService.NewBill(input);
@@ -87,7 +86,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
                 SelfMadeTicketBill.Maker = SelfMadeTicketBillDto.Maker;
 
-                SelfMadeTicketBill.BillType = Models.BillType.SELFMADE_TICKET;
+                SelfMadeTicketBill.BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE;
                 SelfMadeTicketBill.SID = billDto.SID;
                 SelfMadeTicketBill.SFullName = billDto.SFullName;
                 SelfMadeTicketBill.EID = billDto.EID;
@@ -98,7 +97,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // BillNumberId -1 turns the copied task-order header fields into a new record for
                 // the ticket rather than a link to the task order.
                 billIndex.BillNumberId = -1;
-                billIndex.BillType = Models.BillType.SELFMADE_TICKET;
+                billIndex.BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE;
 
                 SelfMadeTicketBill.UserDefineIndex = billIndex;
                 SelfMadeTicketBill.Explain = billDto.Explain;
@@ -109,7 +108,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // type and the new ticket's bill date, so numbering follows the ticket sequence.
                 var codeInput = billDto.MapTo<BillCodeDto>();
 
-                codeInput.BillType = Models.BillType.SELFMADE_TICKET;
+                codeInput.BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE;
                 codeInput.BillDate = SelfMadeTicketBill.BillDate;
                 SelfMadeTicketBill.BillCode = appService.GetBillCode(codeInput);
 
@@ -173,8 +172,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     return new BillResultOutput(new BillHandleResult
                     {
-                        Type = MsgType.Error,
-                        State = BillHandleState.NoAudit,
+                        Type = MsgType.WithError,
+                        State = BillHandleState.Error,
                         Message = "无可生成工票数据，生单失败！"
                     });
                 }
@@ -204,7 +203,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     }
                     // Bill type and ID are reset after the match above, because the match reads
                     // the original values. ID -1 marks the row for insert under the ticket.
-                    item.BillType = Models.BillType.SELFMADE_TICKET;
+                    item.BillType = Models.BillType.SELFMADE_TICKET_VCHTYPE;
                     item.ID = -1;
                 }
 
@@ -220,16 +219,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // The operation log is written before the result type is checked, so it is
                 // recorded for a failed or duplicate save too. A report-driven call logs as a form
                 // operation.
-                BillOperationLogHandler.RecordBillOperationLog(billResult.Result.BillNumberid, (int)Models.BillType.SELFMADE_TICKET, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.Form : BillOperationType.Default);
+                BillOperationLogHandler.RecordBillOperationLog(billResult.Result.BillNumberid, (int)Models.BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.TaskReportAutoAdd : BillOperationType.TaskAutoAdd);
 
-                if (billResult.Result.Type == MsgType.Success)
+                if (billResult.Result.Type == MsgType.WithOk)
                 {
                     billResult.Result.Message = string.Format("已生成工票【{0}】！", SelfMadeTicketBill.BillCode);
                 }
 
                 // Exists means the generated code collided with an existing bill, so nothing was
                 // created under that code.
-                if (billResult.Result.Type == MsgType.Exists)
+                if (billResult.Result.Type == MsgType.WithRecode)
                 {
                     billResult.Result.Message = string.Format("本操作将造成【{0}】单据编号重复，此次生单失败！", SelfMadeTicketBill.BillCode);
                 }
@@ -261,7 +260,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生工票条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;
@@ -305,7 +304,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生送检单条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;
@@ -355,7 +354,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生领料单条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;
@@ -392,7 +391,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生退料单条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;
@@ -429,7 +428,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 SelfMadeTaskOrderIndex_LoadBillDto billDto = null;
 
                 //检查是否具备生完工验收单条件;
-                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASK, out billDto);
+                ResultOutput taskResult = CheckSelfMadeTaskBill(billnumberID, Models.BillType.SELFMADE_TASKBILL_VCHTYPE, out billDto);
                 if (!taskResult.IsSuccess())
                 {
                     return taskResult;

@@ -1,29 +1,14 @@
 using AutoMapper;
 using Castle.Windsor;
-using Castle.Windsor.Facilities.TypedFactory;
 using Galbenia;
 using Galbenia.Dependency;
-using Galbenia.QueryModels.FluentPublicSearch;
-using Galbenia.Reflection;
-using Galbenia.Runtime.Validation;
-using Galbenia.Runtime.Session;
 using Galbenia.Web.Script;
-using TelriDor.Web.BillPublicService.Attach;
-using TelriDor.Web.BillPublicService.Billings.Dto;
-using TelriDor.Web.BillPublicService.MaterialInventorys;
 using TelriDor.Web.BillPublicService.BillCodes;
-using TelriDor.Web.Manufacture.Core.Application.Task.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
-using TelriDor.Web.Manufacture.Domain.Entities;
-using TelriDor.Web.Repository;
-using TelriDor.Web.Repository.Filters;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Mappers;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
-using TelriDor.Web.FrameWorks.Extensions;
-using TelriDor.Web.Localization;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models;
 using TelriDor.Web.Languages;
@@ -33,13 +18,9 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Transactions;
 using AutoMapper.QueryableExtensions;
-using JalviTec.ORM.SQL;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.Manufacture.Core.Application.Task;
-using TelriDor.Web.Manufacture.Core.Application.ProductQuotaSend;
-using TelriDor.Web.Repository.Search;
 using TelriDor.Web.Core;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
@@ -47,7 +28,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
     /// <summary>
     /// 自制件制造任务单应用服务
     /// </summary>
-    [IocServiceNamedAttribute("SELFMADE_TASKBILL_VCHTYPE")]
     public partial class SelfMadeTaskAppService : BillBaseAppProvider, ISelfMadeTaskAppService
     {
         #region 生成单据
@@ -99,7 +79,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var data = this.LoadBill(new LoadBillInputDto()
                 {
                     BillNumberID = id,
-                    BillType = BillType.SelfMadeTaskOrder
+                    BillType = BillType.SELFMADE_TASKBILL_VCHTYPE
                 });
 
                 #region 单据状态校验
@@ -316,7 +296,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     SelfMadeMaterialBackBillIndexDto oval = new SelfMadeMaterialBackBillIndexDto()
                     {
-                        BillType = BillType.SelfMadeMaterialBack,
+                        BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                         BillDate = mod.BillDate,
                         SID = mod.SID,
                         KInID = toBillParams.KinID,
@@ -330,10 +310,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         ImportType = -888,
                         MakerName = mod.MakerName,
                         Comment = string.Format(App_Lang.Applocation_Bill_Generate_Comment,
-                            BillTypeOfTable.GetBillName(BillType.SelfMadeTaskOrder),
+                            BillTypeOfTable.GetBillName(BillType.SELFMADE_TASKBILL_VCHTYPE),
                             mod.BillCode,
                             mod.Products.FirstOrDefault().FullName,
-                            BillTypeOfTable.GetBillName(BillType.SelfMadeMaterialBack),
+                            BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE),
                             toBillParams.UserName),
                         Explain = "",
                         Maker = (int)toBillParams.UserId,
@@ -396,7 +376,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         // seed to move on, so bills in the same batch get their own codes.
                         oval.BillCode = billAppUtils.BillCodeManager.GetBillCode(new GetBillCodeEntity()
                         {
-                            BillType = BillType.SelfMadeMaterialBack,
+                            BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                             BillDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                             WFullName = mod.WFullName,
                             DFullName = mod.DFullName,
@@ -516,7 +496,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 genList.Add(new GenBillOutputPro()
                 {
                     Result = GenBillOutputStatus.ParticalSuccess,
-                    data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SelfMadeMaterialBack)) + (!string.IsNullOrEmpty(logException) ? "异常ID：" + logException : string.Empty)
+                    data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)) + (!string.IsNullOrEmpty(logException) ? "异常ID：" + logException : string.Empty)
                 });
             }
             #endregion

@@ -1,33 +1,21 @@
 using AutoMapper;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Data.UnitOfWorks;
-using TelriDor.Repository.Daos.Bills.Datas;
 using TelriDor.Repository.Entitys;
-using TelriDor.Utils;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.CommPurchaseMake;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Caches;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Caches;
-using TelriDor.Web.FrameWorks.Localization;
-using TelriDor.Web.FrameWorks.Runtime.Remotings;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Sessions.Values;
-using TelriDor.Web.FrameWorks.Tenants;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill;
-using TelriDor.Web.Manufacture.Core.Domain.Repositories;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
-using SqlSugar.Extensions;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -89,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var _d = new SelfMadePQSendBillDetail_SaveDto
                 {
                     PID = d.PID,
-                    BillType = BillType.vchtype_自制领料单_27,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     __RowIndex = index,
                     UserCode = d.UserCode,
                     FullName = d.FullName,
@@ -125,8 +113,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制领料单_27), ret.BillNumber)
+                Result = GenBillOutputStatus.Success,
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE), ret.BillNumber)
             };
         }
 
@@ -176,7 +164,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     PQType = d.PQType,
 
                     PID = d.PID,
-                    BillType = BillType.vchtype_自制领料单_27,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     __RowIndex = 0,
                     UserCode = d.UserCode,
                     FullName = d.FullName,
@@ -208,10 +196,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制领料单_27), ret.BillNumber),
+                Result = GenBillOutputStatus.Success,
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制领料单_27
+                billType = BillType.SELFMADE_MATERIALBILL_VCHTYPE
             };
         }
 
@@ -255,7 +243,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var _d = new SelfMadeMaterialBillDetail_SaveDto
                 {
                     PID = d.PID,
-                    BillType = BillType.vchtype_自制材料出库单_21,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     __RowIndex = d.RowIndex,
                     UserCode = d.UserCode,
                     FullName = d.FullName,
@@ -291,10 +279,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料出库单_21), ret.BillNumber),
+                Result = GenBillOutputStatus.Success,
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制材料出库单_21
+                billType = BillType.SELFMADE_MATERIALBILL_VCHTYPE
             };
         }
 
@@ -408,7 +396,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 // material lines in DetailDtos are reduced by what was already issued.
                 return new SelfMadeMaterialBillDetail_SaveDto { 
                     PID = _d.PID,
-                    BillType = BillType.vchtype_自制材料出库单_21,
+                    BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE,
                     __RowIndex = index,
                     UserCode = _d.UserCode,
                     FullName = _d.FullName,
@@ -445,10 +433,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料出库单_21), ret.BillNumber),
+                Result = GenBillOutputStatus.Success,
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制材料出库单_21
+                billType = BillType.SELFMADE_MATERIALBILL_VCHTYPE
             };
         }
 
@@ -488,7 +476,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var _d = new SelfMadeMaterialBackBillDetail_SaveDto
                 {
                     PID = d.PID,
-                    BillType = BillType.vchtype_自制材料退库单_104,
+                    BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                     __RowIndex = d.RowIndex,
                     UserCode = d.UserCode,
                     FullName = d.FullName,
@@ -524,10 +512,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料退库单_104), ret.BillNumber),
+                Result = GenBillOutputStatus.Success,
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制材料退库单_104
+                billType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE
             };
         }
 
@@ -642,7 +630,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     return new SelfMadeMaterialBackBillDetail_SaveDto
                     {
                         PID = _d.PID,
-                        BillType = BillType.vchtype_自制材料退库单_104,
+                        BillType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE,
                         __RowIndex = index,
                         UserCode = _d.UserCode,
                         FullName = _d.FullName,
@@ -679,10 +667,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             return new GenBillOutputPro_ex
             {
                 IsOk = true,
-                Result = GenBillOutputStatus.单据生成成功,
-                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.vchtype_自制材料退库单_104), ret.BillNumber),
+                Result = GenBillOutputStatus.Success,
+                data = String.Format(App_Lang.Applocation_Bill_Generate_Success, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE), ret.BillNumber),
                 BillNumberID = ret.ID,
-                billType = BillType.vchtype_自制材料退库单_104
+                billType = BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE
             };
         }
 

@@ -5,42 +5,25 @@ using AutoMapper;
 using Galbenia;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using TelriDor.Core.Cores;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.General.BillIndex;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Entity;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.ContractAmount;
-using TelriDor.Web.Core.ContractAmountPayment;
-using TelriDor.Web.Core.ContractDeliverys;
-using TelriDor.Web.Core.DeliveryNotices;
 using TelriDor.Web.Core.Dogs;
-using TelriDor.Web.Core.Licenses;
-using TelriDor.Web.Core.Tickets;
-using TelriDor.Web.Core.Tickets.NameQuerys;
-using TelriDor.Web.Core.Tickets.NameQuerys.Dtos;
-using TelriDor.Web.Core.ToolUsage;
-using TelriDor.Web.Core.ToolUsage.Domain;
-using TelriDor.Web.Core.ToolUsage.Dtos;
-using TelriDor.Web.Manufacture.Core.Application.OutsourcePQDelivery.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex;
 using TelriDor.Web.Manufacture.Core.Entitys;
@@ -49,7 +32,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.BillPublicService.BillCodes;
-using TelriDor.Web.DataSourceTables;
 using TelriDor.Web.Logger.BillOperationLog;
 using System.Data;
 
@@ -269,12 +251,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     // The load provider is resolved by the dispatch bill type's name. It is
                     // resolved again on every pass of the loop.
-                    var dispatchLoadBill = IocManager.Resolve<ILoadBillAppProvider<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>>(BillType.SelfMadeDispatchIndex.ToString());
+                    var dispatchLoadBill = IocManager.Resolve<ILoadBillAppProvider<SelfMadeDispatchBillIndex_LoadBillDto, LoadBillInputDto>>(BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToString());
                     var loadObj = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto()
                     {
                         BillNumberID = billNumberid,
-                        BillType = BillType.SelfMadeDispatchIndex
-                    }, BillType.SelfMadeDispatchIndex);
+                        BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE
+                    }, BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     // The stored dispatch order is reloaded and mapped back to an entity. Rows and
                     // fields not changed below are saved back as they were loaded.
                     dispatchEnt = dispatchLoadBill.LoadBill(loadObj.QueryParams).MapTo<Bill_SelfMadeDispatchIndex_Entity>(cfg =>
@@ -440,7 +422,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     this.billAppUtils.BillUserDefineManager.CustomColumnsSave(dispatchEnt.BillNumberID, dispatchEnt.BillType, dispatchEnt.UserDefineIndex, dispatchEnt.UserDefineDetail, db);
                     // Logged as a create operation on the dispatch table, even though an existing
                     // dispatch order is being updated.
-                    BillOperationLogHandler.RecordBillOperationLog(dispatchEnt.BillNumberID, (int)BillType.SelfMadeDispatchIndex, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.CreateBill);
+                    BillOperationLogHandler.RecordBillOperationLog(dispatchEnt.BillNumberID, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, "dbo.Bill_SelfMadeDispatchIndex", true, BillOperationType.DispatchAutoAdd);
                 }
                 #endregion
             }

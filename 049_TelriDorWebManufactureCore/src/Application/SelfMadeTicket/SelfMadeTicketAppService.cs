@@ -1,3 +1,4 @@
+using Galbenia.AutoMappers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,14 +18,12 @@ using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Selector;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Licenses;
-using TelriDor.Web.Core.Billings.VchTypeServices;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.DbConnection;
@@ -283,7 +282,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     var userDefineDetsils = new QueryBillUserDefineDetailsDto { BillNumberId = dto.BillNumberID, BillType = dto.BillType };
                     // Assistant units are looked up under the dispatch bill type, keyed by the
                     // chosen procedure flow IDs, then grouped by PID.
-                    IDictionary<int, List<TelriDor.Web.Models.Bill.Assistant>> assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.ProductDispatch, procedureFlowIds));
+                    IDictionary<int, List<TelriDor.Web.Models.Bill.Assistant>> assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, procedureFlowIds));
                     foreach (var detail in dto.details)
                     {
                         var assData = new List<TelriDor.Web.Models.Bill.Assistant>();
@@ -295,12 +294,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                         // Each row is retyped as a self-made ticket row and reset to ID 0,
                         // BillNumberID -1, so saving inserts new rows and does not update the
                         // dispatch rows.
-                        detail.BillType = (int)BillType.SelfMadeTicket;
+                        detail.BillType = (int)BillType.SELFMADE_TICKET_VCHTYPE;
                         detail.BillNumberID = -1;
                         detail.ID = 0;
                     }
                     dto.BillNumberID = -1;
-                    dto.BillType = BillType.SelfMadeTicket;
+                    dto.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
                     return dto;
                 }
                 catch (BillHandleResultException bEx)
@@ -341,7 +340,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     var userDefineDetsils = new QueryBillUserDefineDetailsDto { BillNumberId = dto.BillNumberID, BillType = dto.BillType };
                     // The assistant lookup uses the dispatch bill type with the handover detail
                     // IDs, as the dispatch import does.
-                    IDictionary<int, List<TelriDor.Web.Models.Bill.Assistant>> assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.ProductDispatch, Ids));
+                    IDictionary<int, List<TelriDor.Web.Models.Bill.Assistant>> assistant = ptypeAsBillApp.ConvertAssistantData(ptypeAsBillApp.GetCustomAssistant((int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, Ids));
                     foreach (var detail in dto.details)
                     {
                         var assData = new List<TelriDor.Web.Models.Bill.Assistant>();
@@ -350,12 +349,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                             detail.CustomAssistantUnits = assData;
                             detail.CustomAssistantUnit = ptypeAsBillApp.ConvertAssistant(detail.Qty, assData);
                         }
-                        detail.BillType = (int)BillType.SelfMadeTicket;
+                        detail.BillType = (int)BillType.SELFMADE_TICKET_VCHTYPE;
                         detail.BillNumberID = -1;
                         detail.ID = 0;
                     }
                     dto.BillNumberID = -1;
-                    dto.BillType = BillType.SelfMadeTicket;
+                    dto.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
                     return dto;
                 }
                 catch (BillHandleResultException bEx)
@@ -380,13 +379,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             // The header takes a fresh self-made ticket number, date, maker and SID; the source
             // bill's identity is not kept on the header.
-            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SelfMadeTicket);
+            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SELFMADE_TICKET_VCHTYPE);
             dto.BillDate = headerDto.BillDate;
             dto.BillType = headerDto.BillType;
             dto.BillNumberID = headerDto.BillNumberId;
             dto.Maker = headerDto.Maker;
             dto.MakerName = headerDto.MakerName;
-            dto.ImportType = (int)BillImportType.SelfMadeTask;
+            dto.ImportType = (int)ImportTypeEnum.SelfMadeTask;
             dto.Draft = true;
             //有产品类型工票收发类型如果在工艺路线上进行输入
             dto.SID = headerDto.SID;
@@ -394,7 +393,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             //收取单据号
             BillCodeDto billCode = dto.MapTo<BillCodeDto>();
-            billCode.BillType = BillType.SelfMadeTicket;
+            billCode.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
             billCode.BillDate = headerDto.BillDate;
             dto.BillCode = PublicAppService.GetBillCode(billCode);
 
@@ -418,15 +417,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
         /// <returns></returns>
         public SelfMadeTicketBillIndex_LoadBillDto GenSelfMadeTicketBillByDispatch(long billnumberID, string procedureflowids,string billcode)
         {
-            var dto = LoadDispatchBill(billnumberID, BillType.ProductDispatch, procedureflowids);
+            var dto = LoadDispatchBill(billnumberID, BillType.SELFMADE_DISPATCHBILL_VCHTYPE, procedureflowids);
 
-            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SelfMadeTicket);
+            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SELFMADE_TICKET_VCHTYPE);
             dto.BillDate = headerDto.BillDate;
             dto.BillType = headerDto.BillType;
             dto.BillNumberID = headerDto.BillNumberId;
             dto.Maker = headerDto.Maker;
             dto.MakerName = headerDto.MakerName;
-            dto.ImportType = (int)BillImportType.SelfMadeDispatchBill;
+            dto.ImportType = (int)ImportTypeEnum.SelfMadeDispatchBill;
             dto.Draft = true;
             //有产品类型工票收发类型如果在工艺路线上进行输入
             dto.SID = headerDto.SID;
@@ -434,7 +433,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             //收取单据号
             BillCodeDto billCode = dto.MapTo<BillCodeDto>();
-            billCode.BillType = BillType.SelfMadeTicket;
+            billCode.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
             billCode.BillDate = headerDto.BillDate;
             dto.BillCode = PublicAppService.GetBillCode(billCode);
 
@@ -488,15 +487,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
         /// <returns></returns>
         public SelfMadeTicketBillIndex_LoadBillDto GenSelfMadeTicketBillByHandOver(long billnumberID, string detailids, string billcode,int introducemode)
         {
-            var dto = LoadHandOverBill(billnumberID, BillType.SelfMadeTicketHandOver, detailids, introducemode);
+            var dto = LoadHandOverBill(billnumberID, BillType.SELFMADE_HANDOVERBILL_VCHTYPE, detailids, introducemode);
 
-            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SelfMadeTicket);
+            BillHeaderDto headerDto = PublicAppService.NewBill(BillType.SELFMADE_TICKET_VCHTYPE);
             dto.BillDate = headerDto.BillDate;
             dto.BillType = headerDto.BillType;
             dto.BillNumberID = headerDto.BillNumberId;
             dto.Maker = headerDto.Maker;
             dto.MakerName = headerDto.MakerName;
-            dto.ImportType = (int)BillImportType.SelfMadeHandOverBill;
+            dto.ImportType = (int)ImportTypeEnum.SelfMadeHandOverBill;
             dto.Draft = true;
             //有产品类型工票收发类型如果在工艺路线上进行输入
             dto.SID = headerDto.SID;
@@ -504,7 +503,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             //收取单据号
             BillCodeDto billCode = dto.MapTo<BillCodeDto>();
-            billCode.BillType = BillType.SelfMadeTicket;
+            billCode.BillType = BillType.SELFMADE_TICKET_VCHTYPE;
             billCode.BillDate = headerDto.BillDate;
             dto.BillCode = PublicAppService.GetBillCode(billCode);
 
@@ -705,7 +704,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("数据异常：{0}", "SelfMadeTicketBillIndex_SaveDto")
                 });
             }
@@ -715,7 +714,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             {
                 return new BillResultOutput(new BillHandleResult
                 {
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = "提交审核的单据必须已经保存"
                 });
             }
@@ -725,7 +724,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 // Throws if any row is already taken up or reported, which stops the submission
                 // before any audit work starts.
                 this.domainService.UpdateIfExistAuditProcess(input.BillNumberID, (int)input.BillType
-                    , AuditProcessState.Enter
+                    , 1
                     , connection);
             }
 
@@ -769,12 +768,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 {
                     BillNumberid = auditParams.BillNumberId,
                     State = BillHandleState.Error,
-                    Type = MsgType.Error,
+                    Type = MsgType.WithError,
                     Message = string.Format("编号为：{0}的单据已经保存为草稿，\r\n\r\n提交审核时出现异常。异常原因：{1}", input.BillCode, auditResult.Msg)
                 });
             }
 
-            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Save, true);
+            RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Modify, true);
             //单据审核
             var IBillAuditingManager = IocManager.Resolve<IBillAuditingActionManager>();
             // The maker's own audit is attempted even when the checks above needed no audit.
@@ -788,9 +787,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
             #region 审核依据管理，审核后追加审核动作
             // The reported quantity is written back to the source bills only after a successful
             // audit.
-            if (auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditSuccess)
+            if (auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditedPass)
             {
-                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Audit, true);
+                RecordBillOperationLog(input.BillNumberID, (int)input.BillType, input.BillCode, input.BillDate, 0, 0, input.EID, input.DID, 0, BillOperationType.Pass, true);
                 #region 单据提交后，对生产单据进行报工进度的反写
                 using (var connection = IocInstance.Resolve<IDbContextFactory>().Create())
                 {
@@ -803,12 +802,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
 
             // The message order matters: "no audit needed" wins, then "audit complete" (only for a
             // non-draft), and otherwise "submitted for audit".
-            var msginfo = auditResult.Result(AuditingResult.NotAudit) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditSuccess ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
+            var msginfo = auditResult.Result(AuditingResult.NotSet) ? "\n 单据无需审核！" : (!input.Draft && auditResult.IsSuccess() && resultAudit.IsSuccess() && resultAudit.IfAudit == IfAuditStatus.AuditedPass ? "\n 单据审核完成！" : "\n 单据已经提交审核！");
             return new BillResultOutput(new BillHandleResult
             {
                 BillNumberid = auditParams.BillNumberId,
-                State = BillHandleState.OK,
-                Type = MsgType.Success,
+                State = BillHandleState.Success,
+                Type = MsgType.WithOk,
                 MetaData = auditResult.Msg,
                 Message = string.Format("编号为：{0}的单据保存成功！", input.BillCode) + msginfo
             });
@@ -833,7 +832,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 var msg = new BillHandleResult();
                 msg.Message = "参数{0}错误。".FormatString("SelfMadeTicketBillIndex_SaveDto");
                 msg.State = BillHandleState.Error;
-                msg.Type = MsgType.Error;
+                msg.Type = MsgType.WithError;
                 throw new BillHandleResultException(msg);
             }
 

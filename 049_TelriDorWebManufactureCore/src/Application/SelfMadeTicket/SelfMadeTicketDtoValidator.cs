@@ -2,24 +2,12 @@ using Galbenia;
 using Galbenia.Web;
 using Castle.Windsor;
 using TelriDor.DbConnection;
-using TelriDor.Util;
 using TelriDor.Web.BillPublicService.AppServices;
 using TelriDor.Web.BillPublicService.CommonDomain;
-using TelriDor.Web.BillPublicService.DataValidator;
-using TelriDor.Web.BillPublicService.DataValidator.Finshed;
-using TelriDor.Web.BillPublicService.DetailValidator;
 using TelriDor.Web.CommonModules.Validation.Btype;
-using TelriDor.Web.CorePublicService.DataValidator;
-using TelriDor.Web.CorePublicService.LongSave;
-using TelriDor.Web.Core.Application.DTO.Entity;
-using TelriDor.Web.Core.Billings.DataValidator;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Core.BillManagements.Domain.BillState.DataValidator;
-using TelriDor.Web.Core.BillServices.Managements.LongSave;
 using TelriDor.Web.Caches;
-using TelriDor.Web.Caches.Caching;
-using TelriDor.Web.CommonModules.Validation.BIllNumber;
 using TelriDor.Web.CommonModules.Validation.Cargo;
 using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
@@ -27,21 +15,10 @@ using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stock;
 using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.CommonModules.Validation.wtype;
-using TelriDor.Web.CommonModules.Validation.CARTON;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
-using TelriDor.Web.FrameWorks.Startup;
 using TelriDor.Web.Models;
-using TelriDor.Web.UserSession;
-using TelriDor.Web.Validation;
-using TelriDor.Web.Core.Application.DTO.Basic.Validation;
-using TelriDor.Web.Core.BillManagements.Domain.Enums;
-using TelriDor.Web.Language.Internationalization;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.Utils;
-using TelriDor.Web.Manufacture.Core.Domain.ProcessRoutes.SelfMadeTicket;
 using TelriDor.Web.CommonModules.Validation.Procedure;
-using TelriDor.Web.Manufacture.Core.Application.Utils.ManufactureValidations;
-using TelriDor.Web.Manufacture.Core.Application.ProcedureFlow.Dtos.Edit;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
@@ -142,7 +119,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 {
                     // An empty bill is reported against row 1, the product code column, because
                     // there is no line to bind the error to.
-                    return new List<ValidationResult>().AddError("请选择产成品相关明细数据", GridIDList.usercode, 1, "usercode");
+                    return new List<ValidationResult>().AddError("请选择产成品相关明细数据", GridIDList.GridProduct, 1, "usercode");
                 }
                 foreach (var detail in details)
                 {
@@ -154,7 +131,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     }
                     // This overwrites result. Later row errors are appended to the unit check's
                     // list, which has no error at that point.
-                    result = CommonAppValidator.CheckUnit(conn, detail.PID, detail.UID, detail.__RowIndex + 1, detail.FullName).WithGridBinder(detail.__RowIndex + 1, "");
+                    result = CommonAppValidator.CheckUnit(conn, detail.PID, detail.UID, detail.__RowIndex + 1, detail.FullName, "unit").WithGridBinder(detail.__RowIndex + 1, "");
                     if (result.HasError())
                     {
                         return result;
@@ -226,7 +203,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                         }
                     }
 
-                    if (detail.FromBilltype == (int)SelfMadeTicketBusinessTypeCodeEnums.FromTaskPlan)
+                    if (detail.FromBilltype == (int)BillType.SELFMADE_TASKBILL_VCHTYPE)
                     {
                         // The CommonDomainValidator checks signal failure by throwing
                         // BillHandleResultException. Its message is turned into a row error on the
@@ -247,7 +224,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                             return result.AddError(ex.HandleResult.Message, detail.__RowIndex + 1, "taskbillcode").WithGridBinder(detail.__RowIndex + 1, "");
                         }
                     }
-                    if (detail.FromBilltype == (int)SelfMadeTicketBusinessTypeCodeEnums.FromWorkOrderDispatch)
+                    if (detail.FromBilltype == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                     {
                         try
                         {
@@ -263,11 +240,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                             return result.AddError(ex.HandleResult.Message, detail.__RowIndex + 1, "taskbillcode").WithGridBinder(detail.__RowIndex + 1, "");
                         }
                     }
-                    if (detail.FromBilltype == (int)SelfMadeTicketBusinessTypeCodeEnums.FromHandoverPlan)
+                    if (detail.FromBilltype == (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE)
                     {
                         // When a whole bill comes from a multi-handover import, the check on the
                         // single handover bill header is skipped.
-                        if (target.ImportType != (int)BillImportTypeEnums.ImportMultHandover)
+                        if (target.ImportType != (int)ImportTypeEnum.ImportMultHandover)
                         {
                             try
                             {

@@ -1,4 +1,4 @@
-using Galbenia.Web;
+using Ajax = Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
