@@ -1,4 +1,3 @@
-using TelriDor.Web.CoreModules.Application.Models.Dtos.DtoDescription;
 using TelriDor.Web.CoreModules.Core.Common.Validation;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;

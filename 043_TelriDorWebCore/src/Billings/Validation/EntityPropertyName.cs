@@ -1,7 +1,7 @@
 using System;
 using System.Linq.Expressions;
 
-namespace TelriDor.Web.CoreModules.Application.Models.Dtos.DtoDescription
+namespace TelriDor.Web.Core.Billings.Validation
 {
     /// <summary>
     /// 实体属性名：校验结果绑定到表格、表头的字段名（小写，如 usercode、eid）
