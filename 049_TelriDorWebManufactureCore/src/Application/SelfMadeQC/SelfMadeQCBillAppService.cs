@@ -175,7 +175,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
 
                 // First throws if no bill matches, so an unknown id or type fails here, before the
                 // audit-state check.
-                var entity = db.Queryable<Bill_SelfMadeQCBillEntity>().First(a => a.BillNumberID == billnumberId
+                var entity = db.Queryable<Bill_SelfMadeQCBillEntity>().First(a => a.BillNumberId == billnumberId
                 && a.BillType == billType.ToInt());
 
                 if (entity.IfAudit == 0)
@@ -311,7 +311,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
         {
             // 记录单据操作日志
             var logEntity = new HashObject();
-            logEntity.Add("billnumberid", entity.BillNumberID);
+            logEntity.Add("billnumberid", entity.BillNumberId);
             logEntity.Add("billtype", entity.BillType);
             logEntity.Add("billcode", entity.BillCode);
             logEntity.Add("billdate", entity.BillDate);

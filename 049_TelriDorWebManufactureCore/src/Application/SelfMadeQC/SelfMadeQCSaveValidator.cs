@@ -44,7 +44,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
             {
                 // Only an existing bill (BillNumberID > 0) is checked for audit state; a new bill
                 // skips straight to the detail checks.
-                var dbBill = db.Queryable<Bill_SelfMadeQCBillEntity>().Where(a => a.BillNumberID == args.BillNumberID && a.BillType == args.BillType.ToInt()).First();
+                var dbBill = db.Queryable<Bill_SelfMadeQCBillEntity>().Where(a => a.BillNumberId == args.BillNumberID && a.BillType == args.BillType.ToInt()).First();
                 if (dbBill == null)
                 {
                     BillHandleResultException.ThrowError($"检查单据状态时，该单据不存在！");
