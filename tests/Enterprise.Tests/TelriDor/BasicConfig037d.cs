@@ -1,19 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Microsoft.AspNetCore.DataProtection;
-using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Features;
-using Microsoft.AspNetCore.Session;
 using Microsoft.Data.SqlClient;
-using Microsoft.Extensions.Caching.Distributed;
-using Microsoft.Extensions.Caching.Memory;
-using Microsoft.Extensions.Logging.Abstractions;
-using Microsoft.Extensions.Options;
-using TelriDor;
-using TelriDor.DbConnection;
 using TelriDor.Web;
-using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PtypeBrand;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcItem;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcOption;
@@ -27,28 +15,15 @@ using TelriDor.Web.BasicConfigModules.Base.PtypeUnit;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.QcItem;
 using TelriDor.Web.BasicConfigModules.Base.QcOption;
-using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.Connection;
 using TelriDor.Web.Core.Operator;
-using TelriDor.Web.FrameWorks.Application;
-using TelriDor.Web.FrameWorks.Modules;
-using TelriDor.Web.FrameWorks.Runtime.Validation;
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
-using LoginUserInfo = TelriDor.Web.LoginUserInfo;
-using NullLogger = TelriDor.NullLogger;
-using TelriDorSession = TelriDor.TelriDorSession;
+using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
 namespace Enterprise.Tests.TelriDorBasicConfig037d
 {
-    /// <summary>
-    /// As the program's StartupModule, which names the basic configuration module
-    /// </summary>
-    [DependsOn(typeof(BasicConfigModule))]
-    public class ProductBaseDataStartModule : AppModule { }
-
     /// <summary>
     /// The product base-data pages of the basic configuration (037 PtypeBrand, PtypeUnit, PtypeStock, PtypeDdw,
     /// QcItem, QcOption): a brand's save and its list, a unit's and a stock type's save, the multi-unit list, a QC
@@ -59,44 +34,10 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
     [Collection("ContentRoot")]
     public class BasicConfig037dTests
     {
-        private static void Boot()
-        {
-            var ioc = IocManager.Instance;
-            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
-            var app = AppBootstrapper.Create<ProductBaseDataStartModule>();
-            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
-            if (!ioc.IsRegistered<ILogger>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            app.UseValidation();
-            // the ERP's modules share one assembly, registered once a process: another test may have booted it
-            if (!ioc.IsRegistered<PtypeBrandPageLimitValidator>()) app.Initialize();
-        }
-
-        /// <summary>
-        /// Behind the login: the user put into the session as LoginService does once its licence check has passed
-        /// </summary>
-        private static void LogIn()
-        {
-            var context = new DefaultHttpContext();
-            var session = new DistributedSession(new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions())), Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true);
-            context.Features.Set<ISessionFeature>(new SessionFeature { Session = session });
-            HttpContextHelper.Configure(new HttpContextAccessor { HttpContext = context }, new EphemeralDataProtectionProvider());
-            if (AppConfig.Current == null)
-            {
-                Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "settings"));
-                new AppConfig().Init(); // as the program's start does
-            }
-            SessionManager.SetLoginInfo(new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1 });
-            // the account database's server, as the program reads it from Script/acs.dat; nothing listens on 127.0.0.1:1
-            ConnectionUtils.AddConnection(new ConnectionConfig { ConfigId = "TelriDor_db__file0", ConnectionString = new ConnectionEntity { DBServer = "127.0.0.1,1", DBName = "fxmaster", DBUserName = "sa", DBPassword = "x" } });
-        }
-
         [Fact]
         public void ABrandsSaveAndTheBrandListReachTheAccountDatabase()
         {
-            Boot();
-            LogIn();
+            using var login = LoggedIn();
             // a new brand passes its checks and is inserted in one transaction; the failure comes back as the result
             var saved = new PtypeBrandEdit().Save(new SavePtypeBrandInPut { Id = -1, Parid = "00000", UserCode = "B01", FullName = "品牌甲" });
             Assert.Equal(-1, saved.Id);
@@ -108,8 +49,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
         [Fact]
         public void ABrandWithoutNameOrCodeIsRefusedBeforeTheDatabase()
         {
-            Boot();
-            LogIn();
+            using var login = LoggedIn();
             var page = new PtypeBrandEdit();
 
             var refused = page.Save(new SavePtypeBrandInPut { Id = -1, UserCode = "B01", FullName = "" });
@@ -121,8 +61,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
         [Fact]
         public void AUnitsSaveComesBackWithTheDatabasesFailureAsItsMessage()
         {
-            Boot();
-            LogIn();
+            using var login = LoggedIn();
             // Gp_SavePtypeUnit through the module's own container; "1" only when it ran
             var message = new PtypeUnitEdit().DoSave(new PtypeUnitDto { UId = -1, UserCode = "U01", FullName = "箱", OpType = "a" });
             Assert.Contains("SQL Server", message);
@@ -131,8 +70,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
         [Fact]
         public void AStockTypesSaveAndTheMultiUnitListReachTheAccountDatabase()
         {
-            Boot();
-            LogIn();
+            using var login = LoggedIn();
             // the page inserts the stock type unless its code is taken, in one statement
             Assert.ThrowsAny<SqlException>(() => new PtypeStockEdit().Save(new HashObject { ["usercode"] = "S01", ["fullname"] = "原材料", ["type"] = 1 }));
             // the multi-unit list runs Web_QueryPtypeMultiCUnit with its values by position: their names are read
@@ -143,8 +81,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
         [Fact]
         public void AQcItemsAndAQcPlansSaveReachTheAccountDatabase()
         {
-            Boot();
-            LogIn();
+            using var login = LoggedIn();
             var saved = new QcItemEdit().Save(new SaveQcItemInput { PQID = -1, Parid = "00000", UserCode = "Q01", FullName = "外观" });
             Assert.Equal(-1, saved.Id);
             Assert.Contains("SQL Server", saved.Message);
@@ -156,8 +93,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
         [Fact]
         public void TheBrandAndCategoryPagesViewIsCheckedAgainstTheUsersRights()
         {
-            Boot();
-            LogIn();
+            using var login = LoggedIn();
             // a user whose rights the account database does not give is refused the pages' view; a right no rule
             // names is let through
             Assert.False(new PtypeBrandPageLimitValidator().Invoke(new DefaultLimitData { LimitEnum = PtypeBrandPagePowerItem.SeePage }));

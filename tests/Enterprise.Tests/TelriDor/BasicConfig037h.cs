@@ -4,45 +4,22 @@ using System.Data;
 using System.IO;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Microsoft.AspNetCore.DataProtection;
-using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Features;
-using Microsoft.AspNetCore.Session;
 using Microsoft.Data.SqlClient;
-using Microsoft.Extensions.Caching.Distributed;
-using Microsoft.Extensions.Caching.Memory;
-using Microsoft.Extensions.Logging.Abstractions;
-using Microsoft.Extensions.Options;
 using TelriDor;
-using TelriDor.DbConnection;
 using TelriDor.Web;
-using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.BasicConfigModules.Common.Excel.Helper;
 using TelriDor.Web.BasicConfigModules.SysManage.AcPeriodConfigurations;
 using TelriDor.Web.BasicConfigModules.SysManage.BalanceSetting;
 using TelriDor.Web.BasicConfigModules.SysManage.BillCodeSeed;
 using TelriDor.Web.BasicConfigModules.SysManage.ReportConfigurations.ReportColumn;
-using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel;
-using TelriDor.Web.FrameWorks.Application;
-using TelriDor.Web.FrameWorks.Modules;
-using TelriDor.Web.FrameWorks.Runtime.Validation;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
-using LoginUserInfo = TelriDor.Web.LoginUserInfo;
-using NullLogger = TelriDor.NullLogger;
-using TelriDorSession = TelriDor.TelriDorSession;
 using UdColumn = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn;
+using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
 namespace Enterprise.Tests.TelriDorBasicConfig
 {
-    /// <summary>
-    /// As the program's StartupModule, which names the basic configuration module
-    /// </summary>
-    [DependsOn(typeof(BasicConfigModule))]
-    public class SysManageStartModule : AppModule { }
-
     /// <summary>
     /// System management and the common pages (037): the BOM template export found by its name, an account period
     /// year's save, an account set restored from a backup, the bill code seed list and the report column settings
@@ -52,45 +29,6 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     [Collection("ContentRoot")]
     public class BasicConfig037hTests
     {
-        private static IocManager Boot()
-        {
-            var ioc = IocManager.Instance;
-            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
-            var app = AppBootstrapper.Create<SysManageStartModule>();
-            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            if (!ioc.IsRegistered<ILogger>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            app.UseValidation(); // as the start's IocStartup does
-            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
-            // the ERP's modules share one assembly, registered once a process: another test may have booted it
-            if (!ioc.IsRegistered<IPacketAppManger>()) app.Initialize();
-            return ioc;
-        }
-
-        // a request whose session holds a user, as LoginService leaves it once its licence check has passed; the
-        // account database is on 127.0.0.1:1, where nothing listens: a job ends at the connection error
-        private sealed class LoggedIn : IDisposable
-        {
-            public LoggedIn()
-            {
-                Boot();
-                var context = new DefaultHttpContext();
-                var cache = new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions()));
-                var session = new DistributedSession(cache, Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true);
-                context.Features.Set<ISessionFeature>(new SessionFeature { Session = session });
-                HttpContextHelper.Configure(new HttpContextAccessor { HttpContext = context }, new EphemeralDataProtectionProvider());
-                if (AppConfig.Current == null)
-                {
-                    Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "settings"));
-                    new AppConfig().Init(); // as the program's start does
-                }
-                SessionManager.SetLoginInfo(new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1 });
-                ConnectionUtils.AddConnection(new ConnectionConfig { ConfigId = "TelriDor_db__file0", ConnectionString = new ConnectionEntity { DBServer = "127.0.0.1,1", DBName = "fxmaster", DBUserName = "sa", DBPassword = "x" } });
-            }
-
-            public void Dispose() => ConnectionUtils.ClearConnection();
-        }
-
         // the bill code seed page's list, whose query its grid runs
         private sealed class SeedList : BillCodeSeedList.BillCodeSeedDataProvider
         {
@@ -120,10 +58,10 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         [Fact]
         public void TheBomTemplateExportIsFoundByTheNameThePacketManagerAsksForAndRefusesAMissingTemplate()
         {
-            var ioc = Boot();
+            using var login = LoggedIn();
 
             // PacketExcelManger asks for ExcelType 1013 by "STANDARADBOM_IMPORT_PacketExcel"
-            var packet = ioc.Resolve<IPacketAppManger>("STANDARADBOM_IMPORT_PacketExcel");
+            var packet = IocManager.Instance.Resolve<IPacketAppManger>("STANDARADBOM_IMPORT_PacketExcel");
             Assert.IsType<PacketBomAppManager>(packet);
             var result = packet.PacketExcel(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls"), new List<UdColumn>(), Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls"));
             Assert.Equal("ERROR", result.Code);
@@ -133,7 +71,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         [Fact]
         public void AnAccountPeriodYearSavedThroughItsPageReachesTheAccountDatabase()
         {
-            using var login = new LoggedIn();
+            using var login = LoggedIn();
 
             var result = Save(Months(2024));
 
@@ -144,7 +82,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         [Fact]
         public void AnAccountPeriodYearIsRefusedUnlessItsPeriodsAreNumberedInOrderWithDaysAndFollowOneAnother()
         {
-            using var login = new LoggedIn();
+            using var login = LoggedIn();
             void Refused(Action<List<Ac_Period_Model>> spoil, string message)
             {
                 var months = Months(2024);
@@ -166,7 +104,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         [Fact]
         public void AnAccountSetRestoredFromABackupAsksTheDatabaseServerForTheBackupsFiles()
         {
-            using var login = new LoggedIn();
+            using var login = LoggedIn();
 
             Assert.ThrowsAny<SqlException>(() => new AddAccount().AddNewAccount(new HashObject { ["edFile"] = "/backup/erp.bak", ["dbName"] = "erp_9", ["ZTCode"] = "9", ["ZTName"] = "分公司" }));
         }
@@ -174,7 +112,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         [Fact]
         public void ABackupIsRestoredOnlyFromOneBakFileOnAPlainPathUnderANameThatDoesNotBeginWithADigit()
         {
-            using var login = new LoggedIn();
+            using var login = LoggedIn();
             var page = new AddAccount();
 
             Assert.True(page.DCheckInput("erp.bak", "/backup"));
@@ -196,7 +134,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         [Fact]
         public void TheBillCodeSeedsAreListedFromTheAccountDatabase()
         {
-            using var login = new LoggedIn();
+            using var login = LoggedIn();
             var list = new SeedList(new BillCodeSeedPageParam { BillTypes = "11,45", StartDate = "2024-05-01", EndDate = "2024-05-31", flowtype = 1 });
 
             Assert.ThrowsAny<SqlException>(() => list.Run());
@@ -205,7 +143,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         [Fact]
         public void TheReportColumnSettingsAreReadByTheirProcedureFromTheAccountDatabase()
         {
-            using var login = new LoggedIn();
+            using var login = LoggedIn();
 
             Assert.ThrowsAny<SqlException>(() => new DiyReportColumnConfig().BindData(1, 0));
         }

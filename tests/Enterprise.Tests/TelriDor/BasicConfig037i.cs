@@ -1,38 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Galbenia.Web;
-using Microsoft.AspNetCore.DataProtection;
-using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Features;
-using Microsoft.AspNetCore.Session;
 using Microsoft.Data.SqlClient;
-using Microsoft.Extensions.Caching.Distributed;
-using Microsoft.Extensions.Caching.Memory;
-using Microsoft.Extensions.Logging.Abstractions;
-using Microsoft.Extensions.Options;
-using TelriDor;
-using TelriDor.DbConnection;
 using TelriDor.Web;
-using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.BasicConfigModules.SysManage.AcPeriodConfigurations;
-using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel;
-using TelriDor.Web.FrameWorks.Application;
-using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.OpManage.AccountManagement.ModflyAccount.Dto;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
-using LoginUserInfo = TelriDor.Web.LoginUserInfo;
-using NullLogger = TelriDor.NullLogger;
-using TelriDorSession = TelriDor.TelriDorSession;
+using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
 namespace Enterprise.Tests.TelriDorBasicConfig
 {
-    [DependsOn(typeof(BasicConfigModule))]
-    public class PeriodPasswordStartModule : AppModule { }
-
     /// <summary>
     /// The start's pages that waited for 037: the account period page's save reaches the account database, and the
     /// first-login password page refuses an empty or unconfirmed password before it looks the account up in the
@@ -42,48 +21,10 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     [Collection("ContentRoot")]
     public class BasicConfig037iTests
     {
-        private static void Boot()
-        {
-            var ioc = IocManager.Instance;
-            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
-            var app = AppBootstrapper.Create<PeriodPasswordStartModule>();
-            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            if (!ioc.IsRegistered<ILogger>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
-            // the ERP's modules share one assembly, registered once a process: another test may have booted it
-            if (!ioc.IsRegistered<IPacketAppManger>()) app.Initialize();
-        }
-
-        // a request whose session holds a user, as LoginService leaves it once its licence check has passed (the
-        // password page needs none); the databases are on 127.0.0.1:1, where nothing listens
-        private sealed class Request : IDisposable
-        {
-            public Request(bool loggedIn)
-            {
-                Boot();
-                var context = new DefaultHttpContext();
-                var cache = new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions()));
-                var session = new DistributedSession(cache, Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true);
-                context.Features.Set<ISessionFeature>(new SessionFeature { Session = session });
-                HttpContextHelper.Configure(new HttpContextAccessor { HttpContext = context }, new EphemeralDataProtectionProvider());
-                if (AppConfig.Current == null)
-                {
-                    Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "settings"));
-                    new AppConfig().Init(); // as the program's start does
-                }
-                if (loggedIn)
-                    SessionManager.SetLoginInfo(new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1 });
-                ConnectionUtils.AddConnection(new ConnectionConfig { ConfigId = "TelriDor_db__file0", ConnectionString = new ConnectionEntity { DBServer = "127.0.0.1,1", DBName = "fxmaster", DBUserName = "sa", DBPassword = "x" } });
-            }
-
-            public void Dispose() => ConnectionUtils.ClearConnection();
-        }
-
         [Fact]
         public void TheAccountPeriodPagesSaveReachesTheAccountDatabase()
         {
-            using var request = new Request(loggedIn: true);
+            using var login = LoggedIn();
             var months = new List<Ac_Period_Model>();
             for (int i = 1; i <= 12; i++)
             {
@@ -99,7 +40,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         [Fact]
         public void ThePasswordPageRefusesAnEmptyOrUnconfirmedPasswordAndLooksASoundOneUpInTheMasterList()
         {
-            using var request = new Request(loggedIn: false);
+            using var login = LoggedIn();
             var page = new LoginPasswordSet();
             LoginPasswordDto Dto(string newPassword, string confirm, int eid = 5, int account = 3) =>
                 new LoginPasswordDto { EId = eid, AccountId = account, OrginalPassword = "123456", NewPassword = newPassword, ConfirmPassword = confirm };
