@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Castle.DynamicProxy;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
@@ -14,7 +13,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.BasicConfigModules.Application.Services.Area;
-using TelriDor.Web.Caches;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.Core.Operator;
@@ -43,11 +41,6 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     /// </summary>
     public static class BasicConfigBoot
     {
-        private class NothingCached : IInterceptor
-        {
-            public void Intercept(IInvocation invocation) => invocation.ReturnValue = null;
-        }
-
         private sealed class Request : IDisposable
         {
             public void Dispose() => ConnectionUtils.ClearConnection();
@@ -69,9 +62,6 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
             if (!ioc.IsRegistered<ILogger>())
                 ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            // the user settings come from the account database's caches, which are not there: every setting is off
-            if (!ioc.IsRegistered<ICacheDefineManager>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ICacheDefineManager>().Instance(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<ICacheDefineManager>(new NothingCached())));
             // the ERP's modules share one assembly, registered once a process: another test may have booted it
             if (!ioc.IsRegistered<IAreaAppService>()) app.Initialize();
 

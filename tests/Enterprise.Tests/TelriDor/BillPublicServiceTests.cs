@@ -34,6 +34,8 @@ namespace Enterprise.Tests.TelriDorBillPublicService
     [DependsOn(typeof(TorreNexCoreModule), typeof(TelriDorBillPublicServiceModules))]
     public class BillStartModule : AppModule { }
 
+    // alone: it boots the modules into the shared container
+    [Collection("ContentRoot")]
     public class BillPublicServiceTests
     {
         // nothing listens on 127.0.0.1:1; the job ends at the SQL Server connection error

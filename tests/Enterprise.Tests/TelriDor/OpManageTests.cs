@@ -53,6 +53,8 @@ namespace Enterprise.Tests.TelriDorOpManage
     /// The operations management (021, 022): its module's services, an account job up to its SQL, the
     /// password change's checks, the ERP login (035) up to its account database.
     /// </summary>
+    // alone: it boots the modules into the shared container
+    [Collection("ContentRoot")]
     public class OpManageTests
     {
         // nothing listens on 127.0.0.1:1; a job ends at the SQL Server connection error
