@@ -52,7 +52,7 @@ namespace TelriDor.Web.Models
         WorkFlow = 2402,
         #endregion
 
-        #region 045a: the credence bill page's exchange credence
+        #region the credence bill page's exchange credence
         // numbers not shown by the project
         ExchangeCredence = 2700,
         #endregion

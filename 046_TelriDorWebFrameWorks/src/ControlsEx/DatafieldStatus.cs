@@ -9,7 +9,7 @@ namespace TelriDor.Web.FrameWorks.ControlsEx
         Auto = 0,
         Visible = 1,
 
-        #region 045a: Arap, Credence, Expense
+        #region Arap, Credence, Expense
         // numbers not shown by the project
         Hidden = 2700,
         ReadOnly = 2701,
