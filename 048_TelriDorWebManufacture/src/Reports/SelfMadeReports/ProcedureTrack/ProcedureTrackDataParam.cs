@@ -1,12 +1,9 @@
-using Galbenia.Grid;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Models.Entities.CommonReports;
-using TelriDor.Web.Models.Implements.CommonReports;
 using System;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.ProcedureTrack

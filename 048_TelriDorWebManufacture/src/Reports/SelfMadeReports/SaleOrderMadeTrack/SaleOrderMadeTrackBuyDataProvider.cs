@@ -4,8 +4,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Models.Entities.CommonReports;
-using TelriDor.Web.Models.Implements.CommonReports;
 using System;
 using System.Data;
 using TelriDor;

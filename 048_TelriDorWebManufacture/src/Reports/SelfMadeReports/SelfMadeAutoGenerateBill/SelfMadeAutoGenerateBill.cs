@@ -1,16 +1,12 @@
 using System;
 using Galbenia.Web.Script;
-using TelriDor.Web.Configuration.IO;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.BillControl;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.ServerUtils;
 using TelriDor.DbConnection;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.QueryAssistant;
 using TelriDor.Web.BillPublicService.Common;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeAutoGenerateBill

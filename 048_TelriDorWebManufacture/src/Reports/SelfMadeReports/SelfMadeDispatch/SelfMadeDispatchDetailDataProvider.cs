@@ -3,7 +3,6 @@ using System.Data;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Models.Manufacture.BillModel;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch

@@ -5,7 +5,6 @@ using System;
 using System.Data;
 using System.Text.RegularExpressions;
 using JalviTec.ORM;
-using TelriDor.Web.Models.Manufacture.BillModel;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using JalviTec.ORM;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.TablePanel.Logic.QueryParam;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing.Entity;
 using System;
 

@@ -6,16 +6,10 @@ using TelriDor;
 using TelriDor.Repository;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.TBO;
-using TelriDor.Web.Core.TBO.BillBaseDic;
-using TelriDor.Web.FentaVex.Reports.SearchLogicComponents;
 using TelriDor.Web.Config;
-using TelriDor.Web.Interface.Business;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing.Entity;
 using TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDoneCompute;
-using TelriDor.Web.Core.Bill.Components;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Reports.Conditions.SelfMade;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDoneCompute
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Web;
-using TelriDor.Web.Core.Publics.Common;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Custom;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;

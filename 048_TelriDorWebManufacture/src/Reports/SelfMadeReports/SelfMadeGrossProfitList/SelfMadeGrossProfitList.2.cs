@@ -2,15 +2,11 @@ using System;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Utility;
 using System.Data;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using TelriDor.Web.Models.Reports;
-using TelriDor.DbConnection.ExtendColumn;
-using TelriDor.Web.CommonModules.ExtendColumn;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeGrossProfitList

@@ -4,15 +4,11 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Text.RegularExpressions;
 using Galbenia.Web.Script;
-using Galbenia.Web.Interaction;
-using Galbenia.Web.Content;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
-using JalviTec.WebCommon;
 using JalviTec.ORM;
-using TelriDor.Web.Core.Rule;
 using Math = System.Math;
 using TelriDor.Web.Config;
 

@@ -7,8 +7,6 @@ using TelriDor.Web.BillPublicService.UIServices;
 using Newtonsoft.Json;
 using System.Data;
 
-using TelriDor.Web.CoreService.Models;
-using JalviTec.Business;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 

@@ -7,7 +7,6 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeReceive
     using System.Data;
     using TelriDor.DbConnection;
     using TelriDor;
-    using TelriDor.Web.Manufacture.Core.Helpers;
     using Math = System.Math;
     using TelriDor.Web.Config;
     using JalviTec.ORM;

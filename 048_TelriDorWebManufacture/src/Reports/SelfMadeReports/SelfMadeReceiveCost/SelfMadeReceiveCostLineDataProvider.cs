@@ -5,6 +5,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeReceiveCost
     using TelriDor.Web.FrameWorks;
     using Galbenia.Web.Script;
     using System.Data;
+    using DbType = System.Data.DbType;
     using TelriDor.DbConnection;
     using TelriDor;
     using Math = System.Math;

@@ -1,5 +1,4 @@
 using TelriDor.Web.Core;
-using TelriDor.Web.FrameWorks.Base;
 using TelriDor.Web.Core.Pages;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,6 @@ using Galbenia.Web.Script.UI;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.Common.Model.BillList;
 using TelriDor.Web.CoreModules.UI.ReportCommon.PageParam;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;

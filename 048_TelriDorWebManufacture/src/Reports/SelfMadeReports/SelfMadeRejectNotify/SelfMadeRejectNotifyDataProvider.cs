@@ -3,10 +3,8 @@ using System.Data;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Database;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Report;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeRejectNotify
 {

@@ -5,7 +5,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Models;
-using TelriDor.Web.Utility.Data;
 using JalviTec.ORM;
 using ControlQuerier = Galbenia.Web.Script.ControlQuerier;
 using SummaryItemCollection = Galbenia.Web.Script.SummaryItemCollection;

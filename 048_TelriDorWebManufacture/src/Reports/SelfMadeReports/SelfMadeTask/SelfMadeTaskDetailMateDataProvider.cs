@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Mvc;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Models;
 using System;
@@ -8,7 +7,6 @@ using System.IO;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using System.Web.UI;
 using System.Text.RegularExpressions;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask

@@ -11,7 +11,6 @@ using System.Data.SqlClient;
 using System.Dynamic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Web.UI;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
 {

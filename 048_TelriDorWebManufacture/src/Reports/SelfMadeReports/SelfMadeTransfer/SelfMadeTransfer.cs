@@ -9,7 +9,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Utility;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject.Dtos;

@@ -1,5 +1,4 @@
 using System;
-using TelriDor.Web.ReportModules.Common.Dtos;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
 {

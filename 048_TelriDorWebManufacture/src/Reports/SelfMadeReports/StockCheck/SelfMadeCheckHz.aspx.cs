@@ -1,8 +1,8 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using TelriDor.Web.Config;
-using TelriDor.Web.ReportModules.Common.Dtos;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.BusinessLog;
 using Galbenia.Web.Ajax;
@@ -10,6 +10,7 @@ using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
+using TelriDor.Web.CoreModules.UI.ReportCommon.PageParam;
 
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck

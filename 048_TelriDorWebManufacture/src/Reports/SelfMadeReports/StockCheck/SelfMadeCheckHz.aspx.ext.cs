@@ -3,8 +3,6 @@ using System.Data;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.ReportModules.Common;
-using TelriDor.Web.ReportModules.Common.TS;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 

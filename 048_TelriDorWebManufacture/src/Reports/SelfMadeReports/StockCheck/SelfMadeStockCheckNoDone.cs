@@ -2,12 +2,11 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Text.RegularExpressions;
 
 using Galbenia.Web.Script;
 using TelriDor.Web.Core;
-using TelriDor.Web.Abstractions;
-using TelriDor.Web.Core.Expression;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.Text;
 using Galbenia.Web;
@@ -13,8 +14,6 @@ using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.DataProvider;
-using TelriDor.Web.DataProvider.SelfMadeStockCheck;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture;
 using TelriDor.Web.Models;

@@ -6,20 +6,10 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Runtime;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Domain.SaleOrder.Dto;
 using TelriDor.Web.Manufacture.Core.Domain.StockDoneComputing;
 using TelriDor.Web.Manufacture.Core.Domain.StockDoneComputing.Entity;
-using TelriDor.Web.Manufacture.Core.Domain.SubContractPlan.Dto;
-using TelriDor.Web.Manufacture.Core.Domain.SubContractTask.Dto;
-using TelriDor.Web.Models.BasicDatas.Vouchers.SelfMade.Dto.Plan;
-using TelriDor.Web.Models.BasicDatas.Vouchers.SelfMade.Dto.Task;
-using TelriDor.Web.Models.BasicFolder.Dtos.PTypes;
-using TelriDor.Web.Models.BasicFolder.Dtos.Stocks;
 using System.Collections.Generic;
-using static TelriDor.Web.BillPublicService.Common.Enums;
-using static TelriDor.Web.Core.Pages.ScriptLoad;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockDoneCompute
 {

@@ -1,15 +1,9 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.DataProvider;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.DataProviderQuery.ReportDataSource;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Consts;
 using TelriDor.Web.Manufacture.Core.Domain.StockDoneComputing.Entity;
-using TelriDor.Web.Models.BasicFolder.Dtos.BTypes;
-using TelriDor.Web.Models.BasicFolder.Dtos.PTypes;
-using TelriDor.Web.Models.BasicFolder.Dtos.Stocks;
 using System;
 using System.Collections.Generic;
 using System.Data;

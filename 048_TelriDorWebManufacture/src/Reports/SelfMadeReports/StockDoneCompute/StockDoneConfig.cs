@@ -2,7 +2,6 @@ using System;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Custom;
 using System.Data;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;

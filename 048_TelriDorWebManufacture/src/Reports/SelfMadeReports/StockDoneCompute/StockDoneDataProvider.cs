@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Web;
-using TelriDor.Web.Core.Publics.Common;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Custom;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;

@@ -1,22 +1,16 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.IO;
-using Galbenia.DependencyStore.Core;
-using Galbenia.PersistentStore.Extensions;
-using Galbenia.PersistentStore.Services;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.DependencyStore.StoreServices;
-using Galbenia.Web.Route;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.ReportModules.Common.Services;
-using TelriDor.Web.ReportModules.Common.Dtos;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.ItemDataSources;
+using TelriDor.Web.CoreModules.UI.ReportCommon.PageParam;
 
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubStockCheck

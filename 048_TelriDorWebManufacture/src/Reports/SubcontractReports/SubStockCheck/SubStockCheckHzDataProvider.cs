@@ -3,7 +3,6 @@ using System.Data;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Utility;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;

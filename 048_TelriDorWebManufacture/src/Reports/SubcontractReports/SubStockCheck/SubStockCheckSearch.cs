@@ -12,7 +12,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Financial34bak;
 using TelriDor.Web.CommonModules.Selectors;
 using System.Data;
 using JalviTec.ORM;

@@ -2,9 +2,7 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Models;
 using TelriDor.Web.Models;
-using TelriDor.Core.Extensions;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractAutoGenerateBill
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Context;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using JalviTec.ORM;

@@ -1,17 +1,13 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using Galbenia.Web.Framework.Extend;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.MemoryDB;
 using TelriDor.Web.ReportModules;
 using TelriDor.Web.Manufacture;
-using TelriDor.Web.Manufacture.Manager.Product;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCItemsReportList
 {

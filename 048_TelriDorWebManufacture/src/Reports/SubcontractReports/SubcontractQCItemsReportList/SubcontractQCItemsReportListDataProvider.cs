@@ -1,20 +1,14 @@
-using Galbenia.Web.Framework.Extend;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.MemoryDB;
 using TelriDor.Web.ReportModules;
-using TelriDor.Web.Manufacture.Manager.Product;
 using TelriDor.Web.Manufacture;
 using System;
 using System.Data;
 using TelriDor.Web.Config;
 using System.IO;
-using TelriDor.Web.Reports;
-using TelriDor.Web.Report;
 using BillUtilsService = TelriDor.Web.Manufacture.Report.BillUtilsService;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCItemsReportList

@@ -1,14 +1,10 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Data;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.MemoryDB;
 using TelriDor.Web.ReportModules;
-using TelriDor.Web.Reports;
-using TelriDor.Web.Report;
 using System;
 using System.Data;
 using System.IO;

@@ -1,5 +1,4 @@
 using System;
-using Galbenia.Web.Framework.Extend;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractRejectNotify

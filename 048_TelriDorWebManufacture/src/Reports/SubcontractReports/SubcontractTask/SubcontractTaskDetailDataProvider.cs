@@ -4,12 +4,9 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTask
     using DbConnection;
     using Galbenia.Web.Script;
     using CommonModules;
-    using Core.DataModels;
-    using Core.DataProviderQuery;
+    using Web.Core.DataProviderQuery;
     using System;
     using System.Data;
-    using Web.Reports;
-    using Galbenia.Data.Mapping;
 
     [Serializable]
     public class SubcontractTaskDetailDataProvider : ReportSpDataSource<SubcontractTaskDetailPageParams>

@@ -3,11 +3,8 @@ using System.Web;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Components;
-using Galbenia.Web.Script.Entities;
 using Galbenia.Web.Script.UI;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.CoreModules.BaseInfo;
 using TelriDor.Web.CoreModules.UI;
 
 

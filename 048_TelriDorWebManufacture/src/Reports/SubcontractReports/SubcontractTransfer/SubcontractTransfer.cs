@@ -1,4 +1,3 @@
-using Galbenia.Mapper.Extensions.Mapping;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
@@ -13,10 +12,8 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Domain.BillClass;
 using TelriDor.Web.Models;
 using Galbenia.AutoMappers;
-using Galbenia.Domains;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -3,6 +3,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.MaterialLoss.Detail
 {

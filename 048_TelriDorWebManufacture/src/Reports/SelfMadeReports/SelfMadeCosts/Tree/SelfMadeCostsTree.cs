@@ -4,7 +4,6 @@ using System.Web;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.UITemplate;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 

@@ -1,7 +1,6 @@
 using Galbenia.Exceptions;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Utils;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Json;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -8,7 +7,6 @@ using TelriDor.Web.BillPublicService.UIServices;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.DataProvider;
 using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;

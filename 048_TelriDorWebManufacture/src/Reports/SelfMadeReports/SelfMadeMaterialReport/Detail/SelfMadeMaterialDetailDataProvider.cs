@@ -1,13 +1,4 @@
-using Galbenia.Core.Data.Filters;
-using Galbenia.Core.Data.Sorts;
 using TelriDor;
-using TelriDor.Report.Core.Data.Grid;
-using TelriDor.Web.Core.Data;
-using TelriDor.Web.Core.Data.Data;
-using TelriDor.Web.FrameWorks.GraspReport;
-using TelriDor.Web.Modules.BaseModules.DAO;
-using TelriDor.Web.Modules.BaseModules.DAO.BaseModule.Result;
-using TelriDor.Web.CoreModules.Application.BillCenter.XslModelMaster.Base;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeMaterialReport.Detail
 {

@@ -1,15 +1,11 @@
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeMaterialReport.Line
 {
     using TelriDor.DbConnection;
-    using TelriDor.Entity;
     using TelriDor.Web.BasicConfigModules;
     using TelriDor.Web.BaseModules;
-    using TelriDor.Web.BaseModules.Info.InfoUtilities;
     using TelriDor.Web.CoreModules.Application;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core.Pages;
-    using TelriDor.Web.Core.Print;
-    using TelriDor.Web.Core.StatusWatchers;
 
     /// <summary>
     /// Linear view of the material requisition summary. Its opening dates default to the first day

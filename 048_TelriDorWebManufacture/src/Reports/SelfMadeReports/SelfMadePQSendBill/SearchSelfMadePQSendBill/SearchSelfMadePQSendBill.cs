@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Web;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Parameters;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Repository;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeInventory.SelfMadeOrder.Dtos.BillPQSend;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using Galbenia.Web.Ajax;
@@ -16,17 +13,14 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC.Dtos;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.BillPublicService.PQSend.Dtos;
 using TelriDor.Web.BillPublicService.Common;
 using System.Linq;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Extention;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.Billings.Exceptions;
 using static TelriDor.Web.CommonModules.BillHelper.BillDeleteService;
-using static TelriDor.Web.Controls.EasyRadioGroup;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.SearchSelfMadePQSendBill
 {

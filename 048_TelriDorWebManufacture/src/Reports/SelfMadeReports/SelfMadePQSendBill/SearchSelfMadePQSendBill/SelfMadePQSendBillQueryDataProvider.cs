@@ -4,7 +4,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.SelfMadeReports;
 using TelriDor.Web.Config;
 using System;
 using System.Data;

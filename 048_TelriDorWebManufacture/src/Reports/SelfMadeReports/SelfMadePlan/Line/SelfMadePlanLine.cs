@@ -3,13 +3,8 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Models;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Reports;
-using TelriDor.Web.CoreModules.BasicData.Services.BusinessDataService;
-using TelriDor.Web.CoreModules.BasicData.Services.Request;
 using TelriDor.Web.Models;
-using TelriDor.Web.ReportModules.Config;
 using TelriDor;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePlan.Line

@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Models;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePlan.Tree

@@ -4,15 +4,10 @@ using AutoMapper.Configuration;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.API.UserAPI.Business.Print.Entity;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Parameters;
 using TelriDor.Web.Config;
-using TelriDor.Web.Controls;
-using TelriDor.Web.Core.DataProvider;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Repository;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
@@ -27,9 +22,6 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Config;
 using System.Data;
 using TelriDor.Web.Models;
-using TelriDor.Web.Controls.Buttons;
-using TelriDor.DbConnection.Parameters;
-using TelriDor.Web.Platform.Repositories.Para;
 using System.Threading;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.SearchSelfMadeQCBillDetail

@@ -64,7 +64,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.De
         }
     }
     [Serializable]
-    public class SelfMadeStockTotalDetailDataProvider : Core.DataProviderQuery.ReportMemoryDataSource<SelfMadeStockTotalDetailPageParams>
+    public class SelfMadeStockTotalDetailDataProvider : Web.Core.DataProviderQuery.ReportMemoryDataSource<SelfMadeStockTotalDetailPageParams>
     {
         protected string BillType = "";
         public SelfMadeStockTotalDetailDataProvider(SelfMadeStockTotalDetailPageParams argument)

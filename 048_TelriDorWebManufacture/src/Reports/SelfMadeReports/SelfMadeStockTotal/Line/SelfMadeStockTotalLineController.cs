@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using JalviTec.ORM;
 using TelriDor.Web.Core;
-using TelriDor.Web.FrameWorks.Base;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.FrameWorks;
@@ -78,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.Li
     }
 
     [Serializable]
-    public class SelfMadeStockTotalLineDataProvider : Core.DataProviderQuery.ReportMemoryDataSource<SelfMadeStockTotalLinePageParams>
+    public class SelfMadeStockTotalLineDataProvider : Web.Core.DataProviderQuery.ReportMemoryDataSource<SelfMadeStockTotalLinePageParams>
     {
         protected string BillType = "";
         public SelfMadeStockTotalLineDataProvider(SelfMadeStockTotalLinePageParams argument)

@@ -13,7 +13,6 @@ using Galbenia.Web.Script.UI;
 using Microsoft.SqlServer.Server;
 using System.Data.SqlClient;
 using TelriDor.Web.Config;
-using TelriDor.Objects.DomainObjects.Web.SeasarClasses;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.List
 {

@@ -6,6 +6,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Detail
 {

@@ -2,7 +2,6 @@ using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Sp;
 using TelriDor.Web;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Distribute

@@ -3,9 +3,9 @@ using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.BasicConfigModules.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.ReportModules.Common;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Line

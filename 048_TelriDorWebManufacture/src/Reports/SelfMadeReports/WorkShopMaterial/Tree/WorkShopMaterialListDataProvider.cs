@@ -4,8 +4,8 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Utils;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Tree
 {

@@ -9,6 +9,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractCosts.Line
 {

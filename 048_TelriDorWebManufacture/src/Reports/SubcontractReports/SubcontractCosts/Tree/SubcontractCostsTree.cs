@@ -1,7 +1,6 @@
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script.UI;
 using TelriDor.Web.Config;
-using Galbenia.Web.Script.UI.Reporting;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractCosts.Tree
 {

@@ -1,22 +1,16 @@
 using System;
 using System.Linq;
 using System.Data;
+using DbType = System.Data.DbType;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Web.Script.UI.Reporting;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.UtilService.MoBomSee;
-using TelriDor.Web.Core.Context;
-using TelriDor.Web.Core.DataProviderQuery.DataSourceService;
-using TelriDor.Web.BaseModules.Controls.Setting;
-using TelriDor.Web.BaseModules.Views.OutputTemplate;
 using TelriDor.Web.BaseModules;
-using TelriDor.Web.Manufacture.Core.Output.Helper;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.FrameWorks;
 

@@ -1,6 +1,4 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.BasicConfig;
-using Galbenia.Web.BasicConfigModules.Common;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.Web.Config;

@@ -1,14 +1,11 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Manufacture.Core.Reports;
-using TelriDor.Web.Manufacture.Core.Reports.BasReports;
-using TelriDor.Web.Manufacture.Core.Reports.SubcontractReports;
-using TelriDor.Web.ReportModules.Common;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMaterial.Line
 {

@@ -1,7 +1,5 @@
 using TelriDor;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.ServiceProvider;
-using TelriDor.Web.CoreModules.User;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
@@ -9,7 +7,6 @@ using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web;
 using TelriDor.Web.Config;
 using JalviTec.ORM;
-using TelriDor.Web.Manufacture.Core.Services;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMaterial.Tree
 {

@@ -1,10 +1,7 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Resource;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.CoreModules.UI.Menus;
-using TelriDor.Web.Excel.Service;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Models;

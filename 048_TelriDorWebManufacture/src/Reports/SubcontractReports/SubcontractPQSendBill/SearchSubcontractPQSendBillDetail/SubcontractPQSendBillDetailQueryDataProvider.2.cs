@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;

@@ -1,26 +1,16 @@
-using Galbenia.Core;
-using Galbenia.Extensions;
 using Galbenia.Dependency;
 using DapperExtensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.BasicConfig;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Excel.Service;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.BasicConfig;
 using ReportEngine.Common;
 using System;
 using TelriDor.Web.Logger;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.CoreModules.UI.DataDictionary.Service;
-using TelriDor.Web.CoreModules.UI.ReportColumnSetting;
-using TelriDor.Web.CoreModules.UI.ReportColumnSetting.Service;
 using TelriDor.Web.Manufacture.Core;
 using System.Data;
-using TelriDor.Web.Utilities;
-using TelriDor.Web.Core.BasicConfigs;
 using TelriDor.Web.CommonModules;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendBill.SearchSubcontractPQSendBillDetail

@@ -7,6 +7,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPlan.Line
 {

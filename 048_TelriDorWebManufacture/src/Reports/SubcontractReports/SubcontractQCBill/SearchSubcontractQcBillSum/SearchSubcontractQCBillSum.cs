@@ -1,14 +1,11 @@
 using System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Utilities;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UI;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.LogModules;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 

@@ -5,8 +5,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
 using System.Data;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Reports;
-using TelriDor.Web.BillPublicService.StockTotal;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractStockTotal.Tree
 {

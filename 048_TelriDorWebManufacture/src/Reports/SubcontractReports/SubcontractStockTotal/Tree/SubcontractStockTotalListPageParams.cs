@@ -4,8 +4,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.CoreModules.BaseInfo;
-using TelriDor.Web.CoreModules.Enums;
 using TelriDor.Web.CoreModules.UI;
 using Galbenia.Web.Script.UI;
 
