@@ -17,5 +17,13 @@ namespace Galbenia.Web.Script
         public string DataField { get; set; }
 
         public object Value { get; set; }
+
+        /// <summary>
+        /// The item for a field; without a value the field is summed over the data.
+        /// </summary>
+        public static SummaryItem Create(string dataField, object value = null)
+        {
+            return new SummaryItem(dataField, value);
+        }
     }
 }

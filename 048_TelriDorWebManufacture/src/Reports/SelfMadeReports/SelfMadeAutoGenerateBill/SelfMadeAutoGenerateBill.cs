@@ -40,7 +40,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeAutoGenerateB
             else if(pageParams.BillType == 729)
             {
                 Context["title"] = "生成质检退回通知单";
-                Entity = publicAppService.GetGeBillRecord(BillType.质检退回通知单, pageParams.PageID, SessionManager.EID);
+                Entity = publicAppService.GetGeBillRecord(BillType.SELFMADE_REJECTBILL_VCHTYPE, pageParams.PageID, SessionManager.EID);
             }
             else if (pageParams.BillType == 727)
             {

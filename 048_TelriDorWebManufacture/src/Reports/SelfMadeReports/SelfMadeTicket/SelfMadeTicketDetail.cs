@@ -42,7 +42,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTicket
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && UserConfigSetting.Costing != 1;
             Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && UserConfigSetting.Costing != 1;
             Context["isPrint"] = LimitSetting.LIMIT_SELFMADETICKETDETAIL_PRINT;
-            Context["billtype"] = BillType.SelfMadeTicket;
+            Context["billtype"] = BillType.SELFMADE_TICKET_VCHTYPE;
             Context["isauditbill"] = LimitSetting.LIMIT_AUDIT_SELFMADETICKET;
             Context["isdeletebill"] = LimitSetting.LIMIT_SELFMADETICKET_BILL_DELETE;
             Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber && UserConfigSetting.Costing != 1;
@@ -176,7 +176,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTicket
                             dto.UserDefineIndex = udi;
                             var udd = dbContext.Query<UserDefineBillDetailDto>("select BillNumberID, BillType, UD1 as BillDIY_UD1, UD2 as BillDIY_UD2, UD3 as BillDIY_UD3, UD4 as BillDIY_UD4, UD5 as BillDIY_UD5, UD6 as BillDIY_UD6, UD7 as BillDIY_UD7, UD8 as BillDIY_UD8, UD9 as BillDIY_UD9,\r\nUD10 as BillDIY_UD10, UD11 as BillDIY_UD11, UD12 as BillDIY_UD12, UD13 as BillDIY_UD13, UD14 as BillDIY_UD14, UD15 as BillDIY_UD15, UD16 as BillDIY_UD16, UD17 as BillDIY_UD17, UD18 as BillDIY_UD18, UD19 as BillDIY_UD19, UD20 as BillDIY_UD20, UD21 as BillDIY_UD21, UD22 as BillDIY_UD22, UD23 as BillDIY_UD23,\r\nUD24 as BillDIY_UD24, UD25 as BillDIY_UD25, UD26 as BillDIY_UD26, UD27 as BillDIY_UD27, UD28 as BillDIY_UD28, UD29 as BillDIY_UD29, UD30 as BillDIY_UD30, UD31 as BillDIY_UD31, UD32 as BillDIY_UD32, UD33 as BillDIY_UD33, UD34 as BillDIY_UD34, UD35 as BillDIY_UD35, UD36 as BillDIY_UD36, UD37 as BillDIY_UD37,\r\nUD38 as BillDIY_UD38, UD39 as BillDIY_UD39, UD40 as BillDIY_UD40, UD41 as BillDIY_UD41, UD42 as BillDIY_UD42, UD43 as BillDIY_UD43, UD44 as BillDIY_UD44, UD45 as BillDIY_UD45, UD46 as BillDIY_UD46, UD47 as BillDIY_UD47, UD48 as BillDIY_UD48, UD49 as BillDIY_UD49, UD50 as BillDIY_UD50\r\nFROM Bill_SelfMadeTicketBill_UserDefine WHERE billnumberid = @billnumberid and billtype = @billtype", new { dto.BillNumberID, dto.BillType }, null, true).ToList();
                             dto.UserDefineDetail = udd;
-                            DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto> db = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto, BillType.SelfMadeTicket);
+                            DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto> db = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto, BillType.SELFMADE_TICKET_VCHTYPE);
                             IBillAuditingProvider billAuditingProvider = IocInstance.Resolve<IBillAuditingProvider>("");
                             // A new AutoMapper configuration is built for every ticket. It maps
                             // the save dto, its details and the user-defined header and detail
@@ -213,21 +213,21 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTicket
                             // NotAudit status on a bill that was not NotAudit each add one message
                             // and skip auditing.
                             var output = billmanage.SaveWithNull(db);
-                            if (output.Result != null && output.Result.Type == MsgType.OK)
+                            if (output.Result != null && output.Result.Type == MsgType.WithOk)
                             {
                                 if (dto.TenantId == 0)
                                 {
                                     dto.TenantId = SessionManager.TenantId;
                                 }
                                 dto.CurrentEID = SessionManager.EID;
-                                DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto> mapper = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto, BillType.SelfMadeTicket);
+                                DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto> mapper = new DefaultBillObjectMapper<SelfMadeTicketBillIndex_SaveDto>(dto, BillType.SELFMADE_TICKET_VCHTYPE);
                                 var auditingOutput = manage.Auditing(mapper);
                                 if (auditingOutput.Errors != null && auditingOutput.Errors.Count > 0)
                                 {
                                     list.Add(auditingOutput.Errors[0].ErrorMessage);
                                 }
                             }
-                            else if (output.Result != null && output.Result.Type == MsgType.Error)
+                            else if (output.Result != null && output.Result.Type == MsgType.WithError)
                             {
                                 list.Add("【" + dto.BillCode + "】审核失败！" + output.Result.Message);
                             }

@@ -81,7 +81,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTransfer
             bool isLock = System.Threading.Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5));
             if (!isLock)
             {
-                retValue.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                retValue.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return retValue;
             }
 
@@ -96,7 +96,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTransfer
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
-                retValue.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = ex.Message });
+                retValue.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = ex.Message });
                 return retValue;
             }
             finally
@@ -123,21 +123,21 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTransfer
             bool isLock = System.Threading.Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5));
             if (!isLock)
             {
-                retValue.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                retValue.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return retValue;
             }
             try
             {
                 var bll = IocInstance.Resolve<ISelfMadeQCRejectAppService>("");
                 // The service is bound to the quality-reject bill type before the batch is saved.
-                bll.Bind(BillType.SELFMADEQUALREJECT, null);
+                bll.Bind(BillType.SELFMADE_REJECTBILL_VCHTYPE, null);
                 retValue =  bll.BatchSelfMadeQCRejectBillGenerateSave(input);
                 return retValue;
             }
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
-                retValue.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = ex.Message });
+                retValue.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = ex.Message });
                 return retValue;
             }
             finally

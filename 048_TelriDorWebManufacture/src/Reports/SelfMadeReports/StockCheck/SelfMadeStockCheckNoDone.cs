@@ -91,14 +91,14 @@ left join Bas_PType_Unit_Assist pua on pu.UId=pua.UId and pua.pid=p.PID ");
                 strSql = strSql.Replace("#orderstr", "UserCode ");
             }
             p.Add("@wid", queryParams.Wid);
-            p.Add("@eid", Galbenia.Web.SessionManager.EID);
+            p.Add("@eid", TelriDor.Web.SessionManager.EID);
             p.Add("@startdate", queryParams.startdate);
             p.Add("@enddate", queryParams.enddate);
 
             using (IDbContext db = DbContextFactory.Create())
             {
                 //统计行数，用于分页显示
-                IHashObject o = db.SelectFirstRow("select count(*) as num,sum(kqty) kqty from (" + strSql.ToString() + ")t", p, null, 3600, commandexpandVars: true);
+                IHashObject o = db.SelectFirstRow("select count(*) as num,sum(kqty) kqty from (" + strSql.ToString() + ")t", p, null, 3600);
                 SetItemCount(o.GetValue<int>("num", 0));
 
 
@@ -112,7 +112,7 @@ left join Bas_PType_Unit_Assist pua on pu.UId=pua.UId and pua.pid=p.PID ");
 
                 // ROW_NUMBER is 1-based and first is a zero-based offset, so first = 20 and count
                 // = 10 returns rows 21 to 30.
-                return db.QueryDataTable("select * from (" + strSql.ToString() + ")t where r between @first+1 and @first+@count", p, cmdTimeout: 3600, expandVars: true);
+                return db.QueryDataTable("select * from (" + strSql.ToString() + ")t where r between @first+1 and @first+@count", p, commandTimeout: 3600);
             }
         }
 
@@ -206,7 +206,7 @@ left join Bas_PType_Unit_Assist pua on pu.UId=pua.UId and pua.pid=p.PID ");
             var rlt = new TelriDor.Web.CoreModules.UI.ReportCommon.PageParam.BillOutput();
             var check =
                   new SqlDbParameters();
-            check.Add("@chvOperatorID", Galbenia.Web.SessionManager.EID);
+            check.Add("@chvOperatorID", TelriDor.Web.SessionManager.EID);
             check.Add("@chvPTypeID", pageparam.Pid);
             check.Add("@chvWTypeID", pageparam.Wid);
             check.Add("@chvStartDate", pageparam.startdate);
@@ -225,7 +225,7 @@ left join Bas_PType_Unit_Assist pua on pu.UId=pua.UId and pua.pid=p.PID ");
                 try
                 {
 
-                    var result = db.QueryDataTable("GP_UnSelfCheck_AutoCreate", check, cmdType: System.Data.CommandType.StoredProcedure, expandVars: true);
+                    var result = db.QueryDataTable("GP_UnSelfCheck_AutoCreate", check, commandType: System.Data.CommandType.StoredProcedure);
                     // The output values are read without the @ prefix used when they were added.
                     bcode = check.Get<string>("strReturnBillCode");
                     returnvalue = check.Get<int>("returnvalue");

@@ -113,7 +113,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
             p.Add("@billNumberid", dto.BillNumberID);
             p.Add("@startdate", dto.StartDate);
             p.Add("@enddate", dto.EndDate);
-            p.Add("@eid", Galbenia.Web.SessionManager.EID);
+            p.Add("@eid", TelriDor.Web.SessionManager.EID);
             // The three output parameters are read back after the procedure call; their seed
             // values are placeholders that the procedure overwrites.
             p.Add("@bcode", string.Empty, DbType.String, ParameterDirection.Output);
@@ -132,7 +132,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
             {
                 try
                 {
-                    db.QueryDataTable("Gp_AutoSelfMadePanDianDraft", p, cmdType: System.Data.CommandType.StoredProcedure, expandVars: true);
+                    db.QueryDataTable("Gp_AutoSelfMadePanDianDraft", p, commandType: System.Data.CommandType.StoredProcedure);
 
                     bcode = p.Get<string>("@bcode");
                     autocount = p.Get<string>("@autocount");
@@ -228,7 +228,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
                                 }, false);
                 // A non-success result takes priority; the first validation error is reported only
                 // when the result is absent or successful.
-                if (output.Result != null && output.Result.Type != MsgType.success)
+                if (output.Result != null && output.Result.Type != MsgType.WithOk)
                 {
                     string text = output.Result.Message;
                     HashObject ht = new HashObject() { { "msg", "【" + dto.BillCode + "】" + text } };
@@ -410,7 +410,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
 
             SqlDbParameters p = new SqlDbParameters();
             p.Add("@wids", dto.WIDs);
-            p.Add("@OperatoreId", Galbenia.Web.SessionManager.EID);
+            p.Add("@OperatoreId", TelriDor.Web.SessionManager.EID);
             p.Add("@Ip", BillOperationLogHandler.GetIP());
             db.Execute(builder.ToString(), p, db.Transaction);
         }

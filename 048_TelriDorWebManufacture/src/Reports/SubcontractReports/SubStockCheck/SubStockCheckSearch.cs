@@ -7,7 +7,7 @@ using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.BusinessLog.BillOperationLogHandler;
+using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
@@ -101,7 +101,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubStockCheck
                 }
                 catch (Exception ex)
                 {
-                    base.Log.Log(TelriDor.LogLevel.FATAL, ex.Message, ex);
+                    base.Log.Log(TelriDor.LogLevel.Fatal, ex.Message, ex);
                     // The original exception is logged and then replaced, so the caller sees only
                     // the generic message.
                     throw new Exception("执行盘点处理出错！");
@@ -241,9 +241,9 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubStockCheck
                 var buss = new BillDeleteService();
                 var resultInfo = buss.DoDeleteBill(deletePageParam, false);
 
-                // A message of any type other than NULL counts as a failure, and it takes priority
+                // A message of any type other than WithOk counts as a failure, and it takes priority
                 // over the Errors list.
-                if (resultInfo.Result != null && resultInfo.Result.Type != MsgType.NULL)
+                if (resultInfo.Result != null && resultInfo.Result.Type != MsgType.WithOk)
                 {
                     var msg = resultInfo.Result.Message;
                     var hasErr = new HashObject();

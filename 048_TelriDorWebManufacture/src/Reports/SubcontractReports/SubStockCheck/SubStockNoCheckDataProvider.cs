@@ -21,7 +21,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubStockCheck
         ReportSpDataSource<SubStockNoCheckParam>
     {
         public SubStockNoCheckDataProvider(SubStockNoCheckParam param)
-            : base(ConnectionUtils.GetSessionConnectionString, param, useGridSetting: false)
+            : base(ConnectionUtils.GetSessionConnectionString, param)
         {
 
         }

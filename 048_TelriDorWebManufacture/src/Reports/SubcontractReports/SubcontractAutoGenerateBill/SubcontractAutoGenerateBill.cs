@@ -25,20 +25,20 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractAutoGen
             // Only the three listed bill types load a saved record; any other type falls through
             // with null.
             IHashObject result = null;
-            if (pageParams.BillType == (int)BillType.SubcontractCompletedAcceptance)
+            if (pageParams.BillType == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
             {
                 Context["title"] = ("生成完工验收单");
-                result = publicAppService.GetGeBillRecord(BillType.SubcontractCompletedAcceptance, pageParams.PageID, SessionManager.EID);
+                result = publicAppService.GetGeBillRecord(BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, pageParams.PageID, SessionManager.EID);
             }
-            else if (pageParams.BillType == (int)BillType.QualityInspectionTaskReturnNoteNumb)
+            else if (pageParams.BillType == (int)BillType.SUBCONTRACT_REJECTBILL_VCHTYPE)
             {
                 Context["title"] = ("生成质检退回通知单");
-                result = publicAppService.GetGeBillRecord(BillType.QualityInspectionTaskReturnNoteNumb, pageParams.PageID, SessionManager.EID);
+                result = publicAppService.GetGeBillRecord(BillType.SUBCONTRACT_REJECTBILL_VCHTYPE, pageParams.PageID, SessionManager.EID);
             }
-            else if (pageParams.BillType == (int)BillType.SubcontractCheckingRetun)
+            else if (pageParams.BillType == (int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE)
             {
                 Context["title"] = ("生成委外加工送检单");
-                result = publicAppService.GetGeBillRecord(BillType.SubcontractCheckingRetun, pageParams.PageID, SessionManager.EID);
+                result = publicAppService.GetGeBillRecord(BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE, pageParams.PageID, SessionManager.EID);
             }
             // With no saved record, a default entity with a grid count of 100 is used so the page
             // still has a value to show.

@@ -91,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
             // error row instead of blocking the request.
             if (!Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5)))
             {
-                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return data;
             }
             try
@@ -104,7 +104,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
-                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = ex.Message });
+                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = ex.Message });
                 return data;
             }
             finally
@@ -115,7 +115,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
                 {
                     // Original key names are kept so the stored record uses the same field names
                     // as the input object.
-                    var inputObj = input.ToHashObject(keepOriginalKeyName: true);
+                    var inputObj = input.ToHashObject(lowerproperty: false);
                     PublicAppService.SetGenPQBillRecord(inputObj);
                 }
 
@@ -137,7 +137,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
             var data = new List<GenBillOutputPro>();
             if (!Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5)))
             {
-                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return data;
             }
             try
@@ -146,14 +146,14 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
 
                 // The service is bound to the department subcontract return bill type before the
                 // batch save, so the generated bills get that type.
-                service.Bind(BillType.委外退货单_部门);
+                service.Bind(BillType.SUBCONTRACT_REJECTBILL_VCHTYPE);
                 data = service.BatchSubcontractQCRejectBillGenerateSave(input);
                 return data;
             }
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
-                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = ex.Message });
+                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = ex.Message });
                 return data;
             }
             finally
@@ -161,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
                 // As with receive bills, the record is written even when generation threw.
                 if (input.Record)
                 {
-                    var inputObj = input.ToHashObject(keepOriginalKeyName: true);
+                    var inputObj = input.ToHashObject(lowerproperty: false);
                     PublicAppService.SetGenPQBillRecord(inputObj);
                 }
 

@@ -85,7 +85,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeCosts.Tree
             DataTable results;
             using (var dbContext = IocInstance.Resolve<TelriDor.DbConnection.IDbContextFactory>().Create())
             {
-                results = dbContext.QueryDataTable("Web_Query_SelfMadeCostsTree", inputParamers, timeOut: 120);
+                results = dbContext.QueryDataTable("Web_Query_SelfMadeCostsTree", inputParamers, commandTimeout: 120);
             }
             // Cleared first so that totals from an earlier page or filter never carry over when
             // the new query returns no rows.

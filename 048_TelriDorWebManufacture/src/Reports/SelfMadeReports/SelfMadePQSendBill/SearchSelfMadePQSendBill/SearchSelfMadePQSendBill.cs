@@ -97,7 +97,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
                         };
                         var deleteResult = s.DoDeleteBill(param, false);
                         // A null Result counts as success.
-                        if (deleteResult.Result != null && deleteResult.Result.Type == MsgType.Error)
+                        if (deleteResult.Result != null && deleteResult.Result.Type == MsgType.WithError)
                         {
                             ++errorcount;
                             // Prefixes the bill code in brackets unless the message already
@@ -122,11 +122,11 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
                 // BillInfos.Count minus all errors, including earlier ones.
                 if (errorcount == 0)
                 {
-                    return ThrowBillResultOutput(MsgType.Correct, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), list);
+                    return ThrowBillResultOutput(MsgType.WithOk, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), list);
                 }
                 else
                 {
-                    return ThrowBillResultOutput(MsgType.Error, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), list);
+                    return ThrowBillResultOutput(MsgType.WithError, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), list);
                 }
 
             }
@@ -158,7 +158,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
             {
                 HashObject jobj = input.ToHashObject(false, true);
                 // Records under the QC bill type, overriding whatever the input carried.
-                jobj["billtype"] = BillType.SelfMadeQCBill;
+                jobj["billtype"] = BillType.SELFMADE_QCBILL_VCHTYPE;
                 this.PublicAppService.SetGenPQBillRecord(jobj);
             }
             return result;

@@ -34,7 +34,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
             
             // Must be set before the data source is built on the next lines, since the provider
             // keeps this same parameter object.
-            pageParams.BillType = (int)TelriDor.Web.Models.BillType.SELFMADEPQSENDBILL;
+            pageParams.BillType = (int)TelriDor.Web.Models.BillType.SELFMADE_PQSENDBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["isDelete"] = LimitSetting.LIMIT_SELFMADE_PQSEND_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
@@ -59,7 +59,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
             {
                 genBillResults.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.GENERATED_FAILED,
+                    Result = GenBillOutputStatus.Fail,
                     data = "参数不能为空"
                 });
                 return genBillResults;
@@ -77,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
                 var hashObj = input.ToHashObject(false, true);
                 // Recorded under the quality-check bill type, not the submission bill type of this
                 // page.
-                hashObj["billtype"] = TelriDor.Web.Models.BillType.SELFMADEQCBILL;
+                hashObj["billtype"] = TelriDor.Web.Models.BillType.SELFMADE_QCBILL_VCHTYPE;
                 PublicAppService.SetGenPQBillRecord(hashObj);
             }
             return genBillResults;

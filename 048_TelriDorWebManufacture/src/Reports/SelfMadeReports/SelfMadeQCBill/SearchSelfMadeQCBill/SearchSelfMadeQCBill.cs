@@ -43,7 +43,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
         {
             // Bill type is fixed here, so whatever the client sends for BillType is overwritten
             // before the data provider is built.
-            pageParams.BillType = (int)BillType.SelfMadeQC;
+            pageParams.BillType = (int)BillType.SELFMADE_QCBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["isDelete"] = LimitSetting.LIMIT_SELFMADE_QC_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
@@ -89,7 +89,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
                         var entity = new BillDeleteService.BillAuditDeletePageParam()
                         {
                             BillNumberId = item.BillNumberID,
-                            BillType = BillType.SelfMadeQC,
+                            BillType = BillType.SELFMADE_QCBILL_VCHTYPE,
                             BillCode = item.BillCode,
                             Draft = 0
                         };
@@ -97,7 +97,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
                         // A null Result is taken as success and adds nothing to errorcount.
                         if (backstate.Result != null)
                         {
-                            if (backstate.Result.Type == MsgType.Failed)
+                            if (backstate.Result.Type == MsgType.WithError)
                             {
                                 errorcount++;
                                 // The bill code is prefixed in brackets unless the message already
@@ -124,10 +124,10 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
                 // shown.
                 if (errorcount == 0)
                 {
-                    return ThrowBillResultOutput(MsgType.Success, "已有{0}张单据删除成功！".F((bills.BillInfos.Count - errorcount).ToString()), errors);
+                    return ThrowBillResultOutput(MsgType.WithOk, "已有{0}张单据删除成功！".F((bills.BillInfos.Count - errorcount).ToString()), errors);
 
                 }
-                return ThrowBillResultOutput(MsgType.Failed, "已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！".F((bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), errors);
+                return ThrowBillResultOutput(MsgType.WithError, "已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！".F((bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), errors);
             }
         }
         /*------------------批量删除(end)------------------*/
@@ -146,7 +146,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             {
                 backlist.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = "获取锁失败，请重新选择后重试"
                 });
                 return backlist;
@@ -162,7 +162,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
                 Log.Error(exp.Message);
                 backlist.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = exp.Message
                 });
                 return backlist;
@@ -194,7 +194,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             {
                 backlist.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = "获取锁失败，请重新选择后重试"
                 });
                 return backlist;
@@ -205,7 +205,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
                 var selfMadeRejectAppService = IocInstance.Resolve<ISelfMadeQCRejectAppService>("");
                 // The service is bound to the reject bill type before generation; the receipt path
                 // does no such binding.
-                selfMadeRejectAppService.Bind(BillType.SelfMadeQCReject, null);
+                selfMadeRejectAppService.Bind(BillType.SELFMADE_REJECTBILL_VCHTYPE, null);
                 backlist = selfMadeRejectAppService.BatchSelfMadeQCRejectBillGenerateSave(input);
                 return backlist;
             }
@@ -214,7 +214,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
                 Log.Error(exp.Message);
                 backlist.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = exp.Message
                 });
                 return backlist;

@@ -51,7 +51,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             base.Initialize();
             
 
-            pageParams.BillType = (int)BillType.SelfMadeQCBill;
+            pageParams.BillType = (int)BillType.SELFMADE_QCBILL_VCHTYPE;
             Context["billtype"]     = pageParams.BillType;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
             Context["enddate"] = UserConfigSetting.NowDate;
@@ -76,7 +76,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             bool flag = Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5));
             if (!flag)
             {
-                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return result;
             }
 
@@ -91,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             catch (Exception e)
             {
                 this.Log.Error(e.Message);
-                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Error, data = e.Message });
+                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = e.Message });
                 return result;
             }
             finally
@@ -118,7 +118,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             bool flag = Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5));
             if (!flag)
             {
-                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return result;
             }
 
@@ -127,14 +127,14 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
                 ISelfMadeQCRejectAppService appService = IocInstance.Resolve<ISelfMadeQCRejectAppService>("");
                 // The rejection service is bound to the rejection bill type before saving; the
                 // receipt service needs no such step.
-                appService.Bind(BillType.SelfMadeQCRejectBill);
+                appService.Bind(BillType.SELFMADE_REJECTBILL_VCHTYPE);
                 result = appService.BatchSelfMadeQCRejectBillGenerateSave(input);
                 return result;
             }
             catch (Exception e)
             {
                 this.Log.Error(e.Message);
-                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Error, data = e.Message });
+                result.Add(new GenBillOutputPro() { Result = GenBillOutputStatus.Fail, data = e.Message });
                 return result;
             }
             finally
@@ -463,7 +463,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
         public override string reportName()
         {
             // Returns the numeric bill type as text, not a display title.
-            return ((int)BillType.SelfMadeQCBill).ToString();
+            return ((int)BillType.SELFMADE_QCBILL_VCHTYPE).ToString();
         }
         public override string GetReportType()
         {

@@ -19,7 +19,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
     {
         public override void Initialize()
         {
-            pageParams.BillType = (int)BillType.SelfMadeQC;
+            pageParams.BillType = (int)BillType.SELFMADE_QCBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["IfDoubleUnit"] = UserConfigSetting.DoubleUnit;
             Context["startdate"] = UserConfigSetting.MothFirstDay;

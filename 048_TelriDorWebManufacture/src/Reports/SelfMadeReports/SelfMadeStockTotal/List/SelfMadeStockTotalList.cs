@@ -146,7 +146,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.Li
                 }
                 else
                 {
-                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), DigitType.Rate) + dr["bufullname"];
+                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), DigitType.TranslateRate) + dr["bufullname"];
                 }
 
                 // Rows with a non-zero sonnum have all unit text cleared, whatever the double-unit

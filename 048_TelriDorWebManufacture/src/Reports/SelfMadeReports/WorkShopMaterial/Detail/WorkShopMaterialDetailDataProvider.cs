@@ -267,7 +267,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Deta
             DataTable dt = null;
             using (var db = DbContextFactory.Create())
             {
-                dt = db.QueryDataTable("Gp_GetPreDateQtyOrTotal", param, commandType: CommandType.StoredProcedure, openCloseConn: true);
+                dt = db.QueryDataTable("Gp_GetPreDateQtyOrTotal", param, commandType: CommandType.StoredProcedure, retainConnectionOpenAfterCommand: false);
             }
             if (dt.Rows != null && dt.Rows.Count > 0)
             {

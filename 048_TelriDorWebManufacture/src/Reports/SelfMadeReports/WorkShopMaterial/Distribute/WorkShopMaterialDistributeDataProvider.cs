@@ -45,7 +45,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Dist
             DataTable dt = null;
             using (var db = DbContextFactory.Create())
             {
-                dt = db.QueryDataTable("Web_WorkShopStockDistribute", param, commandType: CommandType.StoredProcedure, openCloseConn: true);
+                dt = db.QueryDataTable("Web_WorkShopStockDistribute", param, commandType: CommandType.StoredProcedure, retainConnectionOpenAfterCommand: false);
             }
             return dt;
         }

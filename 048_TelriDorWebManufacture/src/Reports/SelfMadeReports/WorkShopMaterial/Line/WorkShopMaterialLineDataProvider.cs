@@ -115,7 +115,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Line
                 // left empty.
                 if (sonnum == 0 && stockunitfullname != "" && baseunitfullname != "" && rate != 0)
                 {
-                    r["dwgx"] = "1" + stockunitfullname + "=" + rate.FormaDigit(DigitType.Count) + baseunitfullname;
+                    r["dwgx"] = "1" + stockunitfullname + "=" + rate.FormaDigit(DigitType.TranslateRate) + baseunitfullname;
                 }
                 else
                 {

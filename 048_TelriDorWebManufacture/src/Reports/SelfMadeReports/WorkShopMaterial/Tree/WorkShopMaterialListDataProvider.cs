@@ -102,7 +102,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Tree
                 // non-zero; otherwise the cell is empty.
                 if (sonnum == 0 && kufullname != "" && bufullname != "" && rate != 0)
                 {
-                    dr["dwgx"] = "1" + kufullname + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(rate, DigitType.Amount) + bufullname;
+                    dr["dwgx"] = "1" + kufullname + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(rate, DigitType.TranslateRate) + bufullname;
                 }
                 else
                 {

@@ -23,8 +23,8 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMateria
             Context["isPrint"] = LimitSetting.LIMIT_SUBCONTRACTMATERIALLIST_PRINT;
             // Batch columns show for any costing method except moving average, and for moving
             // average only when goods numbers, valid dates or production dates are in use.
-            Context["isshowbitch"] = UserConfigSetting.Costing != TelriDor.Web.BasicConfigModules.Common.EnumUtils.MedthodValue.MovingAverage
-            || UserConfigSetting.Costing ==  TelriDor.Web.BasicConfigModules.Common.EnumUtils.MedthodValue.MovingAverage
+            Context["isshowbitch"] = UserConfigSetting.Costing != (int)TelriDor.Web.Models.CostType.移动加权
+            || UserConfigSetting.Costing ==  (int)TelriDor.Web.Models.CostType.移动加权
             && (UserConfigSetting.IifUseGoodsNumber || UserConfigSetting.IfUseValidDate || UserConfigSetting.IfUseProduceDate);
             Context["isusedoubleunit"] = UserConfigSetting.DoubleUnit;
         }

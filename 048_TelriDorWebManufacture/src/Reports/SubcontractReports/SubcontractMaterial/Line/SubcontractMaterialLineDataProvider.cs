@@ -106,7 +106,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMateria
                 {
                     // Builds the unit relation text, e.g. rate 12 gives "1" + large unit + "=12" +
                     // base unit, with 12 formatted by the unit-digit setting.
-                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), TelriDor.DigitType.Unit) + dr["bufullname"];
+                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), TelriDor.DigitType.TranslateRate) + dr["bufullname"];
                 }
 
                 // Rows with a non-zero sonnum have every unit field emptied, overriding the text

@@ -109,7 +109,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMateria
                 {
                     // Builds the unit relation text, e.g. rate 12 with units box and piece gives
                     // "1box=12piece" once the rate is formatted with its configured digits.
-                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), DigitType.Rate) + dr["bufullname"];
+                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), DigitType.TranslateRate) + dr["bufullname"];
                 }
                 // Rows with a non-zero sonnum show no unit text at all; this runs after the
                 // relation is built, so it overrides it.

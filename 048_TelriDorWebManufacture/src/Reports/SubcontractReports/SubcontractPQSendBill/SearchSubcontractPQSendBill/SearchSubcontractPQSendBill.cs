@@ -2,7 +2,6 @@ using Galbenia.Dependency;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using DapperExtensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.BillHelper;
@@ -17,9 +16,6 @@ using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQC.Dtos;
-using ReportEngine.Common;
-using ReportEngine.Excel;
-using ReportEngine.Pdf;
 using TelriDor.Web.BillPublicService.Common;
 using System;
 using System.Collections.Concurrent;
@@ -42,7 +38,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
         public override void Initialize()
         {
             base.Initialize();
-            Context["billtype"] = (int)BillType.SubcontractPQSend;
+            Context["billtype"] = (int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE;
             Context["isDelete"] = LimitSetting.LIMIT_SUBCONTRACT_PQSEND_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
             Context["enddate"] = UserConfigSetting.NowDate;
@@ -87,7 +83,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
                         var service = new BillDeleteService.BillAuditDeletePageParam()
                         {
                             BillNumberId = b.BillNumberID,
-                            BillType = BillType.SubcontractPQSend,
+                            BillType = BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE,
                             BillCode = b.BillCode,
                             Draft = 0,
                         };
@@ -96,7 +92,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
                         var bill = method.DoDeleteBill(service, false);
                         if (bill.Result != null)
                         {
-                            if (bill.Result.Type == MsgType.Failure)
+                            if (bill.Result.Type == MsgType.WithError)
                             {
                                 errorcount++;
                                 // The bill code is prefixed in 【】 only when the message does not
@@ -124,11 +120,11 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
                 {
                     // The success count is the total minus errorcount; with 5 bills, 2 failures
                     // and errorcount passed as 0, the message reads 3 succeeded and 2 failed.
-                    return ThrowBillResultOutput(MsgType.Successful, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), msgs);
+                    return ThrowBillResultOutput(MsgType.WithOk, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), msgs);
                 }
                 else
                 {
-                    return ThrowBillResultOutput(MsgType.Failure, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), msgs);
+                    return ThrowBillResultOutput(MsgType.WithError, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), msgs);
                 }
             }
         }
@@ -145,7 +141,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
             if (input == null || input.GenQCBillParams == null || !input.GenQCBillParams.Any())
             {
                 genBillOutputProList.Add(
-                    new GenBillOutputPro { Result = GenBillOutputStatus.NoInfoOutput, data = "没有可供生成的单据！请重试！" }
+                    new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "没有可供生成的单据！请重试！" }
                 );
                 return genBillOutputProList;
             }
@@ -165,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
             if (input.Record)
             {
                 var tempObject = input.ToHashObject(false);
-                tempObject["billtype"] = BillType.SubcontractQC;
+                tempObject["billtype"] = BillType.SUBCONTRACT_QCBILL_VCHTYPE;
                 PublicAppService.SetGenPQBillRecord(tempObject);
             }
             return genBillOutputProList;

@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using DapperExtensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;

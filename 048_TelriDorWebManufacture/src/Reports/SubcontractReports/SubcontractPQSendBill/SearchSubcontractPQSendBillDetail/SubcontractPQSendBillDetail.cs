@@ -35,7 +35,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
 
             // BillType is set before the data provider is built, because the provider receives the
             // same pageParams object.
-            pageParams.BillType = (int)BillType.SubcontractPQSend;
+            pageParams.BillType = (int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["isDelete"] = LimitSetting.LIMIT_SUBCONTRACT_PQSEND_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
@@ -61,7 +61,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
             if (input == null || input.GenQCBillParams == null || !input.GenQCBillParams.Any())
             {
                 genBillOutputProList.Add(
-                    new GenBillOutputPro { Result = GenBillOutputStatus.NoInfoOutput, data = "参数不能为空" }
+                    new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "参数不能为空" }
                 );
                 return genBillOutputProList;
             }
@@ -80,7 +80,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
             if (input.Record)
             {
                 var tempObject = input.ToHashObject(false);
-                tempObject["billtype"] = BillType.SubcontractQC;
+                tempObject["billtype"] = BillType.SUBCONTRACT_QCBILL_VCHTYPE;
                 PublicAppService.SetGenPQBillRecord(tempObject);
             }
             return genBillOutputProList;

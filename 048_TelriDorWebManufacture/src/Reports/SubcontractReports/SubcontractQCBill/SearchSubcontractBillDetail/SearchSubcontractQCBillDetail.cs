@@ -114,7 +114,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
 
                 // The return bill service must be bound to its bill type before the batch save is
                 // called.
-                iSubcontractQCBillAppService.Bind(BillType.SubcontractQCRejectBill, null);
+                iSubcontractQCBillAppService.Bind(BillType.SUBCONTRACT_REJECTBILL_VCHTYPE, null);
                 // If the batch save throws, list still holds nothing from it, so the caller sees
                 // only the error entry.
                 list = iSubcontractQCBillAppService.BatchSubcontractQCRejectBillGenerateSave(input);

@@ -46,7 +46,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
 
         public override void Initialize()
         {
-            pageParams.BillType = (int) BillType.BuyPostQC;
+            pageParams.BillType = (int) BillType.SUBCONTRACT_QCBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["isDelete"] = LimitSetting.LIMIT_SUBCONTRACT_QC_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
@@ -94,14 +94,14 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
                         var deleteBill = new BillDeleteService.BillAuditDeletePageParam
                         {
                             BillNumberId = bill.BillNumberID,
-                            BillType = BillType.BuyPostQC,
+                            BillType = BillType.SUBCONTRACT_QCBILL_VCHTYPE,
                             BillCode = bill.BillCode,
                             Draft = 0
                         };
                         BillResultOutput deleteMsg = useOld.DoDeleteBill(deleteBill, false);
                         // A delete can fail without throwing, by returning an Error result. That
                         // case is counted the same way as a thrown BillHandleResultException.
-                        if (deleteMsg.Result != null && deleteMsg.Result.Type == MsgType.Error)
+                        if (deleteMsg.Result != null && deleteMsg.Result.Type == MsgType.WithError)
                         {
                             errorcount = errorcount + 1;
                             // The bill code is prefixed in brackets unless the message already
@@ -135,13 +135,13 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
                 // succeeds.
                 if (errorcount == 0)
                 {
-                    return ThrowBillResultOutput(MsgType.Ok,
+                    return ThrowBillResultOutput(MsgType.WithOk,
                         string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()),
                         msgs);
                 }
                 else
                 {
-                    return ThrowBillResultOutput(MsgType.Error,
+                    return ThrowBillResultOutput(MsgType.WithError,
                         string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！",
                             (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), msgs);
                 }
@@ -159,7 +159,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
             {
                 list.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = "获取锁失败，请重新选择后重试"
                 });
                 return list;
@@ -177,7 +177,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
                 Log.Error(e.Message);
                 list.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = e.Message
                 });
                 return list;
@@ -208,7 +208,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
             {
                 list.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = "获取锁失败，请重新选择后重试"
                 });
                 return list;
@@ -220,7 +220,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
                     IocInstance.Resolve<ISubcontractQCRejectBillAppService>("");
                 // The service is bound to the report bill type before the batch call, so the
                 // generated rejection bills take that type and not the page's BuyPostQC type.
-                billService.Bind(BillType.BuyPostQCReport, null);
+                billService.Bind(BillType.SUBCONTRACT_REJECTBILL_VCHTYPE, null);
                 list= billService.BatchSubcontractQCRejectBillGenerateSave(input);
                 return list;
             }
@@ -229,7 +229,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
                 Log.Error(e.Message);
                 list.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Error,
+                    Result = GenBillOutputStatus.Fail,
                     data = e.Message
                 });
                 return list;

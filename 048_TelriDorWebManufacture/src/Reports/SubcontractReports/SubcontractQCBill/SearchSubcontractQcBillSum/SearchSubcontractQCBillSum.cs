@@ -17,7 +17,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
         public override void Initialize()
         {
             // The summary report is fixed to BuyPostQC bills, whatever the client sends.
-            pageParams.BillType = (int) BillType.BuyPostQC;
+            pageParams.BillType = (int) BillType.SUBCONTRACT_QCBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["IfDoubleUnit"] = UserConfigSetting.DoubleUnit;
             Context["startdate"] = UserConfigSetting.MothFirstDay;

@@ -82,7 +82,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractStockTo
                 else
                 {
                     // Example: rate 12 between "box" and "pcs" gives "1box=12pcs".
-                    row["dwgx"] = "1" + row["kufullname"] + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["rate"]), TelriDor.DigitType.双计量单位换算系数) + row["bufullname"];
+                    row["dwgx"] = "1" + row["kufullname"] + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["rate"]), TelriDor.DigitType.TranslateRate) + row["bufullname"];
                 }
             }
             return dt;

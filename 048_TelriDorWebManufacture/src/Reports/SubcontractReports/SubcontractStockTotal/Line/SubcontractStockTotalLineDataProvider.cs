@@ -86,7 +86,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractStockTo
                     // with the rate formatted by the double-unit conversion digit setting. Because
                     // the next block can also blank bufullname, the order matters: the text is
                     // built before the names are cleared.
-                    row["dwgx"] = "1" + row["kufullname"] + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["rate"]), TelriDor.DigitType.双计量单位换算系数) + row["bufullname"];
+                    row["dwgx"] = "1" + row["kufullname"] + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["rate"]), TelriDor.DigitType.TranslateRate) + row["bufullname"];
                 }
 
                 // Rows with a nonzero sonnum show no unit text at all, overriding anything set

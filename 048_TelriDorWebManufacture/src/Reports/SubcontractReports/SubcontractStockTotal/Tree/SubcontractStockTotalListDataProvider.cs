@@ -48,7 +48,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractStockTo
            builder.Add("@BillType", queryParams.BillType); 
             using (var context = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>(ConnectionUtils.GetSessionConnectionString).Create())
             {
-                var reDt = context.QueryDataTable("Web_SearchSubcontractStockTotalList", builder.AsReadOnly(), null, null, CommandType.StoredProcedure);
+                var reDt = context.QueryDataTable("Web_SearchSubcontractStockTotalList", builder, null, null, CommandType.StoredProcedure);
                 // Changes reDt in place, so the table that is returned already has the unit text
                 // applied.
                 GetResultTable(reDt);
@@ -84,7 +84,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractStockTo
                 }
                 else
                 {
-                  item["dwgx"] = $"1{item["kufullname"]}={Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(item["rate"]), DigitType.Amount_7)}{item["bufullname"]}";
+                  item["dwgx"] = $"1{item["kufullname"]}={Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(item["rate"]), DigitType.TranslateRate)}{item["bufullname"]}";
                 }
 
                 if (Convert.ToDecimal(item["sonnum"]) != 0)
