@@ -819,5 +819,29 @@ namespace TelriDor.Web.Config
         /// 允许查看生态产品密码
         /// </summary>
         public static bool LIMIT_ECOLOGY_PRODUCT_PASSWORD { get { return GetValue(OperatorLimit.LIMIT_ECOLOGY_PRODUCT_PASSWORD); } }
+        /// <summary>
+        /// 生产齐套计算导出
+        /// </summary>
+        public static bool LIMIT_SELFMADE_COMPLETESET_EXPORT { get { return GetValue(OperatorLimit.LIMIT_SELFMADE_COMPLETESET_EXPORT); } }
+        /// <summary>
+        /// 生产齐套计算打印
+        /// </summary>
+        public static bool LIMIT_SELFMADE_COMPLETESET_PRINT { get { return GetValue(OperatorLimit.LIMIT_SELFMADE_COMPLETESET_PRINT); } }
+        /// <summary>
+        /// 库存齐套计算导出
+        /// </summary>
+        public static bool LIMIT_STOCK_COMPLETESET_EXPORT { get { return GetValue(OperatorLimit.LIMIT_STOCK_COMPLETESET_EXPORT); } }
+        /// <summary>
+        /// 库存齐套计算打印
+        /// </summary>
+        public static bool LIMIT_STOCK_COMPLETESET_PRINT { get { return GetValue(OperatorLimit.LIMIT_STOCK_COMPLETESET_PRINT); } }
+        /// <summary>
+        /// 委外齐套计算导出
+        /// </summary>
+        public static bool LIMIT_SUBCONTRACT_COMPLETESET_EXPORT { get { return GetValue(OperatorLimit.LIMIT_SUBCONTRACT_COMPLETESET_EXPORT); } }
+        /// <summary>
+        /// 委外齐套计算打印
+        /// </summary>
+        public static bool LIMIT_SUBCONTRACT_COMPLETESET_PRINT { get { return GetValue(OperatorLimit.LIMIT_SUBCONTRACT_COMPLETESET_PRINT); } }
     }
 }

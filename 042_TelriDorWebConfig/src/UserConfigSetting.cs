@@ -3597,6 +3597,13 @@ namespace TelriDor.Web.Config
         {
             get { return Setting.GetValue<string>("infosend", string.Empty); }
         }
+        /// <summary>
+        /// 使用BOM版本号（未设置时不用）
+        /// </summary>
+        public static bool EnableBomVersion
+        {
+            get { return Setting.GetValue<bool>("enablebomversion", false); }
+        }
         #endregion Static Field
     }
 }

@@ -73,5 +73,8 @@ namespace TelriDor.Web.Config
 
         /// <summary>The departments the user manages; "00000" is all of them.</summary>
         public static string PublicManDtyM => Setting.GetValue("publicmandtym", string.Empty);
+
+        /// <summary>Whether the user may see every workshop; otherwise only those it manages.</summary>
+        public static bool IsWTypeLimitAll => Setting.GetValue("iswtypelimitall", false);
     }
 }

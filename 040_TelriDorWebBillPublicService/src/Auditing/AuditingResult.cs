@@ -14,5 +14,8 @@ namespace TelriDor.Web.BillPublicService.Auditing
         NotMatchConditions = 3,
         Success = 1,
         WithAuditConfirm = 2,
+        // numbers not shown by the project
+        IfAccountHoldingPeriodVerify = 4050,
+        IfAuditingPeriodVerify = 4051,
     }
 }

@@ -83,9 +83,9 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SaleOrderMadeTrack
                 IHashObjectList CurrencyList = db.Select("SELECT cid,fullname as cfullname,rate FROM dbo.Ac_Currency WHERE Deleted = 0 order by sysrow desc");
 
                 // cid 0 has no matching rate; it stands for the option of no currency filter.
-                CurrencyList.Insert(0, new HashObject()
-                    .Add("cid", 0)
-                    .Add("cfullname", "所有币种"));
+                CurrencyList.Insert(0, new HashObject
+                    { { "cid", 0 },
+                    { "cfullname", "所有币种" } });
                 return CurrencyList;
             }
         }

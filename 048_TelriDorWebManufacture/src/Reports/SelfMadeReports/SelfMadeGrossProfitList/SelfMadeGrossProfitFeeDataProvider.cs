@@ -4,6 +4,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
+using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeGrossProfitList
 {

@@ -6,7 +6,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
-using ControlQuerier = Galbenia.Web.Script.ControlQuerier;
 using SummaryItemCollection = Galbenia.Web.Script.SummaryItemCollection;
 using IHashObject = Galbenia.Web.Script.IHashObject;
 

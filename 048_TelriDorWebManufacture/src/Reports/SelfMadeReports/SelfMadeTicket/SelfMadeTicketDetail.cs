@@ -196,8 +196,8 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTicket
                             // current audit fields.
                             if (!result.Result(AuditingResult.IfAccountHoldingPeriodVerify) && !result.Result(AuditingResult.IfAuditingPeriodVerify))
                             {
-                                dto.IfAudit = (int)IfAuditStatus.IsAudit;
-                                dto.IfAuditTrue = (int)IfAuditStatus.IsAudit;
+                                dto.IfAudit = (int)IfAuditStatus.AuditedPass;
+                                dto.IfAuditTrue = (int)IfAuditStatus.AuditedPass;
                                 dto.AuditTime = DateTime.Now;
                                 dto.Auditor = SessionManager.EID;
                             }
@@ -210,7 +210,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTicket
                             dto.CurrentEID = SessionManager.EID;
                             // The save must succeed before Auditing runs. Only an OK result goes
                             // on to the audit manager. An error result, validation errors, or a
-                            // NotAudit status on a bill that was not NotAudit each add one message
+                            // OriginalDraft status on a bill that was not OriginalDraft each add one message
                             // and skip auditing.
                             var output = billmanage.SaveWithNull(db);
                             if (output.Result != null && output.Result.Type == MsgType.WithOk)
@@ -235,9 +235,9 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTicket
                             {
                                 list.Add("【" + dto.BillCode + "】审核失败！" + output.Errors[0].ErrorMessage);
                             }
-                            else if (output.Result != null && output.Result.AuditStatu == IfAuditStatus.NotAudit && ifaudit != (int)IfAuditStatus.NotAudit)
+                            else if (output.Result != null && output.Result.AuditStatu == IfAuditStatus.OriginalDraft && ifaudit != (int)IfAuditStatus.OriginalDraft)
                             {
-                                string comment = ifaudit == (int)IfAuditStatus.IsNotNeedToAudit ? "已是无需审核状态！" : "已是审核中状态";
+                                string comment = ifaudit == (int)IfAuditStatus.NoNeedAudit ? "已是无需审核状态！" : "已是审核中状态";
                                 list.Add("【" + dto.BillCode + "】审核失败！" + comment);
                             }
                         }

@@ -7,6 +7,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor;
+using TelriDor.Web.Config;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
 {

@@ -10,6 +10,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Domain.StockDoneComputing;
 using TelriDor.Web.Manufacture.Core.Domain.StockDoneComputing.Entity;
 using System.Collections.Generic;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockDoneCompute
 {
@@ -142,9 +143,9 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockDoneCompute
 
             switch (toBillType)
             {
-                case (int)BillType.SubControlPlan://委外计划单
+                case (int)BillType.SUBCONTRACT_PLAYBILL_VCHTYPE://委外计划单
                     break;
-                case (int)BillType.SelfMadePlan://自制计划单
+                case (int)BillType.SELFMADE_PLAYBILL_VCHTYPE://自制计划单
                     break;
 
                 default:
@@ -172,9 +173,9 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockDoneCompute
             switch (toBillType)
             {
 
-                case (int)BillType.SubcontractTask://委外任务单
+                case (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE://委外任务单
                     break;
-                case (int)BillType.SelfMadeTask://自制任务单
+                case (int)BillType.SELFMADE_TASKBILL_VCHTYPE://自制任务单
                     break;
 
                 default:

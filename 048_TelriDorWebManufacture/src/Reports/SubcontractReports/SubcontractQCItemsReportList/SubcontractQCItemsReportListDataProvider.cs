@@ -9,7 +9,6 @@ using System;
 using System.Data;
 using TelriDor.Web.Config;
 using System.IO;
-using BillUtilsService = TelriDor.Web.Manufacture.Report.BillUtilsService;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCItemsReportList
 {

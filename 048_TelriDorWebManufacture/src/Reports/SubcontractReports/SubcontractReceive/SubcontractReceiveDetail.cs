@@ -9,7 +9,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.ReportModules;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Manufacture;
-using BillUtilsService = TelriDor.Web.Manufacture.Report.BillUtilsService;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractReceive
 {

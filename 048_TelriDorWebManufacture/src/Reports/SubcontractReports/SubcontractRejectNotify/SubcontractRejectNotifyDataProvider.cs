@@ -8,7 +8,6 @@ using TelriDor.Web.ReportModules;
 using System;
 using System.Data;
 using System.IO;
-using BillUtilsService = TelriDor.Web.Manufacture.Report.BillUtilsService;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractRejectNotify
 {

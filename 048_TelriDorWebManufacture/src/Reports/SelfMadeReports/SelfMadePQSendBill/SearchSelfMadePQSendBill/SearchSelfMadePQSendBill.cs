@@ -21,6 +21,7 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.Billings.Exceptions;
 using static TelriDor.Web.CommonModules.BillHelper.BillDeleteService;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.SearchSelfMadePQSendBill
 {
@@ -38,7 +39,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
             base.Initialize();
 
             // Sets only the page context; the query parameters' bill type is not assigned here.
-            Context["billtype"]         = (int)BillType.SelfMadePQSend;
+            Context["billtype"]         = (int)BillType.SELFMADE_PQSENDBILL_VCHTYPE;
             Context["isDelete"] = LimitSetting.LIMIT_SELFMADE_PQSEND_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
             Context["enddate"] = UserConfigSetting.NowDate;
@@ -91,7 +92,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
                         BillAuditDeletePageParam param = new BillAuditDeletePageParam
                         {
                             BillNumberId = bill.BillNumberID,
-                            BillType = BillType.SelfMadePQSend,
+                            BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE,
                             BillCode = bill.BillCode,
                             Draft = 0,
                         };

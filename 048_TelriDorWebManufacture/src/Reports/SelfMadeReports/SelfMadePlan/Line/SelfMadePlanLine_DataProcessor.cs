@@ -72,7 +72,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePlan.Line
             p.Add("@PageSize", count);
             // Output parameter that receives the total row count over all pages; it can only be
             // read after the procedure has run.
-            p.Add("@ColumnCount", dbType: System.Data.DbType.Int32, direction: System.Data.ParameterDirection.Output);
+            p.Add("@ColumnCount", null, dbType: System.Data.DbType.Int32, direction: System.Data.ParameterDirection.Output);
 
             using (var dbContext = DbContextFactory.Create())
             {

@@ -124,10 +124,10 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
                 // shown.
                 if (errorcount == 0)
                 {
-                    return ThrowBillResultOutput(MsgType.WithOk, "已有{0}张单据删除成功！".F((bills.BillInfos.Count - errorcount).ToString()), errors);
+                    return ThrowBillResultOutput(MsgType.WithOk, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), errors);
 
                 }
-                return ThrowBillResultOutput(MsgType.WithError, "已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！".F((bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), errors);
+                return ThrowBillResultOutput(MsgType.WithError, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), errors);
             }
         }
         /*------------------批量删除(end)------------------*/

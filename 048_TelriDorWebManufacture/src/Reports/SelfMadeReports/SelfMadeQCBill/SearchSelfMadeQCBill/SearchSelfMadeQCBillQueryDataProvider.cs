@@ -3,6 +3,7 @@ using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Config;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.SearchSelfMadeQCBill
 {

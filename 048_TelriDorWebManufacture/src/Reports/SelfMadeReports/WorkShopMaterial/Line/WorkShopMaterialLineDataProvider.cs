@@ -7,6 +7,7 @@ using System;
 using System.Data;
 using DbType = System.Data.DbType;
 using System.Data.SqlClient;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Line
 {

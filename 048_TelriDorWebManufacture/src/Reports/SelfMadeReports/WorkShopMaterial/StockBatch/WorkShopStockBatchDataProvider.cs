@@ -2,6 +2,7 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Data;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.StockBatch
 {
