@@ -150,7 +150,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.Li
                 {
                     // The text follows the pattern "1" + stock unit + "=" + rate + auxiliary unit.
                     // For example, stock unit "box", rate 12 and auxiliary unit "pcs" give
-                    // "1box=12pcs", with the rate formatted by the QtyPrice digit setting.
+                    // "1box=12pcs", with the rate formatted by the TranslateRate digit setting.
                     dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]),DigitType.TranslateRate) + dr["bufullname"];
                 }
 

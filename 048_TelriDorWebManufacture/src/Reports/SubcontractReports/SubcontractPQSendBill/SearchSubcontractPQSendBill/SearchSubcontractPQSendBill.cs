@@ -137,7 +137,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
         {
             List<GenBillOutputPro> genBillOutputProList = new List<GenBillOutputPro>();
             // A null input, a null parameter list or an empty parameter list returns one
-            // NoInfoOutput entry instead of calling the service.
+            // Fail entry instead of calling the service.
             if (input == null || input.GenQCBillParams == null || !input.GenQCBillParams.Any())
             {
                 genBillOutputProList.Add(

@@ -219,7 +219,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
                 var billService =
                     IocInstance.Resolve<ISubcontractQCRejectBillAppService>("");
                 // The service is bound to the report bill type before the batch call, so the
-                // generated rejection bills take that type and not the page's BuyPostQC type.
+                // generated rejection bills take that type and not the page's QC bill type.
                 billService.Bind(BillType.SUBCONTRACT_REJECTBILL_VCHTYPE, null);
                 list= billService.BatchSubcontractQCRejectBillGenerateSave(input);
                 return list;

@@ -16,7 +16,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
     {
         public override void Initialize()
         {
-            // The summary report is fixed to BuyPostQC bills, whatever the client sends.
+            // The summary report is fixed to subcontract QC bills (SUBCONTRACT_QCBILL_VCHTYPE), whatever the client sends.
             pageParams.BillType = (int) BillType.SUBCONTRACT_QCBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["IfDoubleUnit"] = UserConfigSetting.DoubleUnit;
