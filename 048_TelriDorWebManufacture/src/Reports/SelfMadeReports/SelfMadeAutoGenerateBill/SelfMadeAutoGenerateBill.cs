@@ -1,16 +1,12 @@
 using System;
 using Galbenia.Web.Script;
-using TelriDor.Web.Configuration.IO;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.BillControl;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.ServerUtils;
 using TelriDor.DbConnection;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.QueryAssistant;
 using TelriDor.Web.BillPublicService.Common;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeAutoGenerateBill
@@ -44,7 +40,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeAutoGenerateB
             else if(pageParams.BillType == 729)
             {
                 Context["title"] = "生成质检退回通知单";
-                Entity = publicAppService.GetGeBillRecord(BillType.质检退回通知单, pageParams.PageID, SessionManager.EID);
+                Entity = publicAppService.GetGeBillRecord(BillType.SELFMADE_REJECTBILL_VCHTYPE, pageParams.PageID, SessionManager.EID);
             }
             else if (pageParams.BillType == 727)
             {

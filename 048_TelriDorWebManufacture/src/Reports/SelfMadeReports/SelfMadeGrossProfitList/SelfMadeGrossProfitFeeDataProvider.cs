@@ -1,11 +1,10 @@
 using System;
 using System.Web;
-using TelriDor.Web.Core.Publics.Common;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Custom;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
+using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeGrossProfitList
 {

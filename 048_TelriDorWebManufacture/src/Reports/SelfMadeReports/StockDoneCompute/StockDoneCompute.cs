@@ -6,20 +6,11 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Runtime;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Domain.SaleOrder.Dto;
 using TelriDor.Web.Manufacture.Core.Domain.StockDoneComputing;
 using TelriDor.Web.Manufacture.Core.Domain.StockDoneComputing.Entity;
-using TelriDor.Web.Manufacture.Core.Domain.SubContractPlan.Dto;
-using TelriDor.Web.Manufacture.Core.Domain.SubContractTask.Dto;
-using TelriDor.Web.Models.BasicDatas.Vouchers.SelfMade.Dto.Plan;
-using TelriDor.Web.Models.BasicDatas.Vouchers.SelfMade.Dto.Task;
-using TelriDor.Web.Models.BasicFolder.Dtos.PTypes;
-using TelriDor.Web.Models.BasicFolder.Dtos.Stocks;
 using System.Collections.Generic;
-using static TelriDor.Web.BillPublicService.Common.Enums;
-using static TelriDor.Web.Core.Pages.ScriptLoad;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockDoneCompute
 {
@@ -152,9 +143,9 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockDoneCompute
 
             switch (toBillType)
             {
-                case (int)BillType.SubControlPlan://委外计划单
+                case (int)BillType.SUBCONTRACT_PLAYBILL_VCHTYPE://委外计划单
                     break;
-                case (int)BillType.SelfMadePlan://自制计划单
+                case (int)BillType.SELFMADE_PLAYBILL_VCHTYPE://自制计划单
                     break;
 
                 default:
@@ -182,9 +173,9 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockDoneCompute
             switch (toBillType)
             {
 
-                case (int)BillType.SubcontractTask://委外任务单
+                case (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE://委外任务单
                     break;
-                case (int)BillType.SelfMadeTask://自制任务单
+                case (int)BillType.SELFMADE_TASKBILL_VCHTYPE://自制任务单
                     break;
 
                 default:

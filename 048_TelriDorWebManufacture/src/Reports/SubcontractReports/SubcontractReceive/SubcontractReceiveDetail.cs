@@ -4,14 +4,11 @@ using TelriDor.Web.Core.Pages;
 using System;
 using System.Data;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Manager.Product;
 using TelriDor.Web.ReportModules;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Manufacture;
-using BillUtilsService = TelriDor.Web.Manufacture.Report.BillUtilsService;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractReceive
 {

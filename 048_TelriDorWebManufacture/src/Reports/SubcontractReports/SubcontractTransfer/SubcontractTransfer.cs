@@ -1,4 +1,3 @@
-using Galbenia.Mapper.Extensions.Mapping;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
@@ -13,10 +12,8 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Domain.BillClass;
 using TelriDor.Web.Models;
 using Galbenia.AutoMappers;
-using Galbenia.Domains;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -94,7 +91,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
             // error row instead of blocking the request.
             if (!Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5)))
             {
-                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return data;
             }
             try
@@ -107,7 +104,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
-                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = ex.Message });
+                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = ex.Message });
                 return data;
             }
             finally
@@ -118,7 +115,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
                 {
                     // Original key names are kept so the stored record uses the same field names
                     // as the input object.
-                    var inputObj = input.ToHashObject(keepOriginalKeyName: true);
+                    var inputObj = input.ToHashObject(lowerproperty: false);
                     PublicAppService.SetGenPQBillRecord(inputObj);
                 }
 
@@ -140,7 +137,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
             var data = new List<GenBillOutputPro>();
             if (!Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5)))
             {
-                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return data;
             }
             try
@@ -149,14 +146,14 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
 
                 // The service is bound to the department subcontract return bill type before the
                 // batch save, so the generated bills get that type.
-                service.Bind(BillType.委外退货单_部门);
+                service.Bind(BillType.SUBCONTRACT_REJECTBILL_VCHTYPE);
                 data = service.BatchSubcontractQCRejectBillGenerateSave(input);
                 return data;
             }
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
-                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = ex.Message });
+                data.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = ex.Message });
                 return data;
             }
             finally
@@ -164,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
                 // As with receive bills, the record is written even when generation threw.
                 if (input.Record)
                 {
-                    var inputObj = input.ToHashObject(keepOriginalKeyName: true);
+                    var inputObj = input.ToHashObject(lowerproperty: false);
                     PublicAppService.SetGenPQBillRecord(inputObj);
                 }
 

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Web;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Parameters;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Repository;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Application.SelfMadeInventory.SelfMadeOrder.Dtos.BillPQSend;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using Galbenia.Web.Ajax;
@@ -16,17 +13,15 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC.Dtos;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.BillPublicService.PQSend.Dtos;
 using TelriDor.Web.BillPublicService.Common;
 using System.Linq;
 using TelriDor.Web.Config;
-using TelriDor.Web.Manufacture.Core.Extention;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.Billings.Exceptions;
 using static TelriDor.Web.CommonModules.BillHelper.BillDeleteService;
-using static TelriDor.Web.Controls.EasyRadioGroup;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.SearchSelfMadePQSendBill
 {
@@ -44,7 +39,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
             base.Initialize();
 
             // Sets only the page context; the query parameters' bill type is not assigned here.
-            Context["billtype"]         = (int)BillType.SelfMadePQSend;
+            Context["billtype"]         = (int)BillType.SELFMADE_PQSENDBILL_VCHTYPE;
             Context["isDelete"] = LimitSetting.LIMIT_SELFMADE_PQSEND_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
             Context["enddate"] = UserConfigSetting.NowDate;
@@ -97,13 +92,13 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
                         BillAuditDeletePageParam param = new BillAuditDeletePageParam
                         {
                             BillNumberId = bill.BillNumberID,
-                            BillType = BillType.SelfMadePQSend,
+                            BillType = BillType.SELFMADE_PQSENDBILL_VCHTYPE,
                             BillCode = bill.BillCode,
                             Draft = 0,
                         };
                         var deleteResult = s.DoDeleteBill(param, false);
                         // A null Result counts as success.
-                        if (deleteResult.Result != null && deleteResult.Result.Type == MsgType.Error)
+                        if (deleteResult.Result != null && deleteResult.Result.Type == MsgType.WithError)
                         {
                             ++errorcount;
                             // Prefixes the bill code in brackets unless the message already
@@ -128,11 +123,11 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
                 // BillInfos.Count minus all errors, including earlier ones.
                 if (errorcount == 0)
                 {
-                    return ThrowBillResultOutput(MsgType.Correct, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), list);
+                    return ThrowBillResultOutput(MsgType.WithOk, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), list);
                 }
                 else
                 {
-                    return ThrowBillResultOutput(MsgType.Error, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), list);
+                    return ThrowBillResultOutput(MsgType.WithError, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), list);
                 }
 
             }
@@ -164,7 +159,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadePQSendBill.Se
             {
                 HashObject jobj = input.ToHashObject(false, true);
                 // Records under the QC bill type, overriding whatever the input carried.
-                jobj["billtype"] = BillType.SelfMadeQCBill;
+                jobj["billtype"] = BillType.SELFMADE_QCBILL_VCHTYPE;
                 this.PublicAppService.SetGenPQBillRecord(jobj);
             }
             return result;

@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using JalviTec.ORM;
 using TelriDor.Web.Core;
-using TelriDor.Web.FrameWorks.Base;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.FrameWorks;
@@ -78,7 +77,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.Li
     }
 
     [Serializable]
-    public class SelfMadeStockTotalLineDataProvider : Core.DataProviderQuery.ReportMemoryDataSource<SelfMadeStockTotalLinePageParams>
+    public class SelfMadeStockTotalLineDataProvider : Web.Core.DataProviderQuery.ReportMemoryDataSource<SelfMadeStockTotalLinePageParams>
     {
         protected string BillType = "";
         public SelfMadeStockTotalLineDataProvider(SelfMadeStockTotalLinePageParams argument)
@@ -151,8 +150,8 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.Li
                 {
                     // The text follows the pattern "1" + stock unit + "=" + rate + auxiliary unit.
                     // For example, stock unit "box", rate 12 and auxiliary unit "pcs" give
-                    // "1box=12pcs", with the rate formatted by the QtyPrice digit setting.
-                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]),DigitType.QtyPrice) + dr["bufullname"];
+                    // "1box=12pcs", with the rate formatted by the TranslateRate digit setting.
+                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]),DigitType.TranslateRate) + dr["bufullname"];
                 }
 
                 // This runs after the conversion text is built and overrides it. Any row with a

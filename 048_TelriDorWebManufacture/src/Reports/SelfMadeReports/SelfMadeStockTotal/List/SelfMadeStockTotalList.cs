@@ -13,7 +13,6 @@ using Galbenia.Web.Script.UI;
 using Microsoft.SqlServer.Server;
 using System.Data.SqlClient;
 using TelriDor.Web.Config;
-using TelriDor.Objects.DomainObjects.Web.SeasarClasses;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.List
 {
@@ -147,7 +146,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeStockTotal.Li
                 }
                 else
                 {
-                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), DigitType.Rate) + dr["bufullname"];
+                    dr["dwgx"] = "1" + dr["kufullname"] + "=" + DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), DigitType.TranslateRate) + dr["bufullname"];
                 }
 
                 // Rows with a non-zero sonnum have all unit text cleared, whatever the double-unit

@@ -3,10 +3,11 @@ using TelriDor.Web.BasicConfigModules;
 using TelriDor.Web.BasicConfigModules.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.ReportModules.Common;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Line
 {
@@ -115,7 +116,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Line
                 // left empty.
                 if (sonnum == 0 && stockunitfullname != "" && baseunitfullname != "" && rate != 0)
                 {
-                    r["dwgx"] = "1" + stockunitfullname + "=" + rate.FormaDigit(DigitType.Count) + baseunitfullname;
+                    r["dwgx"] = "1" + stockunitfullname + "=" + rate.FormaDigit(DigitType.TranslateRate) + baseunitfullname;
                 }
                 else
                 {

@@ -1,33 +1,21 @@
 using Galbenia.Dependency;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Resource;
 using Galbenia.Web.Script;
-using DapperExtensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.CommonModules.BasicConfig;
 using TelriDor.Web.CommonModules.BillHelper;
-using TelriDor.Web.CommonModules.Const;
 using TelriDor.Web.CommonModules.Print;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.CoreModules.UI.Menus;
-using TelriDor.Web.CoreModules.UI.ReportColumnSetting;
-using TelriDor.Web.Excel.Service;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.System;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractQC.Dtos;
-using TelriDor.Web.Utilities;
-using ReportEngine.Common;
-using ReportEngine.Excel;
-using ReportEngine.Pdf;
 using TelriDor.Web.BillPublicService.Common;
 using System;
 using System.Collections.Concurrent;
@@ -50,7 +38,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
         public override void Initialize()
         {
             base.Initialize();
-            Context["billtype"] = (int)BillType.SubcontractPQSend;
+            Context["billtype"] = (int)BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE;
             Context["isDelete"] = LimitSetting.LIMIT_SUBCONTRACT_PQSEND_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
             Context["enddate"] = UserConfigSetting.NowDate;
@@ -95,7 +83,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
                         var service = new BillDeleteService.BillAuditDeletePageParam()
                         {
                             BillNumberId = b.BillNumberID,
-                            BillType = BillType.SubcontractPQSend,
+                            BillType = BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE,
                             BillCode = b.BillCode,
                             Draft = 0,
                         };
@@ -104,7 +92,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
                         var bill = method.DoDeleteBill(service, false);
                         if (bill.Result != null)
                         {
-                            if (bill.Result.Type == MsgType.Failure)
+                            if (bill.Result.Type == MsgType.WithError)
                             {
                                 errorcount++;
                                 // The bill code is prefixed in 【】 only when the message does not
@@ -132,11 +120,11 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
                 {
                     // The success count is the total minus errorcount; with 5 bills, 2 failures
                     // and errorcount passed as 0, the message reads 3 succeeded and 2 failed.
-                    return ThrowBillResultOutput(MsgType.Successful, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), msgs);
+                    return ThrowBillResultOutput(MsgType.WithOk, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), msgs);
                 }
                 else
                 {
-                    return ThrowBillResultOutput(MsgType.Failure, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), msgs);
+                    return ThrowBillResultOutput(MsgType.WithError, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), msgs);
                 }
             }
         }
@@ -149,11 +137,11 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
         {
             List<GenBillOutputPro> genBillOutputProList = new List<GenBillOutputPro>();
             // A null input, a null parameter list or an empty parameter list returns one
-            // NoInfoOutput entry instead of calling the service.
+            // Fail entry instead of calling the service.
             if (input == null || input.GenQCBillParams == null || !input.GenQCBillParams.Any())
             {
                 genBillOutputProList.Add(
-                    new GenBillOutputPro { Result = GenBillOutputStatus.NoInfoOutput, data = "没有可供生成的单据！请重试！" }
+                    new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "没有可供生成的单据！请重试！" }
                 );
                 return genBillOutputProList;
             }
@@ -173,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPQSendB
             if (input.Record)
             {
                 var tempObject = input.ToHashObject(false);
-                tempObject["billtype"] = BillType.SubcontractQC;
+                tempObject["billtype"] = BillType.SUBCONTRACT_QCBILL_VCHTYPE;
                 PublicAppService.SetGenPQBillRecord(tempObject);
             }
             return genBillOutputProList;

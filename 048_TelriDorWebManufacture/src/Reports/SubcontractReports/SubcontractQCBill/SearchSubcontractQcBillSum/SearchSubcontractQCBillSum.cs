@@ -1,14 +1,11 @@
 using System;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Utilities;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.UI;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.LogModules;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 
@@ -19,8 +16,8 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
     {
         public override void Initialize()
         {
-            // The summary report is fixed to BuyPostQC bills, whatever the client sends.
-            pageParams.BillType = (int) BillType.BuyPostQC;
+            // The summary report is fixed to subcontract QC bills (SUBCONTRACT_QCBILL_VCHTYPE), whatever the client sends.
+            pageParams.BillType = (int) BillType.SUBCONTRACT_QCBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["IfDoubleUnit"] = UserConfigSetting.DoubleUnit;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
