@@ -1,3 +1,5 @@
+using AutoMapper;
+using AutoMapper.Internal;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Dogs;
 using TelriDor.Web.FrameWorks;
@@ -16,6 +18,14 @@ namespace TelriDor.Web.Core.Billings
         public BillBaseDominService(IDogsAppService dogServcie)
         {
             dog = dogServcie;
+        }
+
+        /// <summary>
+        /// 映射设置：只拷贝既不为 null 也不为空字符串的源成员，其余目标成员保留原值
+        /// </summary>
+        protected static void NoneNullOrEmptyCheck(IMapperConfigurationExpression configuration)
+        {
+            configuration.Internal().ForAllMaps((typeMap, map) => map.ForAllMembers(member => member.Condition((source, destination, sourceMember) => sourceMember != null && !(sourceMember is string text && text.Length == 0))));
         }
     }
 }

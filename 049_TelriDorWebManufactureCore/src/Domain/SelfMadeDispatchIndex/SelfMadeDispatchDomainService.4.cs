@@ -18,6 +18,9 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.LoadBill;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
+using TelriDor.Web.Manufacture.Core.Enumeration;
+using TelriDor.Web.BillPublicService.ProductType;
 using TelriDor.Web.Manufacture.Core.Entitys;
 using System;
 using System.Collections.Generic;
@@ -130,7 +133,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     {
                         order.ProcedureFlows.RemoveAll(delegate (SelfMadeDispatchBillProcedureFlow_LoadBillDto c)
                         {
-                            return c.RelativeDetailId == item.ID;
+                            return c.RelativeProductRowID == item.RelativeProductRowID;
                         });
                     }
                 }
@@ -158,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         // number is in one row and whose ID is in another still passes.
                         order.Details.RemoveAll(delegate (SelfMadeDispatchBillDetail_LoadBillDto c){ return !fromdispatchbillids.Contains(c.BillNumberID) || !frombillids.Contains(c.ID); });
 
-                        order.ProcedureFlows.RemoveAll(delegate (SelfMadeDispatchBillProcedureFlow_LoadBillDto c) { return !fromdispatchbillids.Contains(c.BillNumberID) || !frombillids.Contains(c.RelativeDetailId); });
+                        order.ProcedureFlows.RemoveAll(delegate (SelfMadeDispatchBillProcedureFlow_LoadBillDto c) { return !fromdispatchbillids.Contains(c.BillNumberID) || !order.Details.Exists(d => d.RelativeProductRowID == c.RelativeProductRowID); });
                     }
                 }
 
@@ -520,7 +523,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     ud.__RowIndex = receiverKeepPrice.details.IndexOf(detail);
                     // Material custom rows are marked IN, which tells them apart from product
                     // custom rows that share the same index range.
-                    ud.InOrOut = (int)IoFlag.IN;
+                    ud.InOrOut = (int)UserDefineInOrOut.OutIndex;
                     ud.BillDIY_Ud1 = detail.BillDIY_Ud1;
                     ud.BillDIY_Ud2 = detail.BillDIY_Ud2;
                     ud.BillDIY_Ud3 = detail.BillDIY_Ud3;
@@ -559,7 +562,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                 #endregion
 
-                entity.ImportType = HandOverBillnumberID > 0 ? (int)ImportTypeEnum.生产管理5_SELFMADETASKBILL_PQFINISH : (int)ImportTypeEnum.生产管理5_SELFMADETASKBILL_NOTSCAN;
+                entity.ImportType = HandOverBillnumberID > 0 ? (int)ImportTypeEnum.SelfMadeHandOverBill : (int)ImportTypeEnum.SelfMadeDispatchBill;
 
                 //循环调整BaseRowID
                 var productTaskbillid = entity.Products.Select(c => c.TaskBillID).Distinct();
@@ -596,7 +599,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                     item.RelativeProductRowID = tempProduct.RelativeProductRowID;
 
-                    var productentitys = entity.Products.FindAll(c => c.FromBillID == item.FromBillID);
+                    var productentitys = entity.Products.FindAll(c => c.FromBillID == disp.ID);
                     
                     var producttotal = productentitys.Sum(c => c.Qty);
 
@@ -671,7 +674,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     // ShareRate is read as a percentage of the task's material total, so 70 means
                     // 70 percent.
                     var totalpercent = tempproduct.Sum(c => c.ShareRate);
-                    var total = (templ272.Sum(c => c.Total) * (totalpercent / 100)).ToTotal();
+                    var total = (templ272.Sum(c => c.CostTotal) * (totalpercent / 100)).ToTotal();
 
                     if (!persetdic.Keys.Contains(completefishid))
                     {
@@ -682,7 +685,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                     foreach (var item in tempproduct)
                     {
-                        item.ProcedureType = (int)ProductType.MAINPRODUCT;
+                        item.ProcedureType = (int)BillChooseProductType.Product;
 
                         if (totalRate != 0)
                         {
@@ -726,7 +729,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     // what is left after the accepted share.
                     var totalpercent = new decimal(100) - (persetdic.Keys.Contains(completefishid01) ? persetdic[completefishid01] : 0);
 
-                    var total = (templ272.Sum(c => c.Total) * (totalpercent / 100)).ToTotal();
+                    var total = (templ272.Sum(c => c.CostTotal) * (totalpercent / 100)).ToTotal();
 
                     var totalRate = tempproduct01.Sum(c => c.Qty);
 
