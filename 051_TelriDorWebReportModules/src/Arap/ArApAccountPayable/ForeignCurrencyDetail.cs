@@ -1,14 +1,8 @@
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Model;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.BaseModules;
-using TelriDor.Web.Core.Model.ComboData;
-using Grasp.Core.Utils;
-using TelriDor.Web.Core.MemoryCache;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Attributes;
-using TelriDor.Log;
 using JalviTec.ORM;
 using TelriDor.Web.Config;
 

@@ -5,7 +5,6 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
-using TelriDor.Utility;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable
 {

@@ -1,11 +1,9 @@
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Log;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.AcctAppraisal.GenerateMonthlyReport;
 using System.ComponentModel.DataAnnotations;
 using JalviTec.ORM;
 

@@ -5,7 +5,6 @@ using TelriDor.Web.BaseModules.Utils;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using TelriDor.Web.BasicConfigModules.Utils;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApCheckeSkList
 {

@@ -1,13 +1,10 @@
 using TelriDor.DbConnection;
-using TelriDor.EntityBase.Widgets;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.Arap.QueryMonthOut.DataProviders;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.Script;
 using System;
 using System.Data;
 

@@ -3,11 +3,9 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Attributes;
 using JalviTec.ORM;
-using TelriDor.Web.BasicConfigModules.Entities;
 using System.Web;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using System.Web.Util;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApCheckeSkList
 {

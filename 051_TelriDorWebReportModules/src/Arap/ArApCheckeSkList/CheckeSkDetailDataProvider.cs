@@ -1,11 +1,8 @@
 using TelriDor.DbConnection;
-using TelriDor.EntityBase.Widgets;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.ReportModules.Arap.QueryMonthOut.DataProviders;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.Script;
 using System;
 using System.Data;
 

@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Script;
 using System;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApCheckeSkList

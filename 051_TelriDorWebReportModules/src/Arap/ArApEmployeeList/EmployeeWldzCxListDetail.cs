@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.UI;
-using Galbenia.Web.UI.Payload;
 using System;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -9,13 +8,11 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor;
 using TelriDor.Web.Config;
-using Galbenia.Web.Modules;
-using Galbenia.Web.Mvc.ViewEngines;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.CommonModules.Selectors;
-using Galbenia.Web.Metadata;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApEmployeeList
 {

@@ -1,17 +1,11 @@
 using Galbenia.Web.Exceptions;
-using Galbenia.Web.FrameWorks;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ControllerPackages;
 using TelriDor.Web.Core;
-using TelriDor.Web.ModulesServices;
-using TelriDor.Web.WorkFlowModules.Attachment;
 using System;
 using System.Security;
 using System.Web;
-using TelriDor.Grasp.ServiceComponents.BaseData;
-using TelriDor.Grasp.SDK.ObjectModel.Fixed.BaseData;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 

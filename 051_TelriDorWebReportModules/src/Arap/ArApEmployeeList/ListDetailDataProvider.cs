@@ -5,6 +5,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.UI;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApEmployeeList

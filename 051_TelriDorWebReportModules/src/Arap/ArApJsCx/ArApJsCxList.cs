@@ -1,17 +1,13 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Exceptions;
-using Galbenia.Web.FrameWorks;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Controls.ListPaging.Criterias;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.ReportServices;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ModulesServices;
 using System.Data;
 using System.Linq;
 using System.Web;

@@ -1,11 +1,8 @@
 using System;
 using System.Web;
-using Galbenia.Web.FrameWorks;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
 using System.ComponentModel.DataAnnotations;
-using TelriDor.Web.CommonModules.Criterias;
-using TelriDor.Globalization;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApJsCx
 {

@@ -1,5 +1,4 @@
     using Galbenia.Web.Exceptions;
-using Galbenia.Web.FrameWorks;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
     using TelriDor.Web.BaseModules.Utils;

@@ -1,6 +1,4 @@
-using Galbenia.Web.Configration;
 using Galbenia.Web.Exceptions;
-using Galbenia.Web.FrameWorks;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;

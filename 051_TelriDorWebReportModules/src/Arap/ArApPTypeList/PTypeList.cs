@@ -13,7 +13,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using JalviTec.ORM;
-using JalviTec.Validations;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApPTypeList
 {

@@ -7,7 +7,6 @@ using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
-using JalviTec.Validations;
 using TelriDor.Common;
 using JalviTec.ORM;
 

@@ -1,15 +1,12 @@
 using System.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.FrameWorks;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
-using TelriDor.Web.SqlDbAskManger;
 using Galbenia.Web.Exceptions;
 using TelriDor.Versions;
 using System.Data;
 using TelriDor.Web.Config;
-using TelriDor.Web.ReportService;
 using TelriDor.Web.CommonModules.Selectors;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApPayRecDetails

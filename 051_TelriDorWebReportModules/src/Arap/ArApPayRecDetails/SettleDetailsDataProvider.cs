@@ -1,6 +1,4 @@
-using Galbenia.Web.Configration;
 using Galbenia.Web.Exceptions;
-using Galbenia.Web.FrameWorks;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
@@ -11,7 +9,6 @@ using System.Data;
 using System.Web;
 using System.Data.Common;
 using TelriDor.Web.Core;
-using TelriDor.Web.SqlDbAskManger;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApPayRecDetails

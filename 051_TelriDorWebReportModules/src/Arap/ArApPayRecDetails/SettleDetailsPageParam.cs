@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using Galbenia.Web.FrameWorks;
 using TelriDor.Web.Core.Pages;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Models.Args.AccountTotalArgs;
 using System;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApYsYfQuery

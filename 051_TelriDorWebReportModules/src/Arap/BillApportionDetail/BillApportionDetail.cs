@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Web.FrameworkBase;
 using Galbenia.Language;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -10,14 +9,11 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
-using TelriDor.Web.ReportModules.DrawingPoitnExportExcel;
 using TelriDor.Web.ReportModules.Arap.BillApportionDetail.Service;
 using TelriDor.Web.CommonModules.Selectors;
-using static TelriDor.Web.Config.Constants;
 
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Core.DataProviderQuery;
-using Galbenia.Web.Script.Messaging;
 namespace TelriDor.Web.ReportModules.Arap.BillApportionDetail
 {
 	/// <summary>

@@ -5,7 +5,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.Arap.BillSettledDetail;
 
 namespace TelriDor.Web.ReportModules.Arap.BillApportionDetail
 {

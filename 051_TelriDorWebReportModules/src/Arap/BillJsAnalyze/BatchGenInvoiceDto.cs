@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Web;
-using Galbenia.Domain;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Pager;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;

@@ -6,7 +6,6 @@ using Galbenia.Web.Utils;
 using System;
 using System.Web;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Enum;
 
 namespace TelriDor.Web.ReportModules.Arap.BillJsAnalyze
 {

@@ -1,6 +1,4 @@
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 
 namespace TelriDor.Web.ReportModules.Arap.OverduePayable

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Web;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;

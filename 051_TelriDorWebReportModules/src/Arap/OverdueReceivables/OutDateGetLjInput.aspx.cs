@@ -1,7 +1,5 @@
 using Galbenia.Web.Script;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.Web.ReportModules.Arap.OverdueReceivables
 {

@@ -4,18 +4,13 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Page.Header;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Text;
-using TelriDor.Web.Core.Tools;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.ReportModules.Common.Dtos;
 using TelriDor.Web.BaseModules.Utils;
 using System;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.Web.ReportModules.Arap.OverdueReceivables
 {

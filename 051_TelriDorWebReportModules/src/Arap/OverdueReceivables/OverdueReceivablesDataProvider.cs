@@ -3,9 +3,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Page.Header;
-using TelriDor.Web.Core.Text;
-using TelriDor.Web.Models.Menus;
 
 namespace TelriDor.Web.ReportModules.Arap.OverdueReceivables
 {

@@ -8,9 +8,6 @@ using System.Web;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Service;
-using TelriDor.Web.Arap;
-using TelriDor.Web.AllExtensions;
 
 namespace TelriDor.Web.ReportModules.Arap.PTypeJsCxList
 {

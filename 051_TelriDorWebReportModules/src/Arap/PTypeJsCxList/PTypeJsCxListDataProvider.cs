@@ -2,9 +2,6 @@ using System;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Page.Header;
-using TelriDor.Web.Core.Text;
-using TelriDor.Web.Models.Menus;
 
 namespace TelriDor.Web.ReportModules.Arap.PTypeJsCxList
 {

@@ -3,7 +3,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Base;
 using System;
 using System.IO;
 using System.Web;

@@ -1,5 +1,3 @@
-using Galbenia.Entities;
-using TelriDor.Thirds.ClosedXML;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 

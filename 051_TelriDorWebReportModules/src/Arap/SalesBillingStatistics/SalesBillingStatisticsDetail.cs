@@ -3,15 +3,7 @@ using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.BusinessLog;
-using TelriDor.Web.Core.Combo;
-using TelriDor.Web.Core.Dtos;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Resources.ExportTables;
-using TelriDor.Web.Core.Utility.Viewing;
-using Galbenia.Web.Ajax.Script;
-using TelriDor.Reporting;
-using TelriDor.Reporting.Excel.Export;
-using TelriDor.Logging;
 using TelriDor.Web.Core.Config;
 
 namespace TelriDor.Web.ReportModules.Arap.SalesBillingStatistics

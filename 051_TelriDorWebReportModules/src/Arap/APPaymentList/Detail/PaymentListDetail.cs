@@ -1,4 +1,3 @@
-using System.Web.UI.WebControls;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;

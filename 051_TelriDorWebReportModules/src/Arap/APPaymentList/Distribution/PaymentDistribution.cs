@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.Core.Attributes;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;

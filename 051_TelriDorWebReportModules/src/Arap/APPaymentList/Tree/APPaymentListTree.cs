@@ -1,5 +1,4 @@
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.Core.Attributes;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using System;

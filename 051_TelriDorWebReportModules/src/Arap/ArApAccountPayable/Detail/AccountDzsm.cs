@@ -3,7 +3,6 @@ using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dapper;
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail
 {
 	/// <summary>

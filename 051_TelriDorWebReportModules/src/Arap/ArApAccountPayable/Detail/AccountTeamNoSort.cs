@@ -1,6 +1,4 @@
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using TelriDor.Web.FrameWorks;
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail
 {

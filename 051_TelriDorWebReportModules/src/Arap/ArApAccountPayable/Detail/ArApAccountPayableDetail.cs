@@ -1,15 +1,14 @@
 using System;
 using System.Linq;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.DbConnection.Dapper;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Pagers;
 using TelriDor;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail

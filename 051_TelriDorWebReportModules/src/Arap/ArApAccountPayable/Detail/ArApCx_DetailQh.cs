@@ -4,10 +4,8 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
 using System.Data;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dapper;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.CommonModules.Datas.Btypes.DataSources;
 using TelriDor.Web.ReportModules.Common.Dtos;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail

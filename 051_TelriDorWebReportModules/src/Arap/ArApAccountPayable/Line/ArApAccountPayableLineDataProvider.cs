@@ -2,12 +2,10 @@ using System;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Utility;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using System.Data;
 using TelriDor.Web.Core;
-using TelriDor.Log;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Line
 {

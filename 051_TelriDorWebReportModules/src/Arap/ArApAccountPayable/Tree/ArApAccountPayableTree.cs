@@ -2,14 +2,10 @@ using Galbenia.Web.Script;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Selectors;
-using TelriDor.Web.Core.MemoryCache;
 using TelriDor.DbConnection;
-using Grasp.Core.Utils;
 using TelriDor.Web.BaseModules;
 using Galbenia.Web.Ajax;
 using System.Data;
-using TelriDor.DAL.App;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Tree

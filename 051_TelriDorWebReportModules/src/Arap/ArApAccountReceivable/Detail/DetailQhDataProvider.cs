@@ -8,7 +8,6 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 
-using Convert = JalviTec.Convert;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountReceivable.Detail
 {

@@ -6,7 +6,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.Config;
-using Convert = JalviTec.Convert;
 
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAccountReceivable.Line

@@ -2,18 +2,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Script.Utils;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.WebVars;
 using Galbenia.Web.Script.UI;
 
 using JalviTec.ORM;
 
-using TelriDor.Web.BaseModules.VO;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using Galbenia.FileTransferService.AgentClient;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using TelriDor.Web.ReportModules.Common.Dtos;
@@ -21,7 +17,6 @@ using TelriDor;
 using TelriDor.DbConnection;
 
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.CommandCenter;
 using TelriDor.Web.CommonModules.Selectors;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Detail

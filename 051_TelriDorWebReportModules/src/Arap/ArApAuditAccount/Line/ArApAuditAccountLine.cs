@@ -3,18 +3,14 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Script.Utils;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.WebVars;
 using Galbenia.Web.Script.UI;
 
 using JalviTec.ORM;
 
-using TelriDor.Web.BaseModules.VO;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using Galbenia.FileTransferService.AgentClient;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
 using TelriDor.Web.ReportModules.Common.Dtos;
@@ -22,9 +18,7 @@ using TelriDor;
 using TelriDor.DbConnection;
 
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.CommandCenter;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CoreModules.Application.Sql;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Line
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;

@@ -4,20 +4,15 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Script.Utils;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
-using Galbenia.Web.Script.WebVars;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.BaseModules.VO;
 using JalviTec.ORM;
-using TelriDor.Web.CommonModules.BillCommon;
 using TelriDor.DbConnection;
 using TelriDor;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.ReportModules.Common.Dtos;
-using Galbenia.FileTransferService.AgentClient;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.SummaryDetail

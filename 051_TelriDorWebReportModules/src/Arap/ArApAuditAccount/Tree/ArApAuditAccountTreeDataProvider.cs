@@ -1,8 +1,5 @@
 using TelriDor.DbConnection;
-using TelriDor.EntityBase.Widgets;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.ReportModules.ArapReport.BtypeAccount;
-using TelriDor.Web.Script;
 using System;
 using System.Data;
 

@@ -3,7 +3,6 @@ using System.Data;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;

@@ -5,7 +5,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApDwHkList.Distribution

@@ -1,20 +1,13 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CommonModules.Endaccount;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.ControlsAdapter.Selector;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.Attributes;
-using TelriDor.Web.Core.Pages.DropDown;
-using TelriDor.Web.Core.Wrapper.Org;
-using TelriDor.Web.CoreModules.UI.ViewParams;
 using TelriDor.Web.FrameWorks;
 using System.Linq;
 using System.Web;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Wrapper.Customer;
 namespace TelriDor.Web.ReportModules.Arap.ArApDwHkList.Tree
 {
     public class ArApDwHkListTree : ReportBaseController<ArApDwHkListTreePageParam>

@@ -9,7 +9,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System;
 using JalviTec.ORM;
-using JalviTec.Validations;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Globalization;

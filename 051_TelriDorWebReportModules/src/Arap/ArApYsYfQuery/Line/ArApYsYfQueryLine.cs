@@ -1,10 +1,8 @@
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
-using System.Json;
 using TelriDor;
 using Galbenia;
 using TelriDor.DbConnection;
-using Grasp.EC.BLL;
 using TelriDor.Web.Config;
 using TelriDor.Web.BaseModules.Utils;
 

@@ -4,11 +4,7 @@ using Galbenia.Web.Ajax;
 using TelriDor;
 using Galbenia;
 using TelriDor.DbConnection;
-using Grasp.EC.BLL;
-using TelriDor.Web.BaseModules.UI.WebControls;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Ubertus.Finance;
-using TelriDor.Web.Models.Ubertus.Common;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApYsYfQuery.Line
 {

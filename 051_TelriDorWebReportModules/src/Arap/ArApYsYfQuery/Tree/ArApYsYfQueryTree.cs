@@ -1,18 +1,12 @@
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
-using System.Json;
 using TelriDor;
 using Galbenia;
 using TelriDor.DbConnection;
-using Grasp.EC.BLL;
 using TelriDor.Web.BaseModules;
 using TelriDor.Web.BaseModules.Utils;
 using System.Data.SqlClient;
-using System.Web.UI;
-using TelriDor.Web.Models.Ubertus.Stock;
 using TelriDor.Web.Manufacture.Core;
-using TelriDor.Web.Models.Ubertus.Finance;
-using TelriDor.Web.Models.Ubertus.Sales;
 using TelriDor.Web.ReportModules.Arap.ArApYsYfQuery.Line;
 using TelriDor.Web.Config;
 

@@ -1,6 +1,5 @@
 namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.SummaryDetail.Entity
 {
-    using TelriDor.Web.Core.BusinessEntity;
     using System;
     using System.ComponentModel.DataAnnotations;
     using System.ComponentModel.DataAnnotations.Schema;
