@@ -843,5 +843,17 @@ namespace TelriDor.Web.Config
         /// 委外齐套计算打印
         /// </summary>
         public static bool LIMIT_SUBCONTRACT_COMPLETESET_PRINT { get { return GetValue(OperatorLimit.LIMIT_SUBCONTRACT_COMPLETESET_PRINT); } }
+        /// <summary>
+        /// 费用分摊明细打印
+        /// </summary>
+        public static bool LIMIT_BILL_SHARE_DETAIL_PRINT { get { return GetValue(OperatorLimit.LIMIT_BILL_SHARE_DETAIL_PRINT); } }
+        /// <summary>
+        /// 费用分摊明细导出
+        /// </summary>
+        public static bool LIMIT_BILL_SHARE_DETAIL_EXPORT { get { return GetValue(OperatorLimit.LIMIT_BILL_SHARE_DETAIL_EXPORT); } }
+        /// <summary>
+        /// 费用分摊明细修改
+        /// </summary>
+        public static bool LIMIT_BILL_SHARE_DETAIL_MODIFY { get { return GetValue(OperatorLimit.LIMIT_BILL_SHARE_DETAIL_MODIFY); } }
     }
 }

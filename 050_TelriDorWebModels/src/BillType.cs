@@ -1665,5 +1665,9 @@ namespace TelriDor.Web.Models
         /// 自制生产任务选单（无工序委外） (numbers not shown by the project)
         /// </summary>
         GP_SelfMadeTaskBill_NoProcedureTrus = 4006,
+        /// <summary>
+        /// 往来对账生成收付款单 (numbers not shown by the project)
+        /// </summary>
+        AR_AP_AUTO_GENERATE_BILL = 4200,
     }
 }

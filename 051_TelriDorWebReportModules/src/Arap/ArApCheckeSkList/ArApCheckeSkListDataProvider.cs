@@ -7,6 +7,8 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
+using Galbenia.Web.Script;
 
 
 namespace TelriDor.Web.ReportModules.Arap.ArApCheckeSkList

@@ -5,6 +5,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 using System;
 using System.Data;
+using Galbenia.Web.Script;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApCheckeSkList
 {

@@ -9,6 +9,7 @@ using TelriDor.Web.FrameWorks;
 using System.Data;
 using System.Linq;
     using System.Web;
+using Galbenia.Web.Ajax;
 namespace TelriDor.Web.ReportModules.Arap.ArApNotCompelet
 {
 	/// <summary> 未完全结算收付款单 </summary>

@@ -339,7 +339,7 @@ namespace TelriDor.Web.ReportModules.Arap.BillApportionDetail
             var table = BillTypeOfTable.GetDetailTable(billType);
 
             //工厂出入账的是独立的表
-            if (billType == BillType.LossBill || billType == BillType.BonusBill)
+            if (billType == BillType.LOSE_VCHTYPE || billType == BillType.GET_VCHTYPE)
             {
                 table = BillTypeOfTable.GetDetailTable2(billType);
             }
@@ -379,7 +379,7 @@ namespace TelriDor.Web.ReportModules.Arap.BillApportionDetail
 
                     // Recalculates the full settlement state through the shared service instead of
                     // posting amounts.
-                    commonDomainService.CalcuSettleState((BillType)billType, billNumberId, BillPublicService.Common.CalcuSettleStateEnum.All, db);
+                    new BillPublicService.Common.CalcuSettleStateService().CalcuSettleState((BillType)billType, billNumberId, BillPublicService.Common.CalcuSettleStateEnum.All, db);
 
                     //记录日志
                     BillOperationLogHandler.RecordBillOperationLog(billNumberId, billType, BillTypeOfTable.GetIndexTable(billType.ToBillType()), false, BillOperationType.BillApportionDetailInOne, db);

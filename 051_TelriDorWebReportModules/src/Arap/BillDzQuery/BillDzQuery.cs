@@ -4,6 +4,7 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
+using TelriDor.DbConnection;
 
 
 namespace TelriDor.Web.ReportModules.Arap.BillDzQuery

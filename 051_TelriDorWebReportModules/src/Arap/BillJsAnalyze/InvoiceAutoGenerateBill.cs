@@ -28,18 +28,18 @@ namespace TelriDor.Web.ReportModules.Arap.BillJsAnalyze
             var title = string.Empty;
             var flag = true;
             // Any GenBillType other than the purchase-invoice value is treated as a sales invoice.
-            if (pageParams.GenBillType == BillType.BUYINVOICE.ToInt())
+            if (pageParams.GenBillType == BillType.INVOICE_BUY_VCHTYPE.ToInt())
             {
                 title = "生成采购发票";
                 entity =
-                    publicAppService.GetGeBillRecord(BillType.BUYINVOICE, this.pageParams.PageID, SessionManager.EID);
+                    publicAppService.GetGeBillRecord(BillType.INVOICE_BUY_VCHTYPE, this.pageParams.PageID, SessionManager.EID);
                 flag = LimitSetting.LIMIT_AUDIT_REAUDIT_BUYINVOICE;
             }
             else
             {
                 title = "生成销售发票";
                 entity =
-                    publicAppService.GetGeBillRecord(BillType.SALEINVOICE, this.pageParams.PageID, SessionManager.EID);
+                    publicAppService.GetGeBillRecord(BillType.INVOICE_SALE_VCHTYPE, this.pageParams.PageID, SessionManager.EID);
                 flag = LimitSetting.LIMIT_AUDIT_REAUDIT_SALEINVOICE;
             }
             Context["Title"] = title;

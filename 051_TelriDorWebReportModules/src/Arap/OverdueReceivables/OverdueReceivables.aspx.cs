@@ -11,6 +11,7 @@ using TelriDor.Web.ReportModules.Common.Dtos;
 using TelriDor.Web.BaseModules.Utils;
 using System;
 using System.Web;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.ReportModules.Arap.OverdueReceivables
 {
@@ -163,7 +164,7 @@ namespace TelriDor.Web.ReportModules.Arap.OverdueReceivables
             : base()
         {
             // Defaults the operator to the current session user.
-            this.OperatorId = TelriDor.Web.CoreModules.FrameWorks.SessionManager.EID;
+            this.OperatorId = TelriDor.Web.SessionManager.EID;
         }
 
         public int OperatorId { get; set; }

@@ -31,7 +31,7 @@ namespace TelriDor.Web.ReportModules.Arap.OverdueReceivables
             parameters.Add("@BTypeID", this.queryParams.BId.AsEmptyIfNull());
             // The operator always comes from the session, not from the OperatorId stored in the
             // parameters.
-            parameters.Add("@OperatorID", TelriDor.Web.FrameWorks.SessionManager.EID);
+            parameters.Add("@OperatorID", TelriDor.Web.SessionManager.EID);
             parameters.Add("@KTypeID", this.queryParams.KID.AsEmptyIfNull());
             parameters.Add("@ETypeID", this.queryParams.EID.AsEmptyIfNull());
             parameters.Add("@STypeID", this.queryParams.SID.AsEmptyIfNull());

@@ -28,7 +28,7 @@ namespace TelriDor.Web.ReportModules.Arap.PTypeJsCxList
         protected override  System.Data.DataTable Query()
         {
             TelriDor.DbConnection.SqlDbParameters parameters = new TelriDor.DbConnection.SqlDbParameters();
-            parameters.Add("@OperatorID", TelriDor.Web.FrameWorks.SessionManager.EID);
+            parameters.Add("@OperatorID", TelriDor.Web.SessionManager.EID);
             parameters.Add("@StartDate", this.queryParams.StartDate);
             parameters.Add("@EndDate", this.queryParams.EndDate);
             // Empty or null Eid, BId, Kid, Pid and Did are sent as "1" rather than empty, so the
@@ -108,7 +108,7 @@ namespace TelriDor.Web.ReportModules.Arap.PTypeJsCxList
         public PTypeJsCxListPageParam()
             : base()
         {
-            this.OperatorId = TelriDor.Web.CoreModules.FrameWorks.SessionManager.EID;
+            this.OperatorId = TelriDor.Web.SessionManager.EID;
         }
 
         public int OperatorId { get; set; }

@@ -56,7 +56,7 @@ namespace TelriDor.Web.ReportModules.Arap.PTypeJsCxList
             // PUserCode and PFullName are filters that only the line view has.
             paras.Add("@PUserCode", this.queryParams.PUserCode.AsEmptyIfNull());
             paras.Add("@PFullName", this.queryParams.PFullName.AsEmptyIfNull());
-            paras.Add("@BillTypeId", this.queryParams.QueryType == 1 ? (int)BillTypes.PaySuc : (int)BillTypes.ReceiveSuc);
+            paras.Add("@BillTypeId", this.queryParams.QueryType == 1 ? (int)TelriDor.Web.Models.BillType.PAYMENT_VCHTYPE : (int)TelriDor.Web.Models.BillType.GATHERING_VCHTYPE);
             paras.Add("@CID", this.queryParams.Cid ?? 0);
             paras.Add("@IncludeInit", this.queryParams.IncludeInit ?? 0);
             // The context is disposed after the fill, and only the DataTable is returned.

@@ -12,6 +12,7 @@ using JalviTec.ORM;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;
+using TelriDor.Web.Core;
 
 namespace TelriDor.Web.ReportModules.Arap.APPaymentList.Tree
 {

@@ -25,10 +25,10 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail
 
 			decimal oldPreTotal = Convert.ToDecimal(preTotal[1]);
 			decimal oldNewPreTotal = Convert.ToDecimal(preTotal[2]);
-			this.Context["pretotal"] = DigitConfigSetting.FormattingData(oldPreTotal, DigitType.PriceDigit);
+			this.Context["pretotal"] = DigitConfigSetting.FormattingData(oldPreTotal, DigitType.Price);
 			// Both balances are formatted with the price digit setting, so they show the same
 			// number of decimal places as prices.
-			this.Context["npretotal"] = DigitConfigSetting.FormattingData(oldNewPreTotal, DigitType.PriceDigit);
+			this.Context["npretotal"] = DigitConfigSetting.FormattingData(oldNewPreTotal, DigitType.Price);
 
 			this.Context["startdate"] = this.pageParams.StartDate;
 			this.Context["enddate"] = this.pageParams.EndDate;

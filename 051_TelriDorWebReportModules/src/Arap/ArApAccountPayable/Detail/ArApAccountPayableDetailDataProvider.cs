@@ -44,7 +44,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail
 			DataTable dataTable = new DataTable();
 			using (IDbContext dbContext = this.DbContextFactory.Create())
 			{
-                dataTable = dbContext.QueryDataTable("Gp_Wldz323", dbParams, cmdType: System.Data.CommandType.StoredProcedure);
+                dataTable = dbContext.QueryDataTable("Gp_Wldz323", dbParams, commandType: System.Data.CommandType.StoredProcedure);
                 // The running balances start from Pretotal and nPretotal on the parameters. These
                 // stay 0 unless a caller sets them through SetQueryParams.
                 return GetResultTable(dataTable, Convert.ToDecimal(this.queryParams.Pretotal), Convert.ToDecimal(this.queryParams.nPretotal));

@@ -39,7 +39,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail
             DataTable dataTable = new DataTable();
             using (IDbContext dbContext = this.DbContextFactory.Create())
             {
-                dataTable = dbContext.QueryDataTable("Web_QueryArApWldz_Gsqh_GYS_YH_TY", param, cmdType: CommandType.StoredProcedure);
+                dataTable = dbContext.QueryDataTable("Web_QueryArApWldz_Gsqh_GYS_YH_TY", param, commandType: CommandType.StoredProcedure);
             }
             return dataTable;
         }

@@ -28,8 +28,8 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountReceivable.Detail
             decimal pretotal = Convert.ToDecimal(arr[1]);
             decimal npretotal = Convert.ToDecimal(arr[2]);
 
-            this.Context["pretotal"] = DigitConfigSetting.FormattingData(pretotal, DigitType.Money);
-            this.Context["npretotal"] = DigitConfigSetting.FormattingData(npretotal, DigitType.Money);
+            this.Context["pretotal"] = DigitConfigSetting.FormattingData(pretotal, DigitType.Total);
+            this.Context["npretotal"] = DigitConfigSetting.FormattingData(npretotal, DigitType.Total);
             this.Context["startdate"] = pageParams.StartDate;
             this.Context["enddate"] = pageParams.EndDate;
             this.Context["bfullname"] = pageParams.FullName;

@@ -38,7 +38,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Detail
             Context["title"] = "生成收付款单";
             // The record is keyed by the report type, the PageID taken from the page parameters,
             // and the current employee.
-            entity = this.publicAppService.GetGeBillRecord(BillType.ArapReport.AR_AP_AUTO_GENERATE_BILL, this.pageParams.PageID, SessionManager.EID);
+            entity = this.publicAppService.GetGeBillRecord(BillType.AR_AP_AUTO_GENERATE_BILL, this.pageParams.PageID, SessionManager.EID);
             Context["Entity"] = entity;
             if (entity != null)
             {

@@ -2,6 +2,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Data;
+using Galbenia.Web.Script;
 
 namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Tree
 {

@@ -11,7 +11,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApDwHkList.Distribution
         /// </summary>
         public DwHkDistributionPageParam()
         {
-            this.OperatorID = TelriDor.Web.BaseModules.Utils.SessionManager.EID;
+            this.OperatorID = TelriDor.Web.SessionManager.EID;
         }
 
         public int OperatorID { get; set; }

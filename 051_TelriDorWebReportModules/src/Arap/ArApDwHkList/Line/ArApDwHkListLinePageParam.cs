@@ -15,7 +15,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApDwHkList.Line
         /// </summary>
         public ArApDwHkListLinePageParam()
         {
-            this.OperatorID = TelriDor.Web.BaseModules.Utils.SessionManager.EID;
+            this.OperatorID = TelriDor.Web.SessionManager.EID;
         }
 
         public int OperatorID { get; set; }
