@@ -14,6 +14,7 @@ using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using TelriDor.DbConnection;
 using System.Data;
+using DbType = System.Data.DbType;
 using Newtonsoft.Json;
 namespace TelriDor.Web.ReportModules.MessageList
 {

@@ -1,14 +1,7 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Bill.BillReports;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Controls;
-using TelriDor.Web.Core.Controls.OuterPlugin;
-using TelriDor.Web.Core.Controls.ReportGridView;
-using TelriDor.Web.Core.IBaseReports;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.CoreModules.Bill;
-using TelriDor.Web.CoreModules.Menus;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models.Bill;

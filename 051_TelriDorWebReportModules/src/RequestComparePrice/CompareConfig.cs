@@ -1,12 +1,8 @@
 using TelriDor.DbConnection;
-using TelriDor.Utils;
-using TelriDor.Web.CommonModules.Bill.BillReports;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.IBaseReports;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Models.BaseReport;
 using System;
 using System.Data;
 using System.Linq;

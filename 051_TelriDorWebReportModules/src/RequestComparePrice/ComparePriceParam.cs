@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.ReportModules.Common.Entities;
 using System;
 
 namespace TelriDor.Web.ReportModules.RequestComparePrice

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;

@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Service;
 using System;
 
 namespace TelriDor.Web.ReportModules.Expense.Income

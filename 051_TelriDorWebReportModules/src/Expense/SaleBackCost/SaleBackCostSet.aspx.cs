@@ -8,7 +8,6 @@ using TelriDor.Web.CommonModules.Selectors;
 using System;
 using System.Web;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.Expense.SpecialCash;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;
 

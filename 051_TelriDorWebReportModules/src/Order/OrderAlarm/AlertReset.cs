@@ -9,7 +9,6 @@ using System.Data;
 using Galbenia.Web.Script;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.Core.ApplicationServices.BillServices;
 
 namespace TelriDor.Web.ReportModules.Order.OrderAlarm
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web;
-using System.Web.Script.Serialization;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
@@ -14,12 +13,10 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.ReportPageModels;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core;
 using TelriDor.Web.Models;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.Core.Common;
 using TelriDor.Web.CommonModules.Selectors;
 
 namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
@@ -83,7 +80,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
             {
                 RightPageID = "SALE_ORDER_SUMINFO";
             }
-            if ((int)pageParams.BillType == (int)BillType.BuyOrder)
+            if ((int)pageParams.BillType == (int)BillType.BUYORDER_VCHTYPE)
             {
                 RightPageID = "LIMIT_BUYORDER_SUMINFO";
             }
@@ -312,7 +309,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
                 //辅助单位不为空,基本单位不为空, 换算率不为0
                 if (unit2 != "" && unit1 != "" && unitRate != 0)
                 {
-                    if ((int)queryParams.BillType == (int)BillType.SALEORDER_VCHTYPE || (int)queryParams.BillType == (int)BillType.BuyOrder)
+                    if ((int)queryParams.BillType == (int)BillType.SALEORDER_VCHTYPE || (int)queryParams.BillType == (int)BillType.BUYORDER_VCHTYPE)
                     {
                         // Zero or empty quantities show blank rather than "0" plus a unit.
                         dr["assistunit1"] = string.IsNullOrEmpty(dr["qty"].ToString()) || Convert.ToDecimal(dr["qty"]) == 0 ? string.Empty : saleConvertMethod(Convert.ToDecimal(dr["qty"]).ToQty(), Convert.ToDecimal(unitRate).ToTranslateRateDecimal(), unit1, unit2);

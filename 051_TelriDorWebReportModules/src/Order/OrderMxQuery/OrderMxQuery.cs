@@ -7,8 +7,8 @@ using Galbenia.Web.Script.UI;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Datas;
 using Galbenia.Web.Ajax;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
 {    
@@ -56,7 +56,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
             }
             // This check is separate, not an else. A bill type that is neither kind leaves isPrint
             // and isExport unset.
-            if (pageParams.BillType == BillType.BuyOrder)
+            if (pageParams.BillType == BillType.BUYORDER_VCHTYPE)
             {
                 this.Context["isPrint"] = LimitSetting.LIMIT_BUYORDER_MXINFO_PRINT;
                 this.Context["isExport"] = LimitSetting.LIMIT_BUYORDER_MXINFO_EXPORT;
@@ -136,7 +136,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
             // billtype=301 or the page parameters say BuyOrder, so purchase orders get their own
             // layout. The key is only rewritten when the base configuration already contains 375.
             if (queryString.AllKeys.Contains("billtype") && queryString["billtype"].ToString() == "301"||
-                (BillType)this.pageParams.BillType == BillType.BuyOrder)
+                (BillType)this.pageParams.BillType == BillType.BUYORDER_VCHTYPE)
             {
                 if (columnConfig.Keys.Contains("375"))
                 {
@@ -160,7 +160,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
             {
                 configID = "SALE_ORDER_GROUPMX";
             }
-            if (pageParams.BillType == BillType.BuyOrder)
+            if (pageParams.BillType == BillType.BUYORDER_VCHTYPE)
             {
                 configID = "LIMIT_BUYORDER_MXINFO";
             }

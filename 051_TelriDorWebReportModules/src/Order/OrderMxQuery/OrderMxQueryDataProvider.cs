@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using JalviTec.InfoManager;
+using DbType = System.Data.DbType;
 using TelriDor;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web;
@@ -11,7 +11,6 @@ using TelriDor.DbConnection;
 using AutoMapper;
 using JalviTec.ORM;
 using Galbenia.Web.Script;
-using TelriDor.Utils;
 
 namespace TelriDor.Web.ReportModules.Order.OrderMxQuery
 {

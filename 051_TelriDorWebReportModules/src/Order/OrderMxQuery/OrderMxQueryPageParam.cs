@@ -1,5 +1,4 @@
 using System;
-using JalviTec.InfoManager;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web;
 using Galbenia.Web;

@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.DynamicPage;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -207,7 +206,7 @@ namespace TelriDor.Web.ReportModules.Order.OrderProcess
             var config = base.GetPageConfigID(pageConfigID);
             // For purchase orders, shown either by the query string or by the page parameters, the
             // page config entry 375 is switched to 382.
-            if ((pp.AllKeys.Contains("billtype") && pp["billtype"].ToString() == "301") || (this.pageParams.BillType == BillType.BuyOrder))
+            if ((pp.AllKeys.Contains("billtype") && pp["billtype"].ToString() == "301") || (this.pageParams.BillType == BillType.BUYORDER_VCHTYPE))
             {
                 if (config.Keys.Contains("375"))
                 {

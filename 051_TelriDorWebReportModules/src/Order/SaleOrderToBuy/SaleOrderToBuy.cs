@@ -7,11 +7,10 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.ReportModules.Order;
-using TelriDor.Web.ReportModules.Order.AllUnitOrderRequest;
 using TelriDor.Web.ReportModules.Order.SaleOrderToBuy;
-using TelriDor.Web.ReportModules.Order.SOrderRelationBuyOrder;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
 {

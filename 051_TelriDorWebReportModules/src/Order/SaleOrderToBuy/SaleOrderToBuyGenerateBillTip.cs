@@ -1,14 +1,10 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.ReportModules.Order.SaleOrderBase;
 using Galbenia.Web.Ajax;
-using Galbenia.JalviTecS.Extensioins.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Pages;
 using TelriDor.Web.Models;
-using TelriDor.Web.CommonModules.DataModels;
 
 
 namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy

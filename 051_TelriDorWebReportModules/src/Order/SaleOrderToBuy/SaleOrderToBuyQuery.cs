@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
+using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks;
@@ -16,7 +17,6 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
-using TelriDor.Web.ReportModules.Order.SaleOrder;
 using JalviTec.ORM;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -186,7 +186,7 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
                     }
 
                     BillBatchHandleResult result = null;
-                    if (billtype == (int)BillType.BuyOrder)
+                    if (billtype == (int)BillType.BUYORDER_VCHTYPE)
                     {
                         // The first entry of the original list is passed for the showtype 1 path,
                         // where it is a bill number and supplies the header warehouse. With
@@ -209,7 +209,7 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
                             {
                                 IsOk = true,
                                 Result = BillOutputStatus.Overview,
-                                data = (billtype == (int)BillType.BuyOrder ? "生成的采购订单" : "生成的采购入库单") + "单据编号为:" + a
+                                data = (billtype == (int)BillType.BUYORDER_VCHTYPE ? "生成的采购订单" : "生成的采购入库单") + "单据编号为:" + a
                             }));
                         }
                         else
@@ -297,7 +297,7 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
             input.SID = UserInfoSetting.SID;
             input.SFullName = UserInfoSetting.SFullName;
 
-            input.Billtype = BillType.BuyOrder;
+            input.Billtype = BillType.BUYORDER_VCHTYPE;
             input.ImportType = -859;
             input.GenerateBill = true;
             input.CID = (int)base_currency["cid"];
@@ -321,7 +321,7 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
             // When multi-warehouse lines are enabled for this bill type, each line keeps its own
             // warehouse and location. Otherwise lines from other warehouses are moved to the
             // header warehouse.
-            bool isMockCnt = MulStockSetting.GetIsMulStock(BillType.BuyOrder);
+            bool isMockCnt = MulStockSetting.GetIsMulStock(BillType.BUYORDER_VCHTYPE);
             var details_dto = new List<BuyOrderInputDetail>();
             int idx = 0;
             foreach (var item in details)
@@ -405,7 +405,7 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
             if (input.Details.Any())
             {
                 var service = IocInstance.Resolve<IBuyOrderBillAppService>();
-                service.Bind(BillType.BuyOrder);
+                service.Bind(BillType.BUYORDER_VCHTYPE);
                 return service.BatchGenerateSave(input, issupplier);
             }
             else
@@ -637,7 +637,7 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
             input.BillDate = DateTime.Now.FormatCN();
             input.SID = UserInfoSetting.SID;
             input.SFullName = UserInfoSetting.SFullName;
-            input.BillType = BillType.BuyBill;
+            input.BillType = BillType.BUY_VCHTYPE;
 
             //知否需要修改仓库
             int cargoid = 0;
@@ -678,7 +678,7 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
             });
             IMapper dtoMapper = config.CreateMapper();
 
-            bool isMockCnt = MulStockSetting.GetIsMulStock(BillType.BuyBill);
+            bool isMockCnt = MulStockSetting.GetIsMulStock(BillType.BUY_VCHTYPE);
             var details_dto = new List<BuyBillInputDetail>();
             int idx = 0;
             foreach (var item in details)
@@ -750,7 +750,7 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
             if (input.Details.Any())
             {
                 var service = IocInstance.Resolve<IBuyBillAppService>();
-                service.Bind(BillType.BuyOrder);
+                service.Bind(BillType.BUYORDER_VCHTYPE);
                 return service.BatchGenerateSave(input, issupplier);
             }
             else

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor;

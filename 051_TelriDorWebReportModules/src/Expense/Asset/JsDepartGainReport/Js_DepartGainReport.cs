@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Galbenia.Data.Database;
 
 using Galbenia.Web.Script;
 using TelriDor;

@@ -3,12 +3,9 @@ using System.Linq;
 using Galbenia.Web.Script;
 using System.Data;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Utils;
 using JalviTec.ORM;
-using TelriDor.Data;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.ReportModules.Inventory.Dispatch.TurnWarehouseBill.TurnWarehouse;
 
 namespace TelriDor.Web.ReportModules.Expense.Asset.JsDepartGainReport {
 	/// <summary>

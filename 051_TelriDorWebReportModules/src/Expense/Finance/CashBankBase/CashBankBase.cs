@@ -6,9 +6,6 @@ using System.Linq;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core;
-using TelriDor.Web.CoreModules.Manufacture.PivotTotal;
-using TelriDor.Web.CoreModules.UI.PivotDataView;
-using TelriDor.Web.CoreModules.UI.Tools.AdvancedExportExcel;
 using System.Data;
 using TelriDor.Web.FrameWorks;
 

@@ -3,10 +3,7 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Expense.CashBank;
-using TelriDor.Web.CoreModules.Expense.CashBank.DataProviders;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.WorkFlow;
 using System.Data;
 using System.Linq;
 

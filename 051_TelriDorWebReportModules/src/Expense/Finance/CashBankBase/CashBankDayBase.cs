@@ -8,7 +8,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.CoreModules.UI.Tools;
-using TelriDor.Web.CoreModules.UI.Tools.AdvancedExportExcel;
 
 namespace TelriDor.Web.ReportModules.Expense.Finance.CashBankBase
 {

@@ -1,23 +1,17 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.VersionManage;
 using TelriDor.Web.Models;
 using TelriDor.Web.CommonModules.Selectors;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Pages;
-using Galbenia.Web.Mvc;
-using Galbenia.JalviTecS.Extensioins.Ajax;
 using System;
 using System.Linq;
-using Galbenia.Web.Script.Functions;
 using JalviTec.ORM;
 using TelriDor.Web.ReportModules.Common;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.ReportModules.Common.DataModels;
 using System.Data;
 
 

@@ -5,7 +5,6 @@ using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using TelriDor.Web.CoreModules.Expense.Finance;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;
 

@@ -1,19 +1,12 @@
 using System;
 using System.Data;
 using System.Linq;
-using Galbenia.Data;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Common;
-using TelriDor.Web.Core.DataProvider;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Export;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.Application.Service;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using TelriDor.Web.BaseModules.Entities;
-using TelriDor.Web.BaseModules.InfoServices;
 
 namespace TelriDor.Web.ReportModules.Expense.Income.AllIncome
 {

@@ -1,5 +1,4 @@
 using System;
-using TelriDor.Web.CommonModules.Common;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules.Application;
 

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Common;
-using TelriDor.Web.Core.DataProvider;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;

@@ -68,6 +68,6 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
         /// <summary>
         /// Returns an untyped object, so callers must know the shape the implementation builds.
         /// </summary>
-        object LoadBillIndexById(long id);
+        dynamic LoadBillIndexById(long id);
     }
 }

@@ -480,7 +480,7 @@ using DbType = System.Data.DbType;
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
-        public object LoadBillIndexById(long id)
+        public dynamic LoadBillIndexById(long id)
         {
             using (var db = this.DbContextFacotry.Create())
             {

@@ -1,22 +1,16 @@
 using System;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using System.Data.SqlClient;
 using TelriDor.DbConnection;
 using System.Data;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Common;
 
 
 using TelriDor.Web.Config;
 using TelriDor.Web;
 using TelriDor.Web.Core;
-using TelriDor.Web.CommonModules.Utils;
-using TelriDor.Web.CommonModules.Query;
-using TelriDor.Web.Entry;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 

@@ -7,8 +7,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.QueryPaging;
-using TelriDor.Web.CommonModules.PublicService;
 
 namespace TelriDor.Web.ReportModules.Expense.Finance.CashBankBase.Detail
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
