@@ -843,5 +843,17 @@ namespace TelriDor.Web.Config
         /// 委外齐套计算打印
         /// </summary>
         public static bool LIMIT_SUBCONTRACT_COMPLETESET_PRINT { get { return GetValue(OperatorLimit.LIMIT_SUBCONTRACT_COMPLETESET_PRINT); } }
+        /// <summary>
+        /// 现金银行流水打印
+        /// </summary>
+        public static bool LIMIT_ACCOUNT_CASHBANK_STREAM_REPORT_PRINT { get { return GetValue(OperatorLimit.LIMIT_ACCOUNT_CASHBANK_STREAM_REPORT_PRINT); } }
+        /// <summary>
+        /// 现金银行流水导出
+        /// </summary>
+        public static bool LIMIT_ACCOUNT_CASHBANK_STREAM_REPORT_EXPORT { get { return GetValue(OperatorLimit.LIMIT_ACCOUNT_CASHBANK_STREAM_REPORT_EXPORT); } }
+        /// <summary>
+        /// 现金银行流水明细查询
+        /// </summary>
+        public static bool LIMIT_ACCOUNT_CASHBANK_STREAM_DETAIL_SEARCH { get { return GetValue(OperatorLimit.LIMIT_ACCOUNT_CASHBANK_STREAM_DETAIL_SEARCH); } }
     }
 }

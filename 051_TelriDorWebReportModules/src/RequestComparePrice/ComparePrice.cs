@@ -365,7 +365,7 @@ namespace TelriDor.Web.ReportModules.RequestComparePrice
         /// </summary>
         /// <param name="param">参数</param>
         public ComparePriceDataProvider(ComparePriceParam param)
-            : base(ConnectionUtils.GetSessionConnectionString, param, isRemoteDataSource: true)
+            : base(ConnectionUtils.GetSessionConnectionString, param, true)
         {
             // The grid skips the query on the first load, so opening the page does not run the
             // list procedure until the user searches.

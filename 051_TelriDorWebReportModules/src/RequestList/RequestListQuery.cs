@@ -26,6 +26,9 @@ using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.ReportModules.Common.Dtos;
 using TelriDor.Web.ReportModules.Common;
 using TelriDor.Web.CoreModules.UI.Tools.AuditCheck;
+using TelriDor.Web.CoreModules.UI.Sale.SaleBill.Config;
+using BillOutput = TelriDor.Web.ReportModules.Common.Dtos.BillOutput;
+using BillTypeIdDto = TelriDor.Web.ReportModules.Common.Dtos.BillTypeIdDto;
 
 namespace TelriDor.Web.ReportModules.RequestList
 {
@@ -42,8 +45,8 @@ namespace TelriDor.Web.ReportModules.RequestList
 
             Context["PrintButton"] = LimitSetting.LIMIT_BUY_REQUEST_SEARCH_PRINT;
             Context["ExportButton"] = LimitSetting.LIMIT_BUY_REQUEST_SEARCH_EXPORT;
-            Context["discountgridtype"] = UserConfigSetting.Gridtype == (int)GridType.Discount || UserConfigSetting.Gridtype == (int)GridType.TaxAndDiscount;
-            Context["taxgridtype"] = UserConfigSetting.Gridtype == (int)GridType.Tax || UserConfigSetting.Gridtype == (int)GridType.TaxAndDiscount;
+            Context["discountgridtype"] = UserConfigSetting.Gridtype == (int)Gridtype.ST || UserConfigSetting.Gridtype == (int)Gridtype.ST_YST;
+            Context["taxgridtype"] = UserConfigSetting.Gridtype == (int)Gridtype.YST || UserConfigSetting.Gridtype == (int)Gridtype.ST_YST;
             Context["ReportSettings_CostPrice"] = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";
             Context["ReportSettings_SalePrice"] = LimitSetting.LIMIT_CHECKSALEPRICE ? "" : "****";
             Context["import"] = LimitSetting.LIMIT_BILL_BATCH_EXPORT;
@@ -62,10 +65,10 @@ namespace TelriDor.Web.ReportModules.RequestList
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate;
             Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate;
             Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace;
-            Context["HasTax"] = UserConfigSetting.Gridtype == (int)GridType.Tax || UserConfigSetting.Gridtype == (int)GridType.TaxAndDiscount;
-            Context["HasDiscount"] = UserConfigSetting.Gridtype == (int)GridType.Discount || UserConfigSetting.Gridtype == (int)GridType.TaxAndDiscount;
-            Context["HasCTax"] = UserConfigSetting.IsForeignCurrency && (UserConfigSetting.Gridtype == (int)GridType.Tax || UserConfigSetting.Gridtype == (int)GridType.TaxAndDiscount);
-            Context["HasCDiscount"] = UserConfigSetting.IsForeignCurrency && (UserConfigSetting.Gridtype == (int)GridType.Discount || UserConfigSetting.Gridtype == (int)GridType.TaxAndDiscount);
+            Context["HasTax"] = UserConfigSetting.Gridtype == (int)Gridtype.YST || UserConfigSetting.Gridtype == (int)Gridtype.ST_YST;
+            Context["HasDiscount"] = UserConfigSetting.Gridtype == (int)Gridtype.ST || UserConfigSetting.Gridtype == (int)Gridtype.ST_YST;
+            Context["HasCTax"] = UserConfigSetting.IsForeignCurrency && (UserConfigSetting.Gridtype == (int)Gridtype.YST || UserConfigSetting.Gridtype == (int)Gridtype.ST_YST);
+            Context["HasCDiscount"] = UserConfigSetting.IsForeignCurrency && (UserConfigSetting.Gridtype == (int)Gridtype.ST || UserConfigSetting.Gridtype == (int)Gridtype.ST_YST);
             Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency;
             Context["IfMultiCode"] = UserConfigSetting.IfMultiCode;
             Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;

@@ -149,5 +149,20 @@ namespace System.Web
             }
             return path.Length;
         }
+
+        /// <summary>
+        /// 查询串、表单、Cookie、服务器变量的合集, 依此顺序
+        /// </summary>
+        public NameValueCollection Params
+        {
+            get
+            {
+                var values = new NameValueCollection(QueryString);
+                values.Add(Form);
+                foreach (var pair in request.Cookies) values.Add(pair.Key, pair.Value);
+                values.Add(ServerVariables);
+                return values;
+            }
+        }
     }
 }

@@ -52,7 +52,7 @@ namespace TelriDor.Web.ReportModules.Expense.SaleBackCost
                     DataTable costPriceProducts = null;
                     // For any other source the table stays null and is still passed as @details.
                     // In that case the UPDATE joins against no rows.
-                    if (dto.CostSetSource == BatchChangeCostPriceType.SalesCostPrice)
+                    if (dto.CostSetSource == BatchChangeCostPriceType.RecPrice)
                     {
                         costPriceProducts = getRecPriceTable(details);//按销售单位成本价
                     }
@@ -152,20 +152,20 @@ namespace TelriDor.Web.ReportModules.Expense.SaleBackCost
 
             var table1 = "";
             string whereStr = "";
-            if (dto.BillType == (int)BillType.BackGoodsBill)
+            if (dto.BillType == (int)BillType.SALEBACK_VCHTYPE)
             {
-                table1 = BillTypeOfTable.GetDetailTable(BillType.BackGoodsBill);
+                table1 = BillTypeOfTable.GetDetailTable(BillType.SALEBACK_VCHTYPE);
             }
 
-            if (dto.BillType == (int)BillType.FormChainBackBill)
+            if (dto.BillType == (int)BillType.RetailBackBill)
             {
-                table1 = BillTypeOfTable.GetDetailTable(BillType.FormChainBackBill);
+                table1 = BillTypeOfTable.GetDetailTable(BillType.RetailBackBill);
                 // On store-return bills, only detail rows with inOrOut 0 are changed.
                 whereStr += " and d.inOrOut=0 ";
             }
-            if (dto.BillType == (int)BillType.OtherIncomeBill)
+            if (dto.BillType == (int)BillType.OTHER_INCOME_VCHTYPE)
             {
-                table1 = BillTypeOfTable.GetDetailTable(BillType.OtherIncomeBill);
+                table1 = BillTypeOfTable.GetDetailTable(BillType.OTHER_INCOME_VCHTYPE);
             }
 
             var indexTable = BillTypeOfTable.GetIndexTable(dto.BillType.ToBillType());
@@ -274,20 +274,20 @@ namespace TelriDor.Web.ReportModules.Expense.SaleBackCost
 
             var table1 = "";
             string whereStr = "";
-            if (dto.BillType == (int)BillType.BackGoodsBill)//销售退货
+            if (dto.BillType == (int)BillType.SALEBACK_VCHTYPE)//销售退货
             {
-                table1 = BillTypeOfTable.GetDetailTable(BillType.BackGoodsBill);
+                table1 = BillTypeOfTable.GetDetailTable(BillType.SALEBACK_VCHTYPE);
             }
 
-            if (dto.BillType == (int)BillType.FormChainBackBill)//门店商品退货
+            if (dto.BillType == (int)BillType.RetailBackBill)//门店商品退货
             {
 
-                table1 = BillTypeOfTable.GetDetailTable(BillType.FormChainBackBill);
+                table1 = BillTypeOfTable.GetDetailTable(BillType.RetailBackBill);
                 whereStr += " and d.inOrOut=0 ";
             }
-            if (dto.BillType == (int)BillType.OtherIncomeBill)//其他入库
+            if (dto.BillType == (int)BillType.OTHER_INCOME_VCHTYPE)//其他入库
             {
-                table1 = BillTypeOfTable.GetDetailTable(BillType.OtherIncomeBill);
+                table1 = BillTypeOfTable.GetDetailTable(BillType.OTHER_INCOME_VCHTYPE);
             }
 
             StringBuilder sqls = new StringBuilder();
@@ -399,19 +399,19 @@ namespace TelriDor.Web.ReportModules.Expense.SaleBackCost
                     {
                         var table1 = "";
 
-                        if (item.BillType == (int)BillType.BackGoodsBill)
+                        if (item.BillType == (int)BillType.SALEBACK_VCHTYPE)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.BackGoodsBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.SALEBACK_VCHTYPE);
                         }
 
-                        if (item.BillType == (int)BillType.FormChainBackBill)
+                        if (item.BillType == (int)BillType.RetailBackBill)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.FormChainBackBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.RetailBackBill);
                         }
 
-                        if (item.BillType == (int)BillType.OtherIncomeBill)
+                        if (item.BillType == (int)BillType.OTHER_INCOME_VCHTYPE)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.OtherIncomeBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.OTHER_INCOME_VCHTYPE);
                         }
 
                         var indexTable = BillTypeOfTable.GetIndexTable(item.BillType.ToBillType());
@@ -486,18 +486,18 @@ namespace TelriDor.Web.ReportModules.Expense.SaleBackCost
                     foreach (var item in details)
                     {
                         string table1 = "";
-                        if (item.BillType == (int)BillType.BackGoodsBill)
+                        if (item.BillType == (int)BillType.SALEBACK_VCHTYPE)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.BackGoodsBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.SALEBACK_VCHTYPE);
                         }
 
-                        if (item.BillType == (int)BillType.FormChainBackBill)
+                        if (item.BillType == (int)BillType.RetailBackBill)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.FormChainBackBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.RetailBackBill);
                         }
-                        if (item.BillType == (int)BillType.OtherIncomeBill)
+                        if (item.BillType == (int)BillType.OTHER_INCOME_VCHTYPE)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.OtherIncomeBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.OTHER_INCOME_VCHTYPE);
                         }
 
                         var indexTable = BillTypeOfTable.GetIndexTable(item.BillType.ToBillType());
@@ -555,18 +555,18 @@ namespace TelriDor.Web.ReportModules.Expense.SaleBackCost
                     {
                         var table1 = "";
 
-                        if (item.BillType == (int)BillType.BackGoodsBill)
+                        if (item.BillType == (int)BillType.SALEBACK_VCHTYPE)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.BackGoodsBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.SALEBACK_VCHTYPE);
                         }
 
-                        if (item.BillType == (int)BillType.FormChainBackBill)
+                        if (item.BillType == (int)BillType.RetailBackBill)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.FormChainBackBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.RetailBackBill);
                         }
-                        if (item.BillType == (int)BillType.OtherIncomeBill)
+                        if (item.BillType == (int)BillType.OTHER_INCOME_VCHTYPE)
                         {
-                            table1 = BillTypeOfTable.GetDetailTable(BillType.OtherIncomeBill);
+                            table1 = BillTypeOfTable.GetDetailTable(BillType.OTHER_INCOME_VCHTYPE);
                         }
 
                         var indexTable = BillTypeOfTable.GetIndexTable(item.BillType.ToBillType());

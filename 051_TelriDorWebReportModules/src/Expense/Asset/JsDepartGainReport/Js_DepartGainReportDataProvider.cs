@@ -3,6 +3,7 @@ using System.Linq;
 using Galbenia.Web.Script;
 using System.Data;
 using TelriDor.DbConnection;
+using TelriDor.Data;
 using JalviTec.ORM;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;

@@ -69,7 +69,7 @@ namespace TelriDor.Web.ReportModules.Expense.Finance.CashBankBase
         /// <summary>
         /// Can be called without a login. Returns the load URL for the given bill type.
         /// </summary>
-        [WebMethod(loginRequired: false)]
+        [WebMethod(NeedLogin = false)]
         public TelriDor.Web.CommonModules.Selectors.BillLoadUrl GetLoadUrl(int billtype)
         {
             return SelectorUtilsService.GetLoadUrl(billtype);
