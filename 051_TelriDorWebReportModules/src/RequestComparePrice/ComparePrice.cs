@@ -1,34 +1,26 @@
 using TelriDor.DbConnection;
-using TelriDor.Utils;
-using TelriDor.Web.CommonModules.Bill.BillReports;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Controls;
-using TelriDor.Web.Core.Controls.OuterPlugin;
-using TelriDor.Web.Core.Controls.ReportGridView;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.BaseReport;
 using TelriDor.Web.ReportModules.Common;
 using TelriDor.Web.ReportModules.Common.Dtos;
-using TelriDor.Web.ReportModules.Common.Entities;
 using TelriDor.Web.ReportModules.RequestList;
-using TelriDor.Web.Core.JsRender;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
-using TelriDor.Models;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Ajax;
@@ -373,7 +365,7 @@ namespace TelriDor.Web.ReportModules.RequestComparePrice
         /// </summary>
         /// <param name="param">参数</param>
         public ComparePriceDataProvider(ComparePriceParam param)
-            : base(ConnectionUtils.GetSessionConnectionString, param, isRemoteDataSource: true)
+            : base(ConnectionUtils.GetSessionConnectionString, param, true)
         {
             // The grid skips the query on the first load, so opening the page does not run the
             // list procedure until the user searches.
