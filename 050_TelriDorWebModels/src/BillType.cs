@@ -1665,5 +1665,49 @@ namespace TelriDor.Web.Models
         /// 自制生产任务选单（无工序委外） (numbers not shown by the project)
         /// </summary>
         GP_SelfMadeTaskBill_NoProcedureTrus = 4006,
+        /// <summary>
+        /// 库存单据 (numbers not shown by the project)
+        /// </summary>
+        StockBill = 4250,
+        /// <summary>
+        /// 费用单 (numbers not shown by the project)
+        /// </summary>
+        FeeBill = 4251,
+        /// <summary>
+        /// 退运费单 (numbers not shown by the project)
+        /// </summary>
+        RetreatFreightBill = 4252,
+        /// <summary>
+        /// 组装拆卸单 (numbers not shown by the project)
+        /// </summary>
+        AssembleDisassembleBill = 4253,
+        /// <summary>
+        /// 领料单 (numbers not shown by the project)
+        /// </summary>
+        TallyBill = 4254,
+        /// <summary>
+        /// 委外发料单 (numbers not shown by the project)
+        /// </summary>
+        VchStockAlterBill = 4255,
+        /// <summary>
+        /// 采购单据 (numbers not shown by the project)
+        /// </summary>
+        PurchaseApplyBill = 4256,
+        /// <summary>
+        /// 委外单 (numbers not shown by the project)
+        /// </summary>
+        SubcontractBill = 4257,
+        /// <summary>
+        /// 委外单据 (numbers not shown by the project)
+        /// </summary>
+        ReplaceoffBill = 4258,
+        /// <summary>
+        /// 销售出库 (numbers not shown by the project)
+        /// </summary>
+        DeliverySale = 4259,
+        /// <summary>
+        /// 采购入库 (numbers not shown by the project)
+        /// </summary>
+        IncomeBuy = 4260,
     }
 }

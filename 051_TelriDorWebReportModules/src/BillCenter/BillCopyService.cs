@@ -11,7 +11,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Web;
-using System.Web.Script.Serialization;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.ReportModules.BillCenter

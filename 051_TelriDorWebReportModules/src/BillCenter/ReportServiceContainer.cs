@@ -40,31 +40,31 @@ namespace TelriDor.Web.ReportModules.BillCenter
 
 
             // 采购订单
-            if (billType == BillType.BuyOrder)
+            if (billType == BillType.BUYORDER_VCHTYPE)
             {
                 return IocInstance.Resolve<IBuyOrderBillAppService>();
             }
 
             // 销售开票
-            if (billType == BillType.Sale)
+            if (billType == BillType.SALE_VCHTYPE)
             {
                 return IocInstance.Resolve<ISaleBillAppService>();
             }
 
             // 采购开票
-            if (billType == BillType.Buy)
+            if (billType == BillType.BUY_VCHTYPE)
             {
                 return IocInstance.Resolve<IBuyBillAppService>();
             }
 
             // 零售单
-            if (billType == BillType.Retail)
+            if (billType == BillType.RETAILSALE_VCHTYPE)
             {
                 return IocInstance.Resolve<IRetailBillAppService>();
             }
 
             // 零售单退单
-            if (billType == BillType.RetailBack)
+            if (billType == BillType.RetailBackBill)
             {
                 return IocInstance.Resolve<IRetailBackBillAppService>();
             }
@@ -81,13 +81,13 @@ namespace TelriDor.Web.ReportModules.BillCenter
                 return IocInstance.Resolve<IBuyBackBillAppService>();
             }
 
-            if (billType == BillType.SelfMadeReceive)
+            if (billType == BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
             {
                 return IocInstance.Resolve<ISelfMadeReceiveAppService>();
             }
 
             // 委外收货
-            if (billType == BillType.SubcontractReceive)
+            if (billType == BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
             {
                 return IocInstance.Resolve<ISubcontractReceiveAppService>();
             }

@@ -1,16 +1,12 @@
-using Galbenia.JalviTecS.Extensioins.Ajax;
-using Galbenia.Web.Mvc;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.ReportModules.Common;
-using TelriDor.Web.ReportModules.Common.DataModels;
 using System;
 using System.Data;
 using System.Linq;
 using System.Text;
 using JalviTec.ORM;
-using TelriDor.Web.ReportModules.Common.CommonSQLManager;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using Galbenia.Web.Ajax;

@@ -11,20 +11,18 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.DataProvider;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.BillCommon;
-using TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.Amend;
 using TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill;
 using TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using JalviTec.ORM;
 
@@ -68,7 +66,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList
         /// <param name="BillAuditPageParamInput"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.AuditSingle)]
+        [BillOperationLog(BillOperationType.Auditing)]
         public BillResultOutput BillAuditing(BillAuditPageParam BillAuditPageParamInput)
         {
             try
@@ -108,7 +106,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList
         /// <param name="BillAuditPageParamInput"></param>
         /// <returns></returns>
         [WebMethod]
-        [BillOperationLog(BillOperationType.UnAuditingSingle)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public BillResultOutput BillReverseAuditing(BillAuditPageParam BillAuditPageParamInput)
         {
             try
@@ -149,7 +147,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList
         /// 批量审核单据
         /// </summary>
         [WebMethod]
-        [BillOperationLog(BillOperationType.AuditBatch)]
+        [BillOperationLog(BillOperationType.Auditing)]
         public BillResultOutput BatchPassBill(BillBatchPassInfoDto bills, int errorcount = 0)
         {
             PassVchBatch passVchBatch = new PassVchBatch();

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using Galbenia.Web.Script.Grid;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
@@ -19,15 +18,12 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting;
 using TelriDor.Web.BillPublicService.Auditing;
-using TelriDor.Web.Core.FlowInstances;
 using TelriDor.Web.Models.Auditing;
-using Galbenia.Web.Script.Page;
 using TelriDor.Web.Core.Billings.Exceptions;
 using JalviTec.ORM;
 using TelriDor.Web.CommonModules.Selectors.Forms;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.Web.ReportModules.Audit.BillAuditList
 {
@@ -67,7 +63,7 @@ namespace TelriDor.Web.ReportModules.Audit.BillAuditList
         /// 单据审核
         /// </summary>
         [WebMethod]
-        [BillOperationLog(BillOperationType.Audit)]
+        [BillOperationLog(BillOperationType.Auditing)]
         public BillResultOutput BillAuditing(BillAuditPageParam BillAuditPageParamInput)
         {
             // Failures never propagate to the client: a null result, a handled-result exception
@@ -259,7 +255,7 @@ namespace TelriDor.Web.ReportModules.Audit.BillAuditList
         }
 
         [WebMethod]
-        [BillOperationLog(BillOperationType.RevokeAudit)]
+        [BillOperationLog(BillOperationType.ReverseAudit)]
         public List<RevokeAuditResult> BatchRevokeAuditBill(IList<BillInput> BillInputs)
         {
             // A single params object is reused and overwritten on each loop pass, so the provider

@@ -1,11 +1,11 @@
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Grid;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 
 namespace TelriDor.Web.ReportModules.Audit.BillAuditList

@@ -6,7 +6,6 @@ using TelriDor.Web.ReportModules.Audit.BillAuditList;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using Galbenia.Web.Script.Grid;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Logger.BillOperationLog;

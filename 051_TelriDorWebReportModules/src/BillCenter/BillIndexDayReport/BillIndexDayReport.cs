@@ -1,14 +1,8 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Widgets;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.Config.CaChe;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.ReportModules;
-using TelriDor.Web.CoreModules.UI.ReportModules.Utils;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CoreModules.UI.Gadget.Login;
-using TelriDor.Web.GrTax;
 using System;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BillIndexDayReport

@@ -3,7 +3,6 @@ using System.Data;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using Galbenia.Web.BOData;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Versions;
 using System.Web;
@@ -82,7 +81,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BillIndexDayReport
             string qty11 = string.Empty;
             string CostPrice1 = string.Empty;
             var digit = DigitConfigSetting.GetRountDigit(DigitType.Price);
-            var digit1 = DigitConfigSetting.GetRountDigit(DigitType.Money);
+            var digit1 = DigitConfigSetting.GetRountDigit(DigitType.Total);
             foreach (DataRow r in dt.Rows)
             {
                 // Every row carries the same rowscount, so keeping the last one read is enough; it

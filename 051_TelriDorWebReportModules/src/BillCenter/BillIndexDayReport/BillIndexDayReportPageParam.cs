@@ -1,8 +1,5 @@
-using Galbenia.Web.BOData;
 using Galbenia.Web.Script;
 using Galbenia.Web.UI;
-using TelriDor.Utils;
-using TelriDor.Web.Common.Cache;
 using TelriDor.Web.CoreModules;
 using TelriDor.Web.Core.Pages;
 

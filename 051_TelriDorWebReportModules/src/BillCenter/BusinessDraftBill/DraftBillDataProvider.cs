@@ -2,27 +2,16 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Web;
-using Galbenia.Web.Aop;
-using Galbenia.Web.DataAnnotations;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
-using Grasp;
 using TelriDor.Web;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Manager;
-using TelriDor.Web.CoreModules.Application.SqlQueryEntity;
-using Grasp.BillPrint;
-using Grasp.Logger;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
-using TelriDor.Web.CoreModules.Application.Entity;
-using Galbenia.Web.Script.Examples;
-using Galbenia.Web.Script.Web.UI;
-using Galbenia.Web.Util;
-using TelriDor.Web.CoreModules.Application.Application.Query;
 using TelriDor.DbConnection;
+using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill
 {

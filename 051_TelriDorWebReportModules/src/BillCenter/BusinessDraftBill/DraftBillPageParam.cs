@@ -1,22 +1,9 @@
 using System;
 using Galbenia.Web;
-using Galbenia.Web.DataAnnotations;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core;
-using TelriDor.Web.CoreModules.Application.Application.Query;
-using TelriDor.Web.CoreModules.Application.Manager.Parse;
-using TelriDor.ElephantBill.Parse;
-using Grasp.Common;
-using TelriDor.Forms.XExpression;
-using TelriDor.Web.CoreModules.Application.Application.AppSetting;
-using TelriDor.Web.CoreModules.Application.Published.Rules;
-using TelriDor.Web.CoreModules.Application.Application.Basic.Customer;
-using TelriDor.Cache;
-using Galbenia.Web.Script.Web.UI;
-using TelriDor.Web.config;
-using TelriDor.Web.Util;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill

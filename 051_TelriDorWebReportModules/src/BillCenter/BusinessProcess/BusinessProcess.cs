@@ -1,12 +1,10 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.FirstConstructs;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
 using System.Linq;
 using UI = Galbenia.Web.Script.UI;
-using SDT = Galbenia.Data.SmartDataTable;
 using System.Data.SqlClient;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
@@ -21,7 +19,7 @@ using Galbenia.Web.Script;
 using TelriDor.Versions;
 using TelriDor.Web.ReportModules.Common.Dtos;
 using TelriDor.Web.CoreModules.UI.Tools.Print;
-using TelriDor.Web.CoreModules.UI.Tools.Print.BillElectronicsService;
+using static TelriDor.Web.CoreModules.UI.Tools.Print.BillElectronicsService;
 using TelriDor.Web.CoreModules.UI.Tools.BacthPrint;
 using TelriDor.Web.CoreModules.Application.Application.Common.Dtos;
 
@@ -462,7 +460,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1 ";
                         }
                     }
 
-                    List<BillType> noCostMethod = new List<BillType>() { BillType.PaymentBill, BillType.StockBill, BillType.FeeBill, BillType.RetreatFreightBill, BillType.SubcontractFeeBill, BillType.AssembleDisassembleBill };
+                    List<BillType> noCostMethod = new List<BillType>() { BillType.PAYMENT_VCHTYPE, BillType.StockBill, BillType.FeeBill, BillType.RetreatFreightBill, BillType.SUBCONTRACT_FEEBILL_VCHTYPE, BillType.AssembleDisassembleBill };
                     //判断商品核算方式是否全部为移动加权
                     if (err == string.Empty && !noCostMethod.Contains(billType))
                     {
@@ -539,7 +537,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1 ";
                     {
                         switch (billType)
                         {
-                            case BillType.BuyBill:
+                            case BillType.BUY_VCHTYPE:
                             case BillType.PurchaseApplyBill:
                                 buysettlementmodify = "buybillsettlementmodify";
                                 buysettlementmodifyoption = "buybillsettlementmodifyoption";
@@ -548,7 +546,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1 ";
                                 indextable = "Bill_BuyIndex";
                                 break;
                             case BillType.SALE_VCHTYPE:
-                            case BillType.SaleBackBill:
+                            case BillType.SALEBACK_VCHTYPE:
                                 buysettlementmodify = "salebillsettlementmodify";
                                 buysettlementmodifyoption = "salebillsettlementmodifyoption";
                                 buyinvoicemodify = "salebillinvoicemodify";
@@ -743,7 +741,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1 ";
                     }
 
                     //运费单：判断是否被分摊
-                    if (err == string.Empty && billType == BillType.SubcontractFeeBill)
+                    if (err == string.Empty && billType == BillType.SUBCONTRACT_FEEBILL_VCHTYPE)
                     {
                         //委外分摊费用单
                         if (UserConfigSetting.SubcontractSharefeeBillSharefeeModify && UserConfigSetting.SubcontractSharefeeBillSharefeeModifyOption == 1)

@@ -7,10 +7,7 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
-using TelriDor.Web.Core.Combo;
-using TelriDor.Web.Core.Dtos;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utility.Viewing;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
@@ -18,17 +15,10 @@ using TelriDor.Web.BasicConfigModules.Application;
 using TelriDor.Web.BillPublicService.DealMessage;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors.Forms;
-using TelriDor.Web.CommonModules.Selectors.Forms.Applications;
-using TelriDor.Web.CommonModules.Selectors.Forms.Bo;
-using TelriDor.Web.CommonModules.Selectors.Forms.Dtos;
-using TelriDor.Web.CommonModules.Selectors.Forms.Infrastructure.Filters.Script;
-using TelriDor.Web.Core.Resources.ExportTables;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Logger.BillOperationLog;
-using TelriDor.Web.Prints.DataProviders.Forms.Applications;
-using TelriDor.Linq;
 
 namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
 {
@@ -114,7 +104,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
         {
             BillHandleResult handleResult = new BillHandleResult();
             string returnData = string.Empty;
-            IBillAuditService billaudit = new BillAuditService();
+            BillAuditService billaudit = new BillAuditService();
             AuditingWayResultData awrd = new AuditingWayResultData();
             IBillAuditingActionManager auditManager = IocInstance.Resolve<IBillAuditingActionManager>();
 
@@ -143,7 +133,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
 
             // Only a bill that ends up audited or rejected gets its type-specific after-audit
             // handler.
-            if (awrd.IfAudit == IfAuditStatus.Auditd || awrd.IfAudit == IfAuditStatus.Bereject)
+            if (awrd.IfAudit == IfAuditStatus.AuditedPass || awrd.IfAudit == IfAuditStatus.TurnDown)
             {
                 #region 审核后处理
                 IBillAuditDataHandler auditDataHandler = null;
@@ -173,7 +163,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
             }
             // Only purchase orders try deposit document creation. Success and failure messages are
             // both appended to GenneicBillCode, and neither one makes this bill count as failed.
-            if (BillBatchAuditInfos.BillType == Convert.ToInt32(BillType.BuyOrder))
+            if (BillBatchAuditInfos.BillType == Convert.ToInt32(BillType.BUYORDER_VCHTYPE))
             {
                 handleResult = BuyOrSaleCreateOrder(BillBatchAuditInfos.BillNumberId, BillBatchAuditInfos.BillType);
             }
@@ -338,7 +328,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
                     // from them rolls back nothing that was already committed and reaches the
                     // batch loop, which ends the batch.
                     auditintMessage.ReverseAuditingSendMessage(dbContext, data);
-                    RecordBillOperationLog(BillBatchAuditInfos, BillOperationType.Deny1);
+                    RecordBillOperationLog(BillBatchAuditInfos, BillOperationType.ReverseAudit);
                     return new BillHandleResult
                     {
                         BillNumberid = BillBatchAuditInfos.BillNumberId,
@@ -430,8 +420,8 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
                     if (headrow == null) return handleResult;
                     // The auto-create setting is checked only for purchase orders; sales and
                     // combined orders skip that check.
-                    if (billtype == Convert.ToInt32(BillType.BuyOrder) && (!UserConfigSetting.AllowAutoCreatBuy)) return handleResult;
-                    if (billtype == Convert.ToInt32(BillType.BuyOrder))
+                    if (billtype == Convert.ToInt32(BillType.BUYORDER_VCHTYPE) && (!UserConfigSetting.AllowAutoCreatBuy)) return handleResult;
+                    if (billtype == Convert.ToInt32(BillType.BUYORDER_VCHTYPE))
                     {
                         // Setting value 0 means an ordinary payment document, and any other value
                         // means a prepayment. The same split applies to the receipt settings
@@ -462,7 +452,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
                             return handleResult;
                         }
                     }
-                    else if (billtype == Convert.ToInt32(BillType.CombineOrder))
+                    else if (billtype == Convert.ToInt32(BillType.COMBINATION_ORDERBILL_VCHTYPE))
                     {
                         strBillName = UserConfigSetting.AllowAutoCreatCombinItem == 0 ? "收款单" : "预收款单";
                         if (UserConfigSetting.AllowAutoCreatCombinItem == 0 && !LimitSetting.LIMIT_GATHERING_BILL)
@@ -543,7 +533,7 @@ namespace TelriDor.Web.ReportModules.Audit.AuditList.BatchAudit
                                 }
 
                             }
-                            else if (billtype == Convert.ToInt32(BillType.BuyOrder))
+                            else if (billtype == Convert.ToInt32(BillType.BUYORDER_VCHTYPE))
                             {
                                 try
                                 {

@@ -1,6 +1,4 @@
-using TelriDor.Web.CommonModules.Selectors.Forms.Bo;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Validation;
 using System;
 using System.Collections.Generic;
 

@@ -1,9 +1,6 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Widgets;
-using TelriDor.Web.CommonModules.Managers;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.ReportModules;
 using TelriDor.Web.Models;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;

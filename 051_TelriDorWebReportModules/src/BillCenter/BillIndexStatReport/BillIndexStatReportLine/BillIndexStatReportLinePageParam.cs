@@ -1,8 +1,6 @@
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.Managers;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.UI.ReportModules;
 
 
 namespace TelriDor.Web.ReportModules.BillCenter.BillIndexStatReport.BillIndexStatReportLine

@@ -1,12 +1,9 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Widgets;
 using TelriDor.DbConnection;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.Web.Models;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CoreModules.UI.ReportModules;
-using TelriDor.Web.CommonModules.Managers;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BillIndexStatReport.BillIndexStatReportTree

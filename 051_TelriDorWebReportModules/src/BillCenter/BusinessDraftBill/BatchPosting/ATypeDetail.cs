@@ -1,11 +1,4 @@
-using TelriDor.Web.CoreModules.Application.Application.AppSetting;
-using TelriDor.Web.CoreModules.Application.Application.Basic.Menu;
-using TelriDor.Web.CoreModules.Application.Application.Meta;
-using TelriDor.Web.CoreModules.Application.Application.Query;
-using TelriDor.Web.CoreModules.Application.Application.User;
-using TelriDor.Web.CoreModules.Application.Authorize;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
-using TelriDor.Web.ReportModules.Parse;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 {

@@ -1,11 +1,7 @@
 using Galbenia.Web;
-using Galbenia.Web.DataAnnotations;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Web.UI;
-using Galbenia.Web.Util;
 
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Entity;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
 using TelriDor.Web.Models;
 

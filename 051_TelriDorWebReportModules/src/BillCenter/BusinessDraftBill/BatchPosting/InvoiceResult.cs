@@ -1,26 +1,15 @@
 using System;
 using System.Collections.Generic;
 using Galbenia.Web;
-using Galbenia.Web.DataAnnotations;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Web.UI;
-using Galbenia.Web.Util;
-using TelriDor.Web.CoreModules.Application.Application.Query;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
-using TelriDor.Web.CoreModules.Application.Entitys.UserSetting;
-using TelriDor.CommonWeb.BE.UserSetting;
-using TelriDor.Forms.XExpression;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web;
-using TelriDor.Web.Util;
 using Newtonsoft.Json;
 using TelriDor.Web.Core;
 using TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill;
-using TelriDor.Web.CoreModules.Application.Entity;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Application.Application.AppSetting;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Script.JSWrapper;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 {

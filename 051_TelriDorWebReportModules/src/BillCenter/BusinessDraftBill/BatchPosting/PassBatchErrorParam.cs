@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Galbenia.Web;
-using Galbenia.Web.DataAnnotations;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Web.UI;
-using Galbenia.Web.Util;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Util;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;

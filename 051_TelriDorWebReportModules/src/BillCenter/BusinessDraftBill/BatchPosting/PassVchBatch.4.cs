@@ -3,7 +3,6 @@ using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.CoreModules.Application.Library;
 using TelriDor.Web.Models;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.Config;

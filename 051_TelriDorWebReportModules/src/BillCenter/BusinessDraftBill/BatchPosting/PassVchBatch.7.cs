@@ -1,4 +1,3 @@
-using Galbenia.Web.Orm;
 using Galbenia.Web.Script;
 using Galbenia.Web.UI;
 using Galbenia.Web.Utils;
@@ -8,10 +7,8 @@ using TelriDor.Web.BillPublicService;
 using TelriDor.Web.CoreModules;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Common;
-using TelriDor.Web.CoreModules.Application.ReportModules.BillCenter.BusinessDraftBill.BatchPosting;
 using TelriDor.Web.CoreModules.UI.Tools.AuditCheck;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Log;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using System;
@@ -19,8 +16,6 @@ using System.Linq;
 using System.Data;
 using TelriDor.Web.Config;
 using JalviTec.ORM;
-using TelriDor.Web.Models.EvmbillDraftsModels;
-using TelriDor.Web.BillPublicService.ModuleCoding;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 {

@@ -8,8 +8,6 @@ using TelriDor.Web.Models;
 using Galbenia.Web.Script;
 using Newtonsoft.Json.Linq;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Framework.SuperMap.Function;
-using TelriDor.Framework.Excel;
 
 namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 {
