@@ -1709,5 +1709,18 @@ namespace TelriDor.Web.Models
         /// 采购入库 (numbers not shown by the project)
         /// </summary>
         IncomeBuy = 4260,
+        // the bill copy service's kinds (numbers not shown by the project)
+        THinStockBill = 4261,
+        TIssueBill = 4262,
+        TIssueProduct = 4263,
+        TransitBill = 4264,
+        EquityClaim = 4265,
+        EquityClaimBackWard = 4266,
+        ExpenseShareBill = 4267,
+        ExpenseShareSchemeBill = 4268,
+        ExpenseShareScheme_Manufacture = 4269,
+        ExpenseShareScheme_Subcontract = 4270,
+        MemberPrestorageBatchBill = 4271,
+        MemberPrestorageBill = 4272,
     }
 }

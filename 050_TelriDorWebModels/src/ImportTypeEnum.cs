@@ -69,5 +69,16 @@ namespace TelriDor.Web.Models
         SelfMadeHandOverBill = 3802,
         ImportMultHandover = 3803,
         #endregion
+
+        #region the bill copy service's import kinds
+        // numbers not shown by the project
+        realitySystem = 4273,
+        monthEndResult = 4274,
+        pickingReverseBackFlush = 4275,
+        issueReverseBackFlush = 4276,
+        generateWriteOffOrder = 4277,
+        beforeExpenseForStockBill = 4278,
+        beforeExpenseForAssemblySplitBill = 4279,
+        #endregion
     }
 }
