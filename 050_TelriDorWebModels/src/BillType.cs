@@ -1669,5 +1669,62 @@ namespace TelriDor.Web.Models
         /// 往来对账生成收付款单 (numbers not shown by the project)
         /// </summary>
         AR_AP_AUTO_GENERATE_BILL = 4200,
+        /// <summary>
+        /// 库存单据 (numbers not shown by the project)
+        /// </summary>
+        StockBill = 4250,
+        /// <summary>
+        /// 费用单 (numbers not shown by the project)
+        /// </summary>
+        FeeBill = 4251,
+        /// <summary>
+        /// 退运费单 (numbers not shown by the project)
+        /// </summary>
+        RetreatFreightBill = 4252,
+        /// <summary>
+        /// 组装拆卸单 (numbers not shown by the project)
+        /// </summary>
+        AssembleDisassembleBill = 4253,
+        /// <summary>
+        /// 领料单 (numbers not shown by the project)
+        /// </summary>
+        TallyBill = 4254,
+        /// <summary>
+        /// 委外发料单 (numbers not shown by the project)
+        /// </summary>
+        VchStockAlterBill = 4255,
+        /// <summary>
+        /// 采购单据 (numbers not shown by the project)
+        /// </summary>
+        PurchaseApplyBill = 4256,
+        /// <summary>
+        /// 委外单 (numbers not shown by the project)
+        /// </summary>
+        SubcontractBill = 4257,
+        /// <summary>
+        /// 委外单据 (numbers not shown by the project)
+        /// </summary>
+        ReplaceoffBill = 4258,
+        /// <summary>
+        /// 销售出库 (numbers not shown by the project)
+        /// </summary>
+        DeliverySale = 4259,
+        /// <summary>
+        /// 采购入库 (numbers not shown by the project)
+        /// </summary>
+        IncomeBuy = 4260,
+        // the bill copy service's kinds (numbers not shown by the project)
+        THinStockBill = 4261,
+        TIssueBill = 4262,
+        TIssueProduct = 4263,
+        TransitBill = 4264,
+        EquityClaim = 4265,
+        EquityClaimBackWard = 4266,
+        ExpenseShareBill = 4267,
+        ExpenseShareSchemeBill = 4268,
+        ExpenseShareScheme_Manufacture = 4269,
+        ExpenseShareScheme_Subcontract = 4270,
+        MemberPrestorageBatchBill = 4271,
+        MemberPrestorageBill = 4272,
     }
 }

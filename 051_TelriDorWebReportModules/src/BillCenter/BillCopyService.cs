@@ -3,6 +3,9 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
+using TelriDor.Web.Models;
+using ImportType = TelriDor.Web.Models.ImportTypeEnum;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.ReportModules.Common;
 using TelriDor.Web.ReportModules.Common.Dtos;
 using System;
@@ -11,7 +14,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Web;
-using System.Web.Script.Serialization;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.ReportModules.BillCenter
