@@ -12,7 +12,6 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.UI.Resources;
 using TelriDor.Web.BillPublicService.Common;
 
 namespace TelriDor.Web.ReportModules.Sale.BillStatisticalProfit

@@ -1,6 +1,5 @@
 using Galbenia.Web;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Security;
 using TelriDor.Web.ReportModules.Stocks.StockStatus;
 
 namespace TelriDor.Web.ReportModules.Sale.CombinedSales

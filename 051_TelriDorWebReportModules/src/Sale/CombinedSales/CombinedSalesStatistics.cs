@@ -1,6 +1,5 @@
 using Galbenia.Web;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Models.Sale;
 using System;
 
 namespace TelriDor.Web.ReportModules.Sale.CombinedSales

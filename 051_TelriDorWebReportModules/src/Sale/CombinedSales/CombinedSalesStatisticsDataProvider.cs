@@ -1,8 +1,5 @@
 using Galbenia.Web.Script;
-using TelriDor.Data;
 using TelriDor.DbConnection;
-using TelriDor.Validation;
-using TelriDor.Validation.Extensions;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -12,6 +9,7 @@ using Newtonsoft.Json;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.Data;
+using DbType = System.Data.DbType;
 
 
 namespace TelriDor.Web.ReportModules.Sale.CombinedSales
@@ -114,11 +112,11 @@ namespace TelriDor.Web.ReportModules.Sale.CombinedSales
                 // precision; zero quantity gives 0.
                 if (Convert.ToDecimal(row["qty"]) == 0)
                 {
-                    row["pjlirun"] = DigitConfigSetting.FormattingData(Convert.ToDecimal(0), DigitType.UnitPrice);
+                    row["pjlirun"] = DigitConfigSetting.FormattingData(Convert.ToDecimal(0), DigitType.Price);
                 }
                 else
                 {
-                    row["pjlirun"] = DigitConfigSetting.FormattingData(Convert.ToDecimal(row["maoli"]) / Convert.ToDecimal(row["qty"]), DigitType.UnitPrice);
+                    row["pjlirun"] = DigitConfigSetting.FormattingData(Convert.ToDecimal(row["maoli"]) / Convert.ToDecimal(row["qty"]), DigitType.Price);
                 }
             }
 

@@ -1,8 +1,5 @@
 using Galbenia.Web.Script;
-using TelriDor.Data;
 using TelriDor.DbConnection;
-using TelriDor.Validation;
-using TelriDor.Validation.Extensions;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;

@@ -1,7 +1,5 @@
 using System;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Validation.Extensions;
-using TelriDor.Web.FrameWorks.UI.Resources;
 
 namespace TelriDor.Web.ReportModules.Sale.CombinedSales
 {

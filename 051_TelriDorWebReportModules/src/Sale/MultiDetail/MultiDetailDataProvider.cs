@@ -3,10 +3,10 @@ using System.Linq;
 using System.Web;
 using Galbenia.Web;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;  
 using Galbenia.Web.Script;
-using TelriDor.Web.ReportModules.Sale.Detail;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 

@@ -4,6 +4,7 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Core;
 using TelriDor.Web.BillPublicService.Common;
 using Galbenia.Language;
+using TelriDor.Web.CoreModules.UI.Sale.SaleBill.Config;
 namespace TelriDor.Web.ReportModules.Sale.MultiReport
 {
     public class MultiReport : ReportBaseController<MultiReportPageParams>
@@ -21,9 +22,9 @@ namespace TelriDor.Web.ReportModules.Sale.MultiReport
             Context["PrintButton"] = LimitSetting.LIMIT_SALES_REMITTANCE_STATISTICS_PRINT;
             Context["ExportButton"] = LimitSetting.LIMIT_SALES_REMITTANCE_STATISTICS_EXPORT;
             // Discount columns show in discount mode or in combined discount-and-tax mode.
-            Context["discountgridtype"] = UserConfigSetting.Gridtype == (int)DisCountTaxType.Discount || UserConfigSetting.Gridtype == (int)DisCountTaxType.DiscountAndTax;
+            Context["discountgridtype"] = UserConfigSetting.Gridtype == (int)Gridtype.ST || UserConfigSetting.Gridtype == (int)Gridtype.ST_YST;
             // Tax columns show in tax mode or in combined discount-and-tax mode.
-            Context["taxgridtype"] = UserConfigSetting.Gridtype == (int)DisCountTaxType.Tax || UserConfigSetting.Gridtype == (int)DisCountTaxType.DiscountAndTax;
+            Context["taxgridtype"] = UserConfigSetting.Gridtype == (int)Gridtype.YST || UserConfigSetting.Gridtype == (int)Gridtype.ST_YST;
             Context["startdate"] = UserConfigSetting.MothFirstDay; //起始日期
             Context["enddate"] = UserConfigSetting.NowDate;  //结束日期
             Context["userDeRowCount"] = UserInfoSetting.UserDeRowCount;

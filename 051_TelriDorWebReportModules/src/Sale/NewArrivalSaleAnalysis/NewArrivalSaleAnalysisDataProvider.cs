@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Script;
 using JalviTec.ORM;
 using TelriDor;

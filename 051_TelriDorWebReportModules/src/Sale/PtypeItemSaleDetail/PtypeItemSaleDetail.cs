@@ -1,16 +1,11 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.DbConnection.Impl;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.RequestResult;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.ExcelExport;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Query;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.ReportModules.Sale.PtypeItemSaleDetail

@@ -1,15 +1,11 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Impl;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Enums;
-using TelriDor.Web.Models.Query;
 using System;
 using System.Data;
 using JalviTec.ORM;

@@ -1,11 +1,8 @@
 using Galbenia.Web.Script;
 using Galbenia.Web;
-using Galbenia.Web.Script.Controls;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 
-using TelriDor.Web.CoreModules.Query;
-using TelriDor.Web.CoreModules.Query.Data;
 using Galbenia.Web.Script.UI;
 using TelriDor.Web.Config;
 

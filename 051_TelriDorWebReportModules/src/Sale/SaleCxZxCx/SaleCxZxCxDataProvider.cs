@@ -4,12 +4,8 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 
-using Galbenia.Web.Script.Controls;
 
-using TelriDor.Web.FrameWorks.Utilities;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Query;
-using TelriDor.Web.CoreModules.Query.Data;
 
 namespace TelriDor.Web.ReportModules.Sale.SaleCxZxCx
 {

@@ -1,15 +1,12 @@
 using System;
 using System.Linq;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 
-using Galbenia.Web.Script.Controls;
-using TelriDor.Web.FrameWorks.Utilities;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Query;
-using TelriDor.Web.CoreModules.Query.Data;
 
 namespace TelriDor.Web.ReportModules.Sale.SaleFluctuationAnalysis
 {

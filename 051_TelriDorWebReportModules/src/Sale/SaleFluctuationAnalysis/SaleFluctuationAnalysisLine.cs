@@ -1,18 +1,12 @@
 using System;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
-using Galbenia.Web.Script.Controls;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.FrameWorks.Utilities;
 using TelriDor.Web.ReportModules.Common;
 
 
-using TelriDor.Web.CoreModules.Query;
-using TelriDor.Web.CoreModules.Query.Data;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 using TelriDor.Web.Config;
 

@@ -7,10 +7,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.DataProviderQuery;
 using JalviTec.ORM;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CoreModules.Application.Models;
-using TelriDor.Web.CoreModules.Application.ExtService;
 using TelriDor.Web.Core;
-using TelriDor.Web.CommonModules.QueryDialogs;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.ReportModules.Sale.SaleOrderNotCompleteQuery

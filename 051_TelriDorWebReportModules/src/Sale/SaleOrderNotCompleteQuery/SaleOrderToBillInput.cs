@@ -1,13 +1,10 @@
 using Galbenia.Web.Script;
 using Galbenia.Web;
-using Galbenia.Web.Script.Controls;
 
 using TelriDor.Web.ReportModules.Common;
-using TelriDor.Web.CoreModules.Query;
 using Galbenia.Web.Script.UI;
 using TelriDor.Web.CoreModules.UI; 
 using TelriDor.Web.Core;
-using TelriDor.Web.CoreModules.Query.Data;
 
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;

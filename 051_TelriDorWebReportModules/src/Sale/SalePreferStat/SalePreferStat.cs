@@ -1,22 +1,12 @@
 using Galbenia.Web.Script;
-using TelriDor.BllHelper;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.ExtensionMethods;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Modules.Core.Entities.Enum;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.BillPublic;
-using TelriDor.Web.BillPublicService.BillPublic.Contracts;
 using JalviTec.ORM;
-using System.Web.UI.WebControls;
 using TelriDor.DbConnection;
 using TelriDor.Versions;
-using Galbenia.Composition;
-using TelriDor.FastSpringHepler;
-using TelriDor.ExcelHepler;
-using TelriDor.ReportModule.Mode1_ZZ.models;
 
 namespace TelriDor.Web.ReportModules.Sale.SalePreferStat
 {

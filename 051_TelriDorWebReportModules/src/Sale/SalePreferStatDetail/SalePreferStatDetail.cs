@@ -2,7 +2,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Application.ExtService;
 using TelriDor.Web.ReportModules.Common.Dtos;
 using System.Web;
 

@@ -7,9 +7,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.DataProviderQuery;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
-using TelriDor.Web.CommonModules.ReportObjects;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CoreModules.Application.Models;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.ReportModules.Sale.SalePreferStatDetail

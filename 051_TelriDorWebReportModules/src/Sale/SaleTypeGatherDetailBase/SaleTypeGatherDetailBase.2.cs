@@ -2,21 +2,16 @@ using System;
 using System.Linq;
 using Galbenia.Web.Script;
 using System.Data;
+using DbType = System.Data.DbType;
 using JalviTec.ORM;
 using System.Web;
-using Galbenia.Composition;
 using TelriDor.DbConnection;
 using TelriDor.Versions;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.ExtensionMethods;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Modules.Core.Entities.Enum;
-using TelriDor.Web.BillPublicService.BillPublic;
-using TelriDor.Web.BillPublicService.BillPublic.Contracts;
-using TelriDor.ReportModule.Mode1_ZZ.models;
 
 namespace TelriDor.Web.ReportModules.Sale.SaleTypeGatherDetailBase
 {

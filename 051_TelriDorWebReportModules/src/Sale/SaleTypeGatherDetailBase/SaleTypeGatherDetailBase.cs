@@ -7,17 +7,12 @@ using TelriDor.Web.Core.Pages;
 using System.Linq;
 using System.Web;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.BillVos.Bp;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.Selectors.Client;
-using TelriDor.Web.Models.Enums;
-using TelriDor.Web.Models.BillVos.SP;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Versions.Properties;
 
 namespace TelriDor.Web.ReportModules.Sale.SaleTypeGatherDetailBase
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TelriDor.Reports;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;

@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
-using TelriDor.Reports;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor;
 using TelriDor.Web.Config;
 

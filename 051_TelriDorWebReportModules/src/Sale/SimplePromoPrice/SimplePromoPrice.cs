@@ -1,4 +1,3 @@
-using Galbenia.Runtime;
 using Galbenia.Web.Ajax;
 using TelriDor.Versions;
 using TelriDor.Web.Core.Pages;

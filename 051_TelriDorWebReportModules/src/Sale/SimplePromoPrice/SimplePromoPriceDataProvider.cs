@@ -1,5 +1,4 @@
 using System;
-using Galbenia.Data;
 using TelriDor.DbConnection;
 using TelriDor.Versions;
 using TelriDor.Web.Core;

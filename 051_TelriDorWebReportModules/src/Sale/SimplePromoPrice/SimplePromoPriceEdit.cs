@@ -1,7 +1,7 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
-using TelriDor.Reports;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;

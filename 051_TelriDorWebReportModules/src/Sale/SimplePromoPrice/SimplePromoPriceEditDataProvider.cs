@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using TelriDor.Reports;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;

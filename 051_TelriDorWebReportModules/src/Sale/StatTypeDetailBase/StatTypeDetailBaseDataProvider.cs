@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Galbenia.Data;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Versions;

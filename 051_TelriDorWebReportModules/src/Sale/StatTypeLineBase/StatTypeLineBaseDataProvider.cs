@@ -1,10 +1,9 @@
-using Galbenia.Web.ComponentModel;
 using Galbenia.Web.Script;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using TelriDor.DbConnection;
-using TelriDor.Versions.SchemaUpdaters;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
 

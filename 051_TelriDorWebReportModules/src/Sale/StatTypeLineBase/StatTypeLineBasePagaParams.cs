@@ -1,4 +1,3 @@
-using Galbenia.Web.ComponentModel;
 using TelriDor.Web.Core.Pages;
 using System;
 

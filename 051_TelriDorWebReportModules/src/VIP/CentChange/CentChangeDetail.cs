@@ -1,9 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Exceptions;
 using TelriDor.Web.Core.Pages;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.Config;

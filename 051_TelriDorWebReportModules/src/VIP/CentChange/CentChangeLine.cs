@@ -1,10 +1,7 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Exceptions;
 using TelriDor.Web.Core.Pages;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.Web.ReportModules.VIP.CentChange
 {

@@ -2,11 +2,7 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Exceptions;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utils;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.Web.ReportModules.VIP.CentChange
 {

@@ -5,7 +5,6 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using System.Data;
 using TelriDor.Web.Config;
-using Galbenia.Web.Data;
 
 namespace TelriDor.Web.ReportModules.VIP.VipAddMoneyQuery
 {

@@ -1,21 +1,11 @@
 using Galbenia;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Controls;
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Core.CoreModels;
-using TelriDor.Web.CoreModules.Core.CoreStyles;
-using TelriDor.Web.CoreModules.Core.Knowledges;
-using TelriDor.Web.CoreModules.Core.ProbableValues;
 using TelriDor.Web.CoreModules.Core.Stocks;
-using TelriDor.Web.CoreModules.Core.Stocks.Common;
-using TelriDor.Web.CoreModules.Core.Stocks.StockChangeAndSplitBill;
-using TelriDor.Web.CoreModules.UI.BasePages;
-using TelriDor.Web.CoreModules.UI.Commons;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Pages.EditPagesExtra;
 using TelriDor.Web.FrameWorks;
 using System;
 

@@ -4,11 +4,8 @@ using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Data;
 using JalviTec.ORM;
-using System.Web.UI;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Exceptions;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.Web.ReportModules.VIP.VipBirthday
 {

@@ -2,13 +2,9 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.EditPages;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.EditPagesExtra;
 using System;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 
 namespace TelriDor.Web.ReportModules.VIP.VipBusinessDetail
 {

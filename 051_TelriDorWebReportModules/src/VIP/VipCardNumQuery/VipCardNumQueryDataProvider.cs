@@ -1,10 +1,10 @@
-using Galbenia.Doc;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Web;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Data.SqlClient;
 using TelriDor.Web.Core;
 using TelriDor.Web.Config;

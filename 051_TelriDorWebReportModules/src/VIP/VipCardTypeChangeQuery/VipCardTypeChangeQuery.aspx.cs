@@ -1,15 +1,10 @@
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.Selectors.Web;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.EditPagesExtra;
 using System;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 using TelriDor.Web.Config;
-using Galbenia.Web.Controls;
 
 namespace TelriDor.Web.ReportModules.VIP.VipCardTypeChangeQuery
 {

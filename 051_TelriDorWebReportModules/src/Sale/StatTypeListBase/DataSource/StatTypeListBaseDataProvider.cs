@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
