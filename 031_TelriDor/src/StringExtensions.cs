@@ -641,5 +641,12 @@ namespace TelriDor
             return JsonConvert.DeserializeObject<T>(v);
         }
 
+        /// <summary>
+        /// DBNull.Value for a null or empty string (a procedure's parameter left open), else the string
+        /// </summary>
+        public static object AsDBNull(this string value)
+        {
+            return string.IsNullOrEmpty(value) ? (object)DBNull.Value : value;
+        }
     }
 }

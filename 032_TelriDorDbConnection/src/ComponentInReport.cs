@@ -23,6 +23,11 @@ namespace TelriDor.DbConnection
         /// <summary>
         /// 仓存
         /// </summary>
-        Storage = 3
+        Storage = 3,
+
+        /// <summary>
+        /// 报表 (numbers not shown by the project)
+        /// </summary>
+        Report = 4450
     }
 }

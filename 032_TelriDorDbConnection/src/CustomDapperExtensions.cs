@@ -620,6 +620,23 @@ namespace TelriDor.DbConnection
             var table = cnn.QueryDataTable(sql, param, dbTransaction, commandTimeout, commandType);
             return isEmptyToNull && (table == null || table.Rows.Count == 0) ? null : table;
         }
+
+        /// <summary>
+        /// QueryDataTable that reads without shared locks (the connection set to READ UNCOMMITTED first) when isNoLock
+        /// </summary>
+        public static DataTable QueryDataTable(this IDbContext cnn, string sql, object param, bool isNoLock)
+        {
+            if (isNoLock) cnn.Execute("SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED");
+            return cnn.QueryDataTable(sql, param);
+        }
+
+        /// <summary>
+        /// Runs a stored procedure and returns its first table
+        /// </summary>
+        public static DataTable ExecuteProcedure(this IDbContext cnn, string procedureName, object param = null)
+        {
+            return cnn.QueryDataTable(procedureName, param, commandType: CommandType.StoredProcedure);
+        }
     }
 
     #endregion

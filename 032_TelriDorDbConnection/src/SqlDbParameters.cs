@@ -35,6 +35,15 @@ namespace TelriDor.DbConnection
         }
 
         /// <summary>
+        /// Adds a typed parameter with its direction, size, precision and scale (a decimal output one, say), chained as above
+        /// </summary>
+        public SqlDbParameters Add(string name, object value, System.Data.DbType dbType, System.Data.ParameterDirection direction, int? size, byte? precision, byte? scale)
+        {
+            base.Add(name, value, dbType, direction, size, precision, scale);
+            return this;
+        }
+
+        /// <summary>
         /// Sets an input parameter by name (dp["@name"] = value), as Add does
         /// </summary>
         public object this[string name]

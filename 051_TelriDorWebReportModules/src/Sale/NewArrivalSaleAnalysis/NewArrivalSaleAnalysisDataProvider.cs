@@ -59,14 +59,14 @@ namespace TelriDor.Web.ReportModules.Sale.NewArrivalSaleAnalysis
 
             // The summary totals come back as output parameters with precision 28 and scale 8, not
             // as rows of the result table.
-            p.Add("@sum_saleqty", 0, DbType.Decimal, ParameterDirection.Output, precise: 28, scale: 8);
-            p.Add("@sum_salecount", 0, DbType.Decimal, ParameterDirection.Output, precise: 28, scale: 8);
-            p.Add("@sum_salemoney", 0, DbType.Decimal, ParameterDirection.Output, precise: 28, scale: 8);
-            p.Add("@sum_TotalFee", 0, DbType.Decimal, ParameterDirection.Output, precise: 28, scale: 8);
-            p.Add("@sum_maoli", 0, DbType.Decimal, ParameterDirection.Output, precise: 28, scale: 8);
-            p.Add("@sum_buyqty", 0, DbType.Decimal, ParameterDirection.Output, precise: 28, scale: 8);
-            p.Add("@sum_buycount", 0, DbType.Decimal, ParameterDirection.Output, precise: 28, scale: 8);
-            p.Add("@sum_buymoney", 0, DbType.Decimal, ParameterDirection.Output, precise: 28, scale: 8);
+            p.Add("@sum_saleqty", 0, DbType.Decimal, ParameterDirection.Output, precision: 28, scale: 8);
+            p.Add("@sum_salecount", 0, DbType.Decimal, ParameterDirection.Output, precision: 28, scale: 8);
+            p.Add("@sum_salemoney", 0, DbType.Decimal, ParameterDirection.Output, precision: 28, scale: 8);
+            p.Add("@sum_TotalFee", 0, DbType.Decimal, ParameterDirection.Output, precision: 28, scale: 8);
+            p.Add("@sum_maoli", 0, DbType.Decimal, ParameterDirection.Output, precision: 28, scale: 8);
+            p.Add("@sum_buyqty", 0, DbType.Decimal, ParameterDirection.Output, precision: 28, scale: 8);
+            p.Add("@sum_buycount", 0, DbType.Decimal, ParameterDirection.Output, precision: 28, scale: 8);
+            p.Add("@sum_buymoney", 0, DbType.Decimal, ParameterDirection.Output, precision: 28, scale: 8);
             // Comma-separated lists from the procedure: the fee column names, the fee totals and
             // the fee total names.
             p.Add("@feecolums", "", DbType.String, ParameterDirection.Output);

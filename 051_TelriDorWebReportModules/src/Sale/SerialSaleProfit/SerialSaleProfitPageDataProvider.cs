@@ -98,7 +98,7 @@ namespace TelriDor.Web.ReportModules.Sale.SerialSaleProfit
         /// </summary>
         private string getOrderColumn()
         {
-            DataOrder dataOrder = Order;
+            DataOrder dataOrder = Orders == null || Orders.Length == 0 ? null : Orders[0];
             if (dataOrder == null)
             {
                 return string.Empty;
@@ -122,7 +122,7 @@ namespace TelriDor.Web.ReportModules.Sale.SerialSaleProfit
         /// </summary>
         private string getOrderBy()
         {
-            DataOrder dataOrder = Order;
+            DataOrder dataOrder = Orders == null || Orders.Length == 0 ? null : Orders[0];
             if (dataOrder == null)
             {
                 return " asc ";

@@ -7,7 +7,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Sale.StatTypeListBase.PageParams;
 using JalviTec.ORM;
-using Web.Framework.Data;
 using Galbenia.Web.Script;
 using TelriDor;
 
