@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
-using TelriDor.Reports;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor;
 using TelriDor.Web.Config;
 
@@ -98,7 +98,7 @@ namespace TelriDor.Web.ReportModules.Sale.SerialSaleProfit
         /// </summary>
         private string getOrderColumn()
         {
-            DataOrder dataOrder = Order;
+            DataOrder dataOrder = Orders == null || Orders.Length == 0 ? null : Orders[0];
             if (dataOrder == null)
             {
                 return string.Empty;
@@ -122,7 +122,7 @@ namespace TelriDor.Web.ReportModules.Sale.SerialSaleProfit
         /// </summary>
         private string getOrderBy()
         {
-            DataOrder dataOrder = Order;
+            DataOrder dataOrder = Orders == null || Orders.Length == 0 ? null : Orders[0];
             if (dataOrder == null)
             {
                 return " asc ";

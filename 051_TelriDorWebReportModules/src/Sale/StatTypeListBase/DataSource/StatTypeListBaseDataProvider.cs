@@ -1,12 +1,12 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Sale.StatTypeListBase.PageParams;
 using JalviTec.ORM;
-using Web.Framework.Data;
 using Galbenia.Web.Script;
 using TelriDor;
 
