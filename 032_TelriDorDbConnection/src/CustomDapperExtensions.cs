@@ -620,6 +620,17 @@ namespace TelriDor.DbConnection
             var table = cnn.QueryDataTable(sql, param, dbTransaction, commandTimeout, commandType);
             return isEmptyToNull && (table == null || table.Rows.Count == 0) ? null : table;
         }
+
+        /// <summary>
+        /// Runs a SQL script batch by batch: GO, alone on its line, ends a batch (the plug-ins' install scripts)
+        /// </summary>
+        public static void ExecuteCommandWithGo(this IDbContext cnn, string sql, object param = null, IDbTransaction transaction = null)
+        {
+            foreach (var batch in System.Text.RegularExpressions.Regex.Split(sql, @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            {
+                if (!string.IsNullOrWhiteSpace(batch)) cnn.Execute(batch, param, transaction);
+            }
+        }
     }
 
     #endregion

@@ -1,13 +1,8 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Web.Script.Controls;
-using System.Web.Routing;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.Repository;
 using Galbenia.Dependency;
-using Galbenia.Utility;
 
-using Galbenia.Web.Script.Templating;
 using System.Data.SqlClient;
 
 using System.Data.SqlTypes;

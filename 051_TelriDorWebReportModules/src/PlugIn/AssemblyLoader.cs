@@ -1,4 +1,4 @@
-using Galbenia.JalviTecS.Extensioins.PlugIn;
+using Galbenia.CalbeLix.Extensioins.PlugIn;
 using Galbenia.Web.Script;
 using System;
 using System.IO;

@@ -1,8 +1,7 @@
-using Galbenia.JalviTecS.Extensioins.PlugIn;
+using Galbenia.CalbeLix.Extensioins.PlugIn;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Configuration;
-using Galbenia.Web.Gspx.Core;
 using Galbenia.Web.Gspx.Middleware;
 using Galbenia.Web.Script;
 using Galbenia.Web.Validation.Validators;
@@ -14,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using TelriDor.Web.Core.Plugin;
-using TelriDor.Web.Core.Application.Base;
 
 namespace TelriDor.Web.ReportModules.PlugIn
 {

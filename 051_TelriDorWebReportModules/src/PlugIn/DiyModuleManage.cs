@@ -1,4 +1,4 @@
-using Galbenia.JalviTecS.Extensioins.PlugIn;
+using Galbenia.CalbeLix.Extensioins.PlugIn;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Extensions;
@@ -13,10 +13,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using TelriDor.Web.Core.Plugin;
-using TelriDor.Web.Core.IOC;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using TelriDor.Web.Core.Application.Base;
 
 namespace TelriDor.Web.ReportModules.PlugIn
 {
@@ -113,7 +111,7 @@ namespace TelriDor.Web.ReportModules.PlugIn
                 {
                     plugIn.AcountIds = (plugIn.AcountIds ?? new int[0]).Where(a => a != SessionManager.AccountId()).ToArray();
                 }
-                PlugInManager.SavePluginLoadFile(plugIn, PlugInOperate.Config);
+                PlugInManager.SavePluginLoadFile(plugIn, PlugInOperate.Edit);
             }
             catch (System.Exception ex)
             {
@@ -325,7 +323,7 @@ namespace TelriDor.Web.ReportModules.PlugIn
                 manager.RunTimeDisposeModule(path);
                 if (DeleteModuleFile(plugIn.ZipPath))
                 {
-                    PlugInManager.SavePluginLoadFile(plugIn, PlugInOperate.Delete);
+                    PlugInManager.SavePluginLoadFile(plugIn, PlugInOperate.Del);
                 }
                 else
                 {

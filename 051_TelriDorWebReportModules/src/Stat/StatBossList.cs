@@ -1,9 +1,6 @@
-using Galbenia.Utils;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Operator.Power;
-using TelriDor.Web.CoreModules.ProgressGrid.Report;
 using System;
-using TelriDor.Web.Core.Pages.ReportListEnms;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Config;

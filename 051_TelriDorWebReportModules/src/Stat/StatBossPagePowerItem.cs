@@ -20,6 +20,11 @@ namespace TelriDor.Web.ReportModules.Stat
         /// <summary>
         /// 导出权限
         /// </summary>
-        [Power("老板一张表导出", false)] Export = 2
+        [Power("老板一张表导出", false)] Export = 2,
+
+        /// <summary>
+        /// 查询权限
+        /// </summary>
+        [Power("老板一张表查询", false)] Search = 4350 // numbers not shown by the project
     }
 }

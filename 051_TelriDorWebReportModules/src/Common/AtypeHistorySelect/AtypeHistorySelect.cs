@@ -6,7 +6,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Data;
 using System;
-using TelriDor.Web.Core.Customer;
 using System.Linq;
 
 namespace TelriDor.Web.ReportModules.Common.AtypeHistorySelect

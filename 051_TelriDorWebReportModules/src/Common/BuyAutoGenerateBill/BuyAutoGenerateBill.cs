@@ -7,7 +7,6 @@ using System.Web;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.Common.StoreBillWFModule;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks;
@@ -41,7 +40,7 @@ namespace TelriDor.Web.ReportModules.Common.BuyAutoGenerateBill
             Context["genScopeList"] = GetGenScopeList(this.pageParams.BillType, this.pageParams.PageID);
 
             IHashObject Entity = null;
-            if (this.pageParams.BillType == (int)Models.BillType.BuyInstockBill)//采购入库单
+            if (this.pageParams.BillType == (int)Models.BillType.BUY_VCHTYPE)//采购入库单
             {
                 Context["title"] = "生成采购入库单";
                 // Opened from the quality-check searches, fewer rows are excluded, so the tip is
@@ -55,27 +54,27 @@ namespace TelriDor.Web.ReportModules.Common.BuyAutoGenerateBill
                     Context["tipText"] = "中止明细行、已完成明细行商品、待审核以及审核不通过、无往来单位、停止采购商品、全检以及抽检商品、不会生成采购入库单";
                 }
                 // Loads the settings last saved for this bill type, page and user.
-                Entity = publicAppService.GetGeBillRecord(Models.BillType.BuyInstockBill, this.pageParams.PageID, SessionManager.EID);
+                Entity = publicAppService.GetGeBillRecord(Models.BillType.BUY_VCHTYPE, this.pageParams.PageID, SessionManager.EID);
             }
-            if (this.pageParams.BillType == (int)Models.BillType.BuyReject)//采购拒收单
+            if (this.pageParams.BillType == (int)Models.BillType.BUY_REJECTBILL_VCHTYPE)//采购拒收单
             {
                 Context["title"] = "生成采购拒收单";
-                Entity = publicAppService.GetGeBillRecord(Models.BillType.BuyReject, this.pageParams.PageID, SessionManager.EID);
+                Entity = publicAppService.GetGeBillRecord(Models.BillType.BUY_REJECTBILL_VCHTYPE, this.pageParams.PageID, SessionManager.EID);
             }
-            if (this.pageParams.BillType == (int)Models.BillType.BuyOrder)//采购订单
+            if (this.pageParams.BillType == (int)Models.BillType.BUYORDER_VCHTYPE)//采购订单
             {
                 Context["tipText"] = "已完成明细行商品和停止采购商品不会生成采购订单";
                 Context["title"] = "生成采购订单";
-                Entity = publicAppService.GetGeBillRecord(Models.BillType.BuyOrder, this.pageParams.PageID, SessionManager.EID);
+                Entity = publicAppService.GetGeBillRecord(Models.BillType.BUYORDER_VCHTYPE, this.pageParams.PageID, SessionManager.EID);
             }
-            if (this.pageParams.BillType == (int)Models.BillType.Check)//采购送检单
+            if (this.pageParams.BillType == (int)Models.BillType.BUY_PQSENDBILL_VCHTYPE)//采购送检单
             {
                 Context["tipText"] = "中止明细行、已完成送检明细行、待审核以及审核不通过、无往来单位、不启用以及免检商品不会生成送检单";
                 Context["title"] = "生成采购送检单";
                 // Inspection bills are generated as audited, not posted, so the status text is
                 // replaced.
                 Context["genBillStateText"] = "生成为已审核单据";
-                Entity = publicAppService.GetGeBillRecord(Models.BillType.Check, this.pageParams.PageID, SessionManager.EID);
+                Entity = publicAppService.GetGeBillRecord(Models.BillType.BUY_PQSENDBILL_VCHTYPE, this.pageParams.PageID, SessionManager.EID);
             }
 
             // With no saved record, or an unlisted bill type, the dialog falls back to a grid
@@ -108,7 +107,7 @@ namespace TelriDor.Web.ReportModules.Common.BuyAutoGenerateBill
 
             // An inbound bill generated from the purchase order search keeps the warehouse and
             // settlement options that other inbound sources lack.
-            if (this.pageParams.PageID == "LIMIT_BUYORDER_SEARCH" && billType == (int)Models.BillType.BuyInstockBill)
+            if (this.pageParams.PageID == "LIMIT_BUYORDER_SEARCH" && billType == (int)Models.BillType.BUY_VCHTYPE)
             {
 
                 strBillScoption = "0=往来单位" + strWFScopeText + ",2=入库仓库,3=经手人,4=部门";
@@ -117,9 +116,9 @@ namespace TelriDor.Web.ReportModules.Common.BuyAutoGenerateBill
             switch (billType)
             {
 
-                case (int)Models.BillType.BuyInstockBill:
-                case (int)Models.BillType.Check:
-                case (int)Models.BillType.BuyReject:
+                case (int)Models.BillType.BUY_VCHTYPE:
+                case (int)Models.BillType.BUY_PQSENDBILL_VCHTYPE:
+                case (int)Models.BillType.BUY_REJECTBILL_VCHTYPE:
                 {
                     // These types get no warehouse or settlement grouping, even with third-party
                     // payment enabled.

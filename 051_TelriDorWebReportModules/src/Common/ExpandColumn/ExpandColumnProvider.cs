@@ -11,7 +11,7 @@ namespace TelriDor.Web.ReportModules.Common.ExpandColumn
     /// 展开列的公用基类
     /// </summary>
     [Serializable()]
-    public abstract class ExpandColumnProvider<TQueryArgument> : GridCollectionPagerDataSource where TQueryArgument : new()
+    public abstract class ExpandColumnProvider<TQueryArgument> : GridCollectionPagerDataSource<TQueryArgument> where TQueryArgument : new()
     {
         /// <summary>
         /// 查询参数对象

@@ -96,7 +96,7 @@ namespace TelriDor.Web.ReportModules.Common.Filter
         }
     }
     [Serializable]
-    public class BaseFilterPtypePageParams : PageBaseParams
+    public class BaseFilterPtypePageParams : TelriDor.Web.Core.Pages.PageBaseParams
     {
         public string fromPage { get; set; }
         public string dbName { get; set; }

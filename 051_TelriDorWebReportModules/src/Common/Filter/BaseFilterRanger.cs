@@ -126,7 +126,7 @@ namespace TelriDor.Web.ReportModules.Common.Filter
         }
     }
     [Serializable]
-    public class BaseFilterRangePageParams : PageBaseParams
+    public class BaseFilterRangePageParams : TelriDor.Web.Core.Pages.PageBaseParams
     {
         public string DbName { get; set; }
     }

@@ -1,7 +1,5 @@
 using System;
-using Galbenia.Web.Script.Fragments;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Resources;
 using Galbenia;
 using TelriDor.Web.Core;
 using TelriDor.Web.Models;
@@ -35,14 +33,14 @@ namespace TelriDor.Web.ReportModules.Common.GenerateBillConditions
             if (pageParams.BillType == TelriDor.Web.Models.BillType.CompelingSingle.GetHashCode())
             {
                 this.Context["title"] = "生成完工验收单";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CompelingSingle, pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CompelingSingle, pageParams.PageID, TelriDor.Web.SessionManager.EID);
             }
             else if (pageParams.BillType == TelriDor.Web.Models.BillType.SelfProduction.GetHashCode())//自制派工
             {
                 this.Context["tipText"] = "中止明细行、已完成送检明细行、未审核、无车间、不启用以及免检商品、严格工序最后一道工序未移交不会生成送检单";
                 this.Context["title"] = "生成生产送检单";
                 this.Context["genBillStateText"] = "生成为已审核单据";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.SelfProduction, pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.SelfProduction, pageParams.PageID, TelriDor.Web.SessionManager.EID);
 
             }
             // When no saved record exists for this page and bill type, or the type matches neither

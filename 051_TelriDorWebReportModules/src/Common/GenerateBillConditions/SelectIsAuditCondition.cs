@@ -1,7 +1,5 @@
 using System;
-using Galbenia.Web.Script.Fragments;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Resources;
 using Galbenia;
 using TelriDor.Web.Core;
 using TelriDor.Web.Models;
@@ -29,7 +27,7 @@ namespace TelriDor.Web.ReportModules.Common.GenerateBillConditions
             this.Context["title"] = "生成采购质检单";
             // Unlike the other generate pages, there is no default entity here, so the page gets
             // whatever the service returns, including null.
-            this.Context["Entity"] = this.publicAppService.GetGeBillRecord(this.pageParams.BillType.ToBillType(), pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+            this.Context["Entity"] = this.publicAppService.GetGeBillRecord(this.pageParams.BillType.ToBillType(), pageParams.PageID, TelriDor.Web.SessionManager.EID);
         }
     }
     [Serializable]

@@ -1,7 +1,5 @@
 using System;
-using Galbenia.Web.Script.Fragments;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Resources;
 using Galbenia;
 using TelriDor.Web.Core;
 using TelriDor.Web.Models;
@@ -33,12 +31,12 @@ namespace TelriDor.Web.ReportModules.Common.GenerateBillConditions
             if (pageParams.BillType == TelriDor.Web.Models.BillType.CompelingSingle.GetHashCode())
             {
                 this.Context["title"] = "生成完工验收单";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CompelingSingle, pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CompelingSingle, pageParams.PageID, TelriDor.Web.SessionManager.EID);
             }
             else if (pageParams.BillType == TelriDor.Web.Models.BillType.CompelingSingleReject.GetHashCode())
             {
                 this.Context["title"] = "生成生产拒收单";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CompelingSingleReject, pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CompelingSingleReject, pageParams.PageID, TelriDor.Web.SessionManager.EID);
             }
             else if (pageParams.BillType == TelriDor.Web.Models.BillType.SelfProduction.GetHashCode())//自制派工
             {
@@ -47,7 +45,7 @@ namespace TelriDor.Web.ReportModules.Common.GenerateBillConditions
                 this.Context["tipText"] = "中止明细行、已完成送检明细行、未审核、无车间、不启用以及免检商品、启用工序流程行不会生成送检单";
                 this.Context["title"] = "生成生产送检单";
                 this.Context["genBillStateText"] = "生成为已审核单据";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.SelfProduction, pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.SelfProduction, pageParams.PageID, TelriDor.Web.SessionManager.EID);
 
             }
             else if (pageParams.BillType == TelriDor.Web.Models.BillType.OutSubcontractOrder.GetHashCode())//外派加工订单
@@ -57,17 +55,17 @@ namespace TelriDor.Web.ReportModules.Common.GenerateBillConditions
                 this.Context["tipText"] = "中止明细行、已完成送检明细行、未审核、无委外加工单位、不启用以及免检商品不会生成送检单";
                 this.Context["title"] = "生成委外送检单";
                 this.Context["genBillStateText"] = "生成为已审核单据";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.OutSubcontractOrder, pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.OutSubcontractOrder, pageParams.PageID, TelriDor.Web.SessionManager.EID);
             }
             else if (pageParams.BillType == TelriDor.Web.Models.BillType.CostDecommissionOut.GetHashCode())
             {
                 this.Context["title"] = "生成领料单";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CostDecommissionOut, pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CostDecommissionOut, pageParams.PageID, TelriDor.Web.SessionManager.EID);
             }
             else if (pageParams.BillType == TelriDor.Web.Models.BillType.CostDecommissionIn.GetHashCode())
             {
                 this.Context["title"] = "生成退料单";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CostDecommissionIn, pageParams.PageID, TelriDor.Web.Core.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CostDecommissionIn, pageParams.PageID, TelriDor.Web.SessionManager.EID);
             }
             // Without a saved record, the grid row count defaults to 100 so that the page always
             // has an entity.

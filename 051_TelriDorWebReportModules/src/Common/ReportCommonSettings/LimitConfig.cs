@@ -3,8 +3,6 @@ using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using System;
 using TelriDor.DbConnection;
 
@@ -86,7 +84,7 @@ namespace TelriDor.Web.ReportModules.Common.ReportCommonSettings
 			// 单位不同时才能转换数量
 		    if (unit1 == unit2)
 		    {
-		        s = s + DigitConfigSetting.FormaDigit(Convert.ToDecimal(qty), DigitType.QtyFloat) + unit1;
+		        s = s + DigitConfigSetting.FormaDigit(Convert.ToDecimal(qty), DigitType.Qty) + unit1;
 		        return s;
 		    }
 			
@@ -133,7 +131,7 @@ namespace TelriDor.Web.ReportModules.Common.ReportCommonSettings
 			// 求主单位数量, 余数不为零时，判断主单位数量是否存在
 			if (remainder != 0)
 			{
-				s = s + DigitConfigSetting.FormaDigit(Convert.ToDecimal(remainder), DigitType.QtyFloat) + unit1;
+				s = s + DigitConfigSetting.FormaDigit(Convert.ToDecimal(remainder), DigitType.Qty) + unit1;
 			}
 
 			// 转换后辅单位和主单位数量都不存在时数量为0

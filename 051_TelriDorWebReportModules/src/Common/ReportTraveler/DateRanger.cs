@@ -1,7 +1,5 @@
 using System;
-using Galbenia.Runtime.Caching;
 using Galbenia.Web.Script;
-using TelriDor.Versions.SDK;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 namespace TelriDor.Web.ReportModules.Common.ReportTraveler

@@ -1,8 +1,6 @@
 using System;
-using Galbenia.Runtime.Caching;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Versions.SDK;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using System.Data;

@@ -1,12 +1,9 @@
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.ReportModules.Common.DataModels.SearchSaleResPrice;
 using System;
-using Galbenia.JalviTecS.Extensioins.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.ReportModules.Common.Controllers;
 using TelriDor.Web.Config;
 using JalviTec.ORM;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -17,7 +15,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.ReportModules.Common.Dtos;
 using JalviTec.ORM;
-using TelriDor.Web.ReportModules.Common.FormQueryPages;
 using TelriDor.Web.CoreModules.UI.Tools.AuditCheck;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.DbConnection;
@@ -25,7 +22,6 @@ using TelriDor.Web.CoreModules.UI;
 using System.Transactions;
 using System.Data;
 using System.Text.RegularExpressions;
-using TelriDor.Web.Core.Billings.Base;
 
 namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
 {
@@ -38,10 +34,10 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
         public override void Initialize()
         {
             base.Initialize();
-            var billtype = Convert.ToInt32(Request.Params["billtype"]);
+            var billtype = Convert.ToInt32(Request.Query["billtype"].ToString());
             Context["billtype"] = billtype;
             Context["btypelx"] = UserConfigSetting.BtypeAll;//客户供应商合并或者拆分
-            if (billtype == (int)BillConstCode.t185)
+            if (billtype == (int)TelriDor.Web.Models.BillType.PRICEQUERY_VCHTYPE)
             {
                 Context["isPrint"] = LimitSetting.LIMIT_ASK_PRICE_SEARCH_PRINT;//打印
                 Context["isExport"] = LimitSetting.LIMIT_ASK_PRICE_SEARCH_EXPORT;//导出
@@ -212,7 +208,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
                 param.Add("@OperatoreId", SessionManager.EID);
                 param.Add("@Ip", GetIP());
                 int result = context.ExecuteReturnValueProcedure("Gp_StopAskPriceDetailBill", param);
-                var name = (billtype == (int)BillConstCode.t185) ? "询价单" : "报价单";
+                var name = (billtype == (int)TelriDor.Web.Models.BillType.PRICEQUERY_VCHTYPE) ? "询价单" : "报价单";
                 var str = (isstop == 1) ? String.Format("{0}明细已是中止单，不能再中止！", name) : String.Format("{0}明细不是中止单，不能解除中止！", name);
                 return (result == 2) ? str : "";
             }
@@ -232,7 +228,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
                 param.Add("@IsStop", isstop);
                 param.Add("@OperatoreId", SessionManager.EID);
                 param.Add("@Ip", GetIP());
-                var name = (billtype == (int)BillConstCode.t185) ? "询价单" : "报价单";
+                var name = (billtype == (int)TelriDor.Web.Models.BillType.PRICEQUERY_VCHTYPE) ? "询价单" : "报价单";
                 int result = context.ExecuteReturnValueProcedure("Gp_StopAskPriceBill", param);
                 var str = (isstop == 1) ? String.Format("{0}已是中止单，不能再中止！", name) : String.Format("{0}不是中止单，不能解除中止！", name);
                 return (result == 2) ? str : "";
@@ -371,7 +367,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
         #region 报表ID ,报表标题
         public override string IdentityID()//报表ID
         {
-            if (Convert.ToInt32(Request.Params["billtype"]) == (int)BillConstCode.t185)
+            if (Convert.ToInt32(Request.Query["billtype"].ToString()) == (int)TelriDor.Web.Models.BillType.PRICEQUERY_VCHTYPE)
             {
                 return "LIMIT_AskPrice_SEARCH";
             }
@@ -382,7 +378,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
         }
         public override ReportPageInfo GetPageInfo()
         {
-            if (Convert.ToInt32(Request.Params["billtype"]) == (int)BillConstCode.t185)
+            if (Convert.ToInt32(Request.Query["billtype"].ToString()) == (int)TelriDor.Web.Models.BillType.PRICEQUERY_VCHTYPE)
             {
                 return new ReportPageInfo
                 {
@@ -454,7 +450,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
             items.Add("maxtaxmoney");
             items.Add("mintaxtotal");
             items.Add("maxtaxtotal");
-            if (this.queryParams.BillType == (int)BillConstCode.t184)
+            if (this.queryParams.BillType == (int)TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE)
             {
                 items.Add("ntotalfee");//物流费用
             }
@@ -463,7 +459,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
         public override string reportName()
         {
             var name = "询价单查询-询价明细";
-            if (queryParams.BillType == (int)BillConstCode.t184)
+            if (queryParams.BillType == (int)TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE)
             {
                 name = "报价单查询-报价明细";
             }
@@ -520,7 +516,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
         public override string reportName()
         {
             var name = "询价单查询-到货明细";
-            if (queryParams.BillType == (int)BillConstCode.t184)
+            if (queryParams.BillType == (int)TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE)
             {
                 name = "报价单查询-发货明细";
             }

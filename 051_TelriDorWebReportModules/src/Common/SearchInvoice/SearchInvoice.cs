@@ -13,16 +13,12 @@ using TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill;
 using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.FrameWorks.AutoMapper;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.UI.ColumnNames.Commons;
 using TelriDor.Web.ReportModules.Common.Dtos;
 using TelriDor.Web.Models;
 using StringExtensions = TelriDor.StringExtensions;
 using TelriDor;
-using TelriDor.Web.CoreModules.UI.Components.ColumnEditors;
-using TelriDor.Web.Manufacture.Core.Utils;
 using TelriDor.Web.Core.DataProviderQuery;
 
 namespace TelriDor.Web.ReportModules.Common.SearchInvoice
@@ -45,14 +41,14 @@ namespace TelriDor.Web.ReportModules.Common.SearchInvoice
         {
             get
             {
-                return Request.Params["type"].ToString().Equals("sale")? BillType.SaleInvoice : BillType.BuyInvoice;
+                return Request.Query["type"].ToString().Equals("sale")? BillType.INVOICE_SALE_VCHTYPE : BillType.INVOICE_BUY_VCHTYPE;
             }
         }
         
         public override void Initialize()
         {
             base.Initialize();
-            var activeType = Request.Params["type"].ToString();
+            var activeType = Request.Query["type"].ToString();
             if (activeType.Equals("sale"))
             {
                 pageParams.Type = "sale";
@@ -125,7 +121,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchInvoice
                 try
                 {
                     int businesstype = 0;
-                    List<int> typeList = new List<int> { (int)TelriDor.Web.Models.BillType.SaleInvoice, (int)TelriDor.Web.Models.BillType.BuyInvoice };
+                    List<int> typeList = new List<int> { (int)TelriDor.Web.Models.BillType.INVOICE_SALE_VCHTYPE, (int)TelriDor.Web.Models.BillType.INVOICE_BUY_VCHTYPE };
                     if (typeList.Contains(BillType))
                     {
                         businesstype = 1;

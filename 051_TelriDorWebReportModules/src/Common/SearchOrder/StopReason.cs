@@ -1,7 +1,5 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Constants;
-using TelriDor.Web.Manufacture.Core.Constants;
 
 namespace TelriDor.Web.ReportModules.Common.SearchOrder
 {

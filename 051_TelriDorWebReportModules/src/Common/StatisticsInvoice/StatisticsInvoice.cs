@@ -18,7 +18,7 @@ namespace TelriDor.Web.ReportModules.Common.StatisticsInvoice
 
             // Throws if the request has no "type" value. Only "sale" and "buy" set pageParams.Type
             // and the permission entries; any other value leaves them unset.
-            string type = Request.Params["type"].ToString();
+            string type = Request.Query["type"].ToString();
             Context["userptypebrand"] = UserConfigSetting.UserPtypeBrand;
             if (type.Equals("sale"))
             {

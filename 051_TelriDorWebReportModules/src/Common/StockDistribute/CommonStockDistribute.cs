@@ -1,16 +1,10 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.ReportModules.Common.DataModels;
 using Galbenia.Web.Ajax;
-using Galbenia.JalviTecS.Extensioins.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Pages;
 using TelriDor.Web.Models;
-using Galbenia.Web.Script.Functions;
-using TelriDor.Web.ReportModules.Common.Controllers;
-using TelriDor.Web.ReportModules.Common.DataModels.Distribute;
 
 
 namespace TelriDor.Web.ReportModules.Common.StockDistribute

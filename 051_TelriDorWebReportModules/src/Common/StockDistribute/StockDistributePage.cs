@@ -1,7 +1,6 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.MemoryCache;
 using TelriDor.Web.Core.Pages;
 using System;
 

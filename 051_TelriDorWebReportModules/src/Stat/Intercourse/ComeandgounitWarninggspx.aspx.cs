@@ -4,8 +4,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.TableQuery;
-using TelriDor.Web.Core.TableQuery.Core;
 
 namespace TelriDor.Web.ReportModules.Stat.Intercourse
 {

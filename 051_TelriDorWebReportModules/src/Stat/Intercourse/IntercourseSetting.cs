@@ -3,7 +3,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.TableQuery;
 using TelriDor.Web.FrameWorks;
 using System.Data;
 

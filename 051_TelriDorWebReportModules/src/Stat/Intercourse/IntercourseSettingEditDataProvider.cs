@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.TableQuery.Core;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;

@@ -1,8 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Pages.ReportListEnms;
-using TelriDor.Web.CoreModules.ProgressGrid.Report;
 using System;
 
 namespace TelriDor.Web.ReportModules.Stat.StatSaleInfoFx
@@ -47,7 +45,7 @@ namespace TelriDor.Web.ReportModules.Stat.StatSaleInfoFx
             this.Context["enddate"] = enddate;
             // This throws when the type parameter is missing. Any value other than "day" opens the
             // monthly view.
-            var type = Request.Params["type"].ToString();
+            var type = Request.Query["type"].ToString();
             this.Context["type"] = type;
 
             // The day view uses this month to date. The month view uses the whole current year,

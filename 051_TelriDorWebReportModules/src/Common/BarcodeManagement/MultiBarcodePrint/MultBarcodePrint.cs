@@ -5,6 +5,7 @@ using System.Web;
 using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Pages;
@@ -32,7 +33,7 @@ namespace TelriDor.Web.ReportModules.Common.BarcodeManagement.MultiBarcodePrint
             string pid = Request.QueryString["pid"];
             string id = Request.QueryString["_id"];
 
-            HttpResponse resp = Response;
+            HttpResponse resp = new HttpResponse(Response);
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 DataRow row = null;
@@ -62,7 +63,7 @@ namespace TelriDor.Web.ReportModules.Common.BarcodeManagement.MultiBarcodePrint
                         // stored bytes unchanged.
                         MemoryStream ms = new MemoryStream(data);
                         Image img = Image.FromStream(ms);
-                        img.Save(Context.Response.OutputStream, ImageFormat.Png);
+                        img.Save(resp.OutputStream, ImageFormat.Png);
 
                     }
                     else if (row["type"] != null && string.Compare(row["type"].ToString(), "image/PNG", true) == 0)

@@ -5,7 +5,6 @@ using System.Linq;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
-using Galbenia.Web.Script.UI.Grids.Charts;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -14,7 +13,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using JalviTec.Data;
 
 
 namespace TelriDor.Web.ReportModules.Common.BarcodeManagement.MultiBarcodePrint

@@ -1,5 +1,4 @@
 using Galbenia.Common;
-using Galbenia.Utility;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;

@@ -1,5 +1,4 @@
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.ViewModel;
 using System.Collections.Generic;
 using System.Data;
 

@@ -1,24 +1,16 @@
 using JalviTec.ORM;
 
-using Galbenia.Utility;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.UI.GridView;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.SearchConditions;
-using TelriDor.Web.Core.Utility;
-using TelriDor.Web.BasicConfig.BLL;
-using TelriDor.Web.BasicConfig.UI;
-using TelriDor.Web.CommonModules.BLL;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
 using System.Linq;
 using TelriDor.Web.ReportModules.Common.ShowSortCondition;
 using TelriDor.Web.ReportModules.Common.StatisticsInvoice;
-using TelriDor.Web.ReportModules.Scripts.ReportParameter;
 
 namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
 {
@@ -51,13 +43,13 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
             param.Add("@PqSendState", queryParams.PqSendState);
             // These four are output parameters. They are read back only after the procedure call
             // below.
-            param.Add("@feecolums", "", DbType.String, ParameterDirection.Output);//过滤字段
-            param.Add("@Capationcolums", "", DbType.String, ParameterDirection.Output);//过滤字段
-            param.Add("@sumtotalstr", "", DbType.String, ParameterDirection.Output);//费用列
-            param.Add("@sumnamestr", "", DbType.String, ParameterDirection.Output);//费用列
+            param.Add("@feecolums", "", System.Data.DbType.String, ParameterDirection.Output);//过滤字段
+            param.Add("@Capationcolums", "", System.Data.DbType.String, ParameterDirection.Output);//过滤字段
+            param.Add("@sumtotalstr", "", System.Data.DbType.String, ParameterDirection.Output);//费用列
+            param.Add("@sumnamestr", "", System.Data.DbType.String, ParameterDirection.Output);//费用列
             DataTable data = new DataTable();
 
-            using (var context = IocInstance.Resolve<IDbContextFactory>(_param.ConnectionName).Create())
+            using (var context = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 data = context.QueryDataTable(
                     "Web_GetSeachOrderbill", param, null, null, CommandType.StoredProcedure);

@@ -1,15 +1,12 @@
 using System;
 using System.Data;
 using Galbenia.Web.Script;
-using TelriDor.Infrastructure;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.UI.ColumnNames.Commons;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Utils;
 using TelriDor.Web.Core.DataProviderQuery;
 
 namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
@@ -88,7 +85,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
         public override string reportName()
         {
             var reportName = "采购订单查询";
-            if (queryParams.BillType == BillInfo.SAEBILL_BILLTYPE)
+            if (queryParams.BillType == (int)TelriDor.Web.Models.BillType.SALEORDER_VCHTYPE)
                 reportName = "销售订单查询";
            
             return reportName;

@@ -1,8 +1,6 @@
 using System.Web;
-using Galbenia.Utility;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Script;
-using TelriDor.Web.Core.Constants;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;

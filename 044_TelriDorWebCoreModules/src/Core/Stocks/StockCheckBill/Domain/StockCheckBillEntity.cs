@@ -189,7 +189,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain
 
     #endregion
 
-    class StockCheckHZEntity
+    partial class StockCheckHZEntity
     {
     }
 }

@@ -38,7 +38,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Deta
             var iniqty = Convert.ToDecimal(dic["dcQty"]).ToQty();
             var initotal = Convert.ToDecimal(dic["dcTotal"]).ToTotal();
             Context["iniqty"] = DigitConfigSetting.FormaDigit(iniqty, DigitType.Qty);
-            Context["initotal"] = DigitConfigSetting.FormaDigit(initotal, DigitType.Cash);
+            Context["initotal"] = DigitConfigSetting.FormaDigit(initotal, DigitType.Total);
             Context["isExport"] = LimitSetting.LIMIT_WORKSHOPMATERIALDETAIL_EXPORT;
             Context["isPrint"] = LimitSetting.LIMIT_WORKSHOPMATERIALDETAIL_PRINT;
             Context["IsUseAllotOnpassage"] = UserConfigSetting.UseGoodsAllotIntranAndCheck;
@@ -69,7 +69,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Deta
                 param.Add("@SID", pageParams.SID);
                 param.Add("@ItemId", pageParams.ItemID.AsEmptyIfNull());
                 param.Add("@GoodsNumber", pageParams.GoodsNumber.AsEmptyIfNull());
-                var dt = db.QueryDataTable("Gp_GetMaterialPreDateQtyOrTotal", param, commandType: CommandType.StoredProcedure, openCloseConn: true);
+                var dt = db.QueryDataTable("Gp_GetMaterialPreDateQtyOrTotal", param, commandType: CommandType.StoredProcedure);
                 // If several rows come back, only the last one is kept.
                 foreach (DataRow dr in dt.Rows)
                 {
@@ -131,7 +131,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Deta
         [WebMethod]
         public string ShowCostPrice(int pricetype)
         {
-            return ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
+            return TelriDor.Web.ReportModules.Common.ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
         }
     }
 }

@@ -2,8 +2,6 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Basic;
-using TelriDor.Web.CoreModules.Stock;
 using TelriDor.Web.BaseModules;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.BasicConfigModules.Common;
@@ -60,7 +58,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.WorkShopMaterial.Line
         [WebMethod]
         public string ShowCostPrice(int pricetype)
         {
-            return ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
+            return TelriDor.Web.ReportModules.Common.ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
         }
     }
 }

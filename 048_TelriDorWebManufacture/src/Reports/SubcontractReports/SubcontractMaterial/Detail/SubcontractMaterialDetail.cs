@@ -143,7 +143,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMateria
         {
             // Whether the cost price shows is decided by the shared limit configuration for the
             // given price type.
-            return ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
+            return TelriDor.Web.ReportModules.Common.ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
         }
     }
 }

@@ -9,28 +9,18 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor;
-using TelriDor.Web.BaseModules.Models;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.RenderEngine;
-using TelriDor.Web.Core.ServiceProvider;
-using TelriDor.Web.Core.BusinessConfigure;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.User;
 using TelriDor.Web.CoreModules.UI;
-using TelriDor.Web.DataInitial.Services;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
-using TelriDor.Web.ReportModules.Helper;
-using TelriDor.Web.Manufacture.Core.Services;
-using TelriDor.Web.Manufacture.Core.Models;
 using TelriDor.Web.ReportModules.BillCenter;
 using TelriDor.Web.BasicConfigModules;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
-using Galbenia.Web.Script.ResultRender;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPlan.Detail
 {
@@ -47,7 +37,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractPlan.De
             this.Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber && !(UserConfigSetting.Costing == 1);
             this.Context["isExport"] = LimitSetting.LIMIT_SUBCONTRACTPLANDETAIL_EXPORT;
             this.Context["isPrint"] = LimitSetting.LIMIT_SUBCONTRACTPLANDETAIL_PRINT;
-            this.Context["billtype"] = BillType.SubcontractPlanBill;
+            this.Context["billtype"] = BillType.SUBCONTRACT_PLAYBILL_VCHTYPE;
             this.Context["isdeletebill"] = LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL_DELETE;
             this.Context["ishasstopright"] = LimitSetting.LIMIT_STOP_CANCELSTOP_SUBCONTRACPLAN;
             this.Context["isauditbill"] = LimitSetting.LIMIT_AUDIT_SUBCONTRACTPLAN;

@@ -6,7 +6,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain
    /// Row of a stock check summary; decimal fields hold quantities and money, the string unit
    /// fields hold display text.
    /// </summary>
-   public class StockCheckHZEntity
+   public partial class StockCheckHZEntity
     {
        public int pid { get; set; }
        public string usercode { get; set; }
