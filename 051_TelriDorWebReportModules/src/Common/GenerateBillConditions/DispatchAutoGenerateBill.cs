@@ -30,17 +30,17 @@ namespace TelriDor.Web.ReportModules.Common.GenerateBillConditions
 
             // BillType arrives as an int, so it is compared against the enum's hash code, which
             // for an enum is its underlying value.
-            if (pageParams.BillType == TelriDor.Web.Models.BillType.CompelingSingle.GetHashCode())
+            if (pageParams.BillType == TelriDor.Web.Models.BillType.SELFMADE_QCBILL_VCHTYPE.GetHashCode())
             {
                 this.Context["title"] = "生成完工验收单";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.CompelingSingle, pageParams.PageID, TelriDor.Web.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.SELFMADE_QCBILL_VCHTYPE, pageParams.PageID, TelriDor.Web.SessionManager.EID);
             }
-            else if (pageParams.BillType == TelriDor.Web.Models.BillType.SelfProduction.GetHashCode())//自制派工
+            else if (pageParams.BillType == TelriDor.Web.Models.BillType.SELFMADE_PQSENDBILL_VCHTYPE.GetHashCode())//自制派工
             {
                 this.Context["tipText"] = "中止明细行、已完成送检明细行、未审核、无车间、不启用以及免检商品、严格工序最后一道工序未移交不会生成送检单";
                 this.Context["title"] = "生成生产送检单";
                 this.Context["genBillStateText"] = "生成为已审核单据";
-                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.SelfProduction, pageParams.PageID, TelriDor.Web.SessionManager.EID);
+                entity = this.publicAppService.GetGeBillRecord(TelriDor.Web.Models.BillType.SELFMADE_PQSENDBILL_VCHTYPE, pageParams.PageID, TelriDor.Web.SessionManager.EID);
 
             }
             // When no saved record exists for this page and bill type, or the type matches neither
@@ -64,7 +64,7 @@ namespace TelriDor.Web.ReportModules.Common.GenerateBillConditions
         private string GetGenScopeList(Int32 billType, string PageID)
         {
             string strGenScopeList = string.Empty;
-            if (billType == BillType.SelfProduction.GetHashCode())
+            if (billType == BillType.SELFMADE_PQSENDBILL_VCHTYPE.GetHashCode())
             {
                 strGenScopeList = "0=生产车间,3=经手人,4=部门";
             }
