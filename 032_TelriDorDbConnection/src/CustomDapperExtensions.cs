@@ -637,6 +637,17 @@ namespace TelriDor.DbConnection
         {
             return cnn.QueryDataTable(procedureName, param, commandType: CommandType.StoredProcedure);
         }
+
+        /// <summary>
+        /// Runs a SQL script batch by batch: GO, alone on its line, ends a batch (the plug-ins' install scripts)
+        /// </summary>
+        public static void ExecuteCommandWithGo(this IDbContext cnn, string sql, object param = null, IDbTransaction transaction = null)
+        {
+            foreach (var batch in System.Text.RegularExpressions.Regex.Split(sql, @"^\s*GO\s*$", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+            {
+                if (!string.IsNullOrWhiteSpace(batch)) cnn.Execute(batch, param, transaction);
+            }
+        }
     }
 
     #endregion
