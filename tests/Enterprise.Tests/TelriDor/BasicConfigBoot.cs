@@ -19,6 +19,7 @@ using TelriDor.Web.Core.Operator;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
+using TelriDor.Web.Manufacture;
 using Galbenia.Web;
 using IDbHelperCreator = Galbenia.Web.Script.IDbHelperCreator;
 using IocManager = Galbenia.Dependency.IocManager;
@@ -29,9 +30,9 @@ using TelriDorSession = TelriDor.TelriDorSession;
 namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
-    /// As the program's StartupModule, which names the basic configuration module (037)
+    /// As the program's StartupModule, which names the basic configuration module (037) and the manufacture module (048, with 049's core under it)
     /// </summary>
-    [DependsOn(typeof(BasicConfigModule))]
+    [DependsOn(typeof(BasicConfigModule), typeof(ManufactureModule))]
     public class BasicConfigBootModule : AppModule { }
 
     /// <summary>
@@ -60,6 +61,8 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             if (!ioc.IsRegistered<ILimitValidatorManager>()) ioc.Register<ILimitValidatorManager, LimitValidatorManager>();
             app.UseValidation();
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
+            if (!ioc.IsRegistered<IUserIdentifier>())
+                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<IUserIdentifier>().ImplementedBy<TelriDorSession>().Named("boot.IUserIdentifier").LifestyleTransient());
             if (!ioc.IsRegistered<ILogger>())
                 ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
             // the ERP's modules share one assembly, registered once a process: another test may have booted it

@@ -25,6 +25,7 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadePlan;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC;
 using TelriDor.Web.Models;
 using Xunit;
+using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 using LoginUserInfo = TelriDor.Web.LoginUserInfo;
 using NullLogger = TelriDor.NullLogger;
@@ -32,12 +33,6 @@ using TelriDorSession = TelriDor.TelriDorSession;
 
 namespace Enterprise.Tests.Manufacture048b
 {
-    /// <summary>
-    /// As the program's StartupModule, which names the manufacture modules beside the core modules
-    /// </summary>
-    [DependsOn(typeof(AppCoreModule), typeof(AppCoreDomainModule), typeof(ManufactureCoreModule))]
-    public class ManufactureCore048bStartModule : AppModule { }
-
     /// <summary>
     /// The self-made plan and QC bills (049 Application/SelfMadePlan, SelfMadeQC): a plan's save and a
     /// QC bill's save through their managers up to the database they send to, behind the login: the
@@ -47,106 +42,67 @@ namespace Enterprise.Tests.Manufacture048b
     [Collection("ContentRoot")]
     public class Manufacture048b
     {
-        private static IocManager Boot()
-        {
-            var ioc = IocManager.Instance;
-            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
-            var app = AppBootstrapper.Create<ManufactureCore048bStartModule>();
-            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            app.UseValidation(); // as the start's IocStartup does
-            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
-            if (!ioc.IsRegistered<ILogger>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            if (!ioc.IsRegistered<ISelfMadeQCBillAppService>()) app.Initialize();
-
-            var context = new DefaultHttpContext();
-            var session = new DistributedSession(new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions())), Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true);
-            context.Features.Set<ISessionFeature>(new SessionFeature { Session = session });
-            HttpContextHelper.Configure(new HttpContextAccessor { HttpContext = context }, new EphemeralDataProtectionProvider());
-            if (AppConfig.Current == null)
-            {
-                Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "settings"));
-                new AppConfig().Init(); // as the program's start does
-            }
-            SessionManager.SetLoginInfo(new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1 });
-            // the account database's server, as the program reads it from Script/acs.dat; nothing listens on 127.0.0.1:1
-            ConnectionUtils.AddConnection(new ConnectionConfig { ConfigId = "TelriDor_db__file0", ConnectionString = new ConnectionEntity { DBServer = "127.0.0.1,1", DBName = "fxmaster", DBUserName = "sa", DBPassword = "x" } });
-            return ioc;
-        }
-
         [Fact]
         public void APlansSaveTotalsItsRowsStampsThemWithTheHeaderAndReachesTheDatabase()
         {
-            var ioc = Boot();
-            try
+            using var login = BasicConfigBoot.LoggedIn();
+            var ioc = IocManager.Instance;
+                        var service = ioc.Resolve<SelfMadePlanAppService>();
+            // a bill saved before keeps its maker, so the maker's name is not looked up ahead of the save
+            var input = new SelfMadePlanOrderIndexDto
             {
-                var service = ioc.Resolve<SelfMadePlanAppService>();
-                // a bill saved before keeps its maker, so the maker's name is not looked up ahead of the save
-                var input = new SelfMadePlanOrderIndexDto
+                BillNumberID = 9,
+                BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE,
+                BillCode = "JH-1",
+                Comment = "月计划",
+                SID = 4,
+                Details = new List<SelfMadePlanBillDetailDto>
                 {
-                    BillNumberID = 9,
-                    BillType = BillType.SELFMADE_PLAYBILL_VCHTYPE,
-                    BillCode = "JH-1",
-                    Comment = "月计划",
-                    SID = 4,
-                    Details = new List<SelfMadePlanBillDetailDto>
-                    {
-                        new SelfMadePlanBillDetailDto { __RowIndex = 0, FullName = "机箱", Qty = 12 },
-                        new SelfMadePlanBillDetailDto { __RowIndex = 1, FullName = "面板", Qty = 3.5m },
-                    },
-                };
+                    new SelfMadePlanBillDetailDto { __RowIndex = 0, FullName = "机箱", Qty = 12 },
+                    new SelfMadePlanBillDetailDto { __RowIndex = 1, FullName = "面板", Qty = 3.5m },
+                },
+            };
 
-                Assert.ThrowsAny<SqlException>(() => service.Save(input));
+            Assert.ThrowsAny<SqlException>(() => service.Save(input));
 
-                Assert.Equal(15.5m, input.TotalQty);
-                Assert.All(input.Details, d => Assert.Equal((BillType.SELFMADE_PLAYBILL_VCHTYPE, 4), (d.BillType, d.SID)));
-            }
-            finally
-            {
-                ConnectionUtils.ClearConnection();
-            }
+            Assert.Equal(15.5m, input.TotalQty);
+            Assert.All(input.Details, d => Assert.Equal((BillType.SELFMADE_PLAYBILL_VCHTYPE, 4), (d.BillType, d.SID)));
         }
 
         [Fact]
         public void AQCBillsSaveSumsItsFailedRowsIntoConcessionRejectAndScrapAndReachesTheDatabase()
         {
-            var ioc = Boot();
-            try
+            using var login = BasicConfigBoot.LoggedIn();
+            var ioc = IocManager.Instance;
+                        var service = ioc.Resolve<SelfMadeQCBillAppService>();
+            var input = new SelfMadeQCBill_SaveDto
             {
-                var service = ioc.Resolve<SelfMadeQCBillAppService>();
-                var input = new SelfMadeQCBill_SaveDto
+                BillNumberID = 9,
+                BillType = BillType.SELFMADE_QCBILL_VCHTYPE,
+                BillCode = "ZJ-1",
+                Comment = "完工检验",
+                Details =
                 {
-                    BillNumberID = 9,
-                    BillType = BillType.SELFMADE_QCBILL_VCHTYPE,
-                    BillCode = "ZJ-1",
-                    Comment = "完工检验",
-                    Details =
-                    {
-                        new SelfMadeQCBillDetail_SaveDto { __RowIndex = 0, RelativeRowID = "a", FullName = "机箱", Qty = 10, QualifiedQty = 4 },
-                        new SelfMadeQCBillDetail_SaveDto { __RowIndex = 1, RelativeRowID = "b", FullName = "面板", Qty = 5, QualifiedQty = 3 },
-                    },
-                    QCFailDetails =
-                    {
-                        new SelfMadeQCFailInputBillDetail { RelativeRowID = "a", FailType = (int)QCFailType.Concession, Qty = 3 },
-                        new SelfMadeQCFailInputBillDetail { RelativeRowID = "a", FailType = (int)QCFailType.UnQuanlified, Qty = 1 },
-                        new SelfMadeQCFailInputBillDetail { RelativeRowID = "a", FailType = (int)QCFailType.Scrap, Qty = 2 },
-                        new SelfMadeQCFailInputBillDetail { RelativeRowID = "b", FailType = (int)QCFailType.Scrap, Qty = 2 },
-                    },
-                };
+                    new SelfMadeQCBillDetail_SaveDto { __RowIndex = 0, RelativeRowID = "a", FullName = "机箱", Qty = 10, QualifiedQty = 4 },
+                    new SelfMadeQCBillDetail_SaveDto { __RowIndex = 1, RelativeRowID = "b", FullName = "面板", Qty = 5, QualifiedQty = 3 },
+                },
+                QCFailDetails =
+                {
+                    new SelfMadeQCFailInputBillDetail { RelativeRowID = "a", FailType = (int)QCFailType.Concession, Qty = 3 },
+                    new SelfMadeQCFailInputBillDetail { RelativeRowID = "a", FailType = (int)QCFailType.UnQuanlified, Qty = 1 },
+                    new SelfMadeQCFailInputBillDetail { RelativeRowID = "a", FailType = (int)QCFailType.Scrap, Qty = 2 },
+                    new SelfMadeQCFailInputBillDetail { RelativeRowID = "b", FailType = (int)QCFailType.Scrap, Qty = 2 },
+                },
+            };
 
-                Assert.ThrowsAny<SqlException>(() => service.Save(input));
+            Assert.ThrowsAny<SqlException>(() => service.Save(input));
 
-                // each row takes its own failed rows: let through on concession, rejected, or scrapped (FailType 2)
-                Assert.Equal(new[] { 3m, 0m }, new[] { input.Details[0].ConcessionQty, input.Details[1].ConcessionQty });
-                Assert.Equal(new[] { 1m, 0m }, new[] { input.Details[0].RejectQty, input.Details[1].RejectQty });
-                Assert.Equal(new[] { 2m, 2m }, new[] { input.Details[0].TrashQty, input.Details[1].TrashQty });
-                Assert.Equal((decimal?)8m, input.FailQty);
-                Assert.Equal((decimal?)7m, input.QualifiedQty);
-            }
-            finally
-            {
-                ConnectionUtils.ClearConnection();
-            }
+            // each row takes its own failed rows: let through on concession, rejected, or scrapped (FailType 2)
+            Assert.Equal(new[] { 3m, 0m }, new[] { input.Details[0].ConcessionQty, input.Details[1].ConcessionQty });
+            Assert.Equal(new[] { 1m, 0m }, new[] { input.Details[0].RejectQty, input.Details[1].RejectQty });
+            Assert.Equal(new[] { 2m, 2m }, new[] { input.Details[0].TrashQty, input.Details[1].TrashQty });
+            Assert.Equal((decimal?)8m, input.FailQty);
+            Assert.Equal((decimal?)7m, input.QualifiedQty);
         }
     }
 }

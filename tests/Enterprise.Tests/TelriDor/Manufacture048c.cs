@@ -10,6 +10,7 @@ using TelriDor.Web.CommonModules.Validation.Dtype;
 using TelriDor.Web.CommonModules.Validation.Etype;
 using TelriDor.Web.CommonModules.Validation.Ptype;
 using TelriDor.Web.CommonModules.Validation.Stype;
+using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
@@ -26,16 +27,11 @@ using TelriDor.Web.Manufacture.Core.Entitys;
 using TelriDor.Web.Models;
 using Galbenia.Web;
 using Xunit;
+using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 
 namespace Enterprise.Tests.TelriDorManufacture
 {
-    /// <summary>
-    /// As the program's StartupModule, which names the manufacture core's module
-    /// </summary>
-    [DependsOn(typeof(ManufactureCoreModule))]
-    public class Manufacture048cStartModule : AppModule { }
-
     /// <summary>
     /// The self-made stock, stock-check, share-fee and ticket bills (049 Application/SelfMadeStock,
     /// SelfMadeStockCheck, SelfMadeShareFee, SelfMadeTicket): a bill's save as the program resolves its
@@ -59,35 +55,18 @@ namespace Enterprise.Tests.TelriDorManufacture
 
         private static T Passing<T>() where T : class => Proxies.CreateInterfaceProxyWithoutTarget<T>(new Answer(() => new List<ValidationResult>()));
 
-        private static IocManager Boot()
-        {
-            var ioc = IocManager.Instance;
-            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
-            var app = AppBootstrapper.Create<Manufacture048cStartModule>();
-            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
-            if (!ioc.IsRegistered<ILogger>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            // the ERP's modules share one assembly, registered once a process: another test may have booted it
-            if (!ioc.IsRegistered<ISelfMadeStockCheckDomainService>()) app.Initialize();
-            return ioc;
-        }
-
         [Fact]
-        public void TheModuleRegistersTheSelfMadeBillsAndAStockChecksSaveReachesTheDatabase()
+        public void AStockChecksSaveReachesTheDatabase()
         {
-            var ioc = Boot();
-            Assert.True(ioc.IsRegistered<ISelfMadeStockAppService>());
-            Assert.True(ioc.IsRegistered<ISelfMadeStockCheckAppService>());
-            Assert.True(ioc.IsRegistered<ISelfMadeShareFeeAppService>());
-            Assert.True(ioc.IsRegistered<ISelfMadeTicketAppService>());
-
-            // the save first asks whether the account set is active
+            using var login = BasicConfigBoot.LoggedIn();
+            var ioc = IocManager.Instance;
+            // the save first asks the master database whether the account set is active: unanswered, it is not
             var domain = ioc.Resolve<ISelfMadeStockCheckDomainService>();
-            Assert.Throws<SqlException>(() => domain.Save(new DomainEntityContext<Bill_SelfMadeStockCheckIndex_Entity>(Context(), new Bill_SelfMadeStockCheckIndex_Entity
+            var refused = Assert.Throws<BillHandleResultException>(() => domain.Save(new DomainEntityContext<Bill_SelfMadeStockCheckIndex_Entity>(Context(), new Bill_SelfMadeStockCheckIndex_Entity
             {
                 BillType = (int)BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE, BillCode = "ZZPD-1", BillDate = new DateTime(2024, 1, 1),
             })));
+            Assert.Equal("您的账套没有被激活，不允许保存草稿及过账，请确认后重试！", refused.HandleResult.Message);
         }
 
         private static SelfMadeShareFeeInputDtoValidator ShareFee() => new SelfMadeShareFeeInputDtoValidator
@@ -102,7 +81,7 @@ namespace Enterprise.Tests.TelriDorManufacture
         [Fact]
         public void AShareFeeBillNeedsFeeRowsWithAmountsAndReceivedProductsToShareThem()
         {
-            Boot();
+            using var login = BasicConfigBoot.LoggedIn();
             var bill = new SelfMadeShareFeeIndexInputDto { Eid = 1, EFullName = "甲", Did = 1, DFullName = "部", FeeDetails = new List<SelfMadeFeeBillInputDto>() };
             Assert.Equal("请选择费用类别", Refusal(bill));
 

@@ -27,6 +27,7 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractFee;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Save;
 using TelriDor.Web.Models;
 using Xunit;
+using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 using LoginUserInfo = TelriDor.Web.LoginUserInfo;
 using NullLogger = TelriDor.NullLogger;
@@ -34,12 +35,6 @@ using TelriDorSession = TelriDor.TelriDorSession;
 
 namespace Enterprise.Tests.TelriDorManufacture
 {
-    /// <summary>
-    /// As the program's StartupModule, which names the manufacture core module
-    /// </summary>
-    [DependsOn(typeof(ManufactureCoreModule))]
-    public class SubcontractStartModule : AppModule { }
-
     /// <summary>
     /// The subcontract bills (049): a subcontract fee bill's save, found by its bill type's name as the subcontract
     /// bill manager finds it, up to the SQL it sends, behind the login; then the rules that save rests on (the fee
@@ -50,45 +45,6 @@ namespace Enterprise.Tests.TelriDorManufacture
     [Collection("ContentRoot")]
     public class Manufacture048dTests
     {
-        private static IocManager Boot()
-        {
-            var ioc = IocManager.Instance;
-            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
-            var app = AppBootstrapper.Create<SubcontractStartModule>();
-            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            if (!ioc.IsRegistered<ILogger>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            app.UseValidation(); // as the start's IocStartup does
-            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
-            // the ERP's modules share one assembly, registered once a process: another test may have booted it
-            if (!ioc.IsRegistered<ISubcontractBillManager>()) app.Initialize();
-            return ioc;
-        }
-
-        // a request whose session holds a user, as LoginService leaves it once its licence check has passed; the
-        // account database is on 127.0.0.1:1, where nothing listens: a job ends at the connection error
-        private sealed class LoggedIn : IDisposable
-        {
-            public LoggedIn()
-            {
-                Boot();
-                var context = new DefaultHttpContext();
-                var cache = new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions()));
-                var session = new DistributedSession(cache, Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true);
-                context.Features.Set<ISessionFeature>(new SessionFeature { Session = session });
-                HttpContextHelper.Configure(new HttpContextAccessor { HttpContext = context }, new EphemeralDataProtectionProvider());
-                if (AppConfig.Current == null)
-                {
-                    Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "settings"));
-                    new AppConfig().Init(); // as the program's start does
-                }
-                SessionManager.SetLoginInfo(new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1 });
-                ConnectionUtils.AddConnection(new ConnectionConfig { ConfigId = "TelriDor_db__file0", ConnectionString = new ConnectionEntity { DBServer = "127.0.0.1,1", DBName = "fxmaster", DBUserName = "sa", DBPassword = "x" } });
-            }
-
-            public void Dispose() => ConnectionUtils.ClearConnection();
-        }
-
         private class RefusingLicence : ILicenseProvider
         {
             public ResultInfo Validate() => new ResultInfo { Code = "ERROR", Msg = "授权已过期" };
@@ -109,8 +65,8 @@ namespace Enterprise.Tests.TelriDorManufacture
         [Fact]
         public void ASubcontractFeeBillSavedByItsBillTypesProviderReachesTheDatabaseWithItsTotalsFromTheForeignAmounts()
         {
-            using var login = new LoggedIn();
-            var ioc = Boot();
+            using var login = BasicConfigBoot.LoggedIn();
+            var ioc = IocManager.Instance;
             var bill = FeeBill();
 
             // the subcontract bill manager resolves the save provider by the bill type's name
@@ -142,8 +98,8 @@ namespace Enterprise.Tests.TelriDorManufacture
         [Fact]
         public void TheVoucherProviderRefusesAnEmptyBillBeforeAnyTransaction()
         {
-            using var login = new LoggedIn();
-            var provider = Boot().Resolve<SubcontractFeeSavePassProvider>();
+            using var login = BasicConfigBoot.LoggedIn();
+            var provider = IocManager.Instance.Resolve<SubcontractFeeSavePassProvider>();
 
             var error = Assert.Throws<BillHandleResultException>(() => provider.Save(null));
             Assert.Equal(BillHandleState.Error, error.HandleResult.State);

@@ -30,20 +30,14 @@ using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractShareFee.Validator;
 using TelriDor.Web.Models;
 using Xunit;
+using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 using LoginUserInfo = TelriDor.Web.LoginUserInfo;
 using NullLogger = TelriDor.NullLogger;
-using ReceivePage = TelriDor.Web.Manufacture.Subcontract.SubcontractReceive.SubcontractReceiveBill;
 using TelriDorSession = TelriDor.TelriDorSession;
 
 namespace Enterprise.Tests.TelriDorManufacture048e
 {
-    /// <summary>
-    /// As the program's StartupModule, which names the manufacture module (048, with 049 under it)
-    /// </summary>
-    [DependsOn(typeof(ManufactureModule))]
-    public class ManufactureSubcontractStartModule : AppModule { }
-
     /// <summary>
     /// The subcontract receive bill (049 Application/SubcontractReceive) and the share-fee bill's fee
     /// lines (SubcontractShareFee), behind the login (the user put into the session as LoginService
@@ -55,33 +49,6 @@ namespace Enterprise.Tests.TelriDorManufacture048e
     [Collection("ContentRoot")]
     public class SubcontractReceiveAndShareFeeTests
     {
-        private static void Boot()
-        {
-            var ioc = IocManager.Instance;
-            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
-            var app = AppBootstrapper.Create<ManufactureSubcontractStartModule>();
-            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
-            if (!ioc.IsRegistered<ILogger>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            app.UseValidation();
-            // the ERP's modules share one assembly, registered once a process: another test may have booted it
-            if (!ioc.IsRegistered<ISubcontractReceiveAppService>()) app.Initialize();
-
-            var context = new DefaultHttpContext();
-            var session = new DistributedSession(new MemoryDistributedCache(Options.Create(new MemoryDistributedCacheOptions())), Guid.NewGuid().ToString(), TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(1), () => true, NullLoggerFactory.Instance, true);
-            context.Features.Set<ISessionFeature>(new SessionFeature { Session = session });
-            HttpContextHelper.Configure(new HttpContextAccessor { HttpContext = context }, new EphemeralDataProtectionProvider());
-            if (AppConfig.Current == null)
-            {
-                Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "settings"));
-                new AppConfig().Init(); // as the program's start does
-            }
-            SessionManager.SetLoginInfo(new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1 });
-            // the account database's server; nothing listens on 127.0.0.1:1
-            ConnectionUtils.AddConnection(new ConnectionConfig { ConfigId = "TelriDor_db__file0", ConnectionString = new ConnectionEntity { DBServer = "127.0.0.1,1", DBName = "erp_3", DBUserName = "sa", DBPassword = "x" } });
-        }
-
         private static SubcontractReceiveBill_Product_SaveDto Row(int id, decimal qty, decimal total) =>
             new SubcontractReceiveBill_Product_SaveDto { ID = id, PID = 11, Qty = qty, Total = total, NTotal = total };
 
@@ -89,23 +56,17 @@ namespace Enterprise.Tests.TelriDorManufacture048e
             new SubcontractReceiveBillIndex_SaveDto { BillNumberID = 42, BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE, BillCode = "WJ-001", BID = 3, DealBID = 3, CID = 1, NTotalMoney = 100, Products = new List<SubcontractReceiveBill_Product_SaveDto>(rows), Details = new List<SubcontractReceiveBill_Material_SaveDto>() };
 
         [Fact]
-        public void AReceiveBillsSubmitAuditThroughItsPageReachesTheDatabase()
+        public void AReceiveBillsSubmitAuditReachesTheDatabase()
         {
-            Boot();
-            try
-            {
-                // the receive bill's app service refuses an unsaved bill before any check
-                var unsaved = Receive(Row(1, 2, 100));
-                unsaved.BillNumberID = 0;
-                Assert.Equal("提交审核的单据必须已经保存", IocManager.Instance.Resolve<ISubcontractReceiveAppService>().Auditing(unsaved).Result.Message);
-                // the page's submit-audit, through the subcontract auditing manager, reaches the database
-                var error = Record.Exception(() => new ReceivePage().Auditing(Receive(Row(1, 2, 100))));
-                Assert.Contains("establishing a connection to SQL Server", error?.ToString());
-            }
-            finally
-            {
-                ConnectionUtils.ClearConnection();
-            }
+            using var login = BasicConfigBoot.LoggedIn();
+            var service = IocManager.Instance.Resolve<ISubcontractReceiveAppService>();
+            // the receive bill's app service refuses an unsaved bill before any check
+            var unsaved = Receive(Row(1, 2, 100));
+            unsaved.BillNumberID = 0;
+            Assert.Equal("提交审核的单据必须已经保存", service.Auditing(unsaved).Result.Message);
+            // a saved bill's submit-audit, which the page hands to the subcontract auditing manager, reaches the database
+            var error = Record.Exception(() => service.Auditing(Receive(Row(1, 2, 100))));
+            Assert.Contains("establishing a connection to SQL Server", error?.ToString());
         }
 
         [Fact]

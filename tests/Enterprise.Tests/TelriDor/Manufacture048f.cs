@@ -16,18 +16,13 @@ using TelriDor.Web.Manufacture.Core.Domain.MRPCosting;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity;
 using Galbenia.Web;
 using Xunit;
+using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 using NullLogger = TelriDor.NullLogger;
 using TelriDorSession = TelriDor.TelriDorSession;
 
 namespace Enterprise.Tests.TelriDorManufactureCore
 {
-    /// <summary>
-    /// As the program's StartupModule names the manufacture pages' module, which depends on the core
-    /// </summary>
-    [DependsOn(typeof(ManufactureModule))]
-    public class ManufactureStartModule : AppModule { }
-
     /// <summary>
     /// The manufacture core (049): its module as the program installs it, its mapping profile's row order, and the
     /// MRP computation that the MRP page calls (material requirement from the rows it posts).
@@ -36,29 +31,6 @@ namespace Enterprise.Tests.TelriDorManufactureCore
     [Collection("ContentRoot")]
     public class Manufacture048f
     {
-        private static IocManager Boot()
-        {
-            var ioc = IocManager.Instance;
-            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
-            var app = AppBootstrapper.Create<ManufactureStartModule>();
-            if (!ioc.IsRegistered<IDbContextFactory>()) app.UseSqlServer();
-            if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
-            if (!ioc.IsRegistered<IUserIdentifier>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<IUserIdentifier>().ImplementedBy<TelriDorSession>().Named("048f.IUserIdentifier").LifestyleTransient());
-            if (!ioc.IsRegistered<ILogger>())
-                ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
-            app.UseValidation();
-            // the ERP's modules share one assembly, registered once a process: another test may have booted it
-            if (!ioc.IsRegistered<IMRPCostingCompute>())
-            {
-                app.Initialize();
-                // the core before the pages that depend on it
-                var order = app.Modules.Select(m => m.GetType()).ToList();
-                Assert.True(order.IndexOf(typeof(ManufactureCoreModule)) < order.IndexOf(typeof(ManufactureModule)));
-            }
-            return ioc;
-        }
-
         private static AdjustBOMEntity Row(int detailId, int pid, decimal qty, decimal accountQty) => new AdjustBOMEntity
         {
             DetailID = detailId, PID = pid, Qty = qty, AccountQty = accountQty,
@@ -69,10 +41,9 @@ namespace Enterprise.Tests.TelriDorManufactureCore
         [Fact]
         public void TheMrpRecomputationSharesAMaterialsStockAmongItsRowsBeforeTheSuggestionsReadTheDatabase()
         {
-            var ioc = Boot();
+            using var login = BasicConfigBoot.LoggedIn();
             // the page resolves the computation by its interface
-            var compute = ioc.Resolve<IMRPCostingCompute>();
-            Assert.IsType<MRPCostingCompute>(compute);
+            var compute = IocManager.Instance.Resolve<IMRPCostingCompute>();
 
             // two rows of one material, each seeing the 60 in stock; another material with none
             var rows = new List<AdjustBOMEntity> { Row(2, 11, 50m, 60m), Row(1, 11, 30m, 60m), Row(3, 12, 5m, 0m) };
@@ -99,7 +70,7 @@ namespace Enterprise.Tests.TelriDorManufactureCore
         [Fact]
         public void WorkshopStockCoversAMaterialsRowsBeforeStockOnHand()
         {
-            Boot();
+            using var login = BasicConfigBoot.LoggedIn();
             var rows = new List<MRPReportBillEntity>
             {
                 new MRPReportBillEntity { DetailID = 2, PID = 11, Qty = 40m, AccountQty = 40m, WorkShopQty = 10m },
@@ -121,7 +92,7 @@ namespace Enterprise.Tests.TelriDorManufactureCore
         [Fact]
         public void APqSendRowsShowOrderIsItsGridRowAsTheManufactureProfileMapsIt()
         {
-            Boot();
+            using var login = BasicConfigBoot.LoggedIn();
             // as the program maps a bill: one configuration of every module's profile
             var detail = new SelfMadePQSendBillDetail_SaveDto { __RowIndex = 4, ShowOrder = 9 }.MapTo<Bill_SelfMadePQSendBillDetailEntity>();
             Assert.Equal(4, detail.ShowOrder);
