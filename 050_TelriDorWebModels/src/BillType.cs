@@ -1665,5 +1665,11 @@ namespace TelriDor.Web.Models
         /// 自制生产任务选单（无工序委外） (numbers not shown by the project)
         /// </summary>
         GP_SelfMadeTaskBill_NoProcedureTrus = 4006,
+        // numbers not shown by the project (051c): the purchase send-bill's generation record, and the sale kinds the customer profile's recent sales split by
+        BuyPQSendToBuyQCJob = 4300,
+        分销零售单 = 4301,
+        深淘退货单 = 4302,
+        零售开票单 = 4303,
+        商品兑换单 = 4304,
     }
 }

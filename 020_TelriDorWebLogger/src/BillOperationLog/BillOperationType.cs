@@ -292,7 +292,11 @@ namespace TelriDor.Web.Logger.BillOperationLog
         生成订单 = 100,
         修改快捷单号 = 101,
         强制保存 = 102,
-        导出 = 103
+        导出 = 103,
+        // numbers not shown by the project (051c): the report pages' bill generation
+        生成 = 4300,
+        GenPQBill = 4301,
+        ReportInsert = 4302
 
     };
 }

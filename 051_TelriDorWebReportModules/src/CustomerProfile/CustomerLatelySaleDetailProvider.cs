@@ -1,12 +1,10 @@
 using System;
 using System.Data;
 using System.Linq;
-using Galbenia.Web.Core;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Script;
 using TelriDor.Web.Models;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core;
@@ -47,7 +45,7 @@ namespace TelriDor.Web.ReportModules.CustomerProfile
                     // Only one of two fixed property names can reach the SQL text, since the value
                     // is interpolated rather than passed as a parameter. It drives the TOP
                     // ordering here and the detail sort below.
-                    string saixuan = this.queryParams.SearchRule == 0 ? nameof(CustomerLatelySaleDetailData.BillDate) : nameof(CustomerLatelySaleDetailData.Posttime);
+                    string saixuan = this.queryParams.SearchRule == 0 ? nameof(CustomerLatelySaleDetailData.billdate) : nameof(CustomerLatelySaleDetailData.posttime);
                     // Each inner query takes its own TOP N before the union, so the outer TOP N
                     // picks the latest N across both index tables. For example, SearchType 1 gives
                     // N = 10: up to 10 retail plus 10 sale or exchange bills, of which the newest

@@ -11,7 +11,6 @@ using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Models.Power;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -312,7 +311,7 @@ namespace TelriDor.Web.ReportModules.CustomerProfile
                 {
                     throw new Exception("未找到正确的客户数据！");
                 }
-                YSYFTotalDto ysData = PublicAppService.GetBtypeArapInfo(pageParams.Bid, SessionManager.SID);
+                YSYFTotalDto ysData = PublicAppService.GetBtypeArapInfo(pageParams.Bid, SessionManager.SID, 0, 0);
                 // Receivable balance is receivables minus payables, minus advance receipts, plus
                 // advance payments. Without the balance permission, the value is masked as "****".
                 baseData.UseCredit = LimitSetting.LIMIT_PTYPE_RECEIVABLEBALANCE_BILL ? DigitConfigExtension.ToTotal(ysData.ARTotal - ysData.APTotal - ysData.PreARTotal + ysData.PreAPTotal).ToString() : "****";

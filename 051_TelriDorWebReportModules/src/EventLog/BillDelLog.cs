@@ -6,13 +6,9 @@ using Galbenia.Web.Script;
 using TelriDor.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Redis;
-using TelriDor.Web.CoreModules.Utils;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utils;
-using TelriDor.Web.Log;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 
@@ -34,7 +30,7 @@ namespace TelriDor.Web.ReportModules.EventLog
             var ext = (BillDelLogPagePowerItem)data.LimitEnum;
             switch (ext)
             {
-                case BillDelLogPagePowerItem.Invalid:
+                case BillDelLogPagePowerItem.Delete:
                     {
                         return LimitSetting.LIMIT_DELETE_BILLLOG;
                     }
@@ -159,8 +155,7 @@ namespace TelriDor.Web.ReportModules.EventLog
             queryParams.DelEndDate = (argument.DelEndDate ?? "").Trim();
             queryParams.DelStartDate = (argument.DelStartDate ?? "").Trim();
             queryParams.Did = (argument.Did ?? "").Trim();
-            // QueryParams, not queryParams, is used for BillType alone.
-            QueryParams.BillType = (argument.BillType ?? "").Trim();
+            queryParams.BillType = (argument.BillType ?? "").Trim();
             queryParams.BillCode = (argument.BillCode ?? "").Trim();
             queryParams.Bid = (argument.Bid ?? "").Trim();
             queryParams.BillState = argument.BillState;

@@ -4,11 +4,8 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using TelriDor.Data;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Redis;
-using TelriDor.Web.CoreModules.Utils;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Log;
 using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.ReportModules.EventLog

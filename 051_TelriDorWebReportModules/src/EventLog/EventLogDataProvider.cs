@@ -4,13 +4,9 @@ using Galbenia.Web.Script;
 using TelriDor.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Redis;
-using TelriDor.Web.CoreModules.Utils;
-using TelriDor.Web.Log;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utils;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
 

@@ -5,14 +5,10 @@ using Galbenia.Web.Ajax;
 using TelriDor.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Formula;
-using TelriDor.Web.CoreModules.Redis;
-using TelriDor.Web.CoreModules.Utils;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Log;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Utils;
 
 namespace TelriDor.Web.ReportModules.EventLog {
 	/// <summary>

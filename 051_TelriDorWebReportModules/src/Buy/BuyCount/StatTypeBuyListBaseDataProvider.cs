@@ -9,11 +9,11 @@ using TelriDor.Versions;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utility;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using Math = System.Math;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyCount
 {

@@ -1,5 +1,4 @@
 using System;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyFluctuationAnalysis

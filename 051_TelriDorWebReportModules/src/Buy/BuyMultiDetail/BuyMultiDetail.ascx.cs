@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
@@ -16,6 +14,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.CommonModules.Selectors;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyMultiDetail
 {

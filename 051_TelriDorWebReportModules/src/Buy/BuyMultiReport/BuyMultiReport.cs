@@ -1,21 +1,13 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.Api.CoreModules.SubjectManagement.EasySetting.SettingDisplayItems;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Interface;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.Dictionary;
-using TelriDor.Web.FrameWorks.File;
-using TelriDor.Web.FrameWorks.PullDown;
 using TelriDor.Web.Models;
-using TelriDor.Web.ReportModules.ManufactureManagement.ReportOrceCost.BatchNoMaterialDetail;
-using TelriDor.Web.ReportModules.Warehouse.WarehouseQuery.StockCodeSearch;
 using Galbenia.Dependency;
 using Galbenia.Language;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.Controllers;
-using Galbenia.Web.AppModels;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyMultiReport
 {

@@ -6,6 +6,7 @@ using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
 using System.Linq;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyMultiReport
 {

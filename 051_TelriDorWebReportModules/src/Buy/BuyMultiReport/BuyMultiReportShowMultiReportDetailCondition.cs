@@ -2,8 +2,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CoreModules;
-using TelriDor.Web.CoreModules.SettlementMethod;
-using TelriDor.Web.CommonModules.Pages;
 using TelriDor.Web.ReportModules.Buy.BuyMultiReport;
 using System;
 

@@ -1,10 +1,7 @@
 using Galbenia.Dependency;
 using Galbenia.Language;
-using Galbenia.Web.Attributes;
 using Galbenia.Web.Script;
-using TelriDor.BasicModules.Application.DefPType.Dtos;
 using TelriDor.DbConnection;
-using TelriDor.Web.Api.Entities.Shared.Dtos;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
@@ -14,9 +11,7 @@ using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill.Dtos;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.Print;
 using TelriDor.Web.Models;
-using TelriDor.Web.Script;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -25,13 +20,8 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Api.CoreModules.Billing;
-using TelriDor.Web.BasicConfigModules.Application.User.Dtos;
-using TelriDor.Web.Config.Interface;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.BusinessManagement.SaleStatistics.SaleStatisticsDetailsByOrder;
-using TelriDor.Web.ReportModules.Retail.ServiceProductSaleDetailReport;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyPQSendBill
@@ -56,7 +46,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyPQSendBill
         /// </summary>
         public override void Initialize()
         {
-            pageParams.BillType = (int)TelriDor.Web.Models.BillType.BuyPQSendBill;
+            pageParams.BillType = (int)TelriDor.Web.Models.BillType.BUY_PQSENDBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["isDelete"] = LimitSetting.LIMIT_BUY_PQSEND_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
@@ -91,7 +81,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyPQSendBill
             {
                 ret.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.GeneratedFail,
+                    Result = GenBillOutputStatus.Fail,
                     data = "没有可供生成的单据！请重试！"
                 });
                 return ret;

@@ -1,37 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galbenia.Data;
 using Galbenia.Web.UI;
-using TelriDor.Data.Paging;
 using TelriDor.DbConnection;
-using TelriDor.Models.Billing;
-using TelriDor.Ruls;
-using TelriDor.Web.BasicConfigModules.Application.Authorize.ArchiveLimit;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Application.Bill.Dtos;
-using TelriDor.Web.CoreModules.Application.Application.Bill.PQSendBill;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Script;
-using TelriDor.Web.CoreModules.Application.Application.Buy.BuyOrder;
-using TelriDor.Query;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Application.Report;
-using TelriDor.Web.CoreModules.Application.Application.SalePQSendBill;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Enum;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill;
 using JalviTec.ORM;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.ExtensionMethods.System;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.DataProviderQuery.PageOperation;
+using TelriDor.Web.FrameWorks;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyPQSendList
 {
@@ -128,11 +115,11 @@ namespace TelriDor.Web.ReportModules.Buy.BuyPQSendList
                 // plus the two reasons in MetaData.
                 if (errorcount == 0)
                 {
-                    return ThrowBillResultOutput(MsgType.Info, "已有{0}张单据删除成功！".FormatWith((bills.BillInfos.Count - errorcount).ToString()), listErrorMsg);
+                    return ThrowBillResultOutput(MsgType.Info, string.Format("已有{0}张单据删除成功！", (bills.BillInfos.Count - errorcount).ToString()), listErrorMsg);
                 }
                 else
                 {
-                    return ThrowBillResultOutput(MsgType.Error, "已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！".FormatWith((bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), listErrorMsg);
+                    return ThrowBillResultOutput(MsgType.Error, string.Format("已有{0}张单据删除成功，{1}张单据未删除成功，请确认后重试！", (bills.BillInfos.Count - errorcount).ToString(), errorcount.ToString()), listErrorMsg);
                 }
             }
         }
@@ -151,7 +138,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyPQSendList
             {
                 result.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.NotExist,
+                    Result = GenBillOutputStatus.Fail,
                     data = "没有可供生成的单据！请重试！"
                 });
                 return result;

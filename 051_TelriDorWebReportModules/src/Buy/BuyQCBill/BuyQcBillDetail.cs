@@ -1,38 +1,24 @@
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Selectors;
-using TelriDor.Web.CoreModules.Selectors.V2;
-using TelriDor.Web.DataProviderQuery;
-using Galbenia.Web.Modular;
 using Galbenia.Web.Script;
-using TelriDor.Log;
 using System;
 using System.Collections.Generic;
 using System.Web;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using TelriDor.Web.BaseModules;
-using TelriDor.FrameWork.Exceptions;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Extension;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.PublicSearchService;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CoreModules.Application.Buy;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Buy.Dtos;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill.BuyModules;
-using TelriDor.Web.Models.Common;
-using TelriDor.Web.Models.Dtos.Bill.BuyModules;
-using TelriDor.Utils;
-using TelriDor.BaseModules;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill;
 using System.Dynamic;
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill.Dtos;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.HPSF.Core;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
 {
@@ -53,7 +39,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             base.Initialize();
             // The bill type is set after base.Initialize, so both data sources, which share
             // pageParams, always query as BuyQC.
-            pageParams.BillType = BillType.BuyQC.AsID();
+            pageParams.BillType = BillType.BUY_QCBILL_VCHTYPE.ToInt();
             Context["billtype"] = pageParams.BillType;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
             Context["enddate"] = UserConfigSetting.NowDate;
@@ -92,7 +78,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             {
                 result.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Failed,
+                    Result = GenBillOutputStatus.Fail,
                     data = "获取锁失败，请重新选择后重试"
                 });
 
@@ -102,7 +88,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             try
             {
                 var app = IocInstance.Resolve<IBuyBillAppService>();
-                app.Bind(BillType.BuyBill);
+                app.Bind(BillType.BUY_VCHTYPE);
                 return app.BatchBuyBillGenerateSave(input,TelriDor.Web.Logger.BillOperationLog.BillOperationType.生成);
 
             }
@@ -111,7 +97,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
                 Log.Error(ex.Message);
                 result.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Failed,
+                    Result = GenBillOutputStatus.Fail,
                     data = ex.Message
                 });
 
@@ -144,7 +130,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             {
                 result.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Failed,
+                    Result = GenBillOutputStatus.Fail,
                     data = "获取锁失败，请重新选择后重试"
                 });
 
@@ -154,7 +140,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             try
             {
                 var app = IocInstance.Resolve<IBuyQCRejectBillAppService>();
-                app.Bind(BillType.BuyQCReject);
+                app.Bind(BillType.BUY_REJECTBILL_VCHTYPE);
                 // Any failure is returned as a single failed item whose text is the exception
                 // message.
                 result = app.BatchBuyQCRejectBillGenerateSave(input);                
@@ -167,7 +153,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
                 Log.Error(ex.Message);
                 result.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Failed,
+                    Result = GenBillOutputStatus.Fail,
                     data = ex.Message
                 });
 

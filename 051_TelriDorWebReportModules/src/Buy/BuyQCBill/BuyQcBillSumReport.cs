@@ -124,7 +124,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
         {
             // The bill type is fixed on the server, so the page always reports on quality check
             // bills whatever the client sends.
-            pageParams.BillType = (int)TelriDor.Web.Models.BillType.PQReJect;
+            pageParams.BillType = (int)TelriDor.Web.Models.BillType.BUY_REJECTBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["IfDoubleUnit"] = UserConfigSetting.DoubleUnit;
 
@@ -161,7 +161,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
         /// </summary>
         public override void Initialize()
         {
-            pageParams.BillType = (int)TelriDor.Web.Models.BillType.PQReJect;
+            pageParams.BillType = (int)TelriDor.Web.Models.BillType.BUY_REJECTBILL_VCHTYPE;
             Context["billtype"] = pageParams.BillType;
             Context["isDelete"] = LimitSetting.LIMIT_BUY_QC_DELETE;
             Context["startdate"] = UserConfigSetting.MothFirstDay;
@@ -203,7 +203,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
                         var r = billServer.DoDeleteBill(new CommonModules.BillHelper.BillDeleteService.BillAuditDeletePageParam()
                         {
                             BillNumberId = item.BillNumberID,
-                            BillType = BillType.PQReJect,
+                            BillType = BillType.BUY_REJECTBILL_VCHTYPE,
                             BillCode = item.BillCode,
                             Draft = 0
                         }, false);
@@ -279,7 +279,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             //设置5秒超时
             if (!Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5)))
             {
-                list.Add(new TelriDor.Web.Core.Billings.GenBillOutputPro() { Result = Web.Core.Billings.GenBillOutputStatus.Exception, data = "获取锁失败，请重新选择后重试" });
+                list.Add(new TelriDor.Web.Core.Billings.GenBillOutputPro() { Result = Web.Core.Billings.GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return list;
             }
 
@@ -287,7 +287,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             {
                 //生成单据【采购单】
                 var buyService = TelriDor.Web.FrameWorks.IocInstance.Resolve<TelriDor.Web.CoreModules.Application.Buy.BuyBill.IBuyBillAppService>();
-                buyService.Bind(Models.BillType.Buy);
+                buyService.Bind(Models.BillType.BUY_VCHTYPE);
 
                 // The operation type marks the generated purchase bills as created from quality
                 // check bills.
@@ -296,7 +296,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             catch (Exception err)
             {
                 Log.Error(err.Message);
-                list.Add(new TelriDor.Web.Core.Billings.GenBillOutputPro() { Result = Web.Core.Billings.GenBillOutputStatus.Exception, data = err.Message });
+                list.Add(new TelriDor.Web.Core.Billings.GenBillOutputPro() { Result = Web.Core.Billings.GenBillOutputStatus.Fail, data = err.Message });
                 return list;
             }
             finally
@@ -325,14 +325,14 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             //设置5秒超时
             if (!Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5)))
             {
-                list.Add(new TelriDor.Web.Core.Billings.GenBillOutputPro() { Result = Web.Core.Billings.GenBillOutputStatus.Exception, data = "获取锁失败，请重新选择后重试" });
+                list.Add(new TelriDor.Web.Core.Billings.GenBillOutputPro() { Result = Web.Core.Billings.GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return list;
             }
             try
             {
                 //生成单据【采购退货单】
                 var buyService = TelriDor.Web.FrameWorks.IocInstance.Resolve<TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCRejectBill.IBuyQCRejectBillAppService>();
-                buyService.Bind(Models.BillType.QCReject);
+                buyService.Bind(Models.BillType.BUY_REJECTBILL_VCHTYPE);
                 // The list from the service takes the place of the local list, which stays empty
                 // on success.
                 list = buyService.BatchBuyQCRejectBillGenerateSave(input);
@@ -342,7 +342,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             catch (Exception err)
             {
                 Log.Error(err.Message);
-                list.Add(new TelriDor.Web.Core.Billings.GenBillOutputPro() { Result = Web.Core.Billings.GenBillOutputStatus.Exception, data = err.Message });
+                list.Add(new TelriDor.Web.Core.Billings.GenBillOutputPro() { Result = Web.Core.Billings.GenBillOutputStatus.Fail, data = err.Message });
                 return list;
             }
             finally

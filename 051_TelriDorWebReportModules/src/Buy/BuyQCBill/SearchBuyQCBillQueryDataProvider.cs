@@ -5,7 +5,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using System.Data;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Utility;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
 {

@@ -4,18 +4,11 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.ReportModules;
-using TelriDor.Web.Formulas;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Modular;
 using Galbenia.Web.Script;
 using System.Web;
-using TelriDor.FrameWork.Exceptions;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BaseModules.Common.Export;
 using TelriDor.Web.BaseModules;
-using TelriDor.Web.Core.Pages.GridConfigs;
-using TelriDor.HPSF.Core;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyQCItemsReportList
 {

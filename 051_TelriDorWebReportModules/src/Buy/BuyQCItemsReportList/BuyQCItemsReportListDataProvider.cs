@@ -6,14 +6,9 @@ using Galbenia.Web.Script;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core;
 using System.Data;
-using TelriDor.Web.Core.SystemStore;
-using TelriDor.Web.Formulas;
-using TelriDor.Web.BaseModules.PublicSearch;
 using TelriDor.Web.BaseModules;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Pages.GridConfigs;
-using TelriDor.HPSF.Core;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyQCItemsReportList
 {

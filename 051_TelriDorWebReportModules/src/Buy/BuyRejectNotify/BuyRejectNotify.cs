@@ -6,10 +6,8 @@ using System.Threading;
 using AutoMapper;
 using Galbenia;
 using Galbenia.AutoMappers;
-using Galbenia.CustomSettings.Modules.AppSeting;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.DateProcessing;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
@@ -25,7 +23,6 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
 using TelriDor.Web.CoreModules.UI.ReportCommon.PageParam;
 using TelriDor.Web.Models.Bill;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Application.Pub.UserDefine;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Buy.BuyRejectNotify.Dto;
 using TelriDor.Web.ReportModules.Buy.BuyTransfer.Dto;
@@ -94,7 +91,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
             // does not hold.
             if (!Monitor.TryEnter(lockobj, TimeSpan.FromSeconds(5)))
             {
-                returnResult.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = "获取锁失败，请重新选择后重试" });
+                returnResult.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = "获取锁失败，请重新选择后重试" });
                 return returnResult;
             }
             try
@@ -123,13 +120,13 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
                     }
                     returnResult.Add(new GenBillOutputPro
                     {
-                        Result = GenBillOutputStatus.Error,
+                        Result = GenBillOutputStatus.Fail,
                         data = msg + "没有单据明细可生成采购订单，请重新选择后重试"
                     });
                     return returnResult;
                 }
                 var buyOrderBillAppService = IocInstance.Resolve<IBuyOrderBillAppService>("");
-                buyOrderBillAppService.Bind(BillType.BuyOrderBill);
+                buyOrderBillAppService.Bind(BillType.BUYORDER_VCHTYPE);
                 var billOutput = buyOrderBillAppService.BatchGenerateSave(buyOrderBillInputList);
                 var genBuyOrderBillResult = GetGenBuyOrderBillResult(billOutput.MetaData);
                 if (input.GenType == 0)
@@ -144,7 +141,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
                         {
                             genBuyOrderBillResult.Add(new GenBillOutputPro
                             {
-                                Result = GenBillOutputStatus.Error,
+                                Result = GenBillOutputStatus.Fail,
                                 data =
                                     "单据编号【" + detail.FirstOrDefault().BillCode + "】没有数据可生成采购订单，请重新选择后重试"
                             });
@@ -156,7 +153,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
-                returnResult.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = ex.Message });
+                returnResult.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = ex.Message });
                 return returnResult;
             }
             finally
@@ -166,7 +163,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
                 if (input.Record)
                 {
                     var dto = input.ToHashObject(false,true);
-                    dto["billtype"] = BillType.BuyOrderBill;
+                    dto["billtype"] = BillType.BUYORDER_VCHTYPE;
                     PublicAppService.SetGenPQBillRecord(dto);
                 }
                 Monitor.Exit(lockobj);
@@ -478,12 +475,12 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
                     // Looks up the default storage location when the order's warehouse equals the
                     // chosen warehouse, or when multi-warehouse is off for purchase orders.
                     // Otherwise it stays null and row locations are left as mapped.
-                    if (tempBuyBillToAdd.KID==input.KID || TelriDor.Web.Config.MulStockSetting.Setting.GetValue<int>(BillType.BuyOrderBill.ToString()) != 1)
+                    if (tempBuyBillToAdd.KID==input.KID || TelriDor.Web.Config.MulStockSetting.Setting.GetValue<int>(BillType.BUYORDER_VCHTYPE.ToString()) != 1)
                     {
                         defaultLocation = PublicAppService.GetDefaultCargo((int) tempBuyBillToAdd.KID);
                     }
                     tempBuyBillToAdd.ReachDate = buyBillKeyValue.HeaderReachDate;
-                    tempBuyBillToAdd.Billtype = BillType.BuyOrderBill;
+                    tempBuyBillToAdd.Billtype = BillType.BUYORDER_VCHTYPE;
                     // BillNumberId -1 and zeroed detail IDs mark these as new bills for the batch
                     // save.
                     tempBuyBillToAdd.BillNumberId = -1;
@@ -511,7 +508,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
                         newdr.FromBillType = (BillType) dr.BillType;
                         newdr.FromBillID = dr.ID;
                         newdr.BillNumberID = 0;
-                        newdr.BillType = BillType.BuyOrderBill;
+                        newdr.BillType = BillType.BUYORDER_VCHTYPE;
                         newdr.ID = 0;
                         // ShowOrder and __RowIndex restart at zero in every split bill, so each
                         // bill numbers its own rows from zero.
@@ -519,7 +516,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
                         newdr.__RowIndex = rowIndex;
                         // When multi-warehouse is off for purchase orders, every row is forced to
                         // the header warehouse.
-                        if (TelriDor.Web.Config.MulStockSetting.Setting.GetValue<int>(BillType.BuyOrderBill.ToString()) != 1)
+                        if (TelriDor.Web.Config.MulStockSetting.Setting.GetValue<int>(BillType.BUYORDER_VCHTYPE.ToString()) != 1)
                         {
                             newdr.KID = (int)tempBuyBillToAdd.KID;
                             newdr.KFullName = tempBuyBillToAdd.KFullName;
@@ -598,7 +595,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
                 var tempOut = new GenBillOutputPro();
                 if (!string.IsNullOrWhiteSpace(meta.Message))
                 {
-                    tempOut.Result = GenBillOutputStatus.Error;
+                    tempOut.Result = GenBillOutputStatus.Fail;
                     tempOut.data = meta.Message;
                     billOutPutList.Add(tempOut);
                 }

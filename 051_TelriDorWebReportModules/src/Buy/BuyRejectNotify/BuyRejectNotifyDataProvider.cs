@@ -2,13 +2,7 @@ using System;
 using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.CoreModules.Selectors;
 using System.Data;
-using TelriDor.Web.Formulas;
-using TelriDor.Web.CoreModules.Selectors.V2;
-using TelriDor.Log;
-using TelriDor.Web.Core.PublicSearchService;
-using TelriDor.HPSF.Core;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
 {

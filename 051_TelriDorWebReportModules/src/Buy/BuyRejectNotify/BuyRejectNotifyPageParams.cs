@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.PublicSearchService;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
 {

@@ -1,13 +1,9 @@
-using Galbenia.Data;
-using Galbenia.DependencyInjection;
 using TelriDor.Web;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Page;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.Core.DapperContext.Users;
 using Galbenia.Web.Script.UI;
 
 namespace TelriDor.Web.ReportModules.Buy.BuySale

@@ -9,12 +9,9 @@ using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicService.Business;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.Models.Log;
-using TelriDor.Extensions;
 using JalviTec.ORM;
 
 #endregion

@@ -5,7 +5,6 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Reports;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;

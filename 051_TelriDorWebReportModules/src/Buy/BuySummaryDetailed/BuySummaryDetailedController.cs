@@ -2,26 +2,18 @@ using System;
 using System.Linq;
 using System.Data;
 using Galbenia.Web;
-using Galbenia.Ioc;
 using Newtonsoft.Json;
 using Galbenia.Web.Ajax;
 using System.Data.SqlClient;
-using Galbenia.Web.Table;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
-using Galbenia.Web.Page;
-using Galbenia.Model;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.UserConfiguration.Service;
-using TelriDor.Web.UserConfiguration.Service.Dtos;
-using TelriDor.Web.Manufacture.Core.CustomerAggregate;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Services.Configuration.Preferences;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.NhAuth;
+using DbType = System.Data.DbType;
 
 
 namespace TelriDor.Web.ReportModules.Buy.BuySummaryDetailed

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using System.Threading;
 using Galbenia;
 using Galbenia.AutoMappers;
-using Galbenia.Lib.SelectFramework;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Extensions;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
@@ -103,7 +101,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
             {
                 outputs.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Faile,
+                    Result = GenBillOutputStatus.Fail,
                     data = "获取锁失败，请重新选择后重试"
                 });
                 return outputs;
@@ -112,7 +110,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
             {
                 var service = IocInstance.Resolve<IBuyBillAppService>();
                 // The service must be bound to the purchase bill type before the batch save.
-                service.Bind(BillType.BuyBill);
+                service.Bind(BillType.BUY_VCHTYPE);
                 var retoutputs =  service.BatchBuyBillGenerateSave(input, BillOperationType.ReportInsert); 
                 return retoutputs;
             }
@@ -121,7 +119,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
                 Log.Error(ex.Message);
                 outputs.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Faile,
+                    Result = GenBillOutputStatus.Fail,
                     data = ex.Message
                 });
                 return outputs;
@@ -158,7 +156,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
             {
                 outputs.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Faile,
+                    Result = GenBillOutputStatus.Fail,
                     data = "获取锁失败，请重新选择后重试"
                 });
                 return outputs;
@@ -168,7 +166,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
                 var appService = IocInstance.Resolve<IBuyQCRejectBillAppService>();
                 // Bound to the purchase return bill type before the batch save; otherwise this
                 // mirrors AutoGenBuyBill.
-                appService.Bind(BillType.BYBackBill);
+                appService.Bind(BillType.BUYBACK_VCHTYPE);
                 outputs = appService.BatchBuyQCRejectBillGenerateSave(input);
                 return outputs;
             }
@@ -177,7 +175,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
                 Log.Error(ex.Message);
                 outputs.Add(new GenBillOutputPro
                 {
-                    Result = GenBillOutputStatus.Faile,
+                    Result = GenBillOutputStatus.Fail,
                     data = ex.Message
                 });
                 return outputs;

@@ -1,16 +1,15 @@
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.ReportPrintAppModule;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Reports;
 using TelriDor.Web.FrameWorks;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Security;
 using JalviTec.ORM;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.ReportModules.Buy.StockPtypeBuy
 {

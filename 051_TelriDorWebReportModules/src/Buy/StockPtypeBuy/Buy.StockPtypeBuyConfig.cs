@@ -2,9 +2,7 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Reports;
 using System.Web;
-using JalviTec.Core;
 
 namespace TelriDor.Web.ReportModules.Buy.StockPtypeBuy
 {
@@ -28,7 +26,7 @@ namespace TelriDor.Web.ReportModules.Buy.StockPtypeBuy
         {
             var priceNameSetUtils = Resolve<PriceNameSetUtils>();
             // Only purchase price types for purchase bills are offered as the preset price.
-            Context["PreBuyPriceString"] = priceNameSetUtils.GetBuyPriceTypeList(BillType.Buy);
+            Context["PreBuyPriceString"] = priceNameSetUtils.GetBuyPriceTypeList();
         }
         #endregion
     }

@@ -8,6 +8,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using TelriDor.Web.FrameWorks;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyCount.Detail
 {
@@ -103,7 +104,7 @@ prms.Add("@sumnamestr","",DbType.String,direction:ParameterDirection.Output);
             {
                 // The procedure must return two result sets: the page rows first, then the extra
                 // gather data passed to SumDataAdd.
-                var dss = context.ExecuteProcedureEx("Web_StatTypeBuyDetailQuery", prms, commandTimeout: 120);
+                var dss = context.ExecuteProcedureEx("Web_StatTypeBuyDetailQuery", prms, timeout: 120);
                 dt = dss[0];
                 externalGatherData = dss[1];
             }
@@ -130,7 +131,7 @@ prms.Add("@sumnamestr","",DbType.String,direction:ParameterDirection.Output);
                 sumData.Add("feecolums", prms.Get<string>("@feecolums"));
                 sumData.Add("sumtotalstr", prms.Get<string>("@sumtotalstr"));
                 sumData.Add("sumnamestr", prms.Get<string>("@sumnamestr"));
-                SumDataAdd(sumData, externalGatherData, isUseFeeRate: true, isUseDiscount: true, isUseDefineTextSum: UserConfigSetting.IsUseDefineTextSum);
+                SumDataAdd(sumData, externalGatherData, IsHead: true, IsDetail: true, IsUseDefineTextSum: UserConfigSetting.IsUseDefineTextSum);
             }
 
             // Set even when no rows come back, so the pager sees the procedure's count rather than
@@ -193,7 +194,7 @@ prms.Add("@sumnamestr","",DbType.String,direction:ParameterDirection.Output);
                         items.Add("费用合计", values.Sum(a => decimal.Parse(a)));
                     }
                 }
-                base.AddSummaryItems(items, sumData, isUseFeeRate: true, isUseDiscount: true, isUseDefineTextSum: UserConfigSetting.IsUseDefineTextSum);
+                base.AddSummaryItems(items, sumData, IsHead: true, IsDetail: true, IsUseDefineTextSum: UserConfigSetting.IsUseDefineTextSum);
             }
             else
             {

@@ -7,7 +7,6 @@ using Galbenia.Web.Script.UI;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Utility;
 using TelriDor.Web.CoreModules.UI;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.FrameWorks;

@@ -5,30 +5,17 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
-using TelriDor.Version;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Controllers;
-using TelriDor.Web.Core.Controls;
-using TelriDor.Web.Core.ControlTemplate;
-using TelriDor.Web.Core.Actions;
-using TelriDor.Web.Core.Commands;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.DataProviderQuery.Database;
-using TelriDor.Web.Core.Helpers;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Util;
-using TelriDor.Web.Core.UI.Grid;
-using TelriDor.Web.Core.UI.Layout;
-using TelriDor.Web.Core.Validations;
-using TelriDor.Web.ReportModules.Controlers;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
 using JalviTec.ORM;
 
 using TelriDor;
-using Galbenia.Web.Script.Pager;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.Web.ReportModules.Buy.BuyCount.Line
 {

@@ -1,12 +1,8 @@
 using Galbenia.Web.Ajax;
-using TelriDor.Data.Paging;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcOption;
 using TelriDor.Web.BasicConfigModules.Application.Services.QcOption;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Application.Bill.Dtos;
 using TelriDor.Web.BillPublicService.UIServices;
-using TelriDor.Web.CoreModules.Application.Application.Bill.Ptype;
-using TelriDor.Web.CoreModules.Application.Application.QC.QCConfig;
 using System.Collections.Generic;
 using TelriDor.Web.BillPublicService.UIServices.Dtos;
 
