@@ -132,7 +132,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyPQSendList
         public List<GenBillOutputPro> GenerateBuyQCBill(GenerateBuyQCBillInput generateBuyQCBillInput)
         {
             List<GenBillOutputPro> result = new List<GenBillOutputPro>();
-            // A null input, a null parameter list or an empty one all give a single NotExist entry
+            // A null input, a null parameter list or an empty one all give a single Fail entry
             // instead of calling the service.
             if (generateBuyQCBillInput == null || generateBuyQCBillInput.GenQCBillParams == null || !generateBuyQCBillInput.GenQCBillParams.Any())
             {
