@@ -295,7 +295,11 @@ namespace TelriDor.Web.Logger.BillOperationLog
         导出 = 103,
         // numbers not shown by the project
         BillApportionDetailIn = 4200,
-        BillApportionDetailInOne = 4201
+        BillApportionDetailInOne = 4201,
+        // the report pages' bill generation
+        生成 = 4300,
+        GenPQBill = 4301,
+        ReportInsert = 4302
 
     };
 }

@@ -11,5 +11,10 @@ namespace TelriDor.Data
         /// the ERP database's IDbContextFactory, registered without a name
         /// </summary>
         public const string MainFactory = Constant.ERP;
+
+        /// <summary>
+        /// the ILogger, registered without a name
+        /// </summary>
+        public const string LoggerComponent = "";
     }
 }

@@ -93,6 +93,7 @@ namespace TelriDor.Web.Core.Billings
         // Aliases the report modules name: the same batch code in 040 sends WithOk and WithError for these.
         Info = WithOk,
         Error = WithError,
-        Fail = WithError
+        Fail = WithError,
+        Success = WithOk
     }
 }
