@@ -1726,7 +1726,7 @@ namespace TelriDor.Web.Models
         ExpenseShareScheme_Subcontract = 4270,
         MemberPrestorageBatchBill = 4271,
         MemberPrestorageBill = 4272,
-        // numbers not shown by the project (051c): the purchase send-bill's generation record, and the sale kinds the customer profile's recent sales split by
+        // numbers not shown by the project: the purchase send-bill's generation record, and the sale kinds the customer profile's recent sales split by
         BuyPQSendToBuyQCJob = 4300,
         分销零售单 = 4301,
         深淘退货单 = 4302,
