@@ -158,5 +158,12 @@ namespace TelriDor.Web.Config
             }
         }
         #endregion
+        public static bool IsShowT6Cscj
+        {
+            get
+            {
+                return Setting.GetValue<bool>("isshowt6cscj");
+            }
+        }
     }
 }

@@ -292,7 +292,9 @@ namespace TelriDor.Web.Logger.BillOperationLog
         生成订单 = 100,
         修改快捷单号 = 101,
         强制保存 = 102,
-        导出 = 103
+        导出 = 103,
+        // numbers not shown by the project
+        销售发货单数量修改 = 4500
 
     };
 }

@@ -88,6 +88,12 @@ namespace TelriDor.Web.Core.Billings
         /// <summary>
         /// 显示进度条
         /// </summary>
-        GridMessageShow = 15
+        GridMessageShow = 15,
+
+        // Aliases the report modules name: the same batch code in 040 sends WithOk and WithError for these.
+        Info = WithOk,
+        Error = WithError,
+        Fail = WithError,
+        Success = WithOk
     }
 }

@@ -194,9 +194,9 @@ namespace TelriDor.Web.ReportModules.Stocks
                     if (!items.Exists(t => t.DataField == temp.DataField) && temp.Value != null)
                     {
                         if (temp.DataField.EndsWith("账面库存") || temp.DataField.EndsWith("浮动数量") || temp.DataField.EndsWith("车间库存") || temp.DataField.EndsWith("委外库存"))
-                            temp.Value = DigitConfigSetting.FormaDigit(Convert.ToDecimal(temp.Value));
+                            temp.Value = DigitConfigSetting.FormaDigit(Convert.ToDecimal(temp.Value), TelriDor.DigitType.Qty);
                         else if (temp.DataField.EndsWith("成本金额"))
-                            temp.Value = DigitConfigSetting.FormaDigit(Convert.ToDecimal(temp.Value), DigitType.DigitCostTotalType);
+                            temp.Value = DigitConfigSetting.FormaDigit(Convert.ToDecimal(temp.Value), DigitType.Total);
                         items.Add(temp);
                     }
                 }

@@ -1,5 +1,4 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.Controls;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
@@ -11,13 +10,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using TelriDor.Web.CommonModules.Stocks.AllotApply;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using System.Text.RegularExpressions;
 using TelriDor.Versions;
-using JalviTec.ORM.Dynamic;
 using System.Data;
+using DbType = System.Data.DbType;
 using JalviTec.ORM;
 using TelriDor.Web.BillPublicService.DealMessage;
 
@@ -335,7 +333,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotApply
             }
         }
 
-        private void RecordBillOperationLog(long BillNumberID, string BillCode, BillOperationLog.BillOperationType type)
+        private void RecordBillOperationLog(long BillNumberID, string BillCode, BillOperationType type)
         {
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create())
             {

@@ -2,7 +2,6 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.CoreModules.ProgressGrid;
 using TelriDor.Web.Models;
 using System;
 using System.Data;

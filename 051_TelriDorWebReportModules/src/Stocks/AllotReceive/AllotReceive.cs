@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Web;
-using System.Web.Mvc;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
@@ -13,20 +12,14 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.ReportModules.Stocks.AllotReceive;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Results;
-using TelriDor.Web.Core.Select;
-using TelriDor.Web.Core.Controllers.MultiTenancy;
-using TelriDor.Web.Core.Pagers;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.ComboBox;
 
 
 namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
@@ -121,7 +114,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
 
         private BillHandleResult BatchReceiveCore(string billnumberids)
         {
-            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.Stock))
+            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.Storage))
             {
                 // All bills in the list are received in one transaction, so a failure reported by
                 // the procedure undoes the whole batch.
@@ -174,7 +167,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
         public string DoBatchReceiveCancelValidate(string billnumberids, string billcodes)
         {
             var logger = IocInstance.Resolve<ILogger>();
-            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.Stock))
+            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.Storage))
             {
                 try
                 {
@@ -265,7 +258,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
 
         private BillHandleResult BatchReceiveCancelCore(string billnumberids)
         {
-            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.Stock))
+            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.Storage))
             {
                 // The cancel runs under the same transaction rules as bulk receipt; the procedure
                 // decides which bills may be undone.
@@ -340,7 +333,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
 
         private BillHandleResult BatchRefundCore(string billnumberids)
         {
-            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.Stock))
+            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.Storage))
             {
                 // Returns for all listed bills are created together or not at all.
                 db.BeginTransaction();

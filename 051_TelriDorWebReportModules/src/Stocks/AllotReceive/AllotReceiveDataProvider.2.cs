@@ -6,10 +6,8 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BaseModules.Paper;
 using TelriDor.Web.Config;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Session;
 using SqlParameters = TelriDor.DbConnection.SqlDbParameters;
 
 namespace TelriDor.Web.ReportModules.Stocks.AllotReceive

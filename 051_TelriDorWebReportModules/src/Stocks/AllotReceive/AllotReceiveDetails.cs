@@ -1,5 +1,4 @@
 using System.Web;
-using System.Web.Mvc;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
@@ -9,19 +8,12 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.ReportModules.Stocks.AllotReceive;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.Core.Results;
-using TelriDor.Web.Core.Select;
-using TelriDor.Web.Core.Controllers.MultiTenancy;
-using TelriDor.Web.Core.Pagers;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.ComboBox;
 
 namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
 {

@@ -3,52 +3,30 @@ using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Billings.ERPVoucherProxy;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Paper.PaperPB;
-using TelriDor.Web.Core.SystemMessages;
-using TelriDor.Web.Core.SystemMessages.Entity;
-using TelriDor.Web.BillPublicService.Command.Body;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
-using TelriDor.Web.BillPublicService.Enums;
-using TelriDor.Web.BillPublicService.Query.Sappp;
-using TelriDor.Web.BillPublicService.Query.Sappp.DTO.Response;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
-using TelriDor.Web.Manufacture.Core.Domain.NPTypes;
 using TelriDor.Web.Config;
-using TelriDor.Web.CommonModules.Application.SuppAssessmentQueryService;
-using TelriDor.Web.CommonModules.Application.Views.SuppAssessmentQueryService;
-using TelriDor.Web.CommonModules.Utils;
-using TelriDor.Web.CoreModules.Application.IntegratedCommon.Share.Service;
-using TelriDor.Web.CoreModules.Application.Mobile;
-using TelriDor.Web.CoreModules.Application.Mobile.Dtos;
-using TelriDor.Web.CoreModules.Application.PrintSettings.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotBill;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill.Dtos;
-using TelriDor.Web.CoreModules.Query.IntegratedCommon.PackingUnit;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Bill.AllotModules;
-using TelriDor.Web.Models.Config;
-using TelriDor.Web.Models.Entity.UserModel;
-using TelriDor.Web.Models.Session;
 using JalviTec.ORM;
 using Newtonsoft.Json.Linq;
 using SqlParameters = TelriDor.DbConnection.SqlDbParameters;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.Text;
 using System.Web;
-using Galbenia.Web.Script.DataSource;
-using Galbenia.Web.Script.Serialization;
-using TelriDor.Web.BaseModules.Paper;
 using TelriDor.Web.Core.DataProviderQuery;
 
 namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
@@ -120,7 +98,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
         {
             confirmreceiveqty = 0;
             List<ConfirmReceiveOutput> details = new List<ConfirmReceiveOutput>();
-            using (IDbContext dbcontext = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.CommonModules))
+            using (IDbContext dbcontext = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.All))
             {
                 SqlParameters sqlParameters = new SqlParameters();
                 sqlParameters.Add("@billnumberid", billnumberid);
@@ -225,7 +203,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
                 else
                 {
                     logger.Error("单据收货验收失败，billcode：" + movebill.BillCode);
-                    return BillResultOutput.Failed(message: "单据【" + movebill.BillCode + "】收货验收失败，请确认后重试！");
+                    return BillResultOutput.Failed(err: "单据【" + movebill.BillCode + "】收货验收失败，请确认后重试！");
                 }
             }
             catch (BillHandleResultException ex)
@@ -237,7 +215,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
             {
                 string errorId = logger.Error("单据收货验收失败，billcode：" + movebill.BillCode, ex);
                 return BillResultOutput.Failed(
-                    message: ("单据【" + movebill.BillCode + "】收货验收失败！" + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty)));
+                    err: ("单据【" + movebill.BillCode + "】收货验收失败！" + (!string.IsNullOrEmpty(errorId) ? "异常ID：" + errorId : string.Empty)));
             }
         }
         /// <summary>
@@ -246,7 +224,7 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
         /// </summary>
         private BillHandleResult ReceiveCore(ConfirmReceiveIndex movebill)
         {
-            using (IDbContext dbcontext = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.CommonModules))
+            using (IDbContext dbcontext = IocInstance.Resolve<IDbContextFactory>().CreateModuleConn_Report(IocInstance.Resolve<IUserIdentifier>().TenantId, ComponentInReport.All))
             {
                 dbcontext.BeginTransaction();
                 try

@@ -4,9 +4,7 @@ using TelriDor.Web.BaseModules;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Controller;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.BillUI.LoadBills;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.ReportModules.Stocks.BatchTrack

@@ -3,9 +3,7 @@ namespace TelriDor.Web.ReportModules.Stocks.CombinedStocks
     using System.Data;
     using Galbenia.Web.Script;
     using TelriDor.Web.Core.DataProviderQuery;
-    using Galbenia.Web.Html;
     using TelriDor.DbConnection;
-    using TelriDor.Web.BasicConfigModules.Sys;
     using TelriDor.Web.Core.Pages;
     using System;
 

@@ -8,7 +8,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Controller;
 using JalviTec.ORM;
 using System.Data.SqlClient;
 

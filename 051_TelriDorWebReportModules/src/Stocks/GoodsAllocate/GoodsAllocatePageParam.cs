@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Controller;
 using TelriDor.Web.Core.Pages;
 using System;
 

@@ -2,7 +2,6 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Manufacture.Common;
 
 namespace TelriDor.Web.ReportModules.Stocks.GoodsEnsurePeriodSel
 {

@@ -1,15 +1,12 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Enums.PageEnums;
-using TelriDor.Web.CoreModules.Application.QueryObjects;
 using TelriDor.DbConnection;
 using System;
 using System.Data;
 using System.Web;
 using Dapper;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CoreModules.Application.Utils;
 using AutoMapper;
 
 namespace TelriDor.Web.ReportModules.Stocks.GoodsLatelySel

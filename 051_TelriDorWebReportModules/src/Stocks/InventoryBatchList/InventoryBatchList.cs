@@ -2,9 +2,7 @@ using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.Common.HtmlFormatException;
-using TelriDor.Web.ReportModules.Common.Print;
-using TelriDor.Web.ReportModules.Common.QtyFormat;
+using Galbenia.Web.Script;
 
 namespace TelriDor.Web.ReportModules.Stocks.InventoryBatchList
 {

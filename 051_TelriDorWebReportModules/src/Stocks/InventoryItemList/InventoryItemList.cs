@@ -5,14 +5,11 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Stock.Xls.Extended;
 using JalviTec.ORM;
+using Galbenia.Web.Script;
 
 namespace TelriDor.Web.ReportModules.Stocks.InventoryItemList
 {
-    using TelriDor.Web.ReportModules.Common.HtmlFormatException;
-    using TelriDor.Web.ReportModules.Common.Print;
-    using TelriDor.Web.ReportModules.Common.QtyFormat;
 
     /// <summary>
     /// StockInventoryItemList

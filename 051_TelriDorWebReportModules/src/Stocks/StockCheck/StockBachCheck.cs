@@ -6,11 +6,9 @@ using TelriDor.DbConnection;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.StockCheck.StockCheck;
-using TelriDor.Web.Core.Excel;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.ReportModules.Common.Dtos;
 
-using TelriDor.Web.ReportModules.Pager;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockCheck
 {

@@ -1,13 +1,10 @@
 using Galbenia.Web.Script;
 using JalviTec.ORM;
-using TelriDor.Web.Core.Metas;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.Excel;
 using TelriDor.Web.ReportModules.StockCheck.StockCheck;
-using CG;
 using System.Transactions;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockCheck

@@ -1,11 +1,9 @@
 using Galbenia.Web.Script;
 using JalviTec.ORM;
-using TelriDor.Web.Core.Metas;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.Excel;
 using TelriDor.Web.ReportModules.StockCheck.StockCheck;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockCheck

@@ -2,14 +2,15 @@ using System;
 using System.Text;
 using System.Web;
 using Galbenia.Web.Script;
-using Galbenia.Serialization.Xml;
 using Galbenia.Web.Ajax;
 using System.IO;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common.Dtos;
+using Galbenia.Web.Validation.Validators;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockCheck
 {

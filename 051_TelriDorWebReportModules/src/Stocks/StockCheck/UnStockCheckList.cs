@@ -1,15 +1,13 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.CommonModules.Utils;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Web.PrintModels;
 using TelriDor.Web.ReportModules.Common.Dtos;
-using TelriDor.Web.ReportModules.Common.Services;
 using TelriDor.Web.ReportModules.StockCheck.StockCheck;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockCheck

@@ -1,13 +1,7 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.ComponentModel.DataAnnotations;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.UI.ObjectViewer;
-using TelriDor.Web.BaseModules.UI.Controls.Upload;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.ActionContext;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Services.DynamicMenu;
-using TelriDor.Web.CoreModules.Application.Services.Operator;
 using TelriDor.Web.Models;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockStatus

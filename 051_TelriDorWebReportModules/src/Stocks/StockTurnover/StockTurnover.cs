@@ -1,15 +1,8 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.ComponentModel.DataAnnotations;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.UI.ObjectViewer;
 using TelriDor.DbConnection;
-using TelriDor.Web.BaseModules.UI.Controls.Upload;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.ActionContext;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Services.DynamicMenu;
-using TelriDor.Web.CoreModules.Application.Services.Operator;
-using TelriDor.Web.CoreModules.Application.Services.Stocks.Stocks;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using System;

@@ -1,23 +1,17 @@
 using Galbenia.Web.Ajax;
-using Galbenia.Web.ComponentModel.DataAnnotations;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.UI.ObjectViewer;
 using TelriDor.DbConnection;
-using TelriDor.Web.CoreModules.Application.Services.Operator;
-using TelriDor.Web.Core.ActionContext;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.ReportModules.Common;
 using TelriDor.Web.Config;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Web;
 using JalviTec.ORM;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BaseModules.Grid;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.CoreModules.Application.Services.Users;
-using TelriDor.Web.Models.Metas;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockTurnover
 {

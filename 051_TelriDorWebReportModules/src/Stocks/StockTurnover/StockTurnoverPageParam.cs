@@ -1,7 +1,4 @@
 using Galbenia.Web;
-using Galbenia.Web.ComponentModel.DataAnnotations;
-using TelriDor.Web.BaseModules.Grid;
-using TelriDor.Web.BaseModules.UI.Controls.Upload;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Models;

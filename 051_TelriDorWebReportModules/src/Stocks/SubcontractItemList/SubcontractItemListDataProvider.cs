@@ -1,26 +1,16 @@
 using System;
-using TelriDor.Web.Core.PageScripts;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.ReportModules.Common;
 using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.ComponentModel.DataAnnotations;
-using Galbenia.Web.Script.UI.ObjectViewer;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.CoreModules.Application.Services.Operator;
 using AutoMapper;
 using JalviTec.ORM;
-using TelriDor.Web.Models.Limits;
-using TelriDor.Web.CoreModules.Application.Services.Departments;
-using TelriDor.Web.CoreModules.Application.Services.Stocks.StockBook;
-using TelriDor.Web.CoreModules.Application.Services.Stocks.Stocks;
-using TelriDor.Web.CoreModules.Application.Services.Customers.BusinessCustomers;
-using TelriDor.Web.CoreModules.Application.Services.BasicConfiguration.CommodityCategorys;
 
 namespace TelriDor.Web.ReportModules.Stocks.SubcontractItemList
 {

@@ -1,11 +1,7 @@
 using Galbenia.Web;
-using TelriDor.Web.BaseModules.UI.Controls.Upload;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.ActionContext;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.Services.DynamicMenu;
-using TelriDor.Web.CoreModules.Application.Services.Operator;
 using TelriDor.Web.Models;
 using System;
 

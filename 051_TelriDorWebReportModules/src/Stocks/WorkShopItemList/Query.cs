@@ -1,22 +1,17 @@
 using System;
 using System.Web;
 using Galbenia.Web.Ajax;
-using TelriDor.Web.CommonModules.ReportGrids;
 using Galbenia.Web.Script;
 using System.Data;
-using TelriDor.Web.Core.ModuleBase;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.Common;
 using AutoMapper;
-using TelriDor.Web.Models.Common;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Doc.Annotations;
 using TelriDor.Web.BaseModules;
 using TelriDor.Web.BaseModules.Utils;
-using TelriDor.Web.BillPublicService.Domain.Entity.BillPublicService;
 
 namespace TelriDor.Web.ReportModules.Stocks.WorkShopItemList
 {

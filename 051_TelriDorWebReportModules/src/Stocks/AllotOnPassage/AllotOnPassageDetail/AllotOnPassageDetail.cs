@@ -4,7 +4,6 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.CommonModules.Selectors;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Data;
 using System.Data;
 using JalviTec.ORM;
 using TelriDor.Web.Config;

@@ -3,11 +3,7 @@
 using System.Data;
 
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Sql.Core.Query;
-using TelriDor.DbConnection.Sql.Query;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.CommonModules.Utils;
-using TelriDor.Web.CommonModules.Common.Grid;
 using TelriDor.Web.CommonModules.Selectors;
 
 
@@ -17,7 +13,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using Galbenia.Data;
 using TelriDor.Web.Config;
 
 

@@ -3,13 +3,9 @@
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.CommonModules.Common;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Sql.Core.Query;
-using TelriDor.DbConnection.Sql.Query;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 using TelriDor.Web.CommonModules.Selectors;
-using Galbenia.Data;
 using System.Data;
 using TelriDor;
 using TelriDor.Web.Core.DataProviderQuery;

@@ -4,10 +4,7 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Sql.Core.Query;
-using TelriDor.DbConnection.Sql.Query;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.CommonModules.Common.Grid;
 
 using TelriDor;
 using TelriDor.Web.Core.Pages;

@@ -5,13 +5,8 @@ using Galbenia.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Sql.Core.Query;
-using TelriDor.DbConnection.Sql.Query;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.CommonModules.Utils;
-using TelriDor.Web.CommonModules.Common.Grid;
 
-using Galbenia.Data;
 
 using TelriDor;
 using AutoMapper;

@@ -1,13 +1,10 @@
-using TelriDor.Web.CommonModules.ORM;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using Galbenia.Web.Script;
-using TelriDor.Web.CommonModules.Comm.DbUtility;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using Data = System.Data;
-using TelriDor.Web.CommonModules.Comm;
 using Config = TelriDor.Web.Config;
 using Galbenia.Web.Ajax;
 using Galbenia.Web;

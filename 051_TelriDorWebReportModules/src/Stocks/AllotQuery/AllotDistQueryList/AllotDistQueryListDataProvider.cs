@@ -3,13 +3,9 @@
 using System;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Sql.Core.Query;
-using TelriDor.DbConnection.Sql.Query;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.CommonModules.Utils;
-using TelriDor.Web.CommonModules.Common.Grid;
-using Galbenia.Data;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor;
 using Galbenia.Web;
 using Galbenia.Web.Ajax;
@@ -18,7 +14,6 @@ using AutoMapper;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
-using Galbenia.IoC;
 
 #endregion
 

@@ -4,7 +4,6 @@ using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web.Script;
-using TelriDor.Web.CommonModules.Comm;
 using TelriDor.Web.Config;
 
 namespace TelriDor.Web.ReportModules.Stocks.AllotQuery.AllotQueryLine

@@ -1,7 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Paper.PaperPB;
 
 namespace TelriDor.Web.ReportModules.Stocks.AllotQuery.AllotQueryList
 {

@@ -1,14 +1,10 @@
-using TelriDor.Web.CommonModules.ORM;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using Galbenia.Web.Script;
-using TelriDor.Web.CommonModules.Comm.DbUtility;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using Data = System.Data;
-using TelriDor.Web.CommonModules.Comm;
-using TelriDor.BillModels;
 
 namespace TelriDor.Web.ReportModules.Stocks.AllotQuery.AllotQueryList
 {

@@ -1,4 +1,3 @@
-using TelriDor.Web.Core.Controller;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.ReportModules.Stocks.BillIndexStatReport.BillIndexStatReportLine

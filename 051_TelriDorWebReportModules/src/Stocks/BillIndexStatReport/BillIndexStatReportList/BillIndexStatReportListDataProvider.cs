@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Logger.Service;
 using TelriDor.Web.Core.DataProviderQuery;
 using JalviTec.ORM;
 using TelriDor.Web.Core.Pages;

@@ -1,14 +1,10 @@
 using System.Web;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.Core.Controller;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.Application.BillUI.LoadBills;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Logger.Service;
 using TelriDor.Web.Models;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.Web.BillPublicService.Common.ModelComm.Bills;
 
 namespace TelriDor.Web.ReportModules.Stocks.BillIndexStatReport.BillStatReortDetail
 {

@@ -1,5 +1,4 @@
 using System;
-using TelriDor.Web.Core.Controller;
 using TelriDor.Web.Core.Pages;
 
 namespace TelriDor.Web.ReportModules.Stocks.BillIndexStatReport.BillStatReortDetail

@@ -1,8 +1,6 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Enums.PageEnums;
-using TelriDor.Web.CoreModules.Application.QueryObjects;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;

@@ -73,7 +73,7 @@ namespace TelriDor.Web.ReportModules.Stocks.InOutStockTotal.InOutStockTotalDetai
             var dtable = this.GetPreDateQtyOrTotal();
             decimal dcQty = Convert.ToDecimal(dtable["dcQty"]); //进销存期初数量转换
             decimal dcTotal = Convert.ToDecimal(dtable["dcTotal"]);//进销存期初金额转换
-            Context["iniqty"] = DigitConfigSetting.FormaDigit(dcQty, TelriDor.DigitType.数量);
+            Context["iniqty"] = DigitConfigSetting.FormaDigit(dcQty, TelriDor.DigitType.Qty);
             // The opening amount goes through the cost-permission check; the quantity uses the
             // configured digit setting and is always shown.
             Context["initotal"] = this.FormatNumberZero(dcTotal, 2);

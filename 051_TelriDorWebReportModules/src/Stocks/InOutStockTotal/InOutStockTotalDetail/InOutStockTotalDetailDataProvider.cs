@@ -2,8 +2,6 @@ using Galbenia.Web.Script;
 using Dapper;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.Enums.PageEnums;
-using TelriDor.Web.CoreModules.Application.QueryObjects;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;

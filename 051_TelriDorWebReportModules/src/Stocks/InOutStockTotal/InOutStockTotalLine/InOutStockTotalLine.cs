@@ -2,36 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Galbenia.Reflection;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
-using TelriDor.Web.Collections;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.PageSetting;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.DataDeault;
-using TelriDor.Web.Config.UI.Page;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Common;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
-using System.Web.UI.WebControls;
-using TelriDor.Web.DAL.Element;
-using TelriDor.Web.Context;
-using TelriDor.Web.BaseModules.DAL.PDA;
-using TelriDor.Web.CommonModules.DAL.UI;
-using TelriDor.Web.Controls.UI.DateRange.View;
-using TelriDor.Web.CoreModules.DAL.UserSetting;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Common.AllocateAdvice;
-using TelriDor.Web.Models.Common.Department;
-using TelriDor.Web.Models.Common.Enterprise;
-using TelriDor.Web.Models.Element;
-using TelriDor.Web.Models.Sales;
-using TelriDor.Web.Core.SummaryStrategy;
 
 namespace TelriDor.Web.ReportModules.Stocks.InOutStockTotal.InOutStockTotalLine
 {

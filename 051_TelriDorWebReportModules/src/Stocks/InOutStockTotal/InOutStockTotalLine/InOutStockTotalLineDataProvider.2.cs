@@ -1,12 +1,10 @@
-using Galbenia.Web.Data.Internal;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.Controls.CustomGrid;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.CoreModules.Exceptions;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Web;
 
 namespace TelriDor.Web.ReportModules.Stocks.InOutStockTotal.InOutStockTotalLine
@@ -92,7 +90,7 @@ namespace TelriDor.Web.ReportModules.Stocks.InOutStockTotal.InOutStockTotalLine
             {
                 // Runs the procedure, opening and closing the connection around the call; the
                 // context is disposed before the output parameter is read.
-                tables = context.ExecuteProcedureEx("Comm_StockChangeRepLine", p, commandType: CommandType.StoredProcedure, AutoOpenCloseConnection: true);
+                tables = context.ExecuteProcedureEx("Comm_StockChangeRepLine", p, commandType: CommandType.StoredProcedure);
             }
             //读取总记录数
             this.SetItemCount(p.Get<int>("@RowCount"));

@@ -1,26 +1,13 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using System.Web.UI.WebControls;
-using TelriDor.Web.DAL.Element;
-using TelriDor.Web.Context;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.BaseModules.DAL.PDA;
-using TelriDor.Web.CommonModules.DAL.UI;
-using TelriDor.Web.Controls.UI.DateRange.View;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.DAL.UserSetting;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Common;
-using TelriDor.Web.Models.Common.AllocateAdvice;
-using TelriDor.Web.Models.Common.Department;
-using TelriDor.Web.Models.Common.Enterprise;
-using TelriDor.Web.Models.Element;
-using TelriDor.Web.Models.Sales;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Core.SummaryStrategy;
 namespace TelriDor.Web.ReportModules.Stocks.InOutStockTotal.InOutStockTotalLine
 {
     /// <summary>

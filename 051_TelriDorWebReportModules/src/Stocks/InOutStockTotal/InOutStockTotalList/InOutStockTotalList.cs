@@ -1,21 +1,15 @@
 using System;
 using System.Data;
 using System.Linq;
-using Galbenia.Reflection;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using TelriDor.DbConnection;
-using TelriDor.Web.Collections;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.PageSetting;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.DataDeault;
-using TelriDor.Web.Config.UI.Page;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Common;
 
 namespace TelriDor.Web.ReportModules.Stocks.InOutStockTotal.InOutStockTotalList
 {

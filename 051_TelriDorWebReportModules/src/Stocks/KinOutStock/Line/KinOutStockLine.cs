@@ -2,15 +2,10 @@ namespace TelriDor.Web.ReportModules.Stocks.KinOutStock.Line
 {
     using TelriDor.DbConnection;
     using TelriDor.Web.BaseModules;
-    using TelriDor.Web.BasicConfigModules.Enums;
     using TelriDor.Web.Config;
     using TelriDor.Web.Core;
-    using TelriDor.Web.Core.Http;
     using TelriDor.Web.Core.Pages;
     using TelriDor.Web.FrameWorks;
-    using TelriDor.Web.Models.Stock.Web;
-    using TelriDor.Web.Models.System.DbView;
-    using TelriDor.Web.Models.System.Parameter;
     using TelriDor.Web.ReportModules.Common.ExpandColumn;
     using System;
     using System.Data;

@@ -1,15 +1,13 @@
 using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Enums;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Http;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.ReportModules.Common.ExpandColumn.SummaryColumn;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.ReportModules.Stocks.KinOutStock.Line

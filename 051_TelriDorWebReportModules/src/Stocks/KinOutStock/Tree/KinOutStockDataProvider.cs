@@ -6,6 +6,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 
 namespace TelriDor.Web.ReportModules.Stocks.KinOutStock.Tree

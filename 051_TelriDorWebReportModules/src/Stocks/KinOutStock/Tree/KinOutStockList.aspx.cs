@@ -6,7 +6,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
-using TelriDor.Web.ReportModules.Common.SumGrid;
 using System;
 using System.Data;
 using System.Web;

@@ -3,6 +3,7 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using TelriDor.Web.Core.Pages;
 using TelriDor.DbConnection;

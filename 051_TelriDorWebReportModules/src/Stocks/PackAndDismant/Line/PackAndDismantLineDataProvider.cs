@@ -70,8 +70,7 @@ namespace TelriDor.Web.ReportModules.Stocks.PackAndDismant.Line
             {
                 dataTable = dataContext.QueryDataTable("Web_QueryPacketLineList", param,
                     commandTimeout: null,
-                    commandType: CommandType.StoredProcedure,
-                    IsUseCache: true);
+                    commandType: CommandType.StoredProcedure);
 
             }
             // Clearing first keeps stale totals off an empty page.

@@ -76,8 +76,7 @@ namespace TelriDor.Web.ReportModules.Stocks.PackAndDismant.Tree
             {
                 dataTable = dataContext.QueryDataTable("Web_QueryPacketTreeList", param,
                     commandTimeout: null,
-                    commandType: CommandType.StoredProcedure,
-                    IsUseCache: true);
+                    commandType: CommandType.StoredProcedure);
             }
             // Totals are cleared before every query so an empty result never shows the previous
             // page's figures.

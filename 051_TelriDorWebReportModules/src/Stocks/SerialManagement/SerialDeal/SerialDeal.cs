@@ -1,30 +1,20 @@
-using Galbenia.Web.AppConfig;
-using Galbenia.Web.Pages;
 using TelriDor.DbConnection;
-using TelriDor.Web.AppSetting;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.BillDto.SerialDeal;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.Config.Culture;
-using TelriDor.Entity;
-using TelriDor.Web.Core.Validators;
 using JalviTec.ORM;
 using System.Collections;
-using TelriDor.Web.Entity;
 using System.Data.SqlClient;
 using System.Data.Common;
-using TelriDor.Web.Config.Config;
-using TelriDor.Web.Config.Dto;
 using System.Linq.Expressions;
 using TelriDor.Web.BasicConfigModules.Base.CustomDesign;
 
@@ -175,7 +165,7 @@ namespace TelriDor.Web.ReportModules.Stocks.SerialManagement.SerialDeal {
             List<string> colWidthsresult = new List<string>(colWidths);
             iReturn.Add("title", colTitleresult);
             iReturn.Add("width", colWidthsresult);
-            iReturn.Add("data", ((IEnumerable<string>)m).AsList<string>());
+            iReturn.Add("data", TelriDor.DbConnection.DapperExtensions.AsList((IEnumerable<string>)m));
 
             return iReturn;
         }

@@ -1,12 +1,9 @@
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Entity;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.Stocks.SerialDeal;
 using System;
 using System.Data;
 using System.Linq;
-using TelriDor.Web.Config.Culture;
 using JalviTec.ORM;
 using TelriDor.Web.Logger;
 

@@ -1,27 +1,15 @@
-using Galbenia.Web.AppConfig;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Pages;
 using TelriDor.DbConnection;
-using TelriDor.Web.AppSetting;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.ReportModules.Data.Basic.Inventory;
-using TelriDor.Web.ReportModules.BillDto.SerialDeal;
 using System;
 using Galbenia.Web.Script;
-using TelriDor.Web.Config.Culture;
-using TelriDor.Entity;
 using System.Web;
-using TelriDor.Web.Core.Validators;
-using TelriDor.Web.Stocks.SerialDeal;
 using JalviTec.ORM;
-using TelriDor.Web.Entity;
-using TelriDor.Web.Config.Config;
-using TelriDor.Web.Config.Dto;
 
 namespace TelriDor.Web.ReportModules.Stocks.SerialManagement.SerialDeal
 {

@@ -1,17 +1,13 @@
 using System.Data;
-using Galbenia.Utils;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.Selectors;
-using TelriDor.Web.CommonModules.Utils;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Manufacture.Core.Models;
-using TelriDor.Web.Manufacture.Core.Services;
-using TelriDor.Web.Models.Web.PrintModels;
 
 namespace TelriDor.Web.ReportModules.Stocks.SerialManagement.SerialGz
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Galbenia.Utils;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor;

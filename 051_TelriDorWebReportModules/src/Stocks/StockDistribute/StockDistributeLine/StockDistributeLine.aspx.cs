@@ -6,18 +6,12 @@ using Galbenia.Web.Script;
 using Galbenia.Web.Entity;
 using TelriDor.Web.ReportModules.Common;
 using Galbenia.Web.Models;
-using Galbenia.Web.Helpers;
 using System;
 using System.Linq;
-using TelriDor.Web.CommonModules.Helpers;
-using TelriDor.Web.CommonModules.Services;
-using TelriDor.Web.CommonModules.Exceptions;
-using TelriDor.Web.CommonModules.Models;
 using Galbenia.Web.Ajax;
-using Galbenia.Utility;
-using Galbenia.Data.Linq;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockDistribute.StockDistributeLine
 {

@@ -3,23 +3,19 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.ReportModules.Common;
 using TelriDor.Web.ReportModules.Common.ExpandColumn;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
 using Galbenia.Web.Entity;
 using Galbenia.Web.Models;
 using System.Collections.Generic;
-using TelriDor.Web.CommonModules.Helpers;
-using TelriDor.Web.CommonModules.Services;
-using TelriDor.Web.CommonModules.Exceptions;
-using TelriDor.Web.CommonModules.Models;
 using Galbenia.Web.Ajax;
 using System;
-using Galbenia.Utility;
-using Galbenia.Data.Linq;
 using System.Linq;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Models;
 using TelriDor.Web.Config;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockDistribute.StockDistributeTree
 {
@@ -236,7 +232,7 @@ namespace TelriDor.Web.ReportModules.Stocks.StockDistribute.StockDistributeTree
             {
                 // The procedure returns two result sets: the detail rows go to table[0] and the
                 // single-row totals to table[1], which QuerySumData and AddSummaryItems read.
-                table = dbContext.ExecuteProcedureEx("Web_QueryStockDistributingList", p, commandType: CommandType.StoredProcedure, isMutiResult: true);
+                table = dbContext.ExecuteProcedureEx("Web_QueryStockDistributingList", p, commandType: CommandType.StoredProcedure);
             }
             // Output parameters are read only after the using block has run the procedure, since
             // they are filled on execution.

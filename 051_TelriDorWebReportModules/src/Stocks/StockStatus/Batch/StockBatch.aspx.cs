@@ -6,16 +6,13 @@ using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Script;
 using Galbenia.Web.Entity;
 using Galbenia.Web.Models;
-using TelriDor.Web.CommonModules.Services;
-using TelriDor.Web.CommonModules.Helpers;
 using Galbenia.Web.Ajax;
 using Galbenia;
 using System;
-using Galbenia.Utility;
-using Galbenia.Data.Linq;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Config;
+using TelriDor.DbConnection;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Batch
 {

@@ -250,7 +250,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1  ";
         [WebMethod]
         public string ShowCostPrice(int pricetype)
         {
-            return ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
+            return TelriDor.Web.ReportModules.Common.ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
         }
     }
 }

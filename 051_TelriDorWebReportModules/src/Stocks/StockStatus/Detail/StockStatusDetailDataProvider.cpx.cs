@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;

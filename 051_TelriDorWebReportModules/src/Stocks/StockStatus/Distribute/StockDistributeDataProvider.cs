@@ -26,7 +26,7 @@ namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Distribute
         {
             var parameter = new SqlDbParameters();
             // The operator is taken from the current session, not from the page parameters.
-            parameter.Add("@OperatorId", this.SessionManager.EID);
+            parameter.Add("@OperatorId", SessionManager.EID);
             parameter.Add("@ntype", this.queryParams.nFlag);
             parameter.Add("@pid", this.queryParams.ParId.AsEmptyIfNull());
             // StartDate is passed as the end date point, so stock is reported as of that date.

@@ -3,48 +3,22 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Transactions;
-using Galbenia.Data;
-using Galbenia.Models;
 using Galbenia.Web.Ajax;
-using Galbenia.Web.Controls.Docking;
-using Galbenia.Web.Layout.PropertyGrid;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
 using JalviTec.ORM;
 using DbParams = JalviTec.ORM.SqlParameters;
-using TelriDor.Models;
-using TelriDor.Web.BasicConfigModules.Tools.OperateLog;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.EnumData.DataDictionary;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Validators;
-using TelriDor.Web.CoreModules.Application.Flow;
-using TelriDor.Web.CoreModules.Application.Workflow.Bill.Services;
-using TelriDor.Web.CoreModules.ModelTransfers;
-using TelriDor.Web.CoreModules.Tools.WorkFlow.BillOper.Services;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Main;
 using TelriDor.Web.ReportModules.Common;
-using TelriDor.Web.Ultity.Tools.Security.clsValidata;
-using TelriDor.DbConnection.Config;
 using TelriDor.DbConnection;
 
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using System.IO;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Entity;
-using TelriDor.Web.Core.FormulaConvert;
-using TelriDor.Web.BasicConfigModules.Application.Stock;
-using TelriDor.Web.CoreModules.Tools.WorkFlow.BillOper;
-using TelriDor.Web.Manufacture.Core.Entity;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.Core.ReportImplement.ReportCommon;
-using TelriDor.Web.CoreModules.Common;
 using TelriDor.Web.Logger;
-using TelriDor.Web.CommonModules.Tools.FlexColumn;
-using TelriDor.Web.BasicConfigModules.Application.System.Setting;
-using TelriDor.Web.Core.FormulaConvert.Report.Serialize;
-using TelriDor.Web.CoreModules.DataDictionary;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Line
 {

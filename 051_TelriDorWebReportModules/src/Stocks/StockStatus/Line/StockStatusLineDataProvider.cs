@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -142,7 +143,7 @@ namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Line
                 // names and a non-zero rate, e.g. "1Box=12Piece".
                 if (sonnum == 0 && stockunitfullname != "" && baseunitfullname != "" && stockunitrate != 0)
                 {
-                    row["dwgx"] = "1" + stockunitfullname + "=" + DigitConfigSetting.FormaDigit(stockunitrate, DigitType.RATE) + baseunitfullname;
+                    row["dwgx"] = "1" + stockunitfullname + "=" + DigitConfigSetting.FormaDigit(stockunitrate, DigitType.TranslateRate) + baseunitfullname;
                 }
                 else
                 {
@@ -157,14 +158,14 @@ namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Line
                 }
                 else
                 {
-                    row["kunitrate"] = ReportCommonSettings.LimitConfig.Translate(Convert.ToDecimal(row["qty"]), stockunitrate, baseunitfullname, stockunitfullname);
+                    row["kunitrate"] = TelriDor.Web.ReportModules.Common.ReportCommonSettings.LimitConfig.Translate(Convert.ToDecimal(row["qty"]), stockunitrate, baseunitfullname, stockunitfullname);
                 }
-                row["jj"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["borrowqty"]), DigitType.DEFAULT);
-                row["jc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["lendqty"]), DigitType.DEFAULT);
-                row["sjczkc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["sjczqty"]), DigitType.DEFAULT);
-                row["wtwjs"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["wnqty"]), DigitType.DEFAULT);
-                row["stwjs"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["snqty"]), DigitType.DEFAULT);
-                row["sjyykc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["sjyyqty"]), DigitType.DEFAULT);
+                row["jj"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["borrowqty"]), DigitType.Qty);
+                row["jc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["lendqty"]), DigitType.Qty);
+                row["sjczkc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["sjczqty"]), DigitType.Qty);
+                row["wtwjs"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["wnqty"]), DigitType.Qty);
+                row["stwjs"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["snqty"]), DigitType.Qty);
+                row["sjyykc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(row["sjyyqty"]), DigitType.Qty);
             }
             return dt;
         }

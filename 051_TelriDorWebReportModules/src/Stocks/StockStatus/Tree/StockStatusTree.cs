@@ -7,19 +7,10 @@ using System.Data;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.Script.UI;
-using Galbenia.Web.Script.UI.ObjectViewer;
-using Galbenia.Web.ComponentModel.DataAnnotations;
 using TelriDor.DbConnection;
 using TelriDor.Web.ReportModules.Common;
-using TelriDor.Web.BaseModules.UI.Controls.Upload;
-using TelriDor.Web.Core.ActionContext;
-using TelriDor.Web.CoreModules.Application.Services.DynamicMenu;
-using TelriDor.Web.CoreModules.Application.Services.Operator;
 using TelriDor.Web.Models;
 using TelriDor.Web.Core.DataProviderQuery;
-using TelriDor.Web.CoreModules.Application.Services.Users;
-using TelriDor.Web.Models.Metas;
-using TelriDor.Web.Models.Limits;
 using JalviTec.ORM;
 using TelriDor.Web.FrameWorks;
 
@@ -87,7 +78,7 @@ namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Tree
         [WebMethod]//计算成本价
         public string ShowCostPrice(int pricetype)
         {
-            return ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
+            return TelriDor.Web.ReportModules.Common.ReportCommonSettings.LimitConfig.ShowCostPrice(pricetype);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using DbParams = JalviTec.ORM.SqlParameters;
@@ -7,24 +8,12 @@ using TelriDor.Web.Core.DataProviderQuery;
 using System.Transactions;
 using TelriDor;
 using JalviTec.ORM;
-using Galbenia.Data;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Config;
-using TelriDor.Web.BasicConfigModules.Tools.OperateLog;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config;
 using Galbenia.Web.Script.UI;
-using TelriDor.Web.Core.EnumData.DataDictionary;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CoreModules.Application.Workflow.Bill.Services;
-using TelriDor.Web.CoreModules.Application.Flow;
-using TelriDor.Web.CoreModules.Tools.WorkFlow.BillOper.Services;
-using TelriDor.Web.Main;
-using TelriDor.Web.Ultity.Tools.Security.clsValidata;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
-using TelriDor.Web.Manufacture.Supply;
-using TelriDor.Web.Core.FormulaConvert;
-using TelriDor.Web.BasicConfigModules.Application.Stock;
 
 namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Tree
 {
@@ -187,7 +176,7 @@ namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Tree
                     // formatted to the unit-rate digits.
                     dr["dwgx"] = string.Format("1{0}={1}{2}",
                                                dr["kufullname"],
-                                               DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), DigitType.UnitRateDigit),
+                                               DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["rate"]), DigitType.TranslateRate),
                                                dr["bufullname"]);
                 }
 
@@ -230,12 +219,12 @@ namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Tree
                     dr["asufullname"] = "";
                     dr["allotasufullname"] = "";
                 }
-                dr["jj"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["borrowqty"]), DigitType.Quantity);
-                dr["jc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["lendqty"]), DigitType.Quantity);
-                dr["sjczkc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["sjczqty"]), DigitType.Quantity);
-                dr["wtwjs"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["wnqty"]), DigitType.Quantity);
-                dr["stwjs"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["snqty"]), DigitType.Quantity);
-                dr["sjyykc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["sjyyqty"]), DigitType.Quantity);
+                dr["jj"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["borrowqty"]), DigitType.Qty);
+                dr["jc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["lendqty"]), DigitType.Qty);
+                dr["sjczkc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["sjczqty"]), DigitType.Qty);
+                dr["wtwjs"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["wnqty"]), DigitType.Qty);
+                dr["stwjs"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["snqty"]), DigitType.Qty);
+                dr["sjyykc"] = DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["sjyyqty"]), DigitType.Qty);
             }
 
             return dt;

@@ -8,6 +8,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Details
     using TelriDor.Web.Core.Pages;
     using System;
     using System.Data;
+    using DbType = System.Data.DbType;
     using System.Linq;
 
     [Serializable]

@@ -1,19 +1,11 @@
-using TelriDor.Web.BasicConfigModules.Assistant;
 using TelriDor.Web.Config;
-using TelriDor.Web.CoreModules.Action;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CoreModules.UI.Controllers;
 using TelriDor.Web.CommonModules;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
-using TelriDor.Web.CoreModules.Helpers;
-using TelriDor.Core;
-using TelriDor.Web.CoreModules.Models.Export;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
-using TelriDor.Web.CoreModules.DataProviders;
 using Galbenia.Web.Script;
-using TelriDor.Web.CoreModules.Import;
 using TelriDor.Web.BillPublicService.Common;
 
 

@@ -1,5 +1,4 @@
 using Galbenia.Web.Script;
-using TelriDor.CollectionsExtensions;
 using TelriDor.DbConnection;
 using TelriDor.Web.BaseModules.Utils;
 using TelriDor.Web.Config;
@@ -7,9 +6,9 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Logger;
 using TelriDor.Web.Models;
-using TelriDor.Web.ReportModules.Base;
 using System;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Text.RegularExpressions;
 
 namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Line
@@ -207,7 +206,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Line
                 }
                 else
                 {
-                    dr["unitrelationship"] = "1" + dr["unitname"] + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["unitrate"])) + dr["baseunitname"];
+                    dr["unitrelationship"] = "1" + dr["unitname"] + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["unitrate"]), TelriDor.DigitType.TranslateRate) + dr["baseunitname"];
                     if (unitname != "" && baseunitname != "" && unitrate != 0)
                     {
                         dr["fzsl1"] = Translating(Convert.ToDecimal(dr["qty"]), unitrate, baseunitname, unitname);
@@ -242,20 +241,20 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Line
                 }
                 else
                 {
-                    dr["zmqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["qty"]));
-                    dr["jj"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["borrowqty"]));
-                    dr["jc"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["lendqty"]));
-                    dr["sjczkc"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["factqty"]));
-                    dr["rkqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["rqty"]));
-                    dr["ckqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["cqty"]));
-                    dr["kfhdqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["kfhqty"]));
-                    dr["ycgdhqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["buyorderqty"]));
-                    dr["yxsdhqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["saleorderqty"]));
-                    dr["kxsdhqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["salecanqty"]));
-                    dr["xnkcqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["virtualqty"]));
-                    dr["saleqty1"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["saleqty"]));
-                    dr["buyreferqty1"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["buyreferqty"]));
-                    dr["salereferqty1"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["salereferqty"]));
+                    dr["zmqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["qty"]), TelriDor.DigitType.Qty);
+                    dr["jj"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["borrowqty"]), TelriDor.DigitType.Qty);
+                    dr["jc"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["lendqty"]), TelriDor.DigitType.Qty);
+                    dr["sjczkc"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["factqty"]), TelriDor.DigitType.Qty);
+                    dr["rkqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["rqty"]), TelriDor.DigitType.Qty);
+                    dr["ckqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["cqty"]), TelriDor.DigitType.Qty);
+                    dr["kfhdqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["kfhqty"]), TelriDor.DigitType.Qty);
+                    dr["ycgdhqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["buyorderqty"]), TelriDor.DigitType.Qty);
+                    dr["yxsdhqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["saleorderqty"]), TelriDor.DigitType.Qty);
+                    dr["kxsdhqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["salecanqty"]), TelriDor.DigitType.Qty);
+                    dr["xnkcqty"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["virtualqty"]), TelriDor.DigitType.Qty);
+                    dr["saleqty1"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["saleqty"]), TelriDor.DigitType.Qty);
+                    dr["buyreferqty1"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["buyreferqty"]), TelriDor.DigitType.Qty);
+                    dr["salereferqty1"] = TelriDor.Web.Config.DigitConfigSetting.FormattingData(Convert.ToDecimal(dr["salereferqty"]), TelriDor.DigitType.Qty);
                 }
             }
             return dt;

@@ -4,7 +4,6 @@ using System.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CommonModules.ReportGrids;
 using TelriDor.Web.Config;
 using System.Data.SqlClient;
 using TelriDor.Web.Core.DataProviderQuery;

@@ -2,8 +2,6 @@ using System;
 using System.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using TelriDor.Web.Library;
-using TelriDor.Web.CommonModules.Library;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.FrameWorks;

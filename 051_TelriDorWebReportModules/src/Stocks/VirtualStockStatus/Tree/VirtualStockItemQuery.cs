@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.DataSources;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.DataProviderQuery;

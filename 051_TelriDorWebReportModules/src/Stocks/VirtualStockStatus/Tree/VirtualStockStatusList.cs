@@ -3,17 +3,14 @@ using System.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.CommonModules.ReportGrids;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.DbConnection;
 using JalviTec.ORM;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Core.ModuleBase;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using AutoMapper;
 using TelriDor.Web.BaseModules;
-using TelriDor.Web.Models.Stocks;
 
 namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Tree
 {

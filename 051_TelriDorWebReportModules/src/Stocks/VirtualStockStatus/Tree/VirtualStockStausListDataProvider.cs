@@ -3,11 +3,8 @@ using TelriDor;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
 using System.Data;
+using DbType = System.Data.DbType;
 using Galbenia.Web.Script;
-using TelriDor.Web.CoreModules.DataProviders;
-using TelriDor.Web.CoreModules.Action;
-using TelriDor.Web.BasicConfigModules.Table;
-using TelriDor.Web.BasicConfigModules.DataProviders.Stocks.Tree;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.BaseModules.Utils;
 
@@ -218,7 +215,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Tree
                 }
                 else
                 {
-                    row["unitrelationship"] = "1" + row["unitname"] + "=" +DigitConfigSetting.FormaDigit(unitrate,DigitType.UnitRate) + row["baseunitname"];
+                    row["unitrelationship"] = "1" + row["unitname"] + "=" +DigitConfigSetting.FormaDigit(unitrate,DigitType.TranslateRate) + row["baseunitname"];
                     if (unitname2 != "" && unitname1 != "" && unitrate != 0)
                     {
                         row["fzsl1"] = Translating(Convert.ToDecimal(row["qty"]), unitrate, unitname1, unitname2);

@@ -1,14 +1,10 @@
-using JalviTec.DbContext;
 using JalviTec.ORM;
 using JalviTec;
-using JalviTec.ORM.Filter;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.UIControls;
 using Galbenia.Web;
 
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Auth;
 using TelriDor.Web.Core.DataProviderQuery;
 
 namespace TelriDor.Web.ReportModules.Stocks.OtherInOut.OtherInStock.OtherInStockTree
