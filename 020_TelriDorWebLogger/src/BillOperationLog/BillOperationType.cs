@@ -299,7 +299,8 @@ namespace TelriDor.Web.Logger.BillOperationLog
         // the report pages' bill generation
         生成 = 4300,
         GenPQBill = 4301,
-        ReportInsert = 4302
+        ReportInsert = 4302,
+        销售发货单数量修改 = 4500
 
     };
 }
