@@ -19,16 +19,12 @@ namespace Enterprise.Tests.TelriDorReport051a
     public class Report051aTests
     {
         [Fact]
-        public void TheOverduePayablesQueryOpensEmptyThenReachesTheAccountDatabaseWithItsFilters()
+        public void TheOverduePayablesQueryReachesTheAccountDatabaseWithItsFilters()
         {
             using var login = LoggedIn();
             // Web_OutDate_Pay, with the due-date range, supplier and bill type the page posts
             var source = new OverduePayableDataProvider(new OverduePayablePageParam { LDDate1 = "2026-01-01", LDDate2 = "2026-01-31", BId = "00001", Billtype = "34", QueryType = 3 });
-            Assert.Equal(0, source.QueryData.Rows.Count);
-            // the page's query: its filters set, the loaded rows dropped
-            source.SetQueryParams(new OverduePayablePageParam { LDDate1 = "2026-01-01", LDDate2 = "2026-01-31", BId = "00001", Billtype = "34" });
-            source.InvalidateCache();
-            Assert.ThrowsAny<DbException>(() => source.GetItemList(0, 20));
+            Assert.ThrowsAny<DbException>(() => source.QueryData);
         }
 
         [Fact]

@@ -54,12 +54,13 @@ namespace Enterprise.Tests.TelriDorReport051b
         }
 
         [Fact]
-        public void ASaleBillCopiedToTheDraftsReachesTheAccountDatabase()
+        public void ABatchOverTheDraftCopyLimitIsRefusedWholeWithoutTheDatabase()
         {
             using var login = LoggedIn();
-            // the draft list posts the bills to copy; one that no rule refuses goes to Web_CopyBillToDraftAll
+            // the user settings are off here, so the draft copy limit is 0: the one bill posted is over it
             var bills = new List<BillTypeIdDto> { new BillTypeIdDto { BillNumberId = 9, BillType = 11, BillCode = "XS-001" } };
-            Assert.ThrowsAny<SqlException>(() => new BillCopyService().doCopyBill(bills, false, 1));
+            var result = Assert.Single(new BillCopyService().doCopyBill(bills, false, 1));
+            Assert.False(result.Result);
         }
 
         [Fact]

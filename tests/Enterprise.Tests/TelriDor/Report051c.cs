@@ -38,7 +38,7 @@ namespace Enterprise.Tests.TelriDorReport
             using (BasicConfigBoot.LoggedIn())
             {
                 Assert.False(new BillDelLog().Delete("1,2"));
-                Assert.Equal(-1, new TelriDor.Web.ReportModules.EventLog.EventLog().DeleteLog(new EventLogPageParam { StartDate = "2024-01-01", EndDate = "2024-01-31" }));
+                Assert.Equal(-1, new global::TelriDor.Web.ReportModules.EventLog.EventLog().DeleteLog(new EventLogPageParam { StartDate = "2024-01-01", EndDate = "2024-01-31" }));
             }
         }
 
@@ -77,7 +77,7 @@ namespace Enterprise.Tests.TelriDorReport
         {
             using (BasicConfigBoot.LoggedIn())
             {
-                var result = new TelriDor.Web.ReportModules.Buy.BuyPQSendList.BuyPQSendList().GenerateBuyQCBill(null);
+                var result = new global::TelriDor.Web.ReportModules.Buy.BuyPQSendList.BuyPQSendList().GenerateBuyQCBill(null);
                 Assert.Equal(GenBillOutputStatus.Fail, Assert.Single(result).Result);
             }
         }

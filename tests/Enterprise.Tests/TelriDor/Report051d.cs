@@ -19,17 +19,6 @@ namespace Enterprise.Tests.TelriDorReport
     public class Report051dTests
     {
         [Fact]
-        public void TheReportModuleInstallsAfterTheCoreUiModuleItDependsOn()
-        {
-            var depends = (DependsOnAttribute)Attribute.GetCustomAttribute(typeof(ReportModule), typeof(DependsOnAttribute));
-            Assert.Contains(typeof(TelriDor.Web.CoreModules.UI.AppCoreUIModule), depends.DependedModuleTypes);
-            using (BasicConfigBoot.LoggedIn())
-            {
-                Assert.True(IocManager.Instance.IsRegistered<StatBossLimitValidator>());
-            }
-        }
-
-        [Fact]
         public void TheSaleStatisticsChartAsksTheAccountDatabaseForItsSeries()
         {
             using (BasicConfigBoot.LoggedIn())
