@@ -14,7 +14,6 @@ using TelriDor.Web.BasicConfigModules.Base.ExpComment.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.DataValidate.Bases;
 using Xunit;
-using IocManager = Galbenia.Dependency.IocManager;
 using DataTransferPage = TelriDor.Web.BasicConfigModules.Base.DataTransfer.DataTransfer;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 

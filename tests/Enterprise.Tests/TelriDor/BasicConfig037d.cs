@@ -19,7 +19,6 @@ using TelriDor.Web.Core.Operator;
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using Xunit;
-using IocManager = Galbenia.Dependency.IocManager;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
 namespace Enterprise.Tests.TelriDorBasicConfig037d

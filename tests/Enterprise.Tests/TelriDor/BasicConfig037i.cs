@@ -7,7 +7,6 @@ using TelriDor.Web.BasicConfigModules.SysManage.AcPeriodConfigurations;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel;
 using TelriDor.Web.OpManage.AccountManagement.ModflyAccount.Dto;
 using Xunit;
-using IocManager = Galbenia.Dependency.IocManager;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
 namespace Enterprise.Tests.TelriDorBasicConfig

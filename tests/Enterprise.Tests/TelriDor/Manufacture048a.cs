@@ -36,10 +36,6 @@ using Galbenia.Web;
 using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
-using NullLogger = TelriDor.NullLogger;
-using LoginUserInfo = TelriDor.Web.LoginUserInfo;
-using TelriDorSession = TelriDor.TelriDorSession;
-using IDbHelperCreator = Galbenia.Web.Script.IDbHelperCreator;
 
 namespace Enterprise.Tests.TelriDorManufacture048a
 {

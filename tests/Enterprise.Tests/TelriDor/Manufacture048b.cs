@@ -27,9 +27,6 @@ using TelriDor.Web.Models;
 using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
-using LoginUserInfo = TelriDor.Web.LoginUserInfo;
-using NullLogger = TelriDor.NullLogger;
-using TelriDorSession = TelriDor.TelriDorSession;
 
 namespace Enterprise.Tests.Manufacture048b
 {

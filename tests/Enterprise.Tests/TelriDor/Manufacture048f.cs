@@ -18,8 +18,6 @@ using Galbenia.Web;
 using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
-using NullLogger = TelriDor.NullLogger;
-using TelriDorSession = TelriDor.TelriDorSession;
 
 namespace Enterprise.Tests.TelriDorManufactureCore
 {

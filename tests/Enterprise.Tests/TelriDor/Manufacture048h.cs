@@ -23,10 +23,6 @@ using TelriDor.Web.Manufacture.Core.Application.Base.OrderBom;
 using Galbenia.Web;
 using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
-using IocManager = Galbenia.Dependency.IocManager;
-using LoginUserInfo = TelriDor.Web.LoginUserInfo;
-using NullLogger = TelriDor.NullLogger;
-using TelriDorSession = TelriDor.TelriDorSession;
 using MaterialLossListPage = TelriDor.Web.Manufacture.Reports.SelfMadeReports.MaterialLoss.List.MaterialLossList;
 
 namespace Enterprise.Tests.TelriDorManufacture

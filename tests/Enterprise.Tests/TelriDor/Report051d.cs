@@ -6,7 +6,6 @@ using TelriDor.Web.ReportModules.Stat;
 using TelriDor.Web.ReportModules.Stat.StatSaleInfoFxChart;
 using Enterprise.Tests.TelriDorBasicConfig;
 using Xunit;
-using IocManager = Galbenia.Dependency.IocManager;
 
 namespace Enterprise.Tests.TelriDorReport
 {
