@@ -30,9 +30,9 @@ namespace TelriDor.Web.Logger
             writeThread.IsBackground = true;
             writeThread.Start();
         }
-        public static void Start(IApplicationBuilder _appBuilder)
+        public static void Start(IApplicationBuilder applicationBuilder)
         {
-            appBuilder = _appBuilder;
+            appBuilder = applicationBuilder;
         }
         /// <summary>
         /// 异步记录程序日志

@@ -1,4 +1,6 @@
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
+using System.Web;
 
 namespace TelriDor.VelraLia
 {

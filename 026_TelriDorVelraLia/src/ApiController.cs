@@ -71,6 +71,10 @@ namespace TelriDor.VelraLia
             // The method descriptor must be set on the parameter before the invoker runs, because
             // the invoker reads it from there.
             apiParameter.MethodDescriptor = _parser.Parse(apiParameter);
+            if (apiParameter.ValidationResult.IsFailed())
+            {
+                return new ExecuteResult(apiParameter.ValidationResult.Code, apiParameter.ValidationResult.Message);
+            }
             var result = _invoker.Invoke(apiParameter);
             // OnInvoked sees the result but cannot stop it from being returned.
             _interceptor.OnInvoked(result);

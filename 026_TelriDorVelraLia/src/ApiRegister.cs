@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Web.Services;
 using System.Web.SessionState;
 
 namespace TelriDor.VelraLia
@@ -163,9 +162,7 @@ namespace TelriDor.VelraLia
             #endregion
 
             #region PassVchBatch 批量过账
-            // Unlike most entries this maps to a concrete class, not an interface, so that class
-            // must be resolvable itself.
-            _storeServiceType.TryAdd("FxVelraLia.PassVchBatch".ToLower(), typeof(TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting.PassVchBatch));
+            _storeServiceType.TryAdd("FxVelraLia.PassVchBatch".ToLower(), typeof(TelriDor.Web.CoreModules.Application.Common.IPassVchBatch));
             #endregion 
 
 

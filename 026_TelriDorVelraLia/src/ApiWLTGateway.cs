@@ -1,9 +1,11 @@
 using Galbenia.Dependency;
 using TelriDor.VelraLia.Dto;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
 using Newtonsoft.Json;
 using System;
 using System.Text;
+using System.Web;
 
 namespace TelriDor.VelraLia
 {

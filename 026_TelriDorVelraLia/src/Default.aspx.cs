@@ -1,6 +1,4 @@
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 
 namespace TelriDor.VelraLia
 {

@@ -6,7 +6,7 @@ using System.Net;
 using System.Text;
 using System.Web;
 using Galbenia.Dependency;
-using Galbenia.Web.Dto;
+using Galbenia.Web.Script.Controllers;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.PushMessageSDK;

@@ -11,6 +11,11 @@ public static class App
     /// <summary>
     /// name 不为空时按名称取 IocManager 中注册的服务
     /// </summary>
+    public static T Resolve<T>()
+    {
+        return GetServiceDefault<T>();
+    }
+
     public static T GetServiceDefault<T>(string name = null)
     {
         var ioc = IocManager.Instance;

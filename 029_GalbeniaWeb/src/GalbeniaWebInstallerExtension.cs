@@ -19,6 +19,7 @@ namespace Galbenia.Web
             ioc.RegisterIfNot<IPlugInModuleManager, PlugInModuleManager>(DependencyLifeStyle.Singleton);
             ioc.RegisterIfNot<Galbenia.AutoMappers.ICreateMapper, Galbenia.AutoMappers.CreateMapper>(DependencyLifeStyle.Singleton);
             ioc.RegisterIfNot<Galbenia.AutoMappers.IGalbeniaObjectMapper, Galbenia.AutoMappers.GalbeniaObjectMapper>(DependencyLifeStyle.Singleton);
+            ioc.RegisterIfNot<Galbenia.AutoMappers.ILoadAssemblyMapper, Galbenia.AutoMappers.LoadAssemblyMapper>(DependencyLifeStyle.Singleton);
             if (!ioc.IsRegistered<Galbenia.Web.Extensions.Logging.IClientSpeedLogger>())
             {
                 ioc.InstallGalbeniaWebExtensions();

@@ -3,17 +3,12 @@ using System;
 using System.IO;
 using System.Linq;
 using JalviTec.ORM;
-using JalviTec.ORM.Filters;
 using TelriDor.Web.FrameWorks.Utils;
 using TelriDor.Web.Core;
 using TelriDor.Web.FrameWorks.ControlsEx;
-using TelriDor.Web.FrameWorks.Threading;
-using TelriDor.Web.FrameWorks.SignalR;
 using System.Threading.Tasks;
 using System.Threading;
-using TelriDor.Web.CommonModules.BillReviewCenter;
 using TelriDor.Web.Api;
-using TelriDor.Web.BaseModules.User;
 using TelriDor.Web.FrameWorks.Caching.Redis;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.Logger;
@@ -21,8 +16,11 @@ using JalviTec.DogClient;
 using TelriDor.ConfigOptions;
 using TelriDor.DbConnection;
 using Castle.Core;
-using Carpa;
 using Galbenia.Web.Script;
+using Galbenia.Dependency;
+using Galbenia.Web.Script.UI;
+using TelriDor.Web.FrameWorks.Threading;
+using TelriDor.Web.FrameWorks.SignalR;
 using Castle.MicroKernel.SubSystems.Configuration;
 using Galbenia.Web.Extensions.Middleware;
 using Galbenia.Web;
@@ -30,23 +28,14 @@ using Castle.MicroKernel.Lifestyle;
 using Galbenia.Web.Ajax;
 using System.Reflection;
 using Microsoft.Extensions.Hosting;
-using static TelriDor.Web.FrameWorks.Plugin.PlugInEntity;
 using IocInstance = TelriDor.Web.FrameWorks.IocInstance;
-using TelriDor.Web.CommonModules.SequenceNo;
 using Microsoft.Extensions.Options;
 using Galbenia.Web.Options;
-using TelriDor.Web.FrameWorks.ConverterResult;
-using Carpa.Config;
 using TelriDor.Web.Core.Plugin;
 using TelriDor.Web.Core.Config;
 using TelriDor.PushMessageSDK;
-using Carpa.Core;
 using TelriDor.Web.Authorizations;
 using Galbenia.Web.Sessions;
-using TelriDor.Web.HealthChecks;
-using TelriDor.Web.Redis;
-using Carpa.Runtime.Options;
-using Galbenia.Web.Sessions.Options;
 using Castle.MicroKernel.Registration;
 using TelriDor.Web.BillPublicService;
 using Microsoft.Extensions.DependencyInjection;
@@ -57,8 +46,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Logging;
-using Carpa.Dependency;
-using TelriDor.Web.FrameWorks.Core.Dependency;
 
 namespace TelriDor.Web
 {
@@ -74,7 +61,7 @@ namespace TelriDor.Web
                 builder.S3ApplicationBuilder();
                 builder.Services.AddConfigurableOptions<AppInfoOptions>();
                 // 载入Carpa运行参数
-                System.CarpaConfiguration.Install.ReLoadArgs("User", isPersist: true);
+                System.GalbeniaConfiguration.Install.ReLoadArgs("User", true);
                 builder.Services.AddSingleton<ISessionOnlineActiveFactory, SessionOnlineActiveFactory>();
             }, (builder, app) =>
             {
@@ -163,7 +150,7 @@ namespace TelriDor.Web
                 Galbenia.Web.Script.Settings.DbPagerDataSourceDefaultUseMemorySort = true;
                 Galbenia.Web.Script.Settings.DefaultEnableStep = false;
                 Galbenia.Web.Script.Settings.EnableSaveMDIPageLocation = false;
-                Galbenia.Web.Script.Settings.LogModuleConnectionString = ConnectionUtils.GetConnectionStringForLog(connectionString: string.Empty);
+                Galbenia.Web.Script.Settings.LogModuleConnectionString = ConnectionUtils.GetConnectionStringForLog(dbName: string.Empty);
 
                 PushMessageSDKConfig.RegisterImp(new TelriDorPushMessageLoad());
 
@@ -286,7 +273,7 @@ namespace TelriDor.Web
         /// <param name="builder"></param>
         private static void S3ApplicationBuilder(this WebApplicationBuilder builder)
         {
-            Galbenia.Web.ApplicationConfig.CarpaConfig.InitConfig();
+            Galbenia.Web.ApplicationConfig.GalbeniaConfig.InitConfig();
             //webconfig初始化
             InitWebConfig();
             // The default limit is 15 MB, which is 15 × 1024 × 1024 = 15,728,640 bytes.

@@ -13,7 +13,6 @@ using TelriDor.Web.BillPublicService.Costing;
 using TelriDor.Web.Config;
 using TelriDor.Web.Caches;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.Clients;
 using TelriDor.Web.Core.Language;
 using TelriDor.Web.Core.PictureManager;
 using TelriDor.Web.CoreModules.UI;
@@ -28,19 +27,11 @@ using TelriDor.Web.PictureManagerConfig;
 using TelriDor.Web.ReportModules;
 using Galbenia.Language;
 using System;
-using GartaDor.SDK.Common.Tools;
-using TelriDor.DbConnection.Tenants;
-using TelriDor.DbConnection.UserDbContexts;
-using TelriDor.Domain.Sessions;
 using TelriDor.Web.Api;
 using TelriDor.Web.BasicConfigModules;
-using TelriDor.Web.Db.DataChangeLogConfiguration;
 using TelriDor.Web.FrameWorks.HangFire;
-using TelriDor.Web.FrameWorks.Watches;
 using TelriDor.Web.Manufacture;
-using TelriDor.Web.Models.Versions;
 using TelriDor.Web.OpManage;
-using TelriDor.Web.Temp;
 using TelriDor.Web.VipModules.UI;
 
 namespace TelriDor.Web

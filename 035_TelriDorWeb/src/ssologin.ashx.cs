@@ -16,6 +16,16 @@ namespace TelriDor.Web
 {
     public class ssologin : IHttpHandler,IRequiresSessionState
     {
+        public static readonly ssologin Instance = new ssologin();
+
+        /// <summary>
+        /// 程序映射的 /ssologin.ashx 请求
+        /// </summary>
+        public void DoPostRequest(Microsoft.AspNetCore.Http.HttpContext context)
+        {
+            ProcessRequest(context);
+        }
+
         /// <summary>
         /// 登陆页的地址
         /// </summary>

@@ -1,4 +1,3 @@
-using TelriDor.Config;
 
 namespace TelriDor.Web.Api
 {

@@ -3,6 +3,7 @@ using System.Text;
 using System.Web;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.Exceptions;
 using Newtonsoft.Json;

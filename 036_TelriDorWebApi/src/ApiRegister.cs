@@ -70,7 +70,7 @@ namespace TelriDor.Web.Api
             _storeServiceType.TryAdd("FxApi.CashExpenseBill".ToLower(), typeof(CashExpenseBillAppService));
             _storeServiceType.TryAdd("FxApi.ExpenseBill".ToLower(), typeof(ExpenseBillAppService));
             _storeServiceType.TryAdd("FxApi.InComeBill".ToLower(), typeof(InComeBillAppService));
-            _storeServiceType.TryAdd("FxApi.PassVchBatch".ToLower(), typeof(PassVchBatch));
+            _storeServiceType.TryAdd("FxApi.PassVchBatch".ToLower(), typeof(TelriDor.Web.CoreModules.Application.Common.IPassVchBatch));
             _storeServiceType.TryAdd("FxApi.Etype".ToLower(), typeof(IETypeAppService));
             _storeServiceType.TryAdd("FxApi.Dtype".ToLower(), typeof(IDepartmentAppService));
             _storeServiceType.TryAdd("FxApi.SelfMadeMaterialBill".ToLower(), typeof(SelfMadeMaterialAppService));

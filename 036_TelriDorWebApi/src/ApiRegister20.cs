@@ -65,10 +65,12 @@ namespace TelriDor.Web.Api
 
             //3.1购销存单据
             //3.1.1 销售订单
-            bootstrapper.AddApi<Invoker.Bill.SaleOrderBillInvoker>("FxApi.SaleOrderBill");
+            // waits for its invoker, which no part holds in this version (026 has one of the older shape)
+            //bootstrapper.AddApi<Invoker.Bill.SaleOrderBillInvoker>("FxApi.SaleOrderBill");
 
             //3.1.2 销售出库单
-            bootstrapper.AddApi<Invoker.Bill.SaleBillInvoker>("FxApi.SaleBill");
+            // waits for its invoker, which no part holds in this version (026 has one of the older shape)
+            //bootstrapper.AddApi<Invoker.Bill.SaleBillInvoker>("FxApi.SaleBill");
 
             //3.1.3 销售退货单
             bootstrapper.AddApi<Invoker.Bill.SaleBackBillInvoker>("FxApi.SaleBackBill");

@@ -1,5 +1,7 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
+using Galbenia.Web.Script.Controllers;
+using System.Web;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.Exceptions;
 using Newtonsoft.Json;

@@ -1732,5 +1732,15 @@ namespace TelriDor.Web.Models
         深淘退货单 = 4302,
         零售开票单 = 4303,
         商品兑换单 = 4304,
+        // numbers not shown by the project: the kinds the API picks a bill code's warehouse by, and its buy bill's period orders (QQD)
+        OM_DirectSale = 4650,
+        Purchase_Direct = 4651,
+        CostAdjust = 4652,
+        OtherStockAdjust = 4653,
+        投入生产 = 4654,
+        接收完成品 = 4655,
+        Manufacture_Finished = 4656,
+        Subctr = 4657,
+        QQD = 4658,
     }
 }

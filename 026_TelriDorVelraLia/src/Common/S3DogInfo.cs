@@ -1,6 +1,5 @@
 using System;
 using Galbenia.Dependency;
-using Galbenia.Security;
 using Galbenia.Web.Script;
 using GartaDor.SDK;
 using GartaDor.SDK.DogModules;
@@ -151,7 +150,7 @@ namespace TelriDor.VelraLia.Common
             S3WLTDogInfo dogInfo = new S3WLTDogInfo();
 
 
-            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 IHashObject hashDogInfo = new DogModulsSecurity(new SeriesSecurityConfiguation_WLT(ConnectionUtils.GetConnectionString(ZTDBName), int.Parse(LoginID), CompanyID)).WLT_DogInfo();
                 if (hashDogInfo != null)

@@ -39,7 +39,7 @@ namespace TelriDor.VelraLia.Dto
             public string Token { get; set; } = "";//token码
             public string Date { get; set; }//时间
             public string ZTCode { get; set; } = "";//站台代码
-            public object ReqData { get; set; }//资源
+            public dynamic ReqData { get; set; }//资源
         }
         public S3PostParm s3PostParm;
 

@@ -151,7 +151,7 @@ namespace TelriDor.VelraLia.IntiDB
         /// </summary>
         private static void InitData(string DBName, Assembly Asmb, string strName)
         {
-            using (IDbContext db = Manger.Resolve<IDbContextFactory>().CreateDbContext(DBName))
+            using (IDbContext db = Manger.Resolve<IDbContextFactory>().CreateString(DBName))
             {
                 try
                 {

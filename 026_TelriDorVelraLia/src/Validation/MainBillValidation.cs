@@ -1,10 +1,7 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Transaction;
-using TelriDor.VelraLia.Application.Post;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Validation.WltApiValidator;
 using System;
 using System.Data;
 using System.Linq;
@@ -35,7 +32,7 @@ namespace TelriDor.VelraLia.Validation
                 string EditBillNumberId = parameter.s3PostParm.ReqData.BillHeadData.EditBillNumberID;
                 string BillType = parameter.s3PostParm.ReqData.BillHeadData.BillType;
                 IDbContextFactory dbContextFactory = Manger.Resolve<IDbContextFactory>();
-                using (var db = dbContextFactory.CreateDbContext(DBName))
+                using (var db = dbContextFactory.CreateString(DBName))
                 {
                     string sql = "SELECT TOP 1 TypeValues FROM dbo.Belrator_Sysdata WHERE TypeName ='BillExplainAutoGenerate' AND Deleted ='0'";
                     var dr = db.SelectFirstRow(sql);

@@ -61,13 +61,9 @@ namespace Galbenia.Web.Ajax
                 pagePath = pagePath.Substring(0, pagePath.Length - 5);
             }
             string[] parts = pagePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-            string assemblyName = parts.Length > 1 ? GalbeniaWebSection.ApplicationSettings.PathMap[parts[0]] as string : null;
-            if (assemblyName == null)
-            {
-                throw new InvalidOperationException(string.Format("找不到地址 {0} 对应的程序集，请在 PathMap 中注册路径名", pagePath));
-            }
-            string typeName = assemblyName + "." + string.Join(".", parts.Skip(1));
-            Type type = ResourceUtils.GetAssembly(assemblyName)?.GetType(typeName, false, true);
+            var page = new PageInfo(pagePath);
+            string typeName = page.ControllerName;
+            Type type = ResourceUtils.GetAssembly(page.AssemblyName)?.GetType(typeName, false, true);
             if (type == null)
             {
                 throw new InvalidOperationException(string.Format("找不到类 {0}", typeName));

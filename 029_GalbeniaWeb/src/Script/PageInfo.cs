@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Galbenia.Web.Utils;
 using System.Reflection;
 using Galbenia.Web.Common;
 using Galbenia.Web.Configuration;
@@ -20,16 +21,18 @@ namespace Galbenia.Web.Script
             if (gspx >= 0)
                 pagePath = pagePath.Substring(0, gspx);
             string[] parts = pagePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-            // A page at the root belongs to the program's own assembly.
+            // A page at the root, or under a folder PathMap doesn't name, belongs to the program's own assembly.
             if (parts.Length > 1)
                 this.AssemblyName = GalbeniaWebSection.ApplicationSettings.PathMap[parts[0]] as string;
-            else if (parts.Length == 1)
+            bool mapped = this.AssemblyName != null;
+            if (!mapped && parts.Length > 0)
                 this.AssemblyName = Assembly.GetEntryAssembly()?.GetName().Name;
             if (this.AssemblyName == null)
                 throw new InvalidOperationException(string.Format("找不到地址 {0} 对应的程序集，请在 PathMap 中注册路径名", path));
-            string[] pageParts = parts.Length > 1 ? parts.Skip(1).ToArray() : parts;
+            string[] pageParts = mapped ? parts.Skip(1).ToArray() : parts;
             this.PageName = string.Join("/", pageParts) + ".gspx";
             this.ControllerName = this.AssemblyName + "." + string.Join(".", pageParts);
+            this.AssemblyName = ResourceUtils.AssemblyOf(this.ControllerName, this.AssemblyName);
         }
 
         public string AssemblyName { get; private set; }

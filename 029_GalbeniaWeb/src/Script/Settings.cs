@@ -79,6 +79,10 @@ namespace Galbenia.Web.Script
         public static bool AddP3PHeader { get; set; }
         public static string CustomHelpHTML { get; set; } = string.Empty;
         public static string LoginPageURL { get; set; } = "Login.gspx";
+        /// <summary>
+        /// 日志库连接串（日志队列写入的库）
+        /// </summary>
+        public static string LogModuleConnectionString { get => Common.LogQueue.ConnectionString; set => Common.LogQueue.ConnectionString = value; }
         public static string EditFilterChars { get; set; } = string.Empty;
         public static string ClientWidthContextName { get; set; } = "ClientWidth";
         public static string ClientHeightContextName { get; set; } = "ClientHeight";

@@ -17,6 +17,17 @@ namespace Galbenia.Web.Utils
         /// <summary>
         /// 按名称取程序集：已载入的，能按名称载入的，或程序目录下 名称.dll
         /// </summary>
+        /// <summary>
+        /// The assembly that holds a page's class: the one the path names, else the loaded one that holds
+        /// it (the ERP's parts are built into one library, so a part's path names its namespace)
+        /// </summary>
+        public static string AssemblyOf(string typeName, string assemblyName)
+        {
+            if (GetAssembly(assemblyName)?.GetType(typeName, false, true) != null) return assemblyName;
+            var holder = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => !a.IsDynamic && a.GetType(typeName, false, true) != null);
+            return holder?.GetName().Name ?? assemblyName;
+        }
+
         public static Assembly GetAssembly(string assemblyName)
         {
             var loaded = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => string.Equals(a.GetName().Name, assemblyName, StringComparison.OrdinalIgnoreCase));

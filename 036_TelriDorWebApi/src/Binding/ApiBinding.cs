@@ -25,7 +25,7 @@ namespace TelriDor.Web.Api.Binding
             }
 
 
-            using (DbContext dbContext = IocInstance.Resolve<IDbContextFactory>().CreateFxMaster())
+            using (IDbContext dbContext = IocInstance.Resolve<IDbContextFactory>().CreateFxMaster())
             {
                 try
                 {
@@ -76,7 +76,7 @@ namespace TelriDor.Web.Api.Binding
 
                     string json = jsonRObject.ToString(Newtonsoft.Json.Formatting.None);
                     dbContext.Commit();
-                    return new ExecuteResult(ApiCode.Success, "绑定接口成功！", aesKey, apiParameter, json);
+                    return new ExecuteResult(ApiCode.SUCCESS, "绑定接口成功！", aesKey, apiParameter, json);
                 }
                 catch (Exception)
                 {

@@ -9,7 +9,6 @@ using System.Security.Cryptography;
 using Galbenia.Logging;
 using JalviTec.Standard.Encrypt.md5;
 using Newtonsoft.Json;
-using TelriDor.Web.Security;
 
 namespace TelriDor.Web.Api.Binding
 {

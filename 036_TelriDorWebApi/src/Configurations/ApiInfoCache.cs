@@ -1,4 +1,4 @@
-using Galbenia.Web.Api;
+using TelriDor.Web.Api.Dto;
 using TelriDor.DbConnection;
 using System;
 using System.Collections.Concurrent;

@@ -35,5 +35,7 @@ namespace TelriDor.Web.Api.Descriptor
             this.Attributes = method.Attributes;
             this.Parameters = method.Parameters;
         }
+
+        public ServiceCode ServiceCode { set; get; }
     }
 }

@@ -14,5 +14,14 @@ namespace TelriDor.Web.Api.Descriptor
         public LifeStyle LifeStyle { set; get; }
 
         public Type ServiceType { set; get; }
+
+        public ServiceCode ServiceCode { set; get; }
+
+        public ServiceDescriptor(Type serviceType, ServiceCode serviceCode, LifeStyle life = LifeStyle.Singleton)
+        {
+            this.ServiceType = serviceType;
+            this.ServiceCode = serviceCode;
+            this.LifeStyle = life;
+        }
     }
 }

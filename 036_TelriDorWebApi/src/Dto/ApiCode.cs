@@ -124,6 +124,30 @@ namespace TelriDor.Web.Api.Dto
         /// </summary>
         AESKey_Error = -105,
 
+        // numbers not shown by the project
+        ERROR = 4700,
+        FXAPI0001 = 4701,
+        FXAPI0003 = 4702,
+        FXAPI0005 = 4703,
+        FXAPI0006 = 4704,
+        FXAPI0008 = 4705,
+        FXAPI0009 = 4706,
+        FXAPI0010 = 4707,
+        FXAPI0016 = 4708,
+        FXAPI0017 = 4709,
+        FXAPI0018 = 4710,
+        FXAPI0019 = 4711,
+        FXAPI0020 = 4712,
+        FXAPI0022 = 4713,
+        FXAPI0024 = 4714,
+        FXAPI0101 = 4715,
+        FXAPI0102 = 4716,
+        FXAPI0105 = 4717,
+        FXAPI1004 = 4718,
+        FXAPIX000 = 4719,
+        FXIVK0000 = 4720,
+        TOKEN_ISSUE_FAIL = 4721,
+
     }
 
 }

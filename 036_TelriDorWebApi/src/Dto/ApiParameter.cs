@@ -1,5 +1,6 @@
 using TelriDor.Web.Api.Exceptions;
 using TelriDor.Web.Api.Validation;
+using TelriDor.Web.Api.Descriptor;
 using System;
 using System.Collections.Specialized;
 using System.Web;
@@ -111,6 +112,30 @@ namespace TelriDor.Web.Api.Dto
         public ValidationResult ValidationResult { get; set; }
 
         /// <summary>
+        /// 调用的方法全名，同MethodName
+        /// </summary>
+        public string MethodPath => MethodName;
+
+        public string AppId => AppID;
+
+        /// <summary>
+        /// 请求传入的应用程序密钥，同AppKey
+        /// </summary>
+        public string AppSecret => AppKey;
+
+        /// <summary>
+        /// 解析后的调用方法
+        /// </summary>
+        public ApiMethodDescriptor MethodDescriptor { get; set; }
+
+        public string CompanyName { get; set; }
+
+        /// <summary>
+        /// 账套名称
+        /// </summary>
+        public string AccountName { get; set; }
+
+        /// <summary>
         /// Every field is read from the posted form, except ContentType and MethodType, which come
         /// from the request itself.
         /// </summary>
@@ -145,6 +170,8 @@ namespace TelriDor.Web.Api.Dto
             MethodType = request.HttpMethod;
             Token = form["token"];
             AESKey = form["aeskey"];
+            CompanyName = form["companyname"];
+            AccountName = form["accountname"];
 
             // A missing userid gives 0. A non-numeric value throws FormatException.
             UserId = Convert.ToInt32(form["userid"]);

@@ -1,5 +1,4 @@
 using System;
-using TelriDor.ExtHandler;
 using Newtonsoft.Json;
 
 namespace TelriDor.Web.Api.Dto

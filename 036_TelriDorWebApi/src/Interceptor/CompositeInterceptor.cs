@@ -46,7 +46,7 @@ namespace TelriDor.Web.Api.Interceptor
             }
         }
 
-        public void OnInvoked(ExecuteResult executeResule)
+        public void OnInvoked(ApiResultInfo executeResule)
         {
             if (_interceptors != null)
             {

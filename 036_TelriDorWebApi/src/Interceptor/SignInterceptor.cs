@@ -23,8 +23,9 @@ namespace TelriDor.Web.Api.Interceptor
 
         }
 
-        public void OnInvoked(ExecuteResult result)
+        public void OnInvoked(ApiResultInfo resultInfo)
         {
+            var result = resultInfo as ExecuteResult;
             if (result == null || result.Result == null)
             {
                 return;

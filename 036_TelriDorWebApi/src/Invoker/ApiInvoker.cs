@@ -151,7 +151,7 @@ namespace TelriDor.Web.Api.Invoker
                     //销售出库单
                     ret = new SaleBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.SALE).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.SALE_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.SaleBackBill:
                     //销售退货单
@@ -167,50 +167,50 @@ namespace TelriDor.Web.Api.Invoker
                 case ServiceCode.RetailBill:
                     ret = new RetailBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.Retail).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.RETAILSALE_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.BuyOrderBill:
                     // BuyOrder, Buy and BuyBack share a single handler and are told apart only by
                     // the BillType argument.
                     ret = new BuyBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.BuyOrder).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.BUYORDER_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.BuyBill:
                     ret = new BuyBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.BUY).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.BUY_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.BuyBackBill:
                     ret = new BuyBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.BuyBack).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.BUYBACK_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.AllotBill:
                     ret = new AllotBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.Allot).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.ALLOT_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.AllotPriceBill:
                     ret = new AllotPriceBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.AllotPrice).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.PRICE_ALLOT_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.OtherOutBill:
                     ret = new OtherOutBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.OtherOut).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.OTHEROUTBILL_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.OtherInBill:
-                    // OtherIn is routed to AllotBillInvoker with BillType.OtherIn.
+                    // OtherIn is routed to AllotBillInvoker with BillType.OTHERINBILLL_VCHTYPE.
                     ret = new AllotBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.OtherIn).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.OTHERINBILLL_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.StockCheckBill:
                     ret = new StockCheckBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.StockCheck).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.StockCheck_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.GatheringBill:
                     ret = new GatheringBillInvoker(apiParam.MethodDescriptor.ServiceType,
@@ -220,22 +220,22 @@ namespace TelriDor.Web.Api.Invoker
                 case ServiceCode.PaymentBill:
                     ret = new PaymentBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.PayttenBill).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.PAYMENT_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.PreSettleBill:
                     ret = new PreSettleBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.PreSettle).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.PREGATHER_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.PreSettlePayBill:
                     ret = new PreSettlePayBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.PreSettlePay).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.PREPAY_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.CashExpenseBill:
                     ret = new CashExpenseBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.CashExpense).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.CASH_EXPENSE_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.ExpenseBill:
                     ret = new ExpenseBillInvoker(apiParam.MethodDescriptor.ServiceType,
@@ -245,7 +245,7 @@ namespace TelriDor.Web.Api.Invoker
                 case ServiceCode.InComeBill:
                     ret = new InComeBillInvoker(apiParam.MethodDescriptor.ServiceType,
                         apiParam.MethodDescriptor.Method.Name,
-                        apiParam.MethodDescriptor.ParameterValues, BillType.InCome).Invoke();
+                        apiParam.MethodDescriptor.ParameterValues, BillType.OTHER_INCOME_VCHTYPE).Invoke();
                     break;
                 case ServiceCode.PassVchBatch:
                     ret = new PassVchBatchInvoker(apiParam.MethodDescriptor.ServiceType,

@@ -1,7 +1,6 @@
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.Web.Api.Abs;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.NumericCalculator;
@@ -9,7 +8,6 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Currency;
-using TelriDor.Web.Models.Sp;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

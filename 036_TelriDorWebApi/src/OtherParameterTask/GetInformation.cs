@@ -314,11 +314,11 @@ namespace TelriDor.Web.Api.OtherParameterTask
                 // Outbound types are numbered by the issuing warehouse, inbound types by the
                 // receiving one, and all others by KFullName. The two lists share no type; if one
                 // were added to both, the second test would win.
-                if (bill.BillType == BillType.OM_DirectSale || bill.BillType == BillType.Purchase_Direct || bill.BillType == BillType.MoveStock || bill.BillType == BillType.CostAdjust || bill.BillType == BillType.OtherStockAdjust || bill.BillType == BillType.投入生产)
+                if (bill.BillType == BillType.OM_DirectSale || bill.BillType == BillType.Purchase_Direct || bill.BillType == BillType.ALLOT_VCHTYPE || bill.BillType == BillType.CostAdjust || bill.BillType == BillType.OtherStockAdjust || bill.BillType == BillType.投入生产)
                 {
                     fullname = bill.KOutFullName;
                 }
-                if (bill.BillType == BillType.Purchase_ToStorage || bill.BillType == BillType.接收完成品 || bill.BillType == BillType.Manufacture_Finished || bill.BillType == BillType.Subctr)
+                if (bill.BillType == BillType.BUY_VCHTYPE || bill.BillType == BillType.接收完成品 || bill.BillType == BillType.Manufacture_Finished || bill.BillType == BillType.Subctr)
                 {
                     fullname = bill.KInFullName;
                 }
@@ -463,6 +463,36 @@ namespace TelriDor.Web.Api.OtherParameterTask
         }
         #endregion
         #endregion
+
+        /// <summary>
+        /// 商品该批次（批号、生产日期、有效期）的库存成本单价，没有该批次时为null
+        /// </summary>
+        public decimal? GetGoodsCostPrice(GoodsDetailInput input, IDbContext db)
+        {
+            var sqlparam = new SqlDbParameters();
+            sqlparam.Add("@PID", input.Pid);
+            sqlparam.Add("@KID", input.Kid);
+            sqlparam.Add("@CargoId", input.CargoId);
+            sqlparam.Add("@ItemId", input.ItemId);
+            sqlparam.Add("@GoodsNumber", input.GoodsNumber ?? "");
+            sqlparam.Add("@ProduceDate", input.ProduceDate ?? "");
+            sqlparam.Add("@ValidDate", input.ValidDate ?? "");
+            var row = db.SelectFirstRow(@"select top 1 CostPrice from Main_GoodsStocks_Qty
+                        WHERE PID = @PID AND KID = @KID AND CargoId = @CargoId AND ItemId = @ItemId
+                        AND ISNULL(GoodsNumber,'') = @GoodsNumber AND ISNULL(ProduceDate,'') = @ProduceDate AND ISNULL(ValidDate,'') = @ValidDate", sqlparam);
+            return row == null ? (decimal?)null : row.GetValue<decimal>("costprice");
+        }
+
+        /// <summary>
+        /// 商品的辅助单位（Bas_PType.FloatUID），没有商品时为0
+        /// </summary>
+        public int GetFolatUID(int PID, IDbContext db)
+        {
+            var sqlparam = new SqlDbParameters();
+            sqlparam.Add("@PID", PID);
+            var row = db.SelectFirstRow("select FloatUID from Bas_PType where PID = @PID", sqlparam);
+            return row == null ? 0 : row.GetValue<int>("floatuid");
+        }
     }
 
     #region 获取基础资料信息输入输出参数实体
@@ -545,6 +575,12 @@ namespace TelriDor.Web.Api.OtherParameterTask
         /// 成本核算方法
         /// </summary>
         public int CostingMethod { get; set; }
+        /// <summary>
+        /// 批号、生产日期、有效期（GetGoodsCostPrice 按批次取成本价）
+        /// </summary>
+        public string GoodsNumber { get; set; }
+        public string ProduceDate { get; set; }
+        public string ValidDate { get; set; }
     }
     #endregion
 

@@ -24,7 +24,7 @@ namespace TelriDor.Web.Api.OtherParameterTask
         /// 获取单据编号信息
         /// </summary>
         /// <returns></returns>
-        Models.Bill.BillBatchPassInfoDto GetBillInfo(int BillnumberID, Models.BillType BillType);
+        TelriDor.Web.Models.Bill.BillBatchPassInfoDto GetBillInfo(int BillnumberID, TelriDor.Web.Models.BillType BillType);
     }
 
 }

@@ -268,9 +268,9 @@ namespace TelriDor.Web.Core.Config
         /// <summary>
         /// An empty key runs every handler in insertion order; an unknown key does nothing.
         /// </summary>
-        private void InvokerAction(string key = "")
+        public void InvokerAction(string vk = "")
         {
-            if (string.IsNullOrEmpty(key))
+            if (string.IsNullOrEmpty(vk))
             {
                 foreach (var item in AppConfigEventHelper.EventDictionary)
                 {
@@ -278,7 +278,7 @@ namespace TelriDor.Web.Core.Config
                 }
                 return;
             }
-            if (AppConfigEventHelper.EventDictionary.TryGetValue(key,out Action action) && action != null)
+            if (AppConfigEventHelper.EventDictionary.TryGetValue(vk,out Action action) && action != null)
             {
                 action.Invoke();
             }

@@ -1,5 +1,3 @@
-using TelriDor.VelraLia.Models;
-using TelriDor.VelraLia.Tools;
 
 namespace TelriDor.VelraLia.Dto.Input
 {
@@ -37,5 +35,7 @@ namespace TelriDor.VelraLia.Dto.Input
         public string LoginID { get; set; }
 
         public string LoginName { get; set; }
+
+        public string ZTCode { get; set; }
     }
 }

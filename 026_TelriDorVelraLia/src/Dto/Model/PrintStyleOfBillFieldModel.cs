@@ -1,4 +1,3 @@
-using TelriDor.VelraLia.Dto.Model.BillAttribute;
 using System.Collections.Generic;
 
 namespace TelriDor.VelraLia.Dto.Model

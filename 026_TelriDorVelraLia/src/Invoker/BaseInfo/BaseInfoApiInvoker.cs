@@ -101,7 +101,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                         SeedName = "AddPTypeAutoCodeOfSeed";
                         break;
                 }
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     DataTable dt = db.QueryDataTable(SqlText, SqlParams);
                     if (dt.Rows.Count > 0)
@@ -134,7 +134,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
             {
                 IList<GetPTypeByBarCodeResModel> BodyList = new List<GetPTypeByBarCodeResModel>();
                 GetPTypeByBarCodeModel reqModel = JsonConvert.DeserializeObject<GetPTypeByBarCodeModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     var SqlParams = new SqlDbParameters();
                     SqlParams.Add("@EID", reqModel.LoginID);
@@ -175,7 +175,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
             };
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     SqlText = $@"SELECT bas.PID,bas.TypeID AS PTypeID,bas.ParID,bas_par.UserCode as ParCode,bas_par.FullName as ParName,bas.[Level],bas.UserCode AS PTypeCode,bas.FullName AS PTypeName,
                                         bas.Name,bas.PyCode,case when bas.IsService=0 then '1' else '2' end as PTypeType,bas.Standard,bas.Type,basas.ProducingArea AS Area,Cast( bas.deleted as int) AS IsStop,bas.CostingMethod,
@@ -380,7 +380,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
             }
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     var SqlText = $@"
                                         SELECT bbt.BID,bbt.typeId AS BTypeID,bbt.ParID,bas_par.UserCode as ParCode,bas_par.FullName as ParName,bbt.SonNum,bbt.Level,bbt.IsClient AS CustomerType,bbt.UserCode AS BTypeCode,bbt.FullName AS BTypeName,bbt.DenominateDID as DenominateBID,ISNULL(deal.UserCode,'') AS DenominateBTypeCode,ISNULL(deal.FullName,'') AS DenominateBTypeName,bbt.Name,bbt.PyCode,	
@@ -599,7 +599,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                 Listpu = new List<PTypeUnitEntity>();
                 Listpuass = new List<PTypeAssistUnitEntity>();
                 /*-----------------获参数-----------------*/
-                LoginUserInfo loginInfo = new LoginUserInfo
+                TelriDor.Web.LoginUserInfo loginInfo = new TelriDor.Web.LoginUserInfo
                 {
                     CompanyID = long.Parse(reqModel.CompanyID),
                     UserID = int.Parse(reqModel.LoginID),
@@ -629,7 +629,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                 };
                 List<PTypeDefaultStockEntity> Stocks = new List<PTypeDefaultStockEntity>();
                 /*-----------------操作日志-----------------*/
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     db.Execute(BaseLogSql, BaseLogParam);
                 }
@@ -813,7 +813,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
         {
             TB_Bas_Ptype Ptype = new TB_Bas_Ptype();
             StringBuilder SqlText = new StringBuilder();
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 SqlText.AppendLine(" SELECT a.PID AS ID,a.typeId,a.ParId,a.BID,a.PyCode,a.UserCode,a.FullName,a.Standard,a.Type,assit.ProducingArea, ");
                 SqlText.AppendLine("        a.IfUseEntryCode,a.IfUseGoodsNum,a.IsService,a.CostingMethod,assit.Comment,a.BaseUnitId,a.SaleUnitId, ");
@@ -878,7 +878,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
             {
                 info = "新增";
                 /*-----------------检查类别是否合法-----------------*/
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     try
                     {
@@ -902,7 +902,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                 List<ContactsDto> contactsDtos = new List<ContactsDto>();
                 ContactsDto item = null;
                 /*-----------------获参数-----------------*/
-                LoginUserInfo loginInfo = new LoginUserInfo
+                TelriDor.Web.LoginUserInfo loginInfo = new TelriDor.Web.LoginUserInfo
                 {
                     CompanyID = long.Parse(reqModel.CompanyID),
                     UserID = int.Parse(reqModel.LoginID),
@@ -927,7 +927,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                     Comment = reqModel.Comment//备注
                 };
                 string BaseLogSql = Bas_BaseInfoLog("BType", mType.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     db.Execute(BaseLogSql, BaseLogParam);
                 }
@@ -1058,7 +1058,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
         {
             string sql = "SELECT typeId,parid,[level],soncount,sonnum,UserCode,FullName,[Name],deleted,IsClient,SaleDiscount,BuyDiscount,PyCode,CID,PriceTrackEnable,EID,"
                         + "SalePriceType,BuyPriceType,CanNotModifyPrice,DenominateDID,IsCarrier,WithPic,ARAPExplain,ImportType,IsOutsourcing FROM dbo.Bas_BType WHERE BID =@bid ";
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 return db.QueryFirstOrDefault<TB_Bas_BType_Entity>(sql, new { bid });
             }
@@ -1075,7 +1075,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
             string sql = "SELECT BID,ArID,TelAndAddress,PostCode,TaxNumber,BankAndAcount,Comment,CreateDate,Tel1,Tel2,Tel3,Fax,WWW,Bank,BankName,Email,ARLimitTime,paymentLTime,cqdays,chkskmonthday,"
                         + "skmonthday,chkfkmonthday,fkmonthday,dzdays,dzwarningdays,ckarlimittime,ckpaymentltime,fkcqdays,fkdzdays,fkdzwarningdays,stopdate,ltbuyinsday,ltbuyorderday,ltbuyrtday,"
                         + "ltsaleoutsday,ltsaleorderday,ltsalertday,ConsigneeAddress,Consignee,ConsigneeTel,BackLimitDay,BackPercent FROM dbo.Bas_BType_Assist WHERE BID = @bid ";
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 return db.QueryFirstOrDefault<TB_Bas_BType_Assist_Entity>(sql, new { bid });
             }
@@ -1089,7 +1089,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
         /// <returns></returns>
         private TB_Bas_Btype_Credit_Entity GetBas_Btype_CreditById(int bid, string ZTDBName)
         {
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 return db.QueryFirstOrDefault<TB_Bas_Btype_Credit_Entity>("SELECT ID,BID,[SID],Credit FROM dbo.Bas_Btype_Credit b WHERE b.BID=@bid", new { bid });
             }
@@ -1174,7 +1174,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
 
             if (ImagesList.Count > 0)
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                 {
                     sql.AppendLine(" IF NOT EXISTS(SELECT 1 FROM sysobjects WHERE type='U' AND id=object_id('" + tempTable + "')) ");
                     sql.AppendLine(" BEGIN ");
@@ -1219,14 +1219,14 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                         sql.AppendLine(" --记录数据到临时表后，删除管家婆的图片信息 ");
                         sql.AppendLine(" DELETE FROM dbo.Bas_BType_Picture WHERE BID = @Id; ");
                     }
-                    using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                    using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                     {
                         db.Execute(sql.ToString(), new { Id = ID });
                     }
                 }
 
                 //图片信息
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                 {
                     byte[] imgBytes = null;
                     string tablename = "1";
@@ -1301,7 +1301,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                 sql.AppendLine(" BEGIN ");
                 sql.AppendLine(" DROP TABLE dbo." + tempTable + "; ");
                 sql.AppendLine(" END; ");
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                 {
                     db.Execute(sql.ToString());
                 }
@@ -1327,7 +1327,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                     RALVORIAMode = reqModel.RALVORIAMode,
                     Page = reqModel.Page
                 };
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     var SqlText = $@"
                                 SELECT WML.BillID,WML.LoginID UserID,E.UserCode,E.FullName UserName,CONVERT(VARCHAR(20),WML.SignTime,120) SignTime,
@@ -1425,7 +1425,7 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
             string[] PIDs = reqModel.PIDs.Split(',');
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(reqModel.ZTDBName))
                 {
                     for (int i = 0; i < PIDs.Length; i++)
                     {

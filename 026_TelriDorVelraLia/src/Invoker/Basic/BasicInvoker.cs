@@ -6,7 +6,6 @@ using JalviTec.ORM;
 using Galbenia;
 using TelriDor.DbConnection;
 using TelriDor.VelraLia.Dto.Enum.Basic;
-using TelriDor.VelraLia.Dto.Enum.Mall;
 using TelriDor.VelraLia.Dto.Model;
 using Galbenia.Web.Script;
 using System.Text;
@@ -16,7 +15,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Web;
 using System.Data.SqlClient;
-using TelriDor.VelraLia.Invoker.RALMEVEL.Domain;
+using TelriDor.VelraLia.Invoker.MainBill.Domain;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
@@ -80,12 +79,12 @@ namespace TelriDor.VelraLia.Invoker.Basic
         {
           
             string str = enumValue.ToString();
-            System.Reflection.FieldInfo field = enumValue.GetType().GetField(str);
-            object[] objs = field.GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);    //获取描述属性
+            global::System.Reflection.FieldInfo field = enumValue.GetType().GetField(str);
+            object[] objs = field.GetCustomAttributes(typeof(global::System.ComponentModel.DescriptionAttribute), false);    //获取描述属性
             // An enum member without a Description attribute falls back to its own name.
             if (objs.Length == 0)    //当描述属性没有时，直接返回名称
                 return str;
-            System.ComponentModel.DescriptionAttribute descriptionAttribute = (System.ComponentModel.DescriptionAttribute)objs[0];
+            global::System.ComponentModel.DescriptionAttribute descriptionAttribute = (global::System.ComponentModel.DescriptionAttribute)objs[0];
             return descriptionAttribute.Description;
 
         }
@@ -101,12 +100,12 @@ namespace TelriDor.VelraLia.Invoker.Basic
 
             // Only members that carry a Description attribute can match; a member's plain name is
             // never compared.
-            foreach (System.Reflection.FieldInfo field in typeof(T).GetFields())
+            foreach (global::System.Reflection.FieldInfo field in typeof(T).GetFields())
             {
-                object[] objs = field.GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false);    //获取描述属性
+                object[] objs = field.GetCustomAttributes(typeof(global::System.ComponentModel.DescriptionAttribute), false);    //获取描述属性
                 if (objs.Length != 0)
                 {
-                    System.ComponentModel.DescriptionAttribute descriptionAttribute = (System.ComponentModel.DescriptionAttribute)objs[0];
+                    global::System.ComponentModel.DescriptionAttribute descriptionAttribute = (global::System.ComponentModel.DescriptionAttribute)objs[0];
                     if (descriptionAttribute.Description == description)
                         return (T)field.GetValue(null);
                 }
@@ -327,7 +326,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
 
             int result;
             // LoginID and LimitID are passed as parameters, not formatted into the SQL text.
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 SqlDbParameters paras = new SqlDbParameters();
                 paras.Add("@LoginID", LoginID);
@@ -350,7 +349,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         public string GetSys_UserConfigDataByName(string DbName,string CfgName)
         {
             string value = string.Empty;
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(DbName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(DbName))
             {
                 // A missing ConfigName gives an empty string, not null.
                 var result = conn.SelectFirstRow("SELECT [Value] FROM dbo.Sys_Userconfig WHERE ConfigName=@ConfigName;", new { ConfigName = CfgName });
@@ -521,14 +520,14 @@ namespace TelriDor.VelraLia.Invoker.Basic
                 case "Bas_SType": //分支机构
                     sql = $"SELECT STUFF((SELECT ','+CAST(SID as varchar(100))  FROM  Bas_SType (NOLOCK)  WHERE typeId IN({inList}) for xml path('')),1,1,'') AS ID";
                     break;
-                case "Ralmevel_Sys_BillName": //单据类型
+                case "Wlt_Sys_BillName": //单据类型
                     // For bill names the filter column is BillType, not typeId.
                     sql = $"SELECT STUFF((SELECT ','+CAST(BillTypeID as varchar(100))  FROM  Ralmevel_Sys_BillName (NOLOCK)  WHERE BillType IN({inList}) for xml path('')),1,1,'') AS ID";
                     break;
                 default:
                     break;
             }
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 var result = conn.QueryDataTable(sql, paras);
                 if (result.Rows.Count > 0)
@@ -548,7 +547,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         {
             try
             {
-                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(DBName))
+                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(DBName))
                 {
                     var param = new
                     {
@@ -588,7 +587,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         {
             try
             {
-                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(DBName))
+                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(DBName))
                 {
                     var param = new
                     {
@@ -658,7 +657,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
             StockCargoModel model = new StockCargoModel();
             try
             {
-                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                 {
                     // Only the bin marked IsDefault = '1' for the warehouse is read. When none
                     // exists, the model comes back with its fields unset.
@@ -710,7 +709,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
                     default:
                         break;
                 }
-                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                 {
                     var result = conn.QueryDataTable(sql, paras);
                     if (result.Rows.Count > 0)
@@ -940,7 +939,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         public int GetBillFileCount(string ZTDBName, string BillNumberId, int BillTypeId)
         {
             int Count = 0;
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 // COUNT always returns a row, so 0 means the bill has no attachments.
                 var result = conn.SelectFirstRow("SELECT COUNT(1) AS filecount FROM dbo.Bill_AttachFiles WHERE BillNumberId =@BillNumberId AND BillType =@BillTypeId", new { BillNumberId, BillTypeId });
@@ -990,7 +989,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
             sqlPara.Add("@BillIndexType", BillIndexType);
             sqlPara.Add("@Comment", Comment);
 
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 // The stored procedure must return 1 to count as success; any other value yields
                 // false.
@@ -1012,7 +1011,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         /// <returns></returns>
         public decimal GetCostPrice(string ZTDBName, int PID, int KID, decimal Qty)
         {
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 var result = conn.Query("SELECT dbo.F_GetCostingPrice(@pid,@kid,@qty) AS costprice", new { pid = PID, kid = KID, qty = Qty });
                 var data = Enumerable.FirstOrDefault(result);
@@ -1037,7 +1036,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
                 StringBuilder sb = new StringBuilder();
                 sb.Append(" SELECT [Value] as costing FROM dbo.sys_userconfig WHERE ConfigName='costing'; ");
 
-                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                 {
                     var result = conn.SelectFirstRow(sb.ToString(), null);
                     if (result != null)
@@ -1068,7 +1067,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
                 StringBuilder sb = new StringBuilder();
                 sb.Append("  Select typevalues From Belrator_Sysdata where TypeName='UniqueIsUsed'; ");
 
-                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                 {
                     var result = conn.SelectFirstRow(sb.ToString(), null);
                     // The flag is on only when the stored text is exactly "是".
@@ -1094,7 +1093,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         /// <returns></returns>
         public int GetPTypeCostingMethod(string ZTDBName, int PID)
         {
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 SqlDbParameters paras = new SqlDbParameters();
                 paras.Add("@PID", PID);
@@ -1110,7 +1109,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         /// <returns></returns>
         public int SerialRelation(string ZTDBName)
         {
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
 
                 // 0 is passed as the value to fall back on.
@@ -1126,7 +1125,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         /// <returns></returns>
         public int GetPeriod(string ZTDBName, int SID)
         {
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 SqlDbParameters paras = new SqlDbParameters();
                 // The branch setting named 'Period' supplies the Ac_Period ID, and a missing value
@@ -1154,7 +1153,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         public void GetSerialRemarks(string ZTDBName, string serial, ref string Comment1, ref string Comment2)
         {
             DataTable sb = new DataTable();
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 // The DefSplit character is removed from the serial before lookup, so a serial
                 // containing it still matches the stored form.
@@ -1179,7 +1178,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         public DataTable GetBillindex(string ZTDBName, string Billnumberid, int billtype)
         {
             DataTable sb = new DataTable();
-            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 // Only these bill types are looked up; any other type returns an empty table.
                 if (billtype == 11 |

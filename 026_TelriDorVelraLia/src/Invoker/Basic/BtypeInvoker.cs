@@ -1,15 +1,12 @@
 namespace TelriDor.VelraLia.Invoker.Basic
 {
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using TelriDor.VelraLia.Dto;
     using TelriDor.Web.BasicConfigModules.Application.Services.Btype;
     using Galbenia.Dependency;
-    using TelriDor.Web.BasicConfigModules.Application.Dto.SupplierPayType;
-    using TelriDor.Web.BasicConfigModules.Application.Services.SupplierPayType;
     using TelriDor.Web.BasicConfigModules.Application.Dto.Btype;
-    using GalbeniaHelper.Serilog.Extensions.Logging;
-    using System.Data;
+    using global::System.Data;
     using TelriDor.DbConnection;
     using Newtonsoft.Json;
 
@@ -134,7 +131,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         /// <returns>TypeId</returns>
         private string GetBtypeIdById(int bid)
         {
-            using (DbContext db = Manger.Resolve<IDbContextFactory>().Create())
+            using (IDbContext db = Manger.Resolve<IDbContextFactory>().Create())
             {
                 var para = new SqlDbParameters();
                 para.Add("@bid", bid);

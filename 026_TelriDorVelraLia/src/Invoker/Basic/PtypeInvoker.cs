@@ -1,23 +1,18 @@
 namespace TelriDor.VelraLia.Invoker.Basic
 {
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using Galbenia.Dependency;
     using TelriDor.VelraLia.Dto;
-    using TelriDor.Web.BasicConfigModules.Application.Dto.CategoryT;
-    using TelriDor.Web.BasicConfigModules.Application.Services.CategoryT;
     using Newtonsoft.Json;
     using TelriDor.Web.BasicConfigModules.Domain.Model;
     using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
     using TelriDor.Web.BasicConfigModules.Application.Services.Ptype;
     using TelriDor.Web.BasicConfigModules.Application.Dto.Btype;
     using TelriDor.Web.BasicConfigModules.Application.Services.Btype;
-    using GalbeniaHelper.Serilog.Extensions.Logging;
-    using System.Data;
+    using global::System.Data;
     using TelriDor.DbConnection;
     using Galbenia.Web.Script;
-    using TelriDor.Web.BasicConfigModules.Application.Dto.SupplierPayType;
-    using TelriDor.Web.BasicConfigModules.Application.Services.SupplierPayType;
 
     /// <summary>
     /// 业务服务路器类-Basic-商品路由类
@@ -137,7 +132,7 @@ namespace TelriDor.VelraLia.Invoker.Basic
         /// <returns>TypeId</returns>
         private string GetPtypeIdById(int pid)
         {
-            using (DbContext db = Manger.Resolve<IDbContextFactory>().Create())
+            using (IDbContext db = Manger.Resolve<IDbContextFactory>().Create())
             {
                 var para = new SqlDbParameters();
                 para.Add("@pid", pid);

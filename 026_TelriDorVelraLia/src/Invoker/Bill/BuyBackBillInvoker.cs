@@ -58,9 +58,9 @@ namespace TelriDor.VelraLia.Invoker.Bill
                 var input = Param[0] as BuyBackBillInput;
                 input.ImportType = 1000;
                 // Zero and all negative ids are mapped to the single value -1.
-                if (input.BillNumberId <= 0)
+                if (input.BillNumberID <= 0)
                 {
-                    input.BillNumberId = -1;
+                    input.BillNumberID = -1;
                 }
                 var result = _billAppService.Save(input);
                 return new ExecuteResult(ApiCode.Success, "单据保存调用成功！", result);
@@ -82,9 +82,9 @@ namespace TelriDor.VelraLia.Invoker.Bill
                 var _billAppService = Manger.Resolve<IBuyBackBillAppService>();
                 var input = Param[0] as BuyBackBillInput;
                 input.ImportType = 1000;
-                if (input.BillNumberId <= 0)
+                if (input.BillNumberID <= 0)
                 {
-                    input.BillNumberId = -1;
+                    input.BillNumberID = -1;
                 }
                 var result = _billAppService.Pass(input);
 

@@ -70,9 +70,9 @@ namespace TelriDor.VelraLia.Invoker.Bill
                 // whatever the caller sent.
                 dto.ImportType = 1000;
                 // Any zero or negative number id is sent as -1, so 0 and -4 both become -1.
-                if (dto.BillNumberId <= 0)
+                if (dto.BillNumberID <= 0)
                 {
-                    dto.BillNumberId = -1;
+                    dto.BillNumberID = -1;
                 }
                 var data = service.Save(dto);
                 return new ExecuteResult(ApiCode.Success, "单据保存调用成功！", data);
@@ -98,9 +98,9 @@ namespace TelriDor.VelraLia.Invoker.Bill
                 var dto = Param[0] as OtherOutBillInput;
                 // Posting applies the same import type and number id rules as saving.
                 dto.ImportType = 1000;
-                if (dto.BillNumberId <= 0)
+                if (dto.BillNumberID <= 0)
                 {
-                    dto.BillNumberId = -1;
+                    dto.BillNumberID = -1;
                 }
                 var data = service.Pass(dto);
                 return new ExecuteResult(ApiCode.Success, "单据过账调用成功！", data);

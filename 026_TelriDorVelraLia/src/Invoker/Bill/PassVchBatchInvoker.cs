@@ -50,9 +50,7 @@ namespace TelriDor.VelraLia.Invoker.Bill
         {
             try
             {
-                // This service is created directly on every call rather than resolved from the
-                // container.
-                var service = new PassVchBatch();
+                var service = Manger.Resolve<TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>();
                 // A first parameter of another type reaches the service as null. The second
                 // argument is always 0 here.
                 var data = service.BatchPass(Param[0] as BillBatchPassInfoDto, 0);

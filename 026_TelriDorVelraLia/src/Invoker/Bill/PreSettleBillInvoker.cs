@@ -5,7 +5,6 @@ using TelriDor.Web.CoreModules.Application.Arap.PreSettleBill.Dtos;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Models;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Log;
 using System;
 
 namespace TelriDor.VelraLia.Invoker.Bill
@@ -18,7 +17,7 @@ namespace TelriDor.VelraLia.Invoker.Bill
         /// <summary>
         /// Arguments are only stored here; the operation named by methodName runs later in Invoke.
         /// </summary>
-        public PreSettleBillInvoker(System.Type serviceType, string methodName, object[] param, BillType billType) : base(serviceType, methodName, param, billType)
+        public PreSettleBillInvoker(global::System.Type serviceType, string methodName, object[] param, BillType billType) : base(serviceType, methodName, param, billType)
         { }
         public ExecuteResult Invoke()
         {

@@ -5,7 +5,6 @@ using TelriDor.Web.CoreModules.Application.Sale.RetailBill.Dtos;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Models;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Log;
 using System;
 
 namespace TelriDor.VelraLia.Invoker.Bill
@@ -15,7 +14,7 @@ namespace TelriDor.VelraLia.Invoker.Bill
     /// </summary>
     public class RetailBillInvoker : BillInvoker, IBillInvoker
     {
-        public RetailBillInvoker(System.Type serviceType, string methodName, object[] param, BillType billType) : base(serviceType, methodName, param, billType)
+        public RetailBillInvoker(global::System.Type serviceType, string methodName, object[] param, BillType billType) : base(serviceType, methodName, param, billType)
         { }
         public ExecuteResult Invoke()
         {

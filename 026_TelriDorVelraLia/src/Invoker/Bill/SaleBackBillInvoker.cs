@@ -5,7 +5,6 @@ using TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Models;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Log;
 using System;
 
 namespace TelriDor.VelraLia.Invoker.Bill
@@ -15,7 +14,7 @@ namespace TelriDor.VelraLia.Invoker.Bill
     /// </summary>
     public class SaleBackBillInvoker : BillInvoker, IBillInvoker
     {
-        public SaleBackBillInvoker(System.Type serviceType, string methodName, object[] param, BillType billType) : base(serviceType, methodName, param, billType)
+        public SaleBackBillInvoker(global::System.Type serviceType, string methodName, object[] param, BillType billType) : base(serviceType, methodName, param, billType)
         { }
         public ExecuteResult Invoke()
         {
@@ -51,10 +50,10 @@ namespace TelriDor.VelraLia.Invoker.Bill
                 param.ImportType = 1000;
                 // Ids of zero or less collapse to -1, so numbering comes from the bill code plus a
                 // sequence number.
-                if (param.BillNumberId <= 0)
+                if (param.BillNumberID <= 0)
                 {
                     //外部只需传递单据BillNumberId=-1，单据编码带入+序号
-                    param.BillNumberId = -1;
+                    param.BillNumberID = -1;
                 }
                 //保存（仅一条单据保存）
                 BillResultOutput bill = service.Save(param);
@@ -80,10 +79,10 @@ namespace TelriDor.VelraLia.Invoker.Bill
                 // The same normalisation runs before posting, so a posted bill is tagged exactly
                 // like a saved one.
                 param.ImportType = 1000;
-                if (param.BillNumberId <= 0)
+                if (param.BillNumberID <= 0)
                 {
                     //外部只需传递单据BillNumberId=-1，单据编码带入+序号
-                    param.BillNumberId = -1;
+                    param.BillNumberID = -1;
                 }
                 //过账（仅一条单据才过账）
                 BillResultOutput bill = service.Pass(param);

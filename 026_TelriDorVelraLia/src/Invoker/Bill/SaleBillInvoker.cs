@@ -5,7 +5,6 @@ using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Models;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Log;
 using System;
 
 namespace TelriDor.VelraLia.Invoker.Bill
@@ -15,7 +14,7 @@ namespace TelriDor.VelraLia.Invoker.Bill
     /// </summary>
     public class SaleBillInvoker : BillInvoker, IBillInvoker
     {
-        public SaleBillInvoker(System.Type serviceType, string methodName, object[] param, BillType billType) : base(serviceType, methodName, param, billType)
+        public SaleBillInvoker(global::System.Type serviceType, string methodName, object[] param, BillType billType) : base(serviceType, methodName, param, billType)
         { }
         public ExecuteResult Invoke()
         {

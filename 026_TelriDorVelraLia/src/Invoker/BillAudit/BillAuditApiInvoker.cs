@@ -1,6 +1,5 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Logging;
 using TelriDor.Web;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.Forms;
@@ -78,7 +77,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                 //默认查询0条数据
                 IList<GetAuditBillQtyResModel> res = new List<GetAuditBillQtyResModel>();
                 GetAuditBillQtyModel request = JsonConvert.DeserializeObject<GetAuditBillQtyModel>(Param.ToString());
-                using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(request.ZTDBName))
+                using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(request.ZTDBName))
                 {
                     SqlDbParameters parameters = new SqlDbParameters();
                     parameters.Add("@OperatorID", request.LoginID).Add("@BillType", "")
@@ -112,7 +111,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                 //默认查询0条数据
                 IList<GetAuditOrderBillResData> res = new List<GetAuditOrderBillResData>();
                 GetAuditBillReqData request = JsonConvert.DeserializeObject<GetAuditBillReqData>(Param.ToString());
-                using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(request.ZTDBName))
+                using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(request.ZTDBName))
                 {
                     SqlDbParameters parameters = new SqlDbParameters();
                     parameters.Add("@OperatorID", request.LoginID).Add("@QueryMode", request.QueryMode)
@@ -152,7 +151,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                 //默认查询0条数据
                 IList<GetAuditCommonBillResData> res = new List<GetAuditCommonBillResData>();
                 GetAuditBillReqData request = JsonConvert.DeserializeObject<GetAuditBillReqData>(Param.ToString());
-                using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(request.ZTDBName))
+                using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(request.ZTDBName))
                 {
                     SqlDbParameters parameters = new SqlDbParameters();
                     parameters.Add("@OperatorID", request.LoginID).Add("@QueryMode", request.QueryMode)
@@ -196,7 +195,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                     string message = "单据审核失败！";
                     request.BillTypeID= ((int)request.BillType).ToString();
                     //设置登录信息
-                    LoginUserInfo loginUserInfo = new LoginUserInfo
+                    TelriDor.Web.LoginUserInfo loginUserInfo = new TelriDor.Web.LoginUserInfo
                     {
                         CompanyID = long.Parse(request.CompanyID),
                         UserID = int.Parse(request.LoginID),
@@ -220,7 +219,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                     if (handleResult != null)
                     {
 
-                        if (handleResult.Type == MsgType.Handle)
+                        if (handleResult.Type == MsgType.Success)
                         {
                             code = ApiCode.Success;
                             message = string.Format("单据审核完成！审核结果：{0}", (model.AuditStatus == 1 ? "审核通过！" : "审核不通过！") + handleResult.Message);
@@ -258,7 +257,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                                         BillBatchPassInfoDto billInfo = new BillBatchPassInfoDto();
                                         List<BillBatchPassInfoDetail> billInfos = new List<BillBatchPassInfoDetail>();
                                         string msgAudit = "单据过账失败！";
-                                        using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(request.ZTDBName))
+                                        using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(request.ZTDBName))
                                         {
                                             SqlDbParameters parameters = new SqlDbParameters();
                                             parameters.Add("@OperatorID", request.LoginID).Add("@BillTypeID", request.BillTypeID)
@@ -287,11 +286,11 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                                         }
                                         billInfo.BillInfos = billInfos;
                                         //单据过账
-                                        var res = new PassVchBatch().BatchPass(billInfo, 0);
+                                        var res = Manger.Resolve<TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>().BatchPass(billInfo, 0);
                                         if (res.Result != null)
                                         {
                                             if (res.Result.State == BillHandleState.Success &&
-                                                res.Result.Type == MsgType.Handle && res.Result.MetaData == null)
+                                                res.Result.Type == MsgType.Success && res.Result.MetaData == null)
                                             {
                                                 code = ApiCode.Success;
                                                 msgAudit = res.Result.Message;
@@ -361,7 +360,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
         /// <returns></returns>
         public bool IsAuditPassed(string ZTDBName, BillAuditPageParam input)
         {
-            using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 string sql = "SELECT  IfAudit FROM Bill_Auditing WHERE BillNumberID=@BillNumberId AND BillType=@BillType AND IsDel=0";
                 SqlDbParameters parameters = new SqlDbParameters();
@@ -386,7 +385,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                     ApiCode code = ApiCode.Error;
                     string message = "单据反审核失败！";
                     //设置登录信息
-                    LoginUserInfo loginUserInfo = new LoginUserInfo
+                    TelriDor.Web.LoginUserInfo loginUserInfo = new TelriDor.Web.LoginUserInfo
                     {
                         CompanyID = long.Parse(request.CompanyID),
                         UserID = int.Parse(request.LoginID),
@@ -400,7 +399,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                     SessionManager.SetLoginInfo(loginUserInfo);
 
 
-                    int BillType = (int)request.BillType;
+                    int BillType = int.Parse(request.BillType);
 
                     BillAuditPageParam input = new BillAuditPageParam();
                     //审核实体赋值

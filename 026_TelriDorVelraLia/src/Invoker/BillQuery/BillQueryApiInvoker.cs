@@ -11,7 +11,6 @@ using TelriDor.DbConnection;
 
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Dto.Enum.Basic;
-using TelriDor.VelraLia.Dto.Enum.Base;
 using TelriDor.VelraLia.Dto.Input.BillQuery;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.VelraLia.Dto.Output.BillQuery;
@@ -130,7 +129,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             };
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getOrderCallListInputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getOrderCallListInputDto.ZTDBName))
                 {
                     var getOrderCallListOutputDto = db.Query<GetOrderCallListOutputDto>(
                         "Wlt_Web_GetOrderCallBillList",
@@ -168,7 +167,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getOrderCallBodyListInputDtos.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getOrderCallBodyListInputDtos.ZTDBName))
                 {
                     getOrderCallBodyListOutputDtos = db.Query<GetOrderCallBodyListOutputDto>(
                         "Wlt_Web_GetOrderCallBillBodyList",
@@ -242,7 +241,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             };
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getOrderBillListInputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getOrderBillListInputDto.ZTDBName))
                 {
                     var getOrderBillListOutputDto = db.Query<GetOrderBillListBackModel>(
                         "Wlt_Web_GetOrderBillList",
@@ -330,7 +329,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
                                                @PackWay=N'',@ArticlesNumber=N'',@OrderBy=N'',@MakerCode=N'',@MakerName=N'',
                                                @SearchValue=@SearchValue,@SortParam=@SortParam,@SortType=@SortType,@IfAudit=N'0,4,1,3,2,6',@FromBillType=@FromBillType
                                             ";
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getCommonBillListModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getCommonBillListModel.ZTDBName))
                 {
                     var getCommonBillListOutputDto = db.Query<GetCommonBillListBackModel>(
                         sql,
@@ -377,7 +376,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             try
             {
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getOrderBillHeadModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getOrderBillHeadModel.ZTDBName))
                 {
 
                     string sql = $@" exec Wlt_Web_GetOrderBillList @billnumberid=@BillNumberID,@TakeType=2,@BillType=@BillType";
@@ -448,7 +447,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
                 Sql2Builder.AppendLine(" LEFT JOIN DBO.Ac_Items B ON A.FeePayAID = B.AId  ");
                 Sql2Builder.AppendLine(" WHERE A.FeeAccountID = @FeeAccountID ");
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getCommonBillHeadOfPTypeModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getCommonBillHeadOfPTypeModel.ZTDBName))
                 {
                     var billTable = db.ExecuteProcedureEx("Wlt_Web_GetCommonBillList", param, commandType: CommandType.StoredProcedure);
                     if (billTable[0].Rows.Count > 0)
@@ -520,7 +519,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             };
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getCommonBillHeadOfMoneyModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getCommonBillHeadOfMoneyModel.ZTDBName))
                 {
                     var billTable = db.ExecuteProcedureEx("Wlt_Web_GetCommonBillList", param, commandType: CommandType.StoredProcedure);
                     if (billTable[0].Rows.Count > 0)
@@ -577,7 +576,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             try
             {
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getOrderBillBodyModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getOrderBillBodyModel.ZTDBName))
                 {
                     var billDetailTable = db.QueryDataTable("Wlt_Web_GetOrderBillList", param, commandType: CommandType.StoredProcedure);
                     if (billDetailTable.Rows.Count > 0)
@@ -619,7 +618,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             };
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getCommonBillBodyOfPTypeModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getCommonBillBodyOfPTypeModel.ZTDBName))
                 {
                     string sqlbilldetail = $@" exec Wlt_Web_GetCommonBillList @BillNumberID=@BillNumberID,@TakeType=3,@BillType=@BillType,@FromBillType=@FromBillType";
                     var sql1 = db.ExecuteScalar<string>(@"SELECT SerialDetailTable FROM dbo.Sys_BillName WHERE BillType = @BillType", new { BillType =(int)getCommonBillBodyOfPTypeModel.BillType });
@@ -783,7 +782,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             };
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getCommonBillBodyOfMoneyModel.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getCommonBillBodyOfMoneyModel.ZTDBName))
                 {
                     var billDetailTable = db.QueryDataTable("Wlt_Web_GetCommonBillList", param, commandType: CommandType.StoredProcedure);
                     if (billDetailTable.Rows.Count > 0)
@@ -826,7 +825,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
                 sql.AppendLine(" FROM dbo.Bill_AttachFiles af ");
                 sql.AppendLine(" WHERE af.BillNumberId =@BillNumberId AND af.BillType =@BillType ");
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(getBillImageDataListInputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(getBillImageDataListInputDto.ZTDBName))
                 {
                     var billAttachFiles = db.Query<Bill_AttachFilesModel>(sql.ToString(),
                         new

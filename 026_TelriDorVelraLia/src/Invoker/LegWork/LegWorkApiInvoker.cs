@@ -1,11 +1,7 @@
-using Common.Framework;
 using TelriDor.DbConnection;
-using TelriDor.Shared;
-using TelriDor.Shared.DataInterface;
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Dto.Enum;
 using TelriDor.VelraLia.Dto.Enum.LegWork;
-using TelriDor.VelraLia.Dto.Enum.SalesPickingOrder;
 using TelriDor.VelraLia.Dto.Input.LegWork;
 using TelriDor.VelraLia.Dto.Output.LegWork;
 using TelriDor.VelraLia.Invoker.Basic;
@@ -14,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using static TelriDor.VelraLia.Dto.Enum.ImageBillIndex;
 
 namespace TelriDor.VelraLia.Invoker.LegWork
 {
@@ -103,7 +98,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             try
             {
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     var table = dbContext.ExecuteProcedureEx("Wlt_Web_GetLegWorkSignReport", parameters);
                     if (table.Count() > 0)
@@ -151,7 +146,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             try
             {
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     var table = dbContext.ExecuteProcedureEx("Wlt_Web_GetImageBillDataDetail", parameters);
                     if (table.Count() > 0 && table[0].Rows.Count > 0)
@@ -193,7 +188,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             try
             {
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     string sql = string.Format(
                                                 $@"SELECT CONVERT(VARCHAR(10), SignTime, 120) SignDate
@@ -232,7 +227,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             try
             {
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     string sql = string.Format(@" EXEC Wlt_Web_GetUserLastVisitData
                                                   @LoginID =@LoginID,
@@ -279,7 +274,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             try
             {
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     #region 校验是否进行签到中且未签退
                     string getLocationDataSql = string.Format(
@@ -378,7 +373,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
         private bool SavePhotosData(SubmitSignInDataModel Model, int DataType = 1)
         {
             bool ret = false;
-            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(Model.ZTDBName))
+            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(Model.ZTDBName))
             {
                 #region  插入表头数据
                 object parameters = new
@@ -479,7 +474,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             string getBtypeSql = string.Format(
                                         $@"SELECT FullName FROM dbo.Bas_BType WHERE BID=@BID");
-            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 var BtypeTable = dbContext.QueryDataTable(getBtypeSql, parameters);
                 if (BtypeTable.Rows.Count > 0)
@@ -499,7 +494,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             string getImageTypeSql = string.Format(
                                         $@"SELECT ImageTypeName FROM dbo.Wlt_Bas_ImageType WHERE ImageTypeID=@ImageTypeID");
-            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 var imageTable = dbContext.QueryDataTable(getImageTypeSql, parameters);
                 if (imageTable.Rows.Count > 0)
@@ -512,7 +507,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
 
         private static string FileNamePart(string name)
         {
-            return string.Concat(name.Split(System.IO.Path.GetInvalidFileNameChars()));
+            return string.Concat(name.Split(global::System.IO.Path.GetInvalidFileNameChars()));
         }
 
         private string Name(string name)
@@ -556,7 +551,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             try
             {
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     #region 提交签退
                     string locationDataSql = string.Format($@"                       
@@ -625,7 +620,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             try
             {
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     string whereStr = string.Empty;
                     if (!string.IsNullOrEmpty(model.SearchValue))
@@ -670,7 +665,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             };
             try
             {
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     string whereStr = string.Empty;
                     if (!string.IsNullOrEmpty(model.UserID))
@@ -727,7 +722,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
                     model.BillID,
                     model.RALVORIAMode
                 };
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     string sql = string.Format($@"
                         SELECT TOP 1 WML.BillID,WML.LoginID UserID,E.UserCode UserCode,E.FullName UserName,B.BID,B.typeId BTypeID,B.UserCode BTypeCode,B.FullName BTypeName,BA.TelAndAddress BTypeAddress,
@@ -798,7 +793,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
                     model.BID,
                     model.RALVORIAMode
                 };
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     string sql = string.Format($@"
                         SELECT TOP 1 CASE WHEN ISNULL(S.BillID,'')='' THEN '-1' ELSE DATEDIFF(day,CONVERT(VARCHAR(10),S.SignTime,120),CONVERT(VARCHAR(10),GETDATE(),120)) END IntervalDay,
@@ -840,7 +835,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             {
                 var resultStatus = ApiCode.Error;
                 var message = "提交失败，请确认后重试！";
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     #region 插入签到数据
                     object parameters = new
@@ -965,7 +960,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
                     model.ImageTypeID,
                     model.Page
                 };
-                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                 {
                     string whereStr = string.Empty;
                     if (!string.IsNullOrEmpty(model.ImageTypeID))

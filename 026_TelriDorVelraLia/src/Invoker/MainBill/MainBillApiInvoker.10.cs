@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Galbenia.Dependency;
-using TelriDor.Utils.Extensions;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBackBill;
@@ -10,7 +9,6 @@ using TelriDor.Web.Models;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Dto.Model;
-using TelriDor.VelraLia.Dto.Output.Basic;
 using TelriDor.VelraLia.Invoker.Basic;
 
 namespace TelriDor.VelraLia.Invoker.MainBill
@@ -62,7 +60,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 //表头数据
                 BuyBackBillInput billUpdateDto = new BuyBackBillInput
                 {
-                    BillNumberId = model.BillHeadData.IfEditBill == "1" ? Int64.Parse(model.BillHeadData.EditBillNumberID) : -1,
+                    BillNumberID = model.BillHeadData.IfEditBill == "1" ? Int64.Parse(model.BillHeadData.EditBillNumberID) : -1,
                     RedWord = "0",
                     Poster = 0,
                     Reviser = 0,
@@ -126,9 +124,9 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                 // Non-edit bills already get -1. This also turns an edit id of 0 or below into -1,
                 // so every non-positive id means a new bill.
-                if (billUpdateDto.BillNumberId <= 0)
+                if (billUpdateDto.BillNumberID <= 0)
                 {
-                    billUpdateDto.BillNumberId = -1;
+                    billUpdateDto.BillNumberID = -1;
                 }
 
                 //商品明细数据
@@ -301,9 +299,9 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 {
                     // An audit needs the id of the bill just stored, so the returned BillNumberid
                     // replaces the -1 or edit id before the same input is audited.
-                    if (_BillResultOutput.Result.Type == MsgType.NeedAuditing)
+                    if (_BillResultOutput.Result.Type == MsgType.Success)
                     {
-                        billUpdateDto.BillNumberId = _BillResultOutput.Result.BillNumberid;
+                        billUpdateDto.BillNumberID = _BillResultOutput.Result.BillNumberid;
                         _BillResultOutput = buyBackBillAppService.Auditing(billUpdateDto);
                     }
                     return _BillResultOutput;

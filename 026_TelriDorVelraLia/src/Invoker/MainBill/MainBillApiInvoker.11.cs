@@ -4,7 +4,6 @@ using TelriDor.Web.Core.Billings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Util.StringUtil;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
@@ -12,26 +11,21 @@ using TelriDor.Web.Models;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.FeeAccount;
-using TelriDor.Web.CommonModules.Domains;
 using TelriDor.Web.BillPublicService;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.VelraLia.Invoker;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.CommonModules; 
-using TelriDor.DbConnection.Basic;
-using TelriDor.Util.Extensions;
-using TelriDor.Web.Models.Revalidator;
 using TelriDor.Web.Core.NumericCalculator;
 
 namespace TelriDor.VelraLia.Invoker.MainBill
 {
-    public class MainBillApiInvoker : BasicInvoker, IBasicInvoker
+    public partial class MainBillApiInvoker : BasicInvoker, IBasicInvoker
     { 
          
         /// <summary>
         /// 单据类型
         /// </summary>
-        protected BillType BillType { get; set; }  
       
         /// <summary>
         /// 采购开单
@@ -347,7 +341,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                     feeAccList.Add(new FeeAccountEntity()
                     {
-                        FeeAID = model.BillHeadData.FeePayType == "0" ? 0 : long.Parse(feeData.FeeAID),
+                        FeeAID = model.BillHeadData.FeePayType == "0" ? 0 : int.Parse(feeData.FeeAID),
                         FeePayAID = feeData.FeePayDataList.Count > 1 ? -9999 : feePayAID,
                         AFullName = feeData.FeePayDataList.Count > 1 ? "【多账户】" : "",
                         FeeBID = int.Parse(feeData.BID),
@@ -412,7 +406,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 // would go negative; the same dto is submitted once more with CheckIndex reset to
                 // -1. If the second call still returns Information, the result is returned as is
                 // and the bill is not audited.
-                if (result.Result.Type == MsgType.Informaiton && result.Result.Message.Contains("会造成库存数量为负"))
+                if (result.Result.Type == MsgType.WithBillConfirm && result.Result.Message.Contains("会造成库存数量为负"))
                 {
                     dto.CheckIndex = -1;
                     if (model.Draft)

@@ -222,7 +222,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 if ((item.SourceBillNumberID ?? "").IsNotNullOrWhiteSpace() &&
                     item.SourceBillNumberID != "-1")
                 {
-                    var sourceBillType = item.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.Null : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), item.SourceBillType);
+                    var sourceBillType = item.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.NULL : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), item.SourceBillType);
                     inputDetail.FromBillNumberID = int.Parse(item.SourceBillNumberID);
                     inputDetail.FromBillType = (BillType)sourceBillType;
                     inputDetail.FromBillID = string.IsNullOrEmpty(item.SourceDetailID) ? -1 : int.Parse(item.SourceDetailID);
@@ -272,12 +272,12 @@ namespace TelriDor.VelraLia.Invoker.MainBill
             var s = invoker.Save(input);
             if (s.Errors != null && s.Errors.Count > 0) return s;
             //如果因为库存不够导致的保存不成功，那么就要将检查索引变成-1再次保存 这个需要单据主表添加 CheckIndex
-            if (s.Result.Type == MsgType.ValidError && s.Result.Message.Contains(@"会造成库存数量为负"))
+            if (s.Result.Type == MsgType.WithBillConfirm && s.Result.Message.Contains(@"会造成库存数量为负"))
             {
                 input.CheckIndex = -1;
                 s = invoker.Save(input);
             }
-            if (s.Result.Type == MsgType.Save)
+            if (s.Result.Type == MsgType.Success)
             {
                 input.BillNumberId = s.Result.BillNumberid;
                 s = invoker.Auditing(input);
@@ -320,7 +320,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                 var input = new OtherInBillInput()
                 {
-                    BillNumberId = model.BillHeadData.IfEditBill == "1" ? long.Parse(model.BillHeadData.EditBillNumberID) : -1,
+                    BillNumberID = model.BillHeadData.IfEditBill == "1" ? long.Parse(model.BillHeadData.EditBillNumberID) : -1,
                     ATID = 0,
                     OtherInOutType = Convert.ToInt32(model.BillHeadData.BusineTypeID),
                     BillCode = model.BillHeadData.BillCode,
@@ -357,9 +357,9 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     Comment = model.BillHeadData.Comment
                 };
                 input.ImportType = 1000;
-                if (input.BillNumberId <= 0)
+                if (input.BillNumberID <= 0)
                 {
-                    input.BillNumberId = -1;
+                    input.BillNumberID = -1;
                 }
 
                 var details = new List<OtherInBillInputDetail>();

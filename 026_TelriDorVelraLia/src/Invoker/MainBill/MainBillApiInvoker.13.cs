@@ -17,7 +17,6 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 {
     public partial class MainBillApiInvoker : BasicInvoker, IBasicInvoker
     {
-        protected BillType BillType { get; set; }
 		 /// <summary>
 		/// 其它出库单API
 		/// </summary>
@@ -50,7 +49,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 var input = new OtherOutBillInput()
                 {
                     #region 表头赋值
-                    BillNumberId = model.BillHeadData.IfEditBill == "1" ? long.Parse(model.BillHeadData.EditBillNumberID) : -1,
+                    BillNumberID = model.BillHeadData.IfEditBill == "1" ? long.Parse(model.BillHeadData.EditBillNumberID) : -1,
                     ATID = 0,
                     OtherInOutType = Convert.ToInt32(model.BillHeadData.BusineTypeID),
                     BillCode = model.BillHeadData.BillCode,
@@ -88,9 +87,9 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     ImportType = 1000,
                     #endregion
                 };
-                if (input.BillNumberId <= 0)
+                if (input.BillNumberID <= 0)
                 {
-                    input.BillNumberId = -1;
+                    input.BillNumberID = -1;
                 }
                 #region 表体赋值
                 List<OtherOutBillInputDetail> theTempDetail = new List<OtherOutBillInputDetail>();
@@ -226,7 +225,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
                 if (_BillResultOutput.Result.Type == MsgType.Success)
                 {
-                    input.BillNumberId = _BillResultOutput.Result.BillNumberid;
+                    input.BillNumberID = _BillResultOutput.Result.BillNumberid;
                     _BillResultOutput = app.Auditing(input);
                 }
                 #endregion

@@ -1,26 +1,14 @@
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Domain;
-using TelriDor.Web.BillPublicService.Dtos;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.StockMining;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
-using TelriDor.Web.Core.Application;
-using TelriDor.Web.Core.Application.StockMining;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Application.Accounting.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill;
 using TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Stocks.StockAdj;
-using TelriDor.Web.CoreModules.Application.Stocks.StockAdj.Dtos;
-using TelriDor.Web.CoreModules.Consts;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Stock;
 using TelriDor.VelraLia.Dto.Enum.Basic;
-using TelriDor.VelraLia.Dto.Input.Basic.BasicView;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Invoker.Basic.BasicView;
 using TelriDor.VelraLia.Invoker.MainBill.Domain;
 using Newtonsoft.Json;
 using System;
@@ -264,7 +252,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
         public void PrintRecord(SubmitBillReqData model)
         {
             string sql = string.Format("SELECT * from Bill_PrintRecord");
-            using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 dbContext.Execute(sql, new
                 {
@@ -284,7 +272,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
         {
             string sql = string.Format(@"SELECT UserDefineIndexTable FROM dbo.Sys_BillName WHERE BillType=@BillType");
 
-            using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 DataTable dt = dbContext.QueryDataTable(sql, new { model.BillHeadData.BillType });
                 if (dt.Rows.Count > 0)
@@ -365,7 +353,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
             List<UserDefineBillDetailDto> list = new List<UserDefineBillDetailDto>();
             string sql = string.Format(@"SELECT UserDefineDetailTable FROM dbo.Sys_BillName WHERE BillType=@BillType");
 
-            using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 DataTable dt = dbContext.QueryDataTable(sql, new { model.BillHeadData.BillType });
                 if (dt.Rows.Count > 0)

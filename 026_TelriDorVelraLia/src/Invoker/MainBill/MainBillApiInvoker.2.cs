@@ -8,21 +8,15 @@ using TelriDor.VelraLia.Dto.Output.MainBill;
 using System.Collections.Generic;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.BillPublicService.DealMessage;
-using TelriDor.VelraLia.Dao.MainBill;
 using TelriDor.Web.Core;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.ReportModules.Application.FileUploadlDownload.Dto.Output;
 using TelriDor.VelraLia.Invoker.MainBill.Domain;
 using TelriDor.DbConnection;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
-using TelriDor.Web.CommonModules.Application.BusinessVisit.Dto.Output;
-using TelriDor.VelraLia.Dto.Output.BasicBusinessVisit;
-using TelriDor.VelraLia.Dto.Output.BasicPType;
 using TelriDor.VelraLia.Invoker.Basic;
 using Newtonsoft.Json;
-using TelriDor.Web.CommonModules.Application.PublicToolbox;
 
 namespace TelriDor.VelraLia.Invoker.MainBill
 {
@@ -42,7 +36,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     SubmitBillReqData model = JsonConvert.DeserializeObject<SubmitBillReqData>(Param.ToString());
                     var _SaveBillOutput = new SubmitBillResData();
                     //更新用户信息缓存
-                    SessionManager.SetLoginInfo(new LoginUserInfo
+                    SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo
                     {
                         CompanyID = long.Parse(model.CompanyID),
                         UserID = int.Parse(model.LoginID),
@@ -54,7 +48,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     });
                     model.BillType = (int)model.BillHeadData.BillType;
                     model.SourceBillType = (int)(model.BillHeadData.SourceBillType.IsNullOrWhiteSpace()
-                        ? BillTypeToId.Nothing
+                        ? BillTypeToId.NULL
                         : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), model.BillHeadData.SourceBillType)
                         );
                     var data = new GetBillCodeReqData()
@@ -131,7 +125,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     switch (model.BillType)
                     {
                         //采购退货单
-                        case (int)BillTypeToId.BuyBackBill:
+                        case (int)BillTypeToId.BuyBack:
                             _BillResultOutput = BuyBackBill(model);
                             break;
                         //盘亏单
@@ -139,7 +133,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                             _BillResultOutput = LoseBill(model);
                             break;
                         //销售单
-                        case (int)BillTypeToId.SaleBill:
+                        case (int)BillTypeToId.Sale:
                             _BillResultOutput = SaleBill(model);
                             break;
                         //盘盈单
@@ -147,19 +141,19 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                             _BillResultOutput = OverFlowBill(model);
                             break;
                         //商品配送单
-                        case (int)BillTypeToId.AllotBill:
+                        case (int)BillTypeToId.SameMove:
                             _BillResultOutput = AllotBill(model);
                             break;
                         //调价单
-                        case (int)BillTypeToId.AllotPriceBill:
+                        case (int)BillTypeToId.DistinctMove:
                             _BillResultOutput = AllotPriceBill(model);
                             break;
                         //采购单
-                        case (int)BillTypeToId.BuyBill:
+                        case (int)BillTypeToId.Buy:
                             _BillResultOutput = BuyBill(model);
                             break;
                         //销售退货单
-                        case (int)BillTypeToId.SaleBackBill:
+                        case (int)BillTypeToId.SaleBack:
                             _BillResultOutput = SaleBackBill(model);
                             break;
                         //其它入库单
@@ -171,15 +165,15 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                             _BillResultOutput = OtherOutBill(model);
                             break;
                         //销售订单
-                        case (int)BillTypeToId.SaleOrderBill:
+                        case (int)BillTypeToId.SaleOrder:
                             _BillResultOutput = SaleOrderBill(model);
                             break;
                         //采购订单
-                        case (int)BillTypeToId.BuyOrderBill:
+                        case (int)BillTypeToId.BuyOrder:
                             _BillResultOutput = BuyOrderBill(model);
                             break;
                         //库存盘点单
-                        case (int)BillTypeToId.StockCheckBill:
+                        case (int)BillTypeToId.StockCheck:
                             _BillResultOutput = StockCheckBill(model);
                             break;
                     }
@@ -189,7 +183,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     {
                         var controlItem = new SubmitCheckControlItem();
                         var BillNumberId = "";
-                        if (_BillResultOutput.Result.Type == MsgType.VirtualStockPrompt)
+                        if (_BillResultOutput.Result.Type == MsgType.WithVirtualStockConfirm)
                         {
                             var list = JsonConvert.DeserializeObject<List<LorravikPTypeList>>(
                                     JsonConvert.SerializeObject(_BillResultOutput.Result.MetaData));
@@ -255,7 +249,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         //发送单据提交消息
                         var message = new MessageParams
                         {
-                            MessageType = (int)MessageType.Draft,
+                            MessageType = 1,
                             Sender = int.Parse(model.LoginID),
                             SendTime = DateTime.Now,
                             BillType = model.BillType,
@@ -331,7 +325,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                                         BEGIN
 		                                    DELETE FROM Bill_AttachFiles WHERE  BillNumberId=@BillNumberId AND FileType like 'image%'
                                         END");
-                            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                             {
                                 db.Execute(Sql, new { BillNumberId = BillNumberId });
                             }

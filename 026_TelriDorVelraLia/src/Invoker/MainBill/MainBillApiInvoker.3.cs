@@ -1,27 +1,14 @@
-using Galbenia.Data;
-using Galbenia.Extension;
-using TelriDor.Data.Entities;
 using TelriDor.DbConnection;
-using TelriDor.Utilities;
 using TelriDor.Web;
-using TelriDor.Web.Billing.Helper;
 using TelriDor.Web.BillPublicService.DealMessage;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.Web.Entities;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.ErrorHandle;
-using TelriDor.Web.Helper;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Basic.Enum;
-using TelriDor.Web.Models.Basic.ViewModel;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.PageInput;
-using TelriDor.Web.Repositories;
 using TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting;
-using TelriDor.Web.Security;
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input.MainBill;
@@ -32,7 +19,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using BillingApplicationService = TelriDor.Web.Billing.Services.BillingApplicationService;
 
 namespace TelriDor.VelraLia.Invoker.MainBill
 {
@@ -47,10 +33,10 @@ namespace TelriDor.VelraLia.Invoker.MainBill
         {
             try
             {
-                var model = JsonConvert.DeserializeObject<SubmitBillReqData>(this.Param.ToString());
+                SubmitBillReqData model = JsonConvert.DeserializeObject<SubmitBillReqData>(this.Param.ToString());
                 SubmitBillResData resData = new SubmitBillResData();
                 //设置账套
-                SessionManager.SetLoginInfo(new LoginUserInfo()
+                SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo()
                 {
                     CompanyID = long.Parse(model.CompanyID),
                     UserID = int.Parse(model.LoginID),
@@ -198,7 +184,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 		                                    DELETE FROM Bill_AttachFiles WHERE  BillNumberId=@BillNumberId AND FileType like 'image%'
                                         END";
 
-                        using (var dbConnection = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                        using (var dbConnection = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                             dbConnection.Execute(delSql, new
                             {
                                 BillNumberId = BillNumberId
@@ -250,7 +236,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     ApiCode code = ApiCode.Error;
                     var msg = "单据过账失败！";
                     //设置账套
-                    SessionManager.SetLoginInfo(new LoginUserInfo()
+                    SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo()
                     {
                         CompanyID = long.Parse(model.CompanyID),
                         UserID = int.Parse(model.LoginID),
@@ -264,7 +250,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     var batchPassInfoModel = new BillBatchPassInfoDto();
                     var batchPassInfoDetailsList = new List<BillBatchPassInfoDetail>();
                     LoggerExtension.Error(Logger, $"获取单据信息");
-                    using (var dbConnection = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                    using (var dbConnection = Manger.Resolve<IDbContextFactory>().CreateString((string)model.ZTDBName))
                     {
                         var param = new SqlDbParameters();
                         param.Add("@OperatorID", model.LoginID);
@@ -294,7 +280,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     }
 
                     batchPassInfoModel.BillInfos = batchPassInfoDetailsList;
-                    this._BillResultOutput = new PassVchBatch().BatchPass(batchPassInfoModel, 0);
+                    this._BillResultOutput = Manger.Resolve<TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>().BatchPass(batchPassInfoModel, 0);
                     if (this._BillResultOutput.Result != null)
                     {
                         if (this._BillResultOutput.Result.State == BillHandleState.Success && this._BillResultOutput.Result.Type == MsgType.Info && this._BillResultOutput.Result.MetaData == null)

@@ -1,79 +1,28 @@
 using System;
 using System.Collections.Generic;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Dto.Exchange;
 using TelriDor.VelraLia.Dto.Output;
-using TelriDor.VelraLia.Dto.Enum.Sce;
 using System.Linq;
-using TelriDor.VelraLia.Domain.Domain;
 using TelriDor.VelraLia.Dto.Enum;
 using TelriDor.VelraLia.Dto.Input.MainBill;
-using TelriDor.VelraLia.Dto.Input.MainBill.Import;
 using TelriDor.VelraLia.Dto.Output.MainBill;
-using TelriDor.VelraLia.Dto.Input.Basic;
-using TelriDor.VelraLia.Dto.Model.Basic;
-using Galbenia.Dependency.Bootstrapper;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Domain.Entity.Basic;
 using TelriDor.VelraLia.Dto.Enum.Basic;
-using TelriDor.VelraLia.Dto.Input.MainBill.SaleBill;
 using TelriDor.VelraLia.Invoker.MainBill.Domain;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
-using TelriDor.Web.SessionManager;
 using TelriDor.Web;
 using TelriDor.Web.Models;
-using TelriDor.Web.Models.Billing;
-using TelriDor.Web.Core.Billings.Calculation;
-using TelriDor.Web.CoreModules.Application.Sales.SaleBillDtos;
-using TelriDor.Web.CoreModules.Application.Sales;
 using TelriDor.Web.CoreModules.Application.Buy;
-using TelriDor.Web.CoreModules.Application.Buy.BuyBillDtos;
 using TelriDor.Web.Core.Billings;
-using TelriDor.VelraLia.Dto.Input.Basic.CustomReport;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.ReportModules;
-using TelriDor.VelraLia.Dto.Input.Basic.CustomReport.ParameterEntity;
-using TelriDor.VelraLia.Dto.Enum.Basic.Sys;
 using TelriDor.VelraLia.Dto.Model;
-using TelriDor.VelraLia.Dto.Model.Report;
-using TelriDor.VelraLia.Dto.Enum.Sce.Report;
-using TelriDor.VelraLia.Invoker.Basic.Domain;
-using TelriDor.VelraLia.Invoker.Basic.Domain.Entity;
-using TelriDor.VelraLia.Invoker.Basic.Domain.Entity.Report;
-using TelriDor.VelraLia.Invoker.Basic.Helper.SQLUtility;
-using TelriDor.VelraLia.Invoker.Basic.SqlService;
-using Galbenia.Web.Session;
-using TelriDor.VelraLia.Basic.Domain.Entity;
-using TelriDor.VelraLia.Domain.Entity;
-using TelriDor.VelraLia.Dto.Enum.Basic.Report;
-using TelriDor.Web.CommonModules.Application.User;
-using TelriDor.Web.CommonModules.Application.User.Dtos;
-using TelriDor.Web.CoreModules.Application.PurchaseSale;
 using TelriDor.Web.BillPublicService.Common;
-using TelriDor.VelraLia.Dto.Exchange.Web;
-using TelriDor.VelraLia.Dto.Input.MainBill.Common;
-using Galbenia.Web.ComponentModel;
-using TelriDor.Web.CoreModules.Application.Generator;
-using TelriDor.Web.CoreModules.Application.Generator.Dtos;
 using TelriDor.Web.CoreModules.Application.Common.Dtos;
-using TelriDor.Web.BillPublicService.ScePublic.GetGoodsPrice;
-using TelriDor.Web.Core.Billings.BillCheck;
-using TelriDor.VelraLia.Dto.Input.MainBill.BillMaintenance;
-using TelriDor.Web.CoreModules.Application.UserSearch.Dtos.Scheme;
-using TelriDor.Web.CoreModules.Application.UserSearch;
-using TelriDor.Web.CommonModules.Application.User.Dtos.Function;
-using TelriDor.Web.CommonModules.Application.User.Dtos.Session;
-using TelriDor.Web.Core.Billings.Auditing;
-using TelriDor.Web.CoreModules.Application.Sales.SaleOrderBillDtos;
-using TelriDor.Web.Core.Applications.Bill;
-using Galbenia.Data.Common;
 using TelriDor.Web.CoreModules.Application.Common;
-using TelriDor.Web.BillPublicService.Common.Utility;
-using TelriDor.VelraLia.Common.Utility;
 using System.Data;
-using TelriDor.VelraLia.Dto.Enum.Sce.Public;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using Galbenia.Web.Script;
@@ -121,7 +70,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     int xAdjustSid = 2;
 
                     #region Session在接口异步调用代理时取得为null，需要手动赋值
-                    SessionManager.SetLoginInfo(new LoginUserInfo //新建一个登录对象
+                    SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo //新建一个登录对象
                     {
                         CompanyID = long.Parse(passOrRedWordReqData.CompanyID), //帐套ID
                         UserID = int.Parse(passOrRedWordReqData.LoginID), //登录
@@ -134,7 +83,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     #endregion
                     #region 取得单号 日期
 
-                    using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(passOrRedWordReqData.ZTDBName))
+                    using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(passOrRedWordReqData.ZTDBName))
                     {
                         string sqlStr = $@"
                                 DECLARE @szSql NVARCHAR(MAX)
@@ -250,7 +199,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                     if (_BillResultOutput.Result != null)
                     {
-                        if (_BillResultOutput.Result.State == BillHandleState.Success && _BillResultOutput.Result.Type == MsgType.Default)
+                        if (_BillResultOutput.Result.State == BillHandleState.Success && _BillResultOutput.Result.Type == MsgType.Success)
                         {
 
                             ResCode = ApiCode.Success;
@@ -289,7 +238,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                     #endregion
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     Logger.Error("wlt接口：" + "SubmitBillRedWord ,错误内容:" + e.ToString());
                     return new ExecuteResult(ApiCode.Error, "红冲失败，请确认后重试！");
@@ -534,7 +483,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 {
                     return _BillResultOutput;
                 }
-                if (_BillResultOutput.Result.Type == MsgType.InfoApplyTest)
+                if (_BillResultOutput.Result.Type == MsgType.Success)
                 {
                     To.BillNumberId = _BillResultOutput.Result.BillNumberid;
                     _BillResultOutput = _appService.Auditing(To);

@@ -13,19 +13,14 @@ using TelriDor.Web.Config;
 using TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Expense.InComeBill;
 using TelriDor.Web.CoreModules.Application.Expense.InComeBill.Dtos;
-using TelriDor.Web.CoreModules.Application.WMSInterface.WMSInventoryQuery;
-using TelriDor.Web.CoreModules.Application.WMSInterface.WMSInventoryQuery.Dtos;
-using TelriDor.VelraLia.Dto.Output.WMSInterface;
 using TelriDor.VelraLia.Dto.Output.MainBill;
-using TelriDor.VelraLia.Dto.Input.WMSInterface;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 
 namespace TelriDor.VelraLia.Invoker.MainBill
 {
-    public class MainBillApiInvoker : BasicInvoker, IBasicInvoker
+    public partial class MainBillApiInvoker : BasicInvoker, IBasicInvoker
     {
 
-        protected BillType BillType { get; set; } 
 
         public BillResultOutput PaymentBill(SubmitBillReqData model)
         {

@@ -4,7 +4,6 @@ using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill.Dtos;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using TelriDor.VelraLia.Dto.Input;
-using TelriDor.VelraLia.Dto.Input.Company;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Invoker.Basic;
 using System.Collections.Generic;
@@ -176,7 +175,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 {
                     return _BillResultOutput;
                 }
-                if (_BillResultOutput.Result.Type == MsgType.Auditing)
+                if (_BillResultOutput.Result.Type == MsgType.Success)
                 {
                     input.BillNumberID = _BillResultOutput.Result.BillNumberid;
                     _BillResultOutput = _expenseBillApploication.Auditing(input);

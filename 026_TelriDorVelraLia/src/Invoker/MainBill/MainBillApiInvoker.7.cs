@@ -1,88 +1,27 @@
-using Abp.Domain.Services;
-using Abp.Web.Models;
 using AutoMapper;
-using Galbenia.AspNet.Legacy;
-using Galbenia.Extensions.Logging;
-using TelriDor.Core;
-using TelriDor.DbConnection.MsSql;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicService.BillAudit;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.CommonModules.Domain.Repositories.Basic;
-using TelriDor.Web.Core.Attr;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Stock.StockBill;
-using TelriDor.Web.CoreModules.Application.Stock.StockBill.Dtos;
-using TelriDor.Web.CoreModules.Domain.Repositories.Sale;
-using TelriDor.Web.CoreModules.Domain.Repositories.Stock;
 using TelriDor.Web.Models;
 using TelriDor.VelraLia;
 using TelriDor.VelraLia.Dto.Enum.Basic;
-using TelriDor.VelraLia.Dto.GradeTwo.Input.Stock;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.WebApi.Application.Stock.Services;
-using TelriDor.VelraLia.WebApi.Application.Stock.Services.Cargo;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.VelraLia.Dto.Enum.Stock;
-using TelriDor.VelraLia.Dto.StockManage.Input;
-using TelriDor.VelraLia.Dto.StockManage.Output.BosStockWorkbench;
-using TelriDor.Web.CommonModules.Application.Basic;
-using TelriDor.VelraLia.Dto.Input.AdminCenter.AdminReg;
-using TelriDor.VelraLia.Dto.Input.BosAccount;
-using TelriDor.VelraLia.Dto.Input.StockManage;
-using Abp.Runtime.Validation;
-using TelriDor.Web.BillPublicService.Print;
-using TelriDor.Web.Core.PrintMgr.Input;
-using TelriDor.Web.CoreModules.Application.Sale.SaleReturnGeneratedOutStock;
-using TelriDor.Web.CoreModules.Application.Stock.StockCheck.Dtos;
-using TelriDor.Web.FrameWorks.UI;
-using LinqKit;
-using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Mid;
-using TelriDor.VelraLia.Dto.ERP.Input;
-using TelriDor.VelraLia.Dto.ERP.Output;
-using TelriDor.Web.CoreModules.Application.Purchase.PurchaseOrder;
 using System.Drawing.Imaging;
-using TelriDor.VelraLia.Dto.Input.Stock;
-using TelriDor.VelraLia.Dto.Input.Temp;
-using TelriDor.VelraLia.WebApi.Application.AdvQueryApp;
-using TelriDor.VelraLia.Dto.Input.ThirdPart;
-using TelriDor.Web.BillPublicService.MobileOrderInfo;
-using TelriDor.Web.Models.BillInvoice;
-using TelriDor.VelraLia.Application.Files;
-using TelriDor.VelraLia.WebApi.Application.BillInvoiceApp;
-using TelriDor.VelraLia.WebApi.Return;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Dto.Purchase.Input;
-using TelriDor.VelraLia.Dto.Purchase.Output;
-using TelriDor.VelraLia.Dto.Invoice.Input;
-using TelriDor.VelraLia.Dto.Invoice.Output;
-using TelriDor.VelraLia.Dto.Invoice.Model;
-using TelriDor.VelraLia.WebApi.Application.MallPurchaseApp;
-using TelriDor.VelraLia.Dto.Input.CommonBuySell;
-using TelriDor.VelraLia.Dto.Input.Common;
-using TelriDor.VelraLia.Dto.Output.BillSearch;
-using TelriDor.VelraLia.Dto.ERP.Model;
-using TelriDor.VelraLia.Dto.Sale.Input;
-using TelriDor.VelraLia.Dto.Sale.Output;
-using TelriDor.VelraLia.Dto.Purchase.Model;
-using TelriDor.VelraLia.Dto.Output.BosAccount;
-using TelriDor.VelraLia.Dto.Financial.Input;
 using Microsoft.CSharp.RuntimeBinder;
-using TelriDor.VelraLia.Dto.PurchasePortal.Input;
-using TelriDor.VelraLia.Dto.MallManage.Input;
 namespace TelriDor.VelraLia.Invoker.MainBill
 {
-    public class MainBillApiInvoker : BasicInvoker, IBasicInvoker
+    public partial class MainBillApiInvoker : BasicInvoker, IBasicInvoker
     {
-        protected BillType BillType { get; set; }
 
         public BillResultOutput SaleBill(SubmitBillReqData model)
         {
@@ -143,7 +82,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     KOutID = new int?(int.Parse(model.BillHeadData.KIDOut)),
                     KOutFullName = model.BillHeadData.KTypeNameOut,
                     BillDate = model.BillHeadData.BillDate,
-                    Maker = new long?(long.Parse(model.BillHeadData.UserID)),
+                    Maker = new int?(int.Parse(model.BillHeadData.UserID)),
                     MakerName = model.BillHeadData.UserName,
                     DID = new int?((string.IsNullOrEmpty(model.BillHeadData.DID)) ? 0 : int.Parse(model.BillHeadData.DID)),
                     DFullName = model.BillHeadData.DTypeName,
@@ -197,7 +136,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 saleBillInput.NTotalFee = new decimal?(Convert.ToDecimal(model.BillHeadData.NFeeTotal));
                 saleBillInput.FeeTotalInMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.FeePayTotal));
                 saleBillInput.NFeeTotalInMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.NFeePayTotal));
-                saleBillInput.FeePayType = ((model.BillHeadData.FeePayType == "0") ? FeePayType.MoveBill : FeePayType.Independent);
+                saleBillInput.FeePayType = ((model.BillHeadData.FeePayType == "0") ? FeePayType.ValetAdvances : FeePayType.WePay);
                 saleBillInput.Explain = model.BillHeadData.Explain;
                 saleBillInput.Comment = model.BillHeadData.Comment;
                 SaleBillInput saleBill = saleBillInput;
@@ -264,7 +203,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         UserCode = current.PTypeCode,
                         IsService = false,
                         CostingMethod = int.Parse(current.CostingMethod),
-                        OrderBillType = new int?((int)(StringExtensions.IsNullOrWhiteSpace(current.OrderBillType) ? BillTypeToId.Cancel : ((BillTypeToId)Enum.Parse(typeof(BillTypeToId), current.OrderBillType)))),
+                        OrderBillType = new int?((int)(StringExtensions.IsNullOrWhiteSpace(current.OrderBillType) ? BillTypeToId.NULL : ((BillTypeToId)Enum.Parse(typeof(BillTypeToId), current.OrderBillType)))),
                         OrderBillNumberID = new int?((string.IsNullOrEmpty(current.OrderBillNumberID)) ? -1 : int.Parse(current.OrderBillNumberID)),
                         OrderBillID = new int?((string.IsNullOrEmpty(current.OrderDetailID)) ? -1 : int.Parse(current.OrderDetailID)),
                         PriceSource = current.PriceSource,
@@ -374,7 +313,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     }
                     feeAccountEntities.Add(new FeeAccountEntity
                     {
-                        FeeAID = (model.BillHeadData.FeePayType == "0") ? 0L : long.Parse(current3.FeeAID),
+                        FeeAID = (model.BillHeadData.FeePayType == "0") ? 0 : int.Parse(current3.FeeAID),
                         FeePayAID = ((current3.FeePayDataList.Count > 1) ? (-9999) : feePayAid),
                         AFullName = ((current3.FeePayDataList.Count > 1) ? "【多账户】" : ""),
                         FeeBID = int.Parse(current3.BID),
@@ -422,7 +361,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 {
                     return billResultOutput;
                 }
-                if (billResultOutput.Result.Type == MsgType.Question && billResultOutput.Result.Message.Contains("会造成库存数量为负"))
+                if (billResultOutput.Result.Type == MsgType.WithBillConfirm && billResultOutput.Result.Message.Contains("会造成库存数量为负"))
                 {
                     saleBill.CheckIndex = -1;
                     if (model.Draft)
@@ -434,7 +373,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         billResultOutput = saleBillAppService.Pass(saleBill);
                     }
                 }
-                if (billResultOutput.Result.Type == MsgType.Audit)
+                if (billResultOutput.Result.Type == MsgType.Success)
                 {
                     saleBill.BillNumberId = new long?(billResultOutput.Result.BillNumberid);
                     billResultOutput = saleBillAppService.Auditing(saleBill);

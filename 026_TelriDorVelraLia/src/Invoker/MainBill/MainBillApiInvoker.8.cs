@@ -1,14 +1,8 @@
-using Galbenia.Web.Aop;
 using TelriDor.DbConnection;
-using TelriDor.Ext;
-using TelriDor.Models.ViewModel.Result.Page;
-using TelriDor.Models.ViewModel.Result.Post;
-using TelriDor.Utilities;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.Stocks.AllotBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotBill;
@@ -312,7 +306,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
             // A save that only warns about stock going negative ("会造成库存数量为负") is sent once more
             // with CheckIndex reset to -1. This second result is what the approval step below
             // checks. Any other warning falls through unchanged and the bill is not approved.
-            if (result.Result.Type == MsgType.注意 && result.Result.Message.Contains("会造成库存数量为负"))
+            if (result.Result.Type == MsgType.WithBillConfirm && result.Result.Message.Contains("会造成库存数量为负"))
             {
                 //再做一次
                 saleOrderBillHead.CheckIndex = -1;
@@ -320,7 +314,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
             }
 
             //审核目前只允许选定本单位
-            if (result.Result.Type == MsgType.验证成功)
+            if (result.Result.Type == MsgType.Success)
             {
                 // Approval needs the ID the save assigned. On a new bill the head still holds -1
                 // here, so this assignment must come before Auditing.
@@ -552,7 +546,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
 
                 //---------------验证成功后审核
-                if (_BillResultOutput.Result.Type == MsgType.验证成功)
+                if (_BillResultOutput.Result.Type == MsgType.Success)
                 {
                     // Approval targets the ID that was just assigned. Without this assignment a
                     // new bill would still carry -1.

@@ -1,4 +1,3 @@
-using TelriDor.Basic.BasicServices.Dtos.Bill;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.StockCheckBill.Dtos;
 using TelriDor.Web.Models;

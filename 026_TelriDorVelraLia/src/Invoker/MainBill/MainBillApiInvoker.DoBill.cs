@@ -55,7 +55,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                 SaleBackBillInput saleOrderBillInput = new SaleBackBillInput
                 {
-                    BillNumberId = model.BillHeadData.IfEditBill == "1" ? long.Parse(model.BillHeadData.EditBillNumberID) : -1,
+                    BillNumberID = model.BillHeadData.IfEditBill == "1" ? long.Parse(model.BillHeadData.EditBillNumberID) : -1,
                     ModifyAuditBill = 0,                    
                     RedWord = 0,
                     Poster = 0,
@@ -120,7 +120,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     Comment = model.BillHeadData.Comment,//备注                    
                 };
                 saleOrderBillInput.ImportType = 1000;//web端添加
-                if (saleOrderBillInput.BillNumberId <= 0 && saleOrderBillInput.BillNumberId != null) { saleOrderBillInput.BillNumberId = -1; }
+                if (saleOrderBillInput.BillNumberID <= 0 && saleOrderBillInput.BillNumberID != null) { saleOrderBillInput.BillNumberID = -1; }
                 List<SaleBackBillDetailInput> saleOrderBillInputDetlist = new List<SaleBackBillDetailInput>();
                 var stockInfo = new StockCargoModel();
 
@@ -149,7 +149,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     if (item.CostingMethod == "3")
                     {
                         string sql = $"SELECT RecAmgSTypeBuyPrice FROM dbo.Bas_PType_Price WHERE PID=@PID AND UID=@UID ";
-                        using (DbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                        using (DbContext dbContext = (DbContext)Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                         {
                             var p = new SqlDbParameters();
                             p.Add("@PID", item.PID);
@@ -242,7 +242,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         EID = Convert.ToInt32(model.BillHeadData.EID),//业务员Id
                         EFullName = model.BillHeadData.ETypeName,//业务员
                         OldBillNumberID = string.IsNullOrEmpty(item.SourceBillNumberID) ? -1 : int.Parse(item.SourceBillNumberID), // 来源单据 ID
-                        OldBillType = (int)(item.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.None : (BillTypeToId)Enum.Parse(typeof(BillTypeToId),item.SourceBillType)), // 来源单据类型。当时的单据类型一切都是GSP自己决定的
+                        OldBillType = (int)(item.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.NULL : (BillTypeToId)Enum.Parse(typeof(BillTypeToId),item.SourceBillType)), // 来源单据类型。当时的单据类型一切都是GSP自己决定的
                         OldBillID = string.IsNullOrEmpty(item.SourceDetailID) ? -1 : int.Parse(item.SourceDetailID), // 来源单据明细 ID。
                         
                     });
@@ -295,7 +295,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 {
                     return _BillResultOutput;
                 }
-                if (_BillResultOutput.Result.Type == MsgType.Warning && _BillResultOutput.Result.Message.Contains("会造成库存数量为负"))//库存不足
+                if (_BillResultOutput.Result.Type == MsgType.WithBillConfirm && _BillResultOutput.Result.Message.Contains("会造成库存数量为负"))//库存不足
                 {
                     saleOrderBillInput.CheckIndex = -1;
                     if (model.Draft)//暂存
@@ -307,9 +307,9 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         _BillResultOutput = saleBackBillService.Pass(saleOrderBillInput);
                     }
                 }
-                if (_BillResultOutput.Result.Type == MsgType.Switch)//此时单据UID为0,需要再插入一次
+                if (_BillResultOutput.Result.Type == MsgType.Success)//此时单据UID为0,需要再插入一次
                 {
-                    saleOrderBillInput.BillNumberId = _BillResultOutput.Result.BillNumberid;
+                    saleOrderBillInput.BillNumberID = _BillResultOutput.Result.BillNumberid;
                     _BillResultOutput = saleBackBillService.Auditing(saleOrderBillInput);//审核
                 }
                 if (_BillResultOutput.Result.BillNumberid == 0)

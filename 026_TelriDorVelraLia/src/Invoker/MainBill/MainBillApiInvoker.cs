@@ -12,48 +12,16 @@ using TelriDor.VelraLia.Dto;
 using TelriDor.Web.Core.Billings;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Dto.Output.MainBill;
-using TelriDor.Web.Models.Excel;
-using TelriDor.Web.Core.Entities.Security;
-using TelriDor.Web.CoreModules.Application.Sys_Userconfig;
-using TelriDor.Web.Core.Entities.Sys_Userconfig;
 using Galbenia.Dependency;
-using TelriDor.Web.CoreModules.Application.Bas_PType;
 using TelriDor.Web.Models;
-using TelriDor.Web.BasicConfigModules.Domain.Bas_Warehouse_Order;
-using TelriDor.Web.Core.Entities.Bas_WarehouseOrder;
-using TelriDor.Web.BasicConfigModules.Domain.Bas_PType;
 
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Entities.Main_Bill;
-using TelriDor.Web.Core.Entities.Main_PtypeSerial;
-using TelriDor.Web.Core.Entities.Main_PtypeSerialCard;
 
-using Microsoft.Practices.ObjectBuilder2;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
 
-using TelriDor.Web.CoreModules.Domain.External.Seals;
-using TelriDor.Web.CoreModules.Domain.CSSailPoints;
-using TelriDor.Web.Core.Domain.CSSailPoints;
-using TelriDor.Web.Core.Entities.External.Seals;
 
-using TelriDor.Web.CoreModules.Domain.Bas_BillName;
-using TelriDor.Web.CoreModules.Domain.Bas_Supplier;
 using Newtonsoft.Json.Linq;
-using TelriDor.Web.CoreModules.Application.Bas_PType_AddedPrice;
-using TelriDor.Web.CoreModules.Application.Bas_PType_Unit_Assist;
-using TelriDor.Web.CoreModules.Application.Main_PtypeSerial;
-using TelriDor.Web.CoreModules.Application.Bas_Store_EntShopping;
-using TelriDor.Web.CoreModules.Application.Bas_Customer;
-using TelriDor.Web.CoreModules.Application.Bas_PType_ItemCodeQuery;
-using TelriDor.Web.CoreModules.Application.Bas_Supplier;
-using TelriDor.Web.CoreModules.Application.Bas_ReconciliationStatement_Cus;
-using TelriDor.Web.CoreModules.Application.Bas_ReconciliationStatement_Sup;
-using TelriDor.Web.CoreModules.Application.Main_PtypeSerialHCW;
-using TelriDor.Web.CoreModules.Application.Bas_SalesMan;
-using TelriDor.Web.CoreModules.Application.FMW_Supplier;
-using TelriDor.Web.Core.Entities.Bas_Supplier;
-using TelriDor.Web.Core.Entities.Foundation.Bas_Body_Dh_F;
 
 namespace TelriDor.VelraLia.Invoker.MainBill
 {
@@ -138,7 +106,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
         {
             bool check = true;
             var sql = "SELECT COUNT(1) CountNum FROM dbo.Bas_PType_Unit_Assist WHERE PID=@PID AND UId=@MUID";
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 foreach (var item in model.BillBodyData)
                 {
@@ -205,7 +173,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 parameters.Add("@PageSize", 50);
                 parameters.Add("@FilterRemarks", 0);
                 parameters.Add("@RowCount", 0, DbType.Int32, ParameterDirection.Output);
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     list = db.Query<BillBodyGetPTypeBySerialOutputDto>("Wlt_Web_GetPTypeSerial", parameters, commandType: CommandType.StoredProcedure).ToList();
                 }
@@ -303,7 +271,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 {
                     input.GoodsCostPrice = "-1";
                 }
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     if (serialRelation == 1)
                     {
@@ -417,7 +385,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 where = "WHERE BillTypeID = @BillTypeID";
             }
             string sql = string.Format("SELECT TOP 1 BillHead FROM dbo.Wlt_Sys_BillName {0}", where);
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 string billHead = db.ExecuteSingle<string>("", sql, new { BillTypeID = model.BillTypeID, BillType = model.BillType });
                 string employeeName = db.ExecuteSingle<string>("", "SELECT fullname FROM dbo.Bas_Employee WHERE Deleted=0 AND EID=@LoginID;", new { LoginID = model.LoginID });
@@ -447,9 +415,9 @@ namespace TelriDor.VelraLia.Invoker.MainBill
         private bool Isusedthirdpartypay(string ZTDBName)
         {
             bool result = false;
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
-                if (db.ExecuteSingle<string>("0", " SELECT [Value] as config FROM dbo.Sys_Userconfig WHERE ConfigName='usedthirdpartypay' ", null) == "0")
+                if (db.ExecuteSingle<string>("0", " SELECT [Value] as config FROM dbo.Sys_Userconfig WHERE ConfigName='usedthirdpartypay' ") == "0")
                 {
                     result = true;
                 }

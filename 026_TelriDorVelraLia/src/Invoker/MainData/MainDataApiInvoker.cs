@@ -71,7 +71,7 @@ namespace TelriDor.VelraLia.Invoker.MainData
 
                 var dbContextFactory = Manger.Resolve<IDbContextFactory>();
                 string[] pids = inputPara.PIDs.Split(',');
-                using (var dbContext = dbContextFactory.CreateDbContext(inputPara.ZTDBName))
+                using (var dbContext = dbContextFactory.CreateString(inputPara.ZTDBName))
                 {
                     for (int i = 0; i < pids.Length; i++)
                     {
@@ -179,7 +179,7 @@ namespace TelriDor.VelraLia.Invoker.MainData
             try
             {
                 var dbContextFactory = Manger.Resolve<IDbContextFactory>();
-                using (var dbContext = dbContextFactory.CreateDbContext(inputPara.ZTDBName))
+                using (var dbContext = dbContextFactory.CreateString(inputPara.ZTDBName))
                 {
                     for (int i = 0; i < pids.Length; i++)
                     {
@@ -319,7 +319,7 @@ namespace TelriDor.VelraLia.Invoker.MainData
                             result = dbContext.QueryDataTable(strCommonSql.ToString(), pidParam);
                             if (result.Rows.Count > 0)
                             {
-                                apiResult.Add("ImageData", dbContext.Select(strCommonSql, pidParam, commandType: CommandType.Text, commandTimeout: 120));
+                                apiResult.Add("ImageData", dbContext.Select(strCommonSql, pidParam, commandType: CommandType.Text, timeout: 120));
                             }
                             else
                             {
@@ -369,7 +369,7 @@ namespace TelriDor.VelraLia.Invoker.MainData
             try
             {
                 var dbContextFactory = Manger.Resolve<IDbContextFactory>();
-                using (var dbContext = dbContextFactory.CreateDbContext(inputPara.ZTDBName))
+                using (var dbContext = dbContextFactory.CreateString(inputPara.ZTDBName))
                 {
                     var strSQL = string.Format(
                         @"   SELECT barap.BID,barap.PreARTotal as YRTotal,barap.PreAPTotal AS YPTotal,barap.ARTotal,barap.APTotal,		
@@ -410,7 +410,7 @@ namespace TelriDor.VelraLia.Invoker.MainData
             try
             {
                 var dbContextFactory = Manger.Resolve<IDbContextFactory>();
-                using (var dbContext = dbContextFactory.CreateDbContext(inputPara.ZTDBName))
+                using (var dbContext = dbContextFactory.CreateString(inputPara.ZTDBName))
                 {
                     IEnumerable<GetPTypeGoodsNumberOutputDto> query = new List<GetPTypeGoodsNumberOutputDto>();
                     if (inputPara.BillType.IsNullOrWhiteSpace())
@@ -520,7 +520,7 @@ namespace TelriDor.VelraLia.Invoker.MainData
                 parameter.Add("@RowCount", 0, DbType.Int32, ParameterDirection.Output);
 
                 var dbContextFactory = Manger.Resolve<IDbContextFactory>();
-                using (var dbContext = dbContextFactory.CreateDbContext(inputPara.ZTDBName))
+                using (var dbContext = dbContextFactory.CreateString(inputPara.ZTDBName))
                 {
                     ConnectionUtils.GetConnectionString(inputPara.ZTDBName);
                     apiResult = dbContext.Query<GetPTypeBySerialOutputDto>("Wlt_Web_GetPTypeSerial", parameter, commandType: CommandType.StoredProcedure).ToList();                  
@@ -566,7 +566,7 @@ namespace TelriDor.VelraLia.Invoker.MainData
                 strCommonSql.AppendLine(" INNER JOIN dbo.Bas_PType_Assist pa ON pa.PID = p.PID ");
                 strCommonSql.AppendLine(" WHERE p.PID IN @PIDs ");
                 var dbContextFactory = Manger.Resolve<IDbContextFactory>();
-                using (var dbContext = dbContextFactory.CreateDbContext(inputPara.ZTDBName))
+                using (var dbContext = dbContextFactory.CreateString(inputPara.ZTDBName))
                 {
                     apiResult = dbContext.Query<GetBatchPTypeBaseDataOutputDto>(strCommonSql.ToString(), new { PIDs = pids }).ToList();
                 }

@@ -85,7 +85,7 @@ namespace TelriDor.VelraLia.Invoker.RALMEVEL
                                 BillBatchPassInfoDto param = new BillBatchPassInfoDto();
                                 var BillInfos = new List<BillBatchPassInfoDetail>();
                                 var msg = "单据过账失败！";
-                                using (IDbContext dbc = Manger.Resolve<IDbContextFactory>().CreateDbContext(content.ZTDBName))
+                                using (IDbContext dbc = Manger.Resolve<IDbContextFactory>().CreateString(content.ZTDBName))
                                 {
                                     SqlDbParameters pms = new SqlDbParameters();
                                     pms.Add("@OperatorID", content.LoginID);
@@ -161,7 +161,7 @@ namespace TelriDor.VelraLia.Invoker.RALMEVEL
         /// <returns></returns>
         public bool IsAuditPassed(string ZTDBName, BillAuditPageParam input)
         {
-            using (var dbc = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var dbc = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 string sql = $@"SELECT  IfAudit 
                                 FROM Bill_Auditing

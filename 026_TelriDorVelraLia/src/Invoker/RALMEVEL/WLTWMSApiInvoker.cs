@@ -165,7 +165,7 @@ namespace TelriDor.VelraLia.Invoker.RALMEVEL
                     };
                     SessionManager.SetLoginInfo(loginUserInfo);
 
-                    using (var DbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(Data.ZTDBName))
+                    using (var DbContext = Manger.Resolve<IDbContextFactory>().CreateString(Data.ZTDBName))
                     {
                         string szSql = string.Format(@"
                                 DECLARE @szSql NVARCHAR(MAX)

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using DbType = System.Data.DbType;
 
 namespace TelriDor.VelraLia.Invoker.Report
 {
@@ -114,7 +115,7 @@ namespace TelriDor.VelraLia.Invoker.Report
                     ReportType = inputDto.ReportType
                 };
                 //初始化工厂
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
                 {
                     string sql = $@" EXEC dbo.Wlt_Web_GetATypeReport @OperatorId = @OperatorId, -- varchar(50)
                                                          @STypeID = @STypeID, -- varchar(50)
@@ -163,7 +164,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             try
             {
                 //初始化工厂
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
                 {
                     SqlDbParameters spParam = new SqlDbParameters();
                     spParam.Add("@PreQty", String.Empty, DbType.String, ParameterDirection.Output);
@@ -252,7 +253,7 @@ namespace TelriDor.VelraLia.Invoker.Report
                 inputDto.ReportType = "LinearReport";
             if (inputDto.ReportType == "LinearReport")
                 spname= "Wlt_Web_GetStockLineReport";
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
             {
                 try
                 {
@@ -286,7 +287,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             //参数格式转换
             GetPTypeAreaDataModel inputDto = JsonConvert.DeserializeObject<GetPTypeAreaDataModel>(Param.ToString());
             //初始化工厂
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
             {
                 try
                 {
@@ -380,7 +381,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             spParam.Add("@BeginDate", inputDto.BeginDate);
             spParam.Add("@EndDate", inputDto.EndDate);
             //初始化工厂
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
             {
                 try
                 {
@@ -440,7 +441,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             //参数格式转换
             GetBTypeApArReportModel inputDto = JsonConvert.DeserializeObject<GetBTypeApArReportModel>(Param.ToString());
             //初始化工厂
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
             {
                 try
                 {
@@ -569,7 +570,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             //参数格式转换
             GetBTypeApArDetailReportModel inputDto = JsonConvert.DeserializeObject<GetBTypeApArDetailReportModel>(Param.ToString());
             //初始化工厂
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
             {
                 try
                 {
@@ -662,7 +663,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             try
             {
                 //初始化工厂
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
                 {
                     string sql = "";
                     if (inputDto.ReportType == "StatisticsReport")
@@ -726,7 +727,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             GetPTypeSaleReportModel InputDto = JsonConvert.DeserializeObject<GetPTypeSaleReportModel>(Param.ToString());
             string SIDs = "";
             string ParID01 = "00000";
-            using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(InputDto.ZTDBName))
+            using (var db = Manger.Resolve<IDbContextFactory>().CreateString(InputDto.ZTDBName))
             {
                 DataTable pTypeDataTable = db.QueryDataTable("SELECT sonnum,ParId,PID FROM dbo.Bas_PType WHERE typeId=@PTypeId", new { PTypeId = InputDto.PTypeID }, null, null, CommandType.Text);
                 if (pTypeDataTable.Rows.Count > 0)
@@ -775,7 +776,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             try
             {
                 //初始化工厂
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(InputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(InputDto.ZTDBName))
                 {
                     string sql = "";
                     if (InputDto.ReportType == "StatisticsReport")
@@ -867,7 +868,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             try
             {
                 //初始化工厂
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(InputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(InputDto.ZTDBName))
                 {
                     string sql = "";
                     if (InputDto.ReportType == "StatisticsReport")
@@ -957,7 +958,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             try
             {
                 //初始化工厂
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
                 {
                     string sql = $@"   declare @p26 int
                                                     set @p26=3
@@ -1006,7 +1007,7 @@ namespace TelriDor.VelraLia.Invoker.Report
             GetStockPTypeItemDetailReportInputDto inputDto = JsonConvert.DeserializeObject<GetStockPTypeItemDetailReportInputDto>(Param.ToString());
             try
             {
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(inputDto.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(inputDto.ZTDBName))
                 {
                     var res = db.Query<StockItemDetailReport>("Wlt_Web_GetStockItemDetailReport", new
                     {
@@ -1020,7 +1021,7 @@ namespace TelriDor.VelraLia.Invoker.Report
                         MainITypeID = inputDto.ItemIDs,
                         ReportType = 0,
                         LogType = 0
-                    }, commandType: System.Data.CommandType.StoredProcedure).ToList();
+                    }, commandType: global::System.Data.CommandType.StoredProcedure).ToList();
                     if (res != null && res.Count > 0)
                     {
                         resDictionary.SumQty = res.Sum(x => float.Parse(x.BaseQty)).ToString();

@@ -1,9 +1,6 @@
 using AutoMapper;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Reports.Core.Tasks;
-using TelriDor.Rep.Core.Tasks;
-using TelriDor.Rep.Dto.Output;
 using TelriDor.VelraLia.Dto;
 using System;
 using System.Collections;
@@ -14,13 +11,9 @@ using System.Dynamic;
 using System.Linq;
 using System.Text;
 using TelriDor.VelraLia.Dto.Input.Selector;
-using TelriDor.VelraLia.Dto.Input.Desktop;
 using TelriDor.VelraLia.Dto.Output.Selector;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Invoker.Desktop;
 using Newtonsoft.Json;
-using TelriDor.VelraLia.Core.JsonUtils;
-using TelriDor.DbConnection.DbConnection.ModelMapper;
 
 namespace TelriDor.VelraLia.Invoker.Selector
 {
@@ -125,7 +118,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                 GetCurrencyListModel input = JsonConvert.DeserializeObject<GetCurrencyListModel>(Param.ToString());
                 string sql = String.Empty;
                 string where = "";
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     // The CID filter is added only when a CID is given. The parameter is always
                     // bound, but otherwise it goes unused.
@@ -174,7 +167,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                 GetUnitDataModel input = JsonConvert.DeserializeObject<GetUnitDataModel>(Param.ToString());
                 string sql = String.Empty;
                 string where = "";
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     // With a blank UID there is no WHERE, so every unit comes back unpaged.
                     if (input.UID.IsNotNullOrWhiteSpace())
@@ -231,7 +224,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
 
                 };
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     // Without HasOtherClass the database is not queried. The call still succeeds,
                     // with an empty list.
@@ -264,7 +257,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 GetPTypeModel input = JsonConvert.DeserializeObject<GetPTypeModel>(Param.ToString());
                 IList<GetPTypeListResModel> result = new List<GetPTypeListResModel>();
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     // Same guard as the class query. An empty HasOtherClass returns success with
                     // no rows and no database call.
@@ -306,7 +299,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 GetPTypeModel input = JsonConvert.DeserializeObject<GetPTypeModel>(Param.ToString());
                 IList<GetPTypeSelectorListResModel> result = new List<GetPTypeSelectorListResModel>();
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     var pData = new SqlDbParameters();
                     pData.Add("@OperatorID", input.LoginID);//操作员ID
@@ -365,7 +358,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                     @eid = input.LoginID,
                     @showDisable = 0
                 };
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     //1.第一级数据
                     var sql = string.Format("EXEC Web_BaseInfo_QueryBtype @parid=@parid,@eid=@eid,@showDisable=@showDisable");
@@ -375,7 +368,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                     DataTable dt = db.QueryDataTable(sql, rpReqParams);
                     if (dt.Rows.Count > 0)
                     {
-                        foreach (System.Data.DataRow row in dt.Rows)
+                        foreach (global::System.Data.DataRow row in dt.Rows)
                         {
                             // ToString on a DBNull column gives an empty string, so null fields
                             // reach the client as "".
@@ -416,7 +409,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                 GetBTypeListModel input = JsonConvert.DeserializeObject<GetBTypeListModel>(Param.ToString());
 
                
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     var pData = new SqlDbParameters();
                     pData.Add("@ParID", input.ParID);//类别ID
@@ -457,7 +450,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                 IList<GetKTypeListResModel> result = new List<GetKTypeListResModel>();
                 GetKTypeListModel input = JsonConvert.DeserializeObject<GetKTypeListModel>(Param.ToString());
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     var pData = new SqlDbParameters();
                     pData.Add("@OperatorID", input.LoginID);//操作员ID
@@ -502,7 +495,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                 IList<GetDepartmentListResModel> result = new List<GetDepartmentListResModel>();
                 GetDepartmentListModel input = JsonConvert.DeserializeObject<GetDepartmentListModel>(Param.ToString());
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     // Property names become procedure parameters. SearchValue is sent as Filter,
                     // and the page size is fixed at 50.
@@ -540,7 +533,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 IList<GetEmployeeListResModel> result = new List<GetEmployeeListResModel>();
                 GetEmployeeListModel input = JsonConvert.DeserializeObject<GetEmployeeListModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     var pData = new SqlDbParameters();
                     pData.Add("@parid", input.ParID);//类别ID
@@ -595,7 +588,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                         input.PreType = "5";
                         break;
                 }
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     // The anonymous object's property names become the procedure's parameter
                     // names. SearchValue is sent as Filter, and the operator as Operator.
@@ -638,7 +631,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 IList<GetUserListResModel> result = new List<GetUserListResModel>();
                 GetUserListModel input = JsonConvert.DeserializeObject<GetUserListModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     var pData = new SqlDbParameters();
                     pData.Add("@OperatorID", input.LoginID);//操作员ID
@@ -675,7 +668,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 IList<GetOftenListResModel> result = new List<GetOftenListResModel>();
                 SelectorPublicModel input = JsonConvert.DeserializeObject<SelectorPublicModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     SqlDbParameters pData = new SqlDbParameters();
                     // Both the explain and comment lists share one procedure. QueryMode 1 selects
@@ -706,7 +699,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 IList<GetOftenListResModel> result = new List<GetOftenListResModel>();
                 SelectorPublicModel input = JsonConvert.DeserializeObject<SelectorPublicModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     SqlDbParameters pData = new SqlDbParameters();
                     // QueryMode 0 selects comment entries from the shared procedure. 1 would
@@ -738,7 +731,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 IList<GetAreaListBackModel> result = new List<GetAreaListBackModel>();
                 GetAreaListModel input = JsonConvert.DeserializeObject<GetAreaListModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     // The parent class only applies in ByClass mode. Other modes clear ParID so
                     // the procedure gets an empty TypeId instead of a stale one.
@@ -801,7 +794,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 IList<GetOtherInOutTypeListResModel> result = new List<GetOtherInOutTypeListResModel>();
                 GetOtherInOutType input = JsonConvert.DeserializeObject<GetOtherInOutType>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     SqlDbParameters pData = new SqlDbParameters();
                     pData.Add("@OperatorId", input.LoginID);
@@ -837,7 +830,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 IList<ATypeSelectorOutputDto> result = new List<ATypeSelectorOutputDto>();
                 GetCostATypeListModel input = JsonConvert.DeserializeObject<GetCostATypeListModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     SqlDbParameters pData = new SqlDbParameters();
                     pData.Add("@chvOperatorID", input.LoginID);
@@ -876,7 +869,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
             {
                 IList<ATypeSelectorOutputDto> result = new List<ATypeSelectorOutputDto>();
                 GetIncomeATypeListModel input = JsonConvert.DeserializeObject<GetIncomeATypeListModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     SqlDbParameters pData = new SqlDbParameters();
                     pData.Add("@chvOperatorID", input.LoginID);
@@ -913,7 +906,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                 // This reads the income input model, since the fee-share request carries the same
                 // fields.
                 GetIncomeATypeListModel input = JsonConvert.DeserializeObject<GetIncomeATypeListModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     SqlDbParameters pData = new SqlDbParameters();
                     pData.Add("@chvOperatorID", input.LoginID);
@@ -1010,7 +1003,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                     sql = sqlBuilder.ToString();
                 }
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(input.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(input.ZTDBName))
                 {
                     var data = db.Query<GetPTypeItemListOutputDto>(sql, new
                     {

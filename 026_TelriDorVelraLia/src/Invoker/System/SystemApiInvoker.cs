@@ -1,9 +1,7 @@
 using Galbenia.Web.Script;
-using Grasp.Framework;
 using TelriDor.DbConnection;
 using TelriDor.VelraLia.Common;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Dto.CommonModel.WltPrint;
 using TelriDor.VelraLia.Dto.Enum;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input;
@@ -11,7 +9,6 @@ using TelriDor.VelraLia.Dto.Input.System;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.VelraLia.Dto.Output.System;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Invoker.S3Individual;
 using TelriDor.VelraLia.Invoker.System.Domain;
 using TelriDor.VelraLia.IntiDB;
 using TelriDor.Web.Config;
@@ -150,7 +147,7 @@ namespace TelriDor.VelraLia.Invoker.System
                 }
                 foreach (var item in aclist)
                 {
-                    using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(item.DBName.GetConnectionString()))
+                    using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(item.DBName)))
                     {
 
                         var _config = db.SelectFirstRow("SELECT subvalue FROM dbo.Sys_SysData where subName ='IsInvocation'");
@@ -234,7 +231,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
             {
                 //参数转换实体
                 UserModifyPasswordModel model = JsonConvert.DeserializeObject<UserModifyPasswordModel>(Param.ToString());
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                 {
                     var msgSql = @"SELECT TOP 1 l.LogNum,l.EID,l.IsSys,l.[password],e.UserCode,e.FullName,e.typeid 
                             FROM Sys_Loginuser l INNER JOIN Bas_Employee e ON l.EID=e.EID
@@ -287,7 +284,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
             {
                 try
                 {
-                    var model = JsonConvert.DeserializeObject<RefreshTokenModel>(Param.ToString());
+                    RefreshTokenModel model = JsonConvert.DeserializeObject<RefreshTokenModel>(Param.ToString());
                     var backModel = new RefreshTokenBackModel();
                     backModel.WLTVersion = "V6.2.0.0";
                     backModel.WLTDate = "2022-11-10";
@@ -381,7 +378,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
 
                     if (!flag)
                     {
-                        using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                        using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                         {
                             string billCountSql = String.Format("SELECT COUNT(*) AS billcount FROM dbo.V_BillIndexTable");
                             long iBillCount = db.SelectFirstRow(billCountSql).GetValue<int>("billcount");
@@ -398,7 +395,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                     string dbVersion = string.Empty;
                     string dbEditTime = string.Empty;
                     //版本
-                    using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                    using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                     {
                         string sqlSearchVersion = string.Format(@"SELECT SubValue FROM dbo.Sys_SysData WHERE SubName='WLT_Version'
                                           UNION ALL 
@@ -445,7 +442,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                         string first = @"SELECT TOP 1 EID FROM [dbo].[Sys_Loginuser] ORDER BY eid";
                         var iLoginid = db.ExecuteScalar<int>(first);
 
-                        GartaDor.SDK.DogModules.DogModulsSecurity dogMode = new DogModulsSecurity(new S3DogInfo.SeriesSecurityConfiguation_WLT(model.ZTDBName.GetConnectionString(), iLoginid, model.CompanyID));
+                        GartaDor.SDK.DogModules.DogModulsSecurity dogMode = new DogModulsSecurity(new S3DogInfo.SeriesSecurityConfiguation_WLT(ConnectionUtils.GetConnectionString(model.ZTDBName), iLoginid, model.CompanyID));
                         dogMode.UpdateAccountLicense(VersionInfo.ProductTag.ToString(), ncompanyid);
                     }
 
@@ -457,7 +454,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                         return new ExecuteResult(ApiCode.Success, "", backModel);
                     }
 
-                    using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                    using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                     {
                         StringBuilder strMacAddress = new StringBuilder();
                         strMacAddress.AppendLine(" SELECT E.UserCode,E.FullName,e.EID,L.AppMacAddress ");
@@ -839,7 +836,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                     DeviceID = model.DeviceID,
                 };
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                 {
                     //用户权限数据（移动端涉及权限  单据 - 报表 - 前台权限 - 商品/客户 - 巡店）
                     string LimitSql = string.Format(@"
@@ -941,7 +938,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                 //参数转换实体
                 PubReqDataModel model = JsonConvert.DeserializeObject<PubReqDataModel>(Param.ToString());
                 string sqlstr = string.Empty;
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                 {
                     sqlstr = string.Format(@"SELECT ImageValue FROM dbo.Wlt_Sys_SysData WHERE CfgName='AppPrintImage';");
                     var val = db.ExecuteScalar<byte[]>(sqlstr);
@@ -981,7 +978,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
         public ExecuteResult SaveUserAppConfig()
         {
             //参数转换实体
-            var model = JsonConvert.DeserializeObject<SaveUserAppConfigModel>(Param.ToString());
+            SaveUserAppConfigModel model = JsonConvert.DeserializeObject<SaveUserAppConfigModel>(Param.ToString());
 
             try
             {
@@ -992,7 +989,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                 sqlBuilder.AppendLine(" ELSE");
                 sqlBuilder.AppendLine("     INSERT dbo.Wlt_Sys_AppSysData (LoginID,CfgName,CfgValue,Deleted) VALUES (@LoginID,@CfgName,@CfgValue,0)");
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                 {
                     try
                     {
@@ -1073,7 +1070,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                 billPrintConfigSql.AppendLine(" FROM dbo.Wlt_Sys_AppSysData a WHERE Deleted = 0 AND LoginID = @LoginID  ");
                 billPrintConfigSql.AppendLine(" AND a.CfgName IN ('PrintOfQuick','PrintBySubmitBill') ");
 
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                 {
                     backModel.PrinterConfig = db.QueryFirstOrDefault<PrinterConfigData>(printerConfigSql.ToString(), new { LoginID = model.LoginID });
                     backModel.BillPrintConfig = db.QueryFirstOrDefault<BillPrintConfigData>(billPrintConfigSql.ToString(), new { LoginID = model.LoginID });
@@ -1093,7 +1090,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
         /// </summary>
         public ExecuteResult GetPrintStyleList()
         {
-            var model = JsonConvert.DeserializeObject<GetPrintStyleListInputDto>(Param.ToString());
+            GetPrintStyleListInputDto model = JsonConvert.DeserializeObject<GetPrintStyleListInputDto>(Param.ToString());
             var backModel = new List<GetPrintStyleListOutputDto>();
             try
             {
@@ -1111,7 +1108,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                     param.Add("@PaperID", model.PrintPaper);
                 }
                
-                using (var db = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                using (var db = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                 {
                     var dataList = db.Query<GetPrintStyleListOutputDto>(getPrintStyleListSql.ToString(),param);
                     if (model.Page != "0")

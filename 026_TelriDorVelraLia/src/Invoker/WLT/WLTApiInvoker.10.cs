@@ -10,33 +10,13 @@ using TelriDor.VelraLia.Dto.Output.MainBill;
 using TelriDor.Web;
 using TelriDor.VelraLia.Dto.Input;
 using TelriDor.VelraLia.Dto.Output;
-using TelriDor.Web.Core.Contracts;
-using TelriDor.Web.Core.Contracts.Application;
-using TelriDor.Web.Core.Integration.Message.Dto;
-using TelriDor.Web.Core.Billings.BillOperator;
 using TelriDor.Web.Core;
-using TelriDor.Web.InteractionModule;
-using TelriDor.Web.CoreModules.Application.Dto.BillOperator;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
-using TelriDor.Web.Core.Datas.Print.PageModels;
-using TelriDor.Web.Core.Datas.Print;
 using JalviTec.ORM;
 using TelriDor.Versions;
-using TelriDor.Web.Manufacture.Core.BillOperator.Dto.Input;
-using TelriDor.Web.Manufacture.Core.BillOperator;
-using TelriDor.Web.CoreModules.Application.Dto.BillHandle;
 using Newtonsoft.Json.Converters;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Dto.Input.MainBill.ConsignStorage;
-using TelriDor.Web.Core.Datas.DataTable;
-using TelriDor.Web.Models.CoreModules.Application.Service;
-using TelriDor.Web.SingleModules.Application.Dto.BillOperator;
-using TelriDor.Web.CoreModules.Application.CommandBus;
-using TelriDor.Web.Core.Billings.CalculateEngine;
-using TelriDor.Web.CoreModules.Domain;
-using TelriDor.Web.CoreModules.Application.Service;
-using TelriDor.Web.Core.Datas.UserDataPerInMemory;
 
 namespace TelriDor.VelraLia.Invoker.WLT
 {
@@ -61,7 +41,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             }
 
             string sql = $"SELECT TOP 1 BillHead FROM dbo.Wlt_Sys_BillName {tmpsql}";
-            using (var DbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (var DbContext = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 // If no matching row exists, BillFlag comes back empty and is passed on as "".
                 BillFlag = DbContext.ExecuteSingle<string>("", sql, new { BillTypeID = model.BillTypeID, BillType = model.BillType });
@@ -98,7 +78,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         private bool Isusedthirdpartypay(string ZTDBName)
         {
             bool isusedthirdpartypay = false;
-            using (var ctx = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var ctx = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 string sql = " SELECT [Value] as config FROM dbo.Sys_Userconfig WHERE ConfigName='usedthirdpartypay' ";
                 // A missing config row takes the "0" default, so it is treated the same as a
@@ -178,7 +158,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             SELECT  @APLimitTime=CASE WHEN ISNULL(@APLimitTime,'')='' THEN 9999 ELSE @APLimitTime END
             SELECT @APLimitTime AS APLimitTime
             ";
-            using (var ctx = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var ctx = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 var args = new { BillNumberID = BillNumberID };
                 return ctx.ExecuteSingle<string>("9999", sql, args);
@@ -272,7 +252,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
                          SELECT @ARLimitTime AS ARLimitTime
             ");
-            using (var ctx = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var ctx = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 var args = new
                 {
@@ -323,7 +303,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     string YunCID = "";
                     GetAccountList(jsonData.DBName, ref AGuid, ref YunCID);
                     //设置环境变量
-                    SessionManager.SetLoginInfo(new LoginUserInfo()
+                    SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo()
                     {
                         CompanyID = long.Parse(obj),
                         UserID = int.Parse(jsonData.LoginID),

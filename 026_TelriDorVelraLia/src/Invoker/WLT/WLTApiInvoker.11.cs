@@ -2,40 +2,21 @@ using Galbenia.Dependency;
 using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicServices.Email;
-using TelriDor.Web.CommonFunction;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Application.CommonFlows.Dtos.Save;
-using TelriDor.Web.CommonModules.Entitys;
-using TelriDor.Web.CommonModules.Enums;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.Selectors.Enum;
 using TelriDor.Web.CommonModules.Selectors.Forms;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.BillingsMapper;
-using TelriDor.Web.Core.BillingsMapper.Dtos;
-using TelriDor.Web.Core.Extension;
-using TelriDor.Web.Core.Globalization;
-using TelriDor.Web.Core.Helpers;
 using TelriDor.Web.Manufacture.Core.Application;
-using TelriDor.Web.Manufacture.Core.Application.ProductionPlanning.Picking.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.Save;
-using TelriDor.Web.Manufacture.Core.Application.SelfMakeHandoverBill.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex;
 using TelriDor.Web.Manufacture.Core.Entitys;
-using TelriDor.Web.Manufacture.Core.Helpers;
 using TelriDor.Web.Models;
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Dto.Input.BillAudit;
 using TelriDor.VelraLia.Dto.Input.MainBill;
-using TelriDor.VelraLia.Dto.Plan.Allot.SaleReturn;
-using TelriDor.VelraLia.Dto.Purchase;
-using TelriDor.VelraLia.Dto.Surc;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.ProxyKey;
-using TelriDor.VelraLia.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -47,7 +28,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         public BillResultOutput HandOverBillData(SubmitHandOverData model)
         {
             #region 赋值单据类型
-            BillType = TelriDor.Web.Models.BillType.BillType708;
+            BillType = TelriDor.Web.Models.BillType.SELFMADE_HANDOVERBILL_VCHTYPE;
             #endregion
             #region 加载单据
             var dtoBill = JsonConvert.DeserializeObject<SelfMadeHandOverBillIndex_SaveDto>(model.BillData.ToString().Trim());
@@ -102,7 +83,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     string aguid = "";
                     string yuncId = "";
                     GetAccountList(param.DBName, ref aguid, ref yuncId);
-                    Web.SessionManager.SetLoginInfo(new LoginUserInfo
+                    Web.SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo
                     {
                         CompanyID = long.Parse(companyId),
                         UserID = int.Parse(param.LoginID),

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using Galbenia;
-using Galbenia.Extension;
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor.VelraLia;
@@ -13,19 +12,12 @@ using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Dto.Input;
 using TelriDor.VelraLia.Dto.Enum.BaseInfo;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Model.BaseInfo;
 using TelriDor.Web;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
 using TelriDor.Web.BasicConfigModules.Application.Services.Ptype;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
-using TelriDor.Web.CommonModules.Application.Dto.Helper;
-using TelriDor.Web.CommonModules.Application.Dto.PicSave;
-using TelriDor.Web.CommonModules.Application.Helpers.PicSave;
 using TelriDor.Web.Config;
 using TelriDor.Web.Config.BaseInfoCache;
-using TelriDor.Web.Config.SystemConfigHelpers;
-using TelriDor.Web.Config.SystemConfigHelpers.SystemConfigItemDomain;
-using TelriDor.Web.Models.SystemConfig;
 using TelriDor.DbConnection;
 using TelriDor.Versions;
 using Newtonsoft.Json;
@@ -34,87 +26,23 @@ using System.Net.Http;
 using TelriDor.Web.BasicConfigModules.Application.Services.Stock;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Stock;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Stock;
-using TelriDor.Extension.ExceptionExtensions;
-using TelriDor.Web.CoreModules.Application.Services;
-using TelriDor.Web.CoreModules.Application.NumberRuleCfg.Dto;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Cargo;
-using TelriDor.Web.BasicConfigModules.Domain.Model.Brand;
-using TelriDor.CoreWeb.Manufacture.ManufaceApp.Domain.Ca01_Bas_ProcessMake;
-using TelriDor.Web.Manufacture.Core.Process.ProcessMake.Dto;
 using AutoMapper;
-using TelriDor.Web.CoreModules.Application.SystemLogList.Dto;
-using TelriDor.Domain.Entity.SubscriptionService;
-using TelriDor.Web.CoreModules.Application.Services.SubscriptionService;
 using AutoMapper;
-using TelriDor.Dto.Ableconfig;
-using TelriDor.Dto.Output.Ableconfig;
-using TelriDor.VelraLia.Dto.ParamEnums;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.FrameWorks.DataChange;
-using TelriDor.Web.FrameWorks.DataChange.XmlAttribute;
-using TelriDor.Web.ReportModules.Application.Dto.ReportCacheLog;
-using TelriDor.Web.ReportModules.Application.Services.ReportCache;
-using TelriDor.Web.ReportModules.Application.Dto.ReportCache;
 using TelriDor.VelraLia.Dto.Input.BaseInfo;
-using TelriDor.VelraLia.Dto.Input.Finance;
-using TelriDor.VelraLia.Dto.Enum.Finance;
-using TelriDor.VelraLia.Dto.Input.Stock;
-using TelriDor.VelraLia.Dto.Enum.Stock;
 using TelriDor.VelraLia.Dto.Output.BaseInfo;
 using TelriDor.Web.Models;
-using TelriDor.Web.SystemConfigModules.Domain.Model.SystemLog;
-using TelriDor.Dto.Bas_StockRack;
-using TelriDor.WltTests.WLTAction.Data;
 using ICSharpCode.SharpZipLib.Zip;
-using Pic = TelriDor.VelraLia.Dto.Input.Pic;
 using static System.Net.Mime.MediaTypeNames;
-using TelriDor.Model.Query;
-using TelriDor.Web.BasicConfigModules.Application.Services.Setting;
-using TelriDor.Web.BasicConfigModules.Domain.Model.Bas_Param;
-using TelriDor.VelraLia.Dto.Input.Setting;
-using TelriDor.Web.BasicConfigModules.Domain.Model.Finance;
-using TelriDor.Web.BasicConfigModules.Application.Services.NumberAllot;
-using TelriDor.Web.BasicConfigModules.Application.Dto.Enum;
-using TelriDor.Web.Config.BaseInfoCacheModels;
-using System.Web.Http;
-using TelriDor.Web.Config.GlobalBaseInfoSettings;
-using TelriDor.Converters;
-using TelriDor.Web.Dto.Input;
-using TelriDor.VelraLia.Dto.Input.API;
-using TelriDor.VelraLia.Dto.Output.API;
 using TelriDor.VelraLia.Dto.Output.BaseInfo;
 using Newtonsoft.Json.Linq;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dapper;
-using TelriDor.Extension.ExceptionExtensions;
-using TelriDor.Web.BasicConfigModules.Application.Services.Setting;
 using Microsoft.Extensions.DependencyInjection;
-using TelriDor.Web.Config.BaseInfoCacheModels;
-using TelriDor.Web.Models.Enum;
-using TelriDor.Web.BasicConfigModules.Application.Dto.Bas_ElementType;
-using TelriDor.Web.BasicConfigModules.Domain.Model.Bas_ElementType;
-using TelriDor.Web._Bas_OutOfStockTypeCfg.Application.Dto.OutOfStockTypeCfg;
-using TelriDor.Web._Bas_OutOfStockTypeCfg.Domain.Model;
-using TelriDor.Domain.Entity.Bas_PartAndSN;
-using TelriDor.Web.BasicConfigModules.Application.Dto.Cashier;
-using TelriDor.Web.BasicConfigModules.Domain.Model.Supplier;
-using TelriDor.VelraLia.Dto.Output.Ableconfig;
-using TelriDor.VelraLia.Dto.Input.OtherFeature;
-using TelriDor.VelraLia.Dto.Input.Inventory;
-using TelriDor.Web.BasicConfigModules.Application.Dto.Cryptology;
-using TelriDor.Web.SystemConfigModules.Domain.Model.DefaultSetting;
-using TelriDor.VelraLia.Dto.Input.ConfigModify;
-using TelriDor.BasicConfigModules.Application.Extensions;
 
-using TelriDor.Domain.Entity.PublicService;
 
-using TelriDor.VelraLiaTests.WLTAction;
 
-using TelriDor.Serialization.Json;
-using TelriDor.Serialization.Json.NewtonsoftJson.JsonNet.Extensions;
 using TelriDor.VelraLia.Dto.Output;
-using TelriDor.Extension.ObjectExtensions;
-using TelriDor.Extension.JsonExtensions;
 
 
 namespace TelriDor.VelraLia.Invoker.WLT
@@ -154,7 +82,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 string guid = "";
                 string yunCID = "";
                 GetAccountList(objv.DBName, ref guid, ref yunCID);
-                SessionManager.SetLoginInfo(new LoginUserInfo()
+                SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo()
                 {
                     CompanyID = long.Parse(CompanyID),
                     UserID = int.Parse(objv.LoginID),
@@ -399,7 +327,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         {
             var model = new TB_Bas_Ptype();
             StringBuilder sb = new StringBuilder();
-            using (var server = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var server = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 sb.AppendLine(@" SELECT a.PID AS ID,a.typeId,a.ParId,a.BID,a.PyCode,a.UserCode,a.FullName,a.Standard,a.Type,assit.ProducingArea, ");
                 sb.AppendLine("        a.IfUseEntryCode,a.IfUseGoodsNum,a.IsService,a.CostingMethod,assit.Comment,a.BaseUnitId,a.SaleUnitId, ");
@@ -450,7 +378,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         /// </summary> 
         private DataTable GetPtypeUnitFloat(string ZTDBName, string LoginID, int PID)
         {
-            using (var server = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var server = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 string sql = string.Format(@" SELECT cast(UnitRate as varchar) as UnitRate,cast(isbaseunit as varchar) as isbaseunit,cast(RateType as varchar) as RateType,cast(uid as varchar) as uid FROM dbo.Bas_PType_Unit_Assist WHERE PID=@PID ");
                 return server.QueryDataTable(sql, new { PID = PID });
@@ -461,7 +389,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         /// </summary> 
         private DataTable GetPtypeUnitPrice(string ZTDBName, string LoginID, int PID)
         {
-            using (var server = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var server = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 string sql = string.Format(@"  SELECT CAST(_id AS VARCHAR) ID ,pid,bpp.UID,CAST(RateType as varchar)RateType,UnitRate,CAST(IsBaseUnitID AS VARCHAR) AS IsBaseUnitID,EntryCode,CAST(IsMultipleEntryCode as VARCHAR)IsMultipleEntryCode,
                                                  PreBuyPrice1,PreBuyPrice2,PreBuyPrice3,PreBuyPrice4,PreBuyPrice5,
@@ -480,7 +408,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         private bool getIsService(string ZTDBName, string LoginID, string parid)
         {
             bool IsServiceNo = false;
-            using (var server = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var server = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 string sql = string.Format(@"  SELECT IsService  FROM dbo.Bas_PType WHERE typeid=@parid");
                 DataTable dt = server.QueryDataTable(sql, new { parid = parid });

@@ -4,7 +4,6 @@ using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Btype;
 using TelriDor.Web.BasicConfigModules.Application.Services.Btype;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Btype;
-using TelriDor.Web.Models.PictureDb;
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input.BaseInfo;
@@ -13,14 +12,12 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TelriDor.VelraLia.Web;
 using TelriDor.VelraLia.Dto.Enum.BaseInfo;
-using TelriDor.Web.BasicConfigModules.Domain.Enums;
-using IMapperRegister = TelriDor.Web.BasicConfigModules.Application.Mapper.Btype.IMapperRegister;
 
 namespace TelriDor.VelraLia.Invoker.WLT
 {
-    public class WLTApiInvoker : BasicInvoker, IBasicInvoker
+    using System = global::System;
+    public partial class WLTApiInvoker : BasicInvoker, IBasicInvoker
     {
         public ExecuteResult ModifyBType()
         {
@@ -77,7 +74,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     _Name = "新增";
 
 
-                    using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(Info.ZTDBName))
+                    using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateString(Info.ZTDBName))
                     {
                         try
                         {
@@ -278,7 +275,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             string sqlClient = @"SELECT typeId,parid,[level],soncount,sonnum,UserCode,FullName,[Name],deleted,IsClient,SaleDiscount,BuyDiscount,PyCode,CID,PriceTrackEnable,EID,
             SalePriceType,BuyPriceType,CanNotModifyPrice,DenominateDID,IsCarrier,WithPic,ARAPExplain,ImportType,IsOutsourcing FROM dbo.Bas_BType WHERE BID =@bid ";
 
-            using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateString(ZTDBName))
             {
                 return _Client.QueryFirstOrDefault<TB_Bas_BType_Entity>(sqlClient, new
                 {
@@ -299,7 +296,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             skmonthday,chkfkmonthday,fkmonthday,dzdays,dzwarningdays,ckarlimittime,ckpaymentltime,fkcqdays,fkdzdays,fkdzwarningdays,stopdate,ltbuyinsday,ltbuyorderday,ltbuyrtday,
             ltsaleoutsday,ltsaleorderday,ltsalertday,ConsigneeAddress,Consignee,ConsigneeTel,BackLimitDay,BackPercent FROM dbo.Bas_BType_Assist WHERE BID = @bid ";
 
-            using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateString(ZTDBName))
             {
                 return _Client.QueryFirstOrDefault<TB_Bas_BType_Assist_Entity>(sqlClient, new
                 {
@@ -318,7 +315,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
             string SqlBtypeCredit = @"SELECT ID,BID,[SID],Credit FROM dbo.Bas_Btype_Credit b WHERE b.BID=@bid";
 
-            using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateString(ZTDBName))
             {
                 return _Client.QueryFirstOrDefault<TB_Bas_Btype_Credit_Entity>(SqlBtypeCredit, new
                 {
@@ -410,7 +407,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
             if (ImagesList.Count > 0)
             {
-                using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateString(ZTDBName))
                 {
 
                     sql.AppendLine(" IF NOT EXISTS(SELECT 1 FROM sysobjects WHERE type='U' AND id=object_id('" + Tablename + "')) ");
@@ -463,13 +460,13 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         sql.AppendLine(" DELETE FROM dbo.Bas_BType_Picture WHERE BID = @Id; ");
                     }
 
-                    using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(ZTDBName))
+                    using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateString(ZTDBName))
                     {
                         _Client.Execute(sql.ToString(), new { Id = ID });
                     }
                 }
 
-                using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateString(ZTDBName))
                 {
                     byte[] _ImageBody = null;
 
@@ -567,7 +564,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 sql.AppendLine(" DROP TABLE dbo." + Tablename + "; ");
                 sql.AppendLine(" END; ");
 
-                using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateDbContext(ZTDBName))
+                using (var _Client = Manger.Resolve<TelriDor.DbConnection.IDbContextFactory>().CreateString(ZTDBName))
                 {
                     _Client.Execute(sql.ToString());
                 }

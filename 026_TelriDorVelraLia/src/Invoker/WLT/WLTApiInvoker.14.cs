@@ -2,19 +2,12 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.Collections.Generic;
 using System;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Dto.Input.Order;
 using TelriDor.VelraLia.Invoker.Basic;
-using BelraTor.Module.Manufacture.PublicService.BillPublicService;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Transactions;
-using TelriDor.Resources.PublicDataResource;
 using System.Linq;
-using TelriDor.Web.ReportModules.ReportKeys.CoreKeys;
-using TelriDor.Common.Exceptions;
-using TelriDor.Web.ReportModules.ReportKeys;
 using System.Data;
-using TelriDor.VelraLia.Invoker.Order;
 using TelriDor.VelraLia.Dto.Input.BaseInfo;
 using TelriDor.VelraLia.Dto.Input.System;
 using TelriDor.DbConnection;
@@ -111,7 +104,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         public void GetCompanyID(ref bool IsSaas, ref string CompanyID, string ZTDBname)
         {
             string CompanyName = String.Empty;
-            using (var ztdbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBname))
+            using (var ztdbContext = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBname))
             {
                 // The company name is read from the tenant database first, because the master
                 // lookup below matches on it by FullName.

@@ -1,33 +1,29 @@
 namespace TelriDor.VelraLia.Invoker.WLT
 {
-	using System;
-	using System.Data;
+	using global::System;
+	using global::System.Data;
 	using AutoMapper;
 	using Galbenia.Dependency;
-	using Galbenia.Extensions;
 	using TelriDor.DbConnection;
 	using TelriDor.Web.Models;
 	using TelriDor.VelraLia.Dto;
-	using TelriDor.VelraLia.Invoker.WLT.Domain;
-	using WltApi;
-	using System.Web;
+	using TelriDor.VelraLia.Invoker.MainBill.Domain;
+	using global::System.Web;
 	using Newtonsoft.Json.Linq;
 	using TelriDor.VelraLia.Invoker.Basic;
 	using TelriDor.VelraLia.Dto.Input.System;
 	using TelriDor.VelraLia.Dto.Input.BaseInfo;
-	using TelriDor.VelraLia.Dto.Input.PurchaseBill;
 	using TelriDor.VelraLia.Dto.Input.BillAudit;
 	using TelriDor.Web.BillPublicService.UserDefine.Dto;
 	using TelriDor.VelraLia.Dto.Input.MainBill;
 	using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.Save;
 	using TelriDor.Web.Manufacture.Core.Entitys;
 
-	public class WLTApiInvoker : BasicInvoker, IBasicInvoker
+	public partial class WLTApiInvoker : BasicInvoker, IBasicInvoker
 	{
 
 		#region Property
 
-		protected BillType BillType { get; set; }
 
 		#endregion
 
@@ -140,7 +136,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
 			// The custom-field tables are read from the database named by ZTDBName. The context is
 			// disposed when the block ends.
-			using (IDbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+			using (IDbContext dbContext = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
 			{
 				// Parameters are bound by name, so AppBillID and BillTypeID must match @AppBillID
 				// and @BillTypeID in the SQL. The cast uses the enum type BillType, because the

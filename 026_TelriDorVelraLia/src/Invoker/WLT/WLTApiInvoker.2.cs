@@ -5,7 +5,6 @@ using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using TelriDor.VelraLia.Invoker.Basic;
-using Grasp.Web.Service.Provider.Utils.Extend;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill;
@@ -13,18 +12,10 @@ using Galbenia;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.BillPublicService.FeeAccount;
-using TelriDor.Web.CoreModules.Application.Sale.SaleBillAuditing;
-using TelriDor.Web.CoreModules.Application.Sale.SaleBillAuditing.Dtos;
 
-using TelriDor.Web.Core.Billings.Dtos;
-using Galbenia.Json;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.VelraLia.Dto.Input;
 using Newtonsoft.Json;
-using System.Web.Script.Serialization;
-using TelriDor.Web.CommonModules.SellOrder;
-using TelriDor.Web.CommonModules.SellOrder.Dtos;
-using TelriDor.VelraLia.Provider.Extend;
 
 namespace TelriDor.VelraLia.Invoker.WLT
 {
@@ -208,7 +199,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     FeeTotalInMoney = Convert.ToDecimal(model.BillHeadData.FeePayTotal),      //客户费用实际付款
                     NFeeTotalInMoney = Convert.ToDecimal(model.BillHeadData.NFeePayTotal),     //客户费用实际付款
                     FileIDList = "",             //附件列表
-                    FeePayType = model.BillHeadData.FeePayType == "0" ? FeePayType.AsSaleInitial : FeePayType.AsSale, //客户费用结算方式 0=按销售结算，1=按代垫结算
+                    FeePayType = model.BillHeadData.FeePayType == "0" ? FeePayType.ValetAdvances : FeePayType.WePay, //客户费用结算方式 0=按销售结算，1=按代垫结算
 
                     Explain = model.BillHeadData.Explain,          //备注1
                     Comment = model.BillHeadData.Comment,          //备注2
@@ -509,7 +500,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 }
 
                 //预命令处理  库存数量为负时强制保存
-                if (result.Result.Type == MsgType.IfForceSave && result.Result.Message.Contains("会造成库存数量为负"))   //提示是否保存
+                if (result.Result.Type == MsgType.WithBillConfirm && result.Result.Message.Contains("会造成库存数量为负"))   //提示是否保存
                 {
                     // The retry reuses the same dto, and CheckIndex goes back to -1 before it is
                     // sent again. The SkipVirtualStock flag on the dto is unchanged, so whether
@@ -529,7 +520,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
 
                 //发送事件  自动审核处理
-                if (result.Result.Type == MsgType.Normal)
+                if (result.Result.Type == MsgType.WithOk)
                 {
                     // The audit call needs the id the save or post produced. For a new bill the
                     // dto still holds -1 here, so the id is copied in before auditing.

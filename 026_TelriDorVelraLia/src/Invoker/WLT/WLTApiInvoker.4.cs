@@ -21,7 +21,6 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
         #region 溢进单处理
 
-        protected BillType BillType { get; set; }
 
         /// <summary>
         /// Builds an overflow (stock-surplus) bill from the request and saves it as a draft or

@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Galbenia.Config;
-using Galbenia.Json;
-using Galbenia.Web.Query;
 using Galbenia.Web.Script;
-using ttg.Logger;
-using TelriDor.BasicConfigs.AccountSetting.AccountSetting;
 using TelriDor.DbConnection;
-using TelriDor.FrameWork.Query;
 using TelriDor.VelraLia.Dto.Enum;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input.MainBill;
@@ -17,24 +11,10 @@ using TelriDor.VelraLia.Dto.Output.MainBill;
 using TelriDor.VelraLia.Invoker.Basic;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.CoreModules.Application.Purchase.PurchaseBackBill;
-using TelriDor.Web.CoreModules.Application.Purchase.PurchaseBackBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Purchase.PurchaseInBill;
-using TelriDor.Web.CoreModules.Application.Purchase.PurchaseInBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBackBill;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Sale.SaleOutBill;
-using TelriDor.Web.CoreModules.Application.Sale.SaleOutBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Stock;
-using TelriDor.Web.CoreModules.Application.StockOrder;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Itf.Basic.BasicConfig;
-using TelriDor.Web.Itf.Basic.Print;
-using TelriDor.Web.Itf.Basic.StockOut;
 using TelriDor.Web.Models;
-using ttg.Framework.File;
-using ttg.Framework.Logs;
-using ttg.Framework.TableKey;
 using JalviTec.ORM;
 using Formatting = Newtonsoft.Json.Formatting;
 using TelriDor.VelraLia.Invoker.WLT;
@@ -45,11 +25,6 @@ namespace TelriDor.VelraLia.Invoker.WLT
     public partial class WLTApiInvoker:BasicInvoker
     {
 
-        /// <summary>
-        /// Bill type bound to the app service before every call; it is separate from the
-        /// per-request type cast from model.BillType on the next lines.
-        /// </summary>
-        protected BillType BillType { get; set; }
 
         #region 销售退货单
 
@@ -60,11 +35,10 @@ namespace TelriDor.VelraLia.Invoker.WLT
         /// <returns></returns>
         public BillResultOutput SaleBackBill(SubmitBillReqData model)
         {
-            // Per-request bill type, written into the header, while the service itself is bound to
-            // the BillType property.
+            // Per-request bill type, written into the header; the service is bound to it as well.
             BillType billType = (BillType)model.BillType;
             ISaleBackBillAppService saleBackBillAppService = Manger.Resolve<ISaleBackBillAppService>();
-            saleBackBillAppService.Bind(BillType);
+            saleBackBillAppService.Bind(billType);
             // Only a non-red request builds and saves a bill; a red request skips all of this and
             // goes straight to the red cancel at the end.
             if (model.IsRedWord == false)
@@ -219,7 +193,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     if (p.CostingMethod == "3")
                     {
                         string sql = string.Format("SELECT RecAmgSTypeBuyPrice FROM dbo.Bas_PType_Price WHERE PID=@PID AND UID=@UID ");
-                        using (var conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                        using (var conn = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                         {
                             
                             SqlDbParameters param = new SqlDbParameters();
@@ -310,7 +284,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         EID = Convert.ToInt32(model.BillHeadData.EID),
                         EFullName = model.BillHeadData.ETypeName,
                         OldBillNumberID = (string.IsNullOrEmpty(p.SourceBillNumberID) ? -1 : int.Parse(p.SourceBillNumberID)),
-                        OldBillType = (int)(p.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.基础未知单据 : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), p.SourceBillType)),
+                        OldBillType = (int)(p.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.NULL : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), p.SourceBillType)),
                         OldBillID = (string.IsNullOrEmpty(p.SourceDetailID) ? -1 : int.Parse(p.SourceDetailID)),
                     });
                     // Must run after the Add so that each row gets a distinct index.
@@ -366,7 +340,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 {
                     return _BillResultOutput;
                 }
-                else if (_BillResultOutput.Result.Type == MsgType.警告)//负库存增加---审核
+                else if (_BillResultOutput.Result.Type == MsgType.WithBillConfirm)//负库存增加---审核
                 {
                     // The retry happens only when the warning text matches the negative-stock
                     // message. Any other warning falls through unchanged.
@@ -387,7 +361,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 }
                 // Only a newly created bill is audited. For that the returned bill number replaces
                 // the -1 or edit ID, so the audit targets the saved bill.
-                if (_BillResultOutput.Result.Type == MsgType.创建成功)
+                if (_BillResultOutput.Result.Type == MsgType.WithOk)
                 {
                     billInfo.BillNumberID = _BillResultOutput.Result.BillNumberid;
 

@@ -7,7 +7,7 @@ using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Dto.Output.MainBill;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Invoker.WLT.Domain;
+using TelriDor.VelraLia.Invoker.MainBill.Domain;
 using TelriDor.Web;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
@@ -17,7 +17,6 @@ using Newtonsoft.Json;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.BillPublicService.DealMessage;
-using TelriDor.VelraLia.Dto.Input.Result;
 
 namespace TelriDor.VelraLia.Invoker.WLT
 {
@@ -30,7 +29,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             {
                 try
                 {
-                    var model = JsonConvert.DeserializeObject<PassOrRedWordReqData>(Param.ToString());
+                    PassOrRedWordReqData model = JsonConvert.DeserializeObject<PassOrRedWordReqData>(Param.ToString());
                     PassOrRedWordResData result = new PassOrRedWordResData();
                     ApiCode apiCode = ApiCode.Error;
                     string msg = "单据过账失败！";
@@ -44,7 +43,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     var AGuid = "";
                     var YunCID = "";
                     GetAccountList(model.DBName, ref AGuid, ref YunCID);
-                    SessionManager.SetLoginInfo(new LoginUserInfo()
+                    SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo()
                     {
                         CompanyID = long.Parse(companyID),
                         UserID = int.Parse(model.LoginID),
@@ -59,7 +58,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     BillBatchPassInfoDto billBatchPassInfoDto = new BillBatchPassInfoDto();
                     List<BillBatchPassInfoDetail> lst = new List<BillBatchPassInfoDetail>();
                     Logger.Error("获取单据信息");
-                    using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                    using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                     {
                         SqlDbParameters p = new SqlDbParameters();
                         p.Add("@OperatorID", model.LoginID);
@@ -87,10 +86,10 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         }
                     }
                     billBatchPassInfoDto.BillInfos = lst;
-                    _BillResultOutput = new PassVchBatch().BatchPass(billBatchPassInfoDto);
+                    _BillResultOutput = Manger.Resolve<TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>().BatchPass(billBatchPassInfoDto);
                     if (_BillResultOutput.Result != null)
                     {
-                        if (_BillResultOutput.Result.State == BillHandleState.Complete && _BillResultOutput.Result.Type == MsgType.Success && _BillResultOutput.Result.MetaData == null)
+                        if (_BillResultOutput.Result.State == BillHandleState.Success && _BillResultOutput.Result.Type == MsgType.Success && _BillResultOutput.Result.MetaData == null)
                         {
                             apiCode = ApiCode.Success;
                             msg = _BillResultOutput.Result.Message;
@@ -134,7 +133,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             {
                 try
                 {
-                    var model = JsonConvert.DeserializeObject<SubmitBillReqData>(Param.ToString());
+                    SubmitBillReqData model = JsonConvert.DeserializeObject<SubmitBillReqData>(Param.ToString());
                     SubmitBillResData result = new SubmitBillResData();
                     ApiCode apiCode = ApiCode.Error;
                     string msg = string.Empty;
@@ -149,7 +148,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     var AGuid = "";
                     var YunCID = "";
                     GetAccountList(model.DBName, ref AGuid, ref YunCID);
-                    SessionManager.SetLoginInfo(new LoginUserInfo()
+                    SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo()
                     {
                         CompanyID = long.Parse(companyID),
                         UserID = int.Parse(model.LoginID),
@@ -162,7 +161,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         YunCID = YunCID
                     });
                     model.BillType = (int)model.BillHeadData.BillType;
-                    model.SourceBillType = (int)(model.BillHeadData.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.None : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), model.BillHeadData.SourceBillType));
+                    model.SourceBillType = (int)(model.BillHeadData.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.NULL : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), model.BillHeadData.SourceBillType));
                     GetBillCodeReqData getBillCodeData = new GetBillCodeReqData()
                     {
                         BillDate = model.BillHeadData.BillDate,
@@ -222,31 +221,31 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         case (int)BillTypeToId.BuyBack: //采购退货单
                             _BillResultOutput = BuyBackBill(model);
                             break;
-                        case (int)BillTypeToId.OutStoreBill: //报损单
+                        case (int)BillTypeToId.LoseBill: //报损单
                             _BillResultOutput = LoseBill(model);
                             break;
-                        case (int)BillTypeToId.SaleOut: //销售出库单
+                        case (int)BillTypeToId.Sale: //销售出库单
                             _BillResultOutput = SaleBill(model);
                             break;
-                        case (int)BillTypeToId.InStoreBill: //报溢单
+                        case (int)BillTypeToId.OverFlowBill: //报溢单
                             _BillResultOutput = OverFlowBill(model);
                             break;
-                        case (int)BillTypeToId.Transfer: //调拨单
+                        case (int)BillTypeToId.SameMove: //调拨单
                             _BillResultOutput = AllotBill(model);
                             break;
-                        case (int)BillTypeToId.TansferPrice: //调价单
+                        case (int)BillTypeToId.DistinctMove: //调价单
                             _BillResultOutput = AllotPriceBill(model);
                             break;
-                        case (int)BillTypeToId.BuyOffer: //采购入库单
+                        case (int)BillTypeToId.Buy: //采购入库单
                             _BillResultOutput = BuyBill(model);
                             break;
                         case (int)BillTypeToId.SaleBack: //销售退货单
                             _BillResultOutput = SaleBackBill(model);
                             break;
-                        case (int)BillTypeToId.InHouseMove: //其它入库单
+                        case (int)BillTypeToId.OtherInBill: //其它入库单
                             _BillResultOutput = OtherInBill(model);
                             break;
-                        case (int)BillTypeToId.OutHouseMove: //其它出库单
+                        case (int)BillTypeToId.OtherOutBill: //其它出库单
                             _BillResultOutput = OtherOutBill(model);
                             break;
                         case (int)BillTypeToId.SaleOrder: //销售订单
@@ -265,7 +264,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     if (_BillResultOutput.Result != null)
                     {
                         SubmitCheckControlItem resultObj = new SubmitCheckControlItem();
-                        if (_BillResultOutput.Result.Type == MsgType.VirtualInventoryNegativeControl)
+                        if (_BillResultOutput.Result.Type == MsgType.WithVirtualStockConfirm)
                         {
                             return new ExecuteResult(ApiCode.Error, "虚拟库存不足", result);
                         }
@@ -280,7 +279,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         };
                         result.AppBillID = "";
                         result.AccountStatus = "0";
-                        if (_BillResultOutput.Result.State == BillHandleState.Complete && _BillResultOutput.Result.Type == MsgType.Success)
+                        if (_BillResultOutput.Result.State == BillHandleState.Success && _BillResultOutput.Result.Type == MsgType.Success)
                         {
                             apiCode = ApiCode.Success;
                             msg = _BillResultOutput.Result.Message;

@@ -1,95 +1,45 @@
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Invoker.Bill.BillOfEntry;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web;
-using System.Web.Http;
 using TelriDor.VelraLia.Dto.Output;
 using TelriDor.VelraLia.Dto.Output.MainBill;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Invoker.WLT.Domain;
-using TelriDor.VelraLia.Dto.Input.BankAccount;
+using TelriDor.VelraLia.Invoker.MainBill.Domain;
 using Newtonsoft.Json;
 using System.Data.SqlClient;
 using Galbenia;
 using GartaDor.SDK;
-using TelriDor.VelraLia.Dto.Input.Draft;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicService.BillCelebration;
 using TelriDor.Web.BillPublicService.DealMessage;
-using TelriDor.Web.Models.Basic;
-using TelriDor.Web.Models.CashBaseBill;
-using TelriDor.Web.Models.PublicBase;
-using TelriDor.Web.Models.Sys;
 using TelriDor.VelraLia.Dto.Enum;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Invoker.WLT;
 using Dapper;
-using NLog;
-using TelriDor.Caching;
-using TelriDor.VelraLia.Controllers;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
-using TelriDor.Web.BillPublicService.BuildInUserDefine;
 using TelriDor.Web.Core.Billings;
-using Microsoft.AspNet.SignalR.Client;
-using TelriDor.VelraLia.Dto.Input.SignedReceipt;
-using TelriDor.Web.BillPublicService.SignalRHub;
-using QuavoTix.Fx.CommonUtilities.Utitlities.HotKeyManager.ConvertedKeys;
-using System.Web.UI;
-using MelvaBex.WebService.Invoker;
 using AutoMapper;
 using System.Linq.Expressions;
 using System.Configuration.Provider;
 using System.Management;
 using System.Transactions;
-using NHibernate.Mapping;
 using NPOI.HSSF.Record;
-using TelriDor.Web.Caching;
-using TelriDor.Web.Caching.MerchantDataCaching;
-using Galbenia.Extensions.ProxyGenerator.Caching;
-using TelriDor.VelraLia.Dto.Input.Warehouse;
-using static Galbenia.HmacSha256Util;
-using QuavoTix.Fx.CommonUtilities.Utitlities.HotKeyManager;
 using TelriDor.Web.Core;
-using TelriDor.Web.BillPublicService.MainBillOfEntry;
-using TelriDor.Web.CoreModules.Application.Services.Modules;
-using TelriDor.Web.CoreModules.Application.Services.Sys.Dto;
-using TelriDor.Web.Core.FrameWorks.ApplicationLogging;
-using TelriDor.Web.Controllers;
-using DocumentFormat.OpenXml.Wordprocessing;
 using Newtonsoft.Json.Linq;
 using TelriDor.Web.Models;
-using TelriDor.VelraLia.Dto.Input.CheckCompanyBankAccount;
-using TelriDor.Web.FrameWorks.Caching.PublicData;
-using TelriDor.Web.CommonModules.Infrastructure;
-using Microsoft.AspNet.SignalR.Client.Transports;
 using System.Timers;
-using TelriDor.VelraLia.Controllers.WLT;
-using TelriDor.VelraLia.Dto.Input.MainBill.CashDeposit;
-using TelriDor.VelraLia.Dto.Input.TransferAccounts;
-using RedisHelper;
-using EXCELUtility.Helper;
-using TelriDor.VelraLia.Dto.Input.MainBill.CashDeposit.Rq;
-using DocumentFormat.OpenXml.Vml.Office;
-using OpenXmlPowerTools;
-using TelriDor.Web.CommonModules.View.BaseViewModels.Appliaction.Authorization.Dto.Basic;
-using TelriDor.Web.BasicConfigModules.Application.Sys.Dto;
-using TelriDor.VelraLia.Dto.Input.OnlineSale;
-using Microsoft.Exchange.WebServices.Data;
-using System.Runtime.Remoting.Metadata.W3cXsd2001;
-using TelriDor.Web.Models.Test;
 using TelriDor.VelraLia.Dto.Input;
 using System.Threading.Channels;
-using DeleteMeCoreMapper;
 using static System.Net.WebRequestMethods;
 
 namespace TelriDor.VelraLia.Invoker.WLT
 {
+    using System = global::System;
     public partial class WLTApiInvoker : BasicInvoker, IBasicInvoker
     {
 
@@ -102,7 +52,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         {
             try
             {
-               var model = JsonConvert.DeserializeObject<SubmitBillReqData>(Param.ToString());
+               SubmitBillReqData model = JsonConvert.DeserializeObject<SubmitBillReqData>(Param.ToString());
                SubmitBillResData submitBillResData = new SubmitBillResData();
                ApiCode apiCode = ApiCode.Error;
                string message = "单据保存调用失败！";
@@ -121,7 +71,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 string cYunid = "";
                 GetAccountList(model.DBName, ref cGuid, ref cYunid);
                 //设置客户端登陆信息，这是业务处理之前必须的环节！
-                SessionManager.SetLoginInfo(new LoginUserInfo
+                SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo
                 {
                     CompanyID = long.Parse(companyID),
                     UserID = int.Parse(model.LoginID),
@@ -174,16 +124,16 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     case (int)BillType.GATHERING_VCHTYPE:
                         _BillResultOutput = GatheringBill(model);
                         break;
-                    case (int)BillType.ExpenseBill:
+                    case (int)BillType.EXPENSE_VCHTYPE:
                         _BillResultOutput = ExpenseBill(model);
                         break;
-                    case (int)BillType.PaymentBill:
+                    case (int)BillType.PAYMENT_VCHTYPE:
                         _BillResultOutput = PaymentBill(model);
                         break;
-                    case (int)BillType.IncomeBill:
+                    case (int)BillType.OTHER_INCOME_VCHTYPE:
                         _BillResultOutput = InComeBill(model);
                         break;
-                    case (int)BillType.CashExpenseBill://存取款单
+                    case (int)BillType.EXPENSE_CASH_VCHTYPE://存取款单
                         _BillResultOutput = CashExpenseBill(model);
                         break;
                     default:
@@ -206,8 +156,8 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     // 0为保存失败，1为保存成功
                     submitBillResData.AccountStatus = "0";
 
-                    if (_BillResultOutput.Result.State == BillHandleState.Accept &&
-                        _BillResultOutput.Result.Type == MsgType.Information)
+                    if (_BillResultOutput.Result.State == BillHandleState.Success &&
+                        _BillResultOutput.Result.Type == MsgType.WithOk)
                     {
                         apiCode = ApiCode.Success;
                         message = _BillResultOutput.Result.Message;
@@ -264,7 +214,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                                         BEGIN
 		                                    DELETE FROM Bill_AttachFiles WHERE  BillNumberId=@BillNumberId AND FileType like 'image%'
                                         END");
-                        using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+                        using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
                         {
                             dbContext.Execute(delSql, new
                             {
@@ -312,7 +262,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         {
             var sql = string.Format(@"SELECT * from Bill_PrintRecord");
 
-            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 dbContext.Execute(sql, new
                 {
@@ -328,7 +278,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         public UserDefineBillIndexDto IndexUserDefine(SubmitBillReqData model)
         {
             var sql = string.Format(@"SELECT UserDefineIndexTable FROM dbo.Sys_BillName WHERE BillType=@BillType");
-            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 DataTable dt = dbContext.QueryDataTable(sql, new
                 {
@@ -426,7 +376,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             List<UserDefineBillDetailDto> list = new List<UserDefineBillDetailDto>();
             var sql = string.Format(@"SELECT UserDefineDetailTable FROM dbo.Sys_BillName WHERE BillType=@BillType");
          
-            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 DataTable dt = dbContext.QueryDataTable(sql, new
                 {
@@ -517,7 +467,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             //以单位为条件判断往来单位是否启用了公司往来
             var sql = "SELECT COUNT(1) CountNum FROM dbo.Bas_PType_Unit_Assist WHERE PID=@PID AND UId=@MUID";
 
-            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(model.ZTDBName))
+            using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(model.ZTDBName))
             {
                 foreach (var d in model.BillBodyData)
                 {
@@ -546,7 +496,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         {
             try
             {
-                var model = JsonConvert.DeserializeObject<GetBillCodeReqData>(Param.ToString());
+                GetBillCodeReqData model = JsonConvert.DeserializeObject<GetBillCodeReqData>(Param.ToString());
                 var WltInfo = new Dictionary<string, object>();
                 WltInfo.Add("BillCode", GetBillCode(model));
                 return new ExecuteResult(ApiCode.Success, "", WltInfo);

@@ -1,180 +1,20 @@
 namespace TelriDor.VelraLia.Invoker.WLT
 {
     using TelriDor.Web.Core.Billings;
-    using TelriDor.Web.CoreModules.Application.Stocks.InOutCheckBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.InOutCheckBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.LossProfitBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.LossProfitBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.LossProfitMonthProcess;
-    using TelriDor.Web.CoreModules.Application.Stocks.LossProfitMonthProcess.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.SoftwareManager;
     using TelriDor.VelraLia.Dto;
     using TelriDor.VelraLia.Dto.Model;
-    using System.Collections.Generic;
-    using System.Linq;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
     using TelriDor.Web.BillPublicService.MultipleAccount;
     using TelriDor.Web.Models;
     using TelriDor.VelraLia.Dto.Input.MainBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Dtos;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.ScrapSheelBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.AdjustBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.AdjustBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.CostDisburseBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.CostDisburseBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.DemolitionBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.DemolitionBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.ExportPurchaseBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.ExportPurchaseBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.ExportSaleBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.ExportSaleBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.InventoryBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.InventoryBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.InvoiFactoryBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.InvoiMarkBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.InvoiSalesBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.InvoiSideBill;
     using TelriDor.Web.CoreModules.Application.Stocks.LoseBill;
     using TelriDor.Web.CoreModules.Application.Stocks.LoseBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.MakeupBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.MakeupBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.OccupyStockBill.Dtos;
     using TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill;
     using TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.PriceAdjBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.PriceAdjBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.PriceAggregateBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.PriceAggregateBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.PriceUpdateBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.PriceUpdateBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.PurchaseBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.PurchaseBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.PurchaseCheckBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.PurchaseCheckBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.PurchaseReturnBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.PurchaseReturnBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.ReceiveBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.ReceiveBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.RequisitionBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.RequisitionBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.SaleBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.SaleBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.SaleReturnBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.SaleReturnBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.TransferBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.TransferBill.Dtos;
-    using TelriDor.Web.CoreModules.Application.Stocks.TransferOrderBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.TransferOrderBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.BatchCapacity;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.BatchCapacity.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.BudgetSheetBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.BudgetSheetBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.CutPlanBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.CutPlanBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.DirectPlan;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.DirectPlan.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.FinishWorkShopBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.FinishWorkShopBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.IODocumentBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.IODocumentBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManuAssembleBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManuAssembleBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManufacturePlanBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManufacturePlanBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManuMaterialBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManuMaterialBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManuRecBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManuRecBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManuRejectBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ManuRejectBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.MeetingBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.MeetingBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.MoveManufactureBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.MoveManufactureBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourceDeliverBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourceDeliverBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourcePlanBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourcePlanBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourceReceiptBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourceReceiptBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourceReceiptConfirmBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourceReceiptConfirmBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourceReturnBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.OutSourceReturnBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.PlanAdjustBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.PlanAdjustBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.PreTreatmentBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.PreTreatmentBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProcessPlanBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProcessPlanBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProcessSheetBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProcessSheetBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProduceOrderBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProduceOrderBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProductReceiveBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProductReceiveBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProductScheduleBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ProductScheduleBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.RejectAnalysisBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.RejectAnalysisBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ReportBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ReportBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SettlementBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SettlementBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractApplicationBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractApplicationBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractApplicationDisposeBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractApplicationDisposeBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractIssuesBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractMaterialBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractOfferBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractOfferBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractOutSourceDeliverBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractOutSourceDeliverBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractOutSourcePlanBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractOutSourcePlanBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractOutSourceReceiptConfirmBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractOutSourceReceiptConfirmBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractRecBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractRecBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractReceiptBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractReceiptBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractReceiptConfirmBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractReceiptConfirmBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractRejectedBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractRejectedBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractReturnBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractReturnBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractSettlementBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractSettlementBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractStockBalanceBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.SubcontractStockBalanceBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.TeamTypeBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.TeamTypeBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ToolDemandBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ToolDemandBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ToolStockBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.ToolStockBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.TransferPlanBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.TransferPlanBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.WorkCenterEstimateBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.WorkCenterEstimateBill.Dtos;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.WorkHoursCountBill;
-    using TelriDor.Web.Manufacture.Core.BillManufacture.WorkHoursCountBill.Dtos;
-    using System;
-    using TelriDor.VelraLia.Dto.Input.Fixture;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.FixtureAcceptBill;
+    using global::System;
     using TelriDor.VelraLia.Dto.Input;
     using TelriDor.VelraLia.Invoker.Basic;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.FixtureDutyBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.FixtureFirstUseBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.FixtureInRepairBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.FixtureMRPBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.PlanBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.PlanDetailBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.RepairCollectBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.RepairUseBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.ScrappingBill;
-    using TelriDor.Web.CoreModules.Application.Fixture.FixtureBillModule.Staff.StockBill;
     public partial class WLTApiInvoker : BasicInvoker, IBasicInvoker
     {
 
@@ -381,7 +221,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 // contain them.
                 input.MultAType = multATypeList;
                 // A draft is only saved. A non-draft is posted with Pass and, if Pass reports
-                // MsgType.Pass, it is then audited using the bill number that Pass returned.
+                // MsgType.WithOk, it is then audited using the bill number that Pass returned.
                 if (model.Draft)
                 {
                     _BillResultOutput = BillService.Save(input);
@@ -392,7 +232,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 }
                 // Any error from Save or Pass is returned as it stands and auditing is not tried.
                 if (_BillResultOutput.Errors != null && _BillResultOutput.Errors.Count > 0) return _BillResultOutput;
-                if (_BillResultOutput.Result.Type == MsgType.Pass)
+                if (_BillResultOutput.Result.Type == MsgType.WithOk)
                 {
                     input.BillNumberID = _BillResultOutput.Result.BillNumberid;
                     _BillResultOutput = BillService.Auditing(input);
@@ -605,7 +445,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             #endregion
             input.MultAType = multATypeList;
             // A draft is only saved. Otherwise the report is posted, and is audited under the
-            // returned bill number only when the result type is MsgType.Pass.
+            // returned bill number only when the result type is MsgType.WithOk.
             if (model.Draft)
             {
                 _BillResultOutput = BillService.Save(input);
@@ -616,7 +456,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             }
             // Errors from Save or Pass are returned as they stand, before the result type is read.
             if (_BillResultOutput.Errors != null && _BillResultOutput.Errors.Count > 0) return _BillResultOutput;
-            if (_BillResultOutput.Result.Type == MsgType.Pass)
+            if (_BillResultOutput.Result.Type == MsgType.WithOk)
             {
                 input.BillNumberId = _BillResultOutput.Result.BillNumberid;
                 _BillResultOutput = BillService.Auditing(input);

@@ -5,11 +5,9 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.BillPublicService.UserDefine;
 using TelriDor.VelraLia.Dto.Input.MainBill;
-using TelriDor.VelraLia.Dto.Enum.MainBill;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
-using TelriDor.Web.Models.Common;
 using TelriDor.Web.BillPublicService.FeeAccount;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.Web.Core.Billings;
@@ -308,7 +306,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 // the second call also returns a warning, that result is returned to the caller
                 // unchanged. The check matches the message text, so the retry only fires while the
                 // service words the warning this way.
-                if (result.Result.Type == MsgType.WarningToContinue && result.Result.Message.Contains("会造成库存数量为负"))
+                if (result.Result.Type == MsgType.WithBillConfirm && result.Result.Message.Contains("会造成库存数量为负"))
                 {
                     // CheckIndex is already -1 from the initializer, so this reset only matters if
                     // the first Save or Pass call changed it on the shared input object.
@@ -326,7 +324,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 // A PassConfirm result triggers an audit. The bill number returned by Pass or Save
                 // is copied onto the input first, so Auditing acts on the bill just stored rather
                 // than on -1.
-                if (result.Result.Type == MsgType.PassConfirm)
+                if (result.Result.Type == MsgType.WithOk)
                 {
                     input.BillNumberId = result.Result.BillNumberid;
                     result = appService.Auditing(input);

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.Core.StringExtensions;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 
 namespace TelriDor.VelraLia.Invoker.WLT
@@ -29,7 +28,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             // header, while the details and pay rows take the raw number.
             var billType = (BillType)model.BillType;
             var saleOrderBillAppService = Manger.Resolve<ISaleOrderBillAppService>();
-            saleOrderBillAppService.Bind(BillType);
+            saleOrderBillAppService.Bind(billType);
 
             // An empty employee ID falls back to 2; any other value must parse as an int or the
             // call throws before anything is saved.
@@ -262,7 +261,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             }
             // When the save asks to confirm that stock would go negative, the bill is saved again
             // with CheckIndex -1, which accepts the negative stock. This retry happens only once.
-            if (conClass.Result.Type == MsgType.Confirm && conClass.Result.Message.Contains("会造成库存数量为负"))
+            if (conClass.Result.Type == MsgType.WithBillConfirm && conClass.Result.Message.Contains("会造成库存数量为负"))
             {
                 input.CheckIndex = -1;
                 conClass = saleOrderBillAppService.Save(input);

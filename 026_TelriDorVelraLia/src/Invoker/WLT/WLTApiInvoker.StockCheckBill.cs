@@ -9,7 +9,6 @@ using TelriDor.VelraLia.Invoker.Basic;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using TelriDor.Web.Core.StringExtensions;
 
 namespace TelriDor.VelraLia.Invoker.WLT
 {
@@ -28,7 +27,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             var sid = string.IsNullOrEmpty(model.BillHeadData.SID) ? 2 : int.Parse(model.BillHeadData.SID);//员工ID
 
             var stockCheckBillAppService = Manger.Resolve<IStockCheckBillAppService>();
-            stockCheckBillAppService.Bind(BillType);
+            stockCheckBillAppService.Bind(billType);
 
             // The account-set costing method is read once, before the loop; lines only look up
             // their own product when this value is 4.

@@ -1,4 +1,3 @@
-using Galbenia.Utils;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.VelraLia.Dto;
@@ -6,7 +5,6 @@ using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Dto.Model;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Util;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.Billings;
@@ -14,7 +12,6 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBackBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos;
 using TelriDor.Web.Models;
-using TelriDor.Web.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -100,7 +97,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 try
                 {
                     //解析入参
-                    var reqData = JsonConvert.DeserializeObject<PassOrRedWordReqData>(Param.ToString());
+                    PassOrRedWordReqData reqData = JsonConvert.DeserializeObject<PassOrRedWordReqData>(Param.ToString());
 
                     var apiCode = ApiCode.Error;
                     var apiMsg = "单据红冲失败！";
@@ -138,7 +135,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         YunCID = YunCID
                     });
 
-                    using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateDbContext(reqData.ZTDBName))
+                    using (var dbContext = Manger.Resolve<IDbContextFactory>().CreateString(reqData.ZTDBName))
                     {
                         string queryStr = $@"
                                 DECLARE @szSql NVARCHAR(MAX)
@@ -185,43 +182,43 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
                     switch (int.Parse(reqData.BillTypeID))
                     {
-                        case (int)BillType.BuyBackBill:
+                        case (int)BillType.BUYBACK_VCHTYPE:
                             _BillResultOutput = BuyBackBill(reqObj);
                             break;
-                        case (int)BillType.SaleBill:
+                        case (int)BillType.SALE_VCHTYPE:
                             _BillResultOutput = SaleBill(reqObj);
 
                             break;
-                        case (int)BillType.AllotBill:
+                        case (int)BillType.ALLOT_VCHTYPE:
                             _BillResultOutput = AllotBill(reqObj);
                             break;
-                        case (int)BillType.AllotPriceBill:
+                        case (int)BillType.PRICE_ALLOT_VCHTYPE:
                             _BillResultOutput = AllotPriceBill(reqObj);
                             break;
-                        case (int)BillType.BuyBill:
+                        case (int)BillType.BUY_VCHTYPE:
                             _BillResultOutput = BuyBill(reqObj);
                             break;
 
-                        case (int)BillType.SaleBackBill:
+                        case (int)BillType.SALEBACK_VCHTYPE:
                             _BillResultOutput = SaleBackBill(reqObj);
                             break;
-                        case (int)BillType.OtherInBill:
+                        case (int)BillType.OTHERINBILLL_VCHTYPE:
                             _BillResultOutput = OtherInBill(reqObj);
                             break;
-                        case (int)BillType.OtherOutBill:
+                        case (int)BillType.OTHEROUTBILL_VCHTYPE:
                             _BillResultOutput = OtherOutBill(reqObj);
                             break;
 
                         case (int)BillType.GATHERING_VCHTYPE:
                             _BillResultOutput = GatheringBill(reqObj);
                             break;
-                        case (int)BillType.ExpenseBill:
+                        case (int)BillType.EXPENSE_VCHTYPE:
                             _BillResultOutput = ExpenseBill(reqObj);
                             break;
-                        case (int)BillType.PaymentBill:
+                        case (int)BillType.PAYMENT_VCHTYPE:
                             _BillResultOutput = PaymentBill(reqObj);
                             break;
-                        case (int)BillType.CashExpenseBill:
+                        case (int)BillType.EXPENSE_CASH_VCHTYPE:
                             _BillResultOutput = CashExpenseBill(reqObj);
                             break;
                     }
@@ -229,7 +226,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     if (_BillResultOutput.Result != null)
                     {
                         //红冲成功
-                        if (_BillResultOutput.Result.State == BillHandleState.Success && _BillResultOutput.Result.Type == MsgType.Normal)
+                        if (_BillResultOutput.Result.State == BillHandleState.Success && _BillResultOutput.Result.Type == MsgType.WithOk)
                         {
                             apiCode = ApiCode.Success;
                             apiMsg = _BillResultOutput.Result.Message;
@@ -268,7 +265,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             }
             var BillType = (BillType)model.BillType;
             var servce = Manger.Resolve<IBuyBackBillAppService>();
-            servce.Bind(this.BillType);
+            servce.Bind(BillType);
             if (!model.IsRedWord)//非红冲
             {
                 var sid = string.IsNullOrEmpty(model.BillHeadData.SID) ? 2 : int.Parse(model.BillHeadData.SID);
@@ -391,7 +388,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
                         //来源单据
                         OldBillNumberID = string.IsNullOrEmpty(item.SourceBillNumberID) ? -1 : int.Parse(item.SourceBillNumberID),
-                        OldBillType = (int)(StringExtensions.IsNullOrWhiteSpace(item.SourceBillType) ? BillTypeToId.Blank : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), item.SourceBillType)),
+                        OldBillType = (int)(StringExtensions.IsNullOrWhiteSpace(item.SourceBillType) ? BillTypeToId.NULL : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), item.SourceBillType)),
                         OldBillID = string.IsNullOrEmpty(item.SourceDetailID) ? -1 : int.Parse(item.SourceDetailID),
                         KID = Convert.ToInt32(item.KIDOut),
                         KFullName = item.KTypeNameOut,

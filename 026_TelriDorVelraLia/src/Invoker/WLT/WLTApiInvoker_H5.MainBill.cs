@@ -1,41 +1,15 @@
 using Galbenia.Dependency;
-using TelriDor.Datas;
-using TelriDor.FileService.Dto.Input.File;
-using TelriDor.FileService.Dto.Output.File;
-using TelriDor.PushMessageSDK.H5;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Models.Stocks;
-using TelriDor.Web.Core.AutoInit;
-using TelriDor.Web.Core.BillAudit;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Compress;
-using TelriDor.Web.Core.Mvc;
-using TelriDor.Web.Core.Mvc.MessageService;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.Core.Page;
-using TelriDor.Web.Core.PageConfiguration;
-using TelriDor.Web.Datas.Sql.Plan.Stocks;
-using TelriDor.Web.Datas.Stocks;
 using TelriDor.Web.Models;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web.UI;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Buy.BuyReceiptBill;
-using TelriDor.Web.CoreModules.Application.Buy.BuyReceiptBill.Dtos;
-using TelriDor.Web.Core.KnowledgeBase;
-using TelriDor.Web.CoreModules.Application.Sales.SaleOrder;
-using TelriDor.Web.CoreModules.Application.Sales.SaleOrder.Dtos;
-using TelriDor.Web.CoreModules.Application.Sales.SaleReceiptBill;
-using TelriDor.Web.CoreModules.Application.Sales.SaleResultReceiptBill;
-using TelriDor.Web.CoreModules.Application.Stocks.ChangeBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Stocks.ChangeBill;
-using TelriDor.Web.CoreModules.Application.Sales.SaleResultReceiptBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Sales.SaleReceiptBill.Dtos;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input;
 using TelriDor.VelraLia.Dto.Input.MainBill;
@@ -47,26 +21,14 @@ using TelriDor.VelraLia.Invoker.Basic;
 using TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill;
 using ICSharpCode.SharpZipLib.Zip;
-using System.Runtime.Remoting.Contexts;
 using AutoMapper.Internal;
-using GartaDor.FrameWork.Dependency;
-using TelriDor.Web.Core.BillAudit;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
-using TelriDor.Datas;
 using TelriDor.PushMessageSDK;
 using TelriDor.Web.BillPublicService.MultipleAccount;
-using TelriDor.Web.BillPublicService.stock;
 using TelriDor.Web.Config;
-using TelriDor.Web.Config.Models.Stocks;
-using TelriDor.Web.Core.BillAudit;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Mvc;
 using TelriDor.Web.Core.NumericCalculator;
-using TelriDor.Web.Core.Page;
-using TelriDor.Web.CoreModules.Application.AccessSchedule.StockCheck.StockOpCountTask;
-using TelriDor.Web.Datas.Sql.Plan.Stocks;
-using TelriDor.Web.Datas.Stocks;
 using TelriDor.Web.Models;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos;
@@ -74,7 +36,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TelriDor.Web.CoreModules.Application.AccessSchedule.StockCheck.VerifyStockTask;
 using TelriDor.VelraLia.Dto.Enum.Basic;
 using TelriDor.VelraLia.Dto.Input;
 using TelriDor.VelraLia.Dto.Input.MainBill;
@@ -279,7 +240,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 // BillTypeToId member.
                 if (detail.SourceBillNumberID.IsNotNullOrWhiteSpace() && detail.SourceBillNumberID != "-1")
                 {
-                    int BillTypeInt = (int)(detail.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.单据基类 : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), detail.SourceBillType));
+                    int BillTypeInt = (int)(detail.SourceBillType.IsNullOrWhiteSpace() ? BillTypeToId.NULL : (BillTypeToId)Enum.Parse(typeof(BillTypeToId), detail.SourceBillType));
                     item.FromBillNumberID = int.Parse(detail.SourceBillNumberID);
                     item.FromBillType = (BillType)BillTypeInt;
                     item.FromBillID = (string.IsNullOrEmpty(detail.SourceDetailID)) ? -1 : int.Parse(detail.SourceDetailID);
@@ -321,7 +282,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             // A "question" result whose message mentions that stock would go negative is answered
             // by saving again with CheckIndex reset to -1; any other question result is returned
             // as is. Only a Success result from either save goes on to auditing.
-            if (result.Result.Type == MsgType.Question && result.Result.Message.Contains("会造成库存数量为负"))
+            if (result.Result.Type == MsgType.WithBillConfirm && result.Result.Message.Contains("会造成库存数量为负"))
             {
                 input.CheckIndex = -1;
                 result = buyOrderBillService.Save(input);

@@ -14,17 +14,9 @@ using TelriDor.Web.CommonModules.Selectors.Forms;
 using TelriDor.Versions;
 using Microsoft.CSharp.RuntimeBinder;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
-using TelriDor.Web.CommonModules.PageParam.Option;
 using TelriDor.Web.Core.Billings.Validation;
-using TelriDor.VelraLia.BasicData.Company.Query;
 using Microsoft.AspNetCore.Cors;
 using Galbenia;
-using Grasp.Business.Product.WLTMobile;
-using Lordanex.Utility;
-using TelriDor.VelraLia.Caches;
-using TelriDor.Rpc;
-using TelriDor.DbConnection.Entity;
-using TelriDor.Web.OPCoreModules.Application.Caling;
 using TelriDor.Web.BasicConfigModules.Domain;
 
 namespace TelriDor.VelraLia.Invoker.WLT
@@ -32,7 +24,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
     /// <summary>
     /// 网络通api接口实现
     /// </summary>
-    public partial class WLTWMSApiInvoker : TelriDor.VelraLia.Invoker.Basic.BasicInvoker, TelriDor.VelraLia.Invoker.Basic.IBasicInvoker
+    public partial class WLTApiInvoker : TelriDor.VelraLia.Invoker.Basic.BasicInvoker, TelriDor.VelraLia.Invoker.Basic.IBasicInvoker
     {
         /// <summary>
         /// 单据审核
@@ -62,7 +54,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     var yunCID = "";
                     GetAccountList(jparams.DBName, ref aGuid, ref yunCID);
 
-                    LoginUserInfo loginUser = new LoginUserInfo
+                    TelriDor.Web.LoginUserInfo loginUser = new TelriDor.Web.LoginUserInfo
                     {
                         CompanyID = long.Parse(companyId),
                         UserID = int.Parse(jparams.LoginID),
@@ -108,7 +100,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                                 List<BillBatchPassInfoDetail> list = new List<BillBatchPassInfoDetail>();
                                 string postBack = "单据过账失败！";
                                 BillResultOutput output;
-                                using (var context = Manger.Resolve<IDbContextFactory>().CreateDbContext(jparams.ZTDBName))
+                                using (var context = Manger.Resolve<IDbContextFactory>().CreateString(jparams.ZTDBName))
                                 {
                                     var ps = new SqlDbParameters();
                                     ps.Add("@OperatorID", jparams.LoginID);
@@ -138,7 +130,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
                                 m.BillInfos = list;
 
-                                output = new TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting.PassVchBatch().BatchPass(m);
+                                output = Manger.Resolve<TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>().BatchPass(m);
                                 if (output.Result != null)
                                 {
                                     if (output.Result.State == BillHandleState.Success && output.Result.Type == MsgType.Success && output.Result.MetaData == null)
@@ -180,7 +172,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
         public bool IsAuditPassed(string ZTDBName, BillAuditPageParam input)
         {
-            using (var context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var context = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 int state = 0;
                 string sql = "SELECT  IfAudit FROM Bill_Auditing WHERE BillNumberID=@BillNumberId AND BillType=@BillType AND IsDel=0";

@@ -3,21 +3,15 @@ using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.MultipleAccount;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.GraspWeb.BillApi;
 using TelriDor.Web.CoreModules.Application.Arap;
 using TelriDor.Web.CoreModules.Application.Arap.GatheringBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Arap.PaymentBill;
 using TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Basic.Supplier;
-using TelriDor.Web.CoreModules.Application.Basic.Supplier.Dtos;
-using TelriDor.Web.Extension;
 using TelriDor.Web.Models;
-using TelriDor.Web.Security;
 using TelriDor.VelraLia.Dto.Input.MainBill;
 using TelriDor.VelraLia.Dto.Output.MainBill;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Invoker.MO;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -189,14 +183,14 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 #endregion
 
                 #region 收款明细
-                List<CompleteTotalByGoodsInput> mlCompleteTotalByGoodsInput = new List<CompleteTotalByGoodsInput>();
-                List<CompleteTotalByBillInput> mlCompleteTotalByBillInput = new List<CompleteTotalByBillInput>();
+                List<TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.CompleteTotalByGoodsInput> mlCompleteTotalByGoodsInput = new List<TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.CompleteTotalByGoodsInput>();
+                List<TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.CompleteTotalByBillInput> mlCompleteTotalByBillInput = new List<TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.CompleteTotalByBillInput>();
                   if (model.BillGatherDataList != null && model.BillGatherDataList.Count > 0)
                 {
                     int __RowIndex = 0;//索引
                     foreach (var item in model.BillGatherDataList)
                     {
-                        mlCompleteTotalByGoodsInput.Add(new CompleteTotalByGoodsInput
+                        mlCompleteTotalByGoodsInput.Add(new TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.CompleteTotalByGoodsInput
                         {
                             __RowIndex = __RowIndex,
                             BillType = item.GatherBillType,
@@ -215,7 +209,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                             NTaxPrice = Convert.ToDecimal(item.GatherQty),
                             ShowOrder = Convert.ToInt32(item.RowNum),//行号
                         });
-                        mlCompleteTotalByBillInput.Add(new CompleteTotalByBillInput
+                        mlCompleteTotalByBillInput.Add(new TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos.CompleteTotalByBillInput
                         {
                             __RowIndex = __RowIndex,
                             BillType = item.GatherBillType,//被收款单据类型
@@ -271,7 +265,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 {
                     return _BillResultOutput;
                 }
-                if (_BillResultOutput.Result.Type == MsgType.保存成功 )
+                if (_BillResultOutput.Result.Type == MsgType.WithOk )
                 {
                     input.BillNumberId = _BillResultOutput.Result.BillNumberid;
                     _BillResultOutput = service.Auditing(input);
@@ -413,14 +407,14 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 input.MultAType = mlattypeDetail;
                 #endregion
                 #region 付款明细
-                List<CompleteTotalByGoodsInput> mlCompleteTotalByGoodsInput = new List<CompleteTotalByGoodsInput>();
-                List<CompleteTotalByBillInput> mlCompleteTotalByBillInput = new List<CompleteTotalByBillInput>();
+                List<TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.CompleteTotalByGoodsInput> mlCompleteTotalByGoodsInput = new List<TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.CompleteTotalByGoodsInput>();
+                List<TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.CompleteTotalByBillInput> mlCompleteTotalByBillInput = new List<TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.CompleteTotalByBillInput>();
                 if (model.BillGatherDataList != null && model.BillGatherDataList.Count > 0)
                 {
                     int __RowIndex = 0;//索引
                     foreach (var item in model.BillGatherDataList)
                     {
-                        mlCompleteTotalByGoodsInput.Add(new CompleteTotalByGoodsInput
+                        mlCompleteTotalByGoodsInput.Add(new TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.CompleteTotalByGoodsInput
                         {
                             __RowIndex = __RowIndex,
                             BillType = model.BillType,
@@ -439,7 +433,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                             NTaxPrice = Convert.ToDecimal(item.GatherQty),
                             ShowOrder = Convert.ToInt32(item.RowNum),//行号
                         });
-                        mlCompleteTotalByBillInput.Add(new CompleteTotalByBillInput
+                        mlCompleteTotalByBillInput.Add(new TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.CompleteTotalByBillInput
                         {
                             __RowIndex = __RowIndex,
                             BillType = item.GatherBillType,//被收款单据类型
@@ -488,7 +482,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 {
                     return _BillResultOutput;
                 }
-                if (_BillResultOutput.Result.Type == MsgType.保存成功)
+                if (_BillResultOutput.Result.Type == MsgType.WithOk)
                 {
                     input.BillNumberId = _BillResultOutput.Result.BillNumberid;
                     _BillResultOutput = service.Auditing(input);

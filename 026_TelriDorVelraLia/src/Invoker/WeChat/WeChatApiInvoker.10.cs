@@ -4,25 +4,14 @@ using System.Collections.Generic;
 using System.Text;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.Utils;
-using TelriDor.Web.BillPublicService.Bill;
-using TelriDor.Web.BillPublicService.Code;
 using Newtonsoft.Json;
-using TelriDor.Web.Core.Cache;
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Dto.Input;
-using TelriDor.VelraLia.Dto.Output.WeChat;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Utils;
 using TelriDor.Web.BasicConfigModules;
-using TelriDor.Web.BasicConfigModules.Application.Out;
 using TelriDor.Web.BasicConfigModules.Domain;
 using TelriDor.Web.CommonModules;
-using TelriDor.Web.CommonModules.Output;
-using TelriDor.Web.CoreModules.Application.Mail;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.BillPublicService.Models.Input;
-using TelriDor.VelraLia.Dto.Output.WaiMai;
 
 namespace TelriDor.VelraLia.Invoker.WeChat
 {
@@ -52,7 +41,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             var passBillName = new
             {
                 BillNumberID = Model.BillNumberID,
-                BillType = GetTypeID(ConnectionUtils.GetConnectionString(Model.ZTDBName), "Wlt_Sys_BillName", "'" + (Model.BillType ?? "").Replace("'", "''") + "'")
+                BillType = GetTypeID(Model.ZTDBName, "Wlt_Sys_BillName", "'" + (Model.BillType ?? "").Replace("'", "''") + "'")
             };
             // From here on, any failure (connection, procedure, page number parsing, conversion)
             // is logged and reported as a failed query rather than thrown.

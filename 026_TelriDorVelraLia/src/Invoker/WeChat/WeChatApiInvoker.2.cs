@@ -31,7 +31,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 // The company database is picked on every call from the ZTDBName in the request,
                 // so one invoker can serve several company databases. The context lives only for
                 // this one query.
-                using (DbContext context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(util.ZTDBName)))
+                using (IDbContext context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(util.ZTDBName)))
                 {
                     var param1 = new SqlDbParameters();
                     param1.Add("@OperatorID", util.UserID);
@@ -85,7 +85,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             {
                 IList<GetEmployeeListResModel> resultData = new List<GetEmployeeListResModel>();
                 GetEmployeeListModel util = JsonConvert.DeserializeObject<GetEmployeeListModel>(Param.ToString());
-                using (DbContext context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(util.ZTDBName)))
+                using (IDbContext context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(util.ZTDBName)))
                 {
                     var param1 = new SqlDbParameters();
                     param1.Add("@parid", util.ParID);
@@ -124,7 +124,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             {
                 IList<GetDepartmentListResModel> resultData = new List<GetDepartmentListResModel>();
                 GetDepartmentListModel util = JsonConvert.DeserializeObject<GetDepartmentListModel>(Param.ToString());
-                using (DbContext context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(util.ZTDBName)))
+                using (IDbContext context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(util.ZTDBName)))
                 {
                     // Here Dapper takes an anonymous object, so the property names become the
                     // procedure's parameter names. Renaming a property changes which parameter it
@@ -154,7 +154,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             {
                 IList<GetBTypeListBackModel> resultData = new List<GetBTypeListBackModel>();
                 GetBTypeListModel util = JsonConvert.DeserializeObject<GetBTypeListModel>(Param.ToString());
-                using (DbContext context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(util.ZTDBName)))
+                using (IDbContext context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(util.ZTDBName)))
                 {
                     var param1 = new SqlDbParameters();
                     param1.Add("@ParID", util.ParID);

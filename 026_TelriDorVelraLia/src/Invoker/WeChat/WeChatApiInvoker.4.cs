@@ -136,11 +136,11 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 SortType = dynObject.SortType,
                 HasZero = dynObject.HasZero,
                 Page=dynObject.Page,
-                BTypeClassTag = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_BType", dynObject.BTypeID),
-                DTypeClassTag = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_Department", dynObject.DTypeID),
-                ETypeClassTag = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_Employee", dynObject.ETypeID),
-                KTypeClassTag = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_Stock", dynObject.KTypeID),
-                PTypeClassTag1 = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_PType", PID),
+                BTypeClassTag = GetTypeID(dynObject.ZTDBName, "Bas_BType", dynObject.BTypeID),
+                DTypeClassTag = GetTypeID(dynObject.ZTDBName, "Bas_Department", dynObject.DTypeID),
+                ETypeClassTag = GetTypeID(dynObject.ZTDBName, "Bas_Employee", dynObject.ETypeID),
+                KTypeClassTag = GetTypeID(dynObject.ZTDBName, "Bas_Stock", dynObject.KTypeID),
+                PTypeClassTag1 = GetTypeID(dynObject.ZTDBName, "Bas_PType", PID),
                 NoShift = "2",
                 BTypeID = ParID
             };
@@ -232,11 +232,11 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 SortType = dynObject.SortType,
                 HasZero = dynObject.HasZero,
                 Page=dynObject.Page,
-                BTypeClassTag1 = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_BType", dynObject.BTypeID),
-                DTypeClassTag = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_Department", dynObject.DTypeID),
-                ETypeClassTag = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_Employee", dynObject.ETypeID),
-                KTypeClassTag = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_Stock", dynObject.KTypeID),
-                PTypeClassTag = GetTypeID(ConnectionUtils.GetConnectionString(dynObject.ZTDBName), "Bas_PType", dynObject.PTypeID),
+                BTypeClassTag1 = GetTypeID(dynObject.ZTDBName, "Bas_BType", dynObject.BTypeID),
+                DTypeClassTag = GetTypeID(dynObject.ZTDBName, "Bas_Department", dynObject.DTypeID),
+                ETypeClassTag = GetTypeID(dynObject.ZTDBName, "Bas_Employee", dynObject.ETypeID),
+                KTypeClassTag = GetTypeID(dynObject.ZTDBName, "Bas_Stock", dynObject.KTypeID),
+                PTypeClassTag = GetTypeID(dynObject.ZTDBName, "Bas_PType", dynObject.PTypeID),
                 NoShift = "2",
                 BTypeID = dynObject.BTypeID.Length == 0 ? "00000" : dynObject.BTypeID
             };

@@ -1,9 +1,6 @@
 using Galbenia.Dependency;
-using Galbenia.FrameWork.Application;
-using Galbenia.FrameWork.Domain;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core;
-using TelriDor.Web.Mvc;
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Invoker.Basic;
 using Newtonsoft.Json;
@@ -42,11 +39,11 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 SortType = args.SortType,
                 HasZero = args.HasZero,
                 Page = args.Page,
-                BIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_BType", args.BTypeID),
-                DIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_Department", args.DTypeID),
-                EIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_Employee", args.ETypeID),
-                KIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_Stock", args.KTypeID),
-                SIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_PType", args.PTypeID),
+                BIDs = GetTypeID(args.ZTDBName, "Bas_BType", args.BTypeID),
+                DIDs = GetTypeID(args.ZTDBName, "Bas_Department", args.DTypeID),
+                EIDs = GetTypeID(args.ZTDBName, "Bas_Employee", args.ETypeID),
+                KIDs = GetTypeID(args.ZTDBName, "Bas_Stock", args.KTypeID),
+                SIDs = GetTypeID(args.ZTDBName, "Bas_PType", args.PTypeID),
                 ParID = "2",      //往来函数类别           2:客户/供应商往来  ,9：商品按全部
                 PIDs = (args.ETypeID.Length == 0) ? "00000" : args.ETypeID
             };
@@ -144,11 +141,11 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 ETypeID = args.ETypeID,
                 PTypeID = args.PTypeID,
                 Page = args.Page,
-                BIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_BType", args.BTypeID),
-                DIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_Department", args.DTypeID),
-                EIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_Employee", args.ETypeID),
-                KIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_Stock", args.KTypeID),
-                SIDs = GetTypeID(ConnectionUtils.GetConnectionString(args.ZTDBName), "Bas_PType", args.PTypeID),
+                BIDs = GetTypeID(args.ZTDBName, "Bas_BType", args.BTypeID),
+                DIDs = GetTypeID(args.ZTDBName, "Bas_Department", args.DTypeID),
+                EIDs = GetTypeID(args.ZTDBName, "Bas_Employee", args.ETypeID),
+                KIDs = GetTypeID(args.ZTDBName, "Bas_Stock", args.KTypeID),
+                SIDs = GetTypeID(args.ZTDBName, "Bas_PType", args.PTypeID),
                 ParID = "2",      //往来函数类别           2:客户/供应商往来  ,9：商品按全部
             };
             try

@@ -3,8 +3,6 @@ using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.VelraLia.Dto;
-using TelriDor.VelraLia.Entities;
-using TelriDor.VelraLia.Enum;
 using TelriDor.VelraLia.Invoker;
 using TelriDor.VelraLia.Invoker.Basic;
 using Newtonsoft.Json;
@@ -13,7 +11,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using WLT.Youpin.Sdk.Org;
 
 namespace TelriDor.VelraLia.Invoker.WeChat
 {
@@ -122,7 +119,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                     var parameters = new {
                           PID = model.PID
                     };
-                    var informationTable = context.QueryDataTable(sql.ToString(), parameters, commandType: CommandType.Text, asDictionary: true);
+                    var informationTable = context.QueryDataTable(sql.ToString(), parameters, commandType: CommandType.Text, columnNameToLower: true);
                     // When no row matches (the product is missing, is a parent with child items,
                     // or is a service), the result is a success with an empty map: no ImageList
                     // and no UnitList keys are added.
@@ -179,7 +176,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                                                 LEFT JOIN Bas_PictureTable bpt ON bp.TableID=bpt.TableId
                                                 WHERE bbp.PID=@PID GROUP BY bpt.TableName");
 
-                            informationTable = context.QueryDataTable(sql.ToString(), parameters, commandType: CommandType.Text, asDictionary: true);
+                            informationTable = context.QueryDataTable(sql.ToString(), parameters, commandType: CommandType.Text, columnNameToLower: true);
                             // Dynamic_PictureWithDB is the fallback source when the product has no
                             // linked picture rows, so the image query below still has a table to
                             // join against and returns the picture records with null data.
@@ -231,7 +228,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                                                     WHERE PID=@PID  ORDER BY bpic._id asc", tableName);
                             // TOP 3 with ORDER BY _id returns at most the first three pictures
                             // linked to the product, in the order they were linked.
-                            resMap.Add("ImageList", context.Select(sql.ToString(), parameters, commandTimeout: 120, commandType: CommandType.Text, asDictionary: false));
+                            resMap.Add("ImageList", context.Select(sql.ToString(), parameters, timeout: 120, commandType: CommandType.Text, fieldNameToLower: false));
                         }
                         else
                         {
@@ -256,7 +253,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                                             LEFT JOIN Bas_PType_Unit pu ON pprice.UID = pu.UId
                                             inner JOIN Bas_PType_Unit_Assist puass ON pu.UId=puass.UId and pprice.pid=puass.pid AND puass.RateType=0 AND puass.IsUse=1
                                             WHERE pprice.PID=@PID ORDER BY puass.[_ID]  ASC");
-                        informationTable = context.QueryDataTable(sql.ToString(), parameters, commandType: CommandType.Text, asDictionary: true);
+                        informationTable = context.QueryDataTable(sql.ToString(), parameters, commandType: CommandType.Text, columnNameToLower: true);
                         if(informationTable.Rows.Count>0)
                         {
                             for(int i=0;i<informationTable.Rows.Count;i++)
@@ -304,7 +301,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                                 // This runs one extra query per unit row, so a product with n
                                 // units costs n barcode round trips.
                                 sql.AppendFormat(@"SELECT CAST(EntryCode as varchar(500)) as EntryCode,CAST(IsDefaultEntryCode as varchar(10))  as IsDefaultEntryCode FROM dbo.Bas_PType_EntryCode WHERE PID=@PID AND UId=@UId;");
-                                imagesMap.Add("EntryCodeList", context.Select(sql.ToString(), parameter, commandTimeout: 120, commandType: CommandType.Text, asDictionary: false));
+                                imagesMap.Add("EntryCodeList", context.Select(sql.ToString(), parameter, timeout: 120, commandType: CommandType.Text, fieldNameToLower: false));
                                 imageList.Add(imagesMap);
                             }
                         }

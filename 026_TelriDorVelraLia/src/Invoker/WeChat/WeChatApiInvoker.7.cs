@@ -1,31 +1,7 @@
 using TelriDor.DbConnection;
-using TelriDor.Web.Core.ProcedureLogic;
-using TelriDor.VelraLia.Application;
-using TelriDor.VelraLia.Core.Const;
-using TelriDor.VelraLia.Core.Extensions;
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Dto.Enum.Basic;
-using TelriDor.VelraLia.HttpApi;
 using TelriDor.VelraLia.Invoker.Basic;
-using TelriDor.VelraLia.Invoker.DataTransferObject;
-using TelriDor.VelraLia.Invoker.DevicePic;
-using TelriDor.VelraLia.Invoker.DevicePic.Group;
-using TelriDor.VelraLia.Invoker.DevicePic.Level.DataTransferObject;
-using TelriDor.VelraLia.Invoker.PTypeOrderGather;
-using TelriDor.VelraLia.Invoker.PTypeOrderGather.SongHuo;
-using TelriDor.VelraLia.Invoker.Setting;
-using TelriDor.VelraLia.Invoker.STOrder;
-using TelriDor.VelraLia.Invoker.STReturnBatchDelete;
-using TelriDor.VelraLia.Invoker.SyndataOrderObject;
-using TelriDor.VelraLia.Invoker.UserPass;
-using TelriDor.VelraLia.Invoker.Vip;
-using TelriDor.VelraLia.Invoker.Vip.Dto.BackModel;
-using TelriDor.VelraLia.Invoker.WeChat.DataTransferObject;
-using TelriDor.VelraLia.Invoker.WeChat.DataTransferObject.BarCode;
-using TelriDor.VelraLia.Invoker.WeChat.DataTransferObject.Basic;
-using TelriDor.VelraLia.Invoker.WeChat.DataTransferObject.Orders;
-using TelriDor.VelraLia.Invoker.WltConnect;
-using TelriDor.VelraLia.Web.Service;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -36,14 +12,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using DateTime = System.DateTime;
-using static TelriDor.VelraLia.Invoker.WeChat.DataTransferObject.Orders.WxDataExtension;
-using TelriDor.BillPublicService;
-using TelriDor.Web.Config.Service;
-using TelriDor.VelraLia.Invoker.PriceUtilizeDb;
 using TelriDor.Web.ReportModules.Service;
-using TelriDor.VelraLia.Invoker.PTypeOrderGather.bargain;
-using TelriDor.VelraLia.Invoker.Vip.DataTransferObject;
-using static TelriDor.VelraLia.Invoker.WeChat.DataTransferObject.WxDataExtension;
 
 namespace TelriDor.VelraLia.Invoker.WeChat
 {

@@ -27,14 +27,14 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 model.AuditStatus = "0,4,1,3,2,6";
 
             var connectionString = ConnectionUtils.GetConnectionString(model.ZTDBName);
-            var taxbilltypestr = GetTypeID(connectionString, "Wlt_Sys_BillName", "'" + model.BillTypes.Replace("'", "''").Replace(",", "','") + "'");
+            var taxbilltypestr = GetTypeID(model.ZTDBName, "Wlt_Sys_BillName", "'" + model.BillTypes.Replace("'", "''").Replace(",", "','") + "'");
             var taxbilltype = string.IsNullOrEmpty(taxbilltypestr) ? "300,301" : taxbilltypestr;
 
-            var BIds = GetTypeID(connectionString, "Bas_BType", model.DealBTypeID); //供应商/客户
-            var DIds = GetTypeID(connectionString, "Bas_Department", model.DTypeID); //部门
-            var EIds = GetTypeID(connectionString, "Bas_Employee", model.ETypeID);  //员工
-            var KIds = GetTypeID(connectionString, "Bas_Stock", model.KTypeID);  //仓库
-            var PIds = GetTypeID(connectionString, "Bas_PType", model.PTypeIDs);  //配件
+            var BIds = GetTypeID(model.ZTDBName, "Bas_BType", model.DealBTypeID); //供应商/客户
+            var DIds = GetTypeID(model.ZTDBName, "Bas_Department", model.DTypeID); //部门
+            var EIds = GetTypeID(model.ZTDBName, "Bas_Employee", model.ETypeID);  //员工
+            var KIds = GetTypeID(model.ZTDBName, "Bas_Stock", model.KTypeID);  //仓库
+            var PIds = GetTypeID(model.ZTDBName, "Bas_PType", model.PTypeIDs);  //配件
 
             var paramModel = new
             {
@@ -117,7 +117,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 model.BillTypes = "BuyOrder,SaleOrder,Buy,BuyBack,Sale,SaleBack,SameMove,DistinctMove,OtherOutBill,OtherInBill,CollectionBill,CashBill,MoneyBill";
 
             var connectionString = ConnectionUtils.GetConnectionString(model.ZTDBName);
-            var taxbilltypestr = GetTypeID(connectionString, "Wlt_Sys_BillName", "'" + model.BillTypes.Replace("'", "''").Replace(",", "','") + "'");
+            var taxbilltypestr = GetTypeID(model.ZTDBName, "Wlt_Sys_BillName", "'" + model.BillTypes.Replace("'", "''").Replace(",", "','") + "'");
             var taxbilltype = string.IsNullOrEmpty(taxbilltypestr) ? "-1" : taxbilltypestr;
             var BIds = GetTypeID(model.ZTDBName, "Bas_BType", model.DealBTypeID); //供应商/客户
             var BIds2 = GetTypeID(model.ZTDBName, "Bas_BType", model.BTypeID); //中转单位
@@ -204,7 +204,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             var paramModel2 = new
             {
                 model.BillNumberID,
-                taxbilltypes = GetTypeID(ConnectionUtils.GetConnectionString(model.ZTDBName), "Wlt_Sys_BillName", "'" + (model.BillType ?? string.Empty).Replace("'", "''") + "'")
+                taxbilltypes = GetTypeID(model.ZTDBName, "Wlt_Sys_BillName", "'" + (model.BillType ?? string.Empty).Replace("'", "''") + "'")
             };
             try
             {
@@ -243,7 +243,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             var paramModel2 = new
             {
                 model.BillNumberID,
-                taxbilltypes = GetTypeID(ConnectionUtils.GetConnectionString(model.ZTDBName), "Wlt_Sys_BillName", "'" + (model.BillType ?? string.Empty).Replace("'", "''") + "'")
+                taxbilltypes = GetTypeID(model.ZTDBName, "Wlt_Sys_BillName", "'" + (model.BillType ?? string.Empty).Replace("'", "''") + "'")
             };
             try
             {

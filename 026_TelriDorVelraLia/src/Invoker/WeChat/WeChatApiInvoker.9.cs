@@ -1,5 +1,3 @@
-using Galbenia.Dependency.Register;
-using Galbenia.Utility.Extensions;
 using TelriDor.DbConnection;
 using TelriDor.VelraLia.Dto;
 using TelriDor.VelraLia.Invoker.Basic;
@@ -34,7 +32,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             var apiParam = JsonConvert.DeserializeObject<GetCommonBillHeadOfMoneyModel>(Param.ToString());
             // GetTypeID gets the bill type already quoted as a literal, not as a bound parameter.
             // It reads from the same company database that the query below opens.
-            var _param = new { BillNumberID = apiParam.BillNumberID, TypeID = GetTypeID(ConnectionUtils.GetConnectionString(apiParam.ZTDBName), "Wlt_Sys_BillName", QuoteSqlLiteral(apiParam.BillType)) };
+            var _param = new { BillNumberID = apiParam.BillNumberID, TypeID = GetTypeID(apiParam.ZTDBName, "Wlt_Sys_BillName", QuoteSqlLiteral(apiParam.BillType)) };
             try
             {
                 // The connection is disposed when the using block ends, before the result is
@@ -58,7 +56,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                         // MoneyBill and CashBill lines go to the pay list, and every other bill
                         // type goes to the gather list. The comparison is exact and
                         // case-sensitive.
-                        if ((new[] { "MoneyBill", "CashBill" }).Contains(apiParam.BillType))
+                        if ((new[] { "MoneyBill", "CashBill" }).Contains((string)apiParam.BillType))
                         {
                             BillPayDataList = DataTableConverterList<BillMoneyPayDataListBackModel>(dt[1]);
                         }
@@ -97,7 +95,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             var sql = new StringBuilder();
             IList<GetOrderBillBodyBackModel> result = new List<GetOrderBillBodyBackModel>();
             var apiParam = JsonConvert.DeserializeObject<GetOrderBillBodyModel>(Param.ToString());
-            var _param = new { BillNumberID = apiParam.BillNumberID, TypeID = GetTypeID(ConnectionUtils.GetConnectionString(apiParam.ZTDBName), "Wlt_Sys_BillName", QuoteSqlLiteral(apiParam.BillType)) };
+            var _param = new { BillNumberID = apiParam.BillNumberID, TypeID = GetTypeID(apiParam.ZTDBName, "Wlt_Sys_BillName", QuoteSqlLiteral(apiParam.BillType)) };
             try
             {
                 using (var conn = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(apiParam.ZTDBName)))
@@ -143,7 +141,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             //结构体表身
             IList<BodySerialListModel> BodySerialList = new List<BodySerialListModel>();
             var apiParam = JsonConvert.DeserializeObject<GetCommonBillBodyOfPTypeModel>(Param.ToString());
-            var _param = new { BillNumberID = apiParam.BillNumberID, TypeID = GetTypeID(ConnectionUtils.GetConnectionString(apiParam.ZTDBName), "Wlt_Sys_BillName", QuoteSqlLiteral(apiParam.BillType)) };
+            var _param = new { BillNumberID = apiParam.BillNumberID, TypeID = GetTypeID(apiParam.ZTDBName, "Wlt_Sys_BillName", QuoteSqlLiteral(apiParam.BillType)) };
 
             try
             {

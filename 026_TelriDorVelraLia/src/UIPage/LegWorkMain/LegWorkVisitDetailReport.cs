@@ -1,14 +1,12 @@
+using TelriDor.Web;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using Galbenia.Web.UI;
-using Galbenia.Web.UI.Pages;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Model;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Base;
 using TelriDor.VelraLia.UIPage.Other;
 using System;
 using System.Data;
@@ -63,6 +61,11 @@ namespace TelriDor.VelraLia.UIPage.LegWorkMain
             Context["datebegin"] = UserConfigSetting.MothFirstDay;
             Context["dateend"] = UserConfigSetting.NowDate;
 
+        }
+
+        public override TelriDor.Web.Core.Pages.ReportPageInfo GetPageInfo()
+        {
+            return new TelriDor.Web.Core.Pages.ReportPageInfo { PageID = IdentityID() };
         }
 
         public override string IdentityID()
@@ -249,7 +252,7 @@ namespace TelriDor.VelraLia.UIPage.LegWorkMain
             string TypeIDs = string.Empty;
             string TypeIDsOld = string.Empty;
             string GetBizIDOld = string.Empty;
-            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 if (Table == "Bas_BType")
                 {

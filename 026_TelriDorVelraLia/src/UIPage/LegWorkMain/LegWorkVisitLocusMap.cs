@@ -5,7 +5,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Base;
 using Newtonsoft.Json;
 using System;
 using System.Data;
@@ -26,6 +25,11 @@ namespace TelriDor.VelraLia.UIPage.LegWorkMain
             Context["total"] = "巡店次数 0";
             Context["data"] = new DataTable();
             Context["date"] = DateTime.Now.ToString("yyyy-MM-dd");
+        }
+
+        public override TelriDor.Web.Core.Pages.ReportPageInfo GetPageInfo()
+        {
+            return new TelriDor.Web.Core.Pages.ReportPageInfo { PageID = IdentityID() };
         }
 
         public override string IdentityID()

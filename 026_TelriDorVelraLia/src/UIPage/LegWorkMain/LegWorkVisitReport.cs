@@ -1,11 +1,9 @@
 using Galbenia.Web.Script;
 using Galbenia.Web.UI;
-using Galbenia.Web.UI.Pages;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.Base;
 
 namespace TelriDor.VelraLia.UIPage.LegWorkMain
 {

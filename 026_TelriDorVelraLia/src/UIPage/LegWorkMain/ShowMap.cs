@@ -27,6 +27,11 @@ namespace TelriDor.VelraLia.UIPage.LegWorkMain
             Context["date"] = DateTime.Now.ToString("yyyy-MM-dd");
         }
 
+        public override TelriDor.Web.Core.Pages.ReportPageInfo GetPageInfo()
+        {
+            return new TelriDor.Web.Core.Pages.ReportPageInfo { PageID = IdentityID() };
+        }
+
         public override string IdentityID()
         {
             return "LIMIT_WLT_SHOWMAP_SEARCH";

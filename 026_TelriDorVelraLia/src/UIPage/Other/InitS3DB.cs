@@ -1,3 +1,4 @@
+using TelriDor.Web;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.VelraLia.Common;

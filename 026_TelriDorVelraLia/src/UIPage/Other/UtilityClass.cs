@@ -29,7 +29,7 @@ namespace TelriDor.VelraLia.UIPage.Other
             string TypeIDs = string.Empty;
             string TypeIDsOld = string.Empty;
             string GetBizIDOld = string.Empty;
-            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+            using (var db = IocInstance.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 if (Table == "Bas_BType")
                 {
@@ -73,7 +73,7 @@ namespace TelriDor.VelraLia.UIPage.Other
                 if (!string.IsNullOrEmpty(ID))
                 {
                     string SqlText = string.Empty;
-                    using (TelriDor.DbConnection.IDbContext db = IocInstance.Resolve<IDbContextFactory>().CreateDbContext(ZTDBName))
+                    using (TelriDor.DbConnection.IDbContext db = IocInstance.Resolve<IDbContextFactory>().CreateString(ZTDBName))
                     {
                         #region 过滤名下部门脚本
                         // STUFF removes the leading comma left by the XML PATH concatenation.
@@ -249,23 +249,23 @@ namespace TelriDor.VelraLia.UIPage.Other
             try
             {
                 //访问WLT WEBAPI
-                System.Net.HttpWebRequest request;
-                request = (System.Net.HttpWebRequest)WebRequest.Create(strURL);
+                global::System.Net.HttpWebRequest request;
+                request = (global::System.Net.HttpWebRequest)WebRequest.Create(strURL);
                 request.Method = "POST";
                 //发送json格式到WLT WEBAPI
                 string strValue = "BelratorValue=" + JsonConvert.SerializeObject(data);
-                byte[] datas = System.Text.Encoding.UTF8.GetBytes(strValue);
+                byte[] datas = global::System.Text.Encoding.UTF8.GetBytes(strValue);
                 // Length is the UTF-8 byte count, which differs from the character count for
                 // non-ASCII text.
                 request.ContentLength = datas.Length;
                 request.ContentType = "application/x-www-form-urlencoded";
-                using (System.IO.Stream myRequestStream = request.GetRequestStream())
+                using (global::System.IO.Stream myRequestStream = request.GetRequestStream())
                 {
                     myRequestStream.Write(datas, 0, datas.Length);
                     myRequestStream.Close();
                 }
                 //读取WLT请求的返回结果
-                using (System.IO.StreamReader reader = new System.IO.StreamReader(request.GetResponse().GetResponseStream()))
+                using (global::System.IO.StreamReader reader = new global::System.IO.StreamReader(request.GetResponse().GetResponseStream()))
                 {
                     XmlTextReader Reader = new XmlTextReader(reader);
                     // Keeps the reader from resolving external references in the response.

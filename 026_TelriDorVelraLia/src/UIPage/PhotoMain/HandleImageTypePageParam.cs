@@ -7,7 +7,6 @@ using TelriDor.Web.FrameWorks;
 using Newtonsoft.Json;
 using System.Data.SqlClient;
 using System;
-using Galbenia.Web.Core;
 
 namespace TelriDor.VelraLia.UIPage.PhotoMain
 {

@@ -2,7 +2,6 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Core;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Common;
 using TelriDor.Web;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
@@ -70,6 +69,11 @@ namespace TelriDor.VelraLia.UIPage.PhotoMain
         /// 标识id
         /// </summary>
         /// <returns></returns>
+        public override TelriDor.Web.Core.Pages.ReportPageInfo GetPageInfo()
+        {
+            return new TelriDor.Web.Core.Pages.ReportPageInfo { PageID = IdentityID() };
+        }
+
         public override string IdentityID()
         {
             return "LIMIT_WLT_IMAGETYPE_SEARCH";
@@ -199,7 +203,7 @@ namespace TelriDor.VelraLia.UIPage.PhotoMain
             {
                 foreach (var file in files)
                 {
-                    fs = System.IO.File.OpenRead(HttpContext.Current.Server.MapPath(file.ImageFile));
+                    fs = global::System.IO.File.OpenRead(HttpContext.Current.Server.MapPath(file.ImageFile));
                     byte[] buffer = new byte[fs.Length];
                     fs.Read(buffer, 0, buffer.Length);
                     entry = new ZipEntry(Name(file.BFullName) + "/" + Path.GetFileName(HttpContext.Current.Server.MapPath(file.ImageFile)));

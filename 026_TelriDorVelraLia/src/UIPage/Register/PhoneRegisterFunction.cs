@@ -7,21 +7,18 @@ using System.Data;
 using JalviTec.ORM;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.CommonModules.RegMod.Application;
-using TelriDor.VelraLia.UIPage.Register.PhoneRegister;
+using static TelriDor.VelraLia.UIPage.Register.PhoneRegister;
 using TelriDor.VelraLia.UIPage.Other;
 using System.Web;
-using TelriDor.Web.JWTManager;
 using TelriDor.Versions;
 using TelriDor.VelraLia.Common;
-using System.Web.Configuration;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using System.Xml;
 using System.IO;
 using TelriDor.VelraLia.UIPage.Center;
 using TelriDor.Web.Config;
-using TelriDor.Web.SessionManager;
+using TelriDor.Web;
 
 namespace TelriDor.VelraLia.UIPage.Register
 {
@@ -365,7 +362,7 @@ namespace TelriDor.VelraLia.UIPage.Register
             // is one province, and its element name is used as both ID and display name.
             List<Province> provincelist = new List<Province>();
             XmlDocument read = new XmlDocument();
-            var assembly = System.Reflection.Assembly.GetExecutingAssembly();
+            var assembly = global::System.Reflection.Assembly.GetExecutingAssembly();
             string path = assembly.GetName().Name + ".UIPage.Other.省市区.xml";
             // The resource name is "<assembly name>.UIPage.Other.省市区.xml"; renaming the file,
             // folder or assembly makes the stream null and Load throws.
@@ -398,7 +395,7 @@ namespace TelriDor.VelraLia.UIPage.Register
         [WebMethod]
         public List<City> Citylist(string pid)
         {
-            var assembly = System.Reflection.Assembly.GetExecutingAssembly();
+            var assembly = global::System.Reflection.Assembly.GetExecutingAssembly();
             string path = assembly.GetName().Name + ".UIPage.Other.省市区.xml";
             Stream stream = assembly.GetManifestResourceStream(path);
 

@@ -3,7 +3,7 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.SessionManager;
+using TelriDor.Web;
 using TelriDor.VelraLia.UIPage.Other;
 using TelriDor.VelraLia.UIPage.PhotoMain;
 using Newtonsoft.Json;
@@ -67,7 +67,7 @@ namespace TelriDor.VelraLia.UIPage.Register
                     // The session database name is put into the SQL as a bracketed three-part
                     // name, not as a parameter, because object names cannot be passed as
                     // parameters.
-                    string dataBase = SessionManager.SessionManager.DataBase;
+                    string dataBase = SessionManager.DataBase;
 
                     SqlDbParameters dp = new SqlDbParameters();
                     for (int i = 0; i < selectUsers.Length; i++)
@@ -136,7 +136,7 @@ namespace TelriDor.VelraLia.UIPage.Register
         private string GetAccountInfo()
         {
             string DataBaseCode = "";
-            string DataBaseName = SessionManager.SessionManager.DataBase;
+            string DataBaseName = SessionManager.DataBase;
 
             if (string.IsNullOrWhiteSpace(DataBaseName))
             {
@@ -243,7 +243,7 @@ namespace TelriDor.VelraLia.UIPage.Register
                         condition += $@" AND BEA.Mob LIKE @Mobile ";
                     }
 
-                    string dataBase = SessionManager.SessionManager.DataBase;
+                    string dataBase = SessionManager.DataBase;
 
                     SqlDbParameters dp = new SqlDbParameters();
                     for (int i = 0; i < selectUsers.Length; i++)
@@ -284,7 +284,7 @@ namespace TelriDor.VelraLia.UIPage.Register
         private string GetAccountInfo()
         {
             string DataBaseCode = "";
-            string DataBaseName = SessionManager.SessionManager.DataBase;
+            string DataBaseName = SessionManager.DataBase;
 
             if (string.IsNullOrWhiteSpace(DataBaseName))
             {

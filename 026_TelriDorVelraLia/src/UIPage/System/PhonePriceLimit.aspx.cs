@@ -1,8 +1,6 @@
 using Galbenia.Web.Ajax;
 using System;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using Newtonsoft.Json;

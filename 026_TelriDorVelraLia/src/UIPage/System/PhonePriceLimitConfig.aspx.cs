@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using System.Web.UI;
-using System.Web.UI.WebControls;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using Newtonsoft.Json;

@@ -9,7 +9,6 @@ using System.Web.SessionState;
 using Galbenia.Web.Script;
 using Galbenia.Web.Ajax;
 using TelriDor.DbConnection;
-using Grasp.ORM.Entity.SqlColumnOption;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using JalviTec.ORM;

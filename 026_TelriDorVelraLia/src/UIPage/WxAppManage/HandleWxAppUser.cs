@@ -132,7 +132,7 @@ namespace TelriDor.VelraLia.UIPage.WxAppManage {
                         Version = "1.0",
                         Sign = "",
                         Method = "ServerApiInterface",
-                        Date = System.DateTime.Now.ToString("yyyyMMddHHmmss")
+                        Date = global::System.DateTime.Now.ToString("yyyyMMddHHmmss")
                     };
                     Dictionary<string, Object> PostReqData = new Dictionary<string, Object>();
                     List<ZTUserModel> userList = new List<ZTUserModel>();

@@ -10,16 +10,9 @@ using System.Xml;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Migrations;
 using TelriDor.Web;
-using TelriDor.Web.BillEngine;
 using TelriDor.Web.BillPublicService;
-using TelriDor.Web.Bindings.Mapper;
 using TelriDor.Web.Core;
-using TelriDor.Web.Core.BillEngine;
-using TelriDor.Web.Core.Controllers;
-using TelriDor.Web.Core.Views.ModelBinding;
-using TelriDor.Web.Core.Views.WebForms;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.Models;
@@ -169,7 +162,7 @@ namespace TelriDor.VelraLia.UIPage.WxAppManage
                         SELECT ISNULL(ConfigValue,'') ConfigValue FROM Wlt_Sys_SysConfig WHERE CoID='MainCompany' AND ConfigKey='CompanyGUID'
                     ";
 
-                    string  guid = innerConnection.ExecuteSingle<string>("", strsql, null);
+                    string  guid = innerConnection.ExecuteSingle<string>(defaultValue: "", strsql, null);
                     if (guid != strGUID) {
                         string guid_md5= DES.MD5Encrypt(guid);
                         //更新

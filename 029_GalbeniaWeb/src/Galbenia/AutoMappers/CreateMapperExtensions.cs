@@ -45,7 +45,7 @@ namespace Galbenia.AutoMappers
         /// <summary>
         /// The GalbeniaMapperProfile classes of the loaded assemblies, looked up again when more are loaded
         /// </summary>
-        private static Type[] ProfileTypes()
+        internal static Type[] ProfileTypes()
         {
             var assemblies = AppDomain.CurrentDomain.GetAssemblies();
             if (assemblies.Length != scannedAssemblies)

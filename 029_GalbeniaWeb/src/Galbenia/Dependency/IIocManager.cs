@@ -5,7 +5,7 @@ namespace Galbenia.Dependency
     /// <summary>
     /// 依赖注入容器
     /// </summary>
-    public interface IIocManager : IIocRegistrar, IIocResolver
+    public interface IIocManager : IIocRegistrar, IIocResolver, System.IDisposable
     {
         IWindsorContainer IocContainer { get; }
 

@@ -27,6 +27,11 @@ namespace Galbenia.Dependency
         IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>(object argumentsAsAnonymousType);
 
         /// <summary>
+        /// 按类型取注册的组件（如缓存定义的数据库提供者类型）
+        /// </summary>
+        IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>(Type type);
+
+        /// <summary>
         /// 名称为空或未注册时返回 Object 为空的包装
         /// </summary>
         IDisposableDependencyObjectWrapper<T> ResolveIsNullOrEmptyAsDisposable<T>(string name);

@@ -148,10 +148,15 @@ namespace Galbenia.Dependency
         }
 
         /// <summary>
-        /// The component registered for the given type (a validator class named by an attribute), as T
+        /// The component registered for the given type (a validator class named by an attribute), as T;
+        /// a wrapper with an empty Object when the type is not registered, as its callers check
         /// </summary>
         public IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>(Type type)
         {
+            if (!IsRegistered(type))
+            {
+                return new NullDependencyObjectWrapper<T>(this);
+            }
             return new DisposableDependencyObjectWrapper<T>(this, (T)Resolve(type));
         }
 
@@ -191,6 +196,14 @@ namespace Galbenia.Dependency
                 default:
                     return registration.LifestyleSingleton();
             }
+        }
+
+        /// <summary>
+        /// Disposes the Windsor container and every component it holds.
+        /// </summary>
+        public void Dispose()
+        {
+            IocContainer.Dispose();
         }
     }
 }

@@ -164,5 +164,12 @@ namespace System.Web
                 return values;
             }
         }
+
+        public string ContentType => request.ContentType;
+
+        /// <summary>
+        /// 表单上传的文件, 依上传顺序 (非表单请求时为空)
+        /// </summary>
+        public HttpPostedFile[] Files => request.HasFormContentType ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(request.Form.Files, f => new HttpPostedFile(f))) : new HttpPostedFile[0];
     }
 }

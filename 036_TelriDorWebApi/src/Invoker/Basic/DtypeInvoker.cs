@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Galbenia.Web.Script;
-using Galbenia.Web.Service;
 using TelriDor.DbConnection;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.OtherParameterTask;
@@ -150,7 +149,7 @@ namespace TelriDor.Web.Api.Invoker.Basic
             {
                 var param = new SqlDbParameters();
                 param.Add("@did", did);
-                var dtypeInfo = conn.SelectFirstRow("SELECT typeId FROM dbo.Bas_Department WHERE DID=@did", parameters: param);
+                var dtypeInfo = conn.SelectFirstRow("SELECT typeId FROM dbo.Bas_Department WHERE DID=@did", param: param);
                 if (dtypeInfo != null)
                 {
                     return dtypeInfo.GetValue<string>("typeid");

@@ -8,7 +8,6 @@ using TelriDor.Web.Config;
 using Newtonsoft.Json;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dapper;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.Api.Invoker.Basic

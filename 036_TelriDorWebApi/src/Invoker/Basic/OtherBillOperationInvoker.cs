@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.DbConnection.Dapper;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.OtherParameterTask;
 using Newtonsoft.Json;

@@ -4,14 +4,12 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using Galbenia.Web.Script;
-using Galbenia.Web.Service;
 using TelriDor.DbConnection;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.OtherParameterTask;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PtypeBrand;
 using TelriDor.Web.BasicConfigModules.Application.Services.PtypeBrand;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.BusinessDB;
 using Newtonsoft.Json;
 using JalviTec.ORM;
 

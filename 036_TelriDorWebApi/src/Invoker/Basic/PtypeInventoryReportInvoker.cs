@@ -1,12 +1,9 @@
 namespace TelriDor.Web.Api.Invoker.Basic
 {
-    using TelriDor.Web.Api.Filters;
     using Galbenia.Dependency;
-    using Grasp.Logger;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;
-    using TelriDor.Web.Api.Invoker.Dto.PtypeInventory;
     using TelriDor.Web.Api.Dto;
     using TelriDor.DbConnection;
     using System.Data;

@@ -1,16 +1,12 @@
-using Galbenia.Dependency.Castle.Core;
 using Galbenia.Web.Script;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.OtherParameterTask;
-using TelriDor.Web.BasicConfigModules.Application.Dto.BaseUnitDto;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Btype;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
-using TelriDor.Web.BasicConfigModules.Application.Services.BaseUnit;
 using TelriDor.Web.BasicConfigModules.Application.Services.Ptype;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.PtypeUnit.Service;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
-using TelriDor.Web.CoreModules.Application.Sys.BillNumberAppService;
 using TelriDor.Web.Models;
 using TelriDor.Web.Api.Invoker.Dto.PtypeRepertory;
 using Newtonsoft.Json;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using Galbenia.Web.Script;
-using Galbenia.Web.Service;
-using Galbenia.Web.Session;
 using TelriDor.DbConnection;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.OtherParameterTask;

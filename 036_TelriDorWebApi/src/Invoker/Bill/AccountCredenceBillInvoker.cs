@@ -1,4 +1,3 @@
-using Galbenia.Dependency.Castle.Core;
 using Galbenia.Web.Script;
 using TelriDor.Web.Api;
 using TelriDor.Web.Api.Dto;
@@ -8,7 +7,6 @@ using TelriDor.Web.Models;
 using Newtonsoft.Json;
 using TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill.Dtos;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.CoreModules.Application.Sys.BillNumberAppService;
 
 namespace TelriDor.Web.Api.Invoker.Bill
 {
@@ -22,7 +20,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
         /// </summary>
         protected override BillType BillTypes()
         {
-            return BillType.BAS_ACCOUNTVOUCHERTYPE;
+            return BillType.ACCOUNT_CREDENCE_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

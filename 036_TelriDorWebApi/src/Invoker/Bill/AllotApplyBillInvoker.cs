@@ -3,7 +3,6 @@ namespace TelriDor.Web.Api.Invoker.Bill
     using Galbenia.Dependency;
 
     using TelriDor.Web.Api.Dto;
-    using TelriDor.Web.Api.Filters;
     using TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill;
     using TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill.Dtos;
     using TelriDor.Web.Models;
@@ -16,7 +15,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.AllotApplyBill;
+            return BillType.ALLOT_APPLY_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

@@ -1,16 +1,15 @@
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     using System;
-    using Galbenia.Data;
     using CoreModules.Application.Stocks.AllotBill;
     using CoreModules.Application.Stocks.AllotBill.Dtos;
-    using Dto;
+    using TelriDor.Web.Api.Dto;
     using Models;
     public class AllotBillInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.Allot;
+            return BillType.ALLOT_VCHTYPE;
         }
 
         /// <summary>

@@ -6,13 +6,8 @@ using TelriDor.Web.Models;
 
 using CoreModule = TelriDor.Web.CoreModules.Application;
 using TelriDor;
-using TelriDor.Web.Api.Appraise;
-using TelriDor.Web.Api.Api.SaveTempBill;
 using JalviTec.ORM;
-using TelriDor.Web.Core.Parameter;
-using TelriDor.Web.Core.Enum;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Basic.Models;
 
 namespace TelriDor.Web.Api.Invoker.Bill
 {
@@ -25,7 +20,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
 
         protected override BillType BillTypes()
         {
-            return BillType.廠商變價單;
+            return BillType.PRICE_ALLOT_VCHTYPE;
         }
 
         /// <summary>

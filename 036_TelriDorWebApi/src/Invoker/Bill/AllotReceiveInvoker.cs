@@ -3,16 +3,11 @@ namespace TelriDor.Web.Api.Invoker.Bill
     using Galbenia.Dependency;
 
     using TelriDor.Web.Api.Dto;
-    using TelriDor.Web.Api.Filters;
 
-    using TelriDor.Web.Api.Invoker.SalesOrder;
     using TelriDor.Web.Api.OtherParameterTask.ApiAllotReceive;
 
-    using TelriDor.Web.Api.OtherParameterTask.ApiSalesOrderGen;
-    using TelriDor.Web.Api.OtherParameterTask.ApiStockMarkets;
     using TelriDor.Web.Models;
     using TelriDor.Web.ReportModules.Stocks.AllotReceive;
-    using TelriDor.Web.Api.Invoker.Dto.AllotReceive;
 
     /// <summary>
     /// Transfer receipt endpoints. The batch methods take a list of bill ids and send them on as
@@ -22,7 +17,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.NONE;
+            return BillType.NOT_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

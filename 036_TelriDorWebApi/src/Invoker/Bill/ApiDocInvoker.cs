@@ -1,8 +1,8 @@
-using Ac.Sdk.S3.IService.External;
-using Ac.Sdk.S3.Model;
-using Ac.Sdk.S3.Model.Request.External;
-using Ac.Sdk.S3.Model.Response.External;
-using Grasp.AutoForm.DbConnection;
+extern alias AcSdk;
+using AcSdk::Ac.Sdk.S3.IService.External;
+using AcSdk::Ac.Sdk.S3.Model;
+using AcSdk::Ac.Sdk.S3.Model.Request.External;
+using AcSdk::Ac.Sdk.S3.Model.Response.External;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.OtherParameterTask.ApiDoc;
 using TelriDor.Web.FrameWorks;
@@ -16,7 +16,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     /// </summary>
     public class ApiDocInvoker : BillInvoker
     {
-        protected override BillType BillTypes() => BillType.NONE;
+        protected override BillType BillTypes() => BillType.NOT_VCHTYPE;
 
         protected override ApiResponse Execute(ApiParameter apiParameter)
         {

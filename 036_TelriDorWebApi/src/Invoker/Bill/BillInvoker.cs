@@ -1,32 +1,21 @@
-using Galbenia.Core;
 using Galbenia.Dependency;
-using Galbenia.SnowFlake;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.Invoker;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Models;
 using Manufacture = TelriDor.Web.Manufacture;
-using TelriDor.Web.BillPublicService.Service;
 using System;
 using System.Linq;
 using JalviTec.ORM;
-using TelriDor.Web.BasicConfigModules.Application.Billing;
-using TelriDor.Web.ReportModules.Dtos;
-using TelriDor.Web.BasicConfigModules.Services;
-using TelriDor.Web.Core.ReportConfig;
 using Newtonsoft.Json;
 using Galbenia;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Config;
-using TelriDor.Web.Core.Parameter;
-using TelriDor.Web.Api.Log;
 using Galbenia.Configuration;
 using System.Web;
 using Exception = System.Exception;
-using TelriDor.Web.Core.User;
 using System.Text;
-using TelriDor.Web.Basic.Models;
 
 namespace TelriDor.Web.Api.Invoker.Bill
 {

@@ -1,8 +1,7 @@
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     using System;
-    using Galbenia.Data;
-    using Dto;
+    using TelriDor.Web.Api.Dto;
     using TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos;
     using TelriDor.Web.CoreModules.Application.Buy.BuyBackBill;
     using Models;
@@ -10,7 +9,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.BackBuy;
+            return BillType.BUYBACK_VCHTYPE;
         }
 
         /// <summary>

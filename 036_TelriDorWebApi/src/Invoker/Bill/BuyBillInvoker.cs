@@ -1,16 +1,15 @@
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     using System;
-    using Galbenia.Data;
     using CoreModules.Application.Buy.BuyBill;
     using CoreModules.Application.Buy.BuyBill.Dtos;
-    using Dto;
+    using TelriDor.Web.Api.Dto;
     using Models;
     public class BuyBillInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.Buy;
+            return BillType.BUY_VCHTYPE;
         }
 
         /// <summary>

@@ -1,16 +1,15 @@
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     using System;
-    using Galbenia.Data;
     using CoreModules.Application.Buy.BuyOrderBill;
     using CoreModules.Application.Buy.BuyOrderBill.Dtos;
-    using Dto;
+    using TelriDor.Web.Api.Dto;
     using Models;
     public class BuyOrderBillInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.BuyOrder;
+            return BillType.BUYORDER_VCHTYPE;
         }
 
         /// <summary>

@@ -1,13 +1,9 @@
 using Galbenia;
 using TelriDor.Web.Api.Dto;
-using TelriDor.Web.Api.Job;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill;
 using TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill.Dtos;
-using TelriDor.Web.CoreModules.ApproveFlow.Domains;
 using TelriDor.Web.Models;
-using TelriDor.Web.ReportModules.Plugin.Application;
-using TelriDor.Web.ReportModules.Plugin.Application.Plugin.Dtos;
 using System;
 
 namespace TelriDor.Web.Api.Invoker.Bill
@@ -20,7 +16,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.DaysExpense;
+            return BillType.EXPENSE_CASH_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

@@ -1,18 +1,9 @@
 using Galbenia.Dependency;
 using TelriDor.DbConnection;
-using TelriDor.JsonNet;
 using TelriDor.Repository;
 using TelriDor.Web.Api.Dto;
-using TelriDor.Web.Api.Helpers;
-using TelriDor.Web.Api.Job;
-using TelriDor.Web.BillService;
 using TelriDor.Web.CommonModules.BillHelper;
 using TelriDor.Web.Config;
-using TelriDor.Web.Core.Application;
-using TelriDor.Web.CoreModules.Application.Import;
-using TelriDor.Web.CoreModules.ApproveFlow.Persistence;
-using TelriDor.Web.Framework.Core;
-using TelriDor.Web.Framework.Core.Interface;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.ReportModules.Common.Dtos;
@@ -34,7 +25,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
 		#region Override
 		protected override BillType BillTypes()
 		{
-			return BillType.All;
+			return BillType.NOT_VCHTYPE;
 		}
 
 		protected override ApiResponse Execute(ApiParameter apiParameter)
@@ -96,10 +87,10 @@ namespace TelriDor.Web.Api.Invoker.Bill
 				}
 
 				// Only these two bill types carry purchase plan state to update.
-				if (Dto.BillInfos.Any(a => a.BillType == BillType.BuyRequestPlan || a.BillType == BillType.DraftBuyRequestBill))
+				if (Dto.BillInfos.Any(a => a.BillType == BillType.BUY_VCHTYPE || a.BillType == BillType.SALE_VCHTYPE))
 				{
 					//调入修改连续采购计划状态
-					foreach (var item in Dto.BillInfos.Where(a => a.BillType == BillType.BuyRequestPlan || a.BillType == BillType.DraftBuyRequestBill))
+					foreach (var item in Dto.BillInfos.Where(a => a.BillType == BillType.BUY_VCHTYPE || a.BillType == BillType.SALE_VCHTYPE))
 					{
 						bds.HandleBuyRequestPlanState(item.BillType, item.BillNumberID, item.BillCode, db);
 					}
@@ -109,7 +100,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
 				par.Add("@DelData", dt);
 				par.Add("@OperateEID", SessionManager.EID);
 				par.Add("@IP", GetIP());
-				DataTable tab = db.QueryDataTable("Web_BatchDelBill", par, commandType: System.Data.CommandType.StoredProcedure, empty: true);
+				DataTable tab = db.QueryDataTable("Web_BatchDelBill", par, commandType: System.Data.CommandType.StoredProcedure);
 				// Each returned row is one deleted bill. For example, 10 requested and 7 rows
 				// returned gives "7 succeeded, 3 failed".
 				delnum = tab.Rows.Count;

@@ -2,18 +2,12 @@ using Galbenia;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.Web.Api.Dto;
-using TelriDor.Web.Api.Job;
 using TelriDor.Web.Api.OtherParameterTask;
-using TelriDor.Web.Api.OtherParameterTask.ApproveFlow;
 using TelriDor.Web.Api.OtherParameterTask.ExpenseBill;
-using TelriDor.Web.Api.OtherParameterTask.InComeBill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill;
 using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill.Dtos;
-using TelriDor.Web.CoreModules.ApproveFlow.Domains;
 using TelriDor.Web.Models;
-using TelriDor.Web.ReportModules.Plugin.Application;
-using TelriDor.Web.ReportModules.Plugin.Application.Plugin.Dtos;
 using System;
 
 namespace TelriDor.Web.Api.Invoker.Bill
@@ -26,7 +20,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.ExpenseBill;
+            return BillType.EXPENSE_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

@@ -7,14 +7,14 @@ using System;
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     /// <summary>
-    /// Exposes "save", "pass" and "redword" for receipt vouchers (BillType.ReceiveVch). Any other
+    /// Exposes "save", "pass" and "redword" for receipt vouchers (BillType.GATHERING_VCHTYPE). Any other
     /// method name gets the ApiCode.NULL response.
     /// </summary>
     public class GatheringBillInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.ReceiveVch;
+            return BillType.GATHERING_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

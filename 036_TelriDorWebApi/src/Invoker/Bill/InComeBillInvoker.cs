@@ -1,16 +1,9 @@
 using Galbenia;
 using TelriDor.Web.Api.Dto;
-using TelriDor.Web.Api.Job;
-using TelriDor.Web.Api.OtherParameterTask.InComeBill;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Expense.InComeBill;
 using TelriDor.Web.CoreModules.Application.Expense.InComeBill.Dtos;
-using TelriDor.Web.CoreModules.ApproveFlow.Domains;
 using TelriDor.Web.Models;
-using TelriDor.Web.ReportModules.Plugin.Application;
-using TelriDor.Web.ReportModules.Plugin.Application.Plugin.Dtos;
-using TelriDor.Web.Sale.Plugin.Application;
-using TelriDor.Web.Sale.Plugin.Application.Plugin.Dtos;
 using System;
 
 namespace TelriDor.Web.Api.Invoker.Bill
@@ -23,7 +16,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.InCome;
+            return BillType.OTHER_INCOME_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

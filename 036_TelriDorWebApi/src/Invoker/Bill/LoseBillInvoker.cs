@@ -3,9 +3,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     using Galbenia.Dependency;
 
     using TelriDor.Web.Api.Dto;
-    using TelriDor.Web.Api.Filters;
     using TelriDor.Web.CoreModules.Application.Stocks.LoseBill;
-    using TelriDor.Web.CoreModules.Application.Stocks.LoseBill.CreateBill;
     using TelriDor.Web.CoreModules.Application.Stocks.LoseBill.Dtos;
     using TelriDor.Web.Models;
 
@@ -16,7 +14,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.LoseBill;
+            return BillType.LOSE_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

@@ -1,20 +1,11 @@
 using Galbenia;
-using Galbenia.Data;
 using Galbenia.Dependency;
 using TelriDor.Web.Api.Dto;
-using TelriDor.Web.Common;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.BillObjectRef;
-using TelriDor.Web.Core.BillObjectRef.EntityLevel;
-using TelriDor.Web.CoreModules.Application.BillObjectRefs.BillObjectSourceApps.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill;
 using TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill.Dtos;
-using TelriDor.Web.Linq;
 using TelriDor.Web.Models;
-using TelriDor.Web.Permission;
-using TelriDor.Web.WMSCore;
-using TelriDor.Web.WMSCore.SaveBillHandle;
 using System;
 
 namespace TelriDor.Web.Api.Invoker.Bill
@@ -27,7 +18,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.盘盈单;
+            return BillType.盘盈入库单;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

@@ -1,30 +1,9 @@
 using TelriDor.Web.Api.Dto;
-using TelriDor.Web.BasicConfigModules.Application.Invoice;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.Payments;
 using TelriDor.Web.CoreModules.Application;
-using TelriDor.Web.CoreModules.Application.Arap.ArapOlnyWriteOff;
-using TelriDor.Web.CoreModules.Application.Arap.ArapOtherReceive.Dtos;
-using TelriDor.Web.CoreModules.Application.InvoiceManager;
-using TelriDor.Web.CoreModules.Application.OtherSettleArap;
-using TelriDor.Web.Login;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
-using TelriDor.Web.Models.BillCommon;
-using TelriDor.Web.OpManage.Core.Application.CollectProcess.CollectProcessBill;
-using TelriDor.Web.OpManage.Core.Application.OperateProcess.OperateProcessBill.Dtos;
-using TelriDor.Web.ReportModules.BillCenter.BillTypeRegister.WorkTypeFactory;
-using TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.Audit;
 using TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting;
-using TelriDor.Web.ReportModules.Configuration.Arap.ArapAccountingFieldDirectory;
-using TelriDor.Web.ReportModules.Configuration.Arap.ArapConfiguration.AccountingRelationship;
-using TelriDor.Web.ReportModules.Domains;
-using TelriDor.Web.ReportModules.Domains.BillIndex.SaleOrderBillRegister;
-using TelriDor.Web.ReportModules.Domains.Manufacture.ManWorkOperationProcess;
-using TelriDor.Web.ReportModules.Domains.Manufacture.OperateProcessDirectory;
-using TelriDor.Web.ReportModules.Manufacture.Core.Domain.ManWorkProcess;
-using TelriDor.Web.ReportModules.Manufacture.Core.Domain.ProductShares;
-using TelriDor.Web.ReportModules.SystemConfig.ARAPConfig.SecondCollectionConfig;
 using System;
 using System.Linq;
 using System.Web;
@@ -33,14 +12,14 @@ using TelriDor.Web.Api.OtherParameterTask;
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     /// <summary>
-    /// Exposes "batchpass" and "pass" for BillType.PassVch. Both post drafts through PassVchBatch,
+    /// Exposes "batchpass" and "pass" for BillType.NOT_VCHTYPE. Both post drafts through PassVchBatch,
     /// so a single bill and a batch follow the same posting path.
     /// </summary>
     public class PassVchBatchInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.PassVch;
+            return BillType.NOT_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)
@@ -72,7 +51,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             // Nothing in this method catches exceptions. A bad body or a failure inside BatchPass
             // reaches the caller uncaught, unlike PassBill below.
             var input = ConvertEntity<BillBatchPassInfoDto>(ApiParameter.Body);
-            var passProvider = new PassVchBatch();
+            var passProvider = IocManager.Resolve<TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>();
             var result = passProvider.BatchPass(input, 0, null);
 
             // SUCCESS is returned whenever BatchPass returns. Whatever it reports is handed back
@@ -99,7 +78,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
                 {
                     return new ApiResponse(ApiCode.ExecuteFailed, "单据过账调用失败！失败原因：没有找到该单据的草稿！");
                 }
-                var passProvider = new PassVchBatch();
+                var passProvider = IocManager.Resolve<TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>();
                 // The looked-up bill info is fed to the batch poster, so a single post behaves
                 // like a batch of one.
                 var result = passProvider.BatchPass(billinfo, 0, null);

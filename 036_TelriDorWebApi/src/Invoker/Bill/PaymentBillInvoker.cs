@@ -7,14 +7,14 @@ using System;
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     /// <summary>
-    /// Exposes "save", "pass" and "redword" for payment vouchers (BillType.PayVch). Any other
+    /// Exposes "save", "pass" and "redword" for payment vouchers (BillType.PAYMENT_VCHTYPE). Any other
     /// method name gets the ApiCode.NULL response.
     /// </summary>
     public class PaymentBillInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.PayVch;
+            return BillType.PAYMENT_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

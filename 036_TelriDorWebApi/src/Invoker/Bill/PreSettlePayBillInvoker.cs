@@ -14,7 +14,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.PreSettlePayBill;
+            return BillType.PREPAY_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)

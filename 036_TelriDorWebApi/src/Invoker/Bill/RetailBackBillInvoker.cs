@@ -1,12 +1,9 @@
 using Galbenia.Dependency;
 using TelriDor.Web.Api.Dto;
-using TelriDor.Web.Api.Job;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBackBill;
 using TelriDor.Web.CoreModules.Application.Sale.RetailBackBill.Dtos;
 using TelriDor.Web.Models;
-using TelriDor.Web.ReportModules.Plugin.Application;
-using TelriDor.Web.ReportModules.Plugin.Application.Plugin.Dtos;
 using System;
 
 namespace TelriDor.Web.Api.Invoker.Bill

@@ -1,16 +1,15 @@
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     using System;
-    using Galbenia.Data;
     using CoreModules.Application.Sale.RetailBill;
     using CoreModules.Application.Sale.RetailBill.Dtos;
-    using Dto;
+    using TelriDor.Web.Api.Dto;
     using Models;
     public class RetailBillInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.Retail;
+            return BillType.RETAILSALE_VCHTYPE;
         }
 
         /// <summary>

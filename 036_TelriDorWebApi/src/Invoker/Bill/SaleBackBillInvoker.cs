@@ -1,10 +1,9 @@
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     using System;
-    using Galbenia.Data;
     using CoreModules.Application.Sale.SaleBackBill.Dtos;
     using CoreModules.Application.Sale.SaleBackBill;
-    using Dto;
+    using TelriDor.Web.Api.Dto;
     using Models;
     using OtherParameterTask;
     using OtherParameterTask.SaleBackbill;
@@ -13,7 +12,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.BackSale;
+            return BillType.SALEBACK_VCHTYPE;
         }
 
         /// <summary>

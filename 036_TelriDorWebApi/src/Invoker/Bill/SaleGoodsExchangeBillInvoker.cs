@@ -1,16 +1,15 @@
 namespace TelriDor.Web.Api.Invoker.Bill
 {
     using System;
-    using Galbenia.Data;
     using CoreModules.Application.Sale.SaleGoodsExchangeBill;
     using CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos;
-    using Dto;
+    using TelriDor.Web.Api.Dto;
     using Models;
     public class SaleGoodsExchangeBillInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.Goodsexchangeforsale;
+            return BillType.SALEGOODS_EXCHANGE_VCHTYPE;
         }
 
         /// <summary>

@@ -1,12 +1,7 @@
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.CoreModules.Application.Arap;
-using TelriDor.Web.CoreModules.Application.Arap.ArapAccountsPayable;
-using TelriDor.Web.CoreModules.Application.Arap.OtherReceiveConfig;
 using TelriDor.Web.Models;
 using System;
-using TelriDor.Web.CoreModules.Application.Arap.CurrentAccoutSettle;
-using TelriDor.Web.CoreModules.Application.Arap.ArapOlnyWriteOff;
-using TelriDor.Web.Login;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial;
@@ -22,7 +17,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.SelfMadeMaterial;
+            return BillType.SELFMADE_MATERIALBILL_VCHTYPE;
         }
 
         protected override ApiResponse Execute(ApiParameter apiParameter)
@@ -54,9 +49,9 @@ namespace TelriDor.Web.Api.Invoker.Bill
             // Only ImportType is forced here. BillNumberID and IfAudit stay as sent, unlike
             // SaveBill.
             input.ImportType = 1000;
-            // The mapper pairs the DTO with BillType.SelfMadeMaterial so the generic manager knows
+            // The mapper pairs the DTO with BillType.SELFMADE_MATERIALBILL_VCHTYPE so the generic manager knows
             // which bill kind it is handling.
-            var objectMapper = new DefaultBillObjectMapper<SelfMadeMaterialBillIndexDto>(input, BillType.SelfMadeMaterial);
+            var objectMapper = new DefaultBillObjectMapper<SelfMadeMaterialBillIndexDto>(input, BillType.SELFMADE_MATERIALBILL_VCHTYPE);
             var result = service.SavePass(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据过账调用成功！", result);
         }
@@ -76,7 +71,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             }
             // Always saved with IfAudit 0, whatever the body sent.
             input.IfAudit = 0;
-            var objectMapper = new DefaultBillObjectMapper<SelfMadeMaterialBillIndexDto>(input, BillType.SelfMadeMaterial);
+            var objectMapper = new DefaultBillObjectMapper<SelfMadeMaterialBillIndexDto>(input, BillType.SELFMADE_MATERIALBILL_VCHTYPE);
             var result = service.Save(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", result);
         }

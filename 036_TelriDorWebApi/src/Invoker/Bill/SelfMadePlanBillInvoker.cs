@@ -5,11 +5,7 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePlan;
 using TelriDor.Web.Models;
-using TelriDor.Web.Linq;
-using TelriDor.Web.Db;
-using NPOI.SS.Formula.Functions;
 using TelriDor.Repository;
-using TelriDor.Web.Api.ConsumePrint.Dtos;
 using TelriDor.Web.Manufacture.Core;
 using Galbenia.Dependency;
 
@@ -22,7 +18,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.自制计划单;
+            return BillType.SELFMADE_PLAYBILL_VCHTYPE;
         }
 
         /// <summary>
@@ -55,7 +51,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             input.ImportType = 1000;
             // The mapper ties the DTO to the plan bill type, which is what SavePass receives; the
             // numbering id is passed through as sent.
-            var objectMapper = new DefaultBillObjectMapper<SelfMadePlanOrderIndexDto>(input, Models.BillType.自制计划单);
+            var objectMapper = new DefaultBillObjectMapper<SelfMadePlanOrderIndexDto>(input, Models.BillType.SELFMADE_PLAYBILL_VCHTYPE);
 
             var outPut = VchApp.SavePass(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据过账调用成功！", outPut);
@@ -72,7 +68,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             // Zero or negative numbering ids become -1 before saving; positive ids are kept.
             if (input.BillNumberID <= 0)
                 input.BillNumberID = -1;
-            var objectMapper = new DefaultBillObjectMapper<SelfMadePlanOrderIndexDto>(input, Models.BillType.自制计划单);
+            var objectMapper = new DefaultBillObjectMapper<SelfMadePlanOrderIndexDto>(input, Models.BillType.SELFMADE_PLAYBILL_VCHTYPE);
             // Saving goes through the shared manager that the task, subcontract plan and receive
             // invokers also use, with the bill type carried by the mapper.
             var outPut = selfMadeBillManager.Save(objectMapper);

@@ -6,10 +6,8 @@ using TelriDor.Web.Core.Billings.PassVch;
 using Manufacture = TelriDor.Web.Manufacture;
 using StandardInRq = TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill;
 using TelriDor.Web.Models;
-using TelriDor.Web.BillPublicService.Service;
 using TelriDor;
 using JalviTec.ORM;
-using TelriDor.Web.Basic.Models;
 
 namespace TelriDor.Web.Api.Invoker.Bill
 {
@@ -22,7 +20,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
 
         protected override BillType BillTypes()
         {
-            return BillType.自制品入库单;
+            return BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
         }
 
 
@@ -60,7 +58,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
               var input = ConvertEntity<Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto>(this.ApiParameter.Body);
              // ImportType is always overwritten with 1000, whatever the caller sent.
              input.ImportType = 1000;
-            BillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto> mapper = new DefaultBillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto>(input, BillType.自制品入库单);
+            BillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto> mapper = new DefaultBillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto>(input, BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             var output = passManager.SavePass(mapper);
 
             return new ApiResponse(ApiCode.SUCCESS, "单据过账调用成功！", output);
@@ -95,7 +93,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             }
 
 
-            BillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto> mapper = new DefaultBillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto>(input, BillType.自制品入库单);
+            BillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto> mapper = new DefaultBillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto>(input, BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             var output = app.Save(mapper);
 
 
@@ -130,7 +128,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
                 unMatchbill.BillNumberID = -1;
             }
 
-            BillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto> mapper = new DefaultBillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto>(unMatchbill, BillType.自制品入库单);
+            BillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto> mapper = new DefaultBillObjectMapper<TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save.SelfMadeReceiveBillIndex_SaveDto>(unMatchbill, BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
             var output = app.Save(mapper);
 
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", output);      

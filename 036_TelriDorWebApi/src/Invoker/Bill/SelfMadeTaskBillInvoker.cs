@@ -2,13 +2,11 @@ using Galbenia;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.OtherParameterTask.SelfMadeTaskBill;
 using TelriDor.Web.Api.OtherParameterTask.SelfMadeTaskBill.Dto;
-using TelriDor.Web.Common;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Models;
-using NPOI.SS.Formula.Functions;
 using System.Data.Common;
 
 namespace TelriDor.Web.Api.Invoker.Bill
@@ -20,7 +18,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.自制任务单;
+            return BillType.SELFMADE_TASKBILL_VCHTYPE;
         }
 
         /// <summary>
@@ -57,7 +55,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             // Import type is forced to 1000 regardless of input; the numbering id is not
             // normalised on this posting path.
             input.ImportType = 1000;
-            var objectMapper = new DefaultBillObjectMapper<SelfMadeTaskOrderIndex_SaveDto>(input, Models.BillType.自制任务单);
+            var objectMapper = new DefaultBillObjectMapper<SelfMadeTaskOrderIndex_SaveDto>(input, Models.BillType.SELFMADE_TASKBILL_VCHTYPE);
 
             var outPut = VchApp.SavePass(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据过账调用成功！", outPut);
@@ -74,7 +72,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             // Zero or negative numbering ids become -1; positive ids are kept as sent.
             if (input.BillNumberID <= 0)
                 input.BillNumberID = -1;
-            var objectMapper = new DefaultBillObjectMapper<SelfMadeTaskOrderIndex_SaveDto>(input, Models.BillType.自制任务单);
+            var objectMapper = new DefaultBillObjectMapper<SelfMadeTaskOrderIndex_SaveDto>(input, Models.BillType.SELFMADE_TASKBILL_VCHTYPE);
             var outPut = selfMadeBillManager.Save(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", outPut);
         }
@@ -103,7 +101,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             if (model.BillNumberID <= 0)
                 model.BillNumberID = -1;
 
-            var objectMapper = new DefaultBillObjectMapper<SelfMadeTaskOrderIndex_SaveDto>(model, Models.BillType.自制任务单);
+            var objectMapper = new DefaultBillObjectMapper<SelfMadeTaskOrderIndex_SaveDto>(model, Models.BillType.SELFMADE_TASKBILL_VCHTYPE);
             var outPut = selfMadeBillManager.Save(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", outPut);
         }

@@ -18,7 +18,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
 
         protected override BillType BillTypes()
         {
-            return BillType.现存量单据;
+            return BillType.StockCheck_VCHTYPE;
         }
 
         /// <summary>

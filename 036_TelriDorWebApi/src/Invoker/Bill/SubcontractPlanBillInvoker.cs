@@ -5,12 +5,7 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractPlan;
 using TelriDor.Web.Models;
-using TelriDor.Web.Linq;
-using TelriDor.Web.Db;
-using NPOI.SS.Formula.Functions;
-using TelriDor.Web.Manufacture.Core.Dtos;
 using TelriDor.Repository;
-using TelriDor.Web.Api.ConsumePrint.Dtos;
 
 namespace TelriDor.Web.Api.Invoker.Bill
 {
@@ -21,7 +16,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.委外计划单;
+            return BillType.SUBCONTRACT_PLAYBILL_VCHTYPE;
         }
 
         /// <summary>
@@ -56,7 +51,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             input.ImportType = 1000;
             // The mapper carries the subcontract plan bill type, which decides how the shared
             // posting manager treats the DTO.
-            var objectMapper = new DefaultBillObjectMapper<SubcontractPlanOrderIndexDto>(input, Models.BillType.委外计划单);
+            var objectMapper = new DefaultBillObjectMapper<SubcontractPlanOrderIndexDto>(input, Models.BillType.SUBCONTRACT_PLAYBILL_VCHTYPE);
 
             var outPut = VchApp.SavePass(objectMapper);
             return new ApiResponse(ApiCode.SUCCESS, "单据过账调用成功！", outPut);
@@ -73,7 +68,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             // Zero or negative numbering ids become -1; positive ids are kept.
             if (input.BillNumberID <= 0)
                 input.BillNumberID = -1;
-            var objectMapper = new DefaultBillObjectMapper<SubcontractPlanOrderIndexDto>(input, Models.BillType.委外计划单);
+            var objectMapper = new DefaultBillObjectMapper<SubcontractPlanOrderIndexDto>(input, Models.BillType.SUBCONTRACT_PLAYBILL_VCHTYPE);
             // The save goes through the shared manager, and the bill type in the mapper tells it
             // which kind of bill this is.
             var outPut = selfMadeBillManager.Save(objectMapper);

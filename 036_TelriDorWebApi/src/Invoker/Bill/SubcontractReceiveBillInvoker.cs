@@ -4,14 +4,12 @@ using TelriDor.Web.Api.OtherParameterTask.SelfMadeTaskBill;
 using TelriDor.Web.Api.OtherParameterTask.SelfMadeTaskBill.Dto;
 using TelriDor.Web.Api.OtherParameterTask.SubcontractReceiveBill;
 using TelriDor.Web.Api.OtherParameterTask.SubcontractReceiveBill.Dto;
-using TelriDor.Web.Common;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save;
 using TelriDor.Web.Models;
-using NPOI.SS.Formula.Functions;
 using System.Data.Common;
 
 namespace TelriDor.Web.Api.Invoker.Bill

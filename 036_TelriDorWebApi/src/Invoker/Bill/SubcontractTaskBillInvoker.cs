@@ -9,13 +9,13 @@ namespace TelriDor.Web.Api.Invoker.Bill
 {
     /// <summary>
     /// Handles the outsourced-task document API; every path maps the DTO under
-    /// BillType.LOcal_COST_VCH.
+    /// BillType.SUBCONTRACT_TASKBILL_VCHTYPE.
     /// </summary>
     public class SubcontractTaskBillInvoker : BillInvoker
     {
         protected override BillType BillTypes()
         {
-            return BillType.LOcal_COST_VCH;
+            return BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
         }
 
         #region --业务逻辑实现--
@@ -60,7 +60,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             var input = ConvertEntity<SubcontractTaskOrderIndex_SaveDto>(ApiParameter.Body);
             // Every document arriving through this API is saved with ImportType 1000.
             input.ImportType = 1000;
-            var mapper = new DefaultBillObjectMapper<SubcontractTaskOrderIndex_SaveDto>(input, BillType.LOcal_COST_VCH);
+            var mapper = new DefaultBillObjectMapper<SubcontractTaskOrderIndex_SaveDto>(input, BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
 
             // Unlike SaveBill, this path goes through IPassVchManager.SavePass and keeps
             // BillNumberID as sent.
@@ -84,7 +84,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             {
                 input.BillNumberID = -1;
             }
-            var mapper = new DefaultBillObjectMapper<SubcontractTaskOrderIndex_SaveDto>(input, BillType.LOcal_COST_VCH);
+            var mapper = new DefaultBillObjectMapper<SubcontractTaskOrderIndex_SaveDto>(input, BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
             var result = selfMadeBillManager.Save<SubcontractTaskOrderIndex_SaveDto>(mapper);
 
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", result);
@@ -115,7 +115,7 @@ namespace TelriDor.Web.Api.Invoker.Bill
             {
                 planBill.BillNumberID = -1;
             }
-            var mapper = new DefaultBillObjectMapper<SubcontractTaskOrderIndex_SaveDto>(planBill, BillType.LOcal_COST_VCH);
+            var mapper = new DefaultBillObjectMapper<SubcontractTaskOrderIndex_SaveDto>(planBill, BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
             var result = selfMadeBillManager.Save<SubcontractTaskOrderIndex_SaveDto>(mapper);
 
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", result);

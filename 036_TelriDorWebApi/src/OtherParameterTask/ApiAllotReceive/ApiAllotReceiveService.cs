@@ -140,7 +140,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.ApiAllotReceive
             }
 
             //根据单据id查询单据信息
-            var allotreceives = CheckAllotReceive(input.BillNumberID, input.BillType);
+            var allotreceives = CheckAllotReceive(input.BillNumberID, (int)input.BillType);
 
             if (allotreceives.Count <= 0)
             {

@@ -4,7 +4,6 @@ using Galbenia.Web.Script;
 using TelriDor;
 using TelriDor.Web.Api.OtherParameterTask;
 using TelriDor.Web.Api.OtherParameterTask.Models;
-using TelriDor.Web.BillModule.Core.BuyBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.Models;
 using System;
@@ -141,7 +140,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.BuyBill
                 // header below uses the same value.
                 input.SID = 2;//分支机构id
                 input.SFullName = "默认分支机构";//分支机构
-                input.Tax = getInformation.GetTax(input.Tax);//获取税率
+                input.Tax = getInformation.GetTax(input.Tax).Value;//获取税率
                 input.Discount = getInformation.GetDiscount(input.Discount);//获取折扣率
                 input.PrePriceNum = getInformation.GetPriceSet(input.PrePriceNum, conn);//保留小数点位数
                 // A code is generated only when auto-numbering is asked for and no code was given;
@@ -156,7 +155,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.BuyBill
                     billheaderdto.DID = input.DID ?? 0;
                     billheaderdto.DealBID = input.DealBID ?? 0;
                     billheaderdto.SID = 2;
-                    billheaderdto.BillType = TelriDor.Web.Models.BillType.BUY;
+                    billheaderdto.BillType = TelriDor.Web.Models.BillType.BUY_VCHTYPE;
                     input.BillCode = getInformation.GetBillCode(billheaderdto, conn);
                 }
                 input.FeeTotalInMoney = input.FeeTotalInMoney ?? 0;

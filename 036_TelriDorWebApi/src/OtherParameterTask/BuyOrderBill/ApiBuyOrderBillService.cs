@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Galbenia.Dependency;
-using Galbenia.Modularity;
-using Galbenia.Web.Script.Serialization;
-using Galbenia.Web.Script.Serialization.Factory;
-using TelriDor.Web.Api.OtherParameterTask.Api.Buy;
 using TelriDor.Web.Api.OtherParameterTask.Models;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.NumericCalculator;
@@ -63,7 +59,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.BuyOrderBill
                     billHeaderDto.DID = input.DID.GetValueOrDefault();
                     billHeaderDto.DealBID = input.DealBID;
                     billHeaderDto.SID = 2;
-                    billHeaderDto.BillType = BillType.BuyOrderBill;
+                    billHeaderDto.BillType = BillType.BUYORDER_VCHTYPE;
 
                     input.Billcode = commonClass.GetBillCode(billHeaderDto, db);
                 }

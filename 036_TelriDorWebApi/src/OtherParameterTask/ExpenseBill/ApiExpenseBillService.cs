@@ -1,8 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules.Application.Expense.ExpenseBill.Dtos;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.BillPublic;
-using TelriDor.Web.Utilitys;
 using System;
 using Galbenia.Dependency;
 

@@ -1,8 +1,6 @@
 using TelriDor.DbConnection;
 using TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos;
 using TelriDor.Web.FrameWorks;
-using TelriDor.Web.Models.BillPublic;
-using TelriDor.Web.Utilitys;
 using TelriDor.Web.Config;
 using System;
 using TelriDor.Web.Api.Dto;

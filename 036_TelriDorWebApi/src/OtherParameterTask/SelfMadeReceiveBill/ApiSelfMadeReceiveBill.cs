@@ -13,9 +13,7 @@ using TelriDor.Web.FrameWorks;
 using System.Linq;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.LoadBill;
-using TelriDor.Web.OpManage.Core.Application.Production.Task.Dto;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
-using TelriDor.Web.Api.Service;
 
 namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
 {
@@ -247,7 +245,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
             codeInput.DFullName = input.DFullName;
             // Must match the SID set on the bill.
             codeInput.SID = 2;
-            codeInput.BillType = BillType.SelfMadeReceiveBill;
+            codeInput.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
             input.BillCode = _PublicAppService.GetBillCode(codeInput);
         }
         /// <summary>

@@ -3,33 +3,22 @@ using System.Collections.Generic;
 using System.Linq;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
-using Galbenia.Modularity;
-using Galbenia.Web.Mvc.Controllers;
 using Galbenia.Web.Script;
-using Galbenia.Web.Script.Serialization;
-using Galbenia.Web.Script.Serialization.Factory;
 
-using Galbenia.Web.Runtime;
 using TelriDor.Web.Api.OtherParameterTask.SubcontractTaskBill;
 using TelriDor.Web.Api.OtherParameterTask.SubcontractTaskBill.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
-using TelriDor.Web.BillEventService;
-using TelriDor.Web.BillEventService.BillModels;
 
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.Manufacture.Core;
-using TelriDor.Web.Manufacture.Core.Application.OtherHeader.Dtos;
-using TelriDor.Web.Manufacture.Core.Models.SubcontractTaskBill;
 using TelriDor.Web.Models;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos;
-using TelriDor.Web.CoreModules.Models.Sys.Employee;
 using TelriDor.Repository;
 using TelriDor.DbConnection;
 using TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos.LoadBill;
-using TelriDor.Web.Manufacture.Core.Application.OtherHeader;
 
 namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
 {
@@ -72,7 +61,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
                     BillNumberID = input.details.FirstOrDefault().BillNumberId,
                     DetailID = detailIDs,
                 };
-                var PlanBilldto = _appSerivce.LoadPlanBill(LoadPlanBillInput);
+                var PlanBilldto = _appSerivce.LoadPlanBill(LoadPlanBillInput.BillNumberID, LoadPlanBillInput.DetailID, LoadPlanBillInput.IfGetLastMatr);
 
                 // Mapping turns the loaded plan into a save DTO so it can be edited and then saved
                 // as a new bill.
@@ -212,7 +201,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
                 data.Draft = true;
 
 
-                data.BillType = BillType.SubcontractTaskBill;
+                data.BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
 
                 // Must run last, after BillDate, Maker and the other header fields the code
                 // depends on have been set.
@@ -288,7 +277,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
             billCode.DealBID = input.DealBID;
             billCode.DID = input.DID;
             billCode.SID = 2;
-            billCode.BillType = TelriDor.Web.Models.BillType.SubcontractTaskBill;
+            billCode.BillType = TelriDor.Web.Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
             input.BillCode = _PublicAppService.GetBillCode(billCode);
 
         }

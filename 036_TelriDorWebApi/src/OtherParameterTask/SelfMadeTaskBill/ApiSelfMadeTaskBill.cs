@@ -3,22 +3,17 @@ using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using TelriDor;
 using TelriDor.DbConnection;
-using TelriDor.Repository.Collections.Extensions;
 using TelriDor.Web.Api.OtherParameterTask.SelfMadeTaskBill.Dto;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
-using TelriDor.Web.Core.EntityInfos.Requests;
-using TelriDor.Web.Core.EntityInfos.Responses;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.LoadBill;
 using TelriDor.Web.Models;
-using TelriDor.Web.Sys.BillSourceRelations;
-using TelriDor.Web.Sys.ProcedureTypes;
 using NPOI.HSSF.Util;
 using System;
 using System.Collections.Generic;
@@ -62,7 +57,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeTaskBill
                 // carries every selected line.
                 loadDto.BillNumberID = input.details.FirstOrDefault().BillNumberId;
                 loadDto.DetailID = PlanDetailIds;
-                SelfMadeTaskOrderIndex_LoadBillDto result = _appSerivce.LoadPlanBill(loadDto);
+                SelfMadeTaskOrderIndex_LoadBillDto result = _appSerivce.LoadPlanBill(loadDto.BillNumberID, loadDto.DetailID, loadDto.IfGetLastMatr);
 
                 var resultDto = ToEntity(result);
 
@@ -154,7 +149,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeTaskBill
                 resultDto.Maker = input.Maker == 0 ? 2 : input.Maker;
                 resultDto.MakerName = GetMakerName(Convert.ToInt32(resultDto.Maker), db);
                 resultDto.Draft = true;
-                ((BillInputDto)resultDto).BillType = BillType.SelfMadeTaskBill;
+                ((BillInputDto)resultDto).BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
                 // Must run last, because the code is generated from BillDate, Maker and the other
                 // header fields set above.
                 GetBillCode(resultDto);
@@ -223,7 +218,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeTaskBill
             codeInput.DID = input.DID;
             // The branch is fixed at 2, matching the SID written to the bill header.
             codeInput.SID = 2;
-            codeInput.BillType = BillType.SelfMadeTaskBill;
+            codeInput.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
             input.BillCode = _PublicAppService.GetBillCode(codeInput);
         }
 

@@ -1,4 +1,9 @@
 using Galbenia.Dependency;
+using Galbenia.AutoMappers;
+using TelriDor.DbConnection;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using TelriDor.Web.Api.OtherParameterTask.SubcontractReceiveBill.Dto;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService.Common;
@@ -235,7 +240,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SubcontractReceiveBill
             opt.SID = 2;
             // The code series uses bill type 804 and branch 2, matching the fixed branch set on
             // the entity.
-            opt.BillType = BillType._litBillType804;
+            opt.BillType = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
             input.BillCode = _PublicAppService.GetBillCode(opt);
         }
 

@@ -76,5 +76,25 @@ namespace TelriDor.Web.BillPublicService.Common.Dto
         /// 需要更新单据编码规则种子
         /// </summary>
         public bool NeedUpdateCodeSeed { get; set; }
+        /// <summary>
+        /// 制单人ID
+        /// </summary>
+        public int Maker { get; set; }
+        /// <summary>
+        /// 往来单位ID
+        /// </summary>
+        public int DealBID { get; set; }
+        /// <summary>
+        /// 仓库ID
+        /// </summary>
+        public int KID { get; set; }
+        /// <summary>
+        /// 部门ID
+        /// </summary>
+        public int DID { get; set; }
+        /// <summary>
+        /// 车间ID
+        /// </summary>
+        public int WID { get; set; }
     }
 }

@@ -33,7 +33,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
     /// 收款单页面
     /// </summary>
     [NeedLogin]
-    [AuthorityProvider(typeof(GatheringBillLimitValidator), (int)GatheringBillPagePowerItem.SeePage)]
+    [AuthorityProvider(typeof(GatheringBillLimitValidator), GatheringBillPagePowerItem.SeePage)]
     public class GatheringBill : BillBaseController<GatheringBillPageParams>, IBillPages, IGridConfigColumns
     {
 

@@ -27,7 +27,7 @@ using TelriDor.Web.Logger;
 namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
 {
     [NeedLogin]
-    [AuthorityProvider(typeof(AccountCredenceBillLimitValidator), (int) AccountCredenceBillPagePowerItem.SeePage)]
+    [AuthorityProvider(typeof(AccountCredenceBillLimitValidator), AccountCredenceBillPagePowerItem.SeePage)]
     public class AccountCredenceBill : BillBaseController<AccountCredenceBillPageParams>, IBillPages
     {
         public BillType BillTypes

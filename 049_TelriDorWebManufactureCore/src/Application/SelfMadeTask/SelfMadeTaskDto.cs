@@ -80,6 +80,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
         public int ProcedureID { get; set; }
 
         #endregion 
+
+        /// <summary>
+        /// 来源单据明细ID（所属产品的来源行）
+        /// </summary>
+        public int FromBillID { get; set; }
+        /// <summary>
+        /// 所属产品的完工类型
+        /// </summary>
+        public string FinishType { get; set; } = "0";
     }
 
     #endregion

@@ -11,11 +11,12 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using JalviTec.ORM;
+using Galbenia.Dependency;
 
 namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractStockCheckIndex
 {
     public class SubcontractStockCheckDomainService : BillBaseDominService,
-        ISubcontractStockCheckDomainService
+        ISubcontractStockCheckDomainService, ITransientDependency
     {
         public SubcontractStockCheckDomainService(IDogsAppService dog) : base(dog)
         {

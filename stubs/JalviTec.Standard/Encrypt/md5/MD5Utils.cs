@@ -39,5 +39,13 @@ namespace JalviTec.Standard.Encrypt.md5
                 return sb.ToString();
             }
         }
+
+        /// <summary>
+        /// The platform's MD5 hash algorithm (the token allocation hashes with it).
+        /// </summary>
+        public static MD5 Create()
+        {
+            return MD5.Create();
+        }
     }
 }

@@ -1,4 +1,3 @@
-using Galbenia.Web.UI.Renders;
 
 namespace TelriDor.VelraLia.Dto.Input.BaseInfo
 {

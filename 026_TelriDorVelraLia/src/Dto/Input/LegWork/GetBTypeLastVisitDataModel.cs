@@ -1,5 +1,3 @@
-using TelriDor.VelraLia.Models;
-using TelriDor.VelraLia.Tools;
 
 namespace TelriDor.VelraLia.Dto.Input.LegWork
 {

@@ -774,5 +774,9 @@ namespace TelriDor.VelraLia.Dto.Input.MainBill
         /// 维度分摊费用列表
         /// </summary>
         public List<BodyShareFeeData> BodyShareFeeList { get; set; }
+        /// <summary>
+        /// 序列号列表
+        /// </summary>
+        public List<BodySerialList> BodySerialList { get; set; }
     }
 }

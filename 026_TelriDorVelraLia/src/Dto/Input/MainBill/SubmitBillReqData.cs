@@ -167,5 +167,9 @@ namespace TelriDor.VelraLia.Dto.Input.MainBill
         /// 是否暂存单据（true:是,false:否）
         /// </summary>
         public bool Draft { get; set; } = true;
+        /// <summary>
+        /// 费用数据列表
+        /// </summary>
+        public List<BillFeeData> BillFeeDataList { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-using TelriDor.Web.Core.Utility;
+using global::System.Collections.Generic;
 using TelriDor.VelraLia.Dto.Input;
 
 namespace TelriDor.VelraLia.Dto.Output.BaseInfo

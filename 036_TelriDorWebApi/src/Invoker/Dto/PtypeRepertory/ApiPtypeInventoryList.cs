@@ -1,4 +1,3 @@
-using TelriDor.Web.Repository._Core.Dtos;
 using System.Collections.Generic;
 
 namespace TelriDor.Web.Api.Invoker.Dto.PtypeRepertory

@@ -11,7 +11,7 @@ namespace TelriDor.Web.Api.Invoker.V10.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.BuyRequestBill;
+            return BillType.BUYREQUESTBILL_VCHTYPE;
         }
 
 

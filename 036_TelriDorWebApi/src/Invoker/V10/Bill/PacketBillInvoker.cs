@@ -1,13 +1,8 @@
-using TelriDor.Web.Api.Cipher;
 using TelriDor.Web.Api.Dto;
 using TelriDor.Web.Api.Invoker.Bill;
-using TelriDor.Web.Api.InvokerApplication.Bill;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.Core;
-using TelriDor.Web.Manufacture.Core.Entities;
 using TelriDor.Web.Models;
-using TelriDor.Web.CoreModules.Application.Stocks.MoveBill.Dtos;
-using TelriDor.Web.CoreModules.Application.Stocks.MoveBill;
 using System;
 using TelriDor.Web.CoreModules.Application.Stocks.PacketBill;
 using TelriDor.Web.CoreModules.Application.Stocks.PacketBill.Dtos;
@@ -22,7 +17,7 @@ namespace TelriDor.Web.Api.Invoker.V10.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.PacketBill;
+            return BillType.PACKET_VCHTYPE;
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace TelriDor.Web.Api.Invoker.V10.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.PriceResponseBill;
+            return BillType.PRICERESPONSE_VCHTYPE;
         }
 
 

@@ -17,7 +17,7 @@ namespace TelriDor.Web.Api.Invoker.V10.Bill
         /// </summary>
         protected override BillType BillTypes()
         {
-            return BillType.None;
+            return BillType.NOT_VCHTYPE;
         }
 
         /// <summary>

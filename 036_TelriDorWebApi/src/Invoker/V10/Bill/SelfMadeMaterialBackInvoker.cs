@@ -13,7 +13,7 @@ namespace TelriDor.Web.Api.Invoker.V10.Bill
     {
         protected override BillType BillTypes()
         {
-            return BillType.SelfMadeMaterialBack;
+            return BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE;
         }
 
 
@@ -47,7 +47,7 @@ namespace TelriDor.Web.Api.Invoker.V10.Bill
             input.ImportType = 1000;
 
             // The mapper is built after ImportType is set, so it always sees 1000.
-            var model = new DefaultBillObjectMapper<SelfMadeMaterialBackBillIndexDto>(input, BillType.SelfMadeMaterialBack);
+            var model = new DefaultBillObjectMapper<SelfMadeMaterialBackBillIndexDto>(input, BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE);
             var result = service.SavePass(model);
 
             return new ApiResponse(ApiCode.SUCCESS, "单据过账调用成功！", result);
@@ -65,7 +65,7 @@ namespace TelriDor.Web.Api.Invoker.V10.Bill
             }
             // IfAudit is forced to 0 on every save, regardless of the request body.
             input.IfAudit = 0;
-            var model = new DefaultBillObjectMapper<SelfMadeMaterialBackBillIndexDto>(input, BillType.SelfMadeMaterialBack);
+            var model = new DefaultBillObjectMapper<SelfMadeMaterialBackBillIndexDto>(input, BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE);
             var result = service.Save(model);
 
             return new ApiResponse(ApiCode.SUCCESS, "单据保存调用成功！", result);

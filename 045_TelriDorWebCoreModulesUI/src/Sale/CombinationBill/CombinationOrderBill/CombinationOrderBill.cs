@@ -31,7 +31,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
     /// 组合订单
     /// </summary>
     [NeedLogin]
-    [AuthorityProvider(typeof(CombinationOrderBillLimitValidator), (int)CombinationOrderBillPagePowerItem.SeePage)]
+    [AuthorityProvider(typeof(CombinationOrderBillLimitValidator), CombinationOrderBillPagePowerItem.SeePage)]
     public class CombinationOrderBill : BillBaseController<CombinationOrderPageParams>, IBillPages, IGridConfigColumns
     {
         /// <summary>

@@ -575,5 +575,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos
             get; set;
         } = false;
         #endregion
+
+        /// <summary>
+        /// 单号自动生成
+        /// </summary>
+        public bool AutoBillCode { get; set; }
     }
 }

@@ -104,5 +104,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos
         public int PBUsercodeID { get; set; }
 
         public string FromBillCode { get; set; }
+        /// <summary>
+        /// 区期单明细ID
+        /// </summary>
+        public int QqdID { get; set; }
     }
 }

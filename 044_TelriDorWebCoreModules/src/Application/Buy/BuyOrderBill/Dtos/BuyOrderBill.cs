@@ -548,6 +548,11 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill.Dtos
         /// -1表示无，需要计算，2000年
         /// </summary>
         public int ImportType { get; set; } = -999;
+
+        /// <summary>
+        /// 单号自动生成
+        /// </summary>
+        public bool AutoBillCode { get; set; }
     }
 
     /// <summary>

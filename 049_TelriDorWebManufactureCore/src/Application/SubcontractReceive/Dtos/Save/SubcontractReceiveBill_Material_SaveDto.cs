@@ -274,5 +274,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive.Dtos.Save
         public decimal TaskQty { get; set; }
         #endregion
 
+
+        /// <summary>
+        /// BOM参考数量
+        /// </summary>
+        public decimal BomRefQty { get; set; }
     }
 }

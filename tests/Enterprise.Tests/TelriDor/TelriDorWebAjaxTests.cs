@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using Galbenia.Dependency;
+using Galbenia.Web.Ajax;
+using TelriDor.DbConnection;
+using TelriDor.Web;
+using TelriDor.Web.Authorizations;
+using TelriDor.Web.FrameWorks.RealTime;
+using Xunit;
+using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
+using IocManager = Galbenia.Dependency.IocManager;
+using LoginUserInfo = TelriDor.Web.LoginUserInfo;
+
+namespace Enterprise.Tests.TelriDorWeb
+{
+    /// <summary>
+    /// A test page at Tests/TelriDorWeb/LoginTestPage.gspx: it puts the user into the request's session and
+    /// online list as LoginService does once its licence check has passed.
+    /// </summary>
+    public class LoginTestPage
+    {
+        [WebMethod]
+        public string LogIn()
+        {
+            var user = new LoginUserInfo { CompanyID = 7, AccountID = 3, UserID = 5, DataBase = "erp_3", IsERP = 1, IsActived = 1, ConnectionString = ConnectionUtils.GetConnectionString("erp_3") };
+            SessionManager.SetLoginInfo(user);
+            IocManager.Instance.Resolve<IOnlineUserManager>().SessionWriteToOnlineUser(user, SessionManager.SessionID);
+            return "in";
+        }
+    }
+
+    /// <summary>
+    /// The ERP's modules booted, then the web host started through System.Server.Run on 127.0.0.1 with a
+    /// content root whose PathMap names the test pages and the basic configuration module's pages.
+    /// </summary>
+    public sealed class ErpHostFixture : IDisposable
+    {
+        private readonly IDisposable boot = LoggedIn();
+
+        public HttpClient Client { get; }
+
+        public ErpHostFixture()
+        {
+            IocManager.Instance.RegisterIfNot<IOnlineUserManager, OnlineUserManager>(DependencyLifeStyle.Singleton);
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string contentRoot = Path.Combine(Path.GetTempPath(), "erp-host-" + port);
+            Directory.CreateDirectory(contentRoot);
+            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\" } } }");
+            string url = "http://127.0.0.1:" + port;
+            new Thread(() => System.Server.Run(new[] { "--urls", url, "--contentRoot", contentRoot })) { IsBackground = true }.Start();
+            Client = new HttpClient { BaseAddress = new Uri(url) };
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port)) break;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        public void Dispose() => boot.Dispose();
+    }
+
+    // alone: it boots the modules into the shared container and sets the program's login check
+    [Collection("ContentRoot")]
+    public class TelriDorWebAjaxTests : IClassFixture<ErpHostFixture>
+    {
+        private readonly HttpClient client;
+
+        public TelriDorWebAjaxTests(ErpHostFixture host)
+        {
+            client = host.Client;
+        }
+
+        private async Task<string> Post(string path, string json)
+        {
+            var response = await client.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json"));
+            return await response.Content.ReadAsStringAsync();
+        }
+
+        [Fact]
+        public async Task AnAreasSaveBehindTheLoginReachesTheAccountDatabase()
+        {
+            const string save = "/FxBasic/Base/Area/AreaList.gspx.ajax/Save";
+            const string area = "{\"dto\":{\"UserCode\":\"01\",\"FullName\":\"华东\"}}";
+            global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
+            try
+            {
+                string refused = await Post(save, area);
+                Assert.Contains("会话已失效", Regex.Unescape(refused));
+                Assert.DoesNotContain("SQL Server", refused);
+
+                Assert.Equal("\"in\"", await Post("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", "{}"));
+                // the page hands the area to the module's service, which runs its SQL on the user's account database
+                string reached = await Post(save, area);
+                Assert.Contains("\"id\":-1", reached);
+                Assert.Contains("error occurred while establishing a connection to SQL Server", reached);
+            }
+            finally
+            {
+                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+            }
+        }
+    }
+}
