@@ -29,7 +29,7 @@ internal class Program
                 // The ERP's modules, whose services the invokers and pages call, started as the ERP
                 // program starts them: settings, container, module installs.
                 TelriDor.Web.FrameWorks.Configuration.TelriDorSection.Initialize(app.Configuration);
-                var appBootstrapper = TelriDor.Web.FrameWorks.Application.AppBootstrapper.Create<TelriDor.VelraLia.StartupModule>();
+                var appBootstrapper = TelriDor.Web.FrameWorks.Application.AppBootstrapper.Create<TelriDor.Web.StartupModule>();
                 TelriDor.Web.IocStartup.Startup(appBootstrapper);
                 if (!appBootstrapper.IocManager.IsRegistered<TelriDor.ILogger>())
                 {

@@ -18,7 +18,7 @@ namespace TelriDor.Web
 
         public Task UpdateLastActiveTime(ISession session, string sessionId, string userIdentifierValue)
         {
-            var user = new SessionOnlineActive(userIdentifierValue) { SessionId = sessionId };
+            var user = new SessionOnlineActive(userIdentifierValue);
             if (user.UserId > 0)
             {
                 IocInstance.Resolve<IOnlineUserManager>().UpdateConnectionTime(user.CompanyID, user.TenantId, user.UserId);

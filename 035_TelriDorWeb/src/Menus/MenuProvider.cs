@@ -34,7 +34,7 @@ namespace TelriDor.Web.Menus
 
         private static MenuNode CreateNode(DataTable table, DataRow row)
         {
-            var node = new MenuNode(row["caption"].ToString()) { ShowPage = table.Columns.Contains("name") ? row["name"].ToString() : null };
+            var node = new MenuNode(row["caption"].ToString()) { ShowPage = row["name"].ToString() };
             foreach (DataRow child in table.Select("parentid=" + row["menuid"], "tabord"))
             {
                 node.AddChild(CreateNode(table, child));
