@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -14,7 +15,7 @@ namespace TelriDor
         /// Key format: type full name, attribute type name, then an optional member name, for
         /// example "TelriDor.Foo.IgnoreColumnAttribute.Name". Only found attributes are stored.
         /// </summary>
-        private static readonly Dictionary<string, object> Cache = new Dictionary<string, object>();
+        private static readonly ConcurrentDictionary<string, object> Cache = new ConcurrentDictionary<string, object>();
 
         private static object[] GetAttributeValue<T>(Type sourceType, string name) where T : Attribute
         {

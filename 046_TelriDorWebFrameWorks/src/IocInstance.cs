@@ -20,11 +20,15 @@ namespace TelriDor.Web.FrameWorks
         }
 
         /// <summary>
-        /// name 为空时按类型取, 否则按注册名取
+        /// name 为空时按类型取, 否则按注册名取; 没有以此名注册而该服务只有一个未命名的组件时取那一个
+        /// (调用方以自己的名字取唯一的连接工厂、审核服务)
         /// </summary>
         public static T Resolve<T>(string name = "")
         {
-            return string.IsNullOrEmpty(name) ? IocManager.Instance.Resolve<T>() : IocManager.Instance.Resolve<T>(name);
+            var ioc = IocManager.Instance;
+            var handlers = ioc.IocContainer.Kernel.GetHandlers(typeof(T));
+            bool byType = string.IsNullOrEmpty(name) || (!ioc.IsRegistered2<T>(name) && handlers.Length == 1 && handlers[0].ComponentModel.Name == handlers[0].ComponentModel.Implementation.FullName);
+            return byType ? ioc.Resolve<T>() : ioc.Resolve<T>(name);
         }
 
         /// <summary>

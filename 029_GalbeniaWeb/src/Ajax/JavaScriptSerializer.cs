@@ -34,8 +34,13 @@ namespace Galbenia.Web.Ajax
             DotNet
         }
 
-        private static readonly JsonSerializerOptions jsonOptions = CreateOptions(SerializationFormat.JSON);
-        private static readonly JsonSerializerOptions dotNetOptions = CreateOptions(SerializationFormat.DotNet);
+        private static readonly JsonSerializerOptions jsonOptions = CreateOptions(SerializationFormat.JSON, false);
+        private static readonly JsonSerializerOptions dotNetOptions = CreateOptions(SerializationFormat.DotNet, false);
+
+        /// <summary>
+        /// 读入时键名不分大小写
+        /// </summary>
+        private static readonly JsonSerializerOptions readOptions = CreateOptions(SerializationFormat.JSON, true);
 
         public static JavaScriptSerializer CreateInstance()
         {
@@ -125,8 +130,21 @@ namespace Galbenia.Web.Ajax
             {
                 return ConvertWithFiles(form, type);
             }
+            if (type == typeof(IHashObjectList))
+            {
+                type = typeof(HashObjectList);
+            }
             JsonElement element = JsonSerializer.SerializeToElement(value, value.GetType(), jsonOptions);
-            return element.Deserialize(type, jsonOptions);
+            try
+            {
+                return element.Deserialize(type, readOptions);
+            }
+            catch (InvalidOperationException ex) when (ex.Source == "System.Text.Json")
+            {
+                // A class with two members whose names differ only in case (FromBillnumberId and
+                // FromBillNumberId) can't be read without case: its keys are matched as written.
+                return element.Deserialize(type, jsonOptions);
+            }
         }
 
         /// <summary>
@@ -154,7 +172,7 @@ namespace Galbenia.Web.Ajax
             return target;
         }
 
-        private static object ToPlainObject(JsonElement element)
+        internal static object ToPlainObject(JsonElement element)
         {
             switch (element.ValueKind)
             {
@@ -188,20 +206,21 @@ namespace Galbenia.Web.Ajax
             }
         }
 
-        private static JsonSerializerOptions CreateOptions(SerializationFormat format)
+        private static JsonSerializerOptions CreateOptions(SerializationFormat format, bool caseInsensitive)
         {
             var resolver = new FieldAttributeTypeInfoResolver();
             resolver.Modifiers.Add(LowerCaseEntityKeys);
             var options = new JsonSerializerOptions
             {
                 IncludeFields = true,
-                PropertyNameCaseInsensitive = true,
+                PropertyNameCaseInsensitive = caseInsensitive,
                 NumberHandling = JsonNumberHandling.AllowReadingFromString,
                 ReferenceHandler = ReferenceHandler.IgnoreCycles,
                 Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
                 TypeInfoResolver = resolver
             };
             options.Converters.Add(new DBNullConverter());
+            options.Converters.Add(new HashObjectConverter());
             options.Converters.Add(new DataTableConverter());
             options.Converters.Add(new DataRowArrayConverter());
             options.Converters.Add(new DateTimeConverter(format));
@@ -209,15 +228,21 @@ namespace Galbenia.Web.Ajax
         }
 
         /// <summary>
-        /// Classes marked EntityClass(LowerCaseKey = true) are written with lower-case keys.
+        /// Classes marked EntityClass(LowerCaseKey = true) are written with lower-case keys; of members
+        /// whose names differ only in case (Billtype and BillType), the first takes the key.
         /// </summary>
         private static void LowerCaseEntityKeys(JsonTypeInfo typeInfo)
         {
             var entity = typeInfo.Type.GetCustomAttribute<EntityClassAttribute>(true);
             if (entity == null || !entity.LowerCaseKey) return;
-            foreach (JsonPropertyInfo property in typeInfo.Properties)
+            var keys = new HashSet<string>();
+            foreach (JsonPropertyInfo property in typeInfo.Properties.ToList())
             {
                 property.Name = property.Name.ToLowerInvariant();
+                if (!keys.Add(property.Name))
+                {
+                    typeInfo.Properties.Remove(property);
+                }
             }
         }
 

@@ -51,7 +51,8 @@ namespace Galbenia.Web.Ajax
                 {
                     try
                     {
-                        args[i] = Owner.Serializer.ConvertToType(rawValue, parameter.ParameterType);
+                        // a ref parameter takes its value as its element type
+                        args[i] = Owner.Serializer.ConvertToType(rawValue, parameter.ParameterType.IsByRef ? parameter.ParameterType.GetElementType() : parameter.ParameterType);
                     }
                     catch (Exception ex)
                     {

@@ -27,6 +27,28 @@ namespace Enterprise.Tests.Galbenia
             return new Line { Name = line.Name, Qty = line.Qty * 2 };
         }
 
+        /// <summary>
+        /// Two members whose names differ only in case, as the bill pages' parameters and order lists have
+        /// </summary>
+        [EntityClass(LowerCaseKey = true)]
+        public class Order
+        {
+            public int Billtype { get; set; }
+            public int BillType { get; set; }
+        }
+
+        public class Filter
+        {
+            public int FromBillnumberId { get; set; }
+            public int FromBillNumberId { get; set; }
+        }
+
+        [WebMethod]
+        public Order Rows(global::Galbenia.Web.Script.HashObjectList rows, Filter filter)
+        {
+            return new Order { Billtype = rows[0].GetValue<int>("qty") + filter.FromBillNumberId, BillType = -1 };
+        }
+
         [WebMethod]
         public string Guarded(int count)
         {

@@ -70,6 +70,16 @@ namespace Enterprise.Tests.Galbenia
         }
 
         [Fact]
+        public async Task AjaxReadsRowsAndMembersWhoseNamesDifferOnlyInCase()
+        {
+            var response = await Post("Rows", "{\"rows\":[{\"qty\":4}],\"filter\":{\"FromBillNumberId\":2}}");
+
+            // the rows' items are hash objects; the filter's key goes to the member written so; of the two
+            // lower-case keys the first declared member takes it
+            Assert.Equal("{\"billtype\":6}", await response.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
         public async Task AjaxRunsTheRegisteredMethodInterceptorBeforeTheCall()
         {
             global::Galbenia.Dependency.IocManager.Instance.RegisterIfNot<global::Galbenia.Web.Script.IMethodIntercept, AjaxTestPage.GuardIntercept>();

@@ -55,7 +55,7 @@ namespace Enterprise.Tests.TelriDorWeb
             listener.Stop();
             string contentRoot = Path.Combine(Path.GetTempPath(), "erp-host-" + port);
             Directory.CreateDirectory(contentRoot);
-            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\" } } }");
+            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\", \"Manufacture\": \"TelriDor.Web.Manufacture\", \"CoreUI\": \"TelriDor.Web.CoreModules.UI\" } } }");
             string url = "http://127.0.0.1:" + port;
             new Thread(() => System.Server.Run(new[] { "--urls", url, "--contentRoot", contentRoot })) { IsBackground = true }.Start();
             Client = new HttpClient { BaseAddress = new Uri(url) };
@@ -114,6 +114,23 @@ namespace Enterprise.Tests.TelriDorWeb
             {
                 global::Galbenia.Web.Script.Settings.ILoginChecker = null;
             }
+        }
+
+        [Fact]
+        public async Task BillPagesBehindTheLoginReachTheirServices()
+        {
+            Assert.Equal("\"in\"", await Post("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", "{}"));
+
+            // the plan page loads a new bill through the plan's own service
+            Assert.Contains("\"billcode\"", await Post("/Manufacture/Subcontract/SubcontractPlan/SubcontractPlanBill.gspx.ajax/RefreshUIAfterSave", "{\"refreshparams\":{}}"));
+            // a factory asked for by a name nothing registers is the one connection factory
+            Assert.Contains("establishing a connection to SQL Server", await Post("/Manufacture/Subcontract/SubcontractQCItems/SubcontractQCItemsBill.gspx.ajax/DeleteBill", "{\"billNumberID\":1,\"fromBillType\":0}"));
+            // the source-bill manager takes the page's input
+            Assert.Equal("null", await Post("/CoreUI/Buy/BuyBackBill/BuyBackBill.gspx.ajax/LoadSourcBill", "{\"input\":{}}"));
+            // the save's rights attribute names its page right
+            Assert.DoesNotContain("limitKey", await Post("/CoreUI/Arap/GatheringBill/GatheringBill.gspx.ajax/Save", "{\"GatheringBill\":{}}"));
+            // where several handlers are named, an unknown name still finds none
+            Assert.Throws<Castle.MicroKernel.ComponentNotFoundException>(() => global::TelriDor.Web.FrameWorks.IocInstance.Resolve<global::TelriDor.Web.CommonModules.Selectors.Forms.IBillAuditDataHandler>("NO_VCHTYPE"));
         }
     }
 }

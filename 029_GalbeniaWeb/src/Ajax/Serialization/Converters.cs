@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using Galbenia.Web.Script;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
@@ -23,6 +25,25 @@ namespace Galbenia.Web.Ajax.Serialization
         public override void Write(Utf8JsonWriter writer, object value, JsonSerializerOptions options)
         {
             writer.WriteNullValue();
+        }
+    }
+
+    /// <summary>
+    /// IHashObject 成员和列表项读为 HashObject，值与顶层参数一样为普通对象
+    /// </summary>
+    class HashObjectConverter : JsonConverter<IHashObject>
+    {
+        public override IHashObject Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+        {
+            using (JsonDocument document = JsonDocument.ParseValue(ref reader))
+            {
+                return new HashObject((IDictionary<string, object>)JavaScriptSerializer.ToPlainObject(document.RootElement));
+            }
+        }
+
+        public override void Write(Utf8JsonWriter writer, IHashObject value, JsonSerializerOptions options)
+        {
+            JsonSerializer.Serialize(writer, value, value.GetType(), options);
         }
     }
 

@@ -103,8 +103,8 @@ namespace TelriDor.Web.BillPublicService.Common.Dto
         #region BillType
         /// <summary>
         /// BillType and Billtype differ only in case and are two distinct properties; with the
-        /// LowerCaseKey setting both map to the same lower-case key, so which one receives a value
-        /// depends on how the serializer handles that collision.
+        /// LowerCaseKey setting both map to the same lower-case key, which the first declared
+        /// (Billtype) takes.
         /// </summary>
         public int BillType { get; set; }
         #endregion

@@ -274,7 +274,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
         /// <param name="gatheringBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [MethodAuthority((int)GatheringBillPagePowerItem.SaveDraft)]
+        [MethodAuthority(GatheringBillPagePowerItem.SaveDraft)]
 
         [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(GatheringBillInput GatheringBill)
@@ -302,7 +302,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
         /// <param name="gatheringBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [MethodAuthority((int)GatheringBillPagePowerItem.Pass)]
+        [MethodAuthority(GatheringBillPagePowerItem.Pass)]
 
         [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(GatheringBillInput GatheringBill)
@@ -329,7 +329,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.GatheringBill
         /// <param name="gatheringBill"></param>
         /// <returns></returns>
         [WebMethod]
-        [MethodAuthority((int)GatheringBillPagePowerItem.Pass)]
+        [MethodAuthority(GatheringBillPagePowerItem.Pass)]
 
         public BillResultOutput AllModify(GatheringBillInput GatheringBill)
         {

@@ -864,7 +864,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBackBill
         {
             var mgr = Resolve<ICallUpStreamBillManager>(new
             {
-                uiInput = input,
+                input = input,
             });
             return mgr.Execute();
 

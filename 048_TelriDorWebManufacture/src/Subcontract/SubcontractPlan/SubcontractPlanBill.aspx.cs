@@ -38,10 +38,9 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
     public class SubcontractPlanBill : BillBaseController<SubcontractPlanBillPageParams>, IBillPages, IGridConfigColumns
     {
         /// <summary>
-        /// Plans share the subcontract order bill type, so every lookup, log entry and stored
-        /// procedure call below is keyed by that type.
+        /// The plan's bill type, under which the bill managers find the plan's application service.
         /// </summary>
-        public BillType BillTypes => BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
+        public BillType BillTypes => BillType.SUBCONTRACT_PLAYBILL_VCHTYPE;
 
         public IPublicAppService PublicAppService { get; }
 

@@ -461,7 +461,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
         /// </summary>
         /// <param name="dto"></param>
         [WebMethod]
-        [MethodAuthority((int)CombinationOrderBillPagePowerItem.SaveDraft)]
+        [MethodAuthority(CombinationOrderBillPagePowerItem.SaveDraft)]
         [BillOperationLog(BillOperationType.Modify)]
         public BillResultOutput Save(CombinationOrderBillInput combinationOrderBillBill)
         {
