@@ -119,18 +119,28 @@ namespace Enterprise.Tests.TelriDorWeb
         [Fact]
         public async Task BillPagesBehindTheLoginReachTheirServices()
         {
-            Assert.Equal("\"in\"", await Post("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", "{}"));
+            global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
+            using var own = new HttpClient { BaseAddress = client.BaseAddress }; // a session of its own
+            async Task<string> Call(string path, string json) => await (await own.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync();
+            try
+            {
+                Assert.Equal("\"in\"", await Call("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", "{}"));
 
-            // the plan page loads a new bill through the plan's own service
-            Assert.Contains("\"billcode\"", await Post("/Manufacture/Subcontract/SubcontractPlan/SubcontractPlanBill.gspx.ajax/RefreshUIAfterSave", "{\"refreshparams\":{}}"));
-            // a factory asked for by a name nothing registers is the one connection factory
-            Assert.Contains("establishing a connection to SQL Server", await Post("/Manufacture/Subcontract/SubcontractQCItems/SubcontractQCItemsBill.gspx.ajax/DeleteBill", "{\"billNumberID\":1,\"fromBillType\":0}"));
-            // the source-bill manager takes the page's input
-            Assert.Equal("null", await Post("/CoreUI/Buy/BuyBackBill/BuyBackBill.gspx.ajax/LoadSourcBill", "{\"input\":{}}"));
-            // the save's rights attribute names its page right
-            Assert.DoesNotContain("limitKey", await Post("/CoreUI/Arap/GatheringBill/GatheringBill.gspx.ajax/Save", "{\"GatheringBill\":{}}"));
-            // where several handlers are named, an unknown name still finds none
-            Assert.Throws<Castle.MicroKernel.ComponentNotFoundException>(() => global::TelriDor.Web.FrameWorks.IocInstance.Resolve<global::TelriDor.Web.CommonModules.Selectors.Forms.IBillAuditDataHandler>("NO_VCHTYPE"));
+                // the plan page loads a new bill through the plan's own service
+                Assert.Contains("\"billcode\"", await Call("/Manufacture/Subcontract/SubcontractPlan/SubcontractPlanBill.gspx.ajax/RefreshUIAfterSave", "{\"refreshparams\":{}}"));
+                // a factory asked for by a name nothing registers is the one connection factory
+                Assert.Contains("establishing a connection to SQL Server", await Call("/Manufacture/Subcontract/SubcontractQCItems/SubcontractQCItemsBill.gspx.ajax/DeleteBill", "{\"billNumberID\":1,\"fromBillType\":0}"));
+                // the source-bill manager takes the page's input
+                Assert.Equal("null", await Call("/CoreUI/Buy/BuyBackBill/BuyBackBill.gspx.ajax/LoadSourcBill", "{\"input\":{}}"));
+                // the save's rights attribute names its page right
+                Assert.DoesNotContain("limitKey", await Call("/CoreUI/Arap/GatheringBill/GatheringBill.gspx.ajax/Save", "{\"GatheringBill\":{}}"));
+                // where several handlers are named, an unknown name still finds none
+                Assert.Throws<Castle.MicroKernel.ComponentNotFoundException>(() => global::TelriDor.Web.FrameWorks.IocInstance.Resolve<global::TelriDor.Web.CommonModules.Selectors.Forms.IBillAuditDataHandler>("NO_VCHTYPE"));
+            }
+            finally
+            {
+                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+            }
         }
     }
 }
