@@ -26,9 +26,15 @@ namespace TelriDor.Web.FrameWorks
         public static T Resolve<T>(string name = "")
         {
             var ioc = IocManager.Instance;
-            var handlers = ioc.IocContainer.Kernel.GetHandlers(typeof(T));
-            bool byType = string.IsNullOrEmpty(name) || (!ioc.IsRegistered2<T>(name) && handlers.Length == 1 && handlers[0].ComponentModel.Name == handlers[0].ComponentModel.Implementation.FullName);
-            return byType ? ioc.Resolve<T>() : ioc.Resolve<T>(name);
+            if (string.IsNullOrEmpty(name))
+                return ioc.Resolve<T>();
+            if (!ioc.IsRegistered2<T>(name))
+            {
+                var handlers = ioc.IocContainer.Kernel.GetHandlers(typeof(T));
+                if (handlers.Length == 1 && handlers[0].ComponentModel.Name == handlers[0].ComponentModel.Implementation.FullName)
+                    return ioc.Resolve<T>();
+            }
+            return ioc.Resolve<T>(name);
         }
 
         /// <summary>
