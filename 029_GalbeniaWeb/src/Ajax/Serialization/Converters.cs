@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Galbenia.Web.Script;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using Galbenia.Web.Script;
 
 namespace Galbenia.Web.Ajax.Serialization
 {
