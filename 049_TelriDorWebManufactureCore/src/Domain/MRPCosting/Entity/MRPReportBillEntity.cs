@@ -23,6 +23,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity
         public decimal LossRate { get; set; }
         public int PID { get; set; }
         public string UserCode { get; set; }
+        /// <summary>the product's code (UserCode), as the MRP computation's log names it</summary>
+        public string PUserCode => UserCode;
         public string FullName { get; set; }
         public bool IsReplace { get; set; }
         public int Priority { get; set; }
