@@ -20,7 +20,7 @@ namespace Enterprise.Tests.TelriDorCore
     [Collection("ContentRoot")]
     public class PlugInManagerTests
     {
-        private static string NewContentRoot()
+        internal static string NewContentRoot()
         {
             var root = Path.Combine(Path.GetTempPath(), "plugins-" + Path.GetRandomFileName());
             Directory.CreateDirectory(root);

@@ -7,11 +7,15 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using Ac.Business.TypeS.S3Service;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
+using Microsoft.Extensions.Configuration;
+using S3.Sdk.ForAc.Models;
 using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.Authorizations;
+using TelriDor.Web.Core.Plugin;
 using TelriDor.Web.FrameWorks.RealTime;
 using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
@@ -136,6 +140,40 @@ namespace Enterprise.Tests.TelriDorWeb
                 Assert.DoesNotContain("limitKey", await Call("/CoreUI/Arap/GatheringBill/GatheringBill.gspx.ajax/Save", "{\"GatheringBill\":{}}"));
                 // where several handlers are named, an unknown name still finds none
                 Assert.Throws<Castle.MicroKernel.ComponentNotFoundException>(() => global::TelriDor.Web.FrameWorks.IocInstance.Resolve<global::TelriDor.Web.CommonModules.Selectors.Forms.IBillAuditDataHandler>("NO_VCHTYPE"));
+            }
+            finally
+            {
+                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+            }
+        }
+
+        // The program's first start: the load list it ships names the accounting app, which PluginInit loads from its
+        // plug-in folder; the app takes its edition from the program's settings and, inside the ERP, reaches the
+        // ERP's SDK (054)
+        [Fact]
+        public async Task TheAccountingPlugInOfTheFirstStartReachesItsServicesAndTheErpSdk()
+        {
+            var project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../projects/TelriDor.Web"));
+            var settings = new ConfigurationBuilder().AddJsonFile(Path.Combine(project, "appsettings.json")).Build();
+            Assert.Equal(("S3", "127.0.0.1"), (settings["AcConfig:AcSourceType"], settings["AcConfig:MasterDb:Server"])); // as AppSettings and S3DbMasterProvider read them
+            var root = Enterprise.Tests.TelriDorCore.PlugInManagerTests.NewContentRoot();
+            var folder = Directory.CreateDirectory(Path.Combine(root, "DiyModuleEx", "Ac.Web.Ui")).FullName;
+            File.Copy(Path.Combine(project, "DiyModuleEx", "PlugInLoad.json"), Path.Combine(root, "DiyModuleEx", "PlugInLoad.json"));
+            File.Copy(typeof(global::Ac.Web.Ui.AppStart.Galbenia.MenusRegister).Assembly.Location, Path.Combine(folder, "Ac.Web.Ui.dll"));
+            global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
+            using var own = new HttpClient { BaseAddress = client.BaseAddress }; // a session of its own
+            async Task<string> Call(string path, string json) => await (await own.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync();
+            try
+            {
+                PlugInManager.PluginInit();
+
+                Assert.Equal("\"用户id：1 登陆\"", await Call("/FxAc/Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":1}}"));
+                Assert.Contains("establishing a connection to SQL Server", await Call("/FxAc/Pages/Accounting/VoucherNoSort.gspx.ajax/Processing", "{\"par\":{}}"));
+                // the SDK's services answer: the sale bill's address, and the asset bills' payable bill goes to the ERP's save
+                Assert.Contains("<h2>BillUrl</h2>[FxCoreUI]/Sale/SaleBill/SaleBill.gspx<", await own.GetStringAsync("/FxAc/Pages/Accounting/VoucherBusinessBillList.gspx?BillType=11"));
+                var payable = new S3BillService().CreatePayAddBill(new PayAddBillIndexParams { BillDate = "2026-01-05", BillCode = "YF-1", EID = 3, CID = 1, Rate = 1, Details = new() });
+                Assert.Contains("FixedAssetsService.CreatePayAddBill发生异常", payable.Message); // not "注入接口失败"
+                Assert.EndsWith("找不到当前用户会话", payable.Message); // the ERP's save asks for its own login
             }
             finally
             {

@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
 using LinuxPackages.Services;
 using Xunit;
 using ToolConnectionEntity = LinuxPackages.Models.ConnectionEntity;
@@ -41,6 +43,18 @@ namespace Enterprise.Tests.TelriDorWeb
             Assert.Contains("SqlException", log);
             Assert.Contains("ApiInfoItemsCache.LoadAllAppInfo()", log);
             Assert.Contains("ApiBootstrapper.Startup()", log);
+        }
+
+        // the accounting plug-in's container loads the ERP's SDK (054) by name from beside Ac.dll: in the program's
+        // process that is its own folder, and the name resolves through the program's dependency list
+        [Fact]
+        public void TheProgramResolvesTheErpSdkByNameBesideTheAccountingLibrary()
+        {
+            var output = Path.GetFullPath(Path.Combine(System.AppContext.BaseDirectory, "../../../../../projects/TelriDor.Web/bin/Release/net10.0"));
+            var program = new AssemblyDependencyResolver(Path.Combine(output, "TelriDor.Web.dll"));
+
+            Assert.Equal(Path.Combine(output, "Ac.dll"), program.ResolveAssemblyToPath(new AssemblyName("Ac")));
+            Assert.Equal(Path.Combine(output, "S3.Sdk.ForAc.dll"), program.ResolveAssemblyToPath(new AssemblyName("S3.Sdk.ForAc")));
         }
     }
 }
