@@ -1,13 +1,13 @@
 // Stand-in replacement for the SqlSugar library: runs SQL on SQL Server through
-// Microsoft.Data.SqlClient, with the client's hooks, transaction and auto-close setting.
+// System.Data.SqlClient, with the client's hooks, transaction and auto-close setting.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using Microsoft.Data.SqlClient;
 
 namespace SqlSugar
 {

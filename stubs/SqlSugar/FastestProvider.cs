@@ -2,8 +2,8 @@
 // one UPDATE a entity by key.
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
-using Microsoft.Data.SqlClient;
 
 namespace SqlSugar
 {

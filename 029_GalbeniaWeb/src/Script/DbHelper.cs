@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using Galbenia.Dependency;
 using Galbenia.Web.ApplicationConfig;
 using Galbenia.Web.Common;
 using Galbenia.Web.Models;
-using Microsoft.Data.SqlClient;
 
 namespace Galbenia.Web.Script
 {

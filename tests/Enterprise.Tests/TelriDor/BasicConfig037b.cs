@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using Galbenia.Web;
 using Galbenia.Web.Script;
 using TelriDor.Web;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using TelriDor.Web;
 using TelriDor.Web.BasicConfigModules.Application.Dto.PtypeBrand;
 using TelriDor.Web.BasicConfigModules.Application.Dto.QcItem;

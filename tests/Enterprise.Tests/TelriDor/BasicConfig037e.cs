@@ -1,6 +1,6 @@
 using System;
+using System.Data.SqlClient;
 using Galbenia.Web;
-using Microsoft.Data.SqlClient;
 using TelriDor.Web;
 using AccountSetPage = TelriDor.Web.BasicConfigModules.AccountSet.AccountSet;
 using TelriDor.Web.BasicConfigModules.AccountSet;

@@ -1,4 +1,4 @@
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock.Dtos;
 using TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit;
 using Xunit;

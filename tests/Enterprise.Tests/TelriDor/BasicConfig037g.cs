@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Microsoft.Data.SqlClient;
 using TelriDor.Web;
 using TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations;
 using TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAuditConfig;

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.Web;
 using TelriDor.Web.BasicConfigModules.Common.Excel.Helper;
@@ -22,8 +22,9 @@ namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
     /// System management and the common pages (037): the BOM template export found by its name, an account period
-    /// year's save, an account set restored from a backup, the bill code seed list and the report column settings
-    /// up to the SQL they send, behind the login; then the checks the period save and the restore rest on.
+    /// year's save and year check answering SQL Server's own message, an account set restored from a backup, the bill
+    /// code seed list and the report column settings up to the SQL they send, behind the login; then the checks the
+    /// period save and the restore rest on.
     /// </summary>
     // alone: it sets the current request that HttpContext.Current reads and boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -69,14 +70,17 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         }
 
         [Fact]
-        public void AnAccountPeriodYearSavedThroughItsPageReachesTheAccountDatabase()
+        public void TheAccountPeriodPageShowsSqlServersOwnMessageWhenItsSaveOrYearCheckFailsThere()
         {
             using var login = LoggedIn();
 
-            var result = Save(Months(2024));
+            // both calls catch SQL Server's error (here the connection error) and answer its message, as they answer a procedure's
+            var saved = Save(Months(2024));
+            var yearChecked = new SetAcPeriod().CheckDelYear(new AcYearsDto { year = "2024" });
 
-            // the page reports the database's failure (the connection error) instead of a refusal of its periods
-            Assert.Contains(result.Code, new[] { "DBTip", "ERROR" });
+            Assert.Equal(("DBTip", "SQLERROR"), (saved.Code, yearChecked.Code));
+            Assert.Contains("SQL Server", saved.Msg);
+            Assert.Contains("SQL Server", yearChecked.Msg);
         }
 
         [Fact]

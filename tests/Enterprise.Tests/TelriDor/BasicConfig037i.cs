@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using Galbenia.Web;
-using Microsoft.Data.SqlClient;
 using TelriDor.Web;
 using TelriDor.Web.BasicConfigModules.SysManage.AcPeriodConfigurations;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel;

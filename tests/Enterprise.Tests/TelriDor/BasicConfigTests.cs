@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using Castle.DynamicProxy;
 using Galbenia.Web;
-using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Application;

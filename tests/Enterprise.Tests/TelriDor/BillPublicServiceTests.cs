@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using Castle.DynamicProxy;
 using IocManager = Galbenia.Dependency.IocManager;
 using Galbenia.Web;
 using Galbenia.Web.Caches.Configuration;
-using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService;

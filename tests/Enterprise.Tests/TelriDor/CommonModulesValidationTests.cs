@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using Castle.DynamicProxy;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.BillPublicService.UserDefine.Dto;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using Castle.DynamicProxy;
-using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.Exceptions;

@@ -1,5 +1,5 @@
+using System.Data.SqlClient;
 using System.Linq;
-using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using Galbenia.AutoMappers;
-using Microsoft.Data.SqlClient;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks.Application;

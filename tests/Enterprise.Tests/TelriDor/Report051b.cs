@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using TelriDor.Web.ReportModules.Audit.BillAuditList;
 using TelriDor.Web.ReportModules.BillCenter;
 using TelriDor.Web.ReportModules.BillCenter.BillIndexDayReport;

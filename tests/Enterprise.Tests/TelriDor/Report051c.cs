@@ -1,7 +1,7 @@
 using System;
+using System.Data.SqlClient;
 using Galbenia.Web;
 using Galbenia.Web.Script;
-using Microsoft.Data.SqlClient;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Billings;

@@ -1,5 +1,5 @@
 using System;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.ReportModules;
 using TelriDor.Web.ReportModules.Stat;

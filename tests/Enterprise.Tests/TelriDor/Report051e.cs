@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using Microsoft.AspNetCore.Http;
-using Microsoft.Data.SqlClient;
 using Galbenia.Web;
 using Enterprise.Tests.TelriDorBasicConfig;
 using Xunit;

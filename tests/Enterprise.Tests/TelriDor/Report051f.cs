@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Microsoft.Data.SqlClient;
+using System.Data.SqlClient;
 using TelriDor.Web.Core.DataProviderQuery;
 using Enterprise.Tests.TelriDorBasicConfig;
 using Xunit;
