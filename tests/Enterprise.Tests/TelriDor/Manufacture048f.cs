@@ -11,6 +11,7 @@ using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity;
@@ -85,6 +86,23 @@ namespace Enterprise.Tests.TelriDorManufactureCore
             Assert.Equal(new[] { 50m, 20m }, rows.Select(r => r.AvailableQty));
             Assert.Equal(new[] { 10m, 0m }, rows.Select(r => r.WorkShopQty));
             Assert.Equal(new[] { 40m, 20m }, rows.Select(r => r.AccountQty));
+        }
+
+        [Fact]
+        public void ATaskBillsDeepCopyHoldsItsValuesInListsOfItsOwn()
+        {
+            // as the PQ send bills' generation copies a loaded task bill before it splits its rows
+            var bill = new SelfMadeTaskOrderIndex_LoadBillDto
+            {
+                BillNumberID = 7, BillCode = "ZZ-1",
+                Products = new List<SelfMadeTaskBill_Product_LoadBillDto> { new SelfMadeTaskBill_Product_LoadBillDto { PID = 11, Qty = 5m, FullName = "P" } }
+            };
+            var copy = bill.Clone();
+
+            Assert.Equal((7L, "ZZ-1"), (copy.BillNumberID, copy.BillCode));
+            Assert.NotSame(bill.Products, copy.Products);
+            var product = Assert.Single(copy.Products);
+            Assert.Equal((11, 5m, "P"), (product.PID, product.Qty, product.FullName));
         }
 
         [Fact]

@@ -86,6 +86,17 @@ namespace Enterprise.Tests.TelriDorVelraLia
         }
 
         [Fact]
+        public void AnUploadedImagesBase64BecomesABitmapOfItsSize()
+        {
+            var log = new Recorder();
+            // a 3x2 PNG, as the legwork calls upload their images
+            var bitmap = new BasicInvoker(null, "", "{}") { Logger = log }.Base64StrToImage("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAIAAAASFvFNAAAAEElEQVR4nGP4z8AAQQxwFgBB0gX7h/C5SAAAAABJRU5ErkJggg==");
+
+            Assert.Empty(log.Errors);
+            Assert.Equal(new System.Drawing.Size(3, 2), bitmap.Size);
+        }
+
+        [Fact]
         public void APageOfATableIsCutAtItsEndAndPastItIsEmptyWithItsColumns()
         {
             var table = new DataTable();
