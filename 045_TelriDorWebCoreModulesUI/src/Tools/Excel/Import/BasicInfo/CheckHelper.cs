@@ -5,6 +5,7 @@ using TelriDor.DbConnection;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using TelriDor.Web;
+using static TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.BtypeProcess;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 {

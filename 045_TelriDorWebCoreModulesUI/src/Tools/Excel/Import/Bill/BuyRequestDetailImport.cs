@@ -19,7 +19,6 @@ using Galbenia.Web.Script;
 using TelriDor.Web.CommonModules.EntityHelper;
 using TelriDor.Web.Core.NumericCalculator;
 using ObjectExtensions = TelriDor.ObjectExtensions;
-using GUID = TelriDor.Web.Core.Helpers.GUID;
 using JalviTec.ORM;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill

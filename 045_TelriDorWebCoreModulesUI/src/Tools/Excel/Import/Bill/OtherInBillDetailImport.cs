@@ -243,7 +243,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
         /// <param name="detail">明细</param>
         /// <param name="billtype">单据类型</param>
         /// <returns></returns>
-        private string BodyProcess<U>(U detail, BillType billtype) where U : Core.NumericCalculator.GridRowDataEntity
+        private string BodyProcess<U>(U detail, BillType billtype) where U : TelriDor.Web.Core.NumericCalculator.GridRowDataEntity
         {
             string returnMessage = String.Empty;
 

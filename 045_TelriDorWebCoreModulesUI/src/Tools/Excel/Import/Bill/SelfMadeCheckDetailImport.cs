@@ -15,6 +15,7 @@ using TelriDor.DbConnection;
 
 
 using TelriDor.Web.Core.Import.Model;
+using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BillModel.Other;

@@ -4,6 +4,7 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Import.Model;
+using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.Core.Import.Model.SelfMade;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
 using TelriDor.Web.BillPublicService.UIServices;

@@ -107,7 +107,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
             var parameters = new SqlDbParameters();
             parameters.Add("@Value", keyValue);
-            var row = _dbContext.SelectFirstRow(sqlText.ToString(), parameters, useMasterDb: true);
+            var row = _dbContext.SelectFirstRow(sqlText.ToString(), parameters);
             if (row == null)
             {
                 return string.Format(_configInfo.tip + "{0}仓库不存在或停用!", billTypeName);
@@ -163,7 +163,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 parameters.Add("@SID", sid);
 
                 row = null;
-                row = _dbContext.SelectFirstRow(sqlText.ToString(), parameters, useMasterDb: true);
+                row = _dbContext.SelectFirstRow(sqlText.ToString(), parameters);
                 if (row != null)
                 {
                     // The message names the branch on S9 and the whole system otherwise.
@@ -189,7 +189,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 parameters.Add("@EID", _configInfo.EID);
                 parameters.Add("@KID", kid);
 
-                row = _dbContext.SelectFirstRow(sqlText.ToString(), parameters, useMasterDb: true);
+                row = _dbContext.SelectFirstRow(sqlText.ToString(), parameters);
                 if (row == null)
                 {
                     // This message has no {0} slot, so the bill type name is dropped.

@@ -126,7 +126,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             sb.Length = 0;
             // Other expense documents skip the free item, serial, combination, unit and quantity
             // checks and are only checked for service products.
-            if (_configInfo.billtype != ExcelType.其他支出)
+            if (_configInfo.billtype != ExcelType.EXPENSE_VCHTYPE)
             {
                 //自由项
                 msg = ItemInfo<T>(detail, UserConfigSetting.IsFreeItem && hasFreeItem, sb, itemcode, isCombined, itemTypeid, _configInfo.billtype);
@@ -143,10 +143,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // For these document types the batch number must be filled exactly when both the
             // system setting and the product enable batches, and left empty otherwise. Other
             // document types accept the cell as it is.
-            if (_configInfo.billtype == ExcelType.采购入库 ||
-                _configInfo.billtype == ExcelType.销售出库 ||
-                _configInfo.billtype == ExcelType.初始库存||
-                _configInfo.billtype == ExcelType.委外加工入库|| _configInfo.billtype == ExcelType.车间加工入库)
+            if (_configInfo.billtype == ExcelType.BUY_VCHTYPE ||
+                _configInfo.billtype == ExcelType.SALE_VCHTYPE ||
+                _configInfo.billtype == ExcelType.IniStock||
+                _configInfo.billtype == ExcelType.IniSubcontractMaterial|| _configInfo.billtype == ExcelType.IniWorkShop)
             {//这些单据中需要单据控制批号是否必填
                 if (UserConfigSetting.IfUseGoodsNumber && hasGoodsno)
                 {
@@ -168,7 +168,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             int[] checkService = new int[]
             { 
             412, 413, 414, 418, 419, 420, 421, 422, 17, 21, 187, 188, 201, 202, 306, 9, 14, 87, 71, 88, 72, 16, 203, 22, 140, 400, 141, 145,
-            (int)ExcelType.初始库存, (int)ExcelType.其他支出
+            (int)ExcelType.IniStock, (int)ExcelType.EXPENSE_VCHTYPE
             };
             // Service products are refused for the listed document types, plus any import whose
             // configuration asks for the service check.
@@ -180,7 +180,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 }
             }
 
-            if (_configInfo.billtype != ExcelType.其他支出)
+            if (_configInfo.billtype != ExcelType.EXPENSE_VCHTYPE)
             {
                 //商品序列号
                 result = SerialProcess(detail, UserConfigSetting.mngSerial, ptypeInfo.GetValue("ifserial", false), ptypeInfo.GetValue("serialcount", 0));
@@ -198,7 +198,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 detail.SetPropertyValue<T>("IsBaseUnit", 1);
                 // A unit code is honoured only for these three document types. Everywhere else the
                 // unit comes from the product configuration and the cell is ignored.
-                if ((_configInfo.billtype == ExcelType.初始库存 || _configInfo.billtype == ExcelType.委外加工入库 || _configInfo.billtype == ExcelType.车间加工入库) && !string.IsNullOrEmpty(unitCode))
+                if ((_configInfo.billtype == ExcelType.IniStock || _configInfo.billtype == ExcelType.IniSubcontractMaterial || _configInfo.billtype == ExcelType.IniWorkShop) && !string.IsNullOrEmpty(unitCode))
                 {//填写了单位编码才走验证计量单位
                     msg = UnitCheck(detail);
                 }
@@ -258,11 +258,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 // document type.
                 if (serialInfo.RowId != detail.GetIntValue<T>("RowId") && string.IsNullOrEmpty(serialInfo.Serial))
                 {
-                    if (_configInfo.billtype == ExcelType.委外加工入库)
+                    if (_configInfo.billtype == ExcelType.IniSubcontractMaterial)
                     {
                         return new Result("委外加工编号、商品编号为空时，序列号不能为空；或者非严密序列号，委外加工单位编号、商品编号不能为空！", serialInfo.RowId);
                     }
-                    else if (_configInfo.billtype == ExcelType.车间加工入库)
+                    else if (_configInfo.billtype == ExcelType.IniWorkShop)
                     {
                         return new Result("车间编号、商品编号为空时，序列号不能为空；或者非严密序列号，车间编号、商品编号不能为空！", serialInfo.RowId);
                     }
@@ -288,24 +288,24 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     // For these document types a serial already recorded against the same product
                     // and the same warehouse, subcontractor or workshop is accepted as it stands.
                     // It skips the global existence, duplicate and length checks.
-                    if (_configInfo.billtype == ExcelType.初始库存 || _configInfo.billtype == ExcelType.委外加工入库 || _configInfo.billtype == ExcelType.车间加工入库)
+                    if (_configInfo.billtype == ExcelType.IniStock || _configInfo.billtype == ExcelType.IniSubcontractMaterial || _configInfo.billtype == ExcelType.IniWorkShop)
                     {//委外加工，车间加工 初始库存 
                         parameters = new SqlDbParameters();
-                        if (_configInfo.billtype == ExcelType.初始库存)
+                        if (_configInfo.billtype == ExcelType.IniStock)
                         {
                             sql = @"Select COUNT(1) From dbo.Main_InitPtypeSerial WHERE Serial=@Serial AND PID =@PID AND KID =@KID";
                             parameters.Add("@Serial", serial);
                             parameters.Add("@PID", detail.GetStringValue<T>("PID"));
                             parameters.Add("@KID", detail.GetStringValue<T>("KID"));
                         }
-                        else if (_configInfo.billtype == ExcelType.委外加工入库)
+                        else if (_configInfo.billtype == ExcelType.IniSubcontractMaterial)
                         {
                             sql = @"Select COUNT(1) From dbo.Main_InitPtypeSerial WHERE Serial=@Serial AND PID =@PID AND SubcontractBID =@BID";
                             parameters.Add("@Serial", serial);
                             parameters.Add("@PID", detail.GetStringValue<T>("PID"));
                             parameters.Add("@BID", detail.GetStringValue<T>("BID"));
                         }
-                        else if (_configInfo.billtype == ExcelType.车间加工入库)
+                        else if (_configInfo.billtype == ExcelType.IniWorkShop)
                         {
                             sql = @"Select COUNT(1) From dbo.Main_InitPtypeSerial WHERE Serial=@Serial AND PID =@PID AND WID =@WID";
                             parameters.Add("@Serial", serial);
@@ -409,7 +409,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // For these document types, when the product has a float unit, either quantity column
             // may be filled. An empty base quantity becomes 0, and the float quantity is kept as
             // typed.
-            if ((_configInfo.billtype == ExcelType.初始库存 || this._configInfo.billtype == ExcelType.委外加工入库 || _configInfo.billtype == ExcelType.车间加工入库) && hasFloatUnit)
+            if ((_configInfo.billtype == ExcelType.IniStock || this._configInfo.billtype == ExcelType.IniSubcontractMaterial || _configInfo.billtype == ExcelType.IniWorkShop) && hasFloatUnit)
             {//第4列可以为空
                 if (string.IsNullOrEmpty(detail.GetStringValue<T>("Qty")) && string.IsNullOrEmpty(detail.GetStringValue<T>("FloatQty")))
                 {
@@ -480,7 +480,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     key =decimal.Round( key.Value,cps.GetDigitByType(numType));
                     detail.SetPropertyValue<T>("Qty", key);
 
-                    CalculationProcess cpp = new CalculationProcess(_dbContext);
+                    CalculationProcess cpp = new CalculationProcess(_dbContext, _configInfo);
                     decimal? number = detail.GetDecimalValue<T>("Price");
                     CalculationProcess.NumberType numType1 = CalculationProcess.NumberType.Price;
                     //判断是否小数很出小数位数限制
@@ -516,11 +516,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
                     key =decimal.Round( key.Value, cps.GetDigitByType(numType));
                     detail.SetPropertyValue<T>("Qty", key);
-                    CalculationProcess cpp = new CalculationProcess(_dbContext);
+                    CalculationProcess cpp = new CalculationProcess(_dbContext, _configInfo);
                     decimal? number = detail.GetDecimalValue<T>("Price");
                     // Amounts are checked against the amount digit and size limits, not the unit
                     // price limits.
-                    CalculationProcess.NumberType numType1 = CalculationProcess.NumberType.PriceValue;
+                    CalculationProcess.NumberType numType1 = CalculationProcess.NumberType.Total;
                     //判断是否小数很出小数位数限制
                     if (!cpp.CheckNumberLength(Convert.ToDecimal(number), numType1))
                     {
@@ -608,11 +608,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 // For sales and purchase documents a user setting can allow saving without a free
                 // item. Every other document type always requires one once the product uses free
                 // items.
-                if (ExcelType == ExcelType.销售出库)
+                if (ExcelType == ExcelType.SALE_VCHTYPE)
                 {
                     isSave = !UserConfigSetting.allowsaleswithoutcheckfreeitemstosave;
                 }
-                else if (ExcelType == ExcelType.采购入库)
+                else if (ExcelType == ExcelType.BUY_VCHTYPE)
                 {
                     isSave = !UserConfigSetting.allowpurchasewithoutcheckfreeitemstosave;
                 }

@@ -221,14 +221,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             {
                 switch (excelType)
                 {
-                    case ExcelType.SaleOrderIE:
-                    case ExcelType.SaleReturnsIE:
-                    case ExcelType.SaleReturnsOrderIE:
+                    case ExcelType.WholeSaleSheet:
+                    case ExcelType.WholeSaleBackSheet:
+                    case ExcelType.线上发货退货订单:
                         strSQL.Append(" AND IsClient=1");
                         break;
-                    case ExcelType.BuyOrderIE:
-                    case ExcelType.BuyReturnsIE:
-                    case ExcelType.BuyReturnsOrderIE:
+                    case ExcelType.WholeBuySheet:
+                    case ExcelType.WholeBuyBackSheet:
+                    case ExcelType.线上采购退货订单:
                         strSQL.Append(" AND IsClient=2");
                         break;
                 }
