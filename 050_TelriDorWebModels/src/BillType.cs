@@ -1742,5 +1742,11 @@ namespace TelriDor.Web.Models
         Manufacture_Finished = 4656,
         Subctr = 4657,
         QQD = 4658,
+        // numbers not shown by the project: the generation records of the manufacture report pages (the dispatch's and the subcontract task's PQ-send bills, the task's PQ-send, material and material-back bills)
+        MnfSelfMadeSelfQCBill = 4700,
+        GenPQSendBill = 4701,
+        生产任务转委外明细 = 4702,
+        生产任务转生产领料 = 4703,
+        生产任务转生产退料 = 4704,
     }
 }

@@ -33,6 +33,14 @@ namespace Galbenia.Web.Ajax.Serialization
     /// </summary>
     class HashObjectConverter : JsonConverter<IHashObject>
     {
+        /// <summary>
+        /// HashObject members and list items (List&lt;HashObject&gt;) as well
+        /// </summary>
+        public override bool CanConvert(Type typeToConvert)
+        {
+            return typeToConvert == typeof(IHashObject) || typeToConvert == typeof(HashObject);
+        }
+
         public override IHashObject Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
         {
             using (JsonDocument document = JsonDocument.ParseValue(ref reader))
@@ -43,7 +51,8 @@ namespace Galbenia.Web.Ajax.Serialization
 
         public override void Write(Utf8JsonWriter writer, IHashObject value, JsonSerializerOptions options)
         {
-            JsonSerializer.Serialize(writer, value, value.GetType(), options);
+            // a HashObject is written as the dictionary it is, which this converter doesn't take
+            JsonSerializer.Serialize(writer, value, value.GetType() == typeof(HashObject) ? typeof(IDictionary<string, object>) : value.GetType(), options);
         }
     }
 

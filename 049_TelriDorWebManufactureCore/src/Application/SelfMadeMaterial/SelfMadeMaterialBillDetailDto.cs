@@ -345,5 +345,34 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
         /// 已过账
         /// </summary>
         public bool Draft { get; set; } = true;
+
+        #region 生成领料单时随材料行带过去的栏位
+        public string FromBillCode { get; set; }
+        public int PaintID { get; set; }
+        public int OriginalID { get; set; }
+        public int ClassID { get; set; }
+        public int MISDefectID { get; set; }
+        public int PIdeaID { get; set; }
+        public string Seating { get; set; }
+        public string Surface { get; set; }
+        public string TechCode { get; set; }
+        public string TechFullname { get; set; }
+        public string TextureType { get; set; }
+        public string PaintFullname { get; set; }
+        public string PaintDesc { get; set; }
+        public string OriginalFullname { get; set; }
+        public string ClassFullname { get; set; }
+        public string Configuration { get; set; }
+        public string DefectPart { get; set; }
+        public decimal Price { get; set; }
+        public int RelativeRecordRowID { get; set; }
+        public int StepID { get; set; }
+        public int EmpID { get; set; }
+        public int DevicesID { get; set; }
+        public string EmpFullName { get; set; }
+        public string DevicesFullName { get; set; }
+        public decimal GQty { get; set; }
+        public decimal TotalPrice { get; set; }
+        #endregion
     }
 }

@@ -77,5 +77,60 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
         /// 检验材料
         /// </summary>
         public List<SelfMadeMaterialBillProductMaterialQtyDto> ProcedureMaterial { get; set; }
+
+        #region 生成领料单时随产品行带过去的栏位
+        public string SFullName { get; set; }
+        public string WFullname { get; set; }
+        public string FromBillCode { get; set; }
+        public int WID { get; set; }
+        public int PaintID { get; set; }
+        public int OriginalID { get; set; }
+        public int ClassID { get; set; }
+        public int MISDefectID { get; set; }
+        public int PIdeaID { get; set; }
+        public string Seating { get; set; }
+        public string Surface { get; set; }
+        public string TechCode { get; set; }
+        public string TechFullname { get; set; }
+        public string TextureType { get; set; }
+        public string PaintFullname { get; set; }
+        public string PaintDesc { get; set; }
+        public string OriginalFullname { get; set; }
+        public string ClassFullname { get; set; }
+        public string Configuration { get; set; }
+        public string DefectPart { get; set; }
+        public decimal Price { get; set; }
+        public int RelativeRecordRowID { get; set; }
+        public int CID { get; set; }
+        public int SCID { get; set; }
+        public int ColorID { get; set; }
+        public int SizeColorID { get; set; }
+        public int BrandID { get; set; }
+        public int CollectCount { get; set; }
+        public string ColorFullName { get; set; }
+        public string SizeColorFullName { get; set; }
+        public string SCBatch { get; set; }
+        public string BarCode { get; set; }
+        public string SCode { get; set; }
+        public string RealCode { get; set; }
+        public string SkuCode { get; set; }
+        public string BrandFullname { get; set; }
+        public string StepName { get; set; }
+        public string OrderProductRemark { get; set; }
+        public decimal BoxNum { get; set; }
+        public decimal PlanBackQty { get; set; }
+        public decimal PlanBackGQty { get; set; }
+        public decimal SizeColorCoeff { get; set; }
+        public decimal Factor { get; set; }
+        public decimal TaxRate { get; set; }
+        public decimal PriceAmountSI_RP { get; set; }
+        public decimal ValueAmountSI_RP { get; set; }
+        public decimal HalfGQty { get; set; }
+        public decimal PackQty { get; set; }
+        public decimal QtyKX { get; set; }
+        public decimal PriceAmountSI_RP_RMATax { get; set; }
+        public decimal ValueAmountSI_RP_RMATax { get; set; }
+        public decimal MarginRatio { get; set; }
+        #endregion
     }
 }

@@ -153,6 +153,23 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
         /// </summary>
         public bool Draft { get; set; } = true;
 
+        /// <summary>
+        /// 任务单生成退料单时带过来的数量
+        /// </summary>
+        public decimal CurNum { get; set; }
+        public decimal OriQty { get; set; }
+        public decimal OriCurNum { get; set; }
+        public decimal HaveQty { get; set; }
+        public decimal GetQty { get; set; }
+        public decimal BackQty { get; set; }
+
+        /// <summary>
+        /// 按商品、仓库和主单位数量查成本价（IPublicAppService.GetCostPriceBatch）的一行
+        /// </summary>
+        public TelriDor.Web.BillPublicService.Common.Dto.PtypeKtypeDto ToPtypeKtype()
+        {
+            return new TelriDor.Web.BillPublicService.Common.Dto.PtypeKtypeDto { PID = PID, KID = KID, QTY = MQty };
+        }
       
     }
 }

@@ -143,6 +143,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
         /// 保存生产计算明细，在保存的时候赋值
         /// </summary>
         public List<SelfMadeMaterial.SelfMadeMaterialBillProductMaterialQtyDto> ProcedureMaterial { get; set; }
+        /// <summary>
+        /// 任务单生成退料单时带任务单号
+        /// </summary>
+        public string Source { get; set; }
+        public decimal MQty { get; set; }
+        public decimal CurNum { get; set; }
     }
 
     /// <summary>

@@ -158,6 +158,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend
         /// </summary>
         public string Remarks { get; set; } = ""; 
 
+        /// <summary>
+        /// 任务单生成送检单时带过来的栏位；GenerateType 是生成方式
+        /// </summary>
+        public int STID { get; set; }
+        public int SID { get; set; }
+        public int WSID { get; set; }
+        public int WHID { get; set; }
+        public int? TaskRebackWHID { get; set; }
+        public int GenerateType { get; set; }
+
      
     }
 }

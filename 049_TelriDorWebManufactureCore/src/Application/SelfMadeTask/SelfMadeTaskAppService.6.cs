@@ -4,6 +4,7 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Languages;
 using TelriDor.Web.Logger;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill;
@@ -58,14 +59,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 //验证过滤了以后是否存在明细可以生成检验单
                 if (billData.Products.Any())
                 {
-                    // GeneratedQuantity keeps the full arrived quantity, and ArrivQuantity becomes
+                    // GeneratedQuantity keeps the full arrived quantity, and ReachQty becomes
                     // what is still uninspected, e.g. arrived 10 with 4 inspected gives
-                    // GeneratedQuantity 10 and ArrivQuantity 6. That remainder becomes each
-                    // detail's Quantity.
+                    // GeneratedQuantity 10 and ReachQty 6. That remainder becomes each
+                    // detail's Qty.
                     billData.Products.ForEach(d =>
                     {
-                        d.GeneratedQuantity = d.ArrivQuantity;
-                        d.ArrivQuantity = d.ArrivQuantity - d.ProdInspectQuantity;
+                        d.GeneratedQuantity = d.ReachQty;
+                        d.ReachQty = d.ReachQty - d.QPQty;
                     });
                     billDatas.Add(billData);
                 }
@@ -75,7 +76,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             if (!billDatas.Any()) { return result; };
 
             //分组信息
-            if (toPQSendParams.GenBillType == GenPQSendGenBillType.One)
+            if (toPQSendParams.GenBillType == GenBillType.OneByOne)
             {
                 foreach (var data in billDatas)
                 {
@@ -167,10 +168,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         PID = problem.PID,
                         WHID = problem.WHID,
                         TaskRebackWHID = problem.TaskRebackWHID,
-                        Remark = problem.Remark,
+                        Remarks = problem.Remarks,
                         GenerateType = (int)toPQSendParams.GenBillType,
-                        Quantity = problem.ArrivQuantity,
-                        SequenceID = index * 5,
+                        Qty = problem.ReachQty,
+                        ShowOrder = index * 5,
                     }).ToList()
                 };
 
@@ -212,7 +213,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     // All documents are saved in one call. Each string in MetaData becomes one
                     // success entry; if there are none, the handler's message is reported as a
                     // single error.
-                    BillBatchHandleResult handleResult = this.selfMadePQSendBillAppService.GenerateBill(addSaveDtos, (int)toPQSendParams.UserId, BillOperationLog.BillOperationType.新单);
+                    BillBatchHandleResult handleResult = this.selfMadePQSendBillAppService.GenerateBill(addSaveDtos, (int)toPQSendParams.UserId, BillOperationLog.BillOperationType.Add);
 
                     var metaData = handleResult.MetaData as List<string>;
                     if (metaData != null && metaData.Count > 0)

@@ -78,9 +78,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         // details are limited to the selected DIDs of this order whose product
                         // survived. A detail must pass both tests to stay.
                         var productRowIds = new HashSet<int>(data.Details.Select(c => c.RelativeProductRowID));
-                        data.Products = data.Products.Where(p => productRowIds.Contains(p.RowID)).ToList();//只获取商检单的产品行
-                        productRowIds = new HashSet<int>(data.Products.Select(p => p.RowID));
-                        data.Details = data.Details.Where(c => ids_.Contains(c.DID) && productRowIds.Contains(c.RelativeProductRowID)).ToList();
+                        data.Products = data.Products.Where(p => productRowIds.Contains(p.RelativeProductRowID)).ToList();//只获取商检单的产品行
+                        productRowIds = new HashSet<int>(data.Products.Select(p => p.RelativeProductRowID));
+                        data.Details = data.Details.Where(c => ids_.Contains(c.ID) && productRowIds.Contains(c.RelativeProductRowID)).ToList();
                     }
                     #endregion
                     // An order left with no products or no details after filtering gets a "no
@@ -117,7 +117,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
             // OnlyOne keeps each task order separate and makes one requisition per item (SID)
             // within it. The other mode pools products of all loaded orders by item.
-            if (toBillParams.GenBillType == GenBillType.OnlyOne)
+            if (toBillParams.GenBillType == GenBillType.OneByOne)
             {
                 foreach (var item in loadBillList)
                 {
@@ -132,7 +132,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         loadBill.WFullName = generProduct?.WFullname;
 
                         loadBill.Products = firstLoadProduct;
-                        var ids_ = new HashSet<int>(loadBill.Products.Select(c => c.RowID));
+                        var ids_ = new HashSet<int>(loadBill.Products.Select(c => c.RelativeProductRowID));
                         // Details follow their product through RelativeProductRowID, so only
                         // details of the products in this group go with it.
                         loadBill.Details = item.Details.Where(c => ids_.Contains(c.RelativeProductRowID)).ToList();
@@ -180,7 +180,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     {
                         var loadBillNew = loadBill.Clone();
                         loadBillNew.Products = productRows;
-                        var productRowIds = new HashSet<int>(loadBillNew.Products.Select(c => c.RowID));
+                        var productRowIds = new HashSet<int>(loadBillNew.Products.Select(c => c.RelativeProductRowID));
                         loadBillNew.Details = loadBill.Details.Where(c => productRowIds.Contains(c.RelativeProductRowID)).ToList();
                         halfLoadBillList.Add(loadBillNew);
                     }
@@ -195,7 +195,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                             //半成型 OrderIndex ProductRecord 生成的单据。
                             var loadBillNew = loadBill.Clone();
                             loadBillNew.Products = productRows.Skip(i * toBillParams.CollectCount).Take(toBillParams.CollectCount).ToList();
-                            var productRowIds = new HashSet<int>(loadBillNew.Products.Select(c => c.RowID));
+                            var productRowIds = new HashSet<int>(loadBillNew.Products.Select(c => c.RelativeProductRowID));
                             loadBillNew.Details = loadBill.Details.Where(c => productRowIds.Contains(c.RelativeProductRowID)).ToList();
                             halfLoadBillList.Add(loadBillNew);
                         }
@@ -258,7 +258,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     ColorFullName = c.ColorFullName,
                     SCID = c.SCID,
                     SizeColorFullName = c.SizeColorFullName,
-                    BatchNumber = c.BatchNumber,
+                    GoodsNumber = c.GoodsNumber,
                     SCBatch = c.SCBatch,
                     WID = generBill.WID,
                     WFullname = generBill.WFullName,
@@ -266,7 +266,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     BoxNum = c.BoxNum,
                     FromBillCode = generBill.BillCode,
                     RelativeRecordRowID = c.RelativeRecordRowID,
-                    RelativeProductRowID = c.RowID,//主要用于相对用
+                    RelativeProductRowID = c.RelativeProductRowID,//主要用于相对用
                     PlanBackQty = c.PlanBackQty,
                     PlanBackGQty = c.PlanBackGQty,
                     FromBillNumberID = generBill.BillNumberID,
@@ -425,7 +425,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     // Auto-pass is requested only when the caller asks for it and an issuing stock
                     // (KoutID) is set.
-                    foreach (var generBillResult in selfMadeMaterialAppService.BatchTaskBillToMaterialBill(genBillList, (int)toBillParams.UserId, BillOperationType.SelfMadeMaterial_Save_ByReleaseBatch, toBillParams.IsAutoPass && toBillParams.KoutID > 0))
+                    foreach (var generBillResult in selfMadeMaterialAppService.BatchTaskBillToMaterialBill(genBillList, (int)toBillParams.UserId, BillOperationType.GenSelfMadeTaskToMaterialBill, toBillParams.IsAutoPass && toBillParams.KoutID > 0))
                     {
                         if (generBillResult.State == BillHandleState.Success)
                         {

@@ -88,7 +88,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     genList.Add(new GenBillOutputPro()
                     {
-                        Result = GenBillOutputStatus.ParticalSuccess,
+                        Result = GenBillOutputStatus.Overview,
                         data = String.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, data.BillCode)
                     });
                     continue;
@@ -114,13 +114,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     // row ID is compared only within its own bill.
                     var ids = new HashSet<long>(toBillParams.Details.Where(m => m.BillNumberID == id).Select(m => m.DetailRowID));
 
-                    data.Products = data.Products.Where(m => ids.Contains(m.BillListRowID)).ToList();
+                    data.Products = data.Products.Where(m => ids.Contains(m.RelativeProductRowID)).ToList();
 
-                    var productRowIds = new HashSet<Int32>(data.Products.Select(m => m.BillListRowID));
+                    var productRowIds = new HashSet<Int32>(data.Products.Select(m => m.RelativeProductRowID));
 
                     // Material rows stay only if they still point to a product row that was kept,
                     // so no material is left without its product.
-                    data.Details = data.Details.Where(m => productRowIds.Contains(m.RelativeProductListID)).ToList();
+                    data.Details = data.Details.Where(m => productRowIds.Contains(m.RelativeProductRowID)).ToList();
 
                     #endregion
                 }
@@ -142,7 +142,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     genList.Add(new GenBillOutputPro()
                     {
-                        Result = GenBillOutputStatus.ParticalSuccess,
+                        Result = GenBillOutputStatus.Overview,
                         data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, data.BillCode)
                     });
                 }
@@ -157,7 +157,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
             #region 分组
 
-            if (toBillParams.GenBillType == GenBillType.OnePerBill)//一任务单一退料单子
+            if (toBillParams.GenBillType == GenBillType.OneByOne)//一任务单一退料单子
             {
                 foreach (SelfMadeTaskOrderIndex_LoadBillDto itemBillDto in inBillDatas)
                 {
@@ -179,10 +179,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         billDto.WFullName = itemParts.FirstOrDefault()?.WFullname;
                         billDto.Products = itemParts;
 
-                        var ids = new HashSet<int>(billDto.Products.Select(m => m.BillListRowID));
+                        var ids = new HashSet<int>(billDto.Products.Select(m => m.RelativeProductRowID));
 
                         //退料单明细
-                        billDto.Details = itemBillDto.Details.Where(m => ids.Contains(m.RelativeProductListID)).ToList();
+                        billDto.Details = itemBillDto.Details.Where(m => ids.Contains(m.RelativeProductRowID)).ToList();
 
                         #endregion
 
@@ -245,9 +245,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         var billDto2 = billDto.Clone();
                         billDto2.Products = products;
 
-                        var ids = new HashSet<int>(billDto2.Products.Select(m => m.BillListRowID));
+                        var ids = new HashSet<int>(billDto2.Products.Select(m => m.RelativeProductRowID));
 
-                        billDto2.Details = billDto.Details.Where(m => ids.Contains(m.RelativeProductListID)).ToList();
+                        billDto2.Details = billDto.Details.Where(m => ids.Contains(m.RelativeProductRowID)).ToList();
 
                         outBillDatas.Add(billDto2);
                     }
@@ -266,9 +266,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                             // never overlap and together cover every row.
                             billDto2.Products = products.Skip(i * toBillParams.CollectCount).Take(toBillParams.CollectCount).ToList();
 
-                            var ids = new HashSet<int>(billDto2.Products.Select(m => m.BillListRowID));
+                            var ids = new HashSet<int>(billDto2.Products.Select(m => m.RelativeProductRowID));
 
-                            billDto2.Details = billDto.Details.Where(m => ids.Contains(m.RelativeProductListID)).ToList();
+                            billDto2.Details = billDto.Details.Where(m => ids.Contains(m.RelativeProductRowID)).ToList();
 
                             outBillDatas.Add(billDto2);
                         }
@@ -286,7 +286,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     genList.Add(new GenBillOutputPro()
                     {
-                        Result = GenBillOutputStatus.ParticalSuccess,
+                        Result = GenBillOutputStatus.Overview,
                         data = string.Format
                         (App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotWID, mod.BillCode)
                     });
@@ -331,7 +331,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                                 // The task order code is placed in Source, so a later push can
                                 // trace each row back to its task order.
                                 p2.Source = p1.Source;//src 赋值任务单号使得下推退料单时可根据任务单ID赋上
-                                p2.RelativeProductRowID = p1.BillListRowID;
+                                p2.RelativeProductRowID = p1.RelativeProductRowID;
                             })).ToList(),
                         //退料单明细
                         Details = mod.Details.Select((m, index) => PropertyMapper.Copy<
@@ -346,7 +346,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                                     p2.HaveQty = 0;
                                     p2.GetQty = 0;
                                     p2.BackQty = 0;
-                                    p2.RelativeProductRowID = p1.RelativeProductListID;
+                                    p2.RelativeProductRowID = p1.RelativeProductRowID;
                                 })).ToList()
                     };
 
@@ -365,7 +365,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         {
                             genList.Add(new GenBillOutputPro()
                             {
-                                Result = GenBillOutputStatus.ParticalSuccess,
+                                Result = GenBillOutputStatus.Overview,
                                 data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToMaterial_NotOtherInOutType
                                )
                             });
@@ -389,7 +389,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
 
                         #region 批量
                         //为对货品列,领料明细列做分组的Materials同时赋值行号
-                        var materialsGroup = oval.Details.GroupBy(m => (m.RelativeBillNumberID, m.RelativeBillType, m.RelativeProductRowID))
+                        var materialsGroup = oval.Details.GroupBy(m => (m.TaskBillNumberID, m.TaskBillType, m.RelativeProductRowID))
                             .ToDictionary(m => m.Key, m => m.ToList());
                         // Product rows are renumbered 0, 1, 2… in list order, and their materials
                         // get the same number. For example, the third product and all its
@@ -421,8 +421,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                             {
                                 // A price applies only when product, stock type and SID all match.
                                 // Rows with no match keep their mapped CostPrice and CostTotal.
-                                var eachPtype = materialCostPrice.Where(p => p.GetValue<int>("ptypeid") == obj.PTypeID &&
-                                                                             p.GetValue<int>("ktypeid") == obj.KTypeID &&
+                                var eachPtype = materialCostPrice.Where(p => p.GetValue<int>("ptypeid") == obj.PID &&
+                                                                             p.GetValue<int>("ktypeid") == obj.KID &&
                                                                              p.GetValue<long>("sid") == obj.SID).FirstOrDefault();
                                 if (eachPtype != null)
                                 {
@@ -441,7 +441,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     {
                         genList.Add(new GenBillOutputPro()
                         {
-                            Result = GenBillOutputStatus.ParticalSuccess,
+                            Result = GenBillOutputStatus.Overview,
                             data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, mod.BillCode)
                         });
                     }
@@ -460,7 +460,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     // All bills are saved in one batch. Automatic approval is requested only when
                     // IsAutoPass is set and an incoming stock ID above 0 is given.
-                    var batchResult = selfMadeMaterialBackAppService.BatchTaskBillToMaterialBill(addList, (int)toBillParams.UserId, BillOperationType.GenerateCopyBill, toBillParams.IsAutoPass && toBillParams.KinID > 0);
+                    var batchResult = selfMadeMaterialBackAppService.BatchTaskBillToMaterialBill(addList, (int)toBillParams.UserId, BillOperationType.GenSelfMadeTaskToMaterialBackBill, toBillParams.IsAutoPass && toBillParams.KinID > 0);
                     foreach (var item in batchResult)
                     {
                         // State 0 marks a bill as saved. Any other state is passed back with its
@@ -478,7 +478,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         {
                             genList.Add(new GenBillOutputPro()
                             {
-                                Result = GenBillOutputStatus.ParticalSuccess,
+                                Result = GenBillOutputStatus.Overview,
                                 data = item.Message
                             });
                         }
@@ -495,7 +495,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var logException = this.Logger.Error("生成退料单失败!", ex);
                 genList.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.ParticalSuccess,
+                    Result = GenBillOutputStatus.Overview,
                     data = string.Format(App_Lang.Applocation_Bill_Generate_Fail, BillTypeOfTable.GetBillName(BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)) + (!string.IsNullOrEmpty(logException) ? "异常ID：" + logException : string.Empty)
                 });
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using DbType = System.Data.DbType;
 using System.Dynamic;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
@@ -19,7 +20,6 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.GenBill;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.LoadBill;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex;
 using TelriDor.Web.Models;
-using TelriDor.Web.BillPublicService.BillCommon;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.ReportModules.BillCenter;
 using TelriDor.Web.ReportModules.Common.GenerateBillConditions;
@@ -34,6 +34,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
     public class SelfMadeDispatchDetail : ReportBaseController<SelfMadeDispatchDetailPageParam>
     {
         public IPublicAppService PublicAppService;
+        private readonly IDbContextFactory _getDbHelper = IocInstance.Resolve<IDbContextFactory>();
         /// <summary>
         /// 无参构造函数
         /// </summary>
@@ -642,7 +643,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
                             CollectType = dispatchSourceCollectType,
                             DID = input.DID,
                             DFullName = input.DFullName,
-                            GenBillType = input.GenType == 0 ? GenBillType.ColByProduct : GenBillType.ColByBillNumber,
+                            GenBillType = input.GenType == 0 ? GenBillType.OneByOne : GenBillType.Collect,
                             IsAutoAudit = input.GenBillIsPass == 1,
                             UserId = SessionManager.EID,
                             UserName = SessionManager.UserName,
@@ -666,7 +667,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
             catch (Exception e)
             {
                 Log.Error(e.Message);
-                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = e.Message });
+                result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = e.Message });
                 return result;
 
             }

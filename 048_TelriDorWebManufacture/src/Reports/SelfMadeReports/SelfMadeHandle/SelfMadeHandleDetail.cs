@@ -11,11 +11,9 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.BusinessLog;
 using TelriDor.Web.Core.Pages;
-using TelriDor.Web.Core.Services.Domain;
-using TelriDor.Web.CoreModules.ApplicationServices;
-using TelriDor.Web.CoreModules.Model.DTO.Bill;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Logger;
+using BillOperationLog = TelriDor.Web.Logger.BillOperationLog;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.Manufacture.Core.Application;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.Save;
@@ -30,10 +28,10 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
-using System.Web.UI.WebControls;
  
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeHandle
 {
@@ -66,7 +64,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeHandle
             Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && UserConfigSetting.Costing != 1;
             Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && UserConfigSetting.Costing != 1;
             Context["isPrint"] = LimitSetting.LIMIT_SELFMADEHANDOVERDETAIL_PRINT;
-            Context["billtype"] = BillType.SelfMadeHandOverBill;
+            Context["billtype"] = BillType.SELFMADE_HANDOVERBILL_VCHTYPE;
             Context["isauditbill"] = LimitSetting.LIMIT_AUDIT_SELFMADEHANDOVER;
             Context["isdeletebill"] = LimitSetting.LIMIT_SELFMADEHANDOVER_BILL_DELETE;
             Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber && UserConfigSetting.Costing != 1;
@@ -447,7 +445,7 @@ update db set ReportQty=@qty from  Bill_SelfMadeHandOverBill db inner join f_spl
 
                         if (result.Result != null && result.Result.Type == MsgType.Success)
                         {
-                            BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SelfMadeHandOverBill, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationLog.BillOperationType.SelfMadeHandOver);
+                            BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationLog.BillOperationType.HandoverByApp);
                         }
                     }
                     else//保存
@@ -457,7 +455,7 @@ update db set ReportQty=@qty from  Bill_SelfMadeHandOverBill db inner join f_spl
                         result = IocInstance.Resolve<SelfMadeHandOverDomainService>().HandOver(dto, true);
                         if (result.Result != null && result.Result.Type == MsgType.Success)
                         {
-                            BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SelfMadeHandOverBill, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationLog.BillOperationType.SelfMadeHandOver);
+                            BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationLog.BillOperationType.HandoverByApp);
                         }
                     }
                 }
@@ -484,12 +482,12 @@ update db set ReportQty=@qty from  Bill_SelfMadeHandOverBill db inner join f_spl
                 dto.Auditor = SessionManager.EID;
                 dto.AuditTime = DateTime.Now;
                 dto.CurrentEID = SessionManager.EID;
-                DefaultBillObjectMapper<SelfMadeHandOverBillIndex_SaveDto> handOverIndexMapper = new DefaultBillObjectMapper<SelfMadeHandOverBillIndex_SaveDto>(dto, BillType.SelfMadeHandOverBill);
+                DefaultBillObjectMapper<SelfMadeHandOverBillIndex_SaveDto> handOverIndexMapper = new DefaultBillObjectMapper<SelfMadeHandOverBillIndex_SaveDto>(dto, BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                 result = billMannager.Save<SelfMadeHandOverBillIndex_SaveDto>(handOverIndexMapper);
                 if (result.Result != null && result.Result.BillNumberid > 0 && result.Result.Type == MsgType.Success)
                 {
-                    new SendMessage().PacketData(result.Result.BillNumberid, (int)BillType.SelfMadeHandOverBill, null, true);
-                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SelfMadeHandOverBill, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationLog.BillOperationType.MobileCreated);
+                    new SendMessage().PacketData(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, null, true);
+                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationLog.BillOperationType.AddByApp);
                 }
             }
             return result;

@@ -46,7 +46,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
             Context["IfUseProduceDate"] = TelriDor.Web.Config.UserConfigSetting.IfUseProduceDate && !(TelriDor.Web.Config.UserConfigSetting.Costing == 1);
             Context["IfUseValidDate"] = TelriDor.Web.Config.UserConfigSetting.IfUseValidDate && !(TelriDor.Web.Config.UserConfigSetting.Costing == 1);
             Context["isPrint"] = TelriDor.Web.Config.LimitSetting.LIMIT_SELFMADETASKDETAIL_PRINT;
-            Context["billtype"] = TelriDor.Web.Models.BillType.SELFMADETASK;
+            Context["billtype"] = TelriDor.Web.Models.BillType.SELFMADE_TASKBILL_VCHTYPE;
             Context["isauditbill"] = TelriDor.Web.Config.LimitSetting.LIMIT_AUDIT_MAKETASK;
             Context["isstopbill"] = TelriDor.Web.Config.LimitSetting.LIMIT_STOP_CANCELSTOP_MAKETASK;
             Context["isdeletebill"] = TelriDor.Web.Config.LimitSetting.LIMIT_SELFMADETASK_BILL_DELETE;
@@ -413,7 +413,8 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
                     {
                         output = service.GenerateSelfMadeTicketBill(item.GetValue<int>("billnumberid", 0), true);
                     }
-                    if (output.Result.Type == MsgType.Pass)
+                    // a generation that fails comes back with its errors and no result
+                    if (output.Result != null && output.Result.Type == MsgType.Success)
                     {
                         // Each item keeps its own data and gains a message prefixed with its bill
                         // code in brackets, so the page can list successes and errors side by
@@ -423,7 +424,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
                     }
                     else
                     {
-                        item["message"] = "【" + item.GetValue<string>("billcode", "") + "】" + output.Result.Message;
+                        item["message"] = "【" + item.GetValue<string>("billcode", "") + "】" + (output.Result?.Message ?? output.Errors?.FirstOrDefault()?.ErrorMessage);
                         error.Add(item);
                     }
                 }
@@ -510,7 +511,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
                     CollectType = genScope,
                     DID = input.DID,
                     DFullName = input.DFullName,
-                    GenBillType = input.GenType == 0 ? TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.逐条生成 : TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.合并生成,
+                    GenBillType = input.GenType == 0 ? TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.OneByOne : TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.Collect,
                     IsAutoAudit = input.GenBillIsPass == 1,
                     UserId = SessionManager.EID,
                     UserName = SessionManager.UserName,
@@ -583,7 +584,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
                     KoutFullName = input.KOutFullName,
                     DID = input.DID,
                     DFullName = input.DFullName,
-                    GenBillType = input.GenType == 0 ? TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.逐条生成 : TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.合并生成,
+                    GenBillType = input.GenType == 0 ? TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.OneByOne : TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.Collect,
                     IsAutoPass = input.GenBillIsPass == 1,
                     UserId = SessionManager.EID,
                     UserName = SessionManager.UserName,
@@ -653,7 +654,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
                     KinFullName = input.KFullName,
                     DID = input.DID,
                     DFullName = input.DFullName,
-                    GenBillType = input.GenType == 0 ? TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.逐条生成 : TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.合并生成,
+                    GenBillType = input.GenType == 0 ? TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.OneByOne : TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill.GenBillType.Collect,
                     IsAutoPass = input.GenBillIsPass == 1,
                     UserId = SessionManager.EID,
                     UserName = SessionManager.UserName,

@@ -18,7 +18,6 @@ using TelriDor.Web.Models;
 using TelriDor.Web.ReportModules.BillCenter;
 using TelriDor.Web.ReportModules.Common.GenerateBillConditions;
 using TelriDor.Web.ReportModules.Common.GenerateBillConditions.Dtos;
-using TelriDor.Web.ReportModules.Common.GenerateBillConditions.ProfileParams;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTask
 {
@@ -47,7 +46,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTask
             Context["isExport"] = LimitSetting.LIMIT_SUBCONTRACTTASKDETAIL_EXPORT;
             Context["isuseitems"] = UserConfigSetting.IsFreeItem;
             Context["isPrint"] = LimitSetting.LIMIT_SUBCONTRACTTASKDETAIL_PRINT;
-            Context["billtype"] = BillType.SendMachining_Task;
+            Context["billtype"] = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
             Context["isdeletebill"] = LimitSetting.LIMIT_SUBCONTRACTTASKBILL_BILL_DELETE;
             Context["HasTax"] = UserConfigSetting.Gridtype == 1 || UserConfigSetting.Gridtype == 4 ? true : false;
             Context["ishasstopright"] = LimitSetting.LIMIT_STOP_CANCELSTOP_SUBCONTRACTASK;
@@ -293,7 +292,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTask
                     CollectType = collectType,
                     DID = input.DID,
                     DFullName = input.DFullName,
-                    GenBillType = input.GenType == 0 ? GenBillType.DetailPQGen : GenBillType.SummaryPQGen,
+                    GenBillType = input.GenType == 0 ? GenBillType.OneByOne : GenBillType.Collect,
                     IsAutoAudit = input.GenBillIsPass == 1,
                     UserId = SessionManager.EID,
                     UserName = SessionManager.UserName,
@@ -317,7 +316,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTask
             catch (Exception ex)
             {
                 Log.Error(ex.Message);
-                resultList.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Error, data = ex.Message });
+                resultList.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = ex.Message });
                 return resultList;
             }
         }

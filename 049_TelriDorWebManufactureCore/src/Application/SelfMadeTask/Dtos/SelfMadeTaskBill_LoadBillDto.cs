@@ -279,6 +279,40 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos
         /// 产品属性字段：规格型号
         /// </summary>
         public int ItemTypeid { get; set; }
+
+        #region 生成领料单时随材料行带过去的栏位
+        public int PaintID { get; set; }
+        public int OriginalID { get; set; }
+        public int ClassID { get; set; }
+        public int MISDefectID { get; set; }
+        public int PIdeaID { get; set; }
+        public string Seating { get; set; }
+        public string Surface { get; set; }
+        public string TechCode { get; set; }
+        public string TechFullname { get; set; }
+        public string TextureType { get; set; }
+        public string PaintFullname { get; set; }
+        public string PaintDesc { get; set; }
+        public string OriginalFullname { get; set; }
+        public string ClassFullname { get; set; }
+        public string Configuration { get; set; }
+        public string DefectPart { get; set; }
+        public decimal Price { get; set; }
+        public int RelativeRecordRowID { get; set; }
+        public int StepID { get; set; }
+        public int EmpID { get; set; }
+        public int DevicesID { get; set; }
+        public string EmpFullName { get; set; }
+        public string DevicesFullName { get; set; }
+        public decimal GQty { get; set; }
+        public decimal TotalPrice { get; set; }
+        #endregion
+
+        #region 生成退料单时带过去的数量
+        public decimal FNums { get; set; }
+        public decimal QtyRough { get; set; }
+        public decimal QtyRoughNum { get; set; }
+        #endregion
     }
 
     /// <summary>
@@ -563,6 +597,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos
         /// 是否上级订单
         /// </summary>
         public bool IsMain { get; set; } = true;
+        /// <summary>
+        /// 生成送检单时按产品行的 WHID 找表头
+        /// </summary>
+        public int WHID { get; set; }
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos
     /// </summary>
     [EntityClass(LowerCaseKey = true)]
     [Serializable]
-    public class SelfMadeTaskBill_Product_LoadBillDto : IDto, IModel, IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IPtypeEntityAgreeOn_Int, IPtypeEntityBaseAgreeOn<int>, IPtypePropertyAgreeOn, IBillUserDefineDetailsAgreeOn, IBillUserDefineAgreeOn, IBillUserDefineStringAgreeOn, IBillUserDefineNumberAgreeOn, IBillUserDefineBaseSelectorAgreeOn
+    public class SelfMadeTaskBill_Product_LoadBillDto : IDto, IModel, IBillDetailsIDAgreeOn, IBillDetailsIDAgreeOn<int>, IAgreeOn, IBillDetailsFloatQtyPropertyAgreeOn, IBillDetailsQtyPropertyAgreeOn, IPtypeEntityAgreeOn_Int, IPtypeEntityBaseAgreeOn<int>, IPtypePropertyAgreeOn, IBillUserDefineDetailsAgreeOn, IBillUserDefineAgreeOn, IBillUserDefineStringAgreeOn, IBillUserDefineNumberAgreeOn, IBillUserDefineBaseSelectorAgreeOn, IObjectClone
     {
         /// <summary>
         /// 单据编号ID
@@ -654,5 +654,75 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos
         /// 是否产品
         /// </summary>
         public bool IsProduct { get; set; } = true;
+
+        #region 生成送检单、退料单时读写的栏位
+        /// <summary>
+        /// 任务是否需要产品检验；到货数量在 ReachQty，已送检数量在 QPQty
+        /// </summary>
+        public bool TaskIsNeedProdInspection { get; set; }
+        public decimal GeneratedQuantity { get; set; }
+        public int WHID { get; set; }
+        public int? TaskRebackWHID { get; set; }
+        public int STID { get; set; }
+        public int WSID { get; set; }
+        /// <summary>
+        /// 退料单按它分单；Source 带任务单号
+        /// </summary>
+        public string ColorWholeCode { get; set; }
+        public string Source { get; set; }
+        public decimal FQty { get; set; }
+        public decimal FNums { get; set; }
+        #endregion
+
+        #region 生成领料单时随产品行带过去的栏位
+        public int PaintID { get; set; }
+        public int OriginalID { get; set; }
+        public int ClassID { get; set; }
+        public int MISDefectID { get; set; }
+        public int PIdeaID { get; set; }
+        public string Seating { get; set; }
+        public string Surface { get; set; }
+        public string TechCode { get; set; }
+        public string TechFullname { get; set; }
+        public string TextureType { get; set; }
+        public string PaintFullname { get; set; }
+        public string PaintDesc { get; set; }
+        public string OriginalFullname { get; set; }
+        public string ClassFullname { get; set; }
+        public string Configuration { get; set; }
+        public string DefectPart { get; set; }
+        public decimal Price { get; set; }
+        public int RelativeRecordRowID { get; set; }
+        public int CID { get; set; }
+        public int SCID { get; set; }
+        public int ColorID { get; set; }
+        public int SizeColorID { get; set; }
+        public int BrandID { get; set; }
+        public int CollectCount { get; set; }
+        public string ColorFullName { get; set; }
+        public string SizeColorFullName { get; set; }
+        public string SCBatch { get; set; }
+        public string BarCode { get; set; }
+        public string SCode { get; set; }
+        public string RealCode { get; set; }
+        public string SkuCode { get; set; }
+        public string BrandFullname { get; set; }
+        public string StepName { get; set; }
+        public string OrderProductRemark { get; set; }
+        public decimal BoxNum { get; set; }
+        public decimal PlanBackQty { get; set; }
+        public decimal PlanBackGQty { get; set; }
+        public decimal SizeColorCoeff { get; set; }
+        public decimal Factor { get; set; }
+        public decimal TaxRate { get; set; }
+        public decimal PriceAmountSI_RP { get; set; }
+        public decimal ValueAmountSI_RP { get; set; }
+        public decimal HalfGQty { get; set; }
+        public decimal PackQty { get; set; }
+        public decimal QtyKX { get; set; }
+        public decimal PriceAmountSI_RP_RMATax { get; set; }
+        public decimal ValueAmountSI_RP_RMATax { get; set; }
+        public decimal MarginRatio { get; set; }
+        #endregion
     }
 }

@@ -11,7 +11,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch.Dtos.GenBil
     {
         WID = 1,
         EID = 2,
-        DID = 4
+        DID = 4,
+        // the dispatch report page's names of these groupings, in the order of its GenScope codes 0, 3 and 4
+        None = 0,
+        BillColumn = WID,
+        Product = EID,
+        ProductProcedure = DID
     }
 
     /// <summary>

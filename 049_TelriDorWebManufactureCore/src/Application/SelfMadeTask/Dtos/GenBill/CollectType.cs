@@ -22,6 +22,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill
         /// <summary>
         /// 单据明细ID
         /// </summary>
-        DID = 4
+        DID = 4,
+        // the task report page's groupings (its GenScope codes 0, 3 and 4), each on the next free bit; numbers not shown by the project
+        没有 = 0,
+        生产任务 = 8,
+        工序 = 16,
+        步骤 = 32
     }
 }

@@ -66,6 +66,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill
         /// 用户名称
         /// </summary>
         public string UserName { get; set; }
+        /// <summary>
+        /// 合并生成退料单时是否按颜色分单
+        /// </summary>
+        public bool ShowColorSpec { get; set; }
 
         /// <summary>
         /// The rows to generate from. Nothing here guards against null or empty, so callers need to
@@ -93,5 +97,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill
         /// 任务单单号
         /// </summary>
         public string BillCode { get; set; }
+        /// <summary>
+        /// 明细级生成（ShowType "0"）时选中的材料行（领料）和产品行（退料）
+        /// </summary>
+        public long DID { get; set; }
+        public long DetailRowID { get; set; }
     }
 }

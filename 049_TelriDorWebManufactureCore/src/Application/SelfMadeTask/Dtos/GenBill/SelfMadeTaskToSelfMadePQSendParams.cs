@@ -76,5 +76,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos.GenBill
         /// 单据编号
         /// </summary>
         public string BillCode { get; set; }
+        /// <summary>
+        /// 明细级生成（ShowType "0"）时按它去掉选中的行
+        /// </summary>
+        public int SID { get; set; }
     }
 }

@@ -21,6 +21,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask.Dtos.GenBill
         /// <summary>
         /// 单据明细ID
         /// </summary>
-        DID = 4
+        DID = 4,
+        // the subcontract task report page's names of these groupings: its task rows, subcontractors and operators
+        None = 0,
+        Row = DID,
+        Supplier = DealBID,
+        Operator = EID
     }
 }
