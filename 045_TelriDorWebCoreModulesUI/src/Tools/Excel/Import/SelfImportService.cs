@@ -273,7 +273,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
             return table;
         }
 
-        private System.Data.DataTable GetDataTableData(ISheet sheet, System.Data.DataTable table, int startRowIndex, bool IsCheck = false)
+        protected System.Data.DataTable GetDataTableData(ISheet sheet, System.Data.DataTable table, int startRowIndex, bool IsCheck = false)
         {
             // The column count is taken from row index 1, so the sheet must have at least two
             // rows.
@@ -453,7 +453,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
             return table;
         }
 
-        private System.Data.DataTable GetDataTableHead(ISheet sheet, int headRows)
+        protected System.Data.DataTable GetDataTableHead(ISheet sheet, int headRows)
         {
             System.Data.DataTable table = new System.Data.DataTable();
             IRow row = sheet.GetRow((headRows > 0) ? (headRows - 1) : 0);

@@ -189,8 +189,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     }
                     else
                     {
-                        ProcParamInAllotModel allotModel = mapper.Map<ProcParamInAllotModel>(billIndex, attrConfig: c => c.CreateAutoAttributeMaps(typeof(ProcParamInAllotModel)));
-                        allotModel = mapper.Map<WholeAllotUserDefineIndex, ProcParamInAllotModel>(billIndex.UserDefineIndex, allotModel, attrConfig: c => c.CreateAutoAttributeMaps(typeof(ProcParamInAllotModel)));
+                        ProcParamInAllotModel allotModel = mapper.Map<ProcParamInAllotModel>(billIndex, c => c.CreateAutoAttributeMaps(typeof(ProcParamInAllotModel)));
+                        allotModel = mapper.Map<WholeAllotUserDefineIndex, ProcParamInAllotModel>(billIndex.UserDefineIndex, allotModel, c => c.CreateAutoAttributeMaps(typeof(ProcParamInAllotModel)));
                         allotModel.BillType = (BillType)billmodel;
                         allotModel.InfoModel = infomodel;
                         //存储过程
@@ -216,20 +216,20 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         }
                         else
                         {
-                            WholeAllotIndexModelDto data = mapper.Map<WholeAllotIndexModelDto>(allotOutModel, attrConfig: c => c.CreateAutoAttributeMaps(typeof(WholeAllotIndexModelDto)));
-                            data.UserDefineIndex = mapper.Map<WholeAllotUserDefineIndexDto>(allotOutModel, attrConfig: c => c.CreateAutoAttributeMaps(typeof(WholeAllotUserDefineIndexDto)));
+                            WholeAllotIndexModelDto data = mapper.Map<WholeAllotIndexModelDto>(allotOutModel, c => c.CreateAutoAttributeMaps(typeof(WholeAllotIndexModelDto)));
+                            data.UserDefineIndex = mapper.Map<WholeAllotUserDefineIndexDto>(allotOutModel, c => c.CreateAutoAttributeMaps(typeof(WholeAllotUserDefineIndexDto)));
                             data.BillType = billmodel;
                             data.Details = new List<WholeAllotBillModelDto>();
                             data.UserDefineDetail = new List<WholeAllotUserDefineIndexDto>();
                             // Values from the procedure are mapped first and the spreadsheet model
                             // second, so for matching names the spreadsheet values win.
-                            mapper.Map(billIndex, data, attrConfig: c =>
+                            mapper.Map(billIndex, data, c =>
                             {
                                 c.CreateMap<WholeAllotIndexModel, WholeAllotIndexModelDto>();
                                 c.CreateMap<WholeAllotBillModel, WholeAllotBillModelDto>();
                                 c.CreateMap<WholeAllotUserDefineIndex, WholeAllotUserDefineIndexDto>();
                             });
-                            mapper.Map(billIndex.UserDefineIndex, data.UserDefineIndex, attrConfig: c =>
+                            mapper.Map(billIndex.UserDefineIndex, data.UserDefineIndex, c =>
                             {
                                 c.CreateMap<WholeAllotUserDefineIndex, WholeAllotUserDefineIndexDto>();
                             });
@@ -300,8 +300,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 //dto
                 WholeAllotUserDefineIndexDto userDto = billIndex.UserDefineDetail[i];
 
-                ProcParamInAllotBillModel allotModel = mapper.Map<ProcParamInAllotBillModel>(billModel, attrConfig: c => c.CreateAutoAttributeMaps(typeof(ProcParamInAllotBillModel)));
-                allotModel = mapper.Map(group.UserDefineDetail[i], allotModel, attrConfig: c => c.CreateAutoAttributeMaps(typeof(ProcParamInAllotBillModel)));
+                ProcParamInAllotBillModel allotModel = mapper.Map<ProcParamInAllotBillModel>(billModel, c => c.CreateAutoAttributeMaps(typeof(ProcParamInAllotBillModel)));
+                allotModel = mapper.Map(group.UserDefineDetail[i], allotModel, c => c.CreateAutoAttributeMaps(typeof(ProcParamInAllotBillModel)));
                 allotModel.BillType = (BillType)billmodel;
                 allotModel.InfoModel = infomodel;
                 allotModel.isPtypeEntrycode = isPtypeEntrycode;
@@ -327,10 +327,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     return;
                 }
                 //表体base 数据复制
-                mapper.Map(allotOutModel, billModelDto, attrConfig: c => { c.CreateAutoAttributeMaps(typeof(WholeAllotBillModelDto)); });
-                mapper.Map(allotOutModel, userDto, attrConfig: c => { c.CreateAutoAttributeMaps(typeof(WholeAllotUserDefineIndexDto)); });
-                mapper.Map(billModel, billModelDto, attrConfig: c => { c.CreateAutoAttributeMaps(typeof(WholeAllotBillModelDto)); });
-                mapper.Map(group.UserDefineDetail[i], userDto, attrConfig: c => { c.CreateAutoAttributeMaps(typeof(WholeAllotUserDefineIndexDto)); });
+                mapper.Map(allotOutModel, billModelDto, c => { c.CreateAutoAttributeMaps(typeof(WholeAllotBillModelDto)); });
+                mapper.Map(allotOutModel, userDto, c => { c.CreateAutoAttributeMaps(typeof(WholeAllotUserDefineIndexDto)); });
+                mapper.Map(billModel, billModelDto, c => { c.CreateAutoAttributeMaps(typeof(WholeAllotBillModelDto)); });
+                mapper.Map(group.UserDefineDetail[i], userDto, c => { c.CreateAutoAttributeMaps(typeof(WholeAllotUserDefineIndexDto)); });
                 // The outgoing stock and cargo are used as the line's main KID and CargoID.
                 billModelDto.KID = billModelDto.KOutID;
                 billModelDto.CargoID = billModelDto.OutCargoID;

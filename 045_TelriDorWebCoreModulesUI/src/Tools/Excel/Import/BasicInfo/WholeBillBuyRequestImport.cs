@@ -459,7 +459,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 var dic = ExcelDataConvert.HashObjectToModel<WholeUserDefineIndex>(excellist[i], false);
                 index.UserDefineIndex = dic;
                 //和前一行的头部信息对比
-                if (i > 0 && index.ModelEqualModel(list[list.Count - 1]) && index.UserDefineIndex.ModelEqualModel(list[list.Count - 1].UserDefineIndex))
+                if (i > 0 && ExcelDataConvert.ModelEqualModel(index, list[list.Count - 1]) && ExcelDataConvert.ModelEqualModel(index.UserDefineIndex, list[list.Count - 1].UserDefineIndex))
                 {
                     //赋值信息
                     DetailNum = DetailNum + 1;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ICSharpCode.SharpZipLib.Core;
+using Galbenia.AutoMappers;
 using System.Text.RegularExpressions;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.Import.Model;
@@ -1405,7 +1406,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     return "抽检比率的值必须大于等于0小于等于100，请确认后重试！";
                 }
                 //检查小数位数
-                int digit=DigitConfigSetting.GetRountDigit(DigitType.nDecDigitsPercent);
+                int digit=DigitConfigSetting.GetRountDigit(DigitType.Percentage);
                 if (!base.CheckNumberLength(data, digit))
                 {
                     return "抽检比率小数位数不能超过系统配置"+ digit  + "小数位数，请确认后重试！";
@@ -1451,12 +1452,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
             {
                 return "计价方式必须为“计件、计时”其中一种，请确认后重试！";
             }
-            var result = CheckData(detail.SalaryHor, DigitType.nDecDigitsCurrency, "单位工时工资", calc);
+            var result = CheckData(detail.SalaryHor, DigitType.Total, "单位工时工资", calc);
             if (!string.IsNullOrEmpty(result))
             {
                 return result;
             }
-            result = CheckData(detail.Salary, DigitType.nDecDigitsCurrency, "基本单位工资", calc);
+            result = CheckData(detail.Salary, DigitType.Total, "基本单位工资", calc);
             if (!string.IsNullOrEmpty(result))
             {
                 return result;

@@ -1,8 +1,11 @@
 using Galbenia.AutoMappers;
 using TelriDor.Web.Config;
+using TelriDor.DbConnection;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Import;
 using TelriDor.Web.Core.Import.Model;
+using TelriDor.Web.Core.Import.Model.WholeInfo;
+using Galbenia.Web.Script;
 using TelriDor.Web.Core.Import.Model.WholeInfo.Subcontract;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process;
@@ -1016,7 +1019,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 {
                     return "抽检比率的值必须大于等于0小于等于100，请确认后重试！";
                 }
-                int digit = DigitConfigSetting.GetRountDigit(DigitType.Percent);
+                int digit = DigitConfigSetting.GetRountDigit(DigitType.Percentage);
                 if (!CheckNumberLength(RatioNumber, digit))
                 {
                     return "抽检比率小数位数不能超过系统配置" + digit + "小数位数，请确认后重试！";

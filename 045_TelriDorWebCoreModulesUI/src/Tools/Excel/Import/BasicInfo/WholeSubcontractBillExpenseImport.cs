@@ -171,13 +171,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
         /// </summary>
         /// <param name="excelData">已转换的业务模型数据集合</param>
         /// <returns>未保存的列数据</returns>
-        public List<Core.Import.Model.ResultData> SaveExcelData(List<IHashObject> excelData)
+        public List<Web.Core.Import.Model.ResultData> SaveExcelData(List<IHashObject> excelData)
         {
             // A rate equal to 1 is treated as the base currency, so amounts are copied without
             // conversion.
             int Rate = 1;
             List<WholeSubcontractExpenseIndexlMode> modelList = GetDataFromTable(excelData);
-            List<Core.Import.Model.ResultData> resultList = null;
+            List<Web.Core.Import.Model.ResultData> resultList = null;
             try
             {
                 List<WholeSubcontractExpenseIndexlMode> successList = new List<WholeSubcontractExpenseIndexlMode>();

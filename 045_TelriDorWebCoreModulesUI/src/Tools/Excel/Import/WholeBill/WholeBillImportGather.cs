@@ -154,7 +154,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
 
                         //单据号存储过程验证
                         var procout = new ProcParamOutModel ();
-                        var proc = new ProcProcess(IDbContext);
+                        var proc = new ProcProcess(IDbContext, null);
                         proc.ExceProc(ProcParam, procout, "GP_WholeBillCheck");
 
                         if (!string.IsNullOrEmpty(procout.ErrMsg))

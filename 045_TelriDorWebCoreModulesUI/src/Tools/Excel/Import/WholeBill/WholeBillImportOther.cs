@@ -7,6 +7,7 @@ using Galbenia.AutoMappers;
 using Galbenia.Dependency;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
+using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.WholeBillImport;
 using TelriDor.Web.FrameWorks;
@@ -154,7 +155,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
         /// </summary>
         /// <param name="excelData"></param>
         /// <returns></returns>
-        public List<Core.Import.Model.ResultData> SaveExcelData(List<IHashObject> excelData)
+        public List<Web.Core.Import.Model.ResultData> SaveExcelData(List<IHashObject> excelData)
         {
             List<WholeIndexModelOther> list = GetDataFromTable(excelData);
             List < ResultData > resultList = null;

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Http;
+using NPOI.XSSF.UserModel;
+using TelriDor.Web;
+using TelriDor.DbConnection;
+using TelriDor.Web.BasicConfigModules.Common.Excel;
+using TelriDor.Web.Core.Import.WholeBillImport;
+using TelriDor.Web.CoreModules.UI.Tools.Excel;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
+using Xunit;
+using IocManager = Galbenia.Dependency.IocManager;
+using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
+
+namespace Enterprise.Tests.TelriDorBasicConfig
+{
+    /// <summary>
+    /// The whole-bill Excel imports (037's WholeImportData page and 045's importers): a sheet built from its
+    /// template read by the page and checked by the order import up to the SQL it sends, behind the login; then
+    /// the checks a sheet's rows pass before the database.
+    /// </summary>
+    // alone: it sets the current request that HttpContext.Current reads and boots the modules into the shared container
+    [Collection("ContentRoot")]
+    public class ExcelImport044bTests
+    {
+        // a sheet of the template's two header rows (a group row, the captions) and the given rows, by DataField
+        internal static System.Web.HttpPostedFile Sheet(List<Column> columns, params Dictionary<string, string>[] rows)
+        {
+            var book = new XSSFWorkbook();
+            var sheet = book.CreateSheet("sheet1");
+            sheet.CreateRow(0).CreateCell(0).SetCellValue("基本信息");
+            var heads = sheet.CreateRow(1);
+            for (int c = 0; c < columns.Count; c++)
+                heads.CreateCell(c).SetCellValue(columns[c].Caption);
+            for (int r = 0; r < rows.Length; r++)
+            {
+                var row = sheet.CreateRow(r + 2);
+                for (int c = 0; c < columns.Count; c++)
+                    row.CreateCell(c).SetCellValue(rows[r].TryGetValue(columns[c].DataField, out var value) ? value : "");
+            }
+            var stream = new MemoryStream();
+            book.Write(stream, true);
+            stream.Position = 0;
+            return new System.Web.HttpPostedFile(new FormFile(stream, 0, stream.Length, "file", "order.xlsx"));
+        }
+
+        // the template's columns, as a sheet read by them holds them
+        private static DataTable Table(List<Column> columns, params Dictionary<string, string>[] rows)
+        {
+            var table = new DataTable();
+            foreach (var column in columns) table.Columns.Add(column.DataField);
+            table.Columns.Add("ErrMsg");
+            foreach (var row in rows)
+                table.Rows.Add(columns.Select(c => (object)(row.TryGetValue(c.DataField, out var value) ? value : "")).Append("").ToArray());
+            return table;
+        }
+
+        private static Dictionary<string, string> Head(string code) => new Dictionary<string, string>
+        {
+            ["BillDate"] = "2024-03-05", ["BillCode"] = code, ["DealBtypeInfo"] = "华东商贸", ["EtypeInfo"] = "张三", ["KtypeInfo"] = "总仓",
+        };
+
+        private static Dictionary<string, string> Row(Dictionary<string, string> head, string product, string qty)
+        {
+            var row = new Dictionary<string, string>(head) { ["PtypeInfo"] = product, ["MQty"] = qty, ["PriceInfo"] = "12.5" };
+            return row;
+        }
+
+        [Fact]
+        public void AWholeSaleOrderSheetIsReadByItsTemplateAndItsImportEndsAtTheConnectionError()
+        {
+            using (LoggedIn())
+            {
+                var columns = new ImportConfig((int)ExcelType.WholeSaleSheet).xmlConfig.TableColumn;
+                var empty = new Dictionary<string, string>();
+                var cacheId = "044b" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+                // the page reads the sheet by the template, keeps it for the import, then its order import checks the rows
+                var result = new WholeImportData().LoadExcel(new global::TelriDor.Web.BasicConfigModules.Common.Excel.FileInfo
+                {
+                    CacheId = cacheId, ExcelType = (int)ExcelType.WholeSaleSheet,
+                    ExcelFile = Sheet(columns, Row(Head("XS-001"), "P001", "2"), Row(empty, "P002", "3")),
+                });
+                var kept = ExcelDataCache.GetData(cacheId);
+                Assert.Equal(2, kept.Rows.Count);
+                Assert.Equal(("XS-001", "P002", 1), (kept.Rows[0]["BillCode"], kept.Rows[1]["PtypeInfo"], kept.Rows[1]["RowId"]));
+                // the order import's checks need the account database: the page answers its failure
+                Assert.False(result.IsSuccess());
+
+                var import = new WholeBillOrderImport(ConnectionUtils.GetSessionConnectionString, 300, 0, 0, false, false);
+                Assert.Throws<SqlException>(() => import.LoadVerify(kept, columns));
+                var rows = ExcelDataConvert.DataTabelToList(kept);
+                Assert.Throws<SqlException>(() => import.SaveExcelData(rows));
+
+                // the page's order templates save through the providers named by their bill types
+                foreach (var billType in new[] { 300, 301, 34, 11, 6, 45 })
+                    Assert.NotNull(IocManager.Instance.Resolve<IWholeBillImport>(((WholeBillType)billType).ToString()));
+            }
+        }
+
+        [Fact]
+        public void ASheetsRowsAreCheckedForTheirHeaderTheirNumbersAndTheirDatesBeforeTheDatabase()
+        {
+            using (LoggedIn())
+            {
+                var columns = new ImportConfig((int)ExcelType.WholeSaleSheet).xmlConfig.TableColumn;
+                var import = new WholeBillOrderImport(ConnectionUtils.GetSessionConnectionString, 300, 0, 0, false, false);
+                var empty = new Dictionary<string, string>();
+
+                // a bill's next rows leave the header blank and take the row above's; a row fills the header or leaves it
+                var table = import.CopyDataTable(Table(columns, Row(Head("XS-001"), "P001", "2"), Row(empty, "P002", "3"),
+                    Row(new Dictionary<string, string> { ["BillCode"] = "XS-002" }, "P003", "1"), Row(empty, "P004", "1")), columns);
+                Assert.Equal(("XS-001", "总仓", ""), (table.Rows[1]["BillCode"], table.Rows[1]["KtypeInfo"], table.Rows[1]["ErrMsg"]));
+                Assert.Equal("每行的表头或全填或全不填", table.Rows[2]["ErrMsg"]);
+                Assert.Equal("上一行数据不完整不能复制", table.Rows[3]["ErrMsg"]);
+                var first = import.CopyDataTable(Table(columns, Row(new Dictionary<string, string> { ["BillCode"] = "XS-003" }, "P001", "1")), columns);
+                Assert.Equal("第一行整单导入录单日期不能为空", first.Rows[0]["ErrMsg"]);
+
+                // a quantity that isn't a number, a date that isn't one, a code past its length
+                var head = Head("XS-004");
+                var bad = new Dictionary<string, string>(head) { ["BillDate"] = "2024-02-30" };
+                var checkedRows = import.DataPreCheckWhole(Table(columns, Row(head, "P001", "两件"), Row(bad, "P001", "1"),
+                    Row(Head(new string('A', 51)), "P001", "1"), Row(head, "P001", "1.5")), columns);
+                Assert.Equal("验证失败：数量的值【两件】必须为数值类型，请确认后重试！", checkedRows.Rows[0]["ErrMsg"]);
+                Assert.Equal("验证失败：录单日期填写的日期格式不符合填写规范（规范格式为YYYY-MM-DD），不能导入", checkedRows.Rows[1]["ErrMsg"]);
+                Assert.Equal("验证失败：您录入的单据编号的长度大于最大长度50 ,不支持导入，请确认后重试！", checkedRows.Rows[2]["ErrMsg"]);
+                Assert.Equal("", checkedRows.Rows[3]["ErrMsg"]);
+            }
+        }
+    }
+}
