@@ -20,9 +20,9 @@ using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
-    /// The whole-bill Excel imports (037's WholeImportData page and 045's importers): a sheet built from its
-    /// template read by the page and checked by the order import up to the SQL it sends, behind the login; then
-    /// the checks a sheet's rows pass before the database.
+    /// The whole-bill and price Excel imports (037's WholeImportData, PmPriceInfoImportData and PriceTrackImportData
+    /// pages and 045's importers): a sheet built from its template read by its page and imported up to the SQL it
+    /// sends, behind the login; then the checks a sheet's rows pass before the database.
     /// </summary>
     // alone: it sets the current request that HttpContext.Current reads and boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -46,7 +46,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             var stream = new MemoryStream();
             book.Write(stream, true);
             stream.Position = 0;
-            return new System.Web.HttpPostedFile(new FormFile(stream, 0, stream.Length, "file", "order.xlsx"));
+            return new System.Web.HttpPostedFile(new FormFile(stream, 0, stream.Length, "file", "sheet.xlsx"));
         }
 
         // the template's columns, as a sheet read by them holds them
@@ -130,6 +130,57 @@ namespace Enterprise.Tests.TelriDorBasicConfig
                 Assert.Equal("验证失败：录单日期填写的日期格式不符合填写规范（规范格式为YYYY-MM-DD），不能导入", checkedRows.Rows[1]["ErrMsg"]);
                 Assert.Equal("验证失败：您录入的单据编号的长度大于最大长度50 ,不支持导入，请确认后重试！", checkedRows.Rows[2]["ErrMsg"]);
                 Assert.Equal("", checkedRows.Rows[3]["ErrMsg"]);
+            }
+        }
+        private static string NewCacheId() => "044b" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        [Fact]
+        public void APriceInfoSheetIsCheckedByItsPageAndItsGoodRowsSaveUpToTheConnectionError()
+        {
+            using (LoggedIn())
+            {
+                var columns = new ImportConfig((int)ExcelType.PmPriceInfo).xmlConfig.TableColumn;
+                var cacheId = NewCacheId();
+                var page = new PmPriceInfoImportData();
+
+                var loaded = page.LoadExcel(new global::TelriDor.Web.BasicConfigModules.Common.Excel.FileInfo
+                {
+                    CacheId = cacheId, ExcelType = (int)ExcelType.PmPriceInfo,
+                    ExcelFile = Sheet(columns,
+                        new Dictionary<string, string> { ["PUserCode"] = "P001", ["IsBaseUnit"] = "个", ["PreSalePrice1"] = "12.5" },
+                        new Dictionary<string, string> { ["IsBaseUnit"] = "个", ["PreSalePrice1"] = "3" },
+                        new Dictionary<string, string> { ["PUserCode"] = "P002", ["IsBaseUnit"] = "个", ["PreSalePrice1"] = "1.12345678901" }),
+                });
+                Assert.Equal(3, loaded.AffectCount);
+
+                // a row with no product and a price past its digits (ten, the digits' default) answer their checks; the good row looks its product up
+                var answer = page.UploadExcel(cacheId, "ResultKeyId_" + cacheId, 0).Split("\r\n");
+                Assert.StartsWith("第1行 导入失败：", answer[0]);
+                Assert.Contains("SQL Server", answer[0]);
+                Assert.Equal("第2行 验证失败：商品信息不能为空，请确认后重试！", answer[1]);
+                Assert.Equal("第3行 验证失败：您填写的售价1的价格小数位数大于10位！", answer[2]);
+            }
+        }
+
+        [Fact]
+        public void APriceTrackSheetIsReadByItsPageAndItsRowsLookTheirPartnersAndProductsUpToTheConnectionError()
+        {
+            using (LoggedIn())
+            {
+                var columns = new ImportConfig((int)ExcelType.PriceTrack).xmlConfig.TableColumn;
+                var cacheId = NewCacheId();
+                var page = new PriceTrackImportData();
+
+                var loaded = page.LoadExcel(new global::TelriDor.Web.BasicConfigModules.Common.Excel.FileInfo
+                {
+                    CacheId = cacheId, ExcelType = (int)ExcelType.PriceTrack, priceTrackType = "1", pricetype = 1,
+                    ExcelFile = Sheet(columns, new Dictionary<string, string> { ["BtypeCode"] = "B01", ["ProductUserCode"] = "P001", ["UnitCode"] = "U1", ["price"] = "10" }),
+                });
+                Assert.Equal(1, loaded.AffectCount);
+
+                var answer = page.UploadExcel(cacheId, "ResultKeyId_" + cacheId, 0, "1", 1);
+                Assert.StartsWith("第1行 导入失败：", answer);
+                Assert.Contains("SQL Server", answer);
             }
         }
     }

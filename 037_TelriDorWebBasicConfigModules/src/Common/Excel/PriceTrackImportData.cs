@@ -2,9 +2,7 @@ using AutoMapper;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
-using Galbenia.Web.Uri;
 using TelriDor;
-using TelriDor.Log;
 using TelriDor.Web.BasicConfigModules.Common.PageRefrences.Excel;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Import.Model;
@@ -13,7 +11,6 @@ using TelriDor.Web.CommonModules.Import.Common;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
-using TelriDor.Web.CoreModules.UI.Tools.Excel.Template;
 using TelriDor.Web.FrameWorks;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -26,8 +23,6 @@ using System.Text;
 using System.Web;
 using TelriDor.Web.Config;
 using TelriDor.DbConnection;
-using TelriDor.Web.BasicConfigModules.Common.BaseInfo.PriceTrackConfig;
-using TelriDor.Performance;
 
 namespace TelriDor.Web.BasicConfigModules.Common.Excel
 {

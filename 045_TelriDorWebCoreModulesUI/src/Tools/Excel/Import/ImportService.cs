@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
@@ -11,8 +12,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
     /// </summary>
     public class ImportService : SelfImportService
     {
+        /// <summary>
+        /// A template whose column list the program doesn't hold (ImportConfig found no XML for it) is refused.
+        /// </summary>
         public ImportService(XMLConfig config)
-            : base(config, (int)config.ExcelType, false, false)
+            : base(config.TableColumn != null ? config : throw new Exception("导入配置文件未找到！"), (int)config.ExcelType, false, false)
         {
         }
 

@@ -410,7 +410,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 throw new MessageException(msg);
             }
             price = rowData.GetValue<decimal>("price", decimal.Zero).ToPrice();
-            msg = calculation.CheckNumberColumn(CalculationProcess.NumberType.Discount, rowData.GetValue<String>("discount", "1"), "扣率");
+            msg = calculation.CheckNumberColumn(CalculationProcess.NumberType.DiscountRate, rowData.GetValue<String>("discount", "1"), "扣率");
             if (!string.IsNullOrEmpty(msg))
             {
                 throw new MessageException(msg);
