@@ -65,11 +65,10 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             ["BillDate"] = "2024-03-05", ["BillCode"] = code, ["DealBtypeInfo"] = "华东商贸", ["EtypeInfo"] = "张三", ["KtypeInfo"] = "总仓",
         };
 
-        private static Dictionary<string, string> Row(Dictionary<string, string> head, string product, string qty)
-        {
-            var row = new Dictionary<string, string>(head) { ["PtypeInfo"] = product, ["MQty"] = qty, ["PriceInfo"] = "12.5" };
-            return row;
-        }
+        private static Dictionary<string, string> Row(Dictionary<string, string> head, string product, string qty) =>
+            new Dictionary<string, string>(head) { ["PtypeInfo"] = product, ["MQty"] = qty, ["PriceInfo"] = "12.5" };
+
+        private static string NewCacheId() => "044b" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         [Fact]
         public void AWholeSaleOrderSheetIsReadByItsTemplateAndItsImportEndsAtTheConnectionError()
@@ -78,7 +77,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             {
                 var columns = new ImportConfig((int)ExcelType.WholeSaleSheet).xmlConfig.TableColumn;
                 var empty = new Dictionary<string, string>();
-                var cacheId = "044b" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                var cacheId = NewCacheId();
 
                 // the page reads the sheet by the template, keeps it for the import, then its order import checks the rows
                 var result = new WholeImportData().LoadExcel(new global::TelriDor.Web.BasicConfigModules.Common.Excel.FileInfo
@@ -132,7 +131,6 @@ namespace Enterprise.Tests.TelriDorBasicConfig
                 Assert.Equal("", checkedRows.Rows[3]["ErrMsg"]);
             }
         }
-        private static string NewCacheId() => "044b" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         [Fact]
         public void APriceInfoSheetIsCheckedByItsPageAndItsGoodRowsSaveUpToTheConnectionError()
