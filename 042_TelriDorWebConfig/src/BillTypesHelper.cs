@@ -187,6 +187,39 @@ namespace TelriDor.Web.Config
         }
 
         /// <summary>
+        /// 表头有仓库的单据：编码流水字段里有仓库（K、KIn、KOut）
+        /// </summary>
+        public static bool IfHaveStock(BillType billType)
+        {
+            return (billType.GetCodeConfig() ?? string.Empty).Contains("|K");
+        }
+
+        /// <summary>
+        /// 表头有往来单位的单据：编码流水字段里有往来单位（B1 客户、B2 供货商）
+        /// </summary>
+        public static bool IfHaveBType(BillType billType)
+        {
+            var codeConfig = billType.GetCodeConfig() ?? string.Empty;
+            return codeConfig.Contains("|B1|") || codeConfig.Contains("|B2|");
+        }
+
+        /// <summary>
+        /// 往来单位须分客户、供货商的单据（未开启“往来单位不分客户供货商”时检查）：销售类与采购类模块
+        /// </summary>
+        public static bool IfNotBTypeAllBill(BillType billType)
+        {
+            return IfClientBill(billType) || IfSupplierBill(billType);
+        }
+
+        /// <summary>
+        /// 过账时检查批次效期的单据：销售出库、零售、销售换货
+        /// </summary>
+        public static bool IfCheckValidDate(BillType billType)
+        {
+            return CheckExists(billType, new[] { BillType.SALE_VCHTYPE, BillType.RETAILSALE_VCHTYPE, BillType.SALEGOODS_EXCHANGE_VCHTYPE });
+        }
+
+        /// <summary>
         /// 判断是否存在单据类型
         /// </summary>
         /// <param name="chkBillType">检查类型</param>

@@ -38,6 +38,11 @@ namespace TelriDor.Web.Models
         /// <summary>
         /// 生产类
         /// </summary>
-        BM_SelfMade = 100
+        BM_SelfMade = 100,
+
+        /// <summary>
+        /// 提示类单据（批量过账经 IPassVchManager 过账） (numbers not shown by the project)
+        /// </summary>
+        TipBill = 4901
     }
 }

@@ -1742,5 +1742,140 @@ namespace TelriDor.Web.Models
         Manufacture_Finished = 4656,
         Subctr = 4657,
         QQD = 4658,
+        #region 业务草稿批量过账（PassVchBatch）所列的单据
+        /// <summary>
+        /// 资金单据：明细表 MoneyBill，项目按 ATypeID 取 (numbers not shown by the project)
+        /// </summary>
+        PClassMoveBill = 4800,
+        /// <summary>
+        /// 资金单据：明细表 Bill_MoneyBill (numbers not shown by the project)
+        /// </summary>
+        ReceiveSub = 4801,
+        /// <summary>
+        /// 资金单据：明细表 Bill_MoneyBill (numbers not shown by the project)
+        /// </summary>
+        ReceiveAdjust = 4802,
+        /// <summary>
+        /// 资金单据：明细表 Bill_MoneyBill (numbers not shown by the project)
+        /// </summary>
+        PayAdjust = 4803,
+        /// <summary>
+        /// 资金单据：明细表 Bill_MoneyBill (numbers not shown by the project)
+        /// </summary>
+        AccountSet = 4804,
+        /// <summary>
+        /// 结转单：查重单据编号时红字单据也算在内 (numbers not shown by the project)
+        /// </summary>
+        Schedule_Carry_Over = 4805,
+        /// <summary>
+        /// 客户预存款变动单：提示类单据，批量过账仍走过账存储过程 (numbers not shown by the project)
+        /// </summary>
+        BusinessCustomerDepositChange = 4806,
+        /// <summary>
+        /// 过账后记商品记录、做买卖调价追踪的采购类单据；指定批次核算时须选批次 (numbers not shown by the project)
+        /// </summary>
+        BusinessBuyPacket = 4807,
+        /// <summary>
+        /// 过账后做买卖调价追踪的单据 (numbers not shown by the project)
+        /// </summary>
+        BusinessPacketBack = 4808,
+        /// <summary>
+        /// 过账后做买卖调价追踪的单据 (numbers not shown by the project)
+        /// </summary>
+        BusinessRetailBack = 4809,
+        /// <summary>
+        /// 过账后做买卖调价追踪的单据 (numbers not shown by the project)
+        /// </summary>
+        BusinessRetailExchange = 4810,
+        /// <summary>
+        /// 过账后做买卖调价追踪的单据 (numbers not shown by the project)
+        /// </summary>
+        BusinessRetailPeservation = 4811,
+        /// <summary>
+        /// 过账后做买卖调价追踪的单据 (numbers not shown by the project)
+        /// </summary>
+        BusinessSalePeservation = 4812,
+        /// <summary>
+        /// 过账后做买卖调价追踪的单据 (numbers not shown by the project)
+        /// </summary>
+        StayWellBill = 4813,
+        /// <summary>
+        /// 过账后做买卖调价追踪的单据 (numbers not shown by the project)
+        /// </summary>
+        TransferGoodsAccount = 4814,
+        /// <summary>
+        /// 过账后做买卖调价追踪的单据 (numbers not shown by the project)
+        /// </summary>
+        TransferGoodsOrderAccount = 4815,
+        /// <summary>
+        /// 启用禁用：批量过账不查其过账权限 (numbers not shown by the project)
+        /// </summary>
+        启用禁用 = 4816,
+        // numbers not shown by the project: the bills whose posting right the batch posting looks up (PassVchBatch.GetBillLimit)
+        质量反馈单 = 4817,
+        订货会确认单 = 4818,
+        入仓单_进货完成 = 4819,
+        采购费结算单 = 4820,
+        叫货单 = 4821,
+        配货单 = 4822,
+        现销单非税率 = 4823,
+        批发单非税率 = 4824,
+        批发出货单 = 4825,
+        批发零售退货单 = 4826,
+        调价单_M = 4827,
+        配货单_M = 4828,
+        负账单 = 4829,
+        调拨退货单_出货经理 = 4830,
+        调拨退货单_进货店 = 4831,
+        调拨费结算单 = 4832,
+        耗用单 = 4833,
+        要货单 = 4834,
+        出仓单 = 4835,
+        配送中心零售单 = 4836,
+        配送中心零售退货单 = 4837,
+        配送中心叫货单 = 4838,
+        配送中心批发单 = 4839,
+        配送中心批发退货单 = 4840,
+        配送中心批发出货单 = 4841,
+        配送中心批发零售退货单 = 4842,
+        配送中心出货单 = 4843,
+        销售开单 = 4844,
+        组装单_M = 4845,
+        拆卸单_M = 4846,
+        库存调整单 = 4847,
+        新进货单 = 4848,
+        新采购退货单 = 4849,
+        会员卡消费 = 4850,
+        新批发退货单 = 4851,
+        新批发零售退货单 = 4852,
+        会员发卡 = 4853,
+        新零售单 = 4854,
+        新零售退货单 = 4855,
+        新批发出货单 = 4856,
+        新批发单不含税 = 4857,
+        出仓自动生成采购订单 = 4858,
+        出仓生成新配货单 = 4859,
+        出仓生成新调拨单 = 4860,
+        采购计划单 = 4861,
+        总部配送调拨单 = 4862,
+        WMS采购订单 = 4863,
+        WMS送货订单 = 4864,
+        WMS销售订单 = 4865,
+        门店调拨出货单 = 4866,
+        门店调拨进货单 = 4867,
+        门店零售单 = 4868,
+        门店零售退货单 = 4869,
+        门店出仓单 = 4870,
+        门店入仓单 = 4871,
+        批发退货订单 = 4872,
+        采购退货订单 = 4873,
+        配送中心调拨单 = 4874,
+        批发退货单 = 4875,
+        加工收货单 = 4876,
+        加工结算单 = 4877,
+        外发结算单 = 4878,
+        加工调整单 = 4879,
+        外发调整单 = 4880,
+        #endregion
     }
 }

@@ -80,5 +80,10 @@ namespace TelriDor.Web.Models
         beforeExpenseForStockBill = 4278,
         beforeExpenseForAssemblySplitBill = 4279,
         #endregion
+
+        #region the crowd-trade red-packet receipts that the batch posting passes without the audit check
+        // numbers not shown by the project
+        CrowdTradeReceiptSendUrl = 4900,
+        #endregion
     }
 }

@@ -59,7 +59,7 @@ namespace Enterprise.Tests.TelriDorWeb
             listener.Stop();
             string contentRoot = Path.Combine(Path.GetTempPath(), "erp-host-" + port);
             Directory.CreateDirectory(contentRoot);
-            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\", \"Manufacture\": \"TelriDor.Web.Manufacture\", \"CoreUI\": \"TelriDor.Web.CoreModules.UI\" } } }");
+            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\", \"Manufacture\": \"TelriDor.Web.Manufacture\", \"CoreUI\": \"TelriDor.Web.CoreModules.UI\", \"ReportModules\": \"TelriDor.Web.ReportModules\" } } }");
             string url = "http://127.0.0.1:" + port;
             new Thread(() => System.Server.Run(new[] { "--urls", url, "--contentRoot", contentRoot })) { IsBackground = true }.Start();
             Client = new HttpClient { BaseAddress = new Uri(url) };

@@ -24,8 +24,8 @@ using TelriDor.Web.Config;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Linq;
-using JSONPack = Galbenia.Web.Script.JSONPack;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.Config.BaseInfoCache.Ptype;
@@ -80,7 +80,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             var sql = $@"SELECT a.pid,p.FullName,a.GoodsNumber,p.CostingMethod,a.GoodsCostPrice  FROM {tablename} a  INNER JOIN Bas_ptype p ON a.pid=p.pid AND P.IsService=0 WHERE BillNumberId={billNumberID}";
             // Purchase exchange bills also select InOrOut, because only their incoming lines need
             // a batch.
-            if (billtype == BillType.BusinessPurchaseExchange)
+            if (billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE)
                 sql = $@"SELECT a.pid,p.FullName,a.GoodsNumber,p.CostingMethod,a.GoodsCostPrice,a.InOrOut  FROM {tablename} a  INNER JOIN Bas_ptype p ON a.pid=p.pid AND P.IsService=0 WHERE BillNumberId={billNumberID}";
             var ptypes = dbContext.Select(sql);
             if (ptypes != null && ptypes.Count > 0)
@@ -90,8 +90,8 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     // These bill types need a specified batch on every line when costing is fully
                     // specified-price, or when costing is comprehensive and the product itself
                     // uses the specified-price method.
-                    if ((billtype == BillType.BusinessBuyPacket || billtype == BillType.BusinessBuyReceive || billtype == BillType.BusinessMoveChangePrice || billtype == BillType.BusinessCheckCharge || billtype == BillType.BusinessOtherEntryStock || billtype == BillType.BusinessOtherOutStock || billtype == BillType.BusinessMove || billtype == BillType.BusinessSale || billtype == BillType.BusinessProductRequisition || billtype == BillType.BusinessBackProductRequisition) &&
-                        (UserConfigSetting.Costing == (int)CostingType.SpecifiedPrice || (UserConfigSetting.Costing == (int)CostingType.Comprehensive && p.GetValue<int>("costingmethod", 0) == (int)ProductCostType.SpecifiedPriceMethod)))
+                    if ((billtype == BillType.BusinessBuyPacket || billtype == BillType.PACKET_VCHTYPE || billtype == BillType.PRICE_ALLOT_VCHTYPE || billtype == BillType.StockCheck_VCHTYPE || billtype == BillType.OTHERINBILLL_VCHTYPE || billtype == BillType.OTHEROUTBILL_VCHTYPE || billtype == BillType.ALLOT_VCHTYPE || billtype == BillType.SALE_VCHTYPE || billtype == BillType.SELFMADE_MATERIALBILL_VCHTYPE || billtype == BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE) &&
+                        (UserConfigSetting.Costing == (int)CostType.Specified || (UserConfigSetting.Costing == (int)CostType.PTypeCost && p.GetValue<int>("costingmethod", 0) == (int)CostType.Specified)))
                     {
                         // A GoodsCostPrice of -1 means no batch was chosen. The batch cannot be
                         // picked in bulk, so the user must post that bill individually.
@@ -107,9 +107,9 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 
                     // For exchange bills only lines with InOrOut = 1 are checked, and outgoing
                     // lines are ignored.
-                    if (billtype == BillType.BusinessPurchaseExchange && p.GetValue<int>("inorout", 0) == 1)
+                    if (billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE && p.GetValue<int>("inorout", 0) == 1)
                     {
-                        if (UserConfigSetting.Costing == (int)CostingType.SpecifiedPrice || (UserConfigSetting.Costing == (int)CostingType.Comprehensive && p.GetValue<int>("costingmethod", 0) == (int)ProductCostType.SpecifiedPriceMethod))
+                        if (UserConfigSetting.Costing == (int)CostType.Specified || (UserConfigSetting.Costing == (int)CostType.PTypeCost && p.GetValue<int>("costingmethod", 0) == (int)CostType.Specified))
                         {
                             if (p.GetValue<int>("goodscostprice", -1) == -1)
                             {
@@ -136,7 +136,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             string sql = "";
             // Move bills check Bill_MoveBill. Every other type is assumed to be a price-change
             // move and checks Bill_MoveBJBill.
-            if (billtype == BillType.BusinessMove) // 调拨单
+            if (billtype == BillType.ALLOT_VCHTYPE) // 调拨单
             {
                 sql = $@" SELECT  count(*) FROM Bill_MoveBill WHERE BillNumberId={billID} AND AllotBillID=0";
             }
@@ -162,7 +162,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 
             // Success requires both a Normal message type and a Normal handle state. A null Result
             // falls through to the Errors list.
-            if (response.Result != null && response.Result.Type == MsgType.Normal && response.Result.State == BillHandleState.Normal)
+            if (response.Result != null && response.Result.Type == MsgType.WithOk && response.Result.State == BillHandleState.Success)
             {
                 return true;
             }
@@ -201,7 +201,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     continue;
                 string logMsg = string.Empty;
                 //众包红包审核
-                if (bill.ImportType == null || bill.ImportType != (int)ModuleCode.CrowdTradeReceiptSendUrl)
+                if (bill.ImportType == null || bill.ImportType != (int)ImportTypeEnum.CrowdTradeReceiptSendUrl)
                 {
                     var passAudit = IocInstance.Resolve<IBillAuditingProvider>();
 
@@ -378,7 +378,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 {
                     // Only these four sale-type bills trigger an omnichannel notification, and
                     // only when the omnichannel setting is on.
-                    List<int> 销售单 = new List<int>() { (int)BillType.BusinessPacketOut, (int)BillType.BusinessSale, (int)BillType.BusinessSaleBack, (int)BillType.BusinessRetailSale };
+                    List<int> 销售单 = new List<int>() { (int)BillType.RETAILSALE_VCHTYPE, (int)BillType.SALE_VCHTYPE, (int)BillType.SALEBACK_VCHTYPE, (int)BillType.RetailBackBill };
 
                     int type = (int)bill.BillType;
 
@@ -386,14 +386,14 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 
                     // billadmin is 1 for sale returns and retail sales and 0 for the other two
                     // types.
-                    if (type == (int)BillType.BusinessSaleBack || type == (int)BillType.BusinessRetailSale)
+                    if (type == (int)BillType.SALEBACK_VCHTYPE || type == (int)BillType.RetailBackBill)
                     {
                         billadmin = 1;
                     }
 
                     // draft is 0 for crowd-trade imports and 1 for everything else, matching the
                     // approval-check bypass above.
-                    int draft = bill.ImportType != (int)ModuleCode.CrowdTradeReceiptSendUrl ? 1 : 0;
+                    int draft = bill.ImportType != (int)ImportTypeEnum.CrowdTradeReceiptSendUrl ? 1 : 0;
 
                     SendPostMessage sendPostMessage = new SendPostMessage();
                     // The id is narrowed to Int32, which throws OverflowException for ids above
@@ -539,8 +539,8 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
         private void BatchPassCommitAfterDataHandle(BillBatchPassInfoDetail bill)
         {
             //重刷商品缓存
-            if ((bill.BillType == BillType.BusinessBuy || bill.BillType == BillType.BusinessPurchaseExchange) && UserConfigSetting.buybillpassautoupdatesaleprice == "1"
-                    || (bill.BillType == BillType.BusinessBuyReceive || bill.BillType == BillType.BusinessBuyReceives || bill.BillType == BillType.BusinessPacketReceive) && UserConfigSetting.PacketAndReceiveBillPassAutoUpdateSalePrice)
+            if ((bill.BillType == BillType.BUY_VCHTYPE || bill.BillType == BillType.BUYGOODS_EXCHANGE_VCHTYPE) && UserConfigSetting.buybillpassautoupdatesaleprice == "1"
+                    || (bill.BillType == BillType.PACKET_VCHTYPE || bill.BillType == BillType.SELFMADE_RECEIVEBILL_VCHTYPE || bill.BillType == BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE) && UserConfigSetting.PacketAndReceiveBillPassAutoUpdateSalePrice)
             {
                 PtypeBaseInfoSetting.RefreshPartCacheBaseInfoWrap();
             }
@@ -557,24 +557,24 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             msg = string.Empty;
             // Only these bill types carry buy or sell prices worth tracking. For every other type
             // this step does nothing and reports no failure.
-            if (new List<int>() { (int)BillType.BusinessBuyBack ////采购退货单
-                        ,(int)BillType.BusinessSale ////销售
-                        ,(int)BillType.BusinessBuy ////采购
-                        ,(int)BillType.BusinessSaleBack ////销售退货单
+            if (new List<int>() { (int)BillType.BUYBACK_VCHTYPE ////采购退货单
+                        ,(int)BillType.SALE_VCHTYPE ////销售
+                        ,(int)BillType.BUY_VCHTYPE ////采购
+                        ,(int)BillType.SALEBACK_VCHTYPE ////销售退货单
                         ,(int)BillType.BusinessRetailPeservation
                         ,(int)BillType.BusinessSalePeservation
                         ,(int)BillType.BusinessRetailBack
                         ,(int)BillType.BusinessRetailExchange
-                        ,(int)BillType.BusinessConsignOut
-                        ,(int)BillType.BusinessConsignBack
-                        ,(int)BillType.BusinessSaleExchange ////销售换货单
-                        ,(int)BillType.BusinessPurchaseExchange////采购换货单
-                        ,(int)BillType.RepairOrderProductionDeclarationBill
-                        ,(int)BillType.RepairFeeBill
-                        ,(int)BillType.RepairOrderHandBill
-                        ,(int)BillType.RepairOrderBackBill
+                        ,(int)BillType.COMMISSION_SALE_SEND_VCHTYPE
+                        ,(int)BillType.COMMISSION_SALE_BACK_VCHTYPE
+                        ,(int)BillType.SALEGOODS_EXCHANGE_VCHTYPE ////销售换货单
+                        ,(int)BillType.BUYGOODS_EXCHANGE_VCHTYPE////采购换货单
+                        ,(int)BillType.WX_REPLACE_VCHTYPE
+                        ,(int)BillType.WX_GOTO_VCHTYPE
+                        ,(int)BillType.WX_SENDBACK_VCHTYPE
+                        ,(int)BillType.WX_GETBACK_VCHTYPE
                         ,(int)BillType.StayWellBill
-                        ,(int)BillType.BusinessPacketOut
+                        ,(int)BillType.RETAILSALE_VCHTYPE
                         ,(int)BillType.BusinessPacketBack
                         ,(int)BillType.BusinessBuyPacket
                         ,(int)BillType.TransferGoodsAccount
@@ -615,29 +615,29 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             // Fees that were set up before posting are generated only for buy-receive, buy and
             // sale bills. Each type has its own domain service.
             if (new List<BillType>() { //采购入库单
-                BillType.BusinessBuyReceive
+                BillType.PACKET_VCHTYPE
                 //采购单
-                ,BillType.BusinessBuy
+                ,BillType.BUY_VCHTYPE
                 //销售单
-                ,BillType.BusinessSale
+                ,BillType.SALE_VCHTYPE
             }.Contains(bill.BillType))
             {
                 try
                 {
                     switch (bill.BillType) // 生成事前费用数据
                     {
-                        case BillType.BusinessBuyReceive:
+                        case BillType.PACKET_VCHTYPE:
                             {
                                 IocInstance.Resolve<IPacketBillDomainService>().BatchAutoGenerateFee(bill.BillNumberID, dbContext);
                                 break;
                             }
 
-                        case BillType.BusinessBuy:
+                        case BillType.BUY_VCHTYPE:
                             {
                                 IocInstance.Resolve<IBuyBillDomainService>().BatchAutoGenerateData(bill.BillNumberID, dbContext);
                                 break;
                             }
-                        case BillType.BusinessSale:
+                        case BillType.SALE_VCHTYPE:
                             {
                                 IocInstance.Resolve<ISaleBillDomainService>().BatchAutoGenerateData(bill.BillNumberID, dbContext);
                                 break;
@@ -674,32 +674,32 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             // Requisition data is written back only for return and exchange bills. Every other
             // type returns false, meaning no error.
             if (new List<BillType>() { ////采购退货单
-                        BillType.BusinessBuyBack
-                   ,BillType.BusinessPurchaseExchange ////采购换货单
-                         ,BillType.BusinessSaleBack ///销售退货单
-                        ,BillType.BusinessSaleExchange ////销售换货单
+                        BillType.BUYBACK_VCHTYPE
+                   ,BillType.BUYGOODS_EXCHANGE_VCHTYPE ////采购换货单
+                         ,BillType.SALEBACK_VCHTYPE ///销售退货单
+                        ,BillType.SALEGOODS_EXCHANGE_VCHTYPE ////销售换货单
                 }.Contains(bill.BillType))
             {
                 try
                 {
                     switch (bill.BillType) // 回写请购数据
                     {
-                        case BillType.BusinessBuyBack:
+                        case BillType.BUYBACK_VCHTYPE:
                             {
                                 IocInstance.Resolve<IBuyBackBillDomainService>().BatchAutoGenerateData(bill.BillNumberID, dbContext);
                                 break;
                             }
-                        case BillType.BusinessPurchaseExchange:
+                        case BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                             {
                                 IocInstance.Resolve<IBuyGoodsExchangeBillDomainService>().BatchAutoGenerateData(bill.BillNumberID, dbContext);
                                 break;
                             }
-                        case BillType.BusinessSaleBack:
+                        case BillType.SALEBACK_VCHTYPE:
                             {
                                 IocInstance.Resolve<ISaleBackBillDomainService>().BatchAutoGenerateData(bill.BillNumberID, dbContext);
                                 break;
                             }
-                        case BillType.BusinessSaleExchange:
+                        case BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                             {
                                 IocInstance.Resolve<ISaleGoodsExchangeBillDomainService>().BatchAutoGenerateData(bill.BillNumberID, dbContext);
                                 break;
@@ -735,11 +735,11 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             msg = string.Empty;
             // Product records are written only for the buy, sale and exchange types listed here.
             if (new List<BillType>() {
-                        BillType.BusinessBuy //采购单
-                   ,BillType.BusinessPurchaseExchange ///采购换货单
+                        BillType.BUY_VCHTYPE //采购单
+                   ,BillType.BUYGOODS_EXCHANGE_VCHTYPE ///采购换货单
                          ,BillType.BusinessBuyPacket
-                        ,BillType.BusinessSale ////销售单
-                        ,BillType.BusinessSaleExchange ///销售换货单
+                        ,BillType.SALE_VCHTYPE ////销售单
+                        ,BillType.SALEGOODS_EXCHANGE_VCHTYPE ///销售换货单
                 }.Contains(bill.BillType))
             {
                 try

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using DbType = System.Data.DbType;
 using System.Web;
 
 using Galbenia.Web.Script;
@@ -71,18 +72,18 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 
             switch (billType)
             {
-                case BillType.AccountCredence:
+                case BillType.ACCOUNT_CREDENCE_VCHTYPE:
                     dbName = "Bill_AccountCredence";
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.VipPointEduceBill:
+                case BillType.QP_CENTCHANGE_VCHTYPE:
                     dbName = "Bill_VipPointExchangeBill";
                     // ifhaveserial 1 marks bill types whose lines may carry serial numbers; all
                     // others leave it 0.
                     ifHaveSerial = 1;
                     break;
-                case BillType.AdPriceBill:
+                case BillType.CHANGE_PRICE_VCHTYPE:
                     dbName = "Bill_AdPriceBill";
                     break;
                 case BillType.PClassMoveBill:
@@ -92,7 +93,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     // rather than Bill_MoneyBill.
                     dbTypeID = "ATypeID";
                     break;
-                case BillType.ReceiveAdd:
+                case BillType.OTHER_INCOME_VCHTYPE:
                     dbName = "Bill_MoneyBill";
                     dbType = "AC_items";
                     dbTypeID = "AID";
@@ -102,7 +103,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.PayAdd:
+                case BillType.EXPENSE_VCHTYPE:
                     dbName = "Bill_MoneyBill";
                     dbType = "AC_items";
                     dbTypeID = "AID";
@@ -117,27 +118,27 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.PaySub:
+                case BillType.EXPENSE_CASH_VCHTYPE:
                     dbName = "Bill_MoneyBill";
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.Payment:
+                case BillType.GATHERING_VCHTYPE:
                     dbName = "Bill_GatheringBill";
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.DealCost:
+                case BillType.PUTMONEY_ADD_VCHTYPE:
                     dbName = "Bill_AdDebtBill";
                     dbType = "Bas_BType";
                     dbTypeID = "BID";
                     break;
-                case BillType.DealMoney:
+                case BillType.GETMONEY_ADD_VCHTYPE:
                     dbName = "Bill_AdDebtBill";
                     dbType = "Bas_BType";
                     dbTypeID = "BID";
                     break;
-                case BillType.MoveMoney:
+                case BillType.MONEY_CHANGE_VCHTYPE:
                     dbName = "Bill_MoveMoneyBill";
                     dbType = "AC_items";
                     dbTypeID = "AID";
@@ -147,33 +148,33 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.PayBill:
+                case BillType.PAYMENT_VCHTYPE:
                     dbName = "Bill_PayBill";
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.PacketBill:
+                case BillType.PACKET_VCHTYPE:
                     dbName = "Bill_PacketBill";
                     break;
-                case BillType.SubDealCost:
+                case BillType.PUTMONEY_REDUCE_VCHTYPE:
                     dbName = "Bill_AdDebtBill";
                     dbType = "Bas_BType";
                     dbTypeID = "BID";
                     break;
-                case BillType.SubDealMoney:
+                case BillType.GETMONEY_REDUCE_VCHTYPE:
                     dbName = "Bill_AdDebtBill";
                     dbType = "Bas_BType";
                     dbTypeID = "BID";
                     break;
-                case BillType.Move:
+                case BillType.ALLOT_VCHTYPE:
                     dbName = "Bill_MoveBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.Buy:
+                case BillType.BUY_VCHTYPE:
                     dbName = "Bill_BuyBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.BuyBack:
+                case BillType.BUYBACK_VCHTYPE:
                     dbName = "Bill_BuyBackBill";
                     ifHaveSerial = 1;
                     break;
@@ -181,26 +182,26 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     dbName = "Bill_BuyGoodsExchangeBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.OverFlow:
+                case BillType.GET_VCHTYPE:
                     dbName = "Bill_OverFlowBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.Lose:
+                case BillType.LOSE_VCHTYPE:
                     dbName = "Bill_LoseBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.MoveItem:
+                case BillType.PRICE_ALLOT_VCHTYPE:
                     dbName = "Bill_MoveBjBill";
                     break;
-                case BillType.Retail:
+                case BillType.RETAILSALE_VCHTYPE:
                     dbName = "Bill_RetailBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.RetailBack:
+                case BillType.RetailBackBill:
                     dbName = "Bill_RetailBackBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.Sale:
+                case BillType.SALE_VCHTYPE:
                     dbName = "Bill_SaleBill";
                     ifHaveSerial = 1;
                     break;
@@ -212,23 +213,23 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     dbName = "Bill_SaleGoodsExchangeBill";
                     ifHaveSerial = 1;
                     break;
-                case BillType.ReceiveBill:
+                case BillType.PREGATHER_VCHTYPE:
                     dbName = "Bill_PreBill";
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.PayFund:
+                case BillType.PREPAY_VCHTYPE:
                     dbName = "Bill_PreBill";
                     dbType = "AC_items";
                     dbTypeID = "AID";
                     break;
-                case BillType.Out:
+                case BillType.OTHEROUTBILL_VCHTYPE:
                     // Out and In share one table, so callers must still filter by BillType when
                     // reading it.
                     dbName = "Bill_OtherInOutBill";
                     ifHaveSerial = 0;
                     break;
-                case BillType.In:
+                case BillType.OTHERINBILLL_VCHTYPE:
                     dbName = "Bill_OtherInOutBill";
                     ifHaveSerial = 0;
                     break;
@@ -292,7 +293,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             if (UserConfigSetting.Costing == 1 || UserConfigSetting.Costing == 3 || UserConfigSetting.Costing == 4)
             {
                 //只处理退货单，退货入库单
-                if (billType == BillType.SALEGOODS_EXCHANGE_VCHTYPE || billType == BillType.SALEBACK_VCHTYPE || billType == BillType.BuyBackBill || billType==BillType.RetailBack)
+                if (billType == BillType.SALEGOODS_EXCHANGE_VCHTYPE || billType == BillType.SALEBACK_VCHTYPE || billType == BillType.BUYBACK_VCHTYPE || billType==BillType.RetailBackBill)
                 {
                     try {
                         SqlDbParameters pars2 = new SqlDbParameters();
@@ -351,7 +352,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     {
                         foreach (HashObject row in dt)
                         {
-                            if (billType == BillType.SALEBACK_VCHTYPE || billType == BillType.BuyBackBill || billType==BillType.RetailBack)
+                            if (billType == BillType.SALEBACK_VCHTYPE || billType == BillType.BUYBACK_VCHTYPE || billType==BillType.RetailBackBill)
                             {
                                 //全平均
                                 if (UserConfigSetting.Costing == 3 || (UserConfigSetting.Costing == 4 && row.GetValue<int>("costingmethod", 0) == 3))
@@ -409,7 +410,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 SqlDbParameters pars = new SqlDbParameters();
                 pars.Add("@billnumberid", bill.BillNumberID);
                 pars.Add("@billtype", bill.BillType);
-                IHashObject info = db.SelectFirstRow(selectCMD.ToString(), pars, db.Transaction, commandTimeout: null, commandType: System.Data.CommandType.Text, detectMultiFix: true);
+                IHashObject info = db.SelectFirstRow(selectCMD.ToString(), pars, db.Transaction, timeout: null, commandType: System.Data.CommandType.Text);
 
                 // No log is written when the bill header is not found, and nothing is written when
                 // the logger is absent or its switch is off.
@@ -430,7 +431,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                         data.Add("eid", info.GetValue<int>("eid", 0));
                         data.Add("did", info.GetValue<int>("did", 0));
                         data.Add("ntotalmoney", info.GetValue<decimal>("ntotalmoney", 0));
-                        data.Add("operationtype", BillOperationLog.BillOperationType.Check);
+                        data.Add("operationtype", TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchPass);
                         data.Add("operateeid", SessionManager.EID);
                         data.Add("draft", false);
                         // The logged operator address comes from the current web request; outside

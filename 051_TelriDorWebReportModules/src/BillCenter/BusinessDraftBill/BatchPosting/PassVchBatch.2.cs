@@ -41,7 +41,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             // Bank statements are exempt from the period-start check and may carry a date earlier
             // than the start of the current period.
             if (bill.GetValue<DateTime>("billdate") <
-                objMonthProc.GetValue<DateTime>("startdate") && bill.GetValue<int>("billtype",0) !=(int)BillType.BankStatement)
+                objMonthProc.GetValue<DateTime>("startdate") && bill.GetValue<int>("billtype",0) !=(int)BillType.BankReconciliationForm)
             {
                 msg = string.Format("单据编号【{0}】录单日期小于本期开始日期，不能过账！", bill.GetValue<string>("billcode", string.Empty));
                 return true;
@@ -68,7 +68,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             // fend is the end of the latest accounting period by year, then period. Cash payments
             // skip this check. With no period rows, fend is DateTime.MinValue and every other bill
             // is rejected.
-            if (Convert.ToDateTime(bill.GetValue<DateTime>("billdate")) > fend && !(bill.GetValue<BillType>("billtype") == BillType.CashPayment))
+            if (Convert.ToDateTime(bill.GetValue<DateTime>("billdate")) > fend && !(bill.GetValue<BillType>("billtype") == BillType.EXPENSE_CASH_VCHTYPE))
             {
                 msg = string.Format("单据【{0}】单据日期不在设置的会计期间内，请在“系统管理→其他→会计期间维护”中（换行）通过点击【增加最大年度】进行最新会计期间的设置！！",
                     bill.GetValue<string>("billcode", string.Empty));
@@ -95,7 +95,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             paramsOtherInOutTypeCheck.Add("@OperatorId", SessionManager.EID);
             paramsOtherInOutTypeCheck.Add("@othertypeid", bill.GetValue<int>("otherinouttype",0));
 
-            IHashObjectList dtOtherInOutTypeCheck = dbContext.Select("GP_OtherInOutBillOperationCheck", paramsOtherInOutTypeCheck, dbContext.Transaction, cmdType: System.Data.CommandType.StoredProcedure);
+            IHashObjectList dtOtherInOutTypeCheck = dbContext.Select("GP_OtherInOutBillOperationCheck", paramsOtherInOutTypeCheck, dbContext.Transaction, commandType: System.Data.CommandType.StoredProcedure);
             // The stored procedure must return a row with a non-empty "deleted" value. An empty
             // result or a blank value counts as a failed type or permission check.
             if (dtOtherInOutTypeCheck == null || dtOtherInOutTypeCheck.Count == 0 || string.IsNullOrEmpty(dtOtherInOutTypeCheck[0].GetValue<string>("deleted", string.Empty)))

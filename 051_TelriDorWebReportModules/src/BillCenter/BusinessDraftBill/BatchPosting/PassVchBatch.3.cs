@@ -423,10 +423,10 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 // PreGet. The AccountStr values are concatenated into the SQL as numbers.
                 sql = "SELECT TOP 1 1 FROM Ac_Items WHERE AID=@aid AND (AID IN (SELECT AID FROM  F_LineA(@eid)) OR AID=" + AccountStr.PrePay + "  OR AID=" + AccountStr.PreGet + ")";
                 // Receipt and payment bill types may also use the member stored-value account.
-                if (bill.GetValue<int>("billtype", 0) == (int)BillType.MReceipt
-                    || bill.GetValue<int>("billtype", 0) == (int)BillType.MPayment
-                    || bill.GetValue<int>("billtype", 0) == (int)BillType.BasicBillRe
-                    || bill.GetValue<int>("billtype", 0) == (int)BillType.BasicBillPay)
+                if (bill.GetValue<int>("billtype", 0) == (int)BillType.GATHERING_VCHTYPE
+                    || bill.GetValue<int>("billtype", 0) == (int)BillType.PAYMENT_VCHTYPE
+                    || bill.GetValue<int>("billtype", 0) == (int)BillType.PREGATHER_VCHTYPE
+                    || bill.GetValue<int>("billtype", 0) == (int)BillType.PREPAY_VCHTYPE)
                 {
                     sql = "SELECT TOP 1 1 FROM Ac_Items WHERE aid=@aid AND (aid IN (SELECT aid FROM  F_LineA(@eid)) OR aid=" + AccountStr.PrePay + " OR aid=" + AccountStr.PreGet + " OR aid="
                         + AccountStr.MemberStorage + ")";
@@ -443,7 +443,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 // On an MReceipt, a non-cash account cannot receive more than total minus
                 // preference. With total 1000 and preference 100, receiving 950 is rejected and
                 // 900 passes.
-                if (bill.GetValue<int>("billtype", 0) == (int)BillType.MReceipt
+                if (bill.GetValue<int>("billtype", 0) == (int)BillType.GATHERING_VCHTYPE
                     && bill.GetValue<decimal>("ntotalmoney", 0M) - bill.GetValue<decimal>("npreferencemoney", 0M) < bill.GetValue<decimal>("ntotalinmoney", 0M)
                     && !AccountStr.Cashs.Contains(bill.GetValue<int>("aid", 0)))
                 {
@@ -506,7 +506,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     // preference on its own. The sum of those rows is checked again after the
                     // loop.
                     if (bill.GetValue<decimal>("ntotalmoney", 0M) - bill.GetValue<decimal>("npreferencemoney", 0M) < temp.NTotalInMoney &&
-                        bill.GetValue<int>("billtype", 0) == (int)BillType.MReceipt
+                        bill.GetValue<int>("billtype", 0) == (int)BillType.GATHERING_VCHTYPE
                         && !AccountStr.Cashs.Contains(temp.AID))
                     {
                         msg = string.Format("单据【{0}】中[{1}]的收款金额不能大于单据金额！", bill.GetValue<string>("billcode", string.Empty), temp.AFullName);
@@ -527,10 +527,10 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     // Every account row gets the same scope rule as the single-account check.
                     string sql = "SELECT TOP 1 1 FROM Ac_Items WHERE aid=@aid AND (aid IN (SELECT aid FROM  F_LineA(@eid)) OR aid=" + AccountStr.PrePay + " OR aid="
                         + AccountStr.PreGet + ")";
-                    if (bill.GetValue<int>("billtype", 0) == (int)BillType.MReceipt
-                        || bill.GetValue<int>("billtype", 0) == (int)BillType.MPayment
-                        || bill.GetValue<int>("billtype", 0) == (int)BillType.BasicBillRe
-                        || bill.GetValue<int>("billtype", 0) == (int)BillType.BasicBillPay)
+                    if (bill.GetValue<int>("billtype", 0) == (int)BillType.GATHERING_VCHTYPE
+                        || bill.GetValue<int>("billtype", 0) == (int)BillType.PAYMENT_VCHTYPE
+                        || bill.GetValue<int>("billtype", 0) == (int)BillType.PREGATHER_VCHTYPE
+                        || bill.GetValue<int>("billtype", 0) == (int)BillType.PREPAY_VCHTYPE)
                     {
                         sql = "SELECT TOP 1 1 FROM Ac_Items WHERE aid=@aid AND (aid IN (SELECT aid FROM  F_LineA(@eid)) OR aid=" + AccountStr.PrePay + " OR aid="
                        + AccountStr.PreGet + " OR aid=" + AccountStr.MemberStorage + ")";
@@ -548,7 +548,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 // Non-cash rows that each pass can still fail together. With total 1000,
                 // preference 0 and two card rows of 600, each row passes but the sum of 1200 is
                 // rejected.
-                if ((bill.GetValue<int>("billtype", 0) == (int)BillType.MReceipt)
+                if ((bill.GetValue<int>("billtype", 0) == (int)BillType.GATHERING_VCHTYPE)
                     && otherAccountMoney > (bill.GetValue<decimal>("ntotalmoney", 0M) - bill.GetValue<decimal>("npreferencemoney", 0M)))
                 {
                     msg = string.Format("单据【{0}】中除现金外其他收款总金额不能大于单据金额！", bill.GetValue<string>("billcode", string.Empty));

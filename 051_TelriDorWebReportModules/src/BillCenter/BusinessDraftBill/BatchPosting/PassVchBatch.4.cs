@@ -102,7 +102,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             {
                 case Models.BillType.StockCheck_VCHTYPE:
                     return OperatorLimit.VchStok;
-                case Models.BillType.进货单:
+                case Models.BillType.BUY_VCHTYPE:
                     return OperatorLimit.ReceiveBill;
                 case Models.BillType.质量反馈单:
                     return OperatorLimit.QualityFeedback;
@@ -114,7 +114,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.InStorageForReceiveBill;
                 case Models.BillType.采购费结算单:
                     return OperatorLimit.PurchaseFeeAccountBill;
-                case Models.BillType.调价单:
+                case Models.BillType.CHANGE_PRICE_VCHTYPE:
                     return OperatorLimit.AdjustPriceBill;
                 case Models.BillType.叫货单:
                     return OperatorLimit.VchOrder;
@@ -134,11 +134,11 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.DistributeManufacture;
                 case Models.BillType.负账单:
                     return OperatorLimit.NegativeAccount;
-                case Models.BillType.损益单:
+                case Models.BillType.InventoryProfitLossBill:
                     return OperatorLimit.ProfitLossBill;
-                case Models.BillType.调拨出货单:
+                case Models.BillType.TransferOut:
                     return OperatorLimit.TransferBill;
-                case Models.BillType.调拨进货单:
+                case Models.BillType.TransferIn:
                     return OperatorLimit.AllotInBill;
                 case Models.BillType.调拨退货单_出货经理:
                     return OperatorLimit.TransferRefundOut;
@@ -148,19 +148,19 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.TransferFeeAccountBill;
                 case Models.BillType.采购申请:
                     return OperatorLimit.PurchaseApplication;
-                case Models.BillType.销售单:
+                case Models.BillType.SALE_VCHTYPE:
                     return OperatorLimit.PosVch;
                 case Models.BillType.RETAILSALE_VCHTYPE:
                     return OperatorLimit.RetailBill;
                 case Models.BillType.RetailBackBill:
                     return OperatorLimit.RetailRefund;
-                case Models.BillType.借货单:
+                case Models.BillType.BORROW_VCHTYPE:
                     return OperatorLimit.BorrowingStockBill;
-                case Models.BillType.借货退单:
+                case Models.BillType.BORROWBACK_VCHTYPE:
                     return OperatorLimit.ReturnBill;
-                case Models.BillType.委托出库单:
+                case Models.BillType.委托发货:
                     return OperatorLimit.CommissionStockOut;
-                case Models.BillType.委托入库单:
+                case Models.BillType.委托收货:
                     return OperatorLimit.CommissionStockIn;
                 case Models.BillType.PACKET_VCHTYPE:
                     return OperatorLimit.AssemblyBill;
@@ -214,7 +214,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.NewRetailBill;
                 case Models.BillType.新零售退货单:
                     return OperatorLimit.NewRetailRefund;
-                case Models.BillType.会员充值费用单:
+                case Models.BillType.QP_VIP_CZMONEY_VCHTYPE:
                     return OperatorLimit.VipCardReChargeBill;
                 case Models.BillType.新批发出货单:
                     return OperatorLimit.VchNewWholeSaleOut;
@@ -242,7 +242,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.MaterialRequisitionBill;
                 case Models.BillType.生产退料单:
                     return OperatorLimit.MaterialReturnBill;
-                case Models.BillType.生产入库单:
+                case Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE:
                     return OperatorLimit.ProductionInStockBill;
                 case Models.BillType.门店调拨出货单:
                     return OperatorLimit.StoreTransferOut;
@@ -256,7 +256,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.StoreOutStorageBill;
                 case Models.BillType.门店入仓单:
                     return OperatorLimit.StoreInStorageBill;
-                case Models.BillType.批发订单:
+                case Models.BillType.WholesaleOrder:
                     return OperatorLimit.WholeSaleOrder;
                 case Models.BillType.批发退货订单:
                     return OperatorLimit.WholeSaleRefundOrder;
@@ -266,45 +266,45 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return OperatorLimit.PurchaseRefundOrder;
                 case Models.BillType.配送中心调拨单:
                     return OperatorLimit.CDTransferBill;
-                case Models.BillType.批发单:
+                case Models.BillType.WholeSaleProp:
                     return OperatorLimit.QuantityVchBill;
                 case Models.BillType.批发退货单:
                     return OperatorLimit.WholeSaleReturnBill;
-                case Models.BillType.代销出货单:
+                case Models.BillType.COMMISSION_SALE_SEND_VCHTYPE:
                     return OperatorLimit.ConsignmentOut;
-                case Models.BillType.代销退货单:
+                case Models.BillType.COMMISSION_SALE_BACK_VCHTYPE:
                     return OperatorLimit.ConsignmentRefund;
-                case Models.BillType.代销结算单:
+                case Models.BillType.COMMISSION_SALE_GATHERING_VCHTYPE:
                     return OperatorLimit.ConsignmentSettlement;
                 case Models.BillType.GATHERING_VCHTYPE:
                     return OperatorLimit.ReceiptBill;
-                case Models.BillType.加工发料单:
+                case Models.BillType.SELFMADE_MATERIALBILL_VCHTYPE:
                     return OperatorLimit.ProcessIssue;
                 case Models.BillType.加工收货单:
                     return OperatorLimit.ProcessReceive;
-                case Models.BillType.加工退料单:
+                case Models.BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE:
                     return OperatorLimit.ProcessReturn;
                 case Models.BillType.加工结算单:
                     return OperatorLimit.ProcessSettlement;
-                case Models.BillType.外发加工单:
+                case Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE:
                     return OperatorLimit.OutsourceBill;
-                case Models.BillType.外发发料单:
+                case Models.BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE:
                     return OperatorLimit.OutsourceIssue;
-                case Models.BillType.外发收货单:
+                case Models.BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE:
                     return OperatorLimit.OutsourceReceive;
-                case Models.BillType.外发退料单:
+                case Models.BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE:
                     return OperatorLimit.OutsourceReturn;
-                case Models.BillType.外发退货单:
+                case Models.BillType.SUBCONTRACT_BACKBILL_VCHTYPE:
                     return OperatorLimit.OutsourceRefund;
                 case Models.BillType.外发结算单:
                     return OperatorLimit.OutsourceSettlement;
                 case Models.BillType.加工调整单:
                     return OperatorLimit.ProcessAdjust;
-                case Models.BillType.加工损耗单:
+                case Models.BillType.SELFMADE_LOSS_VCHTYPE:
                     return OperatorLimit.ProcessLoss;
                 case Models.BillType.外发调整单:
                     return OperatorLimit.OutsourceAdjust;
-                case Models.BillType.外发损耗单:
+                case Models.BillType.SUBCONTRACT_LOSS_VCHTYPE:
                     return OperatorLimit.OutsourceLoss;
 
                 default:

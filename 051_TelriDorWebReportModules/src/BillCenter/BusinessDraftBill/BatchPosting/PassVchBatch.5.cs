@@ -21,9 +21,9 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             if (query.Any())
             {
                 // 业务调拨单 需要判断 下游库存调拨单是否中止
-                var indexTable = BillTypeOfTable.GetIndexTable(BillType.ISV_OutStockBill);
-                var detailTable = BillTypeOfTable.GetDetailTable(BillType.ISV_OutStockBill);
-                var billname = BillTypeOfTable.GetBillName(BillType.ISV_OutStockBill);
+                var indexTable = BillTypeOfTable.GetIndexTable(BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
+                var detailTable = BillTypeOfTable.GetDetailTable(BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
+                var billname = BillTypeOfTable.GetBillName(BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                 var sql = "";
                 foreach (var temp in query)
                 {

@@ -22,18 +22,18 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     billtype = billtype
                 }, dbContext.Transaction);
 
-            var lastProcedure = dispatchBills.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SelfMadeDispatchBill.ToInt());
+            var lastProcedure = dispatchBills.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt());
             if (lastProcedure.Any())
             {
-                var fromBillNumberIds = dispatchBills.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SelfMadeDispatchBill.ToInt()).Select(a => a.FromBillNumberID);
-                var fromBillIds = dispatchBills.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SelfMadeDispatchBill.ToInt()).Select(a => a.FromBillID);
+                var fromBillNumberIds = dispatchBills.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).Select(a => a.FromBillNumberID);
+                var fromBillIds = dispatchBills.Where(a => a.ProcedureType > 1 && a.FromBillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE.ToInt()).Select(a => a.FromBillID);
                 // Both id lists are joined into comma-separated strings and split again by f_split
                 // in SQL, so an ID matches whenever it appears in either list.
                 var dispatchBillDetails = dbContext.Query(@"SELECT ID,Qty,ReceiveQty,HandOverQty-ReceiveNormalQty LastFlowQty,SumScrapQty FROM dbo.Bill_SelfMadeDispatchBill WHERE BillNumberId in (select a from dbo.f_split(@BillNumberIds,',')) AND BillType=@BillType AND ID in (select a from dbo.f_split(@IDs,','))",
     new
 {
     BillNumberIds = string.Join(",", fromBillNumberIds),
-    BillType = BillType.SelfMadeDispatchBill,
+    BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE,
     IDs = string.Join(",", fromBillIds)
 }, dbContext.Transaction);
                 // The over-completion check is skipped entirely when AllowOverCompletion is set.
@@ -76,7 +76,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 var unclopersurDispatchBillProducts1 = dbContext.Query(@"SELECT detail.ID FROM dbo.Bill_SelfMadeDispatchBill_ProcedureFlow flow 
                                             inner join Bill_SelfMadeDispatchBill detail on flow.billnumberid=detail.billnumberid and flow.billtype=detail.billtype and flow.RelativeProductRowID=detail.RelativeProductRowID
                                             WHERE flow.BillNumberId in (select a from dbo.f_split(@BillNumberIds,',')) AND flow.BillType=@BillType and  (flow.handoverqty+flow.materialscrapqty+flow.selfmadescrapqty) = 0",
-                                           new { BillNumberIds = string.Join(",", fromBillNumberIds), BillType = BillType.SelfMadeDispatchBill }, dbContext.Transaction);
+                                           new { BillNumberIds = string.Join(",", fromBillNumberIds), BillType = BillType.SELFMADE_DISPATCHBILL_VCHTYPE }, dbContext.Transaction);
                 // A dispatch row rejects the bill when any of its flow steps has handover plus
                 // both scrap quantities equal to zero, meaning a step was never handed over.
                 var unclopersurDispatchBillProduct1 = lastProcedure.Where(a => a.ProcedureType == 2).FirstOrDefault(a => unclopersurDispatchBillProducts1.Any(b => a.FromBillID == b.ID));

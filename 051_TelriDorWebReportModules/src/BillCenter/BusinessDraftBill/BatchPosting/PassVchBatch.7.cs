@@ -14,6 +14,7 @@ using TelriDor.Web.Models.Bill;
 using System;
 using System.Linq;
 using System.Data;
+using DbType = System.Data.DbType;
 using TelriDor.Web.Config;
 using JalviTec.ORM;
 
@@ -69,7 +70,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             if (vType == BillType.RetailBackBill) tableName = "dbo.Bill_RetailBackBill";
             else if (vType == BillType.RETAILSALE_VCHTYPE) tableName = "dbo.Bill_RetailBill";
             else if (vType == BillType.SALE_VCHTYPE) tableName = "dbo.Bill_SaleBill";
-            else if (vType == BillType.SaleBackBill) tableName = "dbo.Bill_SaleBackBill";
+            else if (vType == BillType.SALEBACK_VCHTYPE) tableName = "dbo.Bill_SaleBackBill";
             var sql = string.Format("SELECT  * FROM {0} WHERE BillnumberID=@billnumberid", tableName);
             var dbPar = new SqlDbParameters();
             dbPar.Add("@billnumberid", ID);
@@ -505,7 +506,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                             detail = "Bill_RetailBill";
                             billtypename = "零售单";
                             break;
-                        case BillType.SaleGoodsExBill:
+                        case BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                             detail = "Bill_SaleGoodsExchangeBill";
                             billtypename = "销售换货单";
                             break;
@@ -540,7 +541,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
         private bool CheckBackBillRedWord(IDbContext dbContext, BillType billtype, long billnumberid, string billcode, ref string msg)
         {
             msg = string.Empty;
-            if (billtype == BillType.SaleBackBill)
+            if (billtype == BillType.SALEBACK_VCHTYPE)
             {
                 // Fails when any source sale bill referenced by the return has a non-zero Redword.
                 var sql = "SELECT TOP 1 b.BillCode FROM Bill_SaleBackBill a,Bill_SaleIndex b WHERE a.OldBillnumberID=b.BillNumberID AND a.BillNumberid=@billnumberid AND b.Redword<>0";
@@ -553,7 +554,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return true;
                 }
             }
-            if (billtype == BillType.BuyBackBill)
+            if (billtype == BillType.BUYBACK_VCHTYPE)
             {
                 // The same rule for purchase returns against their source purchase bills.
                 var sql = "SELECT TOP 1 b.BillCode FROM Bill_BuyBackBill a,Bill_BuyIndex b WHERE a.OldBillnumberID=b.BillNumberID AND a.BillNumberid=@billnumberid AND b.Redword<>0";
@@ -579,7 +580,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
         {
             msg = string.Empty;
             //check：网格模式下的销售退货单
-            if (billtype == BillType.SaleBackBill && UserConfigSetting.Gridtype == 1)
+            if (billtype == BillType.SALEBACK_VCHTYPE && UserConfigSetting.Gridtype == 1)
             {
                 // Counts the distinct bill types among the source bills the return references,
                 // leaving out rows with no source (0). A count of 2 means sale and retail sources

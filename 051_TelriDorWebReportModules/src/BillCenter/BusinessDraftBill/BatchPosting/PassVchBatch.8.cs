@@ -332,7 +332,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             // Only these four bill types have linked orders; every other type passes at once.
             switch(billtype)
             {
-                case BillType.BuyStorage:
+                case BillType.BUY_VCHTYPE:
                     ordertype = "采购订单";
                     break;
                 case BillType.SALE_VCHTYPE:
@@ -391,7 +391,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             billTypes.Add(45);
             billTypes.Add(141);
             billTypes.Add((int)BillType.SALE_VCHTYPE);
-            billTypes.Add((int)BillType.BuyStorage);
+            billTypes.Add((int)BillType.BUY_VCHTYPE);
             billTypes.Add(36);
             billTypes.Add(158);
             billTypes.Add(84);
@@ -423,7 +423,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                         msg = string.Format("单据【{0}】：系统控制单据上的收付款不能大于本单金额，本单金额为正，收付款金额不能小于0，请确认后重试！", billcode);
                         return true;
                     }
-                    else if (billtype == (int)BillType.BuyStorage || billtype == (int)BillType.SALE_VCHTYPE)
+                    else if (billtype == (int)BillType.BUY_VCHTYPE || billtype == (int)BillType.SALE_VCHTYPE)
                     {
                         // 采购入库、销售单 不含运费
                         if (totalMoney - totalInMoney < 0)
@@ -445,7 +445,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                         msg = string.Format("单据【{0}】：系统控制单据上的收付款不能大于本单金额，本单金额为负，收付款金额不能大于0，请确认后重试！", billcode);
                         return true;
                     }
-                    else if (billtype == (int)BillType.BuyStorage || billtype == (int)BillType.SALE_VCHTYPE)
+                    else if (billtype == (int)BillType.BUY_VCHTYPE || billtype == (int)BillType.SALE_VCHTYPE)
                     {
                         // 采购入库、销售单 不含运费
                         if (totalMoney - totalInMoney > 0)

@@ -227,7 +227,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
 
             // The stopped-purchase check covers purchase orders out on every line. For
             // InitPurchaseOut it covers only rows with InOrOut = 0.
-            if (billtype == BillType.PuOrderOut)
+            if (billtype == BillType.BUY_VCHTYPE)
             {
                 sqlStr = "SELECT TOP 1 b.UserCode,b.FullName FROM " + dbname + " a," + dbtype + " b\r\n                    WHERE a.BillNumberID=" + billnumberid + " AND a." + dbtypeid + "=b." + dbtypeid + " AND (b.StopBuy=1)";
                 row = dbContext.SelectFirstRow(sqlStr);
@@ -237,7 +237,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     return true;
                 }
             }
-            else if (billtype == BillType.InitPurchaseOut)
+            else if (billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE)
             {
                 sqlStr = "SELECT TOP 1 b.UserCode,b.FullName FROM " + dbname + " a," + dbtype + " b\r\n                    WHERE a.BillNumberID=" + billnumberid + " AND a.InOrOut=0 AND a." + dbtypeid + "=b." + dbtypeid + " AND (b.StopBuy=1)";
                 row = dbContext.SelectFirstRow(sqlStr);
@@ -322,7 +322,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             }
             // Stock initialisation is tested after the lists, so it overrides any earlier match
             // and turns off every option check. The cost price check still runs.
-            if (billtype == BillType.StockInit)
+            if (billtype == BillType.GET_TO_INIT_VCHTYPE)
             {
                 detailtbName = GetDetailTableName(dbContext, billtype);
                 ifByproducts = new[] { false, false, false };
@@ -396,7 +396,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             }
 
             //单据框架调整单
-            if (billtype == BillType.PacketMove)//单据框架调整单
+            if (billtype == BillType.PACKET_VCHTYPE)//单据框架调整单
             {
                 if (CheckPacketBillDetail(dbContext, billtype, tablename, billNumberID, billcode, ref msg))
                 {
@@ -518,7 +518,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             string sql = "SELECT a.pid,p.FullName,a.GoodsNumber,p.CostingMethod " + goodsCostPrice + "  FROM " + tablename + " a  INNER JOIN Bas_ptype p ON a.pid=p.pid WHERE BillNumberId=" + billNumberID + " AND p.IfUseGoodsNum=1 AND p.CostingMethod IN (0,2,3) ";
             // For InitPurchaseOut the query also selects InOrOut, but rows from both directions
             // are still checked.
-            if (billtype == BillType.InitPurchaseOut)
+            if (billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE)
             {
                 sql = "SELECT a.pid,p.FullName,a.GoodsNumber,p.CostingMethod " + goodsCostPrice + " ,a.InOrOut  FROM " + tablename + " a  INNER JOIN Bas_ptype p ON a.pid=p.pid WHERE BillNumberId=" + billNumberID + " AND p.IfUseGoodsNum=1 AND p.CostingMethod IN (0,2,3) ";
             }

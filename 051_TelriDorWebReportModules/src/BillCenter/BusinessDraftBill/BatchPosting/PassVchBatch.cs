@@ -61,6 +61,11 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 return ThrowBillResultOutput(MsgType.Fail, result.Msg, 0);
             }
 
+            if (bills == null || bills.BillInfos == null || bills.BillInfos.Count == 0)
+            {
+                return ThrowBillResultOutput(MsgType.Fail, "请选择需要批量过账的单据!", 0);
+            }
+
             if (!SysDataSetting.IfValidateAccount)
             {
                 return ThrowBillResultOutput(MsgType.Fail, "您的账套没有被激活，不允许保存草稿及过账，请确认后重试！", 0);
