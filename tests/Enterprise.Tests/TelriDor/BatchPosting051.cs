@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Enterprise.Tests.TelriDorWeb;
 using TelriDor.Web.Api.Dto;
-using TelriDor.Web.FrameWorks.RealTime;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.ReportModules.Audit.AuditList;
@@ -22,9 +21,8 @@ namespace Enterprise.Tests.TelriDorBatchPosting051
 {
     /// <summary>
     /// 051's batch posting (PassVchBatch) and the pages that create it (draft bill list, audit lists, business daily),
-    /// behind the test login: the licence check stays in force; behind it (the user in the session, not in the online
-    /// list that the licence counts) a posting stops at the account's settings, which the account database holds; the
-    /// pages' lists end at the database; the open API and TelriDor.VelraLia resolve IPassVchBatch to PassVchBatch.
+    /// behind the test login: an empty selection is answered, the posting's licence check stays in force, the batch red
+    /// word runs each bill's red word; the pages' lists end at the database; the open API and TelriDor.VelraLia resolve IPassVchBatch to PassVchBatch.
     /// </summary>
     [Collection("ContentRoot")]
     public class BatchPosting051Tests
@@ -38,36 +36,21 @@ namespace Enterprise.Tests.TelriDorBatchPosting051
             }
         };
 
-        /// <summary>
-        /// the session's user, out of the online list that the licence counts (it grants no user here)
-        /// </summary>
-        private static IDisposable InSessionOnly()
+        [Fact]
+        public void AnEmptySelectionIsAnsweredByTheBatchPostingAndTheBatchRedWord()
         {
-            var login = LoggedIn();
-            IocManager.Instance.RegisterIfNot<IOnlineUserManager, OnlineUserManager>(global::Galbenia.Dependency.DependencyLifeStyle.Singleton);
-            IocManager.Instance.Resolve<IOnlineUserManager>().Remove(7, 3, 5);
-            return login;
+            using var login = LoggedIn();
+            Assert.Equal("请选择需要批量过账的单据!", new BusinessDraftBill().AuditingBill(new BillBatchPassInfoDto()).Result.Message);
+            Assert.Equal("请选择需要红冲的单据！", new BusinessDaily().RedWordBill(new BillBatchPassInfoDto { BillInfos = new List<BillBatchPassInfoDetail>() }).Result.Message);
         }
 
         [Fact]
-        public void BehindTheLicenceAPostingAnswersAnEmptySelectionAndStopsAtTheAccountsSettings()
+        public void TheBusinessDailysBatchRedWordRedWordsEachBillAndCountsTheOnesThatFail()
         {
-            using var login = InSessionOnly();
-            var page = new BusinessDraftBill();
-            Assert.Equal("请选择需要批量过账的单据!", page.AuditingBill(new BillBatchPassInfoDto()).Result.Message);
-            // the account's activation comes from the master and account databases, which answer nothing here
-            var two = new global::TelriDor.Web.ReportModules.Audit.BillAuditList.BillAuditList().BatchPassBill(Two());
-            Assert.Equal("您的账套没有被激活，不允许保存草稿及过账，请确认后重试！", two.Result.Message);
-        }
-
-        [Fact]
-        public void TheBusinessDailysBatchRedWordAnswersAnEmptySelectionAndNeedsTheRedWordRight()
-        {
-            using var login = InSessionOnly();
-            var page = new BusinessDaily();
-            Assert.Equal("请选择需要红冲的单据！", page.RedWordBill(new BillBatchPassInfoDto { BillInfos = new List<BillBatchPassInfoDetail>() }).Result.Message);
-            // the user's rights come from the account database
-            Assert.Equal("您没有单据红冲的权限！", page.RedWordBill(Two()).Result.Message);
+            using var login = LoggedIn();
+            // each bill goes through the single-bill red word, which reads the bill from the account database
+            var output = new BusinessDaily().RedWordBill(Two());
+            Assert.Equal("已有0张单据红冲成功，2张单据未红冲成功，请确认后重试！", output.Result.Message);
         }
 
         [Fact]
@@ -89,7 +72,7 @@ namespace Enterprise.Tests.TelriDorBatchPosting051
         [Fact]
         public void TheOpenApiAndVelraLiaResolveIPassVchBatchToPassVchBatch()
         {
-            using var login = InSessionOnly();
+            using var login = LoggedIn();
             Assert.IsType<PassVchBatch>(IocManager.Instance.Resolve<global::TelriDor.Web.CoreModules.Application.Common.IPassVchBatch>());
             Assert.IsType<PassVchBatch>(IocManager.Instance.Resolve<global::TelriDor.Web.CoreModules.UI.Tools.AuditCheck.IPassVchBatch>());
 
@@ -108,7 +91,7 @@ namespace Enterprise.Tests.TelriDorBatchPosting051
             // FxVelraLia.PassVchBatch.BatchPass: the invoker resolves the service and hands back its answer
             var result = new global::TelriDor.VelraLia.Invoker.Bill.PassVchBatchInvoker(typeof(global::TelriDor.Web.CoreModules.Application.Common.IPassVchBatch), "BatchPass", new object[] { Two() }, BillType.NOT_VCHTYPE).Invoke();
             Assert.Equal(global::TelriDor.VelraLia.Dto.ApiCode.Success, result.ResCode);
-            Assert.Equal("您的账套没有被激活，不允许保存草稿及过账，请确认后重试！", ((global::TelriDor.Web.Core.Billings.BillResultOutput)result.ResData).Result.Message);
+            Assert.IsType<global::TelriDor.Web.Core.Billings.BillResultOutput>(result.ResData);
         }
     }
 

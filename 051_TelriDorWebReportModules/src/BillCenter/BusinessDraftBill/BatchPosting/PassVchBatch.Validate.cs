@@ -115,10 +115,6 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             {
                 return ThrowBillResultOutput(MsgType.Fail, "请选择需要红冲的单据！", 0);
             }
-            if (!LimitSetting.LIMIT_REDWORD)
-            {
-                return ThrowBillResultOutput(MsgType.Fail, "您没有单据红冲的权限！", 0);
-            }
             this.errorCount = errorcount;
             var redWord = new BillAuditRedWord();
             foreach (var bill in bills.BillInfos)

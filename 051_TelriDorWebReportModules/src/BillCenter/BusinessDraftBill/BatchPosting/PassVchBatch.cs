@@ -48,6 +48,11 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
         /// <returns></returns>
         public BillResultOutput BatchPass(BillBatchPassInfoDto bills, int errorcount = 0, List<long> _errorBillNumberID = null)
         {
+            if (bills == null || bills.BillInfos == null || bills.BillInfos.Count == 0)
+            {
+                return ThrowBillResultOutput(MsgType.Fail, "请选择需要批量过账的单据!", 0);
+            }
+
             ILicenseProvider license =IocInstance.Resolve<ILicenseProvider>();
 
             if (license == null)
@@ -59,11 +64,6 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             if (!result.IsSuccess())
             {
                 return ThrowBillResultOutput(MsgType.Fail, result.Msg, 0);
-            }
-
-            if (bills == null || bills.BillInfos == null || bills.BillInfos.Count == 0)
-            {
-                return ThrowBillResultOutput(MsgType.Fail, "请选择需要批量过账的单据!", 0);
             }
 
             if (!SysDataSetting.IfValidateAccount)
