@@ -130,9 +130,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 ImportPageParams info = mapper.Map<ImportPageParams>(fileInfo);
 
                 //这里计算导入状态
+                ExcelDataCache.Add(fileInfo.CacheId, excelData);
                 ImportDataResult(info, excelData);
 
-                ExcelDataCache.Add(fileInfo.CacheId, excelData);
                 int count = excelData.Rows.Count;
                 if (count > 1000)
                 {
@@ -320,7 +320,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 }
             }
 
-            bill = Manger.Resolve<IBill>(info.InstanceName, new { info });
+            bill = Manger.Resolve<IBill>(info.InstanceName, new { param = info });
             bill.PreCheckAndDataTableToBillList(excelData, importConfig.xmlConfig.TableColumn);
             DealMessage(info);
         }
@@ -339,7 +339,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 {
                     return null;
                 }
-                bill = Manger.Resolve<IBill>(info.InstanceName, new { info });
+                bill = Manger.Resolve<IBill>(info.InstanceName, new { param = info });
                 bill.ImportBill();
                 DealMessage(info, "导入");
                 return bill.GetBillList();

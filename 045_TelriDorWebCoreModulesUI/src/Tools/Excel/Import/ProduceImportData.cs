@@ -10,6 +10,7 @@ using TelriDor.Web.CommonModules.Import.Common;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Import.Model;
+using TelriDor.Web.Core.Import.Model.SelfMade;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
@@ -75,13 +76,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 }
                 if (!UserConfigSetting.AllowSelfMadeQC && ExceType == 701001)
                 {
-                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(ProduceBOMChildItemModel.PQTypeInfo));
-                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(ProduceBOMChildItemModel.PQRatio));
+                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(SelfMadeTaskProductDetailModel.PQTypeInfo));
+                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(SelfMadeTaskProductDetailModel.PQRatio));
                 }
                 if (!UserConfigSetting.AllowSubcontractQC && ExceType == 801001)
                 {
-                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(AssitantBomChildItemModel.PQTypeInfo));
-                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(AssitantBomChildItemModel.PQRatio));
+                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(SubcontractTaskProductDetailModel.PQTypeInfo));
+                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(SubcontractTaskProductDetailModel.PQRatio));
                 }
                 this.Context["title"] = importConfig.xmlConfig.TableName;
             }
@@ -185,7 +186,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 }
                 if (UserConfigSetting.allowprocessfunction)
                 {
-                    if ((ExcelType)fileInfo.ExcelType == ExcelType.生产制造单 && !fileInfo.IsProcedureBomImport)
+                    if ((ExcelType)fileInfo.ExcelType == ExcelType.SELFMADE_TASKBILL_VCHTYPE_DETAIL && !fileInfo.IsProcedureBomImport)
                     {
                         Helpertableclass7.DynalDetailAddColumn(importConfig.xmlConfig.TableColumn2, fileInfo.ExcelType,3);
                     }
@@ -196,15 +197,15 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                     Helpertableclass7.RemoveDetailField(importConfig.xmlConfig.TableColumn1, 2);
 
                 }
-                if (!UserConfigSetting.AllowSelfMadeQC && fileInfo.ExcelType == (int)ExcelType.生产制造单)
+                if (!UserConfigSetting.AllowSelfMadeQC && fileInfo.ExcelType == (int)ExcelType.SELFMADE_TASKBILL_VCHTYPE_DETAIL)
                 {
-                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(ProduceBOMChildItemModel.PQTypeInfo));
-                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(ProduceBOMChildItemModel.PQRatio));
+                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(SelfMadeTaskProductDetailModel.PQTypeInfo));
+                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(SelfMadeTaskProductDetailModel.PQRatio));
                 }
-                if (!UserConfigSetting.AllowSubcontractQC && fileInfo.ExcelType == (int)ExcelType.委外单)
+                if (!UserConfigSetting.AllowSubcontractQC && fileInfo.ExcelType == (int)ExcelType.SUBCONTRACT_TASKBILL_VCHTYPE_DETAIL)
                 {
-                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(AssitantBomChildItemModel.PQTypeInfo));
-                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(AssitantBomChildItemModel.PQRatio));
+                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(SubcontractTaskProductDetailModel.PQTypeInfo));
+                    importConfig.xmlConfig.TableColumn.RemoveAll(item => item.DataField == nameof(SubcontractTaskProductDetailModel.PQRatio));
                 }
                 var serve = new SelfImportService(importConfig.xmlConfig, fileInfo.ExcelType, !fileInfo.IsMaterialBomImport, !fileInfo.IsProcedureBomImport);
 
@@ -213,9 +214,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 
                 mapper = Manger.Resolve<ICreateMapper>();
                 var config_info = mapper.Map<ProduceImportPageParams>(fileInfo);
+                ExcelDataCache.Add(fileInfo.CacheId, excelData);
                 ImportDataResult(config_info, excelData, !fileInfo.IsMaterialBomImport, !fileInfo.IsProcedureBomImport);
 
-                ExcelDataCache.Add(fileInfo.CacheId, excelData);
 
                 var count = excelData.Rows.Count;
                 if (count > 1000)
@@ -427,7 +428,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 
                 }
             }
-            bill = Manger.Resolve<IBill>(info.InstanceName, new { parameter = info });
+            bill = Manger.Resolve<IBill>(info.InstanceName, new { param = info });
             bill.PreCheckAndDataTableToBillList(excelData, importConfig.xmlConfig, IsMaterial, IsProcedure);
             DealMessage(info, "验证");
         }
@@ -449,7 +450,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 {
                     return null;
                 }
-                bill = Manger.Resolve<IBill>(info.InstanceName, new { parameter = info });
+                bill = Manger.Resolve<IBill>(info.InstanceName, new { param = info });
                 bill.ImportBill();
                 //记录处理结果
                 DealMessage(info, "导入");

@@ -22,6 +22,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
     using Galbenia;
     using Galbenia.AutoMappers;
     using TelriDor.Web.BillPublicService.Common;
+    using TelriDor.DbConnection;
+    using DigitType = TelriDor.DigitType;
 
     [IocServiceNamed("AdjustPriceBillDetailImport")]
     public class AdjustPriceBillDetailImport : Bill, IBill, ITransientDependency
@@ -69,7 +71,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 // and stay out of the import.
                 if (string.IsNullOrEmpty(dr["ErrMsg"].ToString()))
                 {
-                    AdjustPriceDetailModel model = EntityHelper.DataAssembly.DataRowConvertEntity<AdjustPriceDetailModel>(dr);
+                    AdjustPriceDetailModel model = CommonModules.EntityHelper.DataAssembly.DataRowConvertEntity<AdjustPriceDetailModel>(dr);
                     _importBillList.Add(model);
                 }
                 else
@@ -107,7 +109,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 for (int i = 0; i < _importBillList.Count; i++)
                 {
                     AdjustPriceDetailModel detail = _importBillList[i];
-                    detail.BillType = BillType.FeedForm;
+                    detail.BillType = BillType.CHANGE_PRICE_VCHTYPE;
                     string ct = "194";
                     var detail1 = CustomDataDeal(detail, configInfo, ct, "");
                     if (!string.IsNullOrEmpty(detail1.ErrMsg))
@@ -270,7 +272,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             string inPrice = string.Empty;
             int ruleType = configInfo.RulePrice;
             var Exvlaue = "";
-            DigitType digitType = DigitType.CargoPrice;
+            DigitType digitType = DigitType.Price;
             var costingmethod = detail.GetStringValue("costingmethod");
             // For costing methods 0 and 2, the adjustment type overrides the configured price
             // rule. Adjust type 0, or method 2 with adjust type 1, is forced to rule 3 (change
@@ -282,7 +284,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     configInfo.AdJustType == 1))
                 {
                     ruleType = 3;
-                    digitType = DigitType.SaleMoney;
+                    digitType = DigitType.Total;
                     Exvlaue = "调整金额";
                     inPrice = detail.GetStringValue("changetotal");
                 }
@@ -303,19 +305,19 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 }
                 else if (ruleType == 1)
                 {
-                    digitType = DigitType.Ratio;
+                    digitType = DigitType.Percentage;
                     Exvlaue = "调价比率";
                     inPrice = detail.GetStringValue("adrate");
                 }
                 else if (ruleType == 2)
                 {
-                    digitType = DigitType.SaleMoney;
+                    digitType = DigitType.Total;
                     Exvlaue = "调后金额";
                     inPrice = detail.GetStringValue("aftertotal");
                 }
                 else
                 {
-                    digitType = DigitType.SaleMoney;
+                    digitType = DigitType.Total;
                     Exvlaue = "调整金额";
                     inPrice = detail.GetStringValue("changetotal");
                 }

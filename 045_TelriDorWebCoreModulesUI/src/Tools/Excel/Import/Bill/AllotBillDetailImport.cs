@@ -95,7 +95,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 // means the row can be converted to a model.
                 if (string.IsNullOrEmpty(detailRow["ErrMsg"].ToString()))
                 {
-                    var detail = EntityHelper.DataAssembly.DataRowConvertEntity<AllotBillDetailModel>(detailRow);
+                    var detail = CommonModules.EntityHelper.DataAssembly.DataRowConvertEntity<AllotBillDetailModel>(detailRow);
                     this._importBillList.Add(detail);
                 }
                 else
@@ -143,11 +143,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     var detail = _importBillList[i];
                     // The default is a transfer order; other stock-in overrides both the bill type
                     // and the base-info key, and the two must stay in step.
-                    detail.BillType = BillType.DbOrder;
+                    detail.BillType = BillType.ALLOT_VCHTYPE;
                     string BaseInfoKey = "144"; //调拨
-                    if (configInfo.billtype == BillTypeEnum.OtherStockInOrder)
+                    if (configInfo.billtype == ExcelType.OTHERINBILLL_VCHTYPE)
                     {
-                        detail.BillType = BillType.InstockOtherOrder;
+                        detail.BillType = BillType.OTHERINBILLL_VCHTYPE;
                         BaseInfoKey = "145"; //其它入库
                     }
                     //数据默认值处理
@@ -209,7 +209,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     // drops trailing zeros, so 12.50 shows as 12.5.
                     detail.ConverSionreLationShip = $"1{detail.MUnit}={Convert.ToDecimal(detail.MUnitRate).ToString("0.########")}{detail.Unit}";
                     detail.CostTotal = Convert.ToDecimal(detail.CostPrice * detail.Qty);
-                    if (configInfo.billtype == BillTypeEnum.PurChaseOrder)
+                    if (configInfo.billtype == ExcelType.BUYORDER_VCHTYPE_DETAIL)
                     {
                         // Only for purchase orders does the line total equal the cost total; other
                         // bill types keep the total from the calculation step.

@@ -104,7 +104,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             for (var i = 0; i < _importBillList.Count; i++)
             {
                 var detail = _importBillList[i];
-                detail.BillType = BillType.BuyReturn;
+                detail.BillType = BillType.BUYBACK_VCHTYPE;
                 // Rows that fail any check get ReturnID -2 and are skipped, so details holds only
                 // lines that passed every check.
                 var option = "135";

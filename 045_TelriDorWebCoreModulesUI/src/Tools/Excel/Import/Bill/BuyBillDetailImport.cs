@@ -149,12 +149,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     BuyBillDetailModel modelTemp = _importBillList[i];
                     // Purchase order is the default; it is only replaced when the configured bill
                     // type is purchase-in-stock.
-                    modelTemp.BillType = BillType.BuyOrder;
+                    modelTemp.BillType = BillType.BUY_VCHTYPE;
                     string BillTypeStr = "134";
 
-                    if (configInfo.billtype == BillType.BuyInStock)
+                    if (configInfo.billtype == ExcelType.BUYORDER_VCHTYPE_DETAIL)
                     {
-                        modelTemp.BillType = BillType.BuyInStock;
+                        modelTemp.BillType = BillType.BUYORDER_VCHTYPE;
                         BillTypeStr = "133";
                         // Reach date is only checked for purchase-in-stock and is optional; an
                         // empty value skips both validation and normalising.
@@ -181,7 +181,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     }
 
                     //自定义表头处理
-                    IExcelUserDefineDetailsAgreeOn newModel = base.CustomDataDeal<IExcelUserDefineDetailsAgreeOn>(modelTemp, configInfo, BillTypeStr);
+                    IExcelUserDefineDetailsAgreeOn newModel = base.CustomDataDeal(modelTemp, configInfo, BillTypeStr);
                     if (!string.IsNullOrEmpty(newModel.ErrMsg))
                     {
                         ResultData result2 = new ResultData
@@ -325,7 +325,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             }
 
             //检查关联出库数量
-            if (billtype == BillType.BuyInStock)
+            if (billtype == BillType.BUYORDER_VCHTYPE)
             {
                 var procProcess = new ProcProcess(_dbContext, configInfo);
                 returnMessage = procProcess.CheckPQtypeOrPQRatio(detail);

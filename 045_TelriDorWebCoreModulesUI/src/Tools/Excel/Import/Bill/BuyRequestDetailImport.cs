@@ -75,7 +75,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 // fail later in ImportBill.
                 if (String.IsNullOrEmpty(dataRow["ErrMsg"].ToString()))
                 {
-                    var entitys = EntityHelper.DataAssembly.DataRowConvertEntity<BuyRequestDetailModel>(dataRow);
+                    var entitys = CommonModules.EntityHelper.DataAssembly.DataRowConvertEntity<BuyRequestDetailModel>(dataRow);
                     _importBillList.Add(entitys);
                 }
                 //如果有错误记录，判断返回
@@ -120,7 +120,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 {
                     #region 单据合法性验证
                     var excelData = _importBillList[i];
-                    excelData.BillType = BillType.SalesOrder;
+                    excelData.BillType = BillType.BUYREQUESTBILL_VCHTYPE;
                     //自定义字段的处理
                     string tableName = "131";
                     var customEntity = CustomDataDeal(excelData, configInfo, tableName, "");
@@ -258,7 +258,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             //处理业务往来单位
             if (!string.IsNullOrEmpty(detail.GetStringValue("DealBInfo")))
             {
-                error = new BtypeDetailProcess(_dbContext, configInfo).Process<U>(detail, BtypeDetailProcess.bType.DealB, 0);
+                error = new BtypeDetailProcess(_dbContext, configInfo).Process<U>(detail, BtypeDetailProcess.bType.All, 0);
                 if (!String.IsNullOrEmpty(error))
                     return error;
             }

@@ -149,19 +149,19 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     string BillTypeStr = "0";
                     // Every configured type other than other-in-stock is handled as
                     // other-out-stock, including unexpected values.
-                    if (configInfo.billtype == BillType.OtherInStock)
+                    if (configInfo.billtype == ExcelType.OTHERINBILLL_VCHTYPE)
                     {
-                        modelTemp.BillType = BillType.OtherInStock;
+                        modelTemp.BillType = BillType.OTHERINBILLL_VCHTYPE;
                         BillTypeStr = "148";
                     }
                     else
                     {
-                        modelTemp.BillType = BillType.OtherOutStock;
+                        modelTemp.BillType = BillType.OTHEROUTBILL_VCHTYPE;
                         BillTypeStr = "149";
                     }
 
                     //自定义表头处理
-                    IExcelUserDefineDetailsAgreeOn newModel = base.CustomDataDeal<IExcelUserDefineDetailsAgreeOn>(modelTemp, configInfo, BillTypeStr);
+                    IExcelUserDefineDetailsAgreeOn newModel = base.CustomDataDeal(modelTemp, configInfo, BillTypeStr);
                     if (!string.IsNullOrEmpty(newModel.ErrMsg))
                     {
                         ResultData result2 = new ResultData
@@ -219,7 +219,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 
                     //如果是其他出库单且没有填写单价，则默认为0
                     //需同时处理赠品的总金额计算的情况，默认为0*数量
-                    if (modelTemp.BillType == BillType.OtherOutStock)
+                    if (modelTemp.BillType == BillType.OTHEROUTBILL_VCHTYPE)
                     {
                         // A blank price on an out-stock row becomes 0, so Total comes out 0 × Qty
                         // = 0 and is never null. This also covers gift rows.
@@ -329,7 +329,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             {
                 // For out-stock, PriceInfo is seeded from Price (0 when blank) before calculating,
                 // so the calculation never sees a null price.
-                if (configInfo.billtype == BillType.OtherOutStock)
+                if (configInfo.billtype == ExcelType.OTHEROUTBILL_VCHTYPE)
                 {
                     decimal price = detail.GetDecimalValue("Price") ?? 0;//如果没有赋值的话，默认为0
                     detail.SetPropertyValue("PriceInfo", price);

@@ -180,7 +180,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     // Out rows use the "156" value for CustomDataDeal. Each row is checked in this
                     // order: custom fields, then the body checks, then serial duplicates. The
                     // first failure records ReturnID -2 and skips the row.
-                    temDetail.BillType = BillType.PacketOut;
+                    temDetail.BillType = BillType.PACKET_VCHTYPE;
 
                     var btypeknowledgetype = "156";
                     IExcelUserDefineDetailsAgreeOn temWhere = CustomDataDeal(temDetail, configInfo, btypeknowledgetype);
@@ -253,7 +253,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     PacketInDetailModel temDetail = _importBillList.PacketInDetailList[i];
                     // In rows get the PacketOut bill type as well. Only the "226" value passed to
                     // CustomDataDeal and the cost-price check below set them apart.
-                    temDetail.BillType = BillType.PacketOut;
+                    temDetail.BillType = BillType.PACKET_VCHTYPE;
 
                     var btypeknowledgetype = "226";
                     IExcelUserDefineDetailsAgreeOn temWhere = CustomDataDeal(temDetail, configInfo, btypeknowledgetype);

@@ -149,16 +149,16 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 for (var i = 0; i < _importBillList.Count; i++)
                 {
                     PriceResponseDetailModel temDetail = _importBillList[i];
-                    temDetail.BillType = BillType.PriceResponse;
+                    temDetail.BillType = BillType.PRICERESPONSE_VCHTYPE;
 
 
                     // Defaults to the normal price response with "114". The red Excel type
                     // switches both the bill type and the value to "132".
                     var btypeknowledgetype = "114";
 
-                    if (configInfo.billtype == ExcelType.PriceResponseRedDetailExcel)
+                    if (configInfo.billtype == ExcelType.ASKPRICE_VCHTYPE_DETAIL)
                     {
-                        temDetail.BillType = BillType.PriceResponseRed;
+                        temDetail.BillType = BillType.PRICEQUERY_VCHTYPE;
                         btypeknowledgetype = "132";
                     }
                         

@@ -90,7 +90,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 if (string.IsNullOrEmpty(detailRow["ErrMsg"].ToString()))
                 {
                     var detail =
-                        EntityHelper.DataAssembly.DataRowConvertEntity<SaleBackDetailModel>(detailRow);
+                        CommonModules.EntityHelper.DataAssembly.DataRowConvertEntity<SaleBackDetailModel>(detailRow);
                     this._importBillList.Add(detail);
                 }
                 else

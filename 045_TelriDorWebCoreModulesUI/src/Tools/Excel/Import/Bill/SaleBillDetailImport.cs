@@ -129,13 +129,13 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     // This bill type is the default for every row. A sales order overrides it
                     // below, and the value is later passed to BodyProcess, where it decides
                     // whether multi-warehouse is on.
-                    model.BillType = BillType.SalePurchase;//销货采购专用
+                    model.BillType = BillType.SALE_VCHTYPE;//销货采购专用
                     // The module id is passed to CustomDataDeal, so it must change together with
                     // the bill type.
                     string loadMoudleId = "118";
-                    if (configInfo.billtype == (int)BillType.SALEORDER_VCHTYPE)//销售订单
+                    if (configInfo.billtype == ExcelType.SALEORDER_VCHTYPE_DETAIL)//销售订单
                     {
-                        model.BillType = BillType.DeliveryOrder;//销售订单体
+                        model.BillType = BillType.SALEORDER_VCHTYPE;//销售订单体
                         loadMoudleId = "117";
 
                         if (SysDataSetting.ProdcutClassify == "1" || SysDataSetting.ProdcutClassify == "999")

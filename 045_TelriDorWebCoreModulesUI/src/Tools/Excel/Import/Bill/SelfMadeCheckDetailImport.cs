@@ -107,14 +107,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     var detail = _importBillList[i];
                     string returnID = "0";
                     //单据头尾的自身属性
-                    if (configInfo.billtype == BillType.自制成品单)
+                    if (configInfo.billtype == ExcelType.SelfMadeCheck_VCHTYPE)
                     {
-                        detail.BillType = BillType.自制成品单;
+                        detail.BillType = BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE;
                         returnID = "442";
                     }
                     else
                     {
-                        detail.BillType = BillType.自制成品组装单;
+                        detail.BillType = BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE;
                         returnID = "448";
                     }
                     //数据处理

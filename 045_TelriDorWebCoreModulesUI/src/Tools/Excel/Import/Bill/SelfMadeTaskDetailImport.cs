@@ -126,7 +126,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     {
                         // Only the last added product is compared, so a product that comes back
                         // after a different one becomes a separate entry.
-                        if (!productDetail.ImportModelEqualModel(prolist[prolist.Count - 1]))
+                        if (!ExcelDataConvert.ImportModelEqualModel(productDetail, prolist[prolist.Count - 1]))
                         {
                             isAdd = true;
                             index++;
@@ -173,8 +173,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             }
 
             //临时缓存数据
-            import_manger.setCacheValue<Object>(configInfo.ModelKeyId, _importBillList);
-            import_manger.setCacheValue<Object>(configInfo.ResultKeyId, resultData);
+            import_manger.setCacheValue(configInfo.ModelKeyId, _importBillList);
+            import_manger.setCacheValue(configInfo.ResultKeyId, resultData);
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 {
                     var bill = _importBillList.SelfMadeTaskProductDetailList[i];
 
-                    bill.BillType = BillType.SelfMade;
+                    bill.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
 
                     // The custom check runs before BodyProcess. A product that fails here is never
                     // added to productSuccess, so its materials and procedures fail later as
@@ -312,9 +312,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                             continue;
                         }
 
-                        bill.BillType = BillType.SelfMade;
+                        bill.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
 
-                        var businessCheck = CustomDataDeal(bill, configInfo, "479",WorkOrder: "w");
+                        var businessCheck = CustomDataDeal(bill, configInfo, "479",Prefix: "w");
                         if (!string.IsNullOrEmpty(businessCheck.ErrMsg))
                         {
                             failKey.Add(bill.RelativeProductRowID);
@@ -436,9 +436,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                         }
 
 
-                        bill.BillType = BillType.SelfMade;
+                        bill.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
 
-                        var businessCheck = CustomDataDeal(bill, configInfo, "4791",WorkOrder: "g");
+                        var businessCheck = CustomDataDeal(bill, configInfo, "4791",Prefix: "g");
                         if (!string.IsNullOrEmpty(businessCheck.ErrMsg))
                         {
                             failKey.Add(bill.RelativeProductRowID);
@@ -878,14 +878,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 
             //单位工时工资，基本单位工资
             var Salaryhor = detail.GetStringValue("Salaryhor");
-            errmsg = CheckData(Salaryhor, DigitType.FinishedPrice, "单位工时工资");
+            errmsg = CheckData(Salaryhor, DigitType.Price, "单位工时工资");
             if (!string.IsNullOrEmpty(errmsg))
             {
                 return errmsg;
             }
             //单位工时工资，基本单位工资
             var Salary = detail.GetStringValue("Salary");
-            errmsg = CheckData(Salary, DigitType.FinishedPrice, "基本单位工资");
+            errmsg = CheckData(Salary, DigitType.Price, "基本单位工资");
             if (!string.IsNullOrEmpty(errmsg))
             {
                 return errmsg;
@@ -993,7 +993,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 
             var materials = new List<SelfMadeTaskMaterialDetailModel>();
 
-            foreach (var item in billUISearchUtils.GetPTypeMaterials(BillType.SelfMade, configInfo.ifGetLastMatr, query))
+            foreach (var item in billUISearchUtils.GetPTypeMaterials(BillType.SELFMADE_TASKBILL_VCHTYPE, configInfo.ifGetLastMatr, query))
             {
                 var detail = new SelfMadeTaskMaterialDetailModel();
                 this.mapper.Map<OutSearchPtypeMaterialDto, SelfMadeTaskMaterialDetailModel>(item, detail, new MapperconfigExpression(ex =>
@@ -1052,7 +1052,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 
             var procedures = new List<SelfMadeTaskProcedureDetailModel>();
 
-            foreach (OutSearchPtypeProcedureDto item in billUISearchUtils.GetPTypeProcedures(BillType.SelfMade, query))
+            foreach (OutSearchPtypeProcedureDto item in billUISearchUtils.GetPTypeProcedures(BillType.SELFMADE_TASKBILL_VCHTYPE, query))
             {
                 var detail = new SelfMadeTaskProcedureDetailModel();
                 mapper.Map<OutSearchPtypeProcedureDto, SelfMadeTaskProcedureDetailModel>(item, detail, new MapperconfigExpression(ex =>

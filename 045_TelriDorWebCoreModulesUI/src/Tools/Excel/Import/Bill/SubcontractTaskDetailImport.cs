@@ -44,7 +44,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
         public ConfigInfo configInfo { get; set; } = new ConfigInfo();
         public SubcontractTaskDetailImport(Web.CoreModules.UI.Tools.Excel.Import.ProduceImportPageParams param)
         {
-            this.mapper = Galbenia.Dependency.DependencyFacade.Manger.Resolve<ICreateMapper>();
+            this.mapper = Manger.Resolve<ICreateMapper>();
             configInfo = mapper.Map<ConfigInfo>(param);
 
             configInfo.SetBillType((ExcelType)param.ExcelType);
@@ -82,7 +82,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     // added. Consecutive identical rows therefore collapse into one product, with
                     // their materials attached to it. The first product gets ID 0, and each change
                     // adds 1.
-                    if (producetModels.Count > 0 && !productModel.ImportModelEqualModel(producetModels[producetModels.Count - 1]))
+                    if (producetModels.Count > 0 && !ExcelDataConvert.ImportModelEqualModel(productModel, producetModels[producetModels.Count - 1]))
                     {
                         index = true;
                         ProductRowID++;
@@ -136,7 +136,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 
                     var bill = _importBillList.SubcontractTaskProductDetailList[i];
                     //商品信息验证
-                    bill.BillType = BillType.SubcontractMS_Rework;
+                    bill.BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
                     string moduleId = "472";
                     var result = CustomDataDeal(bill, configInfo, moduleId, string.Empty);
                     //检验失败
@@ -188,7 +188,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                             continue;
                         }
                         //物料信息验证
-                        bill.BillType = BillType.SubcontractMS_Rework;
+                        bill.BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
                         string moduleId = "484";
                         var result = CustomDataDeal(bill, configInfo, moduleId, "w");
                         //检验失败
@@ -318,7 +318,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             {
                 detail.SetPropertyValue("DealBInfo", BTypeInfo);
                 errMsg = new BtypeDetailProcess(_dbContext, configInfo)
-                    .Process<U>(detail, BtypeDetailProcess.bType.SALER, (int)0);//客户/供应商
+                    .Process<U>(detail, BtypeDetailProcess.bType.All, (int)0);//客户/供应商
                 if (!string.IsNullOrEmpty(errMsg)) return errMsg;
 
                 // The customer is resolved through the shared DealBInfo/dealbid fields. It is
@@ -336,7 +336,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 this.configInfo.DesignaTion = "委外加工单位";
                 detail.SetPropertyValue("DealBInfo", DealTypeInfo);
                 errMsg = new BtypeDetailProcess(_dbContext, configInfo)
-                    .Process<U>(detail, BtypeDetailProcess.bType.SUPPLIER, (int)0);//客户/供应商
+                    .Process<U>(detail, BtypeDetailProcess.bType.Supply, (int)0);//客户/供应商
                 if (!string.IsNullOrEmpty(errMsg)) return errMsg;
             }
             else { detail.SetPropertyValue("dealbid", 0); detail.SetPropertyValue("DealBname", ""); }
@@ -466,7 +466,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             dtos.Add(new InSearchPtypeMaterialDto { PID = PID, RelativeProductRowID = RelativeProductRowID });
 
             var materials = new List<SubcontractTaskMaterialDetailModel>();
-            foreach (var map in billUISearchUtils.GetPTypeMaterials(BillType.SubcontractMS_Rework, configInfo.ifGetLastMatr, dtos))
+            foreach (var map in billUISearchUtils.GetPTypeMaterials(BillType.SUBCONTRACT_TASKBILL_VCHTYPE, configInfo.ifGetLastMatr, dtos))
             {
                 var model = new SubcontractTaskMaterialDetailModel();
                 mapper.Map<OutSearchPtypeMaterialDto, SubcontractTaskMaterialDetailModel>(map, model, (ex) =>

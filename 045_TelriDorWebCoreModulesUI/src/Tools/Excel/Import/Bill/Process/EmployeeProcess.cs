@@ -63,6 +63,23 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         }
 
         /// <summary>
+        /// The row's discount against the operator's lowest discount for the bill's side (a sale
+        /// bill's against the sale minimum, a purchase bill's against the buyer's), as the bills'
+        /// saves check it; an empty string when the row passes or carries no discount.
+        /// </summary>
+        public string CheckBuyOrSaleMinDiscount<T>(T detail)
+        {
+            var discount = detail.GetDecimalValue("Discount");
+            if (discount == null || (_configInfo.DiscountName != "SaleDiscount" && _configInfo.DiscountName != "BuyDiscount"))
+            {
+                return string.Empty;
+            }
+            var side = _configInfo.DiscountName == "SaleDiscount" ? (int)BasicInfo.ORMConst.PROPERTY_BASIC.TypeInfo.TransSale : 0;
+            var minDiscount = BasicInfo.CheckHelper.CheckMinDisCount(side, _dbContext);
+            return minDiscount > 0 && discount < minDiscount ? "该商品折扣小于折扣下限！" : string.Empty;
+        }
+
+        /// <summary>
         /// 设置默认的经手人
         /// </summary>
         /// <param name="detail"></param>

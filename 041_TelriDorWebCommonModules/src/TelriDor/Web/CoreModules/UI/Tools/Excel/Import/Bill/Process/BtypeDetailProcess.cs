@@ -44,7 +44,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         /// <param name="btype"></param>
         /// <param name="btypeOrDealBtype"></param>
         /// <returns></returns>
-        public string Process<T>(T detail, bType btype, int btypeOrDealBtype)
+        public string Process<T>(T detail, bType btype = bType.All, int btypeOrDealBtype = 0)
         {
             string tip = string.Empty;
             string cmdText = string.Empty;

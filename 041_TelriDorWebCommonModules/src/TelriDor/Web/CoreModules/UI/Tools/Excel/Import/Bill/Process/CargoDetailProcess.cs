@@ -27,7 +27,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         /// <param name="Kid"></param>
         /// <param name="detail"></param>
         /// <returns></returns>
-        public string Process<U>(int Kid, U detail, CargoType cargoType)
+        public string Process<U>(int Kid, U detail, CargoType cargoType = CargoType.None)
         {
             // With cargo-space management off, or with no CargoInfo on the row, the warehouse
             // default location is used instead of a lookup.

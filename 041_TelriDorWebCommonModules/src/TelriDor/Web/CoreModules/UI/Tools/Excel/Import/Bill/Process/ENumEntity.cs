@@ -39,7 +39,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         None = 0,
         In = 1,
         Out = 2,      
-
+        // numbers not shown by the project: a detail row's own warehouse, a row of a
+        // multi-warehouse bill, a sale's row
+        Detail = 3,
+        MulKType = 4,
+        Sale = 5,
     }
 
     /// <summary>

@@ -22,6 +22,68 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         public NewPtypeProcess(IDbContext dbContext, ConfigInfo configInfo)
             : base(dbContext, configInfo) { 
         }
+
+        /// <summary>
+        /// 验证商品信息: the row's product (PTypeInfo), a leaf among the products the operator may
+        /// see, refused where it is a service product on a bill that takes none or a combination
+        /// product; then its free item (ItemInfo), its unit (MUnitInfo, or the barcode's unit when
+        /// the import matches by barcode) and its quantity (MQty; a price response's or an ask
+        /// price's quantity range). null when the row passes.
+        /// </summary>
+        public Result PtypeInfo<T>(T detail)
+        {
+            string ptypeInfo = detail.GetStringValue<T>("PTypeInfo");
+            if (string.IsNullOrEmpty(ptypeInfo))
+            {
+                return new Result("商品信息不能为空!", -1);
+            }
+            var ptypes = SelectPtypes(ptypeInfo);
+            if (ptypes.Count > 1)
+            {
+                return new Result("按商品名称匹配，商品名称存在重复情况，无法导入，请选择按编号匹配再导入。", -1);
+            }
+            var ptype = ptypes.FirstOrDefault();
+            if (ptype == null)
+            {
+                return new Result(this._configInfo.tip + "商品不存在", -1);
+            }
+            if (ptype.GetValue<int>("sonnum", 0) > 0)
+            {
+                return new Result("不能导入父类商品！", -1);
+            }
+            string pid = ptype.GetValue("pid", string.Empty);
+            detail.SetPropertyValue("PID", pid);
+            detail.SetPropertyValue("CostingMethod", ptype.GetValue("costingmethod", 0));
+            detail.SetPropertyValue("MUID", ptype.GetValue("baseunitid", 0));
+            int itemTypeid = ptype.GetValue<int>("itemtypeid", 0);
+            bool isCombined = ptype.GetValue<int>("iscombined", 0) == 1;
+            detail.SetPropertyValue("IsCombined", isCombined);
+            string msg = ItemInfo(detail, UserConfigSetting.IsFreeItem && itemTypeid > 0, new StringBuilder(500), detail.GetStringValue<T>("ItemInfo"), isCombined, itemTypeid, this._configInfo.billtype);
+            if (msg != null)
+            {
+                return new Result(msg, -1);
+            }
+            // the stock bills that take no service product (as the opening imports' product step lists them)
+            int[] checkService = { 412, 413, 414, 418, 419, 420, 421, 422, 17, 21, 187, 188, 201, 202, 306, 9, 14, 87, 71, 88, 72, 16, 203, 22, 140, 400, 141, 145 };
+            if (ptype.GetValue<int>("isservice", 0) == 1 && (this._configInfo.ischeckservice || checkService.Any(IsBillType<T>)))
+            {
+                return new Result("导入不支持服务商品", -1);
+            }
+            if (ptype.GetValue<int>("iscombinationproduct", 0) == 1)
+            {
+                return new Result("导入不支持组合品商品", -1);
+            }
+            msg = this._configInfo.Bybtypeentrycode ? EntryCodePtypeUnitInfo(detail, ptypeInfo) : PtypeUnitInfo(detail);
+            if (msg != null)
+            {
+                return new Result(msg, -1);
+            }
+            int floatUid = ptype.GetValue<int>("floatuid", 0);
+            msg = this._configInfo.billtype == ExcelType.PRICERESPONSE_VCHTYPE_DETAIL || this._configInfo.billtype == ExcelType.ASKPRICE_VCHTYPE_DETAIL
+                ? MaxOrMinQtyCheck(detail, floatUid > 0, pid, floatUid)
+                : QtyCheck(detail, floatUid > 0, pid, floatUid);
+            return msg == null ? null : new Result(msg, -1);
+        }
         /// <summary>
         /// 验证数量
         /// </summary>

@@ -25,6 +25,65 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
         }
 
+        /// <summary>
+        /// 验证产成品/物料信息 (named by DesignaTion): the row's product (PTypeInfo), a leaf among the
+        /// products the operator may see, refused where it is a service product on an import that
+        /// takes none or a combination product; then its free item (ItemInfo), its unit (MUnitInfo,
+        /// or the barcode's unit when the import matches by barcode) and its quantity. A material
+        /// row names its finished product (PID, quantity, production type), which the task imports
+        /// compare with afterwards; the product row names none. null when the row passes.
+        /// </summary>
+        public Result PtypeInfo<T>(T detail, long productPid = 0, decimal? productQty = null, int selfMadeType = 0)
+        {
+            string ptypeInfo = detail.GetStringValue("PTypeInfo");
+            if (string.IsNullOrEmpty(ptypeInfo))
+            {
+                return new Result(_configInfo.DesignaTion + "信息不能为空!", -1);
+            }
+            var ptypes = SelectPtypes(ptypeInfo);
+            if (ptypes.Count > 1)
+            {
+                return new Result("按名称匹配导入情况下：" + _configInfo.DesignaTion + "信息存在重复名称，无法匹配一个具体的信息，请选择按编号匹配！", -1);
+            }
+            var ptype = ptypes.FirstOrDefault();
+            if (ptype == null)
+            {
+                return new Result(_configInfo.tip + _configInfo.DesignaTion + "信息不存在或者不在权限范围内！", -1);
+            }
+            if (ptype.GetValue<int>("sonnum", 0) > 0)
+            {
+                return new Result("不能导入父类" + _configInfo.DesignaTion + "！", -1);
+            }
+            string pid = ptype.GetValue("pid", string.Empty);
+            detail.SetPropertyValue("PID", pid);
+            detail.SetPropertyValue("CostingMethod", ptype.GetValue("costingmethod", 0));
+            detail.SetPropertyValue("MUID", ptype.GetValue("baseunitid", 0));
+            int itemTypeid = ptype.GetValue<int>("itemtypeid", 0);
+            bool isCombined = ptype.GetValue<int>("iscombined", 0) == 1;
+            detail.SetPropertyValue("IsCombined", isCombined);
+            string msg = ItemInfo(detail, UserConfigSetting.IsFreeItem && itemTypeid > 0, new StringBuilder(500), detail.GetStringValue("ItemInfo"), isCombined, itemTypeid, _configInfo.billtype);
+            if (msg != null)
+            {
+                return new Result(msg, -1);
+            }
+            if (ptype.GetValue<int>("isservice", 0) == 1 && _configInfo.ischeckservice)
+            {
+                return new Result(_configInfo.DesignaTion + "导入不支持服务商品", -1);
+            }
+            if (ptype.GetValue<int>("iscombinationproduct", 0) == 1)
+            {
+                return new Result(_configInfo.DesignaTion + "导入不支持组合品商品", -1);
+            }
+            msg = _configInfo.Bybtypeentrycode ? EntryCodePtypeUnitInfo(detail, ptypeInfo) : PtypeUnitInfo(detail);
+            if (msg != null)
+            {
+                return new Result(msg, -1);
+            }
+            int floatUid = ptype.GetValue<int>("floatuid", 0);
+            msg = QtyCheck(detail, floatUid > 0, pid, floatUid);
+            return msg == null ? null : new Result(msg, -1);
+        }
+
 
         #region 验证数量和单价方法
         /// <summary>
