@@ -76,33 +76,49 @@ namespace Enterprise.Tests.TelriDorExcelImport045a
 
         private static string[] Results(string cacheId) => ExcelDataCache.GetData(cacheId).Rows.Cast<DataRow>().Select(r => r["result"].ToString()).ToArray();
 
+        private static object SalePage(string cacheId) =>
+            new { ExcelType = 110001, CacheId = cacheId, ResultKeyId = "ResultKeyId_" + cacheId, ModelKeyId = "ModelKeyId_" + cacheId, InstanceName = "SaleBillDetailImport" };
+
         [Fact]
         public async Task ASaleBillsDetailRowsAreCheckedThenImportedUpToTheDatabase()
         {
             using var own = await LoggedIn();
             try
             {
-                var page = new { ExcelType = 110001, CacheId = "45a01", ResultKeyId = "ResultKeyId_45a01", ModelKeyId = "ModelKeyId_45a01", InstanceName = "SaleBillDetailImport" };
+                var page = SalePage("45a01");
+                // the check: the page reads the sheet by the sale detail template and hands it to the importer it resolves by name
+                string checkedSheet = await Upload(own, SaleDetail + "LoadExcel", page, Sheet(SaleCaptions, new[] { ("商品编号", "P001"), ("数量", "2"), ("单价", "9.5") }), "销售出库单明细.xlsx");
+                Assert.Contains("\"affectcount\":1", checkedSheet.ToLowerInvariant());
+                Assert.Equal(new[] { "导入成功！" }, Results("45a01"));
+
+                // the import: the row goes to its lookups, which read the account database
+                Assert.Equal("null", await Post(own, SaleDetail + "doImportData", JsonSerializer.Serialize(new { info = page })));
+                Assert.Contains("establishing a connection to SQL Server", Results("45a01")[0]);
+            }
+            finally
+            {
+                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+            }
+        }
+
+        [Fact]
+        public async Task TheCheckRefusesRowsWithoutAProductOrWithAQuantityThatIsNoNumberOrTooLong()
+        {
+            using var own = await LoggedIn();
+            try
+            {
                 var sheet = Sheet(SaleCaptions,
-                    new[] { ("商品编号", "P001"), ("数量", "2"), ("单价", "9.5") },
                     new[] { ("商品编号", ""), ("数量", "1") },
                     new[] { ("商品编号", "P003"), ("数量", "两箱") },
                     new[] { ("商品编号", "P004"), ("数量", "1234567890.12345678901") });
 
-                // the check: the page reads the sheet by the sale detail template and hands it to the importer it resolves by name
-                string checkedSheet = await Upload(own, SaleDetail + "LoadExcel", page, sheet, "销售出库单明细.xlsx");
-                Assert.Contains("\"affectcount\":4", checkedSheet.ToLowerInvariant());
+                await Upload(own, SaleDetail + "LoadExcel", SalePage("45a03"), sheet, "销售出库单明细.xlsx");
                 Assert.Equal(new[]
                 {
-                    "导入成功！",
                     "验证失败：商品编号不能为空，请确认后重试！",
                     "验证失败：数量的值【两箱】必须为数值类型，请确认后重试！",
                     "验证失败：您录入的数量的长度大于最大长度21 ,不支持导入，请确认后重试！",
-                }, Results(page.CacheId));
-
-                // the import: the row that passed goes to its lookups, which read the account database
-                Assert.Equal("null", await Post(own, SaleDetail + "doImportData", JsonSerializer.Serialize(new { info = page })));
-                Assert.Contains("establishing a connection to SQL Server", Results(page.CacheId)[0]);
+                }, Results("45a03"));
             }
             finally
             {

@@ -27,8 +27,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         /// 验证商品信息: the row's product (PTypeInfo), a leaf among the products the operator may
         /// see, refused where it is a service product on a bill that takes none or a combination
         /// product; then its free item (ItemInfo), its unit (MUnitInfo, or the barcode's unit when
-        /// the import matches by barcode) and its quantity (MQty; a price response's or an ask
-        /// price's quantity range). null when the row passes.
+        /// the import matches by barcode) and its quantity (MQty; a quantity range on the bills
+        /// whose calculation takes one). null when the row passes.
         /// </summary>
         public Result PtypeInfo<T>(T detail)
         {
@@ -51,13 +51,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             {
                 return new Result("不能导入父类商品！", -1);
             }
+            SetPtype(detail, ptype);
             string pid = ptype.GetValue("pid", string.Empty);
-            detail.SetPropertyValue("PID", pid);
-            detail.SetPropertyValue("CostingMethod", ptype.GetValue("costingmethod", 0));
-            detail.SetPropertyValue("MUID", ptype.GetValue("baseunitid", 0));
             int itemTypeid = ptype.GetValue<int>("itemtypeid", 0);
             bool isCombined = ptype.GetValue<int>("iscombined", 0) == 1;
-            detail.SetPropertyValue("IsCombined", isCombined);
             string msg = ItemInfo(detail, UserConfigSetting.IsFreeItem && itemTypeid > 0, new StringBuilder(500), detail.GetStringValue<T>("ItemInfo"), isCombined, itemTypeid, this._configInfo.billtype);
             if (msg != null)
             {
@@ -79,7 +76,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 return new Result(msg, -1);
             }
             int floatUid = ptype.GetValue<int>("floatuid", 0);
-            msg = this._configInfo.billtype == ExcelType.PRICERESPONSE_VCHTYPE_DETAIL || this._configInfo.billtype == ExcelType.ASKPRICE_VCHTYPE_DETAIL
+            msg = this._configInfo.billtype == ExcelType.PQC_TrialQARequestBill || this._configInfo.billtype == ExcelType.SA_PriceAgreementBill
                 ? MaxOrMinQtyCheck(detail, floatUid > 0, pid, floatUid)
                 : QtyCheck(detail, floatUid > 0, pid, floatUid);
             return msg == null ? null : new Result(msg, -1);

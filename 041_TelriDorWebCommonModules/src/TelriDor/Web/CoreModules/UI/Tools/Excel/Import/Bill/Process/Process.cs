@@ -38,5 +38,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             parameters.Add("@Value", value);
             return _dbContext.Select(sql, parameters);
         }
+
+        /// <summary>
+        /// Writes the product found onto the row: its PID, costing method, base unit and whether its
+        /// free items combine.
+        /// </summary>
+        protected void SetPtype<T>(T detail, Galbenia.Web.Script.IHashObject ptype)
+        {
+            detail.SetPropertyValue("PID", ptype.GetValue("pid", string.Empty));
+            detail.SetPropertyValue("CostingMethod", ptype.GetValue("costingmethod", 0));
+            detail.SetPropertyValue("MUID", ptype.GetValue("baseunitid", 0));
+            detail.SetPropertyValue("IsCombined", ptype.GetValue<int>("iscombined", 0) == 1);
+        }
     }
 }

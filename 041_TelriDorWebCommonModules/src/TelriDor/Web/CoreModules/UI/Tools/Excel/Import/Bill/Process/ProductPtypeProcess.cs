@@ -54,13 +54,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             {
                 return new Result("不能导入父类" + _configInfo.DesignaTion + "！", -1);
             }
+            SetPtype(detail, ptype);
             string pid = ptype.GetValue("pid", string.Empty);
-            detail.SetPropertyValue("PID", pid);
-            detail.SetPropertyValue("CostingMethod", ptype.GetValue("costingmethod", 0));
-            detail.SetPropertyValue("MUID", ptype.GetValue("baseunitid", 0));
             int itemTypeid = ptype.GetValue<int>("itemtypeid", 0);
             bool isCombined = ptype.GetValue<int>("iscombined", 0) == 1;
-            detail.SetPropertyValue("IsCombined", isCombined);
             string msg = ItemInfo(detail, UserConfigSetting.IsFreeItem && itemTypeid > 0, new StringBuilder(500), detail.GetStringValue("ItemInfo"), isCombined, itemTypeid, _configInfo.billtype);
             if (msg != null)
             {
