@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -10,7 +11,9 @@ using System.Threading.Tasks;
 using Enterprise.Tests.TelriDorWeb;
 using NPOI.XSSF.UserModel;
 using TelriDor.Web.Authorizations;
+using TelriDor.Web.FrameWorks.RealTime;
 using Xunit;
+using IocManager = Galbenia.Dependency.IocManager;
 using ExcelDataCache = TelriDor.Web.BasicConfigModules.Common.Excel.ExcelDataCache;
 
 namespace Enterprise.Tests.TelriDorExcelImport045a
@@ -66,12 +69,30 @@ namespace Enterprise.Tests.TelriDorExcelImport045a
         private static async Task<string> Post(HttpClient own, string path, string json) =>
             await (await own.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync();
 
-        private async Task<HttpClient> LoggedIn()
+        /// <summary>
+        /// a session of its own behind the test login; leaving it logs the user out of the online list, whose
+        /// count the licence checks of later tests read
+        /// </summary>
+        private sealed class Session : IDisposable
+        {
+            public readonly HttpClient Client;
+
+            public Session(HttpClient client) => Client = client;
+
+            public void Dispose()
+            {
+                Client.Dispose();
+                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+                IocManager.Instance.Resolve<IOnlineUserManager>().Remove(7, 3, 5); // the test login's company, account and user
+            }
+        }
+
+        private async Task<Session> LoggedIn()
         {
             global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
-            var own = new HttpClient { BaseAddress = client.BaseAddress }; // a session of its own
-            Assert.Equal("\"in\"", await Post(own, "/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", "{}"));
-            return own;
+            var session = new Session(new HttpClient { BaseAddress = client.BaseAddress });
+            Assert.Equal("\"in\"", await Post(session.Client, "/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", "{}"));
+            return session;
         }
 
         private static string[] Results(string cacheId) => ExcelDataCache.GetData(cacheId).Rows.Cast<DataRow>().Select(r => r["result"].ToString()).ToArray();
@@ -82,69 +103,51 @@ namespace Enterprise.Tests.TelriDorExcelImport045a
         [Fact]
         public async Task ASaleBillsDetailRowsAreCheckedThenImportedUpToTheDatabase()
         {
-            using var own = await LoggedIn();
-            try
-            {
-                var page = SalePage("45a01");
-                // the check: the page reads the sheet by the sale detail template and hands it to the importer it resolves by name
-                string checkedSheet = await Upload(own, SaleDetail + "LoadExcel", page, Sheet(SaleCaptions, new[] { ("商品编号", "P001"), ("数量", "2"), ("单价", "9.5") }), "销售出库单明细.xlsx");
-                Assert.Contains("\"affectcount\":1", checkedSheet.ToLowerInvariant());
-                Assert.Equal(new[] { "导入成功！" }, Results("45a01"));
+            using var session = await LoggedIn();
+            var own = session.Client;
+            var page = SalePage("45a01");
+            // the check: the page reads the sheet by the sale detail template and hands it to the importer it resolves by name
+            string checkedSheet = await Upload(own, SaleDetail + "LoadExcel", page, Sheet(SaleCaptions, new[] { ("商品编号", "P001"), ("数量", "2"), ("单价", "9.5") }), "销售出库单明细.xlsx");
+            Assert.Contains("\"affectcount\":1", checkedSheet.ToLowerInvariant());
+            Assert.Equal(new[] { "导入成功！" }, Results("45a01"));
 
-                // the import: the row goes to its lookups, which read the account database
-                Assert.Equal("null", await Post(own, SaleDetail + "doImportData", JsonSerializer.Serialize(new { info = page })));
-                Assert.Contains("establishing a connection to SQL Server", Results("45a01")[0]);
-            }
-            finally
-            {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
-            }
+            // the import: the row goes to its lookups, which read the account database
+            Assert.Equal("null", await Post(own, SaleDetail + "doImportData", JsonSerializer.Serialize(new { info = page })));
+            Assert.Contains("establishing a connection to SQL Server", Results("45a01")[0]);
         }
 
         [Fact]
         public async Task TheCheckRefusesRowsWithoutAProductOrWithAQuantityThatIsNoNumberOrTooLong()
         {
-            using var own = await LoggedIn();
-            try
-            {
-                var sheet = Sheet(SaleCaptions,
-                    new[] { ("商品编号", ""), ("数量", "1") },
-                    new[] { ("商品编号", "P003"), ("数量", "两箱") },
-                    new[] { ("商品编号", "P004"), ("数量", "1234567890.12345678901") });
+            using var session = await LoggedIn();
+            var own = session.Client;
+            var sheet = Sheet(SaleCaptions,
+                new[] { ("商品编号", ""), ("数量", "1") },
+                new[] { ("商品编号", "P003"), ("数量", "两箱") },
+                new[] { ("商品编号", "P004"), ("数量", "1234567890.12345678901") });
 
-                await Upload(own, SaleDetail + "LoadExcel", SalePage("45a03"), sheet, "销售出库单明细.xlsx");
-                Assert.Equal(new[]
-                {
-                    "验证失败：商品编号不能为空，请确认后重试！",
-                    "验证失败：数量的值【两箱】必须为数值类型，请确认后重试！",
-                    "验证失败：您录入的数量的长度大于最大长度21 ,不支持导入，请确认后重试！",
-                }, Results("45a03"));
-            }
-            finally
+            await Upload(own, SaleDetail + "LoadExcel", SalePage("45a03"), sheet, "销售出库单明细.xlsx");
+            Assert.Equal(new[]
             {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
-            }
+                "验证失败：商品编号不能为空，请确认后重试！",
+                "验证失败：数量的值【两箱】必须为数值类型，请确认后重试！",
+                "验证失败：您录入的数量的长度大于最大长度21 ,不支持导入，请确认后重试！",
+            }, Results("45a03"));
         }
 
         [Fact]
         public async Task TheProductionImportPagesTemplateReadsTheTasksUserColumnsFromTheDatabase()
         {
-            using var own = await LoggedIn();
-            try
-            {
-                const string produce = "/CoreUI/Tools/Excel/Import/ProduceImportData.gspx.ajax/";
-                // a production task's template takes the task's user columns from the account database
-                string template = await Post(own, produce + "GetExcelName", "{\"excelType\":701001,\"cacheId\":\"45a02\",\"IsMaterial\":true,\"IsProcedure\":false}");
-                Assert.Contains("establishing a connection to SQL Server", Regex.Unescape(template));
-                // an upload that is no workbook is refused before the sheet is read
-                Assert.Contains("请选择Excel文件！", Regex.Unescape(await Upload(own, produce + "LoadExcel",
-                    new { ExcelType = 701001, CacheId = "45a02", ResultKeyId = "ResultKeyId_45a02", ModelKeyId = "ModelKeyId_45a02", InstanceName = "SelfMadeTaskDetailImport" },
-                    Encoding.UTF8.GetBytes("P001,2"), "任务.csv")));
-            }
-            finally
-            {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
-            }
+            using var session = await LoggedIn();
+            var own = session.Client;
+            const string produce = "/CoreUI/Tools/Excel/Import/ProduceImportData.gspx.ajax/";
+            // a production task's template takes the task's user columns from the account database
+            string template = await Post(own, produce + "GetExcelName", "{\"excelType\":701001,\"cacheId\":\"45a02\",\"IsMaterial\":true,\"IsProcedure\":false}");
+            Assert.Contains("establishing a connection to SQL Server", Regex.Unescape(template));
+            // an upload that is no workbook is refused before the sheet is read
+            Assert.Contains("请选择Excel文件！", Regex.Unescape(await Upload(own, produce + "LoadExcel",
+                new { ExcelType = 701001, CacheId = "45a02", ResultKeyId = "ResultKeyId_45a02", ModelKeyId = "ModelKeyId_45a02", InstanceName = "SelfMadeTaskDetailImport" },
+                Encoding.UTF8.GetBytes("P001,2"), "任务.csv")));
         }
     }
 }
