@@ -867,5 +867,41 @@ namespace TelriDor.Web.Config
         /// 现金银行流水明细查询
         /// </summary>
         public static bool LIMIT_ACCOUNT_CASHBANK_STREAM_DETAIL_SEARCH { get { return GetValue(OperatorLimit.LIMIT_ACCOUNT_CASHBANK_STREAM_DETAIL_SEARCH); } }
+        /// <summary>
+        /// 生产预估毛利单录入
+        /// </summary>
+        public static bool LIMIT_SELFMADEPROFIT_BILL { get { return GetValue(OperatorLimit.LIMIT_SELFMADEPROFIT_BILL); } }
+        /// <summary>
+        /// 生产预估毛利单查看
+        /// </summary>
+        public static bool LIMIT_SELFMADEPROFIT_VIEW { get { return GetValue(OperatorLimit.LIMIT_SELFMADEPROFIT_VIEW); } }
+        /// <summary>
+        /// 生产预估毛利单修改
+        /// </summary>
+        public static bool LIMIT_SELFMADEPROFIT_MODIFY { get { return GetValue(OperatorLimit.LIMIT_SELFMADEPROFIT_MODIFY); } }
+        /// <summary>
+        /// 生产预估毛利单删除
+        /// </summary>
+        public static bool LIMIT_SELFMADEPROFIT_DELETE { get { return GetValue(OperatorLimit.LIMIT_SELFMADEPROFIT_DELETE); } }
+        /// <summary>
+        /// 生产预估毛利单打印
+        /// </summary>
+        public static bool LIMIT_SELFMADEPROFIT_PRINT { get { return GetValue(OperatorLimit.LIMIT_SELFMADEPROFIT_PRINT); } }
+        /// <summary>
+        /// 生产预估毛利单导出
+        /// </summary>
+        public static bool LIMIT_SELFMADEPROFIT_EXPORT { get { return GetValue(OperatorLimit.LIMIT_SELFMADEPROFIT_EXPORT); } }
+        /// <summary>
+        /// 生产预估毛利单审核
+        /// </summary>
+        public static bool LIMIT_AUDIT_SELFMADEPROFIT { get { return GetValue(OperatorLimit.LIMIT_AUDIT_SELFMADEPROFIT); } }
+        /// <summary>
+        /// 生产毛利预估查询打印
+        /// </summary>
+        public static bool LIMIT_SELFMADE_SELFMADEPROFIT_PRINT { get { return GetValue(OperatorLimit.LIMIT_SELFMADE_SELFMADEPROFIT_PRINT); } }
+        /// <summary>
+        /// 生产毛利预估查询导出
+        /// </summary>
+        public static bool LIMIT_SELFMADE_SELFMADEPROFIT_EXPORT { get { return GetValue(OperatorLimit.LIMIT_SELFMADE_SELFMADEPROFIT_EXPORT); } }
     }
 }

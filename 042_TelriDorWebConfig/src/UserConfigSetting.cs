@@ -3604,6 +3604,13 @@ namespace TelriDor.Web.Config
         {
             get { return Setting.GetValue<bool>("enablebomversion", false); }
         }
+        /// <summary>
+        /// 启用价格应答（报价单），生产预估毛利可生成报价单
+        /// </summary>
+        public static bool IsPriceResponse
+        {
+            get { return Setting.GetValue<bool>("ispriceresponse"); }
+        }
         #endregion Static Field
     }
 }

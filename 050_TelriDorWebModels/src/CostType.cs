@@ -27,6 +27,17 @@ namespace TelriDor.Web.Models
         Default = 4,
         ProductNumber = 3,
         ProduceDate = 0,
-        ValidDate = 2
+        ValidDate = 2,
+        /// <summary>
+        /// The self-made order and QC selectors' names for those same settings 0, 2, 3 and 4, the
+        /// methods under which their goods numbers show (3 the specified-price method, Specified).
+        /// </summary>
+        先进先出法 = 0,
+        分批加权价 = 2,
+        个别计价法 = 3,
+        提单加权价 = 4,
+        最高最低 = 0,
+        批次全月一次加权平均法 = 2,
+        计划成本法 = 4
     }
 }

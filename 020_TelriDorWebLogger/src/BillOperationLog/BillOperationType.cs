@@ -300,7 +300,11 @@ namespace TelriDor.Web.Logger.BillOperationLog
         生成 = 4300,
         GenPQBill = 4301,
         ReportInsert = 4302,
-        销售发货单数量修改 = 4500
+        销售发货单数量修改 = 4500,
+        // bills generated from the self-made profit estimate: a price response (报价单) and a sale
+        // order; numbers not shown by the project
+        PR_Maker = 4600,
+        SO_Add = 4601
 
     };
 }

@@ -2,6 +2,8 @@ using TelriDor.DbConnection;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Models;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Web;
 
 namespace TelriDor.Web.BillPublicService.AttachFiles
@@ -26,18 +28,25 @@ namespace TelriDor.Web.BillPublicService.AttachFiles
             var dbContext = context.dbContext;
             var entity = context.Entity;
 
-            if (StringExtensions.IsNullOrWhiteSpace(entity.Annexids)) return;
+            // The bill's own files (Annexids) and each row's (FileList, the header's among them)
+            var guids = new List<string> { entity.Annexids };
+            if (entity.FileList != null) guids.AddRange(entity.FileList.Select(a => a.BillGuid));
+            guids = guids.Where(a => !StringExtensions.IsNullOrWhiteSpace(a)).Distinct().ToList();
+            if (guids.Count == 0) return;
 
             // Attachments are matched on the current user's EID as well, so files uploaded by
             // other users are not relinked. The log table is matched only on the GUID.
             string sql = @"UPDATE Bill_AttachFiles SET BillNumberId=@BillNumberId WHERE BillGuid =@BillGuid AND EID =@EID  AND BillType =@BillType 
                          UPDATE Bill_AttachFiles_Log SET BillNumberId = @BillNumberId WHERE FileGUID =@BillGuid";
-            SqlDbParameters dbParameters = new SqlDbParameters();
-            dbParameters.Add("@BillType", entity.BillType);
-            dbParameters.Add("@BillNumberId", entity.BillNumberID);
-            dbParameters.Add("@BillGuid", entity.Annexids);
-            dbParameters.Add("@EID", session.UserId);
-            dbContext.Execute(sql, dbParameters, dbContext.Transaction);
+            foreach (var guid in guids)
+            {
+                SqlDbParameters dbParameters = new SqlDbParameters();
+                dbParameters.Add("@BillType", entity.BillType);
+                dbParameters.Add("@BillNumberId", entity.BillNumberID);
+                dbParameters.Add("@BillGuid", guid);
+                dbParameters.Add("@EID", session.UserId);
+                dbContext.Execute(sql, dbParameters, dbContext.Transaction);
+            }
 
             // This must run after the relink so the WithFile flag reflects the attachments just
             // assigned.
@@ -81,6 +90,11 @@ namespace TelriDor.Web.BillPublicService.AttachFiles
         /// 附件ID
         /// </summary>
         public string Annexids { get; set; }
+
+        /// <summary>
+        /// 行附件: the files of each grid row (and of the header, ShowOrder -1), linked with the bill's
+        /// </summary>
+        public List<BillDetailFileInfoEntity> FileList { get; set; }
 
     }
 }

@@ -66,6 +66,19 @@ namespace TelriDor.Web.BillPublicService.BillCodes
         /// </summary>
         public string WFullName { get; set; }
 
+        /// <summary>
+        /// The ids behind the names above (职员, 部门, 往来单位, 仓库) and the maker, which a caller
+        /// generating bills hands on with them; the code itself is formed from the names
+        /// </summary>
+        public int EID { get; set; }
+
+        public int DID { get; set; }
+
+        public int DealBID { get; set; }
+
+        public int KID { get; set; }
+
+        public int Maker { get; set; }
 
     }
 

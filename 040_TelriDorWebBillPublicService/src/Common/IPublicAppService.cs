@@ -872,6 +872,31 @@ namespace TelriDor.Web.BillPublicService.Common
         /// </summary>
         /// <returns></returns>
         List<GoodsNumberDto> GetCargoList();
+
+        /// <summary>
+        /// 生产预估毛利的成本价（按取价顺序）
+        /// </summary>
+        List<PtypeCostPriceDto> GetProfitCostPrice(List<PtypeCostPriceDto> dto);
+
+        /// <summary>
+        /// 模块中启用的自定义列
+        /// </summary>
+        IList<UserDefine.UserDefineColumnDto> QueryUserDefineColumnConfig(IDbContext db, int configModuleId, string dataTypeIds, int isUsed);
+
+        /// <summary>
+        /// 自定义列的值写到单据明细
+        /// </summary>
+        void PacketDetailUserDefine1(IBillUserDefineDetailsAgreeOn detail, UserDefine.Dto.UserDefineBillDetailDto userDefine, bool cover);
+
+        /// <summary>
+        /// 订单调入的明细备注加上订单编号
+        /// </summary>
+        void SetOrderRemarks(dynamic row);
+
+        /// <summary>
+        /// 获取工序
+        /// </summary>
+        IHashObject GetProcedure(int procedureid);
     
     }
 

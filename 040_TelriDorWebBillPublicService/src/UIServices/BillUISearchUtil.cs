@@ -86,8 +86,9 @@ namespace TelriDor.Web.BillPublicService.UIServices
         /// <param name="billtype"></param>
         /// <param name="ifGetLastMatr"></param>
         /// <param name="inSearchPType"></param>
+        /// <param name="BomID">the BOM to take the materials from; 0 leaves the choice to the procedure</param>
         /// <returns></returns>
-        public List<OutSearchPtypeMaterialDto> GetPTypeMaterials(BillType billtype,int ifGetLastMatr, List<InSearchPtypeMaterialDto> inSearchPType)
+        public List<OutSearchPtypeMaterialDto> GetPTypeMaterials(BillType billtype,int ifGetLastMatr, List<InSearchPtypeMaterialDto> inSearchPType, int BomID = 0)
         {
             // Same pattern as GetPTypeDetailsAfterChoose, but the PID list for the unit query is
             // taken from the procedure's result, not from the input.
@@ -98,6 +99,7 @@ namespace TelriDor.Web.BillPublicService.UIServices
                 dbparams.Add("@BillType", billtype);
                 dbparams.Add("@ifGetLastMatr", ifGetLastMatr);
                 dbparams.Add("@PTypeList", inSearchPType.ToDataTable());
+                if (BomID > 0) dbparams.Add("@BomID", BomID);
 
                 var result =
                     dbContext.Query<OutSearchPtypeMaterialDto>("Web_SearchPType_Materials", dbparams, null, true, null,
@@ -198,6 +200,30 @@ namespace TelriDor.Web.BillPublicService.UIServices
                         CommandType.StoredProcedure).ToList();
                 return result;
             }
+        }
+
+        /// <summary>
+        /// The procedures of a BOM's route (its rows in bas_bomdetail_procedureflow), in their
+        /// order; a BOM with no route gives the product's own procedure flow's procedures. Their
+        /// details come as GetProcedureAfterChoose gives them.
+        /// </summary>
+        public List<OutSearchPtypeProcedureDto> GetProcedureByBomIDAfterChoose(int BomID, int PID)
+        {
+            List<int> procedureIds;
+            using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
+            {
+                var dbparams = new SqlDbParameters();
+                dbparams.Add("@BomID", BomID);
+                dbparams.Add("@PID", PID);
+                procedureIds = dbContext.Query<int>(@"
+                        IF EXISTS(SELECT 1 FROM bas_bomdetail_procedureflow WHERE BomID = @BomID)
+                            SELECT ProcedureID FROM bas_bomdetail_procedureflow WHERE BomID = @BomID ORDER BY ShowOrder
+                        ELSE
+                            SELECT pd.ProcedureID FROM Bas_ProcedureFlow_Detail pd
+                            INNER JOIN (SELECT TOP 1 ProcedureFlowID FROM Bas_ProcedureFlow_Product WHERE PID = @PID ORDER BY ID) pp ON pd.ProcedureFlowID = pp.ProcedureFlowID
+                            ORDER BY pd.ShowOrder", dbparams).ToList();
+            }
+            return procedureIds.Count == 0 ? new List<OutSearchPtypeProcedureDto>() : GetProcedureAfterChoose(procedureIds);
         }
 
         /// <summary>

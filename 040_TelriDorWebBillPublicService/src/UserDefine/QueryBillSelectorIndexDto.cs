@@ -1,4 +1,5 @@
 using TelriDor;
+using TelriDor.Web.Models;
 using System;
 
 #region 自定义 引用的命名空间
@@ -19,5 +20,10 @@ namespace TelriDor.Web.BillPublicService.UserDefine
         public int BId { get; set; }
         public int EId { get; set; }
         public int DId { get; set; }
+
+        /// <summary>
+        /// The bill being made from the one whose fields are read (BillType), when they differ
+        /// </summary>
+        public BillType CurrentBillType { get; set; }
     }
 }

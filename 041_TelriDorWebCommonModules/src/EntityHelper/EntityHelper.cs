@@ -150,7 +150,7 @@ namespace TelriDor.Web.CommonModules.EntityHelper
             }
             return entity;
         }
-        public static T HashObjectConvertEntity<T>(IHashObject dr, bool ignoreCapital=true) where T : new()
+        public static T HashObjectConvertEntity<T>(this IHashObject dr, bool ignoreCapital=true) where T : new()
         {
             if (dr == null)
             {

@@ -16,6 +16,30 @@ namespace TelriDor.Web.Core.Billings
     public abstract partial class BillBaseAppProvider
     {
         /// <summary>
+        /// Saves bills generated from other bills one by one through save, and logs each saved one
+        /// as the given operation. MetaData lists the saved bills' codes (【code】); the first bill
+        /// not saved ends the batch with its message, the ones before it staying saved.
+        /// </summary>
+        protected BillBatchHandleResult GenerateBills<T>(System.Collections.Generic.List<T> inputs, Func<T, BillResultOutput> save, Func<T, string> billCode, Func<T, BillType> billType, Logger.BillOperationLog.BillOperationType type)
+        {
+            var ids = new System.Collections.Generic.List<long>();
+            var codes = new System.Collections.Generic.List<string>();
+            foreach (var input in inputs ?? new System.Collections.Generic.List<T>())
+            {
+                var output = save(input);
+                if (output.Result == null || output.Result.BillNumberid <= 0)
+                {
+                    var message = output.Result?.Message ?? string.Join("\r\n", (output.Errors ?? new System.Collections.Generic.List<Validation.ValidationError>()).Select(a => a.ErrorMessage));
+                    return new BillBatchHandleResult { BillNumberid = ids, MetaData = codes, Message = message, State = BillHandleState.Error };
+                }
+                ids.Add(output.Result.BillNumberid);
+                codes.Add(string.Format("【{0}】", billCode(input)));
+                BusinessLog.BillOperationLogHandler.RecordBillOperationLog(output.Result.BillNumberid, (int)billType(input), BillTypeOfTable.GetIndexTable(billType(input)), true, type);
+            }
+            return new BillBatchHandleResult { BillNumberid = ids, MetaData = codes, Message = "", State = BillHandleState.Success };
+        }
+
+        /// <summary>
         /// 操作日志
         /// </summary>
         /// <param name="BillNumberID"></param>

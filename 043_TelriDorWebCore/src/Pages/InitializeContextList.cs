@@ -16,7 +16,7 @@ namespace TelriDor.Web.Core.Pages
             list = new Dictionary<string, InitializeContextItem>();
         }
 
-        public void AddContext(string key, object value, bool isClientContext = false)
+        public InitializeContextList AddContext(string key, object value, bool isClientContext = false)
         {
             // Adding the same key twice throws instead of overwriting.
             if (list.ContainsKey(key))
@@ -32,6 +32,8 @@ namespace TelriDor.Web.Core.Pages
                     IsClientContext = isClientContext
                 });
             }
+            // the list itself, so that a page can chain its entries
+            return this;
         }
 
         /// <summary>

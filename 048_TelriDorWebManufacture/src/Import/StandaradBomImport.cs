@@ -104,14 +104,14 @@ namespace TelriDor.Web.Manufacture.Import
 
             // The three conversions group the same rows by the same BOM header. The loop below
             // therefore pairs resultList1, resultList2 and resultList3 by index.
-            List<IHashObject> resultList1 = ExcelDataConvert.MultiRowToSingleRowByNewRule<BomIndexTranferModel, BomDetailModel>(excelData, "DetailInfo", ExcelType.BillOfManufacture);
+            List<IHashObject> resultList1 = ExcelDataConvert.MultiRowToSingleRowByNewRule<BomIndexTranferModel, BomDetailModel>(excelData, "DetailInfo", ExcelType.StandaradBom);
 
             #region 副产便利信息
-            List<IHashObject> resultList2 = ExcelDataConvert.MultiRowToSingleRowByNewRule<BomIndexTranferModel, BomSideProductModel>(excelData, "SideProductInfo", ExcelType.BillOfManufacture);
+            List<IHashObject> resultList2 = ExcelDataConvert.MultiRowToSingleRowByNewRule<BomIndexTranferModel, BomSideProductModel>(excelData, "SideProductInfo", ExcelType.StandaradBom);
             #endregion
 
             #region 工序信息
-            List<IHashObject> resultList3 = ExcelDataConvert.MultiRowToSingleRowByNewRule<BomIndexTranferModel, BomProcedureModel>(excelData, "procedureinfo", ExcelType.BillOfManufacture);
+            List<IHashObject> resultList3 = ExcelDataConvert.MultiRowToSingleRowByNewRule<BomIndexTranferModel, BomProcedureModel>(excelData, "procedureinfo", ExcelType.StandaradBom);
             #endregion
 
             for (int i = 0; i < resultList1.Count; i++)
@@ -147,7 +147,7 @@ namespace TelriDor.Web.Manufacture.Import
 
         /// <summary>
         /// Fills RequireQtyStr for display as quantity × (1 + loss rate / 100), rounded by the
-        /// material digit setting. For example, quantity 10 with loss rate 5 gives 10.5. A
+        /// quantity digit setting. For example, quantity 10 with loss rate 5 gives 10.5. A
         /// non-numeric or empty loss rate leaves the cell empty, and a non-numeric quantity leaves
         /// it untouched.
         /// </summary>
@@ -165,7 +165,7 @@ namespace TelriDor.Web.Manufacture.Import
                     if (Regex.IsMatch(lossratestr, str))
                     {
                         decimal lossrate = Convert.ToDecimal(lossratestr);
-                        decimal qtystr = DigitConfigSetting.FormattingData(qty * (decimal.One + lossrate / 100), DigitType.Material);
+                        decimal qtystr = DigitConfigSetting.FormattingData(qty * (decimal.One + lossrate / 100), DigitType.Qty);
                         dr["RequireQtyStr"] = qtystr;
                     }
                     else
@@ -190,7 +190,7 @@ namespace TelriDor.Web.Manufacture.Import
         {
             // Only failed bills add entries, so an all-success import returns an empty list.
             List<ResultData> importResult = new List<ResultData>();
-            _configInfo.SetBillType(ExcelType.BillOfManufacture);
+            _configInfo.SetBillType(ExcelType.StandaradBom);
             // Sheet row where the current bill starts. It advances by each bill's row span,
             // whether the bill succeeded or failed.
             int row = 0;
@@ -571,7 +571,7 @@ namespace TelriDor.Web.Manufacture.Import
                 // The value is limited to 4 decimal places.
                 decimal fixedTime = row.GetValue<decimal>("FixedTimeStr", 0);
                 CalculationProcess calculationProcess = new CalculationProcess(IDbContext, null);
-                CalculationProcess.NumberType numberType = CalculationProcess.NumberType.Quantity;
+                CalculationProcess.NumberType numberType = CalculationProcess.NumberType.Qty;
                 if (!calculationProcess.CheckNumberLength(fixedTime, numberType, 4))
                 {
                     throw new Exception("“定额工时”小数位数不能大于4位!");
@@ -654,7 +654,7 @@ namespace TelriDor.Web.Manufacture.Import
                 });
                 if (procedureresult == null)
                 {
-                    throw new MessageException(detail.RowId, (_configInfo.BaseInfoKey == BaseInfoCheckerKey.Code ? "按编号匹配导入情况下：" : "按名称匹配导入情况下：") +
+                    throw new MessageException(detail.RowId, (_configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode ? "按编号匹配导入情况下：" : "按名称匹配导入情况下：") +
                                                                 "工序信息错误，请确认后重试！");
                 }
                 else
@@ -673,7 +673,7 @@ namespace TelriDor.Web.Manufacture.Import
                 detail.LossRate = 0;
             }
             //计算需求数量
-            detail.RequireQty = DigitConfigSetting.FormattingData(detail.Qty * (decimal.One + detail.LossRate / 100), DigitType.Material);
+            detail.RequireQty = DigitConfigSetting.FormattingData(detail.Qty * (decimal.One + detail.LossRate / 100), DigitType.Qty);
             detail.Remarks = detail.MaterialRemarks ?? "";
         }
         /// <summary>
@@ -734,7 +734,7 @@ namespace TelriDor.Web.Manufacture.Import
                 throw new MessageException(rowid, "损耗率不能为负数！");
             }
             CalculationProcess calculationProcess = new CalculationProcess(IDbContext, null);
-            var digitType = DigitType.Rate;
+            var digitType = DigitType.Percentage;
             if (!calculationProcess.CheckNumberLength(LossRateStr, DigitConfigSetting.GetRountDigit(digitType)))
             {
                 throw new MessageException(rowid, "“损耗率”小数位数超过了“比例”设置的小数位数" + DigitConfigSetting.GetRountDigit(digitType) + "位，不能导入！");
@@ -760,7 +760,7 @@ namespace TelriDor.Web.Manufacture.Import
             {
                 throw new MessageException(procedure.RowId, "下一道加工工序不能为自己本身！");
             }
-            string section = _configInfo.BaseInfoKey == BaseInfoCheckerKey.Code ? "按编号匹配导入情况下：" : "按名称匹配导入情况下：";
+            string section = _configInfo.BaseInfoKey == BaseInfoCheckerKey.ByCode ? "按编号匹配导入情况下：" : "按名称匹配导入情况下：";
             //检查加工工序信息是否存在
             var procedureresult = IDbContext.SelectFirstRow(@"select * from Bas_Procedure where sonnum=0 and deleted=0 and ((usercode=@procedureinfo and @type=0) or (fullname=@procedureinfo and @type=1))", new
             {
@@ -953,7 +953,7 @@ namespace TelriDor.Web.Manufacture.Import
             {
                 return tip + "必须大于零!";
             }
-            CalculationProcess.NumberType numberType = CalculationProcess.NumberType.Quantity;
+            CalculationProcess.NumberType numberType = CalculationProcess.NumberType.Qty;
             CalculationProcess check = new CalculationProcess(IDbContext, _configInfo);
             if (!check.CheckNumberLength(qty.Value, numberType, 0))
             {
@@ -983,7 +983,7 @@ namespace TelriDor.Web.Manufacture.Import
             {
                 return tip + "必须大于等于零!";
             }
-            CalculationProcess.NumberType numberType = CalculationProcess.NumberType.Rate;
+            CalculationProcess.NumberType numberType = CalculationProcess.NumberType.Percentage;
             CalculationProcess check = new CalculationProcess(IDbContext, _configInfo);
             if (!check.CheckNumberLength(qty.Value, numberType, 0))
             {

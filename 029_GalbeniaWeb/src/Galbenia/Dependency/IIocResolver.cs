@@ -27,6 +27,11 @@ namespace Galbenia.Dependency
         IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>(object argumentsAsAnonymousType);
 
         /// <summary>
+        /// 按注册名取（单据管理器以单据类型名取其应用服务）; 没有以此名注册的组件时按类型取
+        /// </summary>
+        IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>(string name);
+
+        /// <summary>
         /// 按类型取注册的组件（如缓存定义的数据库提供者类型）
         /// </summary>
         IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>(Type type);

@@ -148,6 +148,17 @@ namespace Galbenia.Dependency
         }
 
         /// <summary>
+        /// The component registered under name (a bill's app service under its bill type's name, as
+        /// the bill managers ask for it); where no component has that name, the type's own
+        /// component, as a call without the name gives it
+        /// </summary>
+        public IDisposableDependencyObjectWrapper<T> ResolveAsDisposable<T>(string name)
+        {
+            var named = !string.IsNullOrEmpty(name) && IocContainer.Kernel.HasComponent(name);
+            return new DisposableDependencyObjectWrapper<T>(this, named ? Resolve<T>(name) : Resolve<T>());
+        }
+
+        /// <summary>
         /// The component registered for the given type (a validator class named by an attribute), as T;
         /// a wrapper with an empty Object when the type is not registered, as its callers check
         /// </summary>

@@ -244,6 +244,11 @@ namespace TelriDor.Web.BillPublicService.Common.Dto
         /// </summary>
         public decimal? FixedCostPrice { get; set; }
         /// <summary>
+        /// 成本价 and its 价格来源, as the profit estimate's cost price lookup gives them
+        /// </summary>
+        public decimal? CostPrice { get; set; }
+        public string PriceSource { get; set; }
+        /// <summary>
         /// 定制商品项目
         /// </summary>
         public decimal? FixedTime { get; set; }

@@ -126,6 +126,11 @@ namespace TelriDor.Web.BillPublicService.UIServices.Dtos
         public string KFullName { get; set; }
         public int CostingMethod { get; set; }
         public decimal GoodsCostPrice { get; set; }
+        /// <summary>
+        /// 成本价 and its 价格来源, as the profit estimate's cost price lookup gives them
+        /// </summary>
+        public decimal? CostPrice { get; set; }
+        public string PriceSource { get; set; }
         public string customercode { get; set; }      
         public int UsefulLifeDay { get; set; }       
         public decimal Integral { get; set; }

@@ -24,7 +24,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeProfit
             var limitItem = (SelfMadeProfitBillPagePowerItem)data.LimitEnum;
             // Viewing goes through IsVisit with the bill id, so the result can depend on the
             // specific bill as well as the view and bill limits.
-            if (limitItem==SelfMadeProfitBillPagePowerItem.View)
+            if (limitItem==SelfMadeProfitBillPagePowerItem.SeePage)
                 return IsVisit(713, param.BillNumberId, "Bill_SelfMadeProfitIndex", LimitSetting.LIMIT_SELFMADEPROFIT_BILL, false, LimitSetting.LIMIT_SELFMADEPROFIT_VIEW, false);
             else if (limitItem == SelfMadeProfitBillPagePowerItem.SaveDraft)
             {

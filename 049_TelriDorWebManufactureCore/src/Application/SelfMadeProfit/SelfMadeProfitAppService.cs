@@ -50,7 +50,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
 {
 	
 	// 生产预估毛利Implementation
-	[IocServiceNamed("SELFMADE_PROFITBILL_VCHTYPE")]
+	[IocServiceNamed("SELFMADEPROFIT")]
 	public class SelfMadeProfitAppService : BillBaseAppProvider, ISelfMadeProfitAppService
 	{
         public IDbContextFactory dbFactory { get; set; }
@@ -487,7 +487,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                 { "eid", entity.EID},
                 { "did", entity.DID},
                 { "operationtype", type},
-                { "operateeid",BasicConfigModules.Application.SessionManager.EID},
+                { "operateeid",SessionManager.EID},
                 { "draft", true},
                 {"ip",TelriDor.Web.Core.BusinessLog.BillOperationLogHandler.GetIP() }
             };
@@ -588,7 +588,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
                     var products = db.Queryable<Bill_SelfMadeProfitBill_Product>().InnerJoin<PtypeEntity>((a, b) => a.PID == b.PID).Where((a, b) => a.BillNumberId == billnumberID).ToList();
                     if (products.Count() <= 0)
                     {
-                        result.Error(string.Format(App_Lang.Applocation_Bill_Generate_SelfMadeProfitToSaleOrder_NotGenData, data.BillCode));
+                        result.Error(string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotGenData, data.BillCode));
                         return result;
                     }
 

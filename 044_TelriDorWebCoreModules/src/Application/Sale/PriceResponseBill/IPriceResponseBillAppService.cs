@@ -31,5 +31,10 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
         /// <param name="input"></param>
         /// <returns></returns>
         BillResultOutput Auditing(PriceResponseBillInput input);
+
+        /// <summary>
+        /// 批量保存生成的单据
+        /// </summary>
+        BillBatchHandleResult GenerateBill(System.Collections.Generic.List<PriceResponseBillInput> inputs, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type);
     }
 }

@@ -24,6 +24,7 @@ using AutoMapper;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
+using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.AttachFiles;
 using TelriDor.Web.Core.Billings.ValueHandlers;
@@ -479,6 +480,15 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
             input.MinTotal = input.Details.Sum(a => (a.MinTaxTotal ?? 0));
             input.NMaxTotal = input.Details.Sum(a => (a.NMaxTaxTotal ?? 0));
             input.NMinTotal = input.Details.Sum(a => (a.NMinTaxTotal ?? 0));
+        }
+
+        /// <summary>
+        /// 批量保存生成的单据 (GenerateBills: each as Save saves it, logged as the given operation)
+        /// </summary>
+        [IgnoreValidation]
+        public BillBatchHandleResult GenerateBill(List<PriceResponseBillInput> inputs, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
+        {
+            return GenerateBills(inputs, Save, a => a.BillCode, a => a.BillType, type);
         }
     }
 }

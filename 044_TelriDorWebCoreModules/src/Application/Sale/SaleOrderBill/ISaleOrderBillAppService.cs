@@ -48,5 +48,10 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
         /// <param name="billType"></param>
         /// <param name="handleResult"></param>
         void GenerateBillCore(long billnumberid, BillType billType, BillHandleResult handleResult);
+
+        /// <summary>
+        /// 批量保存生成的单据
+        /// </summary>
+        BillBatchHandleResult GenerateBill(List<SaleOrder_SaveBillInput> inputs, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type);
     }
 }

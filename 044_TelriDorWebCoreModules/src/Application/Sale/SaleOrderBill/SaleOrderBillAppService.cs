@@ -29,6 +29,7 @@ using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.NumericCalculator;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
+using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using TelriDor.Web.Models.Bill;
@@ -165,6 +166,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 string logID = Logger.Error("单据保存异常，billcode：" + input.BillCode, ex);
                 return Core.Billings.BillResultOutput.Exception("单据保存失败！" + (!string.IsNullOrEmpty(logID) ? "异常ID：" + logID : string.Empty));
             }
+        }
+        /// <summary>
+        /// 批量保存生成的单据 (GenerateBills: each as Save saves it, logged as the given operation)
+        /// </summary>
+        [IgnoreValidation]
+        public BillBatchHandleResult GenerateBill(List<SaleOrder_SaveBillInput> inputs, int eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType type)
+        {
+            return GenerateBills(inputs, Save, a => a.BillCode, a => a.BillType, type);
         }
         /// <summary>
         /// 生成的单据进行过账

@@ -3,6 +3,7 @@ using TelriDor.Web.Core.Pages;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.Common;
+using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.ControlsEx;
 using System.Collections.Generic;
 using TelriDor.Web.Core.Billings;
@@ -149,7 +150,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeGrossProfitLi
                 }
                 catch (Exception ex)
                 {
-                    Log.Log(TelriDor.LogLevel.DEBUG, ex.Message, ex);
+                    Log.Log(TelriDor.LogLevel.Debug, ex.Message, ex);
                     return null;
                 }
             }
@@ -187,7 +188,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeGrossProfitLi
                 }
                 catch (Exception ex)
                 {
-                    Log.Log(TelriDor.LogLevel.DEBUG, ex.Message, ex);
+                    Log.Log(TelriDor.LogLevel.Debug, ex.Message, ex);
                     return null;
                 }
             }
@@ -203,7 +204,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeGrossProfitLi
             {
                 result.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Failure,
+                    Result = GenBillOutputStatus.Fail,
                     data = "没有可供生成的单据！请重试！"
                 });
                 return result;
@@ -226,7 +227,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeGrossProfitLi
             {
                 result.Add(new GenBillOutputPro()
                 {
-                    Result = GenBillOutputStatus.Failure,
+                    Result = GenBillOutputStatus.Fail,
                     data = "没有可供生成的单据！请重试！"
                 });
                 return result;

@@ -20,10 +20,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeQCBill
             Context["DataSource"] = new SelectSelfMadeQCBillDetailDataProvider(pageParams);
             // The inventory code column is shown only when the user has goods numbers enabled and
             // costing uses one of these four methods; under any other method it stays hidden.
-            var ifCheckCost = UserConfigSetting.Costing == (int)核算方式.个别计价法
-            || UserConfigSetting.Costing == (int)核算方式.批次全月一次加权平均法
-            || UserConfigSetting.Costing == (int)核算方式.计划成本法
-            || UserConfigSetting.Costing == (int)核算方式.最高最低;
+            var ifCheckCost = UserConfigSetting.Costing == (int)CostType.个别计价法
+            || UserConfigSetting.Costing == (int)CostType.批次全月一次加权平均法
+            || UserConfigSetting.Costing == (int)CostType.计划成本法
+            || UserConfigSetting.Costing == (int)CostType.最高最低;
             Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber && ifCheckCost;//自制品检验单查询界面是否显示库存编码
             Context["IsFreeItem"] = UserConfigSetting.IsFreeItem;
         }

@@ -76,10 +76,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelfMadeSelectOrder
         public bool AllowDateGoodsnumberCosting()
         {
             //加权全月不能使用生产日期管理
-            return TelriDor.Web.Config.UserConfigSetting.Costing == (int)(CostingType.先进先出法) ||
-                TelriDor.Web.Config.UserConfigSetting.Costing == (int)(CostingType.个别计价法) ||
-                 TelriDor.Web.Config.UserConfigSetting.Costing == (int)(CostingType.分批加权价) ||
-                 TelriDor.Web.Config.UserConfigSetting.Costing == (int)(CostingType.提单加权价);
+            return TelriDor.Web.Config.UserConfigSetting.Costing == (int)(CostType.先进先出法) ||
+                TelriDor.Web.Config.UserConfigSetting.Costing == (int)(CostType.个别计价法) ||
+                 TelriDor.Web.Config.UserConfigSetting.Costing == (int)(CostType.分批加权价) ||
+                 TelriDor.Web.Config.UserConfigSetting.Costing == (int)(CostType.提单加权价);
         }
 
         /// <summary>

@@ -1027,6 +1027,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill.Dtos
         public string Remarks { get; set; }
         public string StopReason { get; set; }
         public string PriceSource { get; set; }
+        /// <summary>
+        /// 来源单据 (流水号ID, 类型, 明细ID), saved with the row as the entity's From* links
+        /// </summary>
+        public long FromBillNumberID { get; set; }
+        public int FromBillType { get; set; }
+        public int FromBillID { get; set; }
         public int IsDone { get; set; }
         public int SplitId { get; set; }
         public int IsStop { get; set; }

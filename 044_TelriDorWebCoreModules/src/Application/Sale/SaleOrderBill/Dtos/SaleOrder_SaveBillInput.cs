@@ -220,6 +220,11 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos
         /// Defaults to -999 when not supplied, which keeps an absent import type distinct from 0.
         /// </summary>
         public int ImportType { get; set; } = -999;
+
+        /// <summary>
+        /// 非系统保存标记 (1: a bill generated from other bills; the entity's import checks read it)
+        /// </summary>
+        public int IsImport { get; set; }
     }
 
 

@@ -192,5 +192,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.LoadBill
 
         public int EDeleted { get; set; }
 
+        /// <summary>
+        /// The source order's code (an order load's product rows carry it) and the row's remarks
+        /// </summary>
+        public String BillCode { get; set; }
+
+        public string Remarks { get; set; }
+
     }
 }

@@ -37,5 +37,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit.Dtos.Save
         /// </summary>
         public int RelativeProductRowID { get; set; }
         public DateTime? LastEstimateTime { get; set; }
+
+        /// <summary>
+        /// 行附件: the grids' text the row's files describe (DetailGrid) and the uploaded files' id
+        /// </summary>
+        public string DetailGrid { get; set; }
+
+        public string FileIDList { get; set; }
     }
 }
