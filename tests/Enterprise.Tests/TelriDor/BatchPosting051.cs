@@ -113,11 +113,18 @@ namespace Enterprise.Tests.TelriDorBatchPosting051
         [Fact]
         public async Task TheDraftBillListsBatchPostingOfTwoBillsRunsPassVchBatchWhoseLicenceCheckStaysInForce()
         {
-            Assert.Equal("\"in\"", await (await client.PostAsync("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", new StringContent("{}", Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync());
-            var response = await client.PostAsync("/ReportModules/BillCenter/BusinessDraftBill/BusinessDraftBill.gspx.ajax/AuditingBill", new StringContent(TwoBills, Encoding.UTF8, "application/json"));
-            string answer = Regex.Unescape(await response.Content.ReadAsStringAsync());
-            // the online user is over the licence's user count (no licence record here)
-            Assert.Contains("软件中登录的【ERP用户数】已超过授权的0个用户", answer);
+            try
+            {
+                Assert.Equal("\"in\"", await (await client.PostAsync("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", new StringContent("{}", Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync());
+                var response = await client.PostAsync("/ReportModules/BillCenter/BusinessDraftBill/BusinessDraftBill.gspx.ajax/AuditingBill", new StringContent(TwoBills, Encoding.UTF8, "application/json"));
+                string answer = Regex.Unescape(await response.Content.ReadAsStringAsync());
+                // the online user is over the licence's user count (no licence record here)
+                Assert.Contains("软件中登录的【ERP用户数】已超过授权的0个用户", answer);
+            }
+            finally
+            {
+                LoginTestPage.LogOut();
+            }
         }
     }
 }

@@ -64,7 +64,7 @@ namespace Enterprise.Tests.TelriDorManufactureSelectors
             }
             finally
             {
-                Settings.ILoginChecker = null;
+                LoginTestPage.LogOut();
             }
         }
 

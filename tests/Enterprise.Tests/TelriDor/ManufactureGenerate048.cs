@@ -47,7 +47,7 @@ namespace Enterprise.Tests.TelriDorManufactureGenerate
             }
             finally
             {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+                LoginTestPage.LogOut();
             }
         }
 

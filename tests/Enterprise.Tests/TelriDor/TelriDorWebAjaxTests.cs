@@ -38,6 +38,16 @@ namespace Enterprise.Tests.TelriDorWeb
             IocManager.Instance.Resolve<IOnlineUserManager>().SessionWriteToOnlineUser(user, SessionManager.SessionID);
             return "in";
         }
+
+        /// <summary>
+        /// a test's end: the login checker put back and the user taken off the online list, whose count the licence
+        /// checks of later tests read
+        /// </summary>
+        public static void LogOut()
+        {
+            global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+            IocManager.Instance.Resolve<IOnlineUserManager>().Remove(7, 3, 5);
+        }
     }
 
     /// <summary>
@@ -116,7 +126,7 @@ namespace Enterprise.Tests.TelriDorWeb
             }
             finally
             {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+                LoginTestPage.LogOut();
             }
         }
 
@@ -143,7 +153,7 @@ namespace Enterprise.Tests.TelriDorWeb
             }
             finally
             {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+                LoginTestPage.LogOut();
             }
         }
 
@@ -177,7 +187,7 @@ namespace Enterprise.Tests.TelriDorWeb
             }
             finally
             {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+                LoginTestPage.LogOut();
             }
         }
     }
