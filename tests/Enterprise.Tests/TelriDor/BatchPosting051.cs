@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Enterprise.Tests.TelriDorWeb;
 using TelriDor.Web.Api.Dto;
+using TelriDor.Web.Authorizations;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Bill;
 using TelriDor.Web.ReportModules.Audit.AuditList;
@@ -113,6 +114,7 @@ namespace Enterprise.Tests.TelriDorBatchPosting051
         [Fact]
         public async Task TheDraftBillListsBatchPostingOfTwoBillsRunsPassVchBatchWhoseLicenceCheckStaysInForce()
         {
+            global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
             try
             {
                 Assert.Equal("\"in\"", await (await client.PostAsync("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", new StringContent("{}", Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync());
