@@ -1742,5 +1742,17 @@ namespace TelriDor.Web.Models
         Manufacture_Finished = 4656,
         Subctr = 4657,
         QQD = 4658,
+        /// <summary>
+        /// 进货估价补开票 (numbers not shown by the project)
+        /// </summary>
+        BUY_APPRAISAL_INVOICE_VCHTYPE = 4420,
+        /// <summary>
+        /// 赠品补开单 (numbers not shown by the project)
+        /// </summary>
+        SALE_SEND_INVOICE_VCHTYPE = 4421,
+        /// <summary>
+        /// 固定资产折旧单, beside the asset add and reduce bills (numbers not shown by the project)
+        /// </summary>
+        FIXED_DEPRECIATION_ASSET_VCHTYPE = 4422,
     }
 }

@@ -80,5 +80,10 @@ namespace TelriDor.Web.Models
         beforeExpenseForStockBill = 4278,
         beforeExpenseForAssemblySplitBill = 4279,
         #endregion
+
+        #region the order search's batch delete: orders of this kind are pushed to the all-channel service as source 0
+        // numbers not shown by the project
+        Append = 4280,
+        #endregion
     }
 }

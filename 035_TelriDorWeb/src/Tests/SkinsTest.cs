@@ -21,7 +21,7 @@ namespace TelriDor.Web.Tests
             this.Context["SFList"] = new TestSFDataSource(new HashObject());
         }
 
-        static IHashObjectList GetList()
+        internal static IHashObjectList GetList()
         {
             #region
 

@@ -8,6 +8,8 @@ namespace TelriDor.Web.FrameWorks.Notifications
     [Serializable]
     public class UserNotification
     {
+        public Guid KeyId { get; set; } = Guid.NewGuid();
+
         public int TenantId { get; set; }
 
         public int UserId { get; set; }

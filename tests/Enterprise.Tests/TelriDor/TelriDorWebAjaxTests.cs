@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Ac.Business.TypeS.S3Service;
 using Galbenia.Dependency;
 using Galbenia.Web.Ajax;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Configuration;
 using S3.Sdk.ForAc.Models;
 using TelriDor.DbConnection;
@@ -17,6 +18,7 @@ using TelriDor.Web;
 using TelriDor.Web.Authorizations;
 using TelriDor.Web.Core.Plugin;
 using TelriDor.Web.FrameWorks.RealTime;
+using TelriDor.Web.FrameWorks.SignalR;
 using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 using IocManager = Galbenia.Dependency.IocManager;
@@ -59,9 +61,9 @@ namespace Enterprise.Tests.TelriDorWeb
             listener.Stop();
             string contentRoot = Path.Combine(Path.GetTempPath(), "erp-host-" + port);
             Directory.CreateDirectory(contentRoot);
-            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\", \"Manufacture\": \"TelriDor.Web.Manufacture\", \"CoreUI\": \"TelriDor.Web.CoreModules.UI\" } } }");
+            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\", \"Manufacture\": \"TelriDor.Web.Manufacture\", \"CoreUI\": \"TelriDor.Web.CoreModules.UI\", \"Program\": \"TelriDor.Web\" } } }");
             string url = "http://127.0.0.1:" + port;
-            new Thread(() => System.Server.Run(new[] { "--urls", url, "--contentRoot", contentRoot })) { IsBackground = true }.Start();
+            new Thread(() => System.Server.Run(new[] { "--urls", url, "--contentRoot", contentRoot }, injectActionAfterMiddlewares: (builder, app) => app.MapHub<CommonHub>("/commonHub"))) { IsBackground = true }.Start(); // the hub as Program.cs maps it
             Client = new HttpClient { BaseAddress = new Uri(url) };
             for (int i = 0; i < 100; i++)
             {

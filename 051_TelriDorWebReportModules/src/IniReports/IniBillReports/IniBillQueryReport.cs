@@ -6,24 +6,20 @@ using Galbenia.Web.Ajax;
 using TelriDor.Web.Core.Pages;
 using System.Data;
 using TelriDor.Web.Config;
-using TelriDor.Web.Exceptions;
 using System.Text.RegularExpressions;
 using TelriDor.Web.CommonModules.ServiceUtils;
-using TelriDor.Web.CommonModules.Config;
 using TelriDor.Web.Core;
 using TelriDor.Versions;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.ReportModules.Common.Dtos;
-using TelriDor.Web.ReportModules.Common.Services;
-using System.Web.UI;
 using TelriDor.DbConnection;
-using TelriDor.Web.Config.Extend;
-using TelriDor.Web.WebServices;
 using TelriDor.Web.BillPublicService;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.ReportModules.IniReports.IniBillReports
 {
+    using ServiceUtils = TelriDor.Web.CommonModules.ServiceUtils.ServiceUtils;
     /// <summary>
     ///  期初单据查询
     /// </summary>
@@ -246,166 +242,166 @@ namespace TelriDor.Web.ReportModules.IniReports.IniBillReports
             bool isHasLoad = true;
             switch (billtype)
             {
-                case (int)BillTypeEnum.PosRetail:
+                case (int)BillType.RETAILSALE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_RETAIL_LOAD;
                     break;
-                case (int)BillTypeEnum.Sale:
+                case (int)BillType.SALE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_SALE_LOAD;
                     break;
-                case (int)BillTypeEnum.SaleComb:
+                case (int)BillType.COMBINATION_SALEBILL_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_COMBINATION_SALE_LOAD;
                     break;
-                case (int)BillTypeEnum.SaleCombRed:
+                case (int)BillType.COMBINATION_SALEBACKBILL_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_COMBINATION_SALE_BACK_LOAD;
                     break;
-                case (int)BillTypeEnum.SaleBack:
+                case (int)BillType.SALEBACK_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_SALE_BACK_LOAD;
                     break;
-                case (int)BillTypeEnum.SaleGoodsExchange:
+                case (int)BillType.SALEGOODS_EXCHANGE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_LOAD;
                     break;
-                case (int)BillTypeEnum.Give:
+                case (int)BillType.GIVE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_GIVE_LOAD;
                     break;
-                case (int)BillTypeEnum.PosRetailBack:
+                case (int)BillType.RetailBackBill:
                     isHasLoad = LimitSetting.LIMIT_RETAIL_BACK_LOAD;
                     break;
 
-                case (int)BillTypeEnum.SaleIssued:
+                case (int)BillType.SEND_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_SEND_LOAD;
                     break;
-                case (int)BillTypeEnum.SaleIssuedRed:
+                case (int)BillType.SEND_BACK_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_SEND_BACK_LOAD;
                     break;
 
-                case (int)BillTypeEnum.Buy:
+                case (int)BillType.BUY_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_BUY_LOAD;
                     break;
-                case (int)BillTypeEnum.BuyBack:
+                case (int)BillType.BUYBACK_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_BUY_BACK_LOAD;
                     break;
-                case (int)BillTypeEnum.BuyGoodsExchange:
+                case (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_BUY_GOODS_EXCHANGE_LOAD;
                     break;
-                case (int)BillTypeEnum.GiveMe:
+                case (int)BillType.GIVEME_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_GIVEME_LOAD;
                     break;
-                case (int)BillTypeEnum.BuyAppraisal:
+                case (int)BillType.APPRAISAL_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_APPRAISAL_LOAD;
                     break;
-                case (int)BillTypeEnum.BuyAppraisalBack:
+                case (int)BillType.APPRAISAL_BACK_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_APPRAISAL_BACK_LOAD;
                     break;
-                case (int)BillTypeEnum.Allot://调拨
+                case (int)BillType.ALLOT_VCHTYPE://调拨
                     isHasLoad = LimitSetting.LIMIT_ALLOT_LOAD;
                     break;
-                case (int)BillTypeEnum.PriceAllot://零售调价
+                case (int)BillType.PRICE_ALLOT_VCHTYPE://零售调价
                     isHasLoad = LimitSetting.LIMIT_PRICE_ALLOT_LOAD;
                     break;
-                case (int)BillTypeEnum.StypeAllotOut://门店调拨-出门店
+                case (int)BillType.STYPE_ALLOTOUT_VCHTYPE://门店调拨-出门店
                     isHasLoad = LimitSetting.LIMIT_STYPE_ALLOTOUT_LOAD;
                     break;
-                case (int)BillTypeEnum.StypeAllotIn://门店调拨-入门店
+                case (int)BillType.STYPE_ALLOTIN_VCHTYPE://门店调拨-入门店
                     isHasLoad = LimitSetting.LIMIT_STYPE_ALLOTIN_LOAD;
                     break;
-                case (int)BillTypeEnum.Lose://报损单
+                case (int)BillType.LOSE_VCHTYPE://报损单
                     isHasLoad = LimitSetting.LIMIT_LOSE_LOAD;
                     break;
-                case (int)BillTypeEnum.Overflow://报溢单
+                case (int)BillType.GET_VCHTYPE://报溢单
                     isHasLoad = LimitSetting.LIMIT_OVERFLOW_LOAD;
                     break;
-                case (int)BillTypeEnum.SerialediVill:
+                case (int)BillType.SERIALEDIVILL_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_SERIALEDIVILL_LOAD;
                     break;
-                case (int)BillTypeEnum.OtherIn:
+                case (int)BillType.OTHERINBILLL_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_OTHERIN_LOAD;
                     break;
-                case (int)BillTypeEnum.OtherOut:
+                case (int)BillType.OTHEROUTBILL_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_OTHEROUT_LOAD;
                     break;
-                case (int)BillTypeEnum.GatheringAdd:
+                case (int)BillType.GETMONEY_ADD_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_GATHERING_ADD_LOAD;
                     break;
-                case (int)BillTypeEnum.GatheringRed:
+                case (int)BillType.GETMONEY_REDUCE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_GATHERING_REDUCE_LOAD;
                     break;
-                case (int)BillTypeEnum.PayAdd:
+                case (int)BillType.PUTMONEY_ADD_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_PAY_ADD_LOAD;
                     break;
-                case (int)BillTypeEnum.PayRed:
+                case (int)BillType.PUTMONEY_REDUCE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_PAY_REDUCE_LOAD;
                     break;
-                case (int)BillTypeEnum.Gathering:
+                case (int)BillType.GATHERING_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_GATHERING_LOAD;
                     break;
-                case (int)BillTypeEnum.PreGather:
+                case (int)BillType.PREGATHER_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_PREGATHER_LOAD;
                     break;
-                case (int)BillTypeEnum.Pay:
+                case (int)BillType.PAYMENT_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_PAY_LOAD;
                     break;
-                case (int)BillTypeEnum.PrePay:
+                case (int)BillType.PREPAY_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_PREPAY_LOAD;
                     break;
-                case (int)BillTypeEnum.PriceProtect:
+                case (int)BillType.PRICEPROTECT_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_PRICEPROTECT_LOAD;
                     break;
-                case (int)BillTypeEnum.BuyAppraisalInvoice://进货估价补开票
+                case (int)BillType.BUY_APPRAISAL_INVOICE_VCHTYPE://进货估价补开票
                     isHasLoad = LimitSetting.LIMIT_BUY_APPRASIAL_INVOICE_LOAD;
                     break;
-                case (int)BillTypeEnum.SaleSendInvoice://赠品补开单
+                case (int)BillType.SALE_SEND_INVOICE_VCHTYPE://赠品补开单
                     isHasLoad = LimitSetting.LIMIT_SALE_SEND_INVOICE_LOAD;
                     break;
 
-                case (int)BillTypeEnum.FinanceExpense://财务-费用录入（过账）
+                case (int)BillType.EXPENSE_VCHTYPE://财务-费用录入（过账）
                     isHasLoad = LimitSetting.LIMIT_EXPENSE_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceCashExpense:
+                case (int)BillType.EXPENSE_CASH_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_CASH_EXPENSE_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceTransfer:
+                case (int)BillType.MONEY_CHANGE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_TRANSFER_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceOtherIncome:
+                case (int)BillType.OTHER_INCOME_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_OTHER_INCOME_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceExpenseHappen:
+                case (int)BillType.EXPENSE_HAPPEN_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_EXPENSE_HAPPEN_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceExpenseAllocate:
+                case (int)BillType.EXPENSE_ALLOCATE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_EXPENSE_ALLOCATE_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceFixedBuyItems:
+                case (int)BillType.FIXED_BUY_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_FIXED_BUY_ITEMS_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceFixedSaleItems:
+                case (int)BillType.FIXED_SALE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_FIXED_SALE_ITEMS_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceFixedDepreciationItems:
+                case (int)BillType.FIXED_DEPRECIATION_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_FIXED_DEPRECIATION_ITEMS_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceChangePrice:
+                case (int)BillType.CHANGE_PRICE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_CHANGE_PRICE_LOAD;
                     break;
-                case (int)BillTypeEnum.FinanceAccountCredence:
+                case (int)BillType.ACCOUNT_CREDENCE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_ACCOUNT_CREDENCE_LOAD;
                     break;
-                case (int)BillTypeEnum.Centchange:
+                case (int)BillType.QP_CENTCHANGE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_CENTCHANGE_LOAD;
                     break;
-                case (int)BillTypeEnum.VipCZ:
+                case (int)BillType.QP_VIP_CZMONEY_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_VIPCZ_LOAD;
                     break;
-                case (int)BillTypeEnum.VipCZ_Batch:
+                case (int)BillType.QP_VIP_PLADDMONEY_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_VIPCZ_BATCH_LOAD;
                     break;
-                case (int)BillTypeEnum.Fixed_Add:
+                case (int)BillType.FIXED_ADD_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_FIXED_ADD_LOAD;
                     break;
-                case (int)BillTypeEnum.Fixed_Reduce:
+                case (int)BillType.FIXED_REDUCE_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_FIXED_REDUCE_LOAD;
                     break;
-                case (int)BillTypeEnum.Fixed_Depreciation:
+                case (int)BillType.FIXED_DEPRECIATION_ASSET_VCHTYPE:
                     isHasLoad = LimitSetting.LIMIT_FIXED_DEPRECIATION_LOAD;
                     break;
             }

@@ -1179,7 +1179,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                     p.Add("@BillType", BillType);
                     p.Add("@OperateEID", SessionManager.EID);
                     p.Add("@IP", GetIP());
-                    DataTable data = conn.QueryDataTable("Gp_BatchDelOrderBill", p, commandtype: System.Data.CommandType.StoredProcedure);
+                    DataTable data = conn.QueryDataTable("Gp_BatchDelOrderBill", p, commandType: System.Data.CommandType.StoredProcedure);
                     result = data.Rows.Count;
                     //更新采购订单反写的销售订单未完成金额
                     if (dtFromSaleid != null && dtFromSaleid.Rows.Count > 0)
@@ -1197,7 +1197,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                             foreach (DataRow dr in data.Rows)
                             {
                                 int Id = Convert.ToInt32(dr["BillNumberID"].ToString());
-                                int Source = (Convert.ToInt32(dr["ImportType"].ToString()) == (int)BillImportType.Append) ? 0 : 1;
+                                int Source = (Convert.ToInt32(dr["ImportType"].ToString()) == (int)ImportTypeEnum.Append) ? 0 : 1;
                                 if (Id > 0)
                                 {
                                     pushmsg.QQDSendMessage((int)Id, "draft", "delete", BillType, 0, Source);
@@ -1215,7 +1215,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                 }
                 catch (Exception ex)
                 {
-                    base.Log.Log(LogLevel.ERROR, ex.Message, ex);
+                    base.Log.Log(LogLevel.Error, ex.Message, ex);
                     output.Result = false;
                     output.Message = "单据操作失败!";
                 }
@@ -1283,7 +1283,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                 catch (Exception ex)
                 {
                     output.Result = false;
-                    base.Log.Log(LogLevel.ERROR, ex.Message, ex);
+                    base.Log.Log(LogLevel.Error, ex.Message, ex);
                 }
 
             }
@@ -1333,10 +1333,10 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
         public BillResultOutput BatchReverseAuditingBill(SearchOrderBillPageParam BillInfo, int errorCount = 0)
         {
             var model = new ReverseAuditingParams();
-            model.BillInfos = new List<BillInfoDetail>();
+            model.BillInfos = new List<TelriDor.Web.Models.Auditing.BillInfoDetail>();
             foreach (var item in BillInfo.BillInfos)
             {
-                model.BillInfos.Add(new BillInfoDetail { BillNumberId = item.BillNumberId, BillType = item.BillType, BillCode = item.BillCode });
+                model.BillInfos.Add(new TelriDor.Web.Models.Auditing.BillInfoDetail { BillNumberId = item.BillNumberId, BillType = item.BillType, BillCode = item.BillCode });
             }
             return base.Resolve<IBillAuditingProvider>().BatchReverseAuditingBill(model, errorCount);
         }
@@ -1835,7 +1835,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                     return output;
                 }
                 IBuyBillAppService buyBillAppSerivce = IocInstance.Resolve<IBuyBillAppService>();
-                buyBillAppSerivce.Bind(BillType.BUY);
+                buyBillAppSerivce.Bind(BillType.BUY_VCHTYPE);
 
                 var handleMetaData = buyBillAppSerivce.BatchBuyBillGenerateSave(buyBillInputList, (BillOperationType)BillOperationDetailType.ShoppingBillFromOrderAdd);
                 var auditedBillsBillNumberids = new List<long>();
@@ -1845,7 +1845,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                 {
                     var auditIputs = new BillBatchPassInfoDto();
                     var autoAuditService = new PassVchBatch();
-                    var billBatchPassInfo = GetGenBuyBillSavedData(handleMetaData.BillNumberid, BillType.BUY);
+                    var billBatchPassInfo = GetGenBuyBillSavedData(handleMetaData.BillNumberid, BillType.BUY_VCHTYPE);
                     auditIputs.BillInfos = billBatchPassInfo.ToList();
                     auditIputs.IfCheckBillCode = true;
                     var auditResult = autoAuditService.BatchPass(auditIputs, 0, auditedBillsBillNumberids);
@@ -1955,7 +1955,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                 param.Add("@OperatorId", SessionManager.EID);
                 param.Add("@BillNumberIds", string.Join(",", input.Details.Select(s => s.BillNumberID)));
                 //做采购单传参时，如果对应到订单明细大于6000时，会导致超时，设置存储过程超时为20分钟
-                BillLoadDtos = conn.Query<BuyOrderBillLoadDto>("Web_Buy_buyorder_GenLoad", param, commandTimeout: 1200, commandtype: System.Data.CommandType.StoredProcedure);
+                BillLoadDtos = conn.Query<BuyOrderBillLoadDto>("Web_Buy_buyorder_GenLoad", param, commandTimeout: 1200, commandType: System.Data.CommandType.StoredProcedure);
             }
             if (input.GenType == 0)
             {
@@ -2059,14 +2059,14 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                         buyBillInput.KInID = (group.Contains("kid") || (!group.Contains("kid") && input.KID <= 0) ? dtoinfo.KID : input.KID);
                         buyBillInput.KInFullName = group.Contains("kid") || (!group.Contains("kid") && string.IsNullOrEmpty(input.KFullName)) ? dtoinfo.KFullName : input.KFullName;
                     }
-                    if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUY).ToString()) != 1)
+                    if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUY_VCHTYPE).ToString()) != 1)
                     {
                         cargoStockList = PublicAppService.GetDefaultCargo(buyBillInput.KInID.Value);
                     }
                     buyBillInput.SID = 2;
-                    buyBillInput.BillType = BillType.BUY;
+                    buyBillInput.BillType = BillType.BUY_VCHTYPE;
                     buyBillInput.BillNumberId = -1;
-                    buyBillInput.ImportType = (int)BillImportType.HandWork;
+                    buyBillInput.ImportType = (int)ImportTypeEnum.None;
                     buyBillInput.PrePriceNum = dtoinfo.PrePriceNum;
                     buyBillInput.BillDate = DateTime.Now.FormatCN();
                     buyBillInput.SFullName = UserInfoSetting.SFullName;
@@ -2090,12 +2090,12 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                         buyBody.OrderBillType = bodyDto.OrderBillType;
                         buyBody.OrderBillID = bodyDto.OrderBillID;
                         buyBody.BillNumberId = 0;
-                        ((GridRowDataEntity)buyBody).BillType = BillType.BUY;
+                        ((GridRowDataEntity)buyBody).BillType = BillType.BUY_VCHTYPE;
                         buyBody.ID = 0;
                         buyBody.ShowOrder = gridType;
                         buyBody.__RowIndex = gridType;
                         buyBody.Draft = true;
-                        if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUY).ToString()) != 1)
+                        if (MulStockSetting.Setting.GetValue<int>(((int)BillType.BUY_VCHTYPE).ToString()) != 1)
                         {
                             buyBody.KID = buyBillInput.KInID;
                             buyBody.KFullName = buyBillInput.KInFullName;
@@ -2149,8 +2149,8 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                 {
                     switch (ct)
                     {
-                        case (int)BillCollectType.GroupInputBillCollectType: collectType |= CollectType.SupplierName; break;
-                        case (int)BillCollectType.SupplierDeptCollectType: collectType |= CollectType.Empolyee; break;
+                        case (int)BillCollectType.GroupInputBillCollectType: collectType |= CollectType.DealBID; break;
+                        case (int)BillCollectType.SupplierDeptCollectType: collectType |= CollectType.EID; break;
                         case (int)BillCollectType.CurrencyCollectType: collectType |= CollectType.Currency; break;
                         default:
                             throw new ArgumentOutOfRangeException("不存在的汇总规则值");
@@ -2165,14 +2165,14 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                            CollectType = collectType,
                            DID = input.DID,
                            DFullName = input.DFullName,
-                           GenBillType = input.GenType == 0 ? GenBillType.Buy : GenBillType.Collect,
+                           GenBillType = input.GenType == 0 ? GenBillType.OneByOne : GenBillType.Collect,
                            IsAutoAudit = input.GenBillIsPass == 1
                        });
                 //记录下此次操作数据
                 if (input.Record)
                 {
                     var formData = input.ToHashObject();
-                    formData["billtype"] = BillType.BUYPQSEND;
+                    formData["billtype"] = BillType.BUY_PQSENDBILL_VCHTYPE;
                     PublicAppService.SetGenPQBillRecord(formData);
                 }
                 return output;

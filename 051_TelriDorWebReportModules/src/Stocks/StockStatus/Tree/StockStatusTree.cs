@@ -37,10 +37,11 @@ namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Tree
             Context["isSerialShow"] = UserConfigSetting.SerialNumberFunction ? LimitSetting.LIMIT_SERIAL_DEAL_SEARCH : false;
             Context["isExport"] = LimitSetting.LIMIT_GOODS_EXPORT;
             Context["isPrint"] = LimitSetting.LIMIT_GOODS_PRINT;
-            // Batch columns show under any costing method other than MakeWithDate; under that
-            // method only when batch number, valid date or production date tracking is in use.
-            Context["isshowbitch"] = UserConfigSetting.Costing != Costing.MakeWithDate ? true
-            : (UserConfigSetting.Costing == Costing.MakeWithDate ? (UserConfigSetting.IifUseGoodsNumber
+            // Batch columns show under any costing method other than 移动加权 (0, as the line page
+            // tests it); under that method only when batch number, valid date or production date
+            // tracking is in use.
+            Context["isshowbitch"] = UserConfigSetting.Costing != (int)CostType.移动加权 ? true
+            : (UserConfigSetting.Costing == (int)CostType.移动加权 ? (UserConfigSetting.IifUseGoodsNumber
             || UserConfigSetting.IfUseValidDate || UserConfigSetting.IfUseProduceDate)
             : false);
             Context["isshowkcfb"] = LimitSetting.LIMIT_GOODS_DISTRIBUTING_SEARCH;

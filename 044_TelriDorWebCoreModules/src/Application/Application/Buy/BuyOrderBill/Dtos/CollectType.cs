@@ -22,6 +22,14 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyOrderBill.Dtos
         /// 发货公司
         /// </summary>
         DID = 4,
+        /// <summary>
+        /// 不汇总（按单据逐张）
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// 币种 (numbers not shown by the project)
+        /// </summary>
+        Currency = 8,
 
     }
 }

@@ -1,0 +1,92 @@
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Enterprise.Tests.TelriDorWeb;
+using TelriDor.Web.Authorizations;
+using TelriDor.Web.Caches;
+using TelriDor.Web.Caches.ClientCaches;
+using Xunit;
+using IocManager = Galbenia.Dependency.IocManager;
+
+namespace Enterprise.Tests.TelriDorReport051OrderIniStock
+{
+    /// <summary>
+    /// 051's opening-bill query and stock status tree pages at the program's addresses (/ReportModules/...,
+    /// here under the PathMap folder Program), behind the test login: each page opens up to the account
+    /// database, its Ajax methods answer or reach it; then the rules they check first (the bill kinds'
+    /// load rights, the batch delete's limit, the tree's several-warehouse answer).
+    /// </summary>
+    // alone: it boots the modules into the shared container and sets the program's login check
+    [Collection("ContentRoot")]
+    public class Report051OrderIniStockTests : IClassFixture<ErpHostFixture>
+    {
+        private const string IniBillQuery = "/Program/ReportModules/IniReports/IniBillReports/IniBillQueryReport.gspx";
+        private const string StockStatusTree = "/Program/ReportModules/Stocks/StockStatus/Tree/StockStatusTree.gspx";
+        private const string NoSqlServer = "error occurred while establishing a connection to SQL Server";
+        private readonly HttpClient client;
+
+        public Report051OrderIniStockTests(ErpHostFixture host)
+        {
+            client = host.Client;
+            // the client cache versions a page controller binds, as the program's caches module registers them
+            IocManager.Instance.RegisterIfNot<ICacheDefineConfiguration, CacheDefineConfiguration>();
+            IocManager.Instance.RegisterIfNot<IUserClientCacheVersionManager, UserClientCacheVersionManager>();
+        }
+
+        private async Task<string> Post(HttpClient own, string path, string json) => await (await own.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync();
+
+        private async Task Behind(System.Func<HttpClient, Task> calls)
+        {
+            global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
+            using var own = new HttpClient { BaseAddress = client.BaseAddress }; // a session of its own
+            try
+            {
+                Assert.Equal("\"in\"", await Post(own, "/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", "{}"));
+                await calls(own);
+            }
+            finally
+            {
+                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+            }
+        }
+
+        [Fact]
+        public Task TheOpeningBillQueryPassesABillKindsLoadRightAndOpensUpToTheAccountDatabase() => Behind(async own =>
+        {
+            // a sale order is no kind the page restricts: its load passes
+            Assert.Equal("true", await Post(own, IniBillQuery + ".ajax/GetLoadBillLimit", "{\"billtype\":300}"));
+            // the page reads whether the books are opened and the opening period's end from the account database
+            Assert.Contains(NoSqlServer, await own.GetStringAsync(IniBillQuery));
+        });
+
+        [Fact]
+        public Task TheStockStatusTreeOpensUnderTheDatedCostingMethodUpToTheAccountDatabase() => Behind(async own =>
+        {
+            // no setting is read without the database: the costing method is 0, 移动加权, the one the page
+            // tests for its batch columns; the page reads its price kinds from the account database
+            Assert.Contains(NoSqlServer, await own.GetStringAsync(StockStatusTree));
+            Assert.Contains(NoSqlServer, await Post(own, StockStatusTree + ".ajax/GetStockSonNum", "{\"kid\":\"7\"}"));
+        });
+
+        [Fact]
+        public Task TheOpeningBillKindsFollowTheirLoadRightsAndABatchDeleteIsLimitedFirst() => Behind(async own =>
+        {
+            // the sale bill and the asset depreciation bill follow their load rights, which no operator has here
+            Assert.Equal("false", await Post(own, IniBillQuery + ".ajax/GetLoadBillLimit", "{\"billtype\":11}"));
+            Assert.Equal("false", await Post(own, IniBillQuery + ".ajax/GetLoadBillLimit", "{\"billtype\":" + (int)global::TelriDor.Web.Models.BillType.FIXED_DEPRECIATION_ASSET_VCHTYPE + "}"));
+            Assert.Contains("\"url\":\"[FxCoreUI]/Sale/SaleBill/SaleBill.gspx\"", await Post(own, IniBillQuery + ".ajax/GetLoadUrl", "{\"billtype\":11}"));
+            // more drafts than the setting allows at once (none without it) are refused before the database
+            string refused = await Post(own, IniBillQuery + ".ajax/doBatDelDraft", "{\"dtos\":[{\"BillNumberId\":1,\"BillType\":11,\"Sid\":2}]}");
+            Assert.Contains("\"Result\":false", refused);
+            Assert.Contains("一次最多能删除0张单据！", System.Text.RegularExpressions.Regex.Unescape(refused));
+            // within it, the check whether the stores opened their books goes to the account database
+            Assert.Contains(NoSqlServer, await Post(own, IniBillQuery + ".ajax/doBatDelDraft", "{\"dtos\":[]}"));
+        });
+
+        [Fact]
+        public Task TheStockStatusTreeAnswersForSeveralWarehousesWithoutTheDatabase() => Behind(async own =>
+        {
+            Assert.Equal("\"1\"", await Post(own, StockStatusTree + ".ajax/GetStockSonNum", "{\"kid\":\"3,4\"}"));
+        });
+    }
+}
