@@ -81,6 +81,11 @@ namespace TelriDor.Web.Models
         beforeExpenseForAssemblySplitBill = 4279,
         #endregion
 
+        #region the crowd-trade red-packet receipts that the batch posting passes without the audit check
+        // numbers not shown by the project
+        CrowdTradeReceiptSendUrl = 4900,
+        #endregion
+
         #region the order search's batch delete: orders of this kind are pushed to the all-channel service as source 0
         // numbers not shown by the project
         Append = 4280,
