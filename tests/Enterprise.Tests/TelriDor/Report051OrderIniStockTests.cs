@@ -1,5 +1,6 @@
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Enterprise.Tests.TelriDorWeb;
 using TelriDor.Web.Authorizations;
@@ -11,17 +12,19 @@ using IocManager = Galbenia.Dependency.IocManager;
 namespace Enterprise.Tests.TelriDorReport051OrderIniStock
 {
     /// <summary>
-    /// 051's opening-bill query and stock status tree pages at the program's addresses (/ReportModules/...,
-    /// here under the PathMap folder Program), behind the test login: each page opens up to the account
-    /// database, its Ajax methods answer or reach it; then the rules they check first (the bill kinds'
-    /// load rights, the batch delete's limit, the tree's several-warehouse answer).
+    /// 051's order search, opening-bill query and stock status tree pages at the program's addresses
+    /// (/ReportModules/..., the folder the test host's PathMap names), behind the test login: each page opens
+    /// up to the account database, its Ajax methods answer or reach it; then the rules they check first (the
+    /// purchase send bills' grouping, the BOM check of the manufacture editions, the bill kinds' load rights,
+    /// the batch delete's limit, the tree's several-warehouse answer).
     /// </summary>
     // alone: it boots the modules into the shared container and sets the program's login check
     [Collection("ContentRoot")]
     public class Report051OrderIniStockTests : IClassFixture<ErpHostFixture>
     {
-        private const string IniBillQuery = "/Program/ReportModules/IniReports/IniBillReports/IniBillQueryReport.gspx";
-        private const string StockStatusTree = "/Program/ReportModules/Stocks/StockStatus/Tree/StockStatusTree.gspx";
+        private const string SearchOrder = "/ReportModules/Common/SearchOrder/SearchOrderBill/SearchOrderBill.gspx";
+        private const string IniBillQuery = "/ReportModules/IniReports/IniBillReports/IniBillQueryReport.gspx";
+        private const string StockStatusTree = "/ReportModules/Stocks/StockStatus/Tree/StockStatusTree.gspx";
         private const string NoSqlServer = "error occurred while establishing a connection to SQL Server";
         private readonly HttpClient client;
 
@@ -51,6 +54,29 @@ namespace Enterprise.Tests.TelriDorReport051OrderIniStock
         }
 
         [Fact]
+        public Task TheOrderSearchOpensAndItsFilteredQueryEndsAtTheAccountDatabase() => Behind(async own =>
+        {
+            Assert.Contains(NoSqlServer, await own.GetStringAsync(SearchOrder + "?type=buy"));
+            // the purchase bill made from one sale order
+            Assert.Contains(NoSqlServer, await Post(own, SearchOrder + ".ajax/GetBuyBillCode", "{\"BillNumberID\":1}"));
+        });
+
+        [Fact]
+        public Task PurchaseSendBillsFromOrdersGroupOnlyByTheKnownRulesAndTheBomCheckIsTheManufactureEditionsOwn() => Behind(async own =>
+        {
+            const string generate = SearchOrder + ".ajax/AutoGenBuyPQSendBill";
+            // a grouping no rule names is refused before any order is read
+            string refused = Regex.Unescape(await Post(own, generate, "{\"input\":{\"GenScope\":\"9\",\"GenType\":1,\"Details\":[{\"BillNumberID\":1}]}}"));
+            Assert.Contains("\"Result\":2", refused);
+            Assert.Contains("不存在的汇总规则值", refused);
+            Assert.DoesNotContain(NoSqlServer, refused);
+            // by supplier and employee, the orders are read from the account database
+            Assert.Contains(NoSqlServer, await Post(own, generate, "{\"input\":{\"GenScope\":\"0,3\",\"GenType\":1,\"GridCount\":10,\"Details\":[{\"BillNumberID\":1}]}}"));
+            // outside the manufacture editions no order is looked up for a BOM
+            Assert.Equal("\"\"", await Post(own, SearchOrder + ".ajax/GetSetBomSaleOrderBillCode", "{\"BillNumberIDList\":[1],\"BillType\":300}"));
+        });
+
+        [Fact]
         public Task TheOpeningBillQueryPassesABillKindsLoadRightAndOpensUpToTheAccountDatabase() => Behind(async own =>
         {
             // a sale order is no kind the page restricts: its load passes
@@ -78,7 +104,7 @@ namespace Enterprise.Tests.TelriDorReport051OrderIniStock
             // more drafts than the setting allows at once (none without it) are refused before the database
             string refused = await Post(own, IniBillQuery + ".ajax/doBatDelDraft", "{\"dtos\":[{\"BillNumberId\":1,\"BillType\":11,\"Sid\":2}]}");
             Assert.Contains("\"Result\":false", refused);
-            Assert.Contains("一次最多能删除0张单据！", System.Text.RegularExpressions.Regex.Unescape(refused));
+            Assert.Contains("一次最多能删除0张单据！", Regex.Unescape(refused));
             // within it, the check whether the stores opened their books goes to the account database
             Assert.Contains(NoSqlServer, await Post(own, IniBillQuery + ".ajax/doBatDelDraft", "{\"dtos\":[]}"));
         });
