@@ -1883,5 +1883,17 @@ namespace TelriDor.Web.Models
         加工调整单 = 4879,
         外发调整单 = 4880,
         #endregion
+        /// <summary>
+        /// 进货估价补开票 (numbers not shown by the project)
+        /// </summary>
+        BUY_APPRAISAL_INVOICE_VCHTYPE = 4420,
+        /// <summary>
+        /// 赠品补开单 (numbers not shown by the project)
+        /// </summary>
+        SALE_SEND_INVOICE_VCHTYPE = 4421,
+        /// <summary>
+        /// 固定资产折旧单, beside the asset add and reduce bills (numbers not shown by the project)
+        /// </summary>
+        FIXED_DEPRECIATION_ASSET_VCHTYPE = 4422,
     }
 }

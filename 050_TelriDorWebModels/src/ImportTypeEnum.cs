@@ -85,5 +85,10 @@ namespace TelriDor.Web.Models
         // numbers not shown by the project
         CrowdTradeReceiptSendUrl = 4900,
         #endregion
+
+        #region the order search's batch delete: orders of this kind are pushed to the all-channel service as source 0
+        // numbers not shown by the project
+        Append = 4280,
+        #endregion
     }
 }
