@@ -11,9 +11,7 @@ using System.Threading.Tasks;
 using Enterprise.Tests.TelriDorWeb;
 using NPOI.XSSF.UserModel;
 using TelriDor.Web.Authorizations;
-using TelriDor.Web.FrameWorks.RealTime;
 using Xunit;
-using IocManager = Galbenia.Dependency.IocManager;
 using ExcelDataCache = TelriDor.Web.BasicConfigModules.Common.Excel.ExcelDataCache;
 
 namespace Enterprise.Tests.TelriDorExcelImport045a
@@ -82,8 +80,7 @@ namespace Enterprise.Tests.TelriDorExcelImport045a
             public void Dispose()
             {
                 Client.Dispose();
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
-                IocManager.Instance.Resolve<IOnlineUserManager>().Remove(7, 3, 5); // the test login's company, account and user
+                LoginTestPage.LogOut();
             }
         }
 

@@ -49,7 +49,7 @@ namespace Enterprise.Tests.TelriDorReport051OrderIniStock
             }
             finally
             {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+                LoginTestPage.LogOut();
             }
         }
 

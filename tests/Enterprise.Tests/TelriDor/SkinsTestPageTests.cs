@@ -62,7 +62,7 @@ namespace Enterprise.Tests.TelriDorSkinsTest
             }
             finally
             {
-                global::Galbenia.Web.Script.Settings.ILoginChecker = null;
+                LoginTestPage.LogOut();
             }
         }
 
