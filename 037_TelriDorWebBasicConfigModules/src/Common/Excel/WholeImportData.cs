@@ -453,7 +453,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
                         service = new WholeBillImportOther(ConnectionUtils.GetSessionConnectionString, billType, 0, false, false, "-1");
                         break;
                     case 1014://批量生产车间
-                        service = new WorkShopExcel(ConnectionUtils.GetSessionConnectionString, 0, 410, 0, "-1");
+                        service = new WorkShopExcel(ConnectionUtils.GetSessionConnectionString, 0, 0, 0, "410");
                         break;
                     case 1015://用户代码
                         service = new PtypeUserCodeExcelImport(ConnectionUtils.GetSessionConnectionString, 0, 0);
@@ -643,7 +643,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
                     service = new WholeBillImportOther(ConnectionUtils.GetSessionConnectionString, billmodel, baseInfoModel, isPtypeUsercode, isPtypeEntrycode, "-1");
                     break;
                 case 1014://批量生产车间
-                    service = new WorkShopExcel(ConnectionUtils.GetSessionConnectionString, 0, 410, 0, "-1");
+                    service = new WorkShopExcel(ConnectionUtils.GetSessionConnectionString, 0, 0, 0, "410");
                     break;
                 case 1015://用户代码
                     service = new PtypeUserCodeExcelImport(ConnectionUtils.GetSessionConnectionString, baseInfoModel, Updatetype);
