@@ -78,6 +78,23 @@ namespace Enterprise.Tests.AcWeb
             Assert.Equal("科目编号", sheet.GetRow(1).GetCell(1).StringCellValue);
         }
 
+        // Opened with no import type the page holds no right, and its no-permission redirect ends
+        // the page (Response.End): nothing after it writes into the answer, and the host goes on.
+        [Fact]
+        public async Task ExcelImportWithoutTheRightRedirectsToThePromptPageAndEndsThePage()
+        {
+            var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { BaseAddress = host.BaseAddress };
+            await Post(client, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":2}}");
+
+            var response = await client.GetAsync("/FxAc/Pages/Sys/ExcelDataImport.gspx");
+            var next = await client.GetAsync("/");
+
+            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+            Assert.StartsWith("/FxAc/Pages/Sys/Prompt.gspx?type=1&", response.Headers.Location.OriginalString);
+            Assert.Equal("", await response.Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.Found, next.StatusCode);
+        }
+
         [Fact]
         public async Task ExcelImportUploadBindsTheFileAndReadsTheSheet()
         {

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using System.Threading;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
 
@@ -140,11 +141,12 @@ namespace System.Web
         }
 
         /// <summary>
-        /// 结束响应：已写的内容发出，之后不能再写
+        /// 结束页面：如 ASP.NET 抛出 ThreadAbortException，之后的代码不再运行；中间件收到后结束本请求，
+        /// 已设的跳转和已写的内容照常发出
         /// </summary>
         public void End()
         {
-            response.CompleteAsync().GetAwaiter().GetResult();
+            throw (ThreadAbortException)Activator.CreateInstance(typeof(ThreadAbortException), true);
         }
 
         /// <summary>
@@ -157,7 +159,7 @@ namespace System.Web
         /// </summary>
         public void Close()
         {
-            End();
+            response.CompleteAsync().GetAwaiter().GetResult();
         }
 
         /// <summary>
