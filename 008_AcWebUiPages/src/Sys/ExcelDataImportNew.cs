@@ -20,7 +20,7 @@ namespace Ac.Web.Ui.Pages.Sys
 {
     public class ExcelDataImportNew : PageController<ExcelUploadParams>
     {
-        public override async void Initialize()
+        public override void Initialize()
         {
             base.Initialize();
 
