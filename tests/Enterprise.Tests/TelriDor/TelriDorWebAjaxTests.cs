@@ -159,6 +159,27 @@ namespace Enterprise.Tests.TelriDorWeb
             }
         }
 
+        [Fact]
+        public async Task APageWhoseValidatorBindsNoSettingsOpensUpToItsOwnQuery()
+        {
+            // the client cache versions a page controller binds, as the program's caches module registers them
+            IocManager.Instance.RegisterIfNot<global::TelriDor.Web.Caches.ICacheDefineConfiguration, global::TelriDor.Web.Caches.CacheDefineConfiguration>();
+            IocManager.Instance.RegisterIfNot<global::TelriDor.Web.Caches.ClientCaches.IUserClientCacheVersionManager, global::TelriDor.Web.Caches.ClientCaches.UserClientCacheVersionManager>();
+            global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
+            using var own = new HttpClient { BaseAddress = client.BaseAddress }; // a session of its own
+            try
+            {
+                Assert.Equal("\"in\"", await (await own.PostAsync("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", new StringContent("{}", Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync());
+                // BtypeLimitValidator is a plain ILimitValidator: the page binds no limits and reads the partner's type
+                string page = await own.GetStringAsync("/FxBasic/Base/Btype/BtypeEdit.gspx?__Params=" + Uri.EscapeDataString("{\"BId\":1}"));
+                Assert.Contains("establishing a connection to SQL Server", page);
+            }
+            finally
+            {
+                LoginTestPage.LogOut();
+            }
+        }
+
         // The program's first start: the load list it ships names the accounting app, which PluginInit loads from its
         // plug-in folder; the app takes its edition from the program's settings and, inside the ERP, reaches the
         // ERP's SDK (054)

@@ -172,7 +172,7 @@ namespace Galbenia.Dependency
         }
 
         /// <summary>
-        /// A wrapper with an empty Object when the type is null or not registered
+        /// A wrapper with an empty Object when the type is null or not registered, or its component is not a T
         /// </summary>
         public IDisposableDependencyObjectWrapper<T> ResolveIsNullOrEmptyAsDisposable<T>(Type type)
         {
@@ -180,7 +180,13 @@ namespace Galbenia.Dependency
             {
                 return new NullDependencyObjectWrapper<T>(this);
             }
-            return new DisposableDependencyObjectWrapper<T>(this, (T)Resolve(type));
+            var component = Resolve(type);
+            if (!(component is T))
+            {
+                Release(component);
+                return new NullDependencyObjectWrapper<T>(this);
+            }
+            return new DisposableDependencyObjectWrapper<T>(this, (T)component);
         }
 
         public IDisposableDependencyObjectWrapper<T> ResolveIsNullOrEmptyAsDisposable<T>(string name)
