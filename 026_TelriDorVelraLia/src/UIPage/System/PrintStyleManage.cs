@@ -685,7 +685,7 @@ namespace TelriDor.VelraLia.UIPage.System
                             byte[] buffer = new byte[file.Length];//设置一个字节大小
                             file.Read(buffer, 0, (int)file.Length);//读取最大字节数
 
-                            using (FileStream fs = File.Create(fontsPath + "\\" + fileNames[i]))//创建文件数据之流
+                            using (FileStream fs = File.Create(Path.Combine(fontsPath, fileNames[i])))//创建文件数据之流
                             {
                                 fs.Write(buffer, 0, buffer.Length);//将缓冲区数据写入
                                 fs.Close();
