@@ -6,7 +6,7 @@ namespace Ac.Web.Ui.Pages.Sys
 {
     public class ShowImage : BinaryContent
     {
-        public override async void Initialize()
+        public override void Initialize()
         {
             base.Initialize();
 
@@ -16,7 +16,7 @@ namespace Ac.Web.Ui.Pages.Sys
 
             this.Response.ContentType = Ac_Sys_Attachment.FileType;
 
-            await this.Response.Body.WriteAsync(Ac_Sys_Attachment.FileData, 0, Ac_Sys_Attachment.FileData.Length);
+            this.Response.Body.WriteAsync(Ac_Sys_Attachment.FileData, 0, Ac_Sys_Attachment.FileData.Length).GetAwaiter().GetResult();
 
             base.End();
         }

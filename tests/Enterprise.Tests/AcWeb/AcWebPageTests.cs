@@ -117,5 +117,20 @@ namespace Enterprise.Tests.AcWeb
 
             Assert.Equal("{\"data\":true,\"code\":200,\"message\":\"\"}", await response.Content.ReadAsStringAsync());
         }
+
+        // The attachment's picture is read before anything is written; the read's error (no SQL
+        // Server here) is the page's answer, and the host goes on serving.
+        [Fact]
+        public async Task ShowImageAnswersItsReadErrorAndTheHostGoesOn()
+        {
+            var client = host.NewClient();
+            await Post(client, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":2}}");
+
+            var response = await client.GetAsync("/FxAc/Pages/Sys/ShowImage.gspx?id=1");
+            var next = await Post(client, "Test/tenant.gspx.ajax/GetLoginUserInfo", "{}");
+
+            Assert.Contains("SQL Server", await response.Content.ReadAsStringAsync());
+            Assert.EndsWith("登录用户：User__2\"", await next.Content.ReadAsStringAsync());
+        }
     }
 }
