@@ -54,7 +54,8 @@ namespace Enterprise.Tests.TelriDorWeb
 
     /// <summary>
     /// The ERP's modules booted, then the web host started through System.Server.Run on 127.0.0.1 with a
-    /// content root whose PathMap names the test pages and the basic configuration module's pages.
+    /// content root whose PathMap names the test pages and the basic configuration module's pages and whose TelriDor.RSA.PrivateKey
+    /// is a key made for the tests.
     /// </summary>
     public sealed class ErpHostFixture : IDisposable
     {
@@ -71,9 +72,15 @@ namespace Enterprise.Tests.TelriDorWeb
             listener.Stop();
             string contentRoot = Path.Combine(Path.GetTempPath(), "erp-host-" + port);
             Directory.CreateDirectory(contentRoot);
-            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\", \"Manufacture\": \"TelriDor.Web.Manufacture\", \"CoreUI\": \"TelriDor.Web.CoreModules.UI\", \"ReportModules\": \"TelriDor.Web.ReportModules\", \"Program\": \"TelriDor.Web\" } } }");
+            string key = Convert.ToBase64String(System.Security.Cryptography.RSA.Create().ExportPkcs8PrivateKey());
+            File.WriteAllText(Path.Combine(contentRoot, "appsettings.json"), "{ \"TelriDor.RSA.PrivateKey\": \"" + key + "\", \"Galbenia\": { \"PathMap\": { \"Tests\": \"Enterprise.Tests\", \"FxBasic\": \"TelriDor.Web.BasicConfigModules\", \"Manufacture\": \"TelriDor.Web.Manufacture\", \"CoreUI\": \"TelriDor.Web.CoreModules.UI\", \"ReportModules\": \"TelriDor.Web.ReportModules\", \"Program\": \"TelriDor.Web\" } } }");
             string url = "http://127.0.0.1:" + port;
-            new Thread(() => System.Server.Run(new[] { "--urls", url, "--contentRoot", contentRoot }, injectActionAfterMiddlewares: (builder, app) => app.MapHub<CommonHub>("/commonHub"))) { IsBackground = true }.Start(); // the hub as Program.cs maps it
+            new Thread(() => System.Server.Run(new[] { "--urls", url, "--contentRoot", contentRoot }, injectActionAfterBuild: (builder, app) =>
+            {
+                // the log middleware and the SaaS login handler, as Program.cs maps them
+                app.UseMiddleware<global::Galbenia.Web.Extensions.Middleware.LogMiddleware>();
+                app.Map("/ssologin.ashx", (Microsoft.AspNetCore.Http.HttpContext context) => ssologin.Instance.DoPostRequest(context));
+            }, injectActionAfterMiddlewares: (builder, app) => app.MapHub<CommonHub>("/commonHub"))) { IsBackground = true }.Start(); // the hub as Program.cs maps it
             Client = new HttpClient { BaseAddress = new Uri(url) };
             for (int i = 0; i < 100; i++)
             {
@@ -106,6 +113,21 @@ namespace Enterprise.Tests.TelriDorWeb
         {
             var response = await client.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json"));
             return await response.Content.ReadAsStringAsync();
+        }
+
+        // a sealed token that no POST handed out: the handler redirects to the login centre and, as in ASP.NET, the
+        // redirect ends the page, so its catch writes no Server_Error into the answer
+        [Fact]
+        public async Task TheSaasLoginRedirectsAnUnknownTokenToTheLoginCentreAndEndsThePage()
+        {
+            using var own = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = client.BaseAddress };
+            string token = global::TelriDor.Web.FrameWorks.Utils.RSAUtils.RSAEncrypt(Guid.NewGuid().ToString("N"));
+
+            var response = await own.GetAsync("/ssologin.ashx?__Params=" + Uri.EscapeDataString(token));
+
+            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+            Assert.Equal("https://login.example", response.Headers.Location.OriginalString); // AppConfig.LoginWebUrl
+            Assert.Equal("", await response.Content.ReadAsStringAsync());
         }
 
         [Fact]

@@ -117,7 +117,8 @@ namespace System.Web
 
         public void AddHeader(string name, string value)
         {
-            response.Headers.Append(name, value);
+            if (!Ended)
+                response.Headers.Append(name, value);
         }
 
         public void AppendHeader(string name, string value)
@@ -127,25 +128,33 @@ namespace System.Web
 
         public void Write(string text)
         {
-            response.WriteAsync(text).GetAwaiter().GetResult();
+            if (!Ended)
+                response.WriteAsync(text).GetAwaiter().GetResult();
         }
 
         /// <summary>
-        /// 重定向到 url；"~/" 开头的地址相对于程序根路径
+        /// 重定向到 url 并结束页面（如 ASP.NET 的 Redirect(url, true)）；"~/" 开头的地址相对于程序根路径
         /// </summary>
         public void Redirect(string url)
         {
             if (url != null && url.StartsWith("~/"))
                 url = response.HttpContext.Request.PathBase + url.Substring(1);
             response.Redirect(url);
+            End();
         }
 
         /// <summary>
-        /// 结束页面：如 ASP.NET 抛出 ThreadAbortException，之后的代码不再运行；中间件收到后结束本请求，
-        /// 已设的跳转和已写的内容照常发出
+        /// 页面是否已结束，随请求保存
+        /// </summary>
+        private bool Ended => response.HttpContext.Items.ContainsKey("System.Web.HttpResponse.Ended");
+
+        /// <summary>
+        /// 结束页面：如 ASP.NET 抛出 ThreadAbortException，之后的代码不再运行，捕获它的代码也不再写出内容（Write）或响应头（AddHeader）；
+        /// 中间件收到后结束本请求，已设的跳转和已写的内容照常发出
         /// </summary>
         public void End()
         {
+            response.HttpContext.Items["System.Web.HttpResponse.Ended"] = true;
             throw (ThreadAbortException)Activator.CreateInstance(typeof(ThreadAbortException), true);
         }
 
