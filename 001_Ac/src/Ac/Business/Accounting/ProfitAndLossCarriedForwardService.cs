@@ -8,6 +8,7 @@ using Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 
 namespace Ac.Business.Accounting
 {
@@ -192,7 +193,7 @@ namespace Ac.Business.Accounting
             itemListModel = itemListModel.Where(p => p.BorrowTotal != 0 || p.LoanTotal != 0).ToList();
             // With nothing to carry forward, no voucher is written, but the period is still closed
             // when requested.
-            if (itemListModel.Count == 0)
+            if (itemListModel.Count == 0 && !(itemListModel_d?.Any(p => p.BorrowTotal != 0 || p.LoanTotal != 0) ?? false))
             {
                 ClosingAccount(par);
                 return new ObjResult<bool>(true);
@@ -202,8 +203,11 @@ namespace Ac.Business.Accounting
                 // The voucher inserts and the period switch share one transaction. A failure in
                 // either rolls back both.
                 DbManger.BizDb.Ado.BeginTran();
-                DbManger.Insertable(indexModel);
-                DbManger.InsertableList(itemListModel);
+                if (itemListModel.Count > 0)
+                {
+                    DbManger.Insertable(indexModel);
+                    DbManger.InsertableList(itemListModel);
+                }
                 //如果不结转至一个期间，贷方的生成一张凭证
                 if (par.CarryForwardSeparately)
                 {
@@ -246,7 +250,9 @@ namespace Ac.Business.Accounting
                 if (par.FMonth == 12)
                 {
                     //生成会计年度
-                    CreateNextPeriod(par.FYear, par.FMonth);
+                    CreateNextPeriod(par.FYear, par.FMonth, p => p.Sid == par.Sid);
+                    var nextYear = (short)(par.FYear + 1);
+                    DbManger.Updateable<Ac_Bas_Period_Db>().SetColumns(p => p.IsCurrent == true).Where(p => p.Sid == par.Sid && p.FYear == nextYear && p.FMonth == 1).ExecuteCommand();
                     // The cached period is invalidated so that the next read sees the new current
                     // period.
                     CacheManager.InvalidPeriod(par.Sid);
@@ -268,18 +274,23 @@ namespace Ac.Business.Accounting
         /// </summary>
         public void CreateNextPeriod(short fyear, byte fmonth)
         {
+            CreateNextPeriod(fyear, fmonth, p => true);
+        }
+
+        private void CreateNextPeriod(short fyear, byte fmonth, Expression<Func<Ac_Bas_Period_Db, bool>> setFilter)
+        {
             if (fmonth != 12)
             {
                 return;
             }
             // If any period for the following year already exists, nothing is copied. This avoids
             // creating that year twice.
-            var temp = DbManger.Queryable<Ac_Bas_Period_Db>().Where(p => p.FYear == fyear + 1).Any();
+            var temp = DbManger.Queryable<Ac_Bas_Period_Db>().Where(setFilter).Where(p => p.FYear == fyear + 1).Any();
             if (temp)
             {
                 return;
             }
-            var oldPeriodList = DbManger.GetList<Ac_Bas_Period_Db>(p => p.FYear == fyear);
+            var oldPeriodList = DbManger.Queryable<Ac_Bas_Period_Db>().Where(setFilter).Where(p => p.FYear == fyear).ToList();
             fyear = (short)(fyear + 1);
             var newPeriodList = new List<Ac_Bas_Period_Db>();
             oldPeriodList.ForEach(x =>
