@@ -31,17 +31,17 @@ namespace Ac.Business.Accounting
             // VoucherNoRule must be 1, 2 or 3. Any other value indexes outside this array and
             // throws.
             var numPartition = new string[] { "BillDate", "FMonth", "FYear" }[voucherNoStyle-1];
-            var whereString = $"Sid = 2 AND Type = {(int)par.Type} AND FYear = {period.FYear} AND FMonth = {period.FMonth}";
+            var whereString = $"Sid = {LoginUserInfo.Sid} AND Type = {(int)par.Type} AND FYear = {period.FYear} AND FMonth = {period.FMonth}";
             var indexList = DbManger.SqlQueryable<Models.Ac_Bill_Voucher_Index_Db>($"SELECT Id, ROW_NUMBER() OVER(PARTITION BY {numPartition} ORDER BY {orderByString}) AS VoucherNo FROM Ac_Bill_Voucher_Index WHERE {whereString} ").ToList();
             if (indexList.Count == 0)
             {
                 return new ObjResult<bool>(true);
             }
-            // Yearly numbering continues from the previous month's highest number. For example, if
+            // Yearly numbering continues from the highest number of the earlier months. For example, if
             // that maximum is 40, this month's first voucher becomes 41.
             if (voucherNoStyle == 3 && period.FMonth > 1)
             {
-                var previousPeriodMaxVoucherNo = DbManger.Queryable<Models.Ac_Bill_Voucher_Index_Db>().Where(p => p.Sid == 2 && (int)p.Type == (int)par.Type && p.FYear == period.FYear && p.FMonth == period.FMonth - 1).Max(p => p.VoucherNo);
+                var previousPeriodMaxVoucherNo = DbManger.Queryable<Models.Ac_Bill_Voucher_Index_Db>().Where(p => p.Sid == LoginUserInfo.Sid && (int)p.Type == (int)par.Type && p.FYear == period.FYear && p.FMonth < period.FMonth).Max(p => p.VoucherNo);
                 if (previousPeriodMaxVoucherNo > 0)
                 {
                     indexList.ForEach(x =>
