@@ -36,10 +36,10 @@ namespace Ac.Business.BasicSet.BaseInfo
             // Ac_Back_Account. Aid is then relinked by code for Sid 2. Items whose code has no Sid
             // 2 account are deleted, and items with an empty code get Aid 0.
             string sql = @" update Ac_Report_Cash_Project_Item set UserCode = x.kcode from Ac_Report_Cash_Project_Item a,Ac_Back_Account x
-                            where a.UserCode = x.dcode AND x.atype = @type
+                            where a.Sid = 2 AND a.UserCode = x.dcode AND x.atype = @type
                             update Ac_Report_Cash_Project_Item set Aid = x.Id from Ac_Report_Cash_Project_Item a,Ac_Bas_Account x
                             where a.Sid = 2 AND a.UserCode = x.UserCode AND x.Sid = 2
-                            delete from Ac_Report_Cash_Project_Item where UserCode not in (select UserCode from Ac_Bas_Account where Sid = 2) 
+                            delete from Ac_Report_Cash_Project_Item where Sid = 2 and UserCode <> '' and UserCode not in (select UserCode from Ac_Bas_Account where Sid = 2) 
                             update Ac_Report_Cash_Project_Item set Aid = 0 where Sid = 2 and UserCode = ''";
             DbManger.Ado.ExecuteCommand(sql, new { type = atype });
             return new ObjResult<bool>(true);
@@ -58,6 +58,7 @@ namespace Ac.Business.BasicSet.BaseInfo
                             UPDATE Ac_Bas_Account SET Sonnum = (SELECT  count(*) 
                                                                 FROM Ac_Bas_Account A 
                                                                 WHERE A.SID=2 AND A.ParID = Ac_Bas_Account.TypeID /*AND [deleted]=0*/ ) 
+                            WHERE SID=2
                             UPDATE Ac_Bas_Account SET Soncount = 0 WHERE Soncount <> 0 AND SID=2
 				            UPDATE Ac_Bas_Account SET Soncount = (SELECT MAX( CAST(RIGHT(typeID,5) AS INT )) 
 				                                                   FROM Ac_Bas_Account A 
