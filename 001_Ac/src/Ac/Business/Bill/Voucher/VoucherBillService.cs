@@ -94,8 +94,7 @@ namespace Ac.Business.Bill.Voucher
                 }
 
                 if (voucher.UseTransaction)
-                { DbManger.BizDb.Ado.BeginTran(); }
-                DbManger.BizDb.Ado.CommitTran();
+                { DbManger.BizDb.Ado.CommitTran(); }
             }
             catch (Exception ex)
             {
