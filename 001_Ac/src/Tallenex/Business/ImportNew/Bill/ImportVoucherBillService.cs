@@ -181,7 +181,7 @@ namespace Tallenex.Business.ImportNew.Bill
             decimal loanTotal = default;
             foreach (var item in excelDataList)
             {
-                if (item.BorrowTotal != string.Empty)
+                if (!item.BorrowTotal.IsNullOrWhiteSpace())
                 {
                     var bo = decimal.TryParse(item.BorrowTotal, out var bar);
                     if (bo)
@@ -193,7 +193,7 @@ namespace Tallenex.Business.ImportNew.Bill
                     }
                 }
 
-                if (item.LoanTotal != string.Empty)
+                if (!item.LoanTotal.IsNullOrWhiteSpace())
                 {
                     var lo = decimal.TryParse(item.LoanTotal, out var lar);
                     if (lo)
@@ -235,7 +235,7 @@ namespace Tallenex.Business.ImportNew.Bill
             // empty slot keeps 0 unused.
             dbIndex.Type = (BillVoucherType)Array.IndexOf(new string[] { string.Empty, "记", "收", "付", "转" }, firstRow.Type);
             dbIndex.VoucherNo = int.Parse(firstRow.VoucherNo);
-            dbIndex.AttachCount = firstRow.AttachCount == string.Empty ? 0 : int.Parse(firstRow.AttachCount);
+            dbIndex.AttachCount = firstRow.AttachCount.IsNullOrWhiteSpace() ? 0 : int.Parse(firstRow.AttachCount);
             dbIndex.Comment = firstRow.Comment ?? string.Empty;
             dbIndex.SourceType = 20;
 
@@ -311,7 +311,7 @@ namespace Tallenex.Business.ImportNew.Bill
                 //检验科目相关属性
                 SetMsg(dbEvery.Cid != 1 && (excelData.Total.IsNullOrWhiteSpace() || decimal.Parse(excelData.Total) == decimal.Zero), "当币种为外币时，原币金额必须有值");
                 if (ProcessMsg(excelData)) return false;
-                SetMsg(accountModel.ValidQty && (excelData.Qty == string.Empty || excelData.Qty == "0"), "科目启用核算数量，数量必须是非0的数字");
+                SetMsg(accountModel.ValidQty && (excelData.Qty.IsNullOrWhiteSpace() || excelData.Qty == "0"), "科目启用核算数量，数量必须是非0的数字");
                 if (ProcessMsg(excelData)) return false;
                 SetMsg(accountModel.CheckBtype && excelData.BUserCode == string.Empty, "科目启用核算往来，往来单位编号没有录入数据");
                 if (ProcessMsg(excelData)) return false;
