@@ -68,7 +68,8 @@ namespace Tallenex.Business.Tools.Asset
             }
             else
             {
-                num = par.CountComputeMonth;
+                // Months already depreciated; the month computed now is the next one.
+                num = par.CountComputeMonth + 1;
             }
 
             if (num <= 0)
@@ -77,7 +78,7 @@ namespace Tallenex.Business.Tools.Asset
             }
             // Sum-of-years rate in percent. Example: 5 years (sum 15) with num 14 gives year index
             // 1, so (5 - 1) / 15 * 100 = 26.67.
-            decimal total = (((decimal)(year - num / 12) / ((decimal)year * ((decimal)year + 1) * 0.5M)) * 100).ToTotal();
+            decimal total = (((decimal)(year - (num - 1) / 12) / ((decimal)year * ((decimal)year + 1) * 0.5M)) * 100).ToTotal();
             // Annual amount on original value less residual, split across 12 months. Example:
             // (12000 - 0) * 0.2667 / 12 = 266.70.
             par.MonthlyDepTotal = ((par.OriginalTotal - par.ResidualsRateValue) * (total / 100) / 12).ToTotal();
