@@ -229,9 +229,8 @@ namespace Ac.Business.Core.Bill.Voucher
                     {
                         DbManger.BizDb.Ado.BeginTran();
 
-                        // Only queued here; the original voucher's red flag is written by
-                        // ExecuteCommand at the end of the method, after CommitTran. If that write
-                        // fails, the red copy stays in the database.
+                        // Queued here; the original voucher's red flag is written by
+                        // ExecuteCommand inside the transaction, before CommitTran.
                         updateable.SetColumns(p => new Ac_Bill_Voucher_Index_Db() { RedState = BillRedState.Original, RedDate = date, RedId = userid });
 
                         // Reuses the loaded original row as the red voucher: it gets a new Id and
@@ -259,8 +258,10 @@ namespace Ac.Business.Core.Bill.Voucher
                         // red header and its lines.
                         DbManger.Insertable<Ac_Bill_Voucher_Index_Db>(bill);
                         DbManger.InsertableList<Ac_Bill_Voucher_Item_Db>(redBillItems);
+                        updateable.Where(p => p.Id == id).ExecuteCommand();
 
                         DbManger.BizDb.Ado.CommitTran();
+                        return null;
                     }
                     catch (Exception ex)
                     {
@@ -352,11 +353,11 @@ namespace Ac.Business.Core.Bill.Voucher
                         && t.ReviewedState == BillReviewedState.Draft &&
                         t.SignState == BillSignState.None && t.SourceType != 6)
                         .Select(t => t.Id).ToArray();
-                // Second set: posted and red-reversed vouchers with no period, review, sign or
-                // source checks, so they are deleted even if reviewed, signed, from an earlier
-                // period, or of source type 6.
+                // Second set: in-period, non-depreciation vouchers that are posted and
+                // red-reversed, deleted even if reviewed or signed.
                 var deleteIds2 = DbManger.Queryable<Ac_Bill_Voucher_Index_Db>()
                     .Where(t => ids.Contains(t.Id) &&
+                        t.BillDate >= startData && t.SourceType != 6 &&
                         t.BillState == BillState.Book &&
                         t.RedState != BillRedState.None)
                         .Select(t => t.Id).ToArray();
