@@ -132,5 +132,21 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("SQL Server", await response.Content.ReadAsStringAsync());
             Assert.EndsWith("登录用户：User__2\"", await next.Content.ReadAsStringAsync());
         }
+
+        // The batch delete of the vouchers made from business bills runs in one transaction; when
+        // it fails (no SQL Server here) the page answers the error, not success.
+        [Fact]
+        public async Task BusinessBillVoucherBatchDeleteAnswersItsFailure()
+        {
+            var client = host.NewClient();
+            await Post(client, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":2}}");
+
+            var response = await Post(client, "Pages/Accounting/BusinessBillVoucherImportBatch.gspx.ajax/BatchDelete",
+                "{\"par\":[{\"BillType\":34,\"BillNumberId\":1}]}");
+            string body = await response.Content.ReadAsStringAsync();
+
+            Assert.Contains("\"data\":false", body);
+            Assert.Contains("批量删除凭证异常", body);
+        }
     }
 }

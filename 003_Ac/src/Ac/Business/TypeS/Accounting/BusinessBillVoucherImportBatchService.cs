@@ -145,7 +145,7 @@ namespace Ac.Business.TypeS.Accounting
                             DELETE Ac_Bill_Voucher_Distribution  WHERE VoucherId IN (SELECT Id FROM #TempId) ;
                             DROP TABLE #TempId ";
 	        // All deletes run in one transaction. On failure the work is rolled back and logged,
-	        // but the method still returns true.
+	        // and the method returns an error.
 	        try
 	        {
 		        DbManger.Ado.BeginTran();
@@ -156,6 +156,7 @@ namespace Ac.Business.TypeS.Accounting
 	        {
 		        DbManger.Ado.RollbackTran();
 		        LogTools.Error(err, "单据批量引入凭证异常-批量删除凭证异常");
+		        return ObjResult<bool>.Error("批量删除凭证异常");
 	        }
 	        return new ObjResult<bool>(true);
         }
