@@ -68,6 +68,7 @@ namespace Ac.Business.TypeS.Accounting
             sqlJoin = new StringBuilder();
             sqlWhere = new StringBuilder();
             sqlParameters = new List<SugarParameter>();
+            sqlWhereCustom = null;
             queryParams = par;
             //权限
             _IndexPermissionType = default(PermissionType);
@@ -1150,9 +1151,17 @@ $@" WHERE a.BillNumberId IN ({string.Join(",", (this.billNumberIds))}) " + $@" A
                 { 806, "Bill_SubcontractShareFeeIndex" },     //委托加工过照费
                 { 805, "Bill_SubcontractIndex" },     //委托加工出库
                 { 804, "Bill_SubcontractIndex" },    //委托加工入库
+                { 802, "Bill_SubcontractIndex" },    //委托加工出库
+                { 803, "Bill_SubcontractIndex" },    //委托加工退货
                 { 205, "Bill_SharedFeeIndex                     " },   //费用分摊
                 { 201, "Bill_StockIndex                         " },   //其他入库
                 { 14, "Bill_StockIndex                         " },   //盘点盈余
+                { 9, "Bill_StockIndex" },   //盘点亏损
+                { 21, "Bill_StockIndex" },   //采购调拨
+                { 23, "Bill_StockIndex" },   //销售调拨
+                { 202, "Bill_StockIndex" },   //其他出库
+                { 17, "Bill_StockIndex" },   //成品组装
+                { 16, "Bill_StockIndex" },   //配件组装
                 { 57, "Bill_AdjustPriceIndex                   " },   //调价单
                 { 159, "Bill_CredenceIndex                      " },   //传票
                 { 706, "Bill_SelfMadeShareFeeIndex              " },   //转账单费用分摊
