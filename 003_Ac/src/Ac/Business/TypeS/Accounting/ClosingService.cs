@@ -24,8 +24,8 @@ namespace Ac.Business.TypeS.Accounting
     {
         /// <summary>
         /// The field is filled once per instance from the period cache for key 2 and is not keyed
-        /// by the caller's Sid, so the start-month check in CancelClosing looks at that period
-        /// only.
+        /// by the caller's Sid, so the start-month check in CancelClosing reads the caller's own
+        /// period instead.
         /// </summary>
         private Ac.Model.Cache.Ac_Bas_Period_Cache currentPeriod = CachePeriod.GetData(2);
 
@@ -44,14 +44,15 @@ namespace Ac.Business.TypeS.Accounting
                 return objRes;
             }
             //当期的账期为会计年的第一期，不能反结账
-            if (par.FYear == 1)
+            if (par.FMonth == 1)
             {
-                // Only par.FYear is compared with 1 here; the start-month test below compares year
+                // Only par.FMonth is compared with 1 here; the start-month test below compares year
                 // and month against the database.
                 return new ObjResult<bool>(false) { message = "当期是当前年度的第一期" };
             }
             //验证当期是否是开账期间
-            if (DbManger.Queryable<Ac_Bas_Period_Db>().Any(p => p.FYear == currentPeriod.FYear && p.FMonth == currentPeriod.FMonth && p.IsStartMonth == true))
+            Ac_Bas_Period_Cache sidPeriod = CachePeriod.GetData(par.Sid);
+            if (DbManger.Queryable<Ac_Bas_Period_Db>().Any(p => p.Sid == par.Sid && p.FYear == sidPeriod.FYear && p.FMonth == sidPeriod.FMonth && p.IsStartMonth == true))
             {
                 // The start-month period cannot be reopened, because no earlier period exists to
                 // become current.
@@ -278,15 +279,16 @@ namespace Ac.Business.TypeS.Accounting
             string[] arrPeriod = par.SelectPeriod.Split(',');
             StringBuilder sbSql = new StringBuilder(300);
             //设置IsCurrent字段为0的记录值
-            sbSql.AppendLine("UPDATE Ac_Bas_Period SET IsCurrent=0 WHERE FYear=@CurrentYear AND FMONTH=@CurrentMonth");
+            sbSql.AppendLine("UPDATE Ac_Bas_Period SET IsCurrent=0 WHERE Sid=@Sid AND FYear=@CurrentYear AND FMONTH=@CurrentMonth");
             //反结账后的账期IsCurrent设为1
-            sbSql.AppendLine("UPDATE Ac_Bas_Period SET IsCurrent=1 WHERE FYear=@SelectYear AND FMONTH=@SelectMonth");
+            sbSql.AppendLine("UPDATE Ac_Bas_Period SET IsCurrent=1 WHERE Sid=@Sid AND FYear=@SelectYear AND FMONTH=@SelectMonth");
             //大于等于金账期的月结期新
-            sbSql.AppendLine("UPDATE Ac_Bas_Period SET IsMonthEnd=0 WHERE (FYear>=@SelectYear AND FMONTH>=@SelectMonth ) OR FYear>=@NextYear");    
+            sbSql.AppendLine("UPDATE Ac_Bas_Period SET IsMonthEnd=0 WHERE Sid=@Sid AND ((FYear>=@SelectYear AND FMONTH>=@SelectMonth ) OR FYear>=@NextYear)");    
             // All three statements go in one command. The first clears the current flag, the
             // second marks the selected period current, and the third reopens month-end flags from
-            // the selected period onward. None of these statements filter on Sid.
+            // the selected period onward. Each of these statements filters on Sid.
             DbManger.Ado.ExecuteCommand(sbSql.ToString(),
+                new SugarParameter("@Sid", par.Sid),
                 new SugarParameter("@CurrentYear", currentPeriod.FYear),
                 new SugarParameter("@CurrentMonth", currentPeriod.FMonth),
                 new SugarParameter("@SelectYear", int.Parse(arrPeriod[0])),
@@ -328,14 +330,14 @@ namespace Ac.Business.TypeS.Accounting
                 //只在12月份创建下个会计年度账期
                 return;
             }
-            // This existence check filters on year only, not on Sid.
-            if (DbManger.Queryable<Ac_Bas_Period_Db>().Where(x => x.FYear == fyear).Any())
+            // This existence check filters on year and Sid.
+            if (DbManger.Queryable<Ac_Bas_Period_Db>().Where(x => x.Sid == par.Sid && x.FYear == fyear).Any())
             { 
                 //已经存在账期记录
                 return;
             }
             //不存在账期，进行生成
-            var list = DbManger.GetList<Ac_Bas_Period_Db>(p => p.FYear == par.FYear);
+            var list = DbManger.GetList<Ac_Bas_Period_Db>(p => p.Sid == par.Sid && p.FYear == par.FYear);
             // The same value as fyear when FMonth is 12.
             short year= ((short)(par.FYear + 1));//新的年份
             var newPeriodList = new List<Ac_Bas_Period_Db>();
@@ -373,8 +375,8 @@ namespace Ac.Business.TypeS.Accounting
                 }
                 newPeriodList.Add(periodDb);
             });
-            // New periods are built from every row of the closed year, with their Sid copied from
-            // each row.
+            // New periods are built from this Sid's rows of the closed year, with their Sid copied
+            // from each row.
             DbManger.InsertableList(newPeriodList); 
         }
     }
