@@ -416,10 +416,10 @@ public class IntelligentTransferListService : IIntelligentTransferListService
     public List<Ac_Bill_Voucher_Item_Dto> PreviewVoucher(long templateId)
     {
         this.previewTemplateId = templateId;
-        // The preview reads voucherDetails after CreateVouchers returns. If validation returns
-        // early, voucherDetails still holds data from an earlier call, or is null if there was
-        // none.
+        // The preview reads voucherDetails after CreateVouchers returns. If no current period
+        // exists, CreateVouchers returns early and the preview stops with that message.
         this.CreateVouchers(null, true);//生成凭证
+        CustomError.Check(currentPeriod == null, "没有总账期间信息，请设置期间信息！");
         // previewTemplateId is reset to 0 so that a later call on this instance does not see it.
         // This instance keeps per-call state in fields.
         this.previewTemplateId = 0;
@@ -560,12 +560,14 @@ public class IntelligentTransferListService : IIntelligentTransferListService
     List<TransferDetailData> GetFinanceInitDataAxiliary(int aid, int cid)
     {
         var atype = dicAllAtype[aid];
+        var aidFilter = atype.SonNum > 0 ? " IN (" + string.Join(",", atype.ChildNodeIds) + ")" : $" = {atype.Id}";
         string sql = null;
         if (atype.CheckBtype || atype.CheckDepartment || atype.CheckEmployee || atype.CheckPtype)//辅助明细账户
         {
-            sql = $@"select {(atype.CheckBtype ? " b.Bid ," : string.Empty)} {(atype.CheckDepartment ? " b.Did ," : string.Empty)} {(atype.CheckEmployee ? " b.Eid ," : string.Empty)} {(atype.CheckPtype ? " b.Pid ," : string.Empty)} SUM(b.IniTotalY) IniTotalY
+            sql = $@"select {(atype.CheckBtype ? " b.Bid ," : string.Empty)} {(atype.CheckDepartment ? " b.Did ," : string.Empty)} {(atype.CheckEmployee ? " b.Eid ," : string.Empty)} {(atype.CheckPtype ? " b.Pid ," : string.Empty)} SUM(case when c.Direction = {(atype.Direction ? 1 : 0)} then b.IniTotalY else - b.IniTotalY end) IniTotalY
                         from Ac_Bas_Finance_Init a join Ac_Bas_Finance_Init_Item b on a.Id = b.Mid 
-                        where a.Sid = @Sid and a.Aid = {atype.Id} and a.Cid = @Cid {(atype.CheckBtype ? " and b.Bid > 0 " : string.Empty)} {(atype.CheckDepartment ? " and b.Did > 0 " : string.Empty)} {(atype.CheckEmployee ? " and b.Eid > 0 " : string.Empty)} {(atype.CheckPtype ? " and b.Pid > 0 " : string.Empty)}
+                        join Ac_Bas_Account c on a.Aid = c.Id
+                        where a.Sid = @Sid and a.Aid {aidFilter} and a.Cid = @Cid {(atype.CheckBtype ? " and b.Bid > 0 " : string.Empty)} {(atype.CheckDepartment ? " and b.Did > 0 " : string.Empty)} {(atype.CheckEmployee ? " and b.Eid > 0 " : string.Empty)} {(atype.CheckPtype ? " and b.Pid > 0 " : string.Empty)}
                         GROUP BY {(atype.CheckBtype ? " b.Bid ," : string.Empty)} {(atype.CheckDepartment ? " b.Did ," : string.Empty)} {(atype.CheckEmployee ? " b.Eid ," : string.Empty)} {(atype.CheckPtype ? " b.Pid ," : string.Empty)} ";
             // The trailing comma after the last grouped column is trimmed here. This works only
             // because that comma is the last character of the text.
@@ -573,7 +575,7 @@ public class IntelligentTransferListService : IIntelligentTransferListService
         }
         else//非辅助明细账户
         {
-            sql = $@"select SUM(a.IniTotalY) IniTotalY from Ac_Bas_Finance_Init a where a.Sid = @Sid and a.Aid = {atype.Id} and a.Cid = @Cid and a.IniTotalY !=0 ";
+            sql = $@"select SUM(case when c.Direction = {(atype.Direction ? 1 : 0)} then a.IniTotalY else - a.IniTotalY end) IniTotalY from Ac_Bas_Finance_Init a join Ac_Bas_Account c on a.Aid = c.Id where a.Sid = @Sid and a.Aid {aidFilter} and a.Cid = @Cid and a.IniTotalY !=0 ";
         }
 
         var para = new { Sid = (int)BasType.Sob_Ac, Cid = cid };
