@@ -148,9 +148,9 @@ namespace Ac.Business.TypeS.Accounting
             sqlQueryFields.Append(" ,a.NTotalMoney");
             if (billType == 77)
             {
-                // For type 77, NTotalMoney is selected a second time as InTotal, and NTotalInMoney
-                // is selected as OutTotal.
-                sqlQueryFields.Append(" ,a.NTotalInMoney as OutTotal, a.NTotalMoney as InTotal, a.NTotalFee ");
+                // For type 77, NTotalMoney is selected a second time as OutTotal, and NTotalInMoney
+                // is selected as InTotal.
+                sqlQueryFields.Append(" ,a.NTotalInMoney as InTotal, a.NTotalMoney as OutTotal, a.NTotalFee ");
             }
             List<VoucherBusinessBillListDto> result = ExecuteQueryHeadSql();
             HandleBaseInfoFullName(result, BillBaseInfoType.供应商);
