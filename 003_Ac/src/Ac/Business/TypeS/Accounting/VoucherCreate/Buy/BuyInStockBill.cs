@@ -111,7 +111,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate.Buy
                     // With no header dimension, only the detail table is read, and the bill-number
                     // filter moves onto the detail columns.
                     sqlTable = " dbo.Bill_BuyBill detail ";
-                    sqlWhere += $" AND detail.BillNumberId IN ({NumericIdList(voucherInfo.BillNumberIdStr)})";
+                    sqlWhere += $" AND detail.BillNumberId IN ({NumericIdList(voucherInfo.BillNumberIdStr)}) AND detail.BillType = 34 ";
                 }
 
                 sqlWhere += $" AND detail.PID IN ({item.Pids}) ";
@@ -184,7 +184,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate.Buy
                 else
                 {
                     sqlTable = " dbo.Bill_BuyBill detail ";
-                    sqlWhere += $" AND detail.BillNumberId IN ({NumericIdList(voucherInfo.BillNumberIdStr)})";
+                    sqlWhere += $" AND detail.BillNumberId IN ({NumericIdList(voucherInfo.BillNumberIdStr)}) AND detail.BillType = 34 ";
                 }
 
                 sqlWhere += $" AND detail.PID IN ({item.Pids}) ";
