@@ -393,9 +393,8 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
         /// <returns></returns>
         public ObjResult<bool> ExistCostVoucher(Ac_Bas_Period_Dto period)
         {
-            // This checks SourceType 4, while the vouchers built and deleted here use SourceType
-            // 3.
-            bool exist = DbManger.Queryable<Ac_Bill_Voucher_Index_Db>().Any(p => p.Sid == LoginUserInfo.Sid && p.BillDate >= period.FbeginData && p.BillDate <= period.FEndData && p.SourceType == 4);
+            // This checks SourceType 3, the marker on the vouchers built and deleted here.
+            bool exist = DbManger.Queryable<Ac_Bill_Voucher_Index_Db>().Any(p => p.Sid == LoginUserInfo.Sid && p.BillDate >= period.FbeginData && p.BillDate <= period.FEndData && p.SourceType == 3);
             return new ObjResult<bool>(exist);
         }
 
