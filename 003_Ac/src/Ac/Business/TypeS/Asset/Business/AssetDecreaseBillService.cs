@@ -376,7 +376,10 @@ namespace Ac.Business.TypeS.Asset.Business
                         //生成业务单据
                         long billNumberId = 0;
                         docNumber = CreateGatherAddBill(out billNumberId);
-                        CreateGatheringBill(billNumberId);
+                        if (docNumber.IsNullOrEmpty())
+                        {
+                            docNumber = CreateGatheringBill(billNumberId);
+                        }
                     }
                 }
                 catch (Exception ex)
