@@ -213,7 +213,8 @@ namespace Ac.Business.TypeS.Asset.Business
                         {
                             long newBillId = 0L;
                             billCreateError = CreatePayAddBill(out newBillId);
-                            CreatePaymentBill(newBillId);
+                            string paymentBillError = CreatePaymentBill(newBillId);
+                            if (billCreateError.IsNullOrEmpty()) { billCreateError = paymentBillError; }
                         }
                     }
                 }
@@ -234,8 +235,7 @@ namespace Ac.Business.TypeS.Asset.Business
                 return ObjResult<bool>.Error($"资产入账单保存失败:{ex.Message}");
             }
 
-            // Only a payable-bill failure changes this message. The result of the payment bill is
-            // ignored here.
+            // A failure of the payable bill or of the payment bill changes this message.
             return new ObjResult<bool>(true)
             {
                 message = billCreateError.IsNullOrEmpty() ? string.Empty : "资产入账单过账成功，生成业务单据失败，请检查！"
