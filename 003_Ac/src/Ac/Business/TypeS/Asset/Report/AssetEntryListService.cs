@@ -49,48 +49,6 @@ namespace Ac.Business.TypeS.Asset.Report
                     return GetDeleteMessage(listMsg);
                 #endregion
 
-                #region 删除关联的业务单据
-
-                // The dictionary is keyed by the business bill id, because failures come back
-                // keyed that way and must map back to the entry bill. Two entry bills linked to
-                // the same business bill would throw a duplicate-key error here.
-                Dictionary<long, long> relationDic = Ado.SqlQuery<Ac_Bill_Asset_Entry_Relation_Dto>($"select b.BillId,b.BillNumberId from Ac_Bill_Asset_Entry_Index a join Ac_Bill_Asset_Entry_Relation b on a.id = b.BillId where a.id in ({String.Join(",", ids)})")
-                    .ToDictionary(p => p.BillNumberId, p => p.BillId);
-
-                List<BillBaseParams> billParams = relationDic.Select(p => new BillBaseParams { BillnumberId = p.Key, BillType = 128 }).ToList();
-
-                List<long> failedIds = new List<long>();
-
-                if (billParams.Any())
-                {
-                    // Linked business bills are deleted before the depreciation and decrease
-                    // checks below. A bill rejected by a later check can therefore already have
-                    // lost its business bill.
-                    var deleteResult = new S3BillService().DeleteBills(billParams);
-                    if (deleteResult.Code == 200)
-                    {
-                        long billId = 0;
-                        // If MetaData is null, the null-conditional gives null and foreach throws;
-                        // that ends up in the outer catch. A reply with a Code other than 200 is
-                        // ignored, so the bills stay in the set to be deleted.
-                        foreach (var failedBill in deleteResult.MetaData?.FailedBills)
-                        {
-                            // Each failed business bill id must be a key of relationDic, otherwise
-                            // the lookup throws KeyNotFoundException.
-                            billId = relationDic[failedBill.BillnumberId];
-                            failedIds.Add(billId);
-                            listMsg.Add($"单据【{billId}】对应业务单据删除:{failedBill.Msg ?? string.Empty}");
-                        }
-                    }
-                }
-
-                if (failedIds.Count > 0)
-                    ids = ids.Except(failedIds).ToArray();
-
-                if (ids.Length == 0)
-                    return GetDeleteMessage(listMsg);
-                #endregion
-
                 #region 校验是否存在折旧
 
                 // A bill is blocked if any asset on its item lines has a depreciation record, even
@@ -122,13 +80,58 @@ namespace Ac.Business.TypeS.Asset.Report
                     return GetDeleteMessage(listMsg);
                 #endregion
 
+                #region 删除关联的业务单据
+
+                // The dictionary is keyed by the business bill id, because failures come back
+                // keyed that way and must map back to the entry bill. Two entry bills linked to
+                // the same business bill would throw a duplicate-key error here.
+                Dictionary<long, long> relationDic = Ado.SqlQuery<Ac_Bill_Asset_Entry_Relation_Dto>($"select b.BillId,b.BillNumberId from Ac_Bill_Asset_Entry_Index a join Ac_Bill_Asset_Entry_Relation b on a.id = b.BillId where a.id in ({String.Join(",", ids)})")
+                    .ToDictionary(p => p.BillNumberId, p => p.BillId);
+
+                List<BillBaseParams> billParams = relationDic.Select(p => new BillBaseParams { BillnumberId = p.Key, BillType = 128 }).ToList();
+
+                List<long> failedIds = new List<long>();
+
+                if (billParams.Any())
+                {
+                    // Linked business bills are deleted after the depreciation and decrease
+                    // checks above, so a bill rejected there keeps its business bill.
+                    var deleteResult = new S3BillService().DeleteBills(billParams);
+                    if (deleteResult.Code == 200)
+                    {
+                        long billId = 0;
+                        // A reply without MetaData is treated as having no failures. A reply with
+                        // a Code other than 200 keeps all linked bills out of the set to be deleted.
+                        foreach (var failedBill in deleteResult.MetaData?.FailedBills ?? new())
+                        {
+                            // Each failed business bill id must be a key of relationDic, otherwise
+                            // the lookup throws KeyNotFoundException.
+                            billId = relationDic[failedBill.BillnumberId];
+                            failedIds.Add(billId);
+                            listMsg.Add($"单据【{billId}】对应业务单据删除:{failedBill.Msg ?? string.Empty}");
+                        }
+                    }
+                    else
+                    {
+                        failedIds.AddRange(relationDic.Values);
+                        listMsg.Add($"单据【{String.Join(",", relationDic.Values.Distinct())}】对应业务单据删除失败！");
+                    }
+                }
+
+                if (failedIds.Count > 0)
+                    ids = ids.Except(failedIds).ToArray();
+
+                if (ids.Length == 0)
+                    return GetDeleteMessage(listMsg);
+                #endregion
+
                 #region 批量删除操作
 
                 // Removal runs as one SQL transaction: asset cards are set to AssetState 2, then
                 // the bill index, items and account rows, the vouchers generated from these bills
                 // (SourceType 5) with their items and relations, and finally the business relation
-                // rows. Any SQL error rolls everything back inside the CATCH block, so no
-                // exception reaches C# and the caller still sees success.
+                // rows. Any SQL error rolls everything back inside the CATCH block and is raised
+                // again, so the caller gets an error result.
                 string sql = $@"
                     DECLARE @TransactionName VARCHAR(50) = 'DeleteAssetBillTransaction';  
                     BEGIN TRY  
@@ -154,7 +157,8 @@ namespace Ac.Business.TypeS.Asset.Report
                     COMMIT TRAN @TransactionName 
                     END TRY  
                     BEGIN CATCH  
-                       ROLLBACK TRAN @TransactionName 
+                       ROLLBACK TRAN @TransactionName;
+                       THROW;
                     END CATCH  ";
 
                 Ado.ExecuteCommand(sql);
