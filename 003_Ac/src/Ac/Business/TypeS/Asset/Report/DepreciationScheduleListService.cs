@@ -168,10 +168,10 @@ namespace Ac.Business.TypeS.Asset.Report
 
 
                             SELECT
-                            asid,
-                            python_round(SUM(CASE WHEN a.beginpostingdate BETWEEN @BeginPostingDate and @EndPostingDate THEN DAY(a.EndPostingDate + 1 )*a.Depreciation/ DAY ( EOMONTH ( CAST ( a.endpostingdate AS DATE ), 0 )) 
+                            asid AS Id,
+                            python_round(SUM(CASE WHEN a.beginpostingdate BETWEEN @BeginPostingDate and @EndPostingDate THEN DAY(a.EndPostingDate)*a.Depreciation/ DAY ( EOMONTH ( CAST ( a.endpostingdate AS DATE ), 0 )) 
                                             ELSE days*a.depreciation/DAY ( EOMONTH ( CAST ( endpostingdate AS DATE ), 0 )) 
-                              END ),2) as tol3
+                              END ),2) as CurrentYearDepreciationTotal
 
                             FROM
                             (
