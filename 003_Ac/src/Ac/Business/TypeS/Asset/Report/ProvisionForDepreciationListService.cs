@@ -218,12 +218,11 @@ namespace Ac.Business.TypeS.Asset.Report
             period = period ?? CachePeriod.GetData(user.SID);
             currentYearPeriodList = currentYearPeriodList ?? ObjectMapper.MappingList<Ac_Bas_Period_Dto>(DbManger.GetList<Ac_Bas_Period_Db>(p => p.FYear == period.FYear).OrderBy(p => p.FMonth));
             monthDic = currentYearPeriodList.ToDictionary(p => (int)p.FMonth, p => p);
-            var currentDate = DateTime.Now.Date;
             var list = DbManger.BizDb.Queryable<Ac_Bas_Asset_Index_Db, Ac_Bas_Asset_Class_Db, Ac_Bill_Asset_Provision_Depreciation_Db, Ac_Data_Asset_Depreciation_Db>((main, assetClass, depreciation, drpData) =>
                new object[] {
                    JoinType.Inner,main.ClassId==assetClass.Id,
                    JoinType.Left,main.Id==depreciation.AsId && depreciation.FYear==period.FYear && depreciation.FMonth==period.FMonth,
-                   JoinType.Left,main.Id==drpData.AsId && currentDate.Date>=drpData.FbeginData && currentDate.Date<=drpData.FEndData,
+                   JoinType.Left,main.Id==drpData.AsId && period.FbeginData>=drpData.FbeginData && period.FbeginData<=drpData.FEndData,
                }).Where((main, assetClass, depreciation, drpData) => (main.DepreciationType != DepreciationType.Workload &&
                (main.IniComputeMonth + main.OpenComputeMonth < main.UsageMonth)) || (main.DepreciationType == DepreciationType.Workload
                && (main.IniExpectWorkload + main.OpenExpectWorkload < main.ExpectWorkload)))
@@ -265,7 +264,7 @@ namespace Ac.Business.TypeS.Asset.Report
                     AllocationAid = main.AllocationAid,
                     Total1=(DepreciationType)main.DepreciationType== DepreciationType.Workload?main.ExpectWorkload:(decimal)main.UsageMonth,
                     Total2=(DepreciationType)main.DepreciationType == DepreciationType.Workload ? main.IniExpectWorkload+main.OpenExpectWorkload : (decimal)(main.IniComputeMonth + main.OpenComputeMonth),
-                    CurrentDepreciationTotal = depreciation.Id > 0 ? depreciation.DepreciationTotal : (main.PostingDate < drpData.FbeginData1 ? drpData.MonthTotal : drpData.MonthTotal1),
+                    CurrentDepreciationTotal = depreciation.Id > 0 ? depreciation.DepreciationTotal : (period.FbeginData < drpData.FbeginData1 ? drpData.MonthTotal : drpData.MonthTotal1),
                     CurrentWorkload = depreciation.Id > 0 ? depreciation.WorkloadTotal : 0,
                     DepreciationSource = depreciation.Id > 0 ? depreciation.DepreciationSource : 0,
                     CountImpairmentProvision=main.IniImpairmentProvision+main.OpenImpairmentProvision,
