@@ -95,11 +95,11 @@ namespace Ac.Business.TypeS.BasicSet
         {
             if (!buildParams.RetainHandVoucher)
             {
-                // This takes every voucher whose BillState is not 0, whatever its SourceType.
+                // This takes manual vouchers (SourceType 0) whose BillState is neither 0 nor 3.
                 sql += @"
                 TRUNCATE TABLE #TempId 
                 INSERT INTO #TempId  ( id )
-                SELECT Id FROM Ac_Bill_Voucher_Index WHERE BillState != 0
+                SELECT Id FROM Ac_Bill_Voucher_Index WHERE BillState != 0 AND SourceType = 0 AND BillState != 3
                 DELETE Ac_Bill_Voucher_Index WHERE ID IN (SELECT Id FROM #TempId);
                 DELETE Ac_Bill_Voucher_Item WHERE Mid IN (SELECT Id FROM #TempId); 
                 DELETE Ac_Bill_Voucher_Relation WHERE VoucherId IN (SELECT Id FROM #TempId);
