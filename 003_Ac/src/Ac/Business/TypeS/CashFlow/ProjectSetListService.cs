@@ -179,10 +179,10 @@ namespace Ac.Business.TypeS.CashFlow
                         }
                         else if (formulaItem.CellType == Ac.Model.Enum.Report.DistributionFormulaCellType.AccountUserCode)
                         {
-                            // The lookup uses the trimmed raw CellValue, but the accounts
-                            // dictionary is keyed by the converted codes. A preset code that
-                            // GetAccountUserCode changes will therefore get Aid 0.
-                            formulaItem.Aid = accounts.ContainsKey(formulaItem.CellValue) ? accounts[formulaItem.CellValue] : 0;
+                            // The trimmed CellValue is converted the same way as the codes that
+                            // key the accounts dictionary, so the lookup matches them.
+                            var accountUserCode = accountService.GetAccountUserCode(formulaItem.CellValue);
+                            formulaItem.Aid = accounts.ContainsKey(accountUserCode) ? accounts[accountUserCode] : 0;
                         }
                         // Formulas whose Mid matches no index row are left out of addFormula and
                         // are never inserted.
