@@ -397,6 +397,13 @@ namespace Ac.Business.TypeS.Cashier.Business
                 dfRow.Bid = row.DfCheckBtype ? row.Bid : 0;
                 dfRow.Eid = row.DfCheckEmployee ? row.Eid : 0;
                 dfRow.Did = row.DfCheckDepartment ? row.Did : 0;
+                //对方科目不支持该币种时，按本币记账
+                if (!(row.DfValidCid == 9999 || row.DfValidCid == row.Cid))
+                {
+                    dfRow.Cid = 1;
+                    dfRow.Rate = 1;
+                    dfRow.Total = total;
+                }
             }
             voucherDetails.Add(dfRow);
             #endregion
@@ -422,12 +429,17 @@ namespace Ac.Business.TypeS.Cashier.Business
                 DbManger.BizDb.Ado.BeginTran();
                 DbManger.Insertable(voucherIndex);
                 DbManger.InsertableList(voucherDetails);
-                // Only entries still at VoucherId 0 are linked. An entry that gained a voucher
-                // since it was queried is not relinked, though this voucher is still saved.
-                DbManger.Updateable<Ac_Bill_Cashier_Journal_Db>()
+                // Only entries still at VoucherId 0 are linked. If any entry gained a voucher
+                // since it was queried, this voucher is rolled back and not saved.
+                var linkedCount = DbManger.Updateable<Ac_Bill_Cashier_Journal_Db>()
                     .SetColumns(p => p.VoucherId == voucherIndex.Id)
                     .Where(p => journalIds.Contains(p.Id) && p.VoucherId == 0)
                     .ExecuteCommand();
+                if (linkedCount != journalIds.Length)
+                {
+                    DbManger.BizDb.Ado.RollbackTran();
+                    return false;
+                }
                 DbManger.BizDb.Ado.CommitTran();
             }
             catch (Exception ex)
