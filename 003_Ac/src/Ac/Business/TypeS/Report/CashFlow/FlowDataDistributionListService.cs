@@ -29,7 +29,7 @@ namespace Ac.Business.TypeS.Report.CashFlow
                 par.CreateIds = new[] { LoginUserInfo.UserID };
             }
 
-            var res = DbManger.BizDb.Queryable<Ac_Bill_Voucher_Index_Db, Ac_Bill_Voucher_Item_Db, Ac_Bas_Account_Db>((bill, billDetail, atype) => new JoinQueryInfos(JoinType.Left, bill.Id == billDetail.Mid, JoinType.Left, billDetail.Aid == atype.Id && atype.Type1 >= 1 && atype.Type1 <= 2))
+            var res = DbManger.BizDb.Queryable<Ac_Bill_Voucher_Index_Db, Ac_Bill_Voucher_Item_Db, Ac_Bas_Account_Db>((bill, billDetail, atype) => new JoinQueryInfos(JoinType.Left, bill.Id == billDetail.Mid, JoinType.Inner, billDetail.Aid == atype.Id && atype.Type1 >= 1 && atype.Type1 <= 2))
                 .Where(bill => bill.BillDate >= par.BillDateStart && bill.BillDate <= par.BillDateEnd)
                 .Where(bill => bill.BillState != Ac_Bill_VoucherState.作废 && bill.RedState == Ac_Bill_VoucherRedState.正常)
                 .WhereIF(!par.UserCodeStart.IsNullOrWhiteSpace(), "  atype.usercode >= @atypeUserCodeStart ", new { atypeUserCodeStart = par.UserCodeStart })
