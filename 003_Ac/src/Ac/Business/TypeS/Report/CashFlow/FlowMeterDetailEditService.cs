@@ -48,6 +48,11 @@ namespace Ac.Business.TypeS.Report.CashFlow
         /// 前台传递来的值
         /// </summary>
         private FlowDataDistributionEditDto parIndexData;
+
+        /// <summary>
+        /// 保存操作同步锁
+        /// </summary>
+        private readonly object saveLock = new object();
         
         # endregion
 
@@ -63,10 +68,13 @@ namespace Ac.Business.TypeS.Report.CashFlow
             ObjResult<long> result = new ObjResult<long>();
             var ex = ObjectExtension.Try(() =>
             {
-                parIndexData = index;
-                InitializationField();
-                DataProcessing(details);
-                result=DatabaseSaving();
+                lock (saveLock)
+                {
+                    parIndexData = index;
+                    InitializationField();
+                    DataProcessing(details);
+                    result=DatabaseSaving();
+                }
             });
 
             if (ex.IsNotNullOrEmpty())
