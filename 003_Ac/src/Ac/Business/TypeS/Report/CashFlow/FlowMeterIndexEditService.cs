@@ -25,6 +25,11 @@ namespace Ac.Business.TypeS.Report.CashFlow
         /// 需要更新的主表主键ID
         /// </summary>
         private long[] updateRowIds;
+
+        /// <summary>
+        /// 保存操作同步锁
+        /// </summary>
+        private readonly object saveLock = new object();
         #endregion
 
         #region 外部调用
@@ -35,8 +40,11 @@ namespace Ac.Business.TypeS.Report.CashFlow
         /// <param name="parList">主表数据</param>
         public ObjResult<bool> SaveIndex(List<Ac_Report_Flow_Distribution_Index_Dto> parList)
         {
-            DataProcessing(parList);
-            return DatabaseSaving(parList);
+            lock (saveLock)
+            {
+                DataProcessing(parList);
+                return DatabaseSaving(parList);
+            }
         }
         #endregion
 
