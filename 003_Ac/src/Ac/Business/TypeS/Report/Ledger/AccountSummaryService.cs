@@ -328,8 +328,8 @@ namespace Ac.Business.TypeS.Report.Ledger
             string[] spaceLength = new string[] { "", "   ", "       ", "           ", "               ", "                   ", "                       ", "                           ", "                               ", "                                   " };
 
             // When not splitting by currency, a single set of rows is built. It uses Cid 0 for
-            // "all currencies", or the requested Cid otherwise.
-            int[] cids = isMulticurrency ? currencyList.Select(p => p.cid).ToArray() : new int[] { par.Cid == -1 ? 0 : par.Cid };
+            // "all currencies", Cid 1 when 0 or 1 is requested, or the requested Cid otherwise.
+            int[] cids = isMulticurrency ? currencyList.Select(p => p.cid).ToArray() : new int[] { par.Cid == -1 ? 0 : (par.Cid == 0 ? 1 : par.Cid) };
 
             string[] domainName = { "资产", "负债", "共同", "权益", "成本", "损益" };
 
