@@ -375,14 +375,16 @@ SELECT SUM(c.BorrowTotal+c.BorrowTotal1) as BorrowTotal,SUM(c.LoanTotal+c.LoanTo
 		   CASE WHEN {(accountInfo.Direction ? 1 : 0)}=1 and B.initotal+B.LoanTotal-B.BorrowTotal>0 THEN B.initotal+B.LoanTotal-B.BorrowTotal else 0 end as LoanTotal1,
 		   CASE WHEN {(accountInfo.Direction ? 1 : 0)}=1 and B.initotal+B.LoanTotal-B.BorrowTotal<0 THEN -(B.initotal+B.LoanTotal-B.BorrowTotal) else 0 end as BorrowTotal1 
 	from (
-		select SUM(IniTotal) initotal,0 as BorrowTotal,0 as  LoanTotal from Ac_Bas_Finance_Init_Item 
+		select SUM(initotal) initotal,SUM(BorrowTotal) BorrowTotal,SUM(LoanTotal) LoanTotal from (
+		select {groupSql},SUM(IniTotal) initotal,0 as BorrowTotal,0 as  LoanTotal from Ac_Bas_Finance_Init_Item 
 		where {whereSql}
 		group by {groupSql}
 		union all
-		select 0 as initotal,SUM(BorrowTotal) BorrowTotal,SUM(LoanTotal)LoanTotal from Ac_Bill_Voucher_Item b
+		select {groupSql},0 as initotal,SUM(BorrowTotal) BorrowTotal,SUM(LoanTotal)LoanTotal from Ac_Bill_Voucher_Item b
 		inner join Ac_Bill_Voucher_Index a on a.Id=b.Mid
 		where {cdtionStrb.ToString()}
 		group by {groupSql}
+		) u group by {groupSql}
 	 ) B 
 ) c ";
 
@@ -492,14 +494,16 @@ SELECT SUM(BorrowTotal+BorrowTotal1) as BorrowTotal,SUM(LoanTotal+LoanTotal1) as
 		   CASE WHEN {(accountInfo.Direction ? 1 : 0)}=1 and B.YearTotal+B.LoanTotal-B.BorrowTotal>0 THEN B.YearTotal+B.LoanTotal-B.BorrowTotal else 0 end as LoanTotal1,
 		   CASE WHEN {(accountInfo.Direction ? 1 : 0)}=1 and B.YearTotal+B.LoanTotal-B.BorrowTotal<0 THEN -(B.YearTotal+B.LoanTotal-B.BorrowTotal) else 0 end as BorrowTotal1  
 	from (
-		select SUM(IniTotal) YearTotal,0 as BorrowTotal,0 as  LoanTotal from Ac_Bas_Finance_Init_Item 
+		select SUM(YearTotal) YearTotal,SUM(BorrowTotal) BorrowTotal,SUM(LoanTotal) LoanTotal from (
+		select {groupSql},SUM(IniTotal) YearTotal,0 as BorrowTotal,0 as  LoanTotal from Ac_Bas_Finance_Init_Item 
 		where {whereSql}
 		group by {groupSql}
 		union all
-		select 0 as YearTotal,SUM(BorrowTotal) BorrowTotal,SUM(LoanTotal)LoanTotal from Ac_Bill_Voucher_Item b
+		select {groupSql},0 as YearTotal,SUM(BorrowTotal) BorrowTotal,SUM(LoanTotal)LoanTotal from Ac_Bill_Voucher_Item b
 		inner join Ac_Bill_Voucher_Index a on a.Id=b.Mid
 		where {cdtionStrb.ToString()}
 		group by {groupSql}
+		) u group by {groupSql}
 	 ) b
 )c ";
             }
