@@ -86,7 +86,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             // account is itself a leaf.
             var sql = string.Format(@"SELECT id,FullName,TypeId,UserCode,SonNum ,Leveal,Direction  FROM dbo.Ac_Bas_Account WHERE Sid = {0} AND UserCode=@UserCode 
                 UNION
-                SELECT id,FullName,TypeId,UserCode,SonNum ,Leveal,Direction  FROM dbo.Ac_Bas_Account WHERE Sid = {0} AND UserCode LIKE @UserCode + '%' AND SonNum = 0 ",
+                SELECT id,FullName,TypeId,UserCode,SonNum ,Leveal,Direction  FROM dbo.Ac_Bas_Account WHERE Sid = {0} AND UserCode LIKE @UserCode + '%' AND SonNum = 0 ORDER BY UserCode ",
                 par.Sid);
 
             atypeList = DbManger.Ado.SqlQuery<Ac_Bas_Account_Dto>(sql, new { UserCode = par.SingleAtypeUserCode }).ToList();
@@ -705,7 +705,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             string sql = string.Format(@"SELECT {0}
                         FROM (
 	                        SELECT 
-		                        CASE b.Cid WHEN 0 THEN 1 ELSE b.Cid END AS Cid ,
+		                        CASE WHEN b.Cid IN (0,1) THEN {3} ELSE b.Cid END AS Cid ,
 		                        b.Aid,
 		                        c.FYear,c.FMonth,
 		                        b.Total , b.BorrowTotal ,b.LoanTotal ,b.Qty,
@@ -717,7 +717,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 	                        WHERE {1}
                          ) t
                         GROUP BY 
-                        t.Aid ,t.Direction {2} , t.FYear,t.FMonth ", selectGroupBy, billWhere, groupBy);
+                        t.Aid ,t.Direction {2} , t.FYear,t.FMonth ", selectGroupBy, billWhere, groupBy, par.Cid == 0 ? 0 : 1);
 
             return DbManger.SqlQueryable<GeneralLedgerListDto>(sql).ToList();
         }
@@ -969,7 +969,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 CASE WHEN t.Direction = 0 THEN SUM( t.BorrowTotal - t.LoanTotal) ELSE  SUM( t.LoanTotal - t.BorrowTotal) END AS  Total
                 FROM (
 	                SELECT 
-		                CASE b.Cid WHEN 0 THEN 1 ELSE b.Cid END AS Cid ,
+		                CASE WHEN b.Cid IN (0,1) THEN {3} ELSE b.Cid END AS Cid ,
 		                b.Aid,
 		                c.FYear,c.FMonth,
 		                b.Total , b.BorrowTotal ,b.LoanTotal ,b.Qty,
@@ -980,7 +980,7 @@ CASE WHEN t.Direction = 0 THEN SUM( t.BorrowTotal - t.LoanTotal) ELSE  SUM( t.Lo
 	                JOIN dbo.Ac_Bas_Account d ON b.Aid = d.Id
 	                WHERE {1}
                  ) t
-                GROUP BY  t.Aid , t.Direction {2} ", selectGroupBy, billWhere, groupBy)).ToList();
+                GROUP BY  t.Aid , t.Direction {2} ", selectGroupBy, billWhere, groupBy, par.Cid == 0 ? 0 : 1)).ToList();
         }
 
 
