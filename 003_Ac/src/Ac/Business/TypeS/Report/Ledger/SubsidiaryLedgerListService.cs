@@ -182,11 +182,11 @@ namespace Ac.Business.TypeS.Report.Ledger
                 var yearCollection =
                     YMonthSumResults.Where(s => s.Cid == item.Cid && s.FYear == item.FYear && s.FMonth <= item.FMonth);
 
-                if(startYear == item.FYear)
+                if(result == null || result.Cid != item.Cid)
                 {
-                    previous = result == null ? initData.First(s => s.Cid == item.Cid) : result;
+                    previous = initData.First(s => s.Cid == item.Cid);
                 }
-                else
+                else if (startYear != item.FYear)
                 {
                     result = YearSumResults[YearSumResults.Count - 1];
                     previous = result;
@@ -479,8 +479,8 @@ namespace Ac.Business.TypeS.Report.Ledger
 
             if (this.par.Cid == -1 && this.par.BookFormats == BookFormat.Multi_currency)
             {
-                selectColumn += ", b.cid ";
-                groupBySegment += " GROUP BY b.cid ";
+                selectColumn += ", CASE b.Cid WHEN 0 THEN 1 ELSE b.Cid END AS Cid ";
+                groupBySegment += " GROUP BY CASE b.Cid WHEN 0 THEN 1 ELSE b.Cid END ";
             }
 
 
@@ -527,7 +527,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             var sql =
                 $@"SELECT 
                     CASE WHEN {Convert.ToInt32(this.Atype.Direction)} = 0 THEN SUM( b.BorrowTotal - b.LoanTotal) ELSE  SUM( b.LoanTotal - b.BorrowTotal) END AS  Total,
-                    CASE WHEN {Convert.ToInt32(this.Atype.Direction)} = 0 THEN SUM(CASE WHEN b.BorrowTotal > 0 THEN b.Total ELSE - b.Total END   )
+                    CASE WHEN {Convert.ToInt32(this.Atype.Direction)} = 0 THEN SUM(CASE WHEN b.BorrowTotal != 0 THEN b.Total ELSE - b.Total END   )
 	                    ELSE  SUM(CASE WHEN b.LoanTotal != 0 THEN b.Total ELSE - b.Total END   ) END AS  TotalY,
 	                SUM(CASE WHEN BorrowTotal != 0 THEN Qty ELSE 0 END ) AS BorrowQty ,
 	                SUM(BorrowTotal) AS BorrowTotal ,
