@@ -216,6 +216,11 @@ namespace Ac.Business.TypeS.Report.Ledger
             foreach (var item in MonthData)
             {
                 var withMonths = MonthData.Where(s => s.Cid == item.Cid && s.FYear == item.FYear && s.FMonth <= item.FMonth);
+                if (monthAnnual.Count > 0 && monthAnnual[monthAnnual.Count - 1].Cid != item.Cid)
+                {
+                    annualAll = null;
+                    minYear = item.FYear;
+                }
                 //年度累计金额= 年初数（本年首月“本月合计“行上一行的 ”合计金额“、”合计数量“）+ 当年累计发生额
 
                 //首次查询或者是年初  取修改之前的值
@@ -570,7 +575,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 
             var sql = $@"SELECT 
                     CASE WHEN {Convert.ToInt32(Atype.Direction)} = 0 THEN SUM( b.BorrowTotal - b.LoanTotal) ELSE  SUM( b.LoanTotal - b.BorrowTotal) END AS  Total,
-                    CASE WHEN {Convert.ToInt32(Atype.Direction)} = 0 THEN SUM(CASE WHEN b.BorrowTotal > 0 THEN b.Total ELSE - b.Total END   )
+                    CASE WHEN {Convert.ToInt32(Atype.Direction)} = 0 THEN SUM(CASE WHEN b.BorrowTotal != 0 THEN b.Total ELSE - b.Total END   )
 	                    ELSE  SUM(CASE WHEN b.LoanTotal != 0 THEN b.Total ELSE - b.Total END   ) END AS  TotalY,
 	                SUM(CASE WHEN BorrowTotal != 0 THEN Qty ELSE 0 END ) AS BorrowQty ,
 	                SUM(BorrowTotal) AS BorrowTotal ,
