@@ -207,7 +207,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 		                d.Direction
 	                FROM dbo.Ac_Bill_Voucher_Index a 
 	                JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid 
-	                JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData
+	                JOIN dbo.Ac_Bas_Period c ON c.Sid = a.Sid AND a.BillDate BETWEEN c.FbeginData AND c.FEndData
 	                JOIN dbo.Ac_Bas_Account d ON b.Aid = d.Id
 	                WHERE {strWhere}
                  ) t
@@ -377,7 +377,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 		                        d.Direction
 	                        FROM dbo.Ac_Bill_Voucher_Index a 
 	                        JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid 
-	                        JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData
+	                        JOIN dbo.Ac_Bas_Period c ON c.Sid = a.Sid AND a.BillDate BETWEEN c.FbeginData AND c.FEndData
 	                        JOIN dbo.Ac_Bas_Account d ON b.Aid = d.Id
 	                        WHERE {strWhere}
                          ) t
