@@ -160,9 +160,8 @@ namespace Ac.Business.TypeS.Report.Ledger
                     //更新
                     currentId = x.BaseInfoId;
                     //总计初始化
-                    total = 0;
-                    SetTotalDirection(x, ref total);
                     total = x.Total;
+                    SetTotalDirection(x, ref total);
                 }
                 else
                 {
