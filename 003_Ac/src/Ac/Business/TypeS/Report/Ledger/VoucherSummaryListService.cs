@@ -53,7 +53,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 par.IncludeUnbookkeptVouchers ? " in (0, 3)" : " = 3 ",
                 par.IncludingProfitVoucher ? string.Empty : " AND b.SourceType != 2 ",
                 par.Cid != -1 ? (par.Cid > 1) ? " AND c.Cid = " + par.Cid.ToString() : " AND c.Cid In (0,1) " : string.Empty,
-                sonAid);
+                string.IsNullOrEmpty(sonAid) ? "NULL" : sonAid);
             //执行SQL
             var result = DbManger.Ado.SqlQuery<VoucherSummaryReportDto, VoucherSummaryListDto>(countSql, new
             {
