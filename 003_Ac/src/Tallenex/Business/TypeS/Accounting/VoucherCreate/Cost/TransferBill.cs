@@ -279,8 +279,8 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost
                 if (exitJoin)
                 {
 
-                    // No item join or account filter here, so every fee row on the bills goes to
-                    // the current fee account.
+                    // No item join here; the account filter below maps each bill's header FeeAID
+                    // to the current fee account.
                     strSql_table = " Bill_FundIndex   main\r\n                                JOIN dbo.Bill_MoveMoneyBill detail ON  detail.InOrOut = 1 AND main.BillNumberId = detail.BillNumberId  AND main.BillType = " + voucherInfo.BillType + "  AND main.BillType = detail.BillType ";
 
                     strSql_where += " AND main.BillNumberId IN (" + FormatBillNumberIds(voucherInfo.BillNumberIdStr) + ") ";
@@ -296,6 +296,8 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost
                     strSql_where += " AND  detail.InOrOut = 1  AND detail.BillNumberId IN (" + FormatBillNumberIds(voucherInfo.BillNumberIdStr) + string.Format(") AND detail.BillType = {0} ", voucherInfo.BillType);
 
                 }
+
+                strSql_where += " AND EXISTS (SELECT 1 FROM dbo.Bill_FundIndex feeMain JOIN dbo.Bas_ItemObject item ON feeMain.FeeAID = item.aid WHERE feeMain.BillNumberId = detail.BillNumberId AND feeMain.BillType = detail.BillType AND item.objectid = @FeeAid) ";
                 //不合并行 清除group
                 if (!sysConfig.ProjectVoucherCreateIsMerge)
                 {
@@ -307,7 +309,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost
 
                 try
                 {
-                    List<LineData> model = DbManger.SqlQueryable<LineData>(sql).ToList();
+                    List<LineData> model = DbManger.SqlQueryable<LineData>(sql).AddParameters(new { FeeAid = atypeConfig.Aid }).ToList();
 
                     if (!sysConfig.ProjectVoucherCreateIsMerge)
                     {
