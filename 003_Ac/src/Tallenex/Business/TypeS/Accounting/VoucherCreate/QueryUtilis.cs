@@ -395,7 +395,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate
                         if (bill.voucherInfo.summaryType == VoucherSummaryType.FinancialCollectionConfirmation)
                         {
                             //报销确认应收
-                            expensetoarConfig = DbManger.Ado.GetInt($@" select top 1 1 from Bill_FundIndex B INNER JOIN Bas_BType A ON B.BID = A.BID where A.typeId like'00001%' AND B.BillNumberId = {bill.voucherInfo.BillNumberIdStr}");
+                            expensetoarConfig = DbManger.Ado.GetInt($@" select top 1 1 from Bill_FundIndex B INNER JOIN Bas_BType A ON B.BID = A.BID where A.typeId like'00001%' AND B.BillNumberId IN ({bill.voucherInfo.BillNumberIdStr})");
                         }
                         else
                         {
