@@ -125,8 +125,10 @@ namespace Tallenex.Business.TypeS.Asset.Business
                 }
             }
             // Insert, asset update and the optional voucher run in one transaction, so a failed
-            // voucher can leave the change row and asset update uncommitted.
+            // voucher rolls back the change row and asset update.
             DbManger.BizDb.Ado.BeginTran();
+            try
+            {
             DbManger.Insertable(model);
             assetIndex.Id = par.AsId;
             // The new change id is copied back so the voucher relation created below points at
@@ -168,6 +170,12 @@ namespace Tallenex.Business.TypeS.Asset.Business
                 CreateVoucher(par);//调价方式不用生产过账方式
             }
             DbManger.BizDb.Ado.CommitTran();
+            }
+            catch
+            {
+                DbManger.BizDb.Ado.RollbackTran();
+                throw;
+            }
             return new ObjResult<bool>(true);
         }
 
@@ -276,6 +284,7 @@ namespace Tallenex.Business.TypeS.Asset.Business
                 // zeroing it, otherwise the credit line would carry zero.
                 x.LoanTotal = x.BorrowTotal; 
                 x.BorrowTotal = 0;
+                x.Did = listAccount[x.Aid].CheckDepartment ? par.DidOld : 0;
             });
             voucherDetails.AddRange(lisLender);
             #endregion 
