@@ -130,11 +130,11 @@ namespace Tallenex.Business.TypeS.BasicSet
             else
             {
                 List<Ac_Bill_Cashier_Journal_Db> journalList = GetBookData(par.EnableDate, par.UpYearDateEnd);
-                // Union drops rows that are equal in every field before grouping. The year total
+                // Concat keeps rows that are equal in every field before grouping. The year total
                 // is the stored opening value plus the net journal movement (debit minus credit)
                 // from the enable date to the end of the previous year.
                 bookIniList2 = bookIniList1.Select(p => new { p.Sid, p.Caid, p.Cid, p.YearTotal, p.YearTotalY })
-                    .Union(journalList.Select(p => new { p.Sid, p.Caid, p.Cid, YearTotal = p.BorrowTotal - p.LoanTotal, YearTotalY = p.BorrowTotalY - p.LoanTotalY }))
+                    .Concat(journalList.Select(p => new { p.Sid, p.Caid, p.Cid, YearTotal = p.BorrowTotal - p.LoanTotal, YearTotalY = p.BorrowTotalY - p.LoanTotalY }))
                     .GroupBy(p => new { p.Sid, p.Caid, p.Cid })
                     .Select(p => new Ac_Bas_Cashier_Account_Init_Db
                     {
@@ -153,7 +153,7 @@ namespace Tallenex.Business.TypeS.BasicSet
                 // In the enable year, the debit and credit totals add the stored init values to
                 // the journal sums up to DateEnd.
                 bookIniList3 = bookIniList1.Select(p => new { p.Sid, p.Caid, p.Cid, p.YearBorrow, p.YearBorrowY, p.YearLoan, p.YearLoanY })
-                    .Union(journalList.Select(p => new { p.Sid, p.Caid, p.Cid, YearBorrow = p.BorrowTotal, YearBorrowY = p.BorrowTotalY, YearLoan = p.LoanTotal, YearLoanY = p.LoanTotalY }))
+                    .Concat(journalList.Select(p => new { p.Sid, p.Caid, p.Cid, YearBorrow = p.BorrowTotal, YearBorrowY = p.BorrowTotalY, YearLoan = p.LoanTotal, YearLoanY = p.LoanTotalY }))
                     .GroupBy(p => new { p.Sid, p.Caid, p.Cid })
                     .Select(p => new Ac_Bas_Cashier_Account_Init_Db
                     {
@@ -166,7 +166,7 @@ namespace Tallenex.Business.TypeS.BasicSet
                         YearLoanY = p.Sum(x => x.YearLoanY)
                     }).ToList();
                 bookIniList4 = bookIniList1.Select(p => new { p.Sid, p.Caid, p.Cid, p.IniTotal, p.IniTotalY })
-                    .Union(journalList.Select(p => new { p.Sid, p.Caid, p.Cid, IniTotal = p.BorrowTotal - p.LoanTotal, IniTotalY = p.BorrowTotalY - p.LoanTotalY }))
+                    .Concat(journalList.Select(p => new { p.Sid, p.Caid, p.Cid, IniTotal = p.BorrowTotal - p.LoanTotal, IniTotalY = p.BorrowTotalY - p.LoanTotalY }))
                     .GroupBy(p => new { p.Sid, p.Caid, p.Cid })
                     .Select(p => new Ac_Bas_Cashier_Account_Init_Db
                     {
@@ -191,7 +191,7 @@ namespace Tallenex.Business.TypeS.BasicSet
                 // The opening balance always runs from the enable date to DateEnd, added on top of
                 // the stored init values.
                 bookIniList4 = bookIniList1.Select(p => new { p.Sid, p.Caid, p.Cid, p.IniTotal, p.IniTotalY })
-                    .Union(journalList.Select(p => new { p.Sid, p.Caid, p.Cid, IniTotal = p.BorrowTotal - p.LoanTotal, IniTotalY = p.BorrowTotalY - p.LoanTotalY }))
+                    .Concat(journalList.Select(p => new { p.Sid, p.Caid, p.Cid, IniTotal = p.BorrowTotal - p.LoanTotal, IniTotalY = p.BorrowTotalY - p.LoanTotalY }))
                     .GroupBy(p => new { p.Sid, p.Caid, p.Cid })
                     .Select(p => new Ac_Bas_Cashier_Account_Init_Db
                     {
@@ -252,7 +252,7 @@ namespace Tallenex.Business.TypeS.BasicSet
                 IsFirstMonth = annualPar.CashierMonth == 1,                   //是否是年初第一个月
                 EnableDate = periodPar.FbeginData
             };
-            // In a later year's first month, neither CurrentYearDateStart nor DateEnd is set.
+            // In a later year's first month, CurrentYearDateStart is not set and DateEnd is the previous year's end.
             if (par.IsSameYear || !par.IsFirstMonth)
             {
                 List<Ac_Bas_Period_Db> periodList = DbManger.GetList<Ac_Bas_Period_Db>(p => p.FYear == annualPar.CashierYear && (p.FMonth == 1 || p.FMonth == annualPar.CashierMonth - 1)).OrderBy(p => p.FMonth).ToList();
@@ -269,6 +269,8 @@ namespace Tallenex.Business.TypeS.BasicSet
                 // The previous year's December end date bounds the earlier-year part of the year
                 // total.
                 par.UpYearDateEnd = DbManger.GetFirst<Ac_Bas_Period_Db>(p => p.FYear == annualPar.CashierYear - 1 && p.FMonth == 12).FEndData;
+                if (par.IsFirstMonth)
+                    par.DateEnd = par.UpYearDateEnd;
             }
         }
 
