@@ -444,9 +444,10 @@ namespace Tallenex.Business.TypeS.Report.CashFlow
                 //若本年金额，则计算初始数
                 if (columnType == DistributionFormulaColumnType.本年金额 && isAddIniCashFlowData)
                 {
-                    // For the year column, the project's opening accumulated amount is added for
-                    // each part when opening cash flow figures are enabled.
-                    retTotal += (dicCashFlowIni.ContainsKey(item.ProjectId) ? dicCashFlowIni[item.ProjectId] : decimal.Zero);
+                    // For the year column, the project's opening accumulated amount is added or
+                    // subtracted with the part's operator when opening cash flow figures are enabled.
+                    tempTotal = dicCashFlowIni.ContainsKey(item.ProjectId) ? dicCashFlowIni[item.ProjectId] : decimal.Zero;
+                    retTotal += (item.Operator == ReportOperator.加法 ? tempTotal : -tempTotal);
                 }
             }
             return retTotal;
@@ -538,17 +539,16 @@ namespace Tallenex.Business.TypeS.Report.CashFlow
             {
                 if (columnType == DistributionFormulaColumnType.本期金额)
                 {
-                    // result[lineNum - 1] is the row with that LineNumber only when line numbers
-                    // run 1, 2, 3… without gaps, matching their position in result.
-                    itemTotal = result[lineNum - 1].CurrentPeriodTotal;
+                    // The referenced row is found by its LineNumber, not by its position in result.
+                    itemTotal = result.First(p => p.LineNumber == lineNum).CurrentPeriodTotal;
                 }
                 if (columnType == DistributionFormulaColumnType.上期金额)
                 {
-                    itemTotal = result[lineNum - 1].LastPeriodTotal;
+                    itemTotal = result.First(p => p.LineNumber == lineNum).LastPeriodTotal;
                 }
                 else if (columnType == DistributionFormulaColumnType.本年金额)
                 {
-                    itemTotal = result[lineNum - 1].CurrentYearTotal;
+                    itemTotal = result.First(p => p.LineNumber == lineNum).CurrentYearTotal;
                 }
                 // Variables are named like the terms, for example C3, so Flee can resolve them
                 // when it compiles the formula text.
