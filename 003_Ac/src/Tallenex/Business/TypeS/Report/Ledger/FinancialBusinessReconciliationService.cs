@@ -264,8 +264,8 @@ namespace Tallenex.Business.TypeS.Report.Ledger
             {
                 // The inventory opening value is the initial stock cost plus all stock movements
                 // dated before the start, grouped by the linked account item. Each part is summed
-                // per SID, so the same Aid can come back on several rows.
-                sql = @"select SID,accountitemid as Aid,SUM(costtotal) as IniTotalYw from (
+                // per SID and the outer query totals them per account, so each Aid comes back once.
+                sql = @"select accountitemid as Aid,SUM(costtotal) as IniTotalYw from (
                         select k.SID,s.accountitemid,sum(isnull(i.costtotal,0)) costtotal from Bas_PType p
                         inner join Bas_ptypestocktype s on p.stocktypeid=s.id
                         inner join Ini_Main_GoodsStocks i on i.PID=p.PID
@@ -277,7 +277,7 @@ namespace Tallenex.Business.TypeS.Report.Ledger
                         inner join Main_InOutStockTable c on c.PID=p.PID
                         where c.BillDate < @queryDate and c.RedWord=0
                         group by s.accountitemid,c.SID) a 
-                        group by SID,accountitemid";
+                        group by accountitemid";
             }
             else if (par.ReconciliationType == 2)
             {
@@ -345,13 +345,13 @@ namespace Tallenex.Business.TypeS.Report.Ledger
                 // BillType is 160, and types 57 and 161 always count as increases, with negative
                 // cost kept as is. Decreases are negated so they come out positive. Type 17 is
                 // left out only when the config value is 0.
-                sql = @"select c.SID,s.accountitemid as Aid,  sum(case when(c.Qty>=0 and c.BillType<>160) OR c.BillType in (57,161) then isnull(c.CostTotal,0) else 0 end) as AddTotalYw,
+                sql = @"select s.accountitemid as Aid,  sum(case when(c.Qty>=0 and c.BillType<>160) OR c.BillType in (57,161) then isnull(c.CostTotal,0) else 0 end) as AddTotalYw,
                         sum(case when (c.Qty<0 or c.BillType=160) and c.BillType not in (57,161) then -isnull(c.CostTotal,0) else 0 end) as MinTotalYw from Bas_PType p
                         inner join Bas_ptypestocktype s on p.stocktypeid=s.id
                         inner join Main_InOutStockTable c on c.PID=p.PID
                         where c.BillDate between @startDate and @endDate and c.RedWord=0
                         and c.billtype<>case when 0=(select Value from Sys_Userconfig where configname='usegoodsallotintranandcheck' ) then 17 else 8888 end
-                        group by s.accountitemid , c.SID";
+                        group by s.accountitemid";
             }
             else if (par.ReconciliationType == 2)
             {
