@@ -15,7 +15,7 @@ namespace Tallenex.Business.TypeS.Report.Selecter.Simple
         {
             // Blank or null text returns null without touching the database, so every Find method
             // below is normally reached with non-empty, trimmed text.
-            if (par.Text.IsNullOrEmpty()) return null;
+            if (par.Text.IsNullOrEmpty() || par.Text.Trim().IsNullOrEmpty()) return null;
             // Trimming first keeps stray spaces from defeating the exact equality matches on name,
             // code and pinyin.
             par.Text = par.Text.Trim();
