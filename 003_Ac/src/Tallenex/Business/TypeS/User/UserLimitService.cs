@@ -52,6 +52,7 @@ namespace Tallenex.Business.TypeS.User
             {
                 // Replace mode. Deleting first leaves each target with exactly the copied set, not
                 // a union.
+                sql.AppendLine(" SELECT LimitID INTO #SrcLimit FROM Ac_User_Limit WHERE EID = @SourceEid ;");
                 sql.AppendLine(this.DeleteLimitSql(targetEid));
                 // Source 2 is the master source. The first target gets every Limit value, and the
                 // other targets copy from that first target.
@@ -77,13 +78,14 @@ namespace Tallenex.Business.TypeS.User
                 {
                     foreach (var item in targetEid)
                     {
-                        sql.AppendLine($@" INSERT INTO Ac_User_Limit (EID, LimitID) SELECT {item}, LimitID FROM Ac_User_Limit WHERE EID = {sourceEid} ;");
+                        sql.AppendLine($@" INSERT INTO Ac_User_Limit (EID, LimitID) SELECT {item}, LimitID FROM #SrcLimit ;");
                     }
                 }
+                sql.AppendLine(" DROP TABLE #SrcLimit ;");
             }
             // The whole batch goes out as one command, so the delete and the inserts run in the
             // order they were appended.
-            DbManger.Ado.ExecuteCommand(sql.ToString());
+            DbManger.Ado.ExecuteCommand(sql.ToString(), new { SourceEid = sourceEid });
             return new ObjResult<bool>(true);
         }
 
