@@ -47,5 +47,23 @@ namespace Enterprise.Tests.Ac
             Assert.Equal(2, preview.ExcelData.Rows.Count);
             Assert.Equal(("付款", "3"), (preview.ExcelData.Rows[0]["column101"], preview.ExcelData.Rows[1]["column102"]));
         }
+
+        [Fact]
+        public void PreviewReportsAGapInTheTitleRowAsABlankTitle()
+        {
+            var workbook = new XSSFWorkbook();
+            var sheet = workbook.CreateSheet();
+            var header = sheet.CreateRow(0);
+            header.CreateCell(0).SetCellValue("摘要");
+            header.CreateCell(2).SetCellValue("金额");
+            sheet.CreateRow(1).CreateCell(0).SetCellValue("付款");
+            var stream = new MemoryStream();
+            workbook.Write(stream, true);
+            stream.Position = 0;
+
+            var result = ObjConvertNew.GetExcelDynamicsImportData(stream);
+
+            Assert.Equal((-1, "检测到有标题行标题为空"), (result.code, result.message));
+        }
     }
 }

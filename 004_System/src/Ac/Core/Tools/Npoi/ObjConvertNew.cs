@@ -36,13 +36,14 @@ public static class ObjConvertNew
         // An empty header row or a header-only sheet is rejected before any columns are read, so
         // the loops below always have at least one data row index to visit.
         if (sheet.LastRowNum < 1) return ObjResult<MatchPreviewDto>.Error($"检测到Excel没有数据");
-        // Cells.Count counts only physical cells, so a gap in the header row makes GetCell return
-        // null below instead of reaching the blank-title check.
-        columnCount = headerRow.Cells.Count;
+        // LastCellNum is one past the last cell index, so a gap in the header row makes GetCell
+        // return null below, which is reported as a blank title.
+        columnCount = headerRow.LastCellNum;
 
         for (int i = 0; i < columnCount; i++)
         {
             var cell = headerRow.GetCell(i);
+            if (cell == null) return ObjResult<MatchPreviewDto>.Error("检测到有标题行标题为空");
             if (cell.IsMergedCell) return ObjResult<MatchPreviewDto>.Error("检测到有标题行为合并单元格");
             var value = cell.StringCellValue.Trim();
             if (value.IsNullOrWhiteSpace()) return ObjResult<MatchPreviewDto>.Error("检测到有标题行标题为空");
