@@ -38,7 +38,7 @@ namespace System
             {
                 var user = LoginUserInfo.GetUserInfo();
                 // One connection is added for each AccountID, the first time that account is used;
-                // its logging hooks capture the user from that first request.
+                // its logging hooks look up the current user for each statement.
                 if (!Db.IsAnyConnection(user.AccountID))
                 {
                     Db.AddConnection(new ConnectionConfig()
@@ -54,7 +54,7 @@ namespace System
                     StaticConfig.EnableAllWhereIF = true;
                     // Command timeout of 3600 seconds, i.e. one hour.
                     currentDb.Ado.CommandTimeOut = 3600;
-                    currentDb.Aop.OnLogExecuting = (sql, pars) =>
+                    currentDb.Aop.OnLogExecuted = (sql, pars) =>
                     {
                         // Both log settings are read on every statement, so they can be changed at
                         // run time.
@@ -63,11 +63,12 @@ namespace System
                         // Element 1 of the trace is taken as the caller; the list must have at
                         // least two frames.
                         var stackTraceInfo = currentDb.Ado.SqlStackTrace.MyStackTraceList[1];
+                        var logUser = LoginUserInfo.GetUserInfo();
                         var sqlLog = new SqlLogDb()
                         {
-                            ConnectionString = user.ConnectionString,
-                            TenantId = user.AccountID,
-                            CreatorId = user.UserID,
+                            ConnectionString = logUser.ConnectionString,
+                            TenantId = logUser.AccountID,
+                            CreatorId = logUser.UserID,
                             Timer = currentDb.Ado.SqlExecutionTime.TotalMilliseconds,
                             SqlStatement = UtilMethods.GetSqlString(DbType.SqlServer, sql, pars, false)
                         };
@@ -112,11 +113,12 @@ namespace System
                     //错误SQL日志
                     currentDb.Aop.OnError = (sqlException) =>
                     {
+                        var logUser = LoginUserInfo.GetUserInfo();
                         var sqlLog = new SqlLogDb()
                         {
-                            ConnectionString = user.ConnectionString,
-                            TenantId = user.AccountID,
-                            CreatorId = user.UserID,
+                            ConnectionString = logUser.ConnectionString,
+                            TenantId = logUser.AccountID,
+                            CreatorId = logUser.UserID,
                             ErrorMessage = sqlException.Message,
                             SqlStatement = UtilMethods.GetSqlString(DbType.SqlServer, sqlException.Sql, sqlException.Parametres as SugarParameter[], false)
                         };
