@@ -147,6 +147,6 @@ namespace Ac.IBusiness.Import
         /// <summary>
         /// 是否存在消息
         /// </summary>
-        protected bool HasMessage => string.IsNullOrEmpty(msg);
+        protected bool HasMessage => !string.IsNullOrEmpty(msg);
     }
 }
