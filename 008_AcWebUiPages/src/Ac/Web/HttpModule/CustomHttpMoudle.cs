@@ -106,7 +106,7 @@ namespace Ac.Web.HttpModule
         {
             var rawUrlWithExt = ((HttpApplication)sender).Context;
             var response = rawUrlWithExt.Response;
-            var rawUrlStr = rawUrlWithExt.Request.RawUrl.ToString();
+            var rawUrlStr = rawUrlWithExt.Request.RawUrl.ToString().Split('?')[0];
 
             Regex reg1 = new Regex(@"^.*FxAc/Pages/.*.gspx$", RegexOptions.IgnoreCase);
             Regex reg2 = new Regex(@"^.*Ac.Web.Ui.*.ajax/[a-zA-Z_0-9]+$", RegexOptions.IgnoreCase);
@@ -171,6 +171,7 @@ namespace Ac.Web.HttpModule
             Exception ex = app.Context.Server.GetLastError().GetBaseException();
             if (AppSettings.AcSystemType == SystemType.MA)
             {
+                LogTools.Error($"未处理异常：{request.RawUrl}{Environment.NewLine}{ex}");
                 app.Context.ClearError();
             }
         }
