@@ -306,6 +306,10 @@ namespace Ac.Web.Ui.Pages.Accounting
         [WebMethod]
         public ObjResult<bool> Delete(long id)
         {
+            if (!UserPermission.Limit_Voucher_Delete)
+            {
+                return this.NoPermissionResult<bool>();
+            }
             var msg = new VoucherService().DeleteVoucher(id);
             return new ObjResult<bool>(msg.IsNullOrEmpty()) { message = msg };
         }

@@ -58,5 +58,20 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("establishing a connection to SQL Server", body);
             Assert.Contains("VoucherService.UpdateStatus", body);
         }
+
+        // Deleting a voucher, from its bill page or from the voucher list, is refused to a user
+        // without the delete permission before the voucher is read.
+        [Fact]
+        public async Task VoucherDeleteIsRefusedWithoutThePermission()
+        {
+            var clerk = host.NewClient();
+            await Post(clerk, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":3}}");
+
+            var bill = await Post(clerk, "Pages/Accounting/AccountingVoucherBill.gspx.ajax/Delete", "{\"id\":1}");
+            var list = await Post(clerk, "Pages/Accounting/AccountingVoucherList.gspx.ajax/Delete", "{\"ids\":[1]}");
+
+            Assert.Contains("无权限进行该操作", await bill.Content.ReadAsStringAsync());
+            Assert.Contains("无权限进行该操作", await list.Content.ReadAsStringAsync());
+        }
     }
 }
