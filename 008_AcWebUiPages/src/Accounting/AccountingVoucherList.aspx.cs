@@ -181,6 +181,7 @@ namespace Ac.Web.Ui.Pages.Accounting
         [WebMethod]
         public ObjResult<bool> Delete(long[] ids)
         {
+            if (!UserPermission.Limit_Voucher_Delete) return this.NoPermissionResult<bool>();
             string message = new VoucherService().DeleteVoucherMore(ids);
             return new ObjResult<bool>(message.IsNullOrEmpty()) { message = message };
         }
