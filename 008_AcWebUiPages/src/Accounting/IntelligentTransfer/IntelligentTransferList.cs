@@ -47,6 +47,7 @@ namespace Ac.Web.Ui.Pages.Accounting.IntelligentTransfer
         [WebMethod]
         public ObjResult<bool> SetState(bool isStop, long[] ids)
         {
+            if (!UserPermission.Limit_IntelligentTransfer_Stop) return new ObjResult<bool>(false) { message = "没有停用权限" };
             int count = DbManger.Updateable<Ac_Bas_End_Transfer_Index_Db>(p => new Ac_Bas_End_Transfer_Index_Db { IsStop = isStop }, p => ids.Contains(p.Id));
             return new ObjResult<bool>(count > 0);
         }
@@ -55,6 +56,7 @@ namespace Ac.Web.Ui.Pages.Accounting.IntelligentTransfer
         [WebMethod]
         public ObjResult<bool> Delete(long[] ids)
         {
+            if (!UserPermission.Limit_IntelligentTransfer_Delete) return new ObjResult<bool>(false) { message = "没有删除权限" };
             if (ids.Length == 0) return new ObjResult<bool>(true);
 
             try
@@ -92,11 +94,12 @@ namespace Ac.Web.Ui.Pages.Accounting.IntelligentTransfer
                 a.Id, a.UserCode,a.FullName,a.Comment,a.[Type],a.IsStop, a.IsAxiliaryTransfer,ISNULL(b.TypeNo,'') TypeNo,b.Id as VoucherId
                 ,case when a.IsStop = 0 AND ISNULL(b.TypeNo,'') = '' then @PreviewStr else '' end  as PreviewStr
                 from   Ac_Bas_End_Transfer_Index a  left join Ac_Bill_Voucher_Index b 
-                on a.Sid = 2 AND b.Sid = 2 AND b.FYear = @FYear AND b.FMonth= @FMonth and b.SourceType = 8 and b.DataId = a.Id",
+                on b.Sid = 2 AND b.FYear = @FYear AND b.FMonth= @FMonth and b.SourceType = 8 and b.DataId = a.Id
+                where a.Sid = 2",
                 new SugarParameter[]
                 {
-                    new SugarParameter("@FYear", model.FYear),
-                    new SugarParameter("@FMonth", model.FMonth),
+                    new SugarParameter("@FYear", model != null ? (object)model.FYear : DBNull.Value),
+                    new SugarParameter("@FMonth", model != null ? (object)model.FMonth : DBNull.Value),
                     new SugarParameter("@PreviewStr", previewStr)
                 });
         }
