@@ -43,7 +43,7 @@ namespace Ac.Web.Ui.Pages.Asset.Business
 
             Context["obj"] = data;
 
-            Context["Limit_Save"] = UserPermission.Limit_AssetChange_Query && pageParams.Id == 0;
+            Context["Limit_Save"] = UserPermission.Limit_AssetChange_Add && pageParams.Id == 0;
         }
 
         /// <summary>
