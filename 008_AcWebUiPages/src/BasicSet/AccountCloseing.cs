@@ -26,6 +26,14 @@ namespace Ac.Web.Ui.Pages.BasicSet
         public ObjResult<bool> Execute()
         {
             var sid = LoginUserInfo.Sid;
+            if (!UserPermission.Limit_IniOpen_Reverse)
+            {
+                return new ObjResult<bool>()
+                {
+                    data = false,
+                    message = "没有反开账权限！"
+                };
+            }
             if (!PeriodService.IsAccountOpening(sid))
             {
                 return new ObjResult<bool>()

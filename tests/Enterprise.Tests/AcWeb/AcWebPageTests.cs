@@ -62,6 +62,19 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("VoucherNoSortService.Sort", body);
         }
 
+        // Reversing the account opening needs its own right; a user without it is refused before
+        // the periods are read.
+        [Fact]
+        public async Task ReverseOpeningIsRefusedWithoutItsRight()
+        {
+            var clerk = host.NewClient();
+            await Post(clerk, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":3}}");
+
+            var response = await Post(clerk, "Pages/BasicSet/AccountCloseing.gspx.ajax/Execute", "{}");
+
+            Assert.Equal("{\"data\":false,\"code\":200,\"message\":\"没有反开账权限！\"}", await response.Content.ReadAsStringAsync());
+        }
+
         // User 2 is the system user, who holds every right; the older Excel import page's template
         // download and upload need no database.
         [Fact]
