@@ -201,6 +201,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod]
         public ObjResult<bool> Save(Ac_Bas_Account_Dto par, BasAccountUserCodeEditInfo editInfo)
         {
+            bool allowed = (editInfo.operationtype == 1 || editInfo.operationtype == 2) ? UserPermission.Limit_Account_Add
+                : editInfo.operationtype == 3 ? UserPermission.Limit_Account_Update
+                : editInfo.operationtype == 4 && UserPermission.Limit_Account_Classify;
+            if (!allowed) { return new ObjResult<bool>(false) { message = "没有操作权限" }; }
             var check = BaseCheck(par, editInfo);
             if (check.data)
             {
