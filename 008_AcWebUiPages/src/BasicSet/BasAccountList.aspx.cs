@@ -360,9 +360,9 @@ namespace Ac.Web.Ui.Pages.BasicSet
             {
                 // Only opening balance rows with a nonzero amount or quantity block the delete.
                 // Rows with all zeros are removed together with the account further down.
-                if (DbManger.Ado.GetInt(@"SELECT TOP 1 1 FROM Ac_Bas_Finance_Init where Aid = @Aid AND Sid = 2 AND 
+                if (DbManger.Ado.GetInt(@"SELECT TOP 1 1 FROM Ac_Bas_Finance_Init where Aid = @Aid AND Sid = @Sid AND 
                 (YearTotal != 0 or YearTotalY != 0 or YearBorrow != 0 or YearBorrowY != 0 or YearLoan != 0 or YearLoanY != 0 
-                or IniTotal != 0 or IniTotalY != 0 or PlTotal != 0 or PlTotalY != 0 or IniQty != 0)", new { Aid = id }) == 1)
+                or IniTotal != 0 or IniTotalY != 0 or PlTotal != 0 or PlTotalY != 0 or IniQty != 0)", new { Aid = id, LoginUserInfo.Sid }) == 1)
                 {
                     return new ObjResult<bool>("财务期初数据使用过该科目，不能删除！");
                 }
