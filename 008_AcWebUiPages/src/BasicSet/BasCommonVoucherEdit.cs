@@ -22,7 +22,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
             Context["Title"] = new[] { "空白新增", "空白新增", "复制新增", "修改" }[pageParams.operationtype];
             if (pageParams.operationtype == 2 || pageParams.operationtype == 3)
             {
-                edit = DbManger.Queryable<Ac_Bas_Common_Voucher_Db>().First(p => p.Id == pageParams.Id).Mapping<CommonVoucheEditDto>();
+                var sid = LoginUserInfo.Sid;
+                edit = DbManger.Queryable<Ac_Bas_Common_Voucher_Db>().First(p => p.Id == pageParams.Id && p.Sid == sid).Mapping<CommonVoucheEditDto>();
                 edit.Details = IocManager.Resolve<Ac.IBusiness.BasicSet.Voucher.ICommoVoucherItemService>().GetItems(edit.Id);
                 string caption = string.Empty;
                 edit.Details.Fill(x =>
