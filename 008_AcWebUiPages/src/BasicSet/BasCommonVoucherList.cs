@@ -31,9 +31,11 @@ namespace Ac.Web.Ui.Pages.BasicSet
             {
                 try
                 {
+                    var sid = LoginUserInfo.Sid;
+                    var ownIds = DbManger.Queryable<Ac_Bas_Common_Voucher_Db>().Where(p => p.Sid == sid && ids.Contains(p.Id)).Select(p => p.Id).ToList().ToArray();
                     DbManger.Ado.BeginTran();
-                    DbManger.Deleteable<Ac_Bas_Common_Voucher_Item_Db>(p => ids.Contains(p.Mid));
-                    DbManger.Deleteable<Ac_Bas_Common_Voucher_Db>(p => ids.Contains(p.Id));
+                    DbManger.Deleteable<Ac_Bas_Common_Voucher_Item_Db>(p => ownIds.Contains(p.Mid));
+                    DbManger.Deleteable<Ac_Bas_Common_Voucher_Db>(p => ownIds.Contains(p.Id));
                     DbManger.Ado.CommitTran();
                 }
                 catch (Exception ex)
