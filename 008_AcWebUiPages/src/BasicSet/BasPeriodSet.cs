@@ -77,9 +77,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
             {
                 if (PeriodService.IsAccountOpening(2) == false)
                 {
+                    DbManger.BizDb.Ado.BeginTran();
                     //出纳修改会计期间同步出纳期间
                     var cashierStartPeriod = DbManger.BizDb
-                    .Queryable<Ac_Bas_Period_Db, Ac_Bas_Cashier_Period_Db>((a, b) => a.Id == b.PeriodId).Select((a, b) => new Ac_Bas_Period_Db()
+                    .Queryable<Ac_Bas_Period_Db, Ac_Bas_Cashier_Period_Db>((a, b) => a.Id == b.PeriodId).Where((a, b) => a.Sid == sid).Select((a, b) => new Ac_Bas_Period_Db()
                     {
                         Id = b.Id,
                         FYear = a.FYear,
@@ -92,7 +93,6 @@ namespace Ac.Web.Ui.Pages.BasicSet
                         DbManger.Updateable<Ac_Bas_Cashier_Period_Db>().SetColumns(p => p.PeriodId == FirstPeriodId).Where(p => p.Id == cashierStartPeriod.Id).ExecuteCommand(); ;
                         CacheManager.InvalidCashierPeriod(sid);
                     }
-                    DbManger.BizDb.Ado.BeginTran();
 
                     DbManger.Deleteable<Ac_Bas_Period_Db>(p => p.Sid == sid);
                     DbManger.InsertableList(periodList);
