@@ -72,6 +72,17 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [WebMethod]
         public ObjResult<bool> Save(Ac_Bas_Simple_Dto par)
         {
+            bool isAdd = par.operationtype == 1 || par.operationtype == 2;
+            bool canSave = par.Type == 1 ? (isAdd ? UserPermission.Limit_CustomItem_Add : UserPermission.Limit_CustomItem_Update)
+                : par.Type == 2 ? (isAdd ? UserPermission.Limit_SettlementMethod_Add : UserPermission.Limit_SettlementMethod_Update)
+                : false;
+            if (!canSave)
+            {
+                return new ObjResult<bool>(false)
+                {
+                    message = "没有权限!"
+                };
+            }
             if (CheckUesrCode(par))
             {
                 par.Name = par.Name ?? string.Empty;
