@@ -78,6 +78,11 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [WebMethod]
         public ObjResult<bool> Delete(long id, int type)
         {
+            type = DbManger.Queryable<Ac_Bas_Simple_Db>().Any(p => p.Id == id && p.Type == 2) ? 2 : 1;
+            if ((type == 2 && !UserPermission.Limit_SettlementMethod_Delete) || (type == 1 && !UserPermission.Limit_CustomItem_Delete))
+            {
+                return new ObjResult<bool>("没有删除权限！");
+            }
             if (id > 0 && type == 2)
             {
                 var count= DbManger.Queryable<Ac_Bas_Cashier_Bank_Init_Item_Db>().Any(p=>p.SettlementType==id);
