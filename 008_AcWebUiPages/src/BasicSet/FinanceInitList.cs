@@ -79,6 +79,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 INNER JOIN Ac_Bas_Account AC ON AC.Sid = K.SID AND AC.ID = BP.accountitemid
                 GROUP BY AC.Id, K.SID ";
             var dataList = DbManger.SqlQueryable<Ac_Bas_Finance_Init_Db>(sqlStr).ToList();
+            dataList = dataList.Where(p => p.Sid == LoginUserInfo.Sid).ToList();
             if (dataList.Count() == 0)
             {
                 return new ObjResult<bool>(true);
@@ -243,6 +244,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod]
         public ObjResult<bool> Save(FinanceInitSaveDto par)
         {
+            if (!UserPermission.Limit_FinancialIni_Update)
+            {
+                return new ObjResult<bool>(false) { message = "没有修改期初数据的权限！" };
+            }
 
             if (par.Main.Count == 0)
             {

@@ -1,0 +1,32 @@
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Enterprise.Tests.AcWeb
+{
+    /// <summary>
+    /// Saves that a page offers only with a right: a clerk (user 3, no rights) calling the Ajax
+    /// method is refused before anything is read or written; the system user goes on to the database.
+    /// </summary>
+    public partial class AcWebPageTests
+    {
+        private async Task<(string refused, string allowed)> PostAsClerkAndSystem(string pageMethod, string json)
+        {
+            var clerk = host.NewClient();
+            await Post(clerk, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":3}}");
+            var system = host.NewClient();
+            await Post(system, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":2}}");
+
+            return (await (await Post(clerk, pageMethod, json)).Content.ReadAsStringAsync(),
+                    await (await Post(system, pageMethod, json)).Content.ReadAsStringAsync());
+        }
+
+        [Fact]
+        public async Task OpeningBalanceSaveNeedsTheUpdateRight()
+        {
+            var (refused, allowed) = await PostAsClerkAndSystem("Pages/BasicSet/FinanceInitList.gspx.ajax/Save", "{\"par\":{\"Cid\":1,\"Main\":[{}]}}");
+
+            Assert.Contains("没有修改期初数据的权限", refused);
+            Assert.Contains("establishing a connection to SQL Server", allowed);
+        }
+    }
+}
