@@ -73,8 +73,8 @@ namespace Ac.Web.Ui.Pages.BasicSet
             AccoutnUserCodeLengthProcess(par); //修改账户码长
 
             var storageResult = DbManger.BizDb.Storageable(list).WhereColumns(it => it.ConfigKey).ToStorage();
-            storageResult.AsInsertable.ExecuteCommand();
-            var row = storageResult.AsUpdateable.ExecuteCommand();
+            var row = storageResult.AsInsertable.ExecuteCommand();
+            row += storageResult.AsUpdateable.ExecuteCommand();
             if (row > 0)
             {
                 CacheManager.InvalidFinancialParameter();
@@ -116,7 +116,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 }
             }
 
-            if (DbManger.Ado.GetInt("SELECT TOP 1 1 FROM Ac_Bas_Account  WHERE Sid =  2") == 0)
+            if (DbManger.Ado.GetInt("SELECT TOP 1 1 FROM Ac_Bas_Account  WHERE Sid = @Sid", new { Sid = LoginUserInfo.Sid }) == 0)
             {
                 throw new Exception("会计科目表还未引入，请在会计科目表里引入科目后再设置总账参数！");
             }
