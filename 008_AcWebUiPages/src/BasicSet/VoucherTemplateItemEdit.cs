@@ -27,6 +27,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod]
         public ObjResult<bool> Save(Ac_Bas_Template_Voucher_Item_Dto par)
         {
+            if (!UserPermission.Limit_Voucher_Template_Update)
+            {
+                return ObjResult<bool>.Error("没有凭证模板修改权限");
+            }
 
 
             var isExist=DbManger
