@@ -82,6 +82,11 @@ namespace Ac.Web.Ui.Pages.CashFlow
         [WebMethod]
         public ObjResult<bool> Save(Ac_Report_Cash_Project_Index_Dto par)
         {
+            var allowed = par.Id > 0 ? UserPermission.Limit_Flow_Project_Set_Update : UserPermission.Limit_Flow_Project_Set_Add;
+            if (!allowed)
+            {
+                return ObjResult<bool>.Error("没有操作权限，不能保存！");
+            }
             var check = Check(par);
             if (!check.IsNullOrEmpty())
             {
@@ -146,7 +151,7 @@ namespace Ac.Web.Ui.Pages.CashFlow
                 return "项目编码只能全部是数字，请确认!";
             }
 
-            if (DbManger.Queryable<Ac_Report_Cash_Project_Index_Db>().WhereIF(par.Id > 0,p=>p.Sid == 2 && p.Id != par.Id)
+            if (DbManger.Queryable<Ac_Report_Cash_Project_Index_Db>().Where(p => p.Sid == 2).WhereIF(par.Id > 0,p=>p.Id != par.Id)
                 .Any(p=>p.UserCode == par.UserCode))
             {
                 return "当前使用项目编码已存在，不能保存，请修改！";
