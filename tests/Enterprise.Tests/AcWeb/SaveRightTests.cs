@@ -28,5 +28,14 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("没有修改期初数据的权限", refused);
             Assert.Contains("establishing a connection to SQL Server", allowed);
         }
+
+        [Fact]
+        public async Task CashierStartPeriodSaveNeedsTheUpdateRight()
+        {
+            var (refused, allowed) = await PostAsClerkAndSystem("Pages/Cashier/Basic/CashierPeriodEdit.gspx.ajax/Save", "{\"par\":{\"PeriodId\":1}}");
+
+            Assert.Contains("没有修改权限", refused);
+            Assert.Contains("establishing a connection to SQL Server", allowed);
+        }
     }
 }

@@ -67,6 +67,14 @@ namespace Ac.Web.Ui.Pages.Cashier.Basic
         [WebMethod]
         public ObjResult<bool> Save(Ac_Bas_Cashier_Period_Dto par)
         {
+            if (!UserPermission.Limit_CashierPeriod_Update)
+            {
+                return ObjResult<bool>.Error("没有修改权限");
+            }
+            if (DbManger.BizDb.Queryable<Ac_Bas_Cashier_Period_Db>().Where(m => m.Sid == LoginUserInfo.Sid && m.IsEnable).Any())
+            {
+                return ObjResult<bool>.Error("出纳期间已启用，不能修改");
+            }
             if (par.PeriodId <= 0)
             {
                 return ObjResult<bool>.Error("启用期间信息为空");
