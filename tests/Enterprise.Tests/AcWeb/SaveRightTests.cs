@@ -37,5 +37,14 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("没有修改权限", refused);
             Assert.Contains("establishing a connection to SQL Server", allowed);
         }
+
+        [Fact]
+        public async Task NewBankStatementSaveNeedsTheAddRight()
+        {
+            var (refused, allowed) = await PostAsClerkAndSystem("Pages/Cashier/Business/CashierAccountBillEdit.gspx.ajax/Save", "{\"par\":{\"Id\":0,\"Caid\":1}}");
+
+            Assert.Contains("您没有新增权限", refused);
+            Assert.Contains("establishing a connection to SQL Server", allowed);
+        }
     }
 }

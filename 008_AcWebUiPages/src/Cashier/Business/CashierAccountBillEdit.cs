@@ -56,7 +56,7 @@ namespace Ac.Web.Ui.Pages.Cashier.Business
                 canChange = UserPermission.Limit_CashierAccountBill_Add;
 
             }
-            else if (pageParams.OperationType == OperationType.Modify)
+            else
             {
                 model = DbManger.Ado.SqlQuerySingle<Ac_Bill_Cashier_Account_Dto>(
                     @"Select  a.*, b.FullName as Acfullname, c.ValidCid 
@@ -69,6 +69,11 @@ namespace Ac.Web.Ui.Pages.Cashier.Business
                 //Bfullname
                 model.SetFullName(p => p.Bid, p => p.Bfullname, BasType.Btype);
                 Context["Obj"] = model;
+                if (pageParams.OperationType != OperationType.Modify)
+                {
+                    model.Id = 0;
+                    canChange = UserPermission.Limit_CashierAccountBill_Add;
+                }
             }
             var startPeridod = CacheCashierCurrentPeriod.GetData(2)?.FbeginData;
             if (startPeridod == null) startPeridod = CacheCashierPeriod.GetData(2)?.FbeginData;
@@ -93,9 +98,27 @@ namespace Ac.Web.Ui.Pages.Cashier.Business
         {
             if (par.Id == 0)
             {
+                if (!UserPermission.Limit_CashierAccountBill_Add)
+                {
+                    return ObjResult<bool>.Error("您没有新增权限！");
+                }
                 if (!DbManger.Queryable<Ac_Bas_Cashier_Account_Db>().Any(p => p.Id == par.Caid && p.IsStop == false))
                 {
                     return ObjResult<bool>.Error("您所选的银行账户不是有效的账户，请确认所选账户是否为银行类型的未停用账户！");
+                }
+            }
+            else
+            {
+                var startPeridod = CacheCashierCurrentPeriod.GetData(2)?.FbeginData;
+                if (startPeridod == null) startPeridod = CacheCashierPeriod.GetData(2)?.FbeginData;
+                if (startPeridod == null)
+                {
+                    return ObjResult<bool>.Error("出纳期间未设置！");
+                }
+                var startDate = startPeridod.Value;
+                if (DbManger.Queryable<Ac_Bill_Cashier_Account_Db>().Any(p => p.Id == par.Id && p.BusinessDate < startDate))
+                {
+                    return ObjResult<bool>.Error("该单据日期早于出纳期间开始日期，不能修改！");
                 }
             }
             var entityDb = ObjectMapper.Mapping<Ac_Bill_Cashier_Account_Db>(par);
