@@ -18,14 +18,14 @@ namespace Ac.Web.Ui.Pages.Cashier.Business
 
             // A null period shows as "无" and keeps the save action disabled. Saving also needs the
             // Checkout query permission.
-            var period = Ac.Core.Cache.CacheCashierCurrentPeriod.GetData(2);
+            var period = Ac.Core.Cache.CacheCashierCurrentPeriod.GetData(LoginUserInfo.Sid);
             Context["PeriodInfo"] = period == null ? "无" : string.Format("{0}年{1}期间", period.FYear, period.FMonth);
             Context["Limit_Save"] = period != null && UserPermission.Limit_CashierCheckout_Query;
         }
         [WebMethod]
         public ObjResult<Boolean> Processing()
         {
-            // The service receives the logged-in user's Sid, not the fixed 2 used to read the
+            // The service receives the logged-in user's Sid, the same one used to read the
             // period above.
             int sid = LoginUserInfo.Sid;
             return IocManager.Resolve<ICashierCheckoutService>().Checkout(sid);
