@@ -100,12 +100,14 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
         {
             var model = list[0];
 
-            DbManger.Deleteable<Ac_Report_Balance_Sheet_History_Db>(p => p.Sid == model.Sid && p.FYear == model.FYear && p.FMonth == model.FMonth);
+            var sid = LoginUserInfo.Sid;
+            DbManger.Deleteable<Ac_Report_Balance_Sheet_History_Db>(p => p.Sid == sid && p.FYear == model.FYear && p.FMonth == model.FMonth);
 
             long mid = IdTools.NextId();
             list.ForEach(x =>
             {
                 x.Mid = mid;
+                x.Sid = sid;
             });
             DbManger.InsertableList(list);
 
@@ -116,14 +118,15 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
         {
             return new ObjResult<List<ReportBalanceSheetDto>>()
             {
-                data = DbManger.SqlQueryable<ReportBalanceSheetDto>($"SELECT * FROM dbo.Ac_Report_Balance_Sheet_History WHERE Mid = {mid}").ToList()
+                data = DbManger.SqlQueryable<ReportBalanceSheetDto>($"SELECT * FROM dbo.Ac_Report_Balance_Sheet_History WHERE Mid = {mid} AND Sid = @parSid").AddParameters(new { parSid = LoginUserInfo.Sid }).ToList()
             };
         }
 
         [WebMethod]
         public ObjResult<bool> Delete(long mid)
         {
-            return new ObjResult<bool>(DbManger.Deleteable<Ac_Report_Balance_Sheet_History_Db>(p => p.Mid == mid) >= 0);
+            var sid = LoginUserInfo.Sid;
+            return new ObjResult<bool>(DbManger.Deleteable<Ac_Report_Balance_Sheet_History_Db>(p => p.Mid == mid && p.Sid == sid) >= 0);
         }
         #endregion
     }
