@@ -104,13 +104,15 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
         public ObjResult<bool> Save(List<Ac_Report_Profit_Statement_History_Db> list)
         {
             var model = list[0];
+            var sid = LoginUserInfo.Sid;
 
-            DbManger.Deleteable<Ac_Report_Profit_Statement_History_Db>(p => p.Sid == model.Sid && p.QueryType == model.QueryType && p.FYear == model.FYear && p.FMonth == model.FMonth );
+            DbManger.Deleteable<Ac_Report_Profit_Statement_History_Db>(p => p.Sid == sid && p.QueryType == model.QueryType && p.FYear == model.FYear && p.FMonth == model.FMonth );
 
             long mid = IdTools.NextId();
             list.ForEach(x =>
             {
                 x.Mid = mid;
+                x.Sid = sid;
             });
             DbManger.InsertableList(list);
 
@@ -121,14 +123,15 @@ namespace Ac.Web.Ui.Pages.Report.ProfitStatement
         {
             return new ObjResult<List<ReportProfitStatementDto>>()
             {
-                data = DbManger.SqlQueryable<ReportProfitStatementDto>($"SELECT * FROM dbo.Ac_Report_Profit_Statement_History WHERE Mid = {mid}").ToList()
+                data = DbManger.SqlQueryable<ReportProfitStatementDto>($"SELECT * FROM dbo.Ac_Report_Profit_Statement_History WHERE Mid = {mid} AND Sid = @parSid").AddParameters(new { parSid = LoginUserInfo.Sid }).ToList()
             };
         }
 
         [WebMethod]
         public ObjResult<bool> Delete(long mid)
         {
-            return new ObjResult<bool>(DbManger.Deleteable<Ac_Report_Profit_Statement_History_Db>(p => p.Mid == mid) >= 0);
+            var sid = LoginUserInfo.Sid;
+            return new ObjResult<bool>(DbManger.Deleteable<Ac_Report_Profit_Statement_History_Db>(p => p.Mid == mid && p.Sid == sid) >= 0);
         }
         #endregion
     }
