@@ -195,7 +195,7 @@ namespace Ac.Web.Ui.Pages.Sys
 
             try
             {
-                DownFileAsync(Path.GetFileName(fileName), bytes);
+                DownFileAsync(Path.GetFileName(fileName), bytes).GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {
@@ -231,7 +231,7 @@ namespace Ac.Web.Ui.Pages.Sys
 
             try
             {
-                DownFileAsync(importType.GetDescription() + "_导入模板.xlsx", bytes);
+                DownFileAsync(importType.GetDescription() + "_导入模板.xlsx", bytes).GetAwaiter().GetResult();
             }
             catch (Exception ex)
             {
