@@ -73,12 +73,13 @@ namespace Ac.Web.Ui.Pages.Sys.Log
             var page = first / count + 1;
             var rows = count;
             var par = queryParams;
+            var createDateEnd = par.CreateDateEnd;
             if (par.CreateDateEnd != DateTime.MinValue)
-                par.CreateDateEnd = par.CreateDateEnd.AddDays(1);
+                createDateEnd = par.CreateDateEnd.AddDays(1);
             return DbManger
                 .Queryable<Ac_Log_Sql_Execute_Db>()
                .WhereIF(par.CreateDate != DateTime.MinValue, it => it.CreateDate >= par.CreateDate)
-               .WhereIF(par.CreateDateEnd != DateTime.MinValue, it => it.CreateDate < par.CreateDateEnd)
+               .WhereIF(par.CreateDateEnd != DateTime.MinValue, it => it.CreateDate < createDateEnd)
                .WhereIF(par.Timer > 0, it => it.Timer >= par.Timer)
                .WhereIF(!par.FileName.IsNullOrEmpty(), it => it.FileName.Contains(par.FileName))
                .WhereIF(!par.MethodName.IsNullOrEmpty(), it => it.MethodName.Contains(par.MethodName))
