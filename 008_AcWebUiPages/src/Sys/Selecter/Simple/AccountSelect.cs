@@ -47,7 +47,7 @@ namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple
             queryParams.Sid = 0;
             Context["GridDataSource"] = new AccountSelectDataSource(queryParams);//查询条件器
 
-            if (queryParams.Source.Equals("ProjectSetEdit", StringComparison.OrdinalIgnoreCase) && !queryParams.Values.IsNullOrEmpty())
+            if (string.Equals(queryParams.Source, "ProjectSetEdit", StringComparison.OrdinalIgnoreCase) && !queryParams.Values.IsNullOrEmpty())
             {
                 string ids = string.Join(",", queryParams.Values.Split(',')
                     .Select(v => { long id; return long.TryParse(v.Trim(), out id) ? id.ToString() : null; })
@@ -103,7 +103,7 @@ namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple
 
             var list = DbManger.Queryable<Models.Ac_Bas_Account_Db>().Where(where.ToExpression())
                 //现金管理中现金账户设置，区分现金账户和银行账户
-                .WhereIF(!par.Source.IsNullOrEmpty() && par.Source== "7000", @" id not in (select aid from Ac_Bas_Cashier_Account where Sid = 2 " + (!par.Values.IsNullOrEmpty() ? "and id != @id" : string.Empty) + " )", new { id = par.Values })
+                .WhereIF(!par.Source.IsNullOrEmpty() && par.Source== "7000", @" id not in (select aid from Ac_Bas_Cashier_Account where Sid = @sid " + (!par.Values.IsNullOrEmpty() ? "and id != @id" : string.Empty) + " )", new { id = par.Values, sid = sid })
                 .ToList().OrderBy(s => s.UserCode).MappingList<Models.Ac_Bas_Account_Dto>();
 
             if (list.Count == 0)
