@@ -14,6 +14,13 @@ namespace Ac.Web.Ui.Pages.Sys
 
             Ac_Sys_Attachment_Db Ac_Sys_Attachment = DbManger.Ado.SqlQuerySingle<Ac_Sys_Attachment_Db>("select top 1 FileData,FileType FROM Ac_Sys_Attachment WHERE Id = @id", new { id = Id });
 
+            if (Ac_Sys_Attachment == null)
+            {
+                this.Response.StatusCode = 404;
+                base.End();
+                return;
+            }
+
             this.Response.ContentType = Ac_Sys_Attachment.FileType;
 
             this.Response.Body.WriteAsync(Ac_Sys_Attachment.FileData, 0, Ac_Sys_Attachment.FileData.Length).GetAwaiter().GetResult();
