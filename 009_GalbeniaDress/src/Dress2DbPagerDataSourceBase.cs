@@ -747,6 +747,10 @@ namespace Galbenia.Dress
             DataRow drS = this._DtStandard.Rows[j];
             int subRowFromIndex = (int)drS[STR_SubRowIndexField];
             int subRowCount = (int)drS[STR_SubRowCountField];
+            if (sizeInfoList == null)
+            {
+                return;
+            }
 
             for (int i = subRowFromIndex; i < subRowFromIndex + subRowCount; i++)
             {
@@ -754,9 +758,12 @@ namespace Galbenia.Dress
                 int fromIndex = (int)drD[STR_DetailRowIndexField];
                 int rowCount = (int)drD[STR_DetailRowCountField];
                 string sizeName = (string)drD[this.gridSetting.SizeNameField];
-                // Returns −1 for a size not in the cached list, which gives the column name
-                // qtyExpand_-1.
+                // Returns −1 for a size not in the cached list, and such a size has no column.
                 int sizeExpandIndex = sizeInfoList.IndexOf(sizeName);
+                if (sizeExpandIndex < 0)
+                {
+                    continue;
+                }
                 decimal qtyExpandValue = this._GetTotalQty(dtSource, fromIndex, rowCount);
                 string qtyExpandKey = _GetExpandFieldName(sizeExpandIndex);
                 drNew[qtyExpandKey] = qtyExpandValue;
