@@ -262,7 +262,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                          // preference money never blocks goods settlement here and the result is
                          // either 2 or null.
                          sql = string.Format(@"SELECT 2  as billnumberid  FROM {0} where billnumberid=@billnumberid and   nchargeofftotal<>0  ",refgoods);
-                        amountState = DbContext.QueryFirstOrDefault<int?>(sql, new { billnumberid = item.GoodsBillNumberID});
+                        amountState = DbContext.QueryFirstOrDefault<int?>(sql, new { billnumberid = item.GoodsBillNumberID}, DbContext.Transaction);
                     }
                         else
                     {
@@ -287,10 +287,12 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                         string.Format("商品结算明细第【{0}】行有收款金额，不能按商品结算！", item.__RowIndex + 1, string.Empty));
 
                     //是否存在按单结算：单据结算明细里存在该单据记录，说明存在按单结算过程，则不能按商品结算
+                    var totalColumn = (item.BillType == (int)BillTypeEnum.ARAP_COLLECTCOMPLETE_BILLGATHER
+                        || item.BillType == (int)BillTypeEnum.ARAP_PAYCOMPLETE_BILLPAY) ? "completetotal" : "ncompletetotal";
                     sql = string.Format(@"SELECT TOP 1 billnumberid
                                                                                     FROM {0} a
                                                                                     left  join bill_completetotal  bil on a.billnumberid=bil.goodsbillnumberid and a.billtype =bil.billtype and moneybillnumberid=@moneybillnumberid
-                                                                                    where a.billnumberid=@billnumberid  and (settlestyle=1 and isnull(bil.ncompletetotal,0) >0 and abs(a.ncompletetotal)-isnull(bil.ncompletetotal,0) <>0)  ", tableName);
+                                                                                    where a.billnumberid=@billnumberid  and (settlestyle=1 and isnull(bil.{1},0) >0 and abs(a.{1})-isnull(bil.{1},0) <>0)  ", tableName, totalColumn);
                     complete = DbContext.QueryFirstOrDefault<object>(sql, new { billnumberid = item.GoodsBillNumberID, moneybillnumberid = this.GatheringBillEntity.BillNumberId }, DbContext.Transaction);
                     BillHandleResultException.ThrowError(complete != null,
                         string.Format("商品结算明细第【{0}】行存在按单结算过程，不能按商品结算!", item.__RowIndex + 1, string.Empty));
