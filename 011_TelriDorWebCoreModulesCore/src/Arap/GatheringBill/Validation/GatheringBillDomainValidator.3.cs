@@ -246,7 +246,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                         man_groupService = DbContext.QueryFirstOrDefault(detailtable, new { billnumberid = item.GoodsBillNumberID }, DbContext.Transaction);
                     }
                     //优惠
-                    if (man_groupService != null && man_groupService.billnumberid == "1")
+                    if (man_groupService != null && Convert.ToString(man_groupService.billnumberid) == "1")
                     {
                         BillHandleResultException.ThrowError(true
                                                              , string.Format("商品结算明细第【{0}】行有抹零金额，不能按商品结算！"
@@ -254,7 +254,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                                                                  , string.Empty));
                     }
                     //核销
-                    if (man_groupService != null && man_groupService.billnumberid == "2")
+                    if (man_groupService != null && Convert.ToString(man_groupService.billnumberid) == "2")
                     {
                         BillHandleResultException.ThrowError(true
                                                              , string.Format("商品结算明细第【{0}】行有核销金额，不能按商品结算！"
@@ -262,7 +262,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                                                                  , string.Empty));
                     }
                     //收款
-                    if (man_groupService != null && man_groupService.billnumberid == "3")
+                    if (man_groupService != null && Convert.ToString(man_groupService.billnumberid) == "3")
                     {
                         BillHandleResultException.ThrowError(true
                                                              , string.Format("商品结算明细第【{0}】行有收款金额，不能按商品结算！"
