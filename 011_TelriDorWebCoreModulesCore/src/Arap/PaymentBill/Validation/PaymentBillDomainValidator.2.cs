@@ -201,7 +201,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     else if (new List<int>() { 404, 405 }.Contains(item.BillType))
                     {
                         sql = string.Format(@"SELECT 2  as billnumberid  FROM {0} where billnumberid=@billnumberid and   nchargeofftotal<>0  ", billName.Indextable);
-                        dt = DbContext.QueryFirstOrDefault(sql, new { billnumberid = item.GoodsBillNumberID });
+                        dt = DbContext.QueryFirstOrDefault(sql, new { billnumberid = item.GoodsBillNumberID }, DbContext.Transaction);
                     }
                     else
                     {
@@ -214,15 +214,15 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     // returns 1 for a preference (rounding) amount, 2 for a charge-off amount, or
                     // 3 for a received-money total. The CASE order means a bill with both
                     // preference and charge-off reports only 1.
-                    if (dt != null && dt == "1")
+                    if (dt != null && dt.billnumberid == 1)
                     {
                         BillHandleResultException.ThrowError(true, string.Format(@"商品结算明细第【{0}】行有抹零金额，不能按商品结算！", item.__RowIndex + 1, string.Empty));
                     }
-                    if (dt != null && dt == "2")
+                    if (dt != null && dt.billnumberid == 2)
                     {
                         BillHandleResultException.ThrowError(true, string.Format(@"商品结算明细第【{0}】行有核销金额，不能按商品结算！", item.__RowIndex + 1, string.Empty));
                     }
-                    if (dt != null && dt == "3")
+                    if (dt != null && dt.billnumberid == 3)
                     {
                         BillHandleResultException.ThrowError(true, string.Format(@"商品结算明细第【{0}】行有收款金额，不能按商品结算！", item.__RowIndex + 1, string.Empty));
                     }
@@ -248,7 +248,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     sql = string.Format(@"SELECT TOP 1 billnumberid
                                                                                     FROM {0} a
                                                                                     left  join bill_completegoodstotal  bil on a.billnumberid=bil.goodsbillnumberid and a.billtype= bil.billtype and a.id=bil.goodsbillid and bil.moneybillnumberid=@moneybillnumberid
-                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and a.qty<=isnull(a.completeqty,0) and isnull(bil.ncompletetotal,0)=0)  ", detailtable.detailtable);
+                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and abs(a.qty)<=abs(isnull(a.completeqty,0)) and isnull(bil.ncompletetotal,0)=0)  ", detailtable.detailtable);
                     dt = DbContext.QueryFirstOrDefault(sql, new { detailtable = detailtable, billnumberid = item.GoodsBillNumberID, moneybillnumberid = this.PaymentBillEntity.BillNumberId }, DbContext.Transaction);
                     if (dt != null)
                     {
