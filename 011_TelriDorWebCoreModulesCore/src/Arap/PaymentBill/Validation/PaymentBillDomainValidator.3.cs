@@ -203,7 +203,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     else if (new List<int>() { 404, 405 }.Contains(db.BillType))
                     {
                         sql = string.Format(@"SELECT 2  as billnumberid  FROM {0} where billnumberid=@billnumberid and   nchargeofftotal<>0 ", Indextable.Indextable);
-                        dt = this.DbContext.QueryFirstOrDefault(sql, new { billnumberid = db.GoodsBillNumberID });
+                        dt = this.DbContext.QueryFirstOrDefault(sql, new { billnumberid = db.GoodsBillNumberID }, this.DbContext.Transaction);
                     }
                     else
                     {
