@@ -7,7 +7,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
     /// Optimistic check: compares follow-up flags the caller loaded against the current database
     /// row and aborts if any differ, so a stale document is not processed further.
     /// </summary>
-    public class CommonDomainValidator
+    public partial class CommonDomainValidator
     {
         protected DbContext DbContext { get; set; }
 
