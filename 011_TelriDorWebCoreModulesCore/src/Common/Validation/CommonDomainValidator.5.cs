@@ -87,7 +87,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
                 // Sums what this already-audited bill itself booked per PID/KID, so re-auditing it
                 // can take that amount out of current stock before the new quantities are applied.
                 // For exchange bills only the rows of the matching direction are summed.
-                xlist = DbContext.Query<StockAlarmEntity>(sb.ToString(),new {BillNumberId = billnumberid,InOrOut = inout == 0 ? "O" : "1"}, DbContext.Transaction).AsList();
+                xlist = DbContext.Query<StockAlarmEntity>(sb.ToString(),new {BillNumberId = billnumberid,InOrOut = inout == 0 ? "0" : "1"}, DbContext.Transaction).AsList();
             }
 
             var limitqty  = 0m;   //预警数量
