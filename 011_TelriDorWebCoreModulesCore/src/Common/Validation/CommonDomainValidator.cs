@@ -9,7 +9,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation{
     /// <summary>
     /// 业务单据的公共业务域验证器
     /// </summary>
-    public class CommonDomainValidator
+    public partial class CommonDomainValidator
     {
         /// <summary>
         /// 公共业务域验证器
