@@ -219,11 +219,11 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Validation
                 BillHandleResultException.ThrowError(detail.CUserCode == "1132" && detail.CID != 1, $"单据第{detail.__RowIndex + 1}行，业务项目为内部应收时币种只能选择本位币！");
 
                 // A row must carry exactly one positive side: both sides zero or negative fails
-                // here, both positive fails next; so a row like J=100, D=-5 passes all three
-                // checks and lowers the credit total.
+                // here, both positive fails next, and a negative amount on either side fails
+                // last.
                 BillHandleResultException.ThrowError(detail.J_Total <= 0 && detail.D_Total <= 0, $"单据第{detail.__RowIndex + 1}行，借贷方金额不能为零或负数！");
                 BillHandleResultException.ThrowError(detail.J_Total > 0 && detail.D_Total > 0, $"单据第{detail.__RowIndex + 1}行，借贷方只能有一方金额大于零，另一方必须等于零！");
-                BillHandleResultException.ThrowError(detail.J_Total < 0 && detail.D_Total < 0, $"单据第{detail.__RowIndex + 1}行，借贷方金额不能为负数！");
+                BillHandleResultException.ThrowError(detail.J_Total < 0 || detail.D_Total < 0, $"单据第{detail.__RowIndex + 1}行，借贷方金额不能为负数！");
                 totalJ += detail.J_Total;
                 totalD += detail.D_Total;
             }
