@@ -446,11 +446,13 @@ namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domai
                     Exceptions.BillHandleResultException.ThrowError(true, "系统创建单据索引失败，请确认后重试！");
                 }
 
-                // A negative return with an empty message produces no exception, and the save
-                // carries on.
+                // A negative return is always a failure. The procedure's message is preferred,
+                // and if it is empty, a generic message with the code is used.
                 if (ret < 0)
                 {
                     Exceptions.BillHandleResultException.ThrowError(!string.IsNullOrEmpty(resultMessage), resultMessage);
+
+                    Exceptions.BillHandleResultException.ThrowError(true, string.Format("更新单据索引失败，请确认后重试！【{0}】", ret));
                 }
             }
         }
