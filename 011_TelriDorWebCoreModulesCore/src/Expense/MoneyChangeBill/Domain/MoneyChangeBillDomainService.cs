@@ -326,9 +326,10 @@ namespace TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain
 
                 if (_resultIndex < 0)
                 {
-                    // A negative result with an empty message throws nothing here, so the save
-                    // goes on.
+                    // The procedure's own message is shown when it gives one; otherwise a generic
+                    // message carrying the return code is thrown.
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(_strMsg), _strMsg);
+                    BillHandleResultException.ThrowError(true, string.Format("修改单据索引失败，请确认后重试！【{0}】", _resultIndex));
                 }
             }
         }
