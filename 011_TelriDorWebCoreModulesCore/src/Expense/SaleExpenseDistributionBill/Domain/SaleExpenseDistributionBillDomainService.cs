@@ -334,9 +334,11 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Doma
 
                 if (intReturn < 0)
                 {
-                    // A negative return with an empty message throws nothing here, so saving
-                    // continues.
+                    // The procedure's own message is shown if it gave one; otherwise the generic
+                    // message includes the return code.
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(strMsg), strMsg);
+                    BillHandleResultException.ThrowError(true,
+                        $"修改单据索引失败，请确认后重试！ {intReturn}");
                 }
             }
 
