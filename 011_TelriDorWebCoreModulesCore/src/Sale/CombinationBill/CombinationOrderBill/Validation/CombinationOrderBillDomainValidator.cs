@@ -401,11 +401,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                 // The null check guards a missing row only; SUM over no matching rows still
                 // returns one row of nulls, so the reached and ordered totals fall back to zero
                 // through the null-coalescing reads below.
-                if (othSalerder != null && othSalerder.GetValue<decimal?>("reachqty", 0m))
+                if (othSalerder != null && othSalerder.reachqty != null)
                 {
-                    decOtherOrderAmount = othSalerder.GetValue<decimal?>("reachtaxtotal", 0m) ?? 0m;
+                    decOtherOrderAmount = othSalerder.reachtaxtotal ?? 0m;
 
-                    decOtherOrderTaxAmount = othSalerder.GetValue<decimal?>("taxtotal", 0m) ?? 0m;
+                    decOtherOrderTaxAmount = othSalerder.taxtotal ?? 0m;
                 }
 
                 // Receivable after this bill: the current balance minus the amount received on
