@@ -690,11 +690,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                     BillHandleResultException.ThrowError(true, "系统更新单据索引失败，请确认后重试！");
                 }
 
-                // When the update fails with an empty message, ThrowError gets false and this
-                // block raises no error.
+                // When the update fails with an empty message, a generic text with the numeric
+                // code is raised instead.
                 if (intReturn < 0)
                 {
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(logMsg), logMsg);
+                    BillHandleResultException.ThrowError(true, string.Format("更新单据索引失败，请确认后重试！ {0}", intReturn));
                 }
             }
         }
