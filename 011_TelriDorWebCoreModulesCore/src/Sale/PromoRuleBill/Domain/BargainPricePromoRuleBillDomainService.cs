@@ -259,6 +259,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Domain
                         BillHandleResultException.ThrowError(true, e.Message);
                     }
                 }
+                BillHandleResultException.ThrowError(returnvalue < 0, $"创建单据索引失败，请确认后重试！ {returnvalue}");
                 // Detail rows are keyed by this ID, so it has to be set before BillDetailDTSave
                 // runs. On an edit it is already set, and this line is skipped.
                 PromoRuleBillEntity.ID = returnvalue;
