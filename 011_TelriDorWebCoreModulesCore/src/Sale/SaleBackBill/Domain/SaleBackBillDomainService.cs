@@ -302,8 +302,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
 
                     if (!LimitSetting.LIMIT_SALE_BACK_BILL && !LimitSetting.LIMIT_SALE_BACK_MODIFY)
                     {
-                        BillDetailDTSave();
                         BaseUtil = new BaseDomainService(DbContext);
+                        BillDetailDTSave();
                         BaseUtil.BillDealQTY(SaleBackBillEntity.IsIni, SaleBackBillEntity.BillNumberId, SaleBackBillEntity.BillType);//处理欠货数量
                     }
 
@@ -1020,7 +1020,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                 row["IniCompleteTotal"] = detail.IniCompleteTotal;
                 row["IniNCompleteTotal"] = detail.IniNCompleteTotal;
                 row["CompleteQTY"] = detail.CompleteQTY;
-                row["CompleteTotal"] = SaleBackBillEntity.CompleteTotal;
+                row["CompleteTotal"] = detail.CompleteTotal;
                 row["NCompleteTotal"] = detail.NCompleteTotal;
                 row["KID"] = detail.KID;
                 row["SID"] = SaleBackBillEntity.SID;
