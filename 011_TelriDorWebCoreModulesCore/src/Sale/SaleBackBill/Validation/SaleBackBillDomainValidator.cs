@@ -476,7 +476,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     // The order matters. TopBuyPriceCheck 4 makes the problem a hard error, mode 3
                     // gives a price confirmation, and anything else gives a plain confirmation.
                     BillHandleResultException.ThrowError(sConfirmMsg != string.Empty && UserConfigSetting.TopBuyPriceCheck == 4, string.Format("单据第{0}行商品【{1}】：\n{2}\n 不允许保存", detail.__RowIndex + 1, detail.FullName, sConfirmMsg));
-                    BillHandleResultException.ThrowConfirmWithSkip(sConfirmMsg != string.Empty && UserConfigSetting.LowControlPrice == 3, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, sConfirmMsg), MsgType.Price_Confirm, i);
+                    BillHandleResultException.ThrowConfirmWithSkip(sConfirmMsg != string.Empty && UserConfigSetting.TopBuyPriceCheck == 3, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, sConfirmMsg), MsgType.Price_Confirm, i);
                     //除以上两种价格确认类型外才进行确认提示
                     BillHandleResultException.ThrowConfirmWithSkip(sConfirmMsg != string.Empty, string.Format("单据第{0}行商品【{1}】：\n\n{2}", detail.__RowIndex + 1, detail.FullName, sConfirmMsg), MsgType.Confirm, i);
 
