@@ -702,11 +702,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Domain
                 row["ReferCostPrice"] = item.ReferCostPrice;
                 // For DelayType 2, a reach date after the delay date clears the delay. Example:
                 // delay date on day 5 and reach date on day 10 give DelayType 0, DelayDay 0, a
-                // null DelayDate and CanAlert false. With an empty DelayDate this always applies.
-                row["DelayType"] = (item.DelayType == 2 && DateTime.Parse(item.ReachDate) > delayDate) ? 0 : item.DelayType;
-                row["DelayDay"] = (item.DelayType == 2 && DateTime.Parse(item.ReachDate) > delayDate) ? 0 : item.DelayDay;
-                row["DelayDate"] = (item.DelayType == 2 && DateTime.Parse(item.ReachDate) > delayDate) ? null : (string.IsNullOrEmpty(item.DelayDate) ? null : item.DelayDate);
-                row["CanAlert"] = (item.DelayType == 2 && DateTime.Parse(item.ReachDate) > delayDate) ? false : item.CanAlert;
+                // null DelayDate and CanAlert false. With an empty DelayDate this applies whenever a reach date is given.
+                row["DelayType"] = (item.DelayType == 2 && !string.IsNullOrEmpty(item.ReachDate) && DateTime.Parse(item.ReachDate) > delayDate) ? 0 : item.DelayType;
+                row["DelayDay"] = (item.DelayType == 2 && !string.IsNullOrEmpty(item.ReachDate) && DateTime.Parse(item.ReachDate) > delayDate) ? 0 : item.DelayDay;
+                row["DelayDate"] = (item.DelayType == 2 && !string.IsNullOrEmpty(item.ReachDate) && DateTime.Parse(item.ReachDate) > delayDate) ? null : (string.IsNullOrEmpty(item.DelayDate) ? null : item.DelayDate);
+                row["CanAlert"] = (item.DelayType == 2 && !string.IsNullOrEmpty(item.ReachDate) && DateTime.Parse(item.ReachDate) > delayDate) ? false : item.CanAlert;
                 row["IfPromotion"] = item.IfPromotion;
                 row["BomType"] = item.BomType;
                 dtCopy.Rows.Add(row);
