@@ -326,11 +326,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
                     this.Logger.Error(ex);
                     BillHandleResultException.ThrowError(true, "系统更新单据索引失败，请确认后重试！");
                 }
-                // If the procedure returns a negative code with an empty message, no error is
-                // raised and saving carries on.
+                // If the procedure returns a negative code with an empty message, a generic error
+                // with the code is raised instead.
                 if (intReturn < 0)
                 {
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(msg), msg);
+                    BillHandleResultException.ThrowError(true, string.Format("更新单据索引失败，请确认后重试！【{0}】", intReturn));
                 }
             }
         }
