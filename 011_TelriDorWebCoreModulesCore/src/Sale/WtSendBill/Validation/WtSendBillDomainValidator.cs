@@ -365,9 +365,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Validation
             {
                 //订单是否作废
                 var orderbillid = DbContext.QueryFirstOrDefault("SELECT TOP 1 1 FROM Bill_OrderBill WHERE ID=@orderid", new { orderid = detail.OrderBillID }, DbContext.Transaction);
-                // A missing order row is treated as deleted or changed and stops the save, and
-                // this runs before the OrderBillID > 0 test below.
-                if (orderbillid == null)
+                // For a row that references an order, a missing order row is treated as deleted
+                // or changed and stops the save, and this runs before the OrderBillID > 0 test below.
+                if (detail.OrderBillID > 0 && orderbillid == null)
                 {
                     BillHandleResultException.ThrowError(string.Format("单据第 [{0}] 行商品引用的订单记录已被删除或修改，请确认后重试！", detail.__RowIndex + 1));
                 }
