@@ -223,7 +223,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                 {
                     return new BillHandleResult { BillNumberid = AllotApplyBillEntity.BillNumberId, State = BillHandleState.Debit, Type = MsgType.Warning, MetaData = result.Msg, Message = string.Format("编号为：{0}的单据保存成功！", AllotApplyBillEntity.BillCode) };
                 }
-                // When the rules pass, the status is set to Reject on a fresh connection outside
+                // When the rules pass, the status is set to Passed on a fresh connection outside
                 // the save transaction, so a failure here does not undo the committed draft.
                 if (result.Result(AuditingResult.Successfull) || result.Result(AuditingResult.SuccessfullEqual))
                 {
@@ -233,7 +233,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                         {
                             BillnumberID = AllotApplyBillEntity.BillNumberId,
                             BillType = AllotApplyBillEntity.BillType,
-                            UpdateStatus = IfAuditStatus.Reject
+                            UpdateStatus = IfAuditStatus.Passed
                         };
                         provider.UpdateBillIfAudit(conn, parametes);
                     }
