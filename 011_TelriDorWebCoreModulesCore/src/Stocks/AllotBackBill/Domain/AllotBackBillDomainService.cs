@@ -237,9 +237,10 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Domain
 
             if (intReturn < 0)
             {
-                // A negative return with an empty message does not throw here, so saving carries
-                // on.
+                // The procedure's message is shown if it has one. Otherwise a generic message with
+                // the return code is used, so a negative code always throws.
                 BillHandleResultException.ThrowError(!string.IsNullOrEmpty(strMsg), strMsg);
+                BillHandleResultException.ThrowError(true, string.Format("系统更新单据索引失败，请确认后重试！【{0}】", intReturn));
             }
         }
 
