@@ -175,15 +175,15 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotPriceBill.Validation
         {
             foreach (var entity in AllotPriceBillEntity.Details)
             {
-                // A service or combination product returns from the whole method, not just the
-                // current row. Rows after it are never checked for batch selection.
+                // A service or combination product skips only the current row. Rows after it are
+                // still checked for batch selection.
                 if (ValidatorUtil.IsServicePType(entity.PID))
                 {
-                    return;
+                    continue;
                 }
                 if (ValidatorUtil.IsCombinationPType(entity.PID))
                 {
-                    return;
+                    continue;
                 }
                 if (!AllotPriceBillEntity.Draft)
                 {
