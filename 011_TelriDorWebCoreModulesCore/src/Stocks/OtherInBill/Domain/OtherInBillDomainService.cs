@@ -361,9 +361,11 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
             using (var result = DbContextFacotry.Create())
             {
                 entity = result.Query<OtherInBillOutputEntity>("[Web_Stat_StockBillIndexDraftQuery]", new { billNumberID }, null, true, null, CommandType.StoredProcedure).FirstOrDefault();
+                if (entity == null)
+                {
+                    throw new MessageException("单据不存在");
+                }
                 var detail = result.Query<OtherInBillDetailOutputEntity>("[Web_Stat_OtherInOutBillDetailDraftQuery]", new { billNumberID, billType }, null, true, null, CommandType.StoredProcedure).ToList();
-                // FirstOrDefault yields null when no header row matches, and this line then throws
-                // NullReferenceException.
                 entity.Details = detail;
             }
             return entity;
