@@ -351,9 +351,13 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                 sqlDbParameters.Add("@billNumberID", billNumberID);
                 sqlDbParameters.Add("@billtype", billType);
                 // The two parameters built above are not passed; only billNumberID goes to the
-                // index query. FirstOrDefault yields null when no row matches, and the next
-                // assignment then throws.
+                // index query. FirstOrDefault yields null when no row matches, which is reported
+                // as a missing bill.
                 entity = dc.Query<OtherOutBillOutputEntity>("[Web_Stat_StockBillIndexDraftQuery]", new { billNumberID = billNumberID }, commandType: CommandType.StoredProcedure).FirstOrDefault();
+                if (entity == null)
+                {
+                    throw new MessageException("单据不存在");
+                }
 
                 //单据明细
                 var detailList = dc.Query<OtherOutBillDetailOutputEntity>("[Web_Stat_OtherInOutBillDetailDraftQuery]", new { billNumberID = billNumberID, billType = billType }, commandType: CommandType.StoredProcedure).ToList();
