@@ -326,11 +326,11 @@ select top 1 1 from Bas_Stock WHERE sonnum<>0 AND KID= @KID", p,
                     BillHandleResultException.ThrowError(true, "系统更新单据索引失败，请确认后重试！");
                 }
 
-            // A negative result fails with the procedure's message; the first argument is false
-            // when that message is empty.
+            // A negative result fails with the procedure's message, or with a general message
+            // and the number when that message is empty.
             if (RESULT < 0)
             {
-                    BillHandleResultException.ThrowError(!string.IsNullOrEmpty(STRMSG), STRMSG);
+                    BillHandleResultException.ThrowError(true, string.IsNullOrEmpty(STRMSG) ? string.Format("更新单据索引失败，请确认后重试！ {0}", RESULT) : STRMSG);
                 }
         }
     }
