@@ -62,9 +62,13 @@ namespace TelriDor.Web.UserParams
                     // Every column must have a public writable property with exactly the same
                     // name. Otherwise prop is null and SetValue throws.
                     PropertyInfo prop = obj.GetType().GetProperty(column.ColumnName);
-                    // DBNull values are passed through unchanged, so a non-object property throws
+                    // DBNull values are passed as null, so a value-type property gets its default
                     // on a null database column.
                     object value = row[column.ColumnName];
+                    if (value == DBNull.Value)
+                    {
+                        value = null;
+                    }
                     prop.SetValue(obj, value, null);
                 }
             }
