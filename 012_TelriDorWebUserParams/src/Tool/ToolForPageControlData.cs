@@ -59,9 +59,9 @@ namespace TelriDor.Web.UserParams.Tool
         public ToolForPageControlData(IDictionary<int, int> configID)
         {
             // The list must exist before GetControlAttribute runs, because every new column is
-            // appended to it; the baseline from Sys_Column_DisplayName is not loaded here, so
-            // user-defined matching for non-base modules only sees columns created in this run.
-            columnDataField = new List<ControlAttributeDto>();
+            // appended to it; the baseline is loaded from Sys_Column_DisplayName, so
+            // user-defined matching for non-base modules also sees existing columns.
+            GetColumnDataField();
             // Loaded before anything else so GetBaseControlAttribute can match incoming controls
             // against existing base-info columns by data field, default name and table name.
             GetBaseColumnDataField();
@@ -172,17 +172,16 @@ namespace TelriDor.Web.UserParams.Tool
                 foreach (var item in baseColumnDataField.Where(item => item.IsNewColumn).ToList())
                 {
                     // The column name is passed for both the DataField and ColumnName slots,
-                    // BaseTableName is always empty and IsBaseInfoExpandCol is always 0.
-                    string sql = string.Format(Sys_Column_BasInfoDisplayName_Insert, item.ColumnID, SqlText(item.ColumnName), SqlText(item.ColumnName), SqlText(item.DefaultName), SqlText(item.DisplayName), "", item.IsUserDefined, SqlText(item.UserDefineColumnName), 0, item.DisplayNameShowOrder);
+                    // BaseTableName is the column's base table and IsBaseInfoExpandCol is always 0.
+                    string sql = string.Format(Sys_Column_BasInfoDisplayName_Insert, item.ColumnID, SqlText(item.ColumnName), SqlText(item.ColumnName), SqlText(item.DefaultName), SqlText(item.DisplayName), SqlText(item.BaseTableName), item.IsUserDefined, SqlText(item.UserDefineColumnName), 0, item.DisplayNameShowOrder);
                     baseDictionarySQL.Add(sql);
-                    // These rows are executed here as they are built and are executed again by
-                    // WriteToTxtAndExecSQLList below, so every new base-info display-name insert
-                    // runs twice.
+                    // These rows are executed here as they are built and are only written to the
+                    // text file below.
                     db.Execute(sql);
                 }
             }
 
-            WriteToTxtAndExecSQLList(Sys_Column_BasInfoDisplayName_File, baseDictionarySQL);
+            WriteToTxt(Sys_Column_BasInfoDisplayName_File, baseDictionarySQL);
 
             List<string> basPropertySQL = new List<string>();
 
@@ -368,8 +367,7 @@ namespace TelriDor.Web.UserParams.Tool
             model.ConfigModuleID = configID;
 
             // Module type 1 draws IDs from the target-table counter and every other type from the
-            // base-info counter, but only types 1 and 2 advance a counter below, so other types
-            // reuse the same ID for each control.
+            // base-info counter, and each type advances the counter it draws from below.
             model.ColumnID = moduleType == 1 ? maxColumnId + 1 : maxBaseColumnId + 1;
 
             model.ColumnName = DataField;
@@ -419,7 +417,7 @@ namespace TelriDor.Web.UserParams.Tool
                 maxColumnId++;
                 maxShowOrder++;
             }
-            if (moduleType == 2)
+            if (moduleType != 1)
             {
                 maxBaseColumnId++;
                 maxBaseShowOrder++;
@@ -505,6 +503,8 @@ namespace TelriDor.Web.UserParams.Tool
             model.ConfigModuleID = configID;
 
             model.ColumnID = maxBaseColumnId + 1;
+
+            model.BaseTableName = TableName;
 
             model.ColumnName = DataField;
 
