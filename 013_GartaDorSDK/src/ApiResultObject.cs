@@ -27,7 +27,7 @@ namespace GartaDor.SDK
             {
                 return default(TContent);
             }
-            return Model.Content.ToObject<TContent>(false);
+            return Descrypt().ToObject<TContent>(false);
         }
 
         private string Descrypt()
