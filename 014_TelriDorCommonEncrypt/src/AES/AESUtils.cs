@@ -16,7 +16,12 @@ namespace TelriDor.Common.Encrypt.AES
 
         public static string GetKey()
         {
-            string str = Guid.NewGuid().ToString("N");
+            byte[] bytes = new byte[12];
+            using (var rng = new RNGCryptoServiceProvider())
+            {
+                rng.GetBytes(bytes);
+            }
+            string str = Convert.ToBase64String(bytes);
             return Encoding.ASCII.GetString(GetLegalKey(str));
         }
 
