@@ -562,7 +562,7 @@ namespace TelriDor.Web.BaseModules.Utils
             foreach (var elements in arrbillInfo)
             {
                 string[] arrInfo = elements.Split(Convert.ToChar(","));
-                if (arrInfo[InputOption] == Convert.ToString(billType))
+                if (arrInfo.Length > Math.Max(InputOption, OutputOption) && arrInfo[InputOption] == Convert.ToString(billType))
                 { return arrInfo[OutputOption]; }
             }
             return null;
