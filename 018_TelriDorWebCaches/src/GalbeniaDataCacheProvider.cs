@@ -96,6 +96,11 @@ namespace TelriDor.Web.Caches
             // The whole per-session cache is dropped by name, so every item added for this session
             // goes with it.
             CacheMager.Remove(cache);
+            var itemPrefix = cache + "_";
+            foreach (var itemKey in cacheKeyItems.Where(k => k.StartsWith(itemPrefix)).ToList())
+            {
+                cacheKeyItems.Remove(itemKey);
+            }
             logger.DebugFormat("缓存Clear--- BEGIN");
             // ToList copies the keys first, so entries can be removed from _caches inside the loop
             // without invalidating the enumeration.
@@ -121,6 +126,7 @@ namespace TelriDor.Web.Caches
             // Every per-session cache name begins with "GalbeniaCache", so a prefix match clears all
             // sessions at once.
             CacheMager.ClearStartsWith(cacheName);
+            cacheKeyItems.Clear();
         }
 
         /// <summary>
@@ -151,6 +157,7 @@ namespace TelriDor.Web.Caches
             var key = GetKey(sessionID, itemID);
             logger.DebugFormat("缓存Remove---sessionID：{0}，itemID：{1},key：{2}", sessionID, itemID, key);
             CacheMager.GetCache(cache).Remove(key);
+            cacheKeyItems.Remove(GetItemList(sessionID, itemID));
         }
 
         /// <summary>
