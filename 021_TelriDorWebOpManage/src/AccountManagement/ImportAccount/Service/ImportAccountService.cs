@@ -144,7 +144,8 @@ namespace TelriDor.Web.OpManage.AccountManagement.ImportAccount.Service
                     SqlDbParameters p = new SqlDbParameters();
                     p.Add("@InNum", ANum);
                     p.Add("@InName", AName);
-                    IHashObjectList numdt = conn.Select("select count(*) as count from FMD_AccountList where ACode= @InNum or AName = @InName", p, commandType: System.Data.CommandType.Text);
+                    p.Add("@InDbName", DbName);
+                    IHashObjectList numdt = conn.Select("select count(*) as count from FMD_AccountList where ACode= @InNum or AName = @InName or DBName = @InDbName", p, commandType: System.Data.CommandType.Text);
                     string numValue = numdt[0]["count"].ToString();
                     if (numValue == "0")
                     {
@@ -223,6 +224,14 @@ insert into FMD_AccountList(DBName,ACode,AName,Actived,DisplayOrder,yuncid) valu
                 if (db.Execute(StrSql, p) > 0)
                 {
                     result = InsertFXDB(db, DbName, ANum, AName, MasterDbName);
+                    if (result.Code == "Error")
+                    {
+                        SqlDbParameters dp = new SqlDbParameters();
+                        dp.Add("@dbName", DbName);
+                        dp.Add("@Num", ANum);
+                        dp.Add("@Name", AName);
+                        db.Execute("delete from FMD_AccountList where DBName=@dbName and ACode=@Num and AName=@Name", dp);
+                    }
                 }
                 else
                 {
