@@ -476,6 +476,7 @@ namespace TelriDor.Web.OpManage.AccountManagement.ModflyAccount.Service
             }
             string valuesParam = "ConfigNo,SID,Value,EID";
             StringBuilder sqlsb = new StringBuilder();
+            sqlsb.AppendFormat("DELETE FROM [Sys_SType_UserConfig] WHERE SID={0} AND ConfigNo IN({1},{2}); ", defaultSID, (int)Sys_SType_Config_Enum.FYear, (int)Sys_SType_Config_Enum.Period);
             sqlsb.Append($"INSERT INTO [Sys_SType_UserConfig]( {valuesParam} )");
             sqlsb.Append($"SELECT  {valuesParam}  FROM ( ");
             sqlsb.AppendFormat(" VALUES({0},{1},@FYear,{2} )", (int)Sys_SType_Config_Enum.FYear, defaultSID, SessionManager.EID);
