@@ -110,6 +110,16 @@ namespace Enterprise.Tests.TelriDorOpManage
         }
 
         [Fact]
+        public void ANewPasswordUnlikeItsConfirmationIsRefusedBeforeTheDatabase()
+        {
+            var service = Boot().Resolve<IModflyOperatorPassword>(new { dbContextFacotry = MasterFactory() });
+
+            var result = service.saveNewPwd(new ModflyOperatorPasswordDto { oldPwd = "old", newPwd1 = "abc123", newPwd2 = "abc124" });
+
+            Assert.Equal("两次输入的新密码不一致！", result.Msg);
+        }
+
+        [Fact]
         public void TheErpLoginReachesTheAccountListBeforeItsLicenceCheck()
         {
             var login = new LoginService(MasterFactory(), NullLogger.Instance, null, new OnlineUserManager(), null, null);

@@ -31,6 +31,10 @@ namespace TelriDor.Web.OpManage.ModflyOperatorPassword.Dto.Validation
             {
                 return vr.AddError(("新密码位数为6-20位！"), "");
             }
+            if (dto.newPwd1 != dto.newPwd2)
+            {
+                return vr.AddError("两次输入的新密码不一致！", "");
+            }
 
             return null;
         }
