@@ -130,10 +130,11 @@ namespace TelriDor.Web.OpManage.ModflyOperatorPassword.Service
                 int ext = 0;
                 using (IDbContext = DbContextFacotry.CreateFxMaster())
                 {
-                    string sqlstr = "SELECT 1 as ext FROM FMD_SysAdmin WHERE UserName='master' AND pwd=@pwd ";
+                    string sqlstr = "SELECT 1 as ext FROM FMD_SysAdmin WHERE UserName='master' AND pwd=@pwd and companyid=@conmpanyid";
                     string oldPwd = JalviTec.Standard.Encrypt.md5.MD5Utils.GetCustomMD5(pwd);
                     var parameters = new SqlDbParameters();
                     parameters.Add("@pwd", oldPwd);
+                    parameters.Add("@conmpanyid", SessionManager.CompanyID);
                     ext = (IDbContext.SelectFirstRow(sqlstr, parameters) ?? new HashObject()).GetValue<int>("ext", 0);
 
                 }
