@@ -48,7 +48,10 @@ namespace TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Service
 
         public void NAddJob(BackUpJob backupjob)
         {
-            this.AddJob(backupjob);
+            if (!this.AddJob(backupjob))
+            {
+                throw new InvalidOperationException("备份计划创建失败！");
+            }
         }
         public bool ExistsJob(BackUpJob bj)
         {
