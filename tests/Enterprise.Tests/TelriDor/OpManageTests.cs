@@ -1,3 +1,4 @@
+using System.IO;
 using System.Runtime.CompilerServices;
 using Castle.DynamicProxy;
 using Galbenia.Dependency;
@@ -6,6 +7,7 @@ using Galbenia.Web.Script;
 using GartaDor.SDK.NetFrameWork.Configurations;
 using GartaDor.SDK.Validation;
 using JalviTec.DogClient;
+using Microsoft.AspNetCore.Http;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Caches;
@@ -21,6 +23,8 @@ using TelriDor.Web.OpManage.AccountManagement.AccountManage.Service;
 using TelriDor.Web.OpManage.DogManagement;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto.Validation;
+using TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Dto;
+using TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Service;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
 using LocalServer = Enterprise.Tests.Sdk.LocalServer;
@@ -117,6 +121,16 @@ namespace Enterprise.Tests.TelriDorOpManage
             var result = service.saveNewPwd(new ModflyOperatorPasswordDto { oldPwd = "old", newPwd1 = "abc123", newPwd2 = "abc124" });
 
             Assert.Equal("两次输入的新密码不一致！", result.Msg);
+        }
+
+        [Fact]
+        public void ALogoThatIsNoPngOrJpgFileIsRefusedWhateverTypeItIsSentAs()
+        {
+            var file = new FormFile(new MemoryStream(), 0, 0, "loginlogoimage", "notes.txt") { Headers = new HeaderDictionary(), ContentType = "image/png" };
+
+            var result = new SysProductInfoService().DoLoginLogoSave(new LogoImgDto { loginlogoimage = new System.Web.HttpPostedFile(file) });
+
+            Assert.Equal("不支持的文件类型（仅支持jpg,png格式）", result.Msg);
         }
 
         [Fact]

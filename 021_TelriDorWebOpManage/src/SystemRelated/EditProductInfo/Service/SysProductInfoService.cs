@@ -91,7 +91,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Service
 
                 string[] acceptImgTypes = new string[] { "image/png", "image/jpeg", "image/jpg" };
 
-                if (Array.IndexOf(acceptImgTypes, file.ContentType) < 0) {
+                if (Array.IndexOf(acceptImgTypes, file.ContentType) < 0 || Array.IndexOf(new string[] { ".png", ".jpg", ".jpeg" }, (Path.GetExtension(file.FileName) ?? "").ToLowerInvariant()) < 0) {
                     result.Error("不支持的文件类型（仅支持jpg,png格式）");
                     return result;
                 }
@@ -153,7 +153,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Service
 
                 string[] acceptImgTypes = new string[] { "image/png", "image/jpeg", "image/jpg" };
 
-                if (Array.IndexOf(acceptImgTypes, file.ContentType) < 0)
+                if (Array.IndexOf(acceptImgTypes, file.ContentType) < 0 || Array.IndexOf(new string[] { ".png", ".jpg", ".jpeg" }, (Path.GetExtension(file.FileName) ?? "").ToLowerInvariant()) < 0)
                 {
                     result.Error("不支持的文件类型（仅支持jpg,png格式）");
                     return result;
