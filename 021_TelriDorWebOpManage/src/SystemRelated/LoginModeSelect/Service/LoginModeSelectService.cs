@@ -46,8 +46,8 @@ namespace TelriDor.Web.OpManage.SystemRelated.LoginModeSelect.Service
                 var sql = @"SELECT ConfigValue,ConfigKey FROM FMD_SysConfig WHERE ConfigKey = 'LoginMode' OR ConfigKey = 'FirstForceModi'";
                 var dbLists = context.Query<DataBaseInfo>(sql).ToList();
 
-                objModel.loginModel = dbLists[0].ConfigValue;
-                objModel.forceModify = dbLists[1].ConfigValue;
+                objModel.loginModel = dbLists.Where(x => x.ConfigKey == "LoginMode").Select(x => x.ConfigValue).FirstOrDefault();
+                objModel.forceModify = dbLists.Where(x => x.ConfigKey == "FirstForceModi").Select(x => x.ConfigValue).FirstOrDefault();
 
                 return objModel;
             }
