@@ -47,6 +47,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.RestoreData.Service
         public string Restore(string name, string path)
         {
             string message = "数据库还原失败";
+            bool restored = false;
             using (var context =IDbContext = DbContextFacotry.Create())
             {
                 try
@@ -121,6 +122,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.RestoreData.Service
 
                     message = "数据库还原成功";
                     TelriDor.Web.Config.WebConfigSettings.InvalidateTenantCache(name);
+                    restored = true;
                 }
                 catch (Exception ex)
                 {
@@ -191,8 +193,19 @@ MOVE @LLNAME to @BLNAME;
 drop table #filelistinfo;
 
                           ";
-                    context.Execute(strSql, parameters, commandTimeout: 3600);
-                    message = "数据库还原成功";
+                    if (!restored)
+                    {
+                        try
+                        {
+                            context.Execute(strSql, parameters, commandTimeout: 3600);
+                            message = "数据库还原成功";
+                            TelriDor.Web.Config.WebConfigSettings.InvalidateTenantCache(name);
+                        }
+                        catch (Exception ex)
+                        {
+                            IocInstance.Log.Error(ex);
+                        }
+                    }
                 }
                 return message;
             }
