@@ -126,8 +126,8 @@ namespace TelriDor.Web.OpManage.SystemRelated.SetUserOnline
 
         public override void SetQueryParams(UserOnlineLogPageParam argument)
         {
-            queryParams.StartDate = queryParams.StartDate.AsEmptyIfNull().Trim();
-            queryParams.EndDate = queryParams.EndDate.AsEmptyIfNull().Trim();
+            queryParams.StartDate = argument.StartDate.AsEmptyIfNull().Trim();
+            queryParams.EndDate = argument.EndDate.AsEmptyIfNull().Trim();
             queryParams.IP = argument.IP.AsEmptyIfNull().Trim();
             queryParams.Account  = argument.Account.AsEmptyIfNull().Trim();
             queryParams.Employee = argument.Employee.AsEmptyIfNull().Trim();
