@@ -69,8 +69,8 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill.Dtos
             // 10, paid in 60 gives 30.
             decimal nzzjezcjeNew = chargemoneyTotal - (preferencemoneyTotal) - (totalinmoneyTotal);
             // The settlement unit is checked only when that amount is above the header amount
-            // received; a null NTotalInMoney makes the test false, so the check is skipped.
-            if ((nzzjezcjeNew - (source.NTotalInMoney)) > 0)
+            // received; a null NTotalInMoney counts as nothing received.
+            if ((nzzjezcjeNew - (source.NTotalInMoney ?? 0)) > 0)
             {
                 results = BtypeValidator.Validate(source.BID, -1, source.BFullName, "bid", "结算单位", BillType.NOT_VCHTYPE);
                 if (results.HasError()) return results;
