@@ -22,6 +22,8 @@ using TelriDor.Web.Models;
 using TelriDor.Web.VipModules.Application;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill.Dtos;
+using TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill;
+using TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill.Dtos;
 using TelriDor.Web.VipModules.Application.VipCardTypeSet.Dtos;
 using TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain;
 using TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Validation;
@@ -173,6 +175,25 @@ namespace Enterprise.Tests.TelriDorVipModules
                 var result = service.Save(Adjustment(0));
 
                 Assert.Equal("调整金额不能为0！", result.Errors[0].ErrorMessage);
+            }
+            finally
+            {
+                ConnectionUtils.ClearConnection();
+            }
+        }
+
+        [Fact]
+        public void APointsExchangeBillThatWasNeverSavedIsRefusedAtItsAudit()
+        {
+            var ioc = Boot();
+            try
+            {
+                // the service itself: its proxy first checks the bill's settings in the account database
+                var service = new VipCreditsExchangeBillAppService(ioc.Resolve<global::TelriDor.Web.Core.Billings.IBillAppConfiguration>());
+
+                var result = service.Auditing(new VipCreditsExchangeBillInput { BillCode = "JFD-1" });
+
+                Assert.Equal("提交审核的单据必须已经保存", result.Result.Message);
             }
             finally
             {

@@ -377,9 +377,8 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
                 });
             }
 
-            // A bill with a null BillNumberId also fails this check, because comparing null with 0
-            // is false.
-            if (input.BillNumberId <= 0)
+            // A bill with a null BillNumberId is also rejected by this check.
+            if (input.BillNumberId == null || input.BillNumberId <= 0)
             {
                 return new BillResultOutput(new BillHandleResult
                 {
