@@ -531,9 +531,8 @@ namespace TelriDor.Web.VipModules.Application.Common
                             AND a.EID = @EID";
             using (var db = _dbConnectionFacotry.Create())
             {
-                // Execute returns the affected-row count, not the number of selected rows, so this
-                // result depends on the driver's count for a SELECT; only an exact 0 gives false.
-                c = db.Execute(sql, new { BillType = BillType, EID = EID, columname = columname });
+                // The number of matching permission rows is counted; only an exact 0 gives false.
+                c = db.Query(sql, new { BillType = BillType, EID = EID, columname = columname }).Count();
             }
             if (c == 0)
             {
@@ -911,8 +910,8 @@ namespace TelriDor.Web.VipModules.Application.Common
                     {
                         // Decimal columns are skipped so numeric settings never match a trigger
                         // name; a key that equals any other column value of the number rule forces
-                        // a new number. A NULL column value would throw on GetType.
-                        if (column.Value.GetType() != typeof(decimal) && keys.Contains(column.Value.ToString()))
+                        // a new number. NULL column values are skipped.
+                        if (column.Value != null && column.Value.GetType() != typeof(decimal) && keys.Contains(column.Value.ToString()))
                             return true;
                     }
                 }
