@@ -802,11 +802,12 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Domain
                 Logger.Error(ex);
                 BillHandleResultException.ThrowError(true, "创建单据明细失败，请确认后重试！");
             }
-            // A negative return with an empty message does not raise an error here, unlike the
-            // header steps.
+            // A negative return shows the procedure's message when it gave one. Otherwise the
+            // generic text carries the return code.
             if (returnValue < 0)
             {
                 BillHandleResultException.ThrowError(!string.IsNullOrEmpty( strMsg), strMsg);
+                BillHandleResultException.ThrowError(true, string.Format("创建单据明细失败，请确认后重试！【{0}】", returnValue));
             }
         }
         #endregion 更新单据明细
