@@ -604,13 +604,12 @@ namespace TelriDor.Web.VipModules.Core.Common.Domain
             foreach (var item in multAtype)
             {
                 // A balance warning is added per qualifying account line. The balance is read for
-                // vipcardid rather than item.VipId, so several lines repeat the same card's
-                // balance.
+                // the line's own card, item.VipId.
                 if (!string.IsNullOrEmpty(item.VipCardCode) && item.VipId > 0 && UserConfigSetting.VipOverage)
                 {
                     var strSql = @"SELECT BalanceChargeMoney FROM dbo.Bas_VipCard where ID=@vipcardid";
                     SqlDbParameters parameters = new SqlDbParameters();
-                    parameters.Add("@vipcardid", vipcardid);
+                    parameters.Add("@vipcardid", item.VipId);
                     var dataSet = IDbContext.QueryFirstOrDefault(strSql, parameters, IDbContext.Transaction);
                     decimal BalanceChargeMoney = Convert.ToDecimal(dataSet.BalanceChargeMoney);
                     if (BalanceChargeMoney < UserConfigSetting.VipLowerNumber)
