@@ -157,7 +157,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipAddMoneyBill
 
         public DataTable vipcardname(string vipname)
         {
-            string dannum = GetBillCode(new BillCodeDto() { BillnumberId = -1, BillType = BillTypes, BillDate = DateTime.Now.ToString("yyyy-MM-dd"),SID = 2});
+            string dannum = GetBillCode(new BillCodeDto() { BillnumberId = -1, BillType = BillTypes, BillDate = DateTime.Now.ToString("yyyy-MM-dd"),SID = UserInfoSetting.SID});
 
             string sql = @"DECLARE @eid int , @did INT, @efullname varchar(500),@dfullname varchar(500)
 
