@@ -174,9 +174,9 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipConsumeAdjustBill
                         }
                         if (UserConfigSetting.BillMemoryEtype)
                         {
-                            // When employee editing is on, non-admins are reset to the session
+                            // When employee editing is off, non-admins are reset to the session
                             // employee; otherwise the remembered one is kept.
-                            if (UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin)
+                            if (!UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin)
                             {
                                 storesole["eid"] = SessionManager.EID;
                                 storesole["efullname"] = UserInfoSetting.UserName;
