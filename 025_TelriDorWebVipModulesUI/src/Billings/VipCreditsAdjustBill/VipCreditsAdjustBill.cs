@@ -165,6 +165,7 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsAdjustBill
                     if (nid <= 0)
                     {
 
+                        storesole = storesole ?? new HashObject();
                         var bill = new BillCodeDto();
                         /*更换经手人 和经手人 和日期*/
                         if (refreshparams != null)
@@ -187,9 +188,9 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipCreditsAdjustBill
                             }
                             if (UserConfigSetting.BillMemoryEtype)
                             {
-                                // When employee editing is on, non-admins are forced back to the
+                                // When employee editing is off, non-admins are forced back to the
                                 // session employee; otherwise the remembered employee is kept.
-                                if (UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin)
+                                if (!UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin)
                                 {
                                     storesole["eid"] = SessionManager.EID;
                                     storesole["efullname"] = UserInfoSetting.UserName;
