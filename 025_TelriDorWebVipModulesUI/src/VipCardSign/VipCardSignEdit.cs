@@ -606,6 +606,10 @@ namespace TelriDor.Web.VipModules.UI.VipCardSign
                 parameters.Add("@vipcardcode", vipcardcode);
                 row = db.ExecuteFirstRowSQL("select ID from dbo.Bas_VipCard where VipCardCode=@vipcardcode", parameters);
             }
+            if (row == null)
+            {
+                return string.Empty;
+            }
             return row["ID"].ToString();
         }
 
