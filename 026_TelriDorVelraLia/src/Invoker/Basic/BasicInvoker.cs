@@ -735,7 +735,11 @@ namespace TelriDor.VelraLia.Invoker.Basic
             try
             {
                 MemoryStream ms = new MemoryStream(Convert.FromBase64String(base64Str));
-                Bitmap bitmap = new Bitmap(ms);
+                Bitmap bitmap;
+                using (Bitmap source = new Bitmap(ms))
+                {
+                    bitmap = new Bitmap(source);
+                }
                 if (ms != null)
                     ms.Close();
 
