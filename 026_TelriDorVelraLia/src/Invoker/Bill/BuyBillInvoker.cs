@@ -61,7 +61,7 @@ namespace TelriDor.VelraLia.Invoker.Bill
                 {
                     input.BillNumberId = -1;
                 }
-                input.ImportType = 100;
+                input.ImportType = 1000;
 
                 var result = _billAppService.Pass(input);
 
