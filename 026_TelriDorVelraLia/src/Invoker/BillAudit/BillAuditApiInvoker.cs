@@ -408,7 +408,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
                     input.AuditExplain = "";
 
                     BillHandleResult handleResult = new BillAuditService().ReverseAuditing(input);
-                    if (handleResult != null)
+                    if (handleResult != null && handleResult.Type != MsgType.Error)
                     {
                         code = ApiCode.Success;
                         message = "单据反审核成功！";
