@@ -293,7 +293,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
                 EndDate = getCommonBillListModel.EndDate,
                 BillType = getCommonBillListModel.BillTypes,
                 CID = getCommonBillListModel.CID,
-                SID = getCommonBillListModel.STypeID,
+                SID = GetTypeID(getCommonBillListModel.ZTDBName, "Bas_SType", getCommonBillListModel.STypeID),
                 BID = getCommonBillListModel.BTypeID,
                 DealBID = getCommonBillListModel.DealBTypeID,
                 KID = getCommonBillListModel.KTypeID,
@@ -321,7 +321,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
             try
             {
                 string sql = $@" exec Wlt_Web_GetCommonBillList @OperatorId=@LoginID,@BillType=@BillTypeIDs,@draft=@draft,@TakeType='1',@BillCode=@BillCode,
-                                               @StartDate=@BeginDate,@EndDate=@EndDate,@SId='',@DealBID=@DealBIDS,@BID=@BIDs,@EID=@EIDs,@DID=@DIDs,@KID=@KIDs,
+                                               @StartDate=@BeginDate,@EndDate=@EndDate,@SId=@SID,@DealBID=@DealBIDS,@BID=@BIDs,@EID=@EIDs,@DID=@DIDs,@KID=@KIDs,
                                                @KID2=@KIDs,@Comment=@Comment,@Explain=@Explain,@Kcsp=N'',@AID=N'',@YH=9,@HY=9,@Price=9,@PriceValue=0,@Discount=9,
                                                @DiscountValue=0,@Tax=9,@TaxValue=0,@CreateDateStart=N'',@CreateDateEnd=N'',@PostDateStart=N'',@PostDateEnd=N'',
                                                @Reviser=N'',@Poster=N'',@PCID=N'',@PtypeID=@PIDs,@PrintCount=NULL,@ARID=N'',@Remarks=N'',@Red=1,@AcCreate=0,
@@ -442,7 +442,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
                 Sql.AppendLine(" WHERE A.BillnumberID = @BillnumberID AND A.BillType = @BillType ");
 
                 StringBuilder Sql2Builder = new StringBuilder();
-                Sql2Builder.AppendLine(" SELECT A.ID,A.FeePayAID AS AID,B.TypeID AS ATypeID,B.UserCode AS ATypeCode,B.FullName AS ATypeName,A.NTotalInMoney AS PayTotal,A.TotalInMoney AS NPayTotal ");
+                Sql2Builder.AppendLine(" SELECT A.ID,A.FeePayAID AS AID,B.TypeID AS ATypeID,B.UserCode AS ATypeCode,B.FullName AS ATypeName,A.TotalInMoney AS PayTotal,A.NTotalInMoney AS NPayTotal ");
                 Sql2Builder.AppendLine(" FROM DBO.Bill_FeeMulAccount A ");
                 Sql2Builder.AppendLine(" LEFT JOIN DBO.Ac_Items B ON A.FeePayAID = B.AId  ");
                 Sql2Builder.AppendLine(" WHERE A.FeeAccountID = @FeeAccountID ");
