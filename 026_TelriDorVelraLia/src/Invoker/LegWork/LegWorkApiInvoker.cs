@@ -268,8 +268,8 @@ namespace TelriDor.VelraLia.Invoker.LegWork
                 model.LoginID,
                 model.BID,
                 DataType = "1",
-                model.Address,
-                model.Comment,
+                SignAddress = model.Address,
+                SignComment = model.Comment,
                 model.ImageCount
             };
             try
@@ -541,13 +541,13 @@ namespace TelriDor.VelraLia.Invoker.LegWork
             var model = JsonConvert.DeserializeObject<SubmitSignOutDataModel>(Convert.ToString(Param));
             object parameters = new
             {
-                SignStatus = "1",
+                SignStatus = "2",
                 model.BillID,
                 model.LoginID,
                 model.BID,
                 DataType = "2",
-                model.Address,
-                model.Comment
+                SignOutAddress = model.Address,
+                SignOutComment = model.Comment
             };
             try
             {
@@ -845,8 +845,8 @@ namespace TelriDor.VelraLia.Invoker.LegWork
                         model.LoginID,
                         model.BID,
                         DataType = "1",
-                        model.Address,
-                        model.Comment,
+                        SignAddress = model.Address,
+                        SignComment = model.Comment,
                         model.ImageCount
                     };
                     string locationDataSql = string.Format(
