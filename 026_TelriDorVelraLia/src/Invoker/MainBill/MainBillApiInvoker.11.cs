@@ -161,8 +161,8 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 var feeAccList = new List<FeeAccountEntity>();
                 var feeDetails = new List<FeeDetailEntity>();
                 var stockCargoinfo = new StockCargoModel();
-                // isGift is never reset inside the loop. Once a row has GiftType "1", IsGift is
-                // true on that row and on every row after it.
+                // isGift is reset for each row, so IsGift is true only on rows whose GiftType is
+                // "1".
                 bool isGift = false;//赠送
                 for (int i = 0; i < model.BillBodyData.Count; i++)
                 {
@@ -198,6 +198,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         }
                     }
                     #endregion
+                    isGift = false;
                     if (row.GiftType == "1")
                     {
                         isGift = true;
