@@ -247,6 +247,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
             var atType = new List<ATypeDetailEntity>();
             //装载多账户信息
+            if (model.BillPayDataList != null)
             foreach (var item in model.BillPayDataList)
             {
                 atType.Add(new ATypeDetailEntity()
@@ -460,6 +461,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                 var atType = new List<ATypeDetailEntity>();
                 //装载多账户信息
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     atType.Add(new ATypeDetailEntity()
