@@ -173,7 +173,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     ValidDate = x.ValidDate,//失效日期
                     FloatUID = string.IsNullOrEmpty(x.SideUID) ? -1 : int.Parse(x.SideUID),//辅单位ID 
                     FloatUnit = x.SideUnitName ?? "",//辅单位名称 
-                    FloatUnitRate = string.IsNullOrEmpty(x.SideUnitRate) ? 0 : int.Parse(x.SideUnitRate),//辅单位系数 
+                    FloatUnitRate = string.IsNullOrEmpty(x.SideUnitRate) ? 0 : decimal.Parse(x.SideUnitRate),//辅单位系数 
                     FloatUnitMsg = "",//辅单位信息 
                     FloatQty = string.IsNullOrEmpty(x.SideUID) ? 0 : decimal.Parse(x.SideUnitQty),//辅单位数量
                     Serial = strSerial,
