@@ -39,7 +39,7 @@ namespace Ac.Business.TypeS.Cashier.Business
             if (count == 0)
             {
                 //此为最后一个月份，生成新年份的会计期间
-                CreateNextPeriod(fyear);
+                CreateNextPeriod(period.Sid, fyear);
                 //再修改会计期间，篡改为当前期间
                 DbManger.Updateable<Ac_Bas_Period_Db>()
                     .SetColumns(p => p.IsCurrentCashier == true)
@@ -50,12 +50,12 @@ namespace Ac.Business.TypeS.Cashier.Business
         }
 
         /// <summary>
-        /// Copies every period row of the previous year into fyear with dates moved one year; the
-        /// query filters only by year, so rows for all account sets are copied.
+        /// Copies the account set's period rows of the previous year into fyear with dates moved
+        /// one year.
         /// </summary>
-        private void CreateNextPeriod(short fyear)
+        private void CreateNextPeriod(int sid, short fyear)
         {
-            List<Ac_Bas_Period_Db> list = DbManger.GetList<Ac_Bas_Period_Db>(p => p.FYear == (fyear - 1));
+            List<Ac_Bas_Period_Db> list = DbManger.GetList<Ac_Bas_Period_Db>(p => p.Sid == sid && p.FYear == (fyear - 1));
             List<Ac_Bas_Period_Db> newPeriodList = new List<Ac_Bas_Period_Db>();
             list.ForEach(x =>
             {
