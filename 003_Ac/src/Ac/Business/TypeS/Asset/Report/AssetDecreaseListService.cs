@@ -66,11 +66,11 @@ namespace Ac.Business.TypeS.Asset.Report
                     //删除单据
                     var delResult = new S3BillService().DeleteBills(billBaseParamsArray);
                     // Failures are read only when the call as a whole succeeds; a call that fails
-                    // outright leaves every bill in the batch.
+                    // outright keeps every linked bill out of the batch.
                     if (delResult.Code == (int)OpenApiCode.Success)
                     {
                         long id = 0;
-                        foreach (var v in delResult.MetaData?.FailedBills)
+                        foreach (var v in delResult.MetaData?.FailedBills ?? new())
                         {
                             // The failed bill is removed from the batch, so its decrease bill and
                             // its asset states stay as they are.
@@ -78,6 +78,11 @@ namespace Ac.Business.TypeS.Asset.Report
                             deleteIds.Add(id);
                             lstInfo.Add($"单据【{id}】对应业务单据删除:{v.Msg ?? string.Empty}");
                         }
+                    }
+                    else
+                    {
+                        deleteIds.AddRange(ralationMap.Values);
+                        lstInfo.Add($"单据【{string.Join(",", ralationMap.Values.Distinct())}】对应业务单据删除失败！");
                     }
                 }
 
@@ -118,11 +123,12 @@ namespace Ac.Business.TypeS.Asset.Report
                     COMMIT TRAN @TransactionName 
                     END TRY  
                     BEGIN CATCH  
-                       ROLLBACK TRAN @TransactionName 
+                       ROLLBACK TRAN @TransactionName;
+                       THROW;
                     END CATCH  ";
 
-                // The script rolls back inside its own CATCH, so a failed delete raises nothing
-                // here and the bills are still counted as deleted.
+                // The script rolls back inside its own CATCH and raises the error again, so a
+                // failed delete ends in the error result below.
                 DbManger.Ado.ExecuteCommand(sql);
 
                 // The success line is added only when something was skipped, so a fully successful
