@@ -712,7 +712,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 		                        d.Direction
 	                        FROM dbo.Ac_Bill_Voucher_Index a 
 	                        JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid 
-	                        JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData
+	                        JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData AND c.Sid = a.Sid
 	                        JOIN dbo.Ac_Bas_Account d ON b.Aid = d.Id
 	                        WHERE {1}
                          ) t
@@ -976,7 +976,7 @@ CASE WHEN t.Direction = 0 THEN SUM( t.BorrowTotal - t.LoanTotal) ELSE  SUM( t.Lo
 		                d.Direction
 	                FROM dbo.Ac_Bill_Voucher_Index a 
 	                JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid 
-	                JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData
+	                JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData AND c.Sid = a.Sid
 	                JOIN dbo.Ac_Bas_Account d ON b.Aid = d.Id
 	                WHERE {1}
                  ) t

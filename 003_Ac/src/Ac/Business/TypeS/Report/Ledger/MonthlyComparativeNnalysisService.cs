@@ -85,7 +85,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                             FROM dbo.Ac_Bill_Voucher_Index a
                             JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid
                             JOIN dbo.Ac_Bas_Account c ON b.Aid = c.Id
-                            JOIN dbo.Ac_Bas_Period p ON a.BillDate BETWEEN p.FbeginData AND p.FEndData
+                            JOIN dbo.Ac_Bas_Period p ON a.BillDate BETWEEN p.FbeginData AND p.FEndData AND p.Sid = a.Sid
                             WHERE a.Sid = @Sid AND a.BillDate BETWEEN @BillDateStart AND @BillDateEnd AND a.RedState = 0
                             AND {(par.IncludeUnbookkeptVouchers ? "a.BillState IN (0,3)" : "a.BillState = 3")}
                             {(par.IncludingProfitVoucher ? string.Empty : "AND a.SourceType != 2")}

@@ -135,7 +135,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                     b.BorrowTotal AS DetailBorrowTotal, b.LoanTotal AS DetailLoanTotal
                 FROM dbo.Ac_Bill_Voucher_Index a
                 JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid
-                JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData
+                JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData AND c.Sid = a.Sid
                 JOIN dbo.Ac_Bas_Account d ON d.Id = b.Aid
                 WHERE a.Sid = @sid AND a.BillDate BETWEEN @billDateStart AND @billDateEnd AND {BillStateWhere()} AND a.RedState = 0
                     AND left(d.TypeId, LEN(@typeId)) = @typeId AND d.SonNum = 0

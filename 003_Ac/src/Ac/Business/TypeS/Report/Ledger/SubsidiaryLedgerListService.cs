@@ -683,7 +683,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                             {selectColumn}
                         FROM dbo.Ac_Bill_Voucher_Index a 
                         JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid 
-                        JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData
+                        JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData AND c.Sid = a.Sid
                         WHERE {whereColumn}
                         ORDER BY {orderBySegment} a.BillDate ASC , a.VoucherNo ASC ";
             List<SubsidiaryLedgerListDto> res = DbManger.SqlQueryable<SubsidiaryLedgerListDto>(sql).AddParameters(new { parentTypeId = Atype.TypeId }).ToList();

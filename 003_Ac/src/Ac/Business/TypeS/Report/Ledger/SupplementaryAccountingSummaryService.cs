@@ -289,7 +289,7 @@ namespace Ac.Business.TypeS.Report.Ledger
 	                SUM(b.LoanTotal) AS LoanTotal 
                 FROM dbo.Ac_Bill_Voucher_Index a 
                 JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid 
-                JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData
+                JOIN dbo.Ac_Bas_Period c ON a.BillDate BETWEEN c.FbeginData AND c.FEndData AND c.Sid = a.Sid
                 WHERE a.BillDate BETWEEN '{1}' AND '{2}'  AND b.Aid IN ({3})  AND b.{0} >0 
                 AND {4} AND a.RedState = 0
                 GROUP BY c.FYear,c.FMonth,b.{0}  ",
