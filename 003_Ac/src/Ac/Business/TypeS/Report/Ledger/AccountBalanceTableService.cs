@@ -538,7 +538,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             if (par.IncludingProfitVoucher == false)
                 where += " AND a.SourceType != 2 ";
             // A Cid above 1 filters on that exact currency. Cid 0 and 1 are treated as the same
-            // currency, and the inner query also maps Cid 0 to 1.
+            // currency, and the inner query maps both to the requested Cid 0, or else to 1.
             if (par.Cid != -1)
                 where += (par.Cid > 1 ? " AND b.Cid = " + par.Cid : " AND b.Cid In (0,1) ");
 
@@ -570,7 +570,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 ,CASE WHEN t.Direction = 0 THEN SUM( t.BorrowTotal - t.LoanTotal) ELSE  SUM( t.LoanTotal - t.BorrowTotal) END AS  Total
                 FROM (
 	                SELECT 
-		                CASE b.Cid WHEN 0 THEN 1 ELSE b.Cid END AS Cid ,
+		                CASE WHEN b.Cid IN (0,1) THEN {(par.Cid == 0 ? 0 : 1)} ELSE b.Cid END AS Cid ,
 		                b.Aid,
 		             
 		                b.Total , b.BorrowTotal ,b.LoanTotal ,b.Qty,
@@ -790,7 +790,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             sql = $@"SELECT {colunmCid}
                         FROM (
 	                        SELECT 
-		                        CASE b.Cid WHEN 0 THEN 1 ELSE b.Cid END AS Cid ,
+		                        CASE WHEN b.Cid IN (0,1) THEN {(par.Cid == 0 ? 0 : 1)} ELSE b.Cid END AS Cid ,
 		                        b.Aid,
 		                      
 		                        b.Total , b.BorrowTotal ,b.LoanTotal ,b.Qty,
