@@ -39,8 +39,8 @@ namespace Ac.Web.Ui.Pages.Asset.Business
             Context["obj"] = model;
             Context["voucherId"] = model.VoucherId;
             Context["showVoucher"] = model.VoucherId > 0;
-            // 查询 草稿新增单据时放开
-            Context["Limit_Save"] = UserPermission.Limit_AssetImpairmentProvision_Query && pageParams.Id == 0;
+            // 新增 草稿新增单据时放开
+            Context["Limit_Save"] = UserPermission.Limit_AssetImpairmentProvision_Add && pageParams.Id == 0;
         }
 
         /// <summary>
