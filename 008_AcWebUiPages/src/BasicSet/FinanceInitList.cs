@@ -66,6 +66,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod] 
         public ObjResult<bool> UsingStockTotal()
         { 
+            if (!UserPermission.Limit_FinancialIni_Update)
+            {
+                return new ObjResult<bool>(false) { message = "没有修改期初数据的权限！" };
+            }
             var result = IocManager.Resolve<IAccountService>().HasAccount(0);
             if(!result.data)
             {
@@ -156,6 +160,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod]
         public ObjResult<bool> UsingAssetTotal()
         {
+            if (!UserPermission.Limit_FinancialIni_Update)
+            {
+                return new ObjResult<bool>(false) { message = "没有修改期初数据的权限！" };
+            }
             var result = IocManager.Resolve<IAccountService>().HasAccount(0);
             if (!result.data)
             {
@@ -308,6 +316,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod]
         public ObjResult<bool> SaveItems(FinanceInitSaveItemsDto par)
         {
+            if (!UserPermission.Limit_FinancialIni_Update)
+            {
+                return new ObjResult<bool>(false) { message = "没有修改期初数据的权限！" };
+            }
             if (Business.Core.Bill.PeriodService.IsAccountOpening())
             {
                 return new ObjResult<bool> { data = false, message = "总账期初已开账，不能执行该操作！" };
