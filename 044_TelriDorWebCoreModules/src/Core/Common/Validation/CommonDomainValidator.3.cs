@@ -74,8 +74,8 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
 
 
                 // The InOrOut argument is sent for every bill type but only the two exchange-bill
-                // queries reference it; inout 0 maps to "O" and anything else to "1".
-                StockList = IDbContext.Query<StockAlarmEntity>(_sql.ToString(), new { BillNumberId = billnumberid, InOrOut = inout == 0 ? "O" : "1" }, transaction: IDbContext.Transaction, buffered: true).AsList();
+                // queries reference it; inout 0 maps to "0" and anything else to "1".
+                StockList = IDbContext.Query<StockAlarmEntity>(_sql.ToString(), new { BillNumberId = billnumberid, InOrOut = inout == 0 ? "0" : "1" }, transaction: IDbContext.Transaction, buffered: true).AsList();
             }
 
             decimal upLimitQty = 0;
