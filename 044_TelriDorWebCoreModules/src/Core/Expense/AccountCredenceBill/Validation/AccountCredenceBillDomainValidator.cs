@@ -163,9 +163,8 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Validation
                 // line has exactly one positive side.
                 BillHandleResultException.ThrowError(detailsInfo.J_Total <= decimal.Zero && detailsInfo.D_Total <= decimal.Zero, string.Format("单据第{0}行，借贷方金额不能为零或负数！", detailsInfo.__RowIndex + 1));
                 BillHandleResultException.ThrowError(detailsInfo.J_Total > decimal.Zero && detailsInfo.D_Total > decimal.Zero, string.Format("单据第{0}行，借贷方只能有一方金额大于零，另一方必须等于零！", detailsInfo.__RowIndex + 1));
-                // Both-negative lines are already rejected by the check above, so this condition
-                // cannot be reached after it.
-                BillHandleResultException.ThrowError(detailsInfo.J_Total < decimal.Zero && detailsInfo.D_Total < decimal.Zero, string.Format("单据第{0}行，借贷方金额不能为负数！", detailsInfo.__RowIndex + 1));
+                // A negative amount on either side is rejected.
+                BillHandleResultException.ThrowError(detailsInfo.J_Total < decimal.Zero || detailsInfo.D_Total < decimal.Zero, string.Format("单据第{0}行，借贷方金额不能为负数！", detailsInfo.__RowIndex + 1));
 
                 Hj_J += detailsInfo.J_Total;
                 Hj_D += detailsInfo.D_Total;
