@@ -296,11 +296,12 @@ namespace TelriDor.Web.CoreModules.Core.Expense.BuyExpenseDistributionBill.Domai
 					BillHandleResultException.ThrowError(true, "系统创建单据索引失败，请确认后重试！");
 				}
 
-				// A negative result with an empty message raises nothing here, and the save goes
-				// on to the details.
+				// A negative result fails the save: the procedure's message is shown, or a generic
+				// one with the code when it gives none.
 				if (intRes < 0)
 				{
 					BillHandleResultException.ThrowError(!string.IsNullOrEmpty(strRes), strRes);
+					BillHandleResultException.ThrowError(true, string.Format("更新单据索引失败，请确认后重试！【{0}】", intRes));
 				}
 			}
 		}

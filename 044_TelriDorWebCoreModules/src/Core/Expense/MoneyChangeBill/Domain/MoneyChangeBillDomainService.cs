@@ -360,11 +360,12 @@ namespace TelriDor.Web.CoreModules.Core.Expense.MoneyChangeBill.Domain
                     BillHandleResultException.ThrowError(true, "系统创建单据索引失败，请确认后重试！");
                 }
 
-                // When the update returns a negative code with an empty message, nothing is thrown
-                // and saving continues.
+                // A negative code fails the save: the procedure's message is shown, or a generic
+                // one with the code when it gives none.
                 if (intReturn < 0)
                 {
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(strMsg), strMsg);
+                    BillHandleResultException.ThrowError(true, string.Format("修改单据索引失败，请确认后重试！【{0}】", intReturn));
                 }
             }
         }

@@ -303,10 +303,11 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Doma
                     Logger.Error(ex);
                     BillHandleResultException.ThrowError(true, "系统创建单据索引失败，请确认后重试！");
                 }
-                // A negative code with an empty @strMsg raises no error here and saving goes on.
+                // A negative code fails the save, with a generic message when @strMsg is empty.
                 if (intReturn < 0)
                 {
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(strMsg), strMsg);
+                    BillHandleResultException.ThrowError(true, $"修改单据索引失败，请确认后重试！【{intReturn}】");
                 }
             }
         }
