@@ -239,11 +239,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                         billnumberid = $@"SELECT case when   npreferenceMoney <>0 then 1  when nchargeofftotal<>0 then  2 when ntotalinmoney<>0 then 3 end as billnumberid  FROM {TableName.Indextable} where billnumberid=@billnumberid and    (npreferenceMoney<>0 or nchargeofftotal<>0 or ntotalinmoney<>0) ";
                         branch = IDbContext.QueryFirstOrDefault(billnumberid, new { billnumberid = item.GoodsBillNumberID }, ((IORMContext)IDbContext).Transaction);
                     }
-                    if (branch != null && branch == "1")
+                    if (branch != null && branch.billnumberid == 1)
                         BillHandleResultException.ThrowError(true, $"商品结算明细第【{item.__RowIndex + 1}】行有抹零金额，不能按商品结算！");
-                    if (branch != null && branch == "2")
+                    if (branch != null && branch.billnumberid == 2)
                         BillHandleResultException.ThrowError(true, $"商品结算明细第【{item.__RowIndex + 1}】行有核销金额，不能按商品结算！");
-                    if (branch != null && branch == "3")
+                    if (branch != null && branch.billnumberid == 3)
                         BillHandleResultException.ThrowError(true, $"商品结算明细第【{item.__RowIndex + 1}】行有收款金额，不能按商品结算！");
                     #endregion
                     #region 判断当前单据是否存在按单结算过程

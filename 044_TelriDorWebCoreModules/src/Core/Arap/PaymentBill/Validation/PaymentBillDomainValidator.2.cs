@@ -177,11 +177,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     }
                     // Any preference money, charge-off or received amount on the source bill stops
                     // by-goods settlement.
-                    if (objcomplete != null && objcomplete == "1")
+                    if (objcomplete != null && objcomplete.billnumberid == 1)
                         BillHandleResultException.ThrowError(true, string.Format("商品结算明细第【{0}】行有抹零金额，不能按商品结算！", (goodstotal.__RowIndex + 1), string.Empty));
-                    if (objcomplete != null && objcomplete == "2")
+                    if (objcomplete != null && objcomplete.billnumberid == 2)
                         BillHandleResultException.ThrowError(true, string.Format("商品结算明细第【{0}】行有核销金额，不能按商品结算！", (goodstotal.__RowIndex + 1), string.Empty));
-                    if (objcomplete != null && objcomplete == "3")
+                    if (objcomplete != null && objcomplete.billnumberid == 3)
                         BillHandleResultException.ThrowError(true, string.Format("商品结算明细第【{0}】行有收款金额，不能按商品结算！", (goodstotal.__RowIndex + 1), string.Empty));
 
                     // A row comes back when the source bill is in by-bill style with a positive
