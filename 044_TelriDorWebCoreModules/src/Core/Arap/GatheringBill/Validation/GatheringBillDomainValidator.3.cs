@@ -264,15 +264,14 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                      new { billnumberid = BillGoodsItem.GoodsBillNumberID }, ((IORMContext)this.IDbContext).Transaction);
                     }
 
-                    // The codes are compared as strings, so the CASE result is expected to come
-                    // back as text "1", "2" or "3".
-                    if (cTalBranchID != null && cTalBranchID.billnumberid == "1")
+                    // The CASE gives an int code, compared here as text "1", "2" or "3".
+                    if (cTalBranchID != null && Convert.ToString(cTalBranchID.billnumberid) == "1")
                         BillHandleResultException.ThrowError(true,
                             string.Format("商品结算明细第【{0}】行有抹零金额，不能按商品结算！", BillGoodsItem.__RowIndex + 1, string.Empty));
-                    if (cTalBranchID != null && cTalBranchID.billnumberid == "2")
+                    if (cTalBranchID != null && Convert.ToString(cTalBranchID.billnumberid) == "2")
                         BillHandleResultException.ThrowError(true,
                             string.Format("商品结算明细第【{0}】行有核销金额，不能按商品结算！", BillGoodsItem.__RowIndex + 1, string.Empty));
-                    if (cTalBranchID != null && cTalBranchID.billnumberid == "3")
+                    if (cTalBranchID != null && Convert.ToString(cTalBranchID.billnumberid) == "3")
                         BillHandleResultException.ThrowError(true,
                             string.Format("商品结算明细第【{0}】行有收款金额，不能按商品结算！", BillGoodsItem.__RowIndex + 1, string.Empty));
 
