@@ -302,10 +302,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                     sql = string.Format(@"SELECT TOP 1 billnumberid
                                                                                     FROM {0} a
                                                                                     left  join bill_completegoodstotal  bil on a.billnumberid=bil.goodsbillnumberid and a.billtype= bil.billtype and a.id=bil.goodsbillid and bil.moneybillnumberid=@moneybillnumberid
-                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and a.qty<=isnull(a.completeqty,0) and isnull(bil.ncompletetotal,0)=0)  ", bigtableName);
+                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and abs(a.qty)<=abs(isnull(a.completeqty,0)) and isnull(bil.ncompletetotal,0)=0)  ", bigtableName);
                     // The detail table name is formatted into the SQL, so the id and money bill
                     // filters are the only bound values; a detail row counts as fully settled when
-                    // its completed quantity is nonzero and not below its quantity and this money
+                    // its completed quantity is nonzero and not below its quantity in size and this money
                     // bill has no goods settlement amount recorded against it.
                     complete = DbContext.QueryFirstOrDefault<object>(sql, new { detailtable=@bigtableName, billnumberid = item.GoodsBillNumberID, moneybillnumberid = this.GatheringBillEntity.BillNumberId }, DbContext.Transaction);
                     BillHandleResultException.ThrowError(complete != null,

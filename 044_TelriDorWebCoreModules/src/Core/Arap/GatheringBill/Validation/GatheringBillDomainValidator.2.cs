@@ -259,12 +259,12 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                     #endregion
                     #region 判断当前单据是否已经完成结算
                     // A detail row counts as finished when its completed quantity is non-zero and
-                    // at least qty, and this receipt has no matching record for that row in
+                    // at least qty in size, and this receipt has no matching record for that row in
                     // bill_completegoodstotal.
                     billnumberid = $@"SELECT TOP 1 billnumberid
                                                                                     FROM {DetailName.detailtable} a
                                                                                     left  join bill_completegoodstotal  bil on a.billnumberid=bil.goodsbillnumberid and a.billtype= bil.billtype and a.id=bil.goodsbillid and bil.moneybillnumberid=@moneybillnumberid
-                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and a.qty<=isnull(a.completeqty,0) and isnull(bil.ncompletetotal,0)=0)  ";
+                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and abs(a.qty)<=abs(isnull(a.completeqty,0)) and isnull(bil.ncompletetotal,0)=0)  ";
                     branch = IDbContext.QueryFirstOrDefault(billnumberid, new { cfg = DetailName, billnumberid = item.GoodsBillNumberID, moneybillnumberid = this.GatheringBillEntity.BillNumberId }, ((IORMContext)IDbContext).Transaction);
                     if (branch != null)
                         BillHandleResultException.ThrowError(true, $"商品结算明细第【{item.__RowIndex + 1}】行已经结算完成，不能按商品结算!");
