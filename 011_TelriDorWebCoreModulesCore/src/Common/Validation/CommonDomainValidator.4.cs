@@ -12,7 +12,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
     /// <summary>
     /// 公共校验领域类
     /// </summary>
-    public class CommonDomainValidator
+    public partial class CommonDomainValidator
     {
         /// <summary>
         /// 数据库链接
