@@ -385,10 +385,10 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
                         });
                 decimal reachTaxTotal = 0;
                 decimal taxTotal = 0;
-                if (salesOrderMoney != null && salesOrderMoney.GetValue<decimal?>("reachqty", 0.00M))
+                if (salesOrderMoney != null && salesOrderMoney.reachqty != null)
                 {
-                    reachTaxTotal = salesOrderMoney.GetValue<decimal?>("reachtaxtotal", 0.00M) ?? 0.00M;
-                    taxTotal = salesOrderMoney.GetValue<decimal?>("taxtotal", 0.00M) ?? 0.00M;
+                    reachTaxTotal = salesOrderMoney.reachtaxtotal ?? 0.00M;
+                    taxTotal = salesOrderMoney.taxtotal ?? 0.00M;
                 }
 
                 // Receivable is the customer's total receivable reduced by the money taken in on
