@@ -230,7 +230,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                         // Price adjustment types only check for charge-off, so they always return
                         // code 2.
                         billnumberid = $"SELECT 2  as billnumberid  FROM {TableName.Indextable} where billnumberid=@billnumberid and   nchargeofftotal<>0  ";
-                        branch = IDbContext.QueryFirstOrDefault(billnumberid, new { billnumberid = item.GoodsBillNumberID });
+                        branch = IDbContext.QueryFirstOrDefault(billnumberid, new { billnumberid = item.GoodsBillNumberID }, ((IORMContext)IDbContext).Transaction);
                     }
                     else {
                         // All other types also check for money already received in ntotalinmoney,

@@ -248,12 +248,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                     }
                     else if (new List<int> { 404, 405 }.Contains(BillGoodsItem.BillType))
                     {
-                        // Bill types 404 and 405 are only checked for write-off. This query is
-                        // passed no transaction, unlike the others here.
+                        // Bill types 404 and 405 are only checked for write-off.
                         sql = string.Format(@"SELECT 2  as billnumberid  FROM {0} where billnumberid=@billnumberid and   nchargeofftotal<>0 ", cfgrow.Indextable);
 
                         cTalBranchID = this.IDbContext.QueryFirstOrDefault(sql,
-                         new { billnumberid = BillGoodsItem.GoodsBillNumberID });
+                         new { billnumberid = BillGoodsItem.GoodsBillNumberID }, ((IORMContext)this.IDbContext).Transaction);
 
                     }
                     else

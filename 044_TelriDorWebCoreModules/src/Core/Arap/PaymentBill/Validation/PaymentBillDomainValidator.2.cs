@@ -168,7 +168,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     {
                         // These types are checked only for charge-off amounts.
                         cttable = string.Format("SELECT 2  as billnumberid  FROM {0} where billnumberid=@billnumberid and   nchargeofftotal<>0  ", index.Indextable);
-                        objcomplete = this.IDbContext.QueryFirstOrDefault(cttable, new { billnumberid = goodstotal.GoodsBillNumberID }, null);
+                        objcomplete = this.IDbContext.QueryFirstOrDefault(cttable, new { billnumberid = goodstotal.GoodsBillNumberID }, this.IDbContext.Transaction);
                     }
                     else
                     {

@@ -182,7 +182,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     {
                         //增加付款单和收款单
                         bID = $@"SELECT 2  as billnumberid  FROM {bd.Indextable} where billnumberid=@billnumberid and   nchargeofftotal<>0 ";
-                        purch = IDbContext.QueryFirstOrDefault(bID, new { billnumberid = item.GoodsBillNumberID });
+                        purch = IDbContext.QueryFirstOrDefault(bID, new { billnumberid = item.GoodsBillNumberID }, IDbContext.Transaction);
                     }
                     else
                     {
