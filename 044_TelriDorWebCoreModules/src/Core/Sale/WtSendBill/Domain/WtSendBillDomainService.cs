@@ -333,9 +333,10 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Domain
                 }
                 if (intRes < 0)
                 {
-                    // Unlike posting, a negative return with an empty @strMsg raises nothing here,
-                    // and the save goes on.
+                    // As in posting, a negative return with an empty @strMsg raises a generic
+                    // message with the code.
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(strMsg), strMsg);
+                    BillHandleResultException.ThrowError(true, string.Format("更新单据索引失败，请确认后重试！【{0}】", intRes));
                 }
             }
         }

@@ -262,9 +262,10 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotBackBill.Domain
             }
             if(intReturn < 0)
             {
-                // A negative code with an empty message raises nothing here, so the save carries
-                // on to the attachments.
+                // A negative code with an empty message raises a generic message with the code,
+                // so the save stops before the attachments.
                 BillHandleResultException.ThrowError(!string.IsNullOrEmpty(strMsg), strMsg);
+                BillHandleResultException.ThrowError(true, string.Format("系统更新单据索引失败，请确认后重试！【{0}】", intReturn));
             }
         }
         #endregion

@@ -388,9 +388,10 @@ select top 1 1 from Bas_Stock WHERE sonnum<>0 AND KID= @KID", sqlParameters2, ID
                 }
                 if (ReturnValue < 0)
                 {
-                    // The condition passed is whether the procedure returned a message, and that
-                    // message is the text shown.
+                    // The procedure's message is shown when it returned one; otherwise a generic
+                    // message with the code.
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(MessageValue), MessageValue);
+                    BillHandleResultException.ThrowError(true, string.Format("更新单据索引失败，请确认后重试！ {0}", ReturnValue));
                 }
             }
         }

@@ -646,11 +646,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBill
                     Logger.Error(ex);
                     BillHandleResultException.ThrowError(true, "系统更新单据索引失败，请确认后重试！");
                 }
-                // A negative return raises an error only when the procedure supplied a message. A
-                // negative code with an empty @strMsg is not raised here.
+                // A negative return raises the procedure's message, or a generic one with the
+                // code when @strMsg is empty.
                 if (resultValue < 0)
                 {
                     BillHandleResultException.ThrowError(!string.IsNullOrEmpty(spRetMsg), spRetMsg);
+                    BillHandleResultException.ThrowError(true, string.Format("更新单据索引失败，请确认后重试！ {0}", resultValue));
                 }
             }
         }
