@@ -1107,10 +1107,10 @@ using DbType = System.Data.DbType;
                 // The type and day become 0, the date becomes null and the alert becomes false.
                 // For example, reach date the 10th against delay date the 5th clears it. These
                 // four columns must stay under the same condition.
-                dr["DelayType"] = od.DelayType == 2 && DateTime.Parse(od.ReachDate) > maxReachDate ? 0 : od.DelayType;
-                dr["DelayDay"] = od.DelayType == 2 && DateTime.Parse(od.ReachDate) > maxReachDate ? 0 : od.DelayDay;
-                dr["DelayDate"] = od.DelayType == 2 && DateTime.Parse(od.ReachDate) > maxReachDate ? null : string.IsNullOrEmpty(od.DelayDate) ? null : od.DelayDate;
-                dr["CanAlert"] = od.DelayType == 2 && DateTime.Parse(od.ReachDate) > maxReachDate ? false : od.CanAlert;
+                dr["DelayType"] = od.DelayType == 2 && !string.IsNullOrEmpty(od.ReachDate) && DateTime.Parse(od.ReachDate) > maxReachDate ? 0 : od.DelayType;
+                dr["DelayDay"] = od.DelayType == 2 && !string.IsNullOrEmpty(od.ReachDate) && DateTime.Parse(od.ReachDate) > maxReachDate ? 0 : od.DelayDay;
+                dr["DelayDate"] = od.DelayType == 2 && !string.IsNullOrEmpty(od.ReachDate) && DateTime.Parse(od.ReachDate) > maxReachDate ? null : string.IsNullOrEmpty(od.DelayDate) ? null : od.DelayDate;
+                dr["CanAlert"] = od.DelayType == 2 && !string.IsNullOrEmpty(od.ReachDate) && DateTime.Parse(od.ReachDate) > maxReachDate ? false : od.CanAlert;
                 dr["IfPromotion"] = od.IfPromotion;
                 dr["BomType"] = od.BomType;
                 dr["TotalFee"] = od.TotalFee;
