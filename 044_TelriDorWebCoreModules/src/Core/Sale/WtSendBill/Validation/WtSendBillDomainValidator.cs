@@ -345,10 +345,10 @@ namespace TelriDor.Web.CoreModules.Core.Sale.WtSendBill.Validation
 
             foreach (var detail in WtSendBillEntity.Details)
             {
-                // OrderBillID is looked up even when it is 0, so a line must reference an existing
-                // Bill_OrderBill row or the whole check fails before the stop-status test.
+                // A line that references an order must find its Bill_OrderBill row, or the whole
+                // check fails before the stop-status test.
                 var checkdr = IDbContext.QueryFirstOrDefault("SELECT TOP 1 1 FROM Bill_OrderBill WHERE ID=@orderid", new { orderid = detail.OrderBillID }, IDbContext.Transaction);
-                if (checkdr == null)
+                if (detail.OrderBillID > 0 && checkdr == null)
                 {
                     BillHandleResultException.ThrowError(string.Format("单据第 [{0}] 行商品引用的订单记录已被删除或修改，请确认后重试！", detail.__RowIndex + 1));
                 }
