@@ -350,6 +350,10 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Domain
                         BillHandleResultException.ThrowError(true, ex.Message);
                     }
                 }
+                if (returnvalue < 0)
+                {
+                    BillHandleResultException.ThrowError(true, string.Format("创建单据索引失败，请确认后重试！ {0}", returnvalue));
+                }
                 // The returned id becomes the bill's ID, and every detail row written afterwards
                 // uses it as PromoRuleID. Detail saves must therefore stay after BillIndexSave.
                 PromoRuleBillEntity.ID = returnvalue;
