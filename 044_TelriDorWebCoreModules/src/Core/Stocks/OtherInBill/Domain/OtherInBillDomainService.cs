@@ -521,6 +521,8 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherInBill.Domain
                 // The index query takes only the bill id, while the detail query also filters by
                 // bill type.
                 var master = db.Query<OtherInBillOutputEntity>("[Web_Stat_StockBillIndexDraftQuery]", new { billNumberID }, null, true, null, CommandType.StoredProcedure).FirstOrDefault();
+                if (master == null)
+                    throw new MessageException("单据不存在");
                 entity = master;
                 var details = db.Query<OtherInBillDetailOutputEntity>("[Web_Stat_OtherInOutBillDetailDraftQuery]", new { billNumberID, billType }, null, true, null, CommandType.StoredProcedure).ToList();
                 entity.Details = details;

@@ -447,10 +447,11 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.OtherOutBill.Domain
                 param.Add("@billNumberID", billNumberID);
                 param.Add("@billtype", billType);
                 // @billNumberID and @billtype are built into param above, but the queries use the
-                // anonymous objects. If no index row comes back, entity is null and setting
-                // Details throws.
+                // anonymous objects. If no index row comes back, the bill is reported missing.
                 var billIndex = dbContext.Query<OtherOutBillOutputEntity>("[Web_Stat_StockBillIndexDraftQuery]", new { nbillnumberid = billNumberID },
                      commandType: System.Data.CommandType.StoredProcedure).FirstOrDefault();
+                if (billIndex == null)
+                    throw new MessageException("单据不存在");
                 entity = billIndex;
                 var details = dbContext.Query<OtherOutBillDetailOutputEntity>("[Web_Stat_OtherInOutBillDetailDraftQuery]", new { nbillnumberid = billNumberID, billtype = billType },
                         commandType: System.Data.CommandType.StoredProcedure).ToList();
