@@ -449,11 +449,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Validation
                     }
                     salePriceCheck += costPriceCheck;
                     // TopBuyPriceCheck 4 turns the warnings into a hard error. Otherwise the two
-                    // confirmations below apply, and the first of them only when LowControlPrice
+                    // confirmations below apply, and the first of them only when TopBuyPriceCheck
                     // is 3.
                     BillHandleResultException.ThrowError(salePriceCheck != string.Empty && TelriDor.Web.Config.UserConfigSetting.TopBuyPriceCheck == 4 ,
                         string.Format("单据第{0}行商品【{1}】：\n{2}\n 不允许保存", entity.__RowIndex + 1, entity.FullName, salePriceCheck));
-                    BillHandleResultException.ThrowConfirmWithSkip(salePriceCheck != string.Empty && TelriDor.Web.Config.UserConfigSetting.LowControlPrice == 3,
+                    BillHandleResultException.ThrowConfirmWithSkip(salePriceCheck != string.Empty && TelriDor.Web.Config.UserConfigSetting.TopBuyPriceCheck == 3,
                         string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.LowSalePriceCheckPSW, iIndex);
                     BillHandleResultException.ThrowConfirmWithSkip(salePriceCheck != string.Empty,
                         string.Format("单据第{0}行商品【{1}】：\n\n{2}", entity.__RowIndex + 1, entity.FullName, salePriceCheck), MsgType.WithBillConfirm, iIndex);
