@@ -355,7 +355,7 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill
 
             // Submitting for approval needs a bill that already has a number; a null number also
             // fails this check and returns here.
-            if (input.BillNumberId <= 0)
+            if (input.BillNumberId == null || input.BillNumberId <= 0)
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
