@@ -20,6 +20,8 @@ using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using TelriDor.Web.VipModules.Application;
+using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill;
+using TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill.Dtos;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill;
 using TelriDor.Web.VipModules.Application.Billings.VipConsumeAdjustBill.Dtos;
 using TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill;
@@ -192,6 +194,24 @@ namespace Enterprise.Tests.TelriDorVipModules
                 var service = new VipCreditsExchangeBillAppService(ioc.Resolve<global::TelriDor.Web.Core.Billings.IBillAppConfiguration>());
 
                 var result = service.Auditing(new VipCreditsExchangeBillInput { BillCode = "JFD-1" });
+
+                Assert.Equal("提交审核的单据必须已经保存", result.Result.Message);
+            }
+            finally
+            {
+                ConnectionUtils.ClearConnection();
+            }
+        }
+
+        [Fact]
+        public void ABatchTopUpThatWasNeverSavedIsRefusedAtItsAudit()
+        {
+            var ioc = Boot();
+            try
+            {
+                var service = new VipAddMoneyBatchBillAppService(ioc.Resolve<global::TelriDor.Web.Core.Billings.IBillAppConfiguration>());
+
+                var result = service.Auditing(new VipAddMoneyBatchBillInput { BillCode = "PLCZ-1" });
 
                 Assert.Equal("提交审核的单据必须已经保存", result.Result.Message);
             }
