@@ -144,15 +144,15 @@ namespace TelriDor.Web.ReportModules.BillCodeSeed
             public override void SetQueryParams(BillCodeSeedLogPageParam argument)
             {
                    // 登录人
-                   queryParams.OperatorName = queryParams.OperatorName.AsEmptyIfNull().Trim();
+                   queryParams.OperatorName = argument.OperatorName.AsEmptyIfNull().Trim();
                    // IP
-                   queryParams.Ip = queryParams.Ip.AsEmptyIfNull().Trim();
+                   queryParams.Ip = argument.Ip.AsEmptyIfNull().Trim();
                    // 操作内容关键词
-                   queryParams.Content = queryParams.Content.AsEmptyIfNull().Trim();
+                   queryParams.Content = argument.Content.AsEmptyIfNull().Trim();
                    //操作发生的开始时间
-                   queryParams.StartDate = queryParams.StartDate.AsEmptyIfNull().Trim();
+                   queryParams.StartDate = argument.StartDate.AsEmptyIfNull().Trim();
                    //操作发生的截止时间
-                   queryParams.EndDate = queryParams.EndDate.AsEmptyIfNull().Trim();
+                   queryParams.EndDate = argument.EndDate.AsEmptyIfNull().Trim();
               
             }
             #endregion
