@@ -146,12 +146,13 @@ namespace TelriDor.Web.VipModules.UI.Billings.VipConsumeAdjustBill
                 sqlpar.Add("@nid", nid);
                 sqlpar.Add("@ntype", ntype);
 
-                // Header row for the slip; the code below writes into it and assumes the procedure
-                // returns a row.
+                // Header row for the slip; for a new slip the code below writes into it, starting
+                // from an empty row when the procedure returns none.
                 var storesole = db.SelectFirstRow("Web_GetVipAdjustData", sqlpar, null, null, CommandType.StoredProcedure);
                 if (nid <= 0)
                 {
 
+                    storesole = storesole ?? new HashObject();
                     var bill = new BillCodeDto();
                     /*更换经手人 和经手人 和日期*/
                     bill.BillDate = DateTime.Now.ToString("yyyy-MM-dd");//每一次进来都应该是当前系统日期的值
