@@ -102,7 +102,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     pageParam.AuditExplain = param.AuditExplain;
 
                     var result = new BillAuditService().ReverseAuditing(pageParam);
-                    if (result != null)
+                    if (result != null && result.Type != MsgType.Error)
                     {
                         apiCode = ApiCode.Success;
                         message = "单据反审核成功！";
