@@ -251,8 +251,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             // 其它信息
             input.Details = details;
             List<ATypeDetailEntity> multiATypes = new List<ATypeDetailEntity>();
-            // BillPayDataList is checked for null above but not here, so a request with no payment
-            // list fails at this loop rather than getting AID 0.
+            if (model.BillPayDataList != null)
             foreach (var atype in model.BillPayDataList)
             {
                 multiATypes.Add(new ATypeDetailEntity
@@ -444,6 +443,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 // 其它信息
                 input.Details = details;
                 List<ATypeDetailEntity> multiATypes = new List<ATypeDetailEntity>();
+                if (model.BillPayDataList != null)
                 foreach (var atype in model.BillPayDataList)
                 {
                     multiATypes.Add(new ATypeDetailEntity
