@@ -232,7 +232,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         ValidDate = item.ValidDate,
                         FloatUID = string.IsNullOrEmpty(item.SideUID) ? -1 : int.Parse(item.SideUID),
                         FloatUnit = item.SideUnitName ?? "",
-                        FloatUnitRate = string.IsNullOrEmpty(item.SideUnitRate) ? 0 : int.Parse(item.SideUnitRate),
+                        FloatUnitRate = string.IsNullOrEmpty(item.SideUnitRate) ? 0 : decimal.Parse(item.SideUnitRate),
                         FloatUnitMsg = "",
                         FloatQty = string.IsNullOrEmpty(item.SideUID) ? 0 : decimal.Parse(item.SideUnitQty),
                         Serial = serial,

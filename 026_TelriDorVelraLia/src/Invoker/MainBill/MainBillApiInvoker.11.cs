@@ -262,7 +262,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         ValidDate = row.ValidDate,
                         FloatUID = string.IsNullOrEmpty(row.SideUID) ? -1 : int.Parse(row.SideUID),
                         FloatUnit = row.SideUnitName ?? "",
-                        FloatUnitRate = string.IsNullOrEmpty(row.SideUnitRate) ? 0 : int.Parse(row.SideUnitRate),
+                        FloatUnitRate = string.IsNullOrEmpty(row.SideUnitRate) ? 0 : decimal.Parse(row.SideUnitRate),
                         FloatUnitMsg = "",
                         FloatQty = string.IsNullOrEmpty(row.SideUID) ? 0 : decimal.Parse(row.SideUnitQty),
                         Serial = Serial,

@@ -246,7 +246,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         OutFacotryDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
                         FloatUID = new int?((string.IsNullOrEmpty(current.SideUID)) ? -1 : int.Parse(current.SideUID)),
                         FloatUnit = current.SideUnitName ?? "",
-                        FloatUnitRate = new decimal?((string.IsNullOrEmpty(current.SideUnitRate)) ? 0m : ((decimal)int.Parse(current.SideUnitRate))),
+                        FloatUnitRate = new decimal?((string.IsNullOrEmpty(current.SideUnitRate)) ? 0m : (decimal.Parse(current.SideUnitRate))),
                         FloatUnitMsg = "",
                         FloatQty = new decimal?((string.IsNullOrEmpty(current.SideUID)) ? decimal.Zero : decimal.Parse(current.SideUnitQty)),
                         Serial = text,

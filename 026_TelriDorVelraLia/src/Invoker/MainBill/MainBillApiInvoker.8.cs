@@ -244,7 +244,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                                                //--------------------------------------------辅数量----2.7.23页面添加
                     FloatUID = string.IsNullOrEmpty(item.SideUID) ? -1 : int.Parse(item.SideUID),//辅单位ID,缺少辅助的long---因为前几个是单位id单位名称，下边传递辅助单位id辅助单位换算率辅助单位名称
                     FloatUnit = (item.SideUnitName) == null ? "" : item.SideUnitName,//辅助单位名称
-                    FloatUnitRate = (decimal)(string.IsNullOrEmpty(item.SideUnitRate) ? 0 : int.Parse(item.SideUnitRate)),//辅助单位换算率
+                    FloatUnitRate = (decimal)(string.IsNullOrEmpty(item.SideUnitRate) ? 0 : decimal.Parse(item.SideUnitRate)),//辅助单位换算率
                     FloatUnitMsg = "",//辅单位换算说明，页面已经计算
                     ReachDate = model.BillHeadData.ArriveDate,//预计送货日期，pc端这里的写法没改动
                     FloatQty = string.IsNullOrEmpty(item.SideUID) ? 0 : decimal.Parse(item.SideUnitQty),//辅助单位数量，没有辅单位时为0
@@ -503,7 +503,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         //--------------------------------------------辅数量----2.7.23页面添加
                         FloatUID = string.IsNullOrEmpty(item.SideUID) ? -1 : int.Parse(item.SideUID),//辅单位ID,缺少辅助的long---因为前几个是单位id单位名称，下边传递辅助单位id辅助单位换算率辅助单位名称
                         FloatUnit = (item.SideUnitName) == null ? "" : item.SideUnitName,//辅助单位名称
-                        FloatUnitRate = (decimal)(string.IsNullOrEmpty(item.SideUnitRate) ? 0 : int.Parse(item.SideUnitRate)),//辅助单位换算率
+                        FloatUnitRate = (decimal)(string.IsNullOrEmpty(item.SideUnitRate) ? 0 : decimal.Parse(item.SideUnitRate)),//辅助单位换算率
                         FloatUnitMsg = "",//辅单位换算说明，页面已经计算
                         FloatQty = string.IsNullOrEmpty(item.SideUID) ? 0 : decimal.Parse(item.SideUnitQty),//辅助单位数量，没有辅单位时为0
                         Serial = BodySerial,

@@ -158,7 +158,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         ValidDate = dt.ValidDate,
                         FloatUID = string.IsNullOrEmpty(dt.SideUID) ? -1 : int.Parse(dt.SideUID),
                         FloatUnit = dt.SideUnitName == null ? "" : dt.SideUnitName,
-                        FloatUnitRate = string.IsNullOrEmpty(dt.SideUnitRate) ? 0m : int.Parse(dt.SideUnitRate),
+                        FloatUnitRate = string.IsNullOrEmpty(dt.SideUnitRate) ? 0m : decimal.Parse(dt.SideUnitRate),
                         FloatUnitMsg = "",
                         FloatQty = string.IsNullOrEmpty(dt.SideUID) ? 0.00M : decimal.Parse(dt.SideUnitQty),
                         Serial = strserial,

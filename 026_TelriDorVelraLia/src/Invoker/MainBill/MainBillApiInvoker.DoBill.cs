@@ -227,7 +227,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         ValidDate = item.ValidDate,//有效期
                         FloatUID = string.IsNullOrEmpty(item.SideUID) ? -1 : int.Parse(item.SideUID),//辅助单位ID
                         FloatUnit = item.SideUnitName == null ? "" : item.SideUnitName,//辅助单位
-                        FloatUnitRate = string.IsNullOrEmpty(item.SideUnitRate) ? 0 : int.Parse(item.SideUnitRate),//辅助单位换算率                            
+                        FloatUnitRate = string.IsNullOrEmpty(item.SideUnitRate) ? 0 : decimal.Parse(item.SideUnitRate),//辅助单位换算率                            
                         FloatUnitMsg = "",//辅助单位换算消息
                         FloatQty = string.IsNullOrEmpty(item.SideUID) ? 0 : decimal.Parse(item.SideUnitQty),//辅助单位数量
                         Serial = SerialResult,
