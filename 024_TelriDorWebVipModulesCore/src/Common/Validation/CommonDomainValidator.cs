@@ -266,7 +266,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
                     case BillType.BUYGOODS_EXCHANGE_VCHTYPE:
                         sqlSb.Append(" dbo.Bill_BuyGoodsExchangeBill ");
                         // Exchange bills keep both directions in one table, so only rows matching
-                        // the requested direction are summed; "O" is used for inout 0 and "I"
+                        // the requested direction are summed; "0" is used for inout 0 and "1"
                         // otherwise.
                         wheresql = " AND InOrOut=@InOrOut";
                         break;
@@ -289,7 +289,7 @@ namespace TelriDor.Web.VipModules.Core.Common.Validation
                 sqlSb.Append(" GROUP BY PId,KID");
                 ModifyAuditlist = this.IDbContext.Query<StockAlarmEntity>(sqlSb.ToString(), new
                 {
-                    InOrOut = inout == 0 ? "O" : "I",
+                    InOrOut = inout == 0 ? "0" : "1",
                     BillNumberId = billnumberid
                 }).AsList();
             }
