@@ -66,6 +66,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod] 
         public ObjResult<bool> UsingStockTotal()
         { 
+            if (!UserPermission.Limit_FinancialIni_Update)
+            {
+                return new ObjResult<bool>(false) { message = "没有修改期初数据的权限！" };
+            }
             var result = IocManager.Resolve<IAccountService>().HasAccount(0);
             if(!result.data)
             {
@@ -79,6 +83,7 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 INNER JOIN Ac_Bas_Account AC ON AC.Sid = K.SID AND AC.ID = BP.accountitemid
                 GROUP BY AC.Id, K.SID ";
             var dataList = DbManger.SqlQueryable<Ac_Bas_Finance_Init_Db>(sqlStr).ToList();
+            dataList = dataList.Where(p => p.Sid == LoginUserInfo.Sid).ToList();
             if (dataList.Count() == 0)
             {
                 return new ObjResult<bool>(true);
@@ -155,6 +160,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod]
         public ObjResult<bool> UsingAssetTotal()
         {
+            if (!UserPermission.Limit_FinancialIni_Update)
+            {
+                return new ObjResult<bool>(false) { message = "没有修改期初数据的权限！" };
+            }
             var result = IocManager.Resolve<IAccountService>().HasAccount(0);
             if (!result.data)
             {
@@ -243,6 +252,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod]
         public ObjResult<bool> Save(FinanceInitSaveDto par)
         {
+            if (!UserPermission.Limit_FinancialIni_Update)
+            {
+                return new ObjResult<bool>(false) { message = "没有修改期初数据的权限！" };
+            }
 
             if (par.Main.Count == 0)
             {
@@ -303,6 +316,10 @@ namespace Ac.Web.Ui.Pages.BasicSet
         [Galbenia.Web.Ajax.WebMethod]
         public ObjResult<bool> SaveItems(FinanceInitSaveItemsDto par)
         {
+            if (!UserPermission.Limit_FinancialIni_Update)
+            {
+                return new ObjResult<bool>(false) { message = "没有修改期初数据的权限！" };
+            }
             if (Business.Core.Bill.PeriodService.IsAccountOpening())
             {
                 return new ObjResult<bool> { data = false, message = "总账期初已开账，不能执行该操作！" };

@@ -62,6 +62,19 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("VoucherNoSortService.Sort", body);
         }
 
+        // Reversing the account opening needs its own right; a user without it is refused before
+        // the periods are read.
+        [Fact]
+        public async Task ReverseOpeningIsRefusedWithoutItsRight()
+        {
+            var clerk = host.NewClient();
+            await Post(clerk, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":3}}");
+
+            var response = await Post(clerk, "Pages/BasicSet/AccountCloseing.gspx.ajax/Execute", "{}");
+
+            Assert.Equal("{\"data\":false,\"code\":200,\"message\":\"没有反开账权限！\"}", await response.Content.ReadAsStringAsync());
+        }
+
         // User 2 is the system user, who holds every right; the older Excel import page's template
         // download and upload need no database.
         [Fact]
@@ -131,6 +144,22 @@ namespace Enterprise.Tests.AcWeb
 
             Assert.Contains("SQL Server", await response.Content.ReadAsStringAsync());
             Assert.EndsWith("登录用户：User__2\"", await next.Content.ReadAsStringAsync());
+        }
+
+        // The batch delete of the vouchers made from business bills runs in one transaction; when
+        // it fails (no SQL Server here) the page answers the error, not success.
+        [Fact]
+        public async Task BusinessBillVoucherBatchDeleteAnswersItsFailure()
+        {
+            var client = host.NewClient();
+            await Post(client, "Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":2}}");
+
+            var response = await Post(client, "Pages/Accounting/BusinessBillVoucherImportBatch.gspx.ajax/BatchDelete",
+                "{\"par\":[{\"BillType\":34,\"BillNumberId\":1}]}");
+            string body = await response.Content.ReadAsStringAsync();
+
+            Assert.Contains("\"data\":false", body);
+            Assert.Contains("批量删除凭证异常", body);
         }
     }
 }

@@ -207,7 +207,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     ValidDate = item.ValidDate,
                     FloatUID = string.IsNullOrEmpty(item.SideUID) ? -1 : int.Parse(item.SideUID),
                     FloatUnit = item.SideUnitName ?? "",
-                    FloatUnitRate = string.IsNullOrEmpty(item.SideUnitRate) ? 0 : int.Parse(item.SideUnitRate),
+                    FloatUnitRate = string.IsNullOrEmpty(item.SideUnitRate) ? 0 : decimal.Parse(item.SideUnitRate),
                     FloatUnitMsg = "",
                     ReachDate = model.BillHeadData.ArriveDate,
                     FloatQty = string.IsNullOrEmpty(item.SideUID) ? 0 : decimal.Parse(item.SideUnitQty),
@@ -247,6 +247,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
             var atType = new List<ATypeDetailEntity>();
             //装载多账户信息
+            if (model.BillPayDataList != null)
             foreach (var item in model.BillPayDataList)
             {
                 atType.Add(new ATypeDetailEntity()
@@ -431,7 +432,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         ValidDate = item.ValidDate,
                         FloatUID = string.IsNullOrEmpty(item.SideUID) ? -1 : int.Parse(item.SideUID),
                         FloatUnit = item.SideUnitName ?? "",
-                        FloatUnitRate = string.IsNullOrEmpty(item.SideUnitRate) ? 0 : int.Parse(item.SideUnitRate),
+                        FloatUnitRate = string.IsNullOrEmpty(item.SideUnitRate) ? 0 : decimal.Parse(item.SideUnitRate),
                         FloatUnitMsg = "",
                         FloatQty = string.IsNullOrEmpty(item.SideUID) ? 0 : decimal.Parse(item.SideUnitQty),
                         Serial = serIn,
@@ -460,6 +461,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                 var atType = new List<ATypeDetailEntity>();
                 //装载多账户信息
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     atType.Add(new ATypeDetailEntity()

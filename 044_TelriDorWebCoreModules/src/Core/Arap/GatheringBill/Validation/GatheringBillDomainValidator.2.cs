@@ -230,7 +230,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                         // Price adjustment types only check for charge-off, so they always return
                         // code 2.
                         billnumberid = $"SELECT 2  as billnumberid  FROM {TableName.Indextable} where billnumberid=@billnumberid and   nchargeofftotal<>0  ";
-                        branch = IDbContext.QueryFirstOrDefault(billnumberid, new { billnumberid = item.GoodsBillNumberID });
+                        branch = IDbContext.QueryFirstOrDefault(billnumberid, new { billnumberid = item.GoodsBillNumberID }, ((IORMContext)IDbContext).Transaction);
                     }
                     else {
                         // All other types also check for money already received in ntotalinmoney,
@@ -239,11 +239,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                         billnumberid = $@"SELECT case when   npreferenceMoney <>0 then 1  when nchargeofftotal<>0 then  2 when ntotalinmoney<>0 then 3 end as billnumberid  FROM {TableName.Indextable} where billnumberid=@billnumberid and    (npreferenceMoney<>0 or nchargeofftotal<>0 or ntotalinmoney<>0) ";
                         branch = IDbContext.QueryFirstOrDefault(billnumberid, new { billnumberid = item.GoodsBillNumberID }, ((IORMContext)IDbContext).Transaction);
                     }
-                    if (branch != null && branch == "1")
+                    if (branch != null && branch.billnumberid == 1)
                         BillHandleResultException.ThrowError(true, $"商品结算明细第【{item.__RowIndex + 1}】行有抹零金额，不能按商品结算！");
-                    if (branch != null && branch == "2")
+                    if (branch != null && branch.billnumberid == 2)
                         BillHandleResultException.ThrowError(true, $"商品结算明细第【{item.__RowIndex + 1}】行有核销金额，不能按商品结算！");
-                    if (branch != null && branch == "3")
+                    if (branch != null && branch.billnumberid == 3)
                         BillHandleResultException.ThrowError(true, $"商品结算明细第【{item.__RowIndex + 1}】行有收款金额，不能按商品结算！");
                     #endregion
                     #region 判断当前单据是否存在按单结算过程
@@ -259,12 +259,12 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Validation
                     #endregion
                     #region 判断当前单据是否已经完成结算
                     // A detail row counts as finished when its completed quantity is non-zero and
-                    // at least qty, and this receipt has no matching record for that row in
+                    // at least qty in size, and this receipt has no matching record for that row in
                     // bill_completegoodstotal.
                     billnumberid = $@"SELECT TOP 1 billnumberid
                                                                                     FROM {DetailName.detailtable} a
                                                                                     left  join bill_completegoodstotal  bil on a.billnumberid=bil.goodsbillnumberid and a.billtype= bil.billtype and a.id=bil.goodsbillid and bil.moneybillnumberid=@moneybillnumberid
-                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and a.qty<=isnull(a.completeqty,0) and isnull(bil.ncompletetotal,0)=0)  ";
+                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and abs(a.qty)<=abs(isnull(a.completeqty,0)) and isnull(bil.ncompletetotal,0)=0)  ";
                     branch = IDbContext.QueryFirstOrDefault(billnumberid, new { cfg = DetailName, billnumberid = item.GoodsBillNumberID, moneybillnumberid = this.GatheringBillEntity.BillNumberId }, ((IORMContext)IDbContext).Transaction);
                     if (branch != null)
                         BillHandleResultException.ThrowError(true, $"商品结算明细第【{item.__RowIndex + 1}】行已经结算完成，不能按商品结算!");

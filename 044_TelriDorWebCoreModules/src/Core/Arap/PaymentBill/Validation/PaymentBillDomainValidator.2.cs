@@ -168,7 +168,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     {
                         // These types are checked only for charge-off amounts.
                         cttable = string.Format("SELECT 2  as billnumberid  FROM {0} where billnumberid=@billnumberid and   nchargeofftotal<>0  ", index.Indextable);
-                        objcomplete = this.IDbContext.QueryFirstOrDefault(cttable, new { billnumberid = goodstotal.GoodsBillNumberID }, null);
+                        objcomplete = this.IDbContext.QueryFirstOrDefault(cttable, new { billnumberid = goodstotal.GoodsBillNumberID }, this.IDbContext.Transaction);
                     }
                     else
                     {
@@ -177,11 +177,11 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     }
                     // Any preference money, charge-off or received amount on the source bill stops
                     // by-goods settlement.
-                    if (objcomplete != null && objcomplete == "1")
+                    if (objcomplete != null && objcomplete.billnumberid == 1)
                         BillHandleResultException.ThrowError(true, string.Format("商品结算明细第【{0}】行有抹零金额，不能按商品结算！", (goodstotal.__RowIndex + 1), string.Empty));
-                    if (objcomplete != null && objcomplete == "2")
+                    if (objcomplete != null && objcomplete.billnumberid == 2)
                         BillHandleResultException.ThrowError(true, string.Format("商品结算明细第【{0}】行有核销金额，不能按商品结算！", (goodstotal.__RowIndex + 1), string.Empty));
-                    if (objcomplete != null && objcomplete == "3")
+                    if (objcomplete != null && objcomplete.billnumberid == 3)
                         BillHandleResultException.ThrowError(true, string.Format("商品结算明细第【{0}】行有收款金额，不能按商品结算！", (goodstotal.__RowIndex + 1), string.Empty));
 
                     // A row comes back when the source bill is in by-bill style with a positive
@@ -194,7 +194,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Validation
                     // This query runs on the detail table of the bill type. A detail line counts
                     // as fully settled when its settled quantity reaches its quantity and no goods
                     // settlement is recorded for it against this payment.
-                    cttable = string.Format("SELECT TOP 1 billnumberid\r\n                                                                                    FROM {0} a\r\n                                                                                    left  join bill_completegoodstotal  bil on a.billnumberid=bil.goodsbillnumberid and a.billtype= bil.billtype and a.id=bil.goodsbillid and bil.moneybillnumberid=@moneybillnumberid\r\n                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and a.qty<=isnull(a.completeqty,0) and isnull(bil.ncompletetotal,0)=0)  ", cfg.detailtable);
+                    cttable = string.Format("SELECT TOP 1 billnumberid\r\n                                                                                    FROM {0} a\r\n                                                                                    left  join bill_completegoodstotal  bil on a.billnumberid=bil.goodsbillnumberid and a.billtype= bil.billtype and a.id=bil.goodsbillid and bil.moneybillnumberid=@moneybillnumberid\r\n                                                                                    where a.billnumberid=@billnumberid  and (isnull(a.completeqty,0) <> 0 and abs(a.qty)<=abs(isnull(a.completeqty,0)) and isnull(bil.ncompletetotal,0)=0)  ", cfg.detailtable);
                     objcomplete = IDbContext.QueryFirstOrDefault(cttable, new { detailtable = cfg, moneybillnumberid = goodstotal.GoodsBillNumberID, billnumberid = this.PaymentBillEntity.BillNumberId }, IDbContext.Transaction);
                     if (objcomplete != null)
                         BillHandleResultException.ThrowError(true, string.Format("商品结算明细第【{0}】行已经结算完成，不能按商品结算!", (goodstotal.__RowIndex + 1), string.Empty));
