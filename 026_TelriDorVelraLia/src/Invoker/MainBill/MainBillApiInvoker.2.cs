@@ -316,7 +316,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                             MesgType = _BillResultOutput.Result.Message;
                         }
-                        if (model.BillImageDataList != null && model.BillImageDataList.Count > 0)
+                        if (code == ApiCode.Success && model.BillImageDataList != null && model.BillImageDataList.Count > 0)
                         {
                             string billGuid = Guid.NewGuid().ToString("N");
                             BillNumberId = _BillResultOutput.Result.BillNumberid.ToString();
@@ -339,12 +339,15 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         }
 
 
-                        //消息内容
-                        message.Message = "【物联通S3】提交单据：" + _SaveBillOutput.BillCode + "，请查收";
-                        //关联的消息收信人
-                        message.BillNumberID = _BillResultOutput.Result.BillNumberid;
-                        //处理消息业务
-                        new MessageInfo().SendMessage(message);
+                        if (code == ApiCode.Success)
+                        {
+                            //消息内容
+                            message.Message = "【物联通S3】提交单据：" + _SaveBillOutput.BillCode + "，请查收";
+                            //关联的消息收信人
+                            message.BillNumberID = _BillResultOutput.Result.BillNumberid;
+                            //处理消息业务
+                            new MessageInfo().SendMessage(message);
+                        }
                     }
 
                     //返回错误的验证提示
