@@ -172,7 +172,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         }
                         msg = this._BillResultOutput.Result.Message;
                     }
-                    if (model.BillImageDataList != null && model.BillImageDataList.Count > 0)
+                    if (code == ApiCode.Success && model.BillImageDataList != null && model.BillImageDataList.Count > 0)
                     {
                         var billGuid = Guid.NewGuid().ToString("N");
                         var BillNumberId = _BillResultOutput.Result.BillNumberid.ToString();
