@@ -189,6 +189,8 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                             _BillResultOutput = CashExpenseBill(submitBillReqData);
                             #endregion
                             break;
+                        default:
+                            return new ExecuteResult(ApiCode.Error, "单据红冲失败！");
                     }
                     #endregion
 
@@ -391,7 +393,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(item.Total),
                         TotalInMoney = Convert.ToDecimal(item.Total),////收款金额
                         NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                        ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                        ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                         Comment = item.Comment
                     });
 
