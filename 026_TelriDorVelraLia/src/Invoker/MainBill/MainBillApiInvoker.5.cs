@@ -362,7 +362,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         IsIni = isIni,
                         Draft = model.Draft,
                         BillType = this.BillType,
-                        DID = int.Parse(model.BillHeadData.DID),
+                        DID = string.IsNullOrEmpty(model.BillHeadData.DID) ? -1 : int.Parse(model.BillHeadData.DID),
                         EID = int.Parse(model.BillHeadData.EID),
                         fullname = detail.ATypeName,
                         usercode = detail.ATypeCode,
@@ -379,6 +379,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
 
 
+                if (model.BillPayDataList != null)
                 foreach (BillPayDataList detail in model.BillPayDataList)
                 {
                     multAType.Add(new ATypeDetailEntity
@@ -519,7 +520,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         fullname = detail.ATypeName,
                         IsIni = isIni,
                         Draft = model.Draft,
-                        DID = int.Parse(model.BillHeadData.DID),
+                        DID = string.IsNullOrEmpty(model.BillHeadData.DID) ? -1 : int.Parse(model.BillHeadData.DID),
                         dfullname = model.BillHeadData.DTypeName,
                         EID = int.Parse(model.BillHeadData.EID),
                         efullname = model.BillHeadData.ETypeName,
@@ -536,6 +537,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
 
 
+                if (model.BillPayDataList != null)
                 foreach (BillPayDataList detail in model.BillPayDataList)
                 {
                     multAType.Add(new ATypeDetailEntity
