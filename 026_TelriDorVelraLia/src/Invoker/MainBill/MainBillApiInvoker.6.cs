@@ -136,6 +136,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     __RowIndex++;
                 }
                 //多账户信息
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     multAtype.Add(new ATypeDetailEntity
