@@ -212,7 +212,7 @@ namespace TelriDor.VelraLia.Invoker.MainData
                                     SELECT PriceType = 'RecBuyPrice',PriceValue = CAST(pp.RecAmgSTypeBuyPrice AS VARCHAR(50)) FROM dbo.Bas_PType_Price pp WHERE pp.PID = @PID AND IsBaseUnitID = 1
                                     UNION ALL
                                     SELECT PriceType = 'ReferCostPrice',PriceValue = CAST(pp.ReferCostPrice AS VARCHAR(50)) FROM dbo.Bas_PType_Price pp WHERE pp.PID = @PID AND IsBaseUnitID = 1 ";
-                            CostPriceDataList = dbContext.Query<PriceKeyValueModel>(strCommonSql, new { PID = result.Rows[0]["PID"].ToString(), KID = inputPara.KID.IsNullOrWhiteSpace() ? "0" : inputPara.KID }).ToList();
+                            CostPriceDataList = dbContext.Query<PriceKeyValueModel>(strCommonSql, new { PID = pids[i], KID = inputPara.KID.IsNullOrWhiteSpace() ? "0" : inputPara.KID }).ToList();
                         }
                         apiResult.Add("CostPriceData", CostPriceDataList);
 
@@ -239,11 +239,11 @@ namespace TelriDor.VelraLia.Invoker.MainData
                             {
                                 var statement = "isnull(qty,0)+isnull(buyorderqty,0)-isnull(saleorderqty,0)+isnull(rqty,0)-isnull(cqty,0)";
                                 var virtualqtyInfo = dbContext.SelectFirstRow("SELECT Value FROM Sys_UserConfig WHERE ConfigName='virtualqtysql'");
-                                if (virtualqtyInfo.GetValue<string>("billcode").IsNotNullOrWhiteSpace())
+                                if (virtualqtyInfo.GetValue<string>("value").IsNotNullOrWhiteSpace())
                                 {
                                     statement = virtualqtyInfo.GetValue<string>("value");
                                 }
-                                if (result.Rows[0]["ParId"].ToString().IsNotNullOrWhiteSpace())
+                                if (result.Rows.Count > 0 && result.Rows[0]["ParId"].ToString().IsNotNullOrWhiteSpace())
                                 {
                                     strCommonSql = string.Format(
                                     @"declare @p20 int
