@@ -171,7 +171,7 @@ namespace TelriDor.VelraLia.Invoker.RALMEVEL
                     Remarks1 = "",
                     Remarks2 = "",
                     IfSerial = string.IsNullOrEmpty(item.IfSerial) ? 0 : int.Parse(item.IfSerial),
-                    SerialLength = (item.Serial).Length,
+                    SerialLength = (item.Serial ?? "").Length,
                     Remarks = item.Comment,
                     RedWord = 0,
                     IsBaseUnitID = item.MUID == item.UID,
