@@ -123,7 +123,7 @@ namespace TelriDor.VelraLia.Invoker.Report
                                                          @SortParam = @SortParam, -- varchar(50)
                                                          @SortType = @SortType, -- varchar(2)
                                                          @HasZero = @HasZero, -- varchar(2)
-                                                         @Type = @Type -- int ";
+                                                         @Type = @ReportType -- int ";
                     //执行查询方法
                     DataTable[] dataTables = db.ExecuteProcedureEx(sql, spParam, null, null, CommandType.Text);
                     if (dataTables[0].Rows.Count > 0)
@@ -694,7 +694,8 @@ namespace TelriDor.VelraLia.Invoker.Report
                     DataTable[] dataTables = db.ExecuteProcedureEx(sql, paraTemp, null, null, CommandType.Text);
                     if (dataTables[0].Rows.Count > 0)
                     {
-                        dataTables[0] = GetPageTable(dataTables[0], int.Parse(paraTemp.Page) - 1);
+                        if (int.Parse(paraTemp.Page) != 0)
+                            dataTables[0] = GetPageTable(dataTables[0], int.Parse(paraTemp.Page) - 1);
                         dataList = DataTableConverterList<GetBTypeSaleReportBackModel>(dataTables[0]);
                     }
                     if (dataTables[1].Rows.Count > 0)
@@ -806,7 +807,8 @@ namespace TelriDor.VelraLia.Invoker.Report
                     DataTable[] dataTables = db.ExecuteProcedureEx(sql, paraTemp, null, null, CommandType.Text);
                     if (dataTables[0].Rows.Count > 0)
                     {
-                        dataTables[0] = GetPageTable(dataTables[0], int.Parse(paraTemp.Page) - 1);
+                        if (int.Parse(paraTemp.Page) != 0)
+                            dataTables[0] = GetPageTable(dataTables[0], int.Parse(paraTemp.Page) - 1);
                         dataList = DataTableConverterList<GetPTypeSaleReportBackModel>(dataTables[0]);
                     }
                     if (dataTables[1].Rows.Count > 0)
@@ -899,7 +901,8 @@ namespace TelriDor.VelraLia.Invoker.Report
                     DataTable[] dataTables = db.ExecuteProcedureEx(sql, paraTemp, null, null, CommandType.Text);
                     if (dataTables[0].Rows.Count > 0)
                     {
-                        dataTables[0] = GetPageTable(dataTables[0], int.Parse(paraTemp.Page) - 1);
+                        if (int.Parse(paraTemp.Page) != 0)
+                            dataTables[0] = GetPageTable(dataTables[0], int.Parse(paraTemp.Page) - 1);
                         dataList = DataTableConverterList<GetETypeSaleReportBackModel>(dataTables[0]);
                     }
                     if (dataTables[1].Rows.Count > 0)
@@ -952,7 +955,8 @@ namespace TelriDor.VelraLia.Invoker.Report
                 EIDs = GetTypeID(inputDto.ZTDBName, "Bas_Employee", inputDto.ETypeID),
                 KIDs = GetTypeID(inputDto.ZTDBName, "Bas_Stock", inputDto.KTypeID),
                 PIDs = GetTypeID(inputDto.ZTDBName, "Bas_PType", inputDto.PTypeID),
-                ParID = "2"
+                ParID = "2",
+                SIDs = string.IsNullOrEmpty(inputDto.PTypeID) ? "00000" : inputDto.PTypeID
             };
             //定义返回格式
             try
