@@ -961,7 +961,7 @@ namespace TelriDor.VelraLia.Invoker.Selector
                 // With HasUnused "0" the join keeps only item types used by at least one product.
                 // Each type can then appear once per product, and DISTINCT above folds those
                 // repeats back to one row per item.
-                if (input.HasUnused == "0")
+                if (input.HasUnused == "0" || (input.QueryMode == "ByPType" && StringExtensions.IsNotNullOrWhiteSpace(input.PID) && !StringExtensions.IsNotNullOrWhiteSpace(input.SearchValue)))
                 {
                     sqlBuilder.AppendLine(" INNER JOIN dbo.Bas_PType p ON i2.ItemTypeID=p.ItemTypeid ");
                 }
