@@ -263,7 +263,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
                     }
                     else
                     {
-                        return new ExecuteResult(ApiCode.Success, "修改失败", "");
+                        return new ExecuteResult(ApiCode.Error, "修改失败", "");
                     }
                 }
             }
