@@ -115,7 +115,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             Select  @BillDate=BillDate,@BTypeID_= BTypeID_ From Belrator_BillIndex  where BillNumberID=@BillNumberID;
             SELECT @denominatedid=denominatedid FROM Bas_BType WHERE typeId=@BTypeID_;
 
-            SELECT @APLimitTime=ISNULL(paymentLTime,9999),@chkfkmonthday=chkfkmonthday,@fkmonthday=fkmonthday,@ckpaymentltime=ckpaymentltime
+            SELECT @APLimitTime=ISNULL(NULLIF(paymentLTime,0),9999),@chkfkmonthday=chkfkmonthday,@fkmonthday=fkmonthday,@ckpaymentltime=ckpaymentltime
             FROM dbo.Bas_BType_Assist WHERE BID=@denominatedid
 
             --(付款)设置为月结
@@ -155,7 +155,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
  	
             END  
 
-            SELECT  @APLimitTime=CASE WHEN ISNULL(@APLimitTime,'')='' THEN 9999 ELSE @APLimitTime END
+            SELECT  @APLimitTime=CASE WHEN @APLimitTime IS NULL THEN 9999 ELSE @APLimitTime END
             SELECT @APLimitTime AS APLimitTime
             ";
             using (var ctx = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
@@ -188,7 +188,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                          Select  @BillDate=BillDate,@BTypeID_= BTypeID_ From Belrator_BillIndex  where BillNumberID=@BillNumberID;
                          SELECT @denominatedid=BID FROM Bas_BType WHERE typeId=@BTypeID_;
 
-                         SELECT @chkskmonthday=chkskmonthday,@ARLimitTime=ISNULL(ARLimitTime,9999),@skmonthday=skmonthday,@ckarlimittime=ckarlimittime,@armonth = armonth
+                         SELECT @chkskmonthday=chkskmonthday,@ARLimitTime=ISNULL(NULLIF(ARLimitTime,0),9999),@skmonthday=skmonthday,@ckarlimittime=ckarlimittime,@armonth = armonth
                          FROM dbo.Bas_BType_Assist WHERE BID=@denominatedid
 
                          --(收款)设置为月结
@@ -248,7 +248,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
 
 
-                         SELECT  @ARLimitTime=CASE WHEN ISNULL(@ARLimitTime,'')='' THEN 9999 ELSE @ARLimitTime END 
+                         SELECT  @ARLimitTime=CASE WHEN @ARLimitTime IS NULL THEN 9999 ELSE @ARLimitTime END 
 
                          SELECT @ARLimitTime AS ARLimitTime
             ");
