@@ -441,7 +441,8 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 //应该存在多条的账户数据  //存储账户信息
                 List<ATypeDetailEntity> accountList = new List<ATypeDetailEntity>();
                 // This loop runs even when there is one account, so MultAType always mirrors
-                // BillPayDataList. A null BillPayDataList passes the check above but throws here.
+                // BillPayDataList. A null BillPayDataList leaves MultAType empty.
+                if (model.BillPayDataList != null)
                 foreach (var account in model.BillPayDataList)  //账户列表
                 {
                     accountList.Add(new ATypeDetailEntity()
