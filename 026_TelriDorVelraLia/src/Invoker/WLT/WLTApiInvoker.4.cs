@@ -199,7 +199,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     Total = Convert.ToDecimal(t.Total),
                     TotalInMoney = Convert.ToDecimal(t.Total),
                     NTotalInMoney = Convert.ToDecimal(t.NTotal),
-                    ParID = t.ATypeID.Substring(t.ATypeID.Length - 5),
+                    ParID = t.ATypeID.Substring(0, Math.Max(0, t.ATypeID.Length - 5)),
                     Comment = t.Comment,
                 });
             }
