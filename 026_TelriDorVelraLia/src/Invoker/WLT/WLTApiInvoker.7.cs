@@ -129,7 +129,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         IsIni = IsIni,
                         Draft = model.Draft,                       
                         BillType = (BillType)model.BillType,
-                        DID = Int32.Parse(model.BillHeadData.DID),
+                        DID = string.IsNullOrEmpty(model.BillHeadData.DID) ? -1 : Int32.Parse(model.BillHeadData.DID),
                         EID = Int32.Parse(model.BillHeadData.EID),
                         fullname = item.ATypeName,
                         usercode = item.ATypeCode,
@@ -142,6 +142,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     });
                     ShowIndex++;
                 }
+                if (model.BillPayDataList != null)
                 foreach(var item in model.BillPayDataList)
                 {
                     list_MultAType.Add(new ATypeDetailEntity
@@ -288,7 +289,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         fullname=item.ATypeName,
                         IsIni = IsIni,
                         Draft = model.Draft,
-                        DID = Int32.Parse(model.BillHeadData.DID),
+                        DID = string.IsNullOrEmpty(model.BillHeadData.DID) ? -1 : Int32.Parse(model.BillHeadData.DID),
                         dfullname=model.BillHeadData.DTypeName,
                         EID = Int32.Parse(model.BillHeadData.EID),
                         efullname=model.BillHeadData.ETypeName,
@@ -302,6 +303,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     });
                     ShowIndex++;
                 }
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     list_MultAType.Add(new ATypeDetailEntity
@@ -464,7 +466,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         fullname = item.ATypeName.Trim(),
                         IsIni = IsIni,
                         Draft = model.Draft,
-                        DID = Int32.Parse(model.BillHeadData.DID),
+                        DID = string.IsNullOrEmpty(model.BillHeadData.DID) ? -1 : Int32.Parse(model.BillHeadData.DID),
                         EID = Int32.Parse(model.BillHeadData.EID),
                         BillType = (BillType)model.BillType,
                         RedWord = 0,
@@ -477,6 +479,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     ShowIndex++;
                 }
                 LoggerExtension.Error(Logger, "写表体");
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     LoggerExtension.Error(Logger, "多账户" + model.BillPayDataList.Count.ToString());
