@@ -322,7 +322,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                             msg = _BillResultOutput.Result.Message;
                         }
                         //上传附件
-                        if (model.BillImageDataList != null && model.BillImageDataList.Count > 0)
+                        if (apiCode == ApiCode.Success && model.BillImageDataList != null && model.BillImageDataList.Count > 0)
                         {
                             var billGuid = Guid.NewGuid().ToString("N");
                             var BillNumberId = _BillResultOutput.Result.BillNumberid.ToString();
@@ -339,7 +339,10 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         tsmessageParams.Message = "【物联通S3】提交单据：" + result.BillCode + "，请查收";
                         tsmessageParams.BillNumberID = _BillResultOutput.Result.BillNumberid;
                         tsmessageParams.IsNotify = false;
-                        message.SendMessage(tsmessageParams);
+                        if (apiCode == ApiCode.Success)
+                        {
+                            message.SendMessage(tsmessageParams);
+                        }
                     }
                     if (_BillResultOutput.Errors != null && _BillResultOutput.Errors.Count > 0)
                     {
