@@ -108,8 +108,8 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 Tax = Convert.ToDecimal(model.BillHeadData.TaxRate),
                 ReachDate = model.BillHeadData.ArriveDate,
                 AID = accountId,
-                NTotalMoney = Convert.ToDecimal(model.BillHeadData.BillTaxTotal),
-                TotalMoney = Convert.ToDecimal(model.BillHeadData.NBillTaxTotal),
+                NTotalMoney = Convert.ToDecimal(model.BillHeadData.NBillTaxTotal),
+                TotalMoney = Convert.ToDecimal(model.BillHeadData.BillTaxTotal),
                 Deposit = Convert.ToDecimal(model.BillHeadData.PayTotal),
                 NDeposit = Convert.ToDecimal(model.BillHeadData.NPayTotal),
                 FileIDList = "",
@@ -227,8 +227,8 @@ namespace TelriDor.VelraLia.Invoker.WLT
             input.Details = dInputs;
 
             var _atype = new List<ATypeDetailEntity>();
-            // BillPayDataList is walked here without the null check used above, so a null list
-            // throws at this point.
+            // BillPayDataList is walked here only when it is not null, as checked above.
+            if (model.BillPayDataList != null)
             foreach (var item in model.BillPayDataList)
             {
                 // ParID is the last five characters of ATypeID; an ID shorter than five characters
