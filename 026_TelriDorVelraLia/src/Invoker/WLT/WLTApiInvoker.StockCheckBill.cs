@@ -122,7 +122,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     IfSerial = Convert.ToInt32(item.IfSerial),
                     StockQty = string.IsNullOrEmpty(item.StockQty)?decimal.Zero:decimal.Parse(item.StockQty),
                     Stockmqty= string.IsNullOrEmpty(item.StockQty) ? decimal.Zero : decimal.Parse(item.StockQty)*decimal.Parse(item.UnitRate),
-                    StockFloatQty = string.IsNullOrEmpty(item.SideUID) ? decimal.Zero : Convert.ToDecimal(item.StockQty) * Convert.ToDecimal(item.SideUnitRate),
+                    StockFloatQty = string.IsNullOrEmpty(item.SideUID) || string.IsNullOrEmpty(item.StockQty) ? decimal.Zero : Convert.ToDecimal(item.StockQty) * Convert.ToDecimal(item.SideUnitRate),
                     Serial = item.Serial,
                     Remarks1 = "",
                     Remarks2 = "",
