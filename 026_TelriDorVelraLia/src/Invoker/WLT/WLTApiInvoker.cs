@@ -467,6 +467,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
                 //退货单单据收款账户ListInPut
                 var mulitaccounts = new List<ATypeDetailEntity>();
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     mulitaccounts.Add(new ATypeDetailEntity
