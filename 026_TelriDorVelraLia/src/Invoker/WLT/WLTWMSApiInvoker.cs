@@ -135,9 +135,9 @@ public partial class WLTWMSApiInvoker : BasicInvoker, IBasicInvoker
                     KInFullName = item.KTypeNameIn,//转入仓库全称
                     KOutID = Convert.ToInt32(item.KIDOut),//转出仓库ID
                     KOutFullName = item.KTypeNameOut,//转出仓库全称
-                    InCargoID = Convert.ToInt32(item.CargoIDIn),//转入货位ID
+                    InCargoID = string.IsNullOrEmpty(item.CargoIDIn) ? 0 : Convert.ToInt32(item.CargoIDIn),//转入货位ID
                     InCargoFullName = item.CargoNameIn,//转入货位全称
-                    OutCargoID = Convert.ToInt32(item.CargoIDOut),//转出货位ID
+                    OutCargoID = string.IsNullOrEmpty(item.CargoIDOut) ? 0 : Convert.ToInt32(item.CargoIDOut),//转出货位ID
                     OutCargoFullName = item.CargoNameOut,//转出货位全称
 
                     PID = int.Parse(item.PID),//商品ID
@@ -324,9 +324,9 @@ public partial class WLTWMSApiInvoker : BasicInvoker, IBasicInvoker
                     KInFullName = model.BillHeadData.KTypeNameIn,//转入仓库全称
                     KOutID = Convert.ToInt32(model.BillHeadData.KIDOut),//转出仓库ID
                     KOutFullName = model.BillHeadData.KTypeNameOut,//转出仓库全称
-                    InCargoID = Convert.ToInt32(item.CargoIDIn),//转入货位ID
+                    InCargoID = string.IsNullOrEmpty(item.CargoIDIn) ? 0 : Convert.ToInt32(item.CargoIDIn),//转入货位ID
                     InCargoFullName = item.CargoNameIn,//转入货位全称
-                    OutCargoID = Convert.ToInt32(item.CargoIDOut),//转出货位ID
+                    OutCargoID = string.IsNullOrEmpty(item.CargoIDOut) ? 0 : Convert.ToInt32(item.CargoIDOut),//转出货位ID
                     OutCargoFullName = item.CargoNameOut,//转出货位全称
 
                     PID = int.Parse(item.PID),//商品ID
