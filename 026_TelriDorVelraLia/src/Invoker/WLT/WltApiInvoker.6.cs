@@ -417,7 +417,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         mlCompleteTotalByGoodsInput.Add(new TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos.CompleteTotalByGoodsInput
                         {
                             __RowIndex = __RowIndex,
-                            BillType = model.BillType,
+                            BillType = item.GatherBillType,
                             CostingMethod = UserConfigSetting.Costing,
                             Draft = model.Draft,
                             EId = Convert.ToInt32(model.BillHeadData.EID),
