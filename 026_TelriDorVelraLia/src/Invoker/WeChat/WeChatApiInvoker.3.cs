@@ -16,6 +16,8 @@ namespace TelriDor.VelraLia.Invoker.WeChat
     /// </summary>
     public partial class WeChatApiInvoker : BasicInvoker, IBasicInvoker
     {
+        private static readonly object areaReportPageLock = new object();
+
         /// <summary>
         /// 获取商品查询列表信息
         /// </summary>
@@ -223,8 +225,11 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                         // 手动分页
                         if (int.Parse(model.Page) != 0)
                         {
-                            BasicInvoker.NewPageSize = int.Parse(model.PageSize);
-                            dt = GetPageTable(dt, int.Parse(model.Page) - 1);
+                            lock (areaReportPageLock)
+                            {
+                                BasicInvoker.NewPageSize = int.Parse(model.PageSize);
+                                dt = GetPageTable(dt, int.Parse(model.Page) - 1);
+                            }
                         }
                         returnDic.BodyList = BasicInvoker.DataTableConverterList<PTypeAreaData>(dt);
                     }
