@@ -147,6 +147,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 KIDs = GetTypeID(args.ZTDBName, "Bas_Stock", args.KTypeID),
                 SIDs = GetTypeID(args.ZTDBName, "Bas_PType", args.PTypeID),
                 ParID = "2",      //往来函数类别           2:客户/供应商往来  ,9：商品按全部
+                PIDs = GetTypeID(args.ZTDBName, "Bas_PType", args.PTypeID),
             };
             try
             {
