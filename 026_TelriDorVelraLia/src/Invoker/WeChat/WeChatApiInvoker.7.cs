@@ -81,6 +81,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                         if (BuyPriceType.IsNullOrWhiteSpace()) BuyPriceType = "Nothing";
                         if (SalePriceType.IsNullOrWhiteSpace()) SalePriceType = "Nothing";
                         dic.Add("BID", dt.Rows[0]["BID"].ToString());
+                        para = new { SID = data.SID, CID = data.CID, BID = (dynamic)dt.Rows[0]["BID"].ToString() };
                         dic.Add("BTypeID", dt.Rows[0]["BTypeID"].ToString());
                         dic.Add("ParID", dt.Rows[0]["ParID"].ToString());
                         dic.Add("ParCode", dt.Rows[0]["ParCode"].ToString());
@@ -330,7 +331,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                                 {
                                     parid = dt.Rows[0]["ParId"].ToString();
                                 }
-                                stockPara = new { itemPara.UserID, itemPara.SID, itemPara.KID, itemPara.PID, itemPara.priceType, ParentTypeID = parid, VirtualQtySql = virtualqtysql };
+                                stockPara = new { itemPara.UserID, LoginID = itemPara.UserID, itemPara.SID, itemPara.KID, itemPara.PID, itemPara.priceType, ParentTypeID = parid, VirtualQtySql = virtualqtysql };
                                 sb.Clear();
                                 // The procedure is asked for page 1 with a page size of 10,
                                 // including stopped items and zero quantities, and its unit
