@@ -75,9 +75,9 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 using (var context = Manger.Resolve<IDbContextFactory>().CreateDbContext(connectionString))
                 {
                     sb.AppendFormat(
-                    @" exec Wlt_Web_GetOrderBillList @OperatorID=@LoginID,@TakeType=1,@BillType=@BillTypeIDs,@BillDateEnd=@EndDate,@BillDateStart=@BeginDate,@ReachDateEnd=@ArriveEndDate,@ReachDateStart=@ArriveBeginDate,
+                    @" exec Wlt_Web_GetOrderBillList @OperatorID=@UserID,@TakeType=1,@BillType=@BillTypeIDs,@BillDateEnd=@EndDate,@BillDateStart=@BeginDate,@ReachDateEnd=@ArriveEndDate,@ReachDateStart=@ArriveBeginDate,
                                                   @BillCode=@BillCode,@SIDs=2,@BIDs=@BIDs,@DIDs=@DIDs,@EIDs=@EIDs,@KIDs=@KIDs,@PIDs=@PIDs,
-                                                  @PTypeIDs=@PTypeID,@OrderState=@OrderStatus,@AuditStatus=@AuditStatus,@Comment=@Comment,@Explain=@Explain,@Remark=N'',@SearchValue=@SearchValue,@SortParam=@SortParam,@SortType=@SortType,@cid=@CID
+                                                  @PTypeIDs=@PTypeIDs,@OrderState=@OrderStatus,@AuditStatus=@AuditStatus,@Comment=@Comment,@Explain=@Explain,@Remark=N'',@SearchValue=@SearchValue,@SortParam=@SortParam,@SortType=@SortType,@cid=@CID
                                             ");
 
                     var table = context.QueryDataTable(sb.ToString(), paramModel);
@@ -163,8 +163,8 @@ namespace TelriDor.VelraLia.Invoker.WeChat
                 using (var context = Manger.Resolve<IDbContextFactory>().CreateDbContext(connectionString))
                 {
                     sb.AppendFormat(
-                    @" exec Wlt_Web_GetCommonBillList @OperatorId=@LoginID,@BillType=@BillTypeIDs,@draft=@draft,@TakeType='1',@BillCode=@BillCode,
-                                               @StartDate=@BeginDate,@EndDate=@EndDate,@SId='',@DealBID=@DealBIDS,@BID=@BIDs,@EID=@EIDs,@DID=@DIDs,@KID=@KIDs,
+                    @" exec Wlt_Web_GetCommonBillList @OperatorId=@UserID,@BillType=@BillTypeIDs,@draft=@AccountStatus,@TakeType='1',@BillCode=@BillCode,
+                                               @StartDate=@BeginDate,@EndDate=@EndDate,@SId='',@DealBID=@BIDs,@BID=@BIDs2,@EID=@EIDs,@DID=@DIDs,@KID=@KIDs,
                                                @KID2=@KIDs,@Comment=@Comment,@Explain=@Explain,@Kcsp=N'',@AID=N'',@YH=9,@HY=9,@Price=9,@PriceValue=0,@Discount=9,
                                                @DiscountValue=0,@Tax=9,@TaxValue=0,@CreateDateStart=N'',@CreateDateEnd=N'',@PostDateStart=N'',@PostDateEnd=N'',
                                                @Reviser=N'',@Poster=N'',@PCID=N'',@PtypeID=@PIDs,@PrintCount=NULL,@ARID=N'',@Remarks=N'',@Red=1,@AcCreate=0,
@@ -210,7 +210,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             {
                 using (var context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(model.ZTDBName)))
                 {
-                    sb.AppendFormat(@" exec Wlt_Web_GetOrderBillList @billnumberid=@BillNumberID,@TakeType=2,@BillType=@BillType");
+                    sb.AppendFormat(@" exec Wlt_Web_GetOrderBillList @billnumberid=@BillNumberID,@TakeType=2,@BillType=@taxbilltypes");
                     var tables = context.ExecuteProcedureEx(sb.ToString(), paramModel2, null, null, CommandType.Text);
                     if (tables[0].Rows.Count > 0)
                     {
@@ -249,7 +249,7 @@ namespace TelriDor.VelraLia.Invoker.WeChat
             {
                 using (var context = Manger.Resolve<IDbContextFactory>().CreateDbContext(ConnectionUtils.GetConnectionString(model.ZTDBName)))
                 {
-                    sb.AppendFormat(@" exec Wlt_Web_GetCommonBillList @BillNumberID=@BillNumberID,@TakeType=2,@BillType=@BillType");
+                    sb.AppendFormat(@" exec Wlt_Web_GetCommonBillList @BillNumberID=@BillNumberID,@TakeType=2,@BillType=@taxbilltypes");
                     var tables = context.ExecuteProcedureEx(sb.ToString(), paramModel2, null, null, CommandType.Text);
                     if (tables[0].Rows.Count > 0)
                     {
