@@ -46,12 +46,16 @@ namespace TelriDor.VelraLia
         /// <returns></returns>
         public static string CheckToken(string zTCode, string deviceID, string loginID, string token)
         {
-            IEnumerable<Wlt_Sys_UserLoginBindModel> list = _serverToken.Where(i =>
+            IEnumerable<Wlt_Sys_UserLoginBindModel> list;
+            lock (mLock)
             {
-                return i.ZTCode == zTCode &&
-                i.LoginID == loginID &&
-                i.DeviceID == deviceID;
-            });
+                list = _serverToken.Where(i =>
+                {
+                    return i.ZTCode == zTCode &&
+                    i.LoginID == loginID &&
+                    i.DeviceID == deviceID;
+                }).ToList();
+            }
             if (list.Count() == 0)
             {
                 return "Token 不存在";
@@ -108,6 +112,8 @@ namespace TelriDor.VelraLia
         /// <returns></returns>
         public static string GetKey(string ztCode)
         {
+            lock (mULock)
+            {
             if (!_sercerKey.Keys.Contains(ztCode))
             {
                 if (ztCode.Length<8)
@@ -129,6 +135,7 @@ namespace TelriDor.VelraLia
                 
             }
             return _sercerKey[ztCode];
+            }
         }
     }
 }
