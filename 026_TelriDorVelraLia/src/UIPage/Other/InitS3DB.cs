@@ -30,7 +30,7 @@ namespace TelriDor.VelraLia.UIPage.Other
                 if (lo_Table.Rows.Count > 0)
                 {
                     ApplicationName = lo_Table.Rows[0][0].ToString().Trim().ToLower();
-                    GUID = lo_Table.Rows[1][0].ToString().Trim().ToLower();
+                    GUID = lo_Table.Rows.Count > 1 ? lo_Table.Rows[1][0].ToString().Trim().ToLower() : string.Empty;
                     // Both sides are lowercased, so case is ignored; a mismatch in either value
                     // triggers setup.
                     if ("v6.5.0.0".ToLower() != ApplicationName || "2022-11-10".ToLower() != GUID)
