@@ -81,9 +81,9 @@ namespace TelriDor.VelraLia.UIPage.Register
             Context["proname"] = proName;
             Context["cityname"] = cityName;
 
-            // The city list is looked up with the saved city name as the province path, so it only
-            // finds cities when that name is also a province element in the XML.
-            var city_list = Citylist(cityName);
+            // The city list is looked up with the saved province name as the province path, so it only
+            // finds cities when that name is a province element in the XML.
+            var city_list = Citylist(proName);
             string clist = "";
             foreach (var a in city_list)
             {
