@@ -276,9 +276,9 @@ namespace TelriDor.VelraLia.UIPage.Register
         {
             // Null values become empty and are trimmed so that Query's IsNullOrEmpty checks skip
             // blank filters.
-            pageParams.SelectUser = queryParams.SelectUser.AsEmptyIfNull().Trim();
-            pageParams.DeviceID = queryParams.DeviceID.AsEmptyIfNull().Trim();
-            pageParams.Mobile = queryParams.Mobile.AsEmptyIfNull().Trim();
+            queryParams.SelectUser = pageParams.SelectUser.AsEmptyIfNull().Trim();
+            queryParams.DeviceID = pageParams.DeviceID.AsEmptyIfNull().Trim();
+            queryParams.Mobile = pageParams.Mobile.AsEmptyIfNull().Trim();
         }
 
         private string GetAccountInfo()
