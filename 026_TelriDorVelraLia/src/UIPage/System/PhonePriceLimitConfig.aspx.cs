@@ -285,8 +285,7 @@ namespace TelriDor.VelraLia.UIPage.System
         }
         /// <summary>
         /// Compares all price types on one side, enabled or not, against the operator's limits on
-        /// that side. The join here ignores SaleOrBuy, so a shared PriceType name can count more
-        /// than once.
+        /// that side. The join here matches on both PriceType and SaleOrBuy.
         /// </summary>
         public bool ItemSelect(string EID, string SaleOrBuy)
         {
@@ -307,7 +306,7 @@ namespace TelriDor.VelraLia.UIPage.System
 
                     sql = string.Format(@"    SELECT COUNT(WBP.SysID) COUNT
                                                         FROM dbo.Wlt_Sys_PriceLimit WSP
-                                                        LEFT JOIN Wlt_Bas_PriceType WBP ON WBP.PriceType = WSP.PriceType
+                                                        LEFT JOIN Wlt_Bas_PriceType WBP ON WBP.PriceType = WSP.PriceType AND WBP.SaleOrBuy = WSP.SaleOrBuy
                                                         WHERE WSP.LoginID=@LoginID AND WBP.SaleOrBuy=@SaleOrBuy ");
                     DataTable LimitCount = dc.QueryDataTable(sql, parameters);
                     int LimitCounts = 0;
