@@ -64,7 +64,7 @@ namespace TelriDor.VelraLia.UIPage.WxAppManage {
                     loginid = dr["LoginID"].ToString();
                     mobile = dr["Mobile"].ToString();
                     person = dr["Person"].ToString();
-                    password = dr["PassWord"].ToString();
+                    password = "";
                 }
             }else {
                 if (dtTmp.Rows.Count > 0)
@@ -96,6 +96,12 @@ namespace TelriDor.VelraLia.UIPage.WxAppManage {
                         res.ResMessage = "密码只支持数字跟字母!";
                         return JsonConvert.SerializeObject(res);
                     }
+                }
+                if (data.SysID != "0" && string.IsNullOrEmpty(data.PassWord.Trim())) {
+                    //编辑时密码留空则保留原密码
+                    DataTable dtOld = GetWxAppUser(data.SysID.Trim());
+                    if (dtOld.Rows.Count > 0)
+                        data.PassWord = dtOld.Rows[0]["PassWord"].ToString();
                 }
                 if (string.IsNullOrEmpty(data.LoginID.Trim()) || data.LoginID.Trim() == "0") {
                     res.ResMessage = "必须设置对应操作员!";
