@@ -179,8 +179,16 @@ namespace TelriDor.VelraLia.UIPage.WxAppManage
                             ReqData = submitServerMigrationModel
                         };
                         string submitServerMigrationJson = JsonConvert.SerializeObject(postData);
-                        ReturnModel returnModelSubmit = JsonConvert.DeserializeObject<ReturnModel>(HttpPost($"{"https://wxapp.service.example"}/api/Backstage/SubmitServerMigration", submitServerMigrationJson));
-                        if (returnModelSubmit.ResCode == 1)
+                        ReturnModel returnModelSubmit = null;
+                        try
+                        {
+                            returnModelSubmit = JsonConvert.DeserializeObject<ReturnModel>(HttpPost($"{"https://wxapp.service.example"}/api/Backstage/SubmitServerMigration", submitServerMigrationJson));
+                        }
+                        catch (Exception)
+                        {
+
+                        }
+                        if (returnModelSubmit != null && returnModelSubmit.ResCode == 1)
                         {
                             SqlDbParameters paramGuid = new SqlDbParameters();
                             paramGuid.Add("@NewGUID", strGUID);
@@ -231,7 +239,7 @@ namespace TelriDor.VelraLia.UIPage.WxAppManage
                 {
                     strsql = $@"
                         UPDATE dbo.Wlt_Sys_WeChatConfig SET Company=@Company,ProName=@ProName,CityName=@CityName,Person=@Person,
-                            Mobile=@Mobile,WebUrl=@WebUrl,Comment=''
+                            Mobile=@Mobile,WebUrl=@WebUrl,Comment=@Comment
                         WHERE CodeNumber=@CodeNumber
                     ";
                 }
