@@ -18,7 +18,12 @@ namespace TelriDor.VelraLia.Validation {
 
             string ZTCode = parameter.s3PostParm.ReqData.DBName.ToString();
 
-            if (!ztCodeToDBName.Keys.Contains(ZTCode)) {
+            bool cached;
+            lock (obj) {
+                cached = ztCodeToDBName.Keys.Contains(ZTCode);
+            }
+
+            if (!cached) {
                 using (var dbContext = IocInstance.Resolve<IDbContextFactory>().CreateFxMaster()) {
                     object pars = new { DBName = ZTCode };
                     var row = dbContext.SelectFirstRow($@"SELECT DBName FROM [FMD_AccountList] WHERE DBName=@DBName", pars);
@@ -35,7 +40,12 @@ namespace TelriDor.VelraLia.Validation {
                 }
             }
 
-            parameter.s3PostParm.ReqData.ZTDBName = GetConnectionStringDBName(ztCodeToDBName[ZTCode]);
+            string dbName;
+            lock (obj) {
+                dbName = ztCodeToDBName[ZTCode];
+            }
+
+            parameter.s3PostParm.ReqData.ZTDBName = GetConnectionStringDBName(dbName);
 
             return ValidationResult.Empty;
         }
