@@ -120,10 +120,19 @@ public class VoucherService : Ac.Sdk.S3.IService.External.IVoucherService
         // One row comes back per detail line, and each row carries the voucher header and the
         // total voucher count.
         var data = DbManger.Ado.SqlQuery<VoucherAllData>(sqlPage, parameters);
-        // An empty page returns null instead of an empty page result, so callers must handle null.
+        // An empty page returns an empty page result.
         if (data.Count == 0)
         {
-            return null;
+            return new ApiResult<ResponsePageData<List<ResponseVoucherQuery>>>
+            {
+                data = new ResponsePageData<List<ResponseVoucherQuery>>
+                {
+                    Data = new List<ResponseVoucherQuery>(),
+                    PageIndex = request.PageIndex,
+                    PageSize = request.PageSize,
+                    TotalCount = 0
+                }
+            };
         }
         // Rows are grouped per voucher, newest bill date first, with detail lines in item id
         // order.
