@@ -83,7 +83,7 @@ namespace Tallenex.Sdk.S3.Service.External
                 catch (Exception ex)
                 {
                     LogTools.Error(ex, "凭证添加遇到错误");
-                    response.Add(itemMsg);
+                    response.Add("凭证添加遇到错误：" + ex.Message);
                 }
             }
 
