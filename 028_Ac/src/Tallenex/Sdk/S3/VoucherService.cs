@@ -54,9 +54,8 @@ namespace Tallenex.Sdk.S3
                     string deleteResult = IocManager.Resolve<IDeleteVoucherService>().DeleteVoucher(vid);
                     if (!deleteResult.IsNullOrEmpty())
                     {
-                        // The delete failure text is returned as the data list with the default
-                        // code 200, and creation is skipped.
-                        return new ApiResult<List<string>>(new List<string>() { deleteResult });
+                        // The delete failure text is returned as an error, and creation is skipped.
+                        return ApiResult<List<string>>.Error(deleteResult);
                     }
                 }
                 // The final false argument is passed as is.
