@@ -52,6 +52,23 @@ namespace Galbenia.Web.Caches
         {
             string fileName = GetCacheFileName(sessionID, itemID);
 
+            bool createNew;
+            using (Mutex writeLocker = new Mutex(false, GetMutexName(sessionID, itemID), out createNew))
+            {
+                if (!createNew)
+                {
+                    try
+                    {
+                        writeLocker.WaitOne();
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        //ignore
+                    }
+                    writeLocker.ReleaseMutex();
+                }
+            }
+
             if (File.Exists(fileName))
             {
                 DataTable table;
