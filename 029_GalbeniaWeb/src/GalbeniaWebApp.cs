@@ -22,7 +22,7 @@ public static class GalbeniaWebApp
         return val;
     }
 
-    internal static IPagerDataSourceCacheProvider CacheProvider => Get<IPagerDataSourceCacheProvider>();
+    internal static IPagerDataSourceCacheProvider CacheProvider => Get<IPagerDataSourceCacheProvider>(false);
 
     public static IStringLocalizer Lang(string stringLocalizerFactory, LocalizetionOptions location)
     {
