@@ -62,6 +62,15 @@ namespace Enterprise.Tests.Galbenia
         }
 
         [Fact]
+        public async Task AjaxDecodesPercentUEscapesAndLeavesOtherPercentTextAlone()
+        {
+            var response = await Post("Describe", "{\"count\":1,\"line\":{\"name\":\"b%u006Flt\",\"qty\":1},\"ids\":[],\"note\":\"50%up\"}");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.StartsWith("\"1|bolt|1||50", await response.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
         public async Task AjaxAnswersEntityClassWithLowerCaseKeys()
         {
             var response = await Post("Double", "{\"line\":{\"Name\":\"nut\",\"Qty\":1.5}}");

@@ -473,9 +473,9 @@ namespace Galbenia.Web.Gspx.Middleware
                 {
                     object obj = dict[key];
                     string text = obj as string;
-                    if ((text != null) && text.Contains("% u"))
+                    if ((text != null) && text.Contains("%u"))
                     {
-                        string value = Regex.Unescape(text.Replace("% u", "\\u"));
+                        string value = Regex.Replace(text, "%u([0-9A-Fa-f]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
                         dict[key] = value;
                     }
                     else
