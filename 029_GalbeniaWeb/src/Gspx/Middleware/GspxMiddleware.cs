@@ -182,9 +182,8 @@ namespace Galbenia.Web.Gspx.Middleware {
                 response.ContentType = "text/html; charset=" + GalbeniaWebSection.ApplicationSettings.DefaultEncodingName;
                 CheckAddP3PHeader(response);
             }
-            // Puts the encoding name into Content-Encoding; DoResponseWrite later replaces it with
-            // "gzip" or leaves it as set here.
-            response.Headers["Content-Encoding"] = GalbeniaWebSection.ApplicationSettings.DefaultEncodingName;
+            // Clears Content-Encoding; DoResponseWrite later sets it to "gzip" when compressing.
+            response.Headers.Remove("Content-Encoding");
             AjaxMiddleware.AddRequestIDHeader(response);
         }
 
@@ -214,26 +213,26 @@ namespace Galbenia.Web.Gspx.Middleware {
         }
         static void CheckAddP3PHeader(HttpResponse response) {
             if (Settings.AddP3PHeader) {
-                response.Headers.Add("P3P", "CP=CAO PSA OUR");
+                response.Headers["P3P"] = "CP=CAO PSA OUR";
             }
         }
         /// <summary>
-        /// async void: callers don't wait for the error body to be written, and an exception thrown
-        /// inside this method can't be caught by the caller.
+        /// Writes the error body before returning, so an exception thrown inside this method
+        /// reaches the caller.
         /// </summary>
-        static async void EndResponse(HttpResponse response, ScriptContext scriptContext, string responseError, bool allowHTML) {
+        static void EndResponse(HttpResponse response, ScriptContext scriptContext, string responseError, bool allowHTML) {
             AjaxMiddleware.InitResponseEncoding(scriptContext.HttpContext, out var utf8Clear, out var jsonClear);
             if (!utf8Clear) {
                 InitResponse(response, scriptContext);
                 var output = new StringBuilder();
                 PrepareResponseErrorOutput(scriptContext, responseError, output, allowHTML);
-                await response.WriteAsync(output.ToString());
+                response.WriteAsync(output.ToString()).GetAwaiter().GetResult();
             } else {
                 response.Headers["Cache-Control"] = "no-cache, no-store, must-revalidate";
                 response.Headers["Pragma"] = "no-cache";
                 response.Headers["Expires"] = "0";
                 response.ContentType = "text/plain";
-                await response.WriteAsync(System.Net.WebUtility.HtmlEncode(responseError));
+                response.WriteAsync(System.Net.WebUtility.HtmlEncode(responseError)).GetAwaiter().GetResult();
             }
 
         }
