@@ -186,15 +186,13 @@ public class ResourceMiddleware
                     response.Headers["Content-encoding"] = "gzip";
                 else
                     response.Headers.Add("Content-encoding", "gzip");
-                // The shared cached streams are rewound before each copy, because an earlier
-                // request left them at the end.
-                item.GzipContent.Position = 0;
-                await item.GzipContent.CopyToAsync(response.Body);
+                // The shared cached streams are copied out without touching their position, so
+                // concurrent requests do not interfere with each other.
+                await response.Body.WriteAsync(item.GzipContent.ToArray());
             }
             else
             {
-                item.Content.Position = 0;
-                await item.Content.CopyToAsync(response.Body);
+                await response.Body.WriteAsync(item.Content.ToArray());
             }
         }
 
