@@ -141,9 +141,9 @@ namespace Galbenia.Web.Localization
             var baseName = GetResourcePrefix(typeInfo);
             var assembly = typeInfo.Assembly;
 
-            // Localizers are cached by resource prefix, so the options of the first call for a
-            // prefix stay in effect for later calls with other options.
-            return _localizerCache.GetOrAdd(baseName, _ => CreateResourceManagerStringLocalizer(assembly, baseName, options));
+            // Localizers are cached by resource prefix and culture, since a cached localizer keeps
+            // the options it was built with.
+            return _localizerCache.GetOrAdd($"{baseName},C={options?.Culture}", _ => CreateResourceManagerStringLocalizer(assembly, baseName, options));
         }
 
         /// <inheritdoc />
@@ -159,9 +159,9 @@ namespace Galbenia.Web.Localization
                 throw new ArgumentNullException(nameof(location));
             }
 
-            // The key joins base name and location so that the same base name in two assemblies
-            // gets separate localizers.
-            return _localizerCache.GetOrAdd($"B={baseName},L={location}", _ =>
+            // The key joins base name, location and culture so that the same base name in two
+            // assemblies or for two cultures gets separate localizers.
+            return _localizerCache.GetOrAdd($"B={baseName},L={location},C={options?.Culture}", _ =>
             {
                 var assembly = Assembly.Load(new AssemblyName(location));
                 // This reassigns the captured parameter, which only runs inside the factory, once
