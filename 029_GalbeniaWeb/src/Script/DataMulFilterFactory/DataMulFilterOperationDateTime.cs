@@ -52,7 +52,7 @@ namespace Galbenia.Web.Script.DataMulFilterFactory
                 case 2:
                     return $" ( {GetSQLConvertDate(DataFieldCheck(DataMulFilterItem.DataField))} > '{DataValueCheck(GetDayDate(DataMulFilterItem.Value))}' ) ";
                 case 3:
-                    return $" ( {GetSQLConvertDate(DataFieldCheck(DataMulFilterItem.DataField))} < '{DataValueCheck(GetNextSecondsDate(DataMulFilterItem.Value))}' ) ";
+                    return $" ( {GetSQLConvertDate(DataFieldCheck(DataMulFilterItem.DataField))} < '{DataValueCheck(GetDayDate(DataMulFilterItem.Value))}' ) ";
                 case 4:
                     return $" ( {GetSQLConvertDate(DataFieldCheck(DataMulFilterItem.DataField))} >= '{DataValueCheck(GetDayDate(DataMulFilterItem.Value))}' ) ";
                 case 5:
