@@ -17,6 +17,8 @@ namespace Galbenia.Web.Script {
 
 		private sealed class DataTableCacheInfo {
 			public WeakReference TableReference;
+			public string Filter = string.Empty;
+			public string Sort = string.Empty;
 		}
 
 		private sealed class ThreadStartParam {
@@ -33,8 +35,6 @@ namespace Galbenia.Web.Script {
 		/// value is clamped to at least -1.
 		/// </summary>
 		private int recordThreshold = int.MinValue;
-		private string filter = string.Empty;
-		private string sort = string.Empty;
 
 		public NormalCacheManager(bool isDebugging) {
 			this.isDebugging = isDebugging;
@@ -184,10 +184,10 @@ namespace Galbenia.Web.Script {
 		private DataTable LoadCache(string sessionID, string itemID, DataTableCacheInfo cacheInfo) {
             if ((cacheInfo.TableReference != null) && ((DataTable)cacheInfo.TableReference.Target) != null)
             {
-				// Saves the live table's view filter and sort in instance fields, so a later
-				// reload can reapply them; these fields are shared across all sessions.
-				this.filter = ((DataTable)cacheInfo.TableReference.Target).DefaultView.RowFilter;
-				this.sort = ((DataTable)cacheInfo.TableReference.Target).DefaultView.Sort;
+				// Saves the live table's view filter and sort in the cache info, so a later
+				// reload can reapply them.
+				cacheInfo.Filter = ((DataTable)cacheInfo.TableReference.Target).DefaultView.RowFilter;
+				cacheInfo.Sort = ((DataTable)cacheInfo.TableReference.Target).DefaultView.Sort;
 			}
 
 			if ((cacheInfo.TableReference != null) && cacheInfo.TableReference.IsAlive) {
@@ -207,8 +207,8 @@ namespace Galbenia.Web.Script {
 			DataTable table = this.tableCache.Read(sessionID, itemID, watch);
 			if (table == null) return null;
 
-			table.DefaultView.RowFilter = filter;
-			table.DefaultView.Sort = sort;
+			table.DefaultView.RowFilter = cacheInfo.Filter;
+			table.DefaultView.Sort = cacheInfo.Sort;
 
 			return table;
 		}
@@ -225,6 +225,7 @@ namespace Galbenia.Web.Script {
 					}
 					catch (AbandonedMutexException) {
 					}
+					mutex.ReleaseMutex();
 					// Reached only after waiting on an existing mutex; returns true so the caller
 					// rechecks the store.
 					this.DebugLog("{0}等待缓存写完成：费时 {1:n0}毫秒，SessionID {2}，ItemID {3}", new object[] {
@@ -292,7 +293,12 @@ namespace Galbenia.Web.Script {
 				this.WaitWriteEnd("写缓存时", sessionID, itemID, watch);
 				string name = this.GetMutexName(sessionID, itemID);
 				// Holding the mutex makes readers calling WaitWriteEnd block until the write ends.
-				mutex = new Mutex(true, name);
+				mutex = new Mutex(false, name);
+				try {
+					mutex.WaitOne();
+				}
+				catch (AbandonedMutexException) {
+				}
 				this.tableCache.Write(sessionID, itemID, param.Table, watch);
 			}
 			catch (Exception e) {
