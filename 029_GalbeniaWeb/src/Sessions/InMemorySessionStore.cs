@@ -19,10 +19,9 @@ namespace Galbenia.Web.Sessions
         public ISession Create(string sessionKey, TimeSpan idleTimeout, TimeSpan ioTimeout, Func<bool> tryEstablishSession, bool isNewSessionKey)
         {
             var session = new InMemorySession(sessionKey);
-            // TryAdd keeps the first session stored under a key, but the new object is returned
-            // anyway, so a repeated key gives a session not held in the dictionary.
-            _sessions.TryAdd(sessionKey, session);
-            return session;
+            // GetOrAdd keeps the first session stored under a key and returns it, so a repeated
+            // key gives the session held in the dictionary.
+            return _sessions.GetOrAdd(sessionKey, session);
         }
     }
     /// <summary>
