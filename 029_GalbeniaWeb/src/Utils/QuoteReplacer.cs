@@ -156,6 +156,16 @@ namespace Galbenia.Web.Utils
                     return array;
                 }
 
+                if (value is IList && value.GetType().GetConstructor(Type.EmptyTypes) != null)
+                {
+                    var typedList = (IList)Activator.CreateInstance(value.GetType());
+                    foreach (var item in list)
+                    {
+                        typedList.Add(item);
+                    }
+                    return typedList;
+                }
+
                 return list;
             }
 
@@ -187,14 +197,17 @@ namespace Galbenia.Web.Utils
             }
 
             // 创建新的对象实例以避免修改原对象
-            var newObj = Activator.CreateInstance(type);
+            var newObj = type.GetConstructor(Type.EmptyTypes) != null
+                ? Activator.CreateInstance(type)
+                : typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(obj, null);
 
             // 处理具体的字符串类型属性
             var properties = type.GetProperties(); // 获取所有属性
             foreach (var prop in properties)
             {
                 // Only public properties that can be both read and written are copied; all other
-                // state stays at the new instance's defaults.
+                // state stays at the new instance's defaults, or is copied from the original when
+                // the type has no public parameterless constructor.
                 if (prop.CanRead && prop.CanWrite)
                 {
                     var propValue = prop.GetValue(obj);
