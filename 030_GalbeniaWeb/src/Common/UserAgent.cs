@@ -267,16 +267,17 @@ namespace Galbenia.Web.Common
                 if (i < 0)
                     break;
 
-                // Reads exactly three characters after each token, so "2.0.50727" gives 2.0; this
-                // throws if the string ends sooner.
-                string s = userAgent.Substring(i + ".NET CLR ".Length, 3);
+                // Reads three characters after each token, so "2.0.50727" gives 2.0; fewer are
+                // read if the string ends sooner.
+                int start = i + ".NET CLR ".Length;
+                string s = userAgent.Substring(start, Math.Min(3, userAgent.Length - start));
                 decimal d;
                 if (decimal.TryParse(s, out d))
                 {
                     defaultValue = Math.Max(defaultValue, d);
                 }
 
-                index = i + ".NET CLR ".Length + 3;
+                index = start + s.Length;
             }
             // Keeps the highest version; for example "CLR 2.0 … CLR 3.5" gives ".NET3.5".
             return defaultValue >  0 ? ".NET" + defaultValue : null;
