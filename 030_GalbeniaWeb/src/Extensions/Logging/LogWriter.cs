@@ -531,11 +531,10 @@ namespace Galbenia.Web.Extensions.Logging
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(referrer))
+                    Uri referrerUri;
+                    if (!string.IsNullOrEmpty(referrer) && Uri.TryCreate(referrer, UriKind.Absolute, out referrerUri))
                     {
-                        // new Uri throws on a relative or badly formed referrer, which fails the
-                        // whole pass through WriteItems.
-                        var referrerUri = new Uri(referrer);
+                        // A relative or badly formed referrer is left as it is, with the URL kept.
                         item.Url = referrerUri.AbsolutePath;
                         item.Referrer = null;
                     }
@@ -703,13 +702,21 @@ namespace Galbenia.Web.Extensions.Logging
                     Log.Debug("WriteSqlLog：else");
                     GetSqlLogTableInfo(item, db, data);
                     // On non-MySQL databases, long SQL is split by byte length into several rows.
-                    // Each row reuses the same HashObject, so in batch mode every queued entry is
-                    // the same object and holds the last piece.
+                    // In batch mode each piece is queued as its own copy of the row.
                     string[] sqlList = StringUtils.SplitByByte(item.Sql, maxSqlLen);
                     foreach (string sql in sqlList)
                     {
-                        data["_sql"] = DbHelper.CheckParameter(sql);
-                        InsertSqlLog(db, data, isBatch);
+                        HashObject pieceData = data;
+                        if (isBatch)
+                        {
+                            pieceData = new HashObject();
+                            foreach (var key in data.Keys)
+                            {
+                                pieceData[key] = data[key];
+                            }
+                        }
+                        pieceData["_sql"] = DbHelper.CheckParameter(sql);
+                        InsertSqlLog(db, pieceData, isBatch);
                     }
                 }
             }
@@ -1023,6 +1030,9 @@ namespace Galbenia.Web.Extensions.Logging
         private static void AppendDataValues(HashObject data, StringBuilder sb, bool hasSessionKey, bool escapeBackslash)
         {
             var fieldList = new List<object>(data.Values);
+            string[] keyArray = new string[data.Count];
+            data.Keys.CopyTo(keyArray, 0);
+            var keyList = new List<string>(keyArray);
             if (hasSessionKey)
             {
                 foreach (var field in LogQueue.LogSessionFieldList)
@@ -1033,10 +1043,14 @@ namespace Galbenia.Web.Extensions.Logging
                     if (data.ContainsKey(field))
                     {
                         sessionValue = data[field];
-                        // Remove takes out the first value equal to this one, not the value at
-                        // this key's position. If another column holds an equal value, the columns
-                        // and values can fall out of step.
-                        fieldList.Remove(sessionValue);
+                        // The value is taken out at this key's position, so the columns and values
+                        // stay in step.
+                        int index = keyList.IndexOf(field);
+                        if (index >= 0)
+                        {
+                            keyList.RemoveAt(index);
+                            fieldList.RemoveAt(index);
+                        }
                     }
                     // Session fields are moved to the end of the value list so that it matches the
                     // column order built by GetInsertTemplate. Both methods must walk
@@ -1072,8 +1086,12 @@ namespace Galbenia.Web.Extensions.Logging
                         }
                         sb.AppendFormat("'{0}'", formatValue);
                     }
+                    else if (valueType == typeof(bool))
+                    {
+                        sb.Append((bool)value ? "1" : "0");
+                    }
                     else if (valueType == typeof(decimal) || valueType == typeof(int) || valueType == typeof(long) ||
-                             valueType == typeof(ulong) || valueType == typeof(double) || valueType == typeof(short) || valueType == typeof(bool))
+                             valueType == typeof(ulong) || valueType == typeof(double) || valueType == typeof(short))
                     {
                         sb.Append(value);
                     }
