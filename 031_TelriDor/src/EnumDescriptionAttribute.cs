@@ -294,6 +294,8 @@ namespace TelriDor
             // Default returns the cached order unchanged. The other sort types run an exchange
             // sort, ascending. For example, ranks 3,1,2 become 1,3,2 after the first pass and
             // 1,2,3 after the second.
+            if (sortType != EnumDescriptionSortType.Default)
+                enumTexts = (EnumDescriptionAttribute[])enumTexts.Clone();
             for (int i = 0; i < enumTexts.Length; i++)
             {
                 if (sortType == EnumDescriptionSortType.Default)
