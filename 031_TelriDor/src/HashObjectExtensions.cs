@@ -69,7 +69,7 @@ namespace TelriDor
         {
             if (obj.ContainsKey(key))
             {
-                return defaultValue;
+                return obj.GetValue<T>(key, defaultValue);
             }
             return obj.GetValue<T>(key.ToLower(), defaultValue);
         }
