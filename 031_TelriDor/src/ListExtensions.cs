@@ -83,7 +83,8 @@ namespace TelriDor
             if (columnCustomAttribute != null)
             {
                 propName = columnCustomAttribute.ColumnName;
-                val = Convert.ChangeType(val, columnCustomAttribute.Type);
+                if (val != DBNull.Value)
+                    val = Convert.ChangeType(val, columnCustomAttribute.Type);
             }
             var attribute = Attribute.GetCustomAttribute(propInfo, typeof(ListShowOrderAttribute));
             if (attribute is ListShowOrderAttribute customAttribute)
@@ -156,7 +157,7 @@ namespace TelriDor
                 {
                     foreach (var destinationproperty in destinationproperties)
                     {
-                        if (destinationproperty.Name == sourceproperty.Name)
+                        if (destinationproperty.Name == sourceproperty.Name && destinationproperty.CanWrite)
                         {
                             destinationproperty.SetValue(m, sourceproperty.GetValue(item));
                         }
