@@ -121,9 +121,9 @@ namespace TelriDor.DbConnection
         /// <returns></returns>
         public static bool RemoveConnection(long companyID, long accountID)
         {
-            // The && short-circuits: if the company-level entry (account 0) is absent, the account
-            // entry is not removed and false is returned.
-            return RemoveConnection(ConfigId(companyID, 0)) && RemoveConnection(ConfigId(companyID, accountID));
+            // Both the company-level entry (account 0) and the account entry are removed; true is
+            // returned if either was present.
+            return RemoveConnection(ConfigId(companyID, 0)) | RemoveConnection(ConfigId(companyID, accountID));
         }
         private static bool RemoveConnection(string configId)
         {
@@ -315,9 +315,9 @@ namespace TelriDor.DbConnection
             catch
             {
                 // Any parse or validation failure, including the StartupExceptions thrown above,
-                // is swallowed and an empty entity is returned and cached. Later connection
-                // strings then have no server.
+                // is passed on to the caller, so nothing is cached.
                 entity = new ConnectionEntity();
+                throw;
             }
             return entity;
         }
