@@ -364,8 +364,8 @@ namespace TelriDor.DbConnection
                         // Builds one format item per column, e.g. two columns name and qty give
                         // "name":"{0}","qty":{1}.
                         string item = @"""" + fieldName + @""":"; //json列名称键值对  
-                        // Only string and DateTime columns are quoted; every other type, including
-                        // bool and Guid, is written bare through string.Format.
+                        // Only string and DateTime columns are quoted; every other type is written
+                        // bare through string.Format, with ToJsonValue supplying null, bool and Guid literals.
                         if (type == typeof(string) || type == typeof(DateTime))
                         {
                             //如列的类型为文本或者日期类型，则需要用双引号包裹  
@@ -386,8 +386,12 @@ namespace TelriDor.DbConnection
                     {
                         object[] row_Vals = new object[fieldCount];
                         reader.GetValues(row_Vals);
-                        // Values go in through string.Format with no JSON escaping, so quotes or
-                        // backslashes in the data end up in the output as they are.
+                        for (int i = 0; i < fieldCount; i++)
+                        {
+                            row_Vals[i] = ToJsonValue(row_Vals[i], reader.GetFieldType(i));
+                        }
+                        // Values go in through string.Format after ToJsonValue has escaped or
+                        // converted them to JSON literals.
                         sb.Append("{" + string.Format(strArr, row_Vals) + "},");
                     }
                     string jsonStr = sb.ToString();
@@ -484,6 +488,26 @@ namespace TelriDor.DbConnection
             return IORMContextExtensions.ExecuteReturnValueProcedure(dbConn, procedureName, param, dbTransaction, timeout);
         }
         #endregion
+
+        private static object ToJsonValue(object value, Type type)
+        {
+            if (type == typeof(string) || type == typeof(DateTime))
+            {
+                string s = Convert.ToString(value);
+                StringBuilder sb = new StringBuilder(s.Length);
+                foreach (char c in s)
+                {
+                    if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+                    else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
+                    else sb.Append(c);
+                }
+                return sb.ToString();
+            }
+            if (value == null || value is DBNull) return "null";
+            if (value is bool) return (bool)value ? "true" : "false";
+            if (value is Guid) return "\"" + value + "\"";
+            return value;
+        }
 
         public static IDataReader QueryReader(this IDbContext cnn, string sql, object param = null, IDbTransaction dbTransaction = null, int? timeout = null, CommandType mandType = CommandType.Text)
         {
