@@ -149,9 +149,9 @@ namespace TelriDor.DbConnection
             {
                 object param2 = ParamsConvert(param);
                 IEnumerable<dynamic> result = SqlMapper.Query(cnn, sql, param2, transaction, buffered, commandTimeout, commandType);
-                // Count() walks the sequence to log how many rows came back, so the logged number
-                // is the full row count of the result.
-                logHelper.Executing(result.Count(), string.Empty);
+                // When buffered, Count() gives the full row count of the result. An unbuffered
+                // sequence is left for the caller to read once, and 0 is logged for it.
+                logHelper.Executing(buffered ? result.Count() : 0, string.Empty);
                 return result;
             }
             catch (Exception ex)
@@ -187,7 +187,7 @@ namespace TelriDor.DbConnection
             {
                 object param2 = ParamsConvert(param);
                 IEnumerable<T> result = SqlMapper.Query<T>(cnn, sql, param2, transaction, buffered, commandTimeout, commandType);
-                logHelper.Executing(result.Count(), string.Empty);
+                logHelper.Executing(buffered ? result.Count() : 0, string.Empty);
                 return result;
             }
             catch (Exception ex)
@@ -226,7 +226,7 @@ namespace TelriDor.DbConnection
             {
                 object param2 = ParamsConvert(param);
                 IEnumerable<TReturn> result = SqlMapper.Query<TFirst, TSecond, TReturn>(cnn, sql, map, param2, transaction, buffered, splitOn, commandTimeout, commandType);
-                logHelper.Executing(result.Count(), string.Empty);
+                logHelper.Executing(buffered ? result.Count() : 0, string.Empty);
                 return result;
             }
             catch (Exception ex)
@@ -1001,9 +1001,13 @@ namespace TelriDor.DbConnection
             for (int i = 0; i < fieldCount; ++i)
             {
                 // Column names are always lower-cased here, with no option to keep their case. A
-                // result with two columns whose names differ only in case, or are the same, makes
-                // Columns.Add throw a DuplicateNameException.
-                dt.Columns.Add(reader.GetName(i).ToLower(), reader.GetFieldType(i));
+                // repeated name, including one that differs only in case, gets a counter suffix.
+                string _columnName = reader.GetName(i).ToLower();
+                string _baseName = _columnName;
+                int _count = 1;
+                while (dt.Columns.Contains(_columnName))
+                    _columnName = _baseName + (++_count).ToString();
+                dt.Columns.Add(_columnName, reader.GetFieldType(i));
             }
 
             // BeginLoadData turns off notifications and index upkeep while rows are loaded.
