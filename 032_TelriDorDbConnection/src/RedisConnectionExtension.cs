@@ -410,8 +410,8 @@ namespace TelriDor.DbConnection
                 return 0;
             }
 
-            //5行是下标，为了让下标+1后，刚好是行数，所以减5，行数 = 下标+1
-            return redis_count - DataBeginRowIndex;
+            //前4行是标签信息，所以减4，剩下的就是数据行数
+            return redis_count - (DataBeginRowIndex - 1);
         }
 
         /// <summary>
