@@ -105,14 +105,14 @@ public class RedisValueWrapper
     public object? GetOriginalValue()
     {
         // Null maps to DBNull.Value, not null; a null result means stored content failed to parse
-        // for its tag. DateTime parses with the current culture and default styles, so the "o"
-        // text may come back with a different Kind.
+        // for its tag. DateTime parses with the invariant culture and round-trip styles, so the "o"
+        // text comes back with its original Kind.
         return ValueType switch
         {
             "__Null__" => DBNull.Value,
             "Empty" => string.Empty,
             "Decimal" => decimal.TryParse(ValueContent, NumberStyles.Number, CultureInfo.InvariantCulture, out var dec) ? dec : null,
-            "DateTime" => DateTime.TryParse(ValueContent, out var dt) ? dt : null,
+            "DateTime" => DateTime.TryParse(ValueContent, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var dt) ? dt : null,
             "Bool" => bool.TryParse(ValueContent, out var b) ? b : null,
             "String" => ValueContent,
             _ => ValueContent
