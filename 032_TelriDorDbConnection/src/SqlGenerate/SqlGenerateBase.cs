@@ -127,8 +127,8 @@ namespace TelriDor.DbConnection.SqlGenerate
             #region 列
             string columns = Columns();
 
-            // Only the main table's columns are required; joined tables may add none, though an
-            // empty join column string still adds an empty entry to the select list.
+            // Only the main table's columns are required; joined tables may add none, and an
+            // empty join column string adds nothing to the select list.
             if (StringExtensions.IsNullOrWhiteSpace(columns)) throw new EnCodeException("ColumnEmpty", "查询的列为空");
 
             IList<string> listColumans = new List<string>();
@@ -162,10 +162,11 @@ namespace TelriDor.DbConnection.SqlGenerate
                     //条件
                     var on = joinItem.On;
 
-                    // An unmatched JoinType yields an empty keyword. CROSS JOIN is still given an
-                    // ON clause here.
-                    tables.Add($" {joinSymbol} {table}  {asName}  ON {on}");
-                    listColumans.Add(ReColumns(joinItem.Columns, joinItem.ByName));
+                    // An unmatched JoinType yields an empty keyword. CROSS JOIN is given no
+                    // ON clause.
+                    tables.Add(joinItem.Join == JoinType.CrossJoin ? $" {joinSymbol} {table}  {asName} " : $" {joinSymbol} {table}  {asName}  ON {on}");
+                    if (StringExtensions.IsNotNullOrWhiteSpace(joinItem.Columns))
+                        listColumans.Add(ReColumns(joinItem.Columns, joinItem.ByName));
                 }
             }
 
