@@ -105,9 +105,10 @@ namespace TelriDor.DbConnection.SqlGenerate
             if (columnEntityAttr != null)
             {
                 spName = columnEntityAttr.ColumnName;
-                // Convert.ChangeType throws when the value cannot convert to the attribute's type,
-                // including a DBNull value for a null property.
-                value = Convert.ChangeType(value, columnEntityAttr.Type);
+                // Convert.ChangeType throws when the value cannot convert to the attribute's type;
+                // a DBNull value for a null property is kept as is.
+                if (value != DBNull.Value)
+                    value = Convert.ChangeType(value, columnEntityAttr.Type);
             }
 
             //如果属性上标记了列表显示序号  
