@@ -195,6 +195,14 @@ namespace TelriDor.DbConnection
                     return typeof(bool);
                 case "tinyint":
                     return typeof(byte);
+                case "smallint":
+                    return typeof(short);
+                case "money":
+                    return typeof(decimal);
+                case "uniqueidentifier":
+                    return typeof(Guid);
+                case "char":
+                case "nchar":
                 case "varchar":
                 case "nvarchar":
                 case "text":
