@@ -114,7 +114,7 @@ namespace TelriDor.Versions.Configuration.JSON
             }
 
             //数组类型
-            return GetSections<T>(settingsKey, section).FirstOrDefault();
+            return (GetSections<T>(settingsKey, section) ?? Enumerable.Empty<T>()).FirstOrDefault();
         }
 
         /// <summary>
