@@ -185,9 +185,9 @@ namespace TelriDor.Web.Authorizations
                 for (int i = 0; i < list.Count; i++)
                 {
                     var kv = list[i];
-                    // This is a plain prefix match: "acc1" also removes keys that belong to
-                    // "acc10".
-                    if (kv.Key.StartsWith(accountName))
+                    // Matches the account name followed by the "_" separator, so "acc1" does not
+                    // remove keys that belong to "acc10".
+                    if (kv.Key.StartsWith(accountName + "_"))
                         Remove(kv.Key);
                 }
             }
