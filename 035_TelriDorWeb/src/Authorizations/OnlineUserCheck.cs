@@ -67,9 +67,9 @@ namespace TelriDor.Web.Authorizations
         public static bool CheckUserTip(HttpContext context, int eid, string db)
         {
             var loginUserInfo = SessionManager.GetLoginUserInfo();
-            // The user is built from the current session's own values, so it is never null and the
-            // null check below never returns.
-            IOnlineUser user = new OnlineUser(loginUserInfo.CompanyID, loginUserInfo.AccountID, loginUserInfo.UserID, SessionManager.SessionID);
+            // The user is read from the stored online entry for the given employee ID, so another
+            // login of the same account shows up as a different session ID.
+            IOnlineUser user = onlineUserManager.GetUser(SessionManager.CompanyID, SessionManager.AccountId(), eid);
             if (user == null)
                 return true;
 
