@@ -59,8 +59,9 @@ namespace TelriDor.Web.BigScreen
             }
             catch (Exception ex)
             {
-                // Errors are only logged, so the caller gets no sign that the save failed.
+                // Errors are logged and then passed on to the caller.
                 IocInstance.Log.Error(ex);
+                throw;
             }
 
         }
