@@ -118,6 +118,9 @@ namespace TelriDor.Web.Debugs
                     case CacheAllList.UserInfoSetting:
                         UserInfoSetting.InvalidateCache();
                         break;
+                    case CacheAllList.SysInfoSetting:
+                        SysInfoSetting.InvalidateCache();
+                        break;
                        
                 }
 
