@@ -22,7 +22,6 @@ namespace TelriDor.Web.Debugs
 	/// <summary>
 	/// 用户列表，管理员没退出会一直记录在这里面(只有管理员能访问这个页面,至于哪些是管理员不用管了,管理员默认有权限访问所有模块)
 	/// </summary>
-	[NoNeedLogin]
     
     public class OnlineUser:Page
     {
@@ -139,6 +138,15 @@ namespace TelriDor.Web.Debugs
             } 
             var tenantInfo = Resolve<IOnlineUserManager>().GetTenant(tenantId);
             if (tenantInfo==null)
+            {
+                return new DataTable();
+            }
+            using (IDbContext accountDb = Resolve<IDbContextFactory>().CreateFxMaster())
+            {
+                var accountInfo = accountDb.Query<TenantInfo>(" SELECT id as tenantid,dbname,aname,companyid FROM FMD_AccountList where id=@id", new { id = tenantId }).FirstOrDefault();
+                dbname = accountInfo != null ? accountInfo.DBName : "";
+            }
+            if (string.IsNullOrWhiteSpace(dbname))
             {
                 return new DataTable();
             }
