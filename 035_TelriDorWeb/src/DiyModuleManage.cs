@@ -158,10 +158,10 @@ namespace TelriDor.Web
             {
                 try
                 {
-                    var dirPath = Path.GetDirectoryName(zipPath);
+                    var dirPath = Path.Combine(HttpContext.Current.Request.PhysicalApplicationPath, Path.GetDirectoryName(zipPath));
                     if (System.IO.Directory.Exists(dirPath))
                     {
-                        System.IO.Directory.Delete(Path.Combine(HttpContext.Current.Request.PhysicalApplicationPath, dirPath));
+                        System.IO.Directory.Delete(dirPath, true);
                     }
                 }
                 catch (Exception ex)
