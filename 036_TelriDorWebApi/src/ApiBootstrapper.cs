@@ -68,7 +68,7 @@ namespace TelriDor.Web.Api
         public void AddApi<T>(string nameSpace, Type type) where T : class
         {
             _storeServiceType.TryAdd(
-                nameSpace.ToLower().Trim(), typeof(T));
+                nameSpace.ToLower().Trim(), type);
             if (!Ioc.IsRegistered<T>())
             {
                 Ioc.Register<T>(DependencyLifeStyle.Transient);
