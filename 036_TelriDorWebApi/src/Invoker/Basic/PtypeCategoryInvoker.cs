@@ -85,8 +85,7 @@ namespace TelriDor.Web.Api.Invoker.Basic
             }
             else
             {
-                var dic = JsonConvert.DeserializeObject<Dictionary<string, object>>(JsonConvert.SerializeObject(resultmsg));
-                return new ApiResponse(ApiCode.SUCCESS, "商品类别" + opType + "失败！", dic);
+                return new ApiResponse(ApiCode.SUCCESS, "商品类别" + opType + "失败！", resultmsg);
             }
         }
 
