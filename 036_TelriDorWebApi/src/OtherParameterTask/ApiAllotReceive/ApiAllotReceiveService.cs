@@ -313,7 +313,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.ApiAllotReceive
                 // Undone quantities are forced to 0 once the bill is accepted. ReceiveSerial is
                 // filled only in that case, as the serials already received joined by 'я' with the
                 // leading separator stripped.
-                var sql = @$" select T2.BillNumberId,T2.ID,Qty,p.IfSerial,
+                var sql = @$" select T2.BillNumberId,T2.ID,T1.BillCode,T1.BillTime,Qty,p.IfSerial,
 								CASE WHEN T1.AllotReceive=1 THEN 0 ELSE ISNULL(t2.Qty,0)-ISNULL(t2.ReceiveQty,0)-ISNULL(t2.IniReceiveQty,0) END AS UndoneReceiveQty
 								,CASE WHEN T1.AllotReceive=1 THEN 0 ELSE ISNULL(t2.MQty,0)-ISNULL(t2.ReceiveMQty,0)-ISNULL(t2.IniReceiveMQty,0) END AS UndoneReceiveMQty
 								,CASE WHEN T1.AllotReceive=1 THEN 0 ELSE ISNULL(t2.FloatQty,0)-ISNULL(t2.ReceiveFloatQty,0)-ISNULL(t2.IniReceiveFloatQty,0) END AS UndoneReceiveFloatQty
