@@ -15,6 +15,8 @@ namespace TelriDor.Web.Api.OtherParameterTask.ApiDoc
     /// </summary>
     public class ApiDocCreateTest
     {
+        // Types whose members are being listed in the current chain of nested calls.
+        private readonly HashSet<Type> _expandingTypes = new HashSet<Type>();
         /// <summary>
         /// Writes one sheet describing the product-save call; the file name gets a timestamp so
         /// each run makes a new file.
@@ -65,6 +67,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.ApiDoc
         public ApiInofDto[] GetClassInfo(Type type, bool isNextLevel = false, int indentLevel = 0)
         {
             List<ApiInofDto> apiInofDtos = new List<ApiInofDto>();
+            _expandingTypes.Add(type);
             // Two spaces per level, so nested names show their depth in the sheet.
             string indent = new string(' ', indentLevel * 2);
             ApiInofDto apiInofDto = new ApiInofDto
@@ -93,9 +96,9 @@ namespace TelriDor.Web.Api.OtherParameterTask.ApiDoc
                 // property of type List of X lists X's members under it.
                 Type nestedType = GetNestedType(item.PropertyType);
                 // System types, value types and enums are not expanded, which stops recursion into
-                // framework types; a type that refers back to itself is still followed without
-                // end.
-                if (nestedType != null && !IsSystemType(nestedType))
+                // framework types; a type already being expanded in the current chain is not
+                // expanded again.
+                if (nestedType != null && !IsSystemType(nestedType) && !_expandingTypes.Contains(nestedType))
                 {
                     // 缩进层级加1
                     ApiInofDto[] apiInofDtoNexts = GetClassInfo(nestedType, true, indentLevel + 1);
@@ -110,6 +113,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.ApiDoc
                     apiInofDtos.Add(apiInofDto3);
                 }
             }
+            _expandingTypes.Remove(type);
             return apiInofDtos.ToArray();
         }
         /// <summary>
