@@ -89,10 +89,10 @@ namespace TelriDor.Web.Api.OtherParameterTask.BuyOrderBill
 
 
                     // When the bill type is not multi-stock, details with no warehouse take the
-                    // header's. KID.Value throws if the header warehouse is null.
+                    // header's; they stay at 0 if the header warehouse is null.
                     if (!MulStockSetting.GetIsMulStock(input.Billtype) && detail.KID == 0)
                     {
-                        detail.KID = input.KID.Value;
+                        detail.KID = input.KID.GetValueOrDefault();
                         detail.KFullName = input.KFullName;
                     }
 
