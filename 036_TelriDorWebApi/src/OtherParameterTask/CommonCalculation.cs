@@ -25,7 +25,7 @@ namespace TelriDor.Web.Api.OtherParameterTask
         {
             var table = Data.GetValue<object>("details").ToHashObjectList();
             // When cid yields 0, the currency lookup matches CID 0.
-            int CID = Data["cid"].ToString() != null ? Convert.ToInt32(Data["cid"]) : 0;
+            int CID = Data["cid"] != null ? Convert.ToInt32(Data["cid"]) : 0;
 
             decimal rate = Data.GetValue<decimal>("rate");
             foreach (var entry in table)
@@ -369,7 +369,7 @@ namespace TelriDor.Web.Api.OtherParameterTask
                         message = handle.Message;
                         // With MetaData ["a","b"], the message becomes "原因如下1.a!  2.b!  ".
                         // Otherwise the handle's own message is used.
-                        if (MetaData.Count > 0)
+                        if (MetaData != null && MetaData.Count > 0)
                         {
                             message = "原因如下";
                             int count = 1;
