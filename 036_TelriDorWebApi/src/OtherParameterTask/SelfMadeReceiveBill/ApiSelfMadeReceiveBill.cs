@@ -86,10 +86,10 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
                         if (detailinput != null)
                         {
                             var receiveproduct = receiveProductlist.Where(s => s.TaskBillNumberID == product.TaskBillNumberID
-                                                                               && s.TaskBillID == product.TaskBillID).FirstOrDefault();
+                                                                               && s.TaskBillID == product.TaskBillID).ToList();
                             // Quantity already received for this product line on earlier non-red
                             // bills. It is 0 when there are none.
-                            decimal productqty = receiveproduct == null ? 0 : receiveproduct.ProductQty;
+                            decimal productqty = receiveproduct.Sum(s => s.ProductQty);
                             var materiels = bill.Details.Where(s=>s.TaskBillNumberID== product.TaskBillNumberID
                                                                  &&s.RelativeProductRowID == product.RelativeProductRowID).ToList();
 
@@ -169,7 +169,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
                 bill.SFullName = "默认分支机构";
                 // A Maker of 0 falls back to 2.
                 bill.Maker = input.Maker == 0 ? 2 : input.Maker;//业务员
-                bill.MakerName = GetMakerName(Convert.ToInt32(input.Maker), db);//业务员
+                bill.MakerName = GetMakerName(Convert.ToInt32(bill.Maker), db);//业务员
                 bill.OtherInOutType = 7;//其他出入库类型
                 // The bill is returned as a draft and is not saved here.
                 bill.Draft = true;
@@ -205,7 +205,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
         /// <returns></returns>
         public List<ReceiveResult> GetReceiveDetailList(string TaskBillnumberIds, string MaterielIDs, IDbContext db)
         {
-            string sql = @"select TaskBillNumberID,TaskBillID,Qty as ProductQty 
+            string sql = @"select TaskBillNumberID,TaskBillID,Qty as MaterielQty,MQty as MaterielMQty,FloatQty as MaterielFloatQty 
                             from Bill_SelfMadeReceiveBill where RedWord = 0 
                             and TaskBillType = 701 and TaskBillNumberID IN (SELECT DISTINCT A FROM dbo.f_split(@TaskBillnumberIds, ',')) 
                             and TaskBillID IN (SELECT DISTINCT A FROM dbo.f_split(@MaterielIDs, ',')) ";
