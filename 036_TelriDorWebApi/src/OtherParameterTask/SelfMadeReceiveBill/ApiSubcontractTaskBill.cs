@@ -151,7 +151,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
                             product.NTotal = mainProduct.NTotal;
                             product.Tax = mainProduct.Tax;
                             product.TaxPrice = mainProduct.TaxPrice;
-                            product.NTaxPrice = mainProduct.TaxPrice;
+                            product.NTaxPrice = mainProduct.NTaxPrice;
                             product.TaxMoney = mainProduct.TaxMoney;
                             product.NTaxMoney = mainProduct.NTaxMoney;
                             product.TaxTotal = mainProduct.TaxTotal;
