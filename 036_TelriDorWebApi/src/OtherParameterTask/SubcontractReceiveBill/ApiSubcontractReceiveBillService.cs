@@ -70,9 +70,9 @@ namespace TelriDor.Web.Api.OtherParameterTask.SubcontractReceiveBill
                         var RecveProduct = input.details.Where(s => s.BillNumberId == product.TaskBillNumberID && s.Id == product.TaskBillID).FirstOrDefault();
                         if (RecveProduct != null)
                         {
-                            var ReceiveProductItem = receiveproductList.Where(s => s.TaskBillNumberID == product.TaskBillNumberID && s.TaskBillID == product.TaskBillID).FirstOrDefault();
+                            var ReceiveProductItem = receiveproductList.Where(s => s.TaskBillNumberID == product.TaskBillNumberID && s.TaskBillID == product.TaskBillID).ToList();
                             // No earlier receipt counts as zero received.
-                            decimal ReceiveProductQty = ReceiveProductItem == null ? 0 : ReceiveProductItem.ProductQty;
+                            decimal ReceiveProductQty = ReceiveProductItem.Sum(s => s.ProductQty);
                             var taskMaterials = entity.Details.Where(s => s.TaskBillNumberID == product.TaskBillNumberID && s.RelativeProductRowID == product.RelativeProductRowID).ToList();
                             int RowIndex = 0;
                             foreach (var materiel in taskMaterials)
@@ -99,9 +99,9 @@ namespace TelriDor.Web.Api.OtherParameterTask.SubcontractReceiveBill
                                         // gives 1000 / 100 * 30 = 300. A product quantity of zero
                                         // here throws DivideByZeroException.
                                         materiel.Qty = (MaterielItem.MaterielQty / MaterielItem.ProductQty * RecveProduct.Qty).ToQty();
-                                        // Unlike the float rate below, MUnitRate is not checked
-                                        // for zero before dividing.
-                                        materiel.MQty = (materiel.Qty / materiel.MUnitRate).ToQty();
+                                        // As with the float rate below, a zero MUnitRate gives
+                                        // zero.
+                                        materiel.MQty = materiel.MUnitRate == 0 ? 0 : (materiel.Qty / materiel.MUnitRate).ToQty();
                                         materiel.FloatQty = materiel.FloatUnitRate == 0 ? 0 : (materiel.Qty / materiel.FloatUnitRate).ToQty();
                                     }
                                     materiel.BomRefQty = materiel.Qty;
@@ -188,7 +188,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SubcontractReceiveBill
         public List<ReceiveResult> GetReceiveProductList(string TaskBillnumberIds,string TaskBillIDs,DbConnection.IDbContext db)
         {
             // Sums no quantities; several earlier receipts for one product give several rows, and
-            // only the first is used by the caller. Only blue-word receipts of task type 801
+            // the caller sums them. Only blue-word receipts of task type 801
             // count.
             var sql = @"select TaskBillNumberID,TaskBillID,Qty as ProductQty 
                             from Bill_SubcontractReceiveBill_Product where RedWord = 0 
