@@ -129,6 +129,10 @@ namespace TelriDor.Web.Api.Parser
                     {
                         descriptor.ParameterValues[i] = Convert.ChangeType(parameterValue, parameter.ParameterType);
                     }
+                    else if (parameterValue != null && parameter.ParameterType == typeof(string))
+                    {
+                        descriptor.ParameterValues[i] = parameterValue.ToString();
+                    }
                     else
                     {
                         descriptor.ParameterValues[i] = JsonConvert.DeserializeObject((parameterValue ?? string.Empty).ToString(), parameter.ParameterType);
