@@ -16,7 +16,7 @@ namespace TelriDor.Web.Api.Signers
         {
             var signerType = (apiParams.IsSaas == 999 ? "yun_" : "") + apiParams.SignType;
             if (string.IsNullOrWhiteSpace(signerType))
-                return new NullSigner();
+                ApiCodeExceptionExtensions.ThrowExcption(ApiCode.SignTypeIsError, "不支持的签名方式");
             ISigner s = null;
             switch (signerType.ToLower())
             {
