@@ -72,6 +72,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.AC_Currency
         [WebMethod]
         public List<HashObject> DeleteAll(HashObjectList datalist)
         {
+            if (!TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_DELETE)
+            {
+                throw new UnauthorizedAccessException("没有删除权限");
+            }
             List<HashObject> errlist = new List<HashObject>();
             using (var cc = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
