@@ -99,6 +99,13 @@ namespace TelriDor.Web.BasicConfigModules.Base
         {
             ResultInfo result = new ResultInfo();
 
+            if (repLanguages != null && repLanguages.Any(a => a == null || !GetAllow(a.Type)))
+            {
+                result.Code = "ERROR";
+                result.Msg = "没有权限修改字段名称！";
+                return result;
+            }
+
             using (var db = this.IocResolver.Resolve<TelriDor.DbConnection.IDbContextFactory>().Create())
             {
                 db.BeginTransaction();
