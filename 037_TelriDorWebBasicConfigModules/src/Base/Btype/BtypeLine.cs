@@ -158,6 +158,18 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
         {
             using (var dbCtx = IocInstance.Resolve<IDbContextFactory>().Create())
             {
+                var limitParameters = new SqlDbParameters();
+                limitParameters.Add("@bids", data.GetValue<string>("bids"));
+                limitParameters.Add("@clientStop", LimitSetting.LIMIT_CLIENT_BASE_STOP ? 1 : 0);
+                limitParameters.Add("@supplyStop", LimitSetting.LIMIT_SUPPLY_BASE_STOP ? 1 : 0);
+                var deniedCount = dbCtx.ExecuteScalar<int>(
+                    @"select count(1) from bas_Btype b inner join f_split(@bids,',')f on b.BID=f.a
+                    where (left(b.typeid,5)='00001' and @clientStop=0) or (left(b.typeid,5)<>'00001' and @supplyStop=0)",
+                    limitParameters
+                );
+                if (deniedCount > 0)
+                    throw new Exception("没有停用权限");
+
                 var parameters = new SqlDbParameters();
                 parameters.Add("@status", data.GetValue<int>("type"));
                 parameters.Add("@bids", data.GetValue<string>("bids"));
