@@ -41,6 +41,11 @@ namespace TelriDor.Web.BasicConfigModules.Base.Carriage
         [WebMethod]
         public int Delete(CarriageUnitDto dto)
         {
+            if (!LimitSetting.LIMIT_COMMON_EXPANDCOM_CARRIAGE_DELETE)
+            {
+                throw new UnauthorizedAccessException();
+            }
+
             using (var wrapper = this.Dependencies.GetService<ICarriageUnitService>())
             {
                 return wrapper.Object.Delete(dto);
