@@ -56,7 +56,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
                         }
                         pid_picture = dbcontext.ExecuteFirstRowSQL(sql, new { pid, id });
 
-                        get = dbcontext.ExecuteFirstRowSQL("select top 1  pic,b.ImgType AS type  from " + pid_picture["TableName"] + " d inner join Bas_Picture b on d.picid=b.picid where d.picid=@picid", new { picid = pid_picture["PicID"].ToString() });
+                        if (pid_picture != null)
+                            get = dbcontext.ExecuteFirstRowSQL("select top 1  pic,b.ImgType AS type  from " + pid_picture["TableName"] + " d inner join Bas_Picture b on d.picid=b.picid where d.picid=@picid", new { picid = pid_picture["PicID"].ToString() });
                     }
 
                     else if (style == "btype")
@@ -71,7 +72,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
                         }
                         pid_picture = dbcontext.ExecuteFirstRowSQL(sql, new { bid, id });
 
-                        get = dbcontext.ExecuteFirstRowSQL("select top 1  pic,b.ImgType AS type  from " + pid_picture["TableName"] + " d inner join Bas_Picture b on d.picid=b.picid where d.picid=@picid", new { picid = pid_picture["PicID"].ToString() });
+                        if (pid_picture != null)
+                            get = dbcontext.ExecuteFirstRowSQL("select top 1  pic,b.ImgType AS type  from " + pid_picture["TableName"] + " d inner join Bas_Picture b on d.picid=b.picid where d.picid=@picid", new { picid = pid_picture["PicID"].ToString() });
 
                     }
                     else if (style == "etype")
