@@ -156,8 +156,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
                     sqlparam.Add("@billtype", fileInfo.billtype);
 
                     // The transaction covers only the single insert; the output message is set
-                    // before it and is returned unchanged whether the commit or the rollback path
-                    // runs.
+                    // before it and is returned only when the commit runs, while a failure is
+                    // rolled back and passed on.
                     var tran = dbContext.BeginTransaction();
 
                     var sql = @"
@@ -174,6 +174,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
                 catch
                 {
                     dbContext.Rollback();
+                    throw;
                 }
             }
             return output;
@@ -398,14 +399,14 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
                 sqlparam.Add("filename", fileImg.FileName);
                 sqlparam.Add("type", filltype);
                 dbContext.Execute("INSERT dbo.[Bas_EType_Picture] (EID,[Name],ImgURL,pic,length,filename,type) VALUES (@EID,@name,@imgurl,@pic,@length,@filename,@type)", sqlparam);
-                // The insert and default queries use @EID while the WithPic update and the
-                // read-back use @eid; both names are added with the same value so either spelling
-                // binds.
+                // The insert uses @EID while the queries after it use @eid; a fresh parameter set
+                // holding only @eid is used after the insert so each name is declared once.
+                sqlparam = new TelriDor.DbConnection.SqlDbParameters();
                 sqlparam.Add("eid", fileInfo.eid);
-                var sql = "SELECT COUNT(*) FROM Bas_EType_Picture WHERE EID=@EID AND  IsDefault=1 ";
+                var sql = "SELECT COUNT(*) FROM Bas_EType_Picture WHERE EID=@eid AND  IsDefault=1 ";
                 if (dbContext.ExecuteScalar<int>(sql, sqlparam) == 0)
                 {
-                    dbContext.Execute("UPDATE Bas_EType_Picture SET IsDefault=1 WHERE _ID IN( SELECT  TOP 1 _ID FROM Bas_EType_Picture WHERE EID = @EID ORDER BY _ID)", sqlparam);
+                    dbContext.Execute("UPDATE Bas_EType_Picture SET IsDefault=1 WHERE _ID IN( SELECT  TOP 1 _ID FROM Bas_EType_Picture WHERE EID = @eid ORDER BY _ID)", sqlparam);
                 }
                 // Marks the employee record as having a picture whenever an upload succeeds.
                 dbContext.Execute("UPDATE Bas_Employee SET WithPic=1 WHERE EID=@eid", sqlparam);
