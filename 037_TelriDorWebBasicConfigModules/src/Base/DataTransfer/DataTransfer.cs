@@ -316,6 +316,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.DataTransfer
                     for (int i = 0; i < tb.Rows.Count; i++)
                     {
                         obj["UserID"] = tb.Rows[i]["typeId"];
+                        typeid += tb.Rows[i]["typeId"].ToString() + ",";
                     }
                 }
             }
