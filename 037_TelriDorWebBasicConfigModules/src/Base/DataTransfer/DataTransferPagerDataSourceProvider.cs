@@ -26,6 +26,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.DataTransfer
             queryParams.DbName = argument.DbName;
             queryParams.ParID = argument.ParID;
             queryParams.CodeName = argument.CodeName;
+            queryParams.t = argument.t;
         }
 
         protected override DataTable Query()
