@@ -291,7 +291,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.Department
                     (value as IDictionary<string, object>)["isokenabled"] = true;
                 }
 
-                (value as IDictionary<string, object>)["did"] = pageParams.Id;
+                if (pageParams.Type != 2)
+                {
+                    (value as IDictionary<string, object>)["did"] = pageParams.Id;
+                }
 
                 int preDID = -1;
                 int nextDID = -1;
