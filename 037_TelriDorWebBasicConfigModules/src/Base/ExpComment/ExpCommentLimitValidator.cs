@@ -15,7 +15,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.ExpComment {
         public bool Invoke(ILimitData data)
 		{
             //ExpPagePowerItem和CommentPagePowerItem对应的数值都是从0开始
-			var  expcurrentItem=(ExpPagePowerItem)data.LimitEnum;
+			if (data.LimitEnum is ExpPagePowerItem expcurrentItem)
+			{
 
 			if(expcurrentItem==ExpPagePowerItem.SeePage)//说明
 				return LimitSetting.LIMIT_COMMON_EXPANDCOM_EXP_VIEW;
@@ -32,6 +33,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.ExpComment {
 				return LimitSetting.LIMIT_COMMON_EXPANDCOM_EXP_PRINT;
 			if (expcurrentItem == ExpPagePowerItem.Export)//说明导出
 				return LimitSetting.LIMIT_COMMON_EXPANDCOM_EXP_EXPORT;
+			}
 
 			var curcomment= (CommentPagePowerItem)data.LimitEnum;
 			if (curcomment == CommentPagePowerItem.SeePage)//摘要
