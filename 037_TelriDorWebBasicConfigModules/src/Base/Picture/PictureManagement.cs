@@ -166,7 +166,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Picture
                             if (item["pic"] == DBNull.Value && !string.IsNullOrWhiteSpace(filePath))
                                 img = File.ReadAllBytes(Path.Combine(path, filePath));
                             else
-                                img = (byte[])item["pic"];
+                                img = item["pic"] == DBNull.Value ? new byte[0] : (byte[])item["pic"];
                             zipStream.Write(img, 0, img.Length);
                         }
                         // Finish writes the zip central directory; without it the archive cannot
