@@ -30,11 +30,11 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
 			}
                
 
-            // The value is read from the key "subvalue" with default "0", while the query selects
-            // a column named Value.
-            obj["iscombineprice"] = configValue.GetValue<string>("subvalue","0");
+            // The value is read from the key "Value" with default "0", matching the column the query
+            // selects.
+            obj["iscombineprice"] = configValue.GetValue<string>("Value","0");
 			// Defaults to "1" when the key is absent.
-			obj["isunifiedpriority"] = configSys.GetValue<string>("subvalue","1");
+			obj["isunifiedpriority"] = configSys.GetValue<string>("Value","1");
 
             // Only bill types that have a Bas_PriceStyle row appear, through the inner join.
             var sql2 = "SELECT B.Billname,B.Billtype,P.IsTopPolicy,P.IsDownPolicy FROM Bas_PriceStyle P INNER JOIN Sys_BillName B ON B.Billtype=P.BillType";
