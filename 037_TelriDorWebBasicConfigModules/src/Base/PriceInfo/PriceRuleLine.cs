@@ -178,6 +178,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
                     string sql = string.Empty;
                     SqlDbParameters p = new SqlDbParameters();
                     p.Add("@PriceRuleIDs", PriceRuleIDs);
+                    p.Add("@billstate", billstate);
                     if (billstate == 1)
                     {
                         p.Add("@VaildDate", System.DateTime.Today.ToShortDateString());
@@ -188,7 +189,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
                     }
                     else
                     {
-                        sql = string.Format(@"UPDATE Bas_PriceRule SET State = {0},VaildDate=null,auditor=null WHERE ID IN (SELECT * FROM dbo.f_split(@PriceRuleIDs,','))",
+                        sql = string.Format(@"UPDATE Bas_PriceRule SET State = {0},VaildDate=null,auditor=null WHERE ID IN (SELECT * FROM dbo.f_split(@PriceRuleIDs,',')) AND State = @billstate",
                                                                  state);
                     }
                     dbContext.BeginTransaction();
