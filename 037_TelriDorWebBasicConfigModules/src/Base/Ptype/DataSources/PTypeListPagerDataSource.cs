@@ -174,9 +174,12 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype.DataSources
                 {
                     return null;
                 }
-                // This assumes the PID is present in the cached table. If no row matches,
-                // currRow[0] throws.
+                // If no row in the cached table matches the PID, there is no range to return.
                 DataRow[] currRow = redisData.Select("PID='" + PrimaryKeyID + "'");
+                if (currRow.Length == 0)
+                {
+                    return null;
+                }
                 int now = redisData.Rows.IndexOf(currRow[0]);
                 // All four navigation targets are computed against the same snapshot of rows, so
                 // they stay consistent with one another.
