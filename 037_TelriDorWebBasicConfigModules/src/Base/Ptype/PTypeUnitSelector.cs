@@ -107,6 +107,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
         public override void SetQueryParams(PTypeUnitSelectorParams argument)
         {
             queryParams.FilterKey = argument.FilterKey;
+            FilterKey = argument.FilterKey;
         }
       
     }
