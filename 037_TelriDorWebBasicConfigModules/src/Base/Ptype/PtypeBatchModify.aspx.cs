@@ -17,12 +17,12 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
     public class PtypeBatchModify : Page
     {
         /// <summary>
-        /// Static, so every new page instance rebuilds this shared map in its constructor before
+        /// Per instance, so every new page instance builds its own map in its constructor before
         /// Initialize reads it.
         /// </summary>
-        private static Dictionary<string, string> ModifyFileds { get; set; }
+        private Dictionary<string, string> ModifyFileds { get; set; }
 
-        private static IHashObjectList define { get; set; }
+        private IHashObjectList define { get; set; }
         public PtypeBatchModify()
         {
             ModifyFileds = new Dictionary<string, string>();
