@@ -1386,8 +1386,8 @@ where (AdjustType =1 or AdjustType =2 ) and ap.redword=0 and ap.draft=0 and pb.P
             {
                 var q = new SqlDbParameters();
                 q.Add("@usercode", usercode);
-                var result = db.ExecuteScalar<int>(@"update bas_ptype_entrycode set isdefaultentrycode=0 where _id in (select _id from bas_ptype_entrycode where pid = (select pid from bas_ptype where usercode=@usercode)) ", q);
-                if (result == 1)
+                var result = db.Execute(@"update bas_ptype_entrycode set isdefaultentrycode=0 where _id in (select _id from bas_ptype_entrycode where pid = (select pid from bas_ptype where usercode=@usercode)) ", q);
+                if (result > 0)
                 {
 
                     return "success";
@@ -1555,7 +1555,7 @@ where (AdjustType =1 or AdjustType =2 ) and ap.redword=0 and ap.draft=0 and pb.P
             {
                 var q = new SqlDbParameters();
                 q.Add("@pid", pid);
-                if (db.ExecuteScalar<int>(@"DELETE FROM dbo.Main_InitPtypeSerial WHERE PID= @pid;
+                if (db.Execute(@"DELETE FROM dbo.Main_InitPtypeSerial WHERE PID= @pid;
                                                       DELETE FROM dbo.Main_CruPtypeSerial WHERE PID=@pid", q) > 0)
                 {
                     return "1";
@@ -1695,9 +1695,9 @@ where (AdjustType =1 or AdjustType =2 ) and ap.redword=0 and ap.draft=0 and pb.P
             {
                 var q = new SqlDbParameters();
                 q.Add("@pid", pid);
-                int qty = db.ExecuteScalar<int>(@"SELECT CONVERT(FLOAT,Qty) AS qty FROM dbo.Main_GoodsStocks WHERE PID = @pid", q);
-                int qty1 = db.ExecuteScalar<int>(@"SELECT CONVERT(FLOAT,Qty) AS qty FROM dbo.Main_GoodsStocks_Subcontract WHERE PID = @pid", q);
-                int qty2 = db.ExecuteScalar<int>(@"SELECT CONVERT(FLOAT,Qty) AS qty FROM dbo.Main_GoodsStocks_WorkShop WHERE PID = @pid", q);
+                int qty = db.ExecuteScalar<int>(@"SELECT COUNT(*) AS qty FROM dbo.Main_GoodsStocks WHERE PID = @pid AND Qty <> 0", q);
+                int qty1 = db.ExecuteScalar<int>(@"SELECT COUNT(*) AS qty FROM dbo.Main_GoodsStocks_Subcontract WHERE PID = @pid AND Qty <> 0", q);
+                int qty2 = db.ExecuteScalar<int>(@"SELECT COUNT(*) AS qty FROM dbo.Main_GoodsStocks_WorkShop WHERE PID = @pid AND Qty <> 0", q);
                 if (qty == 0 && qty1 == 0 && qty2 == 0)
                 {
                     return false;
