@@ -341,6 +341,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
         [WebMethod]
         public string UpdateStatus(HashObject data)
         {
+            if (!LimitSetting.LIMIT_PTYPE_BASE_STOP)
+            {
+                return "没有商品停用权限";
+            }
            
 
             using (var context = IocInstance.Resolve<IDbContextFactory>().Create())
