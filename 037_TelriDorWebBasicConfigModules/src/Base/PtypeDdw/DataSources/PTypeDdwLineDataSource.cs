@@ -15,9 +15,9 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeDdw.DataSources
     {
         public PTypeDdwLineDataSource(IHashObject pageParams, string connectionString)
         {
-            queryParams["Pfullname"] = pageParams.GetValue<int>("Pfullname", 0);
-            queryParams["Categoryfullname"] = pageParams.GetValue<int>("Categoryfullname", 0);
-            queryParams["Ufullname"] = pageParams.GetValue<int>("Ufullname", 0);
+            queryParams["Pfullname"] = pageParams.GetValue<string>("Pfullname", "");
+            queryParams["Categoryfullname"] = pageParams.GetValue<string>("Categoryfullname", "");
+            queryParams["Ufullname"] = pageParams.GetValue<string>("Ufullname", "");
             queryParams["pStop"] = pageParams.GetValue<int>("pStop", 0);
             queryParams["UIsUse"] = pageParams.GetValue<int>("UIsUse", 0);
         }
