@@ -150,9 +150,9 @@ select count(*) from f_split(@types,'я') where a=@itemtypeid";
                 // Accepts ids joined by 'я' or ','; any part that is not an integer makes
                 // int.Parse throw.
                 int[] temp = Array.ConvertAll<string, int>((itemid.Replace("я", ",")).Split(','), new Converter<string, int>(int.Parse));
-                 // Counts ids that appear in any combined item's reference list; this check splits
-                 // only on 'я', so ids joined by ',' are not matched here.
-                 var test = ctx.ExecuteFirstRowSQL(REFERENCE)[0].ToString().Split('я').ToList().Where(t => itemid.ToString().Split('я').Contains(t)).ToList().Count;
+                 // Counts ids that appear in any combined item's reference list; the given ids are
+                 // split on both 'я' and ','.
+                 var test = ctx.ExecuteFirstRowSQL(REFERENCE)[0].ToString().Split('я').ToList().Where(t => itemid.ToString().Split('я', ',').Contains(t)).ToList().Count;
                 if (test != 0)
                 {
                     result = "基本自由项已经被组合项使用";
