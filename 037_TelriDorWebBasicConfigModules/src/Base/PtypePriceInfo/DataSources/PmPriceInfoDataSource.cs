@@ -38,6 +38,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo.DataSources
             this.queryParams.PriceType = argument.PriceType;
             this.queryParams.MaxPrice = argument.MaxPrice;
             this.queryParams.MinPrice = argument.MinPrice;
+            this.queryParams.Kid = argument.Kid;
           
         }
 
