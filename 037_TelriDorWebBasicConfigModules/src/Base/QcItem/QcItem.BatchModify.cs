@@ -16,12 +16,11 @@ namespace TelriDor.Web.BasicConfigModules.Base.QcItem
         /// <summary>
         /// t9UI界面的勾选字段
         /// </summary>
-        private static Dictionary<string, string> ModifyFileds { get; set; }
-        static IHashObjectList define { get; set; }
+        private Dictionary<string, string> ModifyFileds { get; set; }
+        IHashObjectList define { get; set; }
         public QcItemBatchModify()
         {
-            // The dictionary is static but rebuilt on every construction, so the newest page
-            // instance decides the field list for all instances.
+            // Each page instance builds its own field list.
             ModifyFileds = new Dictionary<string, string>();
             ModifyFileds["fullname"] = "质检项目名称";
             ModifyFileds["name"] = "质检项目简名";
