@@ -386,16 +386,18 @@ namespace TelriDor.Web.BasicConfigModules.Base.QcItem
         [WebMethod]
         public string GetBtypePicMin()
         {
-            // Yields one below the smallest negative pqid, or -1 if none exists, so every new
-            // value is negative and unused.
-            string sqlMax = @"SELECT  ISNULL(MIN(pqid)-1,-1) FROM dbo.Bas_PQ_Picture WHERE pqid<0";
+            // Yields one above the largest sequence already used after this employee id among the
+            // negative pqids, or 1 if none exists, so every new value is negative and unused: a
+            // stored "-<eid><n>" is among those read, so n is below the new sequence.
+            string sqlMax = @"SELECT ISNULL(MAX(CAST(SUBSTRING(CAST(-CAST(pqid AS bigint) AS varchar(20)), LEN(@eid)+1, 20) AS bigint)),0)+1 FROM dbo.Bas_PQ_Picture WHERE pqid<0 AND CAST(-CAST(pqid AS bigint) AS varchar(20)) LIKE @eid + '_%'";
             string eid = SessionManager.EID.ToString();
             using (var conn = IocInstance.Resolve<IDbContextFactory>().Create())
             {
-                string id = conn.ExecuteScalar<string>(sqlMax);
-                // Drops the minus sign and appends the digits to the employee id, e.g. EID 12 with
-                // a minimum of -5 gives -6, then "-126".
-                eid += id.Substring(1, id.Length - 1);
+                SqlDbParameters parameters = new SqlDbParameters();
+                parameters.Add("@eid", eid);
+                // Appends the sequence to the employee id, e.g. EID 12 with sequence 6 gives
+                // "-126".
+                eid += conn.ExecuteScalar<long>(sqlMax, parameters).ToString();
             }
             return "-" + eid;
         }
