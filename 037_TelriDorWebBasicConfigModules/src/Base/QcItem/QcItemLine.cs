@@ -145,6 +145,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.QcItem
         [WebMethod]
         public string UpdateStatus(HashObject data)
         {
+            if (!LimitSetting.LIMIT_PTYPE_QC_PROJECT_STOP)
+            {
+                throw new UnauthorizedAccessException("没有停用权限");
+            }
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 var param = new SqlDbParameters();
