@@ -35,8 +35,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stock.DataSources
                 parms.Add("@ParID", queryParams.ParId);
                 parms.Add("@KtypeID", string.Empty);
                 parms.Add("@FiltVal", string.Empty);
-                // Deleted rows are requested here regardless of the IsDeleted query parameter.
-                parms.Add("@Ifdeleted", 1);
+                // Deleted rows are requested according to the IsDeleted query parameter.
+                parms.Add("@Ifdeleted", queryParams.IsDeleted);
                 parms.Add("@Barcode", string.Empty);
                 parms.Add("@StartDate", queryParams.StartDate);
                 parms.Add("@EndDate", queryParams.EndDate);
