@@ -38,9 +38,9 @@ namespace TelriDor.Web.BasicConfigModules.Base.StockWarning {
                 pageParams.stypeid = "";
             if (pageParams.ktypeid == null)
                 pageParams.ktypeid = "";
-            // With an empty ktypeid the lookup finds no warehouse, so the "kid" indexer is again
-            // applied to a null row.
-            Context["mkid"] = GetKtypeid(pageParams.ktypeid.ToString())["kid"];
+            // With an empty ktypeid the lookup finds no warehouse, so mkid is left null.
+            IHashObject krow = GetKtypeid(pageParams.ktypeid.ToString());
+            Context["mkid"] = krow == null ? null : krow["kid"];
             Context["stypeid"] = pageParams.stypeid.ToString();
             Context["ktypeid"] = pageParams.ktypeid.ToString();
             Context["caption"] = pageParams.caption.ToString();
