@@ -3,6 +3,7 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.Web.Config;
 using System;
+using System.Text.RegularExpressions;
 
 namespace TelriDor.Web.BasicConfigModules.Base.StockWarning {
     [NeedLogin]
@@ -24,6 +25,9 @@ namespace TelriDor.Web.BasicConfigModules.Base.StockWarning {
 
         [WebMethod]
         public object doCheckExpress(string mstr) {
+            if (!Regex.IsMatch(mstr ?? "", @"^([\s\d.+\-*/(),]|\b(isnull|qty|borrowqty|lendqty|rqty|cqty|buyorderqty|saleorderqty)\b)*$", RegexOptions.IgnoreCase)) {
+                return 1;
+            }
             using (var db = DbHelper.GetContextDbHelper()) {
                 string _sql = "CREATE TABLE #tempTable(qty NUMERIC(18,4),borrowqty NUMERIC(18,4),lendqty NUMERIC(18,4),rqty NUMERIC(18,4),cqty NUMERIC(18,4),buyorderqty NUMERIC(18,4),saleorderqty NUMERIC(18,4)) "
                     + "SELECT " + mstr + " AS virtualqty FROM #tempTable DROP TABLE #tempTable";
