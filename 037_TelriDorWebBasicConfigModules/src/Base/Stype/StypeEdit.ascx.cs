@@ -43,7 +43,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stype
             //自定义字段
             Context["customControls"] = CustomDesignHelper.GetCustomControls("8");
 
-            if (pageParams.Type == StypeState.View)
+            if (pageParams.Type == StypeState.View || pageParams.Ifdelete == 1)
                 Context["isokenabled"] = false;
             else
                 Context["isokenabled"] = true;
@@ -172,19 +172,21 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stype
         /// <returns></returns>
         public IHashObject GetSTypeEntry()
         {
-            // Ifdelete 1 makes the form read-only, but Initialize sets isokenabled again
-            // afterwards from Type.
+            // Ifdelete 1 makes the form read-only; Initialize sets isokenabled again
+            // afterwards from Type and Ifdelete.
             if (pageParams.Ifdelete == 1)
                 Context["isokenabled"] = false;
             else
                 Context["isokenabled"] = true;
             // When no TypeId is given it is looked up from sid; GetStypeid returns null for an
-            // unknown sid, and indexing that throws.
+            // unknown sid, and TypeId then stays empty.
             if (string.IsNullOrEmpty(pageParams.TypeId))
             {
                 if (!string.IsNullOrEmpty(pageParams.sid.ToString()))
                 {
-                    pageParams.TypeId=GetStypeid(pageParams.sid)["typeid"].ToString();
+                    var stypeRow = GetStypeid(pageParams.sid);
+                    if (stypeRow != null)
+                        pageParams.TypeId=stypeRow["typeid"].ToString();
                 }
             }
             // A negative Id means a new branch: defaults are returned with no database read, as a
@@ -194,7 +196,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stype
                     new string[] { "usercode", "sonnum", "id", "typeid", "parid" ,"isselfverify"}, 
                     new object[] { pageParams.UserCode, 0, -1, string.Empty, this.pageParams.ParentTypeId,1 });
             string sql = string.Empty;
-            // The inside-branch query filters on @SID, but only @Eid and @StypeID are added below.
+            // The inside-branch query filters on @SID, the other query on @StypeID.
             if(pageParams.Type==StypeState.InsideStype)//权限内部的分支机构
             { sql = @"select a.sid as id,a.*,
                          bfullname1=(select top 1 fullname from bas_btype where a.ClientBID=bid),
@@ -213,6 +215,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Stype
                 var paras = new SqlDbParameters();
                 paras.Add("@Eid", SessionManager.EID);
                 paras.Add("@StypeID", pageParams.TypeId);
+                paras.Add("@SID", pageParams.Id);
                 
                 var entity = dbContext.SelectFirstRow(
                     sql,
