@@ -198,8 +198,8 @@ delete t from Bas_OftenTextCustom t inner join Bas_OftenTextCustom tt on t.typei
             /// <param name="argument">查询过滤条件</param>
             public override void SetQueryParams(TextCustomPageParam argument)
             {
-                // Only the filter fields are copied. Parid is kept from the construction
-                // parameters.
+                // The filter fields and Parid are copied.
+                this.queryParams.Parid = argument.Parid;
                 this.queryParams.UserCode = argument.UserCode;
                 this.queryParams.Content = argument.Content;
             }
