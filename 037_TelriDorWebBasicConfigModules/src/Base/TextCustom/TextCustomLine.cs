@@ -48,6 +48,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.TextCustom
         [WebMethod]
         public int Delete(string ids)
         {
+            if (!LimitSetting.LIMIT_TEXT_CUSTOM_BASE_DELETE)
+            {
+                return 0;
+            }
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 var param = new SqlDbParameters();
