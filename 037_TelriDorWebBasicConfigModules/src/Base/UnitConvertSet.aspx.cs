@@ -49,7 +49,7 @@ namespace TelriDor.Web.BasicConfigModules.Base
                         iDiscode = Convert.ToInt32(vipDs.Rows[0]["discounttype"]);
                         if (iDiscode == 10)
                         {
-                            dSingleDisCode = Convert.ToInt32(vipDs.Rows[0]["cardtypediscount"]);
+                            dSingleDisCode = Convert.ToDecimal(vipDs.Rows[0]["cardtypediscount"]);
                         }
                     }
                     string spPriceString = "";
