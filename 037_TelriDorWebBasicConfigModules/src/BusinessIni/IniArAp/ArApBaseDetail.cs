@@ -29,9 +29,10 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniArAp
         {
             base.Initialize();
             var bid = this.pageParams.BID;
-            // If no SID is passed, the user's own branch is used. This local is not read again in
-            // this method.
+            // If no SID is passed, the user's own branch is used. This local is written back to
+            // the page parameters.
             var sid = this.pageParams.SID == null ? UserInfoSetting.SID.ToString() : this.pageParams.SID;
+            this.pageParams.SID = sid;
             Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency;
             Context["date"] = new ArApBaseDetailDataProvider(pageParams);
             // A type of "1" selects the receivable captions, and any other value selects the
