@@ -151,10 +151,9 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniArAp
             {
                 SqlDbParameters param = new SqlDbParameters();
                 param.Add("@SID", SID);
-                // Execute returns the rows-affected count, not the sonnum value. How a SELECT is
-                // counted depends on the provider, so the result may not show whether child
-                // branches exist.
-                if (context.Execute("select sonnum from BAS_STYPE where SID=@SID ", param) > 0)
+                // Reads the sonnum value of the branch; a missing row counts as no child branches.
+                var row = context.SelectFirstRow("select sonnum from BAS_STYPE where SID=@SID ", param, commandType: CommandType.Text);
+                if (row != null && Convert.ToInt32(row["sonnum"]) > 0)
                 {
                     r = false;
                 }
