@@ -35,7 +35,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniAtype
             decimal total = 0;
             var dict = ItemStart(AID, SID); //根据参数返回单位的信息
 
-            if (dict != null)
+            if (dict != null && dict.ContainsKey("usercode"))
             {
                 usercode = dict["usercode"].ToString();
                 fullname = dict["fullname"].ToString();
@@ -208,7 +208,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniAtype
                 //如果已经开账，那么不能保存
                 var configCmd = new SqlDbParameters();
                 configCmd.Add("@SID", SID);
-                if (context.Execute(@"SELECT Value FROM Sys_SType_UserConfig WHERE  ConfigNo = '1' AND SID=@SID ", configCmd) == 1)
+                if (context.ExecuteScalar<int?>(@"SELECT 1 FROM Sys_SType_UserConfig WHERE  ConfigNo = '1' AND SID=@SID AND ISNULL(Value,'0')<>'0' ", configCmd).HasValue)
                 {
                     throw new Exception(string.Format("{0}已经开账！请确认", UserConfigSetting.IfSType ? "当前分支机构" : "系统"));
                 }
