@@ -106,15 +106,15 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit
         {
             if (UserConfigSetting.mngSerial)
             {
-                // For a product without serials the batch returns -1 as a single row, so the two
-                // row branch below is not taken.
+                // For a product without serials the batch returns -1 as a single row, so no count
+                // text is built below.
                 string sqlstr = $@" IF EXISTS(SELECT TOP 1 1 FROM dbo.bas_ptype WHERE PID = @PID AND IfSerial = '1')
                                 BEGIN
 	                                SELECT COUNT(1) AS 'count' FROM dbo.Main_InitPtypeSerial WHERE PID=@PID AND WID=@WID AND State =50 AND SID=@SID
                                 END
                                 ELSE
                                 BEGIN
-	                                SELECT -1
+	                                SELECT -1 AS 'count'
                                 END";
 
                 using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
@@ -124,11 +124,11 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit
                     parameters.Add("@WID", WID);
                     parameters.Add("@PID", PID);
                     IHashObjectList list = db.Select(sqlstr, parameters);
-                    // The text is built only from exactly two rows, adding their count fields; any
-                    // other row count gives an empty string.
-                    if (list.Count == 2)
+                    // The text is built only from a single row with a count of zero or more; any
+                    // other result gives an empty string.
+                    if (list.Count == 1 && int.Parse(list[0]["count"].ToString()) >= 0)
                     {
-                        return string.Format("该商品当前车间总序列号个数：{0}个", (int.Parse(list[0]["count"].ToString()) + int.Parse(list[1]["count"].ToString())));
+                        return string.Format("该商品当前车间总序列号个数：{0}个", int.Parse(list[0]["count"].ToString()));
                     }
                     else
                         return string.Empty;
