@@ -91,7 +91,9 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit
             {
                 var param = new SqlDbParameters();
                 param.Add("@PID", PID);
-                dNqtyRate = Convert.ToDecimal(db.QueryFirstOrDefault(strSQL, param).UnitRate);
+                var row = db.QueryFirstOrDefault(strSQL, param);
+                if (row != null)
+                    dNqtyRate = Convert.ToDecimal(row.UnitRate);
             }
             if (dNqtyRate != 0)
             {
