@@ -299,7 +299,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Serial
             using (var context = FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 var param = new SqlDbParameters();
-                param.Add("@SID", pageParams.SID);
+                param.Add("@SID", UserInfoSetting.SID.ToString());
                 // Only rows with Value='1' are selected, so Flag is true whenever any such row
                 // exists.
                 DataTable dt = context.QueryDataTable("SELECT top 1 U.Value FROM Sys_SType_Config C,Sys_SType_UserConfig U WHERE C.ConfigNo = U.ConfigNo AND C.ConfigName = 'stypeinicanmodify' AND U.Value='1'  AND U.SID IN (@SID)", param, null, null, CommandType.Text);
@@ -324,6 +324,8 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Serial
             bool delFlag = true;
             int pid = obj.GetValue<int>("pid");
             int wid = obj.GetValue<int>("wid");
+            if (GetIniSflag())
+                return new HashObject() { { "delFlag", false }, { "serialQty", Convert.ToDecimal(GetIniSerialQty(wid, pid)["qty"]) } };
             using (var context = FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 for (int i = 0; i < listObj.GetLength(0); i++)
@@ -443,6 +445,12 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Serial
             hashObj["re"] = 0;
             hashObj["msg"] = "批量添加序列号成功";
             hashObj["serialQty"] = 0;
+            if (GetIniSflag())
+            {
+                hashObj["re"] = -4;
+                hashObj["msg"] = "已经开账，不允许修改";
+                return hashObj;
+            }
 
             string ptypename = string.Empty;
             int  serialcount = 0 ; //序列号的长度
