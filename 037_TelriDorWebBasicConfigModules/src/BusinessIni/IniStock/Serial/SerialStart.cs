@@ -310,6 +310,16 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Serial
             int kid = obj.GetValue<int>("kid");
             HashObject hash;
 
+            pageParams.SID = ( UserInfoSetting.SID ).ToString();
+            if( this.GetIniSflag() )
+            {
+                return new HashObject()
+                {
+                    { "delFlag", false },
+                    { "serialQty", Convert.ToDecimal(this.GetIniSerialQty(kid, pid)[ "qty" ]) }
+                };
+            }
+
             using( IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create() )
             {
                 for( int i = 0; i < listObj.GetLength(0); i++ )
@@ -441,6 +451,14 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Serial
             string pidname = string.Empty;
             int serialcount = 0;
 
+            pageParams.SID = ( UserInfoSetting.SID ).ToString();
+            if( this.GetIniSflag() )
+            {
+                result[ "re" ] = -4;
+                result[ "msg" ] = "已经开账，不允许修改";
+                return result;
+            }
+
             using( IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create() )
             {
                 if( UserConfigSetting.mngSerial )
@@ -564,9 +582,9 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Serial
                 }
                 catch (Exception ex)
                 {
-                    // An exception also rolls back the batch. re stays 0 here, so callers must
-                    // rely on the message.
+                    // An exception also rolls back the batch and reports the same failure code.
                     Log.Log(LogLevel.Error,ex.Message, ex);
+                    result[ "re" ] = -4;
                     result[ "msg" ] = "批量增加序列号失败！";
                     db.Rollback();
                 }
