@@ -110,7 +110,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Tree
             param.Add("@parid", queryParams.Parid.AsEmptyIfNull());
             param.Add("@KID", queryParams.KID.AsEmptyIfNull());
             param.Add("@UserCode", queryParams.UserCode.AsEmptyIfNull());
-            param.Add("@FullName", queryParams.sptfullname.AsEmptyIfNull());
+            param.Add("@FullName", queryParams.PFullName.AsEmptyIfNull());
             param.Add("@pycode", queryParams.pycode.AsEmptyIfNull());
             param.Add("@EntryCode", queryParams.EntryCode.AsEmptyIfNull());
             param.Add("@Standard", queryParams.Standard.AsEmptyIfNull());
