@@ -122,7 +122,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Edi
                                 END
                                 ELSE
                                 BEGIN
-	                                SELECT -1
+	                                SELECT -1 AS 'count'
                                 END";
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
@@ -131,12 +131,15 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Edi
                 parameters.Add("@BID", BID);
                 parameters.Add("@PID", PID);
                 IHashObjectList rows = db.Select(sql, parameters, null, null, CommandType.Text, true);
-                // A label is built only when exactly two rows come back, and it sums their "count"
-                // columns. Any other row count gives an empty label.
-                if (rows.Count == 2)
+                // A label is built from the single "count" row when it holds a real count. A
+                // non-serial product or no row gives an empty label.
+                if (rows.Count == 1)
                 {
-                    int total = int.Parse(rows[0]["count"].ToString()) + int.Parse(rows[1]["count"].ToString());
-                    return string.Format("该商品当前委外加工单位总序列号个数：{0}个", total);
+                    int total = int.Parse(rows[0]["count"].ToString());
+                    if (total >= 0)
+                    {
+                        return string.Format("该商品当前委外加工单位总序列号个数：{0}个", total);
+                    }
                 }
                 return string.Empty;
             }
