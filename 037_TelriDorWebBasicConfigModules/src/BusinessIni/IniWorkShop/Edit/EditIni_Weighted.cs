@@ -102,7 +102,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Edit
                                 END
                                 ELSE
                                 BEGIN
-	                                SELECT -1
+	                                SELECT -1 AS 'count'
                                 END";
                 using (IDbContext context = IocInstance.Resolve<IDbContextFactory>().Create())
                 {
@@ -111,14 +111,13 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Edit
                     CommandParameters.Add("@WID", WID);
                     CommandParameters.Add("@PID", PID);
                     IHashObjectList serialCount = context.Select(sql, CommandParameters);
-                    // The sum is built only when exactly two rows come back; a single row such as
-                    // the -1 case yields an empty label, so the two row values are added, e.g. 3
-                    // and 4 give 7.
-                    if (serialCount.Count == 2)
+                    // The label is built from the single count row; the -1 case yields an empty
+                    // label.
+                    if (serialCount.Count == 1 && int.Parse(serialCount[0]["count"].ToString()) >= 0)
                     {
-                        // Each row must carry a "count" column that parses as an int, or this
+                        // The row must carry a "count" column that parses as an int, or this
                         // throws.
-                        return string.Format("该商品当前车间总序列号个数：{0}个", int.Parse(serialCount[0]["count"].ToString()) + int.Parse(serialCount[1]["count"].ToString()));
+                        return string.Format("该商品当前车间总序列号个数：{0}个", int.Parse(serialCount[0]["count"].ToString()));
                     }
                     return string.Empty;
                 }
