@@ -160,6 +160,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Edit
         [WebMethod]
         public bool SaveData(HashObject obj, decimal rate)
         {
+            if (!LimitSetting.LIMIT_CHECKCOSTPRICE) { return false; }
             // A missing unitsid or pid defaults to 1 here, while the check procedure below
             // defaults them to 0.
             var isHave = CheckMUnitIsHave(obj.GetValue<int>("unitsid", 1), obj.GetValue<int>("pid", 1));
