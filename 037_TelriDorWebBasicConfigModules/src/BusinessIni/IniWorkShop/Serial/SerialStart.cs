@@ -528,6 +528,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Serial
                 catch (Exception ex)
                 {
                     Log.Log(LogLevel.Error, ex.Message, ex);
+                    returnObj["re"] = -4;
                     returnObj["msg"] = "批量增加序列号失败！";
                     operatorCotext.Rollback();
                 }
