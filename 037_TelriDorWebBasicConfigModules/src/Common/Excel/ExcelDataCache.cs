@@ -6,28 +6,34 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
     public class ExcelDataCache
     {
         /// <summary>
-        /// One process-wide table shared by every caller. Plain Dictionary with no locking, so
-        /// concurrent imports touching it at once are not coordinated.
+        /// One process-wide table shared by every caller. Plain Dictionary guarded by SyncRoot, so
+        /// concurrent imports touching it at once are coordinated.
         /// </summary>
         static Dictionary<string, DataTable> CacheDictionary = new Dictionary<string, DataTable>();
+
+        private static readonly object SyncRoot = new object();
 
         /// <summary>
         /// Throws if the key already exists; Add is the overwrite-tolerant entry point.
         /// </summary>
-        public static void Insert(string key, DataTable value) => CacheDictionary.Add(key, value);
+        public static void Insert(string key, DataTable value) { lock (SyncRoot) { CacheDictionary.Add(key, value); } }
 
         public static void Update(string key, DataTable value)
         {
-            CacheDictionary.Remove(key);
-            CacheDictionary.Add(key, value);
+            lock (SyncRoot)
+            {
+                CacheDictionary.Remove(key);
+                CacheDictionary.Add(key, value);
+            }
         }
 
-        private static DataTable Get(string key) => CacheDictionary[key];
+        private static DataTable Get(string key) { lock (SyncRoot) { return CacheDictionary[key]; } }
 
-        public static bool Exsits(string key) => CacheDictionary.ContainsKey(key);
+        public static bool Exsits(string key) { lock (SyncRoot) { return CacheDictionary.ContainsKey(key); } }
 
         public static void Add(string key, DataTable value)
         {
+            lock (SyncRoot)
             if (Exsits(key))
             {
                 Update(key, value);
@@ -42,6 +48,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
         /// </summary>
         public static DataTable GetData(string key)
         {
+            lock (SyncRoot)
             if (Exsits(key)) {
                 return Get(key);
             }
@@ -53,6 +60,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
         /// </summary>
         public static void DeleteData(string key)
         {
+            lock (SyncRoot)
             if (Exsits(key))
             {
                 CacheDictionary.Remove(key);
