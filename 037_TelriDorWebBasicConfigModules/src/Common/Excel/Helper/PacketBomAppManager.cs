@@ -69,7 +69,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel.Helper
                     AddMergedRegion(sheet, row_first, row);
                 }
 
-                using (FileStream write = File.OpenWrite(newFilePath))
+                using (FileStream write = File.Create(newFilePath))
                 {
                     workbook.Write(write);
                     write.Close();
