@@ -66,8 +66,6 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
             Context["Result_KeyId"] = "ResultKeyId_" + CacheId;
         }
 
-        private static List<IHashObject> excelListData = new List<IHashObject>();
-
         [WebMethod]
         public ResultOutput<ResultInfo> LoadExcel(FileInfo fileInfo)
         {
@@ -124,11 +122,12 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
                 IExcelTransfer itransfer = null;
                 itransfer = new PmPriceInfoImport(ConnectionUtils.GetSessionConnectionString,0);
                 ExcelDataCache.Add(CacheId, table);
-                excelListData = new List<IHashObject>();
+                var excelListData = new List<IHashObject>();
                 if (itransfer != null)
                 {                     
                     excelListData = itransfer.LoadVerify(table, this.importConfig.xmlConfig.TableColumn);
                 }
+                import_manger.setCacheValue("ExcelListData_" + CacheId, excelListData);
                 var affectCount = excelListData == null ? 0 : excelListData.Count;
                 result.AffectCount = affectCount;
                 return result;
@@ -153,8 +152,8 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
         [WebMethod]//ajax异步请求
         public string UploadExcel(string CacheId, string ResultkeyId,int  baseInfoModel)
         {//书写上传excel的函数内容
-            var datalist = excelListData;
-            if (excelListData == null || excelListData.Count == 0)
+            var datalist = import_manger.getCacheValue<List<IHashObject>>("ExcelListData_" + CacheId);
+            if (datalist == null || datalist.Count == 0)
             {
                 return "";
             }
@@ -214,6 +213,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
                 {
                     table.Rows[i]["result"] = "导入失败：" + ex.Message;
                 }
+                return "导入失败：" + ex.Message;
             }
             return string.Empty;
         }
