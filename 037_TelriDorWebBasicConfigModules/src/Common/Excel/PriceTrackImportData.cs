@@ -117,8 +117,6 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
             }
         }
 
-        private static List<IHashObject> excelListData = new List<IHashObject>();
-
         [WebMethod]
         public ResultOutput<ResultInfo> LoadExcel(FileInfo fileInfo)
         {
@@ -181,11 +179,12 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
                 IExcelTransfer itransfer = null;
                 itransfer = new PriceTrackTransfer(ConnectionUtils.GetSessionConnectionString, priceTrackType, 0, 0);
                 ExcelDataCache.Add(CacheId, table);
-                excelListData = new List<IHashObject>();
+                var excelListData = new List<IHashObject>();
                 if (itransfer != null)
                 {
                     excelListData = itransfer.LoadVerify(table, this.importConfig.xmlConfig.TableColumn);
                 }
+                import_manger.setCacheValue("ExcelListData_" + CacheId, excelListData);
                 var affectCount = excelListData == null ? 0 : excelListData.Count;
                 result.AffectCount = affectCount;
                 return result;
@@ -210,8 +209,8 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
         [WebMethod]//ajax异步请求
         public string UploadExcel(string CacheId, string ResultkeyId, int baseinfokey,string priceTrackType, int priceobj)
         {//书写上传excel的函数内容
-            var datalist = excelListData;
-            if (excelListData == null || excelListData.Count == 0)
+            var datalist = import_manger.getCacheValue<List<IHashObject>>("ExcelListData_" + CacheId);
+            if (datalist == null || datalist.Count == 0)
             {
                 return "";
             }
@@ -271,6 +270,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
                 {
                     table.Rows[i]["result"] = "导入失败：" + ex.Message;
                 }
+                return "导入失败：" + ex.Message;
             }
             return string.Empty;
         }
