@@ -307,6 +307,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
         public void ClearExcelData(string CacheId, string ResultKeyId) {
             ExcelDataCache.DeleteData(CacheId);
             import_manger.ClearCache(ResultKeyId);
+            import_manger.ClearCache("ExcelListData_" + CacheId);
         }
         #endregion
         /// <summary>
@@ -497,7 +498,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
                 if (service != null) {
                     DataList = service.LoadVerify(dt, importConfig.xmlConfig.TableColumn);
                 }
-                excelListData = DataList;
+                import_manger.setCacheValue("ExcelListData_" + CacheId, DataList);
                 result.AffectCount = DataList == null ? 0 : DataList.Count;
 
                 return result;
@@ -603,8 +604,8 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
         [WebMethod()]
         public string UploadExcel(string CacheId, string ResultkeyId, int billmodel, int baseInfoModel,
             int saleInfoModel, bool isPtypeUsercode, bool isPtypeEntrycode, int excelType, int Updatetype, int packetdiff) {
-            List<IHashObject> ExcelData = excelListData;
-            if (excelListData == null || excelListData.Count == 0) {
+            List<IHashObject> ExcelData = import_manger.getCacheValue<List<IHashObject>>("ExcelListData_" + CacheId);
+            if (ExcelData == null || ExcelData.Count == 0) {
                 return "";
             }
             DataTable dt = ExcelDataCache.GetData(CacheId);
@@ -765,10 +766,6 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
             }
             return Path.Combine(path, filename);
         }
-        #endregion
-        #region Excel导入数据
-        static List<IHashObject> excelListData = new List<IHashObject>();
-
         #endregion
     }
 }
