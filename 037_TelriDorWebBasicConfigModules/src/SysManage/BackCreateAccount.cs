@@ -163,10 +163,10 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
                             }
                             DirectoryInfo dd = new DirectoryInfo(binPath);
                             binPath = Path.Combine(dd.Parent.FullName, "DataBase");
-                            // The stamp is year, month, day and seconds only. Two backups in the
-                            // same second of different minutes would therefore share a name and
-                            // overwrite each other, because of FORMAT and INIT.
-                            obj1["sPath"] = string.Format("{0}\\BackOk_{1}_{2}.bak", binPath, obj1["databaseName"].ToString(), DateTime.Now.ToString("yyyyMMddss"));
+                            // The stamp is year, month, day, hours, minutes and seconds. Two backups
+                            // in the same second would therefore share a name and overwrite each
+                            // other, because of FORMAT and INIT.
+                            obj1["sPath"] = string.Format("{0}\\BackOk_{1}_{2}.bak", binPath, obj1["databaseName"].ToString(), DateTime.Now.ToString("yyyyMMddHHmmss"));
                                 string fxMasterDBName = $"{ConnectionUtils.GetFxMasterDBName}";
                                 var strSql = new System.Text.StringBuilder();
                                 // The backup runs from the master-side database rather than from
