@@ -89,6 +89,8 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BalanceSetting
         {
             using (IDbContext dbContext = TelriDor.Web.FrameWorks.IocInstance.Resolve<TelriDor.DbConnection.IDbContextFactory>("").CreateDbContext(TelriDor.DbConnection.ConnectionUtils.GetSessionConnectionString))
             {
+                var parameters = new SqlDbParameters();
+                parameters.Add("@intSID", UserInfoSetting.SID);
                 var list = dbContext.Query<MonthEndList>(@"
                            SELECT CASE WHEN a.MonthNo='本期' THEN a.MonthNo ELSE '已月结' END IfMonthProc,
 	                        a.FYear,a.FPeriod,b.FBegin,b.FEnd,DATEDIFF(DAY,FBegin,Fend)+1 AS TotalDays
@@ -99,7 +101,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BalanceSetting
 	                        WHERE a.SID=@intSID
 	                        ORDER BY a.FYear DESC,a.Period DESC
               
-                                                ", null).ToList();
+                                                ", parameters).ToList();
                 return list;
             }
         }
@@ -230,7 +232,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BalanceSetting
 
                 try
                 {
-                    var result = DoMonthProc(UserInfoSetting.SID, dbContext);
+                    var result = DoMonthProc(sid, dbContext);
                     obj["result"] = result.GetValue<int>("value");
                     obj["msg"] = result.GetValue<string>("msg", "");
 
