@@ -438,7 +438,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAudit
                 deptParam.Add("@DID", input.DID);
                 // Only the typeid of the first department row returned is used for the clash test
                 // below.
-                var typeid = db.SelectFirstRow(strSql.ToString(), deptParam).GetValue<string>("typeid", string.Empty);
+                var typeid = db.SelectFirstRow(strSql.ToString(), deptParam)?.GetValue<string>("typeid", string.Empty) ?? string.Empty;
                 if (input.IsStop == 0)
                 {
                     strSql.Clear();
