@@ -182,7 +182,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAudit
                         IHashObject hdepartment = dbContext.SelectFirstRow(sqlcmd.ToString(), null, null, null, CommandType.Text, true); //当前单据适用部门的级别标志码
                         // Single quotes are doubled because typeids is placed inside a SQL string
                         // literal below. A missing typeid falls back to an empty string.
-                        string typeids = (hdepartment.GetValue<string>("typeid", string.Empty) ?? string.Empty).Replace("'", "''");
+                        string typeids = (hdepartment?.GetValue<string>("typeid", string.Empty) ?? string.Empty).Replace("'", "''");
 
                         sqlcmd.Clear();
                         sqlcmd.Append("SELECT TOP 1 AuditingName FROM Sys_Auditing WHERE (IsStop=0 OR AuditingID IN (" + auditingIds + ")) AND IsHistory=0 AND SID=" + ar.SID.ToString());
