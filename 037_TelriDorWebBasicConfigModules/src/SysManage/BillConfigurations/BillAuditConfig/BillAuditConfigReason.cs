@@ -33,8 +33,8 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAudit
             Context["operatetype"] = pageParams.OperateType;
             Context["reasontext"] = GetReasonText(defaultreasondata, this.pageParams.BillType);
             Context["auditinglevel"] = this.pageParams.AuditingLevel;
-            // Count() on a null list throws, so a bill type with no preset reasons fails here, as
-            // does GetReasonText's loop.
+            // GetDefaultReason never returns null, so a bill type with no preset reasons gives a
+            // count of zero here and an empty text from GetReasonText.
             Context["count"] = defaultreasondata.Count();
         }
         /// <summary>
@@ -44,9 +44,9 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillAudit
         /// <returns></returns>
         public List<AuditingReasonPreData> GetDefaultReason(BillType billtype)
         {
-            // Stays null when the bill type has no preset reason ids; callers get null, not an
-            // empty list.
-            List<AuditingReasonPreData> returnmodel = null;
+            // Stays empty when the bill type has no preset reason ids; callers get an empty list,
+            // not null.
+            List<AuditingReasonPreData> returnmodel = new List<AuditingReasonPreData>();
             string reasonids = AuditingReasonEntity.GetDefaultAuditingReason(billtype); //获取预设reasonid
             //单据系统预设修改条件描述
             if (!string.IsNullOrEmpty(reasonids))
