@@ -109,8 +109,8 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillColum
 
 
 
-                // Save errors are rolled back and logged but not rethrown, so the client gets no
-                // sign that the save failed.
+                // Save errors are rolled back, logged and rethrown, so the client sees that the
+                // save failed.
                 try
                 {
                     var tran = conn.BeginTransaction();
@@ -133,6 +133,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.BillColum
                     }
 
                     LogWrite.Exception(ex);
+                    throw;
 
                 }
 
