@@ -234,13 +234,14 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations
                 }
                 catch (Exception ex)
                 {
-                    // Exceptions are logged and swallowed, so Save still invalidates the caches
-                    // and returns normally to the client even when no option was written.
+                    // Exceptions are logged and rethrown after rollback, so Save does not
+                    // invalidate the caches and the client sees the failure.
                     LogWrite.Exception(ex, null);
                     if (db.HasBeginTransaction())
                     {
                         db.Rollback();
                     }
+                    throw;
                 }
             }
         }
