@@ -66,11 +66,12 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
             DateTime dt;
             foreach (string week in unSetGroup)
             {
-                // The first occurrence is added even when it falls after endDate. For example,
-                // start 2024-01-01 (Monday) and end 2024-01-02 with Friday selected still adds
+                // The first occurrence is added only when it falls on or before endDate. For example,
+                // start 2024-01-01 (Monday) and end 2024-01-02 with Friday selected does not add
                 // 2024-01-05.
                 dt = GetWeekDay(startDT, week);
-                restDTGroup.Add(dt.ToString("yyyy-MM-dd", System.Globalization.DateTimeFormatInfo.InvariantInfo));
+                if (dt <= endDT)
+                    restDTGroup.Add(dt.ToString("yyyy-MM-dd", System.Globalization.DateTimeFormatInfo.InvariantInfo));
                 dt = dt.AddDays(7);
 
                 while (dt <= endDT)
@@ -83,7 +84,8 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
             foreach (string week in setGroup)
             {
                 dt = GetWeekDay(startDT, week);
-                workDTGroup.Add(dt.ToString("yyyy-MM-dd", System.Globalization.DateTimeFormatInfo.InvariantInfo));
+                if (dt <= endDT)
+                    workDTGroup.Add(dt.ToString("yyyy-MM-dd", System.Globalization.DateTimeFormatInfo.InvariantInfo));
                 dt = dt.AddDays(7);
                 while (dt <= endDT)
                 {
