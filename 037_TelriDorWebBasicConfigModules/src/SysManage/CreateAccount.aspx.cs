@@ -81,6 +81,11 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
                     if (endinitial != 1)
                     {
                         var result = Create(sid, ckbusiness, ckaccount, keepOn, dbContext);
+                        if (Convert.ToInt32(result[0]) < 0)
+                        {
+                            dbContext.Rollback();
+                            return result;
+                        }
                         dbContext.Commit();
                         resultInfo = Actived(ConnectionUtils.GetFxMasterDBName, spDbName, SessionManager.AccountId(), SessionManager.CompanyID);//期初建账后直接激活账套
                         if (!string.IsNullOrWhiteSpace(resultInfo.Msg))
@@ -96,6 +101,11 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
                         return objects;
                     }
                     var result2 = Create(sid, ckbusiness, ckaccount, keepOn, dbContext);
+                    if (Convert.ToInt32(result2[0]) < 0)
+                    {
+                        dbContext.Rollback();
+                        return result2;
+                    }
                     dbContext.Commit();
                     resultInfo = Actived(ConnectionUtils.GetFxMasterDBName, spDbName, SessionManager.AccountId(), SessionManager.CompanyID);//期初建账后直接激活账套
                     if (!string.IsNullOrWhiteSpace(resultInfo.Msg))
