@@ -975,7 +975,8 @@ namespace TelriDor.VelraLia.Invoker.Report
                     DataTable[] dataTables = db.ExecuteProcedureEx(sql, paraTemp, null, null, CommandType.Text);
                     if (dataTables[0].Rows.Count > 0)
                     {
-                        dataTables[0] = GetPageTable(dataTables[0], int.Parse(paraTemp.Page) - 1);
+                        if (int.Parse(paraTemp.Page) != 0)
+                            dataTables[0] = GetPageTable(dataTables[0], int.Parse(paraTemp.Page) - 1);
                         dataList = DataTableConverterList<GetSaleDetailReportBackModel>(dataTables[0]);
                     }
                     if (dataTables[1].Rows.Count > 0)
