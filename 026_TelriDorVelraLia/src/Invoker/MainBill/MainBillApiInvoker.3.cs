@@ -200,9 +200,12 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                                 "image/jpeg", DateTime.Now, x.ImageBase64, "0", x.Comment);
                         });
                     }
-                    msgParams.Message = "【物联通S3】提交单据：" + resData.BillCode + "，请查收";
-                    msgParams.BillNumberID = this._BillResultOutput.Result.BillNumberid;
-                    new MessageInfo().SendMessage(msgParams);
+                    if (code == ApiCode.Success)
+                    {
+                        msgParams.Message = "【物联通S3】提交单据：" + resData.BillCode + "，请查收";
+                        msgParams.BillNumberID = this._BillResultOutput.Result.BillNumberid;
+                        new MessageInfo().SendMessage(msgParams);
+                    }
                 }
 
                 if (this._BillResultOutput.Errors != null && this._BillResultOutput.Errors.Count > 0)
