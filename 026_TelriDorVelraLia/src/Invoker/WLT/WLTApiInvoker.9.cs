@@ -203,7 +203,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     }
 
                     /// 单据图片
-                    if (model.BillImageDataList != null && model.BillImageDataList.Count > 0)
+                    if (apiCode == ApiCode.Success && model.BillImageDataList != null && model.BillImageDataList.Count > 0)
                     {
                         var guidBill = Guid.NewGuid().ToString("N");
                         string BillNumberId = _BillResultOutput.Result.BillNumberid.ToString();
@@ -230,10 +230,13 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         });
                     }
 
-                    recordMessage.Message = "【物联通S3】提交单据：" + submitBillResData.BillCode + "，请查收";
-                    recordMessage.BillNumberID = _BillResultOutput.Result.BillNumberid;
-                    var messageInfo = new MessageInfo();
-                    messageInfo.SendMessage(recordMessage);
+                    if (apiCode == ApiCode.Success)
+                    {
+                        recordMessage.Message = "【物联通S3】提交单据：" + submitBillResData.BillCode + "，请查收";
+                        recordMessage.BillNumberID = _BillResultOutput.Result.BillNumberid;
+                        var messageInfo = new MessageInfo();
+                        messageInfo.SendMessage(recordMessage);
+                    }
                 }
 
                 #region 通用代码 13.51
