@@ -328,7 +328,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 saleBill.FeeAccount = feeAccountEntities;
                 saleBill.FeeDetails = feeDetails;
                 List<ATypeDetailEntity> list2 = new List<ATypeDetailEntity>();
-                foreach (BillPayDataList current4 in model.BillPayDataList)
+                foreach (BillPayDataList current4 in model.BillPayDataList ?? Enumerable.Empty<BillPayDataList>())
                 {
                     List<ATypeDetailEntity> accountList = list2;
                     ATypeDetailEntity aTypeDetailEntity = new ATypeDetailEntity();
