@@ -178,7 +178,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Remarks1 = "",
                         Remarks2 = "",
                         IfSerial = string.IsNullOrEmpty(item.IfSerial) ? 0 : int.Parse(item.IfSerial),
-                        SerialLength = item.Serial.Length,
+                        SerialLength = (item.Serial ?? "").Length,
                         Remarks = item.Comment,
                         RedWord = 0,
                         IsBaseUnitID = item.MUID == item.UID ? true : false,
@@ -400,7 +400,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     Remarks1 = "",
                     Remarks2 = "",
                     IfSerial = string.IsNullOrEmpty(item.IfSerial) ? 0 : int.Parse(item.IfSerial),
-                    SerialLength = item.Serial.Length,
+                    SerialLength = (item.Serial ?? "").Length,
                     //备注
                     Remarks = item.Comment,
                     RedWord = 0,
