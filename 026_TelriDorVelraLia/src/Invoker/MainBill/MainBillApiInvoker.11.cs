@@ -379,7 +379,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                             Total = Convert.ToDecimal(data.Total),
                             TotalInMoney = Convert.ToDecimal(data.Total),
                             NTotalInMoney = Convert.ToDecimal(data.NTotal),
-                            ParID = data.ATypeID.Substring((data.ATypeID.Length - 5)),
+                            ParID = data.ATypeID.Substring(0, Math.Max(0, data.ATypeID.Length - 5)),
                             Comment = data.Comment
                         });
                     }

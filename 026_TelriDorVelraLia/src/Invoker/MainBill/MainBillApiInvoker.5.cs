@@ -140,7 +140,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(detail.Total),
                         TotalInMoney = Convert.ToDecimal(detail.Total),
                         NTotalInMoney = Convert.ToDecimal(detail.NTotal),
-                        ParID = detail.ATypeID.Substring(detail.ATypeID.Length - 5),
+                        ParID = detail.ATypeID.Substring(0, Math.Max(0, detail.ATypeID.Length - 5)),
                         Comment = detail.Comment
                     });
 
@@ -395,7 +395,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(detail.Total),
                         TotalInMoney = Convert.ToDecimal(detail.Total),
                         NTotalInMoney = Convert.ToDecimal(detail.NTotal),
-                        ParID = detail.ATypeID.Substring(detail.ATypeID.Length - 5),
+                        ParID = detail.ATypeID.Substring(0, Math.Max(0, detail.ATypeID.Length - 5)),
                         Comment = detail.Comment
                     });
                 }
@@ -553,7 +553,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(detail.Total),
                         TotalInMoney = Convert.ToDecimal(detail.Total),
                         NTotalInMoney = Convert.ToDecimal(detail.NTotal),
-                        ParID = detail.ATypeID.Substring(detail.ATypeID.Length - 5),
+                        ParID = detail.ATypeID.Substring(0, Math.Max(0, detail.ATypeID.Length - 5)),
                         Comment = detail.Comment
                     });
                 }

@@ -344,7 +344,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     aTypeDetailEntity.Total = Convert.ToDecimal(current4.Total);
                     aTypeDetailEntity.TotalInMoney = Convert.ToDecimal(current4.Total);
                     aTypeDetailEntity.NTotalInMoney = Convert.ToDecimal(current4.NTotal);
-                    aTypeDetailEntity.ParID = current4.ATypeID.Substring(current4.ATypeID.Length - 5);
+                    aTypeDetailEntity.ParID = current4.ATypeID.Substring(0, Math.Max(0, current4.ATypeID.Length - 5));
                     aTypeDetailEntity.Comment = current4.Comment;
                     accountList.Add(aTypeDetailEntity);
                 }

@@ -273,8 +273,6 @@ namespace TelriDor.VelraLia.Invoker.MainBill
             // list rather than null.
             foreach (var item in model.BillPayDataList ?? Enumerable.Empty<BillPayDataList>())
             {
-                // ParID takes the last five characters of ATypeID. An ATypeID shorter than five
-                // characters makes Substring throw ArgumentOutOfRangeException.
                 aTypeDetailEntities.Add(new ATypeDetailEntity()
                 {
                     AID = Convert.ToInt32(item.AID),
@@ -288,7 +286,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     Total = Convert.ToDecimal(item.Total),
                     TotalInMoney = Convert.ToDecimal(item.Total),
                     NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                    ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                    ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                     Comment = item.Comment
                 });
             }

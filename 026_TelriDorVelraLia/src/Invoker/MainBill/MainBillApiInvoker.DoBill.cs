@@ -272,7 +272,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                             Total = Convert.ToDecimal(item.Total),
                             TotalInMoney = Convert.ToDecimal(item.Total),//转入
                             NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                            ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),//结帐顺序
+                            ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),//结帐顺序
                             Comment = item.Comment
 
                         });

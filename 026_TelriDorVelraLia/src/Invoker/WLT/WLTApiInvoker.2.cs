@@ -466,7 +466,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
 
                         //备注
-                        ParID = account.ATypeID.Substring(account.ATypeID.Length - 5),//编码字段解析  编码用于排序
+                        ParID = account.ATypeID.Substring(0, Math.Max(0, account.ATypeID.Length - 5)),//编码字段解析  编码用于排序
                         Comment = account.Comment  //备注
                     });
 

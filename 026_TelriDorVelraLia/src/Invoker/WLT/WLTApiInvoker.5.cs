@@ -296,8 +296,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 #region
                 //多账户结算信息
                 List<ATypeDetailEntity> ATypeDetailEntityList = new List<ATypeDetailEntity>();
-                // One settlement entry per pay row. ParID is the last 5 characters of ATypeID, so
-                // an ATypeID shorter than 5 throws.
+                // One settlement entry per pay row.
                 if (model.BillPayDataList != null)
                 {
                     foreach (var page in model.BillPayDataList)
@@ -315,7 +314,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                             Total = Convert.ToDecimal(page.Total),
                             TotalInMoney = Convert.ToDecimal(page.Total),
                             NTotalInMoney = Convert.ToDecimal(page.NTotal),
-                            ParID = page.ATypeID.Substring(page.ATypeID.Length - 5),
+                            ParID = page.ATypeID.Substring(0, Math.Max(0, page.ATypeID.Length - 5)),
                             Comment = page.Comment
                         });
                     }

@@ -193,8 +193,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 input.TotalMoney = eDetail.Sum(x => x.Total);
                 input.Details = eDetail;
                 #region  多账户
-                // Each payment entry becomes one account line. ParID is the last five characters
-                // of ATypeID, so an ATypeID shorter than five characters throws in Substring.
+                // Each payment entry becomes one account line.
                 List<ATypeDetailEntity> multATypeList = new List<ATypeDetailEntity>();
                 foreach (var itemIn in model.BillPayDataList)
                 {
@@ -211,7 +210,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Total = Convert.ToDecimal(itemIn.Total),
                         TotalInMoney = Convert.ToDecimal(itemIn.Total),
                         NTotalInMoney = Convert.ToDecimal(itemIn.NTotal),
-                        ParID = itemIn.ATypeID.Substring(itemIn.ATypeID.Length - 5),
+                        ParID = itemIn.ATypeID.Substring(0, Math.Max(0, itemIn.ATypeID.Length - 5)),
                         Comment = itemIn.Comment
                     });
                 }
@@ -420,8 +419,6 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
             #region 多账户
             var multATypeList = new List<ATypeDetailEntity>();
-            // ParID takes the last five characters of ATypeID, so a shorter ATypeID throws in
-            // Substring.
             foreach (var itemIn in model.BillPayDataList)
             {
                 multATypeList.Add(new ATypeDetailEntity()
@@ -437,7 +434,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     Total = Convert.ToDecimal(itemIn.Total),
                     TotalInMoney = Convert.ToDecimal(itemIn.Total),
                     NTotalInMoney = Convert.ToDecimal(itemIn.NTotal),
-                    ParID = itemIn.ATypeID.Substring(itemIn.ATypeID.Length - 5),
+                    ParID = itemIn.ATypeID.Substring(0, Math.Max(0, itemIn.ATypeID.Length - 5)),
                     Comment = itemIn.Comment
                 });
             }

@@ -275,7 +275,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                             Total = Convert.ToDecimal(pay.Total),
                             TotalInMoney = Convert.ToDecimal(pay.Total),
                             NTotalInMoney = Convert.ToDecimal(pay.NTotal),
-                            ParID = pay.ATypeID.Substring(pay.ATypeID.Length - 5),
+                            ParID = pay.ATypeID.Substring(0, Math.Max(0, pay.ATypeID.Length - 5)),
                             Comment = pay.Comment,
                         });
                     }

@@ -231,8 +231,6 @@ namespace TelriDor.VelraLia.Invoker.WLT
             if (model.BillPayDataList != null)
             foreach (var item in model.BillPayDataList)
             {
-                // ParID is the last five characters of ATypeID; an ID shorter than five characters
-                // throws.
                 _atype.Add(new ATypeDetailEntity
                 {
                     AID = Convert.ToInt32(item.AID),
@@ -246,7 +244,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     Total = Convert.ToDecimal(item.Total),
                     TotalInMoney = Convert.ToDecimal(item.Total),
                     NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                    ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                    ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                     Comment = item.Comment
                 });
             }
