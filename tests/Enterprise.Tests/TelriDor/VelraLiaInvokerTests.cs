@@ -59,6 +59,19 @@ namespace Enterprise.Tests.TelriDorVelraLia
         }
 
         [Fact]
+        public void TheSalesDocumentReportWithoutFiltersReachesTheAccountDatabase()
+        {
+            using var login = LoggedIn();
+            var log = new Recorder();
+            var invoker = new ReportApiInvoker(null, "GetSaleDetailReport", "{\"ZTDBName\":\"erp_3\",\"LoginID\":\"5\",\"Page\":\"0\"}") { Logger = log };
+
+            var result = invoker.Invoke();
+
+            Assert.Equal("查询失败，请确认后重试！", result.ResMessage);
+            Assert.Contains("SQL Server", Assert.Single(log.Errors));
+        }
+
+        [Fact]
         public void TheAppsLoginReachesTheMasterDatabase()
         {
             using var login = LoggedIn();
