@@ -187,6 +187,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 input.Details = theTempDetail;
                 #region 多账户
                 var theaType = new List<ATypeDetailEntity>();
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     theaType.Add(new ATypeDetailEntity()
@@ -398,6 +399,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
             input.Details = theTempDetail;
             #region 多账户
             var theaType = new List<ATypeDetailEntity>();
+            if (model.BillPayDataList != null)
             foreach (var item in model.BillPayDataList)
             {
                 theaType.Add(new ATypeDetailEntity()

@@ -193,6 +193,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
             #region 多级账中
             List<ATypeDetailEntity> multAType = new List<ATypeDetailEntity>();
+            if (model.BillPayDataList != null)
             foreach (var item in model.BillPayDataList)
             {
                 multAType.Add(new ATypeDetailEntity

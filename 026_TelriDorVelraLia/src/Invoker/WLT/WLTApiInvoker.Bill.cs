@@ -195,6 +195,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 #region  多账户
                 // Each payment entry becomes one account line.
                 List<ATypeDetailEntity> multATypeList = new List<ATypeDetailEntity>();
+                if (model.BillPayDataList != null)
                 foreach (var itemIn in model.BillPayDataList)
                 {
                     multATypeList.Add(new ATypeDetailEntity()
@@ -419,6 +420,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
             #region 多账户
             var multATypeList = new List<ATypeDetailEntity>();
+            if (model.BillPayDataList != null)
             foreach (var itemIn in model.BillPayDataList)
             {
                 multATypeList.Add(new ATypeDetailEntity()
