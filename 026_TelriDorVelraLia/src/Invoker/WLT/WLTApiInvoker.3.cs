@@ -116,9 +116,9 @@ namespace TelriDor.VelraLia.Invoker.WLT
 						KInFullName = item.KTypeNameIn,
 						KOutID = System.Convert.ToInt32(item.KIDOut),// 转出机构
 						KOutFullName = item.KTypeNameOut,
-						InCargoID = System.Convert.ToInt32(item.CargoIDIn),// 转入货位
+						InCargoID = string.IsNullOrEmpty(item.CargoIDIn) ? 0 : System.Convert.ToInt32(item.CargoIDIn),// 转入货位
 						InCargoFullName = item.CargoNameIn,
-						OutCargoID = System.Convert.ToInt32(item.CargoIDOut),// 转出货位
+						OutCargoID = string.IsNullOrEmpty(item.CargoIDOut) ? 0 : System.Convert.ToInt32(item.CargoIDOut),// 转出货位
 						OutCargoFullName = item.CargoNameOut,
 						// 基本数据
 						PID = int.Parse(item.PID),
@@ -275,9 +275,9 @@ namespace TelriDor.VelraLia.Invoker.WLT
 						KInFullName = model.BillHeadData.KTypeNameIn,
 						KOutID = System.Convert.ToInt32(model.BillHeadData.KIDOut),// 转出机构
 						KOutFullName = model.BillHeadData.KTypeNameOut,
-						InCargoID = System.Convert.ToInt32(item.CargoIDIn),// 转入货位
+						InCargoID = string.IsNullOrEmpty(item.CargoIDIn) ? 0 : System.Convert.ToInt32(item.CargoIDIn),// 转入货位
 						InCargoFullName = item.CargoNameIn,
-						OutCargoID = System.Convert.ToInt32(item.CargoIDOut),// 转出货位
+						OutCargoID = string.IsNullOrEmpty(item.CargoIDOut) ? 0 : System.Convert.ToInt32(item.CargoIDOut),// 转出货位
 						OutCargoFullName = item.CargoNameOut,
 						// 基本数据
 						PID = int.Parse(item.PID),
