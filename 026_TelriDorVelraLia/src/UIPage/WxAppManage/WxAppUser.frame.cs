@@ -233,8 +233,8 @@ namespace TelriDor.VelraLia.UIPage.WxAppManage
         }
         public override void SetQueryParams(WxAppUserPageParam pageParams)
         {
-            pageParams.Mobile = queryParams.Mobile.AsEmptyIfNull().Trim();
-            pageParams.Person = queryParams.Person.AsEmptyIfNull().Trim();
+            queryParams.Mobile = pageParams.Mobile.AsEmptyIfNull().Trim();
+            queryParams.Person = pageParams.Person.AsEmptyIfNull().Trim();
         }
     }
 }
