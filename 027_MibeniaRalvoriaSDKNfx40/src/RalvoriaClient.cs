@@ -297,7 +297,15 @@ namespace Mibenia.Ralvoria.SDK.Nfx40
                 LogFileHelper.WriteLog("上传文件异常", msg);
                 if (!string.IsNullOrWhiteSpace(fileId))
                 {
-                    var handler = fileManageRequest.UpdatedFile(ApiHost, AppKey, AppSecret, token, fileId, FileState.FAIL);
+                    try
+                    {
+                        var handler = fileManageRequest.UpdatedFile(ApiHost, AppKey, AppSecret, token, fileId, FileState.FAIL);
+                    }
+                    catch (Exception updateEx)
+                    {
+                        LogFileHelper.WriteLog("上传文件异常", updateEx.Message);
+                    }
+                    fileId = string.Empty;
                 }
             }
             return fileId;
