@@ -248,9 +248,17 @@ namespace Galbenia.Web.Caches
                 WaitWriteEnd(@"写缓存时", sessionID, itemID, watch);
 
                 string mutexName = GetMutexName(sessionID, itemID);
-                // Taking the named mutex as initial owner makes later readers and writers of the
-                // same item wait in WaitWriteEnd until the file is fully written.
-                writeLocker = new Mutex(true, mutexName);
+                // Holding the named mutex makes later readers and writers of the same item wait
+                // in WaitWriteEnd until the file is fully written.
+                writeLocker = new Mutex(false, mutexName);
+                try
+                {
+                    writeLocker.WaitOne();
+                }
+                catch (AbandonedMutexException)
+                {
+                    //ignore
+                }
                 Write(sessionID, itemID, param.Table, watch);
             }
             catch (Exception exc)
@@ -289,6 +297,7 @@ namespace Galbenia.Web.Caches
                     {
                         //ignore
                     }
+                    writeLocker.ReleaseMutex();
                     DebugLog(@"{0}等待缓存写完成：费时 {1:n0}毫秒，SessionID {2}，ItemID {3}", state, watch.ElapsedMilliseconds, sessionID, itemID);
                     return true;
                 }
