@@ -558,11 +558,11 @@ namespace Galbenia.Web.Extensions.Logging
                 if (!item.RequestType.HasValue)
                 {
                     string referrer = item.Referrer;
+                    Uri referrerUri;
                     // The check on the line below is true for referrers from this site or from a
                     // local host. Only those are cut down to a path.
-                    if (SkipReferrer(referrer, item.Domain))//site内部的访问相同，不必记录referrer，在站内跳转时referrer经过UrlReWrite会发生变化 
+                    if (SkipReferrer(referrer, item.Domain) && Uri.TryCreate(referrer, UriKind.Absolute, out referrerUri))//site内部的访问相同，不必记录referrer，在站内跳转时referrer经过UrlReWrite会发生变化 
                     {
-                        var referrerUri = new Uri(referrer);
                         item.Referrer = referrerUri.AbsolutePath;
                     }
                 }
