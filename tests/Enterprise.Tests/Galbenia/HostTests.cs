@@ -37,6 +37,15 @@ namespace Enterprise.Tests.Galbenia
         }
 
         [Fact]
+        public async Task PageIsSentWithNoContentCodingWhenNotCompressed()
+        {
+            var response = await host.Client.GetAsync("/Tests/Galbenia/GridTestPage.gspx?__Params=" + System.Uri.EscapeDataString("{\"minQty\":4}"));
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Empty(response.Content.Headers.ContentEncoding);
+        }
+
+        [Fact]
         public async Task PageNeedingLoginSendsAnUnknownUserToTheLoginPage()
         {
             global::Galbenia.Web.Script.Page.RegisterLoginPage("Login.gspx", "userid");
