@@ -117,7 +117,7 @@ namespace TelriDor.Web.Api.OtherParameterTask.SelfMadeReceiveBill
                                         // Splits material by the share produced. For example, 30
                                         // planned for 10 products with 4 received now gives 12.
                                         materiel.Qty = (onemateriel.MaterielQty / onemateriel.ProductQty * detailinput.Qty).ToQty();
-                                        materiel.MQty = (materiel.Qty / materiel.MUnitRate).ToQty();
+                                        materiel.MQty = materiel.MUnitRate == 0 ? 0 : (materiel.Qty / materiel.MUnitRate).ToQty();
                                         // A zero float unit rate gives 0 rather than dividing.
                                         materiel.FloatQty = (materiel.FloatUnitRate==0?0: (materiel.Qty / materiel.FloatUnitRate)).ToQty();
                                     }
