@@ -180,12 +180,13 @@ namespace JalviTec.ORM
       int FieldCount = reader.FieldCount;
       for (int i = 0; i <FieldCount ; i++)
       {
-        // Lower-casing can map two differently cased column names to one name, and DataTable then
-        // rejects the duplicate.
-        if (columnNameToLower)
-          dt.Columns.Add(reader.GetName(i).ToLower(), reader.GetFieldType(i));
-        else
-          dt.Columns.Add(reader.GetName(i), reader.GetFieldType(i));
+        // A repeated name, including one that lower-casing makes the same, gets a counter suffix.
+        string columnName = columnNameToLower ? reader.GetName(i).ToLower() : reader.GetName(i);
+        string baseName = columnName;
+        int count = 1;
+        while (dt.Columns.Contains(columnName))
+          columnName = baseName + (++count).ToString();
+        dt.Columns.Add(columnName, reader.GetFieldType(i));
       }
       // BeginLoadData suspends constraints and index upkeep during the bulk load; EndLoadData
       // re-enables them and throws if the loaded rows break a constraint.
