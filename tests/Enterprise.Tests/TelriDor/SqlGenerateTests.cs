@@ -31,6 +31,24 @@ namespace Enterprise.Tests.TelriDorBase
             Assert.Contains("WHERE a.KID = @kid", sql);
         }
 
+        private class CrossQuery : StockQuery
+        {
+            protected override List<AttachJoinSqlModel> AttachJoinSQL() => new List<AttachJoinSqlModel>
+            {
+                new AttachJoinSqlModel { TableName = "Bas_Stock", ByName = "k", Join = JoinType.CrossJoin }
+            };
+        }
+
+        [Fact]
+        public void BuilderGivesACrossJoinWithNoColumnsNoOnClauseAndNoSelectEntry()
+        {
+            var sql = new CrossQuery().Builder();
+
+            Assert.Contains("SELECT a.ID,a.Qty" + System.Environment.NewLine, sql);
+            Assert.Contains("CROSS JOIN  Bas_Stock  k ", sql);
+            Assert.DoesNotContain(" ON ", sql);
+        }
+
         [Fact]
         public void BuilderLeavesOutEmptyWhereAndRefusesNoTable()
         {
@@ -57,6 +75,23 @@ namespace Enterprise.Tests.TelriDorBase
             Assert.Contains("'O''Neil','1'", sql);
             Assert.Contains("UNION ALL", sql);
             Assert.Contains("'B','2'", sql);
+        }
+
+        private class Priced
+        {
+            public string Name { get; set; }
+            [ColumnEntity("Price", typeof(decimal))]
+            public decimal? Cost { get; set; }
+        }
+
+        [Fact]
+        public void InsertSqlWritesAnEmptyValueForANullTypedColumn()
+        {
+            var sql = new List<Priced> { new Priced { Name = "A", Cost = 2.5m }, new Priced { Name = "B" } }.ToInsertSql("#t");
+
+            Assert.Contains("Price", sql);
+            Assert.Contains("'A','2.5'", sql);
+            Assert.Contains("'B',''", sql);
         }
     }
 }
