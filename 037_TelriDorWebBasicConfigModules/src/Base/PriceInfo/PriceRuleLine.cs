@@ -184,7 +184,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
                         p.Add("@VaildDate", System.DateTime.Today.ToShortDateString());
                         p.Add("@auditor", SessionManager.EID);
                         sql = string.Format(@"UPDATE Bas_PriceRule SET State = {0},VaildDate=@VaildDate,auditor=@auditor
-                                            WHERE ID IN (SELECT * FROM dbo.f_split(@PriceRuleIDs,','))",
+                                            WHERE ID IN (SELECT * FROM dbo.f_split(@PriceRuleIDs,',')) AND State = @billstate",
                                            state);
                     }
                     else
