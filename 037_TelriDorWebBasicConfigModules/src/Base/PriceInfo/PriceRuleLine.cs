@@ -268,8 +268,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
                     p.Add("@PriceRuleIDs", PriceRuleIDs);
                     p.Add("@DeletedDate", System.DateTime.Now.ToShortDateString());
                     p.Add("@Vitiator", SessionManager.EID);
-                    string sql = @"UPDATE bas_PriceRule SET state = 3,DeletedDate=@DeletedDate,Vitiator=@Vitiator WHERE ID IN (SELECT * FROM dbo.f_split(@PriceRuleIDs,','))
-                                             DELETE Bas_PriceRule_Priority WHERE PriceRuleID  IN (SELECT * FROM dbo.f_split(@PriceRuleIDs,','))";
+                    string sql = @"UPDATE bas_PriceRule SET state = 3,DeletedDate=@DeletedDate,Vitiator=@Vitiator WHERE ID IN (SELECT * FROM dbo.f_split(@PriceRuleIDs,',')) AND state = 2
+                                             DELETE Bas_PriceRule_Priority WHERE PriceRuleID  IN (SELECT ID FROM bas_PriceRule WHERE state = 3 AND ID IN (SELECT * FROM dbo.f_split(@PriceRuleIDs,',')))";
                     dbContext.BeginTransaction();
                     dbContext.Execute(sql, p, dbContext.Transaction, null, System.Data.CommandType.Text);
                     dbContext.Commit();
