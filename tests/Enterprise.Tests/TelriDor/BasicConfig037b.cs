@@ -14,7 +14,10 @@ using TelriDor.Web.BasicConfigModules.Base.ExpComment.Dtos;
 using TelriDor.Web.Config;
 using TelriDor.Web.DataValidate.Bases;
 using Xunit;
+using Microsoft.AspNetCore.Http;
 using DataTransferPage = TelriDor.Web.BasicConfigModules.Base.DataTransfer.DataTransfer;
+using UpLoadPicPage = TelriDor.Web.BasicConfigModules.Base.Common.UpLoadPic;
+using UpLoadFileInfo = TelriDor.Web.BasicConfigModules.Base.Common.FileInfo;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
 namespace Enterprise.Tests.TelriDorBasicConfig037b
@@ -88,6 +91,16 @@ namespace Enterprise.Tests.TelriDorBasicConfig037b
             var found = new DataTransferPage().FindIfHaveData("bas_ptype", new[] { "12", "", "15" }, new string[0]);
             Assert.Equal("12,15,", found.GetValue<string>("valueList"));
             Assert.Equal(2, found.GetValue<int>("selectedCount"));
+        }
+
+        [Fact]
+        public void AnInsuranceAttachmentThatIsNotStoredIsNotReportedAsUploaded()
+        {
+            using var login = LoggedIn();
+            var png = new System.IO.MemoryStream(new byte[] { 137, 80, 78, 71 });
+            var file = new System.Web.HttpPostedFile(new FormFile(png, 0, png.Length, "fileImg", "policy.png"));
+            // the insert into Bill_AttachFiles fails at the account database: the failure comes back, not the success
+            Assert.ThrowsAny<SqlException>(() => new UpLoadPicPage().SaveInsuranceBill(new UpLoadFileInfo { style = "insurancebill", fileImg = file }));
         }
 
         [Fact]
