@@ -33,10 +33,9 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
     {
         #region 
         /// <summary>
-        /// This is static, so it is shared by every request. It holds the Btype of the last request
-        /// that ran Initialize, and GetModifyFields reads it.
+        /// The Btype of this request, set by Initialize and read by GetModifyFields.
         /// </summary>
-        static private int BtypeType { get; set; }
+        private int BtypeType { get; set; }
 
         public override void Initialize()
         {
@@ -70,10 +69,9 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
         }
         #region 前台需要批量修改的字段
         /// <summary>
-        /// This is static and the constructor rebuilds it, so each new instance replaces the
-        /// dictionary that other requests may be reading.
+        /// Each page instance builds its own field map in its constructor.
         /// </summary>
-        static Dictionary<string, string> ModifyFileds { get; set; }
+        Dictionary<string, string> ModifyFileds { get; set; }
         /// <summary>
         /// Builds the fixed field map first and then appends the user-defined columns. A
         /// user-defined column name that matches a fixed key makes Add in GetDefineFileds throw.
@@ -140,8 +138,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
         {
             foreach (var item in ModifyFileds)
             {
-                // Depends on BtypeType, which Initialize sets. The value comes from the last
-                // request, not this instance.
+                // Depends on BtypeType, which Initialize sets.
                 if (BtypeType==1 && item.Key == "isoutsourcing")
                 {
                     continue;
@@ -151,7 +148,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
         }
         #endregion
         #region 自定义字段列表
-        private static IHashObjectList define { get; set; }
+        private IHashObjectList define { get; set; }
         /// <summary>
         /// 自定义字段列表DataTabe转LIST
         /// </summary>
