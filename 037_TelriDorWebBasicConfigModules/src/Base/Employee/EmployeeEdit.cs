@@ -190,12 +190,13 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
         /// <returns>职员内容管理字段</returns>
         public string GetBtypePicMin()
         {
-            string MinPicId = "SELECT  ISNULL(MIN(EID)-1,-1) FROM dbo.Bas_EType_Picture WHERE EID<0";
+            string MinPicId = "SELECT ISNULL(MAX(CAST(SUBSTRING(CAST(-CAST(EID AS bigint) AS varchar(20)), LEN(@eid)+1, 20) AS bigint)),0)+1 FROM dbo.Bas_EType_Picture WHERE EID<0 AND CAST(-CAST(EID AS bigint) AS varchar(20)) LIKE @eid + '_%'";
             string first = SessionManager.EID.ToString();
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
-                string PicId = dbContext.ExecuteScalar<string>(MinPicId, null);
-                first += PicId.Substring(1, PicId.Length - 1);
+                SqlDbParameters param = new SqlDbParameters();
+                param.Add("@eid", first);
+                first += dbContext.ExecuteScalar<long>(MinPicId, param).ToString();
             }
             return "-" + first;
         }

@@ -368,21 +368,20 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypeBrand
 
         /// <summary>
         /// Builds a temporary negative key for pictures of a brand that has not been saved yet: "-"
-        /// followed by EID and the digits of the next lower negative id. For example, EID 12 and a
-        /// current minimum of -5 give -6, which produces "-126".
+        /// followed by EID and one above the largest sequence already stored after that EID. For
+        /// example, EID 12 with -125 stored gives "-126".
         /// </summary>
         [WebMethod]
         public string GetBtypePicMin()
         {
             //基础数据表里品牌id从1开始 负数 不用担心与已有自增量冲突
-            string sql = @"SELECT  ISNULL(MIN(BrandID)-1,-1) FROM dbo.Bas_Brand_RelativePicture WHERE BrandID<0";
+            string sql = @"SELECT ISNULL(MAX(CAST(SUBSTRING(CAST(-CAST(BrandID AS bigint) AS varchar(20)), LEN(@eid)+1, 20) AS bigint)),0)+1 FROM dbo.Bas_Brand_RelativePicture WHERE BrandID<0 AND CAST(-CAST(BrandID AS bigint) AS varchar(20)) LIKE @eid + '_%'";
             string EID = SessionManager.EID.ToString();
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
-                string _id = db.ExecuteScalar<string>(sql);
-                // Substring(1) strips the minus sign and assumes the scalar is always negative,
-                // which ISNULL(...,-1) guarantees.
-                EID += _id.Substring(1, _id.Length - 1);
+                SqlDbParameters sqlParams = new SqlDbParameters();
+                sqlParams.Add("@eid", EID);
+                EID += db.ExecuteScalar<long>(sql, sqlParams).ToString();
             }
 
             return "-" + EID;
