@@ -75,6 +75,8 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
             // the multi-unit list runs Web_QueryPtypeMultiCUnit with its values by position: their names are read
             // from the procedure first
             Assert.ThrowsAny<SqlException>(() => new PTypeDdwLineDataSource(new HashObject(), null).GetQuery(false));
+            // the product, category and unit filters are names, passed on as text
+            Assert.ThrowsAny<SqlException>(() => new PTypeDdwLineDataSource(new HashObject { ["Pfullname"] = "商品甲", ["Ufullname"] = "箱" }, null).GetQuery(false));
         }
 
         [Fact]
