@@ -32,9 +32,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Department.DataSources
             ts["KTypeID"] = "00000";
             // Both null and empty ParId fall back to the root "00000".
             ts["ParID"] = (queryParams.ParId == "" || queryParams.ParId == null ? "00000" : queryParams.ParId);
-            // ifdeleted is always 1, so IsDeleted from the page parameters is not used by this
-            // query.
-            ts["ifdeleted"] = 1;
+            ts["ifdeleted"] = queryParams.IsDeleted;
             ts["FiltVal"] = "";
             ts["BarCode"] = "";
             ts["StartDate"] = "";
