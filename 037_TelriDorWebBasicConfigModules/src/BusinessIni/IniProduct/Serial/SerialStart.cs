@@ -566,9 +566,9 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Serial
                 }
                 catch (Exception ex)
                 {
-                    // An exception is logged and rolled back, but "re" stays 0, so only the
-                    // message shows the failure.
+                    // An exception is logged and rolled back, and reports the failure code.
                     this.Log.Log(TelriDor.LogLevel.Error, ex.Message, ex);
+                    hashObj["re"] = -4;
                     hashObj["msg"] = "批量增加序列号失败！";
                     context.Rollback();
                 }
