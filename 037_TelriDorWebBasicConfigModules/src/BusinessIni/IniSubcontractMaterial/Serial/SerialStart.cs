@@ -315,6 +315,15 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Ser
             bool delFlag = true;
             int pid = obj.GetValue<int>("pid");
             int bid = obj.GetValue<int>("bid");
+            pageParams.SID = UserInfoSetting.SID.ToString();
+            if (GetIniSflag())
+            {
+                return new HashObject()
+                {
+                    ["delFlag"] = false,
+                    ["serialQty"] = Convert.ToDecimal(GetIniSerialQty(bid, pid)["qty"])
+                };
+            }
             using (var db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 // Each serial is deleted by its own statement, with no transaction. A serial that
@@ -466,6 +475,13 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Ser
             retObj["re"] = 0;
             retObj["msg"] = "批量添加序列号成功";
             retObj["serialQty"] = 0;
+            pageParams.SID = UserInfoSetting.SID.ToString();
+            if (GetIniSflag())
+            {
+                retObj["re"] = -4;
+                retObj["msg"] = "已经开账，不允许修改";
+                return retObj;
+            }
 
             string typeName = string.Empty;
             int serialCount = 0;
