@@ -602,9 +602,10 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Ser
                 }
                 catch (Exception ex)
                 {
-                    // After an exception the message reports failure, but "re" stays 0 and
-                    // serialQty stays 0. Callers must read the message to see the failure.
+                    // After an exception the failure code and message are reported, and
+                    // serialQty stays 0.
                     Log.Log(LogLevel.Error,ex.Message,ex);
+                    retObj["re"] = -4;
                     retObj["msg"] = "批量增加序列号失败！";
                     db.Rollback();
                 }
