@@ -90,6 +90,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.TextCustom
         [WebMethod]
         public int Delete(int id)
         {
+            if (!LimitSetting.LIMIT_TEXT_CUSTOM_BASE_DELETE)
+            {
+                return 0;
+            }
             // Takes one from the parent's child count and then deletes the node with every row
             // whose typeid starts with its typeid, which means the whole subtree. Only the direct
             // parent's count changes, because the deleted descendants are removed with their own
