@@ -105,6 +105,8 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit
         [WebMethod]
         public bool SaveData(HashObject obj, decimal rate)
         {
+            if (!LimitSetting.LIMIT_CHECKCOSTPRICE)
+                return false;
             if (!CheckMUnitIsHave(obj.GetValue<int>("unitsid", 1), obj.GetValue<int>("pid", 1)))
                 return false;
 
