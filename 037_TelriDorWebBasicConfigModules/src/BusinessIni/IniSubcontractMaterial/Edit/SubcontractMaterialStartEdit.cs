@@ -165,6 +165,10 @@ WHERE b.SID = @SID   AND a.ConfigNo=1 ";
         [WebMethod]
         public bool SaveData(HashObject obj, decimal rate)
         {
+            if (!LimitSetting.LIMIT_CHECKCOSTPRICE)
+            {
+                return false;
+            }
 
             // The unit is checked first, so an unusable unit leaves the stored balances untouched.
             if (!CheckMUnitIsHave(obj.GetValue<int>("unitsid", 1), obj.GetValue<int>("pid", 1)))
