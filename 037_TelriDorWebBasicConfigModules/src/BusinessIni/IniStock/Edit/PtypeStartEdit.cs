@@ -147,6 +147,10 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit
         [WebMethod]
         public bool SaveDate(HashObject obj, decimal rate)
         {
+            if (!LimitSetting.LIMIT_CHECKCOSTPRICE)
+            {
+                return false;
+            }
             // A unit that is not attached to the product or not in use ends the save before
             // anything is written.
             if (!CheckMUnitIsHave(obj.GetValue<int>("unitsid", 1), obj.GetValue<int>("pid", 1)))
