@@ -68,9 +68,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniSubcontractMaterial.Tre
             cmd.Add("@parid", queryParams.Parid.AsEmptyIfNull());
             cmd.Add("@BID", queryParams.BID.AsEmptyIfNull());//经手人编码   
             cmd.Add("@UserCode", queryParams.UserCode.AsEmptyIfNull());
-            // The @FullName filter is fed from sptfullname, not from PFullName, which is copied in
-            // SetQueryParams but never sent.
-            cmd.Add("@FullName", queryParams.sptfullname.AsEmptyIfNull());
+            cmd.Add("@FullName", queryParams.PFullName.AsEmptyIfNull());
             cmd.Add("@pycode", queryParams.pycode.AsEmptyIfNull());
             cmd.Add("@EntryCode", queryParams.EntryCode.AsEmptyIfNull());//产品编号            
             cmd.Add("@Standard", queryParams.Standard.AsEmptyIfNull());//规格
