@@ -57,7 +57,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Tree
             parameters.Add("@parid", queryParams.Parid.AsEmptyIfNull());
             parameters.Add("@WID", queryParams.WID.AsEmptyIfNull());
             parameters.Add("@UserCode", queryParams.UserCode.AsEmptyIfNull());
-            parameters.Add("@FullName", queryParams.sptfullname.AsEmptyIfNull());
+            parameters.Add("@FullName", queryParams.PFullName.AsEmptyIfNull());
             parameters.Add("@pycode", queryParams.pycode.AsEmptyIfNull());
             parameters.Add("@EntryCode", queryParams.EntryCode.AsEmptyIfNull());
             parameters.Add("@Standard", queryParams.Standard.AsEmptyIfNull());
