@@ -4,22 +4,27 @@ using System.Data;
 namespace TelriDor.Web.BasicConfigModules.Common.Excel
 {
     /// <summary>
-    /// Process-wide static store shared by all requests; the Dictionary has no locking, so
-    /// concurrent writes to it are not guarded.
+    /// Process-wide static store shared by all requests; every use of the Dictionary holds SyncRoot,
+    /// so concurrent requests don't corrupt it.
     /// </summary>
     public class ExcelDataCache
     {
         private static Dictionary<string, DataTable> CacheDictionary = new Dictionary<string, DataTable>();
+        private static readonly object SyncRoot = new object();
         public static void Insert(string key, DataTable value)
         {
             // Throws if the key already exists; Add replaces instead.
-            CacheDictionary.Add(key, value);
+            lock (SyncRoot)
+                CacheDictionary.Add(key, value);
         }
 
         public static void Update(string key,DataTable value)
         {
-            CacheDictionary.Remove(key);
-            CacheDictionary.Add(key, value);
+            lock (SyncRoot)
+            {
+                CacheDictionary.Remove(key);
+                CacheDictionary.Add(key, value);
+            }
         }
 
 
@@ -29,10 +34,12 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
         }
         public static bool Exsits(string key)
         {
-            return CacheDictionary.ContainsKey(key);
+            lock (SyncRoot)
+                return CacheDictionary.ContainsKey(key);
         }
         public static void Add(string key, DataTable value)
         {
+            lock (SyncRoot)
             if (Exsits(key))
             {
                 Update(key, value);
@@ -44,6 +51,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
         }
         public static DataTable GetData(string key)
         {
+            lock (SyncRoot)
             if (Exsits(key))
             {
                 return Get(key);
@@ -57,6 +65,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel
           
         }
         public static void DeleteData(string key) {
+            lock (SyncRoot)
             if (Exsits(key))
             {
                 CacheDictionary.Remove(key);
