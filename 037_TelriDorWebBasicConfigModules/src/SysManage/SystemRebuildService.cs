@@ -215,10 +215,10 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
                     // The backup goes to the DataBase folder beside the site folder. For example,
                     // a base directory of C:\Soft\Web\ gives C:\Soft\DataBase.
                     addr = Path.Combine(@base.Parent.FullName, @"DataBase");
-                    // The timestamp pattern is year, month, day and seconds only, with no hours or
-                    // minutes. Two backups taken in the same second-of-minute on the same day get
-                    // the same name, and WITH FORMAT,INIT overwrites the earlier file.
-                    parameters["sPath"] = string.Format("{0}\\ReBuild_{1}_{2}.bak", addr, parameters["databaseName"].ToString(), DateTime.Now.ToString("yyyyMMddss"));
+                    // The timestamp is year, month, day, hours, minutes and seconds, so only two
+                    // backups in the same second share a name, and WITH FORMAT,INIT overwrites the
+                    // earlier file.
+                    parameters["sPath"] = string.Format("{0}\\ReBuild_{1}_{2}.bak", addr, parameters["databaseName"].ToString(), DateTime.Now.ToString("yyyyMMddHHmmss"));
 
                     StringBuilder builder = new StringBuilder();
                     var connStr = ConnectionUtils.GetFxMasterDBName.ToString();
