@@ -718,6 +718,7 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
                 for (int i = 0; i < dt.Rows.Count; i++) {
                     dt.Rows[i]["result"] = "导入失败：" + ex.Message;
                 }
+                return "导入失败：" + ex.Message;
             }
             return String.Empty;
         }
