@@ -161,6 +161,25 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         }
 
         [Fact]
+        public void TwoPriceInfoSheetsLoadedInTurnEachImportTheirOwnRows()
+        {
+            using (LoggedIn())
+            {
+                var columns = new ImportConfig((int)ExcelType.PmPriceInfo).xmlConfig.TableColumn;
+                var (first, second) = (NewCacheId(), NewCacheId());
+                foreach (var (cacheId, product) in new[] { (first, ""), (second, "P002") })
+                    new PmPriceInfoImportData().LoadExcel(new global::TelriDor.Web.BasicConfigModules.Common.Excel.FileInfo
+                    {
+                        CacheId = cacheId, ExcelType = (int)ExcelType.PmPriceInfo,
+                        ExcelFile = Sheet(columns, new Dictionary<string, string> { ["PUserCode"] = product, ["IsBaseUnit"] = "个", ["PreSalePrice1"] = "3" }),
+                    });
+
+                // the first window imports its own row, not the one the second window loaded after it
+                Assert.Equal("第1行 验证失败：商品信息不能为空，请确认后重试！\r\n", new PmPriceInfoImportData().UploadExcel(first, "ResultKeyId_" + first, 0));
+            }
+        }
+
+        [Fact]
         public void APriceTrackSheetIsReadByItsPageAndItsRowsLookTheirPartnersAndProductsUpToTheConnectionError()
         {
             using (LoggedIn())
