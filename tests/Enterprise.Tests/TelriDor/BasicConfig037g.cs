@@ -64,6 +64,15 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         }
 
         [Fact]
+        public void TheAuditReasonDialogOfABillTypeWithNoPresetReasonsListsNone()
+        {
+            using var login = LoggedIn();
+
+            // a stock count bill has no preset reasons: the dialog counts and lists an empty list
+            Assert.Empty(new BillAuditConfigReason().GetDefaultReason(global::TelriDor.Web.Models.BillType.COUNT_VCHTYPE));
+        }
+
+        [Fact]
         public void AnOperatorsRightsAreReadThroughTheUserLimitPage()
         {
             using var login = LoggedIn();
