@@ -267,7 +267,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     Total = Convert.ToDecimal(atype.Total),
                     TotalInMoney = Convert.ToDecimal(atype.Total),
                     NTotalInMoney = Convert.ToDecimal(atype.NTotal),
-                    ParID = atype.ATypeID.Substring(atype.ATypeID.Length - 5),
+                    ParID = atype.ATypeID.Substring(0, Math.Max(0, atype.ATypeID.Length - 5)),
                     Comment = atype.Comment
                 });
             }
@@ -459,7 +459,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Total = Convert.ToDecimal(atype.Total),
                         TotalInMoney = Convert.ToDecimal(atype.Total),
                         NTotalInMoney = Convert.ToDecimal(atype.NTotal),
-                        ParID = atype.ATypeID.Substring(atype.ATypeID.Length - 5),
+                        ParID = atype.ATypeID.Substring(0, Math.Max(0, atype.ATypeID.Length - 5)),
                         Comment = atype.Comment
                     });
                 }

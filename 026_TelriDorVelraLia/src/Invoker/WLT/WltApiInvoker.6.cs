@@ -169,7 +169,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Total = Convert.ToDecimal(item.Total),
                         TotalInMoney = Convert.ToDecimal(item.Total),
                         NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                        ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                        ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                         Comment = item.Comment
                     });
                     RowIndex += 1;
@@ -397,7 +397,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Total = Convert.ToDecimal(item.Total),
                         TotalInMoney = Convert.ToDecimal(item.Total),
                         NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                        ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                        ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                         Comment = item.Comment
                     });
                     RowIndex += 1;
