@@ -184,6 +184,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
             var multAType = new List<ATypeDetailEntity>();
 
+            if (model.BillPayDataList != null)
             foreach (var t in model.BillPayDataList)
             {
                 multAType.Add(new ATypeDetailEntity
