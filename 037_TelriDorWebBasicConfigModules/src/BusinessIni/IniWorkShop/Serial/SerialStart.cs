@@ -261,6 +261,15 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Serial
             bool delFlag = true;
             int pid = obj.GetValue<int>("pid");
             int wid = obj.GetValue<int>("wid");
+            pageParams.SID = UserInfoSetting.SID.ToString();
+            if (GetIniSflag())
+            {
+                return new HashObject()
+                {
+                    ["delFlag"] = false,
+                    ["serialQty"] = Convert.ToDecimal(GetIniSerialQty(wid, pid)["qty"])
+                };
+            }
             //连接服务器进行删除操作
             using (var operatorCotext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
@@ -398,6 +407,13 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Serial
             HashObject returnObj1 = new HashObject();
             int pid = obj.GetValue<int>("pid");
             int wid = obj.GetValue<int>("wid");            
+            pageParams.SID = UserInfoSetting.SID.ToString();
+            if (GetIniSflag())
+            {
+                returnObj["re"] = -4;
+                returnObj["msg"] = "已经开账，不允许修改";
+                return returnObj;
+            }
             //序列号
             string serial22 = ((object)obj["serial"]).ToString();
             //备注1
