@@ -37,6 +37,15 @@ namespace Enterprise.Tests.Galbenia
         }
 
         [Fact]
+        public async Task PageIsSentWithNoContentCodingWhenNotCompressed()
+        {
+            var response = await host.Client.GetAsync("/Tests/Galbenia/GridTestPage.gspx?__Params=" + System.Uri.EscapeDataString("{\"minQty\":4}"));
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Empty(response.Content.Headers.ContentEncoding);
+        }
+
+        [Fact]
         public async Task PageNeedingLoginSendsAnUnknownUserToTheLoginPage()
         {
             global::Galbenia.Web.Script.Page.RegisterLoginPage("Login.gspx", "userid");
@@ -59,6 +68,15 @@ namespace Enterprise.Tests.Galbenia
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Equal("\"3|bolt|2.5|1,2|none\"", await response.Content.ReadAsStringAsync());
+        }
+
+        [Fact]
+        public async Task AjaxDecodesPercentUEscapesAndLeavesOtherPercentTextAlone()
+        {
+            var response = await Post("Describe", "{\"count\":1,\"line\":{\"name\":\"b%u006Flt\",\"qty\":1},\"ids\":[],\"note\":\"50%up\"}");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.StartsWith("\"1|bolt|1||50", await response.Content.ReadAsStringAsync());
         }
 
         [Fact]

@@ -187,6 +187,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 input.Details = theTempDetail;
                 #region 多账户
                 var theaType = new List<ATypeDetailEntity>();
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     theaType.Add(new ATypeDetailEntity()
@@ -203,7 +204,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(item.Total),
                         TotalInMoney = Convert.ToDecimal(item.Total),
                         NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                        ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                        ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                         Comment = item.Comment
                         #endregion
                     });
@@ -398,6 +399,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
             input.Details = theTempDetail;
             #region 多账户
             var theaType = new List<ATypeDetailEntity>();
+            if (model.BillPayDataList != null)
             foreach (var item in model.BillPayDataList)
             {
                 theaType.Add(new ATypeDetailEntity()
@@ -414,7 +416,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     Total = Convert.ToDecimal(item.Total),
                     TotalInMoney = Convert.ToDecimal(item.Total),
                     NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                    ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                    ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                     Comment = item.Comment
                     #endregion
                 });

@@ -193,6 +193,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
             #region 多级账中
             List<ATypeDetailEntity> multAType = new List<ATypeDetailEntity>();
+            if (model.BillPayDataList != null)
             foreach (var item in model.BillPayDataList)
             {
                 multAType.Add(new ATypeDetailEntity
@@ -208,7 +209,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     Total = Convert.ToDecimal(item.Total),
                     TotalInMoney = Convert.ToDecimal(item.Total),
                     NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                    ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                    ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                     Comment = item.Comment
                 });
             }

@@ -140,7 +140,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(detail.Total),
                         TotalInMoney = Convert.ToDecimal(detail.Total),
                         NTotalInMoney = Convert.ToDecimal(detail.NTotal),
-                        ParID = detail.ATypeID.Substring(detail.ATypeID.Length - 5),
+                        ParID = detail.ATypeID.Substring(0, Math.Max(0, detail.ATypeID.Length - 5)),
                         Comment = detail.Comment
                     });
 
@@ -362,7 +362,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         IsIni = isIni,
                         Draft = model.Draft,
                         BillType = this.BillType,
-                        DID = int.Parse(model.BillHeadData.DID),
+                        DID = string.IsNullOrEmpty(model.BillHeadData.DID) ? -1 : int.Parse(model.BillHeadData.DID),
                         EID = int.Parse(model.BillHeadData.EID),
                         fullname = detail.ATypeName,
                         usercode = detail.ATypeCode,
@@ -379,6 +379,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
 
 
+                if (model.BillPayDataList != null)
                 foreach (BillPayDataList detail in model.BillPayDataList)
                 {
                     multAType.Add(new ATypeDetailEntity
@@ -394,7 +395,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(detail.Total),
                         TotalInMoney = Convert.ToDecimal(detail.Total),
                         NTotalInMoney = Convert.ToDecimal(detail.NTotal),
-                        ParID = detail.ATypeID.Substring(detail.ATypeID.Length - 5),
+                        ParID = detail.ATypeID.Substring(0, Math.Max(0, detail.ATypeID.Length - 5)),
                         Comment = detail.Comment
                     });
                 }
@@ -519,7 +520,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         fullname = detail.ATypeName,
                         IsIni = isIni,
                         Draft = model.Draft,
-                        DID = int.Parse(model.BillHeadData.DID),
+                        DID = string.IsNullOrEmpty(model.BillHeadData.DID) ? -1 : int.Parse(model.BillHeadData.DID),
                         dfullname = model.BillHeadData.DTypeName,
                         EID = int.Parse(model.BillHeadData.EID),
                         efullname = model.BillHeadData.ETypeName,
@@ -536,6 +537,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
 
 
+                if (model.BillPayDataList != null)
                 foreach (BillPayDataList detail in model.BillPayDataList)
                 {
                     multAType.Add(new ATypeDetailEntity
@@ -551,7 +553,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(detail.Total),
                         TotalInMoney = Convert.ToDecimal(detail.Total),
                         NTotalInMoney = Convert.ToDecimal(detail.NTotal),
-                        ParID = detail.ATypeID.Substring(detail.ATypeID.Length - 5),
+                        ParID = detail.ATypeID.Substring(0, Math.Max(0, detail.ATypeID.Length - 5)),
                         Comment = detail.Comment
                     });
                 }

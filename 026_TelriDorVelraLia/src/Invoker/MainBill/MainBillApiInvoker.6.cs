@@ -136,6 +136,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     __RowIndex++;
                 }
                 //多账户信息
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     multAtype.Add(new ATypeDetailEntity
@@ -151,7 +152,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         Total = Convert.ToDecimal(item.Total),
                         TotalInMoney = Convert.ToDecimal(item.Total),
                         NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                        ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                        ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                         Comment = item.Comment
                     });
                 }

@@ -178,7 +178,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Remarks1 = "",
                         Remarks2 = "",
                         IfSerial = string.IsNullOrEmpty(item.IfSerial) ? 0 : int.Parse(item.IfSerial),
-                        SerialLength = item.Serial.Length,
+                        SerialLength = (item.Serial ?? "").Length,
                         Remarks = item.Comment,
                         RedWord = 0,
                         IsBaseUnitID = item.MUID == item.UID ? true : false,
@@ -193,9 +193,9 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 input.TotalMoney = eDetail.Sum(x => x.Total);
                 input.Details = eDetail;
                 #region  多账户
-                // Each payment entry becomes one account line. ParID is the last five characters
-                // of ATypeID, so an ATypeID shorter than five characters throws in Substring.
+                // Each payment entry becomes one account line.
                 List<ATypeDetailEntity> multATypeList = new List<ATypeDetailEntity>();
+                if (model.BillPayDataList != null)
                 foreach (var itemIn in model.BillPayDataList)
                 {
                     multATypeList.Add(new ATypeDetailEntity()
@@ -211,7 +211,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Total = Convert.ToDecimal(itemIn.Total),
                         TotalInMoney = Convert.ToDecimal(itemIn.Total),
                         NTotalInMoney = Convert.ToDecimal(itemIn.NTotal),
-                        ParID = itemIn.ATypeID.Substring(itemIn.ATypeID.Length - 5),
+                        ParID = itemIn.ATypeID.Substring(0, Math.Max(0, itemIn.ATypeID.Length - 5)),
                         Comment = itemIn.Comment
                     });
                 }
@@ -400,7 +400,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     Remarks1 = "",
                     Remarks2 = "",
                     IfSerial = string.IsNullOrEmpty(item.IfSerial) ? 0 : int.Parse(item.IfSerial),
-                    SerialLength = item.Serial.Length,
+                    SerialLength = (item.Serial ?? "").Length,
                     //备注
                     Remarks = item.Comment,
                     RedWord = 0,
@@ -420,8 +420,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
             #region 多账户
             var multATypeList = new List<ATypeDetailEntity>();
-            // ParID takes the last five characters of ATypeID, so a shorter ATypeID throws in
-            // Substring.
+            if (model.BillPayDataList != null)
             foreach (var itemIn in model.BillPayDataList)
             {
                 multATypeList.Add(new ATypeDetailEntity()
@@ -437,7 +436,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     Total = Convert.ToDecimal(itemIn.Total),
                     TotalInMoney = Convert.ToDecimal(itemIn.Total),
                     NTotalInMoney = Convert.ToDecimal(itemIn.NTotal),
-                    ParID = itemIn.ATypeID.Substring(itemIn.ATypeID.Length - 5),
+                    ParID = itemIn.ATypeID.Substring(0, Math.Max(0, itemIn.ATypeID.Length - 5)),
                     Comment = itemIn.Comment
                 });
             }

@@ -467,6 +467,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
                 //退货单单据收款账户ListInPut
                 var mulitaccounts = new List<ATypeDetailEntity>();
+                if (model.BillPayDataList != null)
                 foreach (var item in model.BillPayDataList)
                 {
                     mulitaccounts.Add(new ATypeDetailEntity
@@ -482,7 +483,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Total = Convert.ToDecimal(item.Total),
                         TotalInMoney = Convert.ToDecimal(item.Total),
                         NTotalInMoney = Convert.ToDecimal(item.NTotal),
-                        ParID = item.ATypeID.Substring(item.ATypeID.Length - 5),
+                        ParID = item.ATypeID.Substring(0, Math.Max(0, item.ATypeID.Length - 5)),
                         Comment = item.Comment
                     });
                 }

@@ -267,7 +267,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     Total = Convert.ToDecimal(atype.Total),
                     TotalInMoney = Convert.ToDecimal(atype.Total),
                     NTotalInMoney = Convert.ToDecimal(atype.NTotal),
-                    ParID = atype.ATypeID.Substring(atype.ATypeID.Length - 5),
+                    ParID = atype.ATypeID.Substring(0, Math.Max(0, atype.ATypeID.Length - 5)),
                     Comment = atype.Comment
                 });
             }
@@ -431,7 +431,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Remarks1 = "",
                         Remarks2 = "",
                         IfSerial = string.IsNullOrEmpty(detail.IfSerial) ? 0 : int.Parse(detail.IfSerial),
-                        SerialLength = detail.Serial.Length,
+                        SerialLength = detail.Serial == null ? 0 : detail.Serial.Length,
                         Remarks = detail.Comment,
                         RedWord = 0,
                         IsBaseUnitID = detail.MUID == detail.UID ? true : false,
@@ -459,7 +459,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Total = Convert.ToDecimal(atype.Total),
                         TotalInMoney = Convert.ToDecimal(atype.Total),
                         NTotalInMoney = Convert.ToDecimal(atype.NTotal),
-                        ParID = atype.ATypeID.Substring(atype.ATypeID.Length - 5),
+                        ParID = atype.ATypeID.Substring(0, Math.Max(0, atype.ATypeID.Length - 5)),
                         Comment = atype.Comment
                     });
                 }

@@ -90,6 +90,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.TextCustom
         [WebMethod]
         public int Delete(int id)
         {
+            if (!LimitSetting.LIMIT_TEXT_CUSTOM_BASE_DELETE)
+            {
+                return 0;
+            }
             // Takes one from the parent's child count and then deletes the node with every row
             // whose typeid starts with its typeid, which means the whole subtree. Only the direct
             // parent's count changes, because the deleted descendants are removed with their own
@@ -198,8 +202,8 @@ delete t from Bas_OftenTextCustom t inner join Bas_OftenTextCustom tt on t.typei
             /// <param name="argument">查询过滤条件</param>
             public override void SetQueryParams(TextCustomPageParam argument)
             {
-                // Only the filter fields are copied. Parid is kept from the construction
-                // parameters.
+                // The filter fields and Parid are copied.
+                this.queryParams.Parid = argument.Parid;
                 this.queryParams.UserCode = argument.UserCode;
                 this.queryParams.Content = argument.Content;
             }

@@ -91,7 +91,9 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit
             {
                 var param = new SqlDbParameters();
                 param.Add("@PID", PID);
-                dNqtyRate = Convert.ToDecimal(db.QueryFirstOrDefault(strSQL, param).UnitRate);
+                var row = db.QueryFirstOrDefault(strSQL, param);
+                if (row != null)
+                    dNqtyRate = Convert.ToDecimal(row.UnitRate);
             }
             if (dNqtyRate != 0)
             {
@@ -103,6 +105,8 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Edit
         [WebMethod]
         public bool SaveData(HashObject obj, decimal rate)
         {
+            if (!LimitSetting.LIMIT_CHECKCOSTPRICE)
+                return false;
             if (!CheckMUnitIsHave(obj.GetValue<int>("unitsid", 1), obj.GetValue<int>("pid", 1)))
                 return false;
 
