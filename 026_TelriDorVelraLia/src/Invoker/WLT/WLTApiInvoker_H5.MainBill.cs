@@ -431,7 +431,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                         Remarks1 = "",
                         Remarks2 = "",
                         IfSerial = string.IsNullOrEmpty(detail.IfSerial) ? 0 : int.Parse(detail.IfSerial),
-                        SerialLength = detail.Serial == null ? 0 : detail.Serial.Length,
+                        SerialLength = (detail.Serial ?? "").Length,
                         Remarks = detail.Comment,
                         RedWord = 0,
                         IsBaseUnitID = detail.MUID == detail.UID ? true : false,
