@@ -1716,11 +1716,11 @@ UPDATE SysData SET SubValue=@Value WHERE SubName='assets'";
                     catch
                     {
                         db.Rollback();
-                        return false;
+                        throw;
                     }
-                    // Commit is called inside the loop, once per property.
-                    db.Commit();
                 }
+                // Commit is called once, after every property is written.
+                db.Commit();
                 return true;
             }
         }
@@ -2078,6 +2078,7 @@ UPDATE SysData SET SubValue=@Value WHERE SubName='assets'";
                 if (childDirArray.Length > 0)
                 {
                     DeleteSelectorFile(directory);
+                    continue;
                 }
                 if (childFileArray.Length > 0)
                 {
@@ -2085,14 +2086,18 @@ UPDATE SysData SET SubValue=@Value WHERE SubName='assets'";
                     {
                         File.Delete(childFile);
                     }
-                    // By this point the recursive call above has already emptied the subfolders,
-                    // so the directory can be deleted once its files are gone.
+                    // This folder has no subfolders, so it can be deleted once its files are
+                    // gone.
                     Directory.Delete(directory);
                 }
                 else if (childFileArray.Length == 0 && childDirArray.Length == 0)
                 {
                     Directory.Delete(directory);
                 }
+            }
+            foreach (string file in Directory.GetFiles(path))
+            {
+                File.Delete(file);
             }
             Directory.Delete(path);
         }
@@ -2368,9 +2373,8 @@ UPDATE SysData SET SubValue=@Value WHERE SubName='assets'";
             string returnData = "";
             foreach (var price in prices)
             {
-                // First throws if a requested field name has no match. The null check below never
-                // sees a missing row.
-                var data = list.First(a => a.GetValue("filedname", "").ToLower() == price);
+                // A requested field name with no match yields null, which the check below skips.
+                var data = list.FirstOrDefault(a => a.GetValue("filedname", "").ToLower() == price);
                 //防止台扬服务器努出现编码让查询这个编码不 出来数据
                 if (data != null && data.Count() > 0)
                 {
