@@ -107,6 +107,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.ReportConfigurations.ReportC
                         dbcontext.Rollback();
                     }
                     LogWrite.Exception(ex);
+                    throw;
                 }
             }
         }
