@@ -173,8 +173,8 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                                             UPDATE dbo.Sys_PType_L SET IsAddNew = @value, IsCanModify = @value, IsClassify = @value, IsStop = @value, IsDelete = @value,IsUse = @value WHERE EID = @eid AND typeid = @typeid
                                             END
 
-                                            UPDATE dbo.Sys_PType_L SET IsAll = 1 WHERE IsAddNew = 1 AND IsCanModify = 1 AND IsCanModify = 1 AND IsStop = 1 AND IsDelete = 1 AND IsUse = 1
-                                            UPDATE dbo.Sys_PType_L SET IsAll = 0 WHERE IsAddNew = 0 OR  IsCanModify = 0 OR  IsCanModify = 0 OR  IsStop = 0 OR  IsDelete = 0 OR  IsUse = 0
+                                            UPDATE dbo.Sys_PType_L SET IsAll = 1 WHERE IsAddNew = 1 AND IsCanModify = 1 AND IsClassify = 1 AND IsStop = 1 AND IsDelete = 1 AND IsUse = 1
+                                            UPDATE dbo.Sys_PType_L SET IsAll = 0 WHERE IsAddNew = 0 OR  IsCanModify = 0 OR  IsClassify = 0 OR  IsStop = 0 OR  IsDelete = 0 OR  IsUse = 0
                                             UPDATE dbo.Sys_PType_L SET IsAddNew = 1 WHERE IsClassify = 1
                                          ", parameters);
             }
@@ -201,8 +201,8 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                                         UPDATE dbo.Sys_PType_L SET IsAddNew = @value, IsCanModify = @value, IsClassify = @value, IsStop = @value, IsDelete = @value,IsUse = @value WHERE EID = @eid
                                         END
 
-                                        UPDATE dbo.Sys_PType_L SET IsAll = 1 WHERE IsAddNew = 1 AND IsCanModify = 1 AND IsCanModify = 1 AND IsStop = 1 AND IsDelete = 1 AND IsUse = 1
-                                        UPDATE dbo.Sys_PType_L SET IsAll = 0 WHERE IsAddNew = 0 OR  IsCanModify = 0 OR  IsCanModify = 0 OR  IsStop = 0 OR  IsDelete = 0 OR  IsUse = 0
+                                        UPDATE dbo.Sys_PType_L SET IsAll = 1 WHERE IsAddNew = 1 AND IsCanModify = 1 AND IsClassify = 1 AND IsStop = 1 AND IsDelete = 1 AND IsUse = 1
+                                        UPDATE dbo.Sys_PType_L SET IsAll = 0 WHERE IsAddNew = 0 OR  IsCanModify = 0 OR  IsClassify = 0 OR  IsStop = 0 OR  IsDelete = 0 OR  IsUse = 0
                                         UPDATE dbo.Sys_PType_L SET IsAddNew = 1 WHERE IsClassify = 1
                                        ", parameters);
             }
