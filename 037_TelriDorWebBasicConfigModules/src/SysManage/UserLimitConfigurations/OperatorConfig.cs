@@ -178,7 +178,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             SqlDbParameters paras = new SqlDbParameters();
             paras.Add("@EID", eid);
             paras.Add("@groupid", groupid);
-            db.ExecuteReturnValueProcedure("Gp_UpdateOperatorGroup", paras);
+            db.ExecuteReturnValueProcedure("Gp_UpdateOperatorGroup", paras, tann);
         }
 
 
