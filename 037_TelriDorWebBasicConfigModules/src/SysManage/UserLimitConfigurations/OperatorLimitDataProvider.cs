@@ -102,7 +102,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        if (dt.Rows[i]["eid"].ToString() == "00001")
+                        if (dt.Rows[i]["etypeid"].ToString() == "00001")
                         {
                             AdminRow = dt.Rows[i];
                         }
