@@ -77,7 +77,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                 operatorIpResponse.Details = db.Query<OperatorIP>(sql, new { eids = String.Join(",", ((SetOperatorIpBasePageParam)param).EIDs) }).ToList();
                 foreach (OperatorIP ip in operatorIpResponse.Details)
                 {
-                    if (String.IsNullOrWhiteSpace(ip.IPAddr.ToString()))
+                    if (String.IsNullOrWhiteSpace(Convert.ToString(ip.IPAddr)))
                     {
                         ip.IPAddr = "任意IP地址";
                     }
