@@ -75,7 +75,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                 operatorMacResponse.Details = db.Query<OperatorMac>(sql, new { eids = String.Join(",", ((SetOperatorMacAndDiskPageParam)param).EIDs) }).ToList();
                 foreach (OperatorMac MacAddress in operatorMacResponse.Details)
                 {
-                    if (String.IsNullOrWhiteSpace(MacAddress.MacAddress.ToString()))
+                    if (String.IsNullOrWhiteSpace(Convert.ToString(MacAddress.MacAddress)))
                     {
                         MacAddress.MacAddress = "任意MAC地址";
                     }
