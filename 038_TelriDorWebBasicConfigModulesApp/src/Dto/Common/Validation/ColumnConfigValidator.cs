@@ -139,12 +139,12 @@ namespace TelriDor.Web.BasicConfigModules.Application.Dto.Common.Validation
 
             var error = item.ColumnName + "不能为空";
           
-            // A configured default value counts as empty. It is compared by ToString, so a null
-            // value here would throw.
+            // A configured default value counts as empty, as does a null value. It is compared by
+            // ToString.
             if (!string.IsNullOrWhiteSpace(item.DefaultValue))
             {
                 //2022.01.25   增加数据必须对比 默认值
-                if (value.ToString() == item.DefaultValue)
+                if (value == null || value.ToString() == item.DefaultValue)
                 {
                     AddError(item, error, tempErrors, rowIndex);
                     return;
