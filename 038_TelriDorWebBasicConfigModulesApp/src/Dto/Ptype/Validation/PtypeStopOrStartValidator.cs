@@ -55,8 +55,9 @@ namespace TelriDor.Web.BasicConfigModules.Application.Dto.Ptype.Validation
                 using (IDbContext dbContext = _dbConnectionFactory.Create())
                 {
                     _ptypeRepository = new PtypeRepository(dbContext);
-                    // Each element of this value is passed as a product id to the Typeid lookup.
-                    var ids = input.StartedOrStopedTypeIds;
+                    // Each comma-separated element of this value is passed as a product id to the Typeid
+                    // lookup.
+                    var ids = input.StartedOrStopedTypeIds.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var id in ids)
                     {
                         //判断商品是否存在
