@@ -45,9 +45,9 @@ namespace TelriDor.Web.BasicConfigModules.Application.Dto.QcItem.Validation
                     _AreaRepository = new AreaRepository(dbContext);
 
                     //校验地区代码是否存在
-                    var arrTypeId = inputDto.StartedOrStopedTypeIds;
-                    // StartedOrStopedTypeIds is a string, so this loop visits it one character at
-                    // a time.
+                    var arrTypeId = inputDto.StartedOrStopedTypeIds.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+                    // StartedOrStopedTypeIds is a string, so it is split into its separate ids before
+                    // the loop.
                     foreach (var TypeId in arrTypeId)
                     {
                         // The first value with no matching area row ends the loop with an error.
