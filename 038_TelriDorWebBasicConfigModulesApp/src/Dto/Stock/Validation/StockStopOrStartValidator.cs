@@ -42,10 +42,9 @@ namespace TelriDor.Web.BasicConfigModules.Application.Dto.Stock.Validation
                 {
                     _StockRepository = new StockRepository(dbContent);
                     string typeIds = i.StartedOrStopedTypeIds;
-                    // The loop walks the string one char at a time, so each lookup compares Typeid
-                    // with a single character. With code "01", the lookups are for '0' and then
-                    // '1'.
-                    foreach (char typeId in typeIds)
+                    // The string is split on commas, so each lookup compares Typeid with a whole
+                    // id. With code "01", the lookup is for "01".
+                    foreach (string typeId in typeIds.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         // 根据编码来校验已经存在的数据
                         TB_Bas_Stock_Entity model = _StockRepository.FirstOrDefault(LambdaUtils.CreateEqual<TB_Bas_Stock_Entity>("Typeid", typeId));
