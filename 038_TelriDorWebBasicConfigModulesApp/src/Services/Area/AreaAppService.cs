@@ -40,7 +40,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.Area
         public SaveAreaOutput SaveArea(SaveAreaInput dto)
         {
             //校验Dto传过来的数据
-            if (!dto.IsValid && dto.ARID != -1)
+            if (!dto.IsValid)
             {
                 // A failed validation is returned as result code -1 with the first error message,
                 // and the save is not attempted.
