@@ -254,7 +254,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.Etype
 						case when EA.Birthday='2050-01-01' then null else EA.Birthday end as Birthday,EA.Marriage,EA.Job,EA.Job2,
 						case when EA.JobTime='2050-01-01' then null else EA.JobTime end as JobTime,EA.Tel2,EA.Mob,EA.Mail,EA.political,EA.nat_place,EA.college,EA.for_language,EA.reg_place,EA.com_level,EA.weight,EA.stature,EA.fam_status,EA.informer,EA.speciality,EA.for_lan_level,EA.PostCode,
 						e.DID,e.PyCode,case when EA.MaxPre =-1 then null else EA.maxpre end as maxpre,EA.qq,EA.msn,EA.blog,EA.mblog ,EA.BuyerMinvalue as buyerminvalue,EA.SaleMinvalue as saleminvalue,EA.BonusRate as tichengrate from bas_Employee e inner join Bas_Employee_Assist EA on e.eid=EA.eid where e.eid= @eid
-                        --and e.typeid in (select typeid from  F_BaseGetManETypeAll(@manageEid))", paramters);
+                        and e.typeid in (select typeid from  F_BaseGetManETypeAll(@manageEid))", paramters);
                 if (dto.Id > 0 && result == null)
                 {
                     throw new Exception("职员已被删除或不在管辖范围内！");
