@@ -64,7 +64,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.Etype
                     dr["marriagename"] = "离异";
                 }
 
-                if (dr["dtypeid"].ToString() != "")
+                if (dr["dtypeid"].ToString() == "")
                 {
                     dr["dfullname"] = "";
                 }
