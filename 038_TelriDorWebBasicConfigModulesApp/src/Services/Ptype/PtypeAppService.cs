@@ -712,7 +712,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.Ptype
                         //查询默认编码
                         var defaultCodes = scope.SelectFirstRow(@" SELECT uid,EntryCode,IsDefaultEntryCode FROM  Bas_PType_EntryCode AS t WHERE T.PID=@PID AND t.IsDefaultEntryCode = 1 AND  t.UId = @uid ", param1);
                         // An empty string is used when a unit has no default barcode.
-                        codedto.DefaultCode = defaultCodes.GetValue<string>("entrycode", "");
+                        codedto.DefaultCode = defaultCodes?.GetValue<string>("entrycode", "") ?? "";
                         codedto.UId = codelist.FirstOrDefault().GetValue<int>("uid");
                         returnData[codelist.FirstOrDefault().GetValue<string>("uid")] = codedto;
                     }
