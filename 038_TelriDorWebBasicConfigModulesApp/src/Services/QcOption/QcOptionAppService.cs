@@ -296,10 +296,10 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.QcOption
                                 Creater = s.Creater
                             })
                         );
-                        // The requested plan id is registered with an empty list, replacing any
-                        // list already held under that key, whenever a product's existing plan is
+                        // The requested plan id is registered with an empty list, unless a list is
+                        // already held under that key, whenever a product's existing plan is
                         // a different one.
-                        if (!string.IsNullOrWhiteSpace(PQSID) && ptype.PQSID != PQSID)
+                        if (!string.IsNullOrWhiteSpace(PQSID) && ptype.PQSID != PQSID && !saveData.Keys.Contains(PQSID))
                         {
                             saveData[PQSID] = new List<TB_Bas_QcOption_Entity>();
                         }
