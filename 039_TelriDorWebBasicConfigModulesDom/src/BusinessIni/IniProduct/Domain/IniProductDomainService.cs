@@ -206,16 +206,14 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniProduct.Domain
                 // With negative stock allowed and zero quantity, the price is left as entered.
                 if (this.AllowNegativeStock(this.IDbContext, this.IniProductEntity.WID) && smqty == 0)
                 { }
-                else if (Price != 0)
+                else if (Price != 0 && smqty != 0)
                 {
                     // Both sides are compared as strings, so the stored total wins whenever the
                     // rounded quantity × price differs from it. For example, 3 × 3.33 rounds to
                     // 9.99; if the entered total is 10.00, the price becomes 10.00 / 3.
                     if ((smqty * Price).ToTotal().ToString() != this.IniProductEntity.CostTotal.ToString())
                     {
-                        // smqty is non-zero here unless negative stock is allowed;
-                        // AllowNegativeStock returns false, so a zero quantity with a non-zero
-                        // price reaches this division.
+                        // smqty is non-zero here; a zero quantity keeps the entered price.
                         this.IniProductEntity.CostPrice = this.IniProductEntity.CostTotal / smqty;
                     }
                 }
