@@ -197,7 +197,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                 }
                 else
                 {
-                    if (Price != 0)
+                    if (Price != 0 && allqty != 0)
                     {
                         // The price is recomputed only when qty times price, rounded with ToTotal,
                         // does not equal the entered total. For example, qty 3, price 3.33 and
@@ -351,7 +351,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                 newRow[realNames[4]] = detail.Remarks1.Trim();
                 newRow[realNames[5]] = detail.Remarks2.Trim();
 
-                if (rate != 1)
+                if (rate != 1 && detail.CostPrice != 0)
                 {
                     // Quantity is rebuilt from the stored total and price, then scaled, and the
                     // price is divided by the rate, so the total stays the same. For example,
