@@ -33,9 +33,8 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Model.Btype
             {
                 result.Code = resultException.Code;
                 result.Message = resultException.Msg;
-                // The cast reads the base Exception.Data dictionary, not a Data member declared on
-                // the derived type.
-                result.Data = ((Exception)resultException).Data;
+                // Reads ResultData, which holds the payload the exception was built with.
+                result.Data = resultException.ResultData;
                 return result;
             }
             result.Code = "ERROR";
