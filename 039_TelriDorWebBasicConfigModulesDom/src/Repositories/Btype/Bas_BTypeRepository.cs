@@ -72,9 +72,9 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Btype
             {
                 { "@FieldName", batchModifyEntity.FieldName },
                 { "@FieldValue", batchModifyEntity.FieldValue },
-                { "@FieldText", batchModifyEntity.FieldText1 },
+                { "@FieldText", batchModifyEntity.FieldText },
                 { "@FieldValue1", batchModifyEntity.FieldValue1 },
-                { "@FieldText1", batchModifyEntity.FieldText },
+                { "@FieldText1", batchModifyEntity.FieldText1 },
                 { "@FieldValue2", batchModifyEntity.FieldValue2 },
                 { "@FieldText2", batchModifyEntity.FieldText2 },
                 { "@IsPrefix",batchModifyEntity.IsPrefix },
@@ -208,7 +208,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Btype
             //附件参照操作记录
             dbContext.Execute("UPDATE Bas_AttachFiles_LOG SET baseid=@bid WHERE fileguid=@guid", new { bid, guid },this.dbContext.Transaction);
             //更新BType是否关联附件
-            dbContext.Execute("update Bas_BType Set withfile=isnull((select 1 from Bas_AttachFiles where baseid=Bas_BType.bid and basetype=7),0) where bid=@bid", new { bid },this.dbContext.Transaction);
+            dbContext.Execute("update Bas_BType Set withfile=isnull((select top 1 1 from Bas_AttachFiles where baseid=Bas_BType.bid and basetype=7),0) where bid=@bid", new { bid },this.dbContext.Transaction);
         }
 
         /// <summary>
