@@ -635,9 +635,10 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo
                 }
                 else
                 {
+                    _dbContext.Execute("DELETE FROM bas_PriceRule_VipConfig WHERE PriceRuleID = @id", new { id = billEntity.ID }, _dbContext.Transaction);
                     for (int i = 0; i < (detailsVIP.Count); i++)
                     {
-                        var detailsVIPsql = "update bas_PriceRule_VipConfig SET VipTypeID = @viptypeid, StartCardNum = @startcardnum, EndCardNum = @endcardnum WHERE PriceRuleID = @id ";
+                        var detailsVIPsql = "INSERT INTO bas_PriceRule_VipConfig VALUES (@id,@viptypeid,@startcardnum,@endcardnum)";
                         try
                         {
                             _dbContext.Execute(detailsVIPsql, new { id = billEntity.ID, viptypeid = detailsVIP[i].viptypeid, startcardnum = detailsVIP[i].StartCardNum, endcardnum = detailsVIP[i].EndCardNum }, _dbContext.Transaction);
@@ -694,11 +695,13 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo
                 }
                 else
                 {
-                    // Updates are keyed only by the rule ID, so with several operators every row
-                    // ends up with the last operator's EID and department.
+                    // The rule's existing operator and department rows are replaced by the current
+                    // operators and their departments.
+                    _dbContext.Execute("DELETE FROM Bas_PriceRule_EConfig WHERE PriceRuleID = @id", new { id = billEntity.ID }, _dbContext.Transaction);
+                    _dbContext.Execute("DELETE FROM Bas_PriceRule_DConfig WHERE PriceRuleID = @id", new { id = billEntity.ID }, _dbContext.Transaction);
                     for (int i = 0; i < (detailsPRE.Count); i++)
                     {
-                        var detailsPREsql = "update Bas_PriceRule_EConfig SET EID = @eid WHERE PriceRuleID = @id";
+                        var detailsPREsql = "INSERT INTO Bas_PriceRule_EConfig(PriceRuleID,EID) VALUES(@id,@eid)";
                         try
                         {
                             _dbContext.Execute(detailsPREsql, new { id = billEntity.ID, eid = detailsPRE[i].EID }, _dbContext.Transaction);
@@ -712,7 +715,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo
                         var did = _dbContext.Query($@"SELECT TOP 1 DID FROM dbo.Bas_Employee WHERE EID=@eid", new { eid = detailsPRE[i].EID }, _dbContext.Transaction).FirstOrDefault();
                         object departmentId = did.DID;
 
-                        string sql = "update Bas_PriceRule_DConfig SET DID = @did WHERE PriceRuleID = @id";
+                        string sql = "INSERT INTO Bas_PriceRule_DConfig(PriceRuleID,DID) VALUES(@id,@did)";
                         try
                         {
                             _dbContext.Execute(sql, new { id = billEntity.ID, did = departmentId }, _dbContext.Transaction);
@@ -757,9 +760,10 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo
                 }
                 else
                 {
+                    _dbContext.Execute("DELETE FROM bas_PriceRule_KConfig WHERE PriceRuleID = @id", new { id = billEntity.ID }, _dbContext.Transaction);
                     for (int i = 0; i < (detailsKT.Count); i++)
                     {
-                        var detailsKTsql = "Update bas_PriceRule_KConfig set KID =@kid where PriceRuleID = @id";
+                        var detailsKTsql = "INSERT INTO bas_PriceRule_KConfig(PriceRuleID,KID) VALUES (@id,@kid)";
                         try
                         {
                             _dbContext.Execute(detailsKTsql, new { id = billEntity.ID, kid = detailsKT[i].KID }, _dbContext.Transaction);
@@ -783,6 +787,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo
         {
             var detailsBT = billEntity.detailsBT;
             var detailsDealBT = billEntity.detailsDealBT;
+            if (detailsBT.Count == 0) detailsBT = detailsDealBT;
 
             var exist = _dbContext.Query("SELECT top 1 * FROM bas_PriceRule_BConfig WHERE PriceRuleID =@ID ", new { ID = billEntity.ID }, _dbContext.Transaction).FirstOrDefault();
             if(detailsBT.Count > 0 || detailsDealBT.Count>0)
@@ -806,11 +811,11 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo
                 }
                 else
                 {
-                    // This update also rewrites every row of the rule, so the last BID in the list
-                    // wins.
+                    // The rule's existing trading partner rows are replaced by the current list.
+                    _dbContext.Execute("DELETE FROM bas_PriceRule_BConfig WHERE PriceRuleID = @id", new { id = billEntity.ID }, _dbContext.Transaction);
                     for (int i = 0; i < (detailsBT.Count); i++)
                     {
-                        var detailsBTsql = "Update bas_PriceRule_BConfig Set BID = @bid where PriceRuleID = @id";
+                        var detailsBTsql = "INSERT INTO bas_PriceRule_BConfig(PriceRuleID,BID) VALUES (@id,@bid)";
                         try
                         {
                             _dbContext.Execute(detailsBTsql, new { id = billEntity.ID, bid = detailsBT[i].BID }, _dbContext.Transaction);
