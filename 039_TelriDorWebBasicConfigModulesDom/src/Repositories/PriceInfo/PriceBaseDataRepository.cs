@@ -220,7 +220,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.PriceInfo
             }
             else
             {
-                if (_dbContext.Query("SELECT state FROM dbo.Bas_PriceBillIndex WHERE ID = @id", new { id = billEntity.Id }, _dbContext.Transaction) == null)
+                if (_dbContext.Query("SELECT state FROM dbo.Bas_PriceBillIndex WHERE ID = @id", new { id = billEntity.Id }, _dbContext.Transaction).FirstOrDefault() == null)
                 {
                     throw new Exception("该价格表不能被修改或审核，因为它已经被删除或作废！请确认后重试");
                 }
