@@ -294,10 +294,10 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
 
             parameter.Add("@ID", entity.Id);
             parameter.Add("@ItemTypeID", entity.ItemTypeId);
-            // Unlike Insert, there is no null check on the "-1" entry here, so a null value under
-            // that key throws.
+            // As in Insert, a missing dictionary, key or value under "-1" gives false.
             parameter.Add("@IsMultipleEntryCode", (entity.EntryCodes != null
                                                    && entity.EntryCodes.ContainsKey("-1")
+                                                   && entity.EntryCodes["-1"] != null
                                                    && entity.EntryCodes["-1"].Codes.Count > 1));
             parameter.Add("@UserCode", entity.UserCode);
             parameter.Add("@FullName", entity.FullName);
@@ -470,11 +470,10 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Ptype
                 {
                     for (int j = i + 1; j < dto.Units.Count; j++)
                     {
-                        // A unit with no barcode ends the whole check at once, including the
-                        // database lookup below, not just this pair.
+                        // A pair where either unit has no barcode is skipped.
                         if (dto.Units[i].EntryCode == null || dto.Units[j].EntryCode == null)
                         {
-                            return;
+                            continue;
                         }
                         if (!(dto.Units[i].EntryCode.ToUpper().Equals("")) && dto.Units[i].EntryCode.ToUpper().Equals(dto.Units[j].EntryCode.ToUpper()))
                         {
