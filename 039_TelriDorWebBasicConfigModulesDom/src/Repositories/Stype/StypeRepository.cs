@@ -112,9 +112,8 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.Stype
             parameters.Add("@isselfverify", entity.isselfverify);
             parameters.Add("@verifyid", entity.verifyid);
             parameters.Add("@calcFullName", entity.calcFullName);
-            // @EID is filled from entity.SID, whereas Update fills @EID from SessionManager.EID.
-            // Check what Gp_InsertS expects before changing either one.
-            parameters.Add("@EID", entity.SID);
+            // @EID is filled from SessionManager.EID, as Update does.
+            parameters.Add("@EID", SessionManager.EID);
 
             // The command joins the context's current transaction, so the insert commits or rolls
             // back with the caller's unit of work. The cast fails at runtime if the context does
