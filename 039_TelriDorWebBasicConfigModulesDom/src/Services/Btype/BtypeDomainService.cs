@@ -274,9 +274,11 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.Btype
                             throw new BtypeResultException("UPDATE_ERRORID", "往来单位更新失败！");
                         }
 
-                        // DeleteLinkman opens its own context outside this transaction, so the old
-                        // contacts are removed even if this transaction later rolls back.
-                        DeleteLinkman(btype.BID);
+                        // The old contacts are removed inside this transaction, so a later
+                        // rollback keeps them.
+                        SqlDbParameters linkmanParam = new SqlDbParameters();
+                        linkmanParam.Add("@BID", btype.BID);
+                        dbContext.Execute("DELETE dbo.Bas_BType_LinkMan WHERE BID = @BID", linkmanParam, dbContext.Transaction);
 
                         for (int i = 0; i < linkManList.Count; i++)
                         {
