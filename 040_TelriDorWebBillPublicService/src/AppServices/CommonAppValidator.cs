@@ -552,7 +552,7 @@ namespace TelriDor.Web.BillPublicService.AppServices {
                         }
 
                         //■表体数量 与 序列号数量 是否与录入数量信息符合
-                        if (qty != Convert.ToDecimal(serials.Length)) {
+                        if (Math.Abs(qty) != Convert.ToDecimal(serials.Length)) {
                             return results.AddError(
                                 string.Format("单据第 [ {0} ] 行的{1}数量与序列号数量不一致 ，请确认后重试！",
                                 rowIndex,
