@@ -103,6 +103,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                         detailfile = detailfile.Where<UserDefineBillDetailEntity>(s => s.InOrOut == 0).ToList<UserDefineBillDetailEntity>();
                     }
                     IsMatchAudit = GetDetailsVerify(db, detailfile, IsMatchAudit, matchType, Ids, effctTitle, out retutnResult);
+                    outTitle = retutnResult;
                 }
                 if (IsMatchAudit)
                 {
