@@ -33,7 +33,8 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             using (var db = DBFactory.Create())
             {
                 string sql = getPtypeSql();
-                listMatchPtypePrice= db.Query<MatchPtypeItem>(sql, null, null, true, null, null).ToList();
+                if (!string.IsNullOrEmpty(sql))
+                    listMatchPtypePrice= db.Query<MatchPtypeItem>(sql, null, null, true, null, null).ToList();
             }
 
 
@@ -107,6 +108,8 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 sbSelect.AppendLine($@"{hd}({item.PID},{item.MUID},'{fullname}',CAST({buyPrice} as numeric(28,8)),'{buyPriceName}' )");
                 j++;
             }
+            // With no usable lines there is nothing to compare, so no query is built.
+            if (j == 0) return string.Empty;
             sbSelect.AppendLine($"         )tbData({select}) ");
             sbSelect.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");
             // A reference price of zero or less means no reference is set, so such products are
