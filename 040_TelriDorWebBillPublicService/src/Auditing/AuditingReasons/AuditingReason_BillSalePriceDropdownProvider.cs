@@ -49,6 +49,10 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             using (IDbContext dbContext = DBFactory.Create())
             {
                 string getPtypeSql = this.getPtypeSql();
+                if (string.IsNullOrEmpty(getPtypeSql))
+                {
+                    return false;
+                }
                 items = dbContext.Query<MatchPtypeItem>(getPtypeSql).ToList();
             }
             
@@ -142,6 +146,10 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 // as numeric(28,8)),'销售单价').
                 strSql.AppendLine(string.Format("{0}({1},{2},'{3}',CAST({4} as numeric(28,8)),'{5}' )", strConcat, details.PID, details.MUID, fullname, getValue, strSaleprice));
                 index++;
+            }
+            if (index == 0)
+            {
+                return string.Empty;
             }
             strSql.AppendLine(string.Format("         )tbData({0}) ", strKeyColumns));
             strSql.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");
