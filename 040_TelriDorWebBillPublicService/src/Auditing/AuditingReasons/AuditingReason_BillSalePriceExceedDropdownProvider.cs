@@ -35,6 +35,8 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             using (var db = DBFactory.Create())
             {
                 string sql = getPtypeSql();
+                if (sql == null)
+                    return false;
                 lst = db.Query<MatchPtypeItem>(sql).ToList();
             }
             // No qualifying detail rows, or no price overruns, means no approval is needed.
@@ -116,11 +118,12 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 // The comma goes before every row except the first.
                 var s = j != 0 ? "," : "";
                 var priceSourceValue = getPriceSourceValue(it);
-                // A null price is formatted as empty text, which leaves CAST( as numeric) and
-                // makes invalid SQL.
-                strSQL.AppendLine(string.Format("{0}({1},{2},'{3}',CAST({4} as numeric(28,8)),'{5}' )", s, it.PID, it.MUID, SqlText(it.Fullname), priceSourceValue, SqlText(buypricename)));
+                // A null price is written as NULL, so the row never exceeds the reference price.
+                strSQL.AppendLine(string.Format("{0}({1},{2},'{3}',CAST({4} as numeric(28,8)),'{5}' )", s, it.PID, it.MUID, SqlText(it.Fullname), (object)priceSourceValue ?? "NULL", SqlText(buypricename)));
                 j++;
             }
+            if (j == 0)
+                return null;
             strSQL.AppendLine(string.Format("         )tbData({0}) ", allColplus));
             strSQL.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");
             // Reference prices of zero or less count as unset and never trigger.
