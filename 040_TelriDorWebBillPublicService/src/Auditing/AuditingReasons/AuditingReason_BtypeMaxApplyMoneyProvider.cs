@@ -141,9 +141,11 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                           , rowIdx, item.PID, item.MUID, (item.Fullname ?? "").Replace("'", "''")
                           , price, BuyPriceName
                           ));
-                    // If every line is skipped, totalIdx stays 0 and the VALUES list is empty.
+                    // If every line is skipped, totalIdx stays 0 and no query runs.
                     totalIdx++;
                 }
+                if (totalIdx == 0)
+                    return false;
                 sql.AppendLine(string.Format("         )tbData({0}) ", asColumns));
                 sql.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");
                 // A preset of 0 or below means no limit is set, so only positive presets are
