@@ -88,6 +88,8 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                           ));
                     totalIdx++;
                 }
+                if (totalIdx == 0)
+                    return false;
 
                 sql.AppendLine(string.Format("         )tbData({0}) ", asColumns));
                 sql.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");
