@@ -81,6 +81,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             using (IDbContext context = DBFactory.Create())
             {
                 string strPtypeSql = getPtypeSql();
+                if (string.IsNullOrEmpty(strPtypeSql)) return false;
                 al_resultItems = context.Query<MatchPtypeItem>(strPtypeSql).ToList();
             }
             if (!(al_resultItems.Count() > 0)) return false;
@@ -129,7 +130,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             foreach (var item in details)
             {
                 // A line is skipped when it has no positive PID or MUID. If every line is skipped,
-                // the VALUES list is empty and the SQL will not parse.
+                // no query is built and an empty string is returned.
                 if (item == null) continue;
                 if ((item.PID ?? 0) <= 0) continue;
                 if ((item.MUID ?? 0) <= 0) continue;
@@ -153,6 +154,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 // been written.
                 i++;
             }
+            if (i == 0) return "";
             whereSql.AppendLine(string.Format("         )tbData({0}) ", col));
             whereSql.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");
 
