@@ -101,10 +101,12 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             IList<string> list = new List<string>();
             foreach (var item in details)
             {
-                // The values are inserted straight into the SQL text. An empty details list gives
-                // an empty VALUES clause and the query fails.
+                // The values are inserted straight into the SQL text. Lines without a product ID
+                // are skipped, and no query runs when no line remains.
+                if (item.PID == null) continue;
                 list.Add(string.Format("({0},{1},{2}) ", item.PID, item.KID, item.Qty));
             }
+            if (list.Count == 0) return new List<entity>();
             var dataSql = string.Join(",", list);
 
             var sumSql = new StringBuilder();
