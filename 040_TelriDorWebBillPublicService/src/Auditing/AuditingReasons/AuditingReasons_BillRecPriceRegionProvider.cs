@@ -54,8 +54,8 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
             // Gift lines and lines priced by these promotion or member sources are never checked.
             var excludePrices = new List<string> { "特价促销", "商品打折促销", "立减促销", "会员折扣", "会员价格" };
-            List<AuditingReasonDetailsParams> details = this.Data.Details.Where(a =>
-            a.IsGift == false && !excludePrices.Contains(a.PriceSource)).ToList() ?? new List<AuditingReasonDetailsParams>();
+            List<AuditingReasonDetailsParams> details = (this.Data.Details ?? Enumerable.Empty<AuditingReasonDetailsParams>()).Where(a =>
+            a != null && a.IsGift == false && !excludePrices.Contains(a.PriceSource)).ToList() ?? new List<AuditingReasonDetailsParams>();
 
             List<string> outResult = new List<string>();
             bool IsAudit = false;
