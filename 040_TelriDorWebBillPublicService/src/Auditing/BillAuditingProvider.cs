@@ -228,16 +228,16 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     // notification all share one transaction, so a failure in any of them rolls
                     // back all three.
                     SaveAuditingResult auditResult = SaveAuditing(conn, entity);
+                    // The result is checked before the notification and Commit, so a non-success
+                    // result from SaveAuditing rolls back what it already wrote.
+                    if (!auditResult.Result(AuditingResult.Success))
+                    {
+                        conn.Rollback();
+                        return AuditingResult.Error.ToString();
+                    }
                     _auditintMessage.AuditingSendMessage(conn, new AuditingMessageParams { BillNumberID = entity.BillNumberID, BillType = (int)entity.BillType, Maker = data.Maker ?? 0 },
                                                            AuditingTypeWithMsg.Auditing);
                     conn.Commit();
-                    // The result is checked only after Commit, so a non-success result from
-                    // SaveAuditing is reported as an error while what it already wrote stays
-                    // committed.
-                    if (!auditResult.Result(AuditingResult.Success))
-                    {
-                        return AuditingResult.Error.ToString();
-                    }
                 }
                 catch (CustomRootException ex)
                 {
@@ -337,16 +337,16 @@ namespace TelriDor.Web.BillPublicService.Auditing
                     // notification all share one transaction, so a failure in any of them rolls
                     // back all three.
                     SaveAuditingResult saveQutResult = SaveAuditing(conn, entity);
+                    // The result is checked before the notification and Commit, so a non-success
+                    // result from SaveAuditing rolls back what it already wrote.
+                    if (!saveQutResult.Result(AuditingResult.Success))
+                    {
+                        conn.Rollback();
+                        return CreateResult(AuditingResult.Error, saveQutResult.Msg);
+                    }
                     _auditintMessage.AuditingSendMessage(conn, new AuditingMessageParams { BillNumberID = entity.BillNumberID, BillType = (int)entity.BillType, Maker = data.Maker ?? 0 },
                                                            AuditingTypeWithMsg.Auditing);
                     conn.Commit();
-                    // The result is checked only after Commit, so a non-success result from
-                    // SaveAuditing is reported as an error while what it already wrote stays
-                    // committed.
-                    if (!saveQutResult.Result(AuditingResult.Success))
-                    {
-                        return CreateResult(AuditingResult.Error, saveQutResult.Msg);
-                    }
                 }
                 catch (CustomRootException ex)
                 {
