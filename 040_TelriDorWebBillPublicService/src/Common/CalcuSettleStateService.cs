@@ -177,7 +177,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 decimal taxTotal = billDetail.TaxTotal - billDetail.CompleteTotal;
                 decimal ntaxTotal = billDetail.NTaxTotal - billDetail.NCompleteTotal;
                 //明细需分摊到的剩余金额大于等于等于明细剩余含款项金额时，将明细剩余金额全额结算，扣减当前聚合剩余金额
-                if (ntaxTotal >= ntotalInMoney)
+                if (ntotalInMoney >= 0 ? ntaxTotal >= ntotalInMoney : ntaxTotal <= ntotalInMoney)
                 {
                     billDetail.CashTotal = totalInMoney;
                     billDetail.NCashTotal = ntotalInMoney;
@@ -211,7 +211,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     continue;
                 }
                 // Discount is applied only against the balance still open after this line's cash.
-                if (ntaxTotal >= npreferenceMoney)
+                if (ntaxTotal > 0 ? ntaxTotal >= npreferenceMoney : ntaxTotal <= npreferenceMoney)
                 {
                     billDetail.PreferenceMoney = preferenceMoney;
                     billDetail.NPreferenceMoney = npreferenceMoney;
@@ -259,7 +259,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 {
                     item.SettleState = 0;
                 }
-                else if (item.NTaxTotal - item.NCompleteTotal - item.NCashTotal - item.NPreferenceMoney > 0) 
+                else if (item.NTaxTotal >= 0 ? item.NTaxTotal - item.NCompleteTotal - item.NCashTotal - item.NPreferenceMoney > 0 : item.NTaxTotal - item.NCompleteTotal - item.NCashTotal - item.NPreferenceMoney < 0)
                 {
                     item.SettleState = 1;
                 }
@@ -438,7 +438,7 @@ namespace TelriDor.Web.BillPublicService.Common
         /// <returns></returns>
         private string GetBillIndexSql(BillType billType, bool needBillnumberId = true)
         {
-            string selectFields = "BillnumberID,BillType,SettleStyle,SettleState,TotalMoney,NTotalMoney,TotalInMoney,NTotalInMoney,PreferenceMoney,NPreferenceMoney,ChargeOffTotal,NChargeOffTotal,CompleteTotal,NCompleteTotal";
+            string selectFields = "BillnumberID,BillType,SettleStyle,SettleState,TotalMoney,NTotalMoney,TotalInMoney,NTotalInMoney,PreferenceMoney,NPreferenceMoney,ChargeOffTotal,NChargeOffTotal,CompleteTotal,NCompleteTotal,IniCompleteTotal,IniNCompleteTotal";
 
             // The id is matched through f_split, so a comma-separated list of ids also works. With
             // needBillnumberId false, every non-draft header of the type is read.
