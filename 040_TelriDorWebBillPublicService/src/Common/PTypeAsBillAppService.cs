@@ -157,7 +157,7 @@ namespace TelriDor.Web.BillPublicService.Common {
                 decimal ratevalue = prevQty % rate;
                 // The last entry takes the whole remainder as a possibly fractional amount, so no
                 // quantity is lost.
-                if (lst.Count == overIndex) {
+                if (lst.Count(i => i.AssistantUnitRate > 0) == overIndex) {
                     sb.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(prevQty / rate, DigitType.Qty), item.AssistantUnit));
                     continue;
                 }
