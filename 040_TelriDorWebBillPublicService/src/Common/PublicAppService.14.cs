@@ -36,6 +36,10 @@ namespace TelriDor.Web.BillPublicService.Common
                 param.Add("@inputplanqty",dto.inputplanqty);
                 var list = db.Query<OtherBillDetailsDto>("Gp_LoadOtherBillDetails", param,
                             commandType: CommandType.StoredProcedure);
+                if (!list.Any())
+                {
+                    return new List<OtherBillDetailsDto>();
+                }
 
                 var billt = dto.TargetBilltype.ToBillType();
                 List<int> castbilltype = new List<int>() { 300, 305, 215, 11, 34, 45, 301, 45, 6, 57, 201, 202 };
