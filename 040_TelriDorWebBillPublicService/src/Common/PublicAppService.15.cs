@@ -24,8 +24,9 @@ namespace TelriDor.Web.BillPublicService.Common
 	{
 		public HashObjectList GetPriceNameById(List<string> ids, IDbContext db = null)
 		{
-			// A context is created when none is passed, but the one in use is always disposed
-			// below, including a context the caller passed in.
+			// A context is created when none is passed; only a context created here is disposed
+			// below, and a context the caller passed in is left open.
+			var ownsDb = db == null;
 			if (db == null)
 			{
 				db = IocInstance.Resolve<IDbContextFactory>("").Create();
@@ -36,7 +37,8 @@ namespace TelriDor.Web.BillPublicService.Common
 			// would be split into two values.
 			paras.Add("@Id", string.Join(",", ids));
 			var obj = db.Select(sqlcmd, paras, db.Transaction);
-			db.Dispose();
+			if (ownsDb)
+				db.Dispose();
 			// Returns null if the select result is not a HashObjectList.
 			return obj as HashObjectList;
 		}
