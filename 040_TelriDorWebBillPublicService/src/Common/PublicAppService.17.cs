@@ -79,7 +79,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 dynamic qty = db.Query("Web_GetFactGoodsStocksQTY", parmeters, null, true,
                     commandType: CommandType.StoredProcedure).FirstOrDefault();
                 // No row, or a row with no columns, counts as zero stock.
-                if (qty == null || qty.Count() == 0)
+                if (qty == null || ((System.Collections.IEnumerable)qty).Cast<object>().Count() == 0)
                 {
                     ptype.FactQTY = 0;
                 }
