@@ -142,13 +142,13 @@ namespace TelriDor.Web.BillPublicService.Common
             dbParams.Add("@filter", param.Filter);
             int billTypeId = (int)param.BillType;
             // The parameter set must match the stored procedure chosen below. 704/705/710/711 pass
-            // WID, 803/804/808/809 pass DealBID, and all others pass the stock filters
+            // WID, 803/804/805/808/809 pass DealBID, and all others pass the stock filters
             // KID/BID/cargoid/wxproperty.
             if (billTypeId == 704 || billTypeId == 705 || billTypeId == 710 || billTypeId == 711)
             {
                 dbParams.Add("@WID", param.WID);
             }
-            else if (billTypeId == 803 || billTypeId == 804 || billTypeId == 808 || billTypeId == 809)
+            else if (billTypeId == 803 || billTypeId == 804 || billTypeId == 805 || billTypeId == 808 || billTypeId == 809)
             {
                 dbParams.Add("@DealBID", param.DealBID);
             }
