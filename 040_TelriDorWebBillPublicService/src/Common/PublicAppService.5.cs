@@ -200,7 +200,7 @@ namespace TelriDor.Web.BillPublicService.Common
             var result = ptypeList.Where(item => item.UID == queryParam.MUID).FirstOrDefault();
 
             // 预设定价4
-            if (queryParam.PrePriceID == 20)
+            if (queryParam.PrePriceID == 20 && result != null)
             {
                 // The stock cost is rounded to the configured price digits, and it replaces
                 // whatever DefaultPrice the list row carried.
