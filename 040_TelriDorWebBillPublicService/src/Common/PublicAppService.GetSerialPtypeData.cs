@@ -634,8 +634,8 @@ namespace TelriDor.Web.BillPublicService.Common
                         {
                             // 建议+视图查
                             outSerialPtypes.Where(p => p.PID == item.PID &&
-                            (billType == BillType.TransferIn || billType == BillType.TransferOut ? p.KOutID:item.KID) == item.KID &&
-                            (billType == BillType.TransferIn || billType == BillType.TransferOut ? p.OutCargoID:item.CargoID) == item.CargoID &&
+                            (billType == BillType.TransferIn || billType == BillType.TransferOut ? p.KOutID:p.KID) == item.KID &&
+                            (billType == BillType.TransferIn || billType == BillType.TransferOut ? p.OutCargoID:p.CargoID) == item.CargoID &&
                              p.WID == item.WID && p.DealBID == item.DealBID &&
                              p.ItemID == item.ItemID && p.ProduceDate == item.ProduceDate && p.ValidDate == item.ValidDate &&
                              p.GoodsNumber == item.GoodsNumber && p.UID == item.BaseUnitID && p.MUID == item.MUID &&
