@@ -256,8 +256,12 @@ namespace TelriDor.Web.BillPublicService.Common
                 pidParam.Add("@PID", pid);
                 var fsql = string.Format(sql, unitField);
                 // FirstOrDefault is null when no row matches, for example an unknown pid or a
-                // missing default-unit row, and the next line then throws on ptypeInfo.
+                // missing default-unit row, and null is then returned.
                 var ptypeInfo = dbContext.Query<PtypeUnitsDto>(fsql, pidParam).FirstOrDefault();
+                if (ptypeInfo == null)
+                {
+                    return null;
+                }
                 //查询辅助单位
                 ptypeInfo.CustomAssistantUnits = dbContext.Query<Assistant>(@"SELECT  AU.UID AS assistantuid,pu.FullName AS assistantunit ,AU.UnitRate AS assistantunitrate FROM Bas_PType_AuxiliaryUnits AU
                                             INNER JOIN Bas_PType_Unit PU ON PU.UId = AU.UID WHERE AU.PID= @PID ORDER BY AU.UnitRate", pidParam).ToList();
