@@ -111,7 +111,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
                 // Task-generated bills match source rows through the second detail table of the
                 // source bill, and target rows through the main detail table.
                 sqlstr += $@"insert into {BillTypeOfTable.GetUserDefineDetailTable(dto.BillType)} (BillNumberID,BillType,ID,InOrOut,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 )
-                       select @billnumberid as BillNumberID,@billtype as BillType,c.ID,0,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 
+                       select @billnumberid as BillNumberID,@billtype as BillType,c.ID,@inorout,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 
                        from {BillTypeOfTable.GetUserDefineDetailTable(dto.FromBillType)} a
                        inner join {BillTypeOfTable.GetDetailTable2(dto.FromBillType)} b on a.Billnumberid=b.billnumberid and a.billtype=b.billtype and a.id=b.id
                        inner join (select * from {BillTypeOfTable.GetDetailTable(dto.BillType)} where billnumberid=@billnumberid and billtype=@billtype) c on c.{fromID}billnumberid=b.billnumberid and c.{fromID}billtype=b.billtype and c.{fromID}billid=b.id
@@ -120,32 +120,36 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             else
             {
                 sqlstr += $@"insert into {BillTypeOfTable.GetUserDefineDetailTable(dto.BillType)} (BillNumberID,BillType,ID,InOrOut,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 )
-                       select @billnumberid as BillNumberID,@billtype as BillType,c.ID,0,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 
+                       select @billnumberid as BillNumberID,@billtype as BillType,c.ID,@inorout,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 
                        from {BillTypeOfTable.GetUserDefineDetailTable(dto.FromBillType)} a
                        inner join {BillTypeOfTable.GetDetailTable(dto.FromBillType)} b on a.Billnumberid=b.billnumberid and a.billtype=b.billtype and a.id=b.id
                        inner join (select * from {BillTypeOfTable.GetDetailTable(dto.BillType)} where billnumberid=@billnumberid and billtype=@billtype) c on c.{fromID}billnumberid=b.billnumberid and c.{fromID}billtype=b.billtype and c.{fromID}billid=b.id
                        where a.id in (select a from dbo.f_split(@frombillids,',')) and a.billtype in (select a from dbo.f_split(@frombilltypes,',')) and a.billnumberid in (select a from dbo.f_split(@frombillnumberids,','));";
             }
+            // The two grids take different InOrOut values: the requisition bill keeps its
+            // materials (first grid) as 1 and its products as 0, other bills the other way round.
+            var inOrOut = isTwoGrid && dto.BillType == BillType.SELFMADE_MATERIALBILL_VCHTYPE ? 1 : 0;
             // The second grid pairs second detail tables on both sides and uses its own id lists.
             // Those lists are sent as empty strings when isTwoGrid is false, because the SQL still
             // expects the parameters to exist.
             if (isTwoGrid)
             {
                 sqlstr += $@"insert into {BillTypeOfTable.GetUserDefineDetailTable(dto.BillType)} (BillNumberID,BillType,ID,InOrOut,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 )
-                       select @billnumberid as BillNumberID,@billtype as BillType,c.ID,0,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 
+                       select @billnumberid as BillNumberID,@billtype as BillType,c.ID,1-@inorout,UD1,UD2,UD3,UD4,UD5,UD6,UD7,UD8,UD9,UD10,UD11,UD12,UD13,UD14,UD15,UD16,UD17,UD18,UD19,UD20,UD21,UD22,UD23,UD24,UD25,UD26,UD27,UD28,UD29,UD30,UD31,UD32,UD33,UD34,UD35,UD36,UD37,UD38,UD39,UD40,UD41,UD42,UD43,UD44,UD45,UD46,UD47,UD48,UD49,UD50 
                        from {BillTypeOfTable.GetUserDefineDetailTable(dto.FromBillType)} a
                        inner join {BillTypeOfTable.GetDetailTable2(dto.FromBillType)} b on a.Billnumberid=b.billnumberid and a.billtype=b.billtype and a.id=b.id
                        inner join (select * from {BillTypeOfTable.GetDetailTable2(dto.BillType)} where billnumberid=@billnumberid and billtype=@billtype) c on c.{fromID}billnumberid=b.billnumberid and c.{fromID}billtype=b.billtype and c.{fromID}billid=b.id
                        where a.id in (select a from dbo.f_split(@frombillids2,',')) and a.billtype in (select a from dbo.f_split(@frombilltypes2,',')) and a.billnumberid in (select a from dbo.f_split(@frombillnumberids2,','));";
             }
 
-            // All the statements run as a single batch in the caller's transaction. Every detail
-            // row is inserted with InOrOut set to 0.
+            // All the statements run as a single batch in the caller's transaction. First-grid detail
+            // rows are inserted with InOrOut set to @inorout, second-grid rows with the other value.
             dbContext.Execute(sqlstr,
                 new
                 {
                     billnumberid = dto.BillNumberID,
                     billtype = dto.BillType,
+                    inorout = inOrOut,
                     frombillnumberid = dto.FromBillnumberID,
                     frombilltype = dto.FromBillType,
                     frombillids = string.Join(",", dto.FromBillIDs),
