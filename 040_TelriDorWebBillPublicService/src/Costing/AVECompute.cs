@@ -54,9 +54,8 @@ namespace TelriDor.Web.BillPublicService.Costing
         }
 
         /// <summary>
-        /// Returns the time slices from the period bounds. Any database error is logged and an
-        /// empty list is returned, which makes Compute skip all pricing and still run the sum-up
-        /// and completion log.
+        /// Returns the time slices from the period bounds. Any database error is logged and
+        /// rethrown, so Compute stops before the sum-up and completion log.
         /// </summary>
         public List<BillTimeSlice> GetTimeSlice(IDbContext conn,int sid, string BeginDate, string EndDate)
         {
@@ -78,6 +77,7 @@ namespace TelriDor.Web.BillPublicService.Costing
             catch (Exception ex)
             {
                 this.Logger.Error(ex.ToString());
+                throw;
             }
 
             // RetVal is never changed from 0, so this branch does not run.
@@ -168,8 +168,8 @@ namespace TelriDor.Web.BillPublicService.Costing
         }
 
     /// <summary>
-    /// Whole recalculation. Start date: the latest frozen date for this SID if any frozen row
-    /// exists, otherwise the current period start. End date: the bill date for mode 1, otherwise
+    /// Whole recalculation. Start date: the latest frozen date for this SID if that SID has any
+    /// frozen row, otherwise the current period start. End date: the bill date for mode 1, otherwise
     /// the work period end, or the latest period end if that period is missing.
     /// </summary>
     public List<BillDetailEntity>  Compute(CostingInput costingInput)
@@ -189,6 +189,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         IF EXISTS(
 	                        SELECT _ID
 	                        FROM dbo.Costing_FrozenDate
+	                        WHERE SID=@intSID
                         )
                         BEGIN
 	                        SELECT Max(FrozenDate) BeginDate
@@ -380,8 +381,8 @@ namespace TelriDor.Web.BillPublicService.Costing
 
 
                     string errorStr = string.Empty;
-                    // A failed write is only logged. The loop goes on to the next slice, which
-                    // then reads opening balances without this slice's results.
+                    // A failed write is logged and then ends the run, so no later step works on
+                    // missing results.
                     bool isSuccess = this.WriteData(DbCon, BillList, PTypeList, costingInput, ref errorStr);
                     this.Logger.Info("成本重算结束回写" + DateTime.Now.ToShortTimeString());
                     if (isSuccess)
@@ -397,6 +398,10 @@ namespace TelriDor.Web.BillPublicService.Costing
                     logParam.calculateEndTime = DateTime.Now;
                     logParam.CostingProgress = dealThread._costingProgress;
                     RecordUserLog(connectionstring,costingInput,logParam);
+                    if (!isSuccess)
+                    {
+                        throw new Exception(logParam.Comment + errorStr);
+                    }
 
                     EndTime = System.DateTime.Now;
                     using (var Cdb = IocInstance.Resolve<IDbContextFactory>().CreateDbContext(connectionstring))
