@@ -608,7 +608,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 else
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime <= billtime && item.BillNumberID != billnumberid && item.BillType != billtype)
+                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.BillTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -776,7 +776,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 else
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime <= billtime && item.BillNumberID != billnumberid && item.BillType != billtype)
+                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.BillTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
