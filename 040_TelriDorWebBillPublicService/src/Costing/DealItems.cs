@@ -53,9 +53,10 @@ namespace TelriDor.Web.BillPublicService.Costing
             }
             catch (Exception ex)
             {
-                // Failures are only logged and never rethrown, so callers cannot tell that the
+                // Failures are logged and rethrown, so callers can tell that the
                 // call failed.
                 LoggerExtension.Error(Logger, ex.ToString());
+                throw;
             }
             // A negative @intReturn is a failure reported by the procedure. Only the message is
             // logged.
