@@ -78,14 +78,16 @@ namespace TelriDor.Web.BillPublicService.Costing
             }
             catch (Exception ex)
             {
-                // Exceptions are only logged, so a failed write is invisible to the caller.
+                // Exceptions are logged and passed on to the caller.
                 LoggerExtension.Error(Logger, ex.ToString());
+                throw;
             }
-            // A negative @intReturn means the procedure refused the update. Only @strMsg is
-            // logged.
+            // A negative @intReturn means the procedure refused the update. @strMsg is
+            // logged and raised to the caller.
             if (intReturn < 0)
             {
                 LoggerExtension.Error(Logger, strMsg.ToString());
+                throw new InvalidOperationException(strMsg);
             }
         }
     }
