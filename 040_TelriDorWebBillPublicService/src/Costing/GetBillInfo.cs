@@ -57,7 +57,7 @@ namespace TelriDor.Web.BillPublicService.Costing
         /// </summary>
         public List<BillDetailEntity> GetComputeBillInfo(IDbContext conn, int sid, List<CostingPIDInfo> PTypeList, int costingMethod, string beginDate, string endDate)
         {
-            // Starts as an empty list, so a failure returns an empty list rather than null.
+            // Starts as an empty list; a failure is logged and rethrown to the caller.
             List<BillDetailEntity> billInfos = new List<BillDetailEntity>();
             try
             {
@@ -76,6 +76,7 @@ namespace TelriDor.Web.BillPublicService.Costing
             catch (Exception ex)
             {
                 LoggerExtension.Error(Logger, ex.ToString());
+                throw;
             }
             return billInfos;
         }
