@@ -533,6 +533,11 @@ namespace TelriDor.Web.BillPublicService.Costing
                     // does not undo earlier periods or steps.
                     conn.BeginTransaction();
                     bool isDealAbnormalPType = DealAbnormalBillPType(conn, sid, nowPeriod);
+                    if (!isDealAbnormalPType)
+                    {
+                        conn.Rollback();
+                        throw new InvalidOperationException("异常单据成本计算失败");
+                    }
 
                     conn.Commit();
                     #endregion
