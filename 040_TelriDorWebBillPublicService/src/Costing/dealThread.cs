@@ -145,13 +145,22 @@ namespace TelriDor.Web.BillPublicService.Costing
         }
 
         /// <summary>
-        /// Runs on the worker thread. Any exception thrown from Compute is not caught here.
+        /// Runs on the worker thread. An exception thrown from Compute is logged and ends the run
+        /// with progress 100, so the next Start can begin a new one.
         /// </summary>
         public static void showProgress(object costingInput)
         {
             //成本计算
             
+            try
+            {
                 IocInstance.Resolve<ICostingCompute>().Compute((CostingInput)costingInput);
+            }
+            catch (Exception ex)
+            {
+                IocInstance.Log.Error(ex);
+                _costingProgress = 100;
+            }
         }
     }
 }
