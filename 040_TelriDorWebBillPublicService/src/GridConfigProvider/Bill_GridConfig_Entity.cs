@@ -42,12 +42,18 @@ namespace TelriDor.Web.BillPublicService.GridConfigProvider
         }
 
         /// <summary>
-        /// The hash comes from the object's identity, not from the compared fields, so hash-based
-        /// lookups do not match equal instances.
+        /// The hash comes from DataField, KeyID and EID, the same fields that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (DataField != null ? DataField.GetHashCode() : 0);
+                hash = hash * 31 + (KeyID != null ? KeyID.GetHashCode() : 0);
+                hash = hash * 31 + EID.GetHashCode();
+                return hash;
+            }
         }
     }
     #endregion
