@@ -679,9 +679,10 @@ namespace TelriDor.Web.BillPublicService.GridConfigProvider
 
             if (index >= 0)
             {
-                // An existing grid-level row only gets its PageSize updated here; its FrozenCount
-                // stays as loaded from the database.
+                // An existing grid-level row gets its PageSize updated here, and its FrozenCount
+                // too when FrozenColumnCount is sent.
                 list[index].PageSize = pageSize;
+                if (configData.ContainsKey("FrozenColumnCount")) list[index].FrozenCount = GetFrozenColumnCount(configData);
                 return;
             }
 
