@@ -62,6 +62,7 @@ namespace TelriDor.Web.BillPublicService.GridConfigProvider
                 result.Msg = "Data Is NULL";
                 return result;
             }
+            bool inTransaction = false;
             try
             {
                 // Each round waits up to 3000 ms for the lock and then 200 ms more, so the full
@@ -85,6 +86,7 @@ namespace TelriDor.Web.BillPublicService.GridConfigProvider
                 entity = entity.GroupBy(p => new { p.DataField, p.EID, p.KeyID }).Select(g => g.First()).ToList();
 
                 dbContext.BeginTransaction();
+                inTransaction = true;
                 SqlDbParameters parma = new SqlDbParameters();
                 // The delete scope comes from the first entry only; the list is assumed to hold a
                 // single grid and user.
@@ -136,12 +138,26 @@ namespace TelriDor.Web.BillPublicService.GridConfigProvider
                         order by DataField, KeyID, showorder, EID) r, *from Bill_GridConfig t ) 
                         result where result.r != 1;",null, dbContext.Transaction);
                 dbContext.Commit();
+                inTransaction = false;
             }
             catch (Exception ex)
             {
-                // Failures are only logged here and the result still reports success; the
-                // transaction is not rolled back explicitly.
+                // Failures are logged, an open transaction is rolled back, and the result reports
+                // "ERROR" with the exception message.
                 IocInstance.Log.Error(ex);
+                if (inTransaction)
+                {
+                    try
+                    {
+                        dbContext.Transaction.Rollback();
+                    }
+                    catch (Exception rbEx)
+                    {
+                        IocInstance.Log.Error(rbEx);
+                    }
+                }
+                result.Code = "ERROR";
+                result.Msg = ex.Message;
             }
             finally
             {
