@@ -72,7 +72,16 @@ namespace TelriDor.Web.BillPublicService.RedWord
             IniParams(redWordPageParams);
 
             var resultOutput = new BillResultOutput();
-            RedWordBaseValidation();
+            try
+            {
+                RedWordBaseValidation();
+            }
+            catch
+            {
+                if (_isIniContext)
+                    _dbContext.Dispose();
+                throw;
+            }
 
             // The transaction starts only after every validation has run. The validation queries
             // therefore run against the context's current transaction, which is the caller's
@@ -550,7 +559,7 @@ namespace TelriDor.Web.BillPublicService.RedWord
             var multEntity = new MultipleAccountManager(_logger);
             multEntity.SaveMultAtype(new MultipleAccountEntity(_dbContext)
             {
-                BillNumberID = RedWordBlueBillnumberId,
+                BillNumberID = RedWordRedBillnumberId,
                 BillType = RedWordBillType,
                 atypeInfo = multAccount.ToList()
             });
