@@ -685,7 +685,7 @@ namespace TelriDor.Web.BillPublicService.UserDefine
         /// <summary>
         /// Lists every selector data type with isDisplay forced to 1, so every such field gets a
         /// lookup column. Because of the LEFT JOIN, a type with no display-name row yields a null
-        /// column name.
+        /// column name, and such a row is left out.
         /// </summary>
         private IList<UserDefineSelectorEntity> QueryUserDefineConfig_All()
         {
@@ -699,7 +699,7 @@ namespace TelriDor.Web.BillPublicService.UserDefine
             using (var dapper = IocInstance.Resolve<IDbContextFactory>(Const.IocDataResolveKey).Create())
             {
                 // Each call opens and disposes its own context.
-                var result = dapper.Query<UserDefineSelectorEntity>(selectorSql).ToList() ?? new List<UserDefineSelectorEntity>();
+                var result = dapper.Query<UserDefineSelectorEntity>(selectorSql).Where(r => !r.UserDefineColumnName.IsNullOrWhiteSpace()).ToList() ?? new List<UserDefineSelectorEntity>();
                 return result;
             }
         }
@@ -716,7 +716,7 @@ namespace TelriDor.Web.BillPublicService.UserDefine
                                             FROM Sys_Column_UserDefine_DataType  ufdt
 									        LEFT JOIN  Sys_Column_UserDefineDisplayName ufName ON ufdt.DataTypeID=ufName.DataTypeID
 							           WHERE  ufdt.IsSelector=1 ";
-            var result = conn.Query<UserDefineSelectorEntity>(selectorSql).ToList() ?? new List<UserDefineSelectorEntity>();
+            var result = conn.Query<UserDefineSelectorEntity>(selectorSql).Where(r => !r.UserDefineColumnName.IsNullOrWhiteSpace()).ToList() ?? new List<UserDefineSelectorEntity>();
             return result;
         }
 
@@ -769,7 +769,7 @@ namespace TelriDor.Web.BillPublicService.UserDefine
                 var desc = EnumDescriptionAttribute.GetField(enumType);
                 var enumText = desc.EnumText;
                 var enumExplain = desc.EnumExplain;
-                if (tbName.IsNullOrWhiteSpace() || enumExplain.IsNullOrWhiteSpace())
+                if (tbName.IsNullOrWhiteSpace() || enumExplain.IsNullOrWhiteSpace() || item.UserDefineColumnName.IsNullOrWhiteSpace())
                 {
                     continue;
                 }
