@@ -245,8 +245,9 @@ namespace TelriDor.Web.BillPublicService.UserDefine
 			if (key.IsNullOrWhiteSpace()) return rowData;
 			str.Append($"SELECT  TOP 1  {key} ");
 			string sql = string.Empty;
-			// Fields for expressid or eid read the name through a joined table aliased b. All
-			// other fields are read from the partner row a.
+			string joinEmployee = string.Empty;
+			// Fields for expressid read the name through a joined table aliased b, and fields for
+			// eid through one aliased e. All other fields are read from the partner row a.
 			foreach (var relativeBaseInfo in list)
 			{
 				if (relativeBaseInfo.RelationField == "expressid")
@@ -256,14 +257,14 @@ namespace TelriDor.Web.BillPublicService.UserDefine
 				}
 				else if (relativeBaseInfo.RelationField == "eid")
 				{
-					str.Append($",b.fullname as billdisplay_{relativeBaseInfo.UserDefineColumnName.ToLower()}");
-					sql = "INNER JOIN dbo.Bas_Employee b ON b.eid = a.eid";
+					str.Append($",e.fullname as billdisplay_{relativeBaseInfo.UserDefineColumnName.ToLower()}");
+					joinEmployee = "INNER JOIN dbo.Bas_Employee e ON e.eid = a.eid";
 				}
 				else
 					str.Append($",a.{FieldProcessing(relativeBaseInfo.RelationField, table.TBName)}  as billdisplay_{relativeBaseInfo.UserDefineColumnName.ToLower()}");
 
 			}
-			str.Append($" FROM {table.TBName} a {sql} WHERE  a.{key}=@{key}");
+			str.Append($" FROM {table.TBName} a {sql} {joinEmployee} WHERE  a.{key}=@{key}");
 
 			var dbParam = new SqlDbParameters();
 			dbParam.Add("@bid", id);
