@@ -160,10 +160,12 @@ namespace TelriDor.Web.CommonModules.BaseInfoExpand
                             {
                                 foreach (string Field in Fields)
                                 {
-                                    // This throws KeyNotFoundException outside the try when the
-                                    // detail config names a field whose column was not added here,
-                                    // for example because the grid already had that column.
-                                    int InsertPoint = ColumnPostion[detail.TypeName + "_" + detail.PrimaryKey + "_" + Field];
+                                    // A field whose column was not added here, for example
+                                    // because the grid already had that column, is skipped.
+                                    if (!ColumnPostion.TryGetValue(detail.TypeName + "_" + detail.PrimaryKey + "_" + Field, out int InsertPoint))
+                                    {
+                                        continue;
+                                    }
                                     try
                                     {
                                         // Cache keys are read in lower case, so a field "Name" is
