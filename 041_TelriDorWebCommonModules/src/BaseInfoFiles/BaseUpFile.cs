@@ -81,7 +81,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoFiles
                         }
 
                         bytes = null;
-                        fileInfo.FileAlias = Guid.NewGuid().ToString().Replace("-", "_") + System.IO.Path.GetExtension(file.FileName);
+                        fileInfo.FileAlias = Guid.NewGuid().ToString().Replace("-", "_");
                         fileInfo.FilePath = string.Join("/", new string[]
                             {
                                 "UploadFiles",
@@ -181,6 +181,7 @@ namespace TelriDor.Web.CommonModules.BaseInfoFiles
                 {
                     this.Log.Log(TelriDor.LogLevel.Error, ex.Message, ex);
                     db.Rollback();
+                    throw;
                 }
             }
             backobj["baseDataSource"] = UpLoadChangeDatasource(fileInfo);
