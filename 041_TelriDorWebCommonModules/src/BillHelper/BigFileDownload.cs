@@ -18,6 +18,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
         {
             base.Initialize();
             string guid = Request.QueryString["guid"].ToString();
+            if (guid != Path.GetFileName(guid) || guid.Contains(".."))
+                return;
             string strPath = System.Web.HttpContext.Current.Server.MapPath(WebUtils.AppRootPath);
             string strUpLoadDir = string.Format("UpFiles\\Imports\\excel\\{0}", guid);//文件上传路径
             string strImportPath = Path.Combine(strPath, strUpLoadDir);
@@ -44,21 +46,23 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     excelPath = Path.Combine(strPath, strUpLoadDir);
                     System.IO.FileInfo file = new System.IO.FileInfo(strUpLoadDir);
                     //以字符流的形式下载文件 
-                    FileStream fs = File.OpenRead(excelPath);
-                    byte[] buffer = new byte[Convert.ToInt32(1024 * 100)];
-                    Response.Clear();
-                    long dataLengthToRead = fs.Length;  // 待读的字节数。 
-                    Response.ContentType ="application/octet-stream";
-                    Response.AddHeader("Content-Disposition", "attachment; filename=" + EncodeFilename(file.Name));
-                    while (dataLengthToRead > 0 && Response.IsClientConnected)
+                    using (FileStream fs = File.OpenRead(excelPath))
                     {
-                        int lengthRead = fs.Read(buffer, 0, Convert.ToInt32(1024 * 100)); //读取的大小 
-                        Response.OutputStream.Write(buffer, 0, lengthRead);
-                        Response.Flush();
-                        dataLengthToRead = dataLengthToRead - lengthRead;
+                        byte[] buffer = new byte[Convert.ToInt32(1024 * 100)];
+                        Response.Clear();
+                        long dataLengthToRead = fs.Length;  // 待读的字节数。 
+                        Response.ContentType ="application/octet-stream";
+                        Response.AddHeader("Content-Disposition", "attachment; filename=" + EncodeFilename(file.Name));
+                        while (dataLengthToRead > 0 && Response.IsClientConnected)
+                        {
+                            int lengthRead = fs.Read(buffer, 0, Convert.ToInt32(1024 * 100)); //读取的大小 
+                            Response.OutputStream.Write(buffer, 0, lengthRead);
+                            Response.Flush();
+                            dataLengthToRead = dataLengthToRead - lengthRead;
+                        }
+                        Response.Close();
+                        this.End();
                     }
-                    Response.Close();
-                    this.End();
                 }
             }
         }
