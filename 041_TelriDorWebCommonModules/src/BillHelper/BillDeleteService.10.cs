@@ -373,7 +373,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
                     // 如果该PID在库存明细账若其他单据有使用过 那么不删除GoodsStocks表中数据
                     sql = @"select top 1 * from dbo.main_inoutstocktable where pid in (select pid from " + detail_tablename + @" where billnumberid = @billnumberid and billtype = @billtype) 
-                              and ((billnumberid <> @billnumberid and billnumberid <> (select redbillnumberid from main_redwordbill where bluebillnumberid = @billnumberid and billtype = @billtype) ) 
+                              and ((billnumberid <> @billnumberid and billnumberid not in (select redbillnumberid from main_redwordbill where bluebillnumberid = @billnumberid and billtype = @billtype) ) 
                               or billtype <> @billtype) ";
                     if (dbContext.Select(sql, builder).Count == 0)
                     {
@@ -394,7 +394,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     {
                         // 如果该PID在库存明细账若其他单据有使用过 那么不删除GoodsStocks表中数据
                         sql = @"select top 1 * from dbo.main_inoutstocktable_workshop where pid in (select pid from " + detail_tablename + @" where billnumberid = @billnumberid and billtype = @billtype) 
-                              and ((billnumberid <> @billnumberid and billnumberid <> (select redbillnumberid from main_redwordbill where bluebillnumberid = @billnumberid and billtype = @billtype) ) 
+                              and ((billnumberid <> @billnumberid and billnumberid not in (select redbillnumberid from main_redwordbill where bluebillnumberid = @billnumberid and billtype = @billtype) ) 
                               or billtype <> @billtype) ";
                         if (dbContext.Select(sql, builder).Count == 0)
                         {
@@ -413,7 +413,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     {
                         // 如果该PID在库存明细账若其他单据有使用过 那么不删除GoodsStocks表中数据
                         sql = @"select top 1 * from dbo.main_inoutstocktable_subcontract where pid in (select pid from " + detail_tablename + @" where billnumberid = @billnumberid and billtype = @billtype) 
-                              and ((billnumberid <> @billnumberid and billnumberid <> (select redbillnumberid from main_redwordbill where bluebillnumberid = @billnumberid and billtype = @billtype) ) 
+                              and ((billnumberid <> @billnumberid and billnumberid not in (select redbillnumberid from main_redwordbill where bluebillnumberid = @billnumberid and billtype = @billtype) ) 
                               or billtype <> @billtype) ";
                         if (dbContext.Select(sql, builder).Count == 0)
                         {
