@@ -477,7 +477,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             field.Append("CASE WHEN  A.PQReachQty < A.Qty THEN 0 ELSE 1 END ");
             field.Append($"FROM dbo.{detailTable} A JOIN {detailTableDo} C ON A.BillNumberID=C.FromBillNumberID ");
             field.Append("AND A.BillType=C.FromBillType AND A.ID = C.FromBillID ");
-            field.Append($"INNER JOIN dbo.{indexTable} D ON D.BillNumberID=C.BillNumberID AND D.BillType=C.BillType ");
+            field.Append($"INNER JOIN dbo.{indexTable} D ON D.BillNumberID=A.BillNumberID AND D.BillType=A.BillType ");
             // Only rows linked from an audited header are recomputed. Rows reached only through an
             // unaudited header keep their IsQCDone.
             field.Append("WHERE C.BillNumberId = @BillNumberId AND C.BillType = @BillType AND D.IfAudit = 1; ");
