@@ -223,13 +223,14 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     where A.billnumberid in (select frombillnumberid from bill_buyrequestbill where billnumberid = @billnumberid and billtype = 204) and A.billtype = 300 ";
             dbContext.Execute(sql, p, dbContext.Transaction);
             //3、改上游需求订单索引的关联订货投产状态
-            sql = @"update dbo.Bill_OrderIndex set IsRequest=
+            sql = @"update A set A.IsRequest=
                     (select case when SUM(requestqty) = 0 then 0
                                  when count(*)=sum(case when IsRequest=1 then 1 else 0 end) then 1 
                                  ELSE 2 END 
                                  from dbo.Bill_OrderBill 
-                                 where billnumberid in (select frombillnumberid from bill_buyrequestbill where billnumberid = @billnumberid and billtype = 204) and billtype=300) 
-                    where billnumberid in (select frombillnumberid from bill_buyrequestbill where billnumberid = @billnumberid and billtype = 204) and billtype=300 ";
+                                 where billnumberid = A.billnumberid and billtype = A.billtype) 
+                    FROM dbo.Bill_OrderIndex A
+                    where A.billnumberid in (select frombillnumberid from bill_buyrequestbill where billnumberid = @billnumberid and billtype = 204) and A.billtype=300 ";
             dbContext.Execute(sql, p, dbContext.Transaction);
         }
 
