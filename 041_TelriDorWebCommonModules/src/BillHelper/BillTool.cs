@@ -246,15 +246,17 @@ namespace TelriDor.Web.CommonModules.BillHelper
                         string path = row["FilePath"].ToString();
                         var tempFile = Path.Combine(System.Web.HttpContext.Current.Server.MapPath(WebUtils.AppRootPath), path);
 
-                        var stream = File.OpenRead(tempFile);
-                        long stream_length = stream.Length;
-                        byte[] buffer = new byte[1024 * 100];
-                        while (stream_length > 0 && Response.IsClientConnected)
+                        using (var stream = File.OpenRead(tempFile))
                         {
-                            int length = stream.Read(buffer, 0, Convert.ToInt32(1024 * 100));
-                            Response.OutputStream.Write(buffer, 0, length);
-                            Response.Flush();
-                            stream_length = stream_length - length;
+                            long stream_length = stream.Length;
+                            byte[] buffer = new byte[1024 * 100];
+                            while (stream_length > 0 && Response.IsClientConnected)
+                            {
+                                int length = stream.Read(buffer, 0, Convert.ToInt32(1024 * 100));
+                                Response.OutputStream.Write(buffer, 0, length);
+                                Response.Flush();
+                                stream_length = stream_length - length;
+                            }
                         }
                         this.Response.Close();
                     }
@@ -293,13 +295,18 @@ namespace TelriDor.Web.CommonModules.BillHelper
                                                                     attachdate,
                                                                     billguid,
                                                                     billindextype,
-                                                                    billtype
+                                                                    billtype,
+                                                                    StorageType,
+                                                                    FilePath
                                                              FROM   dbo.Bill_AttachFiles
                                                              WHERE  id = @id");
                 if (row != null)
                 {
                     InsertFilesLog(db, row, 3);
-                    res = (byte[])row[0];
+                    if (row["storagetype"].ToString() == "1")
+                        res = File.ReadAllBytes(Path.Combine(System.Web.HttpContext.Current.Server.MapPath(WebUtils.AppRootPath), row["FilePath"].ToString()));
+                    else
+                        res = (byte[])row[0];
                 }
                 else
                     throw new MessageException("无相关附件，请确认后重试");
