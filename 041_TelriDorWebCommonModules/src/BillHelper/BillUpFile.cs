@@ -190,7 +190,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                         }
                         //写文件
                         s = null;
-                        fileInfo.FileAlias = Guid.NewGuid().ToString().Replace("-", "_") + System.IO.Path.GetExtension(file.FileName);
+                        fileInfo.FileAlias = Guid.NewGuid().ToString().Replace("-", "_");
                         fileInfo.FilePath = string.Join("/", new string[] { "UploadFiles", "AttachFiles", SessionManager.DataBase, fileInfo.FileAlias });
                         using (var stream = new System.IO.FileStream(System.IO.Path.Combine(FilePath, SessionManager.DataBase, fileInfo.FileAlias), System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite))
                         {
@@ -243,6 +243,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 {
                     Log.Log(LogLevel.Error, e.Message, e);
                     context.Rollback();
+                    throw;
                 }
             }
             result["billDataSource"] = UpLoadChangeDatasource(fileInfo);
@@ -504,6 +505,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     {
                         Log.Log(LogLevel.Error, e.Message, e);
                         context.Rollback();
+                        throw;
                     }
                 }
                 result["billDataSource"] = UpLoadChangeDatasource(fileInfo);//附件上传后返回的值
