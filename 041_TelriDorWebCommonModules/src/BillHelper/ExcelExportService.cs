@@ -1324,6 +1324,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
                                 graphics.Clear(Color.White);//注释这行图片会带有背景色
                                 graphics.DrawImageUnscaled(image, 0, 0);
                             }
+                            Image pngZipImage = ZipImage(bitmap, ImageFormat.Jpeg, Target, fileStream.Length);
+                            return Image2Byte(pngZipImage);
                         }
                     }
 
