@@ -775,12 +775,12 @@ namespace TelriDor.Web.CommonModules.BillHelper
             string totalText = string.Empty;
             bool isarapVisible = false;
             bool isbuySaleVisible = false;
-            // Both totals use the partner's typeid column as the id passed to the totals helpers.
+            // Both totals use the partner's own id as the id passed to the totals helpers.
             if (!(btype == "nothingbtype") && dw != null)
             {
-                isarapVisible = btypeArApTotal(billtype, Convert.ToString(dw["typeid"]), stypeid, cid, out arapText,
+                isarapVisible = btypeArApTotal(billtype, btype, stypeid, cid, out arapText,
                     out arapvalue);
-                isbuySaleVisible = btypeTotal(billtype, Convert.ToString(dw["typeid"]), stypeid, out totalText, out total);
+                isbuySaleVisible = btypeTotal(billtype, btype, stypeid, out totalText, out total);
             }
             Context["btypeTotalPannelVisible"] = isarapVisible | isbuySaleVisible;
             Context["btypeArApTotalVisible"] = isarapVisible;
@@ -810,9 +810,9 @@ namespace TelriDor.Web.CommonModules.BillHelper
             bool isbuySaleVisible = false;
             if (!(btype == "nothingbtype") && dw != null)
             {
-                isarapVisible = btypeArApTotal(billtype, Convert.ToString(dw["typeid"]), stypeid, cid, out arapText,
+                isarapVisible = btypeArApTotal(billtype, btype, stypeid, cid, out arapText,
                     out arapvalue);
-                isbuySaleVisible = btypeTotal(billtype, Convert.ToString(dw["typeid"]), stypeid, out totalText, out total);
+                isbuySaleVisible = btypeTotal(billtype, btype, stypeid, out totalText, out total);
             }
             Context["btypeTotalPannelVisible1"] = isarapVisible | isbuySaleVisible;
             Context["btypeArApTotalVisible1"] = isarapVisible;
