@@ -298,8 +298,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
             using (var db = DbContextFactory.Create())
             {
-                return db.QueryDataTable("Qp_ImportDataToBillMxNew", sqlparams, null, null,
-                    CommandType.StoredProcedure);
+                return GetResultTable(db.QueryDataTable("Qp_ImportDataToBillMxNew", sqlparams, null, null,
+                    CommandType.StoredProcedure));
 
             }
 
