@@ -360,7 +360,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                     data.Add(row.GetValue<string>("Ptype_pid_Lowsaleprice", ""));
                     if (i == 0)
                     {
-                        listTitle.Add("最低进价");
+                        listTitle.Add("最低售价");
                         listWidth.Add("255");
                     }
                 }
