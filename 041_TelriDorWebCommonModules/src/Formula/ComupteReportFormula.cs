@@ -119,7 +119,7 @@ namespace TelriDor.Web.CommonModules.Formula
                                 //判断是不是以0开头的文本串特殊成特殊处理
                                 if (objValue != null && objValue.ToString() != "0" && objValue.ToString().StartsWith("0") && !objValue.ToString().StartsWith("0."))
                                 {
-                                    detailValueDic.Add(columnKey, "'" + objValue + "'");
+                                    detailValueDic.Add(columnKey, "'" + objValue.ToString().Replace("'", "''") + "'");
                                     continue;
                                 }
 
@@ -138,7 +138,7 @@ namespace TelriDor.Web.CommonModules.Formula
                                 }
                                 else
                                 {
-                                    detailValueDic.Add(columnKey, "'" + objValue?.ToString() + "'");
+                                    detailValueDic.Add(columnKey, "'" + objValue?.ToString()?.Replace("'", "''") + "'");
                                 }
                             }
                         }
