@@ -66,12 +66,14 @@ namespace TelriDor.Web.CommonModules.Formula
                                                               @IsViewControl,
                                                               @BillType
                                                             )", input, db.Transaction);
-                    // The detail rows are inserted as they are given. Their KeyID and DataField
-                    // are not overwritten here, unlike in Report_SaveData.
+                    // Each detail row is forced onto the header's KeyID and DataField, as in
+                    // Report_SaveData.
                     if (input.FormulaColumnValueList.Count > 0)
                     {
                         foreach (var FormulaColumnValueList in input.FormulaColumnValueList)
                         {
+                            FormulaColumnValueList.KeyID = input.KeyID;
+                            FormulaColumnValueList.DataField = input.DataField;
                             db.Insert(FormulaColumnValueList, db.Transaction);
                         }
                     }
