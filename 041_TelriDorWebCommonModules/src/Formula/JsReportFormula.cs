@@ -363,9 +363,9 @@ namespace TelriDor.Web.CommonModules.Formula
 
             if (resultDouble && xint)
             {
-                // Math.Round on decimal uses banker's rounding here, unlike the formula result;
-                // 2.5 with 0 places gives 2. A place count above 28 throws.
-                return Math.Round(Convert.ToDecimal(result.ToString("0.#####")), Convert.ToInt16(x1));
+                // Math.Round on decimal rounds half away from zero here, like the formula result;
+                // 2.5 with 0 places gives 3. A place count above 28 throws.
+                return Math.Round(Convert.ToDecimal(result.ToString("0.#####")), Convert.ToInt16(x1), MidpointRounding.AwayFromZero);
             }
             else
             {
