@@ -42,9 +42,9 @@ namespace TelriDor.Web.CommonModules.Loaders
                 {
                     DataRow row = dataTable.Rows[i];
                     // Formats e.g. munit box, munitrate 12.50, unit pcs as "1 box = 12.5 pcs"; the
-                    // format drops trailing zeros, and a DBNull rate makes Convert.ToDecimal
-                    // return 0.
-                    row["conversionrelationship"] = string.Format("1 {0} = {1} {2}", row["munit"], Convert.ToDecimal(row["munitrate"]).ToString("0.########"), row["unit"]);
+                    // format drops trailing zeros, and a DBNull rate is shown
+                    // as 0.
+                    row["conversionrelationship"] = string.Format("1 {0} = {1} {2}", row["munit"], (row["munitrate"] == DBNull.Value ? 0m : Convert.ToDecimal(row["munitrate"])).ToString("0.########"), row["unit"]);
                 }
             }
             return dataTable;
