@@ -7,8 +7,7 @@ namespace TelriDor.Web.CommonModules.MiniProgram
     public class MiniProgramService
     {
         /// <summary>
-        /// The JSON goes in a form field named Content without URL encoding, so characters such as
-        /// &amp; or + in it change the form body.
+        /// The JSON goes URL encoded in a form field named Content.
         /// </summary>
         public static SendMessage.Response SaveMiniProgramUser(string userListJson, string token)
         {
@@ -20,7 +19,7 @@ namespace TelriDor.Web.CommonModules.MiniProgram
             req.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
             // The caller supplies the token; this method does not fetch one.
             req.Headers.Add("Authorization", "bearer " + token);
-            responseContent = responseContent + "Content=" + userListJson;
+            responseContent = responseContent + "Content=" + WebUtility.UrlEncode(userListJson);
             var byteData = System.Text.Encoding.UTF8.GetBytes(responseContent);
             var length = byteData.Length;
             req.ContentLength = length;
