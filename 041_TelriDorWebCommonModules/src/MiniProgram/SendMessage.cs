@@ -122,8 +122,8 @@ namespace TelriDor.Web.CommonModules.MiniProgram
             req.CookieContainer = new CookieContainer();
             req.ContentType = "application/x-www-form-urlencoded;charset=utf-8";
             req.Headers.Add("Authorization", "bearer " + AppToken);
-            // The JSON list goes in the Content field unencoded, the same as the user-sync calls.
-            responseContent = responseContent + "Content=" + sendmessagelist;
+            // The JSON list goes in the Content field, URL-encoded as the form content type requires.
+            responseContent = responseContent + "Content=" + HttpUtility.UrlEncode(sendmessagelist, Encoding.UTF8);
             var byteData = System.Text.Encoding.UTF8.GetBytes(responseContent);
             var length = byteData.Length;
             req.ContentLength = length;
