@@ -47,14 +47,14 @@ namespace TelriDor.Web.CommonModules.Print
                     param.Add("@BillType", BillType);
                     param.Add("@BillNumberId", BillNumberID);
                     param.Add("@FileIdList", FileIdList);
-                    // The query result is returned without materializing it; errors come back as
-                    // null.
+                    // The query result is returned without materializing it; errors are passed on
+                    // to the caller.
                     IEnumerable<string> dt = wCon.Query<string>(sb.ToString(), param);
                     return dt;
                 }
                 catch (Exception ex)
                 {
-                    return null;
+                    throw;
                 }
             }
         }
@@ -70,7 +70,7 @@ namespace TelriDor.Web.CommonModules.Print
             for (int i = 1; i <= num; i++)
             {
                 fieldList.AddField($"附件图片{i}", $"attachImg_{i}", true);
-                // attachImage is null when the query failed, and Count() on null throws here.
+                // A failed query throws in GetAttachImage, so attachImage is never null here.
                 if (attachImage.Count() >= i)
                     masterData[$"attachImg_{i}"] = attachImage.ElementAt(i - 1);
             }
