@@ -287,9 +287,9 @@ namespace TelriDor.Web.CommonModules.Print
             var data = BtypeData_Index(SourceData.GetValue<int>("dealbid", 0), SourceData.GetValue<int>("sid", -1), SourceData.GetValue<int>("cid", 0), SourceData.GetValue<int>("bid", 0));
             if (data == null) return new HashObject();
             // The blank-on-9999 rule for arlimittime applies to the settlement partner too.
-            if (data.GetValue<int>("arlimittime") == 9999)
+            if (data.GetValue<int>("s_arlimittime") == 9999)
             {
-                data["arlimittime"] = "";
+                data["s_arlimittime"] = "";
             }
             return data;
         }
@@ -306,24 +306,24 @@ namespace TelriDor.Web.CommonModules.Print
             }
             string sql = string.Format(@"
                                                 Select
-                                                  IsNull(btypeAss.TelAndAddress,'') as TelAndAddress
-                                                , IsNull(btypeAss.PostCode,'') as postcode
-                                                , IsNull(btypeAss.Tel1,'') as Tel1
-                                                , IsNull(btypeAss.Tel2,'') as Tel2
-                                                , IsNull(btypeAss.Tel3,'') as Tel3
-                                                , IsNull(btypeAss.TaxNumber,'') as TaxNumber
-                                                , IsNull(btypeAss.Fax,'') as Fax
-                                                , IsNull(btypeAss.WWW,'') as WWW
-                                                , IsNull(btypeAss.Email,'') as Email
+                                                  IsNull(btypeAss.TelAndAddress,'') as s_TelAndAddress
+                                                , IsNull(btypeAss.PostCode,'') as s_postcode
+                                                , IsNull(btypeAss.Tel1,'') as s_Tel1
+                                                , IsNull(btypeAss.Tel2,'') as s_Tel2
+                                                , IsNull(btypeAss.Tel3,'') as s_Tel3
+                                                , IsNull(btypeAss.TaxNumber,'') as s_TaxNumber
+                                                , IsNull(btypeAss.Fax,'') as s_Fax
+                                                , IsNull(btypeAss.WWW,'') as s_WWW
+                                                , IsNull(btypeAss.Email,'') as s_Email
                                                 --, IsNull(ARLimit,0) as ARLimit
-                                                , CASE WHEN ARLimitTime=9999 THEN 0 ELSE IsNull(ARLimitTime,0) END as ARLimitTime
-                                                ,  IsNull(btypeAss.Bank,'') Bank, IsNull(BankName,'') as BankName
-                                                , IsNull(btypeAss.BankAndAcount,'') as BankAndAcount
-                                                ,  IsNull(btypeAss.Comment,'') as btypeComment
-                                                , IsNull(btype.UserCode,'') as UserCode
-                                                , CASE WHEN btypeAss.paymentLTime=9999 THEN 0 ELSE IsNull(btypeAss.paymentLTime,0) END as btypepaymentLTime
-                                                ,btype.salepricetype
-                                                ,btype.buypricetype
+                                                , CASE WHEN ARLimitTime=9999 THEN 0 ELSE IsNull(ARLimitTime,0) END as s_ARLimitTime
+                                                ,  IsNull(btypeAss.Bank,'') s_Bank, IsNull(BankName,'') as s_BankName
+                                                , IsNull(btypeAss.BankAndAcount,'') as s_BankAndAcount
+                                                ,  IsNull(btypeAss.Comment,'') as s_btypeComment
+                                                , IsNull(btype.UserCode,'') as s_UserCode
+                                                , CASE WHEN btypeAss.paymentLTime=9999 THEN 0 ELSE IsNull(btypeAss.paymentLTime,0) END as s_btypepaymentLTime
+                                                ,btype.salepricetype as s_salepricetype
+                                                ,btype.buypricetype as s_buypricetype
                                          From bas_Btype  btype
                                          LEFT JOIN bas_Btype_Assist btypeAss  ON btype.bid=btypeAss.bid
                                          Where btype.bid = @bid and (btype.typeid like @manbty or btype.typeid like @manbty2)", brSql);
