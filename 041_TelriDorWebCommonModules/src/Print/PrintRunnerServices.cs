@@ -425,9 +425,8 @@ namespace TelriDor.Web.CommonModules.Print
                 return 999999999;
             }
             int printed = this.GetBillPrintRecord(dto.BillNumberID, dto.BillType);
-            // With the limit exactly used up, this gives 0 and the extra-print count is never
-            // checked.
-            if (after >= printed)
+            // With the limit used up, the extra-print count is checked below.
+            if (printed < after)
             {
                 return after - printed;
             }
@@ -501,10 +500,10 @@ namespace TelriDor.Web.CommonModules.Print
                 else
                 {
                     // With no bill at the limit, the remaining count follows the most-printed
-                    // bill. This query is fixed to print type 0.
+                    // bill. This query uses the chosen print type.
                     int fprintCount = dbContext.ExecuteScalar<int>(@"select top 1 ISNULL(sum(PrintCount), 0) as PrintCount from Bill_PrintRecord 
                                                     where billnumberid IN(SELECT a FROM dbo.f_split(@BillNumberIds, ','))
-                                                    and billtype = @BillType and PrintType = 0 group by billtype, billnumberid order by PrintCount desc", wheres);
+                                                    and billtype = @BillType and PrintType = @PrintType group by billtype, billnumberid order by PrintCount desc", wheres);
                     model.PrintCount = fullCount - fprintCount;
                 }
                 return model;
