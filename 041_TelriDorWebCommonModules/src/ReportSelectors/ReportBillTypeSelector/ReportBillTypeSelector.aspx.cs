@@ -85,9 +85,9 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportBillTypeSelector
             {
                 string f = pageParams.Filter.Substring(2, pageParams.Filter.Length - 2);
                 param = new SqlDbParameters();
-                // The whole Filter is matched here; the trimmed value f goes unused. A Filter
+                // The trimmed value f is matched here. A Filter
                 // shorter than two characters still throws on the Substring above.
-                param.Add("@Filter", "%" + pageParams.Filter + "%");
+                param.Add("@Filter", "%" + f + "%");
                 sql += " And   billname like @Filter";
             }
 
