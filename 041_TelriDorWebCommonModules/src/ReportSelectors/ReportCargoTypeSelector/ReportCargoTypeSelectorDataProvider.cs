@@ -62,14 +62,14 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportCargoTypeSelector
             {
                 SqlDbParameters param = new SqlDbParameters();
                 param.Add("@Filter", queryParams.Filter);
-                param.Add("@Kid", queryParams.KID);
+                param.Add("@Kid", queryParams.KID.AsEmptyIfNull());
                 string SQL = "SELECT C.*,S.Fullname AS kfullname FROM Bas_CARGOTYPE C " +
                              "  LEFT JOIN Bas_STOCK S ON C.KID = S.KID "+
                              "  WHERE (C.UserCode =@Filter OR C.FullName =@Filter ) " +
                              "  AND C.deleted = 0 ";
                 // KID "0" or "" means no restriction. Otherwise KID is treated as a comma list,
                 // for example "3,7", which limits the result to those KIDs.
-                if (queryParams.KID!="0" && queryParams.KID!="")
+                if (queryParams.KID.IsNotNullOrEmpty() && queryParams.KID!="0")
                 {
                     SQL += "AND  C.KID in (SELECT A FROM F_SPLIT(@KID, ','))";
                 }
