@@ -77,7 +77,7 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportItemSelector
                 {
                     SqlDbParameters parameters = new SqlDbParameters();
                     parameters.Add("@Filter", queryParams.Filter.AsEmptyIfNull());
-                    string sql = @"SELECT REPLACE(i1.FULLNAME,'я','/') as fullname,itemid FROM bas_ptype_item i1  
+                    string sql = @"SELECT DISTINCT REPLACE(i1.FULLNAME,'я','/') as fullname,itemid FROM bas_ptype_item i1  
                              INNER JOIN dbo.Bas_PType_ItemType I2 ON I1.itemtypeid=I2.itemtypeid
                              INNER JOIN bas_ptype p ON i2.ItemTypeID=p.ItemTypeid  WHERE REPLACE(i1.FULLNAME,'я','/')  like '%'+@Filter+'%' ";
                     DataTable dataTable = null;
