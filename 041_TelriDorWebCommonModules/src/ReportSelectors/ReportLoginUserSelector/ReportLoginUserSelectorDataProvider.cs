@@ -50,10 +50,10 @@ namespace TelriDor.Web.CommonModules.ReportSelectors.ReportLoginUserSelector
 	INNER JOIN Bas_Employee EE ON A.EID=EE.EID
 	WHERE (ee.FullName  like '%'+@filter+'%' OR ee.UserCode  like '%'+@filter+'%' OR ee.PyCode like '%'+@filter+'%')";
                     // The exclusion clause is added only for a non-empty AuditExclude, and the
-                    // whole value is bound as a single parameter.
+                    // comma-separated IDs are split on the server.
                     if (!string.IsNullOrEmpty(this.queryParams.AuditExclude))
                     {
-                        sql += " AND ee.EID NOT IN (@auditexclude)";
+                        sql += " AND ee.EID NOT IN (SELECT a FROM dbo.f_split(@auditexclude, ','))";
                     }
                     result = db.QueryDataTable(sql, p,
                        null, null, CommandType.Text);
