@@ -37,7 +37,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                 // The last choice is restored only when no filter text was passed and the config
                 // switch is on, so a filtered open always starts from the given ParId.
                 IHashObject dataRow = GetLastSelectPtypeInfo((int)pageParams.BillType, pageParams.InOrOut);
-                if (dataRow != null)
+                if (dataRow != null && !string.IsNullOrEmpty(dataRow.GetValue<string>("parid", "")))
                 {
                     pageParams.ParId = dataRow.GetValue<string>("parid", "");
                 }
@@ -238,8 +238,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                 parameter.Add("@typeid", typeid);
                 parameter.Add("@eid", SessionManager.EID);
 
-                // The OR branch is not bounded by EID or Flag, so a matching ancestor row of
-                // another user can also qualify. The ancestor test treats a shorter typeid that
+                // Both the exact and the ancestor branch are bounded by EID and Flag, so only the
+                // user's own rows qualify. The ancestor test treats a shorter typeid that
                 // prefixes @typeid as a parent.
                 var sql = @"
                                        SELECT typeid,
@@ -249,8 +249,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                                                IsCanModify,
                                                IsClassify,
                                                IsStop,
-                                               IsDelete FROM dbo.Sys_PType_L WHERE EID = @EID AND  Flag = 1 AND (typeid = @typeid  )
-	                                    OR (typeid LIKE LEFT(@typeid,5)+'%' AND LEN(typeid)<LEN(@typeid) AND LEFT(@typeid,LEN(typeid))=typeid)";
+                                               IsDelete FROM dbo.Sys_PType_L WHERE EID = @EID AND  Flag = 1 AND ((typeid = @typeid  )
+	                                    OR (typeid LIKE LEFT(@typeid,5)+'%' AND LEN(typeid)<LEN(@typeid) AND LEFT(@typeid,LEN(typeid))=typeid))";
                 var userInfo = context.SelectFirstRow(sql, parameter);
                 // With no matching row, every flag defaults to true.
                 var result = new UserRangeDto
@@ -449,7 +449,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Columns
                 var dataRow = context.ExecuteFirstRowSQL(querySql, parameter);
 
                 // With no saved choice, the result is an empty hash, and Initialize keeps the
-                // passed ParId because it reads parid with a "" default.
+                // passed ParId because it ignores an empty parid.
                 if (dataRow != null)
                 {
                     result["pid"] = dataRow["pid"];
