@@ -157,7 +157,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                         foreach (IHashObject item in this.GetExpandColumnNameCollection(base.queryParams.ItemTypeId,base.queryParams.IsCombined, helper))
                         {
                             e.Captions.Add(item.GetValue<String>("colname"));
-                            e.DataFields.Add("colname");
+                            e.DataFields.Add(item.GetValue<String>("colname"));
                         }
                     }
                 }
