@@ -59,10 +59,10 @@ select * from Bas_ExpressCompany where deleted=0 and( FullName like '%'+@filter+
         {
             var queryparams = new SqlDbParameters();
             queryparams.Add("@filter", this.queryParams.Filter.AsEmptyIfNull());
-            queryparams.Add("@min",first);
-            // ROW_NUMBER starts at 1 and the upper bound is exclusive, so first=1, count=20
-            // returns rows 1 to 20 and first=21 returns rows 21 to 40.
-            queryparams.Add("@max", first + count);
+            queryparams.Add("@min",first + 1);
+            // ROW_NUMBER starts at 1, first is zero-based and the upper bound is exclusive, so
+            // first=0, count=20 returns rows 1 to 20 and first=20 returns rows 21 to 40.
+            queryparams.Add("@max", first + count + 1);
             using (var connection = this.DbContextFactory.Create())
             {
                 var dt = connection.QueryDataTable(@"select *,case isqueryservice when 0 then '不能' else '能' end as searchserver,
