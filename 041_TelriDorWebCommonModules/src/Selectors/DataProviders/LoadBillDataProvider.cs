@@ -66,9 +66,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             cmd.Add("@ChargeType", queryParams.ChargeoffType);
             cmd.Add("@Cid", queryParams.Cid.HasValue ? queryParams.Cid : 0);
             cmd.Add("@inorout", queryParams.Inorout.AsEmptyIfNull());
-            // @ARID takes the bill code and not queryParams.ARID, so the two parameters always
-            // carry the same text.
-            cmd.Add("@ARID", queryParams.BillCode.AsEmptyIfNull());
+            // @ARID takes the receivable id filter.
+            cmd.Add("@ARID", queryParams.ARID.AsEmptyIfNull());
             cmd.Add("@CheckEID", queryParams.Marker.AsEmptyIfNull());//审核人
             cmd.Add("@Comment", queryParams.Comment.AsEmptyIfNull());//备注
             cmd.Add("@DiyConditon", queryParams.DiyConditon.AsEmptyIfNull());//自定义筛选条件
@@ -86,8 +85,9 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         /// </summary>
         public override void SetQueryParams(LoadBillPageParam queryParams)
         {
-            // This check reads the incoming object, but the derived list uses IsChangeOut and
-            // ChargeoffType already held, which are copied only further down.
+            // Direction and charge-off type are copied first, so the derived list uses the new values.
+            this.queryParams.IsChangeOut = queryParams.IsChangeOut;
+            this.queryParams.ChargeoffType = queryParams.ChargeoffType;
             if (string.IsNullOrEmpty(queryParams.Billtypelist) || queryParams.Billtypelist.Equals("-99"))
             {
                 this.queryParams.Billtypelist = GetBillTypesByChargeOffType(this.queryParams.IsChangeOut,
@@ -109,8 +109,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.ARID = queryParams.ARID;
             this.queryParams.Bid = queryParams.Bid;
             this.queryParams.Cid = queryParams.Cid;
-            // Recomputed from the incoming IsChangeOut, but this.queryParams.IsChangeOut itself is
-            // never updated here.
+            // Recomputed from the incoming IsChangeOut, copied above.
             this.queryParams.Inorout = queryParams.IsChangeOut ? "out" : "in";
 
         }
