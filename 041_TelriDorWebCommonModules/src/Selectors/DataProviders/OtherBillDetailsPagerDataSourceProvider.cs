@@ -54,7 +54,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                     {
                         // Both lists hold 301, 34, 6, 185 and 204, so those bill types are masked
                         // if either permission is missing.
-                        if ((!LimitSetting.LIMIT_CHECKSALEPRICE && priceList.Contains(this.queryParams.BillType)) || (!LimitSetting.LIMIT_CHECKCOSTPRICE && salePriceList.Contains(this.queryParams.BillType)))
+                        int maskType = FoldBillType(this.queryParams.BillType);
+                        if ((!LimitSetting.LIMIT_CHECKSALEPRICE && priceList.Contains(maskType)) || (!LimitSetting.LIMIT_CHECKCOSTPRICE && salePriceList.Contains(maskType)))
                         {
                             // Writing "****" needs the procedure to return these price columns as
                             // strings; a numeric column would reject the text.
@@ -146,6 +147,14 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                 }
                 return ds;
             }
+        }
+
+        private static int FoldBillType(int billType)
+        {
+            if (billType == 1601 || billType == 1602) return 16;
+            if (billType == 7051 || billType == 7052) return 705;
+            if (billType == 8041 || billType == 8042) return 804;
+            return billType;
         }
 
         /// <summary>
