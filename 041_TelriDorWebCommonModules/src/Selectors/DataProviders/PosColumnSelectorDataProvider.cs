@@ -45,12 +45,13 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             }
         }
         /// <summary>
-        /// Filter is not copied here; Id, OperateType and PayType are, though the query uses only
+        /// Filter, Id, OperateType and PayType are copied here, though the query uses only
         /// StypeId and Filter.
         /// </summary>
         public override void SetQueryParams(PosColumnSelectorPageParam queryParams)
         {
             this.queryParams.StypeId = queryParams.StypeId.AsEmptyIfNull();
+            this.queryParams.Filter = queryParams.Filter;
             this.queryParams.Id = queryParams.Id;
             this.queryParams.OperateType = queryParams.OperateType.AsEmptyIfNull();
             this.queryParams.PayType = queryParams.PayType;
