@@ -93,7 +93,10 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                     if (detail.NMPrice != null && detail.NMPrice != default(decimal))
                     {
                         detail.NProfitTotal = detail.NDiscountTotal - detail.NCostTotal - detail.NTotalFee;
-                        detail.ProfitRate = Convert.ToDecimal((detail.NProfitTotal / detail.NDiscountTotal) * defaultRate).ToPercentage();
+                        if (detail.NDiscountTotal != 0)
+                        {
+                            detail.ProfitRate = Convert.ToDecimal((detail.NProfitTotal / detail.NDiscountTotal) * defaultRate).ToPercentage();
+                        }
                     }
                 }
                 return ListToTable(this.queryParams.saledetailList);
