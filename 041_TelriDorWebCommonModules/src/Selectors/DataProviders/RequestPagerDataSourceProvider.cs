@@ -64,8 +64,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
         /// <summary>
-        /// Copies most filters, but not BillType, IsIni, DealBID, SuggestOrderDate, Remarks or
-        /// DiyConditon, which keep their earlier values.
+        /// Copies most filters, but not BillType, IsIni or DealBID, which keep their earlier values.
         /// </summary>
         public override void SetQueryParams(TelriDor.Web.CommonModules.PageParam.Selectors.LoadRequestQueryParams queryParams)
         {
@@ -88,6 +87,9 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             base.queryParams.Explain = queryParams.Explain;
             base.queryParams.Comment = queryParams.Comment;
             base.queryParams.CheckEID = queryParams.CheckEID;
+            base.queryParams.SuggestOrderDate = queryParams.SuggestOrderDate;
+            base.queryParams.Remarks = queryParams.Remarks;
+            base.queryParams.DiyConditon = queryParams.DiyConditon;
         }
         
         public override string reportName()
