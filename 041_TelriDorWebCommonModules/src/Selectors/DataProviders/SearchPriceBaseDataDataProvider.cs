@@ -42,7 +42,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                 dataTable = db.QueryDataTable("Web_SearchPriceBaseData", sqlDbParameters);
             }
 
-            DataColumn sid = new DataColumn("sid");
+            DataColumn sid = new DataColumn("sids");
             DataColumn stypenames = new DataColumn("stypenames");
 
             dataTable.Columns.Add(sid);
