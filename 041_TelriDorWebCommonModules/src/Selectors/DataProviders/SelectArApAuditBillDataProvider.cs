@@ -128,6 +128,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.IfRedword = queryParams.IfRedword;
             this.queryParams.Chargeofftype = queryParams.Chargeofftype;
             this.queryParams.Cid = queryParams.Cid;
+            this.queryParams.DealBId = queryParams.DealBId;
+            this.queryParams.BId = queryParams.BId;
         }
 
         public override string reportName()
