@@ -354,9 +354,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             }
         }
         /// <summary>
-        /// Only these ten filters are copied. Explain, Comment, Maker, Remarks, DID, DiyConditon,
-        /// InAid and OutAid keep whatever values this instance already had, so a new filter field
-        /// must be added here too for it to take effect on refresh.
+        /// Only the filters listed here are copied, so a new filter field must be added here too
+        /// for it to take effect on refresh.
         /// </summary>
         public override void SetQueryParams(SelectAuditBillPageParam queryParams)
         {
@@ -370,6 +369,14 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.BillCode = queryParams.BillCode;
             this.queryParams.Eid = queryParams.Eid;
             this.queryParams.IfRedword = queryParams.IfRedword;
+            this.queryParams.Explain = queryParams.Explain;
+            this.queryParams.Comment = queryParams.Comment;
+            this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DID = queryParams.DID;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
+            this.queryParams.InAid = queryParams.InAid;
+            this.queryParams.OutAid = queryParams.OutAid;
         }
 
         public override string GetReportType()
