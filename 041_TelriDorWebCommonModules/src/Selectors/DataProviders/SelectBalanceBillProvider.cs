@@ -86,10 +86,11 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                     {
                         BillTypes = UserConfigSetting.Assets == 1 ? "34,6,161,145,151,150,36,84,212,170,128,129,404,450" : "34,6,161,145,151,150,36,84,170,128,129,404,450";
                     }
-
-                    // This assignment always runs, so the list set just above for non-S1/S3
-                    // versions never reaches the result.
-                    BillTypes = UserConfigSetting.Assets == 1 ? "34,6,161,145,36,84,212,128,129,450" : "34,6,161,145,36,84,128,129,450";
+                    else
+                    {
+                        // S1 and S3 versions use this shorter list.
+                        BillTypes = UserConfigSetting.Assets == 1 ? "34,6,161,145,36,84,212,128,129,450" : "34,6,161,145,36,84,128,129,450";
+                    }
                     if (SysDataSetting.ProdcutClassify == "1" || SysDataSetting.ProdcutClassify == "999")
                     {
                         // The manufacturing product classes ("1" and "999") add their own bill
