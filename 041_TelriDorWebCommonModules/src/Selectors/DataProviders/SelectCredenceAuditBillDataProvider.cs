@@ -75,6 +75,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.BillCode = queryParams.BillCode;
             this.queryParams.Eid = queryParams.Eid;
             this.queryParams.IfRedword = queryParams.IfRedword;
+            this.queryParams.CId = queryParams.CId;
         }
 
 
