@@ -523,8 +523,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
         /// <summary>
         /// Copies the incoming filters field by field into the held params rather than swapping the
-        /// object. PIDS, Remarks, DiyConditon, IfAuditStr and Wid are not among the copied fields,
-        /// so they keep their earlier values.
+        /// object. PIDS, Remarks, DiyConditon, IfAuditStr and Wid are among the copied fields.
         /// </summary>
         public override void SetQueryParams(SelectDraftBillPageParam queryParams)
         {
@@ -545,6 +544,11 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.Explain = queryParams.Explain;
             this.queryParams.Comment = queryParams.Comment;
             this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.PIDS = queryParams.PIDS;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
+            this.queryParams.IfAuditStr = queryParams.IfAuditStr;
+            this.queryParams.Wid = queryParams.Wid;
         }
         public override string GetReportType()
         {
