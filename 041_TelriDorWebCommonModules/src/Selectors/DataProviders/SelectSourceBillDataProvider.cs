@@ -187,8 +187,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         /// <param name="queryParams"></param>
         public override void SetQueryParams(SelectSourceBillPageParam queryParams)
         {
-            // Copies only the filter fields listed here. AreaId, PID, OperatorID, Remarks,
-            // DiyConditon, IDs and IsDetail keep their earlier values on this instance.
+            // Copies only the filter fields listed here. OperatorID, IDs and IsDetail keep
+            // their earlier values on this instance.
             this.queryParams.BillType = queryParams.BillType;
             this.queryParams.OldBillType = queryParams.OldBillType;
             this.queryParams.StartDate = queryParams.StartDate;
@@ -205,6 +205,10 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.Comment = queryParams.Comment;
             this.queryParams.Explain = queryParams.Explain;
             this.queryParams.BillCode = queryParams.BillCode;
+            this.queryParams.AreaId = queryParams.AreaId;
+            this.queryParams.PID = queryParams.PID;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
         }
 
         /// <summary>
