@@ -88,6 +88,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders {
             this.queryParams.Remarks = queryParams.Remarks;
             this.queryParams.DiyConditon = queryParams.DiyConditon;
             this.queryParams.IfRedword = queryParams.IfRedword;
+            this.queryParams.PIDs = queryParams.PIDs;
+            this.queryParams.DealBId = queryParams.DealBId;
         }
 
         public override string GetReportType()
