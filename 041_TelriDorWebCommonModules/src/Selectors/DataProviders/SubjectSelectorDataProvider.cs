@@ -56,7 +56,7 @@ left join Ac_Currency c on b.ValidCid=c.cid left join Bas_PType_Unit u on b.Unit
             #region 根据过滤条件查询
             // Any active filter switches from browsing one tree level to searching leaves under
             // the chosen parent.
-            if (param.CheckBtype || param.CheckDepartment || param.CheckPtype
+            if (param.CheckBtype || param.CheckDepartment || param.CheckPtype || param.CheckStock
                 || param.CheckEmployee || param.CheckProject || param.CheckBrand
                 || param.CheckStype || param.ValidQty || !param.FullName.IsNullOrEmpty())
             {
@@ -109,6 +109,11 @@ left join Ac_Currency c on b.ValidCid=c.cid left join Bas_PType_Unit u on b.Unit
                 {
                     sbSql.AppendLine(" and t.ValidQty=@ValidQty");
                     parameters.Add("@ValidQty", getBool(param.ValidQty));
+                }
+                if (param.CheckStock)
+                {
+                    sbSql.AppendLine(" and t.CheckStock=@CheckStock");
+                    parameters.Add("@CheckStock", getBool(param.CheckStock));
                 }
                 if (!string.IsNullOrWhiteSpace(param.FullName))
                 {
