@@ -47,7 +47,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                 // A null id list is sent as an empty string so that the split has a value to work
                 // on.
                 sidParameters.Add("@Sids", sids ?? string.Empty);
-                VerifyID = dbContext.Execute(strSql, sidParameters, null, null, null);
+                VerifyID = dbContext.ExecuteScalar<int>(strSql, sidParameters, null, null, null);
             }
 
             // Only root accounts (ParId '00000') are listed, sorted in the fixed order asset,
