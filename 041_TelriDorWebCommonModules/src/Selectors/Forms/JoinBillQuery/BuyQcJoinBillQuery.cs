@@ -297,7 +297,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms.JoinBillQuery
                     billType = dr.Field<int>("BillType");
                     if (queryBillType == billType)
                     {
-                        billNumberID = dr.Field<int>("BillNumberID");
+                        billNumberID = dr.Field<long>("BillNumberID");
                         upOrDown = dr.Field<int>("UpOrDown");
                         if ((isUpOrDown && upOrDown == 0) || (!isUpOrDown && upOrDown == 1))
                         {
