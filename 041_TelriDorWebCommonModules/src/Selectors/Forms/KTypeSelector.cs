@@ -30,7 +30,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             if (string.IsNullOrEmpty(pageParams.Filter))
             {
                 var lastSelectKtypeInfo = GetLastSelectKtypeInfo();
-                if (null != lastSelectKtypeInfo)
+                if (null != lastSelectKtypeInfo && lastSelectKtypeInfo.ContainsKey("parid"))
                 {
                     pageParams.ParId = lastSelectKtypeInfo.GetValue<string>("parid", "");
                 }
