@@ -131,7 +131,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             string strSql = @"SELECT count(billtype)
                                         FROM RE_AuditingFlowSet
                                     WHERE   SID=@SID AND  BillType=@billtype AND IfStopped = 0
-                                                    AND EXISTS(SELECT COUNT(1) FROM Re_AuditingFlowDetail WHERE Re_AuditingFlowDetail.AuditingID=RE_AuditingFlowSet.AuditingID)";
+                                                    AND EXISTS(SELECT 1 FROM Re_AuditingFlowDetail WHERE Re_AuditingFlowDetail.AuditingID=RE_AuditingFlowSet.AuditingID)";
             #endregion
             using (var JxcContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
