@@ -88,12 +88,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         /// <returns></returns>
         public int IsExistsAuditingFlow(BillType billtype, int sid)
         {
-            // EXISTS over a COUNT(1) aggregate always returns one row, so this condition holds for
-            // any flow set that is not stopped.
+            // Only flow sets that are not stopped and have at least one detail row are counted.
             string strSql = @"SELECT count(billtype)
                                         FROM RE_AuditingFlowSet
                                     WHERE   SID=@SID AND  BillType=@billtype AND IfStopped = 0
-                                                    AND EXISTS(SELECT COUNT(1) FROM Re_AuditingFlowDetail WHERE Re_AuditingFlowDetail.AuditingID=RE_AuditingFlowSet.AuditingID)";
+                                                    AND EXISTS(SELECT 1 FROM Re_AuditingFlowDetail WHERE Re_AuditingFlowDetail.AuditingID=RE_AuditingFlowSet.AuditingID)";
 
             using (IDbContext dc = IocInstance.Resolve<IDbContextFactory>().Create())
             {
