@@ -213,7 +213,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                 SqlDbParameters param = new SqlDbParameters();
                 param.Add("@id", id);
                 // The parameter is bound as the raw string id.
-                pids = dbcontext.ExecuteScalar<IList<Decimal>>(sql, param, null, null, null);
+                pids = dbcontext.Query<Decimal>(sql, param, null, true, null, CommandType.Text).ToList();
             }
             return pids;
         }
