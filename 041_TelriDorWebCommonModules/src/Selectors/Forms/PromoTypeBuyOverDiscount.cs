@@ -85,10 +85,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     return promoDto;
                 }
                 promoDto.Details = EntityHelper.DataAssembly.DataTableConvertEntityList<PromoDetail>(dt);
-                // The rows are ordered by buytotal descending, so the last assignment leaves the
-                // discount of the lowest qualifying tier; for totals 300 and 100 with an order of
-                // 350, the discount of the 100 tier is kept.
-                for (int i = 0; i <= promoDto.Details.Count - 1; i++)
+                // The rows are ordered by buytotal descending and walked from the end, so the last
+                // assignment leaves the discount of the highest qualifying tier; for totals 300 and
+                // 100 with an order of 350, the discount of the 300 tier is kept.
+                for (int i = promoDto.Details.Count - 1; i >= 0; i--)
                 {
                     promoDto.Discount = promoDto.Details[i].Discount;
                 }
