@@ -30,7 +30,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             int id = pageParams.ID;
             PromoTypesDto data = new PromoTypesDto();
-            data = GetPromoIndexData(id, data);
+            data = GetPromoIndexData(id, data) ?? data;
             data.ID = pageParams.ID;
             data.PromoType = PromoType.BuyOverHandselGif;
             data.TotalMoney = pageParams.TotalMoney;
