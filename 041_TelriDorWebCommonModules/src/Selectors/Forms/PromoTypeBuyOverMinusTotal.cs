@@ -44,8 +44,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
             PromoTypesDto promoDto = new PromoTypesDto();
             // The index row replaces the new object, so if no rule row exists promoDto becomes
-            // null and the property assignments below throw a NullReferenceException.
+            // null and no result is returned.
             promoDto = this.GetPromoIndexData(id, promoDto);//获取主表信息
+            if (promoDto == null)
+            {
+                return null;
+            }
 
             promoDto.ID = pageParams.ID;
             promoDto.PromoType = PromoType.BuyOverMinusTotal;
