@@ -58,12 +58,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         public PromoTypesDto GetPromoIndexData(int id, PromoTypesDto promoDto)
         {
 
-            // CalculateStyle and ReachCondition come back as text labels, yet the code below
-            // compares ReachCondition with 0 and 1, so how these values map depends on
-            // DataRowConvertEntity.
+            // CalculateStyle comes back as a text label and ReachCondition as its stored number,
+            // which the code below compares with 0 and 1.
             string sql = string.Format($@" SELECT ID ,BillCode,FullName,DoubleDiscount,
                                                             CASE when CalculateStyle =0 then '按总计' when CalculateStyle =1 then '按商品分别计算' else '' end as CalculateStyle,
-                                                            case when ReachCondition=0 then '达标让利' when ReachCondition=1 then '超标让利' else '整体让利' end as ReachCondition 
+                                                            ReachCondition 
                                                             FROM dbo.Bas_PromoRule WHERE id =@id ");
             DataRow dr;
             using (IDbContext ctx = IocInstance.Resolve<IDbContextFactory>().Create())
@@ -152,6 +151,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     // so each bill line gets the lowest qualifying tier, not the highest.
                     foreach (DataRow row in dtBuyQty.Rows)
                     {
+                        if (Convert.ToString(row["Pid"]) != Convert.ToString(dtBuyQtyRow.Pid))
+                        {
+                            continue;
+                        }
                         if (promoDto.ReachCondition != 1)
                         {
                             if (dtBuyQtyRow.Qty >= Convert.ToDecimal(row["BuyQty"]))
