@@ -45,7 +45,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // This replaces promoDto with a freshly mapped object, so anything set on it before
             // this line would be lost. ID, PromoType and TotalMoney are therefore assigned
             // afterwards.
-            promoDto = GetPromoIndexData(id, promoDto);
+            promoDto = GetPromoIndexData(id, promoDto) ?? promoDto;
 
             promoDto.ID = pageParams.ID;
             promoDto.PromoType = PromoType.EnoughGift;
