@@ -39,6 +39,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             PromoTypesDto promoDto = new PromoTypesDto();
             // The mapped header replaces promoDto, so the page fields are set after it.
             promoDto = GetPromoIndexData(id, promoDto);
+            if (promoDto == null)
+            {
+                return null;
+            }
 
             promoDto.ID = pageParams.ID;
             promoDto.PromoType = PromoType.EnoughMinusTotal;
@@ -55,11 +59,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         /// <returns></returns>
         public PromoTypesDto GetPromoIndexData(int id, PromoTypesDto promoDto)
         {
-            // Both CalculateStyle and ReachCondition are turned into display text here. The detail
+            // CalculateStyle is turned into display text here; ReachCondition stays numeric. The detail
             // step compares CalculateStyle to '按总计', so those labels must stay in step with it.
             var sql = string.Format(@" SELECT ID ,BillCode,FullName,
                                                             CASE CalculateStyle WHEN 0 THEN '按总计' WHEN 1 THEN '按商品分别计算' WHEN 2 THEN '按商品捆绑计算' END AS CalculateStyle,
-                                                            CASE ReachCondition WHEN 0 THEN '达标让利' WHEN 1 THEN '超标让利' WHEN 2 THEN '整体让利' END AS ReachCondition
+                                                            ReachCondition
                                                             FROM dbo.Bas_PromoRule WHERE id ={0} ", id);
 
             DataRow row;
@@ -92,7 +96,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             var sql = string.Empty;
             if (promoDto.CalculateStyle == "按总计")
             {
-                // In the total style, the database filters to rows whose BuyQty is at or above the
+                // In the total style, the database filters to rows whose BuyQty is at or below the
                 // bill total. Every such row becomes a detail, each flagged '>='.
                 sql = string.Format(@"
                                                         SELECT BuyQty,DisCount,OtherTotal,Pid,Qty,{0} AS TotalQty,
@@ -101,7 +105,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                                             '>=' AS Flag
                                                            FROM Bas_PromoRule_PType_Detail
                                                            WHERE PromoRuleID = {1}
-                                                            AND BuyQty>={0}
+                                                            AND BuyQty<={0}
                                                             AND pid IN(SELECT pid FROM F_GetManDetailPTypeIncludeCombination({2}))
                                                             ORDER BY BuyQty", totalQty, id, SessionManager.EID);
 
@@ -151,6 +155,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     // reaches.
                     foreach (DataRow dr in dt.Rows)
                     {
+                        if (Convert.ToString(dr["Pid"]) != Convert.ToString(row.Pid))
+                        {
+                            continue;
+                        }
                         // The two branches differ only in Flag: '>' for condition 1 and '>=' for
                         // the others. Both still test with >=.
                         if (promoDto.ReachCondition != 1)
