@@ -41,6 +41,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // The header mapping replaces promoDto, so ID, PromoType and TotalMoney must be set
             // after this call.
             promoDto = GetPromoIndexData(id, promoDto);
+            if (promoDto == null)
+            {
+                return null;
+            }
 
             promoDto.ID = pageParams.ID;
             promoDto.PromoType = PromoType.EnoughSpecialPrice;
@@ -60,12 +64,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         /// <returns></returns>
         public PromoTypesDto GetPromoIndexData(int id, PromoTypesDto promoDto)
         {
-            // Here any CalculateStyle other than 0 reads as '按商品分别计算', and any ReachCondition
-            // other than 0 or 1 reads as '整体让利'. Only the text '按总计' selects the total branch
+            // Here any CalculateStyle other than 0 reads as '按商品分别计算', and ReachCondition
+            // is read as its stored number. Only the text '按总计' selects the total branch
             // below.
             var sql = string.Format(@"  SELECT  ID ,BillCode,FullName,DoubleDiscount,
                                                                 CASE when CalculateStyle =0 then '按总计' else '按商品分别计算' end as CalculateStyle, 
-                                                                CASE when ReachCondition=0 then '达标让利' when ReachCondition=1 then '超标让利' else '整体让利' end as ReachCondition 
+                                                                ReachCondition 
                                                                 FROM dbo.Bas_PromoRule WHERE id ={0} ", id);
 
             DataRow row;
@@ -98,7 +102,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             var sql = string.Empty;
             if (promoDto.CalculateStyle == "按总计")
             {
-                // In the total style, only rows with BuyQty at or above the bill total are
+                // In the total style, only rows with BuyQty at or below the bill total are
                 // returned. All of them become details, with Flag fixed to '>='.
                 sql = string.Format(@"
                                                         SELECT BuyQty,DisCount,OtherTotal,Pid,Qty,{0} AS TotalQty,
@@ -107,7 +111,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                                             '>=' AS Flag
                                                            FROM Bas_PromoRule_PType_Detail
                                                            WHERE PromoRuleID = {1}
-                                                            AND BuyQty>={0}
+                                                            AND BuyQty<={0}
                                                             AND pid IN(SELECT pid FROM F_GetManDetailPTypeIncludeCombination({2}))
                                                             ORDER BY BuyQty", totalQty, id, SessionManager.EID);
 
@@ -155,6 +159,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     // at most one detail, for the lowest BuyQty it meets.
                     foreach (DataRow dr in dt.Rows)
                     {
+                        if (dr["Pid"].ToString() != row.Pid.ToString())
+                        {
+                            continue;
+                        }
                         // The branches set Flag to '>' for condition 1 and '>=' otherwise. The
                         // quantity test itself is >= in both.
                         if (promoDto.ReachCondition != 1)
