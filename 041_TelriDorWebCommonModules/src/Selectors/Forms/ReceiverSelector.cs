@@ -97,8 +97,9 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         /// <param name="argument"></param>
         public override void SetQueryParams(ReceiverPageParams argument)
         {
-            // Only DealbID is copied, and the stored Filter value is left unchanged by this call.
+            // DealbID and Filter are both copied from the new parameters.
             this.queryParams.DealbID = argument.DealbID;
+            this.queryParams.Filter = argument.Filter;
         }
     }
     /// <summary>
