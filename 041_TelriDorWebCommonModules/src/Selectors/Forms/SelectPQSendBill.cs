@@ -341,8 +341,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         }
 
         /// <summary>
-        /// Only this subset is copied from the incoming parameters. SourceBillType, Cid, Wid,
-        /// QCState, IsIni, Maker and DiyConditon keep the values the provider was constructed with,
+        /// Only this subset is copied from the incoming parameters. SourceBillType, Cid, Wid
+        /// and IsIni keep the values the provider was constructed with,
         /// so every query procedure still sees the originals for those.
         /// </summary>
         public override void SetQueryParams(SelectPQBILLPageParam queryParams)
@@ -362,6 +362,9 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             this.queryParams.Comment = queryParams.Comment;
             this.queryParams.Remarks = queryParams.Remarks;
             this.queryParams.PIDS = queryParams.PIDS;
+            this.queryParams.QCState = queryParams.QCState;
+            this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
         }
 
         public override string GetReportType()
