@@ -141,6 +141,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         public override void SetQueryParams(SelectPQBILLPageParam queryParams)
         {
             this.queryParams.BillType = queryParams.BillType;
+            this.queryParams.SourceBillType = queryParams.SourceBillType;
             this.queryParams.Cid = queryParams.Cid;
             this.queryParams.Sid = queryParams.Sid;
             this.queryParams.IsIni = queryParams.IsIni;
