@@ -184,9 +184,8 @@ namespace TelriDor.Web.CommonModules.Serial
         /// <returns>已经填充数据的Table</returns>
         private DataTable GetDataTableData(ISheet sheet, DataTable table, int startRowIndex)
         {
-            // The width comes from sheet row 0, not the header row. With headRows > 1 these can
-            // differ from the table's column count.
-            int columnCount = sheet.GetRow(0).LastCellNum;
+            // The width comes from the header row, the row just above the first data row.
+            int columnCount = sheet.GetRow(startRowIndex > 0 ? startRowIndex - 1 : 0).LastCellNum;
 
             for (int i = startRowIndex; i <= sheet.LastRowNum; i++)
             {
@@ -266,9 +265,9 @@ namespace TelriDor.Web.CommonModules.Serial
             int edition = 0;
             string[] splitNames = fileName.Split('.');
             int len = splitNames.Length;
-            // Only the text after the last dot counts, and the match is case-sensitive. So
-            // "A.XLSX" gives 0 and CreateWorkBook returns null.
-            string fileExtension = splitNames[len - 1];
+            // Only the text after the last dot counts, and the match ignores case. Unknown
+            // extensions give 0 and CreateWorkBook returns null.
+            string fileExtension = splitNames[len - 1].ToLowerInvariant();
             switch (fileExtension)
             {
                 case "xls":
