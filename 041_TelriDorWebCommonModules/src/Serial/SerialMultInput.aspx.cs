@@ -54,9 +54,9 @@ namespace TelriDor.Web.CommonModules.Serial
                 param.Add("@PID", PID);
                 var sql = "Select SerialCount From Bas_PType WHERE  pid=@PID";
                 var dt = db.QueryDataTable(sql, param);
-                // A missing product gives 0. A NULL SerialCount would make Convert.ToInt32 return
+                // A missing product gives 0. A NULL SerialCount also gives
                 // 0.
-                SerialCount = (dt != null && dt.Rows.Count > 0) ? Convert.ToInt32(dt.Rows[0]["SerialCount"]) : 0;
+                SerialCount = (dt != null && dt.Rows.Count > 0 && dt.Rows[0]["SerialCount"] != DBNull.Value) ? Convert.ToInt32(dt.Rows[0]["SerialCount"]) : 0;
             }
             return SerialCount;
         }
