@@ -182,11 +182,11 @@ namespace TelriDor.Web.CommonModules.StatPreData
                         {
                             SqlDbParameters paramBit = new SqlDbParameters();
                             DateTime time = DateTime.Now;
-                            // DayOfWeek is 0 for Sunday through 6 for Saturday, so adding i - dow
-                            // + 1 walks from Monday. For example, on a Wednesday (dow 3), i = 0
-                            // gives -2 days, which is Monday, and i = 6 gives the following
-                            // Sunday.
-                            time = time.AddDays(i - Convert.ToInt16(DateTime.Now.DayOfWeek) + 1);
+                            // DayOfWeek is 0 for Sunday through 6 for Saturday, so (dow + 6) % 7
+                            // is the days since Monday and adding i minus it walks from Monday.
+                            // For example, on a Wednesday (dow 3), i = 0 gives -2 days, which is
+                            // Monday, and i = 6 gives the following Sunday.
+                            time = time.AddDays(i - (Convert.ToInt16(DateTime.Now.DayOfWeek) + 6) % 7);
                             string date = time.ToString("yyyy-MM-dd");
 
                             // The comment labels the weekday, from "星期1" for Monday to "星期7" for
@@ -253,7 +253,7 @@ namespace TelriDor.Web.CommonModules.StatPreData
                         // (Month - 1) % 3 is how many months the current month lies past the start
                         // of its quarter. For example, May gives 1, so the loop starts in April.
                         // The day is then moved back to the 1st.
-                        DateTime seasonStart = nowDate.AddMonths(0 - (nowDate.Month - 1) % 3), monthStart = seasonStart.AddDays(1 - nowDate.Day);
+                        DateTime seasonStart = nowDate.AddMonths(0 - (nowDate.Month - 1) % 3), monthStart = seasonStart.AddDays(1 - seasonStart.Day);
                         DateTime monthEnd = monthStart.AddMonths(3), seasonEnd = monthEnd.AddDays(-1);
 
                         // The loop runs once per month of the quarter, so three rows are written,
@@ -497,10 +497,10 @@ namespace TelriDor.Web.CommonModules.StatPreData
                         // The week runs from Monday to Sunday. With DayOfWeek numbered 0 to 6 from
                         // Sunday, a Wednesday gives 2 days back for the start and 4 days ahead for
                         // the end.
-                        time = time.AddDays(0 - Convert.ToInt16(DateTime.Now.DayOfWeek) + 1);
+                        time = time.AddDays(0 - (Convert.ToInt16(DateTime.Now.DayOfWeek) + 6) % 7);
                         string weekStart = time.ToString("yyyy-MM-dd");
                         time = DateTime.Now;
-                        time = time.AddDays(6 - Convert.ToInt16(DateTime.Now.DayOfWeek) + 1);
+                        time = time.AddDays(6 - (Convert.ToInt16(DateTime.Now.DayOfWeek) + 6) % 7);
                         string weekEnd = time.ToString("yyyy-MM-dd");
                         foreach (string x in y2)
                         {
@@ -546,8 +546,8 @@ namespace TelriDor.Web.CommonModules.StatPreData
                         // This is the first day of the current quarter. seasonEnd adds three
                         // months and subtracts one day. For example, in May the range is 1 Apr to
                         // 30 Jun.
-                        string seasonStart = nowDate.AddMonths(0 - (nowDate.Month - 1) % 3).AddDays(1 - nowDate.Day).ToString("yyyy-MM-dd");
-                        string seasonEnd = nowDate.AddMonths(0 - (nowDate.Month - 1) % 3).AddDays(1 - nowDate.Day).AddMonths(3).AddDays(-1).ToString("yyyy-MM-dd");
+                        string seasonStart = nowDate.AddDays(1 - nowDate.Day).AddMonths(0 - (nowDate.Month - 1) % 3).ToString("yyyy-MM-dd");
+                        string seasonEnd = nowDate.AddDays(1 - nowDate.Day).AddMonths(0 - (nowDate.Month - 1) % 3).AddMonths(3).AddDays(-1).ToString("yyyy-MM-dd");
                         foreach (string x in y2)
                         {
                             string sqlcontent = ResetDateSql(x, "season", eid);
@@ -1009,7 +1009,7 @@ namespace TelriDor.Web.CommonModules.StatPreData
                         DateTime time = DateTime.Now;
                         // Runs from Monday to Sunday of the current week, as in the sales week,
                         // and is labelled "星期1" to "星期7".
-                        time = time.AddDays(i - Convert.ToInt16(DateTime.Now.DayOfWeek) + 1);
+                        time = time.AddDays(i - (Convert.ToInt16(DateTime.Now.DayOfWeek) + 6) % 7);
                         string date = time.ToString("yyyy-MM-dd");
 
                         CashBank result = GetCashBankData(date, date, dbContext, eid);
@@ -1048,7 +1048,7 @@ namespace TelriDor.Web.CommonModules.StatPreData
                     DateTime nowDate = DateTime.Now;
                     // The three months of the quarter are each queried from their 1st to their
                     // last day, using the same arithmetic as the sales season.
-                    DateTime seasonStart = nowDate.AddMonths(0 - (nowDate.Month - 1) % 3), monthStart = seasonStart.AddDays(1 - nowDate.Day);
+                    DateTime seasonStart = nowDate.AddMonths(0 - (nowDate.Month - 1) % 3), monthStart = seasonStart.AddDays(1 - seasonStart.Day);
                     DateTime monthEnd = monthStart.AddMonths(3), seasonEnd = monthEnd.AddDays(-1);
                     for (var date = monthStart; date < seasonEnd; date = date.AddMonths(1))
                     {
