@@ -14,6 +14,7 @@ namespace TaskScheduler
     public class AsyncTaskScheduler<T>
     {
         SpinLock workLock;
+        readonly object startLock = new object();
         SemaphoreSlim workSemaphore;
         CancellationTokenSource ctsCancel;
         readonly Queue<Task<T>> taskQueue = new Queue<Task<T>>();
@@ -49,10 +50,10 @@ namespace TaskScheduler
         {
             if (task == null) return;
 
-            // With a per-task callback, the queued item is the continuation, so the limit and the
-            // all-done callback see the callback's result, not the raw task.
+            // With a per-task callback, the queued item wraps the task and its callback, so the
+            // limit and the all-done callback see the callback's result, not the raw task.
             if (callbackOnTaskComplited == null) EnqueueTask(task);
-            else EnqueueTask(task.ContinueWith(callbackOnTaskComplited));
+            else EnqueueTask(withCallback(task, callbackOnTaskComplited));
 
             if (AutoRunWorker) notifyStartWork();
         }
@@ -68,11 +69,18 @@ namespace TaskScheduler
                 // A null task stops the loop, so tasks after it in the sequence are never queued.
                 if (task == null) break;
                 if (callbackOnTaskComplited == null) EnqueueTask(task);
-                else EnqueueTask(task.ContinueWith(callbackOnTaskComplited));
+                else EnqueueTask(withCallback(task, callbackOnTaskComplited));
             }
             if (AutoRunWorker) notifyStartWork();
         }
         
+        Task<T> withCallback(Task<T> task, Func<Task<T>, T> callback)
+        {
+            // An unstarted task is run inside the queued item, so it starts when the item starts.
+            if (task.Status == TaskStatus.Created) return new Task<T>(() => { task.RunSynchronously(); return callback(task); });
+            return task.ContinueWith(callback);
+        }
+
         public Task[] GetQueueTask()
         {
             bool lockTaken = false;
@@ -164,14 +172,18 @@ namespace TaskScheduler
         {
             // Only one worker runs at a time; while it is working, new tasks are just queued and
             // picked up by the running loop.
-            if (IsWorking) return;
-            ctsCancel = new CancellationTokenSource();
-            if (timeoutMillisecond > 0) ctsCancel.CancelAfter(timeoutMillisecond);
-            // The lock and semaphore are rebuilt on every start, so slots still held by tasks from
-            // a cancelled run are not carried over.
-            workLock = default(SpinLock);
-            workSemaphore = new SemaphoreSlim(MaxThreadCount, MaxThreadCount);
-            worker = Task.Run(workerThread, ctsCancel.Token);
+            lock (startLock)
+            {
+                if (IsWorking) return;
+                ctsCancel = new CancellationTokenSource();
+                if (timeoutMillisecond > 0) ctsCancel.CancelAfter(timeoutMillisecond);
+                // The semaphore is created once and kept across starts, so slots still held by
+                // tasks from a suspended or cancelled run are given back to it.
+                if (workSemaphore == null) workSemaphore = new SemaphoreSlim(MaxThreadCount, MaxThreadCount);
+                IsWorking = true;
+                worker = Task.Run(workerThread, ctsCancel.Token);
+                worker.ContinueWith(t => { lock (startLock) { if (worker == t) IsWorking = false; } });
+            }
         }
 
         /// <summary>
@@ -205,7 +217,12 @@ namespace TaskScheduler
                         if (task.Status == TaskStatus.Created) task.Start();
                         task.ContinueWith(anyTaskComplited);
                     }
-                    else if (taskQueue.Count == 0) break;
+                    else
+                    {
+                        // No task took the slot, so it is given back to the kept semaphore.
+                        this.workSemaphore.Release();
+                        if (taskQueue.Count == 0) break;
+                    }
                 }
             }
             finally
