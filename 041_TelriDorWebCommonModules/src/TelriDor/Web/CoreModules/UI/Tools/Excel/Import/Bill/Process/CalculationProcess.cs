@@ -709,8 +709,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             var nmprice = detail.GetDecimalValue("NMPrice") ?? decimal.Zero;
             var qty = detail.GetDecimalValue("MQty") ?? decimal.Zero;
             var discount = detail.GetDecimalValue("Discount") ?? decimal.Zero;
-            var tax = detail.GetDecimalValue("Tax") ?? decimal.Zero;
-            var rate = detail.GetDecimalValue("MUnitRate") ?? decimal.Zero;
+            var tax = (detail.GetDecimalValue("Tax") ?? decimal.Zero) / 100;
+            var rate = detail.GetDecimalValue("MUnitRate") ?? decimal.One;
             //金额
           
             w = this.totalRound(nmprice *qty); //金额=原币单价*数量
@@ -763,8 +763,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
            
                 // The base quantity is the entered quantity times the unit rate. Example: 3 × 12 =
                 // 36, so the base price is 30 / 36 = 0.8333…, rounded by ToPrice. A missing
-                // MUnitRate reads as 0 here, giving p = 0 and a DivideByZeroException at the next
-                // division.
+                // MUnitRate reads as 1 and takes the branch above.
                 p = qty*rate;
                 p = ((decimal)p).ToQty();
                 if(p > MaxValuePriceQty)
@@ -820,15 +819,15 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             var v = default(decimal);
             var w = default(decimal);
             var x = default(decimal);
-            // Inputs for the amounts come from the bill argument, not the detail, except NMPrice.
-            // Each missing value counts as 1.
+            // Inputs for the amounts come from the detail, except the currency rate, which comes
+            // from the bill. Each missing value counts as 1.
             var nmPrice = detail.GetDecimalValue("NMPrice") ?? decimal.One;
             var currencyRate = bill.GetDecimalValue("Rate") ?? decimal.One;
-            var price = bill.GetDecimalValue("MPrice") ?? decimal.One;
-            var qty = bill.GetDecimalValue("MQty") ?? decimal.One;
-            var discount = bill.GetDecimalValue("Discount") ?? decimal.One;
-            var taxFloat = bill.GetDecimalValue("TaxFloat") ?? decimal.One;
-            var rate = bill.GetDecimalValue("MUnitRate") ?? decimal.One;
+            var price = detail.GetDecimalValue("MPrice") ?? decimal.One;
+            var qty = detail.GetDecimalValue("MQty") ?? decimal.One;
+            var discount = detail.GetDecimalValue("Discount") ?? decimal.One;
+            var taxFloat = detail.GetDecimalValue("TaxFloat") ?? decimal.One;
+            var rate = detail.GetDecimalValue("MUnitRate") ?? decimal.One;
 
             // The local amount is the original amount times or divided by the currency rate,
             // depending on calcType. Example: with rate 7 and division, 700 becomes 100.
@@ -850,7 +849,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             u = this.totalRound(calcHandler(t));
             v = this.totalRound(calcHandler(v));
             x = this.totalRound(calcHandler(x));
-            // A zero quantity from the bill would throw DivideByZeroException in these three
+            // A zero quantity would throw DivideByZeroException in these three
             // divisions.
             price = priceRound(u/qty);
             p = priceRound(w / qty);
