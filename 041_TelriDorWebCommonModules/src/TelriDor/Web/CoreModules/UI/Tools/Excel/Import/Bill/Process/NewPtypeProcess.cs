@@ -447,7 +447,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                 {
                     isEmptyItem = !UserConfigSetting.allowpurchasewithoutcheckfreeitemstosave;
                 }
-                isEmptyItem = !this._configInfo.IsDetail || !string.IsNullOrEmpty(ItemInfo);
+                isEmptyItem = isEmptyItem && (!this._configInfo.IsDetail || !string.IsNullOrEmpty(ItemInfo));
 
                 // An empty value is only an error when isEmptyItem is set. Otherwise the row keeps
                 // its current item value.
