@@ -684,9 +684,9 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
             param.Add("@pid", detail.GetIntValue("PID"));
 
             IHashObject hash = _dbContext.SelectFirstRow("select ReferCostPrice from Bas_PType_Price where PID=@pid and IsBaseUnitID=1", param);
-            // SelectFirstRow may return null when the product has no base-unit price row. This
-            // line reads it without a check.
-            decimal? referCostPrice = hash.GetValue<decimal?>("refercostprice");
+            // SelectFirstRow may return null when the product has no base-unit price row. The
+            // reference cost is then left empty.
+            decimal? referCostPrice = hash == null ? (decimal?)null : hash.GetValue<decimal?>("refercostprice");
             detail.SetPropertyValue("ReferCostPrice", referCostPrice);
 
         }
@@ -1214,10 +1214,10 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
                     {
                         return "数量小数位数不能超过系统配置" + qtyLen + "小数位数，请确认后重试！";
                     }
-                    // When no usable rate exists but Qty does, the rate is derived as Qty /
-                    // FloatQty. A null FloatQty gives a null quotient, and .Value then throws.
-                    if (((detail.FloatQty ?? 0) > 0 && (detail.FloatUnitRate ?? 0) <= 0) ||
-                        ((detail.FloatUnitRate ?? 0) <= 0) && detail.Qty != null)
+                    // When no usable rate exists but Qty and a positive FloatQty do, the rate is
+                    // derived as Qty / FloatQty.
+                    if ((detail.FloatQty ?? 0) > 0 && (detail.FloatUnitRate ?? 0) <= 0 &&
+                        detail.Qty != null)
                     {
                         detail.FloatUnitRate = (detail.Qty / detail.FloatQty).Value.ToTranslateRateDecimal();
                     }
@@ -1271,8 +1271,8 @@ stuff(( SELECT 'я' + Remarks2  FROM Main_CruPtypeSerial WHERE pid=@pid and Seri
                     {
                         return "入库数量小数位数不能超过系统配置" + qtyLen + "小数位数，请确认后重试！";
                     }
-                    if (((detail.FloatQty_In ?? 0) > 0 && (detail.FloatUnitRate_In ?? 0) <= 0) ||
-                        ((detail.FloatUnitRate_In ?? 0) <= 0) && detail.Qty_In != null)
+                    if ((detail.FloatQty_In ?? 0) > 0 && (detail.FloatUnitRate_In ?? 0) <= 0 &&
+                        detail.Qty_In != null)
                     {
                         detail.FloatUnitRate_In = (detail.Qty_In / detail.FloatQty_In).Value.ToTranslateRateDecimal();
                     }
