@@ -118,9 +118,9 @@ namespace TelriDor.Web.CommonModules.Validation.Cargo
                     var error = entities.FirstOrDefault(a => cargoEntities.FirstOrDefault(b => a.CargoID == b.CargoId && a.StockID == b.Kid) == null);
                     return results.AddError(string.Format("单据第{0}行货位[{1}]不属于该仓库或已删除!", error.Order, error.Name), error.Order, error.Field);
                 }
-                if (cargoEntities.Any(a => a.Deleted == true))
+                if (entities.Any(a => cargoEntities.Any(b => b.Deleted == true && b.CargoId == a.CargoID && b.Kid == a.StockID)))
                 {
-                    var error = entities.FirstOrDefault(a => cargoEntities.FirstOrDefault(b => b.Deleted == true).CargoId == a.CargoID && cargoEntities.FirstOrDefault(b => b.Deleted == true).Kid == a.StockID);
+                    var error = entities.FirstOrDefault(a => cargoEntities.Any(b => b.Deleted == true && b.CargoId == a.CargoID && b.Kid == a.StockID));
                     return results.AddError(string.Format("单据第{0}行货位[{1}]已停用!", error.Order,error.Name), error.Order, error.Field);
                 }
             }
