@@ -48,7 +48,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
             string[] fileNames = fileName.Split('.');
             int lastIndex = fileNames.Length;
 
-            switch (fileNames[lastIndex - 1])
+            switch (fileNames[lastIndex - 1].ToLower())
             {
                 case "xls":
                     edition = 2003;
