@@ -171,5 +171,13 @@ namespace Enterprise.Tests.TelriDorCommonModules
             Assert.Equal("模板不匹配，请不要修改模板样式", Assert.Throws<Exception>(() => page.GetFileContent(Upload("serials.xlsx", new[] { "序列号", "备注1" }))).Message);
             Assert.Throws<NotSupportedException>(() => page.GetFileContent(Upload("serials.csv", new[] { "序列号" })));
         }
+
+        [Fact]
+        public void SerialsAreReadFromAnUploadWhoseExtensionIsInUpperCase()
+        {
+            LoggedIn();
+            var serials = new SerialMultInput().GetFileContent(Upload("SERIALS.XLSX", new[] { "序列号", "备注1", "备注2" }, new[] { "SN-001", "蓝", "" }));
+            Assert.Equal("SN-001", serials.Rows[0]["serial"]);
+        }
     }
 }

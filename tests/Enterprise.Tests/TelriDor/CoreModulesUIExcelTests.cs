@@ -21,6 +21,7 @@ using ConfigInfo = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.C
 using PriceSelect = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.PriceSelect;
 using ProcProcess = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.ProcProcess;
 using WholeBillModelDto = TelriDor.Web.Core.Import.Model.WholeInfo.WholeBillModelDto;
+using WholePacketBillModelDto = TelriDor.Web.Core.Import.Model.WholeInfo.WholePacketBillModelDto;
 
 namespace Enterprise.Tests.TelriDorCoreModules
 {
@@ -177,6 +178,17 @@ namespace Enterprise.Tests.TelriDorCoreModules
             // the message names the price the import reads (PriceSelect's description)
             Assert.Equal("单价必须大于等于零！", proc.CalculaDetailProcess(new WholeBillModelDto { PID = 1, PriceInfo = -1, MQty = 1 }));
             Assert.Equal("采购单位数量, 必须大于零！", proc.CalculaDetailProcess(new WholeBillModelDto { PID = 1, PriceInfo = 1, MQty = 0 }));
+        }
+
+        [Fact]
+        public void ABundledRowsFloatingUnitsWithNoFloatingQuantityKeepARateOfZero()
+        {
+            var proc = new ProcProcess(null, new ConfigInfo());
+            var row = new WholePacketBillModelDto { PID = 1, MQty = 2, MUnitRate = 1, FloatUID = 3, MQty_In = 4, MUnitRate_In = 1, FloatUID_In = 3 };
+
+            Assert.Equal("", proc.PacketCalculateFloatUnit(row));
+            Assert.Equal(0m, row.FloatUnitRate);
+            Assert.Equal(0m, row.FloatUnitRate_In);
         }
     }
 }
