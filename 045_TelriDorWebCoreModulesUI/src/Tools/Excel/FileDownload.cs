@@ -43,6 +43,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
                 base.Response.Flush();
                 remaining -= readCount;
             }
+            fileStream.Close();
             base.Response.Close();
             base.End();
         }
