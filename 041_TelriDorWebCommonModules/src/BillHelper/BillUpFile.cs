@@ -269,8 +269,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                         {
                             System.IO.Directory.CreateDirectory(System.IO.Path.Combine(FilePath, SessionManager.DataBase));
                         }
-                        var filename = row["filename"].ToString();
-                        var FileAlias = Guid.NewGuid().ToString().Replace("-", "_") + System.IO.Path.GetExtension(filename);
+                        var FileAlias = Guid.NewGuid().ToString().Replace("-", "_");
                         var filePath = string.Join("/", new string[] { "UploadFiles", "AttachFiles", SessionManager.DataBase, FileAlias });
                         using (var stream = new System.IO.FileStream(System.IO.Path.Combine(FilePath, SessionManager.DataBase, FileAlias), System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite))
                         {
