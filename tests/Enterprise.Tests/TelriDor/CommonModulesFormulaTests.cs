@@ -123,6 +123,28 @@ namespace Enterprise.Tests.TelriDorCommonModules
         }
 
         [Fact]
+        public void ATextCellWithAnApostropheIsQuotedInTheComputedFormula()
+        {
+            var table = new DataTable();
+            table.Columns.Add("who", typeof(string));
+            table.Columns.Add("label", typeof(string));
+            table.Rows.Add("O'Brien", null);
+            table.Rows.Add("01'A", null);
+
+            new ComupteReportFormula().CalcFormula(new[] { Formula("label", "who + '!'", "System.String", "who") },
+                table, new Dictionary<string, ColumnDetail>(), "_instead");
+
+            Assert.Equal("O'Brien!", table.Rows[0]["label"]);
+            Assert.Equal("01'A!", table.Rows[1]["label"]);
+        }
+
+        [Fact]
+        public void TheScriptsRoundGoesHalfAwayFromZero()
+        {
+            Assert.Equal(3m, JsReportFormula.round(2.5m, 0));
+        }
+
+        [Fact]
         public void AFormulaIsValidWhenTheScriptRunsWithEachColumnAsOne()
         {
             var columns = new List<string> { "【qty】", "【price】" };
