@@ -71,8 +71,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
         /// <summary>
-        /// Only some fields are refreshed. Fields such as pids, DID, Explain, Comment, Maker,
-        /// Remarks and DiyConditon keep whatever the held parameter object already had.
+        /// Only the listed fields are refreshed, pids, DID, Explain, Comment, Maker, Remarks and
+        /// DiyConditon among them.
         /// </summary>
         public override void SetQueryParams(SelectAdPriceAuditBillPageParam queryParams)
         {
@@ -86,6 +86,13 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.BillCode = queryParams.BillCode;
             this.queryParams.Eid = queryParams.Eid;
             this.queryParams.IfRedword = queryParams.IfRedword;
+            this.queryParams.pids = queryParams.pids;
+            this.queryParams.DID = queryParams.DID;
+            this.queryParams.Explain = queryParams.Explain;
+            this.queryParams.Comment = queryParams.Comment;
+            this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
 
 
         }

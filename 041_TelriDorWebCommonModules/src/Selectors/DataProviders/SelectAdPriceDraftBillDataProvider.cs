@@ -63,8 +63,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
          /// <summary>
-         /// Copies only these fields into the existing parameters; PIds, Explain, Comment, Maker,
-         /// Remarks and DiyConditon keep their previous values between queries.
+         /// Copies only these fields into the existing parameters, PIds, Explain, Comment, Maker,
+         /// Remarks and DiyConditon among them.
          /// </summary>
          public override void SetQueryParams(SelectAdPriceDraftBillPageParam queryParams)
          {
@@ -77,6 +77,12 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                 this.queryParams.EndDate = queryParams.EndDate;
                 this.queryParams.BillCode = queryParams.BillCode;
                 this.queryParams.IfAudit = queryParams.IfAudit;
+                this.queryParams.PIds = queryParams.PIds;
+                this.queryParams.Explain = queryParams.Explain;
+                this.queryParams.Comment = queryParams.Comment;
+                this.queryParams.Maker = queryParams.Maker;
+                this.queryParams.Remarks = queryParams.Remarks;
+                this.queryParams.DiyConditon = queryParams.DiyConditon;
             }
 
 

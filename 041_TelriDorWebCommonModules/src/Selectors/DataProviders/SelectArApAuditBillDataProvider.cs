@@ -113,7 +113,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 
         /// <summary>
         /// Copies only the fields listed here. KInid and KOutid are stored but not read by either
-        /// query shown. Other fields such as Explain keep their earlier values.
+        /// query shown.
         /// </summary>
         public override void SetQueryParams(SelectArApAuditBillPageParam queryParams)
         {
@@ -130,6 +130,12 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.Cid = queryParams.Cid;
             this.queryParams.DealBId = queryParams.DealBId;
             this.queryParams.BId = queryParams.BId;
+            this.queryParams.Explain = queryParams.Explain;
+            this.queryParams.Comment = queryParams.Comment;
+            this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.DID = queryParams.DID;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
         }
 
         public override string reportName()

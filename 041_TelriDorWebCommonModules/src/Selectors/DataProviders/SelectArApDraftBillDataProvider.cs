@@ -110,9 +110,9 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
         /// <summary>
-        /// Copies only bill type, supplier, isini, department, staff, dates, bill code, audit
-        /// state, BId, DealBId and charge-off type; customer, explain, comment, maker, remarks and
-        /// DiyConditon keep their earlier values.
+        /// Copies bill type, supplier, isini, department, staff, dates, bill code, audit state,
+        /// BId, DealBId, charge-off type, customer, explain, comment, maker, remarks and
+        /// DiyConditon.
         /// </summary>
         public override void SetQueryParams(SelectArApDraftBillPageParam queryParams)
         {
@@ -128,6 +128,12 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.BId = queryParams.BId;
             this.queryParams.DealBId = queryParams.DealBId;
             this.queryParams.Chargeofftype = queryParams.Chargeofftype;
+            this.queryParams.CId = queryParams.CId;
+            this.queryParams.Explain = queryParams.Explain;
+            this.queryParams.Comment = queryParams.Comment;
+            this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
         }
 
         /// <summary>

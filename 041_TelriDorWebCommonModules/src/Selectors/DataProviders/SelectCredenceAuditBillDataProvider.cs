@@ -63,9 +63,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 
         public override void SetQueryParams(SelectCredenceAuditBillPageParam queryParams)
         {
-            // Only these fields are copied; the text filters such as Explain, Comment, DID, Maker,
-            // Remarks and DiyConditon keep their earlier values, and KInid and KOutid are copied
-            // but not sent to the procedure.
+            // Only these fields are copied; KInid and KOutid are copied but not sent to the
+            // procedure.
             this.queryParams.BillType = queryParams.BillType;
             this.queryParams.StartDate = queryParams.StartDate;
             this.queryParams.EndDate = queryParams.EndDate;
@@ -76,6 +75,12 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.Eid = queryParams.Eid;
             this.queryParams.IfRedword = queryParams.IfRedword;
             this.queryParams.CId = queryParams.CId;
+            this.queryParams.Explain = queryParams.Explain;
+            this.queryParams.Comment = queryParams.Comment;
+            this.queryParams.DID = queryParams.DID;
+            this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
         }
 
 

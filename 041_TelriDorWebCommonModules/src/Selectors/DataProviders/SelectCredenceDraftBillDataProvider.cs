@@ -64,8 +64,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
         /// <summary>
-        /// Only the listed fields are copied; text filters such as Explain, Comment, Maker, Remarks
-        /// and DiyConditon keep their earlier values when parameters are reset.
+        /// Only the listed fields are copied, the text filters Explain, Comment, Maker, Remarks
+        /// and DiyConditon among them.
         /// </summary>
         public override void SetQueryParams(SelectCredenceDraftBillPageParam queryParams)
         {
@@ -79,6 +79,11 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.BillCode = queryParams.BillCode;
             this.queryParams.IfAudit = queryParams.IfAudit;
             this.queryParams.CId = queryParams.CId;
+            this.queryParams.Explain = queryParams.Explain;
+            this.queryParams.Comment = queryParams.Comment;
+            this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
         }
 
         public override string reportName()

@@ -103,8 +103,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
         /// <summary>
-        /// Only these fields are refreshed; pids and the free-text filters keep their earlier
-        /// values. Sid is copied even though the 201/202 path never sends it.
+        /// Only these fields are refreshed, pids and the free-text filters among them. Sid is
+        /// copied even though the 201/202 path never sends it.
         /// </summary>
         public override void SetQueryParams(SelectStockDraftBillPageParam queryParams)
         {
@@ -119,6 +119,12 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.IfAudit = queryParams.IfAudit;
             this.queryParams.BId = queryParams.BId;
             this.queryParams.DealBId = queryParams.DealBId;
+            this.queryParams.pids = queryParams.pids;
+            this.queryParams.Explain = queryParams.Explain;
+            this.queryParams.Comment = queryParams.Comment;
+            this.queryParams.Maker = queryParams.Maker;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
         }
 
         public override string GetReportType()
