@@ -66,8 +66,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
         /// <summary>
-        /// Only the date range, party, code and text filters are copied; PID, states, remarks and
-        /// the custom condition keep their earlier values.
+        /// Only the date range, party, code, text, suggested order date, remarks and custom
+        /// condition filters are copied; PID and the states keep their earlier values.
         /// </summary>
         public override void SetQueryParams(BuyBillLoadRequestQueryParams queryParams)
         {
@@ -81,6 +81,9 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             base.queryParams.Explain = queryParams.Explain;
             base.queryParams.Comment = queryParams.Comment;
             base.queryParams.CheckEID = queryParams.CheckEID;
+            base.queryParams.SuggestOrderDate = queryParams.SuggestOrderDate;
+            base.queryParams.Remarks = queryParams.Remarks;
+            base.queryParams.DiyConditon = queryParams.DiyConditon;
         }
 
         public override string reportName()

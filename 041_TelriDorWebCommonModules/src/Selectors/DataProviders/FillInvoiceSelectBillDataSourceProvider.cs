@@ -88,8 +88,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
         /// <summary>
-        /// Only the listed fields are refreshed. SID, InvoiceWay, Remarks and DiyConditon keep
-        /// their values from construction.
+        /// Only the listed fields are refreshed. SID and InvoiceWay keep their values from
+        /// construction.
         /// </summary>
         public override void SetQueryParams(InvoiceSelectBillQueryParam argument)
         {
@@ -107,6 +107,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.comment = argument.comment;
             this.queryParams.explain = argument.explain;
             this.queryParams.CID = argument.CID;
+            this.queryParams.Remarks = argument.Remarks;
+            this.queryParams.DiyConditon = argument.DiyConditon;
         }
         public override string GetReportType()
         {

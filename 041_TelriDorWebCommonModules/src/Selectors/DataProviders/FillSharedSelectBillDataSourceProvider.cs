@@ -80,8 +80,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         }
 
         /// <summary>
-        /// DealBIDs, SID, DiyConditon and NotIncludeShared are not copied, so they keep the values
-        /// given to the constructor.
+        /// DealBIDs, SID and NotIncludeShared are not copied, so they keep the values given to the
+        /// constructor.
         /// </summary>
         public override void SetQueryParams(SelectSharedBillPageParam argument)
         {
@@ -98,6 +98,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             queryParams.Comment = argument.Comment;
             queryParams.Explain = argument.Explain;
             queryParams.Remarks = argument.Remarks;
+            queryParams.DiyConditon = argument.DiyConditon;
         }
 
         public override string GetReportType()

@@ -74,8 +74,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 		/// <summary>设置查询参数</summary>
 		public override void SetQueryParams( LoadAskPriceBillQueryParams queryParams )
 		{
-			// Only these fields are copied on a new search; BillType, OrderState, PID, the effect
-			// and invalid dates, Remarks and DiyConditon keep their values from construction.
+			// Only these fields are copied on a new search; BillType, OrderState, PID and the effect
+			// and invalid dates keep their values from construction.
 			this.queryParams.StartDate = queryParams.StartDate;
 			this.queryParams.EndDate = queryParams.EndDate;
 			this.queryParams.SID = queryParams.SID;
@@ -91,6 +91,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 			this.queryParams.Explain = queryParams.Explain;
             this.queryParams.Comment = queryParams.Comment;
             this.queryParams.CheckEID = queryParams.CheckEID;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
 		}
 
 		/// <summary>获取报表名称</summary>

@@ -75,8 +75,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 
         public override void SetQueryParams(LoadPriceResponseBillQueryParams queryParams)
         {
-            // Only these search fields are refreshed. OrderState, PID, the effect and invalid date
-            // ranges, Remarks and DiyConditon keep their earlier values.
+            // Only these search fields are refreshed. OrderState, PID and the effect and invalid
+            // date ranges keep their earlier values.
             this.queryParams.StartDate = queryParams.StartDate;
             this.queryParams.EndDate = queryParams.EndDate;
             this.queryParams.SID = queryParams.SID;
@@ -90,6 +90,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.Explain = queryParams.Explain;
             this.queryParams.Comment = queryParams.Comment;
             this.queryParams.CheckEID = queryParams.CheckEID;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
           
         }
 

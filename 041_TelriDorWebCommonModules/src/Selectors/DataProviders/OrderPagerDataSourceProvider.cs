@@ -81,9 +81,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             return dt;
         }
         /// <summary>
-        /// Copies only the filters a later query may change; IsIni, BillProperty, BillType, BID,
-        /// Remarks and DiyConditon keep their constructor values, so a new value for any of them
-        /// needs a line here.
+        /// Copies only the filters a later query may change; IsIni, BillProperty, BillType and BID
+        /// keep their constructor values, so a new value for any of them needs a line here.
         /// </summary>
         public override void SetQueryParams(LoadOrderQueryParams queryParams)
         {
@@ -106,6 +105,8 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             this.queryParams.Explain = queryParams.Explain;
             this.queryParams.Comment = queryParams.Comment;
             this.queryParams.CheckEID = queryParams.CheckEID;
+            this.queryParams.Remarks = queryParams.Remarks;
+            this.queryParams.DiyConditon = queryParams.DiyConditon;
         }
         /// <summary>
         /// 按单类型获取不同报表
