@@ -20,12 +20,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Service
             {
                 var sqlParameters = new SqlDbParameters();
                 sqlParameters.Add("@Filter", queryParams.Filter);
-                sqlParameters.Add("@Kid", queryParams.KID);
+                sqlParameters.Add("@Kid", queryParams.KID.AsEmptyIfNull());
                 // Matching is exact on code or full name, and deleted zones are excluded.
                 string strSql = @"SELECT C.*,S.Fullname AS kfullname FROM Bas_CARGOTYPE C   LEFT JOIN Bas_STOCK S ON C.KID = S.KID   WHERE (C.UserCode =@Filter OR C.FullName =@Filter )   AND C.deleted = 0 ";
                 // KID "0" or empty means no warehouse restriction; otherwise KID is split on
                 // commas, so "3,5" limits zones to warehouses 3 and 5.
-                if (queryParams.KID != "0" && queryParams.KID != "")
+                if (queryParams.KID.IsNotNullOrEmpty() && queryParams.KID != "0")
                 {
                     strSql += " AND  C.KID in (SELECT A FROM F_SPLIT(@KID, ','))";
                 }
