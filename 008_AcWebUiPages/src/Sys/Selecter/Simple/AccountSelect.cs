@@ -75,7 +75,7 @@ namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple
             var sid = par.Sid == 0 ? LoginUserInfo.Sid : par.Sid;
             where.And(p => p.Sid == sid);
             where.And(p => p.IsStop == false);
-            if (par.CheckBtype || par.CheckDepartment || par.CheckPtype || par.CheckEmployee || par.CheckProject || par.CheckBrand || par.CheckStype || par.ValidQty || !par.FullName.IsNullOrEmpty())
+            if (par.CheckBtype || par.CheckDepartment || par.CheckPtype || par.CheckStock || par.CheckEmployee || par.CheckProject || par.CheckBrand || par.CheckStype || par.ValidQty || !par.FullName.IsNullOrEmpty())
             {
                 where.AndIF(par.TypeId != "99999", p => p.ParId == par.TypeId);
                 where.AndIF(par.CheckBtype, p => p.CheckBtype);
@@ -86,6 +86,7 @@ namespace Ac.Web.Ui.Pages.Sys.Selecter.Simple
                 where.AndIF(par.CheckBrand, p => p.CheckBrand);
                 where.AndIF(par.CheckStype, p => p.CheckStype);
                 where.AndIF(par.ValidQty, p => p.ValidQty);
+                where.AndIF(par.CheckStock, p => p.CheckStock);
                 if (!par.FullName.IsNullOrEmpty())
                 {
                     where.And(p => p.FullName.Contains(par.FullName) || p.UserCode.Contains(par.FullName) || p.PyCode.Contains(par.FullName));
