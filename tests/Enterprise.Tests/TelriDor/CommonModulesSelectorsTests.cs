@@ -106,6 +106,19 @@ namespace Enterprise.Tests.TelriDorCommonModules
         }
 
         [Fact]
+        public void ASettlementBillSearchListsTheBillTypesOfTheDirectionAndChargeOffTypeItIsGiven()
+        {
+            using var login = new LoggedIn();
+            var bills = new LoadBillDataProvider(new LoadBillPageParam { ChargeoffType = 1, IsChangeOut = false });
+            Assert.Equal("190", bills.reportName());
+
+            bills.SetQueryParams(new LoadBillPageParam { ChargeoffType = 1, IsChangeOut = true });
+            Assert.Equal("189", bills.reportName());
+            bills.SetQueryParams(new LoadBillPageParam { ChargeoffType = 5, IsChangeOut = true });
+            Assert.Equal("190", bills.reportName());
+        }
+
+        [Fact]
         public void ABillOpensInThePageListedForItsTypeAtItsSize()
         {
             var gathering = SelectorUtilsService.GetLoadUrl((int)BillType.GATHERING_VCHTYPE);
