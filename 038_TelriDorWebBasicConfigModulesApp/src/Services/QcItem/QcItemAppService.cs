@@ -65,8 +65,8 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.QcItem
         /// <returns>保存质检项目输出信息</returns>
         public SaveQcItemOutput SaveQcItem(SaveQcItemInput dto)
         {
-            // A PQID of -1 lets input that fails validation through to the save.
-            if (!dto.IsValid&& dto.PQID != -1)
+            // Input that fails validation is refused, a new item (PQID -1) included.
+            if (!dto.IsValid)
             {
                 return SaveQcItemOutput.Result(-1, dto.Errors.FirstOrDefault().ErrorMessage, "");
             }
