@@ -214,7 +214,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniSubcontractMater
                 // entered.
                 if (!AllowNegativeStock(IDbContext, IniSubcontractMaterialEntity.BID) || totalQty != 0) //库存不允许负库存 或者 当次期初数量不等于0
                 {
-                    if (curPrice != 0)
+                    if (curPrice != 0 && totalQty != 0)
                     {
                         // The price is recalculated only when price times quantity, rounded as a
                         // total, no longer reproduces the entered total. The total is treated as

@@ -192,7 +192,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniWorkShop.Domain
 
                 }
                 else
-                if (costPrice != 0)
+                if (costPrice != 0 && qty != 0)
                 {
 
                     // The total wins over the price. For example, qty 3 at price 3.33 gives 9.99
