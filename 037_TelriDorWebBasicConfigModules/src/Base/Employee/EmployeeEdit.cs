@@ -128,12 +128,13 @@ namespace TelriDor.Web.BasicConfigModules.Base.Employee
                 else
                 {
                     param.Add("@typeid", pageParams.typeid);
+                    param.Add("@manageEid", SessionManager.EID);
                     obj = db.SelectFirstRow(@"select e.eid,e.typeId,e.Parid,e.level,e.soncount,e.sonnum,e.FullName,e.[Name],e.UserCode,dfullname=(select top 1 fullname from bas_department d where d.did=e.did),EA.Tel,EA.Address,EA.Comment,EA.Sex,EA.Nation,EA.Knowledge,EA.Blood,EA.Health,EA.IDcard,
                        sfullname=(select fullname from bas_stype s where s.sid=e.sid),e.sid,e.deleted,
 						case when EA.Birthday='2050-01-01' then null else EA.Birthday end as Birthday,EA.Marriage,EA.Job,EA.Job2,
 						case when EA.JobTime='2050-01-01' then null else EA.JobTime end as JobTime,EA.Tel2,EA.Mob,EA.Mail,EA.political,EA.nat_place,EA.college,EA.for_language,EA.reg_place,EA.com_level,EA.weight,EA.stature,EA.fam_status,EA.informer,EA.speciality,EA.for_lan_level,EA.PostCode,
 						e.DID,e.PyCode,case when EA.MaxPre =-1 then null else EA.maxpre end as maxpre,EA.qq,EA.msn,EA.blog,EA.mblog ,EA.BuyerMinvalue as buyerminvalue,EA.SaleMinvalue as saleminvalue,EA.BonusRate as tichengrate from bas_Employee e inner join Bas_Employee_Assist EA on e.eid=EA.eid where e.typeid= @typeid
-                        --and e.typeid in (select typeid from  F_BaseGetManETypeAll('" + SessionManager.EID + "'))", param);
+                        and e.typeid in (select typeid from  F_BaseGetManETypeAll(@manageEid))", param);
                     ApplicationUtil.CheckError(pageParams.Id != -1 && obj == null, "职员不在管辖的权限范围内！");//Id==-1 表示新增
                 }
                 if (obj == null)
