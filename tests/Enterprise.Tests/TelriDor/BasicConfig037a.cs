@@ -63,5 +63,13 @@ namespace Enterprise.Tests.TelriDorBasicConfig037a
             refused = page.Save(new SaveAreaInput { FullName = "华东" });
             Assert.Equal((-1, "编号不能为空!"), (refused.Id, refused.Message));
         }
+
+        [Fact]
+        public void ANewAreaMarkedMinusOneIsRefusedAnEmptyName()
+        {
+            using var login = LoggedIn();
+            var refused = new AreaList().Save(new SaveAreaInput { ARID = -1, UserCode = "01" });
+            Assert.Equal((-1, "名称不能为空!"), (refused.Id, refused.Message));
+        }
     }
 }

@@ -92,6 +92,14 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
         }
 
         [Fact]
+        public void ANewQcItemMarkedMinusOneIsRefusedAnEmptyName()
+        {
+            using var login = LoggedIn();
+            var refused = new QcItemEdit().Save(new SaveQcItemInput { PQID = -1, Parid = "00000", UserCode = "Q01" });
+            Assert.Equal((-1, "名称不能为空!"), (refused.Id, refused.Message));
+        }
+
+        [Fact]
         public void TheBrandAndCategoryPagesViewIsCheckedAgainstTheUsersRights()
         {
             using var login = LoggedIn();
