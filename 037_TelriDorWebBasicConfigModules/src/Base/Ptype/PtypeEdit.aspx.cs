@@ -883,7 +883,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Ptype
                         qq.Add("@uid", item.FirstOrDefault().GetValue<string>("uid"));
 
                         var row = db.SelectFirstRow(@" SELECT uid,EntryCode,IsDefaultEntryCode FROM  Bas_PType_EntryCode AS t WHERE T.PID=@PID AND t.IsDefaultEntryCode = 1 AND  t.UId = @uid ", qq);
-                        entry.DefaultCode = row.GetValue<string>("entrycode", "");
+                        entry.DefaultCode = row?.GetValue<string>("entrycode", "") ?? "";
                         entry.UId = item.FirstOrDefault().GetValue<int>("uid");
                         result[item.FirstOrDefault().GetValue<string>("uid")] = entry;
                     }
