@@ -676,6 +676,7 @@ namespace TelriDor.Web.BillPublicService.Common
         /// <returns></returns>
         public HashObjectList GetPriceNameByFiledName(List<string> filedNames, IDbContext db = null)
         {
+            bool ownsDb = db == null;
             if (db == null)
             {
                 db = IocInstance.Resolve<IDbContextFactory>("").Create();
@@ -686,7 +687,10 @@ namespace TelriDor.Web.BillPublicService.Common
             // that contains a comma would therefore split into two names.
             param.Add("@filedNames", string.Join(",", filedNames));
             var res = db.Select(sql, param, db.Transaction);
-            db.Dispose();
+            if (ownsDb)
+            {
+                db.Dispose();
+            }
             return res as HashObjectList;
         }
 
