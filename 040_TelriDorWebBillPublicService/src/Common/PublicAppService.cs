@@ -303,9 +303,13 @@ namespace TelriDor.Web.BillPublicService.Common
             {
                 pidParam.Add("@PID", pid);
                 pidParam.Add("@MUID", muid);
-                // As in the single lookup, an unknown pid gives null here, and assigning the extra
-                // units then throws.
+                // As in the single lookup, an unknown pid gives null here, and null is then
+                // returned.
                 var ptypeInfo = dbContext.Query<PtypeUnitsDto>(sql, pidParam).FirstOrDefault();
+                if (ptypeInfo == null)
+                {
+                    return null;
+                }
                 //查询辅助单位
                 ptypeInfo.CustomAssistantUnits = dbContext.Query<Assistant>(@"SELECT  AU.UID AS assistantuid,pu.FullName AS assistantunit ,AU.UnitRate AS assistantunitrate FROM Bas_PType_AuxiliaryUnits AU
                                             INNER JOIN Bas_PType_Unit PU ON PU.UId = AU.UID WHERE AU.PID= @PID ORDER BY AU.UnitRate", pidParam).ToList();
