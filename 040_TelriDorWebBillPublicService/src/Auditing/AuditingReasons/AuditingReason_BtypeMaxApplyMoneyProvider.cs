@@ -132,10 +132,10 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                     // The comma goes before every row except the first, so skipped lines never
                     // leave a stray separator.
                     string rowIdx = totalIdx > 0 ? "," : "";
-                    var price = GetPriceValue(item);
+                    var price = GetPriceValue(item) ?? 0;
 
-                    // The name is quoted by doubling single quotes; a null price formats as empty
-                    // text, which gives CAST( as numeric(28,8)).
+                    // The name is quoted by doubling single quotes; a null price is written as 0,
+                    // which is never above a positive preset.
                     sql.AppendLine(
                           string.Format("{0}({1},{2},'{3}',CAST({4} as numeric(28,8)),'{5}' )"
                           , rowIdx, item.PID, item.MUID, (item.Fullname ?? "").Replace("'", "''")

@@ -76,7 +76,8 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                     // A comma leads every row after the first, so skipped lines leave no gap in
                     // the VALUES list.
                     string rowIdx = totalIdx > 0 ? "," : "";
-                    var price = GetPriceValue(item);
+                    // A null price is compared as 0, as the sale price dropdown check does.
+                    var price = GetPriceValue(item) ?? 0;
 
                     // Single quotes in the product name are doubled to stay inside the SQL
                     // literal. CAST to numeric(28,8) gives every row one type, so the comparison
