@@ -41,7 +41,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
             // Lines with zero quantity are skipped when the user setting allows saving them; if no
             // line is left, no query is run.
-            if (!Data.Details.Any(a => !(a.Qty == 0 && Config.UserConfigSetting.NoNeedQtySave)))
+            if (Data.Details == null || !Data.Details.Any(a => a != null && !(a.Qty == 0 && Config.UserConfigSetting.NoNeedQtySave)))
             {
                 return false;
             }
@@ -109,7 +109,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             // identifier inside the SQL.
             string safeColumnName = "[" + pricetypename.Replace("]", "]]") + "]";
             // Uses the same quantity filter as HandleExecute so both agree on which lines count.
-            var iterator = Data.Details.Where(a => !(a.Qty == 0 && Config.UserConfigSetting.NoNeedQtySave)) ?? new List<AuditingReasonDetailsParams>();
+            var iterator = Data.Details.Where(a => a != null && !(a.Qty == 0 && Config.UserConfigSetting.NoNeedQtySave)) ?? new List<AuditingReasonDetailsParams>();
             StringBuilder strSql = new StringBuilder();
 
             strSql.AppendLine(string.Format(" SELECT  bp.pid,bp.uid, bp.{0} as ptypeprice,'{1}' as ptypepricename", safeColumnName, strpricetypename));

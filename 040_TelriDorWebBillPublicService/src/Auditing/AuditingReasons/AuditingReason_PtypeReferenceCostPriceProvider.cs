@@ -77,7 +77,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             dto = null;
             // This skips the query when every line has zero quantity and zero-quantity lines are
             // not saved.
-            if (!Data.Details.Any(a => a.Qty != 0 || !UserConfigSetting.NoNeedQtySave)) return false;
+            if (Data.Details == null || !Data.Details.Any(a => a != null && (a.Qty != 0 || !UserConfigSetting.NoNeedQtySave))) return false;
             using (IDbContext context = DBFactory.Create())
             {
                 string strPtypeSql = getPtypeSql();
