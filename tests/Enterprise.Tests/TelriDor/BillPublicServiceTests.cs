@@ -11,6 +11,7 @@ using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Auditing.AuditingReasons;
 using TelriDor.Web.BillPublicService.BillCodes;
+using TelriDor.Web.BillPublicService.Common;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.BillPublicService.RedWord;
 using TelriDor.Web.BillPublicService.Serial;
@@ -23,6 +24,7 @@ using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
+using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Serial;
 using Xunit;
 
@@ -101,6 +103,35 @@ namespace Enterprise.Tests.TelriDorBillPublicService
             }
             // the sale price check is registered under 7 too, beside its own keys 18-20
             Assert.Equal(new[] { AuditingReasonSet.BillDiscountPrice }, notChecked);
+        }
+
+        [Fact]
+        public void PriceAndStockReasonsPassABillWithNoProductLineWithoutAQuery()
+        {
+            var reasons = new AuditingReasonsManager(null);
+            // a line with no product matches no price or stock row: the bill passes before the database
+            var noProduct = new List<AuditingReasonDetailsParams> { new AuditingReasonDetailsParams { Qty = 1, MPrice = 5, MDiscountPrice = 5, MTaxPrice = 5 } };
+            foreach (var reason in new[] { AuditingReasonSet.BillPtypeBuyPrice, AuditingReasonSet.BillPtypeSalePrice, AuditingReasonSet.BillPtypeSalePriceExceed, AuditingReasonSet.BillReferenceCostEquals, AuditingReasonSet.SuperiorStockLimit })
+            {
+                var check = (AuditingReasonBase)reasons.GetAuditingReason(reason);
+                check.DBFactory = Answering<IDbContextFactory>(i => Database());
+                check.ReasonEntity = new AuditingStepReasonEntity { ReasonKey = reason.ToString(), ReasonValue1 = "PreSalePrice1" };
+                check.Data = new AuditingReasonParams { BillType = BillType.SALE_VCHTYPE, Details = noProduct };
+                Assert.False(check.Execute(out var dto), reason.ToString());
+                Assert.Null(dto);
+            }
+        }
+
+        [Fact]
+        public void AQuantityInUnitsKeepsItsRemainderBesideAUnitWithoutARate()
+        {
+            var units = new List<Assistant>
+            {
+                new Assistant { AssistantUnit = "box", AssistantUnitRate = 12 },
+                new Assistant { AssistantUnit = "pc", AssistantUnitRate = 1 },
+                new Assistant { AssistantUnit = "set", AssistantUnitRate = 0 },
+            };
+            Assert.Equal("2box1.5pc", new PTypeAsBillAppService(null).ConvertAssistant(25.5m, units));
         }
 
         private class Settings : IBillAuditingActionSettings
