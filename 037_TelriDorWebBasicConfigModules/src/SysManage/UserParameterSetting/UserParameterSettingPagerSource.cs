@@ -38,6 +38,10 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserParameterSetting
 	        // The column source table depends on the bill type, so it must be resolved before the
 	        // SQL text is built and formatted.
 	        queryParams.PropertyName = GetPropertyTableName();
+	        if (string.IsNullOrEmpty(queryParams.PropertyName))
+	        {
+	            return new DataTable();
+	        }
 
 	        // Otype 1 reads the system default plan as "up". Any other value reads the user plan
 	        // as "up" and joins the system plan as "sp" for comparison.
