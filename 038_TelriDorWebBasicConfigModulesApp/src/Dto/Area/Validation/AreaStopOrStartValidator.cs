@@ -35,7 +35,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Dto.Area.Validation
                 {
                     // The repository is created for each call on that call's own context.
                     _AreaRepository = new AreaRepository(dbContext);
-                    foreach (var data in input.StartedOrStopedTypeIds)
+                    foreach (var data in input.StartedOrStopedTypeIds.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         var basicRequiremen = _AreaRepository.FirstOrDefault(LambdaUtils.CreateEqual<TB_Bas_AreaType_Entity>("Typeid", data));
                         if (basicRequiremen == null)
