@@ -15,6 +15,8 @@ using TelriDor.Web.BasicConfigModules.SysManage.ReportConfigurations.ReportColum
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
+using DiyReportColumnConfigEntity = TelriDor.Web.DataValidate.SysManage.ReportConfigurations.DiyReportColumnConfigEntity;
+using FunctionConfigBase = TelriDor.Web.BasicConfigModules.SysManage.FunctionConfigBase;
 using UdColumn = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
@@ -150,6 +152,31 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             using var login = LoggedIn();
 
             Assert.ThrowsAny<SqlException>(() => new DiyReportColumnConfig().BindData(1, 0));
+        }
+
+        [Fact]
+        public void AReportColumnSettingsSaveThatFailsAtTheAccountDatabaseComesBackAsThatFailure()
+        {
+            using var login = LoggedIn();
+
+            // not as a saved configuration
+            Assert.ThrowsAny<SqlException>(() => new DiyReportColumnConfig().SaveData(new DiyReportColumnConfigEntity { ReportType = 1 }));
+        }
+
+        [Fact]
+        public void ASelectorFolderIsDeletedWithItsSubfoldersAndTheFilesDirectlyInsideEach()
+        {
+            using var login = LoggedIn();
+            var folder = Path.Combine(Path.GetTempPath(), "selector_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "grid", "cols"));
+            File.WriteAllText(Path.Combine(folder, "list.js"), "");
+            File.WriteAllText(Path.Combine(folder, "grid", "grid.js"), "");
+            File.WriteAllText(Path.Combine(folder, "grid", "cols", "cols.js"), "");
+
+            // as the system settings' save clears the selectors' cached folders when the counterparty setting changes
+            new FunctionConfigBase().DeleteSelectorFile(folder);
+
+            Assert.False(Directory.Exists(folder));
         }
     }
 }
