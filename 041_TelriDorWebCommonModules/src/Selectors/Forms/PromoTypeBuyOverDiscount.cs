@@ -32,9 +32,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             int id = pageParams.ID;
             PromoTypesDto data = new PromoTypesDto();
-            // Returns null when the rule id is missing, and the next assignment then throws a
-            // NullReferenceException.
+            // Returns null when the rule id is missing, and no rule data is returned then.
             data = GetPromoIndexData(id, data);
+            if (data == null)
+            {
+                return null;
+            }
             data.ID = pageParams.ID;
             data.PromoType = PromoType.BuyOverDiscount;
             data.TotalMoney = pageParams.TotalMoney;

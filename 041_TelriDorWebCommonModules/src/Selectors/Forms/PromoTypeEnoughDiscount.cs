@@ -40,8 +40,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             int id = pageParams.ID;
 
             PromoTypesDto promoDto = new PromoTypesDto();
-            // If no rule row exists, promoDto becomes null and the assignments below throw.
+            // If no rule row exists, promoDto becomes null and no result is returned.
             promoDto = this.GetPromoIndexData(id, promoDto);//获取主表信息
+            if (promoDto == null)
+            {
+                return null;
+            }
 
             promoDto.ID = pageParams.ID;
             promoDto.PromoType = PromoType.EnoughDiscount;

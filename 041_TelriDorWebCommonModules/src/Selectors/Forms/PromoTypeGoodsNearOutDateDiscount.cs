@@ -38,9 +38,13 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             int id = pageParams.ID;
             var promoDto = new PromoTypesDto();
-            // GetPromoIndexData returns null when no rule row has this id, so the ID assignment
-            // below would then fail on a null object.
+            // GetPromoIndexData returns null when no rule row has this id, so no promotion data is
+            // returned then.
             promoDto = GetPromoIndexData(id, promoDto);
+            if (promoDto == null)
+            {
+                return null;
+            }
             promoDto.ID = pageParams.ID;
             // The rule type is set here rather than read from the table, so this page always
             // reports its result as a near-expiry discount.
