@@ -91,7 +91,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             decimal? totalQty = pageParam.TotalQty;//商品总数量
             string sql = string.Empty;
 
-            // Total mode returns every tier whose BuyQty is at least the bill's total quantity, in
+            // Total mode returns every tier whose BuyQty is at most the bill's total quantity, in
             // ascending order, and each row is pre-flagged ">=" by the SQL.
             if (promoDto.CalculateStyle == "按总计")
             {
@@ -102,7 +102,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                                         '>=' AS Flag
                                                         FROM Bas_PromoRule_PType_Detail
                                                         WHERE PromoRuleID = @id
-                                                        AND BuyQty>=@totalQty
+                                                        AND BuyQty<=@totalQty
                                                         AND pid IN(SELECT pid FROM F_GetManDetailPTypeIncludeCombination(@eid))
                                                         ORDER BY BuyQty");
 
