@@ -21,6 +21,11 @@ using TelriDor.Web.Models;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
 using LoginUserInfo = TelriDor.Web.LoginUserInfo;
+using ReceiverDataSource = TelriDor.Web.CommonModules.Selectors.Forms.ReceiverDataSource;
+using ReceiverPageParams = TelriDor.Web.CommonModules.Selectors.Forms.ReceiverPageParams;
+using SelectPQBILLPageParam = TelriDor.Web.CommonModules.Selectors.Forms.SelectPQBILLPageParam;
+using SelectPQSendBillDataProvider = TelriDor.Web.CommonModules.Selectors.Forms.SelectPQSendBillDataProvider;
+using SelectPQSendBillDetailDataProvider = TelriDor.Web.CommonModules.Selectors.Forms.SelectPQSendBillDetailDataProvider;
 
 namespace Enterprise.Tests.TelriDorCommonModules
 {
@@ -116,6 +121,25 @@ namespace Enterprise.Tests.TelriDorCommonModules
             Assert.Equal("189", bills.reportName());
             bills.SetQueryParams(new LoadBillPageParam { ChargeoffType = 5, IsChangeOut = true });
             Assert.Equal("190", bills.reportName());
+        }
+
+        [Fact]
+        public void ASelectorsGridRefreshQueriesByTheFilterTheUserSet()
+        {
+            using var login = new LoggedIn();
+            var contacts = new ReceiverDataSource(new ReceiverPageParams { DealbID = 1 });
+            var requests = new SelectPQSendBillDataProvider(new SelectPQBILLPageParam { QCState = "0", Maker = "" });
+            var requestLines = new SelectPQSendBillDetailDataProvider(new SelectPQBILLPageParam { SourceBillType = (int)BillType.BUYREQUESTBILL_VCHTYPE });
+
+            contacts.SetQueryParams(new ReceiverPageParams { DealbID = 1, Filter = "Li" });
+            requests.SetQueryParams(new SelectPQBILLPageParam { QCState = "1", Maker = "Wang" });
+            requestLines.SetQueryParams(new SelectPQBILLPageParam { SourceBillType = (int)BillType.SelfMadeRequest });
+
+            Assert.Equal("Li", ((ReceiverPageParams)contacts.GetQueryParams()).Filter);
+            var filter = (SelectPQBILLPageParam)requests.GetQueryParams();
+            Assert.Equal(("1", "Wang"), (filter.QCState, filter.Maker));
+            // the lines' report, and so their procedure, follow the newly chosen kind of request
+            Assert.Equal(((int)BillType.SelfMadeRequest).ToString(), requestLines.reportName());
         }
 
         [Fact]
