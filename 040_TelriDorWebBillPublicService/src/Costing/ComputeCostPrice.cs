@@ -787,7 +787,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime >= billtime && item.BillNumberID != billnumberid && item.BillType != billtype)
+                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.BillTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
@@ -825,7 +825,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 else
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime <= posttime && item.BillNumberID != billnumberid && item.BillType != billtype)
+                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.PostTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -836,7 +836,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime >= posttime && item.BillNumberID != billnumberid && item.BillType != billtype)
+                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.PostTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
