@@ -393,7 +393,7 @@ namespace TelriDor.Web.BillPublicService.DealMessage
                            INNER JOIN  Bill_Auditing B ON A.AuditingID=B.AuditingID 
                            INNER JOIN Bill_AuditingStep C ON C.AuditingID=B.AuditingID AND B.BillAuditID=C.BillAuditID AND A.AuditingStepID=C.AuditingStepID
                            INNER JOIN Sys_Auditing S ON S.AuditingID=B.AuditingID AND S.BillType=B.BillType
-                           INNER JOIN Sys_AuditingStep SA ON SA.AuditingID=B.AuditingID AND C.AuditingStepID=C.AuditingStepID AND SA.Auditinglevel=C.AuditingLevel
+                           INNER JOIN Sys_AuditingStep SA ON SA.AuditingID=B.AuditingID AND SA.AuditingStepID=C.AuditingStepID AND SA.Auditinglevel=C.AuditingLevel
                            WHERE B.BillNumberID=@BillNumberID AND B.BillType=@BillType AND B.IsDel=0 AND S.InOrOut=1 AND SA.InOrOut=1 FOR XML PATH('')),1,1,'')";
                 }
                 else
