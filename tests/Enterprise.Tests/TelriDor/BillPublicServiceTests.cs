@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Castle.DynamicProxy;
 using IocManager = Galbenia.Dependency.IocManager;
+using DependencyLifeStyle = Galbenia.Dependency.DependencyLifeStyle;
 using Galbenia.Web;
 using Galbenia.Web.Caches.Configuration;
 using TelriDor;
@@ -12,6 +13,7 @@ using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Auditing.AuditingReasons;
 using TelriDor.Web.BillPublicService.BillCodes;
 using TelriDor.Web.BillPublicService.Common;
+using TelriDor.Web.BillPublicService.Costing;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.BillPublicService.RedWord;
 using TelriDor.Web.BillPublicService.Serial;
@@ -209,6 +211,19 @@ namespace Enterprise.Tests.TelriDorBillPublicService
             // no master database is configured here, so the account set counts as not active
             var error = Assert.Throws<BillHandleResultException>(() => new SaleRedWord().RedWordCore(new RedWordPageParams { BillnumberId = 9, BillType = BillType.SALE_VCHTYPE }, Database()));
             Assert.Equal("您的账套没有被激活，不允许红冲，请确认后重试！", error.HandleResult.Message);
+        }
+
+        [Fact]
+        public void ACostingRunThatFailsOnItsThreadEndsAndThePollSeesItsEnd()
+        {
+            using var login = Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot.LoggedIn();
+            IocManager.Instance.RegisterIfNot<ICostingConfig, global::TelriDor.Web.CostingReRun.CostingConfig>(DependencyLifeStyle.Transient); // as StartupModule does
+            Assert.IsType<CostingCompute>(IocManager.Instance.Resolve<ICostingCompute>());
+            // the run's first query ends at the connection error; on its own thread, an escaping
+            // exception would end the whole program
+            dealThread.showProgress(new CostingInput { IfStart = 1, connectionString = "Server=127.0.0.1,1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;Encrypt=false" });
+            Assert.Equal(100, dealThread.Start(new CostingInput { IfStart = 1 }));
+            Assert.Equal(0, dealThread._costingProgress);
         }
     }
 }
