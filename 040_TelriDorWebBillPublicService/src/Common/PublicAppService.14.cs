@@ -36,6 +36,10 @@ namespace TelriDor.Web.BillPublicService.Common
                 param.Add("@inputplanqty",dto.inputplanqty);
                 var list = db.Query<OtherBillDetailsDto>("Gp_LoadOtherBillDetails", param,
                             commandType: CommandType.StoredProcedure);
+                if (!list.Any())
+                {
+                    return new List<OtherBillDetailsDto>();
+                }
 
                 var billt = dto.TargetBilltype.ToBillType();
                 List<int> castbilltype = new List<int>() { 300, 305, 215, 11, 34, 45, 301, 45, 6, 57, 201, 202 };
@@ -672,6 +676,7 @@ namespace TelriDor.Web.BillPublicService.Common
         /// <returns></returns>
         public HashObjectList GetPriceNameByFiledName(List<string> filedNames, IDbContext db = null)
         {
+            bool ownsDb = db == null;
             if (db == null)
             {
                 db = IocInstance.Resolve<IDbContextFactory>("").Create();
@@ -682,7 +687,10 @@ namespace TelriDor.Web.BillPublicService.Common
             // that contains a comma would therefore split into two names.
             param.Add("@filedNames", string.Join(",", filedNames));
             var res = db.Select(sql, param, db.Transaction);
-            db.Dispose();
+            if (ownsDb)
+            {
+                db.Dispose();
+            }
             return res as HashObjectList;
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Castle.DynamicProxy;
 using IocManager = Galbenia.Dependency.IocManager;
+using DependencyLifeStyle = Galbenia.Dependency.DependencyLifeStyle;
 using Galbenia.Web;
 using Galbenia.Web.Caches.Configuration;
 using TelriDor;
@@ -11,6 +12,8 @@ using TelriDor.Web.BillPublicService;
 using TelriDor.Web.BillPublicService.Auditing;
 using TelriDor.Web.BillPublicService.Auditing.AuditingReasons;
 using TelriDor.Web.BillPublicService.BillCodes;
+using TelriDor.Web.BillPublicService.Common;
+using TelriDor.Web.BillPublicService.Costing;
 using TelriDor.Web.BillPublicService.PassVch;
 using TelriDor.Web.BillPublicService.RedWord;
 using TelriDor.Web.BillPublicService.Serial;
@@ -23,6 +26,7 @@ using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
+using TelriDor.Web.Models.Bill;
 using TelriDor.Web.Models.Serial;
 using Xunit;
 
@@ -103,6 +107,35 @@ namespace Enterprise.Tests.TelriDorBillPublicService
             Assert.Equal(new[] { AuditingReasonSet.BillDiscountPrice }, notChecked);
         }
 
+        [Fact]
+        public void PriceAndStockReasonsPassABillWithNoProductLineWithoutAQuery()
+        {
+            var reasons = new AuditingReasonsManager(null);
+            // a line with no product matches no price or stock row: the bill passes before the database
+            var noProduct = new List<AuditingReasonDetailsParams> { new AuditingReasonDetailsParams { Qty = 1, MPrice = 5, MDiscountPrice = 5, MTaxPrice = 5 } };
+            foreach (var reason in new[] { AuditingReasonSet.BillPtypeBuyPrice, AuditingReasonSet.BillPtypeSalePrice, AuditingReasonSet.BillPtypeSalePriceExceed, AuditingReasonSet.BillReferenceCostEquals, AuditingReasonSet.SuperiorStockLimit })
+            {
+                var check = (AuditingReasonBase)reasons.GetAuditingReason(reason);
+                check.DBFactory = Answering<IDbContextFactory>(i => Database());
+                check.ReasonEntity = new AuditingStepReasonEntity { ReasonKey = reason.ToString(), ReasonValue1 = "PreSalePrice1" };
+                check.Data = new AuditingReasonParams { BillType = BillType.SALE_VCHTYPE, Details = noProduct };
+                Assert.False(check.Execute(out var dto), reason.ToString());
+                Assert.Null(dto);
+            }
+        }
+
+        [Fact]
+        public void AQuantityInUnitsKeepsItsRemainderBesideAUnitWithoutARate()
+        {
+            var units = new List<Assistant>
+            {
+                new Assistant { AssistantUnit = "box", AssistantUnitRate = 12 },
+                new Assistant { AssistantUnit = "pc", AssistantUnitRate = 1 },
+                new Assistant { AssistantUnit = "set", AssistantUnitRate = 0 },
+            };
+            Assert.Equal("2box1.5pc", new PTypeAsBillAppService(null).ConvertAssistant(25.5m, units));
+        }
+
         private class Settings : IBillAuditingActionSettings
         {
             public bool EqMakerAsAutoAudit { get; set; }
@@ -178,6 +211,19 @@ namespace Enterprise.Tests.TelriDorBillPublicService
             // no master database is configured here, so the account set counts as not active
             var error = Assert.Throws<BillHandleResultException>(() => new SaleRedWord().RedWordCore(new RedWordPageParams { BillnumberId = 9, BillType = BillType.SALE_VCHTYPE }, Database()));
             Assert.Equal("您的账套没有被激活，不允许红冲，请确认后重试！", error.HandleResult.Message);
+        }
+
+        [Fact]
+        public void ACostingRunThatFailsOnItsThreadEndsAndThePollSeesItsEnd()
+        {
+            using var login = Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot.LoggedIn();
+            IocManager.Instance.RegisterIfNot<ICostingConfig, global::TelriDor.Web.CostingReRun.CostingConfig>(DependencyLifeStyle.Transient); // as StartupModule does
+            Assert.IsType<CostingCompute>(IocManager.Instance.Resolve<ICostingCompute>());
+            // the run's first query ends at the connection error; on its own thread, an escaping
+            // exception would end the whole program
+            dealThread.showProgress(new CostingInput { IfStart = 1, connectionString = "Server=127.0.0.1,1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;Encrypt=false" });
+            Assert.Equal(100, dealThread.Start(new CostingInput { IfStart = 1 }));
+            Assert.Equal(0, dealThread._costingProgress);
         }
     }
 }

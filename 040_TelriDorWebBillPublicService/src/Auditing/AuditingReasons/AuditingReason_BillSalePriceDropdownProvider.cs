@@ -41,7 +41,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
             // Lines with zero quantity are skipped when the user setting allows saving them; if no
             // line is left, no query is run.
-            if (!Data.Details.Any(a => !(a.Qty == 0 && Config.UserConfigSetting.NoNeedQtySave)))
+            if (Data.Details == null || !Data.Details.Any(a => a != null && !(a.Qty == 0 && Config.UserConfigSetting.NoNeedQtySave)))
             {
                 return false;
             }
@@ -49,6 +49,10 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             using (IDbContext dbContext = DBFactory.Create())
             {
                 string getPtypeSql = this.getPtypeSql();
+                if (string.IsNullOrEmpty(getPtypeSql))
+                {
+                    return false;
+                }
                 items = dbContext.Query<MatchPtypeItem>(getPtypeSql).ToList();
             }
             
@@ -105,7 +109,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             // identifier inside the SQL.
             string safeColumnName = "[" + pricetypename.Replace("]", "]]") + "]";
             // Uses the same quantity filter as HandleExecute so both agree on which lines count.
-            var iterator = Data.Details.Where(a => !(a.Qty == 0 && Config.UserConfigSetting.NoNeedQtySave)) ?? new List<AuditingReasonDetailsParams>();
+            var iterator = Data.Details.Where(a => a != null && !(a.Qty == 0 && Config.UserConfigSetting.NoNeedQtySave)) ?? new List<AuditingReasonDetailsParams>();
             StringBuilder strSql = new StringBuilder();
 
             strSql.AppendLine(string.Format(" SELECT  bp.pid,bp.uid, bp.{0} as ptypeprice,'{1}' as ptypepricename", safeColumnName, strpricetypename));
@@ -142,6 +146,10 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 // as numeric(28,8)),'销售单价').
                 strSql.AppendLine(string.Format("{0}({1},{2},'{3}',CAST({4} as numeric(28,8)),'{5}' )", strConcat, details.PID, details.MUID, fullname, getValue, strSaleprice));
                 index++;
+            }
+            if (index == 0)
+            {
+                return string.Empty;
             }
             strSql.AppendLine(string.Format("         )tbData({0}) ", strKeyColumns));
             strSql.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");

@@ -132,18 +132,20 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                     // The comma goes before every row except the first, so skipped lines never
                     // leave a stray separator.
                     string rowIdx = totalIdx > 0 ? "," : "";
-                    var price = GetPriceValue(item);
+                    var price = GetPriceValue(item) ?? 0;
 
-                    // The name is quoted by doubling single quotes; a null price formats as empty
-                    // text, which gives CAST( as numeric(28,8)).
+                    // The name is quoted by doubling single quotes; a null price is written as 0,
+                    // which is never above a positive preset.
                     sql.AppendLine(
                           string.Format("{0}({1},{2},'{3}',CAST({4} as numeric(28,8)),'{5}' )"
                           , rowIdx, item.PID, item.MUID, (item.Fullname ?? "").Replace("'", "''")
                           , price, BuyPriceName
                           ));
-                    // If every line is skipped, totalIdx stays 0 and the VALUES list is empty.
+                    // If every line is skipped, totalIdx stays 0 and no query runs.
                     totalIdx++;
                 }
+                if (totalIdx == 0)
+                    return false;
                 sql.AppendLine(string.Format("         )tbData({0}) ", asColumns));
                 sql.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");
                 // A preset of 0 or below means no limit is set, so only positive presets are

@@ -77,10 +77,11 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             dto = null;
             // This skips the query when every line has zero quantity and zero-quantity lines are
             // not saved.
-            if (!Data.Details.Any(a => a.Qty != 0 || !UserConfigSetting.NoNeedQtySave)) return false;
+            if (Data.Details == null || !Data.Details.Any(a => a != null && (a.Qty != 0 || !UserConfigSetting.NoNeedQtySave))) return false;
             using (IDbContext context = DBFactory.Create())
             {
                 string strPtypeSql = getPtypeSql();
+                if (string.IsNullOrEmpty(strPtypeSql)) return false;
                 al_resultItems = context.Query<MatchPtypeItem>(strPtypeSql).ToList();
             }
             if (!(al_resultItems.Count() > 0)) return false;
@@ -129,7 +130,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             foreach (var item in details)
             {
                 // A line is skipped when it has no positive PID or MUID. If every line is skipped,
-                // the VALUES list is empty and the SQL will not parse.
+                // no query is built and an empty string is returned.
                 if (item == null) continue;
                 if ((item.PID ?? 0) <= 0) continue;
                 if ((item.MUID ?? 0) <= 0) continue;
@@ -153,6 +154,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                 // been written.
                 i++;
             }
+            if (i == 0) return "";
             whereSql.AppendLine(string.Format("         )tbData({0}) ", col));
             whereSql.AppendLine(" )  suc ON  bp.PID=suc.pid AND bp.UID=suc.uid ");
 

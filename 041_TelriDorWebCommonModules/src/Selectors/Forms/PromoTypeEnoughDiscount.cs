@@ -40,8 +40,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             int id = pageParams.ID;
 
             PromoTypesDto promoDto = new PromoTypesDto();
-            // If no rule row exists, promoDto becomes null and the assignments below throw.
+            // If no rule row exists, promoDto becomes null and no result is returned.
             promoDto = this.GetPromoIndexData(id, promoDto);//获取主表信息
+            if (promoDto == null)
+            {
+                return null;
+            }
 
             promoDto.ID = pageParams.ID;
             promoDto.PromoType = PromoType.EnoughDiscount;
@@ -58,12 +62,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         public PromoTypesDto GetPromoIndexData(int id, PromoTypesDto promoDto)
         {
 
-            // CalculateStyle and ReachCondition come back as text labels, yet the code below
-            // compares ReachCondition with 0 and 1, so how these values map depends on
-            // DataRowConvertEntity.
+            // CalculateStyle comes back as a text label and ReachCondition as its stored number,
+            // which the code below compares with 0 and 1.
             string sql = string.Format($@" SELECT ID ,BillCode,FullName,DoubleDiscount,
                                                             CASE when CalculateStyle =0 then '按总计' when CalculateStyle =1 then '按商品分别计算' else '' end as CalculateStyle,
-                                                            case when ReachCondition=0 then '达标让利' when ReachCondition=1 then '超标让利' else '整体让利' end as ReachCondition 
+                                                            ReachCondition 
                                                             FROM dbo.Bas_PromoRule WHERE id =@id ");
             DataRow dr;
             using (IDbContext ctx = IocInstance.Resolve<IDbContextFactory>().Create())
@@ -88,7 +91,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             decimal? totalQty = pageParam.TotalQty;//商品总数量
             string sql = string.Empty;
 
-            // Total mode returns every tier whose BuyQty is at least the bill's total quantity, in
+            // Total mode returns every tier whose BuyQty is at most the bill's total quantity, in
             // ascending order, and each row is pre-flagged ">=" by the SQL.
             if (promoDto.CalculateStyle == "按总计")
             {
@@ -99,7 +102,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                                                         '>=' AS Flag
                                                         FROM Bas_PromoRule_PType_Detail
                                                         WHERE PromoRuleID = @id
-                                                        AND BuyQty>=@totalQty
+                                                        AND BuyQty<=@totalQty
                                                         AND pid IN(SELECT pid FROM F_GetManDetailPTypeIncludeCombination(@eid))
                                                         ORDER BY BuyQty");
 
@@ -152,6 +155,10 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     // so each bill line gets the lowest qualifying tier, not the highest.
                     foreach (DataRow row in dtBuyQty.Rows)
                     {
+                        if (Convert.ToString(row["Pid"]) != Convert.ToString(dtBuyQtyRow.Pid))
+                        {
+                            continue;
+                        }
                         if (promoDto.ReachCondition != 1)
                         {
                             if (dtBuyQtyRow.Qty >= Convert.ToDecimal(row["BuyQty"]))
