@@ -56,10 +56,14 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
             if (type.Name == "AllotApplyBillInput" && (bool)propertys.Where(item => item.Name.ToLower() == IsModifyVerifyMQty.ToLower()).First().GetValue(target, null)) return null;
             #endregion
 
-            // If no custom-field rows exist for this bill type, the method returns at this point.
-            // The required-field check in ValidateBillParam does not run either.
+            // If no custom-field rows exist for this bill type, only the required-field check in
+            // ValidateBillParam runs.
             IHashObjectList userParams = GetUserParam((int)BillType);
-            if (userParams == null || userParams.Count() <= 0) return null;
+            if (userParams == null || userParams.Count() <= 0)
+            {
+                List<ValidationResult> paramResult = ValidateBillParam(target);
+                return paramResult.HasError() ? paramResult : null;
+            }
 
             #region 表头表体转对象 用户自定义用对象类型直接绑定
             // The mapping configuration is built again on every call. It maps the entity
@@ -67,7 +71,7 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
             var config = new MapperConfiguration(configExpression =>
             {
                 configExpression.CreateMap<UserDefineBillIndexEntity, UserDefineBillIndexDto>();
-                configExpression.CreateMap<List<UserDefineBillDetailEntity>, List<UserDefineBillDetailDto>>();
+                configExpression.CreateMap<UserDefineBillDetailEntity, UserDefineBillDetailDto>();
             });
             IMapper iMapper = config.CreateMapper();
             UserDefineBillIndexDto userDefineHeader = iMapper.Map<UserDefineBillIndexDto>(propertys.Where(item => item.Name.ToLower() == UserDefineIndexName.ToLower()).First().GetValue(target, null));
@@ -230,7 +234,8 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
                 if (detailpart == "0")
                 {
                     //表头字段 
-                    var value = perties.FirstOrDefault(p => p.Key.Name.ToUpper() == isMustField).Key.GetValue(target, null);
+                    var headerProperty = perties.FirstOrDefault(p => p.Key.Name.ToUpper() == isMustField).Key;
+                    var value = headerProperty == null ? null : headerProperty.GetValue(target, null);
                     // An empty string or "0" counts as missing, so a numeric zero in a required
                     // header field fails the check.
                     if (value != null && !string.IsNullOrEmpty(value.ToString()) && value.ToString() != "0") continue;
