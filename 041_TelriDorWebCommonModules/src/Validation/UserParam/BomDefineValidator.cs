@@ -69,7 +69,7 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
                 var mapper = new MapperConfiguration(configExpression =>
                 {
                     configExpression.CreateMap<UserDefineBillIndexEntity, UserDefineBillIndexDto>();
-                    configExpression.CreateMap<List<UserDefineBillDetailEntity>, List<UserDefineBillDetailDto>>();
+                    configExpression.CreateMap<UserDefineBillDetailEntity, UserDefineBillDetailDto>();
 
                 }).CreateMapper();
                 UserDefineBillIndexDto UserDefineIndex = mapper.Map<UserDefineBillIndexDto>(All_Classify.First(item => item.Name.ToLower() == UserDefineIndexName.ToLower()).GetValue(target, null));
