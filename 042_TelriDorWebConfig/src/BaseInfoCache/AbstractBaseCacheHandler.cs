@@ -262,12 +262,11 @@ public abstract class AbstractBaseCacheHandler<TConfig>(TConfig config) : IBaseC
         var baseInfoTypeName = baseInfo.TypeName ?? string.Empty;
         var expandColumn = baseInfo.ExpandColumn;
         var k = GetKey(baseInfo.InfoCacheConfiguration);
-        // Only expand columns the table does not already have, compared without case, are added;
-        // columns already present keep their values and type.
-        var existsColumn = expandColumn.Where(pre => !dt.Columns.Cast<DataColumn>().Any(s => s.ColumnName.ToLowerInvariant() == pre.ToLowerInvariant()));
-        // The column-to-type map is read from hash field "0", while the loaders write the header
-        // under field "-1".
-        var hash = RedisPipelineQueue.HashGet<Dictionary<string, string>?>(k, "0");
+        // Only expand columns whose prefixed name the table does not already have, compared without
+        // case, are added; columns already present keep their values and type.
+        var existsColumn = expandColumn.Where(pre => !dt.Columns.Cast<DataColumn>().Any(s => s.ColumnName.ToLowerInvariant() == (baseInfoTypeName + "_" + primaryKeyName + "_" + pre).ToLowerInvariant()));
+        // The column-to-type map is read from hash field "-1", where the loaders write the header.
+        var hash = RedisPipelineQueue.HashGet<Dictionary<string, string>?>(k, columnNameStoreFiledKey);
         var isSelectColumn = hash?.Where(pre => existsColumn.Any(p => string.Equals(p, pre.Key, StringComparison.InvariantCultureIgnoreCase)));
         isSelectColumn ??= new Dictionary<string, string>();
 
@@ -361,7 +360,7 @@ public abstract class AbstractBaseCacheHandler<TConfig>(TConfig config) : IBaseC
 
                         var columnName = baseInfoTypeName + "_" + primaryKeyName + "_" + pair.Key;
                         // The target column must already exist. A cached field that matches an
-                        // expand column but had no type entry under "0" is not added above, and
+                        // expand column but had no type entry under "-1" is not added above, and
                         // writing to it throws.
                         row[columnName] = pair.Value.GetOriginalValue();
                     }
