@@ -10,11 +10,12 @@ using TelriDor.DbConnection;
 namespace TelriDor.Web.Config.BaseInfoCache.Btype
 {
     /// <summary>
-    /// Static registry of partner caches keyed by "&lt;master db name&gt;_&lt;account id&gt;". The
-    /// Dictionary is not synchronised.
+    /// Static registry of partner caches keyed by "&lt;master db name&gt;_&lt;account id&gt;". Access
+    /// through the members of this class is synchronised.
     /// </summary>
     public static class BtypeBaseInfoSetting
     {
+        private static readonly object _btypeBaseInfoCacheLock = new object();
         /// <summary>
         /// 存储客户往来单位基本信息的缓存(一个dll可对应多个账套，因此放在有账套标识的变量里)
         /// </summary>
@@ -27,7 +28,9 @@ namespace TelriDor.Web.Config.BaseInfoCache.Btype
         {
             BtypeBaseInfoCache _empBaseInfoCache;
             // The key is built from the current session, so this only works on a request thread.
-            _btypeBaseInfoCacheCollection.TryGetValue(ConnectionUtils.GetFxMasterDBName + "_" + SessionManager.AccountId(), out _empBaseInfoCache);
+            string cacheKey = ConnectionUtils.GetFxMasterDBName + "_" + SessionManager.AccountId();
+            lock (_btypeBaseInfoCacheLock)
+                _btypeBaseInfoCacheCollection.TryGetValue(cacheKey, out _empBaseInfoCache);
             return _empBaseInfoCache;
         }
         /// <summary>
@@ -37,7 +40,8 @@ namespace TelriDor.Web.Config.BaseInfoCache.Btype
         public static BtypeBaseInfoCache get_btypeBaseInfoCache(string cacheKey)
         {
             BtypeBaseInfoCache btypeBaseInfoCache;
-            _btypeBaseInfoCacheCollection.TryGetValue(cacheKey, out btypeBaseInfoCache);
+            lock (_btypeBaseInfoCacheLock)
+                _btypeBaseInfoCacheCollection.TryGetValue(cacheKey, out btypeBaseInfoCache);
             return btypeBaseInfoCache;
         }
         /// <summary>
@@ -46,6 +50,7 @@ namespace TelriDor.Web.Config.BaseInfoCache.Btype
         /// <returns></returns>
         public static void set_btypeBaseInfoCache(string cacheKey, BtypeBaseInfoCache btypeBaseInfoCache)
         {
+            lock (_btypeBaseInfoCacheLock)
             if (_btypeBaseInfoCacheCollection.ContainsKey(cacheKey) == false)
             {
                 _btypeBaseInfoCacheCollection.Add(cacheKey, btypeBaseInfoCache);
