@@ -49,8 +49,11 @@ namespace TelriDor.Web.Config.BaseInfoCache.Etype
             // The flag is per instance; another instance for the same tenant loads again.
             if (!_alreadyCache)
             {
-                // The loaded rows are discarded here and are not written to _cacheEtype.
-                _etypeDataProvider.CacheAllBaseInfo();
+                // The loaded rows are written to _cacheEtype under their key field.
+                foreach (IHashObject row in (IHashObjectList)_etypeDataProvider.CacheAllBaseInfo())
+                {
+                    SetBaseInfo(_cacheEtype, Convert.ToString(row[_keyName]), row);
+                }
 
                 //设置缓存完成标示
                 _alreadyCache = true;
@@ -111,8 +114,9 @@ namespace TelriDor.Web.Config.BaseInfoCache.Etype
         /// </summary>
         public override void RefreshAllCacheBaseInfo()
         {
-            // Reloads with no flag check and drops the result.
-            _etypeDataProvider.CacheAllBaseInfo();
+            // Clears the flag and reloads everything into the cache.
+            _alreadyCache = false;
+            CacheAllBaseInfo();
         }
 
         /// <summary>
