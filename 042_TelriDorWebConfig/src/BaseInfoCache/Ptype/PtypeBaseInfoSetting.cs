@@ -8,8 +8,8 @@ using System.Threading;
 namespace TelriDor.Web.Config.BaseInfoCache.Ptype
 {
     /// <summary>
-    /// Static registry of product caches keyed by "&lt;master db name&gt;_&lt;account id&gt;". A
-    /// Dictionary is not thread-safe, and the background refresh threads read from it.
+    /// Static registry of product caches keyed by "&lt;master db name&gt;_&lt;account id&gt;". Access
+    /// through the members of this class is synchronised, as the background refresh threads read it.
     /// </summary>
     public static class PtypeBaseInfoSetting
     {
@@ -18,6 +18,7 @@ namespace TelriDor.Web.Config.BaseInfoCache.Ptype
         /// 存储商品基本信息的缓存(一个dll可对应多个账套，因此放在有账套标识的变量里)
         /// </summary>
         public static Dictionary<string, PtypeBaseInfoCache> _ptypeBaseInfoCacheCollection = new Dictionary<string, PtypeBaseInfoCache>();
+        private static readonly object _ptypeBaseInfoCacheLock = new object();
         /// <summary>
         /// 获取当前session里创建的商品基本信息缓存
         /// </summary>
@@ -27,7 +28,11 @@ namespace TelriDor.Web.Config.BaseInfoCache.Ptype
             PtypeBaseInfoCache ptypeBaseInfoCache;
             // The key is built from the current session, so this only works on a request thread.
             // Background threads must use the overload that takes an explicit key.
-            _ptypeBaseInfoCacheCollection.TryGetValue(ConnectionUtils.GetFxMasterDBName + "_" + SessionManager.AccountId(), out ptypeBaseInfoCache);
+            string sessionCacheKey = ConnectionUtils.GetFxMasterDBName + "_" + SessionManager.AccountId();
+            lock (_ptypeBaseInfoCacheLock)
+            {
+                _ptypeBaseInfoCacheCollection.TryGetValue(sessionCacheKey, out ptypeBaseInfoCache);
+            }
             return ptypeBaseInfoCache;
         }
         /// <summary>
@@ -37,7 +42,10 @@ namespace TelriDor.Web.Config.BaseInfoCache.Ptype
         public static PtypeBaseInfoCache get_ptypeBaseInfoCache(string cacheKey)
         {
             PtypeBaseInfoCache ptypeBaseInfoCache;
-            _ptypeBaseInfoCacheCollection.TryGetValue(cacheKey, out ptypeBaseInfoCache);
+            lock (_ptypeBaseInfoCacheLock)
+            {
+                _ptypeBaseInfoCacheCollection.TryGetValue(cacheKey, out ptypeBaseInfoCache);
+            }
             return ptypeBaseInfoCache;
         }
         /// <summary>
@@ -48,13 +56,16 @@ namespace TelriDor.Web.Config.BaseInfoCache.Ptype
         {
             // Adds or replaces the entry. The old instance is dropped but its backing cache is not
             // cleared.
-            if (_ptypeBaseInfoCacheCollection.ContainsKey(cacheKey) == false)
+            lock (_ptypeBaseInfoCacheLock)
             {
-                _ptypeBaseInfoCacheCollection.Add(cacheKey, ptypeBaseInfoCache);
-            }
-            else
-            {
-                _ptypeBaseInfoCacheCollection[cacheKey] = ptypeBaseInfoCache;
+                if (_ptypeBaseInfoCacheCollection.ContainsKey(cacheKey) == false)
+                {
+                    _ptypeBaseInfoCacheCollection.Add(cacheKey, ptypeBaseInfoCache);
+                }
+                else
+                {
+                    _ptypeBaseInfoCacheCollection[cacheKey] = ptypeBaseInfoCache;
+                }
             }
         }
         public static ILogger Logger { get; set; } = IocInstance.Log;
@@ -165,20 +176,18 @@ namespace TelriDor.Web.Config.BaseInfoCache.Ptype
         public static object GetValue(string key, string datafield)
         {
             object result = null;
-            // If key or datafield is empty, this falls through to the database path rather than
-            // returning null.
+            // If key or datafield is empty, this returns null.
             if (string.IsNullOrEmpty(key) == false && string.IsNullOrEmpty(datafield) == false && get_ptypeBaseInfoCache() != null)
             {
                 result = get_ptypeBaseInfoCache().GetValue(key, datafield.ToLower());
             }
-            else
+            else if (string.IsNullOrEmpty(key) == false && string.IsNullOrEmpty(datafield) == false)
             {
                 //当前账户无缓存设置，则从数据库中动态获取，避免报错
                 PtypeBaseInfoCacheDataProvider ptypeBaseInfoProvider = new PtypeBaseInfoCacheDataProvider(ConnectionUtils.GetSessionConnectionString, SessionManager.AccountId().ToString(), WebUtils.AppRootPath);
                 IHashObject cacheResult = (IHashObject)ptypeBaseInfoProvider.CacheBaseInfo(key);
-                // SelectFirstRow may return null for an unknown id, and indexing it would then
-                // throw. An empty datafield throws on ToLower.
-                result = cacheResult[datafield.ToLower()];
+                // SelectFirstRow may return null for an unknown id; the result is then null.
+                result = cacheResult?[datafield.ToLower()];
             }
             return result;
         }
