@@ -48,8 +48,12 @@ namespace TelriDor.Web.Config.BaseInfoCache.Stype
             // The guard only lasts for this instance.
             if (!_alreadyCache)
             {
-                // The returned rows are not stored in _cacheStype.
-                _stypeDataProvider.CacheAllBaseInfo();
+                // The returned rows are stored in _cacheStype by key.
+                var rows = (IHashObjectList)_stypeDataProvider.CacheAllBaseInfo();
+                foreach (var row in rows)
+                {
+                    SetBaseInfo(_cacheStype, row[_keyName].ToString(), row);
+                }
 
                 //设置缓存完成标示
                 _alreadyCache = true;
@@ -110,8 +114,9 @@ namespace TelriDor.Web.Config.BaseInfoCache.Stype
         /// </summary>
         public override void RefreshAllCacheBaseInfo()
         {
-            // Reloads every time it is called and discards the data.
-            _stypeDataProvider.CacheAllBaseInfo();
+            // Reloads every time it is called.
+            _alreadyCache = false;
+            CacheAllBaseInfo();
         }
 
         /// <summary>
