@@ -249,9 +249,9 @@ namespace TelriDor.Web.Config
 
             if (TelriDor.Web.Core.VersionInfo.IsS6Version() || TelriDor.Web.Core.VersionInfo.IsS9Version())
             {
-                // The later filters append " and ...", so they need one of these WHERE clauses to
-                // have been added first. If neither version check matches, the query ends up with
-                // "and" and no "where".
+                // The later filters append " and ...", so they need a WHERE clause to
+                // have been added first. If neither version check matches, a neutral
+                // WHERE clause is added before those filters.
                 strsql = strsql + " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
             }
             //商贸一代三代
@@ -260,6 +260,9 @@ namespace TelriDor.Web.Config
                 // If an edition matched both checks, a second "where" would be appended.
                 strsql = strsql + " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)";
             }
+
+            if (!strsql.Contains(" where "))
+                strsql = strsql + " where 1=1";
 
             //没有开启铺货
             if (!UserConfigSetting.IfSType)
