@@ -17,8 +17,8 @@ namespace TelriDor.Web.Config.ControlsEx
     public class ControlsLimitConfiguration : IControlsLimitConfiguration, Galbenia.Dependency.ISingletonDependency
     {
         /// <summary>
-        /// The cache name is the account id, then the company id (eid), then this key, joined with
-        /// no separator. For example, account 12 and eid 3 give "123limitcolumnconfig". The clear
+        /// The cache name is the account id, an underscore, the company id (eid), then this key.
+        /// For example, account 12 and eid 3 give "12_3limitcolumnconfig". The clear
         /// method must build the same name as the lookup.
         /// </summary>
         private const string cacheKey = "limitcolumnconfig";
@@ -77,7 +77,7 @@ namespace TelriDor.Web.Config.ControlsEx
         {
             // This clears only the current account's cache for the given company. It also drops
             // the shared column data for that company.
-            memoryCacheManager.GetCache(SessionManager.AccountId().ToString() + eid.ToString()  + cacheKey).Clear();
+            memoryCacheManager.GetCache(SessionManager.AccountId().ToString() + "_" + eid.ToString()  + cacheKey).Clear();
             ColumnInfoCache.ClearData(eid.ToString());
         }
 
@@ -99,7 +99,7 @@ namespace TelriDor.Web.Config.ControlsEx
             // The key separates pages, fields, control types and grids. Non-column controls have
             // an empty grid part, as in "P1_Name_Galbenia.Web.Script.UI.TextEdit_".
             var dataKey = $"{page}_{dataField}_{control.GetType().FullName}_{gridConfigID}";
-            var result = memoryCacheManager.GetCache(SessionManager.AccountId().ToString() + SessionManager.EID.ToString() + cacheKey)
+            var result = memoryCacheManager.GetCache(SessionManager.AccountId().ToString() + "_" + SessionManager.EID.ToString() + cacheKey)
                 .Get(dataKey, (dataFieldKey) =>
                 {
                     var limitColumn = ColumnInfoCache.GetData(page);
