@@ -771,7 +771,7 @@ namespace TelriDor.Web.Config
         /// </summary>
         public static bool LIMIT_STOCKCHECK_BILL_PRINT
         {
-            get { return GetValue(OperatorLimit.LIMIT_MOREAPP_BATCHPRINTEXPRESSBILL); }
+            get { return GetValue(OperatorLimit.LIMIT_STOCKCHECK_PRINT); }
         }
 
         /// <summary>
