@@ -513,7 +513,7 @@ namespace TelriDor.Web.Config
         /// </summary>
         public static bool LIMIT_REPORT_CUSTOMSETTINGS
         {
-            get { return GetValue(OperatorLimit.LIMIT_ETYPE_BIRTHDAY_QUERY); }
+            get { return GetValue(OperatorLimit.LIMIT_REPORTQUERYCONDITION_CONFIG); }
         }
 
         /// <summary>
