@@ -36,9 +36,9 @@ namespace TelriDor.Web.Config
                     break;
                 var incountres = System.Math.Floor(surplusqty / rate); // 可换算成包装单位值
                 var remainder = surplusqty % rate; // 小单位余数
-                // The last unit in the sorted list takes whatever is left as is, decimals
-                // included, not just the whole-unit count.
-                if (assistList.Count == index)
+                // The last positive-rate unit in the sorted list takes whatever is left as is,
+                // decimals included, not just the whole-unit count.
+                if (assistList.Count(a => a.AssistantUnitRate > 0) == index)
                 {
                     builder.Append(string.Format("{0}{1}", DigitConfigSetting.FormaDigit(surplusqty, DigitType.Qty), assistant.AssistantUnit));
                 }
