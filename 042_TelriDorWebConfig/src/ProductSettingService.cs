@@ -119,9 +119,14 @@ namespace TelriDor.Web.Config
                 using (System.IO.FileStream fs = new System.IO.FileStream(value, System.IO.FileMode.Create))
                 {
                     System.IO.StreamWriter sw = new System.IO.StreamWriter(fs);
-                    // HtmlDecode is applied to the whole JSON text, so HTML fragments in fields
-                    // are written as plain markup.
-                    sw.Write(WebUtility.HtmlDecode(config.ToJsonString()));
+                    // HtmlDecode is applied to each text field before it is serialised, so HTML
+                    // fragments in fields are written as plain markup and the JSON stays valid.
+                    foreach (var property in typeof(SysProductConfig).GetProperties())
+                    {
+                        if (property.PropertyType == typeof(string) && property.CanWrite)
+                            property.SetValue(config, WebUtility.HtmlDecode((string)property.GetValue(config)));
+                    }
+                    sw.Write(config.ToJsonString());
                     //开始写入
                     sw.Flush();
                     //关闭流
