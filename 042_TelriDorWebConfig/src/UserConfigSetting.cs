@@ -215,14 +215,15 @@ namespace TelriDor.Web.Config
             {
                 string[] educational = (Setting.GetValue<string>("printnum", "") ?? "").Split(',');
                 foreach(string s in educational){
-                    // Each entry must have the form number=number. An entry without '=' throws
-                    // IndexOutOfRangeException, and a non-numeric part throws FormatException. An
-                    // empty stored value splits to one empty entry, which also throws.
+                    // Each entry should have the form number=number. An entry without '=' or with
+                    // a non-numeric part is skipped. An empty stored value splits to one empty
+                    // entry, which is also skipped.
                     string[] ss = s.Split('=');
-                    if(Convert.ToInt32(ss[0]) == billType){
+                    int key, count;
+                    if(ss.Length > 1 && int.TryParse(ss[0], out key) && key == billType && int.TryParse(ss[1], out count)){
                         // The first matching pair wins, so for a duplicated bill type any later
                         // pair is ignored.
-                        return Convert.ToInt32(ss[1]);
+                        return count;
                     }
                 }
                 return 0;
@@ -2841,10 +2842,9 @@ namespace TelriDor.Web.Config
         /// <returns></returns>
         public static DateTime ToFirstDayOfSeason(DateTime target)
         {
-            // The quarter is worked out from the current month, not from target's month; target is
-            // moved by the same offset. With May as the current month, check is 5 - 2 + 1 = 4, so
-            // target moves back one month.
-            int month = DateTime.Now.Month;//当前月
+            // The quarter is worked out from target's month. With May as target's month, check is
+            // 5 - 2 + 1 = 4, so target moves back one month.
+            int month = target.Month;//指定月
             // The month % 3 == 0 case keeps March, June, September and December in their own
             // quarter. For June, check is 6 - 3 + 1 = 4.
             int check = (month - (month % 3 == 0 ? 3 : month % 3) + 1);//计算月份段取开始月份       
@@ -2861,9 +2861,9 @@ namespace TelriDor.Web.Config
         /// <returns></returns>
         public static DateTime ToLastDayOfSeason(DateTime target)
         {
-            int month = DateTime.Now.Month;
-            // Same offset rule as above but toward the quarter's last month. With May as the
-            // current month, check is 5 - 2 + 3 = 6, so target moves forward one month.
+            int month = target.Month;
+            // Same offset rule as above but toward the quarter's last month. With May as
+            // target's month, check is 5 - 2 + 3 = 6, so target moves forward one month.
             int check = (month - (month % 3 == 0 ? 3 : month % 3) + 3);
             target = target.AddMonths(check - month);
             // Takes the first day of the month after the quarter's last month and subtracts one
