@@ -23,7 +23,7 @@ namespace TelriDor.Web.Core.Billings.PassVch
         /// <summary>
         /// 当前阶段
         /// </summary>
-        public BillPassStates Stating { get; set; }
+        public BillPassStates Stating { get { return stating; } set { stating = value; } }
 
         //存在的状态
         private BillPassStates stating;
@@ -63,8 +63,7 @@ namespace TelriDor.Web.Core.Billings.PassVch
         /// <param name="stating"></param>
         public void Runing(BillPassStates stating)
         {
-            // Sets only the private field; the public Stating property is separate storage and
-            // does not change.
+            // Sets the private field that backs the public Stating property.
             this.stating = stating;
         }
     }
