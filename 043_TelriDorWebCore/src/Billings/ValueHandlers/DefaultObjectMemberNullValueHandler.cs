@@ -57,7 +57,7 @@ namespace TelriDor.Web.Core.Billings.ValueHandlers
             List<Expression> expressions = new List<Expression>();
 
             List<Expression> properies = HandleMembers(parameter, objectType.GetProperties());
-            List<Expression> fields = HandleMembers(parameter, objectType.GetFields());
+            List<Expression> fields = HandleMembers(parameter, objectType.GetFields(BindingFlags.Public | BindingFlags.Instance));
 
             if (properies != null)
             {
@@ -184,7 +184,7 @@ namespace TelriDor.Web.Core.Billings.ValueHandlers
             MethodCallExpression handleItemExpression = Expression.Call(
                         null,
                         HandleObjectMemberValueMethod,
-                        getItemExpression);
+                        Expression.Convert(getItemExpression, typeof(object)));
 
             // The null check sits in the loop condition, so a null list exits at once. Count is
             // re-read on each pass, and items are handled by their runtime type.
