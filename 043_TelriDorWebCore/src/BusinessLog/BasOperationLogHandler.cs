@@ -37,7 +37,7 @@ namespace TelriDor.Web.Core.BusinessLog
                     {
                         if (pro.Name.ToLower() == "kid" || pro.Name.ToLower() == "usercode" || pro.Name.ToLower() == "fullname" || pro.Name.ToLower() == "allownegativestock")
                         {
-                            vstr += pro.Name.ToLower() + "=" + pro.GetValue(inputdto).ToString() + ",";
+                            vstr += pro.Name.ToLower() + "=" + Convert.ToString(pro.GetValue(inputdto)) + ",";
                         }
                     }
                     else
