@@ -103,7 +103,7 @@ namespace TelriDor.Web.Core.DataProviderQuery
         {
             if ((base.Orders == null) || (base.Orders.Length == 0))
             {
-                return false;
+                return !string.IsNullOrWhiteSpace(getSort(client));
             }
             return base.Orders.ToList().Exists(pre => pre.BaseInfoExpand);
         }
@@ -173,7 +173,7 @@ namespace TelriDor.Web.Core.DataProviderQuery
                     tempData = client.ReadRedisToObject(key, first, count);
                     return joinBaseInfo(tempData);
                 }
-                else if (!match)
+                else
                 {
                     // Stale filtered data is removed before it is rebuilt under the same key.
                     client.Del(key);
@@ -185,7 +185,7 @@ namespace TelriDor.Web.Core.DataProviderQuery
                 // scores are assigned.
                 tempDB.RemoveScore("");
 
-                if (!match)
+                if (!match || IsExistFormula(GridExpandInfoId))
                 {
                     // Base-info columns are joined before filtering when a sort uses them or
                     // formulas need them; otherwise RowFilter or Sort would reference missing
@@ -411,8 +411,8 @@ namespace TelriDor.Web.Core.DataProviderQuery
         }
 
         /// <summary>
-        /// Can return true with a null client when no IRedisCoreClient is registered, so callers
-        /// must expect a null client.
+        /// Returns false when no IRedisCoreClient is registered, so a true result always carries
+        /// a client.
         /// </summary>
         protected virtual bool RedisClient(out CSRedisClient client)
         {
@@ -427,7 +427,7 @@ namespace TelriDor.Web.Core.DataProviderQuery
             }
 
             client = App.GetService<IRedisCoreClient>()?.Client;
-            return true;
+            return client != null;
         }
 
         /// <summary>
