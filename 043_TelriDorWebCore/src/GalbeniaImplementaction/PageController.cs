@@ -249,7 +249,8 @@ namespace TelriDor.Web.Core.GalbeniaImplementaction
         private string getPageXml(XmlTextReader reader)
         {
             StringBuilder sb = new StringBuilder();
-            while (reader.Read())
+            reader.Read();
+            while (!reader.EOF)
             {
                 // ReadOuterXml moves the reader past each node, so the loop collects every
                 // top-level node in turn.
