@@ -87,6 +87,6 @@ namespace TelriDor.Web.Core.Import.Model.WholeInfo
 		/// <summary>
 		/// 自定义有效性
 		/// </summary>
-		public int BillDIY_Ud31 { get; set; }
+		public int? BillDIY_Ud31 { get; set; }
 	}
 }
