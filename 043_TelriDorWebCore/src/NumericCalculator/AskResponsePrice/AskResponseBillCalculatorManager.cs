@@ -116,8 +116,8 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 this.NPriceToPrice(entry);
             }
 
-            // This reads NMDiscountPrice, not DiscountPrice, so the order-unit discounted price
-            // comes from its foreign value.
+            // The order-unit discounted price is derived from DiscountPrice through the unit
+            // rate.
             this.DiscountPriceToMDiscountPrice(entry);
 
             this.DiscountPriceToNDiscountPrice(entry);
@@ -302,8 +302,8 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
 
             if (entry.MQty.HasValue)
             {
-                // NPrice, not NDiscountPrice, is multiplied by Qty here, so the result is the
-                // pre-discount foreign amount and not the edited discounted price times Qty.
+                // The edited discounted price is multiplied by Qty to give the discounted foreign
+                // total.
                 this.NPriceToNDiscountTotal(entry);
 
                 this.NDiscountTotalToNTaxTotal(entry);
@@ -841,8 +841,8 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
             {
                 entry.NMTaxPrice = entry.NMTaxPrice.ToPrice();
             }
-            // TaxMoney is NTaxMoney * Rate, a plain multiplication that ignores the currency
-            // BasisType used elsewhere.
+            // TaxMoney is converted from NTaxMoney with the same currency rule as the other home
+            // amounts.
             this.NTaxMoneyToTaxMoney(entry);
 
             this.NDiscountTotalToDiscountTotal(entry);
@@ -1918,7 +1918,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         {
             this.State |= NumericState.MDiscountPrice;
 
-            entry.MDiscountPrice = this.getStandardMoney(entry.NMDiscountPrice);
+            entry.MDiscountPrice = entry.DiscountPrice * entry.MUnitRate;
 
             if (!this.config.Rounding)
             {
@@ -1992,7 +1992,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         {
             this.InitializeEntry(entry);
 
-            if (!entry.Discount.HasValue)
+            if (!entry.DiscountTotal.HasValue)
             {
                 this.ClearPrice(entry);
 
@@ -2254,7 +2254,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
             {
                 var currency = this.config.Currency;
                 // Entry.Rate always mirrors the configured rate, and is 1 when no currency is
-                // configured. NTaxMoneyToTaxMoney and the Rate == 1 shortcuts depend on it.
+                // configured. The Rate == 1 shortcuts depend on it.
                 entry.Rate = currency == null ? 1 : currency.Rate;
             }
 
@@ -2953,6 +2953,11 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
+            if (entry.MQty == 0)
+            {
+                return;
+            }
+
             entry.NMDiscountPrice = entry.NDiscountTotal / entry.MQty;
             if (!this.config.Rounding)
             {
@@ -3357,7 +3362,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NPriceToNDiscountTotal(IBillCalculatorEntity entry)
         {
-            entry.NDiscountTotal = entry.NPrice * entry.Qty;
+            entry.NDiscountTotal = entry.NDiscountPrice * entry.Qty;
             
             if (!this.config.Rounding)
             {
@@ -3458,7 +3463,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTaxMoneyToTaxMoney(IBillCalculatorEntity entry)
         {
-            entry.TaxMoney = entry.NTaxMoney * entry.Rate;
+            entry.TaxMoney = this.getStandardMoney(entry.NTaxMoney);
             
             if (!this.config.Rounding)
             {
@@ -4184,8 +4189,10 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
             }
             else
             {
+                entry.FloatQty = entry.Qty / entry.FloatUnitRate;
                 if (!this.config.Rounding)
                 {
+                    entry.FloatQty = entry.FloatQty.ToQty();
                     entry.MaxFloatQty = entry.MaxFloatQty.ToQty();
                     entry.MinFloatQty = entry.MinFloatQty.ToQty();
                 }
