@@ -98,8 +98,7 @@ namespace TelriDor.Web.Core.NumericCalculator {
                 NPriceToPrice(entry);
             }
 
-            // DiscountPriceToMDiscountPrice reads NMDiscountPrice, not DiscountPrice, so
-            // NMDiscountPrice must already hold the current value when this runs.
+            // DiscountPriceToMDiscountPrice reads DiscountPrice and MUnitRate.
             DiscountPriceToMDiscountPrice(entry);
             DiscountPriceToNDiscountPrice(entry);
             MDiscountPriceToNMDiscountPrice(entry);
@@ -122,6 +121,7 @@ namespace TelriDor.Web.Core.NumericCalculator {
         /// and prices from it.
         /// </summary>
         public void AllDiscountTotalChange(IBillCalculatorEntity entry) {
+            State = NumericState.None;
             DiscountTotalToNDiscountTotal(entry);
 
             // An existing NTotal means the discount rate changed. For example NDiscountTotal 90 /
@@ -223,10 +223,11 @@ namespace TelriDor.Web.Core.NumericCalculator {
         public void AllNDiscontPriceChange(IBillCalculatorEntity entry) {
             State = NumericState.NDiscountPrice;
 
-            // The gate checks MQty, but the total is built from Qty inside NPriceToNDiscountTotal.
-            // That helper also reads NPrice, not NDiscountPrice.
+            // The gate checks MQty, but the total is built from Qty and NDiscountPrice.
             if (entry.MQty != null) {
-                NPriceToNDiscountTotal(entry);
+                entry.NDiscountTotal = entry.NDiscountPrice * entry.Qty;
+                if (config.Rounding == false)
+                    entry.NDiscountTotal = entry.NDiscountTotal.ToTotal();
                 NDiscountTotalToNTaxTotal(entry);
 
                 // With an existing NTotal, Discount is re-derived, and the undiscounted price
@@ -449,7 +450,6 @@ namespace TelriDor.Web.Core.NumericCalculator {
             if (entry.NTotal != null) {
                 if (entry.NTotal != 0) {
                     if (entry.MQty == null) {
-                        if (entry.MQty == null) return;
                         NDiscountTotalToMQty(entry);
                         MQtyToQty(entry);
                         QtyToFloatQty(entry);
@@ -638,9 +638,10 @@ namespace TelriDor.Web.Core.NumericCalculator {
             }
             if (config.Rounding == false)
                 entry.NDiscountTotal = entry.NDiscountTotal.ToTotal();
-            // Divides by MQty with no zero check. A null MQty makes the result null under decimal?
-            // arithmetic.
-            entry.NMDiscountPrice = entry.NDiscountTotal / entry.MQty;
+            // A zero MQty leaves the price as it was. A null MQty makes the result null under
+            // decimal? arithmetic.
+            if (entry.MQty != decimal.Zero)
+                entry.NMDiscountPrice = entry.NDiscountTotal / entry.MQty;
             // The flag keeps AllTotalToPrice from overwriting the price computed here.
             State |= NumericState.NMDiscountPrice;
             if (config.Rounding == false)
@@ -654,13 +655,13 @@ namespace TelriDor.Web.Core.NumericCalculator {
             entry.NTaxTotal = entry.NDiscountTotal * (taxMoneyNumber + entry.Tax / percentThan);
             if (config.Rounding == false)
                 entry.NTaxTotal = entry.NTaxTotal.ToTotal();
-            entry.NMTaxPrice = entry.NTaxTotal / entry.MQty;
+            if (entry.MQty != decimal.Zero)
+                entry.NMTaxPrice = entry.NTaxTotal / entry.MQty;
             State |= NumericState.NMTaxPrice;
             if (config.Rounding == false)
                 entry.NMTaxPrice = entry.NMTaxPrice.ToPrice();
 
-            // Converts with entry.Rate directly, not through getStandardMoney, so BasisType is not
-            // consulted here.
+            // Converts through getStandardMoney, so BasisType is consulted here.
             NTaxMoneyToTaxMoney(entry);
             NDiscountTotalToDiscountTotal(entry);
             NTaxTotalToTaxTotal(entry);
@@ -1158,16 +1159,16 @@ namespace TelriDor.Web.Core.NumericCalculator {
         /// </summary>
         /// <param name="entry"></param>
         public void DiscountPriceChange(IBillCalculatorEntity entry) {
-            // Entry point for a DiscountPrice edit. It tests NMDiscountPrice for null and passes
-            // the work to the NM handler.
+            // Entry point for a DiscountPrice edit. It tests DiscountPrice for null and passes
+            // the work to AllDiscountPriceChange.
             InitializeEntry(entry);
-            if (entry.NMDiscountPrice == null) {
+            if (entry.DiscountPrice == null) {
                 ClearPrice(entry);
                 ClearTotal(entry);
             }
             else//具体改数量或是总额，跟单据类型，设置有关
             {
-                AllNMDiscontPriceChange(entry);
+                AllDiscountPriceChange(entry);
             }
             //不对辅计量做处理，单据自行处理辅计量的价格问题
             SetAssistantUnit(entry);
@@ -1242,11 +1243,10 @@ namespace TelriDor.Web.Core.NumericCalculator {
         /// </summary>
         /// <param name="entry"></param>
         public void DiscountPriceToMDiscountPrice(IBillCalculatorEntity entry) {
-            // Sets MDiscountPrice from NMDiscountPrice in standard currency, not from
-            // DiscountPrice.
+            // Sets MDiscountPrice from DiscountPrice: DiscountPrice * MUnitRate.
             State |= NumericState.MDiscountPrice;
 
-            entry.MDiscountPrice = getStandardMoney(entry.NMDiscountPrice);
+            entry.MDiscountPrice = entry.DiscountPrice * entry.MUnitRate;
             if (config.Rounding == false)
                 entry.MDiscountPrice = entry.MDiscountPrice.ToPrice();
         }
@@ -2421,9 +2421,8 @@ namespace TelriDor.Web.Core.NumericCalculator {
         /// N税额 变 税额
         /// </summary> 
         public void NTaxMoneyToTaxMoney(IBillCalculatorEntity entry) {
-            // TaxMoney = NTaxMoney * Rate, for example 13 * 7 = 91, whatever the currency
-            // BasisType.
-            entry.TaxMoney = entry.NTaxMoney * entry.Rate;
+            // TaxMoney is NTaxMoney in standard currency, converted by the currency BasisType.
+            entry.TaxMoney = getStandardMoney(entry.NTaxMoney);
             if (config.Rounding == false)
                 entry.TaxMoney = entry.TaxMoney.ToTotal();
         }
