@@ -122,9 +122,9 @@ namespace TelriDor.Web.Core.Operator
                 validatorPorvider = methodAttritbue.LimitValidatorType;
             }
 
-            // The page's validator type is assigned last, so when both are set the page type wins
-            // over the method's own.
-            if(pageAttribute.LimitValidatorType != null)
+            // The page's validator type is used only when the method names none, so when both are
+            // set the method's own wins.
+            if(validatorPorvider == null && pageAttribute.LimitValidatorType != null)
             {
                 validatorPorvider = pageAttribute.LimitValidatorType;
             }
