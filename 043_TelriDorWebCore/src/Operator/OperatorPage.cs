@@ -25,11 +25,12 @@ namespace TelriDor.Web.Core.Operator
                 return;
             if (!this.HttpContext.Request.RawUrl.Substring(0, index).EndsWith(this.GetType().FullName))
                 return;
-            // 6 is the length of ".ajax/"; the rest of the URL is taken as the method name, e.g.
-            // "/Ns.Page.ajax/Save" gives "Save".
+            // 6 is the length of ".ajax/"; the rest of the URL, up to any query string, is taken as
+            // the method name, e.g. "/Ns.Page.ajax/Save" gives "Save".
             string methodName = this.HttpContext.Request.RawUrl.Substring(index + 6);
+            int queryIndex = methodName.IndexOf('?');
 
-            var method = this.GetType().GetMethod(methodName);
+            var method = this.GetType().GetMethod(queryIndex == -1 ? methodName : methodName.Substring(0, queryIndex));
             if (method == null)
             {
                 // Upload requests carry a query string in the method name and are let through
