@@ -92,9 +92,14 @@ namespace TelriDor.Web.Core.Operator.Power
         {
             Dictionary<string, List<string>> userPowers;
             List<string> pageItem = null;
-            // The first read runs outside the lock on a plain Dictionary, so it can run while
-            // another thread adds to it.
-            if (Powers.TryGetValue(powerKey(session), out userPowers))
+            // The first read also takes the lock, as the plain Dictionary may be added to by
+            // another thread.
+            bool cached;
+            lock (data)
+            {
+                cached = Powers.TryGetValue(powerKey(session), out userPowers);
+            }
+            if (cached)
             {
 
                 if (userPowers.TryGetValue(page, out pageItem))
@@ -182,12 +187,15 @@ namespace TelriDor.Web.Core.Operator.Power
         internal static string GetEnumPowrName(Enum enumItem)
         {
             string powerName;
-            if (enumDictionary.TryGetValue(enumItem, out powerName))
+            lock (enumDictionary)
             {
-                return powerName;
+                if (enumDictionary.TryGetValue(enumItem, out powerName))
+                {
+                    return powerName;
+                }
             }
 
-            // The enum member needs a PowerAttribute or this throws; names are cached without a
+            // The enum member needs a PowerAttribute or this throws; names are cached under a
             // lock.
             PowerAttribute[] powers = (PowerAttribute[])enumItem.GetType().GetField(enumItem.ToString()).GetCustomAttributes(typeof(PowerAttribute), true);
             if (powers == null || powers.Length == 0)
@@ -195,7 +203,10 @@ namespace TelriDor.Web.Core.Operator.Power
                 throw new Exception(string.Format("请设置枚举类型{0}的PowerAttribute", enumItem));
             }
             powerName = powers[0].FullName;
-            enumDictionary.Add(enumItem, powerName);
+            lock (enumDictionary)
+            {
+                enumDictionary[enumItem] = powerName;
+            }
             return powerName;
         }
 
@@ -207,9 +218,12 @@ namespace TelriDor.Web.Core.Operator.Power
         internal static string GetPageTypePowerName(Type type)
         {
             string key;
-            if (typeDictionary.TryGetValue(type, out key))
+            lock (typeDictionary)
             {
-                return key;
+                if (typeDictionary.TryGetValue(type, out key))
+                {
+                    return key;
+                }
             }
             PowerAttribute[] powerArr = (PowerAttribute[])type.GetCustomAttributes(typeof(PowerAttribute), true);
             // Exactly one PowerAttribute is required on the type, inherited ones included.
@@ -219,7 +233,10 @@ namespace TelriDor.Web.Core.Operator.Power
             }
 
             key = powerArr[0].FullName;
-            typeDictionary.Add(type, key);
+            lock (typeDictionary)
+            {
+                typeDictionary[type] = key;
+            }
             return key;
         }
 
