@@ -120,7 +120,7 @@ namespace TelriDor.Web.Core.Operator
             // otherwise it comes from the page parameters.
             if (!string.IsNullOrWhiteSpace(data.MethodName))
             {
-                if (data.MethodParam != null && data.MethodName.Length > 0)
+                if (data.MethodParam != null && data.MethodParam.Length > 0)
                 {
                     return getBillnumberValue(data.MethodParam[0]);
                 }
