@@ -83,7 +83,9 @@ namespace TelriDor.Web.Core.PictureManager
                         msg = string.Empty;
                         // Uploads happen inside the open transaction; if it rolls back, files
                         // already sent to the store stay there.
+                        var uploadInput = picEntitys;
                         picEntitys = UploadFile(ralvoriaClient, token, picEntitys, result.ResultData.ErrorPics, out msg);
+                        result.ResultData.ErrorPics = AppendDropped(result.ResultData.ErrorPics, uploadInput, picEntitys);
                         if (!string.IsNullOrEmpty(msg) && picEntitys.Count > 0)
                         {
                             Logger.Error("上传图片：示例云上传图片异常信息：" + msg);
@@ -99,7 +101,9 @@ namespace TelriDor.Web.Core.PictureManager
                         msg = string.Empty;
                         // FilePath is filled with the preview URL; pictures with no URL are
                         // dropped before saving.
+                        var previewInput = picEntitys;
                         picEntitys = PreviewUrl(ralvoriaClient, token, picEntitys, result.ResultData.ErrorPics, out msg);
+                        result.ResultData.ErrorPics = AppendDropped(result.ResultData.ErrorPics, previewInput, picEntitys);
                         if (!string.IsNullOrEmpty(msg) && picEntitys.Count > 0)
                         {
                             Logger.Error("上传图片：示例云获取URL异常信息：" + msg);
@@ -196,7 +200,7 @@ namespace TelriDor.Web.Core.PictureManager
 
             if (pic_list.Count > 0)
             {
-                // resultMsg is a by-value string, so this assignment never reaches the caller.
+                // resultMsg is a by-value string; Execute adds the dropped pictures' names to ErrorPics itself.
                 resultMsg = resultMsg + "\r\n" + msgSB.ToString();
             }
 
@@ -262,6 +266,12 @@ namespace TelriDor.Web.Core.PictureManager
 
 
             return pic_list;
+        }
+
+        private static string AppendDropped(string errorPics, List<PictureEntity> before, List<PictureEntity> after)
+        {
+            var dropped = before.Where(p => !after.Contains(p)).Select(p => p.Name + "." + p.ImgType).ToList();
+            return dropped.Count == 0 ? errorPics : errorPics + "\r\n" + string.Join("\r\n", dropped);
         }
     }
 
