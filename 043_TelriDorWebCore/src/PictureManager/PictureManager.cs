@@ -37,9 +37,10 @@ namespace TelriDor.Web.Core.PictureManager
 
         private readonly IPictureManagerConfiguration _config;
         /// <summary>
-        /// Static, so every instance and the nested PicDatasource share the connection string of
-        /// whichever tenant's PictureManager was constructed most recently.
+        /// Thread-static, so the nested PicDatasource built on the same request thread gets the
+        /// connection string of the PictureManager constructed on that thread.
         /// </summary>
+        [ThreadStatic]
         private static string _connString;
 
         public PictureManager(IIocManager iocManager,
@@ -462,9 +463,12 @@ namespace TelriDor.Web.Core.PictureManager
         [Serializable]
         public class PicDatasource : MemoryDataProviderBase<PictureDto>
         {
+            private readonly string _dsConnString;
+
             public PicDatasource(PictureDto dto)
                 : base(_connString, dto, true)
             {
+                _dsConnString = _connString;
                 // Turning this off makes the first load run the query instead of skipping it.
                 IsFirstSkipQuery = false;
             }
@@ -476,9 +480,8 @@ namespace TelriDor.Web.Core.PictureManager
 
             protected override DataTable Query()
             {
-                // This uses the shared static connection string, so it queries whichever tenant
-                // last built a PictureManager.
-                using (IDbContext conn = DbContextFactory.CreateDbContext(_connString))
+                // This uses the connection string captured when this data source was built.
+                using (IDbContext conn = DbContextFactory.CreateDbContext(_dsConnString))
                 {
                     //还要去传参数人的账套ID，以进行账套隔离
                     SqlDbParameters sqlDbParameters = new SqlDbParameters();
