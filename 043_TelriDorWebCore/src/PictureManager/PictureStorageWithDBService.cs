@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 
 namespace TelriDor.Web.Core.PictureManager
@@ -58,10 +59,13 @@ namespace TelriDor.Web.Core.PictureManager
                     // ID is only a row number within this batch, starting at 0.
                     row["ID"] = i++;
                     var buffer = new byte[entity_item.Pic.Length];
-                    // Reads from the stream's current position in one call; the stream must be at
-                    // its start and able to return all Length bytes at once, or the tail of the
-                    // buffer stays zero.
-                    entity_item.Pic.Read(buffer, 0, (int)entity_item.Pic.Length);
+                    // Reads from the stream's start until all Length bytes are in the buffer.
+                    entity_item.Pic.Position = 0;
+                    int read = 0, n;
+                    while (read < buffer.Length && (n = entity_item.Pic.Read(buffer, read, buffer.Length - read)) > 0)
+                        read += n;
+                    if (read < buffer.Length)
+                        throw new EndOfStreamException();
                     row["PicID"] = entity_item.PicID;
                     row["Pic"] = buffer;
                     row["TableID"] = entity_item.TableID;
