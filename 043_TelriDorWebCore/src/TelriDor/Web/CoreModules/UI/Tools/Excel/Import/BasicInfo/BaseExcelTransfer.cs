@@ -186,11 +186,9 @@ WHERE   ud.DataTypeID = 1 AND ud.ConfigModuleID = @ConfigModuleID  ", new
                             data["ReturnID"] = -2;
                             return data;
                         }
-                        // IndexOf returns -1 when there is no '.', so Substring(0) takes the whole
-                        // string and an integer with more than 8 digits is rejected as having too
-                        // many decimals. Example: "123456789" fails, while "1.123456789" fails on
-                        // its 9 decimal places.
-                        if (numberUd.Value.Substring(numberUd.Value.IndexOf('.') + 1).Length > 8)
+                        // Only values containing a '.' are checked for decimal places. Example:
+                        // "123456789" passes, while "1.123456789" fails on its 9 decimal places.
+                        if (numberUd.Value.IndexOf('.') >= 0 && numberUd.Value.Substring(numberUd.Value.IndexOf('.') + 1).Length > 8)
                         {
                             data["ErrMsg"] = "导入失败：数字自定义【" + numberUd.ColumnName + "】的值【" + numberUd.Value + "】不能超过最大小数位数（8位）！";
                             data["ReturnID"] = -2;
@@ -259,7 +257,7 @@ WHERE   ud.DataTypeID = 1 AND ud.ConfigModuleID = @ConfigModuleID  ", new
                         if (list.Where(t => t.IsDisplay).FirstOrDefault(t => (columnName + t.ColumnName) == col.Caption) == null)
                         {
                             if (col.DataType == "System.Decimal")
-                                row[col.DataField] = null;
+                                row[col.DataField] = DBNull.Value;
                             else row[col.DataField] = "";
                         }
                     }
@@ -318,7 +316,7 @@ WHERE   ud.DataTypeID = 1 AND ud.ConfigModuleID = @ConfigModuleID  ", new
                         if (list.Where(t => t.IsDisplay).FirstOrDefault(t => (columnName + t.ColumnName) == col.Caption) == null)
                         {
                             if (col.DataType == "System.Decimal")
-                                row[col.DataField] = null;
+                                row[col.DataField] = DBNull.Value;
                             else row[col.DataField] = "";
                         } 
                         else if(list.FirstOrDefault(t => (columnName + t.ColumnName) == col.Caption).DataTypeID == 3 &&
@@ -390,7 +388,7 @@ WHERE   ud.DataTypeID = 1 AND ud.ConfigModuleID = @ConfigModuleID  ", new
                             if (dr.FirstOrDefault(t => (columnName + t.ColumnName) == col.Caption) == null)
                             {
                                 if (col.DataType == "System.Decimal")
-                                    row[col.DataField] = null;
+                                    row[col.DataField] = DBNull.Value;
                                 else row[col.DataField] = "";
                             }
                             else if (dr.FirstOrDefault(t => (columnName + t.ColumnName) == col.Caption).DataTypeID == 3 &&
