@@ -62,11 +62,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
         protected IIocManager Manger = IocManager.Instance;
 
         /// <summary>
-        /// Records which modules have had their columns loaded. UserDefineColumnList is loaded only
-        /// the first time a module id is seen, so it holds the columns of whichever module was
-        /// loaded last.
+        /// Records which modules have had their columns loaded. UserDefineColumnList is reloaded
+        /// whenever the module id differs from the one loaded last, so it holds that module's columns.
         /// </summary>
         protected Dictionary<string, bool> IsGetConfigModule { get; set; } = new Dictionary<string, bool>();
+
+        private string loadedConfigModule;
 
         public Bill()
         {
@@ -98,7 +99,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 head = "工序";
             }
 
-            if (!IsGetConfigModule.ContainsKey(configModule))
+            if (!IsGetConfigModule.ContainsKey(configModule) || loadedConfigModule != configModule)
             {
                 UserDefineColumnList = _dbContext.Query<UserDefineColumn>(@"
                    SELECT  ud.ColumnID ,
@@ -114,7 +115,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     INNER JOIN Sys_Column_UserDefineDisplayName SU ON ud.ColumnID = SU.ColumnID
                     WHERE   ud.ConfigModuleID = @ConfigModuleID AND ud.IsDisplay =1; ", new { ConfigModuleID = configModule.ToString() }).ToList();
 
-                IsGetConfigModule.Add(configModule, true);
+                IsGetConfigModule[configModule] = true;
+                loadedConfigModule = configModule;
             }
 
             UserDefine userDefine = CustomDataIni(data, configModule, Prefix);
