@@ -194,7 +194,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 //获取当前值
                 object value = dataRow[p.Name];
                 //获取比较值
-                Convert.ChangeType(value, p.PropertyType);
+                if (value != DBNull.Value)
+                {
+                    Convert.ChangeType(value, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType);
+                }
                 object ovalue = p.GetValue(curObj);
                 if (value != null || ovalue != null)
                 {
@@ -276,11 +279,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                     curObj = DataRowConvertEntity<T>(row);
                     dli = new List<D>();
                     rli = new List<R>();
+                    IHashObject header = ModelToHashTable<T>(curObj);
+                    header.Add(detailName, dli);
+                    result.Add(header);
                 }
 
                 // Depends on dli having been created by the header branch above in the same pass,
                 // or it is null.
-                if (!IsSameFromRow<D>(row, d, ""))
+                if (dli.Count == 0 || !IsSameFromRow<D>(row, d, rinfo.Name))
                 {
                     d = DataRowConvertEntity<D>(row);
                     rli = new List<R>() { r };
@@ -295,7 +301,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                     rli.Add(r);
                 }
             }
-            // The returned result is never filled in this method.
+            // Each header is added to the result when it starts, with its detail list attached.
             return result;
         }
 
