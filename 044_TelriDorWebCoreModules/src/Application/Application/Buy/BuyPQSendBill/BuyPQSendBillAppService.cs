@@ -109,15 +109,16 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill
                     {
                         var context = new DomainEntityContext<BuyPQSendBillEntity>(db, entity, opUserId);
                         BillHandleResult result = this._domainService.Save(context);
-                        // The commit comes before the result check, so a null result is reported
-                        // as a failure after the data has already been committed.
-                        db.Commit();
+                        // The commit happens only when a result comes back; a null result is rolled
+                        // back and reported as a failure.
                         if (result != null)
                         {
+                            db.Commit();
                             return new BillResultOutput(result);
                         }
                         else
                         {
+                            db.Rollback();
                             this.Logger.Error("单据保存失败，billcode：" + input.BillCode);
                             return BillResultOutput.Failed("单据保存失败！");
                         }
