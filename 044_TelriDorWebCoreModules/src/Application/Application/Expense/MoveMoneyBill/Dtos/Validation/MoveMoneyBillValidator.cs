@@ -106,8 +106,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
             //判断表体中金额合计
             decimal TotalMoneyLow = 0;//表体合计
             // This loop runs before ValidateDetail confirms Details is present, so a null Details
-            // list throws here.
-            foreach (var item in input.Details)
+            // list is treated as empty here.
+            foreach (var item in input.Details ?? new List<MoveMoneyBillInputDetail>())
             {
                 TotalMoneyLow += Convert.ToDecimal(item.NTotal);
             }
