@@ -289,10 +289,17 @@ namespace TelriDor.Web.CoreModules.Application.Application.Expense.MoveMoneyBill
                                 // all-channel is enabled.
                                 if (UserConfigSetting.isallchannel)
                                 {
-                                    PushMessageSDK.SendPostMessage sdk = new PushMessageSDK.SendPostMessage();
-                                    if (result.BillNumberid > 0)
+                                    try
                                     {
-                                        sdk.QQDSendMessage(Convert.ToInt32(result.BillNumberid), "draft", "post", (int)clone.BillType, 1, 0);
+                                        PushMessageSDK.SendPostMessage sdk = new PushMessageSDK.SendPostMessage();
+                                        if (result.BillNumberid > 0)
+                                        {
+                                            sdk.QQDSendMessage(Convert.ToInt32(result.BillNumberid), "draft", "post", (int)clone.BillType, 1, 0);
+                                        }
+                                    }
+                                    catch (Exception sendEx)
+                                    {
+                                        base.Logger.Error("过账消息发送异常，billcode：" + clone.BillCode, sendEx);
                                     }
                                 }
 
