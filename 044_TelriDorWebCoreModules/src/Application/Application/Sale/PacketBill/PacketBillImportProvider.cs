@@ -98,7 +98,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PacketBill
                 // Details are rebuilt here from the raw rows, replacing whatever the mapper put
                 // into DetailsIn and DetailsOut.
                 ConvertData(bill, packetbilldata);
-                foreach (WholeFeeShare feeShareDetail in bill.FeeSharelist)
+                foreach (WholeFeeShare feeShareDetail in bill.FeeSharelist ?? Enumerable.Empty<WholeFeeShare>())
                 {
                     var feeentity = new FeeAccountEntity()
                     {
@@ -610,7 +610,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PacketBill
                 }
             }
 
-            foreach (var item in dto.FeeSharelist)
+            foreach (var item in dto.FeeSharelist ?? Enumerable.Empty<WholeFeeShare>())
             {
                 foreach (var acc in item.feeaccountlist)
                 {
