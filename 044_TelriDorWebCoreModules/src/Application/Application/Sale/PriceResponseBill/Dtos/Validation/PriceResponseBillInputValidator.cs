@@ -351,9 +351,8 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.PriceResponseBil
                             return feemoneyerr;
                         }
                     }
-                    // Although the message says "less than 0", a fee of exactly 0 is rejected as
-                    // well.
-                    if (feeAccount.TotalFee <= 0)
+                    // Only a negative fee is rejected; a fee of exactly 0 is allowed.
+                    if (feeAccount.TotalFee < 0)
                     {
                         return listod.AddError("代客垫付费用不能小于0！", "feemoney"); ;
                     }
