@@ -39,7 +39,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.SaleBackBill
         /// <param name="resultList"></param>
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
-            // A single entity instance is reused for every bill; Map overwrites it from each dto
+            // A fresh entity instance is created for every bill; Map fills it from each dto
             // before it is saved.
             var model = new SaleBackBillEntity();
             var list = data as List<WholeIndexModelDto>;
@@ -57,6 +57,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Sale.SaleBackBill
                     rowId += dto.DetailNum;
                     continue;
                 }
+                model = new SaleBackBillEntity();
                 mapper.Map<WholeIndexModelDto, SaleBackBillEntity>(dto, model, ex =>
                 {
                     ex.CreateMap<WholeIndexModelDto, SaleBackBillEntity>();
