@@ -58,9 +58,9 @@ namespace TelriDor.Web.CoreModules.Application.Application.Stocks.OtherOutBill
         /// <param name="resultList"></param>
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
+            int t = 0;
             try
             {
-                int t = 0;
                 List<WholeIndexModelOther> list = (data as List<WholeIndexModelOther>);
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -89,7 +89,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Stocks.OtherOutBill
                         {
                             // resultList is indexed, not appended, so it must already hold one
                             // entry per spreadsheet row (as Verify builds it). A count mismatch
-                            // throws, and the catch below then marks every row as failed.
+                            // throws, and the catch below then marks every row not yet reported as failed.
                             resultList[t] = new ResultData
                             {
                                 ErrMsg = ErrMsg,
@@ -110,9 +110,9 @@ namespace TelriDor.Web.CoreModules.Application.Application.Stocks.OtherOutBill
             catch (Exception ex)
             {
                 this.Logger.Error("test2:" + ex.Message);
-                // Any exception marks every row as failed, including rows whose bills were already
-                // saved earlier in the loop.
-                for (int i = 0; i < resultList.Count; i++)
+                // Any exception marks every row from the current bill onward as failed; rows of
+                // bills handled earlier in the loop keep their results.
+                for (int i = t; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = "test2:" + ex.Message;
                     resultList[i].ReturnID = -2;
