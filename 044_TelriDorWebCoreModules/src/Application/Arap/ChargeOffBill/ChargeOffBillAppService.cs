@@ -254,7 +254,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill
 
             // Only bills already saved can be submitted, because the audit records refer to the
             // stored bill id.
-            if (input.BillNumberId <= 0)
+            if ((input.BillNumberId ?? 0) <= 0)
             {
                 return new BillResultOutput(new BillHandleResult
                 {
