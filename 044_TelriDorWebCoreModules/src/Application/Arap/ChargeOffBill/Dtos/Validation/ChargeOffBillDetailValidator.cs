@@ -99,6 +99,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill.Dtos.Validatio
                     return tmpResult.AddError(strOutPage + "本次核销金额的绝对值必须小于等于未结算金额的绝对值", (outDetail.__RowIndex + 1));
                 }
             }
+            if (dto.Detailsin != null)
             foreach (var inDetail in dto.Detailsin)
             {
                 var tmpResult = new List<ValidationResult>();
@@ -133,6 +134,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill.Dtos.Validatio
             {
                 loutTotal += outDetail.NChargeOffTotal ?? 0;
             }
+            if (dto.Detailsin != null)
             foreach (var inDetail in dto.Detailsin)
             {
                 linTotal += inDetail.NChargeOffTotal ?? 0;
