@@ -334,9 +334,8 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
                 //合计
                 input.TotalMoney += item.Total.ToString() != null ? Convert.ToDecimal(item.Total) : 0;
                 input.NTotalMoney += item.NTotal.ToString() != null ? Convert.ToDecimal(item.NTotal) : 0;
-                // The running settled total is nullable, so a single line with no settled amount
-                // leaves the header total null for every later line.
-                input.NCompleteTotal = input.NCompleteTotal + item.NCompleteTotal;
+                // A line with no settled amount counts as zero in the running settled total.
+                input.NCompleteTotal = (input.NCompleteTotal ?? 0) + (item.NCompleteTotal ?? 0);
                 //期初计算
                 if (input.IsIni)
                 {
