@@ -274,9 +274,8 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
                 // as zero here.
                 input.TotalMoney += (item.Total?.ToString() != null ? Convert.ToDecimal(item.Total) : decimal.Zero);
                 input.NTotalMoney += (item.NTotal?.ToString() != null ? Convert.ToDecimal(item.NTotal) : decimal.Zero);
-                // This is a nullable addition. One detail with a null NCompleteTotal makes the
-                // running sum null for the rest of the loop.
-                input.NCompleteTotal = input.NCompleteTotal + item.NCompleteTotal;
+                // A detail with a null NCompleteTotal counts as zero in the running sum.
+                input.NCompleteTotal = input.NCompleteTotal + (item.NCompleteTotal ?? decimal.Zero);
                 if (input.IsIni)
                 {
                     // For opening-balance bills, the settled amount is converted from the original
@@ -335,7 +334,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill
                     Message = $"数据异常：{nameof(GatherReduceBillInput)}",
                 });
             }
-            if(input.BillNumberId <=0)
+            if(input.BillNumberId == null || input.BillNumberId <=0)
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
