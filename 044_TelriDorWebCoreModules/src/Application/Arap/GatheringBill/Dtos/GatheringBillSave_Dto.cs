@@ -451,10 +451,10 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos
         public decimal CompleteTotal { get; set; }
         public decimal NCompleteTotal { get; set; }
         /// <summary>
-        /// UnCompleteQty is an int here while CompleteQTY is a decimal. Any fraction in the open
-        /// quantity is cut off when it is read into this field.
+        /// UnCompleteQty is a decimal, like CompleteQTY, so any fraction in the open quantity is
+        /// kept when it is read into this field.
         /// </summary>
-        public int UnCompleteQty { get; set; }
+        public decimal UnCompleteQty { get; set; }
         public decimal NUnCompleteTotal { get; set; }
         public int RedWord { get; set; }
         public int BillType { get; set; }

@@ -371,8 +371,8 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
         /// </summary>
         public decimal NTotalMoney { set; get; }
         /// <summary>
-        /// Quantity already written off. It is decimal while UnCompleteQty is int, so a fractional
-        /// remainder cannot be carried in UnCompleteQty.
+        /// Quantity already written off. It is decimal, as UnCompleteQty is, so a fractional
+        /// remainder is carried in both.
         /// </summary>
         public decimal CompleteQTY { set; get; }
         /// <summary>
@@ -386,7 +386,7 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
         /// <summary>
         /// 未冲数量
         /// </summary>
-        public int UnCompleteQty { set; get; }
+        public decimal UnCompleteQty { set; get; }
         /// <summary>
         /// 未冲金额本币
         /// </summary>
