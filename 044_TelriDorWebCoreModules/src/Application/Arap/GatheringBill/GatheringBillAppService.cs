@@ -668,7 +668,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatheringBill
                                 SourceBillCode = firstRow.BillCode,
                                 TargetBillCode = ""
                             });
-                            return resultList;
+                            continue;
                         }
 
                         if (saveResult.Type == MsgType.WithAuditConfirm)
