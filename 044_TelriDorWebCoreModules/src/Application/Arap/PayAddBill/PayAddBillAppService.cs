@@ -315,7 +315,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
                 //单据本位币金额
                 input.NTotalMoney += Convert.ToDecimal(item.NTotal ?? decimal.Zero);
                 //核销金额
-                input.NCompleteTotal = input.NCompleteTotal + item.NCompleteTotal;
+                input.NCompleteTotal = input.NCompleteTotal + (item.NCompleteTotal ?? decimal.Zero);
 
                 // Only opening-balance bills store settled amounts per line, converted to the
                 // original currency from the home-currency amount.
@@ -381,7 +381,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayAddBill
                 return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", nameof(PayAddBillInput)) });
 
 
-            if (input.BillNumberId <= 0)
+            if ((input.BillNumberId ?? 0) <= 0)
                 return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
 
             //数据预处理
