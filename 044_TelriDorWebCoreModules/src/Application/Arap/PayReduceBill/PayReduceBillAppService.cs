@@ -226,7 +226,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill
                 input.PreferenceMoney = PublicAppCaculator.Currency(input.CID ?? 0, input.NPreferenceMoney ?? 0, input.Rate ?? 0, "0");
                 input.TotalMoney += v.Total.ToString() == null ? 0M : Convert.ToDecimal(v.Total);
                 input.NTotalMoney += v.NTotal.ToString() == null ? 0M : Convert.ToDecimal(v.NTotal);
-                input.NCompleteTotal = input.NCompleteTotal + v.NCompleteTotal;
+                input.NCompleteTotal = input.NCompleteTotal + (v.NCompleteTotal ?? 0);
                 if (input.IsIni)
                 {
                     v.CompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, v.NCompleteTotal ?? 0, input.Rate ?? 0, "0");
