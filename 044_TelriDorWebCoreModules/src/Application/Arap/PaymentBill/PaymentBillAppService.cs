@@ -1091,9 +1091,9 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
                     Message = string.Format("数据异常：{0}", "PaymentBillInput")
                 });
             }
-            // An unsaved voucher cannot be submitted. A null BillNumberId also fails this test,
-            // because a lifted comparison with null is false... and so passes on to the next step.
-            if (input.BillNumberId <= 0)
+            // An unsaved voucher cannot be submitted. A null BillNumberId is rejected as well,
+            // because a lifted comparison with null is false.
+            if (!(input.BillNumberId > 0))
             {
                 return new BillResultOutput(new BillHandleResult
                 {
