@@ -307,10 +307,9 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
                 //合计金额相加 总金额
                 input.NTotalMoney += (item.NTotal != null) ? Convert.ToDecimal(item.NTotal) : 0;
 
-                // The header NCompleteTotal is nullable, so one detail with a null NCompleteTotal
-                // makes the sum null. The later `?? 0` then treats the whole header as zero, and
-                // the settlement checks above see no settled amount.
-                input.NCompleteTotal = input.NCompleteTotal + item.NCompleteTotal;
+                // The header NCompleteTotal is nullable. A detail with a null NCompleteTotal
+                // counts as zero, so the other details' settled amounts still add up.
+                input.NCompleteTotal = (input.NCompleteTotal ?? 0) + (item.NCompleteTotal ?? 0);
 
                 if (input.IsIni)
                 {
@@ -372,7 +371,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill
             {
                 return new BillResultOutput(new BillHandleResult{ Type = MsgType.WithError, Message = $"数据异常：{nameof(ProcessingFeeAddBillInput)}" });
             }
-            if (input.BillNumberId <= 0)
+            if ((input.BillNumberId ?? 0) <= 0)
             {
                 return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
