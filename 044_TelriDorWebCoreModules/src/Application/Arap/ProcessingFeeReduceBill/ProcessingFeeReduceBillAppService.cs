@@ -360,8 +360,8 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill
                 // A null detail amount counts as 0 in these two sums.
                 input.TotalMoney += Convert.ToDecimal(de.Total == (decimal?)null ? 0 : de.Total);
                 input.NTotalMoney += Convert.ToDecimal(de.NTotal == (decimal?)null ? 0 : de.NTotal);
-                // This is a nullable sum: one null detail value makes the header value null.
-                input.NCompleteTotal += de.NCompleteTotal;
+                // A null detail received amount also counts as 0 in this sum.
+                input.NCompleteTotal += de.NCompleteTotal ?? 0;
 
                 //计算单据初始化标志子表单折本位金额，本币金额
                 if (input.IsIni)
@@ -436,7 +436,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill
 
             // Only a bill that has already been saved, and so has a positive BillNumberId, can be
             // submitted.
-            if (input.BillNumberId <= 0)
+            if ((input.BillNumberId ?? 0) <= 0)
                 return new BillResultOutput(new BillHandleResult
                 {
                     Type = MsgType.WithError,
