@@ -171,8 +171,13 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
 
                             }
                         }
-                        // The requisition write-back runs whatever the save state was, and before
-                        // the commit, so it is inside the transaction.
+                        if (result != null && result.State != BillHandleState.Success)
+                        {
+                            ctx.Rollback();
+                            return new BillResultOutput(result);
+                        }
+                        // The requisition write-back runs only when the save reported no error,
+                        // and before the commit, so it is inside the transaction.
                         _ibuyRequestBillAppService.WriteDetail<AskPriceBillEntity>(dbEntity.dbContext, dbEntity.Entity);//更新请购单
                         ctx.Commit();
 
