@@ -616,9 +616,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
                     // and it is converted as 0.
                     detail.IniNCompleteTotal = detail.CompleteQTY * detail.NMPrice;
                     detail.IniCompleteTotal = this.PublicAppCaculator.Currency(input.CID ?? 0, detail.IniNCompleteTotal ?? 0, input.Rate ?? 0, "0");
-                    // The converted completed amount is written to both NCompleteTotal and
-                    // CompleteTotal on the line.
-                    detail.NCompleteTotal = detail.IniCompleteTotal;
+                    // The foreign completed amount is written to NCompleteTotal and the converted
+                    // one to CompleteTotal on the line.
+                    detail.NCompleteTotal = detail.IniNCompleteTotal ?? 0;
                     detail.CompleteTotal = detail.IniCompleteTotal;
                     // Sums completed quantities. A null CompleteQTY makes the running sum null,
                     // and a null sum matches none of the settlement branches below.
