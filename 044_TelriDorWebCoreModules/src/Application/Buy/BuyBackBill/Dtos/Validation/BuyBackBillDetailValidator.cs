@@ -126,9 +126,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill.Dtos.Validation
                     else if ((d.NMPrice != null && d.NMPrice != default(decimal) && d.NMPrice != default(decimal))
                         || (d.NMTaxPrice != null && d.NMTaxPrice != default(decimal) && d.NMTaxPrice != default(decimal))
                         || (d.NMDiscountPrice != null && d.NMPrice != default(decimal) && d.NMPrice != default(decimal))
-                        || ((d.NTotal == null || d.NTotal == default(decimal) || d.NTotal == default(decimal))
-                        || (d.NDiscountTotal == null || d.NDiscountTotal == default(decimal) || d.NDiscountTotal == default(decimal))
-                        || (d.NTaxTotal == null || d.NTaxTotal == default(decimal) || d.NTaxTotal == default(decimal))))
+                        || ((d.NTotal != null && d.NTotal != default(decimal) && d.NTotal != default(decimal))
+                        || (d.NDiscountTotal != null && d.NDiscountTotal != default(decimal) && d.NDiscountTotal != default(decimal))
+                        || (d.NTaxTotal != null && d.NTaxTotal != default(decimal) && d.NTaxTotal != default(decimal))))
                     {
                         return results.AddError(messageWay2 + "数量！", d.__RowIndex + 1, "mqty");
                     }
