@@ -210,11 +210,11 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     // "1" with unit 23 both give "123". Such rows share one stock entry.
                     ptypeDto.keyID = $"{item.PID}-{dto.BillType}-{dto.SID}-{item.KID}-{item.ItemID}-{item.ProduceDate}-{item.ValidDate}-" +
                                              $"{item.CargoID}-{item.GoodsNumber}{item.UID}-{item.MUID}-{item.GoodsCostPrice}" ;
-                    // A row is kept only if no earlier key contains this key as a substring.
+                    // A row is kept only if no earlier row has the same key.
                     // Identical detail rows across the batch are sent once, so the ToDictionary
                     // below does not meet a duplicate key from them. The check is linear per row,
                     // so the work grows with the square of the row count.
-                    if (plist.Where(s => s.keyID.Contains(ptypeDto.keyID)).Count() == 0) { plist.Add(ptypeDto); }
+                    if (plist.Where(s => s.keyID == ptypeDto.keyID).Count() == 0) { plist.Add(ptypeDto); }
                 });
             }
 
