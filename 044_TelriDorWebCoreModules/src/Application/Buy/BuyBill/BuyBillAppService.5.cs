@@ -123,13 +123,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     // a null amount, and Currency then receives 0.
                     detailrecord.IniNCompleteTotal = detailrecord.CompleteQTY * detailrecord.NMPrice;
                     detailrecord.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, detailrecord.IniNCompleteTotal ?? 0, input.Rate ?? 0, "0");
-                    // NCompleteTotal and CompleteTotal both take the Currency result, not the
-                    // home-currency product computed above.
-                    detailrecord.NCompleteTotal = detailrecord.IniCompleteTotal;
+                    // NCompleteTotal takes the home-currency product computed above, and
+                    // CompleteTotal takes the Currency result.
+                    detailrecord.NCompleteTotal = detailrecord.IniNCompleteTotal;
                     detailrecord.CompleteTotal = detailrecord.IniCompleteTotal;
-                    // A null CompleteQTY makes this running sum null. A null sum matches neither
-                    // the zero tests nor the "> 0" test below, so no settlement style is chosen.
-                    totalCompleteQty = totalCompleteQty + detailrecord.CompleteQTY;
+                    // A null CompleteQTY counts as zero in this running sum.
+                    totalCompleteQty = totalCompleteQty + (detailrecord.CompleteQTY ?? 0);
                 }
                 if (detailrecord.DiscountTotal != null)
                 {
