@@ -198,6 +198,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     if (dto.DealBID == 0)
                     {
                         msg.Message = "往来单位为空！不能生成采购入库单！";
+                        msg.State = BillHandleState.Error;
+                        pmsg.Add(msg);
                         continue;
                     }
                     else
@@ -252,7 +254,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                         });
                         if (!dto.Details.Any())
                         {
-                            return new BillBatchHandleResult();
+                            msg.Message = "没有单据明细可生成采购入库单！";
+                            msg.State = BillHandleState.Error;
+                            pmsg.Add(msg);
+                            continue;
                         }
 
                         PrepareData(dto);
