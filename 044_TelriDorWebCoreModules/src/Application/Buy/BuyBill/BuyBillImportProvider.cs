@@ -75,7 +75,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
                     buyBill.FeeAccount = buyBill.FeeAccount ?? new List<FeeAccountEntity>();
                     // Each fee share becomes a fee account. The base-currency amounts are the
                     // original amounts times the converted rate, rounded by ToTotal.
-                    foreach (var item in t.FeeSharelist)
+                    foreach (var item in t.FeeSharelist ?? Enumerable.Empty<WholeFeeShare>())
                     {
                         FeeAccountEntity feeAccount = new FeeAccountEntity()
                         {
@@ -437,7 +437,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
 
             //费用验证
             initErrIndex = 1;
-            foreach (WholeFeeShare fre in dto.FeeSharelist)
+            foreach (WholeFeeShare fre in dto.FeeSharelist ?? Enumerable.Empty<WholeFeeShare>())
             {
                 if (fre.feeaccountlist != null && fre.feeaccountlist.Count > 0)
                 {
