@@ -51,9 +51,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
             // one context. The per-row loop below works only on the input values.
             using (var db = _dbConnectionFactory.Create())
             {
-                // PID.Value throws when any row has no product, so rows must carry a PID before
-                // this point. Order is __RowIndex + 1 because row indexes are zero-based and
-                // messages count from 1.
+                // A row with no product is sent with PID 0. Order is __RowIndex + 1 because row
+                // indexes are zero-based and messages count from 1.
                 var v2 =
                 PTypeValidator.Validate(
                     db,
@@ -61,7 +60,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
                     buy.Details.Select(a =>
                     new ListPtypeValidationEntity()
                     {
-                        PID = a.PID.Value,
+                        PID = a.PID ?? 0,
                         Name = a.FullName,
                         Order = a.__RowIndex + 1,
                         Field = "usercode",
@@ -138,7 +137,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
                     Name = a.FullName,
                     Order = a.__RowIndex + 1,
                     Field = "validdate",
-                    Date = a.ProduceDate
+                    Date = a.ValidDate
                 }).ToList(), 1);
                 if (v27.HasError())
                 {
