@@ -734,12 +734,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
             // as not settled.
             if (input.IsIni)
             {
-                if (input.NCompleteTotal == 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)
+                if ((input.NCompleteTotal ?? 0) == 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)
                 {
                     input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.NoSettle;//未结算
                     input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.NoSettled;
                 }
-                else if (input.NCompleteTotal != 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)//部分结算
+                else if ((input.NCompleteTotal ?? 0) != 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)//部分结算
                 {
                     input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.MoneySettle;
                     if (iniCompleteQty == mQty && iniNCompleteTotal == iniCompleteTotal && Math.Abs(input.NCompleteTotal.Value) == Math.Abs(input.NTotalMoney.Value))
