@@ -125,7 +125,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(1, "");
                         }
-                        else if((d.NTotal == null || d.NTotal == 0) || (d.NDiscountTotal == null || d.NDiscountTotal == 0) || (d.NTaxTotal == null || d.NTaxTotal == 0))
+                        else if((d.NTotal != null && d.NTotal != 0) || (d.NDiscountTotal != null && d.NDiscountTotal != 0) || (d.NTaxTotal != null && d.NTaxTotal != 0))
                         {
                             return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(1, "");
                         }
@@ -323,7 +323,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Val
                         {
                             return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(0, "");
                         }
-                        else if ((d.NTotal == null || d.NTotal == 0) || (d.NDiscountTotal == null || d.NDiscountTotal == 0) || (d.NTaxTotal == null || d.NTaxTotal == 0))
+                        else if ((d.NTotal != null && d.NTotal != 0) || (d.NDiscountTotal != null && d.NDiscountTotal != 0) || (d.NTaxTotal != null && d.NTaxTotal != 0))
                         {
                             return errors.AddError(gd + "数量！", d.__RowIndex + 1, ValidationResultListExtensions.MQTY).WithGridClassify(0, "");
                         }
