@@ -132,8 +132,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                         });
 
                         //验证
-                        if (dto.Details.Any() == false)
-                            return new BillBatchHandleResult();
+                        if (newdto.Details.Any() == false)
+                            continue;
                         //生成摘要                     
                         this.PrepareData(newdto);
 
@@ -243,9 +243,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                     });
                     if (data.Details.Any() == false)
                     {
-                        // Returns a new empty result immediately and stops processing the
-                        // remaining orders.
-                        return new BillBatchHandleResult();
+                        // Skips this order and goes on with the remaining orders.
+                        continue;
                     }
                     //生成摘要
                     this.PrepareData(data);
