@@ -312,8 +312,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
                 foreach (var item in outPutList)
                 {
                     // Details is read here without the null fallback used above, so a bill mapped
-                    // with null Details throws at this point.
-                    if (item.Details.Count > 0)
+                    // with null Details is skipped at this point.
+                    if (item.Details != null && item.Details.Count > 0)
                     {
                         item.Details.ForEach(data => {
                             // The key joins PID through GoodsCostPrice with "-" except between
