@@ -146,9 +146,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
 
                     var billbaseDetails = groups.SelectMany(a => a.Details);
 
-                    // A group with fewer lines than CollectCount becomes a single bill holding
-                    // every detail of all orders in the group, under the first order's header.
-                    if (billbaseDetails.Count() < buyOrderToBuyPQSendParams.CollectCount)
+                    // A group with fewer lines than CollectCount, or any group when CollectCount is
+                    // zero (no limit), becomes a single bill holding every detail of all orders in
+                    // the group, under the first order's header.
+                    if (buyOrderToBuyPQSendParams.CollectCount == 0 || billbaseDetails.Count() < buyOrderToBuyPQSendParams.CollectCount)
                     {
                         billBase.Details = billbaseDetails.ToList();
                         queryInputs.Add(billBase);
