@@ -54,6 +54,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill
                         continue;
                     }
 
+                    model = new BuyRequestBillEntity();
+                    model.Details = new List<BuyRequestBillDetailEntity>();
+                    model.UserDefineDetail = new List<UserDefineBillDetailEntity>();
+                    model.UserDefineIndex = new UserDefineBillIndexEntity();
                     mapper.Map<WholeIndexModelDto, BuyRequestBillEntity>(item, model, ex =>
                     {
                         ex.CreateMap<WholeIndexModelDto, BuyRequestBillEntity>();
