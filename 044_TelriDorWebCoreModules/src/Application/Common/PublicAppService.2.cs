@@ -128,7 +128,7 @@ namespace TelriDor.Web.CoreModules.Application.Common
                     // Purchase documents first get actual stock. When hasAccountqty is set, they
                     // then also run through the account block below, unlike in the two methods
                     // above, where they skip it.
-                    if ((itempType.BillType == BillTypeEnmu.采购计划单 || itempType.BillType == BillTypeEnmu.采购申请单 || itempType.BillType == BillTypeEnmu.采购请购单) && hasAccountqty)
+                    if ((itempType.BillType == BillTypeEnmu.采购计划单 || itempType.BillType == BillTypeEnmu.采购申请单 || itempType.BillType == BillTypeEnmu.采购请购单) && hasFactqty)
                     {
                         GetFactGoodsStockQty(itempType);
                     }
