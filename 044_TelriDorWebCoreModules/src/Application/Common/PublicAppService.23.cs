@@ -76,10 +76,10 @@ namespace TelriDor.Web.CoreModules.Application.Common
                 BillType targetBilltype = dto.TargetBilltype.ToBillType();
                 var enum采购入库 = new List<int>() { 300, 305, 215, 11, 34, 45, 301, 45, 6, 57, 201, 202 };
                 bool isMulitstock = MulStockSetting.GetIsMulStock(targetBilltype);
-                string types = string.Join(",", result.Select(s => s.PID));
+                string types = result.Count > 0 ? string.Join(",", result.Select(s => s.PID)) : "null";
                 // The pid list is put into the SQL text, not passed as a parameter. It holds only
-                // numeric PIDs. If there are no result rows it becomes "in()", which the database
-                // will reject.
+                // numeric PIDs. If there are no result rows it becomes "in(null)", which matches
+                // no rows.
                 string sql = $"select _id,pid,pbusercode,pbfullname,pbtype,pbstandard from dbo.Bas_PType_PBUsercode where bid = @bid and pid in({types}) ";
                 SqlDbParameters parms1 = new SqlDbParameters();
                 parms1.Add("@bid", dto.BID);
@@ -222,7 +222,7 @@ namespace TelriDor.Web.CoreModules.Application.Common
                                     item.CargoFullName = cargo.CargoFullName;
                                 }
                             }
-                            else if (dto.Kid > 0)
+                            else if (item.KID <= 0 && dto.Kid > 0)
                             {
                                 item.KID = dto.Kid;
                                 item.KFullName = dto.Kfullname;
