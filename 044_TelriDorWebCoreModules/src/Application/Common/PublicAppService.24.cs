@@ -148,6 +148,7 @@ namespace TelriDor.Web.CoreModules.Application.Common
         /// <returns></returns>
         public HashObjectList GetPriceNameAll(DbContext db = null)
         {
+            bool ownsDb = db == null;
             if (db == null)
             {
                 db = IocInstance.Resolve<IDbContextFactory>("").Create();
@@ -156,9 +157,8 @@ namespace TelriDor.Web.CoreModules.Application.Common
             // The query runs on the context's own transaction, so a caller-passed context sees its
             // uncommitted changes.
             var obj = db.Select(sql, null, db.Transaction);
-            // The context is disposed here even when the caller passed it in, so the caller cannot
-            // use it after this call.
-            db.Dispose();
+            // The context is disposed here only when it was created by this method.
+            if (ownsDb) db.Dispose();
             return obj as HashObjectList;
         }
 
@@ -170,6 +170,7 @@ namespace TelriDor.Web.CoreModules.Application.Common
         /// <returns></returns>
         public HashObjectList GetPriceNameByFiledName(List<string> filedNames, DbContext db = null)
         {
+            bool ownsDb = db == null;
             if (db == null)
             {
                 db = IocInstance.Resolve<IDbContextFactory>("").Create();
@@ -178,9 +179,9 @@ namespace TelriDor.Web.CoreModules.Application.Common
             var dp = new SqlDbParameters();
             // The list is bound to an IN clause and expanded into one parameter per item.
             dp.Add("@filedNames", filedNames);
-            // As in GetPriceNameAll, a passed-in context is disposed after this query.
+            // As in GetPriceNameAll, a passed-in context is left open after this query.
             var obj = db.Select(sql, dp, db.Transaction);
-            db.Dispose();
+            if (ownsDb) db.Dispose();
             return obj as HashObjectList;
         }
 
@@ -192,17 +193,18 @@ namespace TelriDor.Web.CoreModules.Application.Common
         /// <returns></returns>
         public HashObjectList GetPriceNameById(List<string> ids, DbContext db = null)
         {
+            bool ownsDb = db == null;
             if (db == null)
             {
                 db = IocInstance.Resolve<IDbContextFactory>("").Create();
             }
             string sql = @"select Id,FiledName,DefaultName,SetName,LimitValue from Bas_PriceNameSet where Id in @Id";
             var dp = new SqlDbParameters();
-            // The id list is expanded into the IN clause, and a passed-in context is disposed
+            // The id list is expanded into the IN clause, and a passed-in context is left open
             // below.
             dp.Add("@Id", ids);
             var obj = db.Select(sql, dp, db.Transaction);
-            db.Dispose();
+            if (ownsDb) db.Dispose();
             return obj as HashObjectList;
         }
 
