@@ -154,9 +154,11 @@ namespace TelriDor.Web.CoreModules.Application.Common
                 // The column name from the bill-type branches is pasted into the SQL text through
                 // string.Format, so it can only come from the fixed names chosen above, never from
                 // input. All four unit joins are INNER, so a product with no matching unit or
-                // assist row gives no row. FirstOrDefault then returns null, and the assignment on
-                // the next line throws.
+                // assist row gives no row. FirstOrDefault then returns null, and the method
+                // returns null.
                 PtypeUnitsDto res = db.Query<PtypeUnitsDto>(string.Format(sql, sunit), dbParameters, buffered: true).FirstOrDefault();
+                if (res == null)
+                    return null;
                 //获取辅助计量单位
                 res.CustomAssistantUnits = db.Query<TelriDor.Web.Models.Bill.Assistant>(@"SELECT  AU.UID AS assistantuid,pu.FullName AS assistantunit ,AU.UnitRate AS assistantunitrate FROM Bas_PType_AuxiliaryUnits AU
                                             INNER JOIN Bas_PType_Unit PU ON PU.UId = AU.UID WHERE AU.PID= @PID ORDER BY AU.UnitRate", dbParameters, buffered: true).ToList();
