@@ -323,9 +323,9 @@ namespace TelriDor.Web.CoreModules.Application.Common
         {
             var strsql = @"SELECT B.FullName,
                                     (SELECT TelAndAddress FROM Bas_BType_Assist WHERE BID=B.BID) as TelAndAddress,
-                                    (SELECT STUFF((SELECT '\\' + LinkMan FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS LinkMan,
-                                    (SELECT STUFF((SELECT '\\' + LinkTel FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkTel IS NOT NULL AND LinkTel <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS TEL,
-                                    (SELECT STUFF((SELECT '\\' + LinkAddress FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS LinkAddress  ,e.eid, e.FullName AS EFullName    FROM dbo.bas_btype B INNER JOIN dbo.Bas_Employee e ON e.EID = B.EID WHERE B.bid=@bid";
+                                    (SELECT STUFF((SELECT '\\' + LinkMan FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS LinkMan,
+                                    (SELECT STUFF((SELECT '\\' + LinkTel FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkTel IS NOT NULL AND LinkTel <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS TEL,
+                                    (SELECT STUFF((SELECT '\\' + LinkAddress FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS LinkAddress  ,e.eid, e.FullName AS EFullName    FROM dbo.bas_btype B INNER JOIN dbo.Bas_Employee e ON e.EID = B.EID WHERE B.bid=@bid";
             using (var conn = _dbConnectionFacotry.Create())
             {
                 BtypeDto BtypeDto=null;
