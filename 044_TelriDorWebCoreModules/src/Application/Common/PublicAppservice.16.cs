@@ -179,9 +179,10 @@ namespace TelriDor.Web.CoreModules.Application.Common
         /// <param name="ptype"></param>
         private void GetFactGoodsStockQty(PtypeStockDto ptype)
         {
-            // A missing or non-positive warehouse, product or cargo slot means no stock can be
-            // located, so the actual quantity is reset to zero instead of calling the procedure.
-            if (ptype.KID <= 0 || ptype.PID <= 0 || ptype.CargoID <= 0)
+            // A missing or non-positive warehouse or product, or cargo slot when cargo space
+            // management is on, means no stock can be located, so the actual quantity is reset
+            // to zero instead of calling the procedure.
+            if (ptype.KID <= 0 || ptype.PID <= 0 || (UserConfigSetting.mngcargospace && ptype.CargoID <= 0))
             {
                 ptype.FactQTY = 0;
                 return;
