@@ -200,11 +200,11 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 	                            )
                             ) a";
             var result = dbContext.SelectFirstRow(sql, sqlParameters, dbTransaction: dbContext.Transaction, commandType: System.Data.CommandType.Text);
-            // SelectFirstRow returns a row even when nothing is missing, so this method builds an
-            // ERROR result whose row number may be -1; callers must check the number, not just for
-            // null.
+            // SelectFirstRow returns a row even when nothing is missing, so a row number of -1
+            // means every reference resolves and null is returned.
             if (result == null) return null;
             string showorder = result.GetValue<string>("showorder", "");
+            if (showorder == "-1") return null;
             return new ResultOutput { Code = "ERROR", Msg = string.Concat(string.Format("单据编号为【{0}】的发票单据,第【", entity.BillCode), showorder, "】明细中引用的单据/单据明细已不存在！") };
         }
 
@@ -242,6 +242,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
             var result = dbContext.SelectFirstRow(sql, sqlParameters, dbTransaction: dbContext.Transaction, commandType: System.Data.CommandType.Text);
             if (result == null) return null;
             string showorder = result.GetValue<string>("showorder", "");
+            if (showorder == "-1") return null;
             return new ResultOutput { Code = "ERROR", Msg = string.Concat(string.Format("单据编号为【{0}】的发票单据,第【", entity.BillCode), showorder, "】明细中引用的源单已不存在！") };
         }
         /// <summary>
