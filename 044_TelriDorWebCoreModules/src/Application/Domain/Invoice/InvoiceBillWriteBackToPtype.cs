@@ -151,7 +151,7 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
 						  SELECT b.billnumberid
 									 ,b.billtype
 									 ,MIN(CASE WHEN  b.IsInvoicestop=1   THEN  2 ELSE  b.IsInvoiceDone END ) as isdone
-									 ,sum(CASE WHEN (b.InvoiceMQty>0 OR b.InvoiceMQty>=b." + this.mqtyColumn(frombilltype) + ") THEN 1 ELSE 0 END) doneCount");
+									 ,sum(CASE WHEN (ABS(b.InvoiceMQty)>0 OR ABS(b.InvoiceMQty)>=ABS(b." + this.mqtyColumn(frombilltype) + ")) THEN 1 ELSE 0 END) doneCount");
             // Types 160 and 161 hold both directions in one table. Rows for 160 with inorOut 0,
             // and for 161 with inorOut 1, are negated so the header total nets the two directions.
             // For example, 100 in one direction and 30 in the other give 70.
