@@ -137,9 +137,9 @@ namespace TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation
                     return result.AddErrorWithGrid($"按整单开票情况下,单据表体第{rowIndex}行没有填写本次开票金额！", gridName, rowIndex, "ninvoicemoney");
                 }
                 //校验方向
-                result = checkSourceBillIndexValidate_BillDirection(rowIndex, gridName, item);
-                if (result != null)
-                    return result;
+                var directionResult = checkSourceBillIndexValidate_BillDirection(rowIndex, gridName, item);
+                if (directionResult != null)
+                    return directionResult;
             }
 
             // These run only after every row has passed the per-row checks above, so the details
