@@ -86,8 +86,8 @@ namespace TelriDor.Web.CoreModules.Application.Expense.AccountCredenceBill.Dtos.
                     return resultList.AddError(rowStr + "，借贷方只能有一方金额大于零，另一方必须等于零！", detail.__RowIndex + 1, "j_total");
                 }
 
-                // Both sides are known here not to be positive, and at least one is not negative.
-                if ((detail.J_Total ?? 0) < 0 && (detail.D_Total ?? 0) < 0)
+                // Exactly one side is positive here; neither side may be negative.
+                if ((detail.J_Total ?? 0) < 0 || (detail.D_Total ?? 0) < 0)
                 {
                     return resultList.AddError(rowStr + "，借贷方金额不能为负数！", detail.__RowIndex + 1, "j_total");
                 }
