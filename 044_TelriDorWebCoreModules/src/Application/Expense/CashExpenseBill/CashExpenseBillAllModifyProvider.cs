@@ -176,7 +176,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                         // whatever the new value.
                         if (UserConfigSetting.ExpenseBillSharefeeModify && UserConfigSetting.ExpenseBillSharefeeModifyOption == 0)
                         {
-                            if (input.Details.Any(a => shareIds.Contains(a.ID.Value) && tempInput.Details.Any(b => a.ID == b.ID && a.Total != b.Total)))
+                            if (input.Details.Any(a => a.ID.HasValue && shareIds.Contains(a.ID.Value) && tempInput.Details.Any(b => a.ID == b.ID && a.Total != b.Total)))
                             {
                                 var data = input.Details.FirstOrDefault(a => tempInput.Details.Any(b => a.ID == b.ID && a.Total != b.Total));
                                 BillHandleResultException.ThrowError(true, $"单据配置--勾选了“费用单被费用分摊后不允许修改金额”，费用项目【{data.fullname}】不能修改费用金额!");
