@@ -366,8 +366,9 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
 
                 var i = 0;
 
-                // Throws when MultAType is null but AID is non-zero, since the guard above lets
-                // that case through; callers must always supply a list, possibly empty.
+                // MultAType may be null when only AID is set; the per-account loop is then
+                // skipped.
+                if (multipleAccount != null)
                 foreach (var item in multipleAccount)
                 {
                     // Each account's base-currency amount is recalculated from its own amount with
@@ -389,7 +390,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.CashExpenseBill
                 }
                 TotalInMoney = PublicAppCaculator.Currency(input.CID ?? 0, input.NTotalInMoney ?? decimal.Zero, input.Rate ?? decimal.Zero, "0");
                 /*保证原来金额和多账户合计一致*/
-                if (multipleAccount.Count > 0)
+                if (multipleAccount != null && multipleAccount.Count > 0)
                     multipleAccount[multipleAccount.Count - 1].Total = input.TotalMoney - TotalMoney;
 
                 /*赋值新回去的值*/
