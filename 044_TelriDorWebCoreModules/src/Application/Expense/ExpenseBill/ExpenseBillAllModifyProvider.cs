@@ -157,7 +157,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
                         }
                         // With option 0 of this setting, any change to the amount of an
                         // apportioned line is refused, whatever the new value.
-                        if (UserConfigSetting.ExpenseBillSharefeeModify && UserConfigSetting.ExpenseBillSharefeeModifyOption == 0 && input.Details.Any(a => shareIds.Contains(a.ID.Value) && allModifyInput.Details.Any(b => a.ID == b.ID && a.Total != b.Total)))
+                        if (UserConfigSetting.ExpenseBillSharefeeModify && UserConfigSetting.ExpenseBillSharefeeModifyOption == 0 && input.Details.Any(a => a.ID.HasValue && shareIds.Contains(a.ID.Value) && allModifyInput.Details.Any(b => a.ID == b.ID && a.Total != b.Total)))
                         {
                             var data = input.Details.FirstOrDefault(a => allModifyInput.Details.Any(b => a.ID == b.ID && a.Total != b.Total));
                             BillHandleResultException.ThrowError(true, string.Format("单据配置--勾选了“费用单被费用分摊后不允许修改金额”，费用项目【{0}】不能修改费用金额!", data.fullname));
