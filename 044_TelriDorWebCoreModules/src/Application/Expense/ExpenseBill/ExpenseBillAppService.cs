@@ -402,9 +402,9 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
         /// <param name="input"></param>
         private void CaculateMultAtype(ExpenseBillInput input)
         {
-            // The multi-account path is taken when MultAType is supplied or a single account ID is
-            // set. TotalInMoney then becomes the converted sum returned by ConvertAtype.
-            if (input.MultAType != null || input.AID != 0)
+            // The multi-account path is taken when MultAType is supplied. TotalInMoney then
+            // becomes the converted sum returned by ConvertAtype.
+            if (input.MultAType != null)
             {
                 decimal temAType = 0.00M;
                 input.MultAType = PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0.00M, ref temAType);
