@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using AutoMapper;
 using Galbenia.AutoMappers;
 using Galbenia.Dependency;
@@ -373,7 +374,7 @@ namespace TelriDor.Web.CoreModules.Application.Expense.InComeBill
         private void CaculateMultAtype(InComeBillInput input)
         {
             //多账户
-            if (input.MultAType != null || input.AID != 0)
+            if (input.MultAType != null && input.MultAType.Any())
             {
                 decimal total = 0m;
                 input.MultAType = this.PublicAppCaculator.ConvertAtype(input.MultAType, input.CID ?? 0, input.Rate ?? 0, ref total);
