@@ -247,6 +247,10 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                             }).FirstOrDefault<CombinationSaleBackBillDetailCombineInput>();
                             List<ValidationResult> errors = new List<ValidationResult>();
                             // If no bundle row has that PID, combineRow is null here.
+                            if (combineRow == null)
+                            {
+                                return errors.AddError($"单据下表体第{row.__RowIndex + 1}行商品[{row.FullName}]在上表体中没有对应商品！", row.__RowIndex + 1, "usercode").WithGridClassify(1, string.Empty);
+                            }
                             decimal? mQty = combineRow.MQty;
                             if (!mQty.HasValue || (mQty.GetValueOrDefault() == 0M))
                             {
