@@ -375,14 +375,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                 {
                     // For opening bills the detail received amount is rebuilt from quantity times
                     // foreign price, e.g. 3 completed at 20.00 gives 60.00 foreign, then converted
-                    // with the header CID and Rate. The result is written to both NCompleteTotal
-                    // and CompleteTotal, overwriting whatever the caller sent.
+                    // with the header CID and Rate. The foreign and converted results are written to
+                    // NCompleteTotal and CompleteTotal, overwriting whatever the caller sent.
                     detail.IniCompleteQTY = detail.CompleteQTY;
                     detail.IniNCompleteTotal = detail.CompleteQTY * detail.NMPrice;
                     detail.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, detail.IniNCompleteTotal ?? 0, input.Rate ?? 0, "0");
-                    // From this point the foreign and local received amounts hold the same
-                    // converted value.
-                    detail.NCompleteTotal = detail.IniCompleteTotal;
+                    // From this point the foreign received amount holds the foreign value and the
+                    // local received amount holds the converted value.
+                    detail.NCompleteTotal = detail.IniNCompleteTotal;
                     detail.CompleteTotal = detail.IniCompleteTotal;
                     completeTotal += detail.CompleteQTY;
                 }
