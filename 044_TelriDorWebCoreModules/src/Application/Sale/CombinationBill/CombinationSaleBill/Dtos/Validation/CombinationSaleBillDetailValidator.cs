@@ -211,10 +211,15 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
             foreach (var row in model.Details.Where(i => i.FromCombinePID == null || i.FromCombinePID == 0))
             {
                 // The match is by PID, and the first component row with that PID wins. If there is
-                // no such row, crow is null and the next line throws.
+                // no such row, an error is returned.
                 var crow = model.DetailsCombination.Where(i => i.PID == row.PID).FirstOrDefault();
 
                 List<ValidationResult> gridErrors = new List<ValidationResult>();
+
+                if (crow == null)
+                {
+                    return ValidationResultListExtensions.AddError(gridErrors, $"单据下表体第{row.__RowIndex + 1}行商品[{row.FullName}] 在上表体中没有对应商品！", "");
+                }
 
                 if (crow.MQty == null || crow.MQty == 0)
                 {
