@@ -216,7 +216,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.DiscountPromoRuleBill
             DiscountPromoRuleBillOutputEntity domainEntity = PromoRuleBillDomainService.LoadBill(id, PromotionType);
             DiscountPromoRuleBillOutput Output = mapper.Map<DiscountPromoRuleBillOutput>(domainEntity, cfg =>
             {
-                cfg.CreateMap<DiscountPromoRuleBillEntity, DiscountPromoRuleBillInput>();
+                cfg.CreateMap<DiscountPromoRuleBillOutputEntity, DiscountPromoRuleBillOutput>();
                 cfg.CreateMap<Core.Sale.PromoRuleBill.Domain.PromoRuleBill_VipOutputEntity, PromoRuleBill_VipOutput>();
                 cfg.CreateMap<Core.Sale.PromoRuleBill.Domain.PromoRuleBill_KTypeOutputEntity, PromoRuleBill_KTypeOutput>();
                 cfg.CreateMap<Core.Sale.PromoRuleBill.Domain.PromoRuleBill_ETypeOutputEntity, PromoRuleBill_ETypeOutput>();
