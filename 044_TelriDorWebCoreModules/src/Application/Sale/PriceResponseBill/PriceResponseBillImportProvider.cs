@@ -56,8 +56,12 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
                 for (int i = 0; i < Excellist.Count; i++)
                 {
                     var item = Excellist[i];
-                    // A single bill object is reused for every row. Fee accounts and fee details
-                    // are replaced on each pass so one row's fees never carry into the next.
+                    // A new bill object is created for every row, so one row's data and fees
+                    // never carry into the next.
+                    bill = new TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain.PriceResponseBillEntity();
+                    bill.Details = new List<TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain.PriceResponseBillDetailEntity>();
+                    bill.UserDefineDetail = new List<TelriDor.Web.BillPublicService.UserDefine.Entity.UserDefineBillDetailEntity>();
+                    bill.UserDefineIndex = new UserDefineBillIndexEntity();
                     bill.FeeAccount = new List<FeeAccountEntity>();
                     bill.FeeDetails = new List<TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain.PriceResponseFeeDetailEntity>();
                     if (!string.IsNullOrEmpty(item.ErrMsg))
@@ -67,8 +71,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
                         resultIndex += item.DetailNum;
                         continue;
                     }
-                    // Maps into the existing bill rather than a new one, so fields the row does
-                    // not set keep the values the mapping left from the previous row.
+                    // Maps into this row's own bill, so no field keeps a value from the previous row.
                     this.mapper.Map<WholeAskResponseIndexModelDto, TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain.PriceResponseBillEntity>(item, bill, new MapperconfigExpression(ex =>
                     {
                         ex.CreateMap<WholeAskResponseIndexModelDto, TelriDor.Web.CoreModules.Core.Sale.PriceResponseBill.Domain.PriceResponseBillEntity>();
@@ -258,9 +261,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
                 if (item.NTotalFee != null)
                 {
                     // Negative fees are allowed only when the first fee-share entry is "我方支付".
-                    // This assumes FeeSharelist has at least one entry whenever a detail has a
-                    // fee.
-                    if (item.NTotalFee < 0 && dto.FeeSharelist[0].FeePayType != "我方支付")
+                    // With no fee-share entry, negative fees are rejected.
+                    if (item.NTotalFee < 0 && (dto.FeeSharelist.Count == 0 || dto.FeeSharelist[0].FeePayType != "我方支付"))
                     {
                         dto.ErrNum = index;
                         return new ValidationResult("明细表中第" + (index + 1) + "行信息错误：费用金额不能小于0");
