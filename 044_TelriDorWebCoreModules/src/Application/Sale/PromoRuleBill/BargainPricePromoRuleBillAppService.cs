@@ -224,9 +224,13 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PromoRuleBill
         {
             try
             {
-                // Pass catches its own errors, so its returned result is discarded here and a
-                // failed pass does not stop the save below.
-                this.Pass(input);
+                // A failed pass (an error result, or an exception Pass turns into one) is returned
+                // and stops the save below.
+                var passResult = this.Pass(input);
+                if (passResult.Result == null || passResult.Result.Type != MsgType.WithOk)
+                {
+                    return passResult;
+                }
 
                 var m = this.mapper.Map<BargainPricePromoRuleBillEntity>(input
                         , expression =>
