@@ -613,7 +613,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
             }
             // A bill must have been saved (a positive ID) before it can be submitted; a null ID
             // also fails this check.
-            if (input.BillNumberId <= 0)
+            if (input.BillNumberId == null || input.BillNumberId <= 0)
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
