@@ -67,6 +67,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
         /// <returns></returns>
         public BillResultOutput Pass(RetailBillInput input)
         {
+            return Pass(input, true);
+        }
+
+        /// <summary>
+        /// 零售单据过账，prepare为false时表头数据已处理
+        /// </summary>
+        private BillResultOutput Pass(RetailBillInput input, bool prepare)
+        {
             // Invalid input is turned straight into a result, so no conversion, mapping or domain
             // call runs for it.
             if(!input.IsValid)
@@ -82,8 +90,11 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
                 }
 
                 // PrepareData changes the input in place (totals, accounts, change, maker, BID,
-                // cargo), so it must run before the input is mapped to the entity.
-                PrepareData(input);
+                // cargo), so it must run before the input is mapped to the entity, and only once.
+                if(prepare)
+                {
+                    PrepareData(input);
+                }
 
                 var entity = mapper.Map<RetailBillEntity>(input);
 
@@ -705,8 +716,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
                             var total = item.NTotalInMoney;
                             // The overpayment is moved into this account. Example: account 50,
                             // overpayment 20 gives an account amount of 30 and change 0.
-                            changeme = total - changeme;
-                            item.NTotalInMoney = changeme.Value;
+                            item.NTotalInMoney = (total - changeme).Value;
+                            changeme = 0;
                             input.Change = 0;
                             if(item.NTotalInMoney <= 0)
                             {
@@ -922,9 +933,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
                 //审核后自动过账
                 if(!input.Draft && LimitSetting.LIMIT_AUDIT_BILL_AUTO_PASS)
                 {
-                    // Pass runs PrepareData again on this same input and can post the bill. The
+                    // The already prepared input is posted without running PrepareData again. The
                     // audit is already logged at this point, whatever the pass result.
-                    var passResult = Pass(input);
+                    var passResult = Pass(input, false);
                     if(passResult.Result.Type == MsgType.WithOk)
                     {
                         RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0,
