@@ -734,9 +734,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill
                     // null; Currency then receives 0 for it.
                     item.IniNCompleteTotal = item.CompleteQTY * item.NMPrice;
                     item.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, item.IniNCompleteTotal ?? 0, input.Rate ?? 0, new[] { "0" });
-                    // NCompleteTotal receives the converted amount, the same value as
-                    // CompleteTotal, not the original-currency one.
-                    item.NCompleteTotal = item.IniCompleteTotal;
+                    // NCompleteTotal receives the original-currency amount; CompleteTotal
+                    // receives the converted one.
+                    item.NCompleteTotal = item.IniNCompleteTotal;
                     item.CompleteTotal = item.IniCompleteTotal;
                     initotalcompleteqty = initotalcompleteqty + (item.CompleteQTY ?? 0);
                 }
