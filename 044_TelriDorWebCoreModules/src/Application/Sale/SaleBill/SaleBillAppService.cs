@@ -1498,9 +1498,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                     // currency before conversion.
                     detail.IniNCompleteTotal = detail.CompleteQTY * detail.NMPrice;
                     detail.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, detail.IniNCompleteTotal ?? decimal.Zero, input.Rate ?? decimal.Zero, "0");
-                    // NCompleteTotal and CompleteTotal on the row both receive the converted
-                    // amount, not the currency amount computed just above.
-                    detail.NCompleteTotal = detail.IniCompleteTotal;
+                    // NCompleteTotal on the row receives the currency amount computed just above,
+                    // and CompleteTotal receives the converted amount.
+                    detail.NCompleteTotal = detail.IniNCompleteTotal;
                     detail.CompleteTotal = detail.IniCompleteTotal;
 					// A null CompleteQTY turns the running total to null, and none of the
 					// settle-state branches below then match.
@@ -1666,9 +1666,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                                 RecordBillOperationLog(input.BillNumberId ?? passResult.Result.BillNumberid, (int)input.BillType, input.BillCode, input.BillDate, input.DealBID ?? 0, input.BID ?? 0, input.EID ?? 0, input.DID ?? 0, input.NTotalMoney ?? decimal.Zero, BillOperationType.AutoPass, false);
                             }
                             passResult.Result.AuditStatu = IfAuditStatus.AuditedPass;
-                            // Overwrites the ID set by Pass with the input ID, which gives 0 when
-                            // the input ID is null.
-                            passResult.Result.BillNumberid = input.BillNumberId ?? 0;
+                            // Overwrites the ID set by Pass with the input ID, keeping the ID set
+                            // by Pass when the input ID is null.
+                            passResult.Result.BillNumberid = input.BillNumberId ?? passResult.Result.BillNumberid;
                             return passResult;
                         }
                     }
