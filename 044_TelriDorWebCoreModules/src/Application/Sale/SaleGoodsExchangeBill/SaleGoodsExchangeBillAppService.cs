@@ -578,7 +578,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                     // Only returned lines copy the opening completion total into the current
                     // completion fields. Issued lines leave NCompleteTotal and CompleteTotal as
                     // they were sent.
-                    detail.NCompleteTotal = detail.IniCompleteTotal;
+                    detail.NCompleteTotal = detail.IniNCompleteTotal ?? 0;
                     detail.CompleteTotal = detail.IniCompleteTotal;
 
                     inCompleteQty += detail.CompleteQTY;
@@ -688,7 +688,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill
                 // only be reached when both completion sums are 0, so its inner check reduces to
                 // both MQty sums being 0 and the absolute completion total equalling the absolute
                 // net total.
-                if (input.NCompleteTotal == 0 && outCompleteQty == 0 && inCompleteQty == 0)
+                if ((input.NCompleteTotal ?? 0) == 0 && outCompleteQty == 0 && inCompleteQty == 0)
                 {
                     input.SettleStyle = 0;  //无需结算
                     input.SettleState = 0;  //结算状态
