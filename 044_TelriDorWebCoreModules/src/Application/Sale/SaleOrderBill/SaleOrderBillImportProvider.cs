@@ -125,9 +125,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
             }
             catch (Exception ex)
             {
-                // One exception marks every row as failed, including orders already saved earlier
-                // in the loop.
-                for (int j = 0; j < resultList.Count; j++)
+                // One exception marks the current order's rows and all later rows as failed;
+                // orders already saved earlier in the loop keep their results.
+                for (int j = num; j < resultList.Count; j++)
                 {
                     resultList[j].ErrMsg = ex.Message;
                     resultList[j].ReturnID = -2;
@@ -365,7 +365,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill
                 }
 
                 //表体【费用金额】(5)验证是否考虑负数
-                if (item.NTotalFee < 0 && dto.FeeSharelist[0].FeePayType != "我方支付")
+                if (item.NTotalFee < 0 && (dto.FeeSharelist.Count == 0 || dto.FeeSharelist[0].FeePayType != "我方支付"))
                 {
                     dto.ErrNum = index;
                     return new ValidationResult("明细表中第" + (index + 1) + "行信息错误：费用金额不能小于0");
