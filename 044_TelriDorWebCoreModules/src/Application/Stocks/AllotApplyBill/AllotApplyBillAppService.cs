@@ -425,7 +425,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
 
             // Auditing needs a saved bill; a null or non-positive BillNumberId is refused before
             // any audit work starts.
-            if (input.BillNumberId <= 0)
+            if (!input.BillNumberId.HasValue || input.BillNumberId <= 0)
             {
                 return new BillResultOutput(new BillHandleResult
                 {
@@ -554,9 +554,10 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
         /// </summary>
         private void CaculateMoney(AllotApplyBillInput input)
         {
-            // TotalQty is reset before summing, but TotalMoney is not, so the money total adds
-            // onto any value already in the input.
+            // TotalQty and TotalMoney are reset before summing, so a total sent in the input is
+            // not added onto.
             input.TotalQty = 0;
+            input.TotalMoney = 0;
             foreach (var detail in input.Details)
             {
                 if (detail.Qty.HasValue)
@@ -577,9 +578,8 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill
                 }
                 else
                 {
-                    // A row with no total leaves TotalMoney as it is, so it stays null if no
-                    // earlier row had a total. Example: row totals 10 and null with TotalMoney 0
-                    // give 10.
+                    // A row with no total leaves TotalMoney as it is. Example: row totals 10 and
+                    // null give 10.
                     input.TotalMoney = input.TotalMoney.HasValue ? input.TotalMoney + 0 : null;
                 }
             }
