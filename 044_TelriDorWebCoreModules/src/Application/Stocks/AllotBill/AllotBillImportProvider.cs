@@ -44,9 +44,9 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
 
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
+            int index = 0;
             try
             {
-                int index = 0;
                 List<WholeAllotIndexModelDto> categoryModel = data as List<WholeAllotIndexModelDto>;
                 // The import list holds one entry per bill, while resultList holds one entry per
                 // spreadsheet row. index walks resultList, advancing by DetailNum for each bill,
@@ -109,9 +109,9 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotBill
             }
             catch (Exception ex)
             {
-                // Any exception marks every row as failed, even rows of bills already saved
-                // earlier in the loop, so the report no longer tells which bills went in.
-                for (int j = 0; j < resultList.Count; j++)
+                // An exception marks as failed only the rows from the current bill onward, so
+                // rows of bills already saved keep their results.
+                for (int j = index; j < resultList.Count; j++)
                 {
 
 
