@@ -37,9 +37,9 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
 
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
+            int indexNum = 0;
             try
             {
-                int indexNum = 0;
                 // A data object that is not this list type gives null, and the loop then throws
                 // into the catch below, which fails every row.
                 List<WholeIndexModelOther> loadInfo = data as List<WholeIndexModelOther>;
@@ -86,9 +86,9 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OtherInBill
             catch (Exception e)
             {
                 this.Logger.Error(e.Message);
-                // Any exception marks every row as failed, including rows whose groups were
-                // already saved before the exception.
-                for (int i = 0; i < resultList.Count; i++)
+                // Any exception marks the rows not yet handled as failed; rows whose groups were
+                // already processed keep their results.
+                for (int i = indexNum; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = e.Message;
                     resultList[i].ReturnID = -2;
