@@ -623,7 +623,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
             IDbContext context = dbContext;
             // The caller's transaction is reused when it is open. Otherwise this method opens one
             // and commits it at the end.
-            if (!context.HasBeginTransaction())
+            bool ownTransaction = !context.HasBeginTransaction();
+            if (ownTransaction)
                 context.BeginTransaction();
 
 
@@ -682,7 +683,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                 resultInfo.Success("");
 
                 //提交事务
-                if (context.HasBeginTransaction())
+                if (ownTransaction && context.HasBeginTransaction())
                     context.Commit();
 
                 return resultInfo;
@@ -697,7 +698,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.AskPriceBill.Domain
                     msg = "单据编号重复，导入失败！";
                 }
                 //回滚事务
-                if (context.HasBeginTransaction())
+                if (ownTransaction && context.HasBeginTransaction())
                     context.Rollback();
                 resultInfo.Error(msg);
                 // Only bill errors are caught here. Other exceptions leave the transaction for the
