@@ -236,7 +236,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                 IF EXISTS(
 	                SELECT BillNumberID
 	                FROM Bill_BuyBill_Serial
-	                WHERE BillNumberID=@intBillNumberID AND LTRIM(RTRIM(Remarks1))<>'' OR LTRIM(RTRIM(Remarks2))<>''
+	                WHERE BillNumberID=@intBillNumberID AND (LTRIM(RTRIM(Remarks1))<>'' OR LTRIM(RTRIM(Remarks2))<>'')
                 )
                 BEGIN
 	                UPDATE a
