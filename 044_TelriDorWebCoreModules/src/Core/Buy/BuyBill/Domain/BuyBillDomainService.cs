@@ -453,6 +453,21 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain
                     // red-reversed.
                     billDelService.RequestAndPriceHandle((BillType)this.BuyBillEntity.BillType, (int)this.BuyBillEntity.BillNumberId, this.BuyBillEntity.BillCode, IDbContext, ref returnMsg, ref returnValue);
 
+                    if (returnValue != 0 && !string.IsNullOrEmpty(returnMsg))
+                    {
+                        //抛出异常到前端提示
+                        BillHandleResultException.ThrowError(true, returnMsg);
+
+                        IDbContext.Rollback();
+
+                        return new BillHandleResult
+                        {
+                            BillNumberid = this.BuyBillEntity.BillNumberId,
+                            Type = MsgType.WithError,
+                            Message = returnMsg
+                        };
+                    }
+
                     #endregion
 
                     //进行红冲操作
