@@ -501,7 +501,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyGoodsExchangeBill.Validation
                     decimal? cfg = UserConfigSetting.HighControlPrice == 0 ? detail.MPrice : (UserConfigSetting.HighControlPrice == 1 ? detail.MDiscountPrice : detail.MTaxPrice);
                     // A cap of 0 means no cap was found, so the check is skipped. Mode 1 turns the
                     // cap check off completely, and in that case topbuyprice stays 0.
-                    if (UserConfigSetting.TopBuyPriceCheck != 1 && topbuyprice != 0 && buy > topbuyprice)
+                    if (UserConfigSetting.TopBuyPriceCheck != 1 && topbuyprice != 0 && (intRate ? cfg : buy) > topbuyprice)
                     {
                         // When the line has no sub-unit (intRate is false), the message shows the
                         // base price "buy". Otherwise it shows the sub-unit price "cfg". If
