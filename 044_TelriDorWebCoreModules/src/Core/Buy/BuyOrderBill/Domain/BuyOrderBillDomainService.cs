@@ -918,16 +918,16 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                     // delay cleared. DelayType and DelayDay become 0, DelayDate null and CanAlert
                     // false. For example, reach date the 5th and delay date the 3rd clears it. An
                     // empty DelayDate becomes DateTime.MinValue, so any reach date clears it.
-                    dri["DelayType"] = (item.DelayType == 2 && DateTime.Parse(item.ReachDate) > delaydate)
+                    dri["DelayType"] = (item.DelayType == 2 && !string.IsNullOrEmpty(item.ReachDate) && DateTime.Parse(item.ReachDate) > delaydate)
                         ? 0
                         : item.DelayType;
-                    dri["DelayDay"] = (item.DelayType == 2 && DateTime.Parse(item.ReachDate) > delaydate)
+                    dri["DelayDay"] = (item.DelayType == 2 && !string.IsNullOrEmpty(item.ReachDate) && DateTime.Parse(item.ReachDate) > delaydate)
                         ? 0
                         : item.DelayDay;
-                    dri["DelayDate"] = (item.DelayType == 2 && DateTime.Parse(item.ReachDate) > delaydate)
+                    dri["DelayDate"] = (item.DelayType == 2 && !string.IsNullOrEmpty(item.ReachDate) && DateTime.Parse(item.ReachDate) > delaydate)
                         ? null
                         : (string.IsNullOrEmpty(item.DelayDate) ? null : item.DelayDate);
-                    dri["CanAlert"] = !(item.DelayType == 2 &&
+                    dri["CanAlert"] = !(item.DelayType == 2 && !string.IsNullOrEmpty(item.ReachDate) &&
                                         DateTime.Parse(item.ReachDate) > delaydate) && item.CanAlert;
                     dri["IfPromotion"] = 0;
                     dri["BomType"] = 0;
