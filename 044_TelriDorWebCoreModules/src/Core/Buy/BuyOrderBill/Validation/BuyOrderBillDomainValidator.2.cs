@@ -128,7 +128,8 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
             #endregion
 
             #region 采购数量不允许大于订单或请购数量
-            // Both quantity checks are skipped when CheckIndex equals twice the line count. That
+            // The quantity checks are skipped when CheckIndex equals twice the line count (the
+            // sales order check only when its setting allows confirmation). That
             // is the same value the confirm-with-skip calls below pass along. With 3 detail lines,
             // for example, the marker is 6, and a resave that carries 6 bypasses these checks.
             if (!(BuyOrderBillEntity.CheckIndex == BuyOrderBillEntity.Details.Count * 2))
@@ -220,7 +221,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 
             #region 采购数量不允许大于销售订单数量
 
-            if (!(BuyOrderBillEntity.CheckIndex == BuyOrderBillEntity.Details.Count * 2))
+            if (!(BuyOrderBillEntity.CheckIndex == BuyOrderBillEntity.Details.Count * 2 && UserConfigSetting.ControlBuySaleQtyCheck == 1))
             {
                 // Bills produced by GenerateBill skip the sales-order quantity check.
                 if (UserConfigSetting.CheckBuySaleQty && !BuyOrderBillEntity.GenerateBill)
