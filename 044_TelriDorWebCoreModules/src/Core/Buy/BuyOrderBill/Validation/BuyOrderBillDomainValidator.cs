@@ -377,7 +377,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Validation
 			decimal result = 0;
 
 			//借用方法的声明检查信控中该品的最高进价
-			if ("2,3,4".ListContains(UserConfigSetting.LowSalePriceCheck.ToString()))
+			if ("2,3,4".ListContains(UserConfigSetting.TopBuyPriceCheck.ToString()))
 			{
 				//是否启动调价门店差异
 				bool storeTypeDiff = false;
