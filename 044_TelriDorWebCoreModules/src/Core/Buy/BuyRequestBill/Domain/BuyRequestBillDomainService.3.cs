@@ -133,9 +133,10 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
         {
             var context = dbContext;
             // A transaction is started only if the caller has not opened one. The commit and
-            // rollback below act on whichever transaction is active, including one the caller
+            // rollback below act only on a transaction started here, never on one the caller
             // owns.
-            if (!dbContext.HasBeginTransaction()) dbContext.BeginTransaction();
+            var ownsTransaction = !dbContext.HasBeginTransaction();
+            if (ownsTransaction) dbContext.BeginTransaction();
 
             var result = new ResultInfo();
             if (entity == null)
@@ -172,7 +173,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
 
                 result.Success("");
 
-                if (dbContext.HasBeginTransaction()) dbContext.Commit();
+                if (ownsTransaction && dbContext.HasBeginTransaction()) dbContext.Commit();
 
                 return result;
             }
@@ -185,7 +186,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
                 {
                     message = "单据编号重复，导入失败！";
                 }
-                if (dbContext.HasBeginTransaction()) dbContext.Rollback();
+                if (ownsTransaction && dbContext.HasBeginTransaction()) dbContext.Rollback();
                 result.Error(message);
                 return result;
             }
