@@ -153,7 +153,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain
                     // @mrpids holds the IDs of the lines being kept, comma-joined, for example
                     // "12,15,18". Lines added in this save have no ID yet, so they are not in the
                     // list and cannot keep an old relation.
-                    param.Add("@mrpids", string.Join(",", existIds));
+                    param.Add("@mrpids", string.Join(",", orderids.Except(selectDeleteIds)));
                     // New lines (ID <= 0) are inserted right away and take the header's bill
                     // number and type. This happens before the batched SQL runs, so the later
                     // Gp_MRP_DealBillUpdate and the status summary already see them.
