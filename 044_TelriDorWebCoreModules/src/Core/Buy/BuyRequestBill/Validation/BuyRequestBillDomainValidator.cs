@@ -314,8 +314,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Validation
             var elements = IDbContext.Query<dynamic>(sql, sqlparameters, IDbContext.Transaction);
 
             //已被中止或已被引用的明细，不能删除
-            if (elements.Select(a => a.IsStop == 1 || a.IsAsk == 1 || a.IsBuy == 1 || a.IsOrder == 1).Any()
-                && BuyRequestBillEntity.Details.Where(b => b.ID > 0).Any()
+            if (elements.Any(a => a.IsStop == 1 || a.IsAsk == 1 || a.IsBuy == 1 || a.IsOrder == 1)
             )
             {
                 var deleteeles = from a in elements
