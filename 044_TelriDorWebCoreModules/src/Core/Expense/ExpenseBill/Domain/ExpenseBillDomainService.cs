@@ -1164,13 +1164,13 @@ namespace TelriDor.Web.CoreModules.Core.Expense.ExpenseBill.Domain
         /// <returns></returns>
         public void UpdateBillAuditState(IDbContext dbContext, ExpenseBillEntity entity)
         {
-            // The table name is passed as Bill_ARAPIndex.
+            // The table name is passed as Bill_FundIndex.
             SqlDbParameters parameters = new SqlDbParameters
             {
                     { "@BillNumberId",entity.BillNumberID },
                     { "@BillType",(int)entity.BillType},
                     { "@DID",entity.DID },
-                    { "@TableName","Bill_ARAPIndex" }
+                    { "@TableName","Bill_FundIndex" }
                 };
                 dbContext.Execute("GP_BillAuditCheck", parameters, dbContext.Transaction, commandType: CommandType.StoredProcedure);
         }
