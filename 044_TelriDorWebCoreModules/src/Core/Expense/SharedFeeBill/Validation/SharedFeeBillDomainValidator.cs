@@ -287,15 +287,15 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SharedFeeBill.Validation
                     // Builds one parenthesised condition per source line joined by " or "; each
                     // line gets three separate parameter sets with suffixes 2 and 3 because the
                     // same condition is repeated in three UNION branches. For two lines the buy
-                    // clause is "(...@billId0...) or (...@billId1...)".
+                    // clause is "(...@billId_0...) or (...@billId_1...)".
                     foreach (SharedSourceBillDetailEntity item in SharedFeeBillEntity.SourceDetails)
                     {
-                        buy += richtext + $" (ID=@billId{i} and BillType=@billType{i} and BillNumberId=@billNumberId{i}) ";
+                        buy += richtext + $" (ID=@billId_{i} and BillType=@billType_{i} and BillNumberId=@billNumberId_{i}) ";
                         pack += richtext + $" (ID=@billId2{i} and BillType=@billType2{i} and BillNumberId=@billNumberId2{i}) ";
                         sale += richtext + $" (ID=@billId3{i} and BillType=@billType3{i} and BillNumberId=@billNumberId3{i}) ";
-                        parameters.Add("@billId" + i, item.FromBillID);
-                        parameters.Add("@billType" + i, (int)item.FromBillType);
-                        parameters.Add("@billNumberId" + i, item.FromBillNumberID);
+                        parameters.Add("@billId_" + i, item.FromBillID);
+                        parameters.Add("@billType_" + i, (int)item.FromBillType);
+                        parameters.Add("@billNumberId_" + i, item.FromBillNumberID);
                         parameters.Add("@billId2" + i, item.FromBillID);
                         parameters.Add("@billType2" + i, (int)item.FromBillType);
                         parameters.Add("@billNumberId2" + i, item.FromBillNumberID);
