@@ -357,10 +357,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.DiscountPromoRuleBill
 
 
             //保存门店
-            if (PromoRuleBillEntity.STypeDetails.Count > 0)
-            {
-                PromoRule_Detail_STypeConfigDetailSave();
-            }
+            PromoRule_Detail_STypeConfigDetailSave();
             // Member types are saved only when the list has items and VIPConfig is 1. The same
             // rule applies to warehouses, staff, customers and deal customers below.
             if (PromoRuleBillEntity.VipDetails.Count > 0&&PromoRuleBillEntity.VIPConfig==1)
