@@ -139,9 +139,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Domain
                 // filter on PromotionType 1 themselves, and the product query does not filter on
                 // it.
                 BargainPricePromoRuleBillOutputEntity bpEntity = dbContext.Query<BargainPricePromoRuleBillOutputEntity>("[Web_Stat_PromoRuleBillIndexDraftQuery]", spstatus, commandType: CommandType.StoredProcedure).FirstOrDefault();
-                // The header row is mapped through SetDataCkbValue, which replaces the blank
-                // entity created above.
-                entity = SetDataCkbValue(bpEntity);
+                // When a header row is found, it is mapped through SetDataCkbValue, which replaces
+                // the blank entity created above.
+                if (bpEntity != null)
+                {
+                    entity = SetDataCkbValue(bpEntity);
+                }
                 //促销对象表
                 List<PromoRuleBill_VipOutputEntity> vipEntity = dbContext.Query<PromoRuleBill_VipOutputEntity>("SELECT * FROM Bas_Promotion_VIPConfig WHERE PromotionID=@ID AND PromotionType =1 ORDER BY ID", spstatus).ToList();
                 //仓库配置表
@@ -444,10 +447,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.PromoRuleBill.Domain
                 this.PromoRule_Detail_BargainPrice_PConfigSave();
             }
             //保存分支机构信息
-            if (PromoRuleBillEntity.STypeDetails.Count > 0)
-            {
-                this.PromoRule_Detail_STypeConfigDetailSave();
-            }
+            this.PromoRule_Detail_STypeConfigDetailSave();
             //保存指定会员信息
             if (PromoRuleBillEntity.VipDetails.Count > 0 && PromoRuleBillEntity.VIPConfig == 1)
             {
