@@ -626,9 +626,10 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
 
                 if (returnValue < 0)
                 {
-                    // Only -1 (invalid or deleted draft) raises an error here. Other negative
-                    // values fall through silently.
+                    // -1 (invalid or deleted draft) has its own message. Other negative values
+                    // use the procedure's message if it gave one, else the generic one.
                     BillHandleResultException.ThrowError(returnValue == -1, "这是一张无效或者是被删除了的草稿单据，请确认后重试！");
+                    BillHandleResultException.ThrowError(true, !string.IsNullOrEmpty(strMsg) ? strMsg : $"系统更新单据索引失败，请确认后重试！【{returnValue}】");
                 }
             }
         }
