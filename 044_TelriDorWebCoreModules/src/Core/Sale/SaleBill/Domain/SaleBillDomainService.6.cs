@@ -384,10 +384,11 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 var param = new SqlDbParameters();
                 param.Add("@isAllModify", SaleBillEntity.IsAllModify);
                 param.Add("@IsCruxDataModify", SaleBillEntity.IsCruxDataModify);
-                // Details, serials and fee lines go in a single procedure call, so one database
-                // failure rejects all three together inside the current transaction.
+                // Details, serials, promotions and fee lines go in a single procedure call, so one
+                // database failure rejects them all together inside the current transaction.
                 param.Add("@details", ds);
                 param.Add("@serials", serials.ToDataTable<SerialEntity>());
+                param.Add("@promotions", promotions.ToDataTable<PromotionEntity>());
                 // The fee details were stamped with the bill id at the top of this method, before
                 // this table is built.
                 param.Add("@FeeDetails", SaleBillEntity.FeeDetails.ToDataTable<FeeDetailEntity>());
