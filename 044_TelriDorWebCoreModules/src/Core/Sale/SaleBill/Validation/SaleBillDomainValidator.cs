@@ -444,8 +444,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Validation
 
         /// <summary>
         /// Rejects an empty bill. Then each line must have a product, a warehouse and non-zero
-        /// quantities and rates. The price must be non-zero unless zero-price non-gift sales are
-        /// permitted. Remarks are limited to 255 characters.
+        /// quantities and rates. A non-gift line's price must be non-zero unless zero-price non-gift
+        /// sales are permitted. Remarks are limited to 255 characters.
         /// </summary>
         public void doPromoBillDetailCheck()
         {
@@ -457,7 +457,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Validation
                 BillHandleResultException.ThrowError(string.IsNullOrEmpty(detail.FullName), title + "商品！");
                 BillHandleResultException.ThrowError(detail.KID == 0, title + "仓库！");
                 BillHandleResultException.ThrowError(detail.Qty == 0, title + "数量！");
-                BillHandleResultException.ThrowError((!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && detail.Price == 0), title + "单价！");
+                BillHandleResultException.ThrowError((!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && !detail.IsGift && detail.Price == 0), title + "单价！");
                 BillHandleResultException.ThrowError(detail.Discount < 0, title + "扣率,且系统要求大于等于0！");
                 BillHandleResultException.ThrowError(detail.FloatQty == 0, title + "浮动单位数量！");
                 BillHandleResultException.ThrowError(detail.FloatUnitRate == 0, title + "浮动单位换算率！");
