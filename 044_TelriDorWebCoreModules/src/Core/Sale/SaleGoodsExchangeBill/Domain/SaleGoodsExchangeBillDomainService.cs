@@ -396,6 +396,22 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                                 PriceSource = a.PriceSource,
                                 __RowIndex = a.__RowIndex,
                             }).ToList(),
+                            SourceDetails = this.saleGoodsExchangeBillEntity.DetailsIn.Select(a => new AuditingReasonDetailsParams()
+                            {
+                                Discount = a.Discount,
+                                DiscountPrice = a.DiscountPrice,
+                                Fullname = a.FullName,
+                                IsGift = a.IsGift,
+                                KID = a.KID,
+                                MDiscountPrice = a.MDiscountPrice,
+                                MPrice = a.MPrice,
+                                MTaxPrice = a.MTaxPrice,
+                                MUID = a.MUID,
+                                PID = a.PID,
+                                Qty = a.Qty,
+                                PriceSource = a.PriceSource,
+                                __RowIndex = a.__RowIndex,
+                            }).ToList(),
                             IsIni = this.saleGoodsExchangeBillEntity.IsIni,
                             UserDefineIndex = this.saleGoodsExchangeBillEntity.UserDefineIndex,
                             UserDefineDetail = this.saleGoodsExchangeBillEntity.UserDefineDetail
