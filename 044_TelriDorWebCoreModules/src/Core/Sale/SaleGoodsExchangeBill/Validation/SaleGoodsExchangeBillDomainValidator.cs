@@ -676,7 +676,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Validation
                         {
                             // Zero-quantity rows are exempt from the minimum-price rule when
                             // NoNeedQtySave is on. Gift rows never add to the message.
-                            if (price < lowSalePrice && (!(it.Qty == 0 && UserConfigSetting.NoNeedQtySave)))
+                            if ((isStypePrice ? mprice : price) < lowSalePrice && (!(it.Qty == 0 && UserConfigSetting.NoNeedQtySave)))
                             {
                                 if (!it.IsGift)
                                 {
