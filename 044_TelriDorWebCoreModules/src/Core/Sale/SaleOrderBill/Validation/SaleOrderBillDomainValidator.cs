@@ -502,9 +502,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Validation
             }
             foreach (var item in saleOrderBillEntity.Details)
             {
-                if (item.FromBillID != 0)
+                if (item.FromBillID != 0 && (int)item.FromBillType == 184)
                 {
-                    // Each row that references a source bill is re-read inside the current
+                    // Each row that references a quotation is re-read inside the current
                     // transaction. Rows with FromBillID 0 are not checked.
                     var pricedata = IDbContext.QueryFirstOrDefault($@"
                                         SELECT IsStop FROM Bill_PriceResponseBill WHERE ID=@orderid and BillType=184", new { orderid = item.FromBillID }, ((IORMContext)IDbContext).Transaction);
