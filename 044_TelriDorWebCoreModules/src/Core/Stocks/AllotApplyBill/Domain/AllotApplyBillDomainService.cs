@@ -561,9 +561,9 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                 DataRow dr = dt.NewRow();
                 dr["ID"] = detail.ID;
                 dr["BillNumberID"] = AllotApplyBillEntity.BillNumberId;
-                // An empty ReachDate is stored as null. A value that cannot be parsed throws,
+                // A missing or empty ReachDate is stored as null. A value that cannot be parsed throws,
                 // which ends up as the generic detail error below.
-                dr["ReachDate"] = detail.ReachDate == "" ? null : DateTime.Parse(detail.ReachDate).ToShortDateString();
+                dr["ReachDate"] = string.IsNullOrEmpty(detail.ReachDate) ? null : DateTime.Parse(detail.ReachDate).ToShortDateString();
                 dr["PID"] = detail.PID;
                 dr["SID"] = AllotApplyBillEntity.SID;
                 dr["KInID"] = detail.KInID;
