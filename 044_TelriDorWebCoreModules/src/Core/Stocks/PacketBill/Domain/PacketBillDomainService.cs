@@ -664,12 +664,12 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                 long CredenceBillNumberId = 0;
                 int msgCode = 0;
                 string msgInfo = "";
-                // msgCode and msgInfo are reset inside DealFundBill. A nonzero code with a message
-                // aborts before any voucher is touched.
+                // msgCode and msgInfo are reset inside DealFundBill. A nonzero code aborts before
+                // any voucher is touched.
                 DealFundBill(ref msgCode, ref msgInfo, ref FundBillNumberId);
-                if (msgCode != 0 && !string.IsNullOrEmpty(msgInfo))
+                if (msgCode != 0)
                 {
-                    BillHandleResultException.ThrowError(true, msgInfo);
+                    BillHandleResultException.ThrowError(true, string.IsNullOrEmpty(msgInfo) ? string.Format("单据过账失败，请确认后重试！【{0}】", msgCode) : msgInfo);
                     IDbContext.Rollback();
                     return new BillHandleResult()
                     {
@@ -680,9 +680,9 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain
                 }
                 // The same codes are reused here, and DealCredenceBill resets them before use.
                 DealCredenceBill(ref msgCode, ref msgInfo, ref CredenceBillNumberId);
-                if (msgCode != 0 && !string.IsNullOrEmpty(msgInfo))
+                if (msgCode != 0)
                 {
-                    BillHandleResultException.ThrowError(true, msgInfo);
+                    BillHandleResultException.ThrowError(true, string.IsNullOrEmpty(msgInfo) ? string.Format("单据过账失败，请确认后重试！【{0}】", msgCode) : msgInfo);
                     IDbContext.Rollback();
                     return new BillHandleResult()
                     {
