@@ -239,13 +239,17 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.StockCheckBill.Domain
 
             sqlParameters2.Add("KID", this.StockCheckBillEntity.KID);
             sqlParameters2.Add("EID", this.StockCheckBillEntity.EID);
-            IDbContext.Execute(@"select top 1 1 FROM Bas_Employee WHERE Deleted = 1 and EID= @EID
+            sqlParameters2.Add("@checkResult", 0, DbType.Int32, ParameterDirection.Output);
+            IDbContext.Execute(@"select @checkResult = count(1) from (
+select top 1 1 as flag FROM Bas_Employee WHERE Deleted = 1 and EID= @EID
 union all 
 select top 1 1 from Bas_Employee WHERE sonnum <> 0 and EID=@EID
 union all
 select top 1 1 from Bas_Stock WHERE sonnum<>0 AND KID= @KID
 union all 
-select top 1 1 from Bas_Stock WHERE sonnum<>0 AND KID= @KID", sqlParameters2, IDbContext.Transaction);
+select top 1 1 from Bas_Stock WHERE Deleted = 1 AND KID= @KID) t", sqlParameters2, IDbContext.Transaction);
+            int checkResult = sqlParameters2.Get<int>("@checkResult");
+            BillHandleResultException.ThrowError(checkResult > 0, "经手人或仓库已删除或不是末级，请确认后重试！");
         }
         #endregion
 
