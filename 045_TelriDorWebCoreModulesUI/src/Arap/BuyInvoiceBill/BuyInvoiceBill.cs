@@ -183,7 +183,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.BuyInvoiceBill
                 SID = bus.SID,
                 StockQtyEndDate = bus.StockQtyEndDate,
                 SysRow = bus.SysRow,
-                Tax = mode.Tax,
+                Tax = bus.Tax,
                 MakeOutMode = bus.MakeOutMode,
                 InvoiceMode = refreshparams == null ? 1 : refreshparams.InvoiceMode
             };
