@@ -81,7 +81,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
                     this.Context["Bill"] = NewBill();
                 }
             }
-            if (pageParams.IsShow == 1)
+            if (pageParams != null && pageParams.IsShow == 1)
             {
                 this.Context["style"] = "MyFlexBlock";
                 this.Context["isshow"] = false;
