@@ -171,7 +171,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                 Context["Bill"] = PublicAppService.NewBill(BillType.BUY_VCHTYPE);
             }
 
-            if (pageParams.IsShow == 1)
+            if (pageParams != null && pageParams.IsShow == 1)
             {
                 Context["style"] = "MyFlexBlock";
                 Context["isshow"] = false;
@@ -1129,7 +1129,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyBill
                     LEFT JOIN Bill_OrderIndex ordindex
                     ON b.OrderBillNumberID=ordindex.BillNumberId AND b.OrderBillType=ordindex.Billtype
                     LEFT JOIN Bill_BuyBill e
-                    ON e.FromBillNumberID=b.BillNumberID AND e.FromBillType=b.BillType AND e.FromBillID=e.ID AND e.RedWord=0
+                    ON e.FromBillNumberID=b.BillNumberID AND e.FromBillType=b.BillType AND e.FromBillID=b.ID AND e.RedWord=0
                     LEFT JOIN Bill_BuyIndex buyindex
                     ON buyindex.BillNumberID=e.BillNumberId AND buyindex.BillType=e.BillType AND buyindex.RedWord=0
                     LEFT JOIN Bas_Employee ee
