@@ -107,7 +107,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
             }
             #endregion
 
-            if (pageParams.IsShow == 1)
+            if (pageParams != null && pageParams.IsShow == 1)
             {
                 Context["style"] = "MyDoubleGrid";
                 Context["isshow"] = false;
