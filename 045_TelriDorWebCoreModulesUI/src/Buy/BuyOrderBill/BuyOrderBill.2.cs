@@ -116,7 +116,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
             }
             #endregion
 
-            if (pageParams.IsShow == 1)
+            if (pageParams != null && pageParams.IsShow == 1)
             {
                 Context["style"] = "MyDoubleGrid";
                 Context["isshow"] = false;           
