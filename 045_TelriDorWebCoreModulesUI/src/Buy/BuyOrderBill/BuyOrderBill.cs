@@ -85,9 +85,8 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 			{
 				Context["Bill"] = NewBill();
 			}
-			// Only the first branch tolerates a null pageParams; this line reads pageParams.IsShow
-			// unguarded, so a null pageParams still throws here after NewBill has run.
-			if (pageParams.IsShow == 1)
+			// A null pageParams is handled here as well and takes the IsShow-not-1 branch.
+			if (pageParams != null && pageParams.IsShow == 1)
 			{
 				Context["style"] = "MyFlexBlock";
 				Context["isshow"] = false;
@@ -160,7 +159,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 
 			Context["BasicUnitVisible"] = false; //基本单位列不可见
 			Context["BasicUnitNumVisible"] = false; //基本数量列不可见
-			Context["IsStopDetails"] = pageParams.IsStop == 1 ? true : false;//打开单据时是否为中止明细
+			Context["IsStopDetails"] = pageParams != null && pageParams.IsStop == 1 ? true : false;//打开单据时是否为中止明细
 			Context["LIMIT_BILL_UPLOADFILES"] = LimitSetting.LIMIT_BILL_UPLOADFILES;
 			Context["BackAffectsCompleteStatus"] = UserConfigSetting.BackAffectsCompleteStatus;
 			//启用采购质检成品缺陷
