@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCBill
             {
                 Context["Bill"] = PublicAppService.NewBill(BillType.BUY_QCBILL_VCHTYPE);
             }
-            if (pageParams.IsShow == 1)
+            if (pageParams != null && pageParams.IsShow == 1)
             {
                 Context["style"] = "MyFlexBlock";
                 Context["isshow"] = false;
