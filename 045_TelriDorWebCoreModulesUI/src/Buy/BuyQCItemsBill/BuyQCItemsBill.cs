@@ -357,6 +357,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill
         }
 
         [WebMethod]
+        [MethodAuthority(BuyQCItemsBillPagePowerItem.Delete)]
         public void DeleteBill(long billNumberID,int fromBillType)
         {
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create())
