@@ -54,7 +54,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCRejectBill
             }
             else if (powerEnum == BuyQCRejectBillPagePowerItem.Print)
             {
-                return LimitSetting.LIMIT_BUY_PQSEND_BILL_PRINT;
+                return LimitSetting.LIMIT_BUY_REJECTIONNOTICE_PRINT;
             }
             else if (powerEnum == BuyQCRejectBillPagePowerItem.Export)
             {
