@@ -227,7 +227,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyRequestBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, this.billType);
+            return PublicAppService.GetPtypeUnitInfo(pid, BillTypes);
         }
 
         [WebMethod]
