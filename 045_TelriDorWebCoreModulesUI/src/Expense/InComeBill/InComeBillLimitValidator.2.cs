@@ -33,12 +33,12 @@ namespace TelriDor.Web.CoreModules.UI.Expense.InComeBill
 
         public bool Invoke(ILimitData data)
         {
-            // The cast yields null when PageParams is of another type, so reading Ini would then
-            // throw.
+            // The cast yields null when PageParams is missing or of another type, so Ini and
+            // BillNumberId are only read when parameters are present.
             var pageParams = data.PageParams as InComeBillPageParams;
 
             //判断是否来自结存查询
-            if (pageParams.Ini == 1)
+            if (pageParams != null && pageParams.Ini == 1)
             {
                 // A bill opened from the balance query is judged only by the balance-query flag,
                 // ahead of every per-action check below.
@@ -50,7 +50,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.InComeBill
             {
                 // Opening the page defers to the shared visit check with this bill type's create,
                 // load and view flags.
-                return base.IsVisit(93, pageParams.BillNumberId, "Bill_FundIndex",
+                return base.IsVisit(93, pageParams?.BillNumberId ?? 0, "Bill_FundIndex",
                     LimitSetting.LIMIT_OTHER_INCOME_BILL,
                     LimitSetting.LIMIT_OTHER_INCOME_LOAD,
                     LimitSetting.LIMIT_OTHER_INCOME_VIEW, true);
