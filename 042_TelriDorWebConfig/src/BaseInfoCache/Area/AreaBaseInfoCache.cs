@@ -46,8 +46,11 @@ namespace TelriDor.Web.Config.BaseInfoCache.Area
             // The flag holds only for this instance.
             if (!_alreadyCache)
             {
-                // The loaded rows are discarded, not stored in _cacheArea.
-                _areaDataProvider.CacheAllBaseInfo();
+                // The loaded rows are written to _cacheArea under their key field.
+                foreach (IHashObject row in (IHashObjectList)_areaDataProvider.CacheAllBaseInfo())
+                {
+                    SetBaseInfo(_cacheArea, Convert.ToString(row[_keyName]), row);
+                }
 
                 //设置缓存完成标示
                 _alreadyCache = true;

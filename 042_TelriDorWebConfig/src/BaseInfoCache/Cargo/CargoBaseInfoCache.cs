@@ -47,8 +47,11 @@ namespace TelriDor.Web.Config.BaseInfoCache.Cargo
             // Per-instance flag; a fresh instance loads again.
             if (!_alreadyCache)
             {
-                // The bulk result is not written to _cacheCargo.
-                _cargoDataProvider.CacheAllBaseInfo();
+                // The bulk result is written to _cacheCargo under its key field.
+                foreach (IHashObject row in (IHashObjectList)_cargoDataProvider.CacheAllBaseInfo())
+                {
+                    SetBaseInfo(_cacheCargo, Convert.ToString(row[_keyName]), row);
+                }
 
                 //设置缓存完成标示
                 _alreadyCache = true;

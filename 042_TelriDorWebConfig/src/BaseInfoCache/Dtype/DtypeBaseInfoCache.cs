@@ -50,9 +50,11 @@ namespace TelriDor.Web.Config.BaseInfoCache.Dtype
             // everything again.
             if (!_alreadyCache)
             {
-                // The result of the bulk load is discarded here, so nothing from it is put into
-                // _cacheDtype by this class.
-                _dtypeDataProvider.CacheAllBaseInfo();
+                // The loaded rows are written to _cacheDtype under their key field.
+                foreach (IHashObject row in (IHashObjectList)_dtypeDataProvider.CacheAllBaseInfo())
+                {
+                    SetBaseInfo(_cacheDtype, Convert.ToString(row[_keyName]), row);
+                }
 
                 //设置缓存完成标示
                 _alreadyCache = true;

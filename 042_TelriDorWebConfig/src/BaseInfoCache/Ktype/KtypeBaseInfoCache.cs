@@ -32,9 +32,11 @@ namespace TelriDor.Web.Config.BaseInfoCache.Ktype
         {
             if (false == _alreadyCache)
             {
-                // The rows returned by the load are discarded. Nothing from this call is written
-                // to _cacheKtype, so entries come only from CacheBaseInfo.
-                _ktypeDataProvider.CacheAllBaseInfo();
+                // The rows returned by the load are written to _cacheKtype under their key field.
+                foreach (IHashObject row in (IHashObjectList)_ktypeDataProvider.CacheAllBaseInfo())
+                {
+                    SetBaseInfo(_cacheKtype, Convert.ToString(row[_keyName]), row);
+                }
                 _alreadyCache = true;
             }
         }
