@@ -111,8 +111,9 @@ namespace TelriDor.Web.Config.BaseInfoCache.Area
         /// </summary>
         public override void RefreshAllCacheBaseInfo()
         {
-            // Reloads on every call and drops the result.
-            _areaDataProvider.CacheAllBaseInfo();
+            // Clears the flag and reloads everything into the cache.
+            _alreadyCache = false;
+            CacheAllBaseInfo();
         }
 
         /// <summary>

@@ -112,8 +112,9 @@ namespace TelriDor.Web.Config.BaseInfoCache.Cargo
         /// </summary>
         public override void RefreshAllCacheBaseInfo()
         {
-            // Reloads unconditionally and drops the returned rows.
-            _cargoDataProvider.CacheAllBaseInfo();
+            // Clears the flag and reloads everything into the cache.
+            _alreadyCache = false;
+            CacheAllBaseInfo();
         }
 
         /// <summary>

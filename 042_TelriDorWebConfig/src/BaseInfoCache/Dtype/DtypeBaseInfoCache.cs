@@ -116,8 +116,9 @@ namespace TelriDor.Web.Config.BaseInfoCache.Dtype
         /// </summary>
         public override void RefreshAllCacheBaseInfo()
         {
-            // Reloads with no guard flag and, like the first load, drops the returned data.
-            _dtypeDataProvider.CacheAllBaseInfo();
+            // Clears the flag and reloads everything into the cache.
+            _alreadyCache = false;
+            CacheAllBaseInfo();
         }
 
         /// <summary>

@@ -73,9 +73,9 @@ namespace TelriDor.Web.Config.BaseInfoCache.Ktype
 
         public override void RefreshAllCacheBaseInfo()
         {
-            // Like the initial load, the result is discarded and the cache itself is not
-            // repopulated.
-            _ktypeDataProvider.CacheAllBaseInfo();
+            // Like the initial load, the rows are written into the cache again.
+            _alreadyCache = false;
+            this.CacheAllBaseInfo();
         }
     }
 }
