@@ -175,10 +175,9 @@ namespace TelriDor.Web.CoreModules.Application.Common
 
                 decimal digit = Math.Floor(remain / rate);
                 decimal next = remain % rate;
-                // Only the last entry shows a fraction, e.g. remaining 5 at rate 2 prints 2.5. If
-                // the last entry had a rate of 0 or below, this branch never runs and leftover
-                // units are dropped.
-                if (lists.Count == index)
+                // Only the last entry with a positive rate shows a fraction, e.g. remaining 5 at
+                // rate 2 prints 2.5.
+                if (lists.Count(a => a.AssistantUnitRate > 0) == index)
                 {
                     sb.Append(string.Format("{0}{1}", TelriDor.Web.Config.DigitConfigSetting.FormaDigit(remain / rate, TelriDor.DigitType.QtyDigit), item.AssistantUnit));
                 }
