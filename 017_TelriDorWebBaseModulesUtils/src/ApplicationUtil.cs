@@ -269,6 +269,7 @@ namespace TelriDor.Web.BaseModules.Utils
             string strsql = UserConfigSetting.Assets == 1 ? "select * from sys_billname " : "select Billtype, case billtype when 84 then '固定资产购买单'  when 85 then '固定资产变卖单' when 78 then '固定资产折旧单' else billname end as BillName,Billtype,BillName,SortId,detailTable from sys_BillName";
             if (VersionInfo.IsS9Version() || VersionInfo.IsS6Version()) { strsql = strsql + " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)"; }
             if (VersionInfo.IsS1OrS3Version()) { strsql = strsql + " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)"; }
+            if (!strsql.Contains(" where ")) { strsql = strsql + " where 1=1"; }
 
             if (!UserConfigSetting.IfSType) { strsql = strsql + " and billtype not in (187,188)"; }
             if (UserConfigSetting.Costing != 0) { strsql = strsql + " and billtype not in (205)"; }
