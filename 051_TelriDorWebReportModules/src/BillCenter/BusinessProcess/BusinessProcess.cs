@@ -190,6 +190,11 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessProcess
                 sql += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)";
             }
 
+            if (!sql.Contains(" where "))
+            {
+                sql += " where 1=1";
+            }
+
             if (!UserConfigSetting.IfSType)
             {
                 sql += " and billtype not in (187,188)";

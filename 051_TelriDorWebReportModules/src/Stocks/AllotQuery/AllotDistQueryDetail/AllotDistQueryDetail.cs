@@ -66,8 +66,8 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotQuery.AllotDistQueryDetail
             //结转单/商品入库单(按请购单入库) S9,S6
             if (VersionInfo.IsS9Version() || VersionInfo.IsS6Version())
             {
-                // A version check may leave the WHERE clause unadded, and the " and" clauses below
-                // depend on it being there.
+                // The " and" clauses below depend on a WHERE clause; when neither version check
+                // adds one, a neutral one is added.
                 sql += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
             }
             //S1,S3  结转单/商品入库单(按请购单入库) 、S1--条码（汇总单）、条码（入库单）
@@ -75,6 +75,10 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotQuery.AllotDistQueryDetail
             {
                 // S1/S3 exclude the S9/S6 list plus barcode and related bill types.
                 sql += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)";
+            }
+            if (!sql.Contains(" where "))
+            {
+                sql += " where 1=1";
             }
             //虚拟关系 现为会员充值费
             if (!UserConfigSetting.IfSType)

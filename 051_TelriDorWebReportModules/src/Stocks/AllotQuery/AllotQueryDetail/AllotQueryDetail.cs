@@ -62,14 +62,18 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotQuery.AllotQueryDetail
             //每个版本过滤
             if (VersionInfo.IsS9Version() || VersionInfo.IsS6Version())
             {
-                // Only one of the two version branches is expected to apply; if neither does, the
-                // later " and ..." clauses follow no WHERE and the SQL is invalid.
+                // Only one of the two version branches is expected to apply; if neither does, a
+                // neutral WHERE is added for the later " and ..." clauses.
                 sbsql += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
 
             }
             if (VersionInfo.IsS1OrS3Version())
             {
                 sbsql += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)";
+            }
+            if (!sbsql.Contains(" where "))
+            {
+                sbsql += " where 1=1";
             }
             //是否使用易流通过滤
             if (!Config.UserConfigSetting.IfSType)

@@ -65,9 +65,8 @@ namespace TelriDor.Web.ReportModules.Stocks.SerialManagement.SerialGz
             + "Billtype,BillName,SortId,detailTable from sys_BillName";
 
 
-            // Only these branches add the WHERE clause, and every later clause starts with "and".
-            // So when neither edition check matches, the text that follows has no WHERE to attach
-            // to.
+            // These branches add the WHERE clause, and every later clause starts with "and".
+            // When neither edition check matches, a neutral WHERE is added for them.
             if (VersionInfo.IsS9Version() || VersionInfo.IsS6Version())
             {
                 sqlWhere += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
@@ -76,6 +75,11 @@ namespace TelriDor.Web.ReportModules.Stocks.SerialManagement.SerialGz
             if (VersionInfo.IsS1OrS3Version())
             {
                 sqlWhere += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)";
+            }
+
+            if (!sqlWhere.Contains(" where "))
+            {
+                sqlWhere += " where 1=1";
             }
 
             //药品单据

@@ -203,8 +203,8 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1  ";
                                " when 85 then '固定资产变卖单' when 78 then '固定资产折旧单'" +
                                " else billname end as BillName,Billtype,BillName,SortId,detailTable" +
                                " from sys_BillName";
-            // Every later exclusion is appended with " and", so the SQL is only valid when one of
-            // these version branches has already added the where clause.
+            // Every later exclusion is appended with " and", so a where clause is added first: a
+            // version branch's, or a neutral one when neither edition matches.
             if (VersionInfo.IsS9Version() || VersionInfo.IsS6Version())
             {
                 sql += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
@@ -213,6 +213,7 @@ where scc.BillType=@billtype and scc.DetailPart=0 and uf.IsDisplay=1  ";
             {
                 sql += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)";
             }
+            if (!sql.Contains(" where ")) sql += " where 1=1";
             if (!UserConfigSetting.IfSType) sql += " and billtype not in (187,188)";
             // Bill types 205 and 206 are kept only when Costing is 0, 2 or 4.
             if (UserConfigSetting.Costing != 0 && UserConfigSetting.Costing != 2 && UserConfigSetting.Costing != 4)

@@ -46,13 +46,17 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Details
             string billNameSql = UserConfigSetting.Assets == 1 ? "select * from sys_billname " : "select Billtype, case billtype when 84 then '固定资产购买单'  when 85 then '固定资产变卖单' when 78 then '固定资产折旧单' else billname end as BillName,Billtype,BillName,SortId,detailTable from sys_BillName";
             if (VersionInfo.IsS9Version() || VersionInfo.IsS6Version())
             {
-                // Each later condition starts with "and", so it depends on one of these "where"
-                // clauses having been added first.
+                // Each later condition starts with "and", so it depends on a "where" clause
+                // having been added first; with neither edition a neutral one is added below.
                 billNameSql = billNameSql + " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
             }
             if (VersionInfo.IsS1OrS3Version())
             {
                 billNameSql = billNameSql + " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195,165,166,167,168,169,170,171,172,173,174,175,148,150,149,151,139,126)";
+            }
+            if (!billNameSql.Contains(" where "))
+            {
+                billNameSql = billNameSql + " where 1=1";
             }
             if (!UserConfigSetting.IfSType)
             {
