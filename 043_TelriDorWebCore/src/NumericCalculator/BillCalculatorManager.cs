@@ -1300,9 +1300,8 @@ namespace TelriDor.Web.Core.NumericCalculator {
         public void DiscountTotalChange(IBillCalculatorEntity entry) {
             InitializeEntry(entry);
 
-            // DiscountTotal edits are only processed when Discount is set. A null Discount clears
-            // prices and totals.
-            if (entry.Discount == null) {
+            // A cleared DiscountTotal clears prices and totals.
+            if (entry.DiscountTotal == null) {
                 ClearPrice(entry);
                 ClearTotal(entry);
             }
