@@ -1835,7 +1835,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         {
             this.InitializeEntry(entry);
 
-            if (!entry.NMDiscountPrice.HasValue)
+            if (!entry.DiscountPrice.HasValue)
             {
                 this.ClearPrice(entry);
 
@@ -1843,7 +1843,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
             }
             else
             {
-                this.AllNMDiscontPriceChange(entry);
+                this.AllDiscountPriceChange(entry);
             }
 
             this.SetAssistantUnit(entry);
