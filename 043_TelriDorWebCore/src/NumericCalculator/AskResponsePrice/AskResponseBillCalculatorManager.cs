@@ -152,6 +152,8 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void AllDiscountTotalChange(IBillCalculatorEntity entry)
         {
+            this.State = NumericState.None;
+
             this.DiscountTotalToNDiscountTotal(entry);
 
             if (entry.NTotal != null)
