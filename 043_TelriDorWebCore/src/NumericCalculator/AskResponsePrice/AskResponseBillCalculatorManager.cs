@@ -817,9 +817,11 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
             {
                 entry.NDiscountTotal = entry.NDiscountTotal.ToTotal();
             }
-            // A null or zero MQty here gives null or a division by zero, because MQty is not
-            // checked before dividing.
-            entry.NMDiscountPrice = entry.NDiscountTotal / entry.MQty;
+            // A zero MQty leaves the price as it was. A null MQty gives null.
+            if (entry.MQty != 0)
+            {
+                entry.NMDiscountPrice = entry.NDiscountTotal / entry.MQty;
+            }
             this.State |= NumericState.NMDiscountPrice;
             if (!this.config.Rounding)
             {
@@ -837,7 +839,10 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
             {
                 entry.NTaxTotal = entry.NTaxTotal.ToTotal();
             }
-            entry.NMTaxPrice = entry.NTaxTotal / entry.MQty;
+            if (entry.MQty != 0)
+            {
+                entry.NMTaxPrice = entry.NTaxTotal / entry.MQty;
+            }
             this.State |= NumericState.NMTaxPrice;
             if (!this.config.Rounding)
             {
