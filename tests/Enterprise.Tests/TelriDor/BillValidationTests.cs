@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using TelriDor.Web.Core.Billings.Validation;
+using TelriDor.Web.Core.Billings.ValueHandlers;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Result;
 using Xunit;
 
@@ -36,6 +37,22 @@ namespace Enterprise.Tests.TelriDorCore
 
             var err = Assert.IsType<GridClassifyOrderedValidationResult>(Assert.Single(errors));
             Assert.Equal(("入库表体：数量不能为0", 0, 1), (err.ErrorMessage, err.InOrOut, err.Order));
+        }
+
+        private class Line
+        {
+            public const int Kind = 1;
+            public string Name;
+            public int? Qty { get; set; }
+            public List<int> Ids = new List<int> { 1, 2 };
+        }
+
+        [Fact]
+        public void NullMembersAreFilledOnAnObjectWithAConstantAndAListOfNumbers()
+        {
+            var line = new Line();
+            new DefaultObjectMemberNullValueHandler().HandleObject(line);
+            Assert.Equal(("", 0), (line.Name, line.Qty));
         }
     }
 }
