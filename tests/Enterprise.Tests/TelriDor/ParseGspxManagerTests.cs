@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml;
 using System.Xml.Linq;
 using Galbenia.Dependency;
+using TelriDor.Web.Core.GalbeniaImplementaction;
 using TelriDor.Web.Core.UserParam;
 using Xunit;
 
@@ -29,6 +32,18 @@ namespace Enterprise.Tests.TelriDorCore
             var off = XDocument.Parse("<Page><Grid ConfigID='10'><Old/></Grid></Page>");
             new ParseGspxManager(new Configuration { On = false, RootDoc = off }).Execute();
             Assert.Equal("Old", off.Root.Element("Grid").Elements().Single().Name.LocalName);
+        }
+
+        private class XmlPage : PageController { }
+
+        [Fact]
+        public void APageWhoseRootFollowsTheDeclarationKeepsItsRoot()
+        {
+            using (var reader = new XmlTextReader(new StringReader("<?xml version=\"1.0\" encoding=\"utf-8\"?><Page><Grid ID=\"g\"/></Page>")))
+            using (var stream = new XmlPage().Build(reader))
+            {
+                Assert.Equal("Page", XDocument.Load(stream).Root.Name.LocalName);
+            }
         }
 
         private class Configuration : IParseGspxManagerConfiguration
