@@ -138,7 +138,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                             //根据查询的结果不需要转换的特殊列单独处理
                             if (col.DataType == "System.Decimal")
                             {
-                                row[col.DataField] = null;
+                                row[col.DataField] = DBNull.Value;
                             }
                             else
                             {

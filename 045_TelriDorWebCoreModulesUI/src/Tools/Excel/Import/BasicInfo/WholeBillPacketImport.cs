@@ -142,7 +142,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             if (col.DataType == "System.Decimal")
                             {
-                                row[col.DataField] = null;
+                                row[col.DataField] = DBNull.Value;
                             }
                             else
                             {

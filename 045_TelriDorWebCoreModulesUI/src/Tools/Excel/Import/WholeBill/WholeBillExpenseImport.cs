@@ -164,7 +164,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
                             // string cannot be stored in a decimal column.
                             if (col.DataType == "System.Decimal")
                             {
-                                row[col.DataField] = null;
+                                row[col.DataField] = DBNull.Value;
                             }
                             else
                             {
