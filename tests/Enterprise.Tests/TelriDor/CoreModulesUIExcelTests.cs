@@ -167,6 +167,30 @@ namespace Enterprise.Tests.TelriDorCoreModules
         }
 
         [Fact]
+        public void AnAreaImportsNumberUserFieldTakesAWholeNumberOfNineDigitsAndRefusesNineDecimalPlaces()
+        {
+            var ioc = IocManager.Instance;
+            ioc.InstallGalbeniaWeb().InstallGalbeniaCacheService();
+            if (!ioc.IsRegistered<IDbContextFactory>()) AppBootstrapper.Create<CoreCommonStartModule>().UseSqlServer();
+
+            var import = new AreaExcelImport("Server=127.0.0.1,1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;Encrypt=false", 0, 0);
+            // the user fields the import's config module holds, as its constructor reads them from the database
+            typeof(BaseExcelTransfer).GetProperty("UserDefineColumnList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(import, new List<UserDefineColumn> { new UserDefineColumn { DataTypeID = 3, DataFieldName = "UD11", ColumnName = "重量", MaxValue = 10000000000m } });
+            var rows = new List<global::Galbenia.Web.Script.IHashObject>
+            {
+                new global::Galbenia.Web.Script.HashObject { ["UserCode"] = "A01", ["FullName"] = "华东", ["UD11"] = "123456789" },
+                new global::Galbenia.Web.Script.HashObject { ["UserCode"] = "A02", ["FullName"] = "华南", ["UD11"] = "1.123456789" },
+            };
+            var saved = import.SaveExcelData(rows);
+
+            // the whole number passes its checks and goes to the save as the area's UD11; nine decimal places are refused
+            Assert.Equal("123456789", rows[0].GetValue<string>("costom11", ""));
+            Assert.DoesNotContain("小数位数", saved[0].ErrMsg);
+            Assert.Equal("导入失败：数字自定义【重量】的值【1.123456789】不能超过最大小数位数（8位）！", saved[1].ErrMsg);
+        }
+
+        [Fact]
         public void ABuyBillImportsLineStepsRefuseAMissingOrNegativePriceAndAQuantityNotAboveZero()
         {
             var config = new ConfigInfo { PriceSelect = PriceSelect.Price };
