@@ -94,13 +94,14 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCBill
                     {
                         DomainEntityContext<BuyQCBillEntity> context = new DomainEntityContext<BuyQCBillEntity>(db, entity, eid);
                         var result = _domainService.Save(context);
-                        // Commit runs before the result is checked, so a null domain result is
-                        // reported as a failure after the transaction has already committed.
-                        db.Commit();
+                        // Commit runs only when a result comes back; a null domain result is
+                        // rolled back and reported as a failure.
                         if (result != null)
                         {
+                            db.Commit();
                             return new BillResultOutput(result);
                         }
+                        db.Rollback();
                         Logger.Error("单据保存失败，billcode：" + input.BillCode);
                         return BillResultOutput.Failed("单据保存失败！");
 
