@@ -49,8 +49,9 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
                     index += input.DetailNum;
                     continue;
                 }
-                // The same entity instance is reused for every bill; mapping onto it replaces the
-                // previous bill's fields, and PackageModel then resets the import defaults.
+                // A fresh entity instance is created for every bill; mapping fills it from the
+                // input, and PackageModel then sets the import defaults.
+                bill = new BuyBackBillEntity();
                 mapper.Map(input, bill, t =>
                 {
                     t.CreateMap<WholeIndexModelDto, BuyBackBillEntity>();
