@@ -36,11 +36,11 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.GatheringBill
 
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
+            // Index into resultList; it advances by DetailNum for every group, valid or not,
+            // so each spreadsheet row keeps its own slot.
+            int log = 0;
             try
             {
-                // Index into resultList; it advances by DetailNum for every group, valid or not,
-                // so each spreadsheet row keeps its own slot.
-                int log = 0;
                 List<WholeIndexModelGather> list = data as List<WholeIndexModelGather>;
                 for (int j = 0; j < list.Count; j++)
                 {
@@ -78,7 +78,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.GatheringBill
             catch (Exception ex)
             {
                 Logger.Error(ex.Message);
-                for (int i = 0; i < resultList.Count; i++)
+                for (int i = log; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = ex.Message;
                     resultList[i].ReturnID = -2;

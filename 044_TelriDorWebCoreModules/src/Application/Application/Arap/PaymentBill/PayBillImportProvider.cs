@@ -39,9 +39,9 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.PaymentBill
 
         public override void SaveExcelData(dynamic data, List<ResultData> resultList)
         {
+            var errorptr = 0;
             try
             {
-                var errorptr = 0;
                 var list = data as List<TelriDor.Web.Core.Import.Model.WholeInfo.WholeIndexModelGather>;
                 for (var i = 0; i < list.Count; i++)
                 {
@@ -80,9 +80,9 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.PaymentBill
             }
             catch (Exception ex)
             {
-                // Any exception marks every row as failed with the exception message, including
-                // rows whose bills were already saved earlier in the loop.
-                for (var i = 0; i < resultList.Count; i++)
+                // Any exception marks the rows from the current bill onward as failed with the
+                // exception message; rows of bills handled earlier in the loop keep their results.
+                for (var i = errorptr; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = ex.Message;
                     resultList[i].ReturnID = -2;
