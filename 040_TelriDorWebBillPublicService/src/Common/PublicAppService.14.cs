@@ -657,15 +657,19 @@ namespace TelriDor.Web.BillPublicService.Common
         /// <returns></returns>
         public HashObjectList GetPriceNameAll(IDbContext db = null)
         {
-            // When no context is passed, one is created here. The context is disposed before
-            // returning in either case, so a caller's own context cannot be used after this call.
+            // When no context is passed, one is created here, and only that one is disposed
+            // before returning; a caller's own context stays open.
+            bool ownsDb = db == null;
             if (db == null)
             {
                 db = IocInstance.Resolve<IDbContextFactory>("").Create();
             }
             var sql = @"select Id,FiledName,DefaultName,SetName,LimitValue from Bas_PriceNameSet";
             var res = db.Select(sql, null, db.Transaction);
-            db.Dispose();
+            if (ownsDb)
+            {
+                db.Dispose();
+            }
             return res as HashObjectList;
         }
 
