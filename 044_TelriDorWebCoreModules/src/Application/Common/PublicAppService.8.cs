@@ -176,7 +176,7 @@ namespace TelriDor.Web.CoreModules.Application.Common
                 // The main unit is joined on the given @MUID and not on a product column, so any
                 // unit ID can be asked for. An unknown MUID leaves munit and munitrate null rather
                 // than dropping the row. If the product itself is missing, res is null and the
-                // next assignment throws.
+                // method returns null.
                 PtypeUnitsDto res = db.Query<PtypeUnitsDto>(@"
                     SELECT
                         p.PID,p.typeId,p.ParId,p.IfUseGoodsNum,
@@ -197,6 +197,8 @@ namespace TelriDor.Web.CoreModules.Application.Common
                     LEFT JOIN Bas_PType_Unit pum ON pum.UId=@MUID
                     LEFT JOIN Bas_PType_Unit_Assist puam ON p.PID = puam.PID AND puam.UID=@MUID
                     WHERE p.PID=@PID", dbParameters, buffered: true).FirstOrDefault();
+                if (res == null)
+                    return null;
                 //获取辅助计量单位
                 res.CustomAssistantUnits = db.Query<TelriDor.Web.Models.Bill.Assistant>(@"SELECT  AU.UID AS assistantuid,pu.FullName AS assistantunit ,AU.UnitRate AS assistantunitrate FROM Bas_PType_AuxiliaryUnits AU
                                             INNER JOIN Bas_PType_Unit PU ON PU.UId = AU.UID WHERE AU.PID= @PID ORDER BY AU.UnitRate", dbParameters, buffered: true).ToList();
