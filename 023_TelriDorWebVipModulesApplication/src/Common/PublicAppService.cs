@@ -459,9 +459,9 @@ namespace TelriDor.Web.VipModules.Application.Common
         {
             string sql = @"SELECT FullName,
                                     (SELECT TelAndAddress FROM Bas_BType_Assist WHERE BID=B.BID) as TelAndAddress,
-                                    (SELECT STUFF((SELECT '\\' + LinkMan FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS LinkMan,
-                                    (SELECT STUFF((SELECT '\\' + LinkTel FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkTel IS NOT NULL AND LinkTel <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS TEL,
-                                    (SELECT STUFF((SELECT '\\' + LinkAddress FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS LinkAddress FROM dbo.bas_btype B WHERE B.bid=@bid";
+                                    (SELECT STUFF((SELECT '\\' + LinkMan FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS LinkMan,
+                                    (SELECT STUFF((SELECT '\\' + LinkTel FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkTel IS NOT NULL AND LinkTel <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS TEL,
+                                    (SELECT STUFF((SELECT '\\' + LinkAddress FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS LinkAddress FROM dbo.bas_btype B WHERE B.bid=@bid";
 
             using (var db = _dbConnectionFacotry.Create())
             {

@@ -28,9 +28,9 @@ namespace TelriDor.Web.BillPublicService.Common
             // ISNULL gives Rate 0 when the partner has no currency row.
             string sql = "SELECT B.FullName,B.BuyDiscount,B.SaleDiscount,B.CID,ISNULL(C.Rate,0) Rate,"
                 +@"(SELECT TelAndAddress FROM Bas_BType_Assist WHERE BID=B.BID) as TelAndAddress,
-                        (SELECT STUFF((SELECT '\\' + LinkMan FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS LinkMan,
-                        (SELECT STUFF((SELECT '\\' + LinkTel FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkTel IS NOT NULL AND LinkTel <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS TEL,
-                        (SELECT STUFF((SELECT '\\' + LinkAddress FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,1,'')) AS LinkAddress  ,e.eid, e.FullName AS EFullName    
+                        (SELECT STUFF((SELECT '\\' + LinkMan FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS LinkMan,
+                        (SELECT STUFF((SELECT '\\' + LinkTel FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkTel IS NOT NULL AND LinkTel <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS TEL,
+                        (SELECT STUFF((SELECT '\\' + LinkAddress FROM Bas_BType_LinkMan WHERE BID=B.BID AND LinkMan IS NOT null AND LinkMan <> '' ORDER BY ShowOrder FOR xml path('')),1,2,'')) AS LinkAddress  ,e.eid, e.FullName AS EFullName    
                FROM dbo.bas_btype B 
                LEFT JOIN dbo.Bas_Employee e ON e.EID = B.EID 
                LEFT JOIN dbo.Ac_Currency C ON B.CID = C.CID
