@@ -283,16 +283,14 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos.Validation
                         if (vResultFeePayAccount.HasError())
                             return vResultFeePayAccount;
                     }
-                    // The check rejects zero as well as negatives, so any fee item present must
-                    // carry a positive total fee.
-                    if (item.TotalFee <= 0)
+                    // Only a negative fee is rejected; an empty fee item with a fee of 0 passes.
+                    if (item.TotalFee < 0)
                         return validateResults.AddError("代客垫付费用不能小于0！", "feemoney");
                     // The paid amount may not exceed the fee; for example a fee of 50 with 60 paid
                     // is refused.
                     if (item.TotalInMoney > 0 && (item.TotalFee - item.TotalInMoney < 0))
                         return validateResults.AddError("代客垫付，费用金额合计-费用实付金额，不能为负!", "feetotalin");
-                    // Because the total fee is already known to be positive here, only the missing
-                    // settlement customer branch can fire.
+                    // A fee needs a settlement customer, and a settlement customer needs a fee.
                     if ((item.TotalFee > 0 && item.FeeBID <= 0) || (item.TotalFee == 0 && item.FeeBID != 0))
                     {
                         if (item.TotalFee == 0 && item.FeeBID > 0)

@@ -297,9 +297,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validatio
                             if (vrsfeeatype.HasError())
                                 return vrsfeeatype;
                         }
-                        // TotalFee must be strictly positive here, so a zero fee is rejected
-                        // before the TotalInMoney branch is reached.
-                        if (fee.TotalFee <= 0)
+                        // Only a negative fee is rejected; an empty fee item with a fee of 0
+                        // passes.
+                        if (fee.TotalFee < 0)
                         {
                             return errors.AddError("代客垫付费用不能小于0！", "feemoney");
                         }
@@ -314,8 +314,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validatio
                         }
                         else
                         {
-                            // After the positive-fee check above, only the first case can still
-                            // match. The zero-fee branches are never reached.
+                            // A zero fee passes only without a settlement unit.
                             if ((fee.TotalFee > 0 && fee.FeeBID > 0) || (fee.TotalFee == 0 && fee.FeeBID == 0))
                             {
                                 //如果没写分摊金额，费用没传结算单位可以保存
