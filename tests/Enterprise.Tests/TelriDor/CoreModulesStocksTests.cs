@@ -2,12 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using Castle.DynamicProxy;
+using Galbenia.AutoMappers;
 using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Connection;
+using TelriDor.Web.Core.Import.Model;
+using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
+using TelriDor.Web.CoreModules.Application.Application.Stocks.OtherOutBill;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotBill;
 using TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill;
 using TelriDor.Web.CoreModules.Application.Stocks.PacketBill;
@@ -123,6 +127,23 @@ namespace Enterprise.Tests.TelriDorCoreModules
                 Refusal(() => Packet(Line(2, 5, 10, (int)CostType.First), Line(1, 8, 8), true).CheckBillDetails(true, false)));
             Assert.Equal("出库表体第[1]行中存在不是移动加权/全月平均的商品，不能全面修改，请确认后重试！",
                 Refusal(() => Packet(Line(2, 5, 10), Line(1, 8, 8, (int)CostType.Specified), true).CheckBillDetails(true, false)));
+        }
+
+        [Fact]
+        public void AnOtherOutBillImportKeepsTheResultsOfTheBillsSavedBeforeALaterBillFails()
+        {
+            Boot();
+            // the first bill saves (its transaction commits in the domain service), the second one's save fails
+            int saves = 0;
+            var domain = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IOtherOutBillDomainService>(new Answer(() =>
+                saves++ == 0 ? new ResultInfo() : throw new InvalidOperationException("保存失败")));
+            var bills = new List<WholeIndexModelOther> { new WholeIndexModelOther { KID = 1, DetailNum = 1 }, new WholeIndexModelOther { KID = 1, DetailNum = 1 } };
+            var results = new List<ResultData> { new ResultData(1, 0, ""), new ResultData(2, 0, "") };
+
+            new OtherOutBillImportProvider(domain, new CreateMapper()).SaveExcelData(bills, results);
+            Assert.Equal(2, saves);
+            Assert.Equal(0, results[0].ReturnID);
+            Assert.Equal(-2, results[1].ReturnID);
         }
     }
 }
