@@ -16,6 +16,10 @@ using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.CommonModules.Validation.Atype;
+using TelriDor.Web.CommonModules.Validation.Btype;
+using TelriDor.Web.CommonModules.Validation.Dtype;
+using TelriDor.Web.CommonModules.Validation.Etype;
+using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
@@ -37,6 +41,8 @@ using TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill;
 using TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill;
+using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
+using TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation;
 using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Validation;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain;
@@ -228,6 +234,29 @@ namespace Enterprise.Tests.TelriDorCoreModules
             // a payable-add bill is settled by bill only; the line's row goes with the message
             var byBillOnly = Assert.IsType<OrderedValidationResult>(Refused(payableAdd));
             Assert.Equal((1, "商品结算明细第{0}只能按单结算"), (byBillOnly.Order, byBillOnly.ErrorMessage));
+        }
+
+        [Fact]
+        public void AWholeBillInvoiceRefusesALaterLineThatTakesNoSourceBill()
+        {
+            var validator = new InvoiceBillValidator(Database)
+            {
+                StypeValidator = Answering<IBillStypeValidator>(() => new List<ValidationResult>()),
+                BtypeValidator = Answering<IBillBTypeValidator>(() => new List<ValidationResult>()),
+                EtypeValidator = Answering<IBillETypeValidator>(() => new List<ValidationResult>()),
+                DtypeValidator = Answering<IBillDTypeValidator>(() => new List<ValidationResult>()),
+            };
+            // the first line takes a sale bill and passes; the second takes none
+            var invoice = new Bill_InvoiceIndexInput
+            {
+                MakeOutMode = 1,
+                Details = new List<Bill_InvoiceWithBillIndex>
+                {
+                    new Bill_InvoiceWithBillIndex { __RowIndex = 0, FromBillNumberID = 5, FromBillType = 11, NInvoiceMoney = 10 },
+                    new Bill_InvoiceWithBillIndex { __RowIndex = 1, FromBillType = 11, NInvoiceMoney = 10 },
+                },
+            };
+            Assert.Equal("按整单开票情况下，必须引入相关单据！", Assert.Single(validator.Validate(invoice)).ErrorMessage);
         }
 
         [Fact]
