@@ -431,7 +431,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos
         /// <summary>
         /// 未核销数量
         /// </summary>
-        public int UnCompleteQty { get; set; }
+        public decimal UnCompleteQty { get; set; }
 
         /// <summary>
         /// 未核销金额（本位币）

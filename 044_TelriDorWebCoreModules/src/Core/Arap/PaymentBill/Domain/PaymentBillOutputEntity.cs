@@ -126,10 +126,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
         public decimal CompleteTotal { get; set; }
         public decimal NCompleteTotal { get; set; }
         /// <summary>
-        /// Unsettled quantity is an int here although CompleteQTY and the saved UnCompleteQTY are
-        /// decimals, so any fraction is lost when mapping.
+        /// Unsettled quantity is a decimal, as CompleteQTY and the saved UnCompleteQTY are, so any
+        /// fraction is kept when mapping.
         /// </summary>
-        public int UnCompleteQty { get; set; }
+        public decimal UnCompleteQty { get; set; }
         public decimal NUnCompleteTotal { get; set; }
         public int RedWord { get; set; }
         public int BillType { get; set; }
