@@ -394,7 +394,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.GatherAddBill
                 });
             }
             // Only documents that were already saved and have an id may be submitted for approval.
-            if (input.BillNumberId <= 0)
+            if ((input.BillNumberId ?? 0) <= 0)
             {
                 return new BillResultOutput(new BillHandleResult
                 {

@@ -267,7 +267,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PayReduceBill
                     Message = string.Format("数据异常：{0}", "PayReduceBillInput")
                 });
 
-            if (input.BillNumberId <= 0)
+            if ((input.BillNumberId ?? 0) <= 0)
                 return new BillResultOutput(new BillHandleResult
                 {
                     Type = MsgType.WithError,

@@ -400,7 +400,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill
             }
             // Submitting for audit needs an already saved bill. A null or non-positive id stops
             // here, before any data is prepared or mapped.
-            if (input.BillNumberId <= 0)
+            if ((input.BillNumberId ?? 0) <= 0)
             {
                 return new BillResultOutput(new BillHandleResult
                 {

@@ -293,7 +293,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill
             // BillNumberId greater than 0, meaning it has been saved, before it can enter
             // auditing.
             if (null == input) { return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = string.Format("数据异常：{0}", nameof(PreSettlePayBillInput)) }); }
-            if (input.BillNumberId <= 0) { return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" }); }
+            if ((input.BillNumberId ?? 0) <= 0) { return new BillResultOutput(new BillHandleResult { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" }); }
 
             //重新计算金额
             PrepareData(input);

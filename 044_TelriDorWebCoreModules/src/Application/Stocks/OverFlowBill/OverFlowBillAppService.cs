@@ -340,7 +340,7 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.OverFlowBill
             }
 
             // Only slips that already have an id can be submitted.
-            if (input.BillNumberId <= 0)
+            if ((input.BillNumberId ?? 0) <= 0)
             {
                 return new BillResultOutput(new BillHandleResult() { Type = MsgType.WithError, Message = "提交审核的单据必须已经保存" });
             }
