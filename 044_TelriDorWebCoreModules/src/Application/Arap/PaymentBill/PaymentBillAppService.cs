@@ -432,10 +432,9 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PaymentBill
                         if (action.Type == MsgType.WithError || action.Type == MsgType.WithBillConfirm || action.Type == MsgType.Exception)
                         {
                             rOut.Add(new CreateBillResultOutput { Code = "ERROR", Msg = string.Format("单据编号【{0}】未生成单据，原因是：{1}", sourceBillItem.BillCode, action.Message), SourceBillCode = sourceBillItem.BillCode, TargetBillCode = "" });
-                            // A failed save ends the whole batch here. Groups not yet reached get
-                            // no result rows, and vouchers already saved for earlier groups stay
-                            // saved.
-                            return rOut;
+                            // A failed save is reported for this group, and the batch goes on
+                            // to the next group.
+                            continue;
                         }
                         if (action.Type == MsgType.WithAuditConfirm)
                         {
