@@ -38,9 +38,9 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
         }
         public override void SaveExcelData(Object data, List<ResultData> resultList)
         {
+            int errNum = 0;
             try
             {
-                int errNum = 0;
                 List<WholeAllotIndexModelDto> dataList = data as List<WholeAllotIndexModelDto>;
                 for (int i = 0; i < dataList.Count; i++)
                 {
@@ -97,9 +97,9 @@ namespace TelriDor.Web.CoreModules.Application.Stocks.AllotPriceBill
             }
             catch (System.Exception ex)
             {
-                // Any exception marks every result row as failed with the exception message,
-                // including rows that were already saved or reported as successful.
-                for (int i = 0; i < resultList.Count; i++)
+                // An exception marks as failed only the rows from the current bill onward, so
+                // rows of bills already saved keep their results.
+                for (int i = errNum; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = ex.Message;
                     resultList[i].ReturnID = -2;

@@ -53,7 +53,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.GatheringBill
                     }
                     GatheringBillEntity gatherBillEntity = MapperModel(list[j]);
                     // calcType must have a value here, otherwise Value throws and the catch marks
-                    // every row as failed.
+                    // the rows from this group onward as failed.
                     PackageModel(gatherBillEntity, list[j].calcType.Value);
 
                     var returnObj = domainService.ImportBill(dbContext, gatherBillEntity);
