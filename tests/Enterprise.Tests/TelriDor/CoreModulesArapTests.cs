@@ -27,6 +27,8 @@ using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill;
+using TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill.Dtos;
+using TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill.Dtos.Validation;
 using TelriDor.Web.CoreModules.Application.Arap.GatherAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill.Dtos;
@@ -277,6 +279,12 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Equal("单据结算明细第【1】行结算金额不能小于未结算金额!", Refusal(() => ChargeOff(-50, -60)));
             // the incoming lines are held to the same rule
             Assert.Equal("单据结算明细第【2】行结算金额不能大于未结算金额!", Refusal(() => ChargeOff(100, 100, -80, 10)));
+            // a transfer charge-off (neither type 0 nor 1) may come with no incoming lines
+            Assert.Null(new ChargeOffBillDetailValidator(Database).Validate(new ChargeOffBillInput
+            {
+                ChargeOffType = 2, ChargeOffBID = 4, CID = 1, NTotalMoney = 50,
+                Detailsout = new List<ChargeOffBillInputDetail> { new ChargeOffBillInputDetail { BID = 4, CID = 1, NChargeOffTotal = 50, UnnCompleteTotal = 100 } },
+            }));
 
             // a receipt settling bills takes them in its own currency
             var receipt = new GatheringBillEntity
