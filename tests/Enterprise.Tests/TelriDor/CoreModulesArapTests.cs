@@ -304,6 +304,9 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Equal((MsgType.WithError, "数据异常：PreSettlePayBillInput"), (missing.Type, missing.Message));
             var unsaved = service.Auditing(new PreSettlePayBillInput { BillNumberId = 0 }).Result;
             Assert.Equal((MsgType.WithError, "提交审核的单据必须已经保存"), (unsaved.Type, unsaved.Message));
+            // a bill never saved has no number at all
+            var numberless = Boot().Resolve<ChargeOffBillAppService>().Auditing(new ChargeOffBillInput()).Result;
+            Assert.Equal((MsgType.WithError, "提交审核的单据必须已经保存"), (numberless.Type, numberless.Message));
         }
     }
 }
