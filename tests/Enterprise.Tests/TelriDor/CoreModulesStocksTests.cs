@@ -12,6 +12,8 @@ using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Common.Caculator;
 using TelriDor.Web.CoreModules.Application.Application.Stocks.OtherOutBill;
+using TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill;
+using TelriDor.Web.CoreModules.Application.Stocks.AllotApplyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Stocks.AllotBill;
 using TelriDor.Web.CoreModules.Application.Stocks.OtherOutBill;
 using TelriDor.Web.CoreModules.Application.Stocks.PacketBill;
@@ -21,6 +23,7 @@ using TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Domain;
 using TelriDor.Web.CoreModules.Core.Stocks.PacketBill.Validation;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
+using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Models;
 using Galbenia.Web;
 using Xunit;
@@ -63,6 +66,8 @@ namespace Enterprise.Tests.TelriDorCoreModules
             if (!ioc.IsRegistered<ITelriDorSession>()) ioc.Register<ITelriDorSession, TelriDorSession>();
             if (!ioc.IsRegistered<ILogger>())
                 ioc.IocContainer.Register(Castle.MicroKernel.Registration.Component.For<ILogger>().Instance(NullLogger.Instance));
+            // as the program's start registers the parameter validation the bill services are intercepted by
+            app.UseValidation();
             // the ERP's modules share one assembly, registered once a process: another test may have booted it
             if (!ioc.IsRegistered<IPublicAppCaculator>()) app.Initialize();
             return ioc;
@@ -86,6 +91,24 @@ namespace Enterprise.Tests.TelriDorCoreModules
                 BillType = BillType.OTHEROUTBILL_VCHTYPE, BillCode = "QTCK-1", BillDate = "2024-01-01",
                 Details = new List<OtherOutBillDetailEntity>(),
             }));
+        }
+
+        [Fact]
+        public void AnAllotApplyBillsTotalsAreItsLinesSumsWhateverTotalsItWasSentWith()
+        {
+            // the service's own class, as the container builds it; its save ends at the database
+            var service = Boot().Resolve<AllotApplyBillAppService>();
+            var bill = new AllotApplyBillInput
+            {
+                BillNumberId = -1, BillCode = "DBSQ-1", Comment = "调拨申请", TotalQty = 9, TotalMoney = 100,
+                Details = new List<AllotApplyBillInputDetail>
+                {
+                    new AllotApplyBillInputDetail { FullName = "甲", Qty = 2, Total = 10 },
+                    new AllotApplyBillInputDetail { FullName = "乙", Qty = 1, Total = 20 },
+                },
+            };
+            service.Save(bill);
+            Assert.Equal(((decimal?)3m, (decimal?)30m), (bill.TotalQty, bill.TotalMoney));
         }
 
         private static PacketBillDetailEntity Line(decimal qty, decimal? price, decimal? total, int costing = 0)
