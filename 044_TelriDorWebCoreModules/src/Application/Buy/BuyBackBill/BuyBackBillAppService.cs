@@ -620,9 +620,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBackBill
                     // one to CompleteTotal on the line.
                     detail.NCompleteTotal = detail.IniNCompleteTotal ?? 0;
                     detail.CompleteTotal = detail.IniCompleteTotal;
-                    // Sums completed quantities. A null CompleteQTY makes the running sum null,
-                    // and a null sum matches none of the settlement branches below.
-                    settleStyleCheck = settleStyleCheck + detail.CompleteQTY;
+                    // Sums completed quantities. A null CompleteQTY counts as zero.
+                    settleStyleCheck = settleStyleCheck + (detail.CompleteQTY ?? 0);
                 }
 
                 if (detail.DiscountTotal != null)
