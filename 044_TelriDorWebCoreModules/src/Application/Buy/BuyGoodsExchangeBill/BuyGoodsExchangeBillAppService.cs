@@ -575,9 +575,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     detailsin.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, detailsin.IniNCompleteTotal ?? 0, input.Rate ?? 0, "0");
 
 
-                    // Both the N-prefixed and the plain complete total take the converted value,
-                    // not the unconverted IniNCompleteTotal.
-                    detailsin.NCompleteTotal = detailsin.IniCompleteTotal;
+                    // The N-prefixed complete total takes the unconverted IniNCompleteTotal and
+                    // the plain one the converted value.
+                    detailsin.NCompleteTotal = detailsin.IniNCompleteTotal ?? 0;
                     detailsin.CompleteTotal = detailsin.IniCompleteTotal;
 
                     iniCompleteQty = iniCompleteQty + detailsin.CompleteQTY;
@@ -683,7 +683,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     detailsout.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, detailsout.IniNCompleteTotal ?? 0, input.Rate ?? 0, "0");
 
 
-                    detailsout.NCompleteTotal = detailsout.IniCompleteTotal;
+                    detailsout.NCompleteTotal = detailsout.IniNCompleteTotal ?? 0;
                     detailsout.CompleteTotal = detailsout.IniCompleteTotal;
 
                     iniNCompleteTotal = iniNCompleteTotal + detailsout.CompleteQTY;
