@@ -580,7 +580,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     detailsin.NCompleteTotal = detailsin.IniNCompleteTotal ?? 0;
                     detailsin.CompleteTotal = detailsin.IniCompleteTotal;
 
-                    iniCompleteQty = iniCompleteQty + detailsin.CompleteQTY;
+                    iniCompleteQty = iniCompleteQty + (detailsin.CompleteQTY ?? 0);
                     mQty = mQty + detailsin.MQty;
                 }
 
@@ -686,7 +686,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     detailsout.NCompleteTotal = detailsout.IniNCompleteTotal ?? 0;
                     detailsout.CompleteTotal = detailsout.IniCompleteTotal;
 
-                    iniNCompleteTotal = iniNCompleteTotal + detailsout.CompleteQTY;
+                    iniNCompleteTotal = iniNCompleteTotal + (detailsout.CompleteQTY ?? 0);
                     iniCompleteTotal = iniCompleteTotal + detailsout.MQty;
                 }
 
