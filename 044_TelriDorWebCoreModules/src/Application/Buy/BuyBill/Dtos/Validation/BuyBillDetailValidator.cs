@@ -206,8 +206,8 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
 
                 {
                     // In this branch a row with no quantity is still rejected if it uses costing
-                    // method 1 or 3, carries any non-zero price, or has any of its three totals
-                    // missing or zero. So only fully zero-valued rows pass.
+                    // method 1 or 3, or carries any non-zero price or total. So only fully
+                    // zero-valued rows pass.
                     if (item.CostingMethod == 1 || item.CostingMethod == 3) //进销存中CostingMethod==2 为移动加权  
                     {
                         return results.AddError(requiredGoods + "数量！", item.__RowIndex + 1, "mqty");
@@ -216,7 +216,7 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos.Validation
                     {
                         return results.AddError(requiredGoods + "数量！", item.__RowIndex + 1, "mqty");
                     }
-                    else if (item.NTotal == null || item.NTotal == 0 || item.NDiscountTotal == null || item.NDiscountTotal == 0 || item.NTaxTotal == null || item.NTaxTotal == 0)
+                    else if ((item.NTotal != null && item.NTotal != 0) || (item.NDiscountTotal != null && item.NDiscountTotal != 0) || (item.NTaxTotal != null && item.NTaxTotal != 0))
                     {
                         return results.AddError(requiredGoods + "数量！", item.__RowIndex + 1, "mqty");
                     }
