@@ -41,10 +41,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
             foreach (BuyOrderBillOutput dto in dtoList)
             {
                 var details = dto.Details;
-                // An order with no details ends the whole batch and returns an empty map,
-                // discarding lines already gathered from earlier orders in the list.
+                // An order with no details is skipped; the other orders' lines are still queried.
                 if (details == null || details.Count <= 0)
-                    return new Dictionary<string, PtypeStockDto>();
+                    continue;
 
                 details.ForEach(item =>
                 {
