@@ -46,9 +46,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
                         index += dto.DetailNum;
                         continue;
                     }
-                    // The same bill entity is reused for every spreadsheet bill, and each mapping
-                    // overwrites it. Details and user-defined rows come from the current DTO only
-                    // if the mapping replaces those lists.
+                    bill = new AskPriceBillEntity();
+                    bill.Details = new List<AskPriceBillDetailEntity>();
+                    bill.UserDefineDetail = new List<BillPublicService.UserDefine.Entity.UserDefineBillDetailEntity>();
+                    bill.UserDefineIndex = new BillPublicService.UserDefine.Entity.UserDefineBillIndexEntity();
                     mapper.Map(dto, bill, ex =>
                     {
                         ex.CreateMap<WholeAskResponseIndexModelDto, AskPriceBillEntity>();
