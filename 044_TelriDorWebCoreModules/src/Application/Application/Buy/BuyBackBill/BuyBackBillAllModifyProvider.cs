@@ -103,9 +103,10 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyBackBill
                         string msg = string.Empty;
                         int blueBillNumberID = 0;
 
-                        // This reverses the requests and price history tied to the posted bill.
-                        // msg and blueBillNumberID are filled but not read afterwards.
+                        // This reverses the requests and price history tied to the posted bill;
+                        // a failure stops the modify and rolls it back.
                         billService.RequestAndPriceHandle(input.BillType, (int)input.BillNumberID, input.BillCode, db, ref msg, ref blueBillNumberID);
+                        BillHandleResultException.ThrowError(blueBillNumberID != 0 && !string.IsNullOrEmpty(msg), msg);
                         #endregion
 
                         #endregion
