@@ -22,8 +22,14 @@ using TelriDor.Web.CoreModules.Application.Buy.BuyBill;
 using TelriDor.Web.CoreModules.Application.Buy.BuyBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill.Dtos.Validation;
+using TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill;
+using TelriDor.Web.CoreModules.Application.Domain.Buy.BuyRequestBill.Domain;
 using TelriDor.Web.CoreModules.Core.Buy.BuyBill.Domain;
 using TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain;
+using TelriDor.Web.CoreModules.Core.Buy.BuyRequestBill.Domain;
+using TelriDor.Web.Core.Import.Model;
+using TelriDor.Web.Core.Import.Model.WholeInfo;
+using Galbenia.AutoMappers;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
@@ -47,7 +53,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
     /// The purchase bills of the core modules (044 Application/Buy and Core/Buy): a purchase bill's
     /// and a purchase order's save as their app services take their domain services, the purchase
     /// bill's app service as its page resolves it, behind the licence, and the goods-exchange bill's
-    /// refusal of a bill with nothing going out.
+    /// refusal of a bill with nothing going out, and the purchase request import's save of each bill of a sheet.
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -55,14 +61,14 @@ namespace Enterprise.Tests.TelriDorCoreModules
     {
         private class Answer : IInterceptor
         {
-            private readonly Func<object> answer;
-            public Answer(Func<object> answer) { this.answer = answer; }
-            public void Intercept(IInvocation invocation) => invocation.ReturnValue = answer();
+            private readonly Func<IInvocation, object> answer;
+            public Answer(Func<IInvocation, object> answer) { this.answer = answer; }
+            public void Intercept(IInvocation invocation) => invocation.ReturnValue = answer(invocation);
         }
 
         // nothing listens on 127.0.0.1:1; a job ends at the SQL Server connection error
         private static readonly IDbContextFactory Database = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbContextFactory>(
-            new Answer(() => new DbContext("Server=127.0.0.1,1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;Encrypt=false")));
+            new Answer(_ => new DbContext("Server=127.0.0.1,1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;Encrypt=false")));
 
         private static IocManager Boot()
         {
@@ -144,6 +150,29 @@ namespace Enterprise.Tests.TelriDorCoreModules
             })));
             // the first row of the out grid (1), on its product code
             Assert.Equal((1, 1, "出库表体：请选择出库商品", "usercode"), (error.InOrOut, error.Order, error.ErrorMessage, Assert.Single(error.MemberNames)));
+        }
+
+        [Fact]
+        public void APurchaseRequestImportSavesEachBillOfItsSheetFromItsOwnEntity()
+        {
+            var saved = new List<BuyRequestBillEntity>();
+            var domain = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IBuyRequestBillDomainService>(new Answer(call =>
+            {
+                saved.Add((BuyRequestBillEntity)call.Arguments[1]);
+                return new ResultInfo();
+            }));
+            var rows = new List<ResultData> { new ResultData(), new ResultData() };
+
+            new BuyRequestBillImportProvider(domain, new CreateMapper()).SaveExcelData(new List<WholeIndexModelDto>
+            {
+                new WholeIndexModelDto { DetailNum = 1, BillCode = "QG-1", BillType = (int)BillType.BUYREQUESTBILL_VCHTYPE },
+                new WholeIndexModelDto { DetailNum = 1, BillCode = "QG-2", BillType = (int)BillType.BUYREQUESTBILL_VCHTYPE },
+            }, rows);
+
+            // two bills of the sheet, two entities: the first's save leaves nothing in the second
+            Assert.Equal(new[] { "QG-1", "QG-2" }, saved.ConvertAll(a => a.BillCode));
+            Assert.NotSame(saved[0], saved[1]);
+            Assert.All(rows, a => Assert.Equal(0, a.ReturnID));
         }
     }
 }
