@@ -154,7 +154,7 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
                 SID = dto.SID,
                 StockQtyEndDate = dto.StockQtyEndDate,
                 SysRow = dto.SysRow,
-                Tax = mode.Tax,
+                Tax = dto.Tax,
                 MakeOutMode = dto.MakeOutMode,
                 InvoiceMode = refreshparams == null ? 1 : refreshparams.InvoiceMode,
             };
