@@ -1051,7 +1051,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractReceive
                     LEFT JOIN Bill_SubcontractOrderIndex ordindex
                     ON b.TaskBillNumberID=ordindex.BillNumberId AND b.TaskBillType=ordindex.Billtype
                     LEFT JOIN Bill_SubcontractReceiveBill_Product e
-                    ON e.FromBillNumberID=b.BillNumberID AND e.FromBillType=b.BillType AND e.FromBillID=e.ID AND e.RedWord=0
+                    ON e.FromBillNumberID=b.BillNumberID AND e.FromBillType=b.BillType AND e.FromBillID=b.ID AND e.RedWord=0
                     LEFT JOIN Bill_SubcontractIndex subcontractindex
                     ON subcontractindex.BillNumberID=e.BillNumberId AND subcontractindex.BillType=e.BillType AND subcontractindex.RedWord=0
                     LEFT JOIN Bas_Employee ee
