@@ -106,7 +106,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                     Context["Bill"] = PublicAppService.NewBill(BillTypes);
                 }
             }
-            if (pageParams.IsShow == 1)
+            if (pageParams != null && pageParams.IsShow == 1)
             {
                 Context["style"] = "MyFlexBlock";
                 Context["isshow"] = false;

@@ -119,7 +119,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             Context["SerialDropDown"] = SerialPrintDto.GetSerialPrint();
             Context["IsVirtualStockQtyVisible"] = UserConfigSetting.PtypeVirtualStock;
 
-            if (pageParams.IsShow == 1)
+            if (pageParams != null && pageParams.IsShow == 1)
             {
                 Context["style"] = "MyDoubleGrid";
                 Context["isshow"] = false;
@@ -135,7 +135,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.PacketBill
             Context["ShowCostPrice"] = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";
             // Incoming cost is masked only for a saved bill (BillNumberId > 0) without the
             // cost-price permission. A new bill always shows it.
-            Context["ShowCostPriceIn"] = (pageParams.BillNumberId > 0 && !LimitSetting.LIMIT_CHECKCOSTPRICE) ? "****" : "";
+            Context["ShowCostPriceIn"] = (pageParams != null && pageParams.BillNumberId > 0 && !LimitSetting.LIMIT_CHECKCOSTPRICE) ? "****" : "";
 
             //默认价格类型
             Context["DefaultPrices"] = this.Resolve<PriceNameSetUtils>().GetStockPriceTypeList(1, new PriceNameEnum[] { PriceNameEnum.GoodsCostPrice });
