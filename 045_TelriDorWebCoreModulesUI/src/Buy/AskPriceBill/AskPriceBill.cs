@@ -431,7 +431,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.AskPriceBill
         [Galbenia.Web.Ajax.WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return this.PublicAppService.GetPtypeUnitInfo(pid, this.billType);
+            return this.PublicAppService.GetPtypeUnitInfo(pid, this.BillTypes);
         }
 
         [Galbenia.Web.Ajax.WebMethod]
