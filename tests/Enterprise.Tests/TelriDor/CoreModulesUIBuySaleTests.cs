@@ -32,6 +32,8 @@ using LoginUserInfo = TelriDor.Web.LoginUserInfo;
 using NullLogger = TelriDor.NullLogger;
 using TelriDorSession = TelriDor.TelriDorSession;
 using SaleBackBillPage = TelriDor.Web.CoreModules.UI.Sale.SaleBackBill.SaleBackBill;
+using BuyQCItemsBillPage = TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill.BuyQCItemsBill;
+using TelriDor.Web.CoreModules.UI.Expense.InComeBill;
 
 namespace Enterprise.Tests.TelriDorCoreModules
 {
@@ -44,7 +46,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
     /// <summary>
     /// The purchase and sale pages of the core modules (045 Buy, Sale): a sale return page's save through its
     /// web method and its full-modify check's query, behind the login, up to the account database, and the save's
-    /// permission check.
+    /// permission check; the quality-check report's delete right, and the other-income bill's page opened bare.
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -122,6 +124,29 @@ namespace Enterprise.Tests.TelriDorCoreModules
             var status = IocManager.Instance.Resolve<ILimitValidatorManager>()
                 .InvokeMethod(page, save, new object[] { new SaleBackBillInput { BillNumberID = -1, BillType = BillType.SALEBACK_VCHTYPE } });
             Assert.Equal(LimitValidatorStatus.NonAuthority, status);
+        }
+
+        [Fact]
+        public void AQualityCheckReportsDeleteIsCheckedAgainstTheUsersDeleteRight()
+        {
+            Boot();
+            LogIn();
+            // the DeleteBill web method asks the page's permission check for the delete right, which the account
+            // database does not give this user, before the report and its rows are deleted
+            var delete = typeof(BuyQCItemsBillPage).GetMethod("DeleteBill");
+            var status = IocManager.Instance.Resolve<ILimitValidatorManager>()
+                .InvokeMethod(new BuyQCItemsBillPage(), delete, new object[] { 9L, (int)BillType.BUY_VCHTYPE });
+            Assert.Equal(LimitValidatorStatus.NonAuthority, status);
+        }
+
+        [Fact]
+        public void AnOtherIncomeBillPageOpenedWithoutParametersIsJudgedByTheNewBillRight()
+        {
+            Boot();
+            LogIn();
+            // no page parameters: no opening-bill flag and no bill to visit, so the entry right decides, which the
+            // account database does not give this user
+            Assert.False(new InComeBillLimitValidator().Invoke(new DefaultLimitData { LimitEnum = InComeBillPagePowerItem.SeePage }));
         }
     }
 }
