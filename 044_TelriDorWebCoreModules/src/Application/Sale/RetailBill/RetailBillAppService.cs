@@ -875,7 +875,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
                 });
             }
 
-            if(input.BillNumberId <= 0)
+            if(input.BillNumberId == null || input.BillNumberId <= 0)
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
