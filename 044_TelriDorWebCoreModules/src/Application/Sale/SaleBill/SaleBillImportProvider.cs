@@ -36,9 +36,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 		public override void SaveExcelData(object data, List<ResultData> resultList)
 		{
 			int tworld = 1;
+			int errinde = 0;
 			try
 			{
-				int errinde = 0;
 				List<WholeIndexModelDto> list = data as List<WholeIndexModelDto>;
 				for (int i = 0; i < list.Count; i++)
 				{
@@ -105,9 +105,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 			}
 			catch (Exception ex)
 			{
-				// Any exception marks every row of the whole import as failed, including bills
-				// already saved earlier in the loop.
-				for (int ss = 0; ss < resultList.Count; ss++)
+				// An exception marks the current bill's rows and all later rows as failed; bills
+				// already saved earlier in the loop keep their results.
+				for (int ss = errinde; ss < resultList.Count; ss++)
 				{
 					resultList[ss].ErrMsg = ex.Message;
 					resultList[ss].ReturnID = -2;
