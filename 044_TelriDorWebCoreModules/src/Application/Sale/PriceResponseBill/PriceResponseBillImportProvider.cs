@@ -140,7 +140,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.PriceResponseBill
             catch (Exception ex)
             {
                 //导入数据报错
-                for (int a = 0; a < resultList.Count; a++)
+                for (int a = resultIndex; a < resultList.Count; a++)
                 {
                     resultList[a].ErrMsg = ex.Message;
                     resultList[a].ReturnID = -2;
