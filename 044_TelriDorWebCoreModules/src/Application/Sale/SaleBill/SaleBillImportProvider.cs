@@ -322,9 +322,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
 					dto.ErrNum = r;
 					return new ValidationResult("明细表中第" + (r + 1) + "行信息错误：该商品必须填写正确的自由项");
 				}
-				// Row fees are read against FeeSharelist[0]; a bill with row fees but no header
-				// fee line throws here.
-				if (detail.NTotalFee != null && detail.NTotalFee < 0 && dto.FeeSharelist[0].FeePayType != "我方支付")
+				// Row fees are read against FeeSharelist[0]; a bill with a negative row fee but no
+				// header fee line is refused.
+				if (detail.NTotalFee != null && detail.NTotalFee < 0 && (dto.FeeSharelist.Count == 0 || dto.FeeSharelist[0].FeePayType != "我方支付"))
 				{
 					dto.ErrNum = r;
 					return new ValidationResult("明细表中第" + (r + 1) + "行信息错误：费用金额不能小于0");
