@@ -240,9 +240,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                     // example, 3 units at 10.00 give 30.00.
                     detail.IniNCompleteTotal = detail.CompleteQTY * detail.NMPrice;
                     detail.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, detail.IniNCompleteTotal ?? 0, input.Rate ?? 0, "0");
-                    // The converted opening amount is written to both NCompleteTotal and
+                    // The opening amount is written to NCompleteTotal and its converted value to
                     // CompleteTotal of the line.
-                    detail.NCompleteTotal = detail.IniCompleteTotal;
+                    detail.NCompleteTotal = detail.IniNCompleteTotal;
                     detail.CompleteTotal = detail.IniCompleteTotal;
                     totalComplete = totalComplete + detail.CompleteQTY;
                 }
