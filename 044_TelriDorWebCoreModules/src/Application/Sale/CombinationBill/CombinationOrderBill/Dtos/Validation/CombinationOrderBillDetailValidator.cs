@@ -194,6 +194,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationO
                 // with the first combined row that has the same PID, so a repeated PID is always
                 // compared against that first row.
                 var r = billEntity.DetailsCombination.Where(i => i.PID == row.PID).FirstOrDefault();
+                if (r == null)
+                    return new List<ValidationResult>().AddError(string.Format("单据下表体第{0}行商品[{1}] 在上表体中没有对应商品！", row.__RowIndex + 1, row.FullName));
                 if (r.MQty == null || r.MQty == 0)
                     return new List<ValidationResult>().AddError(string.Format("单据上表体第{0}行商品没有填写数量！", r.__RowIndex + 1), r.__RowIndex + 1, "mqty").WithGridClassify(0);
                 // The quantities must be exactly equal, e.g. 5 against 5.0 passes but 5 against 4
