@@ -194,10 +194,10 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationOrderBil
             // Details is used here without a null check, unlike the virtual-stock condition above.
             foreach (var item in CombinationOrderBillEntity.Details)
             {
-                // The first test rejects any row, gift or not, with a zero price or amount unless
+                // The first test rejects any non-gift row with a zero price or amount unless
                 // LIMIT_SALE_NOTGIFT_PRICEZERO is set. Three-grid bill types also require nonzero
                 // discount price, tax price and tax total.
-                if (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && ((item.NPrice == 0 || item.DiscountTotal == 0)
+                if (!LimitSetting.LIMIT_SALE_NOTGIFT_PRICEZERO && !Convert.ToBoolean(item.IsGift) && ((item.NPrice == 0 || item.DiscountTotal == 0)
                        || (BillTypesHelper.If3GridBill(CombinationOrderBillEntity.Billtype) && (item.DiscountPrice == 0 || item.TaxPrice == 0 || item.TaxTotal == 0))))
                 {
                     BillHandleResultException.ThrowError(string.Format("单据第[{0}]行商品的单价或金额为零，请确认后重试！", item.__RowIndex + 1));
