@@ -352,10 +352,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CutOffPromoRuleBill
                 PromoRule_Detail_CutOff_PConfigSave();
             }
             //门店
-            if (PromoRuleBillEntity.STypeDetails.Count > 0)
-            {
-                PromoRule_Detail_STypeConfigDetailSave();
-            }
+            PromoRule_Detail_STypeConfigDetailSave();
             //VIP
             if (PromoRuleBillEntity.VipDetails.Count > 0 && PromoRuleBillEntity.VIPConfig == 1)
             {
