@@ -12,6 +12,8 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
+using TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationSaleBill.Dtos;
+using TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationSaleBill.Dtos.Validation;
 using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.Validation;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
@@ -169,6 +171,30 @@ namespace Enterprise.Tests.TelriDorCoreModules
                 DetailsIn = new List<SaleGoodsExchangeBillDetailInput>(),
             })));
             Assert.Equal((1, 1, "出库表体：请选择出库商品"), (error.InOrOut, error.Order, error.ErrorMessage));
+        }
+
+        [Fact]
+        public void ACombinedSalesLowerRowWithoutItsBundleRowIsReportedNotThrown()
+        {
+            var validator = new CombinationSaleBillDetailValidator(Database)
+            {
+                PTypeValidator = Answering<IBillPTypeValidator>(() => null),
+                StockValidator = Answering<IBillStockValidator>(() => null),
+                CargoValidator = Answering<IBillCargoValidator>(() => null),
+            };
+            List<System.ComponentModel.DataAnnotations.ValidationResult> Check(int? bundlePid) => validator.Validate(new CombinationSaleBillInput
+            {
+                Details = new List<CombinationSaleBillDetailInput> { new CombinationSaleBillDetailInput
+                {
+                    UserCode = "P1", FullName = "P1", UID = 1, MUID = 1, MQty = 2, NMPrice = 10, NMTaxPrice = 10, NMDiscountPrice = 10,
+                    Discount = 1, Tax = 0, NTotal = 20, NDiscountTotal = 20, NTaxTotal = 20,
+                } },
+                DetailsCombination = new List<CombinationSaleBillDetailCombineInput> { new CombinationSaleBillDetailCombineInput { PID = bundlePid, MQty = 2 } },
+            });
+
+            Assert.Null(Check(null));
+            // the upper grid holds another product only
+            Assert.Equal("单据下表体第1行商品[P1] 在上表体中没有对应商品！", Assert.Single(Check(5)).ErrorMessage);
         }
     }
 }
