@@ -875,9 +875,9 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyOrderBill.Domain
                     dri["FloatUnitRate"] = item.FloatUnitRate;
                     dri["FloatUnitMsg"] = item.FloatUnitMsg;
                     dri["FloatQty"] = item.FloatQty;
-                    // An empty reach date becomes null. Otherwise it is stored as a short date
-                    // string.
-                    dri["ReachDate"] = item.ReachDate == "" ? null : DateTime.Parse(item.ReachDate).ToShortDateString();
+                    // A missing or empty reach date becomes null. Otherwise it is stored as a short
+                    // date string.
+                    dri["ReachDate"] = string.IsNullOrEmpty(item.ReachDate) ? null : DateTime.Parse(item.ReachDate).ToShortDateString();
                     dri["ReachQty"] = item.ReachQty;
                     dri["ReachFloatQty"] = item.ReachFloatQty;
                     dri["ReachDiscountTotal"] = item.ReachDiscountTotal;

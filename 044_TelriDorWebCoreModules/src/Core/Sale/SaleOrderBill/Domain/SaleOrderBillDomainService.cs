@@ -1066,9 +1066,9 @@ using DbType = System.Data.DbType;
                 dr["FloatUnitRate"] = od.FloatUnitRate;
                 dr["FloatUnitMsg"] = od.FloatUnitMsg;
                 dr["FloatQty"] = od.FloatQty;
-                // An empty reach date is stored as null. Other values are cut to the short date
-                // form.
-                dr["ReachDate"] = od.ReachDate == "" ? null : DateTime.Parse(od.ReachDate).ToShortDateString();
+                // A missing or empty reach date is stored as null. Other values are cut to the short
+                // date form.
+                dr["ReachDate"] = string.IsNullOrEmpty(od.ReachDate) ? null : DateTime.Parse(od.ReachDate).ToShortDateString();
                 dr["ReachQty"] = od.ReachQty;
                 dr["ReachFloatQty"] = od.ReachFloatQty;
                 dr["ReachDiscountTotal"] = od.ReachDiscountTotal;
