@@ -133,10 +133,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos.Validation
                         if (item.NMPrice != null && item.NMPrice != 0 || item.NMTaxPrice != null && item.NMTaxPrice != 0 || item.NMDiscountPrice != null && item.NMDiscountPrice != 0)
                             return msg.AddError(mot + "数量！", item.__RowIndex + 1, "mqty");
 
-                        // With no quantity, this fails if any of the three totals is null or zero.
-                        // A line that gets through this branch has every total non-zero while its
-                        // unit prices stay empty or zero.
-                        if ((item.NTotal == null || item.NTotal == 0) || (item.NDiscountTotal == null || item.NDiscountTotal == 0) || (item.NTaxTotal == null || item.NTaxTotal == 0))
+                        // With no quantity, this fails if any of the three totals is non-zero, so
+                        // only a line with empty or zero prices and totals gets through.
+                        if ((item.NTotal != null && item.NTotal != 0) || (item.NDiscountTotal != null && item.NDiscountTotal != 0) || (item.NTaxTotal != null && item.NTaxTotal != 0))
                             return msg.AddError(mot + "数量！", item.__RowIndex + 1, "mqty");
                     }
                     else
