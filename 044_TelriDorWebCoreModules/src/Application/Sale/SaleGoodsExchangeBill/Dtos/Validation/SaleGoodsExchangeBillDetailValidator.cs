@@ -169,7 +169,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
                         {
                             return errors.AddError(detail_user_pre + "数量！", detail.__RowIndex + 1, "mqty").WithGridClassify(DetailClassify.出库);
                         }
-                        else if (detail.NTotal == null || detail.NTotal == 0 || detail.NDiscountTotal == null || detail.NDiscountTotal == 0 || detail.NTaxTotal == null || detail.NTaxTotal == 0)
+                        else if ((detail.NTotal != null && detail.NTotal != 0) || (detail.NDiscountTotal != null && detail.NDiscountTotal != 0) || (detail.NTaxTotal != null && detail.NTaxTotal != 0))
                         {
                             return errors.AddError(detail_user_pre + "数量！", detail.__RowIndex + 1, "mqty").WithGridClassify(DetailClassify.出库);
                         }
@@ -372,7 +372,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.V
                         {
                             return errors.AddError(detail_user_pre + "数量！", detail.__RowIndex + 1, "mqty").WithGridClassify(DetailClassify.入库);
                         }
-                        else if (detail.NTotal == null || detail.NTotal == 0 || detail.NDiscountTotal == null || detail.NDiscountTotal == 0 || detail.NTaxTotal == null || detail.NTaxTotal == 0)
+                        else if ((detail.NTotal != null && detail.NTotal != 0) || (detail.NDiscountTotal != null && detail.NDiscountTotal != 0) || (detail.NTaxTotal != null && detail.NTaxTotal != 0))
                         {
                             return errors.AddError(detail_user_pre + "数量！", detail.__RowIndex + 1, "mqty").WithGridClassify(DetailClassify.入库);
                         }
