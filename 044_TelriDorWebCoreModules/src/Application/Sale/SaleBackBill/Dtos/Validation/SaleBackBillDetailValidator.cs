@@ -93,7 +93,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos.Validation
                 }
                 // When the setting for the current mode lets a zero quantity through (draft save
                 // or posting), a null or zero MQty is still rejected if the costing method is 1 or
-                // 3, if any unit price is non-zero, or if any of the three totals is null or zero.
+                // 3, if any unit price is non-zero, or if any of the three totals is non-zero.
                 if ((item.Draft && UserConfigSetting.NoNeedQtySave || !item.Draft && UserConfigSetting.NoNeedQtyPass) && (detail.MQty == null || detail.MQty == default(decimal)))
                 {
                     if (detail.CostingMethod == 1 || detail.CostingMethod == 3)
@@ -104,7 +104,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBackBill.Dtos.Validation
                     {
                         return lst.AddError($"{errmsg}数量！", detail.__RowIndex + 1, "mqty");
                     }
-                    if (detail.NTotal == null || detail.NTotal == default(decimal) || detail.NDiscountTotal == null || detail.NDiscountTotal == default(decimal) || detail.NTaxTotal == null || detail.NTaxTotal == default(decimal))
+                    if ((detail.NTotal != null && detail.NTotal != default(decimal)) || (detail.NDiscountTotal != null && detail.NDiscountTotal != default(decimal)) || (detail.NTaxTotal != null && detail.NTaxTotal != default(decimal)))
                     {
                         return lst.AddError($"{errmsg}数量！", detail.__RowIndex + 1, "mqty");
                     }
