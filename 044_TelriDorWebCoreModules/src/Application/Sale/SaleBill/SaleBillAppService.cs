@@ -433,7 +433,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill
                     ptypeDto.GoodsCostPrice = item.GoodsCostPrice;
                     // Deduplicates by key so each distinct stock combination is queried once; the
                     // later ToDictionary would throw on duplicate keys if this check were removed.
-                    if (plist.Where(s => s.keyID.Contains(ptypeDto.keyID)).Count() == 0)
+                    if (plist.Where(s => s.keyID == ptypeDto.keyID).Count() == 0)
                     {
                         plist.Add(ptypeDto);
                     }
