@@ -446,9 +446,9 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBill
                             ptypeDto.BaseUnitID = item.UID;
                             ptypeDto.MUID = item.MUID;
                             ptypeDto.GoodsCostPrice = item.GoodsCostPrice;
-                            // A row is added only when no earlier row's keyID contains its key.
+                            // A row is added only when no earlier row has the same key.
                             // Duplicate keys would otherwise make ToDictionary below throw.
-                            if(plist.Where(s => s.keyID.Contains(ptypeDto.keyID)).Count() == 0)
+                            if(plist.Where(s => s.keyID == ptypeDto.keyID).Count() == 0)
                             {
                                 plist.Add(ptypeDto);
                             }
