@@ -353,9 +353,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
                     ptypeDto.BaseUnitID = item.UID;
                     ptypeDto.MUID = item.MUID;
                     ptypeDto.GoodsCostPrice = item.GoodsCostPrice;
-                    // Contains is a substring test, not equality, so a key that is a substring of
-                    // an earlier one is also treated as already present and skipped.
-                    if (plist.Where(s => s.keyID.Contains(ptypeDto.keyID)).Count() == 0)
+                    // A row is added only when no earlier row has the same key.
+                    if (plist.Where(s => s.keyID == ptypeDto.keyID).Count() == 0)
                     {
                         plist.Add(ptypeDto);
                     }
