@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBill.Domain
                 IF EXISTS(
 	                SELECT BillNumberID
 	                FROM Bill_SaleBill_Serial
-	                WHERE BillNumberID=@intBillNumberID AND LTRIM(RTRIM(Remarks1))<>'' OR LTRIM(RTRIM(Remarks2))<>''
+	                WHERE BillNumberID=@intBillNumberID AND (LTRIM(RTRIM(Remarks1))<>'' OR LTRIM(RTRIM(Remarks2))<>'')
                 )
                 BEGIN
 	                UPDATE a
