@@ -498,6 +498,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
             }
             else
             {
+                // A CollectCount of zero means the caller left it unset, so the user's configured
+                // maximum row count is used, as the receive bill's generate does.
+                if (toPQSendParams.CollectCount == 0)
+                {
+                    toPQSendParams.CollectCount = UserConfigSetting.BillMaxCount;
+                }
                 //合并
                 foreach (var group in oDtos.GroupBy((a) =>
                 {
