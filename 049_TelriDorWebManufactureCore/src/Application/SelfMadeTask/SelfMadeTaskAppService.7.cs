@@ -142,6 +142,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             }
             else
             {
+                // A CollectCount of zero means the caller left it unset, so the user's configured
+                // maximum row count is used, as the receive bill's generate does.
+                if (toBillParams.CollectCount == 0)
+                {
+                    toBillParams.CollectCount = TelriDor.Web.Config.UserConfigSetting.BillMaxCount;
+                }
                 // Products from different task orders with the same SID fall into one group here.
                 // The group's header values come from its first product.
                 var firstLoadProductGroup = loadBillList.SelectMany(c => c.Products).GroupBy(c => c.SID);
