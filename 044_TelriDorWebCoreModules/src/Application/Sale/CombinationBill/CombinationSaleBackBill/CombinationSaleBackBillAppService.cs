@@ -244,7 +244,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.CombinationBill.CombinationS
                     // CompleteTotal of the line.
                     detail.NCompleteTotal = detail.IniNCompleteTotal;
                     detail.CompleteTotal = detail.IniCompleteTotal;
-                    totalComplete = totalComplete + detail.CompleteQTY;
+                    totalComplete = totalComplete + (detail.CompleteQTY ?? 0);
                 }
                 // Service lines collect their discounts separately from goods lines, so the two
                 // discount totals never overlap.
