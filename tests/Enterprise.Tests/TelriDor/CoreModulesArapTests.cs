@@ -16,6 +16,10 @@ using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.CommonModules.Validation.Atype;
+using TelriDor.Web.CommonModules.Validation.Btype;
+using TelriDor.Web.CommonModules.Validation.Dtype;
+using TelriDor.Web.CommonModules.Validation.Etype;
+using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.Validation;
@@ -23,6 +27,8 @@ using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill;
+using TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill.Dtos;
+using TelriDor.Web.CoreModules.Application.Arap.ChargeOffBill.Dtos.Validation;
 using TelriDor.Web.CoreModules.Application.Arap.GatherAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatherReduceBill.Dtos;
@@ -37,6 +43,8 @@ using TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill;
 using TelriDor.Web.CoreModules.Application.Arap.PreSettlePayBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.ProcessingFeeReduceBill;
+using TelriDor.Web.CoreModules.Application.Entitys.Invoice;
+using TelriDor.Web.CoreModules.Application.Entitys.Invoice.Validation;
 using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Domain;
 using TelriDor.Web.CoreModules.Core.Arap.ChargeOffBill.Validation;
 using TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain;
@@ -231,6 +239,29 @@ namespace Enterprise.Tests.TelriDorCoreModules
         }
 
         [Fact]
+        public void AWholeBillInvoiceRefusesALaterLineThatTakesNoSourceBill()
+        {
+            var validator = new InvoiceBillValidator(Database)
+            {
+                StypeValidator = Answering<IBillStypeValidator>(() => new List<ValidationResult>()),
+                BtypeValidator = Answering<IBillBTypeValidator>(() => new List<ValidationResult>()),
+                EtypeValidator = Answering<IBillETypeValidator>(() => new List<ValidationResult>()),
+                DtypeValidator = Answering<IBillDTypeValidator>(() => new List<ValidationResult>()),
+            };
+            // the first line takes a sale bill and passes; the second takes none
+            var invoice = new Bill_InvoiceIndexInput
+            {
+                MakeOutMode = 1,
+                Details = new List<Bill_InvoiceWithBillIndex>
+                {
+                    new Bill_InvoiceWithBillIndex { __RowIndex = 0, FromBillNumberID = 5, FromBillType = 11, NInvoiceMoney = 10 },
+                    new Bill_InvoiceWithBillIndex { __RowIndex = 1, FromBillType = 11, NInvoiceMoney = 10 },
+                },
+            };
+            Assert.Equal("按整单开票情况下，必须引入相关单据！", Assert.Single(validator.Validate(invoice)).ErrorMessage);
+        }
+
+        [Fact]
         public void AChargeOffStaysWithinEachLinesOutstandingAmountAndAReceiptSettlesInItsOwnCurrency()
         {
             Boot();
@@ -248,6 +279,12 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Equal("单据结算明细第【1】行结算金额不能小于未结算金额!", Refusal(() => ChargeOff(-50, -60)));
             // the incoming lines are held to the same rule
             Assert.Equal("单据结算明细第【2】行结算金额不能大于未结算金额!", Refusal(() => ChargeOff(100, 100, -80, 10)));
+            // a transfer charge-off (neither type 0 nor 1) may come with no incoming lines
+            Assert.Null(new ChargeOffBillDetailValidator(Database).Validate(new ChargeOffBillInput
+            {
+                ChargeOffType = 2, ChargeOffBID = 4, CID = 1, NTotalMoney = 50,
+                Detailsout = new List<ChargeOffBillInputDetail> { new ChargeOffBillInputDetail { BID = 4, CID = 1, NChargeOffTotal = 50, UnnCompleteTotal = 100 } },
+            }));
 
             // a receipt settling bills takes them in its own currency
             var receipt = new GatheringBillEntity
@@ -267,6 +304,9 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Equal((MsgType.WithError, "数据异常：PreSettlePayBillInput"), (missing.Type, missing.Message));
             var unsaved = service.Auditing(new PreSettlePayBillInput { BillNumberId = 0 }).Result;
             Assert.Equal((MsgType.WithError, "提交审核的单据必须已经保存"), (unsaved.Type, unsaved.Message));
+            // a bill never saved has no number at all
+            var numberless = Boot().Resolve<ChargeOffBillAppService>().Auditing(new ChargeOffBillInput()).Result;
+            Assert.Equal((MsgType.WithError, "提交审核的单据必须已经保存"), (numberless.Type, numberless.Message));
         }
     }
 }

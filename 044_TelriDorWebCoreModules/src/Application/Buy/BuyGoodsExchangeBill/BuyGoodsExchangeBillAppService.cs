@@ -575,12 +575,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     detailsin.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, detailsin.IniNCompleteTotal ?? 0, input.Rate ?? 0, "0");
 
 
-                    // Both the N-prefixed and the plain complete total take the converted value,
-                    // not the unconverted IniNCompleteTotal.
-                    detailsin.NCompleteTotal = detailsin.IniCompleteTotal;
+                    // The N-prefixed complete total takes the unconverted IniNCompleteTotal and
+                    // the plain one the converted value.
+                    detailsin.NCompleteTotal = detailsin.IniNCompleteTotal ?? 0;
                     detailsin.CompleteTotal = detailsin.IniCompleteTotal;
 
-                    iniCompleteQty = iniCompleteQty + detailsin.CompleteQTY;
+                    iniCompleteQty = iniCompleteQty + (detailsin.CompleteQTY ?? 0);
                     mQty = mQty + detailsin.MQty;
                 }
 
@@ -683,10 +683,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
                     detailsout.IniCompleteTotal = PublicAppCaculator.Currency(input.CID ?? 0, detailsout.IniNCompleteTotal ?? 0, input.Rate ?? 0, "0");
 
 
-                    detailsout.NCompleteTotal = detailsout.IniCompleteTotal;
+                    detailsout.NCompleteTotal = detailsout.IniNCompleteTotal ?? 0;
                     detailsout.CompleteTotal = detailsout.IniCompleteTotal;
 
-                    iniNCompleteTotal = iniNCompleteTotal + detailsout.CompleteQTY;
+                    iniNCompleteTotal = iniNCompleteTotal + (detailsout.CompleteQTY ?? 0);
                     iniCompleteTotal = iniCompleteTotal + detailsout.MQty;
                 }
 
@@ -734,12 +734,12 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyGoodsExchangeBill
             // as not settled.
             if (input.IsIni)
             {
-                if (input.NCompleteTotal == 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)
+                if ((input.NCompleteTotal ?? 0) == 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)
                 {
                     input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.NoSettle;//未结算
                     input.SettleState = (int)TelriDor.Web.Models.Finance.BillXSettleState.NoSettled;
                 }
-                else if (input.NCompleteTotal != 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)//部分结算
+                else if ((input.NCompleteTotal ?? 0) != 0 && iniNCompleteTotal == 0 && iniCompleteQty == 0)//部分结算
                 {
                     input.SettleStyle = (int)TelriDor.Web.Models.Finance.BillXSettleStyle.MoneySettle;
                     if (iniCompleteQty == mQty && iniNCompleteTotal == iniCompleteTotal && Math.Abs(input.NCompleteTotal.Value) == Math.Abs(input.NTotalMoney.Value))

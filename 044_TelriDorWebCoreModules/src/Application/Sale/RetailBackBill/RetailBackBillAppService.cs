@@ -353,9 +353,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
                     ptypeDto.BaseUnitID = item.UID;
                     ptypeDto.MUID = item.MUID;
                     ptypeDto.GoodsCostPrice = item.GoodsCostPrice;
-                    // Contains is a substring test, not equality, so a key that is a substring of
-                    // an earlier one is also treated as already present and skipped.
-                    if (plist.Where(s => s.keyID.Contains(ptypeDto.keyID)).Count() == 0)
+                    // A row is added only when no earlier row has the same key.
+                    if (plist.Where(s => s.keyID == ptypeDto.keyID).Count() == 0)
                     {
                         plist.Add(ptypeDto);
                     }
@@ -613,7 +612,7 @@ namespace TelriDor.Web.CoreModules.Application.Sale.RetailBackBill
             }
             // A bill must have been saved (a positive ID) before it can be submitted; a null ID
             // also fails this check.
-            if (input.BillNumberId <= 0)
+            if (input.BillNumberId == null || input.BillNumberId <= 0)
             {
                 return new BillResultOutput(new BillHandleResult()
                 {
