@@ -159,7 +159,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
         /// <returns></returns>
 
         [Galbenia.Web.Ajax.WebMethod]
-        [MethodAuthority(ExpenseBillPagePowerItem.Pass, null)]
+        [MethodAuthority(TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill.MoveMoneyBillPagePowerItem.Pass, null)]
         [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Pass(MoveMoneyBillInput moveMoneyPriceBill)
         {
