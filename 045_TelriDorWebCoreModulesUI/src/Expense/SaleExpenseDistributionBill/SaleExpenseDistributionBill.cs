@@ -142,6 +142,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SaleExpenseDistributionBill
         /// <param name="billnumberId"></param>
         /// <returns></returns>
         [WebMethod]
+        [MethodAuthority(SaleExpenseDistributionBillPagePowerItem.Load)]
         public SaleExpenseDistributionBillOutput LoadBill(long billnumberId)
         {
             return SaleExpenseDistributionBillAppService.LoadBill(billnumberId);
