@@ -88,6 +88,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
             {
                 var bill = LoadBill(this.pageParams.BillNumberId);
                 Context["Bill"] = bill;
+                isLoadBill = !bill.Draft && bill.RedWord == 0;
             }
             else
             {
