@@ -136,9 +136,10 @@ namespace TelriDor.Web.CoreModules.UI.ManageDataCenter.ChartConfig
         {
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
-                string strSql = "update Report_Stat_Config_View set statindex=@statindex,statvisible=@statvisible where EID=@EID";
+                string strSql = "update Report_Stat_Config_View set statindex=@statindex,statvisible=@statvisible where EID=@EID and statname=@statname";
                 var parameters = new SqlDbParameters();
                 parameters.Add("@eid", config.eid);
+                parameters.Add("@statname", config.statname);
                 parameters.Add("@statindex", config.statindex);
                 parameters.Add("@statvisible", config.statvisible);
                 return dbContext.Execute(strSql, parameters);
