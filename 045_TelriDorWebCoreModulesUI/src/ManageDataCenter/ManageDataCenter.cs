@@ -152,6 +152,8 @@ namespace TelriDor.Web.CoreModules.UI.ManageDataCenter
                 // The column name cannot be passed as a parameter, so it is bracketed into the
                 // text; the value and EID stay parameterised, and a null value is stored as an
                 // empty string.
+                if (string.Equals((column ?? "").Trim(), "eid", StringComparison.OrdinalIgnoreCase))
+                    return;
                 string sql = @"update Report_Stat_Config_ClientSale set " + QuoteColumn(column) + " = @value where eid=@eid";
                 var paras = new SqlDbParameters();
                 paras.Add("@value", value ?? "");
@@ -177,6 +179,8 @@ namespace TelriDor.Web.CoreModules.UI.ManageDataCenter
         {
             using (IDbContext dbContext = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
+                if (string.Equals((column ?? "").Trim(), "eid", StringComparison.OrdinalIgnoreCase))
+                    return;
                 string sql = @"update Report_Stat_Config_WholeSale set " + QuoteColumn(column) + " = @value where eid=@eid";
                 var paras = new SqlDbParameters();
                 paras.Add("@value", value ?? "");
@@ -211,6 +215,8 @@ namespace TelriDor.Web.CoreModules.UI.ManageDataCenter
         {
             using (IDbContext dbContext = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
+                if (string.Equals((column ?? "").Trim(), "eid", StringComparison.OrdinalIgnoreCase))
+                    return;
                 string sql = @"update Report_Stat_Config_AR set " + QuoteColumn(column) + " = @value where eid=@eid";
                 var paras = new SqlDbParameters();
                 paras.Add("@value", value ?? "");
@@ -231,6 +237,8 @@ namespace TelriDor.Web.CoreModules.UI.ManageDataCenter
         {
             using (IDbContext dbContext = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
+                if (string.Equals((column ?? "").Trim(), "eid", StringComparison.OrdinalIgnoreCase))
+                    return;
                 string sql = @"update Report_Stat_Config_StockGOZ set " + QuoteColumn(column) + " = @value where eid=@eid";
                 var paras = new SqlDbParameters();
                 paras.Add("@value", value ?? "");
@@ -251,6 +259,8 @@ namespace TelriDor.Web.CoreModules.UI.ManageDataCenter
         {
             using (IDbContext dbContext = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
+                if (string.Equals((column ?? "").Trim(), "eid", StringComparison.OrdinalIgnoreCase))
+                    return;
                 string sql = @"update Report_Stat_Config_CashBank set " + QuoteColumn(column) + " = @value where eid=@eid";
                 var paras = new SqlDbParameters();
                 paras.Add("@value", value ?? "");
