@@ -504,6 +504,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
         /// </summary>
         /// <returns></returns>
         [WebMethod]
+        [MethodAuthority(CombinationOrderBillPagePowerItem.Stop)]
         public string StopDetails(long BillNumberID, int ID, String Reason)
         {
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
@@ -585,6 +586,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
         /// </summary>
         /// <returns></returns>
         [WebMethod]
+        [MethodAuthority(CombinationOrderBillPagePowerItem.Stop)]
         public string FreeStopBillDetails(long BillNumberID, int ID)
         {
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())

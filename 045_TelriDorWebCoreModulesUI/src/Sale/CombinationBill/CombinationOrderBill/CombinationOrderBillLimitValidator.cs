@@ -41,6 +41,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
                     return LimitSetting.LIMIT_COMBINATION_ORDER_PRINT;
                 case CombinationOrderBillPagePowerItem.Export:
                     return LimitSetting.LIMIT_COMBINATION_ORDER_EXPORT;
+                case CombinationOrderBillPagePowerItem.Stop:
+                    return LimitSetting.LIMIT_COMBINATION_ORDER_STOP;
             }
             return true;
         }

@@ -36,5 +36,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationOrderBill
         /// </summary>
         [Power("导出")]
         Export,
+
+        [Power("组合品销售订单中止")]
+        Stop,
     }
 }
