@@ -599,6 +599,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.CombinationBill.CombinationSaleBill
         /// <param name="CombinationSaleBill"></param>
         /// <returns></returns>
         [WebMethod]
+        [MethodAuthority(CombinationSaleBillPagePowerItem.SaveDraft)]
         public BillResultOutput SaveBeforePromoteData(CombinationSaleBillInput CombinationSaleBill)
         {
             try
