@@ -46,7 +46,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
         /// </summary>
         public BillType BillTypes { get { return BillType.PRICERESPONSE_VCHTYPE; } }
         /// <summary>
-        /// Only read by GetPtypeUnitInfo; it is never assigned here, so it holds the default enum
+        /// Not read in this class; it is never assigned here, so it holds the default enum
         /// value rather than BillTypes.
         /// </summary>
         private BillType billType { get; }
@@ -428,8 +428,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.PriceResponseBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            // Passes the billType field, not BillTypes, to the unit lookup.
-            return PublicAppService.GetPtypeUnitInfo(pid, billType);
+            // Passes BillTypes to the unit lookup.
+            return PublicAppService.GetPtypeUnitInfo(pid, BillTypes);
         }
 
         [WebMethod]
