@@ -38,7 +38,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBackBill
                 case SaleBackBillPagePowerItem.Print:
                     return LimitSetting.LIMIT_SALE_BACK_PRINT;
                 case SaleBackBillPagePowerItem.Export:
-                    return LimitSetting.LIMIT_SALE_BACK_IMPORT;
+                    return LimitSetting.LIMIT_SALE_BACK_EXPORT;
             }
 
             return true;
