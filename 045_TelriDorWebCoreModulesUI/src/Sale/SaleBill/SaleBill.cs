@@ -1146,9 +1146,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
             bool PtypeVirtualStock = UserConfigSetting.PtypeVirtualStock;
             // The list holds the column keys this method may report; each key is tested against
             // the grid's field name, and fields outside the list are left out of the result. The
-            // line breaks and indentation sit inside the literal, so the keys after each break
-            // carry them.
-            var noEditFields = "munit,mqty,nmprice,unit,qty,nprice,conversionrelationship,floatunitrate,\r\n                floatunit,floatqty,ntotal,discount,nmdiscountprice,ndiscounttotal,tax,nmtaxprice,ntaxtotal,\r\n                total,discounttotal,ntaxmoney,taxmoney,taxtotal,remarks,nocompleteqty,afterpreference,\r\n                accountqty,factqty,virtualstockqty".Split(',').ToList();
+            // line breaks and indentation sit inside the literal and are trimmed from each key.
+            var noEditFields = "munit,mqty,nmprice,unit,qty,nprice,conversionrelationship,floatunitrate,\r\n                floatunit,floatqty,ntotal,discount,nmdiscountprice,ndiscounttotal,tax,nmtaxprice,ntaxtotal,\r\n                total,discounttotal,ntaxmoney,taxmoney,taxtotal,remarks,nocompleteqty,afterpreference,\r\n                accountqty,factqty,virtualstockqty".Split(',').Select(s => s.Trim()).ToList();
             if (data != null)
             {
                 // Column 0 of each row is the field name and column 1 its status; an empty status
@@ -1163,9 +1162,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                         // Any other number adds nothing, and text that is not a number makes
                         // Convert.ToInt32 throw.
                         var visible = Convert.ToInt32(status);
-                        // List<string>.Contains compares whole strings, so a key with the embedded
-                        // break and indentation (for example the one before "floatunit") never
-                        // equals a plain field name.
+                        // List<string>.Contains compares whole strings against the trimmed keys.
                         if (noEditFields.Contains(dataField) && visible == 1)
                         {
                             result.Add(dataField, DatafieldStatus.Visible, DatafieldStatus.Required);
