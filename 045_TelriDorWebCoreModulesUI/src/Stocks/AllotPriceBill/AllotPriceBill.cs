@@ -663,7 +663,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotPriceBill
 
             if (currentpageLimit == AllotPriceBillPagePowerItem.Export)
             {
-                return LimitSetting.LIMIT_PRICE_ALLOT_IMPORT;
+                return LimitSetting.LIMIT_PRICE_ALLOT_EXPORT;
             }
 
             return currentpageLimit != AllotPriceBillPagePowerItem.Export || LimitSetting.LIMIT_PRICE_ALLOT_EXPORT;
