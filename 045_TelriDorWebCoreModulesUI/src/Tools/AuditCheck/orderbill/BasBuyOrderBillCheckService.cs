@@ -210,6 +210,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
 
                         }
                     }
+                    auditResult.Message += handlemsg.ToString();
                 }
                 return auditResult;
             }
