@@ -1159,8 +1159,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                     if (ARAPdata != null)
                     {
 
-                        item.Add("ysartotal", ARAPdata.GetValue<decimal>("ysartotal"));
-                        item.Add("ysaptotal", ARAPdata.GetValue<decimal>("ysaptotal"));
+                        item.Add("ysartotal", ARAPdata.GetValue<decimal>("artotal"));
+                        item.Add("ysaptotal", ARAPdata.GetValue<decimal>("aptotal"));
                     }
                 }
 
@@ -2067,7 +2067,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                 var param = new SqlDbParameters();
                 param.Add("@BID", dealbid);
 
-                var linkmancountstr = @"select BID,COUNT(BID) count from bas_btype_LinkMan where bid IN (SELECT a FROM dbo.f_split(@BID,',')) group by BID order by COUNT(BID)  ";
+                var linkmancountstr = @"select BID,COUNT(BID) count from bas_btype_LinkMan where bid IN (SELECT a FROM dbo.f_split(@BID,',')) group by BID order by COUNT(BID) desc ";
                 //返回的对象
                 var data = context.SelectFirstRow(linkmancountstr, param);
 
@@ -2078,7 +2078,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                     int i = 1;
 
                     // The linkman column count comes from the first row returned, with rows
-                    // ordered by linkman count ascending.
+                    // ordered by linkman count descending.
                     int count = data.GetValue<int>("count", 0);
                     while (i <= count)
                     {
@@ -2145,7 +2145,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                 var param = new SqlDbParameters();
                 param.Add("@BID", bid);
 
-                var linkmancountstr = @"select BID,COUNT(BID) count from bas_btype_LinkMan where bid IN (SELECT a FROM dbo.f_split(@BID,',')) group by BID order by COUNT(BID)  ";
+                var linkmancountstr = @"select BID,COUNT(BID) count from bas_btype_LinkMan where bid IN (SELECT a FROM dbo.f_split(@BID,',')) group by BID order by COUNT(BID) desc ";
                 //返回的对象
                 var data = context.SelectFirstRow(linkmancountstr, param);
 
