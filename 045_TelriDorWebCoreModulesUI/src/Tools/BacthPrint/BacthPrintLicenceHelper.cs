@@ -235,7 +235,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
             sb.AppendLine("{detailFields:[");
             foreach (var item in HeaderFieldInfo)
             {
-                // Keys are unquoted and values are written without escaping, so the output is a
+                // Keys are unquoted and captions are written without escaping, so the output is a
                 // JavaScript object literal rather than strict JSON.
                 sb.AppendLine("{name:\"" + item.Name.ToUpper() + "\",dataField:\"" + item.dataField + "\"},");
             }
@@ -254,11 +254,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                     // The date is printed in the server culture's long date format, not as an ISO
                     // value.
                     sb.AppendLine("billdate:\"" + item.BillDate.ToLongDateString().ToString()+ "\",");
-                    sb.AppendLine("billcode:\"" + item.BillCode + "\",");
-                    sb.AppendLine("dfullname:\"" + item.DFullName + "\",");
-                    sb.AppendLine("efullname:\"" + item.EFullName + "\",");
-                    sb.AppendLine("bfullname:\"" + item.BFullName + "\",");
-                    sb.AppendLine("cfullname:\"" + item.CFullName + "\",");
+                    sb.AppendLine("billcode:\"" + HttpUtility.JavaScriptStringEncode(item.BillCode) + "\",");
+                    sb.AppendLine("dfullname:\"" + HttpUtility.JavaScriptStringEncode(item.DFullName) + "\",");
+                    sb.AppendLine("efullname:\"" + HttpUtility.JavaScriptStringEncode(item.EFullName) + "\",");
+                    sb.AppendLine("bfullname:\"" + HttpUtility.JavaScriptStringEncode(item.BFullName) + "\",");
+                    sb.AppendLine("cfullname:\"" + HttpUtility.JavaScriptStringEncode(item.CFullName) + "\",");
                     // Removes the ",\r\n" left after the last field of the row, before the row is
                     // closed.
                     sb.Remove(sb.Length - 3, 3);
@@ -275,9 +275,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                     {
                         sb.AppendLine("{ ");
                         sb.AppendLine("billnumberid:\"" + list.BillNumberId + "\",");
-                        sb.AppendLine("comment:\"" + list.Comment + "\",");
-                        sb.AppendLine("bfullname:\"" + list.BFullName + "\",");
-                        sb.AppendLine("afullname:\"" + list.AFullName + "\",");
+                        sb.AppendLine("comment:\"" + HttpUtility.JavaScriptStringEncode(list.Comment) + "\",");
+                        sb.AppendLine("bfullname:\"" + HttpUtility.JavaScriptStringEncode(list.BFullName) + "\",");
+                        sb.AppendLine("afullname:\"" + HttpUtility.JavaScriptStringEncode(list.AFullName) + "\",");
                         // Amounts pass through double before ToTotal formats them. Zero amounts
                         // are still written.
                         sb.AppendLine("j_total:\"" + DigitConfigExtension.ToTotal(Convert.ToDouble(list.J_Total)) + "\",");
