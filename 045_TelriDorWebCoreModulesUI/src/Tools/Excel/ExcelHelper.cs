@@ -195,6 +195,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
                     }
 
                     //判断填入的值是否有误，如果有误予以提示
+                    ICellStyle passStyle = workbook.CreateCellStyle();
+                    passStyle.SetFont(workbook.CreateFont());
+                    ICellStyle errorStyle = workbook.CreateCellStyle();
+                    IFont errorFont = workbook.CreateFont();
+                    errorFont.Color = NPOI.HSSF.Util.HSSFColor.Red.Index;
+                    errorStyle.SetFont(errorFont);
                     var dataIndex = -1;
                     for (var i = headRowIndex; i <= rowNum; i++)
                     {
@@ -202,8 +208,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
                         var row = sheet.GetRow(i);
                         if (row != null)
                         {
-                            ICellStyle rowStyle = workbook.CreateCellStyle();
-                            IFont headRowFont = workbook.CreateFont();
+                            ICellStyle rowStyle = passStyle;
                             var value = "验证通过";
                             //写入验证结果
                             var error = errors.FirstOrDefault(item => item.RowID == dataIndex);
@@ -212,9 +217,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
                             if (!string.IsNullOrEmpty(error?.ErrMsg))
                             {
                                 value = error.ErrMsg.ToValueOfDefault("");
-                                headRowFont.Color = NPOI.HSSF.Util.HSSFColor.Red.Index;
+                                rowStyle = errorStyle;
                             }
-                            rowStyle.SetFont(headRowFont);
 
                             //验证结果
                             var cell = row.GetCell(finalCellIndex);
@@ -228,9 +232,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
                         }
                     }
                 }
-                // OpenWrite does not truncate. When newFilePath already holds a longer file, its
-                // old tail bytes remain after the new workbook data.
-                using (FileStream fs = File.OpenWrite(newFilePath))
+                // Create truncates any existing file at newFilePath before the workbook is
+                // written.
+                using (FileStream fs = File.Create(newFilePath))
                 {
                     //向打开的这个工作簿中写数据
                     workbook.Write(fs);
@@ -333,7 +337,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
                     //处理合并单元格
                     this.AddMergedRegion(workbook, sheet, productclasscofig == false || TelriDor.Web.Config.SysDataSetting.ProdcutClassify == "0", definelist != null && definelist.Count > 0);
                 }
-                using (FileStream fs = File.OpenWrite(newFilePath))
+                using (FileStream fs = File.Create(newFilePath))
                 {
                     //向打开的这个工作簿中写数据
                     workbook.Write(fs);
