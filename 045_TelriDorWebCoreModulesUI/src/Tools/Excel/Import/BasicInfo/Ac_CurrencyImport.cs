@@ -94,6 +94,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                             if (!string.IsNullOrEmpty(errMsg))
                             {
                                 errMsg = "导入失败：" + errMsg;
+                                returnId = -2;
                             }
                         }
 
