@@ -65,9 +65,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
         /// <param name="ptypeRs"></param>
         public static string PtypeCheck(string productUserCode,bool ifCheckStopBuy,int baseinfokey, IDbContext dbContext, ref string productID, ref IHashObject ptypeRs)
         {
-            // The same check runs whether baseinfokey selects code or name matching, and
-            // ifCheckStopBuy is not read here, so deleted or stop-buy products are not rejected by
-            // this method.
+            // The same check runs whether baseinfokey selects code or name matching; stop-buy
+            // products are rejected only when ifCheckStopBuy is true.
             if (string.IsNullOrEmpty(productUserCode)) return "商品信息不能为空!";
             var select = new StringBuilder(500);
             select.AppendFormat(" SELECT fullname, deleted, stopbuy, typeid, sonnum, ItemTypeid,BaseUnitId, saleunitid,isservice,PID");
@@ -97,6 +96,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
             // Only leaf products (sonnum 0) can take prices; a parent node is refused before
             // typeid is read.
             if (ptypeRs.GetValue<int>("sonnum") != 0) return "商品不能为父节点!";
+            if (ifCheckStopBuy && ptypeRs.GetValue<bool>("stopbuy", false)) return "商品已停止采购!";
             //商品信息判断
             productID = ptypeRs.GetValue<string>("typeid",string.Empty);
 
