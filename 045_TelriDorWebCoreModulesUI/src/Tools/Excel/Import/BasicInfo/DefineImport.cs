@@ -41,7 +41,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 {
                     String ErrMsg = model.GetValue("ErrMsg", string.Empty);
                     // ReturnID starts at -2 only for rows that arrive with a pre-check error.
-                    // Later it is set to -2 only when an exception is caught.
+                    // Later it is set to -2 when an exception is caught or the procedure reports an error.
                     int ReturnID = String.IsNullOrEmpty(ErrMsg) ? 0 : -2;
                     try
                     {
@@ -63,6 +63,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                             if (!string.IsNullOrEmpty(ErrMsg))
                             {
                                 ErrMsg = "导入失败：" + ErrMsg;
+                                ReturnID = -2;
                             }
                         }
                           
