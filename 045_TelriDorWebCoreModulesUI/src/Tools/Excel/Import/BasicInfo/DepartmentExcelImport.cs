@@ -106,7 +106,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     parameters.Add("@UD7", row.GetValue("costom7", "").Trim());
                     parameters.Add("@UD8", row.GetValue("costom8", "").Trim());
                     parameters.Add("@UD9", row.GetValue("costom9", "").Trim());
-                    parameters.Add("@UD10", row.GetValue("costom0", "").Trim());
+                    parameters.Add("@UD10", row.GetValue("costom10", "").Trim());
                     parameters.Add("@UD11", row.GetValue("costom11", "").Trim());
                     parameters.Add("@UD12", row.GetValue("costom12", "").Trim());
                     parameters.Add("@UD13", row.GetValue("costom13", "").Trim());
