@@ -59,10 +59,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     IniStockModel data = item.ToEntity<IniStockModel>();
                     try
                     {
-                        // Reset per row so a failure on an earlier row does not carry its -2 into
-                        // this one; ErrMsg and ErrorRowId are not reset here and keep their last
-                        // values.
+                        // Reset per row so a failure on an earlier row does not carry its -2,
+                        // message or row id into this one.
                         returnId = 0;
+                        ErrMsg = string.Empty;
+                        ErrorRowId = data.RowId;
                         List<SerialInfo> serialArray = new List<SerialInfo>();
                         KtypeProcess addKTy = new KtypeProcess(IDbContext, this._configInfo);
                         ErrMsg = addKTy.Process<IniStockModel>(data, Bill.Process.StockType.In, 2, true);
