@@ -54,10 +54,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
 
                     try
                     {
-                        // Reset for each row, so a row that passes reports 0 even when an earlier
-                        // row failed. errorMessage is not reset here, so it carries over from the
-                        // previous row.
+                        // Reset for each row, so a row that passes reports 0 under its own row id
+                        // with an empty message, even when an earlier row failed.
                         returnId = 0;
+                        ErrorRowId = curModel.RowId;
+                        errorMessage = string.Empty;
                         var serialArray = new List<SerialInfo>();
                         _configInfo.dropmode = dropmode;
 
@@ -107,8 +108,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     {
 
                         // Errors that are not MessageException carry no row number, so this
-                        // substitutes the running sheet-row counter. A row that passes also keeps
-                        // the value from the last failure, because ErrorRowId is never reset.
+                        // substitutes the running sheet-row counter. A row that passes reports its
+                        // own row id, because ErrorRowId is reset at the start of each row.
                         if (ErrorRowId == -1)
                             ErrorRowId = rowid;
                         var resultdata = new ResultData
