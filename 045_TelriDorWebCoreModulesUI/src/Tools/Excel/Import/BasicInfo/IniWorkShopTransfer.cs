@@ -72,6 +72,7 @@ public class IniWorkShopTransfer : BaseExcelTransfer, IExcelTransfer
 					// Reset for each row so a failure on an earlier row does not mark this row as
 					// failed. A valid row reports 0.
 					returnId = 0;
+					ErrorRowId = iniWorkShopModel.RowId;
 					List<SerialInfo> serialArray = new List<SerialInfo>();
 					//验证仓库
 					WtypeProcess wtypeProcess = new WtypeProcess(IDbContext, _configInfo);
