@@ -75,7 +75,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                             errMsg = parameters.Get<string>("@ErrMsg");
                             // The prefix is added only when the procedure returned a message, so
                             // an empty message still means success.
-                            if (!string.IsNullOrEmpty(errMsg)) { errMsg = "导入失败：" + errMsg; }
+                            if (!string.IsNullOrEmpty(errMsg)) { errMsg = "导入失败：" + errMsg; returnId = -2; }
                         }
                     }
                     catch (Exception ee)
