@@ -196,6 +196,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         // service type handles other bill types.
                         _packet.Bind(BillType.PacketModel);
                         BillResultOutput resultOutput = _packet.Save(bill);
+                        if (resultOutput.Result == null || resultOutput.Result.Type != MsgType.Success)
+                        {
+                            throw new MessageException("保存失败！");
+                        }
                         // Logging runs only after a save without exception; RecordBillLog writes
                         // nothing unless the result reports success.
                         RecordBillLog(bill, resultOutput);
