@@ -48,11 +48,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     PriceTrackModel priceBase = new PriceTrackModel();
                     // 读取行信息
                     string ErrMsg = row.GetValue<string>("ErrMsg", string.Empty);
-                    // Rows that already carry a check error get -2 but are still processed and can
-                    // be queued for saving.
+                    // Rows that already carry a check error get -2 and are not queued for saving.
                     int returnID = string.IsNullOrEmpty(ErrMsg) ? 0 : -2;
                     try
                     {
+                        if (returnID != 0)
+                        {
+                            continue;
+                        }
                         // 预写入导入信息
                         Detail.Process(row, IDbContext, priceBase, baseinfokey, priceobj);
                         // Identity of a price line: store, partner, product, unit, currency. For
