@@ -87,7 +87,10 @@ AND UD37 = 0 AND UD38 = 0 AND UD39 = 0 AND UD40 = 0 AND UD41 = 0 AND UD42 = 0 AN
                         // rejected, so 0 and 12.5 pass while -1 fails. The row then skips the
                         // database call below.
                         if (!val.HasValue || (val = newItem.GetValue<decimal?>("SaleDiscount")) < 0)
+                        {
                             errMsg = "商品品牌销售扣率必须是大于等于0的自然数，请确认后重试！";
+                            returnID = -2;
+                        }
                     }
                     try
                     {
@@ -173,7 +176,7 @@ AND UD37 = 0 AND UD38 = 0 AND UD39 = 0 AND UD40 = 0 AND UD41 = 0 AND UD42 = 0 AN
                           IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                             errMsg = parameters.Get<string>("@ErrMsg");
                             // An empty output means the row was saved, and ErrMsg stays empty.
-                            if (!string.IsNullOrEmpty(errMsg)) errMsg = "导入失败：" + errMsg;
+                            if (!string.IsNullOrEmpty(errMsg)) { errMsg = "导入失败：" + errMsg; returnID = -2; }
                         }
                     }
                     catch (Exception ex)
