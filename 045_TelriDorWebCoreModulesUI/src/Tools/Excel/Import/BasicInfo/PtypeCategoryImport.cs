@@ -82,7 +82,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                             IDbContext.Execute("Gp_ImportCaregory", parameters,
                           IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                             errMsg = parameters.Get<string>("@ErrMsg");
-                            if (!string.IsNullOrEmpty(errMsg)) errMsg = "导入失败：" + errMsg;
+                            if (!string.IsNullOrEmpty(errMsg)) { errMsg = "导入失败：" + errMsg; returnID = -2; }
                         }
                     }
                     catch (Exception ex)
