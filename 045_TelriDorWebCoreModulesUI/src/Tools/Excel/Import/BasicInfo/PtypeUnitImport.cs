@@ -84,7 +84,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                           IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                             // A non-empty output marks the row as rejected by the procedure.
                             errMsg = parameters.Get<string>("@ErrMsg");
-                            if (!string.IsNullOrEmpty(errMsg)) errMsg = "导入失败：" + errMsg;
+                            if (!string.IsNullOrEmpty(errMsg)) { errMsg = "导入失败：" + errMsg; returnID = -2; }
                         }
                     }
                     catch (Exception ex)
