@@ -121,7 +121,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     p.Add("@UD7", row.GetValue("costom7", "").Trim());
                     p.Add("@UD8", row.GetValue("costom8", "").Trim());
                     p.Add("@UD9", row.GetValue("costom9", "").Trim());
-                    p.Add("@UD10", row.GetValue("costom0", "").Trim());
+                    p.Add("@UD10", row.GetValue("costom10", "").Trim());
                     p.Add("@UD11", row.GetValue("costom11", "").Trim());
                     p.Add("@UD12", row.GetValue("costom12", "").Trim());
                     p.Add("@UD13", row.GetValue("costom13", "").Trim());
