@@ -136,7 +136,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         }
                     }
                     // Custom columns that are not displayed for this bill type are cleared.
-                    // Decimal columns get null instead of "" because an empty string cannot be
+                    // Decimal columns get DBNull instead of "" because an empty string cannot be
                     // stored in a decimal column.
                     foreach (var item in columns.Where(t => t.IsUserDefine))
                     {
@@ -146,7 +146,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             if (item.DataType == "System.Decimal")
                             {
-                                row[item.DataField] = null;
+                                row[item.DataField] = DBNull.Value;
                             }
                             else
                             {
@@ -183,7 +183,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             ErrMsg = billIndex.ErrMsg,
                             ErrNum = billIndex.ErrNum,
-                            DetailNum = billIndex.DetailNum.Value
+                            DetailNum = billIndex.DetailNum ?? 1
                         };
                         wholeData.Add(result);
                     }
