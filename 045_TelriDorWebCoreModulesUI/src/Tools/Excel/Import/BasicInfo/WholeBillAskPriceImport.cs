@@ -462,6 +462,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
             WholeAskResponseBillModel detail = null;
             WholeAskResponseUserDefineIndex defindex = null;
             WholeFeeShare share = null;
+            WholeFeeAccount feeaccount = null;
             int indexCount = 0;
             int indexIndex = 1;
             for (int i = 0; i < excellist.Count; i++)
@@ -483,7 +484,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         share.FeeAID = null;
                         share.FeeAInfo = null;
                     }
-                    ExcelDataConvert.HashObjectToModel<WholeFeeAccount>(excellist[i], true);
+                    feeaccount = ExcelDataConvert.HashObjectToModel<WholeFeeAccount>(excellist[i], true);
                 }
                 catch (Exception ex)
                 {
@@ -570,6 +571,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     if (index.FeeSharelist.Count <= 0)
                     {
                         share.feeaccountlist = new List<WholeFeeAccount>();
+                        share.feeaccountlist.Add(feeaccount);
                         index.FeeSharelist.Add(share);
                     }
                 }
