@@ -238,7 +238,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             ErrMsg = item.ErrMsg,
                             ErrNum = item.ErrNum,
-                            DetailNum = item.DetailNum.Value,
+                            DetailNum = item.DetailNum ?? 1,
                         };
                         wholelList.Add(arg);
                     }
@@ -449,7 +449,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 catch (Exception ex)
                 {
                     // A row that fails conversion becomes its own bill that holds only the error.
-                    // DetailNum stays null, and SaveExcelData later reads DetailNum.Value on it.
+                    // DetailNum stays null, and SaveExcelData reports it as its one sheet row.
                     var wholeIndexModel = new WholeIndexModel() { ErrMsg = ex.Message };
                     list.Add(wholeIndexModel);
                     continue;
