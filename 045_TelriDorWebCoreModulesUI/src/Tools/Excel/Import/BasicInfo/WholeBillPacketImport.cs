@@ -191,9 +191,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     if (!string.IsNullOrEmpty(group.ErrMsg))
                     {
                         WholePacketIndexModelDto billDto1 = new WholePacketIndexModelDto();
-                        // DetailNum must be set here; dereferencing .Value throws on a
-                        // conversion-error document, whose DetailNum is null.
-                        billDto1.DetailNum = group.DetailNum.Value;
+                        // DetailNum must be set here; a conversion-error document has no
+                        // DetailNum and stands for its one sheet row.
+                        billDto1.DetailNum = group.DetailNum ?? 1;
                         billDto1.ErrNum = group.ErrNum;
                         billDto1.ErrMsg = group.ErrMsg;
                         billList.Add(billDto1);
@@ -386,12 +386,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 WholePacketBillModelDto billDtoDetail = billIndex.Details[i];
                 billDtoDetail.BillType = (BillType)billIndex.BillType;
 
-                // Line i takes the custom-field entry at index i, but GetDataFromTable adds two
-                // entries per line, so the two indexes are not lined up.
-                WholeUserDefineIndexDto userdefine = billIndex.UserDefineDetail[i];
+                // GetDataFromTable adds two entries per line, so line i takes the out-stock
+                // custom-field entry at index 2 * i.
+                WholeUserDefineIndexDto userdefine = billIndex.UserDefineDetail[2 * i];
                 //手动映射明细自定义
                 ProcParamInPacketBillModel procInParam = mapper.Map<ProcParamInPacketBillModel>(detail, config => { config.CreateAutoAttributeMaps(typeof(ProcParamInPacketBillModel)); });
-                mapper.Map<WholeUserDefineIndex, ProcParamInPacketBillModel>(group.UserDefineDetail[i], procInParam, config => { config.CreateAutoAttributeMaps(typeof(ProcParamInPacketBillModel)); });
+                mapper.Map<WholeUserDefineIndex, ProcParamInPacketBillModel>(group.UserDefineDetail[2 * i], procInParam, config => { config.CreateAutoAttributeMaps(typeof(ProcParamInPacketBillModel)); });
                 procInParam.BillType = (BillType)this.billmodel;
                 procInParam.InfoModel = infomodel;
                 procInParam.isPtypeEntrycode = isPtypeEntrycode;
@@ -441,7 +441,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 mapper.Map(outPacketModelBill, billDtoDetail, config => config.CreateAutoAttributeMaps(typeof(WholePacketBillModelDto)));
                 mapper.Map(outPacketModelBill, userdefine, config => { config.CreateAutoAttributeMaps(typeof(WholeUserDefineIndexDto)); });
                 mapper.Map(detail, billDtoDetail, config => config.CreateAutoAttributeMaps(typeof(WholePacketBillModelDto)));
-                mapper.Map(group.UserDefineDetail[i], userdefine, config => { config.CreateAutoAttributeMaps(typeof(WholeUserDefineIndexDto)); });
+                mapper.Map(group.UserDefineDetail[2 * i], userdefine, config => { config.CreateAutoAttributeMaps(typeof(WholeUserDefineIndexDto)); });
 
                 billDtoDetail.Rate = billIndex.Rate;
 
