@@ -851,10 +851,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 int isExist1 = 0;
                 //检查明细与上一行是否重复
                 var datail = selfMadeTask.UserDefineDetail;
-                // Inside an existing order, a row starts a new finished product only when both its
-                // product fields and its product custom fields differ from the last product.
+                // Inside an existing order, a row starts a new finished product when either its
+                // product fields or its product custom fields differ from the last product.
                 // Otherwise the row only adds material or step lines to the current product.
-                if (isExist == 1 && productlist.Count > 0 && !ExcelDataConvert.ImportModelEqualModel(detailtask, productlist[productlist.Count - 1]) && datail.Count>0 && !ExcelDataConvert.ImportModelEqualModel(userdefinetask, datail[datail.Count-1]))
+                if (isExist == 1 && productlist.Count > 0 && (!ExcelDataConvert.ImportModelEqualModel(detailtask, productlist[productlist.Count - 1]) || (datail.Count>0 && !ExcelDataConvert.ImportModelEqualModel(userdefinetask, datail[datail.Count-1]))))
                 {
                     if (string.IsNullOrEmpty(productlist[productlist.Count - 1].ErrMsg) && !string.IsNullOrEmpty(detailtask.ErrMsg))
                     {
