@@ -334,10 +334,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                         var result = app.Save(input);
                         if ((result.Errors != null && result.Errors.Count > 0) || !string.IsNullOrEmpty(result.Result?.Message))
                         {
-                            // When Errors is non-null, the first error's text is used even if
+                            // When Errors is non-empty, the first error's text is used even if
                             // Result also carries a message. The Result message is used only when
-                            // Errors is null.
-                            var message = result.Errors == null ? result.Result.Message : result.Errors[0].ErrorMessage;
+                            // Errors is null or empty.
+                            var message = result.Errors == null || result.Errors.Count == 0 ? result.Result.Message : result.Errors[0].ErrorMessage;
 
                             //保存单据失败
                             if (!string.IsNullOrEmpty(message))
@@ -381,7 +381,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                         var result = appGatherReduce.Save(input);
                         if ((result.Errors != null && result.Errors.Count > 0) || !string.IsNullOrEmpty(result.Result?.Message))
                         {
-                            var message = result.Errors == null ? result.Result.Message : result.Errors[0].ErrorMessage;
+                            var message = result.Errors == null || result.Errors.Count == 0 ? result.Result.Message : result.Errors[0].ErrorMessage;
 
                             //保存单据失败
                             if (!string.IsNullOrEmpty(message))
@@ -409,7 +409,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                         var result = appPayAdd.Save(input);
                         if ((result.Errors != null && result.Errors.Count > 0) || !string.IsNullOrEmpty(result.Result?.Message))
                         {
-                            var message = result.Errors == null ? result.Result.Message : result.Errors[0].ErrorMessage;
+                            var message = result.Errors == null || result.Errors.Count == 0 ? result.Result.Message : result.Errors[0].ErrorMessage;
 
                             //保存单据失败
                             if (!string.IsNullOrEmpty(message))
@@ -437,7 +437,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                         var result = appPayReduce.Save(input);
                         if ((result.Errors != null && result.Errors.Count > 0) || !string.IsNullOrEmpty(result.Result?.Message))
                         {
-                            var message = result.Errors == null ? result.Result.Message : result.Errors[0].ErrorMessage;
+                            var message = result.Errors == null || result.Errors.Count == 0 ? result.Result.Message : result.Errors[0].ErrorMessage;
 
                             //保存单据失败
                             if (!string.IsNullOrEmpty(message))
