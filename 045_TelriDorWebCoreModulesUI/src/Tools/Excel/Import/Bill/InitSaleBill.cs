@@ -125,10 +125,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                 if (saveResult.Errors != null && saveResult.Errors.Count > 0
                     || saveResult.Result != null && !string.IsNullOrEmpty(saveResult.Result.Message))
                 {
-                    // When Errors is not null, the first error is used. That error is assumed to
-                    // exist, because this branch is entered only when the list has items or when
+                    // When Errors has items, the first error is used. Otherwise Result carries a
+                    // message, because this branch is entered only when the list has items or when
                     // Result carries a message.
-                    string message = saveResult.Errors == null ? saveResult.Result.Message : saveResult.Errors[0].ErrorMessage;
+                    string message = saveResult.Errors != null && saveResult.Errors.Count > 0 ? saveResult.Errors[0].ErrorMessage : saveResult.Result.Message;
                     if (!string.IsNullOrEmpty(message))
                     {
                         // The save message is copied to each detail by index. This relies on
