@@ -260,9 +260,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 					BillResultOutput res = saveService.Save(input);
 					if ((res.Errors != null && res.Errors.Count > 0) || !string.IsNullOrEmpty(res.Result?.Message))
 					{
-						// When Errors is present only its first message is used; otherwise the
+						// When Errors has entries only its first message is used; otherwise the
 						// result message is taken.
-						string errMsg = res.Errors == null ? res.Result.Message : res.Errors[0].ErrorMessage;
+						string errMsg = (res.Errors == null || res.Errors.Count == 0) ? res.Result.Message : res.Errors[0].ErrorMessage;
 						if (!string.IsNullOrEmpty(errMsg))
 						{
 							// Assumes input.Details has the same count and order as
