@@ -167,9 +167,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     catch (MessageException me)
                     {
                         errMsg = "导入失败：" + me.Message;
-                        // Only MessageException marks the row's ErrMsg, which excludes it from the
-                        // batch. Any other exception records -2 in the result but leaves ErrMsg
-                        // empty, so that row is still sent to the procedure.
+                        // Marking the row's ErrMsg excludes it from the batch. Any other exception
+                        // also records -2 in the result and marks ErrMsg, so that row is not sent
+                        // to the procedure.
                         switch (me.Code)
                         {
                             default:
@@ -182,6 +182,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     {
                         errMsg = "导入失败：" + e.Message;
                         returnID = -2;
+                        excelData[index]["ErrMsg"] = errMsg;
                         continue;
                     }
                     finally
