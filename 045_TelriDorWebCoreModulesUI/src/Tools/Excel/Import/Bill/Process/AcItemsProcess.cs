@@ -157,8 +157,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             param.Add("@ac", typeName);
             param.Add("@UserCode", userCode);
             var dataRow = _dbContext.SelectFirstRow(sql, param);
-            // The row is indexed without a null test, so a code that passes the checks above but
-            // matches no row of this TypeName fails here instead of returning a message.
+            // A code that passes the checks above but matches no row of this TypeName returns a
+            // message here.
+            if (dataRow is null)
+            {
+                return string.Format("{0}编号不存在或不匹配或停用!", acItemName);
+            }
             resultAid = dataRow["aid"].ToString();
             var ntypeid = dataRow["ntypeid"].ToString();
             // Any row whose ParId equals this TypeID means the account has children and cannot be
