@@ -64,11 +64,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             decimal qty, multiRate;
             // Both values fall back to 1 so that a missing cell leaves the quantity unchanged
             // instead of dividing by zero.
-            qty = detail.GetDecimalValue("MQty") ?? 1;
+            qty = detail.GetDecimalValue("Qty") ?? 1;
             multiRate = detail.GetDecimalValue("MUnitRate") ?? 1;
-            // MQty is overwritten only after the base-currency and floating-unit steps have used
-            // the entered value. Every later step sees MQty divided by MUnitRate. For example, 12
-            // with a rate of 6 becomes 2.
+            // MQty is rewritten from the base quantity Qty only after the base-currency and
+            // floating-unit steps have used the entered value, so it stays Qty divided by
+            // MUnitRate. For example, a Qty of 12 with a rate of 6 gives 2.
             detail.SetPropertyValue("MQty", AssistantUnit(multiRate, qty));
             // 本币到原币的转换
             result = CalculationCurrentCurrency<T, U>(bill, detail);
@@ -261,8 +261,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             decimal nmPrice = detail.GetDecimalValue("NMPrice") ?? 0;
             decimal mQty = detail.GetDecimalValue("MQty") ?? 0;
             decimal discount = detail.GetDecimalValue("Discount") ?? 0;
-            decimal tax = detail.GetDecimalValue("Tax") ?? 0;
-            decimal mUnitRate = detail.GetDecimalValue("MUnitRate") ?? 0;
+            decimal tax = detail.GetDecimalValue("TaxFloat") ?? 0;
+            decimal mUnitRate = detail.GetDecimalValue("MUnitRate") ?? 1;
             ntotal = (nmPrice * mQty).ToTotal();
             ndiscountTotal = (ntotal * discount).ToTotal();
             ntaxMoney = (ndiscountTotal * tax).ToTotal();
@@ -357,9 +357,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
         public string CalculationCurrentCurrency<T, U>(T bill, U detail, CalcType calcType)
         {
             // Converts the computed amounts into the other currency using the bill's rate. The
-            // multiply-or-divide direction comes from calcType. Rate, MPrice, MQty, Discount,
-            // TaxFloat and MUnitRate are read from the bill object, and each falls back to 1 when
-            // missing.
+            // multiply-or-divide direction comes from calcType. Rate and MPrice are read from the
+            // bill object and MQty, Discount, TaxFloat and MUnitRate from the detail, and each
+            // falls back to 1 when missing.
             decimal mdiscountPrice = 0;
             decimal mtaxPrice = 0;
             decimal qty = 0;
@@ -377,10 +377,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             decimal nmPrice = detail.GetDecimalValue("NMPrice") ?? decimal.One;
             decimal currencyRate = bill.GetDecimalValue("Rate") ?? decimal.One;
             decimal price = bill.GetDecimalValue("MPrice") ?? decimal.One;
-            decimal mqty = bill.GetDecimalValue("MQty") ?? decimal.One;
-            decimal discount = bill.GetDecimalValue("Discount") ?? decimal.One;
-            decimal taxFloat = bill.GetDecimalValue("TaxFloat") ?? decimal.One;
-            decimal muintRate = bill.GetDecimalValue("MUnitRate") ?? decimal.One;
+            decimal mqty = detail.GetDecimalValue("MQty") ?? decimal.One;
+            decimal discount = detail.GetDecimalValue("Discount") ?? decimal.One;
+            decimal taxFloat = detail.GetDecimalValue("TaxFloat") ?? decimal.One;
+            decimal muintRate = detail.GetDecimalValue("MUnitRate") ?? decimal.One;
             // OC_Multiplication multiplies by the rate and every other calcType divides. A rate of
             // zero with division throws DivideByZeroException.
             Func<decimal, decimal> convert = (decimal origin) =>
