@@ -60,9 +60,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             strSql.AppendFormat(" SELECT cargoid, kid ");
             strSql.AppendFormat(" FROM dbo.Bas_CargoType ");
             strSql.AppendFormat(" WHERE {0} ", strCargoName);
+            strSql.Append(" ORDER BY CASE WHEN kid = @KID THEN 0 ELSE 1 END ");
 
             SqlDbParameters para = new SqlDbParameters();
             para.Add("@Value", detail.GetStringValue(readCode));
+            para.Add("@KID", detail.GetIntValue("KID"));
             IHashObject row = _dbContext.SelectFirstRow(strSql.ToString(), para);
             if (row == null)
             {
