@@ -60,9 +60,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             sb.AppendFormat(" SELECT P.PID,P.deleted,StopBuy,P.typeId,sonnum,IfUseGoodsNum,FloatUID,IfSerial,IsService,SerialCount,Iscombinationproduct,I.ItemTypeid,I.IsCombined,CostingMethod,BaseUnitId ");
             sb.AppendFormat(" FROM dbo.Bas_PType P");
             // The filter text is concatenated directly into the SQL, and the value that comes back
-            // is used as a table source. It needs its own leading space or alias because "INNER
-            // JOIN" has no trailing space.
-            sb.AppendFormat(" INNER JOIN" + ptypeFilter.GetValue<string>("ptype", "Bas_PType") + " P1 ON P1.PID = P.PID ");//权限控制
+            // is used as a table source. "INNER JOIN" carries its own trailing space.
+            sb.AppendFormat(" INNER JOIN " + ptypeFilter.GetValue<string>("ptype", "Bas_PType") + " P1 ON P1.PID = P.PID ");//权限控制
             sb.AppendFormat(" LEFT JOIN dbo.Bas_PType_ItemType I ON P.ItemTypeid=I.ItemTypeid");//获取商品自由项类型
             parameters = new SqlDbParameters();
             parameters.Add("@UserCode", usercode);
