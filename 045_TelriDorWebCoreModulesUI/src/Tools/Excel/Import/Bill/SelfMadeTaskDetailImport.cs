@@ -122,7 +122,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     // entry. Each new product bumps index, which ties later material and procedure
                     // rows to it. For example, rows A, A, B give products 0 and 1, with the first
                     // two rows' materials on 0.
-                    if (i > 0)
+                    if (prolist.Count > 0)
                     {
                         // Only the last added product is compared, so a product that comes back
                         // after a different one becomes a separate entry.
@@ -135,7 +135,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
 
                     // A row whose product matches the previous one adds no product; it only
                     // contributes its material or procedure lines.
-                    if (i == 0 || isAdd)
+                    if (prolist.Count == 0 || isAdd)
                     {
                         productDetail.RelativeProductRowID = index;
                         prolist.Add(productDetail);
@@ -925,7 +925,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
             if (!string.IsNullOrEmpty(data))
             {
                 //校验 号化转物料数据校验
-                if (Convert.ToDecimal(data) < 0)
+                if (!IsNumeric(data) || Convert.ToDecimal(data) < 0)
                 {
                     return message + "必须为大于0的数值类型，请确认后重试！";
                 }
