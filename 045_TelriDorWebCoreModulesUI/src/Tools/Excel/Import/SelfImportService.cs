@@ -235,9 +235,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 
         private System.Data.DataTable GetBillDataTableData(ISheet sheet, System.Data.DataTable table, int startRowIndex)
         {
-            // The column bound comes from row 0, not from the header row chosen by headRows. The
-            // two match only when headRows is 1 or less.
-            IRow row = sheet.GetRow(0);
+            // The column bound comes from the header row, the row just above the first data row.
+            IRow row = sheet.GetRow((startRowIndex > 0) ? (startRowIndex - 1) : 0);
             int lastCellNum = row.LastCellNum;
             int lastRowNum = sheet.LastRowNum;
             for (int i = startRowIndex; i <= lastRowNum; i++)
@@ -248,22 +247,23 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 if (row2 != null)
                 {
                     System.Data.DataRow row3 = table.NewRow();
-                    int cellnum = row2.FirstCellNum;
+                    int cellnum = row.FirstCellNum;
+                    int colIndex = 0;
                     while (cellnum < lastCellNum)
                     {
-                        // When the header row's last cell is the "验证结果" column, that column is
-                        // skipped in every data row, so validation text from an earlier pass is
-                        // not copied into the table. Cells are written by position, so the table
-                        // columns must line up with the sheet columns from the first cell on.
-                        if (!(row.GetCell(lastCellNum - 1).ToString().Trim() == "验证结果") || (cellnum != (lastCellNum - 1)))
+                        // Sheet columns under a blank header cell or the "验证结果" column are
+                        // skipped, so validation text from an earlier pass is not copied into the
+                        // table. The remaining cells fill the table columns in the order that
+                        // GetDataTableHead created them.
+                        ICell headCell = row.GetCell(cellnum);
+                        string headText = (headCell == null) ? string.Empty : headCell.StringCellValue;
+                        if (!string.IsNullOrEmpty(headText) && (headText != "验证结果"))
                         {
                             if (row2.GetCell(cellnum) != null)
                             {
-                                // The cell is placed by its sheet position, so a blank header cell
-                                // or the "验证结果" column placed before the last position would shift
-                                // values into the wrong table column.
-                                row3[cellnum] = row2.GetCell(cellnum).ToString().Trim();
+                                row3[colIndex] = row2.GetCell(cellnum).ToString().Trim();
                             }
+                            colIndex++;
                         }
                         cellnum++;
                     }
