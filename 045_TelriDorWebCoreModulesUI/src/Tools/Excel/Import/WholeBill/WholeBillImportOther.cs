@@ -135,7 +135,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
                         {
                             if (col.DataType == "System.Decimal")
                             {
-                                dr[col.DataField] = null;
+                                dr[col.DataField] = DBNull.Value;
                             }
                             else
                             {
