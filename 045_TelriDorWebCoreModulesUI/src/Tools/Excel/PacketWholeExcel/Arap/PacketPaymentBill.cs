@@ -59,7 +59,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Arap
                 }
                 // The workbook is written only after the source stream is closed, so newFilePath
                 // may be the same as sourceFilePath.
-                using (FileStream GoodsFile = File.OpenWrite(newFilePath))
+                using (FileStream GoodsFile = File.Create(newFilePath))
                 {
                     wookBook.Write(GoodsFile, false);
                     GoodsFile.Close();
