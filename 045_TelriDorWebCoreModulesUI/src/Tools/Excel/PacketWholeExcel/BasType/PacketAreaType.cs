@@ -60,8 +60,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
                     AddMergedDetailRegion(sheet, secondrow, firstrow, definelist);
                 }
 
-                // OpenWrite does not truncate an existing file at newFilePath.
-                using (FileStream fileStreams = File.OpenWrite(newFilePath))
+                // FileMode.Create truncates an existing file at newFilePath.
+                using (FileStream fileStreams = new FileStream(newFilePath, FileMode.Create, FileAccess.Write))
                 {
                     workbook.Write(fileStreams, false);
                     fileStreams.Close();
