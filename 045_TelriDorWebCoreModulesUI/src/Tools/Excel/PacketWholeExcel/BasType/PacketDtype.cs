@@ -61,8 +61,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
                     AddMergedDetailRegion(sheet, secondrow, firstrow, definelist);
                 }
 
-                // OpenWrite does not truncate an existing file at newFilePath.
-                using (FileStream fileStreams = File.OpenWrite(newFilePath))
+                // Create truncates an existing file at newFilePath.
+                using (FileStream fileStreams = File.Create(newFilePath))
                 {
                     workbook.Write(fileStreams, false);
                     fileStreams.Close();
