@@ -73,7 +73,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
                 }
 
                 //写入文件
-                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream fileStream = System.IO.File.Create(newFilePath))
                 {
                     // Writes to a separate path, so the stored template can be reused for the next
                     // request.
