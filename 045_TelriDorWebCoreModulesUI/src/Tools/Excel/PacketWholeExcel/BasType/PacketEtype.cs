@@ -70,7 +70,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
                 }
 
                 //写入文件
-                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream fileStream = System.IO.File.Create(newFilePath))
                 {
                     // The output goes to newFilePath, and the source template stays as it was.
                     workbook.Write(fileStream);
