@@ -71,7 +71,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
                 }
 
                 //写入文件
-                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream fileStream = System.IO.File.Create(newFilePath))
                 {
                     // Written to a new path, and the template file is never overwritten.
                     workbook.Write(fileStream);
