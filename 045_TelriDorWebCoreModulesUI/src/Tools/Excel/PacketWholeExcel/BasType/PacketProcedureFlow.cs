@@ -69,7 +69,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
                 }
 
                 //写入文件
-                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream fileStream = System.IO.File.Create(newFilePath))
                 {
                     // The copy goes to newFilePath, so the stored template stays reusable.
                     workbook.Write(fileStream);
