@@ -68,7 +68,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
                 }
 
                 //写入文件
-                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream fileStream = System.IO.File.Create(newFilePath))
                 {
                     // The output is written to newFilePath, not back over the template.
                     workbook.Write(fileStream);
