@@ -72,7 +72,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
                 }
                 // The result is written to newFilePath only after the source stream is closed, so
                 // the template file itself is never changed.
-                using (FileStream stream = File.OpenWrite(newFilePath))//Excel目标文件
+                using (FileStream stream = File.Create(newFilePath))//Excel目标文件
                 {
                     workbook.Write(stream);
                     stream.Close();
@@ -163,7 +163,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
             // The first group in row 0 spans column 0 through the remarks column.
             sheet.AddMergedRegion(new CellRangeAddress(0, 0, 0, spacingLength));
 
-            if (SysDataSetting.ProdcutClassify == "1" || SysDataSetting.ProdcutClassify == "999")
+            if ((SysDataSetting.ProdcutClassify == "1" || SysDataSetting.ProdcutClassify == "999")
+                && (UserConfigSetting.AllowBuyQC || UserConfigSetting.AllowSelfMadeQC || UserConfigSetting.AllowSubcontractQC))
             {
                 //质检范围
                 firstrow.GetCell(spacingLength + 1).SetCellValue("质检范围");
