@@ -64,7 +64,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType
 
                 }
                 // The target is a separate file, so the source template is left as read.
-                using (FileStream stream = File.OpenWrite(newFilePath))//Excel目标文件
+                using (FileStream stream = File.Create(newFilePath))//Excel目标文件
                 {
                     workbook.Write(stream);
                     stream.Close();
