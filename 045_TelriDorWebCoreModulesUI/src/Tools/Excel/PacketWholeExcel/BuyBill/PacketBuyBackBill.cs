@@ -65,7 +65,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
                 // The workbook is written only after the source stream is closed. Any failure
                 // here, as in the steps above, is caught and reported as an ERROR result rather
                 // than thrown.
-                using (FileStream fileStream = File.OpenWrite(newFilePath))
+                using (FileStream fileStream = File.Create(newFilePath))
                 {
                     workbook.Write(fileStream, false);
                     fileStream.Close();
