@@ -65,9 +65,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
                     ProcessData(workbook, sheet, secondrow); 
                     AddMergedRegion(sheet, firstrow, secondrow);
                 }
-                // OpenWrite does not truncate an existing file. If the new workbook is shorter
-                // than the old file at this path, the old bytes past the end remain.
-                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                // File.Create truncates an existing file, so no old bytes remain past the end
+                // of the new workbook.
+                using (FileStream fileStream = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(fileStream, false);
                     fileStream.Close();
@@ -203,7 +203,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
                     // 生成动态列
                     ExcelCreateDetailCell(sheet, workbook, secondrow, definelist);
                 }
-                using (FileStream fileStream = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream fileStream = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(fileStream, false);
                     fileStream.Close();
