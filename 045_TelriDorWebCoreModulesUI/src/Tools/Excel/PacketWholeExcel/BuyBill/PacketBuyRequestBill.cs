@@ -77,9 +77,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
 
                 }
 
-                // OpenWrite does not truncate, so an existing longer file at newFilePath would
-                // keep its trailing bytes after this shorter workbook.
-                using (FileStream fileStreams = File.OpenWrite(newFilePath))
+                // Create truncates, so an existing file at newFilePath is fully replaced by
+                // this workbook.
+                using (FileStream fileStreams = File.Create(newFilePath))
                 {
                     workbook.Write(fileStreams, false);
                     fileStreams.Close();
@@ -194,7 +194,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
                     ExcelCreateDetailCell(sheet, workbook, headrow, definelist);
                 }
 
-                using (FileStream targetStream = File.OpenWrite(newFilePath))
+                using (FileStream targetStream = File.Create(newFilePath))
                 {
                     workbook.Write(targetStream, false);
                 }
