@@ -69,7 +69,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Qcitem
                     AddMergedDetailRegion(sheet, firstrow, headrow, definelist);
 
                 }
-                using (FileStream ms = File.OpenWrite(newFilePath))
+                using (FileStream ms = File.Create(newFilePath))
                 {
                     wookBook.Write(ms);
                     ms.Close();
@@ -170,8 +170,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Qcitem
             // The title row is merged from column 0 through the "备注" column. For example, with
             // "备注" at column 5 the range is A1:F1.
             sheet.AddMergedRegion(new CellRangeAddress(0, 0, 0, excelColunm));
-            if (Config.SysDataSetting.ProdcutClassify == "1"
+            if ((Config.SysDataSetting.ProdcutClassify == "1"
                 || Config.SysDataSetting.ProdcutClassify == "999")
+                && (Config.UserConfigSetting.AllowBuyQC || Config.UserConfigSetting.AllowSelfMadeQC || Config.UserConfigSetting.AllowSubcontractQC))
             {
                 // The cell right after "备注" on the label row becomes the caption over the merged
                 // scope columns.
@@ -189,7 +190,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Qcitem
                 firstrow.GetCell(excelColunm + 1).SetCellValue("自定义属性");
                 // LastCellNum is one past the last used cell, hence the -1. For example, if it is
                 // 12, the merge ends at column 11.
-                sheet.AddMergedRegion(new CellRangeAddress(0, 0, excelColunm + 1, headrow.LastCellNum - 1));
+                if (definelist.Count > 1)
+                {
+                    sheet.AddMergedRegion(new CellRangeAddress(0, 0, excelColunm + 1, headrow.LastCellNum - 1));
+                }
             }
 
         }
