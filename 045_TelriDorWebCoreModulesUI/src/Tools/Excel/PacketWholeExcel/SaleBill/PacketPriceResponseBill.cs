@@ -50,9 +50,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SaleBill
                     AddMergedRegion(sheet, firstrow, secondrow);
                 }
 
-                // OpenWrite does not truncate an existing file. If the new content is shorter than
-                // the old file, the old trailing bytes stay at the end.
-                using (FileStream ms = System.IO.File.OpenWrite(newFilePath))
+                // Create truncates an existing file, so no old trailing bytes stay at the end
+                // when the new content is shorter than the old file.
+                using (FileStream ms = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(ms, false); ms.Close();
                 }
