@@ -72,7 +72,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SaleBill
 
                 }
 
-                using (FileStream file = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream file = System.IO.File.Create(newFilePath))
                 {
                     ireader.Write(file);
                     file.Close();
