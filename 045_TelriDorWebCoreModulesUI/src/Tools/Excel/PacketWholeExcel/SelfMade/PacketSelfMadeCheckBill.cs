@@ -74,7 +74,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SelfMade
 
                 // The output is written only after the source stream is closed, so the workbook
                 // lives entirely in memory at this point.
-                using (FileStream fs = File.OpenWrite(newFilePath))
+                using (FileStream fs = new FileStream(newFilePath, FileMode.Create, FileAccess.Write))
                 {
                     // The false argument tells NPOI not to leave the stream open after writing.
                     wk.Write(fs, false);
@@ -348,7 +348,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SelfMade
                     ExcelCreateDetailCell(sheet, wk, firstrow, definelist);
                 }
 
-                using (FileStream fs = File.OpenWrite(newFilePath))
+                using (FileStream fs = new FileStream(newFilePath, FileMode.Create, FileAccess.Write))
                 {
                     wk.Write(fs, false);
                     fs.Close();
