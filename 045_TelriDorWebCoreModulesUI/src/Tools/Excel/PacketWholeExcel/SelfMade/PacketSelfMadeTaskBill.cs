@@ -69,7 +69,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SelfMade
                     AddMergedRegion(sheet, firstrow, headrow);//合并行
                 }
                 // The output goes to a separate path and the source file is left unchanged.
-                using (FileStream stream = File.OpenWrite(newFilePath))
+                using (FileStream stream = File.Open(newFilePath, FileMode.Create, FileAccess.Write))
                 {
                     workbook.Write(stream);
                     stream.Close();
@@ -359,7 +359,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SelfMade
                     AddMergedDetailRegion(sheet, firstrow, headrow, IsMaterial, IsProcedure);//合并行
 
                 }
-                using (FileStream stream = File.OpenWrite(newFilePath))
+                using (FileStream stream = File.Open(newFilePath, FileMode.Create, FileAccess.Write))
                 {
                     workbook.Write(stream);
                     stream.Close();
