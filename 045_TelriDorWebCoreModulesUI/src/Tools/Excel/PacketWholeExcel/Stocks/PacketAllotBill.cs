@@ -79,7 +79,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
 
                 }
                 // The output goes to a new path, and the source template is only read.
-                using (FileStream fileStream = File.OpenWrite(newFilePath))
+                using (FileStream fileStream = File.Create(newFilePath))
                 {
                     workbook.Write(fileStream, false);
                     fileStream.Close();
@@ -213,7 +213,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
                     ExcelCreateDetailCell(sheet, workbook, headrow, definelist);
 
                 }
-                using (FileStream fileStream = File.OpenWrite(newFilePath))
+                using (FileStream fileStream = File.Create(newFilePath))
                 {
                     workbook.Write(fileStream, false);
                     fileStream.Close();
