@@ -91,9 +91,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
 
                 }
 
-                // OpenWrite does not truncate, so a longer existing file at newFilePath would keep
+                // File.Create truncates, so a longer existing file at newFilePath does not keep
                 // its trailing bytes after the workbook.
-                using (FileStream fs = File.OpenWrite(newFilePath))
+                using (FileStream fs = File.Create(newFilePath))
                 {
                     excelWeb.Write(fs);//向打开的这个xls文件中写入数据
                     fs.Close();
@@ -247,7 +247,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
 
                 }
 
-                using (FileStream fs = File.OpenWrite(newFilePath))
+                using (FileStream fs = File.Create(newFilePath))
                 {
                     excelWeb.Write(fs);//向打开的这个xls文件中写入数据
                     fs.Close();
