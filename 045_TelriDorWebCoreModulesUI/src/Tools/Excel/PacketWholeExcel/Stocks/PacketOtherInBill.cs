@@ -89,9 +89,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
 
                 }
 
-                // OpenWrite does not truncate, so a longer existing file at newFilePath would keep
-                // its trailing bytes after the workbook.
-                using (FileStream fs = File.OpenWrite(newFilePath))
+                // File.Create truncates any existing file at newFilePath, so no bytes from an
+                // earlier file remain after the workbook.
+                using (FileStream fs = File.Create(newFilePath))
                 {
                     excelWeb.Write(fs);//向打开的这个xls文件中写入数据
                     fs.Close();
@@ -239,7 +239,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
 
                 }
 
-                using (FileStream fs = File.OpenWrite(newFilePath))
+                using (FileStream fs = File.Create(newFilePath))
                 {
                     excelWeb.Write(fs);//向打开的这个xls文件中写入数据
                     fs.Close();
