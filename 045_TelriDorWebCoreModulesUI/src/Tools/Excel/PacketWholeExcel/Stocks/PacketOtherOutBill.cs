@@ -64,9 +64,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
                     //合并主表和表体
                     AddMergedRegion(sheet, firstrow, secondrow);
                 }
-                // OpenWrite does not truncate. If newFilePath already exists and is longer than
-                // the new workbook, its trailing bytes remain.
-                using (FileStream stream = File.OpenWrite(newFilePath))
+                // Create truncates, so an existing file at newFilePath is fully replaced by the
+                // new workbook.
+                using (FileStream stream = File.Create(newFilePath))
                 {
                     workbook.Write(stream, false);
                     stream.Close();
@@ -177,7 +177,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
                     IRow firstrow = sheet.GetRow(0);
                     ExcelCreateDetailCell(sheet, workbook, firstrow, definelist);
                 }
-                using (FileStream stream = File.OpenWrite(newFilePath))
+                using (FileStream stream = File.Create(newFilePath))
                 {
                     workbook.Write(stream, false);
                     stream.Close();
