@@ -60,7 +60,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
                     AddMergedRegion(sheet, firstRow, headRow); 
                 }
 
-                using (System.IO.FileStream fs = System.IO.File.OpenWrite(newFilePath))
+                using (System.IO.FileStream fs = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(fs, false);
                     fs.Close();
@@ -103,8 +103,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
 
                 ICellStyle cellStyle = ExcelHelper.CreateCellStyle(workbook, ColumnList[i].IsNullable);
                 ICell cell = firstrow.CreateCell(index); cell.CellStyle = cellStyle; cell.SetCellType(CellType.String);
-                // The caption goes to list position InsertIndex + i, not to the newly created
-                // cell. The captions at and after the insert point take the user-defined names.
+                // Existing captions from the insert point on are shifted one column to the right,
+                // then the caption goes to list position InsertIndex + i.
+                for (int j = firstrow.LastCellNum - 1; j > InsertIndex + i; j--)
+                {
+                    firstrow.Cells[j].SetCellValue(firstrow.Cells[j - 1].StringCellValue);
+                }
                 firstrow.Cells[InsertIndex + i].SetCellValue(Name + ColumnList[i].DisplayName);
 
                 // The style is applied to the whole column, so data rows entered later keep the
@@ -228,7 +232,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks
                     ExcelCreateDetailCell(sheet, workbook, firstrow, definelist);
                 }
 
-                using (System.IO.FileStream fs = System.IO.File.OpenWrite(newFilePath))
+                using (System.IO.FileStream fs = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(fs, false);
                     fs.Close();
