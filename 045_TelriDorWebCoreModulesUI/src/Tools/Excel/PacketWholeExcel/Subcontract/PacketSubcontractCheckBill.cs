@@ -87,7 +87,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
                 }
                 // The output goes to a separate path, so the source template stays unchanged for
                 // the next packet.
-                using (FileStream fileStream = File.OpenWrite(newFilePath))
+                using (FileStream fileStream = File.Create(newFilePath))
                 {
                     // The false argument leaves the stream open, which is why it is closed
                     // explicitly afterwards.
@@ -288,7 +288,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
                     ExcelCreateDetailCell(sheet, workbook, headrow, definelist);
 
                 }
-                using (FileStream fileStream = File.OpenWrite(newFilePath))
+                using (FileStream fileStream = File.Create(newFilePath))
                 {
                     workbook.Write(fileStream, false);
                     fileStream.Close();
