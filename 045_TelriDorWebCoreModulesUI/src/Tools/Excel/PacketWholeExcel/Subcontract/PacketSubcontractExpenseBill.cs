@@ -62,7 +62,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
                     #endregion
 
                 }
-                using (System.IO.FileStream fs = System.IO.File.OpenWrite(newFilePath))
+                using (System.IO.FileStream fs = System.IO.File.Create(newFilePath))
                 {
                     //向打开的这个工作薄中写入数据
                     workbook.Write(fs);
