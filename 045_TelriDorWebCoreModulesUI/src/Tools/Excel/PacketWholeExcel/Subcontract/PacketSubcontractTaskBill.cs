@@ -71,7 +71,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
 
 
                 //创建新Excel
-                using (FileStream newfileStream = File.OpenWrite(newFilePath))
+                using (FileStream newfileStream = new FileStream(newFilePath, FileMode.Create, FileAccess.Write))
                 {
                     // The output goes to a separate path, so the source template is never
                     // overwritten.
@@ -354,7 +354,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
 
 
                 //创建新Excel
-                using (FileStream newfileStream = File.OpenWrite(newFilePath))
+                using (FileStream newfileStream = new FileStream(newFilePath, FileMode.Create, FileAccess.Write))
                 {
                     workbook.Write(newfileStream);
                     newfileStream.Close();
