@@ -548,7 +548,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                 if (ReceiverMobile.Length >= endnumber)
                 {
                     One = ReceiverMobile.Substring(0, StartNumber - 1);
-                    Two = ReceiverMobile.Substring(endnumber - StartNumber + 1);
+                    Two = ReceiverMobile.Substring(endnumber);
                 }
                 else
                 {
@@ -572,7 +572,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                 if (ReceiverTel.Length >= endnumber)
                 {
                     One = ReceiverTel.Substring(0, StartNumber - 1);
-                    Two = ReceiverTel.Substring(endnumber - StartNumber + 1);
+                    Two = ReceiverTel.Substring(endnumber);
                 }
                 else
                 {
@@ -607,7 +607,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                 if (SenderMobile.Length >= endnumber)
                 {
                     One = SenderMobile.Substring(0, StartNumber - 1);
-                    Two = SenderMobile.Substring(endnumber - StartNumber + 1);
+                    Two = SenderMobile.Substring(endnumber);
                 }
                 else
                 {
@@ -630,7 +630,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                 if (SenderTel.Length >= endnumber)
                 {
                     One = SenderTel.Substring(0, StartNumber - 1);
-                    Two = SenderTel.Substring(endnumber - StartNumber + 1);
+                    Two = SenderTel.Substring(endnumber);
                 }
                 else
                 {
