@@ -135,9 +135,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                 }
 
                 // This statement is appended to both the update and the insert. It runs in the
-                // same batch and transaction. It is not limited to the saved row: every Bill_SES
-                // row whose ReceiverName is not a LinkMan of @BID gets receiverid 0.
-                strSql = strSql + @"   update Bill_SES set receiverid = 0 where ReceiverName not in (select LinkMan from Bas_BType_LinkMan where BID = @BID);";
+                // same batch and transaction. It is limited to the rows of this bill: each such
+                // Bill_SES row whose ReceiverName is not a LinkMan of @BID gets receiverid 0.
+                strSql = strSql + @"   update Bill_SES set receiverid = 0 where BillNumberID = @BillNumberID and BillType = @BillType and ReceiverName not in (select LinkMan from Bas_BType_LinkMan where BID = @BID);";
                 // The returned value is whatever Execute reports for the combined batch of two
                 // statements.
                 var isSuccess = dbContext.Execute(strSql, dbParams, dbContext.Transaction);
@@ -327,7 +327,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                             string Tel = muBill.GetValue<string>("receivertel");
                             // The same masking rule as the receiver mobile, applied to the
                             // receiver phone. It uses the same IsReceiver switch.
-                            if (bIsReceiver && Tel.Length >= StartNumber)
+                            if (bIsReceiver && Tel != null && Tel.Length >= StartNumber)
                             {
                                 //替换手机号码
                                 string num1 = "";
@@ -380,7 +380,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                             string Tel1 = muBill.GetValue<string>("sendertel");
                             // The same sender switch and masking rule, applied to the sender
                             // phone.
-                            if (bIsSender && Tel1.Length >= StartNumber)
+                            if (bIsSender && Tel1 != null && Tel1.Length >= StartNumber)
                             {
                                 //替换手机号码
                                 string num1 = "";
