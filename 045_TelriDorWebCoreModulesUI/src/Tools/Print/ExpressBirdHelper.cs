@@ -275,17 +275,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
         {
             try
             {
-                // Only two-digit pixel sizes are matched, and any below 13 are raised to 13; for
-                // example "10px;" becomes "13px;".
-                Regex r1 = new Regex(@"\d\dpx;");
-                foreach (var item in r1.Matches(str))
+                // Only two-digit font-size pixel values are matched, and any below 13 are raised to
+                // 13; for example "font-size:10px;" becomes "font-size:13px;".
+                Regex r1 = new Regex(@"(font-size:\s*)(\d\d)px;", RegexOptions.IgnoreCase);
+                foreach (Match item in r1.Matches(str))
                 {
-                    var inr = Int32.Parse(item.ToString().Substring(0, 2));
+                    var inr = Int32.Parse(item.Groups[2].Value);
                     if (inr < 13)
                     {
                         // Replace changes every occurrence of the matched text, so duplicate
                         // matches are harmless.
-                        str = str.Replace(item.ToString(), "13" + "px;");
+                        str = str.Replace(item.ToString(), item.Groups[1].Value + "13" + "px;");
                     }
 
 
