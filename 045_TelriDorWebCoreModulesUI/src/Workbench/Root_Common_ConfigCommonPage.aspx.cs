@@ -218,7 +218,7 @@ namespace TelriDor.Web.CoreModules.UI.Workbench
             {
                 builder.Append(" and m.menuid <>531");
             }
-            else if (!CompanyConfigSettings.UseWLT)
+            if (!CompanyConfigSettings.UseWLT)
             {
                 builder.Append(" and  m.menuid <>620 ");
             }
