@@ -63,9 +63,9 @@ namespace TelriDor.Web.Manufacture.Base.OrderBom
         {
             using (IDbContext context = IocInstance.Resolve<IDbContextFactory>(string.Empty).Create())
             {
-                // A target id of 0 identifies the target attachments by BaseId 0; any other id
-                // identifies them by the guid.
-                var guidstr = targetbomid == 0 ? "BaseId=@targetbomid" : "BaseGuid=@guid";
+                // A target id of 0 identifies the target attachments by BaseId 0 and the guid; any
+                // other id identifies them by the guid.
+                var guidstr = targetbomid == 0 ? "BaseId=@targetbomid and BaseGuid=@guid" : "BaseGuid=@guid";
                 // The delete runs first, so calling this again leaves one copy of each file, not
                 // duplicates.
                 string sql = $@"DELETE FROM Bas_AttachFiles WHERE {guidstr} and BaseType=3;
