@@ -55,7 +55,7 @@ namespace TelriDor.Web.Manufacture.Base.OrderBom
         {
             using (IDbContext context = IocInstance.Resolve<IDbContextFactory>(string.Empty).Create())
             {
-                var guidstr = targetbomid == 0 ? "BaseId=@targetbomid" : "BaseGuid=@guid";
+                var guidstr = targetbomid == 0 ? "BaseId=@targetbomid and BaseGuid=@guid" : "BaseGuid=@guid";
                 string sql = $@"DELETE FROM Bas_AttachFiles WHERE {guidstr} and BaseType=3;
                              INSERT INTO Bas_AttachFiles ([BaseId],[BaseType],[BaseGuid],[FileName],[FileType],[Size],[Comment],[EID],[AttachDate],[Data]) SELECT @targetbomid,3,@guid,[FileName],[FileType],[Size],[Comment],@eid,[AttachDate],[Data] FROM Bas_AttachFiles WHERE BaseId=@sourcebomid and BaseType=3;";
                 SqlDbParameters param = new SqlDbParameters();
