@@ -45,7 +45,7 @@ namespace TelriDor.Web.Manufacture.Base.OrderBom
             Context["IfUserFreeCustom"] = UserConfigSetting.IsFreeItem;		//是否启用自由项
 
             // Only the delete and audit flags are published here; the page uses them to show or
-            // hide the buttons, and the service calls below do not check them.
+            // hide the buttons, and the web methods below check them again.
             Context["isDelete"] = LimitSetting.LIMIT_ORDERBOM_BASE_DELETE;//删除
             Context["saleOrderBill"] = LimitSetting.LIMIT_SALE_ORDER_VIEW;//查看源单权限
             Context["isExport"] = LimitSetting.LIMIT_ORDERBOM_BASE_EXPORT;//导出
@@ -126,6 +126,7 @@ namespace TelriDor.Web.Manufacture.Base.OrderBom
         [WebMethod]
         public BillResultOutput Delete(List<int> bomIds)
         {
+            if (!LimitSetting.LIMIT_ORDERBOM_BASE_DELETE) throw new System.UnauthorizedAccessException();
             // Ids are sent to the service as a comma-joined string, so [3,7,9] becomes "3,7,9"; an
             // empty list gives an empty string.
             var ids = string.Join(",", bomIds);
@@ -139,6 +140,7 @@ namespace TelriDor.Web.Manufacture.Base.OrderBom
         [WebMethod, BomOperationLog(BomOperationType.Auditing)]
         public BillResultOutput Audit(List<int> bomIds)
         {
+            if (!LimitSetting.LIMIT_AUDIT_ORDERBOM) throw new System.UnauthorizedAccessException();
             var ids = string.Join(",", bomIds);
             // The flag passed to AuditOrReverseAudit is 1 to audit and 0 to reverse-audit.
             return _orderBomApp.AuditOrReverseAudit(ids, 1);
@@ -151,6 +153,7 @@ namespace TelriDor.Web.Manufacture.Base.OrderBom
         [WebMethod, BomOperationLog(BomOperationType.ReverseAudit)]
         public BillResultOutput ReverseAudit(List<int> bomIds)
         {
+            if (!LimitSetting.LIMIT_AUDIT_ORDERBOM) throw new System.UnauthorizedAccessException();
             var ids = string.Join(",", bomIds);
             return _orderBomApp.AuditOrReverseAudit(ids, 0);
         }
