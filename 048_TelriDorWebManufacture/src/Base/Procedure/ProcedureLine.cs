@@ -33,8 +33,8 @@ namespace TelriDor.Web.Manufacture.Base.Procedure
             this.Context["isStop"] = LimitSetting.LIMIT_PROCEDURE_BASE_STOP;
             this.Context["isDelete"] = LimitSetting.LIMIT_PROCEDURE_BASE_DELETE;
             this.Context["isPrint"] = LimitSetting.LIMIT_PROCEDURE_BASE_PRINT;
-            // The import button uses the equipment import permission, not a procedure one.
-            this.Context["isImport"] = LimitSetting.LIMIT_EQUIPMENT_BASE_IMPORT;
+            // The import button uses the procedure import permission.
+            this.Context["isImport"] = LimitSetting.LIMIT_PROCEDURE_BASE_IMPORT;
             this.Context["isExport"] = LimitSetting.LIMIT_PROCEDURE_BASE_EXPORT;
             this.Context["ShowPath"] = this.pageParams.ShowPath;
             this.Context["salaryprice"] = LimitSetting.LIMIT_CHECKPROCEDURESALARY ? "" : "****";
