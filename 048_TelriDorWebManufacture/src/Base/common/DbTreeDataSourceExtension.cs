@@ -108,10 +108,12 @@ namespace TelriDor.Web.Manufacture.Base.common
                 rows.Add(row);
             }
 
-            // The root key always gets the suffix, even without a second parent column. In that
-            // case rootParId is null, so the key becomes "root_", which no cache key built above
-            // can equal.
-            rootId = $"{rootId}_{rootParId}";
+            // The root key gets the suffix only when a second parent column is given, so it
+            // matches the cache keys built above.
+            if (HasParParent)
+            {
+                rootId = $"{rootId}_{rootParId}";
+            }
 
             // 从根节点开始生成相关子树
             for (int i = ChildNodes.Count - 1; i >= 0; i--)
