@@ -182,7 +182,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
 
                     var returncode = IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateTicketBill(id.GetValue("billnumberid", 0), SessionManager.EID, SessionManager.TenantId, true, con_ids, false);
 
-                    if (returncode.Result.Type == MsgType.Error)
+                    if (returncode.Result.Type == MsgType.Success)
                     {
                         id["message"] = "【" + id.GetValue<string>("billcode", "") + "】" + returncode.Result.Message;
                         success_ids.Add(id);
@@ -218,7 +218,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
 
 
 
-                    if (returncode.Result.Type == MsgType.Error)
+                    if (returncode.Result.Type == MsgType.Success)
                     {
                         id["message"] = "【" + id.GetValue<string>("billcode", "") + "】" + returncode.Result.Message;
                         success_ids.Add(id);
@@ -276,7 +276,6 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
                 param.Add("@billnumberids", billnumberids.Trim(','));
                 param.Add("@ids", ids.Trim(','));
                 param.Add("@otherids", otherids);
-                param.Add("@otherids", string.Empty, DbType.String, ParameterDirection.Output);
                 var sql = @"update db set IsStop=0 from  Bill_SelfMadeDispatchBill db inner join f_split(@billnumberids,',')fb on db.BillNumberId=fb.a left join f_split(@ids,',')fd on db.ID=fd.a left join f_split(@otherids,',')fo on db.id=fo.a where ISNULL(fd.a,0)=0 and isnull(fo.a,0)=0
                     ";
                 conn.Execute(sql, param);
@@ -366,7 +365,10 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
                     {
                         if (IfGenerateHandOverBill == 1 || UserConfigSetting.AutoGenerateHandOverBill == 1)
                         {
-                            IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(long.Parse(BillNumberIDList[0]), SessionManager.EID, SessionManager.TenantId, 2, false);
+                            foreach (var billnumberid in BillNumberIDList)
+                            {
+                                IocInstance.Resolve<SelfMadeDispatchDomainService>().CreateHandOverBill(long.Parse(billnumberid), SessionManager.EID, SessionManager.TenantId, 2, false);
+                            }
                         }
                     }
                     if (BillNumberIDList.Count() > resultMsg.Count)
