@@ -92,21 +92,21 @@ LEFT JOIN V_BillDetailUserDefineTable detail ON s.BillNumberId=detail.billnumber
 SELECT * FROM (select  ROW_NUMBER() OVER(ORDER BY {1}) AS rownum,* from #result) a  where rownum>=@pagebegin and rownum<=@pageend
 ORDER BY a.rownum
 select  sum(qty) as qty, sum(HandOverQty) as HandOverQty,sum(scrapqty) as scrapqty, sum(ReportQty) as ReportQty, sum(Salary) as Salary, sum(SalaryHor) as SalaryHor, Count(1) as count,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud1) = 1 then(case when len(detail_billdiy_ud1) > 20 then 0 else cast(detail_billdiy_ud1 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud1,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud2) = 1 then(case when len(detail_billdiy_ud2) > 20 then 0 else cast(detail_billdiy_ud2 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud2,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud3) = 1 then(case when len(detail_billdiy_ud3) > 20 then 0 else cast(detail_billdiy_ud3 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud3,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud4) = 1 then(case when len(detail_billdiy_ud4) > 20 then 0 else cast(detail_billdiy_ud4 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud4,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud5) = 1 then(case when len(detail_billdiy_ud5) > 20 then 0 else cast(detail_billdiy_ud5 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud5,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud6) = 1 then(case when len(detail_billdiy_ud6) > 20 then 0 else cast(detail_billdiy_ud6 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud6,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud7) = 1 then(case when len(detail_billdiy_ud7) > 20 then 0 else cast(detail_billdiy_ud7 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud7,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud8) = 1 then(case when len(detail_billdiy_ud8) > 20 then 0 else cast(detail_billdiy_ud8 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud8,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud9) = 1 then(case when len(detail_billdiy_ud9) > 20 then 0 else cast(detail_billdiy_ud9 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud9,	 
-	 SUM(case when ISNUMERIC(detail_billdiy_ud10) = 1 then(case when len(detail_billdiy_ud10) > 20 then 0 else cast(detail_billdiy_ud10 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud10,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud11) = 1 then(case when len(detail_billdiy_ud11) > 20 then 0 else cast(detail_billdiy_ud11 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud11,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud12) = 1 then(case when len(detail_billdiy_ud12) > 20 then 0 else cast(detail_billdiy_ud12 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud12,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud13) = 1 then(case when len(detail_billdiy_ud13) > 20 then 0 else cast(detail_billdiy_ud13 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud13,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud14) = 1 then(case when len(detail_billdiy_ud14) > 20 then 0 else cast(detail_billdiy_ud14 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud14,
-	 SUM(case when ISNUMERIC(detail_billdiy_ud15) = 1 then(case when len(detail_billdiy_ud15) > 20 then 0 else cast(detail_billdiy_ud15 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud15,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud1) = 1 and detail_billdiy_ud1 like '%[0-9]%' and detail_billdiy_ud1 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud1) > 20 then 0 else cast(detail_billdiy_ud1 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud1,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud2) = 1 and detail_billdiy_ud2 like '%[0-9]%' and detail_billdiy_ud2 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud2) > 20 then 0 else cast(detail_billdiy_ud2 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud2,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud3) = 1 and detail_billdiy_ud3 like '%[0-9]%' and detail_billdiy_ud3 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud3) > 20 then 0 else cast(detail_billdiy_ud3 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud3,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud4) = 1 and detail_billdiy_ud4 like '%[0-9]%' and detail_billdiy_ud4 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud4) > 20 then 0 else cast(detail_billdiy_ud4 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud4,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud5) = 1 and detail_billdiy_ud5 like '%[0-9]%' and detail_billdiy_ud5 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud5) > 20 then 0 else cast(detail_billdiy_ud5 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud5,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud6) = 1 and detail_billdiy_ud6 like '%[0-9]%' and detail_billdiy_ud6 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud6) > 20 then 0 else cast(detail_billdiy_ud6 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud6,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud7) = 1 and detail_billdiy_ud7 like '%[0-9]%' and detail_billdiy_ud7 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud7) > 20 then 0 else cast(detail_billdiy_ud7 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud7,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud8) = 1 and detail_billdiy_ud8 like '%[0-9]%' and detail_billdiy_ud8 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud8) > 20 then 0 else cast(detail_billdiy_ud8 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud8,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud9) = 1 and detail_billdiy_ud9 like '%[0-9]%' and detail_billdiy_ud9 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud9) > 20 then 0 else cast(detail_billdiy_ud9 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud9,	 
+	 SUM(case when ISNUMERIC(detail_billdiy_ud10) = 1 and detail_billdiy_ud10 like '%[0-9]%' and detail_billdiy_ud10 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud10) > 20 then 0 else cast(detail_billdiy_ud10 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud10,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud11) = 1 and detail_billdiy_ud11 like '%[0-9]%' and detail_billdiy_ud11 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud11) > 20 then 0 else cast(detail_billdiy_ud11 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud11,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud12) = 1 and detail_billdiy_ud12 like '%[0-9]%' and detail_billdiy_ud12 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud12) > 20 then 0 else cast(detail_billdiy_ud12 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud12,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud13) = 1 and detail_billdiy_ud13 like '%[0-9]%' and detail_billdiy_ud13 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud13) > 20 then 0 else cast(detail_billdiy_ud13 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud13,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud14) = 1 and detail_billdiy_ud14 like '%[0-9]%' and detail_billdiy_ud14 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud14) > 20 then 0 else cast(detail_billdiy_ud14 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud14,
+	 SUM(case when ISNUMERIC(detail_billdiy_ud15) = 1 and detail_billdiy_ud15 like '%[0-9]%' and detail_billdiy_ud15 not like '%[^0-9. +-]%' then(case when len(detail_billdiy_ud15) > 20 then 0 else cast(detail_billdiy_ud15 as decimal(28, 8)) end) else 0 end) as detail_billdiy_ud15,
 	
 	 SUM(detail_billdiy_ud16) as detail_billdiy_ud16,
 	 SUM(detail_billdiy_ud17) as detail_billdiy_ud17,
@@ -141,7 +141,7 @@ select  sum(qty) as qty, sum(HandOverQty) as HandOverQty,sum(scrapqty) as scrapq
             if (!string.IsNullOrEmpty(queryParams.ProcedureId))
             {
                 param.Add("@procedureids", queryParams.ProcedureId);
-                leftjoin = "left join bas_procedure pall on pd.typeid like pall.typeid+'%' inner join f_split(@procedureids,',')fp on pall.procedureid=fp.a ";
+                where += " and exists(select 1 from bas_procedure pall inner join f_split(@procedureids,',')fp on pall.procedureid=fp.a where pd.typeid like pall.typeid+'%')";
             }
 
             // Both placeholders must always be replaced, even with empty text, or the SQL will not
