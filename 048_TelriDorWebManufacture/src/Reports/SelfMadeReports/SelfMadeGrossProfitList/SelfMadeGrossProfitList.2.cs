@@ -79,8 +79,8 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeGrossProfitLi
         protected override DataTable Query()
         {
             SqlDbParameters parameters = new SqlDbParameters();
-            parameters.Add("@datBeginDate", queryParams.EndDate.IsNullOrEmpty() ? "" : queryParams.StartDate);
-            parameters.Add("@datEndDate", queryParams.StartDate.IsNullOrEmpty() ? "" : queryParams.EndDate);
+            parameters.Add("@datBeginDate", queryParams.StartDate.IsNullOrEmpty() ? "" : queryParams.StartDate);
+            parameters.Add("@datEndDate", queryParams.EndDate.IsNullOrEmpty() ? "" : queryParams.EndDate);
             parameters.Add("@datLastEstimateStartDate", queryParams.LastEstimateStartDate.IsNullOrEmpty() ? "" : queryParams.LastEstimateStartDate);
             parameters.Add("@datLastEstimateEndDate", queryParams.LastEstimateEndDate.IsNullOrEmpty() ? "" : queryParams.LastEstimateEndDate);
             parameters.Add("@SIDs", queryParams.SIDs.IsNullOrEmpty() ? "" : queryParams.SIDs);
