@@ -260,7 +260,6 @@ update db set ReportQty=@qty from  Bill_SelfMadeHandOverBill db inner join f_spl
                 parameters.Add("@billnumberids", billnumberids.Trim(','));
                 parameters.Add("@ids", ids.Trim(','));
                 parameters.Add("@otherids", otherids);
-                parameters.Add("@otherids", string.Empty, DbType.String, ParameterDirection.Output);
                 string sql = @"update db set ReportQty=0 from  Bill_SelfMadeHandOverBill db inner join f_split(@billnumberids,',')fb on db.BillNumberId=fb.a left join f_split(@ids,',')fd on db.ID=fd.a left join f_split(@otherids,',') fo on db.id=fo.a where ISNULL(fd.a,0)=0 and isnull(fo.a,0)=0
                     ";
                 Db.Execute(sql, parameters);
