@@ -169,15 +169,21 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             }
             finally
             {
-                //记录上次下推填写条件
-                if (input.Record)
+                try
                 {
-                    var hashget = input.ToHashObject(false, true);
-                    PublicAppService.SetGenPQBillRecord(hashget);
+                    //记录上次下推填写条件
+                    if (input.Record)
+                    {
+                        var hashget = input.ToHashObject(false, true);
+                        PublicAppService.SetGenPQBillRecord(hashget);
+                    }
                 }
-                // The lock is taken only when TryEnter succeeded, because the timeout path returns
-                // before this try.
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    // The lock is taken only when TryEnter succeeded, because the timeout path returns
+                    // before this try.
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
@@ -221,14 +227,19 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             }
             finally
             {
-                //记录上次下推填写条件
-                if (input.Record)
+                try
                 {
-                    var hashget = input.ToHashObject(false, true);
-                    PublicAppService.SetGenPQBillRecord(hashget);
+                    //记录上次下推填写条件
+                    if (input.Record)
+                    {
+                        var hashget = input.ToHashObject(false, true);
+                        PublicAppService.SetGenPQBillRecord(hashget);
+                    }
                 }
-
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
