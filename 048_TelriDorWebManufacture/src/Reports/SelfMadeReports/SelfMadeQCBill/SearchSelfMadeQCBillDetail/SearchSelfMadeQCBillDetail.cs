@@ -96,16 +96,22 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             }
             finally
             {
-                // If the record write throws, Monitor.Exit is skipped and the lock stays held by
-                // this thread, so later calls time out after five seconds.
-                if (input.Record)
+                // Monitor.Exit runs even if the record write throws, so the lock is always
+                // released by this thread.
+                try
                 {
-                    HashObject jobj = input.ToHashObject(false,true);
-                    this.PublicAppService.SetGenPQBillRecord(jobj);
+                    if (input.Record)
+                    {
+                        HashObject jobj = input.ToHashObject(false,true);
+                        this.PublicAppService.SetGenPQBillRecord(jobj);
+                    }
                 }
-                // Reached only when TryEnter succeeded, because the early return happens before
-                // the try block, so Exit never runs without ownership.
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    // Reached only when TryEnter succeeded, because the early return happens before
+                    // the try block, so Exit never runs without ownership.
+                    Monitor.Exit(lockobj);
+                }
             }
 
         }
@@ -141,12 +147,18 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.Search
             {
                 // Recorded even when generation threw, matching receipt generation, so failed
                 // attempts are logged too.
-                if (input.Record)
+                try
                 {
-                    HashObject jobj = input.ToHashObject(false, true);
-                    this.PublicAppService.SetGenPQBillRecord(jobj);
+                    if (input.Record)
+                    {
+                        HashObject jobj = input.ToHashObject(false, true);
+                        this.PublicAppService.SetGenPQBillRecord(jobj);
+                    }
                 }
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
