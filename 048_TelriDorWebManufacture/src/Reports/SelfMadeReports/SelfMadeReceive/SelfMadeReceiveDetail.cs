@@ -124,7 +124,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeReceive
                                 inner join F_BaseGetManDetailPType(@eid)fp on mb.PID=fp.PID 
                                 inner join Bas_PType p on fp.TypeID like p.typeId +'%' 
                                 inner join f_split(@pids,',')f on  p.PID=f.a) or ISNULL(@pids,'')='') 
-                                and (si.Draft=1 and isnull(@status,'0')!='1' or si.Draft=0 or isnull(@status,'')!='2' or isnull(@status,'1,2')='1,2')  
+                                and (si.Draft=1 and isnull(@status,'0')!='1' or si.Draft=0 and isnull(@status,'')!='2' or isnull(@status,'1,2')='1,2')  
                                 and si.BillDate>=convert(nvarchar(200),@startdate,23) and si.BillDate<=convert(nvarchar(200),@enddate,23) 
                                 and (si.BillCode like '%'+@billcode+'%' or ISNULL(@billcode,'')='') 
                                 and (si.EID in (select fe.EID from F_EType_Line(@eid) fe inner join Bas_Employee e on fe.TypeID like e.Typeid +'%' inner join f_split(@eids,',') fee on e.EID=fee.a) or ISNULL(@eids,'')='') 
