@@ -80,7 +80,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
                 dbPar.Add("@BillCode", p.BillCode.AsEmptyIfNull().Trim());
 
                 dbPar.Add("@WIDs", "");
-                dbPar.Add("@EIDs", p.EID);
+                dbPar.Add("@EIDs", p.EID.AsEmptyIfNull());
                 dbPar.Add("@MakerIDs", p.MakerID.AsEmptyIfNull());
                 dbPar.Add("@PIDs", p.PID.AsEmptyIfNull());
                 dbPar.Add("@PCIDs", "");
