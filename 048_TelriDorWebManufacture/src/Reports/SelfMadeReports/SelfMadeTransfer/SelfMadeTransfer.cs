@@ -103,13 +103,19 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTransfer
             {
                 // The generation record is written in finally, so it is saved whether the batch
                 // succeeded or threw. It is written while the lock is still held. If writing the
-                // record throws, Exit below is skipped.
-                if (input.Record)
+                // record throws, Exit below still runs.
+                try
                 {
-                    var obj = input.ToHashObject(false, true);
-                    PublicAppService.SetGenPQBillRecord(obj);
+                    if (input.Record)
+                    {
+                        var obj = input.ToHashObject(false, true);
+                        PublicAppService.SetGenPQBillRecord(obj);
+                    }
                 }
-                System.Threading.Monitor.Exit(lockobj);
+                finally
+                {
+                    System.Threading.Monitor.Exit(lockobj);
+                }
             }
         }
         //批量生成生产质检退货单
@@ -144,12 +150,18 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTransfer
             {
                 // As in the receipt batch, the record is saved in finally, whether the batch
                 // succeeded or failed.
-                if (input.Record)
+                try
                 {
-                    var obj = input.ToHashObject(false, true);
-                    PublicAppService.SetGenPQBillRecord(obj);
+                    if (input.Record)
+                    {
+                        var obj = input.ToHashObject(false, true);
+                        PublicAppService.SetGenPQBillRecord(obj);
+                    }
                 }
-                System.Threading.Monitor.Exit(lockobj);
+                finally
+                {
+                    System.Threading.Monitor.Exit(lockobj);
+                }
             }
         }
 
