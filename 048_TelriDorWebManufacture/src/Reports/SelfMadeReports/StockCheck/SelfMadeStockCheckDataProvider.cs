@@ -106,7 +106,7 @@ ROW_NUMBER() over(order by i.billcode)r");
             // prefix.
             if (!string.IsNullOrEmpty(queryParams.wids))
             {
-                sql.AppendLine(@" INNER JOIN (SELECT typeid,WID FROM bas_workshop bw INNER JOIN dbo.f_split(@wids,',') f ON bw.wid=f.a ) b ON   w.typeid like b.typeId+'%' ");
+                sql.AppendLine(@" INNER JOIN (SELECT DISTINCT sw.wid FROM bas_workshop sw INNER JOIN bas_workshop bw ON sw.typeid like bw.typeId+'%' INNER JOIN dbo.f_split(@wids,',') f ON bw.wid=f.a ) b ON   w.wid=b.wid ");
                 parameters.Add("@wids", queryParams.wids);
             }
 
