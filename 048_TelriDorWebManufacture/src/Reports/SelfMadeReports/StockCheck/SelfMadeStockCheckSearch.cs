@@ -265,7 +265,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
                 }
                 else
                 {
-                    result.ToError(string.Format("盘点单生成草稿成功！\n\n生成下列编号的草稿\n\n{0}", bcode));
+                    result.ToSuccess(string.Format("盘点单生成草稿成功！\n\n生成下列编号的草稿\n\n{0}", bcode));
                 }
             }
             else if (returnvalue == -100)
@@ -316,13 +316,12 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
                     db.BeginTransaction();
 
                     // The log must be written first, because it selects from the index rows that
-                    // the next step deletes.
+                    // a later step deletes.
                     WriteOperatorLog(db, dto);
-                    // Index rows go before lines; DeleteDoneBill still matches lines only through
-                    // index rows with isdone = 1, so once the index rows are gone it finds nothing
-                    // to join.
-                    DeleteDoneBillIndex(db, dto);
+                    // Lines go before index rows, because DeleteDoneBill matches lines only through
+                    // index rows with isdone = 1.
                     DeleteDoneBill(db, dto);
+                    DeleteDoneBillIndex(db, dto);
 
                     db.Commit();
 
