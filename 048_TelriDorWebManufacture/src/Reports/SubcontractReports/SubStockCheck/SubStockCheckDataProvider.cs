@@ -111,7 +111,7 @@ ROW_NUMBER() over(order by i.billcode)r ");
             {
                 // Matches a partner and everything under it by type-code prefix, so picking a
                 // parent partner also brings in its children.
-                sumSql.AppendLine(" inner join bas_btype ball on b.typeid like ball.typeid+'%' inner join f_split(@bids,',')ffb on ball.bid=ffb.a ");                         
+                sumSql.AppendLine(" inner join (select distinct bb.bid from bas_btype bb inner join bas_btype ball on bb.typeid like ball.typeid+'%' inner join f_split(@bids,',')ffb on ball.bid=ffb.a) fbb on fbb.bid=b.bid ");                         
                 parameters.Add("@bids", queryParams.bids);
             }
 
