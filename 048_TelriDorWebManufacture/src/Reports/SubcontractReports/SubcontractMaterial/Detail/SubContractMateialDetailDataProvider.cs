@@ -118,8 +118,8 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMateria
                 dt = GetResultTable(ds[0]);
             }
             DataTable sumTable = ds[1];
-            // The item count and totals only refresh when this page has rows. An empty page keeps
-            // the previous sumData.
+            // The item count and totals refresh when this page has rows. An empty page clears
+            // sumData; its item count is already 0, as DoQuery resets it on every call.
             if (dt.Rows.Count > 0)
             {
                 base.SetItemCount(parameter.Get<int>(("@PageColumnCount")));
@@ -128,6 +128,10 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMateria
                 this.sumData.Add("rqty", parameter.Get<decimal>("sum_kinqty"));
                 this.sumData.Add("cqty", parameter.Get<decimal>("sum_koutqty"));
                 base.SumDataAdd(sumData, sumTable, true, true, UserConfigSetting.IsUseDefineTextSum);
+            }
+            else
+            {
+                this.sumData.Clear();
             }
             return dt;
         }
