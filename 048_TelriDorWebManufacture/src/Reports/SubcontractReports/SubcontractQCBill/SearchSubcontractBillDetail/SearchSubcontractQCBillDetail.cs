@@ -87,12 +87,18 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
             {
                 // The generation record is written whether or not generation succeeded, and before
                 // the lock is released, so it is serialized with the generation itself.
-                if (input.Record)
+                try
                 {
-                    var obj = input.ToHashObject(false, true);
-                    PublicAppService.SetGenPQBillRecord(obj);
+                    if (input.Record)
+                    {
+                        var obj = input.ToHashObject(false, true);
+                        PublicAppService.SetGenPQBillRecord(obj);
+                    }
                 }
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
@@ -128,12 +134,18 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
             }
             finally
             {
-                if (input.Record)
+                try
                 {
-                    var obj = input.ToHashObject(false, true);
-                    PublicAppService.SetGenPQBillRecord(obj);
+                    if (input.Record)
+                    {
+                        var obj = input.ToHashObject(false, true);
+                        PublicAppService.SetGenPQBillRecord(obj);
+                    }
                 }
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    Monitor.Exit(lockobj);
+                }
             }
         }
         public override ReportPageInfo GetPageInfo()
