@@ -187,16 +187,21 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
                 // The record is written in finally, so it is stored on both success and failure.
                 // It runs while the lock is still held, and before Exit, so writing records is
                 // serialised too.
-                if (input.Record)
+                try
                 {
-                    HashObject inputs = input.ToHashObject(false, true);
-                    PublicAppService.SetGenPQBillRecord(inputs);
+                    if (input.Record)
+                    {
+                        HashObject inputs = input.ToHashObject(false, true);
+                        PublicAppService.SetGenPQBillRecord(inputs);
+                    }
                 }
-
-                // The release must stay last and unconditional. If a throw from SetGenPQBillRecord
-                // skipped it, the static lock would stay held, and every later request would time
-                // out after five seconds.
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    // The release must stay last and unconditional. If a throw from SetGenPQBillRecord
+                    // skipped it, the static lock would stay held, and every later request would time
+                    // out after five seconds.
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
@@ -236,13 +241,18 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractQCBill.
             }
             finally
             {
-                if (input.Record)
+                try
                 {
-                    HashObject inputs = input.ToHashObject(false, true);
-                    PublicAppService.SetGenPQBillRecord(inputs);
+                    if (input.Record)
+                    {
+                        HashObject inputs = input.ToHashObject(false, true);
+                        PublicAppService.SetGenPQBillRecord(inputs);
+                    }
                 }
-
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
