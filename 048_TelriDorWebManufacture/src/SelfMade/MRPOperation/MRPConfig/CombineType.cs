@@ -126,9 +126,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation.MRPConfig
                 }
                 catch (Exception ex)
                 {
-                    // Errors are only logged, so the caller is not told when the save fails.
+                    // Errors are logged and rolled back, then passed on to the caller.
                     IocInstance.Log.Error("MRP保存合并商品设置异常：" + ex.Message);
                     if (conn.HasBeginTransaction()) { conn.Rollback(); }
+                    throw;
                 }
             }
 
