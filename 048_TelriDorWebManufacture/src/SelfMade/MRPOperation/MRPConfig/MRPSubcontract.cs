@@ -167,6 +167,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation.MRPConfig {
                     if (dbContext.HasBeginTransaction()) {
                         dbContext.Rollback();
                     }
+                    throw;
                 }
             }
         }
