@@ -154,7 +154,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeDispatch
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 var parameters = new SqlDbParameters();
-                parameters.Add("@OperatorId", EID);
+                parameters.Add("@OperatorId", SessionManager.EID);
                 parameters.Add("@BillType", selectbillpageparams.BillType);
                 parameters.Add("@StartDate", selectbillpageparams.StartDate);
                 parameters.Add("@EndDate", selectbillpageparams.EndDate);
