@@ -13,7 +13,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeQCBill
             base.Initialize();
             // Unlike the receive screen, the default dates are written into pageParams itself, so
             // both providers query the same range from the start.
-            var startDate = StypeMonthProcSetting.MonthProcDate;
+            var startDate = GetStartDate();
             pageParams.StartDate = startDate;
             pageParams.EndDate = DateTime.Now.FormatCN();
             Context["FillSelectDraftBillDs"] = new SelectSelfMadeQCBillDataProvider(pageParams);
