@@ -136,12 +136,12 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelfMadeSelectOrder
             paras.Add("@chvOperatorID", SessionManager.EID);
             paras.Add("@orderBilltype", queryParams.OrderBillType);
             paras.Add("@sourceBillType", queryParams.BillType);
-            // Unlike the master query, these values go in without AsEmptyIfNull. Only the
+            // Unlike the master query, most of these values go in without AsEmptyIfNull. Only the
             // defaulted fields are sure to be non-null.
             paras.Add("@PID", queryParams.PID);
             paras.Add("@ReachDate", queryParams.ReachDate);
             paras.Add("@OrderState", queryParams.OrderState);
-            paras.Add("@Remarks", queryParams.Remarks);
+            paras.Add("@Remarks", queryParams.Remarks.AsEmptyIfNull());
             paras.Add("@KID", queryParams.KID);
             // Same compute-state rule as the order list query.
             if (queryParams.FromMRP == false)
