@@ -474,8 +474,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeCheck
         [WebMethod]
         public string GetStockQtyEndDate()
         {
-            // The time is taken in UTC, so it differs from local server time by the zone offset.
-            return DateTime.UtcNow.FormatCN();
+            // The time is taken as local server time.
+            return DateTime.Now.FormatCN();
         }
 
         /// <summary>
