@@ -171,9 +171,9 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                         return BillResultOutput.Failed("该移交记录已关联工票【" + reportTicketCode + "】，请删除后再移交退回！");
                     }
 
-                    // Procedure type 2 gets extra checks against the dispatch bill's received and
-                    // inspection quantities.
-                    if (processTypes == 2)
+                    // Procedure type 2, or any type when the process-complete check is enabled,
+                    // gets extra checks against the dispatch bill's received and inspection quantities.
+                    if (processTypes == 2 || UserConfigSetting.alloprocesscompletecheck)
                     {
                         var handinfo = dbContext.SelectFirstRow(@"select A.receivenormalqty,A.receivetrashqty,A.id from bill_selfmadedispatchbill A 
                            inner join bill_selfmadedispatchbill_procedureflow B on A.BillNumberID = B.BillNumberID AND A.RelativeProductRowID = B.RelativeProductRowID 
@@ -205,7 +205,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                         var receivenormalqty = handinfo.GetValue<Decimal>("receivenormalqty");
                         var handoverqty = handInfo.GetValue<Decimal>("handoverqty");
                         var receivetrashqty = handinfo.GetValue<Decimal>("receivetrashqty");
-                        if (UserConfigSetting.AllowSelfMadeQC)
+                        if (processTypes == 2 && UserConfigSetting.AllowSelfMadeQC)
                         {
                             var pro_NextProcedureID = dbContext.QueryFirstOrDefault<int>("select NextProcedureID from Bill_SelfMadeHandOverBill where ID=@BillID", parameters, dbContext.Transaction);
                             // NextProcedureID 0 marks the last step; there the remaining quantity
