@@ -217,7 +217,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
             {
                 dto.SID = 2;
             }
-            dto.Maker = EID;
+            dto.Maker = SessionManager.EID;
             dto.SFullName = "默认分支机构";
 
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>("").Create())
@@ -300,7 +300,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
             }
 
             billDto.ImportType = -900;
-            billDto.Maker = EID;
+            billDto.Maker = SessionManager.EID;
             billDto.SID = 2;
             billDto.MakerName = "制单人";
             billDto.SFullName = "默认分支机构";
