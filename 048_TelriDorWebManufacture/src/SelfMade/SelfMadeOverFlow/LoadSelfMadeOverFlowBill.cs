@@ -31,8 +31,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
             // context receives the same range.
             this.pageParams.StartDate = StypeMonthProcSetting.MonthProcDate;
             this.pageParams.EndDate = DateTime.Now.FormatCN();
-            // Set to 2 before the data source is built. Query() ignores this value and sends the
-            // session user's SID instead.
+            // Set to 2 before the data source is built. Query() sends this value as @SID.
             this.pageParams.SID = 2;
             this.Context["DataSource"] = new LoadSelfMadeOverFlowDataSource(pageParams);
             // Users without the cost-price permission see the mask "****" in place of the password
@@ -82,9 +81,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
             SQLPara.Add("@BillType", queryParams.BillType);
             SQLPara.Add("@StartDate", queryParams.StartDate);
             SQLPara.Add("@EndDate", queryParams.EndDate);
-            // The SID filter is taken from the login user, not from the page parameters, so
-            // whatever the page sets for SID has no effect here.
-            SQLPara.Add("@SID", SessionManager.GetLoginUserInfo().SID);
+            // The SID filter is taken from the page parameters.
+            SQLPara.Add("@SID", queryParams.SID);
             // WID, EID, DID, Maker, BillCode, Explain and Comment are passed without the
             // empty-string conversion, so null values reach the procedure as they are.
             SQLPara.Add("@WID", queryParams.WID);
