@@ -191,11 +191,11 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
         [BillOperationLog(BillOperationType.ReverseAudit)]
         public ResultOutput RevokeAuditBill(SelfMadeStockBillIndex_SaveDto enity)
         {
-            // Only the bill id and type are read from the posted bill; the operator comes from the
-            // session.
+            // Only the bill id is read from the posted bill; the type is this page's bill type and
+            // the operator comes from the session.
             var param = new RevokeAuditParams();
             param.BillnumberID = enity.BillNumberID;
-            param.BillType = enity.BillType;
+            param.BillType = BillTypes;
             param.EID = SessionManager.EID;
             var manager = this.Resolve<BillPublicService.Auditing.IBillAuditingProvider>();
             return manager.RevokeAuditBill(param);
