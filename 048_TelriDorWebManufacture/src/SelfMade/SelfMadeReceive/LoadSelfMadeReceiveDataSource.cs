@@ -44,9 +44,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
             ps.Add("@BillType", queryParams.BillType);
             ps.Add("@StartDate", queryParams.StartDate);
             ps.Add("@EndDate", queryParams.EndDate);
-            // The sale type comes from the login user rather than from queryParams.SID, which the
-            // selection page sets.
-            ps.Add("@SID", SessionManager.GetLoginUserInfo().SID);
+            // The sale type comes from queryParams.SID, which the selection page sets.
+            ps.Add("@SID", queryParams.SID);
             ps.Add("@WID", queryParams.WID);
             ps.Add("@EID", queryParams.EID);
             ps.Add("@KID", queryParams.KID);
