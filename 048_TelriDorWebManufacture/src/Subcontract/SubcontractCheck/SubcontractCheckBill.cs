@@ -324,8 +324,8 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
         [WebMethod]
         public string GetStockQtyEndDate()
         {
-            // The end date is the current UTC time, formatted by FormatCN.
-            return DateTime.UtcNow.FormatCN();
+            // The end date is the current local time, formatted by FormatCN.
+            return DateTime.Now.FormatCN();
         }
 
 
