@@ -45,6 +45,9 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
                     return LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL_PRINT;
                 case SubcontractFeeBillPagePowerItem.Export:
                     return LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL_EXPORT;
+                case SubcontractFeeBillPagePowerItem.Import:
+                    // Importing creates bills, so it needs the base bill flag.
+                    return LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL;
                 default:
                     // Actions not listed here are allowed without a permission check.
                     return true;
