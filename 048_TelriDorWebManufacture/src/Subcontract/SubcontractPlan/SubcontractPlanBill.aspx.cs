@@ -418,6 +418,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
         public ResultInfo DeleteBill(long billnumberid, int billtype, string billcode)
         {
             ResultInfo result = new ResultInfo();
+            billtype = (int)BillTypes;
             BillDeleteService commonService = new BillDeleteService();
             if (!commonService.IfBillExist(billnumberid, billtype))
             {
