@@ -39,7 +39,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPlan
                 return LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL_MODIFY;
 
             if (powerItem == SubcontractPlanBillPagePowerItem.Load)
-                return LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL_VIEW;
+                return LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL_LOAD;
 
             if (powerItem == SubcontractPlanBillPagePowerItem.Delete)
                 return LimitSetting.LIMIT_SUBCONTRACTPLAN_BILL_DELETE;
