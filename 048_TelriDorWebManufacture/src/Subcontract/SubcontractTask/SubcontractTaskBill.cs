@@ -343,7 +343,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
                                 FROM  Bas_BomDetail d
                                 INNER JOIN dbo.Bas_PType p ON p.PID = d.PID 
                                 INNER JOIN (SELECT p.PID,p.FullName,p.UserCode FROM Bas_BomDetail INNER JOIN dbo.Bas_PType p ON p.PID = Bas_BomDetail.PID 
-                                            WHERE Bas_BomDetail.PID=(SELECT ParPID FROM dbo.Bas_BomDetail WHERE PID = @PID)) c ON c.PID = d.PID 
+                                            WHERE Bas_BomDetail.ParPID = @PID) c ON c.PID = d.PID 
                                 LEFT JOIN dbo.Bas_PType_Unit bpu ON bpu.UID=p.BaseUnitId  --基本单位
                                 LEFT JOIN dbo.Bas_PType_Unit bpuf ON bpuf.UID=p.FloatUID   --浮动单位
                                 LEFT JOIN Bas_PType_Unit_Assist pua ON p.pid=pua.PID AND pua.UId=p.FloatUID 
@@ -659,7 +659,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
 
             // The permission check comes after the existence check. Without the delete right, a
             // bill that is already gone still reports SUCCESS.
-            if (!LimitSetting.LIMIT_SUBCONTRACTTASKBILL_BILL_DELETE)
+            if (!LimitSetting.LIMIT_SUBCONTRACTTASKBILL_BILL_DELETE || billtype != (int)BillTypes)
             {
                 result.Code = "ERROR";
                 result.Msg = "单据删除失败，没有“委外加工任务删除”的权限！";
