@@ -74,7 +74,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
 
             // This is string concatenation, not a format argument, so the text returned from the
             // database becomes part of the SQL.
-            builder.AppendFormat(" INNER JOIN" + plantinfo.GetValue("ptype", "Bas_PType") + " P1 ON P1.PID = P.PID ");
+            builder.AppendFormat(" INNER JOIN " + plantinfo.GetValue("ptype", "Bas_PType") + " P1 ON P1.PID = P.PID ");
             builder.AppendFormat(" LEFT JOIN dbo.Bas_PType_ItemType I ON P.ItemTypeid=I.ItemTypeid");
 
             SqlDbParameters parameters = new SqlDbParameters();
