@@ -49,7 +49,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             StringBuilder strBuider = new StringBuilder(500);
             strBuider.AppendFormat(string.Format(" SELECT P.PID,P.deleted,StopBuy,P.typeId,sonnum,IfUseGoodsNum,FloatUID,IfSerial,IsService,SerialCount,Iscombinationproduct,I.ItemTypeid,I.IsCombined,CostingMethod,BaseUnitId "));
             strBuider.AppendFormat(string.Format(" FROM dbo.Bas_PType P"));
-            strBuider.AppendFormat(string.Format(" INNER JOIN" + ptype.GetValue<string>("ptype", "Bas_PType") + " P1 ON P1.PID = P.PID "));
+            strBuider.AppendFormat(string.Format(" INNER JOIN " + ptype.GetValue<string>("ptype", "Bas_PType") + " P1 ON P1.PID = P.PID "));
             strBuider.AppendFormat(string.Format(" LEFT JOIN dbo.Bas_PType_ItemType I ON P.ItemTypeid=I.ItemTypeid"));
             var dbParams = new SqlDbParameters();
             // The configured key decides whether the row is matched by product code or by full
