@@ -268,10 +268,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.Validation
                 foreach (var item in inPutDto.Procedures)
                 {
                     var row = item.__RowIndex + 1;
-                    // This indexer throws if the operation is missing from the validated set, for
-                    // example when the row's ProcedureID is 0 or not returned by ValidateDetail.
-                    // Work groups and equipment are checked with ContainsKey first, but operations
-                    // are not.
+                    // An operation missing from the validated set, for example when the row's
+                    // ProcedureID is 0 or not returned by ValidateDetail, is reported as invalid.
+                    // Work groups and equipment are checked with ContainsKey first in the same way.
+                    if (!procedures.ContainsKey(item.ProcedureID))
+                        return errorList.AddErrorWithGrid($"第{row}行工序不是一个有效的工序！", "gridproceduretype", row, "usercode");
                     var pro = procedures[item.ProcedureID];
                     // A record with child nodes (Sonnum > 0) is a category, not a usable leaf
                     // entry, so it is rejected in the same way as a deleted record.
@@ -367,8 +368,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.BOM.Dto.Validation
                 if (inPutDto.Procedures.Count > 1)
                 {
                     // Each starting operation gets its own empty visited list. Duplicate
-                    // ProcedureIDs in the routing make ToDictionary throw here. For example, the
+                    // ProcedureIDs in the routing are reported before the walk. For example, the
                     // chain 1→2→3→0 passes, while 1→2→1 fails when the walk starts at 1.
+                    var dup = inPutDto.Procedures.GroupBy(a => a.ProcedureID).FirstOrDefault(g => g.Count() > 1);
+                    if (dup != null)
+                        return errorList.AddErrorWithGrid("工序流程中加工工序不能重复！", "gridproceduretype", dup.Last().__RowIndex + 1, "usercode");
                     var dicts = inPutDto.Procedures.ToDictionary(a => a.ProcedureID, a => new List<int>());
                     foreach (var item in dicts)
                     {
