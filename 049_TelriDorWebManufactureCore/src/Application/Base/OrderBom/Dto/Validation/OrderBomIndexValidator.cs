@@ -239,6 +239,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.Validation
                         // one-based.
                         int rowIndex = item.__RowIndex + 1;
                         //验证工序
+                        if (!prodt.ContainsKey(item.ProcedureID))
+                        {
+                            return vrList.AddErrorWithGrid($"第{rowIndex}行工序不能为空，请检查!", "gridproceduretype", rowIndex, "usercode");
+                        }
                         var procedure = prodt[item.ProcedureID];
                         // A procedure that is deleted, or whose Sonnum is above 0, is rejected.
                         if (procedure.Deleted || procedure.Sonnum > 0)
