@@ -68,9 +68,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.MRP
                 {
                     #region 设置时间
 
-                    // A DateTime left at its default value prints as this string, so an unset date
+                    // A DateTime left at its default value is treated as unset, so an unset date
                     // becomes today with the time cut to midnight.
-                    if (input.BillDate.ToString() == "0001-01-01 00:00:00")
+                    if (input.BillDate == DateTime.MinValue)
                     {
                         input.BillDate = Convert.ToDateTime(DateTime.Now.ToString("yyyy-MM-dd"));
                     }
