@@ -60,6 +60,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.SharedFeeBill
                 {
                     var result = LoadBill(pageParams.BillNumberId);
                     Context["Bill"] = result;                   
+                    isshowNtotalAndtotal = !result.Draft && result.RedWord == 0;
                 }
                 else
                 {
