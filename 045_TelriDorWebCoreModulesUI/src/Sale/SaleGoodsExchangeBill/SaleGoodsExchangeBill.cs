@@ -345,7 +345,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleGoodsExchangeBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return PublicAppService.GetPtypeUnitInfo(pid, this.billType);
+            return PublicAppService.GetPtypeUnitInfo(pid, this.BillTypes);
         }
 
         [WebMethod]

@@ -289,7 +289,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotApplyBill
         [WebMethod]
         public PtypeUnitsDto GetPtypeUnitInfo(int pid)
         {
-            return this.PublicAppService.GetPtypeUnitInfo(pid, this.billType);
+            return this.PublicAppService.GetPtypeUnitInfo(pid, this.BillTypes);
         }
 
 
