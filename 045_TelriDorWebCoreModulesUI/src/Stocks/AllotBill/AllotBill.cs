@@ -657,7 +657,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.AllotBill {
             else if (item == AllotBillPagePowerItem.Print) {
                 return LimitSetting.LIMIT_ALLOT_PRINT;
             }
-            else if (item == AllotBillPagePowerItem.Export) {
+            else if (item == AllotBillPagePowerItem.Import) {
                 return LimitSetting.LIMIT_ALLOT_IMPORT;
             }
             else if (item == AllotBillPagePowerItem.Export) {
