@@ -171,10 +171,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.AuditCheck.orderbill
                     if (ret.IfAudit == Models.Auditing.IfAuditStatus.EndPassed || ret.IfAudit == Models.Auditing.IfAuditStatus.AuditedPass)
                     {
                         // Follow-up bills are generated only when the maker audit ends as EndPassed or
-                        // AuditedPass. The result object is discarded, so the generation outcome never
-                        // reaches the caller, who always gets the earlier auditResult.
+                        // AuditedPass; the generation messages are added to auditResult.
                         BillHandleResult result = new BillHandleResult();
                         saleappprovider.GenerateBillCore(billNumberID, BillType.SALEORDER_VCHTYPE, result);
+                        auditResult.Message += result.Message;
                     }
                 }
                 return auditResult;
