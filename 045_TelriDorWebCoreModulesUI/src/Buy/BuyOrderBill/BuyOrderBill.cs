@@ -439,6 +439,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		/// <param name="Reason">中止原因</param>
 		/// <returns></returns>
 		[WebMethod]
+		[MethodAuthority(BuyOrderBillPagePowerItem.Stop)]
 		public string StopDetails(Int64 BillNumberID, int ID, string Reason)
 		{
 			using (IDbContext db = IocInstance.Resolve<IDbContextFactory>(string.Empty).Create())
@@ -489,6 +490,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
 		/// <param name="ID">明细id</param>
 		/// <returns></returns>
 		[WebMethod]
+		[MethodAuthority(BuyOrderBillPagePowerItem.Stop)]
 		public string FreeStopBillDetails(Int64 BillNumberID, int ID)
 		{
 			using (IDbContext db = IocInstance.Resolve<IDbContextFactory>(string.Empty).Create())

@@ -42,6 +42,8 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
                     return LimitSetting.LIMIT_BUY_ORDER_PRINT;
                 case BuyOrderBillPagePowerItem.Export:
                     return LimitSetting.LIMIT_BUY_ORDER_EXPORT;
+                case BuyOrderBillPagePowerItem.Stop:
+                    return LimitSetting.LIMIT_BUY_ORDER_STOP;
             }
             return true;
         }

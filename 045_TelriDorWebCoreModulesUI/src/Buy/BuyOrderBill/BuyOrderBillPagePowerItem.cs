@@ -27,6 +27,9 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyOrderBill
         Print,
 
         [Power("导出", false)]
-        Export
+        Export,
+
+        [Power("采购订单中止", false)]
+        Stop
     }
 }

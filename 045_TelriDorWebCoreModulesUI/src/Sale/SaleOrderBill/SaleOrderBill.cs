@@ -751,6 +751,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
         /// <param name="Reason"></param>
         /// <returns></returns>
         [WebMethod]
+        [MethodAuthority(SaleOrderBillPagePowerItem.Stop)]
         public string StopDetails(long BillNumberID, int ID, string Reason)
         {
             using (var db = IocInstance.Resolve<TelriDor.DbConnection.IDbContextFactory>("").Create())
@@ -797,6 +798,7 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
         /// <param name="ID"></param>
         /// <returns></returns>
         [WebMethod]
+        [MethodAuthority(SaleOrderBillPagePowerItem.Stop)]
         public string FreeStopBillDetails(long BillNumberID, int ID)
         {
             using (var db = IocInstance.Resolve<TelriDor.DbConnection.IDbContextFactory>("").Create())

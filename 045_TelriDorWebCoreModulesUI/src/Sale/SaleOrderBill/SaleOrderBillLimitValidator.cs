@@ -69,6 +69,10 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
             {
                 return LimitSetting.LIMIT_SALE_ORDER_EXPORT;
             }
+            else if (barItem == SaleOrderBillPagePowerItem.Stop)
+            {
+                return LimitSetting.LIMIT_SALE_ORDER_STOP;
+            }
             // Items not listed above are always allowed.
             return true;
 

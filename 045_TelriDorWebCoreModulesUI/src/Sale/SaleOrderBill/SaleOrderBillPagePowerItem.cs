@@ -47,5 +47,10 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleOrderBill
         /// </summary>
         [Power("导出")]
         Export,
+        /// <summary>
+        /// 中止
+        /// </summary>
+        [Power("销售订单中止")]
+        Stop,
     }
 }
