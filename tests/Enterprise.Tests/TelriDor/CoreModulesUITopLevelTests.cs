@@ -1,4 +1,5 @@
 using System.Data.SqlClient;
+using System.Collections.Generic;
 using System.Linq;
 using TelriDor;
 using TelriDor.DbConnection;
@@ -16,6 +17,7 @@ using TelriDor.Web.Models;
 using TelriDor.Web.Models.Auditing;
 using Galbenia.Web;
 using Xunit;
+using VoucherPrint = TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BacthPrintLicenceHelper;
 using IocManager = Galbenia.Dependency.IocManager;
 using NullLogger = TelriDor.NullLogger;
 using TelriDorSession = TelriDor.TelriDorSession;
@@ -86,6 +88,15 @@ namespace Enterprise.Tests.TelriDorCoreModulesUI
             Assert.Equal("【XS-1】：已经是审核中单据，无需提交审核！", Refusal(IfAuditStatus.Auditing));
             Assert.Null(Refusal(IfAuditStatus.TurnDown));
             Assert.Null(Refusal(IfAuditStatus.OriginalDraft));
+        }
+
+        [Fact]
+        public void AVoucherNameWithAQuoteStaysInsideItsStringInTheBatchPrintData()
+        {
+            var sb = new System.Text.StringBuilder();
+            var row = new VoucherPrint.LicencenDto { BillNumberId = 1, BFullName = "5\" pipe" };
+            new VoucherPrint().PrintDetailFieldData(sb, new List<VoucherPrint.GetColumnInfo>(), new List<VoucherPrint.LicencenDto> { row }, null, 1);
+            Assert.Contains("bfullname:\"5\\\" pipe\",", sb.ToString());
         }
     }
 }
