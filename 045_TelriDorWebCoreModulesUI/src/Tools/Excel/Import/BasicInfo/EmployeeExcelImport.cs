@@ -155,10 +155,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     paras.Add("@UD7", row.GetValue<string>("costom7", "").Trim());
                     paras.Add("@UD8", row.GetValue<string>("costom8", "").Trim());
                     paras.Add("@UD9", row.GetValue<string>("costom9", "").Trim());
-                    // The tenth custom column is read from the "costom0" key while the other
-                    // custom columns use their own number; the key names must match what the row
-                    // holds.
-                    paras.Add("@UD10", row.GetValue<string>("costom0", "").Trim());
+                    paras.Add("@UD10", row.GetValue<string>("costom10", "").Trim());
                     paras.Add("@UD11", row.GetValue<string>("costom11", "").Trim());
                     paras.Add("@UD12", row.GetValue<string>("costom12", "").Trim());
                     paras.Add("@UD13", row.GetValue<string>("costom13", "").Trim());

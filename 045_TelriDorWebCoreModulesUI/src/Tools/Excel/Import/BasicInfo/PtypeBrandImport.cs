@@ -124,7 +124,7 @@ AND UD37 = 0 AND UD38 = 0 AND UD39 = 0 AND UD40 = 0 AND UD41 = 0 AND UD42 = 0 AN
                             parameters.Add("@UD7", newItem.GetValue<String>("costom7", "").Trim());
                             parameters.Add("@UD8", newItem.GetValue<String>("costom8", "").Trim());
                             parameters.Add("@UD9", newItem.GetValue<String>("costom9", "").Trim());
-                            parameters.Add("@UD10", newItem.GetValue<String>("costom0", "").Trim());
+                            parameters.Add("@UD10", newItem.GetValue<String>("costom10", "").Trim());
                             parameters.Add("@UD11", newItem.GetValue<String>("costom11", "").Trim());
                             parameters.Add("@UD12", newItem.GetValue<String>("costom12", "").Trim());
                             parameters.Add("@UD13", newItem.GetValue<String>("costom13", "").Trim());

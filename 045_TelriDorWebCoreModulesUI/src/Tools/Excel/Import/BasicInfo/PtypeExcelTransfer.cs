@@ -873,7 +873,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     dbParam.Add("@UD7", excelData.GetValue<string>("costom7", "").Trim());
                     dbParam.Add("@UD8", excelData.GetValue<string>("costom8", "").Trim());
                     dbParam.Add("@UD9", excelData.GetValue<string>("costom9", "").Trim());
-                    dbParam.Add("@UD10", excelData.GetValue<string>("costom0", "").Trim());
+                    dbParam.Add("@UD10", excelData.GetValue<string>("costom10", "").Trim());
                     dbParam.Add("@UD11", excelData.GetValue<string>("costom11", "").Trim());
                     dbParam.Add("@UD12", excelData.GetValue<string>("costom12", "").Trim());
                     dbParam.Add("@UD13", excelData.GetValue<string>("costom13", "").Trim());
