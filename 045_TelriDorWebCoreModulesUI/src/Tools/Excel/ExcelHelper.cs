@@ -1130,7 +1130,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
                     }
                 }
 
-                using (FileStream fs = File.OpenWrite(Outpath))
+                using (FileStream fs = File.Create(Outpath))
                 {
                     //向打开的这个工作簿中写数据
                     workbook.Write(fs);
@@ -1257,7 +1257,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel
                         }
                     }
                 }
-                using (FileStream fs = File.OpenWrite(Outpath))
+                using (FileStream fs = File.Create(Outpath))
                 {
                     //向打开的这个工作簿中写数据
                     workbook.Write(fs);
