@@ -88,7 +88,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 }
                 // Every row, valid or not, gets a result up front so that RowID equals its input
                 // position.
-                result.Add(new ResultData() { RowID = rowid, ErrMsg = errMsg });
+                result.Add(new ResultData() { RowID = rowid, ReturnID = string.IsNullOrEmpty(errMsg) ? 0 : -2, ErrMsg = errMsg });
                 rowid++;
             }
         
@@ -108,7 +108,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     {
                         var rowid1 = Convert.ToInt32(dr["num"]);
                         // A returned "mes" replaces whatever message the row had before.
-                        result.Find(v => v.RowID == rowid1).ErrMsg = dr["mes"].ToString();
+                        var failed = result.Find(v => v.RowID == rowid1);
+                        failed.ErrMsg = dr["mes"].ToString();
+                        failed.ReturnID = -2;
                     }
                 }
                 return result;
