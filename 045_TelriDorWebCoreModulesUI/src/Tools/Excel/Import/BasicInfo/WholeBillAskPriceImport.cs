@@ -107,7 +107,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                             item["ErrMsg"] = "表体自定义：" + value.Caption + "为必填项!";
                         }
                     }
-                    // Custom columns that are not shown for this bill type are cleared, with null
+                    // Custom columns that are not shown for this bill type are cleared, with DBNull
                     // for decimal columns and an empty string for others, so hidden fields are not
                     // imported.
                     foreach (var col in columns.Where(t => t.IsUserDefine))
@@ -118,7 +118,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         if (index.FirstOrDefault(t => t.ColumnName == col.Caption) == null && bill.FirstOrDefault(t => "表体" + t.ColumnName == col.Caption) == null)
                         {
                             if (col.DataType == "System.Decimal")
-                                item[col.DataField] = null;
+                                item[col.DataField] = DBNull.Value;
                             else
                                 item[col.DataField] = "";
                         }

@@ -177,7 +177,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             if (col.DataType == "System.Decimal")
                             {
-                                data[col.DataField] = null;
+                                data[col.DataField] = DBNull.Value;
                             }
                             else { data[col.DataField] = ""; }
                         }
