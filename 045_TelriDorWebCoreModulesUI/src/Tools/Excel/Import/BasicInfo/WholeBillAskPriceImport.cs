@@ -292,7 +292,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             ErrMsg = billIndex.ErrMsg,
                             ErrNum = billIndex.ErrNum,
-                            DetailNum = billIndex.DetailNum ?? 0,
+                            DetailNum = billIndex.DetailNum ?? 1,
                         };
                         resultlist.Add(index);
                     }
