@@ -87,6 +87,28 @@ namespace Enterprise.Tests.TelriDorCoreModules
         }
 
         [Fact]
+        public void AnImportsCheckResultMarksEveryRowOfALongXlsSheetAndReplacesALongerFile()
+        {
+            var source = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
+            var path = source + ".result.xls";
+            var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            workbook.CreateSheet("sheet1").CreateRow(0).CreateCell(0).SetCellValue("编号");
+            for (int i = 1; i <= 4100; i++) workbook.GetSheetAt(0).CreateRow(i).CreateCell(0).SetCellValue("P" + i);
+            using (var stream = File.Create(source)) workbook.Write(stream);
+            File.WriteAllBytes(path, new byte[4 << 20]); // an older, longer file where the result goes
+
+            var output = new ExcelHelper().WriteExcel(source, path, 1, new List<global::TelriDor.Web.Core.Import.Model.ResultData> { new(1, -2, "商品不存在") });
+
+            // more rows than an xls holds cell styles, and no old bytes after the new workbook
+            Assert.True(output.IsSuccess(), output.Msg);
+            Assert.True(new FileInfo(path).Length < 4 << 20);
+            using var read = File.OpenRead(path);
+            var rows = new NPOI.HSSF.UserModel.HSSFWorkbook(read).GetSheetAt(0);
+            Assert.Equal("商品不存在", rows.GetRow(2).GetCell(1).StringCellValue);
+            Assert.Equal("验证通过", rows.GetRow(4100).GetCell(1).StringCellValue);
+        }
+
+        [Fact]
         public void ABillTemplateTakesItsHeaderUserColumnsAfterTheSummaryAndItsBodyColumnsAfterTheRemarks()
         {
             var workbook = Template("日期", "摘要", "商品信息", "备注");
