@@ -924,13 +924,16 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
                     indexModel.MultATypeList.Add(accountModel);
                 }
 
-                // A body line needs both an item and an amount. Otherwise the bill gets an error
-                // pointing at this row.
+                // A body line needs both an item and an amount. A row with neither adds no body
+                // line; a row with only one gives the bill an error pointing at this row.
                 if (billModel.NTotal != null && billModel.AtemInfo != "")
                 {
                     indexModel.list.Add(billModel);
                 }
-                else if (string.IsNullOrEmpty(billModel.AtemInfo)) //可明细行整体为空，也可以单单只加入账户信息。
+                else if (billModel.NTotal == null && string.IsNullOrEmpty(billModel.AtemInfo)) //可明细行整体为空，也可以单单只加入账户信息。
+                {
+                }
+                else if (string.IsNullOrEmpty(billModel.AtemInfo))
                 {
                     indexModel.ErrMsg = "费用项目信息列为必填项，不能为空!";
                     indexModel.ErrNum = detailnum - 1;
