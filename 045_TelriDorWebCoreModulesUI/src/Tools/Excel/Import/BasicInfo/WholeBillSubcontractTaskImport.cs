@@ -650,10 +650,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 //取出的自定义项
                 var bill = disAssemblyInfo.UserDefineDetail;
                 // Only a row that continues the previous document and differs from the last kept
-                // product row (and its custom fields) starts a new product. Rndex then advances,
+                // product row or its custom fields starts a new product. Rndex then advances,
                 // so the material rows that follow attach to this new product.
-                if (number == 1 && WFinishedBill.Count > 0 && !ExcelDataConvert.ImportModelEqualModel<WholeSubcontractTaskProductBillModel>(disAssemblyBill, WFinishedBill[WFinishedBill.Count - 1]) //单据已经存在并且下一条记录不完全重复进来
-                    && bill.Count > 0 && !ExcelDataConvert.ImportModelEqualModel<WholeUserDefineIndex>(disAssemblyInfoUseModel, bill[bill.Count - 1]))
+                if (number == 1 && WFinishedBill.Count > 0 && (!ExcelDataConvert.ImportModelEqualModel<WholeSubcontractTaskProductBillModel>(disAssemblyBill, WFinishedBill[WFinishedBill.Count - 1]) //单据已经存在并且下一条记录不完全重复进来
+                    || (bill.Count > 0 && !ExcelDataConvert.ImportModelEqualModel<WholeUserDefineIndex>(disAssemblyInfoUseModel, bill[bill.Count - 1]))))
                 {
                     //错误信息
                     if (string.IsNullOrEmpty(WFinishedBill[WFinishedBill.Count - 1].ErrMsg) && !string.IsNullOrEmpty(disAssemblyBill.ErrMsg))
