@@ -176,7 +176,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         }
                     }
                     // User-defined columns that match no visible custom field are cleared: decimal
-                    // columns to null, all others to an empty string.
+                    // columns to DBNull, all others to an empty string.
                     foreach (var col in columns.Where(t => t.IsUserDefine))
                     {
                         //没有对应的列！
@@ -184,7 +184,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             if (col.DataType == "System.Decimal")
                             {
-                                excel[col.DataField] = null;
+                                excel[col.DataField] = DBNull.Value;
                             }
                             else
                             {
