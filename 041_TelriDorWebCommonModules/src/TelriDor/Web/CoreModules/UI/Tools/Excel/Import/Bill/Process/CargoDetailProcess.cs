@@ -57,10 +57,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             // If BaseInfoKey matches neither case the WHERE clause is empty and the query is
             // malformed.
             sbCommand.AppendFormat(" WHERE {0} ", cmdWhere);
+            sbCommand.Append(" ORDER BY CASE WHEN kid = @KID THEN 0 ELSE 1 END ");
 
 
             var dbParameters = new SqlDbParameters();
             dbParameters.Add("@Value", detail.GetStringValue("CargoInfo"));
+            dbParameters.Add("@KID", Kid);
 
             // Deleted rows are not filtered in SQL so a disabled location can be reported as
             // disabled rather than as unknown.
