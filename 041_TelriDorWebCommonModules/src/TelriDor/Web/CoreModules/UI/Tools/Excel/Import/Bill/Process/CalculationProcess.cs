@@ -87,10 +87,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
             }
 
             //计算无换算率商品辅助数量
-            var mqty = detail.GetDecimalValue("MQty") ?? 1;
+            var mqty = detail.GetDecimalValue("Qty") ?? 1;
             var munitrate = detail.GetDecimalValue("MUnitRate") ?? 1;
-            // This runs after the base-currency step, so Qty and the original-currency amounts
-            // were computed from the MQty value before it was rescaled here.
+            // This runs after the base-currency step has written the base quantity Qty, so MQty
+            // is rewritten from it and stays Qty divided by MUnitRate.
             detail.SetPropertyValue("MQty", AssistantUnit(munitrate, mqty));
 
             valid = CalculationCurrentCurrency(bill, detail);
