@@ -73,7 +73,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Expense
                     AddMergedRegion(sheet, firstrow, secondrow);
                 }
 
-                using (System.IO.FileStream sw = System.IO.File.OpenWrite(newFilePath))
+                using (System.IO.FileStream sw = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(sw, false);
                     sw.Close();
@@ -275,7 +275,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
                     AddMergedRegion(sheet, firstrow, secondrow);
                 }
 
-                using (System.IO.FileStream sw = System.IO.File.OpenWrite(newFilePath))
+                using (System.IO.FileStream sw = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(sw, false);
                     sw.Close();
@@ -379,7 +379,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
                     ExcelCreateDetailCell(sheet, workbook, headerrow, definelist);
                 }
 
-                using (System.IO.FileStream sw = System.IO.File.OpenWrite(newFilePath))
+                using (System.IO.FileStream sw = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(sw, false);
                     sw.Close();
