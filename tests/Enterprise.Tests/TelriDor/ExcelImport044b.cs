@@ -103,6 +103,20 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         }
 
         [Fact]
+        public void AProductionTaskSheetUnderItsGroupRowIsReadInEveryColumn()
+        {
+            using (LoggedIn())
+            {
+                int kind = (int)ExcelType.SELFMADE_TASKBILL_VCHTYPE_DETAIL;
+                var columns = new ImportConfig(kind).xmlConfig.TableColumn;
+                var row = columns.ToDictionary(c => c.DataField, c => "v" + c.DataField);
+                // the production import page reads its sheets with two header rows
+                var table = new SelfImportService(new ImportConfig(kind).xmlConfig, kind, false, false).ExcelToBillDataTable(Sheet(columns, row), 2);
+                Assert.Equal(columns.Select(c => "v" + c.DataField), table.Rows[0].ItemArray.Select(v => v.ToString()));
+            }
+        }
+
+        [Fact]
         public void ASheetsRowsAreCheckedForTheirHeaderTheirNumbersAndTheirDatesBeforeTheDatabase()
         {
             using (LoggedIn())
