@@ -168,7 +168,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BuyBill
                     ExcelCreateDetailCell(sheet, workbook, firstRow, definelist);
                 }
 
-                using (FileStream fileStream = File.OpenWrite(newFilePath))
+                using (FileStream fileStream = File.Create(newFilePath))
                 {
                     workbook.Write(fileStream, false);
                     fileStream.Close();

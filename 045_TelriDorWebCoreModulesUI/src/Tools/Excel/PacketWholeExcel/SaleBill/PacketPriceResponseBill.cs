@@ -146,7 +146,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SaleBill
 
                 }
 
-                using (FileStream ms = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream ms = System.IO.File.Create(newFilePath))
                 {
                     workbook.Write(ms, false); ms.Close();
                 }

@@ -207,7 +207,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SaleBill
                     ExcelCreateDetailCell(sheet, ireader, secondrow, definelist);
                 }
 
-                using (FileStream file = System.IO.File.OpenWrite(newFilePath))
+                using (FileStream file = System.IO.File.Create(newFilePath))
                 {
                     ireader.Write(file);
                     file.Close();

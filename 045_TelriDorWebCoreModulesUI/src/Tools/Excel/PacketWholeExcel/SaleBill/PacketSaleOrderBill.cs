@@ -182,7 +182,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SaleBill
 
                     ExcelCreateDetailCell(sheet, workbook, secondrow, definelist);
                 }
-                using (FileStream writefs = File.OpenWrite(newFilePath))//获取文件路径
+                using (FileStream writefs = File.Create(newFilePath))//获取文件路径
                 {
                     workbook.Write(writefs, false); //向打开的这个Excel文件中写入表单并保存。//NOPI操作完Excel对象如果没有写入流的话会自动清除掉预操作，也就是写了个寂寞。
                     writefs.Close();
