@@ -17,6 +17,7 @@ using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
 using UdColumn = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn;
 using ExcelType = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.ExcelType;
+using QcItemPacket = TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Qcitem.PacketQcItem;
 using ConfigInfo = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.ConfigInfo;
 using PriceSelect = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.PriceSelect;
 using ProcProcess = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.ProcProcess;
@@ -149,6 +150,23 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Equal("D1:E1", sheet.GetMergedRegion(0).FormatAsString());
 
             Assert.Equal("文件不存在", new PacketBtype().PacketBaseExcel(source + ".missing", new List<UserDefineColumnDto>(), target).Msg);
+        }
+
+        [Fact]
+        public void AQcItemTemplateWithOneUserColumnReplacesALongerEarlierFile()
+        {
+            var source = TempFile();
+            using (var stream = File.Create(source)) Template("项目编号", "备注").Write(stream);
+            var target = TempFile();
+            File.WriteAllBytes(target, new byte[1 << 16]);
+
+            var result = new QcItemPacket().PacketDetailExcel(source, false, false, new List<UdColumn> { new UdColumn { DisplayName = "检验标准" } }, target);
+
+            Assert.True(result.IsSuccess(), result.Msg);
+            Assert.True(new FileInfo(target).Length < 1 << 16);
+            var sheet = Read(target).GetSheetAt(0);
+            Assert.Equal(new[] { "项目编号", "备注", "检验标准" }, Captions(sheet.GetRow(1)));
+            Assert.Equal("自定义属性", sheet.GetRow(0).GetCell(2).StringCellValue);
         }
 
         [Fact]
