@@ -166,8 +166,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SelfMade
                 var cell = firstrow.CreateCell(CellIndex);
                 cell.CellStyle = cellStyle;
                 cell.SetCellType(CellType.String);
-                // The title is written at InsertIndex + i in the Cells list, which is not the
-                // created CellIndex. Name is prefixed to every display name.
+                // The captions from InsertIndex + i on move one cell right, and the title takes
+                // that place. Name is prefixed to every display name.
+                for (int j = firstrow.LastCellNum - 1; j > InsertIndex + i; j--)
+                {
+                    firstrow.Cells[j].SetCellValue(firstrow.Cells[j - 1].StringCellValue);
+                }
                 firstrow.Cells[InsertIndex + i].SetCellValue(Name + ColumnList[i].DisplayName);
 
                 // Each new column gets the same style and a width of 20 across the sheet.

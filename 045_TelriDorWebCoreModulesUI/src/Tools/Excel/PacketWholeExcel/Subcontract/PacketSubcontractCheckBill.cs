@@ -146,6 +146,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
                 ICell NewCell = firstrow.CreateCell(curIndex);
                 NewCell.CellStyle = columnHeadStyle;
                 NewCell.SetCellType(CellType.String);
+                for (int j = firstrow.LastCellNum - 1; j > InsertIndex + i; j--)
+                {
+                    firstrow.Cells[j].SetCellValue(firstrow.Cells[j - 1].StringCellValue);
+                }
                 firstrow.Cells[InsertIndex + i].SetCellValue(Name + ColumnList[i].DisplayName);
                 // Width 20 is applied to the whole column, not only the header cell.
                 ApplyColumnStyle(sheet, curIndex, columnHeadStyle, 20);
