@@ -31,8 +31,7 @@ namespace TelriDor.Web.Manufacture.Base.WType
             base.Context["isDelete"] = LimitSetting.LIMIT_WORKSHOP_BASE_DELETE;
             base.Context["isPrint"] = LimitSetting.LIMIT_WORKSHOP_BASE_PRINT;
             base.Context["isExport"] = LimitSetting.LIMIT_WORKSHOP_BASE_EXPORT;
-            // Import is gated by the area import permission, not a workshop one.
-            base.Context["isImport"] = LimitSetting.LIMIT_AREA_BASE_IMPORT;
+            base.Context["isImport"] = LimitSetting.LIMIT_WORKSHOP_BASE_IMPORT;
             base.Context["isStop"] = LimitSetting.LIMIT_WORKSHOP_BASE_STOP;
             base.Context["isAdd"] = LimitSetting.LIMIT_WORKSHOP_BASE_ADD;
             //导航路径
