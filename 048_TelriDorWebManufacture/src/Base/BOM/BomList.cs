@@ -69,6 +69,7 @@ namespace TelriDor.Web.Manufacture.Base.BOM
         [WebMethod]
         public object Delete(List<int> bomIds)
         {
+            if (!LimitSetting.LIMIT_BOM_BASE_DELETE) throw new System.UnauthorizedAccessException();
             // Ids are sent to the service as one comma-joined string. An empty list gives "".
             var ids = string.Join(",", bomIds);
             return _appService.Delete(ids);
@@ -107,6 +108,7 @@ namespace TelriDor.Web.Manufacture.Base.BOM
         [BomOperationLog(BomOperationType.Auditing)]
         public BillResultOutput Audit(List<int> bomIds)
         {
+            if (!LimitSetting.LIMIT_AUDIT_STANDARDBOM) throw new System.UnauthorizedAccessException();
             var ids = string.Join(",", bomIds);
             // The same service call does both directions: 1 audits and 0 reverses the audit.
             return _appService.AuditOrReverseAudit(ids, 1);
@@ -116,6 +118,7 @@ namespace TelriDor.Web.Manufacture.Base.BOM
         [BomOperationLog(BomOperationType.ReverseAudit)]
         public BillResultOutput ReverseAudit(List<int> bomIds)
         {
+            if (!LimitSetting.LIMIT_AUDIT_STANDARDBOM) throw new System.UnauthorizedAccessException();
             var ids = string.Join(",", bomIds);
             return _appService.AuditOrReverseAudit(ids, 0);
         }
