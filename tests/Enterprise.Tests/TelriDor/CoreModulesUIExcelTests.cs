@@ -10,6 +10,7 @@ using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SaleBill;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.FrameWorks.Application;
 using Galbenia.Web;
@@ -127,6 +128,19 @@ namespace Enterprise.Tests.TelriDorCoreModules
             // the new cells carry the column's style: a column that must be filled is red
             Assert.False(Red(workbook, sheet.GetRow(1).GetCell(4)));
             Assert.True(Red(workbook, sheet.GetRow(1).GetCell(5)));
+        }
+
+        [Fact]
+        public void AStockCheckDetailTemplateInsertsAMaterialUserColumnAfterTheSerialRemarkAndKeepsTheCaptionsAfterIt()
+        {
+            var workbook = new XSSFWorkbook();
+            var row = workbook.CreateSheet("sheet1").CreateRow(0);
+            var captions = new[] { "物料编号", "序列号备注2", "数量", "备注" };
+            for (int i = 0; i < captions.Length; i++) row.CreateCell(i).SetCellValue(captions[i]);
+
+            PacketStockCheckBill.ExcelCreateDetailCell(row.Sheet, workbook, row, new List<UdColumn> { new UdColumn { DisplayName = "颜色", DetailPart = 2 } });
+
+            Assert.Equal(new[] { "物料编号", "序列号备注2", "颜色", "数量", "备注" }, Captions(row));
         }
 
         [Fact]
