@@ -106,13 +106,19 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             finally { 
                 
                 // This runs even after an exception; if saving the record throws, that error
-                // replaces the earlier result, and Exit still runs only after it.
-                if (input.Record)
+                // replaces the earlier result, and Exit still runs after it.
+                try
                 {
-                    HashObject hashObject = input.ToHashObject();
-                    PublicAppService.SetGenPQBillRecord(hashObject);
+                    if (input.Record)
+                    {
+                        HashObject hashObject = input.ToHashObject();
+                        PublicAppService.SetGenPQBillRecord(hashObject);
+                    }
                 }
-                System.Threading.Monitor.Exit(lockobj);
+                finally
+                {
+                    System.Threading.Monitor.Exit(lockobj);
+                }
             }
           
         }
@@ -161,13 +167,18 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             }
             finally
             {
-
-                if (input.Record)
+                try
                 {
-                    HashObject hashObject = input.ToHashObject();
-                    PublicAppService.SetGenPQBillRecord(hashObject);
+                    if (input.Record)
+                    {
+                        HashObject hashObject = input.ToHashObject();
+                        PublicAppService.SetGenPQBillRecord(hashObject);
+                    }
                 }
-                System.Threading.Monitor.Exit(lockobj);
+                finally
+                {
+                    System.Threading.Monitor.Exit(lockobj);
+                }
             }
         }
     }

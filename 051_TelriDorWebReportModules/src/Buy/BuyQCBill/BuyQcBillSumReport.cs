@@ -303,13 +303,19 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             {
                 // The record is saved whether generation worked or failed, and before the lock is
                 // released.
-                if (input.Record)
+                try
                 {
-                    var partDataObj = input.ToHashObject(false, true);
-                    this.PublicAppService.SetGenPQBillRecord(partDataObj);
+                    if (input.Record)
+                    {
+                        var partDataObj = input.ToHashObject(false, true);
+                        this.PublicAppService.SetGenPQBillRecord(partDataObj);
+                    }
                 }
-                //释放锁
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    //释放锁
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
@@ -347,13 +353,19 @@ namespace TelriDor.Web.ReportModules.Buy.BuyQCBill
             }
             finally
             {
-                if (input.Record)
+                try
                 {
-                    var partDataObj = input.ToHashObject(false, true);
-                    this.PublicAppService.SetGenPQBillRecord(partDataObj);
+                    if (input.Record)
+                    {
+                        var partDataObj = input.ToHashObject(false, true);
+                        this.PublicAppService.SetGenPQBillRecord(partDataObj);
+                    }
                 }
-                //释放锁
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    //释放锁
+                    Monitor.Exit(lockobj);
+                }
             }
         }
     }

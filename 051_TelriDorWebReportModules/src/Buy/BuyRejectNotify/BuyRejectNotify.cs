@@ -160,13 +160,19 @@ namespace TelriDor.Web.ReportModules.Buy.BuyRejectNotify
             {
                 // The generation record is written whether generation succeeded, failed or threw,
                 // because it sits in finally. It runs before the lock is released.
-                if (input.Record)
+                try
                 {
-                    var dto = input.ToHashObject(false,true);
-                    dto["billtype"] = BillType.BUYORDER_VCHTYPE;
-                    PublicAppService.SetGenPQBillRecord(dto);
+                    if (input.Record)
+                    {
+                        var dto = input.ToHashObject(false,true);
+                        dto["billtype"] = BillType.BUYORDER_VCHTYPE;
+                        PublicAppService.SetGenPQBillRecord(dto);
+                    }
                 }
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    Monitor.Exit(lockobj);
+                }
             }
            
         }

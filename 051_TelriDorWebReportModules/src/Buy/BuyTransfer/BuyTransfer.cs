@@ -126,17 +126,22 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
             }
             finally
             {
-
                 // The generation record is written whether the save succeeded or failed, and while
                 // the lock is still held.
-                if (input.Record)
+                try
                 {
-                    var inputhash = input.ToHashObject();
-                    PublicAppService.SetGenPQBillRecord(inputhash);
+                    if (input.Record)
+                    {
+                        var inputhash = input.ToHashObject();
+                        PublicAppService.SetGenPQBillRecord(inputhash);
+                    }
                 }
-                // Released only on this path, reached only after the lock was acquired, because
-                // the early return comes before the try.
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    // Released only on this path, reached only after the lock was acquired, because
+                    // the early return comes before the try.
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
@@ -182,14 +187,20 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
             }
             finally
             {
-                if (input.Record)
+                try
                 {
-                    var inputhash = input.ToHashObject();
-                    PublicAppService.SetGenPQBillRecord(inputhash);
+                    if (input.Record)
+                    {
+                        var inputhash = input.ToHashObject();
+                        PublicAppService.SetGenPQBillRecord(inputhash);
+                    }
                 }
-                // Same shared lock as AutoGenBuyBill, so the two generators also exclude each
-                // other.
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    // Same shared lock as AutoGenBuyBill, so the two generators also exclude each
+                    // other.
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 

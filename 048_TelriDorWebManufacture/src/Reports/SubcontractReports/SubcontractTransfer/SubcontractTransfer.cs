@@ -111,18 +111,22 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
             {
                 // The record is written in finally, so it is saved whether the batch succeeded or
                 // threw, as long as the lock was taken.
-                if (input.Record)
+                try
                 {
-                    // Original key names are kept so the stored record uses the same field names
-                    // as the input object.
-                    var inputObj = input.ToHashObject(lowerproperty: false);
-                    PublicAppService.SetGenPQBillRecord(inputObj);
+                    if (input.Record)
+                    {
+                        // Original key names are kept so the stored record uses the same field names
+                        // as the input object.
+                        var inputObj = input.ToHashObject(lowerproperty: false);
+                        PublicAppService.SetGenPQBillRecord(inputObj);
+                    }
                 }
-
-
-                // Exit runs only on paths where TryEnter succeeded; the early return above does
-                // not reach this finally.
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    // Exit runs only on paths where TryEnter succeeded; the early return above does
+                    // not reach this finally.
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
@@ -159,13 +163,18 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractTransfe
             finally
             {
                 // As with receive bills, the record is written even when generation threw.
-                if (input.Record)
+                try
                 {
-                    var inputObj = input.ToHashObject(lowerproperty: false);
-                    PublicAppService.SetGenPQBillRecord(inputObj);
+                    if (input.Record)
+                    {
+                        var inputObj = input.ToHashObject(lowerproperty: false);
+                        PublicAppService.SetGenPQBillRecord(inputObj);
+                    }
                 }
-
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 

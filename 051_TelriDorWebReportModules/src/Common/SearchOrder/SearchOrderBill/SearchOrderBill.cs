@@ -1884,12 +1884,18 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
             }
             finally
             {
-                if (input.Record)
+                try
                 {
-                    var formData = input.ToHashObject();
-                    PublicAppService.SetGenPQBillRecord(formData);
+                    if (input.Record)
+                    {
+                        var formData = input.ToHashObject();
+                        PublicAppService.SetGenPQBillRecord(formData);
+                    }
                 }
-                Monitor.Exit(lockobj);
+                finally
+                {
+                    Monitor.Exit(lockobj);
+                }
             }
         }
 
