@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using System.Threading;
 using Galbenia.Web;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Http;
@@ -15,6 +16,7 @@ using TelriDor;
 using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.Core.Config;
+using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Core;
@@ -23,6 +25,9 @@ using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePlan;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject.Dtos;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
+using TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.SearchSelfMadeQCBill;
 using TelriDor.Web.Models;
 using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
@@ -100,6 +105,22 @@ namespace Enterprise.Tests.Manufacture048b
             Assert.Equal(new[] { 2m, 2m }, new[] { input.Details[0].TrashQty, input.Details[1].TrashQty });
             Assert.Equal((decimal?)8m, input.FailQty);
             Assert.Equal((decimal?)7m, input.QualifiedQty);
+        }
+
+        [Fact]
+        public void TheQCSearchsGenerationLockIsFreeAgainWhenSavingTheLastUsedConditionsFails()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            var page = new SearchSelfMadeQCBill();
+            // the conditions are saved to the database after the generation, and that save fails
+            Assert.ThrowsAny<SqlException>(() => page.AutoGenSelfMadeReceiveBill(new GenSelfMadeReceiveBillInput { Record = true }));
+
+            // the next request, on another thread, takes the shared lock instead of timing out on it
+            List<GenBillOutputPro> next = null;
+            var other = new Thread(() => next = page.AutoGenSelfMadeRejectBill(new GenSelfMadeQCRejectBillInput()));
+            other.Start();
+            other.Join();
+            Assert.DoesNotContain(next, o => o.data == "获取锁失败，请重新选择后重试");
         }
     }
 }
