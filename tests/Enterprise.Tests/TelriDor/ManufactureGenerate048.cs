@@ -88,6 +88,10 @@ namespace Enterprise.Tests.TelriDorManufactureGenerate
             // a task bill's dispatch bill: the service answers its failure with errors and no result
             string dispatch = await call(Task + "GenerateBillData", "{\"ids\":[{\"billnumberid\":7,\"billcode\":\"RW-7\",\"id\":3}],\"billtype\":707,\"showtype\":1}");
             Assert.StartsWith("{\"success\":[],\"error\":[{\"billnumberid\":7,\"billcode\":\"RW-7\",\"id\":3,\"message\":\"【RW-7】任务单生成派工单失败！", dispatch);
+            // a dispatch bill's tickets (709) and receive bill (705): the bill that can't be loaded is an error, not a success
+            foreach (var billtype in new[] { 709, 705 })
+                Assert.Equal("{\"success\":[],\"error\":[{\"billnumberid\":8,\"billcode\":\"PG-8\",\"id\":2,\"message\":\"【PG-8】单据不存在！\"}]}",
+                    await call(Dispatch + "GenerateBillData", "{\"ids\":[{\"billnumberid\":8,\"billcode\":\"PG-8\",\"id\":2}],\"Billtype\":" + billtype + ",\"showtype\":1}"));
         });
     }
 }
