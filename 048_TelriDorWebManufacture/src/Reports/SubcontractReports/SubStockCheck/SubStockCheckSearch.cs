@@ -125,9 +125,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubStockCheck
                 }
                 else
                 {
-                    // Success is sent through ToError as well, so the message box shows the
-                    // generated draft codes.
-                    result.ToError($"盘点单生成草稿成功！\n\n生成下列编号的草稿\n\n{bcode}");
+                    result.ToSuccess($"盘点单生成草稿成功！\n\n生成下列编号的草稿\n\n{bcode}");
                 }
                 return result;
             }
