@@ -387,7 +387,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.StockCheck
                 ,WID
                 ,EID
             )");
-            builder.AppendLine($@" SELECT
+            builder.AppendLine($@" SELECT DISTINCT
                     0,
 			        @OperatoreId,
 			        GETDATE(),
