@@ -212,6 +212,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation
                     {
                         db.Rollback();
                     }
+                    throw;
                 }
             }
         }

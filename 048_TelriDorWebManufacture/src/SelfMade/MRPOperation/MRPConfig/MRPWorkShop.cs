@@ -164,6 +164,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation.MRPConfig {
                     if (dbContext.HasBeginTransaction()) {
                         dbContext.Rollback();
                     }
+                    throw;
                 }
             }
         }

@@ -116,6 +116,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation.MRPConfig
                     {
                         dbCtx.Rollback();
                     }
+                    throw;
                 }
             }
         }

@@ -203,6 +203,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.MRPOperation.MRPConfig
                     {
                         dbCtx.Rollback();
                     }
+                    throw;
                 }
             }
         }
