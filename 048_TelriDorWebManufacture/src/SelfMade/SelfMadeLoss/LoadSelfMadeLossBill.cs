@@ -69,9 +69,8 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeLoss
             sqlparameter.Add("@BillType", queryParams.BillType);
             sqlparameter.Add("@StartDate", queryParams.StartDate);
             sqlparameter.Add("@EndDate", queryParams.EndDate);
-            // SID is taken from the login user, not from the page's SID field, so the default of 2
-            // set in Initialize does not reach this query.
-            sqlparameter.Add("@SID", SessionManager.GetLoginUserInfo().SID);
+            // SID is taken from the page's SID field, which Initialize sets to 2.
+            sqlparameter.Add("@SID", this.queryParams.SID);
             sqlparameter.Add("@WID", this.queryParams.WID);
             sqlparameter.Add("@EID", this.queryParams.EID);
             sqlparameter.Add("@DID", this.queryParams.DID);

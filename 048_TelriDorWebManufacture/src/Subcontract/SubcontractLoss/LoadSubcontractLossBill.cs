@@ -21,8 +21,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
             // The default search range runs from the month-processing date to today.
             pageParams.StartDate = StypeMonthProcSetting.MonthProcDate;
             pageParams.EndDate = DateTime.Now.FormatCN();
-            // Sets a default SID of 2. The query below does not use this value; it reads SID from
-            // the login session.
+            // Sets a default SID of 2, which the query below sends as @SID.
             pageParams.SID = 2;
             Context["DataSource"] = new LoadSubcontractLossDataSource(pageParams);
             // Cost prices are masked as "****" unless the user holds the check-cost-price right.
@@ -72,8 +71,8 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
             parameters.Add("@BillType", queryParams.BillType);
             parameters.Add("@StartDate", queryParams.StartDate);
             parameters.Add("@EndDate", queryParams.EndDate);
-            // SID comes from the logged-in user, not from the page parameters.
-            parameters.Add("@SID", SessionManager.GetLoginUserInfo().SID);
+            // SID comes from the page parameters.
+            parameters.Add("@SID", queryParams.SID);
             parameters.Add("@DealBID", queryParams.DealBID);
             parameters.Add("@EID", queryParams.EID);
             parameters.Add("@DID", queryParams.DID);

@@ -26,8 +26,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
             base.Initialize();
             pageParams.StartDate = StypeMonthProcSetting.MonthProcDate;
             pageParams.EndDate = DateTime.Now.FormatCN();
-            // The SID on the page starts at 2, but Query ignores it and sends the login user's SID
-            // instead.
+            // The SID on the page starts at 2; Query sends it as @SID.
             pageParams.SID = 2;
             Context["DataSource"] = new LoadSubcontractOverFlowDataSource(pageParams);
             // The mask length depends on whether the user may see cost prices, so the mask alone
@@ -74,8 +73,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
             parm.Add("@BillType", queryParams.BillType);
             parm.Add("@StartDate", queryParams.StartDate);
             parm.Add("@EndDate", queryParams.EndDate);
-            // SID always comes from the logged-in user, whatever pageParams.SID holds.
-            parm.Add("@SID", SessionManager.GetLoginUserInfo().SID);  
+            parm.Add("@SID", queryParams.SID);  
             parm.Add("@DealBID", queryParams.DealBID);
             parm.Add("@EID", queryParams.EID);
             parm.Add("@DID", queryParams.DID);
