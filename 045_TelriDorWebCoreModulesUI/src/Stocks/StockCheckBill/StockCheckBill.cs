@@ -527,7 +527,7 @@ namespace TelriDor.Web.CoreModules.UI.Stocks.StockCheckBill
         [Galbenia.Web.Ajax.WebMethod]
         public string GetStockQtyEndDate()
         {
-            return DateTime.UtcNow.FormatCN();
+            return DateTime.Now.FormatCN();
         }
 
         /// <summary>
