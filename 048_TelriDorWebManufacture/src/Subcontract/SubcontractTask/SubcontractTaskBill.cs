@@ -318,7 +318,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
 	                            FROM  Bas_OrderBomDetail d
 	                            INNER JOIN dbo.Bas_PType p ON p.PID = d.PID  
 	                            INNER  JOIN (SELECT p.PID,p.FullName,p.UserCode,o.Qty FROM Bas_OrderBomDetail o INNER JOIN dbo.Bas_PType p ON p.PID = o.PID 
-                                           WHERE  ParDetailID=(SELECT DetailID FROM dbo.Bas_OrderBomDetail WHERE PID = @PID)) c ON c.PID = d.PID 
+                                           WHERE  ParDetailID IN (SELECT DetailID FROM dbo.Bas_OrderBomDetail WHERE PID = @PID)) c ON c.PID = d.PID 
 	                            LEFT JOIN dbo.Bas_PType_Unit bpu ON bpu.UID=p.BaseUnitId  --基本单位
 	                            LEFT JOIN dbo.Bas_PType_Unit bpuf ON bpuf.UID=p.FloatUID   --浮动单位 
 	                            LEFT JOIN Bas_PType_Unit_Assist pua ON p.pid=pua.PID AND pua.UId=p.FloatUID";
