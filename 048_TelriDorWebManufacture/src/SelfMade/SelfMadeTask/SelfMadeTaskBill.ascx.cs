@@ -333,7 +333,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
                                 FROM  Bas_BomDetail d
                                 INNER JOIN dbo.Bas_PType p ON p.PID = d.PID 
                                 INNER JOIN (SELECT p.PID,p.FullName,p.UserCode FROM Bas_BomDetail INNER JOIN dbo.Bas_PType p ON p.PID = Bas_BomDetail.PID 
-                                            WHERE Bas_BomDetail.PID=(SELECT ParPID FROM dbo.Bas_BomDetail WHERE PID = @PID)) c ON c.PID = d.PID 
+                                            WHERE Bas_BomDetail.ParPID = @PID) c ON c.PID = d.PID 
                                 LEFT JOIN dbo.Bas_PType_Unit bpu ON bpu.UID=p.BaseUnitId  --基本单位
                                 LEFT JOIN dbo.Bas_PType_Unit bpuf ON bpuf.UID=p.FloatUID   --浮动单位
                                 LEFT JOIN Bas_PType_Unit_Assist pua ON p.pid=pua.PID AND pua.UId=p.FloatUID 
