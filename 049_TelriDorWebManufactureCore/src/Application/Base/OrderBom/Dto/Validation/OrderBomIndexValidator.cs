@@ -327,7 +327,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.Validation
                 if (target.Procedures.Count > 1)
                 {
                     // Each step is walked with its own fresh visited list, so the ids gathered
-                    // from one starting step never affect another.
+                    // from one starting step never affect another. A step repeated in the list is
+                    // reported before the walk.
+                    var dup = target.Procedures.GroupBy(a => a.ProcedureID).FirstOrDefault(g => g.Count() > 1);
+                    if (dup != null)
+                        return vrList.AddErrorWithGrid("工序流程中加工工序不能重复！", "gridproceduretype", dup.Last().__RowIndex + 1, "usercode");
                     foreach (var item in target.Procedures.ToDictionary(a => a.ProcedureID, a => new List<int>()))
                     {
                         if (!IsProcedureCircular(target.Procedures, item.Key, item.Value))
