@@ -348,7 +348,7 @@ update db set ReportQty=@qty from  Bill_SelfMadeHandOverBill db inner join f_spl
             using (var Db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 var parameter = new SqlDbParameters();
-                parameter.Add("@OperatorId", EID);
+                parameter.Add("@OperatorId", SessionManager.EID);
                 parameter.Add("@StartDate", Params.StartDate);
                 parameter.Add("@EndDate", Params.EndDate);
                 parameter.Add("@BillCode", Params.BillCode);

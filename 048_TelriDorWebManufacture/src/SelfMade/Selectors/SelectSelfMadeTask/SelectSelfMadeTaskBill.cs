@@ -246,7 +246,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeTask
             using (var fac = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 var dbPara = new SqlDbParameters();
-                dbPara.Add("@OperatorId", EID);
+                dbPara.Add("@OperatorId", SessionManager.EID);
                 dbPara.Add("@BillType", param.BillType);
                 dbPara.Add("@StartDate", param.StartDate);
                 dbPara.Add("@EndDate", param.EndDate);
