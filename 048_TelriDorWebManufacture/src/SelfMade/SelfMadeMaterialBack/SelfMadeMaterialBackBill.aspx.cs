@@ -212,7 +212,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
             dto.ImportType = -900;
             dto.MakerName = "制单人";
             dto.SID = 2;
-            dto.Maker = EID;
+            dto.Maker = SessionManager.EID;
             dto.SFullName = "默认分支机构";
 
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>("").Create())
@@ -288,7 +288,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
             }
 
             dto.ImportType = -900;
-            dto.Maker = EID;
+            dto.Maker = SessionManager.EID;
             dto.SID = 2;
             dto.MakerName = "制单人";
             dto.SFullName = "默认分支机构";
