@@ -105,8 +105,8 @@ namespace TelriDor.Web.Manufacture.Base.WorkGroup
                 var p = new SqlDbParameters();
                 p.Add("@eid", eid);
                 p.Add("@operatorid", SessionManager.EID);
-                // The employee is in range when their type id starts with any type id returned for
-                // the operator, which is a prefix match on the type tree.
+                // F_EType_Line lists the employees in the operator's range with their type ids, so
+                // the employee is in range when a listed type id starts with the employee's own.
                 string strSql = @"select * from F_EType_Line(@operatorid) fe inner join Bas_Employee e on fe.TypeID like e.Typeid+'%' where e.EID=@eid";
                 var parr = db.Select(strSql, p);
 
