@@ -6,8 +6,8 @@ namespace TelriDor.Web.Models
     public enum SaleType
     {
         /// <summary>
-        /// 自制 (the self-made receive bill's sources) (numbers not shown by the project)
+        /// 自制 (the self-made receive bill's sources): 2, the SID that every self-made bill is saved with
         /// </summary>
-        SelfMade_KZH = 3950
+        SelfMade_KZH = 2
     }
 }
