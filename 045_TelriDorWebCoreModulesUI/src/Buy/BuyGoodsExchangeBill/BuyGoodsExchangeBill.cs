@@ -587,7 +587,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyGoodsExchangeBill
         /// <returns></returns>
         [WebMethod]
         [BillOperationLog(BillOperationType.Pass)]
-        [MethodAuthority(BillOperationType.Pass)]
+        [MethodAuthority(BuyGoodsExchangeBillPagePowerItem.Pass)]
         public BillResultOutput Pass(BuyGoodsExchange_SaveBillInput buyBill)
         {
             try
