@@ -481,9 +481,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
                 }
                 catch (Exception ex)
                 {
-                    // A row that cannot be converted becomes an error-only bill. The next row then
-                    // compares its header against that error-only bill.
-                    var m = new WholeIndexModelGather { ErrMsg = ex.Message };
+                    // A row that cannot be converted becomes an error-only bill of its one sheet
+                    // row. The next row then compares its header against that error-only bill.
+                    var m = new WholeIndexModelGather { ErrMsg = ex.Message, DetailNum = 1 };
                     finalmodels.Add(m);
                     continue;
                 }

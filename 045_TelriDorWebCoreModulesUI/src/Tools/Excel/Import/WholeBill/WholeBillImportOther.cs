@@ -427,9 +427,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
                 }
                 catch (Exception e)
                 {
-                    // A row that fails to map becomes its own error-only document with no lines.
+                    // A row that fails to map becomes its own error-only document with no lines,
+                    // counted as its one sheet row so Verify reports the error on it.
                     // The next row can never merge into it because that row starts a new group.
-                    var errIndex = new WholeIndexModelOther() { ErrMsg = e.Message };
+                    var errIndex = new WholeIndexModelOther() { ErrMsg = e.Message, DetailNum = 1 };
                     list.Add(errIndex);
                     continue;
                 }
