@@ -813,10 +813,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 }
                 catch (Exception ex)
                 {
-                    // A row that cannot be converted still becomes its own order, carrying only
-                    // the error. This keeps the result list aligned with the orders that were
-                    // read.
-                    var selfMadeTask1 = new WholeSelfMadeTaskIndexModel() { ErrMsg = ex.Message };
+                    // A row that cannot be converted still becomes its own order of one sheet row,
+                    // carrying only the error, with the empty custom header and lines the check
+                    // reads. This keeps the result list aligned with the orders that were read.
+                    var selfMadeTask1 = new WholeSelfMadeTaskIndexModel() { ErrMsg = ex.Message, DetailNum = 1, UserDefineIndex = new WholeUserDefineIndex(),
+                        Details = new List<WholeSelfMadeTaskProductBillModel>(), Material = new List<WholeSelfMadeTaskMaterialBillModel>(), Procedure = new List<WholeSelfMadeTaskProcedureBillModel>() };
                     models.Add(selfMadeTask1);
                     continue;
                 }

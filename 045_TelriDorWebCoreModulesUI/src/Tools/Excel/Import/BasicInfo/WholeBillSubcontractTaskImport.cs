@@ -604,12 +604,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 }
                 catch (Exception ex)
                 {
-                    // A row that can't be converted becomes a document holding only its error
-                    // message. It is never merged with the rows next to it, because its header
+                    // A row that can't be converted becomes a document of its one sheet row
+                    // holding only its error message, with the empty custom header and lines the
+                    // check reads. It is never merged with the rows next to it, because its header
                     // fields are all empty.
                     WholeSubcontractTaskIndexModel addMadle = new WholeSubcontractTaskIndexModel()
                     {
-                        ErrMsg = ex.Message
+                        ErrMsg = ex.Message,
+                        DetailNum = 1,
+                        UserDefineIndex = new WholeUserDefineIndex(),
+                        Details = new List<WholeSubcontractTaskProductBillModel>(),
+                        Material = new List<WholeSubcontractTaskMaterialBillModel>()
                     };
                     results.Add(addMadle);
                     continue;
