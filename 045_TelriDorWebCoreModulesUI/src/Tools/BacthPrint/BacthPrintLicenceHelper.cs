@@ -239,10 +239,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                 // JavaScript object literal rather than strict JSON.
                 sb.AppendLine("{name:\"" + item.Name.ToUpper() + "\",dataField:\"" + item.dataField + "\"},");
             }
-            // AppendLine ends each entry with a comma and Environment.NewLine, which is "\r\n" on
-            // .NET Framework. Cutting 3 characters removes that trailing ",\r\n" after the last
-            // column.
-            sb.Remove(sb.Length - 3, 3);
+            // AppendLine ends each entry with a comma and Environment.NewLine ("\r\n" on Windows,
+            // "\n" elsewhere). Cutting the comma and the line break removes that trailing tail
+            // after the last column.
+            sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
             sb.AppendLine("],detailData:{itemCount: 2,itemList:[");
 
             if (type == 1)
@@ -259,9 +259,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                     sb.AppendLine("efullname:\"" + HttpUtility.JavaScriptStringEncode(item.EFullName) + "\",");
                     sb.AppendLine("bfullname:\"" + HttpUtility.JavaScriptStringEncode(item.BFullName) + "\",");
                     sb.AppendLine("cfullname:\"" + HttpUtility.JavaScriptStringEncode(item.CFullName) + "\",");
-                    // Removes the ",\r\n" left after the last field of the row, before the row is
-                    // closed.
-                    sb.Remove(sb.Length - 3, 3);
+                    // Removes the comma and line break left after the last field of the row, before
+                    // the row is closed.
+                    sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
                     sb.AppendLine("},");
                 }
             }
@@ -282,14 +282,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                         // are still written.
                         sb.AppendLine("j_total:\"" + DigitConfigExtension.ToTotal(Convert.ToDouble(list.J_Total)) + "\",");
                         sb.AppendLine("d_total:\"" + DigitConfigExtension.ToTotal(Convert.ToDouble(list.D_Total)) + "\",");
-                        sb.Remove(sb.Length - 3, 3);
+                        sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
                         sb.AppendLine("},");
                     }
 
                 }
             }
             // Removes the comma and line break after the last row so the item list closes cleanly.
-            sb.Remove(sb.Length - 3, 3);
+            sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
 
             sb.AppendLine("]}}");
         }
