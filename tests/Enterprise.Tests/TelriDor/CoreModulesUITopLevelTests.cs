@@ -91,12 +91,16 @@ namespace Enterprise.Tests.TelriDorCoreModulesUI
         }
 
         [Fact]
-        public void AVoucherNameWithAQuoteStaysInsideItsStringInTheBatchPrintData()
+        public void TheVoucherBatchPrintDataKeepsAQuotedNameInsideItsStringAndClosesItsLastColumnAndRow()
         {
             var sb = new System.Text.StringBuilder();
-            var row = new VoucherPrint.LicencenDto { BillNumberId = 1, BFullName = "5\" pipe" };
-            new VoucherPrint().PrintDetailFieldData(sb, new List<VoucherPrint.GetColumnInfo>(), new List<VoucherPrint.LicencenDto> { row }, null, 1);
-            Assert.Contains("bfullname:\"5\\\" pipe\",", sb.ToString());
+            var print = new VoucherPrint();
+            var row = new VoucherPrint.LicencenDto { BillNumberId = 1, BFullName = "5\" pipe", CFullName = "Li" };
+            print.PrintDetailFieldData(sb, print.GetHeaderFieldInfoList(1), new List<VoucherPrint.LicencenDto> { row }, null, 1);
+            var text = sb.Replace("\r", "").Replace("\n", " ").ToString();
+            Assert.Contains("bfullname:\"5\\\" pipe\",", text);
+            Assert.Contains("dataField:\"cfullname\"}],detailData", text);
+            Assert.Contains("cfullname:\"Li\"}]}}", text);
         }
     }
 }
