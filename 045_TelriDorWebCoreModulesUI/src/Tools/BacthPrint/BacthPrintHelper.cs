@@ -90,8 +90,8 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                 sb.AppendLine("]");
                 result.Success = true;
                 // Newlines are removed after the whole text is built, not during. Every
-                // Remove(Length - 3) above counts on AppendLine's "\r\n" still being present while
-                // the buffer is assembled.
+                // cut above counts on AppendLine's line breaks still being present while the buffer
+                // is assembled.
                 result.Result = sb.Replace("\r", "").Replace("\n", " ").ToString();
                 return result;
             }
@@ -703,11 +703,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                 }
 
             }
-            // This cuts the last three characters: the trailing comma and the two-character
-            // newline written by AppendLine after the final field entry. It assumes at least one
-            // entry was written. An empty column list would cut into the "{detailFields:[" opening
-            // instead.
-            sb.Remove(sb.Length - 3, 3);
+            // This cuts the trailing comma and the line break written by AppendLine after the
+            // final field entry. It assumes at least one entry was written. An empty column list
+            // would cut into the "{detailFields:[" opening instead.
+            sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
             // itemCount is always written as 2, whatever the number of rows.
             sb.AppendLine("],detailData:{itemCount: 2,itemList:[");
 
@@ -1413,11 +1412,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
             // This drops the comma and newline after the last field so the object closes cleanly.
             // If no key of the item is in datafieldlist, the cut eats into the opening "{ " line
             // instead.
-            sb.Remove(sb.Length - 3, 3);
+            sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
             sb.AppendLine("}, ");
 
-            // This removes only the final "\n" of the "}, " line and leaves "\r". ConvertToXml
-            // later strips every "\r", so rows end up separated by "}, ".
+            // This removes only the final "\n" of the "}, " line (a Windows line break leaves its
+            // "\r", which ConvertToXml later strips), so rows end up separated by "}, ".
             sb.Remove(sb.Length - 1, 1);
         }
 

@@ -82,9 +82,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint.BOM
             }
             //去掉最后一个逗号
             sb.ToString(sb.Length - 1, 1);
-            // Each column line ends in "}," plus a line break (CR LF, 2 chars); removing 3 chars
-            // drops the comma and break. With no columns this cuts into the "[" line instead.
-            sb.Remove(sb.Length - 3, 3);
+            // Each column line ends in "}," plus a line break; removing the comma and the break
+            // closes the list. With no columns this cuts into the "[" line instead.
+            sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
 
             sb.AppendLine("],detailData:{itemCount: 2,itemList:[ ");
             var fieldlist = HeaderFieldInfo.Select(s => s.dataField).ToList();
