@@ -10,6 +10,7 @@ using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.BasType;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.SaleBill;
+using TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Stocks;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.FrameWorks.Application;
 using Galbenia.Web;
@@ -17,6 +18,7 @@ using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
 using UdColumn = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.PacketColumnList.UdColumn;
 using ExcelType = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.ExcelType;
+using QcItemPacket = TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Qcitem.PacketQcItem;
 using ConfigInfo = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.ConfigInfo;
 using PriceSelect = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.PriceSelect;
 using ProcProcess = TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process.ProcProcess;
@@ -87,6 +89,28 @@ namespace Enterprise.Tests.TelriDorCoreModules
         }
 
         [Fact]
+        public void AnImportsCheckResultMarksEveryRowOfALongXlsSheetAndReplacesALongerFile()
+        {
+            var source = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
+            var path = source + ".result.xls";
+            var workbook = new NPOI.HSSF.UserModel.HSSFWorkbook();
+            workbook.CreateSheet("sheet1").CreateRow(0).CreateCell(0).SetCellValue("编号");
+            for (int i = 1; i <= 4100; i++) workbook.GetSheetAt(0).CreateRow(i).CreateCell(0).SetCellValue("P" + i);
+            using (var stream = File.Create(source)) workbook.Write(stream);
+            File.WriteAllBytes(path, new byte[4 << 20]); // an older, longer file where the result goes
+
+            var output = new ExcelHelper().WriteExcel(source, path, 1, new List<global::TelriDor.Web.Core.Import.Model.ResultData> { new(1, -2, "商品不存在") });
+
+            // more rows than an xls holds cell styles, and no old bytes after the new workbook
+            Assert.True(output.IsSuccess(), output.Msg);
+            Assert.True(new FileInfo(path).Length < 4 << 20);
+            using var read = File.OpenRead(path);
+            var rows = new NPOI.HSSF.UserModel.HSSFWorkbook(read).GetSheetAt(0);
+            Assert.Equal("商品不存在", rows.GetRow(2).GetCell(1).StringCellValue);
+            Assert.Equal("验证通过", rows.GetRow(4100).GetCell(1).StringCellValue);
+        }
+
+        [Fact]
         public void ABillTemplateTakesItsHeaderUserColumnsAfterTheSummaryAndItsBodyColumnsAfterTheRemarks()
         {
             var workbook = Template("日期", "摘要", "商品信息", "备注");
@@ -104,6 +128,19 @@ namespace Enterprise.Tests.TelriDorCoreModules
             // the new cells carry the column's style: a column that must be filled is red
             Assert.False(Red(workbook, sheet.GetRow(1).GetCell(4)));
             Assert.True(Red(workbook, sheet.GetRow(1).GetCell(5)));
+        }
+
+        [Fact]
+        public void AStockCheckDetailTemplateInsertsAMaterialUserColumnAfterTheSerialRemarkAndKeepsTheCaptionsAfterIt()
+        {
+            var workbook = new XSSFWorkbook();
+            var row = workbook.CreateSheet("sheet1").CreateRow(0);
+            var captions = new[] { "物料编号", "序列号备注2", "数量", "备注" };
+            for (int i = 0; i < captions.Length; i++) row.CreateCell(i).SetCellValue(captions[i]);
+
+            PacketStockCheckBill.ExcelCreateDetailCell(row.Sheet, workbook, row, new List<UdColumn> { new UdColumn { DisplayName = "颜色", DetailPart = 2 } });
+
+            Assert.Equal(new[] { "物料编号", "序列号备注2", "颜色", "数量", "备注" }, Captions(row));
         }
 
         [Fact]
@@ -127,6 +164,23 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Equal("D1:E1", sheet.GetMergedRegion(0).FormatAsString());
 
             Assert.Equal("文件不存在", new PacketBtype().PacketBaseExcel(source + ".missing", new List<UserDefineColumnDto>(), target).Msg);
+        }
+
+        [Fact]
+        public void AQcItemTemplateWithOneUserColumnReplacesALongerEarlierFile()
+        {
+            var source = TempFile();
+            using (var stream = File.Create(source)) Template("项目编号", "备注").Write(stream);
+            var target = TempFile();
+            File.WriteAllBytes(target, new byte[1 << 16]);
+
+            var result = new QcItemPacket().PacketDetailExcel(source, false, false, new List<UdColumn> { new UdColumn { DisplayName = "检验标准" } }, target);
+
+            Assert.True(result.IsSuccess(), result.Msg);
+            Assert.True(new FileInfo(target).Length < 1 << 16);
+            var sheet = Read(target).GetSheetAt(0);
+            Assert.Equal(new[] { "项目编号", "备注", "检验标准" }, Captions(sheet.GetRow(1)));
+            Assert.Equal("自定义属性", sheet.GetRow(0).GetCell(2).StringCellValue);
         }
 
         [Fact]

@@ -235,14 +235,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
             sb.AppendLine("{detailFields:[");
             foreach (var item in HeaderFieldInfo)
             {
-                // Keys are unquoted and values are written without escaping, so the output is a
+                // Keys are unquoted and captions are written without escaping, so the output is a
                 // JavaScript object literal rather than strict JSON.
                 sb.AppendLine("{name:\"" + item.Name.ToUpper() + "\",dataField:\"" + item.dataField + "\"},");
             }
-            // AppendLine ends each entry with a comma and Environment.NewLine, which is "\r\n" on
-            // .NET Framework. Cutting 3 characters removes that trailing ",\r\n" after the last
-            // column.
-            sb.Remove(sb.Length - 3, 3);
+            // AppendLine ends each entry with a comma and Environment.NewLine ("\r\n" on Windows,
+            // "\n" elsewhere). Cutting the comma and the line break removes that trailing tail
+            // after the last column.
+            sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
             sb.AppendLine("],detailData:{itemCount: 2,itemList:[");
 
             if (type == 1)
@@ -254,14 +254,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                     // The date is printed in the server culture's long date format, not as an ISO
                     // value.
                     sb.AppendLine("billdate:\"" + item.BillDate.ToLongDateString().ToString()+ "\",");
-                    sb.AppendLine("billcode:\"" + item.BillCode + "\",");
-                    sb.AppendLine("dfullname:\"" + item.DFullName + "\",");
-                    sb.AppendLine("efullname:\"" + item.EFullName + "\",");
-                    sb.AppendLine("bfullname:\"" + item.BFullName + "\",");
-                    sb.AppendLine("cfullname:\"" + item.CFullName + "\",");
-                    // Removes the ",\r\n" left after the last field of the row, before the row is
-                    // closed.
-                    sb.Remove(sb.Length - 3, 3);
+                    sb.AppendLine("billcode:\"" + HttpUtility.JavaScriptStringEncode(item.BillCode) + "\",");
+                    sb.AppendLine("dfullname:\"" + HttpUtility.JavaScriptStringEncode(item.DFullName) + "\",");
+                    sb.AppendLine("efullname:\"" + HttpUtility.JavaScriptStringEncode(item.EFullName) + "\",");
+                    sb.AppendLine("bfullname:\"" + HttpUtility.JavaScriptStringEncode(item.BFullName) + "\",");
+                    sb.AppendLine("cfullname:\"" + HttpUtility.JavaScriptStringEncode(item.CFullName) + "\",");
+                    // Removes the comma and line break left after the last field of the row, before
+                    // the row is closed.
+                    sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
                     sb.AppendLine("},");
                 }
             }
@@ -275,21 +275,21 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                     {
                         sb.AppendLine("{ ");
                         sb.AppendLine("billnumberid:\"" + list.BillNumberId + "\",");
-                        sb.AppendLine("comment:\"" + list.Comment + "\",");
-                        sb.AppendLine("bfullname:\"" + list.BFullName + "\",");
-                        sb.AppendLine("afullname:\"" + list.AFullName + "\",");
+                        sb.AppendLine("comment:\"" + HttpUtility.JavaScriptStringEncode(list.Comment) + "\",");
+                        sb.AppendLine("bfullname:\"" + HttpUtility.JavaScriptStringEncode(list.BFullName) + "\",");
+                        sb.AppendLine("afullname:\"" + HttpUtility.JavaScriptStringEncode(list.AFullName) + "\",");
                         // Amounts pass through double before ToTotal formats them. Zero amounts
                         // are still written.
                         sb.AppendLine("j_total:\"" + DigitConfigExtension.ToTotal(Convert.ToDouble(list.J_Total)) + "\",");
                         sb.AppendLine("d_total:\"" + DigitConfigExtension.ToTotal(Convert.ToDouble(list.D_Total)) + "\",");
-                        sb.Remove(sb.Length - 3, 3);
+                        sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
                         sb.AppendLine("},");
                     }
 
                 }
             }
             // Removes the comma and line break after the last row so the item list closes cleanly.
-            sb.Remove(sb.Length - 3, 3);
+            sb.Remove(sb.Length - 1 - Environment.NewLine.Length, 1 + Environment.NewLine.Length);
 
             sb.AppendLine("]}}");
         }

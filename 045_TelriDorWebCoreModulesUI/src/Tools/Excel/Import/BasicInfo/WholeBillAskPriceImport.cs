@@ -107,7 +107,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                             item["ErrMsg"] = "表体自定义：" + value.Caption + "为必填项!";
                         }
                     }
-                    // Custom columns that are not shown for this bill type are cleared, with null
+                    // Custom columns that are not shown for this bill type are cleared, with DBNull
                     // for decimal columns and an empty string for others, so hidden fields are not
                     // imported.
                     foreach (var col in columns.Where(t => t.IsUserDefine))
@@ -118,7 +118,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         if (index.FirstOrDefault(t => t.ColumnName == col.Caption) == null && bill.FirstOrDefault(t => "表体" + t.ColumnName == col.Caption) == null)
                         {
                             if (col.DataType == "System.Decimal")
-                                item[col.DataField] = null;
+                                item[col.DataField] = DBNull.Value;
                             else
                                 item[col.DataField] = "";
                         }
@@ -292,7 +292,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             ErrMsg = billIndex.ErrMsg,
                             ErrNum = billIndex.ErrNum,
-                            DetailNum = billIndex.DetailNum ?? 0,
+                            DetailNum = billIndex.DetailNum ?? 1,
                         };
                         resultlist.Add(index);
                     }
@@ -462,6 +462,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
             WholeAskResponseBillModel detail = null;
             WholeAskResponseUserDefineIndex defindex = null;
             WholeFeeShare share = null;
+            WholeFeeAccount feeaccount = null;
             int indexCount = 0;
             int indexIndex = 1;
             for (int i = 0; i < excellist.Count; i++)
@@ -483,7 +484,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         share.FeeAID = null;
                         share.FeeAInfo = null;
                     }
-                    ExcelDataConvert.HashObjectToModel<WholeFeeAccount>(excellist[i], true);
+                    feeaccount = ExcelDataConvert.HashObjectToModel<WholeFeeAccount>(excellist[i], true);
                 }
                 catch (Exception ex)
                 {
@@ -570,6 +571,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                     if (index.FeeSharelist.Count <= 0)
                     {
                         share.feeaccountlist = new List<WholeFeeAccount>();
+                        share.feeaccountlist.Add(feeaccount);
                         index.FeeSharelist.Add(share);
                     }
                 }

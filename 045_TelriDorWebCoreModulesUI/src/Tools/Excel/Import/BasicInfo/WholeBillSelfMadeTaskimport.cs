@@ -176,7 +176,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         }
                     }
                     // User-defined columns that match no visible custom field are cleared: decimal
-                    // columns to null, all others to an empty string.
+                    // columns to DBNull, all others to an empty string.
                     foreach (var col in columns.Where(t => t.IsUserDefine))
                     {
                         //没有对应的列！
@@ -184,7 +184,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             if (col.DataType == "System.Decimal")
                             {
-                                excel[col.DataField] = null;
+                                excel[col.DataField] = DBNull.Value;
                             }
                             else
                             {
@@ -813,10 +813,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 }
                 catch (Exception ex)
                 {
-                    // A row that cannot be converted still becomes its own order, carrying only
-                    // the error. This keeps the result list aligned with the orders that were
-                    // read.
-                    var selfMadeTask1 = new WholeSelfMadeTaskIndexModel() { ErrMsg = ex.Message };
+                    // A row that cannot be converted still becomes its own order of one sheet row,
+                    // carrying only the error, with the empty custom header and lines the check
+                    // reads. This keeps the result list aligned with the orders that were read.
+                    var selfMadeTask1 = new WholeSelfMadeTaskIndexModel() { ErrMsg = ex.Message, DetailNum = 1, UserDefineIndex = new WholeUserDefineIndex(),
+                        Details = new List<WholeSelfMadeTaskProductBillModel>(), Material = new List<WholeSelfMadeTaskMaterialBillModel>(), Procedure = new List<WholeSelfMadeTaskProcedureBillModel>() };
                     models.Add(selfMadeTask1);
                     continue;
                 }
@@ -851,10 +852,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 int isExist1 = 0;
                 //检查明细与上一行是否重复
                 var datail = selfMadeTask.UserDefineDetail;
-                // Inside an existing order, a row starts a new finished product only when both its
-                // product fields and its product custom fields differ from the last product.
+                // Inside an existing order, a row starts a new finished product when either its
+                // product fields or its product custom fields differ from the last product.
                 // Otherwise the row only adds material or step lines to the current product.
-                if (isExist == 1 && productlist.Count > 0 && !ExcelDataConvert.ImportModelEqualModel(detailtask, productlist[productlist.Count - 1]) && datail.Count>0 && !ExcelDataConvert.ImportModelEqualModel(userdefinetask, datail[datail.Count-1]))
+                if (isExist == 1 && productlist.Count > 0 && (!ExcelDataConvert.ImportModelEqualModel(detailtask, productlist[productlist.Count - 1]) || (datail.Count>0 && !ExcelDataConvert.ImportModelEqualModel(userdefinetask, datail[datail.Count-1]))))
                 {
                     if (string.IsNullOrEmpty(productlist[productlist.Count - 1].ErrMsg) && !string.IsNullOrEmpty(detailtask.ErrMsg))
                     {

@@ -177,7 +177,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                         {
                             if (col.DataType == "System.Decimal")
                             {
-                                data[col.DataField] = null;
+                                data[col.DataField] = DBNull.Value;
                             }
                             else { data[col.DataField] = ""; }
                         }
@@ -604,12 +604,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 }
                 catch (Exception ex)
                 {
-                    // A row that can't be converted becomes a document holding only its error
-                    // message. It is never merged with the rows next to it, because its header
+                    // A row that can't be converted becomes a document of its one sheet row
+                    // holding only its error message, with the empty custom header and lines the
+                    // check reads. It is never merged with the rows next to it, because its header
                     // fields are all empty.
                     WholeSubcontractTaskIndexModel addMadle = new WholeSubcontractTaskIndexModel()
                     {
-                        ErrMsg = ex.Message
+                        ErrMsg = ex.Message,
+                        DetailNum = 1,
+                        UserDefineIndex = new WholeUserDefineIndex(),
+                        Details = new List<WholeSubcontractTaskProductBillModel>(),
+                        Material = new List<WholeSubcontractTaskMaterialBillModel>()
                     };
                     results.Add(addMadle);
                     continue;
@@ -650,10 +655,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo
                 //取出的自定义项
                 var bill = disAssemblyInfo.UserDefineDetail;
                 // Only a row that continues the previous document and differs from the last kept
-                // product row (and its custom fields) starts a new product. Rndex then advances,
+                // product row or its custom fields starts a new product. Rndex then advances,
                 // so the material rows that follow attach to this new product.
-                if (number == 1 && WFinishedBill.Count > 0 && !ExcelDataConvert.ImportModelEqualModel<WholeSubcontractTaskProductBillModel>(disAssemblyBill, WFinishedBill[WFinishedBill.Count - 1]) //单据已经存在并且下一条记录不完全重复进来
-                    && bill.Count > 0 && !ExcelDataConvert.ImportModelEqualModel<WholeUserDefineIndex>(disAssemblyInfoUseModel, bill[bill.Count - 1]))
+                if (number == 1 && WFinishedBill.Count > 0 && (!ExcelDataConvert.ImportModelEqualModel<WholeSubcontractTaskProductBillModel>(disAssemblyBill, WFinishedBill[WFinishedBill.Count - 1]) //单据已经存在并且下一条记录不完全重复进来
+                    || (bill.Count > 0 && !ExcelDataConvert.ImportModelEqualModel<WholeUserDefineIndex>(disAssemblyInfoUseModel, bill[bill.Count - 1]))))
                 {
                     //错误信息
                     if (string.IsNullOrEmpty(WFinishedBill[WFinishedBill.Count - 1].ErrMsg) && !string.IsNullOrEmpty(disAssemblyBill.ErrMsg))

@@ -87,7 +87,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
                 }
                 // The output goes to a separate path, so the source template stays unchanged for
                 // the next packet.
-                using (FileStream fileStream = File.OpenWrite(newFilePath))
+                using (FileStream fileStream = File.Create(newFilePath))
                 {
                     // The false argument leaves the stream open, which is why it is closed
                     // explicitly afterwards.
@@ -146,6 +146,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
                 ICell NewCell = firstrow.CreateCell(curIndex);
                 NewCell.CellStyle = columnHeadStyle;
                 NewCell.SetCellType(CellType.String);
+                for (int j = firstrow.LastCellNum - 1; j > InsertIndex + i; j--)
+                {
+                    firstrow.Cells[j].SetCellValue(firstrow.Cells[j - 1].StringCellValue);
+                }
                 firstrow.Cells[InsertIndex + i].SetCellValue(Name + ColumnList[i].DisplayName);
                 // Width 20 is applied to the whole column, not only the header cell.
                 ApplyColumnStyle(sheet, curIndex, columnHeadStyle, 20);
@@ -288,7 +292,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.PacketWholeExcel.Subcontract
                     ExcelCreateDetailCell(sheet, workbook, headrow, definelist);
 
                 }
-                using (FileStream fileStream = File.OpenWrite(newFilePath))
+                using (FileStream fileStream = File.Create(newFilePath))
                 {
                     workbook.Write(fileStream, false);
                     fileStream.Close();

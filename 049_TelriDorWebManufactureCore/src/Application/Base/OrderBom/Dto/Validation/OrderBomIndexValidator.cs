@@ -239,6 +239,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.Validation
                         // one-based.
                         int rowIndex = item.__RowIndex + 1;
                         //验证工序
+                        if (!prodt.ContainsKey(item.ProcedureID))
+                        {
+                            return vrList.AddErrorWithGrid($"第{rowIndex}行工序不能为空，请检查!", "gridproceduretype", rowIndex, "usercode");
+                        }
                         var procedure = prodt[item.ProcedureID];
                         // A procedure that is deleted, or whose Sonnum is above 0, is rejected.
                         if (procedure.Deleted || procedure.Sonnum > 0)
@@ -323,7 +327,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.Base.OrderBom.Dto.Validation
                 if (target.Procedures.Count > 1)
                 {
                     // Each step is walked with its own fresh visited list, so the ids gathered
-                    // from one starting step never affect another.
+                    // from one starting step never affect another. A step repeated in the list is
+                    // reported before the walk.
+                    var dup = target.Procedures.GroupBy(a => a.ProcedureID).FirstOrDefault(g => g.Count() > 1);
+                    if (dup != null)
+                        return vrList.AddErrorWithGrid("工序流程中加工工序不能重复！", "gridproceduretype", dup.Last().__RowIndex + 1, "usercode");
                     foreach (var item in target.Procedures.ToDictionary(a => a.ProcedureID, a => new List<int>()))
                     {
                         if (!IsProcedureCircular(target.Procedures, item.Key, item.Value))
