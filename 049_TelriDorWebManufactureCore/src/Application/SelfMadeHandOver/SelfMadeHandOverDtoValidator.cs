@@ -170,8 +170,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
 
                     // This runs only after the existence check above, so each NextProcedureID in
                     // the group resolves to a row during the walk. Each start gets a fresh empty
-                    // list. ToDictionary throws ArgumentException if a ProcedureID appears twice
-                    // in one group.
+                    // list. A ProcedureID that appears twice in one group is reported before
+                    // ToDictionary runs.
+                    var duplicate = procedures.GroupBy(a => a.ProcedureID).FirstOrDefault(g => g.Count() > 1);
+                    if (duplicate != null)
+                        return result.AddErrorWithGrid("工序【" + duplicate.First().FullName + "】在当前工序流程中重复，请确认后重试！", "grid", duplicate.ElementAt(1).__RowIndex + 1, "procedureid");
                     foreach (var item in procedures.ToDictionary(a => a.ProcedureID, a => new List<int>()))
                     {
                         //工序流程循环调用检查
@@ -188,7 +191,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver
                         .WithGridBinder(bill.__RowIndex + 1, "");
                     if (result.HasError()) return result;
 
-                    var comDomainValidator = new TelriDor.Web.CoreModules.Core.Common.Validation.CommonDomainValidator(dbConnectionFactory.Create());
+                    var comDomainValidator = new TelriDor.Web.CoreModules.Core.Common.Validation.CommonDomainValidator(dbConnection);
                     if (comDomainValidator.IsServicePType(bill.PID))
                         return result.AddError(string.Format("单据第{0}行商品是服务商品，不能保存！", bill.__RowIndex + 1), bill.__RowIndex + 1, "usercode")
                         .WithGridBinder(bill.__RowIndex + 1, "");
