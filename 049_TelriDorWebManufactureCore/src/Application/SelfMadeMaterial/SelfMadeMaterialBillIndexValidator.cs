@@ -183,7 +183,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     /// 产成品没有数据的
                     if (!productCodeRelative.Contains(item.RelativeProductRowID))
                         return result.AddGridProductError(string.Format("单据第{0}行产成品 [{1}] 没有关联的物料，请确认！", gridRow, item.FullName), gridRow);
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return result.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1).WithGridProductBinder(item.__RowIndex + 1);
 
                     if (item.Qty < 0)
@@ -267,7 +267,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     if (!ptypeConfigs.ContainsKey(item.PID))
                         return new List<ValidationResult>().AddGridProductError(string.Format("单据第{0}请选择产成品！", gridRow), gridRow);
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return result.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1).WithGridProductBinder(item.__RowIndex + 1);
 
                     var ptypeConfig = ptypeConfigs[item.PID];
@@ -352,7 +352,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
                     if (ptypeConfig.Deleted || ptypeConfig.Sonnum > 0)
                         return result.AddGridMaterialError($"单据第{gridRow}行物料 [{item.FullName}] 不是一个有效的物料！", gridRow);
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return result.AddError(string.Format("单据第{0}行物料是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1).WithGridMaterialBinder(item.__RowIndex + 1);
 
                     var notWeightedAVEAndAVE = this.ptypeValidator.Manufacture_CheckIsNotWeightedAVEAndAVE(ptypeValidator, item.PID);
