@@ -496,9 +496,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                         {
                             // Each product's TaskBillID is appended to the incoming order ID list,
                             // so the user-defined detail lookup covers both the requested orders
-                            // and every task row behind a product. If orderID starts empty, the
-                            // string begins with a comma.
-                            orderID = orderID + "," + item.TaskBillID.ToString();
+                            // and every task row behind a product. If orderID starts empty, no
+                            // leading comma is added.
+                            orderID = string.IsNullOrEmpty(orderID) ? item.TaskBillID.ToString() : orderID + "," + item.TaskBillID.ToString();
                         }
                     }
 
