@@ -127,6 +127,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
         {
             var validationResults = new List<ValidationResult>();
             var products = target.Products;
+            if (products == null)
+                return validationResults.AddGridProductError("请选择产成品相关明细数据", 1, "usercode");
+            if (target.Details == null)
+                return validationResults.AddError("请选择物料相关明细数据", GridIDList.GridMaterial, 1, "usercode");
 
             // Each finished product must carry a distinct RelativeProductRowID, because material
             // rows point at products through it. Two products sharing an ID would make it
@@ -146,7 +150,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     if (!relativeProductRowIDs.Contains(productData.RelativeProductRowID))
                         return validationResults.AddGridProductError(string.Format("单据第{0}行产成品 [{1}] 没有关联的物料，请确认！", displayIndex, productData.FullName), displayIndex, "usercode");
 
-                    var validateorCompany = new CommonDomainValidator(dbConnectionFactory.Create()); //服务商品不能保存
+                    var validateorCompany = new CommonDomainValidator(context); //服务商品不能保存
                     if (validateorCompany.IsServicePType(productData.PID))
                     {
                         return validationResults.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", productData.__RowIndex + 1), productData.__RowIndex + 1, "usercode")
@@ -224,7 +228,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     if (!productIndexBy.ContainsKey(productData.PID))
                         return new List<ValidationResult>().AddGridProductError(string.Format("单据第{0}请选择产成品！", displayIndex), displayIndex, "usercode");
 
-                    var validateorCompany = new CommonDomainValidator(dbConnectionFactory.Create()); //服务商品不能保存
+                    var validateorCompany = new CommonDomainValidator(context); //服务商品不能保存
                     if (validateorCompany.IsServicePType(productData.PID))
                     {
                         return validationResults.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", productData.__RowIndex + 1), productData.__RowIndex + 1, "usercode")
@@ -309,7 +313,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterialBack
                     if (!materialIndexBy.ContainsKey(materialData.PID))
                         return new List<ValidationResult>().AddGridMaterialError(string.Format("单据第{0}请选择物料！", displayIndex), displayIndex, "usercode");
 
-                    var validateorCompany = new CommonDomainValidator(dbConnectionFactory.Create()); //服务商品不能保存
+                    var validateorCompany = new CommonDomainValidator(context); //服务商品不能保存
                     if (validateorCompany.IsServicePType(materialData.PID))
                     {
                         return validationResults.AddError(string.Format("单据第{0}行物料是服务商品，不能保存！", materialData.__RowIndex + 1), materialData.__RowIndex + 1, "usercode")
