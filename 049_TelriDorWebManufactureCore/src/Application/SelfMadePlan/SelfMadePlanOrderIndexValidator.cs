@@ -132,8 +132,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
                     // rows. For example, __RowIndex 0 is shown as row 1.
                     var rindex = item.__RowIndex + 1;
 
-                    // A new context is created for every row and is never disposed in this loop.
-                    var domainValidator = new CommonDomainValidator(dbConnectionFactory.Create());
+                    // The row checks share the context opened for the bulk lookups above.
+                    var domainValidator = new CommonDomainValidator(context);
                     // Service products cannot go on a plan, and this check runs before the ID and
                     // date checks for the same row.
                     if (domainValidator.IsServicePType(item.PID))
