@@ -116,7 +116,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
         /// </summary>		
         [Display(Name = "产品系列代码", ShowSiblings = true)]
         [ReadOnly, BillField(FieldKey.Uppidusercode)]
-        [FieldString, ControlName("LUppid"), ControlAction("upptypeFullName"), ControlDesc("UPPUserCode 产品系列代码  ")]
+        [FieldString, ControlName("LUppid"), ControlAction("upptypeUsercode"), ControlDesc("UPPUserCode 产品系列代码  ")]
         public string UPPUserCode { get; set; }
 
         /// <summary>
