@@ -171,16 +171,22 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeProfit
 
                 List<PtypeValidationEntity> pValidators = this.ptypeValidator.Validate(db, pids);
 
-                // This rejects only when none of the products is valid; individual product rows
-                // are not matched against the lookup.
+                // This rejects when none of the products is valid; each product row is then
+                // matched against the lookup below.
                 if (pValidators == null || pValidators.Count <= 0)
                 {
                     return new List<ValidationResult>().AddGridProductError("请选择一个有效的产成品", 1);
                 }
 
+                var productIds = pValidators.ToDictionary(key => key.Pid);
+
                 foreach (var row in productBaseInfos)
                 {
                     int rowIndex = row.__RowIndex + 1;
+                    if (!productIds.ContainsKey(row.PID) || productIds[row.PID].Deleted || productIds[row.PID].Sonnum > 0)
+                    {
+                        return new List<ValidationResult>().AddGridProductError(string.Format("单据第{0}行产成品不是一个有效的产成品！", rowIndex), rowIndex);
+                    }
                     // Both the measured quantity and the base quantity must be positive. The error
                     // points at the mqty cell even when only Qty is zero.
                     if (row.MQty <= 0m || row.Qty <= 0m)
