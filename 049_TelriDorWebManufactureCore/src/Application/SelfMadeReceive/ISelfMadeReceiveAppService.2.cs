@@ -14,7 +14,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
     /// <summary>
     /// 自制领料 提供程序
     /// </summary>
-    public interface ISelfMadeReceiveAppService : IPassBillAppProvider, ISaveBillAppProvider<SelfMadeReceiveBillIndex_SaveDto>, ILoadBillAppProvider<SelfMadeReceiveBillIndex_LoadBillDto, LoadBillInputDto>, INewBillAppProvider<SelfMadeReceiveBillIndex_LoadBillDto, LoadBillInputDto>, IAuditBillAppProvider<SelfMadeReceiveBillIndex_SaveDto>
+    public partial interface ISelfMadeReceiveAppService : IPassBillAppProvider, ISaveBillAppProvider<SelfMadeReceiveBillIndex_SaveDto>, ILoadBillAppProvider<SelfMadeReceiveBillIndex_LoadBillDto, LoadBillInputDto>, INewBillAppProvider<SelfMadeReceiveBillIndex_LoadBillDto, LoadBillInputDto>, IAuditBillAppProvider<SelfMadeReceiveBillIndex_SaveDto>
     {
         /// <summary>
         /// 读取任务单相同的任务单编号对应的领料单数据
