@@ -751,7 +751,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                                     var oldProduct = oldInput.Products.FirstOrDefault(a => oldRececiveIds.Contains(a.ID) && a.FinishType == "2" && input.IfTrashInStock == true);
                                     BillHandleResultException.ThrowError(true, string.Format("原单商品【{0}】【{1}】产成品已被返工，不允许修改废品不入库！", oldProduct.UserCode, oldProduct.FullName));
                                 }
-                                foreach (var item in oldInput.Products.Where(a => productIds.Contains(a.ID) && a.ProductType == 1))
+                                foreach (var item in oldInput.Products.Where(a => productIds.Contains(a.ID) && oldRececiveIds.Contains(a.ID)))
                                 {
                                     var product = input.Products.SingleOrDefault(a => a.ID == item.ID);
                                     if (item.PID != product.PID || item.Qty != product.Qty || item.FinishType != product.FinishType)
