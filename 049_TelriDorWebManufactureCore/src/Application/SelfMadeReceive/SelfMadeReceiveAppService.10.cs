@@ -87,10 +87,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 await stockService.MaterialMeasure<SelfMadeReceiveBill_Material_SaveDto>(dto, dto.Details);
             }
 
-            // ProductTotalAmount, TotalMaterialAmount and AllAmount are all summed from
-            // Products.Total; materials do not feed any of these totals here.
+            // ProductTotalAmount and AllAmount are summed from Products.Total, and
+            // TotalMaterialAmount from Details.Total.
             dto.ProductTotalAmount = dto.Products.Sum(a => a.Total);
-            dto.TotalMaterialAmount = dto.Products.Sum(a => a.Total);
+            dto.TotalMaterialAmount = dto.Details.Sum(a => a.Total);
 
             dto.AllAmount = dto.Products.Sum(a => a.Total);
             // 单据审核理由参数转换
@@ -325,7 +325,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             {
                 onlyStock = stocks.FirstOrDefault();
                 // With exactly one warehouse, a missing default cargo for it gives null, and the
-                // CargoId assignment below then throws.
+                // cargo is then left unset.
                 onlyStockDefaultCargo = commonService.GetStockDefaultCargos().FirstOrDefault(t => t.KID == onlyStock.Kid);
             }
             ptypeProducts.ForEach(item =>
@@ -334,8 +334,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 {
                     item.KID = onlyStock.Kid;
                     item.KFullName = onlyStock.Kfullname;
-                    item.CargoId = onlyStockDefaultCargo.CargoID;
-                    item.CargoFullName = onlyStockDefaultCargo.CargoFullName;
+                    if (onlyStockDefaultCargo != null)
+                    {
+                        item.CargoId = onlyStockDefaultCargo.CargoID;
+                        item.CargoFullName = onlyStockDefaultCargo.CargoFullName;
+                    }
                 }
                 // The header takes the first product warehouse found and keeps it once set.
                 if (item.KID > 0 && bill.KInId <= 0)
@@ -420,9 +423,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         CurrProductStockQty = material.Qty
                     });
                 }
-                // This is not awaited, and is keyed by the source bill number as a dispatch bill
-                // even when the source is a task order.
-                billRetrospective.InitRetrospectiveDetailRelationAsync(taskbillnumberID.ToLong(), BillType.制造调拨单, retrospective);
+                // This waits for completion, and is keyed by the source bill number with the bill
+                // type taken from the materials' source.
+                billRetrospective.InitRetrospectiveDetailRelationAsync(taskbillnumberID.ToLong(), CurrassemMaterials.Any(m => m.MaterialSource == "任务单") ? BillType.制造任务单 : BillType.制造调拨单, retrospective).GetAwaiter().GetResult();
             }
             ILoadBillAppProvider result = bill;
             return result;
@@ -552,8 +555,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             //合并
             var groupDto = from p in dto
                            group p by p.ProductID into g
-                           from o in g
-                           select o.Guid;
+                           select g.Key;
 
             // Max throws when no task order matched.
             var maxTaskbillID = dto.Max(a => a.ID);
@@ -561,7 +563,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             List<GenSelfMadeReceiveBill_Product_Output> dataSource = new List<GenSelfMadeReceiveBill_Product_Output>();
             foreach (var item in groupDto)
             {
-                var temp = dto.FirstOrDefault(a => a.Guid == item);
+                var temp = dto.FirstOrDefault(a => a.ProductID == item);
                 temp.Qty = dto.Where(a => a.ProductID == temp.ProductID).ForEachReturn(b => b.Qty).Sum(a => a);
                 temp.BaseQty = dto.Where(a => a.ProductID == temp.ProductID).ForEachReturn(b => b.BaseQty).Sum(a => a);
 
@@ -575,8 +577,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             }
 
 
-            // The merged dataSource and this trailing blank row are not returned; the method
-            // returns dto.
+            // The merged dataSource is returned with this trailing blank row.
             dataSource.Add(new GenSelfMadeReceiveBill_Product_Output
             {
                 ID = 0,
@@ -586,7 +587,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 LastRowID = maxTaskbillID.ToInt() + 1
             });
 
-            return dto;
+            return dataSource;
         }
 
 
