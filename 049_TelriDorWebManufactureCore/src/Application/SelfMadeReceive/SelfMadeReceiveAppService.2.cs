@@ -81,9 +81,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         // pair, not once per row.
                         var cIndex = PublicAppService.GetWorkShopCostPriceBatch(wlist);
                         MultGoodsWorkShopsQTY(dto.details);
-                        // This block runs only when list is not empty. Nothing in this method adds
-                        // to list, so cost prices from cIndex are never applied here.
-                        if (list.Count > 0)
+                        // This block runs only when wlist is not empty, so cost prices from cIndex
+                        // are applied to every row that has a matching record.
+                        if (wlist.Count > 0)
                         {
                             foreach (var item in dto.details)
                             {
@@ -94,7 +94,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                                                        .FirstOrDefault();
                                 if (costIndex != null)
                                 {
-                                    item.CostPrice = costIndex.GetValue<decimal>("costprice", 0);
+                                    item.CostPrice = costIndex.GetValue<decimal>("workshopcostprice", 0);
                                     // The line total is worked out again from the new price, for
                                     // example 2.5 × 4 = 10, then passed through ToTotal.
                                     item.CostTotal = (item.CostPrice * item.Qty).ToTotal();
