@@ -135,10 +135,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
 
                 decimal shareratio = items.Sum(i => i.ShareRate);
 
-                // The group's cost comes from material ProductQty times the summed share
-                // percentage. For example, material ProductQty 200 with rates 10 and 20 gives 200
+                // The group's cost comes from material CostTotal times the summed share
+                // percentage. For example, material CostTotal 200 with rates 10 and 20 gives 200
                 // × 0.30 = 60.
-                decimal materialtotal = (materialitems.Sum(i => i.ProductQty) * (shareratio / 100)).ToTotal();
+                decimal materialtotal = (materialitems.Sum(i => i.CostTotal) * (shareratio / 100)).ToTotal();
 
                 decimal totaltemp = items.Sum(i => i.Qty);
 
