@@ -121,6 +121,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
             List<long> resultbillnumberidList = new List<long>();
             foreach (var dto in dtos)
             {
+                // A bill with no detail rows is skipped before a bill code is taken, and the rest
+                // of the batch goes on. Bills saved in this loop keep their ids and metadata in
+                // the result.
+                if (!dto.Details.Any())
+                {
+                    continue;
+                }
                 // The code is requested with NeedUpdateCodeSeed set, so every call advances the
                 // numbering seed even when the later save fails.
                 dto.BillCode = this.PublicAppService.GetBillCode(new TelriDor.Web.BillPublicService.Common.Dto.BillCodeDto
@@ -137,13 +144,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     EID = dto.EID,
                 });
 
-                // A bill with no detail rows ends the whole batch at once with an empty result.
-                // Bills already saved in this loop stay saved, but their ids and metadata are not
-                // returned.
-                if (!dto.Details.Any())
-                {
-                    return new BillBatchHandleResult();
-                }
                 BatchGenerateMetaData meta = new BatchGenerateMetaData { BillCode = dto.BillCode };
 
                 BillResultOutput outputresult = this.savePassProvider.GenerateSave(dto, eid, TelriDor.Web.Logger.BillOperationLog.BillOperationType.BatchGenBill, false);
