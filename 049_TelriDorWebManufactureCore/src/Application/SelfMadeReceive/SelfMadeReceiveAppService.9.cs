@@ -233,6 +233,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     }
                     foreach (var productDetail in selfMadeReceiveBillSaveInput.Products)
                     {
+                        var userDefineKey = productDetail.FromFailBillID > 0 ? (int)productDetail.FromFailBillID : productDetail.FromBillID;
                         if (productDetail.ProductType == (int)BillChooseProductType.Product)
                         {
                             // A main product's quantity becomes the sum of its group's by-product
@@ -255,10 +256,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             productDetail.FromBillType = 0;
                             productDetail.FromBillID = 0;
                         }
-                        // Because FromBillID was cleared just above for main products, they look
-                        // up their custom fields with key 0 unless FromFailBillID is set.
+                        // Main products look up their custom fields with the key taken before
+                        // FromBillID was cleared above, or FromFailBillID when it is set.
                         // productUserDefineDic is null if the bill has no products.
-                        var relateUserDefinedDetail = productUserDefineDic[(productDetail.FromFailBillID > 0 ? (int)productDetail.FromFailBillID : productDetail.FromBillID)].FirstOrDefault();
+                        var relateUserDefinedDetail = productUserDefineDic[userDefineKey].FirstOrDefault();
                         if (relateUserDefinedDetail != null)
                         {
                             var assembleUserDefinedDetail = _mapper.Map<UserDefineBillDetailDto>(relateUserDefinedDetail);
