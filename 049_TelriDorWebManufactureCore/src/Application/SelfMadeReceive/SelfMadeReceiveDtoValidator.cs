@@ -585,9 +585,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     {
                         return valids;
                     }
-                    // The result of the MUID unit check is not tested before valids is overwritten
-                    // further on.
+                    // The auxiliary unit (MUID) is checked the same way as the main unit.
                     valids = CommonAppValidator.CheckUnit(conn, item.PID, item.MUID, item.__RowIndex + 1, item.FullName, EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.UserCode), false, false).WithGridMaterialBinder(item.__RowIndex + 1);
+                    if (valids.HasError())
+                    {
+                        return valids;
+                    }
 
                     if (userconfig.Isfreeitem)
                     {
