@@ -129,7 +129,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                     }
                     // Service items cannot appear in a stock count, so such a line stops
                     // validation.
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(db).IsServicePType(item.PID))
                     {
                         return validationResults.AddError($"单据第{item.__RowIndex + 1}行商品是服务商品，不能保存！", item.__RowIndex + 1)
                             .WithGridBinder(item.__RowIndex + 1);
