@@ -268,7 +268,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                     //派工发小程序消息
                     new SendMessage().PacketData(billOutput.Result.BillNumberid, (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                     //生单自动转交
-                    if(UserConfigSetting.AutoGenerateHandOverBill == 1 && IfAudit==1)
+                    if(UserConfigSetting.AutoGenerateHandOverBill == 1 && IfAudit==1 && UserConfigSetting.IfBillCode)
                     {
                         // A handover order is created only when the bill was approved here and the
                         // automatic handover setting is on. Its message is appended to the success
