@@ -51,7 +51,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 if (!billData.IfAudit) { result.Add(new GenBillOutputPro { Result = GenBillOutputStatus.Fail, data = string.Format(App_Lang.Applocation_Bill_Generate_TaskToPQSend_NotAudit, billData.BillCode) }); continue; }
 
                 //过滤需要生成检验单的行
-                billData.Products = billData.Products.Where(d => d.TaskIsNeedProdInspection).ToList();
+                billData.Products = billData.Products.Where(d => d.TaskIsNeedProdInspection && d.ReachQty - d.QPQty > 0).ToList();
                 // ShowType "0" drops the selected lines (matched by SID within this task), so the
                 // document is generated from the remaining lines; any other value leaves them all
                 // in.
@@ -99,13 +99,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             {
                 // The other mode merges lines from all tasks by warehouse and return warehouse,
                 // then cuts each group into batches of CollectCount.
+                // A CollectCount of zero means the caller left it unset, so the user's configured
+                // maximum row count is used, as the dispatch bill's generate does.
+                if (toPQSendParams.CollectCount == 0)
+                {
+                    toPQSendParams.CollectCount = TelriDor.Web.Config.UserConfigSetting.BillMaxCount;
+                }
                 foreach (var item in billDatas.SelectMany(d => d.Products).GroupBy(d => new { d.WHID, TaskRebackWHID = d.TaskRebackWHID ?? 0 }))
                 {
                     SelfMadeTaskBill_Product_LoadBillDto loadBillDataProduct = item.FirstOrDefault();
                     // The header comes from the first loaded task whose WHID matches the group's
-                    // first line and is changed in place. Later groups that match the same task
+                    // first line, or else the line's own task, and is changed in place. Later groups that match the same task
                     // overwrite those fields, so each batch is cloned right after they are set.
-                    var groupBillData = billDatas.FirstOrDefault(d => d.WHID == loadBillDataProduct.WHID);
+                    var groupBillData = billDatas.FirstOrDefault(d => d.WHID == loadBillDataProduct.WHID) ?? billDatas.First(d => d.BillNumberID == loadBillDataProduct.BillNumberID);
                     groupBillData.WID = loadBillDataProduct.WID; groupBillData.WFullName = loadBillDataProduct.WFullname;
                     // An employee or department given in the parameters (ID above 0) wins over the
                     // one on the group's first line; the same rule holds for the department below.
