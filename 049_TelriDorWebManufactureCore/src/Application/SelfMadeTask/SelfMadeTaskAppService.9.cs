@@ -70,7 +70,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             var detailIDs2 = list_task_detail.Select(d => d.ID).ToList();
             var list_material_detail = await this.SqlSugarClient.Queryable<Bill_SelfMadeTaskBill_Product_SelfMadeMaterial>().Where(d => detailIDs2.Contains(d.BillNumberID)).ToListAsync();
 
-            var genDto = new SelfMadePQSendBill_GenSaveDto(list.Select((d, index) =>
+            var genDto = new SelfMadePQSendBill_GenSaveDto(list.Where(d => d.IsStop == false && d.ProcedureType == (int)ProcedureType.ipt_产品 && (d.PQType == (int)PQType.pq_领料 || d.PQType == (int)PQType.pq_领料兼退料) && (d.Qty - d.PQReachQty) > 0).Select((d, index) =>
             {
                 // __RowIndex follows the position in the loaded list, starting at 0. Production
                 // and expiry dates start empty on the new document.
@@ -388,10 +388,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             .Select((a, index) =>
             {
                 // columns is keyed by RowIndex alone. When the selection spans several task bills,
-                // product rows with the same index share one bucket, and [0] takes the first of
-                // them. A material whose RelativeProductRowID matches no product row throws
+                // product rows with the same index share one bucket, and the row from the
+                // material's own task bill is taken. A material whose RelativeProductRowID matches no product row throws
                 // KeyNotFoundException here.
-                var _d = columns[a[0].RelativeProductRowID][0];
+                var _d = columns[a[0].RelativeProductRowID].First(p => p.BillNumberID == a[0].FromBillNumberID);
                 // The product line copies the product row's full Qty and FloatQty. Only the
                 // material lines in DetailDtos are reduced by what was already issued.
                 return new SelfMadeMaterialBillDetail_SaveDto { 
