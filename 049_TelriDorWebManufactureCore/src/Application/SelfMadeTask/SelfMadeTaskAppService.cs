@@ -402,16 +402,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                         if (row.InOrOut == 2 && procedureFlowRelationShip.ContainsKey(row.__RowIndex))
                         {
                             var flowRow = procedureFlowRelationShip[row.__RowIndex];
-                            // The task order's own custom field rows are changed in place. They
-                            // were already saved by Save before this method runs, so the task
-                            // order's stored values are unaffected.
-                            row.InOrOut = 1;
-                            row.BillType = (BillType)flowRow.BillType;
+                            // A copy of the task order's custom field row is re-pointed, so the
+                            // original stays intact for the next dispatch order.
+                            var copyRow = row.MapTo<UserDefineBillDetailEntity>(cfg =>
+                            {
+                                cfg.CreateMap<UserDefineBillDetailEntity, UserDefineBillDetailEntity>();
+                            });
+                            copyRow.InOrOut = 1;
+                            copyRow.BillType = (BillType)flowRow.BillType;
                             // Re-pointed to the dispatch row's position and ID. A newly created
                             // row keeps its ID default until the dispatch save.
-                            row.__RowIndex = flowRow.ShowOrder;
-                            row.ID = flowRow.ID;
-                            userDefineDetail.Add(row);
+                            copyRow.__RowIndex = flowRow.ShowOrder;
+                            copyRow.ID = flowRow.ID;
+                            userDefineDetail.Add(copyRow);
                         }
 
                     }
