@@ -31,8 +31,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
             // One DTO instance is reused for every bill. PackageModel overwrites the header and
-            // replaces each detail list, but UserDefineIndex is only set when the source has one,
-            // so a bill without header custom fields keeps the previous bill's values.
+            // replaces each detail list, and UserDefineIndex is cleared when the source has none,
+            // so a bill without header custom fields does not keep the previous bill's values.
             SelfMadeTaskOrderIndex_SaveDto bill = new SelfMadeTaskOrderIndex_SaveDto();
             var dataList = data as List<WholeSelfMadeTaskIndexModel>;
             int rowid = 0;
@@ -111,6 +111,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             #endregion
             #region 表头自定义
 
+            bill.UserDefineIndex = null;
             if (billdata.UserDefineIndex != null)
             {
                 UserDefineBillIndexDto userdefind = new UserDefineBillIndexDto();
