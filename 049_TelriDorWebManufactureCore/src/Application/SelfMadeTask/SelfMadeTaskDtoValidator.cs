@@ -161,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 var wtypeDic = wtypeList.ToDictionary(key => key.WID);
                 foreach (var item in Products)
                 {
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(dbEngine).IsServicePType(item.PID))
                     {
                         return validationResults.AddError($"单据第{item.__RowIndex + 1}行商品是服务商品，不能保存！", item.__RowIndex + 1, "usercode").WithGridProductBinder(item.__RowIndex + 1);
                     }
@@ -257,9 +257,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             // uses procedures are collected into one confirmation text. Rows are not rejected one
             // by one.
             StringBuilder confiemMsg = new StringBuilder();
+            using (var serviceDb = dbConnectionFactory.Create())
             foreach (var item in Details)
             {
-                if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                if (new CommonDomainValidator(serviceDb).IsServicePType(item.PID))
                 {
                     return validationResults.AddError($"单据第{item.__RowIndex + 1}行商品是服务商品，不能保存！", item.__RowIndex + 1, "usercode").WithGridMaterialBinder(item.__RowIndex + 1);
                 }
