@@ -608,11 +608,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                    // ID is set to FromBillID first so the binder below can match user-defined
                    // details by source row ID; only after that is it reset to 0.
                    item.ID = item.FromBillID;
-                   // Base quantities are replaced by the M-prefixed values here, so no unit-rate
-                   // conversion is applied to task imports.
-                   item.Qty = item.MQty;
-                   item.ReportQty = item.MReportQty;
-                   item.QualifiedQty = item.MQty;
+                   // Base quantities are derived from the M-prefixed values through the unit
+                   // rate, as the dispatch import does.
+                   item.Qty = (item.MQty * item.MUnitRate).ToQty();
+                   item.ReportQty = (item.MReportQty * item.MUnitRate).ToQty();
+                   item.QualifiedQty = item.Qty;
                    item.MQualifiedQty = item.MQty;
 
                     userDefineManager.SetUserDefineDetailsDataBinder<SelfMadeTicketBillDetail_LoadBillDto>(getDetails, item, 0,
