@@ -359,6 +359,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                    new BillIndexEntity(input.BillType, auditValidation.BillNumberid));
             }
 
+            if (!(auditValidation.Type == MsgType.Success &&
+                auditValidation.State == BillHandleState.Success) && !isImportCreate)
+            {
+                doMainContext.dbContext.Rollback();
+                return auditValidation;
+            }
+
             if (isImportCreate)
             {
                 return auditValidation;
