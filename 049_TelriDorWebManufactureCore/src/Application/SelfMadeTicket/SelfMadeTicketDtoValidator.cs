@@ -123,9 +123,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                 }
                 foreach (var detail in details)
                 {
-                    // This opens a second connection for every line, apart from conn. That
-                    // connection is not wrapped in a using block here.
-                    if (new TelriDor.Web.CoreModules.Core.Common.Validation.CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(detail.PID))
+                    // This checks every line on the same connection, conn, which the using block
+                    // above releases.
+                    if (new TelriDor.Web.CoreModules.Core.Common.Validation.CommonDomainValidator(conn).IsServicePType(detail.PID))
                     {
                         return result.AddError($"单据第{detail.__RowIndex + 1}行商品是服务商品，不能保存！", detail.__RowIndex + 1, "usercode").WithGridBinder(detail.__RowIndex + 1, "");
                     }
