@@ -116,10 +116,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractBack
 
         private void CaculateMultAtype(SubcontractBackBillIndex_SaveDto input)
         {
-            // When no account split is given and no single account is chosen (AID 0), the split is
-            // built here. The bill counts as multi-account only when more than one account
+            // When an account split is given and no single account is chosen (AID 0), the split is
+            // converted here. The bill counts as multi-account only when more than one account
             // results.
-            if (input.MultAType == null && input.AID == 0)
+            if (input.MultAType != null && input.AID == 0)
             {
                 decimal totalInMoney = 0;
                 input.MultAType = billAppUtils.ConvertAtype(input.MultAType, input.CID, input.Rate ?? decimal.Zero, ref totalInMoney);
