@@ -120,11 +120,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee.Dto.Save
         /// </summary>
         public List<ATypeDetailEntity> MultAType { get; set; }
         /// <summary>
-        /// Explicit implementation with its own auto-property, so a value set through
-        /// IBillIndexAgreeOn is stored apart from the public BillDate and the two are not kept in
-        /// step.
+        /// Explicit implementation that forwards to the public BillDate, so a value set through
+        /// IBillIndexAgreeOn and the public BillDate are always the same.
         /// </summary>
-        string IBillIndexAgreeOn.BillDate { get; set; }
+        string IBillIndexAgreeOn.BillDate
+        {
+            get { return BillDate; }
+            set { BillDate = value; }
+        }
         public UserDefineBillIndexDto UserDefineIndex { get; set; }
         public List<UserDefineBillDetailDto> UserDefineDetail { get; set; }
         public int ImportType { get; set; }
