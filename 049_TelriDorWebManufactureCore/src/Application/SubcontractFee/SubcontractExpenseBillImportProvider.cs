@@ -40,9 +40,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
         /// </summary>
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
+            var rowid = 0;
             try
             {
-                var rowid = 0;
                 // One DTO is reused for every bill; PackageModel resets every field it uses,
                 // including new Details, UserDefineDetail and MultAType lists, so values from an
                 // earlier bill do not carry over.
@@ -89,10 +89,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             }
             catch (Exception ex)
             {
-                // Any exception marks every row as failed with the exception text, including rows
-                // that were already reported as saved.
-                for (int j = 0; j < resultList.Count; j++)
+                // An exception marks the rows of the current bill and of the bills not yet saved as
+                // failed with the exception text; saved rows and rows with their own messages stay.
+                for (int j = rowid; j < resultList.Count; j++)
                 {
+                    if (resultList[j].ReturnID != 0) continue;
                     resultList[j].ErrMsg = ex.Message;
                     resultList[j].ReturnID = -2;
                 }
