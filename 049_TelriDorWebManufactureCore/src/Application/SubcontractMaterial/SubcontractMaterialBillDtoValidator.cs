@@ -152,6 +152,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             // Each finished-product row must have its own RelativeProductRowID. If two rows share
             // one, the material rows cannot be matched to a single product, so the whole bill is
             // rejected.
+            if (null == ptypes) return result.AddGridProductError("请选择产成品相关明细数据", 1, "usercode");
+            if (null == target.Details) return result.AddGridMaterialError("请选择物料相关明细数据", 1, "usercode");
             var productRepeat = ptypes.GroupBy(item => item.RelativeProductRowID).Where(item => item.Count() > 1).Count();
             // 重复的外加工产成品
             if (productRepeat > 0)
@@ -251,7 +253,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     {
                         return new List<ValidationResult>().AddGridProductError(string.Format("单据第{0}请选择产成品！", index), index, "usercode");
                     }
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))//服务商品不能选
+                    if (new CommonDomainValidator(db).IsServicePType(item.PID))//服务商品不能选
                     {
                         return result.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1, "usercode").WithGridProductBinder(item.__RowIndex + 1);
                     }
@@ -321,7 +323,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     {
                         return new List<ValidationResult>().AddGridMaterialError(string.Format("单据第{0}请选择物料！", index), index, "usercode");
                     }
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))//服务商品不能选
+                    if (new CommonDomainValidator(db).IsServicePType(item.PID))//服务商品不能选
                     {
                         return result.AddError(string.Format("单据第{0}行物料是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1, "usercode").WithGridMaterialBinder(item.__RowIndex + 1);
                     }
