@@ -853,6 +853,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
             {
                 BillNumberId = input.BillNumberID.ToString(),
                 billtype = input.BillType
+            }, db);
+            details.ForEach(item =>
+            {
+                serPro.SetSerialColumns(serialList, item, 0);
             });
             #endregion
             result.Products = products;
