@@ -785,6 +785,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             if (result.Products.Count > 0)
             {
                 //加载库存数据
+                result.Products.ForEach(item => item.ID = item.TaskBillID);
                 var stockData = MultGoodsStocksQTYAndVirtualStockQty(result);
                 result.Products.ForEach(item =>
                 {
