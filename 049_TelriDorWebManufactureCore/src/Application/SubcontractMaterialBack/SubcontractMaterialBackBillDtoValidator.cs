@@ -179,7 +179,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                         return results.AddGridProductError(string.Format("单据第{0}行产成品 [{1}] 没有关联的物料，请确认！", i, item.FullName), i, "usercode");
                     }
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return results.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1, "usercode").WithGridProductBinder(item.__RowIndex + 1, "");
                     //数量必须大于0
                     if (item.Qty < 0)
@@ -274,7 +274,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                             string.Format("单据第{0}行产成品 [{1}] 不是一个有效的产成品！",
                                           i, item.FullName), i, "usercode");
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return results.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1, "usercode").WithGridProductBinder(item.__RowIndex + 1, "");
 
                     //成本算法必须是加权或全月
@@ -359,7 +359,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                             string.Format("单据第{0}请选择物料！",
                                           i), i, "usercode");
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return results.AddError(string.Format("单据第{0}行物料是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1, "usercode").WithGridMaterialBinder(item.__RowIndex + 1, "");
                     // 加工类型为空的情况下，
                     if (item.SubcontractType == (int)TaskBuildType.None)
