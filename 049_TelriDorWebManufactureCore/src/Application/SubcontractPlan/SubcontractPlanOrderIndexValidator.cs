@@ -70,9 +70,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPlan
             {
                 return res;
             }
-            // This call's result is discarded, so an invalid department does not stop validation
-            // here.
-            dtypeValidator.Validate(dto.DID, dto.DFullName, "did");
+            // 验证部门信息
+            res = dtypeValidator.Validate(dto.DID, dto.DFullName, "did");
+            if (res.HasError())
+            {
+                return res;
+            }
 
             // 验证明细信息
             var dresult = this.DetailsValidate(dto);
