@@ -32,8 +32,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             // generated from it (ImportType = -609, linked through FromBillNumberID/FromBillType).
             // They put each generated bill one second earlier than its source. For example, a
             // source with BillTime 10:00:00 gives a generated BillTime of 09:59:59. The generated
-            // index row also gets posttime minus one second. The generated stock-table rows keep
-            // the source posttime unchanged.
+            // index row also gets posttime minus one second. The generated stock-table rows take
+            // the posttime and billtime of their own index row.
             var sql = string.Format(@"update A set a.posttime=b.posttime
                         from Bill_SubcontractIndex A inner join ##ModifyTable_SubcontractIndex_{0} B on A.billnumberid=B.billnumberid and A.billtype=B.billtype;
 
@@ -57,31 +57,31 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                         inner join ##ModifyTable_SubcontractIndex_{6} b on a.FromBillNumberID=b.BillNumberID and a.FromBillType=b.BillType
                         where a.ImportType = -609;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SubcontractIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from Main_InOutStockTable A 
                         inner join Bill_SubcontractIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SubcontractIndex_{7} c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -609;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SubcontractIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_workshop A 
                         inner join Bill_SubcontractIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SubcontractIndex_{8} c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -609;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SubcontractIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_allot A 
                         inner join Bill_SubcontractIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SubcontractIndex_{9} c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -609;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SubcontractIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_subcontract A 
                         inner join Bill_SubcontractIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SubcontractIndex_{10} c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -609;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SubcontractIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_first A 
                         inner join Bill_SubcontractIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SubcontractIndex_{11} c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
