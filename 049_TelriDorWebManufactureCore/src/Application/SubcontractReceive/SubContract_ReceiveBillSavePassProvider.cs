@@ -163,6 +163,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             input.TotalQty = 0;
             input.TotalMoney = 0;
             input.NTotalMoney = 0;
+            input.ProcessingCosts = 0;
+            input.NProcessingCosts = 0;
+            input.OtherFee = 0;
+            input.NOtherFee = 0;
+            input.TotalFee = 0;
+            input.NTotalFee = 0;
+            input.TaxMoney = 0;
+            input.NTaxMoney = 0;
             #region 处理精度
             foreach (var x in input.Details)
             {
@@ -191,9 +199,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 // example TaxTotal 113 and OtherFee 7 add 120.
                 input.TotalMoney += Convert.ToDecimal(x.TaxTotal) + Convert.ToDecimal(x.OtherFee);
                 input.NTotalMoney += Convert.ToDecimal(x.NTaxTotal) + Convert.ToDecimal(x.NOtherFee);
-                // ProcessingCosts, OtherFee, TotalFee and the tax sums are added to without being
-                // reset first, unlike TotalQty, TotalMoney and NTotalMoney, so they build on
-                // whatever values the input already carries.
+                // ProcessingCosts, OtherFee, TotalFee and the tax sums are reset above like
+                // TotalQty, TotalMoney and NTotalMoney, so they are rebuilt from the lines only.
                 input.ProcessingCosts += Convert.ToDecimal(x.Total);   //加工费
                 input.NProcessingCosts += Convert.ToDecimal(x.NTotal);
                 input.OtherFee += Convert.ToDecimal(x.OtherFee);    //其他费用
