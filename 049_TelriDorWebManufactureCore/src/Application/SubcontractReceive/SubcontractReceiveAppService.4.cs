@@ -131,17 +131,16 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             IList<long> passBillNumberids = new List<long>();
             foreach (var dto in dtos)
             {
+                // A source bill with no details is skipped before a bill code is taken, so the
+                // rest of the batch is still saved and reported in MetaData and BillNumberid.
+                if (!dto.Details.Any())
+                {
+                    continue;
+                }
                 // NeedUpdateCodeSeed is true, so the code seed advances for each bill even if its
                 // save then fails.
                 dto.BillCode = PublicAppService.GetBillCode(new BillCodeDto { BillType = dto.BillType, BillDate = dto.BillDate, KFullName = dto.KInFullName, SID = dto.SID, DFullName = dto.DFullName, DealBFullName = dto.DealBName, BillnumberId = 0, MakerName = dto.MakerName, NeedUpdateCodeSeed = true, EFullName = dto.EFullName, EID = dto.EID });
 
-                // A source bill with no details ends the whole batch here and returns an empty
-                // result, so bills saved earlier in this loop are not reported in MetaData or
-                // BillNumberid.
-                if (!dto.Details.Any())
-                {
-                    return new BillBatchHandleResult();
-                }
                 BatchGenerateMetaData meta = new BatchGenerateMetaData { BillCode = dto.BillCode };
                 var saveRes = savePassProvider.GenerateSave(dto, userID, BillOperationType.BatchGenBill, false);
                 // A bill counts as saved only when both State and Type report success; only then
