@@ -75,9 +75,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             using (var db = dbFactory.Create())
             {
                 string sql = "[Web_SubcontractIndexQuery_Receive]";
-                // FirstOrDefault returns null when no header row matches. The next line then fails
-                // on bill.AlertDay, so the ID and type must name an existing document.
+                // FirstOrDefault returns null when no header row matches. That case is reported as
+                // a missing document, so the ID and type must name an existing document.
                 bill = db.Query<SubcontractReceiveBillIndex_LoadBillDto>(sql, new { Id = input.BillNumberID, BillType = (int)input.BillType }, commandType: CommandType.StoredProcedure).FirstOrDefault();
+                if (bill == null)
+                    throw new FatalException("单据不存在！");
                 // A stored value of 9999, or any negative value, means there is no alert, and it
                 // becomes null. For example, 9999 and -1 become null, while 0 and 30 are kept.
                 bill.AlertDay = bill.AlertDay == 9999 || bill.AlertDay < 0 ? null : bill.AlertDay;
