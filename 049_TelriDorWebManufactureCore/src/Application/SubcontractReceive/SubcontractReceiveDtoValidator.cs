@@ -52,9 +52,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
         {
             var data = target as SubcontractReceiveBillIndex_SaveDto;
             //供应商
-            stypeValidator.Validate(data.SID, data.SFullName, "sid");
+            var results = stypeValidator.Validate(data.SID, data.SFullName, "sid");
+            if (results.HasError()) return results;
             //验证仓库
-            var results = StockValidator.Validate(data.KInId, data.SID, -1, data.KInFullName, "kinid", "入库仓库");
+            results = StockValidator.Validate(data.KInId, data.SID, -1, data.KInFullName, "kinid", "入库仓库");
             if (results.HasError()) return results;
 
             //验证经手人
