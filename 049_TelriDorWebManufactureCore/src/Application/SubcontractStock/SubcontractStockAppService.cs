@@ -129,9 +129,17 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
             SubcontractStockBillIndex_LoadBillDto result = new SubcontractStockBillIndex_LoadBillDto();
             using (IDbContext db = dbFactory.Create())
             {
-                // FirstOrDefault returns null when no header row matches. In that case the
-                // assignment to result.details below throws NullReferenceException.
+                // FirstOrDefault returns null when no header row matches. In that case an error
+                // result is thrown instead of loading the details.
                 result = db.Query<SubcontractStockBillIndex_LoadBillDto>("[Web_SubcontractIndexQuery_Stock]", new { input.BillNumberID, input.BillType }, null, true, null, System.Data.CommandType.StoredProcedure).FirstOrDefault();
+                if (result == null)
+                {
+                    BillHandleResult billresult = new BillHandleResult();
+                    billresult.Message = "单据不存在或已被删除。";
+                    billresult.State = BillHandleState.Error;
+                    billresult.Type = MsgType.Error;
+                    throw new BillHandleResultException(billresult);
+                }
                 var details = db.Query<SubcontractStockBillDetail_LoadBillDto>("[Web_SubcontractStockDetailsQuery]", new { input.BillNumberID, input.BillType }, null, true, null, System.Data.CommandType.StoredProcedure).ToList();
                 // 获取关联数据
                 MultGoodsSubcontractQTY(details);
