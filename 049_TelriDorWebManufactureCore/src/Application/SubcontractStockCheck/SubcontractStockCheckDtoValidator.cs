@@ -134,9 +134,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
 
                 foreach (var item in Details)
                 {
-                    // Service goods are refused before any other row check runs. A new context is
-                    // created for this lookup on every row.
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    // Service goods are refused before any other row check runs. The shared
+                    // context is used for this lookup on every row.
+                    if (new CommonDomainValidator(dbContext).IsServicePType(item.PID))
                     {
                         return validationResults.AddError($"单据第{item.__RowIndex + 1}行商品是服务商品，不能保存！", item.__RowIndex + 1, "usercode").WithGridProductBinder(item.__RowIndex + 1);
                     }
