@@ -114,7 +114,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             {
                 foreach (ATypeDetailEntity item in model.MultAType)
                 {
-                    List<ValidationResult> AIDresult = this.atypeValidator.Validate(model.AID, model.AFullName, "aid", 0);
+                    List<ValidationResult> AIDresult = this.atypeValidator.Validate(item.AID, item.AFullName, "aid", 0);
                     if (AIDresult.HasError())
                     {
                         return AIDresult;
