@@ -44,8 +44,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
         public override void SaveExcelData(object data, List<TelriDor.Web.Core.Import.Model.ResultData> resultList)
         {
             // One DTO is reused for every bill. PackageModel resets the header, the product list,
-            // the material list and the custom detail list, but UserDefineIndex is only assigned
-            // when present, so a bill without it keeps the previous bill's custom header.
+            // the material list and the custom detail list, and sets UserDefineIndex to null
+            // when the bill has no custom header.
             SubcontractTaskOrderIndex_SaveDto bill = new SubcontractTaskOrderIndex_SaveDto();
             List<WholeSubcontractTaskIndexModel> dataList = data as List<WholeSubcontractTaskIndexModel>;
             int rowId = 0;
@@ -134,6 +134,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             bill.Details = new List<SubcontractTaskBillDetail_SaveDto>();
             bill.UserDefineDetail = new List<TelriDor.Web.BillPublicService.UserDefine.Dto.UserDefineBillDetailDto>();
             //自定义表头
+            bill.UserDefineIndex = null;
             if (null != billdata.UserDefineIndex)
             {
                 bill.UserDefineIndex = new Web.BillPublicService.UserDefine.Dto.UserDefineBillIndexDto()
