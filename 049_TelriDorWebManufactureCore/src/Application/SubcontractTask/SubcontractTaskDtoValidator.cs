@@ -143,7 +143,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                 var subcontractDict = expectedsubcontract.ToDictionary(key => key.GetValue<int>("bid"));
                 foreach (var item in details)
                 {
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(db).IsServicePType(item.PID))
                     {
                         return result.AddError($@"单据第{item.__RowIndex + 1}行产成品是服务商品，不能保存！", item.__RowIndex + 1).WithGridProductBinder(item.__RowIndex + 1);
                     }
@@ -318,7 +318,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                 var ptypeDict = expectedPtypes.ToDictionary(key => key.Pid);
                 foreach (var item in details)
                 {
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(db).IsServicePType(item.PID))
                     {
                         return result.AddError($@"单据第{item.__RowIndex + 1}行物料是服务商品，不能保存！", item.__RowIndex + 1).WithGridMaterialBinder(item.__RowIndex + 1);
                     }
