@@ -596,7 +596,9 @@ LEFT JOIN BAS_BOMTYPE b ON a.ParId=b.typeId WHERE a.BomTypeID=@bomTypeId";
             // passed as status 1, false as 0.
             if (Entity.SaveOrAudit == 1)
             {
-                AuditOrReverseAuditAll(Entity.BomId.ToString(), Convert.ToInt32(Entity.IfAudit));
+                Tuple<int, int, string> auditRes = AuditOrReverseAuditAll(Entity.BomId.ToString(), Convert.ToInt32(Entity.IfAudit));
+                if (auditRes.Item1 > 0 || !string.IsNullOrEmpty(auditRes.Item3))
+                    BillHandleResultException.ThrowError(true, auditRes.Item3);
                 Entity.IfAudit =  Entity.IfAudit;
             }
         }
