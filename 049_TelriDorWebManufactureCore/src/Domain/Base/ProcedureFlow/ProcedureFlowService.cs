@@ -285,6 +285,7 @@ end";
                         SqlDbParameters pana = new SqlDbParameters();
                         pana.Add("@procedureflowid", procedureflowid);
                         pana.Add("@procedureid", c.GetValue<int>("procedureid", 0));
+                        pana.Add("@detailid", pa1.Get<int>("@id") != 0 ? pa1.Get<int>("@id") : c.GetValue<int>("id", 0));
                         bool save = false;
                         for (int i = 1; i <= 25; i++)
                         {
@@ -308,7 +309,7 @@ end";
                         }
                         if (save)
                         {
-                            sql += " from Bas_ProcedureFlow_Detail where procedureid=@procedureid and ProcedureFlowID=@procedureflowid";
+                            sql += " from Bas_ProcedureFlow_Detail where id=@detailid and ProcedureFlowID=@procedureflowid";
                             IDbContext.Execute(sql, pana, IDbContext.Transaction);
                         }
                         rows++;
