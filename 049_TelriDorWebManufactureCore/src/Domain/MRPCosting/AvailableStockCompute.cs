@@ -300,6 +300,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
 
                         for (int j = 0; j < tempinfo.Count; j++)
                         {
+                            wqty = decimal.Zero;
                             // The allocation order is workshop stock first, then subcontract
                             // stock, then on-hand stock. wqty holds how much of the current line
                             // is already covered.
@@ -437,6 +438,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
                             else
                             {
                                 workshop = decimal.Zero;
+                                wqty = decimal.Zero;
                             }
                             if (wqty < result[j].Qty && configInput.IfSubcontractQty == true)
                             {
