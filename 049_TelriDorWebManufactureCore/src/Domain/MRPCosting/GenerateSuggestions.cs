@@ -113,7 +113,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
                                     DealBID = p.PtypeInfo.DealBID,
                                     DealBFullName = p.PtypeInfo.DealBFullName,
                                     DealBUserCode = p.PtypeInfo.DealBUserCode,
-                                    Discount = configInput.Gridtype == 2 || configInput.Gridtype == 4 ? configInput.ZekouValue : 1,
+                                    Discount = configInput.Gridtype == 2 || configInput.Gridtype == 4 ? p.PtypeInfo.Discount ?? configInput.ZekouValue : 1,
                                     CID = p.PtypeInfo.CID,
                                     WID = p.PtypeInfo.WID,
                                     WFullName = p.PtypeInfo.WFullName,
