@@ -294,6 +294,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
                 {
                     var errorid = Logger.Error(ex);
                     Logger.Error(string.Format("MRP计算异常！异常ID：{0}", errorid));
+                    throw;
                 }
             }
             return list;
@@ -344,6 +345,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.MRPCosting
                 {
                     var errorid = Logger.Error(ex);
                     Logger.Error(string.Format("MRP计算异常！异常ID：{0}", errorid));
+                    throw;
                 }
             }
             return list;
