@@ -28,8 +28,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
             para.Add("@BillType", billType);
             // The LEFT JOIN with ISNULL sets a touched row to 0 when no counted line remains, e.g.
             // after the only dispatch line is stopped or unaudited. The second statement filters
-            // stopped lines before limiting by C.IsStop = 0, so products whose dispatch lines on
-            // this bill are all stopped are not reset. The two statements only rely on shared
+            // stopped lines only from the sums, so products whose dispatch lines on
+            // this bill are all stopped are reset too. The two statements only rely on shared
             // tables, so their order does not matter.
             db.Execute(@"Update A SET A.DispatchQty=ISNULL(B.DispatchQty,0)
                         FROM Bill_SelfMadeTaskBill_ProcedureFlow A LEFT JOIN 
@@ -53,7 +53,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         SELECT A.BillNumberID,A.RelativeProductRowID From Bill_SelfMadeTaskBill_ProcedureFlow A 
                         INNER JOIN Bill_SelfMadeDispatchBill_ProcedureFlow B ON B.FromBillNumberID = A.BillNumberID AND B.FromBillType = A.BillType AND B.FromBillID = A.ID 
                         INNER JOIN Bill_SelfMadeDispatchBill C ON C.BillNumberID = B.BillNumberID AND C.RelativeProductRowID = B.RelativeProductRowID
-                        Where B.BillNumberID = @BillNumberID AND B.BillType = @BillType AND C.IsStop = 0
+                        Where B.BillNumberID = @BillNumberID AND B.BillType = @BillType
                         Group By A.BillNumberID,A.RelativeProductRowID) C ON C.BillNumberID = A.BillNumberID AND C.RelativeProductRowID = A.RelativeProductRowID;
                         ", para, db.Transaction, null, null);
         }
