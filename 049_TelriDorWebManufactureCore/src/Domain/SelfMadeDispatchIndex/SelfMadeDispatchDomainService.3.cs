@@ -262,10 +262,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                         // the custom field rows below reuse it to pair up with their detail row.
                         // Any reordering or removal after this point would break that pairing.
                         detail.__RowIndex = entity.Details.IndexOf(detail);
-                        // Looks for another row of this document whose handover employee and
-                        // warehouse match this row's receiving pair; when one is found, the same
-                        // values are written back.
-                        var procedureflowinfo = entity.Details.Find(p=>p.HandOverEID == detail.ReceiveEID && p.WID == detail.NextWID);
+                        // Looks for the row of the same product that handles this row's next
+                        // procedure; when one is found, its handover employee and warehouse become
+                        // this row's receiving pair.
+                        var procedureflowinfo = entity.Details.Find(p=>p.ProcedureID == detail.NextProcedureID && p.FromDispatchBillID == detail.FromDispatchBillID);
                         if (procedureflowinfo != null)
                         {
                             detail.ReceiveEID = procedureflowinfo.HandOverEID;
