@@ -590,16 +590,17 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                     // This finds the task order's product line and then the dispatch line with
                     // that same ID. The material takes its row group from the receive product that
-                    // came from that dispatch line. The lookup assumes such a product exists,
-                    // because disp is dereferenced before the null check below.
-                    var productid = toprocessbillpid.Products.FirstOrDefault(c => c.BillNumberID == item.TaskBillNumberID).ID;
+                    // came from that dispatch line. When no such product exists, the material
+                    // keeps its own row group.
+                    var productid = toprocessbillpid.Products.FirstOrDefault(c => c.BillNumberID == item.TaskBillNumberID)?.ID;
 
                     var disp = order.Details.FirstOrDefault(c => c.ID == productid);
-                    var tempProduct = entity.Products.Find(c => c.FromBillID == disp.ID);
+                    var tempProduct = disp == null ? null : entity.Products.Find(c => c.FromBillID == disp.ID);
 
-                    item.RelativeProductRowID = tempProduct.RelativeProductRowID;
+                    if (tempProduct != null)
+                        item.RelativeProductRowID = tempProduct.RelativeProductRowID;
 
-                    var productentitys = entity.Products.FindAll(c => c.FromBillID == disp.ID);
+                    var productentitys = entity.Products.FindAll(c => disp != null && c.FromBillID == disp.ID);
                     
                     var producttotal = productentitys.Sum(c => c.Qty);
 
