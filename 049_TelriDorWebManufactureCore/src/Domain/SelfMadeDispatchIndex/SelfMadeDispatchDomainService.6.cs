@@ -88,11 +88,12 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     });
                 }
 
-                // A null billids keeps every detail row. An empty list removes them all. Only
-                // detail rows are filtered here, not procedure flows.
+                // A null billids keeps every detail row. An empty list removes them all. Procedure
+                // flows of removed detail rows are dropped with them.
                 if (billids != null)
                 {
                     reqBill.Details.RemoveAll(t => !billids.Contains(t.ID));
+                    reqBill.ProcedureFlows.RemoveAll(f => !reqBill.Details.Exists(d => d.RelativeProductRowID == f.RelativeProductRowID));
 
                 }
 
