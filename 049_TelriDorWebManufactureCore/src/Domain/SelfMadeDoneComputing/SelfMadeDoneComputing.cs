@@ -214,14 +214,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing
                 var RelativeProductRowID = row.RelativeProductRowID;
                 decimal completion = -1;
                 decimal completionTemp = -1;
-                List<SelfMadeDoneMaterial>? selectedMaterial = materialList.Where(s => s.BillNumberID == row.BillNumberID && s.RelativeProductRowID == row.RelativeProductRowID).ToList();
+                List<SelfMadeDoneMaterial>? selectedMaterial = materialList.Where(s => s.BillNumberID == row.BillNumberID && s.BillType == row.BillType && s.RelativeProductRowID == row.RelativeProductRowID).ToList();
                 if (selectedMaterial == null)
                 {
                     continue;
                 }
                 // Merges material lines with the same PID and ItemID for this order row, so a
                 // material listed twice is checked once against the summed need.
-                var accountListNew = materialList.Where(s => s.BillNumberID == row.BillNumberID && s.RelativeProductRowID == row.RelativeProductRowID).GroupBy(s => new { s.PID, s.ItemID }).Select(g => new { g.Key.PID, g.Key.ItemID, UnReachQty = g.Sum(s => s.UnReachQty), Qty = g.Sum(s => s.Qty) }).ToList();
+                var accountListNew = materialList.Where(s => s.BillNumberID == row.BillNumberID && s.BillType == row.BillType && s.RelativeProductRowID == row.RelativeProductRowID).GroupBy(s => new { s.PID, s.ItemID }).Select(g => new { g.Key.PID, g.Key.ItemID, UnReachQty = g.Sum(s => s.UnReachQty), Qty = g.Sum(s => s.Qty) }).ToList();
                 if (accountListNew == null)
                 {
                     continue;
