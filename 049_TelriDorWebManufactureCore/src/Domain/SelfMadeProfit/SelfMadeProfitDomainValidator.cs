@@ -75,7 +75,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeProfit
                        $"单据第{product.__RowIndex + 1}行的商品，数量不能为 0 或负数，请确认后重试！");
                     // Negative amounts are rejected before the zero/non-zero consistency checks,
                     // so those later checks only see values of zero or above.
-                    if (product.Total < 0 || product.Discount < 0 || product.TaxTotal < 0)
+                    if (product.Total < 0 || product.Discount < 0 || product.DiscountTotal < 0 || product.TaxTotal < 0)
                     {
                         BillHandleResultException.ThrowError($"单据第{product.__RowIndex + 1}行的商品，存在金额为负数的情况，请确认后重试！");
                     }
