@@ -117,7 +117,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeReceive
                     // Rows are matched on the "id" column. -1 is used as the default so that a row
                     // with no id matches no product.
                     var info = infoArray.Where(item => item.GetValue("id", -1) == product.TaskBillID).FirstOrDefault();
-                    if (info == null) { return; }
+                    if (info == null) { continue; }
                     product.PlanBillCode = info.GetValue("planbillcode", "");
                     product.EfullName = info.GetValue("efullname", "");
                     product.EID = info.GetValue("eid", 0);
