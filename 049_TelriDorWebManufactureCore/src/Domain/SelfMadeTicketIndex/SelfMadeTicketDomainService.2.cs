@@ -58,10 +58,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeTicketIndex
             dto.details = details.ToList();
             // ToList never returns null, so this check never fires.
             if (dto.details == null) dto.details = new List<SelfMadeTicketBillDetail_LoadBillDto>();
-            if (ids != "")
+            if (ids != "" && dto.details.Count > 0)
             {
-                // The header employee and department are taken from the first row; with IDs given
-                // but no rows returned, indexing row 0 throws.
+                // The header employee and department are taken from the first row, when one is
+                // returned.
                 dto.EID = dto.details[0].EID;
                 dto.EFullName = dto.details[0].EFullName;
                 dto.DID = dto.details[0].DID;
