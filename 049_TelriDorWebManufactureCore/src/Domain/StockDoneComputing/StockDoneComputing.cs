@@ -145,7 +145,7 @@ public class StockDoneComputing(IIocManager iocManager, IUserIdentifier userIden
                                         s.ShowOrder < materialrow.ShowOrder).LastOrDefault();
                         if (material != null)
                         {
-                            materialrow.TotalQty = material.TotalQty;
+                            materialrow.TotalQty = material.TotalQty - material.UsedQty;
                         }
                     }
 
@@ -321,8 +321,9 @@ public class StockDoneComputing(IIocManager iocManager, IUserIdentifier userIden
                     foreach (StockDoneMaterial materialrow in materials)
                     {
                         materialrow.ProductDoneQty = doneQty;
-                        materialrow.UsedQty =
-                            (Convert.ToDecimal(materialrow.RequiredQty / materialrow.ProductQty * doneQty)).ToQty();
+                        materialrow.UsedQty = materialrow.ProductQty == 0
+                            ? 0
+                            : (Convert.ToDecimal(materialrow.RequiredQty / materialrow.ProductQty * doneQty)).ToQty();
                         materialrow.RemainedQty = materialrow.TotalQty - materialrow.UsedQty;
                         if (configInput.ComputeMode == 1)
                         {
@@ -378,9 +379,10 @@ public class StockDoneComputing(IIocManager iocManager, IUserIdentifier userIden
                             }
                             else if (rounding)
                             {
-                                // This floors the row's own DoneQty as returned by the procedure,
-                                // without scaling it from the summed row.
-                                eachMaterialRow.DoneQty = Math.Floor(eachMaterialRow.DoneQty);
+                                // This floors the row's share of the summed row's count, in
+                                // proportion to its RequiredQty.
+                                eachMaterialRow.DoneQty = Math.Floor(classRow.DoneQty *
+                                                                     (eachMaterialRow.RequiredQty / classRow.RequiredQty));
                             }
                             else
                             {
@@ -398,8 +400,12 @@ public class StockDoneComputing(IIocManager iocManager, IUserIdentifier userIden
                         decimal usedQty;
                         usedQty = 0;
                         // A row smaller than the summed row uses its own apportioned count. The
-                        // full-size row uses the product's sets.
-                        if (eachMaterialRow.RequiredQty < classRow.RequiredQty)
+                        // full-size row uses the product's sets. A row with ProductQty 0 uses none.
+                        if (eachMaterialRow.ProductQty == 0)
+                        {
+                            usedQty = 0;
+                        }
+                        else if (eachMaterialRow.RequiredQty < classRow.RequiredQty)
                         {
                             usedQty = (Convert.ToDecimal(eachMaterialRow.RequiredQty /
                                                          eachMaterialRow.ProductQty *
