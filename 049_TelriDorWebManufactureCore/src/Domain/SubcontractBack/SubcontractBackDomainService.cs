@@ -289,7 +289,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractBack
             var result = new SubcontractBackBillIndex_LoadBillDto();
             var dbcontext = context.dbContext;
             var sqlPara = new SqlDbParameters();
-            sqlPara.Add("@billtype", BillType.SUBCONTRACT_BACKBILL_VCHTYPE);
+            sqlPara.Add("@billtype", BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE);
             // Only the first ID in the comma-separated list supplies the header fields. The
             // procedures below receive the full ID and detail lists.
             sqlPara.Add("@billnumberid", BillNumberIDs.Split(',')[0]);
@@ -320,7 +320,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractBack
                                                 WHERE idx.BillType= @billtype AND idx.BillNumberId= @billnumberid     ", sqlPara).FirstOrDefault();
             if (result == null)
             {
-                // If the first receipt ID does not match a row of this bill type, loading stops
+                // If the first receipt ID does not match a receive bill row, loading stops
                 // before any detail query runs.
                 throw new FatalException("单据不存在！");
             }
