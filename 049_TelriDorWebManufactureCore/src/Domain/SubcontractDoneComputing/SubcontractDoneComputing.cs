@@ -407,10 +407,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
                                     // the running stock.
                                     if (start)
                                     {
-                                        var lastRow = totals.FirstOrDefault(s => s.PID == eachMaterialRow.PID && s.ItemID == eachMaterialRow.ItemID);
+                                        var lastRow = materialrowes.FirstOrDefault(s => s.PID == eachMaterialRow.PID && s.ItemID == eachMaterialRow.ItemID);
 
-                                        // Only the row matching the first returned row for the
-                                        // material, by bill and ID, closes the first-calculation
+                                        // Only the first row of this product for the material,
+                                        // matched by bill and ID, closes the first-calculation
                                         // phase.
                                         if (eachMaterialRow.BillNumberID == lastRow.BillNumberID && eachMaterialRow.ID == lastRow.ID)
                                         {
@@ -513,7 +513,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
 
                         if (null != accountMaterial)
                         {
-                            row.AccountQty = accountMaterial.AccountQty;
+                            materialrow.AccountQty = accountMaterial.AccountQty;
                         }
 
                         entity.SubcontractDoneMaterial.Add(materialrow);
