@@ -108,14 +108,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractReceive
             foreach (var item in products)
             {
                 // Only product rows that point to a task bill look up their upstream plan and
-                // sales order. An empty lookup result stops the loop, so the rows after it keep
-                // their defaults.
+                // sales order. An empty lookup result skips only that row, which keeps its
+                // defaults.
                 if (item.TaskBillNumberID > 0)
                 {
                     IHashObject upInfo = Gp_GetReceivgeBillUpBillInfo(db, item.TaskBillID.ToString());
                     if (upInfo == null)
                     {
-                        return;
+                        continue;
                     }
 
                     // Missing keys fall back to an empty string or zero.
