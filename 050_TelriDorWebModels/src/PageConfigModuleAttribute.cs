@@ -7,7 +7,7 @@ namespace TelriDor.Web.Models
     /// <summary>
     /// 页面配置主表
     /// </summary>
-    [AttributeUsage(AttributeTargets.Enum)]
+    [AttributeUsage(AttributeTargets.Field)]
     public class PageConfigModuleAttribute : Attribute
     {
         /// <summary>
@@ -85,7 +85,7 @@ namespace TelriDor.Web.Models
                             GridUpId = gridUpId,
                         };
 
-                        cachedEnum[billtype.ToString()] = fieldInfoModel;
+                        cachedEnum[field.Name] = fieldInfoModel;
                     }
                 }
             }
