@@ -25,6 +25,8 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail
 
 			decimal oldPreTotal = Convert.ToDecimal(preTotal[1]);
 			decimal oldNewPreTotal = Convert.ToDecimal(preTotal[2]);
+			this.pageParams.Pretotal = oldPreTotal;
+			this.pageParams.nPretotal = oldNewPreTotal;
 			this.Context["pretotal"] = DigitConfigSetting.FormattingData(oldPreTotal, DigitType.Price);
 			// Both balances are formatted with the price digit setting, so they show the same
 			// number of decimal places as prices.
@@ -37,7 +39,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail
 			// currency rows.
 			this.Context["accurrency"] = this.GetAC_CURRENCY();
 			// The provider gets these same parameters. Its running balances start from Pretotal
-			// and nPretotal on the parameters, not from the values computed above.
+			// and nPretotal on the parameters, which hold the values computed above.
 			this.Context["ArApCxListDataSource"] = new ArApAccountPayableDetailDataProvider(this.pageParams);
 
 			this.Context["reportname"] = "应付明细查询";
@@ -107,8 +109,8 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountPayable.Detail
                 dbParams.Add("@cid", queryParams.Cid);
                 dbParams.Add("@did", queryParams.Did);
 
-                // DtypeIsVisible is sent the Sid value, not queryParams.DtypeIsVisible.
-                dbParams.Add("@DtypeIsVisible", queryParams.Sid);
+                // @DtypeIsVisible is sent as 0, as in the other queries in this module.
+                dbParams.Add("@DtypeIsVisible", 0);
 
                 dbParams.Add("@pretotal", Pretotal, DbType.Decimal, ParameterDirection.Output);
                 dbParams.Add("@npretotal", nPretotal, DbType.Decimal, ParameterDirection.Output);
