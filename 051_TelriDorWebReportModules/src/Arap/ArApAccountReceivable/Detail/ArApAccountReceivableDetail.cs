@@ -91,9 +91,8 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountReceivable.Detail
                 parameters.Add("@includePre", queryParams.Includepre);
                 parameters.Add("@cid", queryParams.Cid);
                 parameters.Add("@did", queryParams.Did);
-                // Sid is passed as @DtypeIsVisible here, unlike the other queries in this module,
-                // which send 0.
-                parameters.Add("@DtypeIsVisible", queryParams.Sid); 
+                // @DtypeIsVisible is sent as 0, as in the other queries in this module.
+                parameters.Add("@DtypeIsVisible", 0); 
                 // Output parameters; the initial 0 values are only placeholders and are read back
                 // after Execute.
                 parameters.Add("@pretotal", pretotal, dbType: System.Data.DbType.Decimal, direction: ParameterDirection.Output);
