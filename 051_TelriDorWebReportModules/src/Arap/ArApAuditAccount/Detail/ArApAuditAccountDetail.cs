@@ -134,7 +134,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Detail
                 // order matters: reversed, it would clear the new choices. An empty list leaves
                 // nothing selected.
                 var sql = @"UPDATE [Sys_ARAP_BillType_Config] SET IsSelected = 0  where ReportType =1
-            UPDATE [Sys_ARAP_BillType_Config] SET IsSelected = 1 where Billtype in(SELECT * from dbo.f_split(@Billtype,','))";
+            UPDATE [Sys_ARAP_BillType_Config] SET IsSelected = 1 where ReportType =1 and Billtype in(SELECT * from dbo.f_split(@Billtype,','))";
                 db.ExecuteScalar<string>(sql, sqlp);
             }
         }
