@@ -98,7 +98,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Detail
                         dt.Rows[j]["qmtotal"] = aptotal_before;
                         qmtotal = aptotal_before;
                     }
-                    else if ((queryParams.WhichDetail.ToString().Equals("P") || queryParams.WhichDetail.ToString().Equals("A")) && string.IsNullOrEmpty(dt.Rows[j]["billcode"].ToString()))     
+                    else if (("P".Equals(Convert.ToString(queryParams.WhichDetail)) || "A".Equals(Convert.ToString(queryParams.WhichDetail))) && string.IsNullOrEmpty(dt.Rows[j]["billcode"].ToString()))     
                     {
                         continue;   //单据明细
                     }
