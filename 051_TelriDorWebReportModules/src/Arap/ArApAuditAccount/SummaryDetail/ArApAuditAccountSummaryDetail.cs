@@ -516,7 +516,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.SummaryDetail
                 UPDATE [Sys_ARAP_BillType_UserConfig] SET IsSelected = 0  where ReportType =1 AND EID=@EID
             END
 
-            UPDATE [Sys_ARAP_BillType_UserConfig] SET IsSelected = 1 WHERE Billtype in(SELECT * from dbo.f_split(@Billtype,','))", dynamicParameters);
+            UPDATE [Sys_ARAP_BillType_UserConfig] SET IsSelected = 1 WHERE ReportType =1 AND EID=@EID AND Billtype in(SELECT * from dbo.f_split(@Billtype,','))", dynamicParameters);
             }
         }
 
