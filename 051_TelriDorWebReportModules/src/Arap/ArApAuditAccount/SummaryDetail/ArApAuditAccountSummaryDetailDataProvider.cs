@@ -278,7 +278,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.SummaryDetail
 
         /// <summary>
         /// Returns true when any comma-separated entry of target equals an entry of source. Both
-        /// sides are split on commas with no trimming, so " 45" and "45" are different entries. An
+        /// sides are split on commas and each entry is trimmed, so " 45" and "45" are the same entry. An
         /// empty target yields one empty entry.
         /// </summary>
         public bool IsContain(string source, string target)
@@ -286,7 +286,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.SummaryDetail
             string[] targets = target.Split(',');
             foreach (string item in targets)
             {
-                if (source.Split(',').Contains(item))
+                if (source.Split(',').Select(s => s.Trim()).Contains(item.Trim()))
                 {
                     return true;
                 }
@@ -430,10 +430,10 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.SummaryDetail
                         dt.Rows[i]["aptotalmoney"] = Convert.ToDecimal(dt.Rows[i - 1]["aptotalmoney"]);
                         dt.Rows[i]["naptotalmoney"] = Convert.ToDecimal(dt.Rows[i - 1]["naptotalmoney"]);
 
-                        // The net columns are copied only when both rights are present. Otherwise
+                        // The net columns are copied only when isLimit holds. Otherwise
                         // the masked text is kept, so no converted value is read from a row that
                         // may hold "***".
-                        if (LimitSetting.LIMIT_AMOUNTRECEIVABLE_DETAIL_VIEW == false || LimitSetting.LIMIT_AMOUNTPAYABLE_DETAIL_VIEW == false)
+                        if (!isLimit)
                         {
                             dt.Rows[i]["nqmtotal"] = "****";
                             dt.Rows[i]["qmtotal"] = "****";
