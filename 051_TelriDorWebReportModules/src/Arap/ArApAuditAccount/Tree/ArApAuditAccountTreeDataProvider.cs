@@ -17,7 +17,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Tree
         {
             SqlDbParameters parm = new SqlDbParameters();
             // The operator comes from the session-set default because SetQueryParams never copies
-            // it. AreaIDs and EIDs are also not copied on re-query.
+            // it. AreaIDs and EIDs are copied on re-query.
             parm.Add("@OperatorId", this.queryParams.OperatorId); 
             parm.Add("@StartDate", this.queryParams.StartDate);
             parm.Add("@EndDate", this.queryParams.EndDate);
@@ -45,6 +45,8 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Tree
             this.queryParams.EndDate = argument.EndDate;
             this.queryParams.SID = argument.SID.AsEmptyIfNull();
             this.queryParams.BID = argument.BID;
+            this.queryParams.AreaIDs = argument.AreaIDs;
+            this.queryParams.EIDs = argument.EIDs;
             this.queryParams.QueryInvoice = argument.QueryInvoice;
             this.queryParams.CID = argument.CID;
             this.queryParams.Parid = argument.Parid;
