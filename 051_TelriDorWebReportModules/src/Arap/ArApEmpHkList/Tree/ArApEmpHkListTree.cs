@@ -91,7 +91,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApEmpHkList.Tree
             string billTypes = "4,11,305,45,141,115,116,148,149,93,85,159,160,167,168,172,189,181,312,215,450";
             if (VersionInfo.IsS1OrS3Version())
             {
-                billTypes = "4,11,305,45,115,116,93,159,160,189,181,312,215,450";
+                billTypes = "4,305,11,45,215,116,115,160,189,93,159,181,312,450";
             }
             if (UserConfigSetting.Assets == 1)
             {
