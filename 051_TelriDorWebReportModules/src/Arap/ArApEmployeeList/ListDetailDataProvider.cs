@@ -33,7 +33,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApEmployeeList
             param.Add("@ETypeId", queryParams.Eid.AsEmptyIfNull());	  //职员
             param.Add("@EtypeFlag", queryParams.EtypeFlag);
             param.Add("@nType", queryParams.Ntype);					//应付ARAP标志
-            param.Add("@@ShowRedWord ", queryParams.ShowRedWord);	//显示负数
+            param.Add("@ShowRedWord", queryParams.ShowRedWord);	//显示负数
             param.Add("@STypeId", queryParams.Sid.AsEmptyIfNull());//部门
             param.Add("@Bhys", queryParams.Bhys.AsEmptyIfNull());			//包括核销科目
             DataTable dt = new DataTable();
