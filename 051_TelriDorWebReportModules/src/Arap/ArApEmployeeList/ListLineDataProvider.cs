@@ -62,8 +62,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApEmployeeList
         }
 
         /// <summary>
-        /// Only these fields are carried over from the page; UserCode, FullName, Ntype and Option
-        /// keep their earlier values.
+        /// Only these fields are carried over from the page; Option keeps its earlier value.
         /// </summary>
         public override void SetQueryParams(ListLinePageParam argument)
         {
@@ -79,6 +78,9 @@ namespace TelriDor.Web.ReportModules.Arap.ArApEmployeeList
             queryParams.Eid = argument.Eid;
             queryParams.Cid = argument.Cid;
             queryParams.EtypeFlag = argument.EtypeFlag;
+            queryParams.UserCode = argument.UserCode;
+            queryParams.FullName = argument.FullName;
+            queryParams.Ntype = argument.Ntype;
         }
 
         /// <summary>
