@@ -55,8 +55,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApJsCx
             }
         }
         /// <summary>
-        /// Kid, Radcx, Radjs and BillCode are not copied here, so their values stay as they were
-        /// when the provider was built.
+        /// Copies the query values from the argument into the provider's query parameters.
         /// </summary>
         public override void SetQueryParams(ArApJsCxListPageParam argument)
         {
@@ -69,6 +68,10 @@ namespace TelriDor.Web.ReportModules.Arap.ArApJsCx
             this.queryParams.Cid = argument.Cid;
             this.queryParams.OrderField = argument.OrderField;
             this.queryParams.OrderType = argument.OrderType;
+            this.queryParams.Kid = argument.Kid;
+            this.queryParams.Radcx = argument.Radcx;
+            this.queryParams.Radjs = argument.Radjs;
+            this.queryParams.BillCode = argument.BillCode;
         }
     }
 }
