@@ -61,6 +61,7 @@ namespace TelriDor.Web.ReportModules.Arap.ArApYsYfQuery.Detail
             queryParams.Option=argument.Option;
             queryParams.Eid = argument.Eid;
             queryParams.Cid = argument.Cid;
+            queryParams.ShowRedWord = argument.ShowRedWord;
         }
     }
 }
