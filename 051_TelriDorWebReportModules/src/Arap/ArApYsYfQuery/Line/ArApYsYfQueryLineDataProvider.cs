@@ -62,6 +62,9 @@ namespace TelriDor.Web.ReportModules.Arap.ArApYsYfQuery.Line
             queryParams.Option = argument.Option;
             queryParams.Eid = argument.Eid;
             queryParams.Cid = argument.Cid;
+            queryParams.FullName = argument.FullName;
+            queryParams.UserCode = argument.UserCode;
+            queryParams.IsShowAll = argument.IsShowAll;
 
         }
     }
