@@ -191,7 +191,10 @@ namespace TelriDor.Web.ReportModules.Arap.BillJsAnalyze
             {
                 // Only the other income/expense rows whose BID is in the given btype list are
                 // changed, not every row of each bill.
-                strSql = strSql + @" UPDATE a  set ifstopMoney = @isstopMoney FROM Bill_AddebtBill a where a.BillNumberId in (" + addebtList + ") AND BID in (" + btypeList + ") ";
+                if (!string.IsNullOrEmpty(btypeList))
+                {
+                    strSql = strSql + @" UPDATE a  set ifstopMoney = @isstopMoney FROM Bill_AddebtBill a where a.BillNumberId in (" + addebtList + ") AND BID in (" + btypeList + ") ";
+                }
 
                 // The ARAP index row is set only when none of its Bill_AddebtBill rows keeps a
                 // flag other than the new one. This must run after the Bill_AddebtBill update
