@@ -237,11 +237,15 @@ namespace TelriDor.Web.ReportModules.Arap.OverduePayable
             queryParams.BId = argument.BId;
             queryParams.KID = argument.KID;
             queryParams.EID = argument.EID;
+            queryParams.SID = argument.SID;
+            queryParams.Explain = argument.Explain;
             queryParams.BillCode = argument.BillCode;
             queryParams.Note = argument.Note;
             queryParams.Tqyj = argument.Tqyj;
             queryParams.Billtype = argument.Billtype;
             queryParams.IsLoginHit = argument.IsLoginHit;
+            queryParams.IncludeQc = argument.IncludeQc;
+            queryParams.QueryType = argument.QueryType;
 
         }
         /// <summary>
