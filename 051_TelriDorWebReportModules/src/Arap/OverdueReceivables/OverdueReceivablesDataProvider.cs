@@ -52,8 +52,7 @@ namespace TelriDor.Web.ReportModules.Arap.OverdueReceivables
             return dt;
         }
         /// <summary>
-        /// Only these fields are refreshed from a new search; others such as SID, Explain,
-        /// QueryType and IncludeQc keep the values set when the page opened.
+        /// These fields are refreshed from a new search.
         /// </summary>
         public override void SetQueryParams(OverdueReceivablesPageParam argument)
         {
@@ -66,11 +65,15 @@ namespace TelriDor.Web.ReportModules.Arap.OverdueReceivables
             this.queryParams.BId = argument.BId;
             this.queryParams.KID = argument.KID;
             this.queryParams.EID = argument.EID;
+            this.queryParams.SID = argument.SID;
             this.queryParams.BillCode = argument.BillCode;
+            this.queryParams.Explain = argument.Explain;
             this.queryParams.Note = argument.Note;
             this.queryParams.Tqyj = argument.Tqyj;
             this.queryParams.Billtype = argument.Billtype;
             this.queryParams.IsLoginHit = argument.IsLoginHit;
+            this.queryParams.QueryType = argument.QueryType;
+            this.queryParams.IncludeQc = argument.IncludeQc;
         }
         /// <summary>
         /// Adds totals for the two money columns before the base adds its own items.
