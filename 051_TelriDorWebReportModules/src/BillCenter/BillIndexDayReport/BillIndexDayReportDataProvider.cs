@@ -151,7 +151,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BillIndexDayReport
                     {
                         r["preferencemoney"] = 0;
                     }
-                    else if ("45,215,34,161，46".ListContains(strBillType) && Convert.ToDecimal(r["preferencemoney"]) != 0)
+                    else if ("45,215,34,161,46".ListContains(strBillType) && Convert.ToDecimal(r["preferencemoney"]) != 0)
                     {
                         r["preferencemoney"] = (-1 * Convert.ToDecimal(r["preferencemoney"])).FormatNumberZeroNew(digit1);
                     }
