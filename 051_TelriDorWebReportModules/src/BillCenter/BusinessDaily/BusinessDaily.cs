@@ -257,6 +257,9 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
                 {
                     var auditout = new AuditOutput();
                     auditout.data = "单据数据存在错误，无法提交审核!";
+                    aduitout.ErrorCount += 1;
+                    AuditOutputList.Add(auditout);
+                    aduitout.AuditOutput = AuditOutputList;
                     return aduitout;
                 }
             }
