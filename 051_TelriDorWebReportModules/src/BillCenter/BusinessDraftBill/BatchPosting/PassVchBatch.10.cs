@@ -425,9 +425,8 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
         /// <returns></returns>
         private bool BatchPassAfterDataHandle(IDbContext dbContext, BillBatchPassInfoDetail bill, ref string logMsg)
         {
-            // All five steps always run, even after one fails. A later step may then run after the
-            // rollback, and its message overwrites logMsg. errorCount can rise more than once for
-            // one bill.
+            // The five steps run in order and stop at the first failure, which rolls back and
+            // records the error once for the bill.
             bool exception = false;
             //处理事前费用数据
             if (BatchAutoFeeDate(dbContext, bill, ref logMsg))
@@ -442,7 +441,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 exception = true;
             }
             //处理请购单数据
-            if (BatchAutoDate(dbContext, bill, ref logMsg))
+            if (!exception && BatchAutoDate(dbContext, bill, ref logMsg))
             {
                 errorCount++;
                 errorBillNumberID.Add(bill.BillNumberID);
@@ -454,7 +453,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 exception = true;
             }
             //处理买卖调价追踪
-            if (BatchPassPriceTrack(dbContext, bill, ref logMsg))
+            if (!exception && BatchPassPriceTrack(dbContext, bill, ref logMsg))
             {
                 errorCount++;
                 errorBillNumberID.Add(bill.BillNumberID);
@@ -466,7 +465,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 exception = true;
             }
             //处理商品记录问题 
-            if (BatchAutoPTypeRemeber(dbContext, bill, ref logMsg))
+            if (!exception && BatchAutoPTypeRemeber(dbContext, bill, ref logMsg))
             {
                 errorCount++;
                 errorBillNumberID.Add(bill.BillNumberID);
@@ -478,7 +477,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 exception = true;
             }
             //更新商品表预销售价问题
-            if (BatchAutoUpdatePtypePreSalePrice(dbContext, bill, ref logMsg))
+            if (!exception && BatchAutoUpdatePtypePreSalePrice(dbContext, bill, ref logMsg))
             {
                 errorCount++;
                 errorBillNumberID.Add(bill.BillNumberID);
