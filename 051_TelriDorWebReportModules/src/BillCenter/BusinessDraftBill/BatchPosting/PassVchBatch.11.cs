@@ -512,7 +512,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
         /// <returns></returns>
         public List<UserDefineBillDetailEntity> GetUserDefineDetails(long BillNumberID, int BillType,IDbContext db)
         {
-            string table = BillTypeOfTable.GetUserdefineIndexTable(BillType.ToBillType());
+            string table = BillTypeOfTable.GetUserDefineDetailTable(BillType.ToBillType());
             // Types without a user-defined table return an empty list, never null.
             if (table.IsNullOrWhiteSpace())
             {
