@@ -231,7 +231,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                             parameters = new SqlDbParameters();
                             parameters.Add("@sid", bill.GetValue<int>("sid", 0));
                             IHashObject stype = dbContext.SelectFirstRow(sql.ToString(), parameters, dbContext.Transaction);
-                            msg = string.Format("单据【{0}】中[ {1} ] 不是一个有效的分支机构，或者该分支机构不在您的管辖范围内！", bill.GetValue<string>("billcode", string.Empty), stype.GetValue<string>("fullname", string.Empty));
+                            msg = string.Format("单据【{0}】中[ {1} ] 不是一个有效的分支机构，或者该分支机构不在您的管辖范围内！", bill.GetValue<string>("billcode", string.Empty), stype == null ? string.Empty : stype.GetValue<string>("fullname", string.Empty));
                             return true;
                         }
                     }
