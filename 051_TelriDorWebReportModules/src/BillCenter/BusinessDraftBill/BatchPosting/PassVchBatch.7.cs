@@ -463,8 +463,9 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                 // received plus 5 written off passes, and so does a gap of 0.001.
                 if (Math.Abs(totalmoney - totalInmoney - preferenceMoney) > 0.0011m)
                 {
-                    // The received amount shown in the message is net of change given.
-                    msg = string.Format("单据编号【{0}】的零售单草稿，单据金额【{1}】不等于收款金额【{2}】与抹零金额【{3}】之和！\n请将此单据修改后，再过账。\n或不选中此张单据，将其单独处理！", billcode, totalmoney.FormatNumberZero(2), (totalInmoney - changemoney).FormatNumberZero(2), preferenceMoney.FormatNumberZero(2));
+                    // The saved received amount is already net of change (the retail bill's save
+                    // takes the change off), so it is shown as it is compared.
+                    msg = string.Format("单据编号【{0}】的零售单草稿，单据金额【{1}】不等于收款金额【{2}】与抹零金额【{3}】之和！\n请将此单据修改后，再过账。\n或不选中此张单据，将其单独处理！", billcode, totalmoney.FormatNumberZero(2), totalInmoney.FormatNumberZero(2), preferenceMoney.FormatNumberZero(2));
                     return true;
                 }
             }
