@@ -120,6 +120,10 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessProcess
         [WebMethod]
         public void  UpdateBillCwCheck(List<FinancialAuditDto> list)
         {
+            if (!LimitSetting.LIMIT_FINANCE_AUDITING)
+            {
+                return;
+            }
 
             using (IDbContext cn = IocInstance.Resolve<IDbContextFactory>(string.Empty).Create())
             {
