@@ -72,7 +72,7 @@ namespace TelriDor.Web.ReportModules.Buy.AskPrice
                 { "@Comment",queryParams.Comment.AsEmptyIfNull()},  //摘要
                 { "@priceType",queryParams.PriceType??-1},
                 {"@Sid",queryParams.Sid.AsEmptyIfNull()},    // 品牌
-                {"@Did ",queryParams.Did.AsEmptyIfNull()},          //销售部门
+                {"@Did",queryParams.Did.AsEmptyIfNull()},          //销售部门
                 {"@EId",queryParams.Eid.AsEmptyIfNull() },          //销售人员
                 { "@pcategoryid",queryParams.Pcategoryid.AsEmptyIfNull()},
 { "@shzt",queryParams.Shzt??9}, //已审核
