@@ -145,7 +145,7 @@ namespace TelriDor.Web.ReportModules.Common.BarcodeManagement.MultiBarcodePrint
                 dt = _doDealDigitPrice(dt);
 
                 DoAddDataTableColumn(dt);
-                if (dt != null && dt.Rows.Count > 0)
+                if (dt != null && dt.Rows.Count > 0 && queryParams.PtypeList != null)
                 {
                     // Row i is matched with PtypeList item i, so the procedure must return rows in
                     // the order of the PIDs list; the loop stops at the shorter of the two.
