@@ -413,7 +413,7 @@ namespace TelriDor.Web.ReportModules.Common.BarcodeManagement.MultiBarcodePrint
                         else
                         {
                             var value = dtCodeValue.FirstOrDefault(t => Convert.ToInt32(t["codevalueid"]) == codevalueid);
-                            objLst.Add(value.GetValue<string>("codevalue", ""));
+                            objLst.Add(value == null ? "" : value.GetValue<string>("codevalue", ""));
                         }
                     }
                     else
