@@ -150,9 +150,9 @@ namespace TelriDor.Web.ReportModules.Common.ExpandColumn
                     {
                         DtEndIndex = dt.Columns.Count;
                     }
-                    // When CustomerCount or ColumnPageSize is 0, the divisor is 0 and this throws
-                    // DivideByZeroException.
-                    decimal da = Convert.ToDecimal(ColumnCount * CustomerCount) / Convert.ToDecimal(ColumnPageSize * CustomerCount);// 总页数
+                    // When CustomerCount or ColumnPageSize is 0, the divisor is 0 and the page
+                    // count is taken as 0.
+                    decimal da = ColumnPageSize * CustomerCount == 0 ? 0m : Convert.ToDecimal(ColumnCount * CustomerCount) / Convert.ToDecimal(ColumnPageSize * CustomerCount);// 总页数
                     CustomerColCount = ColumnCount;
                 }
             }
