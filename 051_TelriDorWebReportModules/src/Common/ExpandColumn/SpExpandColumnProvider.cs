@@ -146,8 +146,9 @@ namespace TelriDor.Web.ReportModules.Common.ExpandColumn
                     {
                         DtEndIndex = dt.Columns.Count;
                     }
-                    // A zero CustomerCount or ColumnPageSize makes the divisor 0 and throws.
-                    decimal da = Convert.ToDecimal(ColumnCount * CustomerCount) / Convert.ToDecimal(ColumnPageSize * CustomerCount);// 总页数
+                    // A zero CustomerCount or ColumnPageSize makes the divisor 0, so the page count stays 0.
+                    decimal divisor = Convert.ToDecimal(ColumnPageSize * CustomerCount);
+                    decimal da = divisor == 0 ? 0 : Convert.ToDecimal(ColumnCount * CustomerCount) / divisor;// 总页数
                     CustomerColCount = ColumnCount;
                 }
             }
