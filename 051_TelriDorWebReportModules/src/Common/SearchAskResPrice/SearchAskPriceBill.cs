@@ -321,7 +321,10 @@ namespace TelriDor.Web.ReportModules.Common.SearchAskResPrice
                 catch (Exception)
                 {
                     var backOut = new AuditOutput();
+                    backoutput.ErrorCount += 1;
                     backOut.data = "单据数据存在错误，无法提交审核!";
+                    auditList.Add(backOut);
+                    backoutput.AuditOutput = auditList;
                     return backoutput;
                 }
             }
