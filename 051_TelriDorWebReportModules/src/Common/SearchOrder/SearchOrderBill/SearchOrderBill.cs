@@ -763,7 +763,7 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                                         ", o).ToList();
                                 if (!UserConfigSetting.OrderIntroAllowstop)
                                 {
-                                    int paidCount = conMsg.Query(
+                                    int paidCount = conMsg.Query<int>(
                                         @"SELECT 1 FROM Bill_PayBill WHERE RedWord =0 and OrderBillNumberID  = @BillNumberID
 				                    UNION ALL SELECT 1 FROM Bill_GatheringBill WHERE RedWord =0 and OrderBillNumberID  = @BillNumberID
 				                    UNION ALL SELECT 1 FROM Bill_PreBill WHERE RedWord =0 and OrderBillNumberID = @BillNumberID", o).FirstOrDefault();
@@ -1783,7 +1783,10 @@ namespace TelriDor.Web.ReportModules.Common.SearchOrder.SearchOrderBill
                 catch (Exception)
                 {
                     AuditOutput output = new AuditOutput();
+                    bacthAuduitOutput.ErrorCount = bacthAuduitOutput.ErrorCount + 1;
                     output.data = "单据数据存在错误，无法提交审核!";
+                    auditOutput.Add(output);
+                    bacthAuduitOutput.AuditOutput = auditOutput;
                     return bacthAuduitOutput;
                 }
                 
