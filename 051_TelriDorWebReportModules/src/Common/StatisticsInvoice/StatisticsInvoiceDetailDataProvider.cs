@@ -55,7 +55,8 @@ namespace TelriDor.Web.ReportModules.Common.StatisticsInvoice
             {
                 return;
             }
-            // Unlike the summary provider, Type is replaced along with the rest of the argument.
+            // Type keeps the value set at page set-up; the rest of the argument is replaced.
+            argument.Type = queryParams?.Type ?? argument.Type;
             queryParams = argument;
         }
 
