@@ -34,7 +34,7 @@ namespace TelriDor.Web.ReportModules.Common.StockDistribute
             SqlDbParameters parameters = new SqlDbParameters();
             // The stored procedure receives the session operator so it can apply that user's scope
             // to the stock distribution result.
-            parameters.Add("@OperatorID", queryParams.OperatorID);
+            parameters.Add("@OperatorID", SessionManager.EID);
             // PID is an int property, so a request without a product passes 0.
             parameters.Add("@PID", queryParams.PID);
             DataTable dt;
