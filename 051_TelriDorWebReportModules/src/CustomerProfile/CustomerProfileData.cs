@@ -49,9 +49,9 @@ namespace TelriDor.Web.ReportModules.CustomerProfile
         }
             set
         {
-                // int.Parse throws on null or non-numeric input. Values below 1 are stored as
+                // Null or empty input is stored as empty; int.Parse throws on other non-numeric input. Values below 1 are stored as
                 // empty, so "0" becomes "" and "15" stays "15".
-                _dzDays = int.Parse(value) < 1 ? "" : value;
+                _dzDays = string.IsNullOrEmpty(value) || int.Parse(value) < 1 ? "" : value;
         }
         }
 
