@@ -688,12 +688,13 @@ namespace TelriDor.Web.ReportModules.CustomerProfile
                 DateTime? endDate = configData.EndDate;
                 SwitchDate(configData.SearchType, ref startDate, ref endDate);
                 var sql = $@"select a.*,b.* from (
-                         select COUNT(*) AS RecentVisitCount from Belrator_UserSignData where BTypeRecID=@bid and SignTime between @startDate and @endDate) a
-                         left join (select CAST(CONVERT(DATE, CONVERT(NVARCHAR(10), MAX(SignTime), 120)) as NVARCHAR) AS RecentVisiDate,e.FullName AS RecentVisitEfullname from Belrator_UserSignData W
+                         select COUNT(*) AS RecentVisitCount from Belrator_UserSignData where BTypeRecID=@bid and SignTime >= @startDate and SignTime < DATEADD(DAY, 1, @endDate)) a
+                         left join (select TOP 1 CAST(CONVERT(DATE, CONVERT(NVARCHAR(10), MAX(SignTime), 120)) as NVARCHAR) AS RecentVisiDate,e.FullName AS RecentVisitEfullname from Belrator_UserSignData W
                          INNER JOIN belrator_user U ON W.LoginID=U.LoginID
                          INNER JOIN employee E ON U.TypeID_ = E.typeId 
                          where BTypeRecID=@bid
                          group by e.FullName
+                         order by MAX(SignTime) desc
                          ) b on 1=1";
 
                 try
