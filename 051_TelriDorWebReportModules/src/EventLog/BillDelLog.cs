@@ -147,10 +147,9 @@ namespace TelriDor.Web.ReportModules.EventLog
         /// </summary>
         public override void SetQueryParams(BillDelParam argument)
         {
-            // Start and end dates are taken from the existing params, not from the argument, so a
-            // new argument never changes them.
-            queryParams.StartDate = (queryParams.StartDate ?? "").Trim();
-            queryParams.EndDate = (queryParams.EndDate ?? "").Trim();
+            // Start and end dates are taken from the argument, like the other filters.
+            queryParams.StartDate = (argument.StartDate ?? "").Trim();
+            queryParams.EndDate = (argument.EndDate ?? "").Trim();
             queryParams.IP = (argument.IP ?? "").Trim();
             queryParams.DelEndDate = (argument.DelEndDate ?? "").Trim();
             queryParams.DelStartDate = (argument.DelStartDate ?? "").Trim();
