@@ -108,10 +108,9 @@ namespace TelriDor.Web.ReportModules.EventLog {
 		/// <see cref="Galbenia.Web.Script.DbPagerDataSource{T}.SetQueryParams"/>
 		/// </summary>
 		public override void SetQueryParams(EventLogPageParam argument) {
-			// Start and end dates are kept from the current params; only the other filters come
-			// from the argument.
-			queryParams.StartDate = (queryParams.StartDate ?? "").Trim();
-			queryParams.EndDate = (queryParams.EndDate ?? "").Trim();
+			// All filters, including start and end dates, come from the argument.
+			queryParams.StartDate = (argument.StartDate ?? "").Trim();
+			queryParams.EndDate = (argument.EndDate ?? "").Trim();
 			queryParams.IP = (argument.IP ?? "").Trim();
 			queryParams.MenuCaption = (argument.MenuCaption ?? "").Trim();
 			queryParams.EID = (argument.EID ?? "").Trim();
