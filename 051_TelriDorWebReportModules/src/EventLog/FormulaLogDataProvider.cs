@@ -113,14 +113,15 @@ namespace TelriDor.Web.ReportModules.EventLog {
 		/// <see cref="Galbenia.Web.Script.DbPagerDataSource{T}.SetQueryParams"/>
 		/// </summary>
 		public override void SetQueryParams(FormulaLogPageParam argument) {
-			// As in the other log pages, the dates are not taken from the argument.
-			queryParams.StartDate = (queryParams.StartDate ?? "").Trim();
-			queryParams.EndDate = (queryParams.EndDate ?? "").Trim();
+			// The dates are taken from the argument.
+			queryParams.StartDate = (argument.StartDate ?? "").Trim();
+			queryParams.EndDate = (argument.EndDate ?? "").Trim();
 			queryParams.IP = (argument.IP ?? "").Trim();
 			queryParams.BillType = argument.BillType;
 			queryParams.EID = (argument.EID ?? "").Trim();
-			// DesignCaption and DatafieldName are not copied here, so they keep the values they
-			// had when the provider was built.
+			// DesignCaption and DatafieldName are copied here as well.
+			queryParams.DesignCaption = (argument.DesignCaption ?? "").Trim();
+			queryParams.DatafieldName = (argument.DatafieldName ?? "").Trim();
 			queryParams.Flag = argument.Flag;
 		}
 	}
