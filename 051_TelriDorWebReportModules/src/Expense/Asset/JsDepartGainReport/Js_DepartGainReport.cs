@@ -24,7 +24,7 @@ namespace TelriDor.Web.ReportModules.Expense.Asset.JsDepartGainReport
         {
             base.Initialize();
             var type = pageParams.type.ToString();
-            var period = pageParams.period.ToString();
+            var period = Convert.ToString(pageParams.period);
             var title = string.Empty;
             var btnvisible = true;
             var obj = new HashObject();
@@ -158,7 +158,7 @@ namespace TelriDor.Web.ReportModules.Expense.Asset.JsDepartGainReport
         public override ReportPageInfo GetPageInfo()
         {
             var type = pageParams.type.ToString();
-            var period = pageParams.period.ToString();
+            var period = Convert.ToString(pageParams.period);
 
             var title = string.Empty;
             var obj = new HashObject();
