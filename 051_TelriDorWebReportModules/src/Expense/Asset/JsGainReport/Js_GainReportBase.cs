@@ -165,12 +165,12 @@ namespace TelriDor.Web.ReportModules.Expense.Asset.JsGainReport
         }
 
         /// <summary>
-        /// Copies every filter, including the operator, from the page's request into the stored
-        /// parameters before a requery.
+        /// Copies every filter from the page's request into the stored parameters before a
+        /// requery; the operator always comes from the session user.
         /// </summary>
         public override void SetQueryParams(Js_GainReportBasePageParam argument)
         {
-            this.queryParams.OperatorId = argument.OperatorId;
+            this.queryParams.OperatorId = SessionManager.EID;
             this.queryParams.stypeid = argument.stypeid;
             this.queryParams.period = argument.period;
             this.queryParams.year = argument.year;
