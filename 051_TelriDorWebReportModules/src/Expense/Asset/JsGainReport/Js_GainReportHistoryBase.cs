@@ -94,11 +94,11 @@ namespace TelriDor.Web.ReportModules.Expense.Asset.JsGainReport
         }
 
         /// <summary>
-        /// Copies every filter, including the operator, from the page's request before a requery.
+        /// Copies every filter from the page's request before a requery; the operator is the session user.
         /// </summary>
         public override void SetQueryParams(Js_GainReportHistoryBasePageParam argument)
         {
-            this.queryParams.OperatorId = argument.OperatorId;
+            this.queryParams.OperatorId = SessionManager.EID;
             this.queryParams.stypeid = argument.stypeid;
             this.queryParams.period = argument.period;
             this.queryParams.year = argument.year;
