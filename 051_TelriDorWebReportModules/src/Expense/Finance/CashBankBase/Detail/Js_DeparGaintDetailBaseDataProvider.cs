@@ -82,7 +82,7 @@ namespace TelriDor.Web.ReportModules.Expense.Finance.CashBankBase.Detail
             queryParams.STypeID = argument.STypeID;
             queryParams.StartDate = argument.StartDate;
             queryParams.EndDate = argument.EndDate;
-            queryParams.OperatorID = argument.OperatorID;
+            queryParams.OperatorID = SessionManager.EID;
             queryParams.Flag = argument.Flag;
         }
 
