@@ -16,16 +16,16 @@ namespace TelriDor.Web.ReportModules.Expense.Income.AllIncome
             base.Initialize();
 
             var type = this.pageParams.type.ToString();
-            // These Context values are taken before the null defaults below, so ToString here
-            // throws if btypeid, etypeid, stypeid or atypeid is null.
+            // These Context values are taken before the null defaults below, so a null btypeid,
+            // etypeid, stypeid or atypeid is stored here as an empty string.
             Context["type"] = type;
             Context["title"] = type == "income" ? "收入" : "费用";
             Context["startdate"] = this.pageParams.startdate.ToString();
             Context["enddate"] = this.pageParams.enddate.ToString();
-            Context["btypeid"] = this.pageParams.btypeid.ToString();
-            Context["etypeid"] = this.pageParams.etypeid.ToString();
-            Context["stypeid"] = this.pageParams.stypeid.ToString();
-            Context["atypeid"] = this.pageParams.atypeid.ToString();
+            Context["btypeid"] = this.pageParams.btypeid == null ? "" : this.pageParams.btypeid.ToString();
+            Context["etypeid"] = this.pageParams.etypeid == null ? "" : this.pageParams.etypeid.ToString();
+            Context["stypeid"] = this.pageParams.stypeid == null ? "" : this.pageParams.stypeid.ToString();
+            Context["atypeid"] = this.pageParams.atypeid == null ? "" : this.pageParams.atypeid.ToString();
 
             // Null filters become empty strings before the provider is built from these
             // parameters.
