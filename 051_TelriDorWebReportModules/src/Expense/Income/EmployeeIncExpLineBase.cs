@@ -25,12 +25,12 @@ namespace TelriDor.Web.ReportModules.Expense.Income
             this.Context["startdate"] = this.pageParams.startdate.ToString();
             this.Context["enddate"] = this.pageParams.enddate.ToString();
             this.Context["dtypeid"] = this.pageParams.dtypeid.ToString();
-            this.Context["etypeid"] = this.pageParams.etypeid.ToString();
+            this.Context["etypeid"] = (this.pageParams.etypeid ?? "").ToString();
             this.Context["sid"] = this.pageParams.sid.ToString();
             // GetStypeid returns null when no bas_stype row matches sid, so indexing it here
             // throws before the page is built.
             this.Context["stypeid"] = GetStypeid(this.pageParams.sid)["typeid"].ToString();
-            this.Context["atypeid"] = this.pageParams.atypeid.ToString();
+            this.Context["atypeid"] = (this.pageParams.atypeid ?? "").ToString();
             string atypeTitle = "";
             switch (dbname)
             {
