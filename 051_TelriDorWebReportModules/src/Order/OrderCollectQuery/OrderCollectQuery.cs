@@ -260,19 +260,20 @@ namespace TelriDor.Web.ReportModules.Order.OrderCollectQuery
         }
 
         /// <summary>
-        /// BillType, BrandIDs and IfAudit are not copied here, so those keep whatever values
-        /// queryParams already holds. PIDS is copied as-is and may stay null until Query converts
-        /// it.
+        /// BillType is not copied here, so it keeps whatever value queryParams already holds.
+        /// PIDS is copied as-is and may stay null until Query converts it.
         /// </summary>
         public override void SetQueryParams(OrderCollectQueryPageParam argument)
         {
             this.queryParams.SIDs = argument.SIDs.AsEmptyIfNull();
             this.queryParams.PIDS = argument.PIDS;
             this.queryParams.PCIDs = argument.PCIDs.AsEmptyIfNull();
+            this.queryParams.BrandIDs = argument.BrandIDs.AsEmptyIfNull();
             this.queryParams.BIDs = argument.BIDs.AsEmptyIfNull();
             this.queryParams.EIDs = argument.EIDs.AsEmptyIfNull();
             this.queryParams.KIDs = argument.KIDs.AsEmptyIfNull();
             this.queryParams.DIDs = argument.DIDs.AsEmptyIfNull();
+            this.queryParams.IfAudit = argument.IfAudit.AsEmptyIfNull();
             this.queryParams.IfStop = argument.IfStop;
             this.queryParams.UnitConvert = argument.UnitConvert;
             this.queryParams.StartDate = argument.StartDate.AsEmptyIfNull();
