@@ -16,16 +16,21 @@ namespace TelriDor.Web.ReportModules.Order.OrderProcess
 {
     /// <summary>
     /// Turns a flat table into groups. For each distinct group id it writes a header row, the
-    /// member rows, a subtotal row and a blank separator. It keeps its state in static fields, so
-    /// calls running at the same time would overwrite each other.
+    /// member rows, a subtotal row and a blank separator. It keeps its state in per-thread static
+    /// fields, so calls running at the same time on different threads do not overwrite each other.
     /// </summary>
     public class GernerGroupBYFunction
     {
+        [ThreadStatic]
         static string _GroupTypeId;
+        [ThreadStatic]
         static string _GroupName;
+        [ThreadStatic]
         static string _CountFields;
 
+        [ThreadStatic]
         static string _GroupColumnName;
+        [ThreadStatic]
         static DataTable _MyDataTable;
         public static DataTable ProcessDataTable(string GroupTypeId,  string GroupName,  string CountFields,  string GroupColumnName,  DataTable MyDataTable)
         {
