@@ -2,6 +2,7 @@ using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using System;
+using System.Text.RegularExpressions;
 
 namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
 {
@@ -27,6 +28,11 @@ namespace TelriDor.Web.ReportModules.Order.SaleOrderToBuy
         }
         [WebMethod]
         public int CheckSql(string qtysql) {
+            if (qtysql == null || qtysql.Contains("--") || qtysql.Contains("/*")
+                || !Regex.IsMatch(qtysql, @"^(?:[\s\d.+\-*/(),]|\b(?:isnull|qty|reachqty|backqty|buyorderreferqty|buybillreachqty)\b)*$", RegexOptions.IgnoreCase))
+            {
+                return 1;
+            }
             using (var dbc = FrameWorks.IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 var sql = "CREATE TABLE #tempTable(qty NUMERIC(18,4),reachqty NUMERIC(18,4),backqty NUMERIC(18,4),buyorderreferqty NUMERIC(18,4),buybillreachqty NUMERIC(18,4)) "
