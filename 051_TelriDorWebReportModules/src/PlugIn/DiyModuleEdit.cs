@@ -50,6 +50,13 @@ namespace TelriDor.Web.ReportModules.PlugIn
             returnObj["re"] = 0;
             try
             {
+                if (fileInfo.MainDllName != Path.GetFileName(fileInfo.MainDllName) || fileInfo.MainDllName == ".." || fileInfo.MainDllName == "."
+                    || (!string.IsNullOrEmpty(fileInfo.ZipPath) && !IsUnderUploadPath(fileInfo.ZipPath)))
+                {
+                    returnObj["msg"] = "插件信息不正确！请重试！";
+                    returnObj["re"] = 500;
+                    return returnObj;
+                }
                 MoveModuleFile(fileInfo.ZipPath, fileInfo.MainDllName);
                 Platform.RegisterPathMap(fileInfo.Routing, fileInfo.MainDllName);
                 IPlugInModuleManager manager = IocInstance.Resolve<IPlugInModuleManager>();
@@ -129,6 +136,12 @@ namespace TelriDor.Web.ReportModules.PlugIn
                     }
                     returnObj["zippath"] = Path.Combine(FilePath, fileName, Path.GetFileName(fileZip.FileName));
                 }
+                else
+                {
+                    ClearModuleFile(unpackPath);
+                    returnObj["msg"] = "附件解压失败！请重试！";
+                    returnObj["re"] = 500;
+                }
             }
             catch (Exception ex)
             {
@@ -138,6 +151,13 @@ namespace TelriDor.Web.ReportModules.PlugIn
                 returnObj["re"] = 500;
             }
             return returnObj;
+        }
+        private bool IsUnderUploadPath(string zipPath)
+        {
+            var rootPath = HttpContextHelper.ContentRootPath;
+            var uploadRoot = Path.GetFullPath(Path.Combine(rootPath, FilePath)).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            var fullPath = Path.GetFullPath(Path.Combine(rootPath, zipPath));
+            return fullPath.StartsWith(uploadRoot, StringComparison.OrdinalIgnoreCase);
         }
         private bool MoveModuleFile(string zipPath, string key)
         {
