@@ -203,6 +203,7 @@ namespace TelriDor.Web.ReportModules.PlugIn
                 }
                 var root = Path.Combine(HttpContextHelper.ContentRootPath, PlugInManager.PlugInPath, maindllname);
                 if (!IsInsideFolder(root, Path.Combine(HttpContextHelper.ContentRootPath, PlugInManager.PlugInPath))
+                    || !IsInsideFolder(fullname, Path.Combine(HttpContextHelper.ContentRootPath, PlugInManager.PlugInPath))
                     || !IsInsideFolder(Path.Combine(fullname, maindllname + ".dll"), fullname))
                 {
                     returnObj["msg"] = "未找到该插件数据！";
