@@ -137,7 +137,7 @@ namespace TelriDor.Web.ReportModules.PlugIn
                 throw new ArgumentNullException("toPath");
             }
 
-            Uri fromUri = new Uri(Path.GetFullPath(fromPath));
+            Uri fromUri = new Uri(Path.GetFullPath(fromPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar);
             Uri toUri = new Uri(Path.GetFullPath(toPath));
 
             if (fromUri.Scheme != toUri.Scheme)
