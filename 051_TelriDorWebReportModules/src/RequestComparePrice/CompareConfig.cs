@@ -103,13 +103,13 @@ namespace TelriDor.Web.ReportModules.RequestComparePrice
             {
                 case 1:
                     pricesource = "0 = 采购单价,2 = 含税单价";
-                    // Grid type 1 has no value 1 in its option list, yet a saved 2 becomes 1 here.
+                    // Grid type 1 has no value 1 in its option list, so a saved 1 becomes 2 here.
                     // So the value shown can differ from the one that was stored.
-                    if (comparePrice == 2) { comparePrice = 1; }
+                    if (comparePrice == 1) { comparePrice = 2; }
                     break;
                 case 2:
                     pricesource = "0 = 采购单价,2 = 折后单价";
-                    if (comparePrice == 2) { comparePrice = 1; }
+                    if (comparePrice == 1) { comparePrice = 2; }
                     break;
                 case 3:
                     pricesource = "0 = 采购单价";
