@@ -436,6 +436,9 @@ namespace TelriDor.Web.ReportModules.RequestList
                 {
                     var auditout = new AuditOutput();
                     auditout.data = "单据数据存在错误，无法提交审核!";
+                    backAuditoutput.ErrorCount += 1;
+                    auditouts.Add(auditout);
+                    backAuditoutput.AuditOutput = auditouts;
                     return backAuditoutput;
                 }
 
