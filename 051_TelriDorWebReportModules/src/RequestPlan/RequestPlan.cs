@@ -118,6 +118,11 @@ namespace TelriDor.Web.ReportModules.RequestPlan {
         [WebMethod]
         public BillOutput doFeedBack(List<int> IDList, string FeedBack) {
             var output = new BillOutput();
+            if (!Config.LimitSetting.LIMIT_BUY_REQUEST_PLAN_FEEDBACK) {
+                output.Result = false;
+                output.Message = "没有操作权限！";
+                return output;
+            }
             var idlist = string.Join(",", IDList.ToArray());
 
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create()) {
@@ -139,6 +144,11 @@ namespace TelriDor.Web.ReportModules.RequestPlan {
         [WebMethod]
         public BillOutput doAllocate(List<int> IDList, int EID) {
             var output = new BillOutput();
+            if (!Config.LimitSetting.LIMIT_BUY_REQUEST_PLAN_ALLOCATE) {
+                output.Result = false;
+                output.Message = "没有操作权限！";
+                return output;
+            }
             var idlist = string.Join(",", IDList.ToArray());
 
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create()) {
@@ -160,6 +170,11 @@ namespace TelriDor.Web.ReportModules.RequestPlan {
         [WebMethod]
         public BillOutput doCancel(List<int> IDList) {
             var output = new BillOutput();
+            if (!Config.LimitSetting.LIMIT_BUY_REQUEST_PLAN_CANCEL) {
+                output.Result = false;
+                output.Message = "没有操作权限！";
+                return output;
+            }
             var idlist = string.Join(",", IDList.ToArray());
 
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create()) {
@@ -200,6 +215,11 @@ namespace TelriDor.Web.ReportModules.RequestPlan {
         [WebMethod]
         public BillOutput doAccept(List<int> IDList) {
             var output = new BillOutput();
+            if (!Config.LimitSetting.LIMIT_BUY_REQUEST_PLAN_ACCEPT) {
+                output.Result = false;
+                output.Message = "没有操作权限！";
+                return output;
+            }
             var idlist = string.Join(",", IDList.ToArray());
 
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create()) {
