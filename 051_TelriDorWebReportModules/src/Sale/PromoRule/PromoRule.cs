@@ -192,8 +192,19 @@ namespace TelriDor.Web.ReportModules.Sale.PromoRule
             {
                 using (var conn = IocInstance.Resolve<IDbContextFactory>().Create())
                 {
-                    var ID = string.Join(",", IDList);
-                    conn.ExecuteNonQueryProcedure("DeleteAllInvaildPromoRule", ID);
+                    DataTable dt = new DataTable();
+                    dt.Columns.Add("ID", typeof(int));
+                    dt.Columns.Add("PromotionType", typeof(int));
+                    foreach (var id in IDList)
+                    {
+                        DataRow row = dt.NewRow();
+                        row["ID"] = id;
+                        dt.Rows.Add(row);
+                    }
+                    var para = new SqlDbParameters();
+                    para.Add("@DelData", dt);
+                    para.Add("@OperateEID", SessionManager.EID);
+                    conn.ExecuteReturnValueProcedure("DeleteAllInvaildPromoRule", para);
                 }
                 return "清除作废成功！";
             }
