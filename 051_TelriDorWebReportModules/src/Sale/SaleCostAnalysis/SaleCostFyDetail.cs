@@ -129,15 +129,16 @@ namespace TelriDor.Web.ReportModules.Sale.SaleCostAnalysis
                 temp_num += 1;
 
                 //对于同一个单据编号，当对比从商品费用比例获取的费用大于分摊的总值时，将最后一条记录的金额等于预设金额减去以分摊行的金额
-                if (temp_num == dic_count[dt.Rows[i]["billcode"].ToString()] && dic_count.Count > 1 && temp_num > 1)
+                if (temp_num == dic_count[dt.Rows[i]["billcode"].ToString()] && temp_num > 1)
                 {
                     // Here the row takes ftfytotal minus temp_share, the running sum that the else
                     // branch adds to.
                     dt.Rows[i]["sharetotal"] = Convert.ToDecimal(dt.Rows[i]["ftfytotal"].ToString()) - temp_share;
                     temp_num = 0;
+                    temp_share = 0;
                 }
                 //如果仅一条行，将费用从单据金额按照行金额的比例划分赋值给此行
-                if (dic_count[dt.Rows[i]["billcode"].ToString()] == 1 && temp_num == 1)
+                else if (dic_count[dt.Rows[i]["billcode"].ToString()] == 1 && temp_num == 1)
                 {
                     // A zero fydtotal throws DivideByZeroException, and a DBNull in any of the
                     // three columns makes the conversion throw.
