@@ -29,14 +29,13 @@ namespace TelriDor.Web.ReportModules.Sale.SaleOrderNotCompleteQuery
             base.Initialize();
             //初始化日期
             string strDate = DateTime.Now.ToString("yyyy-MM-dd");
-            // The page shows the first day of the month as the start date, but the query
-            // parameters start from today; the first load therefore covers only today until the
-            // user searches again.
+            // The page shows the first day of the month as the start date, and the query
+            // parameters start from the same day, so the first load covers the shown range.
             Context["startdate"] = UserConfigSetting.MothFirstDay;
             Context["enddate"] = strDate;
-            pageParams.StartDate = strDate;
+            pageParams.StartDate = UserConfigSetting.MothFirstDay;
             pageParams.EndDate = strDate;
-            // The data source is created after the dates are set, so it holds today's range.
+            // The data source is created after the dates are set, so it holds the shown range.
             Context["DataSource"] = new SaleOrderNotCompleteQueryDataProvider(pageParams);
             //配置项读取
             Context["IsVisibleSType"] = VersionInfo.IsS9Version();
@@ -48,7 +47,7 @@ namespace TelriDor.Web.ReportModules.Sale.SaleOrderNotCompleteQuery
             Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate;
             Context["IfUseGoodsNumber"] = UserConfigSetting.IfUseGoodsNumber;
             // This limit controls whether the order-to-bill button is offered at all; OrderToBill
-            // does not check it again.
+            // checks it again.
             Context["IsShowOrderToBill"] = LimitSetting.LIMIT_UNCOMPLETE_SALEORDERBILL_TO_SALEBILL;
             //单据打印限制
             Context["isPrint"] = LimitSetting.LIMIT_NOTCOMPLETE_SALE_ORDER_PRINT;
@@ -72,6 +71,15 @@ namespace TelriDor.Web.ReportModules.Sale.SaleOrderNotCompleteQuery
             // 15] becomes "12,15". An empty list sends "".
             string billnumberid = string.Join(",", BillNumberIDList);
             List<BillOutputPro> proList = new List<BillOutputPro>();
+            if (!LimitSetting.LIMIT_UNCOMPLETE_SALEORDERBILL_TO_SALEBILL)
+            {
+                proList.Add(new BillOutputPro()
+                {
+                    Result = BillOutputStatus.Fail,
+                    data = "生成销售出库单失败，原因如下：没有权限"
+                });
+                return proList;
+            }
             TelriDor.Web.ReportModules.Order.SaleOrderToBuy.SaleorderToSalebillHelper helper = new Order.SaleOrderToBuy.SaleorderToSalebillHelper();
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
             {
