@@ -26,7 +26,7 @@ namespace TelriDor.Web.ReportModules.Sale.SaleTypeGatherDetailBase
         /// AddSummaryItems and ExpandColumns, so those must run after a query for the fee columns
         /// to appear.
         /// </summary>
-        protected IHashObject sumData;
+        protected IHashObject sumData = new HashObject();
         public SaleTypeGatherDetailBaseDataProvider(SaleTypeGatherDetailBasePagaParams param)
             : base(ConnectionUtils.GetSessionConnectionString, param, true)
         {
