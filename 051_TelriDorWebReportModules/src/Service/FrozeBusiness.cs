@@ -110,6 +110,7 @@ namespace TelriDor.Web.ReportModules.Service
                     dbOpr.Execute("delete from Sys_FrozenBusiness", null, dbOpr.Transaction,null ,CommandType.Text);
                     dbOpr.Execute("delete from Costing_FrozenDate", null, dbOpr.Transaction,null ,CommandType.Text);
                     dbOpr.Commit();
+                    UserConfigSetting.InvalidateCache();
                     return "ok";
                 }
                 catch
