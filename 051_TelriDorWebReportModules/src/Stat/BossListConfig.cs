@@ -140,13 +140,14 @@ namespace TelriDor.Web.ReportModules.Stat
                     paramSet.Add("@Item" + i, items[i]);
                 }
                 // This removes the trailing comma after the last VALUES tuple. When items is
-                // empty, it instead cuts the last character of the delete statement.
-                sql = sql.Substring(0, sql.Length - 1);
+                // empty, there is no comma and the delete statement is left as it is.
+                sql = sql.TrimEnd(',');
                 // Any saved item that has another saved item under its code is changed to flag 0,
                 // so it selects only itself and its descendants must be listed explicitly.
-                sql += @"UPDATE sys_BossListConfig SET Flag=0 WHERE ATypeID IN (
+                sql += @"UPDATE sys_BossListConfig SET Flag=0 WHERE eid=@EID AND ATypeID IN (
                         SELECT DISTINCT a.ATypeID from sys_BossListConfig a
-                        inner JOIN sys_BossListConfig b on b.ATypeID like  a.ATypeID + '%'  AND b.ATypeID<> a.ATypeID)";
+                        inner JOIN sys_BossListConfig b on b.ATypeID like  a.ATypeID + '%'  AND b.ATypeID<> a.ATypeID AND b.eid=a.eid
+                        WHERE a.eid=@EID)";
                 using (IDbContext db = IocInstance.Resolve<IDbContextFactory>("").Create())
                 {
                     return db.Execute(sql, paramSet);
