@@ -49,7 +49,8 @@ namespace TelriDor.Web.ReportModules.Stat.StatSaleInfoFx
                 // of March minus one day, which is 2024-02-29.
                 this.queryParams.EndDate = (new DateTime(argument.EndYear, argument.EndMonth, 1)).AddMonths(1).AddDays(-1).ToString("yyyy-MM-dd");
             }
-            // SID is never copied from the argument, so the series filter keeps its initial value.
+            // SID and DID are copied from the argument so the filters follow each query.
+            this.queryParams.SID = argument.SID;
             this.queryParams.DID = argument.DID;
         }
         public override void AddSummaryItems(SummaryItemCollection items)
