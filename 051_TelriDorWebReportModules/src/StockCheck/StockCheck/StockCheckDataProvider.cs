@@ -50,8 +50,7 @@ namespace TelriDor.Web.ReportModules.StockCheck.StockCheck
         }
 
         /// <summary>
-        /// PCID, BrandID, StockTypeID and Sid are not copied, so those filters keep their previous
-        /// values.
+        /// Copies the query filters, including PCID, BrandID, StockTypeID and Sid, from the argument.
         /// </summary>
         public override void SetQueryParams(StockCheckPageParam argument)
         {
@@ -67,6 +66,10 @@ namespace TelriDor.Web.ReportModules.StockCheck.StockCheck
             queryParams.FullName = argument.FullName;  
             queryParams.ifwx = argument.ifwx;
             queryParams.ifserialcheck = argument.ifserialcheck;
+            queryParams.PCID = argument.PCID;
+            queryParams.BrandID = argument.BrandID;
+            queryParams.StockTypeID = argument.StockTypeID;
+            queryParams.Sid = argument.Sid;
             queryParams.EndDate = argument.EndDate;
         }
 
