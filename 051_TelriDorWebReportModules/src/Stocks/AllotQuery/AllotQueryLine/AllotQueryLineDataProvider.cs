@@ -55,8 +55,8 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotQuery.AllotQueryLine
             parameters.Add("@EndDate", queryParams.EndDate);
             parameters.Add("@PID", queryParams.PID.AsEmptyIfNull());
             parameters.Add("@BrandID", queryParams.BrandID.AsEmptyIfNull());
-            // @ETypeID is filled from EID, not ETypeID; the ETypeID copied above is not sent.
-            parameters.Add("@ETypeID", queryParams.EID.AsEmptyIfNull());
+            // @ETypeID is filled from the ETypeID copied above.
+            parameters.Add("@ETypeID", queryParams.ETypeID.AsEmptyIfNull());
             parameters.Add("@KInID", queryParams.KInID.AsEmptyIfNull());
             parameters.Add("@KOutID", queryParams.KOutID.AsEmptyIfNull());
             parameters.Add("@SortFild", "");
