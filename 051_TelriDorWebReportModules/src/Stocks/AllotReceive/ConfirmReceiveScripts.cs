@@ -292,9 +292,8 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
                     ret= sqlParameters.Get<int>("@intReturn");
                     msg= sqlParameters.Get<string>("@strMsg");
 
-                    // Codes 0 and 100 continue to commit. Any other code aborts only when @strMsg
-                    // is non-empty; a nonzero code with an empty message still commits and reports
-                    // success.
+                    // Codes 0 and 100 continue to commit. Any other code aborts, using @strMsg
+                    // when it is non-empty and a general failure message otherwise.
                     switch (ret)
                     {
                         case 0:
@@ -307,12 +306,9 @@ namespace TelriDor.Web.ReportModules.Stocks.AllotReceive
 
                         default:
 
-                            if (!string.IsNullOrEmpty(msg))
-                            {
-                                // The throw is caught below, which rolls back and returns the
-                                // exception's result to the page.
-                                BillHandleResultException.ThrowError(true, msg);
-                            }
+                            // The throw is caught below, which rolls back and returns the
+                            // exception's result to the page.
+                            BillHandleResultException.ThrowError(true, string.IsNullOrEmpty(msg) ? "单据【" + movebill.BillCode + "】收货验收失败！" : msg);
 
                             break;
                     }
