@@ -38,9 +38,11 @@ namespace TelriDor.Web.ReportModules.Stocks.GoodsEnsurePeriodSel
             using (DbHelper sql = new DbHelper(TelriDor.DbConnection.ConnectionUtils.GetSessionConnectionString))
             {
                 sql.AddParameter("@usercode", pno);
-                // If no product has this user code, rows[0] throws. When several match, the first
+                // If no product has this user code, "0" is returned. When several match, the first
                 // PID is returned.
                 var rows = sql.Select("select PID from Bas_PType where UserCode = @usercode");
+                if (rows.Count == 0)
+                    return "0";
                 var sid = Convert.ToInt32(rows[0]["PID"].ToString());
 
                 return sid.ToString();
