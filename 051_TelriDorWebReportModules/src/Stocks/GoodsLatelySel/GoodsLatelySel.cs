@@ -43,9 +43,13 @@ namespace TelriDor.Web.ReportModules.Stocks.GoodsLatelySel
 			using (DbHelper sql = new DbHelper(TelriDor.DbConnection.ConnectionUtils.GetSessionConnectionString))
 			{
 				sql.AddParameter("@usercode", pno);
-				// Looks up the product ID by user code. If no product matches, rows[0] throws, and
+				// Looks up the product ID by user code. If no product matches, "0" is returned, and
 				// with duplicate codes the first row is used.
 				var rows = sql.Select("select PID from Bas_PType where UserCode = @usercode");
+				if (rows.Count == 0)
+				{
+					return "0";
+				}
 				var sid = Convert.ToInt32(rows[0]["PID"].ToString());
 
 				return sid.ToString();
