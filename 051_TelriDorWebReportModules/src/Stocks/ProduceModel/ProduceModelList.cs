@@ -39,6 +39,12 @@ namespace TelriDor.Web.ReportModules.Stocks.ProduceModel
         public TelriDor.Web.ReportModules.Common.Dtos.BillOutput BatchDeleteModel(List<long> PacketModelIDList)
         {
             TelriDor.Web.ReportModules.Common.Dtos.BillOutput output = new TelriDor.Web.ReportModules.Common.Dtos.BillOutput();
+            if (!LimitSetting.LIMIT_PACKETMODEL_ALLOWADDMODIFYDELETE)
+            {
+                output.Result = false;
+                output.Message = "没有模板删除权限！";
+                return output;
+            }
             string packetModelIDs = string.Join(",", PacketModelIDList);
             using (var context = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
