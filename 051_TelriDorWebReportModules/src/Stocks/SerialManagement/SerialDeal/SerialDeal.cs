@@ -52,6 +52,9 @@ namespace TelriDor.Web.ReportModules.Stocks.SerialManagement.SerialDeal {
         [WebMethod]
         //删除串号
         public int DelSerial(string serial) {
+            if (!TelriDor.Web.Config.LimitSetting.LIMIT_SERIAL_DELETE) {
+                throw new Exception("没有删除序列号的权限！");
+            }
             int ret = 0;
             using (IDbContext dbcontext = IocInstance.Resolve<IDbContextFactory>().Create()) {
                 SqlDbParameters sqlParameters = new SqlDbParameters();
@@ -163,6 +166,11 @@ namespace TelriDor.Web.ReportModules.Stocks.SerialManagement.SerialDeal {
             }
             List<string> colTitleresult = new List<string>(colTitles);
             List<string> colWidthsresult = new List<string>(colWidths);
+            if (dataSource != null && dataSource.Count > 0)
+            {
+                colTitleresult.AddRange(cols.Values);
+                colWidthsresult.AddRange(cols.Keys.Select(item => "255"));
+            }
             iReturn.Add("title", colTitleresult);
             iReturn.Add("width", colWidthsresult);
             iReturn.Add("data", TelriDor.DbConnection.DapperExtensions.AsList((IEnumerable<string>)m));
