@@ -107,12 +107,12 @@ namespace TelriDor.Web.ReportModules.Stocks.SerialManagement.SerialDeal
                     sql = @"update main_CruPTypeSerial SET state=@state,kid=@kid,clientbid=@clientbid,
                                 providerbid=@providerbid,inktypetime=@inktypetime,outktypetime=@outktypetime,flag=@flag,
                                 commissionstate=@commissionstate,Remarks1=@Remarks1,Remarks2=@Remarks2,
-                                itemid=@itemid,cargoid=@cargoid,producedate=@producedate,validdate=@validdate
+                                itemid=@itemid,cargoid=@cargoid,goodsnumber=@goodsnumber,producedate=@producedate,validdate=@validdate
                                 where serial = @serial";
                 }
                 else {
                     sql = @"update main_CruPTypeSerial SET Remarks1=@Remarks1,Remarks2=@Remarks2,
-                                itemid=@itemid,cargoid=@cargoid,producedate=@producedate,validdate=@validdate
+                                itemid=@itemid,cargoid=@cargoid,goodsnumber=@goodsnumber,producedate=@producedate,validdate=@validdate
                                 where serial = @serial";
                 }
                 iresult = dbcontext.Execute(sql, sqlParameters);
