@@ -266,6 +266,18 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Details
                 case "kxsdhqty":
                     str = "salecanqty";
                     break;
+
+                case "jj":
+                    str = "borrowqty";
+                    break;
+
+                case "jc":
+                    str = "lendqty";
+                    break;
+
+                case "sjczkc":
+                    str = "factqty";
+                    break;
             }
             string str2 = orders[0].Ascending ? "asc" : "desc";
             this.queryParams.OrderBy = ((string.IsNullOrEmpty(str) ? orders[0].DataField : str) + " " + str2);
