@@ -47,6 +47,10 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Line
         [Galbenia.Web.Ajax.WebMethod]
         public string ExportExcel(List<ColumnsInfo> CunInfo, string titleName, string pageId)
         {
+            if (!LimitSetting.LIMIT_VIRTUALSTOCKSTATUS_EXPORT)
+            {
+                return string.Empty;
+            }
             var PagerDataSource = GetPagerDataSource(pageId) as VirtualStockStatusLineDataProvider;
             // Export asks for one very large page, so every matching row is written to the
             // workbook and not just the rows on screen.
