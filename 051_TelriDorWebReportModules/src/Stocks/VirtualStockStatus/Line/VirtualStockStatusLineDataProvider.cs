@@ -209,7 +209,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Line
                     dr["unitrelationship"] = "1" + dr["unitname"] + "=" + TelriDor.Web.Config.DigitConfigSetting.FormaDigit(Convert.ToDecimal(dr["unitrate"]), TelriDor.DigitType.TranslateRate) + dr["baseunitname"];
                     if (unitname != "" && baseunitname != "" && unitrate != 0)
                     {
-                        dr["fzsl1"] = Translating(Convert.ToDecimal(dr["qty"]), unitrate, baseunitname, unitname);
+                        dr["fzsl1"] = Translating(Convert.ToDecimal(dr["qty"]) / unitrate, unitrate, baseunitname, unitname);
                         // Plain decimal equivalent in the auxiliary unit: qty 25 with unitrate 10
                         // gives "2.5" followed by the unit name.
                         dr["fzsl2"] = ApplicationUtil.FormatNumberZeroQty(Convert.ToDecimal(Convert.ToDecimal(dr["qty"]) / Convert.ToDecimal(dr["unitrate"])), 4) + unitname;
