@@ -55,7 +55,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Tree
             }
             catch
             {
-
+                throw;
             }
             return "";
         }
