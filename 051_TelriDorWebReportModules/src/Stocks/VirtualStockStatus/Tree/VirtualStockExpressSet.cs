@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using System.Text.RegularExpressions;
 using Galbenia.Web.Ajax;
 using Galbenia.Web.Script;
 using TelriDor.DbConnection;
@@ -41,6 +42,10 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Tree
         {
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
+                if (!Regex.IsMatch(virtualqtysql ?? "", @"^([\s\d.+\-*/(),]|\b(isnull|qty|borrowqty|lendqty|rqty|cqty|buyorderqty|saleorderqty)\b)*$", RegexOptions.IgnoreCase))
+                {
+                    return 1;
+                }
                 string sql = "CREATE TABLE #tempTable(qty NUMERIC(18,4),borrowqty NUMERIC(18,4),lendqty NUMERIC(18,4),rqty NUMERIC(18,4),cqty NUMERIC(18,4),buyorderqty NUMERIC(18,4),saleorderqty NUMERIC(18,4)) ";
                 sql += "SELECT " + virtualqtysql + " AS virtualqty FROM #tempTable DROP TABLE #tempTable";
                 try
