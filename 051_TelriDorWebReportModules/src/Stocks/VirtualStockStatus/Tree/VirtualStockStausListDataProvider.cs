@@ -48,7 +48,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Tree
             queryParams.BrandID = argument.BrandID;
             queryParams.StockTypeID = argument.StockTypeID;
             queryParams.ShowStop = argument.ShowStop;
-            queryParams.ShowZeroQty = argument.ShowZeroQty;
+            queryParams.SID = argument.SID;
         }
 
         protected override DataTable Query(int first, int count)
