@@ -84,7 +84,18 @@ namespace LinuxPackages.Helpers
                 }
 
                 // 解析原URL：http://ip:port
-                Uri originalUri = new Uri(urlToken.ToString());
+                string urlText = urlToken.ToString();
+                // Kestrel accepts "*" or "+" as the host for all interfaces, which Uri cannot parse;
+                // a stand-in host is used for parsing and the original host is kept when writing.
+                int hostStart = urlText.IndexOf("://", StringComparison.Ordinal) + 3;
+                string wildcardHost = null;
+                if (hostStart >= 3 && hostStart < urlText.Length && (urlText[hostStart] == '*' || urlText[hostStart] == '+') &&
+                    (hostStart + 1 == urlText.Length || urlText[hostStart + 1] == ':' || urlText[hostStart + 1] == '/'))
+                {
+                    wildcardHost = urlText[hostStart].ToString();
+                    urlText = urlText.Remove(hostStart, 1).Insert(hostStart, "localhost");
+                }
+                Uri originalUri = new Uri(urlText);
                 // When the URL has no explicit port, Uri reports the scheme default, for example
                 // 80 for http, and that is what gets compared.
                 int oldPortNum = originalUri.Port;
@@ -100,7 +111,7 @@ namespace LinuxPackages.Helpers
                 }
 
                 // 替换端口号，保留IP和协议，拼接新URL
-                string newUrl = $"{originalUri.Scheme}://{originalUri.Host}:{connEntity.Port}";
+                string newUrl = $"{originalUri.Scheme}://{wildcardHost ?? originalUri.Host}:{connEntity.Port}";
                 //此处未修改url的IP，保留原始IP
                 urlToken.Replace(new JValue(newUrl));
 
