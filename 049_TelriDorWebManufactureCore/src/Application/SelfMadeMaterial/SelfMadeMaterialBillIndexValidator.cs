@@ -157,6 +157,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeMaterial
             // before returning.
             var result = new List<ValidationResult>();
             var products = target.Products;
+            if (products == null)
+                return result.AddGridProductError("请选择产成品相关明细数据", 1, "usercode");
+            if (target.Details == null)
+                return result.AddError("请选择物料相关明细数据", GridIDList.GridMaterial, 1);
 
             // Each finished product must have its own RelativeProductRowID, because material lines
             // point at a product through that value. Two products with the same value make the
