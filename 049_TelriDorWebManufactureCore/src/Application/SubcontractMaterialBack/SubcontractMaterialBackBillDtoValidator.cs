@@ -158,6 +158,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             var results = new List<ValidationResult>();
 
             var Products = target.Products;
+            if (Products == null)
+                return results.AddGridProductError("请选择产成品相关明细数据", 1, "usercode");
             // Each product row must have a distinct RelativeProductRowID. Material rows refer to
             // their product by this id, so duplicates would make the link ambiguous.
             if (Products.GroupBy(item => item.RelativeProductRowID).Where(item => item.Count() > 1).Count() > 0)
