@@ -161,15 +161,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                             // Builds a comma list starting with orderID, then each product's
                             // TaskBillID. For example, orderID "12,15" with two products whose
                             // TaskBillID values are 3 and 4 gives "12,15,3,4". The custom-field
-                            // details are fetched once for all of these ids.
-                            tmporderID = tmporderID + "," + item.TaskBillID.ToString();
+                            // details are fetched once for all of these ids. If orderID starts
+                            // empty, no leading comma is added.
+                            tmporderID = string.IsNullOrEmpty(tmporderID) ? item.TaskBillID.ToString() : tmporderID + "," + item.TaskBillID.ToString();
                         }
                     }
                     if (tmporderID != "")
                     {
                         // Each piece goes through Convert.ToInt32, so every id must parse as an
-                        // int. If orderID is empty and there are products, the list begins with
-                        // "," and the first piece is empty, so Convert.ToInt32 throws.
+                        // int.
                         getDetailDto.Ids = tmporderID.Split(',').ToList().Select(x => Convert.ToInt32(x)).ToList();
                     }
                     var getDetails = userDefineDataProvider.GetDetailsData(getDetailDto);
