@@ -213,9 +213,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         return new List<ValidationResult>().AddGridProductError(string.Format("单据第{0}请调入产成品！", (item.__RowIndex + 1)), item.__RowIndex + 1,
                         EntityPropertyName<SelfMadeReceiveBill_Product_SaveDto>.Field(p => p.UserCode));
                     }
-                    // A new connection is created for each row just for the service-product check.
-                    // It is not the one held by the using block.
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(conn).IsServicePType(item.PID))
                     {
                         return valids.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", (item.__RowIndex + 1)), item.__RowIndex + 1,
                     EntityPropertyName<SelfMadeReceiveBill_Product_SaveDto>.Field(p => p.UserCode)).WithGridProductBinder(item.__RowIndex + 1);
@@ -575,7 +573,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             return new List<ValidationResult>().AddGridProductError("调入的生产任务单【" + item.TaskBillCode + "】【" + item.FullName + "】不存在，请重新引入单据再保存！", _rowIndex);
                         }
                     }
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(conn).IsServicePType(item.PID))
                     {
                         return valids.AddError(string.Format("单据第{0}行物料是服务商品，不能保存！", (item.__RowIndex + 1)), item.__RowIndex + 1,
                     EntityPropertyName<SelfMadeReceiveBill_Material_SaveDto>.Field(p => p.UserCode)).WithGridMaterialBinder(item.__RowIndex + 1);
