@@ -144,9 +144,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStock
                 // Checks each line in grid order and stops at the first failing line.
                 foreach (var dto in details)
                 {
-                    // A new context is created for each line here and is never disposed in the
-                    // shown code.
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(dto.PID))
+                    if (new CommonDomainValidator(dbContext).IsServicePType(dto.PID))
                     {
                         return result.AddError(string.Format("单据第{0}行商品是服务商品，不能保存！", dto.__RowIndex + 1), dto.__RowIndex + 1, "usercode").WithGridProductBinder((dto.__RowIndex + 1));
                     }
