@@ -163,7 +163,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     // The auxiliary unit result is not checked for errors here, and it is
                     // overwritten by the batch number check unless the service-goods test returns
                     // first.
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(detail.PID))
+                    if (new CommonDomainValidator(dbConnection).IsServicePType(detail.PID))
                     {
                         return results.AddError($"单据第{detail.__RowIndex + 1}行商品是服务商品，不能保存！", detail.__RowIndex + 1, "usercode").WithGridBinder(detail.__RowIndex + 1);
                     }
