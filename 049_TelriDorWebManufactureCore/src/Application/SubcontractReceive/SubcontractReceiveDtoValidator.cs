@@ -485,7 +485,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 {
                     var __RowIndex = data.__RowIndex + 1;
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(data.PID))
+                    if (new CommonDomainValidator(conn).IsServicePType(data.PID))
                     {
                         return results.AddError(string.Format("单据第{0}行物料是服务商品，不能保存！", data.__RowIndex + 1), data.__RowIndex + 1, "usercode").WithGridMaterialBinder(data.__RowIndex + 1, "");
                     }
