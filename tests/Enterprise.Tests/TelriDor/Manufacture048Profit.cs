@@ -2,8 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
+using Castle.DynamicProxy;
 using TelriDor;
+using TelriDor.DbConnection;
+using TelriDor.Web.CommonModules.Validation.Dtype;
+using TelriDor.Web.CommonModules.Validation.Etype;
+using TelriDor.Web.CommonModules.Validation.Ptype;
+using TelriDor.Web.CommonModules.Validation.Stype;
 using TelriDor.Web.Core.Billings;
+using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.CoreModules.Application.Application.Sale.PriceResponseBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Application.Sale.SaleOrder.Dtos;
 using TelriDor.Web.Manufacture.Core.Application;
@@ -63,6 +70,42 @@ namespace Enterprise.Tests.TelriDorManufactureProfit
             using var provider = IocManager.Instance.ResolveAsDisposable<ISaveBillAppProvider<SelfMadeProfitBillIndex_SaveDto>>(BillType.SELFMADEPROFIT.ToString());
             Assert.IsType<SelfMadeProfitAppService>(provider.Object);
             Assert.ThrowsAny<DbException>(() => provider.Object.Save(bill));
+        }
+
+        private class Answer : IInterceptor
+        {
+            private readonly Func<object> answer;
+            public Answer(Func<object> answer) { this.answer = answer; }
+            public void Intercept(IInvocation invocation) => invocation.ReturnValue = answer();
+        }
+
+        [Fact]
+        public void EachProductRowOfAnEstimateMustBeAProductTheDatabaseKnows()
+        {
+            var proxies = new ProxyGenerator();
+            T Answering<T>(Func<object> answer) where T : class => proxies.CreateInterfaceProxyWithoutTarget<T>(new Answer(answer));
+            // nothing listens on 127.0.0.1:1: the checks below are answered without it
+            var contexts = Answering<IDbContextFactory>(() => new DbContext("Server=127.0.0.1,1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;Encrypt=false"));
+            var validator = new SelfMadeProfitDtoValidator(null, contexts)
+            {
+                stypeValidator = Answering<IBillStypeValidator>(() => null), EtypeValidator = Answering<IBillETypeValidator>(() => null),
+                DtypeValidator = Answering<IBillDTypeValidator>(() => null),
+                // of the bill's products, the database knows only 11
+                ptypeValidator = Answering<IBillPTypeValidator>(() => new List<PtypeValidationEntity> { new PtypeValidationEntity { Pid = 11, FullName = "主板" } }),
+            };
+            var bill = new SelfMadeProfitBillIndex_SaveDto
+            {
+                SID = 1, EID = 1,
+                Products = new List<SelfMadeProfitBillProduct_SaveDto>
+                {
+                    new SelfMadeProfitBillProduct_SaveDto { __RowIndex = 0, PID = 11, Qty = 10m, MQty = 10m, FullName = "主板" },
+                    new SelfMadeProfitBillProduct_SaveDto { __RowIndex = 1, PID = 12, Qty = 5m, MQty = 5m, FullName = "机箱" },
+                },
+                Details = new List<SelfMadeProfitBillDetail_SaveDto>()
+            };
+
+            var unknown = (GridIDBinderValidationResult)validator.Validate(bill).First();
+            Assert.Equal(("单据第2行产成品不是一个有效的产成品！", 2), (unknown.ErrorMessage, unknown.Order));
         }
 
         [Fact]

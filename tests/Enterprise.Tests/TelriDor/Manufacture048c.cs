@@ -14,7 +14,11 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Connection;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
+using TelriDor.Web.CommonModules.Validation.wtype;
+using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.Manufacture.Core;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeHandOver.Dtos.Save;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee.Dto.InDto;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeShareFee.Validator;
@@ -33,9 +37,10 @@ using IocManager = Galbenia.Dependency.IocManager;
 namespace Enterprise.Tests.TelriDorManufacture
 {
     /// <summary>
-    /// The self-made stock, stock-check, share-fee and ticket bills (049 Application/SelfMadeStock,
-    /// SelfMadeStockCheck, SelfMadeShareFee, SelfMadeTicket): a bill's save as the program resolves its
-    /// services, the share-fee bill's fee and allocation rows, the stock bill's workshop by direction.
+    /// The self-made stock, stock-check, share-fee, ticket and hand-over bills (049 Application/SelfMadeStock,
+    /// SelfMadeStockCheck, SelfMadeShareFee, SelfMadeTicket, SelfMadeHandOver): a bill's save as the program
+    /// resolves its services, the share-fee bill's fee and allocation rows, the stock bill's workshop by
+    /// direction, the hand-over bill's procedure flow.
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -115,6 +120,23 @@ namespace Enterprise.Tests.TelriDorManufacture
             Assert.Empty(Workshop(BillType.SELFMADE_LOSS_VCHTYPE, "WInId", 0));
             Assert.Equal("出库车间不能为空！", Assert.Single(Workshop(BillType.SELFMADE_LOSS_VCHTYPE, "WOutID", 0)).ErrorMessage);
             Assert.Empty(Workshop(BillType.SELFMADE_OVERFLOW_VCHTYPE, "WOutID", 0));
+        }
+
+        [Fact]
+        public void AHandOverFlowNamingOneProcedureTwiceIsRefusedWithARowError()
+        {
+            var validator = new SelfMadeHandOverDtoValidator(null, Proxies.CreateInterfaceProxyWithoutTarget<IDbContextFactory>(new Answer(() => Context())))
+            {
+                stypeValidator = Passing<IBillStypeValidator>(), wtypeValidator = Passing<IBillWtypeValidator>(),
+                EtypeValidator = Passing<IBillETypeValidator>(), DtypeValidator = Passing<IBillDTypeValidator>(),
+            };
+            SelfMadeHandOverBillDetail_SaveDto Row(int index, string name, int procedure, int next) =>
+                new SelfMadeHandOverBillDetail_SaveDto { __RowIndex = index, FullName = name, FromDispatchBillID = 1, ProcedureID = procedure, NextProcedureID = next };
+            // one dispatch flow: cutting, then welding, then cutting again
+            var bill = new SelfMadeHandOverBillIndex_SaveDto { SID = 1, WID = 1, EID = 1, Details = new List<SelfMadeHandOverBillDetail_SaveDto> { Row(0, "下料", 1, 2), Row(1, "焊接", 2, 0), Row(2, "下料", 1, 2) } };
+
+            var repeated = (GridIDBinderValidationResult)Assert.Single(validator.Validate(bill));
+            Assert.Equal(("工序【下料】在当前工序流程中重复，请确认后重试！", 3), (repeated.ErrorMessage, repeated.Order));
         }
     }
 }
