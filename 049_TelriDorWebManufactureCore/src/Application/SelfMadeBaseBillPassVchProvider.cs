@@ -507,6 +507,9 @@ namespace TelriDor.Web.Manufacture.Core.Application
                 DraftQtyStock(db).Add(new BillIndexEntity(input.BillType, handle.BillNumberid));
             }
 
+            // A failed save is returned before SubmitAudit, which may commit; the caller rolls back.
+            if (handle.State != BillHandleState.Success || handle.Type != MsgType.WithOk) return handle;
+
             // All-modify saves return here and skip SubmitAudit.
             if (input.IsAllModify) return handle;
 

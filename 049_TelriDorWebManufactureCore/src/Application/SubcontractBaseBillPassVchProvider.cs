@@ -499,6 +499,12 @@ namespace TelriDor.Web.Manufacture.Core.Application
                 draftQtyStock.Add(new BillIndexEntity(input.BillType, auditValidationResult.BillNumberid));
             }
 
+            // A failed save is returned before SubmitAudit, which may commit; the caller rolls back.
+            if (auditValidationResult.State != BillHandleState.Success || auditValidationResult.Type != MsgType.WithOk)
+            {
+                return auditValidationResult;
+            }
+
             // A modify save returns here without submit and audit; AllModify posts it afterwards
             // only when core data changed.
             if (input.IsAllModify)
