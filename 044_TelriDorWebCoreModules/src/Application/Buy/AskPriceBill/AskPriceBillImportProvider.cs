@@ -82,9 +82,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.AskPriceBill
             }
             catch (Exception ex)
             {
-                // Any exception stops the rest of the import and marks every row as failed with
-                // the exception text, including rows already saved earlier in the loop.
-                for (int k = 0; k < resultList.Count; k++)
+                // Any exception marks every row from the current bill onward as failed; rows of
+                // bills handled earlier in the loop keep their results.
+                for (int k = index; k < resultList.Count; k++)
                 {
                     resultList[k].ErrMsg = ex.Message;
                     resultList[k].ReturnID = -2;

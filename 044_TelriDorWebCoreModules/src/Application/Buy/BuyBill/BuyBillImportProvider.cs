@@ -49,9 +49,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
         public override void SaveExcelData(object data, List<TelriDor.Web.Core.Import.Model.ResultData> resultList)
         {
             int rate = 1;
+            int rowNum = 0;
             try
             {
-                int rowNum = 0;
                 List<WholeIndexModelDto> indexs = data as List<WholeIndexModelDto>;
 
                 for (int i = 0; i < indexs.Count; i++)
@@ -135,9 +135,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyBill
             }
             catch (Exception ex)
             {
-                // Any exception marks every row as failed with the exception message, including
-                // rows whose bills were already saved in this loop.
-                for (int i = 0; i < resultList.Count; i++)
+                // Any exception marks every row from the current bill onward as failed; rows of
+                // bills handled earlier in the loop keep their results.
+                for (int i = rowNum; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = ex.Message;
                     resultList[i].ReturnID = -2;

@@ -199,10 +199,10 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
         /// <param name="resultList">导入返回的结果集</param>
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
+            //订单计数器
+            int imortOrders = 0;
             try
             {
-                //订单计数器
-                int imortOrders = 0;
 
                 List<WholeIndexModelDto> list = data as List<WholeIndexModelDto>;
                 BuyOrderBillEntity importEntity = new BuyOrderBillEntity();
@@ -259,9 +259,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyOrderBill
             }
             catch (Exception ex)
             {
-                // Any exception marks every row as failed with the exception text, including rows
-                // of bills already saved earlier in the loop.
-                for (int i = 0; i < resultList.Count; i++)
+                // Any exception marks every row from the current bill onward as failed; rows of
+                // bills handled earlier in the loop keep their results.
+                for (int i = imortOrders; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = ex.Message;
                     resultList[i].ReturnID = -2;

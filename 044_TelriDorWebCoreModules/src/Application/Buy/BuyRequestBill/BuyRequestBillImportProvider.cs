@@ -87,7 +87,9 @@ namespace TelriDor.Web.CoreModules.Application.Buy.BuyRequestBill
             }
             catch (Exception ex)
             {
-                for (int i = 0; i < resultList.Count; i++)
+                // Any exception marks every row from the current bill onward as failed; rows of
+                // bills handled earlier in the loop keep their results.
+                for (int i = rowId; i < resultList.Count; i++)
                 {
                     resultList[i].ErrMsg = ex.Message;
                     resultList[i].ReturnID = -2;

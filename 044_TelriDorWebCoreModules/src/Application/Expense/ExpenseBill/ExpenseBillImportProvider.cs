@@ -43,9 +43,9 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
         /// </summary>
         public override void SaveExcelData(object data, List<ResultData> resultList)
         {
+            int RowID = 0;
             try
             {
-                int RowID = 0;
                 var Bills = data as List<WholeIndexModelExpense>;
                 for (int i = 0; i < Bills.Count; i++)
                 {
@@ -87,12 +87,12 @@ namespace TelriDor.Web.CoreModules.Application.Expense.ExpenseBill
             }
             catch (Exception e)
             {
-                // One exception marks every row as failed with the same message, including rows
-                // already written as successes.
-                foreach (var item in resultList)
+                // Any exception marks every row from the current bill onward as failed; rows of
+                // bills handled earlier in the loop keep their results.
+                for (int i = RowID; i < resultList.Count; i++)
                 {
-                    item.ErrMsg = e.Message;
-                    item.ReturnID = -2;
+                    resultList[i].ErrMsg = e.Message;
+                    resultList[i].ReturnID = -2;
                 }
             }
         }
