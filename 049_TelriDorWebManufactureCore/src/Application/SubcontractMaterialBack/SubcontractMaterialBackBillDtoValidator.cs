@@ -160,6 +160,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             var Products = target.Products;
             if (Products == null)
                 return results.AddGridProductError("请选择产成品相关明细数据", 1, "usercode");
+            if (null == target.Details) return results.AddGridMaterialError("请选择物料相关明细数据", 1, "usercode");
             // Each product row must have a distinct RelativeProductRowID. Material rows refer to
             // their product by this id, so duplicates would make the link ambiguous.
             if (Products.GroupBy(item => item.RelativeProductRowID).Where(item => item.Count() > 1).Count() > 0)
