@@ -1028,6 +1028,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
             }
             else
             {//按任务单、往来单位
+                // A CollectCount of zero means the caller left it unset, so the user's configured
+                // maximum row count is used, as the self-made generates do.
+                if (toPQSendParams.CollectCount == 0)
+                {
+                    toPQSendParams.CollectCount = UserConfigSetting.BillMaxCount;
+                }
 
                 // The grouping key joins the flagged fields in a fixed order, for example DealBID
                 // 5 and EID 8 give "5,8,". With no flags set, every row falls into one group under
