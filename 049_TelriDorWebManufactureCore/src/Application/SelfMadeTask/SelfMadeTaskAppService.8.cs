@@ -192,6 +192,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
             }
             else //多任务单一退料单子
             {
+                // A CollectCount of zero means the caller left it unset, so the user's configured
+                // maximum row count is used, as the material requisition's generate does.
+                if (toBillParams.CollectCount == 0)
+                {
+                    toBillParams.CollectCount = TelriDor.Web.Config.UserConfigSetting.BillMaxCount;
+                }
                 // Product rows of all orders are pooled. They are split by colour code only when
                 // ShowColorSpec is true; otherwise the key is always "", which gives one single
                 // group.
