@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using Castle.DynamicProxy;
+using Galbenia.AutoMappers;
 using Galbenia.Web;
 using Microsoft.AspNetCore.DataProtection;
 using Microsoft.AspNetCore.Http;
@@ -19,6 +21,8 @@ using TelriDor.Web.Core.Billings.Exceptions;
 using TelriDor.Web.Core.Billings.PassVch;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Connection;
+using TelriDor.Web.Core.Import.Model;
+using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.Manufacture.Core;
@@ -36,7 +40,7 @@ namespace Enterprise.Tests.TelriDorManufacture
     /// The subcontract bills (049): a subcontract fee bill's save, found by its bill type's name as the subcontract
     /// bill manager finds it, up to the SQL it sends, behind the login; then the rules that save rests on (the fee
     /// totals and the summary built before the database is reached), the manager's guard and its posting through
-    /// the pass manager, and the voucher provider's refusal of an empty bill.
+    /// the pass manager, the voucher provider's refusal of an empty bill, and the fee bills' import.
     /// </summary>
     // alone: it sets the current request that HttpContext.Current reads and boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -45,6 +49,13 @@ namespace Enterprise.Tests.TelriDorManufacture
         private class RefusingLicence : ILicenseProvider
         {
             public ResultInfo Validate() => new ResultInfo { Code = "ERROR", Msg = "授权已过期" };
+        }
+
+        private class Answer : IInterceptor
+        {
+            private readonly Func<object> answer;
+            public Answer(Func<object> answer) { this.answer = answer; }
+            public void Intercept(IInvocation invocation) => invocation.ReturnValue = answer();
         }
 
         // a saved fee bill (its number given, so the maker's name is not looked up) of two fee rows in the home currency
@@ -76,6 +87,28 @@ namespace Enterprise.Tests.TelriDorManufacture
             Assert.Equal(40m, bill.Details[1].Total);
             Assert.Equal(120m, bill.TotalMoney);
             Assert.Equal(120m, bill.NTotalMoney);
+        }
+
+        [Fact]
+        public void AFeeBillImportKeepsTheResultsOfTheBillSavedBeforeALaterBillsSaveFails()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            // the first bill saves (the app service commits it), the second one's save throws; the third failed Verify
+            int saves = 0;
+            var fees = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<ISubcontractFeeAppService>(new Answer(() =>
+                saves++ == 0 ? new ResultInfo() : throw new InvalidOperationException("保存失败")));
+            WholeSubcontractExpenseIndexlMode Bill(string error) =>
+                new WholeSubcontractExpenseIndexlMode { DealBID = 1, DetailNum = 1, ErrMsg = error, MultATypeList = new List<WholeImportAccount>() };
+            var results = new List<ResultData> { new ResultData(0, 0, ""), new ResultData(1, 0, ""), new ResultData(2, -2, "第3行委外单位不存在") };
+
+            new SubcontractExpenseBillImportProvider(fees, new CreateMapper()).SaveExcelData(
+                new List<WholeSubcontractExpenseIndexlMode> { Bill(null), Bill(null), Bill("第3行委外单位不存在") }, results);
+            Assert.Equal(2, saves);
+            Assert.Equal(0, results[0].ReturnID);
+            Assert.Equal("", results[0].ErrMsg);
+            Assert.Equal(-2, results[1].ReturnID);
+            Assert.Equal("保存失败", results[1].ErrMsg);
+            Assert.Equal("第3行委外单位不存在", results[2].ErrMsg);
         }
 
         [Fact]
