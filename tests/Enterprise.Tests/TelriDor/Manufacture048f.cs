@@ -2,15 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using Castle.DynamicProxy;
 using Galbenia.AutoMappers;
 using TelriDor;
 using TelriDor.DbConnection;
+using TelriDor.Web.BillPublicService.UserDefine.Dto;
+using TelriDor.Web.Core.Import.Model;
+using TelriDor.Web.Core.Import.Model.WholeInfo;
+using TelriDor.Web.Core.Import.Model.WholeInfo.SelfMade;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting;
@@ -23,8 +29,9 @@ using IocManager = Galbenia.Dependency.IocManager;
 namespace Enterprise.Tests.TelriDorManufactureCore
 {
     /// <summary>
-    /// The manufacture core (049): its module as the program installs it, its mapping profile's row order, and the
-    /// MRP computation that the MRP page calls (material requirement from the rows it posts).
+    /// The manufacture core (049): its module as the program installs it, its mapping profile's row order, the
+    /// MRP computation that the MRP page calls (material requirement from the rows it posts), and the task bills'
+    /// import.
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -103,6 +110,37 @@ namespace Enterprise.Tests.TelriDorManufactureCore
             Assert.NotSame(bill.Products, copy.Products);
             var product = Assert.Single(copy.Products);
             Assert.Equal((11, 5m, "P"), (product.PID, product.Qty, product.FullName));
+        }
+
+        /// <summary>an app service that hands each bill it is asked to save to a check, and answers it saved</summary>
+        private class Saving : IInterceptor
+        {
+            private readonly Action<object[]> saved;
+            public Saving(Action<object[]> saved) { this.saved = saved; }
+            public void Intercept(IInvocation invocation) { saved(invocation.Arguments); invocation.ReturnValue = new ResultInfo(); }
+        }
+
+        [Fact]
+        public void ATaskBillImportSavesABillWithoutHeaderCustomFieldsWithoutThoseOfTheBillBefore()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            var headers = new List<UserDefineBillIndexDto>();
+            var tasks = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<ISelfMadeTaskAppService>(
+                new Saving(args => headers.Add(((SelfMadeTaskOrderIndex_SaveDto)args[1]).UserDefineIndex)));
+            WholeSelfMadeTaskIndexModel Bill(WholeUserDefineIndex header) => new WholeSelfMadeTaskIndexModel
+            {
+                DetailNum = 1, UserDefineIndex = header,
+                Details = new List<WholeSelfMadeTaskProductBillModel>(), Material = new List<WholeSelfMadeTaskMaterialBillModel>(),
+                Procedure = new List<WholeSelfMadeTaskProcedureBillModel>(), UserDefineDetail = new List<WholeUserDefineIndex>(),
+                MaterialUserDefineDetail = new List<WholeUserDefineIndex>(), ProcedureUserDefineDetail = new List<WholeUserDefineIndex>()
+            };
+
+            new SelfMadeTaskBillImportProvider(tasks, new CreateMapper()).SaveExcelData(
+                new List<WholeSelfMadeTaskIndexModel> { Bill(new WholeUserDefineIndex { BillDIY_Ud1 = "甲" }), Bill(null) },
+                new List<ResultData> { new ResultData(0, 0, ""), new ResultData(1, 0, "") });
+            Assert.Equal(2, headers.Count);
+            Assert.Equal("甲", headers[0].BillDIY_Ud1);
+            Assert.Null(headers[1]);
         }
 
         [Fact]
