@@ -126,9 +126,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractFee
             var result = new Bill_SubcontractShareFeeIndex_LoadBillDto();
             using (var context = dbFactory.Create())
             {
-                // FirstOrDefault yields null when no header matches, and the lines below then
-                // throw NullReferenceException; callers need an existing bill number.
+                // FirstOrDefault yields null when no header matches; that is reported as a
+                // missing bill.
                 var indexDto = context.Query<Bill_SubcontractShareFeeIndex_LoadBillDto>("[Web_SubcontractFeeIndexQuery]", new { billnumberId = obj.BillNumberID, billType = (int)obj.BillType }, null, true, null, CommandType.StoredProcedure).FirstOrDefault();
+                if (indexDto == null)
+                {
+                    throw new FatalException("单据不存在！");
+                }
                 var details = context.Query<Bill_SubcontractShareFeeDetail_LoadBillDto>("[Web_SubcontractFeeDetailsQuery]", new { billnumberId = obj.BillNumberID, billType = (int)obj.BillType }, null, true, null, CommandType.StoredProcedure).ToList();
                 var queryMultiA = new MultipleAccountQueryParams
                 {

@@ -263,6 +263,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     new { BillNumberID = input.BillNumberID, BillType = (int)input.BillType },
                     commandType: CommandType.StoredProcedure
                 ).FirstOrDefault();
+                if (billData == null)
+                {
+                    throw new FatalException("单据不存在！");
+                }
 
 
                 //明细数据
@@ -282,8 +286,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 //单据自定义
                 var userDefineDataProvider = new QueryBillUserDefineDataProvider();
                 var dto = new QueryBillSelectorIndexDto();
-                // billData comes from FirstOrDefault. If no bill matches, it is null and this line
-                // throws.
                 dto.BillNumberId = billData.BillNumberID;
                 dto.BillType = billData.BillType;
                 dto.DId = billData.DID;

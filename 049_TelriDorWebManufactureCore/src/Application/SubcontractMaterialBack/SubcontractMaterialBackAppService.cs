@@ -114,6 +114,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                     BillType = (int)input.BillType,
                 },commandType:CommandType.StoredProcedure);
                 result = data.FirstOrDefault();
+                if (result == null)
+                {
+                    throw new FatalException("单据不存在！");
+                }
                 var detailsData = dbContext.Query<SubcontractMaterialBackBill_Material_LoadBillDto>("[Web_SubcontractMaterialBackBillDetailsQuery]", new
                 {
                     BillnumberID = input.BillNumberID,

@@ -193,13 +193,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             using (var db = dbFactory.Create())
             {
                 // Each ID is loaded in order on one shared connection. If an ID has no header row,
-                // the whole batch fails, and no partial list is returned.
+                // the whole batch fails as a missing bill, and no partial list is returned.
                 for (int i = 0; i < billNumberIDList.BillNumerId.Count; i++)
                 {
                     var billNumberID = billNumberIDList.BillNumerId[i];
                     var bill = new SubcontractReceiveBillIndex_LoadBillDto();
                     string sql = "[Web_SubcontractIndexQuery_Receive]";
                     bill = db.Query<SubcontractReceiveBillIndex_LoadBillDto>(sql, new { Id = billNumberID, BillType = iBillType }, commandType: CommandType.StoredProcedure).FirstOrDefault();
+                    if (bill == null)
+                        throw new FatalException("单据不存在！");
                     bill.AlertDay = bill.AlertDay == 9999 || bill.AlertDay < 0 ? null : bill.AlertDay;
                     sql = "[Web_SubcontractReceiveDetailsQuery]";
                     var materiallist = db.Query<SubcontractReceiveBill_Material_LoadBillDto>(sql, new { FID = billNumberID, BillType = iBillType }, commandType: CommandType.StoredProcedure).ToList();

@@ -120,9 +120,13 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractStockCheck
             using (IDbContext db = dbFactory.Create())
             {
                 // FirstOrDefault returns null if no index row exists for this bill number and
-                // type, and the assignments to result below would then throw.
+                // type; that is reported as a missing bill.
                 result = db.Query<SubcontractStockCheckBillIndex_LoadBillDto>("[Web_SubcontractIndexQuery_StockCheck]",
                         new { BillNumberID = input.BillNumberID, BillType = (int)input.BillType }, commandType: System.Data.CommandType.StoredProcedure).FirstOrDefault();
+                if (result == null)
+                {
+                    throw new FatalException("单据不存在！");
+                }
                 List<SubcontractStockCheckBillDetail_LoadBillDto> details = db.Query<SubcontractStockCheckBillDetail_LoadBillDto>("[Web_SubcontractStockCheckDetailsQuery]",
                        new { BillNumberID = input.BillNumberID, BillType = (int)input.BillType }, commandType: System.Data.CommandType.StoredProcedure).ToList();
                 //按组对所有存货仓库算数量
