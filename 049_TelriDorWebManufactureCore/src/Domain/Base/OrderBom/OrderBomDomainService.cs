@@ -724,7 +724,9 @@ namespace TelriDor.Web.Manufacture.Core.Domain.Base.OrderBom
             {
                 // Audit runs inside the same open transaction, so a failed audit rolls back the
                 // save as well. IfAudit is sent as 0 or 1, which picks reverse-audit or audit.
-                AuditOrReverseAuditAll(Entity.BomId.ToString(), Convert.ToInt32(Entity.IfAudit));
+                Tuple<int, int, string> auditRes = AuditOrReverseAuditAll(Entity.BomId.ToString(), Convert.ToInt32(Entity.IfAudit));
+                if (auditRes.Item1 > 0 || !string.IsNullOrEmpty(auditRes.Item3))
+                    BillHandleResultException.ThrowError(true, auditRes.Item3);
                 Entity.IfAudit = Entity.IfAudit;
             }
         }
