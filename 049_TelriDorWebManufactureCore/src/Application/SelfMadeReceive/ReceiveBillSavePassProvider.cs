@@ -980,31 +980,31 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" b on a.FromBillNumberID=b.BillNumberID and a.FromBillType=b.BillType
                         where a.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from Main_InOutStockTable A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_workshop A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_allot A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_subcontract A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_first A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
