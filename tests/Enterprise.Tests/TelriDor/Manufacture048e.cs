@@ -89,6 +89,24 @@ namespace Enterprise.Tests.TelriDorManufacture048e
             Assert.Contains("关联了付款单【FK-9】，表头关键信息被修改", error);
         }
 
+        [Fact]
+        public void AResavedReceiveBillsFeeAndTaxTotalsAreSummedFromItsRowsAlone()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            var service = IocManager.Instance.Resolve<ISubcontractReceiveAppService>();
+            var row = Row(1, 2, 100);
+            (row.OtherFee, row.NOtherFee, row.FeeTotal, row.NFeeTotal, row.TaxMoney, row.NTaxMoney) = (7m, 7m, 107m, 107m, 13m, 13m);
+            // a loaded bill posted back in the local currency: its header still holds the totals it was saved with
+            var bill = Receive(row);
+            bill.CID = 0;
+            (bill.ProcessingCosts, bill.OtherFee, bill.TotalFee, bill.TaxMoney) = (100m, 7m, 107m, 13m);
+            (bill.NProcessingCosts, bill.NOtherFee, bill.NTotalFee, bill.NTaxMoney) = (100m, 7m, 107m, 13m);
+            var error = Record.Exception(() => service.Save(bill));
+            Assert.Contains("establishing a connection to SQL Server", error?.ToString());
+            Assert.Equal((100m, 7m, 107m, 13m), (bill.ProcessingCosts, bill.OtherFee, bill.TotalFee, bill.TaxMoney));
+            Assert.Equal((100m, 7m, 107m, 13m), (bill.NProcessingCosts, bill.NOtherFee, bill.NTotalFee, bill.NTaxMoney));
+        }
+
         private sealed class Accepting : IBillETypeValidator, IBillDTypeValidator, IBillATypeValidator
         {
             private static List<ValidationResult> None => new List<ValidationResult>();

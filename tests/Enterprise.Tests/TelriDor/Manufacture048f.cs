@@ -96,6 +96,22 @@ namespace Enterprise.Tests.TelriDorManufactureCore
         }
 
         [Fact]
+        public void WithoutWorkshopStockEachExpandedRowOfAMaterialDrawsOnTheSubcontractorsStockInTurn()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            // as the BOM expansion recomputes a material's row from its rows already expanded
+            var rows = new List<MRPReportBillEntity> { new MRPReportBillEntity { DetailID = 3, PID = 11 } };
+            var expanded = new List<MRPReportBillEntity>
+            {
+                new MRPReportBillEntity { DetailID = 1, PID = 11, Qty = 30m, SubcontractQty = 100m, AccountQty = 100m, AvailableQty = 200m },
+                new MRPReportBillEntity { DetailID = 2, PID = 11, Qty = 40m, SubcontractQty = 100m, AccountQty = 100m, AvailableQty = 200m }
+            };
+            rows = new AvailableStockCompute(null, null).ReComputeAvailableStock(new MRPCostingConfig { IfSubcontractQty = true }, rows, expanded);
+            // 30 and then 40 come from the subcontractors' 100, leaving 30
+            Assert.Equal(30m, Assert.Single(rows).SubcontractQty);
+        }
+
+        [Fact]
         public void ATaskBillsDeepCopyHoldsItsValuesInListsOfItsOwn()
         {
             // as the PQ send bills' generation copies a loaded task bill before it splits its rows
