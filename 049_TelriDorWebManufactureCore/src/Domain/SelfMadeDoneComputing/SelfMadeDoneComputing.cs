@@ -199,11 +199,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing
                     {
                         SelfMadeDoneMaterial materialrow = materialListIt.Current;
                         // Looks for an earlier row of the same material by ShowOrder; if one
-                        // exists, its AccountQty is copied onto the product row.
+                        // exists, the stock it leaves after its usage is shown on this material row.
                         SelfMadeDoneMaterial? lastMaterialRow = materialList.Where(s => s.PID == materialrow.PID && s.ItemID == materialrow.ItemID && s.ShowOrder < materialrow.ShowOrder).LastOrDefault();
                         if (lastMaterialRow != null)
                         {
-                            row.AccountQty = lastMaterialRow.AccountQty;
+                            materialrow.AccountQty = lastMaterialRow.AccountQty - lastMaterialRow.UsedQty;
                         }
                         rtnField.SelfMadeDoneMaterial.Add(materialrow);
                     }
@@ -412,11 +412,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing
                         {
                             if (materialStockRow.FirstCalculate)
                             {
-                                // Only the first material-list row for a material starts the
+                                // Only this order's first row for a material starts the
                                 // running display. Later rows subtract the previous row's usage
                                 // from InProgressAccountQty, so the values shown reflect
                                 // allocation order.
-                                SelfMadeDoneMaterial? lastmaterialRow = materialList.Where(s => s.PID == eachMaterialRow.PID && s.ItemID == eachMaterialRow.ItemID).FirstOrDefault();
+                                SelfMadeDoneMaterial? lastmaterialRow = selectedMaterial.Where(s => s.PID == eachMaterialRow.PID && s.ItemID == eachMaterialRow.ItemID).FirstOrDefault();
                                 // lastmaterialRow is found from the same list that contains
                                 // eachMaterialRow, so it is never null here.
                                 if (eachMaterialRow.BillNumberID == lastmaterialRow.BillNumberID && eachMaterialRow.ID == lastmaterialRow.ID)
