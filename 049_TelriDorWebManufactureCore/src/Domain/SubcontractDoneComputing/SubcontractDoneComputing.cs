@@ -185,7 +185,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
                     decimal unsets = -1;
                     decimal setsQty = -1;
 
-                    var materialrowes = totals.Where(s => s.BillNumberID == row.BillNumberID && s.RelativeProductRowID == row.RelativeProductRowID).ToList();
+                    var materialrowes = totals.Where(s => s.BillNumberID == row.BillNumberID && s.BillType == row.BillType && s.RelativeProductRowID == row.RelativeProductRowID).ToList();
                     if (null != materialrowes)
                     {
                         var oldBillNumberID = -1L;
@@ -507,13 +507,13 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
 
                     foreach (var materialrow in totals.Where(s => s.BillNumberID == row.BillNumberID && s.BillType == row.BillType && s.RelativeProductRowID == row.RelativeProductRowID))
                     {
-                        // Unselected rows display the stock of the nearest earlier row of the same
-                        // material by ShowOrder, without consuming any.
+                        // Unselected rows display the stock the nearest earlier row of the same
+                        // material by ShowOrder leaves after its usage, without consuming any.
                         var accountMaterial = totals.Where(s => s.PID == materialrow.PID && s.ItemID == materialrow.ItemID && s.ShowOrder < materialrow.ShowOrder).LastOrDefault();
 
                         if (null != accountMaterial)
                         {
-                            materialrow.AccountQty = accountMaterial.AccountQty;
+                            materialrow.AccountQty = accountMaterial.AccountQty - accountMaterial.UseQty;
                         }
 
                         entity.SubcontractDoneMaterial.Add(materialrow);
