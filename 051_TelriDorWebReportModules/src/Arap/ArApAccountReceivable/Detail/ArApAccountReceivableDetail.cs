@@ -27,6 +27,8 @@ namespace TelriDor.Web.ReportModules.Arap.ArApAccountReceivable.Detail
             object[] arr = GetPreArApTotal(pageParams);
             decimal pretotal = Convert.ToDecimal(arr[1]);
             decimal npretotal = Convert.ToDecimal(arr[2]);
+            pageParams.Pretotal = pretotal;
+            pageParams.nPretotal = npretotal;
 
             this.Context["pretotal"] = DigitConfigSetting.FormattingData(pretotal, DigitType.Total);
             this.Context["npretotal"] = DigitConfigSetting.FormattingData(npretotal, DigitType.Total);
