@@ -1,5 +1,8 @@
 using System;
+using System.Data;
 using System.Data.Common;
+using TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Detail;
+using TelriDor.Web.ReportModules.Arap.ArApAuditAccount.SummaryDetail;
 using TelriDor.Web.ReportModules.Arap.ArApCheckeSkList;
 using TelriDor.Web.ReportModules.Arap.OverduePayable;
 using Xunit;
@@ -12,7 +15,8 @@ namespace Enterprise.Tests.TelriDorReport051a
     /// The receivables and payables reports of 051 (the overdue payables, the collections by bill maker): each
     /// report's query with the filters its page posts, behind the login, up to the account database; a page's
     /// [WebMethod] that runs a procedure; then the rules the reports add (the first load opens empty without a query,
-    /// a failed procedure answered with the page's own message).
+    /// a failed procedure answered with the page's own message, the audit
+    /// account's running balance and the bill types its summary masks).
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -46,6 +50,29 @@ namespace Enterprise.Tests.TelriDorReport051a
             // the page answers its own message
             var e = Assert.Throws<Exception>(() => new OverduePayablePage().StopGatheringBill("1001", 1, "34", 0));
             Assert.Equal("执行删除操作出错！", e.Message);
+        }
+
+        [Fact]
+        public void TheAuditAccountDetailRunsItsBalanceOnWithNoDetailLevelChosen()
+        {
+            using var login = LoggedIn();
+            // WhichDetail left unset, as Query allows; an ordinary bill row follows the row that seeds the balance
+            var table = new DataTable();
+            foreach (var column in new[] { "bid", "billtype", "billcode" }) table.Columns.Add(column);
+            foreach (var column in new[] { "qmtotal", "artotal", "aptotal", "preartotal", "preaptotal" }) table.Columns.Add(column, typeof(double));
+            table.Rows.Add("1", "-1", "", 100d, 0d, 0d, 0d, 0d);
+            table.Rows.Add("1", "4", "SK-001", 0d, 50d, 20d, 0d, 0d);
+            var result = new ArApAuditAccountDetailDataProvider(new ArApAuditAccountDetailPageParam()).GetDataTableTB(table);
+            Assert.Equal(130d, result.Rows[1]["qmtotal"]);
+        }
+
+        [Fact]
+        public void TheAuditAccountSummaryFindsABillTypeListedAfterACommaAndASpace()
+        {
+            using var login = LoggedIn();
+            // the payable list the masking checks is written "34, 6, 145, ..."
+            var source = new ArApAuditAccountSummaryDetailDataProvider(new ArApAuditAccountSummaryDetailPageParam());
+            Assert.True(source.IsContain("34, 6, 145, 17, 21, -10,-2", "6"));
         }
     }
 }
