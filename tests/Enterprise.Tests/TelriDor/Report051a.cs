@@ -5,6 +5,8 @@ using TelriDor.Web.ReportModules.Arap.ArApAuditAccount.Detail;
 using TelriDor.Web.ReportModules.Arap.ArApAuditAccount.SummaryDetail;
 using TelriDor.Web.ReportModules.Arap.ArApCheckeSkList;
 using TelriDor.Web.ReportModules.Arap.OverduePayable;
+using TelriDor.Web.ReportModules.Arap.OverdueReceivables;
+using TelriDor.Web.ReportModules.Arap.PTypeJsCxList;
 using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 using OverduePayablePage = TelriDor.Web.ReportModules.Arap.OverduePayable.OverduePayable;
@@ -40,6 +42,32 @@ namespace Enterprise.Tests.TelriDorReport051a
             Assert.Equal(0, source.QueryData.Rows.Count);
             source.InvalidateCache();
             Assert.ThrowsAny<DbException>(() => source.GetItemList(0, 20));
+        }
+
+        [Fact]
+        public void ANewOverdueReceivablesSearchSendsTheCompanyExplanationQueryTypeAndOpeningFiltersItIsGiven()
+        {
+            using var login = LoggedIn();
+            // the page opened as the overdue list; the user then searches the no-deadline list of one company
+            var source = new OverdueReceivablesDataProvider(new OverdueReceivablesPageParam { QueryType = 1, IncludeQc = 0 });
+            source.SetQueryParams(new OverdueReceivablesPageParam { SID = "00002", Explain = "spring", QueryType = 3, IncludeQc = 1 });
+            var sent = (OverdueReceivablesPageParam)source.GetQueryParams();
+            Assert.Equal(("00002", "spring", (int?)3, (int?)1), (sent.SID, sent.Explain, sent.QueryType, sent.IncludeQc));
+        }
+
+        [Fact]
+        public void TheGoodsSettlementDetailAndLineViewsSearchWithTheFiltersTheyAreGiven()
+        {
+            using var login = LoggedIn();
+            var detail = new PTypeJsCxDetailDataProvider(new PTypeJsCxDetailPageParam { QueryType = 1 });
+            detail.SetQueryParams(new PTypeJsCxDetailPageParam { Cid = 2, Did = "00003", Kid = "00004", Pid = "00005", QueryType = 2, BillType = "11", BillCode = "XS-1" });
+            var d = (PTypeJsCxDetailPageParam)detail.GetQueryParams();
+            Assert.Equal(((int?)2, "00003", "00004", "00005", 2, "11", "XS-1"), (d.Cid, d.Did, d.Kid, d.Pid, d.QueryType, d.BillType, d.BillCode));
+
+            var line = new PTypeJsCxLineDataProvider(new PTypeJsCxLinePageParam { QueryType = 1 });
+            line.SetQueryParams(new PTypeJsCxLinePageParam { Cid = 2, Did = "00003", Kid = "00004", Pid = "00005", QueryType = 2, BillType = "11", BillCode = "XS-1" });
+            var l = (PTypeJsCxLinePageParam)line.GetQueryParams();
+            Assert.Equal(((int?)2, "00003", "00004", "00005", 2, "11", "XS-1"), (l.Cid, l.Did, l.Kid, l.Pid, l.QueryType, l.BillType, l.BillCode));
         }
 
         [Fact]
