@@ -14,9 +14,10 @@ namespace TelriDor.Web.ReportModules.Common.ReportCommonSettings
     public static class LimitConfig
     {
         /// <summary>
-        /// pricetype is an index into the permission array, and only indexes 0, 22, 23 and 25
-        /// depend on a permission. For example, index 22 is hidden when LIMIT_REFERENCE_COSTPRICE
-        /// is false. Any index outside 0 to 25 throws IndexOutOfRangeException.
+        /// pricetype is an index into the permission array, and only indexes 0, 21, 22 and 24
+        /// depend on a permission; 21, 22 and 24 are PriceNameEnum's ReferCostPrice, RecPrice and
+        /// RecSalePrice. For example, index 21 is hidden when LIMIT_REFERENCE_COSTPRICE is false.
+        /// Any index outside 0 to 24 throws IndexOutOfRangeException.
         /// </summary>
         public static string ShowCostPrice(int pricetype)
         {
