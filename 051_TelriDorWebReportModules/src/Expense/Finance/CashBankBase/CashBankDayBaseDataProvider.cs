@@ -95,7 +95,7 @@ namespace TelriDor.Web.ReportModules.Expense.Finance.CashBankBase
         {
             queryParams.BillDateBegin = argument.BillDateBegin;
             queryParams.BillDateEnd = argument.BillDateEnd;
-            queryParams.OperatorID = argument.OperatorID;
+            queryParams.OperatorID = SessionManager.EID;
             queryParams.StypeID = argument.StypeID;
             queryParams.BTypeID = argument.BTypeID;
             queryParams.ETypeID = argument.ETypeID;
