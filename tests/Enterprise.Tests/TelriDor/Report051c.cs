@@ -43,6 +43,28 @@ namespace Enterprise.Tests.TelriDorReport
         }
 
         [Fact]
+        public void TheLogPagesSearchTheDatesAndFiltersTheUserPosts()
+        {
+            using (BasicConfigBoot.LoggedIn())
+            {
+                // each log page opens on its own parameters, then the user searches one month
+                var deletes = new BillDelLogDataProvider(new BillDelParam());
+                deletes.SetQueryParams(new BillDelParam { StartDate = "2024-01-01", EndDate = "2024-01-31" });
+                var deleted = (BillDelParam)deletes.GetQueryParams();
+                Assert.Equal(("2024-01-01", "2024-01-31"), (deleted.StartDate, deleted.EndDate));
+                var events = new EventLogDataProvider(new EventLogPageParam());
+                events.SetQueryParams(new EventLogPageParam { StartDate = "2024-01-01", EndDate = "2024-01-31" });
+                var evented = (EventLogPageParam)events.GetQueryParams();
+                Assert.Equal(("2024-01-01", "2024-01-31"), (evented.StartDate, evented.EndDate));
+                // the formula log also filters by the design caption and the field name
+                var formulas = new FormulaLogDataProvider(new FormulaLogPageParam());
+                formulas.SetQueryParams(new FormulaLogPageParam { StartDate = "2024-01-01", EndDate = "2024-01-31", DesignCaption = "销售单", DatafieldName = "qty" });
+                var formulaed = (FormulaLogPageParam)formulas.GetQueryParams();
+                Assert.Equal(("2024-01-01", "2024-01-31", "销售单", "qty"), (formulaed.StartDate, formulaed.EndDate, formulaed.DesignCaption, formulaed.DatafieldName));
+            }
+        }
+
+        [Fact]
         public void OnlyTheDeletePowerOfTheBillDeleteLogIsTheOperatorsLimit()
         {
             using (BasicConfigBoot.LoggedIn())
