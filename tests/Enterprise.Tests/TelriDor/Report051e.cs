@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Http;
 using Galbenia.Web;
 using Enterprise.Tests.TelriDorBasicConfig;
 using Xunit;
+using TelriDor.Web.ReportModules.Order.OrderCollectQuery;
 using OrderCollectQueryPage = TelriDor.Web.ReportModules.Order.OrderCollectQuery.OrderCollectQuery;
 using RequestListQueryPage = TelriDor.Web.ReportModules.RequestList.RequestListQuery;
 
@@ -48,6 +49,18 @@ namespace Enterprise.Tests.TelriDorReports
                 Assert.Equal("SALE_ORDER_SUMINFO", new OrderCollectQueryPage().GetPageInfo().PageID);
                 request.QueryString = new QueryString("?billtype=301");
                 Assert.Equal("LIMIT_BUYORDER_SUMINFO", new OrderCollectQueryPage().GetPageInfo().PageID);
+            }
+        }
+
+        [Fact]
+        public void TheOrderSummarySearchesWithTheBrandAndAuditFiltersItPosts()
+        {
+            using (BasicConfigBoot.LoggedIn())
+            {
+                var source = new OrderCollectQueryDataProvider(new OrderCollectQueryPageParam());
+                source.SetQueryParams(new OrderCollectQueryPageParam { BrandIDs = "3,4", IfAudit = "1" });
+                var posted = (OrderCollectQueryPageParam)source.GetQueryParams();
+                Assert.Equal(("3,4", "1"), (posted.BrandIDs, posted.IfAudit));
             }
         }
     }
