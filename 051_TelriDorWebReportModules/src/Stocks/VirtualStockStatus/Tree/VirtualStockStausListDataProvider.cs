@@ -218,7 +218,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Tree
                     row["unitrelationship"] = "1" + row["unitname"] + "=" +DigitConfigSetting.FormaDigit(unitrate,DigitType.TranslateRate) + row["baseunitname"];
                     if (unitname2 != "" && unitname1 != "" && unitrate != 0)
                     {
-                        row["fzsl1"] = Translating(Convert.ToDecimal(row["qty"]), unitrate, unitname1, unitname2);
+                        row["fzsl1"] = Translating(Convert.ToDecimal(row["qty"]) / unitrate, unitrate, unitname1, unitname2);
                         // Quantity in the auxiliary unit, e.g. qty 25 with rate 12 gives 2.0833
                         // plus the auxiliary unit name.
                         row["fzsl2"] = ApplicationUtil.FormatNumberZeroQty(Convert.ToDecimal(Convert.ToDecimal(row["qty"]) / unitrate), 4) + unitname2;
