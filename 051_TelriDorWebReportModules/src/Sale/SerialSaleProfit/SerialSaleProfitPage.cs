@@ -76,6 +76,10 @@ namespace TelriDor.Web.ReportModules.Sale.SerialSaleProfit
         [WebMethod]
         public string ExportExcel(List<TelriDor.Web.CoreModules.UI.Tools.Excel.ColumnsInfo> CunInfo, string titleName, string pageId)
         {
+            if (!LimitSetting.LIMIT_SERIAL_SALE_GROSSPROFIT_EXPORT)
+            {
+                return string.Empty;
+            }
             var dataProvider = GetPagerDataSource(pageId) as SerialSaleProfitPageDataProvider;
             // Rows 0 to 999999999 are asked for so the export covers every row, not the visible
             // page.

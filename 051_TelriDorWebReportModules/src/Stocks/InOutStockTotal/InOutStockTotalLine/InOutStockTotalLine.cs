@@ -98,6 +98,10 @@ namespace TelriDor.Web.ReportModules.Stocks.InOutStockTotal.InOutStockTotalLine
         [WebMethod]
         public string ExportExcel(List<ColumnsInfo> CunInfo, String titleName, string pageId)
         {
+            if (!LimitSetting.LIMIT_GOODS_COLLECT_EXPORT)
+            {
+                return string.Empty;
+            }
             // The provider is looked up by pageId. The cast gives null if that page holds a
             // different provider type, and the next call would then throw.
             InOutStockTotalLineDataProvider dataProvider = this.GetPagerDataSource(pageId) as InOutStockTotalLineDataProvider;//通过这个pageid获取dataprovider     

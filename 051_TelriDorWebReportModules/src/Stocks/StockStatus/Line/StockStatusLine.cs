@@ -120,6 +120,10 @@ namespace TelriDor.Web.ReportModules.Stocks.StockStatus.Line
         [WebMethod]
         public string ExportExcel(List<ColumnsInfo> CunInfo, string titleName, string pageId)
         {
+            if (!LimitSetting.LIMIT_GOODS_EXPORT)
+            {
+                return string.Empty;
+            }
             // The provider registered under pageId is reused, so the export keeps the on-screen
             // filters and sort order.
             var burden = GetPagerDataSource(pageId) as StockStatusLineDataProvider;
