@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using LinuxPackages.Helpers;
 using LinuxPackages.Services;
 using TelriDor.DbConnection;
 using Xunit;
@@ -61,6 +62,26 @@ namespace Enterprise.Tests.LinuxPackagesTool
             finally
             {
                 File.Delete(settings);
+            }
+        }
+
+        [Fact]
+        public void APortChangeKeepsTheWildcardHostOfAllInterfaces()
+        {
+            // Kestrel's "*" host listens on every interface
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lp-" + Path.GetRandomFileName())).FullName;
+            var settings = Path.Combine(dir, "appsettings.json");
+            File.WriteAllText(settings, "{\"Kestrel\":{\"Endpoints\":{\"Http\":{\"Url\":\"http://*:5005\"}}}}");
+            try
+            {
+                var result = AppSettingsHelper.UpdateKestrelPort(new ToolConnectionEntity { ProgramUrl = dir, Port = "5070" });
+
+                Assert.Equal("", result.ErrorMessage);
+                Assert.Contains("\"http://*:5070\"", File.ReadAllText(settings));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
             }
         }
 
