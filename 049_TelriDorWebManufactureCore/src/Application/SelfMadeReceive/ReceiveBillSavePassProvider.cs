@@ -751,7 +751,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                                     var oldProduct = oldInput.Products.FirstOrDefault(a => oldRececiveIds.Contains(a.ID) && a.FinishType == "2" && input.IfTrashInStock == true);
                                     BillHandleResultException.ThrowError(true, string.Format("原单商品【{0}】【{1}】产成品已被返工，不允许修改废品不入库！", oldProduct.UserCode, oldProduct.FullName));
                                 }
-                                foreach (var item in oldInput.Products.Where(a => productIds.Contains(a.ID) && a.ProductType == 1))
+                                foreach (var item in oldInput.Products.Where(a => productIds.Contains(a.ID) && oldRececiveIds.Contains(a.ID)))
                                 {
                                     var product = input.Products.SingleOrDefault(a => a.ID == item.ID);
                                     if (item.PID != product.PID || item.Qty != product.Qty || item.FinishType != product.FinishType)
@@ -980,31 +980,31 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" b on a.FromBillNumberID=b.BillNumberID and a.FromBillType=b.BillType
                         where a.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from Main_InOutStockTable A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_workshop A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_allot A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_subcontract A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType
                         where b.ImportType = -610;
 
-                        update A set a.posttime=b.posttime,a.billtime=(select dateadd(ss,-1,c.BillTime) from Bill_SelfMadeIndex c where c.billnumberid=b.BillNumberID and c.billtype=b.billtype )
+                        update A set a.posttime=b.posttime,a.billtime=b.BillTime
                         from main_inoutstocktable_first A 
                         inner join Bill_SelfMadeIndex b on A.BillNumberId=b.BillNumberId and a.BillType=b.BillType
                         inner join ##ModifyTable_SelfMadeIndex_" + Table_Suffix + @" c on b.FromBillNumberID=c.BillNumberID and b.FromBillType=c.BillType

@@ -161,15 +161,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                             // Builds a comma list starting with orderID, then each product's
                             // TaskBillID. For example, orderID "12,15" with two products whose
                             // TaskBillID values are 3 and 4 gives "12,15,3,4". The custom-field
-                            // details are fetched once for all of these ids.
-                            tmporderID = tmporderID + "," + item.TaskBillID.ToString();
+                            // details are fetched once for all of these ids. If orderID starts
+                            // empty, no leading comma is added.
+                            tmporderID = string.IsNullOrEmpty(tmporderID) ? item.TaskBillID.ToString() : tmporderID + "," + item.TaskBillID.ToString();
                         }
                     }
                     if (tmporderID != "")
                     {
                         // Each piece goes through Convert.ToInt32, so every id must parse as an
-                        // int. If orderID is empty and there are products, the list begins with
-                        // "," and the first piece is empty, so Convert.ToInt32 throws.
+                        // int.
                         getDetailDto.Ids = tmporderID.Split(',').ToList().Select(x => Convert.ToInt32(x)).ToList();
                     }
                     var getDetails = userDefineDataProvider.GetDetailsData(getDetailDto);
@@ -263,6 +263,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                     new { BillNumberID = input.BillNumberID, BillType = (int)input.BillType },
                     commandType: CommandType.StoredProcedure
                 ).FirstOrDefault();
+                if (billData == null)
+                {
+                    throw new FatalException("单据不存在！");
+                }
 
 
                 //明细数据
@@ -282,8 +286,6 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
                 //单据自定义
                 var userDefineDataProvider = new QueryBillUserDefineDataProvider();
                 var dto = new QueryBillSelectorIndexDto();
-                // billData comes from FirstOrDefault. If no bill matches, it is null and this line
-                // throws.
                 dto.BillNumberId = billData.BillNumberID;
                 dto.BillType = billData.BillType;
                 dto.DId = billData.DID;

@@ -158,6 +158,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
             var results = new List<ValidationResult>();
 
             var Products = target.Products;
+            if (Products == null)
+                return results.AddGridProductError("请选择产成品相关明细数据", 1, "usercode");
+            if (null == target.Details) return results.AddGridMaterialError("请选择物料相关明细数据", 1, "usercode");
             // Each product row must have a distinct RelativeProductRowID. Material rows refer to
             // their product by this id, so duplicates would make the link ambiguous.
             if (Products.GroupBy(item => item.RelativeProductRowID).Where(item => item.Count() > 1).Count() > 0)
@@ -179,7 +182,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                         return results.AddGridProductError(string.Format("单据第{0}行产成品 [{1}] 没有关联的物料，请确认！", i, item.FullName), i, "usercode");
                     }
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return results.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1, "usercode").WithGridProductBinder(item.__RowIndex + 1, "");
                     //数量必须大于0
                     if (item.Qty < 0)
@@ -274,7 +277,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                             string.Format("单据第{0}行产成品 [{1}] 不是一个有效的产成品！",
                                           i, item.FullName), i, "usercode");
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return results.AddError(string.Format("单据第{0}行产成品是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1, "usercode").WithGridProductBinder(item.__RowIndex + 1, "");
 
                     //成本算法必须是加权或全月
@@ -359,7 +362,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterialBack
                             string.Format("单据第{0}请选择物料！",
                                           i), i, "usercode");
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(item.PID))
+                    if (new CommonDomainValidator(context).IsServicePType(item.PID))
                         return results.AddError(string.Format("单据第{0}行物料是服务商品，不能保存！", item.__RowIndex + 1), item.__RowIndex + 1, "usercode").WithGridMaterialBinder(item.__RowIndex + 1, "");
                     // 加工类型为空的情况下，
                     if (item.SubcontractType == (int)TaskBuildType.None)

@@ -75,9 +75,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             using (var db = dbFactory.Create())
             {
                 string sql = "[Web_SubcontractIndexQuery_Receive]";
-                // FirstOrDefault returns null when no header row matches. The next line then fails
-                // on bill.AlertDay, so the ID and type must name an existing document.
+                // FirstOrDefault returns null when no header row matches. That case is reported as
+                // a missing document, so the ID and type must name an existing document.
                 bill = db.Query<SubcontractReceiveBillIndex_LoadBillDto>(sql, new { Id = input.BillNumberID, BillType = (int)input.BillType }, commandType: CommandType.StoredProcedure).FirstOrDefault();
+                if (bill == null)
+                    throw new FatalException("单据不存在！");
                 // A stored value of 9999, or any negative value, means there is no alert, and it
                 // becomes null. For example, 9999 and -1 become null, while 0 and 30 are kept.
                 bill.AlertDay = bill.AlertDay == 9999 || bill.AlertDay < 0 ? null : bill.AlertDay;
@@ -191,13 +193,15 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             using (var db = dbFactory.Create())
             {
                 // Each ID is loaded in order on one shared connection. If an ID has no header row,
-                // the whole batch fails, and no partial list is returned.
+                // the whole batch fails as a missing bill, and no partial list is returned.
                 for (int i = 0; i < billNumberIDList.BillNumerId.Count; i++)
                 {
                     var billNumberID = billNumberIDList.BillNumerId[i];
                     var bill = new SubcontractReceiveBillIndex_LoadBillDto();
                     string sql = "[Web_SubcontractIndexQuery_Receive]";
                     bill = db.Query<SubcontractReceiveBillIndex_LoadBillDto>(sql, new { Id = billNumberID, BillType = iBillType }, commandType: CommandType.StoredProcedure).FirstOrDefault();
+                    if (bill == null)
+                        throw new FatalException("单据不存在！");
                     bill.AlertDay = bill.AlertDay == 9999 || bill.AlertDay < 0 ? null : bill.AlertDay;
                     sql = "[Web_SubcontractReceiveDetailsQuery]";
                     var materiallist = db.Query<SubcontractReceiveBill_Material_LoadBillDto>(sql, new { FID = billNumberID, BillType = iBillType }, commandType: CommandType.StoredProcedure).ToList();

@@ -52,9 +52,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
         {
             var data = target as SubcontractReceiveBillIndex_SaveDto;
             //供应商
-            stypeValidator.Validate(data.SID, data.SFullName, "sid");
+            var results = stypeValidator.Validate(data.SID, data.SFullName, "sid");
+            if (results.HasError()) return results;
             //验证仓库
-            var results = StockValidator.Validate(data.KInId, data.SID, -1, data.KInFullName, "kinid", "入库仓库");
+            results = StockValidator.Validate(data.KInId, data.SID, -1, data.KInFullName, "kinid", "入库仓库");
             if (results.HasError()) return results;
 
             //验证经手人
@@ -484,7 +485,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                 {
                     var __RowIndex = data.__RowIndex + 1;
 
-                    if (new CommonDomainValidator(dbConnectionFactory.Create()).IsServicePType(data.PID))
+                    if (new CommonDomainValidator(conn).IsServicePType(data.PID))
                     {
                         return results.AddError(string.Format("单据第{0}行物料是服务商品，不能保存！", data.__RowIndex + 1), data.__RowIndex + 1, "usercode").WithGridMaterialBinder(data.__RowIndex + 1, "");
                     }

@@ -199,11 +199,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing
                     {
                         SelfMadeDoneMaterial materialrow = materialListIt.Current;
                         // Looks for an earlier row of the same material by ShowOrder; if one
-                        // exists, its AccountQty is copied onto the product row.
+                        // exists, the stock it leaves after its usage is shown on this material row.
                         SelfMadeDoneMaterial? lastMaterialRow = materialList.Where(s => s.PID == materialrow.PID && s.ItemID == materialrow.ItemID && s.ShowOrder < materialrow.ShowOrder).LastOrDefault();
                         if (lastMaterialRow != null)
                         {
-                            row.AccountQty = lastMaterialRow.AccountQty;
+                            materialrow.AccountQty = lastMaterialRow.AccountQty - lastMaterialRow.UsedQty;
                         }
                         rtnField.SelfMadeDoneMaterial.Add(materialrow);
                     }
@@ -214,14 +214,14 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing
                 var RelativeProductRowID = row.RelativeProductRowID;
                 decimal completion = -1;
                 decimal completionTemp = -1;
-                List<SelfMadeDoneMaterial>? selectedMaterial = materialList.Where(s => s.BillNumberID == row.BillNumberID && s.RelativeProductRowID == row.RelativeProductRowID).ToList();
+                List<SelfMadeDoneMaterial>? selectedMaterial = materialList.Where(s => s.BillNumberID == row.BillNumberID && s.BillType == row.BillType && s.RelativeProductRowID == row.RelativeProductRowID).ToList();
                 if (selectedMaterial == null)
                 {
                     continue;
                 }
                 // Merges material lines with the same PID and ItemID for this order row, so a
                 // material listed twice is checked once against the summed need.
-                var accountListNew = materialList.Where(s => s.BillNumberID == row.BillNumberID && s.RelativeProductRowID == row.RelativeProductRowID).GroupBy(s => new { s.PID, s.ItemID }).Select(g => new { g.Key.PID, g.Key.ItemID, UnReachQty = g.Sum(s => s.UnReachQty), Qty = g.Sum(s => s.Qty) }).ToList();
+                var accountListNew = materialList.Where(s => s.BillNumberID == row.BillNumberID && s.BillType == row.BillType && s.RelativeProductRowID == row.RelativeProductRowID).GroupBy(s => new { s.PID, s.ItemID }).Select(g => new { g.Key.PID, g.Key.ItemID, UnReachQty = g.Sum(s => s.UnReachQty), Qty = g.Sum(s => s.Qty) }).ToList();
                 if (accountListNew == null)
                 {
                     continue;
@@ -412,11 +412,11 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDoneComputing
                         {
                             if (materialStockRow.FirstCalculate)
                             {
-                                // Only the first material-list row for a material starts the
+                                // Only this order's first row for a material starts the
                                 // running display. Later rows subtract the previous row's usage
                                 // from InProgressAccountQty, so the values shown reflect
                                 // allocation order.
-                                SelfMadeDoneMaterial? lastmaterialRow = materialList.Where(s => s.PID == eachMaterialRow.PID && s.ItemID == eachMaterialRow.ItemID).FirstOrDefault();
+                                SelfMadeDoneMaterial? lastmaterialRow = selectedMaterial.Where(s => s.PID == eachMaterialRow.PID && s.ItemID == eachMaterialRow.ItemID).FirstOrDefault();
                                 // lastmaterialRow is found from the same list that contains
                                 // eachMaterialRow, so it is never null here.
                                 if (eachMaterialRow.BillNumberID == lastmaterialRow.BillNumberID && eachMaterialRow.ID == lastmaterialRow.ID)

@@ -185,7 +185,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
                     decimal unsets = -1;
                     decimal setsQty = -1;
 
-                    var materialrowes = totals.Where(s => s.BillNumberID == row.BillNumberID && s.RelativeProductRowID == row.RelativeProductRowID).ToList();
+                    var materialrowes = totals.Where(s => s.BillNumberID == row.BillNumberID && s.BillType == row.BillType && s.RelativeProductRowID == row.RelativeProductRowID).ToList();
                     if (null != materialrowes)
                     {
                         var oldBillNumberID = -1L;
@@ -407,10 +407,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
                                     // the running stock.
                                     if (start)
                                     {
-                                        var lastRow = totals.FirstOrDefault(s => s.PID == eachMaterialRow.PID && s.ItemID == eachMaterialRow.ItemID);
+                                        var lastRow = materialrowes.FirstOrDefault(s => s.PID == eachMaterialRow.PID && s.ItemID == eachMaterialRow.ItemID);
 
-                                        // Only the row matching the first returned row for the
-                                        // material, by bill and ID, closes the first-calculation
+                                        // Only the first row of this product for the material,
+                                        // matched by bill and ID, closes the first-calculation
                                         // phase.
                                         if (eachMaterialRow.BillNumberID == lastRow.BillNumberID && eachMaterialRow.ID == lastRow.ID)
                                         {
@@ -507,13 +507,13 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractDoneComputing
 
                     foreach (var materialrow in totals.Where(s => s.BillNumberID == row.BillNumberID && s.BillType == row.BillType && s.RelativeProductRowID == row.RelativeProductRowID))
                     {
-                        // Unselected rows display the stock of the nearest earlier row of the same
-                        // material by ShowOrder, without consuming any.
+                        // Unselected rows display the stock the nearest earlier row of the same
+                        // material by ShowOrder leaves after its usage, without consuming any.
                         var accountMaterial = totals.Where(s => s.PID == materialrow.PID && s.ItemID == materialrow.ItemID && s.ShowOrder < materialrow.ShowOrder).LastOrDefault();
 
                         if (null != accountMaterial)
                         {
-                            row.AccountQty = accountMaterial.AccountQty;
+                            materialrow.AccountQty = accountMaterial.AccountQty - accountMaterial.UseQty;
                         }
 
                         entity.SubcontractDoneMaterial.Add(materialrow);
