@@ -109,8 +109,9 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTask
                 {
                     SelfMadeTaskBill_Product_LoadBillDto loadBillDataProduct = item.FirstOrDefault();
                     // The header comes from the first loaded task whose WHID matches the group's
-                    // first line, or else the line's own task, and is changed in place. Later groups that match the same task
-                    // overwrite those fields, so each batch is cloned right after they are set.
+                    // first line, or else the line's own task, and is changed in place. Later
+                    // groups that match the same task overwrite those fields, so each batch is
+                    // cloned right after they are set.
                     var groupBillData = billDatas.FirstOrDefault(d => d.WHID == loadBillDataProduct.WHID) ?? billDatas.First(d => d.BillNumberID == loadBillDataProduct.BillNumberID);
                     groupBillData.WID = loadBillDataProduct.WID; groupBillData.WFullName = loadBillDataProduct.WFullname;
                     // An employee or department given in the parameters (ID above 0) wins over the

@@ -359,7 +359,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                    new BillIndexEntity(input.BillType, auditValidation.BillNumberid));
             }
 
-            if (!(auditValidation.Type == MsgType.Success &&
+            if (!(auditValidation.Type == MsgType.WithOk &&
                 auditValidation.State == BillHandleState.Success) && !isImportCreate)
             {
                 doMainContext.dbContext.Rollback();

@@ -148,12 +148,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractMaterial
         {
             var result = new List<ValidationResult>();
             var ptypes = target.Products;
+            if (null == ptypes) return result.AddGridProductError("请选择产成品相关明细数据", 1, "usercode");
+            if (null == target.Details) return result.AddGridMaterialError("请选择物料相关明细数据", 1, "usercode");
 
             // Each finished-product row must have its own RelativeProductRowID. If two rows share
             // one, the material rows cannot be matched to a single product, so the whole bill is
             // rejected.
-            if (null == ptypes) return result.AddGridProductError("请选择产成品相关明细数据", 1, "usercode");
-            if (null == target.Details) return result.AddGridMaterialError("请选择物料相关明细数据", 1, "usercode");
             var productRepeat = ptypes.GroupBy(item => item.RelativeProductRowID).Where(item => item.Count() > 1).Count();
             // 重复的外加工产成品
             if (productRepeat > 0)

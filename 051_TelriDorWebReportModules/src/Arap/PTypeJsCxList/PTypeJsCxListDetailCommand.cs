@@ -85,7 +85,6 @@ namespace TelriDor.Web.ReportModules.Arap.PTypeJsCxList
             queryParams.BId = argument.BId;
             queryParams.Cid = argument.Cid;
             queryParams.Did = argument.Did;
-            queryParams.Eid = argument.Eid;
             queryParams.Kid = argument.Kid;
             queryParams.Pid = argument.Pid;
             queryParams.QueryType = argument.QueryType;
