@@ -104,13 +104,14 @@ namespace S3.Sdk.ForAc.Services
             var result = new SdkResult<long>();
             var goodsIds=paymentBillIndexParams.BillDetails.Select(a => a.GoodsBillNumberID.Value);
             // The bill is created only if at least one referenced advance bill is already posted.
-            // With one posted bill out of several, all details are still passed on to
-            // AssemblePaymentInput.
+            // With one posted bill out of several, only the details whose advance bill is posted
+            // are passed on to AssemblePaymentInput.
             var passBillnumberids= PayAddBillAppService.GetPassBillByBillnumberIds(BillType.PUTMONEY_ADD_VCHTYPE, goodsIds.ToArray());
             // An empty or null list means none of the referenced advance bills are posted, so
             // nothing is saved.
             if (passBillnumberids != null && passBillnumberids.Count > 0)
             {
+                paymentBillIndexParams.BillDetails = paymentBillIndexParams.BillDetails.Where(a => passBillnumberids.Contains(a.GoodsBillNumberID.Value)).ToList();
                 var input = AssemblePaymentInput(paymentBillIndexParams);
                 var addResult = PaymentBillAppService.Save(input);
                 if (addResult.Errors != null && addResult.Errors.Any())
