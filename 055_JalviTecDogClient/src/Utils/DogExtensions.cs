@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.ComponentModel;
 using System;
 using System.Linq;
@@ -193,7 +194,7 @@ namespace JalviTec.DogClient.Utils
 
         #region 私有辅助方法 
         // 类型转换器缓存
-        private static readonly Dictionary<Type, TypeConverter> _converterCache = new();
+        private static readonly ConcurrentDictionary<Type, TypeConverter> _converterCache = new();
 
         /// <summary>
         /// 应用特殊类型转换（参考SqlSugar）
