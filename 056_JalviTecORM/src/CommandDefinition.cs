@@ -44,9 +44,24 @@ namespace JalviTec.ORM
             // Clearing first keeps parameters from an earlier command from carrying over when the
             // same definition is reused.
             this.Parameters.Clear();
-            // Only the SQL is stored; the parameters and commandType arguments are not kept, and
+            // The SQL and its parameters are stored, a stored procedure is marked on the Ado, and
             // the same instance is returned for chaining.
             this.Sql = sql;
+            if (parameters != null)
+            {
+                var sugarParameters = this.Ado.GetParameters(parameters);
+                if (sugarParameters != null)
+                {
+                    foreach (var parameter in sugarParameters)
+                    {
+                        this.Parameters.Add(parameter);
+                    }
+                }
+            }
+            if (commandType == CommandType.StoredProcedure)
+            {
+                this.Ado.UseStoredProcedure();
+            }
             return this;
         }
     }
