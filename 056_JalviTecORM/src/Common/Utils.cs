@@ -25,12 +25,12 @@ namespace JalviTec.ORM.Common
             //类型相同，直接返回
             if (returnValue == typeValue) return (T)value;
 
-            IsNullableType(typeValue, out Type changeType);
+            bool isNullable = IsNullableType(typeValue, out Type changeType);
 
             //解决：可空类型空字符无法转换问题
             if (changeType.IsSubclassOf(typeof(ValueType)) && value.ToString().Length == 0)
             {
-                return (T)Activator.CreateInstance(changeType);
+                return isNullable ? default(T) : (T)Activator.CreateInstance(changeType);
             }
 
             bool isNext = true;
