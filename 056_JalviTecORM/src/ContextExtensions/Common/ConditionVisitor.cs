@@ -36,8 +36,20 @@ namespace JalviTec.ORM.ContextExtensions.Common
         {
             _stringStack.Push(")");
             Visit(node.Right);
-            _stringStack.Push(" " + node.NodeType.ToSqlOperator() + " ");
-            Visit(node.Left);
+            var sqlOperator = node.NodeType.ToSqlOperator();
+            if (_stringStack.Peek() == "NULL")
+            {
+                sqlOperator = node.NodeType == ExpressionType.Equal ? "IS" : node.NodeType == ExpressionType.NotEqual ? "IS NOT" : sqlOperator;
+            }
+            _stringStack.Push(" " + sqlOperator + " ");
+            if ((node.NodeType == ExpressionType.Equal || node.NodeType == ExpressionType.NotEqual) && node.Left is MemberExpression leftMember && leftMember.Type.Equals(typeof(bool)))
+            {
+                _stringStack.Push("[" + GetPropertyColumnName(leftMember) + "]");
+            }
+            else
+            {
+                Visit(node.Left);
+            }
             _stringStack.Push(" (");
 
             return node;
@@ -52,7 +64,7 @@ namespace JalviTec.ORM.ContextExtensions.Common
         {
             var columnName = GetPropertyColumnName(node);
 
-            if (node.Type.Equals(typeof(bool)))
+            if (node.Type.Equals(typeof(bool)) && !IsValueMember(node))
             {
                 _stringStack.Push("[" + columnName + "] = 1");
             }
@@ -94,6 +106,10 @@ namespace JalviTec.ORM.ContextExtensions.Common
                         throw new Exception("Lambda表达式传入值为NULL");
                     }
                 }
+                else if (IsValueMember(node))
+                {
+                    Visit(Expression.Constant(Expression.Lambda(node).Compile().DynamicInvoke(), node.Type));
+                }
                 else
                 {
                     _stringStack.Push("[" + columnName + "]");
@@ -110,7 +126,7 @@ namespace JalviTec.ORM.ContextExtensions.Common
         protected override Expression VisitUnary(UnaryExpression node)
         {
             //解析到非操作如（!）,且对象是比较左侧是，则直接认为是布尔值。
-            if (node.Operand is MemberExpression exp && exp != null)
+            if (node.Operand is MemberExpression exp && exp != null && !IsValueMember(exp))
             {
                 var columnName = GetPropertyColumnName(exp);
 
@@ -140,6 +156,10 @@ namespace JalviTec.ORM.ContextExtensions.Common
                     throw new NotSupportedException(exp1.NodeType + "不支持");
                 }
             }
+            else if (node.NodeType == ExpressionType.Convert)
+            {
+                Visit(node.Operand);
+            }
 
             return node;
         }
@@ -151,10 +171,19 @@ namespace JalviTec.ORM.ContextExtensions.Common
         /// <returns></returns>
         protected override Expression VisitConstant(ConstantExpression node)
         {
+            if (node.Value == null)
+            {
+                _stringStack.Push("NULL");
+                return node;
+            }
             var type = node.Value.GetType();
             if (type.Equals(typeof(string)) || type.Equals(typeof(DateTime)) || type.Equals(typeof(char)))
             {
                 _stringStack.Push("'" + node.Value?.ToString()?.Replace("'", "''") + "'");
+            }
+            else if (node.Value is bool boolValue)
+            {
+                _stringStack.Push(boolValue ? "1" : "0");
             }
             else
             {
@@ -170,10 +199,11 @@ namespace JalviTec.ORM.ContextExtensions.Common
         /// <returns></returns>
         protected override Expression VisitMethodCall(MethodCallExpression node)
         {
-            if (node.Method.Name == "Contains" && node.Object != null && IsArrayOrListOrEnumerable(node.Object.Type) && node.Arguments.Count == 1)
+            var listExpression = GetContainsSource(node);
+            if (node.Method.Name == "Contains" && listExpression != null && IsArrayOrListOrEnumerable(listExpression.Type) && node.Arguments.Count == (node.Object == null ? 2 : 1))
             {
-                Visit(node.Arguments[0]);
-                Visit(node.Object);
+                Visit(node.Arguments[node.Arguments.Count - 1]);
+                Visit(listExpression);
 
                 string value = _stringStack.Pop();
                 string column = _stringStack.Pop();
@@ -234,6 +264,36 @@ namespace JalviTec.ORM.ContextExtensions.Common
             }
 
             return columnName;
+        }
+
+        /// <summary>
+        /// 成员是否为外部变量或静态成员（而非实体列）
+        /// </summary>
+        /// <param name="memberExpression">表达式</param>
+        /// <returns></returns>
+        private static bool IsValueMember(MemberExpression memberExpression)
+        {
+            Expression current = memberExpression;
+            while (current is MemberExpression member)
+            {
+                current = member.Expression;
+            }
+            return current == null || current is ConstantExpression;
+        }
+
+        /// <summary>
+        /// Contains的集合：实例方法取调用对象，静态扩展方法取第一个参数（数组转为Span的隐式转换取其数组）
+        /// </summary>
+        /// <param name="node">表达式</param>
+        /// <returns></returns>
+        private static Expression GetContainsSource(MethodCallExpression node)
+        {
+            var source = node.Object == null && node.Arguments.Count == 2 ? node.Arguments[0] : node.Object;
+            if (source is MethodCallExpression conversion && conversion.Method.Name == "op_Implicit" && conversion.Arguments.Count == 1)
+            {
+                source = conversion.Arguments[0];
+            }
+            return source;
         }
 
         /// <summary>
