@@ -141,8 +141,14 @@ namespace JalviTec.ORM
                 // Commit with no active transaction does nothing and does not throw.
                 if (Transaction != null)
                 {
-                    Transaction.Commit();
-                    Transaction = null;
+                    try
+                    {
+                        Transaction.Commit();
+                    }
+                    finally
+                    {
+                        Transaction = null;
+                    }
                 }
             }
         }
@@ -158,12 +164,12 @@ namespace JalviTec.ORM
         }
 
         /// <summary>
-        /// The finalizer also passes true, so it runs Close and Connection.Dispose on the finalizer
+        /// The finalizer passes false, so it does not run Close or Connection.Dispose on the finalizer
         /// thread.
         /// </summary>
         ~ORMContext()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         public void Dispose()
