@@ -125,14 +125,14 @@ public static class SqlSugarEntityService
         }
 
         // With declared keys and no identity, only the first declared key is cached, and an
-        // existing cache entry is marked as identity.
+        // existing cache entry is marked as primary key.
         if (isPrimaryKeyCount > 0 && isIdentityCount == 0)
         {
             var clsAttr = colAttrs.FirstOrDefault(pre => pre.IsPrimaryKey);
             if (clsAttr == null) return;
             PrimaryKeyWithIdentityColumns.AddOrUpdate(entity.DbTableName, k => clsAttr, (k, mapAttr) =>
             {
-                mapAttr.IsIdentity = true;
+                mapAttr.IsPrimaryKey = true;
                 return mapAttr;
             });
         }
