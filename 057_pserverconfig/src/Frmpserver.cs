@@ -121,9 +121,9 @@ namespace pserverconfig
             }
 
             // Cloud mode takes the name from the text box and local mode takes it from the
-            // drop-down. The empty check below covers only local mode.
+            // drop-down. The empty check below covers both modes.
             var dbName = type_rds.Checked ? txt_dbName.Text : drp_master.Text;
-            if (string.IsNullOrWhiteSpace(dbName) && type_local.Checked) {
+            if (string.IsNullOrWhiteSpace(dbName)) {
                 MessageBox.Show("主数据库名称不能为空！");
                 return;
             }
