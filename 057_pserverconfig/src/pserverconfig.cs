@@ -215,7 +215,11 @@ namespace pserverconfig
         }
         public static DataTable ExistSqlServerService()
         {
-            RegistryKey RegSql = Registry.LocalMachine.OpenSubKey(@"software\microsoft\microsoft SQL Server", true);
+            RegistryKey RegSql = Registry.LocalMachine.OpenSubKey(@"software\microsoft\microsoft SQL Server", false);
+            if (RegSql != null)
+            {
+                RegSql.Close();
+            }
             DataTable dtRet = new DataTable();
             dtRet.Columns.Add("name");
             ServiceController[] services = ServiceController.GetServices();
