@@ -44,7 +44,7 @@ public class ExecSQL
         {
             uTool._updateDbResult = uTool._updateDbResult && false ? true : false;
             S3UpdateTools.Logs.Error(string.Format("------------数据库 {0} 执行 {1} 脚本失败--------------" + ex.Message, sentity.DBName, UpdateTools.GetUpdateTypeStr(sentity.Type)), ex);
-            throw ex;
+            sentity.MREvent.Set();
         }
     }
 
@@ -84,13 +84,14 @@ public class ExecSQL
             {
                 S3UpdateTools.Logs.Info(string.Format("------------数据库 {0} 执行 {1} 脚本失败(脚本文件不存在)--------------", sentity.DBName, UpdateTools.GetUpdateTypeStr(sentity.Type)));
                 uTool._updateDbResult = uTool._updateDbResult && false ? true : false;
+                sentity.MREvent.Set();
             }
         }
         catch (Exception ex)
         {
             uTool._updateDbResult = uTool._updateDbResult && false ? true : false;
             S3UpdateTools.Logs.Error(string.Format("------------数据库 {0} 执行 {1} 脚本失败--------------" + ex.Message, sentity.DBName, UpdateTools.GetUpdateTypeStr(sentity.Type)), ex);
-            throw ex;
+            sentity.MREvent.Set();
         }
     }
 

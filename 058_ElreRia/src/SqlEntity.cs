@@ -24,7 +24,8 @@ public class SqlEntity
     public UpdateType Type { get; set; }
 
     /// <summary>
-    /// Set only after osql or sqlcmd has exited; if the script file is missing it is never set.
+    /// Set once the run ends: after osql or sqlcmd has exited, or when the script file is missing or
+    /// the run fails (the failure is then in UpdateTools' result).
     /// </summary>
     public ManualResetEvent MREvent { get; set; } 
 }
