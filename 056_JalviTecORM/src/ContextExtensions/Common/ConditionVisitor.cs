@@ -141,8 +141,8 @@ namespace JalviTec.ORM.ContextExtensions.Common
             }
             else if (node.Operand is MethodCallExpression exp1 && exp1 != null)
             {
-                Visit(exp1.Arguments[0]);
-                Visit(exp1.Object);
+                Visit(exp1.Arguments[exp1.Arguments.Count - 1]);
+                Visit(GetContainsSource(exp1));
 
                 string value = _stringStack.Pop();
                 string column = _stringStack.Pop();
