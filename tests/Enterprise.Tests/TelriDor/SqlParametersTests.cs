@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
 using JalviTec.ORM;
 using JalviTec.ORM.DapperExtensions;
 using TelriDor.DbConnection;
@@ -61,6 +66,33 @@ namespace Enterprise.Tests.TelriDorBase
 
             Assert.Equal("((KID = @KID_0) AND (Memo IS NOT NULL) AND ((Qty BETWEEN @Qty_1 AND @Qty_2) OR (Qty <= @Qty_3)))", sql);
             Assert.Equal(4, parameters.Count());
+        }
+
+        public class FilterRow
+        {
+            public int KID { get; set; }
+            public int? Qty { get; set; }
+            public string Memo { get; set; }
+            public bool Closed { get; set; }
+        }
+
+        [Fact]
+        public void LambdaFiltersBecomeTheWhereClause()
+        {
+            var ids = new[] { 1, 2 };
+            var filters = new List<Expression<Func<FilterRow, bool>>>
+            {
+                r => r.Qty == 5,
+                r => r.Memo == null,
+                r => r.Closed == true,
+                r => ids.Contains(r.KID)
+            };
+            var builder = typeof(ColumnMapperAttribute).Assembly.GetType("JalviTec.ORM.ContextExtensions.Common.ExtenseableCommon`1").MakeGenericType(typeof(FilterRow));
+            var getWhereClause = builder.GetMethod("GetWhereClause", BindingFlags.NonPublic | BindingFlags.Instance, new[] { filters.GetType() });
+
+            var where = (string)getWhereClause.Invoke(Activator.CreateInstance(builder, true), new object[] { filters });
+
+            Assert.Equal(" WHERE  ([Qty] = 5) AND  ([Memo] IS NULL) AND  ([Closed] = 1) AND [KID] in (1,2)", where);
         }
     }
 }
