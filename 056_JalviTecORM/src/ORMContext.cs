@@ -123,10 +123,14 @@ namespace JalviTec.ORM
             {
                 if (Transaction != null)
                 {
-                    Transaction.Rollback();
-                    // The field is cleared after Rollback returns. If Rollback throws, Transaction
-                    // stays set and HasBeginTransaction still reports true.
-                    Transaction = null;
+                    try
+                    {
+                        Transaction.Rollback();
+                    }
+                    finally
+                    {
+                        Transaction = null;
+                    }
                 }
             }
         }

@@ -99,7 +99,14 @@ namespace JalviTec.ORM
         /// </summary>
         public virtual void Rollback()
         {
-            Ado.RollbackTran();
+            try
+            {
+                Ado.RollbackTran();
+            }
+            finally
+            {
+                Ado.Transaction = null;
+            }
         }
 
         /// <summary>
@@ -107,7 +114,14 @@ namespace JalviTec.ORM
         /// </summary>
         public virtual void Commit()
         {
-            Ado.CommitTran();
+            try
+            {
+                Ado.CommitTran();
+            }
+            finally
+            {
+                Ado.Transaction = null;
+            }
         }
 
         private void Dispose(bool disposing)

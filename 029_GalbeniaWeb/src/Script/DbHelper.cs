@@ -110,16 +110,28 @@ namespace Galbenia.Web.Script
         {
             if (this.transaction == null)
                 return;
-            this.transaction.Commit();
-            this.transaction = null;
+            try
+            {
+                this.transaction.Commit();
+            }
+            finally
+            {
+                this.transaction = null;
+            }
         }
 
         public void RollbackTransaction()
         {
             if (this.transaction == null)
                 return;
-            this.transaction.Rollback();
-            this.transaction = null;
+            try
+            {
+                this.transaction.Rollback();
+            }
+            finally
+            {
+                this.transaction = null;
+            }
         }
 
         public DbHelper AddParameter(string name, object value)

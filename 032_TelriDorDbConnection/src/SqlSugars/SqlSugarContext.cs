@@ -128,7 +128,14 @@ namespace TelriDor.DbConnection.SqlSugars
 
         public void Commit()
         {
-            ado.CommitTran();
+            try
+            {
+                ado.CommitTran();
+            }
+            finally
+            {
+                ado.Transaction = null;
+            }
         }
 
         public IDbCommand CreateCommand()
@@ -162,7 +169,14 @@ namespace TelriDor.DbConnection.SqlSugars
 
         public void Rollback()
         {
-            ado.RollbackTran();
+            try
+            {
+                ado.RollbackTran();
+            }
+            finally
+            {
+                ado.Transaction = null;
+            }
         }
     }
 }
