@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using JalviTec.ORM;
 using JalviTec.ORM.DapperExtensions;
+using SqlSugar;
 using TelriDor.DbConnection;
 using Xunit;
 
@@ -93,6 +94,36 @@ namespace Enterprise.Tests.TelriDorBase
             var where = (string)getWhereClause.Invoke(Activator.CreateInstance(builder, true), new object[] { filters });
 
             Assert.Equal(" WHERE  ([Qty] = 5) AND  ([Memo] IS NULL) AND  ([Closed] = 1) AND [KID] in (1,2)", where);
+        }
+
+        [TableMapper("Bas_UnitCode")]
+        public class UnitCodeRow
+        {
+            [ColumnMapper(IsPrimaryKey = true)]
+            public string Code { get; set; }
+            public string Name { get; set; }
+        }
+
+        [TableMapper("Bas_UnitCode")]
+        public class UnitCodeNameRow
+        {
+            [ColumnMapper(IsPrimaryKey = true)]
+            public string Code { get; set; }
+            public string FullName { get; set; }
+        }
+
+        [Fact]
+        public void DeclaredKeyIsInsertedForEveryEntityOfItsTable()
+        {
+            using var context = new DbContext("Server=127.0.0.1;Database=erp;User Id=sa;Password=x;Connect Timeout=1;");
+            var client = (ISqlSugarClient)typeof(SqlSugarContext).GetProperty("SqlSugarClient", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context);
+            var sql = "";
+            client.Aop.OnLogExecuting = (text, pars) => sql = text;
+
+            Assert.ThrowsAny<Exception>(() => context.Insertable(new UnitCodeRow { Code = "U01", Name = "箱" }).ExecuteCommand());
+            Assert.Contains("([Code],[Name])", sql);
+            Assert.ThrowsAny<Exception>(() => context.Insertable(new UnitCodeNameRow { Code = "U01", FullName = "包装箱" }).ExecuteCommand());
+            Assert.Contains("([Code],[FullName])", sql);
         }
     }
 }
