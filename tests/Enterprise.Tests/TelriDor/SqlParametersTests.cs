@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Data;
 using System.Reflection;
 using JalviTec.ORM;
 using JalviTec.ORM.DapperExtensions;
@@ -124,6 +125,31 @@ namespace Enterprise.Tests.TelriDorBase
             Assert.Contains("([Code],[Name])", sql);
             Assert.ThrowsAny<Exception>(() => context.Insertable(new UnitCodeNameRow { Code = "U01", FullName = "包装箱" }).ExecuteCommand());
             Assert.Contains("([Code],[FullName])", sql);
+        }
+
+        private class DeadlockedTransaction : IDbTransaction
+        {
+            public IDbConnection Connection => null;
+            public IsolationLevel IsolationLevel => IsolationLevel.ReadCommitted;
+            public void Commit() => throw new InvalidOperationException("deadlock victim");
+            public void Rollback() => throw new InvalidOperationException("This SqlTransaction has completed; it is no longer usable.");
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void FailedCommitEndsTheTransactionSoRollbackKeepsTheError()
+        {
+            using var context = new DbContext("Server=127.0.0.1;Database=erp;User Id=sa;Password=x;");
+            context.Set(transaction: new DeadlockedTransaction());
+
+            var error = Assert.Throws<InvalidOperationException>(() =>
+            {
+                try { context.Commit(); }
+                catch { context.Rollback(); throw; }
+            });
+
+            Assert.Equal("deadlock victim", error.Message);
+            Assert.False(context.HasBeginTransaction());
         }
     }
 }
