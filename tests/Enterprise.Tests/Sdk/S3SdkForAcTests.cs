@@ -13,6 +13,8 @@ using TelriDor.Web.CoreModules.Application.Arap.GatheringBill;
 using TelriDor.Web.CoreModules.Application.Arap.GatheringBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Arap.PayAddBill;
 using TelriDor.Web.CoreModules.Application.Arap.PayAddBill.Dtos;
+using TelriDor.Web.CoreModules.Application.Arap.PaymentBill;
+using TelriDor.Web.CoreModules.Application.Arap.PaymentBill.Dtos;
 using TelriDor.Web.Models;
 using Xunit;
 
@@ -126,6 +128,26 @@ namespace Enterprise.Tests.Sdk
             var refused = service.CreateGatheringBill(Receipt());
             Assert.Equal((400, "引用单据未过账！不生成单据！"), (refused.Code, refused.Message));
             Assert.Empty(receipts.Made);
+        }
+
+        [Fact]
+        public void APaymentSettlesOnlyThePostedAdvanceBills()
+        {
+            var advance = new Calls((name, args) => name == "GetPassBillByBillnumberIds" ? new List<long> { 12 } : (object)(int)((long)args[0] * 10 + (int)args[2]));
+            var payments = new Calls((name, args) => new BillResultOutput(new BillHandleResult { Type = MsgType.WithAuditConfirm, BillNumberid = 60 }));
+            var service = Service(("PayAddBillAppService", Erp<IPayAddBillAppService>(advance)), ("PaymentBillAppService", Erp<IPaymentBillAppService>(payments)));
+            var made = service.CreatePaymentBill(new PaymentBillIndexParams
+            {
+                BID = 4, DealBID = 4, BillDate = "2026-01-05", BillCode = "FK-1", EID = 3, CID = 1, Rate = 1,
+                Details = new List<PaymentBillDetailsParams> { new PaymentBillDetailsParams { AID = 1, Total = 30, NTotal = 30 } },
+                BillDetails = new long[] { 11, 12, 13 }.Select(id => new CompleteTotalByBillParams { GoodsBillNumberID = id, CompleteTotal = 10, NCompleteTotal = 10, BillType = 128 }).ToList(),
+            });
+            Assert.Equal((200, 60L), (made.Code, made.MetaData));
+
+            // the advance bills are looked up as payable-add bills; the payment settles the posted one alone
+            Assert.Equal(BillType.PUTMONEY_ADD_VCHTYPE, advance.Made[0].Args[0]);
+            var bill = (PaymentBillInput)payments.Made[0].Args[0];
+            Assert.Equal(new[] { ((long?)12, (int?)124, (int?)0) }, bill.billDetails.Select(d => (d.GoodsBillNumberID, d.GoodsBillID, d.ShowOrder)));
         }
     }
 }
