@@ -12,7 +12,8 @@ namespace Enterprise.Tests.Pserverconfig
     /// <summary>
     /// The checks of the pserverconfig window (057), run under Mono as the tool runs (test.sh starts
     /// this with MONO_IOMAP=all under xvfb-run): the connection file, Dbhelp's connection strings, the
-    /// window's refusal of an empty field and its connection test.
+    /// window's refusal of an empty field and its connection test; and the database upgrade's script
+    /// run (058).
     /// </summary>
     static class Program
     {
@@ -25,6 +26,7 @@ namespace Enterprise.Tests.Pserverconfig
             Run("Dbhelp builds both connection strings", DbhelpConnectionStrings);
             Run("the window refuses an empty server and an empty master name", EmptyFieldsAreRefused);
             Run("the window's connection test on this machine ends with its failure message", ConnectionTestFailsHere);
+            Run("the upgrade's script run wakes its waiter and notes the failure when the script is missing", MissingScriptWakesWaiter);
             Console.WriteLine("pserverconfig: {0} passed, {1} failed", passed, failed);
             return failed == 0 ? 0 : 1;
         }
@@ -82,6 +84,15 @@ namespace Enterprise.Tests.Pserverconfig
         {
             // no SQL Server on this machine: the test ends at the connection error
             Equal("数据库服务器测试连接失败！", Messages(form => Field(form, "txtUser").Text = "sa", "btnTest"));
+        }
+
+        static void MissingScriptWakesWaiter()
+        {
+            // the database upgrade (058) runs each script on a thread and waits on its MREvent
+            var entity = new SqlEntity { Service = "127.0.0.1", UserName = "sa", DBName = "fxmasterdb", Path = "no-such-script.sql", MREvent = new System.Threading.ManualResetEvent(false) };
+            new System.Threading.Thread(new ExecSQL().ExecuteSqlCmd).Start(entity);
+            Equal(true, entity.MREvent.WaitOne(10000));
+            Equal(false, new S3UpdateTools.UpdateTools()._updateDbResult);
         }
 
         /// <summary>
