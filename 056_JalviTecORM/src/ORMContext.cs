@@ -123,10 +123,14 @@ namespace JalviTec.ORM
             {
                 if (Transaction != null)
                 {
-                    Transaction.Rollback();
-                    // The field is cleared after Rollback returns. If Rollback throws, Transaction
-                    // stays set and HasBeginTransaction still reports true.
-                    Transaction = null;
+                    try
+                    {
+                        Transaction.Rollback();
+                    }
+                    finally
+                    {
+                        Transaction = null;
+                    }
                 }
             }
         }
@@ -141,8 +145,14 @@ namespace JalviTec.ORM
                 // Commit with no active transaction does nothing and does not throw.
                 if (Transaction != null)
                 {
-                    Transaction.Commit();
-                    Transaction = null;
+                    try
+                    {
+                        Transaction.Commit();
+                    }
+                    finally
+                    {
+                        Transaction = null;
+                    }
                 }
             }
         }
@@ -158,12 +168,12 @@ namespace JalviTec.ORM
         }
 
         /// <summary>
-        /// The finalizer also passes true, so it runs Close and Connection.Dispose on the finalizer
+        /// The finalizer passes false, so it does not run Close or Connection.Dispose on the finalizer
         /// thread.
         /// </summary>
         ~ORMContext()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         public void Dispose()
