@@ -47,16 +47,9 @@ namespace JalviTec.ORM
             // The SQL and its parameters are stored, a stored procedure is marked on the Ado, and
             // the same instance is returned for chaining.
             this.Sql = sql;
-            if (parameters != null)
+            foreach (var parameter in this.Ado.GetParameters(parameters))
             {
-                var sugarParameters = this.Ado.GetParameters(parameters);
-                if (sugarParameters != null)
-                {
-                    foreach (var parameter in sugarParameters)
-                    {
-                        this.Parameters.Add(parameter);
-                    }
-                }
+                this.Parameters.Add(parameter);
             }
             if (commandType == CommandType.StoredProcedure)
             {

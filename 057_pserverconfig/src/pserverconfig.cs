@@ -216,10 +216,7 @@ namespace pserverconfig
         public static DataTable ExistSqlServerService()
         {
             RegistryKey RegSql = Registry.LocalMachine.OpenSubKey(@"software\microsoft\microsoft SQL Server", false);
-            if (RegSql != null)
-            {
-                RegSql.Close();
-            }
+            RegSql?.Close();
             DataTable dtRet = new DataTable();
             dtRet.Columns.Add("name");
             ServiceController[] services = ServiceController.GetServices();
