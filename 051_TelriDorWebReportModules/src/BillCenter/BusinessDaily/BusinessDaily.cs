@@ -47,7 +47,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
             Context["startDate"] = GetCruDate();
             Context["endDate"] = GetCruDate();
             Context["showStype"] = UserConfigSetting.IfSType;
-            // The page parameters are set from the context before line 80, because the data
+            // The page parameters are set from the context before the data provider is created, because the data
             // provider is built from pageParams and would otherwise start without these dates or
             // the IsFirst flag.
             base.pageParams.StartDate = Context["startDate"].ToString();
@@ -106,7 +106,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
 
         public BusinessDaily()
         {
-            // The service is resolved in the constructor because line 121 needs it at once to read
+            // The service is resolved in the constructor because the next line needs it at once to read
             // which grid columns are visible for this enterprise.
             PublicAppService = Resolve<IPublicAppService>();
             DtColumns = PublicAppService.GetReportGridVisibleControlRight("indexAudit", SessionManager.EID);
@@ -572,7 +572,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
                                    SELECT @a=LTRIM(RTRIM(ISNULL(@a,'')))
                                    SELECT @a FullName
                                     ";
-                            // sqlParam also carries @SID from line 447. The query does not refer
+                            // sqlParam also carries @SID from the period start query above. The query does not refer
                             // to it.
                             IHashObject datapid = conn.SelectFirstRow(sql, sqlParam);
                             if (datapid == null)
@@ -793,7 +793,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
                         //费用单
                         if (message == string.Empty && (int)billType == 36)
                         {
-                            // importtype comes from the row read at line 439. The three generated
+                            // importtype comes from the index row (data) read above. The three generated
                             // kinds of expense bill are refused at once.
                             if (Convert.ToInt32(data["importtype"]) == -784)
                             {

@@ -60,7 +60,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Validation
                 else
                 {
                     // A draft is exempt from the duplicate-code check when BillCodeCreateTime is
-                    // "2". In that case it returns before the store date check on line 69, so that
+                    // "2". In that case it returns before the store date check below, so that
                     // check is skipped as well.
                     if (this.VipAddMoneyBillEntity.Draft 
                         && Config.UserConfigSetting.BillCodeCreateTime == "2")
@@ -93,7 +93,7 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBill.Validation
 
         public void PassProcessValidation()
         {
-            // This applies the same confirmable duplicate-code check that line 63 skipped, so a
+            // This applies the same confirmable duplicate-code check that CheckBillIndex skips, so a
             // draft exempted there is still checked when it is passed.
             if (Config.UserConfigSetting.BillCodeCreateTime == "2"
                 && !Config.UserConfigSetting.BillCodeAllowRepeat)

@@ -87,7 +87,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                             if (list1.Where(i => i.BillCode == temp1.GetValue<string>("billcode", string.Empty) && i.BillType == billtype && dealbid == temp1.GetValue<int>("dealbid", 0)).Count() > 0)
                             {
                                 // totalcompletetotal sums the n-column and noncompletetotal sums
-                                // the plain column. Line 82 decides which of the two is compared.
+                                // the plain column. The bill type check below decides which of the two is compared.
                                 totalcompletetotal += temp1.GetValue<decimal>("ncompletetotal", 0);
                                 noncompletetotal += temp1.GetValue<decimal>("completetotal", 0);
                             }
