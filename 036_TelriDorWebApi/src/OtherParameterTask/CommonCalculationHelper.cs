@@ -411,7 +411,7 @@ namespace TelriDor.Web.Api.OtherParameterTask
                         var BillResult = result.Result;
                         // MetaData is cast straight to List<string>. Any other type throws, and
                         // the catch below then returns the raw result marked unsuccessful.
-                        var resultlist = (List<string>)(object)BillResult.MetaData;
+                        var resultlist = (List<string>)BillResult.MetaData;
                         string message = string.Empty;
                         message = BillResult.Message;
 

@@ -29,7 +29,7 @@ namespace TelriDor.Web.ReportModules.RequestComparePrice
             DataTable dtData = new DataTable();
 
             using (var dbc = FrameWorks.IocInstance.Resolve<IDbContextFactory>().Create()) {
-                dtData = dbc.QueryDataTable("WEB_BuyRequest_ComparePrice_Source", (object)param);
+                dtData = dbc.QueryDataTable("WEB_BuyRequest_ComparePrice_Source", param);
             }
 
             return dtData;

@@ -83,7 +83,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuySale
             {
 
                 dataSource = db.QueryDataTable("GP_Buy_ProviderSaleInfo",
-                    (object)parameters, null,null,
+                    parameters, null,null,
                     CommandType.StoredProcedure, true);
             }
            

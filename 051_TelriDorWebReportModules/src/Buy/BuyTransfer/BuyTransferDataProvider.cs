@@ -55,7 +55,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyTransfer
            
                 // Uses a 120-second command timeout, because the conversion query can run longer
                 // than the default.
-                dataSource = db.QueryDataTable("Web_Buy_Transfer", (object)parameters, null,120,
+                dataSource = db.QueryDataTable("Web_Buy_Transfer", parameters, null,120,
                                                                   CommandType.StoredProcedure, true);
             }            
             return dataSource;

@@ -113,10 +113,10 @@ namespace TelriDor.Web.VipModules.Core.Billings.VipAddMoneyBatchBill.Validation
             {
                 var detail = VipAddMoneyBatchBillEntity.Details[i];
                 // The message shows __RowIndex + 1, so row numbers start at 1 for the user.
-                BillHandleResultException.ThrowError(detail.AfterChargeMoney < 0, string.Format("单据第{0}行，充值后金额将为负数不能充值！", (object)(detail.__RowIndex + 1)));
+                BillHandleResultException.ThrowError(detail.AfterChargeMoney < 0, string.Format("单据第{0}行，充值后金额将为负数不能充值！", detail.__RowIndex + 1));
                 // A negative ChargeMoney is rejected unless LIMIT_VIP_CARD_MONEY_DEACTIVE is set.
                 // A negative AfterChargeMoney is always rejected.
-                BillHandleResultException.ThrowError(!LimitSetting.LIMIT_VIP_CARD_MONEY_DEACTIVE && detail.ChargeMoney < 0, string.Format("单据第{0}行，充值金额不允许为负数！", (object)(detail.__RowIndex + 1)));
+                BillHandleResultException.ThrowError(!LimitSetting.LIMIT_VIP_CARD_MONEY_DEACTIVE && detail.ChargeMoney < 0, string.Format("单据第{0}行，充值金额不允许为负数！", detail.__RowIndex + 1));
                 VipValidation(detail.VipId);
                 if (!VipAddMoneyBatchBillEntity.Draft)
                 {
