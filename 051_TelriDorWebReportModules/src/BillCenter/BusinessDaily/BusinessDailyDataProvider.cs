@@ -63,8 +63,8 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
 				// Collects the distinct bill types present in the result into a comma list, e.g.
 				// rows of types 11, 11, 34 give "11,34".
 				var result = queryData.Select().Select(row => row["billtype"].ToString()).ToList();
-				List<string> list1 = result.Distinct().ToList();
-				BillType = string.Join(",", list1.ToArray());
+				List<string> billTypes = result.Distinct().ToList();
+				BillType = string.Join(",", billTypes.ToArray());
 
 				// Operator 2 is never masked; other operators are masked only when at least one of
 				// the cost or sale price limits is off.

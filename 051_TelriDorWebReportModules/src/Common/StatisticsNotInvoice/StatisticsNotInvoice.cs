@@ -70,10 +70,9 @@ namespace TelriDor.Web.ReportModules.Common.StatisticsNotInvoice
             using (IDbContext ctx = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 IHashObjectList list = ctx.Select("SELECT cid,fullname as cfullname,rate FROM dbo.Ac_Currency WHERE Deleted = 0 order by sysrow desc");
-                IHashObjectList list1 = list;
-                // Adds an "all currencies" entry with cid 0 at the top of the list; list1 points
-                // to the same list that is returned.
-                list1.Insert(0, new HashObject { { "cid", 0 }, { "cfullname", "所有币种" } });
+                // Adds an "all currencies" entry with cid 0 at the top of the list that is
+                // returned.
+                list.Insert(0, new HashObject { { "cid", 0 }, { "cfullname", "所有币种" } });
                 return list;
             }
         }

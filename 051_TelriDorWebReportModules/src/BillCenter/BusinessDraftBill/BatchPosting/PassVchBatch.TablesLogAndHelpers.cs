@@ -30,12 +30,11 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
     public partial class PassVchBatch : TelriDor.Web.CoreModules.UI.Tools.AuditCheck.IPassVchBatch, TelriDor.Web.CoreModules.Application.Common.IPassVchBatch, Galbenia.Dependency.ITransientDependency {
         private string GetDetailTableName(IDbContext dbContext, BillType billtype)
         {
-            string str = string.Empty;
-            string str2 = "SELECT TOP 1 detailtable FROM dbo.Sys_BillName WHERE BillType=@billtype";
+            string sql = "SELECT TOP 1 detailtable FROM dbo.Sys_BillName WHERE BillType=@billtype";
             SqlDbParameters pars = new SqlDbParameters();
             pars.Add("@billtype", (int)billtype);
             // The TOP 1 row from Sys_BillName holds the main detail table for the bill type.
-            string detailTable = dbContext.QueryFirstOrDefault(str2.ToString(), pars, dbContext.Transaction).detailtable;
+            string detailTable = dbContext.QueryFirstOrDefault(sql.ToString(), pars, dbContext.Transaction).detailtable;
             return detailTable;
         }
         /// <summary>
@@ -45,13 +44,12 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
         /// <returns></returns>
         private string GetDoubleDetailTableName(IDbContext dbContext, BillType billtype)
         {
-            string str = string.Empty;
-            string str2 = "SELECT TOP 1 detailtable2 FROM dbo.Sys_BillName WHERE BillType=@billtype";
+            string sql = "SELECT TOP 1 detailtable2 FROM dbo.Sys_BillName WHERE BillType=@billtype";
             SqlDbParameters pars = new SqlDbParameters();
             pars.Add("@billtype", (int)billtype);
             // Same lookup as the main detail table, but reads the second-level detail table
             // column.
-            string detailTable = dbContext.QueryFirstOrDefault(str2.ToString(), pars, dbContext.Transaction).detailtable2;
+            string detailTable = dbContext.QueryFirstOrDefault(sql.ToString(), pars, dbContext.Transaction).detailtable2;
             return detailTable;
         }
 

@@ -122,7 +122,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Details
             dt.Columns.Add("saleqty1", typeof(decimal));
             foreach (DataRow row in dt.Rows)
             {
-                decimal num1 = Convert.ToDecimal(row["unitrate"]);
+                decimal unitRate = Convert.ToDecimal(row["unitrate"]);
                 row["zmqty"] = DigitConfigSetting.FormattingData(Convert.ToDecimal(row["qty"]), DigitType.Qty);
                 row["jj"] = DigitConfigSetting.FormattingData(Convert.ToDecimal(row["borrowqty"]), DigitType.Qty);
                 row["jc"] = DigitConfigSetting.FormattingData(Convert.ToDecimal(row["lendqty"]), DigitType.Qty);
@@ -145,7 +145,7 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Details
         public static string Translating(decimal qty, decimal unitrate, string unit1, string unit2)
         {
             decimal result = default(decimal);
-            decimal num3 = default(decimal);
+            decimal wholeQty = default(decimal);
             string str = string.Empty;
             // When both unit names are the same, no split is done.
             if (unit1 == unit2)
@@ -174,19 +174,19 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Details
             // so tiny decimal noise does not leave a nonzero remainder.
             if (Math.Abs(qty) > 1M)
             {
-                num3 = Math.Floor(Math.Abs(qty));
-                result = Math.Round((Math.Round((Math.Abs(qty) - num3), 4, MidpointRounding.AwayFromZero) * unitrate), 4);
+                wholeQty = Math.Floor(Math.Abs(qty));
+                result = Math.Round((Math.Round((Math.Abs(qty) - wholeQty), 4, MidpointRounding.AwayFromZero) * unitrate), 4);
                 if (result == 0M)
                 {
-                    return (MyFormat(num3) + unit2);
+                    return (MyFormat(wholeQty) + unit2);
                 }
                 // The minus sign is written once at the front, because whole part and remainder
                 // are both built from the absolute value.
                 if (qty < 0M)
                 {
-                    return ("-" + MyFormat(num3) + unit2 + Convert.ToDecimal(MyFormat(result)) + unit1);
+                    return ("-" + MyFormat(wholeQty) + unit2 + Convert.ToDecimal(MyFormat(result)) + unit1);
                 }
-                return (MyFormat(num3) + unit2 + Convert.ToDecimal(MyFormat(result)) + unit1);
+                return (MyFormat(wholeQty) + unit2 + Convert.ToDecimal(MyFormat(result)) + unit1);
             }
             // Zero is handled last. Exactly ±1 matches none of the branches and returns an empty
             // string.
@@ -231,56 +231,56 @@ namespace TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Details
         /// </summary>
         public override void SetOrders(DataOrder[] orders)
         {
-            string str = "";
+            string procedureField = "";
             // Only the first sort column is used, so orders must contain at least one item.
             switch (orders[0].DataField)
             {
                 case "zmqty":
-                    str = "qty";
+                    procedureField = "qty";
                     break;
 
                 case "xnkcqty":
-                    str = "virtualqty";
+                    procedureField = "virtualqty";
                     break;
 
                 case "rkqty":
-                    str = "rqty";
+                    procedureField = "rqty";
                     break;
 
                 case "ckqty":
-                    str = "cqty";
+                    procedureField = "cqty";
                     break;
 
                 case "kfhdqty":
-                    str = "kfhqty";
+                    procedureField = "kfhqty";
                     break;
 
                 case "ycgdhqty":
-                    str = "buyorderqty";
+                    procedureField = "buyorderqty";
                     break;
 
                 case "yxsdhqty":
-                    str = "saleorderqty";
+                    procedureField = "saleorderqty";
                     break;
 
                 case "kxsdhqty":
-                    str = "salecanqty";
+                    procedureField = "salecanqty";
                     break;
 
                 case "jj":
-                    str = "borrowqty";
+                    procedureField = "borrowqty";
                     break;
 
                 case "jc":
-                    str = "lendqty";
+                    procedureField = "lendqty";
                     break;
 
                 case "sjczkc":
-                    str = "factqty";
+                    procedureField = "factqty";
                     break;
             }
-            string str2 = orders[0].Ascending ? "asc" : "desc";
-            this.queryParams.OrderBy = ((string.IsNullOrEmpty(str) ? orders[0].DataField : str) + " " + str2);
+            string sortDirection = orders[0].Ascending ? "asc" : "desc";
+            this.queryParams.OrderBy = ((string.IsNullOrEmpty(procedureField) ? orders[0].DataField : procedureField) + " " + sortDirection);
             // Expanded base-info columns and report-formula columns are not sorted by the
             // procedure. The procedure's ORDER BY is cleared and the base class does the sort
             // instead.
