@@ -105,14 +105,14 @@ namespace TelriDor.Web.OpManage.AccountManagement.AccountManage
                     });
 
                     //将旧行的值，赋给新行   
-                    object[] obj0 = new object[c];
-                    dt.Rows[i].ItemArray.CopyTo(obj0, 0);
-                    obj0[c - 5] = classifyValue;
-                    obj0[c - 4] = isinvocation;
-                    obj0[c - 3] = ver;
-                    obj0[c - 2] = error;
-                    obj0[c - 1] = menuConfig;
-                    newTable.Rows.Add(obj0);  
+                    object[] rowValues = new object[c];
+                    dt.Rows[i].ItemArray.CopyTo(rowValues, 0);
+                    rowValues[c - 5] = classifyValue;
+                    rowValues[c - 4] = isinvocation;
+                    rowValues[c - 3] = ver;
+                    rowValues[c - 2] = error;
+                    rowValues[c - 1] = menuConfig;
+                    newTable.Rows.Add(rowValues);  
                 }
             }
             return newTable;

@@ -179,8 +179,8 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipCreditsExchangeBill
         public VipCreditsExchangeBillOutput LoadBill(long billnumberId)
         {
 
-            var item2 = VipCreditsExchangeBillDomainService.LoadBill(billnumberId);
-            var output = mapper.Map<VipCreditsExchangeBillOutput>(item2, ex =>
+            var outEntity = VipCreditsExchangeBillDomainService.LoadBill(billnumberId);
+            var output = mapper.Map<VipCreditsExchangeBillOutput>(outEntity, ex =>
             {
                 ex.CreateAutoAttributeMaps(typeof(VipCreditsExchangeBillOutput));
                 ex.CreateAutoAttributeMaps(typeof(VipCreditsExchangeBillOutputDetail));

@@ -269,12 +269,12 @@ namespace TelriDor.Web.Api.OtherParameterTask.ApiDoc
             }
             for (int k = 1; k < array.Length; k++)
             {
-                ApiInofDto item1 = array[k];
+                ApiInofDto paramInfo = array[k];
                 IRow row2 = sheet.CreateRow(lineIndex);
-                row2.CreateCell(1).SetCellValue(item1.Name);
-                row2.CreateCell(2).SetCellValue(item1.TypeName);
-                row2.CreateCell(3).SetCellValue(item1.Required);
-                row2.CreateCell(4).SetCellValue(item1.Description);
+                row2.CreateCell(1).SetCellValue(paramInfo.Name);
+                row2.CreateCell(2).SetCellValue(paramInfo.TypeName);
+                row2.CreateCell(3).SetCellValue(paramInfo.Required);
+                row2.CreateCell(4).SetCellValue(paramInfo.Description);
                 lineIndex++;
             }
         }

@@ -118,8 +118,8 @@ namespace TelriDor.Web.VipModules.Application.Billings.VipAddMoneyBatchBill.Dtos
                 foreach (var item in source.MultAType)
                 {
                     // Each split account is checked in turn, stopping at the first that fails.
-                    var result3 = AtypeValidator.Validate(item.AID, item.AFullName, "aid", 0);
-                    if (result3.HasError()) return result3;
+                    var atypeResult = AtypeValidator.Validate(item.AID, item.AFullName, "aid", 0);
+                    if (atypeResult.HasError()) return atypeResult;
                 }
             }
             #endregion
