@@ -409,7 +409,7 @@ namespace TelriDor.Web.VipModules.Application.Common
             // Purchase order (301) and purchase receipt (34) show the balance from the payable
             // side; all other types show it from the receivable side, so the same data gives
             // opposite signs.
-            if (billType == 301 || billType == 34)//采购订单、采购入库单
+            if (billType == (int)BillType.BUYORDER_VCHTYPE || billType == (int)BillType.BUY_VCHTYPE)//采购订单、采购入库单
             {
                 //客户 = 应付-应收+预收
                 sql += "sum(isnull(APTotal,0)-isnull(ARTotal,0)+isnull(PreARTotal,0)-isnull(preaptotal,0))  as arapbalance ";

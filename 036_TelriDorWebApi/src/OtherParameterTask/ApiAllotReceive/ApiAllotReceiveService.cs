@@ -305,8 +305,8 @@ namespace TelriDor.Web.Api.OtherParameterTask.ApiAllotReceive
             using (var conn = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 // Any bill type other than 17 reads the BJ tables.
-                var tableName = billtype == 17 ? "Bill_MoveBill" : "Bill_MoveBJBill"; 
-                var serialTableName = billtype == 17 ? "Bill_MoveBill_Serial" : "Bill_MoveBjBill_Serial";
+                var tableName = billtype == (int)BillType.ALLOT_VCHTYPE ? "Bill_MoveBill" : "Bill_MoveBJBill"; 
+                var serialTableName = billtype == (int)BillType.ALLOT_VCHTYPE ? "Bill_MoveBill_Serial" : "Bill_MoveBjBill_Serial";
                 var parameters = new SqlDbParameters();
                 parameters.Add("@billnumberid", billnumberid);
 

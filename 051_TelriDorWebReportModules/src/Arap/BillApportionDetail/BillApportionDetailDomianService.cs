@@ -51,7 +51,7 @@ namespace TelriDor.Web.ReportModules.Arap.BillApportionDetail
                     var billNumberId = groupItem.Key.BillnumberId;
                     var billType = groupItem.Key.BillType;
 
-                    if (billType == 11 && !feePayTypeIds.Contains(billNumberId))
+                    if (billType == (int)BillType.SALE_VCHTYPE && !feePayTypeIds.Contains(billNumberId))
                     {
                         continue;
                     }
@@ -157,7 +157,7 @@ namespace TelriDor.Web.ReportModules.Arap.BillApportionDetail
             // NTaxTotal.
             var totalSql = "NTaxTotal";
 
-            if (item.BillType == 804 || item.BillType == 805)
+            if (item.BillType == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE || item.BillType == (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE)
             {
                 totalSql = "TaxTotal+OtherFee";
             }
@@ -184,7 +184,7 @@ namespace TelriDor.Web.ReportModules.Arap.BillApportionDetail
             par.Add("@billtype", billtype);
 
             var sql = "";
-            if (billtype == 804 || billtype == 805)
+            if (billtype == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE)
             {
                 // The header becomes 0 when every line is 0, 2 when every line is 2, and 1
                 // otherwise. A bill with no lines gets 0.
@@ -364,7 +364,7 @@ namespace TelriDor.Web.ReportModules.Arap.BillApportionDetail
                 var billType = Convert.ToInt32(row["billtype"]);
 
                 //不支持的单据
-                if (billType == 11 && !feePayTypeIds.Contains(billNumberId))
+                if (billType == (int)BillType.SALE_VCHTYPE && !feePayTypeIds.Contains(billNumberId))
                 {
                     continue;
                 }

@@ -597,7 +597,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
                         {
                             // Only these two types are checked for having been generated from
                             // another bill.
-                            if ((int)billType == 703 || (int)billType == 802)
+                            if (billType == BillType.SELFMADE_MATERIALBILL_VCHTYPE || billType == BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE)
                             {
                                 sql = "SELECT importtype FROM " + BillTypeOfTable.GetIndexTable(billType) + " WHERE BillNumberID=@billnumberid AND BillType=@billtype ";
                                 var datasub = conn.SelectFirstRow(sql, sqlParam);
@@ -791,7 +791,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
                             }
                         }
                         //费用单
-                        if (message == string.Empty && (int)billType == 36)
+                        if (message == string.Empty && billType == BillType.EXPENSE_VCHTYPE)
                         {
                             // importtype comes from the index row (data) read above. The three generated
                             // kinds of expense bill are refused at once.
@@ -839,7 +839,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
                         }
 
                         //共享费用分摊单
-                        if (message == string.Empty && (int)billType == 158 &&
+                        if (message == string.Empty && billType == BillType.EXPENSE_CASH_VCHTYPE &&
                             UserConfigSetting.ExpenseBillSharefeeModify &&
                             UserConfigSetting.ExpenseBillSharefeeModifyOption == 1)
                         {
@@ -855,7 +855,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDaily
 
 
                         //委外费用单
-                        if (message == string.Empty && (int)billType == 806)
+                        if (message == string.Empty && billType == BillType.SUBCONTRACT_FEEBILL_VCHTYPE)
                         {
                             if (UserConfigSetting.SubcontractSharefeeBillSharefeeModify &&
                                 UserConfigSetting.SubcontractSharefeeBillSharefeeModifyOption == 1)

@@ -266,9 +266,9 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill
                 // Only types 34 and 11 get their buy-request or plan state updated; this runs
                 // before the batch delete procedure, on the same context, so it sees the drafts
                 // still present.
-                if (dtos.Any(a => a.BillType == 34 || a.BillType == 11))
+                if (dtos.Any(a => a.BillType == (int)Models.BillType.BUY_VCHTYPE || a.BillType == (int)Models.BillType.SALE_VCHTYPE))
                 {
-                    foreach (var item in dtos.Where(a => a.BillType == 34 || a.BillType == 11))
+                    foreach (var item in dtos.Where(a => a.BillType == (int)Models.BillType.BUY_VCHTYPE || a.BillType == (int)Models.BillType.SALE_VCHTYPE))
                     {
                         billDeleteService.HandleBuyRequestPlanState((BillType)item.BillType, item.BillNumberId,
                             item.BillCode, _dbContext);

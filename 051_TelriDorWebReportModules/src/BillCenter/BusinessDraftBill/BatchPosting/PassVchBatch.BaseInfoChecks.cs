@@ -95,7 +95,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
                     }
                     // For these two bill types the plain completetotal sum replaces the n-column
                     // sum in the comparison.
-                    if ((int)billtype == 181 || (int)billtype == 312)
+                    if (billtype == BillType.QP_VIP_CZMONEY_VCHTYPE || billtype == BillType.QP_VIP_PLADDMONEY_VCHTYPE)
                     {
                         //过账账户类型只有这两个，因为先收现款，而且这两种一定是收或者付，没有另外的账户类型
                         totalcompletetotal = noncompletetotal;

@@ -248,7 +248,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             string orderTable = "Bill_OrderBill";
             SqlDbParameters pars = new SqlDbParameters();
             pars.Add("@billnumberid", billID);
-            if (billtype == 11)
+            if (billtype == (int)BillType.SALE_VCHTYPE)
             {
                 #region
                 // OrderBillID -1 marks a row entered by hand rather than taken from an order. Such
@@ -399,7 +399,7 @@ namespace TelriDor.Web.ReportModules.BillCenter.BusinessDraftBill.BatchPosting
             int configCtr = 0;
             // These three bill types use the sale quantity setting. All other types use the buy
             // setting.
-            if (billtype == 402 || billtype == 11 || billtype == 12)
+            if (billtype == (int)BillType.SEND_VCHTYPE || billtype == (int)BillType.SALE_VCHTYPE || billtype == (int)BillType.COMBINATION_SALEBILL_VCHTYPE)
             {
                 configCtr = UserConfigSetting.ControlSaleQty;
             }
