@@ -26,10 +26,10 @@ namespace TelriDor.Web.Logger
                     return false;
                 // Only the stack trace is stored; the exception message travels in Message.
                 Exception exception = logData.Exception;
-                string str2 = string.Empty;
+                string stackTrace = string.Empty;
                 if (exception != null)
                 {
-                    str2 = exception.StackTrace;
+                    stackTrace = exception.StackTrace;
                 }
                 using (IDbContext db = dbContext.CreateDbContext(logData.ConnectionString))
                 {
@@ -37,7 +37,7 @@ namespace TelriDor.Web.Logger
                     parameters.Add("@LogID", logData.IdentityID);
                     parameters.Add("@log_date", logData.DateTime);
                     parameters.Add("@message", logData.Message);
-                    parameters.Add("@exception", str2);
+                    parameters.Add("@exception", stackTrace);
                     // Parameter names come from the same configured list that Executesql turns
                     // into extra columns, so both must stay in step.
                     foreach (var item in logData.SessionItems)

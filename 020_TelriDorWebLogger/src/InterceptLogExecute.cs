@@ -24,12 +24,6 @@ namespace TelriDor.Web.Logger
             {
                 if (logData == null)
                     return false;
-                Exception exception = logData.Exception;
-                string str2 = string.Empty;
-                if (exception != null)
-                {
-                    str2 = exception.StackTrace;
-                }
                 using (IDbContext db = dbContext.CreateDbContext(logData.ConnectionString))
                 {
                     SqlDbParameters parameters = new SqlDbParameters();

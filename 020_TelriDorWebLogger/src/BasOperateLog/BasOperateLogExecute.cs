@@ -37,14 +37,14 @@ namespace TelriDor.Web.Logger.BasOperateLog
             {
                 var parameters = new SqlDbParameters();
 
-                parameters.Add("@BaseLogType", (object)input.GetValue<int>("baselogtype"));
+                parameters.Add("@BaseLogType", input.GetValue<int>("baselogtype"));
                 // A missing operate type is recorded as Null (0).
-                parameters.Add("@OperateType", (object)input.GetValue<BasOperateLogType>("operatetype", BasOperateLogType.Null));
-                parameters.Add("@EID", (object)input.GetValue<int>("eid"));
-                parameters.Add("@IP", (object)input.GetValue<string>("ip", string.Empty));
-                parameters.Add("@OldValue", (object)input.GetValue<string>("oldvalue", string.Empty));
-                parameters.Add("@NewValue", (object)input.GetValue<string>("newvalue", string.Empty)); 
-                parameters.Add("@Remarks", (object)input.GetValue<string>("remarks", string.Empty));
+                parameters.Add("@OperateType", input.GetValue<BasOperateLogType>("operatetype", BasOperateLogType.Null));
+                parameters.Add("@EID", input.GetValue<int>("eid"));
+                parameters.Add("@IP", input.GetValue<string>("ip", string.Empty));
+                parameters.Add("@OldValue", input.GetValue<string>("oldvalue", string.Empty));
+                parameters.Add("@NewValue", input.GetValue<string>("newvalue", string.Empty)); 
+                parameters.Add("@Remarks", input.GetValue<string>("remarks", string.Empty));
                 // Filled in by Gp_InsertBasOperateLog. A negative value means the insert failed.
                 parameters.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
 

@@ -52,27 +52,27 @@ namespace TelriDor.Web.Logger.BillOperationLog
             {
                 var parameters = new SqlDbParameters();
                 // A missing operation type is recorded as Add, not as Empty.
-                parameters.Add("@OperateType", (object)input.GetValue<BillOperationType>("operationtype", BillOperationType.Add));
-                parameters.Add("@OperateEID", (object)input.GetValue<int>("operateeid"));
-                parameters.Add("@IP", (object)input.GetValue<string>("ip", string.Empty));
+                parameters.Add("@OperateType", input.GetValue<BillOperationType>("operationtype", BillOperationType.Add));
+                parameters.Add("@OperateEID", input.GetValue<int>("operateeid"));
+                parameters.Add("@IP", input.GetValue<string>("ip", string.Empty));
                 // The indexer has no default, so a missing "billnumberid" key throws
                 // KeyNotFoundException, which the catch below turns into a false return. A present
                 // null value is stored as 0L.
                 parameters.Add("@BillnumberID", input["billnumberid"] ?? (object)0L);
-                parameters.Add("@BillType", (object)input.GetValue<int>("billtype"));
-                parameters.Add("@BillCode", (object)input.GetValue<string>("billcode", string.Empty));
+                parameters.Add("@BillType", input.GetValue<int>("billtype"));
+                parameters.Add("@BillCode", input.GetValue<string>("billcode", string.Empty));
                 // A missing bill date falls back to today's date on this server, formatted as
                 // yyyy-MM-dd.
-                parameters.Add("@BillDate", (object)input.GetValue<string>("billdate", DateTime.Now.ToString("yyyy-MM-dd")));
-                parameters.Add("@Draft", (object)input.GetValue<bool>("draft", true));
-                parameters.Add("@RedWord", (object)input.GetValue<int>("redword",0)); 
-                parameters.Add("@BID", (object)input.GetValue<int>("bid"));
-                parameters.Add("@DealBID", (object)input.GetValue<int>("dealbid"));
-                parameters.Add("@EID", (object)input.GetValue<int>("eid"));
-                parameters.Add("@DID", (object)input.GetValue<int>("did")); 
-                parameters.Add("@NTotalMoney", (object)input.GetValue<decimal>("ntotalmoney"));
-                parameters.Add("@IfYearBill", (object)input.GetValue<bool>("ifyearbill", false));
-                parameters.Add("@IsIni", (object)input.GetValue<bool>("isini", false));
+                parameters.Add("@BillDate", input.GetValue<string>("billdate", DateTime.Now.ToString("yyyy-MM-dd")));
+                parameters.Add("@Draft", input.GetValue<bool>("draft", true));
+                parameters.Add("@RedWord", input.GetValue<int>("redword",0)); 
+                parameters.Add("@BID", input.GetValue<int>("bid"));
+                parameters.Add("@DealBID", input.GetValue<int>("dealbid"));
+                parameters.Add("@EID", input.GetValue<int>("eid"));
+                parameters.Add("@DID", input.GetValue<int>("did")); 
+                parameters.Add("@NTotalMoney", input.GetValue<decimal>("ntotalmoney"));
+                parameters.Add("@IfYearBill", input.GetValue<bool>("ifyearbill", false));
+                parameters.Add("@IsIni", input.GetValue<bool>("isini", false));
                 // The procedure reports its outcome here. A negative value is treated as failure
                 // below.
                 parameters.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
