@@ -67,84 +67,81 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
                 SaleBillInput saleBillInput = new SaleBillInput
                 {
-                    BillNumberId = new long?((model.BillHeadData.IfEditBill == "1") ? long.Parse(model.BillHeadData.EditBillNumberID) : -1L),
+                    BillNumberId = (model.BillHeadData.IfEditBill == "1") ? long.Parse(model.BillHeadData.EditBillNumberID) : -1L,
                     ModifyAuditBill = 0,
                     BillCode = model.BillHeadData.BillCode,
-                    EID = new int?((string.IsNullOrEmpty(model.BillHeadData.EID)) ? 0 : int.Parse(model.BillHeadData.EID)),
+                    EID = (string.IsNullOrEmpty(model.BillHeadData.EID)) ? 0 : int.Parse(model.BillHeadData.EID),
                     EFullName = model.BillHeadData.ETypeName,
                     IsIni = isIni,
                     BillType = this.BillType,
-                    SID = new int?(sid),
+                    SID = sid,
                     SkipVirtualStock = model.SkipVirtualStock,
-                    FromBillType = new int?(model.SourceBillType),
-                    FromBillNumberID = new int?((string.IsNullOrEmpty(model.BillHeadData.SourceBillNumberID)) ? (-1) : int.Parse(model.BillHeadData.SourceBillNumberID)),
+                    FromBillType = model.SourceBillType,
+                    FromBillNumberID = (string.IsNullOrEmpty(model.BillHeadData.SourceBillNumberID)) ? (-1) : int.Parse(model.BillHeadData.SourceBillNumberID),
                     SFullName = model.BillHeadData.STypeName,
-                    KOutID = new int?(int.Parse(model.BillHeadData.KIDOut)),
+                    KOutID = int.Parse(model.BillHeadData.KIDOut),
                     KOutFullName = model.BillHeadData.KTypeNameOut,
                     BillDate = model.BillHeadData.BillDate,
-                    Maker = new int?(int.Parse(model.BillHeadData.UserID)),
+                    Maker = int.Parse(model.BillHeadData.UserID),
                     MakerName = model.BillHeadData.UserName,
-                    DID = new int?((string.IsNullOrEmpty(model.BillHeadData.DID)) ? 0 : int.Parse(model.BillHeadData.DID)),
+                    DID = (string.IsNullOrEmpty(model.BillHeadData.DID)) ? 0 : int.Parse(model.BillHeadData.DID),
                     DFullName = model.BillHeadData.DTypeName,
-                    RedWord = new int?(0),
-                    Poster = new int?(0),
-                    Reviser = new int?(0),
-                    WriteOff = new int?(0),
+                    RedWord = 0,
+                    Poster = 0,
+                    Reviser = 0,
+                    WriteOff = 0,
                     RedReason = "",
-                    CarrierUnitID = new int?(0),
+                    CarrierUnitID = 0,
                     CheckIndex = -1
                 };
-                decimal num = 0m;
-                saleBillInput.VipCzMoney = new decimal?(num);
-                saleBillInput.VipId = new int?(-1);
+                saleBillInput.VipCzMoney = 0m;
+                saleBillInput.VipId = -1;
                 saleBillInput.AuditorName = "";
-                saleBillInput.Auditor = new int?(0);
+                saleBillInput.Auditor = 0;
                 saleBillInput.CreateDate =Convert.ToDateTime(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                 saleBillInput.PayTag = "0";
                 saleBillInput.PrePriceNum = (int)((SalePriceTypeEnum)Enum.Parse(typeof(SalePriceTypeEnum), model.BillHeadData.PriceType));
-                saleBillInput.AlertDay = new int?(9999);
+                saleBillInput.AlertDay = 9999;
                 saleBillInput.IfMulAccount = bFlag;
                 saleBillInput.Draft = model.Draft;
-                saleBillInput.BID = new int?((string.IsNullOrEmpty(model.BillHeadData.BID)) ? 0 : int.Parse(model.BillHeadData.BID));
+                saleBillInput.BID = (string.IsNullOrEmpty(model.BillHeadData.BID)) ? 0 : int.Parse(model.BillHeadData.BID);
                 saleBillInput.BFullName = model.BillHeadData.BTypeName;
-                saleBillInput.DealBID = new int?((string.IsNullOrEmpty(model.BillHeadData.DealBID)) ? 0 : int.Parse(model.BillHeadData.DealBID));
+                saleBillInput.DealBID = (string.IsNullOrEmpty(model.BillHeadData.DealBID)) ? 0 : int.Parse(model.BillHeadData.DealBID);
                 saleBillInput.DealBName = model.BillHeadData.DealBTypeName;
-                saleBillInput.ARAPACID = new int?(0);
-                saleBillInput.TotalQty = new decimal?(Convert.ToDecimal(model.BillHeadData.BillQty));
-                saleBillInput.CID = new int?(Convert.ToInt32(model.BillHeadData.CID));
+                saleBillInput.ARAPACID = 0;
+                saleBillInput.TotalQty = Convert.ToDecimal(model.BillHeadData.BillQty);
+                saleBillInput.CID = Convert.ToInt32(model.BillHeadData.CID);
                 saleBillInput.CFullName = model.BillHeadData.CurrencyName;
-                saleBillInput.Rate = new decimal?(Convert.ToDecimal(model.BillHeadData.Rate));
-                saleBillInput.Discount = new decimal?(Convert.ToDecimal(model.BillHeadData.Discount));
-                saleBillInput.Tax = new decimal?(Convert.ToDecimal(model.BillHeadData.TaxRate));
-                saleBillInput.AID = new int?(payAid);
-                saleBillInput.NTaxMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.NTaxMoney));
-                saleBillInput.TaxMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.TaxMoney));
-                num = 0m;
-                saleBillInput.NServiceDiscountMoney = new decimal?(num);
-                num = 0m;
-                saleBillInput.ServiceDiscountMoney = new decimal?(num);
-                saleBillInput.NDiscountMoney = new decimal?((string.IsNullOrEmpty(model.BillHeadData.NDiscountMoney)) ? decimal.Zero : decimal.Parse(model.BillHeadData.NDiscountMoney));
-                saleBillInput.DiscountMoney = new decimal?((string.IsNullOrEmpty(model.BillHeadData.DiscountMoney)) ? decimal.Zero : decimal.Parse(model.BillHeadData.DiscountMoney));
-                saleBillInput.PreferenceMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.PreferenceTotal));
-                saleBillInput.NPreferenceMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.NPreferenceTotal));
-                saleBillInput.TotalMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.BillTaxTotal));
-                saleBillInput.NTotalMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.NBillTaxTotal));
-                saleBillInput.TotalInMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.PayTotal));
-                saleBillInput.NTotalInMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.NPayTotal));
+                saleBillInput.Rate = Convert.ToDecimal(model.BillHeadData.Rate);
+                saleBillInput.Discount = Convert.ToDecimal(model.BillHeadData.Discount);
+                saleBillInput.Tax = Convert.ToDecimal(model.BillHeadData.TaxRate);
+                saleBillInput.AID = payAid;
+                saleBillInput.NTaxMoney = Convert.ToDecimal(model.BillHeadData.NTaxMoney);
+                saleBillInput.TaxMoney = Convert.ToDecimal(model.BillHeadData.TaxMoney);
+                saleBillInput.NServiceDiscountMoney = 0m;
+                saleBillInput.ServiceDiscountMoney = 0m;
+                saleBillInput.NDiscountMoney = (string.IsNullOrEmpty(model.BillHeadData.NDiscountMoney)) ? decimal.Zero : decimal.Parse(model.BillHeadData.NDiscountMoney);
+                saleBillInput.DiscountMoney = (string.IsNullOrEmpty(model.BillHeadData.DiscountMoney)) ? decimal.Zero : decimal.Parse(model.BillHeadData.DiscountMoney);
+                saleBillInput.PreferenceMoney = Convert.ToDecimal(model.BillHeadData.PreferenceTotal);
+                saleBillInput.NPreferenceMoney = Convert.ToDecimal(model.BillHeadData.NPreferenceTotal);
+                saleBillInput.TotalMoney = Convert.ToDecimal(model.BillHeadData.BillTaxTotal);
+                saleBillInput.NTotalMoney = Convert.ToDecimal(model.BillHeadData.NBillTaxTotal);
+                saleBillInput.TotalInMoney = Convert.ToDecimal(model.BillHeadData.PayTotal);
+                saleBillInput.NTotalInMoney = Convert.ToDecimal(model.BillHeadData.NPayTotal);
                 saleBillInput.FileIDList = "";
-                saleBillInput.TotalFee = new decimal?(Convert.ToDecimal(model.BillHeadData.FeeTotal));
-                saleBillInput.NTotalFee = new decimal?(Convert.ToDecimal(model.BillHeadData.NFeeTotal));
-                saleBillInput.FeeTotalInMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.FeePayTotal));
-                saleBillInput.NFeeTotalInMoney = new decimal?(Convert.ToDecimal(model.BillHeadData.NFeePayTotal));
+                saleBillInput.TotalFee = Convert.ToDecimal(model.BillHeadData.FeeTotal);
+                saleBillInput.NTotalFee = Convert.ToDecimal(model.BillHeadData.NFeeTotal);
+                saleBillInput.FeeTotalInMoney = Convert.ToDecimal(model.BillHeadData.FeePayTotal);
+                saleBillInput.NFeeTotalInMoney = Convert.ToDecimal(model.BillHeadData.NFeePayTotal);
                 saleBillInput.FeePayType = ((model.BillHeadData.FeePayType == "0") ? FeePayType.ValetAdvances : FeePayType.WePay);
                 saleBillInput.Explain = model.BillHeadData.Explain;
                 saleBillInput.Comment = model.BillHeadData.Comment;
                 SaleBillInput saleBill = saleBillInput;
-                saleBill.Period = new int?(this.GetPeriod(model.ZTDBName, sid));
-                saleBill.ImportType = new int?(1000);
+                saleBill.Period = this.GetPeriod(model.ZTDBName, sid);
+                saleBill.ImportType = 1000;
                 if (saleBill.BillNumberId <= 0L)
                 {
-                    saleBill.BillNumberId = new long?(-1L);
+                    saleBill.BillNumberId = -1L;
                 }
           
 
@@ -155,33 +152,33 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 bool gift = false;
                 int i = 0;
                 int rowIndex;
-                foreach (BillBodyDataItem current in model.BillBodyData)
+                foreach (BillBodyDataItem bodyItem in model.BillBodyData)
                 {
-                    string text = "";
-                    string text2 = "";
-                    string text3 = "";
+                    string serials = "";
+                    string serialComments1 = "";
+                    string serialComments2 = "";
                     int serialLength = 0;
-                    if (string.IsNullOrEmpty(current.CargoIDOut) || current.CargoIDOut == "0")
+                    if (string.IsNullOrEmpty(bodyItem.CargoIDOut) || bodyItem.CargoIDOut == "0")
                     {
-                        stockCargoModel = this.GetStockCargoInfo(model.ZTDBName, current.KIDOut);
+                        stockCargoModel = this.GetStockCargoInfo(model.ZTDBName, bodyItem.KIDOut);
                         if (stockCargoModel != null)
                         {
-                            current.CargoIDOut = stockCargoModel.CargoID;
-                            current.CargoNameOut = stockCargoModel.CargoFullName;
+                            bodyItem.CargoIDOut = stockCargoModel.CargoID;
+                            bodyItem.CargoNameOut = stockCargoModel.CargoFullName;
                         }
                     }
-                    if (current.BodySerialList != null && current.BodySerialList.Count > 0)
+                    if (bodyItem.BodySerialList != null && bodyItem.BodySerialList.Count > 0)
                     {
-                        text = "я";
-                        foreach (BodySerialList current2 in current.BodySerialList)
+                        serials = "я";
+                        foreach (BodySerialList serialItem in bodyItem.BodySerialList)
                         {
-                            text = text + current2.Serial.Trim() + "я";
-                            text2 = text2 + current2.Comment1.Trim() + "я";
-                            text3 = text3 + current2.Comment2.Trim() + "я";
+                            serials = serials + serialItem.Serial.Trim() + "я";
+                            serialComments1 = serialComments1 + serialItem.Comment1.Trim() + "я";
+                            serialComments2 = serialComments2 + serialItem.Comment2.Trim() + "я";
                         }
                     }
-                    serialLength = text.Length;
-                    if (current.GiftType == "1")
+                    serialLength = serials.Length;
+                    if (bodyItem.GiftType == "1")
                     {
                         gift = true;
                     }
@@ -191,86 +188,85 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     }
                     SaleInputDetail item = new SaleInputDetail
                     {
-                        Id = new int?((string.IsNullOrEmpty(current.EditDetailID)) ? -1 : int.Parse(current.EditDetailID)),
-                        BillNumberId = new long?((model.BillHeadData.IfEditBill == "1") ? long.Parse(model.BillHeadData.EditBillNumberID) : -1L),
+                        Id = (string.IsNullOrEmpty(bodyItem.EditDetailID)) ? -1 : int.Parse(bodyItem.EditDetailID),
+                        BillNumberId = (model.BillHeadData.IfEditBill == "1") ? long.Parse(model.BillHeadData.EditBillNumberID) : -1L,
                         __RowIndex = (rowIndex = i),
-                        KID = new int?(Convert.ToInt32(current.KIDOut)),
-                        KFullName = current.KTypeNameOut,
-                        CargoID = new int?((string.IsNullOrEmpty(current.CargoIDOut)) ? 0 : int.Parse(current.CargoIDOut)),
-                        CargoFullName = current.CargoNameOut,
-                        PID = new int?(int.Parse(current.PID)),
-                        FullName = current.PTypeName,
-                        UserCode = current.PTypeCode,
+                        KID = Convert.ToInt32(bodyItem.KIDOut),
+                        KFullName = bodyItem.KTypeNameOut,
+                        CargoID = (string.IsNullOrEmpty(bodyItem.CargoIDOut)) ? 0 : int.Parse(bodyItem.CargoIDOut),
+                        CargoFullName = bodyItem.CargoNameOut,
+                        PID = int.Parse(bodyItem.PID),
+                        FullName = bodyItem.PTypeName,
+                        UserCode = bodyItem.PTypeCode,
                         IsService = false,
-                        CostingMethod = int.Parse(current.CostingMethod),
-                        OrderBillType = new int?((int)(StringExtensions.IsNullOrWhiteSpace(current.OrderBillType) ? BillTypeToId.NULL : ((BillTypeToId)Enum.Parse(typeof(BillTypeToId), current.OrderBillType)))),
-                        OrderBillNumberID = new int?((string.IsNullOrEmpty(current.OrderBillNumberID)) ? -1 : int.Parse(current.OrderBillNumberID)),
-                        OrderBillID = new int?((string.IsNullOrEmpty(current.OrderDetailID)) ? -1 : int.Parse(current.OrderDetailID)),
-                        PriceSource = current.PriceSource,
+                        CostingMethod = int.Parse(bodyItem.CostingMethod),
+                        OrderBillType = (int)(StringExtensions.IsNullOrWhiteSpace(bodyItem.OrderBillType) ? BillTypeToId.NULL : ((BillTypeToId)Enum.Parse(typeof(BillTypeToId), bodyItem.OrderBillType))),
+                        OrderBillNumberID = (string.IsNullOrEmpty(bodyItem.OrderBillNumberID)) ? -1 : int.Parse(bodyItem.OrderBillNumberID),
+                        OrderBillID = (string.IsNullOrEmpty(bodyItem.OrderDetailID)) ? -1 : int.Parse(bodyItem.OrderDetailID),
+                        PriceSource = bodyItem.PriceSource,
                         IsGift = gift,
-                        Qty = new decimal?(decimal.Parse(current.BaseQty)),
-                        MQty = new decimal?(decimal.Parse(current.UnitQty)),
-                        Price = new decimal?(decimal.Parse(current.UnitPrice) / decimal.Parse(current.UnitRate)),
-                        NPrice = new decimal?(decimal.Parse(current.NUnitPrice) / decimal.Parse(current.UnitRate)),
-                        MPrice = new decimal?(decimal.Parse(current.UnitPrice)),
-                        NMPrice = new decimal?(decimal.Parse(current.NUnitPrice)),
-                        Tax = new decimal?(decimal.Parse(current.TaxRate)),
-                        TaxPrice = new decimal?(decimal.Parse(current.TaxPrice) / decimal.Parse(current.UnitRate)),
-                        NTaxPrice = new decimal?(decimal.Parse(current.NTaxPrice) / decimal.Parse(current.UnitRate)),
-                        MTaxPrice = new decimal?(decimal.Parse(current.TaxPrice)),
-                        NMTaxPrice = new decimal?(decimal.Parse(current.NTaxPrice)),
-                        TaxMoney = new decimal?(decimal.Parse(current.TaxMoney)),
-                        NTaxMoney = new decimal?(decimal.Parse(current.NTaxMoney)),
-                        Total = new decimal?(decimal.Parse(current.Total)),
-                        NTotal = new decimal?(decimal.Parse(current.NTotal)),
-                        TaxTotal = new decimal?(decimal.Parse(current.TaxTotal)),
-                        NTaxTotal = new decimal?(decimal.Parse(current.NTaxTotal)),
-                        Discount = new decimal?(decimal.Parse(current.Discount)),
-                        DiscountPrice = new decimal?(decimal.Parse(current.DiscountPrice) / decimal.Parse(current.UnitRate)),
-                        NDiscountPrice = new decimal?(decimal.Parse(current.NDiscountPrice) / decimal.Parse(current.UnitRate)),
-                        MDiscountPrice = new decimal?(decimal.Parse(current.DiscountPrice)),
-                        NMDiscountPrice = new decimal?(decimal.Parse(current.NDiscountPrice)),
-                        DiscountTotal = new decimal?(decimal.Parse(current.DiscountTotal)),
-                        NDiscountTotal = new decimal?(decimal.Parse(current.NDiscountTotal)),
-                        UID = new int?(int.Parse(current.UID)),
-                        MUID = new int?(int.Parse(current.MUID)),
-                        MUnitRate = new decimal?(decimal.Parse(current.UnitRate)),
+                        Qty = decimal.Parse(bodyItem.BaseQty),
+                        MQty = decimal.Parse(bodyItem.UnitQty),
+                        Price = decimal.Parse(bodyItem.UnitPrice) / decimal.Parse(bodyItem.UnitRate),
+                        NPrice = decimal.Parse(bodyItem.NUnitPrice) / decimal.Parse(bodyItem.UnitRate),
+                        MPrice = decimal.Parse(bodyItem.UnitPrice),
+                        NMPrice = decimal.Parse(bodyItem.NUnitPrice),
+                        Tax = decimal.Parse(bodyItem.TaxRate),
+                        TaxPrice = decimal.Parse(bodyItem.TaxPrice) / decimal.Parse(bodyItem.UnitRate),
+                        NTaxPrice = decimal.Parse(bodyItem.NTaxPrice) / decimal.Parse(bodyItem.UnitRate),
+                        MTaxPrice = decimal.Parse(bodyItem.TaxPrice),
+                        NMTaxPrice = decimal.Parse(bodyItem.NTaxPrice),
+                        TaxMoney = decimal.Parse(bodyItem.TaxMoney),
+                        NTaxMoney = decimal.Parse(bodyItem.NTaxMoney),
+                        Total = decimal.Parse(bodyItem.Total),
+                        NTotal = decimal.Parse(bodyItem.NTotal),
+                        TaxTotal = decimal.Parse(bodyItem.TaxTotal),
+                        NTaxTotal = decimal.Parse(bodyItem.NTaxTotal),
+                        Discount = decimal.Parse(bodyItem.Discount),
+                        DiscountPrice = decimal.Parse(bodyItem.DiscountPrice) / decimal.Parse(bodyItem.UnitRate),
+                        NDiscountPrice = decimal.Parse(bodyItem.NDiscountPrice) / decimal.Parse(bodyItem.UnitRate),
+                        MDiscountPrice = decimal.Parse(bodyItem.DiscountPrice),
+                        NMDiscountPrice = decimal.Parse(bodyItem.NDiscountPrice),
+                        DiscountTotal = decimal.Parse(bodyItem.DiscountTotal),
+                        NDiscountTotal = decimal.Parse(bodyItem.NDiscountTotal),
+                        UID = int.Parse(bodyItem.UID),
+                        MUID = int.Parse(bodyItem.MUID),
+                        MUnitRate = decimal.Parse(bodyItem.UnitRate),
                         MUnitMsg = "",
-                        ItemId = new int?(0),
-                        GoodsNumber = current.GoodsNumber,
-                        GoodsCostOrder = (string.IsNullOrEmpty(current.GoodsCostOrder) ? 0 : int.Parse(current.GoodsCostOrder)),
-                        GoodsCostPrice = new decimal?((string.IsNullOrEmpty(current.GoodsCostPrice)) ? decimal.Zero : decimal.Parse(current.GoodsCostPrice)),
-                        GoodsCostTotal = new decimal?((string.IsNullOrEmpty(current.GoodsCostPrice)) ? decimal.Zero : decimal.Parse(current.BaseQty) * decimal.Parse(current.GoodsCostPrice)),
-                        ProduceDate =current.ProduceDate,
-                        ValidDate = current.ValidDate,
+                        ItemId = 0,
+                        GoodsNumber = bodyItem.GoodsNumber,
+                        GoodsCostOrder = (string.IsNullOrEmpty(bodyItem.GoodsCostOrder) ? 0 : int.Parse(bodyItem.GoodsCostOrder)),
+                        GoodsCostPrice = (string.IsNullOrEmpty(bodyItem.GoodsCostPrice)) ? decimal.Zero : decimal.Parse(bodyItem.GoodsCostPrice),
+                        GoodsCostTotal = (string.IsNullOrEmpty(bodyItem.GoodsCostPrice)) ? decimal.Zero : decimal.Parse(bodyItem.BaseQty) * decimal.Parse(bodyItem.GoodsCostPrice),
+                        ProduceDate =bodyItem.ProduceDate,
+                        ValidDate = bodyItem.ValidDate,
                         OutFacotryDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
-                        FloatUID = new int?((string.IsNullOrEmpty(current.SideUID)) ? -1 : int.Parse(current.SideUID)),
-                        FloatUnit = current.SideUnitName ?? "",
-                        FloatUnitRate = new decimal?((string.IsNullOrEmpty(current.SideUnitRate)) ? 0m : (decimal.Parse(current.SideUnitRate))),
+                        FloatUID = (string.IsNullOrEmpty(bodyItem.SideUID)) ? -1 : int.Parse(bodyItem.SideUID),
+                        FloatUnit = bodyItem.SideUnitName ?? "",
+                        FloatUnitRate = (string.IsNullOrEmpty(bodyItem.SideUnitRate)) ? 0m : (decimal.Parse(bodyItem.SideUnitRate)),
                         FloatUnitMsg = "",
-                        FloatQty = new decimal?((string.IsNullOrEmpty(current.SideUID)) ? decimal.Zero : decimal.Parse(current.SideUnitQty)),
-                        Serial = text,
-                        Remarks1 = text2,
-                        Remarks2 = text3,
-                        IfSerial = ((string.IsNullOrEmpty(current.IfSerial)) ? 0 : int.Parse(current.IfSerial)),
-                        SerialLength = new int?(serialLength),
-                        Remarks = current.Comment
+                        FloatQty = (string.IsNullOrEmpty(bodyItem.SideUID)) ? decimal.Zero : decimal.Parse(bodyItem.SideUnitQty),
+                        Serial = serials,
+                        Remarks1 = serialComments1,
+                        Remarks2 = serialComments2,
+                        IfSerial = ((string.IsNullOrEmpty(bodyItem.IfSerial)) ? 0 : int.Parse(bodyItem.IfSerial)),
+                        SerialLength = serialLength,
+                        Remarks = bodyItem.Comment
                     };
-                    num = 0m;
-                    item.BackQty = new decimal?(num);
-                    item.RedWord = new int?(0);
-                    item.EID = new int?((string.IsNullOrEmpty(model.BillHeadData.EID)) ? 0 : int.Parse(model.BillHeadData.EID));
+                    item.BackQty = 0m;
+                    item.RedWord = 0;
+                    item.EID = (string.IsNullOrEmpty(model.BillHeadData.EID)) ? 0 : int.Parse(model.BillHeadData.EID);
                     item.EUserCode = model.BillHeadData.ETypeCode;
                     item.EFullName = model.BillHeadData.ETypeName;
                     // 新增明细费用
-                    item.TotalFee = current.BodyShareFeeList.Count > 0 ? current.BodyShareFeeList.Sum(x => decimal.Parse(x.FeeTotal)) : decimal.Zero;
-                    item.NTotalFee = current.BodyShareFeeList.Count > 0 ? current.BodyShareFeeList.Sum(x => decimal.Parse(x.NFeeTotal)) : decimal.Zero;
+                    item.TotalFee = bodyItem.BodyShareFeeList.Count > 0 ? bodyItem.BodyShareFeeList.Sum(x => decimal.Parse(x.FeeTotal)) : decimal.Zero;
+                    item.NTotalFee = bodyItem.BodyShareFeeList.Count > 0 ? bodyItem.BodyShareFeeList.Sum(x => decimal.Parse(x.NFeeTotal)) : decimal.Zero;
                     list.Add(item);
 
                     // 新增费用分摊
-                    if (current.BodyShareFeeList.Count > 0)
+                    if (bodyItem.BodyShareFeeList.Count > 0)
                     {
-                        current.BodyShareFeeList.ForEach(x =>
+                        bodyItem.BodyShareFeeList.ForEach(x =>
                         {
                             var fee = new FeeDetailEntity
                             {
@@ -293,13 +289,13 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                     i = rowIndex + 1;
                 }
                 saleBill.Details = list;
-                foreach (BillFeeData current3 in model.BillFeeDataList)
+                foreach (BillFeeData feeData in model.BillFeeDataList)
                 {
                     List<FeeMulAccountDetailEntity> mulAccountDetails = new List<FeeMulAccountDetailEntity>();
                     int feePayAid = -1;
-                    if (current3.FeePayDataList.Count > 0)
+                    if (feeData.FeePayDataList.Count > 0)
                     {
-                        current3.FeePayDataList.ForEach(x =>
+                        feeData.FeePayDataList.ForEach(x =>
                         {
                             mulAccountDetails.Add(new FeeMulAccountDetailEntity
                             {
@@ -309,46 +305,44 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                                 NTotalInMoney = decimal.Parse(x.NPayTotal)
                             });
                         });
-                        feePayAid = int.Parse(current3.FeePayDataList.FirstOrDefault().AID);
+                        feePayAid = int.Parse(feeData.FeePayDataList.FirstOrDefault().AID);
                     }
                     feeAccountEntities.Add(new FeeAccountEntity
                     {
-                        FeeAID = (model.BillHeadData.FeePayType == "0") ? 0 : int.Parse(current3.FeeAID),
-                        FeePayAID = ((current3.FeePayDataList.Count > 1) ? (-9999) : feePayAid),
-                        AFullName = ((current3.FeePayDataList.Count > 1) ? "【多账户】" : ""),
-                        FeeBID = int.Parse(current3.BID),
-                        TotalFee = decimal.Parse(current3.FeeTotal),
-                        NTotalFee = decimal.Parse(current3.NFeeTotal),
-                        TotalInMoney = decimal.Parse(current3.FeePayTotal),
-                        NTotalInMoney = decimal.Parse(current3.NFeePayTotal),
+                        FeeAID = (model.BillHeadData.FeePayType == "0") ? 0 : int.Parse(feeData.FeeAID),
+                        FeePayAID = ((feeData.FeePayDataList.Count > 1) ? (-9999) : feePayAid),
+                        AFullName = ((feeData.FeePayDataList.Count > 1) ? "【多账户】" : ""),
+                        FeeBID = int.Parse(feeData.BID),
+                        TotalFee = decimal.Parse(feeData.FeeTotal),
+                        NTotalFee = decimal.Parse(feeData.NFeeTotal),
+                        TotalInMoney = decimal.Parse(feeData.FeePayTotal),
+                        NTotalInMoney = decimal.Parse(feeData.NFeePayTotal),
                         FullName = ((model.BillHeadData.FeePayType == "0") ? "" : "运杂费"),
                         FeeMulAccountDetails = mulAccountDetails
                     });
                 }
                 saleBill.FeeAccount = feeAccountEntities;
                 saleBill.FeeDetails = feeDetails;
-                List<ATypeDetailEntity> list2 = new List<ATypeDetailEntity>();
-                foreach (BillPayDataList current4 in model.BillPayDataList ?? Enumerable.Empty<BillPayDataList>())
+                List<ATypeDetailEntity> multAType = new List<ATypeDetailEntity>();
+                foreach (BillPayDataList payData in model.BillPayDataList ?? Enumerable.Empty<BillPayDataList>())
                 {
-                    List<ATypeDetailEntity> accountList = list2;
                     ATypeDetailEntity aTypeDetailEntity = new ATypeDetailEntity();
-                    aTypeDetailEntity.AID = Convert.ToInt32(current4.AID);
-                    aTypeDetailEntity.ATypeID = current4.ATypeID;
-                    aTypeDetailEntity.AFullName = current4.ATypeName;
+                    aTypeDetailEntity.AID = Convert.ToInt32(payData.AID);
+                    aTypeDetailEntity.ATypeID = payData.ATypeID;
+                    aTypeDetailEntity.AFullName = payData.ATypeName;
                     aTypeDetailEntity.BillType = model.BillType;
-                    aTypeDetailEntity.VipId = ((!string.IsNullOrEmpty(current4.VipID)) ? int.Parse(current4.VipID) : -1);
-                    aTypeDetailEntity.VipCardCode = current4.VipCardCode;
-                    num = 0m;
-                    aTypeDetailEntity.VipTotal = num;
+                    aTypeDetailEntity.VipId = ((!string.IsNullOrEmpty(payData.VipID)) ? int.Parse(payData.VipID) : -1);
+                    aTypeDetailEntity.VipCardCode = payData.VipCardCode;
+                    aTypeDetailEntity.VipTotal = 0m;
                     aTypeDetailEntity.PayType = 0;
-                    aTypeDetailEntity.Total = Convert.ToDecimal(current4.Total);
-                    aTypeDetailEntity.TotalInMoney = Convert.ToDecimal(current4.Total);
-                    aTypeDetailEntity.NTotalInMoney = Convert.ToDecimal(current4.NTotal);
-                    aTypeDetailEntity.ParID = current4.ATypeID.Substring(0, Math.Max(0, current4.ATypeID.Length - 5));
-                    aTypeDetailEntity.Comment = current4.Comment;
-                    accountList.Add(aTypeDetailEntity);
+                    aTypeDetailEntity.Total = Convert.ToDecimal(payData.Total);
+                    aTypeDetailEntity.TotalInMoney = Convert.ToDecimal(payData.Total);
+                    aTypeDetailEntity.NTotalInMoney = Convert.ToDecimal(payData.NTotal);
+                    aTypeDetailEntity.ParID = payData.ATypeID.Substring(0, Math.Max(0, payData.ATypeID.Length - 5));
+                    aTypeDetailEntity.Comment = payData.Comment;
+                    multAType.Add(aTypeDetailEntity);
                 }
-                saleBill.MultAType = list2;
+                saleBill.MultAType = multAType;
                 if (model.Draft)
                 {
                     billResultOutput = saleBillAppService.Save(saleBill);
@@ -375,7 +369,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
                 if (billResultOutput.Result.Type == MsgType.Success)
                 {
-                    saleBill.BillNumberId = new long?(billResultOutput.Result.BillNumberid);
+                    saleBill.BillNumberId = billResultOutput.Result.BillNumberid;
                     billResultOutput = saleBillAppService.Auditing(saleBill);
                 }
                 Logger.Info("提交销售单返回json1：" + JsonConvert.SerializeObject(billResultOutput));
