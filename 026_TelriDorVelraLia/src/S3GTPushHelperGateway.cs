@@ -45,15 +45,15 @@ namespace TelriDor.VelraLia
             {
                 using (StreamReader streamReader = new StreamReader(HttpContext.Current.Request.InputStream, Encoding.UTF8))
                 {
-                    string text = streamReader.ReadToEndAsync().Result;
-                    Logger.Info("记录推送JSON:" + text);
-                    result = Push(JsonConvert.DeserializeObject<AuditMessageModel>(text));
+                    string requestJson = streamReader.ReadToEndAsync().Result;
+                    Logger.Info("记录推送JSON:" + requestJson);
+                    result = Push(JsonConvert.DeserializeObject<AuditMessageModel>(requestJson));
                 }
             }
             catch (Exception ex)
             {
-                string text2 = Logger.Error("执行错误结果记录", ex);
-                result = new ExecuteResult(ApiCode.Error, "请求异常，请确认后重试！" + (StringExtensions.IsNotNullOrWhiteSpace(text2) ? ("异常ID：" + text2) : ""))
+                string errorId = Logger.Error("执行错误结果记录", ex);
+                result = new ExecuteResult(ApiCode.Error, "请求异常，请确认后重试！" + (StringExtensions.IsNotNullOrWhiteSpace(errorId) ? ("异常ID：" + errorId) : ""))
                 {
                     ResData = string.Empty
                 };
@@ -121,13 +121,13 @@ namespace TelriDor.VelraLia
 
                 PushReceiver pushReceiver = PushReceiver.None;
 
-                using (DataTable item2 = masterDbContext.QueryDataTable(
+                using (DataTable receiverTable = masterDbContext.QueryDataTable(
                            "SELECT r.receiver,r.receiverstate FROM Belrator_MessagePushConfigReceiver r WHERE r.PushName='BillAuditMiddle'"))
                 {
-                    foreach (DataRow item3 in item2.Rows)
+                    foreach (DataRow receiverRow in receiverTable.Rows)
                     {
-                        if (item3["receiver"].ToString().Trim().ToLower() == "audituser" &&
-                            item3["receiverstate"].ToString().Trim() == "1")
+                        if (receiverRow["receiver"].ToString().Trim().ToLower() == "audituser" &&
+                            receiverRow["receiverstate"].ToString().Trim() == "1")
                         {
                             pushReceiver |= PushReceiver.BillAuditNewAuditUser;
                         }
@@ -162,7 +162,7 @@ namespace TelriDor.VelraLia
                     string arg = masterDbContext.QueryFirstOrDefault<string>(
                         "SELECT IndexTable FROM dbo.Sys_BillName WHERE BillType=@BillType",
                         new { BillType = model.BillType });
-                    using (DataTable dataTable3 = masterDbContext.QueryDataTable(
+                    using (DataTable billTable = masterDbContext.QueryDataTable(
                                string.Format(@"SELECT i.Billcode,i.SID,i.EID,i.Maker,e.FullName AS EFullName,o.FullName AS MakerName 
                                     FROM dbo.{0} i
                                     LEFT JOIN dbo.Bas_Employee e ON i.EID=e.EID
@@ -170,12 +170,12 @@ namespace TelriDor.VelraLia
                                     WHERE i.BillNumberID=@BillNumberID", arg),
                                new { BillNumberID = auditingModel.BillNumberID }))
                     {
-                        if (dataTable3.Rows.Count == 0)
+                        if (billTable.Rows.Count == 0)
                         {
                             return new ExecuteResult(ApiCode.Success, "根据单据ID找不到对应单据信息");
                         }
 
-                        auditingModel.BillCode = dataTable3.Rows[0]["billcode"].ToString().Trim();
+                        auditingModel.BillCode = billTable.Rows[0]["billcode"].ToString().Trim();
                     }
 
                     using (DataTable versionDt = masterDbContext.QueryDataTable(
@@ -220,8 +220,8 @@ namespace TelriDor.VelraLia
             PushReceiver pushReceiver)
         {
             string title = "审核消息:";
-            string text = auditingModel.Message;
-            if (dtPigeonLoginId.Rows.Count > 0 && !string.IsNullOrEmpty(text))
+            string message = auditingModel.Message;
+            if (dtPigeonLoginId.Rows.Count > 0 && !string.IsNullOrEmpty(message))
             {
                 Belrator_XGPushModel model = new Belrator_XGPushModel
                 {
@@ -230,7 +230,7 @@ namespace TelriDor.VelraLia
                     ApprovalType = "",
                     BusinessType = "",
                 };
-                string text2 = ",";
+                string pushedUserIds = ",";
                 foreach (DataRow item in dtPigeonLoginId.Rows)
                 {
                     model.Platform = item["IMIE"].ToString().Trim().ToLower().StartsWith("iphone")
@@ -244,19 +244,19 @@ namespace TelriDor.VelraLia
                     model.BillCode = auditingModel.BillCode;
                     model.BillID = auditingModel.BillNumberID.ToString();
                     model.Title = title;
-                    model.Content = text;
+                    model.Content = message;
                     model.ClientID = item["deviceToken"].ToString();
                     model.Receiver = GetReceiverString(pushReceiver);
                     model.CustomizeTag = auditingModel.CustomizeTag;
                     PushToDevices(model);
                     string loginName = GetLoginName(db, model.UserID);
-                    string text4 = GenerateId();
-                    if (!text2.Contains("," + model.UserID + ","))
+                    string noticeId = GenerateId();
+                    if (!pushedUserIds.Contains("," + model.UserID + ","))
                     {
-                        string text3 =
+                        string noticeSql =
                             @"INSERT INTO dbo.Belrator_NoticeReciveUser ( NoticeID, ReciveID, ReciveName )
                                                                 VALUES  ( @NoticeID, @ReciveID, @ReciveName); ";
-                        text3 +=
+                        noticeSql +=
                             @"INSERT INTO dbo.Belrator_ManageNotice ( NoticeID_, NoticeTitle, Content, Time, EmployeeID,EmployeeName, ReciveName,ReciveID, PushType, DeleteD )
                                                         VALUES  ( @NoticeID, -- NoticeID_ - varchar(100)
                                                                   @NoticeTitle, -- NoticeTitle - varchar(160)
@@ -269,16 +269,16 @@ namespace TelriDor.VelraLia
                                                                   'AuditMessage', -- PushType - varchar(50)
                                                                   '0'  -- DeleteD - varchar(200)
                                                                   )";
-                        db.Execute(text3, new
+                        db.Execute(noticeSql, new
                         {
-                            NoticeID = text4,
+                            NoticeID = noticeId,
                             NoticeTitle = title,
-                            Content = text,
+                            Content = message,
                             Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                             ReciveName = loginName,
                             ReciveID = model.UserID
                         });
-                        text2 = text2 + model.UserID + ",";
+                        pushedUserIds = pushedUserIds + model.UserID + ",";
                     }
                 }
             }
@@ -289,10 +289,9 @@ namespace TelriDor.VelraLia
             long num = 1L;
             Guid guid = Guid.NewGuid();
             byte[] array = guid.ToByteArray();
-            byte[] array2 = array;
-            for (int i = 0; i < array2.Length; i++)
+            for (int i = 0; i < array.Length; i++)
             {
-                byte b = array2[i];
+                byte b = array[i];
                 num *= b + 1;
             }
 
