@@ -245,7 +245,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
 
                             SaveBillSubmitLog(checkModel, request.ZTDBName);
                             //已审核状态且单据类型允许过账
-                            if (model.AuditStatus == 1 && model.BillType != 300 && model.BillType != 301 && model.BillType != 22)
+                            if (model.AuditStatus == 1 && model.BillType != (int)BillType.SALEORDER_VCHTYPE && model.BillType != (int)BillType.BUYORDER_VCHTYPE && model.BillType != (int)BillType.ALLOT_APPLY_VCHTYPE)
                             {
                                 //检查用户是否具有过账权限
 

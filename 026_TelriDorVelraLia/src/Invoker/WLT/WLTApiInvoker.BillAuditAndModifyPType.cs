@@ -91,9 +91,9 @@ namespace TelriDor.VelraLia.Invoker.WLT
                             result = string.Format(aa, (bb + retu_Submit.Message));
 
                             //过账----只针对审核通过的单据
-                            if (iBillAuditPageParam.AuditStatus == 1 && iBillAuditPageParam.BillType != 300 &&
-                                iBillAuditPageParam.BillType != 301
-                                && iBillAuditPageParam.BillType != 22
+                            if (iBillAuditPageParam.AuditStatus == 1 && iBillAuditPageParam.BillType != (int)BillType.SALEORDER_VCHTYPE &&
+                                iBillAuditPageParam.BillType != (int)BillType.BUYORDER_VCHTYPE
+                                && iBillAuditPageParam.BillType != (int)BillType.ALLOT_APPLY_VCHTYPE
                                 && this.GetUserLimit(jparams.ZTDBName, jparams.LoginID, 3620) && this.IsAuditPassed(jparams.ZTDBName, iBillAuditPageParam))
                             {
                                 BillBatchPassInfoDto m = new BillBatchPassInfoDto();
