@@ -195,7 +195,7 @@ namespace Galbenia.Web.Extensions.Middleware
                 // This clamps the elapsed time so that a negative value is never stored.
                 logItem.ElapsedMilliseconds = elapsedTime > 0 ? elapsedTime : 0;
 
-                // Any 4xx or 5xx status counts as an error, and line 200 then records it as 500.
+                // Any 4xx or 5xx status counts as an error, and the Status set below then records it as 500.
                 // For example, a 404 is stored with Status 500.
                 logItem.IsError = context.Response.StatusCode >= 400;
                 var remoteIpAddress = context.Connection.RemoteIpAddress;
