@@ -107,14 +107,14 @@ namespace Galbenia.Web.Gspx.Middleware
 
         private string GetMethodName(string path)
         {
-            int num = path.IndexOf(".ajax/");
-            if (num == -1)
+            int ajaxIndex = path.IndexOf(".ajax/");
+            if (ajaxIndex == -1)
             {
                 return "";
             }
             // Everything after ".ajax/" is the method name, and the match here is case-sensitive,
             // unlike the routing check. Example: "/Svc.ajax/Save" gives "Save".
-            return path.Substring(num + 6);
+            return path.Substring(ajaxIndex + 6);
         }
 
         internal async Task ExecuteWebServiceCall(HttpContext context, WebServiceMethodData methodData)
@@ -210,20 +210,20 @@ namespace Galbenia.Web.Gspx.Middleware
 
             bool isJsonCall = IsJsonCall(context);
             context.Response.ContentType = GetResponseContentType(isJsonCall);
-            string text = string.Empty;
+            string responseText = string.Empty;
             // The X-JSONFormat header chooses plain JSON; without it the DotNet serialization
             // format is used.
             JavaScriptSerializer.SerializationFormat format = context.Request.Headers["X-JSONFormat"] == "true" ? JavaScriptSerializer.SerializationFormat.JSON : JavaScriptSerializer.SerializationFormat.DotNet;
             if (Settings.IJsonConvert != null)
             {
-                text = Settings.IJsonConvert.Serialize(result, format);
+                responseText = Settings.IJsonConvert.Serialize(result, format);
             }
             else
             {
-                text = methodData.Owner.Serializer.Serialize(result, format);
+                responseText = methodData.Owner.Serializer.Serialize(result, format);
             }
             // Null text writes no body at all.
-            if (text != null)
+            if (responseText != null)
             {
                 bool isSilverlightClient;
                 bool isV5Client;
@@ -231,7 +231,7 @@ namespace Galbenia.Web.Gspx.Middleware
                 HttpResponse response = context.Response;
                 // Compress only for Silverlight or V5 clients, when compression is enabled, the
                 // text is above the threshold, and ResourceMiddleware allows it for this request.
-                if (((isSilverlightClient || isV5Client) && (compressionEnabled && (text.Length > dataCompressThreshold))) && ResourceMiddleware.IsCompressionEnabled(context, true ))
+                if (((isSilverlightClient || isV5Client) && (compressionEnabled && (responseText.Length > dataCompressThreshold))) && ResourceMiddleware.IsCompressionEnabled(context, true ))
                 {
                     response.Headers["Content-Encoding"] = "gzip";
                     // leaveOpen true keeps the response body open after the gzip stream is
@@ -240,7 +240,7 @@ namespace Galbenia.Web.Gspx.Middleware
                     try
                     {
                         // 将字符串转换为字节数组
-                        byte[] buffer = Encoding.UTF8.GetBytes(text.ToString());
+                        byte[] buffer = Encoding.UTF8.GetBytes(responseText.ToString());
 
                         // 使用 WriteAsync 异步写入字节数据
                         await gzipStream.WriteAsync(buffer.AsMemory(0, buffer.Length));
@@ -255,7 +255,7 @@ namespace Galbenia.Web.Gspx.Middleware
                 }
                 else
                 {
-                    await context.Response.WriteAsync(text  , Encoding.UTF8);
+                    await context.Response.WriteAsync(responseText  , Encoding.UTF8);
                 }
             }
         }
@@ -309,7 +309,6 @@ namespace Galbenia.Web.Gspx.Middleware
             {
                 methodTarget = Activator.CreateInstance(methodData.Owner.TypeData.Type);
             }
-            string text = string.Empty;
             object result;
             try
             {
@@ -323,7 +322,6 @@ namespace Galbenia.Web.Gspx.Middleware
                     InternalUtils.CheckDispose(methodTarget, methodData.MethodName);
                 }
             }
-            text = string.Empty;
             return methodData.Owner.Serializer.Serialize(result, JavaScriptSerializer.SerializationFormat.JSON);
         }
 
@@ -366,16 +364,16 @@ namespace Galbenia.Web.Gspx.Middleware
             if (contentType.StartsWith("application/json"))
             {
                 int beginTicks = Environment.TickCount;
-                string text;
+                string requestBody;
                 if (request.Headers["Content-encoding"] == "gzip")
                 {
                     // Request bodies sent with gzip content encoding are decompressed before being
                     // read as UTF-8.
-                    text = await (new StreamReader(new GZipStream(request.Body, CompressionMode.Decompress), Encoding.UTF8)).ReadToEndAsync();
+                    requestBody = await (new StreamReader(new GZipStream(request.Body, CompressionMode.Decompress), Encoding.UTF8)).ReadToEndAsync();
                 }
                 else
                 {
-                    text = await (new StreamReader(request.Body)).ReadToEndAsync();
+                    requestBody = await (new StreamReader(request.Body)).ReadToEndAsync();
                 }
                 int endTicks = Environment.TickCount;
                 
@@ -384,13 +382,13 @@ namespace Galbenia.Web.Gspx.Middleware
                 {
                     ((WebLogItem) currentLogItem).ReadNetworkElapsed = endTicks - beginTicks;
                 }
-                if (string.IsNullOrEmpty(text))
+                if (string.IsNullOrEmpty(requestBody))
                 {
                     // An empty body gives an empty parameter set rather than a deserialization
                     // error.
                     return new Dictionary<string, object>();
                 }
-                dictionary = serializer.Deserialize<IDictionary<string, object>>(text);
+                dictionary = serializer.Deserialize<IDictionary<string, object>>(requestBody);
                 this.DecodeFieldsWithUnicodeEscape(dictionary);
                 return dictionary;
             }
@@ -471,19 +469,19 @@ namespace Galbenia.Web.Gspx.Middleware
                 List<string> list = new List<string>(dict.Keys);
                 foreach (string key in list)
                 {
-                    object obj = dict[key];
-                    string text = obj as string;
-                    if ((text != null) && text.Contains("%u"))
+                    object fieldValue = dict[key];
+                    string textValue = fieldValue as string;
+                    if ((textValue != null) && textValue.Contains("%u"))
                     {
-                        string value = Regex.Replace(text, "%u([0-9A-Fa-f]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
+                        string value = Regex.Replace(textValue, "%u([0-9A-Fa-f]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
                         dict[key] = value;
                     }
                     else
                     {
-                        IDictionary<string, object> dict2 = obj as IDictionary<string, object>;
-                        if (dict2 != null)
+                        IDictionary<string, object> nestedDict = fieldValue as IDictionary<string, object>;
+                        if (nestedDict != null)
                         {
-                            this.DecodeFieldsWithUnicodeEscape(dict2);
+                            this.DecodeFieldsWithUnicodeEscape(nestedDict);
                         }
                     }
                 }
@@ -538,22 +536,22 @@ namespace Galbenia.Web.Gspx.Middleware
             }
             bool needLog = InternalUtils.NeedLog(ex);
             // Messages of logged exceptions are HTML-encoded; the others pass through unchanged.
-            string text = needLog ? WebUtility.HtmlEncode(ex.Message) : ex.Message;
+            string errorMessage = needLog ? WebUtility.HtmlEncode(ex.Message) : ex.Message;
             object value;
             if (ex is OutOfMemoryException)
             {
-                text = "服务器内存不够，请关掉部分窗口后重试！";
+                errorMessage = "服务器内存不够，请关掉部分窗口后重试！";
             }
             else if (InternalUtils.GetIsSessionException(ex))
             {
                 // Session errors clear the session so the client has to start again.
                 context.Session.Clear();
-                text = "会话已失效,产品已升级，请按F5刷新或重新登录后才能继续使用!";
+                errorMessage = "会话已失效,产品已升级，请按F5刷新或重新登录后才能继续使用!";
             }
             if (!isV5Client)
             {
                 // The stack trace is sent only when WebUtils.IsLocal is true.
-                value = new _ScriptWebServiceError(text, WebUtils.IsLocal ? ex.StackTrace : null, ex.GetType().FullName, ex is ICustomException ? ex as ICustomException : null);
+                value = new _ScriptWebServiceError(errorMessage, WebUtils.IsLocal ? ex.StackTrace : null, ex.GetType().FullName, ex is ICustomException ? ex as ICustomException : null);
             }
             else
             {
@@ -562,7 +560,7 @@ namespace Galbenia.Web.Gspx.Middleware
                     "Message"
                 }, new object[]
                 {
-                    text
+                    errorMessage
                 });
             }
             var resultJson = JavaScriptSerializer.SerializeInternal(value);
@@ -580,12 +578,12 @@ namespace Galbenia.Web.Gspx.Middleware
                 context.Response.Headers.Add("jsonerror" ,"true");
                 if (ex is OutOfMemoryException)
                 {
-                    text = "结果记录数太大，请调整查询条件后重试";
+                    errorMessage = "结果记录数太大，请调整查询条件后重试";
                 }
                 
                 // The message is URL-encoded because header values cannot carry arbitrary
                 // non-ASCII text.
-                context.Response.Headers.Add("jsonmessage" ,HttpUtility.UrlEncode( text));
+                context.Response.Headers.Add("jsonmessage" ,HttpUtility.UrlEncode( errorMessage));
             }
             await context.Response.WriteAsync(resultJson );
             if (needLog)
