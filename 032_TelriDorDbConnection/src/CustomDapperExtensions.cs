@@ -177,20 +177,20 @@ namespace TelriDor.DbConnection
                     return;
                 }
                 System.Data.DataRowCollection rows = schemaTable.Rows;
-                int num = rows.Count;
+                int columnCount = rows.Count;
                 // Counts repeated column names so GetColumnName can give duplicates a numeric
                 // suffix and no value is overwritten.
-                Dictionary<string, int> columnCountMap = new Dictionary<string, int>(num);
-                List<string> list = new List<string>(num);
-                for (int i = 0; i < num; i++)
+                Dictionary<string, int> columnCountMap = new Dictionary<string, int>(columnCount);
+                List<string> columnNames = new List<string>(columnCount);
+                for (int i = 0; i < columnCount; i++)
                 {
                     string columnName = GetColumnName(rows[i], fieldNameToLower, columnCountMap);
-                    list.Add(columnName);
+                    columnNames.Add(columnName);
                 }
                 var resultList = new HashObjectList(); //list<list>
                 // One buffer is reused for every row; each row's values are copied into a new
                 // HashObject before the next Read.
-                var results = new object[num];
+                var results = new object[columnCount];
                 System.Diagnostics.Stopwatch   sw1= new Stopwatch();
                 sw1.Start();             
                 try
@@ -207,10 +207,10 @@ namespace TelriDor.DbConnection
                         AccRow++;
                         reader.GetValues(results);
                         var result = new HashObject();
-                        for (int i = 0; i < num; i++)
+                        for (int i = 0; i < columnCount; i++)
                         {
-                            string text = list[i];
-                            result[text] = results[i];
+                            string columnKey = columnNames[i];
+                            result[columnKey] = results[i];
                         }
 
                         // Rows whose key column is missing all land on the key "-1", so each such
@@ -272,16 +272,16 @@ namespace TelriDor.DbConnection
                     return;
                 }
                 System.Data.DataRowCollection rows = schemaTable.Rows;
-                int num = rows.Count;
-                Dictionary<string, int> columnCountMap = new Dictionary<string, int>(num);
-                List<string> list = new List<string>(num);
-                for (int i = 0; i < num; i++)
+                int columnCount = rows.Count;
+                Dictionary<string, int> columnCountMap = new Dictionary<string, int>(columnCount);
+                List<string> columnNames = new List<string>(columnCount);
+                for (int i = 0; i < columnCount; i++)
                 {
                     string columnName = GetColumnName(rows[i], fieldNameToLower, columnCountMap);
-                    list.Add(columnName);
+                    columnNames.Add(columnName);
                 }
                 var resultList = new HashObjectList(); //list<list>
-                var results = new object[num];
+                var results = new object[columnCount];
                 
                 try
                 {
@@ -290,10 +290,10 @@ namespace TelriDor.DbConnection
 
                         reader.GetValues(results);
                         var result = new HashObject();
-                        for (int i = 0; i < num; i++)
+                        for (int i = 0; i < columnCount; i++)
                         {
-                            string text = list[i];
-                            result[text] = results[i];
+                            string columnKey = columnNames[i];
+                            result[columnKey] = results[i];
                         }
                         if (dealAction != null)
                         {
@@ -534,26 +534,26 @@ namespace TelriDor.DbConnection
                 return null;
             }
             System.Data.DataRowCollection rows = schemaTable.Rows;
-            int num = rows.Count;
-            Dictionary<string, int> columnCountMap = new Dictionary<string, int>(num);
-            List<string> list = new List<string>(num);
-            for (int i = 0; i < num; i++)
+            int columnCount = rows.Count;
+            Dictionary<string, int> columnCountMap = new Dictionary<string, int>(columnCount);
+            List<string> columnNames = new List<string>(columnCount);
+            for (int i = 0; i < columnCount; i++)
             {
                 string columnName = GetColumnName(rows[i], fieldNameToLower, columnCountMap);
-                list.Add(columnName);
+                columnNames.Add(columnName);
             }
             HashObjectList hashObjectList = new HashObjectList(); //list<list>
-            object[] results = new object[num];
+            object[] results = new object[columnCount];
             try
             {
                 while (reader.Read())
                 {
                     reader.GetValues(results);
                     HashObject hashObject = new HashObject();
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < columnCount; i++)
                     {
-                        string text = list[i];
-                        hashObject[text] = results[i];
+                        string columnKey = columnNames[i];
+                        hashObject[columnKey] = results[i];
                     }
                     hashObjectList.Add(hashObject);
                 }
@@ -600,24 +600,24 @@ namespace TelriDor.DbConnection
         /// </summary>
         private static string GetColumnName(DataRow row, bool fieldNameToLower, Dictionary<string, int> columnCountMap)
         {
-            string text = row["ColumnName"] as string;
+            string columnName = row["ColumnName"] as string;
             if (fieldNameToLower)
             {
                 // Assumes ColumnName is non-null; a null name would throw here when lower-casing
                 // is on.
-                text = text.ToLower();
+                columnName = columnName.ToLower();
             }
-            if (columnCountMap.ContainsKey(text))
+            if (columnCountMap.ContainsKey(columnName))
             {
-                int num = columnCountMap[text] + 1;
-                columnCountMap[text] = num;
-                text += num.ToString();
+                int occurrence = columnCountMap[columnName] + 1;
+                columnCountMap[columnName] = occurrence;
+                columnName += occurrence.ToString();
             }
             else
             {
-                columnCountMap.Add(text, 1);
+                columnCountMap.Add(columnName, 1);
             }
-            return text;
+            return columnName;
         }
 
         /// <summary>
