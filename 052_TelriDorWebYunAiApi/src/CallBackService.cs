@@ -253,24 +253,24 @@ namespace TelriDor.Web.YunAiApi
                 }
             }
 
-            string text = string.Empty;
+            string computedSignature = string.Empty;
 
             string joinResult = string.Join(string.Empty, sortedDictionary.Select((kvp, index) => (index > 0 ? "&" : string.Empty) + kvp.Key.ToLower() + "=" + kvp.Value));
             using (MD5 md5 = MD5.Create())
             {
                 byte[] buffer = Encoding.UTF8.GetBytes(joinResult);
-                byte[] array = md5.ComputeHash(buffer);
+                byte[] hash = md5.ComputeHash(buffer);
                 StringBuilder stringBuilder = new StringBuilder();
 
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < hash.Length; i++)
                 {
-                    stringBuilder.Append(array[i].ToString("X2"));
+                    stringBuilder.Append(hash[i].ToString("X2"));
                 }
 
-                text = stringBuilder.ToString().ToLower();
+                computedSignature = stringBuilder.ToString().ToLower();
             }
 
-            return signature.Equals(text);
+            return signature.Equals(computedSignature);
         }
 
         #endregion 验证相关
