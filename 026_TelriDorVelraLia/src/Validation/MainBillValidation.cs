@@ -15,7 +15,7 @@ namespace TelriDor.VelraLia.Validation
     public class MainBillValidation : IValidation
     {
         protected IIocManager Manger = IocManager.Instance;
-        private static object obj = new object();
+        private static object lockObject = new object();
         /// <summary>
         /// Runs only for the two bill-submit methods; any other method falls through to an empty
         /// result without touching the request.
@@ -41,7 +41,7 @@ namespace TelriDor.VelraLia.Validation
                     if (dr == null) return new ValidationResult(ApiCode.Error, $"获取附加说明中自动生成提示人、提交时间信息失败");
                     // One lock shared by all instances, so only one submit at a time builds and
                     // stores its remark.
-                    lock (obj)
+                    lock (lockObject)
                     {
                         // Any value other than "1", including null, is treated as a new bill.
                         if (IfEditBill != "1")

@@ -9,7 +9,7 @@ using System.Text;
 namespace TelriDor.VelraLia.Validation {
     public class ZTCodeValidation : IValidation {
         protected static Dictionary<string, string> ztCodeToDBName = new Dictionary<string, string>();
-        private static object obj = new object();
+        private static object lockObject = new object();
 
         public ValidationResult Validate(ApiParameter parameter) {
             if (parameter.s3PostParm.ReqEncryption == "1") {
@@ -19,7 +19,7 @@ namespace TelriDor.VelraLia.Validation {
             string ZTCode = parameter.s3PostParm.ReqData.DBName.ToString();
 
             bool cached;
-            lock (obj) {
+            lock (lockObject) {
                 cached = ztCodeToDBName.Keys.Contains(ZTCode);
             }
 
@@ -31,7 +31,7 @@ namespace TelriDor.VelraLia.Validation {
                     if (row == null) {
                         return new ValidationResult(ApiCode.Error, "账套错误");
                     } else {
-                        lock (obj) {
+                        lock (lockObject) {
                             if (!ztCodeToDBName.Keys.Contains(ZTCode)) {
                                 ztCodeToDBName.Add(ZTCode, row.GetValue<string>("dbname"));
                             }
@@ -41,7 +41,7 @@ namespace TelriDor.VelraLia.Validation {
             }
 
             string dbName;
-            lock (obj) {
+            lock (lockObject) {
                 dbName = ztCodeToDBName[ZTCode];
             }
 

@@ -33,7 +33,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
         /// </summary>
         public BillResultOutput BillResultOutput { get; private set; }
 
-        private object obj = new object();
+        private object lockObject = new object();
         public BillAuditApiInvoker(Type serviceType, string methodName, object param)
            : base(serviceType, methodName, param)
         {
@@ -186,7 +186,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
         /// <returns></returns>
         public ExecuteResult BillAudit()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 BillAuditReqData request = JsonConvert.DeserializeObject<BillAuditReqData>(Param.ToString());
                 try
@@ -377,7 +377,7 @@ namespace TelriDor.VelraLia.Invoker.BillAudit
         /// <returns></returns>
         public ExecuteResult BillAuditBack()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 BillAuditBackReqData request = JsonConvert.DeserializeObject<BillAuditBackReqData>(Param.ToString());
                 try

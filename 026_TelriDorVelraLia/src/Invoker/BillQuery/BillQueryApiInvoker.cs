@@ -37,7 +37,7 @@ namespace TelriDor.VelraLia.Invoker.BillQuery
         }
 
         #region 创建对象
-        private object obj = new object();
+        private object lockObject = new object();
 
         public BillResultOutput BillResultOutput { get; private set; }
         #endregion

@@ -18,7 +18,7 @@ namespace TelriDor.VelraLia.Invoker.LegWork
     /// </summary>
     public class LegWorkApiInvoker : BasicInvoker, IBasicInvoker
     {
-        private readonly object obj = new object();
+        private readonly object lockObject = new object();
         /// <summary>
         /// 构造函数
         /// </summary>

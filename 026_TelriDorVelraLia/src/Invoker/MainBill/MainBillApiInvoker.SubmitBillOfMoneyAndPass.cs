@@ -230,7 +230,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
         /// <returns></returns>
         public ExecuteResult SubmitBillPass()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 try
                 {

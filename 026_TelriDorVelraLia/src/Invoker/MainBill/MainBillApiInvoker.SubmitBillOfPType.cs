@@ -28,7 +28,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
         /// <returns></returns>
         public ExecuteResult SubmitBillOfPType()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 try
                 {

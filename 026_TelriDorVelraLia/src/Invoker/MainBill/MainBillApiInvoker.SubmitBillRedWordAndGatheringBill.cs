@@ -49,7 +49,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
         /// <returns></returns>
         public ExecuteResult SubmitBillRedWord()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 try
                 {

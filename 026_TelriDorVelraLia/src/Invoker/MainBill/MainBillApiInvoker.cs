@@ -38,7 +38,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
         public BillResultOutput _BillResultOutput { get; private set; }
 
-        private object obj = new object();
+        private object lockObject = new object();
 
         #endregion
 

@@ -30,7 +30,7 @@ namespace TelriDor.VelraLia.Invoker.System
 {
     public class SystemApiInvoker : BasicInvoker, IBasicInvoker
     {
-        private readonly object obj = new object();
+        private readonly object lockObject = new object();
         public SystemApiInvoker(Type serviceType, string methodName, object param) : base(serviceType, methodName, param)
         {
         }
@@ -280,7 +280,7 @@ SELECT subvalue FROM dbo.Sys_SysData where subName ='releaseDate' AND SubValue=@
         /// <returns></returns>
         public ExecuteResult RefreshToken()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 try
                 {

@@ -32,7 +32,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         /// <returns></returns>
         public ExecuteResult BillAudit()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 BillAuditReqData jparams = JsonConvert.DeserializeObject<BillAuditReqData>(this.Param.ToString());
 

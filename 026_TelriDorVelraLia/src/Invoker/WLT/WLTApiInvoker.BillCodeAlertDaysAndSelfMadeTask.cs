@@ -272,7 +272,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
             // The whole save runs under the lock because the result is held in the shared field
             // _BillResultOutput and the login session is set per call. Two requests at once would
             // otherwise overwrite each other's context and result.
-            lock (obj)
+            lock (lockObject)
             {
                 // This line is outside the try, so malformed JSON throws to the caller rather than
                 // becoming an ExecuteResult.
@@ -285,15 +285,15 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
                     ApiCode code = ApiCode.Error;
                     string message = "单据保存失败！";
-                    string obj = string.Empty;
+                    string companyId = string.Empty;
 
                     //获取公司ID
                     bool isAOnOpen = false;
                     // A company name that gives no ID is rejected only when isAOnOpen is set.
                     // Otherwise an empty ID reaches long.Parse below, and the resulting exception
                     // is caught and reported as a save failure.
-                    GetCompanyID(ref isAOnOpen, ref obj, jsonData.ZTDBName);
-                    if (isAOnOpen && string.IsNullOrEmpty(obj))
+                    GetCompanyID(ref isAOnOpen, ref companyId, jsonData.ZTDBName);
+                    if (isAOnOpen && string.IsNullOrEmpty(companyId))
                     {
                         return new ExecuteResult(ApiCode.Error, "公司名称不正确，请检查");
                     }
@@ -305,7 +305,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
                     //设置环境变量
                     SessionManager.SetLoginInfo(new TelriDor.Web.LoginUserInfo()
                     {
-                        CompanyID = long.Parse(obj),
+                        CompanyID = long.Parse(companyId),
                         UserID = int.Parse(jsonData.LoginID),
                         AccountID = int.Parse(GetAccountID(jsonData.DBName)),
                         AccountCode = GetAccountZTCode(jsonData.DBName),

@@ -69,7 +69,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         /// </summary>
         public ExecuteResult BillAuditBack()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 BillAuditBackReqData param = JsonConvert.DeserializeObject<BillAuditBackReqData>(Param.ToString());
                 try

@@ -25,7 +25,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         #region 单据过账
         public ExecuteResult SubmitBillPass()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 try
                 {
@@ -129,7 +129,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
         /// <returns></returns>
         public ExecuteResult SubmitBillOfPType()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 try
                 {

@@ -20,7 +20,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 {
     public partial class WLTApiInvoker : BasicInvoker, IBasicInvoker
     {
-        object obj = new object();
+        object lockObject = new object();
          
         public WLTApiInvoker(Type serviceType, string methodName, object param) : base(serviceType, methodName, param)
         {
@@ -92,7 +92,7 @@ namespace TelriDor.VelraLia.Invoker.WLT
 
         public ExecuteResult SubmitBillRedWord()
         {
-            lock (obj)
+            lock (lockObject)
             {
                 try
                 {
