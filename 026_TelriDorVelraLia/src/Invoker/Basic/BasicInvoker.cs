@@ -1185,9 +1185,9 @@ namespace TelriDor.VelraLia.Invoker.Basic
             using (IDbContext conn = Manger.Resolve<IDbContextFactory>().CreateString(ZTDBName))
             {
                 // Only these bill types are looked up; any other type returns an empty table.
-                if (billtype == (int)BillType.SALE_VCHTYPE |
-                   billtype == (int)BillType.SALEORDER_VCHTYPE ||
-                   billtype == (int)BillType.SALEBACK_VCHTYPE)
+                if (billtype == (int)TelriDor.Web.Models.BillType.SALE_VCHTYPE |
+                   billtype == (int)TelriDor.Web.Models.BillType.SALEORDER_VCHTYPE ||
+                   billtype == (int)TelriDor.Web.Models.BillType.SALEBACK_VCHTYPE)
                 {
                     // The table to query for VIPID is read from Sys_BillName.IndexTable for that
                     // bill type.
