@@ -76,19 +76,19 @@ namespace TelriDor.VelraLia.Invoker.MainBill
 
                 switch (model.BillType)
                 {
-                    case 4:
+                    case (int)BillType.GATHERING_VCHTYPE:
                         this._BillResultOutput = this.GatheringBill(model);
                         break;
-                    case 36:
+                    case (int)BillType.EXPENSE_VCHTYPE:
                         this._BillResultOutput = this.ExpenseBill(model);
                         break;
-                    case 66:
+                    case (int)BillType.PAYMENT_VCHTYPE:
                         this._BillResultOutput = this.PaymentBill(model);
                         break;
-                    case 93:
+                    case (int)BillType.OTHER_INCOME_VCHTYPE:
                         this._BillResultOutput = this.InComeBill(model);
                         break;
-                    case 158:
+                    case (int)BillType.EXPENSE_CASH_VCHTYPE:
                         this._BillResultOutput = this.CashExpenseBill(model);
                         break;
                 }
