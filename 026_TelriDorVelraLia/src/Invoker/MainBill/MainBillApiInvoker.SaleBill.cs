@@ -155,8 +155,8 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 foreach (BillBodyDataItem bodyItem in model.BillBodyData)
                 {
                     string serials = "";
-                    string serialComments1 = "";
-                    string serialComments2 = "";
+                    string remarks1 = "";
+                    string remarks2 = "";
                     int serialLength = 0;
                     if (string.IsNullOrEmpty(bodyItem.CargoIDOut) || bodyItem.CargoIDOut == "0")
                     {
@@ -173,8 +173,8 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         foreach (BodySerialList serialItem in bodyItem.BodySerialList)
                         {
                             serials = serials + serialItem.Serial.Trim() + "я";
-                            serialComments1 = serialComments1 + serialItem.Comment1.Trim() + "я";
-                            serialComments2 = serialComments2 + serialItem.Comment2.Trim() + "я";
+                            remarks1 = remarks1 + serialItem.Comment1.Trim() + "я";
+                            remarks2 = remarks2 + serialItem.Comment2.Trim() + "я";
                         }
                     }
                     serialLength = serials.Length;
@@ -247,8 +247,8 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                         FloatUnitMsg = "",
                         FloatQty = (string.IsNullOrEmpty(bodyItem.SideUID)) ? decimal.Zero : decimal.Parse(bodyItem.SideUnitQty),
                         Serial = serials,
-                        Remarks1 = serialComments1,
-                        Remarks2 = serialComments2,
+                        Remarks1 = remarks1,
+                        Remarks2 = remarks2,
                         IfSerial = ((string.IsNullOrEmpty(bodyItem.IfSerial)) ? 0 : int.Parse(bodyItem.IfSerial)),
                         SerialLength = serialLength,
                         Remarks = bodyItem.Comment
