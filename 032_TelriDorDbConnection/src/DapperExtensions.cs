@@ -110,8 +110,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                int result = SqlMapper.Execute(cnn, sql, param2, transaction, commandTimeout, commandType);
+                object convertedParam = ParamsConvert(param);
+                int result = SqlMapper.Execute(cnn, sql, convertedParam, transaction, commandTimeout, commandType);
                 // The number logged is the affected-row count reported for the command.
                 logHelper.Executing(result, string.Empty);
                 return result;
@@ -147,8 +147,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                IEnumerable<dynamic> result = SqlMapper.Query(cnn, sql, param2, transaction, buffered, commandTimeout, commandType);
+                object convertedParam = ParamsConvert(param);
+                IEnumerable<dynamic> result = SqlMapper.Query(cnn, sql, convertedParam, transaction, buffered, commandTimeout, commandType);
                 // When buffered, Count() gives the full row count of the result. An unbuffered
                 // sequence is left for the caller to read once, and 0 is logged for it.
                 logHelper.Executing(buffered ? result.Count() : 0, string.Empty);
@@ -185,8 +185,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                IEnumerable<T> result = SqlMapper.Query<T>(cnn, sql, param2, transaction, buffered, commandTimeout, commandType);
+                object convertedParam = ParamsConvert(param);
+                IEnumerable<T> result = SqlMapper.Query<T>(cnn, sql, convertedParam, transaction, buffered, commandTimeout, commandType);
                 logHelper.Executing(buffered ? result.Count() : 0, string.Empty);
                 return result;
             }
@@ -224,8 +224,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                IEnumerable<TReturn> result = SqlMapper.Query<TFirst, TSecond, TReturn>(cnn, sql, map, param2, transaction, buffered, splitOn, commandTimeout, commandType);
+                object convertedParam = ParamsConvert(param);
+                IEnumerable<TReturn> result = SqlMapper.Query<TFirst, TSecond, TReturn>(cnn, sql, map, convertedParam, transaction, buffered, splitOn, commandTimeout, commandType);
                 logHelper.Executing(buffered ? result.Count() : 0, string.Empty);
                 return result;
             }
@@ -258,8 +258,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                T result = SqlMapper.QuerySingle<T>(cnn, sql, param2, transaction, commandTimeout, commandType);
+                object convertedParam = ParamsConvert(param);
+                T result = SqlMapper.QuerySingle<T>(cnn, sql, convertedParam, transaction, commandTimeout, commandType);
                 // A 1 is logged because SqlMapper.QuerySingle throws unless exactly one row comes
                 // back, so reaching this line means one row.
                 logHelper.Executing(1, string.Empty);
@@ -293,8 +293,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                dynamic result = SqlMapper.QueryFirstOrDefault(cnn, sql, param2, transaction, commandTimeout, commandType);
+                object convertedParam = ParamsConvert(param);
+                dynamic result = SqlMapper.QueryFirstOrDefault(cnn, sql, convertedParam, transaction, commandTimeout, commandType);
                 // The 1 logged here stands for a successful call, even when no row was found and
                 // the result is null.
                 logHelper.Executing(1, string.Empty);
@@ -329,8 +329,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                T result = SqlMapper.QueryFirstOrDefault<T>(cnn, sql, param2, transaction, commandTimeout, commandType);
+                object convertedParam = ParamsConvert(param);
+                T result = SqlMapper.QueryFirstOrDefault<T>(cnn, sql, convertedParam, transaction, commandTimeout, commandType);
                 logHelper.Executing(1, string.Empty);
                 return result;
             }
@@ -356,8 +356,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                T result = SqlMapper.ExecuteScalar<T>(cnn, sql, param2, transaction, commandTimeout, commandType);
+                object convertedParam = ParamsConvert(param);
+                T result = SqlMapper.ExecuteScalar<T>(cnn, sql, convertedParam, transaction, commandTimeout, commandType);
                 logHelper.Executing(1, string.Empty);
                 return result;
             }
@@ -397,8 +397,8 @@ namespace TelriDor.DbConnection
             logHelper.BeginExecute();
             try
             {
-                object param2 = ParamsConvert(param);
-                T result = SqlMapper.ExecuteScalar<T>(cnn, sql, param2, dbTransaction, timeout, mandType);
+                object convertedParam = ParamsConvert(param);
+                T result = SqlMapper.ExecuteScalar<T>(cnn, sql, convertedParam, dbTransaction, timeout, mandType);
                 // A NULL from the database, or an empty result, gives defaultValue rather than
                 // default(T).
                 if (result == null)
