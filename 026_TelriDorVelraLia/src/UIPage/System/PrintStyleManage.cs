@@ -591,7 +591,7 @@ namespace TelriDor.VelraLia.UIPage.System
         /// <param name="StyleName"></param>
         public bool IsExistPrintStyleName(string Type, string SysID, string StyleName)
         {
-            var flag = false;
+            var exists = false;
             try
             {
                 SqlDbParameters pars = new SqlDbParameters();
@@ -611,7 +611,7 @@ namespace TelriDor.VelraLia.UIPage.System
                 {
                     if (db.ExecuteScalar<int>(strSql.ToString(), pars) > 0)
                     {
-                        flag = true;//已存在
+                        exists = true;//已存在
                     }
                 }
 
@@ -623,7 +623,7 @@ namespace TelriDor.VelraLia.UIPage.System
                 throw new Exception("验证打印样式名称失败, Error:" + ex);
             }
 
-            return flag;
+            return exists;
         }
 
         /// <summary>
