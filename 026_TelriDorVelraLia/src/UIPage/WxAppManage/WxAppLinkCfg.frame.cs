@@ -243,8 +243,8 @@ namespace TelriDor.VelraLia.UIPage.WxAppManage
                         WHERE CodeNumber=@CodeNumber
                     ";
                 }
-                int num1 = innerConnection.Execute(strsql, param);
-                if (num1 > 0)
+                int affectedRows = innerConnection.Execute(strsql, param);
+                if (affectedRows > 0)
                 {
                     SubmitServerInfo(data);
                     returnModel.ResCode = 1;
