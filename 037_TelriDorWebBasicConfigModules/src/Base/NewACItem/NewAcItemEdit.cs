@@ -313,14 +313,14 @@ namespace TelriDor.Web.BasicConfigModules.Base.NewACItem
                 else if (result.AId > 0)
                 {
                     sendPostMessage.QQDSendMessage(result.AId, "finance", "add", 0, 0, 0);
-                    List<StartOrStopEntity> list2 = new List<StartOrStopEntity>() {
+                    List<StartOrStopEntity> parentTypes = new List<StartOrStopEntity>() {
                     new StartOrStopEntity(){
                         Typeid = dto.Parid,
                         IsStart=0
                     }};
                     // The parent class id is looked up from the new item's Parid and sent only
                     // when found.
-                    List<int> ids = Ac_ItemsAppService.GetAcItemstypeId(list2, false);
+                    List<int> ids = Ac_ItemsAppService.GetAcItemstypeId(parentTypes, false);
                     if (ids.Count > 0)
                     {
                         sendPostMessage.QQDSendMessage(ids[0], "finance", "update", 0, 0, 0);

@@ -76,8 +76,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.Picture
         public ResultOutput batchDeletePicture(PictureDto dto)
         {
             var result = new ResultOutput();
-            var result2 = IocInstance.Resolve<IPictureManager>().BatchDeletePicture(dto);
-            if (result2.Code == "SUCCESS")
+            var deleteResult = IocInstance.Resolve<IPictureManager>().BatchDeletePicture(dto);
+            if (deleteResult.Code == "SUCCESS")
             {
                 // Folders 1 and 2 hold pictures tied to product and customer records, whose cached
                 // base info must be refreshed after a successful change.
@@ -88,7 +88,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Picture
             }
             // The service result is returned as is, so callers see its code and message even when
             // the cache step is skipped.
-            return result2;
+            return deleteResult;
         }
 
         [Galbenia.Web.Ajax.WebMethod]
@@ -214,16 +214,16 @@ namespace TelriDor.Web.BasicConfigModules.Base.Picture
             var result = new ResultOutput();
             // Same cache refresh rule as batch delete: only on success and only for folders 1 and
             // 2.
-            var result2 = IocInstance.Resolve<IPictureManager>().BatchSetPictureRelative(dto);
+            var setRelativeResult = IocInstance.Resolve<IPictureManager>().BatchSetPictureRelative(dto);
             var dt = new DataTable();
-            if (result2.Code == "SUCCESS")
+            if (setRelativeResult.Code == "SUCCESS")
             {
                 if (dto.FolderID == 1 || dto.FolderID == 2)
                 {
                     UpdateCacheBaseInfo(dto);
                 }
             }
-            return result2;
+            return setRelativeResult;
         }
 
         /// <summary>

@@ -117,10 +117,10 @@ namespace TelriDor.Web.BasicConfigModules.Application.BusinessIni.IniStock
                 }
 
                 // A null result from the domain service counts as a failed save.
-                var result1 = IniStockDomainService.Save(temp, rate);
-                if (result1 != null)
+                var saveResult = IniStockDomainService.Save(temp, rate);
+                if (saveResult != null)
                 {
-                    return new BillResultOutput(result1);
+                    return new BillResultOutput(saveResult);
                 }
                 else
                 {

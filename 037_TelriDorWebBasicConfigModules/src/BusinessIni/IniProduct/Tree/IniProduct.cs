@@ -243,11 +243,11 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Tree
         [Galbenia.Web.Ajax.WebMethod]
         public Galbenia.Web.Script.HashObject GetSerial(Galbenia.Web.Script.HashObject obj)
         {
-            Galbenia.Web.Script.HashObject obj2 = new Galbenia.Web.Script.HashObject();
+            Galbenia.Web.Script.HashObject serialInfo = new Galbenia.Web.Script.HashObject();
             // Throws if wid or pid is missing or not an integer; the int.Parse calls are not
             // guarded.
-            obj2["serialCount"] = GetSerialCount(int.Parse(obj["wid"].ToString()), int.Parse(obj["pid"].ToString()));
-            return obj2;
+            serialInfo["serialCount"] = GetSerialCount(int.Parse(obj["wid"].ToString()), int.Parse(obj["pid"].ToString()));
+            return serialInfo;
         }
 
         /// <summary>

@@ -58,14 +58,14 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Serial
             // becomes 3 only when that query gave back no table. Because this runs last, 3
             // overrides the 0 or 2 set above.
             if (!Convert.ToBoolean(obj["error"])) needClose = 3;  
-            HashObject obj1 = GetIniSerialQty(pageParams.WID, pageParams.PID);
+            HashObject serialQty = GetIniSerialQty(pageParams.WID, pageParams.PID);
             status = GetStatus(); 
             wName = wName + tip;
             base.Context["iniQty"] = Math.Round(Convert.ToDecimal(obj["qty"]), 2);
             base.Context["statusLabel"] = status;
             base.Context["WtypeName"] = pName;
             base.Context["ptypeName"] = wName;
-            base.Context["iniSerialQty"] = Convert.ToDecimal(obj1["qty"]);
+            base.Context["iniSerialQty"] = Convert.ToDecimal(serialQty["qty"]);
             base.Context["qtyVisible"] = false;
             base.Context["noteVisible"] = true;
             // Editing stays on only while no matching SID has the stypeinicanmodify setting at

@@ -649,9 +649,9 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                 List<SerialOutputEntity> Serial = db.Query<SerialOutputEntity>(sql, parameters).ToList();
                 string strid = string.Empty;
                 string strid1 = string.Empty;
-                string str2 = string.Empty;
-                string str3 = string.Empty;
-                string str4 = string.Empty;
+                string serialText = string.Empty;
+                string remarks1Text = string.Empty;
+                string remarks2Text = string.Empty;
                 if (ifShowSerialPanel(PID))
                 {
                     if (Detaillist != null && Serial != null && Serial.Count > 0)
@@ -666,9 +666,9 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                                 {
                                     strid1 = strid;
                                 }
-                                str2 = string.Empty;
-                                str3 = string.Empty;
-                                str4 = string.Empty;
+                                serialText = string.Empty;
+                                remarks1Text = string.Empty;
+                                remarks2Text = string.Empty;
                                 for (int j = 0; j < Serial.Count; j++)
                                 {                                     
                                     // A serial whose IniGoodsStockQTY_ID is 0 is linked to no
@@ -682,14 +682,14 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                                         // position. For example, serials A and B give "AяBя". The
                                         // detail query swaps "я" for "/" in item names so item
                                         // names never contain this separator.
-                                        str2 = str2 + Serial[j].Serial.ToString() + "я";
-                                        str3 = str3 + Serial[j].Remarks1.ToString() + "я";
-                                        str4 = str4 + Serial[j].Remarks2.ToString() + "я";
+                                        serialText = serialText + Serial[j].Serial.ToString() + "я";
+                                        remarks1Text = remarks1Text + Serial[j].Remarks1.ToString() + "я";
+                                        remarks2Text = remarks2Text + Serial[j].Remarks2.ToString() + "я";
                                     }
                                 }
-                                gd.Serial = str2;
-                                gd.Remarks1 = str3;
-                                gd.Remarks2 = str4;
+                                gd.Serial = serialText;
+                                gd.Remarks1 = remarks1Text;
+                                gd.Remarks2 = remarks2Text;
                                 gd.HasSerial = (string.IsNullOrEmpty(gd.Serial) == true) ? "" : "√";
                             }
 
@@ -699,18 +699,18 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                             // When there are serials but no detail rows, one placeholder row is
                             // added that carries every serial.
                             IniStockDetailOutputEntity gd = new IniStockDetailOutputEntity();
-                            str2 = string.Empty;
-                            str3 = string.Empty;
-                            str4 = string.Empty;
+                            serialText = string.Empty;
+                            remarks1Text = string.Empty;
+                            remarks2Text = string.Empty;
                             for (int j = 0; j < Serial.Count; j++)
                             {
-                                str2 = str2 + Serial[j].Serial.ToString() + "я";
-                                str3 = str3 + Serial[j].Remarks1.ToString() + "я";
-                                str4 = str4 + Serial[j].Remarks2.ToString() + "я";
+                                serialText = serialText + Serial[j].Serial.ToString() + "я";
+                                remarks1Text = remarks1Text + Serial[j].Remarks1.ToString() + "я";
+                                remarks2Text = remarks2Text + Serial[j].Remarks2.ToString() + "я";
                             }
-                            gd.Serial = str2;
-                            gd.Remarks1 = str3;
-                            gd.Remarks2 = str4;
+                            gd.Serial = serialText;
+                            gd.Remarks1 = remarks1Text;
+                            gd.Remarks2 = remarks2Text;
                             gd.HasSerial = (string.IsNullOrEmpty(gd.Serial) == true) ? "" : "√";
                             GoodsDetail.PublicEntity.Add(gd);
                         }
@@ -764,9 +764,9 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                 List<SerialOutputEntity> Serial = db.Query<SerialOutputEntity>(sql, parameters).ToList();
                 string strid = string.Empty;
                 string strid1 = string.Empty;
-                string str2 = string.Empty;
-                string str3 = string.Empty;
-                string str4 = string.Empty;
+                string serialText = string.Empty;
+                string remarks1Text = string.Empty;
+                string remarks2Text = string.Empty;
                 if (ifShowSerialPanel(PID))
                 {
                     if (Up_Detaillist != null && Serial != null && Serial.Count > 0)
@@ -781,21 +781,21 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                                 {
                                     strid1 = strid;
                                 }
-                                str2 = string.Empty;
-                                str3 = string.Empty;
-                                str4 = string.Empty;
+                                serialText = string.Empty;
+                                remarks1Text = string.Empty;
+                                remarks2Text = string.Empty;
                                 for (int j = 0; j < Serial.Count; j++)
                                 {
                                     if (strid == Serial[j].IniGoodsStockQTY_ID.ToString() || (strid == strid1 && Serial[j].IniGoodsStockQTY_ID == 0))
                                     {
-                                        str2 = str2 + Serial[j].Serial.ToString() + "я";
-                                        str3 = str3 + Serial[j].Remarks1.ToString() + "я";
-                                        str4 = str4 + Serial[j].Remarks2.ToString() + "я";
+                                        serialText = serialText + Serial[j].Serial.ToString() + "я";
+                                        remarks1Text = remarks1Text + Serial[j].Remarks1.ToString() + "я";
+                                        remarks2Text = remarks2Text + Serial[j].Remarks2.ToString() + "я";
                                     }
                                 }
-                                gd.Serial = str2;
-                                gd.Remarks1 = str3;
-                                gd.Remarks2 = str4;
+                                gd.Serial = serialText;
+                                gd.Remarks1 = remarks1Text;
+                                gd.Remarks2 = remarks2Text;
                                 gd.HasSerial = (string.IsNullOrEmpty(gd.Serial) == true) ? "" : "√";
                             }
 
@@ -803,18 +803,18 @@ namespace TelriDor.Web.BasicConfigModules.Domain.BusinessIni.IniStock.Domain
                         else
                         {
                             IniStockDetailOutputEntity gd = new IniStockDetailOutputEntity();
-                            str2 = string.Empty;
-                            str3 = string.Empty;
-                            str4 = string.Empty;
+                            serialText = string.Empty;
+                            remarks1Text = string.Empty;
+                            remarks2Text = string.Empty;
                             for (int j = 0; j < Serial.Count; j++)
                             {
-                                str2 = str2 + Serial[j].Serial.ToString() + "я";
-                                str3 = str3 + Serial[j].Remarks1.ToString() + "я";
-                                str4 = str4 + Serial[j].Remarks2.ToString() + "я";
+                                serialText = serialText + Serial[j].Serial.ToString() + "я";
+                                remarks1Text = remarks1Text + Serial[j].Remarks1.ToString() + "я";
+                                remarks2Text = remarks2Text + Serial[j].Remarks2.ToString() + "я";
                             }
-                            gd.Serial = str2;
-                            gd.Remarks1 = str3;
-                            gd.Remarks2 = str4;
+                            gd.Serial = serialText;
+                            gd.Remarks1 = remarks1Text;
+                            gd.Remarks2 = remarks2Text;
                             gd.HasSerial = (string.IsNullOrEmpty(gd.Serial) == true) ? "" : "√";
                             GoodsDetail.PublicEntity.Add(gd);
                         }
@@ -856,9 +856,9 @@ FROM bas_ptype a LEFT JOIN Bas_PType_Assist A1 ON A.PID=A1.PID LEFT JOIN bas_Pty
                 List<SerialOutputEntity> Serial = db.Query<SerialOutputEntity>(sql, parameters).ToList();
                 string strid = string.Empty;
                 string strid1 = string.Empty;
-                string str2 = string.Empty;
-                string str3 = string.Empty;
-                string str4 = string.Empty;
+                string serialText = string.Empty;
+                string remarks1Text = string.Empty;
+                string remarks2Text = string.Empty;
                 if (ifShowSerialPanel(PID))
                 {
                     if (Up_Detaillist != null && Serial != null && Serial.Count > 0)
@@ -875,21 +875,21 @@ FROM bas_ptype a LEFT JOIN Bas_PType_Assist A1 ON A.PID=A1.PID LEFT JOIN bas_Pty
                                 {
                                     strid1 = strid;
                                 }
-                                str2 = string.Empty;
-                                str3 = string.Empty;
-                                str4 = string.Empty;
+                                serialText = string.Empty;
+                                remarks1Text = string.Empty;
+                                remarks2Text = string.Empty;
                                 for (int j = 0; j < Serial.Count; j++)
                                 {
                                     if (strid == Serial[j].IniGoodsStockQTY_ID.ToString() || (strid == strid1 && Serial[j].IniGoodsStockQTY_ID == 0))
                                     {
-                                        str2 = str2 + Serial[j].Serial.ToString() + "я";
-                                        str3 = str3 + Serial[j].Remarks1.ToString() + "я";
-                                        str4 = str4 + Serial[j].Remarks2.ToString() + "я";
+                                        serialText = serialText + Serial[j].Serial.ToString() + "я";
+                                        remarks1Text = remarks1Text + Serial[j].Remarks1.ToString() + "я";
+                                        remarks2Text = remarks2Text + Serial[j].Remarks2.ToString() + "я";
                                     }
                                 }
-                                gd.Serial = str2;
-                                gd.Remarks1 = str3;
-                                gd.Remarks2 = str4;
+                                gd.Serial = serialText;
+                                gd.Remarks1 = remarks1Text;
+                                gd.Remarks2 = remarks2Text;
                                 gd.HasSerial = (string.IsNullOrEmpty(gd.Serial) == true) ? "" : "√";
                             }
 
@@ -898,18 +898,18 @@ FROM bas_ptype a LEFT JOIN Bas_PType_Assist A1 ON A.PID=A1.PID LEFT JOIN bas_Pty
                         {
                             // With no layers, one placeholder layer holds every serial.
                             IniStockFIFO_1DetailOutputEntity gd = new IniStockFIFO_1DetailOutputEntity();
-                            str2 = string.Empty;
-                            str3 = string.Empty;
-                            str4 = string.Empty;
+                            serialText = string.Empty;
+                            remarks1Text = string.Empty;
+                            remarks2Text = string.Empty;
                             for (int j = 0; j < Serial.Count; j++)
                             {
-                                str2 = str2 + Serial[j].Serial.ToString() + "я";
-                                str3 = str3 + Serial[j].Remarks1.ToString() + "я";
-                                str4 = str4 + Serial[j].Remarks2.ToString() + "я";
+                                serialText = serialText + Serial[j].Serial.ToString() + "я";
+                                remarks1Text = remarks1Text + Serial[j].Remarks1.ToString() + "я";
+                                remarks2Text = remarks2Text + Serial[j].Remarks2.ToString() + "я";
                             }
-                            gd.Serial = str2;
-                            gd.Remarks1 = str3;
-                            gd.Remarks2 = str4;
+                            gd.Serial = serialText;
+                            gd.Remarks1 = remarks1Text;
+                            gd.Remarks2 = remarks2Text;
                             gd.HasSerial = (string.IsNullOrEmpty(gd.Serial) == true) ? "" : "√";
                             GoodsDetail.FIFO_1_Detail.Add(gd);
                         }
