@@ -9,7 +9,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Carriage
     {
         public bool Invoke(ILimitData data)
         {
-            CarriagePagePowerItem item = (CarriagePagePowerItem)(object)data.LimitEnum;
+            CarriagePagePowerItem item = (CarriagePagePowerItem)data.LimitEnum;
             if (item == CarriagePagePowerItem.SeePage)
             {
                 return LimitSetting.LIMIT_COMMON_EXPANDCOM_CARRIAGE_VIEW;

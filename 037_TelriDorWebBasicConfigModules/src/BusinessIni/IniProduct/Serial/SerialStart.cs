@@ -331,7 +331,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Serial
                 for (int i = 0; i < listObj.GetLength(0); i++)
                 {
                     var param = new SqlDbParameters();
-                    param.Add("@Serial", ((object)listObj[i]["serial"]).ToString());
+                    param.Add("@Serial", listObj[i]["serial"].ToString());
                     param.Add("@pid", pid);
                     param.Add("@wid", wid);
                     if (context.Execute("Delete From main_InitPTypeSerial Where Serial=@Serial and pid=@pid and WID=@wid", param)<=0)
@@ -431,9 +431,9 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniProduct.Serial
             HashObject hashObj1 = new HashObject();
             int pid = obj.GetValue<int>("pid");
             int wid = obj.GetValue<int>("wid");
-            string kc = ((object)obj["serial"]).ToString();
-            string remarks1 = ((object)obj["remarks1"]).ToString();
-            string remarks2 = ((object)obj["remarks2"]).ToString();
+            string kc = obj["serial"].ToString();
+            string remarks1 = obj["remarks1"].ToString();
+            string remarks2 = obj["remarks2"].ToString();
             string state = obj.GetValue<string>("state","0");
 
             // Each remarks list is indexed by the serial's position, so it must have at least as

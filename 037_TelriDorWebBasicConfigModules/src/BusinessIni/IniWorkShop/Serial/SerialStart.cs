@@ -415,15 +415,15 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniWorkShop.Serial
                 return returnObj;
             }
             //序列号
-            string serial22 = ((object)obj["serial"]).ToString();
+            string serialText = obj["serial"].ToString();
             //备注1
-            string remarks1 = ((object)obj["remarks1"]).ToString();
+            string remarks1 = obj["remarks1"].ToString();
             //备注2
-            string remarks2 = ((object)obj["remarks2"]).ToString();
+            string remarks2 = obj["remarks2"].ToString();
             //拆装标示
             string state = obj.GetValue<string>("state", "0");
             //序列号对象，用来检测重复
-            string[] seria = serial22.Split(Convert.ToChar("я"));
+            string[] seria = serialText.Split(Convert.ToChar("я"));
             //备注对象，用来插入
             string[] r1 = remarks1.Split(Convert.ToChar("я"));
             //备注对象，用来插入
