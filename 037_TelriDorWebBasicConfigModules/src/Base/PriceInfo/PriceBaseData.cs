@@ -97,7 +97,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PriceInfo
         {
             try
             {
-                dto.BillType = 211;
+                dto.BillType = (int)BillType.PriceBaseData_VCHTYPE;
                 if (!string.IsNullOrEmpty(list))
                 {
                     string[] table = list.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);

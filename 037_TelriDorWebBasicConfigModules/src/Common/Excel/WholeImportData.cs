@@ -8,6 +8,7 @@ using TelriDor.Web.CommonModules.Import.Common;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Import.Model;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 using TelriDor.Web.CoreModules.UI.Tools.Excel;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import;
 using TelriDor.Web.CoreModules.UI.Tools.Excel.Import.BasicInfo;
@@ -101,18 +102,18 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
             int excelType = BilltypeToexcelType(billType);
             importConfig = new ImportConfig(excelType);
             List<Column> TableColumn = importConfig.xmlConfig.TableColumn;
-            if (billType == 34 || billType == 11 ||
-                billType == 300 || billType == 301 ||
-                billType == 201 || billType == 202 ||
-                billType == 17 || billType == 21 ||
-                billType == 6 || billType == 45 ||
-                billType == 16
+            if (billType == (int)BillType.BUY_VCHTYPE || billType == (int)BillType.SALE_VCHTYPE ||
+                billType == (int)BillType.SALEORDER_VCHTYPE || billType == (int)BillType.BUYORDER_VCHTYPE ||
+                billType == (int)BillType.OTHERINBILLL_VCHTYPE || billType == (int)BillType.OTHEROUTBILL_VCHTYPE ||
+                billType == (int)BillType.ALLOT_VCHTYPE || billType == (int)BillType.PRICE_ALLOT_VCHTYPE ||
+                billType == (int)BillType.BUYBACK_VCHTYPE || billType == (int)BillType.SALEBACK_VCHTYPE ||
+                billType == (int)BillType.PACKET_VCHTYPE
                 ) {
                 ManageColumn(TableColumn, billType);
             }
-            if (billType == 701 ||
-                billType == 801 ||
-                billType == 806
+            if (billType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE ||
+                billType == (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE ||
+                billType == (int)BillType.SUBCONTRACT_FEEBILL_VCHTYPE
                 ) {
 
                 PacketColumnList dynalAdd = new PacketColumnList();
@@ -133,45 +134,45 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
         /// <returns></returns>
         public int BilltypeToexcelType(int exceType) {
             switch (exceType) {
-                case 11:
+                case (int)BillType.SALE_VCHTYPE:
                     return 1020;
-                case 34:
+                case (int)BillType.BUY_VCHTYPE:
                     return 1019;
-                case 300:
+                case (int)BillType.SALEORDER_VCHTYPE:
                     return 1017;
-                case 301:
+                case (int)BillType.BUYORDER_VCHTYPE:
                     return 1018;
-                case 4:
+                case (int)BillType.GATHERING_VCHTYPE:
                     return 1022;
-                case 66:
+                case (int)BillType.PAYMENT_VCHTYPE:
                     return 1023;
-                case 201:
+                case (int)BillType.OTHERINBILLL_VCHTYPE:
                     return 1024;
-                case 202:
+                case (int)BillType.OTHEROUTBILL_VCHTYPE:
                     return 1025;
-                case 185:
+                case (int)BillType.PRICEQUERY_VCHTYPE:
                     return 1026;
-                case 184:
+                case (int)BillType.PRICERESPONSE_VCHTYPE:
                     return 1027;
-                case 204:
+                case (int)BillType.BUYREQUESTBILL_VCHTYPE:
                     return 1028;
-                case 17:
+                case (int)BillType.ALLOT_VCHTYPE:
                     return 1029;
-                case 21:
+                case (int)BillType.PRICE_ALLOT_VCHTYPE:
                     return 1030;
-                case 6:
+                case (int)BillType.BUYBACK_VCHTYPE:
                     return 1031;
-                case 45:
+                case (int)BillType.SALEBACK_VCHTYPE:
                     return 1032;
-                case 16:
+                case (int)BillType.PACKET_VCHTYPE:
                     return 1033;
-                case 36:
+                case (int)BillType.EXPENSE_VCHTYPE:
                     return 1034;
-                case 701:
+                case (int)BillType.SELFMADE_TASKBILL_VCHTYPE:
                     return 1035;
-                case 801:
+                case (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE:
                     return 1036;
-                case 806:
+                case (int)BillType.SUBCONTRACT_FEEBILL_VCHTYPE:
                     return 1037;
                 default:
                     return exceType;
@@ -371,64 +372,64 @@ namespace TelriDor.Web.BasicConfigModules.Common.Excel {
                 int billType = 0;
                 switch (fileInfo.ExcelType) {
                     case 1017:
-                        billType = 300;
+                        billType = (int)BillType.SALEORDER_VCHTYPE;
                         break;
                     case 1018:
-                        billType = 301;
+                        billType = (int)BillType.BUYORDER_VCHTYPE;
                         break;
                     case 1019:
-                        billType = 34;
+                        billType = (int)BillType.BUY_VCHTYPE;
                         break;
                     case 1020:
-                        billType = 11;
+                        billType = (int)BillType.SALE_VCHTYPE;
                         break;
                     case 1022:
-                        billType = 4;
+                        billType = (int)BillType.GATHERING_VCHTYPE;
                         break;
                     case 1023:
-                        billType = 66;
+                        billType = (int)BillType.PAYMENT_VCHTYPE;
                         break;
                     case 1024:
-                        billType = 201;
+                        billType = (int)BillType.OTHERINBILLL_VCHTYPE;
                         break;
                     case 1025:
-                        billType = 202;
+                        billType = (int)BillType.OTHEROUTBILL_VCHTYPE;
                         break;
                     case 1026:
-                        billType = 185;
+                        billType = (int)BillType.PRICEQUERY_VCHTYPE;
                         break;
                     case 1027:
-                        billType = 184;
+                        billType = (int)BillType.PRICERESPONSE_VCHTYPE;
                         break;
                     case 1028:
-                        billType = 204;
+                        billType = (int)BillType.BUYREQUESTBILL_VCHTYPE;
                         break;
                     case 1029:
-                        billType = 17;
+                        billType = (int)BillType.ALLOT_VCHTYPE;
                         break;
                     case 1030:
-                        billType = 21;
+                        billType = (int)BillType.PRICE_ALLOT_VCHTYPE;
                         break;
                     case 1031:
-                        billType = 6;
+                        billType = (int)BillType.BUYBACK_VCHTYPE;
                         break;
                     case 1032:
-                        billType = 45;
+                        billType = (int)BillType.SALEBACK_VCHTYPE;
                         break;
                     case 1033:
-                        billType = 16;
+                        billType = (int)BillType.PACKET_VCHTYPE;
                         break;
                     case 1034:
-                        billType = 36;
+                        billType = (int)BillType.EXPENSE_VCHTYPE;
                         break;
                     case 1035:
-                        billType = 701;
+                        billType = (int)BillType.SELFMADE_TASKBILL_VCHTYPE;
                         break;
                     case 1036:
-                        billType = 801;
+                        billType = (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
                         break;
                     case 1037:
-                        billType = 806;
+                        billType = (int)BillType.SUBCONTRACT_FEEBILL_VCHTYPE;
                         break;
                 }
 
