@@ -13,6 +13,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Dtos;
 using TelriDor.Web.FrameWorks.Runtime.Validation.DataAnnotaions;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
+using TelriDor.Web.Models;
 using System;
 
 
@@ -131,7 +132,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.PriceInfo
 
             // Every bill saved or updated here is stamped with bill type 217, overriding the value
             // in the input.
-            input.BillType = 217;
+            input.BillType = (int)BillType.COMPLEX_PRICERULE;
 
         }
 

@@ -13,6 +13,7 @@ using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Billings.Validation;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.FrameWorks.Runtime.Validation.Method;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Services.PriceInfo
 {
@@ -71,7 +72,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Services.PriceInfo
                 input.Sids = "2";
                 input.Sfullnames = "默认分支机构";
             }
-            input.BillType = 211;
+            input.BillType = (int)BillType.PriceBaseData_VCHTYPE;
         }
     }
 }
