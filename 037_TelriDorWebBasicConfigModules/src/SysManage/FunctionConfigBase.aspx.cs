@@ -120,7 +120,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage
                 Context["serialnumberfunctionEnabled"] = helper.CanModify;
                 Context["canModify"] = helper.CanModify;
                 Context["mngserialEnabled"] = helper.CanModify && functionConfigEntity.serialnumberfunction == 1;
-                // Reads the value set at line 127, so that line has to run first.
+                // Reads Context["inicanmodify"], set above, so that assignment has to run first.
                 Context["isFreeterm"] = functionConfigEntity.Mngserial == 1 && (bool)Context["inicanmodify"] && functionConfigEntity.serialnumberfunction == 1;
                 Context["draftsaveneedserialEnabled"] = functionConfigEntity.serialnumberfunction == 1 && functionConfigEntity.Mngserial == 1;
                 Context["goodsnumberdefaultdateEnable"] = functionConfigEntity.IfUseGoodsNumber == 1 ? true : false;
