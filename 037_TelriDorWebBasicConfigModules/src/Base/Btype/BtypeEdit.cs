@@ -222,10 +222,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
                 DataRow[] dr = dt.Select("BID='" + pageParams.BId + "'");
                 if (dr.Length > 0)
                 {
-                    int num = dt.Rows.IndexOf(dr[0]);
+                    int rowIndex = dt.Rows.IndexOf(dr[0]);
                     //非明细界面，显示上下翻页按钮，界面中的数据
-                    prebid = pager.GetPreID(dt.Rows, num);
-                    nextbid = pager.GetNextID(dt.Rows, num);
+                    prebid = pager.GetPreID(dt.Rows, rowIndex);
+                    nextbid = pager.GetNextID(dt.Rows, rowIndex);
                     firstbid = pager.GetFirstID(dt.Rows);
                     lastbid = pager.GetLastID(dt.Rows);
                 }
@@ -237,10 +237,10 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype
                 DataRow[] dr = dt.Select("BID='" + pageParams.BId + "'");
                 if (dr.Length > 0)
                 {
-                    int num = dt.Rows.IndexOf(dr[0]);
+                    int rowIndex = dt.Rows.IndexOf(dr[0]);
                     //非明细界面，显示上下翻页按钮，界面中的数据
-                    prebid = pager.GetPreID(dt.Rows, num);
-                    nextbid = pager.GetNextID(dt.Rows, num);
+                    prebid = pager.GetPreID(dt.Rows, rowIndex);
+                    nextbid = pager.GetNextID(dt.Rows, rowIndex);
                     firstbid = pager.GetFirstID(dt.Rows);
                     lastbid = pager.GetLastID(dt.Rows);
                 }
@@ -763,10 +763,10 @@ select @index";
                 DataRow[] dr = dt.Select("BID='" + pageParams.BId + "'");
                 if (dr.Length > 0)
                 {
-                    int num = dt.Rows.IndexOf(dr[0]);
+                    int rowIndex = dt.Rows.IndexOf(dr[0]);
                     //非明细界面，显示上下翻页按钮，界面中的数据
-                    prebid = pager.GetPreID(dt.Rows, num);
-                    nextbid = pager.GetNextID(dt.Rows, num);
+                    prebid = pager.GetPreID(dt.Rows, rowIndex);
+                    nextbid = pager.GetNextID(dt.Rows, rowIndex);
                     firstbid = pager.GetFirstID(dt.Rows);
                     lastbid = pager.GetLastID(dt.Rows);
                 }
@@ -778,10 +778,10 @@ select @index";
                 DataRow[] dr = dt.Select("BID='" + pageParams.BId + "'");
                 if (dr.Length > 0)
                 {
-                    int num = dt.Rows.IndexOf(dr[0]);
+                    int rowIndex = dt.Rows.IndexOf(dr[0]);
                     //非明细界面，显示上下翻页按钮，界面中的数据
-                    prebid = pager.GetPreID(dt.Rows, num);
-                    nextbid = pager.GetNextID(dt.Rows, num);
+                    prebid = pager.GetPreID(dt.Rows, rowIndex);
+                    nextbid = pager.GetNextID(dt.Rows, rowIndex);
                     firstbid = pager.GetFirstID(dt.Rows);
                     lastbid = pager.GetLastID(dt.Rows);
                 }
