@@ -791,8 +791,8 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         public void AllNTaxMoneyChange(IBillCalculatorEntity entry)
         {
             // Tax is a percentage, so the multiplier is 1 + Tax/100. Example: Tax 13 gives 1.13.
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             this.State = NumericState.None;
 
@@ -834,7 +834,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
             }
             // NTaxTotal is rebuilt from the scaled discounted total, so it follows the rate rule
             // and not the typed tax amount.
-            entry.NTaxTotal = entry.NDiscountTotal * (i + (entry.Tax / i1));
+            entry.NTaxTotal = entry.NDiscountTotal * (taxMoneyNumber + (entry.Tax / percentThan));
             if (!this.config.Rounding)
             {
                 entry.NTaxTotal = entry.NTaxTotal.ToTotal();
@@ -1070,17 +1070,17 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         {
             // The numbers are calculation-rule codes: 0 leads with pre-discount values, 1 with
             // discounted values and 2 with tax-inclusive values.
-            const int i = 0;
-            const int i1 = 0;
-            const int i2 = 1;
-            const int i3 = 1;
-            const int i4 = 2;
-            const int i5 = 2;
+            const int buyPreDiscountRule = 0;
+            const int salePreDiscountRule = 0;
+            const int buyDiscountedRule = 1;
+            const int saleDiscountedRule = 1;
+            const int buyTaxInclusiveRule = 2;
+            const int saleTaxInclusiveRule = 2;
 
             // Rule value 0 makes pre-discount amounts lead, 1 makes discounted amounts lead and 2
             // makes tax-inclusive amounts lead. The buy rule applies to buy bills and the sale
             // rule to sale bills, and the first matching group that has a value wins.
-            if (i == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || i1 ==
+            if (buyPreDiscountRule == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || salePreDiscountRule ==
                 this.config.SaleBaseCalcuRule && this.IsSaleBill(entry.BillType))
             {
                 // 订单单价如果不为空,则以它为准进行计算
@@ -1101,7 +1101,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 }
             }
 
-            if (i2 == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || i3 ==
+            if (buyDiscountedRule == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || saleDiscountedRule ==
                      this.config.SaleBaseCalcuRule && this.IsSaleBill(entry.BillType))
             {
                 // 订单单价如果不为空,则以它为准进行计算
@@ -1120,7 +1120,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 }
             }
 
-            if (i4 == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || i5 ==
+            if (buyTaxInclusiveRule == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || saleTaxInclusiveRule ==
                      this.config.SaleBaseCalcuRule && this.IsSaleBill(entry.BillType))
             {
                 // 订单单价如果不为空,则以它为准进行计算
@@ -1196,14 +1196,14 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void AllTotalToPrice(IBillCalculatorEntity entry)
         {
-            const int i = 0;
-            const int i1 = 0;
-            const int i2 = 1;
-            const int i3 = 1;
-            const int i4 = 2;
-            const int i5 = 2;
+            const int buyPreDiscountRule = 0;
+            const int salePreDiscountRule = 0;
+            const int buyDiscountedRule = 1;
+            const int saleDiscountedRule = 1;
+            const int buyTaxInclusiveRule = 2;
+            const int saleTaxInclusiveRule = 2;
 
-            if (i == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || i1 ==
+            if (buyPreDiscountRule == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || salePreDiscountRule ==
                 this.config.SaleBaseCalcuRule && this.IsSaleBill(entry.BillType))
             {
                 // Every price already set by the triggering handler carries a State bit and is
@@ -1273,7 +1273,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                     this.TaxTotalToTaxPrice(entry);
                 }
             }
-            else if (i2 == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || i3 ==
+            else if (buyDiscountedRule == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || saleDiscountedRule ==
                      this.config.SaleBaseCalcuRule && this.IsSaleBill(entry.BillType))
             {
                 // With rule 1 the discounted prices are derived first, so the pre-discount prices
@@ -1338,7 +1338,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                     this.NTotalToPrice(entry);
                 }
             }
-            else if (i4 == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || i5 ==
+            else if (buyTaxInclusiveRule == this.config.BuyBaseCalcuRule && this.IsBuyBill(entry.BillType) || saleTaxInclusiveRule ==
                      this.config.SaleBaseCalcuRule && this.IsSaleBill(entry.BillType))
             {
                 // With rule 2 the order is the same as for rule 1.
@@ -1978,12 +1978,12 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void DiscountPriceToTaxPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             this.State |= NumericState.TaxPrice;
 
-            entry.TaxPrice = entry.DiscountPrice * (i + (entry.Tax / i1));
+            entry.TaxPrice = entry.DiscountPrice * (taxMoneyNumber + (entry.Tax / percentThan));
             if (!this.config.Rounding)
             {
                 entry.TaxPrice = entry.TaxPrice.ToPrice();
@@ -2051,8 +2051,8 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void DiscountTotalToTaxTotal(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             // PriceStyle 2 takes the home tax total from the foreign tax total when it exists.
             // InitializeEntry always resets PriceStyle to 0, so after initialization this path is
@@ -2067,7 +2067,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 }
             }
 
-            entry.TaxTotal = entry.DiscountTotal * (i + (entry.Tax / i1));
+            entry.TaxTotal = entry.DiscountTotal * (taxMoneyNumber + (entry.Tax / percentThan));
             if (!this.config.Rounding)
             {
                 entry.TaxTotal = entry.TaxTotal.ToTotal();
@@ -2144,8 +2144,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void FloatQtyToQty(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             // A missing or zero rate or quantity leaves Qty equal to FloatQty, which may be null
             // or 0.
             if (DecimalExtensions.IsNullOrZero(entry.FloatUnitRate) || DecimalExtensions.IsNullOrZero(entry.FloatQty))
@@ -2154,7 +2152,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            if (entry.FloatUnitRate == i)
+            if (entry.FloatUnitRate == 1)
             {
                 entry.Qty = entry.FloatQty;
                 return;
@@ -2174,8 +2172,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void FloatUnitRateChange(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             // With no rate or no quantity, FloatQty is set to 0 and not null.
             if (DecimalExtensions.IsNullOrZero(entry.FloatUnitRate) || DecimalExtensions.IsNullOrZero(entry.Qty))
             {
@@ -2183,7 +2179,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            if (entry.FloatUnitRate == i)
+            if (entry.FloatUnitRate == 1)
             {
                 entry.FloatQty = entry.Qty;
                 return;
@@ -2349,8 +2345,8 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void MDiscountPriceToMTaxPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             this.State |= NumericState.MTaxPrice;
             if (entry.PriceStyle == 2)
@@ -2364,7 +2360,7 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            entry.MTaxPrice = entry.MDiscountPrice * (i + (entry.Tax / i1));
+            entry.MTaxPrice = entry.MDiscountPrice * (taxMoneyNumber + (entry.Tax / percentThan));
             if (!this.config.Rounding)
             {
                 entry.MTaxPrice = entry.MTaxPrice.ToPrice();
@@ -2672,12 +2668,12 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NDiscountPriceToNTaxPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             this.State |= NumericState.NTaxPrice;
 
-            entry.NTaxPrice = entry.NDiscountPrice * (i + (entry.Tax / i1));
+            entry.NTaxPrice = entry.NDiscountPrice * (taxMoneyNumber + (entry.Tax / percentThan));
             
             if (!this.config.Rounding)
             {
@@ -2978,8 +2974,8 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NDiscountTotalToNTaxTotal(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             // The MQty-based tax total is used only with PriceStyle 2 and no order quantity.
             if (entry.PriceStyle == 2 && DecimalExtensions.IsNullOrZero(entry.MQty))
@@ -2989,11 +2985,11 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            entry.NTaxTotal = entry.NDiscountTotal * (i + (entry.Tax / i1));
+            entry.NTaxTotal = entry.NDiscountTotal * (taxMoneyNumber + (entry.Tax / percentThan));
 
-            entry.NMaxTaxTotal = entry.NMaxDiscountTotal * (i + (entry.Tax / i1));
+            entry.NMaxTaxTotal = entry.NMaxDiscountTotal * (taxMoneyNumber + (entry.Tax / percentThan));
 
-            entry.NMinTaxTotal = entry.NMinDiscountTotal * (i + (entry.Tax / i1));
+            entry.NMinTaxTotal = entry.NMinDiscountTotal * (taxMoneyNumber + (entry.Tax / percentThan));
 
             if (!this.config.Rounding)
             {
@@ -3138,12 +3134,12 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NMDiscountPriceToNMTaxPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             this.State |= NumericState.NMTaxPrice;
 
-            entry.NMTaxPrice = entry.NMDiscountPrice * (i + (entry.Tax / i1));
+            entry.NMTaxPrice = entry.NMDiscountPrice * (taxMoneyNumber + (entry.Tax / percentThan));
             if (!this.config.Rounding)
             {
                 entry.NMTaxPrice = entry.NMTaxPrice.ToPrice();
@@ -3292,12 +3288,12 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NMTaxPriceToNMDiscountPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             this.State |= NumericState.NMDiscountPrice;
 
-            entry.NMDiscountPrice = entry.NMTaxPrice / (i + (entry.Tax / i1));
+            entry.NMDiscountPrice = entry.NMTaxPrice / (taxMoneyNumber + (entry.Tax / percentThan));
             if (!this.config.Rounding)
             {
                 entry.NMDiscountPrice = entry.NMDiscountPrice.ToPrice();
@@ -3484,12 +3480,12 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTaxPriceToNDiscountPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             this.State |= NumericState.NDiscountPrice;
 
-            entry.NDiscountPrice = entry.NTaxPrice / (i + (entry.Tax / i1));
+            entry.NDiscountPrice = entry.NTaxPrice / (taxMoneyNumber + (entry.Tax / percentThan));
             
             if (!this.config.Rounding)
             {
@@ -3558,14 +3554,14 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTaxTotalToNDiscountTotal(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
-            entry.NDiscountTotal = entry.NTaxTotal / (i + (entry.Tax / i1));
+            entry.NDiscountTotal = entry.NTaxTotal / (taxMoneyNumber + (entry.Tax / percentThan));
 
-            entry.NMaxDiscountTotal = entry.NMaxTaxTotal / (i + (entry.Tax / i1));
+            entry.NMaxDiscountTotal = entry.NMaxTaxTotal / (taxMoneyNumber + (entry.Tax / percentThan));
 
-            entry.NMinDiscountTotal = entry.NMinTaxTotal / (i + (entry.Tax / i1));
+            entry.NMinDiscountTotal = entry.NMinTaxTotal / (taxMoneyNumber + (entry.Tax / percentThan));
 
             if (!this.config.Rounding)
             {
@@ -3581,8 +3577,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTaxTotalToNMTaxPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             if (DecimalExtensions.IsNullOrZero(entry.MQty))
             {
                 return;
@@ -3621,13 +3615,13 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            if (entry.MUnitRate == i && this.containState(NumericState.NTaxPrice))
+            if (entry.MUnitRate == 1 && this.containState(NumericState.NTaxPrice))
             {
                 entry.NMTaxPrice = entry.NTaxPrice;
                 return;
             }
 
-            if (entry.Rate == i && this.containState(NumericState.MTaxPrice))
+            if (entry.Rate == 1 && this.containState(NumericState.MTaxPrice))
             {
                 entry.NMTaxPrice = entry.MTaxPrice;
 
@@ -3647,7 +3641,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTaxTotalToNTaxPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
             // A zero or missing Qty returns early, except for gifts with no IsPromoGift value,
             // which continue so that their price can be zeroed.
             if (DecimalExtensions.IsNullOrZero(entry.Qty) && (!entry.IsGift || entry.IsPromoGift.HasValue))
@@ -3684,14 +3677,14 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            if (entry.MUnitRate == i && this.containState(NumericState.NMTaxPrice))
+            if (entry.MUnitRate == 1 && this.containState(NumericState.NMTaxPrice))
             {
                 entry.NTaxPrice = entry.NMTaxPrice;
 
                 return;
             }
 
-            if (entry.Rate == i && this.containState(NumericState.TaxPrice))
+            if (entry.Rate == 1 && this.containState(NumericState.TaxPrice))
             {
                 entry.NTaxPrice = entry.TaxPrice;
 
@@ -3753,8 +3746,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTotalToMPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             if (DecimalExtensions.IsNullOrZero(entry.MQty))
             {
                 // Gifts with no promotion flag are allowed through even with a zero quantity, so
@@ -3778,19 +3769,19 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 }
             }
 
-            if (entry.MUnitRate == i && this.containState(NumericState.Price))
+            if (entry.MUnitRate == 1 && this.containState(NumericState.Price))
             {
                 entry.MPrice = entry.Price;
                 return;
             }
 
-            if (entry.Discount == i && this.containState(NumericState.MDiscountPrice))
+            if (entry.Discount == 1 && this.containState(NumericState.MDiscountPrice))
             {
                 entry.MPrice = entry.MDiscountPrice;
                 return;
             }
 
-            if (entry.Rate == i && this.containState(NumericState.NMPrice))
+            if (entry.Rate == 1 && this.containState(NumericState.NMPrice))
             {
                 entry.MPrice = entry.NMPrice;
                 return;
@@ -3847,8 +3838,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTotalToNMPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             if (DecimalExtensions.IsNullOrZero(entry.MQty))
             {
                 if (!entry.IsGift || entry.IsPromoGift.HasValue)
@@ -3878,21 +3867,21 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            if (entry.MUnitRate == i && this.containState(NumericState.NPrice))
+            if (entry.MUnitRate == 1 && this.containState(NumericState.NPrice))
             {
                 entry.NMPrice = entry.NPrice;
 
                 return;
             }
 
-            if (entry.Discount == i && this.containState(NumericState.NMDiscountPrice))
+            if (entry.Discount == 1 && this.containState(NumericState.NMDiscountPrice))
             {
                 entry.NMPrice = entry.NMDiscountPrice;
 
                 return;
             }
 
-            if (entry.Rate == i && this.containState(NumericState.MPrice))
+            if (entry.Rate == 1 && this.containState(NumericState.MPrice))
             {
                 entry.NMPrice = entry.MPrice;
 
@@ -3912,8 +3901,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTotalToNPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             if (DecimalExtensions.IsNullOrZero(entry.Qty))
             {
                 if (!entry.IsGift || entry.IsPromoGift.HasValue)
@@ -3935,19 +3922,19 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 }
             }
 
-            if (entry.MUnitRate == i && this.containState(NumericState.NMPrice))
+            if (entry.MUnitRate == 1 && this.containState(NumericState.NMPrice))
             {
                 entry.NPrice = entry.NMPrice;
                 return;
             }
 
-            if (entry.Rate == i && this.containState(NumericState.Price))
+            if (entry.Rate == 1 && this.containState(NumericState.Price))
             {
                 entry.NPrice = entry.Price;
                 return;
             }
 
-            if (entry.Discount == i && this.containState(NumericState.NDiscountPrice))
+            if (entry.Discount == 1 && this.containState(NumericState.NDiscountPrice))
             {
                 entry.NPrice = entry.NDiscountPrice;
                 return;
@@ -3966,8 +3953,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void NTotalToPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             // A null Qty does not return here, and the division later uses Qty ?? 1 so a null
             // quantity divides by 1.
             if (entry.Qty == 0)
@@ -3991,25 +3976,25 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 }
             }
 
-            if (entry.Rate == i && this.containState(NumericState.NPrice))
+            if (entry.Rate == 1 && this.containState(NumericState.NPrice))
             {
                 entry.Price = entry.NPrice;
                 return;
             }
 
-            if (entry.MUnitRate == i && this.containState(NumericState.MPrice))
+            if (entry.MUnitRate == 1 && this.containState(NumericState.MPrice))
             {
                 entry.Price = entry.MPrice;
                 return;
             }
 
-            if (entry.Discount == i && this.containState(NumericState.DiscountPrice))
+            if (entry.Discount == 1 && this.containState(NumericState.DiscountPrice))
             {
                 entry.Price = entry.DiscountPrice;
                 return;
             }
 
-            entry.Price = NumericCalculatorExtensions.ToTotal(this.getStandardMoney(entry.NTotal)) / (entry.Qty??i);
+            entry.Price = NumericCalculatorExtensions.ToTotal(this.getStandardMoney(entry.NTotal)) / (entry.Qty??1);
             if (!this.config.Rounding)
             {
                 entry.Price = entry.Price.ToPrice();
@@ -4365,11 +4350,11 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void TaxPriceToDiscountPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-            const int i1 = 100;
+            const int taxMoneyNumber = 1;
+            const int percentThan = 100;
 
             this.State |= NumericState.DiscountPrice;
-            entry.DiscountPrice = entry.TaxPrice/ (i + (entry.Tax / i1));
+            entry.DiscountPrice = entry.TaxPrice/ (taxMoneyNumber + (entry.Tax / percentThan));
             if (!this.config.Rounding)
             {
                 entry.DiscountPrice = entry.DiscountPrice.ToPrice();
@@ -4409,8 +4394,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void TaxTotalToMTaxPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             if (DecimalExtensions.IsNullOrZero(entry.MQty))
             {
                 if (!entry.IsGift || entry.IsPromoGift.HasValue)
@@ -4445,13 +4428,13 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            if (entry.MUnitRate == i && this.containState(NumericState.TaxPrice))
+            if (entry.MUnitRate == 1 && this.containState(NumericState.TaxPrice))
             {
                 entry.MTaxPrice = entry.TaxPrice;
                 return;
             }
 
-            if (entry.Rate == i && this.containState(NumericState.NMTaxPrice))
+            if (entry.Rate == 1 && this.containState(NumericState.NMTaxPrice))
             {
                 entry.MTaxPrice = entry.NMTaxPrice;
 
@@ -4485,8 +4468,6 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
         /// <param name="entry"></param>
         public void TaxTotalToTaxPrice(IBillCalculatorEntity entry)
         {
-            const int i = 1;
-
             if (DecimalExtensions.IsNullOrZero(entry.Qty))
             {
                 if (!entry.IsGift || entry.IsPromoGift.HasValue)
@@ -4520,14 +4501,14 @@ namespace TelriDor.Web.Core.NumericCalculator.AskResponsePrice
                 return;
             }
 
-            if (entry.MUnitRate == i && this.containState(NumericState.MTaxPrice))
+            if (entry.MUnitRate == 1 && this.containState(NumericState.MTaxPrice))
             {
                 entry.TaxPrice = entry.MTaxPrice;
 
                 return;
             }
 
-            if (entry.Rate == i && this.containState(NumericState.NTaxPrice))
+            if (entry.Rate == 1 && this.containState(NumericState.NTaxPrice))
             {
                 entry.TaxPrice = entry.NTaxPrice;
 
