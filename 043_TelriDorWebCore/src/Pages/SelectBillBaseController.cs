@@ -6,6 +6,7 @@ using Galbenia.Web.Script;
 using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.FrameWorks;
 using TelriDor.DbConnection;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Core.Pages
 {
@@ -107,18 +108,18 @@ namespace TelriDor.Web.Core.Pages
                 // including unknown ones, gets only part 0.
                 switch (sourebilltype)
                 {
-                    case 701:
-                    case 703:
-                    case 704:
-                    case 705:
-                    case 707:
-                    case 708:
-                    case 709:
-                    case 801:
-                    case 802:
-                    case 803:
-                    case 804:
-                    case 805:
+                    case (int)BillType.SELFMADE_TASKBILL_VCHTYPE:
+                    case (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE:
+                    case (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE:
+                    case (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE:
+                    case (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE:
+                    case (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE:
+                    case (int)BillType.SELFMADE_TICKET_VCHTYPE:
+                    case (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE:
+                    case (int)BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE:
+                    case (int)BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE:
+                    case (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE:
+                    case (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE:
                         sbsql.Append(" AND t2.DetailPart in( 0,1) ");
                         break;
                     default:

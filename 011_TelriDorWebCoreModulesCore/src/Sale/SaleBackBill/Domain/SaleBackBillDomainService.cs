@@ -606,7 +606,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                         string oldBillTable;
                         // The choice of table must match the one in BillDetailDTSave, or the check
                         // and the update would read and write different tables.
-                        if (item.OldBillType == 11)
+                        if (item.OldBillType == (int)BillType.SALE_VCHTYPE)
                         {
                             oldBillTable = "bill_SaleBill";
                         }
@@ -948,7 +948,7 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain
                     string oldBillGoodsCategory;
                     // Old bill type 11 reads the sale bill table. Every other type, including 0,
                     // falls through to the retail bill table.
-                    if (detail.OldBillType == 11)
+                    if (detail.OldBillType == (int)BillType.SALE_VCHTYPE)
                     {
                         oldBillTable = "bill_SaleBill";
                         oldBillGoodsCategory = "销售出库单";
