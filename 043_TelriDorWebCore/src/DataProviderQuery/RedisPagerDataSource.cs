@@ -511,8 +511,8 @@ namespace TelriDor.Web.Core.DataProviderQuery
                 return range;
             }
             CSRedisClient cSRedisClient;
-            bool flag = RedisClient(out cSRedisClient);
-            return GetRangeExecute(flag, currRowScore, PrimaryKeyID) ?? new DataSourceRange();
+            bool useRedis = RedisClient(out cSRedisClient);
+            return GetRangeExecute(useRedis, currRowScore, PrimaryKeyID) ?? new DataSourceRange();
         }
 
         protected virtual DataSourceRange GetRangeExecute(bool useRedis, int currRowScore, int primaryKeyID = -1)
@@ -535,12 +535,12 @@ namespace TelriDor.Web.Core.DataProviderQuery
             }
             // The primary key value is quoted as a string, so a key column of another type is
             // compared through DataTable's conversion rules.
-            DataRow dataRow = dataTable.Select(PrimaryKey() + "='" + primaryKeyID + "'").FirstOrDefault();
-            int num = dataTable.Rows.IndexOf(dataRow);
+            DataRow keyRow = dataTable.Select(PrimaryKey() + "='" + primaryKeyID + "'").FirstOrDefault();
+            int rowIndex = dataTable.Rows.IndexOf(keyRow);
             return new DataSourceRange
             {
-                PreviousRow = GetPreID(dataTable.Rows, num),
-                NextRow = GetNextID(dataTable.Rows, num),
+                PreviousRow = GetPreID(dataTable.Rows, rowIndex),
+                NextRow = GetNextID(dataTable.Rows, rowIndex),
                 FirstRow = GetFirstID(dataTable.Rows),
                 LastRow = GetLastID(dataTable.Rows)
             };

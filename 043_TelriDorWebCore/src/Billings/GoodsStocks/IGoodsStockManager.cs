@@ -100,30 +100,30 @@ namespace TelriDor.Web.Core.Billings.GoodsStocks
 
             var hr = CostingType();
 
-            var flag = true;
+            var passed = true;
             // 预设 runs AVE, then FIFO, then Specified. The first false stops the rest and skips
-            // InOutStockTable. 加权 and 移动加权 both use AVE. A value matching no branch leaves flag
+            // InOutStockTable. 加权 and 移动加权 both use AVE. A value matching no branch leaves passed
             // true, so only InOutStockTable runs.
-            if (((hr == CostType.移动加权) || (hr == CostType.WeightedAVE) || (hr == CostType.预设)) && flag)
+            if (((hr == CostType.移动加权) || (hr == CostType.WeightedAVE) || (hr == CostType.预设)) && passed)
             {
-                flag = AVE();
+                passed = AVE();
             }
 
-            if ((((hr == CostType.First) || (hr == CostType.预设))) && flag)
+            if ((((hr == CostType.First) || (hr == CostType.预设))) && passed)
             {
-                flag = FIFO();
+                passed = FIFO();
             }
 
-            if (((hr == CostType.Specified) || (hr == CostType.预设)) && flag)
+            if (((hr == CostType.Specified) || (hr == CostType.预设)) && passed)
             {
-                flag =Specified();
+                passed =Specified();
             }
 
-            if (flag)
+            if (passed)
                 InOutStockTable();
 
 
-            return flag;
+            return passed;
         }
 
 

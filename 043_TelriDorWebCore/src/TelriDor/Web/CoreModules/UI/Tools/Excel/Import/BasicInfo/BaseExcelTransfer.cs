@@ -126,16 +126,16 @@ WHERE   ud.DataTypeID = 1 AND ud.ConfigModuleID = @ConfigModuleID  ", new
 
                 if (codeType != null && !string.IsNullOrEmpty(combineUd.Value))
                 {
-                    int num = 1;
+                    int suffixLength = 1;
                     if (combineUd.DataFieldName == "UD10")
                     {
-                        num = 2;
+                        suffixLength = 2;
                     }
                     // Combination columns are named with a one-digit suffix except UD10, which
                     // takes two. Example: "UD3" maps to key "costom3" and "UD10" maps to
                     // "costom10". The stored value is the CodeValueID, not the text the user
                     // typed.
-                    data["costom" + combineUd.DataFieldName.Substring(combineUd.DataFieldName.Length - num, num)] = codeType.CodeValueId;
+                    data["costom" + combineUd.DataFieldName.Substring(combineUd.DataFieldName.Length - suffixLength, suffixLength)] = codeType.CodeValueId;
                 }
             }
             foreach (var textUd in userDefine.TextUdList)
