@@ -1516,13 +1516,13 @@ namespace TelriDor.Web.Core.NumericCalculator {
             // Runs before every recalculation. It fixes the rate, discount, tax and unit rate, so
             // the later helpers can divide by them.
             CurrencyBaseInfoEntity currency = config.Currency;
-            decimal v1 = decimal.One;
+            decimal rate = decimal.One;
             if (currency != null) {
-                v1 = currency.Rate;
+                rate = currency.Rate;
             }
             // With no currency, the rate defaults to 1, which turns on the same-currency shortcuts
             // in the price helpers.
-            entry.Rate = v1;
+            entry.Rate = rate;
             // The entry's value comes first, then the configured default, then 1 (no discount).
             entry.Discount = entry.Discount ?? config.Discount ?? decimal.One;//在单据中折扣是0是无效的
             // A missing tax falls back to the config value, then 0.
