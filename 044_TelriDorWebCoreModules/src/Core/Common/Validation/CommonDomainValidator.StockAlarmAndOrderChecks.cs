@@ -195,7 +195,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
         /// </summary>
         public bool ControlQtyCondition(BillType billtype, decimal qty, decimal unqty, out string flag)
         {
-            bool flag1 = false;
+            bool withinControl = false;
             // Sale-side types use the sale control setting; all other types use the buy setting.
             var controltype = (int)(billtype == BillType.SEND_VCHTYPE || billtype == BillType.SALE_VCHTYPE || billtype == BillType.COMBINATION_SALEBILL_VCHTYPE ? UserConfigSetting.ControlSaleQty : UserConfigSetting.ControlBuyQty);
             flag = "";
@@ -205,21 +205,21 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
             switch (controltype)
             {
                 case 0:
-                    flag1 = qty == unqty;
+                    withinControl = qty == unqty;
                     flag = "不等于";
                     break;
                 case 1:
-                    flag1 = qty < unqty || qty == unqty;
+                    withinControl = qty < unqty || qty == unqty;
                     flag = "大于";
                     break;
                 case 2:
-                    flag1 = qty > unqty || qty == unqty;
+                    withinControl = qty > unqty || qty == unqty;
                     flag = "小于";
                     break;
                 default:
                     break;
             }
-            return flag1;
+            return withinControl;
         }
 
         /// <summary>

@@ -646,8 +646,8 @@ namespace TelriDor.Web.CoreModules.Core.Expense.CashExpenseBill.Domain
                 immRow["BillType"] = (int)this.cashExpenseBillEntity.BillType;
                 immRow["AID"] = item.AID;
                 immRow["Total"] = item.Total;
-                immRow["Remarks"] = (object)item.Remarks;
-                immRow["TeamNo"] = (object)item.TeamNo;
+                immRow["Remarks"] = item.Remarks;
+                immRow["TeamNo"] = item.TeamNo;
                 // SID is taken from the header for every line, not from the line itself.
                 immRow["SID"] = this.cashExpenseBillEntity.SID;
                 immRow["NTotal"] = item.NTotal;

@@ -72,16 +72,16 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Vali
 
         public void CheckBillDetails(bool IsCruxDataModify, bool IsPreSaveCheck)
         {
-            decimal falg = CalculateTotal(SaleExpenseDistributionBillEntity); //费用额
-            Decimal flag2 = 0;
+            decimal expenseTotal = CalculateTotal(SaleExpenseDistributionBillEntity); //费用额
+            Decimal shareFeeTotal = 0;
             //检查数据的正确性
             foreach (var item in SaleExpenseDistributionBillEntity.detailsout)
             {
-                flag2 += item.ShareFee;
+                shareFeeTotal += item.ShareFee;
             }
             // Allows a rounding gap of up to 0.0011, so 100.000 against 100.001 passes but 100.000
             // against 100.002 throws.
-            BillHandleResultException.ThrowError(Math.Abs(falg - flag2) > 0.0011m, "费用总金额和费用摊销总金额不相同！");
+            BillHandleResultException.ThrowError(Math.Abs(expenseTotal - shareFeeTotal) > 0.0011m, "费用总金额和费用摊销总金额不相同！");
           
             CheckOrder();
 
@@ -125,15 +125,15 @@ namespace TelriDor.Web.CoreModules.Core.Expense.SaleExpenseDistributionBill.Vali
         /// </summary>
         private decimal CalculateTotal(SaleExpenseDistributionBillEntity data)
         {
-            decimal falg = 0;
+            decimal total = 0;
             //获取费用库中的费用额
             List<SaleExpenseDistributionBillFeeDetailEntity> entityDetailFee = data.detailsin;
             foreach (var item in entityDetailFee)
             {
-                falg += item.Total.Value;
+                total += item.Total.Value;
             }
 
-            return falg;
+            return total;
         }
     }
 }
