@@ -417,8 +417,8 @@ namespace TelriDor.Web.CoreModules.Application.Domain.Invoice
                 return string.Empty;
             }
             var enumBillType = (BillType)billtype;
-            if (billtype == 804
-                || billtype == 805)
+            if (billtype == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE
+                || billtype == (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE)
             {
                 return BillTypeOfTable.GetDetailTable2(enumBillType);
             }

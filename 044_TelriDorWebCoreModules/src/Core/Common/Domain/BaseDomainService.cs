@@ -270,12 +270,12 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
             if (!isini && UserConfigSetting.isVirtualStock)
             {
                 //单据类型处理未到数
-                if (billtype == BillType.BUY_VCHTYPE || billtype == (BillType)6 || billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE ||
-                    billtype == (BillType)305 || billtype == (BillType)215 || billtype == (BillType)11 ||
-                    billtype == (BillType)45 || billtype == (BillType)160 || billtype == (BillType)12 ||
-                    billtype == (BillType)46 || billtype == (BillType)17 || billtype == (BillType)21 ||
-                    billtype == (BillType)201 || billtype == (BillType)202 || billtype == (BillType)9 ||
-                    billtype == (BillType)14 || billtype == (BillType)183 || billtype == BillType.PACKET_VCHTYPE)
+                if (billtype == BillType.BUY_VCHTYPE || billtype == BillType.BUYBACK_VCHTYPE || billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE ||
+                    billtype == BillType.RETAILSALE_VCHTYPE || billtype == BillType.RetailBackBill || billtype == BillType.SALE_VCHTYPE ||
+                    billtype == BillType.SALEBACK_VCHTYPE || billtype == BillType.SALEGOODS_EXCHANGE_VCHTYPE || billtype == BillType.COMBINATION_SALEBILL_VCHTYPE ||
+                    billtype == BillType.COMBINATION_SALEBACKBILL_VCHTYPE || billtype == BillType.ALLOT_VCHTYPE || billtype == BillType.PRICE_ALLOT_VCHTYPE ||
+                    billtype == BillType.OTHERINBILLL_VCHTYPE || billtype == BillType.OTHEROUTBILL_VCHTYPE || billtype == BillType.LOSE_VCHTYPE ||
+                    billtype == BillType.GET_VCHTYPE || billtype == BillType.QP_CENTCHANGE_VCHTYPE || billtype == BillType.PACKET_VCHTYPE)
                 {
                     // The pending quantity is applied with makestyle "+", inside the caller's
                     // transaction.
@@ -283,9 +283,9 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                 }
                 // A bill type can be in both lists, and then both adjustments run: pending first,
                 // then executed.
-                if (billtype == (BillType)11 || billtype == BillType.BUY_VCHTYPE || billtype == (BillType)12 ||
-                    billtype == (BillType)144 || billtype == (BillType)140 || billtype == (BillType)400 ||
-                    billtype == (BillType)402)
+                if (billtype == BillType.SALE_VCHTYPE || billtype == BillType.BUY_VCHTYPE || billtype == BillType.COMBINATION_SALEBILL_VCHTYPE ||
+                    billtype == BillType.COMMISSION_BUY_SEND_VCHTYPE || billtype == BillType.COMMISSION_SALE_SEND_VCHTYPE || billtype == BillType.APPRAISAL_VCHTYPE ||
+                    billtype == BillType.SEND_VCHTYPE)
                 {
                     // The quantity executed against the source order is applied with makestyle
                     // "+".

@@ -51,7 +51,7 @@ namespace TelriDor.Web.CoreModules.Core.Common.Validation
                     || orderBuyOrderRefer != isBuyOrderRefer || orderAllotBillRefer != isallotRefer
                     || orderMRPRefer != IsMRPRefer || orderSelfMadeTaskRefer != IsSelfMadeTaskRefer
                     || orderSubcontractTaskRefer != IsSubcontractTaskRefer
-                    || (billtype == 300 && orderBuyBillRefer != IsBuyBillRefer)
+                    || (billtype == (int)TelriDor.Web.Models.BillType.SALEORDER_VCHTYPE && orderBuyBillRefer != IsBuyBillRefer)
                     || orderRequest != IsRequest
                     || orderPQDone != IsPQDone
                     || orderPQBillRefer != IsPQBillRefer)

@@ -194,27 +194,27 @@ else
             }
             // Bill types in this list are checked against the sale limit, and those in the next
             // list against the buyer limit. A type in neither list is not checked.
-            if ((BillType)305 == billtype
-            || (BillType)215 == billtype
-            || (BillType)45 == billtype
-            || (BillType)160 == billtype
-            || (BillType)300 == billtype
-            || (BillType)11 == billtype
-            || (BillType)313 == billtype
-            || (BillType)46 == billtype
-            || (BillType)12 == billtype
-            || (BillType)184 == billtype)
+            if (BillType.RETAILSALE_VCHTYPE == billtype
+            || BillType.RetailBackBill == billtype
+            || BillType.SALEBACK_VCHTYPE == billtype
+            || BillType.SALEGOODS_EXCHANGE_VCHTYPE == billtype
+            || BillType.SALEORDER_VCHTYPE == billtype
+            || BillType.SALE_VCHTYPE == billtype
+            || BillType.COMBINATION_ORDERBILL_VCHTYPE == billtype
+            || BillType.COMBINATION_SALEBACKBILL_VCHTYPE == billtype
+            || BillType.COMBINATION_SALEBILL_VCHTYPE == billtype
+            || BillType.PRICERESPONSE_VCHTYPE == billtype)
             {
                 // Fails only when the discount is strictly below the limit. With a limit of 0.8, a
                 // discount of 0.8 passes and 0.79 fails.
                 BillHandleResultException.ThrowError(saleMinValue > discount, string.Format("您所输入的折扣值低于您权限的最低折扣值【{0}】，不能保存，请确认后重试！", saleMinValue.ToString("0.##")));
             }
-            if ((BillType)6 == billtype
-            || (BillType)161 == billtype
-            || (BillType)301 == billtype
-            || (BillType)34 == billtype
-            || (BillType)185 == billtype
-            || (BillType)204 == billtype)
+            if (BillType.BUYBACK_VCHTYPE == billtype
+            || BillType.BUYGOODS_EXCHANGE_VCHTYPE == billtype
+            || BillType.BUYORDER_VCHTYPE == billtype
+            || BillType.BUY_VCHTYPE == billtype
+            || BillType.PRICEQUERY_VCHTYPE == billtype
+            || BillType.BUYREQUESTBILL_VCHTYPE == billtype)
             {
                 BillHandleResultException.ThrowError(buyerMinValue > discount, string.Format("您所输入的折扣值低于您权限的最低折扣值【{0}】，不能保存，请确认后重试！", buyerMinValue.ToString("0.##")));
             }

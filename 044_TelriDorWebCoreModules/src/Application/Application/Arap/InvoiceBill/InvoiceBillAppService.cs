@@ -274,7 +274,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.InvoiceBill
 
         private string getBillName(Bill_InvoiceIndexInput input)
         {
-            return (int)input.BillType == 162
+            return input.BillType == BillType.INVOICE_SALE_VCHTYPE
                 ? "销售发票"
                 : "采购发票";
         }

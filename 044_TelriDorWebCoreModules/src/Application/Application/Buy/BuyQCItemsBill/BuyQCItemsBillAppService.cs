@@ -360,7 +360,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCItemsBill
                 index.BillType = outputEntity.BillType;
                 // Source bill type 34 reads its custom fields as QualityReport and every other
                 // type as ProcessReportForWork; this overrides the BillType assigned just above.
-                if (outputEntity.FromBillType == 34)
+                if (outputEntity.FromBillType == (int)TelriDor.Web.Models.BillType.BUY_VCHTYPE)
                 {
                     index.BillType = TelriDor.Web.Models.BillType.BUY_QCItemsBILL_VCHTYPE;
                 }
@@ -391,7 +391,7 @@ namespace TelriDor.Web.CoreModules.Application.Application.Buy.BuyQCItemsBill
                             // Same source-type split as the header: type 34 binds detail custom
                             // fields with InOrOut 0, every other type with 2, and the same value
                             // is kept on the row.
-                            if (outputEntity.FromBillType == 34)
+                            if (outputEntity.FromBillType == (int)TelriDor.Web.Models.BillType.BUY_VCHTYPE)
                             {
                                 item.InOrOut = 0;
                                 query.SetUserDefineDetailsDataBinder(getDetails, item, 0);

@@ -628,7 +628,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Validation
                     // inspection bill (type 108).
                     if (UserConfigSetting.AllowBuyQC
                         && detail.OrderBillNumberID > 0
-                        && detail.FromBillType != 108)//质检的过账单据
+                        && detail.FromBillType != (int)BillType.BUY_QCBILL_VCHTYPE)//质检的过账单据
                     {
                         var orderIsPlan = IDbContext.QueryFirstOrDefault<object>("SELECT BillNumberID FROM Bill_OrderBill WHERE BillType=301 AND BillNumberID=@BillNumberID AND ID=@ID  AND PQType IN (1,2) ", new { BillNumberID = detail.OrderBillNumberID, ID = detail.OrderBillID }, IDbContext.Transaction);
 
@@ -645,7 +645,7 @@ namespace TelriDor.Web.CoreModules.Core.Buy.BuyBill.Validation
                     // Rows from inspection bills must point to an inspection index in audit state
                     // 1 or 4 and to an existing inspection detail. If a fail-handling row is
                     // referenced, that row must exist too.
-                    if (detail.FromBillType == 108//质检的过账单据
+                    if (detail.FromBillType == (int)BillType.BUY_QCBILL_VCHTYPE//质检的过账单据
                         && detail.FromBillNumberID > 0 //质检单据保存为0,过账单据保存为质检单据编号
                         && detail.FromBillID > 0)//质检单据保存为0,过账单据保存为质检单据ID
                     {

@@ -495,14 +495,14 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleOrderBill.Validation
             {
                 // With this setting on, every row must come from a bill of type 184. The first row
                 // that does not is reported.
-                if (saleOrderBillEntity.Details.Any(a => (int)a.FromBillType != 184))
+                if (saleOrderBillEntity.Details.Any(a => a.FromBillType != TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE))
                 {
-                    BillHandleResultException.ThrowError($"第{saleOrderBillEntity.Details.FirstOrDefault(a => (int)a.FromBillType != 184).__RowIndex + 1}行，没有引用报价单做单，单据配置设置不允许保存！");
+                    BillHandleResultException.ThrowError($"第{saleOrderBillEntity.Details.FirstOrDefault(a => a.FromBillType != TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE).__RowIndex + 1}行，没有引用报价单做单，单据配置设置不允许保存！");
                 }
             }
             foreach (var item in saleOrderBillEntity.Details)
             {
-                if (item.FromBillID != 0 && (int)item.FromBillType == 184)
+                if (item.FromBillID != 0 && item.FromBillType == TelriDor.Web.Models.BillType.PRICERESPONSE_VCHTYPE)
                 {
                     // Each row that references a quotation is re-read inside the current
                     // transaction. Rows with FromBillID 0 are not checked.
