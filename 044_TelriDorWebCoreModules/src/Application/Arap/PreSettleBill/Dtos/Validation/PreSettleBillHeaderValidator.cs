@@ -68,7 +68,7 @@ namespace TelriDor.Web.CoreModules.Application.Arap.PreSettleBill.Dtos.Validatio
             if (dealbidvalidatorResult.HasError()) return dealbidvalidatorResult;
             //结算单位BID
             var bidvalidatorResult = BtypeValidator.Validate(input.BID, -1, input.BFullName, "bid", "结算单位");
-            // After line 800, BID matches DealBID unless third-party pay is enabled.
+            // After the copy at the top of Validate, BID matches DealBID unless third-party pay is enabled.
             if (bidvalidatorResult.HasError()) return bidvalidatorResult;
             //经手人
             var eidvalidatorResult = EtypeValidator.Validate(input.EID,-1, input.EFullName, "eid", "经手人");
