@@ -1822,10 +1822,10 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                  OR Name='SaleBtypeFlag'AND EXISTS(SELECT 1 FROM dbo.Bas_PriceTrackNameBillSet WHERE billtype=@billtype AND GetSetType=1 AND BuySaleType=2)";
             SqlDbParameters paras = new SqlDbParameters();
             paras.Add("@billtype", billtype);
-            var flag = IDbContext.Query(sql, paras, IDbContext.Transaction, false, null, CommandType.Text).FirstOrDefault();
+            var trackConfigRow = IDbContext.Query(sql, paras, IDbContext.Transaction, false, null, CommandType.Text).FirstOrDefault();
             //给默认值
-            if (flag == null) return -1;
-            return Convert.ToInt32(flag.Type);
+            if (trackConfigRow == null) return -1;
+            return Convert.ToInt32(trackConfigRow.Type);
         }
 
         public void AppendPromotionToTable(List<PromotionEntity> promotionDt, string promotionids,

@@ -341,7 +341,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
             this.Validator.PassProcessValidation();
             this.BaseUtil = new BaseDomainService(this.IDbContext);
 
-            var flag = 0;
+            var postReturn = 0;
             var message = string.Empty;
             try
             {
@@ -355,7 +355,7 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                 param.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
                 this.IDbContext.Execute("GP_Post_Credence", param, commandType: CommandType.StoredProcedure);
 
-                flag = param.Get<int>("@intReturn");
+                postReturn = param.Get<int>("@intReturn");
                 message = param.Get<string>("@strMsg");
             }
             catch (Exception ex)
@@ -365,12 +365,12 @@ namespace TelriDor.Web.CoreModules.Core.Expense.AccountCredenceBill.Domain
                 BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
-            if (flag < 0)
+            if (postReturn < 0)
             {
                 // The procedure's own message is preferred. Only when it is empty does the generic
                 // text with the code appear, e.g. "【-3】".
                 BillHandleResultException.ThrowError(!string.IsNullOrEmpty(message), message);
-                BillHandleResultException.ThrowError(true, $"单据过账失败，请确认后重试！【{flag}】");
+                BillHandleResultException.ThrowError(true, $"单据过账失败，请确认后重试！【{postReturn}】");
             }
 
             //创建方式：0-保存时创建；1-审核时创建；2-过账时创建

@@ -118,10 +118,10 @@ namespace TelriDor.Web.CoreModules.Application.Sale.SaleBill.Dtos.Validation
                     var p = new SqlDbParameters();
                     p.Add("@billnumberid", sale.BillNumberId);
                     p.Add("@billtype", sale.BillType);
-                    var flag = cn.QueryFirstOrDefault<int>("select DID FROM Bill_SaleIndex where billnumberid=@billnumberid and billtype=@billtype", p, null, null, null);
+                    var storedDid = cn.QueryFirstOrDefault<int>("select DID FROM Bill_SaleIndex where billnumberid=@billnumberid and billtype=@billtype", p, null, null, null);
                     // A null DID on the input is also treated as 0, so clearing the department on
                     // such a bill fails unless the stored one was empty too.
-                    if (flag != (sale.DID ?? 0))
+                    if (storedDid != (sale.DID ?? 0))
                         return validateResults.AddError("待审核单据不允许修改部门，请确认后重试！", "DID");
                 }
             }
