@@ -94,14 +94,14 @@ namespace TelriDor.Web.CoreModules.Application.Expense.SaleExpenseDistributionBi
 
                 // Registers attribute maps for the header and both detail types, so the nested
                 // detailsin and detailsout lists map along with the header.
-                var input1 = mapper.Map<SaleExpenseDistributionBillEntity>(input, cfg =>
+                var entity = mapper.Map<SaleExpenseDistributionBillEntity>(input, cfg =>
                 {
                     cfg.CreateAutoAttributeMaps(typeof(SaleExpenseDistributionBillInput));
                     cfg.CreateAutoAttributeMaps(typeof(SaleExpenseDistributionBillFeeInputDetail));
                     cfg.CreateAutoAttributeMaps(typeof(SaleExpenseDistributionBillSaleInputDetail));
                 });
 
-                var handleResult = SaleExpenseDistributionBillDomainService.Save(input1);
+                var handleResult = SaleExpenseDistributionBillDomainService.Save(entity);
                 // A null domain result is treated as a failure and logged with the bill code.
                 if (handleResult != null)
                     result = new BillResultOutput(handleResult);
@@ -149,14 +149,14 @@ namespace TelriDor.Web.CoreModules.Application.Expense.SaleExpenseDistributionBi
                 // Must run before mapping, for the same reasons as in Save.
                 PrepareData(input);
 
-                var input1 = mapper.Map<SaleExpenseDistributionBillEntity>(input, cfg =>
+                var entity = mapper.Map<SaleExpenseDistributionBillEntity>(input, cfg =>
                 {
                     cfg.CreateAutoAttributeMaps(typeof(SaleExpenseDistributionBillInput));
                     cfg.CreateAutoAttributeMaps(typeof(SaleExpenseDistributionBillFeeInputDetail));
                     cfg.CreateAutoAttributeMaps(typeof(SaleExpenseDistributionBillSaleInputDetail));
                 });
 
-                var handleResult = SaleExpenseDistributionBillDomainService.Pass(input1);
+                var handleResult = SaleExpenseDistributionBillDomainService.Pass(entity);
                 if (handleResult != null)
                     result = new BillResultOutput(handleResult);
                 else

@@ -90,10 +90,10 @@ namespace TelriDor.Web.CoreModules.Application.Sale.WtSendBill
             }
             catch (Exception ex)
             {
-                var exceptionId0 = this.Logger.Error("单据保存异常，billcode：" + input.BillCode, ex);
+                var exceptionId = this.Logger.Error("单据保存异常，billcode：" + input.BillCode, ex);
                 // The logger's returned id, when not empty, is appended so the user message can be
                 // matched with the log entry.
-                return BillResultOutput.Failed("单据保存失败！" + (!string.IsNullOrEmpty(exceptionId0) ? "异常ID：" + exceptionId0 : string.Empty));
+                return BillResultOutput.Failed("单据保存失败！" + (!string.IsNullOrEmpty(exceptionId) ? "异常ID：" + exceptionId : string.Empty));
 
             }
         }
@@ -143,8 +143,8 @@ namespace TelriDor.Web.CoreModules.Application.Sale.WtSendBill
             }
             catch (Exception ex)
             {
-                var exceptionId0 = this.Logger.Error("单据过账异常，billcode：" + input.BillCode, ex);
-                return BillResultOutput.Failed("单据过账失败！" + (!string.IsNullOrEmpty(exceptionId0) ? "异常ID：" + exceptionId0 : string.Empty));
+                var exceptionId = this.Logger.Error("单据过账异常，billcode：" + input.BillCode, ex);
+                return BillResultOutput.Failed("单据过账失败！" + (!string.IsNullOrEmpty(exceptionId) ? "异常ID：" + exceptionId : string.Empty));
 
             }
         }

@@ -196,12 +196,12 @@ namespace TelriDor.Web.CoreModules.Application.Application.Arap.GatheringBill
 
                 foreach (WholeBillModelGather item in list)
                 {
-                    SqlDbParameters sqlDbParameters2 = new SqlDbParameters();
-                    sqlDbParameters2.Add("@aid", item.AId);
+                    SqlDbParameters accountParams = new SqlDbParameters();
+                    accountParams.Add("@aid", item.AId);
                     // The account must be type B or code 2131, or else code 2181. Code 2181 is
                     // further limited to base-currency bills and requires a valid, undeleted
                     // stored-value card.
-                    var accountRow = dbConnection.SelectFirstRow("select UserCode,TypeName from Ac_Items where AId=@aid", sqlDbParameters2);
+                    var accountRow = dbConnection.SelectFirstRow("select UserCode,TypeName from Ac_Items where AId=@aid", accountParams);
                     string typename = accountRow.GetValue<string>("typename");
                     string usercode = accountRow.GetValue<string>("usercode");
                     if (typename != "B" && usercode != "2131")

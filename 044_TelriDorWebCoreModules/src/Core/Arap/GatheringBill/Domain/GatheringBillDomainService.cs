@@ -1032,9 +1032,9 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
             }
             try
             {
-                SqlDbParameters db2 = new SqlDbParameters();
-                db2.Add("@details", dt);
-                IDbContext.Execute("Gp_InsertGatheringBillDT", param: db2, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                SqlDbParameters detailsParams = new SqlDbParameters();
+                detailsParams.Add("@details", dt);
+                IDbContext.Execute("Gp_InsertGatheringBillDT", param: detailsParams, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
                 // SettleStyle 1 settles per document and 2 per item; 0 writes no settlement rows.
                 // The log is always written, with HandleType -1.
                 if (gatheringBillEntity.SettleStyle == 2)
@@ -1112,9 +1112,9 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
             }
             try
             {
-                SqlDbParameters db2 = new SqlDbParameters();
-                db2.Add("@details", dt);
-                IDbContext.Execute("Gp_InsertCompleteGoodsTotalDT", param: db2, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                SqlDbParameters detailsParams = new SqlDbParameters();
+                detailsParams.Add("@details", dt);
+                IDbContext.Execute("Gp_InsertCompleteGoodsTotalDT", param: detailsParams, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -1212,12 +1212,12 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
             }
             try
             {
-                SqlDbParameters db2 = new SqlDbParameters();
-                db2.Add("@details", dt);
-                db2.Add("@OperatorID", SessionManager.EID);
-                db2.Add("@HandleType", HandleType);//-1单据保存成功回调，1-手动重新结算，3-撤销结算，4-自动重新结算
-                db2.Add("@BillType", (int)gatheringBillEntity.BillType);
-                IDbContext.Execute("Gp_BalanceProcessLog", param: db2, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                SqlDbParameters detailsParams = new SqlDbParameters();
+                detailsParams.Add("@details", dt);
+                detailsParams.Add("@OperatorID", SessionManager.EID);
+                detailsParams.Add("@HandleType", HandleType);//-1单据保存成功回调，1-手动重新结算，3-撤销结算，4-自动重新结算
+                detailsParams.Add("@BillType", (int)gatheringBillEntity.BillType);
+                IDbContext.Execute("Gp_BalanceProcessLog", param: detailsParams, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {
@@ -1285,9 +1285,9 @@ LastUpdateTime=getdate(),Reviser=@Reviser,Posttime=@Posttime,Poster=@Poster{0} w
             }
             try
             {
-                SqlDbParameters db2 = new SqlDbParameters();
-                db2.Add("@details", dt);
-                IDbContext.Execute("Gp_InsertCompleteTotalDT", param: db2, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                SqlDbParameters detailsParams = new SqlDbParameters();
+                detailsParams.Add("@details", dt);
+                IDbContext.Execute("Gp_InsertCompleteTotalDT", param: detailsParams, transaction: IDbContext.Transaction, commandType: CommandType.StoredProcedure);
             }
             catch (Exception ex)
             {

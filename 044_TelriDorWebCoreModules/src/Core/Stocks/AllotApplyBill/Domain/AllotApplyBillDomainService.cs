@@ -316,7 +316,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
 
             BaseUtil = new BaseDomainService(IDbContext);
 
-            var num = 0;
+            var postReturn = 0;
             var msg = string.Empty;
 
             try
@@ -328,7 +328,7 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                 param.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
                 param.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
                 IDbContext.Execute("GP_Post_Stock", param, IDbContext.Transaction, null, CommandType.StoredProcedure);
-                num = param.Get<int>("@intReturn");
+                postReturn = param.Get<int>("@intReturn");
                 msg = param.Get<string>("@strMsg");
             }
             catch (Exception ex)
@@ -338,12 +338,12 @@ namespace TelriDor.Web.CoreModules.Core.Stocks.AllotApplyBill.Domain
                 BillHandleResultException.ThrowError(true, ErrorType.PassError, ex);
             }
 
-            if (num < 0)
+            if (postReturn < 0)
             {
                 // The procedure's own message is shown when it gave one. Otherwise the generic
                 // message includes the code, for example "【-3】".
                 BillHandleResultException.ThrowError(!string.IsNullOrEmpty(msg), msg);
-                BillHandleResultException.ThrowError(true, string.Format("单据过账失败，请确认后重试！【{0}】", num));
+                BillHandleResultException.ThrowError(true, string.Format("单据过账失败，请确认后重试！【{0}】", postReturn));
             }
 
             if (UserConfigSetting.BillCodeCreateTime == "2")

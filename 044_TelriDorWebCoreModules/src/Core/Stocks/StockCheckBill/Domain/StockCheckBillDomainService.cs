@@ -327,23 +327,23 @@ select top 1 1 from Bas_Stock WHERE Deleted = 1 AND KID= @KID) t", sqlParameters
                 try
                 {
                     //插入Index
-                    SqlDbParameters sqlDbParameters2 = new SqlDbParameters();
-                    sqlDbParameters2.Add("@BillNumberId", this.StockCheckBillEntity.BillNumberId);
-                    sqlDbParameters2.Add("@BillType", (int)this.StockCheckBillEntity.BillType);
-                    sqlDbParameters2.Add("@BillDate", this.StockCheckBillEntity.BillDate);
-                    sqlDbParameters2.Add("@Maker", SessionManager.EID);
-                    sqlDbParameters2.Add("@IfAudit", this.StockCheckBillEntity.IfAudit);
-                    sqlDbParameters2.Add("@BillCode", this.StockCheckBillEntity.BillCode);
-                    sqlDbParameters2.Add("@KID", this.StockCheckBillEntity.KID);
-                    sqlDbParameters2.Add("@EID", this.StockCheckBillEntity.EID);
-                    sqlDbParameters2.Add("@Comment", this.StockCheckBillEntity.Comment);
-                    sqlDbParameters2.Add("@IfRepair", this.StockCheckBillEntity.IfRepair);
-                    sqlDbParameters2.Add("@IfSerialCheck", this.StockCheckBillEntity.IfSerialCheck);
-                    sqlDbParameters2.Add("@StockQtyEndDate", this.StockCheckBillEntity.StockQtyEndDate);
+                    SqlDbParameters indexParams = new SqlDbParameters();
+                    indexParams.Add("@BillNumberId", this.StockCheckBillEntity.BillNumberId);
+                    indexParams.Add("@BillType", (int)this.StockCheckBillEntity.BillType);
+                    indexParams.Add("@BillDate", this.StockCheckBillEntity.BillDate);
+                    indexParams.Add("@Maker", SessionManager.EID);
+                    indexParams.Add("@IfAudit", this.StockCheckBillEntity.IfAudit);
+                    indexParams.Add("@BillCode", this.StockCheckBillEntity.BillCode);
+                    indexParams.Add("@KID", this.StockCheckBillEntity.KID);
+                    indexParams.Add("@EID", this.StockCheckBillEntity.EID);
+                    indexParams.Add("@Comment", this.StockCheckBillEntity.Comment);
+                    indexParams.Add("@IfRepair", this.StockCheckBillEntity.IfRepair);
+                    indexParams.Add("@IfSerialCheck", this.StockCheckBillEntity.IfSerialCheck);
+                    indexParams.Add("@StockQtyEndDate", this.StockCheckBillEntity.StockQtyEndDate);
 
-                    sqlDbParameters2.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
-                    this.IDbContext.Execute("GP_InsertStockCheckIndex", sqlDbParameters2, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
-                    ReturnValue = sqlDbParameters2.Get<int>("@returnValue");
+                    indexParams.Add("@returnValue", 0, DbType.Int32, ParameterDirection.Output);
+                    this.IDbContext.Execute("GP_InsertStockCheckIndex", indexParams, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                    ReturnValue = indexParams.Get<int>("@returnValue");
                 }
                 catch (Exception ex)
                 {
@@ -365,25 +365,25 @@ select top 1 1 from Bas_Stock WHERE Deleted = 1 AND KID= @KID) t", sqlParameters
                 string MessageValue = string.Empty;
                 try
                 {
-                    SqlDbParameters sqlDbParameters2 = new SqlDbParameters();
-                    sqlDbParameters2.Add("@BillNumberId", this.StockCheckBillEntity.BillNumberId);
-                    sqlDbParameters2.Add("@BillType", this.StockCheckBillEntity.BillType);
-                    sqlDbParameters2.Add("@BillDate", this.StockCheckBillEntity.BillDate);
-                    sqlDbParameters2.Add("@Reviser", SessionManager.EID);
-                    sqlDbParameters2.Add("@IfAudit", this.StockCheckBillEntity.IfAudit);
-                    sqlDbParameters2.Add("@BillCode", this.StockCheckBillEntity.BillCode);
-                    sqlDbParameters2.Add("@KID", this.StockCheckBillEntity.KID);
-                    sqlDbParameters2.Add("@EID", this.StockCheckBillEntity.EID);
-                    sqlDbParameters2.Add("@Comment", this.StockCheckBillEntity.Comment);
-                    sqlDbParameters2.Add("@IfRepair", this.StockCheckBillEntity.IfRepair);
-                    sqlDbParameters2.Add("@IfSerialCheck", this.StockCheckBillEntity.IfSerialCheck);
-                    sqlDbParameters2.Add("@StockQtyEndDate", this.StockCheckBillEntity.StockQtyEndDate);
+                    SqlDbParameters indexParams = new SqlDbParameters();
+                    indexParams.Add("@BillNumberId", this.StockCheckBillEntity.BillNumberId);
+                    indexParams.Add("@BillType", this.StockCheckBillEntity.BillType);
+                    indexParams.Add("@BillDate", this.StockCheckBillEntity.BillDate);
+                    indexParams.Add("@Reviser", SessionManager.EID);
+                    indexParams.Add("@IfAudit", this.StockCheckBillEntity.IfAudit);
+                    indexParams.Add("@BillCode", this.StockCheckBillEntity.BillCode);
+                    indexParams.Add("@KID", this.StockCheckBillEntity.KID);
+                    indexParams.Add("@EID", this.StockCheckBillEntity.EID);
+                    indexParams.Add("@Comment", this.StockCheckBillEntity.Comment);
+                    indexParams.Add("@IfRepair", this.StockCheckBillEntity.IfRepair);
+                    indexParams.Add("@IfSerialCheck", this.StockCheckBillEntity.IfSerialCheck);
+                    indexParams.Add("@StockQtyEndDate", this.StockCheckBillEntity.StockQtyEndDate);
 
-                    sqlDbParameters2.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
-                    sqlDbParameters2.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
-                    this.IDbContext.Execute("GP_UpdateStockCheckIndex", sqlDbParameters2, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
-                    ReturnValue = sqlDbParameters2.Get<int>("@intReturn");
-                    MessageValue = sqlDbParameters2.Get<string>("@strMsg");
+                    indexParams.Add("@intReturn", 0, DbType.Int32, ParameterDirection.Output);
+                    indexParams.Add("@strMsg", string.Empty, DbType.String, ParameterDirection.Output);
+                    this.IDbContext.Execute("GP_UpdateStockCheckIndex", indexParams, this.IDbContext.Transaction, commandType: CommandType.StoredProcedure);
+                    ReturnValue = indexParams.Get<int>("@intReturn");
+                    MessageValue = indexParams.Get<string>("@strMsg");
                 }
                 catch (Exception ex)
                 {
