@@ -10,7 +10,7 @@ using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 using HashObject = Galbenia.Web.Script.HashObject;
 
-namespace Enterprise.Tests.TelriDorBasicConfig037a
+namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
     /// The basic-data pages of 037's Base folder: a bank's save and the bank account list's query through
@@ -19,7 +19,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037a
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
-    public class BasicConfig037aTests
+    public class BasicConfigBankAndAreaTests
     {
         [Fact]
         public void ABanksSaveThroughItsPageReachesTheAccountDatabase()

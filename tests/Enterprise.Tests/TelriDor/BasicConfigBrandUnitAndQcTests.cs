@@ -21,7 +21,7 @@ using Galbenia.Web.Script;
 using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
-namespace Enterprise.Tests.TelriDorBasicConfig037d
+namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
     /// The product base-data pages of the basic configuration (037 PtypeBrand, PtypeUnit, PtypeStock, PtypeDdw,
@@ -31,7 +31,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037d
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class BasicConfig037dTests
+    public class BasicConfigBrandUnitAndQcTests
     {
         [Fact]
         public void ABrandsSaveAndTheBrandListReachTheAccountDatabase()

@@ -20,7 +20,7 @@ using UpLoadPicPage = TelriDor.Web.BasicConfigModules.Base.Common.UpLoadPic;
 using UpLoadFileInfo = TelriDor.Web.BasicConfigModules.Base.Common.FileInfo;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
-namespace Enterprise.Tests.TelriDorBasicConfig037b
+namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
     /// The basic data pages of 037 (common notes, employees, customers and suppliers, data transfer, custom
@@ -30,7 +30,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037b
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class BasicConfig037bTests
+    public class BasicConfigNotesEmployeesAndTransferTests
     {
         [Fact]
         public void ACommonNoteSavedThroughItsEditPageAndTheNotesListReachTheAccountDatabase()

@@ -4,7 +4,7 @@ using TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit;
 using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
-namespace Enterprise.Tests.TelriDorBasicConfigPages
+namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
     /// The business initialisation's pages (037): an opening stock's save through its page asks the account
@@ -13,7 +13,7 @@ namespace Enterprise.Tests.TelriDorBasicConfigPages
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
-    public class BasicConfigPagesTests
+    public class BasicConfigOpeningStockTests
     {
         [Fact]
         public void AnOpeningStocksSaveFirstAsksWhetherTheBooksAreOpened()

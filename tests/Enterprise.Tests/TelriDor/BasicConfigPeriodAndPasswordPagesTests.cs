@@ -18,7 +18,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     /// </summary>
     // alone: it sets the current request that HttpContext.Current reads and boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class BasicConfig037iTests
+    public class BasicConfigPeriodAndPasswordPagesTests
     {
         [Fact]
         public void TheAccountPeriodPagesSaveReachesTheAccountDatabase()

@@ -17,7 +17,7 @@ using IocManager = Galbenia.Dependency.IocManager;
 using SalePriceStrategyPage = TelriDor.Web.BasicConfigModules.Base.PriceStrategy.SalePriceStrategy.SalePriceStrategy;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
-namespace Enterprise.Tests.TelriDorBasicConfig037c
+namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
     /// The product and price pages of the basic configuration (037 Ptype, PriceInfo, PriceStrategy): a product's
@@ -26,7 +26,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig037c
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class BasicConfig037cTests
+    public class BasicConfigProductAndPriceTests
     {
         private static SavePtypeInput Product(string userCode, string fullName) => new SavePtypeInput
         {

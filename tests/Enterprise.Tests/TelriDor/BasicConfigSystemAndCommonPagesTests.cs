@@ -30,7 +30,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     /// </summary>
     // alone: it sets the current request that HttpContext.Current reads and boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class BasicConfig037hTests
+    public class BasicConfigSystemAndCommonPagesTests
     {
         // the bill code seed page's list, whose query its grid runs
         private sealed class SeedList : BillCodeSeedList.BillCodeSeedDataProvider

@@ -24,7 +24,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
-    public class BasicConfigPagesTests
+    public class BasicConfigWarehouseAndAccountSetTests
     {
         private static SaveStockInput Warehouse(string fullName, string userCode) => new SaveStockInput { FullName = fullName, UserCode = userCode, Parid = "00000" };
 

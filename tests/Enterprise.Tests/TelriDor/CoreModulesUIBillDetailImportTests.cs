@@ -14,7 +14,7 @@ using TelriDor.Web.Authorizations;
 using Xunit;
 using ExcelDataCache = TelriDor.Web.BasicConfigModules.Common.Excel.ExcelDataCache;
 
-namespace Enterprise.Tests.TelriDorExcelImport045a
+namespace Enterprise.Tests.TelriDorCoreModulesUI
 {
     /// <summary>
     /// 045's Excel bill-detail imports behind the test login: ImportData's check and import of a sale bill's
@@ -23,7 +23,7 @@ namespace Enterprise.Tests.TelriDorExcelImport045a
     /// </summary>
     // alone: it boots the modules into the shared container and sets the program's login check
     [Collection("ContentRoot")]
-    public class ExcelImport045a : IClassFixture<ErpHostFixture>
+    public class CoreModulesUIBillDetailImportTests : IClassFixture<ErpHostFixture>
     {
         private const string SaleDetail = "/CoreUI/Tools/Excel/Import/ImportData.gspx.ajax/";
 
@@ -31,7 +31,7 @@ namespace Enterprise.Tests.TelriDorExcelImport045a
 
         private readonly HttpClient client;
 
-        public ExcelImport045a(ErpHostFixture host)
+        public CoreModulesUIBillDetailImportTests(ErpHostFixture host)
         {
             client = host.Client;
         }

@@ -37,7 +37,7 @@ using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 
-namespace Enterprise.Tests.TelriDorManufacture048a
+namespace Enterprise.Tests.TelriDorManufacture
 {
     /// <summary>
     /// The self-made and subcontract bill managers of 049 (a material bill's and a subcontract return
@@ -46,7 +46,7 @@ namespace Enterprise.Tests.TelriDorManufacture048a
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
-    public class Manufacture048a
+    public class ManufactureBillManagersAndBomTests
     {
         /// <summary>the exceptions a manager logs while it turns them into the page's answer</summary>
         private class Logged : ILogger

@@ -35,7 +35,7 @@ namespace Enterprise.Tests.TelriDorManufactureCore
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class Manufacture048f
+    public class ManufactureCoreTests
     {
         private static AdjustBOMEntity Row(int detailId, int pid, decimal qty, decimal accountQty) => new AdjustBOMEntity
         {

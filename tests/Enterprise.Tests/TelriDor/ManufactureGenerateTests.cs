@@ -13,7 +13,7 @@ namespace Enterprise.Tests.TelriDorManufactureGenerate
     /// </summary>
     // alone: it boots the modules into the shared container and sets the program's login check
     [Collection("ContentRoot")]
-    public class ManufactureGenerate048 : IClassFixture<ErpHostFixture>
+    public class ManufactureGenerateTests : IClassFixture<ErpHostFixture>
     {
         private const string Task = "/Manufacture/Reports/SelfMadeReports/SelfMadeTask/SelfMadeTaskDetail.gspx.ajax/";
         private const string Dispatch = "/Manufacture/Reports/SelfMadeReports/SelfMadeDispatch/SelfMadeDispatchDetail.gspx.ajax/";
@@ -24,7 +24,7 @@ namespace Enterprise.Tests.TelriDorManufactureGenerate
 
         private readonly HttpClient client;
 
-        public ManufactureGenerate048(ErpHostFixture host)
+        public ManufactureGenerateTests(ErpHostFixture host)
         {
             client = host.Client;
         }

@@ -33,7 +33,7 @@ using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 
-namespace Enterprise.Tests.Manufacture048b
+namespace Enterprise.Tests.TelriDorManufacture
 {
     /// <summary>
     /// The self-made plan and QC bills (049 Application/SelfMadePlan, SelfMadeQC): a plan's save and a
@@ -42,7 +42,7 @@ namespace Enterprise.Tests.Manufacture048b
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
-    public class Manufacture048b
+    public class ManufacturePlanAndQcTests
     {
         [Fact]
         public void APlansSaveTotalsItsRowsStampsThemWithTheHeaderAndReachesTheDatabase()

@@ -32,7 +32,7 @@ namespace Enterprise.Tests.TelriDorManufactureProfit
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
-    public class Manufacture048Profit
+    public class ManufactureProfitEstimateTests
     {
         /// <summary>the exceptions a manager logs while it turns them into the page's answer</summary>
         private class Logged : ILogger

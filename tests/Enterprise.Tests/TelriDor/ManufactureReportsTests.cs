@@ -38,7 +38,7 @@ namespace Enterprise.Tests.TelriDorManufacture
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
-    public class Manufacture048hTests
+    public class ManufactureReportsTests
     {
         [Fact]
         public void TheMaterialLossListAsksTheAccountDatabaseWhetherATaskBillExists()

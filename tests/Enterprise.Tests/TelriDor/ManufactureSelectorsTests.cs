@@ -26,13 +26,13 @@ namespace Enterprise.Tests.TelriDorManufactureSelectors
     /// </summary>
     // alone: it boots the modules into the shared container and sets the program's login check
     [Collection("ContentRoot")]
-    public class Manufacture048Selectors : IClassFixture<ErpHostFixture>
+    public class ManufactureSelectorsTests : IClassFixture<ErpHostFixture>
     {
         private const string ConnectionError = "error occurred while establishing a connection to SQL Server";
 
         private readonly HttpClient client;
 
-        public Manufacture048Selectors(ErpHostFixture host)
+        public ManufactureSelectorsTests(ErpHostFixture host)
         {
             client = host.Client;
         }
@@ -76,7 +76,7 @@ namespace Enterprise.Tests.TelriDorManufactureSelectors
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
-    public class Manufacture048BomImport
+    public class ManufactureBomImportTests
     {
         private const string ConnectionError = "error occurred while establishing a connection to SQL Server";
 

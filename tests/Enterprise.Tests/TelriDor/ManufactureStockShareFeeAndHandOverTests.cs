@@ -44,7 +44,7 @@ namespace Enterprise.Tests.TelriDorManufacture
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class Manufacture048cTests
+    public class ManufactureStockShareFeeAndHandOverTests
     {
         private class Answer : IInterceptor
         {

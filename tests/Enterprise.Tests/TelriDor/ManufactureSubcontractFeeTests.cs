@@ -44,7 +44,7 @@ namespace Enterprise.Tests.TelriDorManufacture
     /// </summary>
     // alone: it sets the current request that HttpContext.Current reads and boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class Manufacture048dTests
+    public class ManufactureSubcontractFeeTests
     {
         private class RefusingLicence : ILicenseProvider
         {

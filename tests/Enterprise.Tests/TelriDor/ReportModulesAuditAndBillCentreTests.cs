@@ -10,7 +10,7 @@ using TelriDor.Web.ReportModules.Common.Dtos;
 using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 
-namespace Enterprise.Tests.TelriDorReport051b
+namespace Enterprise.Tests.TelriDorReport
 {
     /// <summary>
     /// The audit and bill centre reports of 051 (the bill audit list, the business process, the bill index day
@@ -20,7 +20,7 @@ namespace Enterprise.Tests.TelriDorReport051b
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class Report051bTests
+    public class ReportModulesAuditAndBillCentreTests
     {
         [Fact]
         public void TheBusinessProcessReportsQueryWithItsFiltersReachesTheAccountDatabase()

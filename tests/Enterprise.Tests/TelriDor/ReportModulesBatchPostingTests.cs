@@ -18,7 +18,7 @@ using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 using IocManager = Galbenia.Dependency.IocManager;
 
-namespace Enterprise.Tests.TelriDorBatchPosting051
+namespace Enterprise.Tests.TelriDorReport
 {
     /// <summary>
     /// 051's batch posting (PassVchBatch) and the pages that create it (draft bill list, audit lists, business daily),
@@ -26,7 +26,7 @@ namespace Enterprise.Tests.TelriDorBatchPosting051
     /// word runs each bill's red word; the pages' lists end at the database; the open API and TelriDor.VelraLia resolve IPassVchBatch to PassVchBatch.
     /// </summary>
     [Collection("ContentRoot")]
-    public class BatchPosting051Tests
+    public class ReportModulesBatchPostingTests
     {
         private static BillBatchPassInfoDto Two() => new BillBatchPassInfoDto
         {
@@ -101,12 +101,12 @@ namespace Enterprise.Tests.TelriDorBatchPosting051
     /// </summary>
     // alone: its host's login must not be dropped by the direct calls' logins
     [Collection("ContentRoot")]
-    public class BatchPosting051AjaxTests : IClassFixture<ErpHostFixture>
+    public class ReportModulesBatchPostingAjaxTests : IClassFixture<ErpHostFixture>
     {
         private const string TwoBills = "{\"bills\":{\"BillInfos\":[{\"BillNumberID\":101,\"BillType\":11,\"BillCode\":\"XS-1\",\"BillDate\":\"2026-01-05\"},{\"BillNumberID\":102,\"BillType\":34,\"BillCode\":\"JH-1\",\"BillDate\":\"2026-01-06\"}]}}";
         private readonly HttpClient client;
 
-        public BatchPosting051AjaxTests(ErpHostFixture host)
+        public ReportModulesBatchPostingAjaxTests(ErpHostFixture host)
         {
             client = host.Client;
         }

@@ -9,7 +9,7 @@ using TelriDor.Web.ReportModules.Order.OrderCollectQuery;
 using OrderCollectQueryPage = TelriDor.Web.ReportModules.Order.OrderCollectQuery.OrderCollectQuery;
 using RequestListQueryPage = TelriDor.Web.ReportModules.RequestList.RequestListQuery;
 
-namespace Enterprise.Tests.TelriDorReports
+namespace Enterprise.Tests.TelriDorReport
 {
     /// <summary>
     /// The order and request reports (051 Order, RequestList), behind the login as BasicConfigBoot leaves it.
@@ -18,7 +18,7 @@ namespace Enterprise.Tests.TelriDorReports
     /// the account database ends at its connection error (nothing listens on 127.0.0.1:1).
     /// </summary>
     [Collection("ContentRoot")]
-    public class Report051eTests
+    public class ReportModulesOrderAndRequestListTests
     {
         [Fact]
         public void TheRequestListAsksTheOrderIndexWhetherAPurchaseOrderExists()

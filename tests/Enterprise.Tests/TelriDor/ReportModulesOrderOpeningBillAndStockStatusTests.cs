@@ -9,7 +9,7 @@ using TelriDor.Web.Caches.ClientCaches;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
 
-namespace Enterprise.Tests.TelriDorReport051OrderIniStock
+namespace Enterprise.Tests.TelriDorReport
 {
     /// <summary>
     /// 051's order search, opening-bill query and stock status tree pages at the program's addresses
@@ -20,7 +20,7 @@ namespace Enterprise.Tests.TelriDorReport051OrderIniStock
     /// </summary>
     // alone: it boots the modules into the shared container and sets the program's login check
     [Collection("ContentRoot")]
-    public class Report051OrderIniStockTests : IClassFixture<ErpHostFixture>
+    public class ReportModulesOrderOpeningBillAndStockStatusTests : IClassFixture<ErpHostFixture>
     {
         private const string SearchOrder = "/ReportModules/Common/SearchOrder/SearchOrderBill/SearchOrderBill.gspx";
         private const string IniBillQuery = "/ReportModules/IniReports/IniBillReports/IniBillQueryReport.gspx";
@@ -28,7 +28,7 @@ namespace Enterprise.Tests.TelriDorReport051OrderIniStock
         private const string NoSqlServer = "error occurred while establishing a connection to SQL Server";
         private readonly HttpClient client;
 
-        public Report051OrderIniStockTests(ErpHostFixture host)
+        public ReportModulesOrderOpeningBillAndStockStatusTests(ErpHostFixture host)
         {
             client = host.Client;
             // the client cache versions a page controller binds, as the program's caches module registers them

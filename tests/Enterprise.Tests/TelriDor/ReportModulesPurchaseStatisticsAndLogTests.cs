@@ -17,7 +17,7 @@ namespace Enterprise.Tests.TelriDorReport
     /// configuration module, not ReportModule; the report classes share the ERP's one assembly.
     /// </summary>
     [Collection("ContentRoot")]
-    public class Report051cTests
+    public class ReportModulesPurchaseStatisticsAndLogTests
     {
         [Fact]
         public void ThePurchaseDetailReportAsksTheAccountDatabaseWithThePostedFilters()

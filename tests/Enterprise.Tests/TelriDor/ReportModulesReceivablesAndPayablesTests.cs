@@ -11,7 +11,7 @@ using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 using OverduePayablePage = TelriDor.Web.ReportModules.Arap.OverduePayable.OverduePayable;
 
-namespace Enterprise.Tests.TelriDorReport051a
+namespace Enterprise.Tests.TelriDorReport
 {
     /// <summary>
     /// The receivables and payables reports of 051 (the overdue payables, the collections by bill maker): each
@@ -22,7 +22,7 @@ namespace Enterprise.Tests.TelriDorReport051a
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class Report051aTests
+    public class ReportModulesReceivablesAndPayablesTests
     {
         [Fact]
         public void TheOverduePayablesQueryReachesTheAccountDatabaseWithItsFilters()

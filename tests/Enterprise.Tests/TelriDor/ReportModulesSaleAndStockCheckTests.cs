@@ -24,7 +24,7 @@ using ColumnExpandInfoList = Galbenia.Web.Script.ColumnExpandInfoList;
 using HashObject = Galbenia.Web.Script.HashObject;
 using SummaryItemCollection = Galbenia.Web.Script.SummaryItemCollection;
 
-namespace Enterprise.Tests.TelriDorReports
+namespace Enterprise.Tests.TelriDorReport
 {
     /// <summary>
     /// The sale and stock check reports (051 Sale, StockCheck), behind the login: a page's web method and the reports'
@@ -33,7 +33,7 @@ namespace Enterprise.Tests.TelriDorReports
     /// order-to-bill right. BasicConfigBoot boots the basic configuration module, not the report module.
     /// </summary>
     [Collection("ContentRoot")]
-    public class Report051fTests
+    public class ReportModulesSaleAndStockCheckTests
     {
         private static void AssertReached(Action job)
         {

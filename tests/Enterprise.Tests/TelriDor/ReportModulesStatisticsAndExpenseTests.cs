@@ -18,7 +18,7 @@ namespace Enterprise.Tests.TelriDorReport
     /// convention once a process, so the report pages and validators are in its container.
     /// </summary>
     [Collection("ContentRoot")]
-    public class Report051dTests
+    public class ReportModulesStatisticsAndExpenseTests
     {
         [Fact]
         public void TheSaleStatisticsChartAsksTheAccountDatabaseForItsSeries()

@@ -9,7 +9,7 @@ using TelriDor.Web.ReportModules.Stocks.VirtualStockStatus.Tree;
 using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
 
-namespace Enterprise.Tests.TelriDorReport051g
+namespace Enterprise.Tests.TelriDorReport
 {
     /// <summary>
     /// 051's stock reports: the in/out stock total line report's query, with the filters its page posts, up to
@@ -17,7 +17,7 @@ namespace Enterprise.Tests.TelriDorReport051g
     /// configuration module, not ReportModule: the provider is built as its page builds it.
     /// </summary>
     [Collection("ContentRoot")]
-    public class Report051g
+    public class ReportModulesStockTests
     {
         [Fact]
         public void LineQueryReachesTheDatabaseWithThePostedFilters()

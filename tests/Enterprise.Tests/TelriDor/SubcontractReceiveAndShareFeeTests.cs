@@ -33,7 +33,7 @@ using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 
-namespace Enterprise.Tests.TelriDorManufacture048e
+namespace Enterprise.Tests.TelriDorManufacture
 {
     /// <summary>
     /// The subcontract receive bill (049 Application/SubcontractReceive) and the share-fee bill's fee

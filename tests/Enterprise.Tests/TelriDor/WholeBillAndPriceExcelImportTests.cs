@@ -26,7 +26,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     /// </summary>
     // alone: it sets the current request that HttpContext.Current reads and boots the modules into the shared container
     [Collection("ContentRoot")]
-    public class ExcelImport044bTests
+    public class WholeBillAndPriceExcelImportTests
     {
         // a sheet of the template's two header rows (a group row, the captions) and the given rows, by DataField
         internal static System.Web.HttpPostedFile Sheet(List<Column> columns, params Dictionary<string, string>[] rows)

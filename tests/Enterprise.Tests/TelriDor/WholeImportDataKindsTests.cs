@@ -21,7 +21,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     /// empty and takes the other row up to the SQL it sends.
     /// </summary>
     [Collection("ContentRoot")]
-    public class ExcelImport047Tests
+    public class WholeImportDataKindsTests
     {
         // the importer the page's switch creates for the kind, with the page's bill type
         private static IExcelTransfer Importer(int kind, int bill)
@@ -69,7 +69,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
                 var cacheId = "047" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 var loaded = page.LoadExcel(new global::TelriDor.Web.BasicConfigModules.Common.Excel.FileInfo
                 {
-                    CacheId = cacheId, ExcelType = kind, ExcelFile = ExcelImport044bTests.Sheet(columns, empty, good),
+                    CacheId = cacheId, ExcelType = kind, ExcelFile = WholeBillAndPriceExcelImportTests.Sheet(columns, empty, good),
                 });
                 var table = ExcelDataCache.Exsits(cacheId) ? ExcelDataCache.GetData(cacheId) : null;
                 if (kind == 1014 || kind >= 1035)
@@ -77,7 +77,7 @@ namespace Enterprise.Tests.TelriDorBasicConfig
                     // the page loads the workshop's or the bill's user fields from the database before it keeps the sheet: read as it does
                     Assert.False(loaded.IsSuccess());
                     Assert.Null(table);
-                    table = new ImportService(new ImportConfig(kind).xmlConfig).ExcelToDataTable(ExcelImport044bTests.Sheet(columns, empty, good), 2, null, true, null, kind);
+                    table = new ImportService(new ImportConfig(kind).xmlConfig).ExcelToDataTable(WholeBillAndPriceExcelImportTests.Sheet(columns, empty, good), 2, null, true, null, kind);
                     foreach (var name in new[] { "RowId", "result", "ErrMsg" }) table.Columns.Add(name);
                 }
                 Assert.Equal(2, table.Rows.Count);
