@@ -74,11 +74,11 @@ namespace Ac.Web.Ui.Pages.Accounting
             });
             if (!periodSource2.Any())
             {
-                Context["periodSource"] = new List<object> { new d<string, string>("", "") };
+                Context["periodSource"] = new List<object> { new PeriodItem<string, string>("", "") };
                 return;
             }
             var periodSource =
-                periodSource2.Select(p => new d<string, string>($"{p.FYear}{p.FMonth.ToString().PadLeft(2, '0')}",
+                periodSource2.Select(p => new PeriodItem<string, string>($"{p.FYear}{p.FMonth.ToString().PadLeft(2, '0')}",
                     $"{p.FYear},{p.FMonth}")).ToList();
 
             Context["periodSource"] = periodSource;

@@ -38,13 +38,13 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 // Sorted newest first. The key is the year plus the two-digit month, e.g. year
                 // 2023, month 3 gives "202303".
                 var lst = data.OrderByDescending(p => p.FYear).ThenByDescending(p => p.FMonth)
-                    .Select(p => new d<string, string>((p.FYear+ p.FMonth.ToString().PadLeft(2, '0')), p.FbeginData.Format("yyyy-MM-dd"))).ToList();
+                    .Select(p => new PeriodItem<string, string>((p.FYear+ p.FMonth.ToString().PadLeft(2, '0')), p.FbeginData.Format("yyyy-MM-dd"))).ToList();
                 this.Context["AcPeriodSource"] = lst;
             }
             else
             {
                 // A single empty item keeps the list from being empty when no period qualifies.
-                this.Context["AcPeriodSource"] = new List<object>() { new d<string, string>("", "") };
+                this.Context["AcPeriodSource"] = new List<object>() { new PeriodItem<string, string>("", "") };
             }
         }
         /// <summary>
@@ -86,13 +86,13 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 }
             }
             // The display text is year and month without padding, e.g. "2023,3".
-            List<d<string, string>> lst = data.Select(p => new d<string, string>((p.FYear  + p.FMonth.ToString().PadLeft(2, '0')), string.Format("{0},{1}", p.FYear,p.FMonth))).ToList();
+            List<PeriodItem<string, string>> lst = data.Select(p => new PeriodItem<string, string>((p.FYear  + p.FMonth.ToString().PadLeft(2, '0')), string.Format("{0},{1}", p.FYear,p.FMonth))).ToList();
             this.Context["CashierPeriodSource"] = lst;
         }
 
         private void CashierPeriodSet()
         {
-            this.Context["CashierPeriodSource"] = new List<object>() { new d<string, string>("", "") };
+            this.Context["CashierPeriodSource"] = new List<object>() { new PeriodItem<string, string>("", "") };
             this.Context["ShowCashier"] = false;
         }
 

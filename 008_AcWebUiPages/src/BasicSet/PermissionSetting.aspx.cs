@@ -27,20 +27,20 @@ namespace Ac.Web.Ui.Pages.BasicSet
         }
         private void ModuleBind()
         {
-            List<v<int, string>> lst = new List<v<int, string>>
+            List<PermissionModule<int, string>> lst = new List<PermissionModule<int, string>>
             {
-                new v<int, string>(10, "基础设置")
+                new PermissionModule<int, string>(10, "基础设置")
             };
-            lst.Add(new v<int, string>(20, "财务处理"));
-            lst.Add(new v<int, string>(30, "报表权限"));
+            lst.Add(new PermissionModule<int, string>(20, "财务处理"));
+            lst.Add(new PermissionModule<int, string>(30, "报表权限"));
             if (sysConfig.UseAsset)
             {
-                lst.Add(new v<int, string>(40, "固定资产"));
+                lst.Add(new PermissionModule<int, string>(40, "固定资产"));
             }
-            lst.Add(new v<int, string>(50, "现金流量"));
+            lst.Add(new PermissionModule<int, string>(50, "现金流量"));
             if (sysConfig.UseCashier)
             {
-                lst.Add(new v<int, string>(60, "出纳管理"));
+                lst.Add(new PermissionModule<int, string>(60, "出纳管理"));
             }
             Context["ModuleList"] = lst;
             Context["ModuleIdStr"] = string.Join<int>(",", (from p in lst select p.moduleId).ToArray());

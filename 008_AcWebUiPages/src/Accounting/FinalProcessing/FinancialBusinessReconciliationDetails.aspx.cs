@@ -26,7 +26,7 @@ namespace Ac.Web.Ui.Pages.Accounting.FinalProcessing
             var list = service.GetList(pageParams);
             Context["GridDataSource"] = list;
             // The voucher-lookup permission reaches the client under the key "ComPar".
-            AddClientContext("ComPar", new h<bool>(UserPermission.Limit_VoucherFind), true);
+            AddClientContext("ComPar", new ReconciliationDetailsClientParams<bool>(UserPermission.Limit_VoucherFind), true);
 
         }
     }

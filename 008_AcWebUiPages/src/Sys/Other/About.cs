@@ -23,7 +23,7 @@ namespace Ac.Web.Ui.Pages.Sys.Other
             System.Attribute attribute = ass?.GetCustomAttribute(typeof(System.Reflection.AssemblyInformationalVersionAttribute));
             string productVersion = attribute == null ? "" : ((System.Reflection.AssemblyInformationalVersionAttribute)attribute).InformationalVersion;
 
-            List<ar<string, string>> list = DbManger.Queryable<Ac_Sys_Config_Db>().Where(p => p.Id <= 50).Select(p => new ar<string , string>(p.Explain, (string)p.ConfigValue)).ToList();
+            List<AboutConfigRow<string, string>> list = DbManger.Queryable<Ac_Sys_Config_Db>().Where(p => p.Id <= 50).Select(p => new AboutConfigRow<string , string>(p.Explain, (string)p.ConfigValue)).ToList();
             //取服务端日期
             DateTime serverTime = DateTime.Parse(list[4].ConfigValue);
 
@@ -36,9 +36,9 @@ namespace Ac.Web.Ui.Pages.Sys.Other
                 lastTime = serverTime;
             }
 
-            list.Insert(4, new ar<string, string>("总账程序版本（运行时）", "V" + ass.GetName().Version.ToString()));
-            list.Add(new ar<string, string>("总账控件日期（运行时）", lastTime.ToString("yyyy-MM-dd HH:mm:ss")));
-            list.Add(new ar<string, string>("总账产品版本（运行时）", productVersion));
+            list.Insert(4, new AboutConfigRow<string, string>("总账程序版本（运行时）", "V" + ass.GetName().Version.ToString()));
+            list.Add(new AboutConfigRow<string, string>("总账控件日期（运行时）", lastTime.ToString("yyyy-MM-dd HH:mm:ss")));
+            list.Add(new AboutConfigRow<string, string>("总账产品版本（运行时）", productVersion));
             
             Context["GridDataSource"] = list;
         }

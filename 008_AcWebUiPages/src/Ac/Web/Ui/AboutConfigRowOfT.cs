@@ -6,9 +6,9 @@ namespace Ac.Web.Ui
     /// fill it.
     /// </summary>
     [System.Serializable]
-    public class ar<TExplain, TConfigValue>
+    public class AboutConfigRow<TExplain, TConfigValue>
     {
-        public ar(TExplain Explain, TConfigValue ConfigValue)
+        public AboutConfigRow(TExplain Explain, TConfigValue ConfigValue)
         {
             this.Explain = Explain;
             this.ConfigValue = ConfigValue;

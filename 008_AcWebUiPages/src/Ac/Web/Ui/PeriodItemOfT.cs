@@ -5,9 +5,9 @@ namespace Ac.Web.Ui
     /// the period items other pages send (id, text).
     /// </summary>
     [System.Serializable]
-    public class d<TId, TText>
+    public class PeriodItem<TId, TText>
     {
-        public d(TId id, TText text)
+        public PeriodItem(TId id, TText text)
         {
             this.id = id;
             this.text = text;

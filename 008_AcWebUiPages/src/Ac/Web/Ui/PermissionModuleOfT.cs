@@ -4,9 +4,9 @@ namespace Ac.Web.Ui
     /// A module of the permission page: its id and its name.
     /// </summary>
     [System.Serializable]
-    public class v<TModuleId, TModuleName>
+    public class PermissionModule<TModuleId, TModuleName>
     {
-        public v(TModuleId moduleId, TModuleName moduleName)
+        public PermissionModule(TModuleId moduleId, TModuleName moduleName)
         {
             this.moduleId = moduleId;
             this.moduleName = moduleName;

@@ -5,9 +5,9 @@ namespace Ac.Web.Ui
     /// vouchers.
     /// </summary>
     [System.Serializable]
-    public class h<TLimitVoucherFind>
+    public class ReconciliationDetailsClientParams<TLimitVoucherFind>
     {
-        public h(TLimitVoucherFind Limit_VoucherFind)
+        public ReconciliationDetailsClientParams(TLimitVoucherFind Limit_VoucherFind)
         {
             this.Limit_VoucherFind = Limit_VoucherFind;
         }
