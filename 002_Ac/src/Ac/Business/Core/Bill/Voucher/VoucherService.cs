@@ -52,7 +52,7 @@ namespace Ac.Business.Core.Bill.Voucher
                     break;
                 case VoucherOperation.Discard:
                     // SourceType 6 marks generated depreciation vouchers, which cannot be voided.
-                    if (bill.SourceType == 6)
+                    if (bill.SourceType == (int)BillSourceType.Assets)
                     {
                         return "生成的折旧会计凭证不允许作废！";
                     }
@@ -215,7 +215,7 @@ namespace Ac.Business.Core.Bill.Voucher
             }
             else if (operation == VoucherOperation.Red)
             {
-                if (bill.SourceType == 6)
+                if (bill.SourceType == (int)BillSourceType.Assets)
                 {
                     return "生成的折旧会计凭证不允许红冲！";
                 }
@@ -301,7 +301,7 @@ namespace Ac.Business.Core.Bill.Voucher
                 }
 
             }
-            if (bill.SourceType == 6)
+            if (bill.SourceType == (int)BillSourceType.Assets)
             {
                 return "生成的折旧会计凭证不允许删除，请检查！";
             }
@@ -351,13 +351,13 @@ namespace Ac.Business.Core.Bill.Voucher
                         t.BillDate >= startData && (t.BillState != BillState.Book ||
                         (t.BillState == BillState.Book && t.RedState != BillRedState.None))
                         && t.ReviewedState == BillReviewedState.Draft &&
-                        t.SignState == BillSignState.None && t.SourceType != 6)
+                        t.SignState == BillSignState.None && t.SourceType != (int)BillSourceType.Assets)
                         .Select(t => t.Id).ToArray();
                 // Second set: in-period, non-depreciation vouchers that are posted and
                 // red-reversed, deleted even if reviewed or signed.
                 var deleteIds2 = DbManger.Queryable<Ac_Bill_Voucher_Index_Db>()
                     .Where(t => ids.Contains(t.Id) &&
-                        t.BillDate >= startData && t.SourceType != 6 &&
+                        t.BillDate >= startData && t.SourceType != (int)BillSourceType.Assets &&
                         t.BillState == BillState.Book &&
                         t.RedState != BillRedState.None)
                         .Select(t => t.Id).ToArray();

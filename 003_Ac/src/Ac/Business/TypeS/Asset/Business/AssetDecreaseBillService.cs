@@ -881,7 +881,7 @@ namespace Ac.Business.TypeS.Asset.Business
                 x.Comment = "资产清理";
             });
             var vouchers = new List<Ac_Bill_Voucher_Relation_Db>();
-            vouchers.Add(new Ac_Bill_Voucher_Relation_Db() { BillType = 6640, SourceType = (byte)BillSourceType.BillAssetDecrease, BillNumberId = par.Id });
+            vouchers.Add(new Ac_Bill_Voucher_Relation_Db() { BillType = (int)BillType.AssetDecreaseBill, SourceType = (byte)BillSourceType.BillAssetDecrease, BillNumberId = par.Id });
             return IocManager.Resolve<IVoucherBillService>().AddVoucher(new VoucherAddDto() { Index = index, ListDetails = details, ListRelation = vouchers });
         }
 

@@ -172,7 +172,7 @@ namespace Ac.Business.TypeS.Asset.Business
             var listVoucherRelation = new List<Ac_Bill_Voucher_Relation_Db>() { new Ac_Bill_Voucher_Relation_Db()
             {
                 // Bill type code that ties the voucher back to the impairment bill.
-                BillType = 6630,
+                BillType = (int)BillType.ImpairmentProvisionBill,
                 SourceType = (byte)Ac.Model.Enum.Bill.BillSourceType.AssetImpairment,
                 BillNumberId = par.Id
             } };

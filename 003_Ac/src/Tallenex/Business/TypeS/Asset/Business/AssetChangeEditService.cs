@@ -224,7 +224,7 @@ namespace Tallenex.Business.TypeS.Asset.Business
             {
                 Type = BillVoucherType.Normal,
                 Comment = "资产批量入账生成",
-                SourceType = 5,
+                SourceType = (byte)BillSourceType.AssetImpairment,
                 CreateDate = DateTime.Now,
                 BillDate = par.ChangeDate.ToBillDate(),
                 CreateId = user.UserID,
@@ -290,7 +290,7 @@ namespace Tallenex.Business.TypeS.Asset.Business
             #endregion 
 
             #region 【Relation】数据
-            List<Ac_Bill_Voucher_Relation_Db> voucherRelation = new List<Ac_Bill_Voucher_Relation_Db>() { new Ac_Bill_Voucher_Relation_Db() { BillType = (int)BillType.AssetChange, SourceType = 5, BillNumberId = par.Id } };
+            List<Ac_Bill_Voucher_Relation_Db> voucherRelation = new List<Ac_Bill_Voucher_Relation_Db>() { new Ac_Bill_Voucher_Relation_Db() { BillType = (int)BillType.AssetChange, SourceType = (byte)BillSourceType.AssetImpairment, BillNumberId = par.Id } };
 
             #endregion
 

@@ -32,7 +32,7 @@ namespace Tallenex.Business.TypeS.Asset.Report
                     (bill, asset, voucherRelation, voucherIndex) => new JoinQueryInfos(
                         JoinType.Inner, bill.AsId == asset.Id,
                         JoinType.Inner, bill.Id == voucherRelation.BillNumberId &&
-                                        voucherRelation.BillType == 6630,
+                                        voucherRelation.BillType == (int)Ac.Model.Enum.Bill.BillType.ImpairmentProvisionBill,
                         JoinType.Inner, voucherRelation.VoucherId == voucherIndex.Id
                     ))
                 .Where(bill => bill.ImpairmentDate >= par.ImpairmentDateStart &&
