@@ -68,13 +68,13 @@ namespace Ac.Business.Core.Extension
             {
                 // The id is read again through reflection so that it keeps its T1 type for the key
                 // lookup.
-                T1 obj1 = (T1)getProperty.GetValue(x);
+                T1 key = (T1)getProperty.GetValue(x);
                 // The dictionary is dynamic, so this key lookup is bound at runtime against an int
                 // or long key, depending on the branch taken above.
-                setFullNameProperty.SetValue(x, (dic.ContainsKey(obj1) ? dic[obj1].FullName : defVal));
+                setFullNameProperty.SetValue(x, (dic.ContainsKey(key) ? dic[key].FullName : defVal));
                 if (setUserCodeProperty != null)
                 {
-                    setUserCodeProperty.SetValue(x, (dic.ContainsKey(obj1) ? dic[obj1].UserCode : defVal));
+                    setUserCodeProperty.SetValue(x, (dic.ContainsKey(key) ? dic[key].UserCode : defVal));
                 }
             });
         }
@@ -121,11 +121,11 @@ namespace Ac.Business.Core.Extension
             // If nothing is found, the existing name and code on the entity are left unchanged.
             if (dic.Count == 0) return;//非取不到数据
             var defVal = string.Empty;//取不到赋默认值
-            T1 obj1 = (T1)getProperty.GetValue(target);
-            setFullNameProperty.SetValue(target, (dic.ContainsKey(obj1) ? dic[obj1].FullName : defVal));
+            T1 key = (T1)getProperty.GetValue(target);
+            setFullNameProperty.SetValue(target, (dic.ContainsKey(key) ? dic[key].FullName : defVal));
             if (setUserCodeProperty != null)
             {
-                setUserCodeProperty.SetValue(target, (dic.ContainsKey(obj1) ? dic[obj1].UserCode : defVal));
+                setUserCodeProperty.SetValue(target, (dic.ContainsKey(key) ? dic[key].UserCode : defVal));
             }
         }
 

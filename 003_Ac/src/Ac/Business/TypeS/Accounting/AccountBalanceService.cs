@@ -63,45 +63,45 @@ namespace Ac.Business.TypeS.Accounting
 
         private SupplementaryAccountingBalanceTableListDto GetFinanceInitData()
         {
-            string str = string.Empty;
-            string str2 = string.Empty;
-            string text = string.Empty;
-            text = string.Format(" a.Sid = {0}  AND a.Cid = 1  AND a.Aid = {1}", par.Sid, par.Aid);
+            string selectColumns = string.Empty;
+            string itemJoin = string.Empty;
+            string whereSql = string.Empty;
+            whereSql = string.Format(" a.Sid = {0}  AND a.Cid = 1  AND a.Aid = {1}", par.Sid, par.Aid);
             if (par.Bid > 0)
             {
-                text += string.Format(" AND b.Bid = {0}", par.Bid);
+                whereSql += string.Format(" AND b.Bid = {0}", par.Bid);
             }
             if (par.Pid > 0)
             {
-                text += string.Format(" AND b.Pid = {0}", par.Pid);
+                whereSql += string.Format(" AND b.Pid = {0}", par.Pid);
             }
             if (par.Did > 0)
             {
-                text += string.Format(" AND b.Did = {0}", par.Did);
+                whereSql += string.Format(" AND b.Did = {0}", par.Did);
             }
             if (par.Eid > 0)
             {
-                text += string.Format(" AND b.Eid = {0}", par.Eid);
+                whereSql += string.Format(" AND b.Eid = {0}", par.Eid);
             }
             if (par.Brid > 0)
             {
-                text += string.Format(" AND b.Brid = {0}", par.Brid);
+                whereSql += string.Format(" AND b.Brid = {0}", par.Brid);
             }
             // When any dimension is given, the sums come from the per-dimension rows in the item
             // table. Otherwise they come from the header totals. Mixing the two would count
             // amounts twice.
             if (par.Bid > 0 || par.Pid > 0 || par.Did > 0 || par.Eid > 0 || par.Brid > 0)
             {
-                str = " SUM(b.IniTotal) IniTotal ,SUM(b.YearBorrow )YearBorrow, SUM(b.YearLoan )YearLoan ";
-                str2 += "JOIN dbo.Ac_Bas_Finance_Init_Item b ON a.id = b.Mid  ";
+                selectColumns = " SUM(b.IniTotal) IniTotal ,SUM(b.YearBorrow )YearBorrow, SUM(b.YearLoan )YearLoan ";
+                itemJoin += "JOIN dbo.Ac_Bas_Finance_Init_Item b ON a.id = b.Mid  ";
             }
             else
             {
-                str = " SUM(a.IniTotal) IniTotal ,SUM(a.YearBorrow )YearBorrow, SUM(a.YearLoan )YearLoan ";
+                selectColumns = " SUM(a.IniTotal) IniTotal ,SUM(a.YearBorrow )YearBorrow, SUM(a.YearLoan )YearLoan ";
             }
             // When the query yields no row, an empty DTO is returned so the caller can still read
             // its totals.
-            return DbManger.SqlQueryable<SupplementaryAccountingBalanceTableListDto>(string.Format(" SELECT {0} \r\n                FROM dbo.Ac_Bas_Finance_Init a \r\n                {1}\r\n                JOIN dbo.Ac_Bas_Account d ON a.Aid = d.Id\r\n                WHERE {2} ", str, str2, text)).Single() ?? new SupplementaryAccountingBalanceTableListDto();
+            return DbManger.SqlQueryable<SupplementaryAccountingBalanceTableListDto>(string.Format(" SELECT {0} \r\n                FROM dbo.Ac_Bas_Finance_Init a \r\n                {1}\r\n                JOIN dbo.Ac_Bas_Account d ON a.Aid = d.Id\r\n                WHERE {2} ", selectColumns, itemJoin, whereSql)).Single() ?? new SupplementaryAccountingBalanceTableListDto();
         }
 
         private SupplementaryAccountingBalanceTableListDto GetBillData(int type)

@@ -43,14 +43,14 @@ namespace Ac.Business.TypeS.Sys
                 item.Sid = par.Sid;
                 item.TemplateId = NewTemplateId;
                 if (groupDic.ContainsKey(oldId)) {
-                    foreach (var item2 in groupDic[oldId]) {
-                        item2.Id = IdTools.NextId();
+                    foreach (var formula in groupDic[oldId]) {
+                        formula.Id = IdTools.NextId();
                         // Points the formula at the index row's new Id. The fetched objects are
                         // modified in place and then inserted as new rows.
-                        item2.Mid = item.Id;
-                        item2.Sid = par.Sid;
-                        item2.TemplateId = NewTemplateId;
-                        NewFormulaList.Add(item2);
+                        formula.Mid = item.Id;
+                        formula.Sid = par.Sid;
+                        formula.TemplateId = NewTemplateId;
+                        NewFormulaList.Add(formula);
                     }
                 }
             }
@@ -108,12 +108,12 @@ namespace Ac.Business.TypeS.Sys
                 item.Sid = par.Sid;
                 item.TemplateId = NewTemplateId;
                 if (groupDic.ContainsKey(oldId)) {
-                    foreach (var item2 in groupDic[oldId]) {
-                        item2.Id = IdTools.NextId();
-                        item2.Mid = item.Id;
-                        item2.Sid = par.Sid;
-                        item2.TemplateId = NewTemplateId;
-                        NewFormulaList.Add(item2);
+                    foreach (var formula in groupDic[oldId]) {
+                        formula.Id = IdTools.NextId();
+                        formula.Mid = item.Id;
+                        formula.Sid = par.Sid;
+                        formula.TemplateId = NewTemplateId;
+                        NewFormulaList.Add(formula);
                     }
                 }
             }

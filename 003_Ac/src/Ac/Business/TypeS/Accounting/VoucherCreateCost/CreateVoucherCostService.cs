@@ -62,22 +62,22 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
             int billCount = 0;
             //删除处理
             this.DeleteAllCostVoucher(period);
-            foreach (KeyValuePair<int, Tuple<string, string, string>> dic in efp)
+            foreach (KeyValuePair<int, Tuple<string, string, string>> billKind in efp)
             {
                 var existBill = 0;
                 // Type 10000 has no BillType rows of its own to probe, so it is always treated as
                 // present and its bill class decides what to post.
-                if (dic.Key == 10000)
+                if (billKind.Key == 10000)
                     existBill = 1;
-                else existBill = DbManger.Ado.GetInt($"SELECT TOP 1 1  FROM {dic.Value.Item1}  a WHERE a.BillDate >= '{period.FbeginData.Format("yyyy-MM-dd")}' AND a.BillDate <= '{period.FEndData.Format("yyyy-MM-dd")}' AND a.BillType = {dic.Key}  AND a.Draft = 0 AND a.RedWord = 0 ");
+                else existBill = DbManger.Ado.GetInt($"SELECT TOP 1 1  FROM {billKind.Value.Item1}  a WHERE a.BillDate >= '{period.FbeginData.Format("yyyy-MM-dd")}' AND a.BillDate <= '{period.FEndData.Format("yyyy-MM-dd")}' AND a.BillType = {billKind.Key}  AND a.Draft = 0 AND a.RedWord = 0 ");
                 if (existBill != 0)
                 {
-                    BaseCostBill bill = this.GetBillImplementation(dic.Key);
+                    BaseCostBill bill = this.GetBillImplementation(billKind.Key);
                     if (bill != null)
                     {   //属性设置
                         // First throws when no CostType 1 template exists for this bill type,
                         // which ends the whole run rather than skipping the type.
-                        var templateIndex = templateIndexList.First(p => p.BillType == dic.Key);
+                        var templateIndex = templateIndexList.First(p => p.BillType == billKind.Key);
                         // SourceType 3 is the marker DeleteAllCostVoucher uses to find these
                         // vouchers on the next run.
                         Ac_Bill_Voucher_Index_Db templateVoucherIndex = new Ac_Bill_Voucher_Index_Db
@@ -96,16 +96,16 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
                         // runs, so a save that fails or returns "-1" can still use up a number.
                         templateVoucherIndex.VoucherNo = BillCodeService.GetNewVocherNo(new VocherNoCodeDto() { BillDate = templateVoucherIndex.BillDate, Sid = templateVoucherIndex.Sid });
                         templateVoucherIndex.AddFill();
-                        Dictionary<string, LineConfig> dic2 = new Dictionary<string, LineConfig>();
+                        Dictionary<string, LineConfig> lineConfigs = new Dictionary<string, LineConfig>();
                         // For type 21 the template lines are picked by position, so their order in
                         // templateAccountList matters. With the in-transit setting on, lines 2 and
                         // 3 are used, otherwise only line 1. ToDictionary throws when the picked
                         // lines share a UserCode.
-                        if (dic.Key == 21)
+                        if (billKind.Key == 21)
                         {
                             bool userGoodsAllotInTranAndCheck= IocManager.Resolve<ISysConfigService>().GetConfigValue("usegoodsallotintranandcheck");
                             IEnumerable<LineConfig> accountboxes = templateAccountList.Where(p => p.Mid == templateIndex.Id);
-                            dic2 = (userGoodsAllotInTranAndCheck ? accountboxes.Skip(1).Take(2) // 在途调入 + 在途调入已入账
+                            lineConfigs = (userGoodsAllotInTranAndCheck ? accountboxes.Skip(1).Take(2) // 在途调入 + 在途调入已入账
                                 : accountboxes.Skip(0).Take(1)) // 库存调入
                                 .ToDictionary(s => s.UserCode, s => s);
                         }
@@ -115,25 +115,25 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
                             // lines with the same code are dropped.
                             foreach (LineConfig lineConfig in templateAccountList.Where(p => p.Mid == templateIndex.Id))
                             {
-                                if (!dic2.ContainsKey(lineConfig.UserCode))
+                                if (!lineConfigs.ContainsKey(lineConfig.UserCode))
                                 {
-                                    dic2.Add(lineConfig.UserCode, lineConfig);
+                                    lineConfigs.Add(lineConfig.UserCode, lineConfig);
                                 }
                             }
                         }
-                        bill.Initialization(dic, period, dic2, templateVoucherIndex);
-                        string result2 = bill.Save();
+                        bill.Initialization(billKind, period, lineConfigs, templateVoucherIndex);
+                        string saveMessage = bill.Save();
                         // An empty result counts as success, "-1" is skipped without a message,
                         // and any other text is reported under the type's display name.
-                        if (result2.IsNullOrEmpty())
+                        if (saveMessage.IsNullOrEmpty())
                         {
                             billCount++;
                         }
                         else
                         {
-                            if (result2 != "-1")
+                            if (saveMessage != "-1")
                             {
-                                result.data.Add(string.Format("【{0}】失败原因：{1}", dic.Value.Item3, result2));
+                                result.data.Add(string.Format("【{0}】失败原因：{1}", billKind.Value.Item3, saveMessage));
                             }
                         }
                     }

@@ -86,7 +86,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate.Pay
             }
             // The bill list is narrowed for the call below and must be restored afterwards, or
             // later steps would see only SettleStyle 0 bills.
-            var list1 = voucherInfo.BillNumberIds;
+            var allBillNumberIds = voucherInfo.BillNumberIds;
             voucherInfo.BillNumberIds = dt.AsEnumerable().Select(row => row.Field<long>("BillNumberId")).ToList();
             voucherInfo.BillNumberIdStr = string.Join(",", voucherInfo.BillNumberIds);
             ItemIndexBtypeProcessOld();
@@ -108,7 +108,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate.Pay
             }).ToList();
             // Restores the full bill list and its string form so later steps cover every selected
             // bill.
-            voucherInfo.BillNumberIds = list1;
+            voucherInfo.BillNumberIds = allBillNumberIds;
             voucherInfo.BillNumberIdStr = string.Join(",", voucherInfo.BillNumberIds);
         }
         protected override void ItemDetailAccountProcess()
