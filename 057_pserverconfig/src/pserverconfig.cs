@@ -56,12 +56,12 @@ namespace pserverconfig
             }
             try
             {
-                object obj = null;
+                object objectCount = null;
                 using (SqlConnection sqlConn = new SqlConnection())
                 {
                     sqlConn.ConnectionString = sConnectionString;
                     sqlConn.Open();
-                    obj = new SqlCommand()
+                    objectCount = new SqlCommand()
                     {
                         Connection = sqlConn,
                         CommandType = CommandType.Text,
@@ -69,7 +69,7 @@ namespace pserverconfig
                     }.ExecuteScalar();
                     sqlConn.Close();
                 }
-                if (obj != null && Convert.ToInt16(obj) > 0)
+                if (objectCount != null && Convert.ToInt16(objectCount) > 0)
                 {
                     return true;
                 }
@@ -260,11 +260,11 @@ namespace pserverconfig
             //获取命令对象
             try
             {
-                object obj = null;
+                object databaseCount = null;
                 SqlConnection sqlConn = new SqlConnection();
                 sqlConn.ConnectionString = sConnString;
                 sqlConn.Open();
-                obj = new SqlCommand()
+                databaseCount = new SqlCommand()
                 {
                     Connection = sqlConn,
                     CommandType = CommandType.Text,
@@ -272,7 +272,7 @@ namespace pserverconfig
                 }.ExecuteScalar();
                 sqlConn.Close();
 
-                if (obj != null && Convert.ToInt16(obj) > 0)
+                if (databaseCount != null && Convert.ToInt16(databaseCount) > 0)
                 {
                     return true;
                 }

@@ -32,15 +32,15 @@ namespace Ac.Web.Ui.Pages.Accounting
             Context.SetQuerySchemeDataSource(QuerySchemeType.BusinessBillVoucherImport);
             Context["DateStart"] = DateExtension.BeforeDay(6).Format("yyyy-MM-dd");
             Context["DateEnd"] = DateExtension.CurrentDate.Format("yyyy-MM-dd");
-            string str = "-1=请选择,305=零售单,215=零售退货单,11=销售出库单,45=销售退货单,160=销售换货单,34=采购入库单,6=采购退货单,161=采购换货单,201=其他入库单,14=报溢单,116=应收增加单,115=应收减少单,128=应付增加单,129=应付减少单,189=预收款单,190=预付款单,4=收款单,66=付款单,450=往来核销单,36=费用单,158=现金费用单,93=其他收入单,57=成本调价单,77=转款单,159=项目凭证,205=入库费用分摊单,181=会员储值充值单,312=会员批量储值充值单";
+            string billTypeSource = "-1=请选择,305=零售单,215=零售退货单,11=销售出库单,45=销售退货单,160=销售换货单,34=采购入库单,6=采购退货单,161=采购换货单,201=其他入库单,14=报溢单,116=应收增加单,115=应收减少单,128=应付增加单,129=应付减少单,189=预收款单,190=预付款单,4=收款单,66=付款单,450=往来核销单,36=费用单,158=现金费用单,93=其他收入单,57=成本调价单,77=转款单,159=项目凭证,205=入库费用分摊单,181=会员储值充值单,312=会员批量储值充值单";
 
 
             var structType = DbManger.Queryable<Ac.Model.S3.S3_Sys_SysData>().Where(p => p.SubName == "ProdcutClassify").First()?.SubValue;
             if (structType == "1")
             {
-                str += ",706=生产费用分摊单,712=车间报溢单,804=委外完工验收单,805=委外完工退货单,806=委外加工费用单,807=委外费用分摊单,810=委外加工报溢单";
+                billTypeSource += ",706=生产费用分摊单,712=车间报溢单,804=委外完工验收单,805=委外完工退货单,806=委外加工费用单,807=委外费用分摊单,810=委外加工报溢单";
             }
-            Context["BillTypeDataSource"] = str;
+            Context["BillTypeDataSource"] = billTypeSource;
             Context["GridDataSource"] = new BusinessBillVoucherImportDataSource(null);
         }
 

@@ -16,17 +16,17 @@ namespace Ac.Web.Ui.Pages.Asset.Basic
         {
             base.Initialize();
             //根据用例添加或修改Page.Context中的参数
-            var obj = new Ac_Bas_Asset_State_Dto();
+            var assetState = new Ac_Bas_Asset_State_Dto();
             if (pageParams.OperationType == OperationType.Modify || pageParams.OperationType == OperationType.CopyAdd)
             {
-                obj = DbManger.Queryable<Ac_Bas_Asset_State_Db>().First(p => p.Id == pageParams.Id).Mapping<Ac_Bas_Asset_State_Dto>();
+                assetState = DbManger.Queryable<Ac_Bas_Asset_State_Db>().First(p => p.Id == pageParams.Id).Mapping<Ac_Bas_Asset_State_Dto>();
             }
 
             if (pageParams.OperationType != OperationType.Modify && !pageParams.UserCode.IsNullOrEmpty())
             {
-                obj.UserCode = pageParams.UserCode.EndAddOne();
+                assetState.UserCode = pageParams.UserCode.EndAddOne();
             }
-            Context["obj"] = obj;
+            Context["obj"] = assetState;
 
             var permission = false;
             if (pageParams.OperationType == OperationType.NewAdd || pageParams.OperationType == OperationType.CopyAdd)

@@ -72,10 +72,10 @@ namespace JalviTec.ORM.ContextExtensions.Common
             {
                 if (IsArrayOrListOrEnumerable(node.Type))
                 {
-                    var obj = Expression.Lambda(node).Compile().DynamicInvoke();
-                    if (obj != null)
+                    var constantValue = Expression.Lambda(node).Compile().DynamicInvoke();
+                    if (constantValue != null)
                     {
-                        if (obj is IEnumerable listObj)
+                        if (constantValue is IEnumerable listObj)
                         {
                             StringBuilder subQuery = new StringBuilder();
                             foreach (var item in listObj)

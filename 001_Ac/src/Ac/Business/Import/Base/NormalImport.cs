@@ -38,17 +38,17 @@ namespace Ac.Business.Import.Base
 				try
 				{
 					// A fresh instance per row keeps one row's state out of the next.
-					var obj = (ImportBase)Activator.CreateInstance(type);
-					obj.Initialization(item, importType);
+					var importer = (ImportBase)Activator.CreateInstance(type);
+					importer.Initialization(item, importType);
 					// 简单校验
-					errorMsg = obj.SimpleVerification();
+					errorMsg = importer.SimpleVerification();
 
 					// 通过简单校验
 					if (errorMsg.IsNullOrEmpty())
 					{
 						// Each row is inserted on its own, so rows before a failing one stay
 						// imported.
-						errorMsg = obj.Import();
+						errorMsg = importer.Import();
 						if (errorMsg.IsNullOrEmpty())
 						{
 							item.Message = "导入成功";

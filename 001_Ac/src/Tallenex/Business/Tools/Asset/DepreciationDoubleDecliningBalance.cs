@@ -60,14 +60,14 @@ namespace Tallenex.Business.Tools.Asset
             var period_year = Ac.Core.Cache.CachePeriod.GetData(sid);
             // Months from the start date to the current cached period, both counted. Example:
             // start January, current March of the same year gives 3.
-            int num = ((period_year.FYear - date.Year) * 12) + period_year.FMonth + 1 - date.Month;
+            int elapsedMonths = ((period_year.FYear - date.Year) * 12) + period_year.FMonth + 1 - date.Month;
             // 后2年平均折旧
-            if (par.UsageMonth - num > 24)
+            if (par.UsageMonth - elapsedMonths > 24)
             {
                 // Every twelfth month takes the remainder so the year sums to year_amount.
                 // Example: 4000 / 12 = 333.33 (if ToTotal keeps two places), and the last month
                 // gets 4000 - 3666.63 = 333.37.
-                if (num % 12 != 11)
+                if (elapsedMonths % 12 != 11)
                 {
                     par.MonthlyDepTotal = year_amount / 12;
                 }

@@ -21,7 +21,7 @@ namespace Tallenex.Business.Tools.Asset
             {
                 return;
             }
-            int num = 0;
+            int monthNumber = 0;
             // With no counted months yet, months are derived from the posting date. PostingDate on
             // par is overwritten with the effective start date as a side effect.
             if (par.CountComputeMonth <= 0)
@@ -63,22 +63,22 @@ namespace Tallenex.Business.Tools.Asset
                     var period_year = Ac.Core.Cache.CachePeriod.GetData(sid);
                     // Counts months from the start to the current period, both included. Example:
                     // start January, current March gives 3.
-                    num = ((period_year.FYear - par.PostingDate.Year) * 12) + period_year.FMonth + 1 - par.PostingDate.Month;
+                    monthNumber = ((period_year.FYear - par.PostingDate.Year) * 12) + period_year.FMonth + 1 - par.PostingDate.Month;
                 }
             }
             else
             {
                 // Months already depreciated; the month computed now is the next one.
-                num = par.CountComputeMonth + 1;
+                monthNumber = par.CountComputeMonth + 1;
             }
 
-            if (num <= 0)
+            if (monthNumber <= 0)
             {
                 return;
             }
-            // Sum-of-years rate in percent. Example: 5 years (sum 15) with num 14 gives year index
+            // Sum-of-years rate in percent. Example: 5 years (sum 15) with monthNumber 14 gives year index
             // 1, so (5 - 1) / 15 * 100 = 26.67.
-            decimal total = (((decimal)(year - (num - 1) / 12) / ((decimal)year * ((decimal)year + 1) * 0.5M)) * 100).ToTotal();
+            decimal total = (((decimal)(year - (monthNumber - 1) / 12) / ((decimal)year * ((decimal)year + 1) * 0.5M)) * 100).ToTotal();
             // Annual amount on original value less residual, split across 12 months. Example:
             // (12000 - 0) * 0.2667 / 12 = 266.70.
             par.MonthlyDepTotal = ((par.OriginalTotal - par.ResidualsRateValue) * (total / 100) / 12).ToTotal();

@@ -106,56 +106,56 @@ namespace Ac.Business.TypeS.Accounting
 
         private SupplementaryAccountingBalanceTableListDto GetBillData(int type)
         {
-            string text = string.Empty;
-            text = string.Format(" a.Sid = {0} ", par.Sid);
+            string whereSql = string.Empty;
+            whereSql = string.Format(" a.Sid = {0} ", par.Sid);
             if (type == 0)
             {
                 // The filter uses a strict less-than, so the period's first day is excluded here.
                 // Type 1 covers that day with its inclusive BETWEEN.
-                text += string.Format(" AND a.BillDate <  '{0}' ", currentPeriod.FbeginData.Format("yyyy-MM-dd"));
+                whereSql += string.Format(" AND a.BillDate <  '{0}' ", currentPeriod.FbeginData.Format("yyyy-MM-dd"));
             }
             else if (type == 1)
             {
-                text += string.Format(" AND a.BillDate BETWEEN  '{0}' AND  '{1}' ", currentPeriod.FbeginData.Format("yyyy-MM-dd"), currentPeriod.FEndData.Format("yyyy-MM-dd"));
+                whereSql += string.Format(" AND a.BillDate BETWEEN  '{0}' AND  '{1}' ", currentPeriod.FbeginData.Format("yyyy-MM-dd"), currentPeriod.FEndData.Format("yyyy-MM-dd"));
             }
             else if (type == 2)
             {
                 if (isSameYearQuery)
                 {
-                    text += string.Format(" AND a.BillDate <=  '{0}' ", currentPeriod.FEndData.Format("yyyy-MM-dd"));
+                    whereSql += string.Format(" AND a.BillDate <=  '{0}' ", currentPeriod.FEndData.Format("yyyy-MM-dd"));
                 }
                 else
                 {
                     // This looks up the start date of month 1 of the current fiscal year. It
                     // assumes that period row exists.
                     DateTime dateTime = DbManger.Ado.GetDateTime(string.Format("SELECT FbeginData FROM dbo.Ac_Bas_Period WHERE Sid = {0}  AND FYear = {1} AND  FMonth = 1", par.Sid, currentPeriod.FYear));
-                    text += string.Format(" AND a.BillDate BETWEEN  '{0}' AND  '{1}' ", dateTime.Format("yyyy-MM-dd"), currentPeriod.FEndData.Format("yyyy-MM-dd"));
+                    whereSql += string.Format(" AND a.BillDate BETWEEN  '{0}' AND  '{1}' ", dateTime.Format("yyyy-MM-dd"), currentPeriod.FEndData.Format("yyyy-MM-dd"));
                 }
             }
             // Red-reversed vouchers are left out. Status 3 alone means posted vouchers only. When
             // the flag is set, status 0 vouchers are counted as well.
-            text += string.Format(" AND {0} AND a.RedState = 0  AND b.Aid = {1} AND b.Cid In (0,1) ", par.IncludeUnbookkeptVouchers ? "a.BillState in (0,3) " : " a.BillState  = 3 ", par.Aid);
+            whereSql += string.Format(" AND {0} AND a.RedState = 0  AND b.Aid = {1} AND b.Cid In (0,1) ", par.IncludeUnbookkeptVouchers ? "a.BillState in (0,3) " : " a.BillState  = 3 ", par.Aid);
             if (par.Bid > 0)
             {
-                text += string.Format(" AND b.Bid = {0}", par.Bid);
+                whereSql += string.Format(" AND b.Bid = {0}", par.Bid);
             }
             if (par.Pid > 0)
             {
-                text += string.Format(" AND b.Pid = {0}", par.Pid);
+                whereSql += string.Format(" AND b.Pid = {0}", par.Pid);
             }
             if (par.Did > 0)
             {
-                text += string.Format(" AND b.Did = {0}", par.Did);
+                whereSql += string.Format(" AND b.Did = {0}", par.Did);
             }
             if (par.Eid > 0)
             {
-                text += string.Format(" AND b.Eid = {0}", par.Eid);
+                whereSql += string.Format(" AND b.Eid = {0}", par.Eid);
             }
             if (par.Brid > 0)
             {
-                text += string.Format(" AND b.Brid = {0}", par.Brid);
+                whereSql += string.Format(" AND b.Brid = {0}", par.Brid);
             }
-            return DbManger.SqlQueryable<SupplementaryAccountingBalanceTableListDto>(string.Format(" SELECT SUM(b.BorrowTotal) AS CurrentBorrowTotal,  SUM(b.LoanTotal) AS CurrentLoanTotal\r\n\t                        FROM dbo.Ac_Bill_Voucher_Index a \r\n\t                        JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid \r\n\t                        WHERE {0} ", text)).Single() ?? new SupplementaryAccountingBalanceTableListDto();
+            return DbManger.SqlQueryable<SupplementaryAccountingBalanceTableListDto>(string.Format(" SELECT SUM(b.BorrowTotal) AS CurrentBorrowTotal,  SUM(b.LoanTotal) AS CurrentLoanTotal\r\n\t                        FROM dbo.Ac_Bill_Voucher_Index a \r\n\t                        JOIN dbo.Ac_Bill_Voucher_Item b ON a.Id = b.Mid \r\n\t                        WHERE {0} ", whereSql)).Single() ?? new SupplementaryAccountingBalanceTableListDto();
         }
     }
 }

@@ -279,16 +279,16 @@ namespace Ac.Business.TypeS.CashFlow
                             SELECT 0 ";
             // 0 means deleted, 1 means blocked by the accumulated amount and 2 means blocked by
             // voucher distributions. Any other value makes the method return null.
-            var num = DbManger.Ado.GetInt(sql, new { Id = id });
-            if (num == 0)
+            var deleteResult = DbManger.Ado.GetInt(sql, new { Id = id });
+            if (deleteResult == 0)
             {
                 return new ObjResult<bool>(true);
             }
-            else if (num == 1)
+            else if (deleteResult == 1)
             {
                 return new ObjResult<bool>("该项目已经在现金流量初始数据里录入了本年累计金额，不能删除！");
             }
-            else if (num == 2)
+            else if (deleteResult == 2)
             {
                 return new ObjResult<bool>("该项目已经在会计凭证上进行了现金流量数据分配，不能删除！");
             }

@@ -494,7 +494,7 @@ namespace Tallenex.Business.TypeS.Report.CashFlow
             // pattern appears somewhere in the term.
             var reg = new Regex("[" + exp.prefix + @"]\d", RegexOptions.IgnoreCase);
             var validationData = new List<int>();
-            var num = 0;
+            var lineNumber = 0;
             // The formula is split on + and -. Each term is checked, and all errors are collected
             // before throwing. Example: on line 10, "C3+C5-C12" reports C12 as out of range,
             // because only lines 1 to 9 are allowed.
@@ -506,11 +506,11 @@ namespace Tallenex.Business.TypeS.Report.CashFlow
                 }
                 else
                 {
-                    num = int.Parse(item.Substring(1));
+                    lineNumber = int.Parse(item.Substring(1));
                     // A row may only refer to lines above it, from 1 to LineNumber-1. Because rows
                     // are evaluated in LineNumber order, this keeps references away from rows not
                     // yet computed and prevents cycles.
-                    if (exp.startIndex > num || num > exp.endIndex)
+                    if (exp.startIndex > lineNumber || lineNumber > exp.endIndex)
                     {
                         formulaErr += string.Format("【{0}】行号超范围", item);
                     }
@@ -518,9 +518,9 @@ namespace Tallenex.Business.TypeS.Report.CashFlow
                     {
                         // Each line number is kept once, so a term repeated in the formula adds
                         // only one Flee variable.
-                        if (!validationData.Contains(num))
+                        if (!validationData.Contains(lineNumber))
                         {
-                            validationData.Add(num);
+                            validationData.Add(lineNumber);
                         }
                     }
                 }

@@ -38,29 +38,29 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities
         /// </summary>
         private static List<LineConfig> PtypeAuto(BaseCostBill bill, int type, string indexTableName = null, string ptypeTableName = null)
         {
-            string str = string.Empty;
+            string itemColumn = string.Empty;
             if (type == 1)
             {
-                str = "accountitemid";
+                itemColumn = "accountitemid";
             }
             else if (type == 2)
             {
-                str = "costitemid";
+                itemColumn = "costitemid";
             }
             else if (type == 3)
             {
-                str = "gainitemid";
+                itemColumn = "gainitemid";
             }
             // Table names left null fall back to the bill's own index and detail tables. Detail
             // rows are matched on both BillNumberId and BillType.
             return DbManger.SqlQueryable<LineConfig>($@"  SELECT CAST( t2.aid AS int) aid, a.ValidCurrency , a.ValidCid ,  a.ValidQty ,  a.CheckBtype , a.CheckDepartment ,  a.CheckEmployee ,  a.CheckPtype    FROM dbo.Ac_Bas_Account a 
-                      JOIN ( SELECT pk.{str} AS aid 
+                      JOIN ( SELECT pk.{itemColumn} AS aid 
 	                  FROM {indexTableName ?? bill.indexTableName} main JOIN {ptypeTableName ?? bill.detailTableName} detail 
 	                  ON detail.BillNumberId = main.BillNumberId AND detail.BillType = main.BillType
 	                  JOIN  dbo.Bas_PType p ON  detail.PID = p.PID JOIN Bas_ptypestocktype pk ON p.stocktypeid = pk.id
 	                  WHERE  main.BillDate >= '{bill.billDataStart}' AND main.BillDate <= '{bill.billDataEnd}' AND main.BillType = {bill.billType}  
 	                  AND main.Draft = 0 AND main.RedWord = 0  {(type == 1 ? "AND p.IsService = 0" : string.Empty)}
-	                  GROUP BY pk.{str}   ) t2 ON a.Id = t2.aid ").ToList();
+	                  GROUP BY pk.{itemColumn}   ) t2 ON a.Id = t2.aid ").ToList();
         }
 
         // 不良品会计科目  acoutid 出库  acinid 入库   
@@ -68,21 +68,21 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost.Utilities
         {
             // type 1 is the outbound account and type 2 the inbound account. Any other value
             // leaves the column name empty and makes the SQL invalid.
-            string str = string.Empty;
+            string accountColumn = string.Empty;
             if (type == 1)
             {
-                str = "acoutid";
+                accountColumn = "acoutid";
             }
             else if (type == 2)
             {
-                str = "acinid";
+                accountColumn = "acinid";
             }
             return DbManger.SqlQueryable<LineConfig>($@"  SELECT CAST( t2.aid AS int) aid, a.ValidCurrency , a.ValidCid ,  a.ValidQty ,  a.CheckBtype , a.CheckDepartment ,  a.CheckEmployee ,  a.CheckPtype    FROM dbo.Ac_Bas_Account a 
-                      JOIN ( SELECT pk.{str} AS aid 
+                      JOIN ( SELECT pk.{accountColumn} AS aid 
 	                  FROM {indexTableName ?? bill.indexTableName} main JOIN Sys_OtherInOutType pk ON  main.OtherInOutType = pk.ID
 	                  WHERE  main.BillDate >= '{bill.billDataStart}' AND main.BillDate <= '{bill.billDataEnd}' AND main.BillType = {bill.billType}  
 	                  AND main.Draft = 0 AND main.RedWord = 0 
-	                  GROUP BY pk.{str}   ) t2 ON a.Id = t2.aid ").ToList();
+	                  GROUP BY pk.{accountColumn}   ) t2 ON a.Id = t2.aid ").ToList();
         }
 
         // 库存分类根据调拨验收中开启调拨在途选择指定会计科目
