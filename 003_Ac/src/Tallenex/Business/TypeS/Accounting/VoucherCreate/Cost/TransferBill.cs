@@ -345,7 +345,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost
             relyConfig.ValidQty = false;
             relyConfig.CheckBtype = false;
             // Direction is set so the receiving-side account lines post opposite to the payer
-            // lines from step 10.
+            // lines from ItemManuaSelectionProcess10.
             relyConfig.Direction = true;
 
             List<LineConfig> lstAtypeConfig = AtypeUtilis.DetailAccountForPay(voucherInfo, "Bill_MoveMoneyBill", "Aid");
@@ -415,7 +415,7 @@ namespace Tallenex.Business.TypeS.Accounting.VoucherCreate.Cost
                 if (exitJoin)
                 {
 
-                    // Same shape as step 10, but InOrOut = 1 selects the receiving side and its
+                    // Same shape as ItemManuaSelectionProcess10, but InOrOut = 1 selects the receiving side and its
                     // in-money amount columns.
                     strSql_table = " Bill_FundIndex   main\r\n                                JOIN dbo.Bill_MoveMoneyBill detail ON  detail.InOrOut = 1 AND main.BillNumberId = detail.BillNumberId  AND main.BillType = " + voucherInfo.BillType + "  AND main.BillType = detail.BillType\r\n                                JOIN dbo.Bas_ItemObject item ON detail.AID = item.aid ";
 
