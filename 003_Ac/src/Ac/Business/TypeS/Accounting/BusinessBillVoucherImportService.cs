@@ -191,7 +191,7 @@ namespace Ac.Business.TypeS.Accounting
             {
                 this._IndexPermissionType |= PermissionType.PermissionType128;
             }
-            else if (billType == 45)  //退货
+            else if (billType == (int)Ac.Model.Enum.Bill.BillType.销售退货单)  //退货
             {
                 this._IndexPermissionType |= PermissionType.PermissionType256;
             }
@@ -218,7 +218,7 @@ namespace Ac.Business.TypeS.Accounting
                 {
                     this.HandleBaseInfoFullName(result, BillBaseInfoType.Wh);  //仓库
                 }
-                else if (billType == 45)
+                else if (billType == (int)Ac.Model.Enum.Bill.BillType.销售退货单)
                 {
                     this.HandleBaseInfoFullName(result, BillBaseInfoType.InWh);  //仓库
                 }
@@ -284,7 +284,7 @@ namespace Ac.Business.TypeS.Accounting
             // Purchase directions are the reverse of sales. A purchase return (6) checks the out
             // warehouse, and a purchase receipt (34) checks the in warehouse.
             this._IndexPermissionType = PermissionType.PermissionType2 | PermissionType.PermissionType4;
-            if (billType == 6)  //采购退货
+            if (billType == (int)Ac.Model.Enum.Bill.BillType.采购退货单)  //采购退货
             {
                 this._IndexPermissionType |= PermissionType.PermissionType128;
             }
@@ -303,7 +303,7 @@ namespace Ac.Business.TypeS.Accounting
                 this.HandleBaseInfoFullName(result, BillBaseInfoType.Dealer);  //往来对象
                 this.HandleBaseInfoFullName(result, BillBaseInfoType.Btype);  //结算类型
                 this.HandleBaseInfoFullName(result, BillBaseInfoType.Emp); //员工
-                if (billType == 6)  //采购退货
+                if (billType == (int)Ac.Model.Enum.Bill.BillType.采购退货单)  //采购退货
                 {
                     this.HandleBaseInfoFullName(result, BillBaseInfoType.Wh);  //仓库
                 }

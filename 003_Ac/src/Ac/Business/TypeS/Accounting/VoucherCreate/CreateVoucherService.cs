@@ -273,7 +273,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
                 return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale.RetailBill();
 
             }
-            else if (billType == 45)
+            else if (billType == (int)BillType.销售退货单)
             {
                 return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale.SaleBackBill();
 
@@ -288,7 +288,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
                 return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Sale.SaleGoodsExchangeBill();
 
             }
-            else if (billType == 6)
+            else if (billType == (int)BillType.采购退货单)
             {
                 return new Tallenex.Business.TypeS.Accounting.VoucherCreate.Buy.BuyBackBill();
 

@@ -140,7 +140,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
             detailsModel = detailsModel.Where(p => p.BorrowTotal != 0m || p.LoanTotal != 0m).ToList();// 去除0金额的分录
             if (detailsModel.Count == 0) return "-1";
             //如果是销售退货单或者采购退货单进入生成凭证的行为，则如果是红冲单产生的凭证需要使其分录反向.将借方转换为贷方，贷方转化为借方
-            if ((billType == 215 || billType == 45) && Ac.Core.Cache.CacheFinancialParameterSetting.Data.NegativeDisplayOfReturnType)
+            if ((billType == 215 || billType == (int)Ac.Model.Enum.Bill.BillType.销售退货单) && Ac.Core.Cache.CacheFinancialParameterSetting.Data.NegativeDisplayOfReturnType)
             {
                 // Credit lines are put first, so after the swap the new debit lines lead.
                 detailsModel = detailsModel.Where(p => p.LoanTotal != 0m).Union(detailsModel.Where(p => p.BorrowTotal != 0m)).ToList();

@@ -300,7 +300,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
             {
                 return new SaleOutStockBill();
             }
-            if (billType == 45)
+            if (billType == (int)Ac.Model.Enum.Bill.BillType.销售退货单)
             {
                 return new SaleBackBill();
             }
@@ -308,7 +308,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreateCost
             {
                 return new SaleGoodsExchangeBill();
             }
-            if (billType == 6)
+            if (billType == (int)Ac.Model.Enum.Bill.BillType.采购退货单)
             {
                 return new BuyBackBill();
             }
