@@ -187,7 +187,7 @@ namespace Ac.Business.TypeS.Accounting.VoucherCreate
             {//预生成直接生成人工
                 // Adds one link for each source document; SourceType 1 marks links made by this
                 // pre-generation.
-                relationModel.Add(new Ac_Bill_Voucher_Relation_Db() { Id = IdTools.NextId(), VoucherId = this.indexModel.Id, BillType = this.billType, BillNumberId = item, SourceType = 1 });
+                relationModel.Add(new Ac_Bill_Voucher_Relation_Db() { Id = IdTools.NextId(), VoucherId = this.indexModel.Id, BillType = this.billType, BillNumberId = item, SourceType = (byte)BillSourceType.ERP推单 });
             }
         }
 
