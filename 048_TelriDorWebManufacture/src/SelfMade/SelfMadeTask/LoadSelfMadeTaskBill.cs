@@ -69,37 +69,37 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
             SqlDbParameters dispatchParams = new SqlDbParameters();
             // The operator comes from the session, not from the page parameters, so each query is
             // scoped to the logged-in user.
-            dispatchParams.Add("@OperatorId", (object)SessionManager.EID);
-            dispatchParams.Add("@BeginDate", (object)queryParams.StartDate);
-            dispatchParams.Add("@EndDate", (object)queryParams.EndDate);
-            dispatchParams.Add("@ifAudit", (object)queryParams.IfAudit );
-            dispatchParams.Add("@DispatchStatus", (object)queryParams.DispatchStatus);
-            dispatchParams.Add("@ProcedureType", (object)queryParams.ProcedureType);
-            dispatchParams.Add("@MaterialStatus", (object)queryParams.MaterialStatus);
-            dispatchParams.Add("@AbortStatus", (object)queryParams.AbortStatus);
-            dispatchParams.Add("@taskstate", (object)queryParams.TaskState);
-            dispatchParams.Add("@PlanStartDate", (object)queryParams.PlanStartDate);
-            dispatchParams.Add("@PlanEndDate", (object)queryParams.PlanEndDate);
-            dispatchParams.Add("@SelfMadeType", (object)queryParams.SelfMadeType);
-            dispatchParams.Add("@IsMain", (object)queryParams.IsMain);
-            dispatchParams.Add("@SId", (object)queryParams.SID);
-            dispatchParams.Add("@WID", (object)queryParams.WID);
-            dispatchParams.Add("@EId", (object)queryParams.EID);
+            dispatchParams.Add("@OperatorId", SessionManager.EID);
+            dispatchParams.Add("@BeginDate", queryParams.StartDate);
+            dispatchParams.Add("@EndDate", queryParams.EndDate);
+            dispatchParams.Add("@ifAudit", queryParams.IfAudit );
+            dispatchParams.Add("@DispatchStatus", queryParams.DispatchStatus);
+            dispatchParams.Add("@ProcedureType", queryParams.ProcedureType);
+            dispatchParams.Add("@MaterialStatus", queryParams.MaterialStatus);
+            dispatchParams.Add("@AbortStatus", queryParams.AbortStatus);
+            dispatchParams.Add("@taskstate", queryParams.TaskState);
+            dispatchParams.Add("@PlanStartDate", queryParams.PlanStartDate);
+            dispatchParams.Add("@PlanEndDate", queryParams.PlanEndDate);
+            dispatchParams.Add("@SelfMadeType", queryParams.SelfMadeType);
+            dispatchParams.Add("@IsMain", queryParams.IsMain);
+            dispatchParams.Add("@SId", queryParams.SID);
+            dispatchParams.Add("@WID", queryParams.WID);
+            dispatchParams.Add("@EId", queryParams.EID);
             // BillCode, Remarks and DiyConditon are passed through AsEmptyIfNull because they can
             // be null; the other string filters rely on their property defaults instead, so a
             // caller that sets them to null passes null on.
-            dispatchParams.Add("@BillCode", (object)queryParams.BillCode.AsEmptyIfNull());
-            dispatchParams.Add("@PID", (object)queryParams.PID);
-            dispatchParams.Add("@explain", (object)queryParams.Explain);
-            dispatchParams.Add("@comment", (object)queryParams.Comment);
+            dispatchParams.Add("@BillCode", queryParams.BillCode.AsEmptyIfNull());
+            dispatchParams.Add("@PID", queryParams.PID);
+            dispatchParams.Add("@explain", queryParams.Explain);
+            dispatchParams.Add("@comment", queryParams.Comment);
             // Fixed at 701 so the procedure only returns bills of this type; reportName returns
             // the same "701" and the two must stay in step.
-            dispatchParams.Add("@BillType", (object)701);
-            dispatchParams.Add("@DID", (object)queryParams.DID);
-            dispatchParams.Add("@Maker", (object)queryParams.Maker);
+            dispatchParams.Add("@BillType", 701);
+            dispatchParams.Add("@DID", queryParams.DID);
+            dispatchParams.Add("@Maker", queryParams.Maker);
           
-            dispatchParams.Add("@Remarks", (object)queryParams.Remarks.AsEmptyIfNull());
-            dispatchParams.Add("@DiyConditon", (object)queryParams.DiyConditon.AsEmptyIfNull());
+            dispatchParams.Add("@Remarks", queryParams.Remarks.AsEmptyIfNull());
+            dispatchParams.Add("@DiyConditon", queryParams.DiyConditon.AsEmptyIfNull());
 
 
 

@@ -440,7 +440,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCItems
             #region 部门
             if (input.DID > 0)
             {
-                var dtypeValid = this.DtypeValidator.Validate((object)input.DID, input.DFullName, "did");
+                var dtypeValid = this.DtypeValidator.Validate(input.DID, input.DFullName, "did");
 
                 if (dtypeValid.HasError())
                 {

@@ -685,14 +685,14 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         if (exceptIds.Any())
                         {
                             var exceptProduct = oldInput.Products.FirstOrDefault(a => a.ID == exceptIds.First());
-                            BillHandleResultException.ThrowError(true, string.Format("关联了生产费用分摊单【{0}】，原单商品【{1}】【{2}】已进行费用分摊，不允许修改该产成品及其关联主产成品！", (object)listMainTask.FirstOrDefault(a => a.ReceiveBillID == exceptIds.First()).BillCode, exceptProduct.UserCode, exceptProduct.FullName));
+                            BillHandleResultException.ThrowError(true, string.Format("关联了生产费用分摊单【{0}】，原单商品【{1}】【{2}】已进行费用分摊，不允许修改该产成品及其关联主产成品！", listMainTask.FirstOrDefault(a => a.ReceiveBillID == exceptIds.First()).BillCode, exceptProduct.UserCode, exceptProduct.FullName));
                         }
                         foreach (var item in oldInput.Products.Where(a => shareFeeBillId.Contains(a.ID)))
                         {
                             if (item.PID != input.Products.SingleOrDefault(a => a.ID == item.ID).PID)
                             {
                                 var oldProduct = oldInput.Products.FirstOrDefault(a => a.ID == item.ID);
-                                BillHandleResultException.ThrowError(true, string.Format("关联了生产费用分摊单【{0}】，原单商品【{1}】【{2}】已进行费用分摊，不允许修改该产成品及其关联主产成品！", (object)listMainTask.FirstOrDefault(a => a.ReceiveBillID == item.ID).BillCode, oldProduct.UserCode, oldProduct.FullName));
+                                BillHandleResultException.ThrowError(true, string.Format("关联了生产费用分摊单【{0}】，原单商品【{1}】【{2}】已进行费用分摊，不允许修改该产成品及其关联主产成品！", listMainTask.FirstOrDefault(a => a.ReceiveBillID == item.ID).BillCode, oldProduct.UserCode, oldProduct.FullName));
                             }
                         }
                         // The list is reset to the directly shared rows only. The waste check
@@ -707,7 +707,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                             {
                                 var ptype = oldInput.Products.FirstOrDefault(a => a.ID == item.ID);
                                 var ids = oldInput.Products.Where(a => a.MainProductPID == ptype.PID && a.RelativeProductRowID == ptype.RelativeProductRowID).Select(a => a.ID).ToList();
-                                BillHandleResultException.ThrowError(true, string.Format("关联了委外费用分摊单【{0}】，原单商品【{1}】【{2}】已进行费用分摊，勾选废品不入库时产成品完工类型不允许为废品！", (object)listMainTask.FirstOrDefault(a => ids.Contains((int)a.ReceiveBillID)).BillCode, ptype.UserCode, ptype.FullName));
+                                BillHandleResultException.ThrowError(true, string.Format("关联了委外费用分摊单【{0}】，原单商品【{1}】【{2}】已进行费用分摊，勾选废品不入库时产成品完工类型不允许为废品！", listMainTask.FirstOrDefault(a => ids.Contains((int)a.ReceiveBillID)).BillCode, ptype.UserCode, ptype.FullName));
                             }
                         }
                     }

@@ -64,7 +64,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         {
             // A target of another type gives a null dto, and the first property access throws.
             var dto = target as SelfMadeReceiveBillIndex_SaveDto;
-            var strzxValid = stypeValidator.Validate((object)dto.SID, dto.SFullName, EntityPropertyName<SelfMadeReceiveBillIndex_SaveDto>.Field(p => p.SID));
+            var strzxValid = stypeValidator.Validate(dto.SID, dto.SFullName, EntityPropertyName<SelfMadeReceiveBillIndex_SaveDto>.Field(p => p.SID));
 
             var orderstockValid = StockValidator.Validate(dto.KInId, dto.SID, -1, dto.KInFullName, EntityPropertyName<SelfMadeReceiveBillIndex_SaveDto>.Field(p => p.KInId), "入库仓库");
 

@@ -75,7 +75,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStockCheck
                     return validationResultsWid;
                 }
             }
-            var validationResultsEid = EtypeValidator.Validate((object)model.EID, -1, model.EFullName, "eid", "经手人");
+            var validationResultsEid = EtypeValidator.Validate(model.EID, -1, model.EFullName, "eid", "经手人");
             
 
             if (validationResultsEid.HasError())

@@ -119,7 +119,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
             #endregion
 
             #region 保存状态
-            newDto.Draft = new int?(1);
+            newDto.Draft = 1;
             #endregion
         }
 

@@ -83,12 +83,12 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubStockCheck
             {
                 parameters.Add("@first", first);
                 parameters.Add("@count", count);
-                DataTable table = i.QueryDataTable("select * from (" + sql.ToString() + ")t where r between @first+1 and @first+@count", parameters, null, new int?(3600));
+                DataTable table = i.QueryDataTable("select * from (" + sql.ToString() + ")t where r between @first+1 and @first+@count", parameters, null, 3600);
 
 
                 // Count and kqty sum run over the whole filtered set, not just the page, and feed
                 // the summary row.
-                IHashObject row = i.SelectFirstRow("select count(*) as num,sum(kqty) kqty from (" + sql.ToString() + ")t", parameters, null, new int?(3600), CommandType.Text, true);
+                IHashObject row = i.SelectFirstRow("select count(*) as num,sum(kqty) kqty from (" + sql.ToString() + ")t", parameters, null, 3600, CommandType.Text, true);
 
                 this.SetItemCount(row.GetValue<int>("num", 0));
                 //求和数据
