@@ -32,7 +32,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
             }
 
             // Read after the Ini check, so Ini bills never depend on the enum value.
-            SubcontractBackBillPagePowerItem powerItem = (SubcontractBackBillPagePowerItem)(object)data.LimitEnum;
+            SubcontractBackBillPagePowerItem powerItem = (SubcontractBackBillPagePowerItem)data.LimitEnum;
 
             //页面单据列表查看权限
             if (powerItem == SubcontractBackBillPagePowerItem.SeePage)

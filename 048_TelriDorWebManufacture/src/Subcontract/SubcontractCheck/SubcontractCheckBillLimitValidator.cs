@@ -22,7 +22,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
             // The double cast through object lets the generic limit enum be read as this page's
             // enum; a value of another enum type is not rejected here, it just matches none of the
             // branches below.
-            SubcontractCheckBillPagePowerItem powerItem = (SubcontractCheckBillPagePowerItem)(object)data.LimitEnum;
+            SubcontractCheckBillPagePowerItem powerItem = (SubcontractCheckBillPagePowerItem)data.LimitEnum;
 
             //页面单据列表查看权限
             if (powerItem == SubcontractCheckBillPagePowerItem.SeePage)
